@@ -1,0 +1,15 @@
+using System;
+
+namespace ZalriLio.Oracle
+{
+    /// <summary>
+    /// Flags; values combine bitwise, with Default meaning no option set.
+    /// </summary>
+    [Flags]
+    public enum SqlLexerOptions
+    {
+        Default = 0,
+        IncludeWhitespaceAndCommentTokens = 1,
+        SkipUnknownStrings = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZalriLio.Oracle.Utils
+{
+    public class StringCache : ZalriLio.Shared.Utils.StringCache
+    {
+        /// <summary>
+        /// Every instance passes 30 to the shared base cache.
+        /// </summary>
+        public StringCache() : base(30)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using ZalriLio.BackupReader;
+
+namespace ZalriLio.LogRescue.Engine
+{
+	internal static class LogEngine
+	{
+		internal static readonly int TRANSACTION_SECTOR_SIZE = 65536;
+
+		public static void DebugLog(string text)
+		{
+			// Goes straight to the file log; no format arguments are passed, so text is used as
+			// the format string.
+			Logger.WriteLine(text);
+		}
+	}
+}

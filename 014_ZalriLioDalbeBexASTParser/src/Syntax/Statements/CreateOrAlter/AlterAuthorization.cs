@@ -1,0 +1,188 @@
+using System;
+using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
+{
+    /// <summary>
+    /// Class that represents a T-SQL <c>ALTER AUTHORIZATION</c> statement
+    /// </summary>
+    /// <remarks>
+    /// <seealso href="http://msdn2.microsoft.com/en-us/library/ms188763.aspx"><c>ALTER AUTHORIZATION</c> reference</seealso>
+    /// </remarks>
+    public sealed class AlterAuthorization : Element
+    {
+        /// <summary>
+        /// Checks the structure of this AST
+        /// </summary>
+        /// <remarks>
+        /// This runs a sanity check on this statement, ensuring that the AST contains the expected 
+        /// statement type and that the expected child nodes are present. If they are not, the statement
+        /// has failed conformance, either because of an internal error or because the input T-SQL is
+        /// not valid.
+        /// </remarks>
+        /// <returns>
+        /// <lang cref="this"/> if the statement failed the check, <lang cref="null"/> otherwise
+        /// </returns>
+        public override antlr.collections.AST CheckStructure()
+        {
+            // firstly validate the base case
+            antlr.collections.AST result = base.CheckStructure();
+
+            // Structural checks run only when the base check passed; a failure reported by the
+            // base is returned unchanged at the end.
+            if (result == null)
+            {
+                antlr.collections.AST entityType = getFirstChild();
+                if (entityType == null)
+                    return this;
+
+                // The three children are taken in a fixed order (entity type, entity name,
+                // principal type), so each sibling is fetched only after the previous one is known
+                // to exist.
+                antlr.collections.AST entityName = entityType.getNextSibling();
+                if (entityName == null)
+                    return this;
+
+                antlr.collections.AST principalType = entityName.getNextSibling();
+                if (principalType == null)
+                    return this;
+
+                // Node types are checked before the typed properties are read, because those
+                // properties read the first child of each node and assume this shape.
+                if (entityType.Type != 351)
+                    return this;
+                // A missing entity-type child gives NotSpecified and fails the check, while an
+                // unrecognised one gives Unknown and still passes.
+                if (this.EntityType == AuthorizationEntityType.NotSpecified)
+                    return this;
+
+                if (entityName.Type != 352)
+                    return this;
+                if (this.EntityName == null)
+                    return this;
+
+                if (principalType.Type != 353)
+                    return this;
+
+                if (this.PrincipalType == AuthorizationPrincipalType.Unknown)
+                    return this;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Gets the type of entity on which the authorization is acting
+        /// </summary>
+        public AuthorizationEntityType EntityType
+        {
+            get
+            {
+                // Assumes CheckStructure's shape; with no first child this call throws rather than
+                // returning NotSpecified.
+                antlr.collections.AST entityType = getFirstChild().getFirstChild();
+                if (entityType == null)
+                    return AuthorizationEntityType.NotSpecified;
+
+                switch (entityType.Type)
+                {
+                    case 1192:
+                        return AuthorizationEntityType.Object;
+                    case 920:
+                        return AuthorizationEntityType.Type;
+                    case 355:
+                        return AuthorizationEntityType.XmlSchemaCollection;
+                    case 634:
+                        return AuthorizationEntityType.FulltextCatalog;
+                    case 828:
+                        return AuthorizationEntityType.Schema;
+                    case 988:
+                        return AuthorizationEntityType.Assembly;
+                    case 1030:
+                        return AuthorizationEntityType.Role;
+                    case 640:
+                        return AuthorizationEntityType.ServerRole;
+                    case 629:
+                        return AuthorizationEntityType.MessageType;
+                    case 926:
+                        return AuthorizationEntityType.Contract;
+                    case 918:
+                        return AuthorizationEntityType.Service;
+                    case 630:
+                        return AuthorizationEntityType.RemoteServiceBinding;
+                    case 984:
+                        return AuthorizationEntityType.Route;
+                    case 633:
+                        return AuthorizationEntityType.AsymmetricKey;
+                    case 632:
+                        return AuthorizationEntityType.SymmetricKey;
+                    case 1019:
+                        return AuthorizationEntityType.Endpoint;
+                    case 808:
+                        return AuthorizationEntityType.Certificate;
+                    case 799:
+                        return AuthorizationEntityType.Database;
+                    case 356:
+                        return AuthorizationEntityType.SearchPropertyList;
+                    default:
+                        return AuthorizationEntityType.Unknown;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the name of the entity on which the authorization is acting
+        /// </summary>
+        public Name EntityName { get { return getFirstChild().getNextSibling().getFirstChild() as Name; } }
+
+        /// <summary>
+        /// Gets the type of principal to which to transfer ownership
+        /// </summary>
+        public AuthorizationPrincipalType PrincipalType
+        {
+            get
+            {
+                // The principal node is the third child of the statement; an empty principal node
+                // gives Unknown, which CheckStructure rejects.
+                antlr.collections.AST principal = getFirstChild().getNextSibling().getNextSibling().getFirstChild();
+                if (principal == null)
+                    return AuthorizationPrincipalType.Unknown;
+                else
+                    switch (principal.Type)
+                    {
+                        case 354:
+                            return AuthorizationPrincipalType.SchemaOwner;
+                        case 1322:
+                            return AuthorizationPrincipalType.Identifier;
+                        default:
+                            return AuthorizationPrincipalType.Unknown;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Gets the name of the principal to which to transfer ownership
+        /// </summary>
+        /// <remarks>
+        /// This property will only ever be meaningful for ALTER AUTHORIZATION statements for which
+        /// <see cref="PrincipalType"/> is <see cref="AuthorizationPrincipalType.Identifier"/>.
+        /// Note that, for databases with <c>CONTAINMENT = PARTIAL</c>, the identifier could resolve
+        /// to a user name if a suitable login doesn't exist (e.g. <c>WITH USER [nonExistentLogin]</c>).
+        /// </remarks>
+        public string Principal
+        {
+            // Returns null both when no principal node is present and when the principal is not an
+            // identifier, so null does not tell the two cases apart.
+            get
+            {
+                antlr.collections.AST principal = getFirstChild().getNextSibling().getNextSibling().getFirstChild();
+                if (principal == null)
+                    return null;
+                else if (principal.Type != 1322)
+                    return null;
+                else
+                    return Name.RemoveQuotesFromIdentifier(principal.getText());
+            }
+        }
+    }
+}

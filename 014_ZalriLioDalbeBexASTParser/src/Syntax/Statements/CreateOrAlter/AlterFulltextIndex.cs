@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
+{
+    public sealed class AlterFulltextIndex : Element
+    {
+        /// <summary>
+        /// The statement must have exactly four children; a fifth child fails the check.
+        /// </summary>
+        public override antlr.collections.AST CheckStructure()
+        {
+            antlr.collections.AST result = base.CheckStructure();
+            if (result == null)
+            {
+                antlr.collections.AST onTable = getFirstChild();
+                if (onTable == null)
+                    return this;
+
+                antlr.collections.AST withNoPopulation = onTable.getNextSibling();
+                if (withNoPopulation == null)
+                    return this;
+
+                antlr.collections.AST alter = withNoPopulation.getNextSibling();
+                if (alter == null)
+                    return this;
+
+                antlr.collections.AST changeTracking = alter.getNextSibling();
+                if (changeTracking == null)
+                    return this;
+
+                if (changeTracking.getNextSibling() != null)
+                    return this;
+
+                if (onTable.Type != 491)
+                    return this;
+
+                if (!(onTable.getFirstChild() is Name))
+                    return this;
+
+                // The alteration type is read from the second child, although the local names
+                // suggest a different order.
+                if (this.AlterationType == FulltextIndexAlterationType.Unknown)
+                    return this;
+
+                if (alter.Type != 6)
+                    return this;
+            }
+
+            return result;
+        }
+
+        public Name TableName { get { return (Name)getFirstChild().getFirstChild(); } }
+        public FulltextIndexAlterationType AlterationType 
+        { 
+            get
+            {
+                antlr.collections.AST alter = getFirstChild().getNextSibling();
+                // Assumes a second child exists; CheckStructure confirms this before the getter is
+                // relied on.
+                switch (((antlr.collections.AST)alter).Type)
+                {
+                    case 1059:
+                        return FulltextIndexAlterationType.Enable;
+                    case 1060:
+                        return FulltextIndexAlterationType.Disable;
+                    case 499:
+                        return FulltextIndexAlterationType.SetChangeTracking;
+                    case 492:
+                        return FulltextIndexAlterationType.AddColumns;
+                    case 500:
+                        return FulltextIndexAlterationType.SetStoplist;
+                    case 501:
+                        return FulltextIndexAlterationType.SetSearchPropertyList;
+                    case 497:
+                        return FulltextIndexAlterationType.AlterColumn;
+                    case 861:
+                        return FulltextIndexAlterationType.DropColumns;
+                    case 866:
+                        return FulltextIndexAlterationType.StartPopulation;
+                    case 1194:
+                        return FulltextIndexAlterationType.StopPopulation;
+                    case 1186:
+                        return FulltextIndexAlterationType.PausePopulation;
+                    case 1188:
+                        return FulltextIndexAlterationType.ResumePopulation;
+                    default:
+                        return FulltextIndexAlterationType.Unknown;
+                }
+            }
+        }
+
+        public System.Collections.Generic.ICollection<Element> Columns
+        { 
+            get
+            {
+                // Each accessor below throws unless the alteration matches, so callers must check
+                // AlterationType first.
+                if (this.AlterationType != FulltextIndexAlterationType.AddColumns)
+                    throw new InvalidOperationException("Tried to call Columns on an ALTER FULLTEXT INDEX statement that does not perform an ADD operation");
+                return getFirstChild().getNextSibling().GetChildren();
+            }
+        }
+
+        public FulltextColumn AlteredColumn
+        { 
+            get
+            {
+                if (this.AlterationType != FulltextIndexAlterationType.AlterColumn)
+                    throw new InvalidOperationException("Tried to call AlteredColumn on an ALTER FULLTEXT INDEX statement that does not perform an ALTER operation");
+                return getFirstChild().getNextSibling().getFirstChild() as FulltextColumn;
+            }
+        }
+
+        public string SearchPropertyList
+        { 
+            get
+            {
+                if (this.AlterationType != FulltextIndexAlterationType.SetSearchPropertyList)
+                    throw new InvalidOperationException("Tried to call SearchPropertyList on an ALTER FULLTEXT INDEX statement that does not set a search property list");
+
+                // The cast throws if the child is not an Element, and a missing child gives a null
+                // reference on the next line.
+                Element name = (Element)getFirstChild().getNextSibling().getFirstChild();
+                // One node type stands for a value with no list name and gives null; any other
+                // node is read as an identifier.
+                if (name.Type != 780)
+                    return Name.RemoveQuotesFromIdentifier(name.getText());
+                else
+                    return null;
+            }
+        }
+
+        public bool WithNoPopulation
+        {
+            get
+            {
+                // Scans the children of the third child for the marker node; a missing marker
+                // gives false.
+                IEnumerator<Element> childIterator = getFirstChild().getNextSibling().getNextSibling().GetChildren().GetEnumerator();
+                while(childIterator.MoveNext())
+                {
+                    if(childIterator.Current.Type == 502)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
+{
+	public enum FulltextStoplistAlterationType
+	{
+		/// <summary>
+		/// Unknown is zero, so an unset field is not read as AddWord.
+		/// </summary>
+		Unknown,
+		AddWord,
+		DropWord,
+		DropLanguage,
+		DropAll
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using antlr.collections;
+using ZalriLio.DalbeBex.ASTParser.Properties;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
+using ZalriLio.DalbeBex.Antlr.Tokens;
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax
+{
+	/// <summary>
+	/// Wraps TOP returned data.
+	/// </summary>
+	[Serializable]
+	public class TopPart : Element
+	{
+		/// <summary>
+		/// Implement some checking here.
+		/// </summary>
+		/// <returns></returns>
+		public override AST CheckStructure()
+		{
+			AST exceptions = base.CheckStructure();
+            AST child = this.getFirstChild();
+			// With a value present, the second child must be PERCENT; a lone value with no sibling
+			// throws NullReferenceException instead of being flagged.
+			if (exceptions == null && child != null && child.getNextSibling().Type != TSQLTokenTypes.PERCENT)
+			{
+				return this;
+			}
+
+			return exceptions;
+		}
+    }   
+}

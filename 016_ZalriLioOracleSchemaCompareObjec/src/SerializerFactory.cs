@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.DatabaseObjects;
+
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
+{
+    /// <summary>
+    /// Registry of serializers and deserializers found by reflection over this assembly, built once
+    /// in the static constructor.
+    /// </summary>
+    internal static class SerializerFactory
+    {
+        private static readonly Dictionary<Type, object> s_Serializers;
+        private static readonly Dictionary<Tuple<Type, Type>, object> s_Deserializers;
+
+        static SerializerFactory()
+        {
+            s_Serializers = new Dictionary<Type, object>();
+            s_Deserializers = new Dictionary<Tuple<Type, Type>, object>();
+            Dictionary<Type, object> processedClasses = new Dictionary<Type, object>();
+            // Go through all types in this assembly to determine the types of objects we can serialize
+            foreach (Type type in Assembly.GetAssembly(typeof(SerializerFactory)).GetTypes())
+            {
+                SerializerAttribute[] serializerAttrs =
+                    (SerializerAttribute[])type.GetCustomAttributes(typeof(SerializerAttribute));
+                DeserializerAttribute[] deserializerAttrs =
+                    (DeserializerAttribute[])type.GetCustomAttributes(typeof(DeserializerAttribute));
+
+                // A class carrying both attributes, or several of one, gets a single instance
+                // shared by all its registrations.
+                if (serializerAttrs.Length > 0 || deserializerAttrs.Length > 0)
+                {
+                    // take existing serializer or create a new one
+                    object serObj;
+                    // processedClasses is never filled, so this lookup always misses and each
+                    // attributed type is instantiated here.
+                    if (!processedClasses.TryGetValue(type, out serObj))
+                        serObj = Activator.CreateInstance(type);
+                    // Dictionary.Add throws on a duplicate key, so two classes registering the
+                    // same serialization type make the type initializer fail.
+                    Array.ForEach(serializerAttrs, a => s_Serializers.Add(a.SerializationType, serObj));
+                    Array.ForEach(deserializerAttrs,
+                        a => s_Deserializers.Add(new Tuple<Type, Type>(a.SerializationType, a.ParentType), serObj));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException when no class registered T, and InvalidCastException if the
+        /// registered class does not implement ISerializer of T.
+        /// </summary>
+        public static ISerializer<T> GetSerializer<T>()
+        {
+            return (ISerializer<T>)s_Serializers[typeof(T)];
+        }
+
+        /// <summary>
+        /// Lookup is keyed by both the object type and the parent type, so the same object type may
+        /// have different readers per parent.
+        /// </summary>
+        public static IDeserializer<T, TParent> GetDeserializer<T, TParent>()
+        {
+            return (IDeserializer<T, TParent>)s_Deserializers[new Tuple<Type, Type>(typeof(T), typeof(TParent))];
+        }
+    }
+}

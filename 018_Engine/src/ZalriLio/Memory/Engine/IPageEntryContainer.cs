@@ -1,0 +1,13 @@
+namespace ZalriLio.Memory.Engine
+{
+	/// <summary>
+	/// Exposes its page entries as a single collection.
+	/// </summary>
+	public interface IPageEntryContainer
+	{
+		IPageEntryCollection Entries
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
+
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+{
+	internal sealed class IndexStorage : SegmentStorage, IIndexStorage
+	{
+		public IndexStorage()
+		{
+			// Index storage starts with IniTrans 2 and no compression, so unset values compare
+			// against these.
+			IniTrans = 2;
+			CompressionLevel = CompressionLevel.NoCompress;
+		}
+		public CompressionLevel CompressionLevel { get; set; }
+	}
+}

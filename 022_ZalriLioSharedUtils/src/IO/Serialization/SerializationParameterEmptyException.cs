@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ZalriLio.Shared.Utils.IO.Serialization {
+	/// <summary>
+	/// The SerializationParameterEmptyException is thrown when a property is missing its content
+	/// in the XML document. You can get the parameter name via the Parameter property, and the  
+	/// name of the file in which it was being created via the FileName property.
+	/// </summary>
+	[Serializable]
+	public class SerializationParameterEmptyException : SerializationException {
+		/// <summary>
+		/// These keys are the same strings used by SerializationParameterMissingException, so both
+		/// classes read and write the same Data entries.
+		/// </summary>
+		private const string ParamNameKey = "ZalriLio.Shared.Utils.IO.Serialization.SerializationParameterMissingException.ParamName";
+		private const string FileNameKey = "ZalriLio.Shared.Utils.IO.Serialization.SerializationParameterMissingException.FileName";
+		/// <summary>
+		/// Construct a new SerializationParameterEmptyException
+		/// </summary>
+		/// <param name="fileName">The file in which the parameter was being serialized.</param>
+		/// <param name="parameter">The name of the empty parameter.</param>
+		public SerializationParameterEmptyException(string fileName, string parameter) {
+			// The argument order is file name first, then parameter, as in
+			// SerializationParameterMissingException.
+			FileName = fileName;
+			Parameter = parameter;
+		}
+
+		/// <summary>
+		/// Construct a new SerializationParameterEmptyException
+		/// </summary>
+		/// <param name="message">A brief description of the exception.</param>
+		/// <param name="fileName">The file in which the parameter was being serialized.</param>
+		/// <param name="parameter">The name of the empty parameter.</param>
+		public SerializationParameterEmptyException(string message, string fileName, string parameter)
+				: base(message) {
+			FileName = fileName;
+			Parameter = parameter;
+		}
+
+		/// <summary>
+		/// Constructs a new SerializationParameterEmptyException which uses info and context
+		/// to deserialize the SerializationParameterEmptyException
+		/// </summary>
+		/// <param name="info"></param>
+		/// <param name="context"></param>
+		protected SerializationParameterEmptyException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+		/// <summary>
+		/// Gets the name of the parameter causing this exception to be thrown
+		/// </summary>
+		public string Parameter {
+			get {
+				return (string)Data[ParamNameKey];
+			} 
+			private set {
+				Data[ParamNameKey] = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the name of the file in which a parameter was being serialized at the time this
+		/// exception was thrown.
+		/// </summary>
+		public string FileName {
+			get {
+				return (string)Data[FileNameKey];
+			} 
+			private set {
+				Data[FileNameKey] = value;
+			}
+		}
+	}
+}

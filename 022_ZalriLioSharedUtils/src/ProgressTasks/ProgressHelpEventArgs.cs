@@ -1,0 +1,21 @@
+using System;
+
+namespace ZalriLio.Shared.Utils.ProgressTasks
+{
+    public class ProgressHelpEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Set by a HelpRequested handler; FireHelpEvent returns true only when it is.
+        /// </summary>
+        bool m_HasBeenHandled;
+
+        /// <summary>
+        /// A bool to set in the event handlers for a help event is handled
+        /// </summary>
+        public bool Handled
+        {
+            get { return m_HasBeenHandled; }
+            set { m_HasBeenHandled = value; }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace ZalriLio.Installer.Model.Interfaces
+{
+    /// <summary>
+    /// Reason a path failed validation, or Valid.
+    /// </summary>
+    public enum PathValidity
+    {
+        Valid,
+        NullOrEmpty,
+        TooLong,
+        HasInvalidCharacters,
+        OtherInvalid
+    }
+
+    public interface IPathValidator
+    {
+        PathValidity Validate(IInstallPath path);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
+{
+	public interface ISqlCmdFileCandidate : ICandidate
+	{
+		string ScriptPath { get; }
+	}
+}

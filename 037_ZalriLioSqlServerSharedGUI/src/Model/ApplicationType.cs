@@ -1,0 +1,11 @@
+namespace ZalriLio.SqlServer.SharedGUI.Model
+{
+	/// <summary>
+	/// Data is zero and is the default.
+	/// </summary>
+	public enum ApplicationType
+	{
+		Data,
+		Schema
+	}
+}

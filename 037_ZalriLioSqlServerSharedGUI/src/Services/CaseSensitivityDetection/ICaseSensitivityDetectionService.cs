@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+
+using ZalriLio.DalbeBex.Engine;
+
+namespace ZalriLio.SqlServer.SharedGUI.Services.CaseSensitivityDetection
+{
+    /// <summary>
+    /// Reports asynchronously whether the data source compares case-sensitively.
+    /// </summary>
+    public interface ICaseSensitivityDetectionService
+    {
+        Task<bool> IsDataSourceCaseSensitive(IDataSource dataSource);
+    }
+}

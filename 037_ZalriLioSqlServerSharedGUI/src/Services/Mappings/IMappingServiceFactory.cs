@@ -1,0 +1,10 @@
+namespace ZalriLio.SqlServer.SharedGUI.Services.Mappings
+{
+    /// <summary>
+    /// Supplies the mappings service to use.
+    /// </summary>
+    public interface IMappingServiceFactory
+    {
+        IMappingsService GetMappingsService();
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+using ZalriLio.Compare.CommonUI.Shared.ViewModels.Partner;
+
+namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
+{
+    /// <summary>
+    /// One project in the project list. It notifies the view when its details change.
+    /// </summary>
+    public interface IProjectDetailsViewModel : INotifyPropertyChanged
+    {
+        string FileName { get; }
+    }
+}

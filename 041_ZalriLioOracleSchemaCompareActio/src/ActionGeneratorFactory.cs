@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators;
+using ZalriLio.Oracle.SchemaCompare.Comparison;
+
+namespace ZalriLio.Oracle.SchemaCompare.Actions
+{
+    sealed class ActionGeneratorFactory
+    {
+        static readonly Dictionary<Type, Type> s_GeneratorTypes;
+
+        readonly Dictionary<Type, IActionGenerator> m_Generators;
+
+        static ActionGeneratorFactory()
+        {
+            s_GeneratorTypes = new Dictionary<Type, Type>();
+
+            // Scans this assembly once per process; a second class carrying the same difference
+            // type makes Dictionary.Add throw and the type initializer fail.
+            foreach (Type generatorType in Assembly.GetAssembly(typeof(ActionGeneratorFactory)).GetTypes())
+            {
+                var attribute = (ActionGeneratorAttribute)Attribute.GetCustomAttribute(generatorType, typeof(ActionGeneratorAttribute));
+                if (attribute != null)
+                {
+                    s_GeneratorTypes.Add(attribute.DifferenceType, generatorType);
+                }
+            }
+        }
+
+        public ActionGeneratorFactory(SyncActions actions)
+        {
+            m_Generators = new Dictionary<Type, IActionGenerator>(s_GeneratorTypes.Count);
+
+            foreach (var kvp in s_GeneratorTypes)
+            {
+                // Every generator class needs a public parameterless constructor for
+                // Activator.CreateInstance.
+                m_Generators.Add(kvp.Key, (IActionGenerator)Activator.CreateInstance(kvp.Value));
+            }
+
+            // All generators are created before any is initialized, so Initialize can look up
+            // other generators through this factory.
+            foreach (IActionGenerator generator in m_Generators.Values)
+            {
+                generator.Initialize(this, actions);
+            }
+        }
+
+        public ActionGenerator<T> GetGenerator<T>() where T : IDifference
+        {
+            // Throws KeyNotFoundException when no class carries the attribute for T.
+            return (ActionGenerator<T>)m_Generators[typeof(T)];
+        }
+
+        public IActionGenerator GetGenerator(Type t)
+        {
+            return m_Generators[t];
+        }
+    }
+}

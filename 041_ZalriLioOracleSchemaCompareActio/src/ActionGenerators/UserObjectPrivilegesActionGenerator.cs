@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.Oracle.Common;
+using ZalriLio.Oracle.SchemaCompare.Actions.Actions;
+using ZalriLio.Oracle.SchemaCompare.Actions.Actions.Filters;
+using ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table;
+using ZalriLio.Oracle.SchemaCompare.Actions.Ordering;
+using ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig;
+using ZalriLio.Oracle.SchemaCompare.Comparison;
+using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
+using ZalriLio.Oracle.SchemaCompare.Scripters;
+using ZalriLio.Oracle.Utils;
+
+namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
+{
+	[ActionGenerator(typeof(UserObjectPrivilegesDifference))]
+	internal sealed class UserObjectPrivilegesActionGenerator : DatabaseObjectActionGenerator<IUserObjectPrivileges, UserObjectPrivilegesDifference>
+	{
+		public UserObjectPrivilegesActionGenerator() : base(UserObjectPrivilegesScripter.ScriptObject, false)
+		{
+		}
+
+		/// <summary>
+		/// Subscribes to the rebuild events of other generators so that grants dropped with a
+		/// rebuilt object are scripted again in the same action group.
+		/// </summary>
+		protected override void Initialize(ActionGeneratorFactory factory)
+		{
+			((TableActionGenerator)factory.GetGenerator<TableDifference>()).TableRebuild += delegate(object _, ObjectNotificationEventArgs<TableDifference> e)
+			{
+				RebuildObject(e.NotificationObject, e.ActionState, e.ActionGroup);
+			};
+			((SequenceActionGenerator)factory.GetGenerator<SequenceDifference>()).RebuildSequence += delegate(object _, ObjectNotificationEventArgs<SequenceDifference> e)
+			{
+				RebuildObject(e.NotificationObject, e.ActionState, e.ActionGroup);
+			};
+			((TypeActionGenerator)factory.GetGenerator<TypeDifference>()).TypeRebuild += delegate(object _, ObjectNotificationEventArgs<TypeDifference> e)
+			{
+				RebuildObject(e.NotificationObject, e.ActionState, e.ActionGroup);
+			};
+			((MaterializedViewActionGenerator)factory.GetGenerator<MaterializedViewDifference>()).MaterializedViewRebuild += delegate(object _, ObjectNotificationEventArgs<MaterializedViewDifference> e)
+			{
+				RebuildObject(e.NotificationObject, e.ActionState, e.ActionGroup);
+			};
+		}
+
+		/// <summary>
+		/// Scans every user's own, others' and inner privileges, because a rebuild drops grants no
+		/// matter which user holds them.
+		/// </summary>
+		private static void RebuildObject(ISchemaObjectDifference schemaObjectDifference, ActionState actionState, ActionGroup actionGroup)
+		{
+			string differenceTargetFQN = GetDifferenceTargetFQN(schemaObjectDifference, actionState.ScriptInfo);
+			List<IObjectPrivilege> list = new List<IObjectPrivilege>();
+			foreach (UserObjectPrivilegesDifference item in actionState.Comparison.UserObjectPrivileges)
+			{
+				foreach (PrivilegeDifference item2 in item.MyPrivileges.Concat(item.OthersPrivileges).Concat(item.InnerPrivileges))
+				{
+					// Only privileges on the rebuilt object are collected, matched by fully
+					// qualified name in target terms.
+					if (!(differenceTargetFQN != GetPrivilegeParentFQN(item2, actionState.ScriptInfo)) && CanSync(item2, actionState.ScriptInfo.Issues, actionState.ScriptInfo))
+					{
+						// An included difference takes the source grants; an excluded one keeps
+						// the target grants so the rebuild restores what was already there.
+						IObjectPrivilege objectPrivilege = (item.Include ? item2.ObjectInSource : item2.ObjectInTarget);
+						if (objectPrivilege != null)
+						{
+							list.Add(objectPrivilege);
+						}
+					}
+				}
+			}
+			// No empty RecreatePermissions action is added when nothing matched.
+			if (list.Count > 0)
+			{
+				actionGroup.ActionsList.AddLast(new RecreatePermissions(schemaObjectDifference, list, actionState.ScriptInfo));
+			}
+		}
+
+		protected override void AddModifyActions(IEnumerable<UserObjectPrivilegesDifference> differences, ActionState state)
+		{
+			if (!differences.Any())
+			{
+				return;
+			}
+			DatabaseVersion databaseVersion = state.Comparison.Source.DatabaseVersion;
+			DatabaseVersion databaseVersion2 = state.Comparison.Target.DatabaseVersion;
+			foreach (UserObjectPrivilegesDifference item4 in differences)
+			{
+				// A user that does not exist in the target, with the issue resolved as Skip, gets
+				// no actions and is not counted as processed.
+				if (state.ScriptInfo.Issues.TryGetValue(item4, out var value))
+				{
+					Issue issue = value[IssueType.TargetUserDoesNotExist];
+					if (issue != null && issue.ResolutionType == ResolutionType.Skip)
+					{
+						continue;
+					}
+				}
+				List<PrivilegeDifference> list = new List<PrivilegeDifference>();
+				foreach (PrivilegeDifference item5 in item4.MyPrivileges.Concat(item4.OthersPrivileges))
+				{
+					IObjectPrivilege objectPrivilege = item5.ObjectInTarget ?? item5.ObjectInSource;
+					// BECOME_USER grants are skipped only when the two databases sit on opposite
+					// sides of Oracle12 (the XOR); if both are at or above it, or both below, the
+					// grant is compared as usual.
+					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.BECOME_USER && (databaseVersion >= DatabaseVersion.Oracle12 ^ databaseVersion2 >= DatabaseVersion.Oracle12))
+					{
+						continue;
+					}
+					// SOURCE-type privileges that are not external are skipped.
+					if (objectPrivilege.PrivilegeTargetType == EOPrType.SOURCE && !objectPrivilege.IsExternal)
+					{
+						continue;
+					}
+					string text = objectPrivilege.Schema;
+					string text2 = objectPrivilege.ObjectName;
+					// A source-only grant names a source schema, so it is mapped to its target
+					// schema before the rebuild lookups.
+					if (item5.ObjectInTarget == null)
+					{
+						text = state.ScriptInfo.GetMappedSchema(text);
+					}
+					// Grants on tables and sequences that will be rebuilt are left to
+					// RecreatePermissions, which runs after the rebuild; granting them here would
+					// be lost when the object is dropped and created again.
+					if (state.TablesToRebuild.ContainsKey(new ObjectReference(ObjectType.Table, text, text2)) || state.SequencesToRebuild.ContainsKey(new ObjectReference(ObjectType.Sequence, text, text2)) || TargetObjectWillBeDropped(item5, state.Comparison) || !CanSync(item5, state.ScriptInfo.Issues, state.ScriptInfo))
+					{
+						continue;
+					}
+					list.Add(item5);
+				}
+				if (list.Count > 0)
+				{
+					state.AddAction(item4, new ModifyUserObjectPrivilegesAction(item4, list, state.ScriptInfo));
+				}
+				// Every difference that is not skipped is counted as processed, even when it
+				// yields no action.
+				state.ObjectProcessed();
+			}
+		}
+
+		/// <summary>
+		/// True only when the granted object exists in the target alone and is included, so it will
+		/// be dropped and the revoke has no object to act on.
+		/// </summary>
+		private static bool TargetObjectWillBeDropped(PrivilegeDifference privilegeDifference, DatabaseComparison comparison)
+		{
+			if (privilegeDifference.ObjectInTarget != null)
+			{
+				ISchemaObjectDifference schemaObjectDifference = comparison.FindDifferenceByTargetName(privilegeDifference.ObjectInTarget.Owner, privilegeDifference.ObjectInTarget.ObjectName);
+				if (schemaObjectDifference == null)
+				{
+					return false;
+				}
+				if (schemaObjectDifference.ComparisonStatus == ComparisonStatus.TargetOnly && schemaObjectDifference.Include)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// A privilege is synced unless one of these four issues was resolved as Skip; unresolved
+		/// issues do not block it.
+		/// </summary>
+		private static bool CanSync(PrivilegeDifference privilegeDifference, IssueCollection issues, IObjectMapper objectMapper)
+		{
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantorIsNotObjectOwner, out var value) && value.ResolutionType == ResolutionType.Skip)
+			{
+				return false;
+			}
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRedundant, out var value2) && value2.ResolutionType == ResolutionType.Skip)
+			{
+				return false;
+			}
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantTargetMissing, out var value3) && value3.ResolutionType == ResolutionType.Skip)
+			{
+				return false;
+			}
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRevokePrivilegesToFromYourself, out var value4) && value4.ResolutionType == ResolutionType.Skip)
+			{
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Create, drop and modify all take the same per-privilege grant or revoke path.
+		/// </summary>
+		protected override void AddCreateActions(IEnumerable<UserObjectPrivilegesDifference> differences, ActionState state)
+		{
+			AddModifyActions(differences, state);
+		}
+
+		protected override void AddDropActions(IEnumerable<UserObjectPrivilegesDifference> differences, ActionState state)
+		{
+			AddModifyActions(differences, state);
+		}
+
+		protected override void FindSyncIssues(IEnumerable<UserObjectPrivilegesDifference> differences, FindSyncIssuesState state)
+		{
+			_ = state.Comparison.Target.DatabaseVersion;
+			// Distinct and Except keep issues that were already registered from being added twice.
+			IEnumerable<Issue> enumerable = FindSyncIssues2(differences, state).Distinct();
+			foreach (Issue item in enumerable.Except(state.Issues))
+			{
+				DifferenceIssue differenceIssue = item as DifferenceIssue;
+				if (differenceIssue != null)
+				{
+					state.Issues.AddDifferenceIssue(differenceIssue);
+				}
+				else
+				{
+					state.Issues.AddIssue(item);
+				}
+			}
+		}
+
+		private IEnumerable<Issue> FindSyncIssues2(IEnumerable<UserObjectPrivilegesDifference> differences, FindSyncIssuesState state)
+		{
+			_ = state.Comparison.Target.DatabaseVersion;
+			// Only included differences that actually differ are checked for issues.
+			IEnumerable<UserObjectPrivilegesDifference> enumerable = differences.Where((UserObjectPrivilegesDifference a) => a.Include && a.ComparisonStatus != ComparisonStatus.Equal);
+			foreach (UserObjectPrivilegesDifference difference in enumerable)
+			{
+				foreach (PrivilegeDifference privilege in difference.MyPrivileges.Concat(difference.OthersPrivileges))
+				{
+					IObjectPrivilege item = privilege.ObjectInSource ?? privilege.ObjectInTarget;
+					// Circular grants are reported as redundant, and the other checks are not run
+					// for them.
+					if (item.IsCircular == true)
+					{
+						yield return new GrantRedundantIssue(privilege);
+						continue;
+					}
+					foreach (Issue missingObjectsFromTarget in GetMissingObjectsFromTarget(privilege, difference.Comparison, state.ObjectMapper))
+					{
+						yield return missingObjectsFromTarget;
+					}
+					// Checks for a self-grant when the object is in another schema than the
+					// connecting user or the grantee is that user; it is flagged when the owner
+					// maps to the connecting user.
+					if (!string.Equals(item.Schema, ((DifferenceBase<IObjectPrivilege>)privilege).Comparison.ConnectingTargetUserName, StringComparison.CurrentCultureIgnoreCase) || string.Equals(item.OtherSchema, ((DifferenceBase<IObjectPrivilege>)privilege).Comparison.ConnectingTargetUserName, StringComparison.CurrentCultureIgnoreCase))
+					{
+						if (!((DifferenceBase<IObjectPrivilege>)privilege).Comparison.ConnectingTargetUserName.Equals("") && ((DifferenceBase<IObjectPrivilege>)privilege).Comparison.OwnerMapping.TryGetValue(item.Schema, out var value) && string.Equals(value, ((DifferenceBase<IObjectPrivilege>)privilege).Comparison.ConnectingTargetUserName, StringComparison.CurrentCultureIgnoreCase))
+						{
+							yield return new GrantToFromYourselfIssue(privilege);
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Returns the name in target terms, mapping the source object when it has no target
+		/// counterpart, so it lines up with GetPrivilegeParentFQN.
+		/// </summary>
+		private static string GetDifferenceTargetFQN(ISchemaObjectDifference schemaObjectDifference, IObjectMapper objectMapper)
+		{
+			if (schemaObjectDifference.ObjectInTarget != null)
+			{
+				return schemaObjectDifference.ObjectInTarget.FullyQualifiedName;
+			}
+			return objectMapper.GetMappedFQN(schemaObjectDifference.ObjectInSource);
+		}
+
+		private static string GetPrivilegeParentFQN(PrivilegeDifference privilegeDifference, IObjectMapper objectMapper)
+		{
+			if (privilegeDifference.ObjectInTarget != null)
+			{
+				return StringUtils.BuildFullyQualifiedName(privilegeDifference.ObjectInTarget.Owner, privilegeDifference.ObjectInTarget.ObjectName);
+			}
+			// A null source owner stays null, because no schema mapping is done for it.
+			return StringUtils.BuildFullyQualifiedName((privilegeDifference.ObjectInSource.Owner != null) ? objectMapper.GetMappedSchema(privilegeDifference.ObjectInSource.Owner) : null, privilegeDifference.ObjectInSource.ObjectName);
+		}
+
+		private static string GetPrivilegeTargetFQN(PrivilegeDifference privilegeDifference, IObjectMapper objectMapper)
+		{
+			string privilegeParentFQN = GetPrivilegeParentFQN(privilegeDifference, objectMapper);
+			string subObjectName = (privilegeDifference.ObjectInSource ?? privilegeDifference.ObjectInTarget).SubObjectName;
+			if (subObjectName == null)
+			{
+				return privilegeParentFQN;
+			}
+			// A column-level privilege adds the quoted sub-object name to the parent name.
+			return privilegeParentFQN + "." + StringUtils.QualifyName(subObjectName);
+		}
+
+		private static IEnumerable<Issue> GetMissingObjectsFromTarget(PrivilegeDifference diffrence, DatabaseComparison comparision, IObjectMapper objectMapper)
+		{
+			IObjectPrivilege objectPrivilege = diffrence.ObjectInSource;
+			IObjectPrivilege objectPrivilege2 = diffrence.ObjectInTarget;
+			if (TargetObjectIsMissing(diffrence, comparision, objectMapper))
+			{
+				yield return new GrantTargetMissingIssue(diffrence, (objectPrivilege ?? objectPrivilege2).ObjectName);
+			}
+		}
+
+		private static string GetUserToCheck(IObjectPrivilege source, IObjectPrivilege target)
+		{
+			if ((source ?? target) == null)
+			{
+				throw new InvalidOperationException();
+			}
+			return target.OtherSchema;
+		}
+
+		private static bool TargetObjectIsMissing(PrivilegeDifference diffrence, DatabaseComparison comparison, IObjectMapper objectMapper)
+		{
+			IObjectPrivilege obj = diffrence.ObjectInSource;
+			IObjectPrivilege obj2 = diffrence.ObjectInTarget;
+			IObjectPrivilege objectPrivilege;
+			EOPrType eOPrType;
+			EOPrType eOPrType2;
+			bool flag;
+			if (obj2 != null)
+			{
+				objectPrivilege = obj2;
+				eOPrType = EOPrType.SOURCE;
+				eOPrType2 = EOPrType.TARGET;
+				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
+			}
+			else
+			{
+				if (obj == null)
+				{
+					throw new InvalidOperationException();
+				}
+				objectPrivilege = obj;
+				eOPrType = EOPrType.TARGET;
+				eOPrType2 = EOPrType.SOURCE;
+				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
+			}
+			// No missing-target issue when the privilege has no owner, when the owner is SYS and
+			// SYS itself is not mapped, or when the owner or the grantee schema is not mapped,
+			// because then the object is not part of the comparison.
+			if (objectPrivilege.Owner == null || (!objectMapper.IsMappedSchema("SYS") && string.Compare(objectPrivilege.Owner, "SYS", true) == 0 || (!flag || !objectMapper.IsMappedSchema(objectPrivilege.Owner))))
+			{
+				return false;
+			}
+			// A privilege whose target type matches the side it was read from points at an object
+			// that is not in the other database; it cannot count as missing.
+			if (objectPrivilege.PrivilegeTargetType == eOPrType2)
+			{
+				return false;
+			}
+			ISchemaObjectDifference schemaObjectDifference;
+			ISchemaObjectDifference schemaObjectDifference2;
+			if (objectPrivilege.PrivilegeTargetType == eOPrType)
+			{
+				schemaObjectDifference = comparison.FindDifferenceBySourceName(objectPrivilege.Owner, objectPrivilege.ObjectName);
+				schemaObjectDifference2 = comparison.FindDifferenceByTargetName(objectMapper.GetMappedSchema(objectPrivilege.Owner), objectPrivilege.ObjectName);
+			}
+			else
+			{
+				if (objectPrivilege.PrivilegeTargetType == EOPrType.OTHER)
+				{
+					return false;
+				}
+				throw new InvalidOperationException();
+			}
+			// MLOG$ objects always count as missing, and RUPD$ objects count as missing when no
+			// source difference exists, so grants on them are flagged.
+			if (CheckIfGrantsToMviewLogTable(schemaObjectDifference, objectPrivilege))
+			{
+				return true;
+			}
+			// The object exists only in the source and is left out of the deployment, so a grant
+			// on it would name an object the target does not have.
+			if (schemaObjectDifference2 == null && schemaObjectDifference != null && !schemaObjectDifference.Include)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		private static bool CheckIfGrantsToMviewLogTable(ISchemaObjectDifference childDiffSource, IObjectPrivilege priv)
+		{
+			if (childDiffSource == null && priv.ObjectName.StartsWith("RUPD$"))
+			{
+				return true;
+			}
+			if (priv.ObjectName.StartsWith("MLOG$"))
+			{
+				return true;
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using ZalriLio.Oracle.SchemaCompare.Comparison;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.Scripters;
+
+namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
+{
+	/// <summary>
+	/// Drops a PL/SQL object using the PL/SQL scripter's drop body.
+	/// </summary>
+	internal sealed class DropPLSQLObjectAction<T> : SingleDifferenceAction<SchemaObjectDifference<T>> where T : IPLSQLObject
+	{
+		private readonly T m_Object;
+
+		public override ActionType ActionType => ActionType.DropObject;
+
+		public override ISchemaObjectDifference TopLevelDifference => Difference;
+
+		internal override IList<string> GetSql()
+		{
+			return new List<string>
+			{
+				PLSQLScripter.GetDropObjectBody(Difference.ObjectInTarget, ScriptInfo)
+			};
+		}
+	}
+}

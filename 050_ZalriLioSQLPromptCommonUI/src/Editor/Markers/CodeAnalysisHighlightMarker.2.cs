@@ -1,0 +1,23 @@
+using ZalriLio.SqlPrompt.Metadata.Editor;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
+{
+    internal class CodeAnalysisHighlightMarker : ITextMarker
+    {
+        public Selection Area { get; }
+        /// <summary>
+        /// With no tooltip, object definitions are never suppressed.
+        /// </summary>
+        public string Tooltip => null;
+        public bool ShouldSuppressObjectDefinition => !string.IsNullOrEmpty(Tooltip);
+
+        public MarkerAutoDeleteMode AutoDeleteMode { get; } = MarkerAutoDeleteMode.NoAutoDelete;
+
+        public MarkerType MarkerType { get; } = MarkerType.Highlight;
+
+        public CodeAnalysisHighlightMarker(Selection area)
+        {
+            Area = area;
+        }
+    }
+}

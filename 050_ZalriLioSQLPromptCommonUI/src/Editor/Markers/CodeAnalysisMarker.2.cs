@@ -1,0 +1,26 @@
+using ZalriLio.SqlPrompt.Metadata.Editor;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
+{
+    internal class CodeAnalysisMarker : ITextMarker
+    {
+        public Selection Area { get; }
+
+        public string Tooltip { get; }
+
+        /// <summary>
+        /// Always false, even when a tooltip is set, unlike the other markers.
+        /// </summary>
+        public bool ShouldSuppressObjectDefinition => false;
+
+        public MarkerAutoDeleteMode AutoDeleteMode { get; } = MarkerAutoDeleteMode.NoAutoDelete;
+
+        public MarkerType MarkerType { get; } = MarkerType.Warning;
+
+        public CodeAnalysisMarker(Selection area, string tooltip)
+        {
+            Area = area;
+            Tooltip = tooltip;
+        }
+    }
+}

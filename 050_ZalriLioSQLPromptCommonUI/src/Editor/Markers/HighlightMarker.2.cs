@@ -1,0 +1,21 @@
+using ZalriLio.SqlPrompt.Metadata.Editor;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
+{
+    public class HighlightMarker : ITextMarker
+    {
+        public Selection Area { get; }
+        public string Tooltip => null;
+        /// <summary>
+        /// Removed on caret movement, not on edits.
+        /// </summary>
+        public MarkerAutoDeleteMode AutoDeleteMode => MarkerAutoDeleteMode.DeleteOnCaretChange;
+        public MarkerType MarkerType => MarkerType.Highlight;
+        public bool ShouldSuppressObjectDefinition => !string.IsNullOrEmpty(Tooltip);
+
+        public HighlightMarker(Selection area)
+        {
+            Area = area;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
+{
+    public enum MarkerVisual
+    {
+        Fill,
+        Border
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Input;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Forms.Errors.Standard.ViewModels
+{
+	/// <summary>
+	/// Fixed design-time text; CloseCommand stays null unless set.
+	/// </summary>
+	internal class FakeErrorDialogViewModel : IErrorDialogViewModel
+	{
+		public string Title => "Error title";
+		public string Message => "This is the message. Message message";
+		public ICommand CloseCommand { get; set; }
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Forms;
+using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
+using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
+using ZalriLio.SQLPrompt.CommonUI.Help;
+using ZalriLio.SQLPrompt.CommonUI.Utils;
+
+namespace ZalriLio.SQLPrompt.CommonUI.InteractiveHelp
+{
+  internal sealed class InteractiveHelpIcon : InteractiveHelpAnchor
+  {
+    public InteractiveHelpIcon()
+    {
+      this.HelpSource = (IHelpSource) new InteractiveHelpSource();
+    }
+
+    /// <summary>
+    /// Reroutes URI launches through ShowHelp and shows any exception in a message box instead of
+    /// letting it escape.
+    /// </summary>
+    protected override void DisplayRequest(AnchorHelpRequest request)
+    {
+      InterceptedAnchorHelpRequest request1 = new InterceptedAnchorHelpRequest(request, new Action<Uri>(InteractiveHelpIcon.ShowHelp));
+      request1.ExceptionThrown += (EventHandler<EventArg<Exception>>) ((_, arg) => this.OnException(arg.Value));
+      base.DisplayRequest((AnchorHelpRequest) request1);
+    }
+
+    private void OnException(Exception exception)
+    {
+      MessageBox.Show(exception.ToString());
+    }
+
+    private static void ShowHelp(Uri uri)
+    {
+      // Links on the help host open local help topics, compared case-insensitively. Any other host
+      // opens as a web page.
+      if (!string.Equals(uri.Host, "ih.helpvendor.example", StringComparison.InvariantCultureIgnoreCase))
+      {
+        WebPageUtils.ShowWebPage(uri.AbsoluteUri);
+      }
+      else
+      {
+        HelpContextId result;
+        // The path minus its leading "/" must name a HelpContextId, for example "/Foo" gives
+        // "Foo". Enum.TryParse also accepts numeric strings.
+        if (Enum.TryParse<HelpContextId>(uri.AbsolutePath.Substring(1), out result))
+        {
+          HelpUtils.ShowHelpTopicByContextId(result);
+        }
+        else
+        {
+          MessageBox.Show(string.Format("Invalid help URL: {0}", (object) uri), "Interactive Help");
+        }
+      }
+    }
+  }
+}

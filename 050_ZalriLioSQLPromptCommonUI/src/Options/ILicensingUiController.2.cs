@@ -1,0 +1,8 @@
+namespace ZalriLio.SQLPrompt.CommonUI.Options
+{
+	public interface ILicensingUiController
+	{
+		void ShowManagementUi();
+		void ResetLicenseStatus();
+	}
+}

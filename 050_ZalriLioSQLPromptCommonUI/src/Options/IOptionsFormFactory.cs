@@ -1,0 +1,13 @@
+using System;
+
+using ZalriLio.SqlPrompt.Core.Licensing;
+using ZalriLio.SqlPrompt.Options;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Options {
+    public interface IOptionsFormFactory {
+        /// <summary>
+        /// Query text is passed as a delegate so it can be read on demand.
+        /// </summary>
+        OptionsForm Create(SqlPromptOptions options, Edition edition, Func<string> getCurrentQueryText);
+    }
+}

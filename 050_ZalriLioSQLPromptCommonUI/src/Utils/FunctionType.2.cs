@@ -1,0 +1,10 @@
+namespace ZalriLio.SQLPrompt.CommonUI.Utils
+{
+    enum FunctionType
+    {
+        Table,
+        Scalar,
+        Inline,
+        Unknown
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZalriLio.SQLPrompt.CommonUI.ValueAwareness
+{
+    public interface IVersionProvider
+    {
+        Version GetVersion();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZalriLio.SQLPrompt.CommonUI.ValueAwareness.Onboarding.OnboardingScreens
+{
+	public enum PageNumber
+	{
+		One,
+		Two,
+		Three,
+		Four
+	}
+}

@@ -1,0 +1,34 @@
+using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Options;
+using ZalriLio.SqlPrompt.Metadata.Commands;
+using ZalriLio.SqlPrompt.Metadata.Options;
+
+namespace ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands
+{
+	public class OleCommandInlineExec : PromptOleMenuCommand
+	{
+		private readonly IEditorWindowController _editorWindowController;
+		private readonly ISqlPromptOptions _options;
+
+		public OleCommandInlineExec(ISqlPromptOptions options, IPackageGuids packageGuids, IEditorWindowController editorWindowController)
+			: base(new (packageGuids.SQLPromptCommonCommandsGuid, 37))
+		{
+			_options = options;
+			_editorWindowController = editorWindowController;
+		}
+
+		protected override void Execute()
+		{
+			var inlineExecCommand = new InlineExecCommand(CommonCommandNames.InlineExec.Name(),
+				string.Empty, _editorWindowController);
+			inlineExecCommand.Execute();
+		}
+
+		protected override void UpdateStatus()
+		{
+			// Shown and enabled only when licensed and an editor window is open.
+			Visible = _options.IUIOptions.Licensed && _editorWindowController.CurrentEditorWindow != null; 
+			Enabled = _options.IUIOptions.Licensed && _editorWindowController.CurrentEditorWindow != null; 
+		}
+	}
+}

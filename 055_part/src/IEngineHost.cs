@@ -1,0 +1,6 @@
+public interface IEngineHost {
+	/// <summary>
+	/// Service that gives components the shared MemoryEngine.
+	/// </summary>
+	MemoryEngine Engine { get; }
+}

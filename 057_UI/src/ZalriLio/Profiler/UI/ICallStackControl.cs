@@ -1,0 +1,5 @@
+namespace ZalriLio.Profiler.UI {
+    public interface ICallStackControl : IPanelControl {
+        void Display(object content);
+    }
+}

@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+
+namespace ZalriLio.Profiler.UI {
+    public interface IPanelControl {
+        void Reset();
+    }
+}

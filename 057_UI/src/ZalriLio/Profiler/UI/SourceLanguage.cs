@@ -1,0 +1,7 @@
+namespace ZalriLio.Profiler.UI{
+    public enum SourceLanguage {
+        CS,
+        VB,
+        Other
+    }
+}

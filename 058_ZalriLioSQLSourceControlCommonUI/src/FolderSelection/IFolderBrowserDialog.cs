@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+namespace ZalriLio.SQLSourceControl.CommonUI.FolderSelection;
+
+public interface IFolderBrowserDialog
+{
+    DialogResult ShowDialog();
+    string SelectedPath { get; }
+}

@@ -1,0 +1,9 @@
+namespace ZalriLio.SQLSourceControl.CommonUI.Interfaces;
+
+internal interface IClipboard
+{
+    /// <summary>
+    /// Puts text on the system clipboard.
+    /// </summary>
+    void SetText(string text);
+}

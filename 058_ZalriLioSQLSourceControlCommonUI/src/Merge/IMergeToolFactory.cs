@@ -1,0 +1,9 @@
+namespace ZalriLio.SQLSourceControl.CommonUI.Merge;
+
+internal interface IMergeToolFactory
+{
+    /// <summary>
+    /// Returns the merge tool to use.
+    /// </summary>
+    IMergeTool GetMergeTool();
+}

@@ -1,0 +1,12 @@
+namespace ZalriLio.SQLSourceControl.CommonUI.Tabs;
+
+/// <summary>
+/// Disabled tabs stay visible, while Hidden tabs are not shown.
+/// </summary>
+public enum TabState
+{
+    Selected,
+    Unselected,
+    Disabled,
+    Hidden
+}

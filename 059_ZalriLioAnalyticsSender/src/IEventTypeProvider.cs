@@ -1,0 +1,10 @@
+namespace ZalriLio.Analytics.Sender
+{
+	/// <summary>
+	/// Maps an event name to the event type placed in the envelope.
+	/// </summary>
+	public interface IEventTypeProvider
+	{
+		string GetEventType(string eventName);
+	}
+}

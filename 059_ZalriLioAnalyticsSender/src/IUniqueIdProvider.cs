@@ -1,0 +1,10 @@
+namespace ZalriLio.Analytics.Sender
+{
+	/// <summary>
+	/// Supplies an id unique to each event.
+	/// </summary>
+	public interface IUniqueIdProvider
+	{
+		string GetUniqueId();
+	}
+}

@@ -1,0 +1,64 @@
+using System.Drawing;
+using System.Xml;
+using DependencyTracker.Core;
+
+namespace App.Core
+{
+	internal class ColorGenerator
+	{
+		private int nextIndex;
+
+		public Color Next
+		{
+			get
+			{
+				Color result;
+				lock (this)
+				{
+					// Seven fixed hues, then each full cycle lowers value by 25. Index 9 gives hue
+					// 20 and value 230.
+					int[] array = new int[7] { 160, 20, 40, 0, 70, 120, 200 };
+					int num = nextIndex % array.Length;
+					int num2 = nextIndex / array.Length;
+					nextIndex++;
+					result = HsvColor.ToColor(array[num], 50, 255 - num2 * 25);
+				}
+				return result;
+			}
+		}
+
+		public ColorGenerator()
+		{
+			Reset();
+		}
+
+		public void Reset()
+		{
+			lock (this)
+			{
+				nextIndex = 0;
+			}
+		}
+
+		public void SaveState(XmlTextWriter writer)
+		{
+			lock (this)
+			{
+				writer.WriteStartElement("colorGenerator");
+				writer.WriteAttributeString("next", nextIndex.ToString());
+				writer.WriteEndElement();
+			}
+		}
+
+		public void LoadState(XmlElement element)
+		{
+			lock (this)
+			{
+				string s = new XmlElementReader(element).method_0("colorGenerator")["next"];
+				// Restores the counter so a reloaded project continues the colour sequence instead
+				// of repeating it.
+				nextIndex = int.Parse(s);
+			}
+		}
+	}
+}

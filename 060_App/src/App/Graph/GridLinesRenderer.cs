@@ -1,0 +1,29 @@
+using System.Drawing;
+using ZalriLio.DependencyViewer.Graph;
+
+namespace App.Graph
+{
+	internal class GridLinesRenderer : IBackgroundPainter
+	{
+		public void Paint(GraphPanel panel, Graphics graphics, Rectangle clipRectangle, bool highQuality)
+		{
+			int gridSize = panel.GridSize;
+			float gridLineThickness = panel.GridLineThickness;
+			using (Pen pen = new Pen(panel.GridColor, gridLineThickness))
+			{
+				int i;
+
+				// Lines start at the clip rectangle's edge rather than at grid positions. GridSize
+				// must be positive or these loops never end.
+				for (i = clipRectangle.X; i < clipRectangle.X + clipRectangle.Width; i += gridSize)
+				{
+					graphics.DrawLine(pen, i, clipRectangle.Y, i, clipRectangle.Y + clipRectangle.Height);
+				}
+				for (i = clipRectangle.Y; i < clipRectangle.Y + clipRectangle.Height; i += gridSize)
+				{
+					graphics.DrawLine(pen, clipRectangle.X, i, clipRectangle.X + clipRectangle.Width, i);
+				}
+			}
+		}
+	}
+}

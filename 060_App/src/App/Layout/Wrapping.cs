@@ -1,0 +1,12 @@
+namespace App.Layout
+{
+	/// <summary>
+	/// Same member names and values as Alignment2.
+	/// </summary>
+	internal enum Wrapping : sbyte
+	{
+		UnfixedNodeLayout  = 0,
+		UnfixedLabelLayout = 1,
+		UnfixedPortLayout  = 2,
+	}
+}

@@ -1,0 +1,11 @@
+namespace App.Maps
+{
+	/// <summary>
+	/// Implicit values 0 and 1, so the default is HorizontalLayers.
+	/// </summary>
+	internal enum Anchor : sbyte
+	{
+		HorizontalLayers,
+		VerticalLayers,
+	}
+}

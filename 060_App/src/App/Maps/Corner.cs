@@ -1,0 +1,13 @@
+namespace App.Maps
+{
+	/// <summary>
+	/// Starts at 1, so a default value matches no member.
+	/// </summary>
+	internal enum Corner : int
+	{
+		First       = 1,
+		Left        = 2,
+		Right       = 3,
+		Last        = 4,
+	}
+}

@@ -1,0 +1,13 @@
+namespace App.Maps
+{
+	/// <summary>
+	/// FlowBottomUp is 2 and FlowTopDown is 3, so the declared order is not the numeric order.
+	/// </summary>
+	internal enum Direction : sbyte
+	{
+		None             = 0,
+		FlowLeftToRight  = 1,
+		FlowTopDown      = 3,
+		FlowBottomUp     = 2,
+	}
+}

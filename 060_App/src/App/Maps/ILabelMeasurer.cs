@@ -1,0 +1,11 @@
+namespace App.Maps
+{
+	/// <summary>
+	/// Gives a cost for one placed label.
+	/// </summary>
+	internal interface ILabelMeasurer
+	{
+		double GetCost
+			(PlacedLabel label);
+	}
+}

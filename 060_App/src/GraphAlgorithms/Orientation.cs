@@ -1,0 +1,12 @@
+namespace GraphAlgorithms
+{
+	/// <summary>
+	/// Values start at 1, so a zero-initialised field is not any named member.
+	/// </summary>
+	internal enum Orientation : sbyte
+	{
+		StartAtSource = 1,
+		Forward,
+		Backward,
+	}
+}

@@ -1,0 +1,144 @@
+using GraphAlgorithms;
+using App.Maps;
+using Graph.Styling;
+namespace GraphLayout
+{
+	/// <summary>
+	/// Joins vertices sharing a group key with temporary edges so the core layouter keeps each
+	/// group together.
+	/// </summary>
+	internal class ComponentLayouter2 : LayoutStageBase
+	{
+		internal ICoreLayouterHolder holder;
+
+		private bool routeEdges;
+
+		internal virtual bool GetRouteEdges()
+		{
+			return this.routeEdges;
+		}
+
+		internal virtual void SetRouteEdges(bool value)
+		{
+			this.routeEdges = value;
+		}
+
+		public ComponentLayouter2(ICoreLayouterHolder holder)
+		{
+			this.holder = holder;
+		}
+
+		public override bool TryApply(LayoutGraph graph)
+		{
+			return true;
+		}
+
+		public override void Apply(LayoutGraph graph)
+		{
+			IMutablePropertyStore markers = graph.vmethod_39();
+			EdgeList2 addedEdges = new EdgeList2();
+			// Without a group accessor no edges are added and only the wrapper runs.
+			ITypedAccessor groupAccessor = graph.imethod_4(BalloonLayouterCore.object_0);
+			HashMap groups;
+			if (groupAccessor != null)
+			{
+				groups = new HashMap();
+				INodeCursor cursor = graph.vmethod_24();
+				while (cursor.IsValid)
+				{
+					Vertex node = cursor.Node;
+					object key = groupAccessor.GetValue(node);
+					if (key != null)
+					{
+						// The first vertex of each key is its representative; later ones are
+						// linked to it unless an edge already joins them.
+						if (groups.ContainsKey(key))
+						{
+							Vertex representative = (Vertex)groups.Get(key);
+							if (node.FindEdgeBetween(representative) == null)
+							{
+								Edge edge = graph.vmethod_3(node, representative);
+								// Marks the edge so the wrapper can tell it apart from the graph's
+								// own edges.
+								markers.SetBool(edge, true);
+								addedEdges.Add(edge);
+							}
+						}
+						else
+						{
+							groups.Put(key, node);
+						}
+					}
+					cursor.Advance();
+				}
+			}
+			ILayoutStep coreLayouter = this.CoreLayouter;
+			// The core layouter is swapped for the wrapper during the run and put back afterwards.
+			this.holder.CoreLayouter = new ComponentLayouter2.RoutingWrapper(this, markers, coreLayouter);
+			this.holder.Apply(graph);
+			IEdgeCursor edgeCursor = addedEdges.vmethod_27();
+			while (edgeCursor.IsValid)
+			{
+				Edge added = edgeCursor.Edge;
+				// Added edges are removed again so the graph keeps only its original edges.
+				graph.vmethod_6(added);
+				edgeCursor.Advance();
+			}
+			graph.vmethod_41(markers);
+			this.holder.CoreLayouter = coreLayouter;
+		}
+
+		private sealed class RoutingWrapper : LayoutStageBase
+		{
+			private readonly IMutablePropertyStore markers;
+
+			private readonly ILayoutStep coreLayouter;
+
+			private readonly ComponentLayouter2 owner;
+
+			public RoutingWrapper(ComponentLayouter2 owner, IMutablePropertyStore markers, ILayoutStep coreLayouter)
+			{
+				this.owner = owner;
+				this.markers = markers;
+				this.coreLayouter = coreLayouter;
+			}
+
+			public override bool TryApply(LayoutGraph graph)
+			{
+				return true;
+			}
+
+			public override void Apply(LayoutGraph graph)
+			{
+				EdgeList2 hiddenEdges = new EdgeList2();
+				if (this.owner.routeEdges)
+				{
+					IEdgeCursor cursor = graph.vmethod_25();
+					while (cursor.IsValid)
+					{
+						Edge edge = cursor.Edge;
+						// With routing on, marked edges are hidden during the core run so no
+						// routing is done for them, then restored.
+						if (this.markers.GetBoolValue(edge))
+						{
+							hiddenEdges.Add(edge);
+							graph.vmethod_13(edge);
+						}
+						cursor.Advance();
+					}
+				}
+				this.coreLayouter.Apply(graph);
+				if (this.owner.routeEdges)
+				{
+					IEdgeCursor restoreCursor = hiddenEdges.vmethod_27();
+					while (restoreCursor.IsValid)
+					{
+						Edge hidden = restoreCursor.Edge;
+						graph.vmethod_14(hidden);
+						restoreCursor.Advance();
+					}
+				}
+			}
+		}
+	}
+}

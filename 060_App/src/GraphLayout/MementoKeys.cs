@@ -1,0 +1,16 @@
+namespace GraphLayout
+{
+	/// <summary>
+	/// The key is a string, so lookups match any provider registered under an equal string value.
+	/// </summary>
+	internal static class MementoKeys
+	{
+		public static readonly object MementoKey;
+
+		static MementoKeys()
+		{
+			object obj = "y.layout.hierarchic.incremental.SequenceConstraintFactory.SEQUENCE_CONSTRAINTS_MEMENTO_DPKEY";
+			MementoKey = obj;
+		}
+	}
+}

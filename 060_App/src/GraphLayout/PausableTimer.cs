@@ -1,0 +1,109 @@
+namespace GraphLayout
+{
+	/// <summary>
+	/// Accumulates elapsed milliseconds across start/stop spans of the Unix-millisecond clock.
+	/// </summary>
+	internal class PausableTimer
+	{
+		private long startTime;
+
+		private long elapsedTime;
+
+		private bool stopped;
+
+		/// <summary>
+		/// Returns the stopped flag, so it is true when the timer is paused, opposite to IsStopped.
+		/// </summary>
+		public virtual bool IsRunning()
+		{
+			return this.stopped;
+		}
+
+		public virtual bool IsStopped()
+		{
+			return !this.stopped;
+		}
+
+		public virtual long Elapsed()
+		{
+			if (this.stopped)
+			{
+				return this.elapsedTime;
+			}
+			// While running, the open span since the last Start is added to the stored total.
+			return this.elapsedTime + this.CurrentTime() - this.startTime;
+		}
+
+		public PausableTimer() : this(true)
+		{
+		}
+
+		public PausableTimer(bool start)
+		{
+			this.stopped = true;
+			if (start)
+			{
+				this.Start();
+			}
+		}
+
+		public virtual void Start()
+		{
+			if (this.stopped)
+			{
+				this.startTime = this.CurrentTime();
+				this.stopped = false;
+			}
+		}
+
+		public virtual void Stop()
+		{
+			if (!this.stopped)
+			{
+				this.elapsedTime += this.CurrentTime() - this.startTime;
+				this.stopped = true;
+			}
+		}
+
+		public virtual void Toggle()
+		{
+			if (this.stopped)
+			{
+				this.Start();
+				return;
+			}
+			this.Stop();
+		}
+
+		/// <summary>
+		/// Does not change the running state; a stopped timer reads 0 until started again.
+		/// </summary>
+		public void Reset()
+		{
+			this.elapsedTime = 0L;
+			this.startTime = this.CurrentTime();
+		}
+
+		public sealed override string ToString()
+		{
+			// Splits milliseconds, e.g. 125430 gives 2 Minutes 5 Seconds 430 Millisec.
+			long num = this.Elapsed();
+			long num2 = num / 60000L;
+			num -= 60000L * num2;
+			long num3 = num / 1000L;
+			num -= 1000L * num3;
+			long num4 = num;
+			string text = string.Empty;
+			text += num2;
+			text += " Minutes ";
+			text += num3;
+			text += " Seconds ";
+			return text + num4 + " Millisec.";
+		}
+
+		private long CurrentTime()
+		{
+			return UtilityHelpers.GetUnixTimeMilliseconds();
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using System;
+using Collections;
+
+namespace GraphLayout
+{
+	/// <summary>
+	/// Number backed by a BigNumber; every operation casts its argument to RationalNumber, so
+	/// mixing kinds throws InvalidCastException.
+	/// </summary>
+	internal class RationalNumber : INumber
+	{
+		public static readonly RationalNumber One;
+
+		public static readonly RationalNumber Zero;
+
+		protected BigNumber Value;
+
+		private static readonly BigNumber MinusOne;
+
+		public RationalNumber(long value)
+		{
+			Value = BigNumber.smethod_0(value);
+		}
+
+		public RationalNumber(BigNumber value)
+		{
+			Value = value;
+		}
+
+		public virtual INumber GetZero()
+		{
+			return Zero;
+		}
+
+		public virtual INumber GetOne()
+		{
+			return One;
+		}
+
+		public virtual INumber Add(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return new RationalNumber(Value.vmethod_3(rational.Value));
+		}
+
+		public virtual INumber Subtract(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return new RationalNumber(Value.vmethod_4(rational.Value));
+		}
+
+		public virtual INumber Multiply(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return new RationalNumber(Value.vmethod_31(rational.Value));
+		}
+
+		public virtual INumber Divide(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return new RationalNumber(Value.vmethod_34(rational.Value));
+		}
+
+		public virtual INumber Negate2()
+		{
+			return new RationalNumber(Value.vmethod_31(Value));
+		}
+
+		public virtual INumber Power(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return new RationalNumber(Value.vmethod_30(rational.Value));
+		}
+
+		public virtual int GetSign()
+		{
+			return Value.vmethod_5();
+		}
+
+		public virtual INumber Abs()
+		{
+			return new RationalNumber(Value.vmethod_1());
+		}
+
+		public virtual INumber Negate()
+		{
+			return new RationalNumber(Value.vmethod_2());
+		}
+
+		public virtual int CompareTo(INumber other)
+		{
+			RationalNumber rational = (RationalNumber)other;
+			return Value.CompareTo(rational.Value);
+		}
+
+		public static RationalNumber FromNumber(INumber number)
+		{
+			return new RationalNumber(((RationalNumber)number).Value);
+		}
+
+		public virtual double ToDouble()
+		{
+			return Value.vmethod_25();
+		}
+
+		public virtual float ToFloat()
+		{
+			return Value.vmethod_24();
+		}
+
+		public virtual int ToInt32()
+		{
+			return Value.vmethod_22();
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (obj == this)
+			{
+				return true;
+			}
+			if (!(obj is RationalNumber))
+			{
+				return false;
+			}
+			RationalNumber rational = (RationalNumber)obj;
+			return Value.Equals(rational.Value);
+		}
+
+		public override string ToString()
+		{
+			return Value.ToString();
+		}
+
+		static RationalNumber()
+		{
+			One = new RationalNumber(1L);
+			Zero = new RationalNumber(0L);
+			MinusOne = new BigNumber("-1");
+		}
+	}
+}

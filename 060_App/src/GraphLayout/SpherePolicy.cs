@@ -1,0 +1,149 @@
+using GraphAlgorithms;
+using App.Maps;
+using OrthogonalRouting;
+using Algorithms;
+
+namespace GraphLayout
+{
+	/// <summary>
+	/// Switches the router into edge-selection mode for a run and later puts back the mode and the
+	/// selection provider.
+	/// </summary>
+	internal class SpherePolicy
+	{
+		private sealed class AcceptAllFilter : DataProviderBase2
+		{
+			public override bool GetBoolValue(object item)
+			{
+				return true;
+			}
+		}
+
+		private sealed class ProviderEdgeFilter : DataProviderBase2
+		{
+			private readonly ITypedAccessor accessor;
+
+			public ProviderEdgeFilter(ITypedAccessor accessor)
+			{
+				this.accessor = accessor;
+			}
+
+			public override bool GetBoolValue(object item)
+			{
+				Edge edge = (Edge)item;
+				if (accessor == null)
+				{
+					return true;
+				}
+				// Accepts an edge when either end node is selected, or every edge when no node
+				// provider exists.
+				if (!accessor.GetBoolValue(edge.Source))
+				{
+					return accessor.GetBoolValue(edge.Target);
+				}
+				return true;
+			}
+		}
+
+		private LayoutGraph graph;
+
+		private OrthogonalEdgeRouter router;
+
+		private sbyte savedSphere;
+
+		private ITypedAccessor savedSelection;
+
+		private IMutablePropertyStore selectionMap;
+
+		public SpherePolicy(LayoutGraph graph, OrthogonalEdgeRouter router)
+		{
+			this.graph = graph;
+			this.router = router;
+		}
+
+		internal virtual IMutablePropertyStore SavedPositions()
+		{
+			return selectionMap;
+		}
+
+		public virtual void Validate()
+		{
+			if (router.SphereOfAction == Stroke.const_1)
+			{
+				if (graph.imethod_4(LayouterKeys.object_3) == null)
+				{
+					throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_3} registered with graph!");
+				}
+			}
+			else if (router.SphereOfAction == Stroke.const_2 && graph.imethod_4(LayouterKeys.object_2) == null)
+			{
+				throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_2} registered with graph!");
+			}
+		}
+
+		public virtual void Apply()
+		{
+			Prepare();
+			// A copy is taken now so that later changes to the provider cannot alter this run's
+			// selection.
+			ITypedAccessor selection = graph.imethod_4(LayouterKeys.object_3);
+			if (selection != null)
+			{
+				selectionMap = graph.vmethod_39();
+				for (IEdgeCursor cursor = graph.vmethod_25(); cursor.IsValid; cursor.Advance())
+				{
+					selectionMap.SetBool(cursor.Edge, selection.GetBoolValue(cursor.Edge));
+				}
+				graph.vmethod_42(LayouterKeys.object_3, selectionMap);
+			}
+		}
+
+		public virtual void Prepare()
+		{
+			// The original mode is saved before being overwritten; Restore depends on it.
+			savedSphere = (sbyte)router.SphereOfAction;
+			router.SphereOfAction = Stroke.const_1;
+			savedSelection = graph.imethod_4(LayouterKeys.object_3);
+			ITypedAccessor nodeSelection = graph.imethod_4(LayouterKeys.object_2);
+			ITypedAccessor filter = null;
+			// Mode 0 selects every edge and mode 4 selects edges touching selected nodes; other
+			// modes keep the registered selection.
+			switch (savedSphere)
+			{
+			case 0:
+				filter = new AcceptAllFilter();
+				break;
+			case 4:
+				filter = new ProviderEdgeFilter(nodeSelection);
+				break;
+			}
+			if (filter != null)
+			{
+				router.SphereOfAction = Stroke.const_1;
+				graph.vmethod_42(LayouterKeys.object_3, filter);
+			}
+		}
+
+		public virtual void Restore()
+		{
+			// Mode 2 was left in place, so there is nothing to put back except freeing the copied
+			// map.
+			if (savedSphere != 2)
+			{
+				if (savedSelection != null)
+				{
+					graph.vmethod_42(LayouterKeys.object_3, savedSelection);
+				}
+				else
+				{
+					graph.vmethod_43(LayouterKeys.object_3);
+				}
+				router.SphereOfAction = (Stroke)savedSphere;
+			}
+			if (selectionMap != null)
+			{
+				graph.vmethod_41(selectionMap);
+			}
+		}
+	}
+}

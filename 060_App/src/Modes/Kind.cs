@@ -1,0 +1,12 @@
+namespace Modes
+{
+    /// <summary>
+    /// The values run from 0 to 2, and the default value is Value0.
+    /// </summary>
+    internal enum Kind : int
+    {
+        Value0 = 0,
+        Value1 = 1,
+        Value2 = 2,
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PruneMarkers
+{
+	[AttributeUsage(AttributeTargets.Method)]
+	internal class MethodKeepAttribute : Attribute
+	{
+	}
+}

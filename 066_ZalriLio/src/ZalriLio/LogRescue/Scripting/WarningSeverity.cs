@@ -1,0 +1,39 @@
+#region Using Directives
+
+using SR =
+	ZalriLio.LogRescue.Scripting.Resources;
+#endregion
+
+namespace ZalriLio.LogRescue.Scripting
+{
+	/// <summary>
+	/// The warning severity to use in <see cref="ScriptGenerationWarning"/> objects.
+	/// </summary>
+	public enum WarningSeverity
+	{
+		/// <summary>
+		/// A trivial warning
+		/// </summary>
+		Trivial,
+
+		/// <summary>
+		/// A low-severity warning
+		/// </summary>
+		Low,
+
+		/// <summary>
+		/// A medium-severity warning
+		/// </summary>
+		Medium,
+
+		/// <summary>
+		/// A high-severity warning
+		/// </summary>
+		High,
+
+		/// <summary>
+		/// A show-stopper
+		/// </summary>
+		ShowStopper
+	}
+}

@@ -1,0 +1,12 @@
+using ZalriLio.LogRescue.Grid;
+
+/// <summary>
+/// The same as the alternating-row renderer, but every cell's text is right-aligned.
+/// </summary>
+internal class RightAlignedCellRenderer : AlternatingRowRenderer
+{
+	public RightAlignedCellRenderer()
+	{
+		this.TextHorizontalAlignment = DefaultGridCellRenderer.Horizontal.Right;
+	}
+}

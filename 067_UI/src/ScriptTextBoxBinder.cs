@@ -1,0 +1,48 @@
+using ZalriLio.SQL.Controls;
+using System.Windows.Forms;
+using ZalriLio.LogRescue.Engine;
+using System;
+
+/// <summary>
+/// Gives a LargeTextBox a Copy and Select All context menu.
+/// </summary>
+internal class ScriptTextBoxBinder
+{
+	#region Constructor, LargeTextBox
+	private LargeTextBox m_LargeTextBox;
+	
+	public ScriptTextBoxBinder(LargeTextBox large)
+	{
+		m_LargeTextBox = large;
+		SetupContextMenu();
+	}
+
+	private void SetupContextMenu()
+	{
+		ContextMenu theMenu = new ContextMenu();
+
+		MenuItem item = new MenuItem(Messages.GetResourceString("CAPTION_COPY"));
+		item.Click += new System.EventHandler(this.copyMenuItem_Click);
+		MenuItem item2 = new MenuItem(Messages.GetResourceString("CAPTION_SELECTALL"));
+		item2.Click += new System.EventHandler(this.selectAllMenuItem_Click);
+
+		theMenu.MenuItems.Add(item);
+		theMenu.MenuItems.Add(item2);
+
+		m_LargeTextBox.ContextMenu = theMenu;
+	}
+
+	private void copyMenuItem_Click(object sender, System.EventArgs e)
+	{
+		// Copying stops when IllegalBulkCopy returns true; Select All is never restricted.
+		if (AppHelp.IllegalBulkCopy(true))
+			return;
+		m_LargeTextBox.Copy();
+	}
+
+	private void selectAllMenuItem_Click(object sender, System.EventArgs e)
+	{
+		m_LargeTextBox.SelectAll();
+	}
+	#endregion
+}

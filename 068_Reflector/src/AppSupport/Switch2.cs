@@ -1,0 +1,8 @@
+namespace AppSupport
+{
+    public enum Switch2
+    {
+        Off,
+        On
+    }
+}

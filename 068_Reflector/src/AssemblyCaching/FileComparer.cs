@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace AssemblyCaching {
+    /// <summary>
+    /// Compares assembly files by content rather than by name or timestamp.
+    /// </summary>
+    internal static class FileComparer {
+        public static bool FilesEqual(string firstPath, string secondPath) {
+            // A case-insensitive path match counts as equal without checking that the file exists.
+            if (firstPath.Equals(secondPath, StringComparison.InvariantCultureIgnoreCase)) {
+                return true;
+            }
+            // If either file is missing the files are treated as different.
+            if (File.Exists(firstPath) && File.Exists(secondPath)) {
+                byte[] array = FileComparer.ComputeFileHash(firstPath);
+                byte[] array2 = FileComparer.ComputeFileHash(secondPath);
+                // Both arrays are MD5 digests of the same fixed length, so indexing array2 by
+                // array's length stays in range.
+                for (int i = 0; i < array.Length; i++) {
+                    if (array[i] != array2[i]) {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            return false;
+        }
+
+        public static byte[] ComputeFileHash(string path) {
+            byte[] array;
+            using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read)) {
+                MD5 md = new MD5CryptoServiceProvider();
+                array = md.ComputeHash(fileStream);
+            }
+            return array;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Contracts
+{
+    internal enum AccessLevel
+    {
+        Private,
+        Internal,
+        Public
+    }
+}

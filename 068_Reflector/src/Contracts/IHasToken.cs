@@ -1,0 +1,10 @@
+namespace Contracts
+{
+    using System.Runtime.CompilerServices;
+
+    internal interface IHasToken
+    {
+        [SpecialName]
+        int GetToken();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Contracts
+{
+    internal interface IIndexedTypeReference : ITypeReference2
+    {
+        ArrayShape Type { get; }
+        int Index { get; }
+    }
+}

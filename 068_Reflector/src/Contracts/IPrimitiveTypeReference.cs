@@ -1,0 +1,7 @@
+namespace Contracts
+{
+    internal interface IPrimitiveTypeReference : ITypeReference2
+    {
+        PrimitiveKind Type { get; }
+    }
+}

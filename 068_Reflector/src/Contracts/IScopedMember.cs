@@ -1,0 +1,8 @@
+namespace Contracts
+{
+    internal interface IScopedMember : IHasToken
+    {
+        ITypeDefinition Parent { get; }
+        string Name { get; }
+    }
+}

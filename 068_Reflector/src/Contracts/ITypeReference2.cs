@@ -1,0 +1,12 @@
+namespace Contracts
+{
+    /// <summary>
+    /// ElementType defaults to Void, whose value is 0.
+    /// </summary>
+    internal interface ITypeReference2
+    {
+        string Name { get; }
+        string Namespace { get; }
+        ElementKind ElementType { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Contracts
+{
+    internal enum ModifierKind
+    {
+        Required,
+        Optional
+    }
+}

@@ -1,0 +1,9 @@
+namespace ModuleOutput
+{
+    internal enum OutputFormat
+    {
+        Binary,
+        Text,
+        Xml
+    }
+}

@@ -1,0 +1,9 @@
+namespace Options
+{
+    public enum Verbosity
+    {
+        Quiet,
+        Normal,
+        Detailed
+    }
+}

@@ -1,0 +1,14 @@
+namespace Reflector.CodeModel
+{
+    /// <summary>
+    /// Flags a variable declared with a dynamic type.
+    /// </summary>
+    public interface IDynamicVariableDeclaration
+    { 
+        bool Dynamic
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Reflector.CodeModel
+{
+    /// <summary>
+    /// Supplies the translator a writer should use.
+    /// </summary>
+    public interface ILanguageWriterTranslatorConfiguration
+    {
+        void SetTranslator(ITranslator value);
+    }
+}

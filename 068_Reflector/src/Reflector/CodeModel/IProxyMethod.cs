@@ -1,0 +1,14 @@
+namespace Reflector.CodeModel
+{
+    /// <summary>
+    /// Method that forwards to Target.
+    /// </summary>
+    public interface IProxyMethod
+    {
+        IMethodDeclaration Target
+        {
+            get;
+            set;
+        }
+    }
+}

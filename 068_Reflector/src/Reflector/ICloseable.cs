@@ -1,0 +1,9 @@
+using System;
+
+namespace Reflector
+{
+    public interface ICloseable
+    {
+        event EventHandler Closed;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Reflector
+{
+    public interface ICommandBar
+    {
+        string Identifier { get; set; }
+        ICommandBarItemCollection Items { get; }
+    }
+}

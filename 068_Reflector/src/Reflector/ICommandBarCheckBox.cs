@@ -1,0 +1,8 @@
+namespace Reflector
+{
+    public interface ICommandBarCheckBox : ICommandBarButton, ICommandBarControl, ICommandBarItem, System.ComponentModel.INotifyPropertyChanged
+    {
+        // Properties
+        bool Checked { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Rules
+{
+    internal enum Toggle
+    {
+        Disabled,
+        Enabled
+    }
+}

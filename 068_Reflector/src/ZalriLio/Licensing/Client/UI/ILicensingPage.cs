@@ -1,0 +1,9 @@
+namespace ZalriLio.Licensing.Client.UI
+{
+    public interface ILicensingPage
+    {
+        string Title { get; }
+
+        void StartPage(LicensingForm form);
+    }
+}

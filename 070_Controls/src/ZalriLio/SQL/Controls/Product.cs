@@ -1,0 +1,14 @@
+namespace ZalriLio.SQL.Controls
+{
+	/// <summary>
+	/// Unknown is the value ProgressDialogWrapper.Product always returns.
+	/// </summary>
+	public enum Product
+	{
+		DalbeBex,
+		SQLDataCompare,
+		DTSCompare,
+		SQLPackager,
+		Unknown
+	}
+}

@@ -1,0 +1,15 @@
+namespace ZalriLio.SQLBackup.Engine
+{
+    /// <summary>
+    /// Reasons a log file could not be fetched.
+    /// </summary>
+    public enum GetLogError
+    {
+        Unknown,
+        ServerComponentsNotInstalled,
+        ServerComponentsNeedUpgrade,
+        FileNotFound,
+        ErrorReadingFile,
+        NotInLogDirectory
+    }
+}

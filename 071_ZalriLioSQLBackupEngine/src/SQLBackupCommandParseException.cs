@@ -1,0 +1,9 @@
+namespace ZalriLio.SQLBackup.Engine
+{
+    public class SQLBackupCommandParseException : SQLBackupEngineException
+    {
+        public SQLBackupCommandParseException(string message) : base(message)
+        {
+        }
+    }
+}

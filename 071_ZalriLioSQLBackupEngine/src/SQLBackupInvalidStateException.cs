@@ -1,0 +1,10 @@
+namespace ZalriLio.SQLBackup.Engine
+{
+    public class SQLBackupInvalidStateException : SQLBackupEngineException
+    {
+        public SQLBackupInvalidStateException(string message)
+            : base(message)
+        {
+        }
+    }
+}

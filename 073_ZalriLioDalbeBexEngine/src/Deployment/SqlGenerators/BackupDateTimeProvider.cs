@@ -1,0 +1,15 @@
+using System;
+
+namespace ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators
+{
+    internal class BackupDateTimeProvider: IDateTimeProvider
+    {
+        /// <summary>
+        /// UTC keeps the timestamps in backup file names free of time zone.
+        /// </summary>
+        public DateTime DateTime
+        {
+            get { return DateTime.UtcNow; }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TableObjects.IndexObjects;
+
+namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
+{
+	/// <summary>
+	/// Enables an index on a table. Only the index's qualified name is kept, so two index objects
+	/// with the same name on the same table compare equal.
+	/// </summary>
+	internal class EnableIndexStatement : DeploymentScriptStatementBase<string, string>
+	{
+		public EnableIndexStatement(string tableName, Index index)
+			: base (tableName, index.QualifiedName, BatchType.DataDefinition, ObjectType.Index)
+		{}
+
+		public string TableName { get { return Item1; } }
+		public string IndexName { get { return Item2; } }
+
+		public override string Accept(ISqlGenerator visitor)
+		{
+			return visitor.SqlFor(this);
+		}
+
+		public override bool Equals(IDeploymentScriptStatement other)
+		{
+			return EqualsImpl(other as EnableIndexStatement);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Linq;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
+
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
+{
+    internal static class CreateOrAlterIndexExtension
+    {
+        /// <summary>
+        /// An index counts as a table index only when it has at least one column; a null column
+        /// list counts as none.
+        /// </summary>
+        internal static bool IsTableIndex(this Index indexAst)
+        {
+            return indexAst.Columns != null && indexAst.Columns.Any();
+        }
+    }
+}

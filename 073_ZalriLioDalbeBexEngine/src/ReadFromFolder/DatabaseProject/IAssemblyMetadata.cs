@@ -1,0 +1,9 @@
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject
+{
+    public interface IAssemblyMetadata
+    {
+        PermissionSet PermissionSet { get; }
+        string CLRName { get; }
+        string Owner { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
+{
+    public interface ITSQLParser
+    {
+        ParseResult Parse();
+    }
+}

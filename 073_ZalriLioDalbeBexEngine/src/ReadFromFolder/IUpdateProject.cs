@@ -1,0 +1,8 @@
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
+{
+    public interface IUpdateProject
+    {
+        void Check();
+        void Execute();
+    }
+}

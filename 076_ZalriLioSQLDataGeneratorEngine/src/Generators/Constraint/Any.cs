@@ -1,0 +1,9 @@
+namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
+{
+    /// <summary>
+    /// Adds nothing to ValueSet.
+    /// </summary>
+    internal class Any : ValueSet
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
+{
+    /// <summary>
+    /// Adds nothing to ValueSet.
+    /// </summary>
+    internal class None : ValueSet
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZalriLio.SQLPackager.Common
+{
+	public enum DifferenceType
+	{
+		Equal,
+		Create,
+		Alter,
+		Drop
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
+using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+
+namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
+{
+	/// <summary>
+	/// Reads procedure and function parameters, in system objects too if asked.
+	/// </summary>
+	internal sealed class ParameterQuery : BaseQuery<Parameter>
+	{
+		private readonly bool _includeSysObjects;
+		private LinkedServerQualifier _qualifier;
+
+		public ParameterQuery(bool includeSysObjects)
+		{
+			_includeSysObjects = includeSysObjects;
+		}
+
+		public override void SetLinkedServerQualifier(LinkedServerQualifier qualifier)
+		{
+			_qualifier = qualifier;
+		}
+
+		public override ICollection<Parameter> Execute(IDbCommand command)
+		{
+			string arg = _includeSysObjects ? "all_" : string.Empty;
+			// Sorted by object and then parameter id, so each owner's parameters come in
+			// declaration order and any code that groups them can rely on that.
+			command.CommandText = $"\r\nSELECT\r\nparameter_id,\r\nname,\r\nobject_id,\r\nuser_type_id,\r\nmax_length,\r\n[precision],\r\nscale,\r\nis_output\r\nFROM {_qualifier}sys.{arg}parameters\r\nORDER BY object_id, parameter_id";
+			List<Parameter> list = new List<Parameter>();
+			using (IDataReader dataReader = command.ExecuteReader())
+			{
+				int ordinal = dataReader.GetOrdinal("parameter_id");
+				int ordinal2 = dataReader.GetOrdinal("name");
+				int ordinal3 = dataReader.GetOrdinal("object_id");
+				int ordinal4 = dataReader.GetOrdinal("user_type_id");
+				int ordinal5 = dataReader.GetOrdinal("max_length");
+				int ordinal6 = dataReader.GetOrdinal("precision");
+				int ordinal7 = dataReader.GetOrdinal("scale");
+				int ordinal8 = dataReader.GetOrdinal("is_output");
+				while (dataReader.Read())
+				{
+					int num = Convert.ToInt32(dataReader[ordinal]);
+					// Interning shares the name strings that repeat across many routines, such as
+					// common parameter names, so the cache holds fewer copies.
+					string text = string.Intern(dataReader[ordinal2].ToString());
+					int ownerId = (int)dataReader[ordinal3];
+					int dataTypeId = Convert.ToInt32(dataReader[ordinal4]);
+					// max_length is a smallint and -1 means max types; Int16 keeps that sign.
+					short maxLength = Convert.ToInt16(dataReader[ordinal5]);
+					short precision = Convert.ToInt16(dataReader[ordinal6]);
+					short scale = Convert.ToInt16(dataReader[ordinal7]);
+					bool isOutput = Convert.ToBoolean(dataReader[ordinal8]);
+					Parameter item = new Parameter(num, text, ownerId, dataTypeId, maxLength, precision, scale, isOutput);
+					list.Add(item);
+				}
+			}
+			return list;
+		}
+	}
+}

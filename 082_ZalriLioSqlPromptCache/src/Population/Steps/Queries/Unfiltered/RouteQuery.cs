@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Data;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
+
+namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
+{
+	/// <summary>
+	/// Reads Service Broker routes as id and name pairs. The typed getters throw on a NULL or a
+	/// changed column type.
+	/// </summary>
+	internal sealed class RouteQuery : BaseQuery<Route>
+	{
+		public override ICollection<Route> Execute(IDbCommand command)
+		{
+			command.CommandText = "\r\nSELECT\r\nname,\r\nroute_id\r\nFROM sys.routes";
+			List<Route> list = new List<Route>();
+			using (IDataReader dataReader = command.ExecuteReader())
+			{
+				int ordinal = dataReader.GetOrdinal("route_id");
+				int ordinal2 = dataReader.GetOrdinal("name");
+				while (dataReader.Read())
+				{
+					int objectId = dataReader.GetInt32(ordinal);
+					string text = dataReader.GetString(ordinal2);
+					Route item = new Route(objectId, text);
+					list.Add(item);
+				}
+			}
+			return list;
+		}
+	}
+}

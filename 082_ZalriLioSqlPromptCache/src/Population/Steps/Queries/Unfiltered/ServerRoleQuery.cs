@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
+
+namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
+{
+	/// <summary>
+	/// Server principals of type R (server role) and A (application role) count as server roles
+	/// here.
+	/// </summary>
+	internal sealed class ServerRoleQuery : BaseQuery<ServerRole>
+	{
+		public override ICollection<ServerRole> Execute(IDbCommand command)
+		{
+			// Server-level view, so it ignores any database qualifier.
+			command.CommandText = "\r\nSELECT\r\nprincipal_id,\r\nname\r\nFROM sys.server_principals\r\nWHERE type='R'\r\nOR type='A'";
+			List<ServerRole> list = new List<ServerRole>();
+			using (IDataReader dataReader = command.ExecuteReader())
+			{
+				int ordinal = dataReader.GetOrdinal("principal_id");
+				int ordinal2 = dataReader.GetOrdinal("name");
+				while (dataReader.Read())
+				{
+					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
+					string text = dataReader[ordinal2].ToString();
+					ServerRole item = new ServerRole(idOrdinal, text);
+					list.Add(item);
+				}
+			}
+			return list;
+		}
+	}
+}

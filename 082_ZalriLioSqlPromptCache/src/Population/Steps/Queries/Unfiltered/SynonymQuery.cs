@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
+
+namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
+{
+	/// <summary>
+	/// Reads synonyms with their schema and the base object name as stored, unresolved.
+	/// </summary>
+	internal sealed class SynonymQuery : BaseQuery<Synonym>
+	{
+		public override ICollection<Synonym> Execute(IDbCommand command)
+		{
+			// NOLOCK read: synonyms created or dropped during the load may show up in a partial
+			// state or be missing.
+			command.CommandText = "\r\nSELECT\r\nobject_id,\r\nname,\r\nschema_id,\r\nbase_object_name\r\nFROM [sys].[synonyms] WITH(NOLOCK)";
+			List<Synonym> list = new List<Synonym>();
+			using (IDataReader dataReader = command.ExecuteReader())
+			{
+				int ordinal = dataReader.GetOrdinal("object_id");
+				int ordinal2 = dataReader.GetOrdinal("name");
+				int ordinal3 = dataReader.GetOrdinal("schema_id");
+				int ordinal4 = dataReader.GetOrdinal("base_object_name");
+				while (dataReader.Read())
+				{
+					int id = Convert.ToInt32(dataReader[ordinal]);
+					string text = Convert.ToString(dataReader[ordinal2]);
+					int schemaId = Convert.ToInt32(dataReader[ordinal3]);
+					// A DBNull becomes an empty string and not null.
+					string text2 = Convert.ToString(dataReader[ordinal4]);
+					Synonym item = new Synonym(id, text, schemaId, text2);
+					list.Add(item);
+				}
+			}
+			return list;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Windows.Forms;
+
+namespace ZalriLio.SQLToolsUI.ApplicationHandling
+{
+    /// <summary>
+    /// Forms shown with ShowDialog are not disposed on close, so the caller must dispose this one.
+    /// </summary>
+    public interface IGenerateReportForm : IDisposable
+    {
+        void ViewReport();
+        DialogResult ShowDialog(IWin32Window owner);
+    }
+}
