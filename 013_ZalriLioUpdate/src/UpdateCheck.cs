@@ -48,13 +48,13 @@ namespace ZalriLio.Update
             }
             else
             {
-                Client updateClient = new Client();
                 // Arguments beyond the fifth are ignored, and the last three must parse as
-                // integers for Convert.ToInt32.
-                updateClient.CheckForUpdates(args[0], args[1],
-                                             Convert.ToInt32(args[2]),
-                                             Convert.ToInt32(args[3]),
-                                             Convert.ToInt32(args[4]));
+                // integers for Convert.ToInt32. The dialog checks the download name at the
+                // product's major.minor version; the bundle version has no part in the check.
+                Convert.ToInt32(args[2]);
+                UpdateClient.OpenDialog(null, null, args[0], args[1],
+                                        Convert.ToInt32(args[3]),
+                                        Convert.ToInt32(args[4]), 0, 0);
             }
         }
     }

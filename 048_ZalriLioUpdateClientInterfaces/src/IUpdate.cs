@@ -2,6 +2,8 @@ using System;
 
 namespace ZalriLio.Update.Client.Interfaces
 {
+	using Version = System.Version;
+
 	/// <summary>
 	/// Updates are comparable, so any list of them can be sorted without supplying a comparer.
 	/// </summary>

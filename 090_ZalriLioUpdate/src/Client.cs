@@ -15,25 +15,26 @@ using System.Security.Cryptography;
 namespace ZalriLio.Update
 {
     /// <summary>
-    /// A Client for ZalriLio.Update
+    /// A Client for ZalriLio.Update. Named UpdateClient, as the namespace ZalriLio.Update.Client
+    /// holds the newer client in the same assembly.
     /// </summary>
-	public class Client
+	public class UpdateClient
 	{
         /// <summary>
-        /// Initializes a new instance of the <see cref="Client"/> class.
+        /// Initializes a new instance of the <see cref="UpdateClient"/> class.
         /// </summary>
         [Obsolete("Please use the new OpenDialog and CheckSysTray methods", true)]
-        public Client()
+        public UpdateClient()
 		{
             throw new NotImplementedException("Please use the new OpenDialog and CheckSysTray methods");
 		}
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="Client"/> class.
+        /// Initializes a new instance of the <see cref="UpdateClient"/> class.
         /// </summary>
         /// <param name="culture">The culture.</param>
         [Obsolete("Please use the new OpenDialog and CheckSysTray methods", true)]
-        public Client(string culture)
+        public UpdateClient(string culture)
 		{
             throw new NotImplementedException("Please use the new OpenDialog and CheckSysTray methods");
 		}

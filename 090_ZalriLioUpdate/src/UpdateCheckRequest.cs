@@ -104,7 +104,7 @@ namespace ZalriLio.Update
         /// Empty names are rejected up front, because the service cannot match a product without an
         /// internal name and the dialogs need a display name.
         /// </summary>
-        internal static UpdateCheckRequest CreateUpdateCheckRequest(string internalName, string displayName, string machineID, string licenseKey, Version version)
+        internal static UpdateCheckRequest CreateUpdateCheckRequest(string internalName, string displayName, string licenseKey, string machineID, Version version)
         {
             if (string.IsNullOrEmpty(internalName))
                 throw new ArgumentNullException("internalName");

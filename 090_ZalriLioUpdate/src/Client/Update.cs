@@ -4,6 +4,8 @@ using ZalriLio.Update.Client.Interfaces;
 // ReSharper disable once CheckNamespace
 namespace ZalriLio.Update.Client
 {
+    using Version = System.Version;
+
     /// <summary>
     /// Immutable description of one update. InstallerPath is set only through the copying
     /// constructor, after a download.

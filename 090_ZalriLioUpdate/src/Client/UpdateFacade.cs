@@ -4,12 +4,15 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
+using JetBrains.Annotations;
 using ZalriLio.Update.Client.Interfaces;
 using ZalriLio.Update.Client.Utils;
 
 // ReSharper disable once CheckNamespace
 namespace ZalriLio.Update.Client
 {
+    using Version = System.Version;
+
     /// <summary>
     /// Turns update-service results into the dialog's state, messages and action label.
     /// StateChanged fires on every state change, including from the thread that finishes a check.

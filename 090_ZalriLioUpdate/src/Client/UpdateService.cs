@@ -14,6 +14,8 @@ using ZalriLio.Update.Client.UpdateServer;
 // ReSharper disable once CheckNamespace
 namespace ZalriLio.Update.Client
 {
+    using Version = System.Version;
+
     /// <summary>
     /// Serves as the facade's service, installer, channel setting and visibility setting at once.
     /// The first two constructors read their settings from the registry.

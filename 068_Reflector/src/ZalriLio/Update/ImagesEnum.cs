@@ -19,7 +19,11 @@ namespace ZalriLio.Update {
         /// <summary>
         /// Trail icon (For seats only)
         /// </summary>
-        FreeTrail
+        FreeTrail,
+        /// <summary>
+        /// Information icon (the default for updates)
+        /// </summary>
+        info
     }
 
 }

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Cache;
 using System.Security.Cryptography.X509Certificates;
 using ZalriLio.Update.Client.Interfaces;
+using ZalriLio.Update.Download;
 using ZalriLio.Update.Client.Interfaces.Download;
 
 namespace ZalriLio.Update.Client.Download

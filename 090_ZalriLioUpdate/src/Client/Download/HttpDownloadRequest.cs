@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Cache;
 using ZalriLio.Update.Client.Interfaces;
+using ZalriLio.Update.Download;
 
 namespace ZalriLio.Update.Client.Download
 {

@@ -3,6 +3,8 @@ using ZalriLio.Update.Client.Interfaces;
 
 namespace ZalriLio.Update.Client.UpdateServer
 {
+    using Version = System.Version;
+
     /// <summary>
     /// Settings for update checks. Update visibility is held per product and version as the next
     /// time that update may be shown.
