@@ -17,7 +17,7 @@ namespace ZalriLio.Licensing.Client.UI
         {
             // An ordinal-aware, culture-sensitive string compare. A null product name on the first
             // licence throws.
-            return licence1.GetProductName().CompareTo(licence2.GetProductName());
+            return licence1.Product.CompareTo(licence2.Product);
         }
 	}
 }
