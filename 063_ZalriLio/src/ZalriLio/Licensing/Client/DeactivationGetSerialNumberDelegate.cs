@@ -6,5 +6,5 @@ namespace ZalriLio.Licensing.Client
     /// Must assign dictRegisteredProducts before returning, since it is an out parameter; entries
     /// group products by key.
     /// </summary>
-    public delegate void DeactivationGetSerialNumberDelegate (string strSerialNumber, out IDictionary<string, IList<Licence.Product>> dictRegisteredProducts, object objUserContext);
+    public delegate void DeactivationGetSerialNumberDelegate (string strSerialNumber, out IDictionary<string, IList<Licence.LicenceFeature>> dictRegisteredProducts, object objUserContext);
 }

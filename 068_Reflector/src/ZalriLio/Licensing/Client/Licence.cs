@@ -169,6 +169,17 @@ namespace ZalriLio.Licensing.Client
             evaluatedAt = now;
         }
 
+        public bool IsLicensed()
+        {
+            return Status == LicenceStatus.Licensed;
+        }
+
+        /// <summary>When the trial ends (UTC).</summary>
+        public DateTime GetExpiryDate()
+        {
+            return Expires;
+        }
+
         /// <summary>An activated licence is only good with its signed key file beside it.</summary>
         public bool RequiresEntitlement()
         {
@@ -313,6 +324,37 @@ namespace ZalriLio.Licensing.Client
             catch (EndOfStreamException)
             {
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// One product registered under a serial number, as listed for deactivation; a version of
+        /// -1 means any version of the product.
+        /// </summary>
+        [Serializable]
+        public class LicenceFeature
+        {
+            public string ProductName { get; set; }
+
+            public string Identification { get; set; }
+
+            public int Platform { get; set; }
+
+            public int MajorVersion { get; set; }
+
+            public int MinorVersion { get; set; }
+
+            /// <summary>The name the product is registered under.</summary>
+            public string GetName()
+            {
+                return ProductName;
+            }
+
+            public override string ToString()
+            {
+                if (MajorVersion < 0)
+                    return ProductName;
+                return string.Format("{0} {1}.{2}", ProductName, MajorVersion, Math.Max(0, MinorVersion));
             }
         }
 
