@@ -4,7 +4,7 @@ using App.WebServices.Events;
 namespace ZalriLio.Licensing.Client.ActivationServiceInternal
 {
     [GeneratedCode("System.Web.Services", "2.0.50727.4927")]
-    public delegate void ActivateLicenceCompletedEventHandler(object sender, ActivateLicenceEventArgs e);
+    public delegate void ActivateLicenceCompletedEventHandler(object sender, WebServiceCallCompletedArgs3 e);
 
     [GeneratedCode("System.Web.Services", "2.0.50727.4927")]
     public delegate void DeactivateLicenceCompletedEventHandler(object sender, WebServiceCallCompletedArgs2 e);
