@@ -97,12 +97,17 @@ namespace DevExpress.XtraBars
         public BarItemPaintStyle PaintStyle { get; set; }
         public string Caption { get { return Item.Caption; } }
         public BarItemLinkCollection OwnerCollection { get; internal set; }
+        public Bar Bar { get; internal set; }
+        public bool Enabled { get { return Item.Enabled; } }
+        /// <summary>The links this link stands among.</summary>
+        public BarItemLinkReadOnlyCollection Links { get { var r = new BarItemLinkReadOnlyCollection(); if (OwnerCollection != null) r.AddRange(OwnerCollection); return r; } }
     }
 
     public class BarItemLinkCollection : List<BarItemLink>
     {
         internal event EventHandler Changed;
-        public new void Add(BarItemLink link) { link.OwnerCollection = this; base.Add(link); Changed?.Invoke(this, EventArgs.Empty); }
+        internal Bar Owner;
+        public new void Add(BarItemLink link) { link.OwnerCollection = this; link.Bar = Owner; base.Add(link); Changed?.Invoke(this, EventArgs.Empty); }
         public BarItemLink Add(BarItem item) { var l = item.CreateLink(); Add(l); return l; }
         public BarItemLink Add(BarItem item, bool beginGroup) { var l = Add(item); l.BeginGroup = beginGroup; return l; }
         public new void Clear() { foreach (var l in this) l.Item.Links.Remove(l); base.Clear(); Changed?.Invoke(this, EventArgs.Empty); }
@@ -355,7 +360,10 @@ namespace DevExpress.XtraBars
     /// <summary>A toolbar, main menu or status bar of the bar manager.</summary>
     public class Bar
     {
-        public Bar() { LinksPersistInfo = new LinksInfo(ItemLinks); }
+        public Bar() { LinksPersistInfo = new LinksInfo(ItemLinks); ItemLinks.Owner = this; barControl = new CustomControl(this); }
+        readonly CustomControl barControl;
+        /// <summary>The control that shows the bar.</summary>
+        public Control BarControl { get { return barControl; } }
         public Bar(BarManager manager) : this() { Manager = manager; }
         public Bar(BarManager manager, string name) : this(manager) { BarName = name; Text = name; }
         public BarManager Manager { get; internal set; }
@@ -603,8 +611,24 @@ namespace DevExpress.XtraBars
     }
 }
 
+namespace DevExpress.XtraBars.Utils
+{
+    public interface IDockableObject
+    {
+        System.Drawing.Size CalcSize(int width);
+    }
+}
+
 namespace DevExpress.XtraBars.Controls
 {
+    /// <summary>The control of a bar: measures the strip the bar is shown in.</summary>
+    public class CustomControl : Control
+    {
+        readonly Bar bar;
+        internal CustomControl(Bar bar) { this.bar = bar; }
+        public Size CalcSize(int width) { return bar.Strip == null ? new Size(width, 24) : bar.Strip.GetPreferredSize(new Size(width, 0)); }
+    }
+
     /// <summary>The control a popup menu shows its links in.</summary>
     public class PopupMenuBarControl : Control
     {
@@ -618,12 +642,10 @@ namespace DevExpress.XtraBars.Controls
     }
 }
 
-namespace DevExpress.XtraBars.Utils { }
 
-namespace DevExpress.XtraBars.Docking
+
+namespace DevExpress.XtraBars.Docking.Helpers
 {
-    public enum DockingStyle { Float, Top, Bottom, Left, Right, Fill }
-
     /// <summary>How a dock panel sits: its side and size.</summary>
     public class DockLayout
     {
@@ -635,6 +657,12 @@ namespace DevExpress.XtraBars.Docking
         protected virtual bool CaptionVisible { get { return true; } }
         internal bool IsCaptionVisible { get { return CaptionVisible; } }
     }
+}
+
+namespace DevExpress.XtraBars.Docking
+{
+    using DevExpress.XtraBars.Docking.Helpers;
+    public enum DockingStyle { Float, Top, Bottom, Left, Right, Fill }
 
     /// <summary>A docked panel with a caption bar.</summary>
     public class DockPanel : Panel
@@ -667,4 +695,4 @@ namespace DevExpress.XtraBars.Docking
     }
 }
 
-namespace DevExpress.XtraBars.Docking.Helpers { }
+

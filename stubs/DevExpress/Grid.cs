@@ -721,7 +721,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public class OptionsColumnLayout { public bool StoreLayout { get; set; } = true; }
     public class GridOptionsHint { public bool ShowCellHints { get; set; } = true; public bool ShowColumnHeaderHints { get; set; } = true; }
     public class GridOptionsFind { public bool AllowFindPanel { get; set; } = true; }
-    public class GridOptionsPrint { public bool UsePrintStyles { get; set; } public bool AutoWidth { get; set; } = true; }
+    public class GridOptionsPrint { public bool UsePrintStyles { get; set; } public bool AutoWidth { get; set; } = true; public bool PrintHeader { get; set; } = true; public bool PrintHorzLines { get; set; } = true; public bool PrintVertLines { get; set; } = true; }
 
     public class RowCellStyleEventArgs : EventArgs
     {
@@ -816,6 +816,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             return rowHandle >= first && rowHandle < first + count ? RowVisibleState.Visible : rowHandle >= first && rowHandle < first + part ? RowVisibleState.Partially : RowVisibleState.Hidden;
         }
         protected virtual FindControl CreateFindPanel(object findPanelProperties) { return new FindControl(); }
+        protected virtual Views.Printing.BaseViewPrintInfo CreatePrintInfoInstance(Views.Printing.PrintInfoArgs args) { return new Views.Printing.GridViewPrintInfo(args); }
+        protected virtual Scrolling.ScrollInfo CreateScrollInfo() { return new Scrolling.ScrollInfo(this); }
+        Scrolling.ScrollInfo scrollInfo;
+        /// <summary>Lays the view out for printing into the printing system's bricks.</summary>
+        public void Print(XtraPrinting.PrintingSystemBase ps) { var info = CreatePrintInfoInstance(new Views.Printing.PrintInfoArgs(this) { PrintingSystem = ps }); info.PrintHeader(ps.Graph); info.PrintRows(ps.Graph); }
         internal void RaisePopupMenu(PopupMenuShowingEventArgs e) { PopupMenuShowing?.Invoke(this, e); }
         public GridViewInfo ViewInfo { get { return new GridViewInfo(this); } }
         public Rectangle ViewRect { get { return GridControl == null ? Rectangle.Empty : GridControl.ClientRectangle; } }
@@ -861,6 +866,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             d.DoubleClick += (s, e) => RaiseDoubleClick(e);
             d.GotFocus += (s, e) => RaiseGotFocus(e);
             d.LostFocus += (s, e) => RaiseLostFocus(e);
+            scrollInfo = CreateScrollInfo();
+            d.Layout += (s, e) => { scrollInfo?.LayoutChanged(); Layout?.Invoke(this, EventArgs.Empty); };
             LayoutChanged();
         }
 
@@ -917,10 +924,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             FillRows();
         }
 
-        static DataGridViewContentAlignment ToAlign(TextOptions t)
-        {
-            return t.HAlignment == HorzAlignment.Center ? DataGridViewContentAlignment.MiddleCenter : t.HAlignment == HorzAlignment.Far ? DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleLeft;
-        }
+        static DataGridViewContentAlignment ToAlign(TextOptions t) { return Drawing.GridCellAlignment.FromTextOptions(t); }
 
         void ApplyOptions()
         {
@@ -1212,7 +1216,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridColumn Column { get; internal set; }
     }
 
-    public class GridViewInfo
+    public class GridViewInfo : Views.Base.ViewInfo.ColumnViewInfo
     {
         readonly GridView view;
         public GridViewInfo(GridView view) { this.view = view; }
@@ -1272,4 +1276,23 @@ namespace DevExpress.XtraGrid.Controls
 {
     /// <summary>The find box a grid view shows above its rows.</summary>
     public class FindControl : UserControl { }
+}
+
+namespace DevExpress.XtraGrid.Views.Base.ViewInfo
+{
+    /// <summary>Base of a view's screen layout info.</summary>
+    public class BaseViewInfo { }
+    public class ColumnViewInfo : BaseViewInfo { }
+}
+
+namespace DevExpress.XtraGrid.Drawing
+{
+    /// <summary>Maps an appearance's text options to a cell alignment of the DataGridView.</summary>
+    public static class GridCellAlignment
+    {
+        public static DataGridViewContentAlignment FromTextOptions(TextOptions t)
+        {
+            return t.HAlignment == HorzAlignment.Center ? DataGridViewContentAlignment.MiddleCenter : t.HAlignment == HorzAlignment.Far ? DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleLeft;
+        }
+    }
 }

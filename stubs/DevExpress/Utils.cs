@@ -552,3 +552,20 @@ namespace DevExpress.Data.Filtering
         public override string ToString() { return text ?? ""; }
     }
 }
+
+namespace DevExpress.Utils.Drawing.Helpers
+{
+    public static class NativeMethods
+    {
+        const int SWP_NOSIZE = 0x0001, SWP_NOMOVE = 0x0002;
+        /// <summary>Moves and sizes the window of a control of this process; the z-order argument is not used.</summary>
+        public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, int flags)
+        {
+            var c = Control.FromHandle(hWnd);
+            if (c == null) return false;
+            if ((flags & SWP_NOMOVE) == 0) c.Location = new Point(x, y);
+            if ((flags & SWP_NOSIZE) == 0) c.Size = new Size(cx, cy);
+            return true;
+        }
+    }
+}
