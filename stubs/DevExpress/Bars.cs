@@ -208,7 +208,6 @@ namespace DevExpress.XtraBars
         public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; manager?.Items.Add(this); }
         public BarButtonStyle ButtonStyle { get; set; }
         public int GroupIndex { get; set; }
-        public bool AllowAllUp { get; set; }
         public PopupMenu DropDownControl { get; set; }
         public event ItemClickEventHandler DownChanged;
         public bool Down
@@ -529,7 +528,6 @@ namespace DevExpress.XtraBars
         {
             control.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.ShowPopup(control.PointToScreen(e.Location)); };
         }
-        public PopupMenu GetPopupContextMenu(Control control) { return null; }
 
         internal static void FillMenu(ToolStripItemCollection items, IEnumerable<BarItemLink> links)
         {
@@ -561,9 +559,7 @@ namespace DevExpress.XtraBars
             foreach (var l in bar.ItemLinks)
             {
                 if (l.BeginGroup && strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
-                var t = l.Item.CreateToolStripItem(l, false);
-                if (inMenu && t is ToolStripButton) { t = l.Item.CreateToolStripItem(l, true); }
-                strip.Items.Add(t);
+                strip.Items.Add(l.Item.CreateToolStripItem(l, inMenu));
             }
             var dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
             strip.Dock = dock;

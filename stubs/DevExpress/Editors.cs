@@ -51,10 +51,10 @@ namespace DevExpress.XtraEditors.Controls
                 if (!string.IsNullOrEmpty(Caption)) return Caption;
                 switch (Kind)
                 {
-                    case ButtonPredefines.Combo: case ButtonPredefines.Down: case ButtonPredefines.DropDown: return "\u25BE";
-                    case ButtonPredefines.Close: case ButtonPredefines.Delete: case ButtonPredefines.Clear: return "\u00D7";
+                    case ButtonPredefines.Combo: case ButtonPredefines.Down: case ButtonPredefines.DropDown: return "v";
+                    case ButtonPredefines.Close: case ButtonPredefines.Delete: case ButtonPredefines.Clear: return "x";
                     case ButtonPredefines.Glyph: return "";
-                    default: return "\u2026";
+                    default: return "...";
                 }
             }
         }
@@ -107,13 +107,6 @@ namespace DevExpress.XtraEditors.Controls
     }
     public delegate void AddingMRUItemEventHandler(object sender, AddingMRUItemEventArgs e);
 
-    public class ChangingEventArgs : CancelEventArgs
-    {
-        public ChangingEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
-        public object OldValue { get; private set; }
-        public object NewValue { get; set; }
-    }
-    public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);
 
     public class ImageComboBoxItem
     {
@@ -225,20 +218,6 @@ namespace DevExpress.XtraEditors
     {
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-    }
-
-    public class XtraForm : Form
-    {
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-    }
-
-    public static class XtraMessageBox
-    {
-        public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(owner, text, caption, buttons, icon); }
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
     }
 
     /// <summary>A panel with an optional border.</summary>
@@ -433,7 +412,6 @@ namespace DevExpress.XtraEditors
         protected virtual RepositoryItem CreateRepositoryItem() { return new RepositoryItem(); }
         public RepositoryItem Properties { get { return properties; } }
         public event EventHandler EditValueChanged;
-        public event ChangingEventHandler EditValueChanging;
         public bool EnterMoveNextControl { get; set; }
         public string ErrorText { get; set; }
         public bool IsModified { get; set; }
@@ -443,9 +421,6 @@ namespace DevExpress.XtraEditors
             set
             {
                 if (Equals(editValue, value)) return;
-                var changing = new ChangingEventArgs(editValue, value);
-                EditValueChanging?.Invoke(this, changing);
-                if (changing.Cancel) return;
                 editValue = value;
                 if (!setting) { setting = true; try { ShowValue(value); } finally { setting = false; } }
                 OnEditValueChanged();
@@ -485,7 +460,7 @@ namespace DevExpress.XtraEditors
     /// <summary>A one-line text editor over a TextBox.</summary>
     public class TextEdit : BaseEdit
     {
-        public TextEdit() { TextBox.TextChanged += (s, e) => { OnTextChanged(e); if (!(this is ComboBoxEdit)) SetValueFromInner(TextBox.Text); }; }
+        public TextEdit() { if (TextBox != null) TextBox.TextChanged += (s, e) => { OnTextChanged(e); SetValueFromInner(TextBox.Text); }; }
         protected override Control CreateInner() { return new TextBox { BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle }; }
         protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemTextEdit(); }
         public new RepositoryItemTextEdit Properties { get { return (RepositoryItemTextEdit)base.Properties; } }
@@ -833,7 +808,6 @@ namespace DevExpress.XtraEditors.Repository
         int maxLength;
         public char PasswordChar { get { return passwordChar; } set { passwordChar = value; Apply(); } }
         public int MaxLength { get { return maxLength; } set { maxLength = value; Apply(); } }
-        public CharacterCasing CharacterCasing { get; set; }
         public override BaseEdit CreateEditor() { var e = new TextEdit(); CopyTo(e.Properties); return e; }
         internal void CopyTo(RepositoryItemTextEdit p) { p.PasswordChar = PasswordChar; p.MaxLength = MaxLength; p.ReadOnly = ReadOnly; }
     }
@@ -986,8 +960,4 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class PersistentRepository : Component
-    {
-        public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-    }
 }

@@ -28,7 +28,6 @@ namespace DevExpress.XtraGrid
     public class GridLevelNode
     {
         public string RelationName { get; set; }
-        public BaseView LevelTemplate { get; set; }
         public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
     }
     public class GridLevelNodeCollection : List<GridLevelNode> { }
@@ -47,7 +46,6 @@ namespace DevExpress.XtraGrid
     public class GridControl : UserControl, ISupportInitialize
     {
         public const int InvalidRowHandle = int.MinValue + 1;
-        public const int NewItemRowHandle = int.MinValue;
         internal readonly DataGridView Grid;
         object dataSource;
         BaseView mainView;
@@ -95,7 +93,6 @@ namespace DevExpress.XtraGrid
         public void EndInit() { if (mainView != null) mainView.RefreshData(); }
         public void BeginUpdate() { Grid.SuspendLayout(); }
         public void EndUpdate() { Grid.ResumeLayout(); }
-        public void ShowPrintPreview() { }
         public override bool Focused { get { return base.Focused || Grid.Focused; } }
         protected override void OnMouseHover(EventArgs e) { base.OnMouseHover(e); }
         protected override void OnMouseMove(MouseEventArgs e)
@@ -239,7 +236,6 @@ namespace DevExpress.XtraGrid.Columns
         public int GroupIndex { get; set; } = -1;
         internal void SetSort(ColumnSortOrder order, int index) { sortOrder = order; }
         public RepositoryItem ColumnEdit { get; set; }
-        public RepositoryItem RealColumnEdit { get { return ColumnEdit; } }
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
@@ -247,9 +243,7 @@ namespace DevExpress.XtraGrid.Columns
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public StringAlignment ImageAlignment { get; set; }
         public int ImageIndex { get; set; } = -1;
-        public ColumnView ViewInstance { get { return View; } }
         public bool IsUnbound { get { return UnboundType != UnboundColumnType.Bound; } }
-        public void BestFit() { View?.BestFitColumn(this); }
         public override string ToString() { return Caption; }
     }
 
@@ -262,7 +256,6 @@ namespace DevExpress.XtraGrid.Columns
         public GridColumn ColumnByName(string name) { return this.FirstOrDefault(c => c.Name == name); }
         public new void Add(GridColumn c) { c.View = view; base.Add(c); view.LayoutChanged(); }
         public GridColumn AddField(string fieldName) { var c = new GridColumn { FieldName = fieldName, Name = "col" + fieldName }; Add(c); return c; }
-        public GridColumn AddVisible(string fieldName) { var c = AddField(fieldName); c.Visible = true; return c; }
         public new void AddRange(IEnumerable<GridColumn> columns) { foreach (var c in columns) { c.View = view; base.Add(c); } view.LayoutChanged(); }
         public new void Remove(GridColumn c) { base.Remove(c); view.LayoutChanged(); }
         internal void RemoveSilently(GridColumn c) { base.Remove(c); }
@@ -536,7 +529,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public int GetVisibleRowHandle(int visibleIndex) { return IsValidRowHandle(visibleIndex) ? visibleIndex : InvalidRowHandle; }
         public int GetVisibleIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
         public object GetRow(int rowHandle) { int i = GetDataSourceRowIndex(rowHandle); return i < 0 ? null : list[i]; }
-        public object GetFocusedRow() { return GetRow(FocusedRowHandle); }
         public abstract int FocusedRowHandle { get; set; }
 
         object GetListSourceRowCellValue(int listIndex, GridColumn column)
@@ -561,8 +553,6 @@ namespace DevExpress.XtraGrid.Views.Base
             var p = props?[fieldName];
             return i < 0 || p == null ? null : p.GetValue(list[i]);
         }
-        public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(FocusedRowHandle, column); }
-        public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(FocusedRowHandle, fieldName); }
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
             int i = GetDataSourceRowIndex(rowHandle);
@@ -588,7 +578,6 @@ namespace DevExpress.XtraGrid.Views.Base
             InvalidateRow(rowHandle);
         }
         public void SetRowCellValue(int rowHandle, string fieldName, object value) { SetRowCellValue(rowHandle, Columns.ColumnByFieldName(fieldName), value); }
-        public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(FocusedRowHandle, column, value); }
 
         internal string GetDisplayText(GridColumn column, object value, int listIndex, int rowHandle)
         {
@@ -603,7 +592,6 @@ namespace DevExpress.XtraGrid.Views.Base
         }
         public string GetRowCellDisplayText(int rowHandle, GridColumn column) { return GetDisplayText(column, GetRowCellValue(rowHandle, column), GetDataSourceRowIndex(rowHandle), rowHandle); }
         public string GetRowCellDisplayText(int rowHandle, string fieldName) { return GetRowCellDisplayText(rowHandle, Columns.ColumnByFieldName(fieldName)); }
-        public string GetFocusedDisplayText() { return FocusedColumn == null ? "" : GetRowCellDisplayText(FocusedRowHandle, FocusedColumn); }
 
         public abstract GridColumn FocusedColumn { get; set; }
         public abstract void InvalidateRow(int rowHandle);
@@ -624,10 +612,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool IsEditing { get { return ActiveEditor != null; } }
         public void ShowEditor() { }
         public void HideEditor() { }
-        public void CloseEditor() { }
         public void PostEditor() { }
         public bool UpdateCurrentRow() { return true; }
-        public void CancelUpdateCurrentRow() { }
         public void ClearSorting() { SortInfo.Clear(); }
         public virtual void SelectAll() { }
         public virtual void BeginSelection() { }
@@ -691,7 +677,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool RowAutoHeight { get; set; }
         public bool ShowPreviewLines { get; set; }
         public bool ShowDetailButtons { get; set; }
-        public bool ShowFooter { get; set; }
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public GroupDrawMode GroupDrawMode { get; set; }
@@ -1190,7 +1175,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridColumn Column { get; internal set; }
         public Rectangle ButtonBounds { get; internal set; }
         public bool GroupExpanded { get; internal set; } = true;
-        public string GroupText { get; internal set; }
     }
 
     public class GridRowInfoCollection : List<GridRowInfo>

@@ -87,16 +87,6 @@ namespace DevExpress.XtraPrinting
         public BrickStyle DefaultBrickStyle { get; set; }
         public SizeF MeasureString(string text, int width, StringFormat format) { return measure.MeasureString(text ?? "", Font, width, format); }
         public ITextBrick DrawString(string text, Rectangle rect) { var b = new TextBrick(text, rect) { Style = DefaultBrickStyle }; Bricks.Add(b); return b; }
-        public void Paint(Graphics g)
-        {
-            foreach (var b in Bricks)
-            {
-                var st = b.Style;
-                if (st != null && st.BackColor.A > 0) using (var br = new SolidBrush(st.BackColor)) g.FillRectangle(br, b.Rect);
-                using (var fb = new SolidBrush(st?.ForeColor ?? Color.Black)) g.DrawString(b.Text ?? "", st?.Font ?? Font, fb, b.Rect, b.StringFormat?.Value ?? new StringFormat());
-                if (st != null && st.Sides != BorderSide.None) using (var p = new Pen(st.BorderColor, st.BorderWidth)) g.DrawRectangle(p, b.Rect);
-            }
-        }
     }
 
     public interface IAccessible
@@ -123,12 +113,22 @@ namespace DevExpress.XtraPrinting
     public class PrintingSystem : PrintingSystemBase { }
 }
 
+
 namespace DevExpress.XtraPrinting.Native
 {
-    /// <summary>Paints a brick page to a printer page.</summary>
-    public static class BrickPagePainter
+    /// <summary>Paints the bricks a print layout made onto a printer or screen page.</summary>
+    public static class BrickPainter
     {
-        public static void PrintPage(BrickGraphics page, System.Drawing.Printing.PrintPageEventArgs e) { page.Paint(e.Graphics); e.HasMorePages = false; }
+        public static void Paint(BrickGraphics page, Graphics g)
+        {
+            foreach (var b in page.Bricks)
+            {
+                var st = b.Style;
+                if (st != null && st.BackColor.A > 0) using (var br = new SolidBrush(st.BackColor)) g.FillRectangle(br, b.Rect);
+                using (var fb = new SolidBrush(st?.ForeColor ?? Color.Black)) g.DrawString(b.Text ?? "", st?.Font ?? page.Font, fb, b.Rect, b.StringFormat?.Value ?? new StringFormat());
+                if (st != null && st.Sides != BorderSide.None) using (var p = new Pen(st.BorderColor, st.BorderWidth)) g.DrawRectangle(p, b.Rect);
+            }
+        }
     }
 }
 
@@ -206,8 +206,6 @@ namespace DevExpress.XtraGrid.Views.Printing
             SetDefaultBrickStyle(Graph, Bricks["Row"]);
             DrawTextBrick(Graph, View.GetRowCellDisplayText(rowHandle, cell.Column), r);
         }
-        /// <summary>Lays out the whole view: columns, header, rows.</summary>
-        public void PrintView() { CreatePrintColumnCollection(); PrintHeader(Graph); PrintRows(Graph); }
     }
 }
 
@@ -299,18 +297,5 @@ namespace DevExpress.XtraReports.UI
         public string Version { get; set; }
         public void BeginInit() { }
         public void EndInit() { }
-        /// <summary>The text lines of the detail band's cells, one per data row.</summary>
-        public IEnumerable<string> GetDetailLines()
-        {
-            var rows = DataSource as IEnumerable ?? new object[0];
-            foreach (var row in rows)
-                foreach (var band in Bands.OfType<DetailBand>())
-                    foreach (var c in band.Controls)
-                    {
-                        var t = c as XRTable;
-                        if (t == null) { yield return c.GetText(row); continue; }
-                        foreach (var r in t.Rows) yield return string.Join("\t", r.Cells.Select(cell => cell.GetText(row)));
-                    }
-        }
     }
 }

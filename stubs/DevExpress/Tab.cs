@@ -41,7 +41,6 @@ namespace DevExpress.XtraTab
             get { return pageVisible; }
             set { if (pageVisible == value) return; pageVisible = value; Owner?.UpdateVisible(this); }
         }
-        public bool PageEnabled { get { return Enabled; } set { Enabled = value; } }
         public string Tooltip { get { return ToolTipText; } set { ToolTipText = value; } }
     }
 
@@ -94,7 +93,6 @@ namespace DevExpress.XtraTab
             get { return (XtraTabPage)SelectedTab; }
             set { if (value != null && value.PageVisible) SelectedTab = value; }
         }
-        public int SelectedTabPageIndex { get { return TabPages.IndexOf(SelectedTabPage); } set { SelectedTabPage = TabPages[value]; } }
         internal void UpdateVisible(XtraTabPage page)
         {
             updating = true;
@@ -190,7 +188,6 @@ namespace DevExpress.XtraLayout
         public bool AllowHotTrack { get; set; }
     }
 
-    public class EmptySpaceItem : BaseLayoutItem { }
 
     public class LayoutGroupItemCollection : List<BaseLayoutItem> { }
 

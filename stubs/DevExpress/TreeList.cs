@@ -122,11 +122,9 @@ namespace DevExpress.XtraTreeList.Nodes
         internal void SetValues(object[] data) { if (data == null) return; for (int i = 0; i < data.Length; i++) values[i] = data[i]; }
         public string GetDisplayText(object column) { var c = column as TreeListColumn ?? TreeList?.Columns.ColumnByFieldName(column as string); return TreeList == null ? Convert.ToString(GetValue(column)) : TreeList.GetDisplayText(this, c); }
         public TreeListNode NextNode { get { var n = View.NextNode; return n?.Tag as TreeListNode; } }
-        public TreeListNode PrevNode { get { var n = View.PrevNode; return n?.Tag as TreeListNode; } }
         public TreeListNode FirstNode { get { return Nodes.FirstNode; } }
         public TreeListNode LastNode { get { return Nodes.LastNode; } }
         public TreeListNode NextVisibleNode { get { return View.NextVisibleNode?.Tag as TreeListNode; } }
-        public TreeListNode PrevVisibleNode { get { return View.PrevVisibleNode?.Tag as TreeListNode; } }
         public void ExpandAll() { View.ExpandAll(); }
         public void CollapseAll() { View.Collapse(false); }
         public override string ToString() { return View.Text; }
@@ -266,7 +264,6 @@ namespace DevExpress.XtraTreeList
         public bool AutoCalcPreviewLineCount { get; set; }
         public bool AutoWidth { get; set; } = true;
         public bool ShowButtons { get; set; } = true;
-        public bool ShowRoot { get; set; } = true;
     }
     public class TreeListOptionsMenu { public bool EnableColumnMenu { get; set; } = true; public bool EnableFooterMenu { get; set; } = true; }
     public class TreeListOptionsSelection { public bool EnableAppearanceFocusedCell { get; set; } = true; public bool EnableAppearanceFocusedRow { get; set; } = true; public bool UseIndicatorForSelection { get; set; } public bool MultiSelect { get; set; } }
@@ -434,8 +431,6 @@ namespace DevExpress.XtraTreeList
             var data = nodeData as object[] ?? (nodeData == null ? new object[0] : new[] { nodeData });
             return list.AddNode(data, tag);
         }
-        public TreeListNode AppendNode(object nodeData, int parentNodeId) { return AppendNode(nodeData, FindNodeByID(parentNodeId)); }
-        public TreeListNode FindNodeByID(int id) { return All(nodes).FirstOrDefault(n => n.Id == id); }
         internal static IEnumerable<TreeListNode> All(TreeListNodes list) { foreach (var n in list) { yield return n; foreach (var c in All(n.Nodes)) yield return c; } }
         public void ClearNodes() { nodes.Clear(); SetFocused(null); }
         public void DeleteNode(TreeListNode node) { (node.ParentNode == null ? nodes : node.ParentNode.Nodes).Remove(node); }
@@ -490,7 +485,6 @@ namespace DevExpress.XtraTreeList
             if (column?.ColumnEdit != null) return column.ColumnEdit.GetDisplayText(value);
             return value == null ? "" : Convert.ToString(value);
         }
-        public string GetNodeDisplayValueText(TreeListNode node, TreeListColumn column) { return GetDisplayText(node, column); }
 
         internal void RefreshText(TreeListNode node)
         {

@@ -85,7 +85,6 @@ namespace DevExpress.Utils
             TextOptions.HAlignment = source.TextOptions.HAlignment; TextOptions.VAlignment = source.TextOptions.VAlignment; TextOptions.WordWrap = source.TextOptions.WordWrap; TextOptions.Trimming = source.TextOptions.Trimming;
         }
         public object Clone() { return new AppearanceObject(this); }
-        public Brush GetBackBrush(Drawing.GraphicsCache cache) { return new SolidBrush(BackColor.IsEmpty ? SystemColors.Window : BackColor); }
         public Brush GetForeBrush(Drawing.GraphicsCache cache) { return new SolidBrush(ForeColor.IsEmpty ? SystemColors.WindowText : ForeColor); }
         public Color GetForeColor() { return ForeColor.IsEmpty ? SystemColors.WindowText : ForeColor; }
         public Color GetBackColor() { return BackColor.IsEmpty ? SystemColors.Window : BackColor; }
@@ -208,14 +207,10 @@ namespace DevExpress.Utils
         public string Title { get; set; }
         public SuperToolTip SuperTip { get; set; }
         public ToolTipType ToolTipType { get; set; }
-        public ToolTipIconType IconType { get; set; }
         public bool AllowHtmlText { get; set; }
-        public Point ToolTipPosition { get; set; }
         public int Interval { get; set; }
-        public bool ImmediateToolTip { get; set; }
     }
 
-    public enum ToolTipIconType { None, Application, Asterisk, Error, Exclamation, Hand, Information, Question, Warning, WindLogo }
 
     public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
     {
@@ -302,7 +297,6 @@ namespace DevExpress.Utils
         public void ShowHint(ToolTipControllerShowEventArgs args) { ShowHint(args.Title, args.ToolTip); }
         public void ShowHint(string text, ToolTipLocation location) { ShowHint(text, Cursor.Position); }
         public void HideHint() { if (shownOn != null) { tip.Hide(shownOn); shownOn = null; } }
-        public ToolTipControllerShowEventArgs CreateShowArgs() { return new ToolTipControllerShowEventArgs(); }
         protected override void Dispose(bool disposing) { if (disposing) tip.Dispose(); base.Dispose(disposing); }
     }
 
@@ -388,11 +382,8 @@ namespace DevExpress.Utils.Drawing
         public string Caption { get; set; }
         public Rectangle CaptionRect { get; set; }
         public DrawElementInfoCollection InnerElements { get; } = new DrawElementInfoCollection();
-        public bool IsTopMost { get; set; }
-        public HeaderPositionKind HeaderPosition { get; set; }
     }
 
-    public enum HeaderPositionKind { Left, Center, Right, Special }
 
     public class DrawElementInfo
     {
@@ -444,15 +435,6 @@ namespace DevExpress.Utils.Menu
         }
     }
 
-    public class DXMenuCheckItem : DXMenuItem
-    {
-        public DXMenuCheckItem() { }
-        public DXMenuCheckItem(string caption) : base(caption) { }
-        public DXMenuCheckItem(string caption, bool check) : base(caption) { Checked = check; }
-        public bool Checked { get; set; }
-        internal override ToolStripItem ToItem() { var i = (ToolStripMenuItem)base.ToItem(); i.Checked = Checked; i.Click += (s, e) => Checked = !Checked; return i; }
-    }
-
     public class DXMenuItemCollection : List<DXMenuItem> { }
 
     public class DXSubMenuItem : DXMenuItem
@@ -492,15 +474,7 @@ namespace DevExpress.LookAndFeel
         public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
         public bool UseDefaultLookAndFeel { get; set; } = true;
         public bool UseWindowsXPTheme { get; set; }
-        public string SkinName { get; set; } = "";
-        public void SetSkinStyle(string name) { SkinName = name; }
-        public void SetFlatStyle() { Style = LookAndFeelStyle.Flat; }
-        public void SetUltraFlatStyle() { Style = LookAndFeelStyle.UltraFlat; }
-        public void SetStyle3D() { Style = LookAndFeelStyle.Style3D; }
-        public void SetWindowsXPStyle() { UseWindowsXPTheme = true; }
-        public void Assign(UserLookAndFeel source) { Style = source.Style; UseDefaultLookAndFeel = source.UseDefaultLookAndFeel; UseWindowsXPTheme = source.UseWindowsXPTheme; SkinName = source.SkinName; }
-        public UserLookAndFeel ActiveLookAndFeel { get { return UseDefaultLookAndFeel ? Default : this; } }
-        public LookAndFeelStyle ActiveStyle { get { return ActiveLookAndFeel.Style; } }
+        public void Assign(UserLookAndFeel source) { Style = source.Style; UseDefaultLookAndFeel = source.UseDefaultLookAndFeel; UseWindowsXPTheme = source.UseWindowsXPTheme; }
     }
 
     public class DefaultLookAndFeel : Component
