@@ -125,6 +125,7 @@ namespace DevExpress.XtraBars
     }
 
     public class BarItemAppearance : AppearanceObject { }
+    public class BarItemAppearances { public AppearanceObject Normal { get; } = new AppearanceObject(); }
 
     /// <summary>An item of the bar manager: a command shown by its links on bars and menus.</summary>
     public class BarItem : Component
@@ -307,6 +308,8 @@ namespace DevExpress.XtraBars
         object editValue;
         internal readonly List<BaseEdit> Editors = new List<BaseEdit>();
         public RepositoryItem Edit { get; set; }
+        public BarItemAppearances ItemAppearance { get; } = new BarItemAppearances();
+        public int EditHeight { get; set; }
         public event EventHandler EditValueChanged;
         public event ItemCancelEventHandler ShowingEditor;
         public event ItemClickEventHandler HiddenEditor;
@@ -326,6 +329,8 @@ namespace DevExpress.XtraBars
             var editor = Edit != null ? Edit.CreateEditor() : new TextEdit();
             editor.EditValue = editValue;
             editor.Width = link.Width > 0 ? link.Width : Width > 0 ? Width : 100;
+            if (EditHeight > 0) editor.Height = EditHeight;
+            if (ItemAppearance.Normal.Options.UseForeColor) editor.ForeColor = ItemAppearance.Normal.ForeColor;
             editor.EditValueChanged += (s, e) => EditValue = editor.EditValue;
             var editLink = link as BarEditItemLink;
             if (editLink != null) editLink.ActiveEditor = editor;
@@ -375,6 +380,7 @@ namespace DevExpress.XtraBars
         public Point FloatLocation { get; set; }
         public Size FloatSize { get; set; }
         public int Offset { get; set; }
+        public int BarItemHorzIndent { get; set; }
         public bool Visible { get; set; } = true;
         public BarOptions OptionsBar { get; } = new BarOptions();
         public AppearanceObject Appearance { get; } = new AppearanceObject();
@@ -559,7 +565,9 @@ namespace DevExpress.XtraBars
             foreach (var l in bar.ItemLinks)
             {
                 if (l.BeginGroup && strip.Items.Count > 0) strip.Items.Add(new ToolStripSeparator());
-                strip.Items.Add(l.Item.CreateToolStripItem(l, inMenu));
+                var t = l.Item.CreateToolStripItem(l, inMenu);
+                if (bar.BarItemHorzIndent > 0) t.Padding = new Padding(bar.BarItemHorzIndent, t.Padding.Top, bar.BarItemHorzIndent, t.Padding.Bottom);
+                strip.Items.Add(t);
             }
             var dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
             strip.Dock = dock;
@@ -582,7 +590,7 @@ namespace DevExpress.XtraBars
         public string Name { get; set; }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public LinksInfo LinksPersistInfo { get; private set; }
-        public event CancelEventHandler BeforePopup;
+        public event EventHandler BeforePopup;
         public event EventHandler CloseUp;
         public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
         public void ClearLinks() { ItemLinks.Clear(); LinksPersistInfo.Clear(); }
@@ -592,9 +600,7 @@ namespace DevExpress.XtraBars
         internal void Fill(ToolStripItemCollection items) { BarManager.FillMenu(items, ItemLinks); }
         public void ShowPopup(Point screenPoint)
         {
-            var e = new CancelEventArgs();
-            BeforePopup?.Invoke(this, e);
-            if (e.Cancel) return;
+            BeforePopup?.Invoke(this, EventArgs.Empty);
             HidePopup();
             var control = CreatePopupControl(Manager);
             strip = control.Strip;

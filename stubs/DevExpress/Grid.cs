@@ -76,9 +76,10 @@ namespace DevExpress.XtraGrid
         public object DataSource
         {
             get { return dataSource; }
-            set { dataSource = value; var b = dataSource as BindingSource; if (b != null) b.ListChanged += (s, e) => RefreshDataSource(); RefreshDataSource(); }
+            set { dataSource = value; var b = dataSource as BindingSource; if (b != null) b.ListChanged += (s, e) => RefreshDataSource(); RefreshDataSource(); DataSourceChanged?.Invoke(this, EventArgs.Empty); }
         }
         public string DataMember { get; set; }
+        public event EventHandler DataSourceChanged;
         public BaseView MainView
         {
             get { if (mainView == null) MainView = new GridView(); return mainView; }
@@ -818,6 +819,15 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowCellCustomDrawEventHandler CustomDrawCell;
         public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
         public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
+        public event CustomDrawEventHandler CustomDrawEmptyForeground;
+        public event CustomDrawEventHandler CustomDrawGroupPanel;
+        /// <summary>The row shown at the top of the scrolled area.</summary>
+        public int TopRowIndex
+        {
+            get { var d = Dgv; return d == null || d.RowCount == 0 ? 0 : Math.Max(0, d.FirstDisplayedScrollingRowIndex); }
+            set { var d = Dgv; if (d != null && d.RowCount > 0) d.FirstDisplayedScrollingRowIndex = Math.Max(0, Math.Min(value, d.RowCount - 1)); }
+        }
+        public void ClearGrouping() { foreach (var c in Columns) c.GroupIndex = -1; GroupCount = 0; RefreshData(); }
         public event DragObjectStartEventHandler DragObjectStart;
         public event DragObjectDropEventHandler DragObjectDrop;
         public event RowAllowEventHandler GroupRowCollapsing;
@@ -836,6 +846,12 @@ namespace DevExpress.XtraGrid.Views.Grid
             d.CellValuePushed += (s, e) => SetRowCellValue(e.RowIndex, (GridColumn)d.Columns[e.ColumnIndex].Tag, e.Value);
             d.CellFormatting += OnCellFormatting;
             d.CellPainting += OnCellPainting;
+            d.Paint += (s, e) =>
+            {
+                if (RowCount > 0 || CustomDrawEmptyForeground == null) return;
+                var top = d.ColumnHeadersVisible ? d.ColumnHeadersHeight : 0;
+                CustomDrawEmptyForeground(this, new CustomDrawEventArgs(new GraphicsCache(e.Graphics), new Rectangle(0, top, d.ClientSize.Width, d.ClientSize.Height - top), Appearance.Empty));
+            };
             d.CurrentCellChanged += (s, e) => SyncFocus();
             d.SelectionChanged += (s, e) => { if (!suppressSelection) SyncSelection(); };
             d.CellBeginEdit += (s, e) => { var c = (GridColumn)d.Columns[e.ColumnIndex].Tag; e.Cancel = !OptionsBehavior.Editable || OptionsBehavior.ReadOnly || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly || !RaiseShowingEditor(); };

@@ -355,6 +355,7 @@ namespace DevExpress.XtraTreeList
             View.BeforeSelect += (s, e) => { var a = new BeforeFocusNodeEventArgs(focused, (TreeListNode)e.Node.Tag); BeforeFocusNode?.Invoke(this, a); e.Cancel = !a.CanFocus; };
             View.AfterSelect += (s, e) => SetFocused((TreeListNode)e.Node?.Tag);
             View.NodeMouseClick += (s, e) => { if (e.X < e.Node.Bounds.Left && e.Node.StateImageIndex >= 0) StateImageClick?.Invoke(this, new NodeClickEventArgs((TreeListNode)e.Node.Tag, e.Location)); };
+            View.DrawNode += OnDrawNode;
             View.MouseDown += (s, e) => OnMouseDown(e);
             View.MouseUp += (s, e) => OnMouseUp(e);
             View.MouseMove += (s, e) => OnMouseMove(e);
@@ -399,13 +400,46 @@ namespace DevExpress.XtraTreeList
         public event NodeEventHandler AfterExpand;
         public event BeforeCollapseEventHandler BeforeCollapse;
         public event NodeEventHandler AfterCollapse;
-        public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
+        CustomDrawNodeCellEventHandler customDrawNodeCell;
+        /// <summary>Raised for each shown node's cell; the tree draws its text itself unless a handler sets Handled.</summary>
+        public event CustomDrawNodeCellEventHandler CustomDrawNodeCell
+        {
+            add { customDrawNodeCell += value; View.DrawMode = TreeViewDrawMode.OwnerDrawText; }
+            remove { customDrawNodeCell -= value; if (customDrawNodeCell == null) View.DrawMode = TreeViewDrawMode.Normal; }
+        }
+        void OnDrawNode(object sender, DrawTreeNodeEventArgs e)
+        {
+            var node = e.Node.Tag as TreeListNode;
+            if (customDrawNodeCell == null || node == null || e.Bounds.IsEmpty) { e.DrawDefault = true; return; }
+            var column = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).FirstOrDefault() ?? Columns.FirstOrDefault();
+            var a = new AppearanceObject();
+            bool selected = (e.State & TreeNodeStates.Selected) != 0;
+            a.BackColor = selected ? SystemColors.Highlight : View.BackColor;
+            a.ForeColor = selected ? SystemColors.HighlightText : View.ForeColor;
+            a.Font = View.Font;
+            var args = new CustomDrawNodeCellEventArgs(new GraphicsCache(e.Graphics), e.Bounds, a, node, column, e.Node.Text) { Focused = selected };
+            customDrawNodeCell(this, args);
+            if (args.Handled) return;
+            a.FillRectangle(args.Cache, e.Bounds);
+            TextRenderer.DrawText(e.Graphics, args.CellText, a.Font, e.Bounds, a.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+        }
         public event GetNodeDisplayValueEventHandler GetNodeDisplayValue;
         public event CellValueChangedEventHandler CellValueChanged;
         public event NodeClickEventHandler StateImageClick;
         public event GetSelectImageEventHandler GetSelectImage;
         public event CompareNodeValuesEventHandler CompareNodeValues;
         public event EventHandler SelectionChanged;
+        public event CancelEventHandler ShowingEditor;
+        public ShowButtonModeEnum ShowButtonMode { get; set; }
+        /// <summary>How many nodes are shown (their parents expanded).</summary>
+        public int VisibleNodesCount { get { int n = 0; for (var t = View.Nodes.Count > 0 ? View.Nodes[0] : null; t != null; t = t.NextVisibleNode) n++; return n; } }
+        /// <summary>The index, among shown nodes, of the node at the top.</summary>
+        public int TopVisibleNodeIndex
+        {
+            get { int i = 0; for (var t = View.Nodes.Count > 0 ? View.Nodes[0] : null; t != null && t != View.TopNode; t = t.NextVisibleNode) i++; return i; }
+            set { int i = 0; var t = View.Nodes.Count > 0 ? View.Nodes[0] : null; while (t != null && i < value && t.NextVisibleNode != null) { t = t.NextVisibleNode; i++; } if (t != null) View.TopNode = t; }
+        }
+        public void InvalidateNodes() { RefreshTexts(); View.Invalidate(); }
         public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
         Scrolling.ScrollInfo scrollInfo;
         public void SetFocusedNode(TreeListNode node) { FocusedNode = node; }
