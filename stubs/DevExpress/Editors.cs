@@ -325,22 +325,28 @@ namespace DevExpress.XtraEditors
         public SplitContainerControl()
         {
             panel1 = new SplitGroupPanel(base.Panel1); panel2 = new SplitGroupPanel(base.Panel2);
+            SplitterMoved += (s, e) => { if (splitterPosition >= 0) splitterPosition = SplitterPosition; };
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public new SplitGroupPanel Panel1 { get { return panel1; } }
         public new SplitGroupPanel Panel2 { get { return panel2; } }
         public bool Horizontal { get { return Orientation == Orientation.Vertical; } set { Orientation = value ? Orientation.Vertical : Orientation.Horizontal; } }
+        int splitterPosition = -1;
+        /// <summary>The size of the fixed panel (Panel1 unless Panel2 is fixed); kept while the control resizes.</summary>
         public int SplitterPosition
         {
             get { return fixedPanel == SplitFixedPanel.Panel2 ? (Horizontal ? Width : Height) - SplitterDistance - SplitterWidth : SplitterDistance; }
-            set
-            {
-                int total = Horizontal ? Width : Height;
-                int d = fixedPanel == SplitFixedPanel.Panel2 ? total - value - SplitterWidth : value;
-                if (d > 0 && d < total) SplitterDistance = d;
-            }
+            set { splitterPosition = value; ApplySplitterPosition(); }
         }
+        void ApplySplitterPosition()
+        {
+            if (splitterPosition < 0) return;
+            int total = Horizontal ? Width : Height;
+            int d = fixedPanel == SplitFixedPanel.Panel2 ? total - splitterPosition - SplitterWidth : splitterPosition;
+            if (d >= Panel1MinSize && d <= total - Panel2MinSize - SplitterWidth) SplitterDistance = d;
+        }
+        protected override void OnSizeChanged(EventArgs e) { base.OnSizeChanged(e); ApplySplitterPosition(); }
         public new SplitFixedPanel FixedPanel
         {
             get { return fixedPanel; }
