@@ -516,7 +516,10 @@ namespace DevExpress.XtraEditors
             {
                 if (!b.Visible) continue;
                 var eb = b;
-                var btn = new Button { Text = eb.Text, Image = eb.Image, Enabled = eb.Enabled, Width = eb.Width > 0 ? eb.Width + 6 : 22, Height = 20, Margin = Padding.Empty, FlatStyle = FlatStyle.Flat, Tag = eb };
+                var btn = new Button { Image = eb.Image, Enabled = eb.Enabled, Height = 20, Margin = Padding.Empty, Padding = Padding.Empty, Tag = eb };
+                btn.Width = Math.Max(eb.Width > 0 ? eb.Width + 6 : 22, TextRenderer.MeasureText(eb.Text, btn.Font).Width + 10);
+                // The caption is drawn over the button face: a button this low shows no text of its own.
+                if (eb.Image == null) btn.Paint += (s, e) => TextRenderer.DrawText(e.Graphics, eb.Text, btn.Font, btn.ClientRectangle, btn.Enabled ? btn.ForeColor : SystemColors.GrayText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
                 btn.MouseDown += (s, e) => { var a = new ButtonPressedEventArgs(eb); ButtonPressed?.Invoke(this, a); Properties.RaiseButtonPressed(this, a); };
                 btn.Click += (s, e) => OnButtonClick(new ButtonPressedEventArgs(eb));
                 buttonPanel.Controls.Add(btn);

@@ -843,7 +843,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (g == null) return;
             var d = g.Grid;
             d.CellValueNeeded += (s, e) => { if (e.ColumnIndex >= 0) e.Value = GetRowCellValue(e.RowIndex, (GridColumn)d.Columns[e.ColumnIndex].Tag); };
-            d.CellValuePushed += (s, e) => SetRowCellValue(e.RowIndex, (GridColumn)d.Columns[e.ColumnIndex].Tag, e.Value);
+            d.CellValuePushed += (s, e) =>
+            {
+                var c = (GridColumn)d.Columns[e.ColumnIndex].Tag;
+                var check = c.ColumnEdit as RepositoryItemCheckEdit;
+                SetRowCellValue(e.RowIndex, c, check != null && e.Value is bool ? check.GetValueByState((bool)e.Value ? CheckState.Checked : CheckState.Unchecked) : e.Value);
+            };
+            d.DataError += (s, e) => e.ThrowException = false;
             d.CellFormatting += OnCellFormatting;
             d.CellPainting += OnCellPainting;
             d.Paint += (s, e) =>
@@ -978,7 +984,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
             var c = (GridColumn)Dgv.Columns[e.ColumnIndex].Tag;
-            if (!(c.ColumnEdit is RepositoryItemCheckEdit))
+            var check = c.ColumnEdit as RepositoryItemCheckEdit;
+            if (check != null) { e.Value = check.IsChecked(e.Value); e.FormattingApplied = true; }
+            else
             {
                 e.Value = GetDisplayText(c, e.Value, GetDataSourceRowIndex(e.RowIndex), e.RowIndex);
                 e.FormattingApplied = true;

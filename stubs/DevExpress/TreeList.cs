@@ -485,6 +485,7 @@ namespace DevExpress.XtraTreeList
         public void HideEditor() { }
         public void ShowEditor() { }
         public override bool Focused { get { return base.Focused || View.Focused; } }
+        protected override void OnMouseMove(MouseEventArgs e) { base.OnMouseMove(e); ToolTipController?.ShowHintFor(this, e.Location); }
         public new bool Focus() { return View.Focus(); }
 
         /// <summary>What lies under a point of the control.</summary>
