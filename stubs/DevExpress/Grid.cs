@@ -95,13 +95,11 @@ namespace DevExpress.XtraGrid
         public void BeginUpdate() { Grid.SuspendLayout(); }
         public void EndUpdate() { Grid.ResumeLayout(); }
         public override bool Focused { get { return base.Focused || Grid.Focused; } }
-        protected override void OnMouseHover(EventArgs e) { base.OnMouseHover(e); }
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
             ToolTipController?.ShowHintFor(this, e.Location);
         }
-        internal Point ToGridPoint(Point p) { return p; }
     }
 
     class GridDataGridView : DataGridView
@@ -289,7 +287,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public object Images { get; set; }
         public StyleCollection ViewStyles { get; } = new StyleCollection();
         public bool IsFocusedView { get { return grid != null && grid.Focused; } }
-        public bool IsLoading { get { return updates > 0; } }
         public virtual void BeginInit() { updates++; }
         public virtual void EndInit() { if (--updates <= 0) { updates = 0; RefreshData(); } }
         public virtual void BeginUpdate() { updates++; }
