@@ -1,3 +1,5 @@
+using ZalriLio.Shared.Utils.IO.Serialization;
+
 namespace ZalriLio.Legacy.Serialization
 {
     /// <summary>

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
+using ZalriLio.Shared.Utils.IO.Serialization;
 
 namespace ZalriLio.Legacy.Serialization
 {
