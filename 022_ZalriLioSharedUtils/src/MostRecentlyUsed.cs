@@ -5,6 +5,8 @@ using Microsoft.Win32;
 
 namespace ZalriLio.Shared.Utils
 {
+    using Registry = Microsoft.Win32.Registry;
+
     /// <summary>
     /// This class manages a registry based MRU, for use with ZalriLio developer
     /// tools. This class certainly does not perform very well, and not sure it

@@ -1,6 +1,6 @@
 using System;
 using ZalriLio.Shared.Utils.IO.Serialization;
-using ZalriLio.Shared.Utils.IO.Serialization.Formatters;
+using ZalriLio.Legacy.Serialization;
 
 namespace ZalriLio.Shared.SQL
 {

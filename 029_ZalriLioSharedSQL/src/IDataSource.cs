@@ -1,4 +1,4 @@
-using ZalriLio.Shared.Utils.IO.Serialization;
+using ZalriLio.Legacy.Serialization;
 
 namespace ZalriLio.Shared.SQL
 {

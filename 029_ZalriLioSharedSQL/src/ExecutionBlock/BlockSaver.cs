@@ -45,11 +45,11 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
         }
 
         /// <summary>
-        /// Uses the given Encoding directly. OtherEncoding only satisfies the set-once rule and
+        /// Uses the given Encoding directly. UserSpecifiedEncoder only satisfies the set-once rule and
         /// would otherwise map to UTF-8 with a BOM.
         /// </summary>
         public BlockSaver(string fileName, Encoding encoding, IExecutionBlock block, bool appendToFile)
-            : this(fileName, IO.EncodingType.OtherEncoding, block, appendToFile)
+            : this(fileName, IO.EncodingType.UserSpecifiedEncoder, block, appendToFile)
         {
             m_FileEncoding = encoding;
             m_IsEncodingSet = true;
@@ -94,13 +94,13 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                     m_IsEncodingSet = true;
                     m_Encoding = value;
                     // UTF8 writes no BOM, while any other unlisted type uses UTF-8 with a BOM.
-                    // Ansi maps to 7-bit ASCII, so characters outside it are replaced.
+                    // ASCII maps to 7-bit ASCII, so characters outside it are replaced.
                     switch (m_Encoding)
                     {
                         case IO.EncodingType.Unicode:
                             m_FileEncoding = Encoding.Unicode;
                             break;
-                        case IO.EncodingType.Ansi:
+                        case IO.EncodingType.ASCII:
                             m_FileEncoding = Encoding.ASCII;
                             break;
                         case IO.EncodingType.UTF8:

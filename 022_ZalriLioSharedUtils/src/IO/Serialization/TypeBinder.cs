@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ZalriLio.Legacy.Serialization;
 
 namespace ZalriLio.Shared.Utils.IO.Serialization {
 	/// <summary>
