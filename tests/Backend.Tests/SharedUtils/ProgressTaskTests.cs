@@ -5,6 +5,7 @@ using Xunit;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.Shared.Utils.ProgressTasks;
+using Legacy = ZalriLio.Legacy.ProgressTasks;
 
 namespace Backend.Tests.SharedUtils
 {
@@ -102,6 +103,38 @@ namespace Backend.Tests.SharedUtils
             var steps = new Steps(1);
             Assert.Throws<ArgumentNullException>(() => new ProgressTask(null, steps));
             Assert.Throws<ArgumentNullException>(() => new ProgressTask(steps.Run, null));
+        }
+
+        /// <summary>
+        /// Work written against the ZalriLio.Legacy.ProgressTasks names, reporting through a
+        /// percentage tracker.
+        /// </summary>
+        private sealed class LegacySteps : Legacy.ICancellable
+        {
+            public int Reports;
+            public Legacy.StatusEventHandler Status { get; set; }
+            public void CancelOperation() { }
+
+            public void Run()
+            {
+                var tracker = new Legacy.ProgressPercentageTracker(this) { Message = "Copying", LowerLimit = 0, UpperLimit = 4 };
+                for (int i = 0; i < 4; i++)
+                {
+                    if (tracker.Increment())
+                        Reports++;
+                }
+            }
+        }
+
+        [Fact]
+        public void LegacyTasksRunThroughTheLegacyExecutor()
+        {
+            var work = new LegacySteps();
+            var executor = new Legacy.SimpleProgressTaskExecutor();
+            executor.SetTasks(new List<Legacy.ProgressTask> { new Legacy.ProgressTask(work.Run, work) { TaskName = "Copy" } });
+            Assert.Equal(Legacy.ProgressExecResult.OK, executor.Run());
+            Assert.Equal(Legacy.ProgressExecState.FinishedSuccessfully, executor.StateOfTasks);
+            Assert.Equal(4, work.Reports);
         }
     }
 }

@@ -76,7 +76,6 @@ namespace ZalriLio.SQL.Shared
 		void SetTasks(ProgressTasks tasks);
 		ProgressExecResult Run();
 		bool CancelOperation();
-		bool BlockOnRun { get; set; }
 		ProgressExecState StateOfTasks { get; }
 		event WorkerThreadExceptionEvent WorkerThreadExceptionEvent;
 		event WorkerThreadFinishedEvent WorkerThreadFinishedEvent;
