@@ -73,13 +73,23 @@ namespace Backend.Tests.SharedUtils
             {
                 using (var logger = new FileLogger(folder, LogLevel.Serious))
                 {
-                    logger.Log(LogLevel.Error, "Tool", "Engine", "Disk full");
-                    logger.Log(LogLevel.Debug, "Tool", "Engine", "Opening file");
+                    Logger.Initialize("Tool", LogLevel.All);
+                    Logger.Loggers.Add(logger);
+                    try
+                    {
+                        ComponentLogger engine = Logger.GetComponentLogger("Engine");
+                        engine.LogError("Disk {0} full", "C:");
+                        engine.LogDebug("Opening file");
+                    }
+                    finally
+                    {
+                        Logger.Loggers.Clear();
+                    }
                 }
                 string[] files = Directory.GetFiles(Path.Combine(folder, "Tool"));
                 Assert.Single(files);
                 string log = File.ReadAllText(files[0]);
-                Assert.Contains("Disk full", log);
+                Assert.Contains("Disk C: full", log);
                 Assert.DoesNotContain("Opening file", log);
             }
             finally
