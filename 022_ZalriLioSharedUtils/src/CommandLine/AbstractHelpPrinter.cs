@@ -6,9 +6,9 @@ namespace ZalriLio.Shared.Utils.CommandLine
 {
     /// <summary>
     /// Prints a command line's help in a fixed order, leaving each section's form to the
-    /// subclass: header, product and copyright (the title line); then command, description, exit
-    /// codes, the options with the values of their enumerations, the deprecated options, and the
-    /// footer.
+    /// subclass: the title line is header, product and copyright; the help is command,
+    /// description, exit codes, the options with the values of their enumerations, the deprecated
+    /// options, and the footer.
     /// </summary>
     internal abstract class AbstractHelpPrinter : IHelpPrinter
     {
@@ -35,10 +35,12 @@ namespace ZalriLio.Shared.Utils.CommandLine
             PrintCopyright();
         }
 
+        /// <summary>
+        /// The title line is not repeated here: the caller prints it first (the HTML printer
+        /// from its own PrintHelp, inside the document's header).
+        /// </summary>
         public virtual void PrintHelp(CommandLineMetaDefinition spec, TextWriter writer)
         {
-            PrintProductTitleLine(spec, writer);
-
             m_Spec = spec;
             m_Writer = writer;
 
