@@ -3,7 +3,6 @@ using antlr.collections;
 using ZalriLio;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using System.Runtime.CompilerServices;
-using Tokeniser = ZalriLio.DalbeBex.ASTParser.SQLTokenizer;
 namespace ZalriLio.DalbeBex.ASTParser
 {
 	internal partial class StructureParser : LLkParser, IStructureParser

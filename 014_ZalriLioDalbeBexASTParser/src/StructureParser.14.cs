@@ -1,8 +1,6 @@
 using antlr.collections;
 using antlr.collections.impl;
 using Debug = System.Diagnostics.Debug;
-using zalrilio.sqlScriptOrganiser;
-using ZalriLio.Shared.SqlScriptOrganiser.ParsingHelpers;
 
 namespace ZalriLio.DalbeBex.ASTParser {
 	internal partial class StructureParser : antlr.LLkParser, IStructureParser{

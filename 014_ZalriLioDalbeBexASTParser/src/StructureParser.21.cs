@@ -1,6 +1,5 @@
 using antlr.collections;
 using antlr.debug;
-using ZalriLio.DalbeBex.ASTParser.Exceptions;
 using ZalriLio.DalbeBex.Logging;
 
 namespace ZalriLio.DalbeBex.ASTParser

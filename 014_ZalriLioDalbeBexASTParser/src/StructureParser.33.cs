@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
-using ZalriLio.DalbeBex.Diagnostics;
-using ZalriLio.DalbeBex.SQLParser;
 using antlr;
 using antlr.collections;
 using antlr.collections.impl;

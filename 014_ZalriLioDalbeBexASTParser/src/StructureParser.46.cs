@@ -11,9 +11,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 	using IToken = antlr.IToken;
 	using TokenStreamSelector = antlr.TokenStreamSelector;
 	using TokenStreamRetryException = antlr.TokenStreamRetryException;
-	using TokenStreamRewriteEngine = antlr.TokenStreamRewriteEngine;
 	using SemanticException = antlr.SemanticException;
-	using TreeParser = antlr.TreeParser;
 	using AST = antlr.collections.AST;
 	using RecognitionException = antlr.RecognitionException;
 	using NoViableAltException = antlr.NoViableAltException;

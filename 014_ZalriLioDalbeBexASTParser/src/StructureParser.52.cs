@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using antlr;
 using ZalriLio.DalbeBex;
-using ZalriLio.DalbeBex.ASTEngine;
 using ZalriLio.DalbeBex.Logging;
 
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using antlr;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Factory;
-using ZalriLio.DalbeBex.ASTParser.Normalisation;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.ASTParser.Errors;
 

@@ -196,7 +196,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 			return null;
 		}
 
-		public static StructureParser CreateParseStream(TextReader reader, LexerOptions options, ISqlObjectReceiver receiver, ISqlObjectMetadataReceiver metadataReceiver)
+		internal static StructureParser CreateParseStream(TextReader reader, LexerOptions options, ISqlObjectReceiver receiver, ISqlObjectMetadataReceiver metadataReceiver)
 		{
 			ObjectMetadataFactory factory = new ObjectMetadataFactory(typeof(Element), metadataReceiver);
 			StructureParser structureParser = CreateParseStream(reader, options, factory);

@@ -11,7 +11,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Variables;
-using ZalriLio.DalbeBex.ASTParser.Utils;
 
 namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 {

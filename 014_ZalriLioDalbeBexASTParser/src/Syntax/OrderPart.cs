@@ -5,7 +5,6 @@ using System.Collections;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
-using ZalriLio.DalbeBex.Antlr.Tokens;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax
 {

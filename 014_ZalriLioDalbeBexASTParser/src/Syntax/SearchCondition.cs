@@ -2,7 +2,6 @@ using System;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
-using ZalriLio.DalbeBex.Antlr.Tokens;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax
 {

@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Antlr.Tokens;
 using System;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax

@@ -1,3 +1,4 @@
+using antlr.collections;
 using System;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 

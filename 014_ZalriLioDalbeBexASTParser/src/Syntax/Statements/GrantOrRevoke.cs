@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.ASTParser.Utils;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements

@@ -147,17 +147,17 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             }
         }
 
-        public System.Collections.Generic.ICollection<Constraints.Constraint> Constraints {
+        public System.Collections.Generic.ICollection<Constraint> Constraints {
             get {
                 // Only constraints that are column constraints are kept; the result is null when
                 // there are no arguments.
-                return Arguments?.GetChildren().OfType<Constraints.Constraint>().Where(c => c.IsColumnConstraint).ToList();
+                return Arguments?.GetChildren().OfType<Constraint>().Where(c => c.IsColumnConstraint).ToList();
             }
         }
 
-        public Constraints.Constraint Default {
+        public Constraint Default {
             get {
-                Constraints.Constraint result = null;
+                Constraint result = null;
                 // Two or more default constraints give null, the same as no default;
                 // CheckStructure only rejects a default of the wrong kind, never a duplicate.
                 foreach (var constraint in Constraints)
@@ -172,9 +172,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             }
         }
 
-        public Constraints.Constraint Identity {
+        public Constraint Identity {
             get {
-                Constraints.Constraint result = null;
+                Constraint result = null;
                 // Two or more identity constraints give null, the same as no identity.
                 foreach (var constraint in Constraints)
                     switch (constraint.ConstraintType) {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Properties;
-using ZalriLio.DalbeBex.ASTParser.Sql;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.General;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.ASTParser.Sql;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using antlr.collections;
-using ZalriLio.DalbeBex.ASTParser.Sql;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.ASTParser.Properties;
-using ZalriLio.DalbeBex.ASTParser.Sql;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables

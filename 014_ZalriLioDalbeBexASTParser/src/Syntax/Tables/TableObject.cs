@@ -1,3 +1,4 @@
+using antlr.collections;
 using System;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables

@@ -1,6 +1,6 @@
+using antlr.collections;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.ASTParser.Debug;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables

@@ -1,3 +1,4 @@
+using antlr.collections;
 using System.Collections.Generic;
 using System.Linq;
 

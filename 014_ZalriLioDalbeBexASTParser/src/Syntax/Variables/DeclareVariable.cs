@@ -4,7 +4,6 @@ using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
-using ZalriLio.DalbeBex.Antlr.Tokens;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Variables
 {

@@ -3,7 +3,6 @@ using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
-using ZalriLio.DalbeBex.Antlr.Tokens;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Variables
 {

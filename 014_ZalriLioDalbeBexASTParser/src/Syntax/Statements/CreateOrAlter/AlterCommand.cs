@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {

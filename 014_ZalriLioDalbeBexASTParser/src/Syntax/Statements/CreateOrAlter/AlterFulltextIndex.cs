@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {

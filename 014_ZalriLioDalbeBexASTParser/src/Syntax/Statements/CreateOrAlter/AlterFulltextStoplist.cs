@@ -1,5 +1,4 @@
 using System;
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter

@@ -1,5 +1,4 @@
 using System;
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
@@ -10,7 +9,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
     /// <remarks>
     /// <seealso href="http://msdn2.microsoft.com/en-us/library/ms188388.aspx"><c>ALTER INDEX</c> reference</seealso>
     /// </remarks>
-    public sealed class AlterIndex: CreateOrAlterIndex
+    public sealed class AlterIndex: CreateIndex
     {
         /// <summary>
         /// The statement must have exactly five children: name, table, alteration, options and a

@@ -1,5 +1,4 @@
 using System;
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 using Expressions = ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 

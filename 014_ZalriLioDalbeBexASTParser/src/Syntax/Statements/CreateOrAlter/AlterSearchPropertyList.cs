@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 using Expressions = ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 

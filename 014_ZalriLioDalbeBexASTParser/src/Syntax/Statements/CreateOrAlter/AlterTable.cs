@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Expressions = ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
-using ZalriLio.DalbeBex.ASTParser.ConformanceAnalysis.Conformance;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 using DataTypeSyntax = ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
 using Alter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;

@@ -4,7 +4,6 @@ using System.Linq;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 using ZalriLio.DalbeBex.ASTParser.Syntax.General;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.SetOptions;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {

@@ -1,6 +1,5 @@
 using System;
 using antlr.collections;
-using ANTLRClasses;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {

@@ -1,5 +1,4 @@
 using antlr.collections;
-using ANTLRClasses;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {
