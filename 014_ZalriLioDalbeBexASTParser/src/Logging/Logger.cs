@@ -24,8 +24,18 @@ namespace ZalriLio.DalbeBex.Logging.Log
 
 		public void LogWarning(string message, params object[] args)
 		{
+			Write("Warning", message, args);
+		}
+
+		public void LogInformation(string message, params object[] args)
+		{
+			Write("Information", message, args);
+		}
+
+		private void Write(string level, string message, object[] args)
+		{
 			string text = args != null && args.Length != 0 ? string.Format(message, args) : message;
-			Trace.WriteLine(string.Format("Warning [{0}]: {1}", m_Component, text));
+			Trace.WriteLine(string.Format("{0} [{1}]: {2}", level, m_Component, text));
 		}
 	}
 }

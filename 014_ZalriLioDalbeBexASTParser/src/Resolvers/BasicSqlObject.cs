@@ -65,7 +65,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             }
             // The None type skips the scope check, so an untyped reference may carry a schema or
             // an empty one.
-            if (SqlObjectType.None != type)
+            if (SqlObjectType.UnknownObject != type)
             {
                 // A type with no database-scoped flag set counts as schema-scoped and needs a
                 // non-empty schema.
@@ -144,7 +144,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             }
             // Types are flag sets: two typed objects match only when they share at least one flag,
             // while None on either side matches any type.
-            if ((SqlObjectType.None != a.Type) && (SqlObjectType.None != b.Type) && ((a.Type & b.Type) == 0))
+            if ((SqlObjectType.UnknownObject != a.Type) && (SqlObjectType.UnknownObject != b.Type) && ((a.Type & b.Type) == 0))
             {
                 //Disallow procedures == functions, as they are different objects with the same name
                 return false;

@@ -844,7 +844,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             if (name != null)
                 return name.Resolve();
 
-            Function f = node as Function;
+            Syntax.Expressions.Function f = node as Syntax.Expressions.Function;
             if (f != null)
                 return f.FunctionName.Resolve();
 

@@ -36,7 +36,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 			// An empty or missing schema becomes the default only for schema-scoped or unknown
 			// types; other types get an empty schema, never null.
 			SqlObjectType suggestedTypeForNode = ContextResolver.SuggestedTypeForNode(context);
-			if (string.IsNullOrEmpty(schema) && ((suggestedTypeForNode & SqlObjectType.SchemaScopedObjectTypes) != 0 || suggestedTypeForNode == SqlObjectType.Unknown))
+			if (string.IsNullOrEmpty(schema) && ((suggestedTypeForNode & SqlObjectType.SchemaScopedObjectTypes) != 0 || suggestedTypeForNode == SqlObjectType.UnknownObject))
 			{
 				schema = m_DefaultSchema;
 			}

@@ -66,7 +66,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 					if (server == null) server = String.Empty;
 
 					// Types scoped to the database get an empty schema in both branches.
-					if ((NewObjectType & SqlObjectType.DatabaseScopedObjectTypes) != SqlObjectType.None)
+					if ((NewObjectType & SqlObjectType.DatabaseScopedObjectTypes) != SqlObjectType.UnknownObject)
 						schema = String.Empty; //database-scoped objects can't have schema names
 
 					return new BasicSqlObject(schema, name.Object, server, database, NewObjectType, false);
@@ -74,7 +74,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 
 				schema = newObject.Schema;
 
-				if (schema != null && (NewObjectType & SqlObjectType.DatabaseScopedObjectTypes) != SqlObjectType.None)
+				if (schema != null && (NewObjectType & SqlObjectType.DatabaseScopedObjectTypes) != SqlObjectType.UnknownObject)
 					schema = String.Empty; //database-scoped objects can't have schema names
 
 				return new BasicSqlObject(schema, newObject.Object, newObject.Server, newObject.Database, NewObjectType,

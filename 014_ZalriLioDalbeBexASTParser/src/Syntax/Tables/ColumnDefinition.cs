@@ -207,10 +207,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                     var nullability = Tables.Nullability.NotSpecified;
                     switch (constraint.ConstraintType)
                     {
-                        // Left as NotSpecified so it does not affect the result.
-                        case ConstraintType.NullOrNotNull:
-                            // generic NullOrNotNull constraint without idenifying info is illegal
-                            break;
                         case ConstraintType.NotNull:
                             nullability = Tables.Nullability.NotNull;
                             break;

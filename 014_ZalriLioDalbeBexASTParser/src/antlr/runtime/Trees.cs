@@ -12,6 +12,8 @@ namespace antlr.collections
 	public interface AST : ICloneable
 	{
 		void addChild(AST c);
+		AST FirstChild { get; }
+		AST NextSibling { get; }
 		AST getFirstChild();
 		AST getNextSibling();
 		string getText();
@@ -63,6 +65,8 @@ namespace antlr
 			return n;
 		}
 
+		public AST FirstChild { get { return getFirstChild(); } }
+		public AST NextSibling { get { return getNextSibling(); } }
 		public virtual AST getFirstChild() { return down; }
 		public virtual AST getNextSibling() { return right; }
 		public virtual string getText() { return ""; }

@@ -1,0 +1,123 @@
+using System;
+using System.Globalization;
+using ZalriLio.DalbeBex.ASTParser.Interfaces;
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.DataType
+{
+	/// <summary>A data type as written: its DataTypeName child and, when given, its parameters.</summary>
+	[Serializable]
+	public class DataType : Element, IDataType
+	{
+		public DataTypeName Name
+		{
+			get
+			{
+				foreach (Element child in GetChildren())
+					if (child is DataTypeName) return (DataTypeName) child;
+				return null;
+			}
+		}
+
+		public IDataTypeParameters Parameters
+		{
+			get
+			{
+				foreach (Element child in GetChildren())
+					if (child is DataTypeParam) return (DataTypeParam) child;
+				return null;
+			}
+		}
+
+		public BuiltInDataType BuiltInType
+		{
+			get { return Name == null ? BuiltInDataType.NotBuiltin : Name.BuiltInType; }
+		}
+	}
+
+	/// <summary>The (possibly schema-qualified) name of a data type.</summary>
+	[Serializable]
+	public class DataTypeName : Syntax.Name
+	{
+		/// <summary>The built-in type this names, NotBuiltin for a user type or a schema-qualified name.</summary>
+		public BuiltInDataType BuiltInType
+		{
+			get
+			{
+				if (Schema != null && !string.Equals(Schema, "sys", StringComparison.OrdinalIgnoreCase))
+					return BuiltInDataType.NotBuiltin;
+				string name = Object;
+				if (name == null) return BuiltInDataType.NotBuiltin;
+				name = name.Replace(" ", string.Empty);
+				if (string.Equals(name, "doubleprecision", StringComparison.OrdinalIgnoreCase))
+					return BuiltInDataType.DoublePrecision;
+				BuiltInDataType result;
+				if (Enum.TryParse(name, true, out result) && result != BuiltInDataType.NotBuiltin)
+					return result;
+				return BuiltInDataType.NotBuiltin;
+			}
+		}
+
+		public bool IsBuiltInDataType
+		{
+			get { return BuiltInType != BuiltInDataType.NotBuiltin; }
+		}
+	}
+
+	/// <summary>The parameters of a data type: (size), (precision, scale), (max) or a named parameter.</summary>
+	[Serializable]
+	public class DataTypeParam : Element, IDataTypeParameters
+	{
+		private Element Nth(int n)
+		{
+			Element child = getFirstChild();
+			for (int i = 0; i < n && child != null; i++) child = child.getNextSibling();
+			return child;
+		}
+
+		private static int ToInt(Element e)
+		{
+			int value;
+			return e != null && int.TryParse(e.getText(), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
+		}
+
+		public bool IsMax
+		{
+			get { return Nth(0) != null && string.Equals(Nth(0).getText(), "max", StringComparison.OrdinalIgnoreCase); }
+		}
+
+		public bool IsNamed
+		{
+			get { return Nth(0) is Syntax.Name; }
+		}
+
+		public Syntax.Name Name
+		{
+			get { return Nth(0) as Syntax.Name; }
+		}
+
+		public bool HasSize
+		{
+			get { return Nth(0) != null && !IsNamed && (IsMax || ToInt(Nth(0)) != 0 || Nth(0).getText() == "0"); }
+		}
+
+		public int Size
+		{
+			get { return IsMax ? -1 : ToInt(Nth(0)); }
+		}
+
+		public bool HasScale
+		{
+			get { return Nth(1) != null; }
+		}
+
+		public int Scale
+		{
+			get { return ToInt(Nth(1)); }
+		}
+
+		public string Keyword
+		{
+			get { return IsMax ? Nth(0).getText() : null; }
+		}
+	}
+}

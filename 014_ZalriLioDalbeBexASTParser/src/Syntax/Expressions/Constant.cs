@@ -1,0 +1,66 @@
+using System;
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
+{
+	/// <summary>A literal: string, number, hex, money or NULL.</summary>
+	[Serializable]
+	public class Constant : Node
+	{
+		public ConstantType ConstantType
+		{
+			get
+			{
+				switch (Type)
+				{
+					case StructureParserTokenTypes.ASCIIStringLiteral: return ConstantType.AsciiStringLiteral;
+					case StructureParserTokenTypes.UnicodeStringLiteral: return ConstantType.UnicodeStringLiteral;
+					case StructureParserTokenTypes.NULL: return ConstantType.Null;
+					case StructureParserTokenTypes.Integer: return ConstantType.Integer;
+					case StructureParserTokenTypes.HexLiteral: return ConstantType.HexLiteral;
+					case StructureParserTokenTypes.Real: return ConstantType.Real;
+					case StructureParserTokenTypes.Money: return ConstantType.Money;
+					case StructureParserTokenTypes.Constant: return ConstantType.BuiltInConstant;
+					default: return ConstantType.UnknownConstant;
+				}
+			}
+		}
+
+		/// <summary>The value of an integer or hex literal.</summary>
+		public int IntValue => checked((int) LongValue);
+
+		public long LongValue
+		{
+			get
+			{
+				string text = getText();
+				if (ConstantType == ConstantType.HexLiteral)
+					return text.Length <= 2 ? 0 : long.Parse(text.Substring(2), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
+				return long.Parse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+			}
+		}
+
+		/// <summary>The value of a numeric literal; a money sign is left out.</summary>
+		public double DoubleValue
+		{
+			get
+			{
+				if (ConstantType == ConstantType.HexLiteral) return IntValue;
+				return double.Parse(getText().TrimStart('$'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+			}
+		}
+
+		/// <summary>The text of a string literal without N, its quotes and doubled quotes; other literals as written.</summary>
+		public string StringValue
+		{
+			get
+			{
+				string text = getText();
+				if (text == null) return null;
+				if (text.StartsWith("N'", StringComparison.OrdinalIgnoreCase)) text = text.Substring(1);
+				if (text.Length >= 2 && text[0] == '\'' && text[text.Length - 1] == '\'')
+					return text.Substring(1, text.Length - 2).Replace("''", "'");
+				return text;
+			}
+		}
+	}
+}
