@@ -372,6 +372,12 @@ namespace antlr.collections.impl
 			dataBits = bits_;
 		}
 
+		public BitSet(ulong[] bits_)
+		{
+			dataBits = new long[bits_.Length];
+			for (int i = 0; i < bits_.Length; i++) dataBits[i] = unchecked((long) bits_[i]);
+		}
+
 		public BitSet(int nbits)
 		{
 			dataBits = new long[((nbits - 1) >> LOG_BITS) + 1];

@@ -14,5 +14,12 @@ public class ASTArray
 	{
 		array = new AST[capacity];
 	}
+
+	/// <summary>Appends a node (null included) and returns this array, so calls chain.</summary>
+	public ASTArray add(AST node)
+	{
+		array[size++] = node;
+		return this;
+	}
 }
 }
