@@ -26,7 +26,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         /// order of start.
         /// </summary>
         void RewriteSourceText(int start, int length, string replacement);
-        ErrorAction ParserError(Element errorAST, ICollection<Error> errors);
+        ErrorAction ParserError(Element errorAST, ICollection<ASTParser.Errors.Error> errors);
         void ParserException(global::antlr.ANTLRException exception);
         void CancelRefactoring();
         void FinishedRefactoring();

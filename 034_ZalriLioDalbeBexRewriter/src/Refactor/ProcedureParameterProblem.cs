@@ -1,6 +1,4 @@
-using ZalriLio.DalbeBex.ASTParser.Format;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.Procedures;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor
 {

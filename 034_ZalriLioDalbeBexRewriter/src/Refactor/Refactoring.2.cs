@@ -3,14 +3,8 @@ using ZalriLio.DalbeBex.ASTParser.Errors;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Rewriter.Analysis;
-using ZalriLio.DalbeBex.Rewriter.Logging;
-using ZalriLio.DalbeBex.ASTParser.Format;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Columns;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Sources;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.DML;
 using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
-using ZalriLio.DalbeBex.Rewriter.Refactor.Visitable;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor
 {
