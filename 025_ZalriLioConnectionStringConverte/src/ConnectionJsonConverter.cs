@@ -1,3 +1,4 @@
+using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using ZalriLio.ConnectionStringConverter.Connection;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 namespace ZalriLio.ConnectionStringConverter;
 
 public sealed record ConversionError(ConversionErrorType Type, string? Property = null, object? Value = null, string? Message = null)
@@ -10,7 +12,7 @@ public sealed record ConversionError(ConversionErrorType Type, string? Property 
     {
         var message = string.IsNullOrEmpty(Message) ? string.Empty : $": {Message}";
         var property = string.IsNullOrEmpty(Property) ? string.Empty : $" for property '{Property}' with value '{Value?.ToString() ?? string.Empty}'";
-        return $"Conversion error {Enum.GetName(Type)}{property}{message}";
+        return $"Conversion error {Enum.GetName(typeof(ConversionErrorType), Type)}{property}{message}";
     }
 }
 

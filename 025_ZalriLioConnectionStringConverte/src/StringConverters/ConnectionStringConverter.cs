@@ -1,3 +1,4 @@
+using System;
 using ZalriLio.ConnectionStringConverter.Connection;
 
 namespace ZalriLio.ConnectionStringConverter.StringConverters;

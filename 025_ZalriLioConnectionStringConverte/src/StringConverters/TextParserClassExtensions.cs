@@ -1,3 +1,4 @@
+using System;
 using Superpower;
 
 namespace ZalriLio.ConnectionStringConverter.StringConverters;

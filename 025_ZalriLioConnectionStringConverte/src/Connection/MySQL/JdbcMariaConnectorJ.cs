@@ -1,9 +1,3 @@
-using ZalriLio.ConnectionStringConverter.DatabaseEngine;
-using ZalriLio.ConnectionStringConverter.Experimental;
-using ZalriLio.ConnectionStringConverter.Properties;
-using ZalriLio.ConnectionStringConverter.Serialization;
-using ZalriLio.ConnectionStringConverter.Serialization.Components;
-using static ZalriLio.ConnectionStringConverter.Serialization.Components.SerializerDefinitionSetHelpers;
 
 namespace ZalriLio.ConnectionStringConverter.Connection.MySQL
 {

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using Napier.Parsing;
 using ZalriLio.ConnectionStringConverter.TestApi;
 
 namespace ZalriLio.ConnectionStringConverter.Connection.Oracle;

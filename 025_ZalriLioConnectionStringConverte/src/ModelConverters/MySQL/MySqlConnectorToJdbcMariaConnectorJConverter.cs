@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
 using ZalriLio.ConnectionStringConverter.Connection.MySQL;
 
 namespace ZalriLio.ConnectionStringConverter.ModelConverters.MySQL;

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using ZalriLio.ConnectionStringConverter.Connection.Oracle;
-using ZalriLio.ConnectionStringConverter.Serializer;
-using ZalriLio.ConnectionStringConverter.Transform;
-using ZalriLio.ConnectionStringConverter.Transform.Jdbc;
 
 namespace ZalriLio.ConnectionStringConverter.ModelConverters.Oracle
 {

@@ -59,7 +59,7 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
         if (c.Authentication.HasValue &&
             c.Authentication != AdoSqlServer.AuthenticationValues.SqlPassword)
         {
-            ConverterUtils.UnmappedValue(error, Enum.GetName(c.Authentication.Value), nameof(c.Authentication));
+            ConverterUtils.UnmappedValue(error, Enum.GetName(c.Authentication.Value.GetType(), c.Authentication.Value), nameof(c.Authentication));
         }
 
         var (server, instance, port) = AdoDatasourceToJdbcInstanceName(c, error);
@@ -161,7 +161,7 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
                 // For named pipes the jTDS instance is taken from the pipe name.
                 return (c.DataSource.HostName, InstanceFromPipeName(c.DataSource.PipeName), c.DataSource.PortNumber);
             default:
-                ConverterUtils.UnmappedValue(error, Enum.GetName(c.DataSource.Protocol.Value), nameof(c.DataSource));
+                ConverterUtils.UnmappedValue(error, Enum.GetName(typeof(AdoSqlServer.DataSourceProtocol), c.DataSource.Protocol.Value), nameof(c.DataSource));
                 return (null, null, null);
         }
     }
@@ -181,7 +181,7 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
         var end = pipeName.Contains('\\') ? pipeName.IndexOf('\\') : pipeName.Length;
         var start = pipeName.Contains('$') ? (pipeName.IndexOf('$') + 1) : 0;
 
-        return pipeName[start..end].Replace('\\', '/');
+        return pipeName.Substring(start, end - start).Replace('\\', '/');
     }
 
     private static AdoSqlServer.DataSourceValues? JdbcToAdoDataSource(JdbcJtdsSqlServer c)

@@ -194,7 +194,7 @@ public sealed class AdoSqlServerToJdbcSqlServerConverter : BaseConnectionConvert
         // Only a plain host, instance and port can be carried over; any explicit protocol prefix
         // has no JDBC counterpart, so the whole data source is dropped rather than partly mapped,
         // and one error names the protocol.
-        if (dataSource.Protocol is null or AdoSqlServer.DataSourceProtocol.Default)
+        if (dataSource.Protocol is null)
         {
             return (dataSource.HostName, dataSource.InstanceName, dataSource.PortNumber);
         }
@@ -250,7 +250,7 @@ public sealed class AdoSqlServerToJdbcSqlServerConverter : BaseConnectionConvert
             case AdoSqlServer.AuthenticationValues.ActiveDirectoryMsi: return JdbcSqlServer.AuthenticationValues.ActiveDirectoryMsi;
             // Enum.GetName returns null for a number that is not a defined member, so the raw
             // numeric text is reported instead, and the error always carries a readable value.
-            default: error(new(ConversionErrorType.UnsupportedPropertyValue, nameof(AdoSqlServer.Authentication), Enum.GetName(auth.Value) ?? auth.Value.ToString(), null)); break;
+            default: error(new(ConversionErrorType.UnsupportedPropertyValue, nameof(AdoSqlServer.Authentication), Enum.GetName(auth.Value.GetType(), auth.Value) ?? auth.Value.ToString(), null)); break;
         }
 
         return null;
@@ -274,7 +274,7 @@ public sealed class AdoSqlServerToJdbcSqlServerConverter : BaseConnectionConvert
             case JdbcSqlServer.AuthenticationValues.ActiveDirectoryInteractive: return AdoSqlServer.AuthenticationValues.ActiveDirectoryInteractive;
             // Same fallback as in the ADO direction: an undefined enum number is reported by its
             // numeric text.
-            default: error(new(ConversionErrorType.UnsupportedPropertyValue, nameof(JdbcSqlServer.Authentication), Enum.GetName(auth.Value) ?? auth.Value.ToString(), null)); break;
+            default: error(new(ConversionErrorType.UnsupportedPropertyValue, nameof(JdbcSqlServer.Authentication), Enum.GetName(auth.Value.GetType(), auth.Value) ?? auth.Value.ToString(), null)); break;
         }
 
         return null;

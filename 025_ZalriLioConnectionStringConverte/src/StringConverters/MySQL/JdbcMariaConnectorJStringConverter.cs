@@ -1,3 +1,4 @@
+using Superpower;
 using System;
 using System.Linq;
 using ZalriLio.ConnectionStringConverter.Connection.MySQL;
@@ -34,7 +35,7 @@ public sealed class JdbcMariaConnectorJStringConverter : ConnectionStringConvert
     {
         // Only the values are percent-escaped. Keys are written as given.
         var properties = _propertyVisitor.Process(connection)
-            .Select(x => $"{x.Key}={Uri.EscapeDataString(x.Value)}")
+            .Select(x => $"{x.Name}={Uri.EscapeDataString(x.Value)}")
             .ToArray();
         // A host containing ':' (an IPv6 literal) is bracketed so the following ':port' stays
         // unambiguous. For example, ::1 with port 3306 gives [::1]:3306.
@@ -51,7 +52,7 @@ public sealed class JdbcMariaConnectorJStringConverter : ConnectionStringConvert
             ? connection.FailoverOrLoadBalancing + ":"
             : string.Empty;
         var database = connection.Database != null ? "/" + connection.Database : string.Empty;
-        var propertiesJoined = properties.Any() ? "?" + string.Join('&', properties) : string.Empty;
+        var propertiesJoined = properties.Any() ? "?" + string.Join("&", properties) : string.Empty;
         var subprotocol = connection.Subprotocol ?? "mariadb";
 
         return new ConversionResult<string>(

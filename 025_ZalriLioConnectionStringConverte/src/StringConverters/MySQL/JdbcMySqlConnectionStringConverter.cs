@@ -1,3 +1,4 @@
+using Superpower;
 using System;
 using System.Linq;
 using ZalriLio.ConnectionStringConverter.Connection.MySQL;
@@ -30,11 +31,11 @@ public sealed class JdbcMySqlConnectionStringConverter : ConnectionStringConvert
         var protocol = connection.Protocol ?? "jdbc:mysql:";
         // Values are percent-escaped to match the unescaping of query values in JdbcMySqlGrammar.
         var properties = _propertyVisitor.Process(connection)
-            .Select(x => $"{x.Key}={Uri.EscapeDataString(x.Value)}")
+            .Select(x => $"{x.Name}={Uri.EscapeDataString(x.Value)}")
             .ToArray();
         var port = connection.Port.HasValue ? $":{connection.Port}" : string.Empty;
         var database = connection.Database != null ? "/" + connection.Database : string.Empty;
-        var propertiesJoined = properties.Any() ? "?" + string.Join('&', properties) : string.Empty;
+        var propertiesJoined = properties.Any() ? "?" + string.Join("&", properties) : string.Empty;
 
         return new ConversionResult<string>(
             $"{protocol}//{connection.Host}{port}{database}{propertiesJoined}");

@@ -4,7 +4,6 @@ using Superpower;
 
 namespace ZalriLio.ConnectionStringConverter.StringConverters.Oracle;
 
-using static PropertyNames.DevartOracle;
 
 public sealed class DevartOracleConnectionStringConverter : ConnectionStringConverter<DevartOracle>
 {

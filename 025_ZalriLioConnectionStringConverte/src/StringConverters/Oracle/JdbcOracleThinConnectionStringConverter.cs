@@ -1,3 +1,5 @@
+using System.Linq;
+using Superpower;
 using ZalriLio.ConnectionStringConverter.Connection.Oracle;
 
 namespace ZalriLio.ConnectionStringConverter.StringConverters.Oracle;
@@ -152,7 +154,7 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
         // The visitor yields only the properties that are set, and each value is escaped, so a
         // value holding '&' or '=' cannot split the query.
         var properties = _propertyVisitor.Process(connection)
-                                         .Select(x => $"{x.property}={EscapePropertyValue(x.value)}")
+                                         .Select(x => $"{x.Name}={EscapePropertyValue(x.Value)}")
                                          .ToList();
         // With no properties the '?' is left out, so no trailing separator is written.
         if (!properties.Any())

@@ -1,6 +1,6 @@
+using System;
 using System.Globalization;
-using ZalriLio.ConnectionStringConverter.Connection.Oracle.JdbcOracleThin;
-using ZalriLio.ConnectionStringConverter.StringConverters.Common;
+using static ZalriLio.ConnectionStringConverter.Connection.Oracle.JdbcOracleThin;
 using Superpower;
 using Superpower.Parsers;
 using static Superpower.Parse;
@@ -20,7 +20,7 @@ internal static class JdbcOracleThinGrammar
     /// Credentials need a '/' between user and password. Without the '/', this part is skipped and
     /// the whole text is read as the address.
     /// </summary>
-    private static TextParser<(string, string)> UserAndPassword => from name in ValueExcept('/', '@') from _2 in Character.EqualTo('/') from password in ValueExcept('@') select (new string(name), new string(password));
+    private static TextParser<(string, string)> UserAndPassword => from name in ValueExcept('/', '@') from _2 in Character.EqualTo('/') from password in ValueExcept('@') select (name, password);
 
     /// <summary>
     /// The port is wrapped in Try() so a ':' that is not followed by digits is left for
@@ -38,7 +38,7 @@ internal static class JdbcOracleThinGrammar
 
     private static TextParser<string> HostSpecifier => Character.ExceptIn(':', '/', '?', ',').AtLeastOnce().Select(x => new string(x));
 
-    private static TextParser<int> PortSpecifier => Character.Digit.AtLeastOnce().Select(x => int.Parse(x, NumberStyles.Integer));
+    private static TextParser<int> PortSpecifier => Character.Digit.AtLeastOnce().Select(x => int.Parse(new string(x), NumberStyles.Integer));
 
     private static TextParser<NetworkProtocolValues?> ProtocolSpecifier => OneOf(Span.EqualToIgnoreCase("//").Value((NetworkProtocolValues?)null).Try(), Span.EqualToIgnoreCase("tcps://").Value((NetworkProtocolValues?)NetworkProtocolValues.Tcps).Try(), Span.EqualToIgnoreCase("tcp://").Value((NetworkProtocolValues?)NetworkProtocolValues.Tcp).Try(), Span.EqualToIgnoreCase("ldaps://").Value((NetworkProtocolValues?)NetworkProtocolValues.Ldaps).Try(), Span.EqualToIgnoreCase("ldap://").Value((NetworkProtocolValues?)NetworkProtocolValues.Ldap).Try());
 

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using ZalriLio.ConnectionStringConverter.Connection;
 using Superpower;
 
@@ -33,7 +35,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.PostgreSql
         {
             // Only values are percent-encoded; names are written as given.
             var properties = _propertyVisitor.Process(connection).Select(x => $"{x.Item1}={Uri.EscapeDataString(x.Item2)}").ToArray();
-            var propertyString = properties.Any() ? $"?{string.Join('&', properties)}" : string.Empty;
+            var propertyString = properties.Any() ? $"?{string.Join("&", properties)}" : string.Empty;
             // Without a host the short form is used, "jdbc:postgresql:db" or "jdbc:postgresql:/"
             // when no database is set; a port is dropped.
             if (connection.Host is null)

@@ -51,7 +51,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.PostgreSql
         /// instead of failing the parse.
         /// </summary>
         private static TextParser<int> Port =>
-            Character.Digit.AtLeastOnce().Select(x => int.Parse(x, NumberStyles.Integer));
+            Character.Digit.AtLeastOnce().Select(x => int.Parse(new string(x), NumberStyles.Integer));
 
         private static TextParser<string> Host =>
             Character.ExceptIn('?', '/', ':').AtLeastOnce().Select(x => new string(x));

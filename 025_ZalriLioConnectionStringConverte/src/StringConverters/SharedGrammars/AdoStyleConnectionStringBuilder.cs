@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text;
 
@@ -5,10 +7,10 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SharedGrammars
 {
     internal static class AdoStyleConnectionStringBuilder
     {
-        public static ConversionResult<string> WithDoubleQuoteEscaping(IEnumerable<(string, string)> propertyPairs) => new(
+        public static ConversionResult<string> WithDoubleQuoteEscaping(this IEnumerable<(string, string)> propertyPairs) => new(
             string.Join("; ", propertyPairs.Select(x => $"{x.Item1}={DoubleQuoteEscape(x.Item2)}")));
 
-        public static ConversionResult<string> WithoutDoubleQuoteEscaping(IEnumerable<(string, string)> propertyPairs)
+        public static ConversionResult<string> WithoutDoubleQuoteEscaping(this IEnumerable<(string, string)> propertyPairs)
         {
             var builder = new StringBuilder();
             var conversionErrors = new List<ConversionError>();

@@ -1,3 +1,4 @@
+using System.Linq;
 using Superpower;
 using Superpower.Model;
 using Superpower.Parsers;

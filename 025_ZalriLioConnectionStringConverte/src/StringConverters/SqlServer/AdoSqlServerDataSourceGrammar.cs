@@ -69,5 +69,5 @@ internal static class AdoSqlServerDataSourceGrammar
     private static TextParser<int> TcpPort =>
         from _1 in Character.WhiteSpace.IgnoreMany()
         from digits in Character.Digit.AtLeastOnce()
-        select int.Parse(digits);
+        select int.Parse(new string(digits));
 }

@@ -82,7 +82,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
 		/// </summary>
 		private static TextParser<string> Server => Character.ExceptIn(':', '/', ';').AtLeastOnce().Select(x => new string(x));
 
-		private static TextParser<int> Port => Character.Digit.AtLeastOnce().Select(x => int.Parse(x));
+		private static TextParser<int> Port => Character.Digit.AtLeastOnce().Select(x => int.Parse(new string(x)));
 
 		/// <summary>
 		/// The database runs to the first ';', so it may itself contain ':' or '/'.

@@ -1,3 +1,5 @@
+using System;
+using Superpower;
 using System.Text;
 using ZalriLio.ConnectionStringConverter.Connection.SqlServer;
 

@@ -40,7 +40,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
         /// Digits only, parsed with int.Parse, so a digit run beyond int range throws instead of
         /// failing the parse.
         /// </summary>
-        private static TextParser<int> Port => Character.Digit.AtLeastOnce().Select(x => int.Parse(x));
+        private static TextParser<int> Port => Character.Digit.AtLeastOnce().Select(x => int.Parse(new string(x)));
 
         private static TextParser<(string name, string value)> Property =>
             from _ in Character.EqualTo(';')
