@@ -209,14 +209,14 @@ namespace ZalriLio.Shared.Controls.SQL
             this.m_UsernameLabel = new System.Windows.Forms.Label();
             this.m_ServerLabel = new System.Windows.Forms.Label();
             this.optWindowsAuthentication1 = new System.Windows.Forms.RadioButton();
-            this.cboServer1 = new ZalriLio.Shared.Controls.SQL.ImageComboBox();
+            this.cboServer1 = new ZalriLio.Shared.Controls.ImageComboBox();
             this.contextMenu1 = new System.Windows.Forms.ContextMenu();
             this.menuItem1 = new System.Windows.Forms.MenuItem();
             this.optSQLAuthentication1 = new System.Windows.Forms.RadioButton();
             this.txtPassword1 = new System.Windows.Forms.TextBox();
             this.m_PasswordLabel = new System.Windows.Forms.Label();
             this.m_DatabaseLabel = new System.Windows.Forms.Label();
-            this.cboDatabase1 = new ZalriLio.Shared.Controls.SQL.ImageComboBox();
+            this.cboDatabase1 = new ZalriLio.Shared.Controls.ImageComboBox();
             this.contextMenu2 = new System.Windows.Forms.ContextMenu();
             this.menuItem3 = new System.Windows.Forms.MenuItem();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);

@@ -6,6 +6,8 @@ using Microsoft.Win32;
 
 namespace ZalriLio.Shared.Controls
 {
+	using Registry = Microsoft.Win32.Registry;
+
 	/// <summary>
 	/// Window size, offset within the screen's working area, screen and state, saved and restored
 	/// through values under a subkey of the current user's registry hive.

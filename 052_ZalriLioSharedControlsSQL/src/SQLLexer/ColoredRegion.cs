@@ -1,4 +1,3 @@
-using SqlLexer;
 
 namespace ZalriLio.Shared.Controls.SQL.SQLLexer
 {

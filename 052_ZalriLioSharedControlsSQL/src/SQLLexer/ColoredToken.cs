@@ -1,5 +1,4 @@
 using System;
-using SqlLexer;
 using System.Drawing;
 
 namespace ZalriLio.Shared.Controls.SQL.SQLLexer

@@ -1,5 +1,4 @@
 using System.Drawing;
-using SqlLexer;
 
 namespace ZalriLio.Shared.Controls.SQL.SQLLexer
 {

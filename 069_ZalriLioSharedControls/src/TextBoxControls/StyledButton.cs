@@ -196,7 +196,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 
 			// Normal style never shows the checked looks, and only this style uses Default; for
 			// Check style, Pressed takes priority over Checked while the mouse is held.
-			if (m_ButtonStyle == StyledButtonButtonStyle.Normal)
+			if (m_ButtonStyle == StyledButtonButtonStyle.Default)
 			{
 				if (!this.Enabled)
 				{
