@@ -1,10 +1,6 @@
-// Written for this build: the part of CharState that holds CharSlot's fields, and the mode type
-// CharSlot takes (an internal enum of this assembly whose name and members were not kept; only
-// its numeric values are used, so none are named here).
-
-internal enum b
-{
-}
+// Written for this build: the part of CharState that holds CharSlot's fields. The mode type b is
+// the lexer's WordType: a slot made from a string character starts in mode 2, WordType.String.
+using b = ZalriLio.Shared.Controls.SQL.SQLLexer.WordType;
 
 internal partial class CharState
 {

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using b = ZalriLio.Shared.Controls.SQL.SQLLexer.WordType;
 
 internal partial class CharState
 {
