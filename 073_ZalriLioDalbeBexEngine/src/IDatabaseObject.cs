@@ -4,11 +4,8 @@ namespace ZalriLio.DalbeBex.Engine
     /// An object of a registered database schema that can be compared with the object of the same
     /// kind and name in another schema.
     /// </summary>
-    public interface IDatabaseObject
+    public interface IDatabaseObject : ZalriLio.Shared.ComparisonInterfaces.TSql.ITSqlObject
     {
-        ObjectType ObjectType { get; }
-        string Name { get; }
-        string Owner { get; }
         Database Database { get; }
         bool Equals(IDatabaseObject target, ComparisonContext context);
         bool Equals(IDatabaseObject target, Options options);
