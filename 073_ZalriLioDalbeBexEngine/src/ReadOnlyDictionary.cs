@@ -20,6 +20,10 @@ namespace ZalriLio.DalbeBex.Engine
 
         public IEnumerable<TElement> Values { get => m_Dictionary.Values; }
 
+        public IEnumerable<TKey> Keys { get => m_Dictionary.Keys; }
+
+        public bool TryGetValue(TKey key, out TElement value) => m_Dictionary.TryGetValue(key, out value);
+
         #region IReadOnlyDictionary<TKey, TElement> Members
 
         public bool ContainsKey(TKey key)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Messages;
 using ZalriLio.DalbeBex.Engine.Migrations;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;

@@ -18,7 +18,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         internal SCXmlModelGroup(DatabaseHelperResultSet reader)
         {
             // The compositor column is read as one character.
-            m_Compositor = DatabaseHelperResultSet.GetChar(reader, "compositor", true);
+            m_Compositor = DatabaseHelperResultSet.GetChar(reader, "compositor", true, '\0');
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 	/// <summary>
 	/// A StringWriter that reports the given encoding, for example in an XML declaration.
 	/// </summary>
-	public class StringWriterWithEncoding : StringWriter
+	public class StringWriterWithEncoding : System.IO.StringWriter
 	{
 		protected readonly Encoding m_Encoding;
 

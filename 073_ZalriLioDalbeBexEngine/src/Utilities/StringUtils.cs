@@ -9,7 +9,7 @@ namespace ZalriLio.DalbeBex.Engine.Utilities
         /// An offset of 0 means that only a line number was given, so the line is looked up by
         /// number.
         /// </summary>
-        public static string GetLineContaining(string input, int lineNumber, int offset)
+        public static string GetLineContaining(this string input, int lineNumber, int offset)
         {
             //cope with the case where just the line number or a character offset are given from an error, and we want to find all of the input    
             if (offset == 0)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalriLio.DalbeBex.Engine.Messages;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Tables;
 

@@ -1,6 +1,5 @@
 using ZalriLio.Shared.Utils;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.Messages;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Defaults;
 
