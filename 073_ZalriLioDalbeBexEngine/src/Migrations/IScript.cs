@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 namespace ZalriLio.DalbeBex.Engine.Migrations
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System.IO;
 
 namespace ZalriLio.DalbeBex.Engine.Migrations

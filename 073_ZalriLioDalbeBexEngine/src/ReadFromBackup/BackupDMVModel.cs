@@ -9,7 +9,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
     using System.Threading;
     using ZalriLio.BackupReaderInterfaces;
     using ZalriLio.Shared.SQL;
-    using ZalriLio.Shared.SQL.ExecutionBlocks;
+    using ZalriLio.Shared.SQL.ExecutionBlock;
     using ZalriLio.Shared.SQL.Server;
     using ZalriLio.DalbeBex.Engine;
     using ZalriLio.DalbeBex.Engine.IO;

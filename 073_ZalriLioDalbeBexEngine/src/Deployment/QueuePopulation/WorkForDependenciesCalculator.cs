@@ -1,6 +1,6 @@
 namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
 {
-    using ZalriLio.Shared.SQL.ExecutionBlocks;
+    using ZalriLio.Shared.SQL.ExecutionBlock;
     using ZalriLio.Shared.SQL.VerificationService;
     using ZalriLio.DalbeBex.Engine.Verification;
     using ZalriLio.DalbeBex.Engine.Worker.WorkSet;

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.Shared.SQL.ExecutionBlocks;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine.FreeTables;
 using ZalriLio.DalbeBex.Engine.Exceptions;
