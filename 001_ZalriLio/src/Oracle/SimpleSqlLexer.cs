@@ -33,6 +33,11 @@ namespace ZalriLio.Oracle
 		{
 		}
 
+		public Token<ScriptPosition> Peek()
+		{
+			return Peek(0);
+		}
+
 		/// <summary>
 		/// Skips to tokenType and moves once past it
 		/// </summary>

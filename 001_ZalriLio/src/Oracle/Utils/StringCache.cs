@@ -1,6 +1,6 @@
 namespace ZalriLio.Oracle.Utils
 {
-    public class StringCache : ZalriLio.Shared.Utils.StringCache
+    public class StringCache : global::ZalriLio.Shared.Utils.StringCache
     {
         /// <summary>
         /// Every instance passes 30 to the shared base cache.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.InteropServices;
-using ZalriLio.Logging.SharedUtilsLog;
+using SharedUtils = ZalriLio.Logging.SharedUtilsLog.SharedUtils;
 using ZalriLio.Oracle.Utils.ZalriLio.Oracle.Utils;
 
 namespace ZalriLio.Oracle.Utils

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+namespace ZalriLio.Shared.Utils.ExtensionMethods
+{
+    /// <summary>
+    /// Dictionary helpers used by the Oracle parts.
+    /// </summary>
+    public static class DictionaryExtensions
+    {
+        /// <summary>
+        /// The value stored under key, or defaultValue when the key is absent.
+        /// </summary>
+        public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
+        {
+            return dictionary.TryGetValue(key, out var value) ? value : defaultValue;
+        }
+    }
+}
+
+namespace ZalriLio.Shared.Utils.ExtensionMethods
+{
+    /// <summary>
+    /// Membership test written as value.In(a, b, ...).
+    /// </summary>
+    public static class InExtensions
+    {
+        public static bool In<T>(this T value, params T[] values)
+        {
+            return System.Array.IndexOf(values, value) >= 0;
+        }
+    }
+}
