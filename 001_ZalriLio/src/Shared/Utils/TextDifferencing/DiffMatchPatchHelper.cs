@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
+using ZalriLio.SQL.Shared;
+
 namespace ZalriLio.Shared.Utils.TextDifferencing
 {
     public static class DiffMatchPatchHelper

@@ -1,3 +1,5 @@
+using ZalriLio.SQL.Shared;
+
 namespace ZalriLio.Shared.Utils.TextDifferencing
 {
     public class RegionComparison : DiffHelper.ComparisonString

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using ZalriLio.SQL.Shared;
+
 namespace ZalriLio.Shared.Utils.TextDifferencing
 {
     public static class TextComparisonHelper

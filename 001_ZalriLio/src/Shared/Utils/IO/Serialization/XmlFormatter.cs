@@ -128,7 +128,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
             {
                 name = info.GetString(NODE_NAME);
             }
-            catch (SerializationException ex)
+            catch (System.Runtime.Serialization.SerializationException ex)
             {
                 throw new SerializationException("A top-level type must have a name value", ex);
             }
@@ -152,7 +152,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
             {
                 writer.WriteAttributeString(VERSION, info.GetString(VERSION));
             }
-            catch (SerializationException)
+            catch (System.Runtime.Serialization.SerializationException)
             {
                 writer.WriteAttributeString(VERSION, "1");
             }
@@ -165,7 +165,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
                     writer.WriteAttributeString(pair.Key, pair.Value);
                 }
             }
-            catch (SerializationException)
+            catch (System.Runtime.Serialization.SerializationException)
             {
                 // Nothing to do - there are no extra attributes to write
             }
