@@ -11,6 +11,8 @@ using Devart.Data.Oracle;
 
 namespace ZalriLio.Oracle.Utils
 {
+	using DatabaseConnection = ZalriLio.Oracle.Common.DatabaseConnection;
+
 	/// <summary>
 	/// Database that provides db related extension methods
 	/// </summary>

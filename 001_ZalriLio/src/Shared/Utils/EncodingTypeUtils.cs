@@ -11,16 +11,16 @@ namespace ZalriLio.Shared.Utils
             switch (encodingType)
             {
                 // return a new instance of the UTF8 encoding to avoid it adding byte marks.
-                case EncodingType.UTF8NoBOM:
+                case EncodingType.UTF8:
                     // Passing false means no byte order mark is written. Passing true makes
                     // invalid bytes throw instead of being replaced.
                     return new UTF8Encoding(false, true);
-                case EncodingType.UTF8WithBOM:
+                case EncodingType.UTF8WithPreamble:
                     // The shared UTF8 instance emits a byte order mark as its preamble.
                     return Encoding.UTF8;
                 case EncodingType.Unicode:
                     return Encoding.Unicode;
-                case EncodingType.Ascii:
+                case EncodingType.ASCII:
                     return Encoding.ASCII;
                 default:
                     // Any enum value not listed here is rejected.

@@ -12,7 +12,7 @@ namespace ZalriLio.Shared.Utils
             // On a 64-bit OS this is the 32-bit registry view path.
             var registryKey = (Environment.Is64BitOperatingSystem) ? @"SOFTWARE\WOW6432Node\ZalriLio\Update" : @"SOFTWARE\ZalriLio\Update";
             // Opened writable. The result is null if the key does not exist.
-            m_RegistryKey = Registry.LocalMachine.OpenSubKey(registryKey, true);
+            m_RegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryKey, true);
         }
 
         public Boolean? Check()

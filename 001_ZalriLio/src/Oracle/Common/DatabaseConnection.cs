@@ -1,0 +1,53 @@
+using System.Data.Common;
+using ZalriLio.Oracle.Common.DataSources;
+
+namespace ZalriLio.Oracle.Common
+{
+	/// <summary>
+	/// Opens connections to a live data source through the adapter factory, and sets up the
+	/// session of an open connection.
+	/// </summary>
+	public static class DatabaseConnection
+	{
+		/// <summary>
+		/// An open connection to the data source; clientId names the caller to the server.
+		/// </summary>
+		public static IDatabaseAdapter CreateOpenOracleConnection(ILiveDataSource dataSource, string clientId, IDatabaseAdapterFactory databaseAdapterFactory)
+		{
+			return databaseAdapterFactory.GetConnection(dataSource, clientId);
+		}
+
+		/// <summary>
+		/// A user id written in double quotes keeps its case; any other is upper-cased by Oracle.
+		/// </summary>
+		public static bool IsUserIdBetweenDoubleQuotes(string userId)
+		{
+			return userId != null && userId.Length >= 2 && userId[0] == '"' && userId[userId.Length - 1] == '"';
+		}
+
+		/// <summary>
+		/// Makes the session sort and compare strings by their binary values.
+		/// </summary>
+		public static void SetNlsSortToBinary(DbConnection connection)
+		{
+			Execute(connection, "ALTER SESSION SET NLS_SORT = BINARY");
+		}
+
+		/// <summary>
+		/// Makes the session use the database's time zone.
+		/// </summary>
+		public static void SetDbTimeZone(DbConnection connection)
+		{
+			Execute(connection, "ALTER SESSION SET TIME_ZONE = DBTIMEZONE");
+		}
+
+		static void Execute(DbConnection connection, string sql)
+		{
+			using (var command = connection.CreateCommand())
+			{
+				command.CommandText = sql;
+				command.ExecuteNonQuery();
+			}
+		}
+	}
+}
