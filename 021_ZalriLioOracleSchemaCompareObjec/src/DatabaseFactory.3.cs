@@ -185,7 +185,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 }
 
                 // row archival is not supported for iot or xml type tables
-                if ((executor.DatabaseVersion >= DatabaseVersion.V12_0) && (table != null) && !userGeneratedColumn && hiddenColumn && columnName.Equals("ORA_ARCHIVE_STATE", StringComparison.OrdinalIgnoreCase))
+                if ((executor.DatabaseVersion >= DatabaseVersion.TwelveC) && (table != null) && !userGeneratedColumn && hiddenColumn && columnName.Equals("ORA_ARCHIVE_STATE", StringComparison.OrdinalIgnoreCase))
                 {
                     table.RowArchival = true;
                     return;

@@ -135,7 +135,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                             // Period definitions are queried only from Oracle 12 on. Clusterings
                             // and ILM policies use the same version check.
-                            if (Database.DatabaseVersion >= DatabaseVersion.ORACLE12)
+                            if (Database.DatabaseVersion >= DatabaseVersion.TwelveC)
                             {
                                 PopulateTablePeriodsFor(executor);
                             }
@@ -145,7 +145,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 }
 
                 Task clusteringsTask = null;
-                if (m_TypesToPopulate.Contains(ObjectType.Clustring) && Database.DatabaseVersion >= DatabaseVersion.ORACLE12)
+                if (m_TypesToPopulate.Contains(ObjectType.Clustring) && Database.DatabaseVersion >= DatabaseVersion.TwelveC)
                 {
                     clusteringsTask = TimeRetryStatusPopulate(StatusMessages.Clustering,
                         PopulateClusterings,
@@ -356,7 +356,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                         PopulateProgUnitPrivileges));
                 }
 
-                if (m_TypesToPopulate.Contains(ObjectType.Table) && Database.DatabaseVersion >= DatabaseVersion.ORACLE12)
+                if (m_TypesToPopulate.Contains(ObjectType.Table) && Database.DatabaseVersion >= DatabaseVersion.TwelveC)
                 {
                     var ilmPolicyTask = TimeRetryStatusPopulate(StatusMessages.IlmPolicies,
                         PopulateIlmPolicies, new[] {tableTask});

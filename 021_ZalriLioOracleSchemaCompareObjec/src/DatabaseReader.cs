@@ -101,11 +101,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             {
                 DbaMode = dbaMode,
                 Restricted = ScriptRunsWithoutException("SELECT NULL FROM all_operator_comments", "Using restricted queries"),
-                ReadImColumnLevel = DatabaseVersion >= DatabaseVersion.Version12 && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.V_$IM_COLUMN_LEVEL)", "Ignoring In-Memory column level options"),
-                ReadIlmSystemTables = DatabaseVersion >= DatabaseVersion.Version12 && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.ILM$ a JOIN SYS.ILMPOLICY$ b ON b.policy# = a.policy#)", "Cannot read Ilm System tables, using data dictionary instead"),
+                ReadImColumnLevel = DatabaseVersion >= DatabaseVersion.TwelveC && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.V_$IM_COLUMN_LEVEL)", "Ignoring In-Memory column level options"),
+                ReadIlmSystemTables = DatabaseVersion >= DatabaseVersion.TwelveC && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.ILM$ a JOIN SYS.ILMPOLICY$ b ON b.policy# = a.policy#)", "Cannot read Ilm System tables, using data dictionary instead"),
                 CheckForData = m_CheckForData,
                 FilteringDataSource = m_FilteringDataSource,
-                CollationForColumns = DatabaseVersion >= DatabaseVersion.Version122,
+                CollationForColumns = DatabaseVersion >= DatabaseVersion.TwelveC2,
             };
             // The quotes are trimmed here for the selector only. GetAllSchemas does its own,
             // different cleaning.

@@ -66,7 +66,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
           sw.AppendFormat(" GENERATED ALWAYS AS ({0})", SchemaMapObjectScripter.SchemaMapObjectText(c.Expression, scriptInfo));
 
           // 12.1-specific items
-          if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12)
+          if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
           {
             if (c.EvaluateUsing != null)
             {
@@ -87,7 +87,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         else if(!string.IsNullOrEmpty(c.Expression)) {
           sw.Append(" DEFAULT ");
           // The default on null clause should come before the value, introduced in 12.1
-          if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12 && c.DefaultOnNull)
+          if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && c.DefaultOnNull)
           {
             // ON NULL implies NOT NULL
             appendNotNull = false;
@@ -97,7 +97,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
 
           // But in 11.2 it needs to come after and with NOT NULL specified
-          if (scriptInfo.TargetDatabaseVersion < DatabaseVersion.Oracle12 && c.DefaultOnNull)
+          if (scriptInfo.TargetDatabaseVersion < DatabaseVersion.TwelveC && c.DefaultOnNull)
           {
             sw.Append(" NOT NULL");
             appendNotNull = false;
@@ -112,7 +112,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
       }
 
       // TDE support
-      if (c.Encrypt && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle11)
+      if (c.Encrypt && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG)
       {
         sw.Append(" ENCRYPT");
         // AES192 and SHA-1 are left out as defaults; the integrity algorithm is written only for
@@ -121,7 +121,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         {
           sw.AppendFormat(" USING '{0}'", c.EncryptAlgorithm);
         }
-        if (c.IntegrityAlgorithm != "SHA-1" && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle112)
+        if (c.IntegrityAlgorithm != "SHA-1" && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG2)
         {
           sw.AppendFormat(" '{0}'", c.IntegrityAlgorithm);
         }

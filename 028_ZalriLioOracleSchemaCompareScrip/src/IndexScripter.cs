@@ -193,12 +193,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // INVISIBLE is omitted for targets below 11g, so an invisible index becomes visible
             // there.
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Version_11G && !i.Visible)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG && !i.Visible)
             {
                 sw.Append("INVISIBLE ");
             }
 
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Version_12C)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 // INDEXING is emitted only for 12c targets, when the option is set and the value
                 // differs from Full.

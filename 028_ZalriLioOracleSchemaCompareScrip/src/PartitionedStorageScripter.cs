@@ -375,7 +375,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // The USABLE or UNUSABLE state is written only from Oracle 12 onward, and only when it
             // differs from the owning index.
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12 && indexPartition != null && i != null && indexPartition.Unusable != i.Unusable)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && indexPartition != null && i != null && indexPartition.Unusable != i.Unusable)
             {
                 sw.Append(indexPartition.Unusable ? " UNUSABLE" : " USABLE");
             }
@@ -444,7 +444,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
                 // A null Unusable means the state is unknown, so no USABLE or UNUSABLE keyword is
                 // written.
-                if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12)
+                if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
                 {
                     if (subpartition.Unusable != null && index != null)
                     {
@@ -510,7 +510,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             sw.Append(" STORE AS ");
             // SECUREFILE and BASICFILE are written only for Oracle 11 or later targets.
-            if (partition.TargetVersion >= DatabaseVersion.Oracle11)
+            if (partition.TargetVersion >= DatabaseVersion.ElevenG)
             {
                 sw.Append(partition.Securefile ? "SECUREFILE" : "BASICFILE");
             }

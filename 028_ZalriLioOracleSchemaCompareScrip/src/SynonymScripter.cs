@@ -21,7 +21,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 			StringWriter writer = new StringWriter();
 			// The NONEDITIONABLE keyword is only emitted for 12.x targets or later; older targets
 			// always get the plain form, even for a non-editionable synonym.
-			if(scriptInfo.TargetDatabaseVersion >= DatabaseVersion.OracleDatabase12x && !((IEditionable)s).Editionable)
+			if(scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && !((IEditionable)s).Editionable)
 			{
 				writer.Append("CREATE OR REPLACE NONEDITIONABLE SYNONYM");
 			}

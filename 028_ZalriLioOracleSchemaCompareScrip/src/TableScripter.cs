@@ -140,7 +140,7 @@ public static class TableScripter
             sw.AppendLine();
             sw.Append("ENABLE ROW MOVEMENT");
         }
-        if (t.RowArchival && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12C)
+        if (t.RowArchival && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
         {
             sw.AppendLine();
             sw.Append("ROW ARCHIVAL");
@@ -385,7 +385,7 @@ public static class TableScripter
         {
             yield return GetAlterTableLocks(t, t.TableLock, scriptInfo);
         }
-        if (t.Readonly && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle11G)
+        if (t.Readonly && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG)
         {
             yield return GetAlterTableReadOnly(t, t.Readonly, scriptInfo);
         }

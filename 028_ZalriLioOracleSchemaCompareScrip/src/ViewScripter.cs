@@ -65,12 +65,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // NONEDITIONABLE and BEQUEATH are written only for version 12 and later; EDITIONING
             // only for 11 and later.
-            if (!v.Editionable && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.OracleV12)
+            if (!v.Editionable && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 sw.Append(@"NONEDITIONABLE ");
             }
 
-            if (v.Editioning && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.OracleV11)
+            if (v.Editioning && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG)
             {
                 sw.Append(@"EDITIONING ");
             }
@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 sw.Append(')');
             }
 
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.OracleV12 && v.Bequeath != ViewBequeathMode.Undefined)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && v.Bequeath != ViewBequeathMode.Undefined)
             {
                 sw.Append(@" " + string.Format(@"BEQUEATH {0}", v.Bequeath.SqlString()));
             }
@@ -142,7 +142,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 	        // Nothing is written for an empty query, a missing restriction or a name the system
 	        // generated. An untyped restriction is also skipped before version 11.2.
 	        if (viewDefinition.Length <= 0 || subQueryRestriction == null || subQueryRestriction.SystemName ||
-	            (subQueryRestriction.ViewConstraintType == ViewConstraintType.Undefined && scriptInfo.TargetDatabaseVersion < DatabaseVersion.OracleV11_2))
+	            (subQueryRestriction.ViewConstraintType == ViewConstraintType.Undefined && scriptInfo.TargetDatabaseVersion < DatabaseVersion.ElevenG2))
 	        {
 		        return;
 	        }
@@ -162,7 +162,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         {
             string invisible = ""; // default VISIBLE
             // INVISIBLE needs version 12 and is written only for hidden columns the user created.
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.OracleV12 && c.UserGenerated && c.Hidden)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && c.UserGenerated && c.Hidden)
             {
                 invisible = " INVISIBLE";
             }

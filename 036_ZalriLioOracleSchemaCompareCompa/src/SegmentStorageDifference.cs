@@ -50,10 +50,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                     // while the other is older and reports null, the mismatch is ignored. The
                     // grouping is (newer source with value and older target with null) or (older
                     // source with null and newer target with value).
-                    if ((sourceDbVersion >= DatabaseVersion.V_11gR1 && sourceNextExtent != null) &&
-                        (targetDbVersion < DatabaseVersion.V_11gR1 && targetNextExtent == null) ||
-                        (sourceDbVersion < DatabaseVersion.V_11gR1 && sourceNextExtent == null) &&
-                        (targetDbVersion >= DatabaseVersion.V_11gR1 && targetNextExtent != null))
+                    if ((sourceDbVersion >= DatabaseVersion.ElevenG && sourceNextExtent != null) &&
+                        (targetDbVersion < DatabaseVersion.ElevenG && targetNextExtent == null) ||
+                        (sourceDbVersion < DatabaseVersion.ElevenG && sourceNextExtent == null) &&
+                        (targetDbVersion >= DatabaseVersion.ElevenG && targetNextExtent != null))
                     {
                         nextExtentDifferent = false;
                     }

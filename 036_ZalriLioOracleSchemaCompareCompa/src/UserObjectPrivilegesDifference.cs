@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 					// Skipped only when exactly one side is 12.0 or later. If both sides are below
 					// 12.0, or both are 12.0 or later, the pair is still recorded even though the
 					// versions differ.
-					if( ( dbVersion >= DatabaseVersion.Version120 ) ^ ( otherversion >= DatabaseVersion.Version120 ) ) //XOR will cause loss of references, as one side is less than 12.0 and the other greater than or equal to 12.0
+					if( ( dbVersion >= DatabaseVersion.TwelveC ) ^ ( otherversion >= DatabaseVersion.TwelveC ) ) //XOR will cause loss of references, as one side is less than 12.0 and the other greater than or equal to 12.0
 					{
 						// The PrivilegeDifference was already compared, but it is dropped here. It
 						// neither reaches diffs nor affects the result.

@@ -233,9 +233,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         private void WarnAboutDeprecatedVersion()
         {
             List<string> deprecatedVersionDatabases = new List<string>();
-            if(Comparison.Source.DatabaseVersion <= DatabaseVersion.v10g)
+            if(Comparison.Source.DatabaseVersion <= DatabaseVersion.TenG2)
                 deprecatedVersionDatabases.Add(Comparison.Source.Identifier.ToString());
-            if(Comparison.Target.DatabaseVersion <= DatabaseVersion.v10g)
+            if(Comparison.Target.DatabaseVersion <= DatabaseVersion.TenG2)
                 deprecatedVersionDatabases.Add(Comparison.Target.Identifier.ToString());
             if (deprecatedVersionDatabases.Count >= 1)
             {

@@ -17,7 +17,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.Clauses
 
             // The INDEXING clause is only scripted for targets at Oracle 12c or later, and only
             // when the storage indexing option is enabled.
-            if (scriptInfo.TargetDatabaseVersion < Common.DatabaseVersion.Oracle12c)
+            if (scriptInfo.TargetDatabaseVersion < Common.DatabaseVersion.TwelveC)
                 return string.Empty;
 
             if (!scriptInfo.Options.HasStorageOption(Option.Storage_includeIndexing))

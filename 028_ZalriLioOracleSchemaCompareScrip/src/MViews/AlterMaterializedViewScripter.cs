@@ -38,14 +38,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
             // select correct unusable before and begining with
             // if database supports it
-            bool targetAllowsUnusableBefore = difference.UnusableBeforeDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.v12_1_plus;
+            bool targetAllowsUnusableBefore = difference.UnusableBeforeDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.TwelveC;
             // Both flags are needed twice: to force a query rewrite clause and to write the
             // UNUSABLE clauses below.
-            bool targetAllowsUnusableBeginningWith = difference.UnusableBeginningWithDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.v12_1_plus;
+            bool targetAllowsUnusableBeginningWith = difference.UnusableBeginningWithDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.TwelveC;
 
             // ALLOCATE EXTENT is written only when the target still has a deferred segment; a
             // target that already has one gets nothing.
-            if (options[Option.DifferencesUseAllocateExtent] && difference.IsSegmentDeferredDifferent && dbVersion >= DatabaseVersion.v11_2_plus && difference.ObjectInTarget.IsSegmentDeferred)
+            if (options[Option.DifferencesUseAllocateExtent] && difference.IsSegmentDeferredDifferent && dbVersion >= DatabaseVersion.ElevenG2 && difference.ObjectInTarget.IsSegmentDeferred)
             {
                 sw.AppendLine();
                 sw.Append("ALLOCATE EXTENT");
@@ -173,7 +173,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 InMemoryClauseScripter.AppendAlterInMemoryClause(sw, difference);
             }
 
-            if (difference.EvaluationEditionDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.v12_1_plus)
+            if (difference.EvaluationEditionDifferent && difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 //UNUSABLE | EVALUATE USING [ CURRENT | [NULL] EDITION ]
                 sw.AppendLine();
@@ -220,7 +220,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             // is partitioned with a known automatic flag.
             if (partitionedStorageDifference != null &&
                 partitionedStorageDifference.IsAutomaticDifferent &&
-                difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.v12_2)
+                difference.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersion.TwelveC2)
             {
                 if ((difference.ObjectInSource.Storage as IPartitionedHeapTableStorage)?.IsAutomatic is bool isautomatic)
                 {

@@ -59,7 +59,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             AppendIncludingNewValuesClause(sw, materializedViewLog);
 
             // PURGE is written only for 12.1 and later targets.
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.v12_1_plus)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 AppendPurgeClause(sw, materializedViewLog);
             }

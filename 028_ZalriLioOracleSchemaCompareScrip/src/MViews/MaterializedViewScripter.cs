@@ -127,7 +127,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 sw.AppendLine("FOR UPDATE");
             }
 
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 AppendEvaluateUsingClause(sw, mview);
             }
@@ -232,7 +232,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
         {
             // On 11.2 and later, the segment creation clause is emitted only when dependencies are
             // included.
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle11_2 && 
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG2 && 
                 scriptInfo.Options[Option.IncludeDependencies])
             {
                 sw.AppendLine();
@@ -279,7 +279,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
         {
             // Edition clauses are written only for target versions from 12 on; lower targets get
             // an empty string.
-            if (databaseVersion < DatabaseVersion.Oracle12 || mview.UnusableBefore == null)
+            if (databaseVersion < DatabaseVersion.TwelveC || mview.UnusableBefore == null)
             {
                 return string.Empty;
             }
@@ -289,7 +289,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
         private static string GetUnusableBeginningWithClause(IMaterializedView mview, DatabaseVersion databaseVersion)
         {
-            if (databaseVersion < DatabaseVersion.Oracle12 || mview.UnusableBeginningWith == null)
+            if (databaseVersion < DatabaseVersion.TwelveC || mview.UnusableBeginningWith == null)
             {
                 return string.Empty;
             }

@@ -94,7 +94,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 					// XOR keeps pairs where both or neither are. Such a grant is not added to
 					// diffs and cannot set areDifferent.
 					if ((source ?? target).PrivilegeType == ObjectPrivilegeType.Grant
-						&& (sourceCompatibility >= DatabaseVersion.Oracle12c ^ targetCompatibility >= DatabaseVersion.Oracle12c))
+						&& (sourceCompatibility >= DatabaseVersion.TwelveC ^ targetCompatibility >= DatabaseVersion.TwelveC))
 					{
 						// this one is not compatible, skip
 						continue;

@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			var differencesList = differences.ToList();
 			// warn the user that the KEEP and SESSION settings are dropped
 			// because older target versions don't support them
-			if (state.ScriptInfo.TargetDatabaseVersion < DatabaseVersion.Version12)
+			if (state.ScriptInfo.TargetDatabaseVersion < DatabaseVersion.TwelveC)
 			{
 				foreach (var def in differencesList)
 				{

@@ -107,7 +107,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 					// BECOME_USER grants are skipped only when the two databases sit on opposite
 					// sides of Oracle12 (the XOR); if both are at or above it, or both below, the
 					// grant is compared as usual.
-					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.BECOME_USER && (databaseVersion >= DatabaseVersion.Oracle12 ^ databaseVersion2 >= DatabaseVersion.Oracle12))
+					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.BECOME_USER && (databaseVersion >= DatabaseVersion.TwelveC ^ databaseVersion2 >= DatabaseVersion.TwelveC))
 					{
 						continue;
 					}

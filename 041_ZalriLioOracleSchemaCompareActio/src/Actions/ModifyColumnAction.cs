@@ -182,7 +182,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
         {
             return x.ObjectInSource.IdentityDefault
                    && x.ObjectInTarget.IdentityDefaultOnNull
-                   && ((IOracleDatabase)x.ObjectInTarget.Database).DatabaseVersion == DatabaseVersion.Oracle12;
+                   && ((IOracleDatabase)x.ObjectInTarget.Database).DatabaseVersion == DatabaseVersion.TwelveC;
         }
 
         private bool Visible(IColumn c)
@@ -301,7 +301,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 {
                     // ON NULL is only written for Oracle12 or later targets; for older targets a
                     // plain DEFAULT is scripted.
-                    var defaultOnNull = d.ObjectInSource.DefaultOnNull && ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12 ? "ON NULL " : string.Empty;
+                    var defaultOnNull = d.ObjectInSource.DefaultOnNull && ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC ? "ON NULL " : string.Empty;
                     sw.AppendFormat(" DEFAULT {0}{1}", defaultOnNull, SchemaMapObjectScripter.SchemaMapObjectText(d.ObjectInSource.Expression, ScriptInfo, null, false, null, false, null));
                     required = true;
                 }

@@ -45,7 +45,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             sw.Append("ALTER INDEX ");
             sw.Append(Difference.ObjectInTarget.FullyQualifiedName);
             // Visibility is only scripted for an 11g or later target.
-            if (ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle11g && Difference.VisibleDifferent)
+            if (ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG && Difference.VisibleDifferent)
             {
                 sw.Append(Difference.ObjectInSource.Visible ? " VISIBLE" : " INVISIBLE");
                 needAlterIndex = true;

@@ -52,7 +52,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 MaterializedViewLogScripter.AppendIncludingNewValuesClause(sw, Difference.ObjectInSource);
                 // Purge clauses are only scripted for a 12c or later target, and only when one of
                 // the purge settings differs.
-                if (ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12c)
+                if (ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
                 {
                 if (Difference.PurgeAsyncDifferent
                 || Difference.PurgeDeferredDifferent

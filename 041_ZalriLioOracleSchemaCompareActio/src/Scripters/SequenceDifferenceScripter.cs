@@ -74,7 +74,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
 
             // Below Oracle12 the KEEP and SESSION clauses are never emitted; a warning is recorded
             // only when the source actually uses them, and only for sync scripts.
-            if (scriptInfo.TargetDatabaseVersion < Common.DatabaseVersion.Oracle12)
+            if (scriptInfo.TargetDatabaseVersion < Common.DatabaseVersion.TwelveC)
             {
                 if (source.Keep || source.Session)
                 {

@@ -16,7 +16,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
 
             // The editionable attribute is scripted only for Oracle12 and later; on older targets
             // a difference in it produces no output.
-            if (scriptInfo.TargetDatabaseVersion >= Common.DatabaseVersion.Oracle12 && d.EditionableDifferent)
+            if (scriptInfo.TargetDatabaseVersion >= Common.DatabaseVersion.TwelveC && d.EditionableDifferent)
             {
                 result.Add(new Region(RegionNames.ObjectCreation,
                     SynonymScripter.GetAlterSynonymBody(d.ObjectInSource, scriptInfo)));

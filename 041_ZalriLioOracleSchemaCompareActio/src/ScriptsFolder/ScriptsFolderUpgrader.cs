@@ -16,7 +16,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
         /// </summary>
         public static void Upgrade(string path)
         {
-            var sfp = new ScriptsFolderPopulator(path, DatabaseVersion.V11R10,
+            var sfp = new ScriptsFolderPopulator(path, DatabaseVersion.ElevenG,
                 ScriptsFolderPopulator.GetSchemas(path));
             sfp.Initialize();
             sfp.Populate();

@@ -37,9 +37,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums
         /// ADVANCED".
         /// </summary>
         public static readonly CompressionLevel RowStoreAdvanced = new CompressionLevel(
-            new VersionDependentValue(DatabaseVersion.Oracle11g, "COMPRESS FOR ALL OPERATIONS"),
-            new VersionDependentValue(DatabaseVersion.Oracle11gR2, "COMPRESS FOR OLTP"),
-            new VersionDependentValue(DatabaseVersion.Oracle12c, "ROW STORE COMPRESS ADVANCED"));
+            new VersionDependentValue(DatabaseVersion.ElevenG, "COMPRESS FOR ALL OPERATIONS"),
+            new VersionDependentValue(DatabaseVersion.ElevenG2, "COMPRESS FOR OLTP"),
+            new VersionDependentValue(DatabaseVersion.TwelveC, "ROW STORE COMPRESS ADVANCED"));
 
         public static readonly CompressionLevel NoCompress = new CompressionLevel("NOCOMPRESS");
 

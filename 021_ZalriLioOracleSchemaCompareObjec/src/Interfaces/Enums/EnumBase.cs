@@ -12,7 +12,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums
         /// <summary>
         /// A single text is tagged as Oracle11g, so it applies from 11g onward.
         /// </summary>
-        protected EnumBase(string toString) : this(new VersionDependentValue(DatabaseVersion.Oracle11g, toString))
+        protected EnumBase(string toString) : this(new VersionDependentValue(DatabaseVersion.ElevenG, toString))
         {
         }
 
@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums
 
         public override string ToString()
         {
-            return ToString(DatabaseVersion.Oracle11g);
+            return ToString(DatabaseVersion.ElevenG);
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			{
 				// checks if the loaded dataabse version is known
 				try { DatabaseVersion = (DatabaseVersion)formatter.ReadEnum<DatabaseVersion>("DatabaseVersionNew"); }
-				catch { DatabaseVersion = DatabaseVersion.ELEVEN2; }
+				catch { DatabaseVersion = DatabaseVersion.ElevenG2; }
 			}
 			if (versionId == 1)
 			{
@@ -115,7 +115,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 
 			// The old field writes ELEVEN in place of ELEVEN2 so older readers get a value they
 			// know; the exact value lives in DatabaseVersionNew.
-			formatter.Write("DatabaseVersion", DatabaseVersion == DatabaseVersion.ELEVEN2 ? DatabaseVersion.ELEVEN : DatabaseVersion);
+			formatter.Write("DatabaseVersion", DatabaseVersion == DatabaseVersion.ElevenG2 ? DatabaseVersion.ElevenG : DatabaseVersion);
 			formatter.Write("DatabaseVersionNew", DatabaseVersion);
 		}
 

@@ -238,7 +238,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
             // Counts case-sensitive "SELECT" occurrences at every offset; subqueries count too.
             var selectsNumber = mv.Query.Select((_, i) => mv.Query.Substring(i)).Count(sub => sub.StartsWith("SELECT"));
 
-            return database.DatabaseVersion < DatabaseVersion.Version12 && selectsNumber > 1;
+            return database.DatabaseVersion < DatabaseVersion.TwelveC && selectsNumber > 1;
         }
 
         private static bool IsTableWithColumns(string columnName, string schema,

@@ -285,7 +285,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
             var partitioned = false;
             var physicalProperties = m_Statement.PhysicalProperties;
             // With no database attached, column storage is worked out as if the version were 12.
-            var version = table.Database?.DatabaseVersion ?? DatabaseVersion.v12;
+            var version = table.Database?.DatabaseVersion ?? DatabaseVersion.TwelveC;
             if (m_Statement.Properties != null)
             {
                 partitioned = ((ICommonProperties) m_Statement.Properties).Partitions.Any() ||

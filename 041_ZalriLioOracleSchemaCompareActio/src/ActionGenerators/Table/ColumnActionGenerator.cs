@@ -42,7 +42,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				// On an Oracle12 target, changing a column from identity default-on-null to
 				// identity always forces a rebuild.
 				if (columnDifference.ComparisonStatus == ComparisonStatus.BothAlterable && columnDifference.ObjectInSource.IdentityAlways && columnDifference.ObjectInTarget.IdentityDefaultOnNull
-				    && ((IOracleDatabase)columnDifference.Comparison.Target).DatabaseVersion == DatabaseVersion.Oracle12)
+				    && ((IOracleDatabase)columnDifference.Comparison.Target).DatabaseVersion == DatabaseVersion.TwelveC)
 					return true;
 				// Turning an existing column into an identity column forces a rebuild.
 				if (ConvertToIdentityColumn(columnDifference))
@@ -129,7 +129,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			{
 				// Only targets older than Oracle11 get this warning. Hidden and XML virtual
 				// columns are skipped.
-				if (databaseVersion < DatabaseVersion.Oracle11)
+				if (databaseVersion < DatabaseVersion.ElevenG)
 				{
 					var sourceColumn = diff.ObjectInSource;
 					if (sourceColumn != null)

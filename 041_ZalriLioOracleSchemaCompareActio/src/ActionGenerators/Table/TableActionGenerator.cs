@@ -255,7 +255,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					// Before 11g only plain RANGE, LIST or HASH partitioning is accepted.
 					// Composite partitioning is allowed only as RANGE over LIST or HASH. Anything
 					// else raises a warning.
-					if (partStorage != null && state.TargetVersion < DatabaseVersion.Oracle11g)
+					if (partStorage != null && state.TargetVersion < DatabaseVersion.ElevenG)
 					{
 						if (!(partStorage.PartitioningType == PartitioningType.Range ||
 							partStorage.PartitioningType == PartitioningType.List ||
@@ -271,7 +271,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 						partStorage = ((IIOTStorage)((ITableStoredObject)diff.ObjectInSource).Storage).IndexStorage as IPartitionedStorage;
 						// IOT index storage with LIST partitioning is warned about on 9i and
 						// earlier.
-						if (partStorage != null && state.TargetVersion <= DatabaseVersion.Oracle9i)
+						if (partStorage != null && state.TargetVersion <= DatabaseVersion.NineI)
 						{
 							if (partStorage.PartitioningType == PartitioningType.List)
 							{
@@ -282,7 +282,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					if (warn)
 						state.Warnings.Add(WarningType.PartitioningTypeUnsupported, diff);
 				}
-				if (state.TargetVersion < DatabaseVersion.Oracle11g)
+				if (state.TargetVersion < DatabaseVersion.ElevenG)
 				{
 					if (diff.ObjectInSource != null)
 					{
@@ -292,7 +292,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 						}
 					}
 				}
-				if (state.TargetVersion <= DatabaseVersion.Oracle9i)
+				if (state.TargetVersion <= DatabaseVersion.NineI)
 				{
 					foreach (var item in diff.SupplementalLogGroups)
 					{
@@ -393,7 +393,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				// The heap, IOT and partitioned cases are tested in this order. A storage object
 				// that matches none of them produces no warnings.
 				DatabaseObjectActionGenerator<ITable, TableDifference>.AddStorageWarnings((ISegmentStorage)heapStorage, tablespaces, diff, state);
-				if (state.TargetVersion < DatabaseVersion.Oracle12C && heapStorage.CompressionLevel == CompressionLevel.RowStoreAdvanced)
+				if (state.TargetVersion < DatabaseVersion.TwelveC && heapStorage.CompressionLevel == CompressionLevel.RowStoreAdvanced)
 				{
 					state.Warnings.Add(WarningType.TableCompressionUnsupported, diff);
 				}
@@ -412,14 +412,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					DatabaseObjectActionGenerator<ITable, TableDifference>.AddStorageWarnings((ISegmentStorage)p, tablespaces, diff, state);
 					// Advanced row compression is checked at every partition and subpartition
 					// level, so one table can add this warning several times.
-					if (state.TargetVersion < DatabaseVersion.Oracle12C && p.CompressionLevel == CompressionLevel.RowStoreAdvanced)
+					if (state.TargetVersion < DatabaseVersion.TwelveC && p.CompressionLevel == CompressionLevel.RowStoreAdvanced)
 					{
 						state.Warnings.Add(WarningType.TableCompressionUnsupported, diff);
 					}
 					foreach (var s in p.Subpartitions)
 					{
 						FindNonstandardTablespaces(s.Tablespace, tablespaces);
-						if (state.TargetVersion < DatabaseVersion.Oracle12C && s.CompressionLevel == CompressionLevel.RowStoreAdvanced)
+						if (state.TargetVersion < DatabaseVersion.TwelveC && s.CompressionLevel == CompressionLevel.RowStoreAdvanced)
 						{
 							state.Warnings.Add(WarningType.TableCompressionUnsupported, diff);
 						}
@@ -428,7 +428,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 							FindNonstandardTablespaces(l.Tablespace, tablespaces);
 							// SecureFile LOBs are warned about below 11g, even at the LOB
 							// subpartition level.
-							if (state.TargetVersion < DatabaseVersion.Oracle11g && l.SecureFile)
+							if (state.TargetVersion < DatabaseVersion.ElevenG && l.SecureFile)
 								state.Warnings.Add(WarningType.SecurefileLobUnsupported, diff);
 						}
 					}
@@ -466,7 +466,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 								{
 									if (lobDiff.TablespaceDifferent)
 										FindNonstandardTablespaces(lobDiff.ObjectInSource.Tablespace, tablespaces);
-									if (state.TargetVersion < DatabaseVersion.Oracle11g && lobDiff.ObjectInSource.SecureFile)
+									if (state.TargetVersion < DatabaseVersion.ElevenG && lobDiff.ObjectInSource.SecureFile)
 										state.Warnings.Add(WarningType.SecurefileLobUnsupported, diff);
 								}
 							}
@@ -520,7 +520,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 		private static void AddStorageWarnings(LobPartitionDifference storageDiff, ICollection<string> tablespaces, ISchemaObjectDifference diff, ActionState state)
 		{
 			FindNonstandardTablespaces(storageDiff, tablespaces);
-			if (state.TargetVersion < DatabaseVersion.Oracle11g && storageDiff.ObjectInSource != null && (storageDiff.ObjectInSource).SecureFile)
+			if (state.TargetVersion < DatabaseVersion.ElevenG && storageDiff.ObjectInSource != null && (storageDiff.ObjectInSource).SecureFile)
 				state.Warnings.Add(WarningType.SecurefileLobUnsupported, diff);
 		}
 
@@ -968,7 +968,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				// From 12c, ILM policy changes go at the end. A period definition is dropped
 				// before everything else and recreated after everything else, because those
 				// actions wrap the column changes.
-				if (state.ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.Oracle12C)
+				if (state.ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
 				{
 					actionGroup.ActionsList.AddLast(AlterTableIlmPolicies(diff, state.ScriptInfo));
 					actionGroup.ActionsList.AddFirst(DropTablePeriodFor(diff, state.ScriptInfo));

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using ZalriLio.Shared.Utils.Collections;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
+
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+{
+    /// <summary>
+    /// The members of HeapTableSubpartition that the comparison, scripting and population code reads.
+    /// </summary>
+    public interface IHeapTableSubpartition : ISubpartition
+    {
+        [Comparison(ComparisonType.Class)] IKeyedCollection<ILobSubpartition> LobSubpartitions { get; }
+    }
+}

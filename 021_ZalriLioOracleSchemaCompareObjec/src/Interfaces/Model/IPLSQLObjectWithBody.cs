@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using ZalriLio.Shared.Utils.Collections;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
+
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+{
+    /// <summary>
+    /// The members of PLSQLObjectWithBody that the comparison, scripting and population code reads.
+    /// </summary>
+    public interface IPLSQLObjectWithBody : IPLSQLObject
+    {
+        [Comparison(ComparisonType.Parent)] string PLSQLBody { get; }
+        [Comparison(ComparisonType.Parent)] int BodyTextID { get; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using ZalriLio.Shared.Utils.Collections;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
+
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+{
+    /// <summary>
+    /// The members of PackageBody that the comparison, scripting and population code reads.
+    /// </summary>
+    public interface IPackageBody : IPLSQLObject
+    {
+    }
+}
