@@ -1,5 +1,4 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Extended.Tables;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

@@ -29,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 			PrivilegeType = DatabaseUtils.GetSKE<ProgUnitPrivilegeType>(reader, "OBJECT_TYPE");
 		}
 
-		public PrivilegeBase.PrivScriptAs ScriptAs => PrivilegeBase.PrivScriptAs.Grant;
+		public PrivScriptAs ScriptAs => PrivScriptAs.Grant;
 
 		/// <summary>
 		/// Equality uses role, object name and privilege type; Owner is ignored, so grants that

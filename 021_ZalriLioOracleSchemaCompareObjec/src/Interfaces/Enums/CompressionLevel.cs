@@ -1,7 +1,6 @@
 using System;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.Utils.Parsing;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums
 {

@@ -1,6 +1,5 @@
 using System;
 using ZalriLio.Oracle.Common;
-using ZalriLio.Shared.Utils.Parsing;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums

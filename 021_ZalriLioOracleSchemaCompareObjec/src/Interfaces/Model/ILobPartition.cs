@@ -23,6 +23,5 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         [Comparison(ComparisonType.Class)] LobCache? Cache { get; }
         [Comparison(ComparisonType.Class)] LobCompression? Compression { get; }
         [Comparison(ComparisonType.Parent)] bool? Deduplicate { get; }
-        bool IsNonDefault(SegmentStorage segmentStorage);
     }
 }

@@ -32,9 +32,6 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         [Comparison(ComparisonType.Parent)] bool IsExternal { get; }
         bool IsColumnRelevant(ObjPrivRelevantColumns column);
         string GetScriptedType();
-        bool IsRelevant(Options options, Set<string> schemas);
-        string _DebugDisplayColumn(object obj, ObjPrivRelevantColumns column);
-        string _DebugDisplayAll();
         bool Equals(IObjectPrivilege other);
         IEqualityComparer<IObjectPrivilege> CreateComparator(IDictionary<string, string> OwnerMapping);
     }

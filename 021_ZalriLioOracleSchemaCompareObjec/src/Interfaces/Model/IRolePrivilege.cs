@@ -1,22 +1,14 @@
 using System;
-using System.Collections.Generic;
-using ZalriLio.Shared.Utils.Collections;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
     /// <summary>
-    /// The members of RolePrivilege that the comparison, scripting and population code reads.
+    /// A role granted to a user or role.
     /// </summary>
-    public interface IRolePrivilege
+    public interface IRolePrivilege : PrivilegeBase.IBothOptions, PrivilegeBase.IScriptAs, IEquatable<IRolePrivilege>
     {
-        [Comparison(ComparisonType.Parent)] string Grantee { get; }
+        [Comparison(ComparisonType.None)] string Grantee { get; }
         [Comparison(ComparisonType.Parent)] string Role { get; }
-        [Comparison(ComparisonType.Parent)] bool AdminOption { get; }
-        [Comparison(ComparisonType.Parent)] bool Common { get; }
         [Comparison(ComparisonType.Parent)] bool DefaultRole { get; }
-        [Comparison(ComparisonType.Class)] PrivilegeBase.PrivScriptAs ScriptAs { get; }
-        bool Equals(IRolePrivilege other);
     }
 }
