@@ -1,5 +1,4 @@
 using System;
-using ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging;
 
 namespace ZalriLio.Shared.Utils.Logging
 {

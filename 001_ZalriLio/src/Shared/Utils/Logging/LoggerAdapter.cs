@@ -15,7 +15,7 @@ namespace ZalriLio.Shared.Utils.Logging
         }
         private void Log(LogLevel level, string message)
         {
-            Logger.Log(level, m_Component, message);
+            Logger.Log(level, m_Component, message, null);
         }
 
         private readonly string m_Component;
@@ -43,32 +43,32 @@ namespace ZalriLio.Shared.Utils.Logging
 
         public void Info(string message)
         {
-            Log(LogLevel.Info, message);
+            Log(LogLevel.Information, message);
         }
 
         public void Info(string message, params object[] args)
         {
-            Log(LogLevel.Info, string.Format(message, args));
+            Log(LogLevel.Information, string.Format(message, args));
         }
 
         public void Info(string message, Exception e)
         {
-            Log(LogLevel.Info, message, e);
+            Log(LogLevel.Information, message, e);
         }
 
         public void Warn(string message)
         {
-            Log(LogLevel.Warn, message);
+            Log(LogLevel.Warning, message);
         }
 
         public void Warn(string message, params object[] args)
         {
-            Log(LogLevel.Warn, string.Format(message, args));
+            Log(LogLevel.Warning, string.Format(message, args));
         }
 
         public void Warn(string message, Exception e)
         {
-            Log(LogLevel.Warn, message, e);
+            Log(LogLevel.Warning, message, e);
         }
 
         public void Error(string message)

@@ -1,9 +1,11 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
+using SharedLogger = ZalriLio.Shared.Utils.Logging.Logger;
+using SharedLogLevel = ZalriLio.Shared.Utils.Logging.LogLevel;
 
-// Stands in for the maker's shared logging library (ZalriLio.Logging, not in the tree): the levels
-// and the static logger the Oracle parts call, writing through System.Diagnostics.Trace.
+// Stands in for the logging library the Oracle parts reach under the SharedUtilsLog alias
+// (ZalriLio.Logging, not in the tree): its levels and the static logger they call. Messages go on
+// to the suite's shared logger (ZalriLio.Shared.Utils.Logging.Logger) at the matching level.
 namespace ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging
 {
     [Flags]
@@ -21,19 +23,28 @@ namespace ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging
 
     public static class Logger
     {
-        /// <summary>The levels written; Info and above unless set otherwise.</summary>
-        public static LogLevel Level { get; set; } = LogLevel.Fatal | LogLevel.Error | LogLevel.Warn | LogLevel.Info;
-
         public static void Log(LogLevel level, string component, string message)
         {
-            if ((Level & level) == 0)
-                return;
-            System.Diagnostics.Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:u} {1} [{2}] {3}", DateTime.UtcNow, level, component, message));
+            SharedLogger.Log(ToShared(level), component, message, null);
         }
 
         public static void Log(LogLevel level, string component, Exception e, string message)
         {
-            Log(level, component, e == null ? message : message + Environment.NewLine + e);
+            SharedLogger.Log(ToShared(level), component, e, message);
+        }
+
+        static SharedLogLevel ToShared(LogLevel level)
+        {
+            switch (level)
+            {
+                case LogLevel.Fatal: return SharedLogLevel.Fatal;
+                case LogLevel.Error: return SharedLogLevel.Error;
+                case LogLevel.Warn: return SharedLogLevel.Warning;
+                case LogLevel.Info: return SharedLogLevel.Information;
+                case LogLevel.Debug: return SharedLogLevel.Debug;
+                case LogLevel.Trace: return SharedLogLevel.Trace;
+                default: return SharedLogLevel.Verbose;
+            }
         }
 
         static string Format(string format, object[] args)
