@@ -144,7 +144,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared
             {
                 string source;
                 string destination;
-                if (synchronizationDirection == SynchronizationDirection.LeftToRight)
+                if (synchronizationDirection == SynchronizationDirection.From1To2)
                 {
                     source = CheckAndReplaceSingleQuote(map.Item1);
                     destination = CheckAndReplaceSingleQuote(map.Item2);
@@ -185,7 +185,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared
         {
             var schemas = new Set<string>();
             foreach (var map in m_Mapping)
-                schemas.AddIfNotExists(sd == SynchronizationDirection.LeftToRight ? map.Item1 : map.Item2);
+                schemas.AddIfNotExists(sd == SynchronizationDirection.From1To2 ? map.Item1 : map.Item2);
             return schemas;
         }
 
@@ -193,7 +193,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared
         {
             var schemas = new Set<string>();
             foreach (var map in m_Mapping)
-                schemas.AddIfNotExists(sd == SynchronizationDirection.LeftToRight ? map.Item2 : map.Item1);
+                schemas.AddIfNotExists(sd == SynchronizationDirection.From1To2 ? map.Item2 : map.Item1);
             return schemas;
         }
     }

@@ -11,7 +11,7 @@ using Devart.Data.Oracle;
 
 namespace ZalriLio.Oracle.Utils
 {
-	using DatabaseConnection = ZalriLio.Oracle.Common.DatabaseConnection;
+	using DatabaseConnection = global::ZalriLio.Oracle.Common.DatabaseConnection;
 
 	/// <summary>
 	/// Database that provides db related extension methods

@@ -14,6 +14,14 @@ namespace ZalriLio.Shared.Utils.ExtensionMethods
         {
             return dictionary.TryGetValue(key, out var value) ? value : defaultValue;
         }
+
+        /// <summary>
+        /// The value stored under key, or the type's default when the key is absent.
+        /// </summary>
+        public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return dictionary.GetValueOrDefault(key, default(TValue));
+        }
     }
 }
 
