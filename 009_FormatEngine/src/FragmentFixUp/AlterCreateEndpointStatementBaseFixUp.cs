@@ -44,7 +44,7 @@ namespace Format.Engine.FragmentFixUp
                 case PayloadOptionKinds.MessageForwarding:
                     FixMessageForwardingOption(fragment, option);
                     break;
-                case PayloadOptionKinds.MessageForwardingSize:
+                case PayloadOptionKinds.MessageForwardSize:
                     option.FixUpOptionFragmentStart();
                     break;
             }

@@ -261,7 +261,7 @@ namespace Format.Engine.FragmentFixUp
 
             // MOVE ... TO options start at the preceding MOVE identifier instead of taking the
             // general option start adjustment.
-            if (optionKind == RestoreOptionKind.MoveTo)
+            if (optionKind == RestoreOptionKind.Move)
             {
                 var moveToToken = fragment.GetTokensBeforeFragment().FirstIdentifierToken("MOVE");
                 fragment.ShiftFragmentStartToToken(moveToToken);

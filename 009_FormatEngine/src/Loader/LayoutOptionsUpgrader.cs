@@ -78,7 +78,7 @@ namespace Format.Engine.Loader
                 {
                     // Relies on IndentParenthesisedExpression, which the version 2 block may have
                     // just set.
-                    layoutOptions.ClosingParenthesisAlignment = layoutOptions.IndentParenthesisedExpression ? ClosingParenthesisAlignment.ToContentsIncrementZero : ClosingParenthesisAlignment.ToContentsIncrementOne;
+                    layoutOptions.ClosingParenthesisAlignment = layoutOptions.IndentParenthesisedExpression ? ClosingParenthesisAlignment.Tabbed : ClosingParenthesisAlignment.ToClause;
                 }
             }
             if (!(layoutOptions.OptionsVersion >= 6)) // zero based, so not >= 6 means 5, which we need to upgrade for the 6 update

@@ -21,15 +21,15 @@ namespace Format.Engine.Loader
         {
             switch (autoCasing)
             {
-                case AutoCasingBehaviour.LeaveAsIs:
+                case AutoCasingBehaviour.None:
                     return Casing.LeaveAsIs;
-                case AutoCasingBehaviour.Lowercase:
+                case AutoCasingBehaviour.ForceLowerCase:
                     return Casing.Lowercase;
-                case AutoCasingBehaviour.Uppercase:
+                case AutoCasingBehaviour.ForceUpperCase:
                     return Casing.Uppercase;
-                case AutoCasingBehaviour.LowerCamelCase:
+                case AutoCasingBehaviour.ForceLowerCamelCase:
                     return Casing.LowerCamelCase;
-                case AutoCasingBehaviour.UpperCamelCase:
+                case AutoCasingBehaviour.ForceUpperCamelCase:
                     return Casing.UpperCamelCase;
                 default:
                     return Casing.LeaveAsIs;
@@ -43,11 +43,11 @@ namespace Format.Engine.Loader
         {
             switch (tabIndentingBehaviour)
             {
-                case TabIndentingBehaviour.OnlySpaces:
+                case TabIndentingBehaviour.UseOnlySpaces:
                     return TabBehaviour.OnlySpaces;
-                case TabIndentingBehaviour.OnlyTabs:
+                case TabIndentingBehaviour.UseOnlyTabs:
                     return TabBehaviour.OnlyTabs;
-                case TabIndentingBehaviour.TabsWherePossible:
+                case TabIndentingBehaviour.UseTabsWherePossible:
                     return TabBehaviour.TabsWherePossible;
                 default:
                     return TabBehaviour.OnlySpaces;
@@ -125,7 +125,7 @@ namespace Format.Engine.Loader
             // From CreateTableFormattingPage
             newLayoutOptions.OverrideParenthesesOptionsForCreateAlterStatements = true;
             newLayoutOptions.CreateAlterOpeningParenthesisBreakType = oldOptions.ParameterBracketOnNewline ? BreakType.ChopAlways : BreakType.Never;
-            newLayoutOptions.CreateAlterOpeningParenthesisAlignment = oldOptions.CreateBracketsAtStartOfLines ? ClauseAlignment.Tabbed : ClauseAlignment.TabbedFromOpeningBracket;
+            newLayoutOptions.CreateAlterOpeningParenthesisAlignment = oldOptions.CreateBracketsAtStartOfLines ? ClauseAlignment.Tabbed : ClauseAlignment.AsPartOfList;
             newLayoutOptions.CreateAlterPlaceClosingParenthesisOnNewLine = oldOptions.CloseParameterBracketOnNewline;
             newLayoutOptions.CreateAlterClosingParenthesisAlignment = ClosingParenthesisAlignment.ToOpeningBracket;
             newLayoutOptions.FirstCreateAlterDefintionBreakType = oldOptions.FirstParameterDefinitionOnNewLine ? BreakType.ChopAlways : BreakType.Never;

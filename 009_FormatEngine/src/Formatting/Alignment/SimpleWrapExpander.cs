@@ -40,7 +40,7 @@ namespace Format.Engine.Formatting.Alignment
 						if (nextBreakPoint != null)
 						{
 							var firstTokenOfLastItem =
-								new FakeFragment(tokens).GetTokensBeforeToken(includeSelf: false, token: nextBreakPoint).FirstTokenOfAnyTypeIncludingComments;
+								new FakeFragment(tokens).GetTokensBeforeToken(constrained: false, token: nextBreakPoint).FirstTokenOfAnyTypeIncludingComments;
 							upperBoundForExpandedChop = firstTokenOfLastItem;
 						}
 						else

@@ -14,7 +14,7 @@ namespace Format.Engine.Formatting.Helpers
 		{
 			return fluentRuleAdder
 				.WhichBreaks()
-				.Using(breakType ?? BreakType.NewLine)
+				.Using(breakType ?? BreakType.ChopAlways)
 				.Named("Clause");
 		}
 

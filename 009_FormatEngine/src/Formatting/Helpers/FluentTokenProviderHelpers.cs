@@ -13,41 +13,41 @@ namespace Format.Engine.Formatting.Helpers
         /// are unconstrained and run into the rest of the script.
         /// </summary>
         public static IFluentTokenProvider GetTokens(this TSqlFragment fragment)
-            => new FluentTokenProvider(fragment, fragment.FirstTokenIndex, fromReverseOrder: false, constrained: true);
+            => new FluentTokenProvider(fragment, fragment.FirstTokenIndex, false, true);
         /// <summary>
         /// The list must not be empty, as First and Last throw on an empty list.
         /// </summary>
         public static IFluentTokenProvider GetTokens<TFragment>(this IList<TFragment> fragments)
             where TFragment : TSqlFragment
             => new FluentTokenProvider(fragments.AsFragments(), fragments.First().FirstTokenIndex,
-                fromReverseOrder: false, constrained: true);
+                false, true);
 
         public static IFluentTokenProvider GetTokensReversed(this TSqlFragment fragment)
-            => new FluentTokenProvider(fragment, fragment.LastTokenIndex, true, constrained: true);
+            => new FluentTokenProvider(fragment, fragment.LastTokenIndex, true, true);
         public static IFluentTokenProvider GetTokensReversed<TFragment>(this IList<TFragment> fragments)
             where TFragment : TSqlFragment
         {
             return new FluentTokenProvider(fragments.AsFragments(), fragments.Last().LastTokenIndex,
-                fromReverseOrder: true, constrained: true);
+                true, true);
         }
         /// <summary>
         /// Starts one token before the fragment and walks backwards.
         /// </summary>
         public static IFluentTokenProvider GetTokensBeforeFragment(this TSqlFragment fragment)
-            => new FluentTokenProvider(fragment, fragment.FirstTokenIndex - 1, fromReverseOrder: true, constrained: false);
+            => new FluentTokenProvider(fragment, fragment.FirstTokenIndex - 1, true, false);
 
         public static IFluentTokenProvider GetTokensBeforeFragment<TFragment>(this IList<TFragment> fragments)
             where TFragment : TSqlFragment
             => new FluentTokenProvider(fragments.AsFragments(), fragments.First().FirstTokenIndex - 1,
-                fromReverseOrder: true, constrained: false);
+                true, false);
 
         public static IFluentTokenProvider GetTokensAfterFragment(this TSqlFragment fragment)
-            => new FluentTokenProvider(fragment, fragment.LastTokenIndex + 1, fromReverseOrder: false, constrained: false);
+            => new FluentTokenProvider(fragment, fragment.LastTokenIndex + 1, false, false);
 
         public static IFluentTokenProvider GetTokensAfterFragment<TFragment>(this IList<TFragment> fragments)
             where TFragment : TSqlFragment
             => new FluentTokenProvider(fragments.AsFragments(), fragments.Last().LastTokenIndex + 1,
-                fromReverseOrder: false, constrained: false);
+                false, false);
 
         public static IFluentTokenProvider GetTokensBeforeToken(this TSqlFragment fragment, TSqlParserToken token, bool constrained = false)
         {
@@ -57,7 +57,7 @@ namespace Format.Engine.Formatting.Helpers
             }
             // The token must be in ScriptTokenStream; if not, the index is -1 and the walk starts
             // at -2.
-            return new FluentTokenProvider(fragment, fragment.ScriptTokenStream.BinaryIndexOf(token) - 1, fromReverseOrder: true, constrained: constrained);
+            return new FluentTokenProvider(fragment, fragment.ScriptTokenStream.BinaryIndexOf(token) - 1, true, constrained);
         }
 
         public static IFluentTokenProvider GetTokensBeforeToken(this TSqlFragment fragment, TSqlTokenType tokenType, bool constrained = false)
@@ -86,7 +86,7 @@ namespace Format.Engine.Formatting.Helpers
             {
                 throw new ArgumentNullException("token");
             }
-            return new FluentTokenProvider(fragment, fragment.ScriptTokenStream.BinaryIndexOf(token) + 1, fromReverseOrder: false, constrained: constrained);
+            return new FluentTokenProvider(fragment, fragment.ScriptTokenStream.BinaryIndexOf(token) + 1, false, constrained);
         }
     }
 }

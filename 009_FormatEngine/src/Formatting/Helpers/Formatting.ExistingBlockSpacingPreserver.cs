@@ -53,7 +53,7 @@ namespace Format.Engine.Formatting.Helpers
 				// keeps its own line position.
 				TSqlParserToken lastTokenBeforeBlock =
 					FluentTokenProviderHelpers.GetTokensBeforeToken(
-						blockFragment, contentsTokenRange.Start, includeThisToken: false).FirstTokenOfAnyTypeIncludingComments;
+						blockFragment, contentsTokenRange.Start, false).FirstTokenOfAnyTypeIncludingComments;
 
 				AddLineBreaksBetween(lastTokenBeforeBlock, contentsTokenRange.Start);
 				// Keeps the gap between the last content token and the block's end token.

@@ -51,7 +51,7 @@ namespace Format.Engine.Formatting.Helpers
 				// When the first token is not "(", the first "(" found after it becomes the new
 				// start.
 				firstParenthesis = fragment
-					.GetTokensAfterToken(firstParenthesis, reverseEnumerate: false)
+					.GetTokensAfterToken(firstParenthesis, false)
 					.FirstTokenOfType(TSqlTokenType.LeftParenthesis);
 			}
 
@@ -60,7 +60,7 @@ namespace Format.Engine.Formatting.Helpers
 				// When the last token is not ")", the first ")" found by the before-token
 				// enumeration becomes the new end.
 				lastParenthesis = fragment
-					.GetTokensBeforeToken(lastParenthesis, reverseEnumerate: false)
+					.GetTokensBeforeToken(lastParenthesis, false)
 					.FirstTokenOfType(TSqlTokenType.RightParenthesis);
 			}
 
@@ -89,7 +89,7 @@ namespace Format.Engine.Formatting.Helpers
 			// The search starts after lastToken, so repeated calls with the same ref variable walk
 			// forward through the parent one identifier at a time.
 			var firstToken = parentFragment
-				.GetTokensAfterToken(lastToken, reverseEnumerate: false)
+				.GetTokensAfterToken(lastToken, false)
 				.FirstIdentifierToken(identifiers);
 
 			// lastToken is moved forward so the caller's next call continues past this match.
@@ -104,7 +104,7 @@ namespace Format.Engine.Formatting.Helpers
 			params TSqlTokenType[] tokenTypes)
 		{
 			var firstToken = parentFragment
-				.GetTokensAfterToken(lastToken, reverseEnumerate: false)
+				.GetTokensAfterToken(lastToken, false)
 				.FirstTokenOfType(tokenTypes);
 
 			// Same forward walk as the identifier overload, but the match is by token type.
@@ -140,7 +140,7 @@ namespace Format.Engine.Formatting.Helpers
 			// it, which is the second token following the keyword.
 			var firstToken = parentFragment.GetTokens().FirstIdentifierToken(identifiers);
 			var lastToken = parentFragment
-				.GetTokensAfterToken(firstToken, reverseEnumerate: false).GetTokenAtIndex(1);
+				.GetTokensAfterToken(firstToken, false).GetTokenAtIndex(1);
 
 			fragment.PopulateTokenInformationFromTokenRange(new TokenRange(firstToken, lastToken));
 		}
@@ -158,7 +158,7 @@ namespace Format.Engine.Formatting.Helpers
 			// Same two-tokens-past-the-keyword range as above, with the caller supplying the
 			// keyword token.
 			var lastToken = parentFragment
-				.GetTokensAfterToken(firstToken, reverseEnumerate: false).GetTokenAtIndex(1);
+				.GetTokensAfterToken(firstToken, false).GetTokenAtIndex(1);
 
 			fragment.PopulateTokenInformationFromTokenRange(new TokenRange(firstToken, lastToken));
 		}
@@ -250,7 +250,7 @@ namespace Format.Engine.Formatting.Helpers
 			// one token at its end.
 			var lastToken = fragment
 				.GetTokensBeforeToken(
-					fragment.GetTokensReversed().FirstTokenOfAnyType, reverseEnumerate: false)
+					fragment.GetTokensReversed().FirstTokenOfAnyType, false)
 				.FirstTokenOfAnyType;
 			fragment.LastTokenIndex = fragment.ScriptTokenStream.BinaryIndexOf(lastToken);
 		}
@@ -261,7 +261,7 @@ namespace Format.Engine.Formatting.Helpers
 			// the token tokensToShiftBy places past the end; 1 gives the next token, 3 the third.
 			var lastToken = fragment
 				.GetTokensAfterToken(
-					fragment.GetTokensReversed().FirstTokenOfAnyType, reverseEnumerate: false)
+					fragment.GetTokensReversed().FirstTokenOfAnyType, false)
 				.GetTokenAtIndex(tokensToShiftBy - 1); // Clunky, but seems to work.
 			fragment.LastTokenIndex = fragment.ScriptTokenStream.BinaryIndexOf(lastToken);
 		}
@@ -415,10 +415,10 @@ namespace Format.Engine.Formatting.Helpers
 				return;
 			}
 			var firstToken =
-				selectStatement.GetTokensAfterToken(TSqlTokenType.LeftParenthesis, reverseEnumerate: false).
+				selectStatement.GetTokensAfterToken(TSqlTokenType.LeftParenthesis, false).
 					FirstTokenOfAnyType;
 			var lastToken =
-				selectStatement.GetTokensBeforeToken(TSqlTokenType.RightParenthesis, reverseEnumerate: false).
+				selectStatement.GetTokensBeforeToken(TSqlTokenType.RightParenthesis, false).
 					FirstTokenOfAnyType;
 			// The start moves to the token after the first "(", and the end to the token given by
 			// the before-")" enumeration.

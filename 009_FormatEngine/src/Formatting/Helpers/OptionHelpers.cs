@@ -19,7 +19,7 @@ namespace Format.Engine.Formatting.Helpers
 
 		public static BreakType AsBreakOption(this bool preferBreakOption)
 		{
-			return preferBreakOption ? BreakType.Before : BreakType.After;
+			return preferBreakOption ? BreakType.ChopAlways : BreakType.Never;
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Format.Engine.Options;
 
 
 namespace Format.Engine.Formatting.Options

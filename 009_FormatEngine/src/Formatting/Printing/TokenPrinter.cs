@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Format.Engine.Formatting.Alignment;
+using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using System.Threading;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
@@ -80,7 +81,7 @@ namespace Format.Engine.Formatting.Printing
                 
                 // if we have a whitespace, continue because we have no need to add whitespace
                 // if unformatted tokens were produced, continue as they have already been returned
-                if (currentToken.IsWhiteSpace() || tokens.Any())
+                if (currentToken.IsOfType(TSqlTokenType.WhiteSpace) || tokens.Any())
                 {
                     continue;
                 }

@@ -92,7 +92,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // MODIFY is looked up as an identifier token, not by token type; the option list is
             // aligned under it with the first option on its own line.
             parenthesisedListRuleProvider.Align(fragment.FileDeclaration.Options)
-                .To(token_Modify, alignFirstItemOnSameLine: false);
+                .To(token_Modify, false);
         }
 
         public void ProvideFor(AlterDatabaseAddFileGroupStatement fragment)
@@ -127,7 +127,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // Options line up after SET, with the first option kept on the SET line.
             m_ListRuleProvider
                 .Align(fragment.Options)
-                .To(tokenSet, alignFirstItemOnSameLine: true);
+                .To(tokenSet, true);
 
             // WITH exists only when a termination clause such as ROLLBACK is given; it starts its
             // own clause.

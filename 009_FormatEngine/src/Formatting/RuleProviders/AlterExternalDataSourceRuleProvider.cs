@@ -42,7 +42,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
             m_ListRuleProvider
                 .Align(options)
-                .To(withToken, alignFirstItemOnSameLine: true);
+                .To(withToken, true);
         }
 
         private static List<TSqlFragment> GetOrderedOptions(AlterExternalDataSourceStatement fragment)

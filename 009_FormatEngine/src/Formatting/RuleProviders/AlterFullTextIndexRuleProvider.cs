@@ -4,7 +4,6 @@ using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Format.Engine.Formatting.RuleProviders.Common;
-using Format.Engine.Tokens;
 using Format.Engine.Utility;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 

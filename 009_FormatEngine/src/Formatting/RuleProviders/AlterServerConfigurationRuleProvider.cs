@@ -36,8 +36,8 @@ namespace Format.Engine.Formatting.RuleProviders
             m_ListRuleProvider = new ListRuleProvider(
                 m_Rules,
                 m_Options,
-                breakBeforeFirstElement: BreakType.SimpleWrap,
-                breakAfterLastElement: BreakType.Never
+                firstItemBreakType: BreakType.SimpleWrap,
+                subsequentItemsBreakType: BreakType.Never
                 );
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options);
             m_ClauseAlignmentRuleProvider = ClauseAlignmentRuleProvider.ForDdlStatement(m_Rules, m_Options);

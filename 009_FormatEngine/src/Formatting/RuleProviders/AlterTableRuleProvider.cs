@@ -147,7 +147,7 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             // A separate provider is built here so that no line break is put after the opening
             // parenthesis of SET ( ... ).
-            var parenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, breakAfterLeftParenthesis: BreakType.Never);
+            var parenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, openingParenthesisBreakType: BreakType.Never);
 
             foreach (var option in fragment.Options)
             {

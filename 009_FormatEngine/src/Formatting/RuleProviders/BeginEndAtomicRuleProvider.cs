@@ -25,7 +25,7 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
             // singleLineOnly keeps the atomic option list on one line instead of wrapping it item
             // by item.
-            m_ParenthesisRuleProvider = new ParenthesisRuleProvider(rules, options, singleLineOnly: true);
+            m_ParenthesisRuleProvider = new ParenthesisRuleProvider(rules, options, suppressLineBreaks: true);
         }
 
         public void ProvideFor(BeginEndAtomicBlockStatement fragment)

@@ -32,7 +32,7 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
             // Built once and shared: parentheses around a non-binary condition are never broken by
             // a newline and never get their closing bracket on a new line.
-            m_NoBreakingParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, preventBreakingByNewline: true, preventClosingBracketOnNewLine: true);
+            m_NoBreakingParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, suppressLineBreaks: true, placeClosingParenthesisOnNewLine: false);
         }
 
         public void ProvideFor(BooleanBinaryExpression fragment)
@@ -104,8 +104,8 @@ namespace Format.Engine.Formatting.RuleProviders
                     // The right operand is aligned as the operand of a condition operator, with no
                     // extra offset.
                     m_Rules.AddRuleFor(binary.SecondExpression).WhichAligns()
-                        .With(0, ignoreAlignmentOptions: false, 
-                            alignLeft: false, isConditionOperator: true); 
+                        .With(0, spaceBefore: false, 
+                            spaceAfter: false, tabStop: true); 
                 }
 
                 if (ShouldAlignExpressionTokens())
@@ -170,7 +170,7 @@ namespace Format.Engine.Formatting.RuleProviders
                             if (clauseToken.IsOfType(TSqlTokenType.LeftParenthesis) && m_Options.VerticallyAlignListItems)
                             {
                                 alignmentType = m_Options.SpacesAroundParenthesesContents.Before ?
-                                                                                                     AlignmentType.RightAligned : AlignmentType.RightAlignedToEnd;
+                                                                                                     AlignmentType.RightAligned : AlignmentType.LeftAlignedToEnd;
                             }
                             align.To(clauseToken, alignmentType);
                             break;
@@ -244,8 +244,8 @@ namespace Format.Engine.Formatting.RuleProviders
                      new ParenthesisRuleProvider(
                              m_Rules,
                              m_Options,
-                             preventBreakingByNewline: false, 
-                             preventClosingBracketOnNewLine: true);
+                             suppressLineBreaks: false, 
+                             placeClosingParenthesisOnNewLine: false);
 
             var parenthesisedExpressionRuleProvider =
                      new ParenthesisedExpressionRuleProvider(
@@ -398,7 +398,7 @@ namespace Format.Engine.Formatting.RuleProviders
             TSqlParserToken existsToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Exists);
             // EXISTS is aligned to the left and not treated as a condition operator.
             m_Rules.AddRuleFor(existsToken).WhichAligns().With(0,
-                ignoreAlignmentOptions: false, alignLeft: true, isConditionOperator: false);
+                spaceBefore: false, spaceAfter: true, tabStop: false);
         }
     }
 }

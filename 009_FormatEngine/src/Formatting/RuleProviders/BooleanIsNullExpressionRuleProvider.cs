@@ -28,7 +28,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // onto one line.
             m_Rules.AddRuleFor(isToken)
                 .WhichAligns()
-                .Using(new BeforeAndAfter(ignoreIfCollapsed: true));
+                .Using(new BeforeAndAfter(both: true));
         }
     }
 }

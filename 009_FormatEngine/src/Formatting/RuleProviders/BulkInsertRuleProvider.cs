@@ -31,7 +31,7 @@ namespace Format.Engine.Formatting.RuleProviders
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options);
             // The ORDER column list gets its own parenthesis handling: the closing parenthesis
             // never moves onto a new line, and alignment is relative to the statement.
-            var parenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, closingParenthesisLineBreakType: BreakType.Never, alignmentOption: ClauseAlignment.ToStatement);
+            var parenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, placeClosingParenthesisOnNewLine: false, openingParenthesisAlignment: ClauseAlignment.ToStatement);
             m_OrderParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, parenthesisRuleProvider: parenthesisRuleProvider);
         }
 

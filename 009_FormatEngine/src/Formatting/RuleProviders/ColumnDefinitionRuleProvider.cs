@@ -5,7 +5,6 @@ using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
 using Format.Engine.Formatting.RuleProviders.Common;
-using Format.Engine.Formatting.Visitors.Statement;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace Format.Engine.Formatting.RuleProviders
@@ -62,7 +61,7 @@ namespace Format.Engine.Formatting.RuleProviders
                         );
                         break;
 
-                    case SparseColumnOption.ColumnSet:
+                    case SparseColumnOption.ColumnSetForAllSparseColumns:
                         var columnSetToken = fragment.GetTokens()
                                                      .FirstIdentifierToken("COLUMN_SET");
 

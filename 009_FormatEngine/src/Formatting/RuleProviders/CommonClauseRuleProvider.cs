@@ -1,5 +1,4 @@
 using System.Linq;
-using Format.Engine.Formatting.Formatter;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Helpers.Comparers;
 using Format.Engine.Formatting.Options;
@@ -330,7 +329,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			if (fragment.IntoTableColumns.Any())
 			{
 				// INTO column lists stay on one line even with several columns.
-				m_IntoColumnsParenthesisedListRuleProvider.Align(fragment.IntoTableColumns).To(outputFirstToken, useNewLinesIfMultiItem: false);
+				m_IntoColumnsParenthesisedListRuleProvider.Align(fragment.IntoTableColumns).To(outputFirstToken, false);
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			m_FragmentRuleProvider = new FragmentRuleProvider(m_Rules, m_Options);
 			// With BreakOnConstraints on, a constraint breaks when it is too long or spans several
 			// lines; otherwise only when it is too long.
-			m_ConstraintsBreakType = m_Options.BreakOnConstraints ? BreakType.LongOrMultipleLines : BreakType.IfLong;
+			m_ConstraintsBreakType = m_Options.BreakOnConstraints ? BreakType.ChopIfLongOrMultipleLines : BreakType.ChopIfLong;
 			m_ParenthesisedColumnListRuleProvider = ParenthesisedListRuleProvider.ForConstraintColumns(m_Rules, m_Options);
 			m_ParenthesisedOptionListRuleProvider = ParenthesisedListRuleProvider.ForConstraintOptions(m_Rules, m_Options);
 			m_ParenthesisRuleProvider = ParenthesisRuleProvider.NoBreaking(m_Rules, m_Options);
@@ -113,7 +113,7 @@ namespace Format.Engine.Formatting.RuleProviders
 				var initialValuesToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.With);
 				// Zero unindent steps keep WITH VALUES at the constraint's indent, and only when
 				// it already starts a line.
-				m_Rules.AddRuleFor(initialValuesToken).WhichAligns().With(unindentSteps:0, ignoreIfNotFirstTokenOnLine:true);
+				m_Rules.AddRuleFor(initialValuesToken).WhichAligns().With(lineBreaksBefore:0, spaceBefore:true);
 			}
 
 			// A ROWGUIDCOL right after the default is handled the same way; otherwise this is null
@@ -121,7 +121,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			var followingToken = fragment.GetTokensAfterFragment().FirstTokenOfAnyType.IfOfType(TSqlTokenType.RowGuidColumn);
 			if (followingToken != null)
 			{
-				m_Rules.AddRuleFor(followingToken).WhichAligns().With(unindentSteps: 0, ignoreIfNotFirstTokenOnLine: true);
+				m_Rules.AddRuleFor(followingToken).WhichAligns().With(lineBreaksBefore: 0, spaceBefore: true);
 			}
 		}
 

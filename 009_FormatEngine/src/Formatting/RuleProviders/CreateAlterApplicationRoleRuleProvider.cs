@@ -27,7 +27,7 @@ namespace Format.Engine.Formatting.RuleProviders
         public void ProvideFor(ApplicationRoleStatement fragment)
         {
             // WITH starts its own clause instead of attaching to the preceding clause.
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, attachWithToPreviousClause: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             // A short statement may collapse to one line; the clause breaker is created from the
             // same rule.
@@ -49,7 +49,7 @@ namespace Format.Engine.Formatting.RuleProviders
                     m_Rules.AddRuleForEquals(option, m_Options);
                 }
 
-                m_ListRuleProvider.Align(fragment.ApplicationRoleOptions).To(withToken, addBreaksToAlignmentToken: true);
+                m_ListRuleProvider.Align(fragment.ApplicationRoleOptions).To(withToken, true);
             }
         }
 

@@ -48,11 +48,11 @@ namespace Format.Engine.Formatting.RuleProviders
 
             if(fragment.AddFiles.Any())
             {
-                m_ListRuleProvider.Align(fragment.AddFiles).To(tokensAfterStatement, putOnNewLine: true);
+                m_ListRuleProvider.Align(fragment.AddFiles).To(tokensAfterStatement, true);
             }
             if (fragment.DropFiles.Any())
             {
-                m_ListRuleProvider.Align(fragment.DropFiles).To(tokensAfterStatement, putOnNewLine: true);
+                m_ListRuleProvider.Align(fragment.DropFiles).To(tokensAfterStatement, true);
             }
         }
 
@@ -99,11 +99,11 @@ namespace Format.Engine.Formatting.RuleProviders
             {
                 var firstWithToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.With);
                 clauseBreaker.BreakOn(firstWithToken);
-                m_ListRuleProvider.Align(fragment.Options).To(afterStatementTokens, putOnNewLine: true);
+                m_ListRuleProvider.Align(fragment.Options).To(afterStatementTokens, true);
             }
             if(fragment.Parameters.Any())
             {
-                m_ListRuleProvider.Align(fragment.Parameters).To(afterStatementTokens, putOnNewLine: true);
+                m_ListRuleProvider.Align(fragment.Parameters).To(afterStatementTokens, true);
             }
         }
     }

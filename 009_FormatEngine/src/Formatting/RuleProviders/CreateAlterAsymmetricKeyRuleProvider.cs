@@ -88,7 +88,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 }
                 // The options stay on the WITH line (breakLine false) and later options align to
                 // the first.
-                m_ParenthesisedListRuleProvider.Align(passwordOptions).To(withToken, breakLine:false);
+                m_ParenthesisedListRuleProvider.Align(passwordOptions).To(withToken, false);
             }
         }
 

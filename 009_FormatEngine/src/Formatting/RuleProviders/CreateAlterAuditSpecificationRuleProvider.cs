@@ -61,7 +61,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 clauseBreaker.BreakOn(firstPartToken);
 
                 // Parts align under FOR when it exists, otherwise under CREATE or ALTER.
-                m_ListRuleProvider.Align(fragment.Parts).To(forToken ?? firstTokenOfAuditSpecification, putOnNewLine: true);
+                m_ListRuleProvider.Align(fragment.Parts).To(forToken ?? firstTokenOfAuditSpecification, true);
             }
 
             if (fragment.AuditState != OptionState.NotSet)

@@ -98,7 +98,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 m_Rules.AddRuleForEquals(filenameFragment, m_Options);
             }
 
-            if (fragment.ActiveForBeginDialog != CertificateOptionsState.NotSet)
+            if (fragment.ActiveForBeginDialog != OptionState.NotSet)
             {
                 // ACTIVE is searched for from the end of the statement, so the last occurrence is
                 // the one used.

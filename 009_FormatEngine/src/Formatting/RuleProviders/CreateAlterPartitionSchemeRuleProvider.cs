@@ -1,5 +1,4 @@
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Helper;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Format.Engine.Formatting.RuleProviders.Common.AlignmentOption;
@@ -7,7 +6,6 @@ using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using System.Linq;
-using Format.Engine.Tree;
 
 namespace Format.Engine.Formatting.RuleProviders
 {
@@ -56,7 +54,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			}
 			// The line always breaks after TO, so the filegroup list starts on the next line and
 			// aligns to TO, whether or not ALL is present.
-			m_Rules.AddRuleFor(afterToken).WhichAligns().With(preserveLine: false, breakAfter: true);
+			m_Rules.AddRuleFor(afterToken).WhichAligns().With(spaceBefore: false, spaceAfter: true);
 
 			var beforeAsToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.As);
 			clauseBreaker.BreakOn(beforeAsToken);

@@ -53,7 +53,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 // Parameters may be written with or without surrounding parentheses; only the
                 // parenthesised form gets the bracket-aware list layout.
                 if (fragment.Parameters.GetTokensBeforeFragment().FirstTokenOfAnyType.IfOfType(TSqlTokenType.LeftParenthesis) != null)
-                    m_ParenthesisedListRuleProvider.Align(fragment.Parameters).To(createOrAlterToken, fragmentInitialyLeftAligned: false);
+                    m_ParenthesisedListRuleProvider.Align(fragment.Parameters).To(createOrAlterToken, false);
                 else
                     m_ListRuleProvider.Align(fragment.Parameters).To(createOrAlterToken);
             }

@@ -1,12 +1,10 @@
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Helper;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Format.Engine.Formatting.RuleProviders.Common.AlignmentOption;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using Format.Engine.Tree;
 
 namespace Format.Engine.Formatting.RuleProviders
 {
@@ -50,7 +48,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			clauseBreaker.BreakOn(toBreakBeforeOptions);
 			// Options stay on one line with no breaking between them, aligned after WITH, which is
 			// trivial because it shares the line with the first option.
-			m_ListRuleProvider.Align(fragment.Options).To(toBreakBeforeOptions, isTrivial: true);
+			m_ListRuleProvider.Align(fragment.Options).To(toBreakBeforeOptions, true);
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Helper;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Format.Engine.Formatting.RuleProviders.Common.AlignmentOption;
@@ -7,7 +6,6 @@ using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using System.Linq;
-using Format.Engine.Tree;
 
 namespace Format.Engine.Formatting.RuleProviders
 {
@@ -55,7 +53,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			{
 				var affinityRanges = new ListRuleProvider(m_Rules, m_Options, null, BreakType.Never);
 				var toBreakBeforeAffinity = fragment.GetTokens().FirstIdentifierToken("AFFINITY");
-				affinityRanges.Align(fragment.AffinitySpecification.PoolAffinityRanges).To(toBreakBeforeAffinity, isTrivial: true);
+				affinityRanges.Align(fragment.AffinitySpecification.PoolAffinityRanges).To(toBreakBeforeAffinity, true);
 				// toBreakBeforeAffinity is trivial because we know the leading value and the '=' will be preceding it on the same line.
 			}
 		}

@@ -1,12 +1,10 @@
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Helper;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Format.Engine.Formatting.RuleProviders.Common.AlignmentOption;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
-using Format.Engine.Tree;
 
 namespace Format.Engine.Formatting.RuleProviders
 {
@@ -77,7 +75,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			{
 				m_ParenthesisRuleProvider
 					.Align(fragment.FunctionCall.Parameters)
-					.With(isMulti: true)
+					.With(suppressLineBreaks: true)
 					.To(fragment.GetTokens().FirstIdentifierToken("PREDICATE"));
 			}
 

@@ -1,5 +1,4 @@
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Helper;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Format.Engine.Formatting.RuleProviders.Common.AlignmentOption;
@@ -7,7 +6,6 @@ using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using System.Linq;
-using Format.Engine.Tree;
 
 namespace Format.Engine.Formatting.RuleProviders
 {

@@ -84,8 +84,8 @@ namespace Format.Engine.Formatting.RuleProviders
 
    // Bounding-box parameters are indented and aligned under the equals sign of the option.
    this.m_ListRuleProvider.Align(fragment.BoundingBoxParameters)
-    .With(isIndented: true)
-    .To(beforeEquals, isIndented: true);
+    .With(suppressNewLines: true)
+    .To(beforeEquals, true);
   }
 
   public void ProvideFor(BoundingBoxParameter fragment)
@@ -109,10 +109,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
    // WITH starts a new relative alignment counter and always breaks, so option alignment does not
    // carry over from earlier clauses.
-   this.m_Rules.AddRuleFor(beforeFirstOption).WhichAligns().With(
-      alignment: ClauseAlignment.Relative,
-      shouldBreak: true,
-      newCounter: true);
+   this.m_Rules.AddRuleFor(beforeFirstOption).WhichAligns().With(lineBreaksBefore: 1);
 
    clauseBreaker.BreakOn(beforeFirstOption);
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using Format.Engine.Formatting.Alignment.Graph.AnchorPoints;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
@@ -53,7 +52,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 var withToken = fragment.Options.GetTokensBeforeFragment()
                                         .FirstTokenOfType(TSqlTokenType.With);
                 breaker.BreakOn(withToken);
-                m_ListRuleProvider.Align(fragment.Options).To(openingToken, forceBreak:true);
+                m_ListRuleProvider.Align(fragment.Options).To(openingToken, true);
             }
 
             var asToken = GetAsToken(fragment);

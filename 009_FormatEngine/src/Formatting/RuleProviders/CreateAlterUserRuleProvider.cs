@@ -63,7 +63,7 @@ namespace Format.Engine.Formatting.RuleProviders
    }
 
    // Options are indented under the first keyword of the statement, not under WITH.
-   this.m_ListRuleProvider.Align(fragment.UserOptions).To(firstToken, isIndented: true);
+   this.m_ListRuleProvider.Align(fragment.UserOptions).To(firstToken, true);
   }
  }
 }

@@ -1,6 +1,5 @@
 namespace Format.Engine.Formatting.RuleProviders
 {
-    using Format.Engine.Formatting.Extensions;
     using Format.Engine.Formatting.Helpers;
     using Format.Engine.Formatting.Options;
     using Format.Engine.Formatting.RuleCollection;

@@ -1,7 +1,6 @@
 namespace Format.Engine.Formatting.RuleProviders
 {
     using System.Linq;
-    using Format.Engine.Formatting.Extensions;
     using Format.Engine.Formatting.Helpers;
     using Format.Engine.Formatting.Options;
     using Format.Engine.Formatting.RuleCollection;

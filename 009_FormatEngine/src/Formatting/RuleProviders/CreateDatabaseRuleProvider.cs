@@ -86,7 +86,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 var withToken = fragment.Options.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.With);
                 // WITH aligns to the preceding token with no extra indent, instead of getting its
                 // own indentation.
-                this.m_Rules.AddRuleFor(withToken).WhichAligns().With(additionalIndent: 0, alwaysAlignToPrevToken: true);
+                this.m_Rules.AddRuleFor(withToken).WhichAligns().With(lineBreaksBefore: 0, spaceBefore: true);
                 dbBreaker.BreakOn(withToken);
             }
         }
@@ -119,7 +119,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // FOR is taken from the tokens after the last file group, which is where the attach
             // clause follows.
             var forToken = fileGroupDefinitions.GetTokensAfterFragment().FirstTokenOfType(TSqlTokenType.For);
-            this.m_Rules.AddRuleFor(forToken).WhichAligns().With(additionalIndent: 0, alwaysAlignToPrevToken: true);
+            this.m_Rules.AddRuleFor(forToken).WhichAligns().With(lineBreaksBefore: 0, spaceBefore: true);
             clauseBreaker.BreakOn(forToken);
         }
 

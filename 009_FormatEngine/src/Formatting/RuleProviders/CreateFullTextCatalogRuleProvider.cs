@@ -1,4 +1,3 @@
-using Format.Engine.Formatting.Alignment.Graph.AnchorPoints;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Format.Engine.Formatting.Alignment.Graph.AnchorPoints;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
@@ -90,7 +89,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
             var withToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.With);
             breaker.BreakOn(withToken);
-            m_OptionsListRuleProvider.Align(fragment.Options).To(withToken, forceBreak: true);
+            m_OptionsListRuleProvider.Align(fragment.Options).To(withToken, true);
         }
     }
 }

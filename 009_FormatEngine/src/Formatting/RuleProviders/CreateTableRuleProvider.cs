@@ -43,7 +43,7 @@ namespace Format.Engine.Formatting.RuleProviders
             ProvideForCommonCreateTable(fragment, fragment.Definition, fragment.Options);
 
             m_Rules.AddRuleFor(fragment.SchemaObjectName)
-                   .WhichAligns().With(0, breakWhenAlreadyBroken: false);
+                   .WhichAligns().With(0, spaceBefore: false);
 
             // The ON clause exists only when a filegroup or partition scheme is given, so the ON
             // token lookup runs only in that case.
@@ -52,14 +52,14 @@ namespace Format.Engine.Formatting.RuleProviders
                 // Note this TSqlToken is exactly what we expect and there always must be one
                 var onFileGroupToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.On);
                 m_Rules.AddRuleFor(onFileGroupToken)
-                       .WhichAligns().With(0, resolving: true);
+                       .WhichAligns().With(0, spaceBefore: true);
 
                 // With partition columns the scheme name is followed by its own column list, so
                 // the name is aligned with the clause instead of breaking away from ON.
                 if (fragment.OnFileGroupOrPartitionScheme.PartitionSchemeColumns.Any())
                 {
                     m_Rules.AddRuleFor(fragment.OnFileGroupOrPartitionScheme.Name)
-                           .WhichAligns().With(0, breakWhenAlreadyBroken: false);
+                           .WhichAligns().With(0, spaceBefore: false);
                 }
             }
         }
@@ -90,7 +90,7 @@ namespace Format.Engine.Formatting.RuleProviders
             {
                 elements.Add(fragment.RetentionPeriod);
             }
-            if (fragment.ConsistencyCheckEnabled != SystemVersionConsistencyCheckOption.NotSet)
+            if (fragment.ConsistencyCheckEnabled != OptionState.NotSet)
             {
                 var token = fragment.GetTokens().FirstIdentifierToken("DATA_CONSISTENCY_CHECK");
                 // DATA_CONSISTENCY_CHECK has no fragment of its own, so a fake fragment is built
@@ -148,7 +148,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 // instead of inside the option list.
                 var with = options.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.With);
                 newClauseRule.BreakOn(with);
-                m_Rules.AddRuleFor(with).WhichAligns().With(0, breakWhenAlreadyBroken: false);
+                m_Rules.AddRuleFor(with).WhichAligns().With(0, spaceBefore: false);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // Uses a separate list provider that never breaks, so partition numbers after RESAMPLE
             // stay on one line regardless of the user's list break option.
             m_PartitionsListRuleProvider = new ListRuleProvider(m_Rules, m_Options,
-                breakTypeOverride: BreakType.Never);
+                firstItemBreakType: BreakType.Never);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options);
         }
 
@@ -50,7 +50,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 .WithCollapseDdlIfShort(m_Options)
                 .NewClauseBreaker();
 
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, alignCommentsToo: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             // Breaks before ON only when the token just before the name is ON; otherwise IfOfType
             // yields no token to break on.
@@ -61,7 +61,7 @@ namespace Format.Engine.Formatting.RuleProviders
             if (fragment.Columns.Any())
             {
                 m_ParenthesisedListRuleProvider.Align(fragment.Columns)
-                    .To(statisticsOptionsStartToken, closeParenthesisOnOpenParenthesisLine: false);
+                    .To(statisticsOptionsStartToken, false);
             }
 
             if (fragment.FilterPredicate != null)
@@ -79,7 +79,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 // The first option is broken too, so all options line up beneath each other after
                 // WITH.
                 m_ListRuleProvider.Align(fragment.StatisticsOptions)
-                    .To(statisticsOptionsStartToken, breakBeforeFirstElement: true);
+                    .To(statisticsOptionsStartToken, true);
             }
         }
 
@@ -89,7 +89,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // follow the clause breaker.
             TSqlParserToken statisticsOptionsStartToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Update);
             IFluentBreaker clausesBreaker = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, alignCommentsToo: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             if (fragment.SubElements.Any())
             {
@@ -110,7 +110,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 clausesBreaker.BreakOn(statisticsOptionsClauseStart);
 
                 m_ListRuleProvider.Align(fragment.StatisticsOptions)
-                    .To(statisticsOptionsStartToken, breakBeforeFirstElement: true);
+                    .To(statisticsOptionsStartToken, true);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Format.Engine.Formatting.RuleProviders
                     .To(resampleToken);
 
                 m_PartitionsListRuleProvider.Align(fragment.Partitions)
-                    .To(resampleToken, breakBeforeFirstElement: true);
+                    .To(resampleToken, true);
             }
         }
     }

@@ -2,6 +2,7 @@ using System.Linq;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
+using Format.Engine.Formatting.Alignment;
 using Format.Engine.Formatting.RuleProviders.Common;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
@@ -35,8 +36,8 @@ namespace Format.Engine.Formatting.RuleProviders
                 );
 
             var cteQueryExpressionAlignmentRuleProvider = new ParenthesisedExpressionAlignmentRuleProvider(m_Rules, m_Options,
-                expressionBreakType: m_Options.CteContentsParenthesisedExpressionBreakType,
-                breakClosingParenthesis: m_Options.IndentCteContents);
+                parenthesisedExpressionBreakType: m_Options.CteContentsParenthesisedExpressionBreakType,
+                indentParenthesisedExpression: m_Options.IndentCteContents);
 
             this.m_CteQueryParenthesisedExpressionRuleProvider = new ParenthesisedExpressionRuleProvider(m_Rules, m_Options,
                 cteParenthesisRuleProvider, cteQueryExpressionAlignmentRuleProvider);
@@ -51,7 +52,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // A column list is optional; when present it aligns without including its closing
             // parenthesis.
             if (fragment.Columns.Any())
-                this.m_CteColumnsParenthesisRuleProvider.Align(fragment.Columns).To(statementIntroductionToken, includeClosingParenthesis: false);
+                this.m_CteColumnsParenthesisRuleProvider.Align(fragment.Columns).To(statementIntroductionToken, false);
 
             var asToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.As);
             // The break rule goes on the enclosing statement, so it always chops before the main

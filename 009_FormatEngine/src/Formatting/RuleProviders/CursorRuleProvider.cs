@@ -41,7 +41,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
             cursorClausesBreaker.BreakOn(selectStatementStartToken);
 
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, alignCommentsToo: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
         }
 
         // This is for the "FOR UPDATE [OF column_name [, ...n]]" clauses
@@ -59,7 +59,7 @@ namespace Format.Engine.Formatting.RuleProviders
             {
                 // The OF column list is optional; when present every column, including the first,
                 // is broken and aligned after FOR.
-                m_ListRuleProvider.Align(fragment.Columns).To(updateClauseStartToken, breakBeforeFirstElement: true);
+                m_ListRuleProvider.Align(fragment.Columns).To(updateClauseStartToken, true);
             }
         }
     }

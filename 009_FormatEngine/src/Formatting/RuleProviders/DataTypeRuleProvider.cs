@@ -1,7 +1,6 @@
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Formatting.Visitors.Statement;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 using System.Linq;
 

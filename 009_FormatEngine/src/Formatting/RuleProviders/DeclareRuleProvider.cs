@@ -3,7 +3,6 @@ using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
 using Format.Engine.Formatting.RuleProviders.Common;
-using Format.Engine.Formatting.Visitors.Statement;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace Format.Engine.Formatting.RuleProviders

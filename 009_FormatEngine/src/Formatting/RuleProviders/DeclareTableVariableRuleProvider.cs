@@ -34,7 +34,7 @@ namespace Format.Engine.Formatting.RuleProviders
             IList<ColumnDefinition> columnDefinitions = fragment.Body.Definition.ColumnDefinitions;
 
             // The closing parenthesis goes on its own line rather than after the last column.
-            m_ParenthesisedListRuleProvider.Align(columnDefinitions).To(definitionStartToken, closeParenthesisOnOpenParenthesisLine: false);
+            m_ParenthesisedListRuleProvider.Align(columnDefinitions).To(definitionStartToken, false);
             // Aligns names, types and constraints of the column definitions into columns across
             // rows.
             m_VariableOrColumnDeclarationRuleProvider

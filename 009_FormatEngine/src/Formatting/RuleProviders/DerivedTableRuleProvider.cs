@@ -21,13 +21,13 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
             m_ParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options);
 
-            m_ListValuesColumnsRuleProvider = new ListRuleProvider(m_Rules, m_Options, itemsBreakType: BreakType.SimpleWrap,
-                controlStatementAlignmentBreakType: BreakType.SimpleWrap);
+            m_ListValuesColumnsRuleProvider = new ListRuleProvider(m_Rules, m_Options, firstItemBreakType: BreakType.SimpleWrap,
+                subsequentItemsBreakType: BreakType.SimpleWrap);
 
             // Parentheses around the subquery or rows break according to the
             // correlated-table-source option rather than the default parenthesis break.
             m_CorrelatedTableSourceParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options,
-                breakType: m_Options.NewLineForCorrelatedTableSource.AsBreakOption());
+                openingParenthesisBreakType: m_Options.NewLineForCorrelatedTableSource.AsBreakOption());
 
             m_ListValuesRowsRuleProvider = new ListRuleProvider(m_Rules, m_Options);
             m_ParenthesisedExpressionRuleProvider = new ParenthesisedExpressionRuleProvider(m_Rules, m_Options,
@@ -61,15 +61,15 @@ namespace Format.Engine.Formatting.RuleProviders
                 var firstRowToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Values);
                 var rowFragments = fragment.RowValues.AsFakeFragmentWithStart(firstRowToken);
                 m_ParenthesisedExpressionRuleProvider.Align(rowFragments).To(clauseToken);
-                m_ListValuesRowsRuleProvider.Align(fragment.RowValues).To(firstRowToken, addBreaksToAlignmentToken: true);
+                m_ListValuesRowsRuleProvider.Align(fragment.RowValues).To(firstRowToken, true);
             }
 
             // Only the column alias list is indented inside its parentheses; its items wrap simply
             // and add no break before the clause keyword.
             if (fragment.Columns.Any())
             {
-                m_ParenthesisRuleProvider.Align(fragment.Columns).With(indentContents: true).To(clauseToken);
-                m_ListValuesColumnsRuleProvider.Align(fragment.Columns).To(clauseToken, addBreaksToAlignmentToken: false);
+                m_ParenthesisRuleProvider.Align(fragment.Columns).With(suppressLineBreaks: true).To(clauseToken);
+                m_ListValuesColumnsRuleProvider.Align(fragment.Columns).To(clauseToken, false);
             }
         }
 

@@ -1,13 +1,10 @@
 using System.Linq;
-using Format.Engine.CaseFormatting;
 using Format.Engine.Formatting.Alignment;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
 using Format.Engine.Formatting.RuleCollection.Fluent;
 using Format.Engine.Formatting.RuleProviders.Common;
-using Format.Engine.Tokens;
-using Format.Engine.Tokens.Analysis;
 using Format.Engine.Utility;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
@@ -37,13 +34,13 @@ namespace Format.Engine.Formatting.RuleProviders
             m_ParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options);
             // Strings concatenated into an EXEC are aligned exactly against the EXEC keyword,
             // unlike the ordinary parenthesis rules.
-            m_ExecutableStringListParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, exactAlign: true);
+            m_ExecutableStringListParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, suppressOpeningParenthesisAlignment: true);
             m_ListRuleProvider = new ListRuleProvider(m_Rules, m_Options);
             m_ParenthesisedExpressionAlignmentRuleProvider = new ParenthesisedExpressionAlignmentRuleProvider(m_Rules, m_Options);
             // The outer parentheses of a result column list indent by tab, while the inner list
             // keeps the default parenthesis rules.
-            var outerParenthesisedListRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, tabIndent: true);
-            m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, outerParenthesisRuleProvider: outerParenthesisedListRuleProvider);
+            var outerParenthesisedListRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, openingParenthesisAlignment: ClauseAlignment.Tabbed);
+            m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, parenthesisRuleProvider: outerParenthesisedListRuleProvider);
         }
 
         public void ProvideFor(ExecuteStatement fragment)

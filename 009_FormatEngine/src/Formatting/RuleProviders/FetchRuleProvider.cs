@@ -44,7 +44,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 var intoToken = fragment.IntoVariables.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.Into);
                 clauseBreaker.BreakOn(intoToken);
 
-                m_ListRuleProvider.Align(fragment.IntoVariables).To(intoToken, addBreaksToAlignmentToken: true);
+                m_ListRuleProvider.Align(fragment.IntoVariables).To(intoToken, true);
             }
         }
 

@@ -28,14 +28,14 @@ namespace Format.Engine.Formatting.RuleProviders
                     ? BreakType.ChopAlways
                     : m_Options.FirstListItemBreakType;
             var listRuleProvider = new ListRuleProvider(m_Rules, m_Options, breakType, BreakType.ChopAlways);
-            listRuleProvider.Align(fileDeclarations).To(alignmentToken, addBreaksToAlignmentToken: true);
+            listRuleProvider.Align(fileDeclarations).To(alignmentToken, true);
 
             foreach (var fileDeclaration in fileDeclarations)
             {
                 // A new provider is made per file so each options list is laid out on its own,
                 // aligned to the same token without adding breaks to it.
                 var parenthesisedRuleProvider = ParenthesisedListRuleProvider.WithinList(m_Rules, m_Options);
-                parenthesisedRuleProvider.Align(fileDeclaration.Options).To(alignmentToken, addBreaksToAlignmentToken: false);
+                parenthesisedRuleProvider.Align(fileDeclaration.Options).To(alignmentToken, false);
             }
         }
 

@@ -21,8 +21,8 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
 
             var listRuleProvider = new ListRuleProvider(m_Rules, m_Options,
-                itemsBreakType: BreakType.ChopIfLong,
-                controlStatementAlignmentBreakType: m_Options.FunctionArgumentsBreakType);
+                firstItemBreakType: BreakType.ChopIfLong,
+                subsequentItemsBreakType: m_Options.FunctionArgumentsBreakType);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, listRuleProvider);
         }
 
@@ -44,7 +44,7 @@ namespace Format.Engine.Formatting.RuleProviders
             {
                 fragments.Add(fragment.TopN);
             }
-            m_ParenthesisedListRuleProvider.Align(fragments).To(alignmentToken, addBreaksToAlignmentToken: false);
+            m_ParenthesisedListRuleProvider.Align(fragments).To(alignmentToken, false);
         }
 
         private readonly IRuleCollector m_Rules;

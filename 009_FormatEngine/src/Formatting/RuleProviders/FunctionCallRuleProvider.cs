@@ -68,7 +68,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
             if (fragment.Alias != null)
             {
-                m_Rules.AddRuleFor(fragment.Alias).WhichAligns().With(0, resolving: true);
+                m_Rules.AddRuleFor(fragment.Alias).WhichAligns().With(0, spaceBefore: true);
             }
         }
 
@@ -95,7 +95,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 sub.AddRange(fragment.OptionalParameters);
             }
 
-            var raiseErrorToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.RaiseError);
+            var raiseErrorToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Raiserror);
             FormatParameters(fragment, sub, raiseErrorToken);
         }
 

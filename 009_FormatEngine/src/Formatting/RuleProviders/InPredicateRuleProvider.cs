@@ -25,7 +25,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			m_ParenthesisRuleProvider = new ParenthesisRuleProvider(
 				m_Rules,
 				m_Options,
-				spacesInside: m_Options.SpacesAroundInPredicateContents,
+				spacesWithinOption: m_Options.SpacesAroundInPredicateContents,
 				openingParenthesisBreakType: m_Options.InValuesOpeningParenthesisBreakType,
 				openingParenthesisAlignment: m_Options.InValuesOpeningParenthesisAlignment
 			);
@@ -33,7 +33,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(
 				rules: m_Rules,
 				options: m_Options,
-				list: list,
+				listRuleProvider: list,
 				parenthesisRuleProvider: m_ParenthesisRuleProvider);
 		}
 

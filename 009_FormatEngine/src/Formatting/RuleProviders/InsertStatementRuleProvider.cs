@@ -32,7 +32,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
 			// With the break preference set, the target table always goes on a new line; otherwise
 			// the break comes after it.
-			m_InsertTableListRuleProvider = new ListRuleProvider(rules, options, m_Options.PreferBreakBeforeInsertTable ? BreakType.ChopAlways : BreakType.NewLineAfter);
+			m_InsertTableListRuleProvider = new ListRuleProvider(rules, options, m_Options.PreferBreakBeforeInsertTable ? BreakType.ChopAlways : BreakType.Never);
 		}
 
 		public void ProvideFor(InsertSpecification fragment)

@@ -21,10 +21,10 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
             // The list may break right after the opening bracket only when it is too long; breaks
             // between arguments follow the function-argument option.
-            var listRuleProvider = new ListRuleProvider(m_Rules, m_Options, breakPriorTo: BreakType.ChopIfLong,
-                breakBetweenItems: m_Options.FunctionArgumentsBreakType);
+            var listRuleProvider = new ListRuleProvider(m_Rules, m_Options, firstItemBreakType: BreakType.ChopIfLong,
+                subsequentItemsBreakType: m_Options.FunctionArgumentsBreakType);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options,
-                afterOpeningBracketListRuleProvider: listRuleProvider);
+                listRuleProvider: listRuleProvider);
         }
 
         public void ProvideFor(OpenQueryTableReference fragment)

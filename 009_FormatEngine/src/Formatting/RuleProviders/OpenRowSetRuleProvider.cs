@@ -61,7 +61,7 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             var parameters = new List<TSqlFragment>
                 {
-                    fragment.DataFile,
+                    fragment.DataFiles.FirstOrDefault(),
                 };
             // BULK options follow the data file and are merged into one list so that all arguments
             // align as a single parenthesised list.
@@ -82,7 +82,7 @@ namespace Format.Engine.Formatting.RuleProviders
         /// </summary>
         private void ProvideCommonRules(TableReferenceWithAlias fragment, IEnumerable<TSqlFragment> orderedParameters)
         {
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, isTabulatorStopped: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             var clauseBreaker = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
             // The first left parenthesis in the fragment is taken as the argument list opener, and
@@ -97,7 +97,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 clauseBreaker.BreakOn(fragment.GetTokens().FirstTokenOfType(TSqlTokenType.As));
             }
 
-            m_FunctionParenthesisedListRuleProvider.Align(orderedParameters).To(openBrackets, considerTokenCountInAlignment: false);
+            m_FunctionParenthesisedListRuleProvider.Align(orderedParameters).To(openBrackets, false);
         }
     }
 }

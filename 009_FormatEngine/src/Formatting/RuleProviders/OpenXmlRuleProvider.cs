@@ -37,7 +37,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
         public void ProvideFor(OpenXmlTableReference fragment)
         {
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, isTabulatorStopped: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             var clauseBreaker = m_Rules.AddRuleFor(fragment)
                 .WithCollapseDdlIfShort(m_Options)
@@ -63,7 +63,7 @@ namespace Format.Engine.Formatting.RuleProviders
                     }.Where(x => x != null)
                     .ToList();
 
-            m_FunctionParenthesisedListRuleProvider.Align(functionArguments).To(openset, considerTokenCountInAlignment: false);
+            m_FunctionParenthesisedListRuleProvider.Align(functionArguments).To(openset, false);
 
             // Format the optional schema declaration items
             if (fragment.SchemaDeclarationItems.Any())
@@ -71,7 +71,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 // The schema item list is aligned to the first AS token in the fragment.
                 var as_token = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.As);
                 clauseBreaker.BreakOn(as_token);
-                m_ParenthesisedListRuleProvider.Align(fragment.SchemaDeclarationItems).To(as_token, considerTokenCountInAlignment: false);
+                m_ParenthesisedListRuleProvider.Align(fragment.SchemaDeclarationItems).To(as_token, false);
             }
             else if (fragment.TableName != null)
             {

@@ -44,7 +44,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // OPTIMIZE FOR UNKNOWN has no pairs, so there is nothing to align.
             if (!fragment.IsForUnknown)
             {
-                m_ParenthesisedListRuleProvider.Align(fragment.Pairs).To(optimizeToken, considerTokenCountInAlignment: false);
+                m_ParenthesisedListRuleProvider.Align(fragment.Pairs).To(optimizeToken, false);
             }
         }
 
@@ -54,7 +54,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
             if (fragment.Hints.Any())
             {
-                m_ParenthesisedListRuleProvider.Align(fragment.Hints).To(openParenthesis, considerTokenCountInAlignment: false);
+                m_ParenthesisedListRuleProvider.Align(fragment.Hints).To(openParenthesis, false);
             }
         }
 
@@ -64,7 +64,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // The object name and its table hints are aligned together as one list after WITH.
             var tableHints = fragment.ObjectName.ToList().Union(fragment.TableHints);
 
-            m_ParenthesisedListRuleProvider.Align(tableHints).To(withHints, considerTokenCountInAlignment: false);           
+            m_ParenthesisedListRuleProvider.Align(tableHints).To(withHints, false);           
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 var withHints = tableHintsOptimizerHint.GetTokens().FirstTokenOfType(TSqlTokenType.With);
                 if (fragment.IndexValues.Any())
                 {
-                    m_ParenthesisedListRuleProvider.Align(fragment.IndexValues).To(withHints, considerTokenCountInAlignment: false);
+                    m_ParenthesisedListRuleProvider.Align(fragment.IndexValues).To(withHints, false);
                 }
             }
         }

@@ -39,9 +39,9 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Rules.AddRuleFor(offsetToken)
                 .WhichAligns()
                 .With(0,
-                      isTabulatorStopped: true,
-                      fitWithinMargin: true,
-                      limitWordsToTabStop: false);
+                      spaceBefore: true,
+                      spaceAfter: true,
+                      tabStop: false);
 
             ///The items inside the brackets (ORDER BY / Partitions / Window Frame clauses) should break to their own line.
             /// OVER
@@ -79,7 +79,7 @@ namespace Format.Engine.Formatting.RuleProviders
                     // found among the tokens that come before the first partition expression.
                     var clauseToken = fragment.Partitions.GetTokensBeforeFragment().FirstIdentifierToken("PARTITION");
                     var scalarExpressions = fragment.Partitions;
-                    m_ListRuleProvider.Align(scalarExpressions).To(clauseToken, considerTokenCountInAlignment: true);
+                    m_ListRuleProvider.Align(scalarExpressions).To(clauseToken, true);
                 }
 
                 // This is the first token after the opening parenthesis that encloses the clause,

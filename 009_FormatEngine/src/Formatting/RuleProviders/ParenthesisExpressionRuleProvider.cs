@@ -26,8 +26,8 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Options = options;
             // Consecutive parentheses are contracted only from the start, so a run of opening
             // parens is treated as one unit while closing parens are each handled separately.
-            m_ParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, contractConsecutiveParensFromStart: true,
-                contractConsecutiveParensFromEnd: false);
+            m_ParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, suppressOpeningParenthesisAlignment: true,
+                suppressLineBreaks: false);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             m_Rules = rules;
             m_Options = options;
-            m_ClauseAlignmentRuleProvider = new ClauseAlignmentRuleProvider(m_Rules, m_Options, alignmentStyle: null);
+            m_ClauseAlignmentRuleProvider = new ClauseAlignmentRuleProvider(m_Rules, m_Options, clauseAlignment: null);
             m_ParenthesisedExpressionRuleProvider = new ParenthesisedExpressionRuleProvider(m_Rules, m_Options);
             var parenthesisedExpressionProvider = new ListRuleProvider(m_Rules, m_Options,
                 firstItemBreakType: m_Options.InValuesFirstItemBreakType,
@@ -37,10 +37,10 @@ namespace Format.Engine.Formatting.RuleProviders
             // The IN list uses the IN-values options for its opening parenthesis break and
             // alignment, so a PIVOT IN list is laid out like an ordinary IN (...) list.
             var parenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options,
-                    contractConsecutiveParensFromStart: false,
-                    contractConsecutiveParensFromEnd: false,
-                    breakType: m_Options.InValuesOpeningParenthesisBreakType,
-                    alignmentStyle: m_Options.InValuesOpeningParenthesisAlignment);
+                    suppressOpeningParenthesisAlignment: false,
+                    suppressLineBreaks: false,
+                    openingParenthesisBreakType: m_Options.InValuesOpeningParenthesisBreakType,
+                    openingParenthesisAlignment: m_Options.InValuesOpeningParenthesisAlignment);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, parenthesisedExpressionProvider, parenthesisRuleProvider);
         }
 

@@ -28,8 +28,8 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Rules = rules;
             m_Options = options;
             m_ParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, 
-                contractConsecutiveParensFromStart: false, 
-                contractConsecutiveParensFromEnd: false);
+                suppressOpeningParenthesisAlignment: false, 
+                suppressLineBreaks: false);
             m_ClauseAlignmentRuleProvider = ClauseAlignmentRuleProvider.ForDdlStatement(m_Rules, m_Options);
             m_ListRuleProvider = new ListRuleProvider(m_Rules, m_Options);
         }

@@ -46,7 +46,7 @@ namespace Format.Engine.Formatting.RuleProviders
             m_NonBreakingParenthesisedExpressionRuleProvider = new ParenthesisedExpressionRuleProvider(m_Rules,
                 m_Options, ParenthesisRuleProvider.NoBreaking(m_Rules, m_Options));
 
-            var subqueryExpressionOpeningRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, null, null, closingAlignment: ClosingParenthesisAlignment.ToOpeningBracket);
+            var subqueryExpressionOpeningRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options, null, null, closingParenthesisAlignment: ClosingParenthesisAlignment.ToOpeningBracket);
 
             m_SubqueryParenthesisedExpressionRuleProvider = new ParenthesisedExpressionRuleProvider(m_Rules,
                 m_Options, subqueryExpressionOpeningRuleProvider);
@@ -168,7 +168,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 //There will be a space in the query `IF EXISTS (SE...`
                 rule = rule.AsFakeFragmentWithStart(TSqlTokenType.If);
             }
-            m_Rules.AddRuleFor(rule).WhichBreaks().WithCollapseSubqueryIfShort(m_Options);
+            m_Rules.AddRuleFor(rule).WithCollapseSubqueryIfShort(m_Options);
         }
 
         private TSqlParserToken GetSubqueryClauseToken(ScalarSubquery fragment)

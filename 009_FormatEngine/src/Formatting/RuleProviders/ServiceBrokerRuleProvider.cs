@@ -47,7 +47,7 @@ namespace Format.Engine.Formatting.RuleProviders
             var start = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Begin);
             var timeoutKeyword = fragment.Timeout.GetTokensBeforeFragment().FirstIdentifierToken("TIMEOUT");
 
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, align: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
             // The handle's parentheses line up with BEGIN, not with the CONVERSATION TIMER
             // keywords.
             m_ParenthesisRuleProvider.Align(fragment.Handle).To(start);
@@ -62,7 +62,7 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             var rules = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
             var start = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Begin);
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, align: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
             var fromKeyword = fragment.InitiatorServiceName.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.From);
             var toKeyword = fragment.TargetServiceName.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.To);
 
@@ -80,7 +80,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 //    TO SERVICE N'ReceiverService',
                 //       '919E54CE-6C5B-4A54-ABAA-32D4BFFAB809'
                 //    ON CONTRACT SenderReceiverContract;
-                m_ListRuleProvider.Align(new TSqlFragment[] { fragment.TargetServiceName, fragment.InstanceSpec }).To(start, keywordOnSeparateLine: true);
+                m_ListRuleProvider.Align(new TSqlFragment[] { fragment.TargetServiceName, fragment.InstanceSpec }).To(start, true);
             }
 
             // ON CONTRACT is optional, so it is broken on only when a contract name is present.
@@ -102,7 +102,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 }
                 // The options are aligned under WITH, which stays on its own line, after each
                 // option's equals sign has its own rule.
-                m_ListRuleProvider.Align(fragment.Options).To(withKeyword, keywordOnSeparateLine: true);
+                m_ListRuleProvider.Align(fragment.Options).To(withKeyword, true);
             }
         }
 
@@ -110,7 +110,7 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             var rules = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
             
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, align: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             // When WITH CLEANUP is used, there is no error option list, so neither the WITH break
             // nor any equals rules are added.
@@ -134,7 +134,7 @@ namespace Format.Engine.Formatting.RuleProviders
             var rules = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
             // GET CONVERSATION GROUP is the only statement here whose clauses align after the
             // first token; the rest pass false.
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, align: true);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, true);
             var fromKeyword = fragment.Queue.GetTokensBeforeFragment().FirstTokenOfAnyType.IfOfType(TSqlTokenType.From);
             rules.BreakOn(fromKeyword);
         }
@@ -144,7 +144,7 @@ namespace Format.Engine.Formatting.RuleProviders
             var rules = m_Rules.AddRuleFor(fragment).NewClauseBreaker();
             var sendKeyword = fragment.GetTokens().FirstIdentifierToken("SEND");
 
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, align: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             if (IsParenthesisedList(fragment.ConversationHandles))
             {
@@ -155,7 +155,7 @@ namespace Format.Engine.Formatting.RuleProviders
             }
             else
             {
-                m_ListRuleProvider.Align(fragment.ConversationHandles).To(sendKeyword, keywordOnSeparateLine: true);
+                m_ListRuleProvider.Align(fragment.ConversationHandles).To(sendKeyword, true);
             }
 
             var clauseKeyword = fragment.MessageTypeName.GetTokensBeforeFragment().FirstIdentifierToken("MESSAGE");

@@ -25,7 +25,7 @@ namespace Format.Engine.Formatting.RuleProviders
             m_Rules = rules;
             m_Options = options;
 
-            m_CteListRuleProvider = new ListRuleProvider(m_Rules, m_Options, listElementsBreakType: BreakType.Never, skipFirstStandardLineBreak: false);
+            m_CteListRuleProvider = new ListRuleProvider(m_Rules, m_Options, firstItemBreakType: BreakType.Never, indentListItems: false);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options);
             m_OptimiserHintsParenthesisedListRuleProvider = ParenthesisedListRuleProvider.ForConstraintOptions(m_Rules, m_Options);
         }

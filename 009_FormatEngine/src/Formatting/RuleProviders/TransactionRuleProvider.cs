@@ -28,7 +28,7 @@ namespace Format.Engine.Formatting.RuleProviders
             // Short COMMIT statements may collapse onto one line; the breaker only separates the
             // WITH clause.
             var ruleBreaker = m_Rules.AddRuleFor(fragment).WithCollapseDdlIfShort(m_Options).NewClauseBreaker();
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, isInSelect: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             // The WITH clause exists only when delayed durability was written, so the lookups
             // below rely on it being present.

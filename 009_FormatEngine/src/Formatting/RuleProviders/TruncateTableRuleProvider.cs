@@ -33,7 +33,7 @@ namespace Format.Engine.Formatting.RuleProviders
             var startToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Truncate);
             // Clauses after TRUNCATE are aligned to the end of the first token, leaving comments
             // out of that alignment.
-            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, includeComments: false);
+            m_ClauseAlignmentRuleProvider.AlignAfterFirstToken(fragment, false);
 
             // Short statements may collapse onto one line when the DDL collapse option is set; the
             // breaker is kept for the WITH clause.
@@ -58,7 +58,7 @@ namespace Format.Engine.Formatting.RuleProviders
                 var partitionsToken = fragment.GetTokens()
                                               .FirstIdentifierToken("PARTITIONS");
                 // The range clause is a list
-                m_ParenthesisedListRuleProvider.Align(fragment.PartitionRanges).To(partitionsToken, includeComments: false);
+                m_ParenthesisedListRuleProvider.Align(fragment.PartitionRanges).To(partitionsToken, false);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace Format.Engine.Formatting.RuleProviders
                                                                 firstItemBreakType: m_Options.InValuesFirstItemBreakType,
                                                                 subsequentItemsBreakType: m_Options.InValuesSubsequentListItemsBreakType);
             var inValuesParenthesisRuleProvider = new ParenthesisRuleProvider(m_Rules, m_Options,
-                                                                              inlineClosingParenthesis: true);
+                                                                              placeClosingParenthesisOnNewLine: false);
             m_InValuesParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options,
                                                                                         listRuleProvider: inValuesListRuleProvider,
                                                                                         parenthesisRuleProvider: inValuesParenthesisRuleProvider);
@@ -38,7 +38,7 @@ namespace Format.Engine.Formatting.RuleProviders
             var listRuleProvider = new ListRuleProvider(m_Rules, m_Options,
                                                         firstItemBreakType: m_Options.FirstListItemBreakType,
                                                         subsequentItemsBreakType: BreakType.ChopIfLong,
-                                                        indent: m_Options.IndentParenthesisedExpression);
+                                                        indentListItems: m_Options.IndentParenthesisedExpression);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options, listRuleProvider);
         }
 
@@ -74,7 +74,7 @@ namespace Format.Engine.Formatting.RuleProviders
             {
                 m_ListRuleProvider
                     .Align(fragment.RowValues)
-                    .To(insertToken, includeComments: true);
+                    .To(insertToken, true);
                 // A forced break before the first row applies only with more than one row and a
                 // chopping first-item option, so a single row stays on the INSERT line.
                 if (fragment.RowValues.Count > 1

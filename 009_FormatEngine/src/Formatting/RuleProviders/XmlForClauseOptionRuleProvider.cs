@@ -24,11 +24,11 @@ namespace Format.Engine.Formatting.RuleProviders
             // closing parenthesis on a separate token path, since inlineClosingParenthesis is
             // false.
             var parenthesisedValueRuleProvider = new ParenthesisRuleProvider(rules, options,
-                                                                             spacesAroundFunctionCalls: options.SpacesAroundFunctionCalls,
-                                                                             spacesAroundArguments: options.SpacesAroundFunctionCallArguments,
-                                                                             argumentsBreakType: BreakType.Never,
-                                                                             inlineCall: true,
-                                                                             inlineClosingParenthesis: false);
+                                                                             spacesAroundOption: options.SpacesAroundFunctionCalls,
+                                                                             spacesWithinOption: options.SpacesAroundFunctionCallArguments,
+                                                                             openingParenthesisBreakType: BreakType.Never,
+                                                                             suppressLineBreaks: true,
+                                                                             placeClosingParenthesisOnNewLine: true);
             m_ParenthesisedListRuleProvider = new ParenthesisedListRuleProvider(m_Rules, m_Options,
                                                                                 ListRuleProvider.NoBreaking(m_Rules, m_Options),
                                                                                 parenthesisedValueRuleProvider);

@@ -3,7 +3,6 @@ using System.Linq;
 using Format.Engine.Formatting.Alignment;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
-using Format.Engine.Formatting.RuleCollection.AlignmentOptimizers.Common;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace Format.Engine.Formatting.RuleCollection.Rules

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Format.Engine.Formatting.Alignment;
-using Format.Engine.Formatting.Comments;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
@@ -444,7 +443,7 @@ namespace Format.Engine.Formatting.RuleProviders.Common
                     var commentCandidates = fragment.ScriptTokenStream.Skip(fragment.LastTokenIndex + 1);
                     // Skips only spaces and tabs, so a comment after a line break is not
                     // considered trailing.
-                    var firstTrailingComment = commentCandidates.SkipWhile(t => t.IsOfType(Space, Tab)).FirstOrDefault().IfComment();
+                    var firstTrailingComment = commentCandidates.SkipWhile(t => t.IsOfType(TSqlTokenType.WhiteSpace)).FirstOrDefault().IfComment();
                     if (firstTrailingComment != null)
                     {
                         // Only a comment on the same line as the item's last token joins the

@@ -215,10 +215,10 @@ namespace Format.Engine.Formatting.RuleProviders.Common
                     spaceAfter = false;
                 }
                 m_Options.Rules.AddRuleFor(m_Options.OpeningParenthesis)
-                               .WhichAligns().With(space: 0, before: 
+                               .WhichAligns().With(lineBreaksBefore: 0, spaceBefore: 
                                     m_Options.SpacesAroundOption.Before && interestingLeadingToken == null, 
-                                    after: spaceAfter,
-                                    mustAbutLine: false);
+                                    spaceAfter: spaceAfter,
+                                    tabStop: false);
                 // The opening bracket is aligned to the clause token only when alignment is not
                 // suppressed, as it is for providers built by WithinList.
                 if (!m_Options.SuppressOpeningParenthesesAlignment)
@@ -269,10 +269,10 @@ namespace Format.Engine.Formatting.RuleProviders.Common
                 }
 
                 var lastCharacter = m_Options.Rules.AddRuleFor(m_Options.ClosingParenthesis).WhichAligns()
-                    .With(space: 0,
-                    before: spaceBeforeClosingParen,
-                    after: m_Options.SpacesAroundOption.After && interestingTrailingToken == null,
-                    mustAbutLine: false);
+                    .With(lineBreaksBefore: 0,
+                    spaceBefore: spaceBeforeClosingParen,
+                    spaceAfter: m_Options.SpacesAroundOption.After && interestingTrailingToken == null,
+                    tabStop: false);
 
                 // Alignment and a line break for the closing bracket apply only when it goes on
                 // its own line; otherwise it stays after the contents.

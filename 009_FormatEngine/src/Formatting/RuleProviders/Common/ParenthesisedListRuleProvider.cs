@@ -138,7 +138,7 @@ namespace Format.Engine.Formatting.RuleProviders.Common
                     // be that pair.
                     var parenthesisTokenRange = parentFragment.FirstParentheses();
                     parenthesisRuleProvider.Align(parenthesisTokenRange.Start, parenthesisTokenRange.End, new List<TSqlFragment>(), parentFragment)
-                        .With(emptyParenthesesNeedSpaceBetween: true)
+                        .With(suppressLineBreaks: true)
                         .To(clauseToken);
                     return;
                 }

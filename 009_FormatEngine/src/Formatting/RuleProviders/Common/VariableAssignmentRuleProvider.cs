@@ -26,7 +26,7 @@ namespace Format.Engine.Formatting.RuleProviders.Common
             m_Rules.AddRuleForEquals(fragment, m_Options);
 
             var breaker = m_Rules.AddRuleFor(fragment)
-                   .NewClauseBreaker(m_Options.BreakAssignmentIfLong ? BreakType.RequiredPerClause : BreakType.Forbidden);
+                   .NewClauseBreaker(m_Options.BreakAssignmentIfLong ? BreakType.ChopAlways : BreakType.Never);
 
             var equalsToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.EqualsSign);
             if (equalsToken == null) return;

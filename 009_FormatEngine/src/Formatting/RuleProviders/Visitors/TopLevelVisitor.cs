@@ -1,11 +1,6 @@
 using System.Threading;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Formatting.RuleCollection;
-using Format.Engine.Formatting.RuleProviders.ExpressionRuleProviders;
-using Format.Engine.Formatting.RuleProviders.ExpressionRuleProviders.CaseExpressionRules;
-using Format.Engine.Formatting.RuleProviders.ExpressionRuleProviders.FunctionRules;
-using Format.Engine.Formatting.RuleProviders.ExpressionRuleProviders.TableValuedFunctionRules;
-using Format.Engine.Formatting.RuleProviders.RuleProviders.ConstraintRules;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace Format.Engine.Formatting.RuleProviders.Visitors

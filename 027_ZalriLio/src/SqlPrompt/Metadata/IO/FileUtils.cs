@@ -96,13 +96,13 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
             // A fresh GUID gives each call its own Restart Manager session key.
             var sessionKey = Guid.NewGuid().ToString();
             var result = InteropHelper.RmStartSession(out sessionHandle, 0, sessionKey);
-            if ( result != WinError.ERROR_SUCCESS )
+            if ( result != WinError.ErrorSuccess )
                 throw new IOException(String.Format("Could not begin restart session for path(s) '{0}'.  Unable to determine path locker.", paths.ToString(", ")));
 
             try
             {
                 result = InteropHelper.RmRegisterResources(sessionHandle, (uint)paths.Length, paths, 0, null, 0, null);
-                if ( result != WinError.ERROR_SUCCESS )
+                if ( result != WinError.ErrorSuccess )
                     throw new IOException(String.Format("Could not register path resource(s) '{0}'.", paths.ToString(", ")));
 
                 uint numberOfAffectedApps = 0;
@@ -113,7 +113,7 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
                 {
                     // The first call passes no buffer only to learn how many entries are needed;
                     // it signals that with ERROR_MORE_DATA.
-                    result = InteropHelper.RmGetList(sessionHandle, out numberOfAffectedAppsNeeded, ref numberOfAffectedApps, null, out rebootReason);
+                    result = InteropHelper.RmGetList(sessionHandle, out numberOfAffectedAppsNeeded, ref numberOfAffectedApps, null, ref rebootReason);
                     // The retries are capped so a lock that keeps changing cannot loop forever.
                     if (++count > c_MaxLockCheckAttempts)
                     {
@@ -121,11 +121,11 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
                         // We don't care -- there is an outside lock hence our lock.
                         break;
                     }
-                } while ( result == WinError.ERROR_MORE_DATA );
+                } while ( result == WinError.ErrorMoreData );
 
                 // ERROR_MORE_DATA means at least one locker exists; ERROR_SUCCESS here means none,
                 // and the list stays empty.
-                if ( result == WinError.ERROR_MORE_DATA )
+                if ( result == WinError.ErrorMoreData )
                 {
                     count = 0;
                     InteropHelper.RM_PROCESS_INFO[] processInfo;
@@ -135,7 +135,7 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
                         // between calls.
                         processInfo = new InteropHelper.RM_PROCESS_INFO[numberOfAffectedAppsNeeded];
                         numberOfAffectedApps = numberOfAffectedAppsNeeded;
-                        result = InteropHelper.RmGetList(sessionHandle, out numberOfAffectedAppsNeeded, ref numberOfAffectedApps, processInfo, out rebootReason);
+                        result = InteropHelper.RmGetList(sessionHandle, out numberOfAffectedAppsNeeded, ref numberOfAffectedApps, processInfo, ref rebootReason);
                         if (++count > c_MaxLockCheckAttempts)
                         {
                             // Means we're probably constantly locking the file from within this tool.
@@ -143,14 +143,14 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
                             break;
                         }
                     }
-                    while (result == WinError.ERROR_MORE_DATA);
+                    while (result == WinError.ErrorMoreData);
 
-                    if ( result == WinError.ERROR_SUCCESS )
+                    if ( result == WinError.ErrorSuccess )
                         lockingProcesses = GetLockerProcesses(processInfo);
                     else
                         throw new IOException(String.Format("Could not list processes locking resource(s) '{0}'.", paths.ToString(", ")));
                 }
-                else if ( result != WinError.ERROR_SUCCESS )
+                else if ( result != WinError.ErrorSuccess )
                     throw new IOException(String.Format("Could not list processes locking resource(s) '{0}'. Failed to get size of result.", paths.ToString(", ")));
             }
             finally
