@@ -11,7 +11,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Variables;
-using ZalriLio.DalbeBex.ASTParser.Utils;
 
 namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 {
@@ -845,7 +844,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             if (name != null)
                 return name.Resolve();
 
-            Function f = node as Function;
+            Syntax.Expressions.Function f = node as Syntax.Expressions.Function;
             if (f != null)
                 return f.FunctionName.Resolve();
 
