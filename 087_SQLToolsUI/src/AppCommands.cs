@@ -831,7 +831,7 @@ internal static class AppCommands
 
 	private static void CheckForUpdates()
 	{
-		ZalriLio.Update.Client.OpenDialog(ApplicationConfiguration.MainForm, // parent window
+		ZalriLio.Update.UpdateClient.OpenDialog(ApplicationConfiguration.MainForm, // parent window
 							ApplicationConfiguration.ProductIcon,
 							ApplicationConfiguration.ProductName,
 							ApplicationConfiguration.AssemblyVersion.Major,

@@ -13,7 +13,7 @@ namespace ns32
 	{
 		public static Image LoadImage(string name)
 		{
-			string resourceName = string.Format(StringTable2.StringSegment003(), typeof(ZalriLio.Update.Client).Namespace, name);
+			string resourceName = string.Format(StringTable2.StringSegment003(), typeof(ZalriLio.Update.UpdateClient).Namespace, name);
 			return ImageService.Current.method_0(resourceName);
 		}
 

@@ -55,7 +55,17 @@ namespace ZalriLio.Update.Client.Download
         {
             var allowed = false;
             var currentUser = WindowsIdentity.GetCurrent();
-            var rules = Directory.GetAccessControl(directory).GetAccessRules(true, true, typeof(SecurityIdentifier));
+            AuthorizationRuleCollection rules;
+            try
+            {
+                rules = Directory.GetAccessControl(directory).GetAccessRules(true, true, typeof(SecurityIdentifier));
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // Windows access rules can't be read under Mono: the folder the client made
+                // itself is taken as writable.
+                return true;
+            }
             foreach (FileSystemAccessRule fileSystemAccessRule in rules)
             {
                 var identity = (SecurityIdentifier) fileSystemAccessRule.IdentityReference;
