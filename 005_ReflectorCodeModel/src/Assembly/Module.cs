@@ -144,6 +144,7 @@ namespace Reflector.CodeModel.Assembly
         private bool debugTokenEncoding;
         private object m_Lock = new object();
         private bool pe32Plus;
+        private bool itanium;
         private bool required32Bit;
 
 
@@ -4556,6 +4557,7 @@ namespace Reflector.CodeModel.Assembly
             this.resourceTableAddress = header.ResourceTable.Address;
 
             this.pe32Plus = (header.Signature == 0x20B); // 20Bh optional header magic signifies PE32+
+            this.itanium = (header.Machine == 0x0200);
         }
 
         /// <summary>
@@ -4647,6 +4649,12 @@ namespace Reflector.CodeModel.Assembly
         {
             get { return this.pe32Plus; }
             set { this.pe32Plus = value; }
+        }
+
+        public bool Itanium
+        {
+            get { return this.itanium; }
+            set { this.itanium = value; }
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace Reflector.CodeModel
+{
+    /// <summary>
+    /// Any expression node of a method body.
+    /// </summary>
+    public interface IExpression
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections;
+
+namespace Reflector.CodeModel
+{
+    public interface IReferenceTypeConstraint : IType, IComparable
+    {
+
+    }
+}
