@@ -137,7 +137,6 @@ namespace Reflector.CodeModel.Visitor
 		public virtual IQueryOperation TransformQueryOperation(IQueryOperation value)
 		{
 			if (value == null) return null;
-			if (value is IGroupOperation2) return this.TransformGroupOperation2((IGroupOperation2)value);
 			if (value is ISelectOperation) return this.TransformSelectOperation((ISelectOperation)value);
 			if (value is IGroupOperation) return this.TransformGroupOperation((IGroupOperation)value);
 			return value;
@@ -160,32 +159,42 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformAddressDereferenceExpression(IAddressDereferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformAddressOfExpression(IAddressOfExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformAddressOutExpression(IAddressOutExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformAddressReferenceExpression(IAddressReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformAnonymousMethodExpression(IAnonymousMethodExpression value)
 		{
+			if (value == null) return null;
 			value.DelegateType = this.TransformType(value.DelegateType);
-			this.TransformParameterDeclarationCollection(value.Parameters);
+			IParameterDeclarationCollection parameters = this.TransformParameterDeclarationCollection(value.Parameters);
+			if (parameters != value.Parameters)
+			{
+				value.Parameters.Clear();
+				value.Parameters.AddRange(parameters);
+			}
 			value.ReturnType = this.TransformMethodReturnType(value.ReturnType);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			value.CapturedMethodDeclaration = this.TransformMethodDeclaration(value.CapturedMethodDeclaration);
@@ -204,21 +213,34 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformArrayCreateExpression(IArrayCreateExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
-			this.TransformExpressionCollection(value.Dimensions);
+			IExpressionCollection dimensions = this.TransformExpressionCollection(value.Dimensions);
+			if (dimensions != value.Dimensions)
+			{
+				value.Dimensions.Clear();
+				value.Dimensions.AddRange(dimensions);
+			}
 			value.Initializer = (IBlockExpression)this.TransformExpression(value.Initializer);
 			return value;
 		}
 
 		public virtual IExpression TransformArrayIndexerExpression(IArrayIndexerExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
-			this.TransformExpressionCollection(value.Indices);
+			IExpressionCollection indices = this.TransformExpressionCollection(value.Indices);
+			if (indices != value.Indices)
+			{
+				value.Indices.Clear();
+				value.Indices.AddRange(indices);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformAssignExpression(IAssignExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -231,6 +253,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformBinaryExpression(IBinaryExpression value)
 		{
+			if (value == null) return null;
 			value.Right = this.TransformExpression(value.Right);
 			value.Left = this.TransformExpression(value.Left);
 			return value;
@@ -238,12 +261,19 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformBlockExpression(IBlockExpression value)
 		{
-			this.TransformExpressionCollection(value.Expressions);
+			if (value == null) return null;
+			IExpressionCollection expressions = this.TransformExpressionCollection(value.Expressions);
+			if (expressions != value.Expressions)
+			{
+				value.Expressions.Clear();
+				value.Expressions.AddRange(expressions);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformCanCastExpression(ICanCastExpression value)
 		{
+			if (value == null) return null;
 			value.TargetType = this.TransformType(value.TargetType);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -251,6 +281,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformCastExpression(ICastExpression value)
 		{
+			if (value == null) return null;
 			value.TargetType = this.TransformType(value.TargetType);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -258,6 +289,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformConditionExpression(IConditionExpression value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Then = this.TransformExpression(value.Then);
 			value.Else = this.TransformExpression(value.Else);
@@ -266,6 +298,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformDelegateCreateExpression(IDelegateCreateExpression value)
 		{
+			if (value == null) return null;
 			value.DelegateType = this.TransformTypeReference(value.DelegateType);
 			value.Target = this.TransformExpression(value.Target);
 			value.Method = this.TransformMethodReference(value.Method);
@@ -274,13 +307,20 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformDelegateInvokeExpression(IDelegateInvokeExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
-			this.TransformExpressionCollection(value.Arguments);
+			IExpressionCollection arguments = this.TransformExpressionCollection(value.Arguments);
+			if (arguments != value.Arguments)
+			{
+				value.Arguments.Clear();
+				value.Arguments.AddRange(arguments);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformDynamicBinaryExpression(IDynamicBinaryExpression value)
 		{
+			if (value == null) return null;
 			value.Right = this.TransformExpression(value.Right);
 			value.Left = this.TransformExpression(value.Left);
 			return value;
@@ -288,31 +328,41 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformDynamicMethodReferenceExpression(IDynamicMethodReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			return value;
 		}
 
 		public virtual IExpression TransformDynamicPropertyIndexerExpression(IDynamicPropertyIndexerExpression value)
 		{
+			if (value == null) return null;
 			value.Target = (IDynamicPropertyReferenceExpression)this.TransformExpression(value.Target);
-			this.TransformExpressionCollection(value.Indices);
+			IExpressionCollection indices = this.TransformExpressionCollection(value.Indices);
+			if (indices != value.Indices)
+			{
+				value.Indices.Clear();
+				value.Indices.AddRange(indices);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformDynamicPropertyReferenceExpression(IDynamicPropertyReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			return value;
 		}
 
 		public virtual IExpression TransformDynamicUnaryExpression(IDynamicUnaryExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformEventReferenceExpression(IEventReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			value.Event = this.TransformEventReference(value.Event);
 			return value;
@@ -320,6 +370,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformFieldOfExpression(IFieldOfExpression value)
 		{
+			if (value == null) return null;
 			value.Field = this.TransformFieldReference(value.Field);
 			value.Type = this.TransformTypeReference(value.Type);
 			return value;
@@ -327,6 +378,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformFieldReferenceExpression(IFieldReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			value.Field = this.TransformFieldReference(value.Field);
 			return value;
@@ -334,13 +386,20 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformGenericDefaultExpression(IGenericDefaultExpression value)
 		{
+			if (value == null) return null;
 			value.GenericArgument = this.TransformGenericArgument(value.GenericArgument);
 			return value;
 		}
 
 		public virtual IExpression TransformLambdaExpression(ILambdaExpression value)
 		{
-			this.TransformVariableDeclarationCollection(value.Parameters);
+			if (value == null) return null;
+			IVariableDeclarationCollection parameters = this.TransformVariableDeclarationCollection(value.Parameters);
+			if (parameters != value.Parameters)
+			{
+				value.Parameters.Clear();
+				value.Parameters.AddRange(parameters);
+			}
 			value.Body = this.TransformExpression(value.Body);
 			value.CapturedMethodDeclaration = this.TransformMethodDeclaration(value.CapturedMethodDeclaration);
 			return value;
@@ -353,19 +412,27 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformMemberInitializerExpression(IMemberInitializerExpression value)
 		{
+			if (value == null) return null;
 			value.Value = this.TransformExpression(value.Value);
 			return value;
 		}
 
 		public virtual IExpression TransformMethodInvokeExpression(IMethodInvokeExpression value)
 		{
+			if (value == null) return null;
 			value.Method = this.TransformExpression(value.Method);
-			this.TransformExpressionCollection(value.Arguments);
+			IExpressionCollection arguments = this.TransformExpressionCollection(value.Arguments);
+			if (arguments != value.Arguments)
+			{
+				value.Arguments.Clear();
+				value.Arguments.AddRange(arguments);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformMethodOfExpression(IMethodOfExpression value)
 		{
+			if (value == null) return null;
 			value.Method = this.TransformMethodReference(value.Method);
 			value.Type = this.TransformTypeReference(value.Type);
 			return value;
@@ -373,6 +440,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformMethodReferenceExpression(IMethodReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			value.Method = this.TransformMethodReference(value.Method);
 			return value;
@@ -380,6 +448,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformNullCoalescingExpression(INullCoalescingExpression value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -387,22 +456,35 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformObjectCreateExpression(IObjectCreateExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
 			value.Constructor = this.TransformMethodReference(value.Constructor);
-			this.TransformExpressionCollection(value.Arguments);
+			IExpressionCollection arguments = this.TransformExpressionCollection(value.Arguments);
+			if (arguments != value.Arguments)
+			{
+				value.Arguments.Clear();
+				value.Arguments.AddRange(arguments);
+			}
 			value.Initializer = (IBlockExpression)this.TransformExpression(value.Initializer);
 			return value;
 		}
 
 		public virtual IExpression TransformPropertyIndexerExpression(IPropertyIndexerExpression value)
 		{
+			if (value == null) return null;
 			value.Target = (IPropertyReferenceExpression)this.TransformExpression(value.Target);
-			this.TransformExpressionCollection(value.Indices);
+			IExpressionCollection indices = this.TransformExpressionCollection(value.Indices);
+			if (indices != value.Indices)
+			{
+				value.Indices.Clear();
+				value.Indices.AddRange(indices);
+			}
 			return value;
 		}
 
 		public virtual IExpression TransformPropertyReferenceExpression(IPropertyReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Target = this.TransformExpression(value.Target);
 			value.Property = this.TransformPropertyReference(value.Property);
 			return value;
@@ -410,6 +492,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformQueryExpression(IQueryExpression value)
 		{
+			if (value == null) return null;
 			value.From = this.TransformFromClause(value.From);
 			value.Body = this.TransformQueryBody(value.Body);
 			return value;
@@ -417,6 +500,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformSizeOfExpression(ISizeOfExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
 			return value;
 		}
@@ -428,6 +512,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformStackAllocateExpression(IStackAllocateExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -440,6 +525,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformTryCastExpression(ITryCastExpression value)
 		{
+			if (value == null) return null;
 			value.TargetType = this.TransformType(value.TargetType);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -447,36 +533,42 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformTypeOfExpression(ITypeOfExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
 			return value;
 		}
 
 		public virtual IExpression TransformTypeOfTypedReferenceExpression(ITypeOfTypedReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformTypeReferenceExpression(ITypeReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformTypeReference(value.Type);
 			return value;
 		}
 
 		public virtual IExpression TransformTypedReferenceCreateExpression(ITypedReferenceCreateExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformUnaryExpression(IUnaryExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IExpression TransformValueOfTypedReferenceExpression(IValueOfTypedReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			value.TargetType = this.TransformType(value.TargetType);
 			return value;
@@ -484,18 +576,21 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExpression TransformVariableDeclarationExpression(IVariableDeclarationExpression value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			return value;
 		}
 
 		public virtual IExpression TransformVariableReferenceExpression(IVariableReferenceExpression value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableReference(value.Variable);
 			return value;
 		}
 
 		public virtual IStatement TransformAttachEventStatement(IAttachEventStatement value)
 		{
+			if (value == null) return null;
 			value.Event = (IEventReferenceExpression)this.TransformExpression(value.Event);
 			value.Listener = this.TransformExpression(value.Listener);
 			return value;
@@ -503,7 +598,13 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformBlockStatement(IBlockStatement value)
 		{
-			this.TransformStatementCollection(value.Statements);
+			if (value == null) return null;
+			IStatementCollection statements = this.TransformStatementCollection(value.Statements);
+			if (statements != value.Statements)
+			{
+				value.Statements.Clear();
+				value.Statements.AddRange(statements);
+			}
 			return value;
 		}
 
@@ -519,6 +620,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformConditionStatement(IConditionStatement value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Then = (IBlockStatement)this.TransformStatement(value.Then);
 			value.Else = (IBlockStatement)this.TransformStatement(value.Else);
@@ -537,6 +639,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformDoStatement(IDoStatement value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
@@ -544,12 +647,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformExpressionStatement(IExpressionStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IStatement TransformFixedStatement(IFixedStatement value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Expression = this.TransformExpression(value.Expression);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
@@ -558,6 +663,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformForEachStatement(IForEachStatement value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Expression = this.TransformExpression(value.Expression);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
@@ -566,6 +672,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformForStatement(IForStatement value)
 		{
+			if (value == null) return null;
 			value.Initializer = this.TransformStatement(value.Initializer);
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Increment = this.TransformStatement(value.Increment);
@@ -580,12 +687,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformLabeledStatement(ILabeledStatement value)
 		{
+			if (value == null) return null;
 			value.Statement = this.TransformStatement(value.Statement);
 			return value;
 		}
 
 		public virtual IStatement TransformLockStatement(ILockStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
@@ -593,6 +702,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformMemoryCopyStatement(IMemoryCopyStatement value)
 		{
+			if (value == null) return null;
 			value.Destination = this.TransformExpression(value.Destination);
 			value.Source = this.TransformExpression(value.Source);
 			value.Length = this.TransformExpression(value.Length);
@@ -601,6 +711,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformMemoryInitializeStatement(IMemoryInitializeStatement value)
 		{
+			if (value == null) return null;
 			value.Offset = this.TransformExpression(value.Offset);
 			value.Value = this.TransformExpression(value.Value);
 			value.Length = this.TransformExpression(value.Length);
@@ -609,6 +720,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformMethodReturnStatement(IMethodReturnStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
@@ -620,12 +732,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformMethodYieldReturnStatement(IMethodYieldReturnStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IStatement TransformRemoveEventStatement(IRemoveEventStatement value)
 		{
+			if (value == null) return null;
 			value.Event = (IEventReferenceExpression)this.TransformExpression(value.Event);
 			value.Listener = this.TransformExpression(value.Listener);
 			return value;
@@ -633,21 +747,34 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformSwitchStatement(ISwitchStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
-			this.TransformSwitchCaseCollection(value.Cases);
+			ISwitchCaseCollection cases = this.TransformSwitchCaseCollection(value.Cases);
+			if (cases != value.Cases)
+			{
+				value.Cases.Clear();
+				value.Cases.AddRange(cases);
+			}
 			return value;
 		}
 
 		public virtual IStatement TransformThrowExceptionStatement(IThrowExceptionStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IStatement TransformTryCatchFinallyStatement(ITryCatchFinallyStatement value)
 		{
+			if (value == null) return null;
 			value.Try = (IBlockStatement)this.TransformStatement(value.Try);
-			this.TransformCatchClauseCollection(value.CatchClauses);
+			ICatchClauseCollection catchClauses = this.TransformCatchClauseCollection(value.CatchClauses);
+			if (catchClauses != value.CatchClauses)
+			{
+				value.CatchClauses.Clear();
+				value.CatchClauses.AddRange(catchClauses);
+			}
 			value.Finally = (IBlockStatement)this.TransformStatement(value.Finally);
 			value.Fault = (IBlockStatement)this.TransformStatement(value.Fault);
 			return value;
@@ -655,6 +782,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformUsingStatement(IUsingStatement value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
@@ -662,6 +790,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IStatement TransformWhileStatement(IWhileStatement value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
@@ -669,25 +798,34 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IType TransformArrayType(IArrayType value)
 		{
+			if (value == null) return null;
 			value.ElementType = this.TransformType(value.ElementType);
-			this.TransformArrayDimensionCollection(value.Dimensions);
+			IArrayDimensionCollection dimensions = this.TransformArrayDimensionCollection(value.Dimensions);
+			if (dimensions != value.Dimensions)
+			{
+				value.Dimensions.Clear();
+				value.Dimensions.AddRange(dimensions);
+			}
 			return value;
 		}
 
 		public virtual IType TransformPointerType(IPointerType value)
 		{
+			if (value == null) return null;
 			value.ElementType = this.TransformType(value.ElementType);
 			return value;
 		}
 
 		public virtual IType TransformReferenceType(IReferenceType value)
 		{
+			if (value == null) return null;
 			value.ElementType = this.TransformType(value.ElementType);
 			return value;
 		}
 
 		public virtual IType TransformOptionalModifier(IOptionalModifier value)
 		{
+			if (value == null) return null;
 			value.Modifier = this.TransformTypeReference(value.Modifier);
 			value.ElementType = this.TransformType(value.ElementType);
 			return value;
@@ -695,6 +833,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IType TransformRequiredModifier(IRequiredModifier value)
 		{
+			if (value == null) return null;
 			value.Modifier = this.TransformTypeReference(value.Modifier);
 			value.ElementType = this.TransformType(value.ElementType);
 			return value;
@@ -712,85 +851,215 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IAssembly TransformAssembly(IAssembly value)
 		{
-			this.TransformModuleCollection(value.Modules);
-			this.TransformResourceCollection(value.Resources);
+			if (value == null) return null;
+			IModuleCollection modules = this.TransformModuleCollection(value.Modules);
+			if (modules != value.Modules)
+			{
+				value.Modules.Clear();
+				value.Modules.AddRange(modules);
+			}
+			IResourceCollection resources = this.TransformResourceCollection(value.Resources);
+			if (resources != value.Resources)
+			{
+				value.Resources.Clear();
+				value.Resources.AddRange(resources);
+			}
 			value.Context = this.TransformModule(value.Context);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
 		public virtual IAssemblyReference TransformAssemblyReference(IAssemblyReference value)
 		{
+			if (value == null) return null;
 			value.Context = this.TransformModule(value.Context);
 			return value;
 		}
 
 		public virtual IModule TransformModule(IModule value)
 		{
-			this.TransformTypeDeclarationCollection(value.Types);
-			this.TransformAssemblyReferenceCollection(value.AssemblyReferences);
-			this.TransformModuleReferenceCollection(value.ModuleReferences);
-			this.TransformUnmanagedResourceCollection(value.UnmanagedResources);
+			if (value == null) return null;
+			ITypeDeclarationCollection types = this.TransformTypeDeclarationCollection(value.Types);
+			if (types != value.Types)
+			{
+				value.Types.Clear();
+				value.Types.AddRange(types);
+			}
+			IAssemblyReferenceCollection assemblyReferences = this.TransformAssemblyReferenceCollection(value.AssemblyReferences);
+			if (assemblyReferences != value.AssemblyReferences)
+			{
+				value.AssemblyReferences.Clear();
+				value.AssemblyReferences.AddRange(assemblyReferences);
+			}
+			IModuleReferenceCollection moduleReferences = this.TransformModuleReferenceCollection(value.ModuleReferences);
+			if (moduleReferences != value.ModuleReferences)
+			{
+				value.ModuleReferences.Clear();
+				value.ModuleReferences.AddRange(moduleReferences);
+			}
+			IUnmanagedResourceCollection unmanagedResources = this.TransformUnmanagedResourceCollection(value.UnmanagedResources);
+			if (unmanagedResources != value.UnmanagedResources)
+			{
+				value.UnmanagedResources.Clear();
+				value.UnmanagedResources.AddRange(unmanagedResources);
+			}
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			value.Context = this.TransformModule(value.Context);
-			this.TransformCustomAttributeCollection(value.Attributes);
 			return value;
 		}
 
 		public virtual IModuleReference TransformModuleReference(IModuleReference value)
 		{
+			if (value == null) return null;
 			value.Context = this.TransformModule(value.Context);
 			return value;
 		}
 
 		public virtual INamespace TransformNamespace(INamespace value)
 		{
-			this.TransformTypeDeclarationCollection(value.Types);
+			if (value == null) return null;
+			ITypeDeclarationCollection types = this.TransformTypeDeclarationCollection(value.Types);
+			if (types != value.Types)
+			{
+				value.Types.Clear();
+				value.Types.AddRange(types);
+			}
 			return value;
 		}
 
 		public virtual ITypeDeclaration TransformTypeDeclaration(ITypeDeclaration value)
 		{
+			if (value == null) return null;
 			value.BaseType = this.TransformTypeReference(value.BaseType);
-			this.TransformMethodDeclarationCollection(value.Methods);
-			this.TransformFieldDeclarationCollection(value.Fields);
-			this.TransformPropertyDeclarationCollection(value.Properties);
-			this.TransformEventDeclarationCollection(value.Events);
-			this.TransformTypeReferenceCollection(value.Interfaces);
-			this.TransformTypeDeclarationCollection(value.NestedTypes);
-			this.TransformTypeCollection(value.GenericArguments);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			IMethodDeclarationCollection methods = this.TransformMethodDeclarationCollection(value.Methods);
+			if (methods != value.Methods)
+			{
+				value.Methods.Clear();
+				value.Methods.AddRange(methods);
+			}
+			IFieldDeclarationCollection fields = this.TransformFieldDeclarationCollection(value.Fields);
+			if (fields != value.Fields)
+			{
+				value.Fields.Clear();
+				value.Fields.AddRange(fields);
+			}
+			IPropertyDeclarationCollection properties = this.TransformPropertyDeclarationCollection(value.Properties);
+			if (properties != value.Properties)
+			{
+				value.Properties.Clear();
+				value.Properties.AddRange(properties);
+			}
+			IEventDeclarationCollection events = this.TransformEventDeclarationCollection(value.Events);
+			if (events != value.Events)
+			{
+				value.Events.Clear();
+				value.Events.AddRange(events);
+			}
+			ITypeReferenceCollection interfaces = this.TransformTypeReferenceCollection(value.Interfaces);
+			if (interfaces != value.Interfaces)
+			{
+				value.Interfaces.Clear();
+				value.Interfaces.AddRange(interfaces);
+			}
+			ITypeDeclarationCollection nestedTypes = this.TransformTypeDeclarationCollection(value.NestedTypes);
+			if (nestedTypes != value.NestedTypes)
+			{
+				value.NestedTypes.Clear();
+				value.NestedTypes.AddRange(nestedTypes);
+			}
+			ITypeCollection genericArguments = this.TransformTypeCollection(value.GenericArguments);
+			if (genericArguments != value.GenericArguments)
+			{
+				value.GenericArguments.Clear();
+				value.GenericArguments.AddRange(genericArguments);
+			}
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
 		public virtual ITypeReference TransformTypeReference(ITypeReference value)
 		{
-			this.TransformTypeCollection(value.GenericArguments);
+			if (value == null) return null;
+			ITypeCollection genericArguments = this.TransformTypeCollection(value.GenericArguments);
+			if (genericArguments != value.GenericArguments)
+			{
+				value.GenericArguments.Clear();
+				value.GenericArguments.AddRange(genericArguments);
+			}
 			return value;
 		}
 
 		public virtual IMethodDeclaration TransformMethodDeclaration(IMethodDeclaration value)
 		{
-			this.TransformMethodReferenceCollection(value.Overrides);
+			if (value == null) return null;
+			IMethodReferenceCollection overrides = this.TransformMethodReferenceCollection(value.Overrides);
+			if (overrides != value.Overrides)
+			{
+				value.Overrides.Clear();
+				value.Overrides.AddRange(overrides);
+			}
 			value.Body = this.TransformMethodBodyObject(value.Body);
-			this.TransformCustomAttributeCollection(value.Attributes);
-			this.TransformTypeCollection(value.GenericArguments);
 			value.ReturnType = this.TransformMethodReturnType(value.ReturnType);
-			this.TransformParameterDeclarationCollection(value.Parameters);
+			IParameterDeclarationCollection parameters = this.TransformParameterDeclarationCollection(value.Parameters);
+			if (parameters != value.Parameters)
+			{
+				value.Parameters.Clear();
+				value.Parameters.AddRange(parameters);
+			}
+			ITypeCollection genericArguments = this.TransformTypeCollection(value.GenericArguments);
+			if (genericArguments != value.GenericArguments)
+			{
+				value.GenericArguments.Clear();
+				value.GenericArguments.AddRange(genericArguments);
+			}
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
 		public virtual IMethodReference TransformMethodReference(IMethodReference value)
 		{
-			this.TransformTypeCollection(value.GenericArguments);
+			if (value == null) return null;
+			ITypeCollection genericArguments = this.TransformTypeCollection(value.GenericArguments);
+			if (genericArguments != value.GenericArguments)
+			{
+				value.GenericArguments.Clear();
+				value.GenericArguments.AddRange(genericArguments);
+			}
 			return value;
 		}
 
 		public virtual IFieldDeclaration TransformFieldDeclaration(IFieldDeclaration value)
 		{
+			if (value == null) return null;
 			value.Initializer = this.TransformExpression(value.Initializer);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			value.FieldType = this.TransformType(value.FieldType);
 			value.GenericField = this.TransformFieldReference(value.GenericField);
-			this.TransformCustomAttributeCollection(value.Attributes);
 			return value;
 		}
 
@@ -801,13 +1070,24 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IPropertyDeclaration TransformPropertyDeclaration(IPropertyDeclaration value)
 		{
+			if (value == null) return null;
 			value.SetMethod = this.TransformMethodReference(value.SetMethod);
 			value.GetMethod = this.TransformMethodReference(value.GetMethod);
 			value.Initializer = this.TransformExpression(value.Initializer);
 			value.PropertyType = this.TransformType(value.PropertyType);
-			this.TransformParameterDeclarationCollection(value.Parameters);
+			IParameterDeclarationCollection parameters = this.TransformParameterDeclarationCollection(value.Parameters);
+			if (parameters != value.Parameters)
+			{
+				value.Parameters.Clear();
+				value.Parameters.AddRange(parameters);
+			}
 			value.GenericProperty = this.TransformPropertyReference(value.GenericProperty);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
@@ -818,12 +1098,18 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IEventDeclaration TransformEventDeclaration(IEventDeclaration value)
 		{
+			if (value == null) return null;
 			value.AddMethod = this.TransformMethodReference(value.AddMethod);
 			value.RemoveMethod = this.TransformMethodReference(value.RemoveMethod);
 			value.InvokeMethod = this.TransformMethodReference(value.InvokeMethod);
-			this.TransformCustomAttributeCollection(value.Attributes);
 			value.EventType = this.TransformTypeReference(value.EventType);
 			value.GenericEvent = this.TransformEventReference(value.GenericEvent);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
@@ -834,35 +1120,70 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IParameterDeclaration TransformParameterDeclaration(IParameterDeclaration value)
 		{
+			if (value == null) return null;
 			value.ParameterType = this.TransformType(value.ParameterType);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
 		public virtual IMethodReturnType TransformMethodReturnType(IMethodReturnType value)
 		{
+			if (value == null) return null;
 			value.Type = this.TransformType(value.Type);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
 		public virtual IMethodBody TransformMethodBody(IMethodBody value)
 		{
-			this.TransformVariableDeclarationCollection(value.LocalVariables);
-			this.TransformExceptionHandlerCollection(value.ExceptionHandlers);
-			this.TransformInstructionCollection(value.Instructions);
+			if (value == null) return null;
+			IVariableDeclarationCollection localVariables = this.TransformVariableDeclarationCollection(value.LocalVariables);
+			if (localVariables != value.LocalVariables)
+			{
+				value.LocalVariables.Clear();
+				value.LocalVariables.AddRange(localVariables);
+			}
+			IExceptionHandlerCollection exceptionHandlers = this.TransformExceptionHandlerCollection(value.ExceptionHandlers);
+			if (exceptionHandlers != value.ExceptionHandlers)
+			{
+				value.ExceptionHandlers.Clear();
+				value.ExceptionHandlers.AddRange(exceptionHandlers);
+			}
+			IInstructionCollection instructions = this.TransformInstructionCollection(value.Instructions);
+			if (instructions != value.Instructions)
+			{
+				value.Instructions.Clear();
+				value.Instructions.AddRange(instructions);
+			}
 			return value;
 		}
 
 		public virtual ICustomAttribute TransformCustomAttribute(ICustomAttribute value)
 		{
+			if (value == null) return null;
 			value.Constructor = this.TransformMethodReference(value.Constructor);
-			this.TransformExpressionCollection(value.Arguments);
+			IExpressionCollection arguments = this.TransformExpressionCollection(value.Arguments);
+			if (arguments != value.Arguments)
+			{
+				value.Arguments.Clear();
+				value.Arguments.AddRange(arguments);
+			}
 			return value;
 		}
 
 		public virtual IVariableDeclaration TransformVariableDeclaration(IVariableDeclaration value)
 		{
+			if (value == null) return null;
 			value.VariableType = this.TransformType(value.VariableType);
 			return value;
 		}
@@ -874,6 +1195,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual ICatchClause TransformCatchClause(ICatchClause value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
@@ -882,6 +1204,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IConditionCase TransformConditionCase(IConditionCase value)
 		{
+			if (value == null) return null;
 			value.Condition = this.TransformExpression(value.Condition);
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
@@ -889,6 +1212,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IDefaultCase TransformDefaultCase(IDefaultCase value)
 		{
+			if (value == null) return null;
 			value.Body = (IBlockStatement)this.TransformStatement(value.Body);
 			return value;
 		}
@@ -900,6 +1224,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IExceptionHandler TransformExceptionHandler(IExceptionHandler value)
 		{
+			if (value == null) return null;
 			value.CatchType = this.TransformType(value.CatchType);
 			return value;
 		}
@@ -916,6 +1241,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IFromClause TransformFromClause(IFromClause value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -923,12 +1249,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IWhereClause TransformWhereClause(IWhereClause value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual ILetClause TransformLetClause(ILetClause value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
@@ -936,6 +1264,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IJoinClause TransformJoinClause(IJoinClause value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.In = this.TransformExpression(value.In);
 			value.On = this.TransformExpression(value.On);
@@ -946,18 +1275,26 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IOrderClause TransformOrderClause(IOrderClause value)
 		{
-			this.TransformExpressionAndDirectionCollection(value.ExpressionAndDirections);
+			if (value == null) return null;
+			IExpressionAndDirectionCollection expressionAndDirections = this.TransformExpressionAndDirectionCollection(value.ExpressionAndDirections);
+			if (expressionAndDirections != value.ExpressionAndDirections)
+			{
+				value.ExpressionAndDirections.Clear();
+				value.ExpressionAndDirections.AddRange(expressionAndDirections);
+			}
 			return value;
 		}
 
 		public virtual ISelectOperation TransformSelectOperation(ISelectOperation value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
 
 		public virtual IGroupOperation TransformGroupOperation(IGroupOperation value)
 		{
+			if (value == null) return null;
 			value.Item = this.TransformExpression(value.Item);
 			value.Key = this.TransformExpression(value.Key);
 			return value;
@@ -965,7 +1302,13 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IQueryBody TransformQueryBody(IQueryBody value)
 		{
-			this.TransformQueryClauseCollection(value.Clauses);
+			if (value == null) return null;
+			IQueryClauseCollection clauses = this.TransformQueryClauseCollection(value.Clauses);
+			if (clauses != value.Clauses)
+			{
+				value.Clauses.Clear();
+				value.Clauses.AddRange(clauses);
+			}
 			value.Operation = this.TransformQueryOperation(value.Operation);
 			value.Continuation = this.TransformQueryContinuation(value.Continuation);
 			return value;
@@ -973,6 +1316,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IQueryContinuation TransformQueryContinuation(IQueryContinuation value)
 		{
+			if (value == null) return null;
 			value.Variable = this.TransformVariableDeclaration(value.Variable);
 			value.Body = this.TransformQueryBody(value.Body);
 			return value;
@@ -980,8 +1324,19 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IGenericParameter TransformGenericParameter(IGenericParameter value)
 		{
-			this.TransformTypeCollection(value.Constraints);
-			this.TransformCustomAttributeCollection(value.Attributes);
+			if (value == null) return null;
+			ITypeCollection constraints = this.TransformTypeCollection(value.Constraints);
+			if (constraints != value.Constraints)
+			{
+				value.Constraints.Clear();
+				value.Constraints.AddRange(constraints);
+			}
+			ICustomAttributeCollection attributes = this.TransformCustomAttributeCollection(value.Attributes);
+			if (attributes != value.Attributes)
+			{
+				value.Attributes.Clear();
+				value.Attributes.AddRange(attributes);
+			}
 			return value;
 		}
 
@@ -992,13 +1347,20 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual IFunctionPointer TransformFunctionPointer(IFunctionPointer value)
 		{
+			if (value == null) return null;
 			value.ReturnType = this.TransformMethodReturnType(value.ReturnType);
-			this.TransformParameterDeclarationCollection(value.Parameters);
+			IParameterDeclarationCollection parameters = this.TransformParameterDeclarationCollection(value.Parameters);
+			if (parameters != value.Parameters)
+			{
+				value.Parameters.Clear();
+				value.Parameters.AddRange(parameters);
+			}
 			return value;
 		}
 
 		public virtual IExpressionAndDirection TransformExpressionAndDirection(IExpressionAndDirection value)
 		{
+			if (value == null) return null;
 			value.Expression = this.TransformExpression(value.Expression);
 			return value;
 		}
@@ -1006,21 +1368,23 @@ namespace Reflector.CodeModel.Visitor
 		public virtual IArrayDimensionCollection TransformArrayDimensionCollection(IArrayDimensionCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IArrayDimensionCollection result = new Reflector.CodeModel.Memory.ArrayDimensionCollection();
+			foreach (IArrayDimension item in value)
 			{
-				value[i] = this.TransformArrayDimension(value[i]);
+				result.Add(this.TransformArrayDimension(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IAssemblyCollection TransformAssemblyCollection(IAssemblyCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IAssemblyCollection result = new Reflector.CodeModel.Memory.AssemblyCollection();
+			foreach (IAssembly item in value)
 			{
-				value[i] = this.TransformAssembly(value[i]);
+				result.Add(this.TransformAssembly(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IAssemblyLocationCollection TransformAssemblyLocationCollection(IAssemblyLocationCollection value)
@@ -1031,139 +1395,152 @@ namespace Reflector.CodeModel.Visitor
 		public virtual IAssemblyReferenceCollection TransformAssemblyReferenceCollection(IAssemblyReferenceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IAssemblyReferenceCollection result = new Reflector.CodeModel.Memory.AssemblyReferenceCollection();
+			foreach (IAssemblyReference item in value)
 			{
-				value[i] = this.TransformAssemblyReference(value[i]);
+				result.Add(this.TransformAssemblyReference(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual ICatchClauseCollection TransformCatchClauseCollection(ICatchClauseCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ICatchClauseCollection result = new Reflector.CodeModel.Memory.CatchClauseCollection();
+			foreach (ICatchClause item in value)
 			{
-				value[i] = this.TransformCatchClause(value[i]);
+				result.Add(this.TransformCatchClause(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual ICustomAttributeCollection TransformCustomAttributeCollection(ICustomAttributeCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ICustomAttributeCollection result = new Reflector.CodeModel.Memory.CustomAttributeCollection();
+			foreach (ICustomAttribute item in value)
 			{
-				value[i] = this.TransformCustomAttribute(value[i]);
+				result.Add(this.TransformCustomAttribute(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IEventDeclarationCollection TransformEventDeclarationCollection(IEventDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IEventDeclarationCollection result = new Reflector.CodeModel.Memory.EventDeclarationCollection();
+			foreach (IEventDeclaration item in value)
 			{
-				value[i] = this.TransformEventDeclaration(value[i]);
+				result.Add(this.TransformEventDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IExceptionHandlerCollection TransformExceptionHandlerCollection(IExceptionHandlerCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IExceptionHandlerCollection result = new Reflector.CodeModel.Memory.ExceptionHandlerCollection();
+			foreach (IExceptionHandler item in value)
 			{
-				value[i] = this.TransformExceptionHandler(value[i]);
+				result.Add(this.TransformExceptionHandler(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IExpressionAndDirectionCollection TransformExpressionAndDirectionCollection(IExpressionAndDirectionCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IExpressionAndDirectionCollection result = new Reflector.CodeModel.Memory.ExpressionAndDirectionCollection();
+			foreach (IExpressionAndDirection item in value)
 			{
-				value[i] = this.TransformExpressionAndDirection(value[i]);
+				result.Add(this.TransformExpressionAndDirection(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IExpressionCollection TransformExpressionCollection(IExpressionCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IExpressionCollection result = new Reflector.CodeModel.Memory.ExpressionCollection();
+			foreach (IExpression item in value)
 			{
-				value[i] = this.TransformExpression(value[i]);
+				result.Add(this.TransformExpression(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IFieldDeclarationCollection TransformFieldDeclarationCollection(IFieldDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IFieldDeclarationCollection result = new Reflector.CodeModel.Memory.FieldDeclarationCollection();
+			foreach (IFieldDeclaration item in value)
 			{
-				value[i] = this.TransformFieldDeclaration(value[i]);
+				result.Add(this.TransformFieldDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IInstructionCollection TransformInstructionCollection(IInstructionCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IInstructionCollection result = new Reflector.CodeModel.Memory.InstructionCollection();
+			foreach (IInstruction item in value)
 			{
-				value[i] = this.TransformInstruction(value[i]);
+				result.Add(this.TransformInstruction(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IMethodDeclarationCollection TransformMethodDeclarationCollection(IMethodDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IMethodDeclarationCollection result = new Reflector.CodeModel.Memory.MethodDeclarationCollection();
+			foreach (IMethodDeclaration item in value)
 			{
-				value[i] = this.TransformMethodDeclaration(value[i]);
+				result.Add(this.TransformMethodDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IMethodReferenceCollection TransformMethodReferenceCollection(IMethodReferenceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IMethodReferenceCollection result = new Reflector.CodeModel.Memory.MethodReferenceCollection();
+			foreach (IMethodReference item in value)
 			{
-				value[i] = this.TransformMethodReference(value[i]);
+				result.Add(this.TransformMethodReference(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IModuleCollection TransformModuleCollection(IModuleCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IModuleCollection result = new Reflector.CodeModel.Memory.ModuleCollection();
+			foreach (IModule item in value)
 			{
-				value[i] = this.TransformModule(value[i]);
+				result.Add(this.TransformModule(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IModuleReferenceCollection TransformModuleReferenceCollection(IModuleReferenceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IModuleReferenceCollection result = new Reflector.CodeModel.Memory.ModuleReferenceCollection();
+			foreach (IModuleReference item in value)
 			{
-				value[i] = this.TransformModuleReference(value[i]);
+				result.Add(this.TransformModuleReference(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual INamespaceCollection TransformNamespaceCollection(INamespaceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			foreach (INamespace item in value)
 			{
-				value[i] = this.TransformNamespace(value[i]);
+				this.TransformNamespace(item);
 			}
 			return value;
 		}
@@ -1171,51 +1548,56 @@ namespace Reflector.CodeModel.Visitor
 		public virtual IParameterDeclarationCollection TransformParameterDeclarationCollection(IParameterDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IParameterDeclarationCollection result = new Reflector.CodeModel.Memory.ParameterDeclarationCollection();
+			foreach (IParameterDeclaration item in value)
 			{
-				value[i] = this.TransformParameterDeclaration(value[i]);
+				result.Add(this.TransformParameterDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IPropertyDeclarationCollection TransformPropertyDeclarationCollection(IPropertyDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IPropertyDeclarationCollection result = new Reflector.CodeModel.Memory.PropertyDeclarationCollection();
+			foreach (IPropertyDeclaration item in value)
 			{
-				value[i] = this.TransformPropertyDeclaration(value[i]);
+				result.Add(this.TransformPropertyDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IQueryClauseCollection TransformQueryClauseCollection(IQueryClauseCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IQueryClauseCollection result = new Reflector.CodeModel.Memory.QueryClauseCollection();
+			foreach (IQueryClause item in value)
 			{
-				value[i] = this.TransformQueryClause(value[i]);
+				result.Add(this.TransformQueryClause(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IResourceCollection TransformResourceCollection(IResourceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IResourceCollection result = new Reflector.CodeModel.Memory.ResourceCollection();
+			foreach (IResource item in value)
 			{
-				value[i] = this.TransformResource(value[i]);
+				result.Add(this.TransformResource(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IStatementCollection TransformStatementCollection(IStatementCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IStatementCollection result = new Reflector.CodeModel.Memory.StatementCollection();
+			foreach (IStatement item in value)
 			{
-				value[i] = this.TransformStatement(value[i]);
+				result.Add(this.TransformStatement(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IStringCollection TransformStringCollection(IStringCollection value)
@@ -1226,61 +1608,67 @@ namespace Reflector.CodeModel.Visitor
 		public virtual ISwitchCaseCollection TransformSwitchCaseCollection(ISwitchCaseCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ISwitchCaseCollection result = new Reflector.CodeModel.Memory.SwitchCaseCollection();
+			foreach (ISwitchCase item in value)
 			{
-				value[i] = this.TransformSwitchCase(value[i]);
+				result.Add(this.TransformSwitchCase(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual ITypeCollection TransformTypeCollection(ITypeCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ITypeCollection result = new Reflector.CodeModel.Memory.TypeCollection();
+			foreach (IType item in value)
 			{
-				value[i] = this.TransformType(value[i]);
+				result.Add(this.TransformType(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual ITypeDeclarationCollection TransformTypeDeclarationCollection(ITypeDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ITypeDeclarationCollection result = new Reflector.CodeModel.Memory.TypeDeclarationCollection();
+			foreach (ITypeDeclaration item in value)
 			{
-				value[i] = this.TransformTypeDeclaration(value[i]);
+				result.Add(this.TransformTypeDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual ITypeReferenceCollection TransformTypeReferenceCollection(ITypeReferenceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			ITypeReferenceCollection result = new Reflector.CodeModel.Memory.TypeReferenceCollection();
+			foreach (ITypeReference item in value)
 			{
-				value[i] = this.TransformTypeReference(value[i]);
+				result.Add(this.TransformTypeReference(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IUnmanagedResourceCollection TransformUnmanagedResourceCollection(IUnmanagedResourceCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IUnmanagedResourceCollection result = new Reflector.CodeModel.Memory.UnmanagedResourceCollection();
+			foreach (IUnmanagedResource item in value)
 			{
-				value[i] = this.TransformUnmanagedResource(value[i]);
+				result.Add(this.TransformUnmanagedResource(item));
 			}
-			return value;
+			return result;
 		}
 
 		public virtual IVariableDeclarationCollection TransformVariableDeclarationCollection(IVariableDeclarationCollection value)
 		{
 			if (value == null) return null;
-			for (int i = 0; i < value.Count; i++)
+			IVariableDeclarationCollection result = new Reflector.CodeModel.Memory.VariableDeclarationCollection();
+			foreach (IVariableDeclaration item in value)
 			{
-				value[i] = this.TransformVariableDeclaration(value[i]);
+				result.Add(this.TransformVariableDeclaration(item));
 			}
-			return value;
+			return result;
 		}
 	}
 }

@@ -131,7 +131,6 @@ namespace Reflector.CodeModel.Visitor
 		public virtual void VisitQueryOperation(IQueryOperation value)
 		{
 			if (value == null) return;
-			if (value is IGroupOperation2) { this.VisitGroupOperation2((IGroupOperation2)value); return; }
 			if (value is ISelectOperation) { this.VisitSelectOperation((ISelectOperation)value); return; }
 			if (value is IGroupOperation) { this.VisitGroupOperation((IGroupOperation)value); return; }
 		}
@@ -151,26 +150,31 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitAddressDereferenceExpression(IAddressDereferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitAddressOfExpression(IAddressOfExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitAddressOutExpression(IAddressOutExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitAddressReferenceExpression(IAddressReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitAnonymousMethodExpression(IAnonymousMethodExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.DelegateType);
 			this.VisitParameterDeclarationCollection(value.Parameters);
 			this.VisitMethodReturnType(value.ReturnType);
@@ -188,6 +192,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitArrayCreateExpression(IArrayCreateExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 			this.VisitExpressionCollection(value.Dimensions);
 			this.VisitExpression(value.Initializer);
@@ -195,12 +200,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitArrayIndexerExpression(IArrayIndexerExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitExpressionCollection(value.Indices);
 		}
 
 		public virtual void VisitAssignExpression(IAssignExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitExpression(value.Expression);
 		}
@@ -211,29 +218,34 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitBinaryExpression(IBinaryExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Right);
 			this.VisitExpression(value.Left);
 		}
 
 		public virtual void VisitBlockExpression(IBlockExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpressionCollection(value.Expressions);
 		}
 
 		public virtual void VisitCanCastExpression(ICanCastExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.TargetType);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitCastExpression(ICastExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.TargetType);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitConditionExpression(IConditionExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitExpression(value.Then);
 			this.VisitExpression(value.Else);
@@ -241,6 +253,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitDelegateCreateExpression(IDelegateCreateExpression value)
 		{
+			if (value == null) return;
 			this.VisitTypeReference(value.DelegateType);
 			this.VisitExpression(value.Target);
 			this.VisitMethodReference(value.Method);
@@ -248,62 +261,73 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitDelegateInvokeExpression(IDelegateInvokeExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitExpressionCollection(value.Arguments);
 		}
 
 		public virtual void VisitDynamicBinaryExpression(IDynamicBinaryExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Right);
 			this.VisitExpression(value.Left);
 		}
 
 		public virtual void VisitDynamicMethodReferenceExpression(IDynamicMethodReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 		}
 
 		public virtual void VisitDynamicPropertyIndexerExpression(IDynamicPropertyIndexerExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitExpressionCollection(value.Indices);
 		}
 
 		public virtual void VisitDynamicPropertyReferenceExpression(IDynamicPropertyReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 		}
 
 		public virtual void VisitDynamicUnaryExpression(IDynamicUnaryExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitEventReferenceExpression(IEventReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitEventReference(value.Event);
 		}
 
 		public virtual void VisitFieldOfExpression(IFieldOfExpression value)
 		{
+			if (value == null) return;
 			this.VisitFieldReference(value.Field);
 			this.VisitTypeReference(value.Type);
 		}
 
 		public virtual void VisitFieldReferenceExpression(IFieldReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitFieldReference(value.Field);
 		}
 
 		public virtual void VisitGenericDefaultExpression(IGenericDefaultExpression value)
 		{
+			if (value == null) return;
 			this.VisitGenericArgument(value.GenericArgument);
 		}
 
 		public virtual void VisitLambdaExpression(ILambdaExpression value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclarationCollection(value.Parameters);
 			this.VisitExpression(value.Body);
 			this.VisitMethodDeclaration(value.CapturedMethodDeclaration);
@@ -315,35 +339,41 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitMemberInitializerExpression(IMemberInitializerExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Value);
 		}
 
 		public virtual void VisitMethodInvokeExpression(IMethodInvokeExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Method);
 			this.VisitExpressionCollection(value.Arguments);
 		}
 
 		public virtual void VisitMethodOfExpression(IMethodOfExpression value)
 		{
+			if (value == null) return;
 			this.VisitMethodReference(value.Method);
 			this.VisitTypeReference(value.Type);
 		}
 
 		public virtual void VisitMethodReferenceExpression(IMethodReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitMethodReference(value.Method);
 		}
 
 		public virtual void VisitNullCoalescingExpression(INullCoalescingExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitObjectCreateExpression(IObjectCreateExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 			this.VisitMethodReference(value.Constructor);
 			this.VisitExpressionCollection(value.Arguments);
@@ -352,24 +382,28 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitPropertyIndexerExpression(IPropertyIndexerExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitExpressionCollection(value.Indices);
 		}
 
 		public virtual void VisitPropertyReferenceExpression(IPropertyReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Target);
 			this.VisitPropertyReference(value.Property);
 		}
 
 		public virtual void VisitQueryExpression(IQueryExpression value)
 		{
+			if (value == null) return;
 			this.VisitFromClause(value.From);
 			this.VisitQueryBody(value.Body);
 		}
 
 		public virtual void VisitSizeOfExpression(ISizeOfExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 		}
 
@@ -379,6 +413,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitStackAllocateExpression(IStackAllocateExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 			this.VisitExpression(value.Expression);
 		}
@@ -389,59 +424,70 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitTryCastExpression(ITryCastExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.TargetType);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitTypeOfExpression(ITypeOfExpression value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 		}
 
 		public virtual void VisitTypeOfTypedReferenceExpression(ITypeOfTypedReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitTypeReferenceExpression(ITypeReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitTypeReference(value.Type);
 		}
 
 		public virtual void VisitTypedReferenceCreateExpression(ITypedReferenceCreateExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitUnaryExpression(IUnaryExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitValueOfTypedReferenceExpression(IValueOfTypedReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 			this.VisitType(value.TargetType);
 		}
 
 		public virtual void VisitVariableDeclarationExpression(IVariableDeclarationExpression value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 		}
 
 		public virtual void VisitVariableReferenceExpression(IVariableReferenceExpression value)
 		{
+			if (value == null) return;
 			this.VisitVariableReference(value.Variable);
 		}
 
 		public virtual void VisitAttachEventStatement(IAttachEventStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Event);
 			this.VisitExpression(value.Listener);
 		}
 
 		public virtual void VisitBlockStatement(IBlockStatement value)
 		{
+			if (value == null) return;
 			this.VisitStatementCollection(value.Statements);
 		}
 
@@ -455,6 +501,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitConditionStatement(IConditionStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Then);
 			this.VisitStatement(value.Else);
@@ -470,17 +517,20 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitDoStatement(IDoStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Body);
 		}
 
 		public virtual void VisitExpressionStatement(IExpressionStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitFixedStatement(IFixedStatement value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.Expression);
 			this.VisitStatement(value.Body);
@@ -488,6 +538,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitForEachStatement(IForEachStatement value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.Expression);
 			this.VisitStatement(value.Body);
@@ -495,6 +546,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitForStatement(IForStatement value)
 		{
+			if (value == null) return;
 			this.VisitStatement(value.Initializer);
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Increment);
@@ -507,17 +559,20 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitLabeledStatement(ILabeledStatement value)
 		{
+			if (value == null) return;
 			this.VisitStatement(value.Statement);
 		}
 
 		public virtual void VisitLockStatement(ILockStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 			this.VisitStatement(value.Body);
 		}
 
 		public virtual void VisitMemoryCopyStatement(IMemoryCopyStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Destination);
 			this.VisitExpression(value.Source);
 			this.VisitExpression(value.Length);
@@ -525,6 +580,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitMemoryInitializeStatement(IMemoryInitializeStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Offset);
 			this.VisitExpression(value.Value);
 			this.VisitExpression(value.Length);
@@ -532,6 +588,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitMethodReturnStatement(IMethodReturnStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
@@ -541,28 +598,33 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitMethodYieldReturnStatement(IMethodYieldReturnStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitRemoveEventStatement(IRemoveEventStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Event);
 			this.VisitExpression(value.Listener);
 		}
 
 		public virtual void VisitSwitchStatement(ISwitchStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 			this.VisitSwitchCaseCollection(value.Cases);
 		}
 
 		public virtual void VisitThrowExceptionStatement(IThrowExceptionStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitTryCatchFinallyStatement(ITryCatchFinallyStatement value)
 		{
+			if (value == null) return;
 			this.VisitStatement(value.Try);
 			this.VisitCatchClauseCollection(value.CatchClauses);
 			this.VisitStatement(value.Finally);
@@ -571,40 +633,47 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitUsingStatement(IUsingStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 			this.VisitStatement(value.Body);
 		}
 
 		public virtual void VisitWhileStatement(IWhileStatement value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Body);
 		}
 
 		public virtual void VisitArrayType(IArrayType value)
 		{
+			if (value == null) return;
 			this.VisitType(value.ElementType);
 			this.VisitArrayDimensionCollection(value.Dimensions);
 		}
 
 		public virtual void VisitPointerType(IPointerType value)
 		{
+			if (value == null) return;
 			this.VisitType(value.ElementType);
 		}
 
 		public virtual void VisitReferenceType(IReferenceType value)
 		{
+			if (value == null) return;
 			this.VisitType(value.ElementType);
 		}
 
 		public virtual void VisitOptionalModifier(IOptionalModifier value)
 		{
+			if (value == null) return;
 			this.VisitTypeReference(value.Modifier);
 			this.VisitType(value.ElementType);
 		}
 
 		public virtual void VisitRequiredModifier(IRequiredModifier value)
 		{
+			if (value == null) return;
 			this.VisitTypeReference(value.Modifier);
 			this.VisitType(value.ElementType);
 		}
@@ -619,6 +688,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitAssembly(IAssembly value)
 		{
+			if (value == null) return;
 			this.VisitModuleCollection(value.Modules);
 			this.VisitResourceCollection(value.Resources);
 			this.VisitModule(value.Context);
@@ -627,31 +697,36 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitAssemblyReference(IAssemblyReference value)
 		{
+			if (value == null) return;
 			this.VisitModule(value.Context);
 		}
 
 		public virtual void VisitModule(IModule value)
 		{
+			if (value == null) return;
 			this.VisitTypeDeclarationCollection(value.Types);
 			this.VisitAssemblyReferenceCollection(value.AssemblyReferences);
 			this.VisitModuleReferenceCollection(value.ModuleReferences);
 			this.VisitUnmanagedResourceCollection(value.UnmanagedResources);
-			this.VisitModule(value.Context);
 			this.VisitCustomAttributeCollection(value.Attributes);
+			this.VisitModule(value.Context);
 		}
 
 		public virtual void VisitModuleReference(IModuleReference value)
 		{
+			if (value == null) return;
 			this.VisitModule(value.Context);
 		}
 
 		public virtual void VisitNamespace(INamespace value)
 		{
+			if (value == null) return;
 			this.VisitTypeDeclarationCollection(value.Types);
 		}
 
 		public virtual void VisitTypeDeclaration(ITypeDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitTypeReference(value.BaseType);
 			this.VisitMethodDeclarationCollection(value.Methods);
 			this.VisitFieldDeclarationCollection(value.Fields);
@@ -665,30 +740,34 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitTypeReference(ITypeReference value)
 		{
+			if (value == null) return;
 			this.VisitTypeCollection(value.GenericArguments);
 		}
 
 		public virtual void VisitMethodDeclaration(IMethodDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitMethodReferenceCollection(value.Overrides);
 			this.VisitMethodBodyObject(value.Body);
-			this.VisitCustomAttributeCollection(value.Attributes);
-			this.VisitTypeCollection(value.GenericArguments);
 			this.VisitMethodReturnType(value.ReturnType);
 			this.VisitParameterDeclarationCollection(value.Parameters);
+			this.VisitTypeCollection(value.GenericArguments);
+			this.VisitCustomAttributeCollection(value.Attributes);
 		}
 
 		public virtual void VisitMethodReference(IMethodReference value)
 		{
+			if (value == null) return;
 			this.VisitTypeCollection(value.GenericArguments);
 		}
 
 		public virtual void VisitFieldDeclaration(IFieldDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Initializer);
+			this.VisitCustomAttributeCollection(value.Attributes);
 			this.VisitType(value.FieldType);
 			this.VisitFieldReference(value.GenericField);
-			this.VisitCustomAttributeCollection(value.Attributes);
 		}
 
 		public virtual void VisitFieldReference(IFieldReference value)
@@ -697,6 +776,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitPropertyDeclaration(IPropertyDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitMethodReference(value.SetMethod);
 			this.VisitMethodReference(value.GetMethod);
 			this.VisitExpression(value.Initializer);
@@ -712,12 +792,13 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitEventDeclaration(IEventDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitMethodReference(value.AddMethod);
 			this.VisitMethodReference(value.RemoveMethod);
 			this.VisitMethodReference(value.InvokeMethod);
-			this.VisitCustomAttributeCollection(value.Attributes);
 			this.VisitTypeReference(value.EventType);
 			this.VisitEventReference(value.GenericEvent);
+			this.VisitCustomAttributeCollection(value.Attributes);
 		}
 
 		public virtual void VisitEventReference(IEventReference value)
@@ -726,18 +807,21 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitParameterDeclaration(IParameterDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitType(value.ParameterType);
 			this.VisitCustomAttributeCollection(value.Attributes);
 		}
 
 		public virtual void VisitMethodReturnType(IMethodReturnType value)
 		{
+			if (value == null) return;
 			this.VisitType(value.Type);
 			this.VisitCustomAttributeCollection(value.Attributes);
 		}
 
 		public virtual void VisitMethodBody(IMethodBody value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclarationCollection(value.LocalVariables);
 			this.VisitExceptionHandlerCollection(value.ExceptionHandlers);
 			this.VisitInstructionCollection(value.Instructions);
@@ -745,12 +829,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitCustomAttribute(ICustomAttribute value)
 		{
+			if (value == null) return;
 			this.VisitMethodReference(value.Constructor);
 			this.VisitExpressionCollection(value.Arguments);
 		}
 
 		public virtual void VisitVariableDeclaration(IVariableDeclaration value)
 		{
+			if (value == null) return;
 			this.VisitType(value.VariableType);
 		}
 
@@ -760,6 +846,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitCatchClause(ICatchClause value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Body);
@@ -767,12 +854,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitConditionCase(IConditionCase value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Condition);
 			this.VisitStatement(value.Body);
 		}
 
 		public virtual void VisitDefaultCase(IDefaultCase value)
 		{
+			if (value == null) return;
 			this.VisitStatement(value.Body);
 		}
 
@@ -782,6 +871,7 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitExceptionHandler(IExceptionHandler value)
 		{
+			if (value == null) return;
 			this.VisitType(value.CatchType);
 		}
 
@@ -795,23 +885,27 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitFromClause(IFromClause value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitWhereClause(IWhereClause value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitLetClause(ILetClause value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitJoinClause(IJoinClause value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitExpression(value.In);
 			this.VisitExpression(value.On);
@@ -821,22 +915,26 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitOrderClause(IOrderClause value)
 		{
+			if (value == null) return;
 			this.VisitExpressionAndDirectionCollection(value.ExpressionAndDirections);
 		}
 
 		public virtual void VisitSelectOperation(ISelectOperation value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitGroupOperation(IGroupOperation value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Item);
 			this.VisitExpression(value.Key);
 		}
 
 		public virtual void VisitQueryBody(IQueryBody value)
 		{
+			if (value == null) return;
 			this.VisitQueryClauseCollection(value.Clauses);
 			this.VisitQueryOperation(value.Operation);
 			this.VisitQueryContinuation(value.Continuation);
@@ -844,12 +942,14 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitQueryContinuation(IQueryContinuation value)
 		{
+			if (value == null) return;
 			this.VisitVariableDeclaration(value.Variable);
 			this.VisitQueryBody(value.Body);
 		}
 
 		public virtual void VisitGenericParameter(IGenericParameter value)
 		{
+			if (value == null) return;
 			this.VisitTypeCollection(value.Constraints);
 			this.VisitCustomAttributeCollection(value.Attributes);
 		}
@@ -860,30 +960,32 @@ namespace Reflector.CodeModel.Visitor
 
 		public virtual void VisitFunctionPointer(IFunctionPointer value)
 		{
+			if (value == null) return;
 			this.VisitMethodReturnType(value.ReturnType);
 			this.VisitParameterDeclarationCollection(value.Parameters);
 		}
 
 		public virtual void VisitExpressionAndDirection(IExpressionAndDirection value)
 		{
+			if (value == null) return;
 			this.VisitExpression(value.Expression);
 		}
 
 		public virtual void VisitArrayDimensionCollection(IArrayDimensionCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IArrayDimension item in value)
 			{
-				this.VisitArrayDimension(value[i]);
+				this.VisitArrayDimension(item);
 			}
 		}
 
 		public virtual void VisitAssemblyCollection(IAssemblyCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IAssembly item in value)
 			{
-				this.VisitAssembly(value[i]);
+				this.VisitAssembly(item);
 			}
 		}
 
@@ -894,171 +996,171 @@ namespace Reflector.CodeModel.Visitor
 		public virtual void VisitAssemblyReferenceCollection(IAssemblyReferenceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IAssemblyReference item in value)
 			{
-				this.VisitAssemblyReference(value[i]);
+				this.VisitAssemblyReference(item);
 			}
 		}
 
 		public virtual void VisitCatchClauseCollection(ICatchClauseCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (ICatchClause item in value)
 			{
-				this.VisitCatchClause(value[i]);
+				this.VisitCatchClause(item);
 			}
 		}
 
 		public virtual void VisitCustomAttributeCollection(ICustomAttributeCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (ICustomAttribute item in value)
 			{
-				this.VisitCustomAttribute(value[i]);
+				this.VisitCustomAttribute(item);
 			}
 		}
 
 		public virtual void VisitEventDeclarationCollection(IEventDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IEventDeclaration item in value)
 			{
-				this.VisitEventDeclaration(value[i]);
+				this.VisitEventDeclaration(item);
 			}
 		}
 
 		public virtual void VisitExceptionHandlerCollection(IExceptionHandlerCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IExceptionHandler item in value)
 			{
-				this.VisitExceptionHandler(value[i]);
+				this.VisitExceptionHandler(item);
 			}
 		}
 
 		public virtual void VisitExpressionAndDirectionCollection(IExpressionAndDirectionCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IExpressionAndDirection item in value)
 			{
-				this.VisitExpressionAndDirection(value[i]);
+				this.VisitExpressionAndDirection(item);
 			}
 		}
 
 		public virtual void VisitExpressionCollection(IExpressionCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IExpression item in value)
 			{
-				this.VisitExpression(value[i]);
+				this.VisitExpression(item);
 			}
 		}
 
 		public virtual void VisitFieldDeclarationCollection(IFieldDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IFieldDeclaration item in value)
 			{
-				this.VisitFieldDeclaration(value[i]);
+				this.VisitFieldDeclaration(item);
 			}
 		}
 
 		public virtual void VisitInstructionCollection(IInstructionCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IInstruction item in value)
 			{
-				this.VisitInstruction(value[i]);
+				this.VisitInstruction(item);
 			}
 		}
 
 		public virtual void VisitMethodDeclarationCollection(IMethodDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IMethodDeclaration item in value)
 			{
-				this.VisitMethodDeclaration(value[i]);
+				this.VisitMethodDeclaration(item);
 			}
 		}
 
 		public virtual void VisitMethodReferenceCollection(IMethodReferenceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IMethodReference item in value)
 			{
-				this.VisitMethodReference(value[i]);
+				this.VisitMethodReference(item);
 			}
 		}
 
 		public virtual void VisitModuleCollection(IModuleCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IModule item in value)
 			{
-				this.VisitModule(value[i]);
+				this.VisitModule(item);
 			}
 		}
 
 		public virtual void VisitModuleReferenceCollection(IModuleReferenceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IModuleReference item in value)
 			{
-				this.VisitModuleReference(value[i]);
+				this.VisitModuleReference(item);
 			}
 		}
 
 		public virtual void VisitNamespaceCollection(INamespaceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (INamespace item in value)
 			{
-				this.VisitNamespace(value[i]);
+				this.VisitNamespace(item);
 			}
 		}
 
 		public virtual void VisitParameterDeclarationCollection(IParameterDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IParameterDeclaration item in value)
 			{
-				this.VisitParameterDeclaration(value[i]);
+				this.VisitParameterDeclaration(item);
 			}
 		}
 
 		public virtual void VisitPropertyDeclarationCollection(IPropertyDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IPropertyDeclaration item in value)
 			{
-				this.VisitPropertyDeclaration(value[i]);
+				this.VisitPropertyDeclaration(item);
 			}
 		}
 
 		public virtual void VisitQueryClauseCollection(IQueryClauseCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IQueryClause item in value)
 			{
-				this.VisitQueryClause(value[i]);
+				this.VisitQueryClause(item);
 			}
 		}
 
 		public virtual void VisitResourceCollection(IResourceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IResource item in value)
 			{
-				this.VisitResource(value[i]);
+				this.VisitResource(item);
 			}
 		}
 
 		public virtual void VisitStatementCollection(IStatementCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IStatement item in value)
 			{
-				this.VisitStatement(value[i]);
+				this.VisitStatement(item);
 			}
 		}
 
@@ -1069,54 +1171,54 @@ namespace Reflector.CodeModel.Visitor
 		public virtual void VisitSwitchCaseCollection(ISwitchCaseCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (ISwitchCase item in value)
 			{
-				this.VisitSwitchCase(value[i]);
+				this.VisitSwitchCase(item);
 			}
 		}
 
 		public virtual void VisitTypeCollection(ITypeCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IType item in value)
 			{
-				this.VisitType(value[i]);
+				this.VisitType(item);
 			}
 		}
 
 		public virtual void VisitTypeDeclarationCollection(ITypeDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (ITypeDeclaration item in value)
 			{
-				this.VisitTypeDeclaration(value[i]);
+				this.VisitTypeDeclaration(item);
 			}
 		}
 
 		public virtual void VisitTypeReferenceCollection(ITypeReferenceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (ITypeReference item in value)
 			{
-				this.VisitTypeReference(value[i]);
+				this.VisitTypeReference(item);
 			}
 		}
 
 		public virtual void VisitUnmanagedResourceCollection(IUnmanagedResourceCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IUnmanagedResource item in value)
 			{
-				this.VisitUnmanagedResource(value[i]);
+				this.VisitUnmanagedResource(item);
 			}
 		}
 
 		public virtual void VisitVariableDeclarationCollection(IVariableDeclarationCollection value)
 		{
 			if (value == null) return;
-			for (int i = 0; i < value.Count; i++)
+			foreach (IVariableDeclaration item in value)
 			{
-				this.VisitVariableDeclaration(value[i]);
+				this.VisitVariableDeclaration(item);
 			}
 		}
 	}

@@ -3,7 +3,7 @@ namespace Reflector.CodeModel
     /// <summary>
     /// Any expression node of a method body.
     /// </summary>
-    public interface IExpression
+    public interface IExpression : IHasIlOffset
     {
     }
 }

@@ -3,7 +3,7 @@ namespace Reflector.CodeModel
     /// <summary>
     /// Any statement node of a method body.
     /// </summary>
-    public interface IStatement
+    public interface IStatement : IHasIlOffset
     {
     }
 }

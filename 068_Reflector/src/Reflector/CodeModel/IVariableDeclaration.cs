@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Reflector.CodeModel
 {
-    public interface IVariableDeclaration : IVariableReference
+    public interface IVariableDeclaration : IVariableReference, IMetadataItem
     {
         string Name
         {

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Reflector.CodeModel.Memory
 {
-	public class VariableDeclaration : IDynamicVariableDeclaration
+	public class VariableDeclaration : IVariableDeclaration, IDynamicVariableDeclaration
 	{
 		/// <summary>
 		/// -1 means no token has been assigned.

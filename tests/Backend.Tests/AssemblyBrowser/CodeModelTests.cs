@@ -1,0 +1,62 @@
+using Reflector.CodeModel;
+using Reflector.CodeModel.Memory;
+using Reflector.CodeModel.Visitor;
+using Xunit;
+
+namespace Backend.Tests.AssemblyBrowser
+{
+    // The browser's code model: the decompiler copies a type with Cloner before it rewrites it,
+    // so the copy must own its members and leave the source as it was.
+    public class CodeModelTests
+    {
+        private static TypeDeclaration SampleType(out MethodDeclaration add)
+        {
+            TypeDeclaration calc = new TypeDeclaration();
+            calc.Name = "Calc";
+            calc.Namespace = "Sample";
+            add = new MethodDeclaration();
+            add.Name = "Add";
+            add.DeclaringType = calc;
+            add.ReturnType = new MethodReturnType();
+            ParameterDeclaration a = new ParameterDeclaration();
+            a.Name = "a";
+            add.Parameters.Add(a);
+            calc.Methods.Add(add);
+            return calc;
+        }
+
+        [Fact]
+        public void Cloner_CopiesTheMembersOfAType_AndPointsThemAtTheCopy()
+        {
+            MethodDeclaration add;
+            TypeDeclaration calc = SampleType(out add);
+
+            ITypeDeclaration copy = new Cloner(false, false, true, false, false).TransformTypeDeclaration(calc);
+
+            Assert.NotSame(calc, copy);
+            Assert.Equal("Sample", copy.Namespace);
+            IMethodDeclaration copiedAdd = copy.Methods[0];
+            Assert.NotSame(add, copiedAdd);
+            Assert.Equal("Add", copiedAdd.Name);
+            Assert.Same(copy, copiedAdd.DeclaringType);
+            Assert.Equal("a", copiedAdd.Parameters[0].Name);
+            Assert.NotSame(add.Parameters[0], copiedAdd.Parameters[0]);
+            // The source keeps its own method and parameter.
+            Assert.Same(add, calc.Methods[0]);
+            Assert.Same(calc, add.DeclaringType);
+        }
+
+        [Fact]
+        public void Cloner_InShallowMode_CopiesNoMembers()
+        {
+            MethodDeclaration add;
+            TypeDeclaration calc = SampleType(out add);
+
+            ITypeDeclaration copy = new Cloner().TransformTypeDeclaration(calc);
+
+            Assert.Equal("Calc", copy.Name);
+            Assert.Equal(0, copy.Methods.Count);
+            Assert.Equal(1, calc.Methods.Count);
+        }
+    }
+}
