@@ -18,8 +18,15 @@ namespace ZalriLio.Reflector.Tools
 
     public enum TheOffice
     {
-        Unspecified,
-        Standard,
-        Professional
+        // The licence status of the application's start: Running goes on, Lockout goes on with
+        // reduced features, Shutdown ends the process (also the default value).
+        Shutdown,
+        Lockout,
+        Running,
+        // The licence status of the IDE add-in: Active builds its commands, Inactive stays
+        // inert, UpdateRequired starts the updater.
+        Inactive,
+        UpdateRequired,
+        Active
     }
 }
