@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 /// <summary>
 /// Three segment lists are filled through IClrHeapBuilder and read through IClrMemoryUsage. Each
 /// list is created with the object and never replaced, so the getters never return null.

@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 #region Using Directives (1)
 
 using NUnit.Framework;
@@ -13,7 +14,7 @@ public class DriverStartTests
 {
     #region Bootstrap and Tear Down (1)
 
-    [TestFixtureSetUp]
+    [OneTimeSetUp]
     public void SetUp ( )
     {
     }

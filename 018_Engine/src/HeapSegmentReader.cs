@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System;
 using System.Text.RegularExpressions;
 using System.IO;

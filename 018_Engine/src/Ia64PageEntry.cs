@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System;
 
 public partial class Ia64PageEntry : IPageEntry

@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -33,7 +34,7 @@ public class LoaderHeapReader
     Regex domainRegex = new Regex(@"--------------------------------------\s*Loader Heap for Domain 0[xX](?<domainID>[0-9a-fA-F]+)(\s*and Shared Domain)?\s*--------------------------------------", RegexOptions.Multiline);
     Regex assemblyRegex = new Regex(@"--------------------------------------\s*Module 0[xX](?<assyID>[0-9a-fA-F]+)\s*(\s*(?<name>.*?))?\s*--------------------------------------");
     Regex emptyRegex = new Regex(@"\s*(?<foo>0[xX]([0-9a-fA-F]+)(\s+\([a-zA-Z]+\))?)\s*(?<bar>[0-9a-fA-F]+)");
-    Regex matchRegex = new Regex(@"\s*(?<basePtr>0[xX][0-9a-fA-F]+)\s*(?<allocatedPtr>0[xX][0-9a-fA-F]+)\s*\((?<bytes>[0-9]+)\s*bytes\)");
+    Regex matchRegex = new Regex(@"\s*0[xX](?<basePtr>[0-9a-fA-F]+)\s*(?<allocatedPtr>0[xX][0-9a-fA-F]+)\s*\((?<bytes>[0-9]+)\s*bytes\)");
 
     StringReader reader = new StringReader(str);
     string line;
@@ -89,7 +90,7 @@ public class LoaderHeapReader
             foreach (Match heap in heaps)
             {
               MemoryAddress baseAddress = MemoryAddress.FromUInt64(ToUint64(heap, "basePtr"));
-              long extent = (long)ToUint64(heap, "bytes");
+              long extent = long.Parse(heap.Groups["bytes"].Value);
 
               // Segments are recorded only once both a domain and a module header have been seen;
               // earlier heaps still count toward the printed total.

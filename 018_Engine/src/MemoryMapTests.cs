@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 #region Using Directives (2)
 
 using System;
@@ -91,7 +92,7 @@ public class MemoryMapTests
 
     #region Bootstrap and Tear Down (1)
 
-    [TestFixtureSetUp]
+    [OneTimeSetUp]
     public void SetUp ( )
     {
     }
@@ -102,7 +103,7 @@ public class MemoryMapTests
     /// <summary>
     /// Each fixture instance owns its own mapper, configuration and process list.
     /// </summary>
-    private ProcessMemoryMapper m_Win32MemoryProvider = new ProcessMemoryMapper ();
+    private KernelMemoryAccessor m_Win32MemoryProvider = new KernelMemoryAccessor ();
     private SystemMemoryInfo m_Win32MemoryConfiguration = new SystemMemoryInfo ();
     private IProcessList m_WinNTAPIProvider = new ProcessList ();
 

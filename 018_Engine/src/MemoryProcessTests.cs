@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 #region Using Directives (2)
 
 using System;
@@ -78,7 +79,7 @@ public class MemoryProcessTests
 
     #region Bootstrap and Tear Down (1)
 
-    [TestFixtureSetUp]
+    [OneTimeSetUp]
     public void SetUp ( )
     {
     }

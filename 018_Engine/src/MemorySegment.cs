@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 /// <summary>
 /// Represents a span of memory in a process.
 /// </summary>

@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 #region Using Directives (2)
 
 using System;

@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 /// <summary>
 /// Wraps one page of page table entries. All decoding is left to the PageEntryCollection, which is
 /// built once here.

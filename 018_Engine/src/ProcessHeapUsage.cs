@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System;
 using System.Collections;
 using System.Globalization;
@@ -97,7 +98,7 @@ public class ProcessHeapUsage : HeapSnapshotBase, IEnumerable
                     {
                       ulong start = ToUint64(match, "begin");
                       ulong end = ToUint64(match, "end");
-                      MemorySegment range = new MemorySegment(MemoryAddress.FromUInt64(start), (long)end, false);
+                      MemorySegment range = new MemorySegment(MemoryAddress.FromUInt64(start), (long)(end - start), false);
                       curHeap.AddEntry(range);
                     }
                   }

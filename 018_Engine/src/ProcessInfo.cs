@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 /// <summary>
 /// Pairs a process name and ID. The name is empty when the native name lookup failed.
 /// </summary>

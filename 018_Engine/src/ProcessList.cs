@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Collections;

@@ -1,3 +1,4 @@
+using ZalriLio.Memory.Engine;
 using System;
 using System.Diagnostics;
 

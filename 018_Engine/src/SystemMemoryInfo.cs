@@ -1,7 +1,8 @@
+using ZalriLio.Memory.Engine;
 using System;
 using System.Runtime.InteropServices;
 
-public class SystemMemoryInfo : IMemoryConfiguration
+public partial class SystemMemoryInfo : IMemoryConfiguration
 {
 	/// <summary>
 	/// Sequential layout mirrors SYSTEM_INFO. Field order and widths must match for the kernel32

@@ -357,7 +357,7 @@ public partial class MainForm : System.Windows.Forms.Form, IMemoryRegionView
     /// so the viewer reads the new set.
     /// </summary>
     public void DisplayMemoryRegions(MemoryRegionCollection regions) {
-        _config.SetRegions(regions);
+        _config.Stripes = regions;
         _memorySectionControl.SetStripeSource(_config);
     }
 

@@ -7,6 +7,8 @@ using System;
 public interface IRouter {
 	bool ReceiveObject(IPacket packet);
 
+	void RouteObject(IPacket packet, RouteType routeType, IRouter caller);
+
 	IRouter Parent { get; set; }
 
 	IRouterCollection Children { get; }

@@ -687,9 +687,11 @@ namespace DevExpress.XtraBars.Docking
         }
     }
 
-    public class DockManager : Component
+    public class DockManager : Component, ISupportInitialize
     {
         public DockManager() { }
+        public void BeginInit() { }
+        public void EndInit() { }
         public DockManager(IContainer container) : this() { container?.Add(this); }
         public BarAndDockingController Controller { get; set; }
         public ContainerControl Form { get; set; }

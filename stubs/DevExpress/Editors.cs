@@ -122,8 +122,8 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ImageComboBoxItemCollection : List<ImageComboBoxItem>
     {
-        public void AddRange(object[] items) { foreach (var i in items) Add(i as ImageComboBoxItem ?? new ImageComboBoxItem(i, -1)); }
-        public void Add(object value) { Add(new ImageComboBoxItem(value, -1)); }
+        public void AddRange(object[] items) { foreach (var i in items) Add(i); }
+        public void Add(object value) { base.Add(value as ImageComboBoxItem ?? new ImageComboBoxItem(value, -1)); }
         public void BeginUpdate() { }
         public void EndUpdate() { }
         public ImageComboBoxItem GetItem(object value) { return this.FirstOrDefault(i => Equals(i.Value, value)); }
@@ -310,11 +310,15 @@ namespace DevExpress.XtraEditors
     public class HScrollBar : System.Windows.Forms.HScrollBar
     {
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+        /// <summary>A value outside Minimum..Maximum is brought to the nearer end.</summary>
+        public new int Value { get { return base.Value; } set { base.Value = Math.Max(Minimum, Math.Min(Maximum, value)); } }
     }
 
     public class VScrollBar : System.Windows.Forms.VScrollBar
     {
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+        /// <summary>A value outside Minimum..Maximum is brought to the nearer end.</summary>
+        public new int Value { get { return base.Value; } set { base.Value = Math.Max(Minimum, Math.Min(Maximum, value)); } }
     }
 
     /// <summary>Two panels and a splitter, over a SplitContainer.</summary>
@@ -734,8 +738,10 @@ namespace DevExpress.XtraEditors
     public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
     /// <summary>A list box over a ListBox.</summary>
-    public class ListBoxControl : ListBox
+    public class ListBoxControl : ListBox, ISupportInitialize
     {
+        public void BeginInit() { BeginUpdate(); }
+        public void EndInit() { EndUpdate(); }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }

@@ -22,6 +22,8 @@ namespace ZalriLio.Memory.Engine
 
 		void Set_IsExecutable(bool value);
 
+		void Set_ContentSubType(ContentSubType value);
+
 		void CopyAttributesTo(IMemoryRegion region);
 
 		long TotalBlocks

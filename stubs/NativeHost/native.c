@@ -1,0 +1,102 @@
+/*
+ * Stands in for native.dll, the memory engine's native helper (018_Engine ProcessList and
+ * NativeDriver), and for user32's ValidateRgn (055 StripeViewer), so the memory tool runs on
+ * Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
+ * plain stand-in: it checks that the driver image exists and hands back a state block, and no
+ * driver is loaded. Built by programs/MemoryMapper into libnative.so; the dllmaps in
+ * Backend.dll.config and MemoryMapper.exe.config point the imports at it.
+ */
+#include <ctype.h>
+#include <dirent.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <unistd.h>
+
+#define MAX_PROCESSES 32768
+
+static int processIds[MAX_PROCESSES];
+static int processCount = 0;
+
+/* Returns 0 on success and a value with the high bit set when /proc cannot be read. */
+int NativeRefreshRunningProcesses(void)
+{
+	DIR *proc = opendir("/proc");
+	struct dirent *entry;
+	processCount = 0;
+	if (proc == NULL)
+		return (int)0x80004005;
+	while ((entry = readdir(proc)) != NULL && processCount < MAX_PROCESSES) {
+		const char *name = entry->d_name;
+		const char *p = name;
+		if (*p == '\0')
+			continue;
+		while (*p != '\0' && isdigit((unsigned char)*p))
+			p++;
+		if (*p == '\0')
+			processIds[processCount++] = atoi(name);
+	}
+	closedir(proc);
+	return 0;
+}
+
+int NativeGetRunningProcessCount(void)
+{
+	return processCount;
+}
+
+int NativeGetRunningProcessID(int index)
+{
+	if (index < 0 || index >= processCount)
+		return 0;
+	return processIds[index];
+}
+
+/* Copies the process's command name into buffer; returns 0 when it cannot be read. */
+int NativeGetRunningProcessName(int index, char *buffer, int length)
+{
+	char path[64];
+	FILE *file;
+	size_t read;
+	if (index < 0 || index >= processCount || buffer == NULL || length <= 0)
+		return 0;
+	snprintf(path, sizeof(path), "/proc/%d/comm", processIds[index]);
+	file = fopen(path, "r");
+	if (file == NULL)
+		return 0;
+	read = fread(buffer, 1, (size_t)length - 1, file);
+	fclose(file);
+	while (read > 0 && (buffer[read - 1] == '\n' || buffer[read - 1] == '\r'))
+		read--;
+	buffer[read] = '\0';
+	return read > 0 ? 1 : 0;
+}
+
+struct DriverState {
+	char serviceName[256];
+};
+
+/* Returns a state block when the driver image exists, NULL otherwise. */
+void *NativeStartDriver(const char *serviceName, const char *displayName, const char *imageFileName)
+{
+	struct DriverState *state;
+	if (serviceName == NULL || imageFileName == NULL || access(imageFileName, R_OK) != 0)
+		return NULL;
+	state = (struct DriverState *)calloc(1, sizeof(struct DriverState));
+	if (state != NULL)
+		strncpy(state->serviceName, serviceName, sizeof(state->serviceName) - 1);
+	return state;
+}
+
+int NativeStopDriver(void *driverState)
+{
+	free(driverState);
+	return 1;
+}
+
+/* Under Mono's X11 driver the paint message itself ends the update, so there is nothing left to
+ * validate. */
+int ValidateRgn(void *window, void *region)
+{
+	return 1;
+}
