@@ -166,7 +166,7 @@ public partial class MainForm : System.Windows.Forms.Form, IMemoryRegionView
         this._mapMemoryItem.Caption = "&Select process and map memory";
         this._mapMemoryItem.Id = 3;
         this._mapMemoryItem.Name = "_mapMemoryItem";
-        this._mapMemoryItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Never;
+        this._mapMemoryItem.Visibility = DevExpress.XtraBars.BarItemVisibility.Always;
         this._mapMemoryItem.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.MapMemoryClicked);
         // 
         // _openFileItem
