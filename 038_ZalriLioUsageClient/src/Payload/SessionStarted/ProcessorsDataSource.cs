@@ -3,6 +3,7 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted
 	using System;
 	using System.Linq;
 	using System.Management;
+	using ZalriLio.Usage.Client.Payload.SessionStarted.Windows;
 
 	/// <summary>
 	/// Collects one summary and one detailed record per processor reported by WMI; failures go to
