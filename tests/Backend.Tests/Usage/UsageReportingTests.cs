@@ -17,6 +17,7 @@ namespace Backend.Tests.Usage
     /// The tests change process environment variables and the user's usage registry key, so they
     /// run one at a time in one class.
     /// </summary>
+    [Collection("Usage settings")]
     public class UsageReportingTests : IDisposable
     {
         private static readonly string[] s_Variables = { "RGProductUsage", "RGFeatureUsage", "RGProductUsageEnabled", "RGFeatureUsageEnabled" };

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
-using ZalriLio.Client.Shims.Infrastructure;
 using Zalrilio.Client.Common;
 using Zalrilio.Client.Common.Domain;
 
