@@ -3,6 +3,7 @@ namespace ZalriLio.DalbeBex.ASTParser {
 	using System.Runtime.CompilerServices;
 	using antlr;
 	using antlr.collections.impl;
+	using ASTArray = antlr.collections.impl.ASTArray;
 	using AST = antlr.collections.AST;
 
 	internal partial class StructureParser : antlr.LLkParser, IStructureParser {

@@ -4,7 +4,9 @@ using System.Linq;
 using antlr;
 using antlr.collections;
 using antlr.collections.impl;
+using ASTArray = antlr.collections.impl.ASTArray;
 using antlr.debug;
+using IAST = antlr.collections.AST;
 
 namespace ZalriLio.DalbeBex.ASTParser
 {

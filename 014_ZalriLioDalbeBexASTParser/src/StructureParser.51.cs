@@ -2,6 +2,7 @@ using System;
 using antlr;
 using antlr.collections;
 using antlr.collections.impl;
+using ASTArray = antlr.collections.impl.ASTArray;
 
 namespace ZalriLio.DalbeBex.ASTParser
 {

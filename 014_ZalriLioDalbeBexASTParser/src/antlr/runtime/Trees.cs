@@ -204,6 +204,14 @@ namespace antlr
 			defaultASTNodeTypeObject_ = nodeType ?? typeof (CommonAST);
 		}
 
+		/// <summary>The highest node type the parser builds, as the generated parser declares it.</summary>
+		protected int maxNodeType_;
+
+		public void setMaxNodeType(int NodeType)
+		{
+			maxNodeType_ = NodeType;
+		}
+
 		public void setASTNodeType(string t)
 		{
 			setASTNodeClass(System.Type.GetType(t, true));
@@ -336,7 +344,7 @@ namespace antlr
 			return root;
 		}
 
-		public virtual AST make(ASTArray nodes)
+		public virtual AST make(antlr.collections.impl.ASTArray nodes)
 		{
 			return make(nodes.array);
 		}
@@ -425,6 +433,24 @@ namespace antlr.collections.impl
 		private static int wordNumber(int bit)
 		{
 			return bit >> LOG_BITS;
+		}
+	}
+}
+
+namespace antlr
+{
+	/// <summary>
+	/// The node array some parser fragments build under the name antlr.ASTArray: the same fixed
+	/// array as antlr.collections.impl.ASTArray, whose add returns it again so calls chain.
+	/// </summary>
+	public class ASTArray : antlr.collections.impl.ASTArray
+	{
+		public ASTArray(int capacity) : base(capacity) { }
+
+		public new ASTArray add(AST node)
+		{
+			base.add(node);
+			return this;
 		}
 	}
 }
