@@ -55,6 +55,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
             return parser;
         }
 
+        /// <summary>
+        /// A parser over a script read from a reader, with the given tree factory; it parses on
+        /// the calling thread.
+        /// </summary>
+        internal static StructureParser CreateParseStream(TextReader reader, LexerOptions options, ASTFactory factory)
+        {
+            var parser = new StructureParser(CreateFilter(CreateLexer(reader), options));
+            parser.setASTFactory(factory);
+            parser.setASTNodeClass(typeof(Element));
+            return parser;
+        }
+
         private static StructureLexer CreateLexer(TextReader reader)
         {
             var lexer = new StructureLexer(reader);

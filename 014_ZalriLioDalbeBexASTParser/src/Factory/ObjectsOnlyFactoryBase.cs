@@ -2,6 +2,7 @@ using System;
 using antlr;
 using antlr.collections;
 using antlr.collections.impl;
+using ASTArray = antlr.collections.impl.ASTArray;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 
 namespace ZalriLio.DalbeBex.ASTParser.Factory

@@ -202,7 +202,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
                 case 572: return new UpdateText();
                 case 557: return new Insert();
                 case 581: return new Delete();
-                case 566: return new Update();
+                case 566: return new Syntax.Statements.Update();
                 case 584: return new Merge();
                 case 15: case 16: case 17: case 18: case 1165: case 1244: case 1245: return new Select();
                 case 14: return new SelectStatement();

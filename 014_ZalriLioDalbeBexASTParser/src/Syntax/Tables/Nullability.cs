@@ -21,7 +21,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 		/// <summary>
 		/// NOT NULL was specified
 		/// </summary>
-		NotNull
+		NotNull,
+		/// <summary>
+		/// the nullness could not be told (the Nullability property never reports it)
+		/// </summary>
+		Unknown
 	}
 	#endregion
 }
