@@ -219,6 +219,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 				// handled by constant(), not by unary().
 				case NULL_KEYWORD:
 				case Integer:
+				case Real:
+				case Money:
 				case PLUS:
 				case UNICODE_STRING_LITERAL:
 				case STRING_LITERAL:

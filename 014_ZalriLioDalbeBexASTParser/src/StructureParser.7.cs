@@ -46,11 +46,11 @@ internal partial class StructureParser : antlr.LLkParser, IStructureParser
                         break;
                     }
                 case IF:
-                case RETURN:
+                case WHILE:
                 case BEGIN:
-                case TRUNCATE:
-                case BACKUP:
-                case RESTORE:
+                case CONTINUE:
+                case BREAK:
+                case GOTO:
                     {
                         coflStatement();
                         if (0 == inputState.guessing)

@@ -349,20 +349,47 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>A name that may follow a dot: a column name or a function call.</summary>
+		/// <summary>
+		/// A column reference or a function call: dotted name parts (an omitted part kept as its
+		/// dot) followed by "(" make a call through normalFunction; otherwise the parts become a
+		/// Column node over the ObjectName node that Column reads.
+		/// </summary>
 		public void columnNameOrNormalFunction()
 		{
 			returnAST = null;
 			ASTPair currentAST = new ASTPair();
-			if (tokenSet_2_.member(LA(1)) && LA(2) == LPAREN)
+			int i = 1;
+			while (tokenSet_2_.member(LA(i)) || LA(i) == DOT) i++;
+			if (LA(i) == LPAREN && i > 1)
 			{
 				normalFunction();
+				if (0 == inputState.guessing) astFactory.addASTChild(ref currentAST, returnAST);
+				returnAST = currentAST.root;
+				return;
 			}
-			else
+			ASTPair name = new ASTPair();
+			while (LA(1) == DOT)
 			{
-				identifier();
+				AST dot_AST = MatchNode(DOT);
+				if (0 == inputState.guessing) astFactory.addASTChild(ref name, dot_AST);
 			}
-			if (0 == inputState.guessing) astFactory.addASTChild(ref currentAST, returnAST);
+			identifier();
+			if (0 == inputState.guessing) astFactory.addASTChild(ref name, returnAST);
+			while (LA(1) == DOT && (tokenSet_2_.member(LA(2)) || LA(2) == DOT))
+			{
+				AST dot_AST = MatchNode(DOT);
+				if (0 == inputState.guessing) astFactory.addASTChild(ref name, dot_AST);
+				while (LA(1) == DOT)
+				{
+					AST dot2_AST = MatchNode(DOT);
+					if (0 == inputState.guessing) astFactory.addASTChild(ref name, dot2_AST);
+				}
+				identifier();
+				if (0 == inputState.guessing) astFactory.addASTChild(ref name, returnAST);
+			}
+			if (0 == inputState.guessing)
+				SetRoot(ref currentAST, astFactory.make(astFactory.create(Column, "Column"),
+					astFactory.make(astFactory.create(ObjectName, "ObjectName"), name.root)));
 			returnAST = currentAST.root;
 		}
 
@@ -424,8 +451,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>The bracketed argument list of a function call: the Parameters node over the
-		/// expressions (empty brackets give an empty Parameters node).</summary>
+		/// <summary>The bracketed argument list of a function call: the Parameters node that
+		/// functionParameterList builds (empty brackets give an empty Parameters node).</summary>
 		public void functionParameters()
 		{
 			returnAST = null;
@@ -433,10 +460,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 			AST lp_AST = MatchNode(LPAREN);
 			AST list_AST = null;
 			if (LA(1) != RPAREN)
-				list_AST = Sub(expressionList);
+				list_AST = Sub(functionParameterList);
 			AST rp_AST = MatchNode(RPAREN);
 			if (0 == inputState.guessing)
-				SetRoot(ref currentAST, astFactory.make(astFactory.create(Parameters, "Parameters"), list_AST));
+				SetRoot(ref currentAST, list_AST ?? astFactory.create(Parameters, "Parameters"));
 			returnAST = currentAST.root;
 		}
 
@@ -813,9 +840,15 @@ namespace ZalriLio.DalbeBex.ASTParser
 			AST fromTable_AST = null;
 			switch (LA(1))
 			{
-				case LPAREN:
+				case LPAREN when LA(2) != SELECT && LA(2) != WITH && LA(2) != LPAREN && LA(2) != VALUES:
+				{
+					// A bracketed table source (joins in brackets): fromTableSubquery reads up to
+					// the closing bracket.
+					match(LPAREN);
 					fromTable_AST = Sub(fromTableSubquery);
+					match(RPAREN);
 					break;
+				}
 				case OPENQUERY:
 				case OPENROWSET:
 					fromTable_AST = Sub(rowsetFunction);
@@ -839,7 +872,17 @@ namespace ZalriLio.DalbeBex.ASTParser
 				{
 					int type = TableObject;
 					AST name_AST;
-					if (LA(1) == Variable)
+					if (LA(1) == LPAREN)
+					{
+						// A derived table: ( query ) under a SubqueryTable node, aliased like a table.
+						type = TableSubquery;
+						AST lp_AST = MatchNode(LPAREN);
+						AST query_AST = Sub(selectExpression);
+						AST tail_AST = Sub(selectTail);
+						AST rp_AST = MatchNode(RPAREN);
+						name_AST = astFactory.make(NodeByCombiningTokens(SubqueryTable, lp_AST, rp_AST), query_AST, tail_AST);
+					}
+					else if (LA(1) == Variable)
 					{
 						type = TableVariable;
 						name_AST = MatchNode(Variable);
@@ -853,7 +896,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 						name_AST = Sub(objectName);
 						if (LA(1) == LPAREN) type = TableFunction;
 					}
-					AST parts_AST = Sub(tableAliasHintsOrFunctionParameters);
+					AST parts_AST = null;
+					if (LA(1) == LPAREN || LA(1) == WITH || LA(1) == TABLESAMPLE || LA(1) == AS
+						|| (tokenSet_182_.member(LA(1)) && !tokenSet_231_.member(LA(1))))
+						parts_AST = Sub(tableAliasHintsOrFunctionParameters);
 					AST time_AST = null;
 					if (LA(1) == FOR && LA(2) == SYSTEM_TIME)
 					{
@@ -901,7 +947,22 @@ namespace ZalriLio.DalbeBex.ASTParser
 			ASTPair currentAST = new ASTPair();
 			AST o = MatchNode(ORDER);
 			AST b = MatchNode(BY);
-			AST list_AST = Sub(orderClauseList);
+			// The items take the shape orderClauseElement gives them (OrderBy over the expression
+			// and a direction node); a statement's ORDER BY may be followed by anything, where the
+			// list of an OVER clause ends only at ")" or a frame.
+			ASTPair items = new ASTPair();
+			do
+			{
+				if (LA(1) == COMMA) match(COMMA);
+				AST expr_AST = Sub(expression);
+				AST direction_AST = null;
+				if (LA(1) == ASC || LA(1) == DESC) direction_AST = ConsumeNode();
+				if (0 == inputState.guessing)
+					astFactory.addASTChild(ref items, astFactory.make(astFactory.create(OrderBy, "OrderBy"), expr_AST,
+						astFactory.make(astFactory.create(Options), direction_AST)));
+			}
+			while (LA(1) == COMMA);
+			AST list_AST = items.root;
 			AST offset_AST = null;
 			if (LA(1) == OFFSET)
 			{
@@ -1580,7 +1641,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 		// "(" then a column list rather than a query.
 		private static long[] mk_tokenSet_230_() { return Minus(Union(mk_tokenSet_2_(), DOT), SELECT, WITH, VALUES); }
 		// Words that end a select-list entry rather than name its alias.
-		private static long[] mk_tokenSet_231_() { return Union(StatementStarts(), FROM, INTO, WHERE, GROUP, HAVING, ORDER, UNION, EXCEPT, INTERSECT, OPTION, FOR, COMPUTE, WINDOW, ON, JOIN, CROSS, OUTER, INNER, LEFT, RIGHT, FULL, PIVOT, UNPIVOT, OFFSET); }
+		private static long[] mk_tokenSet_231_() { return Union(StatementStarts(), EOF, RPAREN, COMMA, FROM, INTO, WHERE, GROUP, HAVING, ORDER, UNION, EXCEPT, INTERSECT, OPTION, FOR, COMPUTE, WINDOW, ON, JOIN, CROSS, OUTER, INNER, LEFT, RIGHT, FULL, PIVOT, UNPIVOT, OFFSET); }
 		// execParameterList(): what can start an argument.
 		private static long[] mk_tokenSet_232_() { return Union(mk_tokenSet_40_(), Variable, DEFAULT, Integer, Real, Money, HexLiteral, ASCIIStringLiteral, UnicodeStringLiteral, NULL, MINUS, PLUS, LPAREN); }
 		// Words that end a column argument list.
