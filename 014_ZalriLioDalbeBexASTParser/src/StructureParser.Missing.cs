@@ -352,7 +352,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 		/// <summary>
 		/// A column reference or a function call: dotted name parts (an omitted part kept as its
 		/// dot) followed by "(" make a call through normalFunction; otherwise the parts become a
-		/// Column node over the ObjectName node that Column reads.
+		/// Column node over a ColumnName node, whose last part the resolvers read as the column.
 		/// </summary>
 		public void columnNameOrNormalFunction()
 		{
@@ -389,7 +389,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 			if (0 == inputState.guessing)
 				SetRoot(ref currentAST, astFactory.make(astFactory.create(Column, "Column"),
-					astFactory.make(astFactory.create(ObjectName, "ObjectName"), name.root)));
+					astFactory.make(astFactory.create(ColumnName, "ColumnName"), name.root)));
 			returnAST = currentAST.root;
 		}
 
@@ -643,15 +643,17 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>One entry of a select list: *, t.*, @v = expr, alias = expr, or expr [AS] alias.</summary>
+		/// <summary>One entry of a select list: *, t.*, @v = expr, alias = expr, or expr [AS] alias;
+		/// assignments are Assignment nodes, the rest AliasExpression nodes.</summary>
 		public void selectCol()
 		{
 			returnAST = null;
 			ASTPair currentAST = new ASTPair();
 			if (LA(1) == STAR)
 			{
-				starThatIsEverything();
-				if (0 == inputState.guessing) astFactory.addASTChild(ref currentAST, returnAST);
+				AST star_AST = Sub(starThatIsEverything);
+				if (0 == inputState.guessing)
+					SetRoot(ref currentAST, astFactory.make(astFactory.create(AliasExpression, "AliasExpression"), star_AST));
 				returnAST = currentAST.root;
 				return;
 			}
@@ -674,8 +676,9 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 			if (dotStarablePredicted)
 			{
-				dotStarable();
-				if (0 == inputState.guessing) astFactory.addASTChild(ref currentAST, returnAST);
+				AST star_AST = Sub(dotStarable);
+				if (0 == inputState.guessing)
+					SetRoot(ref currentAST, astFactory.make(astFactory.create(AliasExpression, "AliasExpression"), star_AST));
 				returnAST = currentAST.root;
 				return;
 			}
@@ -724,10 +727,9 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 			if (0 == inputState.guessing)
 			{
-				if (name_AST != null)
-					SetRoot(ref currentAST, astFactory.make(as_AST != null ? NodeByCombiningTokens(AliasExpression, as_AST) : astFactory.create(AliasExpression, "AliasExpression"), expr_AST, name_AST));
-				else
-					SetRoot(ref currentAST, expr_AST);
+				// Every entry of the list is an AliasExpression over the value and, when given,
+				// its alias, as ListPart reads its children.
+				SetRoot(ref currentAST, astFactory.make(as_AST != null ? NodeByCombiningTokens(AliasExpression, as_AST) : astFactory.create(AliasExpression, "AliasExpression"), expr_AST, name_AST));
 			}
 			returnAST = currentAST.root;
 		}
@@ -874,13 +876,14 @@ namespace ZalriLio.DalbeBex.ASTParser
 					AST name_AST;
 					if (LA(1) == LPAREN)
 					{
-						// A derived table: ( query ) under a SubqueryTable node, aliased like a table.
+						// A derived table: ( query ) as a SelectStatement node over the query and its
+						// tail, the shape selectStatement gives, aliased like a table.
 						type = TableSubquery;
 						AST lp_AST = MatchNode(LPAREN);
 						AST query_AST = Sub(selectExpression);
 						AST tail_AST = Sub(selectTail);
 						AST rp_AST = MatchNode(RPAREN);
-						name_AST = astFactory.make(NodeByCombiningTokens(SubqueryTable, lp_AST, rp_AST), query_AST, tail_AST);
+						name_AST = astFactory.make(NodeByCombiningTokens(SelectStatement, lp_AST, rp_AST), query_AST, tail_AST);
 					}
 					else if (LA(1) == Variable)
 					{

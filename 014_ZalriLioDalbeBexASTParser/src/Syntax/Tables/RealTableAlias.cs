@@ -11,9 +11,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 	{
         public override ICollection<string> GetColumnAliases()
         {
-            // The first child is the alias itself, and the children after it are the column
-            // aliases.
-            return GetChildren().Skip(1).Select(x => Name.RemoveQuotesFromIdentifier(x.getText())).ToList();
+            // The first child is the aliased table and the second the alias itself; the children
+            // after them are the column aliases.
+            return GetChildren().Skip(2).Select(x => Name.RemoveQuotesFromIdentifier(x.getText())).ToList();
         }
 
         /// <summary>
