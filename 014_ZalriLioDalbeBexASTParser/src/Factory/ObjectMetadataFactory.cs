@@ -20,47 +20,47 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 		private static readonly Dictionary<string, SqlObjectType> s_TokenToSqlObject = new Dictionary<string, SqlObjectType>
 		{
 			{
-				1044.ToString(),
+				StructureParserTokenTypes.TRIGGER.ToString(),
 				SqlObjectType.DDLTrigger
 			},
 			{
-				925.ToString(),
+				StructureParserTokenTypes.ASSEMBLY.ToString(),
 				SqlObjectType.Assembly
 			},
 			{
-				708.ToString(),
+				StructureParserTokenTypes.ASYMMETRIC.ToString(),
 				SqlObjectType.AsymmetricKey
 			},
 			{
-				767.ToString(),
+				StructureParserTokenTypes.CERTIFICATE.ToString(),
 				SqlObjectType.Certificate
 			},
 			{
-				863.ToString(),
+				StructureParserTokenTypes.CONTRACT.ToString(),
 				SqlObjectType.Contract
 			},
 			{
-				742.ToString(),
+				StructureParserTokenTypes.DEFAULT.ToString(),
 				SqlObjectType.Default
 			},
 			{
-				597.ToString(),
+				StructureParserTokenTypes.EVENT.ToString(),
 				SqlObjectType.EventNotification
 			},
 			{
-				603.ToString(),
+				StructureParserTokenTypes.CATALOG.ToString(),
 				SqlObjectType.FullTextCatalog
 			},
 			{
-				728.ToString(),
+				StructureParserTokenTypes.FUNCTION.ToString(),
 				SqlObjectType.ScalarFunction
 			},
 			{
-				943.ToString(),
+				StructureParserTokenTypes.LOGIN.ToString(),
 				SqlObjectType.Login
 			},
 			{
-				598.ToString(),
+				StructureParserTokenTypes.MESSAGE.ToString(),
 				SqlObjectType.MessageType
 			},
 			{
@@ -68,67 +68,67 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 				SqlObjectType.PartitionFunction
 			},
 			{
-				218.ToString(),
+				StructureParserTokenTypes.SCHEME.ToString(),
 				SqlObjectType.PartitionScheme
 			},
 			{
-				853.ToString(),
+				StructureParserTokenTypes.QUEUE.ToString(),
 				SqlObjectType.Queue
 			},
 			{
-				966.ToString(),
+				StructureParserTokenTypes.ROLE.ToString(),
 				SqlObjectType.Role
 			},
 			{
-				921.ToString(),
+				StructureParserTokenTypes.ROUTE.ToString(),
 				SqlObjectType.Route
 			},
 			{
-				743.ToString(),
+				StructureParserTokenTypes.RULE.ToString(),
 				SqlObjectType.Rule
 			},
 			{
-				340.ToString(),
+				StructureParserTokenTypes.SCHEMA.ToString(),
 				SqlObjectType.Schema
 			},
 			{
-				855.ToString(),
+				StructureParserTokenTypes.SERVICE.ToString(),
 				SqlObjectType.Service
 			},
 			{
-				599.ToString(),
+				StructureParserTokenTypes.BINDING.ToString(),
 				SqlObjectType.ServiceBinding
 			},
 			{
-				716.ToString(),
+				StructureParserTokenTypes.PROCEDURE.ToString(),
 				SqlObjectType.StoredProcedure
 			},
 			{
-				717.ToString(),
+				StructureParserTokenTypes.PROC.ToString(),
 				SqlObjectType.StoredProcedure
 			},
 			{
-				601.ToString(),
+				StructureParserTokenTypes.SYMMETRIC.ToString(),
 				SqlObjectType.SymmetricKey
 			},
 			{
-				850.ToString(),
+				StructureParserTokenTypes.SYNONYM.ToString(),
 				SqlObjectType.Synonym
 			},
 			{
-				733.ToString(),
+				StructureParserTokenTypes.TABLE.ToString(),
 				SqlObjectType.Table
 			},
 			{
-				935.ToString(),
+				StructureParserTokenTypes.USER.ToString(),
 				SqlObjectType.User
 			},
 			{
-				857.ToString(),
+				StructureParserTokenTypes.TYPE.ToString(),
 				SqlObjectType.UserDefinedType
 			},
 			{
-				847.ToString(),
+				StructureParserTokenTypes.VIEW.ToString(),
 				SqlObjectType.View
 			},
 			{
@@ -160,11 +160,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 			switch (tok.Type)
 			{
 			// Name parts are only collected here and reported together at the next token that is
-			// not a name part or token 964.
-			case 1188:
+			// not a name part or a dot.
+			case StructureParserTokenTypes.Identifier:
 				m_Names.Add(tok.getText());
 				return null;
-			case 751:
+			case StructureParserTokenTypes.CREATE:
 				// A new create statement starts a fresh type sequence, so earlier tokens cannot
 				// join its key.
 				m_TypeBuffer = new StringBuilder();
@@ -182,9 +182,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 				// The trailing space lets the next token type extend the key as "a b".
 				m_TypeBuffer.Append(" ");
 				break;
-			// Token 964 returns early, so pending name parts stay buffered and it adds nothing to
+			// A dot returns early, so pending name parts stay buffered and it adds nothing to
 			// the type key.
-			case 964:
+			case StructureParserTokenTypes.DOT:
 				return null;
 			}
 			if (m_Names.Count > 0)
