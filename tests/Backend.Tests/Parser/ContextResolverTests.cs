@@ -44,5 +44,15 @@ namespace Backend.Tests.Parser
             var alias = Assert.IsAssignableFrom<TableAlias>(found);
             Assert.Equal("d", alias.AliasedTo);
         }
+
+        [Fact]
+        public void AColumnNoTableExportsIsNotFound()
+        {
+            var select = Outer("SELECT d.nothing FROM (SELECT id, total FROM dbo.Orders) AS d");
+            select.ApplyProperty(ResolverProperty.Value, PropertyAxis.Inherited, PropertyConflict.Replace, new DumbResolver());
+            var column = ParseTests.Descendants(select.List).OfType<Column>().Single();
+
+            Assert.Null(ContextResolver.FindColumnInContext(column, "nothing", column.PropertiesInGroup(typeof(TableAliasProperty), true)));
+        }
     }
 }

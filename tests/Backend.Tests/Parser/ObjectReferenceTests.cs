@@ -66,6 +66,14 @@ namespace Backend.Tests.Parser
                 "EXEC dbo.Recalculate @id = 1\n");
             Assert.Equal(new[] { "dbo.Customers", "Sales.dbo.Orders", "dbo.Recalculate" }, receiver.Stored);
         }
+
+        [Fact]
+        public void AStatementWithASyntaxErrorDoesNotStopTheReportsOfTheNextOne()
+        {
+            var receiver = Collect("SELECT a FROM WHERE\nSELECT b FROM dbo.Later");
+
+            Assert.Equal("dbo.Later", receiver.Stored.Last());
+        }
     
         [Fact]
         public void TheKindAndNameOfEachCreatedObjectAreReported()
