@@ -128,11 +128,12 @@ namespace ZalriLio.DalbeBex.ASTParser
 		/// <summary>
 		/// Reads the rest of a clause whose words the tools do not look into: tokens up to the end
 		/// of the statement (a ";", GO, end of input, a ")" that closes an outer bracket, or, when
-		/// stopAtStatement is set, a word that starts a new statement outside brackets). Bracketed
+		/// stopAtStatement is set, a word that starts a new statement outside brackets, but for the
+		/// words in goOnAt, which the clause itself may hold, as DROP and SET in ALTER). Bracketed
 		/// runs are read whole. The tokens become the children of one node of the given type, or
 		/// null when there were none.
 		/// </summary>
-		private AST TokenRun(int type, bool stopAtStatement)
+		private AST TokenRun(int type, bool stopAtStatement, params int[] goOnAt)
 		{
 			ASTPair run = new ASTPair();
 			int depth = 0;
@@ -142,7 +143,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 				if (depth == 0)
 				{
 					if (t == SEMICOLON || t == GO || t == RPAREN) break;
-					if (stopAtStatement && Array.IndexOf(statementStarts, t) >= 0) break;
+					if (stopAtStatement && Array.IndexOf(statementStarts, t) >= 0 && Array.IndexOf(goOnAt, t) < 0) break;
 				}
 				if (t == LPAREN) depth++;
 				else if (t == RPAREN) depth--;
@@ -168,7 +169,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 			AST name = null;
 			if (tokenSet_2_.member(LA(1)) || LA(1) == DOT)
 				name = Sub(objectName);
-			AST tail = TokenRun(Generic, true);
+			AST tail = TokenRun(Generic, true, DROP, SET, ALTER);
 			if (0 == inputState.guessing)
 			{
 				AST result = Siblings(astFactory.make(astFactory.create(Generic), NodeByCombiningTokens(headType, head.ToArray())), name, tail);
@@ -768,11 +769,12 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>A column alias: an identifier or a string.</summary>
+		/// <summary>An alias: an identifier or a string, after an optional AS (which leaves no node).</summary>
 		public void aliasPhrase()
 		{
 			returnAST = null;
 			ASTPair currentAST = new ASTPair();
+			if (LA(1) == AS) match(AS);
 			if (LA(1) == ASCIIStringLiteral || LA(1) == UnicodeStringLiteral)
 				stringLiteral();
 			else
@@ -973,7 +975,15 @@ namespace ZalriLio.DalbeBex.ASTParser
 				AST count_AST = Sub(expression);
 				AST rows = ConsumeNode();
 				AST fetch_AST = null;
-				if (LA(1) == FETCH) fetch_AST = TokenRun(Generic, true);
+				if (LA(1) == FETCH)
+				{
+					AST fetch = MatchNode(FETCH);
+					AST which = ConsumeNode();
+					AST fetchCount_AST = Sub(expression);
+					AST fetchRows = ConsumeNode();
+					AST only = MatchNode(ONLY);
+					fetch_AST = astFactory.make(NodeByCombiningTokens(FETCH, fetch, which, fetchRows, only), fetchCount_AST);
+				}
 				offset_AST = astFactory.make(NodeByCombiningTokens(OffsetPart, off, rows), count_AST, fetch_AST);
 			}
 			if (0 == inputState.guessing)
@@ -1000,7 +1010,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>FOR BROWSE / FOR XML ... / FOR JSON ... under a ForPart node.</summary>
+		/// <summary>FOR BROWSE / FOR XML mode, options / FOR JSON mode, options under a ForPart node.</summary>
 		public void forPart()
 		{
 			returnAST = null;
@@ -1008,8 +1018,12 @@ namespace ZalriLio.DalbeBex.ASTParser
 			AST for_AST = MatchNode(FOR);
 			AST what_AST = ConsumeNode();
 			AST options_AST = null;
-			if (LA(1) != EOF && LA(1) != SEMICOLON && LA(1) != GO && LA(1) != RPAREN && LA(1) != OPTION && Array.IndexOf(statementStarts, LA(1)) < 0)
-				options_AST = Sub(forOptList);
+			if (LA(1) == COMMA || tokenSet_2_.member(LA(1)) && LA(1) != OPTION && Array.IndexOf(statementStarts, LA(1)) < 0)
+			{
+				AST first_AST = LA(1) == COMMA ? null : Sub(forPartHelper);
+				AST rest_AST = Sub(forOptList);
+				options_AST = Siblings(first_AST, rest_AST);
+			}
 			if (0 == inputState.guessing)
 				SetRoot(ref currentAST, astFactory.make(NodeByCombiningTokens(ForPart, for_AST),
 					astFactory.make(astFactory.create(ForWhat, "ForWhat"), what_AST),
@@ -1638,8 +1652,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 		private static long[] mk_tokenSet_226_() { return Union(mk_tokenSet_2_(), LEFT, RIGHT); }
 		// fromJoin(): the words that start a join.
 		private static long[] mk_tokenSet_227_() { return TokenTypes(CROSS, OUTER, JOIN, LEFT, RIGHT, FULL, INNER, LOJ, ROJ, PIVOT, UNPIVOT); }
+		// An alias after a bracketed hint or argument list: a word that is not a clause keyword.
+		private static long[] mk_tokenSet_228_() { return Minus(mk_tokenSet_182_(), mk_tokenSet_231_ToArray()); }
+		private static int[] mk_tokenSet_231_ToArray() { return new BitSet(mk_tokenSet_231_()).toArray(); }
 		// After a table reference: anything may follow.
-		private static long[] mk_tokenSet_228_() { return AnyToken(); }
 		private static long[] mk_tokenSet_229_() { return AnyToken(); }
 		// "(" then a column list rather than a query.
 		private static long[] mk_tokenSet_230_() { return Minus(Union(mk_tokenSet_2_(), DOT), SELECT, WITH, VALUES); }
