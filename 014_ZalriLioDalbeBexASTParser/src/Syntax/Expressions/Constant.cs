@@ -50,6 +50,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 		}
 
 		/// <summary>The text of a string literal without N, its quotes and doubled quotes; other literals as written.</summary>
+		/// <summary>The value of a number as a SqlDecimal (a money value without its currency sign).</summary>
+		public System.Data.SqlTypes.SqlDecimal SqlDecimalValue
+		{
+			get { return System.Data.SqlTypes.SqlDecimal.Parse(getText().TrimStart('$')); }
+		}
+
 		public string StringValue
 		{
 			get

@@ -143,8 +143,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 			case ConstantType.Null:
 				ColumnValue = null;
 				break;
-			case ConstantType.String:
-			case ConstantType.UnicodeString:
+			case ConstantType.AsciiStringLiteral:
+			case ConstantType.UnicodeStringLiteral:
 				// Quoted strings are stored by content, while hex literals keep their source text
 				// as written.
 				ColumnValue = new StringBuilder(c.StringValue);
