@@ -4,7 +4,9 @@ using System.Linq;
 using antlr;
 using antlr.collections;
 using antlr.collections.impl;
+using ASTArray = antlr.collections.impl.ASTArray;
 using antlr.debug;
+using IAST = antlr.collections.AST;
 
 namespace ZalriLio.DalbeBex.ASTParser
 {
@@ -217,6 +219,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 				// handled by constant(), not by unary().
 				case NULL_KEYWORD:
 				case Integer:
+				case Real:
+				case Money:
 				case PLUS:
 				case UNICODE_STRING_LITERAL:
 				case STRING_LITERAL:
