@@ -1,3 +1,4 @@
+using EnvDTE;
 using ZalriLio.Profiler.VSLaunch;
 
 internal class DteInstance

@@ -55,7 +55,7 @@ namespace ZalriLio.Profiler.Collections
 			// The trim may then hibernate older entries.
 			if (AdditionCountsAsAccess)
 			{
-				entry.IncreaseReferenceCount();
+				entry.AddReference();
 				m_InMemory.Insert(0, entry);
 
 				m_InMemoryCount++;

@@ -42,7 +42,7 @@ namespace ZalriLio.Profiler.Collections
 			{
 				// Counting the addition as an access puts the entry at the front with one
 				// reference, and the trim may hibernate older ones.
-				entry.IncreaseReferenceCount();
+				entry.AddReference();
 				m_InMemory.Insert(0, entry);
 
 				m_InMemoryCount++;

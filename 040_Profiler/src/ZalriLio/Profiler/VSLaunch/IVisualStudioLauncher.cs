@@ -1,3 +1,4 @@
+using EnvDTE;
 using System;
 
 namespace ZalriLio.Profiler.VSLaunch {

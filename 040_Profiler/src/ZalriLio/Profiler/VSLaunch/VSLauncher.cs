@@ -1,3 +1,4 @@
+using EnvDTE;
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.Serialization;

@@ -265,7 +265,7 @@ namespace ZalriLio.Profiler.Engine
 						WebApplicationDefinition web = definition as WebApplicationDefinition;
 						// IIS-hosted web applications are described by their browse URL, any other
 						// host type by their disk path.
-						if (web.HostType == WebHostType.IIS)
+						if (web.HostType == WebApplicationHostType.IIS)
 						{
 							return web.BrowseURL;
 						}

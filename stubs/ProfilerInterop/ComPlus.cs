@@ -1,0 +1,58 @@
+// Stands in for the COM+ catalogue interop (COMAdmin, as imported into the profiler's interop
+// assembly): this machine has no COM+, so every catalogue collection is empty.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace ZalriLio.Profiler.Interop.ComPlus
+{
+	public class COMAdminCatalogClass
+	{
+		/// <summary>A collection of the catalogue by name ("Applications", ...).</summary>
+		public object GetCollection(string bstrCollName)
+		{
+			return new COMAdminCatalogCollection(bstrCollName);
+		}
+	}
+
+	public class COMAdminCatalogCollection : IEnumerable
+	{
+		private readonly string _name;
+		private readonly List<COMAdminCatalogObject> _items = new List<COMAdminCatalogObject>();
+
+		internal COMAdminCatalogCollection(string name)
+		{
+			_name = name;
+		}
+
+		public string Name { get { return _name; } }
+
+		/// <summary>Reads the collection from the catalogue; there is none here, so it stays empty.</summary>
+		public void Populate()
+		{
+			_items.Clear();
+		}
+
+		public int Count { get { return _items.Count; } }
+
+		public object this[int lIndex] { get { return _items[lIndex]; } }
+
+		public IEnumerator GetEnumerator()
+		{
+			return _items.GetEnumerator();
+		}
+	}
+
+	public class COMAdminCatalogObject
+	{
+		private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+		public object get_Value(string bstrPropName)
+		{
+			object value;
+			if (!_values.TryGetValue(bstrPropName, out value))
+				throw new System.Runtime.InteropServices.COMException("Unknown property " + bstrPropName);
+			return value;
+		}
+	}
+}
