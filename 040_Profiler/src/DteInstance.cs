@@ -1,4 +1,4 @@
-using EnvDTE;
+using _DTE = EnvDTE._DTE;
 using ZalriLio.Profiler.VSLaunch;
 
 internal class DteInstance

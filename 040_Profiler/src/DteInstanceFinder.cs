@@ -1,3 +1,4 @@
+using _DTE = EnvDTE._DTE;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -244,14 +244,14 @@ internal sealed class CustomFilterDialog : System.Windows.Forms.Form
 	{
 		get
 		{
-			if (filterClassifier.Operators.Count==0)
+			if (filterClassifier.RuleIL.Count==0)
 				return null;
 
 			Hashtable ht=new Hashtable();
 
 			FilterComparison opLHSRHS=null;
 
-			foreach (string item in filterClassifier.Operators)
+			foreach (string item in filterClassifier.RuleIL)
 			{
 				// AND/OR tokens carry no value, so only comparison terms are read.
 				if (filterClassifier.IsLogicalOperator(item))

@@ -1,4 +1,3 @@
-using EnvDTE;
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.Serialization;
