@@ -741,8 +741,10 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>A list of items with check boxes, over a CheckedListBox.</summary>
-    public class CheckedListBoxControl : CheckedListBox
+    public class CheckedListBoxControl : CheckedListBox, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public CheckedListBoxControl()
         {
             base.ItemCheck += (s, e) =>
