@@ -1,3 +1,4 @@
+using _DTE = EnvDTE._DTE;
 using ZalriLio.Profiler.VSLaunch;
 
 internal class DteInstance

@@ -1,3 +1,4 @@
+using _DTE = EnvDTE._DTE;
 using System;
 
 namespace ZalriLio.Profiler.VSLaunch {
