@@ -1,4 +1,3 @@
-using ZalriLio.Installer.Model.Utility;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -13,6 +13,7 @@ namespace ZalriLio.CompressEngine
     {
         None = 0,
         Native = 1,
-        Lzma7Zip = 2
+        Lzma7Zip = 2,
+        GZipStream = 3
     }
 }

@@ -17,6 +17,8 @@ namespace ZalriLio.CompressEngine
                     throw new NotSupportedException("Native compression is currently not supported");
                 case CompressionStyle.None:
                     return new NoneCompressor();
+                case CompressionStyle.GZipStream:
+                    return new GZipCompressor();
                 // Values outside the three listed styles are rejected.
                 default:
                     throw new ArgumentOutOfRangeException();

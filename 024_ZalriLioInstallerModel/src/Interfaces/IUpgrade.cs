@@ -7,7 +7,9 @@ namespace ZalriLio.Installer.Model.Interfaces
     {
         Minor,
         Replace,
-        SideBySide
+        SideBySide,
+        MajorInPlace = Replace,
+        Major_SideBySide = SideBySide
     }
 
     public interface IUpgrade
