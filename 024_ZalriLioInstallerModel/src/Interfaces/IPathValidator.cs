@@ -9,7 +9,12 @@ namespace ZalriLio.Installer.Model.Interfaces
         NullOrEmpty,
         TooLong,
         HasInvalidCharacters,
-        OtherInvalid
+        OtherInvalid,
+        Ok = Valid,
+        Invalid = OtherInvalid,
+        InvalidCharacters = HasInvalidCharacters,
+        TooManyDirectories = OtherInvalid,
+        UnknownError = OtherInvalid
     }
 
     public interface IPathValidator

@@ -1,6 +1,7 @@
 using ZalriLio.Installer.Model;
 using ZalriLio.Installer.Model.Interfaces;
 using ZalriLio.Installer.UI.Resources;
+using UserFacingStrings = ZalriLio.Installer.UI.Resources.UserFacingStrings;
 using ZalriLio.Installer.UI.Support;
 using System;
 using System.Collections.Generic;
