@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZalriLio.Installer.Logging;
 using ZalriLio.Installer.Model.Interfaces;
-using ZalriLio.InstallerEngine.Action.Essentials;
 using ZalriLio.InstallerEngine.Interfaces;
 
 namespace ZalriLio.Installer.Adapter

@@ -2,6 +2,7 @@ using System;
 using ZalriLio.Installer.Model;
 using ZalriLio.Installer.Model.Interfaces;
 using ZalriLio.InstallerEngine.PathUtils;
+using PathUtils = ZalriLio.InstallerEngine.PathUtils;
 
 namespace ZalriLio.Installer.Adapter
 {

@@ -6,6 +6,8 @@ namespace ZalriLio.Installer.Model
     public enum InstallLocationPickingMethod
     {
         AllProducts,
-        IndividualProducts
+        IndividualProducts,
+        DefaultApplicationDirectory = AllProducts,
+        SpecifiedForEachProduct = IndividualProducts
     }
 }

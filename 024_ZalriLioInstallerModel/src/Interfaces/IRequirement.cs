@@ -8,7 +8,9 @@ namespace ZalriLio.Installer.Model.Interfaces
     {
         CannotInstall,
         SameVersionAlreadyInstalled,
-        LaterVersionAlreadyInstalled
+        LaterVersionAlreadyInstalled,
+        Warning,
+        Essential = CannotInstall
     }
 
     public interface IRequirement

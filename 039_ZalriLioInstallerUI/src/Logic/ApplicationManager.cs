@@ -1,4 +1,5 @@
 using Autofac;
+using IContainer = Autofac.IContainer;
 using ZalriLio.Installer.Logging;
 using ZalriLio.Installer.Model.Interfaces;
 using ZalriLio.Installer.UI.Model;

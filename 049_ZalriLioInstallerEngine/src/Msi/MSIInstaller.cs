@@ -8,7 +8,7 @@ namespace ZalriLio.InstallerEngine.Msi
     /// <summary>
     /// http://msdn.microsoft.com/en-us/library/windows/desktop/aa370354(v=vs.85).aspx
     /// </summary>
-    public class MSIInstaller : IDisposable
+    public partial class MSIInstaller : IDisposable
     {
         /// <summary>
         /// Raw flags for MsiEnableLog, which takes a plain uint; Verbose with PropertyDump gives

@@ -23,6 +23,10 @@ namespace ZalriLio.Installer.Model.Interfaces.Actions
         /// <summary>
         /// Product not installed because user pressed cancel before it was attempted.
         /// </summary>
-        Aborted
+        Aborted,
+
+        Superseded,
+
+        Failure = Fail
     }
 }
