@@ -7,5 +7,6 @@ namespace ZalriLio.InstallerEngine.Interfaces
     {
         bool IsMissing();
         string ErrorMessage { get; }
+        string Name { get; }
     }
 }

@@ -6,6 +6,7 @@ namespace ZalriLio.Installer.Model.Interfaces.Actions
     public enum FailureBehaviour
     {
         ContinueIfPossible,
-        AbortImmediately
+        AbortImmediately,
+        Abort = AbortImmediately
     }
 }
