@@ -19,6 +19,8 @@ namespace ZalriLio.InstallerEngine.PathUtils
             RootNotValid,
             ExceptionThrown,
             RootDoesNotExist,
+            TooManyDirectories,
+            InvalidCharacters = HasInvalidCharacters,
         }
 
         /// <summary>

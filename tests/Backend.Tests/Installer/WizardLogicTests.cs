@@ -66,5 +66,17 @@ namespace Backend.Tests.Installer
 
             Assert.Empty(warnings);
         }
+
+        [Fact]
+        public void InstallFolderIsCheckedForLengthAndCharacters()
+        {
+            var validator = new ZalriLio.Installer.Adapter.PathValidator();
+
+            Assert.Equal(PathValidity.HasInvalidCharacters, validator.Validate(new DirectInstallPath("C:\\Tools|Compare")));
+            Assert.Equal(PathValidity.TooLong, validator.Validate(new DirectInstallPath("C:\\" + new string('a', 300))));
+            // The root of a combined path is checked first, on its own.
+            Assert.Equal(PathValidity.HasInvalidCharacters,
+                validator.Validate(new CombinedInstallPath("C:\\To|ols", "Compare")));
+        }
     }
 }
