@@ -121,7 +121,23 @@ namespace ZalriLio.InstallerEngine.Msi
             CommonData = 0x0B000000L,
             Initialize = 0x0C000000L,
             Terminate = 0x0D000000L,
-            ShowDialog = 0x0E000000L
+            ShowDialog = 0x0E000000L,
+            FATALEXIT = FatalExit,
+            ERROR = Error,
+            WARNING = Warning,
+            USER = User,
+            INFO = Info,
+            FILESINUSE = FilesInUse,
+            RESOLVESOURCE = ResolveSource,
+            OUTOFDISKSPACE = OutOfDiskSpace,
+            ACTIONSTART = ActionStart,
+            ACTIONDATA = ActionData,
+            PROGRESS = Progress,
+            COMMONDATA = CommonData,
+            PROGRESSSINITIALIZE = Initialize,
+            PROGRESSTERMINATE = Terminate,
+            // No message carries this type; it stays apart from FatalExit (0).
+            NONE = -1L
         }
 
         /// <summary>

@@ -92,6 +92,10 @@ namespace ZalriLio.InstallerEngine.Msi
         /// Success values: the installation worked but a restart is needed or has been started. Do
         /// not treat them as failures.
         /// </summary>
-        NeedsToReboot = 3010
+        NeedsToReboot = 3010,
+        ERROR_SUCCESS = Success,
+        ERROR_INSTALL_USEREXIT = InstallUserExit,
+        ERROR_SUCCESS_REBOOT_INITIATED = SuccessRebootInitiated,
+        ERROR_SUCCESS_REBOOT_REQUIRED = NeedsToReboot
     }
 }
