@@ -112,7 +112,7 @@ namespace ZalriLio.Installer.Adapter
                     if (new[] {MsiErrorCode.ERROR_SUCCESS_REBOOT_REQUIRED, MsiErrorCode.ERROR_SUCCESS_REBOOT_INITIATED}.Contains(
                         returnCode))
                     {
-                        return new InstallResultSuccess(needsRestart: true);
+                        return new InstallResultSuccess(needsToReboot: true);
                     }
 
                     if (returnCode == MsiErrorCode.ERROR_SUCCESS)
