@@ -91,7 +91,7 @@ namespace ZalriLio.BackupReader.SqbReader
                 throw new SqbReaderException(String.Format("Tried to read {0} bytes of compressed data, only got {1}", compressedBufferLength, l));
             }
 
-            if (this.m_Header.EncryptionMode != Header.Encryption.None)
+            if (this.m_Header.EncryptionMode != TVDIEncryptionMode.None)
             {
                 byte[] counter;
                 try
