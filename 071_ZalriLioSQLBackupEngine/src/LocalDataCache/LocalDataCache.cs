@@ -581,7 +581,7 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
 						int v = GetDatabaseVersionNumber(path);
 						if (v != SQLITEDB_CURRENT_VERSION)
 						{
-							if (upgradeType == UpgradeType.AskBeforeUpgrading)
+							if (upgradeType == UpgradeType.VerifyOnly)
 							{
 								return false;
 							}

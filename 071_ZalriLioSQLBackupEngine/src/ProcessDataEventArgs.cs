@@ -1,0 +1,38 @@
+using System;
+using System.Data;
+
+namespace ZalriLio.SQLBackup.Engine
+{
+    /// <summary>
+    /// What a data request hands its ProcessDataDelegate: the rows read for it, the session the
+    /// request belongs to, and the request itself (null when there was none).
+    /// </summary>
+    public class ProcessDataEventArgs : EventArgs
+    {
+        private readonly IDataReader m_DataReader;
+        private readonly Guid m_SessionID;
+        private readonly object m_Request;
+
+        public ProcessDataEventArgs(IDataReader dataReader, Guid sessionID, object request)
+        {
+            m_DataReader = dataReader;
+            m_SessionID = sessionID;
+            m_Request = request;
+        }
+
+        public IDataReader DataReader
+        {
+            get { return m_DataReader; }
+        }
+
+        public Guid SessionID
+        {
+            get { return m_SessionID; }
+        }
+
+        public object Request
+        {
+            get { return m_Request; }
+        }
+    }
+}
