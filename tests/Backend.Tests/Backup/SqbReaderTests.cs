@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using SharpCompress.Compressors.LZMA;
 using Xunit;
 using ZalriLio.BackupReader.SqbReader;
 
@@ -125,6 +126,22 @@ namespace Backend.Tests.Backup
             File.WriteAllBytes(m_File, new byte[2048]);
             Assert.False(SqbFile.IsSqbFile(m_File));
             Assert.Throws<SqbReaderException>(() => SqbFile.CheckPassword(m_File, Password));
+        }
+        [Fact]
+        public void LzmaExtent_EndingBeforeTheBufferDoes_IsUncompressed()
+        {
+            byte[] data = Encoding.ASCII.GetBytes(new string('x', 5000) + "tail");
+            MemoryStream compressed = new MemoryStream();
+            using (LzmaStream encoder = new LzmaStream(new LzmaEncoderProperties(true), false, compressed))
+            {
+                compressed.Write(encoder.Properties, 0, encoder.Properties.Length);
+                encoder.Write(data, 0, data.Length);
+            }
+            byte[] source = compressed.ToArray();
+            byte[] target = new byte[1024 * 1024];
+
+            Assert.Equal(data.Length, LZMA.Uncompress(target, source, source.Length));
+            Assert.Equal("tail", Encoding.ASCII.GetString(target, 5000, 4));
         }
     }
 }

@@ -21,7 +21,8 @@ namespace SevenZip.Compression.LZMA
         {
             if (m_Properties == null)
                 throw new InvalidOperationException("SetDecoderProperties must be called first");
-            using (LzmaStream lzma = new LzmaStream(m_Properties, inStream, inSize, outSize))
+            // As in the SDK, outSize is the most to write: the stream's end marker may come first.
+            using (LzmaStream lzma = new LzmaStream(m_Properties, inStream, inSize, -1))
             {
                 byte[] buffer = new byte[64 * 1024];
                 long written = 0;
