@@ -195,6 +195,11 @@ public IEnumerable<T> PrefixFind(string keyPrefix, bool caseSensitive)
 		_recentNode = new KeyValuePair<string, Node>("", null);
 	}
 
+	public IEnumerable<T> Values
+	{
+		get { return _root.GetItems(); }
+	}
+
 	public int Count
 	{
 		get { return _count; }

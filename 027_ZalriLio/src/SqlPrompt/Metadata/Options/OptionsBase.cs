@@ -12,6 +12,8 @@ using System.Text;
 using ZalriLio.Legacy.Serialization;
 using ZalriLio.SQLPrompt.Utilities;
 using ZalriLio.SqlPrompt.Metadata.Utils;
+using ZalriLio.Shared.Utils.IO.Serialization;
+using MirrorFile = ZalriLio.SQL.Shared.MirrorFile;
 
 namespace ZalriLio.SqlPrompt.Metadata.Options
 {
@@ -905,8 +907,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
                 Directory.CreateDirectory(directoryName);
             }
 
-            MirrorFile mirrorFile = new MirrorFile(filename, System.Text.Encoding.UTF8);
-            Serialize((TextWriter)mirrorFile.Open());
+            MirrorFile mirrorFile = new MirrorFile();
+            Serialize((TextWriter)mirrorFile.Open(filename, System.Text.Encoding.UTF8));
             mirrorFile.Close(false);
         }
 
