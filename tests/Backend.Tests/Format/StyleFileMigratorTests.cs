@@ -12,6 +12,7 @@ namespace Backend.Tests.Format
     /// Job 1: a v1 style file, written by the v1 options' own SaveAs, read back and converted by
     /// StyleFileMigrator.ConvertStyle, as FormatMigratorConsole does.
     /// </summary>
+    [Collection("v1 options")]
     public class StyleFileMigratorTests
     {
         [Fact]

@@ -10,6 +10,7 @@ namespace Backend.Tests.SqlPrompt
     /// Job 8: options classes built at run time by OptionsBase (Reflection.Emit, here under Mono):
     /// attribute defaults, batched change events under a lock, XML round trip.
     /// </summary>
+    [Collection("v1 options")]
     public class OptionsTests
     {
         [Fact]

@@ -16,6 +16,8 @@ using log4net;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.Shared.Utils.IO;
 using ZalriLio.Shared.Utils.IO.Serialization;
+using ZalriLio.Legacy.Serialization;
+using MirrorFile = ZalriLio.SQL.Shared.MirrorFile;
 using ZalriLio.Util;
 using Monitor = System.Threading.Monitor;
 
@@ -973,8 +975,8 @@ namespace ZalriLio.SqlPrompt.Engine.Options
             formatter.AddType(propData.BaseClass.Name, propData.GeneratedClass);
             // The file is written as UTF-16. Readers pass detection set to true, so the byte order
             // mark selects the right decoding despite the UTF8 argument.
-            MirrorFile file = new MirrorFile(filename, Encoding.Unicode);
-            formatter.SerializeRootObject(file.Open(), propData.BaseClass.Name, this, Version);
+            MirrorFile file = new MirrorFile();
+            formatter.SerializeRootObject(file.Open(filename, Encoding.Unicode), propData.BaseClass.Name, this, Version);
             file.Close(false);
         }
 
