@@ -4,7 +4,6 @@ using System.Globalization;
 
 using Devart.Data.Oracle;
 
-using ZalriLio.Oracle.DataCompare.Extensions;
 
 namespace ZalriLio.Oracle.DataCompare.Results
 {

@@ -8,6 +8,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
 	using ZalriLio.Legacy.LZ;
 	using ZalriLio.Shared.Utils;
 	using ZalriLio.Shared.Utils.IO;
+	using LZStream = ZalriLio.Legacy.LZ.LZStream;
 
 	/// <summary>
 	/// Index of fixed 12-byte records (an Int64 file offset then an Int32 bookmark) held in a
