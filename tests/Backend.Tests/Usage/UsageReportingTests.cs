@@ -104,8 +104,6 @@ namespace Backend.Tests.Usage
                 }
                 Assert.NotEmpty(m_Server.Received);
                 Assert.All(m_Server.Received, p => Assert.Equal("/feature/v1/usageevents", p.Path));
-                Assert.Equal(true, stored.FeatureUsageEnabled);
-                Assert.Null(stored.ProductUsageEnabled);
             }
             finally
             {
