@@ -5,12 +5,6 @@ namespace Microsoft.SqlServer.Management.SqlParser.Metadata
 {
 	internal sealed partial class CollationInfo
 	{
-		private static IDictionary<string, CollationInfo> s_Collations;
-
-		public string Name
-		{
-			get; }
-
 		internal static CultureInfo GetCulture(int id)
 		{
 			try
