@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Utils;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// A registered database schema as the comparison and deployment code reads it.
+    /// </summary>
+    public interface IDatabase : IVersionedDatabase
+    {
+        bool CaseSensitive { get; }
+
+        DatabaseSource DatabaseSource { get; }
+
+        IMetadata Metadata { get; }
+
+        Tables Tables { get; }
+
+        Views Views { get; }
+
+        Functions Functions { get; }
+
+        ICollection<IDatabaseObject> GetObjectCollectionByType(ObjectType type);
+    }
+
+    /// <summary>
+    /// A database whose SQL Server version, and so the features it supports, is known.
+    /// </summary>
+    public interface IVersionedDatabase
+    {
+        SqlVersion SqlServerVersionInfo { get; }
+
+        IFeatureChecker SupportedFeatures { get; }
+    }
+
+    /// <summary>
+    /// An object that can own others: a user, a role or a schema.
+    /// </summary>
+    public interface IOwner : IDatabaseObject
+    {
+    }
+
+    public static class DatabaseExtensions
+    {
+        /// <summary>
+        /// The features the database supports, by its version (or compatibility level).
+        /// </summary>
+        public static IFeatureChecker GetSupportedFeatures(this IVersionedDatabase database)
+        {
+            return database.SupportedFeatures;
+        }
+
+        /// <summary>
+        /// The item of metadata of type T recorded when the database was registered, or the
+        /// default of T.
+        /// </summary>
+        public static T GetMetadata<T>(this IDatabase database)
+        {
+            return database.Metadata.GetMetadata<T>();
+        }
+    }
+}

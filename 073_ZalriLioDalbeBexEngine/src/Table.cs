@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// A table: its columns, keys, indexes, check constraints, triggers and storage settings.
+    /// </summary>
+    public class Table : ViewTableSuperClass, Model.ISqlComparable
+    {
+        private CheckConstraints m_CheckConstraints;
+        private ForeignKeys m_ForeignKeys;
+
+        internal Table(string owner, string name, int sysobjectID, bool caseSensitive)
+            : base(owner, name, sysobjectID, caseSensitive)
+        {
+            m_CheckConstraints = new CheckConstraints(this, caseSensitive);
+            m_ForeignKeys = new ForeignKeys(this, caseSensitive);
+        }
+
+        internal Table()
+        {
+        }
+
+        public override ObjectType ObjectType => ObjectType.Table;
+
+        public virtual CheckConstraints CheckConstraints
+        {
+            get { return m_CheckConstraints; }
+            protected internal set { m_CheckConstraints = value; }
+        }
+
+        public virtual ForeignKeys ForeignKeys
+        {
+            get { return m_ForeignKeys; }
+            protected internal set { m_ForeignKeys = value; }
+        }
+
+        public override bool Equals(IDatabaseObject target, ComparisonContext context)
+        {
+            var table = target as Table;
+            return table != null && !CompareWith(table, context).Any();
+        }
+
+        IEnumerable<EqualityDifference> Model.ISqlComparable.CompareWith(Model.ISqlComparable target, ComparisonContext context)
+        {
+            return CompareWith((Table)target, context);
+        }
+
+        internal IEnumerable<EqualityDifference> CompareWith(Table target, ComparisonContext context)
+        {
+            var options = context.Options;
+            if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null)
+                yield return new EqualityDifference("Name", FullyQualifiedName, target.FullyQualifiedName).AddContext(this, target);
+            foreach (var difference in CompareMembersWith(target, context))
+                yield return difference.AddContext(this, target);
+            foreach (var difference in CheckConstraints.CompareWith(target.CheckConstraints, context))
+                yield return difference.AddContext(this, target);
+            foreach (var difference in ForeignKeys.CompareWith(target.ForeignKeys, context))
+                yield return difference.AddContext(this, target);
+        }
+
+        public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
+        {
+            var regions = new Regions();
+            regions.Add(new Region("Table", GetCreateSql(options, targetFeatures)));
+            foreach (var index in Indexes)
+                regions.Add(new Region("Index " + index.Name, index.GetSQL(options, true, null, targetFeatures) + "\r\nGO\r\n"));
+            regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
+            regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
+            ExtendedProperties.AddRegion(regions, options, targetFeatures);
+            return regions;
+        }
+
+        /// <summary>
+        /// CREATE TABLE with the columns in order.
+        /// </summary>
+        internal string GetCreateSql(Options options, IFeatureChecker targetFeatures)
+        {
+            var sql = new System.Text.StringBuilder();
+            sql.Append("CREATE TABLE ");
+            sql.Append(FullyQualifiedName);
+            sql.Append("\r\n(\r\n");
+            sql.Append(string.Join(",\r\n", Fields.OrderBy(f => f.Ordinal).Select(f => "\t" + f.GetSQL(options, true, targetFeatures))));
+            sql.Append("\r\n)\r\nGO\r\n");
+            return sql.ToString();
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// What tables and views share: columns, indexes, DML triggers, permissions and extended
+    /// properties.
+    /// </summary>
+    public abstract class ViewTableSuperClass : SchemaObjectWithAuthorization, ISysobjectIdentifiable, IPatchUpAfterDeserialization
+    {
+        private Fields m_Fields;
+        private Indexes m_Indexes;
+
+        internal ViewTableSuperClass(string owner, string name, int sysobjectID, bool caseSensitive)
+        {
+            Owner = owner;
+            Name = name;
+            SysobjectID = sysobjectID;
+            CaseSensitive = caseSensitive;
+            m_Fields = new Fields(caseSensitive);
+            m_Indexes = new Indexes(this, caseSensitive);
+            Triggers = new Triggers(this, caseSensitive);
+            Permissions = new Permissions(this);
+            ExtendedProperties = new ExtendedProperties(caseSensitive);
+        }
+
+        internal ViewTableSuperClass()
+        {
+        }
+
+        public virtual Fields Fields
+        {
+            get { return m_Fields; }
+            protected internal set { m_Fields = value; }
+        }
+
+        public virtual Indexes Indexes
+        {
+            get { return m_Indexes; }
+            protected internal set { m_Indexes = value; }
+        }
+
+        public Triggers Triggers { get; protected internal set; }
+
+        public ExtendedProperties ExtendedProperties { get; protected internal set; }
+
+        /// <summary>
+        /// Snapshots do not store the owning database, nor the parents of columns, indexes and
+        /// triggers; they are restored once the whole model has been read.
+        /// </summary>
+        public virtual void PatchUpAfterDeserialization(Database database)
+        {
+            Database = database;
+            foreach (var field in Fields.OfType<Field>())
+            {
+                field.TableOrView = this;
+                field.Database = database;
+            }
+            Indexes.PatchUpAfterDeserialization(this);
+            Triggers.PatchUpAfterDeserialization(this, database);
+            Permissions.PatchUpAfterDeserialization(this);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
+        }
+
+        protected IEnumerable<EqualityDifference> CompareMembersWith(ViewTableSuperClass target, ComparisonContext context)
+        {
+            foreach (var field in Fields)
+            {
+                var targetField = target.Fields.FirstOrDefault(f => Utils.IdenticalStrings(f.Name, field.Name, context.Options));
+                if (targetField == null)
+                {
+                    yield return new EqualityDifference("Column", field.Name, null);
+                    continue;
+                }
+                foreach (var difference in field.CompareWith(targetField, context))
+                    yield return difference.AddContext("Column", field.Name, targetField.Name);
+            }
+            foreach (var targetField in target.Fields.Where(tf => !Fields.Any(f => Utils.IdenticalStrings(f.Name, tf.Name, context.Options))))
+                yield return new EqualityDifference("Column", null, targetField.Name);
+            foreach (var difference in Indexes.CompareWith(target.Indexes, context))
+                yield return difference;
+            foreach (var difference in Permissions.CompareWith(target.Permissions, context))
+                yield return difference;
+            foreach (var difference in ExtendedProperties.CompareWith(ExtendedProperties, target.ExtendedProperties, context))
+                yield return difference;
+        }
+    }
+}
