@@ -5,10 +5,6 @@ using System.Linq;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.Extensions;
-using ZalriLio.DalbeBex.Engine.Model.ModelAstBridge;
-using ZalriLio.DalbeBex.Engine.Model.Serialization;
-using ZalriLio.DalbeBex.Engine.Model.SqlParsing;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
 

@@ -93,8 +93,13 @@ namespace ZalriLio.DalbeBex.Engine
 
         public override void Add(T value)
         {
-            DatabaseObjectExistsException.ThrowIfDuplicateObject(GetKey(value), KeyDictionary, value, GetKey);
+            DatabaseObjectExistsException.ThrowIfDuplicateObject(GetKey(value), KeyDictionary, value, GetObjectNameForException);
             base.Add(value);
+        }
+
+        protected virtual string GetObjectNameForException(T value)
+        {
+            return GetKey(value);
         }
 
         public virtual T this[string owner, string name] => this[Utils.BuildFullyQualifiedName(owner, name)];

@@ -6,16 +6,12 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using ZalriLio.Shared.ComparisonInterfaces.TSql;
-using ZalriLio.DalbeBex.Engine.Batching;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
-using ZalriLio.DalbeBex.Engine.Model.Rewriter;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
-using ZalriLio.DalbeBex.Engine.SchemaRead;
-using ZalriLio.DalbeBex.Engine.SchemaRead.StaticCodeAnalysis;
 
 namespace ZalriLio.DalbeBex.Engine
 {

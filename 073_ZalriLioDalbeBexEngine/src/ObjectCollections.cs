@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.DatabaseCollaborators;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
-using ZalriLio.DalbeBex.Engine.RawParser;
 
 namespace ZalriLio.DalbeBex.Engine
 {

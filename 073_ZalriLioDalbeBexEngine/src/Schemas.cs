@@ -2,7 +2,6 @@ using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
-using ZalriLio.DalbeBex.Engine.SQLServer.AbstractClassExtensions;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces.TSql;
-using ZalriLio.DalbeBex.Common.Shared.TSql;
 using ZalriLio.DalbeBex.Engine.DatabaseObjects;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;

@@ -1,5 +1,4 @@
 using System;
-using ZalriLio.DalbeBex.Engine.Model.Serialization;
 
 namespace ZalriLio.DalbeBex.Engine
 {

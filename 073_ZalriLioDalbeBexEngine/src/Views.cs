@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalriLio.Shared.SQL.Parser;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.DalbeBex.Engine

@@ -1,4 +1,3 @@
-using ZalriLio.Shared.SQL.Parser;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.DalbeBex.Engine

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
+{
+    /// <summary>
+    /// Writes a table in the layout <see cref="TableFromSnapshot"/> reads: the table's own
+    /// settings, then its columns, indexes, check constraints, foreign keys, triggers, permissions
+    /// and extended properties.
+    /// </summary>
+    internal static class TableToSnapshot
+    {
+        internal const float Version = 13.0f;
+
+        internal static void Serialize(Table table, NullableBinaryWriter writer)
+        {
+            writer.Write(Version);
+            writer.Write(table.Owner);
+            writer.Write(table.Name);
+            writer.Write(table.SysobjectID);
+            writer.Write(table.CaseSensitive);
+            writer.Write(table.Authorization);
+            FieldsToSnapshot.Serialize(table.Fields, writer);
+            table.Indexes.Serialize(writer);
+            table.CheckConstraints.Serialize(writer);
+            table.ForeignKeys.Serialize(writer);
+            table.Triggers.Serialize(writer);
+            table.Permissions.Serialize(writer);
+            table.ExtendedProperties.Serialize(writer);
+            ScriptSourceToSnapshot.SerializeScriptSource(writer, table.ScriptSource);
+        }
+    }
+
+    /// <summary>
+    /// Reads a table written by <see cref="TableToSnapshot"/>. The parts of the table that point
+    /// to other objects are restored in two passes once the whole database has been read: first
+    /// the columns, constraints and triggers, then the indexes (which can refer to one another).
+    /// </summary>
+    internal class TableFromSnapshot
+    {
+        public Table Table { get; set; }
+
+        public Table FromSnapshot(NullableBinaryReader reader)
+        {
+            Table = new Table();
+            Read(Table, reader);
+            return Table;
+        }
+
+        protected static void Read(Table table, NullableBinaryReader reader)
+        {
+            reader.ReadSingle();
+            table.Owner = reader.ReadString();
+            table.Name = reader.ReadString();
+            table.SysobjectID = reader.ReadInt32();
+            table.CaseSensitive = reader.ReadBoolean();
+            table.Authorization = reader.ReadString();
+            table.Fields = FieldsFromSnapshot.Deserialize(reader);
+            table.Indexes = new Indexes(reader);
+            table.CheckConstraints = new CheckConstraints(reader);
+            table.ForeignKeys = new ForeignKeys(reader);
+            table.Triggers = new Triggers(reader);
+            table.Permissions = new Permissions(reader);
+            table.ExtendedProperties = new ExtendedProperties(reader);
+            table.ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+        }
+
+        internal void PatchUpAfterDeserialization(Database database)
+        {
+            Table.PatchUpAfterDeserialization(database);
+            Table.CheckConstraints.PatchUpAfterDeserialization(Table);
+            Table.ForeignKeys.PatchUpAfterDeserialization(Table);
+        }
+
+        internal void PatchUpAfterDeserialization2(Database database)
+        {
+            Table.Indexes.PatchUpAfterDeserialization2();
+        }
+
+        /// <summary>
+        /// Snapshots written here keep no partitioning, so there is nothing to restore.
+        /// </summary>
+        internal void PatchUpAfterDeserializationPartitions(Database database)
+        {
+        }
+    }
+
+    internal sealed class FileTableFromSnapshot : TableFromSnapshot
+    {
+        public FileTable FTFromSnapshot(NullableBinaryReader reader)
+        {
+            var fileTable = new FileTable(null, null, 0, false);
+            Read(fileTable, reader);
+            fileTable.DirectoryName = reader.ReadString();
+            fileTable.FilenameCollationName = reader.ReadString();
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+                fileTable.SystemDefinedObjectIDs.Add(reader.ReadInt32());
+            Table = fileTable;
+            return fileTable;
+        }
+    }
+
+    /// <summary>
+    /// Writes a column as <see cref="FieldsFromSnapshot"/> reads it.
+    /// </summary>
+    internal static class FieldToSnapshot
+    {
+        internal static void Serialize(Field field, NullableBinaryWriter writer)
+        {
+            writer.Write(field.Name);
+            writer.Write(field.Ordinal);
+            writer.Write(field.ColumnID);
+            writer.Write((int)field.SqlTypeInfo.SqlType);
+            writer.Write(field.SqlTypeInfo.TypeName);
+            writer.Write(field.SqlTypeInfo.TypeSchemaName);
+            writer.Write(field.SqlTypeInfo.DefinedSize);
+            writer.Write(field.SqlTypeInfo.Precision);
+            writer.Write(field.SqlTypeInfo.Scale);
+            writer.Write(field.AllowNulls);
+            writer.Write(field.Identity);
+            writer.Write(field.IdentitySeed.ToString());
+            writer.Write(field.IdentityIncrement);
+            writer.Write(field.Computed);
+            writer.Write(field.ComputedText);
+            writer.Write(field.Persisted);
+            writer.Write(field.Collation);
+            writer.Write(field.DRIDefault);
+            writer.Write(field.DRIDefaultIsSystemNamed);
+            writer.Write(field.DefaultText);
+            writer.Write(field.RowGUIDCol);
+            writer.Write(field.NotForReplication);
+            writer.Write(field.Sparse);
+            writer.Write(field.Filestream);
+        }
+    }
+
+    internal static class FieldsFromSnapshot
+    {
+        internal static Fields Deserialize(NullableBinaryReader reader)
+        {
+            return SerializableCollection<IField>.ReadCollectionFromSnapshot(reader, ReadField,
+                (caseSensitive, count) => new Fields(caseSensitive, count), (fields, field) => fields.Add(field));
+        }
+
+        private static IField ReadField(NullableBinaryReader reader)
+        {
+            var field = new Field(reader.ReadString());
+            field.Ordinal = reader.ReadInt32();
+            field.ColumnID = reader.ReadInt32();
+            field.SqlTypeInfo.SqlType = (SqlType)reader.ReadInt32();
+            field.SqlTypeInfo.TypeName = reader.ReadString();
+            field.SqlTypeInfo.TypeSchemaName = reader.ReadString();
+            field.SqlTypeInfo.DefinedSize = reader.ReadInt32();
+            field.SqlTypeInfo.Precision = reader.ReadInt32();
+            field.SqlTypeInfo.Scale = reader.ReadInt32();
+            field.AllowNulls = reader.ReadBoolean();
+            field.Identity = reader.ReadBoolean();
+            field.IdentitySeed = System.Data.SqlTypes.SqlDecimal.Parse(reader.ReadString());
+            field.IdentityIncrement = reader.ReadInt64();
+            field.Computed = reader.ReadBoolean();
+            field.ComputedText = reader.ReadString();
+            field.Persisted = reader.ReadBoolean();
+            field.Collation = reader.ReadString();
+            field.DRIDefault = reader.ReadString();
+            field.DRIDefaultIsSystemNamed = reader.ReadBoolean();
+            field.DefaultText = reader.ReadString();
+            field.RowGUIDCol = reader.ReadBoolean();
+            field.NotForReplication = reader.ReadBoolean();
+            field.Sparse = reader.ReadBoolean();
+            field.Filestream = reader.ReadBoolean();
+            return field;
+        }
+    }
+}
