@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.Shared.SQL.SmartAssemblyAttributes;

@@ -1,3 +1,6 @@
+using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+
 namespace ZalriLio.DalbeBex.Engine
 {
     internal abstract class DeploymentScriptStatementBase : IDeploymentScriptStatement

@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using ZalriLio.DalbeBex.Engine.Deployment.Sections;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncToScript;

@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Interfaces;

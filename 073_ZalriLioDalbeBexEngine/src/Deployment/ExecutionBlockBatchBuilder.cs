@@ -1,3 +1,4 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;

@@ -8,6 +8,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
     using ZalriLio.DalbeBex.Engine.ReadFromFolder;
     using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
     using System.Collections.Generic;
+    using ZalriLio.Shared.SQL.ExecutionBlock;
     using System.ComponentModel;
 
     /// <summary>

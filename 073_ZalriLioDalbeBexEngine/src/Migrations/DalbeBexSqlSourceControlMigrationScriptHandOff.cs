@@ -1,5 +1,6 @@
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.IO.Serialization;
+using ZalriLio.Legacy.Serialization;
 using ZalriLio.Shared.Utils.SmartAssembly;
 
 namespace ZalriLio.DalbeBex.Engine.Migrations

@@ -1,7 +1,7 @@
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using System.IO;
 using System.Text;
-using ZalriLio.DalbeBex.Engine.ASTParser;
 using ZalriLio.DalbeBex.Engine.Sources;
 
 namespace ZalriLio.DalbeBex.Engine.Migrations

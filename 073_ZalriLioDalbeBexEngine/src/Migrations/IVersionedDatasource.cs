@@ -1,3 +1,5 @@
+using ZalriLio.Shared.SQL;
+
 namespace ZalriLio.DalbeBex.Engine.Migrations
 {
     /// <summary>

@@ -1,0 +1,24 @@
+namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
+{
+	/// <summary>
+	/// Creates a sequence.
+	/// </summary>
+	internal class CreateSequenceStatement : DeploymentScriptStatementBase<Sequence>
+	{
+		public CreateSequenceStatement(Sequence sequence, Options? options = null)
+			: base(sequence, BatchType.DataDefinition, ObjectType.Sequence, options)
+		{}
+
+		public Sequence Sequence { get { return Item1; } }
+
+		public override string Accept(ISqlGenerator visitor)
+		{
+			return visitor.SqlFor(this);
+		}
+
+		public override bool Equals(IDeploymentScriptStatement other)
+		{
+			return EqualsImpl(other as CreateSequenceStatement);
+		}
+	}
+}
