@@ -27,7 +27,7 @@ namespace ZalriLio.DalbeBex.Engine
             SysobjectID = sysobjectId;
             ID = sysobjectId;
             CaseSensitive = caseSensitive;
-            ExecuteAsType = ExecuteAs.Caller;
+            ExecuteAsType = global::ZalriLio.DalbeBex.Engine.ExecuteAs.Caller;
             FunctionType = FunctionType.Unknown;
             Parameters = new Parameters();
             DependentUDTs = new UserDefinedTypes(caseSensitive);
@@ -100,7 +100,7 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(AssemblyMethod);
             writer.Write((int)ExecuteAsType);
             // The user is kept by name and found again after the whole model is read.
-            writer.Write(ExecuteAs != null ? ExecuteAs.Name : ExecuteAsFromScripts);
+            writer.Write(ExecuteAs != null ? ExecuteAs.FullyQualifiedName : ExecuteAsFromScripts);
             writer.Write(LastModified.ToBinary());
             writer.Write(Authorization);
             writer.Write((int)FunctionType);
@@ -131,7 +131,7 @@ namespace ZalriLio.DalbeBex.Engine
             if (ReturnParameter != null)
                 ReturnParameter.PatchUpAfterDeserialization(database);
             ResolveAssembly(database);
-            if (ExecuteAsType == ExecuteAs.User && ExecuteAsFromScripts != null && database.Users != null)
+            if (ExecuteAsType == global::ZalriLio.DalbeBex.Engine.ExecuteAs.User && ExecuteAsFromScripts != null && database.Users != null)
             {
                 ExecuteAs = database.Users[ExecuteAsFromScripts];
                 ExecuteAsFromScripts = null;
@@ -298,7 +298,7 @@ namespace ZalriLio.DalbeBex.Engine
 
             if (ExecuteAsType != other.ExecuteAsType)
                 yield return Difference("Execute as", x => x.ExecuteAsType, other);
-            else if (ExecuteAsType == ExecuteAs.User && !Utils.IdenticalStrings(ExecuteAsName, other.ExecuteAsName, options))
+            else if (ExecuteAsType == global::ZalriLio.DalbeBex.Engine.ExecuteAs.User && !Utils.IdenticalStrings(ExecuteAsName, other.ExecuteAsName, options))
                 yield return Difference("Execute as user", x => x.ExecuteAsName, other);
 
             if (!options.AreAnyEnabled(Options.IgnoreSchemaObjectAuthorization) && !AuthorizationEquals(other, options))
@@ -383,13 +383,13 @@ namespace ZalriLio.DalbeBex.Engine
                 sb.Append("\r\nRETURNS TABLE");
             switch (ExecuteAsType)
             {
-                case ExecuteAs.Owner:
+                case global::ZalriLio.DalbeBex.Engine.ExecuteAs.Owner:
                     sb.Append("\r\nWITH EXECUTE AS OWNER");
                     break;
-                case ExecuteAs.Dbo:
+                case global::ZalriLio.DalbeBex.Engine.ExecuteAs.Dbo:
                     sb.Append("\r\nWITH EXECUTE AS SELF");
                     break;
-                case ExecuteAs.User:
+                case global::ZalriLio.DalbeBex.Engine.ExecuteAs.User:
                     sb.Append("\r\nWITH EXECUTE AS N'" + (ExecuteAsName ?? string.Empty).Replace("'", "''") + "'");
                     break;
             }

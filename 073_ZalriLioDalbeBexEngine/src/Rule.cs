@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
+using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
+using ZalriLio.DalbeBex.Engine.DatabaseObjects;
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// A rule created with CREATE RULE (the old-style bindable kind): its definition text, bound to
+    /// columns and types with sp_bindrule.
+    /// </summary>
+    public sealed class Rule : SchemaObject, IPatchUpAfterDeserialization, ISqlComparable, ISysobjectIdentifiable, ITextObject
+    {
+        internal Rule(string owner, string name, int id, bool caseSensitive)
+        {
+            CaseSensitive = caseSensitive;
+            Owner = owner;
+            Name = name;
+            ID = id;
+            SysobjectID = id;
+            ExtendedProperties = new ExtendedProperties(caseSensitive);
+        }
+
+        /// <summary>
+        /// Read order mirrors Serialize.
+        /// </summary>
+        internal Rule(NullableBinaryReader reader)
+        {
+            reader.ReadSingle();
+            Name = reader.ReadString();
+            Owner = reader.ReadString();
+            ID = reader.ReadInt32();
+            CaseSensitive = reader.ReadCaseSensitivityBoolean();
+            Text = reader.ReadString();
+            SysobjectID = reader.ReadInt32();
+            QuotedIdentifierOn = reader.ReadBoolean();
+            ExtendedProperties = new ExtendedProperties(reader);
+            ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+        }
+
+        internal void Serialize(NullableBinaryWriter writer)
+        {
+            writer.Write(13.32f);
+            writer.Write(Name);
+            writer.Write(Owner);
+            writer.Write(ID);
+            writer.Write(CaseSensitive);
+            writer.Write(Text);
+            writer.Write(SysobjectID);
+            writer.Write(QuotedIdentifierOn);
+            ExtendedProperties.Serialize(writer);
+            ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+        }
+
+        public void PatchUpAfterDeserialization(Database database)
+        {
+            Database = database;
+            ExtendedProperties.PatchUpAfterDeserialization(database);
+        }
+
+        public override ObjectType ObjectType
+        {
+            get { return ObjectType.Rule; }
+        }
+
+        public string Text { get; internal set; }
+
+        public int SysobjectID { get; internal set; }
+
+        public bool QuotedIdentifierOn { get; internal set; }
+
+        public override bool Equals(IDatabaseObject target, ComparisonContext context)
+        {
+            var other = target as Rule;
+            return other != null && !CompareWith(other, context).Any();
+        }
+
+        IEnumerable<EqualityDifference> ISqlComparable.CompareWith(ISqlComparable obj, ComparisonContext context)
+        {
+            return CompareWith((Rule)obj, context);
+        }
+
+        internal IEnumerable<EqualityDifference> CompareWith(Rule other, ComparisonContext context)
+        {
+            var options = context.Options;
+            if (!ModuleText.Identical(Text, other.Text, options))
+                yield return Difference(x => x.Text, other);
+
+            if (!options.AreAllEnabled(Options.IgnoreExtendedProperties))
+            {
+                foreach (var diff in global::ZalriLio.DalbeBex.Engine.ExtendedProperties.CompareWith(ExtendedProperties, other.ExtendedProperties, context))
+                    yield return AddContext(diff, other);
+            }
+            yield break;
+        }
+
+        private EqualityDifference Difference<T>(Expression<Func<Rule, T>> expr, Rule other)
+        {
+            return AddContext(EqualityDifferenceFactory.Difference(expr, this, other), other);
+        }
+
+        private EqualityDifference Difference<T>(string name, Expression<Func<Rule, T>> expr, Rule other)
+        {
+            return AddContext(EqualityDifferenceFactory.Difference(name, expr, this, other), other);
+        }
+
+        private EqualityDifference AddContext(EqualityDifference diff, Rule other)
+        {
+            return EqualityDifferenceFactory.AddContext(diff, "Rule", this, other);
+        }
+
+        /// <summary>
+        /// The CREATE statement, with an existence test when the options ask for one.
+        /// </summary>
+        internal string GetCreateSql(Options options)
+        {
+            return Text;
+        }
+
+        internal void GetSql(ISqlSectionBuilder sqlBuilder, Options options)
+        {
+            sqlBuilder.AddBatch(new ArbitrarySqlStatement(ExistenceChecker.AddCreateTestIfNeeded(this, GetCreateSql(options), options), BatchType.DataDefinition, ObjectType));
+            sqlBuilder.AddErrorHandling(options);
+        }
+
+        public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
+        {
+            var regions = new Regions();
+            var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
+            GetSql(writer, options);
+            regions.Add(new Region("Rule", writer.ToString()));
+            ExtendedProperties.AddRegion(regions, options, targetFeatures);
+            return regions;
+        }
+    }
+
+    /// <summary>
+    /// Collection of <see cref="Rule"/> objects
+    /// </summary>
+    public sealed class Rules : SerializableDatabaseObjectCollection<Rule>, IPatchUpAfterDeserialization
+    {
+        internal Rules(NullableBinaryReader reader) : base(reader) { }
+
+        internal Rules(bool caseSensitive)
+            : base(caseSensitive)
+        {
+        }
+
+        protected internal override void SerializeItem(Rule value, NullableBinaryWriter writer)
+        {
+            value.Serialize(writer);
+        }
+
+        protected internal override Rule DeserializeItem(NullableBinaryReader reader)
+        {
+            return new Rule(reader);
+        }
+
+        /// <summary>
+        /// Each item is patched before the collection rebuilds its keys.
+        /// </summary>
+        void IPatchUpAfterDeserialization.PatchUpAfterDeserialization(Database database)
+        {
+            foreach (var value in this)
+                value.PatchUpAfterDeserialization(database);
+            PatchUpAfterDeserialization();
+        }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
+using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// A synonym: another name for an object, possibly on another database or server.
+    /// </summary>
+    public sealed class Synonym : SchemaObject, IPatchUpAfterDeserialization, ISqlComparable
+    {
+        internal Synonym(bool caseSensitive)
+        {
+            CaseSensitive = caseSensitive;
+            ExtendedProperties = new ExtendedProperties(caseSensitive);
+        }
+
+        /// <summary>
+        /// Read order mirrors Serialize.
+        /// </summary>
+        internal Synonym(NullableBinaryReader reader)
+        {
+            reader.ReadSingle();
+            Name = reader.ReadString();
+            Owner = reader.ReadString();
+            ID = reader.ReadInt32();
+            CaseSensitive = reader.ReadCaseSensitivityBoolean();
+            ReferencedName = reader.ReadString();
+            ExtendedProperties = new ExtendedProperties(reader);
+            ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+        }
+
+        internal void Serialize(NullableBinaryWriter writer)
+        {
+            writer.Write(13.32f);
+            writer.Write(Name);
+            writer.Write(Owner);
+            writer.Write(ID);
+            writer.Write(CaseSensitive);
+            writer.Write(ReferencedName);
+            ExtendedProperties.Serialize(writer);
+            ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+        }
+
+        public void PatchUpAfterDeserialization(Database database)
+        {
+            Database = database;
+            ExtendedProperties.PatchUpAfterDeserialization(database);
+        }
+
+        public override ObjectType ObjectType
+        {
+            get { return ObjectType.Synonym; }
+        }
+
+        public string ReferencedName { get; internal set; }
+
+        public override bool Equals(IDatabaseObject target, ComparisonContext context)
+        {
+            var other = target as Synonym;
+            return other != null && !CompareWith(other, context).Any();
+        }
+
+        IEnumerable<EqualityDifference> ISqlComparable.CompareWith(ISqlComparable obj, ComparisonContext context)
+        {
+            return CompareWith((Synonym)obj, context);
+        }
+
+        internal IEnumerable<EqualityDifference> CompareWith(Synonym other, ComparisonContext context)
+        {
+            var options = context.Options;
+            if (!Utils.IdenticalStrings(ReferencedName, other.ReferencedName, options))
+                yield return Difference("Referenced object", x => x.ReferencedName, other);
+
+            if (!options.AreAllEnabled(Options.IgnoreExtendedProperties))
+            {
+                foreach (var diff in global::ZalriLio.DalbeBex.Engine.ExtendedProperties.CompareWith(ExtendedProperties, other.ExtendedProperties, context))
+                    yield return AddContext(diff, other);
+            }
+            yield break;
+        }
+
+        private EqualityDifference Difference<T>(Expression<Func<Synonym, T>> expr, Synonym other)
+        {
+            return AddContext(EqualityDifferenceFactory.Difference(expr, this, other), other);
+        }
+
+        private EqualityDifference Difference<T>(string name, Expression<Func<Synonym, T>> expr, Synonym other)
+        {
+            return AddContext(EqualityDifferenceFactory.Difference(name, expr, this, other), other);
+        }
+
+        private EqualityDifference AddContext(EqualityDifference diff, Synonym other)
+        {
+            return EqualityDifferenceFactory.AddContext(diff, "Synonym", this, other);
+        }
+
+        /// <summary>
+        /// The CREATE statement, with an existence test when the options ask for one.
+        /// </summary>
+        internal string GetCreateSql(Options options)
+        {
+            return "CREATE SYNONYM " + FullyQualifiedName + " FOR " + ReferencedName;
+        }
+
+        internal void GetSql(ISqlSectionBuilder sqlBuilder, Options options)
+        {
+            sqlBuilder.AddBatch(new ArbitrarySqlStatement(ExistenceChecker.AddCreateTestIfNeeded(this, GetCreateSql(options), options), BatchType.DataDefinition, ObjectType));
+            sqlBuilder.AddErrorHandling(options);
+        }
+
+        public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
+        {
+            var regions = new Regions();
+            var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
+            GetSql(writer, options);
+            regions.Add(new Region("Synonym", writer.ToString()));
+            ExtendedProperties.AddRegion(regions, options, targetFeatures);
+            return regions;
+        }
+    }
+}
