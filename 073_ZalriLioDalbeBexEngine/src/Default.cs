@@ -71,7 +71,6 @@ namespace ZalriLio.DalbeBex.Engine
 
         public string Text { get; internal set; }
 
-        public int SysobjectID { get; internal set; }
 
         public bool QuotedIdentifierOn { get; internal set; }
 

@@ -158,7 +158,6 @@ namespace ZalriLio.DalbeBex.Engine
             get { return "OBJECT"; }
         }
 
-        public int SysobjectID { get; internal set; }
 
         /// <summary>
         /// Key of the definition text in the database's comment store.

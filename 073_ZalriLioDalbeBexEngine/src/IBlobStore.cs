@@ -3,26 +3,27 @@ using System;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
-    /// Text and binary blobs of a database model (module definitions, assembly bytes, XML schema
-    /// texts) stored by object id.
+    /// Texts and bytes of a registered database kept by id, such as the definitions of views and
+    /// procedures, assembly files and XML schema texts.
     /// </summary>
-    internal interface IBlobStore : IDisposable
+    public interface IBlobStore : IDisposable
     {
         void StoreBlob(int id, string text);
-        void StoreBlob(int id, string text, bool decryptable);
-        void StoreBlobBytes(UInt64 id, byte[] bytes);
-        string GetBlob(int id);
-        byte[] GetBlobBytes(UInt64 id);
-        bool ContainsID(int id);
-        bool Decryptable(int id);
-    }
 
-    /// <summary>
-    /// An object whose definition is SQL text: procedures, functions, views, triggers, rules and
-    /// defaults.
-    /// </summary>
-    internal interface ITextObject
-    {
-        string Text { get; }
+        void StoreBlob(int id, string text, bool decryptable);
+
+        void StoreBlob(UInt64 id, string text, bool decryptable = true);
+
+        void StoreBlobBytes(UInt64 id, byte[] bytes);
+
+        string GetBlob(int id);
+
+        string GetBlob(UInt64 id);
+
+        byte[] GetBlobBytes(UInt64 id);
+
+        bool ContainsID(int id);
+
+        bool Decryptable(int id);
     }
 }
