@@ -3,7 +3,8 @@ using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
-    /// An owned database-level object that also has permissions and extended properties.
+    /// A database-level object (not in a schema) that has an owner, permissions and extended
+    /// properties, such as the Service Broker objects.
     /// </summary>
     public abstract class DatabaseObjectWithAuthorizationAndExtendedProperties : DatabaseObjectWithAuthorization
     {
@@ -13,15 +14,15 @@ namespace ZalriLio.DalbeBex.Engine
 
         public Permissions Permissions { get; protected internal set; }
 
-        public ExtendedProperties ExtendedProperties { get; protected internal set; }
+        public global::ZalriLio.DalbeBex.Engine.ExtendedProperties ExtendedProperties { get; protected internal set; }
 
         /// <summary>
-        /// Adds the regions that grant the object's permissions and set its extended properties,
-        /// which need the object to exist first.
+        /// Adds the permission regions, then the extended property region, after the object's own
+        /// region: both need the object to exist first.
         /// </summary>
-        internal void ScriptObjectPermissionsAndExtendedProperties(StringWriter writer, Regions regions, Options options, IFeatureChecker targetFeatures)
+        internal void ScriptObjectPermissionsAndExtendedProperties(StringWriter sqlBuilder, Regions regions, Options options, IFeatureChecker targetFeatures)
         {
-            Permissions.ScriptObjectPermissions(writer, regions, options, targetFeatures);
+            Permissions.ScriptObjectPermissions(sqlBuilder, regions, options, targetFeatures);
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
         }
     }

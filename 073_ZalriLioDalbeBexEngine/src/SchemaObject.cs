@@ -44,6 +44,8 @@ namespace ZalriLio.DalbeBex.Engine
             get { return ID; }
             internal set { ID = value; }
         }
+
+        public ExtendedProperties ExtendedProperties { get; protected internal set; }
     }
 
     /// <summary>
