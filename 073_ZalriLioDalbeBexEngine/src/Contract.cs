@@ -60,7 +60,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             Usages.PatchUpAfterDeserialization(database);
         }
 

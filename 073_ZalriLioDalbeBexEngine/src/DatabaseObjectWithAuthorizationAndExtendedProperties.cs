@@ -6,7 +6,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A database-level object (not in a schema) that has an owner, permissions and extended
     /// properties, such as the Service Broker objects.
     /// </summary>
-    public abstract class DatabaseObjectWithAuthorizationAndExtendedProperties : DatabaseObjectWithAuthorization
+    public abstract class DatabaseObjectWithAuthorizationAndExtendedProperties : DatabaseObjectWithAuthorization, IHasPermissions
     {
         internal DatabaseObjectWithAuthorizationAndExtendedProperties()
         {

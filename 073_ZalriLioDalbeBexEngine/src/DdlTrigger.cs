@@ -87,7 +87,7 @@ namespace ZalriLio.DalbeBex.Engine
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             ResolveAssembly(database);
             if (ExecuteAsType == global::ZalriLio.DalbeBex.Engine.ExecuteAs.User && ExecuteAsFromScripts != null && database.Users != null)
             {

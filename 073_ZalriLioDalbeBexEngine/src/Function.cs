@@ -126,7 +126,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             Parameters.PatchUpAfterDeserialization(database);
             if (ReturnParameter != null)
                 ReturnParameter.PatchUpAfterDeserialization(database);

@@ -60,7 +60,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             if (XmlCollectionNameFromDeserialization != null && database.XmlSchemaCollections != null)
                 XmlCollection = database.XmlSchemaCollections[XmlCollectionNameFromDeserialization];
         }

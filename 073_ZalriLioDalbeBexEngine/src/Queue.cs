@@ -83,7 +83,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             ((IPatchUpAfterDeserialization)EventNotifications).PatchUpAfterDeserialization(database);
             foreach (var notification in EventNotifications)
                 notification.Parent = this;

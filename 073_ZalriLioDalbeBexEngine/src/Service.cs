@@ -68,7 +68,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             if (QueueNameFromDeserialization != null && database.Queues != null)
             {
                 Queue = database.Queues[QueueNameFromDeserialization];

@@ -15,7 +15,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A symmetric key. Its key material never leaves the server, so it is described in a comment
     /// and not synchronized.
     /// </summary>
-    public sealed class SymmetricKey : DatabaseObjectWithAuthorization, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class SymmetricKey : DatabaseObjectWithAuthorization, IHasPermissions, IPatchUpAfterDeserialization, ISqlComparable
     {
         internal SymmetricKey(bool caseSensitive)
         {

@@ -66,7 +66,7 @@ namespace ZalriLio.DalbeBex.Engine
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
         }
 
         public override ObjectType ObjectType

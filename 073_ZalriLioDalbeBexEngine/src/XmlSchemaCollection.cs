@@ -59,7 +59,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             Database = database;
             Permissions.PatchUpAfterDeserialization(this);
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
         }
 
         public override ObjectType ObjectType
