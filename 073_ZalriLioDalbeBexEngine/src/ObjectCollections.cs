@@ -11,7 +11,7 @@ namespace ZalriLio.DalbeBex.Engine
 	/// Abstract base holding one collection per kind of schema object; derived classes fill the
 	/// protected fields and must implement Dispose.
 	/// </summary>
-	public abstract class ObjectCollections : IDatabaseObjects, IDisposable, IFullDatabaseObjects
+	public abstract partial class ObjectCollections : IDatabaseObjects, IDisposable, IFullDatabaseObjects
 	{
         protected Tables                        m_Tables;
         protected Functions                     m_Functions;
