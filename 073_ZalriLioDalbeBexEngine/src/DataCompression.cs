@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.DatabaseFromDatabasePopulator;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using ZalriLio.DalbeBex.Engine.Data;
+using ZalriLio.Shared.Utils;
 using ZalriLio.DalbeBex.Engine.IO;
 
 namespace ZalriLio.DalbeBex.Engine
