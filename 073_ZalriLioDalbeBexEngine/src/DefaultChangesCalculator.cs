@@ -1,5 +1,6 @@
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,5 +1,6 @@
 using System;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine {
     /// <summary>

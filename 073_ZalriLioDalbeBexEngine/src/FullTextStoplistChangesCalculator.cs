@@ -1,5 +1,6 @@
 using ZalriLio.DalbeBex.Engine.Helpers;
 using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -5,6 +5,7 @@ using ZalriLio.Shared.ComparisonInterfaces.ChangeBatching;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Shared.ComparisonInterfaces;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine {
     /// <summary>

@@ -6,6 +6,7 @@ using ZalriLio.DalbeBex.Engine.Helpers;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,3 +1,5 @@
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+
 namespace ZalriLio.DalbeBex.Engine
 {
     ///<summary>

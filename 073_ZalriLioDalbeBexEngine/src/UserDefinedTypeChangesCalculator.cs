@@ -3,6 +3,7 @@ using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.SqlServerRules;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.Utils.Exceptions;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 
 /*

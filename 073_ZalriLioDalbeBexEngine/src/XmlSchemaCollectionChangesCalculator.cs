@@ -6,6 +6,7 @@ using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.DatabaseObjectCollections;
 using IndexesExtensions = ZalriLio.DalbeBex.Engine.DatabaseObjectCollections.IndexesExtensions;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {
