@@ -1,6 +1,3 @@
-using ZalriLio.DalbeBex.Engine.Backups;
-using ZalriLio.Shared.SQL.ExecutionPlan;
-using ZalriLio.DalbeBex.Engine.WhereToStringConversions;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,6 +1,5 @@
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL.ExecutionBlock;
-using ZalriLio.DalbeBex.Engine.Report;
 
 namespace ZalriLio.DalbeBex.Engine
 {

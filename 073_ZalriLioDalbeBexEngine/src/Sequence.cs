@@ -6,9 +6,7 @@ using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.ExtendedProperties.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.ExtendedProperties;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
 

@@ -7,7 +7,6 @@ using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.Extensions;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
