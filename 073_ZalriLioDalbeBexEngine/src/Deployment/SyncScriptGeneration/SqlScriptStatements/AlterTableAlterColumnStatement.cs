@@ -1,4 +1,4 @@
-namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.AlterColumnStatements
+namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
 {
 	/// <summary>
 	/// Alters a column's definition; TargetNullability, when set, overrides the column's own nullability.

@@ -1,5 +1,4 @@
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.SecurityObjects;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
 {

@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TableObjects.IndexObjects;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
 {

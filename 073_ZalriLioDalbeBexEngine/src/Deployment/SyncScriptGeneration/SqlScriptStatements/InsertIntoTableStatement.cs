@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.SourceControl;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
 {

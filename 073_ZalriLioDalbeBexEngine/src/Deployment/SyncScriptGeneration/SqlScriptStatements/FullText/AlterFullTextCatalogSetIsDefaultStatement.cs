@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.FullText;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.FullText
 {

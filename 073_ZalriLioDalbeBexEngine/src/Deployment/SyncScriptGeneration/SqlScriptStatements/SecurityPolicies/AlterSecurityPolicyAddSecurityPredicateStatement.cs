@@ -1,6 +1,4 @@
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TableObjects;
-using ZalriLio.DalbeBex.Engine.Extensions;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.SecurityPolicies
 {

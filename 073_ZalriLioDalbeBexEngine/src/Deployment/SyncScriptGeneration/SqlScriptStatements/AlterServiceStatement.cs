@@ -1,4 +1,4 @@
-namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.AlterServiceStatements
+namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements
 {
 	/// <summary>
 	/// Moves a service broker service onto its queue (ALTER SERVICE ... ON QUEUE).
