@@ -1,4 +1,3 @@
-using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using ZalriLio.DalbeBex.Engine.Deployment.Sections;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncToScript;

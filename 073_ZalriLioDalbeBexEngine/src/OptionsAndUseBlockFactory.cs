@@ -1,4 +1,3 @@
-using ZalriLio.Shared.SQL.ExecutionBlock;
 using System;
 using System.Collections.Generic;
 using System.Linq;

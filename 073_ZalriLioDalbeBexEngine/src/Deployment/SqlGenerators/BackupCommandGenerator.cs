@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.DalbeBex.Engine.Deployment.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.SmartAssembly;
 

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.ASTUtils;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.Messaging;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.SessionControlStatements;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.SqlCodeStructure;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Model.Options;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
-using ZalriLio.DalbeBex.Engine.Shared.Extensions;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils;
@@ -34,7 +28,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 			m_TargetDatabaseName = targetDatabaseName;
 		}
 
-		public IExecutionBlock GetOptionsAndUseBlock(Options.Options options, Messages warningsToAddTo)
+		public IExecutionBlock GetOptionsAndUseBlock(Options options, Messages warningsToAddTo)
 		{
 			var blockBuilder = new ExecutionBlockBatchBuilder();
 			var sqlBuilder = blockBuilder.WrapInSectionBuilder(options, m_SupportedFeatures);
@@ -50,14 +44,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 			return blockBuilder.ExecutionBlock;
 		}
 
-		internal IEnumerable<MessageBase> WriteScriptInitializationStatements(Options.Options options, SectionBuilder sqlBuilder)
+		internal IEnumerable<MessageBase> WriteScriptInitializationStatements(Options options, SectionBuilder sqlBuilder)
 		{
 			var messages = new List<MessageBase>();
 
 			// First force the use of the default options then call the options that have been specified, they will override the defaults
 			sqlBuilder.ForceSetOptionsAsBatch(SqlSetOptions.CreateDefault());
 
-			if (options.AreAnyEnabled(Options.Options.AddDatabaseUseStatement))
+			if (options.AreAnyEnabled(Options.AddDatabaseUseStatement))
 			{
 				// When the target cannot switch databases, no USE batch is written and a warning
 				// is recorded instead, so the script runs against whatever database the connection
@@ -78,7 +72,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 			// Transaction safety is written only when the script manages its own transaction; with
 			// NoTransactions or AssumeAlreadyInTransaction set, neither XACT_ABORT nor the
 			// isolation level is emitted.
-			if (!options.AreAnyEnabled(Options.Options.NoTransactions, Options.Options.AssumeAlreadyInTransaction))
+			if (!options.AreAnyEnabled(Options.NoTransactions, Options.AssumeAlreadyInTransaction))
 			{
 				sqlBuilder.SetOption(SqlSetOption.XACT_ABORT, true);
 				sqlBuilder

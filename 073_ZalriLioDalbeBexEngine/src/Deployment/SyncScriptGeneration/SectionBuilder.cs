@@ -75,14 +75,30 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
             Add(ErrorHandlingSetNoExecStatement.Instance);
         }
 
+        /// <summary>
+        /// Writes every option of the set as SET statements (one for those on, one for those off)
+        /// whatever the section is thought to have set already; the filter still records them.
+        /// </summary>
+        public void ForceSetOptionsAsBatch(SqlSetOptions sqlSetOptions)
+        {
+            foreach (var value in new[] { true, false })
+            {
+                var setOptions = sqlSetOptions.GetOptionsSetTo(value).ToList();
+                if (setOptions.Count > 0)
+                    Add(new SqlSetStatement(setOptions, value), true);
+            }
+        }
+
         public void AddPrintStatement(Options options, string message)
         {
             Add(new PrintStatement(message));
         }
 
-        private void Add(IDeploymentScriptStatement statement)
+        private void Add(IDeploymentScriptStatement statement, bool force = false)
         {
             var kept = m_Filter != null ? m_Filter.GetFiltered(statement).ToList() : new List<IDeploymentScriptStatement> { statement };
+            if (force && kept.Count == 0)
+                kept.Add(statement);
             foreach (var keptStatement in kept)
             {
                 m_DeploymentScriptStatements.Add(keptStatement);

@@ -3,13 +3,13 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStat
 	/// <summary>
 	/// Alters a column's definition; TargetNullability, when set, overrides the column's own nullability.
 	/// </summary>
-	internal class AlterTableAlterColumnStatement : DeploymentScriptStatementBase<Field, bool?>
+	internal class AlterTableAlterColumnStatement : DeploymentScriptStatementBase<IField, bool?>
 	{
-		public AlterTableAlterColumnStatement(Field field, bool? targetNullability, Options? options = null)
+		public AlterTableAlterColumnStatement(IField field, bool? targetNullability, Options? options = null)
 			: base(field, targetNullability, BatchType.DataDefinition, ObjectType.Column, options)
 		{}
 
-		public Field Field { get { return Item1; } }
+		public IField Field { get { return Item1; } }
 		public bool? TargetNullability { get { return Item2; } }
 
 		public override string Accept(ISqlGenerator visitor)
