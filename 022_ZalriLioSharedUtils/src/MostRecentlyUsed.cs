@@ -5,8 +5,6 @@ using Microsoft.Win32;
 
 namespace ZalriLio.Shared.Utils
 {
-    using Registry = Microsoft.Win32.Registry;
-
     /// <summary>
     /// This class manages a registry based MRU, for use with ZalriLio developer
     /// tools. This class certainly does not perform very well, and not sure it
@@ -61,10 +59,10 @@ namespace ZalriLio.Shared.Utils
 
             try
             {
-                userRoot = Registry.CurrentUser.OpenSubKey(m_MRURegistryKey);
+                userRoot = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(m_MRURegistryKey);
                 if (userRoot == null)
                 {
-                    userRoot = Registry.CurrentUser.CreateSubKey(m_MRURegistryKey);
+                    userRoot = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(m_MRURegistryKey);
                     // Offset 0 makes the first added item land in slot "1".
                     userRoot.SetValue("offset", 0);
                 }
@@ -97,7 +95,7 @@ namespace ZalriLio.Shared.Utils
 
             try
             {
-                userRoot = Registry.CurrentUser.OpenSubKey(m_MRURegistryKey);
+                userRoot = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(m_MRURegistryKey);
 
                 // The values form a ring: slots "1" to max hold entries and "offset" names the
                 // newest. A missing key or offset throws here and leaves the list empty.
@@ -152,7 +150,7 @@ namespace ZalriLio.Shared.Utils
 
             try
             {
-                userRoot = Registry.CurrentUser.OpenSubKey(m_MRURegistryKey, true);
+                userRoot = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(m_MRURegistryKey, true);
                 int offset;
 
                 // With no values yet, start before slot 1.
