@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -8,6 +9,7 @@ using Xunit;
 using ZalriLio.Shared.Controls;
 using ZalriLio.Shared.Controls.SQL.SQLLexer;
 using ZalriLio.Shared.Controls.UI;
+using Legacy = ZalriLio.Legacy.ProgressTasks;
 
 namespace Backend.Tests.SharedControls
 {
@@ -119,6 +121,60 @@ namespace Backend.Tests.SharedControls
             Assert.Equal(Color.OrangeRed, tokens.Single(t => t.Text == "'a'").Color);
             Assert.Equal(Color.Green, tokens.Single(t => t.Text.StartsWith("--")).Color);
             Assert.Equal(Color.Blue, tokens.Single(t => t.Text == "FROM").Color);
+        }
+        private sealed class CopyWork : Legacy.ICancellable
+        {
+            public Legacy.StatusEventHandler Status { get; set; }
+            public void CancelOperation() { }
+
+            public void Copy()
+            {
+                var tracker = new Legacy.ProgressPercentageTracker(this) { Message = "Copying", LowerLimit = 0, UpperLimit = 2 };
+                tracker.Increment();
+                tracker.Increment();
+            }
+
+            public void Fail()
+            {
+                throw new InvalidOperationException("Disk full");
+            }
+        }
+
+        [Fact]
+        public void ProgressDialogRunsTasksAndShowsWhyAFailedOneStopped()
+        {
+            var work = new CopyWork();
+            using (var dialog = new ProgressDialogEx { TitleRunning = "Copying", TitleSuccess = "Copied", AutoQuitDialogBox = true })
+            {
+                var tasks = new List<Legacy.ProgressTask> { new Legacy.ProgressTask(work.Copy, work) { TaskName = "Copy" }, new Legacy.ProgressTask { TaskName = "Done" } };
+                dialog.SetTasks(tasks);
+                Assert.Equal(Legacy.ProgressExecResult.OK, dialog.Run());
+                Assert.Equal("Copied", dialog.Text);
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                Assert.All(tasks, t => Assert.Equal(Legacy.PROGRESS_TASK_ITEM.FINISHED, t.State));
+            }
+
+            // A failed task leaves the dialog open on its details until the user closes it.
+            using (var dialog = new ProgressDialogEx { TitleAborted = "Copy failed", AutoQuitDialogBox = true })
+            {
+                Exception seen = null;
+                dialog.WorkerThreadExceptionEvent += (s, e) => seen = e.WorkerException;
+                var failing = new Legacy.ProgressTask(work.Fail, work) { TaskName = "Copy" };
+                dialog.SetTasks(new List<Legacy.ProgressTask> { failing });
+                EventHandler closeWhenStopped = null;
+                closeWhenStopped = (s, e) =>
+                {
+                    if (dialog.Text != "Copy failed") return;
+                    Application.Idle -= closeWhenStopped;
+                    ((Button)dialog.Controls.Find("m_Button", true).Single()).PerformClick();
+                };
+                Application.Idle += closeWhenStopped;
+                Assert.Equal(Legacy.ProgressExecResult.Error, dialog.Run());
+                Assert.Equal("Disk full", seen.Message);
+                Assert.Equal("Disk full", dialog.Controls.Find("m_Details", true).Single().Text);
+                Assert.Equal(Legacy.PROGRESS_TASK_ITEM.ABORTED, failing.State);
+                Assert.Equal(DialogResult.Abort, dialog.DialogResult);
+            }
         }
     }
 }
