@@ -280,7 +280,7 @@ internal class MemorySnapshot : IDisposable
         for (uint ui = 0; ui < uanobj; ui++)
         {
             ObjectInfo ocf = b.ReadObjectInfo(TargetArchitecture);
-            objectInfos.GetObjectAddresses()[ui] = ocf.address;
+            objectInfos.UniqueIds[ui] = ocf.address;
             objectInfos.GetObjects()[ui] = ocf;
         }
 

@@ -11,7 +11,7 @@ namespace ZalriLio.Licensing.Client
     /// the serial number, edition and the signed activation key that proves it.
     /// </summary>
     [Serializable]
-    public class Licence : ICloneable
+    public partial class Licence : ICloneable
     {
         /// <summary>Length of the trial that starts when a product's licence is first created.</summary>
         public const int TrialDays = 14;

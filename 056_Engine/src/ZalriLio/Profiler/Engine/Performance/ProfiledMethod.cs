@@ -84,7 +84,7 @@ namespace ZalriLio.Profiler.Engine.Performance
         {
             get
             {
-                string[] fullPaths = methodInfo.FileNames;
+                string[] fullPaths = methodInfo.GetFileNames();
 
                 if (fullPaths.Length == 0)
                     return string.Empty;

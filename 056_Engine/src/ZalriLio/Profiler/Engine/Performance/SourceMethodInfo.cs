@@ -52,7 +52,7 @@ namespace ZalriLio.Profiler.Engine.Performance
 				if (firstLine>=0)
 					return firstLine;
 				else
-					return info.FirstLine;
+					return info.GetLineNumber();
 			}
 			set
 			{
