@@ -76,13 +76,13 @@ class IisSupportInspector : IisInspectorBase
 
 												case Windows2000Edition.Unknown:
 												default:
-													this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownWin2KEdition();
+													this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownWin2KEdition;
 													break;
 											}
 										}
 										else
 										{
-											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemWin2KEdition();
+											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemWin2KEdition;
 										}
 										break;
 
@@ -105,18 +105,18 @@ class IisSupportInspector : IisInspectorBase
 													break;
 
 												case WindowsXPEdition.Home:
-													this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.UnsupportedXPVersion(), winXPVer.Edition);
+													this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.UnsupportedXPVersion, winXPVer.Edition);
 													break;
 
 												case WindowsXPEdition.Unknown:
 												default:
-													this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownXPEdition();
+													this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownXPEdition;
 													break;
 											}
 										}
 										else
 										{
-											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemXPEdition();
+											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemXPEdition;
 										}
 										break;
 
@@ -141,7 +141,7 @@ class IisSupportInspector : IisInspectorBase
 
 												case WindowsServer2003Edition.Unknown:
 												default:
-													this.FriendlyErrorMessage = LocalIisInspectorStrings.Unknown2K3Edition();
+													this.FriendlyErrorMessage = LocalIisInspectorStrings.Unknown2K3Edition;
 													break;
 											}
 										}
@@ -151,12 +151,12 @@ class IisSupportInspector : IisInspectorBase
 										}
 										else
 										{
-											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblem2K3Edition();
+											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblem2K3Edition;
 										}
 										break;
 
 									default:
-										this.FriendlyErrorMessage = LocalIisInspectorStrings.MaybeUnsupportedWindowsVersion();
+										this.FriendlyErrorMessage = LocalIisInspectorStrings.MaybeUnsupportedWindowsVersion;
 										break;
 								}
 								break;
@@ -212,19 +212,19 @@ class IisSupportInspector : IisInspectorBase
 											case Windows6Edition.EnterpriseN:
 											case Windows6Edition.UltimateN:
 											default:
-												this.FriendlyErrorMessage = LocalIisInspectorStrings.Unknown2008Edition();
+												this.FriendlyErrorMessage = LocalIisInspectorStrings.Unknown2008Edition;
 												break;
 											// Unlicensed sits after the default label, but C#
 											// matches case labels by value, so unlicensed servers
 											// still get their own message.
 											case Windows6Edition.Unlicensed:
-												this.FriendlyErrorMessage = LocalIisInspectorStrings.NotSupportedOnUnlicensed2008();
+												this.FriendlyErrorMessage = LocalIisInspectorStrings.NotSupportedOnUnlicensed2008;
 												break;
 										}
 									}
 									else
 									{
-										this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblem2008Edition();
+										this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblem2008Edition;
 									}
 								}
 								else if (this.operatingSystemVersionDetectedByHeuristic is IWindows6Version)
@@ -247,23 +247,23 @@ class IisSupportInspector : IisInspectorBase
 										case Windows6Edition.HomeBasic:
 										case Windows6Edition.HomeBasicN:
 										case Windows6Edition.Starter:
-											this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.UnsupportedVistaVersion(), ((IWindows6Version)this.operatingSystemVersionDetectedByHeuristic).Edition);
+											this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.UnsupportedVistaVersion, ((IWindows6Version)this.operatingSystemVersionDetectedByHeuristic).Edition);
 											break;
 										case Windows6Edition.Unlicensed:
-											this.FriendlyErrorMessage = LocalIisInspectorStrings.NotSupportedOnUnlicensedVista();
+											this.FriendlyErrorMessage = LocalIisInspectorStrings.NotSupportedOnUnlicensedVista;
 											break;
 										default:
-											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownVistaEdition();
+											this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownVistaEdition;
 											break;
 									}
 								}
 								else
 								{
-									this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemVistaEdition();
+									this.FriendlyErrorMessage = LocalIisInspectorStrings.UnknownProblemVistaEdition;
 								}
 								break;
 							default:
-								this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.DefinitelyUnsupportedWindowsVersion(), this.operatingSystemVersionDetectedByHeuristic.MajorVersion, this.operatingSystemVersionDetectedByHeuristic.MinorVersion);
+								this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.DefinitelyUnsupportedWindowsVersion, this.operatingSystemVersionDetectedByHeuristic.MajorVersion, this.operatingSystemVersionDetectedByHeuristic.MinorVersion);
 								break;
 						}
 					}
@@ -272,7 +272,7 @@ class IisSupportInspector : IisInspectorBase
 						// Fallback - error attempting to detect OS version
 						// This class will flag that Windows is not supported
 						this.operatingSystemVersionDetectedByHeuristic = new UnknownWindowsOsVersion();
-						this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.ErrOccurredDetectingWindowsVersion(), wvde.Message);
+						this.FriendlyErrorMessage = String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.ErrOccurredDetectingWindowsVersion, wvde.Message);
 						if (log.IsWarnEnabled)
 						{
 							log.Warn("Unable to determine Windows OS version.", wvde);
@@ -345,12 +345,12 @@ class IisSupportInspector : IisInspectorBase
 										break;
 
 									case IisVersionNumber.NotInstalled:
-										this.SetFriendlyErrorMessage(LocalIisInspectorStrings.IisNotInstalled());
+										this.SetFriendlyErrorMessage(LocalIisInspectorStrings.IisNotInstalled);
 										this.isIisInstalled = TriState.False;
 										break;
 
 									default:
-										this.SetFriendlyErrorMessage(LocalIisInspectorStrings.CannotDetermineIfIisInstalled());
+										this.SetFriendlyErrorMessage(LocalIisInspectorStrings.CannotDetermineIfIisInstalled);
 										this.isIisInstalled = TriState.Unknown;
 										break;
 								}
@@ -666,7 +666,7 @@ class IisSupportInspector : IisInspectorBase
 
 		try
 		{
-			ServiceInfo[] serviceInfos = ServiceInfoFactory.GetAllServices(false);
+			IList<ServiceInfo> serviceInfos = ServiceInfoFactory.GetAllServices(false);
 			foreach (ServiceInfo serviceInfo in serviceInfos)
 			{
 				if (serviceInfo.ServiceName == @"W3SVC" && serviceInfo.IsRunning)
@@ -877,7 +877,7 @@ class IisSupportInspector : IisInspectorBase
 			}
 			lock (this.syncRoot)
 			{
-				throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported(), this.operatingSystemVersionDetectedByHeuristic));
+				throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported, this.operatingSystemVersionDetectedByHeuristic));
 			}
 		}
 
@@ -911,14 +911,14 @@ class IisSupportInspector : IisInspectorBase
 								iisVersionNumber = IisVersionNumber.IIS6;
 								break;
 							default:
-								throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported(), this.operatingSystemVersionDetectedByHeuristic));
+								throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported, this.operatingSystemVersionDetectedByHeuristic));
 						}
 						break;
 					case 6:
 						iisVersionNumber = IisVersionNumber.IIS7;
 						break;
 					default:
-						throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported(), this.operatingSystemVersionDetectedByHeuristic));
+						throw new IisNotSupportedOnInstalledOSException(String.Format(CultureInfo.CurrentCulture, LocalIisInspectorStrings.IisNotSupported, this.operatingSystemVersionDetectedByHeuristic));
 				}
 
 				// Built once per inspector, then cached. Its running and verification probes are

@@ -12,7 +12,6 @@ using log4net;
 using log4net.Appender;
 using log4net.Config;
 using log4net.Core;
-using log4net.Factory;
 using log4net.Layout;
 using log4net.Repository;
 using log4net.Util;

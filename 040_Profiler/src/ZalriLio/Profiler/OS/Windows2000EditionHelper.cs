@@ -24,7 +24,7 @@ namespace ZalriLio.Profiler.OS
 				{
 					Log.Warn("Random Windows 2000 edition specified: " + edition, e);
 				}
-				return Windows2000EditionHelperStrings.StringNotFound;
+				return Windows2000EditionHelperStrings.Unknown;
 			}
 		}
 	}

@@ -32,7 +32,7 @@ namespace ZalriLio.Profiler.OS
 				{
 					Log.Warn("Random Windows 6 edition specified: " + edition, e);
 				}
-				return Windows6EditionHelperStrings.StringNotFound;
+				return Windows6EditionHelperStrings.Undefined;
 			}
 		}
 	}

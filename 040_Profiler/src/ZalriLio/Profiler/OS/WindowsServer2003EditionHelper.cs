@@ -32,7 +32,7 @@ namespace ZalriLio.Profiler.OS
 				{
 					Log.Warn("Random Windows 2003 edition specified: " + edition, e);
 				}
-				return WindowsServer2003EditionHelperStrings.StringNotFound;
+				return WindowsServer2003EditionHelperStrings.Unknown;
 			}
 		}
 	}

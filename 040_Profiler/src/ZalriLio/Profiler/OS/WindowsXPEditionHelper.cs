@@ -32,7 +32,7 @@ namespace ZalriLio.Profiler.OS
 				{
 					Log.Warn("Random Windows XP edition specified: " + edition, e);
 				}
-				return WindowsXPEditionHelperStrings.UnknownEdition;
+				return WindowsXPEditionHelperStrings.UnknownEdition();
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using _DTE = EnvDTE._DTE;
 using System;
 using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.Serialization;
@@ -104,7 +105,7 @@ internal class VisualStudioLauncher : IVisualStudioLauncher, IComparable<IVisual
             // name instead of throwing.
             try
             {
-                mainWindow = vsInstance.MainWindow;
+                mainWindow = (Window)vsInstance.MainWindow;
             }
             catch (COMException)
             {
@@ -181,7 +182,7 @@ internal class VisualStudioLauncher : IVisualStudioLauncher, IComparable<IVisual
             {
                 // The first argument is the view-kind GUID handed to OpenFile. A null window
                 // returns false and nothing is retried.
-                Window window = vsInstance.OpenFile("{7651A701-06E5-11D1-8EBD-00A0C90F26EA}", sourceFile);
+                Window window = (Window)vsInstance.OpenFile("{7651A701-06E5-11D1-8EBD-00A0C90F26EA}", sourceFile);
                 if (window != null)
                 {
                     window.Visible = true;
@@ -189,7 +190,7 @@ internal class VisualStudioLauncher : IVisualStudioLauncher, IComparable<IVisual
                     vsInstance.ExecuteCommand("Edit.GoTo", lineNumber.ToString(CultureInfo.InvariantCulture));
                     try
                     {
-                        Window mainWindow = vsInstance.MainWindow;
+                        Window mainWindow = (Window)vsInstance.MainWindow;
                         if (mainWindow != null)
                             WindowFlasher.FlashWindow(mainWindow.HWnd);
                     }
