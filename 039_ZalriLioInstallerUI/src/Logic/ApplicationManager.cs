@@ -57,8 +57,8 @@ namespace ZalriLio.Installer.UI.Logic
         static IContainer Container { get; set; }
 
         /// <summary>
-        /// Runs on every property change, not just SummaryVisible. Whenever SummaryVisible is
-        /// false, Finish runs on the UI thread. A sender of another type makes the cast throw,
+        /// Runs on every property change, not just SummaryVisible. Once the summary shows, Finish
+        /// runs on the UI thread. A sender of another type makes the cast throw,
         /// which is only logged.
         /// </summary>
         public void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
@@ -67,7 +67,7 @@ namespace ZalriLio.Installer.UI.Logic
             {
                 var viewModel = (InstallerMainViewModel)sender;
 
-                if (viewModel.SummaryVisible == false)
+                if (viewModel.SummaryVisible == Visibility.Visible)
                 {
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {

@@ -8,7 +8,7 @@ using ZalriLio.Installer.UI.Support;
 #endregion
 
 namespace ZalriLio.Installer.UI.ViewModel {
-  public class RequestedInstallViewModel : IRequestedInstallViewModel {
+  public partial class RequestedInstallViewModel : IRequestedInstallViewModel {
     private readonly string m_DefaultInstallPath;
     private string m_InstallPath;
     private PathValidity m_InstallPathValidity;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Installer.Model;
 using ZalriLio.Installer.Model.Actions;
+using ZalriLio.Installer.Model.Interfaces;
 using ZalriLio.Installer.Model.Interfaces.Actions;
 using ZalriLio.Installer.Model.Product;
 
@@ -15,13 +16,13 @@ namespace ZalriLio.Installer.UI.ViewModel.DesignTime
             // gets a fresh Guid, so the identifiers differ.
             var installed = new List<string> { "SQL Compare", "SQL Prompt" }.Select(x =>
                 new InstallAction(
-                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultSuccess()), postInstallAction:new PostInstallAction() {FileToBeExecuted = "file", LaunchByDefault = true  })));
+                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultSuccess()), null, postInstallAction:new PostInstallAction() {FileToBeExecuted = "file", LaunchByDefault = true  }), false));
             var failed = new List<string> { "SQL Backup" }.Select(x =>
                 new InstallAction(
-                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultFailed("Something went wrong")),postInstallAction:null)));
+                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultFailed("Something went wrong")), null, postInstallAction:null), false));
             var notAttempted = new List<string> { "DLM Automation" }.Select(x =>
                 new InstallAction(
-                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultNotAttempted()), postInstallAction:null)));
+                    new AvailableProduct(new GuidProductIdentifier(System.Guid.NewGuid()), x, new System.Version(3, 0, 0), string.Empty, new System.Uri("http://vendor.example"), new DesignTimeInstallationProvider(new InstallResultNotAttempted()), null, postInstallAction:null), false));
 
             // ToArray is required because Select is lazy. Without it, the loop below and Installs
             // would each enumerate new InstallAction objects, and the ones shown would never have
