@@ -13,7 +13,10 @@ namespace ZalriLio.InstallerEngine.Interfaces
 
         RunLocalExe,
 
-        RunDownloadedExe
+        RunDownloadedExe,
+        InstallMsi = RunMsi,
+        Executable = RunLocalExe,
+        Batch = RunDownloadedExe
     }
 
     public interface IAction

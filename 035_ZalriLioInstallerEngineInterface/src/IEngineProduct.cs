@@ -31,5 +31,15 @@ namespace ZalriLio.InstallerEngine.Interfaces
         ICollection<string> SuppressedPrograms { get; }
 
         bool WantToInstall { get; }
+
+        // The product's own details, as the adapter reads them.
+        Guid UpgradeCode { get; }
+        string Name { get; }
+        string Description { get; }
+        IDictionary<string, bool> Features { get; }
+        HashSet<string> GetSubInstallFolders(string locationInstalled);
+        string InternalMsiName { get; }
+        IEnumerable<IMsiLaunchCondition> LaunchConditions { get; }
+        IEnumerable<IMsiConditionalAction> MsiActionsForRequirements { get; }
     }
 }

@@ -37,6 +37,11 @@ namespace ZalriLio.Installer.LongFileName
                 System.IO.File.Delete(LongPath.Of(target));
             System.IO.File.Move(LongPath.Of(source), LongPath.Of(target));
         }
+
+        public static void Copy(string source, string target, bool overwrite)
+        {
+            System.IO.File.Copy(LongPath.Of(source), LongPath.Of(target), overwrite);
+        }
     }
 
     public static class Directory
