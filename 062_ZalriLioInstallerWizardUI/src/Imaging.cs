@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using ZalriLio.InstallerWizard.Engine;
 
 namespace ZalriLio.InstallerWizard.UI
 {
