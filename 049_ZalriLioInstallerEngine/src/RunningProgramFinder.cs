@@ -6,6 +6,7 @@ using System.Linq;
 using ZalriLio.Installer.Logging;
 using ZalriLio.Installer.Model;
 using ZalriLio.Installer.Model.Interfaces;
+using ZalriLio.Installer.Model.Interfaces.Product;
 using ZalriLio.InstallerEngine.PathUtils;
 
 namespace ZalriLio.InstallerEngine
@@ -25,7 +26,7 @@ namespace ZalriLio.InstallerEngine
         {
             var requested = requestedInstalls.ToList();
             var conflicts = potentialConflicts.Where(c => requested.Any(r =>
-                r.Product.ProductIdentifier != null && r.Product.ProductIdentifier.Equals(c.ProductIdentifier)
+                r.Product.ProductIdentifier is IEquatable<IProductIdentifier> id && id.Equals(c.ProductIdentifier)
                 && (c.Feature == null || (r.InstallOptions?.Features ?? Enumerable.Empty<string>()).Contains(c.Feature)))).ToList();
 
             var folders = conflicts.SelectMany(c => c.FolderPaths).Where(f => !string.IsNullOrEmpty(f)).Distinct(PathComparison.Comparer).ToList();

@@ -30,13 +30,14 @@ namespace Backend.Tests.Installer
         // A product package as the project stores it. ToolbeltProjectItem itself reads product
         // versions through Windows Installer (msi.dll), which this machine does not have.
         [Serializable]
-        class Item : IToolbeltProjectItem
+        internal class Item : IToolbeltProjectItem
         {
-            public Item(string name, Guid upgradeCode) { ProductName = name; UpgradeCode = upgradeCode; }
+            readonly string[] m_Programs;
+            public Item(string name, Guid upgradeCode, params string[] programs) { ProductName = name; UpgradeCode = upgradeCode; m_Programs = programs; }
             public string ProductName { get; }
             public Guid UpgradeCode { get; }
             public ICollection<AdditionalComponent> AdditionalComponents => new List<AdditionalComponent>();
-            public ICollection<string> AdditionalPrograms => new List<string>();
+            public ICollection<string> AdditionalPrograms => new List<string>(m_Programs ?? new string[0]);
             public string Description => "About " + ProductName;
             public ICollection<EssentialItem> EssentialItems => new List<EssentialItem>();
             public bool ExtractOnly => false;

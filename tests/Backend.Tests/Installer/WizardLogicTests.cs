@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using ZalriLio.Installer.Adapter;
 using ZalriLio.Installer.Model;
 using ZalriLio.Installer.Model.Interfaces;
 using ZalriLio.Installer.Model.Product;
 using ZalriLio.Installer.UI.Logic;
+using ZalriLio.InstallerEngine;
+using ZalriLio.InstallerEngine.Interfaces;
 using Xunit;
 
 namespace Backend.Tests.Installer
@@ -77,6 +83,51 @@ namespace Backend.Tests.Installer
             // The root of a combined path is checked first, on its own.
             Assert.Equal(PathValidity.HasInvalidCharacters,
                 validator.Validate(new CombinedInstallPath("C:\\To|ols", "Compare")));
+        }
+
+        class Bundle : ZalriLio.Installer.Adapter.Interfaces.IProjectProvider
+        {
+            readonly Project m_Project;
+            public Bundle(params IEngineProduct[] products) { m_Project = new Project(products, "Tools", new byte[0]); }
+            public Project GetProject() => m_Project;
+        }
+
+        class Switches : ICommandLineParameters
+        {
+            public bool QuietMode { get; set; }
+            public bool Extract => false;
+            public string ExtractDir => null;
+            public string LogFileName => null;
+            public bool VerboseLog => false;
+            public IDictionary<string, string> MsiParameters => new Dictionary<string, string>();
+            public string CfuProduct => null;
+            public bool IsCfuInstall => false;
+            public bool SuppressChecks => false;
+            public bool RemoveDownloadedInstallers => false;
+            public IEnumerable<string> ProductsToInstall => null;
+        }
+
+        [Fact]
+        public void RunningProgramsStepFindsTheProgramsOfTheRequestedProductsOnly()
+        {
+            // Both products name this test's own program as one to close before installing.
+            var self = Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
+            var compare = new Product(new BundleProjectTests.Item("Compare", Guid.NewGuid(), self));
+            var prompt = new Product(new BundleProjectTests.Item("Prompt", Guid.NewGuid(), self));
+            Func<Product, IRequestedInstall> request = p => new RequestedInstall(
+                new AvailableProduct(new GuidProductIdentifier(p.UpgradeCode), p.Name, new Version(1, 0), "", null, null, null), null);
+
+            var finder = new RunningProgramsProvider(new Bundle(compare, prompt), new Switches());
+            List<RunningProgram> found = null;
+            RunningProgramsChecker checker = null;
+            checker = new RunningProgramsChecker(finder.FindPrograms, p => { found = p.ToList(); checker.Stop(); }, new[] { request(compare) });
+            checker.Start();
+            Assert.Contains(found, p => p.ProcessId == Process.GetCurrentProcess().Id);
+            Assert.Equal(found.Count, found.Select(p => p.ProcessId).Distinct().Count());
+
+            // Only a requested product's programs count, and a quiet install checks none.
+            Assert.Empty(new RunningProgramsProvider(new Bundle(prompt), new Switches()).FindPrograms(new[] { request(compare) }));
+            Assert.Empty(new RunningProgramsProvider(new Bundle(compare), new Switches { QuietMode = true }).FindPrograms(new[] { request(compare) }));
         }
     }
 }
