@@ -94,6 +94,36 @@ namespace Backend.Tests.Installer
         }
 
         [Fact]
+        public void AdapterOffersTheBundlesProductsAsEngineProducts()
+        {
+            Guid compare = Guid.NewGuid(), prompt = Guid.NewGuid();
+            new ToolbeltProject(Path.Combine(m_Dir, ToolbeltProject.DefaultFileName()),
+                new[] { new Item("Compare", compare), new Item("Prompt", prompt) }, "Tools", new byte[0]).SaveToDisk();
+            var settings = new ProjectItemsXml();
+            settings.PrimaryItems.Add(compare);
+            // A code the bundle does not carry is passed over.
+            settings.PrimaryItems.Add(Guid.NewGuid());
+            settings.Save(Path.Combine(m_Dir, "ProjectItems.xml"));
+
+            // The installer reads both files from its own folder.
+            var before = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = m_Dir;
+            try
+            {
+                var products = new ZalriLio.Installer.Adapter.ToolbeltProjectProvider().GetProject().Products.ToList();
+                Assert.Equal(new[] { "Compare", "Prompt" }, products.Select(p => p.Name).OrderBy(n => n).ToArray());
+                Assert.True(products.Single(p => p.UpgradeCode == compare).WantToInstall);
+                Assert.False(products.Single(p => p.UpgradeCode == prompt).WantToInstall);
+                // Nothing of the bundle is installed on this machine.
+                Assert.Empty(new ZalriLio.Installer.Adapter.InstalledProductsProvider(products).GetInstalledProducts());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = before;
+            }
+        }
+
+        [Fact]
         public void ProjectWithoutAPathIsRefused()
         {
             Assert.Throws<ZalriLioInstallerException>(() => ToolbeltProject.LoadFromDisk(""));
