@@ -8,7 +8,7 @@ namespace ZalriLio.Oracle.DataCompare
     public static bool IsSupportedDatatype(IColumn col)
     {
       // A null datatype, an Unknown type, LongRaw or Raw cannot be compared at all.
-      if (col.Datatype == null || col.Datatype.OracleType == OracleType.Unknown ||
+      if (col.Datatype == null || col.Datatype.OracleType == OracleType.Other ||
           col.Datatype.OracleType == OracleType.LongRaw ||
           col.Datatype.OracleType == OracleType.Raw)
         return false;

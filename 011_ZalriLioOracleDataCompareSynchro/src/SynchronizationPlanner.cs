@@ -334,7 +334,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					case OracleType.UInt16:
 					case OracleType.Byte:
 					case OracleType.SByte:
-					case OracleType.DateTime:
+					case OracleType.Date:
 					{
 						replacementInfos.Add(tableResult, BuildReplacementInfo(tableResult, list, new Tuple<IColumn, IColumn>(targetToSourceColumns[column2], column2)));
 						replacedColumns.AddIfNotExists(column2);
@@ -683,7 +683,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					switch (enumerator.Current.SourceColumn?.Datatype.OracleType)
 					{
 					case OracleType.NClob:
-					case OracleType.NVarChar:
+					case OracleType.NVarchar2:
 					case OracleType.NChar:
 						list.Add(num);
 						break;

@@ -230,8 +230,8 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
                 {
                     case OracleType.Varchar2:
                     case OracleType.Char:
-                    case OracleType.Nvarchar2:
-                    case OracleType.Nchar:
+                    case OracleType.NVarchar2:
+                    case OracleType.NChar:
                         return "Character length mismatch";
 
                     case OracleType.Number:

@@ -103,7 +103,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 		{
 			writer.WriteElementString("type", type.OracleType.ToString().ToLower());
 			writer.WriteElementString("length", type.Length.ToString());
-			if (type.OracleType != OracleType.PL_SQL)
+			if (type.OracleType != OracleType.Other)
 			{
 				WriteSQLDatatype(writer, type);
 				return;
@@ -252,7 +252,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 					// lowercase.
 					OracleType type = (OracleType)Enum.Parse(typeof(OracleType), dtNav.Value, true);
 					Datatype datatype;
-					if (type == OracleType.PL_SQL)
+					if (type == OracleType.Other)
 					{
 						// Element is an object datatype
 						ObjectCollectionType objType =

@@ -22,18 +22,18 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 case OracleType.Char:
                 case OracleType.NChar:
                 case OracleType.NVarchar2:
-                case OracleType.VarChar2:
+                case OracleType.Varchar2:
                     return ScriptCharacter((Character)datatype);
                 case OracleType.Number:
                     return ScriptNumber((Number)datatype);
                 case OracleType.Float:
                     return ScriptFloat((Float)datatype);
-                case OracleType.TimestampLocal:
-                case OracleType.TimestampTz:
+                case OracleType.TimestampLTZ:
+                case OracleType.TimestampTZ:
                 case OracleType.Timestamp:
                     return ScriptTimestamp((Timestamp)datatype);
-                case OracleType.IntervalDayToSecond:
-                case OracleType.IntervalYearToMonth:
+                case OracleType.IntervalDay:
+                case OracleType.IntervalYear:
                     return ScriptInterval((Interval)datatype);
                 case OracleType.Long:
                     return "LONG";
@@ -47,9 +47,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     return "BINARY_DOUBLE";
                 case OracleType.Date:
                     return "DATE";
-                case OracleType.Rowid:
+                case OracleType.RowID:
                     return "ROWID";
-                case OracleType.Urowid:
+                case OracleType.URowID:
                     // A length of 4000 gives bare UROWID. Any other length is written out
                     // explicitly.
                     if (datatype.Length == 4000)
@@ -64,11 +64,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     return "BLOB";
                 case OracleType.BFile:
                     return "BFILE";
-                case OracleType.MLSLabel:
+                case OracleType.MlsLabel:
                     return "MLSLABEL";
                 case OracleType.XmlType:
                     return "XMLTYPE";
-                case OracleType.ObjectName:
+                case OracleType.Other:
                     return ScriptObject((ObjectDatatype)datatype,  objectMapper);
                 // An unlisted OracleType yields an empty string, not an exception, so callers get
                 // no type text.
@@ -79,7 +79,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         private static string ScriptInterval(Interval datatype)
         {
-            if (datatype.OracleType == OracleType.IntervalYearToMonth)
+            if (datatype.OracleType == OracleType.IntervalYear)
             {
                 // Year precision 2 is omitted. For example, precision 4 gives INTERVAL YEAR(4) TO
                 // MONTH.
@@ -88,7 +88,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 else
                     return "INTERVAL YEAR TO MONTH";
             }
-            else if (datatype.OracleType == OracleType.IntervalDayToSecond)
+            else if (datatype.OracleType == OracleType.IntervalDay)
             {
                 string dayPrecision = "";
                 string secondPrecision = "";
@@ -115,13 +115,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             if (datatype.Scale != 6)
                 scale = string.Format("({0})", datatype.Scale);
 
-            if (datatype.OracleType == OracleType.TimestampLocal)
+            if (datatype.OracleType == OracleType.TimestampLTZ)
                 local = " LOCAL";
 
             // The LOCAL word is placed inside the WITH ... TIME ZONE clause, so it must be set
             // before this line.
-            if (datatype.OracleType == OracleType.TimestampTz || 
-                datatype.OracleType == OracleType.TimestampLocal)
+            if (datatype.OracleType == OracleType.TimestampTZ || 
+                datatype.OracleType == OracleType.TimestampLTZ)
                 zone = string.Format(" WITH{0} TIME ZONE", local);
             
             return string.Format("TIMESTAMP{0}{1}", scale, zone);
@@ -161,7 +161,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             string datatype;
             switch (character.OracleType)
             {
-                case OracleType.VarChar2:
+                case OracleType.Varchar2:
                     datatype = "VARCHAR2";
                     break;
                 case OracleType.NVarchar2:
@@ -188,7 +188,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 // Only CHAR and VARCHAR2 get a BYTE or CHAR suffix. For example, VARCHAR2 of
                 // length 10 with CharLength gives VARCHAR2(10 CHAR), and NVARCHAR2 gives
                 // NVARCHAR2(10).
-                bool byteOrChar = (character.OracleType == OracleType.Char) || (character.OracleType == OracleType.VarChar2);
+                bool byteOrChar = (character.OracleType == OracleType.Char) || (character.OracleType == OracleType.Varchar2);
                 bool useCharLength = character.CharLength && byteOrChar;
                 return string.Format("{0}({1}{2})", datatype, character.Length, byteOrChar ? useCharLength ? " CHAR" : " BYTE" : "");
             }

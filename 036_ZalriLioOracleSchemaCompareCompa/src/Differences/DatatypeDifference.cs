@@ -73,12 +73,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 		private static bool IsLengthMeaningful(OracleType type)
 		{
-			return type == OracleType.Nvarchar2 ||
+			return type == OracleType.NVarchar2 ||
 				   type == OracleType.Varchar2 ||
 				   type == OracleType.NChar ||
 				   type == OracleType.Char ||
 				   type == OracleType.Raw ||
-				   type == OracleType.Urowid;
+				   type == OracleType.URowID;
 		}
 
 		protected override ComparisonStatus CompareProperties(ComparisonState state)

@@ -81,9 +81,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 foreach (var column in Columns)
                 {
                     // Only BLOB, CLOB and NCLOB columns can carry a LOB storage clause.
-                    if (column.Datatype.OracleType == Common.Datatypes.OracleType.BLOB ||
-                        column.Datatype.OracleType == Common.Datatypes.OracleType.CLOB ||
-                        column.Datatype.OracleType == Common.Datatypes.OracleType.NCLOB)
+                    if (column.Datatype.OracleType == Common.Datatypes.OracleType.Blob ||
+                        column.Datatype.OracleType == Common.Datatypes.OracleType.Clob ||
+                        column.Datatype.OracleType == Common.Datatypes.OracleType.NClob)
                     {
                         ILobPartition lobPartition;
                         // Only segment storage yields clauses; for IOT storage the partitions are

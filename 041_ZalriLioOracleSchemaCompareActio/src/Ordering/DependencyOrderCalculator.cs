@@ -270,7 +270,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Ordering
         {
             if (action.ActionType == ActionType.DropObject &&
                 action.TopLevelDifference.ObjectInTarget is ITable table &&
-                table.Columns.Any(column => column.Datatype.OracleType == OracleType.XMLType))
+                table.Columns.Any(column => column.Datatype.OracleType == OracleType.XmlType))
             {
                 return FinalActionInsertType.Before;
             }

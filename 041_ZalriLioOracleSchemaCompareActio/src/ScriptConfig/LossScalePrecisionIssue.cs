@@ -63,7 +63,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig
 				else if (targetColumnDatatype.OracleType == OracleType.LongRaw ||
 					targetColumnDatatype.OracleType == OracleType.Raw ||
 					targetColumnDatatype.OracleType == OracleType.VarChar ||
-					targetColumnDatatype.OracleType == OracleType.VarChar2 ||
+					targetColumnDatatype.OracleType == OracleType.Varchar2 ||
 					targetColumnDatatype.OracleType == OracleType.BlobOut ||
 					targetColumnDatatype.OracleType == OracleType.CharOut ||
 					targetColumnDatatype.OracleType == OracleType.ClobOut)

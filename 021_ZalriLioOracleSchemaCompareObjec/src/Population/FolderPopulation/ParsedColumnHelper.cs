@@ -98,7 +98,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
             // Only the bare type word is used; size or precision such as "VARCHAR2(30)" reaches
             // the parser as one token.
             var colType = OracleTypeParser.GetOracleType(parts[1].ToUpper());
-            if (colType == OracleType.UNKNOWN)
+            if (colType == OracleType.Other)
                 return false;
             var builder = new DatatypeBuilder(colType);
             column = new Column(table, colName, columnID, true)

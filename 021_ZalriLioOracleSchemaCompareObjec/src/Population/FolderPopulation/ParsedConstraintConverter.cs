@@ -89,8 +89,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                 var previousConstraintColumn = (i - 1) >= 0 ? constraintColumns[i - 1] : "";
                 // With an inline column, the inline column itself stands in for every entry, but
                 // only when its type is an object type.
-                var isConstraintColumnObjectType = inlineColumn == null ? GetColumn(parent, constraintColumn) : inlineColumn.Datatype.OracleType == OracleType.Unknown ? inlineColumn : null;
-                var isPreviousColumnObjectType = inlineColumn == null ? GetColumn(parent, previousConstraintColumn) : inlineColumn.Datatype.OracleType == OracleType.Unknown ? inlineColumn : null;
+                var isConstraintColumnObjectType = inlineColumn == null ? GetColumn(parent, constraintColumn) : inlineColumn.Datatype.OracleType == OracleType.Other ? inlineColumn : null;
+                var isPreviousColumnObjectType = inlineColumn == null ? GetColumn(parent, previousConstraintColumn) : inlineColumn.Datatype.OracleType == OracleType.Other ? inlineColumn : null;
 
                 if (isPreviousColumnObjectType != null)
                 {
@@ -163,7 +163,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         private static IColumn GetColumn(ITable parent, string columnName)
         {
             // An object-typed column is one whose OracleType is Unknown, excluding varrays.
-            return parent.Columns.FirstOrDefault(x => x.Name == columnName && x.Datatype.OracleType == OracleType.Unknown && !(x.Datatype is Varray));
+            return parent.Columns.FirstOrDefault(x => x.Name == columnName && x.Datatype.OracleType == OracleType.Other && !(x.Datatype is Varray));
         }
 
         private static string GetTypeBodyText(ISchemaCompareDatabase database, string typeName)

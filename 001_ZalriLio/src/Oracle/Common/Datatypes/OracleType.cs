@@ -45,6 +45,23 @@ namespace ZalriLio.Oracle.Common.Datatypes
 
         MlsLabel,
 
-        XmlType
+        XmlType,
+
+        // Appended after XmlType so the values above keep their numbers. Opaque is the type of
+        // hidden storage columns; the rest are driver value and bind types that no column reads as.
+        Opaque,
+        VarChar,
+        NVarChar,
+        Double,
+        Decimal,
+        Int32,
+        UInt32,
+        Int16,
+        UInt16,
+        Byte,
+        SByte,
+        BlobOut,
+        CharOut,
+        ClobOut
     }
 }

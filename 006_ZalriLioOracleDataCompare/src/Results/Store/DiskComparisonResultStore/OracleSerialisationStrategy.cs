@@ -339,21 +339,21 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
             {
                 case OracleType.Char:
                 case OracleType.NChar:
-                case OracleType.VarChar2:
-                case OracleType.NVarChar2:
-                case OracleType.LongVarChar:
+                case OracleType.Varchar2:
+                case OracleType.NVarchar2:
+                case OracleType.Long:
                 case OracleType.VarChar:
                 case OracleType.NVarChar:
                     return new ComparableOracleString(new OracleString(reader.ReadString()), comparisonOptions.IgnoreWhiteSpace, comparisonOptions.IgnoreControlCharacters);
                 case OracleType.Number:
                 case OracleType.Float:
-                case OracleType.Binary_Double:
-                case OracleType.Binary_Float:
+                case OracleType.BinaryDouble:
+                case OracleType.BinaryFloat:
                     {
                         var count = reader.ReadInt32();
                         return new OracleNumber(reader.ReadBytes(count));
                     }
-                case OracleType.DateTime:
+                case OracleType.Date:
                     var nullOracleDate = reader.ReadBoolean();
                     // The comparer comes from the options given to the constructor, not the
                     // comparisonOptions argument.
@@ -369,8 +369,8 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                     return new ComparableOracleDate(new OracleDate(year, month, day, hour, minute, second), comparer);
 
                 case OracleType.Timestamp:
-                case OracleType.TimestampWithLocalTimeZone:
-                case OracleType.TimestampWithTZ:
+                case OracleType.TimestampLTZ:
+                case OracleType.TimestampTZ:
 
                     var nullTimestamp = reader.ReadBoolean(); 
                     reader.ReadBoolean(); // First boolean indicates if the value is null, second is erroneous
@@ -387,14 +387,14 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                     var timeZone = reader.ReadString();
                     var oracleDbType = (OracleDbType)reader.ReadByte();
                     return new ComparableOracleTimestamp(new OracleTimeStamp(yearTimestamp, monthTimestamp, dayTimestamp, hourTimestamp, minuteTimestamp, secondTimestamp, nanosecond, timeZone, oracleDbType ), comparerTimestamp);
-                case OracleType.IntervalYearToMonth:
+                case OracleType.IntervalYear:
                     var nullOracleIntervalYm = reader.ReadBoolean();
 
                     if (nullOracleIntervalYm) return OracleIntervalYM.Null;
                     var years = reader.ReadInt32();
                     var months = reader.ReadInt32();
                     return new OracleIntervalYM(years, months);
-                case OracleType.IntervalDayToSecond:
+                case OracleType.IntervalDay:
                     var nullOracleIntervalDs = reader.ReadBoolean();
 
                     if (nullOracleIntervalDs) return OracleIntervalDS.Null;
@@ -405,14 +405,14 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                     var nanoSeconds = reader.ReadInt32();
 
                     return new ComparableOracleIntervalDs(new OracleIntervalDS(days, hours, minutes, seconds, nanoSeconds));
-                case OracleType.BLOB:
+                case OracleType.Blob:
                 case OracleType.Clob:
                 case OracleType.NClob:
                 // RowId shares the LOB layout, so such values must be written as Lob.
-                case OracleType.RowId:
+                case OracleType.RowID:
                     return DeserialiseLob(reader, comparisonOptions);
                 case OracleType.LongRaw:
-                case OracleType.Binary:
+                case OracleType.Raw:
                     {
                         var count = reader.ReadInt32();
                         return new ComparableOracleBinary(new OracleBinary(reader.ReadBytes(count)));
