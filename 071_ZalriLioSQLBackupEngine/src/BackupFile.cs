@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using ZalriLio.SQLBackup.Engine.Wmi;
 using SmartAssembly.Attributes;
 using ZalriLio.SQLBackup.Engine.Commands.Options;
 
@@ -328,7 +327,7 @@ namespace ZalriLio.SQLBackup.Engine
                 // read, the second that no update has run yet.
                 return ((Status != BackupFileStatus.Good)
                      && (Status != BackupFileStatus.GoodButWrongPassword)
-                     && (Status != BackupFileStatus.None));
+                     && (Status != BackupFileStatus.Unknown));
             }
         }
 
@@ -706,7 +705,7 @@ namespace ZalriLio.SQLBackup.Engine
                     }
 
                     // Set the status depending on what the file could tell us
-                    if (m_Exists == TriState.No)
+                    if (m_Exists == TriState.False)
                     {
                         m_Status = BackupFileStatus.DoesNotExist;
                     }

@@ -19,6 +19,7 @@ namespace ZalriLio.SQLBackup.Engine
         RestoreHeader,
         Verify,
         Convert,
-        All
+        All,
+        Test
     }
 }

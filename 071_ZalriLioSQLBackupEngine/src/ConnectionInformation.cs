@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
-using ZalriLio.SQLBackup.Logging;
 using SmartAssembly.Attributes;
 
 namespace ZalriLio.SQLBackup.Engine

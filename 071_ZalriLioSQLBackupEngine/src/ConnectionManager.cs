@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Management;
 using ZalriLio.Shared.SQL.SmartAssemblyAttributes;
 using System.Collections.Generic;
 using System.Data.SqlClient;

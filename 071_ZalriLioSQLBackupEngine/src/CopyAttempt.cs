@@ -20,7 +20,7 @@ namespace ZalriLio.SQLBackup.Engine
             AttemptNumber = Convert.ToInt32(reader[CopyAttemptColumn.attempt]);
             // Only the code "C" is a file copy; every other value, including null, is treated as a
             // move.
-            CopyType = Convert.ToString(reader[CopyAttemptColumn.type]) == "C" ? CopyType.FileCopy : CopyType.Move;
+            CopyType = Convert.ToString(reader[CopyAttemptColumn.type]) == "C" ? CopyType.Copy : CopyType.Mail;
             // A missing start or end time becomes DateTime.MinValue, so an attempt still running
             // has CopyEnd of MinValue.
             CopyStart = reader.IsDBNull(CopyAttemptColumn.copystart) ? DateTime.MinValue : reader.GetDateTime(CopyAttemptColumn.copystart);

@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Management.Error;
 using System;
 using System.Data;
 using System.Data.SqlClient;

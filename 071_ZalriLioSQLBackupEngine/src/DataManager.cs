@@ -1638,7 +1638,7 @@ SELECT * FROM {0} WHERE backup_type = 'D' AND end < {1} ORDER BY end DESC LIMIT 
 
                     }
                     else
-                        server.IsUpdating = request.IsPartial ? Server.UpdatingType.Partial : Server.UpdatingType.Total;
+                        server.IsUpdating = request.IsPartial ? Server.UpdatingType.Partial : Server.UpdatingType.Full;
 
                 }
 

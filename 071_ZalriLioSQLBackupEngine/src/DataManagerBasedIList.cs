@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Management;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -393,7 +392,7 @@ namespace ZalriLio.SQLBackup.Engine
 						}
 						foreach (ValidityRange validityRange in this.m_validityMap.GetRanges(this.PageToRowNumber(firstPage), lastRow))
 						{
-							if (validityRange.Type == ValidityType.Invalid)
+							if (validityRange.Type == ValidityRangeType.Invalid)
 							{
 								long rangeStartPage = this.RowNumberToPage(validityRange.StartTime);
 								long rangeEndPage = this.RowNumberToPage(Math.Min(validityRange.EndTime, lastRow));

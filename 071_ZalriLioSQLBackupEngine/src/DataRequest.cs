@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Agent;
 using System;
 namespace ZalriLio.SQLBackup.Engine
 {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SQLBackup.Engine.Jobs;
+using ZalriLio.SQLBackup.Engine.Restore;
 
 namespace ZalriLio.SQLBackup.Engine
 {
@@ -439,6 +440,20 @@ namespace ZalriLio.SQLBackup.Engine
 		public Guid GetRequiredPreceedingRestorableBackups(ActivityHistoryItem item, ProcessDataDelegate callback, object tag)
 		{
 			return DataManager.GetRequiredPreceedingRestorableBackupRows(this, item.BackupType, item.Date, callback, tag);
+		}
+
+		/// <summary>
+		/// A database is not kept in the saved tree: its server lists its databases again when it
+		/// connects, so only the item's type and name are written and nothing is read back.
+		/// </summary>
+		public override void SaveXml(XmlPersistTarget target)
+		{
+			target["Type"] = "Database";
+			target["Name"] = Name;
+		}
+
+		public override void LoadXml(XmlPersistSource source)
+		{
 		}
 
 		public override IList<Job> GetJobInformation()

@@ -9,6 +9,7 @@ using System.Text;
 using System.Linq;
 using ZalriLio.SQLBackup.Engine.Commands.Options;
 using ZalriLio.SQLBackup.Engine.Properties;
+using ZalriLio.SQLBackup.Engine.Restore;
 using Path = System.IO.Path;
 
 namespace ZalriLio.SQLBackup.Engine

@@ -5,22 +5,23 @@ namespace ZalriLio.SQLBackup.Engine
 {
     /// <summary>
     /// What a data request hands its ProcessDataDelegate: the rows read for it, the session the
-    /// request belongs to, and the request itself (null when there was none).
+    /// request belongs to, and the request itself (null when there was none). The rows are read
+    /// through an ActivityHistoryReader, whose named columns the callbacks use.
     /// </summary>
     public class ProcessDataEventArgs : EventArgs
     {
-        private readonly IDataReader m_DataReader;
+        private readonly ActivityHistoryReader m_DataReader;
         private readonly Guid m_SessionID;
         private readonly object m_Request;
 
         public ProcessDataEventArgs(IDataReader dataReader, Guid sessionID, object request)
         {
-            m_DataReader = dataReader;
+            m_DataReader = dataReader as ActivityHistoryReader ?? new ActivityHistoryReader(dataReader);
             m_SessionID = sessionID;
             m_Request = request;
         }
 
-        public IDataReader DataReader
+        public ActivityHistoryReader DataReader
         {
             get { return m_DataReader; }
         }

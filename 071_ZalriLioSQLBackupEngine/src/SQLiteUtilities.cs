@@ -36,7 +36,7 @@ namespace ZalriLio.SQLBackup.Engine
     /// A connection to one local cache file. While it is open it holds that file's lock, so other
     /// threads of this process wait for it to be disposed.
     /// </summary>
-    public sealed class LockedSqliteConnection : IDisposable
+    public sealed class LockedSqliteConnection : IDisposable, ICommandExecutable
     {
         private static readonly Dictionary<string, object> s_Locks = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 

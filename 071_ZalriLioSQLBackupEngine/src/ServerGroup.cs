@@ -133,6 +133,23 @@ namespace ZalriLio.SQLBackup.Engine
             return Guid.Empty;
         }
 
+        /// <summary>
+        /// A group runs no jobs itself: its jobs are those of the servers and groups under it.
+        /// </summary>
+        public override IList<Job> GetJobInformation()
+        {
+            List<Job> jobs = new List<Job>();
+            foreach (BaseHierarchyItem item in m_serverList)
+            {
+                IList<Job> itemJobs = item.GetJobInformation();
+                if (itemJobs != null)
+                {
+                    jobs.AddRange(itemJobs);
+                }
+            }
+            return jobs;
+        }
+
         // Callback when a descendant sends an event
         protected override void ReceiveEventFromDescendant(object sender
                                               , HierarchyItemEventType type
@@ -209,7 +226,7 @@ namespace ZalriLio.SQLBackup.Engine
             FireChildrenChanged();
 
             // initiate an open connection for the new server if it neding it
-            if (s.ConnectionState.State == ConnectionState.Closed)
+            if (s.ConnectionState.State == ConnectionStates.NotConnected)
             {
                 // Only a closed server is opened. Any other state is left alone.
                 s.BeginOpenConnection(true);

@@ -16,6 +16,7 @@ using ZalriLio.SQLBackup.Engine.Commands.Options;
 using ZalriLio.SQLBackup.Engine.HostedStorage;
 using ZalriLio.SQLBackup.Engine.Jobs;
 using ZalriLio.SQLBackup.Engine.Properties;
+using ZalriLio.SQLBackup.Engine.Restore;
 using ZalriLio.Shared.SQL.SmartAssemblyAttributes;
 
 
@@ -59,7 +60,7 @@ namespace ZalriLio.SQLBackup.Engine
 					m_NeedsClose = true;
 				}
 
-				if (m_Connection.State == ConnectionState.Closed)
+				if (m_Connection.State == System.Data.ConnectionState.Closed)
 				{
 					throw new InvalidOperationException("Connection must be open.");
 				}

@@ -1,12 +1,13 @@
 using System.Data.SqlClient;
-using ZalriLio.Shared.SQL.PublicAPI;
 
 namespace ZalriLio.SQLBackup.Engine
 {
     /// <summary>
-    /// This class has no members.
+    /// A request queued for a server's data: its only member is the hierarchy item (server or
+    /// database) it is made for.
     /// </summary>
-    public class ServiceRequest
+    public abstract class ServiceRequest
     {
+        public abstract BaseHierarchyItem HierarchyItem { get; }
     }
 }

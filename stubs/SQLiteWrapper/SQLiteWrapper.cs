@@ -7,7 +7,7 @@ using System.Data.SQLite;
 
 namespace ZalriLio.SQLiteWrapper
 {
-    public sealed class SQLiteCommandWrapper : IDisposable
+    public sealed class SQLiteCommandWrapper : IDbCommand
     {
         private readonly SQLiteCommand m_Command;
         private readonly SQLiteParameterCollectionWrapper m_Parameters;
@@ -64,6 +64,17 @@ namespace ZalriLio.SQLiteWrapper
         {
             m_Command.Dispose();
         }
+
+        // As an IDbCommand (what the engine's DataConvert reads parameter values through) the
+        // wrapper is the command it wraps.
+        IDbConnection IDbCommand.Connection { get { return m_Command.Connection; } set { m_Command.Connection = (SQLiteConnection)value; } }
+        int IDbCommand.CommandTimeout { get { return m_Command.CommandTimeout; } set { m_Command.CommandTimeout = value; } }
+        CommandType IDbCommand.CommandType { get { return m_Command.CommandType; } set { m_Command.CommandType = value; } }
+        IDataParameterCollection IDbCommand.Parameters { get { return m_Command.Parameters; } }
+        UpdateRowSource IDbCommand.UpdatedRowSource { get { return m_Command.UpdatedRowSource; } set { m_Command.UpdatedRowSource = value; } }
+        void IDbCommand.Cancel() { m_Command.Cancel(); }
+        IDbDataParameter IDbCommand.CreateParameter() { return m_Command.CreateParameter(); }
+        IDataReader IDbCommand.ExecuteReader(CommandBehavior behavior) { return m_Command.ExecuteReader(behavior); }
     }
 
     public sealed class SQLiteParameterCollectionWrapper
@@ -92,6 +103,13 @@ namespace ZalriLio.SQLiteWrapper
             m_Wrappers.Add(parameter);
         }
 
+        public SQLiteParameterWrapper Add(string parameterName, DbType dbType)
+        {
+            SQLiteParameterWrapper parameter = new SQLiteParameterWrapper(new SQLiteParameter(parameterName, dbType));
+            Add(parameter);
+            return parameter;
+        }
+
         public SQLiteParameterWrapper AddWithValue(string parameterName, object value)
         {
             SQLiteParameterWrapper parameter = new SQLiteParameterWrapper(m_Parameters.AddWithValue(parameterName, value));
@@ -107,6 +125,11 @@ namespace ZalriLio.SQLiteWrapper
         internal SQLiteParameterWrapper(SQLiteParameter parameter)
         {
             Parameter = parameter;
+        }
+
+        public SQLiteParameterWrapper(DbType dbType, object value)
+            : this(new SQLiteParameter(dbType, value))
+        {
         }
 
         public string ParameterName

@@ -11,6 +11,10 @@ namespace log4backup
         void DebugFormat(string format, params object[] args);
         void Error(object message);
         void Error(object message, Exception exception);
+        void Warn(object message);
+        void Warn(object message, Exception exception);
+        void Info(object message);
+        void Info(object message, Exception exception);
         void Verbose(object message);
         void Verbose(object message, Exception exception);
     }
@@ -36,6 +40,10 @@ namespace log4backup
             public void DebugFormat(string format, params object[] args) { m_Log.DebugFormat(format, args); }
             public void Error(object message) { m_Log.Error(message); }
             public void Error(object message, Exception exception) { m_Log.Error(message, exception); }
+            public void Warn(object message) { m_Log.Warn(message); }
+            public void Warn(object message, Exception exception) { m_Log.Warn(message, exception); }
+            public void Info(object message) { m_Log.Info(message); }
+            public void Info(object message, Exception exception) { m_Log.Info(message, exception); }
             public void Verbose(object message) { Verbose(message, null); }
 
             public void Verbose(object message, Exception exception)

@@ -16,7 +16,7 @@ namespace ZalriLio.SQLBackup.Engine.CommandLocation
         internal static IList<LocatedCommand> LocateCommands(String script, Version versionOfSqlBackupServerComponents)
         {
             IStructureParser parser =
-                StandardFactory.CreateParseStream(new StringReader(script), LexerOptions.AllowProcedureSignatures);
+                StandardFactory.CreateParseStream(script, LexerOptions.Defaults);
 
             // A script that fails to parse yields an empty list rather than an exception.
             try

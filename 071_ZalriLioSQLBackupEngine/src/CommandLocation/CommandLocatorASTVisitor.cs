@@ -15,11 +15,14 @@ namespace ZalriLio.SQLBackup.Engine.CommandLocation
     /// </summary>
     class CommandLocatorASTVisitor : ASTVisitor
     {
-        private const Int32 c_SqlBackupTokenType = 1024;
-        private const Int32 c_SqlRestoreTokenType = 1019;
-        private const Int32 c_InvocationExpressionTokenType = 246;
-        private const Int32 c_StoredProcedureArgumentTokenType = 249;
-        private const Int32 c_ExpressionTokenType = 250;
+        // The token types of 014's T-SQL parser: a procedure call is an ExecuteProcedureName
+        // followed by a parameter list, each parameter's value an ExecuteParamValue whose child is
+        // the Expression.
+        private const Int32 c_SqlBackupTokenType = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes.BACKUP;
+        private const Int32 c_SqlRestoreTokenType = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes.RESTORE;
+        private const Int32 c_InvocationExpressionTokenType = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes.ExecuteProcedureName;
+        private const Int32 c_StoredProcedureArgumentTokenType = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes.ExecuteParamValue;
+        private const Int32 c_ExpressionTokenType = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes.Expression;
 
         private readonly IList<LocatedCommand> m_LocatedCommands;
         private readonly String m_Script;
@@ -62,14 +65,14 @@ namespace ZalriLio.SQLBackup.Engine.CommandLocation
 
                     // The match is on the invocation text ending with "sqlbackup", so a
                     // schema-qualified name also matches, and the match is case-sensitive.
-                    if (element.TreeLength > 0 &&
+                    if ((element.TreeEnd - element.TreeStart) > 0 &&
                         m_Script
-                            .Substring(element.TreeStart, element.TreeLength)
+                            .Substring(element.TreeStart, (element.TreeEnd - element.TreeStart))
                             .EndsWith("sqlbackup"))
                     {
-                        // Scans the invocation node and its later siblings for procedure
-                        // arguments.
-                        for (AST child = current; child != null; child = child.getNextSibling())
+                        // Scans the invocation's later siblings and their subtrees for
+                        // procedure argument values.
+                        foreach (AST child in NodesFrom(current.getNextSibling()))
                         {
                             if (child.Type == c_StoredProcedureArgumentTokenType)
                             {
@@ -89,13 +92,27 @@ namespace ZalriLio.SQLBackup.Engine.CommandLocation
         }
 
         /// <summary>
+        /// The given node, its later siblings and all their descendants: where the parameter values
+        /// of a call stand.
+        /// </summary>
+        private static IEnumerable<AST> NodesFrom(AST first)
+        {
+            for (AST node = first; node != null; node = node.getNextSibling())
+            {
+                yield return node;
+                foreach (AST descendant in NodesFrom(node.getFirstChild()))
+                    yield return descendant;
+            }
+        }
+
+        /// <summary>
         /// Native commands are parsed as they appear; procedure arguments are unescaped by the
         /// parser first, so the stored text can differ in length from the script span.
         /// </summary>
         private LocatedCommand CreateLocatedCommand(AST node, Boolean isNative)
         {
             Int32 start = ((Element)node).TreeStart;
-            Int32 length = ((Element)node).TreeLength;
+            Int32 length = ((Element)node).TreeEnd - ((Element)node).TreeStart;
             String subscript = m_Script.Substring(start, length);
             String unescapedSubscript;
             FList<ParseError> errors;

@@ -578,13 +578,13 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 				}
 				else if (DatabaseSelection.IsFileOrFilegroupOrPageSelection)
 				{
-					backupTypes = Differential ? BackupTypes.FileDifferential : BackupTypes.File;
+					backupTypes = Differential ? BackupTypes.FileGroupDifferential : BackupTypes.FileGroup;
 				}
 				else
 				{
 					backupTypes = Differential ? BackupTypes.Differential : BackupTypes.Full;
 				}
-				return new BackupType(isBaseType: true, backupTypes);
+				return new BackupType(isBackup: true, backupTypes);
 			}
 		}
 

@@ -52,6 +52,58 @@ namespace ZalriLio.SQLBackup.Engine.Functional
 			return new FList<A>(head, this);
 		}
 
+		/// <summary>
+		/// The element at the given position, counting from the head.
+		/// </summary>
+		public A this[int index]
+		{
+			get
+			{
+				FList<A> list = this;
+				for (int i = 0; i < index && !list.IsEmpty; i++)
+				{
+					list = list.m_Tail;
+				}
+				if (index < 0 || list.IsEmpty)
+				{
+					throw new System.ArgumentOutOfRangeException("index");
+				}
+				return list.m_Head;
+			}
+		}
+
+		/// <summary>
+		/// True when both lists hold the same elements the same number of times, in any order.
+		/// </summary>
+		public bool UnorderedEquals(FList<A> other)
+		{
+			if (other.Length != Length)
+			{
+				return false;
+			}
+			List<A> remaining = new List<A>(other);
+			foreach (A item in this)
+			{
+				if (!remaining.Remove(item))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The first count elements, in the same order.
+		/// </summary>
+		public FList<A> Take(int count)
+		{
+			if (count <= 0 || IsEmpty)
+			{
+				return s_Empty;
+			}
+			return m_Tail.Take(count - 1).Cons(m_Head);
+		}
+
 		public IEnumerator<A> GetEnumerator()
 		{
 			for (FList<A> list = this; !list.IsEmpty; list = list.m_Tail)

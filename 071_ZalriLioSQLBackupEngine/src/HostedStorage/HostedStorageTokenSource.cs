@@ -3,7 +3,6 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
-using SQLBackupSmartPlugins.Admin;
 
 namespace ZalriLio.SQLBackup.Engine.HostedStorage
 {
@@ -72,45 +71,45 @@ namespace ZalriLio.SQLBackup.Engine.HostedStorage
 						var error = HostedStorageUtils.GetStringFromJson(streamReader.ReadToEnd(), "error");
 						if (!string.IsNullOrEmpty(error))
 						{
-							Logging.Logging.LogError("Token OAuth 2.0 API returned error: " + error);
+							Logging.LogError("Token OAuth 2.0 API returned error: " + error);
 							return "Error: " + error.Replace("_", " ");
 						}
 
-						Logging.Logging.LogError("API call to Hosted Storage OAuth failed, but there was no error returned in the body of the HTTP response.");
+						Logging.LogError("API call to Hosted Storage OAuth failed, but there was no error returned in the body of the HTTP response.");
 						return "Invalid request.";
 					}
 				}
 
-				Logging.Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed.");
-				Logging.Logging.LogError("The HTTP status code was: " + ((HttpWebResponse)ex.Response).StatusCode);
+				Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed.");
+				Logging.LogError("The HTTP status code was: " + ((HttpWebResponse)ex.Response).StatusCode);
 				return "Communication to SQL Backup Pro Hosted Storage failed. Contact ZalriLio Support.";
 			}
 			
 			if (ex.Status == WebExceptionStatus.ConnectFailure)
 			{
-				Logging.Logging.LogError("Connection to SQL Backup Pro Hosted Storage API failed. Check internet connection and retry.");
+				Logging.LogError("Connection to SQL Backup Pro Hosted Storage API failed. Check internet connection and retry.");
 				return "Could not connect to SQL Backup Pro Hosted Storage. Check your internet connection and retry.";
 			}
 			
 			if (ex.Status == WebExceptionStatus.NameResolutionFailure)
 			{
-				Logging.Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed because the API URL could not be resolved.");
+				Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed because the API URL could not be resolved.");
 				return "Connection to SQL Backup Pro Hosted Storage API failed. Check internet connection and retry.";
 			}
 
 			if (ex.Status == WebExceptionStatus.Timeout)
 			{
-				Logging.Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed due to network timeout.");
+				Logging.LogError("Authorisation token request for SQL Backup Pro Hosted Storage failed due to network timeout.");
 				return "Attempt to connect to SQL Backup Pro Hosted Storage timed out.";
 			}
 
 			if (ex.Status == WebExceptionStatus.TrustFailure)
 			{
-				Logging.Logging.LogError("Could not validate SSL certificate of SQL Backup Pro Hosted Storage service. Self signed certificate?");
+				Logging.LogError("Could not validate SSL certificate of SQL Backup Pro Hosted Storage service. Self signed certificate?");
 				return "Could not validate SSL certificate of SQL Backup Pro Hosted Storage service.";
 			}
 
-			Logging.Logging.LogError("Error acquiring Hosted Storage Token");
+			Logging.LogError("Error acquiring Hosted Storage Token");
 			return "Error with authentication. Unknown error.";
 		}
 

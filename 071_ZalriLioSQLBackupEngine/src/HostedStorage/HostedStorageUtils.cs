@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
 using System.Text.RegularExpressions;
-using SQLBackupSmartPlugins.Admin;
 
 namespace ZalriLio.SQLBackup.Engine.HostedStorage
 {

@@ -1,5 +1,4 @@
 using System;
-using SQLBackupSmartPlugins.Admin;
 
 namespace ZalriLio.SQLBackup.Engine.HostedStorage
 {

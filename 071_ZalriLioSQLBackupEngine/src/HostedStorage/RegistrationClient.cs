@@ -15,7 +15,7 @@ namespace ZalriLio.SQLBackup.Engine.HostedStorage
         {
             var registrationEndpoint = new Uri(new Uri(baseUri), "api/clients");
 
-            Logging.Logging.LogInformation("Register an instance as a SQL Backup Pro Hosted Storage client.");
+            Logging.LogInformation("Register an instance as a SQL Backup Pro Hosted Storage client.");
 
             var webRequest = CreateWebRequest(registrationEndpoint);
             AddAuthenticationHeader(webRequest, username, password);

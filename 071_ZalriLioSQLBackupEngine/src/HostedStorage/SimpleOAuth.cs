@@ -15,7 +15,7 @@ namespace ZalriLio.SQLBackup.Engine.HostedStorage
             // CombineUriPaths throws ArgumentException if baseUri is null or empty.
             var uri = HostedStorageUtils.CombineUriPaths(baseUri, "OAuth/Token");
 
-            Logging.Logging.LogInformation("Getting authorisation token for SQL Backup Pro Hosted Storage.");
+            Logging.LogInformation("Getting authorisation token for SQL Backup Pro Hosted Storage.");
 
             var stringBuilder = new StringBuilder();
 
@@ -52,7 +52,7 @@ namespace ZalriLio.SQLBackup.Engine.HostedStorage
 
             if (string.IsNullOrEmpty(token) == false)
             {
-                Logging.Logging.LogInformation("Token received.");
+                Logging.LogInformation("Token received.");
                 return token;
             }
 

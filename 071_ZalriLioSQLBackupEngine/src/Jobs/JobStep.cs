@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using ZalriLio.SQLBackup.Engine.CommandLocation;
 using ZalriLio.SQLBackup.Engine.Commands;
-using ZalriLio.SQLBackup.Engine.MetadataRetrieval;
 
 namespace ZalriLio.SQLBackup.Engine.Jobs
 {

@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Engine.Interface;
 
 namespace ZalriLio.SQLBackup.Engine.Restore
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalriLio.SQLBackup.Engine.Interface;
 
 namespace ZalriLio.SQLBackup.Engine.Restore
 {

@@ -449,7 +449,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL
 			{
                 // PhysicalOnly is written as bare CHECKDB. Every other sub-option is passed as its
                 // enum name in a string argument.
-                if(restoreCommand.DBCCCheckSubOptions == DBCCCheckSubOptions.PhysicalOnly) {
+                if(restoreCommand.DBCCCheckSubOptions == DBCCCheckSubOptions.PHYSICAL_ONLY) {
 				    rawOptions.Add(MakeKeyword("CHECKDB", null));
                 } else {
                     RawLiteral argument = new RawStringLiteral(Span.Invalid, restoreCommand.DBCCCheckSubOptions.ToString());

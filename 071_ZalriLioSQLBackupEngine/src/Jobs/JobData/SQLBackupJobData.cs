@@ -1,4 +1,3 @@
-using ZalriLio.SQLBackup.Engine.Scheduling;
 
 namespace ZalriLio.SQLBackup.Engine.Jobs.JobData
 {

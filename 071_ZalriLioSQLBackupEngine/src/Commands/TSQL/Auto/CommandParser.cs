@@ -130,11 +130,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	    public override void ReportError(Antlr.Runtime.RecognitionException e) {
 	        throw e;
 	    }
-	    public class stored_procedure_parameter_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class stored_procedure_parameter_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawStoredProcedureParameter value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -155,12 +155,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:433:3: ( string_literal )
 	            // Command.g:433:5: string_literal
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	PushFollow(FOLLOW_string_literal_in_stored_procedure_parameter98);
 	            	string_literal1 = string_literal();
-	            	state.followingStackPointer--;
+	            	state._fsp--;
 	
 	            	adaptor.AddChild(root_0, string_literal1.Tree);
 	            	retval.value = new RawStoredProcedureParameter((string_literal1 != null ? string_literal1.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawStringLiteral)));
@@ -184,11 +184,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "stored_procedure_parameter"
-	    public class stored_procedure_parameter_contents_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class stored_procedure_parameter_contents_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawStoredProcedureParameterContents value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -213,7 +213,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:436:3: ( DASH SQL quoted_identifier )
 	            // Command.g:436:5: DASH SQL quoted_identifier
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	// The required order is DASH, then SQL, then a quoted identifier. Any
@@ -228,7 +228,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	
 	            	PushFollow(FOLLOW_quoted_identifier_in_stored_procedure_parameter_contents126);
 	            	quoted_identifier4 = quoted_identifier();
-	            	state.followingStackPointer--;
+	            	state._fsp--;
 	
 	            	adaptor.AddChild(root_0, quoted_identifier4.Tree);
 	            	retval.value = new RawStoredProcedureParameterContents((quoted_identifier4 != null ? quoted_identifier4.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawQuotedIdentifier)));
@@ -250,11 +250,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "stored_procedure_parameter_contents"
-	    public class command_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class command_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawCommand value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -298,12 +298,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:439:3: backup_command
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_backup_command_in_command149);
 	                    	backup_command5 = backup_command();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, backup_command5.Tree);
 	                    	retval.value = (backup_command5 != null ? backup_command5.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawCommand));
@@ -313,12 +313,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:440:5: restore_command
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_restore_command_in_command159);
 	                    	restore_command6 = restore_command();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, restore_command6.Tree);
 	                    	retval.value = (restore_command6 != null ? restore_command6.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawCommand));
@@ -343,11 +343,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	    }
 	    // $ANTLR end "command"
 
-	    public class backup_command_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class backup_command_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawCommand value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -376,7 +376,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:446:3: ( BACKUP type_and_database_selection ( TO untyped_options )? ( WITH untyped_options )? )
 	            // Command.g:446:5: BACKUP type_and_database_selection ( TO untyped_options )? ( WITH untyped_options )?
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	BACKUP7=(Antlr.Runtime.IToken)Match(input,BACKUP,FOLLOW_BACKUP_in_backup_command182); 
@@ -385,7 +385,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	
 	            	PushFollow(FOLLOW_type_and_database_selection_in_backup_command184);
 	            	type_and_database_selection12 = type_and_database_selection();
-	            	state.followingStackPointer--;
+	            	state._fsp--;
 	
 	            	adaptor.AddChild(root_0, type_and_database_selection12.Tree);
 	            	// Command.g:446:40: ( TO untyped_options )?
@@ -409,7 +409,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	        	
 	            	        	PushFollow(FOLLOW_untyped_options_in_backup_command191);
 	            	        	untyped_options8 = untyped_options();
-	            	        	state.followingStackPointer--;
+	            	        	state._fsp--;
 	
 	            	        	adaptor.AddChild(root_0, untyped_options8.Tree);
 	
@@ -437,7 +437,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	        	
 	            	        	PushFollow(FOLLOW_untyped_options_in_backup_command200);
 	            	        	untyped_options10 = untyped_options();
-	            	        	state.followingStackPointer--;
+	            	        	state._fsp--;
 	
 	            	        	adaptor.AddChild(root_0, untyped_options10.Tree);
 	
@@ -472,11 +472,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "backup_command"
-	    public class restore_command_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class restore_command_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawCommand value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -505,7 +505,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:449:3: ( RESTORE type_and_database_selection ( FROM untyped_options )? ( WITH untyped_options )? )
 	            // Command.g:449:5: RESTORE type_and_database_selection ( FROM untyped_options )? ( WITH untyped_options )?
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	RESTORE13=(Antlr.Runtime.IToken)Match(input,RESTORE,FOLLOW_RESTORE_in_restore_command225); 
@@ -514,7 +514,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	
 	            	PushFollow(FOLLOW_type_and_database_selection_in_restore_command227);
 	            	type_and_database_selection18 = type_and_database_selection();
-	            	state.followingStackPointer--;
+	            	state._fsp--;
 	
 	            	adaptor.AddChild(root_0, type_and_database_selection18.Tree);
 	            	// Command.g:449:40: ( FROM untyped_options )?
@@ -536,7 +536,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	        	
 	            	        	PushFollow(FOLLOW_untyped_options_in_restore_command234);
 	            	        	untyped_options14 = untyped_options();
-	            	        	state.followingStackPointer--;
+	            	        	state._fsp--;
 	
 	            	        	adaptor.AddChild(root_0, untyped_options14.Tree);
 	
@@ -564,7 +564,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	        	
 	            	        	PushFollow(FOLLOW_untyped_options_in_restore_command243);
 	            	        	untyped_options16 = untyped_options();
-	            	        	state.followingStackPointer--;
+	            	        	state._fsp--;
 	
 	            	        	adaptor.AddChild(root_0, untyped_options16.Tree);
 	
@@ -598,12 +598,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "restore_command"
-	    public class type_and_database_selection_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class type_and_database_selection_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawDatabaseSelection database_selection;
 	        public bool isLog;
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -655,17 +655,17 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:453:3: type_single identifier ( untyped_options )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_type_single_in_type_and_database_selection269);
 	                    	type_single19 = type_single();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, type_single19.Tree);
 	                    	PushFollow(FOLLOW_identifier_in_type_and_database_selection271);
 	                    	identifier20 = identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, identifier20.Tree);
 	                    	// Command.g:453:26: ( untyped_options )?
@@ -700,7 +700,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_options_in_type_and_database_selection275);
 	                    	        	untyped_options21 = untyped_options();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_options21.Tree);
 	
@@ -719,12 +719,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:454:5: type_multiple ( EXCLUDE )? identifier ( untyped_options )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_type_multiple_in_type_and_database_selection286);
 	                    	type_multiple22 = type_multiple();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, type_multiple22.Tree);
 	                    	// Command.g:454:19: ( EXCLUDE )?
@@ -754,7 +754,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	
 	                    	PushFollow(FOLLOW_identifier_in_type_and_database_selection291);
 	                    	identifier23 = identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, identifier23.Tree);
 	                    	// Command.g:454:37: ( untyped_options )?
@@ -784,7 +784,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_options_in_type_and_database_selection295);
 	                    	        	untyped_options25 = untyped_options();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_options25.Tree);
 	
@@ -817,11 +817,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "type_and_database_selection"
-	    public class type_single_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class type_single_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        public bool isLog;
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -873,7 +873,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:457:3: DATABASE
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	DATABASE26=(Antlr.Runtime.IToken)Match(input,DATABASE,FOLLOW_DATABASE_in_type_single319); 
@@ -887,7 +887,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:458:5: LOG
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	LOG27=(Antlr.Runtime.IToken)Match(input,LOG,FOLLOW_LOG_in_type_single329); 
@@ -902,7 +902,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 3 :
 	                    // Command.g:459:5: TRANSACTION
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	TRANSACTION28=(Antlr.Runtime.IToken)Match(input,TRANSACTION,FOLLOW_TRANSACTION_in_type_single339); 
@@ -930,11 +930,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "type_single"
-	    public class type_multiple_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class type_multiple_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        public bool isLog;
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -986,7 +986,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:462:3: DATABASES
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	DATABASES29=(Antlr.Runtime.IToken)Match(input,DATABASES,FOLLOW_DATABASES_in_type_multiple362); 
@@ -1000,7 +1000,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:463:5: LOGS
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	LOGS30=(Antlr.Runtime.IToken)Match(input,LOGS,FOLLOW_LOGS_in_type_multiple372); 
@@ -1016,7 +1016,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 3 :
 	                    // Command.g:464:5: TRANSACTIONS
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	TRANSACTIONS31=(Antlr.Runtime.IToken)Match(input,TRANSACTIONS,FOLLOW_TRANSACTIONS_in_type_multiple382); 
@@ -1044,11 +1044,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "type_multiple"
-	    public class untyped_options_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class untyped_options_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public System.Collections.Generic.IList<ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawOption> value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1076,12 +1076,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:469:3: (u1= untyped_option ( COMMA u= untyped_option )* )
 	            // Command.g:469:5: u1= untyped_option ( COMMA u= untyped_option )*
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	PushFollow(FOLLOW_untyped_option_in_untyped_options412);
 	            	u1 = untyped_option();
-	            	state.followingStackPointer--;
+	            	state._fsp--;
 	
 	            	adaptor.AddChild(root_0, u1.Tree);
 	            	retval.value.Add((u1 != null ? u1.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawOption)));
@@ -1110,7 +1110,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            	    
 	            	    PushFollow(FOLLOW_untyped_option_in_untyped_options421);
 	            	    u = untyped_option();
-	            	    state.followingStackPointer--;
+	            	    state._fsp--;
 	
 	            	    adaptor.AddChild(root_0, u.Tree);
 	            	    retval.value.Add((u != null ? u.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawOption)));
@@ -1134,11 +1134,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "untyped_options"
-	    public class untyped_option_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class untyped_option_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawOption value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1313,12 +1313,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:473:3: identifier ( untyped_option )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_identifier_in_untyped_option448);
 	                    	identifier33 = identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, identifier33.Tree);
 	                    	// Command.g:473:15: ( untyped_option )?
@@ -1351,7 +1351,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_option_in_untyped_option452);
 	                    	        	untyped_option34 = untyped_option();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_option34.Tree);
 	
@@ -1368,17 +1368,17 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:475:5: identifier literal ( untyped_option )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_identifier_in_untyped_option465);
 	                    	identifier35 = identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, identifier35.Tree);
 	                    	PushFollow(FOLLOW_literal_in_untyped_option469);
 	                    	literal37 = literal();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, literal37.Tree);
 	                    	// Command.g:475:25: ( untyped_option )?
@@ -1405,7 +1405,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_option_in_untyped_option473);
 	                    	        	untyped_option38 = untyped_option();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_option38.Tree);
 	
@@ -1426,7 +1426,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 3 :
 	                    // Command.g:480:5: TO literal ( untyped_option )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	TO36=(Antlr.Runtime.IToken)Match(input,TO,FOLLOW_TO_in_untyped_option489); 
@@ -1435,7 +1435,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	
 	                    	PushFollow(FOLLOW_literal_in_untyped_option493);
 	                    	literal40 = literal();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, literal40.Tree);
 	                    	// Command.g:480:15: ( untyped_option )?
@@ -1462,7 +1462,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_option_in_untyped_option497);
 	                    	        	untyped_option41 = untyped_option();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_option41.Tree);
 	
@@ -1484,12 +1484,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 4 :
 	                    // Command.g:485:5: identifier EQUALS literal ( untyped_option )?
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_identifier_in_untyped_option510);
 	                    	identifier44 = identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, identifier44.Tree);
 	                    	// This EQUALS match is certain to succeed, because the dispatch above
@@ -1500,7 +1500,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	
 	                    	PushFollow(FOLLOW_literal_in_untyped_option516);
 	                    	literal45 = literal();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, literal45.Tree);
 	                    	// Command.g:485:30: ( untyped_option )?
@@ -1527,7 +1527,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                    	        {
 	                    	        	PushFollow(FOLLOW_untyped_option_in_untyped_option520);
 	                    	        	untyped_option46 = untyped_option();
-	                    	        	state.followingStackPointer--;
+	                    	        	state._fsp--;
 	
 	                    	        	adaptor.AddChild(root_0, untyped_option46.Tree);
 	
@@ -1560,11 +1560,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "untyped_option"
-	    public class literal_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class literal_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawLiteral value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1609,12 +1609,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:495:3: integer_literal
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_integer_literal_in_literal1351);
 	                    	integer_literal47 = integer_literal();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, integer_literal47.Tree);
 	                    	retval.value = (integer_literal47 != null ? integer_literal47.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawIntegerLiteral));
@@ -1624,12 +1624,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:496:5: string_literal
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_string_literal_in_literal1361);
 	                    	string_literal48 = string_literal();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, string_literal48.Tree);
 	                    	retval.value = (string_literal48 != null ? string_literal48.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawStringLiteral));
@@ -1653,11 +1653,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "literal"
-	    public class integer_literal_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class integer_literal_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawIntegerLiteral value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1709,7 +1709,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:499:3: DECIMAL_LITERAL
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	DECIMAL_LITERAL49=(Antlr.Runtime.IToken)Match(input,DECIMAL_LITERAL,FOLLOW_DECIMAL_LITERAL_in_integer_literal1384); 
@@ -1726,7 +1726,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:501:5: HEX_LITERAL
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	HEX_LITERAL50=(Antlr.Runtime.IToken)Match(input,HEX_LITERAL,FOLLOW_HEX_LITERAL_in_integer_literal1394); 
@@ -1743,7 +1743,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 3 :
 	                    // Command.g:502:5: SUFFIXED_DECIMAL_LITERAL
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	SUFFIXED_DECIMAL_LITERAL51=(Antlr.Runtime.IToken)Match(input,SUFFIXED_DECIMAL_LITERAL,FOLLOW_SUFFIXED_DECIMAL_LITERAL_in_integer_literal1404); 
@@ -1775,11 +1775,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "integer_literal"
-	    public class string_literal_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class string_literal_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawStringLiteral value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1822,7 +1822,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:505:3: ASCII_STRING_LITERAL
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	ASCII_STRING_LITERAL52=(Antlr.Runtime.IToken)Match(input,ASCII_STRING_LITERAL,FOLLOW_ASCII_STRING_LITERAL_in_string_literal1521); 
@@ -1838,7 +1838,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:507:5: UNICODE_STRING_LITERAL
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	UNICODE_STRING_LITERAL53=(Antlr.Runtime.IToken)Match(input,UNICODE_STRING_LITERAL,FOLLOW_UNICODE_STRING_LITERAL_in_string_literal1531); 
@@ -1869,11 +1869,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "string_literal"
-	    public class identifier_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class identifier_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawIdentifier value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -1921,12 +1921,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 1 :
 	                    // Command.g:510:3: basic_identifier
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_basic_identifier_in_identifier1622);
 	                    	basic_identifier54 = basic_identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, basic_identifier54.Tree);
 	                    	retval.value = (basic_identifier54 != null ? basic_identifier54.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawBasicIdentifier));
@@ -1936,12 +1936,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 2 :
 	                    // Command.g:511:5: bracketed_identifier
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_bracketed_identifier_in_identifier1632);
 	                    	bracketed_identifier55 = bracketed_identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, bracketed_identifier55.Tree);
 	                    	retval.value = (bracketed_identifier55 != null ? bracketed_identifier55.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawBracketedIdentifier));
@@ -1951,12 +1951,12 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	                case 3 :
 	                    // Command.g:512:5: quoted_identifier
 	                    {
-	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	                    	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	                    	PushFollow(FOLLOW_quoted_identifier_in_identifier1642);
 	                    	quoted_identifier56 = quoted_identifier();
-	                    	state.followingStackPointer--;
+	                    	state._fsp--;
 	
 	                    	adaptor.AddChild(root_0, quoted_identifier56.Tree);
 	                    	retval.value = (quoted_identifier56 != null ? quoted_identifier56.value : default(ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawQuotedIdentifier));
@@ -1980,11 +1980,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "identifier"
-	    public class basic_identifier_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class basic_identifier_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawBasicIdentifier value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -2005,7 +2005,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:517:3: ( BASIC_IDENTIFIER )
 	            // Command.g:517:5: BASIC_IDENTIFIER
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	BASIC_IDENTIFIER57=(Antlr.Runtime.IToken)Match(input,BASIC_IDENTIFIER,FOLLOW_BASIC_IDENTIFIER_in_basic_identifier1665); 
@@ -2031,11 +2031,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "basic_identifier"
-	    public class bracketed_identifier_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class bracketed_identifier_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawBracketedIdentifier value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -2056,7 +2056,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:520:3: ( BRACKETED_IDENTIFIER )
 	            // Command.g:520:5: BRACKETED_IDENTIFIER
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	BRACKETED_IDENTIFIER58=(Antlr.Runtime.IToken)Match(input,BRACKETED_IDENTIFIER,FOLLOW_BRACKETED_IDENTIFIER_in_bracketed_identifier1688); 
@@ -2084,11 +2084,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	        return retval;
 	    }
 	    // $ANTLR end "bracketed_identifier"
-	    public class quoted_identifier_return : Antlr.Runtime.ParserRuleReturnScope {
+	    public class quoted_identifier_return : Antlr.Runtime.ParserRuleReturnScope<Antlr.Runtime.IToken> {
 	        private Antlr.Runtime.Tree.CommonTree tree;
 	        public ZalriLio.SQLBackup.Engine.Commands.TSQL.Intermediate.RawQuotedIdentifier value;
 	        
-	        public override object Tree {
+	        public object Tree {
 	            get { return this.tree; }
 	            set { this.tree = (Antlr.Runtime.Tree.CommonTree) value; }
 	        }
@@ -2109,7 +2109,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands.TSQL.Auto {
 	            // Command.g:523:3: ( QUOTED_IDENTIFIER )
 	            // Command.g:523:5: QUOTED_IDENTIFIER
 	            {
-	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.GetNilNode();
+	            	root_0 = (Antlr.Runtime.Tree.CommonTree) adaptor.Nil();
 	
 	
 	            	QUOTED_IDENTIFIER59=(Antlr.Runtime.IToken)Match(input,QUOTED_IDENTIFIER,FOLLOW_QUOTED_IDENTIFIER_in_quoted_identifier1711); 
