@@ -12,7 +12,7 @@ using ZalriLio.Installer.UI.Support;
 namespace ZalriLio.Installer.UI.ViewModel {
   /// <summary>
   /// The installer window's view model. The pages' buttons move the step manager forwards and
-  /// back; every step change is announced as a change of the pages' visibility. The wizard opens
+  /// back; every step change is announced once, as a change of the pages' visibility. The wizard opens
   /// on its first step.
   /// </summary>
   public class InstallerMainViewModel : IInstallerMainViewModel {
@@ -42,14 +42,9 @@ namespace ZalriLio.Installer.UI.ViewModel {
       runningProgramsViewModel.BackClicked += (o, a) => m_StepManager.GoToPreviousStepOf(StepManager.StepEnum.RunningPrograms);
       runningProgramsViewModel.ContinueClicked += (o, a) => m_StepManager.GoToNextStepOf(StepManager.StepEnum.RunningPrograms);
 
-      m_StepManager.StepChanged += (o, a) => {
-        OnPropertyChanged("PickerVisible");
-        OnPropertyChanged("EulaVisible");
-        OnPropertyChanged("OptionsVisible");
-        OnPropertyChanged("RunningProgramsVisible");
-        OnPropertyChanged("ProgressVisible");
-        OnPropertyChanged("SummaryVisible");
-      };
+      // One change notice for all pages' visibility (a null name means every property), so a
+      // listener hears each step change once.
+      m_StepManager.StepChanged += (o, a) => OnPropertyChanged(null);
       m_StepManager.GoToFirstStep();
     }
 
