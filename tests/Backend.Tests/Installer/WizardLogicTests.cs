@@ -129,5 +129,31 @@ namespace Backend.Tests.Installer
             Assert.Empty(new RunningProgramsProvider(new Bundle(prompt), new Switches()).FindPrograms(new[] { request(compare) }));
             Assert.Empty(new RunningProgramsProvider(new Bundle(compare), new Switches { QuietMode = true }).FindPrograms(new[] { request(compare) }));
         }
+
+        [Fact]
+        public void CopyLogAppendsTheInstallersLogToTheChosenFile()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "installer-log-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var before = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                // The installer logs to ZalriLio.Logfile.txt in its folder; /log names the copy.
+                File.WriteAllText("ZalriLio.Logfile.txt", "++End Logging Internal\n");
+                File.WriteAllText("setup.log", "earlier run\n");
+                new CopyLogToFile().GenerateLogOutput(Path.Combine(dir, "setup.log"));
+                Assert.Equal("earlier run\n++End Logging Internal\n", File.ReadAllText("setup.log"));
+
+                // No /log: nothing is written anywhere.
+                new CopyLogToFile().GenerateLogOutput(null);
+                Assert.Equal(2, Directory.GetFiles(dir).Length);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = before;
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
