@@ -12,6 +12,19 @@ namespace ZalriLio.DalbeBex.Engine.IO
     {
         private readonly List<string> m_PathsToDelete = new List<string>();
         private readonly object m_Lock = new object();
+        private readonly string m_Prefix = "";
+
+        public TemporaryFileManager()
+        {
+        }
+
+        /// <summary>
+        /// Names the files this manager makes with the prefix, so that they show whose they are.
+        /// </summary>
+        public TemporaryFileManager(string prefix)
+        {
+            m_Prefix = prefix ?? "";
+        }
 
         /// <summary>
         /// The folder temporary files go in: a folder of the engine under the user's temporary path.
@@ -43,7 +56,7 @@ namespace ZalriLio.DalbeBex.Engine.IO
         {
             string folder = string.IsNullOrEmpty(subDir) ? DefaultTempPath : Path.Combine(DefaultTempPath, subDir);
             Directory.CreateDirectory(folder);
-            string path = Path.Combine(folder, GenerateName("", extension));
+            string path = Path.Combine(folder, GenerateName(m_Prefix, extension));
             if (createFile)
                 File.WriteAllBytes(path, new byte[0]);
             if (deleteOnDispose)
