@@ -98,9 +98,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal void ResolveAssembly(Database database)
         {
-            if (CLRObject && AssemblyNameFromDeserialization != null && database.ClrAssemblies != null)
+            if (CLRObject && AssemblyNameFromDeserialization != null && database.Assemblies != null)
             {
-                Assembly = database.ClrAssemblies[AssemblyNameFromDeserialization];
+                Assembly = database.Assemblies[AssemblyNameFromDeserialization];
                 if (Assembly != null)
                     AssemblyNameFromDeserialization = null;
             }

@@ -67,10 +67,7 @@ namespace ZalriLio.DalbeBex.Engine
             Recursive = reader.ReadBoolean();
             Parameters = new Parameters(reader);
             ReturnParameter = reader.ReadBoolean() ? new Parameter(reader) : null;
-            // Same layout as FieldsToSnapshot writes for table columns.
-            ReturnFields = reader.ReadBoolean()
-                ? SerializableCollection<IField>.ReadCollectionFromSnapshot(reader, r => (IField)FieldFromSnapshot.Deserialize(r), (cs, count) => new Fields(cs, count), (list, field) => list.Add(field))
-                : null;
+            ReturnFields = reader.ReadBoolean() ? FieldsFromSnapshot.Deserialize(reader) : null;
             DependentUDTs = new UserDefinedTypes(CaseSensitive);
             SchemaBoundFunctions = new List<Function>();
             SchemaBoundViews = new List<View>();
@@ -140,9 +137,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal void ResolveAssembly(Database database)
         {
-            if (CLRObject && AssemblyFromDeserialization != null && database.ClrAssemblies != null)
+            if (CLRObject && AssemblyFromDeserialization != null && database.Assemblies != null)
             {
-                Assembly = database.ClrAssemblies[AssemblyFromDeserialization];
+                Assembly = database.Assemblies[AssemblyFromDeserialization];
                 if (Assembly != null)
                     AssemblyFromDeserialization = null;
             }

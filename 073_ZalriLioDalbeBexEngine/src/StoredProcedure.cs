@@ -7,6 +7,7 @@ using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Model.Interfaces;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
@@ -113,9 +114,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal void ResolveAssembly(Database database)
         {
-            if (CLRObject && AssemblyFromDeserialization != null && database.ClrAssemblies != null)
+            if (CLRObject && AssemblyFromDeserialization != null && database.Assemblies != null)
             {
-                Assembly = database.ClrAssemblies[AssemblyFromDeserialization];
+                Assembly = database.Assemblies[AssemblyFromDeserialization];
                 if (Assembly != null)
                     AssemblyFromDeserialization = null;
             }
