@@ -30,13 +30,14 @@ namespace Backend.Tests.Installer
         // A product package as the project stores it. ToolbeltProjectItem itself reads product
         // versions through Windows Installer (msi.dll), which this machine does not have.
         [Serializable]
-        class Item : IToolbeltProjectItem
+        internal class Item : IToolbeltProjectItem
         {
-            public Item(string name, Guid upgradeCode) { ProductName = name; UpgradeCode = upgradeCode; }
+            readonly string[] m_Programs;
+            public Item(string name, Guid upgradeCode, params string[] programs) { ProductName = name; UpgradeCode = upgradeCode; m_Programs = programs; }
             public string ProductName { get; }
             public Guid UpgradeCode { get; }
             public ICollection<AdditionalComponent> AdditionalComponents => new List<AdditionalComponent>();
-            public ICollection<string> AdditionalPrograms => new List<string>();
+            public ICollection<string> AdditionalPrograms => new List<string>(m_Programs ?? new string[0]);
             public string Description => "About " + ProductName;
             public ICollection<EssentialItem> EssentialItems => new List<EssentialItem>();
             public bool ExtractOnly => false;
@@ -90,6 +91,36 @@ namespace Backend.Tests.Installer
             Assert.False(byCode[prompt].SelectByDefault);
             Assert.True(byCode[monitor].AdvertiseOnly);
             Assert.False(byCode[monitor].SelectByDefault);
+        }
+
+        [Fact]
+        public void AdapterOffersTheBundlesProductsAsEngineProducts()
+        {
+            Guid compare = Guid.NewGuid(), prompt = Guid.NewGuid();
+            new ToolbeltProject(Path.Combine(m_Dir, ToolbeltProject.DefaultFileName()),
+                new[] { new Item("Compare", compare), new Item("Prompt", prompt) }, "Tools", new byte[0]).SaveToDisk();
+            var settings = new ProjectItemsXml();
+            settings.PrimaryItems.Add(compare);
+            // A code the bundle does not carry is passed over.
+            settings.PrimaryItems.Add(Guid.NewGuid());
+            settings.Save(Path.Combine(m_Dir, "ProjectItems.xml"));
+
+            // The installer reads both files from its own folder.
+            var before = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = m_Dir;
+            try
+            {
+                var products = new ZalriLio.Installer.Adapter.ToolbeltProjectProvider().GetProject().Products.ToList();
+                Assert.Equal(new[] { "Compare", "Prompt" }, products.Select(p => p.Name).OrderBy(n => n).ToArray());
+                Assert.True(products.Single(p => p.UpgradeCode == compare).WantToInstall);
+                Assert.False(products.Single(p => p.UpgradeCode == prompt).WantToInstall);
+                // Nothing of the bundle is installed on this machine.
+                Assert.Empty(new ZalriLio.Installer.Adapter.InstalledProductsProvider(products).GetInstalledProducts());
+            }
+            finally
+            {
+                Environment.CurrentDirectory = before;
+            }
         }
 
         [Fact]
