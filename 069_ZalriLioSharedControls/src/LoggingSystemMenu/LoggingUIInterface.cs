@@ -76,7 +76,7 @@ namespace ZalriLio.Shared.Controls.LoggingSystemMenu
             if (!string.IsNullOrEmpty(LoggingConfigurationRegKey))
             {
                 // CreateSubKey opens the key, creating it if it does not exist.
-                RegistryKey pKey = Registry.CurrentUser.CreateSubKey(LoggingConfigurationRegKey);
+                RegistryKey pKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(LoggingConfigurationRegKey);
                 if (pKey != null)
                 {
                     // Stored as a DWORD holding the flag bits, which the load method casts back to
@@ -99,7 +99,7 @@ namespace ZalriLio.Shared.Controls.LoggingSystemMenu
             {
                 if (!string.IsNullOrEmpty(LoggingConfigurationRegKey))
                 {
-                    RegistryKey pKey = Registry.CurrentUser.OpenSubKey(LoggingConfigurationRegKey);
+                    RegistryKey pKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(LoggingConfigurationRegKey);
                     if (pKey != null)
                     {
                         // A missing value makes GetValue return null, and a non-integer value

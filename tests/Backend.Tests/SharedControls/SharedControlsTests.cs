@@ -176,5 +176,28 @@ namespace Backend.Tests.SharedControls
                 Assert.Equal(DialogResult.Abort, dialog.DialogResult);
             }
         }
+        [Fact]
+        public void HelpPageHtmlBecomesRtfWithItsTitleAndSize()
+        {
+            string title;
+            Size size;
+            var rtf = ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf.Html2Rtf.ConvertHtml2Rtf(
+                "<html><head><title>Filters</title></head><body width=\"320\" height=\"200\">" +
+                "<p>Use <b>Filter</b> {rules}:</p><ul><li>tables</li></ul></body></html>", out title, out size);
+            Assert.Equal("Filters", title);
+            Assert.Equal(new Size(320, 200), size);
+            Assert.Contains(@"{\b Filter}", rtf);
+            Assert.Contains(@"\{rules\}", rtf);
+            using (var box = new RichTextBox())
+            {
+                box.Rtf = rtf;
+                Assert.Contains("Use Filter {rules}:", box.Text);
+                Assert.Contains("tables", box.Text);
+            }
+
+            // Markup that is not well formed is refused.
+            Assert.Throws<ArgumentException>(() => ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf.Html2Rtf.ConvertHtml2Rtf(
+                "<html><body><p>open", out title, out size));
+        }
     }
 }
