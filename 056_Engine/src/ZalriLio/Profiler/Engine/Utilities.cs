@@ -24,7 +24,7 @@ namespace ZalriLio.Profiler.Engine {
     /// Static helpers for event logging, host and file checks, registry, copying, hashing,
     /// licensing, reports and temporary paths.
     /// </summary>
-    public sealed class Utilities {
+    public sealed partial class Utilities {
         public Utilities() {
         }
 
