@@ -285,7 +285,7 @@ sealed class MainController
 	// Called from the menu to check for updates
 	private void HelpCheckForUpdates()
 	{
-		Client client = new Client();
+		UpdateClient client = new UpdateClient();
 		client.CheckForUpdates("ANTS Profiler", "ANTS Profiler", 3, 3, 0);
 	}
 

@@ -26,6 +26,12 @@ namespace DevExpress.XtraBars
     public enum BarStaticItemSize { None, Content, Spring }
     [Flags] public enum BarLinkUserDefines { None = 0, Caption = 1, Glyph = 2, PaintStyle = 4, Width = 8, KeyTip = 16 }
 
+    /// <summary>A container of controls shown as a popup; it stays hidden until shown.</summary>
+    public class PopupControlContainer : Panel
+    {
+        public PopupControlContainer() { Visible = false; BorderStyle = BorderStyle.FixedSingle; }
+    }
+
     public class BarShortcut : KeyShortcut
     {
         public static new readonly BarShortcut Empty = new BarShortcut(Keys.None);
