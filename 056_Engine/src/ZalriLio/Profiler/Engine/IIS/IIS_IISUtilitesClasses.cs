@@ -438,8 +438,8 @@ namespace ZalriLio.Profiler.Engine.Memory
 		internal string moduleName;
 		static private ClassInfo dummy;
 		internal MemorySnapshot typeArgumentSource;
-		internal object typeArguments = EmptyArrays.GetEmptyClassInfos();
-		internal FieldInfo[] fields = EmptyArrays.GetEmptyFieldInfos();
+		internal object typeArguments = EmptyArrays.EmptyClassInfos;
+		internal FieldInfo[] fields = EmptyArrays.EmptyFieldInfos;
 		internal uint arrayRank;
 
 		static Hashtable supportedNativeCLRTypes = null;
@@ -768,7 +768,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 					if (typeArgumentSource != null)
 						typeArgumentSource.GetClassInfos().ResolveTypeArguments(ref typeArguments);
 					else
-						return EmptyArrays.GetEmptyClassInfos();
+						return EmptyArrays.EmptyClassInfos;
 				}
 				return (ClassInfo[])typeArguments;
 			}
@@ -825,8 +825,8 @@ namespace ZalriLio.Profiler.Engine.Memory
 		internal FunctionFlowInfo()
 		{
 			this.function = FunctionInfo.EmptyInstance;
-			this.children = EmptyArrays.GetEmptyFunctionFlowInfos();
-			this.parents = EmptyArrays.GetEmptyFunctionFlowInfos();
+			this.children = EmptyArrays.EmptyFunctionFlowInfos;
+			this.parents = EmptyArrays.EmptyFunctionFlowInfos;
 		}
 
 		internal static FunctionFlowInfo FromFunctionId(uint id)
@@ -882,7 +882,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 		internal byte[] fileHash;
 		internal ClassInfo owningClass;
 		static private FunctionInfo dummy = CreateWithId(0);
-		internal object typeArgs = EmptyArrays.GetEmptyClassInfos();
+		internal object typeArgs = EmptyArrays.EmptyClassInfos;
 
 		internal FunctionInfo()
 		{
@@ -892,7 +892,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 			this.returnAttribute = string.Empty;
 			this.filePath = string.Empty;
 			this.arguments = EmptyArrays.GetEmptyArgumentInfos();
-			this.fileHash = EmptyArrays.GetEmptyBytes();
+			this.fileHash = EmptyArrays.EmptyRawBundle;
 			this.owningClass = ClassInfo.EmptyInstance;
 		}
 
@@ -997,7 +997,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 					if (owningClass.typeArgumentSource != null)
 						owningClass.typeArgumentSource.GetClassInfos().ResolveTypeArguments(ref typeArgs);
 					else
-						return EmptyArrays.GetEmptyClassInfos();
+						return EmptyArrays.EmptyClassInfos;
 				}
 				return (ClassInfo[])typeArgs;
 			}

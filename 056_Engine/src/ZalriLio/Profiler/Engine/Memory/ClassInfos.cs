@@ -78,17 +78,17 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			// The first class with an id wins and later duplicates are ignored; the name indexes
 			// are filled only by CompleteConstruction.
-			if (! this.Items.ContainsKey(classInfo.ClassID))
+			if (! this.Items.ContainsKey(classInfo.Id))
 			{
-				this.Items.Add(classInfo.ClassID, classInfo);
+				this.Items.Add(classInfo.Id, classInfo);
 			}
 		}
 
 		internal void RemoveClassInfo(ClassInfo classInfo)
 		{
-			if (this.Items.ContainsKey(classInfo.ClassID))
+			if (this.Items.ContainsKey(classInfo.Id))
 			{
-				this.Items.Remove(classInfo.ClassID);
+				this.Items.Remove(classInfo.Id);
 
                 this.classesByName.Remove(classInfo.ClassName);
                 this.classesByNameAndAss.Remove(classInfo.ClassName + classInfo.AssemblyName);

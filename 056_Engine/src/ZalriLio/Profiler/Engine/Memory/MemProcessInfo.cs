@@ -17,9 +17,9 @@ namespace ZalriLio.Profiler.Engine.Memory
 
         internal MemThreadInfo()
         {
-            StartFunction = FunctionInfo.GetId();
+            StartFunction = FunctionInfo.EmptyInstance;
             // Starts with an empty call stack, so CallStack.Length is always safe to read.
-            CallStack = EmptyArrays.GetEmptyArgumentInfos();
+            CallStack = EmptyArrays.EmptyFunctionInfos;
         }
 
 		internal static MemThreadInfo Create(uint threadId)
