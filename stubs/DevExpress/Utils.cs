@@ -10,6 +10,36 @@ using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
+    /// <summary>A small borderless form telling the user to wait, with a caption line and a title.</summary>
+    public class WaitDialogForm : System.Windows.Forms.Form
+    {
+        private readonly System.Windows.Forms.Label m_Title = new System.Windows.Forms.Label();
+        private readonly System.Windows.Forms.Label m_Caption = new System.Windows.Forms.Label();
+
+        public WaitDialogForm(string caption, string title)
+        {
+            FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            ControlBox = false;
+            ShowInTaskbar = false;
+            StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            Width = 260;
+            Height = 80;
+            m_Title.SetBounds(10, 8, 230, 18);
+            m_Caption.SetBounds(10, 30, 230, 18);
+            Controls.Add(m_Title);
+            Controls.Add(m_Caption);
+            m_Title.Text = title;
+            Caption = caption;
+            Show();
+        }
+
+        public string Caption
+        {
+            get { return m_Caption.Text; }
+            set { m_Caption.Text = value; Refresh(); }
+        }
+    }
+
     public enum DefaultBoolean { True, False, Default }
     public enum HorzAlignment { Default, Near, Center, Far }
     public enum VertAlignment { Default, Top, Center, Bottom }
