@@ -14,7 +14,6 @@ using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.LaunchIgnoreRules_Win32.LaunchIgnoreRules;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;

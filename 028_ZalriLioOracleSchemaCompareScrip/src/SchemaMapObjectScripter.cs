@@ -147,7 +147,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// Simpler variant driven only by a mapping dictionary. A schema matches if it appears as
         /// either a key or a value.
         /// </summary>
-        public static string SchemaMapObjectText(string source, Options options, IDictionary<string, string> mappedSchemas)
+        public static string SchemaMapObjectText(string source, ObjectModel.Options options, IDictionary<string, string> mappedSchemas)
         {
 			//If the input source is invalid , empty then returns immediately
 			//This is an exception case , so it wont hurt performance much

@@ -12,15 +12,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
     /// </summary>
     public class ScriptInformation : IScriptInformation, IObjectMapper
     {
-        private readonly Options m_Options;
+        private readonly ObjectModel.Options m_Options;
         private readonly IObjectMapper m_Mapper;
         private readonly DatabaseVersion m_Version;
-        public ScriptInformation(Options options, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
+        public ScriptInformation(ObjectModel.Options options, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
             : this(options, new IdentitySchemaMapper(), targetVersion, useConstraintDefWithTableDef)
         {
         }
 
-        public ScriptInformation(Options options, IObjectMapper mapper, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
+        public ScriptInformation(ObjectModel.Options options, IObjectMapper mapper, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
         {
             // The mapper is required because every mapping call delegates to it; options are not
             // checked.
@@ -50,7 +50,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             get { return m_Version; }
         }
 
-        public Options Options
+        public ObjectModel.Options Options
         {
             get { return m_Options; }
         }

@@ -42,7 +42,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
         private readonly ISchemaCompareDatabase m_Source;
         private readonly ISchemaCompareDatabase m_Target;
         private readonly IDictionary<string, string> m_OwnerMapping;
-        private readonly Options m_Options;
+        private readonly ObjectModel.Options m_Options;
         private int m_AllObjectCount;
         private float m_Percentage;
         private bool m_Cancel;
@@ -115,7 +115,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
         /// schemaMapping must not be null. Its keys are source schemas and its values are target
         /// schemas, and each value may appear only once.
         /// </summary>
-        public DatabaseComparison(ISchemaCompareDatabase source, ISchemaCompareDatabase target, IDictionary<string, string> schemaMapping, Options options, bool BlockRebuild=false) {
+        public DatabaseComparison(ISchemaCompareDatabase source, ISchemaCompareDatabase target, IDictionary<string, string> schemaMapping, ObjectModel.Options options, bool BlockRebuild=false) {
             if (source == null) {
                 throw new ArgumentNullException("source");
             }
@@ -174,7 +174,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
             return new Dictionary<string, string>();
         }
 
-        public Options Options {
+        public ObjectModel.Options Options {
             get { return m_Options; }
         }
 

@@ -47,7 +47,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         /// Compares two pieces of stored code token by token and returns the first differing token
         /// with its offsets, or Match when none differs.
         /// </summary>
-        public static SqlComparison PLSQLComparison(string source, string dest, IDictionary<string, string> mapping, Options options)
+        public static SqlComparison PLSQLComparison(string source, string dest, IDictionary<string, string> mapping, ObjectModel.Options options)
         {
             var ignoreWhitespace = options[Option.IgnoreWhitespace];
             var ignoreQuoting = options[Option.IgnoreQuoting];

@@ -66,7 +66,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             get { return m_Actions.AllDependencies; }
         }
 
-        public Options Options
+        public ObjectModel.Options Options
         {
             get { return ScriptInfo.Options; }
         }
@@ -203,7 +203,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             return GetDependents<TType>(m_Actions.m_TargetDeps, diff);
         }
 
-        static IEnumerable<SchemaObjectDifference<TType>> GetDependents<TType>(Dependencies dependencies,
+        static IEnumerable<SchemaObjectDifference<TType>> GetDependents<TType>(ObjectModel.Dependencies dependencies,
                                                                                ISchemaObjectDifference diff)
             where TType : ISchemaObject
         {

@@ -28,8 +28,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         private readonly IDatabaseAdapterFactory m_DatabaseAdapterFactory;
         private readonly List<KeyValuePair<string, string>> m_StaticDataDifferences;
         private readonly string m_MigrationFile;
-        internal Dependencies m_SourceDeps;
-        internal Dependencies m_TargetDeps;
+        internal ObjectModel.Dependencies m_SourceDeps;
+        internal ObjectModel.Dependencies m_TargetDeps;
         private readonly bool m_OnlyObjectsItDependsOn;
 
         private ActionGeneratorFactory m_Factory;

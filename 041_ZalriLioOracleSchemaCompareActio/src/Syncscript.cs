@@ -32,10 +32,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
     /// </summary>
     public sealed class SyncScript : Cancellable, IList<Action>
     {
-        private readonly Options m_Options;
+        private readonly ObjectModel.Options m_Options;
         private readonly IDatabaseAdapterFactory m_DatabaseAdapterFactory;
 
-        internal SyncScript(IEnumerable<Action> actions, Options options, IDatabaseAdapterFactory databaseAdapterFactory)
+        internal SyncScript(IEnumerable<Action> actions, ObjectModel.Options options, IDatabaseAdapterFactory databaseAdapterFactory)
         {
             m_Actions.AddRange(actions);
             m_Options = options;
@@ -619,7 +619,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         private readonly HashSet<string> m_ConstraintsThatNeedSystemName = new HashSet<string>();
         private readonly HashSet<string> m_IndexesThatNeedGeneratedName = new HashSet<string>();
 
-        public SyncScriptInformation(Options options, IssueCollection issues, IObjectMapper objectMapper, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
+        public SyncScriptInformation(ObjectModel.Options options, IssueCollection issues, IObjectMapper objectMapper, DatabaseVersion targetVersion, bool useConstraintDefWithTableDef)
             : base(options, objectMapper, targetVersion, useConstraintDefWithTableDef)
         {
             this.Issues = issues;

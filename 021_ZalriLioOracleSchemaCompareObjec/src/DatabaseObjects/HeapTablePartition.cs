@@ -1,3 +1,4 @@
+using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 

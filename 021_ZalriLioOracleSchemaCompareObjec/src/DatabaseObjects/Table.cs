@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Clusters;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Shared.Utils.Collections;
 

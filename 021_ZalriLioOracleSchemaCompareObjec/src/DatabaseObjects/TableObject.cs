@@ -1,3 +1,4 @@
+using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects

@@ -1,6 +1,5 @@
 using System;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Clusters;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {

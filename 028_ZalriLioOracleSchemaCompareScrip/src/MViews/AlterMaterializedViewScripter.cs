@@ -30,7 +30,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             return string.Empty;
         }
 
-        private static string GetAlterBody(MaterializedViewDifference difference, DatabaseVersion dbVersion, Options options)
+        private static string GetAlterBody(MaterializedViewDifference difference, DatabaseVersion dbVersion, ObjectModel.Options options)
         {
             // Each clause starts with AppendLine, so the body begins with a line break and follows
             // straight after the view name.

@@ -17,7 +17,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 	{
 		readonly string m_Folder;
 		readonly ISchemaCompareDatabase m_Database;
-		private Options m_Options;
+		private ObjectModel.Options m_Options;
 
 		public IOracleDatabase Database
 		{
@@ -31,7 +31,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 			m_Options = Options.Default;
 		}
 
-		public DatabaseToFolderScripter(ISchemaCompareDatabase database, string folder, Options options)
+		public DatabaseToFolderScripter(ISchemaCompareDatabase database, string folder, ObjectModel.Options options)
 		{
 			m_Database = database;
 			m_Folder = folder;
@@ -51,7 +51,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 		/// </summary>
 		/// <param name="options">The options, this is passed when called by CI</param>
         /// <param name="schemaMapping">The schema mapping, this is passed when called by CI</param>
-		public void Script(Options options, IDictionary<string, string> schemaMapping = null)
+		public void Script(ObjectModel.Options options, IDictionary<string, string> schemaMapping = null)
 		{
 			Directory.CreateDirectory(m_Folder);
 			// Only schemas flagged true in Schemas are scripted; the populator reads the folder's

@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of HasConstraints that the comparison, scripting and population code reads.
     /// </summary>
-    public interface IHasConstraints
+    public interface IHasConstraints : ITableObject
     {
         [Comparison(ComparisonType.Class)] IKeyedCollection<IIndexConstraint> IndexConstraints { get; }
         [Comparison(ComparisonType.Class)] IKeyedCollection<IForeignKeyConstraint> ForeignKeyConstraints { get; }

@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of LobPartition that the comparison, scripting and population code reads.
     /// </summary>
-    public interface ILobPartition : IStorage
+    public interface ILobPartition : IStorage, IColumnProperty
     {
         [Comparison(ComparisonType.Parent)] string ColumnName { get; }
         [Comparison(ComparisonType.Parent)] LobType LobType { get; }

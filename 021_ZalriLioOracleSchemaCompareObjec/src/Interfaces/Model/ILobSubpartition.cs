@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of LobSubpartition that the comparison, scripting and population code reads.
     /// </summary>
-    public interface ILobSubpartition
+    public interface ILobSubpartition : IColumnProperty
     {
         [Comparison(ComparisonType.Parent)] LobType LobType { get; }
         [Comparison(ComparisonType.Parent)] string ColumnName { get; }

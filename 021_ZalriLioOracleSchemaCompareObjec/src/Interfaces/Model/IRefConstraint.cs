@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of RefConstraint that the comparison, scripting and population code reads.
     /// </summary>
-    public interface IRefConstraint
+    public interface IRefConstraint : IColumnProperty
     {
         [Comparison(ComparisonType.Parent)] string FullyQualifiedName { get; }
         [Comparison(ComparisonType.None)] ITable Parent { get; }
