@@ -98,6 +98,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 		BuiltInDataType				=                    17179869184, // 1 LSHIFT 34
 		
 		SearchPropertyList			=                 35184372088832, // 1L << 45
+		Database					=                 70368744177664, // 1L << 46
 	}
 	#endregion
 	#region ISqlObject

@@ -178,7 +178,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 		}
 
 		/// <summary>The direct children, first to last.</summary>
-		public ICollection<Element> GetChildren()
+		public IList<Element> GetChildren()
 		{
 			var children = new List<Element>();
 			for (AST child = base.getFirstChild(); child != null; child = child.getNextSibling())

@@ -109,6 +109,22 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			return QuoteIdentifier(identifier, QuotingStyle.SquareBrackets);
 		}
 
+		/// <summary>
+		/// With onlyWhereNeeded, a regular identifier that is not a keyword stays as it is; anything
+		/// else is delimited in the given style.
+		/// </summary>
+		public static string QuoteIdentifier(string identifier, QuotingStyle style, bool onlyWhereNeeded)
+		{
+			if (onlyWhereNeeded && identifier != null && RegularIdentifier.IsMatch(identifier) && !Keywords.Contains(identifier.ToLowerInvariant()))
+				return identifier;
+			return QuoteIdentifier(identifier, style);
+		}
+
+		private static readonly System.Text.RegularExpressions.Regex RegularIdentifier =
+			new System.Text.RegularExpressions.Regex(@"^[\p{L}_@#][\p{L}\p{Nd}@$#_]*$");
+
+		private static readonly HashSet<string> Keywords = new HashSet<string>(new StructureLexer(System.IO.TextReader.Null).Literals);
+
 		public static string QuoteIdentifier(string identifier, QuotingStyle style)
 		{
 			if (identifier == null) return null;

@@ -7,7 +7,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 	public enum QuotingStyle
 	{
 		SquareBrackets,
-		DoubleQuotes
+		DoubleQuotes,
+		// Names the rewriter's refactorings use for the T-SQL style, [name].
+		Tsql = SquareBrackets,
+		Standard = SquareBrackets,
+		Automatic = SquareBrackets,
+		Never = SquareBrackets,
+		None = SquareBrackets,
+		DoNoQuote = SquareBrackets
 	}
 	#endregion
 }

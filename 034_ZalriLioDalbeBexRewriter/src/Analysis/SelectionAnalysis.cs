@@ -45,7 +45,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
         public void VisitNode(Element node, AnalysisProvider<Element> provider)
         {
             // Positions of -1 mean the node has no source range; such nodes are ignored.
-            if (node.Type != ElementType.EnteringVisitor)
+            if (node.Type != ASTParser.StructureParserTokenTypes.Statement)
             {
                 var start = node.Start;
                 var end = node.End;
@@ -103,7 +103,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 
         public void ExitNode(Element node, AnalysisProvider<Element> provider)
         {
-            if (node.Type == ElementType.EnteringVisitor)
+            if (node.Type == ASTParser.StructureParserTokenTypes.Statement)
             {
                 if (m_FirstNode != null)
                 {
@@ -113,7 +113,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                         var child = m_FirstNode;
                         // Climbs to the statement, stopping early at a node that shares a parent
                         // with the current last statement.
-                        while (child != null && child.Type != ElementType.EnteringVisitor && (m_LastStatement == null || child.Parent != m_LastStatement.Parent))
+                        while (child != null && child.Type != ASTParser.StructureParserTokenTypes.Statement && (m_LastStatement == null || child.Parent != m_LastStatement.Parent))
                             child = child.Parent;
                         if (child != null)
                         {
@@ -123,10 +123,10 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                         }
                     }
                 }
-                if (node.Type == ElementType.EnteringVisitor && m_FirstStatement != null)
+                if (node.Type == ASTParser.StructureParserTokenTypes.Statement && m_FirstStatement != null)
                 {
                     var child = m_LastNode;
-                    while (child != null && child.Type != ElementType.EnteringVisitor) // Not EnteringVisitor
+                    while (child != null && child.Type != ASTParser.StructureParserTokenTypes.Statement) // Not EnteringVisitor
                         child = child.Parent;
 
                     // Acts only when exiting the statement that holds the last node.

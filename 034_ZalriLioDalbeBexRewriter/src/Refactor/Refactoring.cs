@@ -40,6 +40,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
 
         protected internal virtual void Reset() {}
 
+        /// <summary>Restarts the walk's state from a text position; the base keeps none.</summary>
+        protected internal virtual void PartialReset(int start) {}
+
         protected internal virtual Refactoring RefactoringForNode(Element astNode) {
             return null;
         }

@@ -4,6 +4,7 @@ using System.Text;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
+using Properties = ZalriLio.DalbeBex.ASTParser.Properties;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor {
     /// <summary>
