@@ -27,7 +27,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
 		///Inherited property, available to this node and all children, lasts until  statement ends or new scope
 		///is declared (root property, so no inheritance takes place)
 		/// </summary>
-		Inherited			= 4
+		Inherited			= 4,
+		/// <summary>
+		///The name the rewriter uses for Inherited: the property lasts for the statement's block
+		/// </summary>
+		Block				= Inherited
 	}
 	#endregion
 }

@@ -22,6 +22,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
 		/// with new one
 		/// </summary>
 		Replace,
+		/// <summary>
+		/// The name the rewriter uses for Replace: the value set last is the one seen
+		/// </summary>
+		Uncontested = Replace,
 	}
 	#endregion
 }

@@ -277,6 +277,26 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 				child.SetProperties(caseSensitive);
 		}
 
+		/// <summary>
+		/// Sets the properties of this statement's subtree now, before it is joined to its batch;
+		/// the tree is then not walked again for them.
+		/// </summary>
+		public void SetDefaultProperties(bool caseSensitive)
+		{
+			m_PropertiesSet = true;
+			SetProperties(caseSensitive);
+		}
+
+		/// <summary>The properties set on this node that the nodes after it see (Right and ChildrenAndSiblings).</summary>
+		public ICollection<PropertyWithData> PropertiesForSiblings()
+		{
+			var result = new List<PropertyWithData>();
+			if (m_Properties == null) return result;
+			foreach (PropertyWithData data in m_Properties)
+				if (data.Axis == PropertyAxis.Right || data.Axis == PropertyAxis.ChildrenAndSiblings) result.Add(data);
+			return result;
+		}
+
 		/// <summary>Runs SetProperties once over the whole tree this node belongs to.</summary>
 		private void EnsureProperties()
 		{

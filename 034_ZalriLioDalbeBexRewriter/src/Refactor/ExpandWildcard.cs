@@ -55,6 +55,19 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 			return (m_CaseSensitive) ? value : value.ToUpperInvariant();
 		}
 
+		/// <summary>
+		/// The column list that replaces the wildcard; null when no table in scope gives columns.
+		/// A table whose columns are not known throws CouldNotExpandWildcardException.
+		/// </summary>
+		public string GetReplacement()
+		{
+			string expanded;
+			ISqlObject failed;
+			if (!PerformExpansion(out expanded, out failed) && failed != null)
+				throw new CouldNotExpandWildcardException(failed);
+			return expanded;
+		}
+
 		public bool PerformExpansion(out string expandedResult, out ISqlObject tableObjectWithProblem)
 		{
 			expandedResult = null;

@@ -86,13 +86,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         protected internal override string RefactorNode(ASTNS.Element astNode)
         {
             string replacement;
-            ASTNS.Name name = astNode as ASTNS.Name;
+            ASTNS.Name name = astNode.Type == ParserNS.StructureParserTokenTypes.Everything ? astNode.getFirstChild() as ASTNS.Name : null;
             // Wildcards outside any SELECT are left as they are.
-            if ((name != null) && (name.Type == (int)ASTParser.Tokens.N_TWO_PART_WILDCARD_STAR) && (name.Wildcard) && (_selectsOfInterest.Count > 0))
+            if ((name != null) && (_selectsOfInterest.Count > 0))
             {
                 // Expand out fully qualified wildcard references 
                 ASTNS.Select selectNode = _selectsOfInterest.Peek();
-                WildcardReplacement fqre = new WildcardReplacement(name, selectNode, true, DelimitIdentifiers);
+                ExpandWildcard fqre = new ExpandWildcard(name, selectNode, true, DelimitIdentifiers);
                 try
                 {
                     replacement = fqre.GetReplacement();
@@ -113,7 +113,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                     }
                     else
                     {
-                        failedName = WarningErrorsNS.Messages.Other;
+                        failedName = WarningErrorsNS.Messages.DerivedObjectName;
                     }
                     AddProblem(new WarningErrorsNS.CouldNotExpandWildcardWarning(failedName));
                     // A failure adds a warning but does not stop the pass; this node is just left
@@ -121,10 +121,10 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                     replacement = null; // We couldn't get a replacement, so there's not one to use.
                 }
             } // As above, but for "bare" * wildcards that don't form part of a two-part name.
-            else if (astNode.Type == (int)ParserNS.Tokens.STAR && astNode.Parent.Type != (int)ASTParser.Tokens.TOP_X && !(astNode.Parent is ASTNS.Name) && (_selectsOfInterest.Count > 0))
+            else if (astNode.Type == ParserNS.StructureParserTokenTypes.Everything && astNode.getFirstChild() == null && astNode.Parent.Type != ParserNS.StructureParserTokenTypes.TopPart && !(astNode.Parent is ASTNS.Name) && (_selectsOfInterest.Count > 0))
             {
                 ASTNS.Select selectNode = _selectsOfInterest.Peek();
-                WildcardReplacement sre = new WildcardReplacement(selectNode, true, DelimitIdentifiers);
+                ExpandWildcard sre = new ExpandWildcard(selectNode, true, DelimitIdentifiers);
                 try
                 {
                     replacement = sre.GetReplacement();
@@ -143,7 +143,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                     }
                     else
                     {
-                        failedName = WarningErrorsNS.Messages.Other;
+                        failedName = WarningErrorsNS.Messages.DerivedObjectName;
                     }
                     AddProblem(new WarningErrorsNS.CouldNotExpandWildcardWarning(failedName));
                     replacement = null; // We couldn't get a replacement, so there's not one to use.

@@ -13,6 +13,7 @@ using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor
 {
+    using Update = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.Update;
     /// <summary>
     /// A refactoring to change a database table into two tables
     /// </summary>
@@ -327,7 +328,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                 TableAlias ta = astNode as TableAlias;
                 // Returning false keeps the traversal out of FROM entries that are not plain table
                 // names, such as derived tables.
-                if (ta.AliasedElement == null || ta.AliasedElement.Type != TokenTypes.TableName)
+                if (ta.AliasedElement == null || ta.AliasedElement.Type != ASTParser.StructureParserTokenTypes.ObjectName)
                     return false;
             }
             return true;
@@ -509,7 +510,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                 if (started)
                     sb.Append(", ");
                 // INDEX hints keep their argument, and other hints are copied as their text.
-                if (hint.Type == TokenTypes.TableHintIndex)
+                if (hint.Type == ASTParser.StructureParserTokenTypes.IndexHint)
                 {
                     sb.Append("INDEX(");
                     sb.Append(hint.getFirstChild().getText());
@@ -531,7 +532,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 
         protected internal override string RefactorNode(Element astNode)
         {
-            if (astNode.Type == TokenTypes.Name)
+            if (astNode.Type == ASTParser.StructureParserTokenTypes.ColumnName)
             {
                 if (m_CurrentState.m_TableImported || m_CurrentState.m_TableUsed)
                 {
@@ -545,7 +546,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                             // This is a non-object qualified wildcard; we can only split
                             // these down if they are not wildcards inside counts
 
-                            if (astNode.Parent.Type == TokenTypes.FuncCount)
+                            if (astNode.Parent.Type == ASTParser.StructureParserTokenTypes.Parameters)
                                 return null;
                             
                             return ExpandWildcard(objRef, m_CurrentState.m_LastSelect);
@@ -563,7 +564,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                 }
             }
             
-            if (astNode.Type == TokenTypes.Star && (astNode.Parent.Type != TokenTypes.FuncCount) && !(astNode.Parent is Name))
+            if (astNode.Type == ASTParser.StructureParserTokenTypes.Everything && (astNode.Parent.Type != ASTParser.StructureParserTokenTypes.Parameters) && !(astNode.Parent is Name))
             {
                     return ExpandWildcard(null, m_CurrentState.m_LastSelect);
                 }
@@ -679,13 +680,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                         // join, so it is reported and left unchanged.
                         switch (astNode.Parent.Type)
                         {
-                            case TokenTypes.Update:
+                            case ASTParser.StructureParserTokenTypes.UpdateStatement:
                                 AddProblem(new UnsplittableTableReferenceWarning(tableName, "The table {0} is used as the target for an UPDATE statement, which cannot be automatically rewritten by this tool."));
                                 break;
-                            case TokenTypes.Delete:
+                            case ASTParser.StructureParserTokenTypes.DeleteStatement:
                                 AddProblem(new UnsplittableTableReferenceWarning(tableName, "The table {0} is used as the target for a DELETE statement, which cannot be automatically rewritten by this tool."));
                                 break;
-                            case TokenTypes.Insert:
+                            case ASTParser.StructureParserTokenTypes.InsertStatement:
                                 AddProblem(new UnsplittableTableReferenceWarning(tableName, "The table {0} is used as the target for an INSERT statement, which cannot be automatically rewritten by this tool."));
                                 break;
                             default:

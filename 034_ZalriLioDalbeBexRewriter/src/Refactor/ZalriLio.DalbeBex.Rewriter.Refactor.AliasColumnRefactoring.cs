@@ -45,7 +45,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 			// items; other direct children are not visited.
 			if (astNode.Parent != null && astNode.Parent is Select)
 			{
-				if (astNode.Type == AstNodeType.ColumnAliasWithEquals)
+				if (astNode.Type == ASTParser.StructureParserTokenTypes.ListPart)
 				{
 					return true;
 				}
@@ -163,7 +163,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 				AliasExpression alias = (AliasExpression)astNode;
 				// Handles an unaliased column reference: a match gains "AS newAlias", a wildcard
 				// is expanded.
-				if (alias.AliasedTo == null && alias.AliasedElement.getFirstChild() != null && alias.AliasedElement.getFirstChild().Type == AstNodeType.Name)
+				if (alias.AliasedTo == null && alias.AliasedElement.getFirstChild() != null && alias.AliasedElement.getFirstChild().Type == ASTParser.StructureParserTokenTypes.Column)
 				{
 					Name name = (Name)alias.AliasedElement.getFirstChild().getFirstChild();
 
@@ -179,16 +179,16 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 					else if (name.Wildcard)
 					{
 						// Wildcards inside expression lists or nested names are not expanded.
-						if (astNode.Parent.Type == AstNodeType.ExpressionList || astNode.Parent is Name)
+						if (astNode.Parent.Type == ASTParser.StructureParserTokenTypes.ExpressionList || astNode.Parent is Name)
 						{
 							return null;
 						}
 						return this.ExpandWildcard(name, m_SelectExpression);
 					}
 				}
-				else if (alias.AliasedElement.Type == AstNodeType.Star)
+				else if (alias.AliasedElement.Type == ASTParser.StructureParserTokenTypes.Everything)
 				{
-					if (astNode.Parent.Type == AstNodeType.ExpressionList)
+					if (astNode.Parent.Type == ASTParser.StructureParserTokenTypes.ExpressionList)
 					{
 						return null;
 					}

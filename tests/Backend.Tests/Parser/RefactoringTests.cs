@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
+using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Rewriter.Refactor;
+using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
 using Xunit;
 
 namespace Backend.Tests.Parser
@@ -33,6 +36,49 @@ namespace Backend.Tests.Parser
             var second = string.Join("\n", results[1].Skip(1)).Replace("\r", "");
             Assert.Contains("-- TODO: this element was aliased in order to prevent a name clash --\ndbo.Sales AS Orders\n", second);
             Assert.Contains("JOIN dbo.Customers AS Sales ON Sales.id = Orders.customer_id", second);
+        }
+    
+        /// <summary>Knows the columns of two tables; derived tables are left to the parser's own resolver.</summary>
+        private sealed class TwoTables : IResolver
+        {
+            public ISqlObject ObjectForName(Element context, string schema, string name, string server, string database)
+            {
+                return name == null ? null : new BasicSqlObject(schema ?? "dbo", name, server ?? "", database ?? "", SqlObjectType.Table, false);
+            }
+
+            public ICollection<string> ColumnsInObject(ISqlObject sqlObject)
+            {
+                if (sqlObject.DerivedFrom != null) return ContextResolver.ColumnsInObject(sqlObject);
+                if (sqlObject.Object == "Orders") return new[] { "id", "total" };
+                if (sqlObject.Object == "Customers") return new[] { "id", "city" };
+                return null;
+            }
+        }
+
+        [Fact]
+        public void WildcardsExpandToTheColumnsOfTheirTablesAndAnUnknownTableIsReported()
+        {
+            const string script =
+                "SELECT c.*, o.total FROM dbo.Customers c JOIN dbo.Orders o ON o.id = c.id\n" +
+                "SELECT * FROM (SELECT id, total AS amount FROM dbo.Orders) AS d\n" +
+                "SELECT * FROM dbo.Missing\n";
+            IStructureParser parser;
+            var trees = ParseTests.ParseScript(script, out parser);
+            var expand = new ExpandWildcardRefactoring(new GeneralOptions());
+
+            var lines = new List<string>();
+            var problems = new List<Problem>();
+            for (int i = 0; i < trees.Count; i++)
+            {
+                trees[i].ApplyProperty(ResolverProperty.Value, PropertyAxis.Inherited, PropertyConflict.Replace, new TwoTables());
+                lines.Add(expand.ApplyRefactoringTo(trees[i]).ApplyRewrite(script).Split('\n')[i]);
+                problems.AddRange(expand.RecentErrors);
+            }
+
+            Assert.Equal("SELECT c.id, c.city, o.total FROM dbo.Customers c JOIN dbo.Orders o ON o.id = c.id", lines[0]);
+            Assert.Equal("SELECT d.id, d.amount FROM (SELECT id, total AS amount FROM dbo.Orders) AS d", lines[1]);
+            Assert.Equal("SELECT * FROM dbo.Missing", lines[2]);
+            Assert.IsType<CouldNotExpandWildcardWarning>(Assert.Single(problems));
         }
     }
 }
