@@ -103,6 +103,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			return identifier;
 		}
 
+		/// <summary>True for an OPENDATASOURCE(provider, init string) reference, which names no object here.</summary>
+		public bool IsOpenDataSource
+		{
+			get
+			{
+				Element first = getFirstChild();
+				return first != null && first.Type == StructureParserTokenTypes.OpenDataSourceParameters;
+			}
+		}
+
 		/// <summary>The name in square brackets, with closing brackets doubled.</summary>
 		public static string QuoteIdentifier(string identifier)
 		{

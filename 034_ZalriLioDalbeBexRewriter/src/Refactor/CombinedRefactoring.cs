@@ -23,7 +23,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         /// </summary>
         /// <param name="refactorings">An array of the refactoring objects contained.</param>
         public CombinedRefactoring(params Refactoring[] refactorings)
-            : base(null)
+            : base((KeyValue) null)
         {
             m_ApplyNewRefactoring = ApplyNewRefactoring;
             m_SourceRefactorings = refactorings;
@@ -145,7 +145,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         private sealed class DummyRefactoring : Refactoring
         {
             internal DummyRefactoring()
-                : base(null)
+                : base((KeyValue) null)
             {
             }
 

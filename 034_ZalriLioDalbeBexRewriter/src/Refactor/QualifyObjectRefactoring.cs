@@ -14,6 +14,7 @@ using ZalriLio.DalbeBex.ASTParser.Properties;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor
 {
+    using Group = ZalriLio.DalbeBex.ASTParser.StructureParserTokenTypes;
     ///<summary>
     /// Qualifies all elements that a Name element resolves as.
     ///</summary>
@@ -108,7 +109,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 
             // Column lists of an INSERT name target columns of the insert table and are not
             // qualified.
-            if (astNode.Type == Group.ColumnNameDeclarations && astNode.Parent.Type == Group.InsertStatement)
+            if (astNode.Type == Group.ColumnList && astNode.Parent.Type == Group.InsertStatement)
                 return false;
 
             return true;
@@ -281,7 +282,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         {
             // Walks up to the enclosing MultiPartStatement; returns null if none exists above the
             // element.
-            while (syntaxElement != null && syntaxElement.Type != Group.MultiPartStatement)
+            while (syntaxElement != null && syntaxElement.Type != Group.Statement)
             {
                 syntaxElement = (Element)syntaxElement.Parent;
             }
@@ -308,7 +309,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         ///<returns>The refactored text, or null to leave the node unchanged</returns>
         protected internal override string RefactorNode(ZalriLio.DalbeBex.ASTParser.Syntax.Element astNode)
         {
-            if (astNode.Type == Group.Name)
+            if (astNode.Type == Group.ObjectName)
             {
                 ZalriLio.DalbeBex.ASTParser.Syntax.Name name = (Name)astNode;
                 ISqlObject obj = name.Resolve();

@@ -36,6 +36,14 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             }
         }
 
+        /// <summary>
+        /// A refactoring working for another: it shares the parent's options, and its problems go
+        /// to the parent.
+        /// </summary>
+        public Refactoring(Refactoring parent) : this(parent.Options) {
+            m_Parent = parent;
+        }
+
         protected internal virtual void Finished() {}
 
         protected internal virtual void Reset() {}

@@ -38,12 +38,13 @@ namespace Backend.Tests.Parser
             Assert.Contains("JOIN dbo.Customers AS Sales ON Sales.id = Orders.customer_id", second);
         }
     
-        /// <summary>Knows the columns of two tables; derived tables are left to the parser's own resolver.</summary>
+        /// <summary>Two tables exist and have columns; derived tables are left to the parser's own resolver.</summary>
         private sealed class TwoTables : IResolver
         {
             public ISqlObject ObjectForName(Element context, string schema, string name, string server, string database)
             {
-                return name == null ? null : new BasicSqlObject(schema ?? "dbo", name, server ?? "", database ?? "", SqlObjectType.Table, false);
+                if (name == null) return null;
+                return new BasicSqlObject(schema ?? "dbo", name, server ?? "", database ?? "", SqlObjectType.Table, false, name == "Orders" || name == "Customers");
             }
 
             public ICollection<string> ColumnsInObject(ISqlObject sqlObject)
@@ -79,6 +80,28 @@ namespace Backend.Tests.Parser
             Assert.Equal("SELECT d.id, d.amount FROM (SELECT id, total AS amount FROM dbo.Orders) AS d", lines[1]);
             Assert.Equal("SELECT * FROM dbo.Missing", lines[2]);
             Assert.IsType<CouldNotExpandWildcardWarning>(Assert.Single(problems));
+        }
+    
+        [Fact]
+        public void NamesAreQualifiedWithTheirSchemaAndTableAndAnAmbiguousColumnIsReported()
+        {
+            const string script =
+                "SELECT total, c.city FROM Orders o JOIN dbo.Customers c ON c.id = o.id\n" +
+                "SELECT id FROM Orders JOIN Customers ON 1 = 1\n";
+            IStructureParser parser;
+            var trees = ParseTests.ParseScript(script, out parser);
+            var qualify = new QualifyObjectRefactoring(new GeneralOptions());
+
+            trees[0].ApplyProperty(ResolverProperty.Value, PropertyAxis.Inherited, PropertyConflict.Replace, new TwoTables());
+            Assert.Equal("SELECT o.total, c.city FROM dbo.Orders o JOIN dbo.Customers c ON c.id = o.id",
+                qualify.ApplyRefactoringTo(trees[0]).ApplyRewrite(script).Split('\n')[0]);
+            Assert.Empty(qualify.RecentErrors);
+
+            // Both tables have an id column, so the bare "id" could be either.
+            trees[1].ApplyProperty(ResolverProperty.Value, PropertyAxis.Inherited, PropertyConflict.Replace, new TwoTables());
+            Assert.Equal("SELECT id FROM dbo.Orders JOIN dbo.Customers ON 1 = 1",
+                qualify.ApplyRefactoringTo(trees[1]).ApplyRewrite(script).Split('\n')[1]);
+            Assert.IsType<ColumnNameClashesError>(Assert.Single(qualify.RecentErrors));
         }
     }
 }
