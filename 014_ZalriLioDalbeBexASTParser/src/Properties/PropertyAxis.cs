@@ -31,7 +31,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
 		/// <summary>
 		///The name the rewriter uses for Inherited: the property lasts for the statement's block
 		/// </summary>
-		Block				= Inherited
+		Block				= Inherited,
+		/// <summary>
+		///The name the rewriter uses for Children: a mark on this node, seen by it and its children
+		/// </summary>
+		Any					= Children
 	}
 	#endregion
 }

@@ -26,6 +26,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
 		/// The name the rewriter uses for Replace: the value set last is the one seen
 		/// </summary>
 		Uncontested = Replace,
+		/// <summary>
+		/// The name the rewriter uses for Duplicate: the value set first stays
+		/// </summary>
+		OuterTakesPrecedence = Duplicate,
 	}
 	#endregion
 }

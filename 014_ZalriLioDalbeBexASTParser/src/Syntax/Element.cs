@@ -326,6 +326,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			m_Properties.Add(new PropertyWithData(property, axis, conflict, value));
 		}
 
+		/// <summary>Marks this node and its subtree with a value, replacing one set here before.</summary>
+		public void ApplyProperty(Property property, object value)
+		{
+			ApplyProperty(property, PropertyAxis.Children, PropertyConflict.Replace, value);
+		}
+
 		/// <summary>Starts an empty scope for a group: values of that group set above are not seen here.</summary>
 		public void SetEmptyGroup(object groupIdentifier)
 		{

@@ -24,7 +24,7 @@ namespace Backend.Tests.Parser
             public void FinishedAnalysis() { }
         }
 
-        private static void Analyse(string script, params IAnalysisPerformer<Element>[] performers)
+        internal static void Analyse(string script, params IAnalysisPerformer<Element>[] performers)
         {
             var analyser = new Analyser<Element>();
             foreach (var performer in performers) analyser.AddPerformer(performer);

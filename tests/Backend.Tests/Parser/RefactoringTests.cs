@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Properties;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
+using ZalriLio.DalbeBex.Rewriter.Analysis;
 using ZalriLio.DalbeBex.Rewriter.Refactor;
 using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
 using Xunit;
@@ -102,6 +104,29 @@ namespace Backend.Tests.Parser
             Assert.Equal("SELECT id FROM dbo.Orders JOIN dbo.Customers ON 1 = 1",
                 qualify.ApplyRefactoringTo(trees[1]).ApplyRewrite(script).Split('\n')[1]);
             Assert.IsType<ColumnNameClashesError>(Assert.Single(qualify.RecentErrors));
+        }
+    
+        [Fact]
+        public void ASelectionBecomesAProcedureCallWithItsVariablesAsArgumentsAndAnEmptySelectionIsRefused()
+        {
+            const string script =
+                "DECLARE @a INT, @b NVARCHAR(20), @c INT\n" +
+                "SET @a = 1\n" +
+                "SET @b = 'x'\n" +
+                "SELECT @c = @a + LEN(@b)\n" +
+                "SELECT @c\n";
+            const string selected = "SELECT @c = @a + LEN(@b)";
+            var used = new UsedVariableAnalysis(false);
+            AnalysisTests.Analyse(script, used);
+
+            var encapsulate = new EncapsulateStoredProcedureRefactoring(new GeneralOptions(), used, script.IndexOf(selected), selected.Length);
+
+            Assert.Equal(new[] { "@a", "@b", "@c" }, encapsulate.ProcedureArguments);
+            Assert.True(encapsulate.ArgumentIsOutput("@c"));
+            Assert.Equal("NVARCHAR (20)", encapsulate.DataTypeToString(encapsulate.GetDataTypeForVariable("@b")));
+            Assert.Contains("SET @b = 'x'\nEXEC dbo.encapsulated @a, @b, @c OUTPUT ;\nSELECT @c",
+                encapsulate.GetRewriteForSourceText().ApplyRewrite(script));
+            Assert.Throws<ArgumentException>(() => new EncapsulateStoredProcedureRefactoring(new GeneralOptions(), used, script.IndexOf(selected), 0));
         }
     }
 }
