@@ -22,6 +22,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
 		/// with new one
 		/// </summary>
 		Replace,
+		/// <summary>
+		/// The name the rewriter uses for Replace: the value set last is the one seen
+		/// </summary>
+		Uncontested = Replace,
+		/// <summary>
+		/// The name the rewriter uses for Duplicate: the value set first stays
+		/// </summary>
+		OuterTakesPrecedence = Duplicate,
 	}
 	#endregion
 }

@@ -178,7 +178,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 		}
 
 		/// <summary>The direct children, first to last.</summary>
-		public ICollection<Element> GetChildren()
+		public IList<Element> GetChildren()
 		{
 			var children = new List<Element>();
 			for (AST child = base.getFirstChild(); child != null; child = child.getNextSibling())
@@ -277,6 +277,26 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 				child.SetProperties(caseSensitive);
 		}
 
+		/// <summary>
+		/// Sets the properties of this statement's subtree now, before it is joined to its batch;
+		/// the tree is then not walked again for them.
+		/// </summary>
+		public void SetDefaultProperties(bool caseSensitive)
+		{
+			m_PropertiesSet = true;
+			SetProperties(caseSensitive);
+		}
+
+		/// <summary>The properties set on this node that the nodes after it see (Right and ChildrenAndSiblings).</summary>
+		public ICollection<PropertyWithData> PropertiesForSiblings()
+		{
+			var result = new List<PropertyWithData>();
+			if (m_Properties == null) return result;
+			foreach (PropertyWithData data in m_Properties)
+				if (data.Axis == PropertyAxis.Right || data.Axis == PropertyAxis.ChildrenAndSiblings) result.Add(data);
+			return result;
+		}
+
 		/// <summary>Runs SetProperties once over the whole tree this node belongs to.</summary>
 		private void EnsureProperties()
 		{
@@ -304,6 +324,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 				return;
 			}
 			m_Properties.Add(new PropertyWithData(property, axis, conflict, value));
+		}
+
+		/// <summary>Marks this node and its subtree with a value, replacing one set here before.</summary>
+		public void ApplyProperty(Property property, object value)
+		{
+			ApplyProperty(property, PropertyAxis.Children, PropertyConflict.Replace, value);
 		}
 
 		/// <summary>Starts an empty scope for a group: values of that group set above are not seen here.</summary>

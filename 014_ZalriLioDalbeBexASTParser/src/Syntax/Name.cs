@@ -103,11 +103,37 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			return identifier;
 		}
 
+		/// <summary>True for an OPENDATASOURCE(provider, init string) reference, which names no object here.</summary>
+		public bool IsOpenDataSource
+		{
+			get
+			{
+				Element first = getFirstChild();
+				return first != null && first.Type == StructureParserTokenTypes.OpenDataSourceParameters;
+			}
+		}
+
 		/// <summary>The name in square brackets, with closing brackets doubled.</summary>
 		public static string QuoteIdentifier(string identifier)
 		{
 			return QuoteIdentifier(identifier, QuotingStyle.SquareBrackets);
 		}
+
+		/// <summary>
+		/// With onlyWhereNeeded, a regular identifier that is not a keyword stays as it is; anything
+		/// else is delimited in the given style.
+		/// </summary>
+		public static string QuoteIdentifier(string identifier, QuotingStyle style, bool onlyWhereNeeded)
+		{
+			if (onlyWhereNeeded && identifier != null && RegularIdentifier.IsMatch(identifier) && !Keywords.Contains(identifier.ToLowerInvariant()))
+				return identifier;
+			return QuoteIdentifier(identifier, style);
+		}
+
+		private static readonly System.Text.RegularExpressions.Regex RegularIdentifier =
+			new System.Text.RegularExpressions.Regex(@"^[\p{L}_@#][\p{L}\p{Nd}@$#_]*$");
+
+		private static readonly HashSet<string> Keywords = new HashSet<string>(new StructureLexer(System.IO.TextReader.Null).Literals);
 
 		public static string QuoteIdentifier(string identifier, QuotingStyle style)
 		{

@@ -36,9 +36,20 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             }
         }
 
+        /// <summary>
+        /// A refactoring working for another: it shares the parent's options, and its problems go
+        /// to the parent.
+        /// </summary>
+        public Refactoring(Refactoring parent) : this(parent.Options) {
+            m_Parent = parent;
+        }
+
         protected internal virtual void Finished() {}
 
         protected internal virtual void Reset() {}
+
+        /// <summary>Restarts the walk's state from a text position; the base keeps none.</summary>
+        protected internal virtual void PartialReset(int start) {}
 
         protected internal virtual Refactoring RefactoringForNode(Element astNode) {
             return null;
