@@ -8,7 +8,6 @@ using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Engine.LogEntries;
 using ZalriLio.LogRescue.Engine.Schemata;
 using ZalriLio.LogRescue.Engine.SqlLogDataTypes;
-using Identifier = ZalriLio.LogRescue.Engine.Schemata.Identifier;
 
 [DefaultMember("Item")]
 internal class LogEntryExtractList : CollectionBase

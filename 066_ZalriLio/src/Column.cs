@@ -105,7 +105,7 @@ internal class Column : ColumnBase, IColumn
     /// </summary>
     public bool IsNotTimestamp
     {
-        get { return _schemaRow.BaseDataType != SqlDataTypeExtract.BaseSqlDataTypes.TimeStamp; }
+        get { return _schemaRow.BaseDataType != SqlDataTypeExtract.BaseSqlDataTypes.Timestamp; }
     }
 
     /// <summary>

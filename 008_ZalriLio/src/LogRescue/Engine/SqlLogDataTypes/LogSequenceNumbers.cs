@@ -10,7 +10,7 @@ namespace ZalriLio.LogRescue.Engine.SqlLogDataTypes
 	/// offset, 2-byte slot.
 	/// </summary>
 	[StructLayout(LayoutKind.Explicit)]
-    internal struct LogSequenceNumber : IComparable
+    public struct LogSequenceNumber : IComparable
 	{
         public unsafe LogSequenceNumber(ref byte[] rawLSN, ushort offset)
 		{
@@ -205,7 +205,7 @@ namespace ZalriLio.LogRescue.Engine.SqlLogDataTypes
 	}
 
 	[StructLayout(LayoutKind.Explicit)]
-    internal struct TransactionID : IComparable
+    public struct TransactionID : IComparable
 	{
 		[FieldOffset(0)]
 		private uint m_Part2;

@@ -50,7 +50,35 @@ namespace ZalriLio.LogRescue.Engine
             /// SQL_UNKNOWN is returned when no schema or type helper is available to classify a
             /// column.
             /// </summary>
-            SQL_UNKNOWN
+            SQL_UNKNOWN,
+            // The same types under the names the scripting, search and results code use.
+            BigInt = SQL_BIGINT,
+            Binary = SQL_BINARY,
+            Bit = SQL_BIT,
+            Char = SQL_CHAR,
+            DateTime = SQL_DATETIME,
+            Decimal = SQL_DECIMAL,
+            Float = SQL_FLOAT,
+            Image = SQL_IMAGE,
+            Int = SQL_INT,
+            Money = SQL_MONEY,
+            NChar = SQL_NCHAR,
+            NText = SQL_NTEXT,
+            Numeric = SQL_NUMERIC,
+            NVarChar = SQL_NVARCHAR,
+            Real = SQL_REAL,
+            SmallDateTime = SQL_SMALLDATETIME,
+            SmallInt = SQL_SMALLINT,
+            SmallMoney = SQL_SMALLMONEY,
+            Variant = SQL_SQL_VARIANT,
+            SysName = SQL_SYSNAME,
+            Text = SQL_TEXT,
+            Timestamp = SQL_TIMESTAMP,
+            TinyInt = SQL_TINYINT,
+            UniqueIdentifier = SQL_UNIQUEIDENTIFIER,
+            VarBinary = SQL_VARBINARY,
+            VarChar = SQL_VARCHAR,
+            Unknown = SQL_UNKNOWN
         }
 
         internal SqlDataTypeExtract(string name, byte xtype, short xuserType, short length, byte xprec, byte xscale, BaseSqlDataTypes baseSqlType)

@@ -5,6 +5,9 @@ namespace ZalriLio.LogRescue.Engine
 	/// </summary>
 	public class TextLOBExtract : ZalriLio.LogRescue.Engine.LOBExtract
 	{
+		private LobTypes.LobKind m_LOBType;
+		private string m_text;
+
 		internal TextLOBExtract(RowId rowID, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, LobTypes.LobKind blobtype, string text, long size, InformationContents informationContent, int version):
 			base(rowID, lsn, size, informationContent, version)
 		{
@@ -33,7 +36,7 @@ namespace ZalriLio.LogRescue.Engine
 			{
 				// The size is printed twice, as argument 1 and argument 3, so it appears both
 				// before and inside the parentheses.
-				return string.Format("{0} LOB of size {1} ({3}): \"{2}\"", m_InformationContent==LOBExtract.InformationContents.FullValue?"Full":"Partial", m_Size, Value, m_Size);
+				return string.Format("{0} LOB of size {1} ({3}): \"{2}\"", m_InformationContent==LOBExtract.InformationContents.COMPLETE_INFORMATION?"Full":"Partial", m_Size, Value, m_Size);
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 using System.Collections;
-using Identifier = ZalriLio.LogRescue.Engine.Schemata.Identifier;
 
 namespace ZalriLio.LogRescue.Engine.LogEntries
 {
