@@ -5,7 +5,7 @@ namespace ZalriLio.Shared.Controls
 	/// <summary>
 	///  Various shared bits of resource text.
 	/// </summary>
-    public static class Resources
+    public static partial class Resources
     {
         /// <summary>
         /// Looks up strings in the .resources file named after this type's full name, falling back
