@@ -469,6 +469,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.View;
+
+		/// <summary>The SELECT after AS.</summary>
+		public Select SelectExpression => ChildElementNamed(StructureParserTokenTypes.ViewSelect, StructureParserTokenTypes.SelectStatement, StructureParserTokenTypes.SELECT) as Select;
 	}
 
 	[Serializable]
@@ -534,6 +537,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 	public class Function : CreateOrAlterStatement
 	{
 		public override Name NewObjectNode => NewObjectNames.Find(this);
+
+		/// <summary>The AS RETURN (SELECT ...) of an inline table-valued function; an empty node for other functions.</summary>
+		public Element ReturnSelectElement => ChildElementNamed(StructureParserTokenTypes.FunctionReturnSelect) ?? new Element();
 
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 

@@ -13,6 +13,7 @@ using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
 
 namespace ZalriLio.DalbeBex.Rewriter.Refactor
 {
+    using Function = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Function;
     /// <summary>
     /// A Refactoring which can change the name of one column in all places where it is used.
     /// </summary>

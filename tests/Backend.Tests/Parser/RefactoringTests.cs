@@ -40,12 +40,14 @@ namespace Backend.Tests.Parser
             Assert.Contains("JOIN dbo.Customers AS Sales ON Sales.id = Orders.customer_id", second);
         }
     
-        /// <summary>Two tables exist and have columns; derived tables are left to the parser's own resolver.</summary>
+        /// <summary>Two tables exist and have columns; names and columns the script defines are left to the parser's own resolver.</summary>
         private sealed class TwoTables : IResolver
         {
             public ISqlObject ObjectForName(Element context, string schema, string name, string server, string database)
             {
-                if (name == null) return null;
+                // Aliases and derived tables of the script come first, as in the suite's resolvers.
+                var inScript = ContextResolver.ObjectForName(context, schema, name, server, database);
+                if (inScript != null || name == null) return inScript;
                 return new BasicSqlObject(schema ?? "dbo", name, server ?? "", database ?? "", SqlObjectType.Table, false, name == "Orders" || name == "Customers");
             }
 
