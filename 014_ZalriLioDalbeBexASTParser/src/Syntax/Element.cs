@@ -63,6 +63,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			set { m_TreeEnd = value; }
 		}
 
+		/// <summary>Characters of this node's own token; 0 when its span is not known.</summary>
+		public int Length
+		{
+			get { return m_Start >= 0 && m_End >= m_Start ? m_End - m_Start : 0; }
+		}
+
+		/// <summary>Characters of the whole subtree; 0 when its span is not known.</summary>
+		public int TreeLength
+		{
+			get { return m_TreeStart >= 0 && m_TreeEnd >= m_TreeStart ? m_TreeEnd - m_TreeStart : 0; }
+		}
+
 		public int Line
 		{
 			get { return m_Line; }

@@ -103,6 +103,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			return identifier;
 		}
 
+		/// <summary>A one-part name the parser knows as a built-in function (COUNT, GETDATE...).</summary>
+		public bool IsBuiltInFunction
+		{
+			get { return Count == 1 && Object != null && StructureParser.FunctionNames.Contains(Object.ToUpperInvariant()); }
+		}
+
 		/// <summary>True for an OPENDATASOURCE(provider, init string) reference, which names no object here.</summary>
 		public bool IsOpenDataSource
 		{

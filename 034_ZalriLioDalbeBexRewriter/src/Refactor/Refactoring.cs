@@ -280,6 +280,11 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
 
         protected bool DelimitIdentifiers { get; }
 
+        /// <summary>The rewrite being collected by the walk now running.</summary>
+        protected Rewrite Rewrite {
+            get { return m_CurrentRewrite; }
+        }
+
         /// <summary>
         /// Problems go up to the root refactoring, which records the element being visited as the
         /// failed element.

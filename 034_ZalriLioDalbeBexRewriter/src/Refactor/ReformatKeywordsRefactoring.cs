@@ -15,14 +15,17 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         /// Node type code that marks an object-qualified identifier; the data type and MAX checks
         /// below both test for it.
         /// </summary>
-        private const int ObjectQualifiedIdentifierType = 737;
-        private const int SQLServerTypeType = 147;
-        private const int VariadicTypeUsageType = 149;
+        private const int ObjectQualifiedIdentifierType = StructureParserTokenTypes.Identifier;
+        private const int SQLServerTypeType = StructureParserTokenTypes.DataTypeName;
+        private const int VariadicTypeUsageType = StructureParserTokenTypes.DataTypeParameters;
 
         /// <summary>
         /// Built-in type names in lowercase, filled once by the static constructor.
         /// </summary>
         private static readonly Set<string> ms_datatypes;
+
+        /// <summary>The case KeywordHelper.ChangeCase is asked for: 2 upper, 3 lower.</summary>
+        private readonly int m_options;
 
         static ReformatKeywordsRefactoring()
         {
