@@ -44,8 +44,6 @@ namespace ZalriLio.DalbeBex.Engine
 
         public Triggers Triggers { get; protected internal set; }
 
-        public ExtendedProperties ExtendedProperties { get; protected internal set; }
-
         /// <summary>
         /// Snapshots do not store the owning database, nor the parents of columns, indexes and
         /// triggers; they are restored once the whole model has been read.
