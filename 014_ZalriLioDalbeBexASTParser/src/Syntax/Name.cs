@@ -143,7 +143,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
 		public static string QuoteIdentifier(string identifier, QuotingStyle style)
 		{
-			if (identifier == null) return null;
+			if (identifier == null || style == QuotingStyle.Never) return identifier;
 			var sb = new StringBuilder();
 			if (style == QuotingStyle.DoubleQuotes)
 				sb.Append('"').Append(identifier.Replace("\"", "\"\"")).Append('"');

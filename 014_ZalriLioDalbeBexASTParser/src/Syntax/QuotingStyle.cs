@@ -8,13 +8,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 	{
 		SquareBrackets,
 		DoubleQuotes,
-		// Names the rewriter's refactorings use for the T-SQL style, [name].
+		// Names the rewriter's refactorings use: the T-SQL style, [name], and leaving names as they are.
+		Never,
 		Tsql = SquareBrackets,
 		Standard = SquareBrackets,
 		Automatic = SquareBrackets,
-		Never = SquareBrackets,
-		None = SquareBrackets,
-		DoNoQuote = SquareBrackets
+		None = Never,
+		DoNoQuote = Never
 	}
 	#endregion
 }
