@@ -369,7 +369,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
                                  DataCompressionHelper.GetDataCompressionSql(alterTableRebuildPartition.IsPartitioned,
                                                                              alterTableRebuildPartition.DataCompressionPartitions,
                                                                              options,
-                                                                             writeComma : true, isFirstOption : true));
+                                                                             outputNone : true, includeWith : true));
         }
 
         public string SqlFor(CreateIndexStatement createIndex)
