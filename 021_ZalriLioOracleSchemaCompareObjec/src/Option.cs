@@ -138,6 +138,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         IncludeStoragePartitioning,
         IncludeStorageIlmPolicies,
         /// <summary>
+        /// Includes comparison of table clustering; the last of the storage group that Options reads
+        /// from IncludeAllStorage to here.
+        /// </summary>
+        IncludeStorageClustering,
+        /// <summary>
         /// Skips checking that the schema exists.
         /// </summary>
         IgnoreCheckingSchemaExists,

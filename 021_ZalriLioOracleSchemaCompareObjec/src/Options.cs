@@ -232,7 +232,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             OldOptionMapAdd
         { get; } = new()
         {
-            { nameof(Option.IncludeStorageTablespaceAndPartitioning), [Option.IncludeStorageTablespace, Option.IncludeStoragePartitioning] },
+            { "IncludeStorageTablespaceAndPartitioning", [Option.IncludeStorageTablespace, Option.IncludeStoragePartitioning] },
         };
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             OldOptionMapRemove
         { get; } = new()
         {
-            { nameof(Option.IgnoreStorage), StorageOptions },
+            { "IgnoreStorage", StorageOptions },
         };
 
         public override string ToString()

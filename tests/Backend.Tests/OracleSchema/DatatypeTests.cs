@@ -3,6 +3,7 @@ using System.Data;
 using Xunit;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.DataCompare;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 
 namespace Backend.Tests.OracleSchema
@@ -62,6 +63,10 @@ namespace Backend.Tests.OracleSchema
         [Fact]
         public void DataCompareKeysAndComparableTypes()
         {
+            // A column read without a datatype (the harmless mistake) and a RAW column are left out.
+            Assert.False(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "NO_TYPE", 1)));
+            Assert.False(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "BYTES", 2) { Datatype = Build("RAW", 16) }));
+            Assert.True(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "NAME", 3) { Datatype = Build("VARCHAR2", 30) }));
             Assert.False(DataTypeSupportInfo.DatatypeCanBeAComparisonKey(OracleType.Clob));
             Assert.True(DataTypeSupportInfo.DatatypeCanBeAComparisonKey(OracleType.Varchar2));
             Assert.True(Datatype.CanCompare(Build("VARCHAR2", 10), Build("CHAR", 5)));

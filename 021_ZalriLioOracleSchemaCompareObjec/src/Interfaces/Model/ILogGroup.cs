@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of LogGroup that the comparison, scripting and population code reads.
     /// </summary>
-    public interface ILogGroup
+    public interface ILogGroup : IDatabaseObject
     {
         [Comparison(ComparisonType.None)] string Name { get; }
         [Comparison(ComparisonType.None)] ITable Parent { get; }

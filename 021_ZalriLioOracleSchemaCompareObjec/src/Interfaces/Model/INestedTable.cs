@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of NestedTable that the comparison, scripting and population code reads.
     /// </summary>
-    public interface INestedTable
+    public interface INestedTable : IDatabaseObject
     {
         [Comparison(ComparisonType.None)] ITable Parent { get; }
         [Comparison(ComparisonType.None)] string Name { get; }

@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of PeriodFor that the comparison, scripting and population code reads.
     /// </summary>
-    public interface IPeriodFor
+    public interface IPeriodFor : IDatabaseObject
     {
         [Comparison(ComparisonType.None)] ISchemaCompareDatabase Database { get; }
         [Comparison(ComparisonType.None)] string Name { get; }
