@@ -18,7 +18,6 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
-using ZalriLio.Shared.Utils.Collections.Interfaces;
 using ZalriLio.Shared.Utils.Logging;
 using StatusEventArgs=ZalriLio.Legacy.ProgressTasks.StatusEventArgs;
 
