@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 
 [EditorBrowsable(EditorBrowsableState.Never)]
-class DesStringCipher 
+partial class DesStringCipher 
 {
 	#region core Encryption methods
 	//Encrypt a string

@@ -2,7 +2,7 @@ using System.Security.Cryptography;
 using System.IO;
 using System.Text;
 
-internal class DesStringCipher
+internal partial class DesStringCipher
 {
   private static DESCryptoServiceProvider GetDESCryptoServiceProvider()
   {

@@ -1,6 +1,6 @@
 using System.Collections;
 using ZalriLio.LogRescue.Engine;
-using ZalriLio.LogRescue.Engine.LogEntrySummary;
+using static ZalriLio.LogRescue.Engine.LogEntrySummary;
 
 internal class TableIndexFactory
 {

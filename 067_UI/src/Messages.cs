@@ -7,7 +7,7 @@ using ZalriLio.Windows.Forms;
 /// <summary>
 /// Global values for this assembly.
 /// </summary>
-internal class Messages
+internal partial class Messages
 {
 	/// <summary>
 	/// Runs once, on first use of any member. If a resource or the logo image fails to load here,

@@ -2,7 +2,7 @@ using ZalriLio.BackupReader;
 
 namespace ZalriLio.LogRescue.Engine
 {
-	internal static class LogEngine
+	public partial class LogEngine
 	{
 		internal static readonly int TRANSACTION_SECTOR_SIZE = 65536;
 

@@ -17,7 +17,23 @@ namespace ZalriLio.LogRescue.Engine
 			SchemaOperation,
 			TableDrop,
 			TableTruncate,
-			Other
+			Other,
+			// The same operations under the names the scripting, search and results code use,
+			// and the kinds only they name.
+			Insert = RowInserts,
+			InsertRow = RowInserts,
+			Update = RowModify,
+			UpdateRow = RowModify,
+			Delete = RowDeletes,
+			DeleteRow = RowDeletes,
+			DropTable = TableDrop,
+			TruncateTable = TableTruncate,
+			Miscellaneous = Other,
+			CreateTable,
+			DropTableData,
+			Data,
+			LOB,
+			LockInfo
 		}
 
 		[FieldOffset(0)]

@@ -10,7 +10,7 @@ using System.Xml;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Project;
 using ZalriLio.LogRescue.Scripting;
-using ZalriLio.Shared.IO;
+using ZalriLio.Profiler.IO;
 using ZalriLio.SQL.Shared;
 
 namespace ZalriLio.LogRescue.Backup

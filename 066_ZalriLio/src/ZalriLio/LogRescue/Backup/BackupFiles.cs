@@ -385,7 +385,7 @@ namespace ZalriLio.LogRescue.Backup
 						switch (input.Name)
 						{
 							case "BackupFile":
-								deserialisedObject.Add(BackupFile.FromXml(input));
+								deserialisedObject.Add(BackupFile.ReadFromXml(input));
 								break;
 						}
 					}
@@ -405,7 +405,7 @@ namespace ZalriLio.LogRescue.Backup
 			output.WriteStartElement("BackupFiles");	
 			foreach (BackupFile backupFile in this)
 			{
-				backupFile.WriteXml(msRecoveryProject, output);
+				backupFile.WriteToXml(msRecoveryProject, output);
 			}
 			output.WriteEndElement();
 		}

@@ -4,8 +4,6 @@
 using System;
 using System.ComponentModel;
 
-using SR =
-	ZalriLio.LogRescue.Scripting.Resources;
 #endregion
 
 namespace ZalriLio.LogRescue.Scripting

@@ -1,8 +1,6 @@
 #region Using Directives
 using System.ComponentModel;
 
-using SR =
-	ZalriLio.LogRescue.Scripting.Resources;
 #endregion
 
 namespace ZalriLio.LogRescue.Scripting

@@ -4,7 +4,7 @@ namespace ZalriLio.LogRescue.Scripting
 	using System.Globalization;
 	using System.Text;
 	using ZalriLio.LogRescue.Engine;
-	using ZalriLio.LogRescue.Engine.SqlDataTypeExtract;
+	using static ZalriLio.LogRescue.Engine.SqlDataTypeExtract;
 	using ZalriLio.LogRescue.Engine.SqlLogDataTypes;
 
 	/// <summary>

@@ -1,7 +1,5 @@
 #region Using Directives
 
-using SR =
-	ZalriLio.LogRescue.Scripting.Resources;
 #endregion
 
 namespace ZalriLio.LogRescue.Scripting

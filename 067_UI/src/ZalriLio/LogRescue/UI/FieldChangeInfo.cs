@@ -1,7 +1,6 @@
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Engine.Helpers;
-using ZalriLio.LogRescue.Engine.ScriptedFields;
-using ZalriLio.LogRescue.Engine.SqlDataTypeExtract;
+using static ZalriLio.LogRescue.Engine.SqlDataTypeExtract;
 
 namespace ZalriLio.LogRescue.UI
 {
