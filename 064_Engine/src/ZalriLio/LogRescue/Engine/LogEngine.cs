@@ -120,5 +120,37 @@ namespace ZalriLio.LogRescue.Engine
 			}
 			return -1;
 		}
+
+		// The same file log as DebugLog, under the names the record readers and type helpers use.
+
+		internal static void Log(string text)
+		{
+			DebugLog(text);
+		}
+
+		internal static void Debug(string text)
+		{
+			DebugLog(text);
+		}
+
+		internal static void LogDebug(string text)
+		{
+			DebugLog(text);
+		}
+
+		internal static void WriteDebug(string text)
+		{
+			DebugLog(text);
+		}
+
+		internal static void OutputToImmediate(string text)
+		{
+			DebugLog(text);
+		}
+
+		internal static void _2(string text)
+		{
+			DebugLog(text);
+		}
 	}
 }
