@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
-using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
 
 namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
-using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered.Base;
 
 namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 {
