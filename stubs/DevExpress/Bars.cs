@@ -352,7 +352,7 @@ namespace DevExpress.XtraBars
             Shown.Add(host);
             return host;
         }
-        public override void Refresh() { foreach (var e in Editors) e.EditValue = editValue; }
+        public override void Refresh() { foreach (var e in Editors) { Edit?.Refill(e); e.EditValue = editValue; } }
         internal override BarItemLink CreateLink() { return new BarEditItemLink(this); }
     }
 

@@ -587,13 +587,15 @@ namespace DevExpress.XtraEditors
         public event EventHandler SelectedIndexChanged;
         public event ListBoxDrawItemEventHandler DrawItem;
         protected virtual void OnSelectedIndexChanged(EventArgs e) { SelectedIndexChanged?.Invoke(this, e); Properties.RaiseSelectedIndexChanged(this, e); }
-        void FillItems()
+        /// <summary>The items the drop-down lists (the image combo keeps its own list).</summary>
+        protected virtual System.Collections.IEnumerable ItemsToShow { get { return Properties.Items; } }
+        internal void FillItems()
         {
             var cb = ComboBox;
             object value = EditValue;
             cb.BeginUpdate();
             cb.Items.Clear();
-            foreach (var i in Properties.Items) cb.Items.Add(i);
+            foreach (var i in ItemsToShow) cb.Items.Add(i);
             cb.EndUpdate();
             if (value != null) ShowValue(value);
         }
@@ -649,6 +651,7 @@ namespace DevExpress.XtraEditors
     {
         protected override RepositoryItem CreateRepositoryItem() { return new RepositoryItemImageComboBox(); }
         public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
+        protected override System.Collections.IEnumerable ItemsToShow { get { return Properties.Items; } }
     }
 
     /// <summary>An editor whose drop-down shows a PopupContainerControl.</summary>
@@ -815,6 +818,8 @@ namespace DevExpress.XtraEditors.Repository
         public virtual BaseEdit CreateEditor() { return new TextEdit(); }
         public virtual ViewInfo.BaseEditViewInfo CreateViewInfo() { return new ViewInfo.TextEditViewInfo(this); }
         public virtual Drawing.BaseEditPainter CreatePainter() { return new Drawing.TextEditPainter(); }
+        /// <summary>Copies this item's list into an editor made from it (a bar item's Refresh).</summary>
+        internal virtual void Refill(BaseEdit editor) { }
         internal void AttachEditor(BaseEdit editor)
         {
             editor.KeyDown += (s, e) => KeyDown?.Invoke(s, e);
@@ -914,7 +919,15 @@ namespace DevExpress.XtraEditors.Repository
             var e = new ImageComboBoxEdit();
             e.Properties.Items.AddRange(Items);
             e.Properties.TextEditStyle = TextEditStyles.DisableTextEditor;
+            e.FillItems();
             return e;
+        }
+        internal override void Refill(BaseEdit editor)
+        {
+            var e = (ImageComboBoxEdit)editor;
+            e.Properties.Items.Clear();
+            e.Properties.Items.AddRange(Items);
+            e.FillItems();
         }
     }
 
