@@ -1,0 +1,9 @@
+namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
+{
+	/// <summary>
+	/// A server login.
+	/// </summary>
+	public interface ILoginCandidate : ICandidate
+	{
+	}
+}
