@@ -20,6 +20,8 @@ using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.Logging;
 using StatusEventArgs=ZalriLio.Legacy.ProgressTasks.StatusEventArgs;
+using Type = System.Type;
+using StringCache = ZalriLio.Oracle.Utils.StringCache;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 {

@@ -4,6 +4,7 @@ using System.Reflection;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.DatabaseObjects;
+using Type = System.Type;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 {

@@ -37,7 +37,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         {
             // Only the concrete SegmentStorage class is written. Any other ISegmentStorage
             // produces no attributes and no child elements.
-            var storage = obj as DatabaseObjects.SegmentStorage;
+            var storage = obj as ObjectModel.DatabaseObjects.SegmentStorage;
             if (storage == null)
                 return;
             writer.WriteAttributeString("type", "segment");
@@ -57,7 +57,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             // which writer runs and which reader loads it back. An object that matches none of
             // them gets only the version attribute and no type. The readers then return null for
             // it.
-            var heapTableStorage = (obj as DatabaseObjects.TableStorage);
+            var heapTableStorage = (obj as ObjectModel.DatabaseObjects.TableStorage);
             // The table reader reads this attribute only for partitioned heap storage, to decide
             // whether isAutomatic is present.
             writer.WriteAttributeString("version", "3");
@@ -67,42 +67,42 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 WriteHeapTableStorage(writer, heapTableStorage);
                 return;
             }
-            var partitionedHeapTableStorage = (obj as DatabaseObjects.PartitionedHeapTableStorage);
+            var partitionedHeapTableStorage = (obj as ObjectModel.DatabaseObjects.PartitionedHeapTableStorage);
             if (partitionedHeapTableStorage != null)
             { //pHT
                 writer.WriteAttributeString("type", "partitionedHeap");
                 WritePartitionedHeapTableStorage(writer, partitionedHeapTableStorage);
                 return;
             }
-            var iotStorage = obj as DatabaseObjects.IndexOrganizedStorage;
+            var iotStorage = obj as ObjectModel.DatabaseObjects.IndexOrganizedStorage;
             if (iotStorage != null)
             { //iot
                 writer.WriteAttributeString("type", "iot");
                 WriteIotStorage(writer, iotStorage);
                 return;
             }
-            var partitionedIndexStorage = obj as DatabaseObjects.PartitionedIndexStorage;
+            var partitionedIndexStorage = obj as ObjectModel.DatabaseObjects.PartitionedIndexStorage;
             if (partitionedIndexStorage != null)
             { //pIndex
                 writer.WriteAttributeString("type", "partitionedIndex");
                 WritePartitionedIndexStorage(writer, partitionedIndexStorage);
                 return;
             }
-            var nonPartitionedIndexStorage = obj as DatabaseObjects.IndexStorage;
+            var nonPartitionedIndexStorage = obj as ObjectModel.DatabaseObjects.IndexStorage;
             if (nonPartitionedIndexStorage != null)
             { //index
                 writer.WriteAttributeString("type", "index");
                 WriteNonPartIndexStorage(writer, nonPartitionedIndexStorage);
                 return;
             }
-            var externalStorage = obj as DatabaseObjects.ExternalStorage;
+            var externalStorage = obj as ObjectModel.DatabaseObjects.ExternalStorage;
             if (externalStorage != null)
             { //external
                 writer.WriteAttributeString("type", "external");
                 WriteExternalStorage(writer, externalStorage);
                 return;
             }
-            var segment = obj as DatabaseObjects.DatabaseObjectSegmentStorage;
+            var segment = obj as ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage;
             if (segment != null)
             { //segments (indexed, cluster, etc)
                 writer.WriteAttributeString("type", "segment");
@@ -128,7 +128,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             switch (sourceType)
             {
                 case "index":
-                    var index = new DatabaseObjects.IndexStorage();
+                    var index = new ObjectModel.DatabaseObjects.IndexStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, index, ReadNonPartIndexStorage, state, filteringDataSource);
                     return index;
                 case "partitionedIndex":
@@ -140,7 +140,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // Global is read from the attribute before any children are read.
                     // ReadPartitionedIndexStorage passes it on to every index subpartition.
                     var indexGlobal = Convert.ToBoolean(n.GetAttribute("global", ""));
-                    var indexPartitionedIndexStorage = new DatabaseObjects.PartitionedIndexStorage(indexPartitionType, indexSubPartitionType, indexPartitionCount, indexGlobal);
+                    var indexPartitionedIndexStorage = new ObjectModel.DatabaseObjects.PartitionedIndexStorage(indexPartitionType, indexSubPartitionType, indexPartitionCount, indexGlobal);
                     DatabaseSerializer.ReadElementChildrenList(n, indexPartitionedIndexStorage, ReadPartitionedIndexStorage, state, filteringDataSource);
                     return indexPartitionedIndexStorage;
             }
@@ -162,7 +162,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             var sourceType = n.CreateNavigator().GetAttribute("type", "");
             if (sourceType == "segment")
             {
-                var segment = new DatabaseObjects.DatabaseObjectSegmentStorage();
+                var segment = new ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage();
                 DatabaseSerializer.ReadElementChildrenList(n, segment, ReadSegmentStorage, state, filteringDataSource);
                 return segment;
             }
@@ -185,7 +185,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 // Queue table segments are rebuilt as TableStorage but filled through
                 // ReadSegmentStorage. Table-only elements such as "compression" fall through to
                 // ReadStorage and are ignored.
-                var segment = new DatabaseObjects.TableStorage();
+                var segment = new ObjectModel.DatabaseObjects.TableStorage();
                 DatabaseSerializer.ReadElementChildrenList(n, segment, ReadSegmentStorage, state, filteringDataSource);
                 return segment;
             }
@@ -207,7 +207,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             switch (sourceType)
             {
                 case "heap":
-                    var heapTableStorage = new DatabaseObjects.TableStorage();
+                    var heapTableStorage = new ObjectModel.DatabaseObjects.TableStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, heapTableStorage, ReadHeapTableStorage, state, filteringDataSource);
                     return heapTableStorage;
                 case "partitionedHeap":
@@ -217,13 +217,13 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // expression, so other kinds load an empty expression.
                     var refExpression = n.GetAttribute("rangeIntervalExpression", "");
                     var partitionCount = Convert.ToInt32(n.GetAttribute("partCount", ""));
-                    DatabaseObjects.PartitionedHeapTableStorage partitionedHeapTableStorage;
+                    ObjectModel.DatabaseObjects.PartitionedHeapTableStorage partitionedHeapTableStorage;
                     // Reference partitioning stores only the reference key. No subpartition type,
                     // template count, isAutomatic or interval expression is written for it, and
                     // none is read.
                     if (partType == PartitioningType.Reference)
                     {
-                        partitionedHeapTableStorage = new DatabaseObjects.PartitionedHeapTableStorage(n.GetAttribute("referencePartitionKey", ""), partitionCount);
+                        partitionedHeapTableStorage = new ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(n.GetAttribute("referencePartitionKey", ""), partitionCount);
                     }
                     else
                     {
@@ -241,7 +241,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                         // "subpartitionCount" element falls through the reader chain to
                         // ReadStorage and is ignored there.
                         var subPartitionCount = Convert.ToInt32(n.GetAttribute("defSubpartCount", ""));
-                        partitionedHeapTableStorage = new DatabaseObjects.PartitionedHeapTableStorage(partType, subPartType, isAutomatic, partitionCount, subPartitionCount);
+                        partitionedHeapTableStorage = new ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(partType, subPartType, isAutomatic, partitionCount, subPartitionCount);
                         partitionedHeapTableStorage.RangeIntervalExpression = refExpression;
                     }
                     
@@ -250,14 +250,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     DatabaseSerializer.ReadElementChildrenList(n, partitionedHeapTableStorage, ReadPartitionedHeapTableStorage, state, filteringDataSource);
                     return partitionedHeapTableStorage;
                 case "iot":
-                    var iotStorage = new DatabaseObjects.IndexOrganizedStorage();
+                    var iotStorage = new ObjectModel.DatabaseObjects.IndexOrganizedStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, iotStorage, ReadIotStorage, state, filteringDataSource);
                     return iotStorage;
                 case "external":
                     // External storage carries no child data, so no children are read.
-                    return new DatabaseObjects.ExternalStorage();
+                    return new ObjectModel.DatabaseObjects.ExternalStorage();
                 case "segment":
-                    var segment = new DatabaseObjects.DatabaseObjectSegmentStorage();
+                    var segment = new ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, segment, ReadSegmentStorage, state, filteringDataSource);
                     return segment;
             }
@@ -275,7 +275,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadHeapTableStorage(XPathNavigator n, DatabaseObjects.TableStorage storage, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadHeapTableStorage(XPathNavigator n, ObjectModel.DatabaseObjects.TableStorage storage, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             if (n.Name == "compression")
             {
@@ -361,7 +361,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadPartitionedHeapTableStorage(XPathNavigator n, DatabaseObjects.PartitionedHeapTableStorage phts, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadPartitionedHeapTableStorage(XPathNavigator n, ObjectModel.DatabaseObjects.PartitionedHeapTableStorage phts, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -374,7 +374,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // together with either managed files or the 18c partitioning features. A
                     // partition with no name attribute at all is treated the same way as a "sys_p"
                     // name.
-                    var ignoreSystemPartitions = DatabaseObjects.SchemaObject.Options[Option.PartitioningInterval] && (DatabaseObjects.SchemaObject.Options[Option.OracleManagedFiles] || DatabaseObjects.SchemaObject.Options[Option.PartitioningOracle18cFeatures]);
+                    var ignoreSystemPartitions = ObjectModel.DatabaseObjects.SchemaObject.Options[Option.PartitioningInterval] && (ObjectModel.DatabaseObjects.SchemaObject.Options[Option.OracleManagedFiles] || ObjectModel.DatabaseObjects.SchemaObject.Options[Option.PartitioningOracle18cFeatures]);
                     // Ignore system generated partitions when these options are set.
                     // Note: Only check partition names, since subpartitions are not system named.
                     if ((partitionName == null || partitionName.StartsWith("sys_p", StringComparison.InvariantCultureIgnoreCase)) && ignoreSystemPartitions)
@@ -395,7 +395,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // Convert.ToInt32 of an empty string throws, so a partition element must carry
                     // subPartCount.
                     var subpartitionCount = Convert.ToInt32(n.GetAttribute("subPartCount", ""));
-                    var htp = new DatabaseObjects.HeapTablePartition(partitionName,
+                    var htp = new ObjectModel.DatabaseObjects.HeapTablePartition(partitionName,
                                                                 partitionValue, p,
                                                                 subpartitionCount,
                                                                 phts.PartitioningType,
@@ -410,7 +410,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var subpartitionIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
                     int subpartitionNumber;
                     Int32.TryParse(ReadAttribute(n, "subPartNumber"), out subpartitionNumber);
-                    var htsp = new DatabaseObjects.HeapTableSubpartition(subpartitionName,
+                    var htsp = new ObjectModel.DatabaseObjects.HeapTableSubpartition(subpartitionName,
                                                     subpartitionValue,
                                                     subpartitionNumber,
                                                     subpartitionIndexing,
@@ -451,7 +451,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
         
-        private static void ReadHeapTablePartition(XPathNavigator n, DatabaseObjects.HeapTablePartition htp, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadHeapTablePartition(XPathNavigator n, ObjectModel.DatabaseObjects.HeapTablePartition htp, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -480,7 +480,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var subpartitionIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
                     int p;
                     Int32.TryParse(subpartitionNumber, out p);
-                    var htsp = new DatabaseObjects.HeapTableSubpartition(subpartitionName,
+                    var htsp = new ObjectModel.DatabaseObjects.HeapTableSubpartition(subpartitionName,
                                                                                 subpartitionValue,
                                                                                 p,
                                                                                 subpartitionIndexing,
@@ -513,7 +513,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadHeapTableSubpartition(XPathNavigator n, DatabaseObjects.HeapTableSubpartition htsp, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadHeapTableSubpartition(XPathNavigator n, ObjectModel.DatabaseObjects.HeapTableSubpartition htsp, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -544,7 +544,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     }
                     // The column name and type are fixed by the constructor. ReadLobSubpartition
                     // reads only SecureFile and tablespace from the children.
-                    var lob = new DatabaseObjects.LobSubpartition(columnName, type);
+                    var lob = new ObjectModel.DatabaseObjects.LobSubpartition(columnName, type);
                     DatabaseSerializer.ReadElementChildrenList(n, lob, ReadLobSubpartition, state, filteringDataSource);
                     htsp.LobSubpartitions.Add(lob);
                     break;
@@ -564,7 +564,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         #endregion
 
         #region External Index Storage
-        private static void WriteExternalStorage(XmlWriter writer, DatabaseObjects.ExternalStorage storage)
+        private static void WriteExternalStorage(XmlWriter writer, ObjectModel.DatabaseObjects.ExternalStorage storage)
         {
             // Nothing to write 
         }
@@ -575,7 +575,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         /// compressionLevel. Each element overwrites what an earlier one set, so the document order
         /// decides the final level.
         /// </summary>
-        private static void ReadNonPartIndexStorage(XPathNavigator n, DatabaseObjects.IndexStorage storage, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadNonPartIndexStorage(XPathNavigator n, ObjectModel.DatabaseObjects.IndexStorage storage, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -664,7 +664,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadPartitionedIndexStorage(XPathNavigator n, DatabaseObjects.PartitionedIndexStorage pios,
+        private static void ReadPartitionedIndexStorage(XPathNavigator n, ObjectModel.DatabaseObjects.PartitionedIndexStorage pios,
             DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
@@ -687,7 +687,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var compressionLevel = CompressionLevel.Parse(ReadAttribute(n, "compressionLevel"));
                     int p;
                     Int32.TryParse(partitionNumber, out p);
-                    var iotPartition = new DatabaseObjects.IOTPartition(partitionName,
+                    var iotPartition = new ObjectModel.DatabaseObjects.IOTPartition(partitionName,
                                                                   partitionValue,
                                                                   p, pios.PartitioningType) { CompressionLevel = compressionLevel};
                     DatabaseSerializer.ReadElementChildrenList(n, iotPartition, ReadIotPartition, state, filteringDataSource);
@@ -701,7 +701,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     int ipNum;
                     Int32.TryParse(ipPartNumber, out ipNum);
                     var subpartitionCount = Convert.ToInt32(ReadAttribute(n, "subPartCount"));
-                    var ip = new DatabaseObjects.IndexPartition(ipName,
+                    var ip = new ObjectModel.DatabaseObjects.IndexPartition(ipName,
                                                       ipValue,
                                                       ipNum,
                                                       subpartitionCount, pios.PartitioningType) { CompressionLevel = ipCompressionLevel};
@@ -741,7 +741,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadIndexPartition(XPathNavigator n, DatabaseObjects.IndexPartition ip, DeserializerState state,
+        private static void ReadIndexPartition(XPathNavigator n, ObjectModel.DatabaseObjects.IndexPartition ip, DeserializerState state,
             IFilteringDataSource filteringDataSource, bool global)
         {
             switch (n.Name)
@@ -757,7 +757,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var subpartIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
                     int p;
                     Int32.TryParse(subpartNumber, out p);
-                    var isp = new DatabaseObjects.IndexSubpartition(subpartName,
+                    var isp = new ObjectModel.DatabaseObjects.IndexSubpartition(subpartName,
                                                               subpartValue,
                                                               p, 
                                                               subpartIndexing,
@@ -802,7 +802,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             WriteProperty(writer, "overflowColumn", storage.OverflowColumn);
         }
 
-        private static void ReadIotStorage(XPathNavigator n, DatabaseObjects.IndexOrganizedStorage ios, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadIotStorage(XPathNavigator n, ObjectModel.DatabaseObjects.IndexOrganizedStorage ios, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -814,7 +814,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     ios.PctThreshold = Convert.ToByte(n.Value);
                     break;
                 case "overflowStorage":
-                    var overflowStorage = new DatabaseObjects.SegmentStorage();
+                    var overflowStorage = new ObjectModel.DatabaseObjects.SegmentStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, overflowStorage, ReadSegmentStorage, state, filteringDataSource);
                     ios.OverflowStorage = overflowStorage;
                     break;
@@ -837,12 +837,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadIotPartition(XPathNavigator n, DatabaseObjects.IOTPartition iotp,
+        private static void ReadIotPartition(XPathNavigator n, ObjectModel.DatabaseObjects.IOTPartition iotp,
             DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             if (n.Name == "overflowStorage")
             {
-                var os = new DatabaseObjects.SegmentStorage();
+                var os = new ObjectModel.DatabaseObjects.SegmentStorage();
                 DatabaseSerializer.ReadElementChildrenList(n, os, ReadSegmentStorage, state, filteringDataSource);
                 iotp.OverflowStorage = os;
                 return;
@@ -889,7 +889,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             WriteProperty(writer, "deduplicate", storage.Deduplicate, DatabaseSerializer.ToStringLower);
         }
 
-        private static void ReadLobPartition(XPathNavigator n, DatabaseObjects.LobPartition lob, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadLobPartition(XPathNavigator n, ObjectModel.DatabaseObjects.LobPartition lob, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -943,7 +943,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             WriteProperty(writer, "tablespace", storage.Tablespace);
         }
 
-        private static void ReadLobSubpartition(XPathNavigator n, DatabaseObjects.LobSubpartition lsp,
+        private static void ReadLobSubpartition(XPathNavigator n, ObjectModel.DatabaseObjects.LobSubpartition lsp,
             DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
@@ -982,7 +982,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         }
 
         private static void ReadPartitionedStorage(XPathNavigator n,
-            DatabaseObjects.PartitionedStorage ps,
+            ObjectModel.DatabaseObjects.PartitionedStorage ps,
             DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
@@ -1012,7 +1012,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             WriteSegmentStorage(writer, storage);
         }
 
-        private static void ReadPartition(XPathNavigator n, DatabaseObjects.Partition p, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadPartition(XPathNavigator n, ObjectModel.DatabaseObjects.Partition p, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -1045,7 +1045,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             WriteProperty(writer, "unusable", indexSubpartition.Unusable.ToString().ToLower());
         }
 
-        private static void ReadIndexSubpartition(XPathNavigator n, DatabaseObjects.IndexSubpartition sp, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadIndexSubpartition(XPathNavigator n, ObjectModel.DatabaseObjects.IndexSubpartition sp, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             if (n.Name == "unusable")
             {
@@ -1059,7 +1059,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         /// Unknown element names are skipped silently. This is the end of the subpartition reader
         /// chain and does not fall back to segment storage.
         /// </summary>
-        private static void ReadSubpartition(XPathNavigator n, DatabaseObjects.Subpartition sp, DeserializerState state, IFilteringDataSource filteringDataSource)
+        private static void ReadSubpartition(XPathNavigator n, ObjectModel.DatabaseObjects.Subpartition sp, DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
             {
@@ -1114,7 +1114,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
         }
 
-        private static void ReadSegmentStorage(XPathNavigator n, DatabaseObjects.SegmentStorage storage,
+        private static void ReadSegmentStorage(XPathNavigator n, ObjectModel.DatabaseObjects.SegmentStorage storage,
             DeserializerState state, IFilteringDataSource filteringDataSource)
         {
             switch (n.Name)
@@ -1139,14 +1139,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                         type = (LobType)Enum.Parse(typeof(LobType), DatabaseSerializer.ReadAttribute(n, "type"), true);
                     }
                     catch { }
-                    var lob = new DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), type,0);
+                    var lob = new ObjectModel.DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), type,0);
                     DatabaseSerializer.ReadElementChildrenList(n, lob, ReadLobPartition, state, filteringDataSource);
                     storage.LobPartitions.Add(lob);
                     break;
                 // "varray" elements are loaded as Blob LOB partitions through the same LOB reader.
                 // Nothing in this class writes them.
                 case "varray":
-                    var lob2 = new DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), LobType.Blob, 0);
+                    var lob2 = new ObjectModel.DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), LobType.Blob, 0);
                     DatabaseSerializer.ReadElementChildrenList(n, lob2, ReadLobPartition, state, filteringDataSource);
                     storage.LobPartitions.Add(lob2);
                     break;

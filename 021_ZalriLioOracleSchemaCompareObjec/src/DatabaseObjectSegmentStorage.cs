@@ -1,4 +1,5 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

@@ -1,6 +1,6 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	/// <summary>
 	/// Storage marker for external tables; it holds no settings.

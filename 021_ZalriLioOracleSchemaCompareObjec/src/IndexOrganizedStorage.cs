@@ -1,6 +1,6 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	internal sealed class IndexOrganizedStorage : StorageBase, IIOTStorage
 	{

@@ -2,7 +2,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Shared.Utils.Collections;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	/// <summary>
 	/// An index partition that owns its subpartitions and makes them read-only before itself.

@@ -1,7 +1,7 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	internal sealed class IndexStorage : SegmentStorage, IIndexStorage
 	{

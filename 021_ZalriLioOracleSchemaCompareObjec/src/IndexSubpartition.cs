@@ -2,7 +2,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	internal class IndexSubpartition : Subpartition, IIndexSubpartition
 	{

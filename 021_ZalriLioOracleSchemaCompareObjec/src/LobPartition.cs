@@ -1,7 +1,7 @@
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	/// <summary>
 	/// Storage settings of one LOB column in one partition. Under Hash partitioning every getter

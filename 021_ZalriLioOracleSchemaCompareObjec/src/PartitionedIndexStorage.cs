@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Shared.Utils.Collections;
 
-namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
+namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
 	/// <summary>
 	/// Partitions are created empty; the partCount argument is not stored or used.

@@ -31,7 +31,7 @@ namespace ZalriLio.Oracle.Utils.DataReaders
         public DataTable GetSchemaTable() => m_Reader.GetSchemaTable();
         public int FieldCount => m_Reader.FieldCount;
         public object this[int i] => m_Reader[i];
-        public object this[string name] => m_Reader[name];
+        public virtual object this[string name] => m_Reader[name];
         public bool GetBoolean(int i) => m_Reader.GetBoolean(i);
         public byte GetByte(int i) => m_Reader.GetByte(i);
         public long GetBytes(int i, long fieldOffset, byte[] buffer, int bufferoffset, int length) => m_Reader.GetBytes(i, fieldOffset, buffer, bufferoffset, length);
@@ -48,8 +48,8 @@ namespace ZalriLio.Oracle.Utils.DataReaders
         public short GetInt16(int i) => m_Reader.GetInt16(i);
         public int GetInt32(int i) => m_Reader.GetInt32(i);
         public long GetInt64(int i) => m_Reader.GetInt64(i);
-        public string GetName(int i) => m_Reader.GetName(i);
-        public int GetOrdinal(string name) => m_Reader.GetOrdinal(name);
+        public virtual string GetName(int i) => m_Reader.GetName(i);
+        public virtual int GetOrdinal(string name) => m_Reader.GetOrdinal(name);
         public string GetString(int i) => m_Reader.GetString(i);
         public object GetValue(int i) => m_Reader.GetValue(i);
         public int GetValues(object[] values) => m_Reader.GetValues(values);
