@@ -1,4 +1,3 @@
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Paging;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

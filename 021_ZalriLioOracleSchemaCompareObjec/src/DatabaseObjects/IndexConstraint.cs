@@ -1,5 +1,4 @@
 using System.Linq;
-using ZalriLio.Oracle.Common.Enums;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects

@@ -1,4 +1,3 @@
-using ZalriLio.Oracle.Common.DatabaseObjects;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {

@@ -1,9 +1,5 @@
-using ZalriLio.Oracle.Common.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Parser;
-using ZalriLio.Oracle.SchemaCompare.Parser;
-using ZalriLio.Oracle.SchemaCompare.Parser.Tags.CompilationUnit;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {

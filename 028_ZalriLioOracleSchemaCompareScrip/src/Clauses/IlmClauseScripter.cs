@@ -4,7 +4,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.Clauses
     using ObjectModel;
     using ObjectModel.Interfaces;
     using ObjectModel.Interfaces.Enums;
-    using Utils;
+    using ZalriLio.Oracle.Utils;
 
     internal static class IlmClauseScripter
     {

@@ -8,7 +8,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
     using ObjectModel.DatabaseObjects;
     using ObjectModel.Interfaces;
     using Scripters.Clauses;
-    using Utils;
+    using ZalriLio.Oracle.Utils;
 
     public static class MaterializedViewScripter
     {
