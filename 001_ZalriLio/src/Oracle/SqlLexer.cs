@@ -58,17 +58,41 @@ namespace ZalriLio.Oracle
 			// Lexes and queues tokens until index lookAhead exists; Peek(0) is the token that the
 			// next MoveNext will return.
 			while (m_Tokens.Count <= lookAhead)
-				m_Tokens.Enqueue(Lex());
+				m_Tokens.Enqueue(NextToken());
 
 			return m_Tokens.Peek(lookAhead);
 		}
 
 		public bool MoveNext()
 		{
-			Current = m_Tokens.Count > 0 ? m_Tokens.Dequeue() : Lex();
+			Current = m_Tokens.Count > 0 ? m_Tokens.Dequeue() : NextToken();
 			// Returns false once EOF is reached, which is the usual end condition for an
 			// enumerator.
 			return Current.Type != SqlTokenType.EOF;
+		}
+
+		readonly Queue<Token<TScriptPosition>> m_Pending = new Queue<Token<TScriptPosition>>();
+
+		/// <summary>
+		/// The next token; with RemoveTrailingSemiColons, semicolons followed only by whitespace,
+		/// comments or more semicolons up to the end of the input are left out.
+		/// </summary>
+		Token<TScriptPosition> NextToken()
+		{
+			if (m_Pending.Count > 0)
+				return m_Pending.Dequeue();
+			var token = Lex();
+			if ((m_Options & SqlLexerOptions.RemoveTrailingSemiColons) == 0 || token.Type != SqlTokenType.SEMICOLON)
+				return token;
+			var following = new List<Token<TScriptPosition>> { token };
+			do
+				following.Add(Lex());
+			while (following[following.Count - 1].Type == SqlTokenType.SEMICOLON || following[following.Count - 1].Type == SqlTokenType.WHITE_SPACE || following[following.Count - 1].Type == SqlTokenType.COMMENT);
+			if (following[following.Count - 1].Type == SqlTokenType.EOF)
+				following.RemoveAll(t => t.Type == SqlTokenType.SEMICOLON);
+			foreach (var t in following)
+				m_Pending.Enqueue(t);
+			return m_Pending.Dequeue();
 		}
 
 		Token<TScriptPosition> Lex()

@@ -10,6 +10,7 @@ namespace ZalriLio.Oracle
     {
         Default = 0,
         IncludeWhitespaceAndCommentTokens = 1,
-        SkipUnknownStrings = 2
+        SkipUnknownStrings = 2,
+        RemoveTrailingSemiColons = 4
     }
 }

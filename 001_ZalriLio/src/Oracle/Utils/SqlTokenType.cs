@@ -2281,6 +2281,12 @@ namespace ZalriLio.Oracle.Utils
         /// table indexed by this enum needs at least 2191 slots and must grow whenever a member is
         /// added.
         /// </summary>
-        KEYWORD_ZONEMAP
+        KEYWORD_ZONEMAP,
+
+        // The names later callers use for the same tokens.
+        Identifier = IDENTIFIER,
+        Symbol = IDENTIFIER,
+        Dot = DOT,
+        Period = DOT
     }
 }

@@ -94,7 +94,7 @@ namespace ZalriLio.Oracle.Utils
             return QualifyName(schema) + "." + QualifyName(name);
         }
 
-        public static string QualifyName(string name)
+        public static string QualifyName(this string name)
         {
             if (name == null)
                 throw new ArgumentNullException("name");
@@ -184,7 +184,7 @@ namespace ZalriLio.Oracle.Utils
         /// </summary>
         /// <param name="str">The expression to wrap</param>
         /// <returns>An expression suitable for embedding in SQL</returns>
-        public static string SqlString(string str)
+        public static string SqlString(this string str)
         {
             if (str == null)
                 throw new ArgumentNullException("str");
