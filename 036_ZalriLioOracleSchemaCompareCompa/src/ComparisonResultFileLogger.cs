@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging;
+using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 
 namespace ZalriLio.Oracle.SchemaCompare.Comparison

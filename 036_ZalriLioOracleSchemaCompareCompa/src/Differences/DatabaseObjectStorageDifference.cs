@@ -126,7 +126,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             return ComparisonStatus.Different;
         }
 
-        private void CompareStorage<T>(ComparisonState state, StorageDifference<T> difference)
+        private void CompareStorage<T>(ComparisonState state, StorageDifference<T> difference) where T : class
         {
             difference.Compare(state);
             ComparisonStatus = difference.ComparisonStatus;

@@ -1,7 +1,5 @@
 using System;
-using ZalriLio.Oracle.SchemaCompare.Comparison.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Utils;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;

@@ -7,7 +7,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
     /// are no source-only or target-only paths.
     /// </summary>
     public abstract class StorageDifference<T> : DifferenceBase<T>
-        where T : class, IStorage
+        where T : class
     {
         internal StorageDifference(DatabaseComparison comparison, T source, T target)
             : base(comparison, source, target)
