@@ -7,6 +7,7 @@ using ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
+using Action = ZalriLio.Oracle.SchemaCompare.Actions.Actions.Action;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 {

@@ -13,6 +13,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 	{
 		private readonly T m_Object;
 
+		internal DropPLSQLObjectAction(SchemaObjectDifference<T> diff, SyncScriptInformation scriptInfo)
+			: base(diff, scriptInfo)
+		{
+			m_Object = diff.ObjectInTarget;
+		}
+
+		internal override string ActionIdentifier => m_Object.FullyQualifiedName;
+
 		public override ActionType ActionType => ActionType.DropObject;
 
 		public override ISchemaObjectDifference TopLevelDifference => Difference;

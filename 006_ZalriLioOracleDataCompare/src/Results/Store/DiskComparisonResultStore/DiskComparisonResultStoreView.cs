@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
             m_Reader = new Reader( dataFilename, serialiser, offsets, temporaryFileManager );
             // The reader is sorted only when the view asks for something: a sort mode, or at least
             // one sort column.
-            if( sortInfo.SortMode != SortMode.NoSorting ||
+            if( sortInfo.SortMode != SortMode.Default ||
                 ( sortInfo.SortColumnInfos != null && sortInfo.SortColumnInfos.Count != 0 ) )
                 m_Reader.ApplySort( new RowComparisonResultComparer( sortInfo ) );
         }
