@@ -83,7 +83,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store
                 }
                 int ordering = DatatypeUtils.CompareValues( comparableX, comparableY );
                 if( ordering != 0 )
-                    return columnSortInfo.Direction == ListSortDirection.Ascending ? ordering : -ordering;
+                    return columnSortInfo.Direction == SortDirection.Ascending ? ordering : -ordering;
             }
             return idOrdering;
         }
