@@ -2,6 +2,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
 {
 	using System;
 	using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
+	using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 
 	/// <summary>
 	/// Alias suggestion that compares, formats and shows an icon like other candidates.

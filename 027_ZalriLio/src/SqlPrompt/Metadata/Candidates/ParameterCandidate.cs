@@ -1,6 +1,7 @@
 using System.Drawing;
 using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
+using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 
 namespace ZalriLio.SqlPrompt.Metadata.Candidates
 {

@@ -1,6 +1,7 @@
 using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ConnectionProperties = ZalriLio.SqlPrompt.Metadata.Engine.ConnectionProperties;
 
 namespace ZalriLio.SqlPrompt.Metadata.CompletionFragment
 {

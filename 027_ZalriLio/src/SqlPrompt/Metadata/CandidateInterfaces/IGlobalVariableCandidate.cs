@@ -1,0 +1,9 @@
+namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
+{
+	/// <summary>
+	/// A server-wide @@ variable.
+	/// </summary>
+	public interface IGlobalVariableCandidate : ICandidate
+	{
+	}
+}

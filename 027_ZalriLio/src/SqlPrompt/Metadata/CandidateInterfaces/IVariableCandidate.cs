@@ -1,0 +1,9 @@
+namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
+{
+	/// <summary>
+	/// A variable declared in the script.
+	/// </summary>
+	public interface IVariableCandidate : ICandidate
+	{
+	}
+}
