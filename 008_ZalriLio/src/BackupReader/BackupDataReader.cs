@@ -8,6 +8,7 @@ using ZalriLio.BackupReader.Collation;
 using ZalriLio.BackupReader.MTFReader;
 using ZalriLio.BackupReader.MTFReader.Xml;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader
 {

@@ -1,4 +1,4 @@
-using BackupSqlType = ZalriLio.BackupReaderInterfaces.BackupSqlType;
+using BackupSqlType = ZalriLio.Shared.SQL.BackupReaderInterfaces.BackupSqlType;
 
 namespace ZalriLio.BackupReader
 {

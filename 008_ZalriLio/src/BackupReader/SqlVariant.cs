@@ -1,5 +1,6 @@
 using System;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader
 {

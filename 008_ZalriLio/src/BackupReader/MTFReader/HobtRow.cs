@@ -8,6 +8,7 @@ using ZalriLio.LogRescue.Engine.DBInternals;
 using ZalriLio.BackupReader.MTFReader.SQL2000;
 using System.Runtime.CompilerServices;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader
 {

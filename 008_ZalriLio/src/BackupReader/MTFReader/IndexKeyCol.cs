@@ -1,6 +1,7 @@
 namespace ZalriLio.BackupReader.MTFReader
 {
     using ZalriLio.BackupReaderInterfaces;
+    using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using ZalriLio.LogRescue.Engine.DBInternals;
 
 namespace ZalriLio.BackupReader.MTFReader

@@ -6,6 +6,7 @@ namespace ZalriLio.BackupReader.MTFReader
   using System.Collections.Generic;
   using System.Text;
   using ZalriLio.BackupReaderInterfaces;
+  using ZalriLio.Shared.SQL.BackupReaderInterfaces;
   using ZalriLio.LogRescue.Engine.DBInternals;
 
   /// <summary>

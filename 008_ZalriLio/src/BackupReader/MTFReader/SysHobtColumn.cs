@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using ZalriLio.BackupReader.Collation;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using ZalriLio.LogRescue.Engine.DBInternals;
 
 namespace ZalriLio.BackupReader.MTFReader.LiveDB;

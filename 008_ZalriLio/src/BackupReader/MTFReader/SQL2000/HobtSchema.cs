@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2000
 {

@@ -53,7 +53,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2005
 							sysHobtColReader.GetInt32(0),
 							sysHobtColReader.GetInt32(1),
 							sysHobtColReader.GetInt32(2),
-							(BackupReaderInterfaces.BackupSqlType) (sysHobtColReader.GetInt32(3)),
+							(Shared.SQL.BackupReaderInterfaces.BackupSqlType) (sysHobtColReader.GetInt32(3)),
 							null,
 							sysHobtColReader.GetByte(4),
 							sysHobtColReader.GetByte(5),

@@ -119,7 +119,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2005
                     var column = new IndexKeyCol(ordKey, colID, hobtColRecord.hobtColumnID, hobtColRecord.offsetLeaf,
                                                  hobtColRecord.offsetInt,
                                                  hobtColRecord.length, false, descending, false,
-                                                 (BackupReaderInterfaces.BackupSqlType) hobtColRecord.xtype,
+                                                 (Shared.SQL.BackupReaderInterfaces.BackupSqlType) hobtColRecord.xtype,
                                                  hobtColRecord.nullBitLeaf,
                                                  hobtColRecord.nullBitInt, hobtColRecord.prec, hobtColRecord.scale,
                                                  hobtColRecord.bitPosLeaf,

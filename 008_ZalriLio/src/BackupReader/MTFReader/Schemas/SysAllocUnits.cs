@@ -1,5 +1,6 @@
 using ZalriLio.LogRescue.Engine.DBInternals;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader.Schemas
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader.Xml
 {

@@ -1,4 +1,5 @@
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using ZalriLio.LogRescue.Engine.DBInternals;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2008AndLater.Schemas

@@ -1,4 +1,5 @@
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2008AndLater.Schemas
 {
