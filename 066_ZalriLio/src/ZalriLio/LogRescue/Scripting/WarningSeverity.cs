@@ -10,6 +10,12 @@ namespace ZalriLio.LogRescue.Scripting
 	public enum WarningSeverity
 	{
 		/// <summary>
+		/// Information for the log only; the lowest severity (WarningSeverityHelper's range check
+		/// and Summary's count start here)
+		/// </summary>
+		Infolog = -1,
+
+		/// <summary>
 		/// A trivial warning
 		/// </summary>
 		Trivial,

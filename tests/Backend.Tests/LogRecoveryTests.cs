@@ -1,0 +1,47 @@
+using System.Text;
+using Xunit;
+using ZalriLio.LogRescue.Scripting;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// LogRecovery's own code that builds today (the jobs' forms and engine do not yet: see the
+    /// logrec report).
+    /// </summary>
+    public class LogRecoveryTests
+    {
+        /// <summary>
+        /// Jobs 2 and 6: a backup file's or project's password is saved as the DES-encrypted
+        /// Unicode bytes written as a T-SQL binary literal (BackupFile/RecoveryProject's Password
+        /// element), never as plain text, and loading reverses it.
+        /// </summary>
+        [Fact]
+        public void SavedPasswordIsEncryptedBinaryTextAndLoadsBack()
+        {
+            byte[] encrypted = DesStringCipher.Encrypt("s3cret'pw", Encoding.Unicode);
+            string stored = SqlValueHelper.ToSQLBinary(encrypted, 0, encrypted.Length, true);
+
+            Assert.StartsWith("0x", stored);
+            Assert.DoesNotContain("s3cret", stored);
+            Assert.Equal("s3cret'pw", DesStringCipher.Decrypt(SqlValueHelper.FromSQLBinary(stored), Encoding.Unicode));
+        }
+
+        /// <summary>
+        /// Job 4's script summary: warnings are numbered from 1 in the order added and counted
+        /// per severity, the new lowest severity Infolog included.
+        /// </summary>
+        [Fact]
+        public void WarningsAreNumberedFromOneAndCountedBySeverity()
+        {
+            Warnings warnings = new Warnings();
+            warnings.AddWarning("dbo.T", "a", WarningSeverity.High);
+            Warning last = warnings.AddWarning("dbo.T", "b", WarningSeverity.Infolog);
+            warnings.AddWarning("dbo.U", "c", WarningSeverity.High);
+
+            Assert.Equal(2, last.ID);
+            Assert.Equal(2, warnings.GetCount(WarningSeverity.High));
+            Assert.Equal(1, warnings.GetCount(WarningSeverity.Infolog));
+            Assert.Equal(0, warnings.GetCount(WarningSeverity.ShowStopper));
+        }
+    }
+}
