@@ -147,10 +147,5 @@ namespace ZalriLio.LogRescue.Engine
 		{
 			DebugLog(text);
 		}
-
-		internal static void _2(string text)
-		{
-			DebugLog(text);
-		}
 	}
 }
