@@ -55,5 +55,26 @@ namespace ZalriLio.Shared.Utils.Collections {
     public bool Remove(T item) {
       return m_Items.Remove(item);
     }
+
+    // the results are lazy sequences: items of this set first, then the other's that are new here
+    public IEnumerable<T> Union(ISet<T> other) {
+      foreach (T t in this)
+        yield return t;
+      foreach (T t in other)
+        if (!Contains(t))
+          yield return t;
+    }
+
+    public IEnumerable<T> Intersection(ISet<T> other) {
+      foreach (T t in this)
+        if (other.Contains(t))
+          yield return t;
+    }
+
+    public IEnumerable<T> Difference(ISet<T> other) {
+      foreach (T t in this)
+        if (!other.Contains(t))
+          yield return t;
+    }
   }
 }

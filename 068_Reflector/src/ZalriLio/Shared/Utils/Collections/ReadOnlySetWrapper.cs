@@ -107,6 +107,24 @@ namespace ZalriLio.Shared.Utils.Collections
         }
 
 
+        /// <summary>
+        /// Defers to the underlying set; the results are sequences, so nothing here can be changed.
+        /// </summary>
+        public IEnumerable<T> Union(ISet<T> other)
+        {
+            return _item.Union(other);
+        }
+
+        public IEnumerable<T> Intersection(ISet<T> other)
+        {
+            return _item.Intersection(other);
+        }
+
+        public IEnumerable<T> Difference(ISet<T> other)
+        {
+            return _item.Difference(other);
+        }
+
         #endregion
 
     }
