@@ -5,15 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.ASTParser;
-using ZalriLio.DalbeBex.Engine.Deployment.ChangeCalculation;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies.Fields;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies.Predicates;
-using ZalriLio.DalbeBex.Engine.Model.Options;
-using ZalriLio.DalbeBex.Engine.Query;
-using ZalriLio.DalbeBex.Engine.Sql;
-using ZalriLio.DalbeBex.Engine.Versioning;
 
 #endregion
 

@@ -1,6 +1,8 @@
-using ZalriLio.DalbeBex.Tasks;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Deployment.ChangeCalculation;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment
 {

@@ -2,6 +2,7 @@ using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using System.Linq;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment
 {

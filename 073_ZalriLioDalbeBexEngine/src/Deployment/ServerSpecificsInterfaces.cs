@@ -2,6 +2,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 {
     using ZalriLio.DalbeBex.Engine;
     using ZalriLio.DalbeBex.ASTParser;
+    using ZalriLio.Shared.SQL;
 
     /// <summary>
     /// None is zero and is the default license type.

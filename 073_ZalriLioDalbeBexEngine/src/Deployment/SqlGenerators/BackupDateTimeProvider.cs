@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators
 {

@@ -1,5 +1,4 @@
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
-using ZalriLio.DalbeBex.Engine.Deployment.Directives;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 {

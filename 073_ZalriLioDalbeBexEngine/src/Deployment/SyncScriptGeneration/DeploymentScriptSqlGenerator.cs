@@ -1163,7 +1163,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
         {
             var options = GetOptions(createEventNotificationStatement.Options);
             var eventNotification = createEventNotificationStatement.EventNotification;
-            return ExistenceChecker.AddCreateTestIfNeeded(eventNotification, eventNotification.GetSQL(), options);
+            return ExistenceChecker.AddCreateTestIfNeeded(eventNotification, eventNotification.GetCreateSql(options), options);
         }
 
         public string SqlFor(DropEventNotificationStatement dropEventNotificationStatement)
@@ -1179,7 +1179,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
         {
             var options = GetOptions(createQueueStatement.Options);
             var queue = createQueueStatement.Queue;
-            return ExistenceChecker.AddCreateTestIfNeeded(queue, queue.GetSQL(options, m_TargetFeatures), options);
+            return ExistenceChecker.AddCreateTestIfNeeded(queue, queue.GetCreateSql(options), options);
         }
 
         public string SqlFor(DropStoredProcedureStatement dropSproc)

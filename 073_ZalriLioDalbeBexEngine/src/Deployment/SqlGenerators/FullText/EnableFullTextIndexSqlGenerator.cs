@@ -1,4 +1,4 @@
-using ZalriLio.DalbeBex.Engine.Deployment.SqlScriptStatements.FullText;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.FullText;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators.FullText
 {

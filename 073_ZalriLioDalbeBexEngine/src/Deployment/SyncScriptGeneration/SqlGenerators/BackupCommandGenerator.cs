@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.SmartAssembly;
+using ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Tables;
 
 #pragma warning disable 612,618
 

@@ -1,7 +1,6 @@
 using ZalriLio.Shared.Utils;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Defaults;
 
 #pragma warning disable 612,618
 

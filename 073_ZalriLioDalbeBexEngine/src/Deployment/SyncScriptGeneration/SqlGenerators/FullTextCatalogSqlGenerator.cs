@@ -1,6 +1,5 @@
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.FullText;
-using ZalriLio.DalbeBex.Engine.Legacy;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators

@@ -5,7 +5,6 @@ using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.FullText;
-using ZalriLio.DalbeBex.Engine.Legacy;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators

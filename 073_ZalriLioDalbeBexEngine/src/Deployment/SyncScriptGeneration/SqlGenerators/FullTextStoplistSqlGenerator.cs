@@ -2,7 +2,6 @@ using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.FullText;
-using ZalriLio.DalbeBex.Engine.Legacy;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 {

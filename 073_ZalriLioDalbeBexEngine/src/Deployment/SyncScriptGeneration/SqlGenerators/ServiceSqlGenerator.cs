@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
-using Contract = ZalriLio.DalbeBex.Engine.Comparison.Contract;
+using Contract = ZalriLio.DalbeBex.Engine.Contract;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using ZalriLio.DalbeBex.Engine.Comparison;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 

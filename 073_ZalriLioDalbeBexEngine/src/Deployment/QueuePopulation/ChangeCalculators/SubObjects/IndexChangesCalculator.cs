@@ -7,7 +7,6 @@ using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
-using ZalriLio.DalbeBex.Engine.Miscellaneous;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SubObjects {
     /// <summary>
