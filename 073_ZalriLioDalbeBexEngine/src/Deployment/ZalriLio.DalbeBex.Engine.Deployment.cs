@@ -226,7 +226,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
             SetDifferenceImplicitness<ForeignKey>(differences, changes.ForeignKeys.ForeignKeysToDrop, obj => obj.DefinedTable);
             SetDifferenceImplicitness<Table>(differences, changes.Tables.TablesToRebuild);
             SetDifferenceImplicitness<Table>(differences, changes.Tables.TablesToDoubleRebuild);
-            SetDifferenceImplicitness<ZalriLio.DalbeBex.Engine.Deployment.Changes.TableChange>(differences, changes.Tables.TablesToModify, obj => obj.Table);
+            SetDifferenceImplicitness<TableChange>(differences, changes.Tables.TablesToModify, obj => obj.Table);
             SetDifferenceImplicitness<Table>(differences, changes.Tables.TablesToCreate);
             SetDifferenceImplicitness<Table>(differences, changes.Tables.TablesToDrop);
             SetDifferenceImplicitness<Table>(differences, changes.Tables.TablesToRename);

@@ -1,17 +1,10 @@
 using System;
-using ZalriLio.DalbeBex.ASTUtils;
-using ZalriLio.DalbeBex.ASTUtils.Extensions;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.Messaging;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements.SqlCodeStructure;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Model.Options;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
-using ZalriLio.DalbeBex.Engine.Shared.Extensions;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.SQL.SqlObjectNaming;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 {

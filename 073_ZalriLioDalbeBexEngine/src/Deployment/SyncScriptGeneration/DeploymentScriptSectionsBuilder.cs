@@ -3,35 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.DatabaseCollaborators;
-using ZalriLio.DalbeBex.Engine.DatabaseObjects.Security.Certificates;
-using ZalriLio.DalbeBex.Engine.DatabaseObjects.Security.Users;
-using ZalriLio.DalbeBex.Engine.Deployment.DeploymentArtifacts;
-using ZalriLio.DalbeBex.Engine.Deployment.DeploymentArtifacts.CoreObjects;
 using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SubObjects;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
-using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptBuilders;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
-using ZalriLio.DalbeBex.Engine.Differences;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.DatabaseDdlTriggers;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.EventNotification;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.MessageQueueing;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.MessageQueueing.ServiceBindings;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Partitioning;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Programmability.StoredProcedures;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Routes;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.Permissions;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.Roles;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Sequences;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Triggers;
-using ZalriLio.DalbeBex.Engine.Model.Definitions;
 using ZalriLio.DalbeBex.Engine.Model.Messaging;
-using ZalriLio.DalbeBex.Engine.Model.Options;
-using ZalriLio.DalbeBex.Engine.Model.RenameOperation;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Model.XmlIndexes;
-using ZalriLio.DalbeBex.SQLAbstraction;
-using IDatabaseObject = ZalriLio.DalbeBex.Engine.Differences.IDatabaseObject;
+using IDatabaseObject = ZalriLio.DalbeBex.Engine.IDatabaseObject;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 {

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.Deployment;
-using ZalriLio.Shared.Utils.PlatformIndependence;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.Utils;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject;
 using ZalriLio.DalbeBex.Engine.Utilities;
-using ZalriLio.DalbeBex.Engine.Utilities.Logging;
 using ZalriLio.DalbeBex.Rewriter.Rewriting;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
