@@ -54,7 +54,7 @@ namespace Backend.Tests.OracleSchema
                 var text = DatatypeBuilder.GetDatatype(reader, true);
                 Assert.Equal("NVARCHAR2(20)", DatatypeScripter.ScriptDatatype(text));
                 reader.Read();
-                var nested = Assert.IsType<NestedTable>(DatatypeBuilder.GetDatatype(reader, true));
+                var nested = Assert.IsType<ZalriLio.Oracle.Common.Datatypes.NestedTable>(DatatypeBuilder.GetDatatype(reader, true));
                 Assert.Equal("PHONES_NT", nested.NestedTableName);
                 Assert.Equal("PHONES_T", nested.ToString());
             }
