@@ -19,7 +19,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 		private static readonly PropertyInfo s_ComparisonStatusMethod = typeof (IDifference).GetProperty("ComparisonStatus", typeof (ComparisonStatus));
 
 		public ComparisonResultFileLogger() :
-			base(LogLevel.Info)
+			base(LogLevel.Information)
 		{
 			Initialize("Schema Compare for Oracle");
 		}
