@@ -27,6 +27,7 @@ namespace ZalriLio.SQLDataGenerator.Engine
         AppLastProjectSqlDataRefreshEdited,
         PythonLibraryPaths,
         DetectedPythonVersion,
-        ShowGenerationReportOnCompletion
+        ShowGenerationReportOnCompletion,
+        CustomDatafilesFolder
     }
 }
