@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Linq;
 using ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp;
+using ZalriLio.SQLDataGenerator.Generators.Number.Distribution;
 using Xunit;
 
 namespace Backend.Tests
@@ -23,6 +25,17 @@ namespace Backend.Tests
 
             var error = Assert.Throws<ParseError>(() => REParse.Parse("[0-9]{3"));
             Assert.Contains("Missing", error.Message);
+        }
+
+        [Fact]
+        public void AUniqueUniformDistributionUsesEachSlotOnceInASeededOrder()
+        {
+            // 1000 slots over 0..1000: every slot's midpoint comes once, in an order the seed picks.
+            var first = new UniformEnumerator(true, 0, 1000, 42, 1000).Cast<double>().ToList();
+            Assert.Equal(Enumerable.Range(0, 1000), first.Select(v => (int) v).OrderBy(i => i));
+            Assert.NotEqual(first, first.OrderBy(v => v));
+            Assert.Equal(first, new UniformEnumerator(true, 0, 1000, 42, 1000).Cast<double>());
+            Assert.NotEqual(first, new UniformEnumerator(true, 0, 1000, 43, 1000).Cast<double>());
         }
     }
 }
