@@ -1,6 +1,7 @@
 using System.Text;
 using Xunit;
 using ZalriLio.LogRescue.Scripting;
+using ZalriLio.Shared.ComponentModel;
 
 namespace Backend.Tests
 {
@@ -42,6 +43,23 @@ namespace Backend.Tests
             Assert.Equal(2, warnings.GetCount(WarningSeverity.High));
             Assert.Equal(1, warnings.GetCount(WarningSeverity.Infolog));
             Assert.Equal(0, warnings.GetCount(WarningSeverity.ShowStopper));
+        }
+
+        /// <summary>
+        /// Job 3's grid selection: rows inserted above the selected interval move it down, and an
+        /// index outside the list is refused.
+        /// </summary>
+        [Fact]
+        public void InsertedRowsAboveMoveTheSelectionAndOutOfRangeIsRefused()
+        {
+            SingleIntervalListSelectionModel selection = new SingleIntervalListSelectionModel(10);
+            selection.SetSelectionInterval(4, 6);
+
+            selection.InsertIndexInterval(2, 3, true);
+
+            Assert.Equal(7, selection.MinSelectionIndex);
+            Assert.Equal(9, selection.MaxSelectionIndex);
+            Assert.Throws<System.IndexOutOfRangeException>(() => selection.SetSelectionInterval(0, 13));
         }
     }
 }
