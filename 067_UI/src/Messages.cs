@@ -2,7 +2,7 @@ using System;
 using System.Resources;
 using System.Reflection;
 using System.Drawing;
-using ZalriLio.Windows.Forms;
+using ZalriLio.Shared.Controls.UI;
 
 /// <summary>
 /// Global values for this assembly.

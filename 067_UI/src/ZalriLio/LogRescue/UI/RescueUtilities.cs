@@ -199,6 +199,22 @@ namespace ZalriLio.LogRescue.UI
 			return null;
 		}
 
+		/// <summary>
+		/// The bytes from start as a binary literal, 0x then two lower-case hex digits a byte.
+		/// </summary>
+		internal static string BytesToText(byte[] value, int start, int length)
+		{
+			char[] text = new char[2 + length * 2];
+			text[0] = '0';
+			text[1] = 'x';
+			for (int i = 0; i < length; i++)
+			{
+				text[2 + i * 2] = HexDigits[value[start + i] >> 4];
+				text[3 + i * 2] = HexDigits[value[start + i] & 0x0f];
+			}
+			return new string(text);
+		}
+
 		private static char[] HexDigits = new char[]
 		{
 			'0',
