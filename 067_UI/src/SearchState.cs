@@ -184,7 +184,7 @@ internal class SearchState : Form
 			NamedValue item = (NamedValue)lstTables.Items[i];
 
 			if (lstTables.GetItemChecked(i))
-				filter.Tables.Add(new TableConstraint((int)item.GetValue()));
+				filter.Tables.Add(new TableConstraint((int)item.Value));
 			else
 				noTablesSelected = false;
 		}
@@ -205,10 +205,10 @@ internal class SearchState : Form
 
 			if (lstUsers.GetItemChecked(i))
 			{
-				if ((short)item.GetValue() == 0)
-					filter.Users.Add(new UserConstraint(item.GetValue(), (short)item.GetValue()));
+				if ((short)item.Value == 0)
+					filter.Users.Add(new UserConstraint(item.Value, (short)item.Value));
 				else
-					filter.Users.Add(new UserConstraint((short)item.GetValue()));
+					filter.Users.Add(new UserConstraint((short)item.Value));
 			}
 			else
 				noTablesSelected = false;
@@ -227,7 +227,7 @@ internal class SearchState : Form
 			NamedValue item = (NamedValue)lstOperations.Items[i];
 
 			if (lstOperations.GetItemChecked(i))
-				filter.Operations.Add((LogEntryExtract.SimpleOperation)item.GetValue());
+				filter.Operations.Add((LogEntryExtract.SimpleOperation)item.Value);
 			else
 				noTablesSelected = false;
 		}
@@ -268,7 +268,7 @@ internal class SearchState : Form
 			{
 				NamedValue item = (NamedValue)lstTables.Items[i];
 
-				lstTables.SetItemChecked(i, value.Tables.Contains((int)item.GetValue()));
+				lstTables.SetItemChecked(i, value.Tables.Contains((int)item.Value));
 			}
 
 			lstTables.EndUpdate();
@@ -285,7 +285,7 @@ internal class SearchState : Form
 			{
 				NamedValue item = (NamedValue)lstUsers.Items[i];
 
-				lstUsers.SetItemChecked(i, value.Users.Contains((short)item.GetValue()));
+				lstUsers.SetItemChecked(i, value.Users.Contains((short)item.Value));
 			}
 
 			lstUsers.EndUpdate();
@@ -302,7 +302,7 @@ internal class SearchState : Form
 			{
 				NamedValue item = (NamedValue)lstOperations.Items[i];
 
-				lstOperations.SetItemChecked(i, value.Operations.Contains((LogEntryExtract.SimpleOperation)item.GetValue()));
+				lstOperations.SetItemChecked(i, value.Operations.Contains((LogEntryExtract.SimpleOperation)item.Value));
 			}
 
 			lstOperations.EndUpdate();
