@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text;
 using Xunit;
 using ZalriLio.LogRescue.Scripting;
@@ -60,6 +61,34 @@ namespace Backend.Tests
             Assert.Equal(7, selection.MinSelectionIndex);
             Assert.Equal(9, selection.MaxSelectionIndex);
             Assert.Throws<System.IndexOutOfRangeException>(() => selection.SetSelectionInterval(0, 13));
+        }
+
+        /// <summary>
+        /// Job 2's refusal: a log backup file must start with the tape header "TAPE"; a file that
+        /// is not one, or is too short to hold it, is refused.
+        /// </summary>
+        [Fact]
+        public void OnlyAFileStartingWithTheTapeHeaderIsALogBackup()
+        {
+            string backup = Path.GetTempFileName();
+            string other = Path.GetTempFileName();
+            string tiny = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(backup, Encoding.ASCII.GetBytes("TAPE and the rest of the media header"));
+                File.WriteAllText(other, "SELECT 1 -- a script, not a backup");
+                File.WriteAllBytes(tiny, Encoding.ASCII.GetBytes("TAP"));
+
+                Assert.True(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(backup));
+                Assert.False(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(other));
+                Assert.False(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(tiny));
+            }
+            finally
+            {
+                File.Delete(backup);
+                File.Delete(other);
+                File.Delete(tiny);
+            }
         }
     }
 }
