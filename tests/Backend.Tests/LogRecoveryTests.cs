@@ -1,6 +1,8 @@
+using System.IO;
 using System.Text;
 using Xunit;
 using ZalriLio.LogRescue.Scripting;
+using ZalriLio.Shared.ComponentModel;
 
 namespace Backend.Tests
 {
@@ -42,6 +44,51 @@ namespace Backend.Tests
             Assert.Equal(2, warnings.GetCount(WarningSeverity.High));
             Assert.Equal(1, warnings.GetCount(WarningSeverity.Infolog));
             Assert.Equal(0, warnings.GetCount(WarningSeverity.ShowStopper));
+        }
+
+        /// <summary>
+        /// Job 3's grid selection: rows inserted above the selected interval move it down, and an
+        /// index outside the list is refused.
+        /// </summary>
+        [Fact]
+        public void InsertedRowsAboveMoveTheSelectionAndOutOfRangeIsRefused()
+        {
+            SingleIntervalListSelectionModel selection = new SingleIntervalListSelectionModel(10);
+            selection.SetSelectionInterval(4, 6);
+
+            selection.InsertIndexInterval(2, 3, true);
+
+            Assert.Equal(7, selection.MinSelectionIndex);
+            Assert.Equal(9, selection.MaxSelectionIndex);
+            Assert.Throws<System.IndexOutOfRangeException>(() => selection.SetSelectionInterval(0, 13));
+        }
+
+        /// <summary>
+        /// Job 2's refusal: a log backup file must start with the tape header "TAPE"; a file that
+        /// is not one, or is too short to hold it, is refused.
+        /// </summary>
+        [Fact]
+        public void OnlyAFileStartingWithTheTapeHeaderIsALogBackup()
+        {
+            string backup = Path.GetTempFileName();
+            string other = Path.GetTempFileName();
+            string tiny = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(backup, Encoding.ASCII.GetBytes("TAPE and the rest of the media header"));
+                File.WriteAllText(other, "SELECT 1 -- a script, not a backup");
+                File.WriteAllBytes(tiny, Encoding.ASCII.GetBytes("TAP"));
+
+                Assert.True(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(backup));
+                Assert.False(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(other));
+                Assert.False(ZalriLio.LogRescue.UI.RescueUtilities.IsValidLogFile(tiny));
+            }
+            finally
+            {
+                File.Delete(backup);
+                File.Delete(other);
+                File.Delete(tiny);
+            }
         }
     }
 }
