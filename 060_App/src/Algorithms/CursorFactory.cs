@@ -1,6 +1,7 @@
 using GraphLayout;
 using Collections;
 using GraphAlgorithms;
+using ICursor = GraphAlgorithms.ICursor;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System;
 using zaldaNia.yFiles.Util;
 using GraphAlgorithms;
+using ICursor = GraphAlgorithms.ICursor;
 using GraphLayout;
 using Collections;
 namespace Algorithms

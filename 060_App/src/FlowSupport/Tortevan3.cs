@@ -31,9 +31,9 @@ namespace FlowSupport {
                 if (node.GetPendingEdges() != null) {
                     Collections.IObjectIterator iterator = node.GetPendingEdges().GetIterator();
                     while (iterator.HasNext) {
-                        Edge edge = (Edge)iterator.Next();
-                        Link link = edge.FirstLink();
-                        Vertex current = link.OtherEnd(edge);
+                        PlanarEdge edge = (PlanarEdge)iterator.Next();
+                        PlanarLink link = edge.FirstLink();
+                        PlanarVertex current = link.OtherEnd(edge);
                         cost += link.Weight();
                         // The walk ends when it returns to the edge it started from.
                         while (current != edge) {
@@ -63,16 +63,16 @@ namespace FlowSupport {
         /// cheaper side is merged and the walk moves on to the next edge. It returns true once an
         /// edge of the root's rank is reached, and false if both sides close first.
         /// </summary>
-        protected override bool TryEmbedFragment(Vertex2 root, Vertex2 start, Link startLink) {
+        protected override bool TryEmbedFragment(Vertex2 root, Vertex2 start, PlanarLink startLink) {
             int rank = root.Rank();
             bool result = false;
             int closedSides = 0;
             int[] costs = new int[2];
             bool[] done = new bool[2];
             Vertex2 current = start;
-            Edge previousEdge = null;
+            PlanarEdge previousEdge = null;
             int previousSide = 0;
-            Vertex anchor = current;
+            PlanarVertex anchor = current;
             int anchorSide = 0;
             // The pending lists and the result list are shared fields, so they must be cleared
             // before this fragment starts.
@@ -101,9 +101,9 @@ namespace FlowSupport {
                 done[1] = false;
                 costs[0] = 0;
                 costs[1] = 0;
-                Vertex next = null;
-                Link link = null;
-                Edge lastEdge = null;
+                PlanarVertex next = null;
+                PlanarLink link = null;
+                PlanarEdge lastEdge = null;
                 int lastSide = 0;
                 if (!reached && current.HasTrailingEdge(rank))
                     RotateNode(current, 1, rank);
@@ -128,8 +128,8 @@ namespace FlowSupport {
                         while (!stop) {
                             if (done[i])
                                 break;
-                            if (next is Edge) {
-                                Edge edge = (Edge)next;
+                            if (next is PlanarEdge) {
+                                PlanarEdge edge = (PlanarEdge)next;
                                 stop = true;
                                 if (reached) {
                                     if (i == 1 && !done[0]) {
@@ -177,7 +177,7 @@ namespace FlowSupport {
                                         if (node.HasTrailingEdge(rank))
                                             RotateNode(node, entrySide, rank);
                                         if (!node.GetBackPorts().Empty) {
-                                            Link backPort = node.PopBackPort();
+                                            PlanarLink backPort = node.PopBackPort();
                                             anchorSide = entrySide;
                                             anchor = node;
                                             costs[i] = 0;
@@ -245,7 +245,7 @@ namespace FlowSupport {
                         result = true;
                         Collections.IObjectIterator iterator = this.ResultList.vmethod_3();
                         while (iterator.HasNext) {
-                            Link resultLink = (Link)iterator.Next();
+                            PlanarLink resultLink = (PlanarLink)iterator.Next();
                             resultLink.From(lastEdge);
                             resultLink.Close();
                         }

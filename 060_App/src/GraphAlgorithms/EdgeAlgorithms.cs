@@ -1,6 +1,7 @@
 using System;
 using Collections;
 using Algorithms;
+using DoublePriorityQueue = Algorithms.DoublePriorityQueue;
 using GraphLayout;
 
 namespace GraphAlgorithms

@@ -28,8 +28,8 @@ namespace GraphAlgorithms
 
 		private const bool isLicensed = true;
 
-		internal GraphLayout.NodeList NodeList;
-		internal GraphLayout.NodeList EdgeList;
+		internal GraphLayout.LinkList NodeList;
+		internal GraphLayout.LinkList EdgeList;
 
 		internal bool NodesDirty = false;
 		internal bool EdgesDirty = false;
@@ -116,8 +116,8 @@ namespace GraphAlgorithms
 				result = LicenseValidator.Validate(null);
 			bool isInvalid = result.GetKind() == LicenseValidator.LicenseKind.Invalid;
 
-			NodeList = new GraphLayout.NodeList();
-			EdgeList = new GraphLayout.NodeList();
+			NodeList = new GraphLayout.LinkList();
+			EdgeList = new GraphLayout.LinkList();
 
 			// Each pool hands out the data slot indices that node and edge maps use. Elements keep
 			// a Data array that must be at least NextIndex long.
@@ -131,7 +131,7 @@ namespace GraphAlgorithms
 
 			// This flag is static, so the result of the last constructed graph applies to every
 			// NodeList, not just to this graph's lists.
-			GraphLayout.NodeList.SkipAppend = isInvalid;
+			GraphLayout.LinkList.SkipAppend = isInvalid;
 		}
 
 		/// <summary>
@@ -1296,9 +1296,9 @@ namespace GraphAlgorithms
 		/// </summary>
 		internal sealed class ElementEnumerable<T> : IEnumerable<T> where T : Link
 		{
-			private readonly GraphLayout.NodeList list;
+			private readonly GraphLayout.LinkList list;
 
-			public ElementEnumerable(GraphLayout.NodeList list)
+			public ElementEnumerable(GraphLayout.LinkList list)
 			{
 				this.list = list;
 			}
@@ -1315,11 +1315,11 @@ namespace GraphAlgorithms
 
 			internal sealed class ElementEnumerator : IEnumerator<T>
 			{
-				private readonly GraphLayout.NodeList list;
+				private readonly GraphLayout.LinkList list;
 				private bool started;
 				private T current;
 
-				public ElementEnumerator(GraphLayout.NodeList list)
+				public ElementEnumerator(GraphLayout.LinkList list)
 				{
 					this.list = list;
 				}

@@ -61,46 +61,46 @@ namespace GraphAlgorithms
 			switch (typeCode)
 			{
 				
-				case (sbyte) (Phase.const_0): 
+				case (sbyte) (Phase.NodeCreation): 
 					return "NODE_CREATION";
 				
-				case (sbyte) (Phase.const_1): 
+				case (sbyte) (Phase.EdgeCreation): 
 					return "EDGE_CREATION";
 				
-				case (sbyte) (Phase.const_2): 
+				case (sbyte) (Phase.PreNodeRemoval): 
 					return "PRE_NODE_REMOVAL";
 				
-				case (sbyte) (Phase.const_3): 
+				case (sbyte) (Phase.PostNodeRemoval): 
 					return "POST_NODE_REMOVAL";
 				
-				case (sbyte) (Phase.const_4): 
+				case (sbyte) (Phase.PreEdgeRemoval): 
 					return "PRE_EDGE_REMOVAL";
 				
-				case (sbyte) (Phase.const_5): 
+				case (sbyte) (Phase.PostEdgeRemoval): 
 					return "POST_EDGE_REMOVAL";
 				
-				case (sbyte) (Phase.const_6): 
+				case (sbyte) (Phase.NodeReinsertion): 
 					return "NODE_REINSERTION";
 				
-				case (sbyte) (Phase.const_7): 
+				case (sbyte) (Phase.EdgeReinsertion): 
 					return "EDGE_REINSERTION";
 				
-				case (sbyte) (Phase.const_8): 
+				case (sbyte) (Phase.BeforeEdgeReconnected): 
 					return "PRE_EDGE_CHANGE";
 				
-				case (sbyte) (Phase.const_9): 
+				case (sbyte) (Phase.AfterEdgeReconnected): 
 					return "POST_EDGE_CHANGE";
 				
-				case (sbyte) (Phase.const_10): 
+				case (sbyte) (Phase.SubgraphMovedIn): 
 					return "SUBGRAPH_INSERTION";
 				
-				case (sbyte) (Phase.const_11): 
+				case (sbyte) (Phase.SubgraphMovedOut): 
 					return "SUBGRAPH_REMOVAL";
 				
-				case (sbyte) (Phase.const_12): 
+				case (sbyte) (Phase.PreEvent): 
 					return "PRE_EVENT";
 				
-				case (sbyte) (Phase.const_13): 
+				case (sbyte) (Phase.PostEvent): 
 					return "POST_EVENT";
 				
 				default: 
@@ -111,52 +111,52 @@ namespace GraphAlgorithms
 		
 		internal static GraphChangeEvent CreateNodeCreation(Graph2 graph, Vertex node)
 		{
-			return new GraphChangeEvent(graph, Phase.const_0, node);
+			return new GraphChangeEvent(graph, Phase.NodeCreation, node);
 		}
 		
 		internal static GraphChangeEvent CreateEdgeCreation(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_1, edge);
+			return new GraphChangeEvent(graph, Phase.EdgeCreation, edge);
 		}
 		
 		internal static GraphChangeEvent CreatePreNodeRemoval(Graph2 graph, Vertex node)
 		{
-			return new GraphChangeEvent(graph, Phase.const_2, node);
+			return new GraphChangeEvent(graph, Phase.PreNodeRemoval, node);
 		}
 		
 		internal static GraphChangeEvent CreatePostNodeRemoval(Graph2 graph, Vertex node)
 		{
-			return new GraphChangeEvent(graph, Phase.const_3, node);
+			return new GraphChangeEvent(graph, Phase.PostNodeRemoval, node);
 		}
 		
 		internal static GraphChangeEvent CreatePreEdgeRemoval(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_4, edge);
+			return new GraphChangeEvent(graph, Phase.PreEdgeRemoval, edge);
 		}
 		
 		internal static GraphChangeEvent CreatePostEdgeRemoval(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_5, edge);
+			return new GraphChangeEvent(graph, Phase.PostEdgeRemoval, edge);
 		}
 		
 		internal static GraphChangeEvent CreateNodeReinsertion(Graph2 graph, Vertex node)
 		{
-			return new GraphChangeEvent(graph, Phase.const_6, node);
+			return new GraphChangeEvent(graph, Phase.NodeReinsertion, node);
 		}
 		
 		internal static GraphChangeEvent CreateEdgeReinsertion(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_7, edge);
+			return new GraphChangeEvent(graph, Phase.EdgeReinsertion, edge);
 		}
 		
 		internal static GraphChangeEvent CreatePreEdgeChange(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_8, edge);
+			return new GraphChangeEvent(graph, Phase.BeforeEdgeReconnected, edge);
 		}
 		
 		internal static GraphChangeEvent CreatePostEdgeChange(Graph2 graph, Edge edge)
 		{
-			return new GraphChangeEvent(graph, Phase.const_9, edge);
+			return new GraphChangeEvent(graph, Phase.AfterEdgeReconnected, edge);
 		}
 		
 		/// <summary>
@@ -164,22 +164,22 @@ namespace GraphAlgorithms
 		/// </summary>
 		internal static GraphChangeEvent CreatePreEvent(Graph2 graph)
 		{
-			return new GraphChangeEvent(graph, Phase.const_12, null);
+			return new GraphChangeEvent(graph, Phase.PreEvent, null);
 		}
 		
 		internal static GraphChangeEvent CreatePostEvent(Graph2 graph)
 		{
-			return new GraphChangeEvent(graph, Phase.const_13, null);
+			return new GraphChangeEvent(graph, Phase.PostEvent, null);
 		}
 		
 		internal static GraphChangeEvent CreatePreEvent(Graph2 graph, System.Object eventData)
 		{
-			return new GraphChangeEvent(graph, Phase.const_12, eventData);
+			return new GraphChangeEvent(graph, Phase.PreEvent, eventData);
 		}
 		
 		internal static GraphChangeEvent CreatePostEvent(Graph2 graph, System.Object eventData)
 		{
-			return new GraphChangeEvent(graph, Phase.const_13, eventData);
+			return new GraphChangeEvent(graph, Phase.PostEvent, eventData);
 		}
 	}
 }

@@ -63,14 +63,14 @@ namespace GraphAlgorithms
 		/// </summary>
 		/// <param name="list">List to be copied.</param>
 		public NodeList(NodeList list)
-			: this(list.GetCursor3())
+			: this(list.GetNodeCursor())
 		{
 		}
 
 		/// <summary>
 		///  Gets a new cursor over the list.
 		/// </summary>
-		public virtual INodeCursor GetCursor3()
+		public virtual INodeCursor GetNodeCursor()
 		{
             // Each call returns a new cursor, so callers never share a position.
             return new Cursor(this);

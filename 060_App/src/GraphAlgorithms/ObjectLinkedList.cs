@@ -29,7 +29,7 @@ namespace GraphAlgorithms
 				// Any change not made through this iterator invalidates it.
 				if (this.expectedVersion != this.owner.Version)
 				{
-					throw new ConcurrentModificationException();
+					throw new ModificationConflictException();
 				}
 			}
 			public bool HasNext
@@ -97,7 +97,7 @@ namespace GraphAlgorithms
 			{
 				if (this.expectedVersion != this.Owner.Version)
 				{
-					throw new ConcurrentModificationException();
+					throw new ModificationConflictException();
 				}
 			}
 			public void SetCurrent(object value)
@@ -1079,7 +1079,7 @@ namespace GraphAlgorithms
 		}
 		public virtual void CopyTo(System.Array array, int index)
 		{
-			CollectionHelper.smethod_0(this, array, index);
+			CollectionHelper.CopyToArray(this, array, index);
 		}
 		public object SyncRoot
 		{

@@ -5,8 +5,8 @@ namespace GraphAlgorithms
 	/// </summary>
 	internal enum Orientation : sbyte
 	{
-		StartAtSource = 1,
-		Forward,
-		Backward,
+		Incoming = 1,
+		Outgoing,
+		Undirected,
 	}
 }

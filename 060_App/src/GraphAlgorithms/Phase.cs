@@ -6,19 +6,19 @@ namespace GraphAlgorithms
 	/// </summary>
 	internal enum Phase : sbyte
 	{
-		Basic                    = (sbyte) 0,
-		Node                     = (sbyte) 1,
-		Edge                     = (sbyte) 2,
-		Edgemap                  = (sbyte) 3,
-		Nodemap                  = (sbyte) 4,
-		Bool1                    = (sbyte) 5,
-		Int2                     = (sbyte) 6,
-		Int3                     = (sbyte) 7,
-		Double1                  = (sbyte) 8,
-		Double2                  = (sbyte) 9,
-		NodeConstraints          = (sbyte) 10,
-		NodeLayoutDescriptor     = (sbyte) 11,
-		SwimLaneDescriptor       = (sbyte) 12,
-		EdgeLayoutDescriptor     = (sbyte) 13,
+		NodeCreation = (sbyte) 0,
+		EdgeCreation = (sbyte) 1,
+		PreNodeRemoval = (sbyte) 2,
+		PostNodeRemoval = (sbyte) 3,
+		PreEdgeRemoval = (sbyte) 4,
+		PostEdgeRemoval = (sbyte) 5,
+		NodeReinsertion = (sbyte) 6,
+		EdgeReinsertion = (sbyte) 7,
+		BeforeEdgeReconnected = (sbyte) 8,
+		AfterEdgeReconnected = (sbyte) 9,
+		SubgraphMovedIn = (sbyte) 10,
+		SubgraphMovedOut = (sbyte) 11,
+		PreEvent = (sbyte) 12,
+		PostEvent = (sbyte) 13,
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GraphLayout;
 using Algorithms;
+using DoublePriorityQueue = Algorithms.DoublePriorityQueue;
 
 namespace GraphAlgorithms
 {

@@ -1,11 +1,14 @@
 namespace GraphAlgorithms
 {
 	/// <summary>
-	/// Symmetric is 0, so a zero-initialised field is already Symmetric.
+	/// Where an edge goes next to another: Before is 0, so a zero-initialised field is already Before.
+	/// On and Off are the same two values under the names some callers use.
 	/// </summary>
 	internal enum Toggle
 	{
-		Original = 1,
-		Symmetric = 0,
+		After = 1,
+		Before = 0,
+		On = After,
+		Off = Before,
 	}
 }

@@ -6,7 +6,7 @@ namespace GraphLayout
 	/// <summary>
 	/// An edge stored as a vertex of the link structure; its rank is the source's rank.
 	/// </summary>
-	internal class Edge : Vertex
+	internal class PlanarEdge : PlanarVertex
 	{
 		private Vertex2 source;
 
@@ -16,7 +16,7 @@ namespace GraphLayout
 
 		private bool done;
 
-		internal Edge(Vertex2 source, Vertex2 target)
+		internal PlanarEdge(Vertex2 source, Vertex2 target)
 		{
 			this.source = source;
 			this.target = target;

@@ -7,11 +7,11 @@ namespace GraphLayout
 	/// Circular list with one sentinel. "previous" runs toward the front and "next" toward the
 	/// back, so sentinel.previous is the first node and sentinel.next is the last.
 	/// </summary>
-	internal class EdgeList2
+	internal class PlanarEdgeList
 	{
 		internal EdgeNode sentinel;
 
-		internal EdgeList2()
+		internal PlanarEdgeList()
 		{
 			this.sentinel = new EdgeNode(null, null, null);
 			this.sentinel.SetPrevious(this.sentinel);
@@ -27,13 +27,13 @@ namespace GraphLayout
 
 		public virtual IObjectIterator GetIterator()
 		{
-			return new EdgeList2.EdgeListIterator(this);
+			return new PlanarEdgeList.EdgeListIterator(this);
 		}
 
 		/// <summary>
 		/// Inserts a new node for the edge before the last node; it does not search.
 		/// </summary>
-		internal virtual EdgeNode FindNode(Edge edge)
+		internal virtual EdgeNode FindNode(PlanarEdge edge)
 		{
 			return this.sentinel.next.InsertEdgeBefore(edge);
 		}
@@ -43,7 +43,7 @@ namespace GraphLayout
 			this.sentinel.next.InsertNodeBefore(node);
 		}
 
-		internal virtual EdgeNode AppendEdge(Edge edge)
+		internal virtual EdgeNode AppendEdge(PlanarEdge edge)
 		{
 			return this.sentinel.InsertEdgeBefore(edge);
 		}
@@ -56,23 +56,23 @@ namespace GraphLayout
 			this.sentinel.InsertNodeBefore(node);
 		}
 
-		internal virtual void AppendList(EdgeList2 list)
+		internal virtual void AppendList(PlanarEdgeList list)
 		{
 			this.GetLastNode().SpliceFromList(list);
 		}
 
-		internal virtual void PrependList(EdgeList2 list)
+		internal virtual void PrependList(PlanarEdgeList list)
 		{
 			this.sentinel.SpliceFromList(list);
 		}
 
-		internal virtual void AppendReversed(EdgeList2 list)
+		internal virtual void AppendReversed(PlanarEdgeList list)
 		{
 			list.ReverseOrder();
 			this.AppendList(list);
 		}
 
-		internal virtual void PrependReversed(EdgeList2 list)
+		internal virtual void PrependReversed(PlanarEdgeList list)
 		{
 			list.ReverseOrder();
 			this.PrependList(list);
@@ -88,36 +88,36 @@ namespace GraphLayout
 			return this.sentinel.next;
 		}
 
-		internal virtual Edge PopFirst()
+		internal virtual PlanarEdge PopFirst()
 		{
 			EdgeNode node = this.sentinel.previous;
 			if (node != this.sentinel)
 			{
-				Edge result = node.GetEdge();
+				PlanarEdge result = node.GetEdge();
 				node.Unlink();
 				return result;
 			}
 			throw new Exception("List is empty! Cannot remove any elements!");
 		}
 
-		internal virtual Edge PopLast()
+		internal virtual PlanarEdge PopLast()
 		{
 			EdgeNode node = this.sentinel.next;
 			if (node != this.sentinel)
 			{
-				Edge result = node.GetEdge();
+				PlanarEdge result = node.GetEdge();
 				node.Unlink();
 				return result;
 			}
 			throw new Exception("List is empty! Cannot remove any elements!");
 		}
 
-		internal virtual Edge PeekFirst()
+		internal virtual PlanarEdge PeekFirst()
 		{
 			return this.sentinel.previous.GetEdge();
 		}
 
-		internal virtual Edge PeekLast()
+		internal virtual PlanarEdge PeekLast()
 		{
 			return this.sentinel.next.GetEdge();
 		}
@@ -156,9 +156,9 @@ namespace GraphLayout
 		{
 			internal EdgeNode currentNode;
 
-			private readonly EdgeList2 list;
+			private readonly PlanarEdgeList list;
 
-			public EdgeListIterator(EdgeList2 list)
+			public EdgeListIterator(PlanarEdgeList list)
 			{
 				this.list = list;
 				this.currentNode = this.list.sentinel;

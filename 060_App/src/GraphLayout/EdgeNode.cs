@@ -1,24 +1,24 @@
 namespace GraphLayout
 {
 	/// <summary>
-	/// Node of EdgeList2. Unlink leaves its own pointers in place.
+	/// Node of PlanarEdgeList. Unlink leaves its own pointers in place.
 	/// </summary>
 	internal class EdgeNode
 	{
-		internal Edge edge;
+		internal PlanarEdge edge;
 
 		internal EdgeNode previous;
 
 		internal EdgeNode next;
 
-		internal EdgeNode(Edge edge, EdgeNode previous, EdgeNode next)
+		internal EdgeNode(PlanarEdge edge, EdgeNode previous, EdgeNode next)
 		{
 			this.edge = edge;
 			this.previous = previous;
 			this.next = next;
 		}
 
-		internal virtual Edge GetEdge()
+		internal virtual PlanarEdge GetEdge()
 		{
 			return this.edge;
 		}
@@ -61,7 +61,7 @@ namespace GraphLayout
 		/// Puts the other list's nodes in this node's "previous" direction. The other list's
 		/// sentinel keeps its old pointers, so that list must be thrown away or reset afterward.
 		/// </summary>
-		internal virtual void SpliceFromList(EdgeList2 list)
+		internal virtual void SpliceFromList(PlanarEdgeList list)
 		{
 			if (!list.IsEmpty())
 			{
@@ -75,7 +75,7 @@ namespace GraphLayout
 		/// <summary>
 		/// Creates and links the node in one step; this node can be the sentinel.
 		/// </summary>
-		internal virtual EdgeNode InsertEdgeBefore(Edge value)
+		internal virtual EdgeNode InsertEdgeBefore(PlanarEdge value)
 		{
 			EdgeNode node = new EdgeNode(value, this.previous, this);
 			this.previous.SetNext(node);

@@ -19,6 +19,8 @@ namespace GraphLayout
 		internal int threshold;
 		[NonSerialized]
 		internal int modCount;
+		private IObjectSet interface145_0;
+		private IObjectCollection interface72_0;
 		internal virtual HashMap.Entry[] CreateBuckets(int length)
 		{
 			return new HashMap.Entry[length];
@@ -114,7 +116,7 @@ namespace GraphLayout
 			if (this.size > 0)
 			{
 				this.size = 0;
-				ArraySorter.smethod_26(this.buckets, null);
+				ArraySorter.Fill(this.buckets, null);
 				this.modCount++;
 			}
 		}

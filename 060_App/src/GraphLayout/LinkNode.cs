@@ -11,16 +11,16 @@ namespace GraphLayout
 
 		internal LinkNode second;
 
-		internal Link element;
+		internal PlanarLink element;
 
-		internal LinkNode(Link element, LinkNode first, LinkNode second)
+		internal LinkNode(PlanarLink element, LinkNode first, LinkNode second)
 		{
 			this.element = element;
 			this.first = first;
 			this.second = second;
 		}
 
-		internal virtual Link GetElement()
+		internal virtual PlanarLink GetElement()
 		{
 			return this.element;
 		}
@@ -178,7 +178,7 @@ namespace GraphLayout
 			return node;
 		}
 
-		internal virtual LinkNode InsertElement(int index, Link element)
+		internal virtual LinkNode InsertElement(int index, PlanarLink element)
 		{
 			return this.InsertLink(index, new LinkNode(element, null, null));
 		}

@@ -59,7 +59,7 @@ namespace GraphLayout
 			return new LinkRing.LinkRingIterator(this);
 		}
 
-		internal virtual LinkNode AppendElement(Link element)
+		internal virtual LinkNode AppendElement(PlanarLink element)
 		{
 			LinkNode node = new LinkNode(element, null, null);
 			this.AppendLink(node);
@@ -74,7 +74,7 @@ namespace GraphLayout
 			this.tail.Neighbor(null).InsertBeside(node, link);
 		}
 
-		internal virtual LinkNode PrependElement(Link element)
+		internal virtual LinkNode PrependElement(PlanarLink element)
 		{
 			LinkNode node = new LinkNode(element, null, null);
 			this.PrependLink(node);
@@ -118,7 +118,7 @@ namespace GraphLayout
 		/// If the element is absent the loop ends on the last element, and Remove then deletes that
 		/// one instead.
 		/// </summary>
-		internal virtual void RemoveElement(Link element)
+		internal virtual void RemoveElement(PlanarLink element)
 		{
 			IObjectIterator iterator = this.GetIterator();
 			while (iterator.HasNext && iterator.Next() != element)
@@ -147,12 +147,12 @@ namespace GraphLayout
 			return this.tail;
 		}
 
-		internal virtual Link FirstElement()
+		internal virtual PlanarLink FirstElement()
 		{
 			return this.head.Neighbor(null).GetElement();
 		}
 
-		internal virtual Link LastElement()
+		internal virtual PlanarLink LastElement()
 		{
 			return this.tail.Neighbor(null).GetElement();
 		}
@@ -161,7 +161,7 @@ namespace GraphLayout
 		/// On an empty ring the first link is the tail, whose neighbour away from the head is null,
 		/// so GetElement throws a NullReferenceException.
 		/// </summary>
-		internal virtual Link SecondElement()
+		internal virtual PlanarLink SecondElement()
 		{
 			LinkNode node = this.head.Neighbor(null);
 			if (node != null)
@@ -181,7 +181,7 @@ namespace GraphLayout
 			return node;
 		}
 
-		internal virtual Link PenultimateElement()
+		internal virtual PlanarLink PenultimateElement()
 		{
 			// On an empty ring this is the head's null neighbour, so null is returned; with one
 			// element it is the head sentinel, whose element is null.
@@ -221,7 +221,7 @@ namespace GraphLayout
 		/// Valid only when the element sits at one end; with a single element it returns that same
 		/// element.
 		/// </summary>
-		internal virtual Link OppositeEnd(Link element)
+		internal virtual PlanarLink OppositeEnd(PlanarLink element)
 		{
 			if (this.IsEmpty())
 			{

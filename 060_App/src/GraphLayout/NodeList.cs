@@ -7,7 +7,7 @@ namespace GraphLayout
 	/// Doubly linked list of Link nodes in which "next" points toward the tail and "previous"
 	/// toward the head's successor. Iteration from head follows GetPrevious.
 	/// </summary>
-	internal class NodeList
+	internal class LinkList
 	{
 		public virtual int GetCount()
 		{
@@ -56,7 +56,7 @@ namespace GraphLayout
 			}
 			// When SkipAppend is set, appending to an empty list is dropped and the count is
 			// restored.
-			if (NodeList.SkipAppend)
+			if (LinkList.SkipAppend)
 			{
 				this.count--;
 				return;
@@ -189,9 +189,9 @@ namespace GraphLayout
 			this.count = 0;
 		}
 
-		internal virtual IListCursor GetEnumerator()
+		internal virtual LinkList.NodeListCursor GetEnumerator()
 		{
-			return new NodeList.NodeListCursor(this);
+			return new LinkList.NodeListCursor(this);
 		}
 
 		private Link head;
@@ -202,15 +202,15 @@ namespace GraphLayout
 
 		internal static bool SkipAppend;
 
-		internal class NodeListCursor : IListCursor
+		internal class NodeListCursor : INodeCursor, IEdgeCursor
 		{
-			internal NodeListCursor(NodeList list)
+			internal NodeListCursor(LinkList list)
 			{
 				this.list = list;
 				this.current = this.list.head;
 			}
 
-			public virtual bool Ok
+			public virtual bool IsValid
 			{
 				get
 				{
@@ -218,22 +218,22 @@ namespace GraphLayout
 				}
 			}
 
-			public virtual void MoveForward()
+			public virtual void Advance()
 			{
 				this.current = this.current.Previous;
 			}
 
-			public virtual void MoveBackward()
+			public virtual void Remove2()
 			{
 				this.current = this.current.Next;
 			}
 
-			public virtual void MoveToLast()
+			public virtual void Reset()
 			{
 				this.current = this.list.tail;
 			}
 
-			public virtual void MoveToFirst()
+			public virtual void Initialize()
 			{
 				this.current = this.list.head;
 			}
@@ -273,27 +273,27 @@ namespace GraphLayout
 			/// <summary>
 			/// Wraps to head after passing the last link; an empty list leaves the cursor null.
 			/// </summary>
-			public virtual void MoveForwardWrapped()
+			public virtual void MoveForwardWrap()
 			{
-				this.MoveForward();
-				if (!this.Ok)
+				this.Advance();
+				if (!this.IsValid)
 				{
-					this.MoveToFirst();
+					this.Initialize();
 				}
 			}
 
-			public virtual void MoveBackwardWrapped()
+			public virtual void MoveBackwardWrap()
 			{
-				this.MoveBackward();
-				if (!this.Ok)
+				this.Remove2();
+				if (!this.IsValid)
 				{
-					this.MoveToLast();
+					this.Reset();
 				}
 			}
 
 			private Link current;
 
-			private readonly NodeList list;
+			private readonly LinkList list;
 		}
 	}
 }

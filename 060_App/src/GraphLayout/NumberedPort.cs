@@ -3,11 +3,11 @@ namespace GraphLayout
 	/// <summary>
 	/// Plain, closed link whose weight is its number, which can be changed later.
 	/// </summary>
-	internal class NumberedPort : Link
+	internal class NumberedPort : PlanarLink
 	{
 		internal int number;
 
-		public NumberedPort(Vertex from, Vertex to, int number) : base(from, to)
+		public NumberedPort(PlanarVertex from, PlanarVertex to, int number) : base(from, to)
 		{
 			this.number = number;
 		}

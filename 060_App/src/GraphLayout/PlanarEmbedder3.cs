@@ -176,8 +176,8 @@ internal class PlanarEmbedder3 : IPredicateTest
 				{
 					if (parent != null)
 					{
-						Edge treeEdge = new Edge(parent, current);
-						Link link = new Link(treeEdge, current, edge);
+						PlanarEdge treeEdge = new PlanarEdge(parent, current);
+						PlanarLink link = new PlanarLink(treeEdge, current, edge);
 						treeEdge.Connect(link);
 						current.Connect(link);
 						current.ResetIndex(count, link);
@@ -218,7 +218,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 					else
 					{
 						current.UpdateMinReach(parent.Rank());
-						Link backLink = new Link(parent, current, edge);
+						PlanarLink backLink = new PlanarLink(parent, current, edge);
 						// Bucketed by the lower endpoint's rank so the loop below sees back links
 						// in increasing ancestor order.
 						backLinks[parent.Rank()].Add(backLink);
@@ -232,10 +232,10 @@ internal class PlanarEmbedder3 : IPredicateTest
 		{
 			while (!backLinks[u].Empty)
 			{
-				Link backLink = (Link)backLinks[u].RemoveFirst();
+				PlanarLink backLink = (PlanarLink)backLinks[u].RemoveFirst();
 				Vertex2 lower = backLink.To().Kind();
 				Vertex2 upper = backLink.From().Kind();
-				Link last = lower.PeekBackPort();
+				PlanarLink last = lower.PeekBackPort();
 				// Consecutive back links from the same ancestor are merged into one port holding
 				// several edges.
 				if (last != null && (object)last.From() == (object)upper)
@@ -272,7 +272,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			}
 			if (node.GetPort() != null)
 			{
-				buckets[lowReach].AddLast((Edge)node.GetPort().From());
+				buckets[lowReach].AddLast((PlanarEdge)node.GetPort().From());
 			}
 		}
 		for (int l = 0; l < buckets.Length; l++)
@@ -284,7 +284,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			Collections.IObjectIterator iterator = buckets[l].GetIterator();
 			while (iterator.HasNext)
 			{
-				Edge treeEdge = (Edge)iterator.Next();
+				PlanarEdge treeEdge = (PlanarEdge)iterator.Next();
 				// Children whose low reach is neither their own rank nor the tree edge's rank are
 				// linked into an edge-node structure; the rest wait as pending edges on their
 				// parent.
@@ -314,20 +314,20 @@ internal class PlanarEmbedder3 : IPredicateTest
 				Collections.IObjectIterator backPorts = node.GetBackPorts().GetIterator();
 				while (backPorts.HasNext)
 				{
-					Link backPort = (Link)backPorts.Next();
+					PlanarLink backPort = (PlanarLink)backPorts.Next();
 					backPort.From().Kind().AddFrontPort(backPort);
 				}
 				Collections.IObjectIterator children = node.GetEdgeList().Iterator();
 				while (children.HasNext)
 				{
-					stack.Add(((Edge)children.Next()).GetTargetVertex());
+					stack.Add(((PlanarEdge)children.Next()).GetTargetVertex());
 				}
 				if (node.GetPendingEdges() != null)
 				{
 					Collections.IObjectIterator pending = node.GetPendingEdges().GetIterator();
 					while (pending.HasNext)
 					{
-						stack.Add(((Edge)pending.Next()).GetTargetVertex());
+						stack.Add(((PlanarEdge)pending.Next()).GetTargetVertex());
 					}
 				}
 			}
@@ -339,7 +339,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 	/// Reuses the node's first link when it is not saturated; only a saturated node gets a fresh
 	/// link.
 	/// </summary>
-	protected static Link JoinLinks(Vertex from, Vertex to, int fromSide, int toSide, int weight)
+	protected static PlanarLink JoinLinks(PlanarVertex from, PlanarVertex to, int fromSide, int toSide, int weight)
 	{
 		if (to.IsSaturated())
 		{
@@ -352,11 +352,11 @@ internal class PlanarEmbedder3 : IPredicateTest
 	/// The new port always runs from the lower rank to the higher one; side 0 attaches it through
 	/// Disconnect, side 1 through Connect.
 	/// </summary>
-	protected internal static Link CreateLink(Vertex from, Vertex to, int fromSide, int toSide, int weight)
+	protected internal static PlanarLink CreateLink(PlanarVertex from, PlanarVertex to, int fromSide, int toSide, int weight)
 	{
 		if ((object)from.GetLink(fromSide) != (object)to.GetLink(toSide))
 		{
-			Link link = ((from.Rank() >= to.Rank()) ? new NumberedPort(to, from, 1) : new NumberedPort(from, to, 1));
+			PlanarLink link = ((from.Rank() >= to.Rank()) ? new NumberedPort(to, from, 1) : new NumberedPort(from, to, 1));
 			if (fromSide == 0)
 			{
 				from.Disconnect(link);
@@ -394,16 +394,16 @@ internal class PlanarEmbedder3 : IPredicateTest
 	/// both sides. Returns false when both sides are blocked, which ends the strict run as
 	/// non-planar.
 	/// </summary>
-	protected virtual bool TryEmbedFragment(Vertex2 root, Vertex2 child, Link treeLink)
+	protected virtual bool TryEmbedFragment(Vertex2 root, Vertex2 child, PlanarLink treeLink)
 	{
 		int rank = root.Rank();
 		bool embedded = false;
 		int blockedSides = 0;
 		bool[] blocked = new bool[2];
 		Vertex2 current = child;
-		Edge previousEdge = null;
+		PlanarEdge previousEdge = null;
 		int previousSide = 0;
-		Vertex anchor = current;
+		PlanarVertex anchor = current;
 		int anchorSide = 0;
 		PendingLists[0].CrossLinks();
 		PendingLists[1].CrossLinks();
@@ -424,9 +424,9 @@ internal class PlanarEmbedder3 : IPredicateTest
 			reachedRoot = reachedRoot || attached || current.HasReachTo(rank);
 			blocked[0] = !current.IsSaturated();
 			blocked[1] = false;
-			Vertex walker = null;
-			Link link = null;
-			Edge lastEdge = null;
+			PlanarVertex walker = null;
+			PlanarLink link = null;
+			PlanarEdge lastEdge = null;
 			int lastSide = 0;
 			if (!reachedRoot && current.HasTrailingEdge(rank))
 			{
@@ -456,9 +456,9 @@ internal class PlanarEmbedder3 : IPredicateTest
 				bool stop = false;
 				while (!stop && !blocked[dir])
 				{
-					if (walker is Edge)
+					if (walker is PlanarEdge)
 					{
-						Edge edgeVertex = (Edge)walker;
+						PlanarEdge edgeVertex = (PlanarEdge)walker;
 						stop = true;
 						if (reachedRoot)
 						{
@@ -500,7 +500,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 							}
 							if (!node.GetBackPorts().Empty)
 							{
-								Link backPort = node.PopBackPort();
+								PlanarLink backPort = node.PopBackPort();
 								anchorSide = side;
 								anchor = node;
 								if (anchorSide == 1)
@@ -582,7 +582,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 				Collections.IObjectIterator iterator = ResultList.GetIterator();
 				while (iterator.HasNext)
 				{
-					Link pending = (Link)iterator.Next();
+					PlanarLink pending = (PlanarLink)iterator.Next();
 					pending.From(lastEdge);
 					pending.Close();
 				}
@@ -621,7 +621,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 		Collections.IObjectIterator iterator = links.GetIterator();
 		while (iterator.HasNext)
 		{
-			Link link = (Link)iterator.Next();
+			PlanarLink link = (PlanarLink)iterator.Next();
 			if ((object)link.To() != (object)child)
 			{
 				link.To().Detach(link);
@@ -635,7 +635,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 	/// Same walk as TryEmbedFragment, but a blocked fragment is dropped into RemovedLinks rather
 	/// than failing the whole run, which leaves a planar subgraph.
 	/// </summary>
-	private bool TryEmbedFragmentLenient(Vertex2 root, Vertex2 child, Link treeLink)
+	private bool TryEmbedFragmentLenient(Vertex2 root, Vertex2 child, PlanarLink treeLink)
 	{
 		int rank = root.Rank();
 		bool embedded = false;
@@ -643,9 +643,9 @@ internal class PlanarEmbedder3 : IPredicateTest
 		bool[] blocked = new bool[2];
 		int firstSide = -1;
 		Vertex2 current = child;
-		Edge previousEdge = null;
+		PlanarEdge previousEdge = null;
 		int previousSide = 0;
-		Vertex anchor = current;
+		PlanarVertex anchor = current;
 		int anchorSide = 0;
 		PendingLists[0].CrossLinks();
 		PendingLists[1].CrossLinks();
@@ -665,9 +665,9 @@ internal class PlanarEmbedder3 : IPredicateTest
 			reachedRoot = reachedRoot || attached || current.HasReachTo(rank);
 			blocked[0] = !current.IsSaturated();
 			blocked[1] = false;
-			Vertex walker = null;
-			Link link = null;
-			Edge lastEdge = null;
+			PlanarVertex walker = null;
+			PlanarLink link = null;
+			PlanarEdge lastEdge = null;
 			int lastSide = 0;
 			if (!reachedRoot && current.HasTrailingEdge(rank))
 			{
@@ -695,9 +695,9 @@ internal class PlanarEmbedder3 : IPredicateTest
 				bool stop = false;
 				while (!stop && !blocked[dir])
 				{
-					if (walker is Edge)
+					if (walker is PlanarEdge)
 					{
-						Edge edgeVertex = (Edge)walker;
+						PlanarEdge edgeVertex = (PlanarEdge)walker;
 						stop = true;
 						if (reachedRoot)
 						{
@@ -754,7 +754,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 							}
 							if (!node.GetBackPorts().Empty)
 							{
-								Link backPort = node.PopBackPort();
+								PlanarLink backPort = node.PopBackPort();
 								anchorSide = side;
 								anchor = node;
 								if (anchorSide == 1)
@@ -820,7 +820,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 					Collections.IObjectIterator iterator = ResultList.GetIterator();
 					while (iterator.HasNext)
 					{
-						Link pending = (Link)iterator.Next();
+						PlanarLink pending = (PlanarLink)iterator.Next();
 						pending.From(lastEdge);
 						pending.Close();
 					}
@@ -900,7 +900,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 				Collections.IObjectIterator iterator = node.Links().GetIterator();
 				while (iterator.HasNext)
 				{
-					Link link = (Link)iterator.Next();
+					PlanarLink link = (PlanarLink)iterator.Next();
 					if (link.Edges() != null && link.IsClosed())
 					{
 						Vertex2 childNode = link.OtherEnd(node).Kind();
@@ -931,7 +931,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			Collections.IObjectIterator links = node.Links().GetIterator();
 			while (links.HasNext)
 			{
-				Link link = (Link)links.Next();
+				PlanarLink link = (PlanarLink)links.Next();
 				if (link.Edges() == null || !link.IsClosed())
 				{
 					continue;
@@ -970,7 +970,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			Collections.IObjectIterator links = Nodes[i].Links().GetIterator();
 			while (links.HasNext)
 			{
-				Link link = (Link)links.Next();
+				PlanarLink link = (PlanarLink)links.Next();
 				if (link.Edges() == null || link.OtherEnd(Nodes[i]).Rank() <= i)
 				{
 					continue;
@@ -1033,7 +1033,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			Collections.IObjectIterator iterator = Nodes[i].GetFrontPorts().GetIterator();
 			while (iterator.HasNext)
 			{
-				Link link = (Link)iterator.Next();
+				PlanarLink link = (PlanarLink)iterator.Next();
 				if (!link.IsClosed() && !TryEmbedFragment(Nodes[i], link.OtherEnd(Nodes[i]).Kind(), link))
 				{
 					return false;
@@ -1064,7 +1064,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 			Collections.IObjectIterator iterator = Nodes[i].GetFrontPorts().GetIterator();
 			while (iterator.HasNext)
 			{
-				Link link = (Link)iterator.Next();
+				PlanarLink link = (PlanarLink)iterator.Next();
 				if (!link.IsClosed() && !TryEmbedFragmentLenient(Nodes[i], link.OtherEnd(Nodes[i]).Kind(), link))
 				{
 					result = false;
@@ -1130,7 +1130,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 		Collections.IObjectIterator iterator = RemovedLinks.GetIterator();
 		while (iterator.HasNext)
 		{
-			removed.AddAll(((Link)iterator.Next()).Edges());
+			removed.AddAll(((PlanarLink)iterator.Next()).Edges());
 		}
 		return removed;
 	}

@@ -4,18 +4,18 @@ using System;
 namespace GraphLayout
 {
 	/// <summary>
-	/// Vertex used during embedding: its rank is its traversal index, and minReach and lowReach are
+	/// PlanarVertex used during embedding: its rank is its traversal index, and minReach and lowReach are
 	/// reach values, both starting at the index.
 	/// </summary>
-	internal class Vertex2 : Vertex
+	internal class Vertex2 : PlanarVertex
 	{
 		private GraphAlgorithms.Vertex region;
 
-		private EdgeList2 edges;
+		private PlanarEdgeList edges;
 
 		private CircularLinkedList pendingEdges;
 
-		private Link port;
+		private PlanarLink port;
 
 		private CircularLinkedList frontPorts;
 
@@ -32,11 +32,11 @@ namespace GraphLayout
 
 		private int lowReach = 2147483647;
 
-		internal Vertex2(GraphAlgorithms.Vertex region, int index, Link port)
+		internal Vertex2(GraphAlgorithms.Vertex region, int index, PlanarLink port)
 		{
 			// Cleared and then set again below from the parameter.
 			this.region = null;
-			this.edges = new EdgeList2();
+			this.edges = new PlanarEdgeList();
 			this.frontPorts = new CircularLinkedList();
 			this.backPorts = new CircularLinkedList();
 			this.markers = null;
@@ -66,17 +66,17 @@ namespace GraphLayout
 			return this;
 		}
 
-		internal virtual EdgeNode GetEdgeNode(Edge edge)
+		internal virtual EdgeNode GetEdgeNode(PlanarEdge edge)
 		{
 			return this.edges.FindNode(edge);
 		}
 
-		internal virtual EdgeNode AddEdgeNode(Edge edge)
+		internal virtual EdgeNode AddEdgeNode(PlanarEdge edge)
 		{
 			return this.edges.AppendEdge(edge);
 		}
 
-		internal virtual EdgeList2 GetEdgeList()
+		internal virtual PlanarEdgeList GetEdgeList()
 		{
 			return this.edges;
 		}
@@ -90,21 +90,21 @@ namespace GraphLayout
 		/// Joins the edge's ring onto this vertex's ring at the given side and creates a link
 		/// between the far ends, with the sum of both weights.
 		/// </summary>
-		internal virtual Link ConnectEdge(Edge edge, int edgeSide, int vertexSide)
+		internal virtual PlanarLink ConnectEdge(PlanarEdge edge, int edgeSide, int vertexSide)
 		{
-			Link edgeLink = edge.GetLink(edgeSide);
+			PlanarLink edgeLink = edge.GetLink(edgeSide);
 			if (edgeLink == null)
 			{
 				// Only logged; a null link then throws on the next line.
 				Console.Out.WriteLine("Error!");
 			}
-			Vertex edgeEnd = edgeLink.OtherEnd(edge);
+			PlanarVertex edgeEnd = edgeLink.OtherEnd(edge);
 			int edgeEndSide = edgeEnd.SideOf(edgeLink, edgeSide ^ 1);
-			Link vertexLink = this.GetLink(vertexSide);
-			Vertex vertexEnd = vertexLink.OtherEnd(this);
-			Link shortcut = vertexEnd.FindShortcut();
+			PlanarLink vertexLink = this.GetLink(vertexSide);
+			PlanarVertex vertexEnd = vertexLink.OtherEnd(this);
+			PlanarLink shortcut = vertexEnd.FindShortcut();
 			int vertexEndSide = vertexEnd.SideOf(vertexLink, vertexSide ^ 1);
-			Link result = PlanarEmbedder3.CreateLink(edgeEnd, vertexEnd, edgeEndSide, vertexEndSide, edgeLink.Weight() + vertexLink.Weight());
+			PlanarLink result = PlanarEmbedder3.CreateLink(edgeEnd, vertexEnd, edgeEndSide, vertexEndSide, edgeLink.Weight() + vertexLink.Weight());
 			if (shortcut != null)
 			{
 				if (vertexEndSide == 0)
@@ -134,7 +134,7 @@ namespace GraphLayout
 			return result;
 		}
 
-		internal virtual void AddPendingEdge(Edge edge)
+		internal virtual void AddPendingEdge(PlanarEdge edge)
 		{
 			if (this.pendingEdges == null)
 			{
@@ -154,7 +154,7 @@ namespace GraphLayout
 				IObjectIterator iterator = this.pendingEdges.GetIterator();
 				while (iterator.HasNext)
 				{
-					Edge edge = (Edge)iterator.Next();
+					PlanarEdge edge = (PlanarEdge)iterator.Next();
 					this.links.AppendRing(edge.Links());
 					edge.MarkDone();
 				}
@@ -174,7 +174,7 @@ namespace GraphLayout
 		/// <summary>
 		/// Lets a vertex be numbered again: both reach values restart at the new index.
 		/// </summary>
-		internal virtual void ResetIndex(int value, Link parentPort)
+		internal virtual void ResetIndex(int value, PlanarLink parentPort)
 		{
 			this.index = value;
 			this.minReach = value;
@@ -187,7 +187,7 @@ namespace GraphLayout
 			return this.region;
 		}
 
-		internal virtual Link GetPort()
+		internal virtual PlanarLink GetPort()
 		{
 			return this.port;
 		}
@@ -224,7 +224,7 @@ namespace GraphLayout
 			return this.lowReach;
 		}
 
-		internal virtual void AddFrontPort(Link link)
+		internal virtual void AddFrontPort(PlanarLink link)
 		{
 			this.frontPorts.AddLast(link);
 		}
@@ -234,12 +234,12 @@ namespace GraphLayout
 			return this.backPorts;
 		}
 
-		internal virtual Link PeekFrontPort()
+		internal virtual PlanarLink PeekFrontPort()
 		{
-			return (Link)this.frontPorts.PeekLast();
+			return (PlanarLink)this.frontPorts.PeekLast();
 		}
 
-		internal virtual void AddBackPort(Link link)
+		internal virtual void AddBackPort(PlanarLink link)
 		{
 			this.backPorts.AddLast(link);
 		}
@@ -254,7 +254,7 @@ namespace GraphLayout
 			{
 				return -1;
 			}
-			return ((Link)this.backPorts.PeekLast()).From().Rank();
+			return ((PlanarLink)this.backPorts.PeekLast()).From().Rank();
 		}
 
 		/// <summary>
@@ -266,26 +266,26 @@ namespace GraphLayout
 			{
 				return 2147483647;
 			}
-			return ((Link)this.backPorts.PeekFirst()).From().Rank();
+			return ((PlanarLink)this.backPorts.PeekFirst()).From().Rank();
 		}
 
-		internal virtual Link PopBackPort()
+		internal virtual PlanarLink PopBackPort()
 		{
 			if (this.backPorts.Empty)
 			{
 				return null;
 			}
-			Link result = (Link)this.backPorts.RemoveLast();
+			PlanarLink result = (PlanarLink)this.backPorts.RemoveLast();
 			return result;
 		}
 
-		internal virtual Link PeekBackPort()
+		internal virtual PlanarLink PeekBackPort()
 		{
 			if (this.backPorts.Empty)
 			{
 				return null;
 			}
-			return (Link)this.backPorts.PeekLast();
+			return (PlanarLink)this.backPorts.PeekLast();
 		}
 
 		/// <summary>
@@ -296,7 +296,7 @@ namespace GraphLayout
 			return this.minReach < value || (this.edges.PeekFirst() != null && this.edges.PeekFirst().ReachesBelow(value));
 		}
 
-		internal virtual bool IsNextEdge(Edge edge)
+		internal virtual bool IsNextEdge(PlanarEdge edge)
 		{
 			return this.edges.PeekFirst() == edge;
 		}

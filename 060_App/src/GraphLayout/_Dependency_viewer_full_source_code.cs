@@ -898,7 +898,7 @@ namespace GraphLayout
     using System;
     using GraphAlgorithms;
 
-    internal abstract class Vertex
+    internal abstract class PlanarVertex
     {
         internal LinkRing links;
 
@@ -908,7 +908,7 @@ namespace GraphLayout
 
         internal abstract Vertex2 Kind();
         
-        internal Vertex()
+        internal PlanarVertex()
         {
             links = new LinkRing();
         }
@@ -923,22 +923,22 @@ namespace GraphLayout
             return links;
         }
 
-        internal virtual Link AttachLink(Link link)
+        internal virtual PlanarLink AttachLink(PlanarLink link)
         {
             return links.OppositeEnd(link);
         }
 
-        internal virtual Link FirstLink()
+        internal virtual PlanarLink FirstLink()
         {
             return links.FirstElement();
         }
 
-        internal virtual Link SecondLink()
+        internal virtual PlanarLink SecondLink()
         {
             return links.LastElement();
         }
 
-        internal virtual Link GetLink(int side)
+        internal virtual PlanarLink GetLink(int side)
         {
             if (side != 0)
             {
@@ -951,7 +951,7 @@ namespace GraphLayout
         /// Returns 0 or 1 for the end of the ring that holds link. While the ring does not have
         /// distinct ends, the given side is passed through unchanged.
         /// </summary>
-        internal virtual int SideOf(Link link, int side)
+        internal virtual int SideOf(PlanarLink link, int side)
         {
             if (!links.HasDistinctEnds())
             {
@@ -968,7 +968,7 @@ namespace GraphLayout
             return 1;
         }
 
-        internal virtual Link FindShortcut()
+        internal virtual PlanarLink FindShortcut()
         {
             if (links.FirstElement().IsOpen())
             {
@@ -986,12 +986,12 @@ namespace GraphLayout
             return links.HasDistinctEnds();
         }
 
-        internal virtual LinkNode Connect(Link link)
+        internal virtual LinkNode Connect(PlanarLink link)
         {
             return links.AppendElement(link);
         }
 
-        internal virtual LinkNode Disconnect(Link link)
+        internal virtual LinkNode Disconnect(PlanarLink link)
         {
             return links.PrependElement(link);
         }
@@ -1003,8 +1003,8 @@ namespace GraphLayout
         /// </summary>
         internal virtual void ShortcutThrough(int side)
         {
-            Vertex other;
-            Link shortcut;
+            PlanarVertex other;
+            PlanarLink shortcut;
             if (side == 0 && links.FirstElement().IsPlain())
             {
                 other = links.FirstElement().OtherEnd(this);
@@ -1036,7 +1036,7 @@ namespace GraphLayout
         /// Once the ring has distinct ends, a replacement for the first element is prepended no
         /// matter which side is given. A replacement for the last element is always appended.
         /// </summary>
-        internal virtual void Replace(Link replacement, Link existing, int side)
+        internal virtual void Replace(PlanarLink replacement, PlanarLink existing, int side)
         {
             if (links.FirstElement() == existing)
             {
@@ -1068,7 +1068,7 @@ namespace GraphLayout
         /// The two ends are detached through their nodes; a link in the middle is removed by
         /// element.
         /// </summary>
-        internal virtual void Detach(Link link)
+        internal virtual void Detach(PlanarLink link)
         {
             if (links.FirstElement() == link)
             {
@@ -1094,19 +1094,19 @@ namespace GraphLayout
     using System;
     using GraphAlgorithms;
 
-    internal class Link
+    internal class PlanarLink
     {
         private CircularLinkedList edges;
 
-        private Vertex source;
+        private PlanarVertex source;
 
-        private Vertex target;
+        private PlanarVertex target;
 
         private bool closed;
 
         private int direction = 1;
 
-        internal Link(Vertex from, Vertex to, Edge edge)
+        internal PlanarLink(PlanarVertex from, PlanarVertex to, PlanarEdge edge)
         {
             edges = null;
             edges = new CircularLinkedList();
@@ -1115,7 +1115,7 @@ namespace GraphLayout
             target = to;
         }
 
-        internal Link(Vertex from, Vertex to)
+        internal PlanarLink(PlanarVertex from, PlanarVertex to)
         {
             edges = null;
             source = from;
@@ -1159,7 +1159,7 @@ namespace GraphLayout
         /// A placeholder source is swapped for its Kind() on first access. Later comparisons then
         /// see the real vertex.
         /// </summary>
-        internal virtual Vertex OtherEnd(Vertex vertex)
+        internal virtual PlanarVertex OtherEnd(PlanarVertex vertex)
         {
             if (source.IsPlaceholder())
             {
@@ -1176,12 +1176,12 @@ namespace GraphLayout
             throw new Exception("The edge " + ToString() + " is not connected to the node " + vertex.ToString() + "!");
         }
 
-        internal virtual void From(Vertex vertex)
+        internal virtual void From(PlanarVertex vertex)
         {
             source = vertex;
         }
 
-        internal virtual Vertex From()
+        internal virtual PlanarVertex From()
         {
             if (source.IsPlaceholder())
             {
@@ -1190,7 +1190,7 @@ namespace GraphLayout
             return source;
         }
 
-        internal virtual Vertex To()
+        internal virtual PlanarVertex To()
         {
             return target;
         }
@@ -1209,7 +1209,7 @@ namespace GraphLayout
         /// Links built with the two-argument constructor have a null list, so calling this on them
         /// throws.
         /// </summary>
-        internal virtual void AddEdge(Edge edge)
+        internal virtual void AddEdge(PlanarEdge edge)
         {
             edges.Add(edge);
         }
@@ -1226,9 +1226,9 @@ namespace GraphLayout
         /// <summary>
         /// Returns the first edge without removing it. This throws for plain links.
         /// </summary>
-        internal virtual Edge TakeEdge()
+        internal virtual PlanarEdge TakeEdge()
         {
-            return (Edge)edges.PeekFirst();
+            return (PlanarEdge)edges.PeekFirst();
         }
 
         internal virtual void Close()

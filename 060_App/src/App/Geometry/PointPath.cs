@@ -3,6 +3,7 @@ using System.Text;
 using GraphLayout;
 using Collections;
 using GraphAlgorithms;
+using ICursor = GraphAlgorithms.ICursor;
 
 namespace App.Geometry
 {
