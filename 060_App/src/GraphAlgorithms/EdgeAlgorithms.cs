@@ -32,7 +32,7 @@ namespace GraphAlgorithms
 				{
 					// A target that is still entered is on the current path, so this edge closes a
 					// cycle.
-					if (interface94_0.GetValue(vertex) == DepthFirstVisitor.Entered)
+					if (nodeStates.GetValue(vertex) == DepthFirstVisitor.Entered)
 					{
 						Finished = true;
 						int count = edges.Count;

@@ -80,6 +80,12 @@ namespace GraphAlgorithms
             return (Edge)this.PopFirst();
         }
 
+        // Most callers reach the four members above under these names.
+        public IEdgeCursor vmethod_27() => GetCursor2();
+        public Edge vmethod_28() => FirstEdge();
+        public Edge vmethod_29() => LastEdge();
+        public Edge vmethod_30() => RemoveLastEdge();
+
         public virtual Edge[] EdgesToArray()
         {
             // The target array is sized to the current Count, so it must not change during the

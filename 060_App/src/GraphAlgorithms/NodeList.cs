@@ -89,6 +89,12 @@ namespace GraphAlgorithms
         /// </summary>
 		public virtual Vertex PopNode() => (Vertex) PopFirst();
 
+		// Most callers reach the four members above under these names.
+		public INodeCursor vmethod_27() => GetNodeCursor();
+		public Vertex vmethod_28() => GetFirstNode();
+		public Vertex vmethod_29() => GetLastNode();
+		public Vertex vmethod_30() => PopNode();
+
         /// <summary>
         ///  Gets all the elements in the list.
         /// </summary>

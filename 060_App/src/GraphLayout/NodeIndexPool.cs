@@ -38,7 +38,7 @@ namespace GraphLayout
 		/// When no slot is free, every Data array grows by BlockSize; e.g. NextIndex 3, BlockSize 3
 		/// grows arrays to 6, returns 3 and queues 5 and 4 as free.
 		/// </summary>
-		private int AllocateIndex(NodeList list)
+		private int AllocateIndex(LinkList list)
 		{
 			int num;
 			if (FreeIndices.Empty)
@@ -59,7 +59,7 @@ namespace GraphLayout
 			}
 			return num;
 		}
-		internal virtual IMutableStore CreateNodeMap(NodeList list, string name)
+		internal virtual IMutableStore CreateNodeMap(LinkList list, string name)
 		{
 			int num = AllocateIndex(list);
 			IMutableStore map = new IndexedDataMap(num, name, this);
@@ -69,7 +69,7 @@ namespace GraphLayout
 			ClearSlot(list, num);
 			return map;
 		}
-		internal virtual IMutablePropertyStore CreateEdgeMap(NodeList list, string name)
+		internal virtual IMutablePropertyStore CreateEdgeMap(LinkList list, string name)
 		{
 			int num = AllocateIndex(list);
 			IMutablePropertyStore map = new SlotAccessor(num, name, this);
@@ -77,7 +77,7 @@ namespace GraphLayout
 			ClearSlot(list, num);
 			return map;
 		}
-		internal virtual void ExpandDataArrays(NodeList list, int oldSize, int newSize)
+		internal virtual void ExpandDataArrays(LinkList list, int oldSize, int newSize)
 		{
 			// The walk starts at the head and follows GetPreviousOf until null; ClearSlot walks
 			// the same way.
@@ -94,7 +94,7 @@ namespace GraphLayout
 			Array.Copy(link.Data, 0, array, 0, oldSize);
 			link.Data = array;
 		}
-		internal virtual void ClearSlot(NodeList list, int slot)
+		internal virtual void ClearSlot(LinkList list, int slot)
 		{
 			for (Link link = list.GetHead(); link != null; link = list.GetPreviousOf(link))
 			{
@@ -105,7 +105,7 @@ namespace GraphLayout
 		/// Maps of another type are ignored. A second release throws, so a slot cannot be freed
 		/// twice.
 		/// </summary>
-		internal virtual void ReleaseNodeMap(IMutableStore map, NodeList list)
+		internal virtual void ReleaseNodeMap(IMutableStore map, LinkList list)
 		{
 			if (map is IndexedDataMap)
 			{
@@ -129,7 +129,7 @@ namespace GraphLayout
 				}
 			}
 		}
-		internal virtual void ReleaseEdgeMap(IMutablePropertyStore map, NodeList list)
+		internal virtual void ReleaseEdgeMap(IMutablePropertyStore map, LinkList list)
 		{
 			if (map is SlotAccessor)
 			{
