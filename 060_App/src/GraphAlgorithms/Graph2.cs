@@ -822,7 +822,7 @@ namespace GraphAlgorithms
 					// is collected and removed, which also fires the normal removal events.
 					if( nodeVisited[eit.Edge.GetOpposite(node).Index] == 0 ) 
 					{
-						spe.vmethod_0(eit.Edge);
+						spe.AddLast(eit.Edge);
 						RemoveEdge(eit.Edge);
 					}
 					eit.Advance();

@@ -16,6 +16,11 @@ namespace GraphLayout
 
 		public abstract object GetElementAt(int index);
 
+		public object GetAt(int index)
+		{
+			return GetElementAt(index);
+		}
+
 		public virtual object SetAt(int index, object item)
 		{
 			throw new NotSupportedException();

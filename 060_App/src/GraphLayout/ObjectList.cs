@@ -6,7 +6,7 @@ namespace GraphLayout
 	/// <summary>
 	/// The array-backed list of the collections: indexed access in constant time, growing as needed.
 	/// </summary>
-	internal class ObjectList : ListBase
+	internal class ObjectList : ListBase, System.ICloneable
 	{
 		private readonly List<object> items;
 
@@ -54,6 +54,13 @@ namespace GraphLayout
 			object removed = items[index];
 			items.RemoveAt(index);
 			return removed;
+		}
+
+		public virtual object Clone()
+		{
+			ObjectList copy = new ObjectList(items.Count);
+			copy.items.AddRange(items);
+			return copy;
 		}
 
 		public override void Clear()
