@@ -1032,7 +1032,7 @@ namespace GraphAlgorithms
 				// the current event.
 				for(int i = 0; i < graphListeners.Count; i++) 
 				{
-					((INodeVisitor) graphListeners.imethod_8(i)).HandleChange(graphEvent);
+					((INodeVisitor) graphListeners.GetAt(i)).HandleChange(graphEvent);
 				}
 			}
 		}
