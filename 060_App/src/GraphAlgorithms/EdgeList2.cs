@@ -81,10 +81,6 @@ namespace GraphAlgorithms
         }
 
         // Most callers reach the four members above under these names.
-        public IEdgeCursor vmethod_27() => GetCursor2();
-        public Edge vmethod_28() => FirstEdge();
-        public Edge vmethod_29() => LastEdge();
-        public Edge vmethod_30() => RemoveLastEdge();
 
         public virtual Edge[] EdgesToArray()
         {

@@ -90,10 +90,6 @@ namespace GraphAlgorithms
 		public virtual Vertex PopNode() => (Vertex) PopFirst();
 
 		// Most callers reach the four members above under these names.
-		public INodeCursor vmethod_27() => GetNodeCursor();
-		public Vertex vmethod_28() => GetFirstNode();
-		public Vertex vmethod_29() => GetLastNode();
-		public Vertex vmethod_30() => PopNode();
 
         /// <summary>
         ///  Gets all the elements in the list.
