@@ -80,6 +80,8 @@ namespace GraphAlgorithms
             return (Edge)this.PopFirst();
         }
 
+        // Most callers reach the four members above under these names.
+
         public virtual Edge[] EdgesToArray()
         {
             // The target array is sized to the current Count, so it must not change during the
