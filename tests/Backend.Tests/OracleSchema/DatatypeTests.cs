@@ -5,6 +5,7 @@ using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.DataCompare;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
+using NestedTable = ZalriLio.Oracle.Common.Datatypes.NestedTable;
 
 namespace Backend.Tests.OracleSchema
 {
