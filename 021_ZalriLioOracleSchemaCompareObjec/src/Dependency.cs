@@ -28,7 +28,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         {
             unchecked
             {
-                return ((Referencing?.GetHashCode() ?? 0) * 397) ^ (Referenced?.GetHashCode() ?? 0);
+                return (Referencing.GetHashCode() * 397) ^ Referenced.GetHashCode();
             }
         }
 

@@ -78,6 +78,6 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
             return result;
         }
 
-        public PrivilegeBase.PrivScriptAs ScriptAs => PrivilegeBase.PrivScriptAs.Grant;
+        public PrivScriptAs ScriptAs => PrivScriptAs.Grant;
 	}
 }
