@@ -7,6 +7,7 @@ using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using NestedTable = ZalriLio.Oracle.Common.Datatypes.NestedTable;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 {

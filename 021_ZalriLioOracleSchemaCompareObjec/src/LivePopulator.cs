@@ -8,6 +8,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Shared.Utils;
+using ICancellable = ZalriLio.Shared.Utils.ICancellable;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

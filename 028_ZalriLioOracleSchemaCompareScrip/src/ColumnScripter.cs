@@ -1,3 +1,4 @@
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 

@@ -1,8 +1,10 @@
 using System;
 using ZalriLio.Shared.Utils;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Scripters
 {

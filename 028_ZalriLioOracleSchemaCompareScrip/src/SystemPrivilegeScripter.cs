@@ -1,8 +1,9 @@
 using ZalriLio.Shared.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
+using static ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Scripters
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 using ViewBequeathMode = ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.ViewBequeathMode;
