@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
-using ZalriLio.SqlPrompt.Metadata.Collections;
 using ZalriLio.SqlPrompt.Metadata.CompletionFragment;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;

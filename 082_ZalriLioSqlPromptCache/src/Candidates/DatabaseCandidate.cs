@@ -117,6 +117,8 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         public ICandidateCollection<IFilegroupCandidate> FileGroups { get; private set; }
 
         public ICandidateCollection<IRoleCandidate> DatabaseRoles { get; private set; }
+        public ICandidateCollection<IRoleCandidate> Roles => DatabaseRoles;
+        public ICandidateCollection<IFilegroupCandidate> Filegroups => FileGroups;
 
         public ICandidateCollection<IRoleCandidate> ServerRoles { get; private set; }
 

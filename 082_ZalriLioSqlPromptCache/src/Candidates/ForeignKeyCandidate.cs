@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Linq;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ZalriLio.SQLPrompt.Utilities;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
-using ZalriLio.SqlPrompt.Metadata.Collections;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.ResourceCache;
 

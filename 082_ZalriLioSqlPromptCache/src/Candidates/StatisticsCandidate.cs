@@ -4,7 +4,6 @@ using ZalriLio.SqlPrompt.Metadata.CandidateCollections;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
-using ZalriLio.SqlPrompt.Metadata.Candidates.Columns;
 using ZalriLio.SqlPrompt.Metadata.ResourceCache;
 
 namespace ZalriLio.SqlPrompt.Cache.Candidates

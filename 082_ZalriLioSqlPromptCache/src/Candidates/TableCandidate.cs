@@ -7,7 +7,6 @@ using ZalriLio.SqlPrompt.Metadata.CandidateCollections;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
-using ZalriLio.SqlPrompt.Metadata.Candidates.Columns;
 using ZalriLio.SqlPrompt.Metadata.ResourceCache;
 using ZalriLio.SqlPrompt.Metadata.Utils;
 

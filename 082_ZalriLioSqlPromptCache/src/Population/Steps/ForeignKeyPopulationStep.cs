@@ -3,7 +3,6 @@ using System.Data;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
-using ZalriLio.SqlPrompt.Metadata.Collections;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 
 namespace ZalriLio.SqlPrompt.Cache.Population.Steps

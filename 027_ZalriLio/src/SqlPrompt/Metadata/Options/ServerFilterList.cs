@@ -40,7 +40,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
         {
             AddTypes(formatter);
 
-            formatter.Write(c_TypeName, this);
+            formatter.Write<ServerDatabasePair>(c_TypeName, this);
         }
 
         private void AddTypes(ISerializeFormatter formatter)
