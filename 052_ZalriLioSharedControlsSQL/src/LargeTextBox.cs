@@ -71,7 +71,7 @@ namespace ZalriLio.Shared.Controls.SQL
 			return line.Contents.Trim(whitespaceChars);
 		}
 
-		protected override ZalriLio.Shared.Controls.TextBoxControls.ICharacterFormatProvider GetFormatProvider(int lineIndex, int selectionStart, int selectionEnd)
+		protected override ZalriLio.Shared.Controls.ICharacterFormatProvider GetFormatProvider(int lineIndex, int selectionStart, int selectionEnd)
 		{
 			return new CharFormatProvider(this, lineIndex, selectionStart, selectionEnd);
 		}
@@ -206,7 +206,7 @@ namespace ZalriLio.Shared.Controls.SQL
 		/// <summary>
 		/// Provides character-by-character format information for a region of text in the object
 		/// </summary>
-		private class CharFormatProvider : ZalriLio.Shared.Controls.TextBoxControls.ICharacterFormatProvider
+		private class CharFormatProvider : ZalriLio.Shared.Controls.ICharacterFormatProvider
 		{
 			private LargeTextBox parent;
 			private int selectionStart;
@@ -226,7 +226,7 @@ namespace ZalriLio.Shared.Controls.SQL
 				lineStartPosition = parent.GetLinePosition(lineIndex);
 				text = parent.GetLineText(lineIndex);
 				charIndex = 0;
-				currentFormat = new ZalriLio.Shared.Controls.TextBoxControls.CharacterFormat();
+				currentFormat = new ZalriLio.Shared.Controls.CharacterFormat();
 			}
 			
 			public void MoveTo(int charIndex)
@@ -236,7 +236,7 @@ namespace ZalriLio.Shared.Controls.SQL
 			}
 			
 			
-			public ZalriLio.Shared.Controls.TextBoxControls.CharacterFormat CurrentFormat
+			public ZalriLio.Shared.Controls.CharacterFormat CurrentFormat
 			{
 				get { return currentFormat; }
 			}
@@ -296,7 +296,7 @@ namespace ZalriLio.Shared.Controls.SQL
 				return true;
 			}
 			
-			private ZalriLio.Shared.Controls.TextBoxControls.CharacterFormat currentFormat;
+			private ZalriLio.Shared.Controls.CharacterFormat currentFormat;
 		}
 
         #endregion

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using ZalriLio.SQL.Controls;
+using ZalriLio.Shared.Controls;
 
 internal sealed partial class GdiFormattedTextPainter
 {

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using ZalriLio.Shared.Controls;
 
 namespace ZalriLio.SQL.Controls
 {

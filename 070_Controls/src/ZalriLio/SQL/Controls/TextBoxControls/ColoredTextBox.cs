@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using ZalriLio.SQL.Shared;
 
-namespace ZalriLio.SQL.Controls.TextBoxControls
+namespace ZalriLio.Shared.Controls.TextBoxControls
 {
 	public class ColoredTextBox : System.Windows.Forms.UserControl
 	{
@@ -612,8 +612,8 @@ namespace ZalriLio.SQL.Controls.TextBoxControls
 				catch(System.Runtime.InteropServices.ExternalException err)
 				{
 					MessageBox.Show(
-						string.Format(global::k.a("ERR_COPY_FAILED"), err.Message),
-						global::k.a("ERR_COPY_FAILED_TITLE"),
+						string.Format(Resources.Get("ERR_COPY_FAILED"), err.Message),
+						Resources.Get("ERR_COPY_FAILED_TITLE"),
 						MessageBoxButtons.OK,
 						MessageBoxIcon.Warning);
 				}
@@ -2186,7 +2186,7 @@ namespace ZalriLio.SQL.Controls.TextBoxControls
 			this.menuItemSelectAll = new System.Windows.Forms.MenuItem();
 			this.menuItemFind = new System.Windows.Forms.MenuItem();
 			this.m_BottomCornerPanel = new System.Windows.Forms.Panel();
-			this.m_IncrementalSearch = new ZalriLio.SQL.Controls.TextBoxControls.IncrementalSearch();
+			this.m_IncrementalSearch = new IncrementalSearch();
 			this.SuspendLayout();
 
 			// 
