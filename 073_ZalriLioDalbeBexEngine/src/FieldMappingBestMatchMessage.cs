@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.ComparisonInterfaces.TSql;
+using JetBrains.Annotations;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.DalbeBex.Engine

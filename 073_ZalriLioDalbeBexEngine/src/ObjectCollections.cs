@@ -98,31 +98,37 @@ namespace ZalriLio.DalbeBex.Engine
         public Tables Tables
         {
             get { return m_Tables; }
+            protected set { m_Tables = value; }
         }
 
         public StoredProcedures StoredProcedures
         {
             get { return m_StoredProcedures; }
+            protected set { m_StoredProcedures = value; }
         }
 
         public Views Views
         {
             get { return m_Views; }
+            protected set { m_Views = value; }
         }
 
         public Defaults Defaults
         {
             get { return m_Defaults; }
+            protected set { m_Defaults = value; }
         }
 
         public UserDefinedTypes UserDefinedTypes
         {
             get { return m_UserDefinedTypes; }
+            protected set { m_UserDefinedTypes = value; }
         }
 
         public Rules Rules
         {
             get { return m_Rules; }
+            protected set { m_Rules = value; }
         }
 
         internal ForeignKeys ForeignKeys
@@ -134,11 +140,13 @@ namespace ZalriLio.DalbeBex.Engine
         public Functions Functions
         {
             get { return m_Functions; }
+            protected set { m_Functions = value; }
         }
 
         public Users Users
         {
             get { return m_Users; }
+            protected set { m_Users = value; }
         }
 
         internal Triggers Triggers
@@ -159,111 +167,133 @@ namespace ZalriLio.DalbeBex.Engine
         public DdlTriggers DdlTriggers
         {
             get { return m_DdlTriggers; }
+            protected set { m_DdlTriggers = value; }
         }
 
         public Roles Roles
         {
             get { return m_Roles; }
+            protected set { m_Roles = value; }
         }
 
         public Schemas Schemas
         {
             get { return m_Schemas; }
+            protected set { m_Schemas = value; }
         }
 
         public ClrAssemblies Assemblies
         {
             get { return m_Assemblies; }
+            protected set { m_Assemblies = value; }
         }
 
         public MessageTypes MessageTypes
         {
             get { return m_MessageTypes; }
+            protected set { m_MessageTypes = value; }
         }
 
         public Synonyms Synonyms
         {
             get { return m_Synonyms; }
+            protected set { m_Synonyms = value; }
         }
 
         public EventNotifications EventNotifications
         {
             get { return m_EventNotifications; }
+            protected set { m_EventNotifications = value; }
         }
 
         public Routes Routes
         {
             get { return m_Routes; }
+            protected set { m_Routes = value; }
         }
 
         public Queues Queues
         {
             get { return m_Queues; }
+            protected set { m_Queues = value; }
         }
 
         public Contracts Contracts
         {
             get { return m_Contracts; }
+            protected set { m_Contracts = value; }
         }
 
         public Services Services
         {
             get { return m_Services; }
+            protected set { m_Services = value; }
         }
 
         public XmlSchemaCollections XmlSchemaCollections
         {
             get { return m_XmlSchemaCollections; }
+            protected set { m_XmlSchemaCollections = value; }
         }
 
         public PartitionSchemes PartitionSchemes
         {
             get { return m_PartitionSchemes; }
+            protected set { m_PartitionSchemes = value; }
         }
 
         public PartitionFunctions PartitionFunctions
         {
             get { return m_PartitionFunctions; }
+            protected set { m_PartitionFunctions = value; }
         }
 
         public ServiceBindings ServiceBindings
         {
             get { return m_ServiceBindings; }
+            protected set { m_ServiceBindings = value; }
         }
 
         public Certificates Certificates
         {
             get { return m_Certificates; }
+            protected set { m_Certificates = value; }
         }
 
         public SymmetricKeys SymmetricKeys
         {
             get { return m_SymmetricKeys; }
+            protected set { m_SymmetricKeys = value; }
         }
 
         public AsymmetricKeys AsymmetricKeys
         {
             get { return m_AsymmetricKeys; }
+            protected set { m_AsymmetricKeys = value; }
         }
 
         public FullTextCatalogs FullTextCatalogs
         {
             get { return m_FullTextCatalogs; }
+            protected set { m_FullTextCatalogs = value; }
         }
 
         public SearchPropertyLists SearchPropertyLists
         {
             get { return m_SearchPropertyLists; }
+            protected set { m_SearchPropertyLists = value; }
         }
 
         public Sequences Sequences
         {
             get { return m_Sequences; }
+            protected set { m_Sequences = value; }
         }
 
         public FullTextStoplists FullTextStoplists
         {
             get { return m_FullTextStoplists; }
+            protected set { m_FullTextStoplists = value; }
         }
 
         /// <summary>

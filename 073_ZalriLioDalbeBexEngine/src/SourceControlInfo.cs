@@ -1,4 +1,4 @@
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
+using ZalriLio.DalbeBex.Engine.Migrations;
 
 namespace ZalriLio.DalbeBex.Engine
 {

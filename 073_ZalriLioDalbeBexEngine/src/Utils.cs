@@ -222,6 +222,14 @@ namespace ZalriLio.DalbeBex.Engine
             return new TimedResult<T>(result, stopwatch.Elapsed);
         }
 
+        /// <summary>
+        /// Completes a status event raised with BeginInvoke; the handler is the call's state.
+        /// </summary>
+        public static void EndStatusEventHandlerInvoke(IAsyncResult result)
+        {
+            ((ZalriLio.Legacy.ProgressTasks.StatusEventHandler)result.AsyncState).EndInvoke(result);
+        }
+
         public static void StoreRegistrationTime(IMetadata metadata, TimeSpan duration)
         {
             metadata.AddMetadata(new RegistrationTime(duration));

@@ -1,4 +1,5 @@
 using ZalriLio.DalbeBex.Engine.IO;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
