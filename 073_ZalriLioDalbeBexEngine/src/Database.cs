@@ -631,7 +631,7 @@ namespace ZalriLio.DalbeBex.Engine
             // to them, tables before functions and views, and contracts between the message-type
             // and service passes. After that, second passes run over tables, views, procedures,
             // functions and XML schema collections. Reordering can leave references unresolved.
-            this.ExtendedProperties?.PatchUpAfterDeserialization(this);
+            ((IPatchUpAfterDeserialization)this.ExtendedProperties)?.PatchUpAfterDeserialization(this);
             ((IPatchUpAfterDeserialization)this.Defaults)?.PatchUpAfterDeserialization(this);
             ((IPatchUpAfterDeserialization)this.Users)?.PatchUpAfterDeserialization(this);
 
@@ -861,7 +861,8 @@ namespace ZalriLio.DalbeBex.Engine
                     }
                 }
 
-                sessionsSetObject.SetSessionOptions(ansiN, quotedIdentifier);
+                sessionsSetObject.AnsiNullsOn = ansiN;
+                sessionsSetObject.QuotedIdentifierOn = quotedIdentifier;
             }
         }
 

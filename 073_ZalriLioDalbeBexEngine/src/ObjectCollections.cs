@@ -152,6 +152,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal Triggers Triggers
         {
             get { return m_Triggers; }
+            set { m_Triggers = value; }
         }
 
         /// <summary>
@@ -300,7 +301,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// Unlike most collections here, this is a generic DatabaseObjectCollection rather than a
         /// dedicated collection class.
         /// </summary>
-        public DatabaseObjectCollection<SecurityPolicy> SecurityPolicies => m_SecurityPolicies;
+        public DatabaseObjectCollection<SecurityPolicy> SecurityPolicies { get { return m_SecurityPolicies; } protected set { m_SecurityPolicies = value; } }
 
         /// <summary>
         /// These expose the lazily created blob stores as IBlobStore, so reading any of them

@@ -37,6 +37,11 @@ namespace ZalriLio.DalbeBex.Engine
             protected internal set { m_ForeignKeys = value; }
         }
 
+        /// <summary>
+        /// A memory-optimized (In-Memory OLTP) table or table type.
+        /// </summary>
+        public bool IsMemoryOptimized { get; set; }
+
         public override bool Equals(IDatabaseObject target, ComparisonContext context)
         {
             var table = target as Table;

@@ -4,7 +4,7 @@ namespace ZalriLio.DalbeBex.Engine.Utilities
 {
     internal static class DisposableUtils
     {
-        public static void DisposeIfNotNull(IDisposable disposable)
+        public static void DisposeIfNotNull(this IDisposable disposable)
         {
             if (disposable != null)
             {

@@ -1,5 +1,3 @@
-using ZalriLio.DalbeBex.WriteToRewriter;
-
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
 {
 	internal static class FieldsToSnapshot
