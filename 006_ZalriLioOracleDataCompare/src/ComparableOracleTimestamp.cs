@@ -1,6 +1,6 @@
 using System;
 using Devart.Data.Oracle;
-using ZalriLio.Logging.SharedUtilsLog;
+using SharedUtils = ZalriLio.Logging.SharedUtilsLog.SharedUtils;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.DataCompare

@@ -33,6 +33,7 @@ namespace Devart.Data.Oracle
         public override string DataSource => new OracleConnectionStringBuilder(ConnectionString ?? string.Empty).Server;
         public override string ServerVersion => throw new InvalidOperationException("The connection is not open.");
         public override ConnectionState State => m_State;
+        public bool Unicode { get; set; }
 
         public override void Open()
         {
