@@ -377,7 +377,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         private static void SkipWhitespaceAndComments(IEnumerator<Token<ScriptPosition>> lexer, bool forceIgnoreWhiteSpace, EnumCollection<Option> options)
         {
             var ignoreWhitespace = forceIgnoreWhiteSpace || options[Option.IgnoreWhitespace];
-            var ignoreComments = options[Option.IgnoreComments];
+            var ignoreComments = options[Option.IgnoreSQLComments];
 
             while (true)
             {

@@ -53,7 +53,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             if (!Utils.CompareIgnoringLineBreak(ObjectInSource.Comment, ObjectInTarget.Comment))
             {
                 CommentDifferent = true;
-                if (!state.Options[Option.IgnoreComments])
+                if (!state.Options[Option.IgnoreObjectComments])
                 {
                     s = ComparisonStatus.Different;
                 }

@@ -153,20 +153,20 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // Property values turns on every check, while a single storage option turns on only
             // its own property. For example, pct free 10 against 20 with only StoragePctFree set
             // is different, but with neither option set it is equal even though the values differ.
-            PctFreeDifferent = (state.Options[Option.PropertyValues] ||
-                                state.Options[Option.StoragePctFree]) &&
+            PctFreeDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                state.Options[Option.IncludeStoragePctFree]) &&
                 ObjectInSource.PctFree != ObjectInTarget.PctFree;
 
             // Pct used, pct increase, free lists, free list groups and buffer pool are checked
             // only when property values are selected; no individual storage option enables them.
-            PctUsedDifferent = state.Options[Option.PropertyValues] &&
+            PctUsedDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.PctUsed != ObjectInTarget.PctUsed;
 
-            IniTransDifferent = (state.Options[Option.PropertyValues] ||
-                                 state.Options[Option.StorageIniTrans]) &&
+            IniTransDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                 state.Options[Option.IncludeStorageIniTrans]) &&
                 ObjectInSource.IniTrans != ObjectInTarget.IniTrans;
 
-            if (state.Options[Option.PropertyValues] || state.Options[Option.LobPartitions] || state.Options[Option.StoragePartitions])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.LobPartitions] || state.Options[Option.IncludeStoragePartitioning])
             {
                 // Each LOB partition pair is compared and its status folded into comparisonStatus
                 // before the storage flags are checked. The whole step runs only if property
@@ -184,36 +184,36 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                     ref comparisonStatus);
             }
 
-            TablespaceDifferent = (state.Options[Option.PropertyValues] || state.Options[Option.StorageTablespace]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                     ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
 
-            PctIncreaseDifferent = state.Options[Option.PropertyValues] &&
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.PctIncrease != ObjectInTarget.PctIncrease;
 
             // Min and max extents share the StorageExtents option, so one option enables both.
-            MinExtentsDifferent = (state.Options[Option.PropertyValues] ||
-                                   state.Options[Option.StorageExtents])
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                   state.Options[Option.IncludeStorageExtents])
                 && ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
 
-            MaxExtentsDifferent = (state.Options[Option.PropertyValues] ||
-                                   state.Options[Option.StorageExtents])
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                   state.Options[Option.IncludeStorageExtents])
                 && ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
 
-            FreeListsDifferent = state.Options[Option.PropertyValues] &&
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
 
-            FreelistGroupsDifferent = state.Options[Option.PropertyValues] && 
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] && 
                 ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
 
-            BufferPoolDifferent = state.Options[Option.PropertyValues]
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage]
                 && ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
 
-            LoggingDifferent = (state.Options[Option.PropertyValues] ||
-                                 state.Options[Option.StorageLogging])
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                 state.Options[Option.IncludeStorageLogging])
                 && ObjectInSource.Logging != ObjectInTarget.Logging;
 
-            CompressionLevelDifferent = (state.Options[Option.PropertyValues] ||
-                                state.Options[Option.StorageCompression])
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                state.Options[Option.IncludeStorageCompression])
                 && ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // Only a status that is still Equal is promoted by the flags below, so a status

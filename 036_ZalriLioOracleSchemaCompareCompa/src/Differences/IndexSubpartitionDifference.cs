@@ -79,17 +79,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             var s = ComparisonStatus.Equal;
 
             // Unusable and value are checked only when property values are selected.
-            UnusableDifferent = state.Options[Option.PropertyValues] &&
+            UnusableDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.Unusable != ObjectInTarget.Unusable;
 
-            ValueDifferent = state.Options[Option.PropertyValues] &&
+            ValueDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.Value != ObjectInTarget.Value;
 
-            TablespaceDifferent = (state.Options[Option.PropertyValues] || state.Options[Option.StorageTablespace]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                     ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
 
             // Partition indexing is enabled by property values or the storage partitions option.
-            PartitionIndexingDifferent = (state.Options[Option.PropertyValues] || state.Options[Option.StoragePartitions]) && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
 
 			// The in-memory attributes are compared whatever options are set, unlike the
 			// properties above.
@@ -99,7 +99,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			InMemoryDistributeDifferent = ObjectInSource.InMemoryDistribute != ObjectInTarget.InMemoryDistribute;
 			InMemoryDuplicateDifferent = ObjectInSource.InMemoryDuplicate != ObjectInTarget.InMemoryDuplicate;
 
-            CompressionLevelDifferent = (state.Options[Option.PropertyValues] || state.Options[Option.StorageCompression]) && ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) && ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // s is still Equal at this point because nothing above changes it, so the status comes
             // from the flags alone.

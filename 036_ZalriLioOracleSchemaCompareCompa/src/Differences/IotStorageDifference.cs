@@ -68,7 +68,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // threshold needs property values.
             MappingTableDifferent = ObjectInSource.MappingTable != ObjectInTarget.MappingTable;
 
-            PctThresholdDifferent = state.Options[Option.PropertyValues] &&
+            PctThresholdDifferent = state.Options[Option.IncludeAllStorage] &&
 					 ObjectInSource.PctThreshold != ObjectInTarget.PctThreshold;
 
             OverflowStorage.Compare(state);

@@ -108,7 +108,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			if (ObjectInSource.Comment != ObjectInTarget.Comment)
 			{
 				CommentDifferent = true;
-				if (!state.Options[Option.IgnoreComments])
+				if (!state.Options[Option.IgnoreObjectComments])
 					s = ComparisonStatus.Different;
 			}
 
@@ -124,13 +124,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 				IsSegmentDeferredDifferent = false;
 			}
 
-			if ((state.Options[Option.IgnoreCompression]) && (ObjectInSource.Compression != ObjectInTarget.Compression))
+			if ((state.Options[Option.IncludeStorageCompression]) && (ObjectInSource.Compression != ObjectInTarget.Compression))
 			{
 				CompressionDifferent = true;
 				s = ComparisonStatus.Different;
 			}
 
-			if ((state.Options[Option.IgnoreCompression]) && (ObjectInSource.CompressFor != ObjectInTarget.CompressFor))
+			if ((state.Options[Option.IncludeStorageCompression]) && (ObjectInSource.CompressFor != ObjectInTarget.CompressFor))
 			{
 				CompressForDifferent = true;
 				s = ComparisonStatus.Different;
@@ -147,7 +147,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 				}
 
 				// StartWith also respects IgnoreStartWithState, while Next has no matching option.
-				if (!state.Options[Option.IgnoreStartWithState] && ObjectInSource.StartWith != ObjectInTarget.StartWith)
+				if (!state.Options[Option.IgnoreMviewStartWithValue] && ObjectInSource.StartWith != ObjectInTarget.StartWith)
 				{
 					StartWithDifferent = true;
 					s = ComparisonStatus.Different;
@@ -176,14 +176,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 			// A column comment difference only matters when comments are not ignored, matching the
 			// object comment rule.
-			if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreComments])
+			if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreObjectComments])
 			{
 				s = ComparisonStatus.Different;
 			}
 
 			// When parallel execution is ignored, both parallel flags keep their previous values
 			// and do not affect s.
-			if (!state.Options[Option.IgnoreParallelExecution])
+			if (!state.Options[Option.IgnoreParallel])
 			{
 				ParallelDegreeDifferent = ObjectInSource.ParallelDegree != ObjectInTarget.ParallelDegree;
 				ParallelInstancesDifferent = ObjectInSource.ParallelInstances != ObjectInTarget.ParallelInstances;

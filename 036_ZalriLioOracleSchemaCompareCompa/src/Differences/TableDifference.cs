@@ -249,12 +249,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
             SupplementalLogGroups = new List<LogGroupDifference>();
             // When the option is set, the list stays empty rather than null, so callers can
             // enumerate it either way.
-            if (!state.Options[Option.IgnoreSupplementalLoggingGroup]) {
+            if (!state.Options[Option.IgnoreSupplementalLogGroups]) {
                 Utils.SetParentComparisonStatus(Utils.CompareCollections(ObjectInSource.SupplementalLogGroups, ObjectInTarget.SupplementalLogGroups, SupplementalLogGroups, (o1, o2) => new LogGroupDifference(Comparison, o1, o2), GetSupplementalLogGroupKey, GetSupplementalLogGroupRatedMatch, state), ref s);
             }
             // When external information is ignored, ExternalInformation keeps its previous value,
             // which is null for a new instance.
-            if (!state.Options[Option.IgnoreExternalInformation]) {
+            if (!state.Options[Option.IgnoreExternalTableLocation]) {
                 ExternalInformation = new ExternalInformationDifference(Comparison, ObjectInSource.ExternalInformation, ObjectInTarget.ExternalInformation);
                 ExternalInformation.Compare(state);
                 Utils.SetParentComparisonStatus(ExternalInformation, ref s);
@@ -264,13 +264,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
             // visible. Only the status honours the option.
             if (!Utils.CompareIgnoringLineBreak(ObjectInSource.Comment, ObjectInTarget.Comment)) {
                 CommentDifferent = true;
-                if (!state.Options[Option.IgnoreComments]) {
+                if (!state.Options[Option.IgnoreObjectComments]) {
                     s = ComparisonStatus.Different;
                 }
             }
             // Comment differences on columns also make the table different, but only when comments
             // are not ignored.
-            if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreComments]) {
+            if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreObjectComments]) {
                 s = ComparisonStatus.Different;
             }
 
@@ -332,7 +332,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
                     Storage.UpdateStatusForIndexStorage();
                 }
             }
-            if (!state.Options[Option.IgnoreParallelInformation]) {
+            if (!state.Options[Option.IgnoreParallel]) {
                 // Both parallel settings compare raw values, so any change in degree or instances
                 // marks the table different.
                 ParallelDegreeDifferent = ObjectInSource.ParallelDegree != ObjectInTarget.ParallelDegree;
@@ -363,14 +363,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
         /// </summary>
         private void SourceComparison(ComparisonState state) {
             CompareColumns(ObjectInSource.Columns, c => new ColumnDifference(Comparison, c, null), state);
-            if (!state.Options[Option.IgnoreExternalInformation]) {
+            if (!state.Options[Option.IgnoreExternalTableLocation]) {
                 ExternalInformation = new ExternalInformationDifference(Comparison, ObjectInSource.ExternalInformation, null);
             }
         }
 
         private void TargetComparison(ComparisonState state) {
             CompareColumns(ObjectInTarget.Columns, c => new ColumnDifference(Comparison, null, c), state);
-            if (!state.Options[Option.IgnoreExternalInformation]) {
+            if (!state.Options[Option.IgnoreExternalTableLocation]) {
                 ExternalInformation = new ExternalInformationDifference(Comparison, null, ObjectInTarget.ExternalInformation);
             }
         }

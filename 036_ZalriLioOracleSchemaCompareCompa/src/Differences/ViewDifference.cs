@@ -84,7 +84,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			if (ObjectInSource.Comment != ObjectInTarget.Comment)
 			{
 				CommentDifferent = true;
-				if (!state.Options[Option.IgnoreComments])
+				if (!state.Options[Option.IgnoreObjectComments])
 				{
 					s = ComparisonStatus.Different;
 				}
@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 			// Column comment differences reach the view's status here because the column
 			// collection is compared outside CompareProperties' own checks.
-			if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreComments])
+			if (Columns.Any(c => c.CommentDifferent) && !state.Options[Option.IgnoreObjectComments])
 				s = ComparisonStatus.Different;
 		}
 
