@@ -50,10 +50,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         public static SqlComparison PLSQLComparison(string source, string dest, IDictionary<string, string> mapping, ObjectModel.Options options)
         {
             var ignoreWhitespace = options[Option.IgnoreWhitespace];
-            var ignoreQuoting = options[Option.IgnoreQuoting];
+            var ignoreQuoting = options[Option.IgnoreDoubleQuotes];
             // Case is ignored through the name and case quoting option, not a separate case
             // option.
-            var ignoreCase = options[Option.IgnoreNameAndCaseQuoting];
+            var ignoreCase = options[Option.IgnoreCase];
 
             // handling of nulls
             if (source == null && dest == null)

@@ -166,7 +166,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                                  state.Options[Option.IncludeStorageIniTrans]) &&
                 ObjectInSource.IniTrans != ObjectInTarget.IniTrans;
 
-            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.LobPartitions] || state.Options[Option.IncludeStoragePartitioning])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning])
             {
                 // Each LOB partition pair is compared and its status folded into comparisonStatus
                 // before the storage flags are checked. The whole step runs only if property

@@ -112,7 +112,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 					s = ComparisonStatus.Different;
 			}
 
-			if ((state.Options[Option.IgnoreStorageForDeferredSegments])
+			if ((state.Options[Option.IncludeDeferredSegments])
 				&& !SkipDeferredSegmentDiffrenceCheck
 				&& (ObjectInSource.IsSegmentDeferred != ObjectInTarget.IsSegmentDeferred))
 			{

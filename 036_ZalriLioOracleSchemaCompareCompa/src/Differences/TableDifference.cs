@@ -156,7 +156,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
 
             // Note that Oracle can autogenerate constraint name would cause false difference.
             // In this case, we will pass a null as the name to be used for comparison.
-            if (Comparison.Options[Option.IgnoreAutoGenConstraintName]) {
+            if (Comparison.Options[Option.IgnoreConstraintNames]) {
                 return null;
             }
             return constraint.Name;
@@ -274,7 +274,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
                 s = ComparisonStatus.Different;
             }
 
-            if (state.Options[Option.IgnoreColumnOrdering]) {
+            if (state.Options[Option.ForceColumnOrder]) {
                 var sourceColumnList = new List<string>();
                 sourceColumnList.AddRange(ObjectInSource.Columns.Where(c => !c.Hidden).Select(c => c.Name));
 
@@ -348,7 +348,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
                 if (ObjectInSource.TableOrganization != TableOrganization.Temporary) {
                     RowMovementDifferent = true;
                 }
-                if (state.Options.HasStorageOption(Option.IgnorePartitioning)) {
+                if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning)) {
                     RowMovementDifferent = true;
                 }
                 if (RowMovementDifferent) {
@@ -407,15 +407,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
             TemporaryDataDurationDifferent = ObjectInSource.TemporaryDataDuration != ObjectInTarget.TemporaryDataDuration;
             RowArchivalDifferent = ObjectInSource.RowArchival != ObjectInTarget.RowArchival;
 
-            if (state.Options[Option.IgnoreIlmStatement] ||
-                state.Options[Option.IgnoreStorageAndIlm]) {
+            if (state.Options[Option.IncludeAllStorage] ||
+                state.Options[Option.IncludeStorageIlmPolicies]) {
                 Utils.SetParentComparisonStatus(
                     Utils.CompareCollections(ObjectInSource.IlmPolicies, ObjectInTarget.IlmPolicies, IlmPolicies,
                                              (o1, o2) => new IlmPolicyDifference(Comparison, o1, o2),
                                              GetIlmPolicyKey, GetIlmPolicyRatedMatch, state), ref s);
             }
 
-            PartitionIndexingDifferent = (state.Options[Option.IgnoreIlmStatement] || state.Options[Option.IgnorePartitioning]) &&
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) &&
                                          ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
             Utils.SetParentComparisonStatus(
                 Utils.CompareCollections(ObjectInSource.PeriodFors, ObjectInTarget.PeriodFors, PeriodFors,
