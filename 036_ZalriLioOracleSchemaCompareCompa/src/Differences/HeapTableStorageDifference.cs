@@ -59,33 +59,33 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             int? targetPctFree;
             // The int? locals only receive the values inside the comparisons; the flag depends on
             // the inequality alone, and two nulls compare equal.
-            PctFreeDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.PCTUsedOld]) &&
+            PctFreeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree]) &&
                 (sourcePctFree = ObjectInSource.PctFree) != (targetPctFree = ObjectInTarget.PctFree);
-            PctUsedDifferent = state.Options[Option.PCTFreeNew] &&
+            PctUsedDifferent = state.Options[Option.IncludeAllStorage] &&
                 (sourcePctFree = ObjectInSource.PctUsed) != (targetPctFree = ObjectInTarget.PctUsed);
-            IniTransDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.INITRANSOld]) &&
+            IniTransDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans]) &&
                 (sourcePctFree = ObjectInSource.IniTrans) != (targetPctFree = ObjectInTarget.IniTrans);
             // LOB partitions are compared first so a status from the child collection takes
             // precedence; the flag check below only runs while the status is still Equal.
-            if (state.Options[Option.PCTFreeNew] || state.Options[Option.LOBPartitionFreeListsNew] || state.Options[Option.LOBPartitionPCTVersionNew])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning])
                 Utils.SetParentComparisonStatus(Utils.CompareCollections(ObjectInSource.LobPartitions, ObjectInTarget.LobPartitions, LobPartitions, (o1, o2) => new LobPartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref r);
-            TablespaceDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.StorageTablespaceNew]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                 ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
-            PctIncreaseDifferent = state.Options[Option.PCTFreeNew] &&
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] &&
                 (sourcePctFree = ObjectInSource.PctIncrease) != (targetPctFree = ObjectInTarget.PctIncrease);
-            MinExtentsDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.ExtentMinNew]) &&
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
                 ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
-            MaxExtentsDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.ExtentMinNew]) &&
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
                 ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
-            FreeListsDifferent = state.Options[Option.PCTFreeNew] &&
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
-            FreelistGroupsDifferent = state.Options[Option.PCTFreeNew] &&
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
-            BufferPoolDifferent = state.Options[Option.PCTFreeNew] &&
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
-            LoggingDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.LoggingNoneOption]) &&
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) &&
                 ObjectInSource.Logging != ObjectInTarget.Logging;
-            CompressionLevelDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.CompressionNone]) &&
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) &&
                 ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // Child differences may already have moved the status away from Equal; the property

@@ -28,21 +28,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
             // Only this collection can yield a status other than Different; the flag check below
             // applies while the status is still Equal.
-            if (state.Options[Option.PCTFreeNew] || state.Options[Option.LOBPartitionPCTVersionNew])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 Utils.SetParentComparisonStatus(Utils.CompareCollections(ObjectInSource.LobSubpartitions, ObjectInTarget.LobSubpartitions, LobSubpartitions, (o1, o2) => new LobSubpartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref r);
 
-            ValueDifferent = state.Options[Option.PCTFreeNew] &&
+            ValueDifferent = state.Options[Option.IncludeAllStorage] &&
                 ObjectInSource.Value != ObjectInTarget.Value;
-            TablespaceDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.StorageTablespaceNew]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                 ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
-            PartitionIndexingDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.LOBPartitionPCTVersionNew]) &&
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) &&
                 ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
             InMemoryDifferent = ObjectInSource.InMemory != ObjectInTarget.InMemory;
             InMemoryMemCompressDifferent = ObjectInSource.InMemoryMemCompress != ObjectInTarget.InMemoryMemCompress;
             InMemoryPriorityDifferent = ObjectInSource.InMemoryPriority != ObjectInTarget.InMemoryPriority;
             InMemoryDistributeDifferent = ObjectInSource.InMemoryDistribute != ObjectInTarget.InMemoryDistribute;
             InMemoryDuplicateDifferent = ObjectInSource.InMemoryDuplicate != ObjectInTarget.InMemoryDuplicate;
-            CompressionLevelDifferent = (state.Options[Option.PCTFreeNew] || state.Options[Option.CompressionNone]) &&
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) &&
                 ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // A status already set by the LOB subpartitions is kept; the flags only turn Equal
