@@ -488,7 +488,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 				// only if its name is not already used in the first collection's schema. The first
 				// candidate whose full comparison is Equal is taken as the partner. Trial diffs
 				// are discarded.
-				if (allowIgnoreObjectNames && state.Options[Option.IndexIgnoreName] && (object)objectIn2 == null)
+				if (allowIgnoreObjectNames && state.Options[Option.IgnoreObjectNames] && (object)objectIn2 == null)
 				{
 					TColl i1Local = objectIn1;
 					foreach (TColl o in remainingIn2.Where(o => !objIn1.Contains(i1Local.Schema, o.Name)))

@@ -31,7 +31,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
             // Overflow storage is compared only when the storage partitions option applies;
             // otherwise OverflowStorage stays unset.
-            if (state.Options.HasStorageOption(Option.StoragePartitions))
+            if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning))
             {
                 // The cast goes through object because ObjectInSource and ObjectInTarget are typed
                 // for the base class.

@@ -17,7 +17,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
     {
       // With privilege comparison switched off nothing is compared, Privileges stays empty and the
       // result is always "not different".
-      if (!state.Options[Option.DependenciesFilterPrivilege])
+      if (!state.Options[Option.IncludeProgUnitPermissions])
         return false;
       // Only privileges scripted as accessible-by take part; all others are ignored on both sides.
       sourcePrivileges = sourcePrivileges.Where(a => a.ScriptAs == PrivScriptAs.SCRIPT_ACCESSIBLE_BY);

@@ -20,7 +20,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // Special roles/grants will be prepopulated in each database. They are already present
             // in Target. We just need to compare Source with special roles, if option Grant is set
             // to true.
-            if (!state.Options[Option.Grant])
+            if (!state.Options[Option.IncludeRolePermissions])
             {
                 // With the Grant option off, nothing is compared and Privileges stays as an empty
                 // list, so the collection counts as equal.

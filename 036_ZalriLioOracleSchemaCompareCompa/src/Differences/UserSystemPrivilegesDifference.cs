@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             IEnumerable<ISystemPrivilege> privilegesInTarget,
             ComparisonState state)
         {
-            if (!state.Options[Option.SystemGrants]) 
+            if (!state.Options[Option.IncludeSystemPermissions]) 
             {
                 // When SystemGrants is off the result is always equal and Privileges stays empty.
                 return false;
