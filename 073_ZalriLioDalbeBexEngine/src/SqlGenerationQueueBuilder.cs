@@ -13,6 +13,12 @@ using System.ComponentModel;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Model.XmlIndexes;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.WarningGenerators;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
+using MemoryOptimizedRebuilderFactory = ZalriLio.DalbeBex.Engine.Deployment.MemoryOptimizedRebuilderFactory;
 
 
 namespace ZalriLio.DalbeBex.Engine

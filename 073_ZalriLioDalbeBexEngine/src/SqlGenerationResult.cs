@@ -1,7 +1,7 @@
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment;
-using ZalriLio.DalbeBex.Engine.Interfaces;
+using IDeploymentScriptStatement = ZalriLio.DalbeBex.Engine.Deployment.IDeploymentScriptStatement;
 using System.Collections.Generic;
 
 namespace ZalriLio.DalbeBex.Engine

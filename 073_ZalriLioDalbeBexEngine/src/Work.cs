@@ -3,9 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators;
+using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
+using IDeploymentScriptStatement = ZalriLio.DalbeBex.Engine.Deployment.IDeploymentScriptStatement;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
-using ZalriLio.DalbeBex.Engine.ReadFromFolder.ReadObjectScripts;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -465,8 +467,12 @@ namespace ZalriLio.DalbeBex.Engine
         /// <param name="onlyDifferenceToInclude">The single difference to include (or null)</param>
         /// <param name="runOnTwo">Set to use database 2 as source</param>
         /// <param name="options">The options</param>
-        public void ProcessDifferences(Differences differences, Difference onlyDifferenceToInclude, Options options, bool runOnTwo)
+        public void ProcessDifferences(Differences differences, Difference onlyDifferenceToInclude, Options options, bool runOnTwo, IDateTimeProvider dateTimeProvider = null)
         {
+            if (dateTimeProvider != null)
+            {
+                m_SqlGenerationQueueBuilder.DateTimeProvider = dateTimeProvider;
+            }
             // Each call replaces the queues and resets the state to QueuesPopulated, which
             // discards any generated result until generation runs again.
             m_SqlGenerationQueues = m_SqlGenerationQueueBuilder.ProcessDifferences(differences, onlyDifferenceToInclude, options, runOnTwo);
