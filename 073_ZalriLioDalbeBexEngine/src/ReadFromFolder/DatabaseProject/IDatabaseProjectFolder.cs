@@ -1,0 +1,6 @@
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject
+{
+    public interface IDatabaseProjectFolder : IDatabaseProjectItem
+    {
+    }
+}
