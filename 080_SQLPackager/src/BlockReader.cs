@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ZalriLio.DalbeBex.Rewriter.SQLAST;
 
 
 class BlockReader : ICommandBlockSource

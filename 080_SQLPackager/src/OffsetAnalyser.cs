@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using antlr;
-using ZalriLio.DalbeBex.ASTParser.Scanners;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Rewriter.Analysis;
 using ZalriLio.DalbeBex.Rewriter.Refactor;
-using ZalriLio.DalbeBex.Rewriter.SQLAST;
-using ZalriLio.DalbeBex.Rewriter.SqlProcessors;
 using ZalriLio.DalbeBex.ASTParser.Errors;
-using Options=ZalriLio.DalbeBex.Rewriter.Options;
 using System.IO;
 
 /// <summary>
@@ -94,7 +90,7 @@ class OffsetAnalyser : Analyser<Element>, IAnalysisDelegate, IAnalysisPerformer<
     {
         // Every parser error asks for a reparse rather than aborting, so offsets are still
         // collected from text with errors.
-        return ErrorAction.Reparse;
+        return ErrorAction.IgnoreAndContinue;
     }
 
     public void ParserException(ANTLRException exception)
