@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace ZalriLio.SQLToolsUI.StringFilter
 {
-	public delegate bool MatchesSubstring(int index, string substring);
-
 	/// <summary>
 	/// SubstringIndex,AdvancedFilterSuffixTree
 	/// </summary>
