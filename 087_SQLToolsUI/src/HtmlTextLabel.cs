@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using RichTextFormatting;
 
 /// <summary>
 /// This is basically a read-only richtext box, but using the base Label as a native, 
