@@ -18,7 +18,7 @@ namespace ZalriLio.SqlPrompt.Cache
             /*
             * 使用SQL Server 11在这里是很好的，我们只是修改脚本以替换CREATE和ALTER。但是，如果我们使用不同的服务器版本，那么操作将有可能无法工作，如果较新的服务器版本具有新的逻辑，并以不同的方式对待第一个令牌。
             */
-            var lexer = new SqlLexer(ServerVersion.SQLServer2012);
+            var lexer = new SqlLexer(ServerVersion.Sql2012);
             lexer.SetSource(sql, 0);
             // The token ID comes from the lexer's own server version, so it matches the IDs the
             // lexer emits.
