@@ -46,7 +46,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
 			_connectionCreator = server.ConnectionCreator;
 		}
 
-		public override SqlPromptObjectType ObjectType => SqlPromptObjectType.Linkedserver;
+		public override SqlPromptObjectType ObjectType => SqlPromptObjectType.LinkedServer;
 
 		public override ICandidateCollection Children
 		{

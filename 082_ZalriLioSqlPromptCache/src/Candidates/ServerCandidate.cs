@@ -16,7 +16,6 @@ using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Parser;
-using ZalriLio.SqlPrompt.Parser.Parser_Candidates;
 
 namespace ZalriLio.SqlPrompt.Cache.Candidates
 {

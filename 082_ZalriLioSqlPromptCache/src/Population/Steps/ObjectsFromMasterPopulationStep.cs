@@ -60,7 +60,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
             // Only these kinds are copied from sys; other kinds stay out of dbo.
             SqlPromptObjectType[] array = new SqlPromptObjectType[4]
             {
-                SqlPromptObjectType.StoredProc,
+                SqlPromptObjectType.StoredProcedure,
                 SqlPromptObjectType.Rule,
                 SqlPromptObjectType.Default,
                 SqlPromptObjectType.Table
@@ -77,7 +77,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
                     }
                 }
             }
-            foreach (IStoredProcedureCandidate procedure in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProc).Where((IStoredProcedureCandidate x) => ((ICandidate)x).Name.StartsWith("sp_")))
+            foreach (IStoredProcedureCandidate procedure in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProcedure).Where((IStoredProcedureCandidate x) => ((ICandidate)x).Name.StartsWith("sp_")))
             {
                 if (((ICandidate)target).Children.Find(((ICandidate)procedure).Name) == null)
                 {

@@ -36,7 +36,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
                 return 0L;
             }
             ISchemaCandidate dbo = (ISchemaCandidate)((ICandidate)databaseCandidate).Children.Find("dbo", SqlPromptObjectType.Schema);
-            foreach (IStoredProcedureCandidate item in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProc))
+            foreach (IStoredProcedureCandidate item in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProcedure))
             {
                 // Copies flagged procedures first; the "sp_" pass after this skips any name added
                 // here.
@@ -45,7 +45,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
                     ((ICandidate)target).Children.Add(item);
                 }
             }
-            foreach (IStoredProcedureCandidate procedure in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProc).Where((IStoredProcedureCandidate x) => ((ICandidate)x).Name.StartsWith("sp_")))
+            foreach (IStoredProcedureCandidate procedure in ((ICandidate)dbo).Children.Get<IStoredProcedureCandidate>(SqlPromptObjectType.StoredProcedure).Where((IStoredProcedureCandidate x) => ((ICandidate)x).Name.StartsWith("sp_")))
             {
                 if (((ICandidate)target).Children.Find(((ICandidate)procedure).Name) == null)
                 {

@@ -7,6 +7,8 @@ using ZalriLio.SQLPrompt.Utilities;
 
 namespace ZalriLio.SqlPrompt.Metadata.Candidates.Datatypes
 {
+    using ZalriLio.SqlPrompt.Metadata.ResourceCache;
+
     /// <summary>
     /// CLR type such as a user-defined assembly type; it never takes a length.
     /// </summary>

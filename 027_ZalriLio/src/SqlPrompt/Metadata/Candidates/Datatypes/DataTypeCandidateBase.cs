@@ -7,6 +7,8 @@ using System.Drawing;
 
 namespace ZalriLio.SqlPrompt.Metadata.Candidates.Datatypes
 {
+    using ZalriLio.SqlPrompt.Metadata.ResourceCache;
+
     /// <summary>
     /// Built-in types get no schema owner, so they compare and hash alike whatever schema they were
     /// found under.

@@ -4,6 +4,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates.Parameters
     using ZalriLio.SqlPrompt.Metadata.CompletionFragment;
     using ZalriLio.SqlPrompt.Metadata.Engine;
     using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
+    using ZalriLio.SqlPrompt.Metadata.ResourceCache;
     using ZalriLio.SQLPrompt.Utilities;
     using System.Collections.Generic;
     using System.Drawing;
