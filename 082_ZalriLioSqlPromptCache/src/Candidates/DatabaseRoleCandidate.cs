@@ -24,7 +24,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
 		{
 			get
 			{
-				return ZalriLio.SqlPrompt.Metadata.SqlPromptObjectType.DatabaseRole;
+				return ZalriLio.SqlPrompt.Metadata.SqlPromptObjectType.Role;
 			}
 		}
 

@@ -19,7 +19,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         {
         }
 
-        public override SqlPromptObjectType ObjectType => SqlPromptObjectType.FileGroup;
+        public override SqlPromptObjectType ObjectType => SqlPromptObjectType.Filegroup;
 
         public override Image GetImage()
         {

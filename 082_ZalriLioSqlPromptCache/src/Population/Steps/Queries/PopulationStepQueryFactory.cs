@@ -10,10 +10,10 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries
         {
             // SQL Server 2000 is checked first because its catalog has only the dbo.sys*
             // compatibility tables, not the sys.* catalog views.
-            if (serverVersion == ServerVersion.Version2000) return new UnfilteredPopulationStepQueryFactory2000();
+            if (serverVersion == ServerVersion.Sql2000) return new UnfilteredPopulationStepQueryFactory2000();
             // PDW shares the 2005 query set; the branch order matters, since Azure is tested only
             // after these exact matches.
-            if (serverVersion == ServerVersion.Version2005 || serverVersion == ServerVersion.Pdw) return new UnfilteredPopulationStepQueryFactory2005OrPdw();
+            if (serverVersion == ServerVersion.Sql2005 || serverVersion == ServerVersion.PDW) return new UnfilteredPopulationStepQueryFactory2005OrPdw();
             if (ServerVersionUtils.IsAzure(serverVersion)) return new UnfilteredPopulationStepQueryFactoryAzure();
             // Any other version falls through to the query set for current on-premises SQL Server.
             return new UnfilteredPopulationStepQueryFactory();
@@ -25,8 +25,8 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries
         /// </summary>
         public static IPopulationStepQueryFactory Create(ServerVersion serverVersion, ISchemaFilterGenerator schemaFilterGenerator)
         {
-            if (serverVersion == ServerVersion.Version2000) return new FilteredPopulationStepQueryFactory2000(schemaFilterGenerator);
-            if (serverVersion == ServerVersion.Version2005 || serverVersion == ServerVersion.Pdw) return new FilteredPopulationStepQueryFactory2005OrPdw(schemaFilterGenerator);
+            if (serverVersion == ServerVersion.Sql2000) return new FilteredPopulationStepQueryFactory2000(schemaFilterGenerator);
+            if (serverVersion == ServerVersion.Sql2005 || serverVersion == ServerVersion.PDW) return new FilteredPopulationStepQueryFactory2005OrPdw(schemaFilterGenerator);
             if (ServerVersionUtils.IsAzure(serverVersion)) return new FilteredPopulationStepQueryFactoryAzure(schemaFilterGenerator);
             return new FilteredPopulationStepQueryFactory(schemaFilterGenerator);
         }
