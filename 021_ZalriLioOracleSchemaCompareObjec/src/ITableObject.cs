@@ -14,5 +14,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         [Comparison(ComparisonType.Class)]
         IOrderedKeyedCollection<IColumn> Columns { get; }
 
+        /// <summary>
+        /// False when the loader found no rows in this object.
+        /// </summary>
+        bool HasData { get; }
+
     }
 }

@@ -53,6 +53,7 @@ namespace ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging
         }
 
         public static void LogTrace(string component, string format, params object[] args) => Log(LogLevel.Trace, component, Format(format, args));
+        public static void LogVerbose(string component, string format, params object[] args) => SharedLogger.Log(SharedLogLevel.Verbose, component, Format(format, args), null);
         public static void LogDebug(string component, string format, params object[] args) => Log(LogLevel.Debug, component, Format(format, args));
         public static void LogInfo(string component, string format, params object[] args) => Log(LogLevel.Info, component, Format(format, args));
         public static void LogError(string component, string format, params object[] args) => Log(LogLevel.Error, component, Format(format, args));
