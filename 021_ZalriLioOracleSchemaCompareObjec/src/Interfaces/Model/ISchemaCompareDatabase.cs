@@ -1,3 +1,4 @@
+using System;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
@@ -6,9 +7,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
     /// <summary>
     /// A database model (live, snapshot or scripts folder) as the comparison reads it: its
-    /// identity and version from IOracleDatabase, and its objects by kind.
+    /// identity and version from IOracleDatabase, and its objects by kind. A comparison owns and
+    /// disposes the databases it is given.
     /// </summary>
-    public interface ISchemaCompareDatabase : IOracleDatabase
+    public interface ISchemaCompareDatabase : IOracleDatabase, IDisposable
     {
         IFilteringDataSource IgnoreRules { get; }
         SchemaObjectCollection<ITable> Tables { get; }
