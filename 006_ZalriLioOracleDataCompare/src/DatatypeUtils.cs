@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using ZalriLio.Oracle.DataCompare.Settings;
@@ -64,6 +65,27 @@ namespace ZalriLio.Oracle.DataCompare
 		private static int CompareToSecond(DateTime x, DateTime y)
 		{
 			return x.AddTicks(-(x.Ticks % TimeSpan.TicksPerSecond)).CompareTo(y.AddTicks(-(y.Ticks % TimeSpan.TicksPerSecond)));
+		}
+
+		/// <summary>
+		/// A cell value as text. Binary values (RAW and BLOB) come out as dash-separated hex, which
+		/// DataComparer reads back by dropping the dashes. For a data file (forDataFile), a DATE is
+		/// written as dd/MM/yyyy HH:mm:ss, the form DataComparer parses; every other value, and any
+		/// value shown to the user, is its own ToString.
+		/// </summary>
+		public static string FormatValue(IComparable value, bool forDataFile)
+		{
+			switch (value)
+			{
+				case ComparableOracleBinary binary:
+					return BitConverter.ToString(binary.Value);
+				case Lob lob when lob.LobTypeIsBlob:
+					return BitConverter.ToString(lob.Bytes);
+				case ComparableOracleDate date when forDataFile && !date.IsNull:
+					return date.OracleDate.Value.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+				default:
+					return value.ToString();
+			}
 		}
 	}
 }
