@@ -45,7 +45,7 @@ namespace ZalriLio.Oracle.DataCompare
             // The excluded-object lists are only loaded for this product and only for databases
             // identified by a scripts folder. Otherwise they stay null, which the checks in
             // SetDefaultMappings allow for.
-            if (Utils.Application == Products.DDAEx)
+            if (Utils.Application == ApplicationName.SourceControl)
 		    {
 		        var sourceOid = sourceDatabase.Identifier as DatabaseIdentifierScriptsFolder;
 		        if(sourceOid != null)
