@@ -28,6 +28,10 @@ namespace ZalriLio.Oracle.DataCompare.Results
         /// <summary>
         /// Only in target that the data only exists in the target and has to be removed to resolve the difference.
         /// </summary>
-        TargetOnly
+        TargetOnly,
+        /// <summary>
+        /// Different, SourceOnly and TargetOnly together, as 011's RowIncludeStates reads it; no row has this type.
+        /// </summary>
+        All
     };
 }
