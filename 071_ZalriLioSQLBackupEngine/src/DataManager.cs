@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using ZalriLio.SQLiteWrapper;
 using ZalriLio.SQLBackup.Engine.LocalDataCache;
+using ZalriLio.Shared.Utils.Collections;
 
 namespace ZalriLio.SQLBackup.Engine
 {

@@ -43,5 +43,25 @@ namespace ZalriLio.Shared.Utils.Collections
                 return Dictionary[key].Value;
             }
         }
+
+        /// <summary>
+        /// The key's values; an empty list when the key has none.
+        /// </summary>
+        public IList<TValue> Get(TKey key)
+        {
+            return TryGetValues(key, out ValueCollection values) ? new List<TValue>(values) : new List<TValue>();
+        }
+
+        /// <summary>
+        /// Removes one value of the key, and the key when it has no value left.
+        /// </summary>
+        public bool Remove(TKey key, TValue value)
+        {
+            if (!TryGetValues(key, out ValueCollection values) || !values.Remove(value))
+                return false;
+            if (values.Count == 0)
+                Remove(key);
+            return true;
+        }
     }
 }
