@@ -14,7 +14,7 @@ internal static class AppHelp
 	/// </summary>
 	internal const int BackupsDialog = 1565;
 
-	private const string FeatureBlockedMessage = "This feature is not available: SQL Log Rescue is not licensed.";
+	private const string FeatureBlockedMessage = "This feature is not available: the program is not licensed.";
 
 	private static string HelpFile
 	{
@@ -25,7 +25,7 @@ internal static class AppHelp
 	{
 		if (showMessage)
 		{
-			MessageBox.Show(owner, FeatureBlockedMessage, "SQL Log Rescue", MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show(owner, FeatureBlockedMessage, "Log recovery", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 		return true;
 	}
