@@ -11,11 +11,6 @@ namespace ZalriLio.LogRescue.Engine
 	{
 		internal static readonly RowId NULL = new RowId(0u, (ushort)0, (short)0);
 
-		/// <summary>
-		/// The cleared row ID of a history cache slot keyed by text; the same as <see cref="NULL"/>.
-		/// </summary>
-		internal static readonly RowId acl = NULL;
-
 		internal readonly uint Page;
 
 		internal readonly ushort File;
@@ -37,14 +32,6 @@ namespace ZalriLio.LogRescue.Engine
 		internal static bool IsNotEqual(RowId a, RowId b)
 		{
 			return !IsEqual(a, b);
-		}
-
-		/// <summary>
-		/// The history cache's key comparison; the same as <see cref="IsEqual"/>.
-		/// </summary>
-		internal static bool _1(RowId a, RowId b)
-		{
-			return IsEqual(a, b);
 		}
 
 		public override bool Equals(object obj)
