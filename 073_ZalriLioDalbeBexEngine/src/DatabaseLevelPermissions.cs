@@ -106,7 +106,7 @@ namespace ZalriLio.DalbeBex.Engine
             bool added = false;
             foreach (var permission in m_Permissions.OrderBy(p => p.Key.ActionString))
             {
-                PermissionStatementType targetType;
+                PermissionStatementType targetType = default(PermissionStatementType);
                 if (target != null && target.m_Permissions.TryGetValue(permission.Key, out targetType) && targetType == permission.Value)
                     continue;
                 if (target != null && targetType == PermissionStatementType.GrantWithGrant)

@@ -21,6 +21,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             CaseSensitive = caseSensitive;
             EventTypes = new List<EventType>();
+            ExtendedProperties = new ExtendedProperties(caseSensitive);
         }
 
         /// <summary>
@@ -38,6 +39,7 @@ namespace ZalriLio.DalbeBex.Engine
             FanIn = reader.ReadBoolean();
             EventTypes = global::ZalriLio.DalbeBex.Engine.EventTypes.Deserialize(reader);
             ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+            ExtendedProperties = new ExtendedProperties(reader);
         }
 
         internal void Serialize(NullableBinaryWriter writer)
@@ -52,11 +54,13 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(FanIn);
             global::ZalriLio.DalbeBex.Engine.EventTypes.Serialize(EventTypes, writer);
             ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            ExtendedProperties.Serialize(writer);
         }
 
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
         }
 
         public override ObjectType ObjectType
@@ -69,6 +73,8 @@ namespace ZalriLio.DalbeBex.Engine
         public string BrokerInstance { get; internal set; }
 
         public bool FanIn { get; internal set; }
+
+        public ExtendedProperties ExtendedProperties { get; private set; }
 
         /// <summary>
         /// The events, groups expanded.
@@ -114,6 +120,9 @@ namespace ZalriLio.DalbeBex.Engine
                 yield return Difference("Events", x => x.EventTypesText, other);
             if (!Utils.IdenticalStrings(ParentName, other.ParentName, options))
                 yield return Difference("Queue", x => x.ParentName, other);
+            if (!options.AreAllEnabled(Options.IgnoreExtendedProperties))
+                foreach (var diff in ExtendedProperties.CompareWith(ExtendedProperties, other.ExtendedProperties, context))
+                    yield return diff;
             yield break;
         }
 

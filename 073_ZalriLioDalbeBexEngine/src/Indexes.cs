@@ -129,7 +129,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             // Matching goes through GetMatchForSystemNameableObject rather than plain name
             // equality, so system-named indexes can pair up across the two sides.
-            var results = ListComparisonUtils.CompareLists(filteredSourceIndexes, filteredTargetIndexes,
+            var results = ListComparisonUtils.CompareLists<Index, Index, IKeyedCollection<Index>>(filteredSourceIndexes, filteredTargetIndexes,
                 index => index,
                 index => index.Name,
                 (haystack, needle) => haystack.GetMatchForSystemNameableObject(needle, context.Options),

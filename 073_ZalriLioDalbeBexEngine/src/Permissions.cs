@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -214,7 +215,7 @@ namespace ZalriLio.DalbeBex.Engine
                         var statement = comparison.WorkRequired(user, field, level);
                         if (statement == PermissionStatementType.None)
                             continue;
-                        sqlBuilder.AddBatch(StatementSql(statement, level, field, user));
+                        sqlBuilder.AddBatch(new ArbitrarySqlStatement(StatementSql(statement, level, field, user), BatchType.DataDefinition, ObjectType.Permission));
                         sqlChanged = true;
                     }
                 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot;
 
@@ -142,7 +143,7 @@ namespace ZalriLio.DalbeBex.Engine
                 sql.Append(" AUTHORIZATION ");
                 sql.Append(Utils.EncloseInSquareBrackets(Owner));
             }
-            sqlBuilder.AddBatch(sql.ToString());
+            sqlBuilder.AddBatch(new ArbitrarySqlStatement(sql.ToString(), BatchType.DataDefinition, ObjectType));
             sqlBuilder.AddErrorHandling(options);
         }
 

@@ -253,7 +253,7 @@ namespace ZalriLio.DalbeBex.Engine
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
-            ExtendedProperties.PatchUpAfterDeserialization(database);
+            ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
             if (m_RuleNameFromSerialization.Length != 0)
             {
                 Rule = database.Rules[m_RuleNameFromSerialization];
@@ -613,8 +613,8 @@ namespace ZalriLio.DalbeBex.Engine
                         sql.Append(Scale);
                         sql.Append(")");
                         break;
-                    case SqlType.Datetime2:
-                    case SqlType.Datetimeoffset:
+                    case SqlType.DateTime2:
+                    case SqlType.DateTimeOffset:
                     case SqlType.Time:
                         // Scale 7 is the default, so it is omitted. For example, a scale of 3
                         // produces "(3)", while a scale of 7 produces nothing.

@@ -173,7 +173,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				HasChanged = HasChanged,
 				ScriptEncodingType = m_ScriptEncodingType,
 				MaxDataFileSize = MaxDataFileSize,
-				DatabaseObjectProperties = DatabaseObjectProperties.ToDictionary(),
+				DatabaseObjectProperties = DatabaseObjectProperties.ToDictionary(p => p.Key, p => p.Value),
 				m_Wtf = m_Wtf.Clone(),
 				m_DataFilesWritten = dataFilesWritten,
 				QuotedIdentifier = QuotedIdentifier

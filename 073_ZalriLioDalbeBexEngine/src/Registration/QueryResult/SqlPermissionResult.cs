@@ -47,8 +47,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.QueryResult
 
                     UserName = r.HasColumn("UserName") ? r["UserName"] as string : null,
 
-                    Action = r.HasColumn("action") ? r["action"] as byte? ?? 0 : 0,
-                    ProtectType = r.HasColumn("protecttype") ? r["protecttype"] as byte? ?? 0 : 0,
+                    Action = r.HasColumn("action") ? r["action"] as byte? ?? 0 : (byte)0,
+                    ProtectType = r.HasColumn("protecttype") ? r["protecttype"] as byte? ?? 0 : (byte)0,
                     UID = r.HasColumn("uid") ? r["uid"] as short? ?? 0 : -1,
 
                     IsTable = r.HasColumn("IsTable") ? r["IsTable"] as bool? ?? false : false,

@@ -117,7 +117,7 @@ namespace ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolici
 			}
 			// Predicates are matched by table, predicate type and blocked DML operation, not by
 			// list position. Two predicates with the same triple share one key.
-			foreach (EqualityDifference equalityDifference in ListComparisonUtils.CompareLists<SecurityPredicate, Tuple<string, PredicateType, BlockDmlOperation>>(this.SecurityPredicates, target.SecurityPredicates, (SecurityPredicate x) => new Tuple<string, PredicateType, BlockDmlOperation>(x.TableName, x.PredicateType, x.BlockDmlOperation), "Security predicate", context))
+			foreach (EqualityDifference equalityDifference in ListComparisonUtils.CompareLists<SecurityPredicate, System.Tuple<string, PredicateType, BlockDmlOperation>>(this.SecurityPredicates, target.SecurityPredicates, (SecurityPredicate x) => new System.Tuple<string, PredicateType, BlockDmlOperation>(x.TableName, x.PredicateType, x.BlockDmlOperation), "Security predicate", context))
 			{
 				yield return EqualityDifferenceFactory.AddContext<SecurityPolicy>(equalityDifference, this, target);
 			}
@@ -351,29 +351,29 @@ namespace ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.DatabaseFromFolderPopul
             // Checked in order, and the first flag that matches picks the message. The
             // Unauthorized, NotSupported and IOException branches are only reached if PathNotFound
             // is not set.
-            if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.None)
+            if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.OK)
             {
                 text = "This folder does not exist";
             }
-            else if ((fir & FolderInformationErrors.Unauthorized) != FolderInformationErrors.None)
+            else if ((fir & FolderInformationErrors.Unauthorized) != FolderInformationErrors.OK)
             {
                 text = "Access to this folder is denied";
             }
-            else if ((fir & FolderInformationErrors.NotSupported) != FolderInformationErrors.None)
+            else if ((fir & FolderInformationErrors.NotSupported) != FolderInformationErrors.OK)
             {
                 text = "The format of this path is not supported";
             }
-            else if ((fir & FolderInformationErrors.IOException) != FolderInformationErrors.None)
+            else if ((fir & FolderInformationErrors.IOException) != FolderInformationErrors.OK)
             {
                 text = "The contents of this folder could not be read";
             }
-            else if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.None)
+            else if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.OK)
             {
                 text = "The specified path could not be opened";
             }
             // Only the Error flag causes a throw. Other flags just choose the message text and
             // then return silently.
-            if ((fir & FolderInformationErrors.Error) != FolderInformationErrors.None)
+            if ((fir & FolderInformationErrors.Error) != FolderInformationErrors.OK)
             {
                 throw new DalbeBexException(text);
             }
