@@ -255,6 +255,16 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
+        /// The database-wide list, gathered from the linked tables: a key whose column names were
+        /// not yet resolved with its table is resolved now; resolved keys are left as they are.
+        /// </summary>
+        internal void ParseFields()
+        {
+            foreach (var key in this.Where(k => k.DefinedTable != null))
+                key.PatchUpAfterDeserialization(key.DefinedTable);
+        }
+
+        /// <summary>
         /// The keys whose own or referenced columns include the column.
         /// </summary>
         internal ForeignKeys GetForeignKeysReferencingField(IField field)

@@ -135,6 +135,23 @@ namespace ZalriLio.DalbeBex.Engine
             }
         }
 
+        /// <summary>
+        /// The second pass, once the user-defined types are linked: the types the parameters use
+        /// are not in the snapshot and are found again by name.
+        /// </summary>
+        internal void PatchUpAfterDeserialization2(Database database)
+        {
+            if (database.UserDefinedTypes == null)
+                return;
+            var comparison = database.CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+            foreach (UserDefinedType udt in database.UserDefinedTypes)
+            {
+                if (Parameters.Any(p => string.Equals(p.FullyQualifiedTypeName, udt.FullyQualifiedName, comparison)) ||
+                    (ReturnParameter != null && string.Equals(ReturnParameter.FullyQualifiedTypeName, udt.FullyQualifiedName, comparison)))
+                    DependentUDTs.AddIfNotExists(udt);
+            }
+        }
+
         internal void ResolveAssembly(Database database)
         {
             if (CLRObject && AssemblyFromDeserialization != null && database.Assemblies != null)

@@ -7,7 +7,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A table: its columns, keys, indexes, check constraints, triggers and storage settings.
     /// </summary>
-    public class Table : ViewTableSuperClass, Model.ISqlComparable
+    public class Table : ViewTableSuperClass, Model.ISqlComparable, Model.ICompressionPartition
     {
         private CheckConstraints m_CheckConstraints;
         private ForeignKeys m_ForeignKeys;
@@ -41,6 +41,30 @@ namespace ZalriLio.DalbeBex.Engine
         /// A memory-optimized (In-Memory OLTP) table or table type.
         /// </summary>
         public bool IsMemoryOptimized { get; set; }
+
+        /// <summary>
+        /// A graph node or edge table (SQL Server 2017), which has the graph pseudo-columns.
+        /// </summary>
+        public bool IsNode { get; internal set; }
+
+        public bool IsEdge { get; internal set; }
+
+        /// <summary>
+        /// The table type this table defines; null for an ordinary table.
+        /// </summary>
+        public UserDefinedType UserDefinedType { get; internal set; }
+
+        /// <summary>
+        /// The partition scheme the table is stored on; null when it is not partitioned.
+        /// </summary>
+        public PartitionScheme PartitionScheme { get; internal set; }
+
+        public bool IsPartitioned => PartitionScheme != null;
+
+        public Model.DataCompressionPartitions DataCompressionPartitionsInternal { get; set; }
+
+        public IDictionary<int, DataCompression> DataCompressionPartitions =>
+            DataCompressionPartitionsInternal ?? (IDictionary<int, DataCompression>)Model.DataCompressionPartitions.DefaultDataCompression;
 
         public override bool Equals(IDatabaseObject target, ComparisonContext context)
         {

@@ -48,6 +48,15 @@ namespace ZalriLio.DalbeBex.Engine
             Registration.ReadFromSnapshot.ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
         }
 
+        /// <summary>
+        /// The second pass, once every table and view is linked: the indexes are sorted, as a
+        /// table's are.
+        /// </summary>
+        internal void PatchUpAfterDeserialization2(Database database)
+        {
+            Indexes.PatchUpAfterDeserialization2();
+        }
+
         public override ObjectType ObjectType => ObjectType.View;
 
         /// <summary>

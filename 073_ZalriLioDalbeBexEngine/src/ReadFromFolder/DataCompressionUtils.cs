@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser.Syntax.General;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.Model;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
