@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.AggregatedErrors;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
@@ -12,6 +11,7 @@ using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.DalbeBex.Engine.ApiHelpers
 {

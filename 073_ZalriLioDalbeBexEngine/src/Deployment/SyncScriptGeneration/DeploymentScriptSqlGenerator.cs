@@ -18,6 +18,7 @@ using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using AssemblySqlGenerator = ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Programmability.Assemblies.AssemblySqlGenerator;
 
 namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 {
