@@ -10,15 +10,15 @@ namespace ZalriLio.DalbeBex.Engine
     {
         public SequencesChanges(bool caseSensitive)
         {
-            SequencesToCreate = new Deployment.Changes.Sequences(caseSensitive);
-            SequencesToDrop = new Deployment.Changes.Sequences(caseSensitive);
-            SequencesToAlter = new Deployment.Changes.Sequences(caseSensitive);
-            SequenceTargets = new Dictionary<Model.Sequence, Model.Sequence>();
+            SequencesToCreate = new Sequences(caseSensitive);
+            SequencesToDrop = new Sequences(caseSensitive);
+            SequencesToAlter = new Sequences(caseSensitive);
+            SequenceTargets = new Dictionary<Sequence, Sequence>();
         }
 
-        public Deployment.Changes.Sequences SequencesToCreate { get; }
-        public Deployment.Changes.Sequences SequencesToDrop { get; }
-        public Deployment.Changes.Sequences SequencesToAlter { get; }
-        public Dictionary<Model.Sequence, Model.Sequence> SequenceTargets { get; }
+        public Sequences SequencesToCreate { get; }
+        public Sequences SequencesToDrop { get; }
+        public Sequences SequencesToAlter { get; }
+        public Dictionary<Sequence, Sequence> SequenceTargets { get; }
     }
 }

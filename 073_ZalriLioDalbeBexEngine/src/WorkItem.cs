@@ -1,3 +1,5 @@
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
+
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>

@@ -28,7 +28,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 
 				if (!string.IsNullOrEmpty(filegroupsUsed))
 				{
-					yield return new Message("FilegroupsForObjects", null, WarningSeverity.High, "Objects need to be created using one or more non-standard filegroups. These filegroups may need to be created manually: {0}", filegroupsUsed);
+					yield return new Message("FilegroupsForObjects", null, null, WarningSeverity.High, "Objects need to be created using one or more non-standard filegroups. These filegroups may need to be created manually: {0}", filegroupsUsed);
 				}
 
 				var tableFilegroupsUsed = GetNonPrimaryFileGroupsFromTables(options.AreAnyEnabled(Options.CaseSensitiveObjectDefinition),
@@ -41,13 +41,13 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 				{
 					if (!targetFeatures.SupportsFilegroups)
 					{
-						yield return new Message("TargetUnsupportedFileGroupClause", null, WarningSeverity.Critical, "Filegroups are not supported in the target database version.");
+						yield return new Message("TargetUnsupportedFileGroupClause", null, null, WarningSeverity.Critical, "Filegroups are not supported in the target database version.");
 						// When the target cannot use filegroups at all, the critical warning
 						// replaces the per-table list, so no further messages are yielded.
 						yield break;
 					}
 					
-					yield return new Message("FilegroupsForTables", null, WarningSeverity.High, "Tables need to be created using one or more non-standard filegroups. These filegroups may need to be created manually: {0}", tableFilegroupsUsed);
+					yield return new Message("FilegroupsForTables", null, null, WarningSeverity.High, "Tables need to be created using one or more non-standard filegroups. These filegroups may need to be created manually: {0}", tableFilegroupsUsed);
 				}
 			}
 		}

@@ -4,6 +4,7 @@ namespace ZalriLio.DalbeBex.Engine.Filter
     using System.IO;
     using ZalriLio.Legacy.Serialization;
     using ZalriLio.DalbeBex.Engine.IO;
+    using ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO;
     using System.Text;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Model.SourceControl;
 
 namespace ZalriLio.DalbeBex.Engine.Filter
 {

@@ -33,7 +33,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 
         public override ICanExistenceCheck Object
         {
-            get { return m_DatabaseObject; }
+            get { return (ICanExistenceCheck)m_DatabaseObject; }
         }
 
         public override ViewTableSuperClass Parent

@@ -162,7 +162,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
             // Schema bindings must be removed before tables and other objects they bind are
             // dropped or altered. This method also adds to the function, view, index and
             // extended-property queues that later steps read.
-            BuildSchemaBindingsUnbind(sqlBuilder, options, sourceDatabase, targetDatabase);
+            BuildSchemaBindingsUnbind(sqlBuilder, options, (IDatabaseObjects)sourceDatabase, targetDatabase);
             BuildTableChangeTrackingDrops(options, sqlBuilder);
             m_ExtendedPropertiesSqlGenerator.BuildExtendedPropertiesDrops(options, sqlBuilder, targetFeatures);
             m_TableFeatureSqlGenerator.BuildForeignKeysDrops(options, sqlBuilder);

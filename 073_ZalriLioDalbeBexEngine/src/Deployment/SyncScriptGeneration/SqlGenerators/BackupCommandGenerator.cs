@@ -505,7 +505,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
             if (m_BackupOptions.BackupEnabled)
             {
                 // Backup runs as a session-control batch ahead of the changes being deployed.
-                sqlBuilder.AddBatch(new ArbitrarySqlStatement(GetBackupSQL(), BatchType.SessionControl));
+                sqlBuilder.AddBatch(new ArbitrarySqlStatement(GetBackupSQL(), BatchType.SessionControl, ObjectType.Undefined));
 
                 //the backup has no owner.
                 sqlBuilder.AddErrorHandling(options);
@@ -530,7 +530,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 
             if (m_BackupOptions.BackupEnabled)
             {
-                sqlBuilder.AddBatch(new ArbitrarySqlStatement(GetPostSQL(), BatchType.Comment));
+                sqlBuilder.AddBatch(new ArbitrarySqlStatement(GetPostSQL(), BatchType.Comment, ObjectType.Undefined));
             }
         }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 #pragma warning disable 612,618
 

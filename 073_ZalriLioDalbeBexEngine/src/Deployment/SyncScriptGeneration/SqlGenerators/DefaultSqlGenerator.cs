@@ -1,6 +1,7 @@
 using ZalriLio.Shared.Utils;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStatements;
 using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 #pragma warning disable 612,618
 

@@ -118,7 +118,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 // Owner names are compared using the options' string comparison rules.
                 if ((!Utils.IdenticalStrings(target.Owner, source.Owner, options)))
                 {
-                    sqlBuilder.AddBatch(new SqlScriptStatements.AlterAuthorizationStatement(source, options));
+                    sqlBuilder.AddBatch(new SqlScriptStatements.AlterAuthorizationStatement(source));
                     sqlBuilder.AddErrorHandling(options);
                 }
             }

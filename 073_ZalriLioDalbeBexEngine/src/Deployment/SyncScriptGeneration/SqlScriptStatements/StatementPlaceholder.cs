@@ -24,7 +24,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStat
 		{
 			switch (m_PlaceholderType)
 			{
-				case PlaceholderType.BeginNonTransactionalStatements:
+				case PlaceholderType.BeforeNonTransactionalStatements:
 					indexes.StartOfTopNonTransactionalStatements = currentBatchCount;
 					break;
 				default:
