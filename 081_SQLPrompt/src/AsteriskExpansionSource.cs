@@ -13,8 +13,8 @@ internal class AsteriskExpansionSource : CompletionSource
 
     public override bool WillHandle()
     {
-        return Context.DatabaseName().EndsWith("*") && Context.Attributes().Keys.Count != 0 &&
-               !Context.IsCached();
+        return Context.DatabaseName.EndsWith("*") && Context.Attributes.Keys.Count != 0 &&
+               !Context.IsCached;
     }
 
     public override string LookupOptions(ArrayList result)
@@ -23,9 +23,9 @@ internal class AsteriskExpansionSource : CompletionSource
         bool dotBeforeAsterix = false;
         // For "t.*" only the qualified name before ".*" is expanded; the length minus 3 skips the
         // dot, the asterisk and one more character.
-        if (Context.DatabaseName().EndsWith(".*"))
+        if (Context.DatabaseName.EndsWith(".*"))
         {
-            string[] prefix = GetWords(Context.DatabaseName().Length - 3);
+            string[] prefix = GetWords(Context.DatabaseName.Length - 3);
             if (prefix == null)
                 return null;
             string prefixAsString = "";
@@ -39,7 +39,7 @@ internal class AsteriskExpansionSource : CompletionSource
             namesToLookup.Add(prefixAsString);
         }
         else
-            namesToLookup.AddRange(Context.Attributes().Keys);
+            namesToLookup.AddRange(Context.Attributes.Keys);
 
         StringBuilder serverBuilder = new StringBuilder();
         StringBuilder dbBuilder = new StringBuilder();
@@ -48,13 +48,13 @@ internal class AsteriskExpansionSource : CompletionSource
         foreach (string name in namesToLookup)
         {
             //the result could be either a string, or a list (of strings), depending upon the types of dictionaries found in search
-            string tableDescriptor = Context.Attributes()[name] as string;
+            string tableDescriptor = Context.Attributes[name] as string;
             // An attribute value is either one table descriptor string or a list of candidate
             // names, each added directly as a column.
             if (tableDescriptor == null)
             {
                 //a list
-                IList tableCandidates = Context.Attributes()[name] as IList;
+                IList tableCandidates = Context.Attributes[name] as IList;
                 // A value that is neither a string nor an IList makes this null and fails here.
                 foreach (string candidate in tableCandidates)
                 {
@@ -71,12 +71,12 @@ internal class AsteriskExpansionSource : CompletionSource
                 continue;
             }
 
-            SqlCommand columnNamesLookup = Context.Connection().CreateCommand();
-            if (Context.IsReadOnly())
+            SqlCommand columnNamesLookup = Context.Connection.CreateCommand();
+            if (Context.IsReadOnly)
             {
                 // Database and owner go in as quoted string literals with single quotes doubled,
                 // e.g. O'Neil becomes 'O''Neil'.
-                columnNamesLookup.CommandText += string.Format(SchemaCache.ColumnsQuery, IdentifierQuoter.QuoteIdentifier(serverBuilder), "'" + dbBuilder.ToString().Replace("'", "''") + "'", "'" + ownerBuilder.ToString().Replace("'", "''") + "'", (AppSettings.OptionsAccess.UseAllViews() ? "all_" : ""));
+                columnNamesLookup.CommandText += string.Format(SchemaCache.ColumnsQuery, IdentifierQuoter.QuoteIdentifier(serverBuilder), "'" + dbBuilder.ToString().Replace("'", "''") + "'", "'" + ownerBuilder.ToString().Replace("'", "''") + "'", (AppSettings.OptionsAccess.IncludeSystemObjects() ? "all_" : ""));
             }
             else
             {
@@ -97,7 +97,7 @@ internal class AsteriskExpansionSource : CompletionSource
                     string columnName = reader["column_name"] as string;
                     int column_id = (int)reader["column_id"];
 
-                    orderedResults.Add(new CompletionItem(4, columnName,"","", (int) column_id));
+                    orderedResults.Add(new CompletionItem(SchemaObjectKind.Column, columnName,"","", (int) column_id));
                 }
 
                 // Sorting relies on CompletionItem's comparison, which receives column_id, so
@@ -121,8 +121,8 @@ internal class AsteriskExpansionSource : CompletionSource
         }
 
         //remove the asterisk
-        Context.PageIndex(Context.Port() - 1);
-        Context.PageSize(Context.Timeout() - 1);
+        Context.PageIndex = Context.Port - 1;
+        Context.PageSize = Context.Timeout - 1;
         return select;
     }
 

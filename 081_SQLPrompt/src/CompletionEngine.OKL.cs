@@ -53,8 +53,8 @@ internal class JoinSuggestionProvider : CompletionSource
 					{
 						text1 = text1 + "UNION\r\n";
 					}
-					text3 = AppSettings.OptionsAccess.AdoDotNetLookupsUseAllPrefixentsForViews ? "all_" : "";
-					flag1 = AppSettings.OptionsAccess.SearchObjectsInBuildTable;
+					text3 = AppSettings.OptionsAccess.IncludeSystemObjects() ? "all_" : "";
+					flag1 = AppSettings.OptionsAccess.AlsoSearchByColumnName;
 					text4 = "@name" + command1.Parameters.Count;
 					command1.Parameters.AddWithValue(text4, builder1.ToString());
 					text1 += String.Format(this.Context.IsReadOnly ? ForeignKeyLookupHandler.ModernLookupQuery : ForeignKeyLookupHandler.LegacyLookupQuery,
@@ -105,13 +105,13 @@ internal class JoinSuggestionProvider : CompletionSource
 					if (!list1.Contains(reference8))
 					{
 						note2 = reference7 + "." + IdentifierQuoter.QuoteIdentifier(reference3) + note + reference8 + "." + IdentifierQuoter.QuoteIdentifier(reference6);
-						result.Add(new CompletionItem(3, reference8, null, note2));
+						result.Add(new CompletionItem(SchemaObjectKind.Table, reference8, null, note2));
 						list1.Add(reference8);
 					}
 					if (!list1.Contains(reference7))
 					{
 						note1 = reference7 + "." + IdentifierQuoter.QuoteIdentifier(reference3) + note + reference8 + "." + IdentifierQuoter.QuoteIdentifier(reference6);
-						result.Add(new CompletionItem(3, reference7, null, note1));
+						result.Add(new CompletionItem(SchemaObjectKind.Table, reference7, null, note1));
 						list1.Add(reference7);
 					}
 				}

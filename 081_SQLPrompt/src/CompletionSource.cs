@@ -11,7 +11,7 @@ internal abstract partial class CompletionSource
 		// Constructed
 		public CompletionSource(ConnectionContext context)
 		{
-			this.Log = Logger.GetLogger();
+			this.Log = Logger.GetInstance();
 			this.Context = context;
 		}
 
@@ -114,13 +114,13 @@ internal abstract partial class CompletionSource
 			string text1 = str3 + IdentifierQuoter.QuoteIdentifier(columnName);
 			string text2 = str3 + IdentifierQuoter.QuoteIdentifier(columnName);
 			str1 = text1 + " : column from derived table " + tableName;
-			return new CompletionItem(4, text1, text2, str1);
+			return new CompletionItem(SchemaObjectKind.Column, text1, text2, str1);
 		}
 
 		// Protected members
 		protected void ReportColumns(string originalTableName, string queryAlias, string queryBase, ArrayList keywords, ArrayList locals, ArrayList result)
 		{
-			this.Context.Options.CollectColumns(3, originalTableName, queryAlias, queryBase, keywords, locals, result);
+			this.Context.Options.CollectColumns(SchemaObjectKind.Table, originalTableName, queryAlias, queryBase, keywords, locals, result);
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ internal class EditorWindowFactory {
 		
 		foreach (QueryEditorWindow controller in controllers) {
 			if (controller.Recognize(windowClassName, rootWindowCaption)) {
-				Logger.GetLog().Fine("Recognized " + controller);
+				Logger.GetInstance().Fine("Recognized " + controller);
 				return controller;
 			}
 		}

@@ -15,10 +15,10 @@ internal class ExecCompletionSource : CompletionSource
     public override string LookupOptions(ArrayList result)
     {
         //check if it's a misc 'exec' query...
-        Match execBlockMatch = Regex.Match(Context.DatabaseName(), "^\\s*exec(ute)?\\s+", RegexOptions.IgnoreCase);
+        Match execBlockMatch = Regex.Match(Context.DatabaseName, "^\\s*exec(ute)?\\s+", RegexOptions.IgnoreCase);
         // WillHandle guarantees the match, so this strips the leading exec or execute plus its
         // whitespace.
-        string afterExec = Context.DatabaseName().Substring(execBlockMatch.Length);
+        string afterExec = Context.DatabaseName.Substring(execBlockMatch.Length);
 
         //Handle the special case that we just have 'exec ' typed in
         if (afterExec.Length == 0)
@@ -52,11 +52,11 @@ internal class ExecCompletionSource : CompletionSource
 
         //the beginning of the string that's actually typed out.
         string typedText = "";
-        for (int i = 0; i < Context.Filters().Length; i++)
+        for (int i = 0; i < Context.Filters.Length; i++)
         {
-            if (Context.Filters()[i].Length != 0)
+            if (Context.Filters[i].Length != 0)
             {
-                typedText += Context.Filters()[i] + ".";
+                typedText += Context.Filters[i] + ".";
             }
         }
 
@@ -79,7 +79,7 @@ internal class ExecCompletionSource : CompletionSource
         ArrayList secondPartsToLookup = new ArrayList();
         ArrayList offsetFromCursor = new ArrayList();
 
-        Context.Options().CollectColumns(5, IdentifierQuoter.QuoteIdentifier(builderOne), "'" + builderTwo + "'","'" + builderThree +"'",firstPartsToLookup, secondPartsToLookup, offsetFromCursor);
+        Context.Options.CollectColumns(SchemaObjectKind.Procedure, IdentifierQuoter.QuoteIdentifier(builderOne), "'" + builderTwo + "'","'" + builderThree +"'",firstPartsToLookup, secondPartsToLookup, offsetFromCursor);
 
         //Now the dictionary has been searched, we filter the response by looking at what's after the cursor
         int count = 0;
@@ -87,16 +87,16 @@ internal class ExecCompletionSource : CompletionSource
         // skipped objects.
         foreach (string matchedObject in firstPartsToLookup)
         {
-            int indexAfterCursor = Context.ServerName().IndexOf(matchedObject);
+            int indexAfterCursor = Context.ServerName.IndexOf(matchedObject);
             bool alreadyPresent = true;
             if (indexAfterCursor != -1)
             {
                 // The object counts as already typed only when it appears after the cursor and is
                 // not followed by an identifier character. A longer identifier that merely
                 // contains it is still offered.
-                if (indexAfterCursor + matchedObject.Length < Context.ServerName().Length)
+                if (indexAfterCursor + matchedObject.Length < Context.ServerName.Length)
                 {
-                    char characterAfter = Context.DatabaseName()[indexAfterCursor + matchedObject.Length];
+                    char characterAfter = Context.DatabaseName[indexAfterCursor + matchedObject.Length];
                     if (IdentifierQuoter.IsIdentifierChar(characterAfter))
                     {
                         alreadyPresent = false;
@@ -110,20 +110,20 @@ internal class ExecCompletionSource : CompletionSource
             string description = secondPartsToLookup[count++] as string;
             if (alreadyPresent)
                 continue;
-            CompletionItem referenceThis = new CompletionItem(6, matchedObject, null,description, index);
+            CompletionItem referenceThis = new CompletionItem(SchemaObjectKind.Variable, matchedObject, null,description, index);
             result.Add(referenceThis);
         }
 
         // Unlike the temp table source, this uses the first filter, not the last.
-        string nameBeforeCursor = Context.Filters().Length == 0 ? "" : Context.Filters()[0];
-        Context.PageIndex(Context.Port() - nameBeforeCursor.Length);
-        Context.PageSize(Context.Timeout() - nameBeforeCursor.Length);
+        string nameBeforeCursor = Context.Filters.Length == 0 ? "" : Context.Filters[0];
+        Context.PageIndex = Context.Port - nameBeforeCursor.Length;
+        Context.PageSize = Context.Timeout - nameBeforeCursor.Length;
 
         return null;
     }
 
     public override bool WillHandle()
     {
-        return Regex.IsMatch(Context.DatabaseName(), "^\\s*exec(ute)?\\s+", RegexOptions.IgnoreCase);
+        return Regex.IsMatch(Context.DatabaseName, "^\\s*exec(ute)?\\s+", RegexOptions.IgnoreCase);
     }
 }

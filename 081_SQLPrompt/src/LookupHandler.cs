@@ -24,8 +24,8 @@ internal class LookupHandler : CompletionSource
 		{
 			if (adjustPaging)
 			{
-				Context.PageIndex(Context.DatabaseName() - 1);
-				Context.PageSize(Context.PageSize() - 1);
+				Context.PageIndex = Context.PageIndex - 1;
+				Context.PageSize = Context.PageSize - 1;
 			}
 		}
 

@@ -62,10 +62,10 @@ and 1={2}
     /// </summary>
     public override bool WillHandle()
     {
-		string prevWord = Context.pwStack.Length==0 ? "" : Context.pwStack[Context.pwStack.Length-1];
-        return System.Text.RegularExpressions.Regex.IsMatch(Context.sqlString, @"on\s+$",System.Text.RegularExpressions.RegexOptions.IgnoreCase)
-            && Context.fromKeywordFound
-            && Context.fromTables.Count > 0
+		string prevWord = Context.Filters.Length==0 ? "" : Context.Filters[Context.Filters.Length-1];
+        return System.Text.RegularExpressions.Regex.IsMatch(Context.DatabaseName, @"on\s+$",System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+            && Context.IsCached
+            && Context.Attributes.Count > 0
             && prevWord.ToLower() != "on";
     }
     /// <summary>
@@ -75,15 +75,15 @@ and 1={2}
     /// </summary>
     public override string LookupOptions(ArrayList result)
     {
-        System.Data.SqlClient.SqlCommand cmd =  Context.connection.CreateCommand();
+        System.Data.SqlClient.SqlCommand cmd =  Context.Connection.CreateCommand();
         string tableNames="";
         StringBuilder bareTableName = new StringBuilder();
         StringBuilder possibleServer = new StringBuilder();
         StringBuilder database = new StringBuilder();
         Hashtable aliasesByFullName = new Hashtable();
-        foreach(string alias in Context.fromTables.Keys)
+        foreach(string alias in Context.Attributes.Keys)
         {
-            string fieldSource = Context.fromTables[alias] as string;
+            string fieldSource = Context.Attributes[alias] as string;
             if (fieldSource!=null)
             {
                 // The same builders are reused on every pass; only the bare table name is read
@@ -113,10 +113,10 @@ and 1={2}
             }
         }
 
-        string userPref = AppSettings.OptionsAccess.includeSchemaInListings ? "all_" : "";
+        string userPref = AppSettings.OptionsAccess.IncludeSystemObjects() ? "all_" : "";
         bool nameSearch = AppSettings.OptionsAccess.AlsoSearchByColumnName;
         cmd.CommandText = string.Format(
-			Context.is2005Database ? ModernLookupQuery : LegacyLookupQuery, tableNames, userPref, nameSearch?1:0);
+			Context.IsReadOnly ? ModernLookupQuery : LegacyLookupQuery, tableNames, userPref, nameSearch?1:0);
 		cmd.CommandText += "order by name_match";
 
         Log.Trace("Executing: "+cmd.CommandText);
@@ -154,7 +154,7 @@ and 1={2}
                     {
                         string	drag = alias1+"."+IdentifierQuoter.QuoteIdentifier(referer_column_name) + " = "+alias2+"."+IdentifierQuoter.QuoteIdentifier(referenced_column_name);
 						string	displayString = "";
-                        result.Add(new CompletionItem(11,
+                        result.Add(new CompletionItem(SchemaObjectKind.JoinCondition,
                                drag,
                                null,
                                displayString));
@@ -174,8 +174,8 @@ and 1={2}
                 rdr.Close();
 		}
 
-        Context.recentlyUsedTables				= Context.recentlyReferencedTables;
-        Context.recentlyReferencedTableColumns	= Context.recentlyReferencedTableColumns1;
+        Context.PageIndex				= Context.Port;
+        Context.PageSize	= Context.Timeout;
         // Returns null; the items are handed back only through result.
         return null;
     }
@@ -187,7 +187,7 @@ class UseStatementHandler : CompletionSource
 
     public override bool WillHandle()
     {
-        return System.Text.RegularExpressions.Regex.IsMatch(Context.sqlString, @"^\s*use\s+",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        return System.Text.RegularExpressions.Regex.IsMatch(Context.DatabaseName, @"^\s*use\s+",System.Text.RegularExpressions.RegexOptions.IgnoreCase);
     }
     /// <summary>
     /// Offers the cached user database names and moves the insertion point back over the word
@@ -195,12 +195,12 @@ class UseStatementHandler : CompletionSource
     /// </summary>
     public override string LookupOptions(ArrayList result)
     {
-        result.AddRange(Context.cachedTables.UserDBs);
-        string prev = Context.pwStack.Length == 0 ? "" : Context.pwStack[0];
+        result.AddRange(Context.Options.GetDatabases());
+        string prev = Context.Filters.Length == 0 ? "" : Context.Filters[0];
 		// Both positions move back by the length of the first stacked word, e.g. curPos 10 with
 		// "mas" gives 7.
-		Context.targetPos = Context.curPos - prev.Length;
-		Context.wordPos = Context.curPos - prev.Length;
+		Context.PageIndex = Context.Port - prev.Length;
+		Context.PageSize = Context.Port - prev.Length;
         return null;
     }
 }

@@ -12,7 +12,7 @@ internal abstract class QueryEditorWindow : IEditorWindow
 		// Constructed
 		public QueryEditorWindow(IntPtr editorHwnd)
 		{
-			this.Log = Logger.GetLogger();
+			this.Log = Logger.GetInstance();
 			this.WindowHandle = editorHwnd;
 		}
 

@@ -29,7 +29,7 @@ using System.Threading;
 	[NonSerialized] private Logger log = null;
 	[NonSerialized] private bool isSQL2005OrGreater = false;
 
-	System.Collections.Hashtable ThreadsByDatabaseName = new Hashtable();
+	[NonSerialized] System.Collections.Hashtable ThreadsByDatabaseName = new Hashtable();
 	ArrayList FoundDatabases = new ArrayList();
 	Hashtable OwnersByDatabaseName = new Hashtable();
 	Hashtable ObjectsByOwner = new Hashtable();
@@ -475,7 +475,7 @@ using System.Threading;
 	/// </summary>
 	private void FillInCache()
 	{
-		SchemaCache cache = CacheRegistry.Instance().GetCachebyDataSource(sqlConnection.ConnectionString);
+		SchemaCache cache = CacheRegistry.GetInstance().GetCachebyDataSource(sqlConnection.ConnectionString);
 
 		if (cache != null)
 		{
@@ -492,7 +492,7 @@ using System.Threading;
 	/// </summary>
 	private void SaveCache()
 	{
-		CacheRegistry.Instance().AddCache(sqlConnection.ConnectionString, this);
+		CacheRegistry.GetInstance().AddCache(sqlConnection.ConnectionString, this);
 	}
 
 	/// <summary>
@@ -510,7 +510,7 @@ using System.Threading;
 		ArrayList list = new ArrayList();
 
 		bool isOK = true;
-		Logger log = Logger.Instance();
+		Logger log = Logger.GetInstance();
 
 		int at = 0;
 
@@ -601,7 +601,7 @@ using System.Threading;
     {
         private string databaseName = "";
         private SchemaCache host;
-        private Logger log = Logger.Instance();
+        private Logger log = Logger.GetInstance();
 
         public CacheLoader(string databaseName, SchemaCache manager)
         {

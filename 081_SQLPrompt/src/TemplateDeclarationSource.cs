@@ -14,7 +14,7 @@ internal class TemplateDeclarationSource : CompletionSource
 
     public override bool WillHandle()
     {
-        return AppSettings.OptionsAccess.TemplatesEnabled() && AppSettings.OptionsAccess.IsTemplate(Context.DatabaseName());
+        return AppSettings.OptionsAccess.TemplatesEnabled() && AppSettings.OptionsAccess.IsTemplate(Context.DatabaseName);
     }
 
     public string ConvertNameBeforeCursor(ArrayList result, bool appendTab)
@@ -22,13 +22,13 @@ internal class TemplateDeclarationSource : CompletionSource
         // The name must be at least two characters, preceded by one non-space character, and may
         // trail whitespace up to the end of the text.
         Regex validNames = new Regex("[^\\s](\\w+\\s*)$");
-        Match matchValidName = validNames.Match(Context.DatabaseName());
+        Match matchValidName = validNames.Match(Context.DatabaseName);
         string nameBeforeCursor = matchValidName.Captures.Count == 1 ? matchValidName.Captures[0].Value : "";
         Log.Write("spaceDownPress detected with nameBeforeCursor='{0}'",nameBeforeCursor);
         // Both range ends move back by the matched length, so the upper-case name replaces what
         // was typed.
-        Context.PageIndex(Context.Port() - nameBeforeCursor.Length);
-        Context.PageSize(Context.Timeout() - nameBeforeCursor.Length);
+        Context.PageIndex = Context.Port - nameBeforeCursor.Length;
+        Context.PageSize = Context.Timeout - nameBeforeCursor.Length;
         // Appending a tab is left to the caller through appendTab.
         return nameBeforeCursor.ToUpper() + (appendTab ? "\t" : "");
     }

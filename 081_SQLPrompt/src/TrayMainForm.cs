@@ -200,14 +200,14 @@ internal class TrayMainForm : System.Windows.Forms.Form
 
 	private void ViewLogButton_Click(object sender, System.EventArgs e)
 	{
-		LogViewForm.Instance().Refresh();
-		if ( ! LogViewForm.Instance().Visible )
-			LogViewForm.Instance().ShowDialog(this);
+		LogViewForm.Instance.RefreshView();
+		if ( ! LogViewForm.Instance.Visible )
+			LogViewForm.Instance.ShowDialog(this);
 		else
 		{
-			LogViewForm.Instance().BringToFront();
-			LogViewForm.Instance().Activate();
-			LogViewForm.Instance().WindowState = FormWindowState.Normal;
+			LogViewForm.Instance.BringToFront();
+			LogViewForm.Instance.Activate();
+			LogViewForm.Instance.WindowState = FormWindowState.Normal;
 		}
 	}
 
@@ -219,14 +219,14 @@ internal class TrayMainForm : System.Windows.Forms.Form
 
 	private void menuViewLog_Click(object sender, System.EventArgs e)
 	{
-		LogViewForm.Instance().Refresh();
-		if ( !LogViewForm.Instance().Visible )
-			LogViewForm.Instance().ShowDialog(this);
+		LogViewForm.Instance.RefreshView();
+		if ( !LogViewForm.Instance.Visible )
+			LogViewForm.Instance.ShowDialog(this);
 		else
 		{
-			LogViewForm.Instance().BringToFront();
-			LogViewForm.Instance().Activate();
-			LogViewForm.Instance().WindowState = FormWindowState.Normal;
+			LogViewForm.Instance.BringToFront();
+			LogViewForm.Instance.Activate();
+			LogViewForm.Instance.WindowState = FormWindowState.Normal;
 		}
 	}
 

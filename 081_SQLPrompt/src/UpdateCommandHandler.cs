@@ -5,7 +5,7 @@ internal class UpdateCommandHandler : TableNameCompleter {
 	public UpdateCommandHandler(ConnectionContext context) : base(context) {}
 
 	public override bool WillHandle() {
-		return Regex.IsMatch(CurrentStatement.Text, @"^\s*update\s+", RegexOptions.IgnoreCase);
+		return Regex.IsMatch(Context.DatabaseName, @"^\s*update\s+", RegexOptions.IgnoreCase);
 	}
 	
 	/// <summary>
@@ -13,8 +13,8 @@ internal class UpdateCommandHandler : TableNameCompleter {
 	/// go into result, and null is always returned.
 	/// </summary>
 	public override string LookupOptions(ArrayList result) {
-		Match beginningMatch = Regex.Match(CurrentStatement.Text, @"^\s*update\s+", RegexOptions.IgnoreCase);
-		string tableToSearchFor = CurrentStatement.Text.Substring(beginningMatch.Length);
+		Match beginningMatch = Regex.Match(Context.DatabaseName, @"^\s*update\s+", RegexOptions.IgnoreCase);
+		string tableToSearchFor = Context.DatabaseName.Substring(beginningMatch.Length);
 		
 		AddQualifiedName(tableToSearchFor, result);
 		

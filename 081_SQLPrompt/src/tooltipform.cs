@@ -12,7 +12,7 @@ internal class ToolTipForm : Form {
 	private IEditorWindow host = null;
 
 	static ToolTipForm() {
-		log = Logger.GetLog();
+		log = Logger.GetInstance();
 	}
 	
 	public ToolTipForm() {
