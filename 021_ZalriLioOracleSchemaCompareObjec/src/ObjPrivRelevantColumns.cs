@@ -16,5 +16,6 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         Grantee = 0x0001,
         Owner = 0x0002,
         ObjectName = 0x0004,
+        All = Grantee | Owner | ObjectName,
     }
 }

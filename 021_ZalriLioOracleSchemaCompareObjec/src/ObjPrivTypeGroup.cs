@@ -53,6 +53,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         /// The order of members sets their numeric values, so insert new members only at the end if
         /// values are stored or compared as numbers.
         /// </summary>
-        View
+        View,
+        /// <summary>
+        /// A grant on a schema object of no more specific group.
+        /// </summary>
+        Object
     }
 }

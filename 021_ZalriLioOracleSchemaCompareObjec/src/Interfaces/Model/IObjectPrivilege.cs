@@ -11,6 +11,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// </summary>
     public interface IObjectPrivilege
     {
+        [Comparison(ComparisonType.None)] EOPrType PrivilegeTargetType { get; }
         [Comparison(ComparisonType.None)] string Schema { get; }
         [Comparison(ComparisonType.Parent)] string OtherSchema { get; }
         [Comparison(ComparisonType.Parent)] string Grantee { get; }

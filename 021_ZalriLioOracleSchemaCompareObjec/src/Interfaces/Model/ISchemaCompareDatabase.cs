@@ -33,5 +33,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         SchemaObjectCollection<IMaterializedViewLog> MaterializedViewLogs { get; }
         SchemaObjectCollection<ICluster> Clusters { get; }
         DatabaseObjectCollection<IUser> Users { get; }
+        SchemaObjectCollection<IUserObjectPrivileges> UserObjectPrivileges { get; }
+        SchemaObjectCollection<IPrivCollection<ISystemPrivilege>> UserSystemPrivileges { get; }
+        SchemaObjectCollection<IPrivCollection<IRolePrivilege>> UserRolesPrivileges { get; }
+        SchemaObjectCollection<IPrivCollection<IProgUnitPrivilege>> UserProgUnitPrivileges { get; }
+        Dependencies Dependencies { get; }
     }
 }
