@@ -104,7 +104,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 
 			// Objects present on one side only, or marked matching, get a header line but no child
 			// properties.
-			if(status == ComparisonStatus.Equal || status == ComparisonStatus.SourceOnlyMatching || status == ComparisonStatus.TargetOnlyMatching)
+			if(status == ComparisonStatus.Equal || status == ComparisonStatus.OnlyInSource || status == ComparisonStatus.OnlyInTarget)
 				return;
 			
 			writer.Indent++;

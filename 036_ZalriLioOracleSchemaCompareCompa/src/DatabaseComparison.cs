@@ -12,6 +12,7 @@ using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.Exceptions;
 using ZalriLio.Legacy.ProgressTasks;
+using LogLevel = ZalriLio.Shared.Utils.Logging.LogLevel;
 
  
 namespace ZalriLio.Oracle.SchemaCompare.Comparison {
@@ -215,7 +216,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
                 CreateSchemaObjectMapping();
                 // The comparison log file is written only when the SCL log level is enabled and
                 // the caller has asked for it. Compare() without arguments asks for it.
-                if (Utils.Log.Level.HasFlag(LogLevel.Scl) && writeScoComparisonLog)
+                if (Utils.Log.Level.HasFlag(LogLevel.Verbose) && writeScoComparisonLog)
                 {
                     // Cancellation is also honoured between the comparison and the log write.
                     CheckCancel();
@@ -486,7 +487,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
         void PreBothComparison(ComparisonState state, ref ComparisonStatus s) {
             //All of these SchemaObject need to either have their columns or their sql altered, so we need all 
             //info compared before hand.
-            if (state.Options[Option.IgnoreTableTypes]) {
+            if (state.Options[Option.DetectRenamedColumns]) {
 
                 var tables = new List<TableDifference>();
                 ComparisonStatus tds = ComparisonStatus.Unknown;

@@ -547,7 +547,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 			return CollectionsEqual(listIn1, listIn2, EqualityComparer<T>.Default.Equals);
 		}
 
-		public static bool CollectionsEqual<TU, TV>(IList<Tuple<TU, TV>> listIn1, IList<Tuple<TU, TV>> listIn2)
+		public static bool CollectionsEqual<TU, TV>(this IList<Tuple<TU, TV>> listIn1, IList<Tuple<TU, TV>> listIn2)
 		{
 			return CollectionsEqual(listIn1, listIn2, EqualityComparer<Tuple<TU, TV>>.Default.Equals);
 		}

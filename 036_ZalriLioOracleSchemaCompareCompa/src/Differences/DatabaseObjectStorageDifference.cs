@@ -104,17 +104,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
             // Equal when storage is ignored, partitioning is not, and both sides share a
             // tablespace.
-            if (!state.Options.HasStorageOption(Option.IgnorePartitioning) 
-                && state.Options.HasStorageOption(Option.IgnoreStorage) && !state.Options.HasStorageOption(Option.IgnorePartitioning) && heapTablespaceInSource == heapTablespaceInTarget)
+            if (!state.Options.HasStorageOption(Option.IncludeStoragePartitioning) 
+                && state.Options.HasStorageOption(Option.IncludeStorageTablespace) && !state.Options.HasStorageOption(Option.IncludeStoragePartitioning) && heapTablespaceInSource == heapTablespaceInTarget)
                 return ComparisonStatus.Equal;
 
             // Equal when neither partitioning nor storage is ignored.
-            if (!state.Options.HasStorageOption(Option.IgnorePartitioning) && !state.Options.HasStorageOption(Option.IgnoreStorage))
+            if (!state.Options.HasStorageOption(Option.IncludeStoragePartitioning) && !state.Options.HasStorageOption(Option.IncludeStorageTablespace))
                 return ComparisonStatus.Equal;
 
             // With IgnoreEmptyPartitionedHeap set, a partitioned heap with no partitions on either
             // side counts as equal.
-            if (state.Options.Contains(Option.IgnoreEmptyPartitionedHeap))
+            if (state.Options.Contains(Option.IgnoreSystemPartitions))
             {
                 if (partitionedHeapStorageInSource != null && !partitionedHeapStorageInSource.Partitions.Any())
                     return ComparisonStatus.Equal;

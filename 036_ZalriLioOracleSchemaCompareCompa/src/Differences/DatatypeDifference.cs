@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			// Unknown when the casts yield null, which leaves the overall result unchanged.
 			if (ObjectInSource.GetType() == ObjectInTarget.GetType())
 			{
-				GetOverallComparisonStatus(Compare(state.Options[Option.CompareCharSemantics],
+				GetOverallComparisonStatus(Compare(state.Options[Option.IgnoreLengthSemantics],
 					ObjectInSource as Character, ObjectInTarget as Character), ref result);
 				GetOverallComparisonStatus(Compare(ObjectInSource as Number, ObjectInTarget as Number), ref result);
 				GetOverallComparisonStatus(Compare(ObjectInSource as Float, ObjectInTarget as Float), ref result);

@@ -29,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         {
             // Under SameSchemaVersion the LOB partitions always count as equal, and the collection
             // comparison is never run.
-            if (state.Options[Option.SameSchemaVersion])
+            if (state.Options[Option.IgnoreLobStorage])
                 return false;
             // The differences found are added to LobPartitions. That list must exist before this
             // call, which CompareProperties and the one-sided methods make sure of.
@@ -69,15 +69,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             NextExtentDifferent = SegmentStorageDifference.NextExtentComparison(state, this, ref s);
             // The in-place flag is only worked out under these two options. Under any other
             // options it keeps its default of false, even when differences were found.
-            if (state.Options[Option.SameSchema] || state.Options[Option.IgnoreSubpartitioning])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
             {
                 var subpartitionsStatus = Utils.CompareCollections(ObjectInSource.Subpartitions, ObjectInTarget.Subpartitions,
                     Subpartitions, (o1, o2) => new HeapTableSubpartitionDifference(Comparison, o1, o2), state);
                 // True here means the LOB partitions match. When LOB comparison is off, they count
                 // as matching and do not block an in-place modify.
                 bool lobPartitionsStatus = true;
-                if(state.Options[Option.SameSchema] || state.Options[Option.IgnoreLobs] 
-                    || state.Options[Option.IgnoreSubpartitioning])
+                if(state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] 
+                    || state.Options[Option.IncludeStoragePartitioning])
                 {
                     // The result is negated because SetLobPartitionsDifferences returns true when
                     // something differs.
@@ -166,39 +166,39 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             LobPartitions = new List<LobPartitionDifference>();
             // Subpartitions are compared only under these options. Otherwise the list stays empty
             // and does not affect the status.
-            if (state.Options[Option.SameSchema] || state.Options[Option.IgnoreSubpartitioning])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 // SetStatus
                 Utils.SetParentComparisonStatus(
                     Utils.CompareCollections(ObjectInSource.Subpartitions, ObjectInTarget.Subpartitions,
                         Subpartitions, (o1, o2) => new HeapTableSubpartitionDifference(Comparison, o1, o2), state), ref s);
 
-            ValueDifferent = state.Options[Option.SameSchema] && ObjectInSource.Value != ObjectInTarget.Value;
-            PartitionIndexingDifferent = (state.Options[Option.SameSchema] || state.Options[Option.IgnoreSubpartitioning])
+            ValueDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.Value != ObjectInTarget.Value;
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
-            PctFreeDifferent = (state.Options[Option.SameSchema] || state.Options[Option.SameStorage]) &&
+            PctFreeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree]) &&
                                ObjectInSource.PctFree != ObjectInTarget.PctFree;
-            PctUsedDifferent = state.Options[Option.SameSchema] && ObjectInSource.PctUsed != ObjectInTarget.PctUsed;
-            IniTransDifferent = (state.Options[Option.SameSchema] || state.Options[Option.IgnoreIniTrans]) &&
+            PctUsedDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.PctUsed != ObjectInTarget.PctUsed;
+            IniTransDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans]) &&
                                 ObjectInSource.IniTrans != ObjectInTarget.IniTrans;
-            if (state.Options[Option.SameSchema] || state.Options[Option.IgnoreLobs] ||
-                state.Options[Option.IgnoreSubpartitioning])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] ||
+                state.Options[Option.IncludeStoragePartitioning])
                 // SetStatus
                 Utils.SetParentComparisonStatus(SetLobPartitionsDifferences(ObjectInSource.LobPartitions,
                     ObjectInTarget.LobPartitions, state), ref s);
-            TablespaceDifferent = (state.Options[Option.SameSchema] || state.Options[Option.SameTablespace]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                                   ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
-            PctIncreaseDifferent = state.Options[Option.SameSchema] &&
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] &&
                                    ObjectInSource.PctIncrease != ObjectInTarget.PctIncrease;
-            MinExtentsDifferent = (state.Options[Option.SameSchema] || state.Options[Option.IgnoreMinExtents]) &&
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
                                   ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
-            MaxExtentsDifferent = (state.Options[Option.SameSchema] || state.Options[Option.IgnoreMinExtents]) &&
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
                                   ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
-            FreeListsDifferent = state.Options[Option.SameSchema] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
-            FreelistGroupsDifferent = state.Options[Option.SameSchema] &&
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] &&
                                       ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
-            BufferPoolDifferent = state.Options[Option.SameSchema] &&
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage] &&
                                   ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
-            LoggingDifferent = (state.Options[Option.SameSchema] || state.Options[Option.SameLoggingAttributes]) &&
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) &&
                                ObjectInSource.Logging != ObjectInTarget.Logging;
             // The in-memory settings are always compared, whatever the options are.
             InMemoryDifferent = ObjectInSource.InMemory != ObjectInTarget.InMemory;
@@ -206,8 +206,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             InMemoryPriorityDifferent = ObjectInSource.InMemoryPriority != ObjectInTarget.InMemoryPriority;
             InMemoryDistributeDifferent = ObjectInSource.InMemoryDistribute != ObjectInTarget.InMemoryDistribute;
             InMemoryDuplicateDifferent = ObjectInSource.InMemoryDuplicate != ObjectInTarget.InMemoryDuplicate;
-            CompressionLevelDifferent = (state.Options[Option.SameSchema] ||
-                                         state.Options[Option.SameCompressionAttributes]) &&
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] ||
+                                         state.Options[Option.IncludeStorageCompression]) &&
                                         ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // The scalar flags only raise an Equal status. A status already set by the collections

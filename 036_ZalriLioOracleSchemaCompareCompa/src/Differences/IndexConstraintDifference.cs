@@ -24,7 +24,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         /// </summary>
         private static bool IsDependencyIndexNameDifferent(string indexNameA, string indexNameB, ComparisonState state)
         {
-            return !state.Options[Option.MergeReferencingConstraints] && indexNameA != indexNameB;
+            return !state.Options[Option.IgnoreObjectNames] && indexNameA != indexNameB;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 }
                 else
                 {
-                    if (!state.Options[Option.CompareIndexRecursively] && ObjectInSource.Index != null && ObjectInTarget.Index != null)
+                    if (!state.Options[Option.IgnoreParallel] && ObjectInSource.Index != null && ObjectInTarget.Index != null)
                     {
                         Index.CompareParallel(state, ref s);
                     }

@@ -105,7 +105,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 		{
 			// With IgnoreIndexNameDifferences set, a renamed index is never flagged here; both
 			// indexes must be present, as both names are read without null checks.
-			if (!state.Options[Option.IgnoreIndexNameDifferences] && ObjectInSource.Name != ObjectInTarget.Name)
+			if (!state.Options[Option.IgnoreObjectNames] && ObjectInSource.Name != ObjectInTarget.Name)
 			{
 				NameDifferent = true;
 				ComparisonStatus = ComparisonStatus.Different;
@@ -346,7 +346,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			else
 			{
 				StorageTypeDifferent = true;
-				if (state.Options.HasStorageOption(Option.CompareStorageAttribute) && !compareStorage)
+				if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning) && !compareStorage)
 				{
 					s = ComparisonStatus.Different;
 				}
@@ -354,7 +354,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			// Parallel settings are skipped when only core table properties are compared, so
 			// ParallelDegreeDifferent and ParallelInstancesDifferent then keep whatever value they
 			// already had.
-			if (!state.Options[Option.CompareCoreTablePropertiesOnly])
+			if (!state.Options[Option.IgnoreParallel])
 			{
 				CompareParallel(state, ref s);
 			}
@@ -488,7 +488,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			DomainIndexParametersDifferent = ObjectInSource.DomainIndexParameters != ObjectInTarget.DomainIndexParameters; // note that this is an exact string comparison, its a fallback case
 			// Indexing only counts as different when partitioning or storage attributes are being
 			// compared; otherwise it is always false.
-			IndexingDifferent = (state.Options[Option.ComparePartitioning] || state.Options[Option.CompareStorageAttribute])
+			IndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
 								&& ObjectInSource.Indexing != ObjectInTarget.Indexing;
 
 			// s is always Equal at this point, so this check always passes.

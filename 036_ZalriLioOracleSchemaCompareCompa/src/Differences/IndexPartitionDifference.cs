@@ -106,7 +106,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 			// Subpartitions are compared only when Storage or ExtraTextIndexAttributes is enabled;
 			// otherwise the list stays empty rather than null.
-			if (state.Options[Option.Storage] || state.Options[Option.ExtraTextIndexAttributes])
+			if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
 			{
 				// A child comparison result is folded into s through SetParentComparisonStatus
 				// instead of overwriting s directly.
@@ -118,21 +118,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 			// Each flag stays false whenever none of its enabling options is set, even if the
 			// values differ; Storage enables every flag that has an option gate.
-			UnusableDifferent = state.Options[Option.Storage] && !(ObjectInSource.Unusable == ObjectInTarget.Unusable);
-			ValueDifferent = state.Options[Option.Storage] && ObjectInSource.Value != ObjectInTarget.Value;
-			PartitionIndexingDifferent = (state.Options[Option.Storage] || state.Options[Option.ExtraTextIndexAttributes]) &&
+			UnusableDifferent = state.Options[Option.IncludeAllStorage] && !(ObjectInSource.Unusable == ObjectInTarget.Unusable);
+			ValueDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.Value != ObjectInTarget.Value;
+			PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) &&
 				!(ObjectInSource.PartitionIndexing == ObjectInTarget.PartitionIndexing);
 
-			PctFreeDifferent = (state.Options[Option.Storage] || state.Options[Option.ExtraSegmentAttributes]) &&
+			PctFreeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree]) &&
 				!(ObjectInSource.PctFree == ObjectInTarget.PctFree);
-			PctUsedDifferent = state.Options[Option.Storage] && !(ObjectInSource.PctUsed == ObjectInTarget.PctUsed);
-			IniTransDifferent = (state.Options[Option.Storage] || state.Options[Option.ExtraTransactionAttributes]) &&
+			PctUsedDifferent = state.Options[Option.IncludeAllStorage] && !(ObjectInSource.PctUsed == ObjectInTarget.PctUsed);
+			IniTransDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans]) &&
 				!(ObjectInSource.IniTrans == ObjectInTarget.IniTrans);
 
 			// LOB partitions are compared under Storage, ExtraLobAttributes or
 			// ExtraTextIndexAttributes; with none of these set the list stays empty.
-			if (state.Options[Option.Storage] || state.Options[Option.ExtraLobAttributes] ||
-			    state.Options[Option.ExtraTextIndexAttributes])
+			if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] ||
+			    state.Options[Option.IncludeStoragePartitioning])
 			{
 				Utils.SetParentComparisonStatus(
 					Utils.CompareCollections(
@@ -140,21 +140,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 						(o1, o2) => new LobPartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
 			}
 
-			TablespaceDifferent = (state.Options[Option.Storage] || state.Options[Option.PartitionedBy]) &&
+			TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
 				!(ObjectInSource.Tablespace == ObjectInTarget.Tablespace);
-			PctIncreaseDifferent = state.Options[Option.Storage] &&
+			PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] &&
 				!(ObjectInSource.PctIncrease == ObjectInTarget.PctIncrease);
-			MinExtentsDifferent = (state.Options[Option.Storage] || state.Options[Option.LocalIndexStorage]) &&
+			MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
 				!(ObjectInSource.MinExtents == ObjectInTarget.MinExtents);
-			MaxExtentsDifferent = (state.Options[Option.Storage] || state.Options[Option.LocalIndexStorage]) &&
+			MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) &&
 				!(ObjectInSource.MaxExtents == ObjectInTarget.MaxExtents);
-			FreeListsDifferent = state.Options[Option.Storage] &&
+			FreeListsDifferent = state.Options[Option.IncludeAllStorage] &&
 				!(ObjectInSource.FreeLists == ObjectInTarget.FreeLists);
-			FreelistGroupsDifferent = state.Options[Option.Storage] &&
+			FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] &&
 				!(ObjectInSource.FreelistGroups == ObjectInTarget.FreelistGroups);
-			BufferPoolDifferent = state.Options[Option.Storage] &&
+			BufferPoolDifferent = state.Options[Option.IncludeAllStorage] &&
 				!(ObjectInSource.BufferPool == ObjectInTarget.BufferPool);
-			LoggingDifferent = (state.Options[Option.Storage] || state.Options[Option.PartitionedByList]) &&
+			LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) &&
 				!(ObjectInSource.Logging == ObjectInTarget.Logging);
 
 			// The in-memory attributes are compared regardless of the chosen options, so a
@@ -165,7 +165,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			InMemoryDistributeDifferent = !(ObjectInSource.InMemoryDistribute == ObjectInTarget.InMemoryDistribute);
 			InMemoryDuplicateDifferent = !(ObjectInSource.InMemoryDuplicate == ObjectInTarget.InMemoryDuplicate);
 
-			CompressionLevelDifferent = (state.Options[Option.Storage] || state.Options[Option.CompressionAttributes]) &&
+			CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) &&
 			                            ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
 			// Only an Equal status is promoted to Different; a status already set by the

@@ -123,27 +123,27 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
             // LOB type, XML storage type, SecureFile and in-row storage are counted under
             // reorganization noise, table storage or partition/index storage.
-            LobTypeDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeTableStorage] || state.Options[Option.IncludePartitionIndexStorage]) && ObjectInSource.LobType != ObjectInTarget.LobType;
-            XmlTypeStorageTypeDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeTableStorage] || state.Options[Option.IncludePartitionIndexStorage]) && ObjectInSource.XmlTypeStorageType != ObjectInTarget.XmlTypeStorageType;
-            SecureFileDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeTableStorage] || state.Options[Option.IncludePartitionIndexStorage]) && ObjectInSource.SecureFile != ObjectInTarget.SecureFile;
-            InRowStorageDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeTableStorage] || state.Options[Option.IncludePartitionIndexStorage]) && ObjectInSource.InRowStorage != ObjectInTarget.InRowStorage;
+            LobTypeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.LobType != ObjectInTarget.LobType;
+            XmlTypeStorageTypeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.XmlTypeStorageType != ObjectInTarget.XmlTypeStorageType;
+            SecureFileDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.SecureFile != ObjectInTarget.SecureFile;
+            InRowStorageDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.InRowStorage != ObjectInTarget.InRowStorage;
             // Chunk, freepools, PCTINCREASE, freelists, freelist groups and buffer pool count only
             // when reorganization noise is included.
-            ChunkDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.Chunk != ObjectInTarget.Chunk;
-            FreepoolsDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.Freepools != ObjectInTarget.Freepools;
+            ChunkDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.Chunk != ObjectInTarget.Chunk;
+            FreepoolsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.Freepools != ObjectInTarget.Freepools;
             // Cache is tied to the logging option as well as reorganization noise.
-            CacheDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeLogging]) && ObjectInSource.Cache != ObjectInTarget.Cache;
-            CompressionDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeCompression]) && ObjectInSource.Compression != ObjectInTarget.Compression;
-            DeduplicateDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeTableStorage]) && ObjectInSource.Deduplicate != ObjectInTarget.Deduplicate;
+            CacheDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) && ObjectInSource.Cache != ObjectInTarget.Cache;
+            CompressionDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) && ObjectInSource.Compression != ObjectInTarget.Compression;
+            DeduplicateDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs]) && ObjectInSource.Deduplicate != ObjectInTarget.Deduplicate;
             // Tablespace is governed by the partitions option, not by a storage option.
-            TablespaceDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludePartitions]) && ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
-            PctIncreaseDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.PctIncrease != ObjectInTarget.PctIncrease;
-            MinExtentsDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeStorageAllocation]) && ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
-            MaxExtentsDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeStorageAllocation]) && ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
-            FreeListsDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
-            FreelistGroupsDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
-            BufferPoolDifferent = state.Options[Option.IncludeReorganizationNoise] && ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
-            LoggingDifferent = (state.Options[Option.IncludeReorganizationNoise] || state.Options[Option.IncludeLogging]) && ObjectInSource.Logging != ObjectInTarget.Logging;
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) && ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.PctIncrease != ObjectInTarget.PctIncrease;
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) && ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) && ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) && ObjectInSource.Logging != ObjectInTarget.Logging;
 
             if (status == ComparisonStatus.Equal && (
                 LobTypeDifferent

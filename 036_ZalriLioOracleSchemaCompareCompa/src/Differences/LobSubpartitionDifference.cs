@@ -29,17 +29,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // LOB type and SecureFile are compared only under LOB storage, general storage or true
             // storage options; with none of these set, the flag stays false and the pair can still
             // count as equal.
-            LobTypeDifferent = state.Options[Option.ComparisonLobStorage] || state.Options[Option.ComparisonStorage] || state.Options[Option.ComparisonTrueStorage]
+            LobTypeDifferent = state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]
                 ? ObjectInSource.LobType != ObjectInTarget.LobType
                 : false;
 
-            SecureFileDifferent = state.Options[Option.ComparisonLobStorage] || state.Options[Option.ComparisonStorage] || state.Options[Option.ComparisonTrueStorage]
+            SecureFileDifferent = state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning]
                 ? ObjectInSource.SecureFile != ObjectInTarget.SecureFile
                 : false;
 
             // Tablespace follows a different option set: LOB storage or tablespace storage, but
             // not general or true storage.
-            TablespaceDifferent = state.Options[Option.ComparisonLobStorage] || state.Options[Option.ComparisonTablespaceStorage]
+            TablespaceDifferent = state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]
                 ? ObjectInSource.Tablespace != ObjectInTarget.Tablespace
                 : false;
 

@@ -36,7 +36,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // The Always setting is compared only when both groups are system log groups; for any
             // other combination AlwaysDifferent keeps its previous value and cannot change the
             // status.
-            if (ObjectInSource.LogGroupType == LogGroupType.System && ObjectInTarget.LogGroupType == LogGroupType.System)
+            if (ObjectInSource.LogGroupType == LogGroupType.User && ObjectInTarget.LogGroupType == LogGroupType.User)
             {
                 // This can turn an Equal status into Different but never back, since s is only
                 // ever set to Different here.

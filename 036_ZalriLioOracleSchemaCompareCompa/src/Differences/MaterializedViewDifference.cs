@@ -138,7 +138,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
 			// Next and StartWith are compared unless the source refreshes via a DBMS job with the
 			// same mode in target.
-			if (ObjectInSource.RefreshMode != MaterializedViewRefreshMode.ViaDbmsJob || RefreshModeDifferent)
+			if (ObjectInSource.RefreshMode != MaterializedViewRefreshMode.Never || RefreshModeDifferent)
 			{
 				if (ObjectInSource.Next != ObjectInTarget.Next)
 				{

@@ -150,17 +150,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // not carried over. It stays empty when none of the lob-related options is on.
             LobPartitions = new List<LobPartitionDifference>();
 
-            // Option.Data acts as a master switch: with it on, every option-gated setting below is
+            // Option.IncludeAllStorage acts as a master switch: with it on, every option-gated setting below is
             // compared regardless of the narrower options. With Data off, Value, PctUsed,
             // PctIncrease, FreeLists, FreelistGroups and BufferPool are never compared.
-            ValueDifferent = state.Options[Option.Data] && ObjectInSource.Value != ObjectInTarget.Value;
-            PartitionIndexingDifferent = (state.Options[Option.Data] || state.Options[Option.IndexingSettings]) && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
+            ValueDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.Value != ObjectInTarget.Value;
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
 
             // Every flag is assigned on both branches, so a flag left over from an earlier
             // comparison is always overwritten. For example, with only
             // SubpartitionO9StorageSettings on, PctFree is compared but PctUsed is forced to
             // false.
-            if (state.Options[Option.Data] || state.Options[Option.SubpartitionO9StorageSettings])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree])
             {
                 var sourcePctFree = ObjectInSource.PctFree;
                 var targetPctFree = ObjectInTarget.PctFree;
@@ -171,7 +171,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 PctFreeDifferent = false;
             }
             
-            if (state.Options[Option.Data])
+            if (state.Options[Option.IncludeAllStorage])
             {
                 var sourcePctUsed = ObjectInSource.PctUsed;
                 var targetPctUsed = ObjectInTarget.PctUsed;
@@ -185,7 +185,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // IniTrans is gated by PartitionCoreStorageSettings, while NextExtent, MinExtents and
             // MaxExtents below share TableStorageArgument. Turning off either option hides only
             // its own group.
-            if (state.Options[Option.Data] || state.Options[Option.PartitionCoreStorageSettings])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans])
             {
                 var sourceIniTrans = ObjectInSource.IniTrans;
                 var targetIniTrans = ObjectInTarget.IniTrans;
@@ -198,7 +198,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             
             // Lob partitions are compared when any of Data, ODOTableSettings or IndexingSettings
             // is on; IndexingSettings also gates PartitionIndexing above.
-            if (state.Options[Option.Data] || state.Options[Option.ODOTableSettings] || state.Options[Option.IndexingSettings])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning])
             {
                 // Lob sub-partitions are compared before any scalar flag is set, and their
                 // combined status is written straight into result; a single differing lob
@@ -208,9 +208,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                     (o1, o2) => new LobPartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref result);
             }
             
-            TablespaceDifferent = (state.Options[Option.Data] || state.Options[Option.PartitionTablespaceSettings]) && ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) && ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
             
-            if (state.Options[Option.Data] || state.Options[Option.TableStorageArgument])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents])
             {
                 var sourceNextExtent = ObjectInSource.NextExtent;
                 var targetNextExtent = ObjectInTarget.NextExtent;
@@ -221,7 +221,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 NextExtentDifferent = false;
             }
             
-            if (state.Options[Option.Data])
+            if (state.Options[Option.IncludeAllStorage])
             {
                 var sourcePctIncrease = ObjectInSource.PctIncrease;
                 var targetPctIncrease = ObjectInTarget.PctIncrease;
@@ -232,7 +232,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 PctIncreaseDifferent = false;
             }
             
-            if (state.Options[Option.Data] || state.Options[Option.TableStorageArgument])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents])
             {
                 var sourceMinExtents = ObjectInSource.MinExtents;
                 var targetMinExtents = ObjectInTarget.MinExtents;
@@ -243,7 +243,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 MinExtentsDifferent = false;
             }
             
-            if (state.Options[Option.Data] || state.Options[Option.TableStorageArgument])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents])
             {
                 var sourceMaxExtents = ObjectInSource.MaxExtents;
                 var targetMaxExtents = ObjectInTarget.MaxExtents;
@@ -254,7 +254,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 MaxExtentsDifferent = false;
             }
             
-            if (state.Options[Option.Data])
+            if (state.Options[Option.IncludeAllStorage])
             {
                 var sourceFreeLists = ObjectInSource.FreeLists;
                 var targetFreeLists = ObjectInTarget.FreeLists;
@@ -265,7 +265,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 FreeListsDifferent = false;
             }
             
-            if (state.Options[Option.Data])
+            if (state.Options[Option.IncludeAllStorage])
             {
                 var sourceFreelistGroups = ObjectInSource.FreelistGroups;
                 var targetFreelistGroups = ObjectInTarget.FreelistGroups;
@@ -276,9 +276,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 FreelistGroupsDifferent = false;
             }
             
-            BufferPoolDifferent = state.Options[Option.Data] && ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
             
-            if (state.Options[Option.Data] || state.Options[Option.PartitionLoggingSettings])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging])
             {
                 var sourceLogging = ObjectInSource.Logging;
                 var targetLogging = ObjectInTarget.Logging;

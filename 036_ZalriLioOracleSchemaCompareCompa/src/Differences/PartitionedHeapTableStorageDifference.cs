@@ -30,7 +30,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // NoStorage overrides every option that brings the caller here, so LOB partitions add
             // nothing to the status even when PartitionedStorage is set. The LobPartitions list
             // then stays empty.
-            if (state.Options[Option.NoStorage])
+            if (state.Options[Option.IgnoreLobStorage])
                 return false;
             return Utils.CompareCollections(lobPartitionsSource, lobPartitionsTarget, LobPartitions, (o1, o2) => new LobPartitionDifference(((IDifference)this).Comparison, o1, o2), state) != ComparisonStatus.Equal;
         }
@@ -54,7 +54,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // Only the count of template subpartitions is checked here, and only under
             // PartitioningKeys. The template contents are compared as a collection in
             // CompareProperties under PartitionedStorage or PartitioningKeys.
-            if (state.Options.HasStorageOption(Option.PartitioningKeys) && ObjectInSource.SubpartitionTemplate.SubpartitionCount != ObjectInTarget.SubpartitionTemplate.SubpartitionCount)
+            if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning) && ObjectInSource.SubpartitionTemplate.SubpartitionCount != ObjectInTarget.SubpartitionTemplate.SubpartitionCount)
             {
                 SubpartitionTemplateCountDifferent = true;
                 s = ComparisonStatus.Different;
@@ -115,55 +115,55 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // min and max extents, and ConcurrencyOptions for IniTrans. When its gate is off, a
             // flag stays false however the values differ.
             ReferencePartitionKeyDifferent = (
-                state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys]
+                state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]
                 ) && ObjectInSource.ReferencePartitionKey != ObjectInTarget.ReferencePartitionKey;
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 Utils.SetParentComparisonStatus(Utils.CompareCollections(ObjectInSource.Partitions, ObjectInTarget.Partitions, Partitions, (o1, o2) => new HeapTablePartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 Utils.SetParentComparisonStatus(Utils.CompareCollections(ObjectInSource.SubpartitionTemplate, ObjectInTarget.SubpartitionTemplate, SubpartitionTemplate, (o1, o2) => new SubpartitionDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
-            IsAutomaticDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys]) && ObjectInSource.IsAutomatic != ObjectInTarget.IsAutomatic;
+            IsAutomaticDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.IsAutomatic != ObjectInTarget.IsAutomatic;
             PartitioningTypeDifferent = (
-                state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys]
+                state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]
                 ) && ObjectInSource.PartitioningType != ObjectInTarget.PartitioningType;
             SubpartitioningTypeDifferent = (
-                state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys]
+                state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]
                 ) && ObjectInSource.SubpartitioningType != ObjectInTarget.SubpartitioningType;
             // When the gate is off, this flag keeps whatever value it already had rather than
             // being reset to false. The same applies to SubpartitionFieldsDifferent and
             // RangeTableSpacesDifferent below.
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 PartitionFieldsDifferent = !Utils.CollectionsEqual(ObjectInSource.PartitionFields, ObjectInTarget.PartitionFields);
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 SubpartitionFieldsDifferent = !Utils.CollectionsEqual(ObjectInSource.SubpartitionFields, ObjectInTarget.SubpartitionFields);
-            RangeIntervalExpressionDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitioningKeys]) && ObjectInSource.RangeIntervalExpression != ObjectInTarget.RangeIntervalExpression;
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.TableLayout])
+            RangeIntervalExpressionDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]) && ObjectInSource.RangeIntervalExpression != ObjectInTarget.RangeIntervalExpression;
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace])
                 RangeTableSpacesDifferent = !Utils.CollectionsEqual(ObjectInSource.RangeTableSpaces, ObjectInTarget.RangeTableSpaces);
             // The casts to int? make the comparison null-aware. If only one side has a value, the
             // flag is set; if both are null, it is not.
-            PctFreeDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.PartitionLocalLobStorage]) &&
+            PctFreeDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree]) &&
                                (int?)ObjectInSource.PctFree != (int?)ObjectInTarget.PctFree;
-            PctUsedDifferent = state.Options[Option.PartitionedStorage] &&
+            PctUsedDifferent = state.Options[Option.IncludeAllStorage] &&
                                (int?)ObjectInSource.PctUsed != (int?)ObjectInTarget.PctUsed;
-            IniTransDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.ConcurrencyOptions]) &&
+            IniTransDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans]) &&
                                (int?)ObjectInSource.IniTrans != (int?)ObjectInTarget.IniTrans;
             // LOB partitions have a wider gate than the other collections and also accept
             // LobPartitionLocalLobStorage. SetLobPartitionsDifferences still applies its own
             // NoStorage check.
-            if (state.Options[Option.PartitionedStorage] || state.Options[Option.LobPartitionLocalLobStorage] || state.Options[Option.PartitioningKeys])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning])
                 Utils.SetParentComparisonStatus(SetLobPartitionsDifferences(ObjectInSource.LobPartitions, ObjectInTarget.LobPartitions, state), ref s);
-            TablespaceDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.TableLayout]) &&
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace]) &&
                                   ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
-            PctIncreaseDifferent = state.Options[Option.PartitionedStorage] &&
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage] &&
                                    (int?)ObjectInSource.PctIncrease != (int?)ObjectInTarget.PctIncrease;
-            MinExtentsDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.Extents]) && ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
-            MaxExtentsDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.Extents]) && ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
-            FreeListsDifferent = state.Options[Option.PartitionedStorage] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
-            FreelistGroupsDifferent = state.Options[Option.PartitionedStorage] && ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
-            BufferPoolDifferent = state.Options[Option.PartitionedStorage] &&
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) && ObjectInSource.MinExtents != ObjectInTarget.MinExtents;
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents]) && ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents;
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.FreeLists != ObjectInTarget.FreeLists;
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage] && ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups;
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage] &&
                                   ObjectInSource.BufferPool != ObjectInTarget.BufferPool;
-            LoggingDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.LoggingAndCaching]) &&
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging]) &&
                                ObjectInSource.Logging != ObjectInTarget.Logging;
-            CompressionLevelDifferent = (state.Options[Option.PartitionedStorage] || state.Options[Option.SourceStorageProperties]) &&
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression]) &&
                                         ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // Collection comparisons can already have set s, so this roll-up only promotes Equal

@@ -1,5 +1,6 @@
 using System;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
+using ObjectPrivilegeColumns = ZalriLio.Oracle.SchemaCompare.ObjectModel.ObjPrivRelevantColumns;
 
 namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 {

@@ -32,7 +32,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         {
             // Without the SegmentStorageNextExtent storage option, NextExtent is ignored and the
             // status is left untouched.
-            if (!state.Options.HasStorageOption(Option.SegmentStorageNextExtent))
+            if (!state.Options.HasStorageOption(Option.IncludeStorageExtents))
                 return false;
 
             var sourceValue = diff.ObjectInSource.NextExtent;
@@ -89,21 +89,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
             // SegmentStoragePctFree acts as a general switch. It enables nearly every check below,
             // while the narrower options each enable only their own property.
-            PctFreeDifferent = state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStoragePhysicalPropertiesPctFree]
+            PctFreeDifferent = state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePctFree]
                 ? (int?)ObjectInSource.PctFree != (int?)ObjectInTarget.PctFree
                 : false;
 
-            PctUsedDifferent = state.Options[Option.SegmentStoragePctFree]
+            PctUsedDifferent = state.Options[Option.IncludeAllStorage]
                 ? (int?)ObjectInSource.PctUsed != (int?)ObjectInTarget.PctUsed
                 : false;
 
-            IniTransDifferent = state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStorageConcurrentTransactions]
+            IniTransDifferent = state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageIniTrans]
                 ? (int?)ObjectInSource.IniTrans != (int?)ObjectInTarget.IniTrans
                 : false;
             
             // LOB partitions are compared only under one of these three options. When none is set,
             // the list stays empty.
-            if (state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStoragePhysicalPropertiesLobs] || state.Options[Option.SegmentStorageLobPartitions])
+            if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLobs] || state.Options[Option.IncludeStoragePartitioning])
             {
                 // Any differing partition sets the status through the ref parameter, before the
                 // scalar flags are checked.
@@ -112,37 +112,37 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                         (o1, o2) => new LobPartitionDifference(Comparison, o1, o2), state), ref s);
             }
 
-            TablespaceDifferent = (state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStoragePhysicalPropertiesTablespace])
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace])
                 ? ObjectInSource.Tablespace != ObjectInTarget.Tablespace
                 : false;
 
-            PctIncreaseDifferent = state.Options[Option.SegmentStoragePctFree]
+            PctIncreaseDifferent = state.Options[Option.IncludeAllStorage]
                 ? ((int?)ObjectInSource.PctIncrease != (int?)ObjectInTarget.PctIncrease)
                 : false;
             
             // MinExtents and MaxExtents are also enabled by the NextExtent option, because they
             // belong to the same extent settings.
-            MinExtentsDifferent = (state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStorageNextExtent])
+            MinExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents])
                 ? ObjectInSource.MinExtents != ObjectInTarget.MinExtents
                 : false;
 
-            MaxExtentsDifferent = (state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStorageNextExtent])
+            MaxExtentsDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageExtents])
                 ? ObjectInSource.MaxExtents != ObjectInTarget.MaxExtents
                 : false;
 
-            FreeListsDifferent = state.Options[Option.SegmentStoragePctFree]
+            FreeListsDifferent = state.Options[Option.IncludeAllStorage]
                 ? ObjectInSource.FreeLists != ObjectInTarget.FreeLists
                 : false;
 
-            FreelistGroupsDifferent = state.Options[Option.SegmentStoragePctFree]
+            FreelistGroupsDifferent = state.Options[Option.IncludeAllStorage]
                 ? ObjectInSource.FreelistGroups != ObjectInTarget.FreelistGroups
                 : false;
 
-            BufferPoolDifferent = state.Options[Option.SegmentStoragePctFree]
+            BufferPoolDifferent = state.Options[Option.IncludeAllStorage]
                 ? ObjectInSource.BufferPool != ObjectInTarget.BufferPool
                 : false;
 
-            LoggingDifferent = (state.Options[Option.SegmentStoragePctFree] || state.Options[Option.SegmentStoragePhysicalPropertiesPartitions])
+            LoggingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageLogging])
                 ? ObjectInSource.Logging != ObjectInTarget.Logging
                 : false;
 

@@ -24,7 +24,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         /// </summary>
         static bool IsLastNumberDifferent(decimal a, decimal b, ComparisonState state)
         {
-            if (state.Options[Option.SequenceLastNumber])
+            if (state.Options[Option.IgnoreSequenceCurrentValue])
                 return false;
 
             return a != b;
@@ -36,7 +36,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         /// </summary>
         static bool IsIncrementByDifferent(decimal a, decimal b, ComparisonState state)
         {
-            if (state.Options[Option.SequenceIncrementBy])
+            if (state.Options[Option.IgnoreSequenceIncrementBy])
                 return false;
 
             return a != b;
@@ -47,7 +47,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         /// </summary>
         static bool IsMinValueDifferent(decimal a, decimal b, ComparisonState state)
         {
-            if (state.Options[Option.SequenceMinValue])
+            if (state.Options[Option.IgnoreSequenceMinValue])
                 return false;
 
             return a != b;
@@ -58,7 +58,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
         /// </summary>
         static bool IsMaxValueDifferent(decimal a, decimal b, ComparisonState state)
         {
-            if (state.Options[Option.SequenceMaxValue])
+            if (state.Options[Option.IgnoreSequenceMaxValue])
                 return false;
 
             return a != b;

@@ -82,15 +82,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             ComparisonStatus result = ComparisonStatus.Equal;
 
             // Determine whether/not the names are different.
-            ValueDifferent = state.Options[Option.IncludeSubpartitionName]
+            ValueDifferent = state.Options[Option.IncludeAllStorage]
                 && ObjectInSource.Value != ObjectInTarget.Value;
 
             // Determine whether/not the tablespaces are different.
-            TablespaceDifferent = (state.Options[Option.IncludeSubpartitionName] || state.Options[Option.IncludeSubpartition])
+            TablespaceDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageTablespace])
                 && ObjectInSource.Tablespace != ObjectInTarget.Tablespace;
 
             // Determine whether/not the partition indexing are different.
-            PartitionIndexingDifferent = (state.Options[Option.IncludeSubpartitionName] || state.Options[Option.IncludePartitionIndex])
+            PartitionIndexingDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                && ObjectInSource.PartitionIndexing != ObjectInTarget.PartitionIndexing;
 
             // Determine whether/not the infmemory are different.
@@ -109,7 +109,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             InMemoryDuplicateDifferent = ObjectInSource.InMemoryDuplicate != ObjectInTarget.InMemoryDuplicate;
 
             // Determine whether/not the compressionlevel are different.
-            CompressionLevelDifferent = (state.Options[Option.IncludeSubpartitionName] || state.Options[Option.IncludeObjectCompression])
+            CompressionLevelDifferent = (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStorageCompression])
                && ObjectInSource.CompressionLevel != ObjectInTarget.CompressionLevel;
 
             // Check if any of the properties are different and so we can differ.

@@ -221,13 +221,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
         }
 
         /// <summary>
-        /// This sets up the column pairing that the later steps depend on. The IgnoreVirtualColumns
+        /// This sets up the column pairing that the later steps depend on. The DetectRenamedColumns
         /// option is read once here and may be overridden for index-organized tables.
         /// </summary>
         private void PreBothComparison(ComparisonState state, ref ComparisonStatus s) {
-            var ignoreVirtualColumns = state.Options[Option.IgnoreVirtualColumns];
-            // In an index-organized table on either side, virtual columns are always compared,
-            // whatever the option says.
+            var ignoreVirtualColumns = state.Options[Option.DetectRenamedColumns];
+            // In an index-organized table on either side, columns are matched by name only (no
+            // rename detection), whatever the option says.
             if (ObjectInSource.TableOrganization == TableOrganization.Index || ObjectInTarget.TableOrganization == TableOrganization.Index) {
                 ignoreVirtualColumns = false;
             }
@@ -345,7 +345,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences {
             // A row movement difference is ignored for temporary tables unless partitioning is
             // among the active storage options.
             if (ObjectInSource.RowMovement != ObjectInTarget.RowMovement) {
-                if (ObjectInSource.TableOrganization != TableOrganization.Temporary) {
+                if (ObjectInSource.TableOrganization != TableOrganization.External) {
                     RowMovementDifferent = true;
                 }
                 if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning)) {

@@ -93,7 +93,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 					// Grants are dropped only when exactly one side is Oracle 12c or later; the
 					// XOR keeps pairs where both or neither are. Such a grant is not added to
 					// diffs and cannot set areDifferent.
-					if ((source ?? target).PrivilegeType == ObjectPrivilegeType.Grant
+					if ((source ?? target).PrivilegeType == ObjectPrivilegeType.InheritPrivileges
 						&& (sourceCompatibility >= DatabaseVersion.TwelveC ^ targetCompatibility >= DatabaseVersion.TwelveC))
 					{
 						// this one is not compatible, skip

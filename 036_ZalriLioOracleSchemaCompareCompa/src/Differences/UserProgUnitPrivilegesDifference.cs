@@ -19,9 +19,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
       // result is always "not different".
       if (!state.Options[Option.IncludeProgUnitPermissions])
         return false;
-      // Only privileges scripted as accessible-by take part; all others are ignored on both sides.
-      sourcePrivileges = sourcePrivileges.Where(a => a.ScriptAs == PrivScriptAs.SCRIPT_ACCESSIBLE_BY);
-      targetPrivileges = targetPrivileges.Where(a => a.ScriptAs == PrivScriptAs.SCRIPT_ACCESSIBLE_BY);
+      // Only privileges scripted as a plain grant take part; all others are ignored on both sides.
+      sourcePrivileges = sourcePrivileges.Where(a => a.ScriptAs == PrivScriptAs.Grant);
+      targetPrivileges = targetPrivileges.Where(a => a.ScriptAs == PrivScriptAs.Grant);
 
       // Full outer join: each source privilege pairs with its equal target one or with null, and
       // vice versa; Union drops the pairs found from both sides, so a privilege present in both

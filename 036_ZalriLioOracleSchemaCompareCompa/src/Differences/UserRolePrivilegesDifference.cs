@@ -27,10 +27,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 return false;
             }
             
-            // Only grants with ScriptAs None take part; grants scripted another way are left out
+            // Only grants with ScriptAs Grant take part; grants scripted another way are left out
             // of both sides before pairing.
-            Item1 = Item1.Where(a => a.ScriptAs == PrivScriptAs.None);
-            Item2 = Item2.Where(a => a.ScriptAs == PrivScriptAs.None);
+            Item1 = Item1.Where(a => a.ScriptAs == PrivScriptAs.Grant);
+            Item2 = Item2.Where(a => a.ScriptAs == PrivScriptAs.Grant);
 
             // Full outer join built from two left joins: source-to-target pairs with null target,
             // then target-to-source pairs with null source. Matching uses the privilege objects'

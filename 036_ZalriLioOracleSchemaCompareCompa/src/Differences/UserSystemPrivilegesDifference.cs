@@ -29,10 +29,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 return false;
             }
 
-            // Grants whose ScriptAs is not None are excluded on both sides before version
+            // Grants whose ScriptAs is not Grant are excluded on both sides before version
             // filtering and pairing.
-            privilegesInSource = privilegesInSource.Where(a => a.ScriptAs == PrivScriptAs.None);
-            privilegesInTarget = privilegesInTarget.Where(a => a.ScriptAs == PrivScriptAs.None);
+            privilegesInSource = privilegesInSource.Where(a => a.ScriptAs == PrivScriptAs.Grant);
+            privilegesInTarget = privilegesInTarget.Where(a => a.ScriptAs == PrivScriptAs.Grant);
 
             // Filter out system privileges in Source that are not supported by Target
             if (ObjectInTarget.Database.DatabaseVersion != ObjectInSource.Database.DatabaseVersion)

@@ -229,7 +229,7 @@ namespace ZalriLio.Oracle.Utils
 		/// <summary>
 		/// Normalizes an schema to upper case or exact match
 		/// </summary>
-		public static string NormalizeSchema(string token)
+		public static string NormalizeSchema(this string token)
 		{
 			//if the schema name is quoted between ", we need a exact match
 			if (token.StartsWith("\"", StringComparison.Ordinal) && token.EndsWith("\"", StringComparison.Ordinal) && token.Length >= 2)

@@ -72,7 +72,7 @@ namespace ZalriLio.Oracle.Utils
             return string.Join(separator.ToString(), items);
         }
 
-        public static string GetList<T>(IEnumerable<T> items, Converter<T, string> converter, char separator = ',')
+        public static string GetList<T>(this IEnumerable<T> items, Converter<T, string> converter, char separator = ',')
         {
             if (items == null)
                 throw new ArgumentNullException("items");
@@ -82,7 +82,7 @@ namespace ZalriLio.Oracle.Utils
             return GetList(items.Select(i => converter(i)), separator);
         }
 
-        public static string BuildFullyQualifiedName(string schema, string name)
+        public static string BuildFullyQualifiedName(this string schema, string name)
         {
             // When the schema is blank, the name is returned alone without a leading dot.
             if (String.IsNullOrWhiteSpace(schema))
@@ -166,7 +166,7 @@ namespace ZalriLio.Oracle.Utils
         /// </summary>
         /// <param name="input">The string to convert</param>
         /// <returns>The string with any Environment.NewLine replaced with \n </returns>
-        public static string GetOracleFriendlyString(string input)
+        public static string GetOracleFriendlyString(this string input)
         {
             if (input == null)
             {

@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of IOTPartition that the comparison, scripting and population code reads.
     /// </summary>
-    public interface IIOTPartition
+    public interface IIOTPartition : IIndexPartition
     {
         [Comparison(ComparisonType.Class)] ISegmentStorage OverflowStorage { get; }
     }

@@ -29,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         [Comparison(ComparisonType.Parent)] string ScriptedType { get; }
         [Comparison(ComparisonType.Parent)] bool IsSchemaRequired { get; }
         [Comparison(ComparisonType.Class)] object BindingKey { get; }
-        [Comparison(ComparisonType.Parent)] bool? IsCircular { get; }
+        [Comparison(ComparisonType.Parent)] bool? IsCircular { get; set; }
         [Comparison(ComparisonType.Parent)] bool IsExternal { get; }
         bool IsColumnRelevant(ObjPrivRelevantColumns column);
         string GetScriptedType();

@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// The members of PartitionedIndexStorage that the comparison, scripting and population code reads.
     /// </summary>
-    public interface IPartitionedIndexStorage : IPartitionedStorage
+    public interface IPartitionedIndexStorage : IPartitionedStorage, IIndexStorage
     {
         [Comparison(ComparisonType.Class)] IOrderedKeyedCollection<IIndexPartition> Partitions { get; }
         [Comparison(ComparisonType.Parent)] bool Global { get; }

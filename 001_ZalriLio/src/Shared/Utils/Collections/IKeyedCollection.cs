@@ -11,6 +11,7 @@ namespace ZalriLio.Shared.Utils.Collections
         T this[string key] { get; }
         bool ContainsKey(string key);
         bool TryGetValue(string key, out T value);
+        string GetKey(T item);
     }
 
     /// <summary>

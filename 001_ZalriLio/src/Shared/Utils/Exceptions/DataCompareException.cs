@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace ZalriLio.Shared.Utils.Exceptions
 {
@@ -29,6 +30,10 @@ namespace ZalriLio.Shared.Utils.Exceptions
         public DataCompareException(SensitiveString message, Type originalExceptionType) : this(message)
         {
             OriginalExceptionType = originalExceptionType;
+        }
+
+        protected DataCompareException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
         }
 
         public SensitiveString SensitiveMessage { get; }

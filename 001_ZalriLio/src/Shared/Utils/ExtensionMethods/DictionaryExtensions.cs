@@ -22,6 +22,17 @@ namespace ZalriLio.Shared.Utils.ExtensionMethods
         {
             return dictionary.GetValueOrDefault(key, default(TValue));
         }
+
+        /// <summary>
+        /// Adds each pair of items (none when items is null); a key already present throws.
+        /// </summary>
+        public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> items)
+        {
+            if (items == null)
+                return;
+            foreach (var item in items)
+                dictionary.Add(item.Key, item.Value);
+        }
     }
 }
 

@@ -17,5 +17,11 @@ namespace ZalriLio.Shared.Utils.ExtensionMethods
             foreach (var x in source)
                 yield return x;
         }
+
+        public static void ForEach<T>(this IEnumerable<T> source, System.Action<T> action)
+        {
+            foreach (var x in source)
+                action(x);
+        }
     }
 }
