@@ -11,6 +11,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// </summary>
     public interface IObjectPrivilege
     {
+        [Comparison(ComparisonType.None)] EOPrType PrivilegeTargetType { get; }
         [Comparison(ComparisonType.None)] string Schema { get; }
         [Comparison(ComparisonType.Parent)] string OtherSchema { get; }
         [Comparison(ComparisonType.Parent)] string Grantee { get; }
@@ -28,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         [Comparison(ComparisonType.Parent)] string ScriptedType { get; }
         [Comparison(ComparisonType.Parent)] bool IsSchemaRequired { get; }
         [Comparison(ComparisonType.Class)] object BindingKey { get; }
-        [Comparison(ComparisonType.Parent)] bool? IsCircular { get; }
+        [Comparison(ComparisonType.Parent)] bool? IsCircular { get; set; }
         [Comparison(ComparisonType.Parent)] bool IsExternal { get; }
         bool IsColumnRelevant(ObjPrivRelevantColumns column);
         string GetScriptedType();
