@@ -6,7 +6,7 @@ using System.Text;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.DataCompare.Settings;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Shared.Utils.Logging.Utils;
+using static ZalriLio.Shared.Utils.Utils;
 
 namespace ZalriLio.Oracle.DataCompare
 {

@@ -186,43 +186,43 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 
 		private void LogDependentSchema()
 		{
-			if (!ZalriLio.Shared.Utils.Logging.Utils.Log.Level.HasFlag(LoggingLevel.Verbose))
+			if (!ZalriLio.Shared.Utils.Utils.Log.Level.HasFlag(LogLevel.Verbose))
 			{
 				return;
 			}
-			ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("SynchronizationPlanner, dependent schema:");
+			ZalriLio.Shared.Utils.Utils.Log.Trace("SynchronizationPlanner, dependent schema:");
 			foreach (TableComparisonResult tableResult in m_SynchronizationSettings.ComparisonResult.TableResults)
 			{
 				IHasConstraints directedTargetTable = SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, m_SynchronizationSettings.SynchronizationDirection);
 				foreach (ICheckConstraint checkConstraint in directedTargetTable.CheckConstraints)
 				{
-					ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("CheckConstraints: {0}", checkConstraint);
+					ZalriLio.Shared.Utils.Utils.Log.Trace("CheckConstraints: {0}", checkConstraint);
 				}
 				foreach (IIndexConstraint indexConstraint in directedTargetTable.IndexConstraints)
 				{
-					ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("IndexConstraints: {0}", indexConstraint);
+					ZalriLio.Shared.Utils.Utils.Log.Trace("IndexConstraints: {0}", indexConstraint);
 				}
 			}
 		}
 
 		private void LogSyncPlan()
 		{
-			if (!ZalriLio.Shared.Utils.Logging.Utils.Log.Level.HasFlag(LoggingLevel.Verbose))
+			if (!ZalriLio.Shared.Utils.Utils.Log.Level.HasFlag(LogLevel.Verbose))
 			{
 				return;
 			}
-			ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("SynchronizationPlanner, created plan: Direction={0}, Actions.Count={1}, RollBackActions.Count={2}, Warnings.Count={3}", m_SynchronizationSettings.SynchronizationDirection, m_Plan.Actions.Count, m_Plan.RollbackActions.Count, m_Plan.SyncWarnings.Count);
+			ZalriLio.Shared.Utils.Utils.Log.Trace("SynchronizationPlanner, created plan: Direction={0}, Actions.Count={1}, RollBackActions.Count={2}, Warnings.Count={3}", m_SynchronizationSettings.SynchronizationDirection, m_Plan.Actions.Count, m_Plan.RollbackActions.Count, m_Plan.SyncWarnings.Count);
 			foreach (ISynchronizationAction action in m_Plan.Actions)
 			{
-				ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("Actions: {0}", action);
+				ZalriLio.Shared.Utils.Utils.Log.Trace("Actions: {0}", action);
 			}
 			foreach (ISynchronizationAction action2 in m_Plan.RollbackActions)
 			{
-				ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("RollBackActions: {0}", action2);
+				ZalriLio.Shared.Utils.Utils.Log.Trace("RollBackActions: {0}", action2);
 			}
 			foreach (var syncWarning in m_Plan.SyncWarnings)
 			{
-				ZalriLio.Shared.Utils.Logging.Utils.Log.Trace("Warnings: {0}", syncWarning);
+				ZalriLio.Shared.Utils.Utils.Log.Trace("Warnings: {0}", syncWarning);
 			}
 		}
 
@@ -382,9 +382,9 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 									select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_SourceSortIdentifier)).ToList();
 			var list2 = (from columnPair in columns
 									 select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_TargetSortIdentifier)).ToList();
-			using (RowComparisonResultView rowComparisonResultView = tableResult.GetView(RowComparisonResultType.Unknown, SortMode.Unidirectional, list))
+			using (RowComparisonResultView rowComparisonResultView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Unidirectional, list))
 			{
-				using (RowComparisonResultView rowComparisonResultView2 = tableResult.GetView(RowComparisonResultType.Unknown, SortMode.Unidirectional, list2))
+				using (RowComparisonResultView rowComparisonResultView2 = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Unidirectional, list2))
 				{
 					IEnumerator<RowComparisonResult> enumerator = rowComparisonResultView.GetEnumerator();
 					IEnumerator<RowComparisonResult> enumerator2 = rowComparisonResultView2.GetEnumerator();

@@ -59,42 +59,42 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
         /// <summary>
         /// Forward returns the table's source; any other direction returns its target.
         /// </summary>
-        public static IHasConstraints GetDirectedSourceTable(ReadOnlyTableComparisonSettings readOnlyTableSettings, SynchronizationDirection synchronizationDirection)
+        public static IHasConstraints GetDirectedSourceTable(this ReadOnlyTableComparisonSettings readOnlyTableSettings, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? readOnlyTableSettings.SourceTable : readOnlyTableSettings.TargetTable;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? readOnlyTableSettings.SourceTable : readOnlyTableSettings.TargetTable;
         }
 
-        public static IHasConstraints GetDirectedTargetTable(ReadOnlyTableComparisonSettings readOnlyTableSettings, SynchronizationDirection synchronizationDirection)
+        public static IHasConstraints GetDirectedTargetTable(this ReadOnlyTableComparisonSettings readOnlyTableSettings, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? readOnlyTableSettings.TargetTable : readOnlyTableSettings.SourceTable;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? readOnlyTableSettings.TargetTable : readOnlyTableSettings.SourceTable;
         }
 
         /// <summary>
         /// Only Forward keeps the columns as stored; any other direction value is treated like
         /// Reverse.
         /// </summary>
-        public static IColumn GetDirectedSourceColumn(ReadOnlyColumnComparisonSettings readOnlyColumnSettings, SynchronizationDirection synchronizationDirection)
+        public static IColumn GetDirectedSourceColumn(this ReadOnlyColumnComparisonSettings readOnlyColumnSettings, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? readOnlyColumnSettings.SourceColumn : readOnlyColumnSettings.TargetColumn ;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? readOnlyColumnSettings.SourceColumn : readOnlyColumnSettings.TargetColumn ;
         }
 
-        public static IColumn GetDirectedTargetColumn(ReadOnlyColumnComparisonSettings readOnlyColumnSettings, SynchronizationDirection synchronizationDirection)
+        public static IColumn GetDirectedTargetColumn(this ReadOnlyColumnComparisonSettings readOnlyColumnSettings, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? readOnlyColumnSettings.TargetColumn : readOnlyColumnSettings.SourceColumn;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? readOnlyColumnSettings.TargetColumn : readOnlyColumnSettings.SourceColumn;
         }
 
         /// <summary>
         /// Picks the cell value from the side being deployed from. The value can be null when the
         /// row exists on only one side.
         /// </summary>
-        public static IComparable GetDirectedSourceValue(CellComparisonResult cellResult, SynchronizationDirection synchronizationDirection)
+        public static IComparable GetDirectedSourceValue(this CellComparisonResult cellResult, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? cellResult.SourceValue : cellResult.TargetValue;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? cellResult.SourceValue : cellResult.TargetValue;
         }
 
-        public static IComparable GetDirectedTargetValue(CellComparisonResult cellResult, SynchronizationDirection synchronizationDirection)
+        public static IComparable GetDirectedTargetValue(this CellComparisonResult cellResult, SynchronizationDirection synchronizationDirection)
         {
-            return synchronizationDirection == SynchronizationDirection.Forward ? cellResult.TargetValue : cellResult.SourceValue;
+            return synchronizationDirection == SynchronizationDirection.Forwards ? cellResult.TargetValue : cellResult.SourceValue;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.DataCompare.Results;
@@ -183,11 +184,11 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
             List<string> deprecatedVersions = new List<string>();
             // Any version up to and including 10g counts as deprecated, and either side alone is
             // enough to raise one combined warning.
-            if (sourceDatabase != null && sourceDatabase.DatabaseVersion <= OracleVersion.Oracle10g)
+            if (sourceDatabase != null && sourceDatabase.DatabaseVersion <= DatabaseVersion.TenG2)
             {
                 deprecatedVersions.Add(sourceDatabase.Identifier.ToString());
             }
-            if (targetDatabase != null && targetDatabase.DatabaseVersion <= OracleVersion.Oracle10g)
+            if (targetDatabase != null && targetDatabase.DatabaseVersion <= DatabaseVersion.TenG2)
             {
                 deprecatedVersions.Add(targetDatabase.Identifier.ToString());
             }

@@ -192,7 +192,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
 
             switch (row.ComparisonResultType)
             {
-                case RowComparisonResultType.Match:
+                case RowComparisonResultType.Identical:
                     result = GetSourceRow(row);
                     break;
                 case RowComparisonResultType.SourceOnly:
@@ -203,7 +203,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
                     if (TargetRowIncluded(row, actDel))
                         result = GetTargetRow(row);
                     break;
-                case RowComparisonResultType.Mismatch:
+                case RowComparisonResultType.Different:
                     result = SourceRowIncluded(row, actUpd) ? GetSourceRow(row) : GetTargetRow(row);
                     break;
                 default:

@@ -39,8 +39,8 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
                 // Under TargetToSource the source schemas are the ones modified, so the "Run this
                 // script on" list uses the source tables and the "synchronize with" list uses the
                 // target tables.
-                var direction = synchronizationPlan.Direction == SynchronizationDirection.TargetToSource ? MappingType.Source : MappingType.Target;
-                var reverseDirection = synchronizationPlan.Direction == SynchronizationDirection.TargetToSource ? MappingType.Target : MappingType.Source;
+                var direction = synchronizationPlan.Direction == SynchronizationDirection.Reverse ? MappingType.Source : MappingType.Target;
+                var reverseDirection = synchronizationPlan.Direction == SynchronizationDirection.Reverse ? MappingType.Target : MappingType.Source;
                 m_PlSqlScripter.AppendSql("--\r\n");
                 m_PlSqlScripter.AppendSql("-- Run this script on: (these schemas will be modified)\r\n");
                 m_PlSqlScripter.AppendSql("--\r\n");

@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
                     text.Append(targetColumn.FullyQualifiedName);
                     CellComparisonResult cellResult = rowComparisonResult.CellResults[resultValueIndex];
 
-                    IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.RowInSource) ? cellResult.SourceValue : cellResult.TargetValue;
+                    IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.SourceOnly) ? cellResult.SourceValue : cellResult.TargetValue;
                     if (value == null)
                     {
                         text.Append(" IS NULL");
@@ -153,7 +153,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
 
                     CellComparisonResult cellResult = rowComparisonResult.CellResults[resultValueIndex];
 
-                    IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.RowInSource) ? cellResult.SourceValue : cellResult.TargetValue;
+                    IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.SourceOnly) ? cellResult.SourceValue : cellResult.TargetValue;
                     if (value == null)
                     {
                         nullColumns.Add(i);
@@ -179,7 +179,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
             {
                 
                 CellComparisonResult cellResult = rowComparisonResult.CellResults[resultValueIndex];
-                IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.RowInSource) ? cellResult.SourceValue : cellResult.TargetValue;
+                IComparable value = (rowComparisonResult.ComparisonResultType == RowComparisonResultType.SourceOnly) ? cellResult.SourceValue : cellResult.TargetValue;
                 if (value == null)
                 {
                     nullColumns.Add(resultValueIndex);
