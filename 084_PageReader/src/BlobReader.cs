@@ -1,3 +1,4 @@
+namespace ZalriLio.SqlPrompt.PageReader {
 using System;
 using System.Data.SqlClient;
 
@@ -100,4 +101,5 @@ sealed class BlobReader : PageReaderBase
             Type = BitConverter.ToUInt16(pageBytes, dataOffset + 12);
         }
     }
+}
 }

@@ -1,3 +1,4 @@
+namespace ZalriLio.SqlPrompt.PageReader {
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -387,4 +388,5 @@ class InteriorPage : IndexPage
     {
         get { return this.InteriorSchema; }
     }
+}
 }

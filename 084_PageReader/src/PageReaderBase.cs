@@ -1,3 +1,4 @@
+namespace ZalriLio.SqlPrompt.PageReader {
 using System;
 
 /// <summary>
@@ -57,4 +58,5 @@ abstract class PageReaderBase
         allocUnitID = new AllocationUnitRef(ph.m_type, ph.lsn);
         return ph;
     }
+}
 }

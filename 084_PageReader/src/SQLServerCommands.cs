@@ -1,3 +1,4 @@
+namespace ZalriLio.SqlPrompt.PageReader {
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -589,4 +590,5 @@ internal struct RowId
     /// Wrapper on the NULL textpointer, i.e. page 0x00000000, slot 0
     /// </summary>
     public static readonly RowId Empty = new RowId(PageId.Zero, 0);
+}
 }
