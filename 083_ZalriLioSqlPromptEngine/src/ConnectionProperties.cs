@@ -265,7 +265,7 @@ namespace ZalriLio.SqlPrompt.Engine
             m_useIntegratedSecurity = source.m_useIntegratedSecurity;
         }
 
-        private static readonly log4net.ILog log = LogService.GetLogger("ZalriLio.SqlPrompt.Engine.ConnectionProperties");
+        private static readonly log4net.ILog log = Metadata.Logging.LogService.GetLogger("ZalriLio.SqlPrompt.Engine.ConnectionProperties");
         private static readonly System.Resources.ResourceManager rm = new System.Resources.ResourceManager(typeof(ConnectionProperties));
 
         #region Initialisation Helpers

@@ -281,7 +281,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
 
         public string ToXml()
         {
-            return XmlSpit.GetXml( this );
+            return XmlSpitterHelper.ToXml( this );
         }
     }
 }

@@ -263,7 +263,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 _blacklistedTables.Add(serverName, set);
             }
 
-            set.Add(databaseName);
+            set.DoAdd(databaseName);
 
             FireDatabaseBlacklistedEvent(serverName, databaseName);
         }
@@ -438,7 +438,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
             if (set == null)
                 return;
 
-            set.Remove(databaseName);
+            set.DoRemove(databaseName);
             // Drops the set once it carries no blacklisting, so HasBlacklistedDatabases turns
             // false for the server.
             if (set.Count == 0 && !set.IsWholeServerBlacklisted)
@@ -534,7 +534,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
 
         public string ToXml()
         {
-            return XmlSpitterUtils.ToXml(this);
+            return XmlSpitterHelper.ToXml(this);
         }
 
         #endregion
