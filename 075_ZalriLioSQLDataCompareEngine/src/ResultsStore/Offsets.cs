@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using ZalriLio.DalbeBex.Engine.IO;
+using ZalriLio.Shared.Utils;
 using System.Runtime.CompilerServices;
 using System.IO.Compression;
 using ZalriLio.Legacy.LZ;

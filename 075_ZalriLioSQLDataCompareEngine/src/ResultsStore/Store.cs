@@ -12,6 +12,7 @@ using Microsoft.Win32.SafeHandles;
 using ZalriLio.Legacy.LZ;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.IO;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 {

@@ -11,6 +11,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 
     using ZalriLio.DalbeBex.Engine;
     using ZalriLio.DalbeBex.Engine.IO;
+    using ZalriLio.Shared.Utils;
     using ZalriLio.Legacy.ProgressTasks;
 
     using System.Data.SqlTypes;

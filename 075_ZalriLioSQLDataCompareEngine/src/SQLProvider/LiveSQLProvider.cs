@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Text;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.IO;
+using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.SQL;
 
 namespace ZalriLio.SQLDataCompare.Engine.SQLProvider

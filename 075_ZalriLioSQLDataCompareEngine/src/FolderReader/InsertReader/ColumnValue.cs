@@ -56,10 +56,10 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
                     BuiltInDataType = BuiltInDataType.TinyInt;
                     break;
                 case 1218:
-                    BuiltInDataType = BuiltInDataType.Float_BuiltIn;
+                    BuiltInDataType = BuiltInDataType.Float;
                     break;
                 default:
-                    BuiltInDataType = BuiltInDataType.Sql_Variant;
+                    BuiltInDataType = BuiltInDataType.SqlVariant;
                     break;
             }
         }

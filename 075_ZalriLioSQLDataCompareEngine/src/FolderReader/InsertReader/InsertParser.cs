@@ -82,28 +82,28 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
             s_NamesToTypes["float"] = BuiltInDataType.Float;
             s_NamesToTypes["geography"] = BuiltInDataType.Geography;
             s_NamesToTypes["geometry"] = BuiltInDataType.Geometry;
-            s_NamesToTypes["hierarchyid"] = BuiltInDataType.HierarchyId;
+            s_NamesToTypes["hierarchyid"] = BuiltInDataType.HierarchyID;
             s_NamesToTypes["image"] = BuiltInDataType.Image;
-            s_NamesToTypes["int"] = BuiltInDataType.Integer;
-            s_NamesToTypes["integer"] = BuiltInDataType.Integer;
+            s_NamesToTypes["int"] = BuiltInDataType.Int;
+            s_NamesToTypes["integer"] = BuiltInDataType.Int;
             s_NamesToTypes["money"] = BuiltInDataType.Money;
-            s_NamesToTypes["nchar"] = BuiltInDataType.Nchar;
-            s_NamesToTypes["ntext"] = BuiltInDataType.Ntext;
+            s_NamesToTypes["nchar"] = BuiltInDataType.NChar;
+            s_NamesToTypes["ntext"] = BuiltInDataType.NText;
             s_NamesToTypes["numeric"] = BuiltInDataType.Numeric;
-            s_NamesToTypes["nvarchar"] = BuiltInDataType.Nvarchar;
+            s_NamesToTypes["nvarchar"] = BuiltInDataType.NVarChar;
             s_NamesToTypes["real"] = BuiltInDataType.Real;
-            s_NamesToTypes["rowversion"] = BuiltInDataType.Rowversion;
-            s_NamesToTypes["smalldatetime"] = BuiltInDataType.Smalldatetime;
+            s_NamesToTypes["rowversion"] = BuiltInDataType.TimeStamp;
+            s_NamesToTypes["smalldatetime"] = BuiltInDataType.SmallDateTime;
             s_NamesToTypes["smallint"] = BuiltInDataType.SmallInt;
-            s_NamesToTypes["smallmoney"] = BuiltInDataType.Smallmoney;
+            s_NamesToTypes["smallmoney"] = BuiltInDataType.SmallMoney;
             s_NamesToTypes["sql_variant"] = BuiltInDataType.SqlVariant;
             s_NamesToTypes["table"] = BuiltInDataType.Table;
             s_NamesToTypes["text"] = BuiltInDataType.Text;
             s_NamesToTypes["time"] = BuiltInDataType.Time;
-            s_NamesToTypes["timestamp"] = BuiltInDataType.Rowversion;
-            s_NamesToTypes["tinyint"] = BuiltInDataType.Tinyint;
-            s_NamesToTypes["varbinary"] = BuiltInDataType.Varbinary;
-            s_NamesToTypes["varchar"] = BuiltInDataType.Varchar;
+            s_NamesToTypes["timestamp"] = BuiltInDataType.TimeStamp;
+            s_NamesToTypes["tinyint"] = BuiltInDataType.TinyInt;
+            s_NamesToTypes["varbinary"] = BuiltInDataType.VarBinary;
+            s_NamesToTypes["varchar"] = BuiltInDataType.VarChar;
             s_NamesToTypes["uniqueidentifier"] = BuiltInDataType.UniqueIdentifier;
             s_NamesToTypes["xml"] = BuiltInDataType.Xml;
             s_NamesToTypes["sysname"] = BuiltInDataType.SysName;
@@ -624,18 +624,18 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
             // precision.
             if (!s_NamesToTypes.TryGetValue(m_Current.Value, out columnValue.BuiltInDataType))
             {
-                columnValue.BuiltInDataType = BuiltInDataType.None;
+                columnValue.BuiltInDataType = BuiltInDataType.NotBuiltin;
             }
 
 
             switch (columnValue.BuiltInDataType)
             {
                 case BuiltInDataType.Char:
-                case BuiltInDataType.Varchar:
-                case BuiltInDataType.Nvarchar:
+                case BuiltInDataType.VarChar:
+                case BuiltInDataType.NVarChar:
                 case BuiltInDataType.Binary:
-                case BuiltInDataType.Varbinary:
-                case BuiltInDataType.Nchar:
+                case BuiltInDataType.VarBinary:
+                case BuiltInDataType.NChar:
                     if (Accept(LexicalTokenType.LP))
                     {
                         if (Accept(LexicalTokenType.INT))
