@@ -1,0 +1,44 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Issue 13: the table-data comparison engine (075).</summary>
+    public class DataCompareTests
+    {
+        /// <summary>Job 1's scripts-folder rows: the insert parser reads a data script's rows, with the
+        /// UPDATE .WRITE that extends a row; an UPDATE of another table is refused.</summary>
+        [Fact]
+        public void TheInsertParserReadsTheRowsOfADataScript()
+        {
+            const string script =
+                "SET IDENTITY_INSERT [dbo].[Customers] ON\r\n" +
+                "INSERT INTO [dbo].[Customers] ([ID], [Name], [Balance], [Notes]) VALUES (1, N'Ann', -12.50, NULL)\r\n" +
+                "INSERT INTO [dbo].[Customers] ([ID], [Name], [Balance], [Notes]) VALUES (2, N'Bo' + N'b', 3.25, N'x')\r\n" +
+                "UPDATE [dbo].[Customers] SET [Notes].WRITE(N'yz',NULL,NULL) WHERE [ID]=2\r\n";
+            var parser = new InsertParser(new InsertLexer(new StringReader(script), Encoding.Unicode));
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal("dbo", parser.Schema);
+            Assert.Equal("Customers", parser.Table);
+            Assert.Equal(new[] { "ID", "Name", "Balance", "Notes" }, parser.Columns);
+            Assert.Equal("1", parser.Values[0].Value);
+            Assert.Equal("Ann", parser.Values[1].Value);
+            Assert.True(parser.Values[2].IsNegative);
+            Assert.Equal("12.50", parser.Values[2].Value);
+            Assert.True(parser.Values[3].IsNull);
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal(new[] { "2", "Bob", "3.25", "xyz" }, parser.Values.Select(v => v.Value));
+            Assert.False(parser.ParseDataCompareStatement());
+
+            var wrongTable = new InsertParser(new InsertLexer(new StringReader(
+                "INSERT INTO [dbo].[A] ([ID], [T]) VALUES (1, N'a')\r\nUPDATE [dbo].[B] SET [T].WRITE(N'b',NULL,NULL) WHERE [ID]=1"), Encoding.Unicode));
+            var error = Assert.Throws<ParseException>(() => wrongTable.ParseDataCompareStatement());
+            Assert.Contains("not applied to the same table", error.Message);
+        }
+    }
+}
