@@ -114,7 +114,7 @@ namespace ZalriLio.SQLDataCompare.Engine
     }
     
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    public struct SelectTableEvent : ZalriLio.Shared.Utils.IO.Serialization.IZalriLioSerializable
+    public struct SelectTableEvent : ZalriLio.Legacy.Serialization.IZalriLioSerializable
     {
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public ZalriLio.SQLDataCompare.Engine.SelectTableEventAction action;
@@ -128,7 +128,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             this.data = data;
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-        public bool Deserialize(int nVersionId, ZalriLio.Shared.Utils.IO.Serialization.ISerializeFormatter obj)
+        public bool Deserialize(int nVersionId, ZalriLio.Legacy.Serialization.ISerializeFormatter obj)
         {
             bool result = false;
             // Only format version 1 is understood. For any other version the method returns false
@@ -222,7 +222,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             return result;
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-        public void Serialize(ZalriLio.Shared.Utils.IO.Serialization.ISerializeFormatter obj)
+        public void Serialize(ZalriLio.Legacy.Serialization.ISerializeFormatter obj)
         {
             // The action is written by name, not by number, so renaming a SelectTableEventAction
             // member makes saved events with the old name unreadable. Renumbering the members does

@@ -11,7 +11,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 
     using ZalriLio.DalbeBex.Engine;
     using ZalriLio.DalbeBex.Engine.IO;
-    using ZalriLio.Shared.Utils;
+    using DisposableBase = ZalriLio.Shared.Utils.DisposableBase;
     using ZalriLio.Legacy.ProgressTasks;
 
     using System.Data.SqlTypes;

@@ -1,5 +1,5 @@
 using System;
-using ZalriLio.CommandLine.Common;
+using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.Collections;
 using ZalriLio.SQLDataCompare.Engine;
 using System.Data;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.Resources;
-using ZalriLio.CommandLine.Common;
+using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
 
 namespace ZalriLio.SQLDataCompare.CommandLine

@@ -1,7 +1,7 @@
 using System;
 using System.Resources;
 using System.Text.RegularExpressions;
-using ZalriLio.CommandLine.Common;
+using ZalriLio.Shared.Utils.CommandLine;
 
 namespace ZalriLio.SQLDataCompare.CommandLine
 {

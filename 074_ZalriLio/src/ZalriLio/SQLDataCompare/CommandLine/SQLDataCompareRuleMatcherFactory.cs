@@ -1,4 +1,4 @@
-using ZalriLio.CommandLine.Common;
+using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
 
 namespace ZalriLio.SQLDataCompare.CommandLine
