@@ -69,12 +69,12 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
             {
                 throw new NativeSQLException("Command is null");
             }
-            if ((command.Handle == null) || (!command.Handle.IsValid))
+            if ((command.GetStatementHandle() == null) || (!command.GetStatementHandle().IsValid))
             {
                 throw new NativeSQLException("Command's statement handle is not valid");
             }
 
-            m_RowSetStmt = command.Handle;
+            m_RowSetStmt = command.GetStatementHandle();
 
             // allocate a native chunk of memory to use to bring data over
             m_InteropDataBuffer = Marshal.AllocHGlobal(2050);
