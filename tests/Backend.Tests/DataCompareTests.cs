@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
 using Xunit;
 
@@ -39,6 +40,20 @@ namespace Backend.Tests
                 "INSERT INTO [dbo].[A] ([ID], [T]) VALUES (1, N'a')\r\nUPDATE [dbo].[B] SET [T].WRITE(N'b',NULL,NULL) WHERE [ID]=1"), Encoding.Unicode));
             var error = Assert.Throws<ParseException>(() => wrongTable.ParseDataCompareStatement());
             Assert.Contains("not applied to the same table", error.Message);
+        }
+
+        /// <summary>Job 1's value comparison: text compares as its column's collation (Windows, binary,
+        /// legacy SQL_); a name no table knows falls back to ordinal order.</summary>
+        [Fact]
+        public void TextComparesAsTheColumnsCollation()
+        {
+            Assert.Equal(0, Collations.Compare("abc", "ABC", "Latin1_General_CI_AS", true));
+            Assert.NotEqual(0, Collations.Compare("abc", "ABC", "Latin1_General_CS_AS", true));
+            Assert.True(Collations.Compare("B", "a", "Latin1_General_BIN2", true) < 0);
+            Assert.True(Collations.Compare("\u00e9", "z", "Latin1_General_BIN", false) > 0);
+            Assert.Equal(0, Collations.Compare("abc", "ABC", "SQL_Latin1_General_CP1_CI_AS", false));
+
+            Assert.True(Collations.Compare("a", "B", "Klingon_CI_AS", true) > 0);
         }
     }
 }
