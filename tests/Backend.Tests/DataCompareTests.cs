@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using ZalriLio.Shared.Utils.CommandLine;
+using ZalriLio.SQLDataCompare.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
 using Xunit;
@@ -54,6 +56,20 @@ namespace Backend.Tests
             Assert.Equal(0, Collations.Compare("abc", "ABC", "SQL_Latin1_General_CP1_CI_AS", false));
 
             Assert.True(Collations.Compare("a", "B", "Klingon_CI_AS", true) > 0);
+        }
+
+        /// <summary>Job 2's table filter: an -include of object types drops the difference-type words
+        /// (different, missing...) and makes one type rule for each other word; "all" is refused.</summary>
+        [Fact]
+        public void TheTypeFilterDropsDifferenceTypeWords()
+        {
+            var factory = new DifferenceTypeRuleFactory();
+            var rules = factory.CreateRule(RuleType.Include, new[] { "different,table,Missing,view" });
+            Assert.Equal(new[] { "table", "view" }, rules.Select(r => r[0].Value));
+            Assert.All(rules, r => Assert.Equal("type", r.TargetType));
+            Assert.Empty(factory.CreateRule(RuleType.Include, new[] { "identical,additional" }));
+
+            Assert.Throws<FatalExecutionException>(() => factory.CreateRule(RuleType.Include, new[] { "different,all" }));
         }
     }
 }
