@@ -10,7 +10,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLDataCompare.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
-using ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
+using static ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
 using ZalriLio.SQLToolsCommandLine;
 using CommandProcessor = ZalriLio.SQLDataCompare.CommandLine.CommandProcessor;
 using Strings = ZalriLio.SQLDataCompare.CommandLine.Strings;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.SQLDataCompare.Engine.ResultsStore;
-using ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
+using static ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
 
 /// <summary>
 /// Counts selected rows per type without storing every row: each type has a default selection and a

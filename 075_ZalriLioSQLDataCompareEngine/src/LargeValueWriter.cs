@@ -1,6 +1,6 @@
 using System.Data.SqlTypes;
 using ZalriLio.SQLDataCompare.Engine.FolderReader;
-using SpatialCLRType = ZalriLio.DalbeBex.Engine.SpatialCLRType;
+using SpatialCLRType = ZalriLio.SQLDataCompare.Engine.SpatialCLRType;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {

@@ -435,41 +435,43 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 
 			switch (val.BuiltInDataType)
 			{
-					case BuiltInDataType.null_:
+					case BuiltInDataType.NotBuiltin:
 						IsDBNull(sqlIndex);
 						obj = null;
 						break;
-					case BuiltInDataType.image:
+					case BuiltInDataType.Image:
 						obj = GetSqlBinary(sqlIndex);
 						break;
-					case BuiltInDataType.binary:
-					case BuiltInDataType.varbinary:
+					case BuiltInDataType.Binary:
+					case BuiltInDataType.VarBinary:
 						var varbinaryBytes = GetSqlBinary(sqlIndex);
 						utf8MaxLength = val.MaxByteLength ?? varbinaryBytes.Length;
 						obj = varbinaryBytes;
 						break;
-					case BuiltInDataType.bit:
+					case BuiltInDataType.Bit:
 						obj = GetSqlBoolean(sqlIndex);
 						break;
-					case BuiltInDataType.uniqueidentifier:
+					case BuiltInDataType.UniqueIdentifier:
 						obj = GetSqlGuid(sqlIndex);
 						break;
-					case BuiltInDataType.smallint:
+					case BuiltInDataType.SmallInt:
 						obj = GetSqlInt16(sqlIndex);
 						break;
-					case BuiltInDataType.tinyint:
+					case BuiltInDataType.TinyInt:
 						obj = GetSqlByte(sqlIndex);
 						break;
-					case BuiltInDataType.theotherclrtypes:
+					case BuiltInDataType.Geography:
+					case BuiltInDataType.Geometry:
+					case BuiltInDataType.HierarchyID:
 						var geo = type == "geography";
 						var geom = type == "geometry";
 						var binary = GetSqlBinary(sqlIndex);
 						if (!binary.IsNull)
 							obj = (geom || geo) ? new SpatialCLRType(geo, binary.Value) : new CLR(binary.Value) as object;
 						break;
-					case BuiltInDataType.@char:
-					case BuiltInDataType.@text:
-					case BuiltInDataType.varchar:
+					case BuiltInDataType.Char:
+					case BuiltInDataType.Text:
+					case BuiltInDataType.VarChar:
 						var string1Value = GetSqlString(sqlIndex);
 							if(!string1Value.IsNull)
 								obj = (comparisonOptions & ComparisonOptions.TrimTrailingSpaces) == ComparisonOptions.TrimTrailingSpaces
@@ -480,10 +482,10 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 						utf8MaxLength = string1Value.Value.Length;
 						collation = val.Collation ?? m_DbInfo.DefaultCollation;
 						break;
-					case BuiltInDataType.@nchar:
-					case BuiltInDataType.ntext:
-					case BuiltInDataType.nvarchar:
-					case BuiltInDataType.xml:
+					case BuiltInDataType.NChar:
+					case BuiltInDataType.NText:
+					case BuiltInDataType.NVarChar:
+					case BuiltInDataType.Xml:
 						SqlString stringValue = GetSqlString(sqlIndex);
 							if(!stringValue.IsNull)
 								obj = (comparisonOptions & ComparisonOptions.TrimTrailingSpaces) == ComparisonOptions.TrimTrailingSpaces
@@ -494,27 +496,27 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 						utf8MaxLength = stringValue.Value.Length*2;
 						collation = val.Collation ?? m_DbInfo.DefaultCollation;
 						break;
-					case BuiltInDataType.bigint:
+					case BuiltInDataType.BigInt:
 						obj = GetSqlInt64(sqlIndex);
 						break;
-					case BuiltInDataType.int_:
+					case BuiltInDataType.Int:
 						obj = GetSqlInt32(sqlIndex);
 						break;
-					case BuiltInDataType.timestamp:
+					case BuiltInDataType.TimeStamp:
 						obj = GetSqlBinary(sqlIndex);
 						break;
-					case BuiltInDataType.real:
+					case BuiltInDataType.Real:
 						obj = GetSqlSingle(sqlIndex);
 						break;
-					case BuiltInDataType.float_:
+					case BuiltInDataType.Float:
 						obj = GetSqlDouble(sqlIndex);
 						break;
-					case BuiltInDataType.smalldatetime:
-					case BuiltInDataType.datetime:
+					case BuiltInDataType.SmallDateTime:
+					case BuiltInDataType.DateTime:
 						obj = GetSqlDateTime(sqlIndex);
 						break;
-					case BuiltInDataType.numeric:
-					case BuiltInDataType.decimal_:
+					case BuiltInDataType.Numeric:
+					case BuiltInDataType.Decimal:
 						var sqlDecimal = GetSqlDecimal(sqlIndex);
 						// Precision and scale declared in the script win; otherwise they are taken
 						// from the parsed literal.
@@ -522,21 +524,21 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 						i = val.Scale ?? sqlDecimal.Scale;
 						obj = sqlDecimal;
 						break;
-					case BuiltInDataType.money:
+					case BuiltInDataType.Money:
 						obj = GetSqlMoney(sqlIndex);
 						// Money is fixed at precision 19 and scale 4, smallmoney at 10 and 4.
 						f = 19;
 						i = 4;
 						break;
-					case BuiltInDataType.smallmoney:
+					case BuiltInDataType.SmallMoney:
 						obj = GetSqlMoney(sqlIndex);
 						f = 10;
 						i = 4;
 						break;
-					case BuiltInDataType.datetime2:
-					case BuiltInDataType.time:
-					case BuiltInDataType.datetimeoffset:
-					case BuiltInDataType.date:
+					case BuiltInDataType.DateTime2:
+					case BuiltInDataType.Time:
+					case BuiltInDataType.DateTimeOffset:
+					case BuiltInDataType.Date:
 						// These date and time types are carried as strings, so they compare as
 						// text under the default collation.
 						obj = GetSqlString(sqlIndex);
