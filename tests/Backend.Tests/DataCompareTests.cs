@@ -1,0 +1,75 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using ZalriLio.Shared.Utils.CommandLine;
+using ZalriLio.SQLDataCompare.CommandLine;
+using ZalriLio.SQLDataCompare.Engine;
+using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Issue 13: the table-data comparison engine (075).</summary>
+    public class DataCompareTests
+    {
+        /// <summary>Job 1's scripts-folder rows: the insert parser reads a data script's rows, with the
+        /// UPDATE .WRITE that extends a row; an UPDATE of another table is refused.</summary>
+        [Fact]
+        public void TheInsertParserReadsTheRowsOfADataScript()
+        {
+            const string script =
+                "SET IDENTITY_INSERT [dbo].[Customers] ON\r\n" +
+                "INSERT INTO [dbo].[Customers] ([ID], [Name], [Balance], [Notes]) VALUES (1, N'Ann', -12.50, NULL)\r\n" +
+                "INSERT INTO [dbo].[Customers] ([ID], [Name], [Balance], [Notes]) VALUES (2, N'Bo' + N'b', 3.25, N'x')\r\n" +
+                "UPDATE [dbo].[Customers] SET [Notes].WRITE(N'yz',NULL,NULL) WHERE [ID]=2\r\n";
+            var parser = new InsertParser(new InsertLexer(new StringReader(script), Encoding.Unicode));
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal("dbo", parser.Schema);
+            Assert.Equal("Customers", parser.Table);
+            Assert.Equal(new[] { "ID", "Name", "Balance", "Notes" }, parser.Columns);
+            Assert.Equal("1", parser.Values[0].Value);
+            Assert.Equal("Ann", parser.Values[1].Value);
+            Assert.True(parser.Values[2].IsNegative);
+            Assert.Equal("12.50", parser.Values[2].Value);
+            Assert.True(parser.Values[3].IsNull);
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal(new[] { "2", "Bob", "3.25", "xyz" }, parser.Values.Select(v => v.Value));
+            Assert.False(parser.ParseDataCompareStatement());
+
+            var wrongTable = new InsertParser(new InsertLexer(new StringReader(
+                "INSERT INTO [dbo].[A] ([ID], [T]) VALUES (1, N'a')\r\nUPDATE [dbo].[B] SET [T].WRITE(N'b',NULL,NULL) WHERE [ID]=1"), Encoding.Unicode));
+            var error = Assert.Throws<ParseException>(() => wrongTable.ParseDataCompareStatement());
+            Assert.Contains("not applied to the same table", error.Message);
+        }
+
+        /// <summary>Job 1's value comparison: text compares as its column's collation (Windows, binary,
+        /// legacy SQL_); a name no table knows falls back to ordinal order.</summary>
+        [Fact]
+        public void TextComparesAsTheColumnsCollation()
+        {
+            Assert.Equal(0, Collations.Compare("abc", "ABC", "Latin1_General_CI_AS", true));
+            Assert.NotEqual(0, Collations.Compare("abc", "ABC", "Latin1_General_CS_AS", true));
+            Assert.True(Collations.Compare("B", "a", "Latin1_General_BIN2", true) < 0);
+            Assert.True(Collations.Compare("\u00e9", "z", "Latin1_General_BIN", false) > 0);
+            Assert.Equal(0, Collations.Compare("abc", "ABC", "SQL_Latin1_General_CP1_CI_AS", false));
+
+            Assert.True(Collations.Compare("a", "B", "Klingon_CI_AS", true) > 0);
+        }
+
+        /// <summary>Job 2's table filter: an -include of object types drops the difference-type words
+        /// (different, missing...) and makes one type rule for each other word; "all" is refused.</summary>
+        [Fact]
+        public void TheTypeFilterDropsDifferenceTypeWords()
+        {
+            var factory = new DifferenceTypeRuleFactory();
+            var rules = factory.CreateRule(RuleType.Include, new[] { "different,table,Missing,view" });
+            Assert.Equal(new[] { "table", "view" }, rules.Select(r => r[0].Value));
+            Assert.All(rules, r => Assert.Equal("type", r.TargetType));
+            Assert.Empty(factory.CreateRule(RuleType.Include, new[] { "identical,additional" }));
+
+            Assert.Throws<FatalExecutionException>(() => factory.CreateRule(RuleType.Include, new[] { "different,all" }));
+        }
+    }
+}
