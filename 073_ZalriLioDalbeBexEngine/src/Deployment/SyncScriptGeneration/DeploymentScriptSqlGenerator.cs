@@ -1224,7 +1224,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 
         public string SqlFor(CreateFileTableStatement createTable)
         {
-            var sql = FileTable.FileTableBodySQL(createTable.Table, createTable.TableName);
+            var sql = FileTable.FileTableBodySQL((FileTable)createTable.Table, createTable.TableName);
             return ExistenceChecker.AddCreateTestIfNeeded(createTable.Table, sql, GetOptions(createTable.Options));
         }
 

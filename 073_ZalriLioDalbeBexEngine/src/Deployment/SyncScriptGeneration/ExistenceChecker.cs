@@ -116,7 +116,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
             // COL_LENGTH(...) IS NULL".
             var existenceChecks
                 = string.Join(" AND ",
-                              fields.Select(f => GetTest(f, options, CheckType.CREATE)).ToArray());
+                              fields.Select(f => GetTest(f, CheckType.CREATE)).ToArray());
 
             var result = string.Format("IF {0}\r\n{1}", existenceChecks, sqlText);
 
@@ -441,7 +441,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
             // The property name and the description of where it is attached together identify one
             // extended property; fn_listextendedproperty returns no rows if it is absent.
             return string.Format("{0} (SELECT 1 FROM fn_listextendedproperty({1}, {2}))", GetExistsType(checkType),
-                                 obj.Name.SQLString(), obj.PropertyDescription());
+                                 SqlScriptsHelper.SQLString(obj.Name), obj.PropertyDescription());
         }
 
         private static string GetTest(IField obj, CheckType checkType, string tableNameIfHasBeenRenamed = null)

@@ -102,6 +102,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                     sqlBuilder.AddBatch(new ArbitrarySqlStatement(SqlScriptAdjuster.ChangeCreateToAlter(trigger.GetSql(options, targetIsEncrypted)), BatchType.DataDefinition, trigger.ObjectType));
                 sqlBuilder.AddErrorHandling(options);
                 AddDisableIfNeeded(trigger, sqlBuilder, options);
+                m_ProgressTracker.Increment();
             }
             foreach (Trigger trigger in triggers.TriggersToCreate)
             {

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>
+    /// The column list of a table as CREATE TABLE and CREATE TYPE ... AS TABLE write it. Keys,
+    /// indexes and constraints of a table are added by their own statements after it is created.
+    /// </summary>
+    internal static class TableSql
+    {
+        /// <summary>
+        /// A table being rebuilt is created beside the old one under its name with the rebuild
+        /// prefix.
+        /// </summary>
+        internal static string TableBodySql(Table table, Options options, string tableName, string rebuildPrefix, IFeatureChecker targetFeatures, ComparisonContext context,
+            Table rebuildTargetTable = null, Dictionary<IField, IField> modifiedFieldTargets = null)
+        {
+            var name = string.IsNullOrEmpty(rebuildPrefix) ? tableName : Utils.BuildFullyQualifiedName(table.Owner, rebuildPrefix + table.Name);
+            return "CREATE TABLE " + name + "\r\n" + ColumnList(table, options, targetFeatures);
+        }
+
+        internal static string TypeTableBodySQL(Table typeTable, Options options, IFeatureChecker targetFeatures)
+        {
+            return ColumnList(typeTable, options, targetFeatures);
+        }
+
+        private static string ColumnList(Table table, Options options, IFeatureChecker targetFeatures)
+        {
+            var sql = new StringBuilder("(\r\n");
+            sql.Append(string.Join(",\r\n", table.Fields.OrderBy(f => f.Ordinal).Select(f => "\t" + f.GetSQL(options, true, targetFeatures)).ToArray()));
+            sql.Append("\r\n)");
+            return sql.ToString();
+        }
+    }
+}
