@@ -3,7 +3,8 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The hidden message window of the tray program. It is created for the main form and runs its
-/// own message loop on its own thread; it never shows, and closes when the program exits.
+/// own message loop on its own thread; it never shows, and closes when the main form is disposed
+/// (on Exit), which ends that loop.
 /// </summary>
 internal class HiddenHostForm : Form
 {
@@ -20,7 +21,7 @@ internal class HiddenHostForm : Form
 	{
 		this.owner = owner;
 		this.CreateHandle();
-		Application.ApplicationExit += new EventHandler(this.OnApplicationExit);
+		owner.Disposed += new EventHandler(this.OnOwnerDisposed);
 		Logger.GetInstance().Write("Message window created for {0}", owner.Text);
 	}
 
@@ -29,9 +30,9 @@ internal class HiddenHostForm : Form
 		base.SetVisibleCore(false);
 	}
 
-	private void OnApplicationExit(object sender, EventArgs e)
+	private void OnOwnerDisposed(object sender, EventArgs e)
 	{
-		if (this.IsHandleCreated)
+		if (this.IsHandleCreated && !this.IsDisposed)
 			this.BeginInvoke(new MethodInvoker(this.Close));
 	}
 }

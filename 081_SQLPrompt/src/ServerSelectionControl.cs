@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using ZalriLio.SQL.Shared;
 
-internal class ServerSelectionControl : ZalriLio.SQL.Controls.SelectDatabaseControlBase {
+internal class ServerSelectionControl : ZalriLio.Shared.Controls.SQL.SelectDatabaseControlBase {
     private System.ComponentModel.Container components = null;
 
     public ServerSelectionControl() {
@@ -75,29 +75,29 @@ internal class ServerSelectionControl : ZalriLio.SQL.Controls.SelectDatabaseCont
         }
     }
 
-    public ZalriLio.SQL.Controls.ValidState GetValidState() {
+    public ZalriLio.Shared.Controls.SQL.ValidState GetValidState() {
         // The single | evaluates both operands without short-circuiting. That is harmless here
         // because each side is only a null test.
         if (base.ServerName == null | base.DatabaseName == null) {
-            return ZalriLio.SQL.Controls.ValidState.MissingConnectionInfo;
+            return ZalriLio.Shared.Controls.SQL.ValidState.InvalidServerName;
         }
 
         // Reached only when both names are non-null, because the check above returns first.
         if (base.ServerName.Length == 0 | base.DatabaseName.Length == 0) {
-            return ZalriLio.SQL.Controls.ValidState.MissingConnectionInfo;
+            return ZalriLio.Shared.Controls.SQL.ValidState.InvalidServerName;
         }
 
         // A null user name fails even under Windows sign-in. An empty one fails only under SQL
         // sign-in.
         if (base.UserName == null) {
-            return ZalriLio.SQL.Controls.ValidState.MissingDatabaseAccess;
+            return ZalriLio.Shared.Controls.SQL.ValidState.InvalidUsernamePassword;
         }
 
         if (base.UsingSQLAuthentication && base.UserName.Length == 0) {
-            return ZalriLio.SQL.Controls.ValidState.MissingDatabaseAccess;
+            return ZalriLio.Shared.Controls.SQL.ValidState.InvalidUsernamePassword;
         }
 
-        return ZalriLio.SQL.Controls.ValidState.OK;
+        return ZalriLio.Shared.Controls.SQL.ValidState.Valid;
     }
 
     private EventHandler selectionChanged;
