@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 /// The tray program's options, loaded once from the user's settings file (through the DPAPI
 /// serializer, as the schema cache is) and saved by the options form.
 /// </summary>
-internal partial class AppSettings
+internal class AppSettings
 {
 	internal static string SettingsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "SQLPrompt" + Path.DirectorySeparatorChar + "Options.dat");
 	internal static PromptOptions OptionsAccess = Load();

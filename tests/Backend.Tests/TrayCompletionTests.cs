@@ -74,6 +74,15 @@ namespace Backend.Tests
             Field<MenuItem>(form, "menuViewLog").PerformClick();
             Assert.Contains("Message window created for " + Logger.CurrentVersionTagString(), shown);
 
+            // Mistake: closing a tip before any was shown closes at once; within 2 s of a tip, later.
+            TrayIconController icon = Field<TrayIconController>(form, "notifyIcon");
+            TrayMainForm.ShowPendingNotification();
+            Assert.False(Field<System.Windows.Forms.Timer>(icon, "closeTimer").Enabled);
+            TrayMainForm.ShowBalloonTip("Cache built", "SQL Prompt");
+            TrayMainForm.ShowPendingNotification();
+            Assert.Equal(2000, Field<System.Windows.Forms.Timer>(icon, "closeTimer").Interval);
+            Assert.True(Field<System.Windows.Forms.Timer>(icon, "closeTimer").Enabled);
+
             // Exit also ends the hidden message window's loop on its own thread.
             Field<MenuItem>(form, "menuExit").PerformClick();
             Assert.True(SpinWait.SpinUntil(() => { Application.DoEvents(); return Field<Form>(form, "win32Message").IsDisposed; }, 5000));
