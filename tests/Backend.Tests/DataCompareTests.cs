@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLDataCompare.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
@@ -42,6 +43,29 @@ namespace Backend.Tests
                 "INSERT INTO [dbo].[A] ([ID], [T]) VALUES (1, N'a')\r\nUPDATE [dbo].[B] SET [T].WRITE(N'b',NULL,NULL) WHERE [ID]=1"), Encoding.Unicode));
             var error = Assert.Throws<ParseException>(() => wrongTable.ParseDataCompareStatement());
             Assert.Contains("not applied to the same table", error.Message);
+        }
+
+        /// <summary>Rows inside EXEC strings, and CONVERT/CAST values that carry the target type's length,
+        /// precision and scale; a CONVERT without its comma is refused.</summary>
+        [Fact]
+        public void TheInsertParserReadsExecBlocksAndTypedValues()
+        {
+            const string script =
+                "EXEC(N'INSERT INTO [dbo].[T] ([A], [B]) VALUES (CONVERT(decimal(10, 2), 1.5), ' + N'CAST(N''x'' AS nvarchar(max)))')";
+            var parser = new InsertParser(new InsertLexer(new StringReader(script), Encoding.Unicode));
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal(0, parser.StatementByteOffset);
+            Assert.Equal("T", parser.Table);
+            Assert.Equal(BuiltInDataType.Decimal, parser.Values[0].BuiltInDataType);
+            Assert.Equal(new int?[] { 10, 2 }, new[] { parser.Values[0].Precision, parser.Values[0].Scale });
+            Assert.Equal("1.5", parser.Values[0].Value);
+            Assert.Equal(BuiltInDataType.NVarChar, parser.Values[1].BuiltInDataType);
+            Assert.Equal(-1, parser.Values[1].MaxByteLength);
+            Assert.Equal("x", parser.Values[1].Value);
+
+            var noComma = new InsertParser(new InsertLexer(new StringReader("INSERT INTO [T] ([A]) VALUES (CONVERT(int 5))"), Encoding.Unicode));
+            Assert.Contains("Comma expected", Assert.Throws<ParseException>(() => noComma.ParseDataCompareStatement()).Message);
         }
 
         /// <summary>Job 1's value comparison: text compares as its column's collation (Windows, binary,
