@@ -190,7 +190,7 @@ namespace antlr
 			if (inputState.guessing == 0)
 			{
 				char c = LA(1);
-				if (saveConsumedInput && c != EOF_CHAR) append(c);
+				if (saveConsumedInput && c != EOF_CHAR) append(inputState.input.LA(1));
 				if (c == '\t')
 					tab();
 				else
