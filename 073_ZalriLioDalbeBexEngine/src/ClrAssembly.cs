@@ -175,6 +175,15 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>
         /// The CREATE statement, with an existence test when the options ask for one.
         /// </summary>
+        /// <summary>
+        /// The EXTERNAL NAME of a CLR type: the assembly (or, before it is linked, its name from
+        /// the snapshot) and the class, as the CLR modules write it.
+        /// </summary>
+        internal static string BuildClassMethodReference(ClrAssembly assembly, string assemblyNameFromSerialization, string assemblyClass)
+        {
+            return (assembly != null ? assembly.FullyQualifiedName : assemblyNameFromSerialization) + "." + Utils.EncloseInSquareBrackets(assemblyClass);
+        }
+
         internal string GetCreateSql(Options options)
         {
             var primary = Files.FirstOrDefault();

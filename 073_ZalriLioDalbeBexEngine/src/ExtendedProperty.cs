@@ -142,6 +142,16 @@ namespace ZalriLio.DalbeBex.Engine
             return sql.ToString();
         }
 
+        /// <summary>
+        /// The six level arguments (type and name of levels 0 to 2) of sp_addextendedproperty and
+        /// fn_listextendedproperty, NULL for a level the property is not attached at.
+        /// </summary>
+        internal string PropertyDescription()
+        {
+            return string.Join(", ", new[] { Level0Type, Level0Name, Level1Type, Level1Name, Level2Type, Level2Name }
+                .Select((part, i) => part == null ? "NULL" : (i % 2 == 0 ? "'" : "N'") + part.Replace("'", "''") + "'"));
+        }
+
         private static void AppendLevelArguments(StringBuilder sql, string type, string name)
         {
             if (type == null)

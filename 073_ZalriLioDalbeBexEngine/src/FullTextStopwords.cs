@@ -294,7 +294,7 @@ namespace ZalriLio.DalbeBex.Engine
                 HashSet<string> words;
                 m_Stopwords.TryGetValue(language, out words);
                 // Returns a sorted copy, so callers cannot change the stored set through it.
-                return new List<string>(EnumerableExtensions.OrderBy(words, StringComparer.OrdinalIgnoreCase)).AsReadOnly();
+                return new List<string>(words.OrderBy(w => w, StringComparer.OrdinalIgnoreCase)).AsReadOnly();
             }
         }
 

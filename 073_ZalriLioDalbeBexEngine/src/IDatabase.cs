@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -21,6 +22,10 @@ namespace ZalriLio.DalbeBex.Engine
         Functions Functions { get; }
 
         ICollection<IDatabaseObject> GetObjectCollectionByType(ObjectType type);
+
+        StatusEventHandler Status { get; set; }
+
+        Differences CompareWith(Database targetDatabase, Options? optionsParam = null, DalbeBexOwnerMappings ownerMappings = null, DalbeBexTableMappings tableMappings = null);
     }
 
     /// <summary>

@@ -18,6 +18,7 @@ namespace ZalriLio.DalbeBex.Engine
         ScriptSource ScriptSourceForDefault { get; set; }
         ScriptSource ScriptSourceForRule { get; set; }
         int Ordinal { get; set; }
+        Field Clone();
         int ColumnID { get; }
         string Owner { get; }
         bool IsIncludedInFullTextIndex { get; set; }

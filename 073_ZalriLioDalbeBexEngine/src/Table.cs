@@ -61,6 +61,11 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool IsPartitioned => PartitionScheme != null;
 
+        /// <summary>
+        /// The file group of the FILESTREAM data (FILESTREAM_ON); null when there is none.
+        /// </summary>
+        public string FilestreamFileGroup { get; internal set; }
+
         public Model.DataCompressionPartitions DataCompressionPartitionsInternal { get; set; }
 
         public IDictionary<int, DataCompression> DataCompressionPartitions =>

@@ -17,6 +17,11 @@ namespace ZalriLio.DalbeBex.Engine
         private static readonly StringComparer s_CaseInsensitive = StringComparer.OrdinalIgnoreCase;
 
         /// <summary>
+        /// The source of the random suffixes of generated object names.
+        /// </summary>
+        internal static readonly Random Random = new Random();
+
+        /// <summary>
         /// The name in square brackets, with any closing bracket inside it doubled.
         /// </summary>
         public static string EncloseInSquareBrackets(string name)

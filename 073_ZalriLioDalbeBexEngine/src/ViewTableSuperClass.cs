@@ -45,6 +45,29 @@ namespace ZalriLio.DalbeBex.Engine
         public Triggers Triggers { get; protected internal set; }
 
         /// <summary>
+        /// The file group the data (or the clustered index) is on; null when not known.
+        /// </summary>
+        public string FileGroup { get; internal set; }
+
+        /// <summary>
+        /// The full-text index: its catalog (null when there is none), its key index, file group,
+        /// change tracking, stoplist and search property list.
+        /// </summary>
+        public FullTextCatalog CatalogUsedForFullTextIndex { get; internal set; }
+
+        public Index KeyIndexForFullTextIndex { get; internal set; }
+
+        public string FullTextFileGroup { get; internal set; }
+
+        public FullTextChangeTracking FullTextChangeTracking { get; internal set; }
+
+        public FullTextStoplistType FullTextStoplistType { get; internal set; }
+
+        public FullTextStoplist FullTextStoplist { get; internal set; }
+
+        public SearchPropertyList FullTextSearchPropertyList { get; internal set; }
+
+        /// <summary>
         /// Snapshots do not store the owning database, nor the parents of columns, indexes and
         /// triggers; they are restored once the whole model has been read.
         /// </summary>

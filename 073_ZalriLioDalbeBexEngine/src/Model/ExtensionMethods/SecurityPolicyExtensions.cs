@@ -22,6 +22,16 @@ namespace ZalriLio.DalbeBex.Engine.Model.ExtensionMethods
             return targetObject.SecurityPredicates .Where(x => sourceObject.SecurityPredicates .All(y => x.TableName != y.TableName));
         }
 
+        /// <summary>
+        /// The same predicate (table, predicate type and blocked operation, the key the policy
+        /// compare matches on) with another function or arguments.
+        /// </summary>
+        public static bool IsAlteredSecurityPredicate(this SecurityPredicate source, SecurityPredicate target)
+        {
+            return source.TableName == target.TableName && source.PredicateType == target.PredicateType && source.BlockDmlOperation == target.BlockDmlOperation
+                   && (source.FunctionName != target.FunctionName || source.Arguments != target.Arguments);
+        }
+
         public static IEnumerable<SecurityPredicate> AlteredSecurityPredicates(this SecurityPolicy sourceObject, SecurityPolicy targetObject)
         {
             // A source predicate is returned once even if several target predicates match it,
