@@ -6,10 +6,7 @@ using System.Data.SqlTypes;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.SQL;
-using ZalriLio.DalbeBex.Engine.FreeTables;
-using ZalriLio.DalbeBex.Engine.Exceptions;
 using ZalriLio.DalbeBex.Engine.Registration;
-using ZalriLio.DalbeBex.Engine.Registration.FileRegistrations;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSql
 {
