@@ -6,7 +6,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A file of a CLR assembly: its name, and the id of its bytes in the database's assembly
     /// store (assembly ID in the upper 32 bits, file number in the lower).
     /// </summary>
-    public sealed class ClrFile : IPatchUpAfterDeserialization
+    public sealed class ClrFile : IPatchUpAfterDeserialization, Deployment.SyncScriptGeneration.ICanExistenceCheck
     {
         internal ClrFile()
         {

@@ -10,7 +10,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A column of a table or view (or of a table-valued function's result), as the comparison and
     /// the script generation read it; <see cref="Field"/> is the column the model holds.
     /// </summary>
-    public interface IField : IDatabaseObject
+    public interface IField : IDatabaseObject, Deployment.SyncScriptGeneration.ICanExistenceCheck
     {
         SqlTypeInfo SqlTypeInfo { get; }
         ScriptSource ScriptSourceForFullTextColumn { get; set; }
