@@ -73,8 +73,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
             }
 
             // Trailing whitespace is trimmed so it never yields a trailing difference.
-            var sourceTokenReader = new SimpleSqlLexer(source.TrimEnd().GetEnumerator(), SqlLexerOptions.ScanExponents | SqlLexerOptions.DoubleQuotedIdentifiers);
-            var destTokenReader = new SimpleSqlLexer(dest.TrimEnd().GetEnumerator(), SqlLexerOptions.ScanExponents | SqlLexerOptions.DoubleQuotedIdentifiers);
+            var sourceTokenReader = new SimpleSqlLexer(source.TrimEnd().GetEnumerator(), SqlLexerOptions.IncludeWhitespaceAndCommentTokens);
+            var destTokenReader = new SimpleSqlLexer(dest.TrimEnd().GetEnumerator(), SqlLexerOptions.IncludeWhitespaceAndCommentTokens);
 
             // Each lexer is advanced once so Current holds the first token before the loop reads
             // it.
@@ -88,7 +88,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
             // checks below test membership without a lookup per token.
             var quotedIdentifiersFromMap = new HashSet<string>(mapping.Keys);
             var unquotedIdentifiersFromSignatureMap = new HashSet<string>(mapping.Values);
-            while (sourceTokenReader.Current.Type != SqlTokenType.EndOfInput && destTokenReader.Current.Type != SqlTokenType.EndOfInput)
+            while (sourceTokenReader.Current.Type != SqlTokenType.EOF && destTokenReader.Current.Type != SqlTokenType.EOF)
             {
                 // Before the definition is reached, whitespace is always skipped so header layout
                 // never counts, whatever the whitespace option says.
@@ -110,20 +110,20 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 
                 // Skipping may reach end of input; the loop condition then ends the loop and the
                 // tail checks report any leftover text.
-                if (sourceTokenReader.Current.Type == SqlTokenType.EndOfInput || destTokenReader.Current.Type == SqlTokenType.EndOfInput) continue;
+                if (sourceTokenReader.Current.Type == SqlTokenType.EOF || destTokenReader.Current.Type == SqlTokenType.EOF) continue;
 
                 // Wide character literals use the lexer text; other tokens are cut from the input
                 // by inclusive offsets, e.g. start 4 and end 6 give length 3.
-                var sourceCurrentTokenText = sourceTokenReader.Current.Type == SqlTokenType.WideCharacterLiteral
+                var sourceCurrentTokenText = sourceTokenReader.Current.Type == SqlTokenType.STRING
                                            ? sourceTokenReader.Current.Text
                                            : source.Substring(sourceTokenReader.Current.Start.Offset, sourceTokenReader.Current.End.Offset - sourceTokenReader.Current.Start.Offset + 1);
-                var destCurrentTokenText = destTokenReader.Current.Type == SqlTokenType.WideCharacterLiteral
+                var destCurrentTokenText = destTokenReader.Current.Type == SqlTokenType.STRING
                                            ? destTokenReader.Current.Text
                                            : dest.Substring(destTokenReader.Current.Start.Offset, destTokenReader.Current.End.Offset - destTokenReader.Current.Start.Offset + 1);
 
                 // Two identifiers that the mapping links, such as a renamed schema, count as equal
                 // without further checks.
-                if (sourceTokenReader.Current.Type == SqlTokenType.QuotedIdentifier && destTokenReader.Current.Type == SqlTokenType.QuotedIdentifier)
+                if (sourceTokenReader.Current.Type == SqlTokenType.IDENTIFIER && destTokenReader.Current.Type == SqlTokenType.IDENTIFIER)
                 {
                     string mappedName;
                     if (mapping.TryGetValue(sourceCurrentTokenText.NormalizeSchema(), out mappedName))
@@ -138,9 +138,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 }
 
                 // identifiers quoted/unquoted match in source and destination
-                if(sourceTokenReader.Current.Type == SqlTokenType.QuotedIdentifier)
+                if(sourceTokenReader.Current.Type == SqlTokenType.IDENTIFIER)
                 {
-                    if (destTokenReader.Current.Type == SqlTokenType.QuotedIdentifier)
+                    if (destTokenReader.Current.Type == SqlTokenType.IDENTIFIER)
                     {
                         if (quotedIdentifiersFromMap.Contains(sourceCurrentTokenText.NormalizeSchema()))
                         {
@@ -155,9 +155,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                         }
                     }
                 }
-                if(sourceTokenReader.Current.Type == SqlTokenType.QuotedIdentifier)
+                if(sourceTokenReader.Current.Type == SqlTokenType.IDENTIFIER)
                 {
-                    if (destTokenReader.Current.Type == SqlTokenType.QuotedIdentifier)
+                    if (destTokenReader.Current.Type == SqlTokenType.IDENTIFIER)
                     {
                         if (unquotedIdentifiersFromSignatureMap.Contains(destCurrentTokenText.NormalizeSchema()))
                         {
@@ -189,19 +189,19 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 {
                     // Only identifiers with a double quote at both ends lose their quotes, so "A"
                     // and A compare as equal.
-                    if (sourceTokenReader.Current.Type == SqlTokenType.QuotedIdentifier && sourceCurrentTokenText.StartsWith("\"", StringComparison.Ordinal) && sourceCurrentTokenText.EndsWith("\"", StringComparison.Ordinal))
+                    if (sourceTokenReader.Current.Type == SqlTokenType.IDENTIFIER && sourceCurrentTokenText.StartsWith("\"", StringComparison.Ordinal) && sourceCurrentTokenText.EndsWith("\"", StringComparison.Ordinal))
                     {
                         sourceCurrentTokenText = sourceCurrentTokenText.Substring(1, sourceCurrentTokenText.Length - 2);
                     }
-                    if (destTokenReader.Current.Type == SqlTokenType.QuotedIdentifier && destCurrentTokenText.StartsWith("\"", StringComparison.Ordinal) && destCurrentTokenText.EndsWith("\"", StringComparison.Ordinal))
+                    if (destTokenReader.Current.Type == SqlTokenType.IDENTIFIER && destCurrentTokenText.StartsWith("\"", StringComparison.Ordinal) && destCurrentTokenText.EndsWith("\"", StringComparison.Ordinal))
                     {
                         destCurrentTokenText = destCurrentTokenText.Substring(1, destCurrentTokenText.Length - 2);
                     }
                 }
 
-                if (sourceTokenReader.Current.Type == SqlTokenType.WideCharacterLiteral)
+                if (sourceTokenReader.Current.Type == SqlTokenType.STRING)
                 {
-                    if(destTokenReader.Current.Type == SqlTokenType.WideCharacterLiteral)
+                    if(destTokenReader.Current.Type == SqlTokenType.STRING)
                     {
                         // Both wide literals are normalised the same way, so differing escapes of
                         // the same text can match.
@@ -211,7 +211,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 }
 
                 //if we are currently at a comment in each dataset and whitespace is to be ignored
-                if ((sourceTokenReader.Current.Type == SqlTokenType.Comment && destTokenReader.Current.Type == SqlTokenType.Comment) && ignoreWhitespace)
+                if ((sourceTokenReader.Current.Type == SqlTokenType.COMMENT && destTokenReader.Current.Type == SqlTokenType.COMMENT) && ignoreWhitespace)
                 {
                     //If the comments differ, return a difference
                     int leftDiffPos, rightDiffPos;
@@ -260,7 +260,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
             SkipWhitespaceAndComments(sourceTokenReader, false, options);
             SkipWhitespaceAndComments(destTokenReader, false, options);
 
-            if (sourceTokenReader.Current.Type != SqlTokenType.EndOfInput)
+            if (sourceTokenReader.Current.Type != SqlTokenType.EOF)
             {
                 // Extra source text is reported from its first token to the end, against an empty
                 // range at the end of the target.
@@ -271,7 +271,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                             source.Substring(sourceTokenReader.Current.Start.Offset), 0, "", 0);
             }
 
-            if (destTokenReader.Current.Type != SqlTokenType.EndOfInput)
+            if (destTokenReader.Current.Type != SqlTokenType.EOF)
             {
                 return new SqlComparison(
                             true,
@@ -290,13 +290,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         {
             switch (token.Type)
             {
-                case SqlTokenType.QuotedIdentifier:
+                case SqlTokenType.IDENTIFIER:
                     if (tokenText.StartsWith("\"", StringComparison.Ordinal) && tokenText.EndsWith("\"", StringComparison.Ordinal))
                     {
                         return true;
                     }
                     break;
-                case SqlTokenType.WideCharacterLiteral:
+                case SqlTokenType.STRING:
                     return true;
             }
             return false;
@@ -322,36 +322,36 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
             switch (previousState)
             {
                 case ParserState.Start:
-                    if (token.Type == (SqlTokenType)Keyword.Package)
+                    if (token.Type == SqlTokenType.KEYWORD_PACKAGE)
                     {
                         return ParserState.Package;
                     }
 
-                    if (token.Type == (SqlTokenType)Keyword.Type)
+                    if (token.Type == SqlTokenType.KEYWORD_TYPE)
                     {
                         return ParserState.Type;
                     }
 
-                    if (token.Type == (SqlTokenType)Keyword.Function)
+                    if (token.Type == SqlTokenType.KEYWORD_FUNCTION)
                     {
                         return ParserState.Function;
                     }
 
-                    if (token.Type == (SqlTokenType)Keyword.Procedure)
+                    if (token.Type == SqlTokenType.KEYWORD_PROCEDURE)
                     {
                         return ParserState.Procedure;
                     }
 
                     return ParserState.Definition;
                 case ParserState.Package:
-                    if (token.Type == (SqlTokenType)Keyword.Body)
+                    if (token.Type == SqlTokenType.KEYWORD_BODY)
                     {
                         return ParserState.Body;
                     }
 
                     return ParserState.Definition;
                 case ParserState.Type:
-                    if (token.Type == (SqlTokenType)Keyword.Body)
+                    if (token.Type == SqlTokenType.KEYWORD_BODY)
                     {
                         return ParserState.Body;
                     }
@@ -384,7 +384,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 //Skip any whitespace
                 if (ignoreWhitespace)
                 {
-                    if (lexer.Current.Type == SqlTokenType.WhiteSpace)
+                    if (lexer.Current.Type == SqlTokenType.WHITE_SPACE)
                     {
                         // When MoveNext fails, the loop goes on to the comment check, which then
                         // ends the loop.
@@ -394,7 +394,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 //Skip any comments
                 if (ignoreComments)
                 {
-                    if (lexer.Current.Type != SqlTokenType.Comment || !lexer.MoveNext()) break;
+                    if (lexer.Current.Type != SqlTokenType.COMMENT || !lexer.MoveNext()) break;
                 }
                 else break;
             }
@@ -475,7 +475,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         private static int CountRemainingIdentifiers(SimpleSqlLexer lexer)
         {
             int result = 0;
-            while(lexer.Peek(result).Type == SqlTokenType.Dot && lexer.Peek(result + 1).Type == SqlTokenType.QuotedIdentifier)
+            while(lexer.Peek(result).Type == SqlTokenType.Dot && lexer.Peek(result + 1).Type == SqlTokenType.IDENTIFIER)
             {
                 result += 2;
             }
