@@ -312,7 +312,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                     var fqn = issue.FullyQualifiedName;
 
                     // i.e. batching doesn't rename, so the index may fail if created.
-                    if (issue.ResolutionType != ResolutionType.Batch)
+                    if (issue.ResolutionType != ResolutionType.Skip)
                     {
                         // mark that we need to generate a name for this
                         m_ActionState.ScriptInfo.AddIndexThatNeedsGeneratedName(fqn);

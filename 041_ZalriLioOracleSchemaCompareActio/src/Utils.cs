@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Oracle.Compare.EngineController.Shared.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
-using ZalriLio.Oracle.SchemaCompare.Comparison.Traversal;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 

@@ -380,7 +380,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
             if (state.ScriptInfo.Issues.TryGetValue(diff, out DifferenceIssues differenceIssues) && differenceIssues.Count > 0)
             {
                 var issue = differenceIssues.FirstOrDefault(i => i.IssueType == IssueType.ClustersNotSupported);
-                return issue is ClustersNotSupportedIssue && issue.ResolutionType == ResolutionType.Ignored;
+                return issue is ClustersNotSupportedIssue && issue.ResolutionType == ResolutionType.Skip;
             }
 
             return false;

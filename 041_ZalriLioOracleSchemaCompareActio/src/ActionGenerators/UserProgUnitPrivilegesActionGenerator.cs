@@ -37,7 +37,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                     // user; other issues, or other resolutions, still let the modify action be
                     // added.
                     Issue issue = issues[IssueType.TargetUserDoesNotExist];
-                    if (issue != null && issue.ResolutionType == ResolutionType.ManualResolution)
+                    if (issue != null && issue.ResolutionType == ResolutionType.Exclude)
                     {
                         continue;
                     }

@@ -36,7 +36,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                     // A target-missing-user issue needing manual resolution skips the user, since
                     // its modify action would fail.
                     Issue issue = issues[IssueType.TargetUserDoesNotExist];
-                    if (issue != null && issue.ResolutionType == ResolutionType.ManualResolution)
+                    if (issue != null && issue.ResolutionType == ResolutionType.Exclude)
                     {
                         continue;
                     }

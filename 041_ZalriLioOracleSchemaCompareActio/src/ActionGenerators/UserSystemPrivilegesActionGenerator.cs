@@ -38,7 +38,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                 if (state.ScriptInfo.Issues.TryGetValue(difference, out DifferenceIssues issues))
                 {
                     Issue issue = issues[IssueType.TargetUserDoesNotExist];
-                    if (issue != null && issue.ResolutionType == ResolutionType.ManualResolution)
+                    if (issue != null && issue.ResolutionType == ResolutionType.Exclude)
                     {
                         continue;
                     }

@@ -103,11 +103,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 ScriptConfig.Issue issue;
 
                 bool issueIsAlreadyInTarget = false;
-                // A ConstraintNameAlreadyInTarget issue resolved as Ignored suppresses the rename;
+                // A ConstraintNameAlreadyInTarget issue resolved as Skip suppresses the rename;
                 // with no such issue, or any other resolution, the rename is scripted.
                 if (ScriptInfo.Issues.TryGetValue(Difference, ScriptConfig.IssueType.ConstraintNameAlreadyInTarget, out issue))
                 {
-                    issueIsAlreadyInTarget = issue.ResolutionType == ResolutionType.Ignored;
+                    issueIsAlreadyInTarget = issue.ResolutionType == ResolutionType.Skip;
                 }
 
                 if (!issueIsAlreadyInTarget)

@@ -312,7 +312,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     ResolutionType resolutionType;
                     // A resolved datatype conversion from the issues list overrides the automatic
                     // conversion choice.
-                    if (diffErrors != null && diffErrors.HasDatatypeConversion(out resolutionType, out targetDataTypeString) && resolutionType != ResolutionType.NoResolution)
+                    if (diffErrors != null && diffErrors.HasDatatypeConversion(out resolutionType, out targetDataTypeString) && resolutionType != ResolutionType.Skip)
                     {
                         targetColumns[i] = targetDataTypeString;
                     }

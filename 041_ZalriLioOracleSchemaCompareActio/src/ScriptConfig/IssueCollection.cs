@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.Utils;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig
 {

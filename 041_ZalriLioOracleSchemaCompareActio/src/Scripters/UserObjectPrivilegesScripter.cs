@@ -46,10 +46,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
                 if (privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInSource || privilegeDifference.ComparisonStatus == ComparisonStatus.NotEqual)
                 {
                     // If the grantee is reported missing in the target and the issue is resolved
-                    // any way other than Manual, the grant is skipped. This avoids granting to a
+                    // any way other than Include, the grant is skipped. This avoids granting to a
                     // user the script will not have.
                     if (scriptInfo.Issues.TryGetValue(privilegeDifference.ObjectInSource.Grantee, ScriptConfig.IssueType.TargetUserDoesNotExist, out var i)
-                        && i.ResolutionType != Shared.Utils.ResolutionType.Manual)
+                        && i.ResolutionType != Shared.Utils.ResolutionType.Include)
                     {
                         continue;
                     }

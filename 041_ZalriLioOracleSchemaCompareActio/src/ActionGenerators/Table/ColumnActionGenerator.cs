@@ -63,9 +63,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					continue;
 				foreach (var issue in issues)
 				{
-					if (issue.IssueType == IssueType.LossScalePrecision && issue.ResolutionType == Shared.Utils.ResolutionType.Table)
+					if (issue.IssueType == IssueType.LossScalePrecision && issue.ResolutionType == Shared.Utils.ResolutionType.InputData)
 						return true;
-					if (issue.IssueType == IssueType.DatatypeConversion && issue.ResolutionType == Shared.Utils.ResolutionType.Table)
+					if (issue.IssueType == IssueType.DatatypeConversion && issue.ResolutionType == Shared.Utils.ResolutionType.InputData)
 						return true;
 				}
 			}

@@ -587,7 +587,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				if (issue.IssueType == IssueType.ConstraintNameAlreadyInTarget)
 				{
 					string constraintName = ((ConstraintNameAlreadyInTargetIssue)issue).FullyQualifiedName;
-					if (issue.ResolutionType != ResolutionType.OnlyModifyTarget)
+					if (issue.ResolutionType != ResolutionType.Skip)
 						state.ScriptInfo.AddConstraintThatNeedSystemName(constraintName);
 				}
 			}
