@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
         private SyncFolder MakeSyncFolder(List<KeyValuePair<string, string>> staticDataDifferences, string transientPath, string migrationFile)
         {
-            var schemaMapping = Comparison.Options[Option.ExcludeObjectOwner] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
+            var schemaMapping = Comparison.Options[Option.ExcludeTargetSchemaName] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
             return new SyncFolder(Comparison, schemaMapping, staticDataDifferences, transientPath, migrationFile);
         }
 
@@ -180,7 +180,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 throw new InvalidOperationException("FindSyncIssues must be called before this method");
             StatusMessage("Preparing actions");
             Set<ISchemaObjectDifference> selectedDiffs = GetSelectedDifferences();
-            var schemaMapping = Comparison.Options[Option.ExcludeObjectOwner] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
+            var schemaMapping = Comparison.Options[Option.ExcludeTargetSchemaName] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
             var actionState = new ActionState(this, selectedDiffs.Count * 2,
                                               new SyncScriptInformation(Comparison.Options, m_Issues, schemaMapping, Comparison.Target.DatabaseVersion, false));
             Dictionary<Type, ICollection<IDifference>> diffs = SeparateTypes<IDifference, ISchemaObjectDifference>(selectedDiffs);
@@ -219,7 +219,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             StatusMessage("Generating actions");
             WarnAboutDeprecatedVersion();
             InvokeActionGenerators();
-            if (!Comparison.Options[Option.DontSynchroniseSchemas])
+            if (!Comparison.Options[Option.DoNotCompile])
                 RecompileDependents();//must do this before adding required drops otherwise we'll be recompiling objects that are going to be dropped anyway
             //all action generators must add all their actions before this
             HandleIndexNameClashes();

@@ -20,6 +20,7 @@ using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.Logging;
 using StatusEventArgs = ZalriLio.Legacy.ProgressTasks.StatusEventArgs;
 using Action = ZalriLio.Oracle.SchemaCompare.Actions.Actions.Action;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions
 {
@@ -54,7 +55,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 {
                     var mappedSchema = "";
 
-                    if (m_Options[Option.ApplyScriptsInCorrectSchema])
+                    if (m_Options[Option.ExcludeTargetSchemaName])
                     {
                         // A drop has no source object, so the schema falls back to the target
                         // object's schema.
@@ -388,7 +389,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
                 // CodeBlockTerminator forces a slash after every statement, even when the
                 // statement already ends with one.
-                if ((line.Item2 && !EndsWithForwardSlash(line.Item1)) || m_Options[Option.CodeBlockTerminator])
+                if ((line.Item2 && !EndsWithForwardSlash(line.Item1)) || m_Options[Option.ForwardSlashOnly])
                 {
                     addNewLine();
                     addTextNewLine("/");
@@ -435,7 +436,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 try
                 {
                     // The schema switch runs just before the statement it applies to.
-                    if (pair.Item2 != "" && m_Options[Option.ApplyScriptsInCorrectSchema])
+                    if (pair.Item2 != "" && m_Options[Option.ExcludeTargetSchemaName])
                     {
                         connection.ExecuteNonQuery(pair.Item2);
                     }
@@ -462,7 +463,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 var schema = line.Item3;
                 var sqlToExecute = line.Item1;
 
-                if(schema != null && (schemaToAlterSession != schema) && m_Options[Option.ApplyScriptsInCorrectSchema] && line.Item3 != "")
+                if(schema != null && (schemaToAlterSession != schema) && m_Options[Option.ExcludeTargetSchemaName] && line.Item3 != "")
                 {
                     schemaIndentToken = "ALTER SESSION SET CURRENT_SCHEMA = " + line.Item3;
                     schemaToAlterSession = schema;
@@ -470,7 +471,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
                 // When set, the AdvancedQueuing text replaces the statement, and no schema switch
                 // is sent with it.
-                if (m_Options[Option.ApplyScriptsInCorrectSchema] && !string.IsNullOrEmpty(line.Item4))
+                if (m_Options[Option.ExcludeTargetSchemaName] && !string.IsNullOrEmpty(line.Item4))
                 {
                     sqlToExecute = line.Item4;
                     schemaIndentToken = "";
@@ -484,7 +485,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         {
             StringBuilder sb = new StringBuilder();
 
-            if (this.m_Options[Option.IncludeDocHeader])
+            if (this.m_Options[Option.IncludeScriptHeader])
                 sb.AppendLine(string.Format((soco ? ScriptFile.HeaderSOCO : ScriptFile.Header), Assembly.GetExecutingAssembly().GetName().Version, m_CreateTime));
             SetSqlPlusVariables(sb);
 
@@ -495,14 +496,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         {
             // The blank line after the SET commands is only written when at least one of them is
             // written.
-            if (this.m_Options[Option.DisableDefineOnCodeExecution] || this.m_Options[Option.IncludeBlankLinesBelowSql])
+            if (this.m_Options[Option.IncludeSetDefineOff] || this.m_Options[Option.IncludeSetBlankLinesOn])
             {
-                if (this.m_Options[Option.DisableDefineOnCodeExecution])
+                if (this.m_Options[Option.IncludeSetDefineOff])
                 {
                     sb.AppendLine("SET DEFINE OFF");
                 }
 
-                if (this.m_Options[Option.IncludeBlankLinesBelowSql])
+                if (this.m_Options[Option.IncludeSetBlankLinesOn])
                 {
                     sb.AppendLine("SET SQLBLANKLINES ON");
                 }

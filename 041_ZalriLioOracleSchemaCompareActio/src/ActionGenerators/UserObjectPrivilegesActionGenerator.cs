@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.Actions.Actions;
-using ZalriLio.Oracle.SchemaCompare.Actions.Actions.Filters;
 using ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table;
 using ZalriLio.Oracle.SchemaCompare.Actions.Ordering;
 using ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
+using static ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Oracle.Utils;
 

@@ -5,7 +5,6 @@ using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Oracle.Utils;
-using ZalriLio.Oracle.Utils.Extensions;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions

@@ -8,7 +8,6 @@ using ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.SchemaCompare.Actions.Warnings;
-using ZalriLio.Oracle.Common.Datatypes.Logical;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Shared.Utils;

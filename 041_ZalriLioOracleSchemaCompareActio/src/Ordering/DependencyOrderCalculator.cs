@@ -291,7 +291,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Ordering
                 if (action is CreateTableAction createAction 
                     && createAction.Difference is TableDifference tableDifference
                     && tableDifference.ForeignKeyConstraints.Count > 0
-                    && (tableDifference.ObjectInSource?.Storage as IPartitionedStorage)?.PartitioningType != PartitioningType.JSONRelational)
+                    && (tableDifference.ObjectInSource?.Storage as IPartitionedStorage)?.PartitioningType != PartitioningType.Reference)
                 {
                     // As a side effect, this removes from the end actions the foreign-key
                     // creations that share a source constraint name with this table.
@@ -304,7 +304,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Ordering
                 if (DropForeignKeyConstraintActionExistInStartActions(dropAction)
                     || dropAction != null && dropAction.Difference is TableDifference differenceInTarget
                     && differenceInTarget.ForeignKeyConstraints.Count > 0
-                    && (dropAction.Difference.ObjectInTarget?.Storage as IPartitionedStorage)?.PartitioningType != PartitioningType.JSONRelational)
+                    && (dropAction.Difference.ObjectInTarget?.Storage as IPartitionedStorage)?.PartitioningType != PartitioningType.Reference)
                 {
                     yield return action;
                 }

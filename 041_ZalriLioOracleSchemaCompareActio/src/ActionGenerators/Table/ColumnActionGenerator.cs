@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.Enums.Interfaces;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.Compare.EngineController.Shared;
 using ZalriLio.Oracle.SchemaCompare.Actions.Actions;
