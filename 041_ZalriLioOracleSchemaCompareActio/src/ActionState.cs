@@ -88,11 +88,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
             switch (diff.ComparisonStatus)
             {
-                case ComparisonStatus.Add:
+                case ComparisonStatus.OnlyInSource:
                     actionGroupType = ActionGroupType.Create;
                     break;
 
-                case ComparisonStatus.Drop:
+                case ComparisonStatus.OnlyInTarget:
                     actionGroupType = ActionGroupType.Drop;
                     break;
             }

@@ -252,12 +252,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         {
             var modifiedObjectsNotDependencyOfTypes =
                 from ISchemaObjectDifference d in Comparison
-                where d.ComparisonStatus == ComparisonStatus.ConflictingObjects
+                where d.ComparisonStatus == ComparisonStatus.Different
                 select d;
 
             var identicalPLSQLObjects =
                 (from ISchemaObjectDifference d in Comparison
-                 where d.ComparisonStatus == ComparisonStatus.IdenticalObjects && d.ObjectInSource is IPLSQLObject
+                 where d.ComparisonStatus == ComparisonStatus.Equal && d.ObjectInSource is IPLSQLObject
                  select d).ToList();
 
             var dependentObjectsThatNeedToBeRecompiled = FindDependentsToRecompile(modifiedObjectsNotDependencyOfTypes, identicalPLSQLObjects);
@@ -274,7 +274,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 SelectMany(mo =>
                                 m_ActionState.AllDependentObjects
                                 .Where(d => identicalPLSQLObjects.Contains(d.Key))
-                                .Where(d => !d.Key.Include || d.Key.ComparisonStatus != ComparisonStatus.ObjectOnlyInTarget)
+                                .Where(d => !d.Key.Include || d.Key.ComparisonStatus != ComparisonStatus.OnlyInTarget)
                                 .Where(d => d.Value.Contains(mo))
                                 .Where(d => !(d.Key.ObjectInSource is IType))
                                 .Where(d => !(d.Key.ObjectInTarget is IType)).Select(d => d.Key));
@@ -330,9 +330,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             {
                 ObjectReference objectReference = Utils.GetTargetObjectReference(sod, m_ActionState.ScriptInfo);
                 string key = StringUtils.BuildFullyQualifiedName(objectReference.Schema, objectReference.Name);
-                if (sod.ComparisonStatus == ComparisonStatus.ObjectOnlyInSource)
+                if (sod.ComparisonStatus == ComparisonStatus.OnlyInSource)
                     creates[key] = objectReference;
-                if (sod.ComparisonStatus == ComparisonStatus.ObjectOnlyInTarget)
+                if (sod.ComparisonStatus == ComparisonStatus.OnlyInTarget)
                     drops[key] = objectReference;
             }
             var depsToAdd = new Dictionary<ObjectReference, ObjectReference>();

@@ -20,7 +20,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// Starting at Identical means leading runs are dispatched normally; only a trailing
 			// batch needs the final flush below.
-			ComparisonStatus comparisonStatus = ComparisonStatus.Identical;
+			ComparisonStatus comparisonStatus = ComparisonStatus.Equal;
 			List<TDiff> list = new List<TDiff>();
 			foreach (TDiff tdiff in differences)
 			{
@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			switch (status)
 			{
-			case ComparisonStatus.Missing:
+			case ComparisonStatus.OnlyInSource:
 				this.AddCreateActions(diffs, state);
 				return;
 			case ComparisonStatus.Different:
@@ -56,10 +56,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				return;
 			// Extra falls out of the switch to the drop call below; Identical, Unvolatile and
 			// unknown statuses produce no actions.
-			case ComparisonStatus.Extra:
+			case ComparisonStatus.OnlyInTarget:
 				break;
-			case ComparisonStatus.Identical:
-			case ComparisonStatus.Unvolatile:
+			case ComparisonStatus.Equal:
+			case ComparisonStatus.Unknown:
 				return;
 			default:
 				return;

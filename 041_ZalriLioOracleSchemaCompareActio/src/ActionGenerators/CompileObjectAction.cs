@@ -34,7 +34,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			get
 			{
 				// Missing objects exist only in the source, so their name comes from there.
-				if (base.Difference.ComparisonStatus != ComparisonStatus.Missing)
+				if (base.Difference.ComparisonStatus != ComparisonStatus.OnlyInSource)
 				{
 					return base.Difference.ObjectInTarget.FullyQualifiedName;
 				}
@@ -52,7 +52,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			{
 				objectTypeName = objectTypeName.Replace("BODY", string.Empty);
 			}
-			ISchemaObject schemaObject = (!(base.Difference.ComparisonStatus == ComparisonStatus.Missing)) ? base.Difference.ObjectInTarget : base.Difference.ObjectInSource;
+			ISchemaObject schemaObject = (!(base.Difference.ComparisonStatus == ComparisonStatus.OnlyInSource)) ? base.Difference.ObjectInTarget : base.Difference.ObjectInSource;
 			IPLSQLObject iplsqlobject = schemaObject as IPLSQLObject;
 			// Objects with conditional compilation flags are recompiled through the flag statement
 			// so the flags are kept.

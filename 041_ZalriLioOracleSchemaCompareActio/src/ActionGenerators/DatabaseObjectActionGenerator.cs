@@ -148,7 +148,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			bool flag = DatabaseObjectActionGenerator<TObj, TDiff>.NoWarningAboutRequiredReferencedSchemaNeeded(diff, constDiff);
 			if (!flag)
 			{
-				foreach (string fkReferencedSchema in from fk in constDiff.Where((ForeignKeyConstraintDifference x) => x.ComparisonStatus == ComparisonStatus.Missing)
+				foreach (string fkReferencedSchema in from fk in constDiff.Where((ForeignKeyConstraintDifference x) => x.ComparisonStatus == ComparisonStatus.OnlyInSource)
 				select fk.ObjectInSource.ReferencedIndex.Parent.Schema)
 				{
 					bool flag2 = DatabaseObjectActionGenerator<TObj, TDiff>.IsMappedSchemaNeedingWarning(diff, state, fkReferencedSchema);
@@ -166,7 +166,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		private static bool NoWarningAboutRequiredReferencedSchemaNeeded(IDifference diff, IList<ForeignKeyConstraintDifference> constDiff)
 		{
 			// No warning for created or dropped objects, or when no foreign key is being added.
-			return diff.ComparisonStatus != ComparisonStatus.Different || !constDiff.Any((ForeignKeyConstraintDifference x) => x.ComparisonStatus == ComparisonStatus.Missing);
+			return diff.ComparisonStatus != ComparisonStatus.Different || !constDiff.Any((ForeignKeyConstraintDifference x) => x.ComparisonStatus == ComparisonStatus.OnlyInSource);
 		}
 
 		private static bool IsMappedSchemaNeedingWarning(ISchemaObjectDifference diff, ActionState state, string fkReferencedSchema)

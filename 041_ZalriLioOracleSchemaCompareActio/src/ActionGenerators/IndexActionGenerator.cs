@@ -54,7 +54,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
             foreach (var diff in differences)
             {
-                if (diff.ComparisonStatus == ComparisonStatus.Added ||
+                if (diff.ComparisonStatus == ComparisonStatus.OnlyInSource ||
                     (diff.ComparisonStatus == ComparisonStatus.Different && diff.NameDifferent))
                 {
                     string mappedNameFQN = state.ObjectMapper.GetMappedFQN(diff.ObjectInSource);
@@ -145,7 +145,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                 switch (diff.ComparisonStatus)
                 {
                     case ComparisonStatus.Different:
-                    case ComparisonStatus.Added:
+                    case ComparisonStatus.OnlyInSource:
                         // Only added or changed indexes are checked, because
                         // UniqueIndexIsCreatedInTable reads ObjectInSource, which a removed index
                         // does not have.
@@ -184,17 +184,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
                 // Skips added indexes that are excluded and removed indexes that are included,
                 // since neither should exist after the rebuild.
-                if (!(indexDiff.ComparisonStatus == ComparisonStatus.Added && indexDiff.Include
-                    || indexDiff.ComparisonStatus == ComparisonStatus.Removed && !indexDiff.Include
-                    || (indexDiff.ComparisonStatus == ComparisonStatus.Same || indexDiff.ComparisonStatus == ComparisonStatus.Different)))
+                if (!(indexDiff.ComparisonStatus == ComparisonStatus.OnlyInSource && indexDiff.Include
+                    || indexDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !indexDiff.Include
+                    || (indexDiff.ComparisonStatus == ComparisonStatus.Equal || indexDiff.ComparisonStatus == ComparisonStatus.Different)))
                 {
                     continue;
                 }
 
                 // An index that is unchanged, or whose change is excluded, is recreated from the
                 // target definition, and an included change is built from the source.
-                if (indexDiff.ComparisonStatus == ComparisonStatus.Same ||
-                    (indexDiff.ComparisonStatus == ComparisonStatus.Removed && !indexDiff.Include) ||
+                if (indexDiff.ComparisonStatus == ComparisonStatus.Equal ||
+                    (indexDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !indexDiff.Include) ||
                     (indexDiff.ComparisonStatus == ComparisonStatus.Different && !indexDiff.Include))
                 {
                     // Recreate the index as is in the target.
@@ -410,14 +410,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                         }
 
                         break;
-                    case ComparisonStatus.Added:
+                    case ComparisonStatus.OnlyInSource:
                         if (state.IndexesToRebuild.Values.All(x => x.ObjectInSource?.Name != diff.ObjectInSource?.Name))
                         {
                             AddDropAction(state, diff);
                         }
 
                         break;
-                    case ComparisonStatus.Removed:
+                    case ComparisonStatus.OnlyInTarget:
                         if (state.IndexesToRebuild.Values.All(x => x.ObjectInTarget?.Name != diff.ObjectInTarget?.Name))
                         {
                             AddDropAction(state, diff);

@@ -103,7 +103,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			// target segment is still deferred.
 			if (state.Options[Option.PartitionedMaterializedView] &&
 				state.TargetVersion >= DatabaseVersions.Oracle12R1 &&
-				(diff.ComparisonStatus == ComparisonStatus.Both &&
+				(diff.ComparisonStatus == ComparisonStatus.Different &&
 				 diff.ObjectInSource.BuildMode == MaterializedViewBuildMode.Deferred &&
 				 diff.ObjectInTarget.IsSegmentDeferred))
 				// Materialize the MView if it's created from a Deferred segment state - otherwise snapshot refreshes will be no-ops. 
@@ -144,7 +144,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// Storage is only compared when both sides have storage; storage appearing or
 			// disappearing never triggers a rebuild here.
-			if (d.Storage.ComparisonStatus != ComparisonStatus.Both)
+			if (d.Storage.ComparisonStatus != ComparisonStatus.Different)
 				return false;
 
 			var iotStorageDifference = d.Storage.IotStorageDifference;
@@ -216,8 +216,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			// Overflow storage added or removed needs a rebuild only when the index storage is
 			// partitioned and present on both sides.
 			return diff.StorageTypeDifferent ||
-				   ((diff.OverflowStorage.ComparisonStatus == ComparisonStatus.SourceOnly || diff.OverflowStorage.ComparisonStatus == ComparisonStatus.TargetOnly) && (diff.IndexStorage is PartitionedIndexStorageDifference) &&
-				   diff.IndexStorage.ComparisonStatus == ComparisonStatus.Both);
+				   ((diff.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInSource || diff.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInTarget) && (diff.IndexStorage is PartitionedIndexStorageDifference) &&
+				   diff.IndexStorage.ComparisonStatus == ComparisonStatus.Different);
 		}
 
 		private static bool NeedToRebuildSecurefileToBasicfile(IEnumerable<LobPartitionDifference> lobDiffs)
@@ -244,14 +244,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			foreach (var diff in differences)
 				switch (diff.ComparisonStatus)
 				{
-					case ComparisonStatus.Right:
+					case ComparisonStatus.OnlyInSource:
 						create(diff, actionGroup, state);
 						break;
-					case ComparisonStatus.Both:
+					case ComparisonStatus.Different:
 						drop(diff, actionGroup, state);
 						create(diff, actionGroup, state);
 						break;
-					case ComparisonStatus.Left:
+					case ComparisonStatus.OnlyInTarget:
 						drop(diff, actionGroup, state);
 						break;
 			}

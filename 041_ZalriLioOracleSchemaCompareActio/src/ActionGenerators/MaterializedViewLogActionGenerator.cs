@@ -78,17 +78,17 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// A log is kept when the target should end up with it: an included source-only log, an
 			// excluded target-only log, or a log that is in both schemas.
-			return (logDiff.ComparisonStatus == ComparisonStatus.SourceOnly && logDiff.Include) ||
-				   (logDiff.ComparisonStatus == ComparisonStatus.TargetOnly && !logDiff.Include) ||
-				   logDiff.ComparisonStatus == ComparisonStatus.Identical ||
-				   logDiff.ComparisonStatus == ComparisonStatus.Modified;
+			return (logDiff.ComparisonStatus == ComparisonStatus.OnlyInSource && logDiff.Include) ||
+				   (logDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !logDiff.Include) ||
+				   logDiff.ComparisonStatus == ComparisonStatus.Equal ||
+				   logDiff.ComparisonStatus == ComparisonStatus.Different;
 		}
 
 		private static bool CreatedLogShouldBeFromTarget(MaterializedViewLogDifference logDiff)
 		{
-			return logDiff.ComparisonStatus == ComparisonStatus.Identical ||
-				   (logDiff.ComparisonStatus == ComparisonStatus.TargetOnly && !logDiff.Include) ||
-				   (logDiff.ComparisonStatus == ComparisonStatus.Modified && !logDiff.Include);
+			return logDiff.ComparisonStatus == ComparisonStatus.Equal ||
+				   (logDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !logDiff.Include) ||
+				   (logDiff.ComparisonStatus == ComparisonStatus.Different && !logDiff.Include);
 		}
 
 		protected override void AddModifyActions(IEnumerable<MaterializedViewLogDifference> differences, ActionState state)
@@ -165,7 +165,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
         private static bool MViewWithNameWillBeDropped(MaterializedViewLogDifference d, string name)
         {
-            return d.Comparison.MaterializedViews.Any(x => x.ComparisonStatus == ComparisonStatus.TargetOnly && x.ObjectInTarget.FullyQualifiedName == name);
+            return d.Comparison.MaterializedViews.Any(x => x.ComparisonStatus == ComparisonStatus.OnlyInTarget && x.ObjectInTarget.FullyQualifiedName == name);
         }
 	}
 }

@@ -82,7 +82,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		private static bool PackageBodyWillBeDroppedImplicitly(ActionState state, PackageBodyDifference packageBodyDifference)
 		{
 			return state.Comparison.OfType<PackageDifference>().Where(diff => diff.Include)
-				.Where(diff => diff.ComparisonStatus == ComparisonStatus.TargetOnly || (diff.ComparisonStatus == ComparisonStatus.Modified && diff.EditionableDifferent))
+				.Where(diff => diff.ComparisonStatus == ComparisonStatus.OnlyInTarget || (diff.ComparisonStatus == ComparisonStatus.Different && diff.EditionableDifferent))
 				.Any(diff => diff.ObjectInTarget.FullyQualifiedName == packageBodyDifference.ObjectInTarget.FullyQualifiedName);
 		}
 	}

@@ -72,7 +72,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
         {
             // A queue that exists only in the source is created by the queue generator, so no
             // create is added here.
-            if (dependent.ComparisonStatus == ComparisonStatus.Source)
+            if (dependent.ComparisonStatus == ComparisonStatus.OnlyInSource)
             {
                 return;
             }
@@ -123,7 +123,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
             // included.
             return targetDependenciesForThisDifference
                 .Where(x => x != null)
-                .Where(x => !x.Include || x.ComparisonStatus != ComparisonStatus.Source)
+                .Where(x => !x.Include || x.ComparisonStatus != ComparisonStatus.OnlyInSource)
                 .ToList();
         }
 

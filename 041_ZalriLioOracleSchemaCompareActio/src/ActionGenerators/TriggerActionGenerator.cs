@@ -52,8 +52,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				// A trigger is re-created when it will still exist after deployment: kept equal,
 				// excluded but present in the target, new, or changed.
 				var rebuild = ((trgDiff.ComparisonStatus == ComparisonStatus.Equal && trgDiff.Include) ||
-							  (trgDiff.ComparisonStatus == ComparisonStatus.Missing && !trgDiff.Include) ||
-							  trgDiff.ComparisonStatus == ComparisonStatus.New ||
+							  (trgDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !trgDiff.Include) ||
+							  trgDiff.ComparisonStatus == ComparisonStatus.OnlyInSource ||
 							  trgDiff.ComparisonStatus == ComparisonStatus.Different);
 
 				if (!rebuild) continue;
@@ -65,8 +65,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 					continue;
 				//rebuild it
 
-				if (trgDiff.ComparisonStatus == ComparisonStatus.New ||
-					(trgDiff.ComparisonStatus == ComparisonStatus.Missing && !trgDiff.Include) ||
+				if (trgDiff.ComparisonStatus == ComparisonStatus.OnlyInSource ||
+					(trgDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !trgDiff.Include) ||
 					(trgDiff.ComparisonStatus == ComparisonStatus.Different && !trgDiff.Include))
 				{
 					actionGroup.ActionsList.AddLast(new RecreateObjectAction<ITrigger>(trgDiff, PLSQLScripter.ScriptRecreateObject, true, state.ScriptInfo));

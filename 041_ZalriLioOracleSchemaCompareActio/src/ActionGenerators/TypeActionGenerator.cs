@@ -75,7 +75,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
             // excluded or changed; other kinds of dependents are skipped.
             var peers = (from x in state.GetTargetDependents(diff).Select(x => x as TypeDifference)
                         where x != null
-                        where !x.Include || x.ComparisonStatus != ComparisonStatus.Unchanged
+                        where !x.Include || x.ComparisonStatus != ComparisonStatus.Equal
                         select x).ToList();
 
             // Recurses into each peer with a copy of the visited list, so sibling branches do not

@@ -155,7 +155,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				{
 					return false;
 				}
-				if (schemaObjectDifference.ComparisonStatus == ComparisonStatus.TargetOnly && schemaObjectDifference.Include)
+				if (schemaObjectDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget && schemaObjectDifference.Include)
 				{
 					return true;
 				}

@@ -79,7 +79,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                 .SelectMany(a => a.Privileges)
                 .Select(a => new { Item = a, Key = a.ObjectInSource ?? a.ObjectInTarget })
                 .Distinct()
-                .Where(a => a.Item.ComparisonStatus != ComparisonStatus.Unchanged)
+                .Where(a => a.Item.ComparisonStatus != ComparisonStatus.Equal)
                 .ToList();
 
             var unknownSystemPrivilegeTypeIssues = usedSystemPrivileges

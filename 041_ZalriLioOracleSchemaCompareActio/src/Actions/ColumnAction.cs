@@ -115,7 +115,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
         private IEnumerable<string> GetColumnsToAlterBeforeDropping()
         {
             return m_Columns
-                .Where(x => x.Key.ComparisonStatus == ComparisonStatus.ObjectInTargetOnly)
+                .Where(x => x.Key.ComparisonStatus == ComparisonStatus.OnlyInTarget)
                 .Select(x => x.Key.ObjectInTarget)
                 .Where(x => x.DefaultOnNull && !x.IdentityDefaultOnNull)
                 .Select(x => string.Format("ALTER TABLE {0} MODIFY ({1} DEFAULT {2});", ScriptInfo.GetMappedFQN(x.Parent), x.FullyQualifiedName, x.Expression));
@@ -138,7 +138,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     {
                         // Both new nested tables and nested tables whose contents differ receive a
                         // STORE AS clause.
-                        if (nestedTable.ComparisonStatus == ComparisonStatus.DescendantsDiffer || nestedTable.ComparisonStatus == ComparisonStatus.ObjectInSourceOnly)
+                        if (nestedTable.ComparisonStatus == ComparisonStatus.Different || nestedTable.ComparisonStatus == ComparisonStatus.OnlyInSource)
                         {
                             sw.Append(GetNestedTableClause(nestedTable.ObjectInSource));
                         }

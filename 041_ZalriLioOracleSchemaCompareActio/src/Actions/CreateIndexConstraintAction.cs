@@ -38,7 +38,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 var indexDifference = difference.Comparison.Indexes.FirstOrDefault(x => x.ObjectInSource.Schema == Constraint.DependencyIndexSchema && x.ObjectInSource.Name == Constraint.DependencyIndexName);
                 // The drop dependency is added only when the target has that index and the
                 // constraint difference has status Right.
-                if (indexDifference?.ObjectInTarget != null && difference.ComparisonStatus == ComparisonStatus.Right)
+                if (indexDifference?.ObjectInTarget != null && difference.ComparisonStatus == ComparisonStatus.OnlyInSource)
                 {
                     DependentOn.Add(new ObjectReference(ObjectType.Index, indexDifference.ObjectInTarget.Schema, indexDifference.ObjectInTarget.Name), new DependencyActionInfo(Position.Before, ActionType.DropObject));
                 }

@@ -58,7 +58,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             {
                 // Only columns present on both sides that lose identity in the source get DROP
                 // IDENTITY, ahead of the MODIFY that may change their datatype or defaults.
-                if (d.ComparisonStatus != ComparisonStatus.BothDefsButDifferent || d.ObjectInSource.IdentitySequence != null || d.ObjectInTarget.IdentitySequence == null) continue;
+                if (d.ComparisonStatus != ComparisonStatus.Different || d.ObjectInSource.IdentitySequence != null || d.ObjectInTarget.IdentitySequence == null) continue;
                 sb.Add($"ALTER TABLE {qualifiedColumnName} MODIFY {d.ObjectInTarget.FullyQualifiedName} DROP IDENTITY;");
             }
 
@@ -93,7 +93,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                          .Where(d => d.ObjectInSource.IdentitySequence != null || d.ObjectInTarget.IdentitySequence == null ||
                                      d.NotNullConstraint.ObjectInSource == null))
             {
-                if (d.NotNullConstraint.ComparisonStatus == ComparisonStatus.BothDefsButDifferent)
+                if (d.NotNullConstraint.ComparisonStatus == ComparisonStatus.Different)
                 {
                     if (d.NotNullConstraint.EnabledDifferent || d.NotNullConstraint.ValidatedDifferent)
                     {
@@ -218,7 +218,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             var sw = new StringWriter();
             sw.Append(d.ObjectInSource.FullyQualifiedName);
 
-            if (d.Datatype.ComparisonStatus == ComparisonStatus.BothDefsButDifferent)
+            if (d.Datatype.ComparisonStatus == ComparisonStatus.Different)
             {
                 sw.Append(' ');
                 sw.Append(DatatypeScripter.ScriptDatatype(d.ObjectInSource.Datatype, ScriptInfo));
@@ -417,7 +417,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             StringWriter sequenceClause = new StringWriter();
             // When both sides have differing sequences only the changed options are scripted;
             // otherwise the full source options are written.
-            bool dropAndRecreate = columnDifference.IdentitySequence.ComparisonStatus == ComparisonStatus.BothDefsButDifferent;
+            bool dropAndRecreate = columnDifference.IdentitySequence.ComparisonStatus == ComparisonStatus.Different;
             if (dropAndRecreate)
             {
                 SequenceScripter.GetModifySequenceOptions(columnDifference.IdentitySequence, scriptInfo, false, sequenceClause);

@@ -39,7 +39,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             // differs.
             sql.AddRange(
                 Difference.Columns
-                    .Where(column => column.CommentDifferent || (column.ComparisonStatus == ComparisonStatus.Identical && !string.IsNullOrEmpty(column.ObjectInSource.Comment)))
+                    .Where(column => column.CommentDifferent || (column.ComparisonStatus == ComparisonStatus.Equal && !string.IsNullOrEmpty(column.ObjectInSource.Comment)))
                     .Select(column => 
                         string.Format("COMMENT ON COLUMN {0} IS '{1}';", 
                         ScriptInfo.GetMappedFQN(column.ObjectInSource), 

@@ -54,7 +54,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             if (ScriptInfo.Options.HasAnyStorageOption())
             {
                 var storageDiff = Difference.Storage;
-                if (storageDiff is { ComparisonStatus: ComparisonStatus.DifferingContent })
+                if (storageDiff is { ComparisonStatus: ComparisonStatus.Different })
                 {
                     sw.Append(' ');
                     AddAlterStorage(sw, Difference.Storage);

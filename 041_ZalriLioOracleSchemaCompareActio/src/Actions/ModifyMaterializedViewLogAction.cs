@@ -32,7 +32,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 ZalriLio.Oracle.Utils.StringWriter sw;
                 // Storage is only scripted when it differs and the table storage option is on;
                 // otherwise the bare ALTER is the base.
-                if (Difference.Storage.ComparisonStatus == ComparisonStatus.DifferingContent && ScriptInfo.Options.HasStorageOption(Option.TableStorageProperties))
+                if (Difference.Storage.ComparisonStatus == ComparisonStatus.Different && ScriptInfo.Options.HasStorageOption(Option.TableStorageProperties))
                 {
                         IList<string> storageAlter = ModifyTableStorageHelper.GetStorageAlter(
                             mviewLogAlterScript + " " , 

@@ -29,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
             var stmts = new List<string>();
 
-            if( Difference.Storage.ComparisonStatus == ComparisonStatus.DifferenceDetected )
+            if( Difference.Storage.ComparisonStatus == ComparisonStatus.Different )
             {
                 stmts.AddRange( GetAlterStorage( Difference.Storage ) );
             }
@@ -120,7 +120,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
             // External table clauses are skipped when the ExternalOrganization option is on, or
             // when no external difference was detected.
-            if( !ScriptInfo.Options[Option.ExternalOrganization] && Difference.ExternalInformation != null && Difference.ExternalInformation.ComparisonStatus == ComparisonStatus.DifferenceDetected )
+            if( !ScriptInfo.Options[Option.ExternalOrganization] && Difference.ExternalInformation != null && Difference.ExternalInformation.ComparisonStatus == ComparisonStatus.Different )
             {
                 if( Difference.ExternalInformation.ExternalAccessParametersDifferent )
                     tw.AppendFormat( "ACCESS PARAMETERS ({0}) ", source.ExternalInformation.ExternalAccessParameters );

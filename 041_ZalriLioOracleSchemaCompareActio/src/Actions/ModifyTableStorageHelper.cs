@@ -387,7 +387,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 			{
 				// Overflow storage is scripted here only when the overflow exists on both sides.
 				// An overflow missing from the target is added separately by GetOtherActions.
-				get { return m_IncludeOverflow && m_Difference.OverflowStorage.ComparisonStatus == ComparisonStatus.Create ? new CreateSegmentStorage(m_Difference.OverflowStorage.ObjectInSource, TargetVersion, true) : null; }
+				get { return m_IncludeOverflow && m_Difference.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInSource ? new CreateSegmentStorage(m_Difference.OverflowStorage.ObjectInSource, TargetVersion, true) : null; }
 			}
 
 			public string OverflowColumn
@@ -419,7 +419,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 				{
 					// LOB segments that exist on only one side, or that the MOVE already rebuilt,
 					// are skipped here.
-					if (lobDiff.ComparisonStatus != ComparisonStatus.Create || moveSegments.Contains(lobDiff))
+					if (lobDiff.ComparisonStatus != ComparisonStatus.OnlyInSource || moveSegments.Contains(lobDiff))
 						continue;
 					// VARRAY columns take plain storage attributes under MODIFY VARRAY, not a full
 					// LOB storage clause.
@@ -456,21 +456,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 			{
 				// Tablespace and freelist-group changes cannot be made in place, so they force a
 				// MOVE. Only segments that exist on both sides (status Create) qualify.
-				return diff.ComparisonStatus == ComparisonStatus.Create && (diff.TablespaceDifferent || diff.FreelistGroupsDifferent);
+				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (diff.TablespaceDifferent || diff.FreelistGroupsDifferent);
 			}
 
 			protected static bool RequireMoveSegment(IotStorageDifference diff)
 			{
 				// For an index-organized table, a change to the mapping table or the index
 				// compression also forces a move of the index segment.
-				return diff.ComparisonStatus == ComparisonStatus.Create && (RequireMoveSegment(diff.IndexStorage) || diff.MappingTableDifferent || diff.IndexStorage.CompressionLevelDifferent);
+				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (RequireMoveSegment(diff.IndexStorage) || diff.MappingTableDifferent || diff.IndexStorage.CompressionLevelDifferent);
 			}
 
 			private static bool RequireMoveSegment(LobPartitionDifference diff)
 			{
 				// SecureFile, in-row storage and chunk size are fixed when a LOB segment is built,
 				// so changing any of them needs a move.
-				return diff.ComparisonStatus == ComparisonStatus.Create && (RequireMoveSegment((IStorageDifference)diff) || diff.SecureFileDifferent || diff.InRowStorageDifferent || diff.ChunkDifferent);
+				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (RequireMoveSegment((IStorageDifference)diff) || diff.SecureFileDifferent || diff.InRowStorageDifferent || diff.ChunkDifferent);
 			}
 		}
 
@@ -570,7 +570,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 				var diffsToExclude = new Set<IDifference>(moveSegments);
 				// A Missing overflow segment is not yet in the target, so it gets its own ADD
 				// OVERFLOW statement and is left out of the alter that follows.
-				if (m_Diff.OverflowStorage.ComparisonStatus == ComparisonStatus.Missing)
+				if (m_Diff.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInSource)
 				{
 					var alterScript = new StringWriter();
 					alterScript.Append(StorageScripter.GetStorageSql(scriptInfo, new AddOverflowSegmentScriptInfo(m_Diff.OverflowStorage.ObjectInSource, m_Diff.Comparison.Target.DatabaseVersion)));

@@ -61,7 +61,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig
 				{
 					// if this column is already in the target database we don't need to warn, 
 					// as it would already contain data
-					if (m_ColumnDifference.ComparisonStatus == ComparisonStatus.RightOnly)
+					if (m_ColumnDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget)
 						warnings.Add(new Warning(WarningType.AddingDefaultForIssue, tableDiff, m_ColumnDifference.ObjectInSource));
 				}
 			}

@@ -158,7 +158,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             // A changed period is dropped here and recreated in AddCreatePeriodForStatements. The
             // drop uses the source definition, so it relies on the period's identity matching on
             // both sides.
-            foreach (var pd in td.PeriodFors.Where(x => x.ComparisonStatus == Comparison.ComparisonStatus.NotEqual))
+            foreach (var pd in td.PeriodFors.Where(x => x.ComparisonStatus == Comparison.ComparisonStatus.Different))
             {
                 r.AddStatement(TableScripter.GetDropTablePeriodFor(td.ObjectInSource, pd.ObjectInSource, scriptInfo));
             }
@@ -174,7 +174,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
 
             // This recreates periods dropped as NotEqual. It must run after
             // DropTablePeriodForProperties, or the create would clash with the existing period.
-            foreach (var pd in td.PeriodFors.Where(x => x.ComparisonStatus == Comparison.ComparisonStatus.NotEqual))
+            foreach (var pd in td.PeriodFors.Where(x => x.ComparisonStatus == Comparison.ComparisonStatus.Different))
             {
                 r.AddStatement(TableScripter.GetAlterTablePeriodFor(td.ObjectInSource, pd.ObjectInSource, scriptInfo));
             }

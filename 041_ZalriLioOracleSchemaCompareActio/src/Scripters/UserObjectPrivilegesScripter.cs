@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             {
                 // Only NotEqual and OnlyInTarget differences have a target privilege that must be
                 // removed.
-                if (privilegeDifference.ComparisonStatus == ComparisonStatus.NotEqual || privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget)
+                if (privilegeDifference.ComparisonStatus == ComparisonStatus.Different || privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget)
                 {
                     targetPrivulgesThatChange.AddIfNotExists(privilegeDifference.ObjectInTarget);
                 }
@@ -43,7 +43,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
                     // If we've recreated this one, grant it again
                     grantRegion.AddStatement(ObjectPrivilegeScripter.GetGrantScript(privilegeDifference.ObjectInTarget, scriptInfo));
                 }
-                if (privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInSource || privilegeDifference.ComparisonStatus == ComparisonStatus.NotEqual)
+                if (privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInSource || privilegeDifference.ComparisonStatus == ComparisonStatus.Different)
                 {
                     // If the grantee is reported missing in the target and the issue is resolved
                     // any way other than Include, the grant is skipped. This avoids granting to a

@@ -29,7 +29,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
                         grantRegion.AddStatement(SystemPrivilegeScripter.GetGrantScript(privilegeDifference.ObjectInSource, scriptInfo));
                         break;
 
-                    case ComparisonStatus.NotEqual:
+                    case ComparisonStatus.Different:
                         // The revoke must come before the grant, or the grant could be undone by
                         // the revoke.
                         grantRegion.AddStatement(SystemPrivilegeScripter.GetRevokeScript(privilegeDifference.ObjectInTarget, scriptInfo));

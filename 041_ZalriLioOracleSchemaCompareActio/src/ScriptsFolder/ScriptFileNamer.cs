@@ -61,10 +61,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
             switch (diff.ComparisonStatus)
             {
                 case ComparisonStatus.Different:
-                case ComparisonStatus.LeftMissing:
+                case ComparisonStatus.OnlyInTarget:
                     removeDifference = true;
                     break;
-                case ComparisonStatus.RightMissing:
+                case ComparisonStatus.OnlyInSource:
                     addDifference = true;
                     break;
                 default:
@@ -73,7 +73,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 
             string[] pathForDelete = null;
             string pathForCreate = null;
-            if (removeDifference || rebuild && diff.ComparisonStatus != ComparisonStatus.RightMissing)
+            if (removeDifference || rebuild && diff.ComparisonStatus != ComparisonStatus.OnlyInSource)
             {
                 pathForDelete = this.m_Database
                     .ScriptFilePath(diff.ObjectInTarget)

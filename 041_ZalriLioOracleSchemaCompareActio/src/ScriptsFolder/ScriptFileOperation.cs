@@ -41,7 +41,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
                     yield break;
                 }
 
-                if (diff.ComparisonStatus != ComparisonStatus.RightMissing)
+                if (diff.ComparisonStatus != ComparisonStatus.OnlyInSource)
                 {
                     foreach (var path in m_RelativeFilePath.PathForDelete)
                     {
@@ -68,10 +68,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
             switch (d)
             {
                 case ComparisonStatus.Different:
-                case ComparisonStatus.RightMissing:
+                case ComparisonStatus.OnlyInSource:
                     addDifference = true;
                     break;
-                case ComparisonStatus.LeftMissing:
+                case ComparisonStatus.OnlyInTarget:
                     removeDifference = true;
                     break;
                 default:
@@ -80,7 +80,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 
             // Deletes run before the write, so a rebuild that reuses the same path ends with the
             // new content. Files already missing are skipped.
-            if (removeDifference || shouldRebuild && difference.ComparisonStatus != ComparisonStatus.RightMissing)
+            if (removeDifference || shouldRebuild && difference.ComparisonStatus != ComparisonStatus.OnlyInSource)
             {
                 foreach (var originalItem in m_RelativeFilePath.PathForDelete)
                 {

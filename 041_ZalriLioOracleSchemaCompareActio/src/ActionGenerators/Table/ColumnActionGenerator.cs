@@ -28,19 +28,19 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			var virtualColumns = 0;
 			foreach (var columnDifference in tableDifference.Columns)
 			{
-				if (columnDifference.ComparisonStatus == ComparisonStatus.BothAlterable
+				if (columnDifference.ComparisonStatus == ComparisonStatus.Different
 				    && DatatypeConversions.GetConversionType(columnDifference.Datatype.ObjectInSource, columnDifference.Datatype.ObjectInTarget, state.ScriptInfo) != ConversionType.Implicit)
 					return true;
 				// Any column difference on a table that is index organized in the source forces a
 				// rebuild.
-				if (tableDifference.ComparisonStatus == ComparisonStatus.BothAlterable && ((ITable) tableDifference.ObjectInSource).TableOrganization == TableOrganization.Index && columnDifference.ComparisonStatus != ComparisonStatus.Equal)
+				if (tableDifference.ComparisonStatus == ComparisonStatus.Different && ((ITable) tableDifference.ObjectInSource).TableOrganization == TableOrganization.Index && columnDifference.ComparisonStatus != ComparisonStatus.Equal)
 					return true;
 				// Dropping a default-on-null identity column forces a rebuild.
 				if (columnDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget && columnDifference.ObjectInTarget.IdentityDefaultOnNull)
 					return true;
 				// On an Oracle12 target, changing a column from identity default-on-null to
 				// identity always forces a rebuild.
-				if (columnDifference.ComparisonStatus == ComparisonStatus.BothAlterable && columnDifference.ObjectInSource.IdentityAlways && columnDifference.ObjectInTarget.IdentityDefaultOnNull
+				if (columnDifference.ComparisonStatus == ComparisonStatus.Different && columnDifference.ObjectInSource.IdentityAlways && columnDifference.ObjectInTarget.IdentityDefaultOnNull
 				    && ((IOracleDatabase)columnDifference.Comparison.Target).DatabaseVersion == DatabaseVersion.TwelveC)
 					return true;
 				// Turning an existing column into an identity column forces a rebuild.
@@ -80,12 +80,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 		{
 			foreach (var diff in differences)
 			{
-				if (diff.GetParent().ComparisonStatus == ComparisonStatus.BothAlterable)
+				if (diff.GetParent().ComparisonStatus == ComparisonStatus.Different)
 				{
 					// Raises a NOT NULL issue when a column becomes not null, or when a new not
 					// null column is added to a table that already exists. Virtual, identity and
 					// expression columns are skipped.
-					if ((diff.ComparisonStatus == ComparisonStatus.BothAlterable && !diff.ObjectInSource.Nullable && diff.ObjectInTarget.Nullable) || 
+					if ((diff.ComparisonStatus == ComparisonStatus.Different && !diff.ObjectInSource.Nullable && diff.ObjectInTarget.Nullable) || 
 						(diff.ComparisonStatus == ComparisonStatus.OnlyInSource && !diff.ObjectInSource.Nullable))
 					{
 						if (!diff.ObjectInSource.Virtual && diff.ObjectInSource.IdentitySequence == null && diff.ObjectInSource.Expression == null)
@@ -94,7 +94,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 						}
 					}
 				}
-				if (diff.ComparisonStatus == ComparisonStatus.BothAlterable)
+				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
 					bool? require;
 					var function = DatatypeConversions.GetConversionFunction(diff.Datatype.ObjectInSource, diff.Datatype.ObjectInTarget, state.ObjectMapper, out require);
@@ -106,7 +106,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 							{ Data = string.Format(function, diff.ObjectInTarget.FullyQualifiedName, require.Value ? ", '<value>'" : null) });
 					}
 				}
-				if (diff.ComparisonStatus == ComparisonStatus.BothAlterable)
+				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
 					// A non-null function means the change may lose scale or precision, so an
 					// issue holding the formatted function is recorded.
@@ -148,14 +148,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 		{
 			// A column whose type is XML on both sides is never rebuilt here. Otherwise it is
 			// rebuilt when its virtual state changes or when the source column is virtual.
-			return d.ComparisonStatus == ComparisonStatus.BothAlterable 
+			return d.ComparisonStatus == ComparisonStatus.Different 
 				&& (!d.ObjectInSource.Datatype.IsXML || !d.ObjectInTarget.Datatype.IsXML)
 				&& (d.VirtualDifferent || d.ObjectInSource.Virtual);
 		}
 
 		static bool ConvertToIdentityColumn(ColumnDifference d)
 		{
-			return d.ComparisonStatus == ComparisonStatus.BothAlterable
+			return d.ComparisonStatus == ComparisonStatus.Different
 				&& d.ObjectInSource.IdentitySequence != null
 				&& d.ObjectInTarget.IdentitySequence == null;
 		}
@@ -252,7 +252,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					}
 					continue;
 				}
-				if (diff.ComparisonStatus == ComparisonStatus.BothAlterable)
+				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
 					// A column that needs rebuilding is put in both lists. It is dropped by the
 					// first drop action and added again by the last add action, after the

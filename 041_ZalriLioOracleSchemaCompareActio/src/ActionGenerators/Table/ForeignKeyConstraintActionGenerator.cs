@@ -50,8 +50,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					// Constraints created or deleted by the comparison are skipped, since they
 					// have no existing target constraint pointing at the changed index; a match is
 					// by index name only.
-					if (foreignKeyConstraintDifference.ComparisonStatus == ComparisonStatus.Created ||
-					    foreignKeyConstraintDifference.ComparisonStatus == ComparisonStatus.Deleted ||
+					if (foreignKeyConstraintDifference.ComparisonStatus == ComparisonStatus.OnlyInSource ||
+					    foreignKeyConstraintDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget ||
 					    foreignKeyConstraintDifference.ObjectInTarget.ReferencedIndex.Name !=
 					    indexConstraintDifference.ObjectInTarget.Name) continue;
 						action(tableDiff, foreignKeyConstraintDifference);
@@ -68,7 +68,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					// Existing constraints are matched against the target table and newly created
 					// ones against the source table, because only that side is sure to be
 					// non-null.
-					if (foreignKeyConstraintDifference.ComparisonStatus != ComparisonStatus.Created)
+					if (foreignKeyConstraintDifference.ComparisonStatus != ComparisonStatus.OnlyInSource)
 					{
 						var referencedParent = foreignKeyConstraintDifference.ObjectInTarget.ReferencedIndex.Parent;
 						if (referencedParent.Schema == diff.ObjectInTarget.Schema && referencedParent.Name == diff.ObjectInTarget.Name)
@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			// A constraint already marked dropped was handled earlier, so a second call adds no
 			// duplicate drop or create.
 			if (IsDropped(constraint)) return;
-			if (constraint.ComparisonStatus != ComparisonStatus.Created)
+			if (constraint.ComparisonStatus != ComparisonStatus.OnlyInSource)
 				// If the constraint is appearing in the target then there is no need to remove it. In fact it would 
 				// lead to an error, as we are trying to remove something that cannot be removed.
 			{
@@ -114,7 +114,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			// When the owning table is excluded from the deployment and already exists, the target
 			// definition is recreated; otherwise the source definition is used. For example, an
 			// excluded unchanged table recreates its own target constraint.
-			var needTarget = !parentDifference.Include && parentDifference.ComparisonStatus != ComparisonStatus.Created;
+			var needTarget = !parentDifference.Include && parentDifference.ComparisonStatus != ComparisonStatus.OnlyInSource;
 			// No create is queued if the chosen side has no constraint, so a constraint deleted in
 			// the source is not restored.
 			if ((needTarget && constraint.ObjectInTarget != null) || (!needTarget && constraint.ObjectInSource != null))

@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 				foreach (CheckConstraintDifference constraintDiff in diff.CheckConstraints)
 				{
-					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Modified && constraintDiff.NameDifferent))
+					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Different && constraintDiff.NameDifferent))
 					{
 						// The source constraint name is mapped to the target schema before looking
 						// for an existing constraint with the same name.
@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				}
 				foreach (ForeignKeyConstraintDifference constraintDiff in diff.ForeignKeyConstraints)
 				{
-					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Modified && constraintDiff.NameDifferent))
+					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Different && constraintDiff.NameDifferent))
 					{
 						string fullyQualifiedName = StringUtils.BuildFullyQualifiedName(state.ObjectMapper.GetMappedSchema(((ISchemaObject)constraintDiff.ObjectInSource.Parent).Schema), constraintDiff.ObjectInSource.Name);
 						if (srcConstraintByFullyQualifiedName.ContainsKey(fullyQualifiedName))
@@ -109,7 +109,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				}
 				foreach (IndexConstraintDifference constraintDiff in diff.IndexConstraints)
 				{
-					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Modified && constraintDiff.NameDifferent))
+					if (constraintDiff.ComparisonStatus == ComparisonStatus.OnlyInSource || (constraintDiff.ComparisonStatus == ComparisonStatus.Different && constraintDiff.NameDifferent))
 					{
 						string fullyQualifiedName = StringUtils.BuildFullyQualifiedName(state.ObjectMapper.GetMappedSchema(((ISchemaObject)constraintDiff.ObjectInSource.Parent).Schema), constraintDiff.ObjectInSource.Name);
 						if (srcConstraintByFullyQualifiedName.ContainsKey(fullyQualifiedName))
@@ -208,7 +208,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					}
 				}
 
-				if (diff.ComparisonStatus == ComparisonStatus.Modified)
+				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
 					// This looks for an identity column added to an existing nullable column,
 					// which has to become NOT NULL. ObjectInTarget is used unguarded here, so only
@@ -218,9 +218,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 						state.Warnings.Add(WarningType.AddNotNullIdentityColumn, diff, (IColumn)identityColumn.ObjectInTarget ?? identityColumn.ObjectInSource);
 				}
 
-				if (diff.ComparisonStatus == ComparisonStatus.Modified)
+				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
-					if (diff.RefConstraints.Any(d => !(d.ComparisonStatus == ComparisonStatus.Same)))
+					if (diff.RefConstraints.Any(d => !(d.ComparisonStatus == ComparisonStatus.Equal)))
 						state.Warnings.Add(WarningType.RefConstraintChange, diff);
 				}
 				// potential issue of missing table spaces
@@ -234,7 +234,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					var tablespaces = new List<string>();
 					if (diff.Storage.StorageTypeDifferent || diff.ComparisonStatus == ComparisonStatus.OnlyInSource)
 						AddStorageWarnings(diff.ObjectInSource.Storage, tablespaces, diff, state);
-					else if (diff.ComparisonStatus == ComparisonStatus.Modified)
+					else if (diff.ComparisonStatus == ComparisonStatus.Different)
 						AddStorageWarnings(diff.Storage, tablespaces, diff, state);
 					if (tablespaces.Count > 0)
 					{
@@ -505,7 +505,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				}
 				// The overflow segment is checked only when it differs, so an unchanged overflow
 				// adds nothing.
-				if (storageDiff.OverflowStorage.ComparisonStatus != ComparisonStatus.Same)
+				if (storageDiff.OverflowStorage.ComparisonStatus != ComparisonStatus.Equal)
 					AddStorageWarnings((ISegmentStorageDifference)storageDiff.OverflowStorage, tablespaces, diff, state);
 			}
 		}
@@ -550,14 +550,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					AddRebuildIndexActions(diff, state);
 					break;
 				}
-				else if (diff.ComparisonStatus == ComparisonStatus.Modified && diff.Comparison.Indexes != null)
+				else if (diff.ComparisonStatus == ComparisonStatus.Different && diff.Comparison.Indexes != null)
 				{
 					// Filter to unmodified columns
 					var sameColumns = diff.Columns
-					                      .Where(c => c.ComparisonStatus == ComparisonStatus.Modified);
+					                      .Where(c => c.ComparisonStatus == ComparisonStatus.Different);
 					// Find function-based indexes on this table
 					foreach (var index in diff.Comparison.Indexes.Where(i =>
-						(i.ComparisonStatus == ComparisonStatus.Modified || i.ComparisonStatus == ComparisonStatus.Same)
+						(i.ComparisonStatus == ComparisonStatus.Different || i.ComparisonStatus == ComparisonStatus.Equal)
 						 && i.ObjectInSource.IndexType == RelationalIndexType.FunctionBased && !i.IndexTypeDifferent
 						 && i.ObjectInSource.Parent == diff.ObjectInSource))
 					{
@@ -680,7 +680,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 		private static bool NeedToRebuildTable(TableDifference t, ActionState state)
 		{
 			// can't rebuild what doesn't exist (represents bug)
-			if (t.ComparisonStatus != ComparisonStatus.Modified)
+			if (t.ComparisonStatus != ComparisonStatus.Different)
 				return false;
 
 			// if we're keeping other tables in sync, then just write repeat
@@ -703,7 +703,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 			// if ignoring external access stuff that shouldn't be an interfering difference
 			if (!state.Options[ZalriLio.Oracle.SchemaCompare.ObjectModel.Option.IgnoreExternalTableAccessInformation]
-				&& t.ExternalInformation is var externalDiff && externalDiff?.ComparisonStatus == ComparisonStatus.Modified && externalDiff.ExternalAccessDriverDifferent)
+				&& t.ExternalInformation is var externalDiff && externalDiff?.ComparisonStatus == ComparisonStatus.Different && externalDiff.ExternalAccessDriverDifferent)
 			{
 				return true;
 			}
@@ -718,7 +718,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				return true;
 
 			// Storage is different and cannot be applied after object creation
-			if (t.Storage.ComparisonStatus == ComparisonStatus.Modified || (t.Storage.IotStorageDifference != null && t.Storage.IotStorageDifference.StorageTypeDifferent))
+			if (t.Storage.ComparisonStatus == ComparisonStatus.Different || (t.Storage.IotStorageDifference != null && t.Storage.IotStorageDifference.StorageTypeDifferent))
 			{
 				if (t.Storage.IotStorageDifference != null)
 				{
@@ -809,7 +809,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				return false;
 			// A difference whose automatic flag is unchanged but whose status is not Same is a
 			// real partitioning change, so it needs no further inspection.
-			if (!diff.IsAutomaticDifferent && diff.ComparisonStatus != ComparisonStatus.Same)
+			if (!diff.IsAutomaticDifferent && diff.ComparisonStatus != ComparisonStatus.Equal)
 				return true;
 			// Any other true flag on the difference counts as a real change, except
 			// IsAutomaticDifferent; the comparison then walks the collection properties for nested
@@ -826,7 +826,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			// itself is let through so its collection properties are walked instead.
 			if (diff is IDifference temp && diff is not PartitionedHeapTableStorageDifference)
 			{
-				return temp.ComparisonStatus != ComparisonStatus.Same;
+				return temp.ComparisonStatus != ComparisonStatus.Equal;
 			}
 			return diff.GetType().GetProperties()
 				.Where(x => typeof(IEnumerable<object>).IsAssignableFrom(x.PropertyType))
@@ -845,10 +845,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					// Missing, only a modified partitioned index storage forces a rebuild. Any
 					// other change to IOT storage, including a changed storage type or a changed
 					// overflow, returns true.
-					if (diff.OverflowStorage.ComparisonStatus == ComparisonStatus.Same ||
-						diff.OverflowStorage.ComparisonStatus == ComparisonStatus.Missing)
+					if (diff.OverflowStorage.ComparisonStatus == ComparisonStatus.Equal ||
+						diff.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInSource)
 					{
-						return diff.IndexStorage is PartitionedIndexStorageDifference && diff.IndexStorage.ComparisonStatus == ComparisonStatus.Modified;
+						return diff.IndexStorage is PartitionedIndexStorageDifference && diff.IndexStorage.ComparisonStatus == ComparisonStatus.Different;
 					}
 				}
 				return true;
@@ -917,7 +917,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				{
 					foreach (var column in diff.Columns)
 					{
-						if (column.ComparisonStatus == ComparisonStatus.Modified && column.NotNullConstraint.ComparisonStatus != ComparisonStatus.Same)
+						if (column.ComparisonStatus == ComparisonStatus.Different && column.NotNullConstraint.ComparisonStatus != ComparisonStatus.Equal)
 							notNullConstraints.Add(column.NotNullConstraint);
 					}
 				}
@@ -935,9 +935,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				{
 					m_ColumnActionGenerator.AddActions(diff, diff.Columns, actionGroup, state);
 				}
-				if ((diff.Storage.ComparisonStatus == ComparisonStatus.Modified || diff.PartitionIndexingDifferent || diff.TablePropertiesDifferent || diff.CommentDifferent
+				if ((diff.Storage.ComparisonStatus == ComparisonStatus.Different || diff.PartitionIndexingDifferent || diff.TablePropertiesDifferent || diff.CommentDifferent
 					|| diff.Columns.Any(ColumnDifferenceRequiresTableToBeModified())
-					|| (diff.ExternalInformation != null && diff.ExternalInformation.ComparisonStatus == ComparisonStatus.Modified)))
+					|| (diff.ExternalInformation != null && diff.ExternalInformation.ComparisonStatus == ComparisonStatus.Different)))
 				{
 					actionGroup.ActionsList.AddLast(new ModifyTableAction(diff, state.ScriptInfo));
 				}
@@ -979,7 +979,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 		private static Func<ColumnDifference, bool> ColumnDifferenceRequiresTableToBeModified()
 		{
-			return x => x.ComparisonStatus == ComparisonStatus.Modified && (x.IntegrityAlgorithmDifferent || x.EncryptAlgorithmDifferent || x.InMemoryDifferent || x.InMemoryMemCompressDifferent);
+			return x => x.ComparisonStatus == ComparisonStatus.Different && (x.IntegrityAlgorithmDifferent || x.EncryptAlgorithmDifferent || x.InMemoryDifferent || x.InMemoryMemCompressDifferent);
 		}
 
 		private static IEnumerable<T> Drops<T>(IEnumerable<T> differences) where T : IDifference
@@ -990,14 +990,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 		private static IEnumerable<T> Modifications<T>(IEnumerable<T> differences) where T : IDifference
 		{
-			return differences.Where(difference => difference.ComparisonStatus == ComparisonStatus.Modified);
+			return differences.Where(difference => difference.ComparisonStatus == ComparisonStatus.Different);
 		}
 
 		private static IEnumerable<T> NonModificationsDrops<T>(IEnumerable<T> differences) where T : IDifference
 		{
 			// This keeps what is neither dropped nor modified, meaning additions and unchanged
 			// items. Each generator decides what to emit for them.
-			return differences.Where(difference => difference.ComparisonStatus != ComparisonStatus.OnlyInTarget && difference.ComparisonStatus != ComparisonStatus.Modified);
+			return differences.Where(difference => difference.ComparisonStatus != ComparisonStatus.OnlyInTarget && difference.ComparisonStatus != ComparisonStatus.Different);
 		}
 
 		private static bool ModificationsDisabled(ITable t)
