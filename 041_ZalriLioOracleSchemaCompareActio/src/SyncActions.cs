@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
         private SyncFolder MakeSyncFolder(List<KeyValuePair<string, string>> staticDataDifferences, string transientPath, string migrationFile)
         {
-            var schemaMapping = Comparison.Options[Option.ExcludeObjectOwner] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
+            var schemaMapping = Comparison.Options[Option.ExcludeTargetSchemaName] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
             return new SyncFolder(Comparison, schemaMapping, staticDataDifferences, transientPath, migrationFile);
         }
 
@@ -180,7 +180,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 throw new InvalidOperationException("FindSyncIssues must be called before this method");
             StatusMessage("Preparing actions");
             Set<ISchemaObjectDifference> selectedDiffs = GetSelectedDifferences();
-            var schemaMapping = Comparison.Options[Option.ExcludeObjectOwner] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
+            var schemaMapping = Comparison.Options[Option.ExcludeTargetSchemaName] ? new SchemaRemovingObjectMapper(Comparison.OwnerMapping) : new DictionaryObjectMapper(Comparison.OwnerMapping);
             var actionState = new ActionState(this, selectedDiffs.Count * 2,
                                               new SyncScriptInformation(Comparison.Options, m_Issues, schemaMapping, Comparison.Target.DatabaseVersion, false));
             Dictionary<Type, ICollection<IDifference>> diffs = SeparateTypes<IDifference, ISchemaObjectDifference>(selectedDiffs);
@@ -219,7 +219,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             StatusMessage("Generating actions");
             WarnAboutDeprecatedVersion();
             InvokeActionGenerators();
-            if (!Comparison.Options[Option.DontSynchroniseSchemas])
+            if (!Comparison.Options[Option.DoNotCompile])
                 RecompileDependents();//must do this before adding required drops otherwise we'll be recompiling objects that are going to be dropped anyway
             //all action generators must add all their actions before this
             HandleIndexNameClashes();
@@ -252,12 +252,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         {
             var modifiedObjectsNotDependencyOfTypes =
                 from ISchemaObjectDifference d in Comparison
-                where d.ComparisonStatus == ComparisonStatus.ConflictingObjects
+                where d.ComparisonStatus == ComparisonStatus.Different
                 select d;
 
             var identicalPLSQLObjects =
                 (from ISchemaObjectDifference d in Comparison
-                 where d.ComparisonStatus == ComparisonStatus.IdenticalObjects && d.ObjectInSource is IPLSQLObject
+                 where d.ComparisonStatus == ComparisonStatus.Equal && d.ObjectInSource is IPLSQLObject
                  select d).ToList();
 
             var dependentObjectsThatNeedToBeRecompiled = FindDependentsToRecompile(modifiedObjectsNotDependencyOfTypes, identicalPLSQLObjects);
@@ -274,7 +274,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                 SelectMany(mo =>
                                 m_ActionState.AllDependentObjects
                                 .Where(d => identicalPLSQLObjects.Contains(d.Key))
-                                .Where(d => !d.Key.Include || d.Key.ComparisonStatus != ComparisonStatus.ObjectOnlyInTarget)
+                                .Where(d => !d.Key.Include || d.Key.ComparisonStatus != ComparisonStatus.OnlyInTarget)
                                 .Where(d => d.Value.Contains(mo))
                                 .Where(d => !(d.Key.ObjectInSource is IType))
                                 .Where(d => !(d.Key.ObjectInTarget is IType)).Select(d => d.Key));
@@ -312,7 +312,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
                     var fqn = issue.FullyQualifiedName;
 
                     // i.e. batching doesn't rename, so the index may fail if created.
-                    if (issue.ResolutionType != ResolutionType.Batch)
+                    if (issue.ResolutionType != ResolutionType.Skip)
                     {
                         // mark that we need to generate a name for this
                         m_ActionState.ScriptInfo.AddIndexThatNeedsGeneratedName(fqn);
@@ -330,9 +330,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             {
                 ObjectReference objectReference = Utils.GetTargetObjectReference(sod, m_ActionState.ScriptInfo);
                 string key = StringUtils.BuildFullyQualifiedName(objectReference.Schema, objectReference.Name);
-                if (sod.ComparisonStatus == ComparisonStatus.ObjectOnlyInSource)
+                if (sod.ComparisonStatus == ComparisonStatus.OnlyInSource)
                     creates[key] = objectReference;
-                if (sod.ComparisonStatus == ComparisonStatus.ObjectOnlyInTarget)
+                if (sod.ComparisonStatus == ComparisonStatus.OnlyInTarget)
                     drops[key] = objectReference;
             }
             var depsToAdd = new Dictionary<ObjectReference, ObjectReference>();

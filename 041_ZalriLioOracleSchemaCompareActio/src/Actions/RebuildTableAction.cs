@@ -8,7 +8,6 @@ using ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.SchemaCompare.Actions.Warnings;
-using ZalriLio.Oracle.Common.Datatypes.Logical;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Shared.Utils;
@@ -312,7 +311,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     ResolutionType resolutionType;
                     // A resolved datatype conversion from the issues list overrides the automatic
                     // conversion choice.
-                    if (diffErrors != null && diffErrors.HasDatatypeConversion(out resolutionType, out targetDataTypeString) && resolutionType != ResolutionType.NoResolution)
+                    if (diffErrors != null && diffErrors.HasDatatypeConversion(out resolutionType, out targetDataTypeString) && resolutionType != ResolutionType.Skip)
                     {
                         targetColumns[i] = targetDataTypeString;
                     }

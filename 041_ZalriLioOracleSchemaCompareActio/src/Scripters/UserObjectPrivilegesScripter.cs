@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             {
                 // Only NotEqual and OnlyInTarget differences have a target privilege that must be
                 // removed.
-                if (privilegeDifference.ComparisonStatus == ComparisonStatus.NotEqual || privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget)
+                if (privilegeDifference.ComparisonStatus == ComparisonStatus.Different || privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInTarget)
                 {
                     targetPrivulgesThatChange.AddIfNotExists(privilegeDifference.ObjectInTarget);
                 }
@@ -43,13 +43,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
                     // If we've recreated this one, grant it again
                     grantRegion.AddStatement(ObjectPrivilegeScripter.GetGrantScript(privilegeDifference.ObjectInTarget, scriptInfo));
                 }
-                if (privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInSource || privilegeDifference.ComparisonStatus == ComparisonStatus.NotEqual)
+                if (privilegeDifference.ComparisonStatus == ComparisonStatus.OnlyInSource || privilegeDifference.ComparisonStatus == ComparisonStatus.Different)
                 {
                     // If the grantee is reported missing in the target and the issue is resolved
-                    // any way other than Manual, the grant is skipped. This avoids granting to a
+                    // any way other than Include, the grant is skipped. This avoids granting to a
                     // user the script will not have.
                     if (scriptInfo.Issues.TryGetValue(privilegeDifference.ObjectInSource.Grantee, ScriptConfig.IssueType.TargetUserDoesNotExist, out var i)
-                        && i.ResolutionType != Shared.Utils.ResolutionType.Manual)
+                        && i.ResolutionType != Shared.Utils.ResolutionType.Include)
                     {
                         continue;
                     }
