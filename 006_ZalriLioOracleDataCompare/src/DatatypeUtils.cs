@@ -131,6 +131,9 @@ namespace ZalriLio.Oracle.DataCompare
 				case ComparableOracleNumber number:
 					text.Append(number.Value.ToString(CultureInfo.InvariantCulture));
 					return;
+				case OracleNumber oracleNumber:
+					text.Append(oracleNumber.ToString(CultureInfo.InvariantCulture));
+					return;
 				case ComparableOracleBinary binary:
 					text.Append("HEXTORAW('" + ToHex(binary.Value, 0, binary.Value.Length) + "')");
 					return;

@@ -161,7 +161,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					continue;
 				}
 				var directedTargetTable = SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, synchronizationSettings.SynchronizationDirection);
-				var source = directedTargetTable.Database.Triggers.Where((ITrigger t) => StringUtils.BuildFullyQualifiedName(t.BaseObjectSchema, t.BaseObjectName).Equals(directedTargetTable.FullyQualifiedName)).ToList();
+				var source = directedTargetTable.Database.Triggers.Where((ITrigger t) => ZalriLio.Oracle.Utils.StringUtils.BuildFullyQualifiedName(t.BaseObjectSchema, t.BaseObjectName).Equals(directedTargetTable.FullyQualifiedName)).ToList();
 				if (source.Count((ITrigger t) => t.Enabled) != 0)
 				{
 					DisableTriggersAction action = new DisableTriggersAction(directedTargetTable);
@@ -379,12 +379,12 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			HashSet<long> rowIDs = new HashSet<long>();
 			FreeValueSet freeValueSet = new FreeValueSet(directedTargetTable.Columns[columnIndex].Datatype);
 			var list = (from columnPair in columns
-									select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_SourceSortIdentifier)).ToList();
+									select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_SourceSortIdentifier, SortDirection.Ascending)).ToList();
 			var list2 = (from columnPair in columns
-									 select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_TargetSortIdentifier)).ToList();
-			using (RowComparisonResultView rowComparisonResultView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Unidirectional, list))
+									 select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_TargetSortIdentifier, SortDirection.Ascending)).ToList();
+			using (RowComparisonResultView rowComparisonResultView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, list))
 			{
-				using (RowComparisonResultView rowComparisonResultView2 = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Unidirectional, list2))
+				using (RowComparisonResultView rowComparisonResultView2 = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, list2))
 				{
 					IEnumerator<RowComparisonResult> enumerator = rowComparisonResultView.GetEnumerator();
 					IEnumerator<RowComparisonResult> enumerator2 = rowComparisonResultView2.GetEnumerator();

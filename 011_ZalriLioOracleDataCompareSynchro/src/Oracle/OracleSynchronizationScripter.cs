@@ -140,7 +140,19 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
             var actionScripterMethods = new Dictionary<Type, MethodInfo>();
 
             //Find all methods that can export actions
-            foreach (Type type in Assembly.GetExecutingAssembly().GetTypes())
+            Type[] types;
+            try
+            {
+                types = Assembly.GetExecutingAssembly().GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // The library now shares its assembly with WPF types, which do not load where WPF
+                // is missing (Mono); the action scripters are among the types that do load.
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            // Only this scripter's own namespace, which was the whole of its assembly before.
+            foreach (Type type in types.Where(t => t.Namespace != null && t.Namespace.StartsWith(typeof(OracleSynchronizationScripter).Namespace)))
             {
                 if (type.IsClass)
                 {

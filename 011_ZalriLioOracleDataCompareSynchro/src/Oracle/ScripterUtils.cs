@@ -204,7 +204,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
         /// group's enumerator, keyed by column index. The enumerator is shared, so each call uses
         /// up a value. Because of that, two rows never receive the same replacement.
         /// </summary>
-        public static Dictionary<int, IComparable> GetDuplicateReplacementValues(IEnumerable<DuplicateReplacementInfo> duplicateReplacementInfos, long rowID)
+        public static Dictionary<int, IComparable> GetDuplicateReplacementValues(this IEnumerable<DuplicateReplacementInfo> duplicateReplacementInfos, long rowID)
         {
             Dictionary<int, IComparable> duplicateReplacementValues = new Dictionary<int, IComparable>();
             foreach (var info in duplicateReplacementInfos)

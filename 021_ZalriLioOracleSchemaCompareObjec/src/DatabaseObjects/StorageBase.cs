@@ -6,7 +6,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
     /// Root of the storage hierarchy; MakeReadOnly does nothing here, and subclasses extend it to
     /// freeze what they own.
     /// </summary>
-    public abstract class StorageBase
+    public abstract class StorageBase : IDatabaseObjectStorage
     {
         internal virtual void MakeReadOnly()
         {}

@@ -1,5 +1,6 @@
 using System.Text;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
+using ZalriLio.Oracle.Utils;
 
 namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle.ActionScripters
 {
