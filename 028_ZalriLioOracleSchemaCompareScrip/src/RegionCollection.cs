@@ -201,7 +201,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
     [GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public class RegionNames {
+    public partial class RegionNames {
         private static global::System.Resources.ResourceManager resourceMan;
         
         private static global::System.Globalization.CultureInfo resourceCulture;

@@ -62,7 +62,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                                 // Under ExcludeSchemaName, a prefix naming the object's own
                                 // schema, or the column's parent schema, is dropped along with its
                                 // dot. For expressions it is kept.
-                                if (scriptInformation.Options[Option.ExcludeSchemaName] && !skipExcludeSchemaName)
+                                if (scriptInformation.Options[Option.ExcludeTargetSchemaName] && !skipExcludeSchemaName)
                                 {
                                     if((obj?.Schema == normJobSchema) || (columnObj?.Parent.Schema == normJobSchema))
                                     {
@@ -98,7 +98,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                                 {
                                     //Add schema name to the current term if allowed
                                     //and move to the dot and another term
-                                    if (scriptInformation.Options[Option.ExcludeSchemaName] && !skipExcludeSchemaName)
+                                    if (scriptInformation.Options[Option.ExcludeTargetSchemaName] && !skipExcludeSchemaName)
                                     {
                                         switch(obj)
                                         {

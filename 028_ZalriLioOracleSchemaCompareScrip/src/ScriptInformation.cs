@@ -59,7 +59,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         public string GetMappedFQN(IColumn obj)
         {
-            if(!Options[Option.RemoveSchemaFromSQL])
+            if(!Options[Option.ExcludeTargetSchemaName])
                 return m_Mapper.GetMappedFQN(obj);
             // With schema removal, a column becomes Table.Column with both parts quoted and no
             // schema.
@@ -68,7 +68,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         public string GetMappedFQN(string schema, string name)
         {
-            if(!Options[Option.RemoveSchemaFromSQL])
+            if(!Options[Option.ExcludeTargetSchemaName])
                 return m_Mapper.GetMappedFQN(schema, name);            
             return name.QualifyName();
         }
@@ -98,7 +98,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         public string GetMappedFQN(ISchemaObject obj)
         {
-            if(!Options[Option.RemoveSchemaFromSQL])
+            if(!Options[Option.ExcludeTargetSchemaName])
                 return m_Mapper.GetMappedFQN(obj);
             return obj.Name.QualifyName();
         }

@@ -57,7 +57,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 		/// </summary>
 		public static string GetMappedFQN(IScriptInformation scriptInfo, string targetSchema, string targetName, string sourceSchema)
 		{
-			if(!scriptInfo.Options[Option.IncludeSchemaObjectSchemasInScripts])
+			if(!scriptInfo.Options[Option.ExcludeTargetSchemaName])
 			{
 				return scriptInfo.GetMappedFQN(targetSchema, targetName);
 			}
