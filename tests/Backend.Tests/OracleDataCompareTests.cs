@@ -5,6 +5,7 @@ using Xunit;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.DataCompare;
+using ZalriLio.Oracle.DataCompare.JsonData;
 using ZalriLio.Oracle.DataCompare.Synchronization;
 using ZalriLio.Oracle.DataCompare.Synchronization.Oracle;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
@@ -13,7 +14,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Job 22.1 and 22.4: two scripts folders of CSV table data compared row by row, then the
+    /// Job 22.1 and 22.4: two scripts folders of table data (CSV, JSON) compared row by row, then the
     /// synchronization script planned and written from the result.
     /// </summary>
     public class OracleDataCompareTests : IDisposable
@@ -26,11 +27,11 @@ namespace Backend.Tests
                 Directory.Delete(m_Root, true);
         }
 
-        private SchemaCompareDatabase Folder(string name, string csv, bool primaryKey)
+        private SchemaCompareDatabase Folder(string name, string file, string text, bool primaryKey)
         {
             var path = Path.Combine(m_Root, name);
             Directory.CreateDirectory(Path.Combine(path, "HR", "Data"));
-            File.WriteAllText(Path.Combine(path, "HR", "Data", "EMP.csv"), csv);
+            File.WriteAllText(Path.Combine(path, "HR", "Data", file), text);
 
             var database = new SchemaCompareDatabase(new DatabaseIdentifierScriptsFolder(path, false));
             var table = new Table("HR", "EMP", database);
@@ -49,8 +50,8 @@ namespace Backend.Tests
         private ComparisonSettings Settings(bool primaryKey)
         {
             var settings = new ComparisonSettings(
-                Folder("source", "ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat\r\n", primaryKey),
-                Folder("target", "ID,NAME\r\n1,Ann\r\n2,Bobby\r\n4,Dan\r\n", primaryKey));
+                Folder("source", "EMP.csv", "ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat\r\n", primaryKey),
+                Folder("target", "EMP.json", "{ \"header\": [\"ID\", \"NAME\"], \"rows\": [ [\"1\", \"Ann\"], [\"2\", \"Bobby\"], [\"4\", \"Dan\"], ] }", primaryKey));
             settings.SetDefaultMappings();
             settings.SetDefaultComparisonKeys();
             return settings;
@@ -62,7 +63,7 @@ namespace Backend.Tests
             var settings = Settings(primaryKey: true);
             var comparer = new DataComparer(settings,
                 new OracleCSVReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "source"))),
-                new OracleCSVReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "target"))));
+                new EnsembleDataReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "target"))));
 
             using (var result = comparer.Compare())
             {
