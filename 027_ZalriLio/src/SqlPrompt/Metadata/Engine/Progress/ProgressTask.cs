@@ -1,5 +1,4 @@
 using System;
-using SharedRed.Patterns;
 
 namespace ZalriLio.SqlPrompt.Metadata.Engine.Progress
 {
