@@ -3,6 +3,7 @@ using System.Data;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ZalriLio.SQLPrompt.Utilities;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 
 namespace ZalriLio.SqlPrompt.Cache.Population.Steps

@@ -5,7 +5,7 @@ namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
 	/// <summary>
 	/// A check, unique, default or primary key constraint of a table.
 	/// </summary>
-	public interface IConstraintCandidate : IDbObject, IQualifiableCandidate
+	public interface IConstraintCandidate : IDbObject
 	{
 	}
 }

@@ -6,7 +6,7 @@ namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
 	/// <summary>
 	/// These Add methods attach metadata to the table after loading.
 	/// </summary>
-	public interface ITableCandidate : ITableDataType
+	public interface ITableCandidate : ITableDataType, IDbObject
 	{
 		IEnumerable<IForeignKey> ForeignKeys { get; }
 		void AddForeignKey(IForeignKey foreignKey);
