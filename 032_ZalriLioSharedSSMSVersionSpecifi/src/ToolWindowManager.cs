@@ -26,7 +26,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
             IVsWindowFrame windowFrame;
             AverUtils.AverOK(
                     uiShell.CreateToolWindow(
-                        (uint)(isMdi ? __VSCREATETOOLWIN.CTW_fActivateWithProject : __VSCREATETOOLWIN.CTW_fDocumentLikeTool),
+                        isMdi ? (uint)__VSCREATETOOLWIN.CTW_fActivateWithProject : (uint)__VSCREATETOOLWIN2.CTW_fDocumentLikeTool,
                         0, control, ref clsidTool, ref guid,
                         ref emptyGuid,
                         null,
