@@ -95,6 +95,15 @@ namespace ZalriLio.DalbeBex.Engine
             }
         }
 
+        /// <summary>
+        /// The name a service uses for its queue: the linked queue's, or before it is linked, the
+        /// name read from the snapshot.
+        /// </summary>
+        internal static string BuildQueueName(Queue queue, string queueNameFromDeserialization)
+        {
+            return queue != null ? queue.FullyQualifiedName : queueNameFromDeserialization;
+        }
+
         public override ObjectType ObjectType
         {
             get { return ObjectType.Queue; }

@@ -57,6 +57,14 @@ namespace ZalriLio.DalbeBex.Engine
             Indexes.PatchUpAfterDeserialization2();
         }
 
+        /// <summary>
+        /// The definition as deployed, ALTER instead of CREATE when alter is true.
+        /// </summary>
+        internal string GetSql(Options options, bool targetIsEncrypted, bool alter = false)
+        {
+            return DatabaseObjects.ModuleText.ForDeployment(Text, options, targetIsEncrypted, alter);
+        }
+
         public override ObjectType ObjectType => ObjectType.View;
 
         /// <summary>
