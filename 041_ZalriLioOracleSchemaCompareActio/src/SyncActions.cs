@@ -22,6 +22,8 @@ using Action = ZalriLio.Oracle.SchemaCompare.Actions.Actions.Action;
 namespace ZalriLio.Oracle.SchemaCompare.Actions
 {
     using ZalriLio.Shared.Utils.Collections;
+    using Dependencies = global::ZalriLio.Oracle.SchemaCompare.ObjectModel.Dependencies;
+    using MessageType = global::ZalriLio.Shared.Utils.Logging.LogLevel;
 
     public sealed class SyncActions : Cancellable, ICollection<Action>
     {

@@ -24,6 +24,8 @@ using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions
 {
+    using DatabaseConnection = global::ZalriLio.Oracle.Common.DatabaseConnection;
+
     /// <summary>
     /// Read-only list of actions that renders them as a SQL*Plus script or runs them one by one;
     /// every mutating IList member throws NotSupportedException.
