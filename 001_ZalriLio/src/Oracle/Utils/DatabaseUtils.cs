@@ -45,7 +45,7 @@ namespace ZalriLio.Oracle.Utils
 		/// <summary>
 		/// Returns true if the object is null or is DBNull
 		/// </summary>
-		public static bool IsNullOrDBNull(object o)
+		public static bool IsNullOrDBNull(this object o)
 		{
 			return o == null || Convert.IsDBNull(o);
 		}
