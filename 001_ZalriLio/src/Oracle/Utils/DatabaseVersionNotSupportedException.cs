@@ -3,9 +3,8 @@ using System;
 namespace ZalriLio.Oracle.Utils
 {
     /// <summary>
-    /// The connected server's version is older than the comparison supports.
+    /// The server's Oracle version is older than the tools support.
     /// </summary>
-    [Serializable]
     public class DatabaseVersionNotSupportedException : Exception
     {
         public DatabaseVersionNotSupportedException(string message) : base(message)
