@@ -1,10 +1,12 @@
 using System;
 using ZalriLio.SqlPrompt.Cache.Filtering;
-using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Filtered;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Objects;
 using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered;
 
 namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Factories;
+
+// Inside the namespace, so the filtered queries come before the unfiltered ones of the same name.
+using ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Filtered;
 
 /// <summary>
 /// Chooses the queries for SQL Server 2000. Most steps use the 2000 variants, which ignore the
