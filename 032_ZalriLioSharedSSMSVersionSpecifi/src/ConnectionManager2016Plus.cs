@@ -212,7 +212,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
             dlg.AddServer(sqlServerType);
 
             // Horrible hack to avoid dealing with the op_Implicit weirdness of UIConnectionInfo -> IConnectionInfoWithConnection
-            var ci = new UIConnectionInfo { ServerName = server, ServerType = sqlServerType.ServerType }; // ConnectionDialog will not populate its connection info with the one you give it before calling DoOneTimeInitialization
+            var ci = new UIConnectionInfo { ServerName = server, ServerType = SqlServerType.ServerType }; // ConnectionDialog will not populate its connection info with the one you give it before calling DoOneTimeInitialization
 
             dlg.Shown += (sender, args) =>
             {

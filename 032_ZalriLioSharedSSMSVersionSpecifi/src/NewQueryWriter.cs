@@ -81,7 +81,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
         {
             codeWindow.GetBuffer(out this.m_TextBuffer);
 
-            IOleUndoManager undoManager;
+            OLE_Interop.IOleUndoManager undoManager;
             this.m_TextBuffer.GetUndoManager(out undoManager);
             // Undo is turned off so the scripted text does not become an undo step; Dispose turns
             // it back on.
@@ -367,7 +367,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
         {
             if (disposing)
             {
-                IOleUndoManager undoManager;
+                OLE_Interop.IOleUndoManager undoManager;
                 m_TextBuffer.GetUndoManager(out undoManager);
                 // Turns undo back on, which was turned off in the constructor, whichever
                 // constructor was used.

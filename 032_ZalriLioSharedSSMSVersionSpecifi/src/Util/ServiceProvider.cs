@@ -6,6 +6,14 @@ namespace ZalriLio.SharedSSMS.Util
     public static class ServiceProvider
     {
         /// <summary>
+        /// The service whose type is also the interface asked for.
+        /// </summary>
+        public static T GetService<T>(object application) where T : class
+        {
+            return GetService(application, typeof(T), typeof(T)) as T;
+        }
+
+        /// <summary>
         /// Asks the host for a service through the COM service provider and returns it as a managed
         /// object, or null when the host is not a COM service provider or returns no pointer.
         /// </summary>
