@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using ZalriLio.SQL.Shared;
+using ZalriLio.Shared.SQL.Server;
 
 internal class ServerSelectionControl : ZalriLio.Shared.Controls.SQL.SelectDatabaseControlBase {
     private System.ComponentModel.Container components = null;

@@ -44,6 +44,40 @@ namespace ZalriLio.Shared.SQL.Server
                 builder.ConnectTimeout = connectTimeout;
             return builder.ConnectionString;
         }
+
+        private static readonly System.Collections.Generic.Dictionary<string, string[]> s_Databases = new System.Collections.Generic.Dictionary<string, string[]>();
+
+        /// <summary>
+        /// The names of the databases on a server, as the given login sees them. A list read before
+        /// for the same server and login is returned again unless forceRefresh is set.
+        /// </summary>
+        public static string[] GetDatabases(string server, bool integratedSecurity, string userName, string password, bool forceRefresh)
+        {
+            string connectionString = GetConnectionString(server, "master", integratedSecurity ? null : userName, password);
+            string[] databases;
+            lock (s_Databases)
+            {
+                if (!forceRefresh && s_Databases.TryGetValue(connectionString, out databases))
+                    return databases;
+            }
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+            using (SqlConnection connection = new SqlConnection(connectionString))
+            using (SqlCommand command = new SqlCommand("SELECT name FROM master.dbo.sysdatabases ORDER BY name", connection))
+            {
+                connection.Open();
+                using (SqlDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                        names.Add(reader.GetString(0));
+                }
+            }
+            databases = names.ToArray();
+            lock (s_Databases)
+            {
+                s_Databases[connectionString] = databases;
+            }
+            return databases;
+        }
     }
 
     /// <summary>
