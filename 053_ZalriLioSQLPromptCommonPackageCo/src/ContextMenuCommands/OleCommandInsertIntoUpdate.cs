@@ -1,4 +1,5 @@
 using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SqlPrompt.Metadata.Commands;
 using ZalriLio.SqlPrompt.Metadata.Options;

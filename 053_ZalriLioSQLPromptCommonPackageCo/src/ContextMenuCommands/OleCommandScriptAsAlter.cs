@@ -1,4 +1,5 @@
 using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SqlPrompt.Metadata.Commands;

@@ -1,4 +1,5 @@
 using System.ComponentModel.Design;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SqlPrompt.Metadata.Options;
 

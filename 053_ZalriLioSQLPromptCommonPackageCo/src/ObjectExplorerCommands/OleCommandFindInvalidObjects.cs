@@ -1,4 +1,5 @@
 using System.Linq;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
 using ZalriLio.SqlPrompt.Metadata.Options;

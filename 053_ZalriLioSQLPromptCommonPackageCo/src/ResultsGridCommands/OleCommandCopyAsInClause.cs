@@ -1,4 +1,5 @@
 using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SqlPrompt.Metadata.Options;
 

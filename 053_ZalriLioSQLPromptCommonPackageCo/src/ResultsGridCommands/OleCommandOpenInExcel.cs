@@ -1,3 +1,4 @@
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using ZalriLio.SQLPrompt.CommonVS.ResultsGrid.OpenInExcel;

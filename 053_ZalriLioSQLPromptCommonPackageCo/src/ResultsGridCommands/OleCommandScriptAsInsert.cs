@@ -1,5 +1,6 @@
 using ZalriLio.SQLPrompt.CommonUI;
 using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SqlPrompt.Metadata.Engine;
