@@ -4,7 +4,7 @@ using System.Xml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
-using ZalriLio.SqlPrompt.Engine.Cache.Scripting;
+using ZalriLio.SqlPrompt.Cache.Scripting;
 using Cell = DocumentFormat.OpenXml.Spreadsheet.Cell;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Excel

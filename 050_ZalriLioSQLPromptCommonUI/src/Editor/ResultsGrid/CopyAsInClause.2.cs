@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ZalriLio.Cache.Scripting;
+using ZalriLio.SqlPrompt.Cache.Scripting;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
 {

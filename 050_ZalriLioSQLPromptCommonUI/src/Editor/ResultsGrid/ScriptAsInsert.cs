@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ZalriLio.SqlPrompt.Engine.Cache.Scripting;
+using ZalriLio.SqlPrompt.Cache.Scripting;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
 {
