@@ -7,7 +7,6 @@ using System.Text;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Factory;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
-using ZalriLio.SQLDataGenerator.Engine.Util;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
 {
