@@ -77,6 +77,14 @@ namespace Devart.Data.Oracle
         public string Server { get => Get("Server") ?? Get("Data Source"); set => this["Server"] = value; }
         public string UserId { get => Get("User Id"); set => this["User Id"] = value; }
         public string Password { get => Get("Password"); set => this["Password"] = value; }
+        public OracleConnectMode ConnectMode { get => TryGetValue("Connect Mode", out var value) ? (OracleConnectMode)Enum.Parse(typeof(OracleConnectMode), value.ToString()) : OracleConnectMode.Default; set => this["Connect Mode"] = value; }
+        public int ConnectionTimeout { get => TryGetValue("Connection Timeout", out var value) ? Convert.ToInt32(value) : 15; set => this["Connection Timeout"] = value; }
+        public bool Pooling { get => !TryGetValue("Pooling", out var value) || Convert.ToBoolean(value); set => this["Pooling"] = value; }
+        public bool Unicode { get => TryGetValue("Unicode", out var value) && Convert.ToBoolean(value); set => this["Unicode"] = value; }
+        public string LicenseKey { get => Get("License Key"); set => this["License Key"] = value; }
+        public string ProxyUserId { get => Get("Proxy User Id"); set => this["Proxy User Id"] = value; }
+        public string ProxyPassword { get => Get("Proxy Password"); set => this["Proxy Password"] = value; }
+        public string RunOnceCommand { get => Get("Run Once Command"); set => this["Run Once Command"] = value; }
     }
 
     public class OracleException : DbException

@@ -8,6 +8,7 @@ namespace Devart.Data.Oracle
         public OracleString(string value) { Value = value; }
         public string Value { get; }
         public override string ToString() => Value;
+        public static implicit operator OracleString(string value) => new OracleString(value);
     }
 
     public struct OracleNumber : IComparable

@@ -23,6 +23,8 @@ namespace ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging
 
     public static class Logger
     {
+        public static ZalriLio.Shared.Utils.Logging.ComponentLogger GetComponentLogger(string component) => SharedLogger.GetComponentLogger(component);
+
         public static void Log(LogLevel level, string component, string message)
         {
             SharedLogger.Log(ToShared(level), component, message, null);
