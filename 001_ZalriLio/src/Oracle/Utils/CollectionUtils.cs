@@ -15,7 +15,7 @@ namespace ZalriLio.Oracle.Utils
         /// Returns the value of 'key' in 'dict'.
         /// If the key does not exist, a new instance of TValue is returned.
         /// </summary>
-        public static TValue AddValueIfNotExists<TKey,TValue>(IDictionary<TKey,TValue> dict, TKey key) where TValue : new()
+        public static TValue AddValueIfNotExists<TKey,TValue>(this IDictionary<TKey,TValue> dict, TKey key) where TValue : new()
         {
             // Dictionary get-or-add helpers, with a new TValue() used as the default factory.
             return AddValueIfNotExists(dict, key, () => new TValue());
@@ -25,7 +25,7 @@ namespace ZalriLio.Oracle.Utils
         /// Returns the value of 'key' in 'dict'.
         /// If the key does not exist, a new instance of TValue is returned.
         /// </summary>
-        public static TValue AddValueIfNotExists<TKey, TValue>(IDictionary<TKey, TValue> dict, TKey key, Func<TValue> ctor)
+        public static TValue AddValueIfNotExists<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, Func<TValue> ctor)
         {
             // dict and ctor are checked up front; key is not checked, and a null key fails inside
             // the dictionary itself.
