@@ -12,67 +12,67 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
         /// </summary>
         public Image Error
         {
-            get { return CommonImages.Error(); }
+            get { return CommonImages.Error; }
         }
 
         public Image BlackCross
         {
-            get { return CommonImages.BlackCross8(); }
+            get { return CommonImages.BlackCross8; }
         }
 
         public Image Mag8x8
         {
-            get { return CommonImages.Mag8x8(); }
+            get { return CommonImages.Mag8x8; }
         }
 
         public Image NewDocument
         {
-            get { return CommonImages.NewDoc(); }
+            get { return CommonImages.NewDoc; }
         }
 
         public Image LargeNewDocument
         {
-            get { return CommonImages.NewDocument(); }
+            get { return CommonImages.NewDocument; }
         }
 
         public Image DownArrow
         {
-            get { return CommonImages.DownArrow(); }
+            get { return CommonImages.DownArrow; }
         }
 
         public Image LockImage
         {
-            get { return CommonImages.SmallLock(); }
+            get { return CommonImages.SmallLock; }
         }
 
         public Image OKImage
         {
-            get { return CommonImages.Tick(); }
+            get { return CommonImages.Tick; }
         }
 
         public Image Server16
         {
-            get { return CommonImages.Server16(); }
+            get { return CommonImages.Server16; }
         }
 
         public Image RightDatabase16
         {
-            get { return CommonImages.RightDatabase16(); }
+            get { return CommonImages.RightDatabase16; }
         }
 
         public Image SmallWarning
         {
-            get { return CommonImages.SmallWarning(); }
+            get { return CommonImages.SmallWarning; }
         }
 
         public Image SmallError
         {
-            get { return CommonImages.SmallError(); }
+            get { return CommonImages.SmallError; }
         }
 
         public Image Warning48
         {
-            get { return CommonImages.Warning48(); }
+            get { return CommonImages.Warning48; }
         }
 
         public abstract Image RightArrow16
@@ -107,62 +107,62 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
         public Image ReplaceRight
         {
-            get { return CommonImages.ReplaceRight(); }
+            get { return CommonImages.ReplaceRight; }
         }
 
         public Image ReplaceLeft
         {
-            get { return CommonImages.ReplaceLeft(); }
+            get { return CommonImages.ReplaceLeft; }
         }
 
         public Image ZalriLioJune2008
         {
-            get { return CommonImages.ZalriLioJune2008(); }
+            get { return CommonImages.ZalriLioJune2008; }
         }
 
         public Image FindMatch
         {
-            get { return CommonImages.FindMatch(); }
+            get { return CommonImages.FindMatch; }
         }
 
         public Image FindNoMatch
         {
-            get { return CommonImages.FindNoMatch(); }
+            get { return CommonImages.FindNoMatch; }
         }
 
         public Image Contract12
         {
-            get { return CommonImages.Contract12(); }
+            get { return CommonImages.Contract12; }
         }
 
         public Image Expand12
         {
-            get { return CommonImages.Expand12(); }
+            get { return CommonImages.Expand12; }
         }
 
         public Image GreyEquals
         {
-            get { return CommonImages.GreyEquals16(); }
+            get { return CommonImages.GreyEquals16; }
         }
 
         public Image Folder
         {
-            get { return CommonImages.Folder(); }
+            get { return CommonImages.Folder; }
         }
 
         public Image SaveSmall
         {
-            get { return CommonImages.SaveSmall(); }
+            get { return CommonImages.SaveSmall; }
         }
 
         public Image Funnel
         {
-            get { return CommonImages.Funnel16(); }
+            get { return CommonImages.Funnel16; }
         }
 
         public Image Save
         {
-            get { return CommonImages.Save(); }
+            get { return CommonImages.Save; }
         }
 
         public abstract Image LeftArrow64
@@ -177,137 +177,137 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
         public Image LargeFunnel
         {
-            get { return CommonImages.LargeFunnel(); }
+            get { return CommonImages.LargeFunnel; }
         }
 
         public Image dockToggle
         {
-            get { return CommonImages.DockToggle(); }
+            get { return CommonImages.DockToggle; }
         }
 
         public Image smallWindow
         {
-            get { return CommonImages.SmallWindow(); }
+            get { return CommonImages.SmallWindow; }
         }
 
         public Image mediumWindow
         {
-            get { return CommonImages.MediumWindow(); }
+            get { return CommonImages.MediumWindow; }
         }
 
         public Image largeWindow
         {
-            get { return CommonImages.LargeWindow(); }
+            get { return CommonImages.LargeWindow; }
         }
 
         public Image Warning_High16
         {
-            get { return CommonImages.WarningHigh16(); }
+            get { return CommonImages.WarningHigh16; }
         }
 
         public Image Warning_Med16
         {
-            get { return CommonImages.WarningMed16(); }
+            get { return CommonImages.WarningMed16; }
         }
 
         public Image Warning_Low16
         {
-            get { return CommonImages.WarningLow16(); }
+            get { return CommonImages.WarningLow16; }
         }
 
         public Image Warning_Info16
         {
-            get { return CommonImages.WarningInfo16(); }
+            get { return CommonImages.WarningInfo16; }
         }
 
         public Image SQB
         {
-            get { return CommonImages.Sqb(); }
+            get { return CommonImages.Sqb; }
         }
 
         public Image Copy
         {
-            get { return CommonImages.Copy(); }
+            get { return CommonImages.Copy; }
         }
 
         public Image modification_new
         {
-            get { return CommonImages.ModificationNew(); }
+            get { return CommonImages.ModificationNew; }
         }
 
         public Image modification_add
         {
-            get { return CommonImages.ModificationAdd(); }
+            get { return CommonImages.ModificationAdd; }
         }
 
         public Image modification_edit
         {
-            get { return CommonImages.ModificationEdit(); }
+            get { return CommonImages.ModificationEdit; }
         }
 
         public Image modification_delete
         {
-            get { return CommonImages.ModificationDelete(); }
+            get { return CommonImages.ModificationDelete; }
         }
 
         public Image modification_exchange
         {
-            get { return CommonImages.ModificationExchange(); }
+            get { return CommonImages.ModificationExchange; }
         }
 
         public Image ModifyScript
         {
-            get { return CommonImages.ModifyScript(); }
+            get { return CommonImages.ModifyScript; }
         }
 
         public Image Tables
         {
-            get { return CommonImages.Tables(); }
+            get { return CommonImages.Tables; }
         }
 
         public Image Views
         {
-            get { return CommonImages.Views(); }
+            get { return CommonImages.Views; }
         }
 
         public Image StoredProcedures
         {
-            get { return CommonImages.StoredProcedures(); }
+            get { return CommonImages.StoredProcedures; }
         }
 
         public Image Users
         {
-            get { return CommonImages.Users(); }
+            get { return CommonImages.Users; }
         }
 
         public Image Roles
         {
-            get { return CommonImages.Roles(); }
+            get { return CommonImages.Roles; }
         }
 
         public Image Rules
         {
-            get { return CommonImages.Rules(); }
+            get { return CommonImages.Rules; }
         }
 
         public Image Defaults
         {
-            get { return CommonImages.Defaults(); }
+            get { return CommonImages.Defaults; }
         }
 
         public Image UserDefinedTypes
         {
-            get { return CommonImages.UserDefinedTypes(); }
+            get { return CommonImages.UserDefinedTypes; }
         }
 
         public Image UserDefinedFunctions
         {
-            get { return CommonImages.UserDefinedFunctions(); }
+            get { return CommonImages.UserDefinedFunctions; }
         }
 
         public Image FullTextCatalogs
         {
-            get { return CommonImages.FullTextCatalogs(); }
+            get { return CommonImages.FullTextCatalogs; }
         }
 
         /// <summary>
@@ -320,147 +320,147 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
         public Image Assemblies
         {
-            get { return CommonImages.Assemblies(); }
+            get { return CommonImages.Assemblies; }
         }
 
         public Image AsymmetricKeys
         {
-            get { return CommonImages.AsymmetricKeys(); }
+            get { return CommonImages.AsymmetricKeys; }
         }
 
         public Image Certificates
         {
-            get { return CommonImages.Certificates(); }
+            get { return CommonImages.Certificates; }
         }
 
         public Image Contracts
         {
-            get { return CommonImages.Contracts(); }
+            get { return CommonImages.Contracts; }
         }
 
         public Image Triggers
         {
-            get { return CommonImages.DdlTriggers(); }
+            get { return CommonImages.DdlTriggers; }
         }
 
         public Image EventNotifications
         {
-            get { return CommonImages.EventNotifications(); }
+            get { return CommonImages.EventNotifications; }
         }
 
         public Image Indexes
         {
-            get { return CommonImages.Indexes(); }
+            get { return CommonImages.Indexes; }
         }
 
         public Image MessageTypes
         {
-            get { return CommonImages.MessageTypes(); }
+            get { return CommonImages.MessageTypes; }
         }
 
         public Image PartitionFunctions
         {
-            get { return CommonImages.PartitionFunctions(); }
+            get { return CommonImages.PartitionFunctions; }
         }
 
         public Image PartitionSchemes
         {
-            get { return CommonImages.PartitionSchemes(); }
+            get { return CommonImages.PartitionSchemes; }
         }
 
         public Image Queues
         {
-            get { return CommonImages.Queues(); }
+            get { return CommonImages.Queues; }
         }
 
         public Image Routes
         {
-            get { return CommonImages.Routes(); }
+            get { return CommonImages.Routes; }
         }
 
         public Image Schemas
         {
-            get { return CommonImages.Schemas(); }
+            get { return CommonImages.Schemas; }
         }
 
         public Image Services
         {
-            get { return CommonImages.Services(); }
+            get { return CommonImages.Services; }
         }
 
         public Image ServiceBindings
         {
-            get { return CommonImages.ServiceBindings(); }
+            get { return CommonImages.ServiceBindings; }
         }
 
         public Image SymmetricKeys
         {
-            get { return CommonImages.SymmetricKeys(); }
+            get { return CommonImages.SymmetricKeys; }
         }
 
         public Image Synonyms
         {
-            get { return CommonImages.Synonyms(); }
+            get { return CommonImages.Synonyms; }
         }
 
         public Image XmlSchemaCollections
         {
-            get { return CommonImages.XmlSchemaCollections(); }
+            get { return CommonImages.XmlSchemaCollections; }
         }
 
         public Image FullTextStopList
         {
-            get { return CommonImages.FullTextStopList(); }
+            get { return CommonImages.FullTextStopList; }
         }
 
         public Image Tables_Disabled
         {
-            get { return CommonImages.TablesDisabled(); }
+            get { return CommonImages.TablesDisabled; }
         }
 
         public Image Views_Disabled
         {
-            get { return CommonImages.ViewsDisabled(); }
+            get { return CommonImages.ViewsDisabled; }
         }
 
         public Image StoredProcedures_Disabled
         {
-            get { return CommonImages.StoredProceduresDisabled(); }
+            get { return CommonImages.StoredProceduresDisabled; }
         }
 
         public Image Users_Disabled
         {
-            get { return CommonImages.UsersDisabled(); }
+            get { return CommonImages.UsersDisabled; }
         }
 
         public Image Roles_Disabled
         {
-            get { return CommonImages.RolesDisabled(); }
+            get { return CommonImages.RolesDisabled; }
         }
 
         public Image Rules_Disabled
         {
-            get { return CommonImages.RulesDisabled(); }
+            get { return CommonImages.RulesDisabled; }
         }
 
         public Image Defaults_Disabled
         {
-            get { return CommonImages.DefaultsDisabled(); }
+            get { return CommonImages.DefaultsDisabled; }
         }
 
         public Image UserDefinedTypes_Disabled
         {
-            get { return CommonImages.UserDefinedTypesDisabled(); }
+            get { return CommonImages.UserDefinedTypesDisabled; }
         }
 
         public Image UserDefinedFunctions_Disabled
         {
-            get { return CommonImages.UserDefinedFunctionsDisabled(); }
+            get { return CommonImages.UserDefinedFunctionsDisabled; }
         }
 
         public Image FullTextCatalogs_Disabled
         {
-            get { return CommonImages.FullTextCatalogsDisabled(); }
+            get { return CommonImages.FullTextCatalogsDisabled; }
         }
 
         /// <summary>
@@ -473,102 +473,102 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
         public Image Assemblies_Disabled
         {
-            get { return CommonImages.AssembliesDisabled(); }
+            get { return CommonImages.AssembliesDisabled; }
         }
 
         public Image AsymmetricKeys_Disabled
         {
-            get { return CommonImages.AsymmetricKeysDisabled(); }
+            get { return CommonImages.AsymmetricKeysDisabled; }
         }
 
         public Image Certificates_Disabled
         {
-            get { return CommonImages.CertificatesDisabled(); }
+            get { return CommonImages.CertificatesDisabled; }
         }
 
         public Image Contracts_Disabled
         {
-            get { return CommonImages.ContractsDisabled(); }
+            get { return CommonImages.ContractsDisabled; }
         }
 
         public Image DdlTriggers_Disabled
         {
-            get { return CommonImages.DdlTriggersDisabled(); }
+            get { return CommonImages.DdlTriggersDisabled; }
         }
 
         public Image EventNotifications_Disabled
         {
-            get { return CommonImages.EventNotificationsDisabled(); }
+            get { return CommonImages.EventNotificationsDisabled; }
         }
 
         public Image Indexes_Disabled
         {
-            get { return CommonImages.IndexesDisabled(); }
+            get { return CommonImages.IndexesDisabled; }
         }
 
         public Image MessageTypes_Disabled
         {
-            get { return CommonImages.MessageTypesDisabled(); }
+            get { return CommonImages.MessageTypesDisabled; }
         }
 
         public Image PartitionFunctions_Disabled
         {
-            get { return CommonImages.PartitionFunctionsDisabled(); }
+            get { return CommonImages.PartitionFunctionsDisabled; }
         }
 
         public Image PartitionSchemes_Disabled
         {
-            get { return CommonImages.PartitionSchemesDisabled(); }
+            get { return CommonImages.PartitionSchemesDisabled; }
         }
 
         public Image Queues_Disabled
         {
-            get { return CommonImages.QueuesDisabled(); }
+            get { return CommonImages.QueuesDisabled; }
         }
 
         public Image Routes_Disabled
         {
-            get { return CommonImages.RoutesDisabled(); }
+            get { return CommonImages.RoutesDisabled; }
         }
 
         public Image Schemas_Disabled
         {
-            get { return CommonImages.SchemasDisabled(); }
+            get { return CommonImages.SchemasDisabled; }
         }
 
         public Image Services_Disabled
         {
-            get { return CommonImages.ServicesDisabled(); }
+            get { return CommonImages.ServicesDisabled; }
         }
 
         public Image ServiceBindings_Disabled
         {
-            get { return CommonImages.ServiceBindingsDisabled(); }
+            get { return CommonImages.ServiceBindingsDisabled; }
         }
 
         public Image SymmetricKeys_Disabled
         {
-            get { return CommonImages.SymmetricKeysDisabled(); }
+            get { return CommonImages.SymmetricKeysDisabled; }
         }
 
         public Image Synonyms_Disabled
         {
-            get { return CommonImages.SynonymsDisabled(); }
+            get { return CommonImages.SynonymsDisabled; }
         }
 
         public Image XmlSchemaCollections_Disabled
         {
-            get { return CommonImages.XmlSchemaCollectionsDisabled(); }
+            get { return CommonImages.XmlSchemaCollectionsDisabled; }
         }
 
         public Image FullTextStopList_Disabled
         {
-            get { return CommonImages.FullTextStopListDisabled(); }
+            get { return CommonImages.FullTextStopListDisabled; }
         }
 
         public Image Rosette
         {
-            get { return CommonImages.Rosette16x16(); }
+            get { return CommonImages.Rosette16x16; }
         }
 
         public abstract Image ProductImage
