@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
+using ZalriLio.DalbeBex.Engine.Model.Dependencies;
 
 namespace ZalriLio.DalbeBex.Engine
 {
@@ -20,6 +22,10 @@ namespace ZalriLio.DalbeBex.Engine
         Views Views { get; }
 
         Functions Functions { get; }
+
+        DatabaseObjectCollection<SecurityPolicy> SecurityPolicies { get; }
+
+        DependenciesGraph DependenciesGraph { get; }
 
         ICollection<IDatabaseObject> GetObjectCollectionByType(ObjectType type);
 

@@ -143,6 +143,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool SystemNamed { get; internal set; }
 
+        /// <summary>Set once the deployment or folder scripter has written this index (shared state, reset by the scripter).</summary>
+        public bool AlreadyDone { get; set; }
+
         public int SysobjectID
         {
             get { return ID; }

@@ -10,7 +10,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A view: its definition text (kept in the database's comments under <see cref="TextID"/>),
     /// the SET options it was created under, and the columns, indexes and triggers it has.
     /// </summary>
-    public sealed class View : ViewTableSuperClass, ISessionSetObject, IHasLastModifiedDate, Model.ISqlComparable
+    public sealed class View : ViewTableSuperClass, ITextObject, ISessionSetObject, IHasLastModifiedDate, Model.ISqlComparable
     {
         internal View(string owner, string name, int sysobjectID, bool caseSensitive)
             : base(owner, name, sysobjectID, caseSensitive)
