@@ -156,6 +156,14 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool Spatial => this is SpatialIndex;
 
+        public bool Relational => this is RelationalIndex;
+
+        public bool Xml => this is XmlIndex;
+
+        public bool Statistics => this is Engine.Statistics;
+
+        public bool IsDisabled { get; internal set; }
+
         public override string Owner => Parent?.Owner;
 
         public override string FullyQualifiedName => Utils.BuildFullyQualifiedName(Parent?.Owner, Name);
@@ -310,7 +318,6 @@ namespace ZalriLio.DalbeBex.Engine
         public bool UniqueConstraint { get; internal set; }
         public bool Columnstore { get; internal set; }
         public string Filter { get; internal set; }
-        public bool IsDisabled { get; internal set; }
 
         /// <summary>
         /// Primary keys and unique constraints are constraints of the table, so they are
