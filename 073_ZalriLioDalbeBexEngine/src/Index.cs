@@ -143,6 +143,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool SystemNamed { get; internal set; }
 
+        /// <summary>Set once the deployment or folder scripter has written this index (shared state, reset by the scripter).</summary>
+        public bool AlreadyDone { get; set; }
+
         public int SysobjectID
         {
             get { return ID; }
@@ -152,6 +155,14 @@ namespace ZalriLio.DalbeBex.Engine
         public string FileGroup { get; internal set; }
 
         public bool Spatial => this is SpatialIndex;
+
+        public bool Relational => this is RelationalIndex;
+
+        public bool Xml => this is XmlIndex;
+
+        public bool Statistics => this is Engine.Statistics;
+
+        public bool IsDisabled { get; internal set; }
 
         public override string Owner => Parent?.Owner;
 
@@ -307,7 +318,6 @@ namespace ZalriLio.DalbeBex.Engine
         public bool UniqueConstraint { get; internal set; }
         public bool Columnstore { get; internal set; }
         public string Filter { get; internal set; }
-        public bool IsDisabled { get; internal set; }
 
         /// <summary>
         /// Primary keys and unique constraints are constraints of the table, so they are
