@@ -300,12 +300,12 @@ namespace ZalriLio.SQLTools.UI
 			get
 			{
 				if ((ServerName.Length == 0) || (DatabaseName.Length == 0))
-					return ValidState.DataSourceError;
+					return ValidState.InvalidServerName;
 
 				if (UsingSQLAuthentication && UserName.Length == 0)
-					return ValidState.AuthenticationError;
+					return ValidState.InvalidUsernamePassword;
 
-				return ValidState.OK;
+				return ValidState.Valid;
 			}
 		}
 
