@@ -61,7 +61,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         internal Guid EncryptionGuid { get; set; } = Guid.Empty;
 
-        public DependenciesBuilder DependenciesBuilder { get; protected set; } = new DependenciesBuilder();
+        public DependenciesBuilder DependenciesBuilder { get; protected internal set; } = new DependenciesBuilder();
         public DependenciesBuilder ClrAssemblyDependenciesBuilder { get; protected set; } = new DependenciesBuilder();
 
         private CancellationTokenSource m_CancellationTokenSource = new CancellationTokenSource();

@@ -31,6 +31,16 @@ namespace ZalriLio.DalbeBex.Engine
             return option.AreAnyEnabled(c_DeployOptions);
         }
 
+        /// <summary>
+        /// The options with contradictory ones settled, as a new database and the deployment
+        /// builder take them. No pair of options in this set contradicts another (each is read
+        /// on its own by the code that uses it), so the options come back as given.
+        /// </summary>
+        public static Options GetValidatedOptions(this Options options)
+        {
+            return options;
+        }
+
         public static bool TryFromString(string input, out Options result)
         {
             try

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZalriLio.Shared.SQL;
-using ZalriLio.Shared.SQL.Connections;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSql
 {
