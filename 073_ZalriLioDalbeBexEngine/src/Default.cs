@@ -99,6 +99,15 @@ namespace ZalriLio.DalbeBex.Engine
             yield break;
         }
 
+        /// <summary>
+        /// A column's default value (the text of its DEFAULT constraint), compared as SQL text
+        /// without the parentheses the server wraps it in.
+        /// </summary>
+        internal static bool DefaultTextEquals(string text1, string text2, Options options)
+        {
+            return ParserHelper.TextEqualWithExtraParantheses(text1, text2, options);
+        }
+
         private EqualityDifference Difference<T>(Expression<Func<Default, T>> expr, Default other)
         {
             return AddContext(EqualityDifferenceFactory.Difference(expr, this, other), other);

@@ -738,7 +738,7 @@ namespace ZalriLio.DalbeBex.Engine
 			}
 			// Computed columns take their collation from the expression, and types without a known
 			// SqlType have no collation to compare.
-			if (!field.Computed && !IgnoreCollations(field, options) && field.SqlType != SqlType.NotSet && field.SqlType != SqlType.Other && !Utils.IdenticalStrings(targetField.Collation, field.Collation, options))
+			if (!field.Computed && !IgnoreCollations(field, options) && field.SqlType != SqlType.Empty && field.SqlType != SqlType.Other && !Utils.IdenticalStrings(targetField.Collation, field.Collation, options))
 			{
 				yield return Difference((IField x) => x.Collation, field, targetField);
 			}
@@ -984,7 +984,7 @@ namespace ZalriLio.DalbeBex.Engine
 			StringBuilder stringBuilder = new StringBuilder();
 			// User-defined, CLR, table and unknown types are prefixed with their schema, giving
 			// e.g. [dbo].<type>; built-in types are written unqualified.
-			if (SqlType == SqlType.Other || SqlType == SqlType.ClrType || SqlType == SqlType.NotSet || SqlType == SqlType.Table)
+			if (SqlType == SqlType.Other || SqlType == SqlType.ClrType || SqlType == SqlType.Empty || SqlType == SqlType.Table)
 			{
 				stringBuilder.Append("[");
 				stringBuilder.Append(TypeSchemaName);

@@ -56,7 +56,7 @@ namespace ZalriLio.DalbeBex.Engine
             : this(newParent, index.Name, index.SystemNamed, index.CaseSensitive)
         {
             SysobjectID = index.SysobjectID;
-            FileGroup = index.FileGroup;
+            FileGroupOrPartitionScheme = index.FileGroupOrPartitionScheme;
             foreach (var field in index.Fields)
                 Fields.Add(field.Clone());
         }
@@ -75,7 +75,7 @@ namespace ZalriLio.DalbeBex.Engine
             SystemNamed = reader.ReadBoolean();
             CaseSensitive = reader.ReadBoolean();
             SysobjectID = reader.ReadInt32();
-            FileGroup = reader.ReadString();
+            FileGroupOrPartitionScheme = reader.ReadString();
             Fields = new IndexFields(CaseSensitive);
             int count = reader.ReadInt32();
             m_FieldsFromSnapshot = new List<Tuple<string, bool, bool>>(count);
@@ -108,7 +108,7 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(SystemNamed);
             writer.Write(CaseSensitive);
             writer.Write(SysobjectID);
-            writer.Write(FileGroup);
+            writer.Write(FileGroupOrPartitionScheme);
             writer.Write(Fields.Count);
             foreach (var field in Fields)
             {
@@ -152,7 +152,12 @@ namespace ZalriLio.DalbeBex.Engine
             internal set { ID = value; }
         }
 
-        public string FileGroup { get; internal set; }
+        public string FileGroupOrPartitionScheme { get; internal set; }
+
+        /// <summary>
+        /// On a partition scheme rather than a file group (both are data spaces, with one namespace).
+        /// </summary>
+        public bool IsPartitioned => FileGroupOrPartitionScheme != null && Database?.PartitionSchemes[Utils.EncloseInSquareBrackets(FileGroupOrPartitionScheme)] != null;
 
         public bool Spatial => this is SpatialIndex;
 
@@ -313,6 +318,11 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         public bool Clustered { get; internal set; }
+
+        /// <summary>
+        /// The clustered index of a history table; it is dropped with its temporal table's system versioning.
+        /// </summary>
+        public bool IsHistoryTableClusteredIndex() => Clustered && (Parent as Table)?.TemporalType == Model.DatabaseObjects.TablesViews.Enums.TemporalType.HistoryTable;
         public bool Unique { get; internal set; }
         public bool PrimaryKey { get; internal set; }
         public bool UniqueConstraint { get; internal set; }
@@ -379,8 +389,8 @@ namespace ZalriLio.DalbeBex.Engine
                 if (!string.IsNullOrEmpty(Filter))
                     sb.Append(" WHERE ").Append(Filter);
             }
-            if (!string.IsNullOrEmpty(FileGroup))
-                sb.Append(" ON ").Append(GetQualifiedName(FileGroup));
+            if (!string.IsNullOrEmpty(FileGroupOrPartitionScheme))
+                sb.Append(" ON ").Append(GetQualifiedName(FileGroupOrPartitionScheme));
             return sb.ToString();
         }
 

@@ -41,6 +41,10 @@ namespace ZalriLio.DalbeBex.Engine
         Varbinary = 2,
         Varchar = 4,
         Variant = 0x19,
-        Xml = 0x1a
+        Xml = 0x1a,
+        /// <summary>
+        /// sysname, the system alias of nvarchar(128); compared by its name.
+        /// </summary>
+        SysName = -4
     }
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -65,6 +67,41 @@ namespace ZalriLio.DalbeBex.Engine
         /// The file group of the FILESTREAM data (FILESTREAM_ON); null when there is none.
         /// </summary>
         public string FilestreamFileGroup { get; internal set; }
+
+        /// <summary>
+        /// The file group of the text, image and max-type data (TEXTIMAGE_ON); null when there is none.
+        /// </summary>
+        public string TextFileGroup { get; internal set; }
+
+        public LockEscalationType LockEscalation { get; internal set; }
+
+        /// <summary>
+        /// The table's temporal role. A system-versioned table names its history table (fully
+        /// qualified; null when the server names it) and how long history rows are kept.
+        /// </summary>
+        public TemporalType TemporalType { get; internal set; }
+
+        public string HistoryTable { get; internal set; }
+
+        public HistoryRetentionPeriod HistoryRetentionPeriod { get; internal set; } = HistoryRetentionPeriod.Infinite;
+
+        public bool IsTemporalTable() => TemporalType == TemporalType.TemporalTable;
+
+        public Table GetHistoryTableForTemporalTable() => IsTemporalTable() && HistoryTable != null ? Database?.Tables[HistoryTable] : null;
+
+        /// <summary>
+        /// What follows SYSTEM_VERSIONING = ON: " (HISTORY_TABLE = ..., HISTORY_RETENTION_PERIOD = ...)",
+        /// or nothing. A finite retention period is left out where the target does not support it.
+        /// </summary>
+        internal string GetSystemVersioningOptions(IFeatureChecker targetFeatures, bool includeHistoryTable)
+        {
+            var options = new List<string>();
+            if (includeHistoryTable && HistoryTable != null)
+                options.Add("HISTORY_TABLE = " + HistoryTable);
+            if (!HistoryRetentionPeriod.IsInfinite && targetFeatures.SupportsTemporalHistoryRetentionPeriods)
+                options.Add("HISTORY_RETENTION_PERIOD = " + HistoryRetentionPeriod);
+            return options.Count == 0 ? string.Empty : " (" + string.Join(", ", options) + ")";
+        }
 
         public Model.DataCompressionPartitions DataCompressionPartitionsInternal { get; set; }
 

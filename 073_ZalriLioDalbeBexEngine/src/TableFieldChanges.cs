@@ -87,7 +87,7 @@ internal sealed class TableFieldChanges
 			stringBuilder.Append("Drop field ");
 			stringBuilder.Append(field.Name);
 			stringBuilder.Append(" from ");
-			stringBuilder.Append(field.ParentTable().FullyQualifiedName);
+			stringBuilder.Append(field.Table.FullyQualifiedName);
 			stringBuilder.Append("\n");
 		}
 		foreach (ZalriLio.DalbeBex.Engine.Field field2 in this.m_fldsadd)
@@ -95,7 +95,7 @@ internal sealed class TableFieldChanges
 			stringBuilder.Append("Add field ");
 			stringBuilder.Append(field2.Name);
 			stringBuilder.Append(" to ");
-			stringBuilder.Append(field2.ParentTable().FullyQualifiedName);
+			stringBuilder.Append(field2.Table.FullyQualifiedName);
 			stringBuilder.Append("\n");
 		}
 		foreach (ZalriLio.DalbeBex.Engine.Field field3 in this.m_fldsmodify)
@@ -103,7 +103,7 @@ internal sealed class TableFieldChanges
 			stringBuilder.Append("Modify field ");
 			stringBuilder.Append(field3.Name);
 			stringBuilder.Append(" in ");
-			stringBuilder.Append(field3.ParentTable().FullyQualifiedName);
+			stringBuilder.Append(field3.Table.FullyQualifiedName);
 			stringBuilder.Append("\n");
 		}
 		return stringBuilder.ToString();

@@ -593,7 +593,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                         {
                             // The history table is named by its fully qualified name only, with no
                             // existence test.
-                            sqlBuilder.AddBatch(new DropTableWithoutExistenceCheckStatement(tableToDrop.HistoryTable.FullyQualifiedName));
+                            sqlBuilder.AddBatch(new DropTableWithoutExistenceCheckStatement(tableToDrop.HistoryTable));
                         }
                         break;
                     case ObjectType.View:

@@ -10,7 +10,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
     /// </summary>
     internal static class TableToSnapshot
     {
-        internal const float Version = 13.0f;
+        internal const float Version = 13.1f;
 
         internal static void Serialize(Table table, NullableBinaryWriter writer)
         {
@@ -28,6 +28,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             table.Permissions.Serialize(writer);
             table.ExtendedProperties.Serialize(writer);
             ScriptSourceToSnapshot.SerializeScriptSource(writer, table.ScriptSource);
+            writer.Write(table.TextFileGroup);
+            writer.Write((byte)table.LockEscalation);
+            writer.Write((int)table.TemporalType);
+            writer.Write(table.HistoryTable);
+            writer.Write(table.HistoryRetentionPeriod.Period);
+            writer.Write(table.HistoryRetentionPeriod.Unit);
         }
     }
 
@@ -49,7 +55,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
 
         protected static void Read(Table table, NullableBinaryReader reader)
         {
-            reader.ReadSingle();
+            var version = reader.ReadSingle();
             table.Owner = reader.ReadString();
             table.Name = reader.ReadString();
             table.SysobjectID = reader.ReadInt32();
@@ -63,6 +69,15 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             table.Permissions = new Permissions(reader);
             table.ExtendedProperties = new ExtendedProperties(reader);
             table.ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+            // Snapshots before 13.1 end here, without the storage and temporal settings.
+            if (version >= 13.1f)
+            {
+                table.TextFileGroup = reader.ReadString();
+                table.LockEscalation = (LockEscalationType)reader.ReadByte();
+                table.TemporalType = (Model.DatabaseObjects.TablesViews.Enums.TemporalType)reader.ReadInt32();
+                table.HistoryTable = reader.ReadString();
+                table.HistoryRetentionPeriod = new Model.DatabaseObjects.TablesViews.HistoryRetentionPeriod(reader.ReadInt32(), reader.ReadString());
+            }
         }
 
         internal void PatchUpAfterDeserialization(Database database)

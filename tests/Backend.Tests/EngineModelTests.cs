@@ -1,0 +1,23 @@
+using Xunit;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Engine model rules that deployment rests on.
+    /// </summary>
+    public class EngineModelTests
+    {
+        [Fact]
+        public void HistoryRetentionPeriodsCompareAcrossUnitsAndScriptAsSqlServerWritesThem()
+        {
+            var threeMonths = new HistoryRetentionPeriod(3, "MONTH");
+            var tenWeeks = new HistoryRetentionPeriod(10, "week");
+
+            Assert.True(tenWeeks.CompareTo(threeMonths) < 0);
+            Assert.True(threeMonths.CompareTo(HistoryRetentionPeriod.Infinite) < 0);
+            Assert.Equal("10 WEEK", tenWeeks.ToString());
+            Assert.True(new HistoryRetentionPeriod(-1, "INFINITE").Equals(HistoryRetentionPeriod.Infinite));
+        }
+    }
+}
