@@ -1,5 +1,6 @@
 using System;
-using ZalriLio.DalbeBex.Engine.SqlServerRules;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 
 namespace ZalriLio.DalbeBex.Engine
 {
@@ -23,7 +24,7 @@ namespace ZalriLio.DalbeBex.Engine
       private bool ChangeOfInlining(Table targetTable, CheckConstraint checkConstraint, Options options)
       {
          var inlineRules = InlineRules.Create(options, targetTable.Database.GetSupportedFeatures());
-         var previousInlinedState = targetTable.ScriptSource.IsCovering(checkConstraint.ScriptSource);
+         var previousInlinedState = targetTable.ScriptSource.IsCovering(checkConstraint.ScriptSourceForDefinition);
          var expectedInlinedState = inlineRules.WillBeInlined(checkConstraint);
          return previousInlinedState ^ expectedInlinedState;
       }
@@ -59,7 +60,7 @@ namespace ZalriLio.DalbeBex.Engine
                }
                else if (needToForceTableBodyAlter)
                {
-                  if (targetDatabaseSource == DatabaseSource.ScriptFolder && targetTable.ScriptSource.IsCovering(matchingTargetCheckConstraint.ScriptSource))
+                  if (targetDatabaseSource == DatabaseSource.ScriptFolder && targetTable.ScriptSource.IsCovering(matchingTargetCheckConstraint.ScriptSourceForDefinition))
                   {  // but we're not changing the constraint as it is identical
                      targetCheckConstraintsChangesCreate.AddIfNotExists(sourceCheckConstraint);
                   }

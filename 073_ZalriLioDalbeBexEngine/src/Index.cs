@@ -57,6 +57,10 @@ namespace ZalriLio.DalbeBex.Engine
         {
             SysobjectID = index.SysobjectID;
             FileGroupOrPartitionScheme = index.FileGroupOrPartitionScheme;
+            Pad = index.Pad;
+            FillFactor = index.FillFactor;
+            AllowRowLocks = index.AllowRowLocks;
+            AllowPageLocks = index.AllowPageLocks;
             foreach (var field in index.Fields)
                 Fields.Add(field.Clone());
         }
@@ -81,6 +85,14 @@ namespace ZalriLio.DalbeBex.Engine
             m_FieldsFromSnapshot = new List<Tuple<string, bool, bool>>(count);
             for (int i = 0; i < count; i++)
                 m_FieldsFromSnapshot.Add(Tuple.Create(reader.ReadString(), reader.ReadBoolean(), reader.ReadBoolean()));
+            // Snapshots before 1.1 end the common part here, without the index options.
+            if (version >= 1.1f)
+            {
+                Pad = reader.ReadBoolean();
+                FillFactor = reader.ReadByte();
+                AllowRowLocks = reader.ReadBoolean();
+                AllowPageLocks = reader.ReadBoolean();
+            }
         }
 
         /// <summary>
@@ -103,7 +115,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal virtual void Serialize(NullableBinaryWriter writer)
         {
             writer.Write(this is RelationalIndex ? c_Relational : this is XmlIndex ? c_Xml : this is SpatialIndex ? c_Spatial : c_Statistics);
-            writer.Write(1f);
+            writer.Write(1.1f);
             writer.Write(Name);
             writer.Write(SystemNamed);
             writer.Write(CaseSensitive);
@@ -116,6 +128,10 @@ namespace ZalriLio.DalbeBex.Engine
                 writer.Write(field.Included);
                 writer.Write(field.Descending);
             }
+            writer.Write(Pad);
+            writer.Write(FillFactor);
+            writer.Write(AllowRowLocks);
+            writer.Write(AllowPageLocks);
         }
 
         internal virtual void PatchUpAfterDeserialization(ViewTableSuperClass parent)
@@ -158,6 +174,18 @@ namespace ZalriLio.DalbeBex.Engine
         /// On a partition scheme rather than a file group (both are data spaces, with one namespace).
         /// </summary>
         public bool IsPartitioned => FileGroupOrPartitionScheme != null && Database?.PartitionSchemes[Utils.EncloseInSquareBrackets(FileGroupOrPartitionScheme)] != null;
+
+        /// <summary>
+        /// The index options: PAD_INDEX, FILLFACTOR (0 for the server default), and row and page
+        /// locks, which are allowed unless switched off.
+        /// </summary>
+        public bool Pad { get; internal set; }
+
+        public byte FillFactor { get; internal set; }
+
+        public bool AllowRowLocks { get; internal set; } = true;
+
+        public bool AllowPageLocks { get; internal set; } = true;
 
         public bool Spatial => this is SpatialIndex;
 
@@ -226,6 +254,10 @@ namespace ZalriLio.DalbeBex.Engine
                               (SystemNamed && target.SystemNamed && options.AreAllEnabled(Options.IgnoreSystemNamedConstraintNames));
             if (!ignoreName && !Utils.IdenticalStrings(Name, target.Name, options))
                 yield return Difference("Name", Name, target.Name);
+            if (!options.AreAllEnabled(Options.IgnoreFillFactor) && (FillFactor != target.FillFactor || Pad != target.Pad))
+                yield return Difference("Fill factor", FillFactor, target.FillFactor);
+            if (AllowRowLocks != target.AllowRowLocks) yield return Difference("Allow row locks", AllowRowLocks, target.AllowRowLocks);
+            if (AllowPageLocks != target.AllowPageLocks) yield return Difference("Allow page locks", AllowPageLocks, target.AllowPageLocks);
             foreach (var difference in ListComparisonUtils.CompareListsInOrder(Fields, target.Fields,
                          (x, y) => Utils.IdenticalStrings(x.Name, y.Name, options), x => x.Name, "Index column", context))
                 yield return difference;
@@ -242,6 +274,27 @@ namespace ZalriLio.DalbeBex.Engine
         {
             return string.Join(", ", Fields.Where(f => f.Included == included)
                 .Select(f => f.Field.QualifiedName + (!included && f.Descending ? " DESC" : "")));
+        }
+
+        /// <summary>
+        /// The WITH options the index is scripted with; options at their defaults are left out.
+        /// </summary>
+        protected virtual void SqlAddIndexOptions(List<string> optionsList, Options options, IFeatureChecker targetFeatures)
+        {
+            if (Pad)
+                optionsList.Add("PAD_INDEX = ON");
+            if (FillFactor != 0 && !options.AreAllEnabled(Options.IgnoreFillFactor))
+                optionsList.Add("FILLFACTOR = " + FillFactor);
+            if (!AllowRowLocks)
+                optionsList.Add("ALLOW_ROW_LOCKS = OFF");
+            if (!AllowPageLocks)
+                optionsList.Add("ALLOW_PAGE_LOCKS = OFF");
+        }
+
+        protected static void AppendWithClause(StringBuilder sb, List<string> optionsList)
+        {
+            if (optionsList.Count > 0)
+                sb.Append(" WITH (").Append(string.Join(", ", optionsList)).Append(')');
         }
     }
 
@@ -291,6 +344,8 @@ namespace ZalriLio.DalbeBex.Engine
             Columnstore = index.Columnstore;
             Filter = index.Filter;
             IsDisabled = index.IsDisabled;
+            IgnoreDuplicateKeys = index.IgnoreDuplicateKeys;
+            NoRecompute = index.NoRecompute;
         }
 
         internal RelationalIndex(NullableBinaryReader reader, float version)
@@ -303,6 +358,11 @@ namespace ZalriLio.DalbeBex.Engine
             Columnstore = reader.ReadBoolean();
             Filter = reader.ReadString();
             IsDisabled = reader.ReadBoolean();
+            if (version >= 1.1f)
+            {
+                IgnoreDuplicateKeys = reader.ReadBoolean();
+                NoRecompute = reader.ReadBoolean();
+            }
         }
 
         internal override void Serialize(NullableBinaryWriter writer)
@@ -315,9 +375,18 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(Columnstore);
             writer.Write(Filter);
             writer.Write(IsDisabled);
+            writer.Write(IgnoreDuplicateKeys);
+            writer.Write(NoRecompute);
         }
 
         public bool Clustered { get; internal set; }
+
+        /// <summary>
+        /// IGNORE_DUP_KEY and STATISTICS_NORECOMPUTE.
+        /// </summary>
+        public bool IgnoreDuplicateKeys { get; internal set; }
+
+        public bool NoRecompute { get; internal set; }
 
         /// <summary>
         /// The clustered index of a history table; it is dropped with its temporal table's system versioning.
@@ -354,6 +423,8 @@ namespace ZalriLio.DalbeBex.Engine
             if (UniqueConstraint != target.UniqueConstraint) yield return Difference("Unique constraint", UniqueConstraint, target.UniqueConstraint);
             if (Columnstore != target.Columnstore) yield return Difference("Columnstore", Columnstore, target.Columnstore);
             if (!Utils.IdenticalFreeText(Filter, target.Filter, context.Options)) yield return Difference("Filter", Filter, target.Filter);
+            if (IgnoreDuplicateKeys != target.IgnoreDuplicateKeys) yield return Difference("Ignore duplicate keys", IgnoreDuplicateKeys, target.IgnoreDuplicateKeys);
+            if (NoRecompute != target.NoRecompute) yield return Difference("Statistics no recompute", NoRecompute, target.NoRecompute);
         }
 
         /// <summary>
@@ -389,6 +460,9 @@ namespace ZalriLio.DalbeBex.Engine
                 if (!string.IsNullOrEmpty(Filter))
                     sb.Append(" WHERE ").Append(Filter);
             }
+            var optionsList = new List<string>();
+            SqlAddIndexOptions(optionsList, options, targetFeatures);
+            AppendWithClause(sb, optionsList);
             if (!string.IsNullOrEmpty(FileGroupOrPartitionScheme))
                 sb.Append(" ON ").Append(GetQualifiedName(FileGroupOrPartitionScheme));
             return sb.ToString();
@@ -397,6 +471,15 @@ namespace ZalriLio.DalbeBex.Engine
         internal override Index Clone(Table newParent)
         {
             return new RelationalIndex(this, newParent);
+        }
+
+        protected override void SqlAddIndexOptions(List<string> optionsList, Options options, IFeatureChecker targetFeatures)
+        {
+            base.SqlAddIndexOptions(optionsList, options, targetFeatures);
+            if (IgnoreDuplicateKeys)
+                optionsList.Add("IGNORE_DUP_KEY = ON");
+            if (NoRecompute)
+                optionsList.Add("STATISTICS_NORECOMPUTE = ON");
         }
     }
 

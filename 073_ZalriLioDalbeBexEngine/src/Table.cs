@@ -103,6 +103,14 @@ namespace ZalriLio.DalbeBex.Engine
             return options.Count == 0 ? string.Empty : " (" + string.Join(", ", options) + ")";
         }
 
+        /// <summary>
+        /// The unique indexes a FILESTREAM table can rely on: keyed on its one non-null ROWGUIDCOL
+        /// uniqueidentifier column, without a filter.
+        /// </summary>
+        public IEnumerable<RelationalIndex> CandidateFilestreamUniqueIndexes =>
+            Indexes.OfType<RelationalIndex>().Where(i => (i.Unique || i.PrimaryKey || i.UniqueConstraint) && string.IsNullOrEmpty(i.Filter)
+                && i.Fields.Count(f => !f.Included) == 1 && Model.FilestreamUtils.IsNonNullRowGuidColField(i.Fields.First(f => !f.Included).Field));
+
         public Model.DataCompressionPartitions DataCompressionPartitionsInternal { get; set; }
 
         public IDictionary<int, DataCompression> DataCompressionPartitions =>

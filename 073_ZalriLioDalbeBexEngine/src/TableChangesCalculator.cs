@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Deployment.ChangeCalculation;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators;
-using ZalriLio.DalbeBex.Engine.FilterEvaluators;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Collections;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
@@ -652,7 +652,7 @@ namespace ZalriLio.DalbeBex.Engine
 
             // Versioning is also switched off when the target loses it, or when a temporal table
             // loses its primary key, since a temporal table requires one.
-            return sourceTable.TemporalType == TemporalType.None && targetTable.TemporalType == TemporalType.TemporalTable
+            return sourceTable.TemporalType == TemporalType.NonTemporalTable && targetTable.TemporalType == TemporalType.TemporalTable
                 || targetTable.TemporalType == TemporalType.TemporalTable && m_IndexesChangeCalculator.AnyIndexesBeingDroppedForPrimaryKeys(targetTable);
         }
 
@@ -690,7 +690,7 @@ namespace ZalriLio.DalbeBex.Engine
             // Versioning is switched on when the source is temporal and the target is not, or when
             // the primary key is recreated after being dropped while versioning was off.
             var enableSystemVersioning = sourceTable.TemporalType == TemporalType.TemporalTable
-                                      && (targetTable.TemporalType == TemporalType.None
+                                      && (targetTable.TemporalType == TemporalType.NonTemporalTable
                                           || m_IndexesChangeCalculator.AnyIndexesBeingCreatedForPrimaryKeys(sourceTable));
             return enableSystemVersioning;
         }

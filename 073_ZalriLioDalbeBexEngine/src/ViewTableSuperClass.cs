@@ -67,6 +67,25 @@ namespace ZalriLio.DalbeBex.Engine
 
         public SearchPropertyList FullTextSearchPropertyList { get; internal set; }
 
+        public bool HasFullTextIndex { get; internal set; }
+
+        /// <summary>
+        /// The schema-bound functions and views that depend on this table or view.
+        /// </summary>
+        public List<Function> SchemaBoundFunctions { get; } = new List<Function>();
+
+        public List<View> SchemaBoundViews { get; } = new List<View>();
+
+        /// <summary>
+        /// CREATE FULLTEXT INDEX in T-SQL syntax (every target from SQL Server 2005 on takes it),
+        /// with the stoplist and search property list where the target has them.
+        /// </summary>
+        internal Deployment.SyncScriptGeneration.SqlScriptStatements.FullText.CreateFullTextIndexStatement GetCreateFullTextIndexStatement(Options options, IFeatureChecker targetFeatures)
+        {
+            return new Deployment.SyncScriptGeneration.SqlScriptStatements.FullText.CreateFullTextIndexStatement(
+                this, true, targetFeatures.SupportsFulltextStoplists, targetFeatures.SupportsSearchPropertyLists, options);
+        }
+
         /// <summary>
         /// Snapshots do not store the owning database, nor the parents of columns, indexes and
         /// triggers; they are restored once the whole model has been read.

@@ -215,6 +215,18 @@ namespace ZalriLio.DalbeBex.Engine.Model
             m_DataCompressionPartitions[partitionId] = compression;
         }
 
+        /// <summary>
+        /// The sorted positions at which this set and another set of the same size differ.
+        /// </summary>
+        internal IEnumerable<int> IndexDifferences(DataCompressionPartitions other)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (!other.ContainsIndex(i) || GetCompressionByIndex(i) != other.GetCompressionByIndex(i))
+                    yield return i;
+            }
+        }
+
         internal IEnumerable<KeyValuePair<DataCompression, List<int>>> GroupByDataCompression()
         {
             // Every enum value gets a bucket, so the indexing at line 302 cannot miss. Enumerating

@@ -15,7 +15,7 @@ namespace ZalriLio.DalbeBex.Engine.Model
         /// We do _not_ consider equality or contextual match of the returned index.
         /// </summary>
         internal static RelationalIndex BestFilestreamUniqueIndex(
-            Table table, Options options, ComparisonContext context, Table sourceTable = null)
+            this Table table, Options options, ComparisonContext context, Table sourceTable = null)
         {
             if (table == null) return null;
 
@@ -51,7 +51,7 @@ namespace ZalriLio.DalbeBex.Engine.Model
         /// May return null.
         /// </summary>
         internal static Index GetFilestreamUniqueIndexInSource(
-            Table sourceTable, Table targetTable, Options options)
+            this Table sourceTable, Table targetTable, Options options)
         {
             Index result = null;
             // The context carries no extra state beyond options. It is shared by both lookups.

@@ -15,6 +15,11 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStat
 		public bool TargetIsEncrypted { get { return Item2; } }
 		public string Sql { get { return Item3; } }
 
+		/// <summary>
+		/// The caller's ALTER text is only given for the function with its schema binding removed.
+		/// </summary>
+		public bool IsSchemaBindingRemoval { get { return Sql != null; } }
+
 		public string GetSql(IFeatureChecker targetFeatures, Options options)
 		{
 			return Sql ?? Function.GetSql(options, TargetIsEncrypted, true, targetFeatures);
