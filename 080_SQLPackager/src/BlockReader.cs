@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-
+namespace ZalriLio.SQLPackager.Engine {
 class BlockReader : ICommandBlockSource
 {
 	private readonly ICommandBlockSource source;
@@ -58,4 +58,5 @@ class BlockReader : ICommandBlockSource
 	}
 
 	#endregion
+}
 }

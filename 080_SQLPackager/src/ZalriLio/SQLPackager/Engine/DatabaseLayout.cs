@@ -54,7 +54,7 @@ namespace ZalriLio.SQLPackager.Engine
         DatabaseOptions databaseOptions;
         bool hasFullTextSearch;
 
-        public DatabaseLayout(string serverName, string database, string username, string password, Options schemaOptions)
+        public DatabaseLayout(string serverName, string database, string username, string password, ZalriLio.DalbeBex.Engine.Options schemaOptions)
         {
             this.password = password;
             this.schemaOptions = schemaOptions;

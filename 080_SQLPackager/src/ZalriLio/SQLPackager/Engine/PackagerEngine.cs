@@ -38,7 +38,7 @@ namespace ZalriLio.SQLPackager.Engine
         private readonly ExecutionBlock _orchestratorData;
         private readonly OutputType _outputType;
         private Hashtable _properties;
-        private TempFiles _tempfiles;
+        private TemporaryFileManager _tempfiles;
         private string _projectSubFile;
         private ResourceManager _resourceManager;
         private ArrayList _projects;
@@ -107,7 +107,7 @@ namespace ZalriLio.SQLPackager.Engine
             // UsesCompression reads it back case-insensitively.
             AddProperty(PROPERTY_PACKAGEWITHCOMPRESSION, compress.ToString());
             
-            _tempfiles = new TempFiles("PE");
+            _tempfiles = new TemporaryFileManager("PE");
             _isCancelled = false;
 
             _status = null;
@@ -216,7 +216,7 @@ namespace ZalriLio.SQLPackager.Engine
 
         internal string CreateTempFile()
         {
-            return _tempfiles.CreateNewTempFile();
+            return _tempfiles.GetNewTempFile();
         }
 
         void DisposeTempDir()
@@ -228,7 +228,7 @@ namespace ZalriLio.SQLPackager.Engine
         {
             if (fileList != null)
                 foreach (string file in fileList)
-                    _tempfiles.DisposeFile(file);
+                    _tempfiles.DeleteFile(file);
         }
 
         public void AddProperty(String name, String content)
@@ -250,7 +250,7 @@ namespace ZalriLio.SQLPackager.Engine
                 layout.LoadDatabaseInfo();
 
                 AddProperty("PACKAGE_NEW_DBOPTIONS", layout.GetDatabaseOptions().ToString());
-                AddProperty("PACKAGE_NEW_FULLTEXT", layout.NewFullText.ToString());
+                AddProperty("PACKAGE_NEW_FULLTEXT", layout._HasFullTextSearchInternal.ToString());
             }
             catch
             {
@@ -446,7 +446,7 @@ namespace ZalriLio.SQLPackager.Engine
                     foreach (String l_filePath in l_templateFileList)
                     {
                         l_sourceFilename = Path.GetFileName(l_filePath);
-                        l_templateFilename = _tempfiles.CreateNewTempFile("cs");
+                        l_templateFilename = _tempfiles.GetNewTempFile("cs");
                         l_templateFiles.Add(l_templateFilename);
                         CreateCodeFile(l_sourceFilename, l_templateFilename, _outputType);
                     }
@@ -462,7 +462,7 @@ namespace ZalriLio.SQLPackager.Engine
                         l_sourceFilename = Path.GetFileName(l_filePath);
                         l_resourceFiles.Add(l_sourceFilename);
 
-                        l_templateFilename = _tempfiles.CreateNewTempFile("resx");
+                        l_templateFilename = _tempfiles.GetNewTempFile("resx");
                         l_templateFiles.Add(l_templateFilename);
                         CreateVerifierResourceFile(l_sourceFilename, l_templateFilename);
                     }
@@ -472,7 +472,7 @@ namespace ZalriLio.SQLPackager.Engine
                     l_templateFileList = Directory.GetFiles(_templateFolder, "*.dll");
                     foreach (String l_filePath in l_templateFileList)
                     {
-                        l_templateFilename = _tempfiles.CreateNewTempFile("dll");
+                        l_templateFilename = _tempfiles.GetNewTempFile("dll");
                         File.Copy(l_filePath, l_templateFilename, true);
                         l_sourceFilename = Path.GetFileName(l_filePath);
                         // Each template DLL is embedded as a resource named "<store>.<dll file
@@ -480,7 +480,7 @@ namespace ZalriLio.SQLPackager.Engine
                         param += " /res:\"" + l_templateFilename + "\"," + _fileName + "." + l_sourceFilename;
                     }
 
-                    String propertyFilePath = _tempfiles.CreateNewTempFile();
+                    String propertyFilePath = _tempfiles.GetNewTempFile();
                     CreatePropertiesResourceFile(propertyFilePath);
                     String param2 = GetListOfMetaDataFilesCompiled(propertyFilePath);
                     #endregion
