@@ -23,7 +23,7 @@ class BlockReader : ICommandBlockSource
 			var sb = new StringBuilder(32000);
 			foreach (string block in source.NextBlock)
 			{
-				sb.AppendLine(block);
+				sb.Append(block).Append("\r\n");
 			}
 
 		    var analyser = new OffsetAnalyser();

@@ -7,6 +7,7 @@ using ZalriLio.Compression.ZLib;
 using ZalriLio.Shared.Utils;
 using ZalriLio.SQLPackager.Common;
 using ZalriLio.SQLPackager.Engine;
+using RESOURCES = ZalriLio.SQLPackager.Common.RESOURCES;
 
 internal partial class ResourceBatchWriter
 {
@@ -54,8 +55,8 @@ internal partial class ResourceBatchWriter
         _batchList.Add(s);
         _batchLengths += s.Length;
         _currentFileBatchCount++;
-        if ((_packagerEngine.IsCompressed() && _batchLengths > 2097152)
-            || (!_packagerEngine.IsCompressed() && _batchLengths > 2097152))
+        if ((_packagerEngine.UsesCompression && _batchLengths > 2097152)
+            || (!_packagerEngine.UsesCompression && _batchLengths > 2097152))
         {
             WriteBatchFile();
         }
@@ -82,26 +83,26 @@ internal partial class ResourceBatchWriter
         }
         if (_dataFileList.Count == 0)
         {
-            _packagerEngine.SetStoreIndex(_packagerEngine.GetDataPacketCount() + 1);
+            _packagerEngine.SetStoreIndex(_packagerEngine.FileNumber + 1);
         }
         try
         {
             string packetFileName;
             //Create the packet file for the packet batch. 
-            if (_packagerEngine.IsCompressed() || _packagerEngine.GetOutputType() == OutputType.Exe)
+            if (_packagerEngine.UsesCompression || _packagerEngine.OutputType == OutputType.Executable)
             {
-                if (_packagerEngine.GetOutputType() == OutputType.Exe)
+                if (_packagerEngine.OutputType == OutputType.Executable)
                 {
                     packetFileName = _packagerEngine.CreateTempFile();
                 }
                 else
                 {
-                    string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.GetOutputType());
+                    string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.OutputType);
                     //Output "1.resources", "2.resources", etc after the prefix
                     packetFileName = baseFileName + Convert.ToString(_dataFileList.Count + 1) + ".resources";
                 }
                 _dataFileList.Add(packetFileName);
-                if (_packagerEngine.IsCompressed())
+                if (_packagerEngine.UsesCompression)
                 {
                     packetFileStream = new FileStream(Path.Combine(_packagerEngine.GetOutputFolder(), packetFileName), FileMode.Create);
                     compressedStream = new CompressionStream(packetFileStream, true, 262144);
@@ -121,10 +122,10 @@ internal partial class ResourceBatchWriter
                 }
                 resourceWriter.Generate();
             }
-            else if (_packagerEngine.GetOutputType() == OutputType.Project)
+            else if (_packagerEngine.OutputType == OutputType.Project)
             {
                 // prefix to avoid namespace errors (resource names must not start with a number)
-                string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.GetOutputType());
+                string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.OutputType);
                 packetFileName = baseFileName + Convert.ToString(_dataFileList.Count + 1) + ".resx";
                 _dataFileList.Add(packetFileName);
                 resXResourceWriter = new ResXResourceWriter(Path.Combine(_packagerEngine.GetOutputFolder(), packetFileName));
@@ -201,8 +202,8 @@ internal partial class ResourceBatchWriter
         }
 
         //Limit the number of resource files that can be included in the assembly dlls
-        if ((_packagerEngine.IsCompressed() && _dataFileList.Count > 50)
-            || (_packagerEngine.IsCompressed() == false && _dataFileList.Count > 50))
+        if ((_packagerEngine.UsesCompression && _dataFileList.Count > 50)
+            || (_packagerEngine.UsesCompression == false && _dataFileList.Count > 50))
         {
             FlushFiles();
         }
@@ -237,7 +238,7 @@ internal partial class ResourceBatchWriter
         try
         {
             string packetFileName;
-            if (_packagerEngine.GetOutputType() == OutputType.Exe)
+            if (_packagerEngine.OutputType == OutputType.Executable)
             {
                 packetFileName = _packagerEngine.CreateTempFile();
                 _dataFileList.Add(packetFileName);
@@ -246,10 +247,10 @@ internal partial class ResourceBatchWriter
                 resourceWriter.AddResource("BatchCount", Convert.ToString(_currentFileBatchCount));
                 resourceWriter.Generate();
             }
-            else if (_packagerEngine.GetOutputType() == OutputType.Project)
+            else if (_packagerEngine.OutputType == OutputType.Project)
             {
                 // prefix to avoid namespace errors (resource names must not start with a number)
-                string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.GetOutputType());
+                string baseFileName = PackagerEngine.GetPackagePrefix(_packagerEngine.OutputType);
                 packetFileName = baseFileName + "Summary.resx";
                 _dataFileList.Add(packetFileName);
                 resXResourceWriter = new ResXResourceWriter(Path.Combine(_packagerEngine.GetOutputFolder(), packetFileName));
@@ -282,7 +283,7 @@ internal partial class ResourceBatchWriter
 
     void RecordProperties()
     {
-        _fileCount = _packagerEngine.GetDataPacketCount();
+        _fileCount = _packagerEngine.FileNumber;
         _packagerEngine.AddProperty("PACKAGE_EXE_DLL_COUNT", Convert.ToString(_fileCount));
         _packagerEngine.AddProperty("PACKAGE_BATCH_COUNT", Convert.ToString(_batchTotalBatchCount));
     }

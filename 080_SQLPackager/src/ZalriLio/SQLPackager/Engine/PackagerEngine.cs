@@ -131,8 +131,8 @@ namespace ZalriLio.SQLPackager.Engine
             if (projectFiles.Length != 1)
             {
                 if (projectFiles.Length == 0)
-                    throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_NO_PROJECT_TEMPLATE_FILE));
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_MORE_THAN_ONE_PROJECT_FILE));
+                    throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_NO_PROJECT_TEMPLATE_FILE));
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_MORE_THAN_ONE_PROJECT_FILE));
             }
 
             _projectSubFile = Path.GetFileName(projectFiles[0]);
@@ -295,7 +295,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, fullFromPath), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, fullFromPath), e);
             }
 
             fileContent = fileContent.Replace("__TEMPLATE_PROJECTNAME__", _packageName);
@@ -317,7 +317,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_CODE_FILE, toFile), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_CODE_FILE, toFile), e);
             }
         }
 
@@ -369,14 +369,14 @@ namespace ZalriLio.SQLPackager.Engine
                 }
                 else
                 {
-                    throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_OUTPUT_TYPE_NOT_RECOGNIZED));
+                    throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_OUTPUT_TYPE_NOT_RECOGNIZED));
                 }
             }
             catch (Exception e)
             {
                 // Every failure is wrapped here, including the unrecognized output type thrown
                 // just above.
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_ERROR_WHILE_CREATING_PROPERTIES), e);
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_ERROR_WHILE_CREATING_PROPERTIES), e);
             }
             finally
             {
@@ -491,7 +491,7 @@ namespace ZalriLio.SQLPackager.Engine
                     parms.OutputAssembly = Path.Combine(_output, _fileName + ".exe");
 
                     Status_ExecuteEvent(
-                        new StatusEventArgs(TextResources.GetFormattedText(RESOURCES.STATUS_MSG_COMPILING_EXE, _fileName), -1));
+                        new StatusEventArgs(TextResources.GetFormattedText(Common.RESOURCES.STATUS_MSG_COMPILING_EXE, _fileName), -1));
                 }
                     #endregion
                     #region Not Main package (+ Compile)
@@ -500,7 +500,7 @@ namespace ZalriLio.SQLPackager.Engine
                     // A store DLL compiles no code. It holds only the batch resources.
                     fileList = new string[0];
                     this.Status_ExecuteEvent(
-                        new StatusEventArgs(TextResources.GetFormattedText(RESOURCES.STATUS_MSG_COMPILING_FILE, _fileName), -1));
+                        new StatusEventArgs(TextResources.GetFormattedText(Common.RESOURCES.STATUS_MSG_COMPILING_FILE, _fileName), -1));
                     parms.CompilerOptions = listOfResources + " /target:library";
                     parms.OutputAssembly = Path.Combine(_output, _fileName + ".dll");
                 }
@@ -515,7 +515,7 @@ namespace ZalriLio.SQLPackager.Engine
                 // Any entry in Errors, warnings included, makes the build fail.
                 if (cr.Errors.Count > 0)
                 {
-                    String output = TextResources.GetText(RESOURCES.MESSAGE_COMPILATION_ERRORS);
+                    String output = TextResources.GetText(Common.RESOURCES.MESSAGE_COMPILATION_ERRORS);
                     foreach (Object o in cr.Errors)
                         output += "\r\n" + o;
                     throw new PackagerException(output);
@@ -563,7 +563,7 @@ namespace ZalriLio.SQLPackager.Engine
                 catch (Exception e)
                 {
                     throw new PackagerException(
-                        TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, projectFile), e);
+                        TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, projectFile), e);
                 }
             }
             else
@@ -611,7 +611,7 @@ namespace ZalriLio.SQLPackager.Engine
             // A template with no ItemGroup cannot take the resources, so it is rejected.
             if (idx == -1)
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_PROJECT_FILE_WRONG_CONTENT, projectFileName));
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_PROJECT_FILE_WRONG_CONTENT, projectFileName));
 
             String projectFileFullPath = Path.Combine(_workingFolder, projectFileName);
 
@@ -623,7 +623,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, projectFileFullPath), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, projectFileFullPath), e);
             }
 
             // The main project is kept first, so it heads the solution file.
@@ -663,7 +663,7 @@ namespace ZalriLio.SQLPackager.Engine
                     w.Write(solutionFileContent);
             }
             catch (Exception e) {
-                throw new PackagerException(TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, solutionFilePath), e);
+                throw new PackagerException(TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, solutionFilePath), e);
             }
         }
         #endregion
@@ -726,7 +726,7 @@ namespace ZalriLio.SQLPackager.Engine
             String currentFolder = Directory.GetCurrentDirectory();
 
             if (!_initialized)
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_PACKAGER_ENGINE_NOT_INITIALIZED));
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_PACKAGER_ENGINE_NOT_INITIALIZED));
 
             AddProperty(PROPERTY_PACKAGENAME, _packageName);
             AddProperty(PROPERTY_PACKAGECREATIONDATE, Convert.ToString(DateTime.Now));
