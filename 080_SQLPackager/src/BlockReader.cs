@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-
+namespace ZalriLio.SQLPackager.Engine {
 class BlockReader : ICommandBlockSource
 {
 	private readonly ICommandBlockSource source;
@@ -23,7 +23,7 @@ class BlockReader : ICommandBlockSource
 			var sb = new StringBuilder(32000);
 			foreach (string block in source.NextBlock)
 			{
-				sb.AppendLine(block);
+				sb.Append(block).Append("\r\n");
 			}
 
 		    var analyser = new OffsetAnalyser();
@@ -58,4 +58,5 @@ class BlockReader : ICommandBlockSource
 	}
 
 	#endregion
+}
 }

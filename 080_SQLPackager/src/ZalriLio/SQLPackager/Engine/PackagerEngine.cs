@@ -38,7 +38,7 @@ namespace ZalriLio.SQLPackager.Engine
         private readonly ExecutionBlock _orchestratorData;
         private readonly OutputType _outputType;
         private Hashtable _properties;
-        private TempFiles _tempfiles;
+        private TemporaryFileManager _tempfiles;
         private string _projectSubFile;
         private ResourceManager _resourceManager;
         private ArrayList _projects;
@@ -107,7 +107,7 @@ namespace ZalriLio.SQLPackager.Engine
             // UsesCompression reads it back case-insensitively.
             AddProperty(PROPERTY_PACKAGEWITHCOMPRESSION, compress.ToString());
             
-            _tempfiles = new TempFiles("PE");
+            _tempfiles = new TemporaryFileManager("PE");
             _isCancelled = false;
 
             _status = null;
@@ -131,8 +131,8 @@ namespace ZalriLio.SQLPackager.Engine
             if (projectFiles.Length != 1)
             {
                 if (projectFiles.Length == 0)
-                    throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_NO_PROJECT_TEMPLATE_FILE));
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_MORE_THAN_ONE_PROJECT_FILE));
+                    throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_NO_PROJECT_TEMPLATE_FILE));
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_MORE_THAN_ONE_PROJECT_FILE));
             }
 
             _projectSubFile = Path.GetFileName(projectFiles[0]);
@@ -216,7 +216,7 @@ namespace ZalriLio.SQLPackager.Engine
 
         internal string CreateTempFile()
         {
-            return _tempfiles.CreateNewTempFile();
+            return _tempfiles.GetNewTempFile();
         }
 
         void DisposeTempDir()
@@ -228,7 +228,7 @@ namespace ZalriLio.SQLPackager.Engine
         {
             if (fileList != null)
                 foreach (string file in fileList)
-                    _tempfiles.DisposeFile(file);
+                    _tempfiles.DeleteFile(file);
         }
 
         public void AddProperty(String name, String content)
@@ -250,7 +250,7 @@ namespace ZalriLio.SQLPackager.Engine
                 layout.LoadDatabaseInfo();
 
                 AddProperty("PACKAGE_NEW_DBOPTIONS", layout.GetDatabaseOptions().ToString());
-                AddProperty("PACKAGE_NEW_FULLTEXT", layout.NewFullText.ToString());
+                AddProperty("PACKAGE_NEW_FULLTEXT", layout._HasFullTextSearchInternal.ToString());
             }
             catch
             {
@@ -295,7 +295,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, fullFromPath), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, fullFromPath), e);
             }
 
             fileContent = fileContent.Replace("__TEMPLATE_PROJECTNAME__", _packageName);
@@ -317,7 +317,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_CODE_FILE, toFile), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_CODE_FILE, toFile), e);
             }
         }
 
@@ -369,14 +369,14 @@ namespace ZalriLio.SQLPackager.Engine
                 }
                 else
                 {
-                    throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_OUTPUT_TYPE_NOT_RECOGNIZED));
+                    throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_OUTPUT_TYPE_NOT_RECOGNIZED));
                 }
             }
             catch (Exception e)
             {
                 // Every failure is wrapped here, including the unrecognized output type thrown
                 // just above.
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_ERROR_WHILE_CREATING_PROPERTIES), e);
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_ERROR_WHILE_CREATING_PROPERTIES), e);
             }
             finally
             {
@@ -446,7 +446,7 @@ namespace ZalriLio.SQLPackager.Engine
                     foreach (String l_filePath in l_templateFileList)
                     {
                         l_sourceFilename = Path.GetFileName(l_filePath);
-                        l_templateFilename = _tempfiles.CreateNewTempFile("cs");
+                        l_templateFilename = _tempfiles.GetNewTempFile("cs");
                         l_templateFiles.Add(l_templateFilename);
                         CreateCodeFile(l_sourceFilename, l_templateFilename, _outputType);
                     }
@@ -462,7 +462,7 @@ namespace ZalriLio.SQLPackager.Engine
                         l_sourceFilename = Path.GetFileName(l_filePath);
                         l_resourceFiles.Add(l_sourceFilename);
 
-                        l_templateFilename = _tempfiles.CreateNewTempFile("resx");
+                        l_templateFilename = _tempfiles.GetNewTempFile("resx");
                         l_templateFiles.Add(l_templateFilename);
                         CreateVerifierResourceFile(l_sourceFilename, l_templateFilename);
                     }
@@ -472,7 +472,7 @@ namespace ZalriLio.SQLPackager.Engine
                     l_templateFileList = Directory.GetFiles(_templateFolder, "*.dll");
                     foreach (String l_filePath in l_templateFileList)
                     {
-                        l_templateFilename = _tempfiles.CreateNewTempFile("dll");
+                        l_templateFilename = _tempfiles.GetNewTempFile("dll");
                         File.Copy(l_filePath, l_templateFilename, true);
                         l_sourceFilename = Path.GetFileName(l_filePath);
                         // Each template DLL is embedded as a resource named "<store>.<dll file
@@ -480,7 +480,7 @@ namespace ZalriLio.SQLPackager.Engine
                         param += " /res:\"" + l_templateFilename + "\"," + _fileName + "." + l_sourceFilename;
                     }
 
-                    String propertyFilePath = _tempfiles.CreateNewTempFile();
+                    String propertyFilePath = _tempfiles.GetNewTempFile();
                     CreatePropertiesResourceFile(propertyFilePath);
                     String param2 = GetListOfMetaDataFilesCompiled(propertyFilePath);
                     #endregion
@@ -491,7 +491,7 @@ namespace ZalriLio.SQLPackager.Engine
                     parms.OutputAssembly = Path.Combine(_output, _fileName + ".exe");
 
                     Status_ExecuteEvent(
-                        new StatusEventArgs(TextResources.GetFormattedText(RESOURCES.STATUS_MSG_COMPILING_EXE, _fileName), -1));
+                        new StatusEventArgs(TextResources.GetFormattedText(Common.RESOURCES.STATUS_MSG_COMPILING_EXE, _fileName), -1));
                 }
                     #endregion
                     #region Not Main package (+ Compile)
@@ -500,7 +500,7 @@ namespace ZalriLio.SQLPackager.Engine
                     // A store DLL compiles no code. It holds only the batch resources.
                     fileList = new string[0];
                     this.Status_ExecuteEvent(
-                        new StatusEventArgs(TextResources.GetFormattedText(RESOURCES.STATUS_MSG_COMPILING_FILE, _fileName), -1));
+                        new StatusEventArgs(TextResources.GetFormattedText(Common.RESOURCES.STATUS_MSG_COMPILING_FILE, _fileName), -1));
                     parms.CompilerOptions = listOfResources + " /target:library";
                     parms.OutputAssembly = Path.Combine(_output, _fileName + ".dll");
                 }
@@ -515,7 +515,7 @@ namespace ZalriLio.SQLPackager.Engine
                 // Any entry in Errors, warnings included, makes the build fail.
                 if (cr.Errors.Count > 0)
                 {
-                    String output = TextResources.GetText(RESOURCES.MESSAGE_COMPILATION_ERRORS);
+                    String output = TextResources.GetText(Common.RESOURCES.MESSAGE_COMPILATION_ERRORS);
                     foreach (Object o in cr.Errors)
                         output += "\r\n" + o;
                     throw new PackagerException(output);
@@ -563,7 +563,7 @@ namespace ZalriLio.SQLPackager.Engine
                 catch (Exception e)
                 {
                     throw new PackagerException(
-                        TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, projectFile), e);
+                        TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_OPEN_CODE_FILE, projectFile), e);
                 }
             }
             else
@@ -611,7 +611,7 @@ namespace ZalriLio.SQLPackager.Engine
             // A template with no ItemGroup cannot take the resources, so it is rejected.
             if (idx == -1)
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_PROJECT_FILE_WRONG_CONTENT, projectFileName));
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_PROJECT_FILE_WRONG_CONTENT, projectFileName));
 
             String projectFileFullPath = Path.Combine(_workingFolder, projectFileName);
 
@@ -623,7 +623,7 @@ namespace ZalriLio.SQLPackager.Engine
             catch (Exception e)
             {
                 throw new PackagerException(
-                    TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, projectFileFullPath), e);
+                    TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, projectFileFullPath), e);
             }
 
             // The main project is kept first, so it heads the solution file.
@@ -663,7 +663,7 @@ namespace ZalriLio.SQLPackager.Engine
                     w.Write(solutionFileContent);
             }
             catch (Exception e) {
-                throw new PackagerException(TextResources.GetFormattedText(RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, solutionFilePath), e);
+                throw new PackagerException(TextResources.GetFormattedText(Common.RESOURCES.EXCEPTION_UNABLE_TO_CREATE_FILE, solutionFilePath), e);
             }
         }
         #endregion
@@ -726,7 +726,7 @@ namespace ZalriLio.SQLPackager.Engine
             String currentFolder = Directory.GetCurrentDirectory();
 
             if (!_initialized)
-                throw new PackagerException(TextResources.GetText(RESOURCES.EXCEPTION_PACKAGER_ENGINE_NOT_INITIALIZED));
+                throw new PackagerException(TextResources.GetText(Common.RESOURCES.EXCEPTION_PACKAGER_ENGINE_NOT_INITIALIZED));
 
             AddProperty(PROPERTY_PACKAGENAME, _packageName);
             AddProperty(PROPERTY_PACKAGECREATIONDATE, Convert.ToString(DateTime.Now));
