@@ -300,5 +300,20 @@ namespace ZalriLio.Oracle.DataCompare
 				return null;
 			return new ComparableOracleNumber(new OracleNumber(next));
 		}
+
+		/// <summary>
+		/// The bytes of the number read in place of a BINARY_DOUBLE NaN: the largest number, as
+		/// Oracle sorts NaN above every other value, so all NaNs compare equal and last.
+		/// </summary>
+		internal static readonly byte[] s_Nan = new OracleNumber(decimal.MaxValue).BinData;
+
+		/// <summary>
+		/// True for a number the driver hands back without bytes, which is how a BINARY_DOUBLE NaN
+		/// comes through as an OracleNumber.
+		/// </summary>
+		public static bool IsOracleNumberNanBug(object value)
+		{
+			return value is OracleNumber number && (number.BinData == null || number.BinData.Length == 0);
+		}
 	}
 }

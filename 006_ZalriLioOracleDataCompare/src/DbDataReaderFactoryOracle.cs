@@ -8,7 +8,6 @@ using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.DataCompare.Settings;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Shared.Utils.Datatypes;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 
 namespace ZalriLio.Oracle.DataCompare
@@ -101,8 +100,8 @@ namespace ZalriLio.Oracle.DataCompare
 		{
 			// Binary sort keeps ORDER BY in the same order the comparers use, so the two data sets
 			// line up row by row; the time zone is set so timestamps read the same on both sides.
-			DatabaseConnection.SetNlsSortToBinary(DbConnection);
-			DatabaseConnection.SetDbTimeZone(DbConnection);
+			Common.DatabaseConnection.SetNlsSortToBinary(DbConnection);
+			Common.DatabaseConnection.SetDbTimeZone(DbConnection);
 		}
 	}
 

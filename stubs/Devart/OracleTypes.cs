@@ -7,6 +7,7 @@ namespace Devart.Data.Oracle
     {
         public OracleString(string value) { Value = value; }
         public string Value { get; }
+        public bool IsNull => Value == null;
         public override string ToString() => Value;
         public static implicit operator OracleString(string value) => new OracleString(value);
     }

@@ -1,4 +1,3 @@
-using System.Data.Common;
 using ZalriLio.Oracle.Common.DataSources;
 
 namespace ZalriLio.Oracle.Common
@@ -28,26 +27,17 @@ namespace ZalriLio.Oracle.Common
 		/// <summary>
 		/// Makes the session sort and compare strings by their binary values.
 		/// </summary>
-		public static void SetNlsSortToBinary(DbConnection connection)
+		public static void SetNlsSortToBinary(IDatabaseAdapter connection)
 		{
-			Execute(connection, "ALTER SESSION SET NLS_SORT = BINARY");
+			connection.ExecuteNonQuery("ALTER SESSION SET NLS_SORT = BINARY");
 		}
 
 		/// <summary>
 		/// Makes the session use the database's time zone.
 		/// </summary>
-		public static void SetDbTimeZone(DbConnection connection)
+		public static void SetDbTimeZone(IDatabaseAdapter connection)
 		{
-			Execute(connection, "ALTER SESSION SET TIME_ZONE = DBTIMEZONE");
-		}
-
-		static void Execute(DbConnection connection, string sql)
-		{
-			using (var command = connection.CreateCommand())
-			{
-				command.CommandText = sql;
-				command.ExecuteNonQuery();
-			}
+			connection.ExecuteNonQuery("ALTER SESSION SET TIME_ZONE = DBTIMEZONE");
 		}
 	}
 }
