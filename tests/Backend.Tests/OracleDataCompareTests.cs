@@ -1,12 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
+using ZalriLio.Oracle.Compare.EngineController.Shared.DataSources;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.DataCompare;
 using ZalriLio.Oracle.DataCompare.JsonData;
+using ZalriLio.Oracle.DataCompare.Results;
+using ZalriLio.Oracle.DataCompare.Settings.Serialization;
 using ZalriLio.Oracle.DataCompare.Synchronization;
+using ZalriLio.Oracle.DataCompare.Synchronization.FileSaver;
 using ZalriLio.Oracle.DataCompare.Synchronization.Oracle;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
@@ -14,8 +19,9 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Job 22.1 and 22.4: two scripts folders of table data (CSV, JSON) compared row by row, then the
-    /// synchronization script planned and written from the result.
+    /// Issue 22: two scripts folders of table data (CSV, JSON) compared row by row (job 1), the
+    /// results paged and sorted (1), settings and results saved and loaded (2), data types mapped
+    /// (3), the synchronization script planned and written (4), and the data saved back as files (5).
     /// </summary>
     public class OracleDataCompareTests : IDisposable
     {
@@ -57,15 +63,25 @@ namespace Backend.Tests
             return settings;
         }
 
+        private ComparisonResult Compare(ComparisonSettings settings)
+        {
+            return new DataComparer(settings,
+                new OracleCSVReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "source"))),
+                new EnsembleDataReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "target")))).Compare();
+        }
+
+        /// <summary>Entries kept in memory, as a project file would hold them.</summary>
+        private sealed class EntryStore : ISerializedEntryStore
+        {
+            public readonly Dictionary<string, MemoryStream> Entries = new Dictionary<string, MemoryStream>();
+            public Stream Write(string entryName) => Entries[entryName] = new MemoryStream();
+            public Stream Read(string entryName) => new MemoryStream(Entries[entryName].ToArray());
+        }
+
         [Fact]
         public void CsvFoldersCompareByKeyAndScriptTheSync()
         {
-            var settings = Settings(primaryKey: true);
-            var comparer = new DataComparer(settings,
-                new OracleCSVReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "source"))),
-                new EnsembleDataReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "target"))));
-
-            using (var result = comparer.Compare())
+            using (var result = Compare(Settings(primaryKey: true)))
             {
                 var table = result.TableResults.Single();
                 Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { table.IdenticalRowCount, table.DifferentRowCount, table.SourceOnlyRowCount, table.TargetOnlyRowCount });
@@ -93,6 +109,90 @@ namespace Backend.Tests
 
             var error = Assert.Throws<InvalidOperationException>(() => comparer.Compare());
             Assert.Contains("Missing comparison key", error.Message);
+        }
+
+        [Fact]
+        public void ResultsArePagedAndSortedByColumn()
+        {
+            using (var result = Compare(Settings(primaryKey: true)))
+            using (var view = result.TableResults.Single().GetView(RowComparisonResultType.Undefined, SortMode.Default,
+                       new[] { new ColumnSortInfo(1, ColumnSortInfo.SortIdentifier.Source, SortDirection.Descending) }))
+            {
+                // All rows (Undefined), NAME descending: Cat, Bob, Ann, then the target-only row with no source value.
+                Assert.Equal(4, view.RowCount);
+                Assert.Equal(new[] { RowComparisonResultType.Different, RowComparisonResultType.Identical },
+                    view.GetRows(1, 2).Select(r => r.ComparisonResultType).ToArray());
+                Assert.True(view.FindValue("Dan", 0, 0, out var row, out var column));
+                Assert.Equal(new[] { 3, 1 }, new[] { row, column });
+            }
+            Assert.Throws<ArgumentOutOfRangeException>(() => new ColumnSortInfo(-1, ColumnSortInfo.SortIdentifier.Both, SortDirection.Ascending));
+        }
+
+        [Fact]
+        public void SettingsAndResultsAreSavedAndLoaded()
+        {
+            var store = new EntryStore();
+            var settings = Settings(primaryKey: true);
+            settings.TrimTrailingSpaces = true;
+            var settingsSerializer = new V0ComparisonSettingsSerializer(new V0TableComparisonSettingsCollectionSerializer(
+                new V0TableComparisonSettingsSerializer(new V0ColumnComparisonSettingsCollectionSerializer(new V0ColumnComparisonSettingsSerializer()))));
+            settingsSerializer.SerializeComparisonSettings(settings, store);
+            var loaded = settingsSerializer.DeserializeComparisonSettings(store, settings.SourceDatabase, settings.TargetDatabase);
+            Assert.True(loaded.TrimTrailingSpaces);
+            Assert.True(loaded.TableComparisonSettings.Single().ColumnComparisonSettings.First().ComparisonKey);
+
+            var resultSerializer = new ComparisonResultSerializer();
+            using (var result = Compare(settings))
+                resultSerializer.SerializeComparisonResult(result, store);
+            using (var again = resultSerializer.DeserializeComparisonResult(loaded, store))
+                Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { again.TableResults.Single().IdenticalRowCount, again.TableResults.Single().DifferentRowCount,
+                    again.TableResults.Single().SourceOnlyRowCount, again.TableResults.Single().TargetOnlyRowCount });
+
+            // A result saved by a later version is refused rather than misread.
+            using (var writer = new StreamWriter(store.Write("ComparisonResultSerializer.metadata.json")))
+                writer.Write("{\"Version\":7}");
+            Assert.Throws<ComparisonResultMetadataVersionUnknownException>(() => resultSerializer.DeserializeComparisonResult(loaded, store));
+        }
+
+        [Fact]
+        public void UnsupportedAndMismatchedColumnsAreNotMapped()
+        {
+            var settings = Settings(primaryKey: true);
+            foreach (var database in new[] { settings.SourceDatabase, settings.TargetDatabase })
+            {
+                var table = (Table)database.Tables.Single();
+                table.Columns.Add(new Column(table, "PHOTO", 3) { Datatype = new Datatype(OracleType.Raw) });
+                // HIRED is a DATE in the source but a NUMBER in the target: the mistake.
+                table.Columns.Add(new Column(table, "HIRED", 4) { Datatype = database == settings.SourceDatabase ? new Datatype(OracleType.Date) : new Number(8, 0) });
+            }
+            settings.SetDefaultMappings();
+            Assert.Equal(new[] { "ID", "NAME" }, settings.TableComparisonSettings.Single().ColumnComparisonSettings.Select(c => c.SourceColumn.Name));
+            Assert.False(DataTypeSupportInfo.IsSupportedDatatype(settings.SourceDatabase.Tables.Single().Columns["PHOTO"]));
+        }
+
+        [Fact]
+        public void SyncedDataIsSavedInTheFolderFormatFound()
+        {
+            using (var result = Compare(Settings(primaryKey: true)))
+            {
+                var syncSettings = new SynchronizationSettings(result);
+                var planner = new SynchronizationPlanner(syncSettings);
+                planner.Execute();
+                using (var scripter = new OracleSynchronizationScripter(syncSettings, planner.Plan))
+                {
+                    scripter.Execute();
+                    var target = new ScriptsFolderDataSource { Folder = Path.Combine(m_Root, "target") };
+                    new EnsembleTextDataFileSaver(new CancellableCsvDataFileSaver(), new CancellableJsonDataFileSaver())
+                        .SaveFiles(target, result.TableResults, scripter);
+                }
+            }
+            // The target held EMP.json, so the JSON saver is chosen over the CSV default.
+            var data = Path.Combine(m_Root, "target", "HR", "Data");
+            Assert.False(File.Exists(Path.Combine(data, "EMP.csv")));
+            var json = File.ReadAllText(Path.Combine(data, "EMP.json"));
+            Assert.Contains("\"header\": [\"ID\",\"NAME\"]", json);
+            Assert.True(new[] { "Ann", "Bob", "Cat" }.All(json.Contains));
+            Assert.DoesNotContain("Dan", json);
         }
     }
 }
