@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 using ZalriLio.Oracle.Common.DataSources;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Extensions;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 

@@ -198,7 +198,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 // No target found leaves ReferencedIndex unset and only logs a warning, so loading
                 // continues.
                 string referencedIndex = StringUtils.BuildFullyQualifiedName(m_ReferencedSchema, m_ReferencedObject) + "." + StringUtils.QualifyName(m_ReferencedIndex);
-                Utils.Log.Warn("Could not find foreign key target of " + m_Constraint.Parent.FullyQualifiedName + "." + m_Constraint.FullyQualifiedName + ": " + referencedIndex);
+                ZalriLio.Shared.Utils.Utils.Log.Warn("Could not find foreign key target of " + m_Constraint.Parent.FullyQualifiedName + "." + m_Constraint.FullyQualifiedName + ": " + referencedIndex);
             }
 
             private static bool TryFindReferencedIndex(string referencedIndex, IKeyedCollection<IIndexConstraint> indexConstraints, ForeignKeyConstraint fkContraint, out IIndexConstraint indexConstraint)

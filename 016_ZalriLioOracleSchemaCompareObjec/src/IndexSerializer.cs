@@ -75,7 +75,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 writer.WriteEndElement();
                 
                 // desc
-                writer.WriteElementString("desc", (column.Item2 == Order.Descending).ToString().ToLower());
+                writer.WriteElementString("desc", (column.Item2 == Order.DESC).ToString().ToLower());
                 
                 writer.WriteEndElement();
             }
@@ -241,7 +241,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
             // A desc of true maps to Descending and anything false to Ascending, mirroring how it
             // is written.
-            cols.Add(new Tuple<ITableColumn, Order>(tableColumn, desc ? Order.Descending : Order.Ascending));
+            cols.Add(new Tuple<ITableColumn, Order>(tableColumn, desc ? Order.DESC : Order.ASC));
         }
     }
 }

@@ -3,7 +3,6 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using System.Xml;
 using System.Xml.XPath;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Producers;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 {

@@ -8,7 +8,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
     using System.Collections.Generic;
     using System.Xml;
     using System.Xml.XPath;
-    using DatabaseObjects;
+    using ObjectModel.DatabaseObjects;
 
     /// <summary>
     /// Writes a table's settings, child collections, storage, external, in-memory, clustering and
@@ -211,12 +211,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             // Runs after all children are read because it needs both the index constraints and the
             // storage element; the IOT index's storage is copied into the table's index-organized
             // storage.
-            if (obj.TableOrganization == TableOrganization.IndexOrganized)
+            if (obj.TableOrganization == TableOrganization.Index)
             {
                 // If more than one constraint has an IOT index, the last one wins.
                 foreach (IIndexConstraint indexConstraint in obj.IndexConstraints)
                 {
-                    if (indexConstraint.Index != null && indexConstraint.Index.IndexType == RelationalIndexType.Iot)
+                    if (indexConstraint.Index != null && indexConstraint.Index.IndexType == RelationalIndexType.IOT)
                     {
                         obj.IOTConstraint = indexConstraint;
                         ((IndexOrganizedStorage)obj.Storage).IndexStorage = indexConstraint.Index.Storage;

@@ -6,7 +6,6 @@ using System.Xml.XPath;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.Holders;
 using ZalriLio.Oracle.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer

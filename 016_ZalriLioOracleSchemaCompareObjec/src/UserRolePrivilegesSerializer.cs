@@ -4,7 +4,6 @@ using System.Xml.XPath;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.Holders;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 {

@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Xml;
 using System.Xml.XPath;
 using ZalriLio.Oracle.Common.DataSources;
-using ZalriLio.Oracle.Common.Services;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.Utils;
