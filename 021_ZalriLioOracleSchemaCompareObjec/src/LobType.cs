@@ -20,6 +20,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         /// <summary>
         /// An Opaque LOB.
         /// </summary>
-        Opaque
+        Opaque,
+        // Kinds the scripters test for; no reader of this model sets them.
+        LobIndex,
+        Externally,
+        IOT,
+        ExternalTable,
+        DataStore
     }
 }

@@ -6,6 +6,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     public enum ViewConstraintType
     {
         ReadOnly,
-        CheckOption
+        CheckOption,
+        Undefined
     }
 }

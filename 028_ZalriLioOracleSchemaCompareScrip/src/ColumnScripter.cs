@@ -50,7 +50,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         // IDENTITY with sequence options
         var writer = new StringWriter();
         // Owners are omitted from sequence options unless the IncludeOwners option is set.
-        SequenceScripter.GetSequenceOptions(c.IdentitySequence, scriptInfo, !scriptInfo.Options[Option.IncludeOwners], writer);
+        SequenceScripter.GetSequenceOptions(c.IdentitySequence, scriptInfo, !scriptInfo.Options[Option.IgnoreSequenceCurrentValue], writer);
         var options = writer.ToString().Trim();
 
         if (options.Length > 0)

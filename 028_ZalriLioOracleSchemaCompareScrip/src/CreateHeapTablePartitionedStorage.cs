@@ -133,7 +133,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 // Hash partitions are wrapped differently, because they carry no bound value and
                 // no segment storage clauses.
-                if (m_Storage.PartitioningType == PartitioningType.ByHash)
+                if (m_Storage.PartitioningType == PartitioningType.Hash)
                 {
                     foreach (IHeapTablePartition partition in m_Storage.Partitions)
                     {

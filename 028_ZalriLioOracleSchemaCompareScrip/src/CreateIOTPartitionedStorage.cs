@@ -37,7 +37,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public PartitioningType SubpartitioningType
         {
-            get { return PartitioningType.NotSet; }
+            get { return PartitioningType.None; }
         }
 
         public IEnumerable<string> PartitionFields
@@ -56,7 +56,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 // Hash partitions of an index-organized table use a separate wrapper from range
                 // and list partitions.
-                if (m_Storage.PartitioningType == PartitioningType.ByHash)
+                if (m_Storage.PartitioningType == PartitioningType.Hash)
                 {
                     foreach (IIOTPartition partition in m_Storage.Partitions)
                     {
@@ -69,7 +69,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     {
                         // Range and list partitions also receive the table's compression level, so
                         // each one can be compared against its parent.
-                        yield return new CreateIOTPartition(m_Storage.CompressionLevel, partition, m_Version);
+                        yield return new CreateIOTPartition(((IPartitionedStorage)m_Storage).CompressionLevel, partition, m_Version);
                     }
                 }
             }
@@ -77,7 +77,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         public CompressionLevel CompressionLevel
         {
-            get { return m_Storage.CompressionLevel; }
+            get { return ((IPartitionedStorage)m_Storage).CompressionLevel; }
         }
 
         public IEnumerable<ILobPartitionScriptInfo> LobPartitions

@@ -30,7 +30,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 // Hash index partitions never receive the Global flag. Only range and list
                 // partitions are given it.
-                if (m_Storage.PartitioningType == PartitioningType.ByHash)
+                if (m_Storage.PartitioningType == PartitioningType.Hash)
                 {
                     foreach (IIndexPartition partition in m_Storage.Partitions)
                     {
@@ -49,7 +49,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
         public CompressionLevel CompressionLevel
         {
-            get { return m_Storage.CompressionLevel; }
+            get { return ((IPartitionedStorage)m_Storage).CompressionLevel; }
         }
     }
 }

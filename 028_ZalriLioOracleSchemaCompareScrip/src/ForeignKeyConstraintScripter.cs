@@ -1,4 +1,3 @@
-using ZalriLio.Oracle.SchemaCompare.ObjectInformation;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 
@@ -93,7 +92,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             // Other actions add no clause, which leaves the database default in effect.
             switch (constraint.OnDeleteAction)
             {
-                case ForeignKeyOnDeleteAction.CascadeDelete:
+                case ForeignKeyOnDeleteAction.Cascade:
                     sw.Append(" ON DELETE CASCADE");
                     break;
                 case ForeignKeyOnDeleteAction.SetNull:

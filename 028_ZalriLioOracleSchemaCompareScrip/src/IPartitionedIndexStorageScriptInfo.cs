@@ -1,4 +1,3 @@
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Index;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 
 namespace ZalriLio.Oracle.SchemaCompare.Scripters;

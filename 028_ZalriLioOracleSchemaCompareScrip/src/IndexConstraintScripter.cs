@@ -1,4 +1,3 @@
-using ZalriLio.Oracle.SchemaCompare.ObjectInformation;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 
@@ -86,7 +85,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static string GetAlterMaterializedViewConstraintSql(string tableName, IScriptInformation scriptInfo, ITable parent)
         {
-            string parentProps = scriptInfo.Options[ObjectModel.Option.IncludeSchemaNames] ? tableName : scriptInfo.GetMappedSchema(parent) + "." + tableName;
+            string parentProps = scriptInfo.Options[ObjectModel.Option.ExcludeTargetSchemaName] ? tableName : scriptInfo.GetMappedSchema(parent) + "." + tableName;
             return "ALTER TABLE " + parentProps + " DROP PRIMARY KEY;";
         }
 

@@ -163,7 +163,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // No job_type argument is written for SQL jobs. Every other type is written as the
             // string that its enum's TypeConverter returns.
-            if (job.JobType != JobType.SQL)
+            if (job.JobType != JobType.UNDEFINED)
             {
                 //TypeConverter to return associated string values for enumeration
                 TypeConverter t = TypeDescriptor.GetConverter(job.JobType);
@@ -359,7 +359,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 {
                     // The SQL job type is scripted as a null job_type, matching the way GetJobBody
                     // omits job_type for SQL jobs.
-                    if (diff.ObjectInSource.JobType != JobType.SQL)
+                    if (diff.ObjectInSource.JobType != JobType.UNDEFINED)
                     {
                         AddAlterStatementAndJobName(scriptInfo, diff.ObjectInSource, skipExcludeSchemaName, sw, "job_type");
                         //TypeConverter to return associated string values for enumeration
@@ -773,9 +773,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         }
         private static void AddAlterStatementForLoggingLevel(IScriptInformation scriptInfo, IJob job, bool skipExcludeSchemaName, StringWriter sw)
         {
-            // JobLoggingLevel.None is scripted as a null attribute. Any other level is written as
+            // JobLoggingLevel.UNDEFINED is scripted as a null attribute. Any other level is written as
             // a DBMS_SCHEDULER package constant named by the enum's converted string.
-            if (job.LoggingLevel != JobLoggingLevel.None)
+            if (job.LoggingLevel != JobLoggingLevel.UNDEFINED)
             {
                 //TypeConverter to return associated string values for enumeration
                 TypeConverter t = TypeDescriptor.GetConverter(job.LoggingLevel);
@@ -807,8 +807,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         private static void AddAlterStatementForRaiseEvents(IScriptInformation scriptInfo, IJob job, bool skipExcludeSchemaName, StringWriter sw)
         {
             // RaiseEvents is written as its integer value, so a combination of flags becomes their
-            // summed number. JobRaiseEvents.None is scripted as null.
-            if (job.RaiseEvents != JobRaiseEvents.None)
+            // summed number. JobRaiseEvents.UNDEFINED is scripted as null.
+            if (job.RaiseEvents != JobRaiseEvents.UNDEFINED)
             {
                 var intValue = (int) job.RaiseEvents;
                 AddAlterStatementAndJobName(scriptInfo, job, skipExcludeSchemaName, sw, "raise_events");

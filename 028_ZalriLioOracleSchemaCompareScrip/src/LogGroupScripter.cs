@@ -1,6 +1,5 @@
 using System;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.TableModel;
 using ZalriLio.Oracle.Utils;
 using static ZalriLio.Oracle.Utils.StringUtils;
 
@@ -24,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             string logGroupName;
             // A user-defined group is dropped by its name. Every other kind is dropped by
             // repeating its DATA (...) COLUMNS clause.
-            if(logGroup.LogGroupType == LogGroupType.UserDefinedLogGroup)
+            if(logGroup.LogGroupType == LogGroupType.User)
             {
                 logGroupName = string.Format("GROUP {0}", logGroup.FullyQualifiedName); // alwyas drop by name, as we don't know whether it is an auto generated log group or not
             }
@@ -43,7 +42,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         public static string GetLogGroupSql(ILogGroup logGroup, IScriptInformation scriptinfo)
         {
             StringWriter logGroupWriter = new StringWriter();
-            if(logGroup.LogGroupType == LogGroupType.UserDefinedLogGroup)
+            if(logGroup.LogGroupType == LogGroupType.User)
             {
                 logGroupWriter.Append("GROUP ");
                 logGroupWriter.Append(logGroup.FullyQualifiedName);
@@ -55,7 +54,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 {
                     if(bNeedsComma)
                         logGroupWriter.Append(", ");
-                    logGroupWriter.Append(QualifyName(tColumn.Item1));
+                    logGroupWriter.Append(StringUtils.QualifyName(tColumn.Item1));
                     if(!tColumn.Item2)
                         logGroupWriter.Append(" NO LOG");
                     bNeedsComma = true;
@@ -74,16 +73,16 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 // ... ) COLUMNS.
                 switch(logGroup.LogGroupType)
                 {
-                    case LogGroupType.PrimaryKeyLogGroup:
+                    case LogGroupType.PrimaryKey:
                         logGroupWriter.Append("PRIMARY KEY");
                         break;
-                    case LogGroupType.UniqueLogGroup:
+                    case LogGroupType.UniqueKey:
                         logGroupWriter.Append("UNIQUE");
                         break;
-                    case LogGroupType.ForeignKeyLogGroup:
+                    case LogGroupType.ForeignKey:
                         logGroupWriter.Append("FOREIGN KEY");
                         break;
-                    case LogGroupType.AllLogGroup:
+                    case LogGroupType.All:
                         logGroupWriter.Append("ALL");
                         break;
                 }

@@ -1,6 +1,5 @@
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
-using ZalriLio.Oracle.Utils.Interfaces;
 using System.Text.RegularExpressions;
 using System;
 using static ZalriLio.Oracle.Utils.StringUtils;
@@ -24,15 +23,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         private static string GetGrantRevokeBody(IObjectPrivilege p, bool grant, IObjectMapper scriptInfo)
         {
         	// When the privilege type is Unknown, the raw privilege text is used as it stands.
-        	string privilegeType = p.PrivilegeType != ObjectPrivilegeType.Unknown ? SKE<ObjectPrivilegeType>.GetNameForType(p.PrivilegeType) : p.UnknownPrivilegeType;
+        	string privilegeType = p.PrivilegeType != ObjectPrivilegeType.Error ? SKE<ObjectPrivilegeType>.GetNameForType(p.PrivilegeType) : p.UnknownPrivilegeType;
         	// The column list in parentheses is added only when granting. A revoke never includes
         	// it.
         	string subObjectName = grant && !string.IsNullOrWhiteSpace(p.SubObjectName) ? "(" + p.SubObjectName + ")" : string.Empty;
             string typeCheck = p.GetScriptedType();
-        	string objectName = (p.IsSchemaRequired ? QualifyName(scriptInfo.GetMappedSchema(p.Owner)) + "." : string.Empty) + QualifyName(scriptInfo.GetMappedSchema(p.ObjectName));
+        	string objectName = (p.IsSchemaRequired ? StringUtils.QualifyName(scriptInfo.GetMappedSchema(p.Owner)) + "." : string.Empty) + StringUtils.QualifyName(scriptInfo.GetMappedSchema(p.ObjectName));
         	// The grantee is mapped only when granting. A revoke uses the grantee's name as it
         	// stands.
-        	string grantee = p.ToPublic ? "PUBLIC" : QualifyName(grant ? scriptInfo.GetMappedSchema(p.Grantee) : p.Grantee);
+        	string grantee = p.ToPublic ? "PUBLIC" : StringUtils.QualifyName(grant ? scriptInfo.GetMappedSchema(p.Grantee) : p.Grantee);
             var options = grant ? new string[] {(p.Hierarchy ? "WITH HIERARCHY OPTION" : String.Empty), (p.Grantable ? "WITH GRANT OPTION" : String.Empty)} 
                           : null;
 

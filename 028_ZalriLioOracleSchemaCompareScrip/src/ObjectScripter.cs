@@ -2,7 +2,6 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.Scripters.MViews;
-using ZalriLio.Oracle.Utils.Interfaces;
 
 namespace ZalriLio.Oracle.SchemaCompare.Scripters
 {

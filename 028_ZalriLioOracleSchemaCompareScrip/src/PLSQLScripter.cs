@@ -5,7 +5,6 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
     using System.Linq;
     using ZalriLio.Oracle.SchemaCompare.ObjectModel;
     using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.Helpers;
-    using ZalriLio.Oracle.SchemaCompare.ObjectModel.Scripting;
     using ZalriLio.Oracle.Utils;
 
     public static class PLSQLScripter

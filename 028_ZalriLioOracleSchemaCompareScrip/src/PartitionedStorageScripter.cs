@@ -124,7 +124,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         private static void AppendSubpartitionDefinition(StringWriter sw, IPartitionedStorageScriptInfo storage)
         {
             sw.AppendLine();
-            if (storage.SubpartitioningType != PartitioningType.NotPartitioned)
+            if (storage.SubpartitioningType != PartitioningType.None)
             {
                 AppendPartitionByClause(sw, PartitionDefName.SubPartition, storage);
                 sw.AppendLine();
@@ -491,12 +491,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     sw.Append(columnName);
                     break;
 
-                case LobType.XmlType:
+                case LobType.Xmltype:
                     sw.Append("XMLTYPE COLUMN ");
                     sw.Append(columnName);
                     break;
 
-                case LobType.OpaqueType:
+                case LobType.Opaque:
                     sw.Append("OPAQUE TYPE ");
                     sw.Append(columnName);
                     break;
@@ -517,7 +517,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // Only regular LOBs get a tablespace. Varray, XMLType and opaque types end with "
             // LOB".
-            if (partition.LobType != LobType.Regular)
+            if (partition.LobType != LobType.Lob)
             {
                 sw.Append(" LOB");
             }

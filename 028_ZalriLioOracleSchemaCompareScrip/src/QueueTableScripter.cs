@@ -59,7 +59,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             switch (qtSortKey)
             {
-                case QueueTableSortKey.EnqTime:
+                case QueueTableSortKey.EnqueueTime:
                     sortColumn = "ENQ_TIME";
                     break;
                 case QueueTableSortKey.Priority:

@@ -2,7 +2,6 @@ using System;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
-using ZalriLio.Oracle.SchemaCompare.Comparison.Resources;
 using ZalriLio.Oracle.Utils;
 using System.Diagnostics.CodeAnalysis;
 

@@ -183,7 +183,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                                     // With MapSchemaTarget the prefix and its dot are dropped.
                                     // Otherwise the prefix is kept but re-qualified from its
                                     // normalized form, not replaced by a mapped name.
-                                    if (options[Option.MapSchemaTarget])
+                                    if (options[Option.ExcludeTargetSchemaName])
                                     {
 										if (src.Peek().Type == SqlTokenType.Dot)
 										 {
@@ -214,7 +214,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 		/// </summary>
 		private static void AddOrSkipToken(ISchemaObject obj, string normedSchema, SimpleSqlLexer src, StringBuilder mappedObjectText, string token, bool isExpression = false)
         {
-            if (!obj.Schema.CompareStrings(normedSchema) || isExpression)
+            if (!StringUtils.CompareStrings(obj.Schema, normedSchema) || isExpression)
             {
                 //Schema name is mentioned , hence add the schema name to text
                 mappedObjectText.Append(token);
@@ -248,7 +248,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         {
             // Looks two tokens ahead: the schema must match exactly, but the synonym name goes
             // through CompareStrings.
-            return src.Current.Type == SqlTokenType.Identifier && src.Current.Text == schema && src.Peek().Type == SqlTokenType.Dot && src.Peek(1).Text.CompareStrings(publicSynonym);
+            return src.Current.Type == SqlTokenType.Identifier && src.Current.Text == schema && src.Peek().Type == SqlTokenType.Dot && StringUtils.CompareStrings(src.Peek(1).Text, publicSynonym);
         }
 		#endregion
 	}

@@ -1,6 +1,6 @@
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
-using ZalriLio.Oracle.SchemaCompare.Comparison.Resources;
 using ZalriLio.Oracle.Utils;
 using System.Diagnostics.CodeAnalysis;
 
@@ -97,7 +97,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // KEEP and SESSION are scripted only for target version 12 and later; for older
             // targets they are dropped.
-            if (scriptInfo.TargetDatabaseVersion >= VersionNo.V120)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 if (source.Keep)
                 {
@@ -170,7 +170,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 sw.Append(" ORDER");
             }
 
-            if (scriptInfo.TargetDatabaseVersion >= VersionNo.V120)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 if (s.Keep)
                 {
@@ -200,7 +200,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             bool increasingSequence = s.IncrementBy > 0;
             // ExcludePositionInformation leaves out START WITH, so the new sequence starts at its
             // bound instead of continuing from LastNumber.
-            if (!scriptInfo.Options[Option.ExcludePositionInformation])
+            if (!scriptInfo.Options[Option.IgnoreSequenceCurrentValue])
             {
                 if ((increasingSequence && s.LastNumber != s.MinValue) || (!increasingSequence && s.LastNumber != s.MaxValue))
                 {

@@ -39,7 +39,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 		{
 			StringWriter writer = new StringWriter();
 			// Privileges the enum cannot name keep their raw text and are written out unchanged.
-			if(((IPrivType<SystemPrivilegeType>)p).PrivilegeType == SystemPrivilegeType.Unknown)
+			if(((IPrivType<SystemPrivilegeType>)p).PrivilegeType == SystemPrivilegeType.Error)
 			{
 				writer.Append(((IPrivType<SystemPrivilegeType>)p).UnknownPrivilegeType);
 			}

@@ -5,7 +5,6 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.Scripters.Clauses;
-using ZalriLio.Oracle.SchemaCompare.Scripters.Partitioning;
 using ZalriLio.Oracle.Utils;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.Utils;
 using ViewBequeathMode = ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.ViewBequeathMode;
 using StringWriter = ZalriLio.Oracle.Utils.StringWriter;
+using static ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.ViewBequeathModeExtensions;
 
 namespace ZalriLio.Oracle.SchemaCompare.Scripters
 {
@@ -90,7 +91,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 sw.Append(')');
             }
 
-            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && v.Bequeath != ViewBequeathMode.Undefined)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && v.Bequeath != ViewBequeathMode.Definer)
             {
                 sw.Append(@" " + string.Format(@"BEQUEATH {0}", v.Bequeath.SqlString()));
             }

@@ -83,13 +83,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                 .ToList();
 
             var unknownSystemPrivilegeTypeIssues = usedSystemPrivileges
-                .Where(a => a.Key.PrivilegeType == SystemPrivilegeType.Unknown)
+                .Where(a => a.Key.PrivilegeType == SystemPrivilegeType.Error)
                 .Select(a => new UnknownElementTypeIssue<string, SystemPrivilegeType>(a.Item, a.Key.UnknownPrivilegeType));
 
             // Privileges only in the target are skipped, since they are revoked rather than
             // created; unknown types are left out as they are already reported as unknown.
             var notSupportedSystemPrivilegeTypeIssues = usedSystemPrivileges
-                .Where(a => a.Item.ComparisonStatus != ComparisonStatus.OnlyInTarget && a.Key.PrivilegeType != SystemPrivilegeType.Unknown && !SKE<SystemPrivilegeType>.IsSupported(targetVersion, a.Key.PrivilegeType))
+                .Where(a => a.Item.ComparisonStatus != ComparisonStatus.OnlyInTarget && a.Key.PrivilegeType != SystemPrivilegeType.Error && !SKE<SystemPrivilegeType>.IsSupported(targetVersion, a.Key.PrivilegeType))
                 .Select(a => new NotSupportedInTargetVersionIssue<SystemPrivilegeType>(a.Item, targetVersion, a.Key.PrivilegeType));
 
             // Unknown-type issues come first, then unsupported ones; issues tied to a difference
