@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZalriLio.Oracle.Common;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
@@ -16,5 +17,30 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         }
 
         public string ScriptsFolderPath { get; }
+
+        // The script files (relative to the folder) each object was read from.
+        private readonly Dictionary<object, List<string>> m_ScriptFiles = new Dictionary<object, List<string>>();
+
+        /// <summary>
+        /// Records that the object was read from this file; readers may call it from several threads.
+        /// </summary>
+        public void AddScriptFile(object obj, string relativePath)
+        {
+            lock (m_ScriptFiles)
+            {
+                if (!m_ScriptFiles.TryGetValue(obj, out var files))
+                    m_ScriptFiles.Add(obj, files = new List<string>());
+                files.Add(relativePath);
+            }
+        }
+
+        /// <summary>
+        /// The files the object was read from, or null for an object no file defined.
+        /// </summary>
+        public IEnumerable<string> ScriptFilePath(object obj)
+        {
+            lock (m_ScriptFiles)
+                return m_ScriptFiles.TryGetValue(obj, out var files) ? files.ToArray() : null;
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             sw.Append(" ON ");
 
             // A cluster index names only the cluster, with no column list in parentheses.
-            if (IsFlagSet(i, RelationalIndexType.Clustered))
+            if (IsFlagSet(i, RelationalIndexType.Cluster))
             {
                 sw.Append("CLUSTER ");
                 sw.Append(parentFqn);
@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                                                 : p.Item1.Column.QualifyName());
                                         }
 
-                                        return colName + (p.Item2 == Order.Order_DESC 
+                                        return colName + (p.Item2 == Order.DESC 
                                             ? " DESC" 
                                             : string.Empty);
                                     }
@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     // For a join index each column is prefixed with its table, e.g. "S"."T"."C"
                     // DESC, and the whole term is schema mapped.
                     sw.AppendList(i.Columns, p => SchemaMapObjectScripter.SchemaMapObjectText(PrepareSource(p.Item1.Schema, p.Item1.Name) + "." +
-                                                                p.Item1.Column.QualifyName() + (p.Item2 == Order.Order_DESC
+                                                                p.Item1.Column.QualifyName() + (p.Item2 == Order.DESC
                                                                     ? " DESC"
                                                                     : string.Empty), scriptinfo, i));
                 }
@@ -202,7 +202,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 // INDEXING is emitted only for 12c targets, when the option is set and the value
                 // differs from Full.
-                if (scriptInfo.Options.HasStorageOption(Option.Storage_Indexing_ForAlways) && i.Indexing != Indexing.Full)
+                if (scriptInfo.Options.HasStorageOption(Option.IncludeStoragePartitioning) && i.Indexing != Indexing.Full)
                 {
                     sw.Append(string.Format("INDEXING {0} ", i.Indexing));
                 }
@@ -234,7 +234,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // The parallel clause is left out for indexes created as part of a constraint, and
             // when that option is set.
-            if (!constraint && !scriptInfo.Options[Option.IncludeIdentifierforPackageProcedureFunction])
+            if (!constraint && !scriptInfo.Options[Option.IgnoreParallel])
             {
                 var parallelClause = ParallelScripter.GetParallelClause(i.ParallelDegree, i.ParallelInstances, false);
                 if (!string.IsNullOrWhiteSpace(parallelClause))
@@ -253,7 +253,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             sw.Append("INDEXTYPE IS ");
             sw.Append(StringUtils.BuildFullyQualifiedName(i.DomainIndexTypeSchema, i.DomainIndexTypeName));
 
-            if (!constraint && !scriptInfo.Options[Option.IncludeIdentifierforPackageProcedureFunction])
+            if (!constraint && !scriptInfo.Options[Option.IgnoreParallel])
             {
                 var parallelClause = ParallelScripter.GetParallelClause(i.ParallelDegree, i.ParallelInstances, false);
                 if (!string.IsNullOrWhiteSpace(parallelClause))

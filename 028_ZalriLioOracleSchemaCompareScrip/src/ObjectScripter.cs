@@ -112,28 +112,28 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                                                                 {
                                                                     // Queue tables, queues, jobs and schedules are
                                                                     // scripted with createOnly set.
-                                                                    regColls = QueueTableScripter.ScriptObject(queueTable, scriptInfo, createOnly: true);
+                                                                    regColls = QueueTableScripter.ScriptObject(queueTable, scriptInfo, endWithSlash: true);
                                                                 }
                                                                 else
                                                                 {
                                                                     var queue = obj as ObjectModel.Interfaces.IQueue;
                                                                     if(queue != null)
                                                                     {
-                                                                        regColls = QueueScripter.ScriptObject(queue, scriptInfo, createOnly: true);
+                                                                        regColls = QueueScripter.ScriptObject(queue, scriptInfo, endWithSlash: true);
                                                                     }
                                                                     else
                                                                     {
                                                                         var job = obj as ObjectModel.Interfaces.IJob;
                                                                         if(job != null)
                                                                         {
-                                                                            regColls = JobScripter.ScriptObject(job, scriptInfo, createOnly: true);
+                                                                            regColls = JobScripter.ScriptObject(job, scriptInfo, endWithSlash: true);
                                                                         }
                                                                         else
                                                                         {
                                                                             var schedule = obj as ObjectModel.Interfaces.ISchedule;
                                                                             if(schedule != null)
                                                                             {
-                                                                                regColls = ScheduleScripter.ScriptObject(schedule, scriptInfo, createOnly: true);
+                                                                                regColls = ScheduleScripter.ScriptObject(schedule, scriptInfo, endWithSlash: true);
                                                                             }
                                                                             else
                                                                             {
@@ -160,7 +160,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             }
 
             // only set define if the is at least one statement
-            if(regColls.Count > 0 && scriptInfo.Options[Option.IncludeSetDefineOffStatement] && scriptInfo.Options[Option.VerifyFullDependencies])
+            if(regColls.Count > 0 && scriptInfo.Options[Option.IncludeSetDefineOff] && scriptInfo.Options[Option.IncludeSetDefineOffToScripter])
             {
                 string s = StringUtils.GetSetDefineOff();
                 Region r = new Region(RegionNames.SetDefineOffToScripter);

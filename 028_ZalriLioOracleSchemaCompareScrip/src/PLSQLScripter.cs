@@ -62,7 +62,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         public static RegionCollection ScriptRecreateObject(IPLSQLObject obj, IScriptInformation scriptInfo)
         {
             // Object text is schema-mapped only when the same-tablespaces storage option is set.
-            var mapObjectText = scriptInfo.Options.HasStorageOption(Option.SameTablespaces);
+            var mapObjectText = scriptInfo.Options.HasStorageOption(Option.IncludeStorageTablespace);
             return ScriptObject(obj, mapObjectText, scriptInfo, false);
         }
 
@@ -198,11 +198,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 switch(lexer.Current.Type)
                 {
-                    case PlSqlTokens.DELETE:        
-                    case PlSqlTokens.UPDATE:
-                    case PlSqlTokens.INSERT:
-                    case PlSqlTokens.COMPOUND:
-                    case PlSqlTokens.CALL:
+                    case SqlTokenType.KEYWORD_DELETE:        
+                    case SqlTokenType.KEYWORD_UPDATE:
+                    case SqlTokenType.KEYWORD_INSERT:
+                    case SqlTokenType.KEYWORD_COMPOUND:
+                    case SqlTokenType.KEYWORD_CALL:
                         var pos = lexer.Current.Start.Offset;
 
                         var startSubstr = text.Substring(0, pos);

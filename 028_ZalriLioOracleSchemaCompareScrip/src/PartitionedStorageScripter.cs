@@ -231,7 +231,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendTablePartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, ITable table, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -259,7 +259,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendTablePartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, IMaterializedView table, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -288,7 +288,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendIndexPartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, IStorage storage, IIndex i, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -368,7 +368,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 fullCompression = indexPartition.CompressionLevel.IgnoringKeyCompressionLength();
             }
 
-            if (scriptInfo.Options.HasStorageOption(Compression) && segmentCompression.IgnoringKeyCompressionLength() != fullCompression)
+            if (scriptInfo.Options.HasStorageOption(IncludeStorageCompression) && segmentCompression.IgnoringKeyCompressionLength() != fullCompression)
             {
                 sw.AppendFormat(" {0}", fullCompression.ToString(scriptInfo.TargetDatabaseVersion));
             }
@@ -428,7 +428,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 sw.AppendLine(definition);
             }
 
-            if (subpartition.Tablespace != null && scriptInfo.Options.HasStorageOption(Tablespace))
+            if (subpartition.Tablespace != null && scriptInfo.Options.HasStorageOption(IncludeStorageTablespace))
             {
                 sw.Append(" TABLESPACE ");
                 sw.Append(StringUtils.QualifyName(subpartition.Tablespace));

@@ -55,7 +55,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         public void GetIlmClause(StringWriter sw)
         {
             // ILM needs version 12 or later, the ILM storage option, and at least one policy.
-            if (m_ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && m_ScriptInfo.Options.HasStorageOption(Option.ILM) && m_ActiveIlm && !IsIlmScripted)
+            if (m_ScriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC && m_ScriptInfo.Options.HasStorageOption(Option.IncludeStorageIlmPolicies) && m_ActiveIlm && !IsIlmScripted)
             {
                 IlmClauseScripter.AppendInlineIlmClause(sw, (ITable) m_ParentObject, m_ScriptInfo);
                 IsIlmScripted = true;

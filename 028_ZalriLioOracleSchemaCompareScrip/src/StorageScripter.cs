@@ -50,7 +50,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         internal static void AppendStorageSqlForIndex(StringWriter sw, IScriptInformation scriptInfo, IIndexStorageScriptInfo storage)
         {
-            if (storage.CompressionLevel != null && scriptInfo.Options.HasStorageOption(Option.COMPRESSION))
+            if (storage.CompressionLevel != null && scriptInfo.Options.HasStorageOption(Option.IncludeStorageCompression))
                 sw.Append(storage.CompressionLevel.ToString(scriptInfo.TargetDatabaseVersion));
             // The temporary writer copies the indent so the text lines up when it is spliced into
             // sw.
@@ -58,7 +58,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             AppendStorageSqlForStorage(tempWriter, scriptInfo, storage, true);
             if (tempWriter.Length > 0)
             {
-                sw.AddNewLineIfNotExists();
+                Utils.AddNewLineIfNotExists(sw);
                 sw.Append(tempWriter.ToString());
             }
         }
@@ -71,7 +71,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         {
             var sw = new StringWriter();
 
-            if (storage.CompressionLevel != null && scriptInfo.Options.HasStorageOption(Option.COMPRESSION))
+            if (storage.CompressionLevel != null && scriptInfo.Options.HasStorageOption(Option.IncludeStorageCompression))
                 sw.Append(storage.CompressionLevel.ToString(storage.TargetVersion));
 
             sw.AppendLine(); // Force a new line

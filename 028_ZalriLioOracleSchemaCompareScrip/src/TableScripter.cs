@@ -27,7 +27,7 @@ public static class TableScripter
         {
             TableBodyRegion(t, scriptInfo, tableScriptOptions)
         };
-        if (!scriptInfo.Options[Option.NotTriggerDependentObjects])
+        if (!scriptInfo.Options[Option.IgnoreSupplementalLogGroups])
         {
             regCol.Add(LogGroupRegion(t, scriptInfo));
         }
@@ -51,7 +51,7 @@ public static class TableScripter
         var columns = from x in t.Columns
                       where x.UserGenerated
                       select tableScriptOptions.GetColumnReplacement(x);
-        if (t.TableType == TableType.Typed)
+        if (t.TableType == TableType.Object)
         {
             sw.Append(" OF ");
             sw.Append(scriptInfo.GetMappedFQN(t.Schema, t.ObjectTableTypeName));
@@ -69,7 +69,7 @@ public static class TableScripter
             ScriptOutOfLineConstraints(sw, t, tableScriptOptions, scriptInfo);
             if (t.TableOrganization == TableOrganization.Index)
             {
-                IndexConstraintScripter.GetConstraintSql(sw, scriptInfo.GetMappedSchema(t), tableScriptOptions.TableName, t.IOTConstraint, true, false, !t.Temporary, tableScriptOptions.ConstraintScriptOptions, scriptInfo, inclusiveClause: false);
+                IndexConstraintScripter.GetConstraintSql(sw, scriptInfo.GetMappedSchema(t), tableScriptOptions.TableName, t.IOTConstraint, true, false, !t.Temporary, tableScriptOptions.ConstraintScriptOptions, scriptInfo, forceCreateIndex: false);
             }
             else
             {
@@ -85,10 +85,10 @@ public static class TableScripter
             sw.Append("ON COMMIT ");
             switch (t.TemporaryDataDuration.Value)
             {
-                case TemporaryDataDuration.SessionLifeSpan:
+                case TemporaryDataDuration.Session:
                     sw.Append("PRESERVE ");
                     break;
-                case TemporaryDataDuration.TransactionLifeSpan:
+                case TemporaryDataDuration.Transaction:
                     sw.Append("DELETE ");
                     break;
             }
@@ -115,12 +115,12 @@ public static class TableScripter
         PartitionedStorageScripter.AppendTablePartitionDefinitions(sw, scriptInfo, t, " ");
         var clusteringScripter = new ClusteringScripter();
         clusteringScripter.AppendClusteringDefinition(sw, scriptInfo, t.Clustering);
-        if (t.TableOrganization == TableOrganization.Relational && t.Cache)
+        if (t.TableOrganization == TableOrganization.Heap && t.Cache)
         {
             sw.AppendLine();
             sw.Append("CACHE");
         }
-        if (!t.Temporary && !scriptInfo.Options[Option.IndependentParallelAttribute])
+        if (!t.Temporary && !scriptInfo.Options[Option.IgnoreParallel])
         {
             string parallelClause = ParallelScripter.GetParallelClause(t.ParallelDegree, t.ParallelInstances, false);
             if (!string.IsNullOrWhiteSpace(parallelClause))
@@ -147,7 +147,7 @@ public static class TableScripter
     }
     private static void AppendPhysicalProperties(ITable t, IScriptInformation scriptInfo, StringWriter sw)
     {
-        if (t.TableOrganization != TableOrganization.Relational)
+        if (t.TableOrganization != TableOrganization.Heap)
         {
             sw.AppendLine();
             sw.Append($"ORGANIZATION {((t.TableOrganization == TableOrganization.Index) ? "INDEX" : "EXTERNAL")}");
@@ -191,7 +191,7 @@ public static class TableScripter
             }
             if (t.TableOrganization == TableOrganization.Index)
             {
-                return scriptInfo.Options.HasStorageOption(Option.IOTOverflow);
+                return scriptInfo.Options.HasStorageOption(Option.IncludeStoragePartitioning);
             }
             return true;
         }
@@ -358,13 +358,13 @@ public static class TableScripter
     public static Region AddFKs(ITable t, IScriptInformation scriptInformation)
     {
         IEnumerable<string> items = from fkConstraint in t.ForeignKeyConstraints
-                                    select ForeignKeyConstraintScripter.GetAlterTableConstraintSql(fkConstraint, new ConstraintScriptOptions(forceEnable: false), scriptInformation);
+                                    select ForeignKeyConstraintScripter.GetAlterTableConstraintSql(fkConstraint, new ConstraintScriptOptions(useTemporaryNames: false), scriptInformation);
         return new Region("Add Dependencies", items);
     }
     public static Region DropFKs(ITable t, IScriptInformation scriptInformation)
     {
         IEnumerable<string> items = from fkConstraint in t.ForeignKeyConstraints
-                                    select ForeignKeyConstraintScripter.GetDropTableConstraintSql(fkConstraint, new ConstraintScriptOptions(forceEnable: false), scriptInformation);
+                                    select ForeignKeyConstraintScripter.GetDropTableConstraintSql(fkConstraint, new ConstraintScriptOptions(useTemporaryNames: false), scriptInformation);
         return new Region("Remove Dependencies", items);
     }
     public static IEnumerable<string> EnableTableChanges(ITable t, IScriptInformation scriptInfo)
@@ -408,7 +408,7 @@ public static class TableScripter
                      select i;
         foreach (var (index, _, parallelModified, unusable, useSystemNamedIndex) in tuples)
         {
-            if (!scriptInfo.Options[Option.IndependentParallelAttribute] && parallelModified)
+            if (!scriptInfo.Options[Option.IgnoreParallel] && parallelModified)
             {
                 yield return useSystemNamedIndex ? GetAlterIndexForSystemNamedPrimaryKeyConstraint(t, scriptInfo, index, ParallelScripter.GetParallelClause(index.ParallelDegree, index.ParallelInstances, false)) : IndexScripter.GetAlterParellelSql(index, scriptInfo);
             }
@@ -432,7 +432,7 @@ public static class TableScripter
                 yield return $"COMMENT ON COLUMN {scriptInfo.GetMappedFQN(column)} IS '{column.Comment.Replace("'", "''")}';";
             }
         }
-        if (scriptInfo.Options.HasStorageOption(Option.ILMPolicyStorage))
+        if (scriptInfo.Options.HasStorageOption(Option.IncludeStorageIlmPolicies))
         {
             if (t.IlmPolicies.Count > 1)
             {

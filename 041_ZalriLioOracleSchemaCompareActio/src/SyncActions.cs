@@ -24,6 +24,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
     using ZalriLio.Shared.Utils.Collections;
     using Dependencies = global::ZalriLio.Oracle.SchemaCompare.ObjectModel.Dependencies;
     using MessageType = global::ZalriLio.Shared.Utils.Logging.LogLevel;
+    using StatusEventArgs = global::ZalriLio.Shared.Utils.StatusEventArgs;
+    using StringUtils = global::ZalriLio.Oracle.Utils.StringUtils;
 
     public sealed class SyncActions : Cancellable, ICollection<Action>
     {

@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             return default(TProp);
         }
 
-        internal static IEnumerable<T> MakeEnumerable<T>(T obj)
+        internal static IEnumerable<T> MakeEnumerable<T>(this T obj)
         {
             yield return obj;
         }

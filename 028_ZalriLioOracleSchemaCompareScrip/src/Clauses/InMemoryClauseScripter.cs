@@ -31,7 +31,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.Clauses
             var inMemoryColumns = mview.Columns.Where(x => !x.InMemoryDefault).ToList();
             // The null fallback never takes effect, because mview.Columns has already been read on
             // the line above.
-            AppendInMemoryClause(sw, mview ?? InMemoryProperties.Default, inMemoryColumns, true, InMemoryProperties.Default, false);
+            AppendInMemoryClause(sw, (IInMemory)mview ?? InMemoryProperties.Default, inMemoryColumns, true, InMemoryProperties.Default, false);
         }
 
         public static void AppendAlterInMemoryClause(IndentWriter sw, TableDifference difference)

@@ -20,7 +20,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.Clauses
             if (scriptInfo.TargetDatabaseVersion < Common.DatabaseVersion.TwelveC)
                 return string.Empty;
 
-            if (!scriptInfo.Options.HasStorageOption(Option.Storage_includeIndexing))
+            if (!scriptInfo.Options.HasStorageOption(Option.IncludeStoragePartitioning))
                 return string.Empty;
 
 			return string.Format("INDEXING {0}", partitionIndexing);

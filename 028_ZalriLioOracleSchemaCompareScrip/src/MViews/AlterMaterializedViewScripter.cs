@@ -34,7 +34,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
         {
             // Each clause starts with AppendLine, so the body begins with a line break and follows
             // straight after the view name.
-            var sw = new Utils.StringWriter(4);
+            var sw = new StringWriter(4);
 
             // select correct unusable before and begining with
             // if database supports it
@@ -45,7 +45,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
             // ALLOCATE EXTENT is written only when the target still has a deferred segment; a
             // target that already has one gets nothing.
-            if (options[Option.DifferencesUseAllocateExtent] && difference.IsSegmentDeferredDifferent && dbVersion >= DatabaseVersion.ElevenG2 && difference.ObjectInTarget.IsSegmentDeferred)
+            if (options[Option.IncludeDeferredSegments] && difference.IsSegmentDeferredDifferent && dbVersion >= DatabaseVersion.ElevenG2 && difference.ObjectInTarget.IsSegmentDeferred)
             {
                 sw.AppendLine();
                 sw.Append("ALLOCATE EXTENT");
@@ -76,14 +76,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 {
                     sw.AppendLine();
                     sw.Append("ON ");
-                    sw.Append(difference.ObjectInSource.RefreshMode == MaterializedViewRefreshMode.Demand ? "DEMAND" : "COMMIT");
+                    sw.Append(difference.ObjectInSource.RefreshMode == MaterializedViewRefreshMode.OnDemand ? "DEMAND" : "COMMIT");
                 }
 
                 if (difference.RefreshMethodDifferent)
                 {
                     sw.AppendLine();
                     // Any refresh method other than force or complete is written as FAST.
-                    sw.Append(difference.ObjectInSource.RefreshMethod == MaterializedViewRefreshMethod.ForceRefresh ? "FORCE" :
+                    sw.Append(difference.ObjectInSource.RefreshMethod == MaterializedViewRefreshMethod.Force ? "FORCE" :
                                 difference.ObjectInSource.RefreshMethod == MaterializedViewRefreshMethod.Complete ? "COMPLETE" :
                                     "FAST");
                 }
@@ -124,7 +124,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             }
 
             // With this option set, parallel differences are left out of the script.
-            if (!options[Option.IgnoreAlterMaterializedViewParallelness])
+            if (!options[Option.IgnoreParallel])
             {
                 if (difference.ParallelDegreeDifferent || difference.ParallelInstancesDifferent)
                 {

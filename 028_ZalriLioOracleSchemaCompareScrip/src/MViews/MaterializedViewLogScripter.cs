@@ -42,13 +42,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 PreventFromAddingCompression(materializedViewLog.Storage);
                 var storageScripter = new StoragePropertiesScripter(materializedViewLog, scriptInfo);
 
-                sw.Append(Storage.StorageScripter.GetStorageSql(scriptInfo, materializedViewLog.Storage, scriptInfo.TargetDatabaseVersion,
+                sw.Append(StorageScripter.GetStorageSql(scriptInfo, materializedViewLog.Storage, scriptInfo.TargetDatabaseVersion,
                     storageScripter));
             }
 
             // The same option that drops parallelism from view alters also drops it from log
             // creation.
-            if (!scriptInfo.Options[Option.IgnoreAlterMaterializedViewParallelness])
+            if (!scriptInfo.Options[Option.IgnoreParallel])
             {
                 AppendParallelClause(sw, materializedViewLog);
             }
@@ -190,7 +190,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
         {
             var refreshMode = materializedViewLog.RefreshMode;
             // RefreshMode.None writes no FOR clause.
-            if (refreshMode == Interfaces.RefreshMode.None)
+            if (refreshMode == RefreshMode.Fast)
                 return;
 
             sw.AppendLine();
@@ -198,7 +198,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             // would give FOR WITHROWID REFRESH.
             sw.AppendFormat("FOR {0} REFRESH", refreshMode.ToString().ToUpper());
 
-            if (refreshMode == Interfaces.RefreshMode.WithRowID)
+            if (refreshMode == RefreshMode.Synchronous)
             {
                 sw.AppendFormat(" USING {0}", materializedViewLog.RefreshModeStagingLog);
             }

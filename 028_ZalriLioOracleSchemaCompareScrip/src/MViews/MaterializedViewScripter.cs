@@ -210,7 +210,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 sw.AppendLine("CACHE");
             }
 
-            if (!scriptInfo.Options[Option.ExcludeParallel])
+            if (!scriptInfo.Options[Option.IgnoreParallel])
             {
                 var parallel = ParallelScripter.GetParallelClause(mview.ParallelDegree, mview.ParallelInstances);
                 if (!string.IsNullOrEmpty(parallel))
@@ -233,7 +233,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             // On 11.2 and later, the segment creation clause is emitted only when dependencies are
             // included.
             if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG2 && 
-                scriptInfo.Options[Option.IncludeDependencies])
+                scriptInfo.Options[Option.IncludeDeferredSegments])
             {
                 sw.AppendLine();
                 AddDeferredSegmentCreationClause(mview, sw);
@@ -314,7 +314,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
             // These settings together are treated as the defaults, so no REFRESH clause is written
             // at all and the statement relies on the server defaults.
-            if (mview.RefreshMode == MaterializedViewRefreshMode.Demand &&
+            if (mview.RefreshMode == MaterializedViewRefreshMode.OnDemand &&
                 mview.RefreshKey == MaterializedViewRefreshKey.PrimaryKey &&
                 mview.RefreshMethod == MaterializedViewRefreshMethod.Force &&
                 string.IsNullOrWhiteSpace(mview.Next) &&
@@ -332,12 +332,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
             switch (mview.RefreshMode)
             {
-                case MaterializedViewRefreshMode.Commit:
+                case MaterializedViewRefreshMode.OnCommit:
                     sw.Append("ON COMMIT ");
                     // Falls through on purpose: ON COMMIT is followed by the same key, method and
                     // schedule text as ON DEMAND.
-                    goto case MaterializedViewRefreshMode.Demand;
-                case MaterializedViewRefreshMode.Demand:
+                    goto case MaterializedViewRefreshMode.OnDemand;
+                case MaterializedViewRefreshMode.OnDemand:
                 case MaterializedViewRefreshMode.Never:
                     switch (mview.RefreshKey)
                     {
@@ -347,9 +347,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                             // through to the method switch unchanged.
                             goto case MaterializedViewRefreshKey.PrimaryKey;
                         case MaterializedViewRefreshKey.PrimaryKey:
-                        case MaterializedViewRefreshKey.Any:
-                        case MaterializedViewRefreshKey.Nested:
-                        case MaterializedViewRefreshKey.ObjectId:
+                        case MaterializedViewRefreshKey.Aggregate:
+                        case MaterializedViewRefreshKey.Complex:
+                        case MaterializedViewRefreshKey.JoinView:
                             switch (mview.RefreshMethod)
                             {
                                 case MaterializedViewRefreshMethod.Complete:
@@ -406,7 +406,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
 
         public static string GetMaterializedViewConstraints(IMaterializedView mv, IScriptInformation scriptInfo)
         {
-            var constraintScriptOptions = new ConstraintScriptOptions();
+            var constraintScriptOptions = new ConstraintScriptOptions(false);
             var sw = new StringWriter();
             foreach (var index in mv.IndexConstraints)
             {
@@ -457,13 +457,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             var sw = new StringWriter();
 
             // An empty string here means no IF EXISTS region is added.
-            if (!scriptInfo.Options[Option.CreateObjectsOnlyWhenNotExists])
+            if (!scriptInfo.Options[Option.IncludeIfExistsCheckingOnDrop])
             {
                 return sw.ToString();
             }
 
             // object type, object name, object owner
-            string objectType = ObjectModel.Utils.GetObjectTypeName(mview);
+            string objectType = mview.GetObjectTypeName();
             string objectName = mview.Name;
             string objectSchema = scriptInfo.GetMappedSchema(mview.Schema);
 

@@ -44,7 +44,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
 		internal override IList<string> GetSql()
 		{
-			string objectTypeName = ObjectModel.Utils.GetObjectTypeName(base.Difference.ObjectInTarget ?? base.Difference.ObjectInSource);
+			string objectTypeName = ObjectModel.SchemaObjectExtensions.GetObjectTypeName(base.Difference.ObjectInTarget ?? base.Difference.ObjectInSource);
 			// Body types are compiled through their base type with a COMPILE BODY clause, for
 			// example ALTER PACKAGE x COMPILE BODY.
 			bool flag = objectTypeName.Contains("BODY");

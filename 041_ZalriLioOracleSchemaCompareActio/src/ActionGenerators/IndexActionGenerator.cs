@@ -277,7 +277,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
             // Tablespace warnings use the filtered list, so an index queued for rebuild can still
             // get a warning.
-            if (state.Options.HasStorageOption(Option.PreserveStorage))
+            if (state.Options.HasStorageOption(Option.IncludeStorageTablespace))
             {
                 foreach (var diff in diffs)
                 {
@@ -531,7 +531,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
             var idx = indexDifference.ObjectInSource;
             var table = indexDifference.ObjectInSource.Parent as ITable;
             if (table != null && table.IndexConstraints.TryGetValue(idx.Name, out var indexConstraint) &&
-                idx.IndexType == RelationalIndexType.Noncluster &&
+                idx.IndexType == RelationalIndexType.Normal &&
                 idx.Unique)
             {
                 // Uses the first table column, in table order, that appears in the constraint, so

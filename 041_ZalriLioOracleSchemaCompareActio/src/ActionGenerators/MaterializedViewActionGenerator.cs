@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// Editions only matter on 12c R1 or later targets; a view absent from the source has
 			// no edition references to check.
-			if (diff.ObjectInSource == null || state.TargetVersion < DatabaseVersions.Oracle12R1)
+			if (diff.ObjectInSource == null || state.TargetVersion < ZalriLio.Oracle.Common.DatabaseVersion.TwelveC)
 				return;
 
 			var sourceEditions = FindEditions(diff.ObjectInSource);
@@ -101,8 +101,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// Only applies to an existing view whose source build mode is deferred while the
 			// target segment is still deferred.
-			if (state.Options[Option.PartitionedMaterializedView] &&
-				state.TargetVersion >= DatabaseVersions.Oracle12R1 &&
+			if (state.Options[Option.IncludeDeferredSegments] &&
+				state.TargetVersion >= ZalriLio.Oracle.Common.DatabaseVersion.TwelveC &&
 				(diff.ComparisonStatus == ComparisonStatus.Different &&
 				 diff.ObjectInSource.BuildMode == MaterializedViewBuildMode.Deferred &&
 				 diff.ObjectInTarget.IsSegmentDeferred))
@@ -125,7 +125,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				   d.UpdatableDifferent ||
 				   d.BuildModeDifferent ||
 					(d.TrustedConstraintsDifferent && d.ObjectInSource.TrustedConstraints) ||
-					(d.UnusableBeforeDifferent && d.ObjectInSource.UnusableBefore == null && d.ObjectInTarget.Database.DatabaseVersion >= DatabaseVersions.Oracle12R1) ||
+					(d.UnusableBeforeDifferent && d.ObjectInSource.UnusableBefore == null && d.ObjectInTarget.Database.DatabaseVersion >= ZalriLio.Oracle.Common.DatabaseVersion.TwelveC) ||
 				   needsToRebuildStorage;
 		}
 
@@ -133,7 +133,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		{
 			// Rebuild when moving to commit refresh, to fast refresh, or to a refresh key other
 			// than primary key, or when the source drops its NEXT or START WITH clause.
-			return d.RefreshModeDifferent && d.ObjectInSource.RefreshMode == MaterializedViewRefreshMode.Commit ||
+			return d.RefreshModeDifferent && d.ObjectInSource.RefreshMode == MaterializedViewRefreshMode.OnCommit ||
 				   d.RefreshMethodDifferent && d.ObjectInSource.RefreshMethod == MaterializedViewRefreshMethod.Fast ||
 				   d.NextDifferent && string.IsNullOrWhiteSpace(d.ObjectInSource.Next) ||
 				   d.StartWithDifferent && string.IsNullOrWhiteSpace(d.ObjectInSource.StartWith) ||

@@ -121,7 +121,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
 			// In fast-refresh mode only the staging log setting decides. The WITH options are not
 			// checked in that case.
-			if (o.RefreshMode == ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.FAST_REFRESH)
+			if (o.RefreshMode == ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.Fast)
 				return o.RefreshModeStagingLog != t.RefreshModeStagingLog;
 
 			// Every WITH flag must be known on both sides. Otherwise this throws rather than
@@ -160,7 +160,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
 		private static bool WillBeDroppedWithMaterializedView(MaterializedViewLogDifference d)
 		{
-			return d.ObjectInTarget.RefreshMode != ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.FAST_REFRESH && MViewWithNameWillBeDropped(d, d.ObjectInTarget.FullyQualifiedName);
+			return d.ObjectInTarget.RefreshMode != ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.Fast && MViewWithNameWillBeDropped(d, d.ObjectInTarget.FullyQualifiedName);
 		}
 
         private static bool MViewWithNameWillBeDropped(MaterializedViewLogDifference d, string name)

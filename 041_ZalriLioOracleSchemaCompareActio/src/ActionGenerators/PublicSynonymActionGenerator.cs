@@ -44,7 +44,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                 // Drop and recreate is used only for an editionable change on a target at
                 // Version12 or later. An editionable difference on an older target falls back to
                 // the plain alter script, as does any other change.
-                if (difference.EditionableDifferent && state.ScriptInfo.TargetDatabaseVersion >= ZalriLio.Oracle.SchemaCompare.Scripters.DbVersions.Version12)
+                if (difference.EditionableDifferent && state.ScriptInfo.TargetDatabaseVersion >= ZalriLio.Oracle.Common.DatabaseVersion.TwelveC)
                 {
                     state.AddAction(difference, new ModifyObjectAction<IPublicSynonym, PublicSynonymDifference>(
                         difference, state.ScriptInfo, PublicSynonymDifferenceScripter.ScriptDropAndRecreateObject, ActionType.ModifySynonym, false));

@@ -88,7 +88,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
         {
             // The warning is added only when the Schema option is set, and for every modify, drop
             // or create.
-            if (state.Options.Contains(Option.Schema))
+            if (state.Options.Contains(Option.ExcludeTargetSchemaName))
             {
                 state.Warnings.Add(WarningType.SchemaRequired, queueTableDifference);
             }

@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
         private static void AddWarning(ActionState state, QueueTableDifference queueTableDifference)
         {
-            if (state.Options.Contains(Option.Schema))
+            if (state.Options.Contains(Option.ExcludeTargetSchemaName))
             {
                 state.Warnings.Add(WarningType.SchemaRequired, queueTableDifference);
             }

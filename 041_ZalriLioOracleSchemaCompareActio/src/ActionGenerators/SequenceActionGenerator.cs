@@ -8,6 +8,7 @@ using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
+using ZalriLio.Oracle.Common;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 {

@@ -22,7 +22,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
         private static readonly Regex s_TableOrVarray = new Regex(@"(is|as)\s(table|varray\(\d\)|varying\sarray\(\d\))\sof", RegexOptions.IgnoreCase);
 
         public TypeActionGenerator()
-            : base(Scripters.PLSQLScripter.ScriptObject, true)
+            : base(SchemaCompare.Scripters.PLSQLScripter.ScriptObject, true)
         {
         }
 
@@ -73,7 +73,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
             // Collects target-side dependents of this type that are type differences and either
             // excluded or changed; other kinds of dependents are skipped.
-            var peers = (from x in state.GetTargetDependents(diff).Select(x => x as TypeDifference)
+            var peers = (from x in state.GetTargetDependents<IType>(diff).Select(x => x as TypeDifference)
                         where x != null
                         where !x.Include || x.ComparisonStatus != ComparisonStatus.Equal
                         select x).ToList();
@@ -156,7 +156,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
             ActionGroup actionGroup = state.AddActionGroup(dependent, ActionGroupType.Create);
 
-            var createActionLinkedListNode = actionGroup.ActionsList.AddLast(new CreateObjectAction<IType>(dependent, Scripters.PLSQLScripter.ScriptObject, true, state.ScriptInfo));
+            var createActionLinkedListNode = actionGroup.ActionsList.AddLast(new CreateObjectAction<IType>(dependent, SchemaCompare.Scripters.PLSQLScripter.ScriptObject, true, state.ScriptInfo));
             CallEventHandler(TypeRebuild, dependent, actionGroup, createActionLinkedListNode, state);
         }
 

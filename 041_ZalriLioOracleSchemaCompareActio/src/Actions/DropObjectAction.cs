@@ -42,22 +42,22 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 		{
 			// With QualifyNames set only the quoted name is used; otherwise it is
 			// schema-qualified.
-			string fqn = ScriptInfo.Options[Option.QualifyNames]
+			string fqn = ScriptInfo.Options[Option.ExcludeTargetSchemaName]
 							? StringUtils.QualifyName(Difference.ObjectInTarget.Name)
 							: StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, Difference.ObjectInTarget.Name);
 
-			string objType = ObjectModel.Utils.GetObjectTypeName(m_Object);
+			string objType = ObjectModel.SchemaObjectExtensions.GetObjectTypeName(m_Object);
 
 			// PURGE is added only for tables, and only when the purge option is set.
-			if (m_Object is ITable && m_Scriptinfo.Options[Option.PurgeTablesOnDrop])
+			if (m_Object is ITable && m_Scriptinfo.Options[Option.PurgeDropTable])
 			{
 				// Without lower casing a plain DROP is emitted; with it, the drop is wrapped in an
 				// existence check.
-				if (!ScriptInfo.Options[Option.UseLowerCasing])
+				if (!ScriptInfo.Options[Option.IncludeIfExistsCheckingOnDrop])
 				{
 					return new List<string>()
 					{
-						"DROP " + ObjectModel.Utils.GetObjectTypeName(m_Object) + " " + fqn + " PURGE"
+						"DROP " + ObjectModel.SchemaObjectExtensions.GetObjectTypeName(m_Object) + " " + fqn + " PURGE"
 					};
 				}
 
@@ -68,7 +68,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 				};
 			}
 
-			if (!ScriptInfo.Options[Option.UseLowerCasing])
+			if (!ScriptInfo.Options[Option.IncludeIfExistsCheckingOnDrop])
 			{
 				return new List<string>()
 				{

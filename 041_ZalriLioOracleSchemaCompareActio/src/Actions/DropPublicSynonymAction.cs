@@ -28,7 +28,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 			var name = StringUtils.QualifyName(Difference.ObjectInTarget.Name);
 
 			// As in the base class, lower casing switches to a guarded drop.
-			if (!m_ScriptInfo.Options[Option.UseLowerCasing])
+			if (!m_ScriptInfo.Options[Option.IncludeIfExistsCheckingOnDrop])
 			{
 				return new List<string> { "DROP PUBLIC SYNONYM " + name };
 			}

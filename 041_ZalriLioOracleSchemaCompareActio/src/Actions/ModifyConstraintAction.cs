@@ -6,6 +6,7 @@ using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 {

@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
         public ModifyObjectAction(TDiff difference, SyncScriptInformation scriptinfo, 
                                   Func<TDiff, ScriptInformation, RegionCollection> scripter, 
                                   ActionType actionType,
-                                  bool plsqlCreate)
+                                  bool plsqlCreate = false)
             : base(difference, scriptinfo)
         {
             // A null difference only trips a debug assertion; construction still continues.

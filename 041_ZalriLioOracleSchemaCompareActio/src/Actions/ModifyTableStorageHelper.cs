@@ -6,7 +6,6 @@ using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
-using ZalriLio.Oracle.SchemaCompare.Scripters.Actions;
 using ZalriLio.Oracle.SchemaCompare.Actions.Scripters;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils.Collections;

@@ -11,6 +11,7 @@ using ZalriLio.Oracle.SchemaCompare.Actions.Warnings;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Shared.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 {

@@ -111,7 +111,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             result.Append(SequenceScripter.GetSequenceBody(source, scriptInfo));
             
             // Check if the source and target sequences have compatible MinValue and MaxValue
-            if (scriptInfo.Options[Option.PreserveSequenceNumberExactly])
+            if (scriptInfo.Options[Option.IgnoreSequenceCurrentValue])
             {
                 // The target's current number is kept only if it lies inside the source range,
                 // both ends inclusive. For example, with MINVALUE 1, MAXVALUE 1000 and a last

@@ -10,6 +10,7 @@ using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Oracle.Compare.EngineController.Shared;
 using ZalriLio.Oracle.Common;
+using Aver = ZalriLio.DalbeBex.Engine.Aver;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 {

@@ -11,6 +11,6 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// </summary>
     public interface IHeapTableStorage : ISegmentStorage
     {
-        [Comparison(ComparisonType.Class)] CompressionLevel CompressionLevel { get; }
+        [Comparison(ComparisonType.Class)] CompressionLevel CompressionLevel { get; set; }
     }
 }

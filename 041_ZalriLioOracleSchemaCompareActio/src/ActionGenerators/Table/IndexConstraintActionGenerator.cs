@@ -194,7 +194,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 		private static bool IsIndexOrganizedTableConstraint(IIndexConstraint c)
 		{
-			return c.Index != null && c.Index.IndexType.HasFlag(IndexType.OracleIotTop);
+			return c.Index != null && c.Index.IndexType.HasFlag(RelationalIndexType.IOT);
 		}
 	}
 }

@@ -18,6 +18,7 @@ using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
 using Action = ZalriLio.Oracle.SchemaCompare.Actions.Actions.Action;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 {
