@@ -124,7 +124,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         private static void AppendSubpartitionDefinition(StringWriter sw, IPartitionedStorageScriptInfo storage)
         {
             sw.AppendLine();
-            if (storage.SubpartitioningType != PartitioningType.NotPartitioned)
+            if (storage.SubpartitioningType != PartitioningType.None)
             {
                 AppendPartitionByClause(sw, PartitionDefName.SubPartition, storage);
                 sw.AppendLine();
@@ -231,7 +231,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendTablePartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, ITable table, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -259,7 +259,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendTablePartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, IMaterializedView table, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -288,7 +288,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static void AppendIndexPartitionDefinitions(StringWriter sw, IScriptInformation scriptInfo, IStorage storage, IIndex i, string initialBreakString)
         {
-            if (!scriptInfo.Options.HasStorageOption(IncludeStorage))
+            if (!scriptInfo.Options.HasStorageOption(IncludeStoragePartitioning))
             {
                 return;
             }
@@ -368,7 +368,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 fullCompression = indexPartition.CompressionLevel.IgnoringKeyCompressionLength();
             }
 
-            if (scriptInfo.Options.HasStorageOption(Compression) && segmentCompression.IgnoringKeyCompressionLength() != fullCompression)
+            if (scriptInfo.Options.HasStorageOption(IncludeStorageCompression) && segmentCompression.IgnoringKeyCompressionLength() != fullCompression)
             {
                 sw.AppendFormat(" {0}", fullCompression.ToString(scriptInfo.TargetDatabaseVersion));
             }
@@ -428,7 +428,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 sw.AppendLine(definition);
             }
 
-            if (subpartition.Tablespace != null && scriptInfo.Options.HasStorageOption(Tablespace))
+            if (subpartition.Tablespace != null && scriptInfo.Options.HasStorageOption(IncludeStorageTablespace))
             {
                 sw.Append(" TABLESPACE ");
                 sw.Append(StringUtils.QualifyName(subpartition.Tablespace));
@@ -491,12 +491,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     sw.Append(columnName);
                     break;
 
-                case LobType.XmlType:
+                case LobType.Xmltype:
                     sw.Append("XMLTYPE COLUMN ");
                     sw.Append(columnName);
                     break;
 
-                case LobType.OpaqueType:
+                case LobType.Opaque:
                     sw.Append("OPAQUE TYPE ");
                     sw.Append(columnName);
                     break;
@@ -517,7 +517,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             // Only regular LOBs get a tablespace. Varray, XMLType and opaque types end with "
             // LOB".
-            if (partition.LobType != LobType.Regular)
+            if (partition.LobType != LobType.Lob)
             {
                 sw.Append(" LOB");
             }
