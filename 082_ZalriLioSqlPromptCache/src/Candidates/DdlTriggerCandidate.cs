@@ -108,10 +108,10 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
             {
                 switch(scriptType)
                 {
-                    case ScriptType.SimpleCreation:
+                    case ScriptType.Create:
                         script = CreationSQL;
                         break;
-                    case ScriptType.SimpleAlter:
+                    case ScriptType.Alter:
                         script = SqlScriptAdjuster.ChangeCreateToAlter(CreationSQL);
                         break;
                     // Only SimpleCreation and SimpleAlter have a fallback. Any other type throws

@@ -128,9 +128,9 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         return scripter.ScriptObject(scriptType);
       switch (scriptType)
       {
-        case ScriptType.CreateObject:
+        case ScriptType.Create:
           return CreationSQL;
-        case ScriptType.AlterObject:
+        case ScriptType.Alter:
           return SqlScriptAdjuster.ChangeCreateToAlter(CreationSQL);
       }
       throw new ArgumentException(@"Unexpxected value of ScriptType", "scriptType");

@@ -52,7 +52,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
 
                     // A filestream-backing index must be a unique or primary key on a single
                     // non-null uniqueidentifier ROWGUIDCOL column of a table.
-                    _isFilestreamIndex = Parent is Table && (UniqueConstraint || PrimaryKey) && ic.Column.SqlType == SqlType.UniqueIdentifier
+                    _isFilestreamIndex = Parent is Table && (UniqueConstraint || PrimaryKey) && ic.Column.SqlType == SqlType.Guid
                         && ic.Column.RowGUIDCol && !ic.Column.AllowNulls;
                 }
 

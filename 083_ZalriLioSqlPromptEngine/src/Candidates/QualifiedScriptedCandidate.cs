@@ -3,7 +3,6 @@ using System;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 
-using ZalriLio.SqlPrompt.Commands;
 using ZalriLio.SqlPrompt.Engine.Cache;
 using ZalriLio.SqlPrompt.Engine.Script;
 

@@ -1,6 +1,5 @@
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
-using ZalriLio.SqlPrompt.Commands;
 using ZalriLio.SqlPrompt.Engine.Cache;
 
 

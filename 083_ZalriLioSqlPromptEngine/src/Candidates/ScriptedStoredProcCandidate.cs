@@ -1,6 +1,5 @@
 using System;
 
-using ZalriLio.SqlPrompt.Commands;
 using ZalriLio.SqlPrompt.Engine.Script;
 
 using ZalriLio.DalbeBex.ASTParser;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ZalriLio.SqlPrompt.Commands;
 using ZalriLio.SqlPrompt.Engine.Script;
 
 using ZalriLio.DalbeBex.ASTParser;

@@ -3,7 +3,6 @@ using System;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.SqlPrompt.Commands;
 using ZalriLio.SqlPrompt.Engine.Cache;
 
 namespace ZalriLio.SqlPrompt.Engine.Candidates
