@@ -10,7 +10,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
 	{
 		public override SqlPromptObjectType ObjectType
 		{
-			get { return SqlPromptObjectType.CLRFunction; }
+			get { return SqlPromptObjectType.ScalarFunction; }
 		}
 
 		public CLRFunctionCandidate(int id, string name, ISchemaCandidate schemaCandidate)

@@ -10,7 +10,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
 	{
 		public override SqlPromptObjectType ObjectType
 		{
-			get { return SqlPromptObjectType.ClrStoredProcedure; }
+			get { return SqlPromptObjectType.StoredProcedure; }
 		}
 
 		public CLRStoredProcedureCandidate(int id, string name, ISchemaCandidate schemaCandidate, bool systemFlag)

@@ -116,7 +116,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                     {
                         return ServerOwner.Children.Find<IDatabaseCandidate>("master").Children.Find<ISchemaCandidate>("system_function_schema").Children.Filter<IScalarFunctionCandidate>(identifier.DbObject, SqlPromptObjectType.ScalarValuedFunction);
                     }
-                    if (type == SqlPromptObjectType.TableColumn)
+                    if (type == SqlPromptObjectType.Column)
                     {
                         // Without a known table, columns from across the database are offered
                         // instead.

@@ -52,7 +52,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
 			var serverCandidate = Owner.Owner as IServerCandidate;
 			// On a server reporting Sql2000Or2005 the schema shows the user icon; linked servers
 			// and other owners always get the schema icon.
-			return serverCandidate != null && serverCandidate.ServerVersion == ServerVersion.Sql2000Or2005
+			return serverCandidate != null && serverCandidate.ServerVersion == ServerVersion.Sql2000
 					? ResourceCache<Icons>.GetBitmap("UserNormal")
 					: ResourceCache<Icons>.GetBitmap("SchemaNormal");
 		}

@@ -126,7 +126,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         public IEnumerable<IColumnCandidate> Columns
         {
             // Returns a copy so callers can enumerate while children are being added.
-            get { return new List<IColumnCandidate>(_children.Get<IColumnCandidate>(SqlPromptObjectType.TableColumn)); }
+            get { return new List<IColumnCandidate>(_children.Get<IColumnCandidate>(SqlPromptObjectType.Column)); }
         }
 
         public void AddForeignKey(IForeignKey foreignKey)

@@ -11,7 +11,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
     {
         public override SqlPromptObjectType ObjectType
         {
-            get { return SqlPromptObjectType.TableValuedCLRFunction; }
+            get { return SqlPromptObjectType.TableValuedFunction; }
         }
 
         public TableValuedCLRFunctionCandidate(int id, string name, ISchemaCandidate schemaCandidate)

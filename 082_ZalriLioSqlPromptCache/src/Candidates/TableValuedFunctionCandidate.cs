@@ -41,7 +41,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
     /// Input and output parameters are both included.
     /// </summary>
     public IList<IParameterCandidate> Parameters =>
-      new List<IParameterCandidate>(_children.Get<IParameterCandidate>(SqlPromptObjectType.Parameter, SqlPromptObjectType.OutputParameter));
+      new List<IParameterCandidate>(_children.Get<IParameterCandidate>(SqlPromptObjectType.ScalarParameter, SqlPromptObjectType.TableValuedParameter));
 
     public void AddParameter(IParameterCandidate candidate)
     {

@@ -48,8 +48,8 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
 					// name, looked up as assembly, then type, then table type, so no duplicate is
 					// created.
 					dataType = schema.Children.Find(result.Name, SqlPromptObjectType.Assembly) as IDataType ??
-							   schema.Children.Find(result.Name, SqlPromptObjectType.Type) as IDataType ??
-							   schema.Children.Find(result.Name, SqlPromptObjectType.TableType) as IDataType;
+							   schema.Children.Find(result.Name, SqlPromptObjectType.DataType) as IDataType ??
+							   schema.Children.Find(result.Name, SqlPromptObjectType.DataType) as IDataType;
 				}
 
 				if (dataType == null)
