@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZalriLio.SqlPrompt.Engine.Loader;
 
 namespace ZalriLio.SqlPrompt.Engine.Progress
 {

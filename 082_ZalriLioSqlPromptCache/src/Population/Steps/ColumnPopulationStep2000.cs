@@ -9,7 +9,6 @@ using ZalriLio.SqlPrompt.Core.Logging;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates.Datatypes;
 using ZalriLio.SqlPrompt.Metadata.Candidates.Parameters;
-using ZalriLio.SqlPrompt.Metadata.CommonCandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Parser;
 

@@ -69,7 +69,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
 
 					if (schema != null)
 					{
-						schema.Candidates.Add(dataType);
+						schema.Candidates.Add((ICandidate)dataType);
 					}
 					else
 					{

@@ -31,7 +31,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
 			// found, the next line throws on the null.
 			var masterDb = (IDatabaseCandidate)_serverOwner.Children.Find("master");
 			// gets the schema for retriving from master db
-			var baseSchema = _serverOwner.ServerVersion > Ver.Mssql_2000 ? masterDb.Children.Find("sys") as ISchemaCandidate : masterDb.Children.Find("dbo") as ISchemaCandidate;
+			var baseSchema = _serverOwner.ServerVersion > ServerVersion.Sql2000 ? masterDb.Children.Find("sys") as ISchemaCandidate : masterDb.Children.Find("dbo") as ISchemaCandidate;
 
 			var baseTypeDict = new Dictionary<int, int>();
 			

@@ -52,7 +52,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
         /// </summary>
         public long Populate(IDbCommand command)
         {
-            IDatabaseObjectQuery objectQuery = _queryFactory.CreateObjectQuery(_includeSysSchemaObjects);
+            IQuery<DatabaseObject> objectQuery = _queryFactory.CreateObjectQuery(_includeSysSchemaObjects);
             ICollection<DatabaseObject> objects = objectQuery.Execute(command);
             List<SysObject> pendingSysObjects = new List<SysObject>();
             foreach (DatabaseObject databaseObject in objects)
@@ -185,7 +185,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
                     _tableColumns.Add(databaseObject.Id, new Dictionary<int, IColumnCandidate>());
                     break;
                 case "S ":
-                    dbObject = new TableCandidate(databaseObject.Name, schemaCandidate, isSystemTable: true);
+                    dbObject = new TableCandidate(databaseObject.Name, schemaCandidate, systemFlag: true);
                     _tableColumns.Add(databaseObject.Id, new Dictionary<int, IColumnCandidate>());
                     break;
                 case "V ":

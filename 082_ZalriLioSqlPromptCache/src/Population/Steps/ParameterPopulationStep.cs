@@ -9,7 +9,6 @@ using ZalriLio.SqlPrompt.Metadata.Candidates.Parameters;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Parser;
-using ZalriLio.SqlPrompt.Parser.Parser_Candidates;
 using log4net;
 using ZalriLio.SqlPrompt.Core.Logging;
 

@@ -39,7 +39,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         IndexedCompletionFragment CompleteTableValuedFunction(ITableValuedFunctionCandidate candidate,
                                                               ICompletionContext context);
 
-        IndexedCompletionFragment CompleteTable(ITableCandidate candidate, ICompletionContext context);
+        IndexedCompletionFragment CompleteTable(ITableDataType candidate, ICompletionContext context);
 
         IndexedCompletionFragment CompleteTableVariable(ITableCandidate candidate, ICompletionContext context);
         IndexedCompletionFragment CompleteDataType(IDbObject dataType, ICompletionContext context);
