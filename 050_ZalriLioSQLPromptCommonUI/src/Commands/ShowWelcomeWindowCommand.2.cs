@@ -3,7 +3,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
     using System.Runtime.CompilerServices;
     using ZalriLio.SqlPrompt.Core.Options.Persistence;
     using ZalriLio.SQLPrompt.CommonUI.ValueAwareness.Welcome;
-    using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
+    using ZalriLio.SQLPrompt.UsageReporting.UsageData;
     using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
     using ZalriLio.SqlPrompt.Metadata;
     using ZalriLio.SqlPrompt.Metadata.Commands;

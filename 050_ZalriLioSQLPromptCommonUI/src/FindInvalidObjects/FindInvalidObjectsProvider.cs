@@ -27,8 +27,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         public void Show(ConnectionProperties connectionProperties)
         {
             // Usage is reported on every call, before the window is activated.
-            UsageData.Reporting.UsageReportingService.GetUsageReporter()
-                .ReportFeatureUsage(FeatureUsage.FeatureUsageEventTypeFactory.FindInvalidObjectsInvoked());
+            UsageReportingService.GetUsageReporter()
+                .ReportFeatureUsage(UsageReporting.UsageData.FeatureUsage.FeatureUsageEventTypeFactory.FindInvalidObjectsInvoked());
             _toolWindow.Activate(true);
 
             // A null connection becomes an empty ConnectionProperties, so the control always

@@ -1,7 +1,6 @@
 using System;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
-using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting.CrashReport;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options
 {

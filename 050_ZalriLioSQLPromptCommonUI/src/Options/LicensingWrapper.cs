@@ -13,7 +13,7 @@ using ZalriLio.SqlPrompt.Core.Logging;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
-using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options
 {

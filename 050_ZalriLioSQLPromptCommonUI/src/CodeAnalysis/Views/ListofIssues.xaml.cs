@@ -10,8 +10,7 @@ using System.Windows.Input;
 using ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.PayloadMetrics;
 using ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
-using ZalriLio.SQLPrompt.UsageReporting.UsageData.ProductUsage;
-using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SqlPrompt.Metadata.CodeAnalysis;
 using ZalriLio.SqlPrompt.Options.CodeAnalysis;
 

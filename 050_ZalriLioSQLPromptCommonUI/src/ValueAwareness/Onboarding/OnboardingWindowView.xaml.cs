@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
-using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SqlPrompt.Metadata.UI;
 using RelayCommand = ZalriLio.SqlPrompt.Metadata.UI.RelayCommand;
 
