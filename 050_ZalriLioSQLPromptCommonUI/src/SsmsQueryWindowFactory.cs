@@ -2,6 +2,7 @@ using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using ZalriLio.SqlPrompt.Shell;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 
 namespace ZalriLio.SQLPrompt.CommonUI

@@ -9,6 +9,7 @@ using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Shell;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands

@@ -7,6 +7,7 @@ using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands
 {

@@ -2,6 +2,7 @@ using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Options.Engine;
 using ZalriLio.SqlPrompt.Shell;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Data;
 
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SQLPrompt.CommonUI;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using ZalriLio.SQLPrompt.CommonUI.Options;

@@ -12,6 +12,7 @@ using ZalriLio.SQLPrompt.CommonUI.Resources;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

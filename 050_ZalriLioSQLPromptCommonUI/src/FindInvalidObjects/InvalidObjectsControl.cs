@@ -21,6 +21,7 @@ using ZalriLio.SqlPrompt.Metadata.Utils;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Options.Engine;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 

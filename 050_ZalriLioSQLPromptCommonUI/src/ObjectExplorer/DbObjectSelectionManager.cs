@@ -4,6 +4,7 @@ using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Shell;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer.Names;
 using ZalriLio.SQLPrompt.CommonUI.Utils;

@@ -1,4 +1,5 @@
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer.Names;
 
 namespace ZalriLio.SQLPrompt.CommonUI.ObjectExplorer {

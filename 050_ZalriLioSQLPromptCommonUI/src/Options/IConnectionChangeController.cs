@@ -2,6 +2,7 @@ using System;
 
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options {
     public interface IConnectionChangeController {

@@ -1,6 +1,7 @@
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.QueryWindows
 {

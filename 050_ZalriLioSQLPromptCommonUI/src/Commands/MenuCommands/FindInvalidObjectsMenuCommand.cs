@@ -3,6 +3,7 @@ using ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZalriLio.SqlPrompt.Core.Licensing;
+using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Shell.Api;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid {
     /// <summary>

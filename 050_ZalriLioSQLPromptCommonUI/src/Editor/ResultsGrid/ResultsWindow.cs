@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using ZalriLio.SqlPrompt.Core.Utils;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Shell;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid

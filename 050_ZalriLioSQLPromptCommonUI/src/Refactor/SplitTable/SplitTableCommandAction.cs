@@ -13,6 +13,7 @@ using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SqlPrompt.Core.Utils;
 using ZalriLio.SqlPrompt.Options.Engine;
 using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.ComparisonInterfaces.TSql;
 
