@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging;
+using ZalriLio.Shared.Utils.Logging;
 
 namespace ZalriLio.SqlServer.SharedGUI
 {
