@@ -8,7 +8,7 @@ namespace ZalriLio.Honeycomb.Wpf.AttachedProperties
     /// itself, such as hover, press, focus and tab selection. Each defaults to null, so an unset
     /// value reads as null and a template needs its own fallback.
     /// </summary>
-    public class ColourHelpers
+    public partial class ColourHelpers
     {
         public static readonly DependencyProperty MouseOverBackgroundProperty =
             DependencyProperty.RegisterAttached("MouseOverBackground", typeof (Brush), typeof (ColourHelpers),

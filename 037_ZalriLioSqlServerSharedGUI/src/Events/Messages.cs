@@ -89,10 +89,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Events
     {
     }
 
-    public class ApplicationShuttingDown
-    {
-    }
-
     public class MruProjectListChanged
     {
     }

@@ -8,7 +8,7 @@ namespace ZalriLio.Honeycomb.Wpf.AttachedProperties
     /// to null and is not inherited, so a getter returns null unless that element set its own
     /// value.
     /// </summary>
-    class ColourHelpers
+    partial class ColourHelpers
     {
         /// <summary>
         /// The resting background, used when no hover, press, focus or disabled state applies.
@@ -40,65 +40,8 @@ namespace ZalriLio.Honeycomb.Wpf.AttachedProperties
             return (Brush)element.GetValue(StandardForegroundProperty);
         }
 
-        /// <summary>
-        /// The background while the pointer is over the element.
-        /// </summary>
-        public static readonly DependencyProperty MouseOverBackgroundProperty =
-            DependencyProperty.RegisterAttached("MouseOverBackground", typeof(Brush), typeof(ColourHelpers), new PropertyMetadata(null));
-
-        public static void SetMouseOverBackground(DependencyObject element, Brush value)
-        {
-            element.SetValue(MouseOverBackgroundProperty, value);
-        }
-        public static Brush GetMouseOverBackground(DependencyObject element)
-        {
-            return (Brush)element.GetValue(MouseOverBackgroundProperty);
-        }
-
-        /// <summary>
-        /// The background while a mouse button is held on the element.
-        /// </summary>
-        public static readonly DependencyProperty MousePressBackgroundProperty =
-            DependencyProperty.RegisterAttached("MousePressBackground", typeof(Brush), typeof(ColourHelpers), new PropertyMetadata(null));
-
-        public static void SetMousePressBackground(DependencyObject element, Brush value)
-        {
-            element.SetValue(MousePressBackgroundProperty, value);
-        }
-        public static Brush GetMousePressBackground(DependencyObject element)
-        {
-            return (Brush)element.GetValue(MousePressBackgroundProperty);
-        }
-
-        /// <summary>
-        /// A single foreground serves both the hover and pressed states; there is no separate pair.
-        /// </summary>
-        public static readonly DependencyProperty MouseActiveForegroundProperty =
-            DependencyProperty.RegisterAttached("MouseActiveForeground", typeof(Brush), typeof(ColourHelpers), new PropertyMetadata(null));
-
-        public static void SetMouseActiveForeground(DependencyObject element, Brush value)
-        {
-            element.SetValue(MouseActiveForegroundProperty, value);
-        }
-        public static Brush GetMouseActiveForeground(DependencyObject element)
-        {
-            return (Brush)element.GetValue(MouseActiveForegroundProperty);
-        }
-
-        /// <summary>
-        /// The border brush while the element has keyboard focus.
-        /// </summary>
-        public static readonly DependencyProperty FocusBorderBrushProperty =
-            DependencyProperty.RegisterAttached("FocusBorderBrush", typeof(Brush), typeof(ColourHelpers), new PropertyMetadata(null));
-
-        public static void SetFocusBorderBrush(DependencyObject element, Brush value)
-        {
-            element.SetValue(FocusBorderBrushProperty, value);
-        }
-        public static Brush GetFocusBorderBrush(DependencyObject element)
-        {
-            return (Brush)element.GetValue(FocusBorderBrushProperty);
-        }
+        // MouseOverBackground, MousePressBackground, MouseActiveForeground and FocusBorderBrush
+        // stand in the other part of this class (017_ZalriLioHoneycombWpf).
 
         /// <summary>
         /// The background while the element is disabled.

@@ -5,6 +5,7 @@ using Ninject.Activation.Strategies;
 using Ninject.Modules;
 using Ninject.Syntax;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.EventAggregation;
+using ZalriLio.Compare.CommonUI.Shared.Utils;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection
 {
@@ -21,6 +22,7 @@ namespace ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection
             var kernel = new StandardKernel();
             kernel.Components.Add<IActivationStrategy, ListenerActivationStrategy>();
             kernel.Bind<IEventAggregator>().To<EventAggregator>().InSingletonScope();
+            kernel.Bind<IFileNameSanitizer>().To<FileNameSanitizer>().InSingletonScope();
             return kernel;
         }
 

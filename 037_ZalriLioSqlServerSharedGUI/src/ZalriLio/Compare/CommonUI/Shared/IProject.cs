@@ -1,0 +1,32 @@
+using ZalriLio.Compare.CommonUI.Shared.Model;
+
+namespace ZalriLio.Compare.CommonUI.Shared
+{
+    /// <summary>A comparison project as the screens see it: its file and its unsaved state.</summary>
+    public interface IProject
+    {
+        string FileName { get; }
+
+        bool IsDirty { get; }
+
+        bool IsSsmsTempProject { get; }
+
+        SynchronizationDirection SynchronizationDirection { get; set; }
+
+        /// <summary>True until the project has been saved to a file.</summary>
+        bool IsNewProject();
+
+        void SetNotDirty();
+
+        /// <summary>Records that the project has just been compared.</summary>
+        void SetCompared();
+
+        IProject Clone();
+    }
+
+    /// <summary>The results of one comparison run, and the project that was compared.</summary>
+    public interface IComparisonState
+    {
+        IProject Project { get; }
+    }
+}
