@@ -8,8 +8,9 @@ using ZalriLio.SqlPrompt.Metadata.Candidates.Datatypes;
 namespace ZalriLio.SqlPrompt.Cache.Scripting
 {
     /// <summary>
-    /// Reads one object's definition from the catalog views (SQL Server 2005 and later) into a
-    /// scripter object. Module text the server hides (encrypted objects) comes from objectDecoder.
+    /// Reads one object's definition from the catalog views into a scripter object (modules from
+    /// SQL Server 2005, tables from 2008, which added the filestream columns). Module text the
+    /// server hides (encrypted objects) comes from objectDecoder.
     /// </summary>
     internal static class ObjectFactory
     {
