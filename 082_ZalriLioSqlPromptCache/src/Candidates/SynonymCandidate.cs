@@ -9,6 +9,7 @@ using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
 using ZalriLio.SqlPrompt.Metadata.ResourceCache;
+using ZalriLio.SqlPrompt.Parser.Parser_Candidates;
 
 namespace ZalriLio.SqlPrompt.Cache.Candidates
 {

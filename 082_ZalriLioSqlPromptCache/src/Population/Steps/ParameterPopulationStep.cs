@@ -9,6 +9,7 @@ using ZalriLio.SqlPrompt.Metadata.Candidates.Parameters;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Parser;
+using ZalriLio.SqlPrompt.Parser.Parser_Candidates;
 using log4net;
 using ZalriLio.SqlPrompt.Core.Logging;
 
@@ -42,7 +43,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
 
         public long Populate(IDbCommand command)
         {
-            IDatabaseObjectParameterQuery parameterQuery = _queryFactory.CreateParameterQuery(_includeSysObjects);
+            IQuery<Parameter> parameterQuery = _queryFactory.CreateParameterQuery(_includeSysObjects);
             ICollection<Parameter> parameters = parameterQuery.Execute(command);
             // Table types are indexed by their table id, because their column rows carry that id
             // as owner rather than the type's own id.
