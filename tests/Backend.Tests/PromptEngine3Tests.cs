@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ZalriLio.SqlPrompt.Cache.Scripting;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
@@ -61,6 +63,27 @@ namespace Backend.Tests.SqlPrompt
             Assert.DoesNotContain("ALTER", script);
 
             Assert.Equal("SELECT 1", ZalriLio.SqlPrompt.Cache.SqlScriptAdjuster.ChangeCreateToAlter("SELECT 1"));
+        }
+    }
+
+    /// <summary>
+    /// The engine's threaded enumeration: items come through the bounded queue in order, and a
+    /// caller that stops early abandons the producer instead of leaving it blocked.
+    /// </summary>
+    public class PromptThreadedQueueTests
+    {
+        [Fact]
+        public void AnEnumerationRunsOnAThreadAndCanBeLeftEarly()
+        {
+            var items = ZalriLio.SqlPrompt.Metadata.Utils.Engine.ThreadedQueue.RunEnumeration(Enumerable.Range(0, 100)).ToList();
+            Assert.Equal(Enumerable.Range(0, 100), items);
+
+            var produced = 0;
+            IEnumerable<int> Endless() { while (true) yield return produced++; }
+            Assert.Equal(new[] { 0, 1, 2 }, ZalriLio.SqlPrompt.Metadata.Utils.Engine.ThreadedQueue.RunEnumeration(Endless()).Take(3));
+            var afterStop = produced;
+            System.Threading.Thread.Sleep(200);
+            Assert.True(produced <= afterStop + 1);
         }
     }
 }
