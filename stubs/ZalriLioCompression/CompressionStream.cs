@@ -20,6 +20,7 @@ namespace ZalriLio.Compression.ZLib
         private readonly int _bufferSize;
         private ZlibStream _zlib;
         private CompressionLevel _level = CompressionLevel.Default;
+        private long _written;
 
         /// <summary>
         /// leaveOpen keeps baseStream open when this stream is closed (a guess from the one
@@ -58,12 +59,18 @@ namespace ZalriLio.Compression.ZLib
         public override bool CanSeek { get { return false; } }
         public override bool CanWrite { get { return true; } }
         public override long Length { get { throw new NotSupportedException(); } }
-        public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        /// <summary>The count of bytes written so far (uncompressed); ResourceWriter reads it.</summary>
+        public override long Position { get { return _written; } set { throw new NotSupportedException(); } }
         public override void Flush() { Zlib.Flush(); }
         public override int Read(byte[] buffer, int offset, int count) { throw new NotSupportedException(); }
-        public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            if (offset == 0 && origin == SeekOrigin.Current)
+                return _written;
+            throw new NotSupportedException();
+        }
         public override void SetLength(long value) { throw new NotSupportedException(); }
-        public override void Write(byte[] buffer, int offset, int count) { Zlib.Write(buffer, offset, count); }
+        public override void Write(byte[] buffer, int offset, int count) { Zlib.Write(buffer, offset, count); _written += count; }
 
         protected override void Dispose(bool disposing)
         {
