@@ -86,7 +86,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.DatabaseObjects
                     // including unknown or empty text.
                     c.ClusteringType = XmlUtils.ReadString(n).ToUpper() == "LINEAR"
                         ? Interfaces.ClusteringType.Linear
-                        : Interfaces.ClusteringType.Hash;
+                        : Interfaces.ClusteringType.Interleaved;
                     break;
                 case "onLoad":
                     c.OnLoad = n.ValueAsBoolean;
