@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
@@ -22,8 +23,20 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             s_Serializers = new Dictionary<Type, object>();
             s_Deserializers = new Dictionary<Tuple<Type, Type>, object>();
             Dictionary<Type, object> processedClasses = new Dictionary<Type, object>();
+            Type[] types;
+            try
+            {
+                types = Assembly.GetAssembly(typeof(SerializerFactory)).GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // The library now shares its assembly with WPF types, which do not load where WPF
+                // is missing (Mono); the serializers are among the types that do load.
+                types = e.Types.Where(t => t != null).ToArray();
+            }
             // Go through all types in this assembly to determine the types of objects we can serialize
-            foreach (Type type in Assembly.GetAssembly(typeof(SerializerFactory)).GetTypes())
+            // (only the serializers' own namespaces, which were the whole of their assembly before)
+            foreach (Type type in types.Where(t => t.Namespace != null && t.Namespace.StartsWith(typeof(SerializerFactory).Namespace)))
             {
                 SerializerAttribute[] serializerAttrs =
                     (SerializerAttribute[])type.GetCustomAttributes(typeof(SerializerAttribute));
