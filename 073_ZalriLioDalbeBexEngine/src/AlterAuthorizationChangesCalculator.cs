@@ -1,3 +1,4 @@
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 namespace ZalriLio.DalbeBex.Engine {
 	/// <summary>
 	/// Collects schema objects whose AUTHORIZATION owner must be changed in the target.

@@ -1,4 +1,5 @@
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -58,6 +58,15 @@ namespace ZalriLio.DalbeBex.Engine
             return s_SqlTypes.Where(x => x.Value == type).Select(x => x.Key).FirstOrDefault();
         }
 
+        /// <summary>
+        /// Whether a target has the type: the SQL Server 2008 date and time types and table types
+        /// need a target that supports them.
+        /// </summary>
+        internal static bool TargetSupportsDatatype(bool supportsSystemDateAndTableTypes, SqlType type)
+        {
+            return supportsSystemDateAndTableTypes || !(IsSql2008Type(type) || type == SqlType.Table);
+        }
+
         private static readonly SqlType[] s_Strings = { SqlType.Char, SqlType.Varchar, SqlType.Text, SqlType.NChar, SqlType.NVarchar, SqlType.NText, SqlType.SysName };
         private static readonly SqlType[] s_Binaries = { SqlType.Binary, SqlType.Varbinary, SqlType.Image };
         private static readonly SqlType[] s_Numbers = { SqlType.Boolean, SqlType.Byte, SqlType.Integer16, SqlType.Integer32, SqlType.Integer64, SqlType.SmallMoney, SqlType.Money, SqlType.Decimal, SqlType.Numeric, SqlType.Real, SqlType.Float };

@@ -1,5 +1,6 @@
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

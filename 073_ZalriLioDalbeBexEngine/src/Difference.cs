@@ -81,6 +81,11 @@ namespace ZalriLio.DalbeBex.Engine
 
         private IDatabaseObject AnyObject => ObjectIn1 ?? ObjectIn2;
 
+        /// <summary>
+        /// The object on the other side from the given one.
+        /// </summary>
+        internal IDatabaseObject GetPairedDbObject(IDatabaseObject obj) => ReferenceEquals(obj, ObjectIn1) ? ObjectIn2 : ObjectIn1;
+
         public ObjectType DatabaseObjectType => AnyObject.ObjectType;
 
         public string Name => AnyObject.FullyQualifiedName;

@@ -44,7 +44,7 @@ namespace ZalriLio.DalbeBex.Engine
                foreignKeysToCreate.AddIfNotExists(fk1);
             else
             {
-               var propertyDifferences = fk1.CompareWith(fk2, options).ToList();
+               var propertyDifferences = fk1.CompareWith(fk2, new ComparisonContext(options)).ToList();
                // Any difference other than enabled or check status forces a drop and recreate. The
                // key's CONSTRAINT-level extended properties are then created again, since they are
                // lost along with the constraint.

@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.Helpers;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 

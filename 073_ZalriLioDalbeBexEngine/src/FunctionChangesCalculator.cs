@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.Shared.ComparisonInterfaces.ChangeBatching;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;

@@ -187,6 +187,13 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool AllowPageLocks { get; internal set; } = true;
 
+        /// <summary>
+        /// The unique index SQL Server makes itself on a graph node or edge table's $node_id or
+        /// $edge_id column.
+        /// </summary>
+        public bool IsSystemGeneratedGraphIndex => SystemNamed && Parent is Table table && (table.IsNode || table.IsEdge) && Fields.Count == 1
+            && (Fields[0].Field.GraphType == Model.DatabaseObjects.TablesViews.Enums.GraphType.GraphId || Fields[0].Field.GraphType == Model.DatabaseObjects.TablesViews.Enums.GraphType.GraphIdComputed);
+
         public bool Spatial => this is SpatialIndex;
 
         public bool Relational => this is RelationalIndex;

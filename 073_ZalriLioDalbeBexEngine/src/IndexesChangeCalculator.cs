@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Deployment.ChangeCalculation;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
-using ZalriLio.DalbeBex.Engine.ExceptionTypes;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
-using ZalriLio.DalbeBex.Engine.Reuse.AsyncEnumerableExtensions;
-using ZalriLio.DalbeBex.Engine.SqlServerRules;
-using ZalriLio.DalbeBex.Engine.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine
 {

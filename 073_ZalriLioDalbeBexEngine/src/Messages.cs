@@ -28,6 +28,13 @@ namespace ZalriLio.DalbeBex.Engine {
         public Message(string messageTypeID, string title, IDatabaseObject dbobject, WarningSeverity severity,
                        string text, params object[] args) : this(messageTypeID, title, dbobject, severity, string.Format(text, args)) {
         }
+
+        /// <summary>
+        /// A message without a title, as the change calculators raise them.
+        /// </summary>
+        public Message(string messageTypeID, IDatabaseObject dbobject, WarningSeverity severity,
+                       string text, params object[] args) : this(messageTypeID, null, dbobject, severity, text, args) {
+        }
     }
 
     public sealed class Messages : IEnumerable<IDeploymentMessage> {

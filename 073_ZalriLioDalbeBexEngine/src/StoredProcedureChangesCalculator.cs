@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ZalriLio.Legacy;
 using ZalriLio.Legacy.Serialization;
-using ZalriLio.DalbeBex.Engine.Helpers;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;

@@ -1,8 +1,7 @@
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
-using ZalriLio.DalbeBex.Engine.ExceptionTypes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
-using ZalriLio.DalbeBex.Engine.ExceptionTypes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

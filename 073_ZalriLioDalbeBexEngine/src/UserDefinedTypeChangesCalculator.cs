@@ -1,6 +1,6 @@
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
-using ZalriLio.DalbeBex.Engine.SqlServerRules;
+using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.Shared.Utils.Exceptions;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;

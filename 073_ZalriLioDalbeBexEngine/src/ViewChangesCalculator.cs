@@ -2,6 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,7 +1,7 @@
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.Helpers;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.Model.XmlIndexes;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
-using ZalriLio.DalbeBex.Engine.DatabaseObjectCollections;
-using IndexesExtensions = ZalriLio.DalbeBex.Engine.DatabaseObjectCollections.IndexesExtensions;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjectCollections;
+using IndexesExtensions = ZalriLio.DalbeBex.Engine.IndexesExtensions;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
