@@ -76,6 +76,16 @@ namespace ZalriLio.DalbeBex.Engine
         public LockEscalationType LockEscalation { get; internal set; }
 
         /// <summary>
+        /// A memory-optimized table's DURABILITY.
+        /// </summary>
+        public DurabilityTypes Durability { get; internal set; }
+
+        /// <summary>
+        /// Whether the table is stretched to a remote data archive, and migrating to it.
+        /// </summary>
+        public RemoteDataArchiveState RemoteDataArchiveState { get; internal set; }
+
+        /// <summary>
         /// The table's temporal role. A system-versioned table names its history table (fully
         /// qualified; null when the server names it) and how long history rows are kept.
         /// </summary>

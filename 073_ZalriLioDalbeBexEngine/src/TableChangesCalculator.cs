@@ -202,7 +202,7 @@ namespace ZalriLio.DalbeBex.Engine
             // Only applies when both sides have stretch enabled. Any difference other than
             // permissions or extended properties then means pulling the remote data back and
             // rebuilding.
-            if (!runOnDatabase && table.RemoteDataArchiveState != RemoteDataArchiveState.Off && targetTable.RemoteDataArchiveState != RemoteDataArchiveState.Off)
+            if (!runOnDatabase && table.RemoteDataArchiveState != RemoteDataArchiveState.Disabled && targetTable.RemoteDataArchiveState != RemoteDataArchiveState.Disabled)
             {
                 var tableOptions = options.Plus(Options.IgnorePermissions, Options.IgnoreExtendedProperties);
                 if (!table.Equals(targetTable, context.WithOptions(tableOptions)))
@@ -721,7 +721,7 @@ namespace ZalriLio.DalbeBex.Engine
                 return false;
 
             // Turning stretch off is handled as a rebuild elsewhere, not as an alter.
-            if (sourceState == RemoteDataArchiveState.Off)
+            if (sourceState == RemoteDataArchiveState.Disabled)
                 return false; // would disable - not good
 
             if(! targetFeatures.SupportsStretchDatabase)
@@ -744,7 +744,7 @@ namespace ZalriLio.DalbeBex.Engine
             if (sourceState == targetState)
                 return false;
 
-            if (sourceState != RemoteDataArchiveState.Off)
+            if (sourceState != RemoteDataArchiveState.Disabled)
                 return false;
 
             m_Warnings.AddMediumPriorityWarning("TableRebuildDueRemoteDataArchiveRemoval", "The deployment will disable Stretch Database on the {0} table. To do this, SQL Compare will download the table's remote data from Azure and then rebuild the table. Downloading remote data may cause the deployment to take a long time.", sourceTable, sourceTable.FullyQualifiedName);

@@ -531,7 +531,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
 
         static private bool IsStretchEnabled(Table table)
         {
-            return table.RemoteDataArchiveState != RemoteDataArchiveState.Off;
+            return table.RemoteDataArchiveState != RemoteDataArchiveState.Disabled;
         }
 
         private void GenerateMemoryOptimizedDeploymentWarnings(Database targetDatabase, Options options, bool generatingScriptActions)

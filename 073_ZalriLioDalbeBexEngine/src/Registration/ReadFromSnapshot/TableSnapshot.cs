@@ -10,7 +10,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
     /// </summary>
     internal static class TableToSnapshot
     {
-        internal const float Version = 13.1f;
+        internal const float Version = 13.2f;
 
         internal static void Serialize(Table table, NullableBinaryWriter writer)
         {
@@ -34,6 +34,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             writer.Write(table.HistoryTable);
             writer.Write(table.HistoryRetentionPeriod.Period);
             writer.Write(table.HistoryRetentionPeriod.Unit);
+            writer.Write((byte)table.Durability);
+            writer.Write((int)table.RemoteDataArchiveState);
         }
     }
 
@@ -77,6 +79,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
                 table.TemporalType = (Model.DatabaseObjects.TablesViews.Enums.TemporalType)reader.ReadInt32();
                 table.HistoryTable = reader.ReadString();
                 table.HistoryRetentionPeriod = new Model.DatabaseObjects.TablesViews.HistoryRetentionPeriod(reader.ReadInt32(), reader.ReadString());
+            }
+            if (version >= 13.2f)
+            {
+                table.Durability = (DurabilityTypes)reader.ReadByte();
+                table.RemoteDataArchiveState = (RemoteDataArchiveState)reader.ReadInt32();
             }
         }
 
