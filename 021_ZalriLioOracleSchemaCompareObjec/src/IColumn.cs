@@ -11,6 +11,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         ITableObject Parent { get; }
 
         /// <summary>
+        /// Settable here: a replacement column passes a new comment on to the column it stands for.
+        /// </summary>
+        new string Comment { get; set; }
+
+        /// <summary>
         /// Class comparison applies to members whose values are objects in their own right:
         /// Datatype, NotNullConstraint and IdentitySequence.
         /// </summary>

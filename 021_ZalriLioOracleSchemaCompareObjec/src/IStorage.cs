@@ -3,7 +3,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     /// <summary>
     /// Storage options of a database object.
     /// </summary>
-    public interface IStorage
+    public interface IStorage : IDatabaseObjectStorage
     {
         /// <summary>
         /// The default tablespace object is assigned to. Default is <c>null</c>

@@ -616,6 +616,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
     internal sealed class SyncScriptInformation : ScriptInformation
     {
         public WarningCollection Warnings { get; } = new WarningCollection();
+
+        /// <summary>
+        /// Numbers and names in the SQL are written the same way whatever the machine's culture.
+        /// </summary>
+        public System.Globalization.CultureInfo Culture => System.Globalization.CultureInfo.InvariantCulture;
         private readonly HashSet<string> m_ConstraintsThatNeedSystemName = new HashSet<string>();
         private readonly HashSet<string> m_IndexesThatNeedGeneratedName = new HashSet<string>();
 

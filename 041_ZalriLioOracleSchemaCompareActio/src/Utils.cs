@@ -15,7 +15,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
         /// Returns the converted first item, or default(TProp) when the sequence is empty, without
         /// enumerating further.
         /// </summary>
-        internal static TProp GetFirstItemProperty<T, TProp>(IEnumerable<T> items, Converter<T, TProp> converter)
+        internal static TProp GetFirstItemProperty<T, TProp>(this IEnumerable<T> items, Converter<T, TProp> converter)
         {
             using (var item = items.GetEnumerator())
                 if (item.MoveNext())

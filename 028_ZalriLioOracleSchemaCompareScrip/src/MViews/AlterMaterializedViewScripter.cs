@@ -162,7 +162,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             if (difference.CompressionDifferent || difference.CompressForDifferent)
             {
                 sw.AppendLine();
-                Scripters.MViews.MaterializedViewScripter.AddCompressionClause((ITableStoredObject)difference.ObjectInSource, sw, true);
+                Scripters.MViews.MaterializedViewScripter.AddCompressionClause(difference.ObjectInSource, sw, true);
             }
 
             // Goes by the version alone; whether an in-memory clause is added is left to the

@@ -43,7 +43,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             var sb = new List<string>();
 
             var parent = Differences.GetFirstItemProperty<ColumnDifference, ISchemaObjectDifference>(d => d.GetParent());
-            var qualifiedColumnName = ScriptInfo.Options[Option.QualifyNames] ? StringUtils.QualifyName(parent.ObjectInTarget.Name) : StringUtils.BuildFullyQualifiedName(parent.ObjectInTarget.Schema, parent.ObjectInTarget.Name);
+            var qualifiedColumnName = ScriptInfo.Options[Option.ExcludeTargetSchemaName] ? StringUtils.QualifyName(parent.ObjectInTarget.Name) : StringUtils.BuildFullyQualifiedName(parent.ObjectInTarget.Schema, parent.ObjectInTarget.Name);
 
             foreach (var diffIssues in m_Diffs)
             {
@@ -262,7 +262,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     // clause is left out so the target keeps its current position. Example: source
                     // MaxValue 100, target LastNumber 500 gives a warning and START WITH the
                     // source last number.
-                    if (ScriptInfo.Options[Option.SafeIdentityModifications] && target != null)
+                    if (ScriptInfo.Options[Option.IgnoreSequenceCurrentValue] && target != null)
                     {
                         // Increment sign matters: a descending sequence (IncrementBy < 0) whose
                         // MaxValue is above the target's last number, or an ascending one whose

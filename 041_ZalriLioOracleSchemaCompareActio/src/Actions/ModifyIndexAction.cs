@@ -6,6 +6,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils.Collections;
+using ZalriLio.Oracle.Common;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 {
@@ -68,7 +69,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 return retVal;
             }
 
-            if (ScriptInfo.Options[Option.ScriptParallel] &&
+            if (!ScriptInfo.Options[Option.IgnoreParallel] &&
                 (Difference.ParallelDegreeDifferent || Difference.ParallelInstancesDifferent))
             {
                 // The parallel clause only joins the shared statement when nothing else is in it;

@@ -7,6 +7,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.Scripters.MViews;
 using ZalriLio.Oracle.Utils;
+using ZalriLio.Oracle.Common;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 {
@@ -32,7 +33,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 ZalriLio.Oracle.Utils.StringWriter sw;
                 // Storage is only scripted when it differs and the table storage option is on;
                 // otherwise the bare ALTER is the base.
-                if (Difference.Storage.ComparisonStatus == ComparisonStatus.Different && ScriptInfo.Options.HasStorageOption(Option.TableStorageProperties))
+                if (Difference.Storage.ComparisonStatus == ComparisonStatus.Different && ScriptInfo.Options.HasStorageOption(Option.IncludeAllStorage))
                 {
                         IList<string> storageAlter = ModifyTableStorageHelper.GetStorageAlter(
                             mviewLogAlterScript + " " , 

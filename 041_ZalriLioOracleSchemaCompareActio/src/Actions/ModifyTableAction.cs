@@ -63,7 +63,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             var table = Difference.ObjectInSource;
             // Only emitted when indexing differs, the source value is not None, and the Indexing
             // storage option is on.
-            if (Difference.PartitionIndexingDifferent && table.PartitionIndexing != PartitionIndexing.None && ScriptInfo.Options.HasStorageOption(Option.Indexing))
+            if (Difference.PartitionIndexingDifferent && table.PartitionIndexing != PartitionIndexing.None && ScriptInfo.Options.HasStorageOption(Option.IncludeStoragePartitioning))
                 yield return $"INDEXING {table.PartitionIndexing}";
         }
 
@@ -104,11 +104,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 tw.Append( source.Cache ? "CACHE " : "NOCACHE " );
 
             // Parallel settings are scripted here only when the Storage option is off.
-            if( !ScriptInfo.Options[Option.Storage] )
+            if( !ScriptInfo.Options[Option.IgnoreParallel] )
             {
                 if( Difference.ParallelDegreeDifferent || Difference.ParallelInstancesDifferent )
                 {
-                    tw.Append( Scripters.ParallelScripter.GetParallelClause( source.ParallelDegree, source.ParallelInstances, true ) );
+                    tw.Append( SchemaCompare.Scripters.ParallelScripter.GetParallelClause( source.ParallelDegree, source.ParallelInstances, true ) );
                     tw.Append( ' ' );
                 }
             }
@@ -120,7 +120,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
             // External table clauses are skipped when the ExternalOrganization option is on, or
             // when no external difference was detected.
-            if( !ScriptInfo.Options[Option.ExternalOrganization] && Difference.ExternalInformation != null && Difference.ExternalInformation.ComparisonStatus == ComparisonStatus.Different )
+            if( !ScriptInfo.Options[Option.IgnoreExternalTableLocation] && Difference.ExternalInformation != null && Difference.ExternalInformation.ComparisonStatus == ComparisonStatus.Different )
             {
                 if( Difference.ExternalInformation.ExternalAccessParametersDifferent )
                     tw.AppendFormat( "ACCESS PARAMETERS ({0}) ", source.ExternalInformation.ExternalAccessParameters );

@@ -422,7 +422,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 						continue;
 					// VARRAY columns take plain storage attributes under MODIFY VARRAY, not a full
 					// LOB storage clause.
-					if (lobDiff.ObjectInSource.LobType != LobType.VArray)
+					if (lobDiff.ObjectInSource.LobType != LobType.Varray)
 					{
 						string sql = StorageScripter.GetLobPartitionStorageSql(scriptInfo, new AlterLobPartition(lobDiff), true);
 						if (sql.Length > 0)

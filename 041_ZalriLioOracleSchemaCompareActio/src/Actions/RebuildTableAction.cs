@@ -91,7 +91,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             var columnLists = GetColumnSelectList(Difference);
             String selectList = columnLists.Item1, selectTargetList = columnLists.Item2;
 
-            var tableNameForRestoreData = ScriptInfo.Options[Option.UseQuotedIdentifiers] ? 
+            var tableNameForRestoreData = ScriptInfo.Options[Option.ExcludeTargetSchemaName] ? 
                 StringUtils.QualifyName(Difference.ObjectInTarget.Name) : 
                 Difference.ObjectInTarget.FullyQualifiedName;
 
@@ -110,7 +110,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             var tablescriptoptions = new ColReplTableScriptOptions(m_TempName, true, constraintsToExclude, GetColumnReplacements());
             sql.Add(TableScripter.GetTableBodyText(Difference.ObjectInSource, tablescriptoptions, ScriptInfo));
 
-            string tempTableFQN = ScriptInfo.Options[Option.UseQuotedIdentifiers]
+            string tempTableFQN = ScriptInfo.Options[Option.ExcludeTargetSchemaName]
                                   ? StringUtils.QualifyName(m_TempName)
                                   : StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, m_TempName);
             // External tables hold no rows to copy, so only the structure is rebuilt.
@@ -133,7 +133,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             // get their original names back.
             foreach (var kvp in tablescriptoptions.ConstraintScriptOptions.Constraints)
             {
-                var replacementQualifiedName = ScriptInfo.Options[Option.UseQuotedIdentifiers]
+                var replacementQualifiedName = ScriptInfo.Options[Option.ExcludeTargetSchemaName]
                                                    ? StringUtils.QualifyName(kvp.Key.Name)
                                                    : kvp.Key.FullyQualifiedName;
                 sql.Add(string.Format("ALTER TABLE {0} RENAME CONSTRAINT {1} TO {2}", 
@@ -154,7 +154,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     // choose to keep the generated name for this index.
                     if (generatedName != originalName && !ScriptInfo.UseGeneratedNameForIndex(StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, originalName)))
                     {
-                        var oldIndexName = ScriptInfo.Options[Option.UseQuotedIdentifiers]
+                        var oldIndexName = ScriptInfo.Options[Option.ExcludeTargetSchemaName]
                                                ? StringUtils.QualifyName(generatedName)
                                                : StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, generatedName);
                         sql.Add(string.Format("ALTER INDEX {0} RENAME TO {1}", oldIndexName, originalName));
@@ -172,7 +172,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             {
                 if (kvp.Key.Name != kvp.Value && !ScriptInfo.UseGeneratedNameForIndex(StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, kvp.Key.Name)))
                 {
-                    var oldIndexName = ScriptInfo.Options[Option.UseQuotedIdentifiers]
+                    var oldIndexName = ScriptInfo.Options[Option.ExcludeTargetSchemaName]
                                            ? StringUtils.QualifyName(kvp.Value)
                                            : StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, kvp.Value);
                     sql.Add(string.Format("ALTER INDEX {0} RENAME TO {1}", oldIndexName, kvp.Key.Name));
@@ -183,7 +183,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             // names back here.
             foreach (var kvp in tablescriptoptions.NestedTableScriptOptions.NestedTable)
             {
-                var oldTableName = ScriptInfo.Options[Option.UseQuotedIdentifiers] 
+                var oldTableName = ScriptInfo.Options[Option.ExcludeTargetSchemaName] 
                                         ? StringUtils.QualifyName(kvp.Value) 
                                         : StringUtils.BuildFullyQualifiedName(Difference.ObjectInTarget.Schema, kvp.Value);
                 sql.Add(string.Format("ALTER TABLE {0} RENAME TO {1}", oldTableName , StringUtils.QualifyName(kvp.Key.NestedTableName)));
@@ -191,7 +191,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
             // The log groups come from the current table when table schema changes are enabled
             // first, and from the new definition otherwise.
-            ITable logGroupTable = ScriptInfo.Options[Option.EnableTableSchemaChangesFirst]
+            ITable logGroupTable = ScriptInfo.Options[Option.IgnoreSupplementalLogGroups]
                                                ? Difference.ObjectInTarget
                                                : Difference.ObjectInSource;
             Region logGroupRegion = TableScripter.LogGroupRegion(logGroupTable, ScriptInfo);
@@ -291,7 +291,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                         c.ObjectInSource != null &&
                         !c.ObjectInSource.Hidden &&
                         (c.ObjectInSource.Expression == null || c.ObjectInTarget != null) &&
-                        (!c.ObjectInSource.Virtual || Scripters.Utils.IsNestedTable(c.ObjectInSource.Datatype) || c.ObjectInSource.Datatype.IsXML)
+                        (!c.ObjectInSource.Virtual || SchemaCompare.Scripters.Utils.IsNestedTable(c.ObjectInSource.Datatype) || c.ObjectInSource.Datatype.IsXML)
                     )
                 );
 

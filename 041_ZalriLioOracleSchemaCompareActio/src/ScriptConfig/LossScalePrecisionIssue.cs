@@ -59,7 +59,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig
 				// if their Oracle type is in the list below.
 				var characterType = targetColumnDatatype as Character;
 				if (characterType != null)
-					variable = characterType.Varying;
+					variable = characterType.OracleType == OracleType.Varchar2 || characterType.OracleType == OracleType.NVarchar2;
 				else if (targetColumnDatatype.OracleType == OracleType.LongRaw ||
 					targetColumnDatatype.OracleType == OracleType.Raw ||
 					targetColumnDatatype.OracleType == OracleType.VarChar ||
@@ -72,7 +72,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptConfig
 				// Variable-length targets get the repartitioning warning and fixed-length targets
 				// get the truncation warning.
 				warnings.Add(new Warning(
-					variable ? WarningType.DataSuccessfulRepartioning : WarningType.DataSuccessfulTruncation,
+					variable ? WarningType.PossibleDataTruncation : WarningType.CertainDataTruncation,
 					m_ColumnDifference.GetParent(),
 					m_ColumnDifference.ObjectInTarget,
 					DatatypeScripter.ScriptDatatype(sourceColumnDatatype)));

@@ -19,6 +19,8 @@ using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
 using Action = ZalriLio.Oracle.SchemaCompare.Actions.Actions.Action;
 using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
+using ZalriLio.Oracle.Common;
+using RegionCollection = ZalriLio.Oracle.SchemaCompare.Scripters.RegionCollection;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 {
@@ -229,7 +231,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				// Tablespace warnings are skipped for dropped tables and temporary tables. A
 				// changed storage type or a new table is checked in full from the source storage.
 				// Otherwise only the modified parts of the storage difference are checked.
-				if (state.Options.HasStorageOption(StorageOptions.SpecifyAllTablespaces) && diff.ComparisonStatus != ComparisonStatus.OnlyInTarget &&
+				if (state.Options.HasStorageOption(Option.IncludeStorageTablespace) && diff.ComparisonStatus != ComparisonStatus.OnlyInTarget &&
 					!(diff.ObjectInSource?.Temporary == true))
 				{
 					var tablespaces = new List<string>();
@@ -247,7 +249,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 						}
 					}
 				}
-				if (state.Options.HasStorageOption(StorageOptions.UpgradeRegardlessOfPartitioningType) &&
+				if (state.Options.HasStorageOption(Option.IncludeStoragePartitioning) &&
 					diff.ComparisonStatus != ComparisonStatus.OnlyInTarget &&
 					diff.ObjectInSource != null)
 				{
@@ -559,7 +561,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 					// Find function-based indexes on this table
 					foreach (var index in diff.Comparison.Indexes.Where(i =>
 						(i.ComparisonStatus == ComparisonStatus.Different || i.ComparisonStatus == ComparisonStatus.Equal)
-						 && i.ObjectInSource.IndexType == RelationalIndexType.FunctionBased && !i.IndexTypeDifferent
+						 && i.ObjectInSource.IndexType == RelationalIndexType.Function && !i.IndexTypeDifferent
 						 && i.ObjectInSource.Parent == diff.ObjectInSource))
 					{
 						var indexInTarget = index.ObjectInTarget;
@@ -686,7 +688,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 			// if we're keeping other tables in sync, then just write repeat
 			// statements for all the rows to maintain the order.
-			if (state.Options[ZalriLio.Oracle.SchemaCompare.ObjectModel.Option.IncludeTables]
+			if (state.Options[ZalriLio.Oracle.SchemaCompare.ObjectModel.Option.ForceColumnOrder]
 				&& t.ColumnOrderDifferent)
 				return true;
 
@@ -703,7 +705,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				return true;
 
 			// if ignoring external access stuff that shouldn't be an interfering difference
-			if (!state.Options[ZalriLio.Oracle.SchemaCompare.ObjectModel.Option.IgnoreExternalTableAccessInformation]
+			if (!state.Options[ZalriLio.Oracle.SchemaCompare.ObjectModel.Option.IgnoreExternalTableLocation]
 				&& t.ExternalInformation is var externalDiff && externalDiff?.ComparisonStatus == ComparisonStatus.Different && externalDiff.ExternalAccessDriverDifferent)
 			{
 				return true;
@@ -735,7 +737,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 
 				// Heap storage takes precedence. For an IOT the index segment carries the extent,
 				// freelist and LOB settings checked below.
-				ISegmentStorageDifference storageDiff = t.Storage.HeapTableStorageDifference ?? t.Storage.IotStorageDifference?.IndexStorage;
+				ISegmentStorageDifference storageDiff = (ISegmentStorageDifference)t.Storage.HeapTableStorageDifference ?? t.Storage.IotStorageDifference?.IndexStorage;
 				if (storageDiff != null)
 				{
 					if (NeedToRebuildSecurefileToBasicfile(storageDiff.LobPartitions))
