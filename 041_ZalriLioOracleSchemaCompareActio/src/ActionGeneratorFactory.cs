@@ -18,7 +18,18 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
 
             // Scans this assembly once per process; a second class carrying the same difference
             // type makes Dictionary.Add throw and the type initializer fail.
-            foreach (Type generatorType in Assembly.GetAssembly(typeof(ActionGeneratorFactory)).GetTypes())
+            Type[] types;
+            try
+            {
+                types = Assembly.GetAssembly(typeof(ActionGeneratorFactory)).GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // The assembly now also holds WPF types, which do not load where WPF is missing
+                // (Mono); the generators are among the types that do load.
+                types = Array.FindAll(e.Types, type => type != null);
+            }
+            foreach (Type generatorType in types)
             {
                 var attribute = (ActionGeneratorAttribute)Attribute.GetCustomAttribute(generatorType, typeof(ActionGeneratorAttribute));
                 if (attribute != null)

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 using ZalriLio.Oracle.Common;
+using ZalriLio.Oracle.SchemaCompare.Actions;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
@@ -33,6 +35,43 @@ namespace Backend.Tests
                 Assert.Equal(ComparisonStatus.Different, difference.ComparisonStatus);
                 Assert.True(difference.IncrementByDifferent);
                 Assert.False(difference.MaxValueDifferent);
+            }
+        }
+
+        [Fact]
+        public void SyncActionsScriptTheDeploymentInDependencyOrderWithWarnings()
+        {
+            var source = Database("source", 1);
+            source.DatabaseVersion = DatabaseVersion.TenG2;
+            source.Sequences.Add(new Sequence("HR", "INVOICE_SEQ", source) { IncrementBy = 1, MaxValue = 1000 });
+            source.Synonyms.Add(new Synonym("HR", "INVOICE_SYN", source) { TargetSchema = "HR", TargetName = "INVOICE_SEQ" });
+            source.Dependencies.Add(new ObjectReference(ObjectType.Synonym, "HR", "INVOICE_SYN"), new ObjectReference(ObjectType.Sequence, "HR", "INVOICE_SEQ"));
+            var target = Database("target", 10);
+            target.DatabaseVersion = DatabaseVersion.NineteenC;
+            target.Sequences.Add(new Sequence("HR", "OLD_SEQ", target) { IncrementBy = 1, MaxValue = 1000 });
+            using (var comparison = new DatabaseComparison(source, target, new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                // Generating before preparing is refused.
+                Assert.Throws<InvalidOperationException>(() => actions.GenerateActions());
+                actions.PrepareActions();
+                actions.GenerateActions();
+
+                var file = new System.IO.FileInfo(System.IO.Path.GetTempFileName());
+                actions.Script.SaveScript(file, System.Text.Encoding.UTF8);
+                var script = System.IO.File.ReadAllText(file.FullName);
+                file.Delete();
+                Assert.Equal(actions.Script.GetScript(), script);
+
+                // The synonym is created after the sequence it refers to; the extra sequence is dropped.
+                var createSequence = script.IndexOf("CREATE SEQUENCE hr.invoice_seq", StringComparison.Ordinal);
+                Assert.True(createSequence >= 0 && createSequence < script.IndexOf("SYNONYM hr.invoice_syn FOR hr.invoice_seq;", StringComparison.Ordinal));
+                Assert.Contains("DROP SEQUENCE hr.old_seq;", script);
+                Assert.Equal(ZalriLio.Oracle.SchemaCompare.Actions.Warnings.WarningType.DeprecatedOracleVersion, actions.Warnings.Single().WarningType);
             }
         }
     }
