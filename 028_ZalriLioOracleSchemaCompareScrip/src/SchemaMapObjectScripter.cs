@@ -38,7 +38,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 			StringBuilder mappedObjectText = new StringBuilder();
 
             //Using simple lexer since the source may not be valid source and hence the full lexer may fail.
-            using (SimpleSqlLexer src = new SimpleSqlLexer(source.GetEnumerator()))
+            using (SimpleSqlLexer src = new SimpleSqlLexer(source.GetEnumerator(), SqlLexerOptions.IncludeWhitespaceAndCommentTokens))
             {
             
                 // Tokens that are not copied must also consume the dot, which is why the skip
@@ -159,7 +159,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             StringBuilder mappedObjectText = new StringBuilder();
 
             //Using simple lexer since the source may not be valid source and hence the full lexer may fail.
-            using (SimpleSqlLexer src = new SimpleSqlLexer(source.GetEnumerator()))
+            using (SimpleSqlLexer src = new SimpleSqlLexer(source.GetEnumerator(), SqlLexerOptions.IncludeWhitespaceAndCommentTokens))
             {
 
                 while (src.MoveNext())

@@ -35,5 +35,20 @@ namespace Backend.Tests
         {
             Assert.Throws<ArgumentNullException>(() => new ScriptInformation(ScriptOptions.Default, null, DatabaseVersion.NineteenC, false));
         }
+
+        [Fact]
+        public void ObjectScripterScriptsASequenceAndObjectTextThroughTheSchemaMap()
+        {
+            var database = new SchemaCompareDatabase(new DatabaseIdentifierManual("localhost", "XE", false));
+            var sequence = new Sequence("HR", "ORDERS_SEQ", database) { IncrementBy = 5, MaxValue = 1000 };
+            var mapper = new DictionaryObjectMapper(new Dictionary<string, string> { { "HR", "HR_TEST" } });
+
+            var regions = ObjectScripter.ScriptObject(sequence, new ScriptInformation(new ScriptOptions(), mapper, DatabaseVersion.NineteenC, false));
+            Assert.StartsWith("CREATE SEQUENCE hr_test.orders_seq INCREMENT BY 5", regions.SelectMany(r => r.Statements).First());
+
+            // Schema names in object text are dropped when target schema names are excluded.
+            var text = SchemaMapObjectScripter.SchemaMapObjectText("SELECT e.id FROM HR.EMP e", new ScriptOptions { Option.ExcludeTargetSchemaName }, new Dictionary<string, string> { { "HR", "HR_TEST" } });
+            Assert.Equal("SELECT e.id FROM EMP e", text);
+        }
     }
 }
