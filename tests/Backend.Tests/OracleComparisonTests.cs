@@ -44,8 +44,11 @@ namespace Backend.Tests
             var source = Database("source", 1);
             source.DatabaseVersion = DatabaseVersion.TenG2;
             source.Sequences.Add(new Sequence("HR", "INVOICE_SEQ", source) { IncrementBy = 1, MaxValue = 1000 });
-            source.Synonyms.Add(new Synonym("HR", "INVOICE_SYN", source) { TargetSchema = "HR", TargetName = "INVOICE_SEQ" });
-            source.Dependencies.Add(new ObjectReference(ObjectType.Synonym, "HR", "INVOICE_SYN"), new ObjectReference(ObjectType.Sequence, "HR", "INVOICE_SEQ"));
+            // A_SYN refers to Z_SYN, which refers to the new sequence.
+            source.Synonyms.Add(new Synonym("HR", "A_SYN", source) { TargetSchema = "HR", TargetName = "Z_SYN" });
+            source.Synonyms.Add(new Synonym("HR", "Z_SYN", source) { TargetSchema = "HR", TargetName = "INVOICE_SEQ" });
+            source.Dependencies.Add(new ObjectReference(ObjectType.Synonym, "HR", "A_SYN"), new ObjectReference(ObjectType.Synonym, "HR", "Z_SYN"));
+            source.Dependencies.Add(new ObjectReference(ObjectType.Synonym, "HR", "Z_SYN"), new ObjectReference(ObjectType.Sequence, "HR", "INVOICE_SEQ"));
             var target = Database("target", 10);
             target.DatabaseVersion = DatabaseVersion.NineteenC;
             target.Sequences.Add(new Sequence("HR", "OLD_SEQ", target) { IncrementBy = 1, MaxValue = 1000 });
@@ -67,9 +70,10 @@ namespace Backend.Tests
                 file.Delete();
                 Assert.Equal(actions.Script.GetScript(), script);
 
-                // The synonym is created after the sequence it refers to; the extra sequence is dropped.
+                // Each object is created after the one it refers to; the extra sequence is dropped.
                 var createSequence = script.IndexOf("CREATE SEQUENCE hr.invoice_seq", StringComparison.Ordinal);
-                Assert.True(createSequence >= 0 && createSequence < script.IndexOf("SYNONYM hr.invoice_syn FOR hr.invoice_seq;", StringComparison.Ordinal));
+                var createZ = script.IndexOf("SYNONYM hr.z_syn FOR hr.invoice_seq;", StringComparison.Ordinal);
+                Assert.True(createSequence >= 0 && createSequence < createZ && createZ < script.IndexOf("SYNONYM hr.a_syn FOR hr.z_syn;", StringComparison.Ordinal));
                 Assert.Contains("DROP SEQUENCE hr.old_seq;", script);
                 Assert.Equal(ZalriLio.Oracle.SchemaCompare.Actions.Warnings.WarningType.DeprecatedOracleVersion, actions.Warnings.Single().WarningType);
             }
