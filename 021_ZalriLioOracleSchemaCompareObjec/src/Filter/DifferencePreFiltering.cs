@@ -7,6 +7,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
     using ZalriLio.Legacy.Serialization;
     using ZalriLio.Shared.Utils;
     using ZalriLio.Shared.Utils.ExtensionMethods;
+    using Aver = ZalriLio.DalbeBex.Engine.Aver;
     
     using Newtonsoft.Json;
     using Newtonsoft.Json.Serialization;
