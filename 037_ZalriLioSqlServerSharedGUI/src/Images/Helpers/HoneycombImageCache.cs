@@ -32,7 +32,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Images.Helpers
         /// </summary>
         public static Image GetImage(HoneycombImage icon, Hue hue)
         {
-            if(hue == Hue.DefaultHue)
+            if(hue == Hue.Original)
                 return GetImage(icon);
 
             var color = ColorFromHue(hue);

@@ -1,0 +1,58 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using ZalriLio.Honeycomb.Winforms.Drawing;
+using WpfBrush = System.Windows.Media.Brush;
+using WpfColor = System.Windows.Media.Color;
+using WpfSolidColorBrush = System.Windows.Media.SolidColorBrush;
+
+namespace ZalriLio.SqlServer.SharedGUI.Colors
+{
+    /// <summary>
+    /// Fonts, colours, brushes and pens of the difference viewers and grids. The source side is
+    /// blue and the target side red, as in the binary comparison.
+    /// </summary>
+    public static class UIColors
+    {
+        public static readonly Font NormalFont = HoneycombFonts.NormalFont;
+        public static readonly Font NormalFontMedium = new Font("Segoe UI", 10F, FontStyle.Regular);
+        public static readonly Font NormalFontLarge = new Font("Segoe UI", 12F, FontStyle.Regular);
+        public static readonly Font BoldFont = HoneycombFonts.BoldFont;
+        public static readonly Font BoldFontMedium = new Font("Segoe UI", 10F, FontStyle.Bold);
+        public static readonly Font BoldFontLarge = new Font("Segoe UI", 12F, FontStyle.Bold);
+        public static readonly Font BoldGroupingFont = HoneycombFonts.BoldFont;
+
+        public static readonly Color SourceDifferenceLineBackgroundColor = HoneycombColors.Blue1;
+        public static readonly Color TargetDifferenceLineBackgroundColor = HoneycombColors.Red1;
+        public static readonly Color SourceDifferenceBackgroundColor = HoneycombColors.Blue3;
+        public static readonly Color TargetDifferenceBackgroundColor = HoneycombColors.Red3;
+        public static readonly Color OnlyInXHatchColor = HoneycombColors.Gray3;
+        public static readonly Color GridLineColor = HoneycombColors.Gray2;
+        public static readonly Color DisabledTextColor = HoneycombColors.Gray4;
+        public static readonly Color HighlightForeground = HoneycombColors.Black;
+        public static readonly Color DiffPaneHighlightColor = HoneycombColors.Yellow1;
+
+        public static readonly Brush SourceDifferenceLineBackgroundBrush = new SolidBrush(SourceDifferenceLineBackgroundColor);
+        public static readonly Brush TargetDifferenceLineBackgroundBrush = new SolidBrush(TargetDifferenceLineBackgroundColor);
+        public static readonly Brush DiffPaneHighlightBrush = new SolidBrush(DiffPaneHighlightColor);
+        public static readonly Brush DetailedDiffHighlightBrush = new SolidBrush(HoneycombColors.Yellow2);
+        public static readonly Brush LineNumberBrush = new SolidBrush(HoneycombColors.Gray5);
+        public static readonly Brush ScrollbarDifferenceBrush = new SolidBrush(HoneycombColors.Blue4);
+        public static readonly Brush ScrollbarGroupDifferenceBrush = new SolidBrush(HoneycombColors.Gray5);
+        public static readonly Brush ScrollbarGroupNoDifferenceBrush = new SolidBrush(HoneycombColors.Gray2);
+
+        public static readonly Pen DiffPaneLinePen = new Pen(HoneycombColors.Gray3);
+
+        /// <summary>Diagonal hatching of the fill colour over the mask colour, for lines only one side has.</summary>
+        public static Brush CreateHatchBrush(Color fill, Color mask)
+        {
+            return new HatchBrush(HatchStyle.WideUpwardDiagonal, fill, mask);
+        }
+
+        /// <summary>The same colour as a WPF brush; brushes other than solid ones give transparent.</summary>
+        public static WpfBrush ToWpfBrush(Brush brush)
+        {
+            var color = (brush as SolidBrush)?.Color ?? Color.Transparent;
+            return new WpfSolidColorBrush(WpfColor.FromArgb(color.A, color.R, color.G, color.B));
+        }
+    }
+}
