@@ -6,6 +6,7 @@ using ZalriLio.Compare.CommonUI.Interfaces;
 using ZalriLio.Compare.CommonUI.Interfaces.ApplicationService;
 using ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService;
 using ZalriLio.Compare.CommonUI.Interfaces.ProjectService;
+using ZalriLio.DalbeBex.Engine.IO;
 using ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands;
 using Ninject;
 
