@@ -1,11 +1,12 @@
 using System.Collections;
 using System.Linq;
+using ZalriLio.SQLDataGenerator.Generators.List;
 using ZalriLio.SQLDataGenerator.Generators.Number.Distribution;
 using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25, job 3: 078's number distributions yield values inside the column's range.</summary>
+    /// <summary>Issue 25, job 3: 078's number distributions and weighted list.</summary>
     public class DataGenerator3Tests
     {
         [Fact]
@@ -22,6 +23,15 @@ namespace Backend.Tests
         public void AMinimumAboveTheMaximumYieldsNoValues()
         {
             Assert.Empty(((IEnumerable) new UniformEnumerator(false, 20, 10, 7)).Cast<double>());
+        }
+
+        [Fact]
+        public void AWeightedListGivesEachItemARangeAsWideAsItsWeight()
+        {
+            var items = new WeightedListItems { new WeightedListItem("red", 2), new WeightedListItem("blue", 3) };
+
+            Assert.Equal(5, items.DeriveCalcValues());
+            Assert.Equal(new[] { 0, 2, 2, 5 }, new[] { items[0].RelativeWeightMin, items[0].RelativeWeightMax, items[1].RelativeWeightMin, items[1].RelativeWeightMax });
         }
     }
 }

@@ -50,7 +50,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.List
             AddTypes(formatter);
 
 
-            formatter.Write("WeightedListOfItems", List);
+            formatter.Write("WeightedListOfItems", (System.Collections.IList) List);
         }
 
         public int Version
