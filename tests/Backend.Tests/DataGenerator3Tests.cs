@@ -6,19 +6,10 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25, job 3: 078's number distributions and weighted list.</summary>
+    /// <summary>Issue 25, job 3: 078's uniform distribution refuses a reversed range; the weighted list's ranges (the unique uniform
+    /// case and the regex engine are in DataGeneratorTests).</summary>
     public class DataGenerator3Tests
     {
-        [Fact]
-        public void AUniqueUniformDistributionYieldsDistinctValuesInsideItsRange()
-        {
-            var values = ((IEnumerable) new UniformEnumerator(true, 10, 20, 7, 50)).Cast<double>().ToList();
-
-            Assert.Equal(50, values.Count);
-            Assert.Equal(50, values.Distinct().Count());
-            Assert.All(values, v => Assert.InRange(v, 10, 20));
-        }
-
         [Fact]
         public void AMinimumAboveTheMaximumYieldsNoValues()
         {
