@@ -13,7 +13,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// <see cref="IDmvModel"/>, into the objects of a <see cref="Database"/>. Populated: schemas,
     /// users, roles and their members, tables with their columns, views with their columns, stored
     /// procedures, functions (with the columns of table-valued ones), synonyms, the module texts
-    /// and the object dependencies. Indexes, keys, constraints, defaults, rules, types and the
+    /// and the object dependencies; the relational indexes (primary keys and unique constraints
+    /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
+    /// and views. XML, spatial and statistics indexes, bound defaults, rules, types, DDL
+    /// triggers, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
     public sealed class DatabaseFactory : IDatabaseFactory
@@ -162,7 +165,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateHeader();
             PopulateObjectOwners();
             PopulateTables(popOptions);
+            PopulateIndexes();
+            PopulateForeignKeys();
+            PopulateCheckConstraints();
             PopulateViews(popOptions);
+            PopulateTriggers();
             PopulateProcedures();
             PopulateFunctions(popOptions);
             PopulateSynonyms();
@@ -180,6 +187,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateHeader();
             PopulateSchemas();
             PopulateTables(popOptions);
+            PopulateIndexes();
+            PopulateForeignKeys();
             PopulateViews(popOptions);
             m_Database.DependenciesGraph = m_Database.DependenciesBuilder.CreateGraph(m_Database);
         }
@@ -291,6 +300,100 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 var field = CreateField(result);
                 field.TableOrView = table;
                 table.Fields.Add(field);
+            }
+        }
+
+        /// <summary>
+        /// The relational indexes of tables, one query row per index column (key columns in key
+        /// order, then the included ones).
+        /// </summary>
+        private void PopulateIndexes()
+        {
+            var rows = DMVModel.Index().Where(r => !r.Xml && !r.Statistics && !r.SpatialIndexType.HasValue);
+            foreach (var group in rows.GroupBy(r => new { r.ParentObjectId, r.Indexid }))
+            {
+                var table = m_Database.Tables.GetTableFromID(group.Key.ParentObjectId);
+                var first = group.First();
+                if (table == null || table.Indexes.ContainsKey(first.IndexName))
+                    continue;
+                var index = new RelationalIndex(table, first.IndexName, first.IsSystemNamed, CaseSensitive)
+                {
+                    Database = m_Database,
+                    SysobjectID = first.ObjectID,
+                    FileGroup = first.FileGroup,
+                    IsDisabled = first.IsDisabled,
+                    Clustered = first.Clustered,
+                    Unique = first.Unique,
+                    PrimaryKey = first.Primary,
+                    UniqueConstraint = first.UniqueConstraint,
+                    Columnstore = first.Columnstore,
+                    Filter = first.FilterDefinition
+                };
+                foreach (var column in group.OrderBy(c => c.Included).ThenBy(c => c.KeyOrdinal))
+                {
+                    var field = table.Fields[column.ColumnName];
+                    if (field != null && !index.Fields.ContainsKey(column.ColumnName))
+                        index.Fields.Add(new Model.IndexField(field) { Included = column.Included, Descending = column.Descending });
+                }
+                table.Indexes.Add(index);
+            }
+        }
+
+        /// <summary>
+        /// One query row per column pair of a key; the referenced table is found by name, so a
+        /// key to a table that was not read keeps no referenced columns.
+        /// </summary>
+        private void PopulateForeignKeys()
+        {
+            foreach (var group in DMVModel.ExecuteSqlKey().GroupBy(r => r.ObjectID))
+            {
+                var first = group.First();
+                var table = m_Database.Tables[first.TableOwner, first.TableName];
+                if (table == null)
+                    continue;
+                var key = new ForeignKey(table, first.ConstraintName, first.IsSystemNamed, CaseSensitive)
+                {
+                    Database = m_Database,
+                    SysobjectID = first.ObjectID,
+                    ReferencedTable = m_Database.Tables[first.ReferencedTableOwner, first.ReferencedTableName],
+                    ReferencedFieldNames = group.Select(r => r.ReferencedFieldName).ToList(),
+                    DeleteAction = (ReferentialAction)first.DeleteReferentialAction,
+                    UpdateAction = (ReferentialAction)first.UpdateReferentialAction,
+                    NoCheck = first.WithNoCheck,
+                    Disabled = first.Disabled,
+                    NotForReplication = first.IsNotForReplication
+                };
+                key.Fields = group.Select(r => table.Fields[r.FieldName]).Where(f => f != null).ToList();
+                if (key.ReferencedTable != null)
+                    key.ReferencedFields = key.ReferencedFieldNames.Select(n => key.ReferencedTable.Fields[n]).Where(f => f != null).ToList();
+                table.ForeignKeys.Add(key);
+                m_Database.ForeignKeys.Add(key);
+            }
+        }
+
+        /// <summary>
+        /// A column-level check constraint names its column; a table-level one has none.
+        /// </summary>
+        private void PopulateCheckConstraints()
+        {
+            foreach (var result in DMVModel.Constraint())
+            {
+                var table = m_Database.Tables[result.TableOwner, result.TableName];
+                if (table == null)
+                    continue;
+                var constraint = new CheckConstraint(result.ConstraintName, result.IsSystemNamed, CaseSensitive)
+                {
+                    Table = table,
+                    SysobjectID = result.SysobjectID,
+                    Text = result.Text,
+                    NoCheck = result.NoCheck,
+                    Disabled = result.Disabled,
+                    NotForReplication = result.NotForReplication
+                };
+                var field = string.IsNullOrEmpty(result.ColumnName) ? null : table.Fields[result.ColumnName];
+                if (field != null)
+                    constraint.Fields.Add(field);
+                table.CheckConstraints.Add(constraint);
             }
         }
 
@@ -417,6 +520,34 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 if (result.Collation != null)
                     field.Collation = result.Collation;
                 view.Fields.Add(field);
+            }
+        }
+
+        /// <summary>
+        /// DML triggers, on the table or view they belong to (read before them); the text is kept
+        /// under the trigger's id.
+        /// </summary>
+        private void PopulateTriggers()
+        {
+            foreach (var result in DMVModel.Trigger())
+            {
+                ViewTableSuperClass parent = m_Database.Tables.GetTableFromID(result.ParentID);
+                if (parent == null)
+                    parent = m_Database.Views.FirstOrDefault(v => v.SysobjectID == result.ParentID);
+                if (parent == null)
+                    continue;
+                var trigger = new Trigger(parent, result.SchemaName ?? result.TriggerOwner, result.TriggerName, result.ID, CaseSensitive)
+                {
+                    Database = m_Database,
+                    TextID = result.ID,
+                    AnsiNullsOn = result.AnsiNullsOn,
+                    QuotedIdentifierOn = result.QuotedIdentifierOn,
+                    Encrypted = result.Encrypted,
+                    IsDisabled = result.IsDisabled,
+                    CLRObject = !string.IsNullOrEmpty(result.AssemblyMethod)
+                };
+                parent.Triggers.Add(trigger);
+                m_Database.Triggers.Add(trigger);
             }
         }
 
