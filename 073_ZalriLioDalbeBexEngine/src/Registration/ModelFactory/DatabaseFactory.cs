@@ -15,7 +15,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// procedures, functions (with the columns of table-valued ones), synonyms, the module texts
     /// and the object dependencies; the relational indexes (primary keys and unique constraints
     /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
-    /// and views. XML, spatial and statistics indexes, bound defaults, rules, types, DDL
+    /// and views; defaults and rules, and the columns they are bound to. XML, spatial and
+    /// statistics indexes, types, DDL
     /// triggers, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
@@ -164,6 +165,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         {
             PopulateHeader();
             PopulateObjectOwners();
+            PopulateDefaultsAndRules();
             PopulateTables(popOptions);
             PopulateIndexes();
             PopulateForeignKeys();
@@ -304,6 +306,18 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         }
 
         /// <summary>
+        /// Bound (CREATE DEFAULT and CREATE RULE) objects, with their text; read before the
+        /// columns that use them.
+        /// </summary>
+        private void PopulateDefaultsAndRules()
+        {
+            foreach (var result in DMVModel.Default())
+                m_Database.Defaults.Add(new Default(result.DefaultOwner, result.DefaultName, result.DefaultId, CaseSensitive) { Database = m_Database, Text = result.Text });
+            foreach (var result in DMVModel.Rule())
+                m_Database.Rules.Add(new Rule(result.RuleOwner, result.RuleName, result.ID, CaseSensitive) { Database = m_Database, Text = result.Text });
+        }
+
+        /// <summary>
         /// The relational indexes of tables, one query row per index column (key columns in key
         /// order, then the included ones).
         /// </summary>
@@ -430,6 +444,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 field.IdentityCurrent = result.IdentityCurrent;
                 field.IdentityIncrement = result.IdentityIncrement ?? 0;
             }
+            if (result.IsBoundDefault && !string.IsNullOrEmpty(result.DefaultName))
+                field.Default = m_Database.Defaults?[result.DefaultSchemaName, result.DefaultName];
+            if (!string.IsNullOrEmpty(result.RuleName))
+                field.Rule = m_Database.Rules?[result.RuleSchemaName, result.RuleName];
             if (!string.IsNullOrEmpty(result.DRIDefaultName))
             {
                 field.DRIDefault = result.DRIDefaultName;
