@@ -55,10 +55,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             return new DatabaseFactory(model, database, options, collectDependencyStacks);
         }
 
-        private static DatabaseFactory ForBackup(string connectionString, Database database, Options options, IDmvModelFactory factory)
+        private static DatabaseFactory ForBackup(string connectionString, Database database, Options options, IDmvModelFactory factory, bool collectDependencyStacks)
         {
             var model = (factory ?? new DmvModelFactory()).FromBackup(connectionString, options, database, database.TemporaryFileManager);
-            return new DatabaseFactory(model, database, options, false);
+            return new DatabaseFactory(model, database, options, collectDependencyStacks);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
 
         internal static void RegisterFromBackup(Database database, string connectionString, Options options, IDmvModelFactory factory, bool collectDependencyStacks)
         {
-            Register(ForBackup(connectionString, database, options, factory), options, false);
+            Register(ForBackup(connectionString, database, options, factory, collectDependencyStacks), options, false);
         }
 
         internal static void RegisterFromLiveForDataCompare(Database database, LiveConnectionInstructions connectionDetails, Options options, IDmvModelFactory factory)
@@ -85,7 +85,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
 
         internal static void RegisterFromBackupForDataCompare(Database database, string connectionString, Options options, IDmvModelFactory factory)
         {
-            Register(ForBackup(connectionString, database, options, factory), options, true);
+            Register(ForBackup(connectionString, database, options, factory, false), options, true);
         }
 
         /// <summary>
