@@ -15,9 +15,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// procedures, functions (with the columns of table-valued ones), synonyms, the module texts
     /// and the object dependencies; the relational indexes (primary keys and unique constraints
     /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
-    /// and views; defaults and rules, and the columns they are bound to. XML, spatial and
-    /// statistics indexes, types, DDL
-    /// triggers, extended properties, permissions and the
+    /// and views; defaults and rules, and the columns they are bound to; alias and CLR
+    /// user-defined types; DDL triggers (without their event list). XML, spatial and statistics
+    /// indexes, table types, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
     public sealed class DatabaseFactory : IDatabaseFactory
@@ -166,6 +166,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateHeader();
             PopulateObjectOwners();
             PopulateDefaultsAndRules();
+            PopulateUserDefinedTypes();
             PopulateTables(popOptions);
             PopulateIndexes();
             PopulateForeignKeys();
@@ -175,6 +176,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateProcedures();
             PopulateFunctions(popOptions);
             PopulateSynonyms();
+            PopulateDdlTriggers();
             PopulateComments(popOptions);
             if ((popOptions & DBPopulationOptions.ExcludeObjectDependencies) == 0)
                 PopulateDependencies();
@@ -315,6 +317,33 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 m_Database.Defaults.Add(new Default(result.DefaultOwner, result.DefaultName, result.DefaultId, CaseSensitive) { Database = m_Database, Text = result.Text });
             foreach (var result in DMVModel.Rule())
                 m_Database.Rules.Add(new Rule(result.RuleOwner, result.RuleName, result.ID, CaseSensitive) { Database = m_Database, Text = result.Text });
+        }
+
+        /// <summary>
+        /// Alias types and CLR types; table types (which need their table) are not read here.
+        /// </summary>
+        private void PopulateUserDefinedTypes()
+        {
+            foreach (var result in DMVModel.Udt())
+            {
+                if (result.IsTableType)
+                    continue;
+                var type = new UserDefinedType(result.UDTSchema ?? result.UDTOwner, result.UDTName, CaseSensitive)
+                {
+                    Database = m_Database,
+                    BaseTypeName = result.BaseType,
+                    AllowNulls = result.AllowNulls,
+                    Length = result.Length,
+                    Precision = result.Precision,
+                    Scale = result.Scale,
+                    SqlType = result.IsAssemblyType ? SqlType.ClrType : GetSqlType(result.BaseType),
+                    CLRObject = result.IsAssemblyType,
+                    AssemblyClass = result.AssemblyClass,
+                    Default = string.IsNullOrEmpty(result.DefaultName) ? null : m_Database.Defaults?[result.DefaultOwner, result.DefaultName],
+                    Rule = string.IsNullOrEmpty(result.RuleName) ? null : m_Database.Rules?[result.RuleOwner, result.RuleName]
+                };
+                m_Database.UserDefinedTypes.Add(type);
+            }
         }
 
         /// <summary>
@@ -652,6 +681,34 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     ReferencedName = result.BaseObjectName
                 };
                 m_Database.Synonyms.Add(synonym);
+            }
+        }
+
+        /// <summary>
+        /// Database-level DDL triggers; their text is kept under the trigger's id.
+        /// </summary>
+        private void PopulateDdlTriggers()
+        {
+            foreach (var result in DMVModel.DdlTrigger())
+            {
+                var trigger = new DdlTrigger(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.DdlTriggerName,
+                    ID = result.TriggerID,
+                    TextID = result.TriggerID,
+                    IsDisabled = result.IsDisabled,
+                    InsteadOf = result.InsteadOf,
+                    AnsiNullsOn = result.AnsiNulls,
+                    QuotedIdentifierOn = result.QuotedIdentifier,
+                    Encrypted = result.Encrypted,
+                    CLRObject = !string.IsNullOrEmpty(result.AssemblyMethod),
+                    AssemblyNameFromDeserialization = result.Assembly,
+                    AssemblyClass = result.AssemblyClass,
+                    AssemblyMethod = result.AssemblyMethod,
+                    ExecuteAsFromScripts = result.ExecuteAs
+                };
+                m_Database.DdlTriggers.Add(trigger);
             }
         }
 
