@@ -184,7 +184,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         }
 
         /// <summary>
-        /// What comparing data needs: the schemas, the tables and views and their columns.
+        /// What comparing data needs: the schemas, the tables and views with their columns and
+        /// keys, and the view texts (through the data-compare comment query).
         /// </summary>
         public void LightWeightPopulate(DBPopulationOptions popOptions)
         {
@@ -194,6 +195,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateIndexes();
             PopulateForeignKeys();
             PopulateViews(popOptions);
+            PopulateComments(popOptions);
             m_Database.DependenciesGraph = m_Database.DependenciesBuilder.CreateGraph(m_Database);
         }
 
@@ -206,6 +208,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         }
 
         private bool CaseSensitive => m_Database.CaseSensitive;
+
+        private List<FieldQueryResult> m_FieldResults;
+
+        // The column query serves tables and table-valued functions; it is run once.
+        private IEnumerable<FieldQueryResult> FieldResults => m_FieldResults ?? (m_FieldResults = DMVModel.Field().ToList());
 
         private void PopulateSchemas()
         {
@@ -281,6 +288,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     continue;
                 if (result.IsMemoryOptimized && (popOptions & DBPopulationOptions.ExcludeMemoryOptimizedTables) != 0)
                     continue;
+                // A partitioned table has a row per partition; the first makes the table.
+                if (m_Database.Tables.GetTableFromID(result.ID) != null)
+                    continue;
                 var table = new Table(result.SchemaName ?? result.Owner, result.Name, result.ID, CaseSensitive)
                 {
                     Database = m_Database,
@@ -296,7 +306,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
 
             // The column query also returns the columns of table-valued functions and table types;
             // those of tables are matched here by the parent's object id.
-            foreach (var result in DMVModel.Field())
+            foreach (var result in FieldResults)
             {
                 var table = m_Database.Tables.GetTableFromID(result.CacheKey);
                 if (table == null)
@@ -657,7 +667,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             }
 
             // The columns a table-valued function returns come with the table columns.
-            foreach (var result in DMVModel.Field())
+            foreach (var result in FieldResults)
             {
                 Function function;
                 if (!functions.TryGetValue(result.CacheKey, out function) || function.ReturnFields == null)
