@@ -16,7 +16,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// and the object dependencies; the relational indexes (primary keys and unique constraints
     /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
     /// and views; defaults and rules, and the columns they are bound to; alias and CLR
-    /// user-defined types; DDL triggers (without their event list). XML, spatial and statistics
+    /// user-defined types; DDL triggers (without their event list); sequences. XML, spatial and statistics
     /// indexes, table types, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
@@ -177,6 +177,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateFunctions(popOptions);
             PopulateSynonyms();
             PopulateDdlTriggers();
+            PopulateSequences();
             PopulateComments(popOptions);
             if ((popOptions & DBPopulationOptions.ExcludeObjectDependencies) == 0)
                 PopulateDependencies();
@@ -691,6 +692,35 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     ReferencedName = result.BaseObjectName
                 };
                 m_Database.Synonyms.Add(synonym);
+            }
+        }
+
+        private void PopulateSequences()
+        {
+            foreach (var result in DMVModel.Sequence())
+            {
+                var sequence = new Sequence(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.Name,
+                    Owner = result.Owner,
+                    Authorization = result.Authorization,
+                    SysobjectID = result.SysobjectID,
+                    TypeName = result.TypeName,
+                    TypeSchemaName = result.TypeSchemaName,
+                    Precision = result.Precision,
+                    Scale = result.Scale,
+                    Start = result.Start,
+                    Increment = result.Increment,
+                    MinValue = result.MinValue,
+                    MaxValue = result.MaxValue,
+                    IsCycling = result.IsCycling,
+                    IsCached = result.IsCached,
+                    CacheSize = result.CacheSize,
+                    CurrentValue = result.CurrentValue,
+                    IsExhausted = result.IsExhausted
+                };
+                m_Database.Sequences.Add(sequence);
             }
         }
 
