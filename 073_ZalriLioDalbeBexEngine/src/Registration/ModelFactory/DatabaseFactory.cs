@@ -16,7 +16,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// and the object dependencies; the relational indexes (primary keys and unique constraints
     /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
     /// and views; defaults and rules, and the columns they are bound to; alias and CLR
-    /// user-defined types; DDL triggers (without their event list); sequences. XML, spatial and statistics
+    /// user-defined types; XML schema collections, and the columns typed by them; DDL triggers
+    /// (without their event list); sequences. XML, spatial and statistics
     /// indexes, table types, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
@@ -167,6 +168,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateObjectOwners();
             PopulateDefaultsAndRules();
             PopulateUserDefinedTypes();
+            PopulateXmlSchemaCollections();
             PopulateTables(popOptions);
             PopulateIndexes();
             PopulateForeignKeys();
@@ -484,6 +486,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 field.IdentityCurrent = result.IdentityCurrent;
                 field.IdentityIncrement = result.IdentityIncrement ?? 0;
             }
+            if (!string.IsNullOrEmpty(result.XMLCollection))
+                field.XmlSchemaCollection = m_Database.XmlSchemaCollections?[result.XMLCollectionSchemaName, result.XMLCollection];
             if (result.IsBoundDefault && !string.IsNullOrEmpty(result.DefaultName))
                 field.Default = m_Database.Defaults?[result.DefaultSchemaName, result.DefaultName];
             if (!string.IsNullOrEmpty(result.RuleName))
@@ -692,6 +696,26 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     ReferencedName = result.BaseObjectName
                 };
                 m_Database.Synonyms.Add(synonym);
+            }
+        }
+
+        /// <summary>
+        /// The collections, with their schema documents kept in the database's XML schema store
+        /// under the collection's id.
+        /// </summary>
+        private void PopulateXmlSchemaCollections()
+        {
+            foreach (var result in DMVModel.XmlCollection())
+            {
+                var collection = new XmlSchemaCollection(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.Name,
+                    Owner = result.SchemaName ?? result.Owner,
+                    ID = result.ObjectId
+                };
+                m_Database.XMLSchemaData.StoreBlob(result.ObjectId, result.Document);
+                m_Database.XmlSchemaCollections.Add(collection);
             }
         }
 
