@@ -17,7 +17,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
     /// and views; defaults and rules, and the columns they are bound to; alias and CLR
     /// user-defined types; XML schema collections, and the columns typed by them; DDL triggers
-    /// (without their event list); sequences. XML, spatial and statistics
+    /// (without their event list); sequences; full-text catalogs, and the tables and views that
+    /// use them (without their key index). XML, spatial and statistics
     /// indexes, table types, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
@@ -169,6 +170,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             PopulateDefaultsAndRules();
             PopulateUserDefinedTypes();
             PopulateXmlSchemaCollections();
+            PopulateFullTextCatalogs();
             PopulateTables(popOptions);
             PopulateIndexes();
             PopulateForeignKeys();
@@ -302,7 +304,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     FullTextFileGroup = result.FullTextFileGroup,
                     IsMemoryOptimized = result.IsMemoryOptimized,
                     IsNode = result.IsNode,
-                    IsEdge = result.IsEdge
+                    IsEdge = result.IsEdge,
+                    CatalogUsedForFullTextIndex = CatalogNamed(result.FullTextCatalogName)
                 };
                 m_Database.Tables.Add(table);
             }
@@ -550,7 +553,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     Encrypted = result.Encrypted,
                     SchemaBound = result.SchemaBound,
                     LastModified = result.LastModified,
-                    FullTextFileGroup = result.FullTextFileGroup
+                    FullTextFileGroup = result.FullTextFileGroup,
+                    CatalogUsedForFullTextIndex = CatalogNamed(result.FullTextCatalogName)
                 };
                 // The definition is kept in the comments under the view's own id.
                 view.TextID = view.SysobjectID;
@@ -717,6 +721,28 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 m_Database.XMLSchemaData.StoreBlob(result.ObjectId, result.Document);
                 m_Database.XmlSchemaCollections.Add(collection);
             }
+        }
+
+        private void PopulateFullTextCatalogs()
+        {
+            foreach (var result in DMVModel.Catalog())
+            {
+                var catalog = new FullTextCatalog(result.Name, CaseSensitive)
+                {
+                    Database = m_Database,
+                    Owner = result.Owner,
+                    IsDefault = result.IsDefault,
+                    IsAccentSensitive = result.IsAccentSensitive,
+                    FileGroup = result.DataSpace,
+                    Path = result.Path
+                };
+                m_Database.FullTextCatalogs.Add(catalog);
+            }
+        }
+
+        private FullTextCatalog CatalogNamed(string name)
+        {
+            return string.IsNullOrEmpty(name) ? null : m_Database.FullTextCatalogs?[name];
         }
 
         private void PopulateSequences()
