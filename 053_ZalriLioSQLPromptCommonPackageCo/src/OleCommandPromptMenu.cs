@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
+using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands

@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
+using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting.CrashReport;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options
 {

@@ -97,3 +97,15 @@ namespace ZalriLio.SQLPrompt.UsageReporting.ErrorReporting.UI
         IErrorReportingUI Create(string errorMessage, string description, string emailAddress);
     }
 }
+
+namespace ZalriLio.SQLPrompt.UsageReporting.ErrorReporting.CrashReport
+{
+    /// <summary>
+    /// What a crash report would carry besides the exception: the script of the active editor,
+    /// kept current by EditorWindowController. Reports stay on this machine.
+    /// </summary>
+    public static class ExceptionReportingController
+    {
+        public static ZalriLio.SqlPrompt.Metadata.Script.IScriptProvider ScriptProvider { get; set; }
+    }
+}

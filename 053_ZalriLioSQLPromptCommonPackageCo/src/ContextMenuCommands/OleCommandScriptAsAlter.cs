@@ -3,6 +3,7 @@ using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SqlPrompt.Metadata.Commands;
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands

@@ -3,6 +3,7 @@ using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
 using ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable;
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ObjectExplorerCommands

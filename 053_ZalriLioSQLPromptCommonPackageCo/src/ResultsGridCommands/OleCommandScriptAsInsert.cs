@@ -4,6 +4,7 @@ using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands
