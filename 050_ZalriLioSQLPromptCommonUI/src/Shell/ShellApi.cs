@@ -57,6 +57,14 @@ namespace ZalriLio.SqlPrompt.Shell.Api
         void ExecuteCommand(string commandName);
     }
 
+    /// <summary>
+    /// The host's service provider: a service by its service type, as the interface asked for.
+    /// </summary>
+    public interface IServiceProviderWrapper
+    {
+        object GetService(System.Type serviceType, System.Type interfaceType);
+    }
+
     public interface IServiceSource
     {
         void OpenFile(string path, string caption, int line, int column);
