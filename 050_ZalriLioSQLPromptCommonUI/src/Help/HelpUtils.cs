@@ -1,5 +1,6 @@
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SqlPrompt.Core.Utils;
+using ZalriLio.SqlPrompt.Metadata;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Help
 {

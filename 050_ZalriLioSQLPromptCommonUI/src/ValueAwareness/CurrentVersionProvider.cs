@@ -1,5 +1,6 @@
 using System;
 using ZalriLio.SqlPrompt.Core.Utils;
+using ZalriLio.SqlPrompt.Metadata;
 
 namespace ZalriLio.SQLPrompt.CommonUI.ValueAwareness
 {

@@ -2,6 +2,8 @@ using System;
 using Microsoft.Win32;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Core.Utils;
+using ZalriLio.SqlPrompt.Metadata;
+using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Forms.Errors

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using ZalriLio.SQLPrompt.CommonUI.ToolWindow;
 using ZalriLio.SqlPrompt.Core.ToolWindow;
 using ZalriLio.SqlPrompt.Core.Utils;
+using ZalriLio.SqlPrompt.Metadata;
 
 namespace ZalriLio.SQLPrompt.CommonUI.ValueAwareness.Welcome;
 

@@ -1,0 +1,19 @@
+using System.Reflection;
+using ZalriLio.SQLPrompt.CommonUI.Utils;
+
+namespace ZalriLio.SqlPrompt.Core.Utils
+{
+    /// <summary>
+    /// Reads fields and properties of the host's objects by name, public or not.
+    /// </summary>
+    public static class ReflectionExtensions
+    {
+        public static T GetFieldValue<T>(this object instance, string field) => ReflectionUtils.GetFieldValue<T>(instance, field);
+
+        public static T GetPropertyValue<T>(this object instance, string property)
+        {
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            return (T)instance.GetType().GetProperty(property, flags).GetValue(instance);
+        }
+    }
+}
