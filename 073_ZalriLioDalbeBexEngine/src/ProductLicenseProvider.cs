@@ -55,7 +55,7 @@ internal sealed class ProductLicenseProvider : System.ComponentModel.LicenseProv
 		    	// stick a load from file resolver in
 				System.AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(this.AssemblyResolve);
 		    	
-		    	lic = LicenseLoader.CreateLicense(type, instance, allowExceptions);
+		    	lic = LicenseLoader.CheckLicence(type, instance, allowExceptions);
 		    
 				if (lic != null)
 					context.SetSavedLicenseKey(type, lic.LicenseKey);
@@ -77,7 +77,7 @@ internal sealed class ProductLicenseProvider : System.ComponentModel.LicenseProv
 			{
 				try
 				{
-					lic = LicenseLoader.CreateLicense(type, instance, allowExceptions);
+					lic = LicenseLoader.CheckLicence(type, instance, allowExceptions);
 				}
 				catch (System.ComponentModel.LicenseException)
 				{

@@ -1,20 +1,49 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Runtime.Serialization;
 using Xunit;
+using ZalriLio.Shared.Utils.IO;
 using ZalriLio.SQLPackager.Engine;
 
 namespace Backend.Tests
 {
     /// <summary>
-    /// The packager's batch splitting (job 1's first step): the script's lines, read as one text,
-    /// are cut by the SQL parser at each statement and each GO.
+    /// The packager. Its constructor checks the licence (in force: no licence is had here), so the
+    /// jobs' tests make the engine without its constructor, holding what Init sets after the check.
     /// </summary>
     public class PackagerTests
     {
+        const string Script = "CREATE TABLE t (a int)\nGO\nINSERT INTO t VALUES (1)\nGO\nSELECT 1; SELECT 2\n";
+        const string Runner = "using System; using System.Resources; class P { static void Main() { var rm = new ResourceManager(\"__TEMPLATE_PROJECTNAME__.__TEMPLATE_RESFILENAMEPREFIX__1\", typeof(P).Assembly); for (int i = 1; i <= int.Parse(rm.GetString(\"__TEMPLATE_RESBATCHCOUNT__\")); i++) Console.WriteLine(rm.GetString(\"__TEMPLATE_RESBATCH__\" + i)); } }";
+
         class ScriptLines : ICommandBlockSource
         {
-            public IEnumerable<string> NextBlock => "CREATE TABLE t (a int)\nGO\nINSERT INTO t VALUES (1)\nGO\nSELECT 1; SELECT 2\n".Split('\n');
+            public IEnumerable<string> NextBlock => Script.Split('\n');
             public IList<string> RepeatingCommands => new List<string>();
+        }
+
+        static PackagerEngine Engine(string folder, OutputType type, string runner)
+        {
+            string template = Path.Combine(folder, "template"), output = Path.Combine(folder, "out");
+            Directory.CreateDirectory(template);
+            Directory.CreateDirectory(output);
+            File.WriteAllText(Path.Combine(template, "Runner.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><ItemGroup><Reference Include=\"System\" /></ItemGroup></Project>");
+            File.WriteAllText(Path.Combine(template, "Program.cs"), runner);
+            File.WriteAllText(Path.Combine(folder, "script.sql"), Script);
+            var engine = (PackagerEngine)FormatterServices.GetUninitializedObject(typeof(PackagerEngine));
+            var fields = new Hashtable { { "_templateFolder", template }, { "_output", output }, { "_packageName", "Pkg" }, { "_sourceFilename", Path.Combine(folder, "script.sql") },
+                { "_outputType", type }, { "_properties", new Hashtable() }, { "_tempfiles", new TemporaryFileManager("PE") }, { "_projects", new ArrayList() },
+                { "_intermediateResources", new ArrayList() }, { "_projectSubFile", "Runner.csproj" }, { "_buildingDir", Path.GetTempPath() }, { "_initialized", true } };
+            foreach (DictionaryEntry f in fields)
+                typeof(PackagerEngine).GetField((string)f.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(engine, f.Value);
+            engine.AddProperty(PackagerEngine.PROPERTY_PACKAGEWITHCOMPRESSION, "False");
+            return engine;
         }
 
         [Fact]
@@ -22,6 +51,49 @@ namespace Backend.Tests
         {
             var pieces = new BlockReader(new ScriptLines()).NextBlock.Select(p => p.Trim()).Where(p => p.Length > 0);
             Assert.Equal(new[] { "CREATE TABLE t (a int)", "GO", "INSERT INTO t VALUES (1)", "GO", "SELECT 1", "; SELECT 2" }, pieces);
+        }
+
+        [Fact]
+        public void AScriptIsPackagedIntoAnExecutableAndAProjectHoldingItsBatches()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "pack" + Guid.NewGuid().ToString("N"));
+            Engine(folder, OutputType.Executable, Runner).Package();
+            var run = Process.Start(new ProcessStartInfo("mono", Path.Combine(folder, "out", "Pkg.exe")) { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Equal("CREATE TABLE t (a int)\nINSERT INTO t VALUES (1)\nSELECT 1; SELECT 2\n", run.StandardOutput.ReadToEnd().Replace("\r", ""));
+
+            Engine(folder + "p", OutputType.Project, Runner).Package();
+            string project = Path.Combine(folder + "p", "out", "Pkg");
+            Assert.Contains("Include=\"SQL\\Package1.resx\"", File.ReadAllText(Path.Combine(project, "Pkg.csproj")));
+            var batches = new ResXResourceReader(Directory.GetFiles(project, "*Package1.resx").Single()).Cast<DictionaryEntry>().ToDictionary(e => (string)e.Key, e => (string)e.Value);
+            Assert.Equal("3", batches["BatchCount"]);
+            Assert.Equal("INSERT INTO t VALUES (1)", batches["Batch2"]);
+
+            var mistake = Assert.Throws<PackagerException>(() => Engine(folder + "x", OutputType.Executable, Runner.Replace("int.Parse", "int.Prase")).Package());
+            Assert.Contains("Prase", mistake.Message);
+        }
+
+        [Fact]
+        public void PackageNamesAreValidatedAndPackageFilesRecognisedAndDeleted()
+        {
+            Assert.True(PackagerEngine.IsValidPackageName("Pkg_1"));
+            Assert.False(PackagerEngine.IsValidPackageName("1Pkg"));
+
+            string folder = Path.Combine(Path.GetTempPath(), "pack" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (string name in new[] { "Pkg.exe", "PkgStore2.dll", "PkgStoreX.dll", "Other.exe" })
+                File.WriteAllText(Path.Combine(folder, name), "");
+            Assert.Equal(new[] { "Pkg.exe", "PkgStore2.dll" }, Directory.GetFiles(folder).Select(Path.GetFileName).Where(f => PackagerEngine.IsFileFromPackage("Pkg", f)).OrderBy(f => f));
+            PackagerEngine.DeletePackageFiles(folder, "Pkg");
+            Assert.Equal(new[] { "Other.exe" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void WithoutAnActivatedLicenceTheEngineGetsNone()
+        {
+            // No activation is good without its checked key, so the loader opens its nag form;
+            // the form's resources are in no file, so the check fails before a window shows.
+            Assert.Throws<MissingManifestResourceException>(() => LicenseLoader.CheckLicence(typeof(PackagerEngine), null, true));
+            Assert.Throws<MissingManifestResourceException>(() => new PackagerEngine());
         }
     }
 }
