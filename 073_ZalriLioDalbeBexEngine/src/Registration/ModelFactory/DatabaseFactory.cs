@@ -13,7 +13,13 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
     /// <see cref="IDmvModel"/>, into the objects of a <see cref="Database"/>. Populated: schemas,
     /// users, roles and their members, tables with their columns, views with their columns, stored
     /// procedures, functions (with the columns of table-valued ones), synonyms, the module texts
-    /// and the object dependencies. Indexes, keys, constraints, defaults, rules, types and the
+    /// and the object dependencies; the relational indexes (primary keys and unique constraints
+    /// among them), foreign keys and check constraints of tables, and the DML triggers of tables
+    /// and views; defaults and rules, and the columns they are bound to; alias and CLR
+    /// user-defined types; XML schema collections, and the columns typed by them; DDL triggers
+    /// (without their event list); sequences; full-text catalogs, and the tables and views that
+    /// use them (without their key index). XML, spatial and statistics
+    /// indexes, table types, extended properties, permissions and the
     /// Service Broker, security and storage objects are not read here yet.
     /// </summary>
     public sealed class DatabaseFactory : IDatabaseFactory
@@ -51,10 +57,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             return new DatabaseFactory(model, database, options, collectDependencyStacks);
         }
 
-        private static DatabaseFactory ForBackup(string connectionString, Database database, Options options, IDmvModelFactory factory)
+        private static DatabaseFactory ForBackup(string connectionString, Database database, Options options, IDmvModelFactory factory, bool collectDependencyStacks)
         {
             var model = (factory ?? new DmvModelFactory()).FromBackup(connectionString, options, database, database.TemporaryFileManager);
-            return new DatabaseFactory(model, database, options, false);
+            return new DatabaseFactory(model, database, options, collectDependencyStacks);
         }
 
         /// <summary>
@@ -70,7 +76,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
 
         internal static void RegisterFromBackup(Database database, string connectionString, Options options, IDmvModelFactory factory, bool collectDependencyStacks)
         {
-            Register(ForBackup(connectionString, database, options, factory), options, false);
+            Register(ForBackup(connectionString, database, options, factory, collectDependencyStacks), options, false);
         }
 
         internal static void RegisterFromLiveForDataCompare(Database database, LiveConnectionInstructions connectionDetails, Options options, IDmvModelFactory factory)
@@ -81,7 +87,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
 
         internal static void RegisterFromBackupForDataCompare(Database database, string connectionString, Options options, IDmvModelFactory factory)
         {
-            Register(ForBackup(connectionString, database, options, factory), options, true);
+            Register(ForBackup(connectionString, database, options, factory, false), options, true);
         }
 
         /// <summary>
@@ -161,11 +167,21 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         {
             PopulateHeader();
             PopulateObjectOwners();
+            PopulateDefaultsAndRules();
+            PopulateUserDefinedTypes();
+            PopulateXmlSchemaCollections();
+            PopulateFullTextCatalogs();
             PopulateTables(popOptions);
+            PopulateIndexes();
+            PopulateForeignKeys();
+            PopulateCheckConstraints();
             PopulateViews(popOptions);
+            PopulateTriggers();
             PopulateProcedures();
             PopulateFunctions(popOptions);
             PopulateSynonyms();
+            PopulateDdlTriggers();
+            PopulateSequences();
             PopulateComments(popOptions);
             if ((popOptions & DBPopulationOptions.ExcludeObjectDependencies) == 0)
                 PopulateDependencies();
@@ -173,14 +189,18 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         }
 
         /// <summary>
-        /// What comparing data needs: the schemas, the tables and views and their columns.
+        /// What comparing data needs: the schemas, the tables and views with their columns and
+        /// keys, and the view texts (through the data-compare comment query).
         /// </summary>
         public void LightWeightPopulate(DBPopulationOptions popOptions)
         {
             PopulateHeader();
             PopulateSchemas();
             PopulateTables(popOptions);
+            PopulateIndexes();
+            PopulateForeignKeys();
             PopulateViews(popOptions);
+            PopulateComments(popOptions);
             m_Database.DependenciesGraph = m_Database.DependenciesBuilder.CreateGraph(m_Database);
         }
 
@@ -193,6 +213,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
         }
 
         private bool CaseSensitive => m_Database.CaseSensitive;
+
+        private List<FieldQueryResult> m_FieldResults;
+
+        // The column query serves tables and table-valued functions; it is run once.
+        private IEnumerable<FieldQueryResult> FieldResults => m_FieldResults ?? (m_FieldResults = DMVModel.Field().ToList());
 
         private void PopulateSchemas()
         {
@@ -268,6 +293,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     continue;
                 if (result.IsMemoryOptimized && (popOptions & DBPopulationOptions.ExcludeMemoryOptimizedTables) != 0)
                     continue;
+                // A partitioned table has a row per partition; the first makes the table.
+                if (m_Database.Tables.GetTableFromID(result.ID) != null)
+                    continue;
                 var table = new Table(result.SchemaName ?? result.Owner, result.Name, result.ID, CaseSensitive)
                 {
                     Database = m_Database,
@@ -276,14 +304,15 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     FullTextFileGroup = result.FullTextFileGroup,
                     IsMemoryOptimized = result.IsMemoryOptimized,
                     IsNode = result.IsNode,
-                    IsEdge = result.IsEdge
+                    IsEdge = result.IsEdge,
+                    CatalogUsedForFullTextIndex = CatalogNamed(result.FullTextCatalogName)
                 };
                 m_Database.Tables.Add(table);
             }
 
             // The column query also returns the columns of table-valued functions and table types;
             // those of tables are matched here by the parent's object id.
-            foreach (var result in DMVModel.Field())
+            foreach (var result in FieldResults)
             {
                 var table = m_Database.Tables.GetTableFromID(result.CacheKey);
                 if (table == null)
@@ -291,6 +320,139 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 var field = CreateField(result);
                 field.TableOrView = table;
                 table.Fields.Add(field);
+            }
+        }
+
+        /// <summary>
+        /// Bound (CREATE DEFAULT and CREATE RULE) objects, with their text; read before the
+        /// columns that use them.
+        /// </summary>
+        private void PopulateDefaultsAndRules()
+        {
+            foreach (var result in DMVModel.Default())
+                m_Database.Defaults.Add(new Default(result.DefaultOwner, result.DefaultName, result.DefaultId, CaseSensitive) { Database = m_Database, Text = result.Text });
+            foreach (var result in DMVModel.Rule())
+                m_Database.Rules.Add(new Rule(result.RuleOwner, result.RuleName, result.ID, CaseSensitive) { Database = m_Database, Text = result.Text });
+        }
+
+        /// <summary>
+        /// Alias types and CLR types; table types (which need their table) are not read here.
+        /// </summary>
+        private void PopulateUserDefinedTypes()
+        {
+            foreach (var result in DMVModel.Udt())
+            {
+                if (result.IsTableType)
+                    continue;
+                var type = new UserDefinedType(result.UDTSchema ?? result.UDTOwner, result.UDTName, CaseSensitive)
+                {
+                    Database = m_Database,
+                    BaseTypeName = result.BaseType,
+                    AllowNulls = result.AllowNulls,
+                    Length = result.Length,
+                    Precision = result.Precision,
+                    Scale = result.Scale,
+                    SqlType = result.IsAssemblyType ? SqlType.ClrType : GetSqlType(result.BaseType),
+                    CLRObject = result.IsAssemblyType,
+                    AssemblyClass = result.AssemblyClass,
+                    Default = string.IsNullOrEmpty(result.DefaultName) ? null : m_Database.Defaults?[result.DefaultOwner, result.DefaultName],
+                    Rule = string.IsNullOrEmpty(result.RuleName) ? null : m_Database.Rules?[result.RuleOwner, result.RuleName]
+                };
+                m_Database.UserDefinedTypes.Add(type);
+            }
+        }
+
+        /// <summary>
+        /// The relational indexes of tables, one query row per index column (key columns in key
+        /// order, then the included ones).
+        /// </summary>
+        private void PopulateIndexes()
+        {
+            var rows = DMVModel.Index().Where(r => !r.Xml && !r.Statistics && !r.SpatialIndexType.HasValue);
+            foreach (var group in rows.GroupBy(r => new { r.ParentObjectId, r.Indexid }))
+            {
+                var table = m_Database.Tables.GetTableFromID(group.Key.ParentObjectId);
+                var first = group.First();
+                if (table == null || table.Indexes.ContainsKey(first.IndexName))
+                    continue;
+                var index = new RelationalIndex(table, first.IndexName, first.IsSystemNamed, CaseSensitive)
+                {
+                    Database = m_Database,
+                    SysobjectID = first.ObjectID,
+                    FileGroup = first.FileGroup,
+                    IsDisabled = first.IsDisabled,
+                    Clustered = first.Clustered,
+                    Unique = first.Unique,
+                    PrimaryKey = first.Primary,
+                    UniqueConstraint = first.UniqueConstraint,
+                    Columnstore = first.Columnstore,
+                    Filter = first.FilterDefinition
+                };
+                foreach (var column in group.OrderBy(c => c.Included).ThenBy(c => c.KeyOrdinal))
+                {
+                    var field = table.Fields[column.ColumnName];
+                    if (field != null && !index.Fields.ContainsKey(column.ColumnName))
+                        index.Fields.Add(new Model.IndexField(field) { Included = column.Included, Descending = column.Descending });
+                }
+                table.Indexes.Add(index);
+            }
+        }
+
+        /// <summary>
+        /// One query row per column pair of a key; the referenced table is found by name, so a
+        /// key to a table that was not read keeps no referenced columns.
+        /// </summary>
+        private void PopulateForeignKeys()
+        {
+            foreach (var group in DMVModel.ExecuteSqlKey().GroupBy(r => r.ObjectID))
+            {
+                var first = group.First();
+                var table = m_Database.Tables[first.TableOwner, first.TableName];
+                if (table == null)
+                    continue;
+                var key = new ForeignKey(table, first.ConstraintName, first.IsSystemNamed, CaseSensitive)
+                {
+                    Database = m_Database,
+                    SysobjectID = first.ObjectID,
+                    ReferencedTable = m_Database.Tables[first.ReferencedTableOwner, first.ReferencedTableName],
+                    ReferencedFieldNames = group.Select(r => r.ReferencedFieldName).ToList(),
+                    DeleteAction = (ReferentialAction)first.DeleteReferentialAction,
+                    UpdateAction = (ReferentialAction)first.UpdateReferentialAction,
+                    NoCheck = first.WithNoCheck,
+                    Disabled = first.Disabled,
+                    NotForReplication = first.IsNotForReplication
+                };
+                key.Fields = group.Select(r => table.Fields[r.FieldName]).Where(f => f != null).ToList();
+                if (key.ReferencedTable != null)
+                    key.ReferencedFields = key.ReferencedFieldNames.Select(n => key.ReferencedTable.Fields[n]).Where(f => f != null).ToList();
+                table.ForeignKeys.Add(key);
+                m_Database.ForeignKeys.Add(key);
+            }
+        }
+
+        /// <summary>
+        /// A column-level check constraint names its column; a table-level one has none.
+        /// </summary>
+        private void PopulateCheckConstraints()
+        {
+            foreach (var result in DMVModel.Constraint())
+            {
+                var table = m_Database.Tables[result.TableOwner, result.TableName];
+                if (table == null)
+                    continue;
+                var constraint = new CheckConstraint(result.ConstraintName, result.IsSystemNamed, CaseSensitive)
+                {
+                    Table = table,
+                    SysobjectID = result.SysobjectID,
+                    Text = result.Text,
+                    NoCheck = result.NoCheck,
+                    Disabled = result.Disabled,
+                    NotForReplication = result.NotForReplication
+                };
+                var field = string.IsNullOrEmpty(result.ColumnName) ? null : table.Fields[result.ColumnName];
+                if (field != null)
+                    constraint.Fields.Add(field);
+                table.CheckConstraints.Add(constraint);
             }
         }
 
@@ -327,6 +489,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 field.IdentityCurrent = result.IdentityCurrent;
                 field.IdentityIncrement = result.IdentityIncrement ?? 0;
             }
+            if (!string.IsNullOrEmpty(result.XMLCollection))
+                field.XmlSchemaCollection = m_Database.XmlSchemaCollections?[result.XMLCollectionSchemaName, result.XMLCollection];
+            if (result.IsBoundDefault && !string.IsNullOrEmpty(result.DefaultName))
+                field.Default = m_Database.Defaults?[result.DefaultSchemaName, result.DefaultName];
+            if (!string.IsNullOrEmpty(result.RuleName))
+                field.Rule = m_Database.Rules?[result.RuleSchemaName, result.RuleName];
             if (!string.IsNullOrEmpty(result.DRIDefaultName))
             {
                 field.DRIDefault = result.DRIDefaultName;
@@ -385,7 +553,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     Encrypted = result.Encrypted,
                     SchemaBound = result.SchemaBound,
                     LastModified = result.LastModified,
-                    FullTextFileGroup = result.FullTextFileGroup
+                    FullTextFileGroup = result.FullTextFileGroup,
+                    CatalogUsedForFullTextIndex = CatalogNamed(result.FullTextCatalogName)
                 };
                 // The definition is kept in the comments under the view's own id.
                 view.TextID = view.SysobjectID;
@@ -417,6 +586,34 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 if (result.Collation != null)
                     field.Collation = result.Collation;
                 view.Fields.Add(field);
+            }
+        }
+
+        /// <summary>
+        /// DML triggers, on the table or view they belong to (read before them); the text is kept
+        /// under the trigger's id.
+        /// </summary>
+        private void PopulateTriggers()
+        {
+            foreach (var result in DMVModel.Trigger())
+            {
+                ViewTableSuperClass parent = m_Database.Tables.GetTableFromID(result.ParentID);
+                if (parent == null)
+                    parent = m_Database.Views.FirstOrDefault(v => v.SysobjectID == result.ParentID);
+                if (parent == null)
+                    continue;
+                var trigger = new Trigger(parent, result.SchemaName ?? result.TriggerOwner, result.TriggerName, result.ID, CaseSensitive)
+                {
+                    Database = m_Database,
+                    TextID = result.ID,
+                    AnsiNullsOn = result.AnsiNullsOn,
+                    QuotedIdentifierOn = result.QuotedIdentifierOn,
+                    Encrypted = result.Encrypted,
+                    IsDisabled = result.IsDisabled,
+                    CLRObject = !string.IsNullOrEmpty(result.AssemblyMethod)
+                };
+                parent.Triggers.Add(trigger);
+                m_Database.Triggers.Add(trigger);
             }
         }
 
@@ -479,7 +676,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
             }
 
             // The columns a table-valued function returns come with the table columns.
-            foreach (var result in DMVModel.Field())
+            foreach (var result in FieldResults)
             {
                 Function function;
                 if (!functions.TryGetValue(result.CacheKey, out function) || function.ReturnFields == null)
@@ -503,6 +700,105 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     ReferencedName = result.BaseObjectName
                 };
                 m_Database.Synonyms.Add(synonym);
+            }
+        }
+
+        /// <summary>
+        /// The collections, with their schema documents kept in the database's XML schema store
+        /// under the collection's id.
+        /// </summary>
+        private void PopulateXmlSchemaCollections()
+        {
+            foreach (var result in DMVModel.XmlCollection())
+            {
+                var collection = new XmlSchemaCollection(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.Name,
+                    Owner = result.SchemaName ?? result.Owner,
+                    ID = result.ObjectId
+                };
+                m_Database.XMLSchemaData.StoreBlob(result.ObjectId, result.Document);
+                m_Database.XmlSchemaCollections.Add(collection);
+            }
+        }
+
+        private void PopulateFullTextCatalogs()
+        {
+            foreach (var result in DMVModel.Catalog())
+            {
+                var catalog = new FullTextCatalog(result.Name, CaseSensitive)
+                {
+                    Database = m_Database,
+                    Owner = result.Owner,
+                    IsDefault = result.IsDefault,
+                    IsAccentSensitive = result.IsAccentSensitive,
+                    FileGroup = result.DataSpace,
+                    Path = result.Path
+                };
+                m_Database.FullTextCatalogs.Add(catalog);
+            }
+        }
+
+        private FullTextCatalog CatalogNamed(string name)
+        {
+            return string.IsNullOrEmpty(name) ? null : m_Database.FullTextCatalogs?[name];
+        }
+
+        private void PopulateSequences()
+        {
+            foreach (var result in DMVModel.Sequence())
+            {
+                var sequence = new Sequence(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.Name,
+                    Owner = result.Owner,
+                    Authorization = result.Authorization,
+                    SysobjectID = result.SysobjectID,
+                    TypeName = result.TypeName,
+                    TypeSchemaName = result.TypeSchemaName,
+                    Precision = result.Precision,
+                    Scale = result.Scale,
+                    Start = result.Start,
+                    Increment = result.Increment,
+                    MinValue = result.MinValue,
+                    MaxValue = result.MaxValue,
+                    IsCycling = result.IsCycling,
+                    IsCached = result.IsCached,
+                    CacheSize = result.CacheSize,
+                    CurrentValue = result.CurrentValue,
+                    IsExhausted = result.IsExhausted
+                };
+                m_Database.Sequences.Add(sequence);
+            }
+        }
+
+        /// <summary>
+        /// Database-level DDL triggers; their text is kept under the trigger's id.
+        /// </summary>
+        private void PopulateDdlTriggers()
+        {
+            foreach (var result in DMVModel.DdlTrigger())
+            {
+                var trigger = new DdlTrigger(CaseSensitive)
+                {
+                    Database = m_Database,
+                    Name = result.DdlTriggerName,
+                    ID = result.TriggerID,
+                    TextID = result.TriggerID,
+                    IsDisabled = result.IsDisabled,
+                    InsteadOf = result.InsteadOf,
+                    AnsiNullsOn = result.AnsiNulls,
+                    QuotedIdentifierOn = result.QuotedIdentifier,
+                    Encrypted = result.Encrypted,
+                    CLRObject = !string.IsNullOrEmpty(result.AssemblyMethod),
+                    AssemblyNameFromDeserialization = result.Assembly,
+                    AssemblyClass = result.AssemblyClass,
+                    AssemblyMethod = result.AssemblyMethod,
+                    ExecuteAsFromScripts = result.ExecuteAs
+                };
+                m_Database.DdlTriggers.Add(trigger);
             }
         }
 
