@@ -8,12 +8,9 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.Utils.Extensions;
 using ZalriLio.Shared.Utils.Logging;
 using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using System.ComponentModel.Design;
-using ZalriLio.Shared.Utils.InjectableServices;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Query;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel

@@ -4,12 +4,11 @@ using System.Data;
 using System.Linq;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.Extensions;
 using ZalriLio.Oracle.Common.ObjectModel;
-using ZalriLio.Oracle.Common.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

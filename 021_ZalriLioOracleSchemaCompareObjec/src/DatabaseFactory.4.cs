@@ -9,7 +9,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
-using Utils = ZalriLio.Oracle.SchemaCompare.ObjectModel.Logging.Utils;
+using Utils = ZalriLio.Shared.Utils.Utils;
 using Type = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Type;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel

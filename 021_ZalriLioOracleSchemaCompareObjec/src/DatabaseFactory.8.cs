@@ -4,8 +4,6 @@ using System.Data;
 using System.Text.RegularExpressions;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
-using ZalriLio.Shared.Utils.Extensions;
-using ZalriLio.Oracle.SchemaCompare.Parser;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
@@ -13,7 +11,6 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 using Trigger=ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Trigger;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.Utils;
-using ZalriLio.Oracle.Utils.Sql;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

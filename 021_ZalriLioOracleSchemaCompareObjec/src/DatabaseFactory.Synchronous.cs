@@ -9,15 +9,13 @@ using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population;
-using ZalriLio.Oracle.ObjectModel;
-using ZalriLio.Oracle.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.DataObjects;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.Utils;
+using Type = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Type;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

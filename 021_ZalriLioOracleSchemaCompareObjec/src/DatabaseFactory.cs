@@ -5,15 +5,10 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using ZalriLio.Oracle.Common;
-using ZalriLio.Oracle.ObjectModel;
-using ZalriLio.Oracle.ObjectModel.ClusterParameters;
-using ZalriLio.Oracle.Parser;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Contracts;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
-using ZalriLio.Shared.Utils.Messaging;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

@@ -1,15 +1,8 @@
 using System;
-using ZalriLio.Oracle.Common.Constraints;
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.DatabaseObjects;
-using ZalriLio.Oracle.SchemaCompare.Language;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Parser;
-using ZalriLio.Oracle.SchemaCompare.Parser.Tags;
-using ZalriLio.Oracle.SchemaCompare.Parser.Tags.CompilationUnit;
-using ZalriLio.Oracle.SchemaCompare.Storage;
 using ZalriLio.Shared.Utils.Collections;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects

@@ -1,7 +1,5 @@
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Parser;
 using ZalriLio.Shared.Utils.Collections;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
