@@ -8,6 +8,7 @@ using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel

@@ -7,9 +7,9 @@ using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
-using Utils = ZalriLio.Shared.Utils.Utils;
 using Type = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Type;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
@@ -170,7 +170,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             }
             catch (Exception ex)
             {
-                Utils.Log.Error("Failed to populate partition key columns", ex);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate partition key columns", ex);
                 throw;
             }
         }
@@ -276,7 +276,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             }
             catch (Exception ex)
             {
-                Utils.Log.Error("Failed to populate operators", ex);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate operators", ex);
                 throw;
             }
         }
@@ -328,7 +328,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             }
             catch (Exception ex)
             {
-                Utils.Log.Error("Failed to populate index types", ex);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate index types", ex);
                 throw;
             }
         }
@@ -480,7 +480,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             catch (Exception e)
             {
                 m_Logger.Debug("Error populating constraint name:" + currentConstraintName + ", schema:" + currentOwner);
-                Utils.Log.Error("Failed to populate constraints", e);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate constraints", e);
                 throw;
             }
         }
@@ -581,7 +581,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             }
             catch (Exception ex)
             {
-                Utils.Log.Error("Failed to populate foreign key constraints", ex);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate foreign key constraints", ex);
                 throw;
             }
         }

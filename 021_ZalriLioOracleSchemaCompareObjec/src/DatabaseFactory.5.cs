@@ -6,6 +6,7 @@ using Devart.Data.Oracle;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel;
@@ -168,7 +169,7 @@ internal sealed partial class DatabaseFactory : Cancellable
         }
         catch (Exception ex)
         {
-            Utils.Log.Error("Failed to populate trigger text", ex);
+            ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate trigger text", ex);
             throw;
         }
     }
@@ -226,7 +227,7 @@ internal sealed partial class DatabaseFactory : Cancellable
         }
         catch (Exception ex)
         {
-            Utils.Log.Error("Failed to populate object text", ex);
+            ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate object text", ex);
             throw;
         }
     }

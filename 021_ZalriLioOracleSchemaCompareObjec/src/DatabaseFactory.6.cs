@@ -6,6 +6,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.SQL;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
@@ -122,7 +123,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             catch (Exception ex)
             {
                 // Logged and rethrown so the caller still sees the failure.
-                Log.Error("Failed to populate transformations", ex);
+                ZalriLio.Shared.Utils.Utils.Log.Error("Failed to populate transformations", ex);
                 throw;
             }
         }

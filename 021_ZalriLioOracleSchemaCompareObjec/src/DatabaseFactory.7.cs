@@ -9,6 +9,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.Helpers;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 using Dependencies = ZalriLio.Oracle.SchemaCompare.ObjectModel.Dependencies;

@@ -11,6 +11,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage;
 using Trigger=ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Trigger;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {

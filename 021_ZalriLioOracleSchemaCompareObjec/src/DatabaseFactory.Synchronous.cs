@@ -15,6 +15,7 @@ using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using Type = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Type;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
@@ -24,7 +25,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 		/// <summary>
 		/// Log calls through this field so tests can replace the logger.
 		/// </summary>
-		readonly IMessageLogger m_Logger = Utils.Log; // Use this instead of the static method so that tests can override the logger being used.
+		readonly IMessageLogger m_Logger = ZalriLio.Shared.Utils.Utils.Log; // Use this instead of the static method so that tests can override the logger being used.
 		readonly DataReaderInfo m_ReaderInfo = new DataReaderInfo();
 		Dependencies m_Deps = new Dependencies();
 
@@ -112,7 +113,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         protected override void StatusMessage(string message, int percentage)
         {
             base.StatusMessage(message,percentage);
-	        Utils.Log.Info("{0} {1}%", message, percentage);
+	        ZalriLio.Shared.Utils.Utils.Log.Info("{0} {1}%", message, percentage);
         }
 
 	    public void Initialize(ObjectType[] limitTypesToPopulate)
@@ -123,11 +124,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 throw new InvalidOperationException("This database has already been populated");
             }
 
-	        Utils.Log.Info("Populating database " + Database.Identifier);
-	        Utils.Log.Trace("Options " + string.Join(", ", m_Options));
+	        ZalriLio.Shared.Utils.Utils.Log.Info("Populating database " + Database.Identifier);
+	        ZalriLio.Shared.Utils.Utils.Log.Trace("Options " + string.Join(", ", m_Options));
 	        if (m_Schemas != null)
 	        {
-	            Utils.Log.Trace("Populating schemas " + StringUtils.GetList(m_Schemas, ','));
+	            ZalriLio.Shared.Utils.Utils.Log.Trace("Populating schemas " + StringUtils.GetList(m_Schemas, ','));
 	        }
 
             // Status is reported before the first query because reading the schemas can take a
@@ -181,7 +182,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                         // to keep the log short.
                         if (++read%1000 == 0)
                         {
-                            Utils.Log.Info(read + " rows read");
+                            ZalriLio.Shared.Utils.Utils.Log.Info(read + " rows read");
                         }
                     }
                     return deps;
@@ -213,7 +214,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                     {
                         executor.TryAgainAsNonDba();
                         retry = true;
-                        Utils.Log.Warn("Retrying query as non-dba user");
+                        ZalriLio.Shared.Utils.Utils.Log.Warn("Retrying query as non-dba user");
                     }
                     else
                     {

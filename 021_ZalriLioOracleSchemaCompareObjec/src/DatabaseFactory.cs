@@ -434,7 +434,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 if (customErrorHandler != null && customErrorHandler(exception))
                     return;
 
-                Utils.Log.Error($"Failed to populate {friendlyName}", exception);
+                ZalriLio.Shared.Utils.Utils.Log.Error($"Failed to populate {friendlyName}", exception);
                 throw;
             }
         }
@@ -459,7 +459,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // it is logged as a warning and the step goes on without period definitions.
                 if (e2 != null && e2.Code == 942)
                 {
-                    Utils.Log.Warn("Failed to populate table period definitions. " +
+                    ZalriLio.Shared.Utils.Utils.Log.Warn("Failed to populate table period definitions. " +
                                    "This is most commonly because there are insufficient permissions " +
                                    "to query table sys.sys_fba_period.");
                     return true;
@@ -502,7 +502,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // view, while the main materialized view load above has already completed.
                 if (e2 != null && e2.Code == 942)
                 {
-                    Utils.Log.Warn("Failed to populate whether materialized views have WITH REDUCED PRECISION set. " +
+                    ZalriLio.Shared.Utils.Utils.Log.Warn("Failed to populate whether materialized views have WITH REDUCED PRECISION set. " +
                                    "This is most commonly because there are insufficient permissions to query table sys.snap$.");
                     return true;
                 }

@@ -48,7 +48,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             m_Identifier = dataSource.GetDatabaseIdentifier();
             m_DatabaseAdapterFactory = databaseAdapterFactory;
             m_Connection = databaseAdapterFactory.GetConnection(m_DataSource, "DatabaseReader");
-            m_Logger = Utils.Log;
+            m_Logger = ZalriLio.Shared.Utils.Utils.Log;
             m_IgnoreCheckingSchemaExists = options.Contains(Option.IgnoreCheckingSchemaExists);
         }
 
@@ -77,7 +77,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             }
             catch (Exception ex)
             {
-                Utils.Log.Warn(logMessage + Environment.NewLine + "Script: " + script, ex);
+                ZalriLio.Shared.Utils.Utils.Log.Warn(logMessage + Environment.NewLine + "Script: " + script, ex);
                 return false;
             }
             return true;
@@ -96,7 +96,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
             var permissions = GetListOfAccessiblePermissions(m_DataSource);
             var dbaMode = permissions.DbaUsers;
-            Utils.Log.Debug(dbaMode ? "Using dba mode" : "Using non-dba mode");
+            ZalriLio.Shared.Utils.Utils.Log.Debug(dbaMode ? "Using dba mode" : "Using non-dba mode");
             var options = new DatabaseScriptOptions
             {
                 DbaMode = dbaMode,
@@ -148,7 +148,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         internal IDataReader ExecuteDependencies(IEnumerable<string> schemas, out List<string> scripts)
         {
             if (m_Options[Option.FastDependencies])
-                Utils.Log.Warn("Fast dependencies enabled; some things may break");
+                ZalriLio.Shared.Utils.Utils.Log.Warn("Fast dependencies enabled; some things may break");
 
             scripts = m_DbScripts.GetDependenciesScripts(schemas, m_Options[Option.FastDependencies]);
             return new UnionReader(scripts, this);
@@ -163,7 +163,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
         internal IDataReader ExecuteScript(ScriptType type, Action checkCancel, out string script, out bool ExecutedAsDba )
         {
-            Utils.Log.Trace("Executing script type {0} - {1}", Convert.ToInt32(type), type);
+            ZalriLio.Shared.Utils.Utils.Log.Trace("Executing script type {0} - {1}", Convert.ToInt32(type), type);
 
 
             // The lock makes the DBA flag and the script it chooses a consistent pair, so the flag

@@ -27,7 +27,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             OracleType.NClob
         };
 
-        private readonly IMessageLogger m_Logger = Utils.Log;
+        private readonly IMessageLogger m_Logger = ZalriLio.Shared.Utils.Utils.Log;
         private readonly Func<string, string, TableStoredObject> m_GetTableStoredObject;
         private readonly Action<Storage, IDataRecord, bool> m_PopulateStorage;
         private readonly IEnumerable<string> m_VArrayLobSegments;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 
@@ -30,7 +31,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             Schemas = schemas;
             m_SchemasList = new List<string>(schemas);
 
-            Utils.Log.Trace("Initializing object selector with schemas " + string.Join(", ", m_SchemasList.ToArray()));
+            ZalriLio.Shared.Utils.Utils.Log.Trace("Initializing object selector with schemas " + string.Join(", ", m_SchemasList.ToArray()));
         }
 
         internal ICollection<string> Schemas { get; private set; }
@@ -91,7 +92,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                     }
                     users.AddIfNotExists(o.Schema);
                     list.Add(new Tuple<string, string>(o.Schema, o.Name));
-                    Utils.Log.Info("Found dependent " + o.ToString());
+                    ZalriLio.Shared.Utils.Utils.Log.Info("Found dependent " + o.ToString());
                 }
 
                 // This compares against enum value 0 rather than ObjectType.Unknown. If nothing
