@@ -33,7 +33,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 };
 
             // Any value other than YES, DBNull included, gives synchronous refresh.
-            mvLog.RefreshMode = reader["STAGING_LOG"].Equals("YES") ? RefreshMode.Staging : RefreshMode.Synchronous;
+            mvLog.RefreshMode = reader["STAGING_LOG"].Equals("YES") ? RefreshMode.Synchronous : RefreshMode.Fast;
             mvLog.RefreshModeStagingLog = reader["STAGING_LOG_NAME"] as string ?? String.Empty;
             mvLog.PurgeAsync = reader["PURGE_ASYNCHRONOUS"].Equals("YES");
             mvLog.PurgeDeferred = reader["PURGE_DEFERRED"].Equals("YES");
@@ -716,7 +716,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                     // Column order follows the order of the rows, so the query must return them in
                     // column position order.
-                    index.Columns.Add(new Tuple<ITableColumn, Order>(indexColumn, reader["DESCEND"].Equals("DESC") ? Order.Descending : Order.Ascending));
+                    index.Columns.Add(new Tuple<ITableColumn, Order>(indexColumn, reader["DESCEND"].Equals("DESC") ? Order.DESC : Order.ASC));
                 }
             }
         }
