@@ -4,12 +4,12 @@ using System.Data;
 using System.Linq;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.Extensions;
 using ZalriLio.Oracle.Common.ObjectModel;
-using ZalriLio.Oracle.Common.Utils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
+using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
+using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
@@ -33,7 +33,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 };
 
             // Any value other than YES, DBNull included, gives synchronous refresh.
-            mvLog.RefreshMode = reader["STAGING_LOG"].Equals("YES") ? RefreshMode.Staging : RefreshMode.Synchronous;
+            mvLog.RefreshMode = reader["STAGING_LOG"].Equals("YES") ? RefreshMode.Synchronous : RefreshMode.Fast;
             mvLog.RefreshModeStagingLog = reader["STAGING_LOG_NAME"] as string ?? String.Empty;
             mvLog.PurgeAsync = reader["PURGE_ASYNCHRONOUS"].Equals("YES");
             mvLog.PurgeDeferred = reader["PURGE_DEFERRED"].Equals("YES");
@@ -716,7 +716,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                     // Column order follows the order of the rows, so the query must return them in
                     // column position order.
-                    index.Columns.Add(new Tuple<ITableColumn, Order>(indexColumn, reader["DESCEND"].Equals("DESC") ? Order.Descending : Order.Ascending));
+                    index.Columns.Add(new Tuple<ITableColumn, Order>(indexColumn, reader["DESCEND"].Equals("DESC") ? Order.DESC : Order.ASC));
                 }
             }
         }

@@ -5,15 +5,10 @@ using System.Data.Common;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using ZalriLio.Oracle.Common;
-using ZalriLio.Oracle.ObjectModel;
-using ZalriLio.Oracle.ObjectModel.ClusterParameters;
-using ZalriLio.Oracle.Parser;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Contracts;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Logging;
-using ZalriLio.Shared.Utils.Messaging;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
@@ -439,7 +434,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 if (customErrorHandler != null && customErrorHandler(exception))
                     return;
 
-                Utils.Log.Error($"Failed to populate {friendlyName}", exception);
+                ZalriLio.Shared.Utils.Utils.Log.Error($"Failed to populate {friendlyName}", exception);
                 throw;
             }
         }
@@ -464,7 +459,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // it is logged as a warning and the step goes on without period definitions.
                 if (e2 != null && e2.Code == 942)
                 {
-                    Utils.Log.Warn("Failed to populate table period definitions. " +
+                    ZalriLio.Shared.Utils.Utils.Log.Warn("Failed to populate table period definitions. " +
                                    "This is most commonly because there are insufficient permissions " +
                                    "to query table sys.sys_fba_period.");
                     return true;
@@ -507,7 +502,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // view, while the main materialized view load above has already completed.
                 if (e2 != null && e2.Code == 942)
                 {
-                    Utils.Log.Warn("Failed to populate whether materialized views have WITH REDUCED PRECISION set. " +
+                    ZalriLio.Shared.Utils.Utils.Log.Warn("Failed to populate whether materialized views have WITH REDUCED PRECISION set. " +
                                    "This is most commonly because there are insufficient permissions to query table sys.snap$.");
                     return true;
                 }
