@@ -1,0 +1,14 @@
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// A database linked to source control, as the add-in's screens reach it.
+    /// </summary>
+    public interface IBoundDatabase
+    {
+        DatabaseId DatabaseId { get; }
+
+        IDatabaseConnection DatabaseConnection { get; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
+{
+    /// <summary>
+    /// One change of an object between the database and source control, as the grids list it.
+    /// </summary>
+    public interface IDifference
+    {
+        string OwnerName { get; }
+
+        string ObjectName { get; }
+
+        /// <summary>Whether the change is ticked to be committed or retrieved.</summary>
+        bool Selected { get; set; }
+    }
+}
