@@ -1,0 +1,15 @@
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
+{
+    /// <summary>
+    /// The stored list of databases linked to source control.
+    /// </summary>
+    public interface ILinkedDatabaseStore
+    {
+        bool IsLinked(DatabaseId databaseId);
+
+        /// <summary>Writes the list to disk (the add-in calls this as it shuts down).</summary>
+        void Persist();
+    }
+}
