@@ -118,7 +118,7 @@ internal sealed partial class DatabaseFactory : Cancellable
     {
         // Whichever object is added first wins. A later row with the same key is ignored, and its
         // properties are not copied over.
-        if (!coll.Contains(obj))
+        if (!coll.ContainsKey(coll.GetKey(obj)))
         {
             coll.Add(obj);
         }

@@ -337,7 +337,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         {
             StringBuilder sb = new StringBuilder();
 
-            SimpleSqlLexer lexer = new SimpleSqlLexer(text.GetEnumerator(), SqlLexerOptions.SkipWhitespaceAndComments);
+            SimpleSqlLexer lexer = new SimpleSqlLexer(text.GetEnumerator(), SqlLexerOptions.Default);
             // Marks the end of the source text already copied into sb. Each insertion copies up to
             // the identifier's start offset and then moves lastPos there, so the identifier itself
             // is copied by the next append.
@@ -350,7 +350,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             bool inWhen = false;
             while (lexer.MoveNext())
             {
-                if (!inDml && lexer.Current.Type == SqlTokenType.Trigger)
+                if (!inDml && lexer.Current.Type == SqlTokenType.KEYWORD_TRIGGER)
                 {
                     if (lexer.Peek(0).Type == SqlTokenType.Identifier)
                     {
@@ -370,10 +370,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 {
                     // A plain ON followed by an unqualified name gets the base object schema. An
                     // ON followed by a NewName token is always prefixed, even when a dot follows.
-                    if (lexer.Current.Type == SqlTokenType.On && lexer.Peek(0).Type != SqlTokenType.Object &&
+                    if (lexer.Current.Type == SqlTokenType.KEYWORD_ON && lexer.Peek(0).Type != SqlTokenType.KEYWORD_OBJECT &&
                         lexer.Peek(1).Type != SqlTokenType.Dot
                         ||
-                        lexer.Current.Type == SqlTokenType.On && lexer.Peek(0).Type == SqlTokenType.NewName)
+                        lexer.Current.Type == SqlTokenType.KEYWORD_ON && lexer.Peek(0).Type == SqlTokenType.NewName)
                     {
                         int theOffset = lexer.Peek(0).Start.Offset;
                         sb.Append(text.Substring(lastPos, theOffset - lastPos));
@@ -386,11 +386,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 {
                     // Covers the DDL event form, where the qualified name is the fifth token after
                     // ON (Peek(4)). It is skipped when a dot already follows that name.
-                    if (lexer.Current.Type == SqlTokenType.On
-                        && lexer.Peek(0).Type == SqlTokenType.Database
+                    if (lexer.Current.Type == SqlTokenType.KEYWORD_ON
+                        && lexer.Peek(0).Type == SqlTokenType.KEYWORD_DATABASE
                         && lexer.Peek(1).Type == SqlTokenType.DdlEvent
                         && lexer.Peek(2).Type == SqlTokenType.Identifier
-                        && lexer.Peek(3).Type == SqlTokenType.Name
+                        && lexer.Peek(3).Type == SqlTokenType.KEYWORD_NAME
                         && lexer.Peek(4).Type == SqlTokenType.Identifier
                         && lexer.Peek(5).Type != SqlTokenType.Dot)
                     {
@@ -404,12 +404,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                 // These flags are set only after the checks above. Because of this, the token that
                 // turns a flag on is still processed by the checks in the same pass.
-                if (lexer.Current.Type == SqlTokenType.Trigger)
+                if (lexer.Current.Type == SqlTokenType.KEYWORD_TRIGGER)
                 {
                     inDml = true;
                 }
 
-                if (lexer.Current.Type == SqlTokenType.On)
+                if (lexer.Current.Type == SqlTokenType.KEYWORD_ON)
                 {
                     inWhen = true;
                 }

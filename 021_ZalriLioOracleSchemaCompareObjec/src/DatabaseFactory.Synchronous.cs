@@ -247,7 +247,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 				m_Deps = new Dependencies();
 			}
 			else {
-				m_Deps.AddRange(deps);
+				foreach (var dep in deps) m_Deps.Add(dep);
 			}
 			// The executor cache always receives the unique single objects from the incoming
 			// sequence. The sequence is enumerated again here, so it must give the same items on
@@ -279,7 +279,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             if (limitTypesToPopulate != null && limitTypesToPopulate.Count > 0)
 	        {
 	            m_AllowLimitedPopulation = true;
-	            m_TypesToPopulate.AddRange(limitTypesToPopulate);
+	            m_TypesToPopulate.UnionWith(limitTypesToPopulate);
                 // QueueTable is always added to a limited set of types, whatever the caller asked
                 // for.
                 if (!m_TypesToPopulate.Contains(ObjectType.QueueTable))
@@ -289,7 +289,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 	        }
 	        else
 	        {
-                m_TypesToPopulate.AddRange(new[] { ObjectType.Table, ObjectType.View,
+                m_TypesToPopulate.UnionWith(new[] { ObjectType.Table, ObjectType.View,
                                            ObjectType.Cluster, ObjectType.Index,
                                            ObjectType.Job, ObjectType.Schedule,
                                            ObjectType.Function, ObjectType.Lob, ObjectType.LobPartition,

@@ -26,6 +26,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             return ContainsKey(GetKey(schema, name));
         }
 
+        public bool Remove(string schema, string name)
+        {
+            T removedItem;
+            return Dictionary.TryRemove(GetKey(schema, name), out removedItem);
+        }
+
         public bool TryGetValue(string schema, string name, out T value)
         {
             return TryGetValue(GetKey(schema, name), out value);
