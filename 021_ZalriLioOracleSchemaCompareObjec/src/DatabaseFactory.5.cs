@@ -256,11 +256,11 @@ internal sealed partial class DatabaseFactory : Cancellable
             // IPLSQLObjectWithBody.
             if (currentObjectType == "TYPE BODY")
             {
-                ((IPLSQLObjectWithBody)source).BodyTextID = currentTextId;
+                ((PLSQLObjectWithBody)source).BodyTextID = currentTextId;
             }
             else
             {
-                source.TextID = currentTextId;
+                ((PLSQLObject)source).TextID = currentTextId;
             }
         }
     }

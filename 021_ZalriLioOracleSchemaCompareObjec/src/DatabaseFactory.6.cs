@@ -151,7 +151,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                                };
 
             // Identity columns have auto-generated sequences prefixed by "ISEQ$$_"
-            if (executor.DatabaseVersion >= OracleVersionConstants.Oracle12 && sequence.Name.StartsWith("ISEQ$$"))
+            if (executor.DatabaseVersion >= ZalriLio.Oracle.Common.DatabaseVersion.TwelveC && sequence.Name.StartsWith("ISEQ$$"))
             {
                 // Attach the sequence to the column that uses it, provided we haven't filtered the column out.
                 var expression = $"\"{sequence.Schema}\".\"{sequence.Name}\".nextval";
