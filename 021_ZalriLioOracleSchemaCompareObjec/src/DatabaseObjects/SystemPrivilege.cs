@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
-using ZalriLio.Oracle.SchemaCompare.Utils;
 using ZalriLio.Oracle.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
