@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.SqlPrompt.Analysis.Engine.Issues;
 using ZalriLio.SqlPrompt.Analysis.Engine;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Script;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SqlPrompt.Engine.AsyncExecution;
 using ZalriLio.SQLPrompt.CommonUI.Options;

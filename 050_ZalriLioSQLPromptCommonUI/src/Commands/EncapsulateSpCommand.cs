@@ -8,7 +8,6 @@ using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SQLPrompt.CommonUI.Refactor;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
-using ZalriLio.SqlPrompt.Core.Scripts;
 using ZalriLio.SqlPrompt.Engine.Refactor;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Editor;

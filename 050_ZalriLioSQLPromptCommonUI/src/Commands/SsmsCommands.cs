@@ -23,7 +23,6 @@ using Format.Engine;
 using System;
 using ZalriLio.SQLPrompt.CommonUI.Commands.ScopeExecution;
 using ZalriLio.SqlPrompt.Engine.Snippets;
-using ZalriLio.SqlPrompt.Core.Scripts;
 using Format.Engine.Styles;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
 using System.Windows.Forms;

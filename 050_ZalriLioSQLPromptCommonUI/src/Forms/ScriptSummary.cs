@@ -9,7 +9,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
 using ZalriLio.SQLPrompt.CommonUI.Help;
 using ZalriLio.SQLPrompt.CommonUI.Resources;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Engine.Refactor;
 using ZalriLio.SqlPrompt.Metadata.Engine.Progress;
 

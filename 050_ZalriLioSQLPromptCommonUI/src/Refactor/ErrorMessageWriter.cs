@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.SQLPrompt.CommonUI.Text;
 using ZalriLio.SQLPrompt.CommonUI.Utils.Inlines;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Refactor;
 

@@ -15,7 +15,7 @@ using ZalriLio.SQLPrompt.UsageReporting.UsageData.ProductUsage;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
 using ZalriLio.SqlPrompt.Core;
 using ZalriLio.SqlPrompt.Core.Logging;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Engine.Progress;

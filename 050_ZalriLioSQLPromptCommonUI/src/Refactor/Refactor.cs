@@ -14,7 +14,7 @@ using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 using ZalriLio.SqlPrompt.Analysis.AutoFixes;
 using ZalriLio.SqlPrompt.Analysis.Engine.Issues;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Core.Utils;
 using ZalriLio.SqlPrompt.Engine.Format;
 using ZalriLio.SqlPrompt.Engine.Format.Refactor;

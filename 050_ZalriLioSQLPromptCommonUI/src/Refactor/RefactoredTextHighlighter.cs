@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.SqlPrompt.Core.Scripts;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Engine.Refactor;
 using ZalriLio.SqlPrompt.Metadata.Utils;

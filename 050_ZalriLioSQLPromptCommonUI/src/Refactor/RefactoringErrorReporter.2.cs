@@ -8,7 +8,7 @@ using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting.Raygun;
 using ZalriLio.SqlPrompt.Core.Logging;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Exceptions;

@@ -1,4 +1,4 @@
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Formatting.Bulk.Refactorings.Scripts;
 
 namespace ZalriLio.SQLPrompt.CommonUI.BulkActions.Format

@@ -1,6 +1,6 @@
 using System;
 using ZalriLio.SqlPrompt.Analysis.Engine.Issues;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.UI;
 
 namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels

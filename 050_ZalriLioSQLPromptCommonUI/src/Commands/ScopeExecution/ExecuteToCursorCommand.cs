@@ -1,6 +1,5 @@
 using Format.Engine;
 using ZalriLio.SQLPrompt.CommonUI.Options;
-using ZalriLio.SqlPrompt.Core.Scripts;
 using ZalriLio.SqlPrompt.Core.Utils;
 using ZalriLio.SqlPrompt.Engine.ScriptDomInterop.ScriptCursorScope;
 using ZalriLio.SqlPrompt.Metadata;

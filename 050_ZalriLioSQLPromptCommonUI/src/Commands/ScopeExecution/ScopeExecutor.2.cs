@@ -5,7 +5,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands.ScopeExecution
     using System.Runtime.CompilerServices;
     using ZalriLio.SqlPrompt.Core.Options.Persistence;
     using ZalriLio.SqlPrompt.Core;
-    using ZalriLio.SqlPrompt.Core.Scripts;
     using ZalriLio.SQLPrompt.CommonUI.Editor;
     using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
     using ZalriLio.SqlPrompt.Metadata;

@@ -1,7 +1,7 @@
 using Format.Engine;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using System;
 using System.Linq;

@@ -1,5 +1,5 @@
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
+using ZalriLio.SqlPrompt.Metadata.Script;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Engine.Snippets;
 using ZalriLio.SqlPrompt.Metadata.Utils;

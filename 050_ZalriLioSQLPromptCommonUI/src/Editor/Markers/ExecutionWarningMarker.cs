@@ -1,4 +1,4 @@
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers;

@@ -1,6 +1,6 @@
 using System;
 using ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots;
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 {

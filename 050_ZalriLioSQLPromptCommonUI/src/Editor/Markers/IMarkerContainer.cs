@@ -1,6 +1,6 @@
 using System;
 
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers {

@@ -1,4 +1,4 @@
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 {

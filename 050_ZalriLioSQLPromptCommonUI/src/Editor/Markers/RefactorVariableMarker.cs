@@ -1,4 +1,4 @@
-using ZalriLio.SqlPrompt.Core.Scripts;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Engine.Refactor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
