@@ -510,7 +510,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 			materializedView.NotPrimary = false;
 			// Unspecified, complex and join-view refresh keys are stored as a primary-key refresh
 			// with NotPrimary set, so the original key can still be told apart.
-			if (materializedView.RefreshKey == MaterializedViewRefreshKey.Unspecified ||
+			if (materializedView.RefreshKey == MaterializedViewRefreshKey.Aggregate ||
 				materializedView.RefreshKey == MaterializedViewRefreshKey.Complex ||
 				materializedView.RefreshKey == MaterializedViewRefreshKey.JoinView)
 			{

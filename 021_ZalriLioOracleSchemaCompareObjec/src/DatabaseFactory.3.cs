@@ -9,6 +9,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.Utils;
 using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
+using TableObject = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.TableObject;
 using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel

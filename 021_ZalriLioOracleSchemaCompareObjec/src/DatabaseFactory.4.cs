@@ -66,8 +66,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             var storage = (PartitionedHeapTableStorage)table.Storage;
             var subpartitionName = (string)reader["SUBPARTITION_NAME"];
             var subpartition = new HeapTableSubpartition(subpartitionName,
-                partitionValue: reader["PARTITION_VALUE"] as string,
-                position: Convert.ToInt32(reader["SUBPARTITION_POSITION"]) - 1
+                reader["PARTITION_VALUE"] as string,
+                Convert.ToInt32(reader["SUBPARTITION_POSITION"]) - 1,
+                PartitionIndexing.None, null
             )
             {
                 Tablespace = reader["TABLESPACE_NAME"] as string,
@@ -77,7 +78,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             // so subpartitions loaded onto those partitions before this call are discarded.
             foreach (var p in storage.Partitions)
                 foreach (var sp in p.Subpartitions.ToList())
-                    p.Subpartitions.Remove(sp);
+                    ((HeapTablePartition)p).Subpartitions.Remove(sp);
         }
 
         private void PopulateTablePartitions(IDataReader reader, IScriptExecutor executor)
@@ -493,7 +494,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // Foreign keys look up their referenced key in m_AllIndexConstraints, so this
                 // method must run before PopulateForeignKeyConstraints.
                 m_AllIndexConstraints.Add(indexConstraint);
-                parent.IndexConstraints.Add(indexConstraint);
+                ((KeyedCollection<IIndexConstraint>)parent.IndexConstraints).Add(indexConstraint);
             }
             else if (constraint is CheckConstraint conctraint)
             {
@@ -562,7 +563,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                             // The constraint is attached at once, and its columns are filled in as
                             // later rows arrive.
-                            parent.ForeignKeyConstraints.Add(currentConstraint);
+                            ((KeyedCollection<IForeignKeyConstraint>)parent.ForeignKeyConstraints).Add(currentConstraint);
                             CheckCancel();
                         }
                         if (currentConstraint != null)

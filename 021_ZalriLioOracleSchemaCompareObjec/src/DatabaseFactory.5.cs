@@ -320,7 +320,7 @@ internal sealed partial class DatabaseFactory : Cancellable
         // no such table exists, Storage stays unset.
         if (m_AllTables.Contains(queueTable.Schema, queueTable.Name))
         {
-            queueTable.Storage = new SegmentStorage(m_AllTables[queueTable.Schema, queueTable.Name]?.Storage);
+            queueTable.Storage = new SegmentStorage((ISegmentStorage)m_AllTables[queueTable.Schema, queueTable.Name]?.Storage);
         }
         queueTable.PayloadType = reader["OBJECT_TYPE"] as string;
         queueTable.Type = EnumUtils.ParseEnumValue<QueueTableType>((string)reader["TYPE"]);

@@ -157,7 +157,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             m_PopulateStorage(lobPartition, reader, type == LobType.Xmltype);
 
             if (index && partitionedStorage is PartitionedStorage &&
-                lobPartition.LobType == LobType.Clob)
+                lobPartition.LobType == LobType.Lob)
                 // necessary due to the LOB storage clause being specified for Index-Organized tabales
                 // (when its not present in the table script)
                 lobPartition.Tablespace = null;

@@ -45,6 +45,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             get { return m_List[index]; }
         }
 
+        /// <summary>
+        /// The position of the item with this key, in insertion order; -1 when there is none.
+        /// </summary>
+        public int IndexOf(string key)
+        {
+            return TryGetValue(key, out T item) ? m_List.IndexOf(item) : -1;
+        }
+
         internal override void Add(T item)
         {
             // Locking on the list serialises concurrent Add and Remove calls on this collection.

@@ -20,7 +20,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
         {
             Grantee = grantee;
             PrivilegeType = SKE<SystemPrivilegeType>.GetTypeFromString(systemPrivilegeType);
-            if (PrivilegeType == SystemPrivilegeType.Unknown)
+            if (PrivilegeType == SystemPrivilegeType.Error)
             {
                 UnknownPrivilegeType = systemPrivilegeType;                
             }
@@ -39,7 +39,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
             string common = (string)reader["COMMON"];
             Grantee = grantee;
             PrivilegeType = systemPrivilegeType;
-            if (systemPrivilegeType == SystemPrivilegeType.Unknown)
+            if (systemPrivilegeType == SystemPrivilegeType.Error)
             {
                 UnknownPrivilegeType = (string)reader["PRIVILEGE"];   
             }
@@ -125,7 +125,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 
             // The check depends on this object's type only. An Unknown privilege compared with a
             // known one matches when both have a null raw text.
-            if (PrivilegeType == SystemPrivilegeType.Unknown)
+            if (PrivilegeType == SystemPrivilegeType.Error)
             {
                 return Equals(other.UnknownPrivilegeType, UnknownPrivilegeType);
             }
@@ -161,7 +161,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
         /// </summary>
         public override int GetHashCode()
         {
-            if (PrivilegeType == SystemPrivilegeType.Unknown)
+            if (PrivilegeType == SystemPrivilegeType.Error)
             {
                 return UnknownPrivilegeType.GetHashCode();
             }
@@ -190,7 +190,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 
         private string _DebugDisplayAll()
         {
-            return (PrivilegeType == SystemPrivilegeType.Unknown ? UnknownPrivilegeType + "?" : PrivilegeType.ToString()) + " -> " + Grantee;
+            return (PrivilegeType == SystemPrivilegeType.Error ? UnknownPrivilegeType + "?" : PrivilegeType.ToString()) + " -> " + Grantee;
         }
     }
 }

@@ -2283,6 +2283,11 @@ namespace ZalriLio.Oracle.Utils
         /// </summary>
         KEYWORD_ZONEMAP,
 
+        // Kinds a later lexer gives (a trigger's ON <new name>, a DDL event word); this lexer
+        // makes every word a keyword of SqlKeywords or an IDENTIFIER, so it never gives these.
+        NewName,
+        DdlEvent,
+
         // The names later callers use for the same tokens.
         Identifier = IDENTIFIER,
         Symbol = IDENTIFIER,

@@ -9,13 +9,27 @@ namespace ZalriLio.Oracle.Utils.DataReaders
     /// </summary>
     public abstract class DataReaderWrapper : IDataReader
     {
-        private readonly IDataReader m_Reader;
+        private IDataReader m_Reader;
+
+        /// <summary>
+        /// For a subclass that sets WrapperReader itself, and may swap it while reading.
+        /// </summary>
+        protected DataReaderWrapper()
+        {
+        }
 
         protected DataReaderWrapper(IDataReader wrapperReader)
         {
             if (wrapperReader == null)
                 throw new ArgumentNullException("wrapperReader");
             m_Reader = wrapperReader;
+        }
+
+        /// <summary>The reader every call is handed on to.</summary>
+        protected IDataReader WrapperReader
+        {
+            get { return m_Reader; }
+            set { m_Reader = value; }
         }
 
         /// <summary>The row the wrapped reader is on.</summary>
