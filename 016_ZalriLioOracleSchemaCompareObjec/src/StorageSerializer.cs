@@ -102,7 +102,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 WriteExternalStorage(writer, externalStorage);
                 return;
             }
-            var segment = obj as ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage;
+            var segment = obj as ObjectModel.DatabaseObjectSegmentStorage;
             if (segment != null)
             { //segments (indexed, cluster, etc)
                 writer.WriteAttributeString("type", "segment");
@@ -162,7 +162,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             var sourceType = n.CreateNavigator().GetAttribute("type", "");
             if (sourceType == "segment")
             {
-                var segment = new ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage();
+                var segment = new ObjectModel.DatabaseObjectSegmentStorage();
                 DatabaseSerializer.ReadElementChildrenList(n, segment, ReadSegmentStorage, state, filteringDataSource);
                 return segment;
             }
@@ -257,7 +257,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // External storage carries no child data, so no children are read.
                     return new ObjectModel.DatabaseObjects.ExternalStorage();
                 case "segment":
-                    var segment = new ObjectModel.DatabaseObjects.DatabaseObjectSegmentStorage();
+                    var segment = new ObjectModel.DatabaseObjectSegmentStorage();
                     DatabaseSerializer.ReadElementChildrenList(n, segment, ReadSegmentStorage, state, filteringDataSource);
                     return segment;
             }
@@ -290,7 +290,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             writer.WriteAttributeString("partType", storage.PartitioningType.ToString());
             // The interval expression is written only for Interval partitioning and only when it
             // is non-empty.
-            if (storage.PartitioningType == PartitioningType.Interval && !String.IsNullOrEmpty(storage.RangeIntervalExpression))
+            if (storage.PartitioningType == PartitioningType.Range && !String.IsNullOrEmpty(storage.RangeIntervalExpression))
             {
                 writer.WriteAttributeString("rangeIntervalExpression", storage.RangeIntervalExpression);
             }
@@ -374,7 +374,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // together with either managed files or the 18c partitioning features. A
                     // partition with no name attribute at all is treated the same way as a "sys_p"
                     // name.
-                    var ignoreSystemPartitions = ObjectModel.DatabaseObjects.SchemaObject.Options[Option.PartitioningInterval] && (ObjectModel.DatabaseObjects.SchemaObject.Options[Option.OracleManagedFiles] || ObjectModel.DatabaseObjects.SchemaObject.Options[Option.PartitioningOracle18cFeatures]);
+                    var ignoreSystemPartitions = ObjectModel.DatabaseObjects.SchemaObject.Options[Option.IgnoreSystemPartitions] && (ObjectModel.DatabaseObjects.SchemaObject.Options[Option.IncludeAllStorage] || ObjectModel.DatabaseObjects.SchemaObject.Options[Option.IncludeStoragePartitioning]);
                     // Ignore system generated partitions when these options are set.
                     // Note: Only check partition names, since subpartitions are not system named.
                     if ((partitionName == null || partitionName.StartsWith("sys_p", StringComparison.InvariantCultureIgnoreCase)) && ignoreSystemPartitions)
@@ -439,7 +439,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         {
             WritePartition(writer, storage);
             writer.WriteElementString("compression", storage.CompressionLevel.ToString());
-            WriteInMemoryElements(writer, storage);
+            WriteInMemoryElements(writer, (IInMemory)storage);
             foreach (var htsp in storage.Subpartitions)
             {
                 writer.WriteStartElement("subpartition");
@@ -540,7 +540,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // A missing or unknown LOB type falls back to File instead of throwing.
                     if (!Enum.TryParse(DatabaseSerializer.ReadAttribute(n, "type"), true, out LobType type))
                     {
-                        type = LobType.File;
+                        type = LobType.Lob;
                     }
                     // The column name and type are fixed by the constructor. ReadLobSubpartition
                     // reads only SecureFile and tablespace from the children.
@@ -632,7 +632,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             writer.WriteAttributeString("partCount", storage.Partitions.Count.ToString());
             // Global is written in lowercase, and Convert.ToBoolean reads it back.
             writer.WriteAttributeString("global", storage.Global.ToString().ToLower());
-            writer.WriteElementString("compressionLevel", storage.CompressionLevel.ToString().ToLower());
+            writer.WriteElementString("compressionLevel", ((IIndexStorage)storage).CompressionLevel.ToString().ToLower());
             WritePartitionedStorage(writer, storage);
             foreach (var ip in storage.Partitions)
             {
@@ -925,7 +925,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // XML type storage is kept only for Clob columns and dropped for every other
                     // type. The type is known here because it was given to the constructor from
                     // the "type" attribute before the children were read.
-                    if (lob.LobType != LobType.Clob)
+                    if (lob.LobType != LobType.Xmltype)
                         break;
                     lob.XmlTypeStorageType = (XmlTypeStorageTypeEnum)Enum.Parse(typeof(XmlTypeStorageTypeEnum), n.Value, true);
                     break;
@@ -1133,7 +1133,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 case "lob":
                     // A missing or unparsable LOB type is swallowed and falls back to File, so one
                     // bad attribute does not stop the whole load.
-                    var type = LobType.File;
+                    var type = LobType.Lob;
                     try
                     {
                         type = (LobType)Enum.Parse(typeof(LobType), DatabaseSerializer.ReadAttribute(n, "type"), true);
@@ -1146,7 +1146,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 // "varray" elements are loaded as Blob LOB partitions through the same LOB reader.
                 // Nothing in this class writes them.
                 case "varray":
-                    var lob2 = new ObjectModel.DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), LobType.Blob, 0);
+                    var lob2 = new ObjectModel.DatabaseObjects.LobPartition(DatabaseSerializer.ReadAttribute(n, "column"), LobType.Varray, 0);
                     DatabaseSerializer.ReadElementChildrenList(n, lob2, ReadLobPartition, state, filteringDataSource);
                     storage.LobPartitions.Add(lob2);
                     break;

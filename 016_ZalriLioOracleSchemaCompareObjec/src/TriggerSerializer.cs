@@ -32,12 +32,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
             XmlUtils.WriteString(writer, "text", obj.Text);
             writer.WriteElementString("enabled", obj.Enabled.ToString().ToLower());
-            writer.WriteElementString("editionable", obj.Editionable.ToString().ToLower());
+            writer.WriteElementString("editionable", ((IEditionable)obj).Editionable.ToString().ToLower());
             // ccFlags is written only when non-empty and lower-cased, so the value read back may
             // differ in case from the original.
-            if (!string.IsNullOrEmpty(obj.CCFlags))
+            if (!string.IsNullOrEmpty(((IPLSQLCCFlags)obj).CCFlags))
             {
-                writer.WriteElementString("ccFlags", obj?.CCFlags.ToLower());
+                writer.WriteElementString("ccFlags", ((IPLSQLCCFlags)obj)?.CCFlags.ToLower());
             }
 
             if (obj.BaseObjectSchema != null)

@@ -229,7 +229,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
             }
             // Object privileges are dropped entirely under this option alone, unlike the program
             // unit and role readers, which need a second option as well.
-            if (SchemaObject.Options[Option.PS_IGNORE_SYS_PRIVS])
+            if (SchemaObject.Options[Option.IgnorePermissions])
             {
                 return null;
             }
@@ -267,7 +267,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     ObjectPrivilege privilage = holder.Privilege(obj.Schema);
                     // Column-level grants are dropped on reading, so they never reach the
                     // comparison even when the snapshot holds them.
-                    if (privilage.PrivilegeTargetType != EOPrType.SubObject)
+                    if (privilage.PrivilegeTargetType != EOPrType.Error)
                     {
                         obj.TryAddPrivilege(privilage);
                     }

@@ -56,7 +56,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
             // Returns null only when both options are set; with either one alone the program unit
             // privileges are still read.
-            if (SchemaObject.Options[Option.PS_IGNORE_SYS_PRIVS] && SchemaObject.Options[Option.PS_IGNORE_SYS_OP_PRIVS])
+            if (SchemaObject.Options[Option.IgnorePermissions] && !SchemaObject.Options[Option.IncludeProgUnitPermissions])
             {
                 return null;
             }

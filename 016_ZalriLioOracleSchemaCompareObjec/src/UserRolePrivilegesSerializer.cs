@@ -79,7 +79,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
             // Returns null only when both options are set; with either one alone the role grants
             // are still read.
-            if (SchemaObject.Options[Option.PS_IGNORE_SYS_PRIVS] && SchemaObject.Options[Option.PS_IGNORE_ROLE_PRIVS])
+            if (SchemaObject.Options[Option.IgnorePermissions] && !SchemaObject.Options[Option.IncludeRolePermissions])
             {
                 return null;
             }

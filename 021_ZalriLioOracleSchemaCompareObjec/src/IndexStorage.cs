@@ -3,7 +3,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 {
-	internal sealed class IndexStorage : SegmentStorage, IIndexStorage
+	internal sealed class IndexStorage : SegmentStorage, IIndexStorage, ICompression
 	{
 		public IndexStorage()
 		{

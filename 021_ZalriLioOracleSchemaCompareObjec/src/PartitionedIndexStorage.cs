@@ -7,7 +7,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
 	/// <summary>
 	/// Partitions are created empty; the partCount argument is not stored or used.
 	/// </summary>
-	internal sealed class PartitionedIndexStorage : PartitionedStorage, IPartitionedIndexStorage
+	internal sealed class PartitionedIndexStorage : PartitionedStorage, IPartitionedIndexStorage, ICompression
 	{
 		private readonly bool m_Global;
 		private readonly PartitionCollection<IIndexPartition> m_Partitions;

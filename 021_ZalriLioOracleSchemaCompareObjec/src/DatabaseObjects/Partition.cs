@@ -9,7 +9,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
     /// Segment storage for one partition; the name, value, number and indexing mode never change
     /// after construction.
     /// </summary>
-    internal abstract class Partition : SegmentStorage, IPartition
+    internal abstract class Partition : SegmentStorage, IPartition, IInMemory
     {
         #region Name Implementation
 
