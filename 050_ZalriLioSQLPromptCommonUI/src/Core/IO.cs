@@ -1,4 +1,4 @@
-namespace ZalriLio.SqlPrompt.Core.IO
+namespace ZalriLio.SqlPrompt.Core.IO.FileSystem
 {
     /// <summary>
     /// The file operations the add-in uses, behind an interface so that callers can be given
