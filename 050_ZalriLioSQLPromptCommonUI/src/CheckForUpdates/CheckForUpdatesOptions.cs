@@ -1,5 +1,4 @@
 using ZalriLio.SqlPrompt.Metadata.Options;
-using ZalriLio.SqlPrompt.Options;
 
 namespace ZalriLio.SQLPrompt.CommonUI.CheckForUpdates
 {

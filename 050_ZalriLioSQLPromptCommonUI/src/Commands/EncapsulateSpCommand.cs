@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using System;
 using System.Text;
 using System.Windows.Forms;

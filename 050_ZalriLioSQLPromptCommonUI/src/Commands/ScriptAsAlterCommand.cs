@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SQLPrompt.CommonUI.QueryWindows;

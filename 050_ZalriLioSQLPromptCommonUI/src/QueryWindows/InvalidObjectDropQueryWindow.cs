@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SqlPrompt.Engine.InvalidObjects;
 using System.Collections.Generic;

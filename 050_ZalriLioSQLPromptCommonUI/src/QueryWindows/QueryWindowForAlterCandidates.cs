@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
-using ZalriLio.SqlPrompt.Options.Data.JsonOptions.Options;
 using ZalriLio.SQLPrompt.UsageReporting;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using System;

@@ -1,7 +1,6 @@
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
-using ZalriLio.SqlPrompt.Options.Data.JsonOptions.Options;
 using System.Linq;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation

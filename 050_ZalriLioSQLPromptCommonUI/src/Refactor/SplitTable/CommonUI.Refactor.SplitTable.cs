@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using System;
 using System.IO;
 using ZalriLio.DalbeBex.Engine;

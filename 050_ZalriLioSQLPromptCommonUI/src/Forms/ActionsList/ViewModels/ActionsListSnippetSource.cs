@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Shell.Api;
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.SQLPrompt.CommonUI.Commands;
