@@ -37,6 +37,7 @@ using ZalriLio.SQLSourceControl.UI.Services.Models;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.Vcs.Common.Generic;
 using ZalriLio.Vcs.Definitions.Interfaces.Git;
 

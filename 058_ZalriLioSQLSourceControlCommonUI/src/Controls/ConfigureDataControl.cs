@@ -56,7 +56,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
                 if (value.Count() == 1)
                 {
                     DatabaseObjectId table = value.Single();
-                    if (table.ObjectType == Shared.SQL.ObjectType.Table)
+                    if (table.ObjectType == DalbeBex.Engine.ObjectType.Table)
                         m_CancellableConfigureDataControl.BindableControl.InitiallyHighlightedTable = table;
                 }
             }

@@ -29,7 +29,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Disabled
             throw new InvalidOperationException();
         }
 
-        public IDatabaseObjectCollection GetFolder(DatabaseId databaseId, params Shared.SQL.ObjectType[] objectTypes)
+        public IDatabaseObjectCollection GetFolder(DatabaseId databaseId, params DalbeBex.Engine.ObjectType[] objectTypes)
         {
             throw new InvalidOperationException();
         }

@@ -16,6 +16,7 @@ using ZalriLio.SQLSourceControl.UI.Services;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Disabled
 {

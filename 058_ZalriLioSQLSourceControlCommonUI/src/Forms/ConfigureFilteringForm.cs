@@ -1,4 +1,5 @@
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.Engine.Diff;

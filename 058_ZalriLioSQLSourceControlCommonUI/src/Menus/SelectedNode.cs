@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Menus

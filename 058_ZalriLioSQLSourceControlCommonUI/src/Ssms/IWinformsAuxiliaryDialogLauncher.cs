@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 

@@ -6,6 +6,7 @@ using ZalriLio.SQLSourceControl.Resources.CommonUI;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiArtwork;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Menus.Commands
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.SQLSourceControl.CommonUI.Images;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ZalriLio.Shared.SQL;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.CommonUI.Menus;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using ZalriLio.DalbeBex.Engine;
+
+namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
+{
+    /// <summary>
+    /// The database objects a node or a selection stands for, and the object types it contains.
+    /// </summary>
+    public interface IDatabaseObjectCollection
+    {
+        IEnumerable<DatabaseObjectId> ObjectIds { get; }
+
+        IEnumerable<ObjectType> ContainedObjectTypes { get; }
+    }
+}
