@@ -1,4 +1,3 @@
-using ZalriLio.SQLSourceControl.Analytics.Ssms;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Disabled
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications.HoneycombStyling;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
-using ZalriLio.SQLSourceControl.Resources.CommonUI.Urls;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications;
 
