@@ -4,10 +4,10 @@ using ZalriLio.Honeycomb.Winforms.Drawing;
 using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
 using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
 using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.ProductInformation;
 using ZalriLio.SQLSourceControl.Resources;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI
 {

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.Logging;
 
 namespace ZalriLio.SQLSourceControl.CommonUI

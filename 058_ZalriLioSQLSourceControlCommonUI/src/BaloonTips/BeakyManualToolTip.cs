@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Win32;
 using ZalriLio.SQLSourceControl.Engine.Utils;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.BaloonTips
 {

@@ -12,6 +12,7 @@ using ZalriLio.SQLSourceControl.CommonUI.Forms;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Shared.Controls.Events;
 using ZalriLio.Shared.Controls.Spinner;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 {

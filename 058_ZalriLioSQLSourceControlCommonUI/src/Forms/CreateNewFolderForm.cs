@@ -2,6 +2,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
 using System;
 using System.Windows.Forms;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Forms
 {

@@ -1,6 +1,7 @@
 using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using System;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Forms
 {

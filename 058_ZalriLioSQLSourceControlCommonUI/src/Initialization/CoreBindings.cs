@@ -8,6 +8,7 @@ using Ninject.Syntax;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel;
 using ZalriLio.SQLSourceControl.ProductInformation;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
 {

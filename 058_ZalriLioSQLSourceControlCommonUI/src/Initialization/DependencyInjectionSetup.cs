@@ -26,6 +26,7 @@ using ZalriLio.Vcs.Common.Generic;
 using ZalriLio.Vcs.GitCommandLine.Initialization;
 using ZalriLio.Vcs.Svn;
 using Ninject.Modules;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
 {

@@ -6,6 +6,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.Engine.Utils.Collections;
 using Ninject.Activation;
 using Ninject.Activation.Strategies;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
 {

@@ -1,5 +1,6 @@
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.UI.Services.Licensing;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Licensing
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using JetBrains.Annotations;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using DevExpress.Utils.Drawing.Helpers;
 using JetBrains.Annotations;
 using ZalriLio.SQLSourceControl.CommonUI.Forms;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.CommonUI.Win32;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.UI.Services.Models;

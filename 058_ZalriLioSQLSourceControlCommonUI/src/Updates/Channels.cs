@@ -1,5 +1,6 @@
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Updates
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Data;

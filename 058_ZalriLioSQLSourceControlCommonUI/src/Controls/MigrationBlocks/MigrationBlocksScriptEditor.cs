@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ZalriLio.Honeycomb.Winforms;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Diff.Migrations;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid.RightClickContextMenu;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.SourceControlUpdate;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
@@ -14,6 +13,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.UI.Services;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Retrieve
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid;
 using ZalriLio.SQLSourceControl.CommonUI.Dialogs;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.Data;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
@@ -17,6 +16,7 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.UI.Services.Events;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Retrieve
 {

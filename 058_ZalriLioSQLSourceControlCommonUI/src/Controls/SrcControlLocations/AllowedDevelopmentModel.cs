@@ -1,12 +1,13 @@
-namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations;
-
-/// <summary>
-/// None means the source control system can link neither shared nor dedicated databases.
-/// </summary>
-internal enum AllowedDevelopmentModel
+namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 {
-    None,
-    SharedOnly,
-    DedicatedOnly,
-    SharedAndDedicated
+    /// <summary>
+    /// The development models a kind of source-control location allows; the zero value allows
+    /// no choice, and the development-model section is hidden.
+    /// </summary>
+    internal enum AllowedDevelopmentModel
+    {
+        SharedOnly = 1,
+        DedicatedOnly = 2,
+        SharedAndDedicated = SharedOnly | DedicatedOnly
+    }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI;
-using ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog;
 using ZalriLio.SQLSourceControl.CommonUI.Interfaces;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;

@@ -18,6 +18,7 @@ using ZalriLio.SQLSourceControl.UI.Services.ComparisonOptions;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
 using ZalriLio.SQLSourceControl.UI.WPF.ViewModels.ComparisonOptions;
 using ZalriLio.SQLSourceControl.UI.WPF.Views;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Web.TaskControllers
 {

@@ -13,6 +13,7 @@ using SmartAssembly.SmartExceptionsCore;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using Application = System.Windows.Forms.Application;
 using ZalriLio.SQLSourceControl.Engine.Utils;
+using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.SmartExceptionsWithAdvancedUI
 {

@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
@@ -10,5 +11,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         DatabaseId DatabaseId { get; }
 
         IDatabaseConnection DatabaseConnection { get; }
+
+        IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails { get; }
+
+        DevelopmentModel DevModel { get; }
     }
 }

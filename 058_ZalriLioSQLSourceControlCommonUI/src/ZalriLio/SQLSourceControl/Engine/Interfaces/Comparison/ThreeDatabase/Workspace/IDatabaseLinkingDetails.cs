@@ -1,0 +1,14 @@
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace
+{
+    /// <summary>
+    /// What linking a database needs: its connection and the development model chosen.
+    /// </summary>
+    public interface IDatabaseLinkingDetails
+    {
+        IDatabaseConnection DatabaseConnection { get; }
+
+        DevelopmentModel DevModel { get; }
+    }
+}

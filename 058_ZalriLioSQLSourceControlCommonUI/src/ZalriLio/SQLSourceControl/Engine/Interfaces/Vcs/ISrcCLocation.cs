@@ -1,0 +1,13 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs
+{
+    /// <summary>
+    /// A location in source control (a working folder, a repository URL) that a database's
+    /// scripts are linked to; gives the operations of the server it lives on.
+    /// </summary>
+    public interface ISrcCLocation
+    {
+        IRemoteVcsOperations GetRemoteVcsOperations();
+    }
+}
