@@ -16,7 +16,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			RegistryKey key = cuKey.CreateSubKey(subkey);
 			for (int i = 0; i < Count; i++)
 			{
-				string fileName = BackingList[i];
+				string fileName = base[i];
 				key.SetValue("File" + i, fileName);
 			}
 			key.Close();
@@ -63,7 +63,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 		/// </summary>
 		private void AppendEntry(string fileName)
 		{
-			BackingList.Add(fileName);
+			base.Add(fileName);
 		}
 
 		/// <summary>
@@ -73,21 +73,21 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 		/// </summary>
 		public override void Add(string fileName)
 		{
-			for (int i = 0; i < BackingList.Count; i++)
+			for (int i = 0; i < base.Count; i++)
 			{
-				string value = BackingList[i];
+				string value = base[i];
 				if (value == fileName)
 				{
-					BackingList.RemoveAt(i);
-					BackingList.Insert(0, value);
+					base.RemoveAt(i);
+					base.Insert(0, value);
 					return;
 				}
 			}
 
-			BackingList.Insert(0, fileName);
+			base.Insert(0, fileName);
 			if (Count > MaxEntries)
 			{
-				BackingList.RemoveAt(BackingList.Count - 1);
+				base.RemoveAt(base.Count - 1);
 			}
 		}
 	}

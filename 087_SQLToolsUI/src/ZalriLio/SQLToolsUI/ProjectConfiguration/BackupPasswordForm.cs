@@ -114,16 +114,16 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 		/// </summary>
 		private void SetText()
 		{
-			m_OKColumn.HeaderText = ProjectStrings.BackupPasswordFormOKColumnCaption();
-			m_FilenameColumn.HeaderText = ProjectStrings.BackupPasswordFormFilenameColumnCaption();
-			m_DateColumn.HeaderText = ProjectStrings.BackupPasswordFormDateColumnCaption();
-			m_ContinueButton.Text = ProjectStrings.BackupPasswordFormContinueButtonText();
-			m_CancelButton.Text = ProjectStrings.BackupPasswordFormCancelButtonText();
-			m_PasswordLabel.Text = ProjectStrings.BackupPasswordFormPasswordTextBoxLabel();
-			m_DecryptButton.Text = ProjectStrings.BackupPasswordFormDecryptButtonText();
-			m_DescLabel.Text = ProjectStrings.BackupPasswordFormDescriptionText();
-			m_TitleLabel.Text = ProjectStrings.BackupPasswordFormTitleText();
-			Text = ProjectStrings.BackupPasswordFormFormTitle();
+			m_OKColumn.HeaderText = ProjectStrings.BackupPasswordFormOKColumnCaption;
+			m_FilenameColumn.HeaderText = ProjectStrings.BackupPasswordFormFilenameColumnCaption;
+			m_DateColumn.HeaderText = ProjectStrings.BackupPasswordFormDateColumnCaption;
+			m_ContinueButton.Text = ProjectStrings.BackupPasswordFormContinueButtonText;
+			m_CancelButton.Text = ProjectStrings.BackupPasswordFormCancelButtonText;
+			m_PasswordLabel.Text = ProjectStrings.BackupPasswordFormPasswordTextBoxLabel;
+			m_DecryptButton.Text = ProjectStrings.BackupPasswordFormDecryptButtonText;
+			m_DescLabel.Text = ProjectStrings.BackupPasswordFormDescriptionText;
+			m_TitleLabel.Text = ProjectStrings.BackupPasswordFormTitleText;
+			Text = ProjectStrings.BackupPasswordFormFormTitle;
 		}
 
 		/// <summary>
@@ -132,7 +132,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 		private void PasswordBoxKeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Any keystroke replaces the last result message with the default description.
-			m_DescLabel.Text = ProjectStrings.BackupPasswordFormDescriptionText();
+			m_DescLabel.Text = ProjectStrings.BackupPasswordFormDescriptionText;
 		}
 
 		/// <summary>
@@ -213,8 +213,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			m_PasswordBox.Text = "";
 
 			m_DescLabel.Text = newlyDecryptedFiles == 1 ?
-				ProjectStrings.BackupPasswordFormDecryptedBackupsSingular() :
-				string.Format(ProjectStrings.BackupPasswordFormDecryptedBackupsPlural(), newlyDecryptedFiles);
+				ProjectStrings.BackupPasswordFormDecryptedBackupsSingular :
+				string.Format(ProjectStrings.BackupPasswordFormDecryptedBackupsPlural, newlyDecryptedFiles);
 
 			// If all of the files were decrypted successfully, disable the password box and decrypt button and set continue as the
 			// default button (also give a visual hint game is done)

@@ -63,19 +63,19 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 					IBackupSet backupSet = ( IBackupSet ) view.GetRow( hitinfo.RowHandle );
 					if ( backupSet is UnsupportedBackupSet )
 					{
-						tooltip = ProjectStrings.BackupDatasourceInvalidBackupSetToolTip();
+						tooltip = ProjectStrings.BackupDatasourceInvalidBackupSetToolTip;
 					}
 					else if ( backupSet is PasswordProtectedBackupSet )
 					{
-						tooltip = ProjectStrings.BackupDatasourcePasswordNeededBackupSetToolTip();
+						tooltip = ProjectStrings.BackupDatasourcePasswordNeededBackupSetToolTip;
 					}
 					else if ( backupSet.BackupType == BackupType.MssqlFileGroup || backupSet.BackupType == BackupType.MssqlLog )
 					{
-						tooltip = ProjectStrings.BackupDatasourceInvalidBackupSetType();
+						tooltip = ProjectStrings.BackupDatasourceInvalidBackupSetType;
 					}
 					else
 					{
-						tooltip = ( backupSet.IsIncomplete ) ? ( backupSet.BackupType == BackupType.MssqlDifferential ) ? ProjectStrings.BackupDatasourceIncompleteBackupSetDifferential() : ProjectStrings.BackupDatasourceIncompleteBackupSet() : ProjectStrings.BackupDatasourceValidBackupSet();
+						tooltip = ( backupSet.IsIncomplete ) ? ( backupSet.BackupType == BackupType.MssqlDifferential ) ? ProjectStrings.BackupDatasourceIncompleteBackupSetDifferential : ProjectStrings.BackupDatasourceIncompleteBackupSet : ProjectStrings.BackupDatasourceValidBackupSet;
 					}
 				}
 				else if ( col == "gridColCompare" )
@@ -606,7 +606,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			}
 			// The spinner panel is hosted inside the grid so it covers the rows while a scan runs.
 			m_BackupSetGrid.Controls.Add(m_ShowSpinnyPanel);
-			m_RequiresProfessional.Text = string.Format(ProjectStrings.RequiresProfessionalText(), ApplicationConfiguration.ProductName);
+			m_RequiresProfessional.Text = string.Format(ProjectStrings.RequiresProfessionalText, ApplicationConfiguration.ProductName);
 			m_RequiresProfessional.TabStop = false;
 
 			m_lockImage = ApplicationConfiguration.ImageRepository.LockImage;
@@ -619,7 +619,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				m_RequiresProfessional.Visible = false;
 			}
 
-			this.m_LabelSpinnyMessage.Text = ProjectStrings.BackupDatasourceRetrievingSets();
+			this.m_LabelSpinnyMessage.Text = ProjectStrings.BackupDatasourceRetrievingSets;
 			gridColCompare.OptionsColumn.AllowSort = DefaultBoolean.False;
 			gridColDatabase.OptionsColumn.AllowSort = DefaultBoolean.True;
 			gridColDate.OptionsColumn.AllowSort = DefaultBoolean.True;

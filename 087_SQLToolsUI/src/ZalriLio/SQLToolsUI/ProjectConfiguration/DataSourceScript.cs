@@ -86,12 +86,12 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         {            
             InitializeComponent();
             m_lblHeader.ForeColor = ApplicationConfiguration.Colors.LightGrayTextColor;
-            m_lblScriptsFolder.Text = ProjectStrings.DataSourceScriptScriptFolderLabelText();
-            m_lblHeader.Text = ProjectStrings.DataSourceScriptHeaderText();
+            m_lblScriptsFolder.Text = ProjectStrings.DataSourceScriptScriptFolderLabelText;
+            m_lblHeader.Text = ProjectStrings.DataSourceScriptHeaderText;
 
-            m_BrowseButton.Text = ProjectStrings.DataSourceScriptBrowseButtonText();
-            m_CreateSchemaScripts.Text = ProjectStrings.DataSourceScriptCreateSchemaText();
-            m_EditScriptCompareOptions.Text = ProjectStrings.DataSourceScriptEditScriptCompareOptionsText();
+            m_BrowseButton.Text = ProjectStrings.DataSourceScriptBrowseButtonText;
+            m_CreateSchemaScripts.Text = ProjectStrings.DataSourceScriptCreateSchemaText;
+            m_EditScriptCompareOptions.Text = ProjectStrings.DataSourceScriptEditScriptCompareOptionsText;
 
             m_ScriptsHelpAnchor.HelpText = ApplicationConfiguration.Help.HelpText_ScriptDataSource;
             m_ihaChangeset.HelpText = ApplicationConfiguration.Help.HelpText_ScriptDataSource_Changeset;
@@ -107,7 +107,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 m_BrowseButton.Enabled = false;
             }
 
-            m_RequiresProfessional.Text = m_RequiresProfessional.Label = String.Format(ProjectStrings.DataSourceScriptRequiresProfessional(), ApplicationConfiguration.ProductName);
+            m_RequiresProfessional.Text = m_RequiresProfessional.Label = String.Format(ProjectStrings.DataSourceScriptRequiresProfessional, ApplicationConfiguration.ProductName);
             m_SQLChangesetGroupBox.Visible = ApplicationConfiguration.SourceControlIntegration.UseSourceControl;
             m_CreateSchemaScripts.Visible = ApplicationConfiguration.ComponentSettings.ShowScriptCreateButtonInScriptDataSource;
 
@@ -892,7 +892,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                                                        m_ScriptValidatorUserControl.DisplayMessage(ws,
                                                            (!string.IsNullOrEmpty(scriptFolderExplanation))
                                                                ? scriptFolderExplanation
-                                                               : ProjectStrings.DataSourceScriptNoSchemaDetected());
+                                                               : ProjectStrings.DataSourceScriptNoSchemaDetected);
                                                        m_CreateSchemaScripts.Enabled = enableCreateButton;
                                                        // The validate flag records the last background
                                                        // result. IsValid reads it as a fallback, and
@@ -1018,24 +1018,24 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             {
                 // we have tracked some errors
                 clrBackColour = Color.Pink;
-                m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotValid();
+                m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotValid;
 
                 #region Select the correct message to show
                 if ((m_folderInfo.Errors & FolderInformationErrors.FolderDoesNotExist)!=0)
                 {
-                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorDoesNotExist();
+                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorDoesNotExist;
                 }
                 else if ((m_folderInfo.Errors & FolderInformationErrors.AccessDenied)!=0)
                 {
-                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorAccessDenied();
+                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorAccessDenied;
                 }
                 else if ((m_folderInfo.Errors & FolderInformationErrors.PathNotSupported)!=0)
                 {
-                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotSupported();
+                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotSupported;
                 }
                 else if ((m_folderInfo.Errors & FolderInformationErrors.CannotRead)!=0)
                 {
-                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorCantRead();
+                    m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorCantRead;
                 }
                 #endregion
 
@@ -1262,7 +1262,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
         void StartSpin()
         {
-            m_ScriptValidatorUserControl.StartSpinny(ProjectStrings.DataSourceScriptValidatingScriptFolderSpinnyText());
+            m_ScriptValidatorUserControl.StartSpinny(ProjectStrings.DataSourceScriptValidatingScriptFolderSpinnyText);
         }
     }
 }

@@ -36,10 +36,10 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			InitializeComponent();
 			m_OKButton.Click    += new System.EventHandler(this.m_OKButton_Click);
 			m_CancelButton.Click    += new System.EventHandler(this.m_CancelButton_Click);
-			m_lblDefaultCollation.Text = ProjectStrings.DataSourceScriptDefaultCollationLabelText();
-			m_lblSqlServerVersion.Text = ProjectStrings.DataSourceScriptVersionText();
-			m_CompareScriptPropertiesDescription.Text = ProjectStrings.DataSourceScriptEditCompareScriptPropertiesText();			
-			this.Text = ProjectStrings.DataSourceScriptEditCompareScriptPropertiesTitle();
+			m_lblDefaultCollation.Text = ProjectStrings.DataSourceScriptDefaultCollationLabelText;
+			m_lblSqlServerVersion.Text = ProjectStrings.DataSourceScriptVersionText;
+			m_CompareScriptPropertiesDescription.Text = ProjectStrings.DataSourceScriptEditCompareScriptPropertiesText;			
+			this.Text = ProjectStrings.DataSourceScriptEditCompareScriptPropertiesTitle;
 
 			// Load collations
 			foreach (string s in CollationCatalog.Collations)

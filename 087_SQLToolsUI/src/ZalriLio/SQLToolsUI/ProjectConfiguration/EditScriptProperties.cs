@@ -84,12 +84,12 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             m_SaveDefaults.Click       += new System.EventHandler(this.m_SaveDefaults_Click);
             m_OKButton.Click           += new System.EventHandler(this.m_OKButton_Click);
             m_CancelButton.Click           += new System.EventHandler(this.m_CancelButton_Click);
-            groupBox1.Text = ProjectStrings.EditScriptGenerationScriptEncodingLabelText();
-            label2.Text = ProjectStrings.EditScriptGenerationScriptEncodingTypeLabelText();
-            m_RestoreDefaults.Text = ProjectStrings.EditScriptGenerationMyDefaultsButtonText();
-            m_SaveDefaults.Text = ProjectStrings.EditScriptGenerationSaveMyDefaultsButtonText();
-            m_ZalriLioDefaults.Text = ProjectStrings.EditScriptGenerationZalriLioDefaultsButtonText();
-            Text = ProjectStrings.EditScriptGenerationPropertiesText();
+            groupBox1.Text = ProjectStrings.EditScriptGenerationScriptEncodingLabelText;
+            label2.Text = ProjectStrings.EditScriptGenerationScriptEncodingTypeLabelText;
+            m_RestoreDefaults.Text = ProjectStrings.EditScriptGenerationMyDefaultsButtonText;
+            m_SaveDefaults.Text = ProjectStrings.EditScriptGenerationSaveMyDefaultsButtonText;
+            m_ZalriLioDefaults.Text = ProjectStrings.EditScriptGenerationZalriLioDefaultsButtonText;
+            Text = ProjectStrings.EditScriptGenerationPropertiesText;
             m_ScriptEncodingHelp.HelpText = ApplicationConfiguration.Help.HelpText_EditScriptProperties_ScriptEncoding;
             HelpRequested += new HelpEventHandler(this.EditScriptPropertiesForm_OnHelpRequested);
         }

@@ -29,7 +29,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 
             if (ApplicationConfiguration.Licensing.Edition != Edition.Professional)
             {
-                m_Rosette.Text = string.Format(ProjectStrings.RequiresProfessionalText(), ApplicationConfiguration.ProductName);
+                m_Rosette.Text = string.Format(ProjectStrings.RequiresProfessionalText, ApplicationConfiguration.ProductName);
                 m_Rosette.Visible = true;
             }
 
