@@ -4,8 +4,8 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLToolsCommandLine;
 using ZalriLio.Shared.Utils.Collections;
-using ComparisonString = ZalriLio.Shared.Utils.DiffHelper.ComparisonString;
-using DiffHelper = ZalriLio.Shared.Utils.DiffHelper;
+using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
+using DiffHelper = ZalriLio.SQL.Shared.DiffHelper;
 using StringUtils = ZalriLio.Shared.Utils.StringUtils;
 
 /// <summary>

@@ -1,7 +1,7 @@
-using ComparisonString = ZalriLio.Shared.Utils.DiffHelper.ComparisonString;
+using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
 
 /// <summary>
-/// Extends the <see cref="ZalriLio.Shared.Utils.DiffHelper.ComparisonString"/> class to add a different property
+/// Extends the <see cref="ZalriLio.SQL.Shared.DiffHelper.ComparisonString"/> class to add a different property
 /// </summary>
 class MarkedComparisonString : ComparisonString
 {

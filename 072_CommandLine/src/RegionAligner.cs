@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.DalbeBex.Engine;
-using ComparisonString = ZalriLio.Shared.Utils.DiffHelper.ComparisonString;
+using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
 
 /// <summary>
 /// Static class to store methods that align and diff strings
@@ -17,7 +17,7 @@ static class RegionAligner
     /// <param name="rightRegions">The second snapshot regions</param>
     /// <param name="objectLines">output of list of names of objects and corresponding lines in merged file</param>
     /// <param name="options">Comparison options - defines whether or not to ignore case and whitespace</param>
-    /// <returns><see cref="ZalriLio.Shared.Utils.DiffHelper.ComparisonString"/>'s holding lines of the diff</returns>
+    /// <returns><see cref="ZalriLio.SQL.Shared.DiffHelper.ComparisonString"/>'s holding lines of the diff</returns>
     public static List<ComparisonString> AlignRegions(Regions leftRegions, Regions rightRegions, out List<RegionSpan> objectLines, Options options)
     {
         List<ComparisonString> lines = new List<ComparisonString>();

@@ -313,10 +313,10 @@ internal class ReportGenerator : ICancellable {
                 Regions sqlScript2 = theWork.ScriptObject(diff.ObjectIn2, options);
 
                 List<RegionSpan> marks;
-                List<ZalriLio.Shared.Utils.DiffHelper.ComparisonString> outputStrings = RegionAligner.AlignRegions(sqlScript1, sqlScript2, out marks, options);
+                List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> outputStrings = RegionAligner.AlignRegions(sqlScript1, sqlScript2, out marks, options);
 
                 for(Int32 i = 0; i < outputStrings.Count; i++) {
-                    ZalriLio.Shared.Utils.DiffHelper.ComparisonString s = outputStrings[i];
+                    ZalriLio.SQL.Shared.DiffHelper.ComparisonString s = outputStrings[i];
                     writer.WriteStartElement("line");
                     writer.WriteAttributeString("type", s.Different ? "different" : "same");
 
