@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.Legacy.Serialization;
 using ZalriLio.DalbeBex.Engine;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Model
 {

@@ -24,6 +24,7 @@ using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Partner;
 using SmartExceptionsUI;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using DataSource = ZalriLio.Compare.CommonUI.Shared.Model.LiveDataSource;
 using IScriptsFolderDataSource = ZalriLio.Compare.CommonUI.Shared.IScriptsFolderDataSource;
 

@@ -5,6 +5,7 @@ using ZalriLio.Compare.CommonUI.Interfaces;
 using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Model;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
 {

@@ -3,6 +3,7 @@ using Microsoft.Data.SqlClient;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.DalbeBex.Engine;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 
 namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard

@@ -10,6 +10,7 @@ using ZalriLio.SqlServer.SharedGUI.Colors;
 using ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.Model.Syncronization;
 using ZalriLio.SqlServer.SharedGUI.Services.BackupSettings;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 {

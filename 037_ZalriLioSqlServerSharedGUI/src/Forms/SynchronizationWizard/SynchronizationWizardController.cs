@@ -20,6 +20,7 @@ using ZalriLio.SqlServer.SharedGUI.Forms.ConfirmSynchronization;
 using ZalriLio.SqlServer.SharedGUI.Model.Syncronization;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.SqlServer.SharedGUI.Services;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard
 {

@@ -5,7 +5,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Images.Helpers
 	using System.Drawing;
 	using Compare.CommonUI.Interfaces;
 	using Compare.CommonUI.Shared.Model;
-	using static Compare.CommonUI.Interfaces.CurrentProjectService;
+	using Compare.CommonUI.Interfaces.CurrentProjectService;
 
 	public static class ArrowImagesHelper
 	{

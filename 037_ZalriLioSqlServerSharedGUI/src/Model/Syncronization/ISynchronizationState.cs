@@ -6,6 +6,7 @@ using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard;
 using ZalriLio.Shared.SQL.Server;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
 {

@@ -2,6 +2,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.DalbeBex.Engine.Facts;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings
 {

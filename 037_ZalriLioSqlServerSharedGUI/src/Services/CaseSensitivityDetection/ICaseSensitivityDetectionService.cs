@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 
 using ZalriLio.DalbeBex.Engine;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.CaseSensitivityDetection
 {

@@ -11,6 +11,7 @@ using ZalriLio.DalbeBex.Engine.UIProject;
 using ZalriLio.SqlServer.ConnectionControl.Utils;
 using ZalriLio.SqlServer.SharedGUI.Extensions;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using AuthenticationType = ZalriLio.DalbeBex.Engine.AuthenticationType;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.DataSources
@@ -121,7 +122,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.DataSources
 
             // Only TagOrHash sources carry a specific revision. Other version types leave
             // CurrentRevision as it was.
-            if (socDataSource.VersionType == VersionType.TagOrHash)
+            if (socDataSource.VersionType == VersionType.Specific)
             {
                 soc.CurrentRevision = new SOCRevision(socDataSource.SpecificVersion);
             }

@@ -1,4 +1,5 @@
 using ZalriLio.DalbeBex.Engine;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.DataSources
 {

@@ -1,6 +1,7 @@
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.SqlServer.ConnectionControl.Models;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
 {

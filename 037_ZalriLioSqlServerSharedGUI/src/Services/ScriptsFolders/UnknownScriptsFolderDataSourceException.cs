@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
 {

@@ -14,6 +14,7 @@ using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.UIProject;
 using SmartExceptionsUI;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

@@ -29,6 +29,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Options;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Message;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.CreateScriptsFolder
 {

@@ -10,6 +10,7 @@ using ZalriLio.SqlServer.SharedGUI.Extensions;
 using ZalriLio.SqlServer.SharedGUI.Model;
 using ZalriLio.SqlSourceControl.Client;
 using ZalriLio.SqlServer.SharedGUI.Services.SourceControl;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using AuthenticationType = ZalriLio.DalbeBex.Engine.AuthenticationType;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors
@@ -107,7 +108,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors
 			// Head follows the latest revision. Any other choice pins the exact revision.
 			if (sourceControlDataSourceViewModel.CurrentRevision.IsHead)
 			{
-				source.VersionType = VersionType.Head;
+				source.VersionType = VersionType.Latest;
 			}
 			else
 			{

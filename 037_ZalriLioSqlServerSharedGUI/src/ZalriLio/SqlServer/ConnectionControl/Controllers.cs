@@ -1,0 +1,36 @@
+using System.ComponentModel;
+using System.Threading.Tasks;
+using ZalriLio.SqlServer.ConnectionControl.Models;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
+
+namespace ZalriLio.SqlServer.ConnectionControl.ViewModels
+{
+    /// <summary>The connection control's view of one live database: the model it edits.</summary>
+    public interface ILiveViewModel : INotifyPropertyChanged
+    {
+        LiveModel Model { get; set; }
+
+        /// <summary>Fills in the password saved for the model's server and user, if there is one.</summary>
+        void PopulatePasswordsFromWindowsCredentialStore();
+    }
+}
+
+namespace ZalriLio.SqlServer.ConnectionControl.Controllers
+{
+    /// <summary>Drives a live view model: lists the server's databases and gives the connection string.</summary>
+    public interface ILiveController
+    {
+        Task LoadDatabases(bool force);
+
+        RedactedString ToConnectionString();
+    }
+}
+
+namespace ZalriLio.SqlServer.ConnectionControl.Containers
+{
+    /// <summary>Makes the controllers of the live connection controls and keeps their shared server list.</summary>
+    public interface ILiveControllerFactory
+    {
+        void AddRecentlyUsedServer(string serverName);
+    }
+}
