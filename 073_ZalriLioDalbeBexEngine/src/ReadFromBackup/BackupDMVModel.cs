@@ -775,7 +775,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 return defaultValue;
             }
 
-            return DatabaseHelperResultSet.GetByteArray(resultSet, "imageval", allowNull: true, defaultValueIfNull: defaultValue);
+            return DatabaseHelperResultSet.GetByteArray(resultSet, "imageval", false, defaultValue);
         }
     }
 }

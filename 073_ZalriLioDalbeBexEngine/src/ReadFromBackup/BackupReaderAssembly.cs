@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using ZalriLio.DalbeBex.LibOSTasks;
-using ZalriLio.DalbeBex.LibOSTasks.Logging;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {

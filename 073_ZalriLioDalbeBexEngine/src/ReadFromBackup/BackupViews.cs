@@ -37,6 +37,62 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         internal const int s_CreateViewTimeout = 60000;
 
         /// <summary>
+        /// The view ids under the names the table, trigger and procedure populators use.
+        /// </summary>
+        internal static class ViewIndex
+        {
+            internal const int Objects = (int)BackupViewTypesSql2005.Objects;
+            internal const int Procedures = (int)BackupViewTypesSql2005.ObjectsDollar;
+            internal const int Tables = (int)BackupViewTypesSql2005.Tables;
+            internal const int Columns = (int)BackupViewTypesSql2005.Columns;
+            internal const int Schemas = (int)BackupViewTypesSql2005.Schemas;
+            internal const int Users = (int)BackupViewTypesSql2005.DatabasePrincipals;
+            internal const int SqlModules = (int)BackupViewTypesSql2005.Modules;
+            internal const int AssemblyModules = (int)BackupViewTypesSql2005.AssemblyModules;
+            internal const int Assemblies = (int)BackupViewTypesSql2005.Assemblies;
+            internal const int SysSqlTriggers = (int)BackupViewTypesSql2005.Triggers;
+            internal const int TriggerEvents = (int)BackupViewTypesSql2005.TriggerEvents;
+            internal const int SysTypes = (int)BackupViewTypesSql2005.Types;
+            internal const int SysIndexesNotFiltered = (int)BackupViewTypesSql2005.Indexes;
+            internal const int DataSpaces = (int)BackupViewTypesSql2005.DataSpaces;
+            internal const int ExtendedProperties = (int)BackupViewTypesSql2005.ExtendedProperties;
+            internal const int FullTextCatalogs = (int)BackupViewTypesSql2005.FullTextCatalogs;
+            internal const int FullTextIndexes = (int)BackupViewTypesSql2005.FullTextIndexes;
+            internal const int SymmetricKeys = (int)BackupViewTypesSql2005.SymmetricKeys;
+            internal const int Synonyms = (int)BackupViewTypesSql2005.Synonyms;
+        }
+
+        /// <summary>
+        /// The view ids under the catalog view names the view and type populators use.
+        /// </summary>
+        internal static class BackupViewNames
+        {
+            internal const int sysobjects = (int)BackupViewTypesSql2005.Objects;
+            internal const int sys_views = (int)BackupViewTypesSql2005.ObjectsDollar;
+            internal const int sys_columns = (int)BackupViewTypesSql2005.Columns;
+            internal const int sys_schemas = (int)BackupViewTypesSql2005.Schemas;
+            internal const int sql_principals = (int)BackupViewTypesSql2005.DatabasePrincipals;
+            internal const int sql_modules = (int)BackupViewTypesSql2005.Modules;
+            internal const int spt_dtds = (int)BackupViewTypesSql2005.Types;
+            internal const int identity_columns = (int)BackupViewTypesSql2005.IdentityColumns;
+            internal const int assemblies = (int)BackupViewTypesSql2005.Assemblies;
+            internal const int assembly_types = (int)BackupViewTypesSql2005.AssemblyTypes;
+            internal const int fulltext_catalogs = (int)BackupViewTypesSql2005.FullTextCatalogs;
+            internal const int fulltext_indexes = (int)BackupViewTypesSql2005.FullTextIndexes;
+            internal const int fulltext_index_columns = (int)BackupViewTypesSql2005.FullTextIndexColumns;
+            internal const int fulltext_stoplists = (int)BackupViewTypesSql2008.FullTextStopLists;
+        }
+
+        /// <summary>
+        /// The server versions the populators test MajorVersion against.
+        /// </summary>
+        internal static class BackupVersions
+        {
+            internal const SQLVersion Sql2008 = SQLVersion.SQL2008;
+        }
+
+
+        /// <summary>
         ///  Determine if we have started a transaction over this connection.
         ///  We only need to start a transaction once for the connection so a boolean check is sufficient.
         /// </summary>

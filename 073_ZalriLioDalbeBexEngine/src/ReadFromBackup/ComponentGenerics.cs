@@ -216,6 +216,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         TShort,
 
         //local use only if we don't know it as yet
-        TUnknown = -1
+        TUnknown = -1,
+
+        // a column whose type the backup reader does not read; its value is passed on as it is
+        TUnsupported = -2
     }
 }

@@ -1,4 +1,4 @@
-using ZalriLio.DalbeBex.Engine.BackupApi;
+using ZalriLio.Shared.SQL.Server;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -31,7 +31,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                    "FullTextEnabled", DBTypes.TBool, 0, "FullTextEnabled"));
 
                     //2008
-                    if (m_BackupViews.MajorVersion >= BackupServerVersions.SqlServer2008)
+                    if (m_BackupViews.MajorVersion >= SQLVersion.SQL2008)
                     {
                         m_Defn.Add(new TableDefinitionComponents(
                             "IsEncrypted", DBTypes.TBool, 0, "IsEncrypted"));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.SmartAssembly;

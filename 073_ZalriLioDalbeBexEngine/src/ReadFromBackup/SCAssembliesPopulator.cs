@@ -1,5 +1,4 @@
 using System.Text;
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -22,8 +21,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                var pView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysDatabasePrincipals);
-                var asmView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.Assemblies);
+                var pView = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
+                var asmView = m_BackupViews.GetView((int)BackupViewTypesSql2005.Assemblies);
 
                 //build the sql query string
 

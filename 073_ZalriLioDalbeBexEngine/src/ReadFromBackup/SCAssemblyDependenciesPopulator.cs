@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -21,7 +20,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             get
             {
                 //build the sql query string
-                var dbView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysAssemblyReferences);
+                var dbView = m_BackupViews.GetView((int)BackupViewTypesSql2005.AssemblyReferences);
 				// Aliases repeat the column names so they match the definition names used in
 				// binding.
 				return @"SELECT 

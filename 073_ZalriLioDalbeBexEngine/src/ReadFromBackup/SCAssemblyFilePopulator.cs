@@ -1,5 +1,4 @@
 using System.Text;
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -22,7 +21,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             get
             {
                 //build the sql query string
-                var dbView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysAssemblyFiles);
+                var dbView = m_BackupViews.GetView((int)BackupViewTypesSql2005.AssemblyFiles);
                 return @"SELECT 
                             assembly_id AS assembly_id, 
                             name AS name, 

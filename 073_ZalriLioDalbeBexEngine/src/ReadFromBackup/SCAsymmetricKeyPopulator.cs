@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -21,8 +20,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             get
             {
                 //build the sql query string
-                var dbView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysAsymmetricKeys);
-                var pView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysDatabasePrincipals);
+                var dbView = m_BackupViews.GetView((int)BackupViewTypesSql2005.AsymmetricKeys);
+                var pView = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
                 return @"SELECT c.name AS name,
                     c.asymmetric_key_id as id,
                     p.name AS owner,

@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.BackupApi;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -21,9 +20,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             get
             {
                 //build the sql query string
-                var dbView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysFulltextCatalogs);
-                var pView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysDatabasePrincipals);
-                var dView = m_BackupViews.GetView(ServerMetadata.ServerTableEnum.SysFileGroup);
+                var dbView = m_BackupViews.GetView((int)BackupViewTypesSql2005.FullTextCatalogs);
+                var pView = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
+                var dView = m_BackupViews.GetView((int)BackupViewTypesSql2005.FileGroups);
                 return @"SELECT 
                         ftc.name AS name,
                         p.name AS owner,

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using ZalriLio.Reflector;
 using ZalriLio.DalbeBex.Rewriter;
 
@@ -227,16 +228,16 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 			: base(id, reader)
 		{
 			m_Queryer = queryer;
-			m_DdlTriggerName = DatabaseHelperResultSet.GetString(reader, "DdlTriggerName");
-			m_EventNotificationName = DatabaseHelperResultSet.GetString(reader, "EventNotificationName");
-			m_ENQueueName = DatabaseHelperResultSet.GetString(reader, "ENQueueName");
-			m_ENQueueSchema = DatabaseHelperResultSet.GetString(reader, "ENQueueSchema");
-			m___SparName = DatabaseHelperResultSet.GetString(reader, "__SparName");
-			m___ScName = DatabaseHelperResultSet.GetString(reader, "__ScName");
+			m_DdlTriggerName = DatabaseHelperResultSet.GetString(reader, "DdlTriggerName", false, null);
+			m_EventNotificationName = DatabaseHelperResultSet.GetString(reader, "EventNotificationName", false, null);
+			m_ENQueueName = DatabaseHelperResultSet.GetString(reader, "ENQueueName", false, null);
+			m_ENQueueSchema = DatabaseHelperResultSet.GetString(reader, "ENQueueSchema", false, null);
+			m___SparName = DatabaseHelperResultSet.GetString(reader, "__SparName", false, null);
+			m___ScName = DatabaseHelperResultSet.GetString(reader, "__ScName", false, null);
 			// Packed precision/scale/length; see PropertyValuePrecision, PropertyValueScale and
 			// PropertyValueMaxLength.
-			m___PropertyValuePSL = DatabaseHelperResultSet.GetInt(reader, "__PropertyValuePSL");
-			m___PropertyValueBinary = DatabaseHelperResultSet.GetByteArray(reader, "__PropertyValueBinary");
+			m___PropertyValuePSL = DatabaseHelperResultSet.GetInt(reader, "__PropertyValuePSL", false, 0);
+			m___PropertyValueBinary = DatabaseHelperResultSet.GetByteArray(reader, "__PropertyValueBinary", false, null);
 		}
 
 		/// <summary>
@@ -531,7 +532,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 				BackupSqlType bst = (BackupSqlType) __PropertyDataType;
 				// sql_variant values are reported with the varbinary base type, not as
 				// sql_variant.
-				if (bst == BackupSqlType.SQL_VARIANT)
+				if (bst == BackupSqlType.sqlSql_variant)
 				{
 					return "varbinary";
 				}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.Shared.SQL.Server;
-using Utils = ZalriLio.Shared.SQL.Utils;
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
 	/// <summary>

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using ASTParser;
-using ASTParser.SQL;
-using ASTParser.SQL.AST;
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -44,11 +40,11 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView vw0 = m_BackupViews.GetView("sys.parameters");
-                BackupView vw1 = m_BackupViews.GetView("sys.objects");
-                BackupView vw2 = m_BackupViews.GetView("sys.types");
-                BackupView vw3 = m_BackupViews.GetView("sys.schemas");
-                BackupView vw4 = m_BackupViews.GetView("sys.xml_schema_collections");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Parameters);
+                BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Objects);
+                BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Types);
+                BackupView vw3 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Schemas);
+                BackupView vw4 = m_BackupViews.GetView((int)BackupViewTypesSql2005.XmlSchemaCollections);
                 
                 // Rows are ordered by object and then parameter position, so the parameters of one
                 // routine arrive together and in declaration order.
@@ -168,8 +164,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     return oi;
                 }
                 
-                BackupView vw0 = m_BackupViews.GetView("sys.objects");
-                BackupView vw1 = m_BackupViews.GetView("sys.schemas");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Objects);
+                BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Schemas);
                 
                 IDbCommand cmd = m_BackupViews.GetCommand();
                 // The command timeout is set in seconds.

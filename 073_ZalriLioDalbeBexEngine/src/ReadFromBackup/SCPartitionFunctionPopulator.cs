@@ -1,4 +1,3 @@
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -25,7 +24,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView vw0 = m_BackupViews.GetView("sys.partition_functions");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionFunctions);
                 return "SELECT\r\n" +
                             "pf.function_id AS function_id, \r\n" +
                             "pf.name AS name, \r\n" +

@@ -1,4 +1,3 @@
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -22,9 +21,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView vw0 = m_BackupViews.GetView("sys.partition_parameters");
-                BackupView vw1 = m_BackupViews.GetView("sys.partition_functions");
-                BackupView vw2 = m_BackupViews.GetView("sys.types");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionParameters);
+                BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionFunctions);
+                BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Types);
                 return "SELECT \r\n" +
                             "pf.name AS functionname, \r\n" +
                             "(CASE WHEN types.name IN ('nchar', 'nvarchar') THEN p.max_length/2 ELSE p.max_length END) AS length,\r\n" +

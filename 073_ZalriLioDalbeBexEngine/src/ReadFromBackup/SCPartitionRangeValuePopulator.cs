@@ -1,4 +1,3 @@
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -33,8 +32,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView vw0 = m_BackupViews.GetView("sys.partition_functions");
-                BackupView vw1 = m_BackupViews.GetView("sys.partition_range_values");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionFunctions);
+                BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionRangeValues);
                 return "SELECT \r\n" +
                         "pf.name AS functionname,\r\n" +
                         "pr.value AS value,\r\n" +

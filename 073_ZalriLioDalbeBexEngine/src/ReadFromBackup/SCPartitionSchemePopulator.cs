@@ -1,4 +1,3 @@
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -22,10 +21,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView vw0 = m_BackupViews.GetView("sys.partition_schemes");
-                BackupView vw1 = m_BackupViews.GetView("sys.partition_functions");
-                BackupView vw2 = m_BackupViews.GetView("sys.destination_data_spaces");
-                BackupView vw3 = m_BackupViews.GetView("sys.data_spaces");
+                BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionSchemes);
+                BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.PartitionFunctions);
+                BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DestinationDataSpaces);
+                BackupView vw3 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DataSpaces);
                 return "SELECT\r\n" + 
                         "s.data_space_id as data_space_id,\r\n" +
                         "s.name as name, \r\n" +

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using ASTParser;
-using ASTParser.SQL;
-using ASTParser.SQL.AST;
-using SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {
@@ -34,10 +30,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         /// </summary>
         private string GetPermissionsQry1()
         {
-            BackupView vw0 = m_BackupViews.GetView("sys.database_permissions");
-            BackupView vw1 = m_BackupViews.GetView("sys.database_principals");
-            BackupView vw2 = m_BackupViews.GetView("sys.objects");
-            BackupView vw3 = m_BackupViews.GetView("sys.schemas");
+            BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePermissions);
+            BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
+            BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Objects);
+            BackupView vw3 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Schemas);
             return "SELECT \r\n" +
 		            "0 AS ColumnPermissionID,\r\n" +
                     "sp.grantee_principal_id as uid,\r\n" +
@@ -70,10 +66,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         /// </summary>
         private string GetPermissionsQry2()
         {
-            BackupView vw0 = m_BackupViews.GetView("sys.database_permissions");
-            BackupView vw1 = m_BackupViews.GetView("sys.database_principals");
-            BackupView vw2 = m_BackupViews.GetView("sys.objects");
-            BackupView vw3 = m_BackupViews.GetView("sys.schemas");
+            BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePermissions);
+            BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
+            BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Objects);
+            BackupView vw3 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Schemas);
             return "SELECT\r\n" +
                     "0 AS ColumnPermissionID,\r\n" +
                     "sp.grantee_principal_id AS uid,\r\n" +
@@ -108,10 +104,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         /// </summary>
         private string GetPermissionsQry3()
         {
-            BackupView vw0 = m_BackupViews.GetView("sys.database_permissions");
-            BackupView vw1 = m_BackupViews.GetView("sys.database_principals");
-            BackupView vw2 = m_BackupViews.GetView("sys.objects");
-            BackupView vw3 = m_BackupViews.GetView("sys.schemas");
+            BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePermissions);
+            BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
+            BackupView vw2 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Objects);
+            BackupView vw3 = m_BackupViews.GetView((int)BackupViewTypesSql2005.Schemas);
             return "SELECT \r\n" +
                     "0 AS ColumnPermissionID,\r\n" +
                     "sp.grantee_principal_id AS uid,\r\n" +
@@ -141,8 +137,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         /// </summary>
         private string GetPermissionsQry4()
         {
-            BackupView vw0 = m_BackupViews.GetView("sys.database_permissions");
-            BackupView vw1 = m_BackupViews.GetView("sys.database_principals");
+            BackupView vw0 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePermissions);
+            BackupView vw1 = m_BackupViews.GetView((int)BackupViewTypesSql2005.DatabasePrincipals);
             return "SELECT\r\n" +
                     "0 AS ColumnPermissionID,\r\n" +
                     "sp.grantee_principal_id AS uid,\r\n" +

@@ -75,22 +75,22 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 					this.m_Defn=
 						new TableDefinition()
 						{
-							new TableDefinitionComponents("ProcedureName",DalbeBex.DBTypes.TVarchar,128,"ProcedureName"),
-							new TableDefinitionComponents("ProcedureOwner",DalbeBex.DBTypes.TVarchar,128,"ProcedureOwner"),
-							new TableDefinitionComponents("SchemaName",DalbeBex.DBTypes.TVarchar,128,"SchemaName"),
+							new TableDefinitionComponents("ProcedureName",DBTypes.TVarchar,128,"ProcedureName"),
+							new TableDefinitionComponents("ProcedureOwner",DBTypes.TVarchar,128,"ProcedureOwner"),
+							new TableDefinitionComponents("SchemaName",DBTypes.TVarchar,128,"SchemaName"),
 							new TableDefinitionComponents("id",DBTypes.TInt,0,"id"),
-							new TableDefinitionComponents("SchemaBound",DalbeBex.DBTypes.TBool,0,new string[]{"id"},m),
-							new TableDefinitionComponents("AnsiNulls",DalbeBex.DBTypes.TBool,0,new string[]{"id"},m),
-							new TableDefinitionComponents("QuotedIdentifier",DalbeBex.DBTypes.TBool,0,new string[]{"id"},m),
-							new TableDefinitionComponents("NativelyCompiled",DalbeBex.DBTypes.TBool,0,new string[]{"id"},m),
-							new TableDefinitionComponents("ProcedureType",DalbeBex.DBTypes.TChar,2,"ProcedureType"),
-							new TableDefinitionComponents("assembly_class",DalbeBex.DBTypes.TVarchar,128,"assembly_class"),
-							new TableDefinitionComponents("assembly_method",DalbeBex.DBTypes.TVarchar,128,"assembly_method"),
-							new TableDefinitionComponents("null_on_null_input",DalbeBex.DBTypes.TBool,0,new string[]{"id","AMnull_on_null_input"},m),
-							new TableDefinitionComponents("execute_as",DalbeBex.DBTypes.TVarchar,256,new string[]{"id","p2Name"},m),
-							new TableDefinitionComponents("execute_as_owner",DalbeBex.DBTypes.TBool,0,new string[]{"id","aepid"},m),
-							new TableDefinitionComponents("assembly",DalbeBex.DBTypes.TVarchar,128,"assembly"),
-							new TableDefinitionComponents("encrypted",DalbeBex.DBTypes.TBool,0,new string[]{"id"},m),
+							new TableDefinitionComponents("SchemaBound",DBTypes.TBool,0,new string[]{"id"},m),
+							new TableDefinitionComponents("AnsiNulls",DBTypes.TBool,0,new string[]{"id"},m),
+							new TableDefinitionComponents("QuotedIdentifier",DBTypes.TBool,0,new string[]{"id"},m),
+							new TableDefinitionComponents("NativelyCompiled",DBTypes.TBool,0,new string[]{"id"},m),
+							new TableDefinitionComponents("ProcedureType",DBTypes.TChar,2,"ProcedureType"),
+							new TableDefinitionComponents("assembly_class",DBTypes.TVarchar,128,"assembly_class"),
+							new TableDefinitionComponents("assembly_method",DBTypes.TVarchar,128,"assembly_method"),
+							new TableDefinitionComponents("null_on_null_input",DBTypes.TBool,0,new string[]{"id","AMnull_on_null_input"},m),
+							new TableDefinitionComponents("execute_as",DBTypes.TVarchar,256,new string[]{"id","p2Name"},m),
+							new TableDefinitionComponents("execute_as_owner",DBTypes.TBool,0,new string[]{"id","aepid"},m),
+							new TableDefinitionComponents("assembly",DBTypes.TVarchar,128,"assembly"),
+							new TableDefinitionComponents("encrypted",DBTypes.TBool,0,new string[]{"id"},m),
 						};
 				}
 				return this.m_Defn;

@@ -44,12 +44,12 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 {
                     this.m_Defn = new TableDefinition()
 						{
-							new TableDefinitionComponents ("name",DalbeBex.DBTypes.TVarchar,128,"name"),
-							new TableDefinitionComponents ("owner",DalbeBex.DBTypes.TVarchar,128,"owner"),
-							new TableDefinitionComponents ("schemaname",DalbeBex.DBTypes.TVarchar,128,"schemaname"),
-							new TableDefinitionComponents ("object_id",DalbeBex.DBTypes.TInt,0,"object_id"),
+							new TableDefinitionComponents ("name",DBTypes.TVarchar,128,"name"),
+							new TableDefinitionComponents ("owner",DBTypes.TVarchar,128,"owner"),
+							new TableDefinitionComponents ("schemaname",DBTypes.TVarchar,128,"schemaname"),
+							new TableDefinitionComponents ("object_id",DBTypes.TInt,0,"object_id"),
                             new TableDefinitionComponents("base_object_name",DBTypes.TVarchar,35 + 2 * 500,"base_object_name"),
-                            new TableDefinitionComponents ("referencing",DalbeBex.DBTypes.TInt,0,"referencing"),
+                            new TableDefinitionComponents ("referencing",DBTypes.TInt,0,"referencing"),
 						};
                 }
                 return this.m_Defn;

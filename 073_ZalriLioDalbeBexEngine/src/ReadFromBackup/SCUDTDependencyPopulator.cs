@@ -49,14 +49,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 				{
 					this.m_Defn=new TableDefinition()
 					{
-						new TableDefinitionComponents("UDTName",DalbeBex.DBTypes.TVarchar,128,"UDTName"),
-						new TableDefinitionComponents("UDTOwner",DalbeBex.DBTypes.TVarchar,128,"UDTOwner"),
-						new TableDefinitionComponents("ColumnName",DalbeBex.DBTypes.TVarchar,128,"ColumnName"),
-						new TableDefinitionComponents("ObjectName",DalbeBex.DBTypes.TVarchar,128,"ObjectName"),
-						new TableDefinitionComponents("ObjectOwner",DalbeBex.DBTypes.TVarchar,128,"ObjectOwner"),
-						new TableDefinitionComponents("IsTable",DalbeBex.DBTypes.TBool,0,"IsTable"),
-						new TableDefinitionComponents("IsProcedure",DalbeBex.DBTypes.TBool,0,"IsProcedure"),
-						new TableDefinitionComponents("IsFunction",DalbeBex.DBTypes.TBool,0,"IsFunction"),
+						new TableDefinitionComponents("UDTName",DBTypes.TVarchar,128,"UDTName"),
+						new TableDefinitionComponents("UDTOwner",DBTypes.TVarchar,128,"UDTOwner"),
+						new TableDefinitionComponents("ColumnName",DBTypes.TVarchar,128,"ColumnName"),
+						new TableDefinitionComponents("ObjectName",DBTypes.TVarchar,128,"ObjectName"),
+						new TableDefinitionComponents("ObjectOwner",DBTypes.TVarchar,128,"ObjectOwner"),
+						new TableDefinitionComponents("IsTable",DBTypes.TBool,0,"IsTable"),
+						new TableDefinitionComponents("IsProcedure",DBTypes.TBool,0,"IsProcedure"),
+						new TableDefinitionComponents("IsFunction",DBTypes.TBool,0,"IsFunction"),
 					};
 				}
 				return this.m_Defn;

@@ -25,7 +25,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             m_FacetType = DatabaseHelperResultSet.GetString(reader, "kind", true, null);
             // The value passes through RemoveUnsafeChars before storage, since Write places it
             // straight into a quoted attribute with no further escaping.
-            m_FacetContent = SCXmlUtils.RemoveUnsafeChars(DatabaseHelperResultSet.GetString(reader, "value", true));
+            m_FacetContent = SCXmlUtils.RemoveUnsafeChars(DatabaseHelperResultSet.GetString(reader, "value", true, null));
         }
 
         internal int XmlComponentId

@@ -19,7 +19,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             m_Cache = cache;
             // The namespace is recorded as used when the restriction is constructed, so it is
             // registered even if RestrictionClass is never called.
-            m_Cache.AddUsedNamespace(component.ComponentSchema, component.NamespaceId);
+            m_Cache.AddUsedNamespace(component.ComponentSchema, component.NamespaceId, false);
         }
 
         internal SCXmlComponent Component

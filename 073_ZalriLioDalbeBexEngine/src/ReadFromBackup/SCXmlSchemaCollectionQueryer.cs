@@ -14,6 +14,30 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
     {
         readonly BackupViews m_BackupViews;
 
+        /// <summary>
+        /// The system tables the queries below read, by BackupSystemTableSql2005 number.
+        /// </summary>
+        private static class Tables
+        {
+            internal const int ObjectMap = (int)BackupSystemTableSql2005.SysSingleObjRefs;
+            internal const int Names = (int)BackupSystemTableSql2005.SysQNames;
+        }
+
+        /// <summary>
+        /// The views the queries below read, by BackupViewTypesSql2005 number.
+        /// </summary>
+        private static class Views
+        {
+            internal const int Namespaces = (int)BackupViewTypesSql2005.XmlSchemaNamespaces;
+            internal const int Principals = (int)BackupViewTypesSql2005.DatabasePrincipals;
+            internal const int SchemaDefns = (int)BackupViewTypesSql2005.Schemas;
+            internal const int XmlComponents = (int)BackupViewTypesSql2005.XmlSchemaComponents;
+            internal const int XmlFacets = (int)BackupViewTypesSql2005.XmlSchemaFacets;
+            internal const int XmlModelGroups = (int)BackupViewTypesSql2005.XmlSchemaModelGroups;
+            internal const int XmlSchemaCollections = (int)BackupViewTypesSql2005.XmlSchemaCollections;
+            internal const int XmlSchemaComponentPlacements = (int)BackupViewTypesSql2005.XmlSchemaComponentPlacements;
+        }
+
         internal SCXmlSchemaCollectionQueryer(BackupViews backupViews)
         {
             m_BackupViews = backupViews;

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 {

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using System.Data;
 using System.Security.Principal;
-using ISBBackupReader;
 using ZalriLio.BackupReaderInterfaces;
 using System.Data.SQLite;
 using System.IO;

@@ -212,7 +212,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                       x.indepid AS execute_as_principal_id   
                                      FROM sysschobjs o  
                                      LEFT JOIN syssingleobjrefs x ON x.depid = o.id AND x.class = 22 AND x.depsubid = 0
-                                     LEFT JOIN " + GetTableName((int) BackupViewTypesSql2005.SQLSRC).Name + @" c ON c.id = o.id AND c.number = 0
+                                     LEFT JOIN " + GetTableName((int) BackupSystemTableSql2005.SqlSRC).Name + @" c ON c.id = o.id AND c.number = 0
                                      WHERE o.pclass <> 100  
                                       AND o.type = 'TR'  
                                        OR (o.type IN ('P ','V ','FN','IF','TF','RF','IS'))  
@@ -244,7 +244,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                       ((i.status & 8388608)=8388608) AS incremental,
                                       i.intprop AS bucket_count
                                       FROM sysidxstats i  
-                                 	  LEFT JOIN " + GetTableName((int) BackupViewTypesSql2005.IndexToDataSpace).Name + @" ds ON ds.depid = i.id AND ds.class = 7 AND ds.depsubid = i.indid	-- SRC_INDEXTODS
+                                 	  LEFT JOIN " + GetTableName((int) BackupSystemTableSql2005.SysSingleObjRefs).Name + @" ds ON ds.depid = i.id AND ds.class = 7 AND ds.depsubid = i.indid	-- SRC_INDEXTODS
                                       LEFT JOIN " + GetTableName(41).Name + @" ss
                                       ON ss.id = i.id AND ss.number = i.indid AND ss.valclass=66 
                                       WHERE (i.status & 1) <> 0";

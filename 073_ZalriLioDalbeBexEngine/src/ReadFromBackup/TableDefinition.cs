@@ -73,7 +73,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             i++;
             }
 
-            return DatabaseHelperResultSetTypeSafe.NewInstance<STableDefinitionComponents>(fields, DatabaseHelperResultSetQueryer.NewInstance(queryer));
+            return DatabaseHelperResultSetTypeSafe.NewInstance(fields, DatabaseHelperResultSetQueryer.NewInstance(queryer));
         }
     }
 }

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+using ZalriLio.DalbeBex.Engine.ReadFromBackup;
+using ZalriLio.DalbeBex.Engine.Registration.QueryResult;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromSql.Incremental;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromSql.Incremental.QueryResultSerializers;
+using ZalriLio.Shared.SQL.Server;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Reading a database's schema from a backup: the backup views and their name resolvers, the
+    /// backup reader loader, and the persisted DMV caches of the live reader.
+    /// </summary>
+    public class EngineBackupReaderTests
+    {
+        [Fact]
+        public void A2008BackupResolvesItsSystemTablesAndViewsAndRefusesASql2000Backup()
+        {
+            var views = new BackupViews(SQLVersion.SQL2008, SQLVersion.SQL2008, null);
+            var resolver = SqlNameResolver.GetNameResolver(views, SQLVersion.SQL2008);
+
+            Assert.Equal("sysftstops", resolver.GetTableName((int)BackupSystemTableSql2008.SysFTStops).Name);
+            Assert.Equal("sysschobjs", resolver.GetTableName((int)BackupSystemTableSql2005.SysSchObjs).Name);
+            var tables = resolver.GetDependentTables("SELECT * FROM syssoftobjrefs r JOIN sysschobjs o ON o.id = r.depid");
+            Assert.Contains((int)BackupSystemTableSql2008.SysSoftObjRefs, tables);
+            Assert.Contains((int)BackupSystemTableSql2005.SysSchObjs, tables);
+            Assert.Equal("SC_CTB2008_partitions", resolver.GetViewName((int)BackupViewTypesSql2008.Partitions));
+            Assert.Equal("SC_CTB2005_schemas", resolver.GetViewName((int)BackupViewTypesSql2005.Schemas));
+
+            Assert.Throws<ArgumentException>(() => new BackupViews(SQLVersion.SQL2000, SQLVersion.SQL2000, null));
+        }
+
+        [Fact]
+        public void WithoutTheBackupReaderNoBackupConnectionIsMade()
+        {
+            Assert.Throws<SQLBackupReaderLoadException>(() => BackupReaderLoader.BackupConnection);
+        }
+
+        [Fact]
+        public void PersistedProcedureCacheReadsBackWhatWasWrittenAndAMissingFileIsEmpty()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "engbackup-procedures-" + Guid.NewGuid().ToString("N"));
+            var cache = new PersistentDmvCache<SqlProcedureResult>(file, new SqlProcedureResultSerializer());
+            Assert.Same(DmvCacheResult<SqlProcedureResult>.Empty, cache.GetLastResults());
+            try
+            {
+                var updated = new DateTime(2026, 12, 13, 23, 0, 0, DateTimeKind.Utc);
+                cache.UpdateResults(updated, new[] { new SqlProcedureResult { ID = 7, ProcedureName = "p", SchemaName = null, IsAnsiNulls = true } });
+
+                var read = cache.GetLastResults();
+                Assert.Equal(updated, read.LastUpdate);
+                var procedure = read.LastResults.Single();
+                Assert.Equal(7, procedure.ID);
+                Assert.Equal("p", procedure.ProcedureName);
+                Assert.Null(procedure.SchemaName);
+                Assert.True(procedure.IsAnsiNulls);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
