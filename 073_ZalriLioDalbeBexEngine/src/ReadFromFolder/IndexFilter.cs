@@ -3,6 +3,9 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 {
+    using Index = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Index;
+    using Statistics = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Statistics;
+
     /// <summary>
     /// Keeps filter text for indexes and statistics, keyed by the quoted parent name plus the index
     /// or statistics name.

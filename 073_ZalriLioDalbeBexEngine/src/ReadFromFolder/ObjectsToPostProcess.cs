@@ -2,17 +2,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
-using ZalriLio.DalbeBex.ASTParser.Syntax.CreateOrAlterStatements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
-using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.InsertStatement;
 using ZalriLio.DalbeBex.Engine.ClrMetaData;
 using ZalriLio.DalbeBex.Engine.Registration;
-using ZalriLio.DalbeBex.Engine.Registration.Permissions;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 {
+    using Statistics = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Statistics;
+
     /// <summary>
     /// Collects items found while reading a script folder that can only be resolved in a second
     /// pass; adders fill the collections and the getters hand out the live collections, not copies.

@@ -13,11 +13,9 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
 using ZalriLio.DalbeBex.Engine.ClrMetaData;
 using ZalriLio.DalbeBex.Engine.DatabaseCollaborators;
 using ZalriLio.DalbeBex.Engine.DatabaseObjects;
-using ZalriLio.DalbeBex.Engine.Exceptions;
-using ZalriLio.DalbeBex.Engine.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Model;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Logins;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolicies;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Registration;
@@ -685,7 +683,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 return;
             // DML triggers are held for post-processing until their parent tables exist. DDL
             // triggers go straight into the database.
-            if (triggerStatement.NewObjectType == DatabaseObjectType.Trigger)
+            if (triggerStatement.IsDMLTrigger)
             {
                 m_TriggersToPostprocess.Add(CreateDmlTrigger(node, triggerStatement));
             }
@@ -759,7 +757,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                                                                     m_ScriptDatabaseInformation.DefaultOwner,
                                                                     m_IdentifierGenerator.GetNewIdentifier(),
                                                                     m_ScriptDatabaseInformation.DefaultFilegroup);
-            Model.DatabaseObjects.Queue queue = queueFromFolderFactory.CreateQueue(queueStatement);
+            Queue queue = queueFromFolderFactory.CreateQueue(queueStatement);
             // System queues are built but never added or given a script source.
             if (!queue.IsSystemObject)
             {
@@ -931,7 +929,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             if (partitionSchemeStatement == null)
                 return;
 
-            var scheme = new ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Tables.PartitionScheme(m_CaseSensitive)
+            var scheme = new PartitionScheme(m_CaseSensitive)
                              {
                                  Name = partitionSchemeStatement.NewObjectNode.Object,
                                  Database = m_Database,
@@ -969,7 +967,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             if (xmlSchemaCollectionStatement == null)
                 return;
 
-            var xmlSchemaCollection = new ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.XmlSchemaCollection(m_CaseSensitive) { Database = m_Database };
+            var xmlSchemaCollection = new XmlSchemaCollection(m_CaseSensitive) { Database = m_Database };
 
             if (xmlSchemaCollectionStatement.NewObjectNode.Schema == null)
                 xmlSchemaCollection.Owner = m_ScriptDatabaseInformation.DefaultOwner;
@@ -984,7 +982,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 // variable or expression leaves it out of the model.
                 if (contentConstant != null && (contentConstant.ConstantType & ConstantType.Char) != 0 && contentConstant.StringValue != null)
                 {
-                    string content = Model.DatabaseObjects.XmlSchemaCollection.GetCanonicalXmlString(contentConstant.StringValue);
+                    string content = XmlSchemaCollection.GetCanonicalXmlString(contentConstant.StringValue);
                     m_Database.XMLSchemaData.StoreBlob(xmlSchemaCollection.ID, content);
                     xmlSchemaCollection.ScriptSource = CreateScriptSource(node);
                     m_Database.XmlSchemaCollections.Add(xmlSchemaCollection);
@@ -1194,7 +1192,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 int id = m_IdentifierGenerator.GetNewIdentifier();
                 // Table types are modelled as a table in sys with a name made unique by a fresh
                 // identifier, for example RG:::TT_42.
-                var typeTable = new Model.DatabaseObjects.Tables.Table("sys", "RG:::TT_" + id, id, m_CaseSensitive)
+                var typeTable = new Table("sys", "RG:::TT_" + id, id, m_CaseSensitive)
                 {
                     Database = m_Database,
                     IsMemoryOptimized = typeStatement.MemoryOptimized,
@@ -1543,7 +1541,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             {
                 defaultOwner = m_ScriptDatabaseInformation.DefaultOwner;
             }
-            var newDefault = new ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Default(defaultOwner,
+            var newDefault = new Default(defaultOwner,
                                                                                     defaultStatement.NewObjectNode.Object,
                                                                                     m_IdentifierGenerator.
                                                                                         GetNewIdentifier(),
@@ -1580,7 +1578,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             {
                 defaultOwner = m_ScriptDatabaseInformation.DefaultOwner;
             }
-            var newRule = new ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Rule(defaultOwner,
+            var newRule = new Rule(defaultOwner,
                                                                          createRule.NewObjectNode.Object,
                                                                          m_IdentifierGenerator.GetNewIdentifier(),
                                                                          m_ScriptDatabaseInformation.CaseSensitive);
@@ -1666,7 +1664,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
            
             ProcessParameters(parsedObjectDef.Parameters, func);
 
-            if (parsedObjectDef.NewObjectType == DatabaseObjectType.TableValuedFunction)
+            if (parsedObjectDef.NewObjectType == ASTParser.Resolvers.SqlObjectType.TableFunction)
             {
                 short count = 1;
                 if (parsedObjectDef.FunctionType == FunctionType.Table)

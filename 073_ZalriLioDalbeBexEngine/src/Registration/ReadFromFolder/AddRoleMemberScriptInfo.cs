@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.AlterRole;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder

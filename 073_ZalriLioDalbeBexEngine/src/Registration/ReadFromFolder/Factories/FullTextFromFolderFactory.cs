@@ -9,8 +9,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
-using ZalriLio.DalbeBex.ASTParser.Visitor;
-using ZalriLio.DalbeBex.Engine.Factories;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories

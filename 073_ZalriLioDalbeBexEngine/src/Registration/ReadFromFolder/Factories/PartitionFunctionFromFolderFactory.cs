@@ -8,7 +8,7 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
-using PartitionFunction = ZalriLio.DalbeBex.Engine.Model.PartitionFunction;
+using PartitionFunction = ZalriLio.DalbeBex.Engine.PartitionFunction;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 {

@@ -1,6 +1,6 @@
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.Model;
-using Queue = ZalriLio.DalbeBex.Engine.Model.Queue;
+using Queue = ZalriLio.DalbeBex.Engine.Queue;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 {

@@ -1,6 +1,5 @@
 using System;
 using ZalriLio.DalbeBex.ASTParser.Interfaces;
-using ZalriLio.DalbeBex.ASTParser.Nodes;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 {

@@ -9,7 +9,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.DatabaseCollaborators;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
-using ZalriLio.DalbeBex.Engine.ReadFromFolder.Parsing;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories;
 using ZalriLio.Shared.SQL.Server;
 

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ZalriLio.DalbeBex.ASTParser.Syntax;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
+using AstPermissionStatementType = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.PermissionStatementType;
+
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
+{
+    /// <summary>
+    /// GRANT, DENY and REVOKE statements read from script files. A permission on an object that is
+    /// already read is set at once; the others are kept and applied once every file is read.
+    /// </summary>
+    internal sealed class PermissionsProcessor
+    {
+        private readonly Database m_Database;
+        private readonly ScriptDatabaseInformation m_DBInfo;
+        private readonly List<KeyValuePair<GrantOrRevoke, FileInfo>> m_PermissionASTs;
+
+        public PermissionsProcessor(Database database, ScriptDatabaseInformation dbInfo, List<KeyValuePair<GrantOrRevoke, FileInfo>> permissionASTs)
+        {
+            m_Database = database;
+            m_DBInfo = dbInfo;
+            m_PermissionASTs = permissionASTs;
+        }
+
+        public void Add(KeyValuePair<GrantOrRevoke, FileInfo> permission)
+        {
+            m_PermissionASTs.Add(permission);
+        }
+
+        /// <summary>
+        /// Sets the statement's permissions on its securable for each grantee. False when the
+        /// securable is not (yet) in the model; with reportMissing false the caller drops it.
+        /// </summary>
+        public bool TryProcessObjectLevelPermission(GrantOrRevoke statement, FileInfo fileInfo, bool reportMissing)
+        {
+            var name = statement.Securable;
+            if (name == null)
+                return false;
+            var securable = FindSecurable(name.Schema ?? m_DBInfo.DefaultOwner, name.Object);
+            if (securable == null)
+                return false;
+            var type = GetStatementType(statement.StatementType);
+            var permissionNames = statement.IsAllPrivileges
+                ? new[] { "ALL" }
+                : statement.Permissions.Select(p => p.getText().ToUpperInvariant()).ToArray();
+            foreach (var principal in statement.GrantedTo)
+                foreach (var permissionName in permissionNames)
+                    securable.Permissions.Add(principal, new PermissionLevel(permissionName), type);
+            return true;
+        }
+
+        /// <summary>
+        /// The kept statements whose securable was read in a later file.
+        /// </summary>
+        public void ProcessPermissions()
+        {
+            foreach (var permission in m_PermissionASTs)
+                TryProcessObjectLevelPermission(permission.Key, permission.Value, false);
+        }
+
+        private IHasPermissions FindSecurable(string owner, string name)
+        {
+            return (IHasPermissions) m_Database.Tables[owner, name]
+                   ?? (IHasPermissions) m_Database.Views[owner, name]
+                   ?? (IHasPermissions) m_Database.StoredProcedures[owner, name]
+                   ?? m_Database.Functions[owner, name];
+        }
+
+        private static PermissionStatementType GetStatementType(AstPermissionStatementType type)
+        {
+            switch (type)
+            {
+                case AstPermissionStatementType.Grant:
+                    return PermissionStatementType.Grant;
+                case AstPermissionStatementType.GrantWithGrant:
+                    return PermissionStatementType.GrantWithGrant;
+                case AstPermissionStatementType.Deny:
+                    return PermissionStatementType.Deny;
+                default:
+                    return PermissionStatementType.Revoke;
+            }
+        }
+    }
+}

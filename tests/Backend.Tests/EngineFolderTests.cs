@@ -1,0 +1,54 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+using ZalriLio.DalbeBex.ASTParser;
+using ZalriLio.DalbeBex.ASTParser.Factory;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Reading a database from a scripts folder, the parse step: each script file is parsed into
+    /// the statement trees the folder reader walks (ReadScriptAnalysis through the Analyser).
+    /// Database itself is not in the build yet, so the register-from-folder job is not run here.
+    /// </summary>
+    public class EngineFolderTests
+    {
+        private static ParseResult Parse(string sql)
+        {
+            return new TSQLParser(new FileInfo("Orders.sql"), new LazyFileContents(sql), LexerOptions.Defaults).Parse();
+        }
+
+        [Fact]
+        public void AScriptFileParsesIntoOneBatchNodePerStatementWithABreakAfterGo()
+        {
+            var result = Parse(
+                "CREATE TABLE dbo.Orders (id INT NOT NULL PRIMARY KEY, total MONEY NULL)\n" +
+                "GO\n" +
+                "CREATE VIEW dbo.BigOrders AS SELECT id, total FROM dbo.Orders WHERE total > 100\n");
+
+            Assert.Empty(result.ParserErrors);
+            var nodes = result.Results.ToList();
+            Assert.Equal(new[] { StructureParserTokenTypes.GoBlock, StructureParserTokenTypes.Generic, StructureParserTokenTypes.GoBlock },
+                nodes.Select(n => n.Type));
+            // Each batch node holds the statement node, whose child is the CREATE statement.
+            Assert.IsType<Table>(nodes[0].getFirstChild().getFirstChild());
+            Assert.IsType<View>(nodes[2].getFirstChild().getFirstChild());
+            Assert.Equal("Orders", ((Table) nodes[0].getFirstChild().getFirstChild()).NewObjectNode.Object);
+        }
+
+        [Fact]
+        public void ASyntaxErrorIsReportedWithItsFileAndLine()
+        {
+            var result = Parse(
+                "CREATE TABLE dbo.Orders (id INT NOT NULL)\n" +
+                "GO\n" +
+                "CREATE TABLE dbo.Lines (id INT,, qty INT)\n");
+
+            var error = Assert.Single(result.ParserErrors);
+            Assert.Equal(3, error.Line);
+            Assert.Equal("Orders.sql", error.File.Name);
+        }
+    }
+}
