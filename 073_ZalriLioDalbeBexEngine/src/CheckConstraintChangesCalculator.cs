@@ -98,6 +98,11 @@ namespace ZalriLio.DalbeBex.Engine
             m_CheckConstraintsChanges.CheckConstraintsToDrop.AddIfNotExists(curConstraint);
       }
 
+      internal void QueueObjectForCreate(CheckConstraint checkConstraint)
+      {
+         m_CheckConstraintsChanges.CheckConstraintsToCreate.AddIfNotExists(checkConstraint);
+      }
+
       public void AddAll(CheckConstraints checkConstraints)
       {
          foreach (var curConstraint in checkConstraints)

@@ -124,7 +124,7 @@ namespace ZalriLio.DalbeBex.Engine
             }
             // GetParents can return the assembly's own ID, so the loop below skips it to avoid
             // treating the assembly as its own dependency.
-            List<int> parentIds = sourceDatabase.ClrAssemblyDependencies.GetParents(assembly.ID);
+            ICollection<int> parentIds = sourceDatabase.ClrAssemblyDependencies.GetParents(assembly.ID);
             foreach (int parentId in parentIds)
             {
                 if (parentId != assembly.ID)

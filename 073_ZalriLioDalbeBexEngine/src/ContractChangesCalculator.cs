@@ -1,3 +1,4 @@
+using System.Linq;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 
@@ -161,7 +162,7 @@ namespace ZalriLio.DalbeBex.Engine
                     m_DependenciesCollector.AddDependency(difference, m_Differences.GetDifferenceFromObject(targetContract),
                                                           false);
                     // A service missing from the source contract is dropped but not re-created.
-                    var sourceService = contract.Services[service.FullyQualifiedName];
+                    var sourceService = contract.Services.FirstOrDefault(s => Utils.IdenticalStrings(s.FullyQualifiedName, service.FullyQualifiedName, options));
                     m_ServiceChangesCalculator.PrepareServiceForDropOrRebuild(sourceService, service, options);
 
                     if( sourceService != null )

@@ -248,6 +248,13 @@ namespace ZalriLio.DalbeBex.Engine
 
         public DependenciesGraph ClrAssemblyDependenciesGraph { get; protected set; }
 
+        /// <summary>
+        /// The graphs in the form the older deployment code reads them; null until a graph is built.
+        /// </summary>
+        public Dependencies Dependencies => DependenciesGraph == null ? null : new Dependencies(DependenciesGraph);
+
+        public Dependencies ClrAssemblyDependencies => ClrAssemblyDependenciesGraph == null ? null : new Dependencies(ClrAssemblyDependenciesGraph);
+
         internal void ExpandClrAssemblyDependencies()
         {
             ClrAssemblyDependenciesGraph = this.ClrAssemblyDependenciesBuilder.CreateGraph(this);

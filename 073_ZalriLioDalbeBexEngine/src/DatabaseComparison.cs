@@ -24,8 +24,8 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 if (mapping.Obj1 != null && mapping.Obj2 != null && !mapping.Include)
                 {
-                    differences.Add(new Difference(mapping.Obj1, null, DifferenceType.OnlyIn1));
-                    differences.Add(new Difference(null, mapping.Obj2, DifferenceType.OnlyIn2));
+                    differences.Add(new Difference(mapping.Obj1, null, DifferenceType.OnlyIn1) { Context = new ComparisonContext(options) });
+                    differences.Add(new Difference(null, mapping.Obj2, DifferenceType.OnlyIn2) { Context = new ComparisonContext(options) });
                     continue;
                 }
                 differences.Add(Compare(mapping.Obj1, mapping.Obj2, new ComparisonContext(options, mapping as DalbeBexTableMapping)));
@@ -74,10 +74,10 @@ namespace ZalriLio.DalbeBex.Engine
         private static Difference Compare(IDatabaseObject object1, IDatabaseObject object2, ComparisonContext context)
         {
             if (object2 == null)
-                return new Difference(object1, null, DifferenceType.OnlyIn1);
+                return new Difference(object1, null, DifferenceType.OnlyIn1) { Context = context };
             if (object1 == null)
-                return new Difference(null, object2, DifferenceType.OnlyIn2);
-            return new Difference(object1, object2, object1.Equals(object2, context) ? DifferenceType.Equal : DifferenceType.Different);
+                return new Difference(null, object2, DifferenceType.OnlyIn2) { Context = context };
+            return new Difference(object1, object2, object1.Equals(object2, context) ? DifferenceType.Equal : DifferenceType.Different) { Context = context };
         }
     }
 }

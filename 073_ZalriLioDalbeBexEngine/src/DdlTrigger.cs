@@ -17,7 +17,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A DDL trigger on the database: T-SQL text kept in the database's comment store under
     /// TextID, or a CLR trigger bound to an assembly method. It fires on its event types.
     /// </summary>
-    public sealed class DdlTrigger : ScriptableDatabaseObject, IDependsOnClrAssembly, ITextObject, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class DdlTrigger : ScriptableDatabaseObject, IDependsOnClrAssembly, ITextObject, IPatchUpAfterDeserialization, ISqlComparable, IExecuteAs
     {
         internal DdlTrigger(bool caseSensitive)
         {

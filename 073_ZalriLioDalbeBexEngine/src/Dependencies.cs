@@ -73,6 +73,8 @@ namespace ZalriLio.DalbeBex.Engine
     public sealed class Dependencies
     {
         private readonly DependenciesGraph m_Graph;
+        // The ids GetUnresetChildren has given since the last ResetNodes.
+        private readonly HashSet<int> m_Reached = new HashSet<int>();
 
         internal Dependencies(DependenciesGraph graph)
         {
@@ -82,6 +84,30 @@ namespace ZalriLio.DalbeBex.Engine
         public ICollection<int> GetParents(int id)
         {
             return m_Graph.GetParents(id);
+        }
+
+        public ICollection<int> GetShallowParents(int id)
+        {
+            return m_Graph.GetShallowParents(id);
+        }
+
+        public ICollection<int> GetChildren(int id)
+        {
+            return m_Graph.GetChildren(id);
+        }
+
+        public void ResetNodes()
+        {
+            m_Reached.Clear();
+        }
+
+        /// <summary>
+        /// The children of the id that no call has given since the last <see cref="ResetNodes"/>,
+        /// so a walk over several ids meets each child once.
+        /// </summary>
+        public ICollection<int> GetUnresetChildren(int id)
+        {
+            return m_Graph.GetChildren(id).Where(m_Reached.Add).ToList();
         }
 
         /// <summary>

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.Shared.ComparisonInterfaces;
-using ZalriLio.DalbeBex.Engine.DatabaseObjectCollections;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjectCollections;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
+using ZalriLio.DalbeBex.Engine.ExtensionMethods;
 
 
 namespace ZalriLio.DalbeBex.Engine
@@ -766,7 +767,7 @@ namespace ZalriLio.DalbeBex.Engine
                                 // Only relational indexes marked IsPartitioned are considered. The
                                 // storage name is turned into a fully qualified name with no
                                 // schema.
-                                foreach (var index in indexSchema.Indexes.Relational().Where(index => index.IsPartitioned))
+                                foreach (var index in indexSchema.Indexes.Relational.Where(index => index.IsPartitioned))
                                 {
                                     // Just add a dependency on the filegroup/partition scheme, and schedule a compare of the partition schemes which associate to the partition function of this index
                                     var fileGroupOrPartitionScheme = Utils.BuildFullyQualifiedName(null, index.FileGroupOrPartitionScheme);

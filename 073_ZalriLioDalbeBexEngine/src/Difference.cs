@@ -19,7 +19,9 @@ namespace ZalriLio.DalbeBex.Engine
         Identical = Equal,
         Unchanged = Equal,
         MissingFrom2 = OnlyIn1,
-        MissingFrom1 = OnlyIn2
+        MissingFrom1 = OnlyIn2,
+        NotInTwo = OnlyIn1,
+        NotInOne = OnlyIn2
     }
 
     /// <summary>
@@ -50,7 +52,13 @@ namespace ZalriLio.DalbeBex.Engine
             MustRebuildTo1 = original.MustRebuildTo1;
             MustRebuildTo2 = original.MustRebuildTo2;
             OriginalDifference = original.OriginalDifference ?? original;
+            Context = original.Context;
         }
+
+        /// <summary>
+        /// The options and table mapping the two objects were compared under.
+        /// </summary>
+        public ComparisonContext Context { get; internal set; }
 
         public IDatabaseObject ObjectIn1 { get; internal set; }
 
@@ -110,7 +118,7 @@ namespace ZalriLio.DalbeBex.Engine
             CaseSensitive = caseSensitive;
             OwnerMappings = ownerMappings;
             TableMappings = tableMappings;
-            MappedDifferences = mappedDifferences;
+            IsMappedCopy = mappedDifferences;
         }
 
         public bool CaseSensitive { get; }
@@ -122,7 +130,13 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>
         /// True for a copy made against an owner-mapped database.
         /// </summary>
-        internal bool MappedDifferences { get; }
+        internal bool IsMappedCopy { get; }
+
+        /// <summary>
+        /// The copy made against the owner-mapped database; null while the owner mappings are
+        /// trivial, and the differences are then used as they are.
+        /// </summary>
+        public Differences MappedDifferences { get; internal set; }
 
         public Database Database1 { get; internal set; }
 

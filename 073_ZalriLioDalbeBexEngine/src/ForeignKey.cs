@@ -97,6 +97,8 @@ namespace ZalriLio.DalbeBex.Engine
 
         public Table ReferencedTable { get; internal set; }
 
+        public string ReferencedTableFullyQualifiedName => ReferencedTable?.FullyQualifiedName ?? m_ReferencedTableName;
+
         public IList<IField> Fields { get; internal set; }
 
         public IList<IField> ReferencedFields { get; internal set; }

@@ -18,7 +18,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// text kept in the database's comment store under TextID, or a CLR function bound to an
     /// assembly method.
     /// </summary>
-    public sealed class Function : SchemaObjectWithAuthorization, ISysobjectIdentifiable, IDependsOnClrAssembly, ITextObject, IHasLastModifiedDate, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class Function : SchemaObjectWithAuthorization, ISysobjectIdentifiable, IDependsOnClrAssembly, ITextObject, IHasLastModifiedDate, IPatchUpAfterDeserialization, ISqlComparable, IExecuteAs
     {
         internal Function(string owner, string name, int sysobjectId, bool caseSensitive)
         {

@@ -14,6 +14,7 @@ namespace ZalriLio.DalbeBex.Engine
         bool CaseSensitive { get; }
 
         DatabaseSource DatabaseSource { get; }
+        string ScriptFolderPath { get; }
 
         IMetadata Metadata { get; }
 

@@ -61,6 +61,7 @@ namespace ZalriLio.DalbeBex.Engine
             FillFactor = index.FillFactor;
             AllowRowLocks = index.AllowRowLocks;
             AllowPageLocks = index.AllowPageLocks;
+            Incremental = index.Incremental;
             foreach (var field in index.Fields)
                 Fields.Add(field.Clone());
         }
@@ -93,6 +94,8 @@ namespace ZalriLio.DalbeBex.Engine
                 AllowRowLocks = reader.ReadBoolean();
                 AllowPageLocks = reader.ReadBoolean();
             }
+            if (version >= 1.2f)
+                Incremental = reader.ReadBoolean();
         }
 
         /// <summary>
@@ -115,7 +118,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal virtual void Serialize(NullableBinaryWriter writer)
         {
             writer.Write(this is RelationalIndex ? c_Relational : this is XmlIndex ? c_Xml : this is SpatialIndex ? c_Spatial : c_Statistics);
-            writer.Write(1.1f);
+            writer.Write(1.2f);
             writer.Write(Name);
             writer.Write(SystemNamed);
             writer.Write(CaseSensitive);
@@ -132,6 +135,7 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(FillFactor);
             writer.Write(AllowRowLocks);
             writer.Write(AllowPageLocks);
+            writer.Write(Incremental);
         }
 
         internal virtual void PatchUpAfterDeserialization(ViewTableSuperClass parent)
@@ -171,6 +175,12 @@ namespace ZalriLio.DalbeBex.Engine
         public string FileGroupOrPartitionScheme { get; internal set; }
 
         /// <summary>
+        /// The script text that defines the index (its CREATE INDEX, or its part of the table's
+        /// script), which is the index's own script source.
+        /// </summary>
+        public ScriptSource ScriptSourceForDefinition => ScriptSource;
+
+        /// <summary>
         /// On a partition scheme rather than a file group (both are data spaces, with one namespace).
         /// </summary>
         public bool IsPartitioned => FileGroupOrPartitionScheme != null && Database?.PartitionSchemes[Utils.EncloseInSquareBrackets(FileGroupOrPartitionScheme)] != null;
@@ -186,6 +196,11 @@ namespace ZalriLio.DalbeBex.Engine
         public bool AllowRowLocks { get; internal set; } = true;
 
         public bool AllowPageLocks { get; internal set; } = true;
+
+        /// <summary>
+        /// STATISTICS_INCREMENTAL (INCREMENTAL for statistics): statistics kept per partition.
+        /// </summary>
+        public bool Incremental { get; internal set; }
 
         /// <summary>
         /// The unique index SQL Server makes itself on a graph node or edge table's $node_id or

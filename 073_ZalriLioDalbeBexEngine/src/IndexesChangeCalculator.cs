@@ -263,7 +263,7 @@ namespace ZalriLio.DalbeBex.Engine
                 {
                     //Constraints need to be recreated also
                     m_CheckConstraintChangesCalculator.DropAndRecreateTableConstraints(sourceTable.CheckConstraints, targetTable.CheckConstraints,
-                                             fields);
+                                             null, null, fields, false);
                 }
             }
         }

@@ -83,7 +83,7 @@ namespace ZalriLio.DalbeBex.Engine {
                 } else {
                     foreach (Contract contract in targetMessageType.Contracts) {
                         m_DependenciesCollector.AddDependency(m_Differences.GetDifferenceFromObject(contract), targetDiff, false);
-                        Contract actual = messageType.Contracts[contract.FullyQualifiedName];
+                        Contract actual = messageType.Contracts.FirstOrDefault(c => Utils.IdenticalStrings(c.FullyQualifiedName, contract.FullyQualifiedName, options));
                         m_ContractChangesCalculator.PrepareContractForDropOrRebuild(actual, contract, options);
                         if (actual != null) {
                             m_ContractChangesCalculator.PrepareContractForCreate(actual, options, targetFeatures);

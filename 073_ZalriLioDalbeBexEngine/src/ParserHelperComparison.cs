@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using antlr;
+using antlr.collections;
+using ZalriLio.DalbeBex.ASTParser;
+using ZalriLio.DalbeBex.ASTParser.Factory;
+using ZalriLio.DalbeBex.ASTParser.Syntax;
 
 namespace ZalriLio.DalbeBex.Engine
 {
@@ -30,6 +35,25 @@ namespace ZalriLio.DalbeBex.Engine
         internal static bool TextEqualWithExtraParantheses(string text1, string text2, Options options)
         {
             return TextEqual(Utils.StripParentheses(text1), Utils.StripParentheses(text2), options).Equal;
+        }
+
+        /// <summary>
+        /// Parses a piece of SQL that stands inside a statement, such as "dbo.f (1)", as one
+        /// expression and gives its tree. Text that does not parse gives an empty node, whose
+        /// Type matches no node type.
+        /// </summary>
+        internal static AST GetAstOrDefaultForTextSubClause(string text)
+        {
+            IStructureParser parser = StandardFactory.CreateParseStream(text, LexerOptions.Defaults);
+            try
+            {
+                parser.parseExpression();
+            }
+            catch (ANTLRException)
+            {
+                return new Element();
+            }
+            return parser.getAST() ?? new Element();
         }
 
         private static List<ParserHelperToken> SignificantTokens(string text, Options options)

@@ -1,4 +1,4 @@
-using ZalriLio.DalbeBex.Engine.Interfaces;
+using ZalriLio.DalbeBex.Engine.Deployment;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -18,7 +18,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A stored procedure: T-SQL text kept in the database's comment store under TextID, or a CLR
     /// procedure bound to an assembly method.
     /// </summary>
-    public sealed class StoredProcedure : SchemaObjectWithAuthorization, ISysobjectIdentifiable, IDependsOnClrAssembly, ITextObject, IHasLastModifiedDate, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class StoredProcedure : SchemaObjectWithAuthorization, ISysobjectIdentifiable, IDependsOnClrAssembly, ITextObject, IHasLastModifiedDate, IPatchUpAfterDeserialization, ISqlComparable, IExecuteAs
     {
         internal StoredProcedure(string owner, string name, int sysobjectId, bool caseSensitive)
         {
@@ -158,6 +158,23 @@ namespace ZalriLio.DalbeBex.Engine
         public bool AnsiNullsOn { get; internal set; }
         public bool Encrypted { get; internal set; }
         public bool NativelyCompiled { get; internal set; }
+
+        /// <summary>
+        /// The tables a natively compiled procedure uses (it is schema bound to them), from the
+        /// database's dependencies; empty for other procedures or when those are not known.
+        /// </summary>
+        public Tables SchemaBoundTables
+        {
+            get
+            {
+                var tables = new Tables(CaseSensitive);
+                if (!NativelyCompiled || Database?.DependenciesGraph == null)
+                    return tables;
+                foreach (var table in Database.Tables.Where(t => Database.DependenciesGraph.GetShallowParents(SysobjectID).Contains(t.SysobjectID)))
+                    tables.Add(table);
+                return tables;
+            }
+        }
         public bool CLRObject { get; internal set; }
         public ClrAssembly Assembly { get; internal set; }
         internal string AssemblyFromDeserialization { get; set; }

@@ -64,6 +64,48 @@ namespace ZalriLio.DalbeBex.Engine
         public bool IsPartitioned => PartitionScheme != null;
 
         /// <summary>
+        /// The column the partition scheme is applied to; null when the table is not partitioned
+        /// or the column is not known.
+        /// </summary>
+        public IField PartitionedField { get; internal set; }
+
+        /// <summary>
+        /// A system-versioned table with its history table in the database: the history table's
+        /// changes are planned together with the table's.
+        /// </summary>
+        public bool ContainsHistoryTableDifferences => GetHistoryTableForTemporalTable() != null;
+
+        /// <summary>
+        /// The natively compiled procedures that use this table (they are schema bound to it), from
+        /// the database's dependencies; empty when those are not known.
+        /// </summary>
+        public UserDefinedTypes DependentUDTs
+        {
+            get
+            {
+                var types = new UserDefinedTypes(CaseSensitive);
+                if (Database?.UserDefinedTypes == null)
+                    return types;
+                foreach (UserDefinedType type in Database.UserDefinedTypes.Where(t => t.DependentTables.Contains(this)))
+                    types.AddIfNotExists(type);
+                return types;
+            }
+        }
+
+        public StoredProcedures SchemaBoundStoredProcedures
+        {
+            get
+            {
+                var procedures = new StoredProcedures(CaseSensitive);
+                if (Database?.DependenciesGraph == null)
+                    return procedures;
+                foreach (var procedure in Database.StoredProcedures.Where(p => p.NativelyCompiled && Database.DependenciesGraph.GetShallowParents(p.SysobjectID).Contains(SysobjectID)))
+                    procedures.Add(procedure);
+                return procedures;
+            }
+        }
+
+        /// <summary>
         /// The file group of the FILESTREAM data (FILESTREAM_ON); null when there is none.
         /// </summary>
         public string FilestreamFileGroup { get; internal set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
 using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.Rebuilders;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects;
@@ -207,7 +208,7 @@ namespace ZalriLio.DalbeBex.Engine
                 var tableOptions = options.Plus(Options.IgnorePermissions, Options.IgnoreExtendedProperties);
                 if (!table.Equals(targetTable, context.WithOptions(tableOptions)))
                 {
-                    m_Warnings.AddMediumPriorityWarning("TableRebuildDueAlterWithRemoteDataArchive", "The deployment will alter the stretch table {0}. To do this, SQL Compare will download the table's remote data from Azure and then rebuild the table. Downloading remote data may cause the deployment to take a long time.", table, table.FullyQualifiedName);
+                    m_Warnings.AddMediumPriorityWarning("TableRebuildDueAlterWithRemoteDataArchive", "Table rebuild", "The deployment will alter the stretch table {0}. To do this, SQL Compare will download the table's remote data from Azure and then rebuild the table. Downloading remote data may cause the deployment to take a long time.", table, table.FullyQualifiedName);
                     mustRebuild = true;
                 }
             }
@@ -340,8 +341,8 @@ namespace ZalriLio.DalbeBex.Engine
                                             "This deployment casts the column [{0}] on table {1} from {2} to {3}. Any data that exceeds the new column size might lose precision, or the deployment could fail. To avoid this, make sure a migration script covers the change.",
                                             fieldAsNotComputed.Name, 
                                             table.FullyQualifiedName, 
-                                            targetField.GetDataTypeSql(options, targetFeatures), 
-                                            fieldAsNotComputed.GetDataTypeSql(options, targetFeatures)));
+                                            targetField.GetDataTypeSql(options), 
+                                            fieldAsNotComputed.GetDataTypeSql(options)));
                                     }
                                 }
                             }
@@ -602,8 +603,8 @@ namespace ZalriLio.DalbeBex.Engine
 
 
                 m_TriggerChangesCalculator.CalculateWorkTableTriggers(options, table, table.Triggers, targetTable.Triggers, targetTable.Database);
-                m_CheckConstraintChangesCalculator.CalculateWorkTableCheckConstraints(table.CheckConstraints, targetTable, targetDatabase.DatabaseSource, options);
-                m_ForeignKeyChangesCalculator.CalculateWorkTableForeignKeys(table, targetTable, targetDatabase, options);
+                m_CheckConstraintChangesCalculator.CalculateWorkTableCheckConstraints(table.CheckConstraints, targetTable, targetDatabase.DatabaseSource, options, false);
+                m_ForeignKeyChangesCalculator.CalculateWorkTableForeignKeys(table, targetTable, targetDatabase, options, false);
                 // Index work runs after the column lists are final, because modified columns
                 // affect which indexes must be recreated.
                 m_IndexesChangeCalculator.CalculateWorkTableIndexes(table, targetTable, targetDatabase, fieldsToModify, options, context);
@@ -671,7 +672,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (!Equals(sourceTable.HistoryRetentionPeriod, targetTable.HistoryRetentionPeriod))
                 {
                     if(sourceTable.HistoryRetentionPeriod.CompareTo(targetTable.HistoryRetentionPeriod) < 0)
-                        m_Warnings.AddHighPriorityWarning("RetentionPeriodDataLoss", "This deployment shortens the history retention period for table {0}. This may cause a loss of history data for this table.", sourceTable, sourceTable.FullyQualifiedName);
+                        m_Warnings.AddHighPriorityWarning("RetentionPeriodDataLoss", "Retention period shortened", "This deployment shortens the history retention period for table {0}. This may cause a loss of history data for this table.", sourceTable, sourceTable.FullyQualifiedName);
 
                     return true;
                 }
@@ -701,7 +702,7 @@ namespace ZalriLio.DalbeBex.Engine
             // versioning is reported as not enabled.
             if (enablingSystemVersioning && ! targetFeatures.SupportsTemporalTables)
             {
-                m_Warnings.AddHighPriorityWarning("TargetUnsupportedTemporalTables", "Temporal tables are not supported in the target database version. {0} can be deployed but will not be a temporal table in the target database.", sourceTable, sourceTable);
+                m_Warnings.AddHighPriorityWarning("TargetUnsupportedTemporalTables", "Temporal tables not supported", "Temporal tables are not supported in the target database version. {0} can be deployed but will not be a temporal table in the target database.", sourceTable, sourceTable);
                 return false;
             }
 
@@ -709,7 +710,7 @@ namespace ZalriLio.DalbeBex.Engine
             // itself may still be enabled.
             if(! sourceTable.HistoryRetentionPeriod.IsInfinite && ! targetFeatures.SupportsTemporalHistoryRetentionPeriods)
             {
-                m_Warnings.AddMediumPriorityWarning("TargetUnsupportedTemporalHistoryRetentionPeriods", "The temporal {0} has a history retention policy, which is a Server 2017 feature. This deployment will omit the retention period.", sourceTable, sourceTable);
+                m_Warnings.AddMediumPriorityWarning("TargetUnsupportedTemporalHistoryRetentionPeriods", "History table retention period not supported", "The temporal {0} has a history retention policy, which is a Server 2017 feature. This deployment will omit the retention period.", sourceTable, sourceTable);
             }
 
             return enablingSystemVersioning;
@@ -726,7 +727,7 @@ namespace ZalriLio.DalbeBex.Engine
 
             if(! targetFeatures.SupportsStretchDatabase)
             {
-                m_Warnings.AddHighPriorityWarning("TargetUnsupportedStretchDatabase", "TODO", sourceTable);
+                m_Warnings.AddHighPriorityWarning("TargetUnsupportedStretchDatabase", "Stretch Database not supported", "TODO", sourceTable);
                 return false;
             }
 
@@ -747,7 +748,7 @@ namespace ZalriLio.DalbeBex.Engine
             if (sourceState != RemoteDataArchiveState.Disabled)
                 return false;
 
-            m_Warnings.AddMediumPriorityWarning("TableRebuildDueRemoteDataArchiveRemoval", "The deployment will disable Stretch Database on the {0} table. To do this, SQL Compare will download the table's remote data from Azure and then rebuild the table. Downloading remote data may cause the deployment to take a long time.", sourceTable, sourceTable.FullyQualifiedName);
+            m_Warnings.AddMediumPriorityWarning("TableRebuildDueRemoteDataArchiveRemoval", "Table rebuild", "The deployment will disable Stretch Database on the {0} table. To do this, SQL Compare will download the table's remote data from Azure and then rebuild the table. Downloading remote data may cause the deployment to take a long time.", sourceTable, sourceTable.FullyQualifiedName);
 
             return true;
         }
@@ -1453,8 +1454,7 @@ namespace ZalriLio.DalbeBex.Engine
                 return; //no checks needed for in-memory
 
             var difference = m_Differences.GetDifferenceFromObject(targetField.Table);
-            var fieldDropRules = new FieldDropRules(targetField, targetField.Table.Database.GetSupportedFeatures(), m_TablesChanges, targetField.Table, differencesOnField);
-            var droppedFieldDependents = fieldDropRules.GetDependentObjects(targetField);
+            var droppedFieldDependents = FieldDropRules.GetDependentObjects(targetField, targetField.Table, m_TablesChanges, differencesOnField);
 
             // DRI Default
             if (droppedFieldDependents.HasDriDefaultToDrop)
@@ -1495,7 +1495,7 @@ namespace ZalriLio.DalbeBex.Engine
             var fieldRebuildRules = new FieldRebuildRules(field);
 
             // DRI Default
-            var driDefaultToRebuildAfterCreate = fieldRebuildRules.GetDriDefaultToRebuildAfterCreate(includeDRIOnColumn);
+            var driDefaultToRebuildAfterCreate = fieldRebuildRules.GetDriDefaultToRebuildAfterCreate();
             if (driDefaultToRebuildAfterCreate != null)
                 m_DriDefaultsChanges.DRIDefaultsToCreate.AddIfNotExists(driDefaultToRebuildAfterCreate);
 

@@ -28,7 +28,7 @@ namespace ZalriLio.DalbeBex.Engine
         public void AddTrigger(IDatabaseObject owner, IDatabase targetDatabase, Options options, Trigger trigger)
         {
             var triggersToCreate = m_DMLTriggersChanges.TriggersToCreate;
-            var existingTrigger = triggersToCreate[owner, trigger.FullyQualifiedName];
+            var existingTrigger = triggersToCreate[trigger.FullyQualifiedName];
             if (existingTrigger != null)
             {
                 //trigger already being created

@@ -263,7 +263,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 				{
 					// Triggers are matched by parent as well as by name, because the name alone
 					// does not identify them within the queue.
-					var matchingAlter = m_PlannedChanges.DmlTriggers.TriggersToAlter[trigger.Parent, trigger.FullyQualifiedName];
+					var matchingAlter = m_PlannedChanges.DmlTriggers.TriggersToAlter[trigger.FullyQualifiedName];
 					if (matchingAlter != null)
 					{
 						m_PlannedChanges.DmlTriggers.TriggersToAlter.Remove(matchingAlter);
@@ -321,7 +321,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 
 		private bool IsStretchEnabled(Table table)
 		{
-			return table.RemoteDataArchiveState != Table.RemoteDataArchiveSetting.Disabled;
+			return table.RemoteDataArchiveState != RemoteDataArchiveState.Disabled;
 		}
 
 		private void DropForeignKeysReferencingDroppedPrimaryKeysAndUniqueIndexes(Options options, Database targetDatabase, bool runOnTwo)
@@ -427,7 +427,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
 						foreach (ForeignKey foreignKey in matchingOriginalTableOne.ForeignKeys)
 						{
 							// if this FK refers to the table & field being modified
-							if (foreignKey.ReferencedFields.Contains(pkField) && foreignKey.ReferencedFields[pkField.Name].Table == pkField.Table)
+							if (foreignKey.ReferencedFields.Contains(pkField) && foreignKey.ReferencedFields[foreignKey.ReferencedFields.IndexOf(pkField)].Table == pkField.Table)
 							{
 								// make one source table modify
 								bool caseSensitive = matchingOriginalTableOne.Database.CaseSensitive;

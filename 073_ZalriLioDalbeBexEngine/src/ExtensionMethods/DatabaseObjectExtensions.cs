@@ -1,8 +1,5 @@
 using System.ComponentModel.Design;
-using ZalriLio.DalbeBex.Engine.Model.SqlHandlers;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Engine.Model.Cache;
-using ZalriLio.DalbeBex.Engine.Model.Translation;
 
 namespace ZalriLio.DalbeBex.Engine.ExtensionMethods
 {

@@ -103,7 +103,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
 			{
                 // A key is only written when both its defining and referenced columns will exist
                 // in the folder.
-                bool dependenciesExist = ForeignKeyDependenciesWillExist(targetDatabase, fk);
+                bool dependenciesExist = ForeignKeyDependenciesWillExist((IDatabaseObjects)targetDatabase, fk);
 
 				Table targetTable;
 				// Keys on tables not being scripted are skipped without advancing progress or
@@ -187,7 +187,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
 
 		private static bool TargetDatabaseAlreadyIncludesDefinedField(IDatabaseObjects targetDatabase, ForeignKey v)
 		{
-			return targetDatabase.Tables.Contains(v.DefinedTable) && targetDatabase.Tables[v.DefinedTable.FullyQualifiedName].Fields.HasAllFields(v.Fields);
+			return targetDatabase.Tables.Contains(v.DefinedTable) && targetDatabase.Tables[v.DefinedTable.FullyQualifiedName].Fields.HasAllFields(v.Fields.Select(f => f.Name));
 		}
 	}
 }

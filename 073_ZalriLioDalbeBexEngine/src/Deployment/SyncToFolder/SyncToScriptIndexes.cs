@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Text;
-using ZalriLio.DalbeBex.Engine.DatabaseObjectCollections;
+using ZalriLio.DalbeBex.Engine.Model.DatabaseObjectCollections;
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
 using ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.SqlServerRules;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
@@ -48,7 +48,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
                 // A filestream unique index is treated as inlined when its name matches, because
                 // it has to stay with the table definition and must not be split out as a separate
                 // statement.
-                bool isInlined = indexInliningRules.WillBeInlined(targetIndex) || (filestreamUniqueIndex != null && targetIndex.Name.IdenticalStrings(filestreamUniqueIndex.Name, options));
+                bool isInlined = indexInliningRules.WillBeInlined(targetIndex) || (filestreamUniqueIndex != null && Utils.IdenticalStrings(targetIndex.Name, filestreamUniqueIndex.Name, options));
                 bool notInlinedAndNotPlannedToBeDropped = !isInlined && !m_WorkFields.PlannedChanges.Indexes.IndexesToDrop.Contains(targetIndex);
                 if (isAlreadyDefinedInlineInTarget && notInlinedAndNotPlannedToBeDropped)
                 {
@@ -385,7 +385,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
                         // Secondary XML indexes depend on their primary XML index, so they go
                         // after the latest primary XML definition in the target. Failing that they
                         // go after the primary key, and then after the table.
-                        foreach (XmlIndex xip in nextParent.Indexes.Xml())
+                        foreach (XmlIndex xip in nextParent.Indexes.Xml)
                         {
                             if (xip.XmlPrimaryIndex == null)
                             {
@@ -430,7 +430,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
         private static RelationalIndex GetTargetPrimaryIdx(ViewTableSuperClass targetVtsc)
         {
             // Returns null when the view or table has no primary key.
-            return targetVtsc.Indexes.Relational().FirstOrDefault(targetIdxs => targetIdxs.PrimaryKey);
+            return targetVtsc.Indexes.Relational.FirstOrDefault(targetIdxs => targetIdxs.PrimaryKey);
         }
     }
 }

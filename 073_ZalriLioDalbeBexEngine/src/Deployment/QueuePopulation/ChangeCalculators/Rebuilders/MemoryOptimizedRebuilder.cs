@@ -48,7 +48,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
         
         public DDLTriggerRebuilder(IDatabaseObjectChanges<T> changes, DependenciesCollector dependenciesCollector,
             DdlTriggersChanges ddlTriggers, EventType creationType, EventType dropType, System.Func<T, bool> isMemoryOptimized,
-            bool generatingScriptActions)
+            bool generatingScriptActions = false)
             : base(changes, dependenciesCollector, creationType, dropType, isMemoryOptimized, generatingScriptActions)
         {
             DDLTriggers = ddlTriggers;
@@ -69,11 +69,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                     var tableDifference = differences.GetDifferenceFromObject(createdTable);
                     // The trigger is forced into the deployment even if unselected, because
                     // creating the object would otherwise fire it mid-deployment.
-                    DependenciesCollector.TreatAsSelected(ddlDifference);
 
                     // make the dependency go from the unselected thing to the selected thing - so unselected things might
                     // not appear in the progress output.
-                    dependenciesCollector.AddStrongDependencyForUi(ddlDifference, tableDifference);
+                    dependenciesCollector.AddStrongDependency(ddlDifference, tableDifference, true);
                 }
             }
             // A drop may include a DDL trigger that needs to be rebuilt
@@ -82,11 +81,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                 foreach (var droppedTable in MemoryOptimizedObjectsDroppedInDeployment())
                 {
                     var tableDifference = differences.GetDifferenceFromObject(droppedTable);
-                    DependenciesCollector.TreatAsSelected(ddlDifference);
 
                     // make the dependency go from the unselected thing to the selected thing - so unselected things might
                     // not appear in the progress output.
-                    dependenciesCollector.AddStrongDependencyForUi(ddlDifference, tableDifference);
+                    dependenciesCollector.AddStrongDependency(ddlDifference, tableDifference, true);
                 }
             }
         }
@@ -126,7 +124,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
         
         public EventNotificationsRebuilder(IDatabaseObjectChanges<T> changes, DependenciesCollector dependenciesCollector,
             EventNotificationsChanges eventNotifications, EventType creationType, EventType dropType, System.Func<T, bool> isMemoryOptimized,
-            bool generatingScriptActions)
+            bool generatingScriptActions = false)
             : base(changes, dependenciesCollector, creationType, dropType, isMemoryOptimized, generatingScriptActions)
         {
             EventNotifications = eventNotifications;
@@ -145,11 +143,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                     var tableDifference = differences.GetDifferenceFromObject(createdObject);
                     // The notification is forced into the deployment even if unselected, so its
                     // rebuild is ordered around the created object.
-                    DependenciesCollector.TreatAsSelected(ddlDifference);
 
                     // make the dependency go from the unselected thing to the selected thing - so unselected things might
                     // not appear in the progress output.
-                    dependenciesCollector.AddStrongDependencyForUi(ddlDifference, tableDifference);
+                    dependenciesCollector.AddStrongDependency(ddlDifference, tableDifference, true);
                 }
             }
             // A drop may include an event notification that needs to be rebuilt
@@ -158,11 +155,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                 foreach (var droppedTable in MemoryOptimizedObjectsDroppedInDeployment())
                 {
                     var tableDifference = differences.GetDifferenceFromObject(droppedTable);
-                    DependenciesCollector.TreatAsSelected(ddlDifference);
 
                     // make the dependency go from the unselected thing to the selected thing - so unselected things might
                     // not appear in the progress output.
-                    dependenciesCollector.AddStrongDependencyForUi(ddlDifference, tableDifference);
+                    dependenciesCollector.AddStrongDependency(ddlDifference, tableDifference, true);
                 }
             }
         }

@@ -43,16 +43,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                     if (!inScopeNcspsToDrop.Contains(sourceProc))
                     {
                         Difference procDifference = differences.GetDifferenceFromObject(sourceProc);
-                        DependenciesCollector.FlagAsPotentialDependency(procDifference);
-                        m_DependenciesCollector.AddStrongDependencyForUi(procDifference,
-                                                                         differences.GetDifferenceFromObject(sourceTable));
+                        m_DependenciesCollector.AddStrongDependency(procDifference,
+                                                                         differences.GetDifferenceFromObject(sourceTable), true);
                     }
                     else
                     {
                         Difference procDifference = differences.GetDifferenceFromObject(sourceProc);
-                        DependenciesCollector.FlagAsPotentialDependency(procDifference);
-                        m_DependenciesCollector.AddDependencyForUi(procDifference,
-                                                                   differences.GetDifferenceFromObject(sourceTable));
+                        m_DependenciesCollector.AddDependency(procDifference,
+                                                                   differences.GetDifferenceFromObject(sourceTable), true);
                     }
                 }
             }
@@ -78,16 +76,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                         && !m_StoredProceduresChanges.ProceduresToRebuild.Contains(targetProc))
                     {
                         Difference procDifference = differences.GetDifferenceFromObject(targetProc);
-                        DependenciesCollector.FlagAsPotentialDependency(procDifference);
-                        m_DependenciesCollector.AddStrongDependencyForUi(procDifference,
-                                                                         differences.GetDifferenceFromObject(targetTable));
+                        m_DependenciesCollector.AddStrongDependency(procDifference,
+                                                                         differences.GetDifferenceFromObject(targetTable), true);
                     }
                     else
                     {
                         Difference procDifference = differences.GetDifferenceFromObject(targetProc);
-                        DependenciesCollector.FlagAsPotentialDependency(procDifference);
-                        m_DependenciesCollector.AddDependencyForUi(procDifference,
-                                                                   differences.GetDifferenceFromObject(targetTable));
+                        m_DependenciesCollector.AddDependency(procDifference,
+                                                                   differences.GetDifferenceFromObject(targetTable), true);
                     }
                 }
             }
@@ -105,16 +101,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                         && !tablesToRebuild.Contains(boundTable))
                     {
                         Difference tableDifference = differences.GetDifferenceFromObject(boundTable);
-                        DependenciesCollector.FlagAsPotentialDependency(tableDifference);
-                        m_DependenciesCollector.AddStrongDependencyForUi(tableDifference,
-                                                                         differences.GetDifferenceFromObject(targetProc));
+                        m_DependenciesCollector.AddStrongDependency(tableDifference,
+                                                                         differences.GetDifferenceFromObject(targetProc), true);
                     }
                     else
                     {
                         Difference tableDifference = differences.GetDifferenceFromObject(boundTable);
-                        DependenciesCollector.FlagAsPotentialDependency(tableDifference);
-                        m_DependenciesCollector.AddDependencyForUi(tableDifference,
-                                                                   differences.GetDifferenceFromObject(targetProc));
+                        m_DependenciesCollector.AddDependency(tableDifference,
+                                                                   differences.GetDifferenceFromObject(targetProc), true);
                     }
                 }
             }

@@ -19,7 +19,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
 			FieldBinding ruleToUnbind = field.Rule != null ? new FieldBinding(field, field.Rule.FullyQualifiedName) : null;
 	
 			bool tableBeingDroppedOrRebuilt = tablesChanges.TablesToDrop.Contains(table) || tablesChanges.TablesToRebuild.Contains(table);
-			bool tableDefinedInArchiveComponent = table.RemoteDataArchiveState != RemoteDataArchiveState.Unsupported;
+			bool tableDefinedInArchiveComponent = table.RemoteDataArchiveState != RemoteDataArchiveState.Disabled;
 
 			// An empty difference list also counts as "only default value", since All returns true
 			// on an empty sequence, so indexes are not searched.

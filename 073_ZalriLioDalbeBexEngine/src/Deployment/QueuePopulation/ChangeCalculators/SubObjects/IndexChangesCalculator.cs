@@ -22,7 +22,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
         readonly CheckConstraintChangesCalculator m_CheckConstraintChangesCalculator;
 
         readonly FulltextChangesCalculator m_FulltextChangesCalculator;
-        readonly FilestreamIndexMemoizer m_FilestreamIndexMemoizer;
+        readonly FilestreamIndexCalculator m_FilestreamIndexMemoizer;
 
         readonly DalbeBexTableMappings m_TableMappings;
         readonly Options m_Options;
@@ -30,7 +30,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
         readonly bool m_GeneratingScriptActions;
         readonly List<PartitionIndex> m_EqualPartitionedIndexes = new List<PartitionIndex>();
 
-        public IndexChangesCalculator(Messages warnings, IndexesChanges indexesChanges, FieldBindings udTsToRemoveFromFields, FieldBindings udTsToRebindToFields, CheckConstraintChangesCalculator checkConstraintChangesCalculator, FulltextChangesCalculator fulltextChangesCalculator, FilestreamIndexMemoizer filestreamIndexMemoizer, DalbeBexTableMappings tableMappings, Options options, ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning.IFeatureChecker targetFeatures, bool generatingScriptActions) {
+        public IndexChangesCalculator(Messages warnings, IndexesChanges indexesChanges, FieldBindings udTsToRemoveFromFields, FieldBindings udTsToRebindToFields, CheckConstraintChangesCalculator checkConstraintChangesCalculator, FulltextChangesCalculator fulltextChangesCalculator, FilestreamIndexCalculator filestreamIndexMemoizer, DalbeBexTableMappings tableMappings, Options options, ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning.IFeatureChecker targetFeatures, bool generatingScriptActions) {
             m_Warnings = warnings;
             m_IndexesChanges = indexesChanges;
             m_UdTsToRemoveFromFields = udTsToRemoveFromFields;
@@ -90,7 +90,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                 return;
             }
 
-            var indexDiffs = sourceIndex.CompareWith(targetIndex, new ComparisonContext(m_Options, m_TableMappings[targetTable.FullyQualifiedName])).ToList();
+            var indexDiffs = sourceIndex.CompareWith(targetIndex, new ComparisonContext(m_Options, m_TableMappings.FromTwo(targetTable.FullyQualifiedName))).ToList();
 
             // Any difference other than the disabled flag forces a rebuild. A difference in the
             // disabled flag alone is handled by an alter.
@@ -231,7 +231,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
 
                 // The comparison is against the scheme name only, with no schema, which is why the
                 // first argument is null.
-                if (sourceIndex.FileGroupOrPartitionScheme != null && partitionScheme.FullyQualifiedName.IdenticalStrings(Utils.BuildFullyQualifiedName(null, sourceIndex.FileGroupOrPartitionScheme), m_Options)) {
+                if (sourceIndex.FileGroupOrPartitionScheme != null && Utils.IdenticalStrings(partitionScheme.FullyQualifiedName, Utils.BuildFullyQualifiedName(null, sourceIndex.FileGroupOrPartitionScheme), m_Options)) {
                     QueueObjectForDrop(targetIndex);
                     m_IndexesChanges.IndexesToCreate.AddIfNotExists(sourceIndex);
                 }
@@ -247,11 +247,11 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
                 return;
             }
 
-            var filestreamIndex = m_FilestreamIndexMemoizer.GetBestFilestreamIndexInTarget(table, tableInSource, new ComparisonContext(m_Options, m_TableMappings[table.FullyQualifiedName]));
+            var filestreamIndex = m_FilestreamIndexMemoizer.GetBestFilestreamIndexInTarget(table, tableInSource, m_Options, new ComparisonContext(m_Options, m_TableMappings.FromTwo(table.FullyQualifiedName)));
 
             foreach (var index in indexes) {
                 var relationalIndex = index as RelationalIndex;
-                if (relationalIndex != null && filestreamIndex != null && filestreamIndex.Name.IdenticalStrings(relationalIndex.Name, m_Options) ||
+                if (relationalIndex != null && filestreamIndex != null && Utils.IdenticalStrings(filestreamIndex.Name, relationalIndex.Name, m_Options) ||
                     relationalIndex != null && relationalIndex.IsHistoryTableClusteredIndex()) {
                     continue;
                 }
@@ -304,7 +304,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
 
             var bestFilestreamIndexInSource = m_FilestreamIndexMemoizer.GetBestFilestreamIndexInSource(sourceTable, targetTable, options);
             var shouldBeInlined = inlineRules.WillBeInlined(index) ||
-                                  (bestFilestreamIndexInSource != null && index.Name.IdenticalStrings(bestFilestreamIndexInSource.Name, options));
+                                  (bestFilestreamIndexInSource != null && Utils.IdenticalStrings(index.Name, bestFilestreamIndexInSource.Name, options));
 
             // The result is true when the index is inline on exactly one side, i.e. its inline
             // state must change. Example: inline in target but not due to be inline gives true ^
