@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
+using ZalriLio.Shared.Controls.InteractiveHelp;
+using ZalriLio.Shared.Controls.Events;
 using ZalriLio.SQLPrompt.CommonUI.Help;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 

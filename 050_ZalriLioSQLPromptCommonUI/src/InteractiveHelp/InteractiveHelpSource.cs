@@ -1,4 +1,4 @@
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
+using ZalriLio.Shared.Controls.InteractiveHelp;
 using ZalriLio.SQLPrompt.CommonUI.Resources;
 
 namespace ZalriLio.SQLPrompt.CommonUI.InteractiveHelp

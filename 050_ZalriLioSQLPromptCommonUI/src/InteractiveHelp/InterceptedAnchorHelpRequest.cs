@@ -1,6 +1,6 @@
 using System;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
+using ZalriLio.Shared.Controls.InteractiveHelp;
+using ZalriLio.Shared.Controls.Utils;
 
 namespace ZalriLio.SQLPrompt.CommonUI.InteractiveHelp
 {

@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Core.IO.ApplicationData;
 using ZalriLio.SqlPrompt.Core.Utils;
 

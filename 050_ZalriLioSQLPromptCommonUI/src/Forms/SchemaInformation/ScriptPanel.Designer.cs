@@ -29,7 +29,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
         {
             this.components = new System.ComponentModel.Container();
             this._errorPanel = new System.Windows.Forms.Panel();
-            this._errorBox = new ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox();
+            this._errorBox = new ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox();
             this._contextMenuStrip = new System.Windows.Forms.ContextMenuStrip(this.components);
             this._sqlLabel = new ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript.SQLLabel();
             this.selectAllToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -109,7 +109,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
         #endregion
         private ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript.SQLLabel _sqlLabel;
         private System.Windows.Forms.Panel _errorPanel;
-        private ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox _errorBox;
+        private ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox _errorBox;
         private System.Windows.Forms.ContextMenuStrip _contextMenuStrip;
         private System.Windows.Forms.ToolStripMenuItem selectAllToolStripMenuItem;
     }

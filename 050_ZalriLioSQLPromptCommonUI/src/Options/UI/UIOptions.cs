@@ -60,6 +60,24 @@ namespace ZalriLio.SqlPrompt.Options.UI
 
         [Option(DefaultValue = 0)]
         public abstract int SchemaPanelHeight { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool ShowExecutionWarnings { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool ShowExecutionWarningsForInnerJoins { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool ShowExecutionWarningsForProcsAndTriggers { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool ShowExecutionWarningsForDropStatements { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool ShowExecutionWarningsForTruncateStatements { get; set; }
+
+        [Option(DefaultValue = true)]
+        public abstract bool EnableHighlightMatchingObjects { get; set; }
     }
 
     /// <summary>

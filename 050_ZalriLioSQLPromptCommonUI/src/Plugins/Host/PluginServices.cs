@@ -1,3 +1,4 @@
+using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;

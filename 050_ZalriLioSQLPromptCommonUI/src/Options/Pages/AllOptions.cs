@@ -1,0 +1,14 @@
+using ZalriLio.SqlPrompt.Metadata.Options;
+using ZalriLio.SqlPrompt.Options.UI;
+
+namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
+{
+    /// <summary>
+    /// The options the options form's pages edit: a staged copy that starts at the defaults and
+    /// is copied to the saved options only when the form is accepted.
+    /// </summary>
+    public sealed class AllOptions
+    {
+        public UIOptions UI { get; } = OptionsBase.CreateInstance<UIOptions>();
+    }
+}
