@@ -13,11 +13,11 @@ public interface IDelayedInvoker
     /// </summary>
     void InvokeWithRevertToCurrentThreadOnFail(Action action);
 
-    void BeginInvoke(Delegate method, object[] args);
+    void BeginInvoke(Delegate method, params object[] args);
 
-    object Invoke(Delegate method, object[] args);
+    object Invoke(Delegate method, params object[] args);
 
-    void InvokeIfNotShuttingDown(Delegate method, object[] args);
+    void InvokeIfNotShuttingDown(Delegate method, params object[] args);
 
     /// <summary>
     /// Registers a control whose handle can be used to invoke onto the UI thread.
