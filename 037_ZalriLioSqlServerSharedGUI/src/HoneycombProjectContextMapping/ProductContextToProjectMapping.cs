@@ -9,6 +9,7 @@ using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.HoneycombProjectContextMapping

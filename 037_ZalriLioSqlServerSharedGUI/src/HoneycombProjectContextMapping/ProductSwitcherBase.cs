@@ -11,6 +11,7 @@ using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 
 namespace ZalriLio.SqlServer.SharedGUI.HoneycombProjectContextMapping
 {

@@ -3,6 +3,7 @@ using Microsoft.Data.SqlClient;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 

@@ -11,6 +11,7 @@ using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SqlServer.SharedGUI.Images.Helpers;
 using ZalriLio.SqlServer.SharedGUI.Properties;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 
 namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 {

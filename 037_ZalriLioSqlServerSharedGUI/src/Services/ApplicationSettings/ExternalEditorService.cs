@@ -10,6 +10,7 @@ using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.SqlServer.SharedGUI.Utils.Settings;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings

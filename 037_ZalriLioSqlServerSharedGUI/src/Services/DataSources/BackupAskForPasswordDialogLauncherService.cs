@@ -7,6 +7,7 @@ using ZalriLio.SqlServer.ConnectionControl.Utils;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.Connection.View;
 using ZalriLio.SqlServer.SharedGUI.Extensions;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.DataSources
 {

@@ -11,6 +11,7 @@ using ZalriLio.DalbeBex.Engine.UIProject;
 using ZalriLio.SqlServer.ConnectionControl.Utils;
 using ZalriLio.SqlServer.SharedGUI.Extensions;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using AuthenticationType = ZalriLio.DalbeBex.Engine.AuthenticationType;
 

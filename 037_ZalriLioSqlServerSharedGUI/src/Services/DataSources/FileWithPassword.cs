@@ -1,4 +1,5 @@
 using ZalriLio.DalbeBex.ASTParser;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.DataSources
 {

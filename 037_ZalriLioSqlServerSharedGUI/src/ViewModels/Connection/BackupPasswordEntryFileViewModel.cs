@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.SqlServer.SharedGUI.Model;
+using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

@@ -15,6 +15,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.UIProject;
 using SmartExceptionsUI;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
+using CurrentProjectService = ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using ZalriLio.SqlServer.SharedGUI.Annotations;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection

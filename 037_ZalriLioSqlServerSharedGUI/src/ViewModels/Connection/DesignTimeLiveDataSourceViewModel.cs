@@ -3,6 +3,7 @@ using ZalriLio.Compare.CommonUI.Interfaces;
 using ZalriLio.SqlServer.ConnectionControl.Utils;
 using ZalriLio.SqlServer.ConnectionControl.ViewModels;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Options;
+using CurrentProjectService = ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

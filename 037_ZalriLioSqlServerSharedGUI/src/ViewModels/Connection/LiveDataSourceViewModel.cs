@@ -15,6 +15,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Options;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.SqlServer.SharedGUI.Services.DatabaseCreation;
+using CurrentProjectService = ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using ZalriLio.Compare.CommonUI.Shared.ViewModels.Partner;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
 {

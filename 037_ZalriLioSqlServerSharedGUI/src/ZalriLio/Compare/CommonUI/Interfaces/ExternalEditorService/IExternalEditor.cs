@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
+
 namespace ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService
 {
     /// <summary>A program that SQL scripts can be opened in.</summary>
@@ -14,5 +17,23 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService
         string Path { get; }
 
         string Arguments { get; }
+    }
+}
+
+namespace ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService
+{
+    /// <summary>The editor chosen for opening scripts, and launching it.</summary>
+    public interface IExternalEditorService
+    {
+        IExternalEditor GetExternalEditor();
+
+        void SetExternalEditor(IExternalEditor externalEditor);
+
+        IEnumerable<IExternalEditor> GetPossibleExternalEditors();
+
+        /// <summary>Opens filename in the chosen editor, connected to target where the editor can be.</summary>
+        void LaunchExternalEditor(IDataSource target, string filename);
+
+        void LaunchExplorer(string folder);
     }
 }
