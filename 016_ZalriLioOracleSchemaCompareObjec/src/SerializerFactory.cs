@@ -77,7 +77,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
         /// </summary>
         public static IDeserializer<T, TParent> GetDeserializer<T, TParent>()
         {
-            return (IDeserializer<T, TParent>)s_Deserializers[new Tuple<Type, Type>(typeof(T), typeof(TParent))];
+            object deserializer;
+            // IDeserializer is contravariant in its parent, so a reader registered for a base
+            // parent (TableObject, IHasConstraints) also reads under a derived one (Table, View).
+            if (!s_Deserializers.TryGetValue(new Tuple<Type, Type>(typeof(T), typeof(TParent)), out deserializer))
+                deserializer = s_Deserializers.First(d => d.Key.Item1 == typeof(T) && d.Key.Item2.IsAssignableFrom(typeof(TParent))).Value;
+            return (IDeserializer<T, TParent>)deserializer;
         }
     }
 }
