@@ -60,7 +60,7 @@ namespace ZalriLio.SQLToolsUI.Common
             ITextBrick brick = DrawTextBrick(Graph, str, r, true);
             brick.Style = Bricks["GroupRow"];
             brick.StringFormat = new BrickStringFormat(StringAlignment.Center, StringAlignment.Center,
-                 StringFormatFlags.None, HotkeyPrefix.Hide, StringTrimming.EllipsisCharacter);
+                 (StringFormatFlags)0, HotkeyPrefix.Hide, StringTrimming.EllipsisCharacter);
             // Y moves down by the possibly enlarged height, so the next printed row starts below
             // this one.
             Y += r.Height;
