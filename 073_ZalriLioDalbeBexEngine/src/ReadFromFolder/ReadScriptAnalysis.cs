@@ -38,7 +38,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
         /// This is the parser node type of an IF block body. It is used to detect a login statement
         /// wrapped alone in an IF.
         /// </summary>
-        private const int IfBlockNodeType = 241;
+        private const int IfBlockNodeType = ASTParser.StructureParserTokenTypes.IfSucceedsPart;
 
         private readonly FileInfo m_FileInfo;
         /// <summary>
@@ -812,7 +812,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                                                          notForReplication,
                                                          securityPredicates,
                                                          new ExtendedProperties(m_CaseSensitive),
-                                                         new Permissions(null), m_IdentifierGenerator.GetNewIdentifier());
+                                                         new Permissions((IHasPermissions) null), m_IdentifierGenerator.GetNewIdentifier());
 
             sp.Permissions.PatchUpAfterDeserialization(sp);
             sp.ScriptSource = CreateScriptSource(node);

@@ -1,5 +1,6 @@
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
+using ZalriLio.DalbeBex.Engine.Model.ExtensionMethods;
 using ZalriLio.Shared.SQL.Server;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories

@@ -13,7 +13,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
     /// </summary>
     internal sealed class VariableAssignmentFromFolderFactory
     {
-        private const int VariableLiteralTokenType = 741;
+        private const int VariableLiteralTokenType = ASTParser.StructureParserTokenTypes.Variable;
 
         /// <summary>
         /// Both out values start null and stay null on any early return, mismatch or unsupported
