@@ -73,6 +73,11 @@ namespace ZalriLio.DalbeBex.Engine
 
         public ViewTableSuperClass Parent { get; internal set; }
 
+        /// <summary>
+        /// The user named by EXECUTE AS 'user'; null when the trigger runs as caller, self or owner.
+        /// </summary>
+        public User ExecuteAs { get; internal set; }
+
         public int TextID { get; internal set; }
 
         public bool AnsiNullsOn { get; set; }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators;
 using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators;
 using IDeploymentScriptStatement = ZalriLio.DalbeBex.Engine.Deployment.IDeploymentScriptStatement;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
