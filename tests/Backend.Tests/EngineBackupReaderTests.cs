@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using ZalriLio.DalbeBex.Engine;
+using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.Registration.QueryResult;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromSql.Incremental;
@@ -34,9 +36,24 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void WithoutTheBackupReaderNoBackupConnectionIsMade()
+        public void ReadingABackupNeedsABackupConnectionStringAndTheBackupReader()
         {
-            Assert.Throws<SQLBackupReaderLoadException>(() => BackupReaderLoader.BackupConnection);
+            var factory = new DmvModelFactory();
+            Assert.Throws<ArgumentException>(() => factory.FromBackup("Server=.;Database=db", default(EngineOptions), null, null));
+            Assert.Throws<ArgumentException>(() => factory.FromBackup("C_T_B:", default(EngineOptions), null, null));
+
+            // The backup reader (ZalriLio.BackupReader.BackupConnection) is not in this build, so a
+            // file that is not a backup is refused before it is read: the reader can't be loaded.
+            string notABackup = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(notABackup, "not a backup");
+                Assert.Throws<SQLBackupReaderLoadException>(() => factory.FromBackup("C_T_B:" + notABackup, default(EngineOptions), null, null));
+            }
+            finally
+            {
+                File.Delete(notABackup);
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Shared.SQL.Server;
 
 namespace ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning
@@ -27,6 +28,15 @@ namespace ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning
         public static SqlVersion CreateFromAzurenessAndShuVersion(bool isAzure, SQLVersion shuSqlVersion)
         {
             return new SqlVersion(isAzure, new Version((int)shuSqlVersion, 0), ShuSqlVersionUtils.GetCompatibilityLevelFromShuSqlVersion(shuSqlVersion));
+        }
+
+        /// <summary>
+        /// The version of the database in an opened backup: the reader gives the server's and the
+        /// compatibility level's major versions (10 for 2008), so the level is the major times ten.
+        /// </summary>
+        public static SqlVersion CreateFromBackup(IBackupConnection backupConnection)
+        {
+            return new SqlVersion(false, new Version(backupConnection.Version, 0), backupConnection.CompatibilityVersion * 10);
         }
     }
 }
