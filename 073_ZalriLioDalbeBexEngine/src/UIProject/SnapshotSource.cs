@@ -24,7 +24,8 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool IsWriteable => false;
 
-        public bool IsValid => !string.IsNullOrEmpty(FileName);
+        /// <summary>The snapshot file must exist; the loader tells a missing file from an unreadable one.</summary>
+        public bool IsValid => !string.IsNullOrEmpty(FileName) && System.IO.File.Exists(FileName);
 
         public bool IsDifferentSource(IDataSource newDataSource) =>
             !(newDataSource is SnapshotSource other) || !string.Equals(FileName, other.FileName, StringComparison.OrdinalIgnoreCase);

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SqlServer.SharedGUI.Services.DataSources;
+
+namespace Backend.Tests
+{
+    public class CompareShellTests
+    {
+        // The connection screen's snapshot side: a file that is there becomes the project's snapshot source.
+        [Fact]
+        public void ASnapshotFileLoadsAsTheProjectsSnapshotSource()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                var result = new SnapshotSourceLoaderService().Load(path);
+
+                Assert.Null(result.ErrorMessage);
+                Assert.Equal(path, Assert.IsType<SnapshotSource>(result.SnapshotSource).FileName);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AMissingSnapshotFileIsReportedAsNotFound()
+        {
+            var result = new SnapshotSourceLoaderService().Load(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".snp"));
+
+            Assert.Null(result.SnapshotSource);
+            Assert.Equal("Snapshot file not found", result.ErrorMessage);
+        }
+
+        // A stage inserted at 0 shows first, and the bar counts each stage by its weight.
+        [Fact]
+        public void StagedProgressWeighsEachStage()
+        {
+            var reports = new List<ProgressDialogProgressInfo>();
+            var builder = new StagedProgressBuilder(new SyncProgress<ProgressDialogProgressInfo>(reports.Add), "Creating snapshot");
+            var creation = builder.AddTask("Creating", 3);
+            var detection = builder.InsertTaskAt(0, "Detecting");
+
+            detection.ReportComplete();
+            creation.Report(50, "Reading tables");
+
+            var last = reports.Last();
+            Assert.Equal(new[] { "Detecting", "Creating" }, last.SubTasks.Select(s => s.MainTask));
+            Assert.Equal(400, last.Total);
+            Assert.Equal(100 + 150, last.Completed);
+            Assert.True(last.SubTasks.First().IsCompleted);
+            Assert.True(last.SubTasks.Last().IsRunning);
+        }
+
+        [Fact]
+        public async Task AFailedStageIsMarkedAndItsErrorGoesOn()
+        {
+            var reports = new List<ProgressDialogProgressInfo>();
+            var stage = new StagedProgressBuilder(new SyncProgress<ProgressDialogProgressInfo>(reports.Add), "Creating").AddTask("Creating");
+
+            await Assert.ThrowsAsync<IOException>(() => stage.HandleErrorsIn(Task.Run(() => throw new IOException("disk full"))));
+
+            var subTask = reports.Last().SubTasks.Single();
+            Assert.True(subTask.Failed);
+            Assert.Equal("disk full", subTask.SubTask);
+        }
+
+        private sealed class SyncProgress<T> : IProgress<T>
+        {
+            private readonly Action<T> m_Report;
+
+            public SyncProgress(Action<T> report) => m_Report = report;
+
+            public void Report(T value) => m_Report(value);
+        }
+    }
+}
