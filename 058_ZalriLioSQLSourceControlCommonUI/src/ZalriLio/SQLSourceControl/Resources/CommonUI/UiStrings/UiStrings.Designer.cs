@@ -357,6 +357,12 @@ namespace ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings {
             }
         }
 
+        internal static string DatabaseToSourceControlWorkingFolderLabelText {
+            get {
+                return ResourceManager.GetString("DatabaseToSourceControlWorkingFolderLabelText", resourceCulture);
+            }
+        }
+
         internal static string DefaultTraceNotSupportedWarningText {
             get {
                 return ResourceManager.GetString("DefaultTraceNotSupportedWarningText", resourceCulture);

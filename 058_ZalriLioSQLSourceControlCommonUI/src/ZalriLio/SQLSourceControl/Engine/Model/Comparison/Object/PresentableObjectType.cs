@@ -1,0 +1,62 @@
+namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object
+{
+    /// <summary>
+    /// The kinds of item the add-in's lists show: database object types, the data, configuration
+    /// and script items kept beside them, and the folders that group them.
+    /// </summary>
+    public enum PresentableObjectType
+    {
+        Unknown,
+        AggregateFunction,
+        AliasDataType,
+        ApplicationRole,
+        Assembly,
+        AsymmetricKey,
+        Certificate,
+        ClrStoredProcedure,
+        CompareConfig,
+        Contract,
+        DataTypes,
+        DatabaseRole,
+        DdlTrigger,
+        Default,
+        EventNotification,
+        ExtendedProperty,
+        FilteringConfig,
+        Framework,
+        FullTextCatalog,
+        FullTextStoplist,
+        History,
+        InlineTableValuedFunction,
+        MessageType,
+        Migration,
+        MigrationScript,
+        PartitionFunction,
+        PartitionScheme,
+        PostDataScript,
+        PostMigration,
+        PreDataScript,
+        PreMigration,
+        Programmability,
+        Queue,
+        Route,
+        Rule,
+        ScalarFunction,
+        Schema,
+        SearchPropertyList,
+        Sequence,
+        Service,
+        ServiceBinding,
+        StaticData,
+        StoredProcedure,
+        SymmetricKey,
+        Synonym,
+        Table,
+        TableType,
+        Tables,
+        Udt,
+        User,
+        View,
+        XmlSchemaCollection
+    }
+}
