@@ -316,7 +316,7 @@ namespace ZalriLio.SQLDataGenerator.UI
 			return previewTable;
 		}
 
-		public bool RefreshPreviewTable(PreviewTable previewTable, int? columnIndex, Action action)
+		public bool RefreshPreviewTable(PreviewTable previewTable, int? columnIndex, System.Action action)
 		{
 			lock (m_LockRefreshPreviewTable)
 			{

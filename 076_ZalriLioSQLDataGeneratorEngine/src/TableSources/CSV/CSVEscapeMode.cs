@@ -6,6 +6,12 @@ namespace ZalriLio.SQLDataGenerator.Engine.TableSources.CSV
     public enum CSVEscapeMode
     {
         Doubled,
-        Backslash
+        Backslash,
+
+        // The names other versions' import screens use for the same values.
+        DoubleQualifier = Doubled,
+        DoubleTextQualifier = Doubled,
+        Quotes = Doubled,
+        Escaped = Backslash
     }
 }
