@@ -73,6 +73,11 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         public bool SelectedAsDependency { get; internal set; }
 
+        /// <summary>
+        /// Set while deploying when a planned change touches the object though it was not selected.
+        /// </summary>
+        public bool SelectedImplicity { get; set; }
+
         internal bool MustRebuildTo1 { get; set; }
 
         internal bool MustRebuildTo2 { get; set; }

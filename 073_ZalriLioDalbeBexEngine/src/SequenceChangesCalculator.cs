@@ -75,7 +75,7 @@ namespace ZalriLio.DalbeBex.Engine
                     sequenceTargets[sequence] = targetSequence;
                     sequencesToDrop.AddIfNotExists(targetSequence);
 
-                    m_Warnings.Add(new Message(WarningIdentifier.SequenceValueWillBeRestarted, sequence, WarningSeverity.Normal,
+                    m_Warnings.Add(new Message("SequenceValueWillBeRestarted", sequence, WarningSeverity.Normal,
                                         "The deployment will restart the sequence {0} in the target database with the starting value of the sequence in the source database.\r\n" +
                                         "\r\n" + 
                                         "\r\n" +

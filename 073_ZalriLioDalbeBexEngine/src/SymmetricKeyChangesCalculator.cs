@@ -1,4 +1,5 @@
 using ZalriLio.DalbeBex.Engine.Deployment.Changes;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 namespace ZalriLio.DalbeBex.Engine
 {
@@ -46,13 +47,13 @@ namespace ZalriLio.DalbeBex.Engine
                 // material can't be copied across.
                 m_SymmetricKeysChanges.SymmetricKeysToCreate.AddIfNotExists(symmetricKey);
 
-                m_Warnings.Add(new Message(WarningIdentifier.SymmetricKeyCannotBeRecreated, symmetricKey, WarningSeverity.Unsupported,
+                m_Warnings.Add(new Message("SymmetricKeyCannotBeRecreated", symmetricKey, WarningSeverity.Unsupported,
                                                @"The symmetric key [{0}] cannot be recreated. The script may fail.", symmetricKey.Name));
                 return;
             }
 
             m_Warnings.Add(
-                new Message(WarningIdentifier.SymmetricKeyCannotBeCompared, symmetricKey, WarningSeverity.Info,
+                new Message("SymmetricKeyCannotBeCompared", symmetricKey, WarningSeverity.Info,
                             @"The contents of symmetric keys cannot be compared. SQL Compare will only compare the owner and the permissions if required for [{0}].", symmetricKey.Name));
 
             // Only the owner and permissions can be compared. A differing owner queues an alter;
@@ -68,7 +69,7 @@ namespace ZalriLio.DalbeBex.Engine
             else
             {
                 // This warning is added when owner and permissions already match.
-                m_Warnings.Add(new Message(WarningIdentifier.SymmetricKeyCannotBeRecreated, symmetricKey, WarningSeverity.Unsupported,
+                m_Warnings.Add(new Message("SymmetricKeyCannotBeRecreated", symmetricKey, WarningSeverity.Unsupported,
                                                @"The symmetric key [{0}] cannot be recreated. The script may fail.", symmetricKey.Name));
             }
             

@@ -70,6 +70,11 @@ namespace ZalriLio.DalbeBex.Engine
         public IField PartitionedField { get; internal set; }
 
         /// <summary>
+        /// The table's change tracking; None when it is off.
+        /// </summary>
+        public ChangeTracking ChangeTracking { get; internal set; }
+
+        /// <summary>
         /// A system-versioned table with its history table in the database: the history table's
         /// changes are planned together with the table's.
         /// </summary>

@@ -159,7 +159,7 @@ namespace ZalriLio.DalbeBex.Engine
                 // We want to make a fuss about type drops in stage jobs, but prefer the
                 // phase-out alter when we're generating regular scripts.
                 if (!alterType && targetDatabase.DatabaseSource == DatabaseSource.ScriptFolder)
-                    m_Warnings.Add(new Message(WarningIdentifier.UdtDrop, targetType, WarningSeverity.Normal,
+                    m_Warnings.Add(new Message("UdtDrop", targetType, WarningSeverity.Normal,
                                                @"Dropping a user defined type is a potentially dangerous operation. Dependencies for the {0} type are not selected automatically. If you are sure you want to drop this user defined type please select the objects that belong to this user defined type manually.",
                                                targetType.FullyQualifiedName));
 
@@ -180,7 +180,7 @@ namespace ZalriLio.DalbeBex.Engine
                     // warning, not two.
                     if (type.TypeTable.IsMemoryOptimized && !supportedTargetFeatures.SupportsMemoryOptimizedFeatures)
                     {
-                        m_Warnings.Add(new Message(WarningIdentifier.TargetUnsupportedMemoryOptimizedUserDefinedTableTypes,
+                        m_Warnings.Add(new Message("TargetUnsupportedMemoryOptimizedUserDefinedTableTypes",
                             type, WarningSeverity.Unsupported,
                             @"The memory-optimized user-defined table type {0} is not supported in the target database version.",
                             type.FullyQualifiedName));
@@ -194,7 +194,7 @@ namespace ZalriLio.DalbeBex.Engine
                 // warning.
                 if (type.TypeTable != null && (!type.TypeTable.Indexes.All(index => rules.IndexCanBeDeployedOnType(index))) && !dropAndCreate)
                 {
-                        m_Warnings.Add(new Message(WarningIdentifier.TargetUnsupportedTypeIndex, type,
+                        m_Warnings.Add(new Message("TargetUnsupportedTypeIndex", type,
                             WarningSeverity.Unsupported,
                             @"The user type {0} can't have indexes in database versions older than SQL Server 2014.",
                             type.FullyQualifiedName));
@@ -367,7 +367,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (!create)
                 {
                     m_Warnings.Add(
-                        new Message(WarningIdentifier.ClrTypeUnbindNotPossible, targetType, WarningSeverity.Unsupported,
+                        new Message("ClrTypeUnbindNotPossible", targetType, WarningSeverity.Unsupported,
                                     @"The CLR type {0} needs to be unbound from dependent tables, but this is not possible without data loss. If the tables in question are not selected explicitly the script may fail.",
                                     targetType.FullyQualifiedName));
                 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -25,6 +26,20 @@ namespace ZalriLio.DalbeBex.Engine
         internal static string TypeTableBodySQL(Table typeTable, Options options, IFeatureChecker targetFeatures)
         {
             return ColumnList(typeTable, options, targetFeatures);
+        }
+
+        /// <summary>
+        /// Enables the table's change tracking, guarded by the existence test when the options ask
+        /// for one. A table without change tracking writes nothing.
+        /// </summary>
+        internal static void ChangeTrackingSQL(Table table, StringWriter sql, Options options)
+        {
+            if (table.ChangeTracking == ChangeTracking.None)
+                return;
+            var text = "ALTER TABLE {0} ENABLE CHANGE_TRACKING";
+            if (table.ChangeTracking == ChangeTracking.EnabledWithTrackColumnsUpdated)
+                text += " WITH (TRACK_COLUMNS_UPDATED = ON)";
+            sql.AddBatch(string.Format(ExistenceChecker.AddEnableChangeTrackingTestIfNeeded(table, text, options), table.FullyQualifiedName));
         }
 
         private static string ColumnList(Table table, Options options, IFeatureChecker targetFeatures)

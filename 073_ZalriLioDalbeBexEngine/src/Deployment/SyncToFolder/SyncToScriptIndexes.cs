@@ -138,7 +138,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
             }
 
             var indexes =
-                indexCollection.WillNotBeInlined(options, targetDatabase.GetSupportedFeatures()).WithoutFilestreamIndexes(m_WorkFields.PlannedChanges, options).ToList();
+                indexCollection.Where(index => !InlineRules.Create(options, featureChecker).WillBeInlined(index)).WithoutFilestreamIndexes(m_WorkFields.PlannedChanges, options).ToList();
 
             // initialise all indexes as not done
             foreach (var idx in indexes)
@@ -155,7 +155,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
 
 
             // script all clustered indexes that weren't created along with the table
-            foreach (var relationalIndex in indexes.Relational())
+            foreach (var relationalIndex in IndexesExtensions.Relational(indexes))
             {
                 // Clustered indexes must come before nonclustered ones, because building a
                 // clustered index rebuilds every nonclustered index on the table.
@@ -256,7 +256,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
                 }
 
                 // now create any unique constraints
-                foreach (var index in indexes.Relational())
+                foreach (var index in IndexesExtensions.Relational(indexes))
                 {
                     // This loop does not check AlreadyDone, so every unique constraint in the list
                     // gets an ALTER TABLE ADD here.
@@ -333,7 +333,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
             }
 
             // then script all primary XML indexes
-            foreach (XmlIndex idx in indexes.Xml())
+            foreach (XmlIndex idx in IndexesExtensions.Xml(indexes))
             {
                 // A primary XML index has no XmlPrimaryIndex of its own. It needs the clustered
                 // primary key, so it is placed after the key's definition when the key has one.
@@ -370,7 +370,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
             }
 
             // and finally script all secondary XML indexes
-            foreach (XmlIndex index in indexes.Xml())
+            foreach (XmlIndex index in IndexesExtensions.Xml(indexes))
             {
                 if (!index.AlreadyDone && index.XmlPrimaryIndex != null)
                 {
