@@ -8,7 +8,7 @@ using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.Exceptions;
 using ZalriLio.Shared.Utils.Logging;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
-using ZalriLio.Shared.Utils.Extensions;
+using StatusEventArgs = ZalriLio.Legacy.ProgressTasks.StatusEventArgs;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
@@ -121,8 +121,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 		{
 			OnStatus(new StatusEventArgs("Initializing database factories"));
 
-			Utils.Log.Info("Populating databases. Source: " + m_Pop1.Identifier + " Target: " + m_Pop2.Identifier);
-			Utils.Log.Info("Program version " + Assembly.GetAssembly(typeof(SchemaCompareDatabase)).GetName().Version);
+			ZalriLio.Shared.Utils.Utils.Log.Info("Populating databases. Source: " + m_Pop1.Identifier + " Target: " + m_Pop2.Identifier);
+			ZalriLio.Shared.Utils.Utils.Log.Info("Program version " + Assembly.GetAssembly(typeof(SchemaCompareDatabase)).GetName().Version);
 
 			// Created here rather than in the constructor, so PopulateDependencies and the ghost
 			// getters need Initialize to have run first.
