@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.Legacy.ProgressTasks;
+using ICancellable = ZalriLio.Shared.Utils.ICancellable;
+using StatusEventHandler = ZalriLio.Shared.Utils.StatusEventHandler;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
@@ -77,7 +78,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population
                 
                 // The key is the schema name qualified by itself, one entry per schema.
                 var bindingKey = StringUtils.BuildFullyQualifiedName(schemaName,schemaName);
-                m_Database.UserObjectPrivileges.AddVirtualObject(bindingKey, userPrivilege);
+                m_Database.UserObjectPrivileges.Add(userPrivilege);
             }
 
             // Set last, after all privileges are added.
