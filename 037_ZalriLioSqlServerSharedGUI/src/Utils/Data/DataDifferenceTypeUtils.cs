@@ -8,7 +8,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Data
         /// True only for DataDifferent and DataIdentical. Every other kind counts as having no
         /// data.
         /// </summary>
-        public static bool DataDifferenceTypeHasData(DataDifferenceType dataDifferenceType)
+        public static bool DataDifferenceTypeHasData(this DataDifferenceType dataDifferenceType)
         {
             return dataDifferenceType == DataDifferenceType.DataDifferent || dataDifferenceType == DataDifferenceType.DataIdentical;
             
