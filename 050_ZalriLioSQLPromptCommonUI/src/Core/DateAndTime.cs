@@ -9,4 +9,12 @@ namespace ZalriLio.SqlPrompt.Core.DateAndTime
     {
         DateTime UtcNow { get; }
     }
+
+    /// <summary>
+    /// The machine clock.
+    /// </summary>
+    public sealed class StandardDateTimeProvider : IDateTimeProvider
+    {
+        public DateTime UtcNow => DateTime.UtcNow;
+    }
 }

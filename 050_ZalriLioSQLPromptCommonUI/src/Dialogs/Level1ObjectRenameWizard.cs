@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data;
 
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SQLPrompt.CommonUI;

@@ -1,5 +1,6 @@
 using ActiproSoftware.Drawing;
 using ActiproSoftware.Wizard;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.IO;

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using ActiproSoftware.Wizard;
 using log4net;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Deployment;
