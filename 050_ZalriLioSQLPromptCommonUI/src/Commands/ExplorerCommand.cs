@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.SqlPrompt.Metadata.Commands;
 using ZalriLio.SqlPrompt.Shell;
+using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands
