@@ -4,7 +4,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI
 {
 	using ZalriLio.SQLSourceControl.CommonUI.Events;
 	using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms;
-	using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+	using ZalriLio.SqlPrompt.Engine.Options;
+	using OptionsBase = ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling.OptionsBase;
 	using ZalriLio.SQLSourceControl.ProductInformation;
 	using ZalriLio.SQLSourceControl.UI.Services.Models;
 
