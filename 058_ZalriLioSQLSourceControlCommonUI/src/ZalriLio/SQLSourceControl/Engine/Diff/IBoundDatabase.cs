@@ -14,6 +14,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails { get; }
 
+        ILinkedDatabase LinkedDatabase { get; }
+
         DevelopmentModel DevModel { get; }
     }
 }

@@ -11,5 +11,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
 
         /// <summary>Whether the change is ticked to be committed or retrieved.</summary>
         bool Selected { get; set; }
+
+        /// <summary>Whether the user may tick the change (selectors and grids skip it otherwise).</summary>
+        bool CanBeSelected { get; }
     }
 }
