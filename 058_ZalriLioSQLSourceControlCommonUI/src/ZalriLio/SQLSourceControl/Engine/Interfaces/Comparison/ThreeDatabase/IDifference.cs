@@ -14,5 +14,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
 
         /// <summary>Whether the user may tick the change (selectors and grids skip it otherwise).</summary>
         bool CanBeSelected { get; }
+
+        /// <summary>Who last changed the object (shared development model).</summary>
+        Model.Comparison.TwoDatabase.User.AssociatedUser AssociatedUser { get; }
     }
 }
