@@ -9,6 +9,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting
     {
         void ReportError(Exception exception);
         void Do(Action action);
+        void DoWithObviousExceptionsNoRethrow(Action action);
         void RegisterHandler(Action<ErrorEvent> handler);
         void UnRegisterHandler(Action<ErrorEvent> handler);
     }
