@@ -14,6 +14,8 @@ namespace ZalriLio.DalbeBex.Engine
 
         WindowsAuthentication = Windows,
         SqlServerAuthentication = Sql,
+        Server = Sql,
+        SQLServer = Sql,
         AzureADIntegratedAuthentication = ActiveDirectoryIntegrated,
         AzureADPasswordAuthentication = ActiveDirectoryPassword,
         AzureADUniversalWithMfaAuthentication = ActiveDirectoryInteractive

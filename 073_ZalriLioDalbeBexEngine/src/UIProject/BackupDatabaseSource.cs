@@ -53,6 +53,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         public IDataSource Clone() => new BackupDatabaseSource(Files.ToList(), Passwords.ToList(), BackupSet);
 
+        /// <summary>The engine's connection that reads the backup files.</summary>
+        public ConnectionProperties ToConnectionProperties() => ConnectionProperties.ForBackup(Files, Passwords, BackupSet, false);
+
         public int Version => 1;
 
         public void Serialize(ISerializeFormatter formatter)

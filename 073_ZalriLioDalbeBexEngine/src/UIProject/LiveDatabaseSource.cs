@@ -21,7 +21,11 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>Whether the password is written with the project.</summary>
         public bool SavePassword { get; set; }
 
-        public bool IntegratedSecurity => AuthenticationType == AuthenticationType.Windows;
+        public bool IntegratedSecurity
+        {
+            get { return AuthenticationType == AuthenticationType.Windows; }
+            set { AuthenticationType = value ? AuthenticationType.Windows : AuthenticationType.Sql; }
+        }
 
         public bool IsWriteable => true;
 
@@ -69,6 +73,10 @@ namespace ZalriLio.DalbeBex.Engine
             }
             return builder.ConnectionString;
         }
+
+        /// <summary>The engine's connection for this source; a Windows login takes no user name.</summary>
+        public ConnectionProperties ToConnectionProperties() =>
+            IntegratedSecurity ? new ConnectionProperties(ServerName, DatabaseName) : new ConnectionProperties(ServerName, DatabaseName, UserName, Password);
 
         public int Version => 1;
 
