@@ -82,6 +82,26 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 			}
 		}
 
+		/// <summary>
+		/// The owner named by AUTHORIZATION, unquoted; null when none is named. The parser keeps it under
+		/// the Role/Schema/AssemblyAuthorization node, or as the word after AUTHORIZATION in the tokens.
+		/// </summary>
+		public string Owner
+		{
+			get
+			{
+				foreach (Element child in GetChildren())
+				{
+					if (child.Type == StructureParserTokenTypes.RoleAuthorization || child.Type == StructureParserTokenTypes.SchemaAuthorization || child.Type == StructureParserTokenTypes.AssemblyAuthorization)
+						return child.getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(child.getFirstChild().getText());
+					for (Element token = child.getFirstChild(); token != null; token = token.getNextSibling())
+						if (token.Type == StructureParserTokenTypes.AUTHORIZATION && token.getNextSibling() != null)
+							return Name.RemoveQuotesFromIdentifier(token.getNextSibling().getText());
+				}
+				return null;
+			}
+		}
+
 		public virtual bool IsCreate
 		{
 			get { return !IsAlter; }
