@@ -78,6 +78,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 			return string.Join(".", parts);
 		}
 
+		/// <summary>The parts as written, each in square brackets: [dbo].[t].</summary>
+		public string ToQuotedString()
+		{
+			var parts = new List<string>();
+			foreach (string part in Parts) parts.Add(part.Length == 0 ? part : QuoteIdentifier(part));
+			return string.Join(".", parts);
+		}
+
 		/// <summary>Asks the resolver in scope for the object this name refers to.</summary>
 		public ISqlObject Resolve()
 		{

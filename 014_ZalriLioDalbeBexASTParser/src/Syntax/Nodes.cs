@@ -138,6 +138,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.General
 			get
 			{
 				Element name = getFirstChild();
+				Name columnName = name as Name;
+				if (columnName != null) return columnName.ColumnName ?? columnName.Object;
 				return Name.RemoveQuotesFromIdentifier(name == null ? getText() : name.getText());
 			}
 		}
@@ -192,6 +194,91 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			return null;
 		}
 
+		/// <summary>The first Name under the statement's child of the given type; null when there is none.</summary>
+		internal static Name NameUnder(Element statement, int childType)
+		{
+			Element part = statement.ChildElementNamed(childType);
+			return part == null ? null : part.GetChildren().OfType<Name>().FirstOrDefault();
+		}
+
+		/// <summary>The unquoted text of the first child under the statement's child of the given type; null when there is none.</summary>
+		internal static string IdentifierUnder(Element statement, int childType)
+		{
+			Element part = statement.ChildElementNamed(childType);
+			Element identifier = part == null ? null : part.getFirstChild();
+			return identifier == null ? null : Name.RemoveQuotesFromIdentifier(identifier.getText());
+		}
+
+		/// <summary>The value after "keyword =" among the children of a statement's Generic part (WITH DEFAULT_SCHEMA = s); null when not given.</summary>
+		internal static string GenericOption(Element statement, string keyword)
+		{
+			Element part = statement.ChildElementNamed(StructureParserTokenTypes.Generic);
+			IList<Element> words = part == null ? new List<Element>() : part.GetChildren();
+			for (int i = 0; i + 2 < words.Count; i++)
+			{
+				if (words[i].getText().Equals(keyword, StringComparison.OrdinalIgnoreCase) && words[i + 1].Type == StructureParserTokenTypes.EQUALS)
+					return Name.RemoveQuotesFromIdentifier(words[i + 2].getText());
+			}
+			return null;
+		}
+
+		/// <summary>The EXECUTE AS node among the WITH options; null without one.</summary>
+		private static Element ExecuteAsNode(Element options)
+		{
+			return options == null ? null : options.ChildElementNamed(StructureParserTokenTypes.EXECUTE);
+		}
+
+		/// <summary>EXECUTE AS CALLER, SELF, OWNER or 'user' of a procedure's or trigger's WITH options.</summary>
+		internal static ExecuteAsWhat ExecuteAsWhat(Element options)
+		{
+			Element executeAs = ExecuteAsNode(options);
+			if (executeAs == null) return Statements.CreateOrAlter.ExecuteAsWhat.NotSpecified;
+			Element who = executeAs.getFirstChild();
+			if (who is Expressions.Constant) return Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSpecificUser;
+			switch (who == null ? string.Empty : who.getText().ToUpperInvariant())
+			{
+				case "CALLER": return Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsCaller;
+				case "SELF": return Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSelf;
+				case "OWNER": return Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsOwner;
+				default: return Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsBadIdentifier;
+			}
+		}
+
+		/// <summary>The user of EXECUTE AS 'user'; null for the other forms.</summary>
+		internal static string ExecuteAsUser(Element options)
+		{
+			Element executeAs = ExecuteAsNode(options);
+			var user = executeAs == null ? null : executeAs.getFirstChild() as Expressions.Constant;
+			return user == null ? null : user.StringValue;
+		}
+
+		/// <summary>The WITH options of a procedure or trigger: RECOMPILE, ENCRYPTION, NATIVE_COMPILATION and the EXECUTE AS form.</summary>
+		internal static ProcedureOptions ProcedureOptions(Element options)
+		{
+			ProcedureOptions found = Statements.CreateOrAlter.ProcedureOptions.None;
+			if (options == null) return found;
+			foreach (Element option in options.GetChildren())
+			{
+				switch (option.Type == StructureParserTokenTypes.EXECUTE ? "EXECUTE" : option.getText().ToUpperInvariant())
+				{
+					case "RECOMPILE": found |= Statements.CreateOrAlter.ProcedureOptions.Recompile; break;
+					case "ENCRYPTION": found |= Statements.CreateOrAlter.ProcedureOptions.Encryption; break;
+					case "NATIVE_COMPILATION": found |= Statements.CreateOrAlter.ProcedureOptions.NativeCompilation; break;
+					case "EXECUTE":
+						switch (ExecuteAsWhat(options))
+						{
+							case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsCaller: found |= Statements.CreateOrAlter.ProcedureOptions.ExecuteAsCaller; break;
+							case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSelf: found |= Statements.CreateOrAlter.ProcedureOptions.ExecuteAsSelf; break;
+							case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsOwner: found |= Statements.CreateOrAlter.ProcedureOptions.ExecuteAsOwner; break;
+							case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSpecificUser: found |= Statements.CreateOrAlter.ProcedureOptions.ExecuteAsSpecificUser; break;
+							default: found |= Statements.CreateOrAlter.ProcedureOptions.ExecuteAsBadIdentifier; break;
+						}
+						break;
+				}
+			}
+			return found;
+		}
+
 		/// <summary>True for the ALTER form: the node types of this grammar name them Alter...Statement.</summary>
 		internal static bool IsAlter(int type)
 		{
@@ -212,6 +299,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.ApplicationRole;
+
+		/// <summary>WITH DEFAULT_SCHEMA = schema; null when not given.</summary>
+		public string DefaultSchema => NewObjectNames.GenericOption(this, "DEFAULT_SCHEMA");
 	}
 
 	/// <summary>CREATE ASSEMBLY name [AUTHORIZATION owner] FROM files [WITH PERMISSION_SET = ...].</summary>
@@ -279,6 +369,44 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.UserDefinedType;
+
+		/// <summary>FROM base type: the type; null for a table or CLR type.</summary>
+		public DataType.DataType DataType => ChildElementNamed(StructureParserTokenTypes.TypeFrom, StructureParserTokenTypes.DataType) as DataType.DataType;
+
+		/// <summary>FROM base type [NULL | NOT NULL].</summary>
+		public Tables.Nullability IsNull
+		{
+			get
+			{
+				Element from = ChildElementNamed(StructureParserTokenTypes.TypeFrom);
+				if (from != null && from.ChildElementNamed(StructureParserTokenTypes.NotNull) != null) return Tables.Nullability.NotNull;
+				if (from != null && from.ChildElementNamed(StructureParserTokenTypes.NULL) != null) return Tables.Nullability.Null;
+				return Tables.Nullability.NotSpecified;
+			}
+		}
+
+		/// <summary>AS TABLE (...): the columns, constraints and indexes; null for other types.</summary>
+		public Tables.TablePropertyList Table => ChildElementNamed(StructureParserTokenTypes.TypeTable, StructureParserTokenTypes.TablePropertyList) as Tables.TablePropertyList;
+
+		/// <summary>WITH (MEMORY_OPTIMIZED = ON) of a table type.</summary>
+		public bool MemoryOptimized
+		{
+			get
+			{
+				Element options = ChildElementNamed(StructureParserTokenTypes.Options);
+				if (options == null) return false;
+				foreach (Element option in options.GetChildren())
+				{
+					IList<Element> words = option.GetChildren();
+					if (words.Count == 3 && words[0].getText().Equals("MEMORY_OPTIMIZED", StringComparison.OrdinalIgnoreCase))
+						return words[2].getText().Equals("ON", StringComparison.OrdinalIgnoreCase);
+				}
+				return false;
+			}
+		}
+
+		/// <summary>EXTERNAL NAME assembly[.class] of a CLR type; null for other types.</summary>
+		public Name ExternalName => NewObjectNames.NameUnder(this, StructureParserTokenTypes.TypeExternalName);
 	}
 
 	[Serializable]
@@ -319,6 +447,30 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Login;
+
+		/// <summary>WITH PASSWORD, or FROM WINDOWS, CERTIFICATE, ASYMMETRIC KEY or EXTERNAL PROVIDER.</summary>
+		public LoginSource Source
+		{
+			get
+			{
+				Element part = ChildElementNamed(StructureParserTokenTypes.Generic);
+				IList<Element> words = part == null ? new List<Element>() : part.GetChildren();
+				for (int i = 0; i < words.Count; i++)
+				{
+					string word = words[i].getText().ToUpperInvariant();
+					if (word == "PASSWORD") return LoginSource.Password;
+					if (word != "FROM" || i + 1 == words.Count) continue;
+					switch (words[i + 1].getText().ToUpperInvariant())
+					{
+						case "WINDOWS": return LoginSource.Windows;
+						case "CERTIFICATE": return LoginSource.Certificate;
+						case "ASYMMETRIC": return LoginSource.AsymmetricKey;
+						case "EXTERNAL": return LoginSource.ExternalProvider;
+					}
+				}
+				return LoginSource.Unknown;
+			}
+		}
 	}
 
 	[Serializable]
@@ -359,6 +511,27 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.StoredProcedure;
+
+		/// <summary>A numbered procedure: name;number.</summary>
+		public bool HasGroup
+		{
+			get
+			{
+				Element group = ChildElementNamed(StructureParserTokenTypes.ProcedureGroup);
+				return group != null && group.getFirstChild() != null;
+			}
+		}
+
+		public ProcedureParameterList Parameters => ChildElementNamed(StructureParserTokenTypes.ProcedureParameterList) as ProcedureParameterList;
+
+		/// <summary>AS EXTERNAL NAME assembly.class.method of a CLR procedure; null for a T-SQL one.</summary>
+		public Name ExternalName => NewObjectNames.NameUnder(this, StructureParserTokenTypes.ProcedureExternalName);
+
+		public ProcedureOptions Options => NewObjectNames.ProcedureOptions(ChildElementNamed(StructureParserTokenTypes.Options));
+
+		public ExecuteAsWhat ExecuteAsWhat => NewObjectNames.ExecuteAsWhat(ChildElementNamed(StructureParserTokenTypes.Options));
+
+		public string ExecuteAsUser => NewObjectNames.ExecuteAsUser(ChildElementNamed(StructureParserTokenTypes.Options));
 	}
 
 	[Serializable]
@@ -389,6 +562,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Role;
+
+		public string NewRoleName => NewObjectNode == null ? null : NewObjectNode.Object;
 	}
 
 	[Serializable]
@@ -439,6 +614,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Statistics;
+
+		/// <summary>The table or view the statistics are on.</summary>
+		public Name Table => NewObjectNames.NameUnder(this, StructureParserTokenTypes.StatisticsTable);
+
+		/// <summary>The condition after WHERE; null without one.</summary>
+		public Element FilterCondition => ChildElementNamed(StructureParserTokenTypes.StatisticsWhere)?.getFirstChild();
 	}
 
 	[Serializable]
@@ -459,6 +640,41 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.User;
+
+		public string NewUserName => NewObjectNode == null ? null : NewObjectNode.Object;
+
+		/// <summary>FOR/FROM LOGIN, CERTIFICATE or ASYMMETRIC KEY, or WITHOUT LOGIN; NotSpecified without a clause.</summary>
+		public CreateUserFrom CreateFrom
+		{
+			get
+			{
+				Element from = ChildElementNamed(StructureParserTokenTypes.CreateUserFrom);
+				Element source = from == null ? null : from.getFirstChild();
+				if (source == null) return Statements.CreateOrAlter.CreateUserFrom.NotSpecified;
+				switch (source.Type)
+				{
+					case StructureParserTokenTypes.FromLogin: return Statements.CreateOrAlter.CreateUserFrom.Login;
+					case StructureParserTokenTypes.FromCertificate: return Statements.CreateOrAlter.CreateUserFrom.Certificate;
+					case StructureParserTokenTypes.FromAsymmetricKey: return Statements.CreateOrAlter.CreateUserFrom.AsymmetricKey;
+					case StructureParserTokenTypes.WithoutLogin: return Statements.CreateOrAlter.CreateUserFrom.WithoutLogin;
+					default: return Statements.CreateOrAlter.CreateUserFrom.Unknown;
+				}
+			}
+		}
+
+		/// <summary>The login, certificate or key the user is made from; null when none is named.</summary>
+		public string CreateFromIdentifier
+		{
+			get
+			{
+				Element from = ChildElementNamed(StructureParserTokenTypes.CreateUserFrom);
+				Element identifier = from == null || from.getFirstChild() == null ? null : from.getFirstChild().getFirstChild();
+				return identifier == null ? null : Name.RemoveQuotesFromIdentifier(identifier.getText());
+			}
+		}
+
+		/// <summary>WITH DEFAULT_SCHEMA = schema; null when not given.</summary>
+		public string DefaultSchema => NewObjectNames.IdentifierUnder(this, StructureParserTokenTypes.CreateUserDefaultSchema);
 	}
 
 	[Serializable]
@@ -469,6 +685,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.View;
+
+		/// <summary>WITH ENCRYPTION.</summary>
+		public bool Encryption => HasAttribute("ENCRYPTION");
+
+		/// <summary>WITH SCHEMABINDING.</summary>
+		public bool SchemaBinding => HasAttribute("SCHEMABINDING");
+
+		private bool HasAttribute(string attribute)
+		{
+			Element attributes = ChildElementNamed(StructureParserTokenTypes.ViewAttributes, StructureParserTokenTypes.IdentifierList);
+			return attributes != null && attributes.GetChildren().Any(a => a.getText().Equals(attribute, StringComparison.OrdinalIgnoreCase));
+		}
 
 		/// <summary>The SELECT after AS.</summary>
 		public Select SelectExpression => ChildElementNamed(StructureParserTokenTypes.ViewSelect, StructureParserTokenTypes.SelectStatement, StructureParserTokenTypes.SELECT) as Select;
@@ -504,6 +732,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Index;
 
+		public string NewIndexName => NewObjectNode == null ? null : NewObjectNode.Object;
+
+		/// <summary>The key columns in ( ) after ON table; null when none are given.</summary>
+		public IEnumerable<General.IOrderedColumn> Columns => ChildElementNamed(StructureParserTokenTypes.IndexOn, StructureParserTokenTypes.OrderedColumnList) as General.OrderedColumnList;
+
+		/// <summary>The condition after WHERE of a filtered index; null without one.</summary>
+		public Element FilterCondition => ChildElementNamed(StructureParserTokenTypes.IndexOn, StructureParserTokenTypes.IndexWhere)?.getFirstChild();
+
 		/// <summary>The table or view the index is on: the Name after the index's own.</summary>
 		public override Name IndexObject
 		{
@@ -538,6 +774,30 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 	{
 		public override Name NewObjectNode => NewObjectNames.Find(this);
 
+		public ProcedureParameterList Parameters => ChildElementNamed(StructureParserTokenTypes.ProcedureParameterList) as ProcedureParameterList;
+
+		/// <summary>AS EXTERNAL NAME assembly.class.method of a CLR function; null for a T-SQL one.</summary>
+		public Name ExternalName => NewObjectNames.NameUnder(this, StructureParserTokenTypes.ProcedureExternalName);
+
+		/// <summary>RETURNS type of a scalar function; null for a table-valued one.</summary>
+		public DataType.DataType ReturnType => ChildElementNamed(StructureParserTokenTypes.FunctionReturns, StructureParserTokenTypes.DataType) as DataType.DataType;
+
+		/// <summary>RETURNS @table TABLE (...): the columns of a multi-statement table-valued function.</summary>
+		public Tables.TablePropertyList ReturnTableDefinition =>
+			ChildElementNamed(StructureParserTokenTypes.FunctionReturns, StructureParserTokenTypes.FunctionReturnsTable, StructureParserTokenTypes.FunctionTableProperties) as Tables.TablePropertyList;
+
+		/// <summary>Scalar; Table for RETURNS @table TABLE (...); InlineFunction for RETURNS TABLE AS RETURN.</summary>
+		public FunctionType FunctionType
+		{
+			get
+			{
+				Element returnsTable = ChildElementNamed(StructureParserTokenTypes.FunctionReturns, StructureParserTokenTypes.FunctionReturnsTable);
+				if (returnsTable == null) return FunctionType.ScalarFunction;
+				Element variable = returnsTable.ChildElementNamed(StructureParserTokenTypes.FunctionTableVariable);
+				return variable != null && variable.getFirstChild() != null ? FunctionType.TableFunction : FunctionType.InlineFunction;
+			}
+		}
+
 		/// <summary>The AS RETURN (SELECT ...) of an inline table-valued function; an empty node for other functions.</summary>
 		public Element ReturnSelectElement => ChildElementNamed(StructureParserTokenTypes.FunctionReturnSelect) ?? new Element();
 
@@ -568,6 +828,19 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Schema;
+
+		public string NewSchemaName => NewObjectNode == null ? null : NewObjectNode.Object;
+
+		/// <summary>The CREATE TABLE, CREATE VIEW, GRANT... statements written inside CREATE SCHEMA; null when there are none.</summary>
+		public IList<Element> Statements
+		{
+			get
+			{
+				Element statements = ChildElementNamed(StructureParserTokenTypes.SchemaStatements);
+				Element inner = statements == null ? null : statements.ChildElementNamed(StructureParserTokenTypes.SchemaStatements);
+				return inner == null ? null : inner.GetChildren();
+			}
+		}
 	}
 
 	/// <summary>CREATE [ASYMMETRIC|SYMMETRIC] KEY.</summary>
@@ -592,29 +865,27 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Trigger;
 
+		/// <summary>The events or event groups of a DDL trigger (CREATE_TABLE, DDL_LOGIN_EVENTS...).</summary>
+		public string[] GetDdlEvents()
+		{
+			Element events = ChildElementNamed(StructureParserTokenTypes.TriggerEvents);
+			return events == null ? new string[0] : events.GetChildren().Select(e => e.getText()).ToArray();
+		}
+
+		/// <summary>EXTERNAL NAME assembly.class.method of a CLR trigger; null for a T-SQL one.</summary>
+		public Name ExternalName => NewObjectNames.NameUnder(this, StructureParserTokenTypes.TriggerExternalName);
+
+		public ProcedureOptions Options => NewObjectNames.ProcedureOptions(ChildElementNamed(StructureParserTokenTypes.Options));
+
+		public ExecuteAsWhat ExecuteAsWhat => NewObjectNames.ExecuteAsWhat(ChildElementNamed(StructureParserTokenTypes.Options));
+
+		public string ExecuteAsUser => NewObjectNames.ExecuteAsUser(ChildElementNamed(StructureParserTokenTypes.Options));
+
 		/// <summary>A trigger on a table or view; database and server (DDL) triggers are on neither.</summary>
 		public bool IsDMLTrigger => TriggerTable != null;
 
-		/// <summary>The table or view the trigger is on: the second Name of the statement.</summary>
-		public Name TriggerTable
-		{
-			get
-			{
-				bool seenOwnName = false;
-				foreach (Element child in GetChildren())
-				{
-					foreach (Element candidate in new[] { child }.Concat(child.GetChildren()))
-					{
-						Name name = candidate as Name;
-						if (name == null) continue;
-						if (seenOwnName) return name;
-						seenOwnName = true;
-						break;
-					}
-				}
-				return null;
-			}
-		}
+		/// <summary>The table or view the trigger is on: the Name after ON; null for ON DATABASE and ON ALL SERVER.</summary>
+		public Name TriggerTable => NewObjectNames.NameUnder(this, StructureParserTokenTypes.TriggerOnWhat);
 	}
 
 	/// <summary>A CONTRACT message: its type and who sends it.</summary>

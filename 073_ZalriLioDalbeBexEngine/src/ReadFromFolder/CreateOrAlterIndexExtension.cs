@@ -3,6 +3,8 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 {
+    using Index = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Index;
+
     internal static class CreateOrAlterIndexExtension
     {
         /// <summary>

@@ -854,9 +854,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             else
                 spl.PropertyList.Add(new SearchProperty(
                                          splAst.PropertyName,
-                                         new Guid(splAst["PROPERTY_SET_GUID"]),
-                                         Convert.ToInt32(splAst["PROPERTY_INT_ID"]),
-                                         splAst["PROPERTY_DESCRIPTION"],
+                                         new Guid(splAst.PropertySetGuid),
+                                         Convert.ToInt32(splAst.PropertyIntId),
+                                         splAst.PropertyDescription,
                                          -1));
 
             spl.ExtraScriptSources.Add(CreateScriptSource(node));
@@ -1141,7 +1141,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                     break;
             }
             assembly.Visibility = true;
-            assembly.StrongName = details.AssemblyStrongName;
+            assembly.StrongName = details.AssemblyStrongName.Name;
             // The CLR name from the binary is stored in lower case.
             assembly.CLRName = details.Name.ToLower();
             assembly.Owner = assemblyStatement.Owner ?? "dbo";
@@ -1667,7 +1667,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             if (parsedObjectDef.NewObjectType == ASTParser.Resolvers.SqlObjectType.TableFunction)
             {
                 short count = 1;
-                if (parsedObjectDef.FunctionType == FunctionType.Table)
+                if (parsedObjectDef.FunctionType == ASTParser.Syntax.Statements.CreateOrAlter.FunctionType.Table)
                 {
                     foreach (ColumnDefinition def in parsedObjectDef.ReturnTableDefinition.ColumnDefinitions)
                     {

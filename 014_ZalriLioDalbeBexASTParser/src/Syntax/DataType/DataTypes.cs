@@ -32,6 +32,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.DataType
 		{
 			get { return Name == null ? BuiltInDataType.NotBuiltin : Name.BuiltInType; }
 		}
+
+		/// <summary>The VARYING form: char varying, binary varying.</summary>
+		public bool IsVarying => Name != null && Name.ChildElementNamed(StructureParserTokenTypes.VARYING) != null;
+
+		/// <summary>The NATIONAL form: national char, national character varying.</summary>
+		public bool IsNational => Name != null && Name.ChildElementNamed(StructureParserTokenTypes.NATIONAL) != null;
 	}
 
 	/// <summary>The (possibly schema-qualified) name of a data type.</summary>

@@ -49,6 +49,42 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 			}
 		}
 
+		/// <summary>The bytes of a hex literal: 0x0A0B gives { 0x0A, 0x0B }; an odd digit count takes a leading 0.</summary>
+		public byte[] HexLiteralToByteArray()
+		{
+			string digits = getText().Substring(2);
+			if (digits.Length % 2 != 0) digits = "0" + digits;
+			var bytes = new byte[digits.Length / 2];
+			for (int i = 0; i < bytes.Length; i++)
+				bytes[i] = byte.Parse(digits.Substring(2 * i, 2), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
+			return bytes;
+		}
+
+		/// <summary>The bytes of a hex literal.</summary>
+		public byte[] HexLiteral => HexLiteralToByteArray();
+
+		/// <summary>
+		/// The value as a CLR object: a string, an int (a decimal beyond int's range), a double for
+		/// a real, a decimal for money, the bytes of a hex literal, null for NULL, and the text of a
+		/// built-in constant.
+		/// </summary>
+		public object GetConstantValue()
+		{
+			switch (ConstantType)
+			{
+				case ConstantType.AsciiStringLiteral:
+				case ConstantType.UnicodeStringLiteral: return StringValue;
+				case ConstantType.Integer:
+					decimal value = decimal.Parse(getText(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture);
+					return value >= int.MinValue && value <= int.MaxValue ? (object) (int) value : value;
+				case ConstantType.Real: return DoubleValue;
+				case ConstantType.Money: return SqlDecimalValue.Value;
+				case ConstantType.HexLiteral: return HexLiteralToByteArray();
+				case ConstantType.Null: return null;
+				default: return getText();
+			}
+		}
+
 		/// <summary>The text of a string literal without N, its quotes and doubled quotes; other literals as written.</summary>
 		/// <summary>The value of a number as a SqlDecimal (a money value without its currency sign).</summary>
 		public System.Data.SqlTypes.SqlDecimal SqlDecimalValue

@@ -36,6 +36,20 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 		/// Zero, so HasFlag(UnknownConstant) is true for every value; test for it with equality.
 		/// </summary>
 		UnknownConstant = 0,
+
+		// The names the script-folder reader uses for the same kinds.
+		Char				= StringValue,
+		AnyString			= StringValue,
+		StringType			= StringValue,
+		stringConst			= AsciiStringLiteral,
+		nString				= UnicodeStringLiteral,
+		Numeric				= DecimalValue,
+		NumericType			= DecimalValue,
+		Float				= Real,
+		Hexadecimal			= HexLiteral,
+		Binary				= HexLiteral,
+		// a value written as a literal: any string or number, not NULL or a built-in constant
+		ScalarValue			= StringValue|DecimalValue,
 	}
 	#endregion
 }

@@ -12,7 +12,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 		Positive,
 		Negative,
 		BitwiseNot,
-		Unknown
+		Unknown,
+		Plus = Positive,
+		Minus = Negative
 	}
 	#endregion
 }

@@ -7,7 +7,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 	public enum EnableDisableTriggerType
 	{
 		DDL,
-		DML
+		DML,
+		Ddl = DDL,
+		Dml = DML
 	}
 	#endregion
 }

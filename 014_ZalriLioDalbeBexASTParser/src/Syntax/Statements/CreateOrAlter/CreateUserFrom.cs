@@ -11,6 +11,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		Certificate,
 		AsymmetricKey,
 		ExternalProvider,
-		WithoutLogin
+		WithoutLogin,
+		/// <summary>A source the script-folder reader names; this parser does not produce it.</summary>
+		NullString,
+		Asymmetric_Key = AsymmetricKey,
+		/// <summary>No FOR/FROM clause: the user maps to the login of its own name.</summary>
+		Imported = NotSpecified
 	}
 }

@@ -11,6 +11,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		ExecuteAsSelf,
 		ExecuteAsOwner,
 		ExecuteAsSpecificUser,
-		ExecuteAsBadIdentifier
+		ExecuteAsBadIdentifier,
+		// The names the script-folder reader uses: SELF runs as the creator, taken as dbo.
+		Caller = ExecuteAsCaller,
+		Owner = ExecuteAsOwner,
+		User = ExecuteAsSpecificUser,
+		SelfDboIsImplied = ExecuteAsSelf,
+		Dbo = ExecuteAsSelf
 	}
 }

@@ -8,7 +8,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		/// </summary>
 		InlineFunction,
 		TableFunction,
-		ScalarFunction
+		ScalarFunction,
+		Table = TableFunction
 	}
 	#endregion
 }

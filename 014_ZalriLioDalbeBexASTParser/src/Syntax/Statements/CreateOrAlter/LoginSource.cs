@@ -10,6 +10,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		Windows,
 		Certificate,
 		AsymmetricKey,
-		ExternalProvider
+		ExternalProvider,
+		/// <summary>FROM WINDOWS, the form SQL Server 2005 brought in.</summary>
+		Sql9 = Windows
 	}
 }

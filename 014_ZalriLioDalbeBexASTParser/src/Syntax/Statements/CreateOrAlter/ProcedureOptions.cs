@@ -21,7 +21,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		/// detects any EXECUTE AS form.
 		/// </summary>
 		ExecuteAs						= ExecuteAsCaller | ExecuteAsSelf | ExecuteAsOwner | ExecuteAsSpecificUser | ExecuteAsBadIdentifier,
-		BadOption						= unchecked((int) 0x80000000)
+		BadOption						= unchecked((int) 0x80000000),
+		// The names the script-folder reader uses.
+		WithRecompile					= Recompile,
+		WithEncryption					= Encryption,
+		EncryptionSpecified				= Encryption,
+		WithExecuteAs					= ExecuteAs,
+		ExecuteAsSpecified				= ExecuteAs
 	}
 	#endregion
 }

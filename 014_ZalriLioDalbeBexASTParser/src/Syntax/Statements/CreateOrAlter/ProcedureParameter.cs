@@ -56,6 +56,20 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			}
 		}
 
+		/// <summary>OUTPUT or OUT among the options.</summary>
+		public bool IsOutput
+		{
+			get
+			{
+				foreach (Element option in Options.GetChildren())
+				{
+					string word = option.getText();
+					if (word.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase) || word.Equals("OUT", StringComparison.OrdinalIgnoreCase)) return true;
+				}
+				return false;
+			}
+		}
+
 		/// <summary>The options after the type and default (OUTPUT, OUT, READONLY).</summary>
 		public Element Options
 		{

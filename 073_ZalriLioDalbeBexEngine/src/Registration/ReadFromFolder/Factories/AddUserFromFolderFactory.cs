@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories

@@ -28,7 +28,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 			AlterAuthorization alterAuthorization = node as AlterAuthorization;
 			// Only user principals are applied; any other principal type, or a node that is not an
 			// ALTER AUTHORIZATION statement, is ignored without error.
-			if ((alterAuthorization != null) && (alterAuthorization.PrincipalType == AuthorizationPrincipalType.User))
+			if ((alterAuthorization != null) && (alterAuthorization.PrincipalType == AuthorizationPrincipalType.Identifier))
 			{
 				string schema = alterAuthorization.EntityName.Schema;
 				// An unqualified name takes the script's default owner as its schema, so "ALTER
@@ -40,8 +40,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 				ScriptableDatabaseObject space = null;
 				switch (alterAuthorization.EntityType)
 				{
-					case AuthorizationEntityType.Table:
-					case AuthorizationEntityType.View:
+					case AuthorizationEntityType.Object:
 						{
 							// Table and view statements can target any schema-scoped object, so
 							// each collection is tried in turn and the first match wins. If two
@@ -51,7 +50,6 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 							                                                        (SchemaObjectWithAuthorization)m_Database.Views[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
 							                                                        (SchemaObjectWithAuthorization)m_Database.Functions[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
 							                                                        (SchemaObjectWithAuthorization)m_Database.StoredProcedures[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
-							                                                        (SchemaObjectWithAuthorization)m_Database.Synonyms[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
 							                                                        (SchemaObjectWithAuthorization)m_Database.Queues[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
 							                                                        (SchemaObjectWithAuthorization)m_Database.Sequences[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)] ??
 							                                                        (SchemaObjectWithAuthorization)m_Database.SecurityPolicies[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)];
@@ -100,7 +98,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						space = m_Database.Schemas[alterAuthorization.EntityName.Object];
 						if (space != null)
 						{
-							((DatabaseSchema)space).Owner = alterAuthorization.Principal;
+							((Schema)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 					case AuthorizationEntityType.Assembly:
@@ -109,7 +107,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						space = m_Database.Assemblies[Utils.BuildFullyQualifiedName(schema, alterAuthorization.EntityName.Object)];
 						if (space != null)
 						{
-							((Assembly)space).Owner = alterAuthorization.Principal;
+							((ClrAssembly)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 					case AuthorizationEntityType.Role:
@@ -126,11 +124,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 							((MessageType)space).Owner = alterAuthorization.Principal;
 						}
 						break;
-					case AuthorizationEntityType.ServiceContract:
+					case AuthorizationEntityType.Contract:
 						space = m_Database.Contracts[Utils.BuildFullyQualifiedName(null, alterAuthorization.EntityName.Object)];
 						if (space != null)
 						{
-							((ServiceContract)space).Owner = alterAuthorization.Principal;
+							((Contract)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 					case AuthorizationEntityType.Service:
@@ -144,7 +142,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						space = m_Database.ServiceBindings[Utils.BuildFullyQualifiedName(null, alterAuthorization.EntityName.Object)];
 						if (space != null)
 						{
-							((RemoteServiceBinding)space).Owner = alterAuthorization.Principal;
+							((ServiceBinding)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 					case AuthorizationEntityType.Route:
@@ -165,14 +163,14 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						space = m_Database.Certificates[Utils.BuildFullyQualifiedName(null, alterAuthorization.EntityName.Object)];
 						if (space != null)
 						{
-							((DatabaseCertificate)space).Owner = alterAuthorization.Principal;
+							((Certificate)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 					case AuthorizationEntityType.SearchPropertyList:
 						space = m_Database.SearchPropertyLists[Utils.BuildFullyQualifiedName(null, alterAuthorization.EntityName.Object)];
 						if (space != null)
 						{
-							((DatabaseSearchPropertyList)space).Owner = alterAuthorization.Principal;
+							((SearchPropertyList)space).Owner = alterAuthorization.Principal;
 						}
 						break;
 				}

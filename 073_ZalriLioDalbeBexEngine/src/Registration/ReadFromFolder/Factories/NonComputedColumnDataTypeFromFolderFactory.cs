@@ -50,7 +50,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             {
                 // Double is forced to float here, so the later switches see Float and TypeName
                 // never carries the synonym.
-                if (colDef.DataType.BuiltInType == BuiltInDataType.Double)
+                if (colDef.DataType.BuiltInType == BuiltInDataType.DoublePrecision)
                 {
                     er = SqlType.Float;
                     f.TypeName = "float";

@@ -11,6 +11,7 @@ using ZalriLio.DalbeBex.Engine.DatabaseCollaborators;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories;
 using ZalriLio.Shared.SQL.Server;
+using ProcedureOption = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.ProcedureOptions;
 
 #endregion
 

@@ -48,7 +48,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var unary = rootExpression as Unary;
             if (unary != null)
             {
-                rootExpression = rootExpression.FirstChild;
+                rootExpression = (Node) rootExpression.FirstChild;
                 switch (unary.OperatorType)
                 {
                     case UnaryOperator.Plus:
