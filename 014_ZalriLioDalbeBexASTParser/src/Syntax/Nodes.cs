@@ -5,6 +5,7 @@ using System.Linq;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Resolvers;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
+using ZalriLio.DalbeBex.ASTParser.Syntax.General;
 
 // Syntax nodes the factory and the other nodes name but which the tree does not hold; written
 // from their callers: each keeps only what its callers use.
@@ -204,6 +205,138 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		}
 	}
 
+	/// <summary>
+	/// Reads the words the parser keeps flat after a statement's name (the Generic run of
+	/// CreateOrAlterOther): keywords are matched by their text, without case, and an "=" after
+	/// them is stepped over.
+	/// </summary>
+	internal static class StatementWords
+	{
+		internal static IList<Element> Of(Element statement)
+		{
+			Element run = statement.ChildElementNamed(StructureParserTokenTypes.Generic);
+			return run == null ? new List<Element>() : run.GetChildren();
+		}
+
+		/// <summary>The index just past the first run of the given keywords, or -1.</summary>
+		internal static int Find(IList<Element> words, params string[] keywords)
+		{
+			for (int i = 0; i + keywords.Length <= words.Count; i++)
+			{
+				int j = 0;
+				while (j < keywords.Length && Is(words[i + j], keywords[j])) j++;
+				if (j == keywords.Length) return i + j;
+			}
+			return -1;
+		}
+
+		internal static bool Has(IList<Element> words, params string[] keywords)
+		{
+			return Find(words, keywords) >= 0;
+		}
+
+		internal static bool Is(Element word, string keyword)
+		{
+			return word != null && string.Equals(word.getText(), keyword, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>The index of the word after the given keywords (and an "="), or -1.</summary>
+		internal static int After(IList<Element> words, params string[] keywords)
+		{
+			int next = Find(words, keywords);
+			if (next < 0) return -1;
+			if (next < words.Count && words[next].Type == StructureParserTokenTypes.EQUALS) next++;
+			return next < words.Count ? next : -1;
+		}
+
+		internal static Element WordAfter(IList<Element> words, params string[] keywords)
+		{
+			int index = After(words, keywords);
+			return index < 0 ? null : words[index];
+		}
+
+		/// <summary>The word after the keywords without its quotes ([x], "x", 'x', N'x'), or null.</summary>
+		internal static string TextAfter(IList<Element> words, params string[] keywords)
+		{
+			Element word = WordAfter(words, keywords);
+			if (word == null) return null;
+			string text = word.getText();
+			if (word.Type == StructureParserTokenTypes.UnicodeStringLiteral && text.StartsWith("N", StringComparison.OrdinalIgnoreCase)) text = text.Substring(1);
+			return Name.RemoveQuotesFromIdentifier(text);
+		}
+
+		/// <summary>The words inside the brackets that follow the keywords; empty when none follow.</summary>
+		internal static IList<Element> Bracketed(IList<Element> words, params string[] keywords)
+		{
+			return BracketedAt(words, After(words, keywords));
+		}
+
+		/// <summary>The words inside the brackets that open at index; empty when none open there.</summary>
+		internal static IList<Element> BracketedAt(IList<Element> words, int index)
+		{
+			var inside = new List<Element>();
+			if (index < 0 || words[index].Type != StructureParserTokenTypes.LPAREN) return inside;
+			int depth = 0;
+			for (int i = index; i < words.Count; i++)
+			{
+				if (words[i].Type == StructureParserTokenTypes.LPAREN && depth++ == 0) continue;
+				if (words[i].Type == StructureParserTokenTypes.RPAREN && --depth == 0) break;
+				inside.Add(words[i]);
+			}
+			return inside;
+		}
+
+		/// <summary>The words outside any brackets.</summary>
+		internal static IList<Element> Unbracketed(IList<Element> words)
+		{
+			var outside = new List<Element>();
+			int depth = 0;
+			foreach (Element word in words)
+			{
+				if (word.Type == StructureParserTokenTypes.LPAREN) depth++;
+				else if (word.Type == StructureParserTokenTypes.RPAREN) depth--;
+				else if (depth == 0) outside.Add(word);
+			}
+			return outside;
+		}
+
+		/// <summary>The words between commas.</summary>
+		internal static IList<IList<Element>> Split(IList<Element> words)
+		{
+			var items = new List<IList<Element>> { new List<Element>() };
+			foreach (Element word in words)
+			{
+				if (word.Type == StructureParserTokenTypes.COMMA) items.Add(new List<Element>());
+				else items[items.Count - 1].Add(word);
+			}
+			items.RemoveAll(item => item.Count == 0);
+			return items;
+		}
+
+		/// <summary>The dotted name that starts at index, as a Name node of its own over copies of its words.</summary>
+		internal static Name NameAt(IList<Element> words, int index)
+		{
+			if (index < 0) return null;
+			var name = new Name();
+			name.Type = StructureParserTokenTypes.ObjectName;
+			name.addChild(Copy(words[index]));
+			for (int i = index + 1; i + 1 < words.Count && words[i].Type == StructureParserTokenTypes.DOT; i += 2)
+			{
+				name.addChild(Copy(words[i]));
+				name.addChild(Copy(words[i + 1]));
+			}
+			return name;
+		}
+
+		/// <summary>A node of the same class, type and text as the word, outside the tree.</summary>
+		internal static Element Copy(Element word)
+		{
+			var copy = (Element) Activator.CreateInstance(word.GetType());
+			copy.initialize(word);
+			return copy;
+		}
+	}
+
 	[Serializable]
 	public class ApplicationRole : CreateOrAlterStatement
 	{
@@ -269,6 +402,23 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Contract;
+
+		/// <summary>The message_type_name SENT BY INITIATOR|TARGET|ANY entries in brackets, each with its words.</summary>
+		public IList<ContractSentBy> Messages
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				var messages = new List<ContractSentBy>();
+				foreach (IList<Element> item in StatementWords.Split(StatementWords.BracketedAt(words, words.ToList().FindIndex(word => word.Type == StructureParserTokenTypes.LPAREN))))
+				{
+					var message = new ContractSentBy();
+					foreach (Element word in item) message.addChild(StatementWords.Copy(word));
+					messages.Add(message);
+				}
+				return messages;
+			}
+		}
 	}
 
 	[Serializable]
@@ -289,6 +439,27 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.FullTextCatalog;
+
+		/// <summary>WITH ACCENT_SENSITIVITY = ON|OFF and AS DEFAULT.</summary>
+		public FulltextCatalogOptions Options
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				var options = FulltextCatalogOptions.None;
+				Element accent = StatementWords.WordAfter(words, "ACCENT_SENSITIVITY");
+				if (StatementWords.Is(accent, "ON")) options |= FulltextCatalogOptions.AccentSensitivityOn;
+				else if (StatementWords.Is(accent, "OFF")) options |= FulltextCatalogOptions.AccentSensitivityOff;
+				if (StatementWords.Has(words, "AS", "DEFAULT")) options |= FulltextCatalogOptions.AsDefault;
+				return options;
+			}
+		}
+
+		/// <summary>ON FILEGROUP filegroup; null when not given.</summary>
+		public string Filegroup => StatementWords.TextAfter(StatementWords.Of(this), "ON", "FILEGROUP");
+
+		/// <summary>IN PATH 'rootpath'; null when not given.</summary>
+		public string Path => StatementWords.TextAfter(StatementWords.Of(this), "IN", "PATH");
 	}
 
 	[Serializable]
@@ -299,6 +470,72 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Index;
+
+		/// <summary>The table or indexed view: the name after ON.</summary>
+		public Name Table => NewObjectNode;
+
+		/// <summary>KEY INDEX index_name.</summary>
+		public string KeyIndex => StatementWords.TextAfter(StatementWords.Of(this), "KEY", "INDEX");
+
+		/// <summary>The catalog of ON catalog or ON (catalog, FILEGROUP filegroup); null when not given.</summary>
+		public string FulltextCatalog => CatalogOrFilegroup(false);
+
+		/// <summary>The filegroup of ON (FILEGROUP filegroup); null when not given.</summary>
+		public string FileGroup => CatalogOrFilegroup(true);
+
+		private string CatalogOrFilegroup(bool filegroup)
+		{
+			IList<Element> words = StatementWords.Of(this);
+			int on = StatementWords.After(words, "KEY", "INDEX") + 1;
+			if (on <= 0 || on + 1 >= words.Count || !StatementWords.Is(words[on], "ON")) return null;
+			if (words[on + 1].Type != StructureParserTokenTypes.LPAREN)
+				return filegroup ? null : Name.RemoveQuotesFromIdentifier(words[on + 1].getText());
+			foreach (IList<Element> item in StatementWords.Split(StatementWords.BracketedAt(words, on + 1)))
+			{
+				bool isFilegroup = StatementWords.Is(item[0], "FILEGROUP");
+				if (isFilegroup == filegroup && item.Count > (isFilegroup ? 1 : 0))
+					return Name.RemoveQuotesFromIdentifier(item[isFilegroup ? 1 : 0].getText());
+			}
+			return null;
+		}
+
+		/// <summary>The columns in brackets after the table name, each with its TYPE COLUMN and LANGUAGE.</summary>
+		public IList<FulltextColumn> Columns
+		{
+			get
+			{
+				var columns = new List<FulltextColumn>();
+				foreach (IList<Element> item in StatementWords.Split(StatementWords.BracketedAt(StatementWords.Of(this), 0)))
+				{
+					var column = new FulltextColumn();
+					foreach (Element word in item) column.addChild(StatementWords.Copy(word));
+					columns.Add(column);
+				}
+				return columns;
+			}
+		}
+
+		/// <summary>CHANGE_TRACKING [=] MANUAL|AUTO|OFF [, NO POPULATION]; Default (AUTO) when not given.</summary>
+		public FulltextChangeTracking ChangeTracking
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				Element tracking = StatementWords.WordAfter(words, "CHANGE_TRACKING");
+				if (tracking == null) return FulltextChangeTracking.Default;
+				if (StatementWords.Is(tracking, "MANUAL")) return FulltextChangeTracking.Manual;
+				if (StatementWords.Is(tracking, "AUTO")) return FulltextChangeTracking.Auto;
+				if (StatementWords.Is(tracking, "OFF"))
+					return StatementWords.Has(words, "NO", "POPULATION") ? FulltextChangeTracking.OffNoPopulation : FulltextChangeTracking.Off;
+				return FulltextChangeTracking.Unknown;
+			}
+		}
+
+		/// <summary>STOPLIST [=] OFF|SYSTEM|name; null when not given.</summary>
+		public string Stoplist => StatementWords.TextAfter(StatementWords.Of(this), "STOPLIST");
+
+		/// <summary>SEARCH PROPERTY LIST [=] name; null when not given.</summary>
+		public string SearchPropertyList => StatementWords.TextAfter(StatementWords.Of(this), "SEARCH", "PROPERTY", "LIST");
 	}
 
 	[Serializable]
@@ -309,6 +546,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.UnknownObject;
+
+		public Name StoplistName => NewObjectNode;
+
+		/// <summary>FROM SYSTEM STOPLIST.</summary>
+		public bool FromSystemStoplist => StatementWords.Has(StatementWords.Of(this), "FROM", "SYSTEM", "STOPLIST");
+
+		/// <summary>The [database.]stoplist of FROM; null for FROM SYSTEM STOPLIST or none.</summary>
+		public Name FromStoplist => FromSystemStoplist ? null : StatementWords.NameAt(StatementWords.Of(this), StatementWords.After(StatementWords.Of(this), "FROM"));
 	}
 
 	[Serializable]
@@ -329,6 +574,26 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.MessageType;
+
+		/// <summary>VALIDATION = NONE|EMPTY|WELL_FORMED_XML|VALID_XML [WITH SCHEMA COLLECTION name].</summary>
+		public ValidationType ValidationType
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				Element validation = StatementWords.WordAfter(words, "VALIDATION");
+				if (validation == null) return ValidationType.NotSpecified;
+				if (StatementWords.Is(validation, "NONE")) return ValidationType.None;
+				if (StatementWords.Is(validation, "EMPTY")) return ValidationType.Empty;
+				if (StatementWords.Is(validation, "WELL_FORMED_XML")) return ValidationType.WellFormedXml;
+				if (StatementWords.Is(validation, "VALID_XML"))
+					return StatementWords.Has(words, "SCHEMA", "COLLECTION") ? ValidationType.ValidXmlWithSchemaCollection : ValidationType.ValidXml;
+				return ValidationType.Unknown;
+			}
+		}
+
+		/// <summary>The name of WITH SCHEMA COLLECTION; null when not given.</summary>
+		public Name SchemaCollection => StatementWords.NameAt(StatementWords.Of(this), StatementWords.After(StatementWords.Of(this), "SCHEMA", "COLLECTION"));
 	}
 
 	[Serializable]
@@ -339,6 +604,32 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.PartitionFunction;
+
+		/// <summary>RANGE LEFT or RIGHT.</summary>
+		public PartitionRangeType RangeType
+		{
+			get
+			{
+				Element range = ChildElementNamed(StructureParserTokenTypes.PartitionRange);
+				Element side = range == null ? null : range.getFirstChild();
+				if (side == null) return PartitionRangeType.NotSpecified;
+				if (side.Type == StructureParserTokenTypes.RIGHT) return PartitionRangeType.Right;
+				return side.Type == StructureParserTokenTypes.LEFT ? PartitionRangeType.Left : PartitionRangeType.Unknown;
+			}
+		}
+
+		/// <summary>The type in brackets after the function's name.</summary>
+		public DataType.DataType InputParameterType => ChildElementNamed(StructureParserTokenTypes.PartitionDataType, StructureParserTokenTypes.DataType) as DataType.DataType;
+
+		/// <summary>The boundary values of FOR VALUES (...), each an Expression; null when there is no list.</summary>
+		public IList<Element> Expressions
+		{
+			get
+			{
+				Element values = ChildElementNamed(StructureParserTokenTypes.PartitionValues, StructureParserTokenTypes.ExpressionList);
+				return values == null ? null : values.GetChildren();
+			}
+		}
 	}
 
 	[Serializable]
@@ -349,6 +640,29 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.PartitionScheme;
+
+		/// <summary>The function of AS PARTITION function.</summary>
+		public string PartitionFunctionName
+		{
+			get
+			{
+				Element function = ChildElementNamed(StructureParserTokenTypes.PartitionName);
+				return function == null || function.getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(function.getFirstChild().getText());
+			}
+		}
+
+		/// <summary>The filegroups of TO (...), in order.</summary>
+		public IList<string> Filegroups
+		{
+			get
+			{
+				Element filegroups = ChildElementNamed(StructureParserTokenTypes.PartitionSchemeFilegroups);
+				return filegroups == null ? new List<string>() : filegroups.GetChildren().Select(filegroup => Name.RemoveQuotesFromIdentifier(filegroup.getText())).ToList();
+			}
+		}
+
+		/// <summary>ALL TO (filegroup).</summary>
+		public bool IsAll => ChildElementNamed(StructureParserTokenTypes.Options, StructureParserTokenTypes.ALL) != null;
 	}
 
 	[Serializable]
@@ -369,6 +683,76 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Queue;
+
+		/// <summary>The settings of WITH STATUS, RETENTION, ACTIVATION (...) and POISON_MESSAGE_HANDLING (...).</summary>
+		public ComponentOptions Options
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				IList<Element> outside = StatementWords.Unbracketed(words);
+				IList<Element> activation = StatementWords.Bracketed(words, "ACTIVATION");
+				var options = ComponentOptions.None;
+				if (!StatementWords.Is(StatementWords.WordAfter(outside, "STATUS"), "OFF")) options |= ComponentOptions.Enqueue;
+				if (StatementWords.Is(StatementWords.WordAfter(outside, "RETENTION"), "ON")) options |= ComponentOptions.DisableRetention;
+				if (StatementWords.Has(outside, "ACTIVATION") && !StatementWords.Is(StatementWords.WordAfter(activation, "STATUS"), "OFF"))
+					options |= ComponentOptions.Activation;
+				if (StatementWords.Has(activation, "MAX_QUEUE_READERS")) options |= ComponentOptions.MaxReaders;
+				Element executeAs = StatementWords.WordAfter(activation, "EXECUTE", "AS");
+				if (StatementWords.Is(executeAs, "OWNER")) options |= ComponentOptions.Owner;
+				else if (StatementWords.Is(executeAs, "SELF")) options |= ComponentOptions.Dbo;
+				else if (executeAs != null) options |= ComponentOptions.User;
+				if (StatementWords.Is(StatementWords.WordAfter(StatementWords.Bracketed(words, "POISON_MESSAGE_HANDLING"), "STATUS"), "OFF"))
+					options |= ComponentOptions.PoisonMessageHandling;
+				return options;
+			}
+		}
+
+		/// <summary>The user name of EXECUTE AS 'user_name'; null for SELF, OWNER or none.</summary>
+		public string ExecuteAsUser
+		{
+			get
+			{
+				IList<Element> activation = StatementWords.Bracketed(StatementWords.Of(this), "ACTIVATION");
+				return StatementWords.WordAfter(activation, "EXECUTE", "AS") is Constant ? StatementWords.TextAfter(activation, "EXECUTE", "AS") : null;
+			}
+		}
+
+		/// <summary>MAX_QUEUE_READERS = n; 0 when not given.</summary>
+		public int MaxQueueReaders
+		{
+			get
+			{
+				Element readers = StatementWords.WordAfter(StatementWords.Bracketed(StatementWords.Of(this), "ACTIVATION"), "MAX_QUEUE_READERS");
+				int count;
+				return readers != null && int.TryParse(readers.getText(), out count) ? count : 0;
+			}
+		}
+
+		/// <summary>The filegroup of ON filegroup|DEFAULT; null when not given.</summary>
+		public string Filegroup
+		{
+			get
+			{
+				IList<Element> outside = StatementWords.Unbracketed(StatementWords.Of(this));
+				for (int i = 0; i + 1 < outside.Count; i++)
+				{
+					if (StatementWords.Is(outside[i], "ON") && (i == 0 || outside[i - 1].Type != StructureParserTokenTypes.EQUALS))
+						return Name.RemoveQuotesFromIdentifier(outside[i + 1].getText());
+				}
+				return null;
+			}
+		}
+
+		/// <summary>ACTIVATION's PROCEDURE_NAME; null when not given.</summary>
+		public Name ProcedureName
+		{
+			get
+			{
+				IList<Element> activation = StatementWords.Bracketed(StatementWords.Of(this), "ACTIVATION");
+				return StatementWords.NameAt(activation, StatementWords.After(activation, "PROCEDURE_NAME"));
+			}
+		}
 	}
 
 	[Serializable]
@@ -379,6 +763,15 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.ServiceBinding;
+
+		/// <summary>The service name of TO SERVICE 'service_name'.</summary>
+		public string Service => StatementWords.TextAfter(StatementWords.Of(this), "TO", "SERVICE");
+
+		/// <summary>WITH USER = user_name.</summary>
+		public string UserName => StatementWords.TextAfter(StatementWords.Of(this), "USER");
+
+		/// <summary>ANONYMOUS = ON.</summary>
+		public bool Anonymous => StatementWords.Is(StatementWords.WordAfter(StatementWords.Of(this), "ANONYMOUS"), "ON");
 	}
 
 	[Serializable]
@@ -399,6 +792,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Route;
+
+		public Constant ServiceName => StatementWords.WordAfter(StatementWords.Of(this), "SERVICE_NAME") as Constant;
+
+		public Constant BrokerInstance => StatementWords.WordAfter(StatementWords.Of(this), "BROKER_INSTANCE") as Constant;
+
+		public Constant Address => StatementWords.WordAfter(StatementWords.Of(this), "ADDRESS") as Constant;
+
+		public Constant MirrorAddress => StatementWords.WordAfter(StatementWords.Of(this), "MIRROR_ADDRESS") as Constant;
 	}
 
 	[Serializable]
@@ -409,6 +810,25 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.SecurityPolicy;
+
+		/// <summary>WITH (STATE = ON|OFF); null when not given.</summary>
+		public bool? WithState
+		{
+			get
+			{
+				Element state = ChildElementNamed(StructureParserTokenTypes.STATE);
+				state = state == null ? null : state.getNextSibling();
+				if (state != null && state.Type == StructureParserTokenTypes.EQUALS) state = state.getNextSibling();
+				return state == null ? (bool?) null : StatementWords.Is(state, "ON");
+			}
+		}
+
+		public bool NotForReplication => ChildElementNamed(StructureParserTokenTypes.NotForReplication) != null;
+
+		/// <summary>The ADD FILTER|BLOCK PREDICATE clauses, in order.</summary>
+		public IList<SecurityPredicateClause> SecurityPredicates =>
+			GetChildren().Where(clause => clause.Type == StructureParserTokenTypes.AddFilterPredicateClause || clause.Type == StructureParserTokenTypes.AddBlockPredicateClause)
+				.Select(clause => new SecurityPredicateClause(clause)).ToList();
 	}
 
 	[Serializable]
@@ -419,6 +839,21 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Service;
+
+		/// <summary>The queue of ON QUEUE [schema.]queue.</summary>
+		public Name Queue => StatementWords.NameAt(StatementWords.Of(this), StatementWords.After(StatementWords.Of(this), "ON", "QUEUE"));
+
+		/// <summary>The contracts in brackets after the queue; null when none are listed.</summary>
+		public IList<string> Contracts
+		{
+			get
+			{
+				IList<Element> words = StatementWords.Of(this);
+				int open = words.ToList().FindIndex(word => word.Type == StructureParserTokenTypes.LPAREN);
+				if (open < 0) return null;
+				return StatementWords.Split(StatementWords.BracketedAt(words, open)).Select(item => Name.RemoveQuotesFromIdentifier(item[0].getText())).ToList();
+			}
+		}
 	}
 
 	[Serializable]
@@ -482,6 +917,55 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.XmlIndex;
+
+		public bool IsPrimary => Type == StructureParserTokenTypes.CreatePrimaryXmlIndexStatement;
+
+		/// <summary>PRIMARY, or the secondary kind of USING XML INDEX primary [FOR VALUE|PATH|PROPERTY|(path)].</summary>
+		public XmlIndexType IndexType
+		{
+			get
+			{
+				if (IsPrimary) return XmlIndexType.Primary;
+				Element kind = ChildElementNamed(StructureParserTokenTypes.XmlIndexUsing, StructureParserTokenTypes.FOR);
+				kind = kind == null ? null : kind.getFirstChild();
+				if (kind == null) return XmlIndexType.Secondary;
+				if (kind.Type != StructureParserTokenTypes.Keyword) return XmlIndexType.SecondarySelective;
+				if (StatementWords.Is(kind, "VALUE")) return XmlIndexType.SecondaryForValue;
+				if (StatementWords.Is(kind, "PATH")) return XmlIndexType.SecondaryForPath;
+				return StatementWords.Is(kind, "PROPERTY") ? XmlIndexType.SecondaryForProperty : XmlIndexType.Unknown;
+			}
+		}
+
+		/// <summary>The primary index of USING XML INDEX; null for a primary index.</summary>
+		public string PrimaryIndex
+		{
+			get
+			{
+				Element primary = ChildElementNamed(StructureParserTokenTypes.XmlIndexUsing);
+				return primary == null || primary.getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(primary.getFirstChild().getText());
+			}
+		}
+
+		/// <summary>The path of FOR (path) of a secondary selective index; null otherwise.</summary>
+		public string SecondaryPathName
+		{
+			get
+			{
+				Element path = ChildElementNamed(StructureParserTokenTypes.XmlIndexUsing, StructureParserTokenTypes.FOR);
+				return IndexType != XmlIndexType.SecondarySelective ? null : Name.RemoveQuotesFromIdentifier(path.getFirstChild().getText());
+			}
+		}
+
+		/// <summary>The xml column in brackets after the table.</summary>
+		public string IndexColumn
+		{
+			get
+			{
+				Element target = ChildElementNamed(StructureParserTokenTypes.XmlIndexObject);
+				Element column = target == null || target.getFirstChild() == null ? null : target.getFirstChild().getNextSibling();
+				return column == null ? null : Name.RemoveQuotesFromIdentifier(column.getText());
+			}
+		}
 	}
 
 	[Serializable]
@@ -492,6 +976,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.XmlSchemaCollection;
+
+		/// <summary>The expression after AS.</summary>
+		public Expression SchemaExpression => ChildElementNamed(StructureParserTokenTypes.XmlSchema) == null ? null : ChildElementNamed(StructureParserTokenTypes.XmlSchema).getFirstChild() as Expression;
 	}
 
 	/// <summary>CREATE [UNIQUE] [CLUSTERED|NONCLUSTERED] INDEX name ON table (columns) ..., or an index inside CREATE TABLE.</summary>
@@ -623,10 +1110,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 	{
 	}
 
-	/// <summary>A column of a fulltext index.</summary>
+	/// <summary>A column of a fulltext index: column_name [TYPE COLUMN type_column_name] [LANGUAGE language_term].</summary>
 	[Serializable]
 	public class FulltextColumn : Element
 	{
+		public string ColumnName => getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(getFirstChild().getText());
+
+		public string TypeColumn => StatementWords.TextAfter(GetChildren(), "TYPE", "COLUMN");
+
+		/// <summary>The LANGUAGE term, a number or a string; null when not given.</summary>
+		public Constant Language => StatementWords.WordAfter(GetChildren(), "LANGUAGE") as Constant;
 	}
 
 	/// <summary>ALTER TABLE ... ENABLE|DISABLE TRIGGER.</summary>
@@ -663,6 +1156,146 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			{
 				Element value = Option == null ? null : Option.getFirstChild();
 				return value == null ? (Option == null ? null : Option.getText()) : value.getText();
+			}
+		}
+
+		/// <summary>The words under the option, in order.</summary>
+		private List<Element> Words
+		{
+			get
+			{
+				var words = new List<Element>();
+				var pending = new Stack<Element>();
+				if (Option != null) foreach (Element child in Option.GetChildren().Reverse()) pending.Push(child);
+				while (pending.Count > 0)
+				{
+					Element word = pending.Pop();
+					words.Add(word);
+					foreach (Element child in word.GetChildren().Reverse()) pending.Push(child);
+				}
+				return words;
+			}
+		}
+
+		/// <summary>NONE, ROW, PAGE, COLUMNSTORE or COLUMNSTORE_ARCHIVE; None when no value is read.</summary>
+		public DataCompressionValue CompressionType
+		{
+			get
+			{
+				DataCompressionValue value;
+				foreach (Element word in Words)
+				{
+					string text = word.getText() ?? string.Empty;
+					if (text.Length > 0 && char.IsLetter(text[0]) && Enum.TryParse(text.Replace("_", string.Empty), true, out value)) return value;
+				}
+				return DataCompressionValue.None;
+			}
+		}
+
+		/// <summary>The partition given, and those of ON PARTITIONS (n, m TO k, ...); empty for all partitions.</summary>
+		public IList<int> PartitionNumbers
+		{
+			get
+			{
+				var numbers = new List<int>();
+				if (Partition > 0) numbers.Add(Partition);
+				List<Element> words = Words;
+				int start = words.FindIndex(word => word.Type == StructureParserTokenTypes.PARTITIONS);
+				for (int i = start + 1; start >= 0 && i < words.Count && words[i].Type != StructureParserTokenTypes.RPAREN; i++)
+				{
+					int first, last;
+					if (!int.TryParse(words[i].getText(), out first)) continue;
+					last = first;
+					if (i + 2 < words.Count && StatementWords.Is(words[i + 1], "TO") && int.TryParse(words[i + 2].getText(), out last)) i += 2;
+					for (int number = first; number <= last; number++) numbers.Add(number);
+				}
+				return numbers;
+			}
+		}
+	}
+}
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
+{
+	/// <summary>The settings of CREATE QUEUE that Queue.Options reads.</summary>
+	[Flags]
+	public enum ComponentOptions
+	{
+		None = 0,
+		/// <summary>STATUS = ON, also when STATUS is not given.</summary>
+		Enqueue = 1,
+		/// <summary>Set for RETENTION = ON: the folder reader takes it as retention on.</summary>
+		DisableRetention = 2,
+		/// <summary>ACTIVATION (...) without STATUS = OFF.</summary>
+		Activation = 4,
+		MaxReaders = 8,
+		/// <summary>EXECUTE AS OWNER.</summary>
+		Owner = 16,
+		/// <summary>EXECUTE AS SELF, taken as dbo.</summary>
+		Dbo = 32,
+		/// <summary>EXECUTE AS 'user_name'.</summary>
+		User = 64,
+		/// <summary>Set for POISON_MESSAGE_HANDLING (STATUS = OFF).</summary>
+		PoisonMessageHandling = 128
+	}
+}
+
+namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
+{
+	/// <summary>FILTER or BLOCK, by the names of the model's PredicateType.</summary>
+	public enum SecurityPredicateType
+	{
+		Filter,
+		Block
+	}
+
+	/// <summary>The operation a BLOCK predicate blocks, by the names of the model's BlockDmlOperation.</summary>
+	public enum SecurityPredicateBlockOperation
+	{
+		None,
+		AfterInsert,
+		AfterUpdate,
+		BeforeUpdate,
+		BeforeDelete
+	}
+
+	/// <summary>ADD FILTER|BLOCK PREDICATE function(arguments) ON table [AFTER|BEFORE operation] of a security policy.</summary>
+	public sealed class SecurityPredicateClause
+	{
+		private readonly Element m_Clause;
+
+		public SecurityPredicateClause(Element clause)
+		{
+			m_Clause = clause;
+		}
+
+		private Name FunctionNameNode => m_Clause.ChildElementNamed(StructureParserTokenTypes.Function, StructureParserTokenTypes.ObjectName) as Name;
+
+		/// <summary>The function's name as written, its parts joined by dots.</summary>
+		public string FunctionName => FunctionNameNode == null ? null : string.Concat(FunctionNameNode.GetChildren().Select(part => part.getText()));
+
+		/// <summary>The function's arguments.</summary>
+		public Element FunctionArguments => m_Clause.ChildElementNamed(StructureParserTokenTypes.Function, StructureParserTokenTypes.Parameters);
+
+		private Name Table => m_Clause.ChildElementNamed(StructureParserTokenTypes.ObjectName) as Name;
+
+		public string TableSchema => Table == null ? null : Table.Schema;
+
+		public string TableName => Table == null ? null : Table.Object;
+
+		public SecurityPredicateType PredicateType =>
+			m_Clause.Type == StructureParserTokenTypes.AddBlockPredicateClause ? SecurityPredicateType.Block : SecurityPredicateType.Filter;
+
+		/// <summary>AFTER INSERT|UPDATE or BEFORE UPDATE|DELETE; None when not given.</summary>
+		public SecurityPredicateBlockOperation BlockDmlOperation
+		{
+			get
+			{
+				IList<Element> words = m_Clause.GetChildren();
+				int when = words.ToList().FindIndex(word => StatementWords.Is(word, "AFTER") || StatementWords.Is(word, "BEFORE"));
+				SecurityPredicateBlockOperation operation;
+				if (when < 0 || when + 1 >= words.Count) return SecurityPredicateBlockOperation.None;
+				return Enum.TryParse(words[when].getText() + words[when + 1].getText(), true, out operation) ? operation : SecurityPredicateBlockOperation.None;
 			}
 		}
 	}

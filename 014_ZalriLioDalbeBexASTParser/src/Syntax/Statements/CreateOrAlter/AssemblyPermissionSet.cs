@@ -10,7 +10,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		NotSpecified,
 		Safe,
 		ExternalAccess,
-		Unsafe
+		Unsafe,
+		// The name the folder reader uses.
+		External_Access = ExternalAccess,
+		/// <summary>Read as SAFE by the folder reader; this parser gives it to no statement.</summary>
+		DdlWorkaround
 	}
 	#endregion
 }

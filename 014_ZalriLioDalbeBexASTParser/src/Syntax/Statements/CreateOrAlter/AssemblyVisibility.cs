@@ -8,6 +8,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		Unknown,
 		NotSpecified,
 		VisibilityOn,
-		VisibilityOff
+		VisibilityOff,
+		/// <summary>The name the folder reader uses for VISIBILITY = OFF.</summary>
+		Set = VisibilityOff
 	}
 }

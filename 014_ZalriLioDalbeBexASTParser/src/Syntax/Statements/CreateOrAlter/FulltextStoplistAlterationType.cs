@@ -9,6 +9,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		AddWord,
 		DropWord,
 		DropLanguage,
-		DropAll
+		DropAll,
+		// The names the folder reader uses: ADD 'word' and DROP 'word'.
+		Add = AddWord,
+		Drop = DropWord
 	}
 }

@@ -12,7 +12,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		Empty,
 		WellFormedXml,
 		ValidXml,
-		ValidXmlWithSchemaCollection
+		ValidXmlWithSchemaCollection,
+		// The names the folder reader uses.
+		WellformedXml = WellFormedXml,
+		SchemaCollection = ValidXmlWithSchemaCollection
 	}
 	#endregion
 }

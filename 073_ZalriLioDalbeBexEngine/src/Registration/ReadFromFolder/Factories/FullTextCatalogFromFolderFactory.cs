@@ -24,14 +24,14 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 		{
 			FullTextCatalog catalog = new FullTextCatalog(catalogStatement.NewObjectNode.Object, m_CaseSensitive);
 			catalog.Database = m_Database;
-			catalog.IsDefault = (catalogStatement.Options & FulltextCatalogOptions.Default) != 0;
+			catalog.IsDefault = (catalogStatement.Options & FulltextCatalogOptions.AsDefault) != 0;
 			// An explicit ACCENT_SENSITIVITY option takes precedence; otherwise the setting
 			// follows the default collation.
-			if ((catalogStatement.Options & FulltextCatalogOptions.AccentSensitive) != 0)
+			if ((catalogStatement.Options & FulltextCatalogOptions.AccentSensitivityOn) != 0)
 			{
 				catalog.IsAccentSensitive = true;
 			}
-			else if ((catalogStatement.Options & FulltextCatalogOptions.AccentInsensitive) != 0)
+			else if ((catalogStatement.Options & FulltextCatalogOptions.AccentSensitivityOff) != 0)
 			{
 				catalog.IsAccentSensitive = false;
 			}
@@ -45,7 +45,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 			catalog.Owner = string.IsNullOrEmpty(catalogStatement.Owner) ? m_ScriptDatabaseInformation.DefaultUser : catalogStatement.Owner;
 			// The filegroup is set only for versions below SQLServer2008Onwards and is left unset
 			// from that version onward.
-			if (m_ScriptDatabaseInformation.SQLServerDBVersion < SQLServerDBVersion.SQLServer2008Onwards)
+			if (m_ScriptDatabaseInformation.SQLServerDBVersion < ZalriLio.Shared.SQL.Server.SQLVersion.SQL2008)
 			{
 				catalog.FileGroup = string.IsNullOrEmpty(catalogStatement.Filegroup) ? m_ScriptDatabaseInformation.DefaultFilegroup : catalogStatement.Filegroup;
 			}

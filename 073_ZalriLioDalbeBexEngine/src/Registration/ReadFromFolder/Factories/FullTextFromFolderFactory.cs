@@ -21,6 +21,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
     /// </summary>
     internal sealed class FullTextFromFolderFactory
     {
+        /// <summary>The node type of a fulltext index created inside CREATE TABLE; the tree's parser makes none.</summary>
+        private const int InlineCreateFulltextIndex = -1;
+
         private readonly Database m_Database;
         private readonly ScriptDatabaseInformation m_DBInfo;
 
@@ -154,7 +157,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                             // this is because SQL 2008 has a system stop list
                             // SQL Server doesn't explicitly state what the default is, it just
                             // doesn't say a stopliststype clause is supplied in the fulltext scripting script it generates
-                            if (m_Database.MajorVersion >= ZalriLio.DalbeBex.Engine.SqlVersion.Sql10)
+                            if (m_Database.MajorVersion >= ZalriLio.Shared.SQL.Server.SQLVersion.SQL100)
                             {
                                 table.FullTextStoplistType = FullTextStoplistType.System;
                             }
@@ -237,7 +240,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     if (table != null)
                     {
                         FullTextCatalog ftCatalog = table.CatalogUsedForFullTextIndex;
-                        RelationalIndex keyIdx = table.KeyIndexForFullTextIndex;
+                        RelationalIndex keyIdx = table.KeyIndexForFullTextIndex as RelationalIndex;
 
                         if (ftCatalog != null && keyIdx != null)
                         {
@@ -312,7 +315,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                 // Only ADD COLUMN alterations change the model. Every other alteration type is
                 // ignored.
-                if (alterStatement.AlterationType == FulltextIndexAlterationType.AddColumn)
+                if (alterStatement.AlterationType == FulltextIndexAlterationType.AddColumns)
                 {
                     ProcessFulTextIndexAlters(alterStatement, alterFtIndex.Value);
                 }
@@ -327,16 +330,16 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             string tableName = Utils.BuildFullyQualifiedName(schema, alterFulltextIndex.TableName.Object);
             // Tables are looked up before views, so a table and a view with the same qualified
             // name resolve to the table.
-            ViewTableSuperClass vtsc = m_Database.Tables[tableName] ?? m_Database.Views[tableName];
+            ViewTableSuperClass vtsc = (ViewTableSuperClass) m_Database.Tables[tableName] ?? m_Database.Views[tableName];
 
             // Columns are added to the key index found on the object, not to one named in the
             // alter statement.
             if (vtsc != null && vtsc.KeyIndexForFullTextIndex != null)
             {
                 //this can be for more than one column so add each one to the index
-                foreach (var fulltextCol in alterFulltextIndex.Columns)
+                foreach (FulltextColumn fulltextCol in alterFulltextIndex.Columns)
                 {
-                    ProcessFulltextIndexColumn(fulltextCol, vtsc.KeyIndexForFullTextIndex, vtsc, alterFulltextIndex, fileInfo);
+                    ProcessFulltextIndexColumn(fulltextCol, vtsc.KeyIndexForFullTextIndex as RelationalIndex, vtsc, alterFulltextIndex, fileInfo);
                 }
             }
         }
@@ -347,7 +350,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             if (string.IsNullOrEmpty(schema))
                 schema = m_DBInfo.DefaultOwner;
             string tableName = Utils.BuildFullyQualifiedName(schema, fullTextIndex.Table.Object);
-            ViewTableSuperClass vtsc = m_Database.Tables[tableName] ?? m_Database.Views[tableName];
+            ViewTableSuperClass vtsc = (ViewTableSuperClass) m_Database.Tables[tableName] ?? m_Database.Views[tableName];
             // A statement naming an unknown object is skipped silently. An unknown key index on a
             // known object throws instead.
             if (vtsc == null)
@@ -395,7 +398,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     vtsc.FullTextChangeTracking = FullTextChangeTracking.Manual;
                     break;
                 case FulltextChangeTracking.Off:
-                case FulltextChangeTracking.NoPopulation:
+                case FulltextChangeTracking.OffNoPopulation:
                     vtsc.FullTextChangeTracking = FullTextChangeTracking.Off;
                     break;
                 default:
@@ -467,7 +470,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 field.IsIncludedInFullTextIndex = true;
                 // Only columns from standalone statements get their own script source. Inline
                 // creates are scripted as part of the table.
-                if(statement.Type != Types.InlineCreateFulltextIndex)
+                if(statement.Type != InlineCreateFulltextIndex)
                 {
                     field.ScriptSourceForFullTextColumn = new ScriptSource(fileInfo, statement.TreeStart, statement.TreeEnd);    
                 }

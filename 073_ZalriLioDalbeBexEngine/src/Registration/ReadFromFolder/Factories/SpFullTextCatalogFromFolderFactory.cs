@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.Engine.SmartAssembly;
 

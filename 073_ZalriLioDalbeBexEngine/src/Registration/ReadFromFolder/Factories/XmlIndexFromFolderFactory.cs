@@ -34,22 +34,22 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             XmlIndexType xmlIndexType = XmlIndexType.Primary;
             switch (xmlOptions.IndexType)
             {
-                case XmlIndexOptionsType.PrimaryXml:
+                case XmlIndexOptionsType.Primary:
             {
                 xmlIndexType = XmlIndexType.Primary;
                 break;
             }
 
-                case XmlIndexOptionsType.SecondaryXml:
-                case XmlIndexOptionsType.SecondaryValue:
-                case XmlIndexOptionsType.SecondaryPath:
-                case XmlIndexOptionsType.SecondaryProperty:
+                case XmlIndexOptionsType.Secondary:
+                case XmlIndexOptionsType.SecondaryForValue:
+                case XmlIndexOptionsType.SecondaryForPath:
+                case XmlIndexOptionsType.SecondaryForProperty:
             {
                 xmlIndexType = XmlIndexType.Secondary;
                 break;
             }
 
-                case XmlIndexOptionsType.SecondarySelectiveXml:
+                case XmlIndexOptionsType.SecondarySelective:
             {
                 xmlIndexType = XmlIndexType.SecondarySelective;
                 break;
@@ -70,19 +70,19 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     index.XmlPrimaryIndex = primaryIndex;
                     switch (xmlOptions.IndexType)
                     {
-                        case XmlIndexOptionsType.SecondaryValue:
+                        case XmlIndexOptionsType.SecondaryForValue:
                             index.SecondaryType = SecondaryType.Value;
                             break;
 
-                        case XmlIndexOptionsType.SecondaryPath:
+                        case XmlIndexOptionsType.SecondaryForPath:
                             index.SecondaryType = SecondaryType.Path;
                             break;
 
-                        case XmlIndexOptionsType.SecondaryProperty:
+                        case XmlIndexOptionsType.SecondaryForProperty:
                             index.SecondaryType = SecondaryType.Property;
                             break;
 
-                        case XmlIndexOptionsType.SecondarySelectiveXml:
+                        case XmlIndexOptionsType.SecondarySelective:
                             // Selective secondary indexes record a path name instead of a
                             // secondary type.
                             index.SetPrimarySelectivePath(xmlOptions.SecondaryPathName);
