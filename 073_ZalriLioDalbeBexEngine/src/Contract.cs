@@ -80,6 +80,12 @@ namespace ZalriLio.DalbeBex.Engine
         public MessageUsages Usages { get; private set; }
 
         /// <summary>
+        /// The message entries of a contract read from scripts, kept until the message types
+        /// they name have been read.
+        /// </summary>
+        public IEnumerable<ASTParser.Syntax.Statements.CreateOrAlter.ContractSentBy> ContractMessagesFromReadFromScripts { get; internal set; }
+
+        /// <summary>
         /// The services that offer the contract, filled once services are read.
         /// </summary>
         public List<Service> Services { get; private set; }

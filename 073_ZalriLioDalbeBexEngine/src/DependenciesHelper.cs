@@ -45,8 +45,8 @@ namespace ZalriLio.DalbeBex.Engine
             var objectStacker = new ObjectStacker();
             var bodyParserExpr =
                 ObjectsOnlyFactory.CreateParseStream(
-                    reader
-                    , LexerOptions.Strict, objectStacker);
+                    sql
+                    , LexerOptions.AnsiNulls, objectStacker);
             // With recovery off, the first syntax error throws, so whatever was stacked up to that
             // point is returned as a partial result.
             bodyParserExpr.UseErrorRecovery = false;
@@ -92,8 +92,8 @@ namespace ZalriLio.DalbeBex.Engine
             var objectStacker = new ObjectStacker();
             var bodyParserBoolean =
                 ObjectsOnlyFactory.CreateParseStream(
-                    reader
-                    , LexerOptions.Strict, objectStacker);
+                    sql
+                    , LexerOptions.AnsiNulls, objectStacker);
             bodyParserBoolean.UseErrorRecovery = false;
             try
             {
@@ -136,8 +136,8 @@ namespace ZalriLio.DalbeBex.Engine
             var objectStacker = new ColumnStacker();
             var bodyParserExpr =
                 ObjectsOnlyFactory.CreateParseStream(
-                    reader
-                    , LexerOptions.Strict, objectStacker);
+                    sql
+                    , LexerOptions.AnsiNulls, objectStacker);
             bodyParserExpr.UseErrorRecovery = false;
             try
             {
@@ -224,8 +224,8 @@ namespace ZalriLio.DalbeBex.Engine
             TextReader reader = new StringReader(sql);
             var objectStacker = new ObjectStacker();
             // Quoted-identifier mode changes tokenising, so it forms part of the cache key.
-            var lexerOptions = LexerOptions.Strict | (quotedIdentifiers ? LexerOptions.QUOTED_IDENTIFIERS : LexerOptions.None);
-            var bodyParserExpr = ObjectsOnlyFactory.CreateParseStream(reader, lexerOptions, objectStacker);
+            var lexerOptions = LexerOptions.AnsiNulls | (quotedIdentifiers ? LexerOptions.QuotedIdentifiers : 0);
+            var bodyParserExpr = ObjectsOnlyFactory.CreateParseStream(sql, lexerOptions, objectStacker);
             bodyParserExpr.UseErrorRecovery = false;
             try
             {

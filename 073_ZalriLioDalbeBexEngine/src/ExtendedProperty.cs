@@ -152,6 +152,43 @@ namespace ZalriLio.DalbeBex.Engine
                 .Select((part, i) => part == null ? "NULL" : (i % 2 == 0 ? "'" : "N'") + part.Replace("'", "''") + "'"));
         }
 
+        /// <summary>
+        /// The kinds of object a property's level 0 or (under a schema or user) level 1 names.
+        /// </summary>
+        private static readonly Dictionary<string, ObjectType> s_LevelObjectTypes = new Dictionary<string, ObjectType>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "TABLE", ObjectType.Table }, { "VIEW", ObjectType.View }, { "PROCEDURE", ObjectType.StoredProcedure },
+            { "FUNCTION", ObjectType.Function }, { "AGGREGATE", ObjectType.Function }, { "SYNONYM", ObjectType.Synonym },
+            { "TYPE", ObjectType.UserDefinedType }, { "TABLE_TYPE", ObjectType.UserDefinedType }, { "QUEUE", ObjectType.Queue },
+            { "XML SCHEMA COLLECTION", ObjectType.XmlSchemaCollection }, { "SEQUENCE", ObjectType.Sequence },
+            { "RULE", ObjectType.Rule }, { "DEFAULT", ObjectType.Default }, { "SCHEMA", ObjectType.Schema }, { "USER", ObjectType.User },
+            { "ASSEMBLY", ObjectType.ClrAssembly }, { "CONTRACT", ObjectType.Contract }, { "MESSAGE TYPE", ObjectType.MessageType },
+            { "SERVICE", ObjectType.Service }, { "ROUTE", ObjectType.Route }, { "EVENT NOTIFICATION", ObjectType.EventNotification },
+            { "PARTITION FUNCTION", ObjectType.PartitionFunction }, { "PARTITION SCHEME", ObjectType.PartitionScheme },
+            { "REMOTE SERVICE BINDING", ObjectType.ServiceBinding }, { "TRIGGER", ObjectType.DdlTrigger }
+        };
+
+        /// <summary>
+        /// The object of the property's database the property is on: the level 1 object of a
+        /// schema (or user) when there is one, else the level 0 object; a column, index or
+        /// trigger property belongs to its table or view. Null for a property of the database
+        /// itself. Throws ObjectNotInDatabaseException when the object is not in the database.
+        /// </summary>
+        internal IDatabaseObject GetObjectFromTypeAndName()
+        {
+            if (Level0Type == null)
+                return null;
+            bool inSchema = Level1Type != null && (Level0Type.Equals("SCHEMA", StringComparison.OrdinalIgnoreCase) || Level0Type.Equals("USER", StringComparison.OrdinalIgnoreCase));
+            ObjectType objectType;
+            var collection = s_LevelObjectTypes.TryGetValue(inSchema ? Level1Type : Level0Type, out objectType) ? Database?.GetObjectCollectionOrDefault(objectType) : null;
+            var comparer = Utils.GetStringComparer(Database?.CaseSensitive ?? false);
+            var found = collection?.AsReadOnly().FirstOrDefault(o => comparer.Equals(o.Name, inSchema ? Level1Name : Level0Name)
+                                                                    && (!inSchema || comparer.Equals(o.Owner, Level0Name)));
+            if (found == null)
+                throw new ObjectNotInDatabaseException();
+            return found;
+        }
+
         private static void AppendLevelArguments(StringBuilder sql, string type, string name)
         {
             if (type == null)

@@ -15,13 +15,14 @@ namespace ZalriLio.DalbeBex.Engine
     /// A full-text catalog: accent sensitivity, whether it is the default catalog, and (before SQL
     /// Server 2008) its filegroup and path.
     /// </summary>
-    public sealed class FullTextCatalog : DatabaseObjectWithAuthorization, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class FullTextCatalog : DatabaseObjectWithAuthorization, IHasPermissions, IPatchUpAfterDeserialization, ISqlComparable
     {
         internal FullTextCatalog(string name, bool caseSensitive)
         {
             CaseSensitive = caseSensitive;
             Name = name;
             ViewsAndTables = new ViewsAndTables(caseSensitive);
+            Permissions = new Permissions(this);
         }
 
         /// <summary>
@@ -29,7 +30,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         internal FullTextCatalog(NullableBinaryReader reader)
         {
-            reader.ReadSingle();
+            var version = reader.ReadSingle();
             Name = reader.ReadString();
             Owner = reader.ReadString();
             ID = reader.ReadInt32();
@@ -40,11 +41,13 @@ namespace ZalriLio.DalbeBex.Engine
             Path = reader.ReadString();
             ViewsAndTables = new ViewsAndTables(CaseSensitive);
             ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+            // The permissions on the catalog are in snapshots from 13.33 on.
+            Permissions = version >= 13.33f ? new Permissions(reader) : new Permissions(this);
         }
 
         internal void Serialize(NullableBinaryWriter writer)
         {
-            writer.Write(13.32f);
+            writer.Write(13.33f);
             writer.Write(Name);
             writer.Write(Owner);
             writer.Write(ID);
@@ -54,12 +57,19 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(FileGroup);
             writer.Write(Path);
             ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            Permissions.Serialize(writer);
         }
 
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
+            Permissions.PatchUpAfterDeserialization(this);
         }
+
+        /// <summary>
+        /// The permissions granted on the catalog.
+        /// </summary>
+        public Permissions Permissions { get; private set; }
 
         public override ObjectType ObjectType
         {

@@ -240,6 +240,23 @@ namespace ZalriLio.DalbeBex.Engine
         public DateTime LastModified { get; internal set; }
 
         /// <summary>
+        /// True when the table a table function returns has changed its columns (their number,
+        /// order, names, types or nullability): such a function is dropped and created again
+        /// rather than altered.
+        /// </summary>
+        internal static bool CheckIfFunctionTableColumnsNeedRebuild(Function source, Function target)
+        {
+            var sourceFields = source.ReturnFields?.ToList() ?? new List<IField>();
+            var targetFields = target.ReturnFields?.ToList() ?? new List<IField>();
+            if (sourceFields.Count != targetFields.Count)
+                return true;
+            return sourceFields.Zip(targetFields, (s, t) =>
+                !string.Equals(s.Name, t.Name, StringComparison.OrdinalIgnoreCase)
+                || !string.Equals(s.TypeName, t.TypeName, StringComparison.OrdinalIgnoreCase)
+                || s.Precision != t.Precision || s.Scale != t.Scale || s.AllowNulls != t.AllowNulls).Any(changed => changed);
+        }
+
+        /// <summary>
         /// The definition, or null for CLR functions and texts the store does not hold.
         /// </summary>
         public string Text

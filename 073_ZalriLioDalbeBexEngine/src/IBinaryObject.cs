@@ -12,5 +12,11 @@ namespace ZalriLio.DalbeBex.Engine
         /// written as text.
         /// </summary>
         bool TryScriptObjectAsBinary(FileInfo file, Options options);
+
+        /// <summary>
+        /// The metadata a database project records for the binary file. False when it cannot be
+        /// read, and the project then does not list the file.
+        /// </summary>
+        bool TryGetMetadata(out ReadFromFolder.DatabaseProject.IAssemblyMetadata metadata);
     }
 }

@@ -118,7 +118,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal virtual void Serialize(NullableBinaryWriter writer)
         {
             writer.Write(this is RelationalIndex ? c_Relational : this is XmlIndex ? c_Xml : this is SpatialIndex ? c_Spatial : c_Statistics);
-            writer.Write(1.2f);
+            writer.Write(1.3f);
             writer.Write(Name);
             writer.Write(SystemNamed);
             writer.Write(CaseSensitive);
@@ -368,6 +368,7 @@ namespace ZalriLio.DalbeBex.Engine
             IsDisabled = index.IsDisabled;
             IgnoreDuplicateKeys = index.IgnoreDuplicateKeys;
             NoRecompute = index.NoRecompute;
+            IsKeyIndexForFullTextIndex = index.IsKeyIndexForFullTextIndex;
         }
 
         internal RelationalIndex(NullableBinaryReader reader, float version)
@@ -385,6 +386,8 @@ namespace ZalriLio.DalbeBex.Engine
                 IgnoreDuplicateKeys = reader.ReadBoolean();
                 NoRecompute = reader.ReadBoolean();
             }
+            if (version >= 1.3f)
+                IsKeyIndexForFullTextIndex = reader.ReadBoolean();
         }
 
         internal override void Serialize(NullableBinaryWriter writer)
@@ -399,6 +402,7 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(IsDisabled);
             writer.Write(IgnoreDuplicateKeys);
             writer.Write(NoRecompute);
+            writer.Write(IsKeyIndexForFullTextIndex);
         }
 
         public bool Clustered { get; internal set; }
@@ -409,6 +413,11 @@ namespace ZalriLio.DalbeBex.Engine
         public bool IgnoreDuplicateKeys { get; internal set; }
 
         public bool NoRecompute { get; internal set; }
+
+        /// <summary>
+        /// The unique index a full-text index of the table or view is keyed on.
+        /// </summary>
+        public bool IsKeyIndexForFullTextIndex { get; internal set; }
 
         /// <summary>
         /// The clustered index of a history table; it is dropped with its temporal table's system versioning.

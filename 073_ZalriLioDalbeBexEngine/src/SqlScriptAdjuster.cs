@@ -104,19 +104,19 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>
         /// Parses the batch and returns the first trigger found by descending through first children, or null
         /// </summary>
-        public static Trigger GetTriggerFromBatch(string sql)
+        public static ASTParser.Syntax.Statements.CreateOrAlter.Trigger GetTriggerFromBatch(string sql)
         {
             // The lexer options are passed as the raw value 7, cast to LexerOptions.
-            IStructureParser parser = StandardFactory.CreateParseStream(new StringReader(sql), (LexerOptions)7);
+            IStructureParser parser = StandardFactory.CreateParseStream(sql, (LexerOptions)7);
             parser.statementBatch();
             AST node = parser.getAST().getFirstChild();
             // Only first children are followed, so a trigger is found only when it sits on that
             // chain; otherwise this returns null.
-            while (!(node is Trigger) && node != null)
+            while (!(node is ASTParser.Syntax.Statements.CreateOrAlter.Trigger) && node != null)
             {
                 node = node.getFirstChild();
             }
-            return node as Trigger;
+            return node as ASTParser.Syntax.Statements.CreateOrAlter.Trigger;
         }
 
         internal static string AddWithEncryption(string text)

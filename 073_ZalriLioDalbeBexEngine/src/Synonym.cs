@@ -14,12 +14,13 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A synonym: another name for an object, possibly on another database or server.
     /// </summary>
-    public sealed class Synonym : SchemaObject, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class Synonym : SchemaObjectWithAuthorization, IPatchUpAfterDeserialization, ISqlComparable
     {
         internal Synonym(bool caseSensitive)
         {
             CaseSensitive = caseSensitive;
             ExtendedProperties = new ExtendedProperties(caseSensitive);
+            Permissions = new Permissions(this);
         }
 
         /// <summary>
@@ -27,7 +28,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         internal Synonym(NullableBinaryReader reader)
         {
-            reader.ReadSingle();
+            var version = reader.ReadSingle();
             Name = reader.ReadString();
             Owner = reader.ReadString();
             ID = reader.ReadInt32();
@@ -35,11 +36,19 @@ namespace ZalriLio.DalbeBex.Engine
             ReferencedName = reader.ReadString();
             ExtendedProperties = new ExtendedProperties(reader);
             ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+            // Permissions and the owner are in snapshots from 13.33 on.
+            if (version >= 13.33f)
+            {
+                Permissions = new Permissions(reader);
+                Authorization = reader.ReadString();
+            }
+            else
+                Permissions = new Permissions(this);
         }
 
         internal void Serialize(NullableBinaryWriter writer)
         {
-            writer.Write(13.32f);
+            writer.Write(13.33f);
             writer.Write(Name);
             writer.Write(Owner);
             writer.Write(ID);
@@ -47,11 +56,14 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(ReferencedName);
             ExtendedProperties.Serialize(writer);
             ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            Permissions.Serialize(writer);
+            writer.Write(Authorization);
         }
 
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
+            Permissions.PatchUpAfterDeserialization(this);
             ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
         }
 
@@ -79,12 +91,16 @@ namespace ZalriLio.DalbeBex.Engine
             if (!Utils.IdenticalStrings(ReferencedName, other.ReferencedName, options))
                 yield return Difference("Referenced object", x => x.ReferencedName, other);
 
+            if (!AuthorizationEquals(other, options) && !options.AreAnyEnabled(Options.IgnoreSchemaObjectAuthorization))
+                yield return Difference("Authorization", x => x.Authorization, other);
+
             if (!options.AreAllEnabled(Options.IgnoreExtendedProperties))
             {
                 foreach (var diff in global::ZalriLio.DalbeBex.Engine.ExtendedProperties.CompareWith(ExtendedProperties, other.ExtendedProperties, context))
                     yield return AddContext(diff, other);
             }
-            yield break;
+            foreach (var diff in Permissions.CompareWith(other.Permissions, context))
+                yield return AddContext(diff, other);
         }
 
         private EqualityDifference Difference<T>(Expression<Func<Synonym, T>> expr, Synonym other)
@@ -121,7 +137,9 @@ namespace ZalriLio.DalbeBex.Engine
             var regions = new Regions();
             var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
             GetSql(writer, options);
+            GetAlterAuthSql(writer, options);
             regions.Add(new Region("Synonym", writer.ToString()));
+            Permissions.ScriptObjectPermissions(writer, regions, options, targetFeatures);
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;
         }

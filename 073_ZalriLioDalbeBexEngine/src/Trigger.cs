@@ -74,6 +74,17 @@ namespace ZalriLio.DalbeBex.Engine
         public ViewTableSuperClass Parent { get; internal set; }
 
         /// <summary>
+        /// The table or view named by a trigger read from scripts, until post-processing attaches
+        /// the trigger to it (<see cref="Parent"/>).
+        /// </summary>
+        public ASTParser.Syntax.Name ParentFromDeserialization { get; internal set; }
+
+        /// <summary>
+        /// Where the ENABLE/DISABLE TRIGGER statement of the trigger was read in scripts.
+        /// </summary>
+        public ScriptSource EnableDisableStatementSource { get; internal set; }
+
+        /// <summary>
         /// The user named by EXECUTE AS 'user'; null when the trigger runs as caller, self or owner.
         /// </summary>
         public User ExecuteAs { get; internal set; }

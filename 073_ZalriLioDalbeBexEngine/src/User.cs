@@ -15,7 +15,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A database user: a SQL or Windows login mapped into the database, or a user for a
     /// certificate or asymmetric key.
     /// </summary>
-    public sealed class User : ScriptableDatabaseObject, IPatchUpAfterDeserialization, ISqlComparable, IOwner
+    public sealed class User : ScriptableDatabaseObject, IPatchUpAfterDeserialization, ISqlComparable, IOwner, IHasPermissions
     {
         internal User(string name, bool caseSensitive)
         {
@@ -24,6 +24,7 @@ namespace ZalriLio.DalbeBex.Engine
             UserType = UserType.SqlUser;
             DatabaseLevelPermissions = new DatabaseLevelPermissions();
             ExtendedProperties = new ExtendedProperties(caseSensitive);
+            Permissions = new Permissions(this);
         }
 
         /// <summary>
@@ -31,7 +32,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         internal User(NullableBinaryReader reader)
         {
-            reader.ReadSingle();
+            var version = reader.ReadSingle();
             Name = reader.ReadString();
             Owner = reader.ReadString();
             ID = reader.ReadInt32();
@@ -44,11 +45,13 @@ namespace ZalriLio.DalbeBex.Engine
             DatabaseLevelPermissions = new DatabaseLevelPermissions(reader);
             ExtendedProperties = new ExtendedProperties(reader);
             ScriptSource = ScriptSourceFromSnapshot.Deserialize(reader);
+            // The permissions on the user are in snapshots from 13.33 on.
+            Permissions = version >= 13.33f ? new Permissions(reader) : new Permissions(this);
         }
 
         internal void Serialize(NullableBinaryWriter writer)
         {
-            writer.Write(13.32f);
+            writer.Write(13.33f);
             writer.Write(Name);
             writer.Write(Owner);
             writer.Write(ID);
@@ -61,11 +64,13 @@ namespace ZalriLio.DalbeBex.Engine
             DatabaseLevelPermissions.Serialize(writer);
             ExtendedProperties.Serialize(writer);
             ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            Permissions.Serialize(writer);
         }
 
         public void PatchUpAfterDeserialization(Database database)
         {
             Database = database;
+            Permissions.PatchUpAfterDeserialization(this);
             ((IPatchUpAfterDeserialization)ExtendedProperties).PatchUpAfterDeserialization(database);
         }
 
@@ -95,6 +100,11 @@ namespace ZalriLio.DalbeBex.Engine
         public global::ZalriLio.DalbeBex.Engine.ExtendedProperties ExtendedProperties { get; private set; }
 
         public DatabaseLevelPermissions DatabaseLevelPermissions { get; private set; }
+
+        /// <summary>
+        /// The permissions granted on the user (IMPERSONATE, ALTER, CONTROL, VIEW DEFINITION).
+        /// </summary>
+        public Permissions Permissions { get; private set; }
 
         /// <summary>
         /// Where the CREATE LOGIN for the user's login was read in scripts.

@@ -246,6 +246,42 @@ namespace ZalriLio.DalbeBex.Engine
             metadata.AddMetadata(new ServerName(serverName));
         }
 
+        /// <summary>
+        /// The full-text languages by their sys.fulltext_languages names.
+        /// </summary>
+        private static readonly Dictionary<string, int> s_FullTextLanguages = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "Neutral", 0 }, { "Arabic", 1025 }, { "Bulgarian", 1026 }, { "Catalan", 1027 }, { "Traditional Chinese", 1028 },
+            { "Czech", 1029 }, { "Danish", 1030 }, { "German", 1031 }, { "Greek", 1032 }, { "English", 1033 },
+            { "French", 1036 }, { "Hebrew", 1037 }, { "Icelandic", 1039 }, { "Italian", 1040 }, { "Japanese", 1041 },
+            { "Korean", 1042 }, { "Dutch", 1043 }, { "Norwegian (Bokmål)", 1044 }, { "Polish", 1045 }, { "Brazilian", 1046 },
+            { "Romanian", 1048 }, { "Russian", 1049 }, { "Croatian", 1050 }, { "Slovak", 1051 }, { "Swedish", 1053 },
+            { "Thai", 1054 }, { "Turkish", 1055 }, { "Urdu", 1056 }, { "Indonesian", 1057 }, { "Ukrainian", 1058 },
+            { "Slovenian", 1060 }, { "Latvian", 1062 }, { "Lithuanian", 1063 }, { "Vietnamese", 1066 }, { "Hindi", 1081 },
+            { "Malay - Malaysia", 1086 }, { "Bengali (India)", 1093 }, { "Punjabi", 1094 }, { "Gujarati", 1095 }, { "Tamil", 1097 },
+            { "Telugu", 1098 }, { "Kannada", 1099 }, { "Malayalam", 1100 }, { "Marathi", 1102 }, { "Simplified Chinese", 2052 },
+            { "British English", 2057 }, { "Portuguese", 2070 }, { "Serbian (Latin)", 2074 }, { "Chinese (Hong Kong SAR, PRC)", 3076 },
+            { "Spanish", 3082 }, { "Serbian (Cyrillic)", 3098 }, { "Chinese (Singapore)", 4100 }, { "Chinese (Macau SAR)", 5124 }
+        };
+
+        /// <summary>
+        /// The LCID of a full-text LANGUAGE given as a string: a language name, or the LCID in
+        /// decimal or 0x hexadecimal. -1 when it is none of these.
+        /// </summary>
+        public static int GetLanguageLCID(string language)
+        {
+            if (language == null)
+                return -1;
+            language = language.Trim().Trim('[', ']', '\'', '"').Trim();
+            int lcid;
+            if (s_FullTextLanguages.TryGetValue(language, out lcid)
+                || int.TryParse(language, out lcid)
+                || language.StartsWith("0x", StringComparison.OrdinalIgnoreCase)
+                   && int.TryParse(language.Substring(2), System.Globalization.NumberStyles.HexNumber, null, out lcid))
+                return lcid;
+            return -1;
+        }
+
         internal sealed class TimedResult<T>
         {
             internal TimedResult(T result, TimeSpan duration)

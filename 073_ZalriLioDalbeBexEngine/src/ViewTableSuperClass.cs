@@ -55,7 +55,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// </summary>
         public FullTextCatalog CatalogUsedForFullTextIndex { get; internal set; }
 
-        public Index KeyIndexForFullTextIndex { get; internal set; }
+        public RelationalIndex KeyIndexForFullTextIndex => Indexes?.Relational.FirstOrDefault(i => i.IsKeyIndexForFullTextIndex);
 
         public string FullTextFileGroup { get; internal set; }
 
@@ -68,6 +68,11 @@ namespace ZalriLio.DalbeBex.Engine
         public SearchPropertyList FullTextSearchPropertyList { get; internal set; }
 
         public bool HasFullTextIndex { get; internal set; }
+
+        /// <summary>
+        /// Where the full-text index (CREATE FULLTEXT INDEX or sp_fulltext_table) was read in scripts.
+        /// </summary>
+        public ScriptSource ScriptSourceForFullTextTable { get; internal set; }
 
         /// <summary>
         /// The schema-bound functions and views that depend on this table or view.

@@ -89,12 +89,12 @@ namespace ZalriLio.DalbeBex.Engine.DatabaseCollaborators
             refactored = false;
             FixTextualObjectTypeState state = FixTextualObjectTypeState.Start;
             StringBuilder afterObjectNameOrOwner = new StringBuilder();
-            ParserHelperTokeniser t = ParserHelperTokeniser.Tokenise(text);
+            IEnumerable<ParserHelperToken> t = ParserHelperTokeniser.Tokenise(text);
             foreach (ParserHelperToken token in t)
             {
                 // Only keywords and unknown tokens drive the state machine; quoted strings count
                 // only when quotedIdentifiers is set, and all other tokens are simply copied.
-                if (token.TokenType == ParserHelperTokenType.Unknown || token.TokenType == ParserHelperTokenType.Keyword || quotedIdentifiers && token.TokenType == ParserHelperTokenType.String)
+                if (token.TokenType == ParserHelperTokenType.Normal || token.TokenType == ParserHelperTokenType.Keyword || quotedIdentifiers && token.TokenType == ParserHelperTokenType.String)
                 {
                     string value = token.Value.ToUpperInvariant();
                     switch (state)

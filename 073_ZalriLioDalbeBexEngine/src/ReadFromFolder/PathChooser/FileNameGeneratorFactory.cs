@@ -1,6 +1,5 @@
 using System.IO;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject;
-using ZalriLio.DalbeBex.Engine.State;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser
 {

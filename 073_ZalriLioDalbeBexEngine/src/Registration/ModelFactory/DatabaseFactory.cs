@@ -379,7 +379,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                 {
                     Database = m_Database,
                     SysobjectID = first.ObjectID,
-                    FileGroup = first.FileGroup,
+                    FileGroupOrPartitionScheme = first.FileGroup,
                     IsDisabled = first.IsDisabled,
                     Clustered = first.Clustered,
                     Unique = first.Unique,

@@ -17,8 +17,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
         private readonly PermissionChangesCalculator m_PermissionChangesCalculator;
         private readonly ExtendedPropertyChangesCalculator m_ExtendedPropertyChangesCalculator;
         private readonly AlterAuthorizationChangesCalculator m_AlterAuthorizationChangesCalculator;
-        private readonly Options m_Options;
-        private readonly IFeatureChecker m_TargetFeatures;
+        private Options m_Options;
+        private IFeatureChecker m_TargetFeatures;
         private readonly bool m_GeneratingScriptActions;
 
         public SecurityPolicyChangesCalculator(Messages warnings, SecurityPolicyChanges securityPolicyChanges, PermissionChangesCalculator permissionChangesCalculator, ExtendedPropertyChangesCalculator extendedPropertyChangesCalculator, AlterAuthorizationChangesCalculator alterAuthorizationChangesCalculator, Options options, IFeatureChecker targetFeatures, bool generatingScriptActions)
@@ -31,6 +31,22 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
             m_Options = options;
             m_TargetFeatures = targetFeatures;
             m_GeneratingScriptActions = generatingScriptActions;
+        }
+
+        /// <summary>
+        /// The form DifferenceCalculatorFactory builds: the options and target features come with
+        /// each <see cref="CalculateWork(SecurityPolicy, SecurityPolicy, Options, IFeatureChecker)"/>.
+        /// </summary>
+        public SecurityPolicyChangesCalculator(SecurityPolicyChanges securityPolicyChanges, Messages warnings, PermissionChangesCalculator permissionChangesCalculator, ExtendedPropertyChangesCalculator extendedPropertyChangesCalculator, AlterAuthorizationChangesCalculator alterAuthorizationChangesCalculator)
+            : this(warnings, securityPolicyChanges, permissionChangesCalculator, extendedPropertyChangesCalculator, alterAuthorizationChangesCalculator, default(Options), null, false)
+        {
+        }
+
+        public void CalculateWork(SecurityPolicy sourceSecurityPolicy, SecurityPolicy targetSecurityPolicy, Options options, IFeatureChecker targetFeatures)
+        {
+            m_Options = options;
+            m_TargetFeatures = targetFeatures;
+            CalculateWork(sourceSecurityPolicy, targetSecurityPolicy);
         }
 
         /// <summary>
@@ -92,9 +108,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 
             // A new policy has no target-side extended properties or owner, so null stands in for
             // the whole target side.
-            m_ExtendedPropertyChangesCalculator.ProcessExtendedProperties(sourceSecurityPolicy.ExtendedProperties, null, null);
+            m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(sourceSecurityPolicy.ExtendedProperties, null, m_Options, null, m_TargetFeatures);
             m_PermissionChangesCalculator.AlterPermissionsAfterCreate(sourceSecurityPolicy, this.m_Options);
-            m_AlterAuthorizationChangesCalculator.ProcessAuthorization(sourceSecurityPolicy, null);
+            m_AlterAuthorizationChangesCalculator.CompareAlterAuthorization(sourceSecurityPolicy, null, m_Options);
         }
 
         private void QueueObjectForAlter(SecurityPolicy sourceSecurityPolicy, SecurityPolicy targetSecurityPolicy)
@@ -125,9 +141,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
             // altered.
             m_SecurityPolicyChanges.SecurityPolicyTargets[sourceSecurityPolicy] = targetSecurityPolicy;
 
-            m_ExtendedPropertyChangesCalculator.ProcessExtendedProperties(sourceSecurityPolicy.ExtendedProperties, targetSecurityPolicy.ExtendedProperties, targetSecurityPolicy);
-            m_PermissionChangesCalculator.ProcessPermissions(sourceSecurityPolicy, targetSecurityPolicy, this.m_Options);
-            m_AlterAuthorizationChangesCalculator.ProcessAuthorization(sourceSecurityPolicy, targetSecurityPolicy);
+            m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(sourceSecurityPolicy.ExtendedProperties, targetSecurityPolicy.ExtendedProperties, m_Options, targetSecurityPolicy, m_TargetFeatures);
+            m_PermissionChangesCalculator.AlterPermissions(sourceSecurityPolicy, targetSecurityPolicy, this.m_Options);
+            m_AlterAuthorizationChangesCalculator.CompareAlterAuthorization(sourceSecurityPolicy, targetSecurityPolicy, m_Options);
         }
     }
 }
