@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using ZalriLio.BackupReader.ImageVerify;
 
 namespace ZalriLio.BackupReader;
 

@@ -7,7 +7,6 @@ using ZalriLio.BackupReader.ConnectionString;
 using ZalriLio.BackupReader.MTFReader;
 using ZalriLio.BackupReader.SqbReader;
 using ZalriLio.BackupReader.SqbReader.SmartAssemblyAttributes;
-using ZalriLio.BackupReader.SysTableReaders;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Legacy.ProgressTasks;
 
@@ -481,7 +480,7 @@ namespace ZalriLio.BackupReader
             {
                 // Only the read matters, because the value is discarded. Any failure is logged and
                 // swallowed so that this background thread cannot bring down the process.
-                ulong evictedRAM = IndexPageCache.FreeRAMCounterValue;
+                float evictedRAM = IndexPageCache.FreeRAMCounterValue;
             }
             catch (Exception ex)
             {

@@ -304,7 +304,7 @@ namespace ZalriLio.BackupReader
                 var value = m_CurrentRow.Values[m_ColumnIDIDMap[i]];
                 // Short date-times are stored in their own form, so they are read through
                 // SmallDateTimeValue. Every other type goes through DateTimeValue.
-                if (value.Type == BackupSqlType.SHORTDATETIME)
+                if (value.Type == BackupSqlType.sqlSmalldatetime)
                     return new SqlDateTime(value.SmallDateTimeValue);
                 return new SqlDateTime(value.DateTimeValue);
             }
@@ -422,9 +422,9 @@ namespace ZalriLio.BackupReader
             if (!m_NullMap[i])
             {
                 var value = m_CurrentRow.Values[m_ColumnIDIDMap[i]];
-                if (value.Type == BackupSqlType.MONEY)
+                if (value.Type == BackupSqlType.sqlMoney)
                     return value.MoneyValue.ToSqlMoney();
-                if (value.Type == BackupSqlType.SMALLMONEY)
+                if (value.Type == BackupSqlType.sqlSmallmoney)
                     return value.SmallMoneyValue.ToSqlMoney();
             }
             return SqlMoney.Null;
@@ -450,7 +450,7 @@ namespace ZalriLio.BackupReader
                 var value = m_CurrentRow.Values[m_ColumnIDIDMap[i]];
                 // XML values are kept in a stored form that Parser turns into UTF-16 text, hence
                 // the Unicode decoding. Both streams are disposed when this block ends.
-                if (value.Type == BackupSqlType.XML)
+                if (value.Type == BackupSqlType.sqlXml)
                 {
                     using var stream = value.GetDataStream();
                     // A missing data stream is reported as null rather than as an empty string.
@@ -458,7 +458,7 @@ namespace ZalriLio.BackupReader
                         return SqlString.Null;
 
                     using var ms = new MemoryStream();
-                    Parser.Parse(stream, ms);
+                    MTFReader.Xml.Parser.Parse(stream, ms);
                     return new SqlString(Encoding.Unicode.GetString(ms.ToArray()));
                 }
                 string s = value.StringValue;

@@ -25,8 +25,8 @@ namespace ZalriLio.BackupReader
             m_Version = bytes[offset++];
             switch (m_BaseType)
             {
-                case BackupSqlType.Decimal:
-                case BackupSqlType.Numeric:
+                case BackupSqlType.sqlDecimal:
+                case BackupSqlType.sqlNumeric:
                     m_Precision = bytes[offset++];
                     m_Scale = bytes[offset++];
                     break;
@@ -34,7 +34,7 @@ namespace ZalriLio.BackupReader
                 // Only the scale is stored for time types, and the byte length and precision
                 // follow from it. For example, scale 3 gives 4 bytes and precision 12. A scale
                 // above 7 leaves both at 0.
-                case BackupSqlType.Time:
+                case BackupSqlType.sqlTime:
                     m_Scale = bytes[offset++];
                     switch (m_Scale)
                     {
@@ -49,7 +49,7 @@ namespace ZalriLio.BackupReader
                     }
                     break;
 
-                case BackupSqlType.DateTime2:
+                case BackupSqlType.sqlDatetime2:
                     m_Scale = bytes[offset++];
                     switch (m_Scale)
                     {
@@ -64,7 +64,7 @@ namespace ZalriLio.BackupReader
                     }
                     break;
 
-                case BackupSqlType.DateTimeOffset:
+                case BackupSqlType.sqlDatetimeOffset:
                     m_Scale = bytes[offset++];
                     switch (m_Scale)
                     {
@@ -79,9 +79,9 @@ namespace ZalriLio.BackupReader
                     }
                     break;
 
-				case BackupSqlType.BigChar:
-				case BackupSqlType.BigVarChar:
-				case BackupSqlType.NChar:
+				case BackupSqlType.sqlChar:
+				case BackupSqlType.sqlVarchar:
+				case BackupSqlType.sqlNchar:
 				case BackupSqlType.NVarChar:
 					m_MaxLength = BitConverter.ToInt16(bytes, offset);
 					offset += 2;
@@ -95,8 +95,8 @@ namespace ZalriLio.BackupReader
 					break;
 
                 // Binary types carry only a two-byte max length and no collation.
-                case BackupSqlType.BigVarBin:
-                case BackupSqlType.BigBinary:
+                case BackupSqlType.sqlVarbinary:
+                case BackupSqlType.sqlBinary:
                     m_MaxLength = BitConverter.ToInt16(bytes, offset);
                     offset += 2;
                     break;

@@ -21,7 +21,7 @@ namespace ZalriLio.BackupReader.MTFReader
 
 		public BackupSqlType Xtype
 		{
-			get { return BackupSqlType.DownPointer; }
+			get { return BackupSqlType.sqlBinary; }
 		}
 
 		public Int32 Length

@@ -108,7 +108,7 @@ namespace ZalriLio.BackupReader.MTFReader
                     int iCol = schema.VariableColumns[iVarIdx].ColNum;
                     int iBitPos = schema.VariableColumns[iVarIdx].NullBitPosition - 1;
                     //Check null bit.
-                    if (iBitPos < iColumnCount && schema.VariableColumns[iVarIdx].Xtype != BackupSqlType.NTEXT && (bytes[offset + iNullBlock + iBitPos / 8] & (1 << (iBitPos % 8))) == 0)
+                    if (iBitPos < iColumnCount && schema.VariableColumns[iVarIdx].Xtype != BackupSqlType.sqlNtext && (bytes[offset + iNullBlock + iBitPos / 8] & (1 << (iBitPos % 8))) == 0)
                     {
                         aVals[iCol - 1] = new Value(new byte[0], schema.VariableColumns[iVarIdx], true);
                     }

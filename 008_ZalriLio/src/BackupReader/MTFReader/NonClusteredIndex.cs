@@ -13,6 +13,13 @@ namespace ZalriLio.BackupReader.MTFReader
         private readonly ClusteredIndex m_ClusteredIndex;
         readonly TableSchema m_TableSchema_NoUniquifier;
 
+        public NonClusteredIndex(IndexPage[] partitionRoots, TableSchema tableSchema, ClusteredIndex clusteredIndex)
+            : base(partitionRoots, tableSchema)
+        {
+            m_ClusteredIndex = clusteredIndex;
+            m_TableSchema_NoUniquifier = tableSchema.CloneWithoutUniquifier();
+        }
+
         public override Boolean Clustered
         {
             get

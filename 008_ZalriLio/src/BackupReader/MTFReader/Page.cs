@@ -12,6 +12,7 @@ namespace ZalriLio.BackupReader.MTFReader
     {
         protected PageHeader m_Header;
         protected AllocUnitID m_auID;
+        public const int PAGE_SIZE = 8192;
         protected const int SLOT_0 = 8190; // this is the width of the offset pointer
         protected const int TAG_A = 0;
         protected const int TAG_B = 1;

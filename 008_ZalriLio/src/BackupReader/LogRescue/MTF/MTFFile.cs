@@ -5,6 +5,7 @@ using System.Text;
 
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Engine.MTF;
+using MTFLib;
 
 namespace ZalriLio.BackupReader.LogRescue.MTF;
 
@@ -97,7 +98,7 @@ internal sealed class MTFFile
         if (m_Compressed)
         {
             m_Offset = m_RawStream.Position = 16;
-            m_Stream = new BackupCompressedStream(m_RawStream, new ZalriLio.BackupReader.LogRescue.SS2008CompressionReader(m_RawStream, m_FileName), m_FileName);
+            m_Stream = new BackupCompressedStream(m_RawStream, new SS2008CompressionReader(m_RawStream, m_FileName), m_FileName);
         }
         else
         {

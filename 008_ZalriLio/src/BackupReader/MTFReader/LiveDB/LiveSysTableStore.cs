@@ -1,13 +1,11 @@
 using System;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using System.Data;
 using System.Text;
-using ZalriLio.ApplicationFramework;
-using ZalriLio.ApplicationFramework.ManagedPending.Tasks;
 using ZalriLio.BackupReader;
 using ZalriLio.BackupReader.Collation;
 using ZalriLio.BackupReader.LogRescue.MTF;
 using ZalriLio.BackupReader.MTFReader.SQL2008AndLater;
-using ZalriLio.BackupReader.MTFReader.SqlServerVersions;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.LogRescue.Engine.DBInternals;
 using System.Runtime.CompilerServices;

@@ -95,7 +95,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
                     {
                         byte [] iam = new byte[6];
                         reader.GetBytes ( 0, 0, iam, 0, iam.Length );
-                        FirstIAM = new LogRescue.Engine.DBInternals.PageAndFileID ( iam, 0 );
+                        FirstIAM = new global::ZalriLio.LogRescue.Engine.DBInternals.PageAndFileID ( iam, 0 );
                         // Status bit 0x08 marks the hobt as virtual.
                         Virtual = ( reader.GetInt32 ( 1 ) & 0x08 ) > 0;
                     }

@@ -51,7 +51,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
             // One 8192-byte page buffer. It stays zeroed when the index has no root page.
             byte[] pageData = new byte[8192];
 
-            if ( root != LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
+            if ( root != global::ZalriLio.LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
             {
                 m_PageProvider.GetPage ( root, pageData );
             }
@@ -62,7 +62,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
             {
                 ClusteredIndex cluIndex = GetIndex ( objectID, 1 ) as ClusteredIndex;
 
-                if ( root != LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
+                if ( root != global::ZalriLio.LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
                 {
                     IndexPage page = new NonClusteredIndexPage ( auID, pageData, schema, m_PageProvider, cluIndex == null );
                     return new NonClusteredIndex ( new IndexPage[] { page }, m_SchemaProvider.GetTableSchema( objectID ), cluIndex );
@@ -70,7 +70,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
                 return new NonClusteredIndex ( new IndexPage[] { }, m_SchemaProvider.GetTableSchema ( objectID ), cluIndex );
             }
 
-            if ( root != LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
+            if ( root != global::ZalriLio.LogRescue.Engine.DBInternals.PageAndFileID.NULL_PAGEANDFILE_ID )
             {
                 IndexPage page = new IndexPage ( auID, pageData, schema, m_PageProvider );
                 HobtPage[] pages = new IndexPage[] { page };

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using ZalriLio.BackupReader.MTFReader.BTree;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2005
 {

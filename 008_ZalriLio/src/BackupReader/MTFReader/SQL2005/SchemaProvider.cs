@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using ZalriLio.BackupReader.MTFReader.BTree;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2005
 {

@@ -1,6 +1,6 @@
 using System;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using System.Data;
-using ZalriLio.BackupReader.MTFReader.BTree;
 using ZalriLio.BackupReader.MTFReader.Schemas;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.LogRescue.Engine.DBInternals;

@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 using System.Data;
 using ZalriLio.LogRescue.Engine.DBInternals;
 using ZalriLio.BackupReader.MTFReader.SQL2008AndLater.Schemas;

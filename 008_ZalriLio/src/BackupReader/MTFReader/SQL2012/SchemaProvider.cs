@@ -1,7 +1,5 @@
-using ZalriLio.BackupReader.MTFReader.BCK;
 using ZalriLio.BackupReader.MTFReader.Katmai;
 using ZalriLio.BackupReader.MTFReader.SQL2005;
-using ZalriLio.BackupReader.MTFReader.SQL2008;
 using ZalriLio.LogRescue.Engine.DBFullBackup;
 
 namespace ZalriLio.BackupReader.MTFReader.SQL2012

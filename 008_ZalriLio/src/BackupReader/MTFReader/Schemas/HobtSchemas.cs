@@ -258,7 +258,7 @@ internal sealed class SysIndexesSchema : HobtSchema
         => [
             new HobtColumn(25, -1, 1088, BackupSqlType.VarBinary, "keys"),
             new HobtColumn(26, -2, 256,  BackupSqlType.NVarChar, "name"),
-            new HobtColumn(27, -3, 16,  BackupSqlType.Image, "statblob"),
+            new HobtColumn(27, -3, 16,  BackupSqlType.sqlImage, "statblob"),
         ];
 
     public override IHobtColumn[] SparseColumns => [];
@@ -352,12 +352,12 @@ internal sealed class SysSchObjs : HobtSchema
             new HobtColumn(3, 8, 4, BackupSqlType.Int, "nsid"),
             new HobtColumn(4, 12, 1, BackupSqlType.TinyInt, "nsclass"),
             new HobtColumn(5, 13, 4, BackupSqlType.Int, "status"),
-            new HobtColumn(6, 17, 2, BackupSqlType.Char, "type"),
+            new HobtColumn(6, 17, 2, BackupSqlType.sqlChar, "type"),
             new HobtColumn(7, 19, 4,  BackupSqlType.Int, "pid"),
             new HobtColumn(8, 23, 1, BackupSqlType.TinyInt, "pclass"),
             new HobtColumn(9, 24, 4, BackupSqlType.Int, "intprop"),
-            new HobtColumn(10, 28, 8,  BackupSqlType.DateTime, "created"),
-            new HobtColumn(11, 36, 8,  BackupSqlType.DateTime, "modified"),
+            new HobtColumn(10, 28, 8,  BackupSqlType.sqlDatetime, "created"),
+            new HobtColumn(11, 36, 8,  BackupSqlType.sqlDatetime, "modified"),
         ];
 
     public override IHobtColumn[] VariableColumns

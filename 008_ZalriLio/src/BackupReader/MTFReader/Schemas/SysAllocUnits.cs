@@ -48,17 +48,17 @@ namespace ZalriLio.BackupReader.MTFReader.Schemas
             {
                 return new IHobtColumn[]
                        {
-                           new HobtColumn (  1,  4, 8, BackupSqlType.Bigint, "auid") ,
-                           new HobtColumn (  2, 12, 1, BackupSqlType.Tinyint, "type" ),
-                           new HobtColumn (  3, 13, 8, BackupSqlType.Bigint, "ownerid" ),
+                           new HobtColumn (  1,  4, 8, BackupSqlType.sqlBigint, "auid") ,
+                           new HobtColumn (  2, 12, 1, BackupSqlType.sqlTinyint, "type" ),
+                           new HobtColumn (  3, 13, 8, BackupSqlType.sqlBigint, "ownerid" ),
                            new HobtColumn (  4, 21, 4, BackupSqlType.Int, "status" ),
-                           new HobtColumn (  5, 25, 2, BackupSqlType.Smallint, "fgid" ),
+                           new HobtColumn (  5, 25, 2, BackupSqlType.sqlSmallint, "fgid" ),
                            new HobtColumn (  6, 27, 6, BackupSqlType.Binary, "pgfirst" ),
                            new HobtColumn (  7, 33, 6, BackupSqlType.Binary, "pgroot" ),
                            new HobtColumn (  8, 39, 6, BackupSqlType.Binary, "pgfirstiam" ),
-                           new HobtColumn (  9, 45, 8, BackupSqlType.Bigint, "pcused" ),
-                           new HobtColumn ( 10, 53, 8, BackupSqlType.Bigint, "pcdata" ),
-                           new HobtColumn ( 11, 61, 8, BackupSqlType.Bigint, "pcreserved" )
+                           new HobtColumn (  9, 45, 8, BackupSqlType.sqlBigint, "pcused" ),
+                           new HobtColumn ( 10, 53, 8, BackupSqlType.sqlBigint, "pcdata" ),
+                           new HobtColumn ( 11, 61, 8, BackupSqlType.sqlBigint, "pcreserved" )
                        };
             }
         }

@@ -220,7 +220,7 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
                             // Example: precision 0 gives scale 26, precision 3 gives 30, precision
                             // 7 gives 34.
                             byte scale = (byte)(precision == 0 ? 26 : 27 + precision);
-                            Value datetimeoffsetvalue = new Value(datetimeoffsetbyte, BackupSqlType.DateTimeOffset, scale, precision, false, 0, 0, datetimeoffsetlength);
+                            Value datetimeoffsetvalue = new Value(datetimeoffsetbyte, BackupSqlType.sqlDatetimeOffset, scale, precision, false, 0, 0, datetimeoffsetlength);
                             writer.Write(datetimeoffsetvalue.DateTimeOffsetValueForXml);
                             break;
 

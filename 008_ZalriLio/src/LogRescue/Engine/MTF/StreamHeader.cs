@@ -125,7 +125,7 @@ internal struct StreamHeader
 	/// This is the length of the stream data that follows this header, which is not counted in the
 	/// length.
 	/// </summary>
-	[FieldOffset(8)] internal ulong Length;
+	[FieldOffset(8)] internal long Length;
 	[FieldOffset(16)] internal ushort DataEncryptionAlgorithm;
 	[FieldOffset(18)] internal ushort DataCompressionAlgorithm;
 	[FieldOffset(20)] internal ushort HeaderChecksum;

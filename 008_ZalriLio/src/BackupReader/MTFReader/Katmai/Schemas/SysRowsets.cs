@@ -7,7 +7,7 @@ namespace ZalriLio.BackupReader.MTFReader.Katmai.Schemas
 	/// Fixed schema for the rowsets system table, used to bootstrap reading before any metadata is
 	/// loaded, so it cannot be looked up from other system tables.
 	/// </summary>
-	internal sealed class SysRowsets : HobtSchema
+	internal sealed class SysRowsets : MTFReader.HobtSchema
 	{
 		public static readonly AllocUnitID AUID = new AllocUnitID(0, 5);
 

@@ -7,7 +7,7 @@ namespace ZalriLio.BackupReader.MTFReader.Katmai.Schemas
 	/// Fixed schema for the rowset columns system table, needed to bootstrap reading alongside
 	/// SysRowsets.
 	/// </summary>
-	internal sealed class SysRsCols : HobtSchema
+	internal sealed class SysRsCols : MTFReader.HobtSchema
 	{
 		public static readonly AllocUnitID AUID = new AllocUnitID(0, 3);
 

@@ -39,7 +39,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2008AndLater.Schemas
             {
                 return new IHobtColumn[]
                 {
-                    new HobtColumn(5,-1,8016,BackupSqlType.Variant, "value"),
+                    new HobtColumn(5,-1,8016,BackupSqlType.sqlSql_variant, "value"),
                     new HobtColumn(6,-2,-1,BackupSqlType.VarBinary, "imageval")
                 };
             }
