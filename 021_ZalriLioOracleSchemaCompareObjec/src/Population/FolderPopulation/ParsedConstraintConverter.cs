@@ -4,17 +4,15 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
-using ZalriLio.Oracle.Common.Interfaces.Impl;
-using ZalriLio.Oracle.SchemaCompare.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using static ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Index;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Parsing;
 using ZalriLio.Oracle.SchemaCompare.Parser;
 using ZalriLio.Oracle.SchemaCompare.Parser.Interfaces;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 {
+    using IConstraint = ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IConstraint;
     /// <summary>
     /// Builds model constraints from one parsed constraint definition; each Get method reads only
     /// the fields relevant to its constraint kind.
@@ -48,7 +46,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
             {
                 // For a nested table column, the constraint columns are resolved against the
                 // object type's members rather than the column itself.
-                if (inlineColumn.Datatype is NestedTable)
+                if (inlineColumn.Datatype is ZalriLio.Oracle.Common.Datatypes.NestedTable)
                 {
                     LoadTypeColumns(parent, constraintColumns, formattedConstraintColumns, checkConstraint, inlineColumn);
                     return checkConstraint;

@@ -11,6 +11,7 @@ using ZalriLio.Shared.Utils.ExtensionMethods;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 {
+    using IPartition = ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition;
     internal class ParsedIndexConverter
     {
         private readonly ICreateIndexStatement m_Statement;
@@ -49,8 +50,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                             (c.Item1.Parent == null || tc.Parent.Name == c.Item1.Parent.Name) &&
                             tc.Name == c.Item1.ShortName && tc.Virtual))
                     ||
-                    this.m_Statement.TableIndexClause.Columns.Any(x => x.Item2 == Order.DESCENDING || x.Item1.IsExpression))
-                    index.IndexType = this.m_Statement.Bitmap ? RelationalIndexType.BitmapDomain : RelationalIndexType.Domain;
+                    this.m_Statement.TableIndexClause.Columns.Any(x => x.Item2 == Order.DESC || x.Item1.IsExpression))
+                    index.IndexType = this.m_Statement.Bitmap ? RelationalIndexType.FunctionBitmap : RelationalIndexType.Function;
             }
 
             // The table clause takes precedence over the bitmap clause; a statement with neither
@@ -69,8 +70,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         {
             var columns = this.m_Statement.BitmapIndexClause.Columns;
             index.Columns.AddRange(columns.Select(x => new Tuple<ITableColumn, Order>(
-                CreateIndexColumn(x.Item1, table, x.Item2 == Order.DESCENDING, sourceFile, true),
-                x.Item2 == Order.DESCENDING ? Order.DESCENDING : Order.NONE)));
+                CreateIndexColumn(x.Item1, table, x.Item2 == Order.DESC, sourceFile, true),
+                x.Item2 == Order.DESC ? Order.DESC : Order.ASC)));
 
             var joinedColumns = this.m_Statement.BitmapIndexClause.JoinedColumns;
             index.JoinedColumns = new List<Tuple<ITableColumn, ITableColumn>>();
@@ -112,8 +113,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         {
             var columns = this.m_Statement.TableIndexClause.Columns;
             index.Columns.AddRange(columns.Select(x => new Tuple<ITableColumn, Order>(
-                CreateIndexColumn(x.Item1, table, x.Item2 == Order.DESCENDING, sourceFile, false),
-                x.Item2 == Order.DESCENDING ? Order.DESCENDING : Order.NONE)));
+                CreateIndexColumn(x.Item1, table, x.Item2 == Order.DESC, sourceFile, false),
+                x.Item2 == Order.DESC ? Order.DESC : Order.ASC)));
 
             FillInProperties(index, table, this.m_Statement.TableIndexClause.Properties, sourceFile);
         }

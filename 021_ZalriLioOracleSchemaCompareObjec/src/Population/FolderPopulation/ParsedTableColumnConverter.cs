@@ -27,7 +27,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         public IColumn Convert(Table parent, string sourceFile, string columnComment, bool inMemoryDefault, bool inMemory, InMemoryMemCompress memCompress)
         {
             // A table with no database counts as 12B or later.
-            var isRelease12B = parent.Database?.DatabaseVersion >= Version.ORACLE_12B || parent.Database == null;
+            var isRelease12B = parent.Database?.DatabaseVersion >= ZalriLio.Oracle.Common.DatabaseVersion.TwelveC || parent.Database == null;
 
             var parsedColumn = new Column(parent, m_ColumnDefinition.Name, m_ColumnId)
             {
@@ -80,7 +80,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
             }
 
             // Nested table columns are always marked virtual, whatever the definition says.
-            if (parsedColumn.Datatype is NestedTable)
+            if (parsedColumn.Datatype is ZalriLio.Oracle.Common.Datatypes.NestedTable)
             {
                 parsedColumn.Virtual = true;
             }

@@ -12,10 +12,12 @@ using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.ExtensionMethods;
 using Table = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Table;
-using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.DatabasePopulation;
+using Aver = ZalriLio.DalbeBex.Engine.Aver;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 {
+    using IConstraint = ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IConstraint;
+    using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
     internal class ParsedTableConverter
     {
         private readonly ICreateTableStatement m_Statement;
@@ -351,14 +353,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                 var storageClause = physicalProperties.Overflow.StorageClause;
                 if (storageClause != null)
                 {
-                    iocStorage.OverflowStorage.InitialExtent = storageClause.InitialExtent;
-                    iocStorage.OverflowStorage.NextExtent = storageClause.NextExtent;
-                    iocStorage.OverflowStorage.MinExtents = storageClause.MinExtents;
-                    iocStorage.OverflowStorage.MaxExtents = storageClause.MaxExtents;
-                    iocStorage.OverflowStorage.FreeLists = storageClause.FreeLists;
-                    iocStorage.OverflowStorage.FreelistGroups = storageClause.FreeListGroups;
-                    iocStorage.OverflowStorage.PctIncrease = storageClause.PctIncrease;
-                    iocStorage.OverflowStorage.BufferPool = storageClause.BufferPool.ParseNullEnumValue<BufferPool>();
+                    ((SegmentStorage)iocStorage.OverflowStorage).InitialExtent = storageClause.InitialExtent;
+                    ((SegmentStorage)iocStorage.OverflowStorage).NextExtent = storageClause.NextExtent;
+                    ((SegmentStorage)iocStorage.OverflowStorage).MinExtents = storageClause.MinExtents;
+                    ((SegmentStorage)iocStorage.OverflowStorage).MaxExtents = storageClause.MaxExtents;
+                    ((SegmentStorage)iocStorage.OverflowStorage).FreeLists = storageClause.FreeLists;
+                    ((SegmentStorage)iocStorage.OverflowStorage).FreelistGroups = storageClause.FreeListGroups;
+                    ((SegmentStorage)iocStorage.OverflowStorage).PctIncrease = storageClause.PctIncrease;
+                    ((SegmentStorage)iocStorage.OverflowStorage).BufferPool = EnumUtils.ParseNullEnumValue<BufferPool>(storageClause.BufferPool);
                 }
             }
 
@@ -384,7 +386,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                     indexStorage.FreeLists = storageClause.FreeLists;
                     indexStorage.FreelistGroups = storageClause.FreeListGroups;
                     indexStorage.PctIncrease = storageClause.PctIncrease;
-                    indexStorage.BufferPool = storageClause.BufferPool.ParseNullEnumValue<BufferPool>();
+                    indexStorage.BufferPool = EnumUtils.ParseNullEnumValue<BufferPool>(storageClause.BufferPool);
                 }
 
                 CompressionLevel compression = null;
@@ -552,7 +554,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 
             var cluster = new Clustering(t)
             {
-                ClusteringType = m_Statement.Clustering.ClusteringType == "INTERLEAVED" ? ClusteringType.Interleaved : ClusteringType.Standard,
+                ClusteringType = m_Statement.Clustering.ClusteringType == "INTERLEAVED" ? ClusteringType.Interleaved : ClusteringType.Linear,
                 Parent = t,
                 OnLoad = m_Statement.Clustering.OnLoad,
                 OnDataMovement = m_Statement.Clustering.OnDataMovement,

@@ -67,7 +67,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                 {
                     Enabled = true,
                     SystemName = (m_Statement.RestrictionConstraint == null),
-                    ViewConstraintType = m_Statement.RestrictionReadOnly ? ViewConstraintType.ReadOnly : ViewConstraintType.Check
+                    ViewConstraintType = m_Statement.RestrictionReadOnly ? ViewConstraintType.ReadOnly : ViewConstraintType.CheckOption
                 };
             }
 

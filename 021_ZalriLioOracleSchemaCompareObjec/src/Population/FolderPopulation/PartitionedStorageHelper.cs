@@ -7,11 +7,11 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums;
 using ZalriLio.Oracle.SchemaCompare.Parser.Interfaces;
 using ZalriLio.Oracle.Utils;
-using DataType = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.DataType;
-using ILobPartition = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.ILobPartition;
+using ILobPartition = ZalriLio.Oracle.SchemaCompare.ObjectModel.ILobPartition;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 {
+	using NestedTable = ZalriLio.Oracle.Common.Datatypes.NestedTable;
 	/// <summary>
 	/// Helpers that copy parsed storage clauses into the model, filling in values the definition
 	/// leaves out with defaults.

@@ -9,6 +9,7 @@ using ZalriLio.Oracle.Utils;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 {
+    using IPartition = ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition;
 	/// <summary>
 	/// Turns the parsed partitions of one table into segment storage objects. Partition-level
 	/// values come from the script, and the table or partition supplies the fallback values.
@@ -218,7 +219,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			// does not happen for an XMLType LOB under hash partitioning, or when the table has
 			// any subpartitioning, so the tablespace stays null in those cases.
 			if (lobPartition.Tablespace == null &&
-				!(lobStorage.LobType == Parser.Interfaces.LobType.XmlType && partitionType == PartitioningType.Hash) &&
+				!(lobStorage.LobType == Parser.Interfaces.LobType.Xmltype && partitionType == PartitioningType.Hash) &&
 				(subPartitionType == PartitioningType.None))
 			{
 				lobPartition.Tablespace = partition.Tablespace;

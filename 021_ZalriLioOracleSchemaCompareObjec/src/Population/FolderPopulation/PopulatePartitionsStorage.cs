@@ -47,9 +47,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		/// <summary>
 		/// Recomputed from m_CommonProperties on every read.
 		/// </summary>
-		private ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType PartitionType => StorageConverters.GetPartitionType(this.m_CommonProperties);
+		private ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType PartitionType => StorageConverters.GetPartitionType(this.m_CommonProperties);
 
-		private ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType SubPartitionType => StorageConverters.GetSubPartitionType(this.m_CommonProperties);
+		private ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType SubPartitionType => StorageConverters.GetSubPartitionType(this.m_CommonProperties);
 
 		public ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage PopulatePartitions()
 		{
@@ -71,7 +71,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		/// <summary>
 		/// Copies partition keys and compression from the parsed properties onto the storage.
 		/// </summary>
-		private void SetStorageProperties(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IPartitionedStorage partitionedStorage)
+		private void SetStorageProperties(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage partitionedStorage)
 		{
 			// Under Reference partitioning the key columns come from the foreign key and are added
 			// in the heap builders, so the parsed fields are skipped here.
@@ -138,7 +138,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		/// createPartition. Unlike the heap builders, this does not assign the storage to the
 		/// owning object.
 		/// </summary>
-		private static ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedIndexStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
+		private static ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedIndexStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
 		{
 			createPartition = null;
 			addPartition = null;
@@ -152,7 +152,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			addPartition = delegate(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 			{
 				// Pairs with createPartition above, which always yields an IOTPartition.
-				partitionedIndexStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IIndexPartition);
+				partitionedIndexStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.IIndexPartition);
 			};
 			return result;
 		}
@@ -161,11 +161,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		/// table's foreign keys; the subpartition template is then copied in order, and the result
 		/// is assigned to table.Storage.
 		/// </summary>
-		private ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedHeapTableStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Table table, ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.ITableProperties properties, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
+		private ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedHeapTableStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.Table table, ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.ITableProperties properties, ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
 		{
 			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage partitionedHeapTableStorage;
 			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage tableStorage;
-			if (partitionType != ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType.Reference)
+			if (partitionType != ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType.Reference)
 			{
 				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(partitionType, subPartitionType, properties.IsAutomaticPartitioning, partitions.Count, properties.SubPartitionCount);
 				tableStorage = partitionedHeapTableStorage;
@@ -216,7 +216,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			};
 				addPartition = delegate (ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 				{
-					partitionedHeapTableStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IHeapTablePartition);
+					partitionedHeapTableStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.IHeapTablePartition);
 				};
 			// Template subpartitions get zero-based positions in script order: three templates
 			// become 0, 1 and 2.
@@ -241,11 +241,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		/// Same steps as CreatePartitionedHeapTableStorage, but for MaterializedView and
 		/// IMaterializedViewProperties. Keep the two in step when either changes.
 		/// </summary>
-		private ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedHeapMvStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.MaterializedView table, ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IMaterializedViewProperties properties, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
+		private ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage CreatePartitionedHeapMvStorage(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.MaterializedView table, ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IMaterializedViewProperties properties, ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType partitionType, ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType subPartitionType, List<ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition> partitions, out Func<string, string, int, int, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory, ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> createPartition, out Action<ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage> addPartition)
 		{
 			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage partitionedHeapTableStorage;
 			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedStorage tableStorage;
-			if (partitionType != ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitioningType.Reference)
+			if (partitionType != ZalriLio.Oracle.SchemaCompare.ObjectModel.PartitioningType.Reference)
 			{
 				bool isAutomaticPartitioning = properties.IsAutomaticPartitioning;
 				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(partitionType, subPartitionType, isAutomaticPartitioning, partitions.Count, properties.SubPartitionCount);
@@ -290,7 +290,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			};
 			addPartition = delegate (ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 				{
-					partitionedHeapTableStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IHeapTablePartition);
+					partitionedHeapTableStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.IHeapTablePartition);
 				};
 			// Zero-based template positions, in script order.
 			int num = 0;
