@@ -33,6 +33,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             Add(new Dependency(referencing, referenced));
         }
 
+        public void AddRange(IEnumerable<Dependency> dependencies)
+        {
+            foreach (var dependency in dependencies)
+                Add(dependency);
+        }
+
         public bool Contains(Dependency dependency)
         {
             lock (m_List)

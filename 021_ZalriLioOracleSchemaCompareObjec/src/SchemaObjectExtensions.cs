@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 {
     /// <summary>
@@ -23,6 +27,21 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 default:
                     return type.ToString().ToUpperInvariant();
             }
+        }
+
+        /// <summary>
+        /// Pairs each item with the object of the collection that has the item's schema and name,
+        /// or with null (default) when the collection has none.
+        /// </summary>
+        public static IEnumerable<TResult> JoinJoinable<TOuter, TInner, TResult>(this IEnumerable<TOuter> outer, ISchemaObjectCollection<TInner> inner,
+            Func<TOuter, string> schema, Func<TOuter, string> name, Func<TOuter, TInner, TResult> result)
+        {
+            return outer.Select(item =>
+            {
+                TInner match;
+                inner.TryGetValue(schema(item), name(item), out match);
+                return result(item, match);
+            });
         }
     }
 }

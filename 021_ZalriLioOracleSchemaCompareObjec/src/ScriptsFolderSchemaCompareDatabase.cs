@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ZalriLio.Oracle.Common;
 
 namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
@@ -31,6 +32,18 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 if (!m_ScriptFiles.TryGetValue(obj, out var files))
                     m_ScriptFiles.Add(obj, files = new List<string>());
                 files.Add(relativePath);
+            }
+        }
+
+        /// <summary>
+        /// How many object-to-file records have been made so far; the folder populator's progress.
+        /// </summary>
+        public int ScriptFileCount
+        {
+            get
+            {
+                lock (m_ScriptFiles)
+                    return m_ScriptFiles.Values.Sum(files => files.Count);
             }
         }
 

@@ -80,7 +80,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             public bool Unusable { get; set; }
         }
 
-        internal sealed class TableProperties : ITableProperties
+        internal sealed class TableProperties : ITableProperties, IMaterializedViewProperties
         {
             public bool Cache { get; set; }
             public bool RowDependencies { get; set; }
@@ -273,7 +273,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             public string InMemoryDistribute => null;
             public string InMemoryDuplicate => null;
             public string InMemoryMemCompress => null;
-            public IEnumerable<IInMemoryColumnClause> InMemoryColumnClauses => null;
+            public IEnumerable<IColumnInMemoryParameters> InMemoryColumnClauses => null;
         }
 
         internal sealed class ColumnName : IColumnName

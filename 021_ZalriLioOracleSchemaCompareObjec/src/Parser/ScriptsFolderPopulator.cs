@@ -10,7 +10,6 @@ using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
 using ZalriLio.Oracle.Common.DataSources;
-using ZalriLio.Oracle.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
@@ -25,6 +24,13 @@ using ZalriLio.Shared.Utils.Logging;
 
 namespace Parser
 {
+    using Aver = ZalriLio.DalbeBex.Engine.Aver;
+    using ICancellable = ZalriLio.Shared.Utils.ICancellable;
+    using Options = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options;
+    using Dependencies = ZalriLio.Oracle.SchemaCompare.ObjectModel.Dependencies;
+    using StatusEventArgs = ZalriLio.Legacy.ProgressTasks.StatusEventArgs;
+    using StringUtils = ZalriLio.Oracle.Utils.StringUtils;
+    using Utils = ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseFactory.Utils;
     /// <summary>
     /// A populator that traverses a directory tree creating the various database object types from sql files
     /// </summary>
@@ -521,10 +527,10 @@ namespace Parser
                 select new { my, joined })
             {
                 object bindingKey = new object();
-                grant.my.BindingKey = bindingKey;
+                ((ObjectPrivilege)grant.my).BindingKey = bindingKey;
                 foreach (IObjectPrivilege joinedPrivilege in grant.joined)
                 {
-                    joinedPrivilege.BindingKey = bindingKey;
+                    ((ObjectPrivilege)joinedPrivilege).BindingKey = bindingKey;
                 }
             }
             PrivilegeBase.AddObjExecuteGrantDeps(m_Database.Dependencies, m_Database.UserPrivileges, m_Database.Functions);

@@ -23,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
     /// statement, then the COMMENT / ALTER statements that belong to it) over SimpleSqlLexer's
     /// tokens into the statement nodes the folder converters read.
     /// </summary>
-    public class SqlParser
+    public partial class SqlParser
     {
         public static ICreateTableStatement ParseTable(string fileContents, out string sourceFile)
         {
@@ -115,32 +115,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                 view.Bequeath = c.Next().Word;
             c.Expect("AS");
             int queryStart = c.Position;
-            int queryEnd = c.Position;
-            int depth = 0;
-            while (!c.AtEnd)
-            {
-                var t = c.Peek();
-                if (depth == 0 && t.Is("WITH") && (c.Peek(1).Is("READ") || c.Peek(1).Is("CHECK")))
-                    break;
-                if (t.Type == SqlTokenType.LPAREN) depth++;
-                if (t.Type == SqlTokenType.RPAREN) depth--;
-                if ((t.Is("FROM") || t.Is("JOIN")) && !c.Peek(1).IsPunctuation)
-                {
-                    c.Next();
-                    do
-                    {
-                        if (c.IsPunct(SqlTokenType.LPAREN))
-                            break;
-                        view.ReferencedTables.Add(c.ReadName());
-                        if (c.Peek().IsWord && !c.Peek().IsAny("WHERE", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "NATURAL", "ON", "GROUP", "ORDER", "UNION", "MINUS", "INTERSECT", "CONNECT", "START", "HAVING", "WITH", "FETCH", "OFFSET", "PIVOT", "UNPIVOT"))
-                            c.Next();
-                    } while (depth >= 0 && c.AcceptPunct(SqlTokenType.COMMA));
-                    queryEnd = c.Position;
-                    continue;
-                }
-                c.Next();
-                queryEnd = c.Position;
-            }
+            int queryEnd = ScanQuery(c, view.ReferencedTables);
             view.Query = c.Text(queryStart, queryEnd);
             if (c.Accept("WITH"))
             {
@@ -227,6 +202,41 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                     ((PhysicalProperties)index.Clause.Properties).ParallelDegree = alter.ParallelDegree;
             }
             return index;
+        }
+
+        /// <summary>
+        /// Moves over a query (up to WITH READ ONLY / WITH CHECK OPTION or the end), noting the
+        /// tables and views named after FROM and JOIN; returns where the query ends.
+        /// </summary>
+        private static int ScanQuery(Cursor c, List<IObjectName> referencedTables)
+        {
+            int queryEnd = c.Position;
+            int depth = 0;
+            while (!c.AtEnd)
+            {
+                var t = c.Peek();
+                if (depth == 0 && t.Is("WITH") && (c.Peek(1).Is("READ") || c.Peek(1).Is("CHECK")))
+                    break;
+                if (t.Type == SqlTokenType.LPAREN) depth++;
+                if (t.Type == SqlTokenType.RPAREN) depth--;
+                if ((t.Is("FROM") || t.Is("JOIN")) && !c.Peek(1).IsPunctuation)
+                {
+                    c.Next();
+                    do
+                    {
+                        if (c.IsPunct(SqlTokenType.LPAREN))
+                            break;
+                        referencedTables.Add(c.ReadName());
+                        if (c.Peek().IsWord && !c.Peek().IsAny("WHERE", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "NATURAL", "ON", "GROUP", "ORDER", "UNION", "MINUS", "INTERSECT", "CONNECT", "START", "HAVING", "WITH", "FETCH", "OFFSET", "PIVOT", "UNPIVOT"))
+                            c.Next();
+                    } while (c.AcceptPunct(SqlTokenType.COMMA));
+                    queryEnd = c.Position;
+                    continue;
+                }
+                c.Next();
+                queryEnd = c.Position;
+            }
+            return queryEnd;
         }
 
         #region Statements
@@ -903,6 +913,47 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             return statements;
         }
 
+        /// <summary>
+        /// The file's blocks, split at the SQL*Plus '/' lines (a '/' alone on its line), each a
+        /// cursor over all its tokens, ';' included: the form PL/SQL units are written in.
+        /// </summary>
+        internal static List<Cursor> Blocks(string sql)
+        {
+            var blocks = new List<Cursor>();
+            var current = new List<Tok>();
+            using (var lexer = new SimpleSqlLexer(sql))
+            {
+                while (lexer.MoveNext())
+                {
+                    var token = new Tok(lexer.Current, sql);
+                    if (token.Type == SqlTokenType.SLASH && IsAloneOnLine(sql, token.Start.Offset))
+                    {
+                        if (current.Count > 0)
+                            blocks.Add(new Cursor(sql, current));
+                        current = new List<Tok>();
+                    }
+                    else
+                        current.Add(token);
+                }
+            }
+            if (current.Count > 0)
+                blocks.Add(new Cursor(sql, current));
+            if (blocks.Count == 0)
+                throw new SqlParseException("The script holds no statement.");
+            return blocks;
+        }
+
+        private static bool IsAloneOnLine(string sql, int offset)
+        {
+            for (int i = offset - 1; i >= 0 && sql[i] != '\n'; i--)
+                if (!char.IsWhiteSpace(sql[i]))
+                    return false;
+            for (int i = offset + 1; i < sql.Length && sql[i] != '\n'; i++)
+                if (!char.IsWhiteSpace(sql[i]))
+                    return false;
+            return true;
+        }
+
         internal sealed class Tok
         {
             public Tok(Token<ScriptPosition> token, string sql)
@@ -945,6 +996,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             }
 
             public int Position { get; private set; }
+            public int Count => m_Tokens.Count;
             public bool AtEnd => Position >= m_Tokens.Count;
             public Tok Peek(int ahead = 0) => Position + ahead < m_Tokens.Count ? m_Tokens[Position + ahead] : m_End;
 

@@ -25,7 +25,7 @@ namespace ZalriLio.Oracle.Utils
 		/// <typeparam name="T">The enum for which to parse.</typeparam>
 		/// <param name="valueName">The value of the enum type to find.  Can have all spaces removed.  Case-insensitive.</param>
 		/// <returns>The value parsed from the specified name.</returns>
-		public static T ParseEnumValue<T>(string valueName) where T : struct
+		public static T ParseEnumValue<T>(this string valueName) where T : struct
 		{ 
 			// Null gives the default value. Spaces and underscores are removed and case is
 			// ignored, so "my_value" matches MyValue.
@@ -46,7 +46,7 @@ namespace ZalriLio.Oracle.Utils
 		/// Like ParseEnumValue, but an empty string also gives the default, and underscores are
 		/// kept.
 		/// </summary>
-		public static T ParseNullEnumValue<T>(string valueName) where T : struct
+		public static T ParseNullEnumValue<T>(this string valueName) where T : struct
 		{
 			if (string.IsNullOrEmpty(valueName))
 				return new T();

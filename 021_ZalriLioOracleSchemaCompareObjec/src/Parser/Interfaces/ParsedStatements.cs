@@ -226,7 +226,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser.Interfaces
         string Comment { get; }
     }
 
-    public interface IInMemoryColumnClause
+    public interface IColumnInMemoryParameters
     {
         string ColumnName { get; }
         bool InMemory { get; }
@@ -390,7 +390,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser.Interfaces
         string InMemoryDistribute { get; }
         string InMemoryDuplicate { get; }
         string InMemoryMemCompress { get; }
-        IEnumerable<IInMemoryColumnClause> InMemoryColumnClauses { get; }
+        IEnumerable<IColumnInMemoryParameters> InMemoryColumnClauses { get; }
     }
 
     /// <summary>A column of an index: a (possibly qualified) column name or an expression.</summary>

@@ -1,5 +1,4 @@
 using ZalriLio.Oracle.Common;
-using ZalriLio.Oracle.SchemaCompare.Interfaces;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.Parser;
 using ZalriLio.Oracle.SchemaCompare.Parser.Interfaces;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Utils;
 using ZalriLio.Oracle.SchemaCompare.Parser;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;

@@ -360,7 +360,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                     ((SegmentStorage)iocStorage.OverflowStorage).FreeLists = storageClause.FreeLists;
                     ((SegmentStorage)iocStorage.OverflowStorage).FreelistGroups = storageClause.FreeListGroups;
                     ((SegmentStorage)iocStorage.OverflowStorage).PctIncrease = storageClause.PctIncrease;
-                    ((SegmentStorage)iocStorage.OverflowStorage).BufferPool = EnumUtils.ParseNullEnumValue<BufferPool>(storageClause.BufferPool);
+                    ((SegmentStorage)iocStorage.OverflowStorage).BufferPool = storageClause.BufferPool.ParseNullEnumValue<BufferPool>();
                 }
             }
 
@@ -386,7 +386,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                     indexStorage.FreeLists = storageClause.FreeLists;
                     indexStorage.FreelistGroups = storageClause.FreeListGroups;
                     indexStorage.PctIncrease = storageClause.PctIncrease;
-                    indexStorage.BufferPool = EnumUtils.ParseNullEnumValue<BufferPool>(storageClause.BufferPool);
+                    indexStorage.BufferPool = storageClause.BufferPool.ParseNullEnumValue<BufferPool>();
                 }
 
                 CompressionLevel compression = null;

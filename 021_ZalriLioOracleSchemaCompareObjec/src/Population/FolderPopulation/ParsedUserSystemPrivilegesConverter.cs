@@ -35,7 +35,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                 var privType = SKE<SystemPrivilegeType>.GetTypeFromString(Privilege);
                 // Unknown privilege types are compared by their raw text, known ones by enum
                 // value, so repeated grants across files are added once.
-                if (!privileges.Privileges.Any(a => a.PrivilegeType == SystemPrivilegeType.Unknown ? a.UnknownPrivilegeType == Privilege : a.PrivilegeType == privType))
+                if (!privileges.Privileges.Any(a => a.PrivilegeType == SystemPrivilegeType.Error ? a.UnknownPrivilegeType == Privilege : a.PrivilegeType == privType))
                 {
                     var privilege = new SystemPrivilege(user, Privilege, AdminOption, Common);
                     privileges.Add(privilege);
