@@ -14,6 +14,7 @@ using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Honeycomb.Winforms.Drawing;
 using ZalriLio.Shared.Controls;
 using ZalriLio.Shared.Controls.TextBoxControls;
+using ZalriLio.Shared.Utils.TextDifferencing;
 using ZalriLio.SqlServer.SharedGUI.Colors;
 using ZalriLio.SqlServer.SharedGUI.Images.DifferencesGridImages.ExpandContractImages;
 using ZalriLio.SqlServer.SharedGUI.Services;

@@ -65,7 +65,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 		private ZalriLio.Compare.CommonUI.Shared.Data.DataRowType m_ResultsStoreType;
 		private readonly Dictionary<GridColumn, ColumnSortOrder> m_CurrentColumnSortOrders = new Dictionary<GridColumn, ColumnSortOrder>();
 		private List<GridColumnSortInfo> m_GridSortActions = new List<GridColumnSortInfo>();
-		private ZalriLio.Compare.CommonUI.Shared.Model.Data.IRowLevelSelections m_RowsIncluded;
+		private ZalriLio.Compare.CommonUI.Shared.Data.IRowLevelSelections m_RowsIncluded;
 		private Queue<ProgressTaskMethod> m_NavigationQueue = new Queue<ProgressTaskMethod>();
 		private Viewer m_Viewer;
 

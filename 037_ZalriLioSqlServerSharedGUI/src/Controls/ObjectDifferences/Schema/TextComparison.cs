@@ -18,6 +18,7 @@ using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Compare.CommonUI.Shared.Model.Schema;
 using ZalriLio.Honeycomb.Winforms.Drawing;
 using ZalriLio.Shared.Controls.TextBoxControls;
+using ZalriLio.Shared.Utils.TextDifferencing;
 using ZalriLio.SqlServer.SharedGUI.Colors;
 using ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes;
 using ZalriLio.SqlServer.SharedGUI.Events;

@@ -1,3 +1,5 @@
+using ZalriLio.Compare.CommonUI.Shared.Model.Data;
+
 namespace ZalriLio.Compare.CommonUI.Shared.Data
 {
     /// <summary>
@@ -20,5 +22,9 @@ namespace ZalriLio.Compare.CommonUI.Shared.Data
         void SetTypeSelected(DataRowType rowType, bool selected);
 
         int GetSelectedRowCount();
+
+        bool IsRowSelected(IRow row);
+
+        void SetRowSelected(IRow row, bool selected);
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZalriLio.Compare.CommonUI.Shared.Data;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Model.Data
@@ -10,5 +11,17 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model.Data
         DataDifferenceType DifferenceType { get; }
 
         int DifferenceCount(DataRowType rowType);
+
+        /// <summary>How many rows differ on this field.</summary>
+        int DifferenceCount(IFieldPair field);
+
+        /// <summary>How many rows of this kind differ on this field.</summary>
+        int DifferenceCount(DataRowType rowType, IFieldPair field);
+
+        /// <summary>The compared columns, in the order the grid shows them.</summary>
+        IEnumerable<IFieldPair> Fields { get; }
+
+        /// <summary>A new reader over the rows of this kind; the caller disposes it.</summary>
+        IReader GetReader(DataRowType rowType);
     }
 }
