@@ -1,9 +1,9 @@
 using System;
 using System.Windows.Forms;
 using ZalriLio.Honeycomb.Winforms.Drawing;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help;
+using ZalriLio.Shared.Controls.InteractiveHelp;
+using ZalriLio.Shared.Controls.Utils;
+using ZalriLio.Shared.Controls.Help;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.ProductInformation;
 using ZalriLio.SQLSourceControl.Resources;

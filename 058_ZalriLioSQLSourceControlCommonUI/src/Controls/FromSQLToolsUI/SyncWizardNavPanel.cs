@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using static ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI.SyncWizardEvents;
+using ZalriLio.Shared.Controls.Utils;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
 {

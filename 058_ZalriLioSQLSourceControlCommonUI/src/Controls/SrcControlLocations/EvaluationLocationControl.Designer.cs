@@ -1,4 +1,4 @@
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help;
+using ZalriLio.Shared.Controls.Help;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help;
+using ZalriLio.Shared.Controls.Help;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Evaluation;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help;
+using ZalriLio.Shared.Controls.Help;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations

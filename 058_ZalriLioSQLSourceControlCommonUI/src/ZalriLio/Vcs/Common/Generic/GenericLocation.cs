@@ -1,0 +1,35 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
+using ZalriLio.Vcs.Common.Generic.Hooks;
+
+namespace ZalriLio.Vcs.Common.Generic
+{
+    /// <summary>
+    /// A scripts folder on this machine (LocalRepositoryFolder) that the user's own tool keeps in
+    /// source control, through the commands of its hooks configuration.
+    /// </summary>
+    public class GenericLocation : ISrcCLocation, IGenericLocationMarker
+    {
+        public GenericLocation(string localRepositoryFolder, IGenericHooksConfigFile hooksConfigFile)
+        {
+            LocalRepositoryFolder = localRepositoryFolder;
+            HooksConfigFile = hooksConfigFile;
+        }
+
+        public string LocalRepositoryFolder { get; }
+
+        public IGenericHooksConfigFile HooksConfigFile { get; }
+
+        public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
+
+        /// <summary>
+        /// The folder is on this machine: there is no server connection to hold or release.
+        /// </summary>
+        private sealed class LocalFolderOperations : IRemoteVcsOperations
+        {
+            public void Dispose()
+            {
+            }
+        }
+    }
+}
