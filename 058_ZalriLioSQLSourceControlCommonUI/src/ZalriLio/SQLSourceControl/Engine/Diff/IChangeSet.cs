@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
@@ -10,5 +11,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         IDatabaseConnection LiveDatabaseConnection { get; }
 
         bool DoCaseSensitiveComparison { get; }
+
+        ICompareDifferences SchemaDifferences { get; }
     }
 }

@@ -1,9 +1,9 @@
-namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace
+namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
     /// <summary>
     /// A change set together with the source-control workspace it was built from.
     /// </summary>
-    public interface IChangeSetWithWorkspace
+    public interface IChangeSetWithWorkspace : IChangeSet
     {
     }
 }
