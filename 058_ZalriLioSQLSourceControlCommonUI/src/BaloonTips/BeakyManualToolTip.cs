@@ -281,8 +281,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.BaloonTips
                 // and SW_SHOWNA show it without stealing focus from the host.
                 UnManagedApi.SetWindowParent(Handle, handle);
                 UnManagedApi.SetWindowPos(Handle, handle, Location.X, Location.Y, Width, Height,
-                    (uint) (WindowPositioningFlags.SWP_NOSIZE |
-                            WindowPositioningFlags.SWP_NOACTIVATE));
+                    (uint) (SWP.SWP_NOSIZE |
+                            SWP.SWP_NOACTIVATE));
                 UnManagedApi.ShowWindow(Handle, ShowWindowCmd.SW_SHOWNA);
                 // The tool-window style keeps it out of the taskbar and Alt+Tab.
                 UnManagedApi.AddWindowStyleEx(Handle, WindowStylesEx.WS_EX_TOOLWINDOW);

@@ -73,13 +73,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Win32
         /// </summary>
         public static IDisposable SuspendRepaint(Control control)
         {
-            SendMessage(control.Handle, (uint)WinMessage.WM_SETREDRAW, new IntPtr(0), IntPtr.Zero);
+            SendMessage(control.Handle, (uint)WndMsg.WM_SETREDRAW, new IntPtr(0), IntPtr.Zero);
             return new SuspendResumePaint(control);
         }
 
         private static void ResumeRepaint(Control control)
         {
-            SendMessage(control.Handle, (uint)WinMessage.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
+            SendMessage(control.Handle, (uint)WndMsg.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
         }
 
         private class SuspendResumePaint : IDisposable

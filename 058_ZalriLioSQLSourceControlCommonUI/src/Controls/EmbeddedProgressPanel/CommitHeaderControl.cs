@@ -194,7 +194,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 			this.m_TaskStatePicture = new System.Windows.Forms.PictureBox();
 			this.m_Header = new System.Windows.Forms.Label();
 			this.m_Description = new System.Windows.Forms.Label();
-			this.m_SupportLink = new ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel.LinkLabelWithAnchorSupport();
+			this.m_SupportLink = new ZalriLio.SQLSourceControl.CommonUI.Controls.LinkLabelWithAnchorSupport();
 			this.errorDetailsLabel = new System.Windows.Forms.LinkLabel();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.m_TaskStatePicture)).BeginInit();

@@ -34,7 +34,7 @@ partial class PushToCreateUpstreamNotificationControl
     {
             this.flowLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.m_Icon = new System.Windows.Forms.PictureBox();
-            this.m_MessageLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications.LinkLabelWithAnchorSupport();
+            this.m_MessageLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.LinkLabelWithAnchorSupport();
             this.m_PushButton = new ZalriLio.Honeycomb.Winforms.HoneycombButton();
             this.flowLayoutPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.m_Icon)).BeginInit();
