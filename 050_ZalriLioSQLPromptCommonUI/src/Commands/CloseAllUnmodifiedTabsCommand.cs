@@ -27,7 +27,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
 		}
 		public override CommandStatus Status
 		{
-			get { return Documents.Any(IsSaved) ? CommandStatus.Enabled : CommandStatus.VsCommandDisabled; }
+			get { return Documents.Any(IsSaved) ? CommandStatus.SupportedAndEnabled : CommandStatus.VsCommandDisabled; }
 		}
 
 		public CloseAllUnmodifiedTabsCommand(IDteAddinServices services)

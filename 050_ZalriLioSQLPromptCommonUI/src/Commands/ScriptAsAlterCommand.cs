@@ -64,7 +64,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
                     // Enabled for any non-empty caret position, even when nothing alterable is
                     // under it. DoAction quietly handles that case.
                     if ( !editorWindow.CaretPosition.IsEmptyPosition )
-                        return CommandStatus.Enabled;
+                        return CommandStatus.SupportedAndEnabled;
                 }
 
                 return CommandStatus.Disabled;

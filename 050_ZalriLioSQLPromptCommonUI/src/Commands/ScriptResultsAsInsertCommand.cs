@@ -34,7 +34,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
             {
                 if (_scriptAsInsertController.CurrentSelectionIsValid())
                 {
-                    return CommandStatus.Enabled;
+                    return CommandStatus.SupportedAndEnabled;
                 }
 
                 // Hidden rather than Disabled, so the item disappears from the menu when the

@@ -50,7 +50,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
                     // Enabled for any non-empty caret position, even when no database object is
                     // under it. DoAction then does nothing.
                     if (!editorWindow.CaretPosition.IsEmptyPosition)
-                        return CommandStatus.Enabled;
+                        return CommandStatus.SupportedAndEnabled;
                 }
 
                 return CommandStatus.Disabled;

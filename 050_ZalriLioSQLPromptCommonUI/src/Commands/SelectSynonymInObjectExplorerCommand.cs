@@ -51,7 +51,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
                     // Enabled on any non-empty caret position. Whether something is selectable is
                     // only checked in DoAction.
                     if (!editorWindow.CaretPosition.IsEmptyPosition)
-                        return CommandStatus.Enabled;
+                        return CommandStatus.SupportedAndEnabled;
                 }
 
                 return CommandStatus.Disabled;

@@ -48,7 +48,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
             {
                 // Enabled even with no editor open, so getCurrentQueryText must cope with that
                 // case.
-                return CommandStatus.Enabled;
+                return CommandStatus.SupportedAndEnabled;
             }
         }
     }

@@ -48,6 +48,11 @@ namespace ZalriLio.SqlPrompt.Metadata.Commands
             DoAction();
         }
 
-        protected abstract void DoAction();
+        /// <summary>
+        /// Does nothing unless overridden, so a menu heading that can't be clicked needs no action.
+        /// </summary>
+        protected virtual void DoAction()
+        {
+        }
     }
 }

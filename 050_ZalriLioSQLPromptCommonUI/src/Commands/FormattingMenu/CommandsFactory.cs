@@ -17,7 +17,7 @@ internal sealed class CommandsFactory
         // Styles are split into private, shared and embedded groups, and the menu always lists
         // them in that order.
         var styleGrouping = new StylesGrouper().Group(styles);
-        var headingFormatter = new HeadingsDisplayFormatter(headingFillCharacter: '─', 5);
+        var headingFormatter = new HeadingsDisplayFormatter(paddingCharacter: '─', 5);
         var (privateHeading, sharedHeading, embeddedHeading) = 
             headingFormatter.GetHeadings("Your Styles", "Shared Styles", "Zalrilio Styles");
 

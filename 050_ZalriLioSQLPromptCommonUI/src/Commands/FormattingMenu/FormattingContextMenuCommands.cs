@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ZalriLio.SqlPrompt.Metadata.Commands;
-using ZalriLio.SQLPrompt.CommonUI.Commands.FormattingMenu.Logging;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
 using Format.Engine.Styles;
 using Format.Engine.Styles.Loading;

@@ -20,6 +20,7 @@ using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SqlPrompt.Core.Interop;
 using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ICandidate = ZalriLio.SqlPrompt.Metadata.CandidateInterfaces.ICandidate;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Options.UI;
 using ZalriLio.SqlPrompt.Shell.Api;

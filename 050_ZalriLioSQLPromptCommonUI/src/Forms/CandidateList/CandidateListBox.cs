@@ -13,6 +13,7 @@ using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Engine.Snippets;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ICandidate = ZalriLio.SqlPrompt.Metadata.CandidateInterfaces.ICandidate;
 using ZalriLio.SqlPrompt.Metadata.Format;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Options;

@@ -12,6 +12,7 @@ using ZalriLio.SqlPrompt.Engine.AutoCasing;
 using ZalriLio.SqlPrompt.Engine.Snippets.Candidates;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ICandidate = ZalriLio.SqlPrompt.Metadata.CandidateInterfaces.ICandidate;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Options.UI;
 

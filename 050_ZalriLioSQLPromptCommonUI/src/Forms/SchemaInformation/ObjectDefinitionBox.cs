@@ -31,6 +31,7 @@ using ZalriLio.SqlPrompt.Engine.ColumnDependencies;
 using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ICandidate = ZalriLio.SqlPrompt.Metadata.CandidateInterfaces.ICandidate;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Utils;
 using ZalriLio.SqlPrompt.Options.UI;
