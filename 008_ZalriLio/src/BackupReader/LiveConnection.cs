@@ -36,7 +36,7 @@ namespace ZalriLio.BackupReader
 
 			// SQLVersion values are compared by order, so any version from SQL2008RTM upward is
 			// accepted.
-			if (version < SQLVersion.SQL2008RTM)
+			if (version < SQLVersion.SqlServer2008)
 				throw new ArgumentException("The minimum version of SQL Server required for LiveDB Reading is SQL Server 2008");
 
 			m_Conn = conn;

@@ -15,7 +15,18 @@ namespace ZalriLio.BackupReader
 
 			// Scans every type in this assembly that implements ILogger and creates one instance
 			// of each, so each such type needs a public parameterless constructor.
-			foreach (Type type in Assembly.GetExecutingAssembly().GetTypes())
+			Type[] types;
+			try
+			{
+				types = Assembly.GetExecutingAssembly().GetTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				// The assembly now also holds WPF types, which do not load where WPF is missing
+				// (Mono); the loggers are among the types that do load.
+				types = Array.FindAll(e.Types, t => t != null);
+			}
+			foreach (Type type in types)
 			{
 				if ((type.GetInterface("ZalriLio.BackupReader.Loggers.ILogger") != null))
 				{

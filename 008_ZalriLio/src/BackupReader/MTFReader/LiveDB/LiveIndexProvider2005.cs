@@ -18,7 +18,7 @@ namespace ZalriLio.BackupReader.MTFReader.LiveDB
 				throw new ArgumentNullException("conn");
 
 			// Accepts SQL Server 2005 only, although the message names it as a minimum.
-			if ((int)version < SQLVersions.SQL2005 || (int)version > SQLVersions.SQL2005)
+			if ((int)version < (int)SQLVersion.SqlServer2005 || (int)version > (int)SQLVersion.SqlServer2005)
 				throw new ArgumentException("The minimum version of SQL Server required for LiveDB Reading is SQL Server 2005");
 		}
 

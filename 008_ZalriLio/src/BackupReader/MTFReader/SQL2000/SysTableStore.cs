@@ -47,7 +47,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
             //Populate the sysindexes table - no way to get schema from the db, so use the hardcoded one
             MTFReader.HobtSchema sysIndsSchema = new SysIndexesSchema( SysIndexesSchema.GetFirstIAM( pageProvider ) );
             // Object 2 is read as sysindexes, using the schema built above.
-            PopulateTableFromBackupTable( "sysindexes", sysIndsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, (uint) 2 ), new TableSchema( sysIndsSchema ) ) );
+            PopulateTableFromBackupTable( "sysindexes", sysIndsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, (uint) 2 ), new TableSchema( sysIndsSchema ), null ) );
             tracker.SetStatus( ++step * 50 / TABLES_TO_POPULATE );
 
             CreateIndex( "sysindexes", "id" );
@@ -55,7 +55,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
 
             //Populate the syscolumns table - again using the hardcoded schema
             MTFReader.HobtSchema sysColsSchema = new SysColumnsSchema( this.GetFirstIAM( 3 ) );
-            PopulateTableFromBackupTable( "syscolumns", sysColsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, (uint) 3 ), new TableSchema( sysColsSchema ) ) );
+            PopulateTableFromBackupTable( "syscolumns", sysColsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, (uint) 3 ), new TableSchema( sysColsSchema ), null ) );
             tracker.SetStatus( ++step * 50 / TABLES_TO_POPULATE );
 
             CreateIndex( "syscolumns", "id" );
@@ -66,7 +66,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
             m_Bootstrapped = true;
 
             TableSchema sysObjsSchema = schemaProvider.GetTableSchema( 1 );
-            PopulateTableFromBackupTable( "sysobjects", sysObjsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, 1 ), sysObjsSchema ) );
+            PopulateTableFromBackupTable( "sysobjects", sysObjsSchema.Columns, rowProvider.GetTableRowsFromIAM( new AllocUnitID( 1, 1 ), sysObjsSchema, null ) );
             tracker.SetStatus( ++step * 50 / TABLES_TO_POPULATE );
 
             CreateIndex( "sysobjects", "id" );
@@ -121,7 +121,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
         {
             using ( IDbCommand cmd = m_DataStore.CreateCommand() )
             {
-                cmd.CommandText = "CREATE TABLE " + BackupReaderInterfaces.BackupReaderConstants.DatabasePropertiesTableName + "(CollationID int, FullTextEnabled boolean)";
+                cmd.CommandText = "CREATE TABLE " + Shared.SQL.BackupReaderInterfaces.BackupReaderConstants.DatabasePropertiesTableName + "(CollationID int, FullTextEnabled boolean)";
                 cmd.ExecuteNonQuery();
             }
 
@@ -138,7 +138,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
 
             using ( IDbCommand cmd = m_DataStore.CreateCommand() )
             {
-                cmd.CommandText = "INSERT INTO " + BackupReaderInterfaces.BackupReaderConstants.DatabasePropertiesTableName + " VALUES(@collationID,@fullTextEnabled)";
+                cmd.CommandText = "INSERT INTO " + Shared.SQL.BackupReaderInterfaces.BackupReaderConstants.DatabasePropertiesTableName + " VALUES(@collationID,@fullTextEnabled)";
                 AddParamWithValue( cmd, "@collationID", pageProvider.DefaultCollationID );
                 AddParamWithValue( cmd, "@fullTextEnabled", fullTextEnabled );
                 cmd.ExecuteNonQuery();
@@ -149,7 +149,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2000
         {
             uint objID = schemaProvider.GetObjectID ( null, name );
             TableSchema tblSchema = schemaProvider.GetTableSchema ( objID );
-            PopulateTableFromBackupTable ( name, tblSchema.Columns, rowProvider.GetTableRowsFromIAM ( new AllocUnitID ( 1, objID ), tblSchema ) );
+            PopulateTableFromBackupTable ( name, tblSchema.Columns, rowProvider.GetTableRowsFromIAM ( new AllocUnitID ( 1, objID ), tblSchema, null ) );
         }
 
         int maxIndexID = 0;
