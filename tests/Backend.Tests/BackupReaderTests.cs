@@ -59,5 +59,23 @@ namespace Backend.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void SqlVariantValuesDecodeFromTheirStoredBytes()
+        {
+            // base type, version, the type's properties, then the value as SQL Server stores it
+            Assert.Equal(42, new SqlVariant(new byte[] { 56, 1, 42, 0, 0, 0 }, 0, 0).NativeObject);
+            var nvarchar = new byte[] { 231, 1, 10, 0, 0x08, 0xD0, 0, 0, (byte)'h', 0, (byte)'i', 0 };
+            Assert.Equal("hi", new SqlVariant(nvarchar, 0, 0).NativeObject);
+            // decimal(5,2): a sign byte, then 12345 little-endian
+            Assert.Equal(123.45m, new SqlVariant(new byte[] { 106, 1, 5, 2, 1, 0x39, 0x30, 0, 0 }, 0, 0).NativeObject);
+            // datetime: 1/300 s since midnight, then days since 1900-01-01
+            var datetime = new byte[10];
+            datetime[0] = 61;
+            datetime[1] = 1;
+            BitConverter.GetBytes(12 * 3600 * 300).CopyTo(datetime, 2);
+            BitConverter.GetBytes(36524).CopyTo(datetime, 6);
+            Assert.Equal(new DateTime(2000, 1, 1, 12, 0, 0), new SqlVariant(datetime, 0, 0).NativeObject);
+        }
     }
 }
