@@ -19,7 +19,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Commands
         ExecuteToCursor = 8,
         RenameScriptedObject = 9,
         CloseAllUnmodifiedTabs = 10,
-        ScriptObject = 11,
+        ScriptAsAlter = 11,
         ScriptResultsAsInsert = 12,
         CopyAsInClause = 13,
         OpenInExcel = 14,
