@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.Vcs.Common.Generic.Hooks;
@@ -21,6 +22,8 @@ namespace ZalriLio.Vcs.Common.Generic
         public IGenericHooksConfigFile HooksConfigFile { get; }
 
         public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
+
+        public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);
 
         /// <summary>
         /// The folder is on this machine: there is no server connection to hold or release.

@@ -7,7 +7,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs
     /// A location in source control (a working folder, a repository URL) that a database's
     /// scripts are linked to; gives the operations of the server it lives on.
     /// </summary>
-    public interface ISrcCLocation : ISOCCompareLocation
+    public interface ISrcCLocation : ISOCCompareLocation, IVisitableSrcCLocation
     {
         IRemoteVcsOperations GetRemoteVcsOperations();
     }
