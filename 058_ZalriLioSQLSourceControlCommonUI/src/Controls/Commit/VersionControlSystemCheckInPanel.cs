@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.Engine.Diff.Interfaces;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiArtwork;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
+using ZalriLio.Shared.Controls.Utils;
 
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit

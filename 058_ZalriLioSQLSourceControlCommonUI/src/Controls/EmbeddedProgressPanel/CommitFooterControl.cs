@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.Shared.Controls.UI;
 using ZalriLio.SQLSourceControl.Engine.Utils;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.Shared.Controls.Utils;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 {
