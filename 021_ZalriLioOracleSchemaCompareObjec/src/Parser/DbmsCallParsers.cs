@@ -36,8 +36,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser.DBMS
                     int position = 0;
                     while (!c.AcceptPunct(SqlTokenType.RPAREN))
                     {
-                        string name = c.Peek(1).Type == SqlTokenType.ASSOCATION ? c.Next().Word : (position < positionalNames.Length ? positionalNames[position] : position.ToString(CultureInfo.InvariantCulture));
-                        c.AcceptPunct(SqlTokenType.ASSOCATION);
+                        // "=>" comes from the lexer as '=' and '>'.
+                        bool named = c.Peek(1).Type == SqlTokenType.ASSOCATION || (c.Peek(1).Type == SqlTokenType.EQ && c.Peek(2).Type == SqlTokenType.GT);
+                        string name = named ? c.Next().Word : (position < positionalNames.Length ? positionalNames[position] : position.ToString(CultureInfo.InvariantCulture));
+                        if (named && !c.AcceptPunct(SqlTokenType.ASSOCATION))
+                        {
+                            c.Next();
+                            c.Next();
+                        }
                         int start = c.Position;
                         int depth = 0;
                         while (!c.AtEnd && !(depth == 0 && (c.IsPunct(SqlTokenType.COMMA) || c.IsPunct(SqlTokenType.RPAREN))))
@@ -256,8 +262,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser.DBMS
             return job;
         }
 
-        /// <summary>DBMS_SCHEDULER.LOGGING_FULL gives "FULL", the JobLoggingLevel name.</summary>
-        private static string LastWord(string value) => value?.Substring(value.LastIndexOfAny(new[] { '.', '_' }) + 1);
+        /// <summary>
+        /// DBMS_SCHEDULER.LOGGING_FULL gives "LOGGING_FULL", the JobLoggingLevel name; a sum of
+        /// constants (JOB_FAILED + JOB_BROKEN) gives the names a comma-separated enum parse reads.
+        /// </summary>
+        private static string LastWord(string value) =>
+            value == null ? null : string.Join(", ", value.Split('+').Select(v => v.Trim().Substring(v.Trim().LastIndexOf('.') + 1)));
     }
 
     /// <summary>DBMS_AQADM.CREATE_QUEUE_TABLE and CREATE_QUEUE calls.</summary>

@@ -231,10 +231,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             public bool IdentityDefaultOnNull { get; set; }
             public ISequenceOptions IdentitySequence { get; set; }
             public bool Invisible { get; set; }
-            public string EvaluateUsing => null;
+            public string EvaluateUsing { get; set; }
             public bool DefaultOnNull { get; set; }
-            public string UnusableBeginningWith => null;
-            public string UnusableBefore => null;
+            public string UnusableBeginningWith { get; set; }
+            public string UnusableBefore { get; set; }
             public bool Encrypt { get; set; }
             public string EncryptAlgorithm { get; set; }
             public string IntegrityAlgorithm { get; set; }

@@ -192,7 +192,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                     throw c.Error("a materialized view clause");
             }
             int queryStart = c.Position;
-            mv.Query = c.Text(queryStart, ScanQuery(c, mv.ReferencedTables));
+            int queryEnd = ScanQuery(c, mv.ReferencedTables);
+            mv.Query = c.Text(queryStart, queryEnd);
+            if (mv.Columns.Count == 0)
+                mv.Columns.AddRange(SelectListNames(c, queryStart, queryEnd));
             c.ExpectEnd();
             foreach (var s in statements.Skip(1))
             {

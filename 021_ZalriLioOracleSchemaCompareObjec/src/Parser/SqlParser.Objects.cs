@@ -53,7 +53,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             synonym.Name = c.ReadName();
             c.Expect("FOR");
             synonym.Target = c.ReadName();
-            if (c.AcceptPunct(SqlTokenType.SNAIL))
+            // The lexer has no kind for '@': it comes as an unknown character.
+            if (c.Peek().Type == SqlTokenType.UNKNOWN && c.Peek().Text == "@" && c.Next() != null)
             {
                 int start = c.Position;
                 c.ReadDottedName();

@@ -113,10 +113,35 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             }
             if (c.Accept("BEQUEATH"))
                 view.Bequeath = c.Next().Word;
+            if (c.Accept("OF"))
+            {
+                var type = c.ReadName();
+                view.TypeOwner = type.Schema;
+                view.TypeName = type.Name;
+                if (c.Accept("UNDER"))
+                    view.SuperView = c.ReadName().Name;
+                if (c.Accept("WITH", "OBJECT"))
+                {
+                    c.AcceptAny("IDENTIFIER", "ID", "OID");
+                    if (!c.AcceptPunct(SqlTokenType.LPAREN))
+                        view.ObjectIdentifier.Add(c.Span(c.Position, c.Position + (c.Accept("DEFAULT") ? 1 : 0)));
+                    else
+                    {
+                        do
+                        {
+                            int start = c.Position;
+                            c.ReadIdentifier();
+                            view.ObjectIdentifier.Add(c.Span(start, c.Position));
+                        } while (c.AcceptPunct(SqlTokenType.COMMA));
+                        c.ExpectPunct(SqlTokenType.RPAREN);
+                    }
+                }
+            }
             c.Expect("AS");
             int queryStart = c.Position;
             int queryEnd = ScanQuery(c, view.ReferencedTables);
-            view.Query = c.Text(queryStart, queryEnd);
+            // The restriction stays in the query text, as the catalog's view text has it; only its
+            // constraint name is left for the restriction.
             if (c.Accept("WITH"))
             {
                 view.HasRestriction = true;
@@ -130,9 +155,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                     c.Expect("CHECK");
                     c.Expect("OPTION");
                 }
+                queryEnd = c.Position;
                 if (c.Accept("CONSTRAINT"))
                     view.RestrictionConstraint = c.ReadIdentifier();
             }
+            view.Query = c.Text(queryStart, queryEnd);
+            if (view.Columns.Count == 0 && view.TypeName == null)
+                view.Columns.AddRange(SelectListNames(c, queryStart, queryEnd).Select(n => (IViewColumn)new ViewColumn { Name = n }));
             c.ExpectEnd();
 
             foreach (var s in statements.Skip(1))
@@ -237,6 +266,45 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                 queryEnd = c.Position;
             }
             return queryEnd;
+        }
+
+        /// <summary>
+        /// The column names a query gives (its select list: each item's alias, or the column a
+        /// plain column reference names, or the expression's text), as Oracle names a view's
+        /// columns when the statement lists none.
+        /// </summary>
+        private static List<string> SelectListNames(Cursor c, int queryStart, int queryEnd)
+        {
+            var names = new List<string>();
+            var tokens = c.Tokens(queryStart, queryEnd);
+            int depth = 0, i = 0;
+            for (; i < tokens.Count && !(depth == 0 && tokens[i].Is("SELECT")); i++)
+                depth += tokens[i].Type == SqlTokenType.LPAREN ? 1 : tokens[i].Type == SqlTokenType.RPAREN ? -1 : 0;
+            if (i == tokens.Count)
+                return names;
+            i++;
+            if (i < tokens.Count && tokens[i].IsAny("DISTINCT", "UNIQUE", "ALL"))
+                i++;
+            int itemStart = i;
+            for (depth = 0; i <= tokens.Count; i++)
+            {
+                bool end = i == tokens.Count || (depth == 0 && tokens[i].Is("FROM"));
+                if (end || (depth == 0 && tokens[i].Type == SqlTokenType.COMMA))
+                {
+                    var item = tokens.GetRange(itemStart, i - itemStart);
+                    var last = item.LastOrDefault();
+                    if (last != null)
+                        names.Add(last.IsWord && (item.Count == 1 || item[item.Count - 2].IsWord || item[item.Count - 2].Type == SqlTokenType.DOT || item[item.Count - 2].Type == SqlTokenType.RPAREN || item[item.Count - 2].Type == SqlTokenType.STRING)
+                            ? last.Word
+                            : c.Text(queryStart + itemStart, queryStart + i).ToUpperInvariant());
+                    if (end)
+                        break;
+                    itemStart = i + 1;
+                    continue;
+                }
+                depth += tokens[i].Type == SqlTokenType.LPAREN ? 1 : tokens[i].Type == SqlTokenType.RPAREN ? -1 : 0;
+            }
+            return names;
         }
 
         #region Statements
@@ -504,7 +572,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                 }
                 else if (c.Accept("GENERATED"))
                 {
-                    if (c.Accept("ALWAYS"))
+                    if (c.Accept("ALWAYS") || c.IsAny("AS"))
                         column.IdentityAlways = true;
                     else
                     {
@@ -533,14 +601,19 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                 {
                     column.Encrypt = true;
                     column.Salt = true;
-                    if (c.Accept("USING"))
-                        column.EncryptAlgorithm = c.Next().Text;
-                    if (c.Peek().Type == SqlTokenType.STRING)
-                        column.IntegrityAlgorithm = c.Next().Text;
+                    // Oracle's defaults, which the column scripter leaves out
+                    column.EncryptAlgorithm = c.Accept("USING") ? c.ReadString() : "AES192";
+                    column.IntegrityAlgorithm = c.Peek().Type == SqlTokenType.STRING ? c.ReadString() : "SHA-1";
                     if (c.Accept("NO", "SALT"))
                         column.Salt = false;
                     c.Accept("SALT");
                 }
+                else if (c.Accept("EVALUATE", "USING", "EDITION"))
+                    column.EvaluateUsing = c.ReadIdentifier();
+                else if (c.Accept("UNUSABLE", "BEFORE", "EDITION"))
+                    column.UnusableBefore = c.ReadIdentifier();
+                else if (c.Accept("UNUSABLE", "BEGINNING", "WITH", "EDITION"))
+                    column.UnusableBeginningWith = c.ReadIdentifier();
                 else if (c.Accept("NULL"))
                     column.Nullable = true;
                 else
@@ -840,6 +913,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
         private static void ParseAlterTable(Cursor c, CreateTableStatement table)
         {
             var name = c.ReadName();
+            if (name.Schema == null)
+                name = new ObjectName(table.Schema, name.Name);
             if (c.Accept("ADD"))
             {
                 bool parenthesized = c.AcceptPunct(SqlTokenType.LPAREN);
@@ -891,7 +966,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
         {
             var statements = new List<Cursor>();
             var current = new List<Tok>();
-            using (var lexer = new SimpleSqlLexer(sql))
+            using (var lexer = new SimpleSqlLexer(sql, SqlLexerOptions.SkipUnknownStrings))
             {
                 while (lexer.MoveNext())
                 {
@@ -921,7 +996,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
         {
             var blocks = new List<Cursor>();
             var current = new List<Tok>();
-            using (var lexer = new SimpleSqlLexer(sql))
+            using (var lexer = new SimpleSqlLexer(sql, SqlLexerOptions.SkipUnknownStrings))
             {
                 while (lexer.MoveNext())
                 {
