@@ -66,6 +66,20 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AlterAuthorizationGivesTheEntityClassNameAndNewOwner()
+        {
+            var onSchema = Parse<AlterAuthorization>("ALTER AUTHORIZATION ON SCHEMA::[s1] TO [u1]");
+            var onObject = Parse<AlterAuthorization>("ALTER AUTHORIZATION ON dbo.t1 TO SCHEMA OWNER");
+
+            Assert.Equal(AuthorizationEntityType.Schema, onSchema.EntityType);
+            Assert.Equal("s1", onSchema.EntityName.Object);
+            Assert.Equal("u1", onSchema.Principal);
+            Assert.Equal(AuthorizationEntityType.Object, onObject.EntityType);
+            Assert.Equal("[dbo].[t1]", onObject.EntityName.ToQuotedString());
+            Assert.Equal(AuthorizationPrincipalType.SchemaOwner, onObject.PrincipalType);
+        }
+
+        [Fact]
         public void AHexLiteralWithAnOddDigitCountReadsWithALeadingZero()
         {
             var constant = Parse<Constant>("SELECT 0xABC");

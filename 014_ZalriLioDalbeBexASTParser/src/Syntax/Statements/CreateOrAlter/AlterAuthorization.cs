@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 {
@@ -71,12 +73,56 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         }
 
         /// <summary>
+        /// The words of the statement where this parser keeps them as one Generic run: ON [class ::]
+        /// name TO principal | SCHEMA OWNER. Null for the AuthEntityType/AuthEntityName/AuthPrincipal form.
+        /// </summary>
+        private IList<Element> Words
+        {
+            get { return getFirstChild() != null && getFirstChild().Type == StructureParserTokenTypes.Generic ? getFirstChild().GetChildren() : null; }
+        }
+
+        private int WordIndex(int type)
+        {
+            for (int i = 0; i < Words.Count; i++)
+                if (Words[i].Type == type) return i;
+            return -1;
+        }
+
+        /// <summary>The words after TO; none when TO is missing.</summary>
+        private IList<Element> PrincipalWords
+        {
+            get { return WordIndex(StructureParserTokenTypes.TO) < 0 ? new List<Element>() : Words.Skip(WordIndex(StructureParserTokenTypes.TO) + 1).ToList(); }
+        }
+
+        private static readonly Dictionary<string, AuthorizationEntityType> s_EntityClasses = new Dictionary<string, AuthorizationEntityType>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "OBJECT", AuthorizationEntityType.Object }, { "TYPE", AuthorizationEntityType.Type },
+            { "XML SCHEMA COLLECTION", AuthorizationEntityType.XmlSchemaCollection }, { "FULLTEXT CATALOG", AuthorizationEntityType.FulltextCatalog },
+            { "SCHEMA", AuthorizationEntityType.Schema }, { "ASSEMBLY", AuthorizationEntityType.Assembly }, { "ROLE", AuthorizationEntityType.Role },
+            { "SERVER ROLE", AuthorizationEntityType.ServerRole }, { "MESSAGE TYPE", AuthorizationEntityType.MessageType },
+            { "CONTRACT", AuthorizationEntityType.Contract }, { "SERVICE", AuthorizationEntityType.Service },
+            { "REMOTE SERVICE BINDING", AuthorizationEntityType.RemoteServiceBinding }, { "ROUTE", AuthorizationEntityType.Route },
+            { "ASYMMETRIC KEY", AuthorizationEntityType.AsymmetricKey }, { "SYMMETRIC KEY", AuthorizationEntityType.SymmetricKey },
+            { "ENDPOINT", AuthorizationEntityType.Endpoint }, { "CERTIFICATE", AuthorizationEntityType.Certificate },
+            { "DATABASE", AuthorizationEntityType.Database }, { "SEARCH PROPERTY LIST", AuthorizationEntityType.SearchPropertyList }
+        };
+
+        /// <summary>
         /// Gets the type of entity on which the authorization is acting
         /// </summary>
         public AuthorizationEntityType EntityType
         {
             get
             {
+                if (Words != null)
+                {
+                    // No class:: means OBJECT.
+                    int classEnd = WordIndex(StructureParserTokenTypes.COLCOL);
+                    if (classEnd < 0) return AuthorizationEntityType.Object;
+                    AuthorizationEntityType found;
+                    string entityClass = string.Join(" ", Words.Skip(1).Take(classEnd - 1).Select(w => w.getText()));
+                    return s_EntityClasses.TryGetValue(entityClass, out found) ? found : AuthorizationEntityType.Unknown;
+                }
                 // Assumes CheckStructure's shape; with no first child this call throws rather than
                 // returning NotSpecified.
                 antlr.collections.AST entityType = getFirstChild().getFirstChild();
@@ -132,7 +178,25 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets the name of the entity on which the authorization is acting
         /// </summary>
-        public Name EntityName { get { return getFirstChild().getNextSibling().getFirstChild() as Name; } }
+        public Name EntityName
+        {
+            get
+            {
+                if (Words == null) return getFirstChild().getNextSibling().getFirstChild() as Name;
+                // The name's words lie between ON or :: and TO; a Name is made of copies of them.
+                int start = Math.Max(WordIndex(StructureParserTokenTypes.COLCOL), WordIndex(StructureParserTokenTypes.ON)) + 1;
+                int end = WordIndex(StructureParserTokenTypes.TO) < 0 ? Words.Count : WordIndex(StructureParserTokenTypes.TO);
+                if (end <= start) return null;
+                var name = new Name();
+                foreach (Element word in Words.Skip(start).Take(end - start))
+                {
+                    var part = new Element();
+                    part.initialize(word);
+                    name.addChild(part);
+                }
+                return name;
+            }
+        }
 
         /// <summary>
         /// Gets the type of principal to which to transfer ownership
@@ -141,6 +205,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         {
             get
             {
+                if (Words != null)
+                {
+                    if (PrincipalWords.Count == 2 && PrincipalWords[0].Type == StructureParserTokenTypes.SCHEMA) return AuthorizationPrincipalType.SchemaOwner;
+                    return PrincipalWords.Count == 1 ? AuthorizationPrincipalType.Identifier : AuthorizationPrincipalType.Unknown;
+                }
                 // The principal node is the third child of the statement; an empty principal node
                 // gives Unknown, which CheckStructure rejects.
                 antlr.collections.AST principal = getFirstChild().getNextSibling().getNextSibling().getFirstChild();
@@ -174,6 +243,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             // identifier, so null does not tell the two cases apart.
             get
             {
+                if (Words != null)
+                    return PrincipalType == AuthorizationPrincipalType.Identifier ? Name.RemoveQuotesFromIdentifier(PrincipalWords[0].getText()) : null;
                 antlr.collections.AST principal = getFirstChild().getNextSibling().getNextSibling().getFirstChild();
                 if (principal == null)
                     return null;
