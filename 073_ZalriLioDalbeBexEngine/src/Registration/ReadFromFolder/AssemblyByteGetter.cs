@@ -24,13 +24,13 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder
                 .Select(expression => expression.Root)
                 .OfType<Constant>())
             {
-                if (constant.ConstantType == ConstantType.Binary)
+                if (constant.ConstantType == ConstantType.HexLiteral)
                 {
                     assemblyBytes = constant.HexLiteralToByteArray();
                     break;
                 }
 
-                if (((constant.ConstantType & ConstantType.AnyString)!=0))
+                if (((constant.ConstantType & ConstantType.StringValue)!=0))
                 {
                     // filename or folder
                     FileInfo fileInfo = new FileInfo(constant.StringValue);

@@ -73,7 +73,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 {
                     if ((param.ParameterName == null && index == 0) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@tabname")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             tabname = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             tabname = param.IdentifierValue;
@@ -81,7 +81,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 1) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@action")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             action = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             action = param.IdentifierValue;
@@ -89,7 +89,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 2) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@ftcat")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             ftcat = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             ftcat = param.IdentifierValue;
@@ -97,7 +97,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 3) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@keyname")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             keyName = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             keyName = param.IdentifierValue;
@@ -188,7 +188,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 {
                     if ((param.ParameterName == null && index == 0) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@tabname")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             tabname = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             tabname = param.IdentifierValue;
@@ -196,7 +196,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 1) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@colname")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             colname = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             colname = param.IdentifierValue;
@@ -204,7 +204,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 2) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@action")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             action = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             action = param.IdentifierValue;
@@ -212,9 +212,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 3) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@language")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.NumericType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.DecimalValue) != 0)
                             languageLCID = param.ConstantValue.IntValue;
-                        else if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        else if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             languageLCID = Utils.GetLanguageLCID(param.ConstantValue.StringValue);
                         else if (param.IdentifierValue != null)
                             languageLCID = Utils.GetLanguageLCID(param.IdentifierValue);
@@ -222,7 +222,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     if ((param.ParameterName == null && index == 4) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@type_colname")))
                     {
-                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringType) != 0)
+                        if (param.ConstantValue != null && (param.ConstantValue.ConstantType & ConstantType.StringValue) != 0)
                             typeColumn = param.ConstantValue.StringValue;
                         else if (param.IdentifierValue != null)
                             typeColumn = param.IdentifierValue;
@@ -452,9 +452,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             int iLanguage = -1;
             if (language != null)
             {
-                if ((language.ConstantType & ConstantType.NumericType) != 0)
+                if ((language.ConstantType & ConstantType.DecimalValue) != 0)
                     iLanguage = fulltextColumn.Language.IntValue;
-                else if ((language.ConstantType & ConstantType.StringType) != 0)
+                else if ((language.ConstantType & ConstantType.StringValue) != 0)
                     iLanguage = Utils.GetLanguageLCID(fulltextColumn.Language.StringValue);
 
                 if (iLanguage >= 0)

@@ -72,7 +72,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     // removed here and applied after conversion.
                     var unary = arg.Root as Unary;
                     bool isNegative = false;
-                    if (unary != null && unary.OperatorType == UnaryOperator.Minus)
+                    if (unary != null && unary.OperatorType == UnaryOperator.Negative)
                     {
                         isNegative = true;
                         constant = unary.AppliesTo[0] as Constant;
@@ -214,7 +214,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         /// </summary>
         private decimal GetConstantValueWithTypeChecks(Constant c, bool negate)
         {
-            Aver.True(((c.ConstantType & (ConstantType.Integer | ConstantType.HexLiteral)) != 0) || ((c.ConstantType & ConstantType.Float) != 0),
+            Aver.True(((c.ConstantType & (ConstantType.Integer | ConstantType.HexLiteral)) != 0) || ((c.ConstantType & ConstantType.Real) != 0),
                 "Partition function contains a {0} value, which is non-integer and non-real", c.ConstantType);
 
             if (negate)
@@ -232,7 +232,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         {
             // Float literals are truncated toward zero, e.g. 2.9 becomes 2 and, negated, -2,
             // matching an implicit conversion to an integer type.
-            bool isFloat = (c.ConstantType & ConstantType.Float) != 0;
+            bool isFloat = (c.ConstantType & ConstantType.Real) != 0;
             // fiddly, but Decimal.Parse can't deal with any exponent or other parts of
             // float literals so we need something more sophisticated
             decimal value = isFloat

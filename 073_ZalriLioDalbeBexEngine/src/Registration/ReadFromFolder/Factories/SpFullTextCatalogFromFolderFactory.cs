@@ -68,19 +68,19 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						case 0:
 							// Unlike the role factories, a string constant is checked before an
 							// identifier.
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								ftcat = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								ftcat = parameter.IdentifierValue;
 							break;
 						case 1:
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								action = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								action = parameter.IdentifierValue;
 							break;
 						case 2:
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								path = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								path = parameter.IdentifierValue;
@@ -93,19 +93,19 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 					switch (parameterName.ToLower())
 					{
 						case "@ftcat":
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								ftcat = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								ftcat = parameter.IdentifierValue;
 							break;
 						case "@action":
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								action = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								action = parameter.IdentifierValue;
 							break;
 						case "@path":
-							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & (ConstantType.stringConst | ConstantType.nString)) != 0))
+							if (parameter.ConstantValue != null && ((((ConstantType) parameter.ConstantValue.ConstantType) & ConstantType.StringValue) != 0))
 								path = parameter.ConstantValue.StringValue;
 							else if (parameter.IdentifierValue != null)
 								path = parameter.IdentifierValue;
