@@ -20,6 +20,8 @@ namespace ZalriLio.Honeycomb.Winforms
     public class HoneycombButton : Button
     {
         private HoneycombButtonStyle m_ButtonStyle;
+        private Image m_Image;
+        private Color? m_ImageColor;
 
         public HoneycombButton()
         {
@@ -36,6 +38,34 @@ namespace ZalriLio.Honeycomb.Winforms
                 m_ButtonStyle = value;
                 ApplyStyle();
             }
+        }
+
+        /// <summary>The icon as given; it is shown in ImageColor when that is set.</summary>
+        public new Image Image
+        {
+            get { return m_Image; }
+            set
+            {
+                m_Image = value;
+                ApplyImageColor();
+            }
+        }
+
+        /// <summary>The colour a one-colour icon is drawn in; null shows the icon as it is.</summary>
+        [DefaultValue(null)]
+        public Color? ImageColor
+        {
+            get { return m_ImageColor; }
+            set
+            {
+                m_ImageColor = value;
+                ApplyImageColor();
+            }
+        }
+
+        private void ApplyImageColor()
+        {
+            base.Image = m_Image != null && m_ImageColor.HasValue ? RecolourImage.CreateImage(m_Image, m_ImageColor.Value) : m_Image;
         }
 
         private void ApplyStyle()
