@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using DevExpress.Data;
+using DevExpress.XtraGrid.Views.Grid;
 using ZalriLio.Honeycomb.Winforms.Drawing;
 using WpfBrush = System.Windows.Media.Brush;
 using WpfColor = System.Windows.Media.Color;
@@ -46,6 +48,55 @@ namespace ZalriLio.SqlServer.SharedGUI.Colors
         public static Brush CreateHatchBrush(Color fill, Color mask)
         {
             return new HatchBrush(HatchStyle.WideUpwardDiagonal, fill, mask);
+        }
+
+        /// <summary>
+        /// Gives a DevExpress grid the flat Honeycomb look: white headers with grey text, light
+        /// grid lines and a pale blue selection. A grid that draws its own images passes false,
+        /// which drops the grid's default images.
+        /// </summary>
+        public static void ReskinDevexpressGrid(GridView view, bool useDefaultImages)
+        {
+            view.Appearance.HeaderPanel.BackColor = HoneycombColors.White;
+            view.Appearance.HeaderPanel.ForeColor = HoneycombColors.Gray6;
+            view.Appearance.HeaderPanel.Font = NormalFont;
+            view.Appearance.Row.Font = NormalFont;
+            view.Appearance.HorzLine.BackColor = GridLineColor;
+            view.Appearance.VertLine.BackColor = GridLineColor;
+            view.Appearance.FocusedRow.BackColor = HoneycombColors.Blue1;
+            view.Appearance.FocusedRow.ForeColor = HoneycombColors.Black;
+            view.Appearance.SelectedRow.BackColor = HoneycombColors.Blue1;
+            view.Appearance.SelectedRow.ForeColor = HoneycombColors.Black;
+            view.Appearance.HideSelectionRow.BackColor = HoneycombColors.Blue1;
+            view.Appearance.HideSelectionRow.ForeColor = HoneycombColors.Black;
+            if (!useDefaultImages)
+                view.Images = null;
+        }
+
+        /// <summary>
+        /// Draws a column header flat: white, its caption, a 2 pixel grey line along the bottom and,
+        /// for a sorted column, a small triangle at the right pointing up (ascending) or down.
+        /// </summary>
+        public static void DrawHoneycombHeaderSort(object sender, ColumnHeaderCustomDrawEventArgs e)
+        {
+            e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+            e.Appearance.DrawString(e.Cache, e.Info.Caption, e.Info.CaptionRect.IsEmpty ? e.Bounds : e.Info.CaptionRect);
+
+            using (var pen = new Pen(HoneycombColors.Gray3, 2))
+                e.Graphics.DrawLine(pen, e.Bounds.Left, e.Bounds.Bottom - 1, e.Bounds.Right, e.Bounds.Bottom - 1);
+
+            var sortOrder = e.Column?.SortOrder ?? ColumnSortOrder.None;
+            if (sortOrder != ColumnSortOrder.None)
+            {
+                var x = e.Bounds.Right - 12;
+                var y = e.Bounds.Top + e.Bounds.Height / 2;
+                var glyph = sortOrder == ColumnSortOrder.Ascending
+                    ? new[] { new Point(x, y + 2), new Point(x + 8, y + 2), new Point(x + 4, y - 2) }
+                    : new[] { new Point(x, y - 2), new Point(x + 8, y - 2), new Point(x + 4, y + 2) };
+                using (var brush = new SolidBrush(HoneycombColors.Gray5))
+                    e.Graphics.FillPolygon(brush, glyph);
+            }
+            e.Handled = true;
         }
 
         /// <summary>The same colour as a WPF brush; brushes other than solid ones give transparent.</summary>
