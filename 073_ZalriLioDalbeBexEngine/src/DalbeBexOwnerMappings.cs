@@ -43,6 +43,17 @@ namespace ZalriLio.DalbeBex.Engine
 
         public Database Database2 { get; private set; }
 
+        private DatabaseMapper m_DB1Mapper;
+        private DatabaseMapper m_DB2Mapper;
+
+        /// <summary>
+        /// The copies of Database1 and Database2 with their schemas renamed as these mappings say;
+        /// each is made once, by its first MapDatabase.
+        /// </summary>
+        public DatabaseMapper DB1Mapper => m_DB1Mapper ?? (m_DB1Mapper = new DatabaseMapper(true));
+
+        public DatabaseMapper DB2Mapper => m_DB2Mapper ?? (m_DB2Mapper = new DatabaseMapper(false));
+
         /// <summary>
         /// True while every owner is paired only with the owner of the same name, so that no
         /// object has to be looked for under another owner.

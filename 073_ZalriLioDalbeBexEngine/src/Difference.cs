@@ -101,7 +101,16 @@ namespace ZalriLio.DalbeBex.Engine
 
         public ObjectType DatabaseObjectType => AnyObject.ObjectType;
 
-        public string Name => AnyObject.FullyQualifiedName;
+        private string m_Name;
+
+        /// <summary>
+        /// The full name of the object; a mapped copy is given the name of its mapped object.
+        /// </summary>
+        public string Name
+        {
+            get { return m_Name ?? AnyObject.FullyQualifiedName; }
+            internal set { m_Name = value; }
+        }
 
         public override string ToString()
         {

@@ -349,7 +349,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// An ordinary (b-tree or columnstore) index, or the index behind a primary key or unique
     /// constraint.
     /// </summary>
-    public sealed class RelationalIndex : Index
+    public sealed class RelationalIndex : Index, Model.ICompressionPartition
     {
         internal RelationalIndex(Table parent, string name, bool isSystemNamed, bool caseSensitive)
             : base(parent, name, isSystemNamed, caseSensitive)
@@ -418,6 +418,14 @@ namespace ZalriLio.DalbeBex.Engine
         /// The unique index a full-text index of the table or view is keyed on.
         /// </summary>
         public bool IsKeyIndexForFullTextIndex { get; internal set; }
+
+        /// <summary>
+        /// The DATA_COMPRESSION of each partition of the index, as for tables.
+        /// </summary>
+        public Model.DataCompressionPartitions DataCompressionPartitionsInternal { get; set; }
+
+        public IDictionary<int, DataCompression> DataCompressionPartitions =>
+            DataCompressionPartitionsInternal ?? (IDictionary<int, DataCompression>)Model.DataCompressionPartitions.DefaultDataCompression;
 
         /// <summary>
         /// The clustered index of a history table; it is dropped with its temporal table's system versioning.

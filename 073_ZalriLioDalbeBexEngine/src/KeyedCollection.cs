@@ -12,11 +12,19 @@ using ZalriLio.DalbeBex.Engine.Model;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
+    /// A keyed collection whose keys can be made again after its objects were renamed.
+    /// </summary>
+    internal interface IKeysRebuildable
+    {
+        void RebuildKeys();
+    }
+
+    /// <summary>
     /// A collection of objects that can also be looked up by key.
     /// </summary>
     [DebuggerDisplay("Count = {Count}")]
     [DebuggerTypeProxy(typeof (KeyedCollection<>.KeyedCollection_DebugView))]
-    public abstract class KeyedCollection<T> : IEnumerable<T>, IKeyedCollection<T>
+    public abstract class KeyedCollection<T> : IEnumerable<T>, IKeyedCollection<T>, IKeysRebuildable
     {
         private List<T> m_InnerList;
         protected Dictionary<string, T> m_KeyDictionary;
@@ -245,6 +253,17 @@ namespace ZalriLio.DalbeBex.Engine
         public bool ContainsKey(string key)
         {
             return m_KeyDictionary.ContainsKey(key);
+        }
+
+        /// <summary>
+        /// Keys each object again under its current name, after names or owners were changed.
+        /// </summary>
+        void IKeysRebuildable.RebuildKeys()
+        {
+            CheckIfFrozen();
+            m_KeyDictionary.Clear();
+            foreach (var value in m_InnerList)
+                m_KeyDictionary.Add(GetKey(value), value);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 		{
 			// Same trailing-backslash rule as the custom folder, so only files inside the data
 			// folder match, compared without regard to case.
-			string value = Path.GetFullPath(Path.Combine(m_ScriptFolder, m_ScriptDatabaseInformation.DBWriteToFileOptions.ObjectPrefixes[(int)ObjectType.Data])) + "\\";
+			string value = Path.GetFullPath(Path.Combine(m_ScriptFolder, m_ScriptDatabaseInformation.DBWriteToFileOptions.ObjectPrefixes[(int)ObjectType.TableData])) + "\\";
 			return file.StartsWith(value, StringComparison.OrdinalIgnoreCase);
 		}
 
@@ -85,7 +85,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 		{
 			// Written data file names are stored relative to the data folder and are joined to it
 			// here so they match full paths.
-			string path = Path.Combine(m_ScriptFolder, m_ScriptDatabaseInformation.DBWriteToFileOptions.ObjectPrefixes[(int)ObjectType.Data]);
+			string path = Path.Combine(m_ScriptFolder, m_ScriptDatabaseInformation.DBWriteToFileOptions.ObjectPrefixes[(int)ObjectType.TableData]);
 			IList<string> dataFileNames = (from file in m_ScriptDatabaseInformation.DataFilesWritten
 				select Path.Combine(path, file)).ToList();
 			// An explicit file list replaces the folder scan, but the same ignore rule still
