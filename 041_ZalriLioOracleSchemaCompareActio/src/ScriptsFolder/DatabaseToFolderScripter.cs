@@ -5,7 +5,7 @@ using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.Common.ObjectModel;
-using ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder.Parser;
+using Parser;
 using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
@@ -28,7 +28,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 		{
 			m_Database = database;
 			m_Folder = folder;
-			m_Options = Options.Default;
+			m_Options = ObjectModel.Options.Default;
 		}
 
 		public DatabaseToFolderScripter(ISchemaCompareDatabase database, string folder, ObjectModel.Options options)
@@ -70,7 +70,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 
 			// With RemoveSchemaDuringSynchronisation set, schema names are taken out of the
 			// written scripts; otherwise owners are mapped through the comparison's owner mapping.
-			var schemaMapper = options[Option.RemoveSchemaDuringSynchronisation] ?
+			var schemaMapper = options[Option.ExcludeTargetSchemaName] ?
 			    new SchemaRemovingObjectMapper(comparison.OwnerMapping)
 				: new DictionaryObjectMapper(comparison.OwnerMapping);
 

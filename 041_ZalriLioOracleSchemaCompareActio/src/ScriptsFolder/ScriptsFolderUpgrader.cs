@@ -1,9 +1,9 @@
 using System.IO;
 using ZalriLio.Oracle.Common;
-using ZalriLio.Shared.Utils.IO;
+using DirectoryUtils = ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO.DirectoryUtils;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
-using ZalriLio.Oracle.SchemaCompare.Actions.Parser;
+using Parser;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
 {
@@ -17,7 +17,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
         public static void Upgrade(string path)
         {
             var sfp = new ScriptsFolderPopulator(path, DatabaseVersion.ElevenG,
-                ScriptsFolderPopulator.GetSchemas(path));
+                ScriptsFolderPopulator.GetSchemas(path), null);
             sfp.Initialize();
             sfp.Populate();
             
