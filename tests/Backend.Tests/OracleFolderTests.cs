@@ -5,6 +5,7 @@ using Parser;
 using Xunit;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.Common.Datatypes;
+using ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation;
 using ZalriLio.Oracle.SchemaCompare.Parser;
@@ -13,7 +14,8 @@ namespace Backend.Tests
 {
     /// <summary>
     /// Issue 21, job 3: a scripts folder (HR with a table and a view) read into the model through
-    /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error.
+    /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error. Job 7: the
+    /// model read from a folder is scripted into a new folder by DatabaseToFolderScripter.
     /// </summary>
     public class OracleFolderTests : IDisposable
     {
@@ -68,6 +70,28 @@ namespace Backend.Tests
             Assert.Equal(ViewConstraintType.ReadOnly, view.SubQueryRestriction.ViewConstraintType);
             // The view's FROM clause made it depend on the table.
             Assert.Contains(database.Dependencies, d => d.Referencing.Name == "EMP_NAMES" && d.Referenced.Name == "EMP");
+        }
+
+        [Fact]
+        public void AFolderReadIntoTheModelIsScriptedToANewFolderAndReadAgain()
+        {
+            var populator = Populate("CREATE TABLE hr.emp (id NUMBER(10) NOT NULL, name VARCHAR2(30));");
+            populator.Populate();
+            var copy = m_Folder + "-copy";
+
+            try
+            {
+                new DatabaseToFolderScripter(populator.Database, copy).Script();
+
+                var again = new ScriptsFolderPopulator(copy, DatabaseVersion.TwelveC, ScriptsFolderPopulator.GetSchemas(copy), null);
+                again.Populate();
+                Assert.Equal(new[] { "ID", "NAME" }, again.Database.Tables["HR", "EMP"].Columns.Select(c => c.Name).ToArray());
+                Assert.Equal("Names only", again.Database.Views["HR", "EMP_NAMES"].Comment);
+            }
+            finally
+            {
+                if (Directory.Exists(copy)) Directory.Delete(copy, true);
+            }
         }
 
         [Fact]
