@@ -25,6 +25,12 @@ namespace ZalriLio.SqlPrompt.Metadata.UI
             RaisePropertyChanged(propertyName);
             return true;
         }
+
+        /// <summary>An empty property name tells WPF that every property may have changed.</summary>
+        public void RefreshAllBindings()
+        {
+            RaisePropertyChanged(string.Empty);
+        }
     }
 
     public class RelayCommand : ICommand
