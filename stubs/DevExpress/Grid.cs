@@ -60,7 +60,7 @@ namespace DevExpress.XtraGrid
             Grid.MouseHover += (s, e) => OnMouseHover(e);
             Grid.DoubleClick += (s, e) => OnDoubleClick(e);
             Grid.Click += (s, e) => OnClick(e);
-            Grid.KeyDown += (s, e) => OnKeyDown(e);
+            Grid.KeyDown += (s, e) => { ProcessGridKey?.Invoke(this, e); if (!e.Handled) OnKeyDown(e); };
             Grid.KeyUp += (s, e) => OnKeyUp(e);
             Grid.KeyPress += (s, e) => OnKeyPress(e);
             Grid.Paint += (s, e) => OnPaint(e);
@@ -89,7 +89,8 @@ namespace DevExpress.XtraGrid
         public BaseView FocusedView { get { return MainView; } set { } }
         public void RefreshDataSource() { mainView?.RefreshData(); }
         public BaseView GetViewAt(Point p) { return mainView; }
-        public bool ProcessGridKey(KeyEventArgs e) { OnKeyDown(e); return e.Handled; }
+        /// <summary>Raised for each key the grid gets, before it handles the key itself.</summary>
+        public event KeyEventHandler ProcessGridKey;
         public void BeginInit() { }
         public void EndInit() { if (mainView != null) mainView.RefreshData(); }
         public void BeginUpdate() { Grid.SuspendLayout(); }
