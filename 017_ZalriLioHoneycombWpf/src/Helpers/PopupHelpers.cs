@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using ZalriLio.Win32;
-using ZalriLio.Win32.Winuser;
+using static ZalriLio.Win32.Winuser;
 
 namespace ZalriLio.Honeycomb.Wpf.Helpers
 {

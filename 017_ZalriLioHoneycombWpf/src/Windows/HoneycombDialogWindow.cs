@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ZalriLio.Honeycomb.Wpf.Controls;
 using ZalriLio.Win32;
-using ZalriLio.Win32.Winuser;
+using static ZalriLio.Win32.Winuser;
 using ZalriLio.Win32.WindowChrome;
 
 namespace ZalriLio.Honeycomb.Wpf.Windows {
