@@ -86,6 +86,15 @@ namespace ZalriLio.DalbeBex.Engine
 
         public bool AppRole { get; internal set; }
 
+        /// <summary>The public role and the fixed database roles, which every database has.</summary>
+        public bool IsSystemObject => s_SystemRoles.Contains(Name, Utils.GetStringComparer(false));
+
+        private static readonly string[] s_SystemRoles =
+        {
+            "public", "db_owner", "db_accessadmin", "db_securityadmin", "db_ddladmin", "db_backupoperator",
+            "db_datareader", "db_datawriter", "db_denydatareader", "db_denydatawriter"
+        };
+
         public string DefaultSchema { get; internal set; }
 
         /// <summary>

@@ -12,7 +12,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.SelectiveXmlIndex;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Variables;
-using ZalriLio.DalbeBex.Engine.Support;
 using Contract = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Contract;
 using ExecuteProcedureParameter =
     ZalriLio.DalbeBex.ASTParser.Syntax.Statements.ExecuteProcedureParameter;

@@ -135,7 +135,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
 
             // Flattens each leaf name with every one of its ParseDetails, so several versions of
             // the same file name all survive a round trip.
-            var keyValuePairs = m_InnerDictionary.SelectMany(x => x.Value.Select(y => new LeafNameParseDetailsPair(x.Key, y))).ToList();
+            IList<LeafNameParseDetailsPair> keyValuePairs = m_InnerDictionary.SelectMany(x => x.Value.Select(y => new LeafNameParseDetailsPair(x.Key, y))).ToList();
             formatter.Write("Items", keyValuePairs);
             formatter.Write("Sha1s", m_Sha1s);
         }

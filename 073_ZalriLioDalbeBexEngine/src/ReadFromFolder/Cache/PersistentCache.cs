@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ZalriLio.Legacy.Serialization;
+using ZalriLio.Shared.Utils.IO.Serialization;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
 {

@@ -11,10 +11,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		Safe,
 		ExternalAccess,
 		Unsafe,
-		// The name the folder reader uses.
-		External_Access = ExternalAccess,
 		/// <summary>Read as SAFE by the folder reader; this parser gives it to no statement.</summary>
-		DdlWorkaround
+		DdlWorkaround,
+		// The name the folder reader uses.
+		External_Access = ExternalAccess
 	}
 	#endregion
 }

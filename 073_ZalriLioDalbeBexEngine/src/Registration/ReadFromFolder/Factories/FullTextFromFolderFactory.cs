@@ -69,7 +69,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 ExecuteProcedureStatement node = t.Key;
                 int index = 0;
                 string tabname = null, action = null, ftcat = null, keyName = null;
-                foreach (var param in node.Parameters)
+                foreach (ExecuteProcedureParameter param in node.Parameters)
                 {
                     if ((param.ParameterName == null && index == 0) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@tabname")))
                     {
@@ -184,7 +184,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 string tabname = null, colname = null, action = null, typeColumn = null;
                 // Defaults to LCID 1033 when the call gives no language argument.
                 int languageLCID = 1033;
-                foreach (var param in node.Parameters)
+                foreach (ExecuteProcedureParameter param in node.Parameters)
                 {
                     if ((param.ParameterName == null && index == 0) || (param.ParameterName != null && param.ParameterName.getText().ToLower().Equals("@tabname")))
                     {
