@@ -280,6 +280,38 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			return found;
 		}
 
+		/// <summary>
+		/// A trigger's options, from both of its Options parts: ENCRYPTION and EXECUTE AS (WITH before
+		/// FOR), APPEND and NOT FOR REPLICATION (after the events).
+		/// </summary>
+		internal static TriggerOptions TriggerOptions(Element trigger)
+		{
+			TriggerOptions found = Statements.CreateOrAlter.TriggerOptions.None;
+			foreach (Element options in trigger.GetChildren().Where(c => c.Type == StructureParserTokenTypes.Options))
+			{
+				foreach (Element option in options.GetChildren())
+				{
+					if (option.Type == StructureParserTokenTypes.NotForReplication) found |= Statements.CreateOrAlter.TriggerOptions.NotForReplication;
+					else if (option.Type == StructureParserTokenTypes.EXECUTE) found |= Statements.CreateOrAlter.TriggerOptions.ExecuteAs | ExecuteAsOption(ExecuteAsWhat(options));
+					else if (option.getText().Equals("ENCRYPTION", StringComparison.OrdinalIgnoreCase)) found |= Statements.CreateOrAlter.TriggerOptions.Encryption;
+					else if (option.getText().Equals("APPEND", StringComparison.OrdinalIgnoreCase)) found |= Statements.CreateOrAlter.TriggerOptions.Append;
+				}
+			}
+			return found;
+		}
+
+		private static TriggerOptions ExecuteAsOption(ExecuteAsWhat what)
+		{
+			switch (what)
+			{
+				case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsCaller: return Statements.CreateOrAlter.TriggerOptions.ExecuteAsCaller;
+				case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSelf: return Statements.CreateOrAlter.TriggerOptions.ExecuteAsSelf;
+				case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsOwner: return Statements.CreateOrAlter.TriggerOptions.ExecuteAsOwner;
+				case Statements.CreateOrAlter.ExecuteAsWhat.ExecuteAsSpecificUser: return Statements.CreateOrAlter.TriggerOptions.ExecuteAsUser;
+				default: return Statements.CreateOrAlter.TriggerOptions.ExecuteAsIdentifier;
+			}
+		}
+
 		/// <summary>True for the ALTER form: the node types of this grammar name them Alter...Statement.</summary>
 		internal static bool IsAlter(int type)
 		{
@@ -1362,7 +1394,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		/// <summary>EXTERNAL NAME assembly.class.method of a CLR trigger; null for a T-SQL one.</summary>
 		public Name ExternalName => NewObjectNames.NameUnder(this, StructureParserTokenTypes.TriggerExternalName);
 
-		public ProcedureOptions Options => NewObjectNames.ProcedureOptions(ChildElementNamed(StructureParserTokenTypes.Options));
+		public TriggerOptions Options => NewObjectNames.TriggerOptions(this);
 
 		public ExecuteAsWhat ExecuteAsWhat => NewObjectNames.ExecuteAsWhat(ChildElementNamed(StructureParserTokenTypes.Options));
 

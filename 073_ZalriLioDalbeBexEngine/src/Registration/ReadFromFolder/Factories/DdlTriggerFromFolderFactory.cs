@@ -56,7 +56,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 				trigger.TextID = trigger.ID;
 				trigger.QuotedIdentifierOn = triggerStatement.QuotedIdentifiers;
 				trigger.AnsiNullsOn = triggerStatement.AnsiNulls;
-				trigger.Encrypted = ((triggerStatement.Options & ASTParser.Syntax.Statements.CreateOrAlter.ProcedureOptions.WithEncryption) != 0);
+				trigger.Encrypted = ((triggerStatement.Options & ASTParser.Syntax.Statements.CreateOrAlter.TriggerOptions.Encryption) != 0);
 				Stack<string[]> dependencies = DependenciesHelper.GetDependencies(text, trigger.QuotedIdentifierOn, false);
 				// The first entry on the dependency stack is discarded, which can only be done
 				// when the stack is not empty.
@@ -76,7 +76,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 			}
 			// When there is no EXECUTE AS clause, ExecuteAsType is left at whatever the DdlTrigger
 			// constructor set.
-			if ((triggerStatement.Options & ASTParser.Syntax.Statements.CreateOrAlter.ProcedureOptions.WithExecuteAs) != 0)
+			if ((triggerStatement.Options & ASTParser.Syntax.Statements.CreateOrAlter.TriggerOptions.ExecuteAs) != 0)
 			{
 				switch (triggerStatement.ExecuteAsWhat)
 				{
