@@ -50,6 +50,8 @@ namespace ZalriLio.Win32.WindowChrome
         public void Minimize() { SysCommand(SC.MINIMIZE); }
         public void Maximize() { SysCommand(SC.MAXIMIZE); }
         public void Restore() { SysCommand(SC.RESTORE); }
+        /// <summary>Starts a mouse move of the window (SC_MOVE with the caption hit code).</summary>
+        public void MoveWindow() { SysCommand(SC.MOVE | (SC)Windef.HitTest.HTCAPTION); }
 
         /// <summary>Shows the window menu at a screen point and runs the command picked.</summary>
         public void ShowSystemMenu(int x, int y)
