@@ -182,33 +182,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
             sequence.Name = c.ReadName();
             while (!c.AtEnd)
             {
-                if (c.Accept("INCREMENT"))
-                {
-                    c.Expect("BY");
-                    sequence.IncrementBy = c.ReadNumber();
-                }
-                else if (c.Accept("START"))
-                {
-                    c.Expect("WITH");
-                    sequence.ExplicitStartWith = c.ReadNumber();
-                }
-                else if (c.Accept("MAXVALUE"))
-                    sequence.ExplicitMaxValue = c.ReadNumber();
-                else if (c.Accept("MINVALUE"))
-                    sequence.ExplicitMinValue = c.ReadNumber();
-                else if (c.Accept("CACHE"))
-                    sequence.CacheSize = c.ReadNumber();
-                else if (c.Accept("NOCACHE"))
-                    sequence.CacheSize = 0;
-                else if (c.Accept("CYCLE"))
-                    sequence.Cycle = true;
-                else if (c.Accept("ORDER"))
-                    sequence.Order = true;
-                else if (c.Accept("KEEP"))
-                    sequence.Keep = true;
-                else if (c.Accept("SESSION"))
+                if (c.Accept("SESSION"))
                     sequence.Session = true;
-                else if (!c.AcceptAny("NOMAXVALUE", "NOMINVALUE", "NOCYCLE", "NOORDER", "NOKEEP", "GLOBAL", "NOSCALE"))
+                else if (!AcceptSequenceOption(c, sequence, false) && !c.AcceptAny("GLOBAL", "NOSCALE"))
                     throw c.Error("a sequence option");
             }
             return sequence;
@@ -651,28 +627,39 @@ namespace ZalriLio.Oracle.SchemaCompare.Parser
                 return sequence;
             while (!c.AcceptPunct(SqlTokenType.RPAREN))
             {
-                if (c.Accept("INCREMENT", "BY"))
-                    sequence.IncrementBy = c.ReadNumber();
-                else if (c.Accept("START", "WITH"))
-                    sequence.ExplicitStartWith = c.Accept("LIMIT", "VALUE") ? (decimal?)null : c.ReadNumber();
-                else if (c.Accept("MAXVALUE"))
-                    sequence.ExplicitMaxValue = c.ReadNumber();
-                else if (c.Accept("MINVALUE"))
-                    sequence.ExplicitMinValue = c.ReadNumber();
-                else if (c.Accept("CACHE"))
-                    sequence.CacheSize = c.ReadNumber();
-                else if (c.Accept("NOCACHE"))
-                    sequence.CacheSize = 0;
-                else if (c.Accept("CYCLE"))
-                    sequence.Cycle = true;
-                else if (c.Accept("ORDER"))
-                    sequence.Order = true;
-                else if (c.Accept("KEEP"))
-                    sequence.Keep = true;
-                else if (!c.AcceptAny("NOMAXVALUE", "NOMINVALUE", "NOCYCLE", "NOORDER", "NOKEEP"))
+                if (!AcceptSequenceOption(c, sequence, true))
                     throw c.Error("an identity option");
             }
             return sequence;
+        }
+
+        /// <summary>
+        /// Reads one option that CREATE SEQUENCE and an identity column share; false when the next
+        /// words are none of them. START WITH LIMIT VALUE is an identity column's form only.
+        /// </summary>
+        private static bool AcceptSequenceOption(Cursor c, SequenceStatement sequence, bool isIdentity)
+        {
+            if (c.Accept("INCREMENT", "BY"))
+                sequence.IncrementBy = c.ReadNumber();
+            else if (c.Accept("START", "WITH"))
+                sequence.ExplicitStartWith = isIdentity && c.Accept("LIMIT", "VALUE") ? (decimal?)null : c.ReadNumber();
+            else if (c.Accept("MAXVALUE"))
+                sequence.ExplicitMaxValue = c.ReadNumber();
+            else if (c.Accept("MINVALUE"))
+                sequence.ExplicitMinValue = c.ReadNumber();
+            else if (c.Accept("CACHE"))
+                sequence.CacheSize = c.ReadNumber();
+            else if (c.Accept("NOCACHE"))
+                sequence.CacheSize = 0;
+            else if (c.Accept("CYCLE"))
+                sequence.Cycle = true;
+            else if (c.Accept("ORDER"))
+                sequence.Order = true;
+            else if (c.Accept("KEEP"))
+                sequence.Keep = true;
+            else
+                return c.AcceptAny("NOMAXVALUE", "NOMINVALUE", "NOCYCLE", "NOORDER", "NOKEEP");
+            return true;
         }
 
         private static readonly HashSet<string> s_TypeContinuations = new HashSet<string>
