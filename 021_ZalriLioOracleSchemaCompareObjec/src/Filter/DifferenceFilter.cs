@@ -7,6 +7,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
     using ZalriLio.Legacy.Serialization;
     using ZalriLio.Shared.Utils;
     using ZalriLio.Shared.Utils.ExtensionMethods;
+    using Aver = ZalriLio.DalbeBex.Engine.Aver;
 
     /// <summary>
     /// Excludes objects either by type or by name text; instances are saved as XML under the root
@@ -74,7 +75,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
                 }
             };
 
-            formatter.Write("exclude", FilteredTypes.Select(o => new DifferenceFilterObjectType(o)).ToList());
+            formatter.Write<DifferenceFilterObjectType>("exclude", FilteredTypes.Select(o => new DifferenceFilterObjectType(o)).ToList());
             // Null is written as an empty string, and Equals and IsDefaultFilter treat null and
             // empty alike, so a save and reload compares equal.
             formatter.Write("excludeContaining", ExcludeContaining ?? "");

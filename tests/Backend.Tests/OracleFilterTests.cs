@@ -1,0 +1,31 @@
+using System.IO;
+using Xunit;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Issue 21: the Oracle difference filter saved as XML, read back, and its exclude/include rule.
+    /// </summary>
+    public class OracleFilterTests
+    {
+        [Fact]
+        public void AFilterSavedAndLoadedAgainExcludesByTypeAndByNameText()
+        {
+            var filter = new DifferenceFilter { ExcludeContaining = "TMP, _OLD", IncludeContaining = "KEEP" };
+            filter.FilteredTypes.Add(ObjectType.Sequence);
+            var saved = new MemoryStream();
+            filter.SaveToStream(saved);
+
+            var loaded = DifferenceFilter.LoadFromStream(new MemoryStream(saved.ToArray()));
+
+            Assert.True(loaded.Equals(filter));
+            Assert.True(loaded.ObjectShouldBeFilteredOut(ObjectType.Sequence, "HR", "EMP_SEQ"));
+            Assert.True(loaded.ObjectShouldBeFilteredOut(ObjectType.Table, "HR", "EMP_OLD_2"));
+            // The include text rescues a name the exclude text caught.
+            Assert.False(loaded.ObjectShouldBeFilteredOut(ObjectType.Table, "HR", "TMP_KEEP"));
+            Assert.False(loaded.ObjectShouldBeFilteredOut(ObjectType.Table, "HR", "EMP"));
+        }
+    }
+}
