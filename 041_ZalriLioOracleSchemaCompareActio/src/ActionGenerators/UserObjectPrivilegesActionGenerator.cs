@@ -12,6 +12,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using static ZalriLio.Oracle.SchemaCompare.ObjectModel.PrivilegeBase;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Oracle.Utils;
+using ResolutionType = ZalriLio.Shared.Utils.ResolutionType;
 
 namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 {
