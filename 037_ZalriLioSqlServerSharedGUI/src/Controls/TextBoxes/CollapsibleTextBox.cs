@@ -104,6 +104,60 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
             }
 
             /// <summary>
+            /// Runs of characters with one lexer formatting type and selection state: the fore
+            /// colour is the lexer's colour of the type, the back colour the side's difference
+            /// colour on a different line. Each call after the first moves to the next run.
+            /// </summary>
+            public bool GetNextFormat(int maxChar)
+            {
+                if (m_First)
+                {
+                    m_First = false;
+                    m_CurrentFormat.Start = m_CharIndex;
+                    GetFormattingType(m_CharIndex, out m_CurrentFormattingType);
+                    SetCurrentFormat(m_CurrentFormattingType, IsSelected(m_CharIndex));
+                    return true;
+                }
+
+                while (true)
+                {
+                    m_CharIndex++;
+                    FormattingType formattingType;
+                    if (!GetFormattingType(m_CharIndex, out formattingType)) return false;
+
+                    var selected = IsSelected(m_CharIndex);
+                    if (formattingType != m_CurrentFormattingType || selected != m_CurrentFormat.Selected)
+                    {
+                        m_CurrentFormattingType = formattingType;
+                        SetCurrentFormat(formattingType, selected);
+                        break;
+                    }
+                    if (m_CharIndex >= maxChar) return false;
+                }
+                m_CurrentFormat.Start = m_CharIndex;
+                return true;
+            }
+
+            private bool GetFormattingType(int charIndex, out FormattingType formattingType)
+            {
+                var formats = m_CollapsibleTextBox.m_CharacterFormat[m_LineIndex];
+                formattingType = charIndex < formats.Length ? formats[charIndex] : FormattingType.Other;
+                return charIndex < formats.Length;
+            }
+
+            private bool IsSelected(int charIndex)
+            {
+                return charIndex >= m_SelectionStart && charIndex < m_SelectionEnd;
+            }
+
+            private void SetCurrentFormat(FormattingType formattingType, bool selected)
+            {
+                m_CurrentFormat.ForeColor = m_LexerService.GetColor(formattingType);
+                m_CurrentFormat.BackColor = m_CollapsibleTextBox.ComparisonStrings[m_LineIndex].Different ? GetBackColor() : Color.Transparent;
+                m_CurrentFormat.Selected = selected;
+            }
+
+            /// <summary>
             /// The colours swap with the synchronization direction. The left pane uses the target
             /// colour and the right pane the source colour, except when conforming to target.
             /// </summary>
@@ -1040,6 +1094,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
         string ISettableCharFormat.GetLineText(int lineIndex)
         {
             return GetLineText(lineIndex);
+        }
+
+        /// <summary>The lexer's type of one character of a comparison string on this side.</summary>
+        public void SetCharFormat(int lineIndex, int charIndex, FormattingType formattingType)
+        {
+            m_CharacterFormat[lineIndex][charIndex] = formattingType;
         }
 
         private string GetStringFromComparisonString(ComparisonString comparisonString)

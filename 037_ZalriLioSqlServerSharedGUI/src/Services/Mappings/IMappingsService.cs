@@ -25,7 +25,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Mappings
         
         // Returns the current set of mappings
         Task<MappingsResult> GetMappingsState(MappingsInput input, bool restoreDefaults, IProgress<PercentDone> progress,
-            CancellationToken cancel, bool loadingOrRefreshingTab = true);
+            CancellationToken cancel, bool refreshContents = true);
 
         /// <summary>
         /// Drops cached mappings so that the next GetMappingsState builds them again.

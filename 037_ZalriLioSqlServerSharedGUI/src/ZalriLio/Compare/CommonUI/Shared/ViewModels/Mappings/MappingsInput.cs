@@ -1,0 +1,32 @@
+using ZalriLio.Shared.SQL;
+
+namespace ZalriLio.Compare.CommonUI.Shared.ViewModels.Mappings
+{
+    /// <summary>
+    /// What the mappings screens are worked out from: the two data sources and the project's
+    /// name-matching options. (CachedMappingsFromProjectService also reads MappingOptions, the
+    /// engine's enum, which is not built yet.)
+    /// </summary>
+    public class MappingsInput
+    {
+        public MappingsInput(IDataSource dataSource1, IDataSource dataSource2, bool isCaseSensitive,
+            bool includeNewTablesByDefault)
+        {
+            DataSource1 = dataSource1;
+            DataSource2 = dataSource2;
+            IsCaseSensitive = isCaseSensitive;
+            IncludeNewTablesByDefault = includeNewTablesByDefault;
+        }
+
+        public IDataSource DataSource1 { get; }
+        public IDataSource DataSource2 { get; }
+        public bool IsCaseSensitive { get; }
+        public bool IncludeNewTablesByDefault { get; }
+
+        /// <summary>True when either side now points at another source than in other.</summary>
+        public bool DatabaseChanged(MappingsInput other)
+        {
+            return DataSource1.IsDifferentSource(other.DataSource1) || DataSource2.IsDifferentSource(other.DataSource2);
+        }
+    }
+}
