@@ -1,5 +1,5 @@
 using System;
-using ZalriLio.SQLSourceControl.Engine.Utils.SmartAssembly;
+using SmartAssembly.Attributes;
 using ZalriLio.SharedSSMS;
 using ZalriLio.SharedSSMS.Interface;
 using ZalriLio.Shared.SQL;

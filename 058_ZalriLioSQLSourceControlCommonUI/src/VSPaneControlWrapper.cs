@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.Shell.Interop;
+using ZalriLio.SQLSourceControl.CommonUI.Controls;
 using ZalriLio.SQLSourceControl.Logging;
 
 namespace ZalriLio.SQLSourceControl.CommonUI

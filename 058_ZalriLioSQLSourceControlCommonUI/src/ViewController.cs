@@ -28,7 +28,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.Engine.Utils.ExtensionMethods;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
-using ZalriLio.SQLSourceControl.Engine.Utils.SmartAssembly;
+using SmartAssembly.Attributes;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.Resources.Engine;

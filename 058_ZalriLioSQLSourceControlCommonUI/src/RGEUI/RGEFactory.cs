@@ -1,6 +1,6 @@
 using ZalriLio.RGESOCInterface;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
-using ZalriLio.SQLSourceControl.Engine.Utils.SmartAssembly;
+using SmartAssembly.Attributes;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.RGEUI
 {

@@ -14,7 +14,7 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
-using ZalriLio.SQLSourceControl.Engine.Utils.SmartAssembly;
+using SmartAssembly.Attributes;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Engine.Utils.Threading;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.RGEUI;
