@@ -5,6 +5,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
+using IObjectExplorer = ZalriLio.SqlPrompt.Shell.ObjectExplorer.IObjectExplorer;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands
 {

@@ -13,6 +13,12 @@ namespace ZalriLio.SqlPrompt.Options.ConnectionColoring
 
     public sealed class ServerCategory : IServerCategory
     {
+        /// <summary>
+        /// The category of a server or database that no environment is set for. It is in no
+        /// category list, so a lookup that finds nothing gives it.
+        /// </summary>
+        public static readonly ServerCategory Default = new ServerCategory("Default", "#808080");
+
         public ServerCategory(string name, string color)
         {
             Name = name;

@@ -1,4 +1,5 @@
 using ZalriLio.SqlPrompt.Metadata.Options;
+using ZalriLio.SqlPrompt.Options.ConnectionColoring;
 using ZalriLio.SqlPrompt.Options.UI;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
@@ -10,5 +11,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
     public sealed class AllOptions
     {
         public UIOptions UI { get; } = OptionsBase.CreateInstance<UIOptions>();
+
+        public ColoringSettings Coloring { get; } = new ColoringSettings();
     }
 }
