@@ -5,7 +5,7 @@ using log4net;
 using ZalriLio.Shared.SQL;
 using ZalriLio.SqlPrompt.Parser.Lexer;
 using ZalriLio.SqlPrompt.Cache;
-using ZalriLio.SqlPrompt.Parser.Parser;
+using ZalriLio.SqlPrompt.Metadata.CompletionFragment;
 using ZalriLio.SqlPrompt.Parser;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
 using ZalriLio.SqlPrompt.Engine.Script;

@@ -27,7 +27,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
             _cacheReferencedDatabase = cacheReferencedDatabase;
         }
 
-        public ICandidate GetCandidate(bool blockUntilResolved)
+        public ICandidate GetCandidate(bool blockUntilResolved = false)
         {
             ICandidate cachedCandidate = GetCachedCandidate();
             if (cachedCandidate != null) return cachedCandidate;

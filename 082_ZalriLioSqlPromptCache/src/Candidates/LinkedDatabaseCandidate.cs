@@ -44,7 +44,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         public override ServerVersion ServerVersion => _owner.ServerVersion;
         public override string GetScript(int objectId)
         {
-            return _scriptRetriver.GetScript(objectId, (string)Qualifier + "dbo.syscomments");
+            return _scriptRetriver.GetScript(objectId, Qualifier + "dbo.syscomments");
         }
 
         public ILinkedServerCandidate LinkedServerCandidate => _owner;

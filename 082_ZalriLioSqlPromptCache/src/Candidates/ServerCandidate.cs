@@ -385,12 +385,12 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                 var version = ServerInfo.Version(conn);
 
                 // Azure V12 is always treated as restricted, without probing master.
-                if (version == ServerVersion.SqlServerAzureV12)
+                if (version == ServerVersion.SqlAzureV12)
                 {
                     return true;
                 }
 
-                if (version < ServerVersion.SqlServer2012)
+                if (version < ServerVersion.Sql2012)
                 {
                     return false;
                 }
@@ -434,7 +434,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         /// </summary>
         private void SkipLoad()
         {
-            ServerVersion = ServerVersion.SqlServer2008R2;
+            ServerVersion = ServerVersion.Sql2008;
             LinkedServers = new CandidateCollection<ICandidate>(false);
 
             var initialCandidates = new CandidateCollection<IDatabaseCandidate>(false);
@@ -458,7 +458,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
             {
                 s_Log.ErrorFormat("Cannot load server capabilities: unsupported server {0}", version);
 
-                version = ServerVersion.SqlServer2008R2;
+                version = ServerVersion.Sql2008;
             }
 
             ServerVersion = version;
@@ -475,7 +475,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
             }
 
             // Azure V11 needs the schema-qualified function name. Other versions use the :: form.
-            var commandText = ServerVersion == ServerVersion.SqlServerAzureV11 ? c_SupportedCollationsQueryAzureV11 : c_SupportedCollationsQuery;
+            var commandText = ServerVersion == ServerVersion.SqlAzureV11 ? c_SupportedCollationsQueryAzureV11 : c_SupportedCollationsQuery;
             var localCollations = new CandidateCollection<ICandidate>(false);
             using (var cmd = new SqlCommand(commandText, masterConnection){CommandTimeout = _cacheOptions.CommandTimeout})
             using (var reader = cmd.ExecuteReader())
@@ -636,7 +636,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
             IDatabaseConnectionFactory connectionFactory;
             // Azure versions get a factory that suits Azure. Every other version uses the standard
             // factory.
-            if (ServerVersionUtils.IsAzure(ServerVersion) || ServerVersion == ServerVersion.SqlServerAzureV12)
+            if (ServerVersionUtils.IsAzure(ServerVersion) || ServerVersion == ServerVersion.SqlAzureV12)
             {
                 connectionFactory = new AzureConnectionFactory(_cacheOptions, this);
             }

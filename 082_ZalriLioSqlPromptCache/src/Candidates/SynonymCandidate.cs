@@ -9,6 +9,7 @@ using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Metadata.Candidates;
 using ZalriLio.SqlPrompt.Metadata.ResourceCache;
+using ZalriLio.SqlPrompt.Metadata.Utils;
 using ZalriLio.SqlPrompt.Parser.Parser_Candidates;
 
 namespace ZalriLio.SqlPrompt.Cache.Candidates
@@ -17,7 +18,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
     /// Synonym entry that forwards parameters, columns and completion to the object it points at,
     /// loaded lazily by base name.
     /// </summary>
-    internal class SynonymCandidate : QualifiableCandidateBase, ISynonymCandidate
+    internal class SynonymCandidate : QualifiableCandidateBase, ISynonymCandidate, ITableDataType
     {
         private readonly ISchemaCandidate _owner;
         private readonly LazyCandidate _referencedCandidate;
@@ -44,9 +45,9 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         {
             BaseName = baseName;
             _owner = owner;
-            // The object type stays UnknownObject until a caller sets SynonymType, typically once
+            // The object type stays DanglingSynonym until a caller sets SynonymType, typically once
             // the target's kind is known.
-            SynonymType = SqlPromptObjectType.UnknownObject;
+            SynonymType = SqlPromptObjectType.DanglingSynonym;
             _referencedCandidate = new LazyCandidate(BaseName, serverOwner, cacheReferencedDatabase);
         }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZalriLio.SqlPrompt.Metadata.Options;
+using ZalriLio.SqlPrompt.Metadata;
 
 namespace ZalriLio.SqlPrompt.Cache.Filtering
 {
@@ -9,6 +9,6 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
     /// <summary>
     /// Yields SQL conditions on columnName for the filter settings that the predicate accepts.
     /// </summary>
-    IEnumerable<String> GetConditions(Func<DatabaseFilterSettings, Boolean> filterNeedsToBeConsidered, string columnName);
+    IEnumerable<String> GetConditions(Func<ServerDatabasePair, Boolean> filterNeedsToBeConsidered, string columnName);
   }
 }

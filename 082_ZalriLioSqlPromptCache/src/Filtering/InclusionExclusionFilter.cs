@@ -11,26 +11,26 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 	internal sealed class InclusionExclusionFilter
 	{
 		readonly ServerFilterType _filterType;
-		readonly IEnumerable<DatabaseFilterSettings> _includeList;
-		readonly IEnumerable<DatabaseFilterSettings> _excludeList;
+		readonly IEnumerable<ServerDatabasePair> _includeList;
+		readonly IEnumerable<ServerDatabasePair> _excludeList;
 		readonly IFilterPatternMatching _suggestionsFilterPatternMatching;
 		readonly IFilteringConditionsProvider _includeFilteringConditionsProvider;
 		readonly IFilteringConditionsProvider _excludeFilteringConditionsProvider;
 
 		public InclusionExclusionFilter(IFilterPatternMatching suggestionsFilterPatternMatching, ISchemaNameHelper schemaNameHelper, ServerFilterType filterType,
-			IEnumerable<DatabaseFilterSettings> includeList, IEnumerable<DatabaseFilterSettings> excludeList)
+			IEnumerable<ServerDatabasePair> includeList, IEnumerable<ServerDatabasePair> excludeList)
 		{
 			_filterType = filterType;
 			_suggestionsFilterPatternMatching = suggestionsFilterPatternMatching;
 			switch (_filterType)
 			{
-				case ServerFilterType.Exclusive:
+				case ServerFilterType.Exclude:
 					// Only the list matching the filter type is kept; the other stays null, and a
 					// null setting becomes an empty list so later Any calls never see null.
-					_excludeList = excludeList?.ToList() ?? Enumerable.Empty<DatabaseFilterSettings>();
+					_excludeList = excludeList?.ToList() ?? Enumerable.Empty<ServerDatabasePair>();
 					break;
-				case ServerFilterType.Inclusive:
-					_includeList = includeList?.ToList() ?? Enumerable.Empty<DatabaseFilterSettings>();
+				case ServerFilterType.Include:
+					_includeList = includeList?.ToList() ?? Enumerable.Empty<ServerDatabasePair>();
 					break;
 			}
 			// System schemas are passed to both condition providers so they are handled apart from
@@ -70,8 +70,8 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 		{
 			var shouldFilter = _filterType switch
 			{
-				ServerFilterType.Inclusive => _includeList.ContainsSchema(),
-				ServerFilterType.Exclusive => _excludeList.ContainsSchema(),
+				ServerFilterType.Include => _includeList.ContainsSchema(),
+				ServerFilterType.Exclude => _excludeList.ContainsSchema(),
 				_ => false
 			};
 			return shouldFilter
@@ -88,8 +88,8 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 		{
 			var includeServer = _filterType switch
 			{
-				ServerFilterType.Exclusive => !_excludeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server) && filter.MatchesAllDatabases() && filter.MatchesAllSchemas()),
-				ServerFilterType.Inclusive => _includeList.Any(filter => filter.MatchesAllDatabases() && filter.MatchesAllSchemas())
+				ServerFilterType.Exclude => !_excludeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server) && filter.MatchesAllDatabases() && filter.MatchesAllSchemas()),
+				ServerFilterType.Include => _includeList.Any(filter => filter.MatchesAllDatabases() && filter.MatchesAllSchemas())
 					? _includeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server))
 					: _includeList.Any(),
 				_ => true
@@ -109,9 +109,9 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 			// all schemas, and inclusion only tests names when some entry covers all schemas.
 			var includeDatabase = _filterType switch
 			{
-				ServerFilterType.Exclusive => !_excludeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server)
+				ServerFilterType.Exclude => !_excludeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server)
 					&& _suggestionsFilterPatternMatching.IsMatch(databaseName, filter.Database) && filter.MatchesAllSchemas()),
-				ServerFilterType.Inclusive => _includeList.Any(filter => filter.MatchesAllSchemas())
+				ServerFilterType.Include => _includeList.Any(filter => filter.MatchesAllSchemas())
 					? _includeList.Any(filter => _suggestionsFilterPatternMatching.IsMatch(serverName, filter.Server)
 						&& _suggestionsFilterPatternMatching.IsMatch(databaseName, filter.Database))
 					: _includeList.Any(),

@@ -26,9 +26,9 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 		{
 			switch (_filterType)
 			{
-				case ServerFilterType.Inclusive:
+				case ServerFilterType.Include:
 					return GetSqlFilterCondition(_includeFilteringConditionsProvider, serverName, databaseName, columnName, " OR ");
-				case ServerFilterType.Exclusive:
+				case ServerFilterType.Exclude:
 					return GetSqlFilterCondition(_excludeFilteringConditionsProvider, serverName, databaseName, columnName, " AND ");
 				default:
 					return string.Empty;

@@ -27,7 +27,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population
             if (databaseCandidate is ILinkedDatabaseCandidate linkedDatabaseCandidate)
             {
                 s_Log.Info(linkedDatabaseCandidate.QualifiedName + " is on a linked server");
-                if (serverVersion == ServerVersion.SqlServer2000)
+                if (serverVersion == ServerVersion.Sql2000)
                     return new LinkedServer2000StepsProvider(linkedDatabaseCandidate);
 
                 return new LinkedServerStepsProvider(linkedDatabaseCandidate);
@@ -35,13 +35,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population
 
             switch (serverVersion)
             {
-                case ServerVersion.SqlServer2000:
+                case ServerVersion.Sql2000:
                     return new SqlServer2000StepsProvider(databaseCandidate);
                 case ServerVersion.SqlAzureV11:
                     return new AzureV11StepsProvider(databaseCandidate, _options.SynonymsEnabled, _options.CacheSynonymDatabases);
                 case ServerVersion.SqlAzureV12:
                     return new AzureV12StepsProvider(databaseCandidate, _options.SynonymsEnabled, _options.CacheSynonymDatabases);
-                case ServerVersion.Pdw:
+                case ServerVersion.PDW:
                     return new PdwStepsProvider(databaseCandidate);
                 // Any version not listed, including newer ones, falls back to the 2005-plus
                 // provider.

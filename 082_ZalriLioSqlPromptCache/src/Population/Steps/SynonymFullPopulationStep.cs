@@ -102,34 +102,34 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
             }
 
             // The codes are two-character object type values, with single letters padded by a
-            // trailing space, so "U" without the space would fall to Undefined.
+            // trailing space, so "U" without the space would fall to DanglingSynonym.
             switch (synonymFullBaseType.BaseType)
             {
                 case ("U "):
                 case ("S "):
-                    synonym.SynonymType = SqlPromptObjectType.Table;
+                    synonym.SynonymType = SqlPromptObjectType.TableSynonym;
                     break;
                 case ("P "):
                 case ("X "):
                 case ("PC"):
-                    synonym.SynonymType = SqlPromptObjectType.Proc;
+                    synonym.SynonymType = SqlPromptObjectType.ProcedureSynonym;
                     break;
                 case ("V "):
-                    synonym.SynonymType = SqlPromptObjectType.View;
+                    synonym.SynonymType = SqlPromptObjectType.ViewSynonym;
                     break;
                 case ("FN"):
                 case ("FS"):
                 case ("AF"):
-                    synonym.SynonymType = SqlPromptObjectType.ScalarFunction;
+                    synonym.SynonymType = SqlPromptObjectType.ScalarFunctionSynonym;
                     break;
                 case ("TF"):
                 case ("IF"):
                 case ("FT"):
-                    synonym.SynonymType = SqlPromptObjectType.TableFunction;
+                    synonym.SynonymType = SqlPromptObjectType.TableValuedFunctionSynonym;
                     break;
-                // Any unlisted type, such as a synonym to another synonym, becomes Undefined.
+                // Any unlisted type, such as a synonym to another synonym, becomes DanglingSynonym.
                 default:
-                    synonym.SynonymType = SqlPromptObjectType.Undefined;
+                    synonym.SynonymType = SqlPromptObjectType.DanglingSynonym;
                     break;
             }
         }

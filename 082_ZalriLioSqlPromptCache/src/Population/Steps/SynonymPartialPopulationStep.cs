@@ -52,7 +52,7 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
                     forwardingTarget,
                     owner,
                     _databaseCandidate,
-                    isPopulatedInFull: false
+                    cacheReferencedDatabase: false
                 );
 
                 // Every synonym is registered by id even when its schema is unknown. Such a

@@ -254,6 +254,12 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         public bool UsingActiveDirectoryUniversalAuthentication { get; set; }
 
         /// <summary>
+        /// The access token of a universal (multi-factor) directory sign-in, which database
+        /// connections take over from the server's master connection.
+        /// </summary>
+        public string UniversalMultiFactorAuthenticationAccessToken { get; set; }
+
+        /// <summary>
         /// Performs a memberwise comparison of 2 <see cref="ConnectionProperties"/>
         /// </summary>
         /// <param name="source">The <see cref="ConnectionProperties"/> being compared</param>
