@@ -183,22 +183,22 @@ namespace Reflector.CodeModel.Memory
 				IFieldDeclarationCollection genericFields = this.genericType.Fields;
 		        for (int index = 0; index < genericFields.Count; index ++)
 		        {
-					FieldDeclaration field = new FieldDeclaration();
-					field.DeclaringType = this;
-					field.GenericField = genericFields[index];
-					field.FieldType = InstantiateType.BindGenericType(genericFields[index].FieldType, this, null) as IType;
-					field.Name = genericFields[index].Name;
-					field.Initializer = genericFields[index].Initializer;
-					field.Visibility = genericFields[index].Visibility;
-					field.Static = genericFields[index].Static;
-					field.ReadOnly = genericFields[index].ReadOnly;
-					field.Literal = genericFields[index].Literal;
-					field.SpecialName = genericFields[index].SpecialName;
-					field.RuntimeSpecialName = genericFields[index].RuntimeSpecialName;
-					field.ConstructionIlOffset = genericFields[index].ConstructionIlOffset;
-					field.Attributes.AddRange(genericFields[index].Attributes);
+					FieldDeclaration @field = new FieldDeclaration();
+					@field.DeclaringType = this;
+					@field.GenericField = genericFields[index];
+					@field.FieldType = InstantiateType.BindGenericType(genericFields[index].FieldType, this, null) as IType;
+					@field.Name = genericFields[index].Name;
+					@field.Initializer = genericFields[index].Initializer;
+					@field.Visibility = genericFields[index].Visibility;
+					@field.Static = genericFields[index].Static;
+					@field.ReadOnly = genericFields[index].ReadOnly;
+					@field.Literal = genericFields[index].Literal;
+					@field.SpecialName = genericFields[index].SpecialName;
+					@field.RuntimeSpecialName = genericFields[index].RuntimeSpecialName;
+					@field.ConstructionIlOffset = genericFields[index].ConstructionIlOffset;
+					@field.Attributes.AddRange(genericFields[index].Attributes);
 
-					fields.Add(field);
+					fields.Add(@field);
 		        }
 		        return fields;
 			}
