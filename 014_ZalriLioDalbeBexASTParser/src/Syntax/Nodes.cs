@@ -210,19 +210,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			return identifier == null ? null : Name.RemoveQuotesFromIdentifier(identifier.getText());
 		}
 
-		/// <summary>The value after "keyword =" among the children of a statement's Generic part (WITH DEFAULT_SCHEMA = s); null when not given.</summary>
-		internal static string GenericOption(Element statement, string keyword)
-		{
-			Element part = statement.ChildElementNamed(StructureParserTokenTypes.Generic);
-			IList<Element> words = part == null ? new List<Element>() : part.GetChildren();
-			for (int i = 0; i + 2 < words.Count; i++)
-			{
-				if (words[i].getText().Equals(keyword, StringComparison.OrdinalIgnoreCase) && words[i + 1].Type == StructureParserTokenTypes.EQUALS)
-					return Name.RemoveQuotesFromIdentifier(words[i + 2].getText());
-			}
-			return null;
-		}
-
 		/// <summary>The EXECUTE AS node among the WITH options; null without one.</summary>
 		private static Element ExecuteAsNode(Element options)
 		{
@@ -293,8 +280,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 				{
 					if (option.Type == StructureParserTokenTypes.NotForReplication) found |= Statements.CreateOrAlter.TriggerOptions.NotForReplication;
 					else if (option.Type == StructureParserTokenTypes.EXECUTE) found |= Statements.CreateOrAlter.TriggerOptions.ExecuteAs | ExecuteAsOption(ExecuteAsWhat(options));
-					else if (option.getText().Equals("ENCRYPTION", StringComparison.OrdinalIgnoreCase)) found |= Statements.CreateOrAlter.TriggerOptions.Encryption;
-					else if (option.getText().Equals("APPEND", StringComparison.OrdinalIgnoreCase)) found |= Statements.CreateOrAlter.TriggerOptions.Append;
+					else if (StatementWords.Is(option, "ENCRYPTION")) found |= Statements.CreateOrAlter.TriggerOptions.Encryption;
+					else if (StatementWords.Is(option, "APPEND")) found |= Statements.CreateOrAlter.TriggerOptions.Append;
 				}
 			}
 			return found;
@@ -466,7 +453,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override SqlObjectType NewObjectType => SqlObjectType.ApplicationRole;
 
 		/// <summary>WITH DEFAULT_SCHEMA = schema; null when not given.</summary>
-		public string DefaultSchema => NewObjectNames.GenericOption(this, "DEFAULT_SCHEMA");
+		public string DefaultSchema => StatementWords.TextAfter(StatementWords.Of(this), "DEFAULT_SCHEMA");
 	}
 
 	/// <summary>CREATE ASSEMBLY name [AUTHORIZATION owner] FROM files [WITH PERMISSION_SET = ...].</summary>
@@ -580,8 +567,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 				foreach (Element option in options.GetChildren())
 				{
 					IList<Element> words = option.GetChildren();
-					if (words.Count == 3 && words[0].getText().Equals("MEMORY_OPTIMIZED", StringComparison.OrdinalIgnoreCase))
-						return words[2].getText().Equals("ON", StringComparison.OrdinalIgnoreCase);
+					if (words.Count == 3 && StatementWords.Is(words[0], "MEMORY_OPTIMIZED"))
+						return StatementWords.Is(words[2], "ON");
 				}
 				return false;
 			}
@@ -730,8 +717,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		{
 			get
 			{
-				Element part = ChildElementNamed(StructureParserTokenTypes.Generic);
-				IList<Element> words = part == null ? new List<Element>() : part.GetChildren();
+				IList<Element> words = StatementWords.Of(this);
 				for (int i = 0; i < words.Count; i++)
 				{
 					string word = words[i].getText().ToUpperInvariant();
@@ -826,14 +812,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override SqlObjectType NewObjectType => SqlObjectType.PartitionScheme;
 
 		/// <summary>The function of AS PARTITION function.</summary>
-		public string PartitionFunctionName
-		{
-			get
-			{
-				Element function = ChildElementNamed(StructureParserTokenTypes.PartitionName);
-				return function == null || function.getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(function.getFirstChild().getText());
-			}
-		}
+		public string PartitionFunctionName => NewObjectNames.IdentifierUnder(this, StructureParserTokenTypes.PartitionName);
 
 		/// <summary>The filegroups of TO (...), in order.</summary>
 		public IList<string> Filegroups
@@ -1162,7 +1141,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		private bool HasAttribute(string attribute)
 		{
 			Element attributes = ChildElementNamed(StructureParserTokenTypes.ViewAttributes, StructureParserTokenTypes.IdentifierList);
-			return attributes != null && attributes.GetChildren().Any(a => a.getText().Equals(attribute, StringComparison.OrdinalIgnoreCase));
+			return attributes != null && attributes.GetChildren().Any(a => StatementWords.Is(a, attribute));
 		}
 
 		/// <summary>The SELECT after AS.</summary>
@@ -1197,14 +1176,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		}
 
 		/// <summary>The primary index of USING XML INDEX; null for a primary index.</summary>
-		public string PrimaryIndex
-		{
-			get
-			{
-				Element primary = ChildElementNamed(StructureParserTokenTypes.XmlIndexUsing);
-				return primary == null || primary.getFirstChild() == null ? null : Name.RemoveQuotesFromIdentifier(primary.getFirstChild().getText());
-			}
-		}
+		public string PrimaryIndex => NewObjectNames.IdentifierUnder(this, StructureParserTokenTypes.XmlIndexUsing);
 
 		/// <summary>The path of FOR (path) of a secondary selective index; null otherwise.</summary>
 		public string SecondaryPathName
@@ -1217,14 +1189,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		}
 
 		/// <summary>The xml column in brackets after the table.</summary>
-		public string IndexColumn
+		public string IndexColumn => ColumnOf(this);
+
+		/// <summary>The xml column of an XML index or a selective XML index.</summary>
+		internal static string ColumnOf(Element index)
 		{
-			get
-			{
-				Element target = ChildElementNamed(StructureParserTokenTypes.XmlIndexObject);
-				Element column = target == null || target.getFirstChild() == null ? null : target.getFirstChild().getNextSibling();
-				return column == null ? null : Name.RemoveQuotesFromIdentifier(column.getText());
-			}
+			Element target = index.ChildElementNamed(StructureParserTokenTypes.XmlIndexObject);
+			Element column = target == null || target.getFirstChild() == null ? null : target.getFirstChild().getNextSibling();
+			return column == null ? null : Name.RemoveQuotesFromIdentifier(column.getText());
 		}
 	}
 
@@ -1614,5 +1586,82 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.SelectiveX
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.SelectiveXmlIndex;
+
+		/// <summary>The xml column in brackets after the table.</summary>
+		public string IndexColumn => XmlIndex.ColumnOf(this);
+
+		/// <summary>The paths of FOR (...), in script order.</summary>
+		public IEnumerable<SelectiveXmlIndexPath> Paths => Listed(StructureParserTokenTypes.SelectiveXmlIndexPathList, StructureParserTokenTypes.SelectiveXmlIndexPath).Select(path => new SelectiveXmlIndexPath(path));
+
+		/// <summary>The namespaces of WITH XMLNAMESPACES (...); none when not given.</summary>
+		public IEnumerable<SelectiveXmlIndexNamespace> Namespaces => Listed(StructureParserTokenTypes.SelectiveXmlIndexNamespaceList, StructureParserTokenTypes.SelectiveXmlIndexNamespace).Select(ns => new SelectiveXmlIndexNamespace(ns));
+
+		private IEnumerable<Element> Listed(int listType, int itemType)
+		{
+			Element list = ChildElementNamed(listType);
+			return list == null ? Enumerable.Empty<Element>() : list.GetChildren().Where(item => item.Type == itemType);
+		}
+	}
+
+	/// <summary>
+	/// One path of a selective XML index: name = 'path' [AS XQUERY ['type' [MAXLENGTH (n)] | 'node()'] | AS SQL type]
+	/// [SINGLETON]. The parser gives each clause a slot of its own, empty when the clause is not given.
+	/// </summary>
+	public sealed class SelectiveXmlIndexPath
+	{
+		private readonly Element m_Path;
+
+		public SelectiveXmlIndexPath(Element path)
+		{
+			m_Path = path;
+		}
+
+		private Element Slot(int type)
+		{
+			Element slot = m_Path.ChildElementNamed(type);
+			return slot == null ? null : slot.getFirstChild() as Element;
+		}
+
+		public string PathName => Name.RemoveQuotesFromIdentifier(m_Path.getFirstChild().getText());
+
+		/// <summary>The path without its quotes.</summary>
+		public string Path => ((Constant) m_Path.getFirstChild().getNextSibling()).StringValue;
+
+		public bool IsSql => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathIsSql) != null;
+
+		/// <summary>AS XQUERY may be left out: a path that is not AS SQL is an XQuery path.</summary>
+		public bool IsXquery => !IsSql;
+
+		public bool HasXqueryTypeDescription => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathXqueryTypeDescription) != null;
+
+		public string XqueryTypeDescription => HasXqueryTypeDescription ? ((Constant) Slot(StructureParserTokenTypes.SelectiveXmlIndexPathXqueryTypeDescription)).StringValue : null;
+
+		public bool HasXqueryMaxLength => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathXqueryMaxLength) != null;
+
+		public int XqueryMaxLength => HasXqueryMaxLength ? int.Parse(Slot(StructureParserTokenTypes.SelectiveXmlIndexPathXqueryMaxLength).getText()) : 0;
+
+		/// <summary>The 'node()' hint.</summary>
+		public bool IsNodeHint => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathXqueryIsNode) != null;
+
+		public bool IsSingleton => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathIsSingleton) != null;
+
+		/// <summary>The type after AS SQL; null for an XQuery path.</summary>
+		public DataType.DataType SqlType => Slot(StructureParserTokenTypes.SelectiveXmlIndexPathSqlType) as DataType.DataType;
+	}
+
+	/// <summary>'uri' AS prefix, or DEFAULT 'uri' (no prefix), of a selective XML index's WITH XMLNAMESPACES.</summary>
+	public sealed class SelectiveXmlIndexNamespace
+	{
+		private readonly Element m_Namespace;
+
+		public SelectiveXmlIndexNamespace(Element ns)
+		{
+			m_Namespace = ns;
+		}
+
+		public string Uri => ((Constant) m_Namespace.getFirstChild()).StringValue;
+
+		/// <summary>Null for the DEFAULT namespace.</summary>
+		public string Prefix => m_Namespace.getFirstChild().getNextSibling() == null ? null : Name.RemoveQuotesFromIdentifier(m_Namespace.getFirstChild().getNextSibling().getText());
 	}
 }

@@ -47,7 +47,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 			ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning.IFeatureChecker supportedFeatures = o.Database.GetSupportedFeatures();
 			if (o.ObjectType == ObjectType.FullTextCatalog)
 			{
-				((FullTextCatalog)o).ScriptObject(new SqlSetOptions(), options, regionDropCreateOnly: false, dropCreateWithData: false, supportedFeatures).WriteToStream(sw);
+				((FullTextCatalog)o).ScriptObject(new SqlSetOptions(), options, supportedFeatures).WriteToStream(sw);
 			}
 			else
 			{

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser;
+// The parser's node names are imported inside the namespace, so they come before the engine's classes of the same names.
+namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
+{
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
@@ -19,8 +22,6 @@ using ExecuteProcedureStatement =
     ZalriLio.DalbeBex.ASTParser.Syntax.Statements.ExecuteProcedureStatement;
 using ProcedureParameter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.ProcedureParameter;
 
-namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
-{
     /// <summary>
     /// Writes a parsed syntax tree to a compact binary form and reads it back. The tables built in
     /// the static constructor are the dictionary for both directions. Data written with one set of
@@ -95,7 +96,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             {
                 AddCachedString(functionName);
             }
-            foreach (var builtInDataType in StructureParserLists.BuiltInDatatypes)
+            foreach (var builtInDataType in StructureParserLists.BuiltInDataTypes)
             {
                 AddCachedString(builtInDataType);
             }
@@ -463,6 +464,20 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             AddElementType(typeof (WithCteStatement), () => new WithCteStatement());
             AddElementType(typeof (XmlIndex), () => new XmlIndex());
             AddElementType(typeof (XmlSchemaCollection), () => new XmlSchemaCollection());
+            // The parser's node classes the list above lacks, appended so the numbers above keep their meaning.
+            AddElementType(typeof (AddSensitivityClassificationStatement), () => new AddSensitivityClassificationStatement());
+            AddElementType(typeof (ApproxPercentileFunction), () => new ApproxPercentileFunction());
+            AddElementType(typeof (EdgeConstraint), () => new EdgeConstraint());
+            AddElementType(typeof (ExternalDataSource), () => new ExternalDataSource());
+            AddElementType(typeof (ExternalFileFormat), () => new ExternalFileFormat());
+            AddElementType(typeof (ExternalTable), () => new ExternalTable());
+            AddElementType(typeof (FirstOrLastValueFunction), () => new FirstOrLastValueFunction());
+            AddElementType(typeof (IsDistinctFrom), () => new IsDistinctFrom());
+            AddElementType(typeof (JsonObjectFunction), () => new JsonObjectFunction());
+            AddElementType(typeof (LagOrLeadFunction), () => new LagOrLeadFunction());
+            AddElementType(typeof (Match), () => new Match());
+            AddElementType(typeof (TrimFunction), () => new TrimFunction());
+            AddElementType(typeof (WindowPart), () => new WindowPart());
         }
 
         /// <summary>

@@ -186,15 +186,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // The name's words lie between ON or :: and TO; a Name is made of copies of them.
                 int start = Math.Max(WordIndex(StructureParserTokenTypes.COLCOL), WordIndex(StructureParserTokenTypes.ON)) + 1;
                 int end = WordIndex(StructureParserTokenTypes.TO) < 0 ? Words.Count : WordIndex(StructureParserTokenTypes.TO);
-                if (end <= start) return null;
-                var name = new Name();
-                foreach (Element word in Words.Skip(start).Take(end - start))
-                {
-                    var part = new Element();
-                    part.initialize(word);
-                    name.addChild(part);
-                }
-                return name;
+                return end <= start ? null : StatementWords.NameAt(Words, start);
             }
         }
 

@@ -63,8 +63,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 			{
 				foreach (Element option in Options.GetChildren())
 				{
-					string word = option.getText();
-					if (word.Equals("OUTPUT", StringComparison.OrdinalIgnoreCase) || word.Equals("OUT", StringComparison.OrdinalIgnoreCase)) return true;
+					if (StatementWords.Is(option, "OUTPUT") || StatementWords.Is(option, "OUT")) return true;
 				}
 				return false;
 			}

@@ -10,6 +10,8 @@ using ZalriLio.DalbeBex.Engine.Model.XmlIndexes.Selective;
 using ZalriLio.Shared.SQL.Server;
 using AstSelectiveXmlIndexNamespace = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.SelectiveXmlIndex.SelectiveXmlIndexNamespace;
 using SelectiveXmlIndexNamespace = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.Selective.SelectiveXmlIndexNamespace;
+using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
+using XmlIndexType = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndexType;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 {
