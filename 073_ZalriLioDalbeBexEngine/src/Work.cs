@@ -402,8 +402,8 @@ namespace ZalriLio.DalbeBex.Engine
             // checked before any actions are produced.
             m_SqlGenerationQueues.AssertDifferencesValid(differences, onlyDifferenceToInclude);
 
-            m_ScriptResult = m_SqlGenerationQueues.GenerateFolderSynchronizationActions(options, dbInfo, targetDatabase,
-                                                                                        sourceDatabase, generator);
+            m_ScriptResult = m_SqlGenerationQueues.GenerateFolderSynchronizationActions(options, dbInfo, sourceDatabase,
+                                                                                        targetDatabase, generator);
 
             // m_Result also points at the folder result, so the shared getters such as Messages,
             // Warnings and CanRollBackOnFailure read from it.
