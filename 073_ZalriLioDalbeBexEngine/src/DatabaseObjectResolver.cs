@@ -83,7 +83,7 @@ namespace ZalriLio.DalbeBex.Engine
             }
             // An object of type None is tried as a table, then a view, then a table-valued
             // function, and the first match wins.
-            if ((long) obj.Type == (long) SqlObjectType.Table || obj.Type == SqlObjectType.None)
+            if ((long) obj.Type == (long) SqlObjectType.Table || obj.Type == SqlObjectType.UnknownObject)
             {
                 var parsedName = Utils.BuildFullyQualifiedName(obj.Schema, obj.Object);
                 var table = m_Database.Tables[parsedName];
@@ -98,7 +98,7 @@ namespace ZalriLio.DalbeBex.Engine
                     return members;
                 }
             }
-            if ((long) obj.Type == (long) SqlObjectType.View || obj.Type == SqlObjectType.None)
+            if ((long) obj.Type == (long) SqlObjectType.View || obj.Type == SqlObjectType.UnknownObject)
             {
                 var parsedName = Utils.BuildFullyQualifiedName(obj.Schema, obj.Object);
                 var view = m_Database.Views[parsedName];
@@ -115,7 +115,7 @@ namespace ZalriLio.DalbeBex.Engine
             }
             // This is a bit test rather than an equality test, so any type value that shares a bit
             // with TableValuedFunction is looked up among the functions.
-            if (((long) obj.Type & (long) SqlObjectType.TableValuedFunction) != 0 || obj.Type == SqlObjectType.None)
+            if (((long) obj.Type & (long) SqlObjectType.TableFunction) != 0 || obj.Type == SqlObjectType.UnknownObject)
             {
                 var parsedName = Utils.BuildFullyQualifiedName(obj.Schema, obj.Object);
                 var function = m_Database.Functions[parsedName];
@@ -165,7 +165,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (database.ToLower(s_CultureInfo) != DatabaseName?.Name.ToLower(s_CultureInfo))
                 {
                     var result = new BasicSqlObject(schema ?? "dbo", name, server ?? string.Empty, database,
-                        SqlObjectType.None, Database.CaseSensitive, false);
+                        SqlObjectType.UnknownObject, Database.CaseSensitive, false);
                     return result;
                 }
             }
@@ -178,7 +178,7 @@ namespace ZalriLio.DalbeBex.Engine
                 // carries a server name.
                 if (dbName != null && server.ToLower(s_CultureInfo) != dbName.ToLower(s_CultureInfo) && dbName != "(local)" && dbName != "local")
                 {
-                    var result = new BasicSqlObject(schema ?? "dbo", name, server, database ?? string.Empty, SqlObjectType.None, Database.CaseSensitive, false);
+                    var result = new BasicSqlObject(schema ?? "dbo", name, server, database ?? string.Empty, SqlObjectType.UnknownObject, Database.CaseSensitive, false);
                     return result;
                 }
             }
@@ -200,7 +200,7 @@ namespace ZalriLio.DalbeBex.Engine
 
             // A hint of None, or one sharing bits with SchemaObject, searches the schema-scoped
             // collections. Any other hint searches the database-scoped ones.
-            if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.SchemaObject) != SqlObjectType.None)
+            if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.SchemaScopedObjectTypes) != SqlObjectType.UnknownObject)
             {
                 // The order of these lookups decides which object wins when the same name exists
                 // in several categories. For example, a procedure and a table both named dbo.X
@@ -217,7 +217,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (result != null)
                     return result;
 
-                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.AnyFunction, fullName, sqlTypeHint, name, Database.Functions, ownerHint, schema);
+                result = ResolveSchemaScopedObjectFromCategory((SqlObjectType.ScalarFunction | SqlObjectType.TableFunction), fullName, sqlTypeHint, name, Database.Functions, ownerHint, schema);
                 if (result != null)
                     return result;
 
@@ -225,7 +225,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (result != null)
                     return result;
 
-                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.Typed, fullName, sqlTypeHint, name, Database.UserDefinedTypes, ownerHint, schema);
+                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.UserDefinedType, fullName, sqlTypeHint, name, Database.UserDefinedTypes, ownerHint, schema);
                 if (result != null)
                     return result;
 
@@ -233,19 +233,19 @@ namespace ZalriLio.DalbeBex.Engine
                 if (result != null)
                     return result;
 
-                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.XmlSchema, fullName, sqlTypeHint, name, Database.XmlSchemaCollections, ownerHint, schema);
+                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.XmlSchemaCollection, fullName, sqlTypeHint, name, Database.XmlSchemaCollections, ownerHint, schema);
                 if (result != null)
                     return result;
 
                 // A synonym matches if the hint names any of the kinds a synonym can stand for.
                 // The result is still reported with this combined category.
-                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.Synonym | SqlObjectType.Table | SqlObjectType.View | SqlObjectType.AnyFunction | SqlObjectType.StoredProcedure, fullName, sqlTypeHint, name, Database.Synonyms, ownerHint, schema);
+                result = ResolveSchemaScopedObjectFromCategory(SqlObjectType.Synonym | SqlObjectType.Table | SqlObjectType.View | (SqlObjectType.ScalarFunction | SqlObjectType.TableFunction) | SqlObjectType.StoredProcedure, fullName, sqlTypeHint, name, Database.Synonyms, ownerHint, schema);
                 if (result != null)
                     return result;
 
                 // Triggers are not keyed by name in the database. They are searched table by
                 // table.
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Trigger) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.Trigger) != 0)
                 {
                     result = ResolveTrigger(name, ownerHint, schema);
                     if (result != null)
@@ -254,13 +254,13 @@ namespace ZalriLio.DalbeBex.Engine
                 // With no hint, or a hint that allows scalar functions, an unmatched name is
                 // reported as a scalar function, and nothing below runs. So the name-only scans
                 // that follow are reached only when the hint is set and excludes scalar functions.
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.ScalarValuedFunction) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.ScalarFunction) != 0)
                 {
-                    return new BasicSqlObject(schema ?? "dbo", name, server ?? string.Empty, database ?? string.Empty, SqlObjectType.ScalarValuedFunction, Database.CaseSensitive, false);
+                    return new BasicSqlObject(schema ?? "dbo", name, server ?? string.Empty, database ?? string.Empty, SqlObjectType.ScalarFunction, Database.CaseSensitive, false);
                 }
                 // The scans below match on the name alone and ignore the schema. The first object
                 // in collection order wins, and the result carries that object's own owner.
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.StoredProcedure) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.StoredProcedure) != 0)
                 {
                     foreach (var storedProc in Database.StoredProcedures)
                     {
@@ -276,7 +276,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.View) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.View) != 0)
                 {
                     foreach (var view in Database.Views)
                     {
@@ -289,7 +289,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Table) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.Table) != 0)
                 {
                     foreach (var table in Database.Tables)
                     {
@@ -302,7 +302,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Function) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & (SqlObjectType.ScalarFunction | SqlObjectType.TableFunction)) != 0)
                 {
                     foreach (var function in Database.Functions)
                     {
@@ -318,13 +318,13 @@ namespace ZalriLio.DalbeBex.Engine
                             {
                                 case FunctionType.Inline:
                                 case FunctionType.Table:
-                                    type = SqlObjectType.TableValuedFunction;
+                                    type = SqlObjectType.TableFunction;
                                     break;
                                 case FunctionType.Scalar:
-                                    type = SqlObjectType.ScalarValuedFunction;
+                                    type = SqlObjectType.ScalarFunction;
                                     break;
                                 default:
-                                    type = SqlObjectType.ScalarValuedFunction;
+                                    type = SqlObjectType.ScalarFunction;
                                     break;
                             }
                             return new BasicSqlObject(function.Owner, function.Name, ServerName.Name,
@@ -332,7 +332,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Default) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.Default) != 0)
                 {
                     foreach (var defaultObject in Database.Defaults)
                     {
@@ -345,7 +345,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Typed) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.UserDefinedType) != 0)
                 {
                     foreach (var udt in Database.UserDefinedTypes)
                     {
@@ -354,11 +354,11 @@ namespace ZalriLio.DalbeBex.Engine
                                 Options.Default.Plus(Options.CaseSensitiveObjectDefinition) : Options.Default))
                         {
                             return new BasicSqlObject(udt.Owner, udt.Name, ServerName.Name, DatabaseName.Name,
-                                SqlObjectType.Typed, Database.CaseSensitive);
+                                SqlObjectType.UserDefinedType, Database.CaseSensitive);
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.Rule) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.Rule) != 0)
                 {
                     foreach (var rule in Database.Rules)
                     {
@@ -371,7 +371,7 @@ namespace ZalriLio.DalbeBex.Engine
                         }
                     }
                 }
-                if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & SqlObjectType.XmlSchema) != 0)
+                if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & SqlObjectType.XmlSchemaCollection) != 0)
                 {
                     foreach (var collection in Database.XmlSchemaCollections)
                     {
@@ -380,7 +380,7 @@ namespace ZalriLio.DalbeBex.Engine
                                 Options.Default.Plus(Options.CaseSensitiveObjectDefinition) : Options.Default))
                         {
                             return new BasicSqlObject(collection.Owner, collection.Name, ServerName.Name,
-                                DatabaseName.Name, SqlObjectType.XmlSchema, Database.CaseSensitive);
+                                DatabaseName.Name, SqlObjectType.XmlSchemaCollection, Database.CaseSensitive);
                         }
                     }
                 }
@@ -425,7 +425,7 @@ namespace ZalriLio.DalbeBex.Engine
                 if (result != null)
                     return result;
 
-                result = ResolveDBScopedObjectFromCategory<DdlTrigger>(SqlObjectType.DdlTrigger,name,sqlTypeHint,name,Database.DdlTriggers);
+                result = ResolveDBScopedObjectFromCategory<DdlTrigger>(SqlObjectType.DDLTrigger,name,sqlTypeHint,name,Database.DdlTriggers);
                 if (result != null)
                     return result;
 
@@ -460,7 +460,7 @@ namespace ZalriLio.DalbeBex.Engine
             }
 
             var unresolved = new BasicSqlObject(schema ?? "dbo", name, server ?? string.Empty, database ?? string.Empty,
-                    SqlObjectType.None, Database.CaseSensitive, false);
+                    SqlObjectType.UnknownObject, Database.CaseSensitive, false);
             return unresolved;
         }
 
@@ -553,7 +553,7 @@ namespace ZalriLio.DalbeBex.Engine
                                                                     KeyedCollection<T> objectCollection,
                                                                     string ownerHint, string schema)
         {
-            if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & category) != SqlObjectType.None)
+            if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & category) != SqlObjectType.UnknownObject)
             {
                 // A name without a schema is tried first under the context owner, then under
                 // "dbo". A name with a schema is tried only under that schema.
@@ -681,7 +681,7 @@ namespace ZalriLio.DalbeBex.Engine
                                                                     SqlObjectType sqlTypeHint, string name,
                                                                     IKeyedCollection<T> objectCollection)
         {
-            if (sqlTypeHint == SqlObjectType.None || (sqlTypeHint & category) != SqlObjectType.None)
+            if (sqlTypeHint == SqlObjectType.UnknownObject || (sqlTypeHint & category) != SqlObjectType.UnknownObject)
             {
                 if (objectCollection.ContainsKey(fullName))
                 {

@@ -8,7 +8,7 @@ namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
     /// How an object of the first database stands against its counterpart in the second. The
-    /// older names (Identical, Unchanged, MissingFrom1/2) are the same values under other names.
+    /// older names (Identical, Unchanged, MissingFrom1/2, Added, Removed) are the same values under other names.
     /// </summary>
     public enum DifferenceType
     {
@@ -21,7 +21,9 @@ namespace ZalriLio.DalbeBex.Engine
         MissingFrom2 = OnlyIn1,
         MissingFrom1 = OnlyIn2,
         NotInTwo = OnlyIn1,
-        NotInOne = OnlyIn2
+        NotInOne = OnlyIn2,
+        Added = OnlyIn1,
+        Removed = OnlyIn2
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A registered database schema as the comparison and deployment code reads it.
     /// </summary>
-    public interface IDatabase : IVersionedDatabase
+    public interface IDatabase : IVersionedDatabase, DatabaseCollaborators.IDatabaseObjects
     {
         bool CaseSensitive { get; }
 
