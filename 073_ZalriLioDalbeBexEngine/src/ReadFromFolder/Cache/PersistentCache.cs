@@ -176,7 +176,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
         {
             CheckDisposed();
 
-            m_AstCacheWriter = new FileStream(astCacheFile, FileMode.Append, FileAccess.Write);
+            m_AstCacheWriter = new FileStream(astCacheFile, FileMode.Append, FileAccess.Write, FileShare.Read);
             // FileShare.Write is needed because the writer stream already has the same file open
             // for writing.
             m_AstCacheReader = new FileStream(astCacheFile, FileMode.Open, FileAccess.Read, FileShare.Write, c_DefaultBufferSize, FileOptions.RandomAccess);
@@ -230,7 +230,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
             CheckDisposed();
 
             // FileMode.Create truncates any previous AST file, so no old offsets stay reachable.
-            m_AstCacheWriter = new FileStream(astCacheFile, FileMode.Create, FileAccess.Write);
+            // FileShare.Read, .NET's default, is spelled out: Mono shares nothing for a write-only stream, which refuses the reader.
+            m_AstCacheWriter = new FileStream(astCacheFile, FileMode.Create, FileAccess.Write, FileShare.Read);
             m_AstCacheReader = new FileStream(astCacheFile, FileMode.Open, FileAccess.Read, FileShare.Write, c_DefaultBufferSize, FileOptions.RandomAccess);
             m_CacheMetadata = new CacheMetadata();
 
@@ -306,7 +307,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
                         File.Move(newAstCacheFile, m_AstCacheFile);
 
                         //Recreate things as required
-                        m_AstCacheWriter = new FileStream(m_AstCacheFile, FileMode.Append, FileAccess.Write);
+                        m_AstCacheWriter = new FileStream(m_AstCacheFile, FileMode.Append, FileAccess.Write, FileShare.Read);
                         m_AstCacheReader = new FileStream(m_AstCacheFile, FileMode.Open, FileAccess.Read, FileShare.Write, c_DefaultBufferSize, FileOptions.RandomAccess);
                         m_CacheMetadata = newCacheMetadata;
 
