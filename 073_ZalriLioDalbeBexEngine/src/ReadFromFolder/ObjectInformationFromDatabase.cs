@@ -1,4 +1,3 @@
-using ZalriLio.DalbeBex.Engine.SQLBackupReader;
 using System.Collections.Generic;
 using System.Linq;
 

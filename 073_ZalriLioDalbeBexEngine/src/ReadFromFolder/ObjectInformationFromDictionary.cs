@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalriLio.DalbeBex.Engine.SQLBackupReader;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 {
