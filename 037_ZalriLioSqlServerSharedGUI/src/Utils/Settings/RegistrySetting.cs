@@ -162,7 +162,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Settings
 
     public class IntSetting : RegistrySetting<Int32>
     {
-        public IntSetting(string subKeyName, string valueName, int defaultValue)
+        public IntSetting(string subKeyName, string valueName, int defaultValue = 0)
             : base(subKeyName, valueName, defaultValue)
         {
 
@@ -171,7 +171,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Settings
     
     public class BoolSetting : RegistrySetting<bool>
     {
-        public BoolSetting(string subKeyName, string valueName, bool defaultValue)
+        public BoolSetting(string subKeyName, string valueName, bool defaultValue = false)
             : base(subKeyName, valueName, defaultValue)
         {
 
