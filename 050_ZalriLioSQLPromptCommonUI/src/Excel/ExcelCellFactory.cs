@@ -42,7 +42,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
 
             if (cellData is byte[]) // Gets toggled in results grid with a button press, this will be the same in Excel
             {
-                return new CellValue(SqlScriptsHelper.ConvertValueToSql(cellData, includeCurlyBracket: true));
+                return new CellValue(SqlScriptsHelper.ConvertValueToSql(cellData));
             }
 
             // Checked before the numeric branches. A DateTime becomes an OLE Automation number or

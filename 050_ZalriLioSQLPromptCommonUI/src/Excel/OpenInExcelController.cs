@@ -155,7 +155,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
         {
             if (_dTeAddinServices.UIInvoker.InvokeRequired)
             {
-                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoStartedAction(total, viewModel)));
+                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoStartedAction(total, viewModel)), null);
                 return;
             }
             viewModel.InitialiseCount(total);
@@ -165,7 +165,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
         {
             if (_dTeAddinServices.UIInvoker.InvokeRequired)
             {
-                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoUpdateAction(currentRowNumber, viewModel)));
+                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoUpdateAction(currentRowNumber, viewModel)), null);
                 return;
             }
             viewModel.UpdateCount(currentRowNumber);
@@ -179,7 +179,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
         {
             if (_dTeAddinServices.UIInvoker.InvokeRequired)
             {
-                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoFinishedAction(excelFile, progressDialog)));
+                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoFinishedAction(excelFile, progressDialog)), null);
                 return;
             }
 
@@ -195,7 +195,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
         {
             if (_dTeAddinServices.UIInvoker.InvokeRequired)
             {
-                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoFailedAction(exception, progressDialog)));
+                _dTeAddinServices.UIInvoker.BeginInvoke(new Action(() => DoFailedAction(exception, progressDialog)), null);
                 return;
             }
 

@@ -89,7 +89,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>A new rectangle, obtained by adjusting <paramref name="size"/> so that it is
         /// centred in <paramref name="basis"/>.</returns>
-        public static Rectangle CentredRectangle(Rectangle basis, Size size)
+        public static Rectangle CentredRectangle(this Rectangle basis, Size size)
         {
             // Integer division truncates toward zero, so an odd leftover puts the extra pixel
             // after the content. With a basis width of 11 and a size width of 4, the left offset
@@ -112,7 +112,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>A new rectangle, obtained by adjusting <paramref name="size"/> so that it is
         /// in <paramref name="align"/> position in <paramref name="basis"/> with the same dimensions.</returns>
-        public static Rectangle CentredRectangle(Rectangle basis, Size size, ContentAlignment align)
+        public static Rectangle CentredRectangle(this Rectangle basis, Size size, ContentAlignment align)
         {
             int newLeft;
             // The flag groups are tested in this order, so if align has bits from several columns,
@@ -176,7 +176,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
             return combined;
         }
-        public static Size AddHorizontally(int margin, params Size[] sizes)
+        public static Size AddHorizontally(this int margin, params Size[] sizes)
         {
             // Because the total starts at zero width, the margin is not added before the first
             // item with a width.
@@ -388,7 +388,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// <returns>A <see cref="Color"/> interpolated between
         /// <paramref name="x"/> and <paramref name="y"/>,
         /// depending on <paramref name="lambda"/>.</returns>
-        public static Color InterpolateColours(Color x, Color y, float lambda)
+        public static Color InterpolateColours(this Color x, Color y, float lambda)
         {
             // The blend is done in premultiplied form, so a transparent end point adds no colour
             // of its own. Halfway between opaque red and fully transparent black gives red at half
@@ -493,7 +493,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>The length that was passed in, scaled for the current mode
         /// that Windows is running under.</returns>
-        public static int ScaleForDpi(int length)
+        public static int ScaleForDpi(this int length)
         {
             // The result is rounded to the nearest pixel, not truncated. At 120 DPI, 13 becomes
             // 16.25 and returns 16, and 14 becomes 17.5 and returns 18.
@@ -538,7 +538,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>The <see cref="System.Drawing.Size"/> that was passed in, scaled
         /// for the current mode that Windows is running under.</returns>
-        public static Size ScaleForDpi(Size size)
+        public static Size ScaleForDpi(this Size size)
         {
             // At exactly 96 DPI the size is returned unchanged without any float arithmetic.
             if (!NeedScaling)
@@ -565,7 +565,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>The <see cref="PaddingEx"/> that was passed in, scaled for the current mode
         /// that Windows is running under.</returns>
-        public static PaddingEx ScaleForDpi(PaddingEx padding)
+        public static PaddingEx ScaleForDpi(this PaddingEx padding)
         {
             if (!NeedScaling)
                 return padding;
@@ -590,7 +590,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         /// 
         /// <returns>A <see cref="Size"/> containing the required size, scaled for the current
         /// DPI.</returns>
-        public static Size ImageSizeForDpi(Image image)
+        public static Size ImageSizeForDpi(this Image image)
         {
             if (image == null)
                 throw new ArgumentNullException("image");

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
 using Xunit;
 using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
+using ZalriLio.SQLPrompt.CommonUI.Excel;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Metadata.Engine;
@@ -12,10 +18,11 @@ using ZalriLio.SqlPrompt.Metadata.Options;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19: the results grid's "Copy as IN clause" command, offered for one column and
-    /// copying its distinct values as an IN list.
+    /// Issue 19, the results grid's commands: "Copy as IN clause", offered for one column and
+    /// copying its distinct values as an IN list, and "Open in Excel", writing the selection to a
+    /// workbook under a header row.
     /// </summary>
-    public class CopyAsInClauseTests
+    public class ResultsGridCommandsTests
     {
         private sealed class Licensed : ILicensingStatus
         {
@@ -37,9 +44,9 @@ namespace Backend.Tests.SqlPrompt
                     schema.Columns.Add(name, typeof(string));
                 foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
                     schema.Columns.Add(name, typeof(int));
-                schema.Rows.Add("Id", "int", 4, 10, 0);
+                schema.Rows.Add("Price", "float", 8, 53, 0);
                 schema.Rows.Add("Name", "nvarchar", 50, 0, 0);
-                var values = new object[] { 7, 9, 7 };
+                var values = new object[] { 7.5, 9.25, 7.5 };
                 yield return new ResultsGridSelection(1, 1, Width, 3, new[] { 0, 1 }, schema,
                     (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1] });
             }
@@ -57,7 +64,22 @@ namespace Backend.Tests.SqlPrompt
             command.Execute();
 
             var nl = Environment.NewLine;
-            Assert.Equal("IN" + nl + "(" + nl + "7," + nl + "9" + nl + ")" + nl, System.Windows.Forms.Clipboard.GetText());
+            Assert.Equal("IN" + nl + "(" + nl + "7.5," + nl + "9.25" + nl + ")" + nl, System.Windows.Forms.Clipboard.GetText());
+        }
+
+        [Fact]
+        public void SelectionIsWrittenAsAWorkbookUnderItsColumnNames()
+        {
+            var selections = new Grid { Width = 1 }.GetSelections().ToList();
+            var stream = new MemoryStream();
+            new ExcelWriter().WriteSelectionAsExcel(selections, stream, CancellationToken.None);
+
+            using (var doc = SpreadsheetDocument.Open(new MemoryStream(stream.ToArray()), false))
+            {
+                var rows = doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>()
+                              .Select(r => r.Descendants<Cell>().Single().InnerText).ToList();
+                Assert.Equal(new[] { "Price", "7.5", "9.25", "7.5" }, rows);
+            }
         }
     }
 }
