@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using ZalriLio.SqlPrompt.Cache.Candidates;
 using ZalriLio.SqlPrompt.Cache.Filtering;
+using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using Xunit;
@@ -44,6 +51,54 @@ namespace Backend.Tests.SqlPrompt
             Assert.False(filter.IncludeDatabase("SRV1", "Sales"));
             Assert.False(filter.IncludeDatabase("SRV2", "Orders"));
             Assert.False(Filter(ServerFilterType.Include).IncludeServer("SRV1"));
+        }
+
+        [Fact]
+        public void ADatabaseOutsideTheFilterIsNotLoaded()
+        {
+            var options = Fake<IMetadataCacheOptions>(new Dictionary<string, object>
+            {
+                { "PromptSuggestionsEnabled", true },
+                { "FilterServers", ServerFilterType.Exclude },
+                { "ExcludedServersAndDatabases", new ServerFilterList { new ServerDatabasePair { Server = "SRV1", Database = "Sales" } } },
+            });
+            var server = Fake<IServerCandidate>(new Dictionary<string, object> { { "Name", "SRV1" } });
+            var database = new DatabaseCandidate("Sales", "Latin1_General_CI_AS", server, options, null);
+            CacheEventArgs finished = null;
+            database.LoadingFinished += (sender, e) => finished = e;
+
+            // Reading the schemas starts a load, which the filter skips without connecting.
+            Assert.Empty(database.Schemas);
+            Assert.True(finished.LoadingWasSkipped);
+            Assert.False(database.IsLoaded);
+        }
+
+        /// <summary>An interface whose property getters read the given values (defaults otherwise).</summary>
+        private static T Fake<T>(IDictionary<string, object> values)
+        {
+            return (T)new FakeProxy(typeof(T), values).GetTransparentProxy();
+        }
+
+        private sealed class FakeProxy : RealProxy
+        {
+            private readonly IDictionary<string, object> _values;
+
+            public FakeProxy(Type type, IDictionary<string, object> values) : base(type)
+            {
+                _values = values;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var method = (MethodInfo)call.MethodBase;
+                object value;
+                if (!_values.TryGetValue(method.Name.Replace("get_", ""), out value) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+                {
+                    value = Activator.CreateInstance(method.ReturnType);
+                }
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
         }
     }
 }
