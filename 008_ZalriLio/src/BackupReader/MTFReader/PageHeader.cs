@@ -13,18 +13,7 @@ namespace ZalriLio.BackupReader.MTFReader
         internal enum PageType : byte
         {
             DATA_PAGE = 1,
-            INDEX_PAGE = 2,
-            TEXT_MIX_PAGE = 3,
-            TEXT_TREE_PAGE = 4,
-            SORT_PAGE = 7,
-            GAM_PAGE = 8,
-            SGAM_PAGE = 9,
-            IAM_PAGE = 10,
-            PFS_PAGE = 11,
-            BOOT_PAGE = 13,
-            FILE_HEADER_PAGE = 15,
-            DIFF_MAP_PAGE = 16,
-            ML_MAP_PAGE = 17
+            INDEX_PAGE = 2
         }
 
         internal PageAndFileID m_PageId;

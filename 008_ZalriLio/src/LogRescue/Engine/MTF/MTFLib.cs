@@ -30,18 +30,10 @@ namespace MTFLib
         }
 
         [FieldOffset(0)] internal uint DBLKType;
-        [FieldOffset(4)] internal uint BlockAttributes;
         /// <summary>
         /// From the start of this block to its first stream header.
         /// </summary>
         [FieldOffset(8)] internal ushort FirstEventOffset;
-        [FieldOffset(10)] internal byte OSID;
-        [FieldOffset(11)] internal byte OSVersion;
-        [FieldOffset(12)] internal ulong DisplayableSize;
-        [FieldOffset(20)] internal ulong FormatLogicalAddress;
-        [FieldOffset(36)] internal uint ControlBlockID;
-        [FieldOffset(48)] internal byte StringType;
-        [FieldOffset(50)] internal ushort HeaderChecksum;
     }
 }
 
@@ -54,15 +46,10 @@ namespace ZalriLio.LogRescue.Engine.MTF
     internal struct DescriptorBlockTAPE
     {
         [FieldOffset(0)] internal CommonBlockHeader CommonBlockHeader;
-        [FieldOffset(52)] internal uint MediaFamilyID;
-        [FieldOffset(56)] internal uint TapeAttributes;
-        [FieldOffset(60)] internal ushort MediaSequenceNumber;
         /// <summary>
         /// In 512-byte units; MTFFile multiplies it out.
         /// </summary>
         [FieldOffset(64)] internal ushort SoftFilemarkBlockSize;
-        [FieldOffset(68)] internal TapeAddress MediaName;
-        [FieldOffset(84)] internal ushort FormatLogicalBlockSize;
     }
 
     /// C語言: MTF_SSET
@@ -70,15 +57,10 @@ namespace ZalriLio.LogRescue.Engine.MTF
     internal struct DescriptorBlockSSET
     {
         [FieldOffset(0)] internal CommonBlockHeader CommonBlockHeader;
-        [FieldOffset(52)] internal uint SSETAttributes;
-        [FieldOffset(62)] internal ushort DataSetNumber;
         /// <summary>
         /// Offset is from the start of this block; the name is UTF-16.
         /// </summary>
         [FieldOffset(64)] internal TapeAddress DataSetName;
-        [FieldOffset(68)] internal TapeAddress DataSetDescription;
-        [FieldOffset(76)] internal TapeAddress UserName;
-        [FieldOffset(80)] internal ulong PhysicalBlockAddress;
         /// <summary>
         /// The database's binding GUID, right after the specification's 98 bytes (guess to
         /// review: SQL Server's own extension of the block, not in the MTF text).
@@ -91,7 +73,6 @@ namespace ZalriLio.LogRescue.Engine.MTF
     internal struct DescriptorBlockVOLB
     {
         [FieldOffset(0)] internal CommonBlockHeader CommonBlockHeader;
-        [FieldOffset(52)] internal uint VOLBAttributes;
     }
 
     /// C語言: MTF_ESET
@@ -99,9 +80,6 @@ namespace ZalriLio.LogRescue.Engine.MTF
     internal struct DescriptorBlockESET
     {
         [FieldOffset(0)] internal CommonBlockHeader CommonBlockHeader;
-        [FieldOffset(52)] internal uint ESETAttributes;
-        [FieldOffset(56)] internal uint NumberOfCorruptFiles;
-        [FieldOffset(68)] internal ushort DataSetNumber;
     }
 
     /// SQL Server's configuration-information block (MSCI): the common header, then streams.
