@@ -61,7 +61,6 @@ namespace ZalriLio.Win32
         /// <summary>WM_NCHITTEST results.</summary>
         public enum HitTest
         {
-            HTNOWHERE = 0,
             HTCLIENT = 1,
             HTCAPTION = 2,
             HTLEFT = 10,
@@ -110,9 +109,7 @@ namespace ZalriLio.Win32
 
         public enum SW
         {
-            SHOWNORMAL = 1,
-            SHOWMINIMIZED = 2,
-            SHOWMAXIMIZED = 3
+            SHOWNORMAL = 1
         }
 
         [Flags]

@@ -22,7 +22,7 @@ namespace ZalriLio.BackupReader
 			}
 			catch (ReflectionTypeLoadException e)
 			{
-				// The assembly now also holds WPF types, which do not load where WPF is missing
+				// The assembly also holds WPF types, which do not load where WPF is missing
 				// (Mono); the loggers are among the types that do load.
 				types = Array.FindAll(e.Types, t => t != null);
 			}
