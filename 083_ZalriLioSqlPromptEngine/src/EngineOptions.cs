@@ -1,6 +1,6 @@
 using System;
 using log4net.Core;
-using ZalriLio.SqlPrompt.Engine.Options;
+using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SqlPrompt.Engine
 {
@@ -377,6 +377,37 @@ namespace ZalriLio.SqlPrompt.Engine
 		/// </summary>
 		[Option(Element_ShowSystemObjects, DefaultValue = false)]
 		public abstract bool ShowSystemObjects { get; set; }
+
+		/// <summary>Casing applied to inserted reserved words, such as the AND between join conditions</summary>
+		public abstract AutoCasingBehaviour ReservedWordCasingBehaviour { get; set; }
+		#endregion
+
+		#region Options of the metadata cache and the newer engine (IMetadataCacheOptions, IEngineOptions)
+		public abstract bool CacheSynonymDatabases { get; set; }
+		public abstract bool SynonymsEnabled { get; set; }
+		public abstract long MaxSupportedColumns { get; set; }
+		public abstract int ConnectionTimeout { get; set; }
+		public abstract int CommandTimeout { get; set; }
+		public abstract bool PromptSuggestionsEnabled { get; set; }
+		public abstract ServerFilterList IncludedServersAndDatabases { get; set; }
+		public abstract ServerFilterList ExcludedServersAndDatabases { get; set; }
+		public abstract ServerFilterType FilterServers { get; set; }
+		public abstract bool QualifyColumnNamesWithAliases { get; set; }
+		public abstract bool DeclareVariablesForOutputParameters { get; set; }
+		public abstract bool IncludeValuesClauseForInsert { get; set; }
+		public abstract bool InsertOutputColumnList { get; set; }
+		public abstract int ParserUncachedLines { get; set; }
+		public abstract int MaxFileSizeToCacheInKB { get; set; }
+		public abstract bool FlipColumnsOnJoinCondition { get; set; }
+		public abstract bool OrderColumnsAlphabetically { get; set; }
+		public abstract bool IsAutoRefreshEnabled { get; set; }
+		public abstract bool RefreshSsmsIntellisense { get; set; }
+		public abstract bool TestGenerateFullUpdateStatement { get; set; }
+		public abstract bool TestAddDefaultValuesForUpdate { get; set; }
+		public abstract bool TestIncludeTypeHintsForUpdatedValues { get; set; }
+
+		/// <summary>Decryption as the metadata cache sees it: the user option, limited as below</summary>
+		public bool DecryptionEnabled { get { return ((IMetadataCacheOptions)this).AttemptDecryption; } }
 		#endregion
 
 		#region Candidate list population options
@@ -528,7 +559,7 @@ namespace ZalriLio.SqlPrompt.Engine
 		/// Explicit interface form so the metadata layer sees the narrower IUserDefinedAliases
 		/// while the public property keeps its concrete type.
 		/// </summary>
-		IUserDefinedAliases Metadata.Options.IEngineOptions.UserDefinedAliases { get { return UserDefinedAliases; } }
+		Metadata.Options.IUserDefinedAliases Metadata.Options.IEngineOptions.UserDefinedAliases { get { return UserDefinedAliases; } }
 
 		/// <summary>Prefixes that should be ignored, allowing the stripped text to be used to respond to specific keywords</summary>
 		public virtual IgnoredPrefixes IgnoredPrefixes { get { return new IgnoredPrefixes(); } protected set { } }
@@ -577,6 +608,8 @@ namespace ZalriLio.SqlPrompt.Engine
 		public void Apply(EngineOptions options) { base.Apply(options); }
 		/// <summary>Clone</summary>
 		public EngineOptions Clone() { return (EngineOptions)((ICloneable)this).Clone(); }
+		/// <summary>Clone, as the metadata layer asks for it</summary>
+		IEngineOptions IEngineOptions.Clone() { return Clone(); }
 
 		/// <summary>
 		/// Loads the options and marks the result as the global instance, so disposing it resets
@@ -606,11 +639,12 @@ namespace ZalriLio.SqlPrompt.Engine
 
 		/// <summary>
 		/// The metadata cache sees decryption as on only if the user option is on, an edition
-		/// fetcher is set, and the edition it reports is not Sql2005DBDeveloperEdition. A null
+		/// fetcher is set (this version's Edition has no Sql2005DBDeveloperEdition to exclude). A null
 		/// fetcher turns decryption off.
 		/// </summary>
 		bool Metadata.Options.IMetadataCacheOptions.AttemptDecryption {
-			get { return AttemptDecryption && OptionsBase.EditionFetcher != null && OptionsBase.EditionFetcher() != SqlEdition.Sql2005DBDeveloperEdition; }
+			get { return AttemptDecryption && OptionsBase.EditionFetcher != null; }
+			set { AttemptDecryption = value; }
 		}
 
 		/// <summary>

@@ -44,7 +44,7 @@ internal class PopupController : IDisposable
         _timer.Elapsed += Timer_Elapsed;
     }
 
-    private void OnOptionsChanged(object sender, Options.PropertiesChangedEventArgs e)
+    private void OnOptionsChanged(object sender, ZalriLio.SqlPrompt.Metadata.Options.PropertiesChangedEventArgs e)
     {
         _timer.Interval = Delay;
     }

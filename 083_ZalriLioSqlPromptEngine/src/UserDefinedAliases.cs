@@ -10,7 +10,7 @@ namespace ZalriLio.SqlPrompt.Engine
     /// <summary>
     /// A class that encapsulates user defined aliases.
     /// </summary>
-    public class UserDefinedAliases : IXmlSpitter, IUserDefinedAliases
+    public class UserDefinedAliases : IXmlSpitter, IUserDefinedAliases, Metadata.Options.IUserDefinedAliases
     {
         private IDictionary<string, string> aliasDictionary;
 
@@ -153,6 +153,7 @@ namespace ZalriLio.SqlPrompt.Engine
         {
             get { return aliasDictionary.Keys; }
         }
+        IEnumerable<string> Metadata.Options.IUserDefinedAliases.ObjectNames { get { return ObjectNames; } }
 
         /// <summary>
         /// Clears all the contents of the user defined aliases.
