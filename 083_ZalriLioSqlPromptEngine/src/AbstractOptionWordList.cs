@@ -13,7 +13,7 @@ namespace ZalriLio.SqlPrompt.Engine
     /// Holds a sorted, case-insensitively unique list of words; every change to the list and its
     /// lookup dictionary happens under one lock so the two stay in step.
     /// </summary>
-    public abstract class AbstractOptionWordList : IXmlSpitter, IEnumerable<string>
+    public abstract class AbstractOptionWordList : IXmlSpitter, Metadata.Utils.IXmlSpitter, IEnumerable<string>
     {
         private readonly object _lock = new object();
 

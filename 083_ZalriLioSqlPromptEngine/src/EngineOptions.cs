@@ -505,8 +505,9 @@ namespace ZalriLio.SqlPrompt.Engine
 		public abstract int ParserLookAheadDistance { get; set; }
 
 		/// <summary>Stored name of the logging level, backing <see cref="LoggingLevel"/></summary>
+		// Public: the newer OptionsBase finds option properties on its generated class by public lookup only.
 		[Option("LoggingLevel", DefaultValue = "Warn")]
-		protected abstract string LoggingLevel_internal { get; set; }
+		public abstract string LoggingLevel_internal { get; set; }
 
 		#endregion
 

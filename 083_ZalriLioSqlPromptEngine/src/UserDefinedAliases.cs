@@ -10,7 +10,7 @@ namespace ZalriLio.SqlPrompt.Engine
     /// <summary>
     /// A class that encapsulates user defined aliases.
     /// </summary>
-    public class UserDefinedAliases : IXmlSpitter, IUserDefinedAliases, Metadata.Options.IUserDefinedAliases
+    public class UserDefinedAliases : IXmlSpitter, Metadata.Utils.IXmlSpitter, IUserDefinedAliases, Metadata.Options.IUserDefinedAliases
     {
         private IDictionary<string, string> aliasDictionary;
 
