@@ -15,7 +15,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils
                 XmlTextWriter xwriter = null;
                 try
                 {
-                    xwriter = new XmlTextWriter(swriter) {Formatting = Formatting.Indented};
+                    xwriter = new XmlTextWriter(swriter) {Formatting = System.Xml.Formatting.Indented};
                     spitter.ToXml(xwriter);
                     // Both writers are flushed before reading, so buffered output is included in
                     // the returned string.
