@@ -76,6 +76,11 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         {
         }
 
+        /// <summary>
+        /// No connection (the defaults above); a new instance each time, so no caller changes another's.
+        /// </summary>
+        public static ConnectionProperties Empty => new ConnectionProperties();
+
         [DoNotCaptureVariables]
         public ConnectionProperties(string server, string database, string username, string password, bool useIntegratedSecurity, bool encrypt, AuthenticationMethod authenticationMethod)
         {
