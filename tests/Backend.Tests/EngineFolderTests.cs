@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.ASTParser;
+using Database = ZalriLio.DalbeBex.Engine.Database;
 using ZalriLio.DalbeBex.ASTParser.Factory;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
@@ -11,7 +12,7 @@ namespace Backend.Tests
     /// <summary>
     /// Reading a database from a scripts folder, the parse step: each script file is parsed into
     /// the statement trees the folder reader walks (ReadScriptAnalysis through the Analyser).
-    /// Database itself is not in the build yet, so the register-from-folder job is not run here.
+    /// Then the register-from-folder job itself, through Database.
     /// </summary>
     public class EngineFolderTests
     {
@@ -49,6 +50,31 @@ namespace Backend.Tests
             var error = Assert.Single(result.ParserErrors);
             Assert.Equal(3, error.Line);
             Assert.Equal("Orders.sql", error.File.Name);
+        }
+
+        [Fact]
+        public void RegisteringAFolderReadsTheTablesFieldsAndTheView()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Orders.sql"),
+                    "CREATE TABLE dbo.Orders (id INT NOT NULL PRIMARY KEY, total MONEY NULL)\nGO\n");
+                File.WriteAllText(Path.Combine(folder, "BigOrders.sql"),
+                    "CREATE VIEW dbo.BigOrders AS SELECT id, total FROM dbo.Orders WHERE total > 100\nGO\n");
+
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+
+                var table = database.Tables["dbo", "Orders"];
+                Assert.Equal(new[] { "id", "total" }, table.Fields.Select(f => f.Name));
+                Assert.Contains("total > 100", database.Views["dbo", "BigOrders"].Text);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
