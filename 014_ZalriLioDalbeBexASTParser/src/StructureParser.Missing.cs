@@ -1322,25 +1322,93 @@ namespace ZalriLio.DalbeBex.ASTParser
 
 		#region tables and indexes
 
-		/// <summary>The argument of a column definition that none of the generated cases take:
-		/// its words up to the next comma or closing bracket.</summary>
+		/// <summary>One argument of a column definition. A column constraint (NULL, NOT NULL, DEFAULT,
+		/// IDENTITY, PRIMARY KEY, UNIQUE, CHECK, REFERENCES, optionally named by CONSTRAINT) becomes a
+		/// ColumnConstraint over its ConstraintName and its kind node, as Constraint reads it; any
+		/// other argument, its words up to the next one.</summary>
 		public void columnDefinitionArgument()
 		{
 			returnAST = null;
 			ASTPair currentAST = new ASTPair();
+			AST constraint_AST = null, name_AST = null, kind_AST;
+			if (LA(1) == CONSTRAINT)
+			{
+				constraint_AST = MatchNode(CONSTRAINT);
+				name_AST = Sub(identifier);
+			}
+			bool known = true;
+			if (LA(1) == NULL || LA(1) == NOT && LA(2) == NULL)
+				kind_AST = Sub(nullOrNotNull);
+			else if (LA(1) == DEFAULT)
+				kind_AST = astFactory.make(MatchNode(DEFAULT), Sub(expression));
+			else if (LA(1) == IDENTITY)
+			{
+				AST identity_AST = MatchNode(IDENTITY);
+				AST seed_AST = null, increment_AST = null;
+				if (LA(1) == LPAREN)
+				{
+					match(LPAREN);
+					seed_AST = Sub(expression)?.getFirstChild();
+					if (LA(1) == COMMA)
+					{
+						match(COMMA);
+						increment_AST = Sub(expression)?.getFirstChild();
+					}
+					match(RPAREN);
+				}
+				AST nfr_AST = LA(1) == NOT && LA(2) == FOR ? Sub(notForReplicationClause) : null;
+				kind_AST = astFactory.make(NodeByCombiningTokens(IdentityColumn, identity_AST),
+					astFactory.make(astFactory.create(IdentityParameters, "IdentityParameters"), seed_AST, increment_AST), nfr_AST);
+			}
+			else if (LA(1) == PRIMARY || LA(1) == UNIQUE)
+			{
+				AST key_AST = LA(1) == UNIQUE ? MatchNode(UNIQUE) : NodeByCombiningTokens(PrimaryKey, MatchNode(PRIMARY), MatchNode(KEY));
+				kind_AST = astFactory.make(key_AST, astFactory.create(OrderedColumnList, "OrderedColumnList"),
+					astFactory.make(astFactory.create(Options, "Options"), ArgumentWords(false)));
+			}
+			else if (LA(1) == CHECK)
+			{
+				AST check_AST = MatchNode(CHECK);
+				AST nfr_AST = LA(1) == NOT ? Sub(notForReplicationClause) : null;
+				AST lparen_AST = MatchNode(LPAREN);
+				AST condition_AST = Sub(searchCondition);
+				AST rparen_AST = MatchNode(RPAREN);
+				if (condition_AST != null)
+				{
+					// The condition spans its brackets, as in a table's CHECK constraint.
+					((Element) condition_AST).TreeStart = ((Element) lparen_AST).TreeStart;
+					((Element) condition_AST).TreeEnd = ((Element) rparen_AST).TreeEnd;
+				}
+				kind_AST = astFactory.make(NodeByCombiningTokens(CheckConstraint, check_AST), astFactory.make(astFactory.create(Options, "Options"), nfr_AST), condition_AST);
+			}
+			else if (LA(1) == REFERENCES || LA(1) == FOREIGN)
+				kind_AST = Sub(tableConstraintFKSection);
+			else
+			{
+				known = constraint_AST != null;
+				kind_AST = astFactory.make(astFactory.create(ColumnArguments, "ColumnArguments"), ArgumentWords(constraint_AST == null));
+			}
+			if (0 == inputState.guessing)
+				SetRoot(ref currentAST, !known ? kind_AST : astFactory.make(astFactory.create(ColumnConstraint, "ColumnConstraint"),
+					astFactory.make(NodeByCombiningTokens(ConstraintName, constraint_AST), name_AST), kind_AST));
+			returnAST = currentAST.root;
+		}
+
+		/// <summary>The words of a column argument up to the next argument, comma or closing bracket
+		/// (bracketed runs whole); the first word is taken whatever it is when atLeastOne is set.</summary>
+		private AST ArgumentWords(bool atLeastOne)
+		{
 			ASTPair words = new ASTPair();
 			int depth = 0;
-			do
+			while (LA(1) != EOF && (atLeastOne || depth > 0 || (LA(1) != COMMA && LA(1) != RPAREN && !tokenSet_233_.member(LA(1)))))
 			{
+				atLeastOne = false;
 				if (LA(1) == LPAREN) depth++;
 				else if (LA(1) == RPAREN) depth--;
 				AST node = ConsumeNode();
 				if (0 == inputState.guessing) astFactory.addASTChild(ref words, node);
 			}
-			while (LA(1) != EOF && (depth > 0 || (LA(1) != COMMA && LA(1) != RPAREN && !tokenSet_233_.member(LA(1)))));
-			if (0 == inputState.guessing)
-				SetRoot(ref currentAST, astFactory.make(astFactory.create(ColumnArguments, "ColumnArguments"), words.root));
-			returnAST = currentAST.root;
+			return words.root;
 		}
 
 		/// <summary>An index declared inside CREATE TABLE: INDEX name [UNIQUE] [CLUSTERED|NONCLUSTERED]
@@ -1368,7 +1436,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 		}
 
 		/// <summary>REFERENCES table [(columns)] [ON DELETE ...] [ON UPDATE ...] [NOT FOR REPLICATION],
-		/// optionally after FOREIGN KEY (columns).</summary>
+		/// optionally after FOREIGN KEY (columns), as one ForeignKey node over the local columns (when
+		/// given), TableName(table, referenced columns) and Options(actions, NOT FOR REPLICATION).</summary>
 		public void tableConstraintFKSection()
 		{
 			returnAST = null;
@@ -1414,11 +1483,11 @@ namespace ZalriLio.DalbeBex.ASTParser
 			AST nfr_AST = null;
 			if (LA(1) == NOT && LA(2) == FOR) nfr_AST = Sub(notForReplicationClause);
 			if (0 == inputState.guessing)
-				SetRoot(ref currentAST, Siblings(fk_AST ?? astFactory.create(ForeignKey, "ForeignKey"),
-					astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), columns_AST),
-					astFactory.make(NodeByCombiningTokens(TableName, ref_AST), table_AST),
-					astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), refColumns_AST),
-					astFactory.make(astFactory.create(Options, "Options"), actions.root), nfr_AST));
+				SetRoot(ref currentAST, astFactory.make(fk_AST ?? astFactory.create(ForeignKey, "ForeignKey"),
+					columns_AST == null ? null : astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), columns_AST),
+					astFactory.make(NodeByCombiningTokens(TableName, ref_AST), table_AST,
+						astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), refColumns_AST)),
+					astFactory.make(astFactory.create(Options, "Options"), actions.root, nfr_AST)));
 			returnAST = currentAST.root;
 		}
 

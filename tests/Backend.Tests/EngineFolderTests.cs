@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.ASTParser;
 using Database = ZalriLio.DalbeBex.Engine.Database;
 using ZalriLio.DalbeBex.ASTParser.Factory;
+using ZalriLio.DalbeBex.ASTParser.Syntax;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Tables;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
@@ -39,6 +42,34 @@ namespace Backend.Tests
             Assert.Equal("Orders", ((Table) nodes[0].getFirstChild().getFirstChild()).NewObjectNode.Object);
         }
 
+        private static IEnumerable<Element> Descendants(Element node)
+        {
+            return node.GetChildren().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        [Fact]
+        public void ColumnConstraintsAreReadFromTheColumnDefinitions()
+        {
+            var result = Parse(
+                "CREATE TABLE dbo.Lines (id INT IDENTITY(-1, 1) NOT NULL PRIMARY KEY, " +
+                "qty INT CONSTRAINT DF_qty DEFAULT 0 CHECK (qty > 0) NULL, orderId INT REFERENCES dbo.Orders (id), " +
+                "CONSTRAINT FK_Lines FOREIGN KEY (orderId) REFERENCES dbo.Orders (id))\n");
+
+            Assert.Empty(result.ParserErrors);
+            var nodes = Descendants((Element) result.Results.Single()).ToList();
+            var columns = nodes.OfType<ColumnDefinition>().ToList();
+            Assert.Equal(Nullability.NotNull, columns[0].Nullability);
+            Assert.True(columns[0].Identity.SeedIsNegated);
+            Assert.Equal(1, columns[0].Identity.Seed.IntValue);
+            Assert.Contains(columns[0].Constraints, c => c.ConstraintType == ConstraintType.PrimaryKey);
+            Assert.Equal(Nullability.Null, columns[1].Nullability);
+            Assert.Equal("DF_qty", columns[1].Default.ConstraintName);
+            Assert.Contains(columns[1].Constraints, c => c.ConstraintType == ConstraintType.Check);
+            Assert.Equal(Nullability.NotSpecified, columns[2].Nullability);
+            Assert.Equal("Orders", columns[2].Constraints.Single().ForeignTable.Object);
+            Assert.Equal("Orders", nodes.OfType<Constraint>().Single(c => !c.IsColumnConstraint).ForeignTable.Object);
+        }
+
         [Fact]
         public void ASyntaxErrorIsReportedWithItsFileAndLine()
         {
@@ -69,6 +100,8 @@ namespace Backend.Tests
 
                 var table = database.Tables["dbo", "Orders"];
                 Assert.Equal(new[] { "id", "total" }, table.Fields.Select(f => f.Name));
+                Assert.False(table.Fields["id"].AllowNulls);
+                Assert.True(table.Fields["total"].AllowNulls);
                 Assert.Contains("total > 100", database.Views["dbo", "BigOrders"].Text);
             }
             finally
