@@ -1360,7 +1360,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 				kind_AST = astFactory.make(NodeByCombiningTokens(IdentityColumn, identity_AST),
 					astFactory.make(astFactory.create(IdentityParameters, "IdentityParameters"), seed_AST, increment_AST), nfr_AST);
 			}
-			else if (LA(1) == PRIMARY || LA(1) == UNIQUE)
+			else if (LA(1) == PRIMARY && LA(2) == KEY || LA(1) == UNIQUE)
 			{
 				AST key_AST = LA(1) == UNIQUE ? MatchNode(UNIQUE) : NodeByCombiningTokens(PrimaryKey, MatchNode(PRIMARY), MatchNode(KEY));
 				kind_AST = astFactory.make(key_AST, astFactory.create(OrderedColumnList, "OrderedColumnList"),
