@@ -61,6 +61,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
         /// inside that range.
         /// </summary>
         OK = 0, // success 
+        ERR_SUCCEEDED = OK, ERR_INTERNALERROR = Software, ERR_INVALIDCOMMANDLINE = Usage, // the names of the snapshot tool (086)
         
         GeneralError = 1,                           // generic error
 

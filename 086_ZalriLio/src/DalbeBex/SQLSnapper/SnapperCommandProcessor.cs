@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.Shared.Utils.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 
 namespace ZalriLio.DalbeBex.SQLSnapper
 {
@@ -39,7 +40,7 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 
 		private void RegisterDatabase()
 		{
-			m_Database.Register( m_cp, (Options.LamesnapperiteScriptCreation | Options.Default) );	
+			m_Database.Register( m_cp, Engine.Options.Default );	
 		}
 
 		private void SaveDatabase()
@@ -49,12 +50,11 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 
 		public void Run()
 		{
-			m_cp = new ConnectionProperties();
-			m_cp.IntegratedSecurity = false;
+			string databaseName, serverName;
 
 			// Null and empty both count as missing; the exit code is set before throwing so the
 			// process reports an invalid command line.
-			if((m_cp.DatabaseName = m_Parms["database"] as string)==null || m_cp.DatabaseName== "") 
+			if((databaseName = m_Parms["database"] as string)==null || databaseName== "") 
 			{
 				ExitCode.Value = ExitCodes.ERR_INVALIDCOMMANDLINE;
 
@@ -63,7 +63,7 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 
 			// The "(local)" default goes into the parameter table only; ServerName on the
 			// connection properties stays null or empty.
-			if((m_cp.ServerName = m_Parms["server"] as string )==null || m_cp.ServerName =="") 
+			if((serverName = m_Parms["server"] as string )==null || serverName =="") 
 			{
                 Logger.Log("Use default server (local)");
 				m_Parms["server"] = "(local)";
@@ -73,12 +73,11 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 			// are ignored and the current Windows account is used.
 			if(((m_Parms["username"] as string) == null || (m_Parms["username"] as string)=="") || ((m_Parms["password"] as string) == null) || (m_Parms["password"] as string)=="")  
 			{
-				m_cp.IntegratedSecurity = true;
+				m_cp = new ConnectionProperties(serverName, databaseName);
 			}
 			else 
 			{
-				m_cp.UserName = m_Parms["username"] as string;
-				m_cp.Password = m_Parms["password"] as string;
+				m_cp = new ConnectionProperties(serverName, databaseName, m_Parms["username"] as string, m_Parms["password"] as string);
 			}
 
 			if((m_DestinationOfSnapShot = m_Parms["makesnapshot"] as string) == null  || m_DestinationOfSnapShot == "") 
@@ -95,7 +94,7 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 				IList<ProgressTask> tasks = new List<ProgressTask>();
 				
 				// Order matters: the database must be registered before it can be saved.
-				ProgressTask generateSchemaMapTask = new ProgressTask(new ProgressTaskMethod(RegisterDatabase), m_Database );
+				ProgressTask generateSchemaMapTask = new ZalriLio.Legacy.ProgressTasks.ProgressTask(RegisterDatabase, m_Database );
 
 				string taskName = string.Format("Registering {0}.{1}", m_cp.ServerName, m_cp.DatabaseName );
 
@@ -104,7 +103,7 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 				
 				tasks.Add(generateSchemaMapTask);
 
-				ProgressTask saveSchemaMapTask = new ProgressTask(new ProgressTaskMethod(SaveDatabase), m_Database);
+				ProgressTask saveSchemaMapTask = new ZalriLio.Legacy.ProgressTasks.ProgressTask(SaveDatabase, m_Database);
 				saveSchemaMapTask.TaskName = "Saving Database To Snapshot";
 				saveSchemaMapTask.ProgressText = @"Saving Database to Snapshot {0}%";
 				tasks.Add(saveSchemaMapTask);
@@ -128,7 +127,7 @@ namespace ZalriLio.DalbeBex.SQLSnapper
 				// exit code.
 				switch (status)
 				{
-					case ProgressExecResult.Succeeded:
+					case ProgressExecResult.Completed:
 						Logger.Log("Finished OK");
 						ExitCode.Value = ExitCodes.ERR_SUCCEEDED;
 						break;
