@@ -1,6 +1,7 @@
 extern alias Snapshot;
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.Utils.CommandLine;
@@ -12,7 +13,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The schema snapshot tool (programs/SchemaSnapshot): its argument checks, and the snapshot
-    /// file it writes (Database.SaveToDisk), from a schema read from a scripts folder
+    /// file it writes (Database.SaveToDisk) and reads back, from a schema read from a scripts folder
     /// since no SQL Server runs here.
     /// </summary>
     [Collection("Console")]
@@ -52,9 +53,9 @@ namespace Backend.Tests
                 var snapshot = Path.Combine(folder, "Orders.snp");
                 database.SaveToDisk(snapshot);
 
-                // Reading it back (LoadFromDisk) needs 073's embedded stopwords.xml, which the tree
-                // does not have: the test stops at the written file.
-                Assert.True(new FileInfo(snapshot).Length > 0);
+                var readBack = new Database();
+                readBack.LoadFromDisk(snapshot);
+                Assert.Equal(new[] { "id", "total" }, readBack.Tables["dbo", "Orders"].Fields.Select(f => f.Name));
             }
             finally
             {
