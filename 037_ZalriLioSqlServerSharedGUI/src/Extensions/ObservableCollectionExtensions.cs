@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ZalriLio.Shared.Utils.ExtensionMethods;
 
 namespace ZalriLio.SqlServer.SharedGUI.Extensions
 {
@@ -19,8 +20,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Extensions
 
         public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
         {
-            foreach (var item in items)
-                collection.Add(item);
+            CollectionExtensions.AddRange(collection, items);
         }
     }
 }

@@ -1,4 +1,4 @@
-using System.Text.RegularExpressions;
+using ZalriLio.SQLPrompt.Utilities.FrameworkExtensions;
 
 namespace ZalriLio.SqlPrompt.Cache.Filtering
 {
@@ -11,12 +11,7 @@ namespace ZalriLio.SqlPrompt.Cache.Filtering
 	{
 		public bool IsMatch(string value, string pattern)
 		{
-			if (string.IsNullOrEmpty(pattern))
-			{
-				return true;
-			}
-			var regex = "^" + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
-			return Regex.IsMatch(value ?? string.Empty, regex, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+			return string.IsNullOrEmpty(pattern) || (value ?? string.Empty).CaseInsensitiveWildcardMatch(pattern);
 		}
 	}
 }
