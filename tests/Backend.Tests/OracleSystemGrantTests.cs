@@ -9,7 +9,8 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 21: with system permissions included, a system grant only in the source is scripted;
+    /// Issue 21: object grants and system grants only in the source are scripted for the target;
+    /// with system permissions included, a system grant only in the source is scripted;
     /// the sync checks each grant against the target version through SKE's version rows.
     /// </summary>
     public class OracleSystemGrantTests
@@ -42,6 +43,37 @@ namespace Backend.Tests
                 var script = actions.Script.GetScript();
                 Assert.Contains("GRANT CREATE VIEW TO hr", script, System.StringComparison.OrdinalIgnoreCase);
                 Assert.DoesNotContain("CREATE SESSION", script);
+            }
+        }
+
+        [Fact]
+        public void AnObjectGrantOnlyInTheSourceIsScriptedForTheTarget()
+        {
+            SchemaCompareDatabase Schema(string folder, params string[] grants)
+            {
+                var db = Database(folder, DatabaseVersion.TwelveC);
+                var privileges = new UserObjectPrivileges("HR", "EMP", db);
+                foreach (var grant in grants)
+                    privileges.TryAddPrivilege(ObjectPrivilege.Factory("APP", "HR", "EMP", null, false, false, grant, "TABLE", "HR", "TABLE"));
+                db.UserObjectPrivileges.Add(privileges);
+                return db;
+            }
+            var options = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default;
+            options.Add(Option.IncludeCrossSchemaPermissions);
+            using (var comparison = new DatabaseComparison(Schema("source", "SELECT", "INSERT"), Schema("target", "SELECT"),
+                new Dictionary<string, string>(), options))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                actions.PrepareActions();
+                actions.GenerateActions();
+
+                var script = actions.Script.GetScript();
+                Assert.Contains("GRANT INSERT ON hr.emp TO app", script, System.StringComparison.OrdinalIgnoreCase);
+                Assert.DoesNotContain("GRANT SELECT", script, System.StringComparison.OrdinalIgnoreCase);
             }
         }
     }

@@ -104,15 +104,16 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				foreach (PrivilegeDifference item5 in item4.MyPrivileges.Concat(item4.OthersPrivileges))
 				{
 					IObjectPrivilege objectPrivilege = item5.ObjectInTarget ?? item5.ObjectInSource;
-					// BECOME_USER grants are skipped only when the two databases sit on opposite
+					// INHERIT PRIVILEGES grants (12c and later) are skipped only when the two databases sit on opposite
 					// sides of Oracle12 (the XOR); if both are at or above it, or both below, the
 					// grant is compared as usual.
-					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.BECOME_USER && (databaseVersion >= DatabaseVersion.TwelveC ^ databaseVersion2 >= DatabaseVersion.TwelveC))
+					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.InheritPrivileges && (databaseVersion >= DatabaseVersion.TwelveC ^ databaseVersion2 >= DatabaseVersion.TwelveC))
 					{
 						continue;
 					}
-					// SOURCE-type privileges that are not external are skipped.
-					if (objectPrivilege.PrivilegeTargetType == EOPrType.SOURCE && !objectPrivilege.IsExternal)
+					// Privileges on the schema's own objects (Others) that are not external are skipped: the
+					// grantee's My privileges hold the same grant.
+					if (objectPrivilege.PrivilegeTargetType == EOPrType.Others && !objectPrivilege.IsExternal)
 					{
 						continue;
 					}
@@ -321,8 +322,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			if (obj2 != null)
 			{
 				objectPrivilege = obj2;
-				eOPrType = EOPrType.SOURCE;
-				eOPrType2 = EOPrType.TARGET;
+				eOPrType = EOPrType.Others;
+				eOPrType2 = EOPrType.My;
 				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
 			}
 			else
@@ -332,8 +333,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 					throw new InvalidOperationException();
 				}
 				objectPrivilege = obj;
-				eOPrType = EOPrType.TARGET;
-				eOPrType2 = EOPrType.SOURCE;
+				eOPrType = EOPrType.My;
+				eOPrType2 = EOPrType.Others;
 				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
 			}
 			// No missing-target issue when the privilege has no owner, when the owner is SYS and
@@ -358,7 +359,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			}
 			else
 			{
-				if (objectPrivilege.PrivilegeTargetType == EOPrType.OTHER)
+				if (objectPrivilege.PrivilegeTargetType == EOPrType.Inner)
 				{
 					return false;
 				}
