@@ -140,7 +140,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 						WriteInfo(comparison, sub, writer, visited);
 					}
 				}
-				else if (propType.IsGenericType && propType.GetGenericTypeDefinition() == typeof(ICollection<>)) //collection
+				else if (propType.IsGenericType && typeof(ICollection<>).MakeGenericType(propType.GetGenericArguments()[0]).IsAssignableFrom(propType)) //collection
 				{
 					Type collType = propType.GetGenericArguments()[0];
 					if (collType.GetInterface(typeof(IDifference).FullName) == null)

@@ -35,6 +35,11 @@ namespace Backend.Tests
                 Assert.Equal(ComparisonStatus.Different, difference.ComparisonStatus);
                 Assert.True(difference.IncrementByDifferent);
                 Assert.False(difference.MaxValueDifferent);
+                // The comparison log lists the differing object and only the flags that are set.
+                var log = ComparisonResultFileLogger.WriteInfoToString(comparison);
+                Assert.Contains("hr.orders_seq <-> hr.orders_seq: Different", log);
+                Assert.Contains("IncrementByDifferent: True", log);
+                Assert.DoesNotContain("MaxValueDifferent", log);
             }
         }
 

@@ -15,7 +15,8 @@ namespace Backend.Tests
     /// <summary>
     /// Issue 21, job 3: a scripts folder (HR with a table and a view) read into the model through
     /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error. Job 7: the
-    /// model read from a folder is scripted into a new folder by DatabaseToFolderScripter.
+    /// model read from a folder is scripted into a new folder by DatabaseToFolderScripter, and an old
+    /// folder is rescripted in place by ScriptsFolderUpgrader.
     /// </summary>
     public class OracleFolderTests : IDisposable
     {
@@ -92,6 +93,16 @@ namespace Backend.Tests
             {
                 if (Directory.Exists(copy)) Directory.Delete(copy, true);
             }
+        }
+
+        [Fact]
+        public void AnOldFolderIsUpgradedToTheCurrentLayout()
+        {
+            File.WriteAllText(Path.Combine(m_Folder, "HR", "Tables", "emp table.sql"), "CREATE TABLE hr.emp (id NUMBER(10) NOT NULL);");
+
+            ScriptsFolderUpgrader.Upgrade(m_Folder);
+
+            Assert.Equal(new[] { "EMP.sql", "EMP_NAMES.sql" }, Directory.GetFiles(m_Folder, "*.sql", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(x => x).ToArray());
         }
 
         [Fact]
