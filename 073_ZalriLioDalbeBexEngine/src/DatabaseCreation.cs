@@ -69,7 +69,7 @@ namespace ZalriLio.DalbeBex.Engine
             //PRIMARY DATA FILE
             var primaryDataFileExists = false;
             // The filegroup match is case-insensitive, so "primary" also counts as PRIMARY.
-            var primaryDataFiles = databaseCreationInfo.DatabaseFiles.FindAll(f => (f.FileType == DatabaseFile.FileTypeOption.Data) && String.Compare(f.FileGroup, Primary, true) == 0);
+            var primaryDataFiles = databaseCreationInfo.DatabaseFiles.FindAll(f => (f.FileType == DatabaseFile.FileTypeOption.Rows) && String.Compare(f.FileGroup, Primary, true) == 0);
             if (primaryDataFiles.Count > 0)
             {
                 primaryDataFileExists = true;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using ZalriLio.SQLToolkit.Engine.Licensing;
 using Zalrilio.Client.Common.Domain;
 using ZalriLio.Client.Shims.Common;
+using LicensingStrings = ZalriLio.SQLDataCompare.Engine.LicensingStrings;
 
 namespace ZalriLio.DalbeBex.Engine
 {

@@ -1,6 +1,6 @@
 using ZalriLio.DalbeBex.Engine;
 
-internal sealed class FieldBindingCollection : SerializableCollection
+internal sealed class FieldBindingCollection : SerializableCollection<object>
 {
 	/// <summary>
 	/// Bindings are not persisted: nothing is written and reading yields null.

@@ -1,3 +1,4 @@
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 
 namespace ZalriLio.DalbeBex.Engine

@@ -1,4 +1,4 @@
-internal sealed class SysobjectCollection : ZalriLio.DalbeBex.Engine.SerializableCollection
+internal sealed class SysobjectCollection : ZalriLio.DalbeBex.Engine.SerializableCollection<object>
 {
 	protected internal override void SerializeItem(object value, ZalriLio.DalbeBex.Engine.NullableBinaryWriter writer)
 	{

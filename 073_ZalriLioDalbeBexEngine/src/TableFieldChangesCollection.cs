@@ -1,5 +1,5 @@
 [System.Reflection.DefaultMemberAttribute("Item")]
-internal sealed class TableFieldChangesCollection : ZalriLio.DalbeBex.Engine.InternalCollectionBase
+internal sealed class TableFieldChangesCollection : ZalriLio.LogRescue.Engine.InternalCollectionBase
 {
 	internal TableFieldChangesCollection()
 	{

@@ -1,3 +1,6 @@
+using ZalriLio.DalbeBex.Engine.Migrations;
+using ZalriLio.Shared.SQL;
+
 namespace ZalriLio.DalbeBex.Engine
 {
   /// <summary>

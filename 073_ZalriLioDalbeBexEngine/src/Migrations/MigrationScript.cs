@@ -220,7 +220,7 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
 			formatter.Write("FromVersion", typeof(VersionInfoRaw), fromVersion, VersionInfoRaw.SerializableVersion);
 			formatter.Write("ToVersion", typeof(VersionInfoRaw), toVersion, VersionInfoRaw.SerializableVersion);
 
-			formatter.Write("ObjectIdentifiers", new List<ObjectIdentifier>(m_ObjectIdentifiers));
+			formatter.Write<ObjectIdentifier>("ObjectIdentifiers", new List<ObjectIdentifier>(m_ObjectIdentifiers));
 
 			// Description is written last. Deserialize reads it by name, so the order does not
 			// have to match.

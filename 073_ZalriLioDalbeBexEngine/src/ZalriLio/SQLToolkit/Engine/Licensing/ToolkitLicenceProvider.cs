@@ -10,6 +10,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows.Forms;
 using ZalriLio.DalbeBex.Engine;
+using LicensingStrings = ZalriLio.SQLDataCompare.Engine.LicensingStrings;
 
 namespace ZalriLio.SQLToolkit.Engine.Licensing
 {
