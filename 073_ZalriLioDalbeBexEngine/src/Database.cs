@@ -1100,7 +1100,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         ICollection<IDatabaseObject> IDatabase.GetObjectCollectionByType(ObjectType type)
         {
-            return (ICollection<IDatabaseObject>)GetObjectCollectionByType(type);
+            return GetObjectCollectionByType(type).AsReadOnly();
         }
 
         public StatusEventHandler Status { get; set; }

@@ -1,8 +1,5 @@
 using System;
 using System.Security.Permissions;
-using ZalriLio.ASTParser;
-using ZalriLio.DalbeBex.Engine.CrossCutting.Caching;
-using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Extended;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 
 namespace ZalriLio.DalbeBex.Engine

@@ -34,7 +34,7 @@ namespace ZalriLio.DalbeBex.Engine
             SchemaBoundFunctions = new List<Function>();
             SchemaBoundViews = new List<View>();
             ParentTables = new List<Table>();
-            Permissions = new Permissions(this);
+            Permissions = new DatabaseObjectCollections.FunctionPermissions(this);
             ExtendedProperties = new ExtendedProperties(caseSensitive);
         }
 

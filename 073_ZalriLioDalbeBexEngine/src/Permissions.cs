@@ -80,7 +80,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// The permission statements on one securable (its <see cref="Parent"/>).
     /// </summary>
-    public sealed class Permissions : IEnumerable<Permission>
+    public class Permissions : IEnumerable<Permission>
     {
         private readonly List<Permission> m_Permissions = new List<Permission>();
 
@@ -154,7 +154,7 @@ namespace ZalriLio.DalbeBex.Engine
             return viewOrTable != null ? viewOrTable.Fields.Cast<IField>() : null;
         }
 
-        internal void Add(Permission permission)
+        public virtual void Add(Permission permission)
         {
             if (permission.Securable == null)
                 permission.Securable = Parent;
@@ -163,7 +163,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal void Add(string principal, PermissionLevel level, PermissionStatementType type, IList<IField> fields = null)
         {
-            m_Permissions.Add(new Permission(Parent, principal, level, type, fields));
+            Add(new Permission(Parent, principal, level, type, fields));
         }
 
         /// <summary>

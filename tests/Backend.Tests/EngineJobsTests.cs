@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.Facts;
 using ZalriLio.DalbeBex.Engine.Migrations;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
 namespace Backend.Tests
 {
@@ -11,6 +16,24 @@ namespace Backend.Tests
         private static MigrationScript Script(string name, string from, string to)
         {
             return new MigrationScript(name, from, to, Enumerable.Empty<ObjectIdentifier>(), null);
+        }
+
+        /// <summary>A schema read from a scripts folder holding the one given script.</summary>
+        private static Database Register(string script)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                return database;
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
@@ -29,6 +52,29 @@ namespace Backend.Tests
         {
             Assert.Throws<ArgumentOutOfRangeException>(() =>
                 VersionedSynchronizationPlanner.GetPlan("3", "10", new[] { Script("early", "1", "4") }));
+        }
+
+        [Fact]
+        public void ComparingTwoFoldersFindsTheChangedTableAndTheTableOnlyInOne()
+        {
+            var source = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n");
+            var target = Register("CREATE TABLE dbo.Orders (id INT)\nGO\n");
+
+            var differences = source.CompareWith(target).Where(d => d.DatabaseObjectType == ObjectType.Table)
+                .ToDictionary(d => d.Name, d => d.Type);
+
+            Assert.Equal(DifferenceType.Different, differences.Single(d => d.Key.Contains("Orders")).Value);
+            Assert.Equal(DifferenceType.OnlyIn1, differences.Single(d => d.Key.Contains("Notes")).Value);
+        }
+
+        [Fact]
+        public void TheUsageFactsOfAFolderNameItsSourceAndCountItsTables()
+        {
+            var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(
+                Register("CREATE TABLE dbo.Notes (id INT, body NTEXT)\nGO\n"));
+
+            Assert.Equal("folder", facts["type"]);
+            Assert.Equal(1, ((Dictionary<string, int>)facts["object-count-by-type"])["Table"]);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace ZalriLio.DalbeBex.Engine.ApiHelpers
         {
             m_DeploymentOptions = deploymentOptions;
             // The name is null when the metadata is not a Database or has no DatabaseName.
-            m_TargetDatabaseName = (targetDatabaseMetadata as Model.DatabaseObjects.Database)?.GetMetadata<DatabaseName>()?.Name;
+            m_TargetDatabaseName = (targetDatabaseMetadata as Database)?.GetMetadata<DatabaseName>()?.Name;
             m_Features = targetDatabaseMetadata.GetSupportedFeatures();
         }
 
@@ -78,15 +78,15 @@ namespace ZalriLio.DalbeBex.Engine.ApiHelpers
             return sqlDeploymentPipelineFactory.CreateSectionsToSqlBuilder(m_TargetDatabaseName, m_DeploymentOptions, MigrationsV1ImplementationDetail).GenerateSql(actionSqlSections.ToImpl());
         }
 
-        private Model.DatabaseObjects.Database Register(DirectoryInfo sourceScriptsFolder)
+        private Database Register(DirectoryInfo sourceScriptsFolder)
         {
-            var database = new Model.DatabaseObjects.Database();
+            var database = new Database();
             // Both folders are read with the same deployment options as the comparison.
             database.Register(sourceScriptsFolder.FullName, new ScriptDatabaseInformation(), m_DeploymentOptions.Options);
             return database;
         }
 
-        private SchemaChangeSectionsGenerator CompareDatabases(Model.DatabaseObjects.Database source, Model.DatabaseObjects.Database target, IDifferenceFilterer differenceFilterer)
+        private SchemaChangeSectionsGenerator CompareDatabases(Database source, Database target, IDifferenceFilterer differenceFilterer)
         {
             var differences = source.CompareWith(target, m_DeploymentOptions.Options);
             // Every difference gets its Selected flag from the filterer, overwriting any prior

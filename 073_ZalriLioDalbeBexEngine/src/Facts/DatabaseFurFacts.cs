@@ -5,7 +5,6 @@ using System.Linq;
 using ZalriLio.DalbeBex.Engine.Migrations;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
-using ZalriLio.DalbeBex.Engine.Model.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject;
 
 namespace ZalriLio.DalbeBex.Engine.Facts
