@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLToolsCommandLine;
@@ -55,9 +56,9 @@ class DifferencePrinter : ZalriLio.SQLToolsCommandLine.DiffPrinter
     }
 
 
-    readonly private Options options;
+    readonly private ZalriLio.DalbeBex.Engine.Options options;
 
-    internal DifferencePrinter(Options options)
+    internal DifferencePrinter(ZalriLio.DalbeBex.Engine.Options options)
     {
         this.options = options;
     }
@@ -155,11 +156,8 @@ class DifferencePrinter : ZalriLio.SQLToolsCommandLine.DiffPrinter
             return;
         }
 
-        Logger.Verbose(StringUtils.FormatFixedWidth(
-            new Work().ScriptObject(idbObject, options).ToString(), 
-            ConsoleHelper.Columns,
-            indicator + " ", 
-            false));
+        foreach (string line in new Work().ScriptObject(idbObject, options).ToString().Split('\n'))
+            Logger.Verbose(indicator + " " + line.TrimEnd('\r'));
     }
 
     private void PrintDifference(Difference difference)
@@ -189,7 +187,7 @@ class DifferencePrinter : ZalriLio.SQLToolsCommandLine.DiffPrinter
                     DiffHelper.CompareStrings(worker.ScriptObject(difference.ObjectIn1, options).ToString(),
                                               worker.ScriptObject(difference.ObjectIn2, options).ToString(),
                                               false,
-                                              true)
+                                              true).Cast<ComparisonString>().ToList()
                 );
                 break;
         }
@@ -227,8 +225,7 @@ class DifferencePrinter : ZalriLio.SQLToolsCommandLine.DiffPrinter
         PrintSummary<DifferenceAdapter>(
             db1,
             db2,
-            CollectionUtils.ConvertAll<Difference, DifferenceAdapter>(
-                differences,
+            new List<Difference>(differences).ConvertAll<DifferenceAdapter>(
                 delegate(Difference difference)
                 {
                     return new DifferenceAdapter(difference);

@@ -8,6 +8,9 @@ using ZalriLio.SQLToolsCommandLine;
 
 namespace ZalriLio.DalbeBex.CommandLine
 {
+    using Options = ZalriLio.DalbeBex.Engine.Options;
+    using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+
     /// <summary>
     /// Determines whether an option is an "extra" option type, i.e. an option that is not derived given *just* the ordinary level of support for boolean style options, i.e. /Backups, /Force etc.
     /// </summary>
@@ -22,7 +25,7 @@ namespace ZalriLio.DalbeBex.CommandLine
         {
             // Extra option names are matched ignoring case.
             extraOptions = new Dictionary<string, Options>(StringComparer.InvariantCultureIgnoreCase);
-            extraOptions.Add("IgnoreUsersPermissionsAndRoleMemberships", Options.IgnoreUserSettings);
+            extraOptions.Add("IgnoreUsersPermissionsAndRoleMemberships", Options.IgnoreUsers);
             extraOptions.Add("NoTransactions", Options.NoTransactions);
         }
 

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using Xunit;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The command-line schema compare (072): the differences of two scripts folders, as its
+    /// DifferencePrinter prints them.
+    /// </summary>
+    [Collection("Console")]
+    public class CommandLineTests
+    {
+        [Fact]
+        public void TheDifferencesOfTwoScriptsFoldersArePrinted()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                Console.SetOut(output);
+                new DifferencePrinter(ZalriLio.DalbeBex.Engine.Options.Default).PrintDifferences(db1, db2, db1.CompareWith(db2), false);
+
+                var lines = output.ToString().Split('\n');
+                Assert.Contains("DB1 = shop1, DB2 = shop2", lines[0]);
+                Assert.Contains(lines, line => line.Contains("[dbo].[Orders]") && line.Contains("<>  <>"));
+                Assert.Contains(lines, line => line.Contains("[dbo].[Customers]"));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Directory.Delete(root, true);
+            }
+        }
+
+        private static Database RegisterFolder(string folder, string script)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+            var database = new Database();
+            database.Register(folder, new ScriptDatabaseInformation());
+            return database;
+        }
+    }
+}
