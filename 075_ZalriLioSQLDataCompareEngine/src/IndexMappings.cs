@@ -129,7 +129,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
                     // Sort direction and included flag must agree, and a column whose type is
                     // TinyVariant rules the whole index out.
-                    var ok = item1.Descending == item2.Descending && TypeMapping.GetSqlType(item1.Field) != SqlType.TinyVariant && item1.Included == item2.Included;
+                    var ok = item1.Descending == item2.Descending && TypeMapping.GetSqlType(item1.Field) != TypeMapping.SqlType.TinyVariant && item1.Included == item2.Included;
                     if (ok)
                     {
                         //must be mapped
@@ -137,7 +137,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                         // The side-one field must map with status Same onto exactly the field of
                         // the same position in index2, and be valid for matching.
                         if (fieldMapping != null &&
-                            fieldMapping.Status == MapStatus.Same &&
+                            fieldMapping.Status == FieldMappingStatus.Success &&
                             fieldMapping.Obj2 != null &&
                             fieldMapping.Obj2.Name == item2.Name &&
                             fieldMapping.ValidForMatching)
@@ -253,7 +253,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             if (index2 == null)
             {
                 ind = new IndexMapping(index1, null);
-                if ((Options.MappingOptions & MappingOptions.IncludeOne) == MappingOptions.IncludeOne)
+                if ((Options.MappingOptions & MappingOptions.MissingFrom2AsInclude) == MappingOptions.MissingFrom2AsInclude)
                     ind.Include = true;
                 // On one-sided joins the last primary key joined wins; for pairs, both sides must
                 // be primary keys.
@@ -263,7 +263,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             else if (index1 == null)
             {
                 ind = new IndexMapping(null, index2);
-                if ((Options.MappingOptions & MappingOptions.IncludeTwo) == MappingOptions.IncludeTwo)
+                if (false)
                     ind.Include = true;
                 if (index2.PrimaryKey)
                     m_PrimaryKey = ind;
@@ -283,7 +283,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             return ind;
         }
 
-        public override void Clear()
+        public new void Clear()
         {
             // Matching mappings on the parent table are cleared as well, so they never refer to
             // removed index mappings.
@@ -302,10 +302,7 @@ namespace ZalriLio.SQLDataCompare.Engine
     public abstract class DataCompareMappings<TMapping, TMap> : Mappings<TMapping, TMap, EngineDataCompareOptions> 
         where TMapping : Mapping<TMap> where TMap : class, IDatabaseObject
     {
-        protected DataCompareMappings()
-        {}
-
-        protected DataCompareMappings(PrepareStringDelegate<TMap, EngineDataCompareOptions> prepareStringDelegate)
+        protected DataCompareMappings(Func<TMap, bool, EngineDataCompareOptions, string> prepareStringDelegate)
             : base(prepareStringDelegate)
         {}
 
@@ -321,7 +318,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         
         internal static string PrepareString(TMap obj, bool useFullName, EngineDataCompareOptions options)
         {
-            return ZalriLio.DalbeBex.Engine.Utils.PrepareString(options.MappingOptions, obj, useFullName);
+            return ZalriLio.DalbeBex.Engine.Utils.PrepareString((ZalriLio.DalbeBex.Engine.MappingOptions)(options.MappingOptions & (MappingOptions.IgnoreCase | MappingOptions.IgnoreSpaces | MappingOptions.IgnoreUnderscores)), useFullName ? obj.FullyQualifiedName : obj.Name);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// where clause to compare
 		/// </summary>
 		private WhereClause m_Where = new WhereClause();
-		private readonly Messages m_Messages = new Messages();
+		private readonly DalbeBex.Engine.Messages m_Messages = new DalbeBex.Engine.Messages();
 
 		/// <summary>
 		/// Creates a new TableMapping between Objects Obj1 and Obj2, and with the status of status 
@@ -60,7 +60,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// field and matching collections with copies owned by the new mapping, so edits to a clone
 		/// never reach the source.
 		/// </summary>
-		private TableMapping(ViewTableSuperClass obj1, ViewTableSuperClass obj2, TableMappingStatus status, bool include, FieldMappings fieldMappings, IndexMapping indexMapping, IndexMappings indexMappings, FieldMappings matchingMappings, Messages messages, WhereClause whereClause)
+		private TableMapping(ViewTableSuperClass obj1, ViewTableSuperClass obj2, TableMappingStatus status, bool include, FieldMappings fieldMappings, IndexMapping indexMapping, IndexMappings indexMappings, FieldMappings matchingMappings, DalbeBex.Engine.Messages messages, WhereClause whereClause)
 			: this(obj1, obj2, status)
 		{
 			Include = include;
@@ -74,7 +74,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			// kept apart from the field mappings for this reason.
 			m_MatchingMappings = new FieldMappings(this, matchingMappings, true);
 
-			m_Messages = new Messages();
+			m_Messages = new DalbeBex.Engine.Messages();
 			foreach (var message in messages)
 			{
 				m_Messages.Add(message);
@@ -89,7 +89,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// <summary>
 		/// messages on this table
 		/// </summary>
-		public Messages Messages
+		public new DalbeBex.Engine.Messages Messages
 		{
 			get { return m_Messages; }
 		}
@@ -215,7 +215,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			var index1 = mapping.Obj1;
 
 			var indexFieldName1 = fieldMapping.Obj1.Name;
-			var indexField1 = index1.Fields.WithName(indexFieldName1);
+			var indexField1 = index1.Fields[indexFieldName1];
 
             if (index1.Columnstore)
             {
@@ -323,7 +323,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
 			// Graph tables with no usable index fall back to their graph id column. This needs
 			// both sides to be the same kind, node or edge.
-			if (m_MatchingMappings.Count == 0 && (table1 != null) && table1.IsGraph && (table2 != null) && table2.IsGraph && table1.IsEdge == table2.IsEdge)
+			if (m_MatchingMappings.Count == 0 && (table1 != null) && (table1.IsNode || table1.IsEdge) && (table2 != null) && (table2.IsNode || table2.IsEdge) && table1.IsEdge == table2.IsEdge)
 			{
 				m_MatchingMappings.Add(CreateFieldMapping(CreateIndexFieldFromGraphIdComputedColumn(table1), CreateIndexFieldFromGraphIdComputedColumn(table2)));
 			}
@@ -341,7 +341,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 		private IndexField CreateIndexFieldFromGraphIdComputedColumn(Table table)
 		{
 			// Single throws unless the table has exactly one graph id column.
-			return new IndexField(table.Fields.Single(field => field.GraphType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GraphType.Id));
+			return new IndexField(table.Fields.Single(field => field.GraphType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GraphType.GraphId));
 		}
 
 		/// <summary>

@@ -4,6 +4,7 @@ using System.Globalization;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Model;
 using FieldType = ZalriLio.SQLDataCompare.Engine.ResultsStore.FieldType;
+using DBSqlType = ZalriLio.DalbeBex.Engine.SqlType;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {
@@ -15,10 +16,52 @@ namespace ZalriLio.SQLDataCompare.Engine
     internal static class TypeMapping
     {
         /// <summary>
+        /// The SQL type names this class is written in, as the engine's SqlType members. The engine
+        /// gives a column of an alias type its base type, so sysname is the only user type left.
+        /// </summary>
+        internal static class SqlType
+        {
+            internal const DBSqlType BigInt = DBSqlType.Integer64;
+            internal const DBSqlType Binary = DBSqlType.Binary;
+            internal const DBSqlType Bit = DBSqlType.Boolean;
+            internal const DBSqlType Char = DBSqlType.Char;
+            internal const DBSqlType Clr = DBSqlType.ClrType;
+            internal const DBSqlType Date = DBSqlType.Date;
+            internal const DBSqlType DateTime = DBSqlType.DateTime;
+            internal const DBSqlType DateTime2 = DBSqlType.DateTime2;
+            internal const DBSqlType DateTimeOffset = DBSqlType.DateTimeOffset;
+            internal const DBSqlType Decimal = DBSqlType.Decimal;
+            internal const DBSqlType Float = DBSqlType.Float;
+            internal const DBSqlType Image = DBSqlType.Image;
+            internal const DBSqlType Int = DBSqlType.Integer32;
+            internal const DBSqlType Money = DBSqlType.Money;
+            internal const DBSqlType NChar = DBSqlType.NChar;
+            internal const DBSqlType NText = DBSqlType.NText;
+            internal const DBSqlType NVarChar = DBSqlType.NVarchar;
+            internal const DBSqlType Numeric = DBSqlType.Numeric;
+            internal const DBSqlType Real = DBSqlType.Real;
+            internal const DBSqlType SmallDateTime = DBSqlType.SmallDatetime;
+            internal const DBSqlType SmallInt = DBSqlType.Integer16;
+            internal const DBSqlType SmallMoney = DBSqlType.SmallMoney;
+            internal const DBSqlType SqlVariant = DBSqlType.Variant;
+            internal const DBSqlType TinyVariant = DBSqlType.Variant;
+            internal const DBSqlType Text = DBSqlType.Text;
+            internal const DBSqlType Time = DBSqlType.Time;
+            internal const DBSqlType Timestamp = DBSqlType.Timestamp;
+            internal const DBSqlType TinyInt = DBSqlType.Byte;
+            internal const DBSqlType UniqueIdentifier = DBSqlType.Guid;
+            internal const DBSqlType Unknown = DBSqlType.Other;
+            internal const DBSqlType UserDefined = DBSqlType.SysName;
+            internal const DBSqlType VarBinary = DBSqlType.Varbinary;
+            internal const DBSqlType VarChar = DBSqlType.Varchar;
+            internal const DBSqlType Xml = DBSqlType.Xml;
+        }
+
+        /// <summary>
         /// Read-only after the type initializer runs. Lookups use the indexer, so a SqlType missing
         /// from this map throws KeyNotFoundException instead of returning a default.
         /// </summary>
-        private static readonly IDictionary<SqlType, FieldType> s_TypeMapping = CreateTypeMapping();
+        private static readonly IDictionary<DBSqlType, ResultsStore.FieldType> s_TypeMapping = CreateTypeMapping();
 
         /// <summary>
         /// Keyed by an ordered pair, so (A,B) and (B,A) are separate entries. Their Left and Right
@@ -101,49 +144,49 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// There are 33 entries, matching the initial capacity. Several SQL types share one storage
 		/// type: varbinary, timestamp and image all store as Binary, and xml stores as String.
 		/// </summary>
-		private static IDictionary<SqlType, FieldType> CreateTypeMapping()
+		private static IDictionary<DBSqlType, ResultsStore.FieldType> CreateTypeMapping()
 		{
-			IDictionary<SqlType, FieldType> result = new Dictionary<SqlType,FieldType>(33);
+			IDictionary<DBSqlType, ResultsStore.FieldType> result = new Dictionary<DBSqlType,ResultsStore.FieldType>(33);
 
-			result.Add(SqlType.Unknown, FieldType.Unknown);
-			result.Add(SqlType.Binary, FieldType.Binary);
-			result.Add(SqlType.VarBinary, FieldType.Binary);
-			result.Add(SqlType.Char, FieldType.String);
-			result.Add(SqlType.VarChar, FieldType.String);
-			result.Add(SqlType.NChar, FieldType.String);
-			result.Add(SqlType.NVarChar, FieldType.String);
-			result.Add(SqlType.DateTime, FieldType.DateTime);
-			result.Add(SqlType.SmallDateTime, FieldType.DateTime);
-			result.Add(SqlType.Decimal, FieldType.Decimal);
-			result.Add(SqlType.Numeric, FieldType.Decimal);
-			result.Add(SqlType.Float, FieldType.Double);
-			result.Add(SqlType.Real, FieldType.Single);
-			result.Add(SqlType.BigInt, FieldType.Int64);
-			result.Add(SqlType.Int, FieldType.Int32);
-			result.Add(SqlType.SmallInt, FieldType.Int16);
-			result.Add(SqlType.TinyInt, FieldType.Byte);
-			result.Add(SqlType.Money, FieldType.Decimal);
-			result.Add(SqlType.SmallMoney, FieldType.Decimal);
-			result.Add(SqlType.Bit, FieldType.Bool);
-			result.Add(SqlType.Timestamp, FieldType.Binary);
-			result.Add(SqlType.UniqueIdentifier, FieldType.Guid);
-			result.Add(SqlType.Image, FieldType.Binary);
-			result.Add(SqlType.NText, FieldType.String);
-			result.Add(SqlType.Text, FieldType.String);
-			result.Add(SqlType.SqlVariant, FieldType.Variant);
-			result.Add(SqlType.Xml, FieldType.String);
-			result.Add(SqlType.Clr, FieldType.Clr);
+			result.Add(SqlType.Unknown, ResultsStore.FieldType.Empty);
+			result.Add(SqlType.Binary, ResultsStore.FieldType.Binary);
+			result.Add(SqlType.VarBinary, ResultsStore.FieldType.Binary);
+			result.Add(SqlType.Char, ResultsStore.FieldType.String);
+			result.Add(SqlType.VarChar, ResultsStore.FieldType.String);
+			result.Add(SqlType.NChar, ResultsStore.FieldType.String);
+			result.Add(SqlType.NVarChar, ResultsStore.FieldType.String);
+			result.Add(SqlType.DateTime, ResultsStore.FieldType.DateTime);
+			result.Add(SqlType.SmallDateTime, ResultsStore.FieldType.DateTime);
+			result.Add(SqlType.Decimal, ResultsStore.FieldType.Decimal);
+			result.Add(SqlType.Numeric, ResultsStore.FieldType.Decimal);
+			result.Add(SqlType.Float, ResultsStore.FieldType.Double);
+			result.Add(SqlType.Real, ResultsStore.FieldType.Single);
+			result.Add(SqlType.BigInt, ResultsStore.FieldType.Integer64);
+			result.Add(SqlType.Int, ResultsStore.FieldType.Integer32);
+			result.Add(SqlType.SmallInt, ResultsStore.FieldType.Integer16);
+			result.Add(SqlType.TinyInt, ResultsStore.FieldType.Byte);
+			result.Add(SqlType.Money, ResultsStore.FieldType.Decimal);
+			result.Add(SqlType.SmallMoney, ResultsStore.FieldType.Decimal);
+			result.Add(SqlType.Bit, ResultsStore.FieldType.Boolean);
+			result.Add(SqlType.Timestamp, ResultsStore.FieldType.Binary);
+			result.Add(SqlType.UniqueIdentifier, ResultsStore.FieldType.Guid);
+			result.Add(SqlType.Image, ResultsStore.FieldType.Binary);
+			result.Add(SqlType.NText, ResultsStore.FieldType.String);
+			result.Add(SqlType.Text, ResultsStore.FieldType.String);
+			result.Add(SqlType.SqlVariant, ResultsStore.FieldType.Object);
+			result.Add(SqlType.Xml, ResultsStore.FieldType.String);
+			result.Add(SqlType.Clr, ResultsStore.FieldType.Clr);
 			// User-defined types are normally resolved to their base type before this map is used.
 			// This entry only matters when that resolution itself yields UserDefined.
-			result.Add(SqlType.UserDefined, FieldType.Unknown);
-			result.Add(SqlType.Date, FieldType.Date);
-			result.Add(SqlType.Time, FieldType.Time);
-			result.Add(SqlType.DateTime2, FieldType.DateTime2);
-			result.Add(SqlType.DateTimeOffset, FieldType.DateTimeOffset);
+			result.Add(SqlType.UserDefined, ResultsStore.FieldType.Empty);
+			result.Add(SqlType.Date, ResultsStore.FieldType.Date);
+			result.Add(SqlType.Time, ResultsStore.FieldType.Time);
+			result.Add(SqlType.DateTime2, ResultsStore.FieldType.DateTime2);
+			result.Add(SqlType.DateTimeOffset, ResultsStore.FieldType.DateTimeOffset);
 			return result;
 		}
 
-        internal static FieldType GetFieldType(IndexField source)
+        internal static ResultsStore.FieldType GetFieldType(IndexField source)
         {
             return GetFieldType(source.Field);
         }
@@ -151,17 +194,17 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// <summary>
         /// Throws KeyNotFoundException if the resolved SqlType has no entry in the mapping.
         /// </summary>
-        internal static FieldType GetFieldType(ZalriLio.DalbeBex.Engine.IField source)
+        internal static ResultsStore.FieldType GetFieldType(ZalriLio.DalbeBex.Engine.IField source)
         {
             return s_TypeMapping[GetSqlType(source)];
         }
 
-        internal static SqlType GetSqlType(IndexField source)
+        internal static DBSqlType GetSqlType(IndexField source)
         {
             return GetSqlType(source.Field);
         }
 
-        internal static SqlType GetSqlType(ZalriLio.DalbeBex.Engine.IField source)
+        internal static DBSqlType GetSqlType(ZalriLio.DalbeBex.Engine.IField source)
         {
             return GetSqlTypeAndName(source).SqlType;
         }
@@ -199,10 +242,10 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         private struct NamedSqlType
         {
-            public SqlType SqlType { get; }
+            public DBSqlType SqlType { get; }
             public string Name { get; }
 
-            public NamedSqlType(SqlType sqlType, string name)
+            public NamedSqlType(DBSqlType sqlType, string name)
             {
                 SqlType = sqlType;
                 Name = name; 
@@ -482,8 +525,8 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// </summary>
         internal static TypeCheck GetTypeComparison(ZalriLio.DalbeBex.Engine.IField field1, ZalriLio.DalbeBex.Engine.IField field2)
         {
-            SqlType sqlType1 = GetSqlType(field1);
-            SqlType sqlType2 = GetSqlType(field2);
+            DBSqlType sqlType1 = GetSqlType(field1);
+            DBSqlType sqlType2 = GetSqlType(field2);
 
             TypePair key = new TypePair(sqlType1, sqlType2);
             int check;
@@ -629,10 +672,10 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// </summary>
         private struct TypePair
         {
-            readonly private SqlType m_type1;
-            readonly private SqlType m_type2;
+            readonly private DBSqlType m_type1;
+            readonly private DBSqlType m_type2;
 
-            internal TypePair(SqlType type1, SqlType type2)
+            internal TypePair(DBSqlType type1, DBSqlType type2)
             {
                 m_type1 = type1;
                 m_type2 = type2;
