@@ -45,6 +45,31 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>
         /// sysname, the system alias of nvarchar(128); compared by its name.
         /// </summary>
-        SysName = -4
+        SysName = -4,
+
+        // The names the data generator's engine and generators use (another version's enum).
+        Int = Integer32,
+        SmallInt = Integer16,
+        BigInt = Integer64,
+        TinyInt = Byte,
+        Bit = Boolean,
+        VarChar = Varchar,
+        NVarChar = NVarchar,
+        VarBinary = Varbinary,
+        SmallDateTime = SmallDatetime,
+        smalldatetime = SmallDatetime,
+        XML = Xml,
+        UniqueIdentifier = Guid,
+        SqlVariant = Variant,
+        RowVersion = Timestamp,
+        Udt = ClrType,
+        UDT = ClrType,
+        Unknown = Other,
+        /// <summary>
+        /// Kinds of their own in the data generator (varbinary(max) data, FILESTREAM columns); no
+        /// reader of this engine sets them.
+        /// </summary>
+        Blob = 31,
+        FileStream = 32
     }
 }

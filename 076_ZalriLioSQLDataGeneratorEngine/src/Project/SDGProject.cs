@@ -6,7 +6,7 @@ using ZalriLio.Legacy.Serialization;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Generators.Manager;
-using ZalriLio.SQLDataGenerator.Engine.Generators.Manager.GeneratorTypeManager;
+using ZalriLio.Shared.SQL;
 using ZalriLio.SQLDataGenerator.Engine.Project.ErrorsAndWarnings;
 using ZalriLio.SQLDataGenerator.Engine.Utils;
 

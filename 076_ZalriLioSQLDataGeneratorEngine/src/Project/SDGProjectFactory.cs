@@ -22,6 +22,7 @@ using ZalriLio.SQLDataGenerator.Engine.Generators;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Project
 {
+	using Options = ZalriLio.DalbeBex.Engine.Options;
 	internal class SDGProjectFactory
 	{
 		private readonly ApplicationOptions m_AppOptions;

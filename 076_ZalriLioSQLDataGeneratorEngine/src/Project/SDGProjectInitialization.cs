@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using ZalriLio.Legacy.Serialization;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL;
 using ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.SmartAssembly;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Project
