@@ -23,9 +23,8 @@ namespace ZalriLio.SqlPrompt.Engine
 			// name for Any.
 			switch (type)
 			{
-				case ObjectType.Any:
 				case ObjectType.Table:
-				case ObjectType.Procedure:
+				case ObjectType.StoredProcedure:
 				case ObjectType.View:
 				case ObjectType.Default:
 				case ObjectType.FullTextCatalog:
@@ -48,7 +47,6 @@ namespace ZalriLio.SqlPrompt.Engine
 				case ObjectType.PartitionScheme:
 				case ObjectType.PartitionFunction:
 				case ObjectType.Column:
-				case ObjectType.SecuredObject:
 				case ObjectType.Schema:
 				case ObjectType.ServiceBinding:
 				case ObjectType.Certificate:
@@ -57,7 +55,7 @@ namespace ZalriLio.SqlPrompt.Engine
 					// Returns null if the resource file has no entry for this name.
 					return manager.GetString(type.ToString());
 				default:
-					return manager.GetString(ObjectType.Any.ToString());
+					return manager.GetString("Any");
 			}
 		}
 		/// <summary>
@@ -138,7 +136,7 @@ namespace ZalriLio.SqlPrompt.Engine
 			{
 				case ObjectType.Table: 
 					return SqlPromptObjectType.Table;
-				case ObjectType.Procedure: 
+				case ObjectType.StoredProcedure: 
 					return SqlPromptObjectType.StoredProcedure;
 				case ObjectType.View: 
 					return SqlPromptObjectType.View;
@@ -197,7 +195,6 @@ namespace ZalriLio.SqlPrompt.Engine
 
 				// The error message uses the localized name of the source kind, so unmapped kinds
 				// still get a readable message.
-				case ObjectType.Any:
 				default:
 					throw new ArgumentOutOfRangeException("source", source,
 						string.Format(CultureInfo.CurrentUICulture, manager.GetString("ERR_NOEQUIVALENTSQLPROMPTTYPE"), GetI18nTypeString(source)));

@@ -109,7 +109,7 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
 
         public string ToXml()
         {
-            return XmlHelper.ConvertToXml(this);
+            return XmlSpitterHelper.ToXml(this);
         }
 
         /// <summary>

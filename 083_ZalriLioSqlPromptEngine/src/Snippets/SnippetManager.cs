@@ -909,7 +909,7 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
                 using (var textWriter = new StreamWriter(stream, Encoding.Unicode))
                 using (var writer = new XmlTextWriter(textWriter))
                 {
-                    writer.Formatting = Formatting.Indented;
+                    writer.Formatting = System.Xml.Formatting.Indented;
                     writer.WriteStartDocument();
                     writer.WriteStartElement("CodeSnippets");
                     snippet.ToXml(writer);
