@@ -100,6 +100,9 @@ namespace ZalriLio.DalbeBex.Engine
         UserDefinedDataType,
         UserDefinedFunction,
         UserDefinedType,
-        XMLSchemaCollection
+        XMLSchemaCollection,
+        ExternalDataSource,
+        ExternalFileFormat,
+        ExternalTable
     }
 }

@@ -45,7 +45,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms
 			m_SyncScript.ExecutionBlock = new ExecutionBlockAdapter((ExecutionBlock) executionBlock);
 		}
 
-		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
 			//Bug fix DMS #5526 - DD allows return to be pressed when form is focused, when the form is focused
 			if ((keyData & Keys.KeyCode) == Keys.Return)

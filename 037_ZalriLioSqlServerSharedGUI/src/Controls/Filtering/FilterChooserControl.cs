@@ -221,7 +221,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             SetupDropDownToolTips();
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             if (ProcessObjectTypeCmdKey(keyData))
                 return true;

@@ -403,7 +403,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
         /// Masking with KeyCode drops modifiers, so Shift+Enter and Ctrl+Enter also match.
         /// Returning true marks every Enter as handled, so base.ProcessCmdKey never sees it.
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keys)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keys)
         {
             if ((keys & Keys.KeyCode) == Keys.Return)
             {

@@ -134,7 +134,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
             }
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             const Keys MAP_KEY = Keys.Return;
 

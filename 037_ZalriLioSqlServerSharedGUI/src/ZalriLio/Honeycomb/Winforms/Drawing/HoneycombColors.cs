@@ -55,6 +55,12 @@ namespace ZalriLio.Honeycomb.Winforms.Drawing
         public static readonly Brush Blue5 = new SolidBrush(HoneycombColors.Blue5);
     }
 
+    /// <summary>Shared pens of the palette colours; never dispose them.</summary>
+    public static class HoneycombPens
+    {
+        public static readonly Pen Gray2 = new Pen(HoneycombColors.Gray2);
+    }
+
     public static class HoneycombFonts
     {
         public static readonly Font NormalFont = new Font("Segoe UI", 9F, FontStyle.Regular);
