@@ -13,6 +13,7 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLSourceControl.Logging;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiArtwork;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;

@@ -10,7 +10,7 @@ namespace Backend.Tests
 {
     public class SourceControlLockingTests
     {
-        class Options : IEngineOptions { public bool EnableObjectLocking { get; set; } }
+        class Options : IEngineOptions { public bool EnableObjectLocking { get; set; } public ZalriLio.Shared.Utils.Logging.LogLevel LogLevel { get; set; } }
 
         class Installed : ILockingInstalledQuery { public bool Result; public int Runs; public bool Execute() { Runs++; return Result; } }
 

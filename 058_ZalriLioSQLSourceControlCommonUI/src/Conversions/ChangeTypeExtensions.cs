@@ -26,7 +26,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Conversions
         /// Each change kind maps to its own resource string; a new enum member needs a case here or
         /// it hits the default.
         /// </summary>
-        public static string GetNameFor(ChangeType changeType)
+        public static string GetNameFor(this ChangeType changeType)
         {
             switch (changeType)
             {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Diagnostics;
 using Microsoft.Win32;
-using ZalriLio.SQLSourceControl.Engine.Utils.IO;
+using ZalriLio.DalbeBex.Engine.IO;
 using ZalriLio.SQLSourceControl.Logging;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Ssms.Startup

@@ -9,6 +9,14 @@ namespace ZalriLio.SQLSourceControl.Logging
     /// </summary>
     public static class LogManager
     {
+        /// <summary>
+        /// Sets which levels the shared logger writes, for every logger handed out here.
+        /// </summary>
+        public static void SetLogLevel(ZalriLio.Shared.Utils.Logging.LogLevel level)
+        {
+            ZalriLio.Shared.Utils.Logging.Logger.Level = level;
+        }
+
         public static ILogger GetLogger<T>()
         {
             return GetLogger(typeof(T));

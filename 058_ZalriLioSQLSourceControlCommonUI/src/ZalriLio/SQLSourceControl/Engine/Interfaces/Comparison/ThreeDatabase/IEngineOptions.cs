@@ -6,5 +6,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     public interface IEngineOptions
     {
         bool EnableObjectLocking { get; }
+
+        /// <summary>
+        /// The levels the add-in logs at, set once at start.
+        /// </summary>
+        ZalriLio.Shared.Utils.Logging.LogLevel LogLevel { get; }
     }
 }

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// Names and orderings of engine values for display.
+    /// </summary>
+    public static class EngineUtils
+    {
+        /// <summary>
+        /// The most severe first: High, Medium, Low, Information. Any other value throws.
+        /// </summary>
+        public static int GetSortIndexFor(WarningSeverity warningSeverity)
+        {
+            switch (warningSeverity)
+            {
+                case WarningSeverity.High:
+                    return 0;
+                case WarningSeverity.Medium:
+                    return 1;
+                case WarningSeverity.Low:
+                    return 2;
+                case WarningSeverity.Information:
+                    return 3;
+                default:
+                    throw new ArgumentOutOfRangeException("warningSeverity");
+            }
+        }
+
+        public static string GetNameFor(WarningSeverity warningSeverity)
+        {
+            GetSortIndexFor(warningSeverity);
+            return warningSeverity.ToString();
+        }
+
+        /// <summary>
+        /// Object types sort in the order PresentableObjectType declares them.
+        /// </summary>
+        public static int GetSortIndexFor(PresentableObjectType presentableObjectType)
+        {
+            return (int)presentableObjectType;
+        }
+
+        public static WarningSeverity MaximumWarningSeverity(IEnumerable<IWarning> warnings)
+        {
+            return warnings.Select(w => w.WarningSeverity).OrderBy(GetSortIndexFor).First();
+        }
+    }
+}

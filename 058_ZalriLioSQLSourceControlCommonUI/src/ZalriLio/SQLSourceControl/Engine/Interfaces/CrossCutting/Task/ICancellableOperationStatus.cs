@@ -1,0 +1,17 @@
+using System;
+
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task
+{
+    /// <summary>
+    /// What a running operation asks to find out whether the user cancelled it, and how the user's
+    /// cancel reaches it.
+    /// </summary>
+    public interface ICancellableOperationStatus
+    {
+        bool CheckForCancel();
+
+        void CancelOperation();
+
+        event EventHandler Cancelled;
+    }
+}
