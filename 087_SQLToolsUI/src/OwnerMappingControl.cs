@@ -18,7 +18,6 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLToolsUI.ProjectConfiguration;
 using ZalriLio.SQLToolsUI.Projects;
-using ZalriLio.Shared.Utils.Debugging;
 using ZalriLio.Shared.Controls.Spinner;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.Shared.SQL;

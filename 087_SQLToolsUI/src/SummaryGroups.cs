@@ -66,7 +66,7 @@ internal sealed class DatabaseObjectSummaryGroup : SummaryGroup
 			{
 				return null;
 			}
-			return ObjectTypeHelper.GetImageForObjectType(m_DatabaseObject_t.ObjectType);
+			return ZalriLio.SQLToolsUI.Common.ObjectTypeHelper.GetImageForObjectType(m_DatabaseObject_t.ObjectType);
 		}
 	}
 }

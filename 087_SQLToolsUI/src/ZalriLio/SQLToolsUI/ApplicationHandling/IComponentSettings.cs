@@ -4,6 +4,7 @@ using DevExpress.XtraGrid.Views.Printing;
 using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLToolsUI.Common;
 using ZalriLio.SQLToolsUI.MainForm;
 using ZalriLio.SQLToolsUI.ProjectConfiguration;

@@ -82,10 +82,10 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
         ExecutionBlock DirectedExecutionBlock { get; }
 
-        Messages DirectedWarnings { get; }
-        Messages DirectedMessages { get; }
+        ZalriLio.DalbeBex.Engine.Messages DirectedWarnings { get; }
+        ZalriLio.DalbeBex.Engine.Messages DirectedMessages { get; }
 
-        Messages GetCheckOutFileWarnings(Form parent);
+        ZalriLio.DalbeBex.Engine.Messages GetCheckOutFileWarnings(Form parent);
 
         bool SqlProviderCanRollBackOnFailure { get; }
 

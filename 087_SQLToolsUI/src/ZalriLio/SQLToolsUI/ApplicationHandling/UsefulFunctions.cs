@@ -11,6 +11,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
 	using ZalriLio.DalbeBex.Engine;
 	using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+	using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 	using ZalriLio.Shared.Controls;
 	using ZalriLio.Shared.SQL.ExecutionBlock;
 	using ZalriLio.Shared.Utils;
@@ -63,8 +64,8 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
 
 				// Both x and y are non-null here because every null case has already returned.
-				int xSortIndex = ObjectTypeHelper.GetSortIndexForObjectType(x.ObjectType);
-				int ySortIndex = ObjectTypeHelper.GetSortIndexForObjectType(y.ObjectType);
+				int xSortIndex = Common.ObjectTypeHelper.GetSortIndexForObjectType(x.ObjectType);
+				int ySortIndex = Common.ObjectTypeHelper.GetSortIndexForObjectType(y.ObjectType);
 				int result = xSortIndex.CompareTo(ySortIndex);
 
 				if (result == 0)

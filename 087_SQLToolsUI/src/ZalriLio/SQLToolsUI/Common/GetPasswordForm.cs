@@ -53,7 +53,7 @@ namespace ZalriLio.SQLToolsUI.Common
 		/// otherwise the accept button is. Returning true stops the key reaching the focused
 		/// control.
 		/// </summary>
-		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
 			//Hit RETURN => click the default button
 			if((keyData & Keys.KeyCode) == Keys.Return)

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using ZalriLio.Shared.Controls;
-using ZalriLio.Shared.SQL.SQLGeneration;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.ProgressTasks;
 using ZalriLio.SQLToolsUI.ApplicationHandling;

@@ -235,7 +235,7 @@ namespace ZalriLio.SQLToolsUI.ProjectChooser
         /// Keys are sent to the grid or to the accept button here, before the focused control sees
         /// them.
         /// </summary>
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             if (keyData == Keys.F5)
             {

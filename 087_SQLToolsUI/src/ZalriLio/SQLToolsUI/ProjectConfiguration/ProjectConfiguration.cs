@@ -122,8 +122,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         {
             // Each copy button is enabled by the validity of the side it copies from, so an
             // invalid source is never copied over.
-            m_CopyLeft.Enabled = m_RightDataSource.IsDataSourceValid();
-            m_CopyRight.Enabled = m_LeftDataSource.IsDataSourceValid();
+            m_CopyLeft.Enabled = m_RightDataSource.IsDataSourceValid;
+            m_CopyRight.Enabled = m_LeftDataSource.IsDataSourceValid;
 
             // Switching needs both sides valid.
             m_Switch.Enabled = m_CopyRight.Enabled && m_CopyLeft.Enabled;
@@ -195,12 +195,12 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
         public bool DataSource1Valid
         {
-            get { return m_LeftDataSource.IsDataSourceValid(); }
+            get { return m_LeftDataSource.IsDataSourceValid; }
         }
 
         public bool DataSource2Valid
         {
-            get { return m_RightDataSource.IsDataSourceValid(); }
+            get { return m_RightDataSource.IsDataSourceValid; }
         }
 
         /// <summary>
@@ -208,8 +208,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         /// </summary>
         public bool IsValidSourcesConfiguration()
         {
-            return m_LeftDataSource.IsDataSourceValid()
-                && (!m_RightDataSource.Visible || m_RightDataSource.IsDataSourceValid());
+            return m_LeftDataSource.IsDataSourceValid
+                && (!m_RightDataSource.Visible || m_RightDataSource.IsDataSourceValid);
         }
 
         public UISyncDirection SyncDirection

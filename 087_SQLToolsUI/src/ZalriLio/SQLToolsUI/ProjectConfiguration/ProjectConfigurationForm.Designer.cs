@@ -13,7 +13,6 @@ using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.Controls.InteractiveHelp;
 using ZalriLio.Shared.Controls.SQL;
 using ZalriLio.Shared.SQL;
-using ZalriLio.Shared.SQL.ExecutionBlocks;
 using ZalriLio.Shared.Utils;
 using DevExpress.Utils;
 using ZalriLio.SQLToolsUI.ProjectConfiguration;

@@ -229,7 +229,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 			UpdateTitle();
 		}
 
-		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
 			// Return always ends here. It clicks the focused button if there is one; otherwise it
 			// clicks Compare Now, but only on the data sources tab. On other tabs it is swallowed

@@ -49,7 +49,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
                 // Groups with a known object type show that type's icon; Unknown falls back to the
                 // generic modify-script image, so this never returns null.
                 if (m_ObjectType != ObjectType.Unknown)
-                    return ObjectTypeHelper.GetImageForObjectType(m_ObjectType);
+                    return Common.ObjectTypeHelper.GetImageForObjectType(m_ObjectType);
                 return ApplicationConfiguration.ImageRepository.ModifyScript;
             }
         }

@@ -72,7 +72,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 			m_DecryptEncryptedObjects.Checked = ((m_RegistrationOptions & Options.DecryptPost2KEncryptedObjects) != Options.None);
 		}
 
-		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
 		{
 			// Enter presses the focused button if there is one, otherwise AcceptButton. Returning
 			// true stops the key being processed further.

@@ -1,0 +1,47 @@
+using System;
+using ZalriLio.Legacy.Serialization;
+using ZalriLio.Shared.SQL;
+
+namespace ZalriLio.DalbeBex.Engine
+{
+    /// <summary>A scripts folder: one database's objects written as script files under Path.</summary>
+    public class FolderDataSource : IDataSource
+    {
+        public FolderDataSource()
+        {
+        }
+
+        public FolderDataSource(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; set; }
+
+        public string ServerName { get; set; }
+
+        public string DatabaseName { get; set; }
+
+        public bool IsWriteable => true;
+
+        public bool IsValid => !string.IsNullOrEmpty(Path) && System.IO.Directory.Exists(Path);
+
+        public bool IsDifferentSource(IDataSource newDataSource) =>
+            !(newDataSource is FolderDataSource other) || !string.Equals(Path, other.Path, StringComparison.OrdinalIgnoreCase);
+
+        public IDataSource Clone() => (FolderDataSource) MemberwiseClone();
+
+        public int Version => 1;
+
+        public void Serialize(ISerializeFormatter formatter)
+        {
+            formatter.Write("Path", Path);
+        }
+
+        public bool Deserialize(int versionId, ISerializeFormatter formatter)
+        {
+            Path = formatter.ReadString("Path");
+            return true;
+        }
+    }
+}
