@@ -68,13 +68,14 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheUsageFactsOfAFolderNameItsSourceAndCountItsTables()
+        public void TheUsageFactsOfAFolderCountItsTablesAndSeeAnNtextColumn()
         {
             var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(
                 Register("CREATE TABLE dbo.Notes (id INT, body NTEXT)\nGO\n"));
 
             Assert.Equal("folder", facts["type"]);
             Assert.Equal(1, ((Dictionary<string, int>)facts["object-count-by-type"])["Table"]);
+            Assert.Equal(true, ((Dictionary<string, object>)facts["datatype-usage"])["contains-text-ntext-image-columns"]);
         }
     }
 }

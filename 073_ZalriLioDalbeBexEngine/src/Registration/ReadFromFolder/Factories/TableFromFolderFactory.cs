@@ -112,7 +112,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             }
             else
             {
-                new NonComputedColumnDataTypeFromFolderFactory(m_Database.ServerMajorVersion, m_DBInfo.DefaultCollation)
+                field.SqlType = new NonComputedColumnDataTypeFromFolderFactory(m_Database.ServerMajorVersion, m_DBInfo.DefaultCollation)
                     .CreateNonComputedColumnDataType(field, col);
                 if (col.Collation != null)
                     field.Collation = col.Collation;
