@@ -68,6 +68,22 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheDeploymentScriptCreatesTheMissingTableAndComesWithWarnings()
+        {
+            var source = Register("CREATE TABLE dbo.Orders (id INT)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n");
+            var target = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
+            var differences = source.CompareWith(target);
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            Assert.Contains("CREATE TABLE [dbo].[Notes]", work.ExecutionBlock.ToString());
+            Assert.NotEmpty(work.Warnings);
+        }
+
+        [Fact]
         public void TheUsageFactsOfAFolderCountItsTablesAndSeeAnNtextColumn()
         {
             var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(

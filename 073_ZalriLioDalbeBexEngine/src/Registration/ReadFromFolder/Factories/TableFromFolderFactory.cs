@@ -96,6 +96,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var field = new Field(col.ColumnName)
             {
                 Database = m_Database,
+                TableOrView = owner as ViewTableSuperClass,
                 ColumnID = ordinal,
                 Ordinal = ordinal,
                 RowGUIDCol = col.IsRowGuidCol,
