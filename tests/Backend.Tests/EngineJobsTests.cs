@@ -68,13 +68,30 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheUsageFactsOfAFolderNameItsSourceAndCountItsTables()
+        public void TheDeploymentScriptCreatesTheMissingTableAndComesWithWarnings()
+        {
+            var source = Register("CREATE TABLE dbo.Orders (id INT)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n");
+            var target = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
+            var differences = source.CompareWith(target);
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            Assert.Contains("CREATE TABLE [dbo].[Notes]", work.ExecutionBlock.ToString());
+            Assert.NotEmpty(work.Warnings);
+        }
+
+        [Fact]
+        public void TheUsageFactsOfAFolderCountItsTablesAndSeeAnNtextColumn()
         {
             var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(
                 Register("CREATE TABLE dbo.Notes (id INT, body NTEXT)\nGO\n"));
 
             Assert.Equal("folder", facts["type"]);
             Assert.Equal(1, ((Dictionary<string, int>)facts["object-count-by-type"])["Table"]);
+            Assert.Equal(true, ((Dictionary<string, object>)facts["datatype-usage"])["contains-text-ntext-image-columns"]);
         }
     }
 }

@@ -96,6 +96,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var field = new Field(col.ColumnName)
             {
                 Database = m_Database,
+                TableOrView = owner as ViewTableSuperClass,
                 ColumnID = ordinal,
                 Ordinal = ordinal,
                 RowGUIDCol = col.IsRowGuidCol,
@@ -112,7 +113,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             }
             else
             {
-                new NonComputedColumnDataTypeFromFolderFactory(m_Database.ServerMajorVersion, m_DBInfo.DefaultCollation)
+                field.SqlType = new NonComputedColumnDataTypeFromFolderFactory(m_Database.ServerMajorVersion, m_DBInfo.DefaultCollation)
                     .CreateNonComputedColumnDataType(field, col);
                 if (col.Collation != null)
                     field.Collation = col.Collation;
