@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.Utils.CommandLine;
+using Rule = ZalriLio.Shared.Utils.CommandLine.Rule;
 
 /// <summary>
 /// Matches a difference against the different, additional, missing or identical tag of a rule.
@@ -16,24 +17,24 @@ internal sealed class DifferenceRuleMatcher : IRuleMatcher
         Difference difference = targetValues[0] as Difference;
         if (target != "difference" || difference == null)
         {
-            return RuleMatchResult.NotApplicable;
+            return RuleMatchResult.DoesNotApply;
         }
 
         switch (rule[0].Value)
         {
             case "different":
-                return difference.Type == DifferenceType.Different ? RuleMatchResult.Match : RuleMatchResult.NoMatch;
+                return difference.Type == DifferenceType.Different ? RuleMatchResult.Matches : RuleMatchResult.DoesNotMatch;
             // "additional" means present only in the second database and "missing" only in the
             // first.
             case "additional":
-                return difference.Type == DifferenceType.OnlyIn2 ? RuleMatchResult.Match : RuleMatchResult.NoMatch;
+                return difference.Type == DifferenceType.OnlyIn2 ? RuleMatchResult.Matches : RuleMatchResult.DoesNotMatch;
             case "missing":
-                return difference.Type == DifferenceType.OnlyIn1 ? RuleMatchResult.Match : RuleMatchResult.NoMatch;
+                return difference.Type == DifferenceType.OnlyIn1 ? RuleMatchResult.Matches : RuleMatchResult.DoesNotMatch;
             case "identical":
-                return difference.Type == DifferenceType.Equal ? RuleMatchResult.Match : RuleMatchResult.NoMatch;
+                return difference.Type == DifferenceType.Equal ? RuleMatchResult.Matches : RuleMatchResult.DoesNotMatch;
             // Unknown tags are not applicable, so they neither include nor exclude.
             default:
-                return RuleMatchResult.NotApplicable;
+                return RuleMatchResult.DoesNotApply;
         }
     }
 }

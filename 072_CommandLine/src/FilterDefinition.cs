@@ -4,6 +4,8 @@ using System.Text;
 using System.Windows.Forms;
 using ZalriLio.Shared.Utils.IO.Serialization;
 using ZalriLio.Shared.Utils.IO;
+using ZalriLio.Legacy.Serialization;
+using MirrorFile = ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO.MirrorFile;
 using ZalriLio.DalbeBex.Engine.Filter;
 
 internal sealed class FilterDefinition : IZalriLioSerializable

@@ -1,3 +1,5 @@
+using ZalriLio.Licensing.Client;
+
 /// <summary>
 /// Delivers a licence along with the caller's context object.
 /// </summary>

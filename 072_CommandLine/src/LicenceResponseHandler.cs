@@ -1,3 +1,5 @@
+using ZalriLio.Licensing.Client;
+
 /// <summary>
 /// Returns a bool from handling a licence XML response; the extension flag is passed through to the
 /// handler.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZalriLio.Licensing.Client;
 
 /// <summary>
 /// Fills the registered products and their features for a serial number through the out parameter.

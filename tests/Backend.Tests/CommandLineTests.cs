@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
@@ -34,6 +35,34 @@ namespace Backend.Tests
             finally
             {
                 Console.SetOut(console);
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AFilterFileSavedAndLoadedBackSelectsTheDifferences()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Other (id INT NOT NULL)\nGO\n");
+                var filter = new ZalriLio.DalbeBex.Engine.Filter.DifferenceFilter();
+                filter.SetObjectTypeExclude(ObjectType.View);
+                var file = Path.Combine(root, "noviews.scpf");
+                Assert.True(new FilterDefinition("No views", filter).Save(file));
+
+                var loaded = FilterDefinition.Load(file);
+                Assert.Equal("No views", loaded.Name);
+                var differences = db1.CompareWith(db2);
+                Assert.True(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[Orders]")));
+                Assert.False(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[AllOrders]")));
+                // A file that is not a filter is refused.
+                File.WriteAllText(file, "not a filter");
+                Assert.ThrowsAny<Exception>(() => FilterDefinition.Load(file));
+            }
+            finally
+            {
                 Directory.Delete(root, true);
             }
         }
