@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.DalbeBex.Engine;
+using System.Linq;
 using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
+using DiffHelper = ZalriLio.SQL.Shared.DiffHelper;
 
 /// <summary>
 /// Static class to store methods that align and diff strings
@@ -18,7 +20,7 @@ static class RegionAligner
     /// <param name="objectLines">output of list of names of objects and corresponding lines in merged file</param>
     /// <param name="options">Comparison options - defines whether or not to ignore case and whitespace</param>
     /// <returns><see cref="ZalriLio.SQL.Shared.DiffHelper.ComparisonString"/>'s holding lines of the diff</returns>
-    public static List<ComparisonString> AlignRegions(Regions leftRegions, Regions rightRegions, out List<RegionSpan> objectLines, Options options)
+    public static List<ComparisonString> AlignRegions(Regions leftRegions, Regions rightRegions, out List<RegionSpan> objectLines, ZalriLio.DalbeBex.Engine.Options options)
     {
         List<ComparisonString> lines = new List<ComparisonString>();
         List<Region> leftAligned = new List<Region>();
@@ -117,10 +119,10 @@ static class RegionAligner
             string name = null;
 
             // compare case?
-            bool compareCase = (options & Options.CompareCase) != 0;
+            bool compareCase = options.AreAllEnabled(ZalriLio.DalbeBex.Engine.Options.CaseSensitiveObjectDefinition);
 
             // compare whitespace
-            bool compareWhitespace = (options & Options.CompareWhitespace) != 0;
+            bool compareWhitespace = !options.AreAllEnabled(ZalriLio.DalbeBex.Engine.Options.IgnoreWhiteSpace);
 
             List<ComparisonString> diff;
 
@@ -214,7 +216,7 @@ static class RegionAligner
 
                 foreach (Pair<string, string> pair in subComp)
                 {
-                    combinedResult.AddRange(DiffHelper.CompareStrings(pair.Left, pair.Right, compareCase, compareWhitespace));
+                    combinedResult.AddRange(DiffHelper.CompareStrings(pair.Left, pair.Right, !compareWhitespace, compareCase).Cast<ComparisonString>());
                 }
 
                 diff = combinedResult;
@@ -237,7 +239,7 @@ static class RegionAligner
                     name = rightRegion.Name;
                 }
 
-                diff = DiffHelper.CompareStrings(left_region_string, right_region_string, compareCase, compareWhitespace);
+                diff = DiffHelper.CompareStrings(left_region_string, right_region_string, !compareWhitespace, compareCase).Cast<ComparisonString>().ToList();
             }
 
             bool different = false;
