@@ -52,21 +52,21 @@ namespace ZalriLio.SQLDataCompare.Engine
             m_SqlType1 = TypeMapping.GetSqlType(field1);
             m_SqlType2 = TypeMapping.GetSqlType(field2);
 
-            m_Unicode1 = m_SqlType1 == DalbeBex.Engine.SqlType.Ntext ||
-                    m_SqlType1 == DalbeBex.Engine.SqlType.Nchar ||
+            m_Unicode1 = m_SqlType1 == DalbeBex.Engine.SqlType.NText ||
+                    m_SqlType1 == DalbeBex.Engine.SqlType.NChar ||
                     m_SqlType1 == DalbeBex.Engine.SqlType.Xml ||
-                    m_SqlType1 == DalbeBex.Engine.SqlType.Sysname ||
-                    m_SqlType1 == DalbeBex.Engine.SqlType.UserDefinedTableType ||
-                    m_SqlType1 == DalbeBex.Engine.SqlType.Nvarchar;
+                    m_SqlType1 == DalbeBex.Engine.SqlType.SysName ||
+                    m_SqlType1 == DalbeBex.Engine.SqlType.Table ||
+                    m_SqlType1 == DalbeBex.Engine.SqlType.NVarchar;
             //Fields that are non-ASCII will have to be cast
             m_NeedsCast1 = m_Unicode1 || (!string.IsNullOrEmpty(field1.Field.Collation) && !field1.Field.Collation.StartsWith("Latin1") && field1.Field.Collation.IndexOf("_CP1_") == -1);
 
-            m_Unicode2 = m_SqlType2 == DalbeBex.Engine.SqlType.Ntext ||
-                    m_SqlType2 == DalbeBex.Engine.SqlType.Nchar ||
+            m_Unicode2 = m_SqlType2 == DalbeBex.Engine.SqlType.NText ||
+                    m_SqlType2 == DalbeBex.Engine.SqlType.NChar ||
                     m_SqlType2 == DalbeBex.Engine.SqlType.Xml ||
-                    m_SqlType2 == DalbeBex.Engine.SqlType.Sysname ||
-                    m_SqlType2 == DalbeBex.Engine.SqlType.UserDefinedTableType ||
-                    m_SqlType2 == DalbeBex.Engine.SqlType.Nvarchar;
+                    m_SqlType2 == DalbeBex.Engine.SqlType.SysName ||
+                    m_SqlType2 == DalbeBex.Engine.SqlType.Table ||
+                    m_SqlType2 == DalbeBex.Engine.SqlType.NVarchar;
             //Fields that are non-ASCII will have to be cast
             m_NeedsCast2 = m_Unicode2 || (!string.IsNullOrEmpty(field2.Field.Collation) && !field2.Field.Collation.StartsWith("Latin1") && field2.Field.Collation.IndexOf("_CP1_") == -1);
         }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.DalbeBex.Engine;
-using ExecutionBlock = ZalriLio.DalbeBex.Engine.ExecutionBlock;
+using ExecutionBlock = ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
-using EngineDataCompareOptions = ZalriLio.DalbeBex.Engine.EngineDataCompareOptions;
+using EngineDataCompareOptions = ZalriLio.SQLDataCompare.Engine.EngineDataCompareOptions;
 using ZalriLio.SQLDataCompare.Engine.ResultsStore;
 
 

@@ -13,7 +13,7 @@ using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using IndexField = ZalriLio.DalbeBex.Engine.Model.IndexField;
 using RowType = ZalriLio.SQLDataCompare.Engine.ResultsStore.Row.RowType;
-using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.Model.ScriptableDatabaseObjectWithExtendedProperties;
+using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.DatabaseObjectWithAuthorizationAndExtendedProperties;
 using WarningSeverity = ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity;
 using SQLVersion = ZalriLio.Shared.SQL.Server.SQLVersion;
 using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
@@ -105,7 +105,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         }
 
         internal static void WriteTrailerSql(IWriter writer, TableDifferences tables, ComparisonSession session,
-            bool runOnTwo, bool allTables, ZalriLio.DalbeBex.Engine.Deployment.BackupOptions backupOptions)
+            bool runOnTwo, bool allTables, ZalriLio.DalbeBex.Engine.BackupOptions backupOptions)
         {
             bool writeComments = OutputComments(writer);
 
@@ -213,7 +213,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         }
 
         internal static void WriteHeaderSql(IWriter writer, ComparisonSession session, bool runOnTwo, bool allTables,
-            ZalriLio.DalbeBex.Engine.Deployment.BackupOptions backupOptions)
+            ZalriLio.DalbeBex.Engine.BackupOptions backupOptions)
         {
             bool writeComments = OutputComments(writer);
             

@@ -11,6 +11,7 @@ using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Model;
 using ZalriLio.Shared.SQL.Server;
+using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {

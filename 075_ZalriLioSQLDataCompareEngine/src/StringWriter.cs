@@ -4,7 +4,6 @@ using System.Text;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLDataCompare.Engine.ResultsStore;
 using ZalriLio.Shared.SQL;
-using ZalriLio.DalbeBex.Engine.Model.Provider;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {

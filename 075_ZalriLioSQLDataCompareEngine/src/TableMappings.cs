@@ -2,7 +2,6 @@ using System.Linq;
 using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
-using ZalriLio.DalbeBex.Engine.Model.Provider;
 using ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex;
 using ZalriLio.SQLDataCompare.Engine.SQLProvider;
 

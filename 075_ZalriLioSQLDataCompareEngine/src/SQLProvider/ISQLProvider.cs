@@ -31,7 +31,7 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
         /// Hands out a row reader for one mapped table pair under the given session and comparison
         /// options.
         /// </summary>
-        ITableReader GetTableReader(ComparisonSession cs, bool binaryNewDataTypes, TableMapping mapping, ZalriLio.DalbeBex.Engine.ComparisonOptions options, bool runOnTwo);
+        ITableReader GetTableReader(ComparisonSession cs, bool binaryNewDataTypes, TableMapping mapping, ComparisonOptions options, bool runOnTwo);
 
         IList<FileInfo> GetFileInfos(ZalriLio.DalbeBex.Engine.ViewTableSuperClass table);
     }

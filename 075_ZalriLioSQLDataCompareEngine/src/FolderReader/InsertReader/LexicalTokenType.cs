@@ -41,3 +41,24 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
         public const int NSTRING = 1291;
     }
 }
+
+namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
+{
+    /// <summary>
+    /// The literal kinds the data readers test a ColumnValue's Type for; each is the number
+    /// InsertLexer gives that literal (Unknown is no token).
+    /// </summary>
+    internal static class TokenType
+    {
+        public const int Unknown = 0;
+        /// <summary>An integer literal.</summary>
+        public const int NumericOrDecimalLiteral = 725;
+        /// <summary>A literal with a point or an exponent.</summary>
+        public const int IntegerOrFloatOrDecimalLiteral = 976;
+        public const int HexLiteral = 804;
+        public const int ASCIIStringLiteral = 1290;
+        public const int UnicodeStringLiteral = 1291;
+        public const int MoneyLiteral = 1218;
+        public const int Null = 748;
+    }
+}
