@@ -5,6 +5,7 @@ namespace ZalriLio.SQLDataCompare.Engine
     using System;
     using Microsoft.SqlServer.Server;
     using ZalriLio.DalbeBex.Engine;
+    using DBSqlType = ZalriLio.DalbeBex.Engine.SqlType;
     using ZalriLio.Shared.SQL.Server;
 
     /// <summary>
@@ -13,13 +14,53 @@ namespace ZalriLio.SQLDataCompare.Engine
     internal static class TableReaderHelper
     {
         /// <summary>
+        /// The reader type names this class is written in, as the engine's SqlType members (the
+        /// long, file-stream and hierarchyid kinds as the engine's binary, timestamp, sysname and
+        /// CLR types, which read the same way).
+        /// </summary>
+        private static class SqlType
+        {
+            internal const DBSqlType SqlVarBinary = DBSqlType.Varbinary;
+            internal const DBSqlType SqlLongVarBinary = DBSqlType.Binary;
+            internal const DBSqlType SqlImage = DBSqlType.Image;
+            internal const DBSqlType SqlBoolean = DBSqlType.Boolean;
+            internal const DBSqlType SqlGuid = DBSqlType.Guid;
+            internal const DBSqlType SqlInt2 = DBSqlType.Integer16;
+            internal const DBSqlType SqlTinyInt = DBSqlType.Byte;
+            internal const DBSqlType SqlHierarchyID = DBSqlType.ClrType;
+            internal const DBSqlType SqlChar = DBSqlType.Char;
+            internal const DBSqlType SqlNChar = DBSqlType.NChar;
+            internal const DBSqlType SqlNText = DBSqlType.NText;
+            internal const DBSqlType SqlText = DBSqlType.Text;
+            internal const DBSqlType SqlVarChar = DBSqlType.Varchar;
+            internal const DBSqlType SqlLongVarChar = DBSqlType.SysName;
+            internal const DBSqlType SqlNVarChar = DBSqlType.NVarchar;
+            internal const DBSqlType SqlBigInt = DBSqlType.Integer64;
+            internal const DBSqlType SqlInt = DBSqlType.Integer32;
+            internal const DBSqlType SqlFileStream = DBSqlType.Timestamp;
+            internal const DBSqlType SqlReal = DBSqlType.Real;
+            internal const DBSqlType SqlFloat = DBSqlType.Float;
+            internal const DBSqlType SqlDate = DBSqlType.SmallDatetime;
+            internal const DBSqlType SqlDateTime = DBSqlType.DateTime;
+            internal const DBSqlType SqlDecimal = DBSqlType.Decimal;
+            internal const DBSqlType SqlNumeric = DBSqlType.Numeric;
+            internal const DBSqlType SqlSmallMoney = DBSqlType.SmallMoney;
+            internal const DBSqlType SqlMoney = DBSqlType.Money;
+            internal const DBSqlType SqlVariant = DBSqlType.Variant;
+            internal const DBSqlType SqlDateMigrationOnlyForIntelliMerge = DBSqlType.Date;
+            internal const DBSqlType SqlTimeMigrationOnlyForIntelliMerge = DBSqlType.Time;
+            internal const DBSqlType SqlDateTime2MigrationOnlyForIntelliMerge = DBSqlType.DateTime2;
+            internal const DBSqlType SqlDateTimeOffsetMigrationOnlyForIntelliMerge = DBSqlType.DateTimeOffset;
+        }
+
+        /// <summary>
         /// Container for field information common to all rows
         /// </summary>
         internal class TypeData
 		{
             internal int readerTypeCount;
 
-            internal SqlType[] readerTypes;
+            internal DBSqlType[] readerTypes;
             internal string[] typeNames;
 
             internal TypeInfo[] typeInfo;
@@ -47,7 +88,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             
             td.readerTypeCount = allPairs.Count;
 
-            td.readerTypes = new SqlType[td.readerTypeCount];
+            td.readerTypes = new DBSqlType[td.readerTypeCount];
             td.typeNames = new string[td.readerTypeCount];
 
             td.typeInfo = new TypeInfo[td.readerTypeCount];
@@ -130,7 +171,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			if (o is SqlMoney) return ((SqlMoney)(o)).ToSqlDecimal();
 			if (o is SqlSingle) return ((SqlSingle)(o)).Value;
 			if (o is SqlString) {
-				bool ignoreWhitespaceDifferences = (comparisonOptions & ComparisonOptions.IgnoreWhiteSpace) != 0;
+				bool ignoreWhitespaceDifferences = (comparisonOptions & ComparisonOptions.TrimTrailingSpaces) != 0;
 				if (!ignoreWhitespaceDifferences)
 					return ((SqlString)(o)).Value;
 
@@ -177,7 +218,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// <param name="runOnTwo">Whether we are operating on source or target</param>
 		/// <returns>Data at this level in .net format</returns>
 		internal static object ProcessRowDataEx(IDCDataReader reader, ref int sqlIndex, int fieldIndex, TypeData td, ComparisonOptions comparisonOptions, SQLVersion version, bool binaryNewDataTypes, FieldPairs allPairs, bool runOnTwo) {
-            SqlType readerType = td.readerTypes[fieldIndex];
+            DBSqlType readerType = td.readerTypes[fieldIndex];
             switch (readerType)
             {
                 case SqlType.SqlVarBinary:
@@ -244,7 +285,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                         SqlString d = reader.GetSqlString(sqlIndex);
                         if (!d.IsNull)
                         {
-                            bool ignoreWhitespaceDifferences = (comparisonOptions & ComparisonOptions.IgnoreWhiteSpace) != 0;
+                            bool ignoreWhitespaceDifferences = (comparisonOptions & ComparisonOptions.TrimTrailingSpaces) != 0;
                             if (!ignoreWhitespaceDifferences)
                                 return d.Value;
 
