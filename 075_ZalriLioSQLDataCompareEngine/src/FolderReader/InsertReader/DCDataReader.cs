@@ -754,7 +754,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 			}
 			// In sequential mode, an empty result from one file moves the reader on to the next
 			// file.
-			if ( m_CurrentStatement == null && m_Index == null && m_ParserIndex < m_Parsers.Count - 1 )
+			if ( !success && m_Index == null && m_ParserIndex < m_Parsers.Count - 1 )
 			{
 				m_ParserIndex++;
 				return Read();

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Text;
+using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Issue 13, the engine half (075): the scripts-folder data reader.</summary>
+    public class DataCompare2Tests
+    {
+        /// <summary>Job 1's reading side: the data reader goes through a scripts folder's files one
+        /// after another and gives each INSERT's values typed; reading a text value as binary is
+        /// refused.</summary>
+        [Fact]
+        public void TheScriptsDataReaderReadsTheRowsOfEachFileInTurn()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dc2-" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                var one = Path.Combine(folder.FullName, "dbo.T.Data.sql");
+                var two = Path.Combine(folder.FullName, "dbo.T.Data2.sql");
+                File.WriteAllText(one, "INSERT INTO [dbo].[T] ([ID], [Name], [Price]) VALUES (1, N'Ann', 1.5)\r\n" +
+                    "INSERT INTO [dbo].[T] ([ID], [Name], [Price]) VALUES (-2, 'Bo', NULL)\r\n", Encoding.UTF8);
+                File.WriteAllText(two, "INSERT INTO [dbo].[T] ([ID], [Name], [Price]) VALUES (3, N'Cy', 0x0a0b)\r\n", Encoding.UTF8);
+
+                using (var reader = new ScriptFastDataReader(null, null, null, new[] { new FileInfo(one), new FileInfo(two) }))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(3, reader.FieldCount);
+                    Assert.Equal(1, reader.GetSqlInt32(0).Value);
+                    Assert.Equal("Ann", reader.GetSqlString(1).Value);
+                    Assert.Equal(1.5m, reader.GetSqlDecimal(2).Value);
+
+                    Assert.True(reader.Read());
+                    Assert.Equal(-2, reader.GetSqlInt32(0).Value);
+                    Assert.True(reader.IsDBNull(2));
+
+                    Assert.True(reader.Read());
+                    Assert.Equal(3, reader.GetSqlInt32(0).Value);
+                    Assert.Equal(new byte[] { 10, 11 }, reader.GetSqlBinary(2).Value);
+                    var error = Assert.ThrowsAny<Exception>(() => reader.GetSqlBinary(1));
+                    Assert.Contains("expected HexLiteral", error.Message);
+
+                    Assert.False(reader.Read());
+                }
+            }
+            finally
+            {
+                folder.Delete(true);
+            }
+        }
+    }
+}
