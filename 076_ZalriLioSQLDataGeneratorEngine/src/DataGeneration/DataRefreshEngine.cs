@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Engine.UIProject;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.GenerationReports;
 using ZalriLio.SQLDataGenerator.Engine.Project;

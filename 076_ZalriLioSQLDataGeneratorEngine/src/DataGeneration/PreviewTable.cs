@@ -195,7 +195,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration
                 if ((m_TableSourceValues != null) &&
                     (m_ExistingData.CurrentRow >= m_TableSourceValues.Count))
                 {
-                    if (m_SDGTable.PopulationDetails.PopulationType == SDGPopulationType.Fixed)
+                    if (m_SDGTable.PopulationDetails.PopulationType == PopulationType.MappedTableCount)
                     {
                         rowLimit = row;
                         completionReason = new GenerationReports.CompletionReason(

@@ -7,6 +7,13 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
     {
         Unique,
         RepeatBetweenMinandMax,
-        RepeatForever
+        RepeatForever,
+
+        /// <summary>
+        /// The names other versions' engine checks: every linked field takes part in the match
+        /// (Normal); the previous row's parent is reused (ReusePrevious). No screen of this version sets them.
+        /// </summary>
+        Normal,
+        ReusePrevious
     }
 }

@@ -165,7 +165,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
         public void Serialize(ISerializeFormatter formatter)
         {
             AddTypes(formatter);
-            formatter.Write("Fields", Fields);
+            formatter.Write("Fields", (System.Collections.IList) Fields);
             formatter.Write("ForeignKeyFillMethod", ForeignKeyFillMethod.ToString());
             formatter.Write("MaxBuckets", MaxBuckets);
             formatter.Write("Seed", Seed);

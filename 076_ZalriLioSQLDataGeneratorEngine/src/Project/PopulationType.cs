@@ -6,6 +6,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
     public enum PopulationType
     {
         /// <summary>
+        /// Never given a row count (a new PopulationDetails); the table sets 1000 rows when it is generated.
+        /// </summary>
+        NotSet,
+
+        /// <summary>
         /// Generate a number of rows based on the number of rows in the tables source.
         /// </summary>
         MappedTableCount,

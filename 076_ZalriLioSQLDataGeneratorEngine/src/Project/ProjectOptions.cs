@@ -1,4 +1,5 @@
 using ZalriLio.Legacy.Serialization;
+using ZalriLio.Shared.Utils.IO.Serialization;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Project
 {

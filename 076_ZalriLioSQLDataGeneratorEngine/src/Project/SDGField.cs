@@ -79,7 +79,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
             {
                 // With no live field, or for an ordinary column, the stored Name is shown; graph
                 // pseudo columns use their pseudo or qualified name instead.
-                if (m_Field == null || m_Field.GraphType == GraphType.Unspecified)
+                if (m_Field == null || m_Field.GraphType == GraphType.None)
                     return Name;
 
                 return m_Field.PseudoNameOrQualifiedName;
@@ -198,7 +198,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
             {
                 // Matches by column Name, so renaming the field breaks the link to its foreign key
                 // property.
-                return SDGTable.ForeignKeyProperties.FirstOrDefault(foreignKeyProperty => foreignKeyProperty.Fields.Any(field => field == Name));
+                return SDGTable.ForeignKeyProperties.FirstOrDefault(foreignKeyProperty => foreignKeyProperty.Fields.Any(@field => @field == Name));
             }
         }
 
@@ -288,8 +288,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     FieldUtils.GetBaseSqlType(Field) == SqlType.Timestamp ||
                     Field.Computed ||
                     Field.ColumnSet ||
-                    Field.GeneratedAlwaysType != GeneratedAlwaysType.None ||
-                    Field.GraphType != GraphType.Unspecified)) // if SQL Graph pseudo field, cannot generate, but it is expected to be empty
+                    Field.GeneratedAlwaysType != GeneratedAlwaysType.NotApplicable ||
+                    Field.GraphType != GraphType.None)) // if SQL Graph pseudo field, cannot generate, but it is expected to be empty
                 {
                     // These columns are filled by the server or must stay empty, so they are
                     // marked Default rather than reported as lacking a generator.

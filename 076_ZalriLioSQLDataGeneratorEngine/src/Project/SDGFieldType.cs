@@ -23,6 +23,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
         /// <summary>
         /// No generator could be found for this field.
         /// </summary>
-        NoGeneratorFound
+        NoGeneratorFound,
+
+        /// <summary>
+        /// No generator chosen for the field yet; the table assigns one as for NoGeneratorFound.
+        /// </summary>
+        UnAssigned
     }
 }

@@ -91,7 +91,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                                 bReturn = false;
                                 break;
                             }
-                            if (table.SDGFields.Any(field => field.SDGMessages.NumberOfErrors > 0))
+                            if (table.SDGFields.Any(@field => @field.SDGMessages.NumberOfErrors > 0))
                             {
                                 return false;
                             }
@@ -123,9 +123,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     if (table.Included)
                     {
                         sdgMessages.AddMessages(table.SDGMessages);
-                        foreach (SDGField field in table.SDGFields)
+                        foreach (SDGField @field in table.SDGFields)
                         {
-                            sdgMessages.AddSDGMessages(field.SDGMessages);
+                            sdgMessages.AddSDGMessages(@field.SDGMessages);
                         }
                     }
                 }
@@ -348,11 +348,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
             // implement IZalriLioSerializable.
             formatter.Write("DataSource", DataSource.GetType(), DataSource,
                             ((IZalriLioSerializable)DataSource).Version);
-            formatter.Write("Tables", SDGTables.SerializationList);
+            formatter.Write("Tables", (System.Collections.IList) SDGTables.SerializationList);
             formatter.Write("ProjectOptions", ProjectOptions.GetType(), ProjectOptions,
                             ProjectOptions.Version);
-            formatter.Write("PreScripts", PreScripts.SerializationList);
-            formatter.Write("PostScripts", PostScripts.SerializationList);
+            formatter.Write("PreScripts", (System.Collections.IList) PreScripts.SerializationList);
+            formatter.Write("PostScripts", (System.Collections.IList) PostScripts.SerializationList);
             formatter.Write("IsRefresh", IsSqlDataRefreshStyleProject);
         }
 

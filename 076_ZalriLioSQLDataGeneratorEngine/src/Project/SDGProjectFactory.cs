@@ -450,7 +450,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 									   || (fieldBaseSqlType == SqlType.RowVersion
 										   || field.Computed
 										   || field.ColumnSet
-										   || field.GeneratedAlwaysType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GeneratedAlwaysType.None
+										   || field.GeneratedAlwaysType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GeneratedAlwaysType.NotApplicable
 										   || field.GraphType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GraphType.None);
 				// A field is rebuilt from scratch when its key role, base type or
 				// generated-by-server status changes, or when it had no generator. Otherwise the
@@ -577,7 +577,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 
 		private static void ConfigureTemporalTable(SDGTable sdgTable)
 		{
-			sdgTable.IsTemporal = sdgTable.Table.TemporalType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.TemporalType.SystemVersionedTemporalTable;
+			sdgTable.IsTemporal = sdgTable.Table.TemporalType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.TemporalType.TemporalTable;
 			sdgTable.TemporalHistoryTable = sdgTable.Table.HistoryTable;
 		}
 
@@ -658,7 +658,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 				|| baseTypeType == SqlType.RowVersion
 				|| field.Computed
 				|| field.ColumnSet
-				|| field.GeneratedAlwaysType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GeneratedAlwaysType.None
+				|| field.GeneratedAlwaysType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GeneratedAlwaysType.NotApplicable
 				|| field.GraphType != ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.GraphType.None)
 			{
 				generatorDetails = null;

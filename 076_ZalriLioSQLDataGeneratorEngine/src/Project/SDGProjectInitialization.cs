@@ -142,8 +142,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
             formatter.Write("DataSource", DataSource.GetType(), DataSource, DataSource.Version);
             formatter.Write("ProjectOptions", ProjectOptions.GetType(), ProjectOptions,
                 ProjectOptions.Version);
-            formatter.Write("PreScripts", PreScripts.SerializationList);
-            formatter.Write("PostScripts", PostScripts.SerializationList);
+            formatter.Write("PreScripts", (System.Collections.IList) PreScripts.SerializationList);
+            formatter.Write("PostScripts", (System.Collections.IList) PostScripts.SerializationList);
         }
 
         public int Version

@@ -14,6 +14,7 @@ using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Project
 {
+    using Options = ZalriLio.DalbeBex.Engine.Options;
     /// <summary>
     /// A table in the context of the SDG project.
     /// </summary>
@@ -85,7 +86,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 
                 // Only system-versioned tables count as temporal here. Other temporal types leave
                 // IsTemporal false.
-                IsTemporal = table.TemporalType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.TemporalType.SystemVersioned;
+                IsTemporal = table.TemporalType == ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums.TemporalType.TemporalTable;
                 TemporalHistoryTable = table.HistoryTable;
 
                 ForeignKeyProperties = foreignKeyProperties;
@@ -610,8 +611,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                 }
                 formatter.Write("IdentityInsert", IdentityInsert);
 
-                formatter.Write("Fields", SDGFields.SerializationList);
-                formatter.Write("ForeignKeyProperties", ForeignKeyProperties.SerializationList);
+                formatter.Write("Fields", (System.Collections.IList) SDGFields.SerializationList);
+                formatter.Write("ForeignKeyProperties", (System.Collections.IList) ForeignKeyProperties.SerializationList);
 
                 // This must stay symmetrical with the Mapped branches in Deserialize. Any change
                 // to the order or condition of these writes needs a new Version and a matching

@@ -218,7 +218,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
             {
                 foreach (var index in table.Table.Indexes.Relational)
                 {
-                    if (index.IsColumnstore && !index.IsDisabled && !index.Clustered)
+                    if (index.Columnstore && !index.IsDisabled && !index.Clustered)
                     {
                         actionPlan.AddAction(new AlterIndexAction(index, table, disable));
                     }

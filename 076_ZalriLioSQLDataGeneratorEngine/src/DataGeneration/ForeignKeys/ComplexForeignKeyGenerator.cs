@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Engine.ASTParser;
-using ZalriLio.SQLDataGenerator.Engine.ExtendedProperties;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Project;
-using ZalriLio.SQLDataGenerator.Engine.Tasks;
 using ZalriLio.SQLDataGenerator.Engine.Utils;
 
 namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ForeignKeys

@@ -4,7 +4,6 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ForeignKeys;
 using ZalriLio.SQLDataGenerator.Engine.Utils;
 using ZalriLio.SQLDataGenerator.Engine.Project;
-using ZalriLio.SQLDataGenerator.Engine.Options;
 using System.Data.SqlTypes;
 using System.Data.SqlClient;
 using ZalriLio.DalbeBex.Engine.Model;

@@ -181,7 +181,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ForeignKeys
 				//for a fix for 9608, we have to convert timestamp columns to binary 
 				//to make sure that they are returned in the resultset
 				var sqlDataType = ZalriLio.SQLDataGenerator.Engine.Utils.FieldUtils.GetBaseSqlType(field);
-				if (sqlDataType == SqlDbType.Timestamp)
+				if (sqlDataType == SqlType.Timestamp)
 				{
 					selectClause.Append("CONVERT(VARBINARY(MAX), ");
 					selectClause.Append(fieldString);

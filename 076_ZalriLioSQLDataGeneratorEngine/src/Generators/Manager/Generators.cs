@@ -312,7 +312,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                         {
                             generatorProperties.Add(propertyInfo.Name, null);
                         }
-                        else if (propertyValue is Legacy.Serialization.IZalriLioSerializable)
+                        else if (propertyValue is ZalriLio.Legacy.Serialization.IZalriLioSerializable)
                         {
                             // If IZalriLioSerializable is successful, then it should use that by default
                             generatorProperties.Add(propertyInfo.Name, propertyValue);
@@ -520,7 +520,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                         {
                             propertyInfo.SetValue(generator, propertyValue, null);
                         }
-                        else if (propertyValue is Legacy.Serialization.IZalriLioSerializable)
+                        else if (propertyValue is ZalriLio.Legacy.Serialization.IZalriLioSerializable)
                         {
                             try
                             {

@@ -91,7 +91,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project.ErrorsAndWarnings
                 // disabled ones, clustered ones and row-store indexes are skipped.
                 foreach (RelationalIndex index in ((ViewTableSuperClass)table.Table).Indexes.Relational)
                 {
-                    if (index.IsColumnstore && !index.IsDisabled)
+                    if (index.Columnstore && !index.IsDisabled)
                     {
                         if (!index.Clustered)
                         {
@@ -157,7 +157,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project.ErrorsAndWarnings
                                     // A normal field counts only if its generator is uniqueable
                                     // and has Unique turned on; any other normal field moves on to
                                     // the next column.
-                                    if (field.SDGFieldType == SDGFieldType.Normal)
+                                    if (field.SDGFieldType == SDGFieldType.Generated)
                                     {
                                         //If the generator is unique then we are fine with this
                                         if (field.IsInternalFKGenerator)
