@@ -1,12 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.Model;
+using ZalriLio.SqlPrompt.Engine;
+using ZalriLio.SqlPrompt.Engine.Candidates;
 using ZalriLio.SqlPrompt.Engine.Snippets;
 using Xunit;
 
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// 083's completion engine, fourth round: snippets (job 3).
+    /// 083's completion engine, fourth round: snippets (job 3) and the candidates of a database
+    /// model (job 5).
     /// </summary>
     public class PromptEngine4Tests
     {
@@ -40,6 +47,39 @@ namespace Backend.Tests.SqlPrompt
             {
                 Directory.Delete(dir, true);
             }
+        }
+    
+        [Fact]
+        public void ATableOffersItsColumnsAndAnAliasRenamesIt()
+        {
+            var orders = new Table("dbo", "Orders", 7, false);
+            var id = new Field { Name = "Id", SqlType = SqlType.Integer32, TypeName = "int" };
+            orders.Fields.Add(id);
+            orders.Fields.Add(new Field { Name = "Note", SqlType = SqlType.Varchar, TypeName = "varchar", DefinedSize = 50 });
+            var pk = new RelationalIndex(orders, "PK_Orders", false, false) { PrimaryKey = true };
+            pk.Fields.Add(new IndexField(id));
+            orders.Indexes.Add(pk);
+            var customers = new Table("dbo", "Customers", 8, false);
+            customers.Fields.Add(new Field { Name = "Id", SqlType = SqlType.Integer32, TypeName = "int" });
+
+            var table = new TableCandidate(orders);
+            Assert.Equal(new[] { "Id", "Note" }, table.Columns.Select(c => c.Name));
+            var orderId = (ColumnCandidate)table["Id"];
+            var note = (ColumnCandidate)table["Note"];
+            Assert.True(orderId.IsPrimaryKeyColumn());
+            Assert.False(note.IsPrimaryKeyColumn());
+            Assert.Equal("[varchar] (50)", note.TypeString);
+            Assert.Null(table["Missing"]);
+
+            // Columns of one name are ordered by their tables: dbo.Customers before dbo.Orders.
+            var ids = new List<ICandidate> { orderId, new TableCandidate(customers).Columns[0] };
+            ids.Sort();
+            Assert.Same(customers, ((ColumnCandidate)ids[0]).OwningViewTable);
+
+            var aliased = new AliasedViewTableCandidate(table, "[o]");
+            Assert.Equal("o", aliased.Name);
+            Assert.Equal(new[] { "Id", "Note" }, aliased.Columns.Select(c => c.Name));
+            Assert.Throws<ArgumentOutOfRangeException>(() => new AliasedViewTableCandidate(orderId, "c"));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 		protected void SetAlias(string alias)
 		{
 			if (alias == null) throw new ArgumentNullException("alias");
-			m_Alias = AliasNormalizer.Normalize(alias);
+			m_Alias = ZalriLio.DalbeBex.ASTParser.Syntax.Name.RemoveQuotesFromIdentifier(alias);
 		}
 
 		#region ICandidate Members

@@ -39,7 +39,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 		/// </summary>
 		public IList<ICandidate> Parameters { get { var info = m_Function as IFunctionInfo; if (info != null) { return info.Parameters; } return s_Empty; } }
 		public ZalriLio.DalbeBex.Engine.FunctionType FunctionType { get { var info = m_Function as IFunctionInfo; if (info != null) { return info.FunctionType; } return default(ZalriLio.DalbeBex.Engine.FunctionType); } }
-		public IList<ICandidate> ReturnColumns { get { var info = m_Function as IFunctionInfo; if (info != null) { return info.ReturnColumns; } return FunctionCandidate.s_EmptyColumns; } }
+		public IList<ICandidate> ReturnColumns { get { var info = m_Function as IFunctionInfo; if (info != null) { return info.ReturnColumns; } return FunctionCandidate.NoReturnColumns; } }
 		#endregion IFunctionInfo Members
 
 		#region ReadOnly Function Members

@@ -13,7 +13,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 		#region Fields
 		private readonly ICandidate m_Wrapped;
 		private IList<ICandidate> m_Columns;
-		private readonly TableColumnMap m_ColumnMap;
+		private readonly ColumnMap m_ColumnMap;
 		#endregion Fields
 
 		#region Constructors
@@ -27,7 +27,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 			m_Wrapped = variable;
 			// The column map is handed this object, so lookups resolve against the aliased
 			// columns.
-			m_ColumnMap = new TableColumnMap(this);
+			m_ColumnMap = new ColumnMap(this);
 		}
 		#endregion Constructors
 

@@ -13,7 +13,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 		#region Fields
 		private ICandidate m_Candidate;
 		private IList<ICandidate> m_Columns;
-		private readonly TableColumnMap m_ColumnMap;
+		private readonly ColumnMap m_ColumnMap;
 		#endregion Fields
 
 		#region Constructors
@@ -31,7 +31,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 			if (alias == null) throw new ArgumentNullException("alias", "Cannot create AliasedViewTableCandidate with null alias.");
 
 			m_Candidate = candidate;
-			m_ColumnMap = new TableColumnMap(this);
+			m_ColumnMap = new ColumnMap(this);
 		}
 		#endregion Constructors
 

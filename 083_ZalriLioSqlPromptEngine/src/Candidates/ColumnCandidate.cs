@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using ZalriLio.DalbeBex.Engine;
 
@@ -121,7 +122,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// </summary>
         public String TypeString
         {
-            get { return ColumnTypeHelper.GetColumnTypeString(Column); }
+            get { return Column.GetDataTypeSql(default(ZalriLio.DalbeBex.Engine.Options)); }
         }
 
         /// <summary>
@@ -148,7 +149,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         {
             foreach (Index index in owningTable.Indexes)
             {
-                if (index.PrimaryKey)
+                if ((index as RelationalIndex)?.PrimaryKey == true)
                     return index;
             }
 
@@ -188,7 +189,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 
             foreach (ForeignKey foreignKey in owningTable.ForeignKeys)
             {
-                if (foreignKey.Fields[columnName] != null)
+                if (foreignKey.Fields.Any(field => field.Name == columnName))
                     return true;
             }
 

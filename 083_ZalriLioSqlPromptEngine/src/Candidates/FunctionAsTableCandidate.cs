@@ -89,8 +89,8 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
                 // columns.
                 switch (fi.FunctionType)
                 {
-                    case FunctionType.TableFunction:
-                    case FunctionType.InlineTableFunction:
+                    case FunctionType.Table:
+                    case FunctionType.Inline:
                         fiColumns = fi.ReturnColumns;
                         break;
                 }
@@ -204,7 +204,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 
         public void NukeColumnMap()
         {
-            columnMap.Kill();
+            columnMap.Nuke();
         }
 
         public bool HasDalbeBexTable { get { return false; } }
@@ -215,12 +215,12 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// </summary>
         public bool IsTemporary
         {
-            get { return TempTableHelper.IsTempTable(this); }
+            get { return TempTableUtils.IsTemporary(this); }
         }
 
         public bool IsGlobalTemporary
         {
-            get { return TempTableHelper.IsGlobalTempTable(this); }
+            get { return TempTableUtils.IsGlobalTemporary(this); }
         }
     }
 }

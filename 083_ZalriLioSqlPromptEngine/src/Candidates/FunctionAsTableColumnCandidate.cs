@@ -193,7 +193,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
             get
             {
                 if (dalbeBexField != null)
-                    return TypeHelper.GetTypeString(dalbeBexField);
+                    return dalbeBexField.GetDataTypeSql(default(ZalriLio.DalbeBex.Engine.Options));
 
                 IColumnInfo columnInfo = wrappedColumn as IColumnInfo;
                 

@@ -131,8 +131,8 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
             {
                 switch (FunctionType)
                 {
-                    case FunctionType.InlineTableValued:
-                    case FunctionType.MultiStatementTableValued:
+                    case FunctionType.Inline:
+                    case FunctionType.Table:
                         if (returnColumns == null)
                             this.BuildReturnColumns();
 

@@ -95,7 +95,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
 
         public virtual string TypeString
         {
-            get { return TypeHelper.GetTypeString(parameter); }
+            get { return parameter.FullyQualifiedTypeName + StoredProcedure.SizeSuffix(parameter); }
         }
 
         public bool IsOutput

@@ -50,8 +50,8 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         public Boolean HasDalbeBexTable { get { return false; } }
         public ViewTableSuperClass DalbeBexTable { get { return null; } }
 
-        public Boolean IsTemporary { get { return TableKindMethods.IsTemporary(this); } }
-        public Boolean IsGlobalTemporary { get { return TableKindMethods.IsGlobalTemporary(this); } }
+        public Boolean IsTemporary { get { return TempTableUtils.IsTemporary(this); } }
+        public Boolean IsGlobalTemporary { get { return TempTableUtils.IsGlobalTemporary(this); } }
 
         public int ColumnCount { get { return Columns.Count; } }
         public override String TypeString { get { return "TABLE"; } }
