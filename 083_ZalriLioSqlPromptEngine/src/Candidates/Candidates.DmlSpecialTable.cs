@@ -17,7 +17,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         private string _dmlSpecialTableName;
         private SqlPromptObjectType _dmlSpecialTableType;
         private IList<ICandidate> _columns;
-        private ColumnMapHelper _columnMapHelper;
+        private ColumnMap _columnMapHelper;
 
         /// <summary>
         /// Returns an empty fake table with columns.
@@ -33,7 +33,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
             _dmlSpecialTableName = name;
             _dmlSpecialTableType = objectType;
             ConstructColumnList(columns);
-            _columnMapHelper = new ColumnMapHelper(this);
+            _columnMapHelper = new ColumnMap(this);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// </summary>
         public ICandidate this[string name]
         {
-            get { return _columnMapHelper.GetColumnByName(name); }
+            get { return _columnMapHelper.GetColumn(name); }
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// </summary>
         public bool IsTemporary
         {
-            get { return TemporaryTableHelper.IsTemporaryTableName(this); }
+            get { return TempTableUtils.IsTemporary(this); }
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// </summary>
         public bool IsGlobalTemporary
         {
-            get { return TemporaryTableHelper.IsGlobalTemporaryTableTableName(this); }
+            get { return TempTableUtils.IsGlobalTemporary(this); }
         }
 
         #endregion
