@@ -9,8 +9,8 @@ namespace Backend.Tests
         [Fact]
         public void History_change_under_the_data_folder_is_a_data_change()
         {
-            Assert.True(new HistoryChange(BasicHistoryChangeType.Modified, System.IO.Path.Combine("Data", "dbo.Customer_Data.sql"), null).IsDataChange());
-            Assert.False(new HistoryChange(BasicHistoryChangeType.Modified, System.IO.Path.Combine("Tables", "dbo.Customer.sql"), null).IsDataChange());
+            Assert.True(new HistoryChange(BasicHistoryChangeType.Modified, System.IO.Path.Combine("Data", "dbo.Customer_Data.sql"), null, true).IsDataChange());
+            Assert.False(new HistoryChange(BasicHistoryChangeType.Modified, System.IO.Path.Combine("Tables", "dbo.Customer.sql"), null, true).IsDataChange());
         }
     }
 }

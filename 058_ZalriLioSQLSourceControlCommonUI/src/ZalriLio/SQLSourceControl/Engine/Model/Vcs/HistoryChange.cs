@@ -6,11 +6,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Vcs
     /// </summary>
     public class HistoryChange
     {
-        public HistoryChange(BasicHistoryChangeType basicType, string relativePathFromFolder, string vcsSpecificDescription)
+        public HistoryChange(BasicHistoryChangeType basicType, string relativePathFromFolder, string vcsSpecificDescription, bool inSubPath)
         {
             BasicType = basicType;
             RelativePathFromFolder = relativePathFromFolder;
             VcsSpecificDescription = vcsSpecificDescription;
+            InSubPath = inSubPath;
         }
 
         public BasicHistoryChangeType BasicType { get; }
@@ -18,5 +19,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Vcs
         public string RelativePathFromFolder { get; }
 
         public string VcsSpecificDescription { get; }
+
+        /// <summary>
+        /// Whether the path lies under the path the history was asked for; the other paths of the
+        /// same revision are listed greyed.
+        /// </summary>
+        public bool InSubPath { get; }
     }
 }

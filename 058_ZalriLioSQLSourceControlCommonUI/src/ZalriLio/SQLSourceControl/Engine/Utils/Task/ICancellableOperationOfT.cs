@@ -1,3 +1,5 @@
+using ZalriLio.Legacy.ProgressTasks;
+
 namespace ZalriLio.SQLSourceControl.Engine.Utils.Task
 {
     /// <summary>
@@ -8,5 +10,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.Task
         T Invoke();
 
         void CancelOperation();
+
+        /// <summary>
+        /// Progress messages while Invoke runs.
+        /// </summary>
+        event StatusEventHandler Status;
     }
 }
