@@ -1,3 +1,5 @@
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
 namespace ZalriLio.SQLSourceControl.UI.Services.Events
 {
     /// <summary>
@@ -6,5 +8,21 @@ namespace ZalriLio.SQLSourceControl.UI.Services.Events
     /// </summary>
     public class DatabaseContextChangedEvent
     {
+        public DatabaseContextChangedEvent()
+        {
+        }
+
+        /// <summary>
+        /// Either database is null when that selection was not a database node.
+        /// </summary>
+        public DatabaseContextChangedEvent(IDatabaseConnection newDatabase, IDatabaseConnection previousDatabase)
+        {
+            NewDatabase = newDatabase;
+            PreviousDatabase = previousDatabase;
+        }
+
+        public IDatabaseConnection NewDatabase { get; }
+
+        public IDatabaseConnection PreviousDatabase { get; }
     }
 }
