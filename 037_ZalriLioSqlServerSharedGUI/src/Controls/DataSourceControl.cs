@@ -28,7 +28,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
         private NestedArrowDirection m_ArrowDirection;
 
         private IContainer components;
-        private ZalriLio.Shared.Controls.UI.EllipseLabel m_SummaryLineOne;
+        private ZalriLio.SQLToolsUI.Common.EllipseLabel m_SummaryLineOne;
         private TableLayoutPanel m_IdentifierTableLayoutPanel;
         private Label m_SummaryLineTwo;
         private PictureBox m_DataSourceImage;
@@ -240,7 +240,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             components = new Container();
             m_IdentifierTableLayoutPanel = new TableLayoutPanel();
             m_SummaryLineTwo = new Label();
-            m_SummaryLineOne = new ZalriLio.Shared.Controls.UI.EllipseLabel();
+            m_SummaryLineOne = new ZalriLio.SQLToolsUI.Common.EllipseLabel();
             m_DataSourceImage = new PictureBox();
             m_TitleLabel = new Label();
             m_ToolTip = new ToolTip(components);

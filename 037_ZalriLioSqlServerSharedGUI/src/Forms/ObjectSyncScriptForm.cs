@@ -20,7 +20,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms
 		private HoneycombButton m_CloseBtn;
 		private SizeGripPanel m_BottomPanel;
 		private Label m_ObjectNameHeader;
-		private ZalriLio.Shared.Controls.UI.EllipseLabel m_ObjectName;
+		private ZalriLio.SQLToolsUI.Common.EllipseLabel m_ObjectName;
 		private Label m_ScriptDesc;
 		private LargeTextBox m_SyncScript;
 		private HoneycombButton m_CopyBtn;
@@ -85,7 +85,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms
 			components = new System.ComponentModel.Container();
 			ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ObjectSyncScriptForm));
 			m_ObjectNameHeader = new System.Windows.Forms.Label();
-			m_ObjectName = new ZalriLio.Shared.Controls.UI.EllipseLabel();
+			m_ObjectName = new ZalriLio.SQLToolsUI.Common.EllipseLabel();
 			m_ScriptDesc = new System.Windows.Forms.Label();
 			m_SyncScript = new ZalriLio.Shared.Controls.SQL.LargeTextBox();
 			m_ToolTip = new System.Windows.Forms.ToolTip(components);

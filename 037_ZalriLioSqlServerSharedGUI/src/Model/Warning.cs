@@ -32,7 +32,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
         }
 
         public Warning(string title, string description, WarningSeverity severity, Image objectTypeImage,
-            string fullyQualifiedName, bool hasDifference, int warningType)
+            string fullyQualifiedName, bool hasDifference, int warningType = 0)
         {
             Title = title;
             Description = description;

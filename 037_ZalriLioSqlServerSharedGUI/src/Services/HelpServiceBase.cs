@@ -66,7 +66,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
         public void ShowHelpTopicByNumber(Control parent, long helpContextId)
         {
-            HelpSystem.DefaultHelpSystem.ShowHelp(parent, helpContextId);
+            HelpSystem.ShowHelp(parent, helpContextId);
         }
 
         public void ShowHelpTopicByContextID(HelpContextId helpContextId)
@@ -111,7 +111,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
         private void ExecShowHelpContents()
         {
-            HelpSystem.DefaultHelpSystem.ShowHelp((Control) m_MainForm.DialogParent, -1);
+            HelpSystem.ShowHelp((Control) m_MainForm.DialogParent, -1);
         }
 
         private void ExecShowSupportForums()
@@ -133,8 +133,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
         {
             // The edition text comes from IsProEdition. The about box's help handler uses the
             // sending form as the parent.
-            AboutBox.ShowAboutBoxDialog((Form)m_MainForm.DialogParent, m_LicensingService.Activated, (m_LicensingService.IsProEdition ? "Professional" : "Standard"),
-                                        m_ApplicationConfiguration.Splash, (sender, ea) => ShowHelpTopicByContextID((Form) sender, HelpContextId.DalbeBexAbout));
+            AboutBox.ShowAboutBoxDialog((Form)m_MainForm.DialogParent, m_LicensingService.Activated, m_LicensingService.SerialNumber, (m_LicensingService.IsProEdition ? "Professional" : "Standard"),
+                                        m_ApplicationConfiguration.Splash, (sender, ea) => ShowHelpTopicByContextID((Form) sender, HelpContextId.DalbeBexAbout), null);
         }
     }
 }

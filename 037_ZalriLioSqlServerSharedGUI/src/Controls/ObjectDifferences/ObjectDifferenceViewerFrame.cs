@@ -27,11 +27,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences
         private System.ComponentModel.IContainer components;
         private DevExpress.XtraEditors.PanelControl m_CenterPanel;
         private System.Windows.Forms.Panel m_TopPanel;
-        private EllipseLabel m_SourceLabelRight;
+        private ZalriLio.SQLToolsUI.Common.EllipseLabel m_SourceLabelRight;
         private System.Windows.Forms.PictureBox m_Arrow;
         private System.Windows.Forms.PictureBox m_SourceLeftBox;
         private System.Windows.Forms.PictureBox m_SourceRightBox;
-        private EllipseLabel m_SourceLabelLeft;
+        private ZalriLio.SQLToolsUI.Common.EllipseLabel m_SourceLabelLeft;
         private System.Windows.Forms.ImageList m_ShowLineDifferencesImageList;
         private System.Windows.Forms.Panel m_BottomBorder;
         private ZalriLio.Honeycomb.Winforms.InteractiveHelp.InteractiveHelpAnchor m_HelpAnchorObjectDifferences;
@@ -290,12 +290,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences
             m_TopPanel = new System.Windows.Forms.Panel();
             m_ContextMenu = new System.Windows.Forms.ContextMenu();
             m_SwitchSyncDirection = new System.Windows.Forms.MenuItem();
-            m_SourceLabelRight = new EllipseLabel();
+            m_SourceLabelRight = new ZalriLio.SQLToolsUI.Common.EllipseLabel();
             m_CenterPanel = new DevExpress.XtraEditors.PanelControl();
             m_Arrow = new System.Windows.Forms.PictureBox();
             m_SourceLeftBox = new System.Windows.Forms.PictureBox();
             m_SourceRightBox = new System.Windows.Forms.PictureBox();
-            m_SourceLabelLeft = new EllipseLabel();
+            m_SourceLabelLeft = new ZalriLio.SQLToolsUI.Common.EllipseLabel();
             m_LeftButtonPanel = new System.Windows.Forms.Panel();
             RightButtonPanel = new System.Windows.Forms.Panel();
             m_HelpAnchorPanel = new System.Windows.Forms.Panel();

@@ -89,9 +89,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			this.m_BackPanel = new System.Windows.Forms.Panel();
 			this.m_MiddleTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
 			this.m_LeftPanel = new System.Windows.Forms.Panel();
-			this.m_LeftDataSource = new ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DataSourceControl();
+			this.m_LeftDataSource = new ZalriLio.SqlServer.SharedGUI.Controls.DataSourceControl();
 			this.m_RightPanel = new System.Windows.Forms.Panel();
-			this.m_RightDataSource = new ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DataSourceControl();
+			this.m_RightDataSource = new ZalriLio.SqlServer.SharedGUI.Controls.DataSourceControl();
 			this.m_BackPanel.SuspendLayout();
 			this.m_MiddleTableLayoutPanel.SuspendLayout();
 			this.m_LeftPanel.SuspendLayout();
@@ -137,7 +137,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			// 
 			// m_LeftDataSource
 			// 
-			this.m_LeftDataSource.ArrowDirection = ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DataSourceControl.NestedArrowDirection.None;
+			this.m_LeftDataSource.ArrowDirection = ZalriLio.SqlServer.SharedGUI.Controls.DataSourceControl.NestedArrowDirection.None;
 			this.m_LeftDataSource.BackColor = System.Drawing.SystemColors.Control;
 			this.m_LeftDataSource.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
 			this.m_LeftDataSource.ContentAlignment = System.Drawing.ContentAlignment.MiddleRight;
@@ -165,7 +165,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			// 
 			// m_RightDataSource
 			// 
-			this.m_RightDataSource.ArrowDirection = ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DataSourceControl.NestedArrowDirection.Right;
+			this.m_RightDataSource.ArrowDirection = ZalriLio.SqlServer.SharedGUI.Controls.DataSourceControl.NestedArrowDirection.Right;
 			this.m_RightDataSource.BackColor = System.Drawing.SystemColors.Control;
 			this.m_RightDataSource.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("m_RightDataSource.BackgroundImage")));
 			this.m_RightDataSource.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;

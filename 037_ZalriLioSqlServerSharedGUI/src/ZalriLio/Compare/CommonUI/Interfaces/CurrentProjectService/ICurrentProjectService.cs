@@ -19,6 +19,7 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService
         Regular48,
 
         Size16 = Small16,
+        Sixteen = Small16,
         Size32 = Regular32
     }
 

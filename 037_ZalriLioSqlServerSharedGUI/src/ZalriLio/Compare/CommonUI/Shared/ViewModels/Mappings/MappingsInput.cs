@@ -1,17 +1,18 @@
+using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL;
 
 namespace ZalriLio.Compare.CommonUI.Shared.ViewModels.Mappings
 {
     /// <summary>
     /// What the mappings screens are worked out from: the two data sources and the project's
-    /// name-matching options. (CachedMappingsFromProjectService also reads MappingOptions, the
-    /// engine's enum, which is not built yet.)
+    /// name-matching options.
     /// </summary>
     public class MappingsInput
     {
         public MappingsInput(IDataSource dataSource1, IDataSource dataSource2, bool isCaseSensitive,
-            bool includeNewTablesByDefault)
+            bool includeNewTablesByDefault, MappingOptions mappingOptions)
         {
+            MappingOptions = mappingOptions;
             DataSource1 = dataSource1;
             DataSource2 = dataSource2;
             IsCaseSensitive = isCaseSensitive;
@@ -22,6 +23,7 @@ namespace ZalriLio.Compare.CommonUI.Shared.ViewModels.Mappings
         public IDataSource DataSource2 { get; }
         public bool IsCaseSensitive { get; }
         public bool IncludeNewTablesByDefault { get; }
+        public MappingOptions MappingOptions { get; }
 
         /// <summary>True when either side now points at another source than in other.</summary>
         public bool DatabaseChanged(MappingsInput other)
