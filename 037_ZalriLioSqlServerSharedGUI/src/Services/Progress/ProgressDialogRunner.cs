@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using ZalriLio.Compare.CommonUI.Shared.Services.MessageBoxPresenterService;
 using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.Progress.View;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Progress;

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Zalrilio.Client.Common.Extensions;
 using ZalriLio.Compare.CommonUI.Shared.Extensions;
 using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
 using ZalriLio.Compare.CommonUI.Shared.Services.ViewModels.Mappings;
