@@ -21,6 +21,7 @@ using ZalriLio.SQLToolsUI.Projects;
 using ZalriLio.Shared.Controls.Spinner;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.Shared.SQL;
+using ZalriLio.SQLToolsUI;
 
 /// <summary>
 /// The control which handles selecting and showing the owner mappings
@@ -732,7 +733,7 @@ internal partial class OwnerMappingControl : ProjectConfigTabsFrame, ISharedMapp
 		// record the change that we've performed, so that if the objects change, we can re-create the changes we made.
 		SelectTableEvent userAction = new SelectTableEvent(
 			SelectTableEventAction.MapOwners,
-			new OwnerPairReference(from.OwnerMapping.Obj1.FullyQualifiedName, to.OwnerMapping.Obj2.FullyQualifiedName));
+			new ZalriLio.SQLDataCompare.Engine.OwnerPairReference(from.OwnerMapping.Obj1.FullyQualifiedName, to.OwnerMapping.Obj2.FullyQualifiedName));
 		// The action is stored by owner names, not objects, so it can be replayed onto freshly
 		// loaded mappings.
 		m_PreviousUserActions.Add(userAction);

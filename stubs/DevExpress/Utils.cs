@@ -199,6 +199,13 @@ namespace DevExpress.Utils
         {
             return e as DXMouseEventArgs ?? new DXMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
         }
+        public static DXMouseEventArgs GetMouseArgs(Control control, EventArgs e)
+        {
+            MouseEventArgs me = e as MouseEventArgs;
+            if (me != null) return GetMouseArgs(me);
+            Point p = control.PointToClient(Control.MousePosition);
+            return new DXMouseEventArgs(Control.MouseButtons, 0, p.X, p.Y, 0);
+        }
     }
 
     public class ViewStyleEx : AppearanceObject

@@ -136,7 +136,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
             useMaximumTransactionSize = GetValue(uiRoot, "UseMaximumTransactionSize", false);
             // The stored number is used as given; no range is enforced here.
             maximumTransactionSize = GetValue(uiRoot, "MaximumTransactionSize", 10);
-            syncAction = (SynchronizationAction)GetValue(uiRoot, "SynchronizationAction", (int)SynchronizationAction.OutputToTargetDatabase);
+            syncAction = (SynchronizationAction)GetValue(uiRoot, "SynchronizationAction", (int)SynchronizationAction.SynchronizeDatabases);
             autoSaveSyncScriptLocation = GetValue(uiRoot, "BackupDirectory", Environment.GetFolderPath(Environment.SpecialFolder.Personal) + String.Format(@"\{0}\SQL Scripts\", ApplicationConfiguration.ProductName));
             // The location is later used with a trailing separator, so one is appended when the
             // stored path lacks it; the registry copy is left unchanged.
@@ -150,7 +150,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
             autoSaveSQLScripts = GetValue(uiRoot, "AutoSaveSQLScripts", true);
             checkOutFilesBeforeSync = GetValue(uiRoot, "CheckOutBeforeSync", false);
             backupTargetDB = GetValue(uiRoot, "BackupTargetDB", false);
-            backupTargetType = (BackupAction)GetValue(uiRoot, "BackupTargetType", (int)BackupAction.DoNotBackup);
+            backupTargetType = (BackupAction)GetValue(uiRoot, "BackupTargetType", (int)BackupAction.Snapshot);
             recompareAfterSync = GetValue(uiRoot, "RecompareAfterSync", true);
             showProjectChooserAtStartup = GetValue(uiRoot, "ShowProjectChooserAtStartup", false);
             selectedReportTypeIndex = GetValue(reportingRoot, "SelectedReportTypeIndex", 0);
@@ -162,7 +162,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
             defaultEncoding = (EncodingType)GetValue(uiRoot, "DefaultEncoding", (int)EncodingType.UTF8);
             defaultExportEncoding = (EncodingType)GetValue(uiRoot, "DefaultExportEncoding", (int)EncodingType.UTF8);
-            scriptEncodingType = (ScriptEncodingType)GetValue(uiRoot, "ScriptEncodingType", (int)ScriptEncodingType.CaseInsensitiveMachineIndependent);
+            scriptEncodingType = (ScriptEncodingType)GetValue(uiRoot, "ScriptEncodingType", (int)ScriptEncodingType.UTF8);
             filterPanelVisible = GetValue(uiRoot, "FilterPanelVisible", true);
             viewTSQLInGroups = GetValue(uiRoot, "ViewTSQLInGroups", false);
             showLinedDifferences = GetValue(uiRoot, "ShowLineDifferences", false);

@@ -69,7 +69,7 @@ namespace ZalriLio.SQLToolsUI.Common
             DataSourcePainter dsp = ApplicationConfiguration.ProjectUtilities.PainterForDataSource(dataSource);
             // The icon style depends on Direction, so set Direction before Populate. Changing
             // Direction later does not update the icons.
-            if (m_Direction == UISyncDirection.FromUsingToUsed)
+            if (m_Direction == UISyncDirection.From1To2)
                 pictureBox1.Image = dsp.Image(DataSourceImageStyle.Size24 | DataSourceImageStyle.TypeLeft);
             else
                 pictureBox1.Image = dsp.Image(DataSourceImageStyle.Size24);
@@ -80,7 +80,7 @@ namespace ZalriLio.SQLToolsUI.Common
             if (dataSource == null)
                 return;
             DataSourcePainter dsp = ApplicationConfiguration.ProjectUtilities.PainterForDataSource(dataSource);
-            if (m_Direction == UISyncDirection.FromUsingToUsed)
+            if (m_Direction == UISyncDirection.From1To2)
                 pictureBox2.Image = dsp.Image(DataSourceImageStyle.Size24 | DataSourceImageStyle.TypeInactiveRight);
             else
                 pictureBox2.Image = dsp.Image(DataSourceImageStyle.Size24 | DataSourceImageStyle.TypeLeft | DataSourceImageStyle.TypeInactiveRight);

@@ -224,7 +224,7 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 
 			m_SourceLeftBox.Image = left;
 			m_SourceRightBox.Image = right;
-			m_Arrow.Image = project.Direction == UISyncDirection.DB1ToDB2
+			m_Arrow.Image = project.Direction == UISyncDirection.From1To2
 				? ApplicationConfiguration.ImageRepository.RightArrow16
 				: ApplicationConfiguration.ImageRepository.LeftArrow16;
 		}

@@ -50,7 +50,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 			InitializeComponent();
 			m_ProjectConfig.SetParentForm(this);
 			m_OwnerMappingControl.DefaultsRestored += OwnerMappingControl_DefaultsRestored;
-			m_OwnerMappingControl.UserActionPerformed += OwnerMappingControl_UserActionPerformed;
+			m_OwnerMappingControl.MappingRemoved += OwnerMappingControl_UserActionPerformed;
 			m_ProjectConfig.ProjectHeader = m_ProjectHeader;
 			m_ProjectConfig.Populate(controller);
 			m_Options = controller.Options;
@@ -71,7 +71,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 			if (!newDataSources) {
 				RefreshOptions();
 			}
-			m_OwnerMappingControl.UserActionPerformed += OnSettingsChanged;
+			m_OwnerMappingControl.MappingRemoved += OnSettingsChanged;
 			m_OwnerMappingControl.DefaultsRestored += EventHandler_ProjectConfiguration_ConfigurationChanged;
 			// Tag the mapping tab with a ProjectConfigurationTab so TabPage_VisibleChanged and the
 			// executor registration treat it like the host's extra tabs.
@@ -263,7 +263,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 				return;
 			}
 			m_btnCompareNow.Text = "Compare &Now";
-			m_btnCompareNow.Image = m_Controller.Project.Direction == UISyncDirection.LeftToRight
+			m_btnCompareNow.Image = m_Controller.Project.Direction == UISyncDirection.From1To2
 				? ApplicationConfiguration.ImageRepository.RightArrow16
 				: ApplicationConfiguration.ImageRepository.LeftArrow16;
 			m_btnCompareNow.Appearance.TextOptions.HAlignment = HorzAlignment.Near;
@@ -298,7 +298,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 			if (ApplicationConfiguration.Licensing.IsProfessional()) {
 				// The deploy target is the right source for LeftToRight and the left source
 				// otherwise. Deploy is enabled only when that target is a live database.
-				bool targetIsLive = m_ProjectConfig.SyncDirection == UISyncDirection.LeftToRight
+				bool targetIsLive = m_ProjectConfig.SyncDirection == UISyncDirection.From1To2
 					? m_ProjectConfig.DataSource2 is LiveDatabaseSource
 					: m_ProjectConfig.DataSource1 is LiveDatabaseSource;
 				m_ShowComparisonDetailsButton.Enabled = m_ProjectConfig.IsValidSourcesConfiguration() && targetIsLive;
