@@ -361,7 +361,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
                 using (StreamReader reader = new StreamReader(xmlFile, Encoding.UTF8))
                 {
                     FolderInformationErrors errors;
-                    globalScriptDBInfo = FolderDataSource.GetInformationFromXmlFile(reader, out errors);
+                    ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.TryGetInformationFromXmlFile(reader, out globalScriptDBInfo, out errors);
                 }
             }
             if (globalScriptDBInfo == null)
@@ -1412,7 +1412,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
                 string xmlFile = Path.Combine(zalrilioFolder, "WriteToFileOptions.xml");
                 using (StreamWriter writer = new StreamWriter(xmlFile, false, Encoding.UTF8))
                 {
-                    writer.Write(FolderDataSource.GetXmlFromInformation(globalScriptDBInfo));
+                    writer.Write(globalScriptDBInfo.GetXml());
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using ZalriLio.Shared.Controls;
 
 namespace ZalriLio.SQLToolsUI.MainForm
 {
@@ -7,5 +8,12 @@ namespace ZalriLio.SQLToolsUI.MainForm
     /// </summary>
     public class MainForm : Form
     {
+        /// <summary>
+        /// The window's size, place and state now, to be saved on exit.
+        /// </summary>
+        internal FormLayout FormLayout
+        {
+            get { return new FormLayout(this); }
+        }
     }
 }
