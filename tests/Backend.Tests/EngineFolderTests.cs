@@ -102,6 +102,8 @@ namespace Backend.Tests
                 Assert.Equal(new[] { "id", "total" }, table.Fields.Select(f => f.Name));
                 Assert.False(table.Fields["id"].AllowNulls);
                 Assert.True(table.Fields["total"].AllowNulls);
+                var key = Assert.Single(table.Indexes.Relational, i => i.PrimaryKey);
+                Assert.Equal("id", key.Fields.Single().Field.Name);
                 Assert.Contains("total > 100", database.Views["dbo", "BigOrders"].Text);
             }
             finally
