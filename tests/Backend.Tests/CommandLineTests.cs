@@ -67,6 +67,23 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void TheOptionsSwitchPicksTheComparisonOptions()
+        {
+            const string spec = "<commandLine xmlns=\"http://www.zalrilio.com/CommandLine/CommandLineMetaDefinition.xsd\" name=\"t\"><product>t</product><copyright></copyright><command>t</command><description>t</description>"
+                + "<argument name=\"options\" alias=\"o\" values=\"single\" valueDisplayName=\"list\"><shortDescription>The options.</shortDescription></argument></commandLine>";
+            Func<string[], ZalriLio.DalbeBex.Engine.Options> resolve = args =>
+            {
+                using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(spec)))
+                    return new ZalriLio.DalbeBex.CommandLine.OptionsResolver().ResolveOptions(
+                        ZalriLio.Shared.Utils.CommandLine.CommandLine.ParseCommandLine(stream, args, false, false), ZalriLio.DalbeBex.Engine.Options.Default);
+            };
+            Assert.Equal(ZalriLio.DalbeBex.Engine.Options.Default, resolve(new string[0]));
+            Assert.Equal(ZalriLio.DalbeBex.Engine.Options.Default | ZalriLio.DalbeBex.Engine.Options.NoTransactions, resolve(new[] { "/options:Default,NoTransactions" }));
+            // Without Default the list starts from no options; an unknown name is skipped.
+            Assert.Equal(ZalriLio.DalbeBex.Engine.Options.IgnoreUsers, resolve(new[] { "/options:IgnoreUsersPermissionsAndRoleMemberships,NoSuchOption" }));
+        }
+
         private static Database RegisterFolder(string folder, string script)
         {
             Directory.CreateDirectory(folder);

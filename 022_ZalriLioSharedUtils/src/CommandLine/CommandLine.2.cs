@@ -62,6 +62,16 @@ namespace ZalriLio.Shared.Utils.CommandLine
         /// </summary>
         OK = 0, // success 
         ERR_SUCCEEDED = OK, ERR_INTERNALERROR = Software, ERR_INVALIDCOMMANDLINE = Usage, // the names of the snapshot tool (086)
+        // the names of the schema compare command line (072)
+        EXIT_CODE_UNKNOWN_COMMANDLINE = Usage, EXIT_CODE_CANNOT_COMBINE_ACTION_AND_INCLUDE = Usage, EXIT_CODE_TOO_MANY_INCLUDES = Usage,
+        EXIT_CODE_FILE_CORRUPTED = DataError, FILEVERSION = DataError, FileNotFoundException_Failure = NoInput, EXIT_CODE_FILE_EXISTS = IOError,
+        EXIT_CODE_CANNOT_SYNCHRONIZE = NoPermission, UnauthorizedAccessException_Failure = NoPermission, EXIT_CODE_SQL123_SERVER_NOT_ACCESSIBLE = Unavailable,
+        InvalidArgument = ZalriLio_InvalidValue, EXIT_CODE_INVALID_PATH_OR_FILENAME = ZalriLio_InvalidValue,
+        // the names of the data compare command line (074); NothingToCompare is its CustomExitCodes.NothingToCompare
+        BadCommandLine = Usage, CommandLineUsageError = Usage, InvalidArguments = Usage, BadInputFormat = DataError, InvalidValue = ZalriLio_InvalidValue,
+        InvalidConstraints = ZalriLio_InvalidValue, InvalidPathSyntax = ZalriLio_InvalidValue, NoLicence = ZalriLio_InvalidLicence, CouldNotConnect = Unavailable,
+        OutputFileExists = CantCreate, OutputFileDenied = NoPermission, FatalExecutionError = Software, FatalProcessingError = Software, ExecutionAborted = GeneralError,
+        NothingToCompare = 62,
         
         GeneralError = 1,                           // generic error
 
