@@ -68,8 +68,8 @@ namespace ZalriLio.Shared.Utils.CommandLine
         EXIT_CODE_CANNOT_SYNCHRONIZE = NoPermission, UnauthorizedAccessException_Failure = NoPermission, EXIT_CODE_SQL123_SERVER_NOT_ACCESSIBLE = Unavailable,
         InvalidArgument = ZalriLio_InvalidValue, EXIT_CODE_INVALID_PATH_OR_FILENAME = ZalriLio_InvalidValue,
         // the names of the data compare command line (074); NothingToCompare is its CustomExitCodes.NothingToCompare
-        BadCommandLine = Usage, CommandLineUsageError = Usage, InvalidArguments = Usage, BadInputFormat = DataError, InvalidValue = ZalriLio_InvalidValue,
-        InvalidConstraints = ZalriLio_InvalidValue, InvalidPathSyntax = ZalriLio_InvalidValue, NoLicence = ZalriLio_InvalidLicence, CouldNotConnect = Unavailable,
+        CommandLineUsageError = Usage, InvalidArguments = Usage, BadInputFormat = DataError, InvalidValue = ZalriLio_InvalidValue,
+        InvalidPathSyntax = ZalriLio_InvalidValue, NoLicence = ZalriLio_InvalidLicence, CouldNotConnect = Unavailable,
         OutputFileExists = CantCreate, OutputFileDenied = NoPermission, FatalExecutionError = Software, FatalProcessingError = Software, ExecutionAborted = GeneralError,
         NothingToCompare = 62,
         
