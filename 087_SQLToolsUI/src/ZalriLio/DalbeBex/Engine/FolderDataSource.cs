@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Legacy.Serialization;
 using ZalriLio.Shared.SQL;
 
@@ -21,6 +22,9 @@ namespace ZalriLio.DalbeBex.Engine
         public string ServerName { get; set; }
 
         public string DatabaseName { get; set; }
+
+        /// <summary>The folder's database settings (version, collation, script encoding); HasChanged once edited.</summary>
+        public ScriptDatabaseInformation DatabaseInformation { get; set; } = new ScriptDatabaseInformation();
 
         public bool IsWriteable => true;
 

@@ -76,7 +76,7 @@ namespace ZalriLio.SQLToolsUI.DeployDialog
             // The shown command uses file names only, while Deploy Now passes the full paths.
             m_CommandLinePanel.SetCommandLineTextBox(Path.GetFileName(m_CommandLineExe), Runner.BuildArguments(Path.GetFileName(projectFile)));
 
-		    Runner.AddExitedHandler(new SyncProcessRunner.ProcessExitedHandler(HandleExitCode));
+		    Runner.ProcessExited += new SyncProcessRunner.ProcessExitedHandler(HandleExitCode);
 		}
 		#endregion
 
@@ -165,7 +165,7 @@ namespace ZalriLio.SQLToolsUI.DeployDialog
 		    {
 		        // Start must come first, since the output stream belongs to the started process.
 		        Runner.Start(m_CommandLineExe, m_ProjectFile);
-		        m_CommandLinePanel.ReadOutput(Runner.GetOutputStream());
+		        m_CommandLinePanel.ReadOutput(Runner.OutputStream);
 		    }
 		    catch (Win32Exception ex)
 		    {
@@ -217,7 +217,7 @@ namespace ZalriLio.SQLToolsUI.DeployDialog
         private void OnCancelClicked(object sender, EventArgs e)
         {
             // While the tool runs, Cancel stops it instead of closing the dialog.
-            if (Runner.IsRunning())
+            if (Runner.IsRunning)
                 Runner.Stop();
             else
                 Close();

@@ -16,14 +16,15 @@ namespace ZalriLio.SQLToolsUI.Projects
             // The right-hand side uses painter 2, the left painter 1.
             DataSourcePainter painter = isRight ? project.PainterForDataSource2 : project.PainterForDataSource1;
             // The usual direction makes the right side the target; From2To1 swaps roles. The Right
-            // flag always marks the right-hand image.
+            // flag always marks the right-hand image. Here the source is active (TypeLeft's bit), the
+            // target inactive, and TypeInactiveRight's bit is the Right flag.
             if (project.Direction != UISyncDirection.From2To1)
             {
-                return painter.Image(size | (isRight ? DataSourceImageStyle.Target | DataSourceImageStyle.Right : DataSourceImageStyle.Source));
+                return painter.Image(size | (isRight ? DataSourceImageStyle.TypeInactiveLeft | DataSourceImageStyle.TypeInactiveRight : DataSourceImageStyle.TypeLeft));
             }
             else
             {
-                return painter.Image(size | (isRight ? DataSourceImageStyle.Source | DataSourceImageStyle.Right : DataSourceImageStyle.Target));
+                return painter.Image(size | (isRight ? DataSourceImageStyle.TypeLeft | DataSourceImageStyle.TypeInactiveRight : DataSourceImageStyle.TypeInactiveLeft));
             }
         }
 
