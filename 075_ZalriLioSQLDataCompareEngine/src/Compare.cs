@@ -57,13 +57,13 @@ namespace ZalriLio.SQLDataCompare.Engine
 		{
 			if (fieldPair != null)
 			{
-				SqlType sqlType = fieldPair.SqlType1;
-				SqlType sqlType2 = fieldPair.SqlType2;
-				if (sqlType == SqlType.Xml && sqlType2 == SqlType.Xml)
+				DalbeBex.Engine.SqlType sqlType = fieldPair.SqlType1;
+				DalbeBex.Engine.SqlType sqlType2 = fieldPair.SqlType2;
+				if (sqlType == DalbeBex.Engine.SqlType.Xml && sqlType2 == DalbeBex.Engine.SqlType.Xml)
 				{
 					return a.CompareTo(b);
 				}
-				else if (sqlType == SqlType.Xml)
+				else if (sqlType == DalbeBex.Engine.SqlType.Xml)
 				{
 					if (!Compare.LexicalXmlEqual(b, a))
 					{
@@ -71,7 +71,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					}
 					return 0;
 				}
-				else if (sqlType2 == SqlType.Xml)
+				else if (sqlType2 == DalbeBex.Engine.SqlType.Xml)
 				{
 					if (!Compare.LexicalXmlEqual(a, b))
 					{
@@ -79,7 +79,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					}
 					return 0;
 				}
-				else if (sqlType == SqlType.UniqueIdentifier || sqlType2 == SqlType.UniqueIdentifier)
+				else if (sqlType == DalbeBex.Engine.SqlType.UniqueIdentifier || sqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
 				{
 					return a.CompareTo(b);
 				}
@@ -481,11 +481,11 @@ namespace ZalriLio.SQLDataCompare.Engine
 					{
 						// NearlyEqual uses relative tolerance: 1e-15 for double and 1e-07 for
 						// float, which roughly matches each type's precision.
-						if (fieldPair.Type1 == FieldType.Double && roundDoubles && Compare.NearlyEqual((double) o1, (double) o2, 1e-15))
+						if (fieldPair.Type1 == ResultsStore.FieldType.Double && roundDoubles && Compare.NearlyEqual((double) o1, (double) o2, 1e-15))
 						{
 							result = 0;
 						}
-						else if (fieldPair.Type1 == FieldType.Single && roundDoubles && Compare.NearlyEqual((float) o1, (float) o2, 1e-07))
+						else if (fieldPair.Type1 == ResultsStore.FieldType.Single && roundDoubles && Compare.NearlyEqual((float) o1, (float) o2, 1e-07))
 						{
 							result = 0;
 						}
@@ -521,19 +521,19 @@ namespace ZalriLio.SQLDataCompare.Engine
 					{
 						result = Compare.CompareConcreteValues(text, text2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType1 == SqlType.UserDefinedType)
+					else if ((text != null || text2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.ClrType)
 					{
 						result = Compare.CompareConcreteValues((string) (o1 as CLR), text2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType2 == SqlType.UserDefinedType)
+					else if ((text != null || text2 != null) && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.ClrType)
 					{
 						result = Compare.CompareConcreteValues(text, (string) (o2 as CLR), fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType1 == SqlType.UniqueIdentifier && text2 != null)
+					else if ((text != null || text2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.UniqueIdentifier && text2 != null)
 					{
 						result = Compare.CompareConcreteValues(((SqlGuid) o1).ToString(), text2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && text != null && fieldPair.SqlType2 == SqlType.UniqueIdentifier)
+					else if ((text != null || text2 != null) && text != null && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
 					{
 						result = Compare.CompareConcreteValues(text, ((SqlGuid) o2).ToString(), fieldPair, forceBinaryString);
 					}
@@ -590,7 +590,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					}
 					else
 					{
-						decimal value = (decimal) Compare.ConvertNumberTo(o1, FieldType.Decimal);
+						decimal value = (decimal) Compare.ConvertNumberTo(o1, ResultsStore.FieldType.Decimal);
 						o = new SqlDecimal(value);
 					}
 					SqlDecimal sqlDecimal = SqlDecimal.ConvertToPrecScale(o, (int) fieldPair.Field2.Field.Precision, (int) fieldPair.Field2.Field.Scale);
@@ -631,21 +631,21 @@ namespace ZalriLio.SQLDataCompare.Engine
 			return result;
 		}
 
-		public static bool GetTypeIsNumber(FieldType fieldType)
+		public static bool GetTypeIsNumber(ResultsStore.FieldType fieldType)
 		{
 			bool result;
 			switch (fieldType)
 			{
-			case FieldType.Integer8:
-			case FieldType.Integer16:
-			case FieldType.Integer32:
-			case FieldType.Integer64:
-			case FieldType.UInteger16:
-			case FieldType.UInteger32:
-			case FieldType.UInteger64:
-			case FieldType.Single:
-			case FieldType.Double:
-			case FieldType.Decimal:
+			case ResultsStore.FieldType.Integer8:
+			case ResultsStore.FieldType.Integer16:
+			case ResultsStore.FieldType.Integer32:
+			case ResultsStore.FieldType.Integer64:
+			case ResultsStore.FieldType.UInteger16:
+			case ResultsStore.FieldType.UInteger32:
+			case ResultsStore.FieldType.UInteger64:
+			case ResultsStore.FieldType.Single:
+			case ResultsStore.FieldType.Double:
+			case ResultsStore.FieldType.Decimal:
 				result = true;
 				break;
 			default:
@@ -655,36 +655,36 @@ namespace ZalriLio.SQLDataCompare.Engine
 			return result;
 		}
 
-		private static IComparable ConvertNumberTo(IComparable objNum, FieldType fieldType)
+		private static IComparable ConvertNumberTo(IComparable objNum, ResultsStore.FieldType fieldType)
 		{
 			IComparable result = null;
 			switch (fieldType)
 			{
-			case FieldType.Integer8:
+			case ResultsStore.FieldType.Integer8:
 				result = Convert.ToByte(objNum);
 				break;
-			case FieldType.Integer16:
+			case ResultsStore.FieldType.Integer16:
 				result = Convert.ToInt16(objNum);
 				break;
-			case FieldType.Integer32:
+			case ResultsStore.FieldType.Integer32:
 				result = Convert.ToInt32(objNum);
 				break;
-			case FieldType.Integer64:
+			case ResultsStore.FieldType.Integer64:
 				result = Convert.ToInt64(objNum);
 				break;
-			case FieldType.UInteger16:
+			case ResultsStore.FieldType.UInteger16:
 				result = Convert.ToUInt16(objNum);
 				break;
-			case FieldType.UInteger32:
+			case ResultsStore.FieldType.UInteger32:
 				result = Convert.ToUInt32(objNum);
 				break;
-			case FieldType.UInteger64:
+			case ResultsStore.FieldType.UInteger64:
 				result = Convert.ToUInt64(objNum);
 				break;
-			case FieldType.Single:
+			case ResultsStore.FieldType.Single:
 				result = Convert.ToSingle(objNum);
 				break;
-			case FieldType.Double:
+			case ResultsStore.FieldType.Double:
 				// A float is widened by way of its string form. This gives 0.1f as 0.1 rather than
 				// 0.100000001490116, so it can match a double column holding the same decimal
 				// text.
@@ -694,7 +694,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 				}
 				result = Convert.ToDouble(objNum);
 				break;
-			case FieldType.Decimal:
+			case ResultsStore.FieldType.Decimal:
 				result = Convert.ToDecimal(objNum);
 				break;
 			default:

@@ -1,7 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using ZalriLio.SQLDataCompare.Engine;
+using ZalriLio.SQLDataCompare.Engine.FolderReader;
 using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
+using ZalriLio.SQLDataCompare.Engine.ResultsStore;
+using DBField = ZalriLio.DalbeBex.Engine.Field;
+using DBSqlType = ZalriLio.DalbeBex.Engine.SqlType;
+using IndexField = ZalriLio.DalbeBex.Engine.Model.IndexField;
 using Xunit;
 
 namespace Backend.Tests
@@ -48,6 +55,30 @@ namespace Backend.Tests
             finally
             {
                 folder.Delete(true);
+            }
+        }
+
+        /// <summary>The results store: rows written in write mode are read back by kind, a computed
+        /// column's marker included; once read, the store takes no more rows.</summary>
+        [Fact]
+        public void TheResultsStoreGivesBackTheRowsOfEachKind()
+        {
+            var id = new IndexField(new DBField { Name = "Id", SqlType = DBSqlType.Integer32, TypeName = "int" });
+            var name = new IndexField(new DBField { Name = "Name", SqlType = DBSqlType.NVarchar, TypeName = "nvarchar", DefinedSize = 20 });
+            var pairs = new[] { new FieldPair(id, id, 0, 0, true, 0), new FieldPair(name, name, 1, 1, true, 1) };
+            using (var store = new Store(pairs, pairs, false, false))
+            {
+                store.AddRow(new object[] { 1L, "Ann" }, Row.RowType.Same, -1, null);
+                store.AddRow(new object[] { 2L, "Bo" }, Row.RowType.In1, -1, null);
+                store.AddRow(new object[] { 3L, new SqlDataCompareComputedColumnMarker() }, Row.RowType.In2, -1, null);
+                store.StopWriting();
+
+                Assert.Equal(3, store.RowCount);
+                var row = store.GetReader(Row.RowType.In1).Single();
+                Assert.Equal(new object[] { 2L, "Bo" }, row.Values);
+                Assert.Equal(1, row.Bookmark);
+                Assert.IsType<SqlDataCompareComputedColumnMarker>(store.GetReader(Row.RowType.In2).Single().Values[1]);
+                Assert.Throws<ResultsStoreException>(() => store.AddRow(new object[] { 4L, "Di" }, Row.RowType.Same, -1, null));
             }
         }
     }

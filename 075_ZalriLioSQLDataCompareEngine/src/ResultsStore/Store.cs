@@ -16,6 +16,8 @@ using ZalriLio.Shared.Utils;
 
 namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 {
+    using SqlType = ZalriLio.DalbeBex.Engine.SqlType;
+
     /// <summary>
     /// Disk-backed results of one table comparison: a data file of rows plus five offset index
     /// files, one for all rows and one per category. Written once, then switched to read mode;
@@ -338,8 +340,8 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 		    // type is not checked.
 		    SqlType type = fieldPair.SqlType(FieldPair.FieldPreference.Second);
 		    //set null to be an empty string if we are a string
-		    if (type == SqlType.varchar || type == SqlType.nvarchar
-			    || type == SqlType.char_ || type == SqlType.nchar || type == SqlType.text || type == SqlType.ntext)
+		    if (type == SqlType.Varchar || type == SqlType.NVarchar
+			    || type == SqlType.Char || type == SqlType.NChar || type == SqlType.Text || type == SqlType.NText)
 		    {
 			    if (value1 == DBNull.Value)
 			    {
