@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -19,9 +20,10 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
-        /// Computed once from the enum, so it holds every defined ObjectType value in enum order.
+        /// Computed once from the enum, so it holds every defined ObjectType value in enum order,
+        /// each once although other versions' names stand for some of them.
         /// </summary>
-        private readonly static ObjectType[] s_ObjectTypes = (ObjectType[])Enum.GetValues(typeof(ObjectType));
+        private readonly static ObjectType[] s_ObjectTypes = ((ObjectType[])Enum.GetValues(typeof(ObjectType))).Distinct().ToArray();
 
         /// <summary>
         /// Return true if the object type is one that is contained in a schema.

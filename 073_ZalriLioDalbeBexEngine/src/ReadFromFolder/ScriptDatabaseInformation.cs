@@ -709,6 +709,15 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				m_ObjectPrefixes[(int)ObjectType.SecurityPolicy] = "Security Policies";
 			}
 
+			/// <summary>
+			/// The kinds that have a slot in the prefix array; the kinds after it (columns, indexes
+			/// and such) are written inside their parents' files.
+			/// </summary>
+			private static IEnumerable<ObjectType> PrefixedObjectTypes
+			{
+				get { return ObjectTypeHelper.ObjectTypes.Where(ot => (int)ot < 40); }
+			}
+
 			public static WriteToFileOptions NewWriteToFileOptions()
 			{
 				return new WriteToFileOptions();
@@ -742,7 +751,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				optionXmlStringBuilder.WriteStartElement("Prefixes");
 				// Every known object type is written, and a null prefix is written as empty. A
 				// later read therefore gives "" for that type, not null.
-				foreach (ObjectType ot in ObjectTypeHelper.ObjectTypes)
+				foreach (ObjectType ot in PrefixedObjectTypes)
 				{
 					optionXmlStringBuilder.WriteStartElement(ot.ToString());
 					if (m_ObjectPrefixes[(int)ot] != null)
@@ -844,9 +853,12 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 					if (prefixNodes != null)
 					{
 						var typeNames = new Dictionary<string, int>();
-						foreach (ObjectType ot in ObjectTypeHelper.ObjectTypes)
+						// Every name is read, so a type written under another of its names reads back.
+						foreach (string name in Enum.GetNames(typeof(ObjectType)))
 						{
-							typeNames[ot.ToString()] = (int)ot;
+							var ot = (ObjectType)Enum.Parse(typeof(ObjectType), name);
+							if (PrefixedObjectTypes.Contains(ot))
+								typeNames[name] = (int)ot;
 						}
 						foreach (XmlNode n in prefixNodes.ChildNodes)
 						{
@@ -902,7 +914,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				WriteToFileOptions n = new WriteToFileOptions();
 				// Only indexes of known object types are copied. Any other slot keeps the
 				// constructor default.
-				foreach (ObjectType ot in ObjectTypeHelper.ObjectTypes)
+				foreach (ObjectType ot in PrefixedObjectTypes)
 				{
 					n.ObjectPrefixes[(int)ot] = ObjectPrefixes[(int)ot];
 				}
@@ -916,7 +928,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				WriteToFileOptions other = (WriteToFileOptions)obj;
 
 				// Compares only the prefixes of known object types, with ordinal string equality.
-				return ObjectTypeHelper.ObjectTypes.All(ot => (other.m_ObjectPrefixes[(int)ot] == m_ObjectPrefixes[(int)ot]));
+				return PrefixedObjectTypes.All(ot => (other.m_ObjectPrefixes[(int)ot] == m_ObjectPrefixes[(int)ot]));
 			}
 		}
 	}

@@ -39,7 +39,6 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser
 			{ObjectType.Permission, "Security"},
 			{ObjectType.EventNotification, "Service Broker"},
 			{ObjectType.Schema, "Security"},
-			{ObjectType.DdlTrigger, "Security"},
 			{ObjectType.ServerTrigger, "Security"},
 			{ObjectType.Partition, "Storage"},
 			{ObjectType.Data, "Data"},

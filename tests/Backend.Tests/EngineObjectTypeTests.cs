@@ -1,0 +1,49 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+
+namespace Backend.Tests
+{
+    /// <summary>The object kinds (073's ObjectType) as the script folder writer and reader see them.</summary>
+    public class EngineObjectTypeTests
+    {
+        [Fact]
+        public void ATableAViewAndARoleSavedToAFolderLandInTheirSubfoldersAndReadBack()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var source = Path.Combine(root, "source");
+            var target = Path.Combine(root, "target");
+            Directory.CreateDirectory(source);
+            Directory.CreateDirectory(target);
+            try
+            {
+                File.WriteAllText(Path.Combine(source, "schema.sql"),
+                    "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n" +
+                    "CREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n" +
+                    "CREATE ROLE Clerks\nGO\n");
+                var database = new Database();
+                database.Register(source, new ScriptDatabaseInformation());
+
+                database.SaveToFolder(target);
+
+                var written = Directory.GetFiles(target, "*.sql", SearchOption.AllDirectories)
+                    .Select(f => f.Substring(target.Length + 1).Replace('/', '\\')).ToList();
+                Assert.Contains(@"Tables\dbo.Orders.sql", written);
+                Assert.Contains(@"Views\dbo.AllOrders.sql", written);
+                Assert.Contains(@"Security\Roles\Clerks.sql", written);
+
+                var readBack = new Database();
+                readBack.Register(target, new ScriptDatabaseInformation());
+                Assert.Equal("id", readBack.Tables["dbo", "Orders"].Fields.Single().Name);
+                Assert.Contains("FROM dbo.Orders", readBack.Views["dbo", "AllOrders"].Text);
+                Assert.Contains(readBack.Roles.Cast<Role>(), r => r.Name == "Clerks" && r.ObjectType == ObjectType.DatabaseRole);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
