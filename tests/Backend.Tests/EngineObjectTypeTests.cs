@@ -9,6 +9,41 @@ namespace Backend.Tests
     /// <summary>The object kinds (073's ObjectType) as the script folder writer and reader see them.</summary>
     public class EngineObjectTypeTests
     {
+        /// <summary>A schema read from a scripts folder holding the one given script.</summary>
+        private static Database Register(string script)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                return database;
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ARemoteServiceBindingOnlyInTheSourceIsCreatedByTheDeploymentScript()
+        {
+            // The binding reports one name of its kind and the deployment's switch tests another.
+            var source = Register("CREATE USER [Relay] WITHOUT LOGIN\nGO\n" +
+                "CREATE REMOTE SERVICE BINDING [ToAudit] TO SERVICE '//Audit/Service' WITH USER = [Relay]\nGO\n");
+            var target = Register("CREATE USER [Relay] WITHOUT LOGIN\nGO\n");
+            var differences = source.CompareWith(target);
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            Assert.Contains("CREATE REMOTE SERVICE BINDING [ToAudit]", work.ExecutionBlock.ToString());
+        }
+
         [Fact]
         public void ATableAViewAndARoleSavedToAFolderLandInTheirSubfoldersAndReadBack()
         {
