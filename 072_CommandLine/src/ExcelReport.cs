@@ -3,7 +3,7 @@ using ZalriLio.DalbeBex.Engine;
 
 //Used to write out diffs in a file that can be opened and read by Excel.
 internal class ExcelReport : XsltReportGenerator {
-    public ExcelReport(Project project, IEnumerable<Difference> diff, Options options) : base(project, diff, options) {
+    public ExcelReport(Project project, IEnumerable<Difference> diff, ZalriLio.DalbeBex.Engine.Options options) : base(project, diff, options) {
     }
 
     /// <summary>

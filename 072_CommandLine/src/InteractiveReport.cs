@@ -10,7 +10,7 @@ using ZalriLio.DalbeBex.Engine;
 
 //Used to write out diffs as an interactive HTML report, together with its images.
 internal class InteractiveReport : XsltReportGenerator {
-    public InteractiveReport(Project project, IEnumerable<Difference> diff, Options options) : base(project, diff, options) {
+    public InteractiveReport(Project project, IEnumerable<Difference> diff, ZalriLio.DalbeBex.Engine.Options options) : base(project, diff, options) {
     }
 
     protected override string XSL_name {

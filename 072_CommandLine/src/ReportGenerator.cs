@@ -15,7 +15,7 @@ internal class ReportGenerator : ICancellable {
 
     private readonly Project m_project;
     private readonly IEnumerable<Difference> m_diff;
-    private readonly Options m_options;
+    private readonly ZalriLio.DalbeBex.Engine.Options m_options;
     private XmlWriter m_xmlWriter;
     private bool m_excludeIdenticals;
     private StatusEventHandler m_Status;
@@ -137,7 +137,7 @@ internal class ReportGenerator : ICancellable {
     /// <summary>
     /// Creates a new report with the given comparison parameters.
     /// </summary>
-    public ReportGenerator(Project project, IEnumerable<Difference> diff, Options options) {
+    public ReportGenerator(Project project, IEnumerable<Difference> diff, ZalriLio.DalbeBex.Engine.Options options) {
         m_sourceDir = Assembly.GetExecutingAssembly().Location;
         // Keeps the trailing backslash so file names can be appended; for "C:\app\x.exe" the index
         // is 7 and the result is "C:\app\". With no backslash the index is 0 and the full location
@@ -177,7 +177,7 @@ internal class ReportGenerator : ICancellable {
         get { return m_diff; }
     }
 
-    protected Options Options {
+    protected ZalriLio.DalbeBex.Engine.Options Options {
         get { return m_options; }
     }
 
@@ -187,12 +187,12 @@ internal class ReportGenerator : ICancellable {
         // The caller must set Writer first; this method never creates or closes it.
         XmlWriter writer = Writer;
         Project project = m_project;
-        Options options = m_options;
+        ZalriLio.DalbeBex.Engine.Options options = m_options;
 
         RaiseStatus("Writing XML header");
         writer.WriteStartDocument();
         writer.WriteStartElement("comparison");
-        writer.WriteAttributeString("direction", project.Direction == SynchronizationDirection.OneToTwo ? "1to2" : "2to1");
+        writer.WriteAttributeString("direction", project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.LeftToRight ? "1to2" : "2to1");
         writer.WriteAttributeString("timestamp", DateTime.Now.ToString("d MMM yyyy h:mm tt"));
 
         writer.WriteStartElement("datasources");

@@ -6,7 +6,7 @@ using ZalriLio.DalbeBex.Engine;
 /// </summary>
 class SimpleHtmlReport : XsltReportGenerator
 {
-    public SimpleHtmlReport(Project project, IEnumerable<Difference> diff, Options options)
+    public SimpleHtmlReport(Project project, IEnumerable<Difference> diff, ZalriLio.DalbeBex.Engine.Options options)
         : base(project, diff, options)
     {
     }

@@ -16,7 +16,7 @@ internal sealed class SnapshotDataSourceCreator : DataSourceCreator
     /// Snapshot sources are loaded straight from disk; every other data source goes through the
     /// base registration.
     /// </summary>
-    protected override Database RegisterDatabase(DataSource dataSource, Options options)
+    protected override Database RegisterDatabase(IDataSource dataSource, ZalriLio.DalbeBex.Engine.Options options)
     {
         // special handling for snapshot files
         SnapshotSource snapshotDataSource = dataSource as SnapshotSource;
@@ -68,7 +68,7 @@ internal sealed class SnapshotDataSourceCreator : DataSourceCreator
     /// snapshot file.</param>
     /// <param name="options">The options that will eventually be used to compare the data
     /// sources.</param>
-    public void SaveSnapshot(string outputFile, DataSource dataSource, Options options)
+    public void SaveSnapshot(string outputFile, IDataSource dataSource, ZalriLio.DalbeBex.Engine.Options options)
     {
         // The database is registered before the output name is checked, and it is disposed when
         // saving finishes or fails.

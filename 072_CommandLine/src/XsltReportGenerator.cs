@@ -21,7 +21,7 @@ internal abstract class XsltReportGenerator : ReportGenerator {
     /// <summary>
     /// Parameters are filled in here, so Project and both data sources must already be set.
     /// </summary>
-    protected XsltReportGenerator(Project project, IEnumerable<Difference> diff, Options options) : base(project, diff, options) {
+    protected XsltReportGenerator(Project project, IEnumerable<Difference> diff, ZalriLio.DalbeBex.Engine.Options options) : base(project, diff, options) {
         PopulateXSLTParameters();
     }
 

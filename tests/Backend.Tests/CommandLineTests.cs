@@ -84,6 +84,32 @@ namespace Backend.Tests
             Assert.Equal(ZalriLio.DalbeBex.Engine.Options.IgnoreUsers, resolve(new[] { "/options:IgnoreUsersPermissionsAndRoleMemberships,NoSuchOption" }));
         }
 
+        [Fact]
+        public void ASnapshotIsMadeFromAScriptsFolder()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                var source = new FolderDataSource(Path.Combine(root, "shop"));
+                var snapshot = Path.Combine(root, "shop.snp");
+                new SnapshotDataSourceCreator().SaveSnapshot(snapshot, source, ZalriLio.DalbeBex.Engine.Options.Default);
+
+                var loaded = new Database();
+                loaded.LoadFromDisk(snapshot);
+                Assert.Single(loaded.Tables);
+                // A snapshot file needs the .snp extension.
+                var e = Assert.Throws<ZalriLio.Shared.Utils.CommandLine.FatalExecutionException>(
+                    () => new SnapshotDataSourceCreator().SaveSnapshot(Path.Combine(root, "shop.txt"), source, ZalriLio.DalbeBex.Engine.Options.Default));
+                Assert.Contains("shop.txt", e.Message);
+                Assert.Equal(ZalriLio.Shared.Utils.CommandLine.ExitCodes.FileNotFoundException_Failure, ZalriLio.Shared.Utils.CommandLine.ExitCode.Value);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         private static Database RegisterFolder(string folder, string script)
         {
             Directory.CreateDirectory(folder);
