@@ -194,6 +194,12 @@ namespace ZalriLio.SQLDataCompare.Engine
             };
         }
 
+        /// <summary>
+        /// Names the program that wrote a synchronization script, in the script's comment header.
+        /// </summary>
+        public string ProductInfo { get; set; } = "SQL Data Compare Engine version " +
+                                                  typeof(EngineDataCompareOptions).Assembly.GetName().Version;
+
 		#region Private fields
 
 		private MappingOptions mappingOptions;

@@ -22,7 +22,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// When clearRepeatedCommands is true, repeating commands queued so far are dropped at this
         /// batch marker.
         /// </summary>
-        void AddBatchMarker(bool clearRepeatedCommands);
+        void AddBatchMarker(bool clearRepeatedCommands = true);
         void AddSQL(string sql, bool batchMarker);
         void AddSQLRepeating(string sql);
         /// <summary>

@@ -13,7 +13,7 @@ using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using IndexField = ZalriLio.DalbeBex.Engine.Model.IndexField;
 using RowType = ZalriLio.SQLDataCompare.Engine.ResultsStore.Row.RowType;
-using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.DatabaseObjectWithAuthorizationAndExtendedProperties;
+using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.SchemaObject;
 using WarningSeverity = ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity;
 using SQLVersion = ZalriLio.Shared.SQL.Server.SQLVersion;
 using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
@@ -21,6 +21,9 @@ using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {
+    using SqlType = ZalriLio.DalbeBex.Engine.SqlType;
+    using FieldType = ZalriLio.SQLDataCompare.Engine.ResultsStore.FieldType;
+
     /// <summary>
     /// Provides methods for generating SQL from syncrhonization summaries.
     /// </summary>
@@ -36,19 +39,19 @@ namespace ZalriLio.SQLDataCompare.Engine
             // Computed, column-set, timestamp and temporal period columns cannot be written, so
             // they are left out of the INSERT column lists and UPDATE SET lists.
             return (!f.Computed && !f.ColumnSet && f.SqlType != SqlType.Timestamp
-                && f.GeneratedAlwaysType != GeneratedAlwaysType.RowStart
-                && f.GeneratedAlwaysType != GeneratedAlwaysType.RowEnd);
+                && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowStart
+                && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowEnd);
         }
 
         private static bool UseTransactions(IWriter writer)
         {
-            bool dontUseTransactions = (writer.Options.SqlOptions & (SqlOptions.DontUseTransactions)) != 0;
+            bool dontUseTransactions = (writer.Options.SqlOptions & (SqlOptions.UseTransactions)) == 0;
             return !dontUseTransactions;
         }
 
         private static bool OutputComments(IWriter writer)
         {
-            bool dontOutputComments = (writer.Options.SqlOptions & SqlOptions.DontOutputCommentsWithDDL) != 0;
+            bool dontOutputComments = (writer.Options.SqlOptions & SqlOptions.OutputComments) == 0;
             return !dontOutputComments;
         }
 
@@ -59,48 +62,48 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         private static bool DisableDDLTriggers(IWriter writer)
         {
-            return (writer.Options.SqlOptions & SqlOptions.DisableDDLTriggers) != 0;
+            return (writer.Options.SqlOptions & SqlOptions.DDLTriggerDisable) != 0;
         }
 
         private static bool ReseedIdentities(IWriter writer)
         {
-            bool reseedIdentities = (writer.Options.SqlOptions & SqlOptions.ReseedIdentities) != 0;
+            bool reseedIdentities = (writer.Options.SqlOptions & SqlOptions.ReseedIdentity) != 0;
             return reseedIdentities;
         }
 
         private static bool ForceBinaryCollation(IWriter writer)
         {
-            bool forceBinaryCollation = (writer.Options.ComparisonOptions & Options.ForceBinaryCollation) != 0;
+            bool forceBinaryCollation = (writer.Options.ComparisonOptions & ComparisonOptions.ForceBinaryCollation) != 0;
             return forceBinaryCollation;
         }
 
         private static bool RoundDoubles(IWriter writer)
         {
             // Doubles are rounded unless the ExactDoubles option is set.
-            bool roundDoubles = (writer.Options.ComparisonOptions & Options.ExactDoubles) == 0;
+            bool roundDoubles = (writer.Options.ComparisonOptions & ComparisonOptions.None) == 0;
             return roundDoubles;
         }
 
         private static bool ShouldDropConstraintsAndIndexes(IWriter writer)
         {
-            bool writeDrop = (writer.Options.SqlOptions & SqlOptions.DropAndRecreateIndexesAndConstraints) != 0;
+            bool writeDrop = (writer.Options.SqlOptions & SqlOptions.DropConstraintsAndIndexes) != 0;
             return writeDrop;
         }
 
         private static bool ShouldDisableForeignKeys(IWriter writer)
         {
-            bool writeDisable = (writer.Options.SqlOptions & SqlOptions.DisableAndReenableForeignKeyConstraints) != 0;
+            bool writeDisable = (writer.Options.SqlOptions & SqlOptions.DisableKeys) != 0;
             return writeDisable;
         }
 
         private static bool DisableDmlTriggers(IWriter writer)
         {
-            return (writer.Options.SqlOptions & SqlOptions.DisableDmlTriggers) != 0;
+            return (writer.Options.SqlOptions & SqlOptions.DisableTriggers) != 0;
         }
 
         private static bool SkipIntegrityChecks(IWriter writer)
         {
-            var skipIntegrityChecks = (writer.Options.SqlOptions & SqlOptions.DontUseWithNocheckInForeignKeyConstraints) != 0;
+            var skipIntegrityChecks = (writer.Options.SqlOptions & SqlOptions.None) != 0;
             return skipIntegrityChecks;
         }
 
@@ -261,7 +264,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 		";
                 // When one or both sides are script folders, a different header wording is used.
                 // The format arguments stay the same.
-                if (runDb.DatabaseSource == DatabaseSource.Scripts && otherDb.DatabaseSource == DatabaseSource.Scripts)
+                if (runDb.DatabaseSource == DatabaseSource.ScriptFolder && otherDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on a database with the same schema as:
@@ -279,7 +282,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 */
 		";
                 }
-                else if (runDb.DatabaseSource == DatabaseSource.Scripts)
+                else if (runDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on a database with the same schema as:
@@ -297,7 +300,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 */
 			";
                 }
-                else if (otherDb.DatabaseSource == DatabaseSource.Scripts)
+                else if (otherDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on:
@@ -1326,7 +1329,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                 {
                     bool needsCast = fieldPair.NeedsCast(runOnTwo);
 
-                    if (targetField.Field.GraphType == GraphType.Id)
+                    if (targetField.Field.GraphType == GraphType.GraphIdComputed)
                     {
                         // A graph $node_id value is rewritten with JSON_MODIFY so that its $.table
                         // property names the target table.
@@ -1769,7 +1772,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         internal static bool DisableConstraints(IWriter writer, TableDifferences tables, bool runOnTwo,
             bool showComments, SQLVersion targetMajorVersion)
         {
-            var indexSqlGenerator = new IndexSqlGenerator(Options.None, targetMajorVersion);
+            var indexSqlGenerator = new IndexSqlGenerator(ZalriLio.DalbeBex.Engine.Options.None, targetMajorVersion);
 
             // Disable triggers for all tables
             foreach (TableDifference summary in tables)
@@ -1924,7 +1927,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             var rindex = index as RelationalIndex;
             // A unique index that may be implicit for filestream is never dropped, since it could
             // not be recreated exactly.
-            if (rindex != null && rindex.IsPotentialFilestreamUniqueIndex)
+            if (rindex != null && rindex.Parent is Table table && table.CandidateFilestreamUniqueIndexes.Contains(rindex))
             {
                 // In some cases, a filestream can be accompanied by a unique index implicitly created on the TableDifference server.
                 // THis index may be missing on a counterpart server, which means that a TableDifference will not exist,
@@ -1933,7 +1936,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             }
             return !index.Xml
                    && !index.Statistics
-                   && !index.IsColumnstore
+                   && !((index as RelationalIndex)?.Columnstore ?? false)
                    && !index.IsDisabled
                    && !index.Name.Equals(comparisonIndexName);
         }
@@ -2036,7 +2039,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         internal static void ReenableConstraints(IWriter writer, TableDifferences tables, bool runOnTwo,
             bool showComments, SQLVersion targetMajorVersion, bool droppingClustered)
         {
-            var indexSqlGenerator = new IndexSqlGenerator(Options.None, targetMajorVersion);
+            var indexSqlGenerator = new IndexSqlGenerator(ZalriLio.DalbeBex.Engine.Options.None, targetMajorVersion);
 
             // The restore order mirrors the drop order in reverse: clustered indexes first, then
             // XML indexes, nonclustered indexes, foreign keys, triggers and finally columnstore
