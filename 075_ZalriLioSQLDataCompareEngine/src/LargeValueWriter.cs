@@ -41,7 +41,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 				// Spatial values, folder or string writers, Azure and filestream columns always
 				// take one batch.
 				if (value is SpatialCLRType
-				    || writer is FolderSQLWriter || writer is StringWriterBase
+				    || (writer as IWriter)?.Database?.DatabaseSource == ZalriLio.DalbeBex.Engine.DatabaseSource.ScriptFolder || writer is StringWriterBase
 				    || isAzure || field.Field.Filestream)
 				{
 					return false;

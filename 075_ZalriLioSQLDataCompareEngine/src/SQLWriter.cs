@@ -21,9 +21,6 @@ using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {
-    using SqlType = ZalriLio.DalbeBex.Engine.SqlType;
-    using FieldType = ZalriLio.SQLDataCompare.Engine.ResultsStore.FieldType;
-
     /// <summary>
     /// Provides methods for generating SQL from syncrhonization summaries.
     /// </summary>
@@ -38,7 +35,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         {
             // Computed, column-set, timestamp and temporal period columns cannot be written, so
             // they are left out of the INSERT column lists and UPDATE SET lists.
-            return (!f.Computed && !f.ColumnSet && f.SqlType != SqlType.Timestamp
+            return (!f.Computed && !f.ColumnSet && f.SqlType != DalbeBex.Engine.SqlType.Timestamp
                 && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowStart
                 && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowEnd);
         }
@@ -1129,17 +1126,17 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                 bool inexact;
                 switch (fieldPair.SqlType(runOnTwo))
                 {
-                    case SqlType.Timestamp:
-                    case SqlType.Text:
-                    case SqlType.NText:
-                    case SqlType.Image:
-                    case SqlType.Xml:
+                    case DalbeBex.Engine.SqlType.Timestamp:
+                    case DalbeBex.Engine.SqlType.Text:
+                    case DalbeBex.Engine.SqlType.NText:
+                    case DalbeBex.Engine.SqlType.Image:
+                    case DalbeBex.Engine.SqlType.Xml:
                         inexact = true;
                         break;
 
-                    case SqlType.VarChar:
-                    case SqlType.NVarchar:
-                    case SqlType.VarBinary:
+                    case DalbeBex.Engine.SqlType.VarChar:
+                    case DalbeBex.Engine.SqlType.NVarchar:
+                    case DalbeBex.Engine.SqlType.VarBinary:
                         // A Precision of -1 marks a (max) type, which cannot be compared exactly
                         // in a WHERE clause, just like text, image and xml.
                         inexact = fieldPair.Field(runOnTwo).Field.Precision == -1;
@@ -1316,7 +1313,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             bool gotResult = false;
 
             bool unicode = fieldPair.IsUnicode(runOnTwo);
-            SqlType st = fieldPair.SqlType(runOnTwo);
+            DalbeBex.Engine.SqlType st = fieldPair.SqlType(runOnTwo);
             string str = value as string;
 
             var targetField = fieldPair.Field(runOnTwo);
@@ -1325,7 +1322,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             if (str != null)
             {
                 string realStr = str;
-                if (st != SqlType.Xml)
+                if (st != DalbeBex.Engine.SqlType.Xml)
                 {
                     bool needsCast = fieldPair.NeedsCast(runOnTwo);
 
@@ -1389,7 +1386,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                 }
             }
             // Otherwise, deal with sql_variant types
-            else if (st == SqlType.SqlVariant)
+            else if (st == DalbeBex.Engine.SqlType.SqlVariant)
             {
                 SqlVariantString(values, (DataCompareVariant)value, unicode, writeClrAsText);
                 gotResult = true;
@@ -1405,7 +1402,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         {
             // Text output is allowed when the writer asks for it or when the target field is not a
             // CLR type.
-            return (writer.WriteClrAsText || TypeMapping.GetFieldType(targetField) != FieldType.Clr);
+            return (writer.WriteClrAsText || TypeMapping.GetFieldType(targetField) != ResultsStore.FieldType.Clr);
         }
 
         private static void SqlVariantString(StringBuilder values, DataCompareVariant variant, bool unicode, bool writeClrAsText)

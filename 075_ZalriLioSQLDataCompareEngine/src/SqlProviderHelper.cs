@@ -37,7 +37,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             if (sessionCount == 1)
             {
                 // There is only one selected table.
-                if (session.TableDifferences.First().SqlSynchronization == SqlSynchronization.NoChange)
+                if (session.TableDifferences.First().SqlSynchronization == SqlSynchronization.None)
                 {
                     // Nothing to sync.
                     return new TableDifferences();
@@ -122,7 +122,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             foreach (TableDifference td in session.TableDifferences)
             {
                 thisIteration.Add(td);
-                if (td.SqlSynchronization != SqlSynchronization.NoChange)
+                if (td.SqlSynchronization != SqlSynchronization.None)
                 {
 #pragma warning disable 219
                     totalTablesToBeSynced++;
@@ -156,7 +156,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
                     if (dependenciesToBeSynched == 0)
                     {
-                        if (td.SqlSynchronization != SqlSynchronization.NoChange)
+                        if (td.SqlSynchronization != SqlSynchronization.None)
                         {
                             // Tables that become free early are placed nearest the end. Anything
                             // placed on a later pass lands in front of them, so in the result a
@@ -182,7 +182,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                         bool hasForeignKeys = false;
                         bool hasMissingForeignKeys = false;
                         ViewTableSuperClass thisTable = td.TargetTable(runOnTwo);
-                        if (td.SqlSynchronization != SqlSynchronization.NoChange)
+                        if (td.SqlSynchronization != SqlSynchronization.None)
                         {
                             HashSet<int> tablesDependsOnUs = foreignKeyDependencyMatrix.GetDependents(thisTable.SysobjectID);
                             // The list is rebuilt from nothing each time, so a table is never left
@@ -195,7 +195,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                                 // Only tables with no changes can leave a foreign key broken.
                                 // Their keys that point at this table are marked to be disabled,
                                 // unless they are already disabled.
-                                if (dependantTable.SqlSynchronization == SqlSynchronization.NoChange)
+                                if (dependantTable.SqlSynchronization == SqlSynchronization.None)
                                 {
                                     if (tablesDependsOnUs != null && tablesDependsOnUs.Contains(depTable.SysobjectID))
                                     {
@@ -229,7 +229,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                                 }
                             }
                         }
-                        bool connectingFaster = ((writer.Options.SqlOptions & SqlOptions.ConnectingFaster) != 0);
+                        bool connectingFaster = ((writer.Options.SqlOptions & SqlOptions.None) != 0);
                         // With ConnectingFaster set, these foreign-key findings are downgraded
                         // from errors to warnings.
                         WarningSeverity severity = connectingFaster ? WarningSeverity.Warning : WarningSeverity.Error;
@@ -259,7 +259,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                     // dump everything into the list
                     foreach (TableDifference td in thisIteration)
                     {
-                        if (td.SqlSynchronization != SqlSynchronization.NoChange)
+                        if (td.SqlSynchronization != SqlSynchronization.None)
                         {
                             ordered[tableCount] = td;
                             tableCount--;
@@ -285,7 +285,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                     foreach (TableDifference taD in thisIteration)
                     {
                         // Is there a dependency to be synched?
-                        if (taD.SqlSynchronization != SqlSynchronization.NoChange)
+                        if (taD.SqlSynchronization != SqlSynchronization.None)
                         {
                             var tab = taD.TargetTable(runOnTwo) as Table;
                             if (tab != null && tab.SysobjectID == d)

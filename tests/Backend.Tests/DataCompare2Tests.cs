@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 13, the engine half (075): the scripts-folder data reader.</summary>
+    /// <summary>Issue 13, the engine half (075): the scripts-folder data reader, the results store and the sync SQL.</summary>
     public class DataCompare2Tests
     {
         /// <summary>Job 1's reading side: the data reader goes through a scripts folder's files one
@@ -80,6 +80,26 @@ namespace Backend.Tests
                 Assert.IsType<SqlDataCompareComputedColumnMarker>(store.GetReader(Row.RowType.In2).Single().Values[1]);
                 Assert.Throws<ResultsStoreException>(() => store.AddRow(new object[] { 4L, "Di" }, Row.RowType.Same, -1, null));
             }
+        }
+
+        /// <summary>Job 4's INSERT half: a table difference writes the rows found only in database 1
+        /// as INSERTs into database 2's table, leaving the timestamp column out.</summary>
+        [Fact]
+        public void ATableDifferenceWritesTheInsertsForRowsMissingFromTheTarget()
+        {
+            var table = new ZalriLio.DalbeBex.Engine.Table("dbo", "T", 1, false);
+            var fields = new[] { new DBField { Name = "Id", SqlType = DBSqlType.Integer32, TypeName = "int" },
+                new DBField { Name = "Name", SqlType = DBSqlType.NVarchar, TypeName = "nvarchar", DefinedSize = 20 },
+                new DBField { Name = "Stamp", SqlType = DBSqlType.Timestamp, TypeName = "timestamp" } };
+            var pairs = fields.Select((f, i) => { table.Fields.Add(f); var x = new IndexField(f); return new FieldPair(x, x, i, i, i == 0, i); }).ToArray();
+            var store = new Store(pairs, pairs, false, false);
+            store.AddRow(new object[] { 2L, "O'Neil", new Blob(new byte[] { 0, 1 }) }, Row.RowType.In1, -1, null);
+            store.StopWriting();
+            var difference = new TableDifference("[dbo].[T]", new DifferencesSummary(3, false, false),
+                new TableMapping(table, table, TableMappingStatus.Success), SqlSynchronization.AllSql);
+            difference.pset_ResultsRecords(store);
+            using (difference)
+                Assert.Equal("INSERT INTO [dbo].[T] ([Id], [Name]) VALUES (2, N'O''Neil')", difference.GetSql(Row.RowType.In1, true).Trim());
         }
     }
 }
