@@ -13,7 +13,7 @@ using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews.Enums;
 using IndexField = ZalriLio.DalbeBex.Engine.Model.IndexField;
 using RowType = ZalriLio.SQLDataCompare.Engine.ResultsStore.Row.RowType;
-using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.DatabaseObjectWithAuthorizationAndExtendedProperties;
+using ScriptableDatabaseObjectWithExtendedProperties = ZalriLio.DalbeBex.Engine.SchemaObject;
 using WarningSeverity = ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity;
 using SQLVersion = ZalriLio.Shared.SQL.Server.SQLVersion;
 using XmlIndex = ZalriLio.DalbeBex.Engine.Model.XmlIndexes.XmlIndex;
@@ -35,20 +35,20 @@ namespace ZalriLio.SQLDataCompare.Engine
         {
             // Computed, column-set, timestamp and temporal period columns cannot be written, so
             // they are left out of the INSERT column lists and UPDATE SET lists.
-            return (!f.Computed && !f.ColumnSet && f.SqlType != SqlType.Timestamp
-                && f.GeneratedAlwaysType != GeneratedAlwaysType.RowStart
-                && f.GeneratedAlwaysType != GeneratedAlwaysType.RowEnd);
+            return (!f.Computed && !f.ColumnSet && f.SqlType != DalbeBex.Engine.SqlType.Timestamp
+                && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowStart
+                && f.GeneratedAlwaysType != GeneratedAlwaysType.AsRowEnd);
         }
 
         private static bool UseTransactions(IWriter writer)
         {
-            bool dontUseTransactions = (writer.Options.SqlOptions & (SqlOptions.DontUseTransactions)) != 0;
+            bool dontUseTransactions = (writer.Options.SqlOptions & (SqlOptions.UseTransactions)) == 0;
             return !dontUseTransactions;
         }
 
         private static bool OutputComments(IWriter writer)
         {
-            bool dontOutputComments = (writer.Options.SqlOptions & SqlOptions.DontOutputCommentsWithDDL) != 0;
+            bool dontOutputComments = (writer.Options.SqlOptions & SqlOptions.OutputComments) == 0;
             return !dontOutputComments;
         }
 
@@ -59,48 +59,48 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         private static bool DisableDDLTriggers(IWriter writer)
         {
-            return (writer.Options.SqlOptions & SqlOptions.DisableDDLTriggers) != 0;
+            return (writer.Options.SqlOptions & SqlOptions.DDLTriggerDisable) != 0;
         }
 
         private static bool ReseedIdentities(IWriter writer)
         {
-            bool reseedIdentities = (writer.Options.SqlOptions & SqlOptions.ReseedIdentities) != 0;
+            bool reseedIdentities = (writer.Options.SqlOptions & SqlOptions.ReseedIdentity) != 0;
             return reseedIdentities;
         }
 
         private static bool ForceBinaryCollation(IWriter writer)
         {
-            bool forceBinaryCollation = (writer.Options.ComparisonOptions & Options.ForceBinaryCollation) != 0;
+            bool forceBinaryCollation = (writer.Options.ComparisonOptions & ComparisonOptions.ForceBinaryCollation) != 0;
             return forceBinaryCollation;
         }
 
         private static bool RoundDoubles(IWriter writer)
         {
             // Doubles are rounded unless the ExactDoubles option is set.
-            bool roundDoubles = (writer.Options.ComparisonOptions & Options.ExactDoubles) == 0;
+            bool roundDoubles = (writer.Options.ComparisonOptions & ComparisonOptions.None) == 0;
             return roundDoubles;
         }
 
         private static bool ShouldDropConstraintsAndIndexes(IWriter writer)
         {
-            bool writeDrop = (writer.Options.SqlOptions & SqlOptions.DropAndRecreateIndexesAndConstraints) != 0;
+            bool writeDrop = (writer.Options.SqlOptions & SqlOptions.DropConstraintsAndIndexes) != 0;
             return writeDrop;
         }
 
         private static bool ShouldDisableForeignKeys(IWriter writer)
         {
-            bool writeDisable = (writer.Options.SqlOptions & SqlOptions.DisableAndReenableForeignKeyConstraints) != 0;
+            bool writeDisable = (writer.Options.SqlOptions & SqlOptions.DisableKeys) != 0;
             return writeDisable;
         }
 
         private static bool DisableDmlTriggers(IWriter writer)
         {
-            return (writer.Options.SqlOptions & SqlOptions.DisableDmlTriggers) != 0;
+            return (writer.Options.SqlOptions & SqlOptions.DisableTriggers) != 0;
         }
 
         private static bool SkipIntegrityChecks(IWriter writer)
         {
-            var skipIntegrityChecks = (writer.Options.SqlOptions & SqlOptions.DontUseWithNocheckInForeignKeyConstraints) != 0;
+            var skipIntegrityChecks = (writer.Options.SqlOptions & SqlOptions.None) != 0;
             return skipIntegrityChecks;
         }
 
@@ -261,7 +261,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 		";
                 // When one or both sides are script folders, a different header wording is used.
                 // The format arguments stay the same.
-                if (runDb.DatabaseSource == DatabaseSource.Scripts && otherDb.DatabaseSource == DatabaseSource.Scripts)
+                if (runDb.DatabaseSource == DatabaseSource.ScriptFolder && otherDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on a database with the same schema as:
@@ -279,7 +279,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 */
 		";
                 }
-                else if (runDb.DatabaseSource == DatabaseSource.Scripts)
+                else if (runDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on a database with the same schema as:
@@ -297,7 +297,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
 */
 			";
                 }
-                else if (otherDb.DatabaseSource == DatabaseSource.Scripts)
+                else if (otherDb.DatabaseSource == DatabaseSource.ScriptFolder)
                 {
                     commentFormat = @"/*
 Run this script on:
@@ -1126,17 +1126,17 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                 bool inexact;
                 switch (fieldPair.SqlType(runOnTwo))
                 {
-                    case SqlType.Timestamp:
-                    case SqlType.Text:
-                    case SqlType.NText:
-                    case SqlType.Image:
-                    case SqlType.Xml:
+                    case DalbeBex.Engine.SqlType.Timestamp:
+                    case DalbeBex.Engine.SqlType.Text:
+                    case DalbeBex.Engine.SqlType.NText:
+                    case DalbeBex.Engine.SqlType.Image:
+                    case DalbeBex.Engine.SqlType.Xml:
                         inexact = true;
                         break;
 
-                    case SqlType.VarChar:
-                    case SqlType.NVarchar:
-                    case SqlType.VarBinary:
+                    case DalbeBex.Engine.SqlType.VarChar:
+                    case DalbeBex.Engine.SqlType.NVarchar:
+                    case DalbeBex.Engine.SqlType.VarBinary:
                         // A Precision of -1 marks a (max) type, which cannot be compared exactly
                         // in a WHERE clause, just like text, image and xml.
                         inexact = fieldPair.Field(runOnTwo).Field.Precision == -1;
@@ -1313,7 +1313,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             bool gotResult = false;
 
             bool unicode = fieldPair.IsUnicode(runOnTwo);
-            SqlType st = fieldPair.SqlType(runOnTwo);
+            DalbeBex.Engine.SqlType st = fieldPair.SqlType(runOnTwo);
             string str = value as string;
 
             var targetField = fieldPair.Field(runOnTwo);
@@ -1322,11 +1322,11 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             if (str != null)
             {
                 string realStr = str;
-                if (st != SqlType.Xml)
+                if (st != DalbeBex.Engine.SqlType.Xml)
                 {
                     bool needsCast = fieldPair.NeedsCast(runOnTwo);
 
-                    if (targetField.Field.GraphType == GraphType.Id)
+                    if (targetField.Field.GraphType == GraphType.GraphIdComputed)
                     {
                         // A graph $node_id value is rewritten with JSON_MODIFY so that its $.table
                         // property names the target table.
@@ -1386,7 +1386,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                 }
             }
             // Otherwise, deal with sql_variant types
-            else if (st == SqlType.SqlVariant)
+            else if (st == DalbeBex.Engine.SqlType.SqlVariant)
             {
                 SqlVariantString(values, (DataCompareVariant)value, unicode, writeClrAsText);
                 gotResult = true;
@@ -1402,7 +1402,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         {
             // Text output is allowed when the writer asks for it or when the target field is not a
             // CLR type.
-            return (writer.WriteClrAsText || TypeMapping.GetFieldType(targetField) != FieldType.Clr);
+            return (writer.WriteClrAsText || TypeMapping.GetFieldType(targetField) != ResultsStore.FieldType.Clr);
         }
 
         private static void SqlVariantString(StringBuilder values, DataCompareVariant variant, bool unicode, bool writeClrAsText)
@@ -1769,7 +1769,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         internal static bool DisableConstraints(IWriter writer, TableDifferences tables, bool runOnTwo,
             bool showComments, SQLVersion targetMajorVersion)
         {
-            var indexSqlGenerator = new IndexSqlGenerator(Options.None, targetMajorVersion);
+            var indexSqlGenerator = new IndexSqlGenerator(ZalriLio.DalbeBex.Engine.Options.None, targetMajorVersion);
 
             // Disable triggers for all tables
             foreach (TableDifference summary in tables)
@@ -1924,7 +1924,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             var rindex = index as RelationalIndex;
             // A unique index that may be implicit for filestream is never dropped, since it could
             // not be recreated exactly.
-            if (rindex != null && rindex.IsPotentialFilestreamUniqueIndex)
+            if (rindex != null && rindex.Parent is Table table && table.CandidateFilestreamUniqueIndexes.Contains(rindex))
             {
                 // In some cases, a filestream can be accompanied by a unique index implicitly created on the TableDifference server.
                 // THis index may be missing on a counterpart server, which means that a TableDifference will not exist,
@@ -1933,7 +1933,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             }
             return !index.Xml
                    && !index.Statistics
-                   && !index.IsColumnstore
+                   && !((index as RelationalIndex)?.Columnstore ?? false)
                    && !index.IsDisabled
                    && !index.Name.Equals(comparisonIndexName);
         }
@@ -2036,7 +2036,7 @@ Script created by {2} from ZalriLio Software Ltd at {3}
         internal static void ReenableConstraints(IWriter writer, TableDifferences tables, bool runOnTwo,
             bool showComments, SQLVersion targetMajorVersion, bool droppingClustered)
         {
-            var indexSqlGenerator = new IndexSqlGenerator(Options.None, targetMajorVersion);
+            var indexSqlGenerator = new IndexSqlGenerator(ZalriLio.DalbeBex.Engine.Options.None, targetMajorVersion);
 
             // The restore order mirrors the drop order in reverse: clustered indexes first, then
             // XML indexes, nonclustered indexes, foreign keys, triggers and finally columnstore
