@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.SqlPrompt.Engine.Candidates
 {
@@ -60,7 +61,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         /// Temporary-table checks are done from the candidate itself, so the reported name,
         /// including any alias, presumably decides the result.
         /// </summary>
-        public Boolean     IsTemporary { get { return TableKindMethods.IsTemporary(this); } }
-        public Boolean     IsGlobalTemporary { get { return TableKindMethods.IsGlobalTemporary(this); } }
+        public Boolean     IsTemporary { get { return TempTableUtils.IsTemporary(this); } }
+        public Boolean     IsGlobalTemporary { get { return TempTableUtils.IsGlobalTemporary(this); } }
 	}
 }
