@@ -88,7 +88,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 }
                 catch (MutexManagerException mutexException)
                 {
-                    SqlPromptEngine.UsageReportException(mutexException);
+                    LogService.ReportException(mutexException);
 
                     //This error happens if the version of .net running on the machine is incorrect.
                     //We are providing a cache, which is lightweight and will be able to start
@@ -100,7 +100,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 }
                 catch (SqlException sqlException)
                 {
-                    SqlPromptEngine.UsageReportException(sqlException);
+                    LogService.ReportException(sqlException);
                     // A SqlException during loading gets the same fallback: an empty cache that is
                     // not loaded from disk.
                     _cache = new MetaDataCache(StorageFolders.GetCacheFolderPath(), false);
@@ -193,7 +193,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 }
                 catch (MutexManagerException mutexManagerException)
                 {
-                    SqlPromptEngine.UsageReportException(mutexManagerException);
+                    LogService.ReportException(mutexManagerException);
                 }
                 catch (AbandonedMutexException) { }
 
@@ -230,7 +230,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
             }
             catch (MetaDataCacheException metaDataCacheException)
             {
-                SqlPromptEngine.UsageReportException(metaDataCacheException);
+                LogService.ReportException(metaDataCacheException);
             }
         }
 
@@ -262,7 +262,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     }
                     catch (MutexManagerException mutexManagerException)
                     {
-                        SqlPromptEngine.UsageReportException(mutexManagerException);
+                        LogService.ReportException(mutexManagerException);
                     }
                     catch (AbandonedMutexException) { }
 
@@ -290,32 +290,32 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
             catch (AbandonedMutexException) { } //This probably doesn't mean that the cache is corrupt
             catch (ArgumentException argumentException)
             {
-                SqlPromptEngine.UsageReportException(argumentException);
+                LogService.ReportException(argumentException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FilePathInvalid, filename), argumentException);
             }
             catch (FileNotFoundException fileNotFoundException)
             {
-                SqlPromptEngine.UsageReportException(fileNotFoundException);
+                LogService.ReportException(fileNotFoundException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileDoesntExist, filename), fileNotFoundException);
             }
             catch (IOException ioException)
             {
-                SqlPromptEngine.UsageReportException(ioException);
+                LogService.ReportException(ioException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileLoadError, filename, ioException.Message), ioException);
             }
             catch (SecurityException securityException)
             {
-                SqlPromptEngine.UsageReportException(securityException);
+                LogService.ReportException(securityException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FilePermissionDenied, filename, securityException.Message), securityException);
             }
             catch (UnauthorizedAccessException unauthorizedAccessException)
             {
-                SqlPromptEngine.UsageReportException(unauthorizedAccessException);
+                LogService.ReportException(unauthorizedAccessException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileAccessDenied, filename), unauthorizedAccessException);
             }
             catch (XmlException xmlException)
             {
-                SqlPromptEngine.UsageReportException(xmlException);
+                LogService.ReportException(xmlException);
                 throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.InvalidFormat, filename, xmlException.Message), xmlException);
             }
             finally
@@ -1625,7 +1625,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     }
                     catch (MutexManagerException mutexManagerException)
                     {
-                        SqlPromptEngine.UsageReportException(mutexManagerException);
+                        LogService.ReportException(mutexManagerException);
                     }
                     catch (AbandonedMutexException) { }
 
@@ -1651,11 +1651,11 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 }
                 catch (IOException ioException)
                 {
-                    SqlPromptEngine.UsageReportException(ioException);
+                    LogService.ReportException(ioException);
                 }
                 catch (UnauthorizedAccessException unauthorizedAccessException)
                 {
-                    SqlPromptEngine.UsageReportException(unauthorizedAccessException);
+                    LogService.ReportException(unauthorizedAccessException);
                 }
                 finally
                 {
@@ -1924,7 +1924,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     }
                     catch (MutexManagerException mutexManagerException)
                     {
-                        SqlPromptEngine.UsageReportException(mutexManagerException);
+                        LogService.ReportException(mutexManagerException);
                     }
                     catch (AbandonedMutexException) { }
                 }

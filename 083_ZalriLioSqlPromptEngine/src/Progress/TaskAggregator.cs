@@ -160,7 +160,7 @@ namespace ZalriLio.SqlPrompt.Engine.Progress
 				{
 					ITaskProgress task = CurrentTask;
 
-					return (task != null) ? (task.Status) : (TaskStatus.NotStarted);
+					return (task != null) ? (task.Status) : (TaskStatus.Queued);
 				}
 			}
 
@@ -178,10 +178,10 @@ namespace ZalriLio.SqlPrompt.Engine.Progress
 						float taskProgress;
 						switch (task.Status)
 						{
-							case TaskStatus.NotStarted:
+							case TaskStatus.Queued:
 								taskProgress = 0.0f;
 								break;
-							case TaskStatus.Completed:
+							case TaskStatus.Succeeded:
 								taskProgress = 1.0f;
 								break;
 							default:
@@ -235,7 +235,7 @@ namespace ZalriLio.SqlPrompt.Engine.Progress
 
 		public RunResults Run()
 		{
-			var results = RunResults.Success;
+			var results = RunResults.None;
 			try
 			{
 				foreach (ITaskRunner runner in m_IInstallRunners)
