@@ -37,3 +37,12 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService
         void LaunchExplorer(string folder);
     }
 }
+
+namespace ZalriLio.Compare.CommonUI.Interfaces.ExternalEditorService
+{
+    /// <summary>Opens a saved deployment script in the external editor, recording that it was opened.</summary>
+    public interface IDeploymentScriptOpenerService
+    {
+        void OpenScript(IDataSource target, string filename);
+    }
+}
