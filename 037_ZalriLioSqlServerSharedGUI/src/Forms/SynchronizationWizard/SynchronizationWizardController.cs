@@ -21,6 +21,7 @@ using ZalriLio.SqlServer.SharedGUI.Model.Syncronization;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
+using SettingsService = ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 
 namespace ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard
 {
