@@ -46,6 +46,35 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             return (int)presentableObjectType;
         }
 
+        /// <summary>
+        /// Filter rules pick database objects by type; the scripts, configuration and data files
+        /// kept beside them, and the folders grouping them, are no object type a rule can name.
+        /// </summary>
+        public static bool IsRelevantToFiltering(PresentableObjectType presentableObjectType)
+        {
+            switch (presentableObjectType)
+            {
+                case PresentableObjectType.Unknown:
+                case PresentableObjectType.CompareConfig:
+                case PresentableObjectType.FilteringConfig:
+                case PresentableObjectType.MigrationScript:
+                case PresentableObjectType.PreDataScript:
+                case PresentableObjectType.PostDataScript:
+                case PresentableObjectType.StaticData:
+                case PresentableObjectType.DataTypes:
+                case PresentableObjectType.Framework:
+                case PresentableObjectType.History:
+                case PresentableObjectType.Migration:
+                case PresentableObjectType.PreMigration:
+                case PresentableObjectType.PostMigration:
+                case PresentableObjectType.Programmability:
+                case PresentableObjectType.Tables:
+                    return false;
+                default:
+                    return true;
+            }
+        }
+
         public static WarningSeverity MaximumWarningSeverity(IEnumerable<IWarning> warnings)
         {
             return warnings.Select(w => w.WarningSeverity).OrderBy(GetSortIndexFor).First();

@@ -17,5 +17,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
 
         /// <summary>Who last changed the object (shared development model).</summary>
         Model.Comparison.TwoDatabase.User.AssociatedUser AssociatedUser { get; }
+
+        Model.Comparison.Object.PresentableObjectType ObjectType { get; }
+
+        Model.Comparison.ThreeDatabase.ChangeType ChangeType { get; }
     }
 }

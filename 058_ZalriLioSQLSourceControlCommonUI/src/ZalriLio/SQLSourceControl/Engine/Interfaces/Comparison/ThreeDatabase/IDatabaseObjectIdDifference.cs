@@ -1,0 +1,9 @@
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
+{
+    /// <summary>
+    /// A change of a database object (as opposed to a script, data file or configuration file).
+    /// </summary>
+    public interface IDatabaseObjectIdDifference : IDifference
+    {
+    }
+}
