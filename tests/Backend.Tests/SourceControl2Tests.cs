@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
 using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
+using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid.RightClickContextMenu;
 using ZalriLio.SQLSourceControl.Engine.Diff.IDifferences;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
@@ -6,6 +11,10 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.User;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Logging;
 using Xunit;
 
 namespace Backend.Tests
@@ -46,6 +55,26 @@ namespace Backend.Tests
             Assert.Equal(MenuItemState.Enabled, menu.GetState(new IDifference[] { preScript }, ContextMenuItem.EditScriptContents));
             Assert.Equal(MenuItemState.Hidden, menu.GetState(new IDifference[] { editedTable }, ContextMenuItem.EditScriptContents));
             Assert.Equal(MenuItemState.Disabled, menu.GetState(new IDifference[] { preScript }, ContextMenuItem.Filter));
+        }
+    
+        [Fact]
+        public void Operation_made_by_the_factory_shows_its_progress_and_stops_on_cancel()
+        {
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("errors", m =>
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl2Tests>()))));
+
+            // The linking step fills 0-90% of the bar, as ViewController maps it.
+            var shown = new List<int>();
+            var reported = new ManualResetEvent(false);
+            var link = CancellableOperationFactory.Create("Link", status => new StatusProgressMapper(x => 9 * x / 10, status).Report(50));
+            link.Status = (sender, e) => { shown.Add(e.Percentage); reported.Set(); };
+            link.Invoke();
+            Assert.True(reported.WaitOne(5000));
+            Assert.Equal(new[] { 45 }, shown);
+
+            var cancelled = CancellableOperationFactory.Create("Link", status => status.CancelOperation());
+            Assert.Throws<OperationCanceledException>(() => cancelled.Invoke());
         }
     }
 }

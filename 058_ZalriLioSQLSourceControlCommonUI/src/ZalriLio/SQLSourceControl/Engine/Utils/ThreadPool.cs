@@ -7,7 +7,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils
     /// Runs work on the process thread pool; an exception the work lets out goes to the background
     /// error reporter instead of ending the process.
     /// </summary>
-    public class ThreadPool
+    public class ThreadPool : IThreadPool
     {
         private readonly IBackgroundErrorReporter m_BackgroundErrorReporter;
 
