@@ -181,7 +181,7 @@ internal static class AppCommands
 
 	private static void SetSerialNumber()
 	{
-		if (ApplicationConfiguration.Licensing.Licence.DisplayUI(ApplicationConfiguration.MainForm))
+		if (ApplicationConfiguration.Licensing.Licence.DisplayUI())
 		{
 			ApplicationConfiguration.MainForm.ResetLicensedState();
 		}
@@ -690,7 +690,7 @@ internal static class AppCommands
 					using (LaunchPartnerProgram saveFirst = new LaunchPartnerProgram(ApplicationConfiguration.PartnerProgram.DescriptiveName,project)) 
 					{
 						userAnswer = saveFirst.ShowDialog();
-						filename = saveFirst.ProjectFileName;
+						filename = saveFirst.ProjectSavePath;
 					}
 				}
 				else

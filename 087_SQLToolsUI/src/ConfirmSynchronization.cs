@@ -28,7 +28,7 @@ internal class ConfirmSynchronization : BaseForm
     /// </summary>
     internal static IDataSource GetDataSourceToAffect()
     {
-        if (ApplicationConfiguration.Controller.Project.Direction == ProjectDirection.Left2Right)
+        if (ApplicationConfiguration.Controller.Project.Direction == UISyncDirection.From1To2)
         {
             return ApplicationConfiguration.Controller.Project.DataSource2;
         }

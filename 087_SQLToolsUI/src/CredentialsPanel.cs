@@ -280,6 +280,15 @@ internal class CredentialsPanel : System.Windows.Forms.UserControl
 		}
 	}
 
+	/// <summary>
+	/// Whether the password is kept (saved with the data source).
+	/// </summary>
+	internal bool Persist
+	{
+		get { return SavePasswordCheckBox.Checked; }
+		set { SavePasswordCheckBox.Checked = value; }
+	}
+
 	internal bool IsSavePasswordVisible()
 	{
 		return SavePasswordCheckBox.Visible;

@@ -188,13 +188,13 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
             byte[] filterInfo = StoreSortInfo(gv);
             if (filterInfo != null && filterInfo.Length > 0)
             {
-                ApplicationConfiguration.SavedApplicationOptions.SetDataGridSortInformation(key, filterInfo);
+                ApplicationConfiguration.SavedApplicationOptions.SetBlob(key, filterInfo);
             }
         }
 
         private static void LoadSortingInfoForGridView(ColumnView gv, string key)
         {
-            byte[] filterInfo = ApplicationConfiguration.SavedApplicationOptions.GetDataGridSortInformation(key);
+            byte[] filterInfo = ApplicationConfiguration.SavedApplicationOptions.GetBlob(key);
             if (filterInfo!=null && filterInfo.Length > 0)
             {
                 RestoreSortInfo(gv, filterInfo);

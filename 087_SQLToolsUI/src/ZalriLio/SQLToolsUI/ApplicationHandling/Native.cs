@@ -4,7 +4,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// The user32/gdi32 calls and window messages NativeUtils uses.
+	/// The user32/gdi32 calls and window messages NativeUtils and UsefulFunctions use.
 	/// </summary>
 	internal static class Native
 	{
@@ -22,5 +22,8 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
 		[DllImport("gdi32.dll")]
 		internal static extern int GetDeviceCaps(IntPtr hdc, int nIndex);
+
+		[DllImport("gdi32.dll")]
+		internal static extern uint GetPixel(IntPtr hdc, int nXPos, int nYPos);
 	}
 }

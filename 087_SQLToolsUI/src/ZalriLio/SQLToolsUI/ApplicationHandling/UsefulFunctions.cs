@@ -94,7 +94,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			// so the switch below then emits -FU for it.
 			if (ApplicationConfiguration.SavedApplicationOptions.ViewerType == ViewerType.QueryAnalyzer)
 			{
-				if (forceEncoding && (ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding == EncodingType.UTF8 || ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding == EncodingType.UTF8WithoutSignature))
+				if (forceEncoding && (ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding == EncodingType.UTF8 || ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding == EncodingType.UTF8WithPreamble))
 				{
 					DialogResult r = MessageBox.Show(parent,
 						"Your default encoding is UTF-8, which Query Analyzer does not support.\nWould you like to set the default encoding to be Unicode?",
@@ -151,7 +151,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 								case EncodingType.Unicode:
 									sb.Append(" -FU");
 									break;
-								case EncodingType.BigEndianUnicode:
+								case EncodingType.ASCII:
 									sb.Append(" -FA");
 									break;
 
@@ -238,14 +238,14 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			// The dialog's encoding choice overrides the type passed in, and it is the one used
 			// for the save.
 			SaveFileDialogWithEncoding sfd = new SaveFileDialogWithEncoding();
-			sfd.EncodingType = type;
+			sfd.EncodingType = (ZalriLio.Shared.Controls.Utils.IO.EncodingType)type;
 			sfd.Filter = "Query files (*.sql)|*.sql";
 			sfd.FileName = fileInfo.Name;
 			sfd.InitialDirectory = fileInfo.DirectoryName;
 			DialogResult d = sfd.ShowDialog();
 			if (d == DialogResult.OK)
 			{
-				SaveSQL(sfd.FileName, sfd.EncodingType, eb);
+				SaveSQL(sfd.FileName, (EncodingType)sfd.EncodingType, eb);
 			}
 			return d;
 		}
@@ -267,7 +267,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 				{
 					mpd.ShowInTaskbar = false;
 					mpd.MaximizeBox = false;
-					mpd.SetIcon(ApplicationConfiguration.ProductIcon);
+					mpd.Icon = ApplicationConfiguration.ProductIcon;
 					mpd.ProgressTitle = "Saving script";
 					mpd.TitleAborted = "Aborted";
 					mpd.TitleCancelled = "Cancelled";
@@ -276,20 +276,20 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 					mpd.TitleSuccess = "Script Saved";
 					mpd.AutoQuitDialogBox = true;
 					mpd.HideAutoQuitOptions = true;
-					List<ProgressTask> tasks = new List<ProgressTask>();
+					List<Legacy.ProgressTasks.ProgressTask> tasks = new List<Legacy.ProgressTasks.ProgressTask>();
 					// The saver object doubles as the task's state argument.
-					ProgressTask task = new ProgressTask(new ProgressTaskMethod(saver.SaveToFile), saver);
+					Legacy.ProgressTasks.ProgressTask task = new Legacy.ProgressTasks.ProgressTask(saver.SaveToFile, new LegacyCancellable(saver));
 					task.ProgressText = "Saving file {0}%";
 					task.TaskName = "Saving SQL script";
 					tasks.Add(task);
 					// Trailing no-op task so the dialog shows a final "Complete" step after the
 					// save.
-					ProgressTask completeTask = new ProgressTask();
+					Legacy.ProgressTasks.ProgressTask completeTask = new Legacy.ProgressTasks.ProgressTask();
 					completeTask.TaskName = "Complete";
 					completeTask.ProgressText = "Complete";
 					tasks.Add(completeTask);
 					mpd.SetTasks(tasks);
-					return mpd.RunTasks(ApplicationConfiguration.MainForm);
+					return mpd.RunTasks();
 
 				}
 			}
@@ -369,12 +369,12 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			// Unlisted parser message types fall back to Medium rather than throwing.
 			switch (messageType)
 			{
-				case ParserMessageType.Error:
+				case ParserMessageType.InvalidSyntax:
 					return WarningSeverity.High;
-				case ParserMessageType.ShouldNotBeDeployed:
-				case ParserMessageType.CannotBeDeployed:
+				case ParserMessageType.IgnoredStatement:
+				case ParserMessageType.ReferenceNotFound:
 					return WarningSeverity.Medium;
-				case ParserMessageType.Warning:
+				case ParserMessageType.IfClauseTakenAsTrue:
 					return WarningSeverity.Low;
 				default:
 					return WarningSeverity.Medium;
@@ -811,6 +811,36 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			}
 		}
 
-		
+		/// <summary>
+		/// A Shared.Utils cancellable (the block saver) as the legacy task list of the progress
+		/// dialog takes it; the task reads its status and cancel through the Shared.Utils side.
+		/// </summary>
+		private sealed class LegacyCancellable : Legacy.ProgressTasks.ICancellable, ICancellable
+		{
+			private readonly ICancellable m_Inner;
+			private Legacy.ProgressTasks.StatusEventHandler m_LegacyStatus;
+
+			internal LegacyCancellable(ICancellable inner)
+			{
+				m_Inner = inner;
+			}
+
+			ZalriLio.Shared.Utils.StatusEventHandler ICancellable.Status
+			{
+				get { return m_Inner.Status; }
+				set { m_Inner.Status = value; }
+			}
+
+			Legacy.ProgressTasks.StatusEventHandler Legacy.ProgressTasks.ICancellable.Status
+			{
+				get { return m_LegacyStatus; }
+				set { m_LegacyStatus = value; }
+			}
+
+			public void CancelOperation()
+			{
+				m_Inner.CancelOperation();
+			}
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using ZalriLio.SQLToolsUI.ApplicationHandling;
 
 namespace ZalriLio.SQLToolsUI.Common
 {
@@ -24,5 +25,20 @@ namespace ZalriLio.SQLToolsUI.Common
         {
             get { return m_FindPhrase.Length != 0; }
         }
+
+        /// <summary>
+        /// Shows the objects of a new or refreshed comparison (MainForm.NewComparisonCreated).
+        /// </summary>
+        public abstract void Populate(IComparison comparison);
+
+        /// <summary>
+        /// Includes every object in, or leaves every object out of, the synchronization.
+        /// </summary>
+        public abstract void SelectAllNone(bool include);
+
+        /// <summary>
+        /// Prints the whole object list; with preview, shows it first.
+        /// </summary>
+        public abstract void Print(bool preview);
     }
 }

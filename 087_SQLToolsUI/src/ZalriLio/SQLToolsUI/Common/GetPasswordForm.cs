@@ -44,8 +44,8 @@ namespace ZalriLio.SQLToolsUI.Common
 			//
 			InitializeComponent();
 
-			m_UserCredentials1.UserChange += new EventHandler(OnUserCredentialsChange);
-            m_UserCredentials2.UserChange += new EventHandler(OnUserCredentialsChanged);
+			m_UserCredentials1.AddCredentialsChanged(new EventHandler(OnUserCredentialsChange));
+            m_UserCredentials2.AddCredentialsChanged(new EventHandler(OnUserCredentialsChanged));
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace ZalriLio.SQLToolsUI.Common
 				// populated with null.
 				lds1 = d1 as LiveDatabaseSource;
 				m_UserCredentials1.Enabled = m_UserCredentials1.Visible = true;
-				m_UserCredentials1.Populate(lds1);
+				m_UserCredentials1.LoadSettings(lds1);
 			}
 			else
 			{
@@ -103,7 +103,7 @@ namespace ZalriLio.SQLToolsUI.Common
 			{
 				lds2 = d2 as LiveDatabaseSource;
 				m_UserCredentials2.Enabled = m_UserCredentials2.Visible = true;
-				m_UserCredentials2.Populate(lds2);
+				m_UserCredentials2.LoadSettings(lds2);
 			}
 			else
 			{
@@ -139,13 +139,13 @@ namespace ZalriLio.SQLToolsUI.Common
 
 			if (ds1 != null && m_UserCredentials1.Enabled)
 			{
-				if (m_UserCredentials1.Update(ds1 as LiveDatabaseSource))
+				if (m_UserCredentials1.SaveSettings(ds1 as LiveDatabaseSource))
 					isProjectDirty = true;
 			}
 
 			if (ds2 != null && m_UserCredentials2.Enabled)
 			{
-				if (m_UserCredentials2.Update(ds2 as LiveDatabaseSource))
+				if (m_UserCredentials2.SaveSettings(ds2 as LiveDatabaseSource))
 					isProjectDirty = true;
 			}
 
@@ -462,7 +462,7 @@ namespace ZalriLio.SQLToolsUI.Common
 		{
 			// A hidden panel still takes part in this check, so its ValidCredentials value decides
 			// the result too.
-			if (m_UserCredentials1.ValidCredentials && m_UserCredentials2.ValidCredentials)
+			if (m_UserCredentials1.HasValidCredentials && m_UserCredentials2.HasValidCredentials)
             {
                 m_Authenticate.Enabled = true;
             }

@@ -60,7 +60,7 @@ namespace ZalriLio.SQLToolsUI.Common
 
 
         protected virtual void SendErrorReport(Exception e) {
-            SmartAssembly.ReportException.ExceptionReporting.Report(e);
+            SmartExceptionsUI.ExceptionReporting.Report(e);
         }
 
 		private void HandleWorkerThreadException(object sender, WorkerThreadExceptionEventArgs e)
@@ -93,7 +93,7 @@ namespace ZalriLio.SQLToolsUI.Common
 				if (exception.Message != e.WorkerException.Message)
 				{
 					e.HasBeenHandled = true;
-					SetAbortDetails(e.WorkerException.Message, exception.Message);
+					SetAbortDetails(e.WorkerException.Message, exception.Message, false, false);
 				}
 			}
 
@@ -101,6 +101,14 @@ namespace ZalriLio.SQLToolsUI.Common
 			{
 				e.LogEvent();
 			}
+		}
+
+		/// <summary>
+		/// Hides the check box that lets the user choose whether the dialog closes by itself.
+		/// </summary>
+		public bool HideAutoQuitOptions
+		{
+			set { m_ChkAutoFinish.Visible = !value; }
 		}
 
 		protected override void OnResize(EventArgs e)

@@ -12,6 +12,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.SQLToolsUI.Common;
+using ZalriLio.SQLToolsUI.Projects;
 
 namespace ZalriLio.SQLToolsUI.Synchronization
 
@@ -178,7 +179,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
             {
                 // When Direction is Right, the target is DataSource1; any other direction makes
                 // DataSource2 the target. Controller.Project must not be null.
-                if(ApplicationConfiguration.Controller.Project.Direction == SynchronizationDirection.Right) 
+                if(ApplicationConfiguration.Controller.Project.Direction == UISyncDirection.From2To1) 
 				{
                     return ApplicationConfiguration.Controller.Project.DataSource1;
                 } else
@@ -198,7 +199,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
                 // The null check on Project must stay first: && short-circuits, so Target is never
                 // evaluated without a project. Backup is offered only for a live database on
                 // Sql70.
-                return ApplicationConfiguration.Controller.Project != null && (Target is LiveDatabaseSource) && ApplicationConfiguration.Controller.TargetDatabase.SqlServerVersion == SqlServerVersion.Sql70;
+                return ApplicationConfiguration.Controller.Project != null && (Target is LiveDatabaseSource) && ApplicationConfiguration.Controller.TargetDatabase.ServerMajorVersion == ZalriLio.Shared.SQL.Server.SQLVersion.SQL7;
 
             }
         }
@@ -539,7 +540,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         {
             // The confirmation form is disposed before the sync starts. Any result other than OK
             // cancels without syncing.
-            using (var form = new ConfirmSynchronizationForm(ApplicationConfiguration.Controller, this))
+            using (var form = new ConfirmSynchronization(ApplicationConfiguration.Controller, this))
             {
                 if (form.ShowDialog() != DialogResult.OK)
                 {

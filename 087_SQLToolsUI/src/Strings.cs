@@ -1,0 +1,40 @@
+/// <summary>
+/// The UI's texts. No resource file of this class is in the tree, so each text is written from
+/// its caller (the wording is this build's own); texts with {n} are formatted with the values the
+/// caller passes, in the order its comments give.
+/// </summary>
+internal static class Strings
+{
+    internal const string LaunchPartnerProgram_Title = "Launch {0}";
+    internal const string LaunchPartnerProgram_Description_UnsavedProject = "The project must be saved before {0} can open it. Save the project to:";
+    internal const string LaunchPartnerProgram_Description_PreviouslySavedProject = "The project has unsaved changes. Save them before {0} opens the project?";
+    internal const string LaunchPartnerProgram_SavedProjectText = "{0} will open the saved project. Changes made since it was last saved are not included.";
+    internal const string LaunchPartnerProgram_SaveButtonText = "&Save and Continue";
+    internal const string LaunchPartnerProgram_DontSaveButtonText = "&Don't Save";
+    internal const string LaunchPartnerProgram_OKButtonText = "&OK";
+    internal const string LaunchPartnerProgram_CancelButtonText = "Cancel";
+    internal const string ProgressSendReport = "Send error report";
+
+    /// <summary>{0} the target's description.</summary>
+    internal static string ConfirmSyncSyncText()
+    {
+        return "{0} will be changed by the synchronization.\nDo you want to synchronize now?";
+    }
+
+    /// <summary>{0} the target's description, {1} the backup step, {2} the kind of data source,
+    /// {3} the product name.</summary>
+    internal static string ConfirmSyncSyncTextWithBackup()
+    {
+        return "{0} will be changed by the synchronization.\nBefore that, {3} will {1} of the {2}.\nDo you want to synchronize now?";
+    }
+
+    internal static string ConfirmSyncCreateBackupDesc()
+    {
+        return "create a backup";
+    }
+
+    internal static string ConfirmSyncCreateSnapshotDesc()
+    {
+        return "create a snapshot";
+    }
+}

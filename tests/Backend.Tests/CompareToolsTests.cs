@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL;
+using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
+using ZalriLio.SQLToolsUI.Projects;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>The compare program's shared UI (087, issue 16): projects saved and opened through its commands.</summary>
+    public class CompareToolsTests
+    {
+        [Fact]
+        public void ProjectSavedThroughTheSaveCommandOpensAgainAndAMissingFileOpensNothing()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ApplicationConfiguration.ProjectLoader = new NoteLoader();
+                var project = new NoteProject { FileName = Path.Combine(dir, "first.proj"), Note = "two scripts folders" };
+
+                Assert.True(UsefulFunctions.SafeSaveProjectWithDialog(null, project, false));
+                Assert.NotEqual(DateTime.MinValue, project.LastModified);
+
+                var opened = (NoteProject)AppCommands.LoadProjectFromFile(project.FileName, false, true);
+                Assert.Equal("two scripts folders", opened.Note);
+                Assert.Null(AppCommands.LoadProjectFromFile(Path.Combine(dir, "missing.proj"), false, false));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private sealed class NoteLoader : IProjectLoader
+        {
+            public IProject LoadProject(string filename)
+            {
+                return new NoteProject { FileName = filename, Note = File.ReadAllText(filename) };
+            }
+        }
+
+        /// <summary>A project that keeps one note in its file; the members the save and open path never reads throw.</summary>
+        private sealed class NoteProject : IProject
+        {
+            public string Note;
+            public override string FileName { get; set; }
+            public override DateTime LastModified { get; set; }
+            public override DateTime LastCompared { get; set; }
+            public override bool Dirty { get; set; }
+            public override void SaveToDisk(string fileName) { File.WriteAllText(fileName, Note); }
+            public override DataSourcePainter PainterForDataSource1 => throw new NotSupportedException();
+            public override DataSourcePainter PainterForDataSource2 => throw new NotSupportedException();
+            public override IDataSourceSorter SorterForDataSource1 => throw new NotSupportedException();
+            public override IDataSourceSorter SorterForDataSource2 => throw new NotSupportedException();
+            public override UISyncDirection Direction => UISyncDirection.From1To2;
+            public override IDataSource DataSource1 { get; set; }
+            public override IDataSource DataSource2 { get; set; }
+            public override int GroupingStyle { get; set; }
+            public override bool RefreshFromSource() => throw new NotSupportedException();
+            public override bool IsValid => true;
+            public override void ChangeSynchronizationDirection() => throw new NotSupportedException();
+            public override void ClearUserActions() => throw new NotSupportedException();
+            public override void AddUserAction(SelectTableEvent e) => throw new NotSupportedException();
+            public override void SaveStatesIntoProject(IList<IOption> options, long allOptions, List<SelectTableEvent> userActions) => throw new NotSupportedException();
+            public override bool NeedPasswordDataSource1 => false;
+            public override bool NeedPasswordDataSource2 => false;
+            public override bool ValidateBackingFiles() => throw new NotSupportedException();
+            public override bool SyncToFolder => false;
+            public override bool MappingEquals(IProject p) => throw new NotSupportedException();
+            public override bool CaseSensitive => false;
+            public override UIProjectChangesEffect ChangesEffect => throw new NotSupportedException();
+        }
+    }
+}
