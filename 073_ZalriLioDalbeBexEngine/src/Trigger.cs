@@ -98,6 +98,7 @@ namespace ZalriLio.DalbeBex.Engine
         public bool Encrypted { get; internal set; }
 
         public bool IsDisabled { get; internal set; }
+        public bool Delete { get; internal set; } // fires on DELETE: the data generator disables these while it clears a table
 
         /// <summary>
         /// True for a trigger implemented by a method of a CLR assembly.

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.GenerationReports;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
@@ -382,7 +383,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration
                         // literal.
                         var tableNameLiteral = deleteAction.TableToClear.FullyQualifiedName.Replace("'", "''");
                         disableTriggersScript.AppendLine(
-                            sdgProject.Database.MajorVersion < DatabaseVersion.Version9
+                            sdgProject.Database.MajorVersion < SQLVersion.SQL90
                                 ? string.Format("IF(ROWCOUNT_BIG() > 0 OR IDENT_CURRENT('{0}') > IDENT_SEED('{1}'))", tableNameLiteral, tableNameLiteral)
                                 : string.Format("IF(EXISTS(SELECT TOP 1 1 FROM sys.identity_columns WHERE [object_id] = OBJECT_ID('{0}') AND [last_value] IS NOT NULL))", tableNameLiteral)
                         );
@@ -496,7 +497,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration
             // SQL Server 2000 has no sys.check_constraints view. Its query reads sysconstraints
             // and returns the flags as ints, while the newer query returns bits, so the two are
             // read with different casts.
-            bool sql2000 = SDGProjectFactory.GetConnectionVersion(connection) == DatabaseVersion.Version8;
+            bool sql2000 = SDGProjectFactory.GetConnectionVersion(connection) == (int)SQLVersion.SQL80;
 
             var constraintStates = new Dictionary<int, CheckConstraintState>();
 

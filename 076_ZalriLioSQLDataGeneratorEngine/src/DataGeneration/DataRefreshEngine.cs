@@ -176,7 +176,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration
 
                     using (IExecutionBlock block = work.ExecutionBlock)
                     {
-                        var blockExecutor = new BlockExecutor();
+                        var blockExecutor = new ZalriLio.Shared.SQL.ExecutionBlock.BlockExecutor();
                         // With integrated security no user name or password is passed.
                         var info = connectionPropertiesOut.IntegratedSecurity ?
                                       new ZalriLio.Shared.SQL.DBConnectionInformation(connectionPropertiesOut.ServerName, connectionPropertiesOut.DatabaseName)

@@ -11,6 +11,7 @@ using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Legacy.Serialization;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL;
+using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SQLDataGenerator.Engine.Generators.Manager;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ForeignKeys;
 using ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO;
@@ -173,7 +174,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 				{
 					// CLR type helpers are used only for SQL Server major version 10 or later. Any
 					// failure creating them just disables them rather than failing the remap.
-					project.BuiltInCLRTypeUtils = database.ServerMajorVersion >= 10 ? new BuiltInCLRTypeUtils(connectionProperties) : null;
+					project.BuiltInCLRTypeUtils = database.ServerMajorVersion >= SQLVersion.SQL100 ? new BuiltInCLRTypeUtils(connectionProperties) : null;
 				}
 				catch
 				{
@@ -182,7 +183,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 			}
 			else if (project.DataSource is SnapshotSource)
 			{
-				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName, false);
+				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName);
 				project.BuiltInCLRTypeUtils = null;
 
 				if (database.ConnectionProperties != null)
@@ -332,7 +333,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 				database.Register(connectionProperties, options, null);
 				try
 				{
-					project.BuiltInCLRTypeUtils = database.ServerMajorVersion >= 10 ? new BuiltInCLRTypeUtils(connectionProperties) : null;
+					project.BuiltInCLRTypeUtils = database.ServerMajorVersion >= SQLVersion.SQL100 ? new BuiltInCLRTypeUtils(connectionProperties) : null;
 				}
 				catch
 				{
@@ -341,7 +342,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 			}
 			else if (project.DataSource is SnapshotSource)
 			{
-				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName, false);
+				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName);
 				project.BuiltInCLRTypeUtils = null;
 
 				if (database.ConnectionProperties != null)

@@ -26,7 +26,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
             ActionPlan actionPlan = new ActionPlan();
 
             cancellableController.ShowStatus(sdgProject, new StatusEventArgs(ProgressDialogMessages.CAPCalculateErrorsAndWarnings, 0));
-            ErrorsAndWarnings.ErrorsAndWarningsEngine.CalculateErrorsAndWarnings(sdgProject);
+            ErrorsAndWarningsEngine.CalculateErrorsAndWarnings(sdgProject);
 
             // Project-level messages are always collected. Table and field messages are collected
             // only for included tables.

@@ -22,7 +22,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
 
 		private static string GetScriptTitle(Index index, bool disable)
 		{
-			return (disable ? "Disable" : "Re-enable") + " " + (index.IsColumnstore ? "columnstore" : "") + " index " + index.Name;
+			return (disable ? "Disable" : "Re-enable") + " " + ((index as RelationalIndex)?.Columnstore == true ? "columnstore" : "") + " index " + index.Name;
 		}
 	}
 }

@@ -63,7 +63,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.DataConversion
 			switch (sqlType)
 			{
 				// hierarchyid
-				case SqlType.HierarchyId:
+				case SqlType.ClrType:
 				// int
 				case SqlType.Int:
 				// bigint

@@ -117,7 +117,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.GenerationReports
             {
                 List<string> ret = new List<string>();
                 // Explains an early stop before the row counts are listed.
-                if( CompletionReason.TerminationEvent != TerminationEvent.None )
+                if( CompletionReason.TerminationEvent != TerminationEvent.SatisfiedPopulationDetails )
                 {
                     switch( CompletionReason.TerminationEvent )
                     {

@@ -30,7 +30,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.TableSources.SQL
             SqlType _fieldType = field.BaseSqlType;
             switch (_fieldType)
             {
-                case SqlType.Null:
+                case SqlType.Empty:
                     // A Null target only accepts a column whose type could not be read from the
                     // schema.
                     return (m_SqlDataType == null);
@@ -40,14 +40,14 @@ namespace ZalriLio.SQLDataGenerator.Engine.TableSources.SQL
                     return false;
                 case SqlType.Binary:
                 case SqlType.VarBinary:
-                case SqlType.File:
+                case SqlType.Image:
                     return (m_SqlDataType == typeof(SqlBinary)) || (m_SqlDataType == typeof(SqlBytes));
                 case SqlType.Char:
                 case SqlType.NChar:
                 case SqlType.VarChar:
                 case SqlType.NVarChar:
-                case SqlType.File2:
-                case SqlType.File3:
+                case SqlType.Text:
+                case SqlType.NText:
                     return (m_SqlDataType == typeof(SqlString)) || (m_SqlDataType == typeof(SqlChars));
                 case SqlType.DateTime2:
                 case SqlType.SmallDateTime:
