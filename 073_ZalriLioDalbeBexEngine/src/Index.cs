@@ -288,8 +288,19 @@ namespace ZalriLio.DalbeBex.Engine
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();
-            regions.Add(new Region("Index", GetSQL(options, true, null, targetFeatures) + "\r\nGO\r\n"));
+            regions.Add(new Region("Index", GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
             return regions;
+        }
+
+        /// <summary>
+        /// GetSQL gives the part after CREATE (or, for a key, after ALTER TABLE … ADD), as its
+        /// deployment callers write it; this is the whole statement.
+        /// </summary>
+        internal string GetStatementSql(Options options, IFeatureChecker targetFeatures)
+        {
+            var key = this as RelationalIndex;
+            return (key != null && (key.PrimaryKey || key.UniqueConstraint) ? "ALTER TABLE " + Parent.FullyQualifiedName + " ADD " : "CREATE ")
+                   + GetSQL(options, true, null, targetFeatures);
         }
 
         internal string FieldListSql(bool included)
@@ -467,7 +478,7 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
-        /// ALTER TABLE … ADD CONSTRAINT for a key, else CREATE INDEX.
+        /// CONSTRAINT … for a key, else … INDEX: the callers put ALTER TABLE … ADD or CREATE before it.
         /// </summary>
         internal override string GetSQL(Options options, bool includeConstraintNames, string supressedParentName,
             IFeatureChecker targetFeatures, string temporaryConstraintPrefix = null)
@@ -477,7 +488,6 @@ namespace ZalriLio.DalbeBex.Engine
             var name = temporaryConstraintPrefix == null ? Name : temporaryConstraintPrefix + Name;
             if (PrimaryKey || UniqueConstraint)
             {
-                sb.Append("ALTER TABLE ").Append(parentName).Append(" ADD ");
                 if (includeConstraintNames)
                     sb.Append("CONSTRAINT ").Append(GetQualifiedName(name)).Append(' ');
                 sb.Append(PrimaryKey ? "PRIMARY KEY" : "UNIQUE");
@@ -486,7 +496,6 @@ namespace ZalriLio.DalbeBex.Engine
             }
             else
             {
-                sb.Append("CREATE ");
                 if (Unique) sb.Append("UNIQUE ");
                 sb.Append(Clustered ? "CLUSTERED " : "NONCLUSTERED ");
                 if (Columnstore) sb.Append("COLUMNSTORE ");
@@ -543,7 +552,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal override string GetSQL(Options options, bool includeConstraintNames, string supressedParentName,
             IFeatureChecker targetFeatures, string temporaryConstraintPrefix = null)
         {
-            return string.Format("CREATE SPATIAL INDEX {0} ON {1} ({2})", GetQualifiedName(Name),
+            return string.Format("SPATIAL INDEX {0} ON {1} ({2})", GetQualifiedName(Name),
                 supressedParentName ?? Parent.FullyQualifiedName, FieldListSql(false));
         }
 
@@ -579,7 +588,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal override string GetSQL(Options options, bool includeConstraintNames, string supressedParentName,
             IFeatureChecker targetFeatures, string temporaryConstraintPrefix = null)
         {
-            return string.Format("CREATE STATISTICS {0} ON {1} ({2})", GetQualifiedName(Name),
+            return string.Format("STATISTICS {0} ON {1} ({2})", GetQualifiedName(Name),
                 supressedParentName ?? Parent.FullyQualifiedName, FieldListSql(false));
         }
 

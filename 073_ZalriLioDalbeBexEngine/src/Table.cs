@@ -202,7 +202,7 @@ namespace ZalriLio.DalbeBex.Engine
             var regions = new Regions();
             regions.Add(new Region("Table", GetCreateSql(options, targetFeatures)));
             foreach (var index in Indexes)
-                regions.Add(new Region("Index " + index.Name, index.GetSQL(options, true, null, targetFeatures) + "\r\nGO\r\n"));
+                regions.Add(new Region("Index " + index.Name, index.GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);

@@ -122,7 +122,7 @@ namespace ZalriLio.DalbeBex.Engine
                 QuotedIdentifierOn ? "ON" : "OFF", AnsiNullsOn ? "ON" : "OFF", Text);
             regions.Add(new Region("View", sql));
             foreach (var index in Indexes)
-                regions.Add(new Region("Index " + index.Name, index.GetSQL(options, true, null, targetFeatures) + "\r\nGO\r\n"));
+                regions.Add(new Region("Index " + index.Name, index.GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;

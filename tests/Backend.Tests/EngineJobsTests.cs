@@ -84,6 +84,25 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheDeploymentScriptAddsANewTablesKeyAndIndexInOneStatementEach()
+        {
+            var source = Register("CREATE TABLE dbo.Notes (id INT NOT NULL CONSTRAINT PK_Notes PRIMARY KEY, body INT)\nGO\n" +
+                                  "CREATE UNIQUE INDEX IX_Notes_body ON dbo.Notes (body DESC) INCLUDE (id)\nGO\n");
+            var differences = source.CompareWith(Register("CREATE TABLE dbo.Orders (id INT)\nGO\n"));
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            var script = work.ExecutionBlock.ToString();
+            Assert.Contains("CREATE UNIQUE NONCLUSTERED INDEX [IX_Notes_body] ON [dbo].[Notes] ([body] DESC) INCLUDE ([id])", script);
+            Assert.Contains("ADD CONSTRAINT [PK_Notes] PRIMARY KEY CLUSTERED ([id])", script);
+            Assert.DoesNotContain("CREATE CREATE", script);
+            Assert.DoesNotContain("ADD ALTER TABLE", script);
+        }
+
+        [Fact]
         public void TheUsageFactsOfAFolderCountItsTablesAndSeeAnNtextColumn()
         {
             var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(

@@ -45,7 +45,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var name = indexAst.NewObjectNode == null ? null : indexAst.NewObjectNode.Object;
             if (name == null || table.Indexes.ContainsKey(name))
                 return null;
-            var keywords = indexAst.GetChildren().Select(c => c.Type).ToList();
+            // UNIQUE, CLUSTERED and COLUMNSTORE stand under the statement's index type group.
+            var keywords = indexAst.GetChildren().SelectMany(c => new[] { c }.Concat(c.GetChildren())).Select(c => c.Type).ToList();
             var index = new RelationalIndex(table, name, false, m_Database.CaseSensitive)
             {
                 Database = m_Database,
@@ -54,22 +55,21 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 Columnstore = keywords.Contains(StructureParserTokenTypes.COLUMNSTORE),
                 ScriptSource = new ScriptSource(fileInfo, indexAst.TreeStart, indexAst.TreeEnd)
             };
-            // The first column list is the key; a list after INCLUDE holds the included columns.
-            bool included = false;
-            foreach (Element child in indexAst.GetChildren())
+            // The key columns and the INCLUDE list stand under the statement's ON group (an inline
+            // index holds its key columns itself).
+            foreach (var column in indexAst.Columns ?? indexAst.GetChildren().OfType<OrderedColumnList>().FirstOrDefault() ?? Enumerable.Empty<IOrderedColumn>())
             {
-                if (child.Type == StructureParserTokenTypes.INCLUDE)
-                    included = true;
-                var columns = child as OrderedColumnList;
-                if (columns == null)
-                    continue;
-                foreach (var column in columns)
-                {
-                    var field = table.Fields[column.ColumnName];
-                    if (field != null && !index.Fields.ContainsKey(column.ColumnName))
-                        index.Fields.Add(new Model.IndexField(field) { Included = included, Descending = column.Ordering == ColumnOrdering.Descending });
-                }
-                included = true;
+                var field = table.Fields[column.ColumnName];
+                if (field != null && !index.Fields.ContainsKey(column.ColumnName))
+                    index.Fields.Add(new Model.IndexField(field) { Descending = column.Ordering == ColumnOrdering.Descending });
+            }
+            var includedList = indexAst.ChildElementNamed(StructureParserTokenTypes.IndexOn, StructureParserTokenTypes.IndexIncluding)?.getFirstChild() as Element;
+            foreach (Element column in includedList == null ? Enumerable.Empty<Element>() : includedList.GetChildren())
+            {
+                var columnName = column is Name columnNode ? columnNode.ColumnName ?? columnNode.Object : Name.RemoveQuotesFromIdentifier(column.getText());
+                var field = table.Fields[columnName];
+                if (field != null && !index.Fields.ContainsKey(columnName))
+                    index.Fields.Add(new Model.IndexField(field) { Included = true });
             }
             string filterText;
             m_IndexFilter.TryGetFilterText(indexAst, table, out filterText);
