@@ -1323,9 +1323,11 @@ namespace ZalriLio.DalbeBex.ASTParser
 		#region tables and indexes
 
 		/// <summary>One argument of a column definition. A column constraint (NULL, NOT NULL, DEFAULT,
-		/// IDENTITY, PRIMARY KEY, UNIQUE, CHECK, REFERENCES, optionally named by CONSTRAINT) becomes a
-		/// ColumnConstraint over its ConstraintName and its kind node, as Constraint reads it; any
-		/// other argument, its words up to the next one.</summary>
+		/// IDENTITY, PRIMARY KEY, UNIQUE, CHECK, REFERENCES, PERSISTED, optionally named by CONSTRAINT)
+		/// becomes a ColumnConstraint over its ConstraintName and its kind node, as Constraint reads it;
+		/// COLLATE, ROWGUIDCOL, SPARSE, FILESTREAM, COLUMN_SET FOR ALL_SPARSE_COLUMNS and MASKED WITH
+		/// (FUNCTION = '...') stand alone, as ColumnDefinition reads them; any other argument, its
+		/// words up to the next one.</summary>
 		public void columnDefinitionArgument()
 		{
 			returnAST = null;
@@ -1383,6 +1385,29 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 			else if (LA(1) == REFERENCES || LA(1) == FOREIGN)
 				kind_AST = Sub(tableConstraintFKSection);
+			else if (LA(1) == Identifier && LT(1).getText().ToLowerInvariant() == "persisted")
+				kind_AST = NodeByCombiningTokens(Persisted, ConsumeNode());
+			else if (LA(1) == COLLATE)
+			{
+				known = false;
+				kind_AST = Sub(collation);
+			}
+			else if (LA(1) == ROWGUIDCOL || LA(1) == SPARSE || LA(1) == FILESTREAM)
+			{
+				known = false;
+				kind_AST = ConsumeNode();
+			}
+			else if (LA(1) == COLUMN_SET)
+			{
+				known = false;
+				kind_AST = NodeByCombiningTokens(ColumnSet, MatchNode(COLUMN_SET), MatchNode(FOR), ConsumeNode());
+			}
+			else if (LA(1) == MASKED && LA(2) == WITH)
+			{
+				known = false;
+				AST masked_AST = MatchNode(MASKED);
+				kind_AST = astFactory.make(NodeByCombiningTokens(DataMaskingFunction, masked_AST, MatchNode(WITH)), Sub(dataMaskingFunction));
+			}
 			else
 			{
 				known = constraint_AST != null;
@@ -1733,7 +1758,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 		// execParameterList(): what can start an argument.
 		private static long[] mk_tokenSet_232_() { return Union(mk_tokenSet_40_(), Variable, DEFAULT, Integer, Real, Money, HexLiteral, ASCIIStringLiteral, UnicodeStringLiteral, NULL, MINUS, PLUS, LPAREN); }
 		// Words that end a column argument list.
-		private static long[] mk_tokenSet_233_() { return TokenTypes(CONSTRAINT, PRIMARY, UNIQUE, CHECK, FOREIGN, REFERENCES, DEFAULT, NOT, NULL, IDENTITY, COLLATE, INDEX); }
+		private static long[] mk_tokenSet_233_() { return TokenTypes(CONSTRAINT, PRIMARY, UNIQUE, CHECK, FOREIGN, REFERENCES, DEFAULT, NOT, NULL, IDENTITY, COLLATE, INDEX, ROWGUIDCOL, SPARSE, FILESTREAM, COLUMN_SET, MASKED); }
 		private static long[] mk_tokenSet_234_() { return AnyToken(); }
 		private static long[] mk_tokenSet_235_() { return AnyToken(); }
 		private static long[] mk_tokenSet_236_() { return AnyToken(); }
