@@ -45,6 +45,19 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void FolderPrefixSettingsReadBackUnderAnyNameOfAKind()
+        {
+            var options = ScriptDatabaseInformation.WriteToFileOptions.FromXml(
+                "<WriteToFileOptions><Prefixes><UserTable>Tabellen</UserTable><Role>Rollen</Role></Prefixes></WriteToFileOptions>");
+            Assert.Equal("Tabellen", options.ObjectPrefixes[(int)ObjectType.Table]);
+            Assert.Equal("Rollen", options.ObjectPrefixes[(int)ObjectType.DatabaseRole]);
+
+            var written = new MemoryStream();
+            options.WriteXml(written);
+            Assert.Equal(options, ScriptDatabaseInformation.WriteToFileOptions.FromXml(new MemoryStream(written.ToArray())));
+        }
+
+        [Fact]
         public void ATableAViewAndARoleSavedToAFolderLandInTheirSubfoldersAndReadBack()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
