@@ -1,3 +1,5 @@
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 using System;
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine;
@@ -32,7 +34,7 @@ internal class CompareController : ProjectTaskRunner, IController, IDisposable
             using (StreamReader reader = new StreamReader(OptionFile, System.Text.Encoding.UTF8))
             {
                 FolderInformationErrors error;
-                defaultOptions = ZalriLio.DalbeBex.Engine.ReadFromFolder.FolderDataSource.GetInformationFromXmlFile(reader, out error);
+                ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.TryGetInformationFromXmlFile(reader, out defaultOptions, out error);
             }
         }
 
@@ -107,14 +109,14 @@ internal class CompareController : ProjectTaskRunner, IController, IDisposable
         ProgressTask mainTask = base.AddSynchronizeDatabasesTask();            
         // The suffix names the direction taken from the project, so the task name matches the
         // synchronization actually performed.
-        mainTask.TaskName += (executorFactory.Project.Direction == SynchronizationDirection.FromDiff1ToDiff2 ? " (from DB1 to DB2)" : " (from DB2 to DB1)");
+        mainTask.TaskName += (executorFactory.Project.Direction == SynchronizationDirection.LeftToRight ? " (from DB1 to DB2)" : " (from DB2 to DB1)");
         return mainTask;
     }
 
     protected override ZalriLio.Shared.Utils.ProgressTasks.ProgressTask AddSynchronizeFoldersTask()
     {
         ProgressTask mainTask = base.AddSynchronizeFoldersTask();
-        mainTask.TaskName += (executorFactory.Project.Direction == SynchronizationDirection.FromDiff1ToDiff2 ? " (from DB1 to DB2)" : " (from DB2 to DB1)");
+        mainTask.TaskName += (executorFactory.Project.Direction == SynchronizationDirection.LeftToRight ? " (from DB1 to DB2)" : " (from DB2 to DB1)");
         return mainTask;
     }
        
@@ -195,12 +197,12 @@ internal class CompareController : ProjectTaskRunner, IController, IDisposable
 
     ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock IController.DirectedExecutionBlock
     {
-        get { return GetExecutionBlock(); }
+        get { return ExecutionBlock; }
     }
 
     ScriptDatabaseInformation IController.ScriptDBInfo
     {
-        get { return GetScriptDatabaseInformation(); }
+        get { return ScriptDatabaseInformation; }
     }
 	#endregion		
 }

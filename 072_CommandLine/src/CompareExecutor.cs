@@ -1,3 +1,4 @@
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 using System;
 using System.IO;
 using ZalriLio.Shared.Utils;
@@ -17,7 +18,7 @@ internal partial class CompareExecutor : CompareSession
     /// Option bit that decides whether the rule matcher is built with its alternate matching mode;
     /// SelectByRules tests it against the project options.
     /// </summary>
-    private const Options RuleMatchingOption = (Options)64L;
+    private static readonly ZalriLio.DalbeBex.Engine.Options RuleMatchingOption = ZalriLio.DalbeBex.Engine.Options.CaseSensitiveObjectDefinition;
 
     readonly BlockSaver _blockSaver;
     private Parameters _parameters;
@@ -75,7 +76,7 @@ internal partial class CompareExecutor : CompareSession
         ProgressPercentageTracker progressHelper = new ProgressPercentageTracker(this);
         DifferenceSet.InitRules(
             new DifferenceRuleFactory(),
-            new DifferenceRuleMatcherFactory((Project.ComparisonOptions & RuleMatchingOption) != 0));
+            new DifferenceRuleMatcherFactory((Project.ComparisonOptions & RuleMatchingOption) != ZalriLio.DalbeBex.Engine.Options.None));
         RuleSet rules = DifferenceSet.Rules;
 
         progressHelper.Message = "Initialized rules";
@@ -173,7 +174,7 @@ internal partial class CompareExecutor : CompareSession
     {
         // This error reuses the too-many-includes exit code.
         ExitCode.Value = ExitCodes.EXIT_CODE_TOO_MANY_INCLUDES;
-        throw new NothingToCompareException(ZalriLio.DalbeBex.CommandLine.Strings.LogDbIdentical());
+        throw new NothingToCompareException(ZalriLio.DalbeBex.CommandLine.Strings.LogDbIdentical);
     }
 
     public override void CreateSQLFromDependencies()
@@ -296,7 +297,7 @@ internal partial class CompareExecutor : CompareSession
             if (GetParameters()["force"] == null)
             {
                 ExitCode.Value = ExitCodes.EXIT_CODE_CANNOT_SYNCHRONIZE;
-                throw new FatalExecutionException(ZalriLio.DalbeBex.CommandLine.Strings.ErrReadOnlyScripts());
+                throw new FatalExecutionException(ZalriLio.DalbeBex.CommandLine.Strings.ErrReadOnlyScripts);
             }
         }
     }
@@ -340,12 +341,12 @@ internal partial class CompareExecutor : CompareSession
         catch (FileNotFoundException e)
         {
             ExitCode.Value = ExitCodes.EXIT_CODE_FILE_EXISTS;
-            throw new FatalExecutionException(String.Format(ZalriLio.DalbeBex.CommandLine.Strings.ErrSnapshotNotExist(), dataSource.FileName, e.Message), e);
+            throw new FatalExecutionException(String.Format(ZalriLio.DalbeBex.CommandLine.Strings.ErrSnapshotNotExist, dataSource.FileName, e.Message), e);
         }
         catch (IOException e)
         {
             ExitCode.Value = ExitCodes.EXIT_CODE_FILE_EXISTS;
-            throw new FatalExecutionException(String.Format(ZalriLio.DalbeBex.CommandLine.Strings.ErrCannotLoadSnapshot(), dataSource.FileName, e.Message), e);
+            throw new FatalExecutionException(String.Format(ZalriLio.DalbeBex.CommandLine.Strings.ErrCannotLoadSnapshot, dataSource.FileName, e.Message), e);
         }
         catch (UnauthorizedAccessException e)
         {

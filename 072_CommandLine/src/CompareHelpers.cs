@@ -37,8 +37,8 @@ internal static class CompareHelpers
             {
                 switch (selectEvent.action)
                 {
-                    case SelectTableEventAction.JOIN:
-                        OwnerPairReference data = (OwnerPairReference)selectEvent.data;
+                    case SelectTableEventAction.MapOwners:
+                        ZalriLio.SQLDataCompare.Engine.OwnerPairReference data = (ZalriLio.SQLDataCompare.Engine.OwnerPairReference)selectEvent.data;
                         Mapping<IOwner> mapping = mappings.FromOne(data.Owner1);
                         // A join happens only when both owners already have mappings; otherwise
                         // the event is ignored.
@@ -51,7 +51,7 @@ internal static class CompareHelpers
                             }
                         }
                         break;
-                    case SelectTableEventAction.SPLIT:
+                    case SelectTableEventAction.UnmapMapping:
                         string owner = (string)selectEvent.data;
                         Mapping<IOwner> mapping3 = mappings.FromOne(owner);
                         if (mapping3 != null)
@@ -88,8 +88,9 @@ internal static class CompareHelpers
             }
             else
             {
-                // Script dependencies are never counted, even when selected.
-                if (difference.Selected && (difference.Type != DifferenceType.ScriptDependency))
+                // Script dependencies are never counted, even when selected (this version's
+                // DifferenceType has no ScriptDependency kind).
+                if (difference.Selected)
                 {
                     nbDiffs++;
                 }

@@ -1,3 +1,4 @@
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -56,7 +57,7 @@ internal class CompareSession : DisposableBase, ICancellable
     /// the horizontal or vertical block.
     /// </summary>
     private readonly List<ExecutionBlock> _executionBlocks = new List<ExecutionBlock>();
-    private readonly BlockExecutor _blockExecutor = new BlockExecutor();
+    private readonly ZalriLio.DalbeBex.Engine.BlockExecutor _blockExecutor = new ZalriLio.DalbeBex.Engine.BlockExecutor();
     private StatusEventHandler _statusEventHandler = null;
     private bool _isRunning;
 
@@ -153,7 +154,7 @@ internal class CompareSession : DisposableBase, ICancellable
         private set { _verticalExecutionBlock = value; }
     }
 
-    public BlockExecutor BlockExecutor
+    public ZalriLio.DalbeBex.Engine.BlockExecutor BlockExecutor
     {
         get { return _blockExecutor; }
     }
@@ -225,7 +226,7 @@ internal class CompareSession : DisposableBase, ICancellable
         }
     }
 
-    public DataSource DataSource
+    public IDataSource DataSource
     {
         get
         {
@@ -283,7 +284,7 @@ internal class CompareSession : DisposableBase, ICancellable
     /// <summary>
     /// Dispatches on the runtime type; any other DataSource subtype throws ArgumentException.
     /// </summary>
-    protected internal virtual void DoRegisterDatabaseForCompare(Database database, DataSource dataSource)
+    protected internal virtual void DoRegisterDatabaseForCompare(Database database, IDataSource dataSource)
     {
         DalbeBexOwnerMappings = null;
 		if (dataSource is LiveDatabaseSource)
@@ -302,7 +303,7 @@ internal class CompareSession : DisposableBase, ICancellable
     /// Only folder sources are under source control; every other source returns without doing
     /// anything.
     /// </summary>
-    protected internal virtual void DoGetLatestVersion(Database database, DataSource dataSource)
+    protected internal virtual void DoGetLatestVersion(Database database, IDataSource dataSource)
     {
         var folderDataSource = dataSource as FolderDataSource;
         if (folderDataSource == null)

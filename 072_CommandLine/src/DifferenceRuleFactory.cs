@@ -63,14 +63,14 @@ internal sealed class DifferenceRuleFactory : DBObjectTypeRuleFactory
 
         foreach(string comparePart in resultParts)
         {
-            if (type == RuleType.Filter && comparePart == "identical")
+            if (type == RuleType.Exclude && comparePart == "identical")
             {
                 continue; // can't filter on identical completely, as we rely on identical objects being passed into the comparison engine to detect renames
             }
 
             // Each tag becomes its own inclusive rule on the "difference" target.
             Rule compareRule = new Rule(type, "difference", "difference", true);
-            compareRule.AddConstraint(RuleConstraintType.Inclusive, comparePart);
+            compareRule.AddConstraint(RuleConstraintType.Equals, comparePart);
             combinedRules.Add(compareRule);              
         }
 

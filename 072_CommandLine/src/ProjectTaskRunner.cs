@@ -1,3 +1,4 @@
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
 using System;
 using System.Collections.Generic;
 using ZalriLio.DalbeBex.Engine;
@@ -59,7 +60,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         get { return executorFactory.MappedDatabase; }
     }
 
-    public DataSource DataSource1
+    public IDataSource DataSource1
     {
         get { return executorFactory.DataSource1; }
     }
@@ -86,7 +87,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         {
             // Picks the message set of the side being read from: Left2Right uses Messages1, any
             // other direction uses Messages2.
-            return _project.Direction == SynchronizationDirection.Left2Right
+            return _project.Direction == SynchronizationDirection.LeftToRight
                 ? executorFactory.Messages1
                 : executorFactory.Messages2;
         }
@@ -98,7 +99,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         {
             // Same direction rule as Messages, but choosing between Messages3 and Messages4 for
             // the database being changed.
-            return _project.Direction == SynchronizationDirection.Left2Right
+            return _project.Direction == SynchronizationDirection.LeftToRight
                 ? executorFactory.Messages3
                 : executorFactory.Messages4;
         }
@@ -474,7 +475,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         List<ProgressTask> lpt = new List<ProgressTask>();
         // Names the task after data source 1 when syncing Left2Right or when the sync direction is
         // ignored; otherwise after data source 2.
-        bool useC1 = (Project.Direction == SynchronizationDirection.Left2Right || !(useSyncDirection));
+        bool useC1 = (Project.Direction == SynchronizationDirection.LeftToRight || !(useSyncDirection));
         CancellationRelay taskCanceller = new CancellationRelay();
         // The relay is handed to the session before the task is built, so cancellation can reach
         // mapping once the relay's target is set; the synchronize tasks also read this value

@@ -203,9 +203,9 @@ internal class ReportGenerator : ICancellable {
             t = "live";
         else if(project.DataSource1 is SnapshotSource)
             t = "snapshot";
-        else if(project.DataSource1 is ReadFromFolder.FolderDataSource)
+        else if(project.DataSource1 is FolderDataSource)
             t = "folder";
-        else if(project.DataSource1 is ReadFromBackup.BackupDatabaseSource)
+        else if(project.DataSource1 is BackupDatabaseSource)
             t = "backup";
         writer.WriteAttributeString("type", t);
         writer.WriteAttributeString("id", "1");
@@ -221,9 +221,9 @@ internal class ReportGenerator : ICancellable {
             t = "live";
         else if(project.DataSource2 is SnapshotSource)
             t = "snapshot";
-        else if(project.DataSource2 is ReadFromFolder.FolderDataSource)
+        else if(project.DataSource2 is FolderDataSource)
             t = "folder";
-        else if(project.DataSource2 is ReadFromBackup.BackupDatabaseSource)
+        else if(project.DataSource2 is BackupDatabaseSource)
             t = "backup";
         else
             t = "";

@@ -85,6 +85,34 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnExcludeRuleDeselectsTheMissingObjects()
+        {
+            const string spec = "<commandLine xmlns=\"http://www.zalrilio.com/CommandLine/CommandLineMetaDefinition.xsd\" name=\"t\"><product>t</product><copyright></copyright><command>t</command><description>t</description>"
+                + "<argument name=\"exclude\" type=\"compound\" values=\"single\" occurrences=\"multi\" delimiter=\":\" valueDisplayName=\"rule\"><shortDescription>Excludes.</shortDescription>"
+                + "<compoundDefinition><subType type=\"string\" display=\"type\"/><subType type=\"string\" display=\"name\"/></compoundDefinition></argument></commandLine>";
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var differences = db1.CompareWith(db2);
+                ZalriLio.Shared.Utils.CommandLine.Parameters parameters;
+                using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(spec)))
+                    parameters = ZalriLio.Shared.Utils.CommandLine.CommandLine.ParseCommandLine(stream, new[] { "/exclude:missing,identical" }, false, false);
+                parameters.InitRules(new DifferenceRuleFactory(), new DifferenceRuleMatcherFactory(false));
+
+                Assert.True(parameters.Rules.ShouldInclude("difference", "difference", differences.Single(d => d.Name == "[dbo].[Orders]")));
+                Assert.False(parameters.Rules.ShouldInclude("difference", "difference", differences.Single(d => d.Name == "[dbo].[Customers]")));
+                // Identical objects can't be excluded: the comparison needs them to find renames.
+                Assert.True(parameters.Rules.ShouldInclude("difference", "difference", db1.CompareWith(db1).First()));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void ASnapshotIsMadeFromAScriptsFolder()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.DalbeBex.Engine.Filter;
+using ZalriLio.Legacy.Serialization;
 using ZalriLio.Shared.SQL;
 
 namespace ZalriLio.DalbeBex.Engine
@@ -9,9 +10,10 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// One schema comparison: the two data sources, which way a synchronization goes, the comparison
     /// options and filter, and the user's recorded owner-mapping changes. Written from the callers
-    /// (the command-line tools); Dirty marks changes not yet saved.
+    /// (the command-line tools); Dirty marks changes not yet saved. A project file holds the
+    /// sources, direction, options and filter.
     /// </summary>
-    public class Project
+    public class Project : IZalriLioSerializable
     {
         private IDataSource _dataSource1;
         private IDataSource _dataSource2;
@@ -59,6 +61,56 @@ namespace ZalriLio.DalbeBex.Engine
         public void SetClean()
         {
             Dirty = false;
+        }
+
+        public static Project LoadFromDisk(string fileName)
+        {
+            var project = (Project)NewFormatter().DeserializeRootObject(fileName, "Project", "Project");
+            project.FileName = fileName;
+            project.SetClean();
+            return project;
+        }
+
+        public void SaveToDisk(string fileName)
+        {
+            NewFormatter().SerializeRootObject(fileName, "Project", this, Version);
+            FileName = fileName;
+            SetClean();
+        }
+
+        private static XMLSerializeFormatter NewFormatter()
+        {
+            var formatter = new XMLSerializeFormatter();
+            formatter.AddType("Project", typeof(Project));
+            formatter.AddType("LiveDatabaseSource", typeof(LiveDatabaseSource));
+            formatter.AddType("FolderDataSource", typeof(FolderDataSource));
+            formatter.AddType("SnapshotSource", typeof(SnapshotSource));
+            formatter.AddType("BackupDatabaseSource", typeof(BackupDatabaseSource));
+            formatter.AddType("DifferenceFilter", typeof(DifferenceFilter));
+            return formatter;
+        }
+
+        public int Version => 1;
+
+        public void Serialize(ISerializeFormatter formatter)
+        {
+            formatter.Write("DataSource1", DataSource1.GetType(), DataSource1, DataSource1.Version);
+            formatter.Write("DataSource2", DataSource2.GetType(), DataSource2, DataSource2.Version);
+            formatter.Write("Direction", Direction);
+            formatter.Write("ComparisonOptions", ComparisonOptions.ToString());
+            formatter.Write("Filter", typeof(DifferenceFilter), Filter, ((IZalriLioSerializable)Filter).Version);
+        }
+
+        public bool Deserialize(int versionId, ISerializeFormatter formatter)
+        {
+            if (versionId != 1)
+                return false;
+            DataSource1 = (IDataSource)formatter.ReadObject("DataSource1");
+            DataSource2 = (IDataSource)formatter.ReadObject("DataSource2");
+            Direction = (SynchronizationDirection)formatter.ReadEnum<SynchronizationDirection>("Direction");
+            ComparisonOptions = Options.FromString(formatter.ReadString("ComparisonOptions"));
+            Filter = (DifferenceFilter)formatter.ReadObject("Filter");
+            return true;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace ZalriLio.SQLToolsCommandLine
     public abstract class CommandProcessor : IDisposable
     {
         /// <summary>The tasks that register both sources, map and compare them (the controller's AddTasks bits).</summary>
-        protected const int CompareTasks = 1 | 2 | 4 | 8 | 16 | 32;
+        protected const int CompareTasks = 1 | 2 | 4 | 16 | 32;
 
         private Exception _threadException;
 

@@ -18,6 +18,10 @@ using System.Security.Permissions;
 
 namespace ZalriLio.DalbeBex.CommandLine
 {
+    using Options = ZalriLio.DalbeBex.Engine.Options;
+    using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+    using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
+
     /// <summary>
     /// Processes the main SQL Compare Command Line; determining whether or not we
     /// are doing an advanced comparison or a normal comparison. 
@@ -37,8 +41,8 @@ namespace ZalriLio.DalbeBex.CommandLine
         /// These are fixed option bit sets: the defaults used when no project is given, and the
         /// extra option added when the second source is a script folder with a script file.
         /// </summary>
-        private const Options DefaultComparisonOptions = (Options)317002946838538L;
-        private const Options ScriptFileComparisonOption = (Options)562949953421312L;
+        private static readonly Options DefaultComparisonOptions = Options.Default;
+        private static readonly Options ScriptFileComparisonOption = Options.IgnoreStatisticsNorecompute;
 
         #region constructers
 
@@ -82,7 +86,7 @@ namespace ZalriLio.DalbeBex.CommandLine
             }
             catch (SerializationException e)
             {
-                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_CORRUPTED, e, Strings.ErrInvalidFilter(),
+                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_CORRUPTED, e, Strings.ErrInvalidFilter,
                                               filename, e.Message);
             }
             catch (ArgumentException e)
@@ -95,15 +99,15 @@ namespace ZalriLio.DalbeBex.CommandLine
             }
             catch (FileNotFoundException e)
             {
-                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_EXISTS, e, Strings.ErrFilterNotExist(), filename, e.Message);
+                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_EXISTS, e, Strings.ErrFilterNotExist, filename, e.Message);
             }
             catch (IOException e)
             {
-                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_EXISTS, e, Strings.ErrCannotLoadFilter(), filename, e.Message);
+                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_EXISTS, e, Strings.ErrCannotLoadFilter, filename, e.Message);
             }
             catch (XmlException e)
             {
-                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_CORRUPTED, e, Strings.ErrInvalidFilter(), filename, e.Message);
+                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_CORRUPTED, e, Strings.ErrInvalidFilter, filename, e.Message);
             }
             // Callers use the result without a null check.
             return null;
@@ -189,7 +193,7 @@ namespace ZalriLio.DalbeBex.CommandLine
                         if (include.Count > 1 || !include[0].Equals("identical"))
                         {
                             ExitCode.Value = ExitCodes.EXIT_CODE_CANNOT_COMBINE_ACTION_AND_INCLUDE;
-                            throw new CommandLineException(Strings.ErrInvalidInclude());
+                            throw new CommandLineException(Strings.ErrInvalidInclude);
                         }
                     }
                 }
@@ -213,7 +217,7 @@ namespace ZalriLio.DalbeBex.CommandLine
             }
         }
 
-        protected override DataSource CreateDataSource(Project project, DataSourceNumber sourceNumber)
+        protected override IDataSource CreateDataSource(Project project, DataSourceNumber sourceNumber)
         {
             // The DataSourceNumber value forms the parameter name, for example "snapshot1" or
             // "snapshot2".
@@ -224,7 +228,7 @@ namespace ZalriLio.DalbeBex.CommandLine
                 {
                     // This helper throws, so a snapshot value that is not a string never reaches
                     // the cast below.
-                    FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_UNKNOWN_COMMANDLINE, Strings.ErrNoSnapshot(), "snapshot" + (int)sourceNumber);
+                    FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_UNKNOWN_COMMANDLINE, Strings.ErrNoSnapshot, "snapshot" + (int)sourceNumber);
                 }
 
                 return new SnapshotSource(sourceObject as string);
@@ -265,7 +269,7 @@ namespace ZalriLio.DalbeBex.CommandLine
             string snapshotFile = (string)Parameters["makesnapshot"];
 
             Project = new Project();
-            DataSource source1 = CreateDataSource(Project, DataSourceNumber.One);
+            IDataSource source1 = CreateDataSource(Project, DataSourceNumber.One);
             SnapshotDataSourceCreator dsCreator = (SnapshotDataSourceCreator)GetDataSourceCreator();
 
             dsCreator.SaveSnapshot(snapshotFile, source1, Project.ComparisonOptions);
@@ -282,13 +286,13 @@ namespace ZalriLio.DalbeBex.CommandLine
             // Synchronization needs both a source and a target database.
             if (ComparisonController.GetSourceDatabase() == null || ComparisonController.GetTargetDatabase() == null)
             {
-                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_SQL123_SERVER_NOT_ACCESSIBLE, Strings.ErrNeedTwoToSynchronize());
+                FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_SQL123_SERVER_NOT_ACCESSIBLE, Strings.ErrNeedTwoToSynchronize);
             }
 
-            DataSource objectSyncTarget;
+            IDataSource objectSyncTarget;
 
             //find out which data source is the synchronization target
-            if (ComparisonController.Project.Direction == SynchronizationDirection.FromDiff1ToDiff2)
+            if (ComparisonController.Project.Direction == SynchronizationDirection.LeftToRight)
             {
                 objectSyncTarget = ComparisonController.Project.DataSource2;
             }

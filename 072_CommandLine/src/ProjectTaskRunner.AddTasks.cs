@@ -1,0 +1,38 @@
+using ZalriLio.Shared.Utils.ProgressTasks;
+
+internal partial class ProjectTaskRunner
+{
+    /// <summary>
+    /// Queues the tasks whose bits are set, in the order a run needs them: 1 and 2 register
+    /// databases 1 and 2, 4 replays the owner mappings, 32 compares, 16 replays the object
+    /// selection, 8 builds the mapped database, 64 the dependencies, 256 the SQL from them,
+    /// 128 the scripts-folder actions, 512 checks them, 1024 synchronizes databases and 2048
+    /// scripts folders. (The command processors pass these numbers; their names are read from the
+    /// tasks' order here.)
+    /// </summary>
+    public void AddTasks(int tasks)
+    {
+        if ((tasks & 3) != 0)
+            AddPendingTask(AddRegisterDatabaseTasks((tasks & 1) != 0, (tasks & 2) != 0));
+        if ((tasks & 4) != 0)
+            AddPendingTask(AddReplayOwnerMappingUserActionsTask());
+        if ((tasks & 32) != 0)
+            AddPendingTask(AddCompareDatabasesTask(false));
+        if ((tasks & 16) != 0)
+            AddPendingTask(AddReplayObjectSelectionUserActionsTask());
+        if ((tasks & 8) != 0)
+            AddPendingTask(AddCreateMappedDatabaseTask(true));
+        if ((tasks & 64) != 0)
+            AddPendingTask(AddCreateDependenciesTask());
+        if ((tasks & 256) != 0)
+            AddPendingTask(AddCreateSQLFromDependenciesTask());
+        if ((tasks & 128) != 0)
+            AddPendingTask(AddCreateFolderSynchronizationActionsTask());
+        if ((tasks & 512) != 0)
+            AddPendingTask(AddCheckFolderSynchronizationTask());
+        if ((tasks & 1024) != 0)
+            AddPendingTask(AddSynchronizeDatabasesTask());
+        if ((tasks & 2048) != 0)
+            AddPendingTask(AddSynchronizeFoldersTask());
+    }
+}
