@@ -113,6 +113,35 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AProjectFileIsLoadedAndItsDifferencesReportedAsXml()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var file = Path.Combine(root, "shop.scp");
+                new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")), DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) }.SaveToDisk(file);
+
+                var project = CompareHelpers.LoadProject(file);
+                var xml = new System.IO.StringWriter();
+                using (var writer = System.Xml.XmlWriter.Create(xml))
+                    Assert.True(new ReportGenerator(project, db1.CompareWith(db2), project.ComparisonOptions) { Writer = writer, IncludeUnselected = true }.RunXml());
+
+                var report = System.Xml.Linq.XDocument.Parse(xml.ToString());
+                Assert.Equal("1to2", report.Root.Attribute("direction").Value);
+                Assert.All(report.Descendants("datasource"), e => Assert.Equal("folder", e.Attribute("type").Value));
+                Assert.Contains(report.Descendants("difference"), e => e.Attribute("status").Value == "different" && e.Attribute("fqn").Value.EndsWith("[dbo].[Orders]"));
+                // A project file that is not there is refused.
+                Assert.ThrowsAny<Exception>(() => CompareHelpers.LoadProject(Path.Combine(root, "none.scp")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void ASnapshotIsMadeFromAScriptsFolder()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
