@@ -104,7 +104,7 @@ internal abstract class XsltReportGenerator : ReportGenerator {
     protected virtual bool RunXsltStep(bool includeIdenticals, bool includeAllObjectsWithDifferences, string targetFileName, int percentage) {
         string tempFile = "";
         try {
-            tempFile = TempFile.AutoGenerateFileName(string.Empty, string.Empty);
+            tempFile = Path.GetTempFileName();
             XslCompiledTransform transform = new XslCompiledTransform();
 
             try {
