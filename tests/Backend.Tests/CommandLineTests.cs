@@ -85,6 +85,63 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnExcludeRuleDeselectsTheMissingObjects()
+        {
+            const string spec = "<commandLine xmlns=\"http://www.zalrilio.com/CommandLine/CommandLineMetaDefinition.xsd\" name=\"t\"><product>t</product><copyright></copyright><command>t</command><description>t</description>"
+                + "<argument name=\"exclude\" type=\"compound\" values=\"single\" occurrences=\"multi\" delimiter=\":\" valueDisplayName=\"rule\"><shortDescription>Excludes.</shortDescription>"
+                + "<compoundDefinition><subType type=\"string\" display=\"type\"/><subType type=\"string\" display=\"name\"/></compoundDefinition></argument></commandLine>";
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var differences = db1.CompareWith(db2);
+                ZalriLio.Shared.Utils.CommandLine.Parameters parameters;
+                using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(spec)))
+                    parameters = ZalriLio.Shared.Utils.CommandLine.CommandLine.ParseCommandLine(stream, new[] { "/exclude:missing,identical" }, false, false);
+                parameters.InitRules(new DifferenceRuleFactory(), new DifferenceRuleMatcherFactory(false));
+
+                Assert.True(parameters.Rules.ShouldInclude("difference", "difference", differences.Single(d => d.Name == "[dbo].[Orders]")));
+                Assert.False(parameters.Rules.ShouldInclude("difference", "difference", differences.Single(d => d.Name == "[dbo].[Customers]")));
+                // Identical objects can't be excluded: the comparison needs them to find renames.
+                Assert.True(parameters.Rules.ShouldInclude("difference", "difference", db1.CompareWith(db1).First()));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AProjectFileIsLoadedAndItsDifferencesReportedAsXml()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                var db1 = RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n");
+                var db2 = RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var file = Path.Combine(root, "shop.scp");
+                new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")), DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) }.SaveToDisk(file);
+
+                var project = CompareHelpers.LoadProject(file);
+                var xml = new System.IO.StringWriter();
+                using (var writer = System.Xml.XmlWriter.Create(xml))
+                    Assert.True(new ReportGenerator(project, db1.CompareWith(db2), project.ComparisonOptions) { Writer = writer, IncludeUnselected = true }.RunXml());
+
+                var report = System.Xml.Linq.XDocument.Parse(xml.ToString());
+                Assert.Equal("1to2", report.Root.Attribute("direction").Value);
+                Assert.All(report.Descendants("datasource"), e => Assert.Equal("folder", e.Attribute("type").Value));
+                Assert.Contains(report.Descendants("difference"), e => e.Attribute("status").Value == "different" && e.Attribute("fqn").Value.EndsWith("[dbo].[Orders]"));
+                // A project file that is not there is refused.
+                Assert.ThrowsAny<Exception>(() => CompareHelpers.LoadProject(Path.Combine(root, "none.scp")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void ASnapshotIsMadeFromAScriptsFolder()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
