@@ -724,6 +724,24 @@ namespace ZalriLio.SqlPrompt.Engine
         }
 
         /// <summary>
+        /// A copy of conn with the provider's authentication tokens asked for (always when
+        /// forceAskingForDetails) and the server details read; throws
+        /// AuthenticationTokensUnavailableException without a provider, SqlException when the
+        /// server can't be read.
+        /// </summary>
+        internal static ConnectionProperties CreateFromConnectionWithAuthenticationTokensAndServerVersion(ConnectionProperties conn, IAuthenticationTokenProvider provider, bool forceAskingForDetails)
+        {
+            ConnectionProperties result = new ConnectionProperties(conn);
+            if (forceAskingForDetails || !result.UseIntegratedSecurity)
+            {
+                if (null == provider) throw new AuthenticationTokensUnavailableException(conn.Server, conn.Database);
+                provider.GetAuthenticationTokens(result, null);
+            }
+            result.RetrieveServerDetails();
+            return result;
+        }
+
+        /// <summary>
         /// Creates a connection string from the connection properties.
         /// </summary>
         public string CreateConnectionString()

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SqlPrompt.Engine.Cache;
 using ZalriLio.SqlPrompt.Engine.Progress;
 using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Engine.Candidates;
@@ -11,7 +14,7 @@ namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
     /// 083's completion engine, fifth round: names the parser couldn't resolve (job 1) and the
-    /// task aggregator.
+    /// task aggregator, and the metadata cache (job 4).
     /// </summary>
     public class PromptEngine5Tests
     {
@@ -48,6 +51,56 @@ namespace Backend.Tests.SqlPrompt
 
             Assert.Equal(RunResults.Run | RunResults.Finished | RunResults.Failed, aggregator.Run());
             Assert.Equal(new[] { first, second }, OneTask.Ran);
+        }
+
+        [Fact]
+        public void ACacheFileIsLoadedWithItsSnapshotAndABlacklistedDatabaseLeaves()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "prm15-cache-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "Orders.sql"), "CREATE TABLE dbo.Orders (id INT NOT NULL PRIMARY KEY)\nGO\n");
+                var schema = new Database();
+                schema.Register(dir, new ZalriLio.DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation());
+                var snapshot = Path.Combine(dir, "sales.dbcache");
+                schema.SaveToDisk(snapshot);
+                var input = Path.Combine(dir, "in.cache");
+                File.WriteAllText(input, "<MetaDataCache><CacheDirectory>" + dir + "</CacheDirectory><PersistPasswords>False</PersistPasswords>"
+                    + "<InMemoryLimit>5</InMemoryLimit><AutoRefreshOnFirstRetrieve>False</AutoRefreshOnFirstRetrieve><BlacklistedDatabases /><CacheVersionNumber>3500</CacheVersionNumber>"
+                    + "<DatabaseHolder><ConnectionProperties><Server>prm15srv</Server><Database>Sales</Database><UseIntegratedSecurity>Yes</UseIntegratedSecurity>"
+                    + "<SqlServerVersion>Sql2008</SqlServerVersion></ConnectionProperties><Filename>sales.dbcache</Filename>"
+                    + "<LastRefreshTime>2026-12-01T10:00:00Z</LastRefreshTime></DatabaseHolder></MetaDataCache>");
+
+                using (var cache = new MetaDataCache(dir, false))
+                {
+                    var missing = Assert.Throws<MetaDataCacheException>(() => cache.LoadFromFile(Path.Combine(dir, "none.cache")));
+                    Assert.StartsWith("File not found while trying to ", missing.Message);
+
+                    cache.LoadFromFile(input);
+                    Assert.True(cache.IsCached("PRM15SRV", "Sales"));
+                    var holder = ((IEnumerable<Server>)cache).Single().Single();
+                    Assert.True(holder.IsPotentiallyDirty);
+                    Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), holder.LastRefreshTime);
+                    Assert.Equal("id", holder.GetMetaData(null).Tables["dbo", "Orders"].Fields.Single().Name);
+
+                    var saved = Path.Combine(dir, "out.cache");
+                    cache.SaveToFile(saved);
+                    using (var reloaded = new MetaDataCache(dir, false))
+                    {
+                        reloaded.LoadFromFile(saved);
+                        Assert.Equal(new[] { "Sales" }, reloaded.GetCachedDatabaseNamesForServer("prm15srv"));
+                    }
+
+                    cache.BlacklistedDatabases.BlacklistDatabase("prm15srv", "Sales");
+                    Assert.False(cache.IsCached("prm15srv", "Sales"));
+                    Assert.False(File.Exists(snapshot));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         private class OneTask : ITaskRunner

@@ -160,6 +160,18 @@ namespace ZalriLio.Util
 				}
 			}
 		}
+
+		/// <summary>Closes the mutex created under this name and forgets it; an unknown name does nothing.</summary>
+		public void CloseMutex(string name)
+		{
+			lock (mSyncRoot)
+			{
+				Mutex mutex;
+				if (!mMutexName_Mutex.TryGetValue(name, out mutex)) return;
+				mMutexName_Mutex.Remove(name);
+				mutex.Close();
+			}
+		}
 	}
 
 	/// <summary>

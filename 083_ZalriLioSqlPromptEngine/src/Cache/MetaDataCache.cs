@@ -291,32 +291,32 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
             catch (ArgumentException argumentException)
             {
                 LogService.ReportException(argumentException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FilePathInvalid, filename), argumentException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_InvalidPath, filename), argumentException);
             }
             catch (FileNotFoundException fileNotFoundException)
             {
                 LogService.ReportException(fileNotFoundException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileDoesntExist, filename), fileNotFoundException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_FileNotFound, filename), fileNotFoundException);
             }
             catch (IOException ioException)
             {
                 LogService.ReportException(ioException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileLoadError, filename, ioException.Message), ioException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_IOError, filename, ioException.Message), ioException);
             }
             catch (SecurityException securityException)
             {
                 LogService.ReportException(securityException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FilePermissionDenied, filename, securityException.Message), securityException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_Security, filename, securityException.Message), securityException);
             }
             catch (UnauthorizedAccessException unauthorizedAccessException)
             {
                 LogService.ReportException(unauthorizedAccessException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.FileAccessDenied, filename), unauthorizedAccessException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_AccessDenied, filename), unauthorizedAccessException);
             }
             catch (XmlException xmlException)
             {
                 LogService.ReportException(xmlException);
-                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.InvalidFormat, filename, xmlException.Message), xmlException);
+                throw new MetaDataCacheException(string.Format(CultureInfo.CurrentUICulture, MetaDataCacheResources.Err_Xml, filename, xmlException.Message), xmlException);
             }
             finally
             {
@@ -559,7 +559,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     // collections change during the count.
                     foreach (Server serverMetaData in new List<Server>(_servers.Values))
                     {
-                        foreach (IDatabaseHolder m in new List<IDatabaseHolder>(serverMetaData.InternalGetAuthedDatabases()))
+                        foreach (IDatabaseHolder m in new List<IDatabaseHolder>(serverMetaData.GetDatabaseStatusesCollection()))
                         {
                             if (!m.IsHibernated) { count++; }
                         }
@@ -648,7 +648,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 // This lookup runs without taking _lock. It returns a copy of the names, so the
                 // caller is not exposed to later changes.
                 _servers.TryGetValue(serverName, out server);
-                return server == null ? new List<string>(0) : new List<string>(server.InternalGetDatabaseNames());
+                return server == null ? new List<string>(0) : new List<string>(server.GetDatabaseNamesCollection());
             }
             catch (KeyNotFoundException)
             {
@@ -684,7 +684,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     return false;
                 }
                 
-                return dbm.InternalContainsDatabase(databaseName);
+                return dbm.ContainsDatabase(databaseName);
             }
         }
 
@@ -773,7 +773,13 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
         public IDatabaseHolder GetDatabase(string serverName, string databaseName, IAuthenticationTokenProvider provider, bool bleatIfBlacklisted)
         {
             CheckCacheParameters(serverName, databaseName);
-            ConnectionProperties conn = ConnectionPropertiesRepository.GetInstance().GetConnectionProperties(serverName, databaseName);
+            ConnectionProperties conn = null;
+            lock (_lock)
+            {
+                Server server;
+                IDatabaseHolder known = _servers.TryGetValue(serverName, out server) && databaseName != null ? server[databaseName] : null;
+                if (known != null) conn = known.ConnectionProperties;
+            }
             if (null == conn)
             {
                 conn = new ConnectionProperties(serverName, databaseName, null, null, true);
@@ -835,7 +841,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     _servers.Add(serverMetaData.Name, serverMetaData);
                 }
 
-                serverMetaData.InternalAddDatabase(dbm);
+                serverMetaData.DoAdd(dbm);
 
                 SaveWithoutException(CacheFilename);
             }
@@ -1236,7 +1242,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
             {
                 return false;
             }
-            catch ( SQLServerDiscoveryException )
+            catch ( ZalriLio.SQL.Shared.SQLServerDiscoveryException )
             {
                 return false;
             }
@@ -1341,7 +1347,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 {
                     string server = null == conn ? null : conn.Server;
                     string database = null == conn ? null : conn.Database;
-                    throw new DatabaseIsBlacklistedException(string.Format(MetaDataCacheResources.DatabaseIsBlacklistedWithServerAndDatabaseNames, server, database), argEx, server, database);
+                    throw new DatabaseIsBlacklistedException(string.Format(MetaDataCacheResources.Err_InvalidServerDatabase, server + "." + database), argEx, server, database);
                 }
                 // Don't cache something we can't find out about (like a login failure).
                 if (DatabaseExistenceCannotBeVerified(conn, true))
@@ -1382,9 +1388,9 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 if (null != serverMetaData)
                 {
                     //we have some infomation in the cache about this server
-                    if (serverMetaData.InternalContainsDatabaseHolder(conn))
+                    if (serverMetaData.ContainsDatabase(conn))
                     {
-                        dbm = serverMetaData.InternalGetDatabase(conn) as MetaDataCacheDatabase;
+                        dbm = serverMetaData[conn] as MetaDataCacheDatabase;
                         // A cached holder takes on the new connection properties when they
                         // describe a different connection. The holder itself is kept.
                         ConnectionProperties deprecatedConnectionParameters = dbm.ConnectionProperties;
@@ -1457,13 +1463,13 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     return;
                 }
 
-                dbm = serverMetaData.InternalGetDatabase(databaseName);
+                dbm = serverMetaData[databaseName];
                 if (dbm == null)
                 {
                     return;
                 }
 
-                serverMetaData.InternalRemoveDatabase(databaseName);
+                serverMetaData.DoRemove(databaseName);
                 // A server with no databases left is dropped, so _servers never holds empty
                 // servers after a removal.
                 if (0 == serverMetaData.Count)
@@ -1557,7 +1563,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                 {
                     // The server decides whether each database needs refreshing. Missing
                     // credentials or a holder disposed in the meantime skip that database.
-                    if (s.InternalShouldDatabaseBeRefreshed(dbm))
+                    if (s.ContainsDatabase(dbm))
                     {
                         try
                         {
@@ -1633,7 +1639,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     {
                         foreach (Server sm in new List<Server>(_servers.Values))
                         {
-                            foreach (IDatabaseHolder dbm in new List<IDatabaseHolder>(sm.InternalGetAuthedDatabases()))
+                            foreach (IDatabaseHolder dbm in new List<IDatabaseHolder>(sm.GetDatabaseStatusesCollection()))
                             {
                                 RemoveDatabase(dbm);
                             }
@@ -1756,7 +1762,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                                     dictionaryOfOldServerNames.TryGetValue(databaseContainer.ServerName, out oldServerNode);
                                     if (oldServerNode != null)
                                     {
-                                        MetaDataCacheDatabase dbCon = oldServerNode.InternalGetDatabase(databaseContainer.DatabaseName) as MetaDataCacheDatabase;
+                                        MetaDataCacheDatabase dbCon = oldServerNode[databaseContainer.DatabaseName] as MetaDataCacheDatabase;
 
                                         if (dbCon != null)
                                         {
@@ -1764,7 +1770,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                                             // from XML. It is removed from the old set so the
                                             // cleanup after the loop does not hibernate it.
                                             databaseContainer = dbCon;
-                                            oldServerNode.InternalRemoveDatabase(dbCon);
+                                            oldServerNode.DoRemove(dbCon);
                                         }
                                     }
 
@@ -1873,7 +1879,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
         /// </summary>
         public string ToXml()
         {
-            return MetaDataCacheSerializer.ToXml(this);
+            return XmlSpitterHelper.ToXml(this);
         }
 
         /// <summary>
@@ -1943,7 +1949,7 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
                     {
                         using (XmlTextWriter writer = new XmlTextWriter(fileStream, Encoding.Unicode))
                         {
-                            writer.Formatting = Formatting.Indented;
+                            writer.Formatting = System.Xml.Formatting.Indented;
                             ToXml(writer);
                         }
                     }
