@@ -9,7 +9,16 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// </summary>
     public interface IMigrationsLinkedDatabaseDetails
     {
+        DatabaseId DatabaseId { get; }
+
         ISrcCLocation ScriptFolderProjectRoot { get; }
+
+        /// <summary>
+        /// The separate migrations folder of the first migrations format, where the link has one.
+        /// </summary>
+        ISrcCLocation MigrationsFolderProjectRoot { get; }
+
+        MigrationSupport MigrationSupport { get; }
 
         DevelopmentModel DevModel { get; }
     }

@@ -1,0 +1,18 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// The changes in source control that are not yet in the database, as the get-latest list
+    /// shows them; the engine builds it from the workspace.
+    /// </summary>
+    public abstract class ToRetrieveChangeSet : IChangeSetWithWorkspace
+    {
+        public abstract IDatabaseConnection LiveDatabaseConnection { get; }
+
+        public abstract bool DoCaseSensitiveComparison { get; }
+
+        public abstract ICompareDifferences SchemaDifferences { get; }
+    }
+}
