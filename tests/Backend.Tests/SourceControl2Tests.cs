@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using ZalriLio.SQLSourceControl.CommonUI;
 using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Initialization;
+using ZalriLio.SQLSourceControl.CommonUI.LinkableDatabases;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid.RightClickContextMenu;
 using ZalriLio.SQLSourceControl.Engine.Diff.IDifferences;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.User;
@@ -15,6 +18,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Logging;
+using ZalriLio.SQLSourceControl.UI.Services.Models;
 using Xunit;
 
 namespace Backend.Tests
@@ -75,6 +79,24 @@ namespace Backend.Tests
 
             var cancelled = CancellableOperationFactory.Create("Link", status => status.CancelOperation());
             Assert.Throws<OperationCanceledException>(() => cancelled.Invoke());
+        }
+
+        class Server : ICurrentServerDatabaseIdProvider, IDatabasesProvider, ILinkedDatabaseStore
+        {
+            public DatabaseId GetServerDatabaseId() => new DatabaseId("Server=.;Database=master", ".", "master");
+            public IEnumerable<LinkableDatabaseModel> GetDatabases(DatabaseId databaseId) =>
+                new[] { "master", "Sales", "Stock", "tempdb" }.Select(name => new LinkableDatabaseModel { ServerName = ".", DatabaseName = name, ConnectionString = "Server=.;Database=" + name });
+            public bool IsLinked(DatabaseId databaseId) => databaseId.DatabaseName == "Stock";
+            public void Persist() { }
+        }
+
+        [Fact]
+        public void Link_page_offers_the_servers_databases_that_are_neither_system_nor_linked()
+        {
+            var server = new Server();
+            var service = new LinkableDatabasesCallbacks(server, server, new SystemDatabasesFilter(), new LinkedDatabasesFilter(server));
+
+            Assert.Equal(new[] { "Sales" }, service.GetLinkableDatabases().Select(d => d.DatabaseName));
         }
     }
 }

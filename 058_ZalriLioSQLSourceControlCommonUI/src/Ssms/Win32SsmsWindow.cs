@@ -29,11 +29,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
                 }
 
                 var val = m_Dte2.MainWindow.HWnd;
-                if (val == 0)
+                if (val == IntPtr.Zero)
                 {
                     s_Logger.Error("SSMS says its HWnd is zero, expect odd ui results");
                 }
-                return new IntPtr(val);
+                return val;
             }
         }
     }
