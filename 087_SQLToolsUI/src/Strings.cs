@@ -28,6 +28,21 @@ internal static class Strings
         return "{0} will be changed by the synchronization.\nBefore that, {3} will {1} of the {2}.\nDo you want to synchronize now?";
     }
 
+    internal static string BackupFolderSelectorWindowTitle()
+    {
+        return "Select Backup Folder";
+    }
+
+    internal static string BackupFolderSelectorTreeViewLabel()
+    {
+        return "Select the folder on the server where the backup is written:";
+    }
+
+    internal static string BackupFolderSelectorPathLabel()
+    {
+        return "Path:";
+    }
+
     internal static string ConfirmSyncCreateBackupDesc()
     {
         return "create a backup";

@@ -367,7 +367,7 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 		protected virtual void OnDockChange()
 		{
 			m_DockButtonsPanel.Visible = !m_DockButtonsPanel.Visible;
-			ToolTipController.SetToolTip(m_DockToggleBtn, m_DockButtonsPanel.Visible ? ObjectDifferencesViewerFrameStrings.HideLayoutButtonTooltip : ObjectDifferencesViewerFrameStrings.ShowLayoutButtonTooltip );
+			ToolTipController.SetToolTip(m_DockToggleBtn, m_DockButtonsPanel.Visible ? ObjectDifferencesViewerFrameStrings.TooltipDockButton : ObjectDifferencesViewerFrameStrings.TooltipUndockButton );
 			if(m_ChangeDock != null)
 			{
 				m_ChangeDock(this, EventArgs.Empty);
@@ -829,12 +829,12 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 				m_DockToggleBtn.Image = ApplicationConfiguration.ImageRepository.dockToggle;
 			}
 
-			m_ToolTipController.SetToolTip(m_DockLowBtn, ObjectDifferencesViewerFrameStrings.LowerLayoutButtonTooltip);
-			m_ToolTipController.SetToolTip(m_DockMedBtn, ObjectDifferencesViewerFrameStrings.MediumLayoutButtonTooltip);
-			m_ToolTipController.SetToolTip(m_DockHighBtn, ObjectDifferencesViewerFrameStrings.HigherLayoutButtonTooltip);
+			m_ToolTipController.SetToolTip(m_DockLowBtn, ObjectDifferencesViewerFrameStrings.TooltipDockLow);
+			m_ToolTipController.SetToolTip(m_DockMedBtn, ObjectDifferencesViewerFrameStrings.TooltipDockMedium);
+			m_ToolTipController.SetToolTip(m_DockHighBtn, ObjectDifferencesViewerFrameStrings.TooltipDockTop);
 			// Centres the message label against the control width set by InitializeComponent.
 			CenterGridLabel();
-			m_ToolTipController.SetToolTip(m_DockToggleBtn, ObjectDifferencesViewerFrameStrings.HideLayoutButtonTooltip );
+			m_ToolTipController.SetToolTip(m_DockToggleBtn, ObjectDifferencesViewerFrameStrings.TooltipDockButton );
 
 			// Subscribes to a static event; the handler holds this control until the event is
 			// unsubscribed.
