@@ -50,10 +50,10 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         /// </summary>
         private static readonly EncodingOption[] m_EncodingItems = new EncodingOption[]{
                                                                                                  new EncodingOption("ASCII", ScriptEncodingType.ASCII),
-                                                                                                 new EncodingOption("Windows Code Page 1252", ScriptEncodingType.WindowsCodePage1252),
+                                                                                                 new EncodingOption("Windows Code Page 1252", ScriptEncodingType.Windows1252),
                                                                                                  new EncodingOption("UTF8", ScriptEncodingType.UTF8),
-                                                                                                 new EncodingOption("UTF8 with preamble", ScriptEncodingType.UTF8WithPreamble),
-                                                                                                 new EncodingOption("Unicode", ScriptEncodingType.Unicode),
+                                                                                                 new EncodingOption("UTF8 with preamble", ScriptEncodingType.UTF8_BOM),
+                                                                                                 new EncodingOption("Unicode", ScriptEncodingType.UTF16),
                                                                                              };
 
         private ScriptFolderStructure scriptFolderStructure1;
