@@ -1,7 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SQLDataGenerator.Engine;
+using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans;
+using ZalriLio.SQLDataGenerator.Engine.Project;
+using ZalriLio.SQLDataGenerator.Engine.Usage;
 using ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp;
 using ZalriLio.SQLDataGenerator.Generators.Number.Distribution;
 using Xunit;
@@ -25,6 +32,44 @@ namespace Backend.Tests
 
             var error = Assert.Throws<ParseError>(() => REParse.Parse("[0-9]{3"));
             Assert.Contains("Missing", error.Message);
+        }
+
+        [Fact]
+        public void AnActionPlanClearsTheTablesAndThenGeneratesThemInTheReverseOrder()
+        {
+            // Issue 25, jobs 2 and 4: a project made on a schema (a snapshot of a scripts folder), then
+            // its action plan: tables are cleared in dependency order (TRUNCATE, as nothing references
+            // them) and generated in the reverse order. Their identity columns are the server's.
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"),
+                    "CREATE TABLE dbo.Customers (id INT IDENTITY(1,1) NOT NULL PRIMARY KEY)\nGO\n" +
+                    "CREATE TABLE dbo.Orders (id INT IDENTITY(1,1) NOT NULL PRIMARY KEY)\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(folder, "Shop.snp");
+                database.SaveToDisk(snapshot);
+
+                var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+                controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+                controller.CreateActionPlanTask(new CancellableController());
+
+                Assert.Equal(new[] { "Delete [dbo].[Orders] True", "Delete [dbo].[Customers] True", "Generation [dbo].[Customers]", "Generation [dbo].[Orders]" },
+                    controller.ActionPlan.Select(a => a.TypeOfAction + " " + a.TableName + (a is DeleteAction ? " " + ((DeleteAction) a).Truncate : "")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private class NoUsage : ISqlDataGeneratorUsage
+        {
+            public Action<string, object> ReportFeatureUsageFunction => (e, p) => { };
+            public void ReportProductUsage(SqlDataGeneratorProductUsageEventType usageEventType) { }
+            public void LicenceStateCheckedCallback(IDictionary<string, object> identifiable, IDictionary<string, object> nonIdentifiable) { }
         }
 
         [Fact]

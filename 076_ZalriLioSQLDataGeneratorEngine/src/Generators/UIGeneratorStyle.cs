@@ -26,6 +26,26 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators
         /// Displays the Advanced button for generators
         /// which implement <see cref="GeneratorSimpleUI"/>
         /// </summary>
-        UIPartial
+        UIPartial,
+
+        // The names 077's and 078's generators and 079's column details use (another version's
+        // enum): None and GenericUI are the two above; the rest name a generator's own layout.
+        None = UINone,
+        GenericUI = UIPropertyGrid,
+        Range,
+        AutoGenerator,
+        MinMaxIncrement,
+        DateTime,
+        SimpleUI,
+        ComplexGrid,
+        ValuesBoxWidth,
+        K3LinkToFile,
+        FileImportUIGenerator,
+        WeightedList,
+        Locked,
+        FullPage,
+        Advanced,
+        BIG,
+        FILTER
     }
 }

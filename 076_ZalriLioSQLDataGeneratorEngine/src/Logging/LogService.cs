@@ -178,11 +178,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Logging
                 {
                     log4netLogger.Warn(message);
                 }
-                else if ((level & LogLevel.Info) != 0)
+                else if ((level & LogLevel.Information) != 0)
                 {
                     log4netLogger.Info(message);
                 }
-                else if ((level & LogLevel.Finest) != 0)
+                else if ((level & LogLevel.Verbose) != 0)
                 {
                     log4netLogger.Debug(message);
                 }

@@ -37,10 +37,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Logging
                 case LoggingUiLevel.Error:
                     m_LoggerHierarchy.Root.Level = log4net.Core.Level.Error;
                     break;
-                case LoggingUiLevel.Off:
+                case LoggingUiLevel.None:
                     m_LoggerHierarchy.Root.Level = log4net.Core.Level.Off;
                     break;
-                case LoggingUiLevel.Debug:
+                case LoggingUiLevel.Verbose:
                     // Debug maps to log4net's Finest, which is below Debug, so all engine detail
                     // is logged.
                     m_LoggerHierarchy.Root.Level = log4net.Core.Level.Finest;
@@ -100,7 +100,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Logging
             }
             catch 
             {}
-            return LoggingUiLevel.Off;
+            return LoggingUiLevel.None;
         }
 
         private void SaveCurrentLogLevelToRegistry(LoggingUiLevel level)

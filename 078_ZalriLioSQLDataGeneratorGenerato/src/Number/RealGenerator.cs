@@ -102,18 +102,18 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
 
                 switch (StyleOfDistribution)
                 {
-                    case StyleOfDistribution.EXPONENTIAL:
+                    case StyleOfDistribution.Exponential:
                         list = new ExponentialEnumerator(m_Unique, m_MinValue, m_MaxValue, Average, m_Seed);
                         break;
 
-                    case StyleOfDistribution.UNIFORM:
+                    case StyleOfDistribution.Uniform:
                         // 2^23 slots matches the 23-bit float mantissa, so unique draws are not
                         // finer than a float can tell apart.
                         int divisions = 1 << 23; // 0x7fffff + 1
                         list = new UniformEnumerator(m_Unique, m_MinValue, m_MaxValue, m_Seed,divisions);
                         break;
 
-                    case StyleOfDistribution.NORMAL:
+                    case StyleOfDistribution.Normal:
                         list = new NormalEnumerator(m_Unique, m_MinValue, m_MaxValue, Average, Deviation, m_Seed);
                         break;
 

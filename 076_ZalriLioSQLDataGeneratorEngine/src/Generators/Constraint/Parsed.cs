@@ -131,7 +131,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
         internal static antlr.collections.AST StringToAST(string constraintText)
         {
             // The text is parsed as a search condition only, the body of a CHECK constraint.
-            ZalriLio.DalbeBex.ASTParser.StructureParser parser = StandardFactory.CreateParseStream(new StringReader(constraintText), LexerOptions.Default | LexerOptions.SqlWhileNotStrict);
+            var parser = (ZalriLio.DalbeBex.ASTParser.StructureParser)StandardFactory.CreateParseStream(constraintText, LexerOptions.Defaults);
             parser.searchCondition();
             return parser.getAST();
         }
@@ -422,7 +422,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
                             Constant constant = (Constant)ast;
                             try
                             {
-                                System.Data.SqlTypes.SqlDecimal decimalValue = constant.DecimalValue;
+                                System.Data.SqlTypes.SqlDecimal decimalValue = constant.SqlDecimalValue;
                                 return new Literal(isNegative ? -decimalValue : decimalValue);
                             }
                             catch
