@@ -4,7 +4,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
 {
     /// <summary>
     /// The node kinds of a parsed CHECK constraint under the names the constraint reader uses
-    /// (another version's parser), each set to this version's parser code for the same kind.
+    /// (another version's parser), each set to this version's parser code for the same kind. The
+    /// trees match the reader's walk: a SearchCondition over the condition, comparisons with two
+    /// children, Column over ColumnName over the name, Function over ObjectName and Parameters of
+    /// Expressions, constants typed by their token.
     /// </summary>
     internal enum SQLParserNodeType
     {
@@ -20,10 +23,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
         BETWEEN = StructureParserTokenTypes.BETWEEN,
         LIKE = StructureParserTokenTypes.LIKE,
         TRUTHVALUE = StructureParserTokenTypes.SearchCondition,
-        EXPRWITHPARAM = StructureParserTokenTypes.LPAREN,
+        EXPRWITHPARAM = StructureParserTokenTypes.Expression,
         USERDEFFUNC = StructureParserTokenTypes.Function,
-        FID = StructureParserTokenTypes.FunctionName,
-        ARGS = StructureParserTokenTypes.ExpressionList,
+        FID = StructureParserTokenTypes.ObjectName,
+        ARGS = StructureParserTokenTypes.Parameters,
         CNAME = StructureParserTokenTypes.Column,
         ColumnNameNode = StructureParserTokenTypes.ColumnName,
         UNARYPLUS = StructureParserTokenTypes.UnaryPlus,
