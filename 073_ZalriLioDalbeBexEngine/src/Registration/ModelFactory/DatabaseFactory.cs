@@ -610,6 +610,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ModelFactory
                     QuotedIdentifierOn = result.QuotedIdentifierOn,
                     Encrypted = result.Encrypted,
                     IsDisabled = result.IsDisabled,
+                    Delete = result.IsDeleteTrigger,
                     CLRObject = !string.IsNullOrEmpty(result.AssemblyMethod)
                 };
                 parent.Triggers.Add(trigger);
