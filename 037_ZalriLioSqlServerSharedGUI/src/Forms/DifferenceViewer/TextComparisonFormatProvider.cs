@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using JetBrains.Annotations;
-using ZalriLio.DalbeBex.Engine.DiffHelper;
+using static ZalriLio.DalbeBex.Engine.Utilities.DiffHelper;
 using ZalriLio.Shared.Controls;
 
 namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer

@@ -1,6 +1,7 @@
 using System;
 
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 
 namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
