@@ -116,6 +116,15 @@ namespace DevExpress.XtraPrinting
 
 namespace DevExpress.XtraPrinting.Native
 {
+    /// <summary>The suite's enumerable helper: runs an action on each item in turn.</summary>
+    public static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items) action(item);
+        }
+    }
+
     /// <summary>Paints the bricks a print layout made onto a printer or screen page.</summary>
     public static class BrickPainter
     {
