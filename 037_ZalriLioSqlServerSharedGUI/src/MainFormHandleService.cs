@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using ZalriLio.SqlServer.SharedGUI.Forms.MainForm;
+using ZalriLio.SqlServer.SharedGUI.Services;
 
 namespace ZalriLio.SqlServer.SharedGUI
 {
