@@ -1461,8 +1461,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 		}
 
 		/// <summary>REFERENCES table [(columns)] [ON DELETE ...] [ON UPDATE ...] [NOT FOR REPLICATION],
-		/// optionally after FOREIGN KEY (columns), as one ForeignKey node over the local columns (when
-		/// given), TableName(table, referenced columns) and Options(actions, NOT FOR REPLICATION).</summary>
+		/// optionally after FOREIGN KEY (columns), as one ForeignKey node over the local OrderedColumnList
+		/// (when given), TableName(table, referenced OrderedColumnList) and Options(actions, NOT FOR REPLICATION).</summary>
 		public void tableConstraintFKSection()
 		{
 			returnAST = null;
@@ -1509,9 +1509,9 @@ namespace ZalriLio.DalbeBex.ASTParser
 			if (LA(1) == NOT && LA(2) == FOR) nfr_AST = Sub(notForReplicationClause);
 			if (0 == inputState.guessing)
 				SetRoot(ref currentAST, astFactory.make(fk_AST ?? astFactory.create(ForeignKey, "ForeignKey"),
-					columns_AST == null ? null : astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), columns_AST),
+					columns_AST,
 					astFactory.make(NodeByCombiningTokens(TableName, ref_AST), table_AST,
-						astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), refColumns_AST)),
+						refColumns_AST ?? astFactory.create(OrderedColumnList, "OrderedColumnList")),
 					astFactory.make(astFactory.create(Options, "Options"), actions.root, nfr_AST)));
 			returnAST = currentAST.root;
 		}

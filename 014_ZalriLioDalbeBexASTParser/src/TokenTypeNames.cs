@@ -168,7 +168,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 		public const int K_COLUMN = StructureParserTokenTypes.Column;
 		public const int K_COLUMN_DEF = StructureParserTokenTypes.ColumnDefinition;
 		public const int K_COLUMN_PERIOD = StructureParserTokenTypes.PERIOD;
-		public const int K_CONSTRAINT = StructureParserTokenTypes.CONSTRAINT;
+		public const int K_CONSTRAINT = StructureParserTokenTypes.TableConstraint;
 		public const int K_CROSS = StructureParserTokenTypes.CROSS;
 		public const int K_CROSS_APPLY = StructureParserTokenTypes.CrossApply;
 		public const int K_DELETE = StructureParserTokenTypes.DELETE;

@@ -68,6 +68,16 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(NotForReplication);
         }
 
+        /// <summary>
+        /// A key read from a script keeps its column and referenced table names until every file
+        /// is read; PatchUpAfterDeserialization then joins them.
+        /// </summary>
+        internal void SetNamesFromScript(IEnumerable<string> fieldNames, string referencedTableName)
+        {
+            m_FieldNames = fieldNames.ToList();
+            m_ReferencedTableName = referencedTableName;
+        }
+
         internal void PatchUpAfterDeserialization(Table definedTable)
         {
             DefinedTable = definedTable;

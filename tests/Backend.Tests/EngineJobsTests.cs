@@ -103,6 +103,23 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AFoldersTableKeepsItsCheckConstraintAndForeignKey()
+        {
+            var database = Register("CREATE TABLE dbo.A (id INT NOT NULL PRIMARY KEY)\nGO\n" +
+                                    "CREATE TABLE dbo.B (id INT, a_id INT, b_id INT REFERENCES dbo.C (id) ON DELETE CASCADE, CONSTRAINT CK_B CHECK (id > 0)," +
+                                    " CONSTRAINT FK_B_A FOREIGN KEY (a_id) REFERENCES dbo.A (id))\nGO\nCREATE TABLE dbo.C (id INT NOT NULL PRIMARY KEY)\nGO\n");
+
+            var table = database.Tables["dbo", "B"];
+            Assert.Equal("CK_B", table.CheckConstraints.Single().Name);
+            var named = table.ForeignKeys.Single(k => !k.SystemNamed);
+            Assert.Equal(new[] { "FK_B_A", "a_id", "[dbo].[A]", "id" },
+                new[] { named.Name, named.Fields.Single().Name, named.ReferencedTable.FullyQualifiedName, named.ReferencedFields.Single().Name });
+            var inline = table.ForeignKeys.Single(k => k.SystemNamed);
+            Assert.Equal("[dbo].[C]", inline.ReferencedTable.FullyQualifiedName);
+            Assert.Equal(ReferentialAction.Cascade, inline.DeleteAction);
+        }
+
+        [Fact]
         public void TheUsageFactsOfAFolderCountItsTablesAndSeeAnNtextColumn()
         {
             var facts = (Dictionary<string, object>)DatabaseFurFacts.GetPropertiesForDatabase(

@@ -8,7 +8,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
     /// <summary>
     /// The second pass over a script folder, once every file is read: what was kept because it
     /// names objects that may be in later files is joined to them. DML triggers go to their tables
-    /// and views, CREATE INDEX statements become indexes, queued permissions and role members are
+    /// and views, CREATE INDEX statements become indexes, foreign keys meet the tables they name, queued permissions and role members are
     /// set, and the text dependencies of each object become the database's dependency graph.
     /// </summary>
     internal sealed class DatabaseModelPostProcessor
@@ -53,6 +53,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 if (indexAst != null)
                     m_IndexFromFolderFactory.CreateIndex(indexAst, statement.Value);
             }
+            m_Database.ForeignKeys.ParseFields();
             m_PermissionsProcessor.ProcessPermissions();
             AddRoleMembers();
             BuildDependencies();

@@ -15,7 +15,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
     /// <summary>
     /// Builds tables, and the columns of table types and table-valued functions, from CREATE TABLE
     /// and ALTER TABLE statements in a script file: columns with their types, defaults and
-    /// identity; primary keys, unique constraints, check constraints and inline indexes.
+    /// identity; primary keys, unique constraints, check constraints, foreign keys and inline indexes.
     /// </summary>
     internal sealed class TableFromFolderFactory
     {
@@ -83,6 +83,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     case ConstraintType.Check:
                         CreateTableProcessCheckConstraint(constraint, table, null, false, null);
                         break;
+                    case ConstraintType.ForeignKey:
+                        CreateTableProcessForeignKey(constraint, table, null, false);
+                        break;
                 }
             }
         }
@@ -145,7 +148,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         }
 
         /// <summary>
-        /// Column-level PRIMARY KEY, UNIQUE and CHECK constraints of a table column.
+        /// Column-level PRIMARY KEY, UNIQUE, CHECK and FOREIGN KEY constraints of a table column.
         /// </summary>
         public void AddInlineIndexForColumn(ColumnDefinition col, Table table)
         {
@@ -164,6 +167,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                         break;
                     case ConstraintType.Check:
                         CreateTableProcessCheckConstraint(constraint, table, columns, false, null);
+                        break;
+                    case ConstraintType.ForeignKey:
+                        CreateTableProcessForeignKey(constraint, table, columns, false);
                         break;
                 }
             }
@@ -215,6 +221,42 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 var field = table.Fields[columnName];
                 if (field != null && !index.Fields.ContainsKey(columnName))
                     index.Fields.Add(new Model.IndexField(field) { Descending = descending.Contains(columnName) });
+            }
+        }
+
+        /// <summary>
+        /// A FOREIGN KEY clause; the referenced table may be in a later file, so the key's columns
+        /// are joined by name once every file is read (DatabaseModelPostProcessor).
+        /// </summary>
+        public ForeignKey CreateTableProcessForeignKey(Constraint constraint, Table table, IList<string> columns, bool noCheck)
+        {
+            bool systemNamed = string.IsNullOrEmpty(constraint.ConstraintName);
+            var referenced = constraint.ForeignTable;
+            var name = systemNamed ? m_IdentifierGenerator.GetNewIdentifier().ToString() : constraint.ConstraintName;
+            var key = new ForeignKey(table, name, systemNamed, m_Database.CaseSensitive)
+            {
+                Database = m_Database,
+                SysobjectID = m_IdentifierGenerator.GetNewIdentifier(),
+                ReferencedFieldNames = constraint.ForeignColumns.OfType<IOrderedColumn>().Select(c => c.ColumnName).ToList(),
+                DeleteAction = ToReferentialAction(constraint.ForeignOnDelete),
+                UpdateAction = ToReferentialAction(constraint.ForeignOnUpdate),
+                NoCheck = noCheck,
+                NotForReplication = constraint.IsNotForReplication
+            };
+            key.SetNamesFromScript(columns ?? constraint.Columns, Utils.BuildFullyQualifiedName(referenced.Schema ?? m_DBInfo.DefaultOwner, referenced.Object));
+            table.ForeignKeys.Add(key);
+            m_Database.ForeignKeys.Add(key);
+            return key;
+        }
+
+        private static ReferentialAction ToReferentialAction(FkAction action)
+        {
+            switch (action)
+            {
+                case FkAction.Cascade: return ReferentialAction.Cascade;
+                case FkAction.SetNull: return ReferentialAction.SetNull;
+                case FkAction.SetDefault: return ReferentialAction.SetDefault;
+                default: return ReferentialAction.NoAction;
             }
         }
 
@@ -293,6 +335,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                             break;
                         case ConstraintType.Check:
                             CreateTableProcessCheckConstraint(constraint, table, null, noCheck, scriptSource);
+                            break;
+                        case ConstraintType.ForeignKey:
+                            CreateTableProcessForeignKey(constraint, table, null, noCheck);
                             break;
                     }
                 }
