@@ -174,7 +174,7 @@ internal class CompareSession : DisposableBase, ICancellable
         set { difference = value; }
     }
 
-    public IDictionary<Difference, Set<Difference>> Dependencies
+    public IDictionary<Difference, HashSet<Difference>> Dependencies
     {
         get { return _work.Dependencies; }
     }
@@ -260,13 +260,13 @@ internal class CompareSession : DisposableBase, ICancellable
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, BackupDatabaseSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.ToConnectionProperties(), Host.ComparisonOptions);
+        database.Register(dataSource.ToConnectionProperties(), Host.Project.ComparisonOptions);
     }
 
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, LiveDatabaseSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.ToConnectionProperties(), Host.ComparisonOptions);
+        database.Register(dataSource.ToConnectionProperties(), Host.Project.ComparisonOptions);
     }
 
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, SnapshotSource dataSource)
@@ -278,7 +278,7 @@ internal class CompareSession : DisposableBase, ICancellable
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, FolderDataSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.Path, dataSource.DatabaseInformation,  Host.ComparisonOptions);
+        database.Register(dataSource.Path, dataSource.DatabaseInformation,  Host.Project.ComparisonOptions);
     }
 
     /// <summary>
@@ -357,7 +357,7 @@ internal class CompareSession : DisposableBase, ICancellable
     public virtual void DoCompareDatabases()
     {
         // Uses the mapped owner mappings, so an owner mapping replay must run before this call.
-        differences = _database1.CompareWith(_database2, Host.ComparisonOptions, _mappedOwnerMappings);
+        differences = _database1.CompareWith(_database2, Host.Project.ComparisonOptions, _mappedOwnerMappings);
         host.Project.LastCompared = DateTime.Now;
     }
 
@@ -447,7 +447,7 @@ internal class CompareSession : DisposableBase, ICancellable
         // processed with dependencies-only set.
         _work.ProcessDifferences(differences,
                                  null,
-                                 Host.ComparisonOptions | Options.GenerateDependenciesOnly,
+                                 Host.Project.ComparisonOptions | Options.GenerateDependenciesOnly,
                                  horizontalDirection);
         // Marks the differences pulled in by dependencies as selected, so they are scripted along
         // with the ones the user chose.
@@ -466,14 +466,14 @@ internal class CompareSession : DisposableBase, ICancellable
         // The differences are processed again only when _work does not already hold a result made
         // under the same option mode: both flags set in dependencies-only mode, _testFreeToMix
         // false with _freeToMix set otherwise.
-        if ((Host.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = true;
             _freeToMix = true;
@@ -481,7 +481,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateSql(differences, 
                               null,
-                              Host.ComparisonOptions,
+                              Host.Project.ComparisonOptions,
                               horizontalDirection);
         }
         else
@@ -491,7 +491,7 @@ internal class CompareSession : DisposableBase, ICancellable
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = false;
             _freeToMix = true;
@@ -499,7 +499,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateSql(differences, 
                               null,
-                              Host.ComparisonOptions,
+                              Host.Project.ComparisonOptions,
                               horizontalDirection);
         }
 
@@ -532,7 +532,7 @@ internal class CompareSession : DisposableBase, ICancellable
     {
         _work.BuildFromDifferences(differences, 
 			                       difference,
-			                       Host.ComparisonOptions,
+			                       Host.Project.ComparisonOptions,
 			                       Project.Direction == SynchronizationDirection.LeftToRight);
         _executionBlocks.Add(_work.ExecutionBlock);
         _work = new Work();
@@ -546,14 +546,14 @@ internal class CompareSession : DisposableBase, ICancellable
     {
         bool horizontalDirection = (Project.Direction == SynchronizationDirection.LeftToRight);
 
-        if ((Host.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = true;
             _freeToMix = true;
@@ -561,7 +561,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateFolderSynchronizationActions(differences,
                                                        null, 
-                                                       Host.ComparisonOptions,
+                                                       Host.Project.ComparisonOptions,
                                                        horizontalDirection,
                                                        this._scriptDatabaseInformation);
         }
@@ -572,7 +572,7 @@ internal class CompareSession : DisposableBase, ICancellable
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = false;
             _freeToMix = true;
@@ -580,7 +580,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateFolderSynchronizationActions(differences,
                                                        null,
-                                                       Host.ComparisonOptions,
+                                                       Host.Project.ComparisonOptions,
                                                        horizontalDirection,
                                                        this._scriptDatabaseInformation);
         }
