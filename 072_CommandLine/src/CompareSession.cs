@@ -10,6 +10,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SqlChangeset.Common;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 /// <summary>
 /// Holds both sides of one comparison, the owner mappings, the dependency work and the execution
@@ -46,17 +47,17 @@ internal class CompareSession : DisposableBase, ICancellable
     private bool _freeToMix = false;
     private bool _testFreeToMix = false;
     private DalbeBexOwnerMappings _dalbeBexOwnerMappings;
-    private Messages _horizontalMessages;
-    private Messages _verticalMessages;
-    private Messages _horizontalWarnings;
-    private Messages _verticalWarnings;
-    private ExecutionBlock _horizontalExecutionBlock;
-    private ExecutionBlock _verticalExecutionBlock;
+    private IEnumerable<IDeploymentMessage> _horizontalMessages;
+    private IEnumerable<IDeploymentMessage> _verticalMessages;
+    private IEnumerable<IDeploymentMessage> _horizontalWarnings;
+    private IEnumerable<IDeploymentMessage> _verticalWarnings;
+    private IExecutionBlock _horizontalExecutionBlock;
+    private IExecutionBlock _verticalExecutionBlock;
     /// <summary>
     /// Every block built here is kept so Dispose can release it, including blocks no longer held as
     /// the horizontal or vertical block.
     /// </summary>
-    private readonly List<ExecutionBlock> _executionBlocks = new List<ExecutionBlock>();
+    private readonly List<IExecutionBlock> _executionBlocks = new List<IExecutionBlock>();
     private readonly ZalriLio.DalbeBex.Engine.BlockExecutor _blockExecutor = new ZalriLio.DalbeBex.Engine.BlockExecutor();
     private StatusEventHandler _statusEventHandler = null;
     private bool _isRunning;
@@ -113,42 +114,42 @@ internal class CompareSession : DisposableBase, ICancellable
         set { _databaseMapper = value; }
     }
 
-    public List<ExecutionBlock> ExecutionBlocks
+    public List<IExecutionBlock> ExecutionBlocks
     {
         get { return _executionBlocks; }
     }
 
-    public Messages HorizontalMessages
+    public IEnumerable<IDeploymentMessage> HorizontalMessages
     {
         get { return _horizontalMessages; }
         private set { _horizontalMessages = value; }
     }
 
-    public Messages VerticalMessages
+    public IEnumerable<IDeploymentMessage> VerticalMessages
     {
         get { return _verticalMessages; }
         private set { _verticalMessages = value; }
     }
 
-    public Messages HorizontalWarnings
+    public IEnumerable<IDeploymentMessage> HorizontalWarnings
     {
         get { return _horizontalWarnings; }
         private set { _horizontalWarnings = value; }
     }
 
-    public Messages VerticalWarnings
+    public IEnumerable<IDeploymentMessage> VerticalWarnings
     {
         get { return _verticalWarnings; }
         private set { _verticalWarnings = value; }
     }
 
-    public ExecutionBlock HorizontalExecutionBlock
+    public IExecutionBlock HorizontalExecutionBlock
     {
         get { return _horizontalExecutionBlock; }
         private set { _horizontalExecutionBlock = value; }
     }
 
-    public ExecutionBlock VerticalExecutionBlock
+    public IExecutionBlock VerticalExecutionBlock
     {
         get { return _verticalExecutionBlock; }
         private set { _verticalExecutionBlock = value; }
@@ -194,7 +195,7 @@ internal class CompareSession : DisposableBase, ICancellable
         }
     }
 
-    public ExecutionBlock CurrentExecutionBlock
+    public IExecutionBlock CurrentExecutionBlock
     {
         get
         {
@@ -429,14 +430,14 @@ internal class CompareSession : DisposableBase, ICancellable
         // Registers the mappings with the relay so a cancel request reaches the mapping while it
         // runs.
         _databaseMapper.SetCancellable(_mappedOwnerMappings);
-        _mappedOwnerMappings.MapDatabase(true);
+        _mappedOwnerMappings.DB1Mapper.MapDatabase(_mappedOwnerMappings);
     }
 
     internal virtual void CreateMappedDatabaseSyncDirection()
     {
         _databaseMapper.SetCancellable(_mappedOwnerMappings);
         // True maps for LeftToRight; any other direction passes false.
-        _mappedOwnerMappings.MapDatabase(Project.Direction == SynchronizationDirection.LeftToRight);
+        (Project.Direction == SynchronizationDirection.LeftToRight ? _mappedOwnerMappings.DB1Mapper : _mappedOwnerMappings.DB2Mapper).MapDatabase(_mappedOwnerMappings);
     }
 
     public virtual void CreateDependencies()
@@ -505,7 +506,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
         // Each call adds a new block to the list and replaces the one stored for the current
         // direction, so the direction decides which block SynchronizeDatabase runs.
-        ExecutionBlock executionBlock = _work.ExecutionBlock;
+        IExecutionBlock executionBlock = _work.ExecutionBlock;
         _executionBlocks.Add(executionBlock);
 
         if (horizontalDirection)
@@ -649,7 +650,7 @@ internal class CompareSession : DisposableBase, ICancellable
      /// </summary>
      private void CleanUpExecutionBlock()
      {
-         foreach (ExecutionBlock executionBlock in _executionBlocks)
+         foreach (IExecutionBlock executionBlock in _executionBlocks)
          {
              try
              {
