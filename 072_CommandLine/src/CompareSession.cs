@@ -10,6 +10,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SqlChangeset.Common;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 /// <summary>
 /// Holds both sides of one comparison, the owner mappings, the dependency work and the execution
@@ -46,17 +47,17 @@ internal class CompareSession : DisposableBase, ICancellable
     private bool _freeToMix = false;
     private bool _testFreeToMix = false;
     private DalbeBexOwnerMappings _dalbeBexOwnerMappings;
-    private Messages _horizontalMessages;
-    private Messages _verticalMessages;
-    private Messages _horizontalWarnings;
-    private Messages _verticalWarnings;
-    private ExecutionBlock _horizontalExecutionBlock;
-    private ExecutionBlock _verticalExecutionBlock;
+    private IEnumerable<IDeploymentMessage> _horizontalMessages;
+    private IEnumerable<IDeploymentMessage> _verticalMessages;
+    private IEnumerable<IDeploymentMessage> _horizontalWarnings;
+    private IEnumerable<IDeploymentMessage> _verticalWarnings;
+    private IExecutionBlock _horizontalExecutionBlock;
+    private IExecutionBlock _verticalExecutionBlock;
     /// <summary>
     /// Every block built here is kept so Dispose can release it, including blocks no longer held as
     /// the horizontal or vertical block.
     /// </summary>
-    private readonly List<ExecutionBlock> _executionBlocks = new List<ExecutionBlock>();
+    private readonly List<IExecutionBlock> _executionBlocks = new List<IExecutionBlock>();
     private readonly ZalriLio.DalbeBex.Engine.BlockExecutor _blockExecutor = new ZalriLio.DalbeBex.Engine.BlockExecutor();
     private StatusEventHandler _statusEventHandler = null;
     private bool _isRunning;
@@ -113,42 +114,42 @@ internal class CompareSession : DisposableBase, ICancellable
         set { _databaseMapper = value; }
     }
 
-    public List<ExecutionBlock> ExecutionBlocks
+    public List<IExecutionBlock> ExecutionBlocks
     {
         get { return _executionBlocks; }
     }
 
-    public Messages HorizontalMessages
+    public IEnumerable<IDeploymentMessage> HorizontalMessages
     {
         get { return _horizontalMessages; }
         private set { _horizontalMessages = value; }
     }
 
-    public Messages VerticalMessages
+    public IEnumerable<IDeploymentMessage> VerticalMessages
     {
         get { return _verticalMessages; }
         private set { _verticalMessages = value; }
     }
 
-    public Messages HorizontalWarnings
+    public IEnumerable<IDeploymentMessage> HorizontalWarnings
     {
         get { return _horizontalWarnings; }
         private set { _horizontalWarnings = value; }
     }
 
-    public Messages VerticalWarnings
+    public IEnumerable<IDeploymentMessage> VerticalWarnings
     {
         get { return _verticalWarnings; }
         private set { _verticalWarnings = value; }
     }
 
-    public ExecutionBlock HorizontalExecutionBlock
+    public IExecutionBlock HorizontalExecutionBlock
     {
         get { return _horizontalExecutionBlock; }
         private set { _horizontalExecutionBlock = value; }
     }
 
-    public ExecutionBlock VerticalExecutionBlock
+    public IExecutionBlock VerticalExecutionBlock
     {
         get { return _verticalExecutionBlock; }
         private set { _verticalExecutionBlock = value; }
@@ -174,7 +175,7 @@ internal class CompareSession : DisposableBase, ICancellable
         set { difference = value; }
     }
 
-    public IDictionary<Difference, Set<Difference>> Dependencies
+    public IDictionary<Difference, HashSet<Difference>> Dependencies
     {
         get { return _work.Dependencies; }
     }
@@ -194,7 +195,7 @@ internal class CompareSession : DisposableBase, ICancellable
         }
     }
 
-    public ExecutionBlock CurrentExecutionBlock
+    public IExecutionBlock CurrentExecutionBlock
     {
         get
         {
@@ -260,13 +261,13 @@ internal class CompareSession : DisposableBase, ICancellable
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, BackupDatabaseSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.ToConnectionProperties(), Host.ComparisonOptions);
+        database.Register(dataSource.ToConnectionProperties(), Host.Project.ComparisonOptions);
     }
 
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, LiveDatabaseSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.ToConnectionProperties(), Host.ComparisonOptions);
+        database.Register(dataSource.ToConnectionProperties(), Host.Project.ComparisonOptions);
     }
 
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, SnapshotSource dataSource)
@@ -278,7 +279,7 @@ internal class CompareSession : DisposableBase, ICancellable
     protected internal virtual void DoRegisterDatabaseForCompare(Database database, FolderDataSource dataSource)
     {
         DalbeBexOwnerMappings = null;
-        database.Register(dataSource.Path, dataSource.DatabaseInformation,  Host.ComparisonOptions);
+        database.Register(dataSource.Path, dataSource.DatabaseInformation,  Host.Project.ComparisonOptions);
     }
 
     /// <summary>
@@ -357,7 +358,7 @@ internal class CompareSession : DisposableBase, ICancellable
     public virtual void DoCompareDatabases()
     {
         // Uses the mapped owner mappings, so an owner mapping replay must run before this call.
-        differences = _database1.CompareWith(_database2, Host.ComparisonOptions, _mappedOwnerMappings);
+        differences = _database1.CompareWith(_database2, Host.Project.ComparisonOptions, _mappedOwnerMappings);
         host.Project.LastCompared = DateTime.Now;
     }
 
@@ -429,14 +430,14 @@ internal class CompareSession : DisposableBase, ICancellable
         // Registers the mappings with the relay so a cancel request reaches the mapping while it
         // runs.
         _databaseMapper.SetCancellable(_mappedOwnerMappings);
-        _mappedOwnerMappings.MapDatabase(true);
+        _mappedOwnerMappings.DB1Mapper.MapDatabase(_mappedOwnerMappings);
     }
 
     internal virtual void CreateMappedDatabaseSyncDirection()
     {
         _databaseMapper.SetCancellable(_mappedOwnerMappings);
         // True maps for LeftToRight; any other direction passes false.
-        _mappedOwnerMappings.MapDatabase(Project.Direction == SynchronizationDirection.LeftToRight);
+        (Project.Direction == SynchronizationDirection.LeftToRight ? _mappedOwnerMappings.DB1Mapper : _mappedOwnerMappings.DB2Mapper).MapDatabase(_mappedOwnerMappings);
     }
 
     public virtual void CreateDependencies()
@@ -447,7 +448,7 @@ internal class CompareSession : DisposableBase, ICancellable
         // processed with dependencies-only set.
         _work.ProcessDifferences(differences,
                                  null,
-                                 Host.ComparisonOptions | Options.GenerateDependenciesOnly,
+                                 Host.Project.ComparisonOptions | Options.GenerateDependenciesOnly,
                                  horizontalDirection);
         // Marks the differences pulled in by dependencies as selected, so they are scripted along
         // with the ones the user chose.
@@ -466,14 +467,14 @@ internal class CompareSession : DisposableBase, ICancellable
         // The differences are processed again only when _work does not already hold a result made
         // under the same option mode: both flags set in dependencies-only mode, _testFreeToMix
         // false with _freeToMix set otherwise.
-        if ((Host.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = true;
             _freeToMix = true;
@@ -481,7 +482,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateSql(differences, 
                               null,
-                              Host.ComparisonOptions,
+                              Host.Project.ComparisonOptions,
                               horizontalDirection);
         }
         else
@@ -491,7 +492,7 @@ internal class CompareSession : DisposableBase, ICancellable
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = false;
             _freeToMix = true;
@@ -499,13 +500,13 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateSql(differences, 
                               null,
-                              Host.ComparisonOptions,
+                              Host.Project.ComparisonOptions,
                               horizontalDirection);
         }
 
         // Each call adds a new block to the list and replaces the one stored for the current
         // direction, so the direction decides which block SynchronizeDatabase runs.
-        ExecutionBlock executionBlock = _work.ExecutionBlock;
+        IExecutionBlock executionBlock = _work.ExecutionBlock;
         _executionBlocks.Add(executionBlock);
 
         if (horizontalDirection)
@@ -532,7 +533,7 @@ internal class CompareSession : DisposableBase, ICancellable
     {
         _work.BuildFromDifferences(differences, 
 			                       difference,
-			                       Host.ComparisonOptions,
+			                       Host.Project.ComparisonOptions,
 			                       Project.Direction == SynchronizationDirection.LeftToRight);
         _executionBlocks.Add(_work.ExecutionBlock);
         _work = new Work();
@@ -546,14 +547,14 @@ internal class CompareSession : DisposableBase, ICancellable
     {
         bool horizontalDirection = (Project.Direction == SynchronizationDirection.LeftToRight);
 
-        if ((Host.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = true;
             _freeToMix = true;
@@ -561,7 +562,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateFolderSynchronizationActions(differences,
                                                        null, 
-                                                       Host.ComparisonOptions,
+                                                       Host.Project.ComparisonOptions,
                                                        horizontalDirection,
                                                        this._scriptDatabaseInformation);
         }
@@ -572,7 +573,7 @@ internal class CompareSession : DisposableBase, ICancellable
             {
             _work.ProcessDifferences(differences, 
                                      null,
-                                     Host.ComparisonOptions,
+                                     Host.Project.ComparisonOptions,
                                      horizontalDirection);
             _testFreeToMix = false;
             _freeToMix = true;
@@ -580,7 +581,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
             _work.GenerateFolderSynchronizationActions(differences,
                                                        null,
-                                                       Host.ComparisonOptions,
+                                                       Host.Project.ComparisonOptions,
                                                        horizontalDirection,
                                                        this._scriptDatabaseInformation);
         }
@@ -649,7 +650,7 @@ internal class CompareSession : DisposableBase, ICancellable
      /// </summary>
      private void CleanUpExecutionBlock()
      {
-         foreach (ExecutionBlock executionBlock in _executionBlocks)
+         foreach (IExecutionBlock executionBlock in _executionBlocks)
          {
              try
              {
