@@ -1319,5 +1319,14 @@ namespace ZalriLio.DalbeBex.Engine
             return DatabaseFactory.RetrieveCaseInformation(connection);
         }
 
+        /// <summary>
+        /// Thrown by ParseErrorLogger when the event log can't take its debugging entry.
+        /// </summary>
+        public class EventLogFullException : Exception
+        {
+            public EventLogFullException(string message) : base(message)
+            {
+            }
+        }
     }
 }

@@ -291,9 +291,9 @@ internal sealed class SqlLiteralFormatter
 	/// </summary>
 	internal static void AddErrorHandlingBatches(ZalriLio.SQL.Shared.IBlockWriter writer, ZalriLio.DalbeBex.Engine.Options options)
 	{
-		if ((options & ZalriLio.DalbeBex.Engine.Options.NoSQLPlumbing) == 0 && writer is ZalriLio.SQL.Shared.ExecutionBlock)
+		if ((options & ZalriLio.DalbeBex.Engine.Options.NoSQLPlumbing) == ZalriLio.DalbeBex.Engine.Options.None && writer is ZalriLio.SQL.Shared.ExecutionBlock)
 		{
-			if (writer.BatchWritten)
+			if (((ZalriLio.SQL.Shared.ExecutionBlock)writer).BatchWritten)
 			{
 				writer.AddBatchMarker();
 				writer.AddBatch("IF @@ERROR<>0 AND @@TRANCOUNT>0 ROLLBACK TRANSACTION");

@@ -28,8 +28,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 
             // Name matching follows the database's case sensitivity, but ids are always compared
             // as plain integers.
-            m_NameToId = idFilledObjects.ToLookup(x => x.FullyQualifiedName, DatabaseObjectExtensions.GetIdFromObject, Utils.GetStringComparer(isCaseSensitive));
-            m_IdToName = idFilledObjects.ToLookup(DatabaseObjectExtensions.GetIdFromObject, x => x.FullyQualifiedName);
+            m_NameToId = idFilledObjects.ToLookup(x => x.FullyQualifiedName, ExtensionMethods.DatabaseObjectExtensions.GetIdFromObject, Utils.GetStringComparer(isCaseSensitive));
+            m_IdToName = idFilledObjects.ToLookup(ExtensionMethods.DatabaseObjectExtensions.GetIdFromObject, x => x.FullyQualifiedName);
         }
 
         /// <summary>

@@ -6,6 +6,8 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 
 namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSql
 {
+    using Function = ZalriLio.DalbeBex.ASTParser.Syntax.Expressions.Function;
+
     class FunctionDefinitionParser
     {
         internal string FunctionName { get; private set; }
@@ -28,9 +30,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSql
             text = Utils.StripParentheses(text);
 
             var antlr = ParserHelper.GetAstOrDefaultForTextSubClause(text);
-            // Name and arguments are set only when the parsed node has type 122; otherwise both
+            // Name and arguments are set only when the parsed node is a Function; otherwise both
             // keep their earlier values, as they also do for null text.
-            if (antlr.Type == 122)
+            if (antlr.Type == StructureParserTokenTypes.Function)
             {
                 var function = antlr as Function;
                 this.FunctionName = GetFunctionName(function);
