@@ -4,7 +4,6 @@ using System.Data;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Engine.BackupApi;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.Registration.ModelFactory;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromBackup;
@@ -114,7 +113,7 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 // Goes through the BackupConnection property, so the clone gets a copy of the
                 // shared loader connection when this one is not open.
-                resultDb.m_BackupConnection = (IBackupConnection) BackupConnection.Clone();
+                resultDb.m_BackupConnection = (IBackupConnection) ((ICloneable) BackupConnection).Clone();
             }
             else
             {
@@ -122,7 +121,7 @@ namespace ZalriLio.DalbeBex.Engine
             }
             if (m_BackupSet != null)
             {
-                resultDb.m_BackupSet = (IBackupSet) m_BackupSet.Clone();
+                resultDb.m_BackupSet = (IBackupSet) ((ICloneable) m_BackupSet).Clone();
             }
             else
             {
