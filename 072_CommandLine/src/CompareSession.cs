@@ -27,6 +27,9 @@ internal class CompareSession : DisposableBase, ICancellable
     private Database _database2;
     private DalbeBexOwnerMappings _mappedOwnerMappings;
     private CancellationRelay _databaseMapper;
+    // This engine's ProcessDifferences only builds the dependency graph and GenerateSql is a step
+    // of its own, so the older engine's dependencies-only option adds nothing here.
+    private static readonly ZalriLio.DalbeBex.Engine.Options GenerateDependenciesOnly = ZalriLio.DalbeBex.Engine.Options.None;
     protected ProjectTaskRunner host;
     protected Differences differences;
     protected Difference difference;
@@ -448,7 +451,7 @@ internal class CompareSession : DisposableBase, ICancellable
         // processed with dependencies-only set.
         _work.ProcessDifferences(differences,
                                  null,
-                                 Host.Project.ComparisonOptions | Options.GenerateDependenciesOnly,
+                                 Host.Project.ComparisonOptions | GenerateDependenciesOnly,
                                  horizontalDirection);
         // Marks the differences pulled in by dependencies as selected, so they are scripted along
         // with the ones the user chose.
@@ -467,7 +470,7 @@ internal class CompareSession : DisposableBase, ICancellable
         // The differences are processed again only when _work does not already hold a result made
         // under the same option mode: both flags set in dependencies-only mode, _testFreeToMix
         // false with _freeToMix set otherwise.
-        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & GenerateDependenciesOnly)==GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
@@ -547,7 +550,7 @@ internal class CompareSession : DisposableBase, ICancellable
     {
         bool horizontalDirection = (Project.Direction == SynchronizationDirection.LeftToRight);
 
-        if ((Host.Project.ComparisonOptions & Options.GenerateDependenciesOnly)==Options.GenerateDependenciesOnly)
+        if ((Host.Project.ComparisonOptions & GenerateDependenciesOnly)==GenerateDependenciesOnly)
         {
             
             if (!_testFreeToMix || !_freeToMix)
