@@ -114,6 +114,7 @@ internal class CompareSession : DisposableBase, ICancellable
 
     public CancellationRelay DatabaseMapper
     {
+        get { return _databaseMapper; }
         set { _databaseMapper = value; }
     }
 

@@ -599,7 +599,7 @@ internal partial class ProjectTaskRunner : DisposableBase
     {
         registereddatabase = new Database();
 
-        var pt = new ProgressTask(ptm, registereddatabase);
+        var pt = new ProgressTask(ptm, ZalriLio.Legacy.ProgressTasks.CancellableBridge.For(registereddatabase));
         String name = String.Format("{0}.{1}", ids.ServerName, ids.DatabaseName);
         pt.TaskName = name;
         // The doubled braces leave a literal {0} in the text for the progress percentage, for
@@ -612,7 +612,7 @@ internal partial class ProjectTaskRunner : DisposableBase
     {
         registereddatabase = new Database();
 
-        var pt = new ProgressTask(ptm, registereddatabase);
+        var pt = new ProgressTask(ptm, ZalriLio.Legacy.ProgressTasks.CancellableBridge.For(registereddatabase));
         String name = String.Format("{0}.{1}", ids.ServerName, ids.DatabaseName);
         pt.TaskName = name;
         pt.ProgressText = String.Format("Getting latest version of {0} {{0}}%", name);
