@@ -6,6 +6,8 @@ using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.ObjectDifferencePane;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
+using ZalriLio.Shared.Utils.TextDifferencing;
+using ZalriLio.SQLToolsUI.DifferencesViewer;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls 
 {
