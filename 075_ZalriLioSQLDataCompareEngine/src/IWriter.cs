@@ -31,8 +31,8 @@ namespace ZalriLio.SQLDataCompare.Engine
         void FinishWriting();
         IDatabase Database { get; }
         ExecutionBlock SQL { get; }
-        Messages Warnings { get; }
-        Messages Messages { get; }
+        ZalriLio.DalbeBex.Engine.Messages Warnings { get; }
+        ZalriLio.DalbeBex.Engine.Messages Messages { get; }
         #endregion
         void ResetInexactTables();
 
