@@ -172,14 +172,11 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
-        /// ALTER TABLE … ADD CONSTRAINT … FOREIGN KEY … REFERENCES ….
+        /// CONSTRAINT … FOREIGN KEY … REFERENCES …: the callers put ALTER TABLE … [WITH NOCHECK] ADD before it.
         /// </summary>
         internal string GetSQL(Options options, bool includeConstraintName)
         {
-            var sql = new StringBuilder("ALTER TABLE ");
-            sql.Append(DefinedTable.FullyQualifiedName);
-            sql.Append(NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "");
-            sql.Append(" ADD ");
+            var sql = new StringBuilder();
             if (includeConstraintName)
                 sql.Append("CONSTRAINT ").Append(Utils.EncloseInSquareBrackets(Name)).Append(' ');
             sql.Append("FOREIGN KEY (").Append(string.Join(", ", Fields.Select(f => f.QualifiedName))).Append(") REFERENCES ");
@@ -208,7 +205,8 @@ namespace ZalriLio.DalbeBex.Engine
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();
-            regions.Add(new Region("Foreign key", GetSQL(options, true) + "\r\nGO\r\n"));
+            regions.Add(new Region("Foreign key", "ALTER TABLE " + DefinedTable.FullyQualifiedName +
+                (NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + GetSQL(options, true) + "\r\nGO\r\n"));
             return regions;
         }
     }

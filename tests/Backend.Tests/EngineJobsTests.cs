@@ -84,9 +84,10 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheDeploymentScriptAddsANewTablesKeyAndIndexInOneStatementEach()
+        public void TheDeploymentScriptAddsANewTablesKeysAndIndexInOneStatementEach()
         {
-            var source = Register("CREATE TABLE dbo.Notes (id INT NOT NULL CONSTRAINT PK_Notes PRIMARY KEY, body INT)\nGO\n" +
+            var source = Register("CREATE TABLE dbo.Notes (id INT NOT NULL CONSTRAINT PK_Notes PRIMARY KEY, body INT," +
+                                  " parent INT CONSTRAINT FK_Notes_Notes REFERENCES dbo.Notes (id))\nGO\n" +
                                   "CREATE UNIQUE INDEX IX_Notes_body ON dbo.Notes (body DESC) INCLUDE (id)\nGO\n");
             var differences = source.CompareWith(Register("CREATE TABLE dbo.Orders (id INT)\nGO\n"));
             foreach (var difference in differences)
@@ -98,6 +99,7 @@ namespace Backend.Tests
             var script = work.ExecutionBlock.ToString();
             Assert.Contains("CREATE UNIQUE NONCLUSTERED INDEX [IX_Notes_body] ON [dbo].[Notes] ([body] DESC) INCLUDE ([id])", script);
             Assert.Contains("ADD CONSTRAINT [PK_Notes] PRIMARY KEY CLUSTERED ([id])", script);
+            Assert.Contains("ALTER TABLE [dbo].[Notes] ADD CONSTRAINT [FK_Notes_Notes] FOREIGN KEY ([parent]) REFERENCES [dbo].[Notes] ([id])", script);
             Assert.DoesNotContain("CREATE CREATE", script);
             Assert.DoesNotContain("ADD ALTER TABLE", script);
         }
