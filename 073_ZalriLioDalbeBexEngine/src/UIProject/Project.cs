@@ -13,7 +13,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// (the command-line tools); Dirty marks changes not yet saved. A project file holds the
     /// sources, direction, options and filter.
     /// </summary>
-    public class Project : IZalriLioSerializable
+    public partial class Project : IZalriLioSerializable
     {
         private IDataSource _dataSource1;
         private IDataSource _dataSource2;
