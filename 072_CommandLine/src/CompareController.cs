@@ -197,7 +197,7 @@ internal class CompareController : ProjectTaskRunner, IController, IDisposable
 
     ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock IController.DirectedExecutionBlock
     {
-        get { return ExecutionBlock; }
+        get { return (ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock)ExecutionBlock; }
     }
 
     ScriptDatabaseInformation IController.ScriptDBInfo

@@ -1,6 +1,7 @@
 using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 using System;
 using System.IO;
+using System.Linq;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.ExecutionBlock;
@@ -74,10 +75,10 @@ internal partial class CompareExecutor : CompareSession
     public void SelectByRules()
     {
         ProgressPercentageTracker progressHelper = new ProgressPercentageTracker(this);
-        DifferenceSet.InitRules(
+        GetParameters().InitRules(
             new DifferenceRuleFactory(),
             new DifferenceRuleMatcherFactory((Project.ComparisonOptions & RuleMatchingOption) != ZalriLio.DalbeBex.Engine.Options.None));
-        RuleSet rules = DifferenceSet.Rules;
+        RuleSet rules = GetParameters().Rules;
 
         progressHelper.Message = "Initialized rules";
         bool hasSelectedSomethingToSync = false;
@@ -92,7 +93,8 @@ internal partial class CompareExecutor : CompareSession
                 hasSelectedSomethingToSync = true;
         }
 
-        GenerateAndAssignSyncDetails();
+        // The older engine's GenerateAndAssignSyncDetails came here (and below): this engine's
+        // differences carry no sync details, and nothing reads any.
 
         progressHelper.CurrentValue = 100;
 
@@ -126,8 +128,6 @@ internal partial class CompareExecutor : CompareSession
             }
         }
 
-        GenerateAndAssignSyncDetails();
-
         //Throw exception if there is nothing to sync
         //and comparing nothing is not allowed
         if (!hasSelectedSomethingToSync && !GetAllowNothingToCompare())
@@ -146,7 +146,7 @@ internal partial class CompareExecutor : CompareSession
         bool hasSelectedSomethingToSync = false;
         // This code replays object selections onto the difference set, and keeps track of
         // whether we are still without differences to synchronize
-        foreach (Difference difference in Project.Filter.FilterDifferences(differences))
+        foreach (Difference difference in differences.Where(d => Project.Filter.DifferenceIncluded(d)))
         {
             // When nothing-to-compare is allowed, identical objects are forced to selected, so a
             // project run can still report them.
@@ -159,8 +159,6 @@ internal partial class CompareExecutor : CompareSession
                 hasSelectedSomethingToSync = true;
             }
         }
-
-        GenerateAndAssignSyncDetails();
 
         //Throw exception if there is nothing to sync
         //and comparing nothing is not allowed
@@ -180,7 +178,7 @@ internal partial class CompareExecutor : CompareSession
     public override void CreateSQLFromDependencies()
 	{
         // The included differences are counted before the base class builds the script from them.
-        CompareHelpers.CountIncludedDifferences(Project.Filter, DifferenceSet);
+        CompareHelpers.CountIncludedDifferences(Project.Filter, differences);
 		base.CreateSQLFromDependencies();
 	}
 
@@ -240,8 +238,8 @@ internal partial class CompareExecutor : CompareSession
 	public void ExecuteComparison()
 	{
 		DifferencePrinter printer = new DifferencePrinter(Project.ComparisonOptions);
-		printer.PrintDifferences(Database1, Database2, DifferenceSet, GetAllowNothingToCompare());
-        printer.PrintDetails(Database1, Database2, DifferenceSet);
+		printer.PrintDifferences(Database1, Database2, differences, GetAllowNothingToCompare());
+        printer.PrintDetails(Database1, Database2, differences);
 	}
 
     private ReportFormat GetReportType(string outputFile)
@@ -290,7 +288,7 @@ internal partial class CompareExecutor : CompareSession
     {
         try
         {
-            DifferenceSet.Check();
+            ScriptSynchronizationActions.Check();
         }
         catch
         {

@@ -7,6 +7,7 @@ using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.UIProject;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SqlChangeset.Common;
@@ -242,6 +243,40 @@ internal class CompareSession : DisposableBase, ICancellable
         }
     }
 
+    /// <summary>
+    /// The side mapped by the last CreateMappedDatabase step, with its owners renamed to the other
+    /// side's; null before that step.
+    /// </summary>
+    public Database MappedDatabase { get; private set; }
+
+    // The objects that cancel the tasks' steps: the engine's Work and Database (through 022's
+    // bridge to its legacy ICancellable). A scripts folder's actions are made only while their
+    // step runs, so those steps are cancelled through the session.
+    public ICancellable CreateDependenciesExecutable
+    {
+        get { return ZalriLio.Legacy.ProgressTasks.CancellableBridge.For(_work); }
+    }
+
+    public ICancellable CreateSingleDifferenceSQLExecutable
+    {
+        get { return ZalriLio.Legacy.ProgressTasks.CancellableBridge.For(_work); }
+    }
+
+    public ICancellable SchemaBasedCompareTaskCanceller
+    {
+        get { return ZalriLio.Legacy.ProgressTasks.CancellableBridge.For(_database1); }
+    }
+
+    public ICancellable CheckFolderActionsExecutable
+    {
+        get { return this; }
+    }
+
+    public ICancellable ScriptSynchronisationActionsExecutable
+    {
+        get { return this; }
+    }
+
     public Database Database1
     {
         get { return _database1; }
@@ -431,17 +466,16 @@ internal class CompareSession : DisposableBase, ICancellable
 
     internal virtual void CreateMappedDatabase1()
     {
-        // Registers the mappings with the relay so a cancel request reaches the mapping while it
-        // runs.
-        _databaseMapper.SetCancellable(_mappedOwnerMappings);
         _mappedOwnerMappings.DB1Mapper.MapDatabase(_mappedOwnerMappings);
+        MappedDatabase = _mappedOwnerMappings.DB1Mapper.MappedDatabase;
     }
 
     internal virtual void CreateMappedDatabaseSyncDirection()
     {
-        _databaseMapper.SetCancellable(_mappedOwnerMappings);
         // True maps for LeftToRight; any other direction passes false.
-        (Project.Direction == SynchronizationDirection.LeftToRight ? _mappedOwnerMappings.DB1Mapper : _mappedOwnerMappings.DB2Mapper).MapDatabase(_mappedOwnerMappings);
+        DatabaseMapper mapper = Project.Direction == SynchronizationDirection.LeftToRight ? _mappedOwnerMappings.DB1Mapper : _mappedOwnerMappings.DB2Mapper;
+        mapper.MapDatabase(_mappedOwnerMappings);
+        MappedDatabase = mapper.MappedDatabase;
     }
 
     public virtual void CreateDependencies()

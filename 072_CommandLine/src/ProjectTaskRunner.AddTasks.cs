@@ -2,6 +2,12 @@ using ZalriLio.Shared.Utils.ProgressTasks;
 
 internal partial class ProjectTaskRunner
 {
+    private ExecutionState firstState;
+    private ExecutionState secondState;
+
+    /// <summary>Handed to each executor that RunPendingTasks runs; a runner that wants to know when the worker ends sets it.</summary>
+    protected WorkerThreadFinishedEvent threadfinishedevent;
+
     /// <summary>
     /// Queues the tasks whose bits are set, in the order a run needs them: 1 and 2 register
     /// databases 1 and 2, 4 replays the owner mappings, 32 compares, 16 replays the object

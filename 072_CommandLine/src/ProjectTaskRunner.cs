@@ -9,6 +9,7 @@ using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.Utils.Collections;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 
 internal partial class ProjectTaskRunner : DisposableBase
 {
@@ -62,46 +63,46 @@ internal partial class ProjectTaskRunner : DisposableBase
 
     public IDataSource DataSource1
     {
-        get { return executorFactory.DataSource1; }
+        get { return _project.DataSource1; }
     }
 
     public void DisposeEngines()
     {
-        if (executorFactory.DataSource1 != null) executorFactory.DataSource1.Dispose();
-        if (executorFactory.DataSource2 != null) executorFactory.DataSource2.Dispose();
+        (_project.DataSource1 as IDisposable)?.Dispose();
+        (_project.DataSource2 as IDisposable)?.Dispose();
     }
 
-    public ExecutionBlock ExecutionBlock
+    public IExecutionBlock ExecutionBlock
     {
         get { return executorFactory.CurrentExecutionBlock; }
     }
 
-    public void SetExecutionBlock(ExecutionBlock value)
+    public void SetExecutionBlock(IExecutionBlock value)
     {
         executorFactory.CurrentExecutionBlock = value;
     }
 
-    public Messages Messages
+    public IEnumerable<IDeploymentMessage> Messages
     {
         get
         {
             // Picks the message set of the side being read from: Left2Right uses Messages1, any
             // other direction uses Messages2.
             return _project.Direction == SynchronizationDirection.LeftToRight
-                ? executorFactory.Messages1
-                : executorFactory.Messages2;
+                ? executorFactory.HorizontalMessages
+                : executorFactory.VerticalMessages;
         }
     }
 
-    public Messages MessagesOfDatabaseToBeSynchronized
+    public IEnumerable<IDeploymentMessage> MessagesOfDatabaseToBeSynchronized
     {
         get
         {
             // Same direction rule as Messages, but choosing between Messages3 and Messages4 for
             // the database being changed.
             return _project.Direction == SynchronizationDirection.LeftToRight
-                ? executorFactory.Messages3
-                : executorFactory.Messages4;
+                ? executorFactory.HorizontalWarnings
+                : executorFactory.VerticalWarnings;
         }
     }
 
@@ -113,7 +114,7 @@ internal partial class ProjectTaskRunner : DisposableBase
             // instead of throwing.
             if (executorFactory == null)
                 return null;
-            return executorFactory.ScriptSynchronisationActions;
+            return executorFactory.ScriptSynchronizationActions;
         }
     }
 
@@ -139,7 +140,7 @@ internal partial class ProjectTaskRunner : DisposableBase
 
     public DalbeBexOwnerMappings InitialDatabase1OwnerMappings
     {
-        get { return executorFactory.InitialDatabase1OwnerMappings; }
+        get { return executorFactory.DalbeBexOwnerMappings; }
     }
 
     public DalbeBexOwnerMappings ActiveDatabase1OwnerMappings
@@ -152,7 +153,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         executorFactory.OwnerMappings = mappings;
     }
 
-    public IDictionary<Difference, Set<Difference>> Dependencies
+    public IDictionary<Difference, HashSet<Difference>> Dependencies
     {
         get { return executorFactory.Dependencies; }
     }
@@ -169,41 +170,28 @@ internal partial class ProjectTaskRunner : DisposableBase
         executorFactory.SelectedDifference = value;
     }
 
-    public ExecutionBlock AppliedExecutionBlock
+    public IEnumerable<IDeploymentMessage> Messages1
     {
-        get { return executorFactory.AppliedExecutionBlock; }
+        get { return executorFactory.HorizontalMessages; }
     }
 
-    public ExecutionBlock NotAppliedExecutionBlock
+    public IEnumerable<IDeploymentMessage> Messages2
     {
-        get { return executorFactory.NotAppliedExecutionBlock; }
+        get { return executorFactory.VerticalMessages; }
     }
 
-    public Messages Messages1
+    public IEnumerable<IDeploymentMessage> Messages3
     {
-        get { return executorFactory.Messages1; }
+        get { return executorFactory.HorizontalWarnings; }
     }
 
-    public Messages Messages2
+    public IEnumerable<IDeploymentMessage> Messages4
     {
-        get { return executorFactory.Messages2; }
+        get { return executorFactory.VerticalWarnings; }
     }
 
-    public Messages Messages3
-    {
-        get { return executorFactory.Messages3; }
-    }
-
-    public Messages Messages4
-    {
-        get { return executorFactory.Messages4; }
-    }
-
-    public List<ExecutionBlock> Errors
-    {
-        get { return executorFactory.Errors; }
-    }
-
+    // The older engine's partial-run results (AppliedExecutionBlock, NotAppliedExecutionBlock and
+    // Errors) have no counterpart in this engine's BlockExecutor, and nothing reads them.
 
     /// <summary>
     /// Parser Messages to be shown after registration of database/folder 1
@@ -214,7 +202,7 @@ internal partial class ProjectTaskRunner : DisposableBase
         {
             // An absent message list is reported as an empty list, so callers can iterate without
             // a null check.
-            IList<ParserMessage> messages = executorFactory.ScriptDatabaseInformation1.ParserMessages;
+            IList<ParserMessage> messages = executorFactory.Database1.ParserMessages;
             if (messages == null)
                 messages = new List<ParserMessage>();
             return messages;
@@ -228,7 +216,7 @@ internal partial class ProjectTaskRunner : DisposableBase
     {
         get
         {
-            IList<ParserMessage> messages = executorFactory.ScriptDatabaseInformation2.ParserMessages;
+            IList<ParserMessage> messages = executorFactory.Database2.ParserMessages;
             if (messages == null)
                 messages = new List<ParserMessage>();
             return messages;
@@ -257,7 +245,7 @@ internal partial class ProjectTaskRunner : DisposableBase
 
     public bool CanRollbackOnFailure
     {
-        get { return executorFactory.MappedDatabase.CanRollBackOnFailure; }
+        get { return executorFactory.Work.CanRollBackOnFailure; }
     }
 
 

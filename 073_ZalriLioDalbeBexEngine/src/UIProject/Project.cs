@@ -11,7 +11,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// One schema comparison: the two data sources, which way a synchronization goes, the comparison
     /// options and filter, and the user's recorded owner-mapping changes. Written from the callers
     /// (the command-line tools); Dirty marks changes not yet saved. A project file holds the
-    /// sources, direction, options and filter.
+    /// sources, direction, options and filter, and the saved selections (ProjectSelections.cs).
     /// </summary>
     public partial class Project : IZalriLioSerializable
     {
@@ -87,6 +87,9 @@ namespace ZalriLio.DalbeBex.Engine
             formatter.AddType("SnapshotSource", typeof(SnapshotSource));
             formatter.AddType("BackupDatabaseSource", typeof(BackupDatabaseSource));
             formatter.AddType("DifferenceFilter", typeof(DifferenceFilter));
+            formatter.AddType("SyncObjectSelections", typeof(SyncObjectSelections));
+            formatter.AddType("ObjectSelections", typeof(List<SyncObjectSelections.ObjectSelection>));
+            formatter.AddType("ObjectSelection", typeof(SyncObjectSelections.ObjectSelection));
             return formatter;
         }
 
@@ -99,6 +102,8 @@ namespace ZalriLio.DalbeBex.Engine
             formatter.Write("Direction", Direction);
             formatter.Write("ComparisonOptions", ComparisonOptions.ToString());
             formatter.Write("Filter", typeof(DifferenceFilter), Filter, ((IZalriLioSerializable)Filter).Version);
+            formatter.Write("SCGroupingStyle", SCGroupingStyle);
+            formatter.Write("SelectedSyncObjects", typeof(SyncObjectSelections), SelectedSyncObjects, SelectedSyncObjects.Version);
         }
 
         public bool Deserialize(int versionId, ISerializeFormatter formatter)
@@ -110,6 +115,8 @@ namespace ZalriLio.DalbeBex.Engine
             Direction = (SynchronizationDirection)formatter.ReadEnum<SynchronizationDirection>("Direction");
             ComparisonOptions = Options.FromString(formatter.ReadString("ComparisonOptions"));
             Filter = (DifferenceFilter)formatter.ReadObject("Filter");
+            SCGroupingStyle = (UIProject.GroupingStyle)formatter.ReadEnum<UIProject.GroupingStyle>("SCGroupingStyle");
+            SelectedSyncObjects = (SyncObjectSelections)formatter.ReadObject("SelectedSyncObjects");
             return true;
         }
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Meta;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.Utils.Collections;
@@ -183,6 +184,18 @@ namespace ZalriLio.SQLToolsCommandLine
         public void Dispose()
         {
             Controller?.Dispose();
+        }
+
+        /// <summary>
+        /// Reports what the parser made of a scripts folder's files: each message as a warning with
+        /// its file and line.
+        /// </summary>
+        public static void CheckParserMessages(Parameters parameters, string path, System.Collections.Generic.IList<ParserMessage> messages)
+        {
+            if (messages == null)
+                return;
+            foreach (ParserMessage message in messages)
+                Logger.Warn(string.Format(Strings.WARN_PARSERMESSAGE, path, message.File?.Name, message.LineNumber, message.Type, message.ErrorString ?? message.LineText));
         }
 
         /// <summary>

@@ -54,3 +54,17 @@ namespace ZalriLio.SQLToolsCommandLine
         }
     }
 }
+
+namespace ZalriLio.SQLToolsCommandLine
+{
+    /// <summary>
+    /// Ends a run in which nothing is left to compare or synchronize (identical sources, or nothing
+    /// selected); the thrower sets the exit code first.
+    /// </summary>
+    public class NothingToCompareException : FatalExecutionException
+    {
+        public NothingToCompareException(string message) : base(message)
+        {
+        }
+    }
+}

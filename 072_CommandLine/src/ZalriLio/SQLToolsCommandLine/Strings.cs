@@ -20,6 +20,9 @@ namespace ZalriLio.SQLToolsCommandLine
 
         public const string ERR_COMPARISONFAILED = "The comparison failed.";
 
+        /// <summary>{0} the scripts folder, {1} the file, {2} the line, {3} the kind of message, {4} its text.</summary>
+        public const string WARN_PARSERMESSAGE = "{0}: {1}({2}): {3}: {4}";
+
         public const string LOG_OK = "OK";
 
         public const string LOG_CANCELLED = "Cancelled";

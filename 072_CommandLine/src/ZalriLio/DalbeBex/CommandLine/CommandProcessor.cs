@@ -284,7 +284,7 @@ namespace ZalriLio.DalbeBex.CommandLine
 		protected override bool SetupControllerSynchronizationTasks()
         {
             // Synchronization needs both a source and a target database.
-            if (ComparisonController.GetSourceDatabase() == null || ComparisonController.GetTargetDatabase() == null)
+            if (ComparisonController.InitialCloneOfDatabase1 == null || ComparisonController.InitialCloneOfDatabase2 == null)
             {
                 FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_SQL123_SERVER_NOT_ACCESSIBLE, Strings.ErrNeedTwoToSynchronize);
             }
@@ -326,7 +326,7 @@ namespace ZalriLio.DalbeBex.CommandLine
         /// </summary>
         protected override void SaveStateToProject()
         {
-            foreach (Difference diff in ComparisonController.GetDifferences())
+            foreach (Difference diff in ComparisonController.Differences)
             {
 				ComparisonController.Project.SelectedSyncObjects.AddObjectSelection(diff.Name, diff.DatabaseObjectType, diff.Type , diff.Selected);
             }
