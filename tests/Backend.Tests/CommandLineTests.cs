@@ -1,9 +1,13 @@
+extern alias SchemaCompare;
 using System;
 using System.IO;
 using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.Shared.Utils.CommandLine;
+using Program = SchemaCompare::ZalriLio.DalbeBex.CommandLine.Program;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 
 namespace Backend.Tests
 {
@@ -165,6 +169,87 @@ namespace Backend.Tests
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        [Fact]
+        public void HelpIsPrintedAndAWrongSwitchGivesTheUsageExitCode()
+        {
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            try
+            {
+                Console.SetOut(output);
+                ExitCode.ResetLock();
+                Assert.Equal(0, Program.Main(new[] { "/?" }));
+                Assert.Contains("/scripts1:<folder>", output.ToString());
+                ExitCode.ResetLock();
+                Assert.Equal((int)ExitCodes.Usage, Program.Main(new[] { "/scripts1:a", "/nosuchswitch" }));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                ExitCode.ResetLock();
+            }
+        }
+
+        [Fact]
+        public void ACompareOfTwoScriptsFoldersStopsAtTheLicence()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Orders (id INT NULL)\nGO\n").Dispose();
+                ExitCode.ResetLock();
+                // No licence is stored and nothing starts a trial: the run is refused.
+                Assert.Equal((int)ExitCodes.ZalriLio_InvalidLicence, Program.Main(new[] { "/scripts1:" + Path.Combine(root, "a"), "/scripts2:" + Path.Combine(root, "b") }));
+                // Without a second data source the switches are refused before the licence.
+                ExitCode.ResetLock();
+                Assert.Equal((int)ExitCodes.Usage, Program.Main(new[] { "/scripts1:" + Path.Combine(root, "a") }));
+            }
+            finally
+            {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void TheControllerComparesTwoScriptsFoldersAndPrintsTheDifferences()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                var project = new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")) { DatabaseName = "shop1" }, DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) { DatabaseName = "shop2" } };
+                Exception failure = null;
+                Console.SetOut(output);
+                using (var controller = new CompareController(project) { Parameters = Parse("/exclude:missing") })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
+                    Assert.Null(failure);
+                    controller.RunComparison();
+                    // The /exclude rule deselected the table only in shop1.
+                    Assert.True(controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Selected);
+                    Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[Customers]").Selected);
+                }
+                Assert.Contains(output.ToString().Split('\n'), line => line.Contains("[dbo].[Orders]") && line.Contains("<>  <>"));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Directory.Delete(root, true);
+            }
+        }
+
+        private static Parameters Parse(params string[] args)
+        {
+            using (var spec = typeof(Program).Assembly.GetManifestResourceStream("SchemaCompareCommandLine.xml"))
+                return ZalriLio.Shared.Utils.CommandLine.CommandLine.ParseCommandLine(spec, args, false, false);
         }
 
         private static Database RegisterFolder(string folder, string script)

@@ -1,0 +1,37 @@
+// Start of the command-line schema compare: parses the arguments of SchemaCompareCommandLine.xml
+// and runs 072's CommandProcessor on them; the exit code is 022's ExitCode.
+using System;
+using System.Runtime.CompilerServices;
+using ZalriLio.Shared.Utils.CommandLine;
+using CommandLineParser = ZalriLio.Shared.Utils.CommandLine.CommandLine;
+
+[assembly: InternalsVisibleTo("Backend.Tests")]
+
+namespace ZalriLio.DalbeBex.CommandLine
+{
+    internal static class Program
+    {
+        [STAThread]
+        internal static int Main(string[] args)
+        {
+            try
+            {
+                Parameters parameters;
+                using (var spec = typeof(Program).Assembly.GetManifestResourceStream("SchemaCompareCommandLine.xml"))
+                    parameters = CommandLineParser.ParseCommandLine(spec, args, false, false);
+                if (parameters == null)
+                    return Environment.ExitCode;
+                using (var processor = new CommandProcessor(parameters)) processor.Run();
+            }
+            catch (CommandLineException e)
+            {
+                Logger.FatalError(e.Message);
+            }
+            finally
+            {
+                CommandLineParser.Dispose();
+            }
+            return Environment.ExitCode;
+        }
+    }
+}
