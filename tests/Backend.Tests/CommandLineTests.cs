@@ -246,6 +246,58 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void TheControllerWritesTheSynchronizationScriptAndSynchronizesAScriptsFolder()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                var script = Path.Combine(root, "sync.sql");
+                Exception failure = null;
+                // Job 3: the script that makes shop2 like shop1 (the live-target tasks, 320).
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/scriptfile:" + script) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.AddTasks(320);
+                    Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
+                    Assert.Null(failure);
+                }
+                Assert.Contains("[total]", File.ReadAllText(script));
+                // An existing script file is not overwritten without /force.
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/scriptfile:" + script) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.AddTasks(320);
+                    controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                    Assert.IsType<FatalExecutionException>(failure);
+                }
+                // Job 4: shop2's scripts folder is synchronized with shop1 (the folder-target tasks, 2688).
+                failure = null;
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/synchronize") })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.AddTasks(2688);
+                    Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
+                    Assert.Null(failure);
+                }
+                var shop1 = RegisterFolder(Path.Combine(root, "shop1"), null);
+                var shop2 = RegisterFolder(Path.Combine(root, "shop2"), null);
+                Assert.All(shop1.CompareWith(shop2), d => Assert.Equal(DifferenceType.Equal, d.Type));
+            }
+            finally
+            {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        private static Project NewProject(string root)
+        {
+            return new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")) { DatabaseName = "shop1" }, DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) { DatabaseName = "shop2" } };
+        }
+
         private static Parameters Parse(params string[] args)
         {
             using (var spec = typeof(Program).Assembly.GetManifestResourceStream("SchemaCompareCommandLine.xml"))
@@ -255,7 +307,8 @@ namespace Backend.Tests
         private static Database RegisterFolder(string folder, string script)
         {
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+            if (script != null)
+                File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
             var database = new Database();
             database.Register(folder, new ScriptDatabaseInformation());
             return database;
