@@ -240,6 +240,7 @@ internal partial class CompareExecutor : CompareSession
 		DifferencePrinter printer = new DifferencePrinter(Project.ComparisonOptions);
 		printer.PrintDifferences(Database1, Database2, differences, GetAllowNothingToCompare());
         printer.PrintDetails(Database1, Database2, differences);
+        WriteReport();
 	}
 
     private ReportFormat GetReportType(string outputFile)

@@ -224,10 +224,9 @@ namespace Backend.Tests
             {
                 RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n").Dispose();
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
-                var project = new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")) { DatabaseName = "shop1" }, DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) { DatabaseName = "shop2" } };
                 Exception failure = null;
                 Console.SetOut(output);
-                using (var controller = new CompareController(project) { Parameters = Parse("/exclude:missing") })
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/exclude:missing") })
                 {
                     controller.AddTasks(1 | 2 | 4 | 16 | 32);
                     Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
@@ -288,6 +287,44 @@ namespace Backend.Tests
             }
             finally
             {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void TheComparisonIsReportedAsXml()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var console = Console.Out;
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                Console.SetOut(new System.IO.StringWriter());
+                foreach (var report in new[] { Path.Combine(root, "report.xml"), Path.Combine(root, "none", "report.xml") })
+                    using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/report:" + report) })
+                    {
+                        controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                        controller.RunPendingTasks(null);
+                        if (report.Contains("none"))
+                        {
+                            // A report in a folder that is not there ends the run with the input/output exit code.
+                            ExitCode.ResetLock();
+                            Assert.Throws<FatalExecutionException>(() => controller.RunComparison());
+                            Assert.Equal(ExitCodes.IOError, ExitCode.Value);
+                        }
+                        else
+                        {
+                            controller.RunComparison();
+                            var xml = System.Xml.Linq.XDocument.Load(report);
+                            Assert.Contains(xml.Descendants("difference"), e => e.Attribute("status").Value == "different" && e.Attribute("fqn").Value.EndsWith("[dbo].[Orders]"));
+                        }
+                    }
+            }
+            finally
+            {
+                Console.SetOut(console);
                 ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }

@@ -130,9 +130,27 @@ namespace ZalriLio.SQLToolsCommandLine
             }
         }
 
-        /// <summary>A new project of the two data sources the switches give.</summary>
+        /// <summary>
+        /// The /project file's project (a missing or unreadable file ends the run), else a new
+        /// project of the two data sources the switches give.
+        /// </summary>
         protected Project InitializeProject()
         {
+            if (Parameters["project"] is string projectFile)
+            {
+                try
+                {
+                    return CompareHelpers.LoadProject(projectFile);
+                }
+                catch (System.IO.IOException e)
+                {
+                    FatalExecutionExceptionHelper.Throw(ExitCodes.FileNotFoundException_Failure, e);
+                }
+                catch (System.Xml.XmlException e)
+                {
+                    FatalExecutionExceptionHelper.Throw(ExitCodes.EXIT_CODE_FILE_CORRUPTED, e);
+                }
+            }
             var project = new Project();
             project.DataSource1 = CreateDataSource(project, DataSourceNumber.One);
             project.DataSource2 = CreateDataSource(project, DataSourceNumber.Two);
