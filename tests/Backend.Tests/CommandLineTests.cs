@@ -330,6 +330,36 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void AProjectsSavedSelectionsAreReplayedOntoTheDifferences()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Customers (id INT NOT NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                var saved = NewProject(root);
+                saved.SelectedSyncObjects.AddObjectSelection("[dbo].[Orders]", ObjectType.Table, DifferenceType.Different, false);
+                var file = Path.Combine(root, "shop.scp");
+                saved.SaveToDisk(file);
+
+                using (var controller = new CompareController(CompareHelpers.LoadProject(file)) { Parameters = Parse("/project:" + file) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    Exception failure = null;
+                    controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                    Assert.Null(failure);
+                    Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Selected);
+                    Assert.True(controller.Differences.Single(d => d.Name == "[dbo].[Customers]").Selected);
+                    Assert.False(controller.Project.Dirty);
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         private static Project NewProject(string root)
         {
             return new Project { DataSource1 = new FolderDataSource(Path.Combine(root, "shop1")) { DatabaseName = "shop1" }, DataSource2 = new FolderDataSource(Path.Combine(root, "shop2")) { DatabaseName = "shop2" } };
