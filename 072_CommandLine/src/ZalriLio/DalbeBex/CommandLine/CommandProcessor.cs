@@ -258,6 +258,9 @@ namespace ZalriLio.DalbeBex.CommandLine
                 return;
             }
 
+            // Asking for identical objects makes a run that finds nothing else to synchronize no
+            // error.
+            ComparisonController.SetAllowNothingToCompare(IncludeIdenticalSpecified());
             base.ProcessCommands();
         }
 
