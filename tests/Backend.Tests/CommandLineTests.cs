@@ -237,6 +237,20 @@ namespace Backend.Tests
                     Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[Customers]").Selected);
                 }
                 Assert.Contains(output.ToString().Split('\n'), line => line.Contains("[dbo].[Orders]") && line.Contains("<>  <>"));
+                // A snapshot of shop2 compares as shop2 does; a snapshot file that is not there ends the run.
+                var snapshot = Path.Combine(root, "shop2.snp");
+                new SnapshotDataSourceCreator().SaveSnapshot(snapshot, new FolderDataSource(Path.Combine(root, "shop2")), ZalriLio.DalbeBex.Engine.Options.Default);
+                foreach (var file in new[] { snapshot, snapshot + ".none.snp" })
+                    using (var controller = new CompareController(new Project { DataSource1 = NewProject(root).DataSource1, DataSource2 = new SnapshotSource(file) }) { Parameters = Parse() })
+                    {
+                        controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                        failure = null;
+                        controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                        if (file == snapshot)
+                            Assert.Equal(DifferenceType.Different, controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Type);
+                        else
+                            Assert.IsType<FatalExecutionException>(failure);
+                    }
             }
             finally
             {
