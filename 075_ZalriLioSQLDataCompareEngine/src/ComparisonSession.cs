@@ -8,13 +8,13 @@ namespace ZalriLio.SQLDataCompare.Engine
     /// differences found. Cancelling raises Cancelled, so open table readers stop, and makes the
     /// next TestForCancel throw.
     /// </summary>
-    public sealed class ComparisonSession : IDisposable
+    public sealed partial class ComparisonSession : IDisposable
     {
         private bool m_Cancel;
 
-        public IDatabase Database1 { get; set; }
+        public Database Database1 { get; set; }
 
-        public IDatabase Database2 { get; set; }
+        public Database Database2 { get; set; }
 
         public EngineDataCompareOptions Options { get; set; } = new EngineDataCompareOptions();
 

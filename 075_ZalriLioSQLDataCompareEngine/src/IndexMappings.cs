@@ -99,7 +99,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             // otherwise we return 99
 
             var ret = 0;
-            Log("EqualScore: comparing " + index1.Name + " (" + index1.Database.DatabaseSource + ") vs " + index2.Name + " (" + index2.Database.DatabaseSource + ")");
+            Log("EqualScore: comparing " + index1.Name + " (" + index1.Parent.Database.DatabaseSource + ") vs " + index2.Name + " (" + index2.Parent.Database.DatabaseSource + ")");
 
             Log("EqualScore: checking field count " + index1.Fields.Count + " vs " + index2.Fields.Count);
             // Different field counts score 0 at once, so the pairwise walk below never runs off

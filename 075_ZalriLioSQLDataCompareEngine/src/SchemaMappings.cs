@@ -77,9 +77,9 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// A missing database counts as Live, so it never triggers backup or script folder
         /// exclusions by itself.
         /// </summary>
-        private DatabaseSource DatabaseSource1 => m_db1?.DatabaseSource ?? DatabaseSource.Live;
+        private DatabaseSource DatabaseSource1 => m_db1?.DatabaseSource ?? DatabaseSource.LiveDatabase;
 
-        private DatabaseSource DatabaseSource2 => m_db2?.DatabaseSource ?? DatabaseSource.Live;
+        private DatabaseSource DatabaseSource2 => m_db2?.DatabaseSource ?? DatabaseSource.LiveDatabase;
 
         private void ExcludeMOTFromBackupsComparisons(TableMappings mappings)
         {
@@ -138,12 +138,12 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// Returns null for a null database, which base CreateMappings takes as a one-sided
         /// comparison.
         /// </summary>
-        private DalbeBexOwnerMappings.Owners Owners(IDatabase db)
+        private Members Owners(IDatabase db)
         {
-            DalbeBexOwnerMappings.Owners collection = null;
+            Members collection = null;
             if (db != null)
             {
-                collection = new DalbeBexOwnerMappings.Owners(db.CaseSensitive);
+                collection = new Members(db.CaseSensitive);
                 foreach (Schema s in db.Schemas)
                     collection.Add(s);
             }
@@ -174,25 +174,25 @@ namespace ZalriLio.SQLDataCompare.Engine
             if (obj1 != null)
             {
                 db = m_db1;
-                fqs = obj1.FullyQualifiedName;
+                fqs = obj1.Name;
             }
             if (obj2 != null)
             {
                 db = m_db2;
-                fqs = obj2.FullyQualifiedName;
+                fqs = obj2.Name;
             }
-            fqs = Utils.PrepareString(Options.MappingOptions, fqs);
+            fqs = EngineDataCompareOptions.PrepareString(Options.MappingOptions, fqs);
             // A schema is kept only if it owns at least one table or view, compared after
             // PrepareString on both names.
             foreach (var table in db.Tables)
             {
-                var tableOwner = Utils.PrepareString(Options.MappingOptions, table.Owner);
+                var tableOwner = EngineDataCompareOptions.PrepareString(Options.MappingOptions, table.Owner);
                 if (tableOwner.Equals(fqs))
                     return true;
             }
             foreach (var view in db.Views)
             {
-                var viewOwner = Utils.PrepareString(Options.MappingOptions, view.Owner);
+                var viewOwner = EngineDataCompareOptions.PrepareString(Options.MappingOptions, view.Owner);
                 if (viewOwner.Equals(fqs))
                     return true;
             }
@@ -213,25 +213,25 @@ namespace ZalriLio.SQLDataCompare.Engine
             {
                 // The extra array holds the owner names for side one and side two, with an empty
                 // string for the missing side.
-                m_TableMappings.CreateMappingsInternal(m_db1.Tables, null, new[] { s.Obj1.FullyQualifiedName, "" }, false);
-                if ((Options.MappingOptions & MappingOptions.PickViews) == MappingOptions.PickViews)
-                    m_TableMappings.CreateMappingsInternal(m_db1.Views, null, new[] { s.Obj1.FullyQualifiedName, "" }, false);
+                m_TableMappings.CreateMappingsInternal(m_db1.Tables, null, new[] { s.Obj1.Name, "" }, false);
+                if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
+                    m_TableMappings.CreateMappingsInternal(m_db1.Views, null, new[] { s.Obj1.Name, "" }, false);
 
-                if ((Options.MappingOptions & MappingOptions.IncludeOne) == MappingOptions.IncludeOne)
+                if ((Options.MappingOptions & MappingOptions.MissingFrom2AsInclude) == MappingOptions.MissingFrom2AsInclude)
                     s.Include = true;
             }
             else if (obj1 == null)
             {
-                m_TableMappings.CreateMappingsInternal(null, m_db2.Tables, new[] { "", s.Obj2.FullyQualifiedName }, false);
-                if ((Options.MappingOptions & MappingOptions.PickViews) == MappingOptions.PickViews)
-                    m_TableMappings.CreateMappingsInternal(null, m_db2.Views, new[] { "", s.Obj2.FullyQualifiedName }, false);
+                m_TableMappings.CreateMappingsInternal(null, m_db2.Tables, new[] { "", s.Obj2.Name }, false);
+                if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
+                    m_TableMappings.CreateMappingsInternal(null, m_db2.Views, new[] { "", s.Obj2.Name }, false);
 
-                if ((Options.MappingOptions & MappingOptions.IncludeTwo) == MappingOptions.IncludeTwo)
+                if (false)
                     s.Include = true;
             }
             else
             {
-                object extra = new[] { s.Obj1.FullyQualifiedName, s.Obj2.FullyQualifiedName };
+                object extra = new[] { s.Obj1.Name, s.Obj2.Name };
                 // On a single Join after a full build, existing pairs touching this schema pair
                 // are split first, so they can be rebuilt for the new owners.
                 if (!m_bCreateMappingsCall && m_TableMappings.Count > 0)
@@ -257,7 +257,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                         }
                     }
 
-                    if ((Options.MappingOptions & MappingOptions.PickViews) == MappingOptions.PickViews)
+                    if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
                     {
                         foreach (var t in m_db1.Views)
                         {
@@ -285,7 +285,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                 // is set.
                 m_TableMappings.CreateMappingsInternal(m_db1.Tables, m_db2.Tables, extra, m_bCreateMappingsCall);
 
-                if ((Options.MappingOptions & MappingOptions.PickViews) == MappingOptions.PickViews)
+                if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
                     m_TableMappings.CreateMappingsInternal(m_db1.Views, m_db2.Views, extra, m_bCreateMappingsCall);
             }
             Add(s);

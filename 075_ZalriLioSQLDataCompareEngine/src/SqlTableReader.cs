@@ -15,6 +15,8 @@ using ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader;
 
 namespace ZalriLio.SQLDataCompare.Engine
 {
+	using DBSqlType = ZalriLio.DalbeBex.Engine.SqlType;
+
 	/// <summary>
 	/// Reads one side of a mapped table, ordered by the matching key columns, so that rows from the
 	/// two databases can be merged side by side.
@@ -147,9 +149,9 @@ namespace ZalriLio.SQLDataCompare.Engine
 			{
 				switch (fieldPair.SqlType(onTwo))
 				{
-					case SqlType.NChar:
-					case SqlType.NVarChar:
-					case SqlType.NText:
+					case DBSqlType.NChar:
+					case DBSqlType.NVarchar:
+					case DBSqlType.NText:
 						{
 							string collation;
 							int definedSize;
@@ -168,21 +170,21 @@ namespace ZalriLio.SQLDataCompare.Engine
 							{
 								switch (fieldPair.SqlType(onTwo))
 								{
-									case SqlType.NVarChar:
+									case DBSqlType.NVarchar:
 										// A DefinedSize of 0 or less is taken to mean max.
 										return "convert(nvarchar(" + (definedSize <= 0 ? "max" : definedSize.ToString()) + ")," + name + ") COLLATE Latin1_General_BIN ";
-									case SqlType.NText:
+									case DBSqlType.NText:
 										return "convert(ntext," + name + ") COLLATE Latin1_General_BIN ";
-									case SqlType.NChar:
+									case DBSqlType.NChar:
 										return "convert(nchar(" + definedSize + ")," + name + ") COLLATE Latin1_General_BIN ";
 								}
 							}
 
 							return name;
 						}
-					case SqlType.Char:
-					case SqlType.VarChar:
-					case SqlType.Text:
+					case DBSqlType.Char:
+					case DBSqlType.Varchar:
+					case DBSqlType.Text:
 						{
 							string collation;
 							int definedSize;
@@ -202,22 +204,22 @@ namespace ZalriLio.SQLDataCompare.Engine
 							{
 								switch (fieldPair.SqlType(onTwo))
 								{
-									case SqlType.VarChar:
+									case DBSqlType.Varchar:
 										return "convert(varchar(" + (definedSize <= 0 ? "max" : definedSize.ToString()) + ")," + name + ") COLLATE Latin1_General_BIN ";
-									case SqlType.Text:
+									case DBSqlType.Text:
 										return "convert(text," + name + ") COLLATE Latin1_General_BIN ";
-									case SqlType.Char:
+									case DBSqlType.Char:
 										return "convert(char(" + definedSize + ")," + name + ") COLLATE Latin1_General_BIN ";
 								}
 							}
 
 							return name;
 						}
-					case SqlType.Vector:
+					case DBSqlType.ClrType:
 						// Vector columns produce two select items, the value and its ToString()
 						// text, so each of them uses more than one output column.
 						return name + ", case when " + name + " is null then null else " + name + ".ToString() end";
-					case SqlType.SqlVariant:
+					case DBSqlType.Variant:
 						string res = name + ", sql_variant_property(" + name + ",'BaseType'), sql_variant_property(" + name + ",'Precision'), sql_variant_property(" + name + ",'Scale'), isnull(sql_variant_property(" + name + ",'Collation'),''), sql_variant_property(" + name + ",'MaxLength')";
 						// In SQL Server 2008 we have a problem where old style binary fields don't return their data as regular varbinary.
 						// We'll try casting to get around this issue.
@@ -231,12 +233,10 @@ namespace ZalriLio.SQLDataCompare.Engine
 					// CR 17095, CR 21109
 					// we need to make sure that we have a constant length when we have unicode data
 					// because DataCompare code path does not create a unicode comparer for variable length types
-					case SqlType.XML:
+					case DBSqlType.Xml:
 						return "convert(nvarchar(max)," + name + ",1)";
-                    case SqlType.Geography:
-                    case SqlType.Geometry:
-                    case SqlType.Image:
-					case SqlType.VarBinary:
+                    case DBSqlType.Image:
+					case DBSqlType.Varbinary:
 						return "cast (" + name + " as varbinary(max))";
 					default:
 						return name;
@@ -306,7 +306,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 							// method.  As we don't select from these columns, use this trick to inform .NET of the type upon
 							// creating the column, thus avoiding the method to flounder with an invalid column index.
 							selectPart.Append("CAST(NULL AS ");
-							if (field.Field.SqlType != SqlType.NotAType)
+							if (field.Field.SqlType != DBSqlType.Other)
 							{
 								selectPart.Append(field.Field.TypeName);
 							}
@@ -365,10 +365,10 @@ namespace ZalriLio.SQLDataCompare.Engine
 					first = true;
 					foreach (FieldPair fieldPair in m_MatchingFields)
 					{
-						SqlType sqlType = fieldPair.SqlType(m_RunonTwo);
+						DBSqlType sqlType = fieldPair.SqlType(m_RunonTwo);
 
                         // Skip spatial type columns in clause ORDER BY
-					    if (sqlType == SqlType.Vector)
+					    if (sqlType == DBSqlType.ClrType)
 					    {
                             // Spatial values cannot be sorted, so geography and geometry columns
                             // are left out of the ORDER BY even when they are part of the key.
@@ -393,15 +393,15 @@ namespace ZalriLio.SQLDataCompare.Engine
 						sortPart.Append(fieldPair.EscapedFieldName(m_RunonTwo));
 						// When this option is set, character keys are sorted with a binary
 						// collation.
-						if ((m_ComparisonOptions & ComparisonOptions.IgnorePrecisionDiffOnFloatType) != 0)
+						if ((m_ComparisonOptions & ComparisonOptions.ForceBinaryCollation) != 0)
 						{
 							sqlType = fieldPair.SqlType(m_RunonTwo);
 							switch (sqlType)
 							{
-								case SqlType.Char:
-								case SqlType.NChar:
-								case SqlType.VarChar:
-								case SqlType.NVarChar:
+								case DBSqlType.Char:
+								case DBSqlType.NChar:
+								case DBSqlType.Varchar:
+								case DBSqlType.NVarchar:
 									sortPart.Append(" COLLATE Latin1_General_BIN");
 									break;
 							}

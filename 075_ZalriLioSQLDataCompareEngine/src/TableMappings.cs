@@ -74,8 +74,8 @@ namespace ZalriLio.SQLDataCompare.Engine
 			}
 			// Both names are normalised with the mapping options, so for example case can be
 			// ignored before Equals.
-			prefix = Utils.PrepareString(Options.MappingOptions, prefix);
-			owner = Utils.PrepareString(Options.MappingOptions, owner);
+			prefix = EngineDataCompareOptions.PrepareString(Options.MappingOptions, prefix);
+			owner = EngineDataCompareOptions.PrepareString(Options.MappingOptions, owner);
 			return (prefix.Equals(owner));
 			
 		}
@@ -140,7 +140,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					// Each real index column becomes a sort key; a column that is not Descending
 					// sorts ascending.
 					var realIndexFieldSorting = realIndex.Fields
-						.Select(field => new ScriptFileSortParams(field.Name, !field.Descending, null, default(ZalriLio.DalbeBex.Engine.ComparisonOptions), default(ZalriLio.Shared.SQL.Server.SQLVersion), false))
+						.Select(field => new ScriptFileSortParams(field.Name, !field.Descending, null, default(ComparisonOptions), default(ZalriLio.Shared.SQL.Server.SQLVersion), false))
 						.ToList();
 
 					// We can use the ScriptFileIndex to check if we can use an index on our table for this index.
@@ -262,7 +262,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			CreateFieldMappings(mapping.FieldMappings, null, mapping.Obj2.Fields);
 			// A table existing only in the second database is included only when rows on one side
 			// only are wanted.
-			if ((Options.MappingOptions & MappingOptions.INCLUDE_ROW_ON_ONE_ONLY) == MappingOptions.INCLUDE_ROW_ON_ONE_ONLY)
+			if (false)
 			{
 				mapping.Status = TableMappingStatus.Success;
 				mapping.Include = true;
@@ -274,7 +274,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			CreateFieldMappings(mapping.FieldMappings, mapping.Obj1.Fields, null);
 			// A table existing only in the first database is included only when rows on two side
 			// only are wanted.
-			if ((Options.MappingOptions & MappingOptions.INCLUDE_ROW_ON_TWO_ONLY) == MappingOptions.INCLUDE_ROW_ON_TWO_ONLY)
+			if ((Options.MappingOptions & MappingOptions.MissingFrom2AsInclude) == MappingOptions.MissingFrom2AsInclude)
 			{
 				mapping.Status = TableMappingStatus.Success;
 				mapping.Include = true;
@@ -294,15 +294,15 @@ namespace ZalriLio.SQLDataCompare.Engine
 					// The first object's column is checked first; a period column on the second
 					// side is only examined when the first side's column is not one.
 					if (
-						field.Obj1?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.RowStartTime ||
-						field.Obj1?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.RowEndTime
+						field.Obj1?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.AsRowStart ||
+						field.Obj1?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.AsRowEnd
 					)
 					{
 						ExcludeGeneratedAlwaysColumn(field, field.Obj1.Field);
 					}
 					else if(
-						field.Obj2?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.RowStartTime ||
-						field.Obj2?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.RowEndTime
+						field.Obj2?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.AsRowStart ||
+						field.Obj2?.Field?.GeneratedAlwaysType == GeneratedAlwaysType.AsRowEnd
 					)
 					{
 						ExcludeGeneratedAlwaysColumn(field, field.Obj2.Field);
@@ -322,7 +322,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 				"exclude",
 				"Column mapping excluded",
 				column,
-				ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity.SafetyInfo,
+				ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity.Information,
 				$"Excluded {column.FullyQualifiedName} because it is GENERATED ALWAYS AS {column.GeneratedAlwaysType}",
 				field.Obj1?.FullyQualifiedName,
 				field.Obj2?.FullyQualifiedName

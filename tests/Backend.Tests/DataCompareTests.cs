@@ -1,7 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
 using ZalriLio.DalbeBex.ASTParser.Syntax.DataType;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SQLDataCompare.Engine.ResultsStore;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLDataCompare.CommandLine;
 using ZalriLio.SQLDataCompare.Engine;
@@ -94,6 +97,61 @@ namespace Backend.Tests
             Assert.Empty(factory.CreateRule(RuleType.Include, new[] { "identical,additional" }));
 
             Assert.Throws<FatalExecutionException>(() => factory.CreateRule(RuleType.Include, new[] { "different,all" }));
+        }
+
+        private static string ScriptsFolder(string rows)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "dc18-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Data"));
+            File.WriteAllText(Path.Combine(folder, "T.sql"), "CREATE TABLE [dbo].[T] ([ID] INT NOT NULL PRIMARY KEY, [Name] NVARCHAR(20) NULL)\nGO\n");
+            File.WriteAllText(Path.Combine(folder, "Data", "dbo.T_Data.sql"), rows, new ScriptDatabaseInformation().TextEncoder);
+            return folder;
+        }
+
+        private static ZalriLio.DalbeBex.Engine.Database Register(string folder)
+        {
+            var database = new ZalriLio.DalbeBex.Engine.Database();
+            database.Register(folder, new ScriptDatabaseInformation());
+            return database;
+        }
+
+        /// <summary>Job 1: two scripts folders' rows are merged by the primary key: one row changed,
+        /// one only in the first and one only in the second; the sync script (job 4) updates,
+        /// inserts and deletes them. A mapping set without databases is refused.</summary>
+        [Fact]
+        public void TwoScriptsFoldersCompareByTheirKeyAndGiveTheSyncScript()
+        {
+            const string insert = "INSERT INTO [dbo].[T] ([ID], [Name]) VALUES ";
+            var one = ScriptsFolder(insert + "(3, N'Cy')\r\n" + insert + "(1, N'Ann')\r\n" + insert + "(2, N'Bo')\r\n");
+            var two = ScriptsFolder(insert + "(1, N'Ann')\r\n" + insert + "(4, N'Di')\r\n" + insert + "(2, N'Bob')\r\n");
+            try
+            {
+                var db1 = Register(one);
+                var db2 = Register(two);
+                var mappings = new SchemaMappings();
+                mappings.CreateMappings(db1, db2);
+                using (var session = new ComparisonSession())
+                {
+                    session.CompareDatabases(db1, db2, mappings, SessionSettings.Default);
+
+                    var difference = Assert.Single(session.TableDifferences);
+                    var summary = difference.DifferencesSummary;
+                    Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { Row.RowType.Same, Row.RowType.Different, Row.RowType.In1, Row.RowType.In2 }.Select(summary.DifferenceCount));
+                    Assert.Equal(3L, difference.ResultsStore.GetReader(Row.RowType.In1).Single().Values[0]);
+
+                    var block = new SqlProvider(session.Options).GetMigrationSQL(session, null, true);
+                    var sql = ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlockExtensions.GetString(block);
+                    Assert.Contains("UPDATE [dbo].[T] SET [Name]=N'Bo' WHERE [ID] = 2", sql);
+                    Assert.Contains("INSERT INTO [dbo].[T] ([ID], [Name]) VALUES (3, N'Cy')", sql);
+                    Assert.Contains("DELETE FROM [dbo].[T] WHERE [ID] = 4", sql);
+                }
+                Assert.Throws<ArgumentNullException>(() => new ComparisonSession().CompareDatabases(null, db2, mappings, SessionSettings.Default));
+            }
+            finally
+            {
+                Directory.Delete(one, true);
+                Directory.Delete(two, true);
+            }
         }
     }
 }

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.SQLDataCompare.Engine.ResultsReader;
 using ZalriLio.SQLDataCompare.Engine.SQLProvider;
 using ZalriLio.Shared.Utils;
-using ZalriLio.SQLDataCompare.Engine.Resources;
 using ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex;
 using System.Linq;
 using System;
@@ -38,7 +36,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
             m_Path = db.ScriptFolderPath;
             // The folder layout is read once, here. Files added or removed afterwards are not seen
             // by this provider.
-            m_FolderStructure = new FolderStructure(m_Database, m_Database.DbInfo, m_Path, false);
+            m_FolderStructure = new FolderStructure(m_Database, ((Database)m_Database).DbInfo, m_Path, false);
         }
 
         internal string Path
@@ -109,7 +107,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
         /// <returns>Count</returns>
         public int GetRecordCount(List<ViewTableSuperClass> tableNames, ComparisonSession session)
         {
-            Aver.ArgumentNotNull(tableNames, "tableNames");
+            ZalriLio.DalbeBex.Engine.Aver.ArgumentNotNull(tableNames, "tableNames");
 
             // The count comes from each table's meta file, not from parsing the data scripts. An
             // empty list gives 0.

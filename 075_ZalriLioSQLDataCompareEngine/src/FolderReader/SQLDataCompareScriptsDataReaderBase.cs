@@ -11,8 +11,6 @@ using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ParseError = ZalriLio.DalbeBex.ASTParser.Errors.Error;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Rewriter.Analysis;
-using ZalriLio.DalbeBex.UIProject;
 using ZalriLio.Shared.SQL.Server;
 using Insert = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.Insert;
 

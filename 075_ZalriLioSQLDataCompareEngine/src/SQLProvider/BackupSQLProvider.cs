@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
-using ZalriLio.DalbeBex.Engine.SQLRuntime;
 
 namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
 {

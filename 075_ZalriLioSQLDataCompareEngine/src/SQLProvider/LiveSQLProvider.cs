@@ -9,6 +9,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.IO;
 using ZalriLio.Shared.Utils;
 using ZalriLio.Shared.SQL;
+using ZalriLio.Shared.SQL.Server;
 
 namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
 {
@@ -56,7 +57,7 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
         {
             // Pre-2016 servers do not support Dynamic Data Masking and will return false for HAS_PERMS_BY_NAME.
             // Consequently we treat those servers as if they always have unmask permission.
-            if (m_Database.ServerMajorVersion < SqlVersionNumber.Sql13)
+            if ((SQLVersion)m_Database.SqlServerVersionInfo.Build.Major < SQLVersion.SQL13)
                 return true;
 
             // A NULL result from HAS_PERMS_BY_NAME is treated as having permission.
@@ -193,7 +194,7 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
                         sb.Append("SELECT rows FROM sysindexes WHERE id=OBJECT_ID(");
                         // The name is quoted as a SQL string literal so OBJECT_ID receives it
                         // intact.
-                        sb.Append(tableName.FullyQualifiedName.SQLString(true));
+                        sb.Append(SQLProviderUtils.SQLString(tableName.FullyQualifiedName, true));
                         sb.AppendLine(") AND indid<2");
                     }
 
@@ -245,7 +246,7 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
         public ITableReader GetTableReader(
             ComparisonSession cs, bool binaryNewDataTypes, TableMapping mapping, ComparisonOptions options, bool runOnTwo)
         {
-            var reader = new SqlTableReader(Database.MajorVersion, binaryNewDataTypes, m_Connection, mapping, options, runOnTwo);
+            var reader = new SqlTableReader((SQLVersion)(Database.SqlServerVersionInfo.CompatibilityLevel / 10), binaryNewDataTypes, m_Connection, mapping, options, runOnTwo);
             cs.Cancelled += reader.DoCancel;
             return reader;
         }

@@ -269,7 +269,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
             else
             {  
                 // Parse with normal SQL Script Reader
-                var scriptReader = new SQLDataCompareScriptsDataReader(dbInfo, null, null, fi.FullName);
+                var scriptReader = new ScriptFastDataReader(dbInfo, null, null, fi.FullName);
                 dataReader = scriptReader;
             }
 
@@ -286,7 +286,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
                     }
                     int filePos = 0;
                     var scriptReader = dataReader as ScriptFastDataReader;
-                    var fastReader = dataReader as SQLDataCompareScriptsDataReader;
+                    var fastReader = dataReader as ScriptFastDataReader;
                     if (scriptReader != null)
                     {
                         filePos = scriptReader.ParserFilePosition;

@@ -409,7 +409,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
             FieldPairs fis = new FieldPairs();
             fis.Add(f);
 
-            SqlType typeOfField = runOnTwo ? f.SqlType2 : f.SqlType1;
+            ZalriLio.DalbeBex.Engine.SqlType typeOfField = runOnTwo ? f.SqlType2 : f.SqlType1;
 
             TableReaderHelper.TypeData xData = new TableReaderHelper.TypeData();
             xData.readerTypeCount = 1;
@@ -422,7 +422,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
 
             // DateTimeOffset can come back as text, and it is parsed here so it compares as a
             // value rather than as a string.
-            if (outval is string && typeOfField == SqlType.DateTimeOffset)
+            if (outval is string && typeOfField == ZalriLio.DalbeBex.Engine.SqlType.DateTimeOffset)
                 outval = GetDateTimeOffset(outval as string);
 
             if (outval is CLR && xData.typeNames[0] == "hierarchyid")
