@@ -6,6 +6,8 @@ using ZalriLio.Compare.CommonUI.Shared.Model;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
 {
+    using Colors = System.Windows.Media.Colors;
+
     /// <summary>
     /// One row in the project list. Underlying holds the loaded project that compare and edit act
     /// on, and the text filter searches the data source summaries, the file name and

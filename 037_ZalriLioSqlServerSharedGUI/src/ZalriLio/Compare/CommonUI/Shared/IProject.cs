@@ -5,7 +5,7 @@ namespace ZalriLio.Compare.CommonUI.Shared
     /// <summary>A comparison project as the screens see it: its file and its unsaved state.</summary>
     public interface IProject
     {
-        string FileName { get; }
+        string FileName { get; set; }
 
         bool IsDirty { get; }
 
