@@ -405,7 +405,7 @@ partial class ProjectGridControl : UserControl
 		{
 			// Rows that are not valid, or that have no Project, fall back to comparing the
 			// DateModified display strings. The column-specific sorters below need item.Project.
-			if (item1.ProjectState != ProjectState.Valid || item1.Project == null || item2.Project == null)
+			if (item1.ProjectState != ProjectState.OK || item1.Project == null || item2.Project == null)
 			{
 				e.Result = item1.DateModified.CompareTo(item2.DateModified);
 				e.Handled = true;
@@ -548,7 +548,7 @@ partial class ProjectGridControl : UserControl
 
 				// A null item, a non-valid state or a missing Project all take this path. That
 				// guarantees project.Project is non-null in the column switch below.
-				if (project == null || project.ProjectState != ProjectState.Valid || project.Project == null)
+				if (project == null || project.ProjectState != ProjectState.OK || project.Project == null)
 				{
 					// Show an error message
 					string failureReason = "because of an unknown failure";
@@ -662,7 +662,7 @@ partial class ProjectGridControl : UserControl
 			return;
 		}
 
-		if(project.ProjectState != ProjectState.Valid)
+		if(project.ProjectState != ProjectState.OK)
 		{
 			e.Cancel = true;
 		}

@@ -12,7 +12,7 @@ using ZalriLio.SQLToolsUI.ProjectChooser;
 /// _list holds the paths in display order, and _dictionary lazily maps each path to its
 /// ProjectItem.
 /// </summary>
-internal sealed class ProjectItemList : IList<ProjectItem>, IList, IDisposable
+internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisposable
 {
     public delegate void LoadStartedHandler(ProjectItemList list, EventArgs e);
     public delegate void ProjectsChangedHandler(ProjectItemList list, ProjectListChangedEventArgs e);

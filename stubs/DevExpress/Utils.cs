@@ -333,6 +333,8 @@ namespace DevExpress.Utils
         public void ShowHint(string text, string title) { ShowHint(string.IsNullOrEmpty(title) ? text : title + Environment.NewLine + text, Cursor.Position); }
         public void ShowHint(ToolTipControllerShowEventArgs args) { ShowHint(args.Title, args.ToolTip); }
         public void ShowHint(string text, ToolTipLocation location) { ShowHint(text, Cursor.Position); }
+        /// <summary>The hint for a control, shown below it.</summary>
+        public void ShowHint(string text, string title, Control control, ToolTipLocation location) { ShowHint(string.IsNullOrEmpty(title) ? text : title + Environment.NewLine + text, control.PointToScreen(new Point(0, control.Height))); }
         public void HideHint() { if (shownOn != null) { tip.Hide(shownOn); shownOn = null; } }
         protected override void Dispose(bool disposing) { if (disposing) tip.Dispose(); base.Dispose(disposing); }
     }

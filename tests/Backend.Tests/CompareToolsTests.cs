@@ -1,9 +1,12 @@
+extern alias CompareProgram;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.SQLToolsUI.ProjectChooser;
 using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
 using ZalriLio.SQLToolsUI.Projects;
 using Xunit;
@@ -13,6 +16,40 @@ namespace Backend.Tests
     /// <summary>The compare program's shared UI (087, issue 16): projects saved and opened through its commands.</summary>
     public class CompareToolsTests
     {
+        [Fact]
+        public void TheProjectChooserListsTheFoldersProjectsAndMarksAnUnreadableFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                CompareProgram::CompareTools.Program.Configure();
+                Assert.Equal(ZalriLio.SQLToolsUI.ApplicationHandling.Edition.Trial, ApplicationConfiguration.Licensing.Edition);
+                var project = new Project { DataSource1 = new FolderDataSource(dir), DataSource2 = new SnapshotSource(Path.Combine(dir, "missing.snp")) };
+                project.SaveToDisk(Path.Combine(dir, "scripts.ctproj"));
+                File.WriteAllText(Path.Combine(dir, "broken.ctproj"), "not a project");
+
+                var refreshed = new ManualResetEvent(false);
+                using (var binding = new ProjectBinding(dir, null))
+                {
+                    binding.Refreshed += delegate { refreshed.Set(); };
+                    binding.RefreshList();
+                    Assert.True(refreshed.WaitOne(TimeSpan.FromSeconds(30)));
+
+                    Assert.Equal(2, binding.AllItems.Count);
+                    var good = binding[binding.IndexOfFilename(Path.Combine(dir, "SCRIPTS.ctproj"))];
+                    Assert.Equal(ProjectState.OK, good.ProjectState);
+                    Assert.IsType<FolderDataSource>(good.Project.DataSource1);
+                    Assert.False(good.Project.IsValid);
+                    Assert.Equal(ProjectState.InvalidFile, binding[binding.IndexOfFilename(Path.Combine(dir, "broken.ctproj"))].ProjectState);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void ProjectSavedThroughTheSaveCommandOpensAgainAndAMissingFileOpensNothing()
         {

@@ -222,6 +222,39 @@ namespace ZalriLio.SQLToolsUI.MainForm
         }
 
         /// <summary>
+        /// The project chooser, over the main window, until the user closes it.
+        /// </summary>
+        internal void ShowChooseProject()
+        {
+            using (ProjectChooser.ProjectChooserForm chooser = new ProjectChooser.ProjectChooserForm()) {
+                chooser.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// Opens a project file given at start: compared at once when autoCompare is set, else
+        /// shown for review in its project dialog.
+        /// </summary>
+        internal void LoadProject(string fileName, bool autoCompare, bool checkForOpenProjects)
+        {
+            AppCommands.OpenAndCompareProject(fileName, autoCompare, checkForOpenProjects);
+        }
+
+        /// <summary>
+        /// The start with no project named: the project chooser when the options say so, else a
+        /// new project's dialog.
+        /// </summary>
+        internal void ShowProject()
+        {
+            if (ApplicationConfiguration.SavedApplicationOptions.ShowProjectChooserAtStartup) {
+                ShowChooseProject();
+            } else {
+                object none = null;
+                AppCommands.ExecuteCommand("NewProject", ref none);
+            }
+        }
+
+        /// <summary>
         /// A comparison is open when the current project's controller holds one.
         /// </summary>
         internal bool HasComparison()

@@ -12,6 +12,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.SQL;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.SQLToolsUI.Common;
 using ZalriLio.SQLToolsUI.Projects;
@@ -201,7 +202,7 @@ namespace ZalriLio.SQLToolsUI.ProjectChooser
 
             Text = ProjectChooserResources.GetProjectChooserFormTitle();
 
-            m_ChangeFolderButton.ToolTip = ProjectChooserResources.GetChangeFolderButtonTooltip();
+            m_ChangeFolderButton.ToolTip = ProjectChooserResources.BROWSEFOLDER_TOOLTIP;
             m_FindTextBox.ToolTip = ProjectChooserResources.GetFindTextBoxTooltip();
             m_CompareButton.ToolTip = ProjectChooserResources.GetCompareButtonTooltip();
             m_CloseButton.ToolTip = ProjectChooserResources.GetCloseButtonTooltip();
@@ -396,7 +397,7 @@ namespace ZalriLio.SQLToolsUI.ProjectChooser
                 return false;
 
             // check that the project is loadable
-            if (projectItem.ProjectState != ProjectState.OK || !projectItem.GetSourcePainter1() || !projectItem.GetSourcePainter2())
+            if (projectItem.ProjectState != ProjectState.OK || !projectItem.ValidPainterForDataSource1() || !projectItem.ValidPainterForDataSource2())
                 return false;
 
             // check that the licence covers the data sources of the project
@@ -435,7 +436,7 @@ namespace ZalriLio.SQLToolsUI.ProjectChooser
                 return false;
 
             // Needs to have db as target
-            IDataSource ds = (Direction.SourceToTarget == projectItem.Project.Direction) ? projectItem.Project.DataSource2 : projectItem.Project.DataSource1;
+            IDataSource ds = (UISyncDirection.From1To2 == projectItem.Project.Direction) ? projectItem.Project.DataSource2 : projectItem.Project.DataSource1;
             if (! (ds is LiveDatabaseSource))
                 return false;
 
@@ -512,7 +513,7 @@ namespace ZalriLio.SQLToolsUI.ProjectChooser
 
                 m_CompareButton.Enabled = CanCompare(projectItem);
                 // The arrow on the Compare button shows the project's comparison direction.
-                m_CompareButton.Image = (projectItem.Project.Direction == Direction.SourceToTarget
+                m_CompareButton.Image = (projectItem.Project.Direction == UISyncDirection.From1To2
                     ? ApplicationConfiguration.ImageRepository.RightArrow16
                     : ApplicationConfiguration.ImageRepository.LeftArrow16);
 
