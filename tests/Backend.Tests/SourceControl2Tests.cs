@@ -42,6 +42,8 @@ namespace Backend.Tests
             public AssociatedUser AssociatedUser => null;
             public PresentableObjectType ObjectType { get; }
             public ChangeType ChangeType { get; }
+            public bool RelatedToConflict => false;
+            public List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out List<ZalriLio.SQLSourceControl.ObjectDifferencePane.ComparisonRegion> collapsedRegions) { collapsedRegions = null; return null; }
         }
 
         [Fact]

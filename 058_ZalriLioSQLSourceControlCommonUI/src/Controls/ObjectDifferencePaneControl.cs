@@ -13,6 +13,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.ObjectDifferencePane;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
+using ZalriLio.SQLToolsUI.DifferencesViewer;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 {

@@ -39,6 +39,9 @@ namespace ZalriLio.SQLSourceControl.ObjectDifferencePane
         public bool HelpPanelVisible { get; set; }
         public bool NavigationButtonsVisible { get; set; }
         public bool ShowCollapsibleRegionsMenuVisible { get; set; }
+        public bool ShowCollapsibleRegions { get; set; }
+        public bool ShowLineDifferences { get; set; }
+        public bool ShowLineNumbers { get; set; }
         public int HeaderHeight => m_HeaderPanel.Height;
 
         /// <summary>Tiny, Small and Medium give 8, 9 and 10 point text.</summary>
@@ -68,6 +71,63 @@ namespace ZalriLio.SQLSourceControl.ObjectDifferencePane
         }
 
         internal List<ComparisonRegion> Regions { get; private set; }
+
+        /// <summary>Several differences share no one text: both sides and headers are emptied.</summary>
+        public void MultipleDifference()
+        {
+            m_LeftHeader.Text = m_RightHeader.Text = string.Empty;
+            Regions = null;
+            m_Left.Clear();
+            m_Right.Clear();
+        }
+
+        Control m_AdditionalInformationControl;
+
+        /// <summary>A control shown across the top, above the headers (hidden until asked for).</summary>
+        public Control AdditionalInformationControl
+        {
+            get { return m_AdditionalInformationControl; }
+            set
+            {
+                if (m_AdditionalInformationControl != null)
+                    Controls.Remove(m_AdditionalInformationControl);
+                m_AdditionalInformationControl = value;
+                if (value == null)
+                    return;
+                value.Dock = DockStyle.Top;
+                value.Visible = false;
+                Controls.Add(value);
+            }
+        }
+
+        public bool AdditionalInformationControlVisible
+        {
+            get { return m_AdditionalInformationControl != null && m_AdditionalInformationControl.Visible; }
+            set
+            {
+                if (m_AdditionalInformationControl != null)
+                    m_AdditionalInformationControl.Visible = value;
+            }
+        }
+
+        /// <summary>The side the user's conflict choice discards is greyed out.</summary>
+        public bool LeftObscured
+        {
+            get { return m_Left.ForeColor == SystemColors.GrayText; }
+            set { Obscure(m_Left, value); }
+        }
+
+        public bool RightObscured
+        {
+            get { return m_Right.ForeColor == SystemColors.GrayText; }
+            set { Obscure(m_Right, value); }
+        }
+
+        static void Obscure(RichTextBox box, bool obscured)
+        {
+            box.ForeColor = obscured ? SystemColors.GrayText : SystemColors.WindowText;
+            box.BackColor = obscured ? SystemColors.Control : SystemColors.Window;
+        }
 
         static void Fill(RichTextBox box, List<ComparisonString> rows, bool left)
         {

@@ -33,5 +33,16 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff.IDifferences
         public PresentableObjectType ObjectType { get; }
 
         public ChangeType ChangeType { get; }
+
+        public bool RelatedToConflict => false;
+
+        /// <summary>
+        /// The difference names the script only, without its text, so there are no rows to show.
+        /// </summary>
+        public System.Collections.Generic.List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out System.Collections.Generic.List<ObjectDifferencePane.ComparisonRegion> collapsedRegions)
+        {
+            collapsedRegions = new System.Collections.Generic.List<ObjectDifferencePane.ComparisonRegion>();
+            return new System.Collections.Generic.List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString>();
+        }
     }
 }

@@ -5,5 +5,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// </summary>
     public interface IConflictedDifference : IDifference
     {
+        /// <summary>Which side wins when the change is committed or retrieved.</summary>
+        Model.Comparison.ThreeDatabase.ConflictResolution ConflictResolution { get; set; }
     }
 }

@@ -21,5 +21,14 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
         Model.Comparison.Object.PresentableObjectType ObjectType { get; }
 
         Model.Comparison.ThreeDatabase.ChangeType ChangeType { get; }
+
+        /// <summary>Whether the change takes part in a conflict (also when it can't be ticked).</summary>
+        bool RelatedToConflict { get; }
+
+        /// <summary>
+        /// The database's script (left) against source control's (right), a row a line, with the
+        /// regions the viewer may collapse.
+        /// </summary>
+        System.Collections.Generic.List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out System.Collections.Generic.List<ObjectDifferencePane.ComparisonRegion> collapsedRegions);
     }
 }
