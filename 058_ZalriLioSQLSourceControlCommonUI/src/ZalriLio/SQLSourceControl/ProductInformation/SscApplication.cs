@@ -16,5 +16,20 @@ namespace ZalriLio.SQLSourceControl.ProductInformation
         {
             get { return ProductVersion.ToString(); }
         }
+
+        /// <summary>
+        /// The add-in's name as its help paths spell it (HoneycombHelpSystem's help/SQLSourceControl{major}/…);
+        /// the library holds several products, so its own AssemblyProduct names another.
+        /// </summary>
+        public static string VersionlessProductName
+        {
+            get { return "SQLSourceControl"; }
+        }
+
+        /// <summary>The name and the first number of the version, for example "SQLSourceControl 3".</summary>
+        public static string ProductNameAndMajorVersion
+        {
+            get { return string.Format("{0} {1}", VersionlessProductName, ProductVersion.Major); }
+        }
     }
 }

@@ -15,7 +15,7 @@ using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
 
 namespace Backend.Tests
 {
-    public class SourceControlConflictTests
+    public class SourceControlLinkAndConflictTests
     {
         class Conflict : IConflictedDifference
         {
@@ -69,6 +69,29 @@ namespace Backend.Tests
             }
             Assert.All(new[] { kept, open }, d => Assert.Equal(ConflictResolution.TakeSource, d.ConflictResolution));
             Assert.True(open.Selected);
+        }
+
+        [Fact]
+        public void Working_folder_hooks_file_is_offered_first_under_its_name_and_a_nameless_one_is_dropped()
+        {
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(folder);
+            var hooksFile = System.IO.Path.Combine(folder, "CommandLineHooks.xml");
+            try
+            {
+                System.IO.File.WriteAllText(hooksFile, "<HooksConfig><Name>Deploy</Name></HooksConfig>");
+                var combo = new GenericConfigComboBox { LocalFolder = folder };
+                Assert.Equal("Deploy (in the working folder)", combo.SelectedItem.ToString());
+                Assert.True(combo.ValidConfigSelected);
+
+                System.IO.File.WriteAllText(hooksFile, "<HooksConfig />");
+                combo.RefreshCommandLineHooksComboList();
+                Assert.DoesNotContain(combo.Items.Cast<object>(), item => item is GenericConfigComboBox.ConfigFileInFolderComboEntry);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
         }
     }
 }
