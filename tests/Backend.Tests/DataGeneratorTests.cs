@@ -6,6 +6,7 @@ using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLDataGenerator.Engine;
+using ZalriLio.SQLDataGenerator.Engine.DataGeneration;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.Engine.Usage;
@@ -58,6 +59,38 @@ namespace Backend.Tests
 
                 Assert.Equal(new[] { "Delete [dbo].[Orders] True", "Delete [dbo].[Customers] True", "Generation [dbo].[Customers]", "Generation [dbo].[Orders]" },
                     controller.ActionPlan.Select(a => a.TypeOfAction + " " + a.TableName + (a is DeleteAction ? " " + ((DeleteAction) a).Truncate : "")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void APreviewFillsEachColumnFromItsRegisteredGenerator()
+        {
+            // Issue 25, job 2: the plug-in generators (078's int and string ones, read from the Generators folder)
+            // are chosen per column of a new project, and the preview generates rows with them.
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"),
+                    "CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL)\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(folder, "People.snp");
+                database.SaveToDisk(snapshot);
+
+                var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+                controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+                SDGTable people = controller.SDGProject.SDGTables.Cast<SDGTable>().Single();
+                DataGenerationEngine.CreatePreviewTable(people, 20, new CancellableController(), null);
+
+                Assert.All(people.SDGFields.Cast<SDGField>(), f => Assert.NotNull(f.Generator));
+                Assert.Equal(20, people.PreviewTable.Rows.Count);
+                Assert.Equal(20, people.PreviewTable.Rows.Select(r => r[0]).Distinct().Count());
+                Assert.All(people.PreviewTable.Rows, r => Assert.InRange(((string) r[1]).Length, 0, 20));
             }
             finally
             {

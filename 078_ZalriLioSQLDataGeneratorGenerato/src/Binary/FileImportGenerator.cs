@@ -95,7 +95,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Binary
         [Category("Apperance"), Description("This is a description"), DisplayName("Folder Name"),
          Editor(typeof (FolderNameEditor), typeof (UITypeEditor))]
         public string FolderName { get; set; } = 
-            ApplicationOptions.Options.Value(NamedApplicationOptions.BinaryDirectory) as string;
+            ApplicationOptions.Options.Value(NamedApplicationOptions.CustomDatafilesFolder) as string;
 
         public string SearchPattern { get; set; } = "*.*"; 
 
@@ -148,7 +148,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Binary
                 string result = FolderName;
                 if (!Path.IsPathRooted(result))
                 {
-                    result = Path.Combine(ApplicationOptions.Options.Value(NamedApplicationOptions.BinaryDirectory) as string, result);
+                    result = Path.Combine(ApplicationOptions.Options.Value(NamedApplicationOptions.CustomDatafilesFolder) as string, result);
                 }
                 return result;
             }

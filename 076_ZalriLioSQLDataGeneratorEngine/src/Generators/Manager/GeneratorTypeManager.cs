@@ -98,14 +98,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                  */
                 try
                 {
-                    // An assembly with any type that cannot load is rejected as a whole, and
-                    // nothing from it is registered.
-                    if (!AssemblyOnlyContainsLoadableTypes(assembly))
-                    {
-                        return false;
-                    }
-
-                    foreach (Type type in assembly.GetTypes())
+                    // Types that cannot load (e.g. WPF types under Mono) are skipped; the
+                    // rest of the assembly registers.
+                    foreach (Type type in LoadableTypes(assembly))
                     {
                         // The first assembly to register a full name keeps it; later duplicates
                         // are ignored.
@@ -150,11 +145,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
         }
 
 
-        private bool AssemblyOnlyContainsLoadableTypes(Assembly assembly)
+        internal static Type[] LoadableTypes(Assembly assembly)
         {
             try
             {
-                assembly.GetTypes();
+                return assembly.GetTypes();
             }
             catch (ReflectionTypeLoadException ex)
             {
@@ -163,9 +158,22 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                 {
                     s_Log.Debug("Loader exception: " + loaderEx.Message, loaderEx);
                 }
+                return Array.FindAll(ex.Types, type => type != null && Loads(type));
+            }
+        }
+
+        // Under Mono a type that did load can still fail when its fields' types cannot (WPF): any
+        // IsAssignableFrom on it throws, so it is left out too.
+        private static bool Loads(Type type)
+        {
+            try
+            {
+                return typeof(object).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
                 return false;
             }
-            return true;
         }
     }
 }

@@ -801,7 +801,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                 if ((generatorAssembly != null) && AddGeneratorDll(generatorAssembly))
                 {
                     // Look through for [Generator(...)]'s in this Types, & for IGeneratorFactorys.
-                    foreach (Type type in generatorAssembly.GetTypes())
+                    foreach (Type type in GeneratorTypeManager.LoadableTypes(generatorAssembly))
                     {
                         // Only public types are looked at. One type can register both as a factory
                         // and as a static generator.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
@@ -13,6 +14,23 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
         public static Dictionary<Type, SqlType[]> m_TypeMapping;
         public static Dictionary<string, SqlType[]> m_NameMapping;
         public static Dictionary<string, SqlType> m_SqlTypeMapping;
+
+        /// <summary>
+        /// The return types of generators that name no SupportSqlType: a string generator fills
+        /// the text types; an object one (regex, script, list, CSV) any plain column type.
+        /// </summary>
+        static BuiltInTypeToSqlTypeMapping()
+        {
+            m_TypeMapping = new Dictionary<Type, SqlType[]>();
+            m_NameMapping = new Dictionary<string, SqlType[]>();
+            m_SqlTypeMapping = new Dictionary<string, SqlType>();
+            SqlType[] text = { SqlType.Char, SqlType.NChar, SqlType.VarChar, SqlType.NVarChar, SqlType.Text, SqlType.NText };
+            Add(typeof(string), text);
+            Add(typeof(object), text.Concat(new[] { SqlType.Xml, SqlType.Bit, SqlType.TinyInt, SqlType.SmallInt, SqlType.Int, SqlType.BigInt,
+                SqlType.Real, SqlType.Float, SqlType.Decimal, SqlType.Numeric, SqlType.Money, SqlType.SmallMoney, SqlType.Date, SqlType.Time,
+                SqlType.DateTime, SqlType.DateTime2, SqlType.SmallDateTime, SqlType.DateTimeOffset, SqlType.UniqueIdentifier,
+                SqlType.Binary, SqlType.VarBinary, SqlType.Image }).ToArray());
+        }
 
         public static bool TryGetSqlTypeMapping(string typeName, out SqlType sqlType)
         {

@@ -1,0 +1,13 @@
+using System;
+
+namespace DataGenerator
+{
+    internal static class Start
+    {
+        [STAThread]
+        private static void Main()
+        {
+            ZalriLio.SQLDataGenerator.UI.Program.Main();
+        }
+    }
+}
