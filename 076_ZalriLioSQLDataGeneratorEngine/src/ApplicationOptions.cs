@@ -250,6 +250,7 @@ namespace ZalriLio.SQLDataGenerator.Engine
 			SetApplicationDefault(NamedApplicationOptions.PathToGenerators, sharedGenerators);
 			// eg <application folder>\Config
 			SetApplicationDefault(NamedApplicationOptions.PathToConfig, sharedConfig);
+			SetApplicationDefault(NamedApplicationOptions.InstallDir, appPath);
 			
 			SetApplicationDefault(NamedApplicationOptions.AppStartup, ApplicationStartup.NEW_PROJECT);
 

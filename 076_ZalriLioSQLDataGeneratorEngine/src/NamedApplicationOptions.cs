@@ -28,6 +28,10 @@ namespace ZalriLio.SQLDataGenerator.Engine
         PythonLibraryPaths,
         DetectedPythonVersion,
         ShowGenerationReportOnCompletion,
-        CustomDatafilesFolder
+        CustomDatafilesFolder,
+        /// <summary>
+        /// The application folder, which relative data file names are resolved against.
+        /// </summary>
+        InstallDir
     }
 }

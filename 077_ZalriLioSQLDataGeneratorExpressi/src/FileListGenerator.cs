@@ -72,7 +72,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators
 			{
 				return GetDefaultFilePath();
 			}
-			return Path.Combine(ApplicationOptions.Options.Value(NamedApplicationOptions.DataDirectoryOption) as string, filename);
+			return Path.Combine(ApplicationOptions.Options.Value(NamedApplicationOptions.CustomDatafilesFolder) as string, filename);
 		}
 
 		public string GetExpression()
@@ -93,7 +93,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators
 			{
 				// Any failure, including an empty result or a missing directory, is reported as
 				// the same GenerationException.
-				return Directory.GetFiles(ApplicationOptions.Options.Value(NamedApplicationOptions.DataDirectoryOption) as string, "*.txt")[0];
+				return Directory.GetFiles(ApplicationOptions.Options.Value(NamedApplicationOptions.CustomDatafilesFolder) as string, "*.txt")[0];
 			}
 			catch (Exception)
 			{

@@ -69,14 +69,14 @@ namespace Backend.Tests
         [Fact]
         public void APreviewFillsEachColumnFromItsRegisteredGenerator()
         {
-            // Issue 25, job 2: the plug-in generators (078's int and string ones, read from the Generators folder)
+            // Issue 25, job 2: the plug-in generators (078's int, string and datetime ones, read from the Generators folder)
             // are chosen per column of a new project, and the preview generates rows with them.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             try
             {
                 File.WriteAllText(Path.Combine(folder, "Tables.sql"),
-                    "CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL)\nGO\n");
+                    "CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL, born DATETIME NOT NULL)\nGO\n");
                 var database = new Database();
                 database.Register(folder, new ScriptDatabaseInformation());
                 var snapshot = Path.Combine(folder, "People.snp");
@@ -91,6 +91,7 @@ namespace Backend.Tests
                 Assert.Equal(20, people.PreviewTable.Rows.Count);
                 Assert.Equal(20, people.PreviewTable.Rows.Select(r => r[0]).Distinct().Count());
                 Assert.All(people.PreviewTable.Rows, r => Assert.InRange(((string) r[1]).Length, 0, 20));
+                Assert.All(people.PreviewTable.Rows, r => Assert.IsType<DateTime>(r[2]));
             }
             finally
             {

@@ -28,7 +28,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp
 		{
 			Parameters = parameters;
 			SqlType t = parameters.GetSqlType();
-			if (t == SqlType.ExpressionGenerator)
+			if (t == SqlType.UDT)
 			{
 				m_Expression = "Enter your CLR expression";
 			}
