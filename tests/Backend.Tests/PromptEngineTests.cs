@@ -1,9 +1,14 @@
+using System;
 using System.Linq;
 using ZalriLio.SqlPrompt.Cache.Candidates;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateCollections;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ZalriLio.SqlPrompt.Engine.Script;
 using Xunit;
+using CaretPosition = ZalriLio.SqlPrompt.Engine.CaretPosition;
+using DefaultCompletionFragment = ZalriLio.SqlPrompt.Engine.DefaultCompletionFragment;
+using DefaultCompletionFragments = ZalriLio.SqlPrompt.Engine.DefaultCompletionFragments;
 
 namespace Backend.Tests.SqlPrompt
 {
@@ -44,6 +49,31 @@ namespace Backend.Tests.SqlPrompt
             Assert.Null(objects.Find("OrderNumbers", SqlPromptObjectType.Rule));
             Assert.Null(objects.Find("checkpositive", SqlPromptObjectType.Rule));
             Assert.Empty(objects.Filter("", SqlPromptObjectType.Table));
+        }
+
+        /// <summary>
+        /// Job 1, the script side: the text before the caret (the prefix being completed), offsets
+        /// and positions across CRLF lines, a range of the script, and a completion recorded as a
+        /// batch of fragments.
+        /// </summary>
+        [Fact]
+        public void TheScriptIsReadAtTheCaretAndACompletionIsRecorded()
+        {
+            var script = new StringScriptProvider("SELECT o.Id\r\nFROM dbo.Orders o\r\nWHERE o.No");
+            var caret = new CaretPosition(2, 10);
+
+            Assert.Equal("WHERE o.No", script.GetLineTextToPosition(caret));
+            Assert.Equal(13 + 19 + 10, script.IndexFromPosition(caret));
+            Assert.Equal(new CaretPosition(1, 1), script.PositionFromIndex(14));
+            Assert.Equal("dbo.Orders", script.GetText(new CaretPosition(1, 5), new CaretPosition(1, 15)));
+            Assert.Equal(caret, script.EndPosition);
+            Assert.Equal(script.ToString(), script.GetReader().ReadToEnd());
+
+            var change = new DefaultCompletionFragments();
+            change.Add(new DefaultCompletionFragment("Note", new CaretPosition(2, 8), caret, new CaretPosition(2, 12)));
+            script.ApplyChanges(change);
+            Assert.Equal("Note", script.LastChanges[0].ScriptFragment);
+            Assert.Throws<ArgumentOutOfRangeException>(() => script.IndexFromPosition(CaretPosition.Empty));
         }
     }
 }
