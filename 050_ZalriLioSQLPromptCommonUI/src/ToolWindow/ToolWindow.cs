@@ -22,7 +22,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.ToolWindow
         {
             _vsWindowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_FrameMode, VSFRAMEMODE.VSFM_MdiChild);
             _vsWindowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_WindowState,
-                                       VSWINDOWSTATE.WINDOWSTATE_Maximized);
+                                       VSWINDOWSTATE.VSWS_Maximized);
         }
 
         /// <summary>
