@@ -30,7 +30,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
 			var invokeAction = new System.Action<IObjectExplorerNode>(InvokeActionIfLicensed);
 			if (Services.UIInvoker.InvokeRequired)
 			{
-				Services.UIInvoker.BeginInvoke(invokeAction, node, true);
+				Services.UIInvoker.BeginInvoke(invokeAction, new object[] { node });
 			}
 			else
 			{
