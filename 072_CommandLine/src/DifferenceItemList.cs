@@ -18,7 +18,7 @@ internal class DifferenceItemList : InnerList<DifferenceItem>
 		_differences = differences;
 
         foreach (Difference difference in differences)
-            BackingList.Add(new DifferenceItem(difference));
+            Add(new DifferenceItem(difference));
 	}
 	
 	#endregion
