@@ -7,6 +7,7 @@ using ZalriLio.Shared.Utils.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLToolsCommandLine;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 
 /// <summary>
 /// Command-line controller that runs the comparison through a DataCompareExecutor and reports

@@ -9,6 +9,7 @@ using ZalriLio.Shared.Utils;
 using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils.ProgressTasks;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 
 partial class ControllerBase :
     IDisposable

@@ -9,8 +9,9 @@ using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.SQLDataCompare.Common;
 using ZalriLio.SQLDataCompare.Engine;
-using ZalriLio.DalbeBex.Engine.LiveDatabase;
-using ZalriLio.DalbeBex.Engine.ServerCapability;
+using Project = ZalriLio.DalbeBex.Engine.Project;
+using BlockExecutor = ZalriLio.DalbeBex.Engine.BlockExecutor;
+using SelectTableEvent = ZalriLio.DalbeBex.Engine.SelectTableEvent;
 
 /// <summary>
 /// Holds both sides of one data comparison, the mappings between them, and a separate execution

@@ -14,6 +14,8 @@ using static ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
 using ZalriLio.SQLToolsCommandLine;
 using CommandProcessor = ZalriLio.SQLDataCompare.CommandLine.CommandProcessor;
 using Strings = ZalriLio.SQLDataCompare.CommandLine.Strings;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 
 // Holds a single table difference for the summary output
 internal sealed class TableDifferenceItem : IDifference

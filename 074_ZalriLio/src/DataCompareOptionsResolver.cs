@@ -5,6 +5,8 @@ using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLToolsCommandLine;
 using ZalriLio.Shared.Utils;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+using ZalriLio.SQLDataCompare.Engine;
 
 /// <summary>
 /// Resolves command line options and parameters into EngineCompareOptions instances

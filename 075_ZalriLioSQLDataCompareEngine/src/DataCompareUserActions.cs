@@ -40,7 +40,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// <param name="schemaMappings">The schema mappings to be modified.  This could be obtained from the IComparisonSession.SchemaMappings property.</param>
         /// <param name="ds1">The comparison session's first data source</param>
         /// <param name="ds2">The comparison session's second data source</param>
-        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.DalbeBex.Engine.SelectTableEvent> selectTableActions, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2, ref SchemaMappings schemaMappings)
+        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.DalbeBex.Engine.SelectTableEvent> selectTableActions, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2, ref SchemaMappings schemaMappings)
         {
             // Table mappings are changed in place, so the caller's schema mappings show every
             // replayed action.
@@ -343,7 +343,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UnmapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, ZalriLio.DalbeBex.Engine.EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void UnmapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {            
             TableMapping tableMapping;
             var tableName = (string)ste.data;
@@ -374,7 +374,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             
         }
 
-        static void MapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, ZalriLio.DalbeBex.Engine.EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void MapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             var tablePair = (ZalriLio.DalbeBex.Engine.TablePairReference)ste.data;
             TableMapping tableMapping1, tableMapping2;
@@ -403,7 +403,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetRightWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void SetRightWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
@@ -429,7 +429,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetLeftWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void SetLeftWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
@@ -536,7 +536,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UseCustomKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void UseCustomKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             TableMapping tableMapping;
             var tableName = (string)ste.data;

@@ -12,6 +12,8 @@ using ZalriLio.Shared.Utils.ProgressTasks;
 using ZalriLio.Shared.SQL;
 using ZalriLio.SQLToolsCommandLine;
 using ZalriLio.SQLToolsCommandLine.Licencing;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 
 namespace ZalriLio.SQLDataCompare.CommandLine
 {

@@ -15,6 +15,8 @@ using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.SQLDataCompare.Engine.ResultsStore;
 using ZalriLio.SQLDataCompare.Common;
 using ZalriLio.DalbeBex.Engine;
+using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 namespace ZalriLio.SQLDataCompare.CommandLine
 {
     /// <summary>
