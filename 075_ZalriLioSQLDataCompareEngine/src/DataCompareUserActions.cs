@@ -57,7 +57,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
             // When either side is a backup, custom key actions are skipped with no warning, even
             // before UseCustomKey could add one.
-            var mappingOneBackup = ds1 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource;
+            var mappingOneBackup = ds1 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource;
 
             // Actions are applied in the order given, since later actions can depend on mappings
             // created by earlier ones.
@@ -228,7 +228,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void UnmapColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference) ste.data;
+            var colRef = (ColumnReference) ste.data;
 
             TableMapping tableMapping;
             // The table name is the key in the lookup, and the column name is compared with the
@@ -456,7 +456,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void DeselectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string,TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -496,7 +496,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void SelectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -544,7 +544,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             {
                 // With a backup on either side the custom key fails, but replay only reaches here
                 // when no backup is present.
-                if (ds1 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource)
+                if (ds1 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource)
                 {
                     tableMapping.Include = false;
                     if (!fqn2Exclude.ContainsKey(tableName))
@@ -600,7 +600,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void DeselectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -633,7 +633,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void SelectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
