@@ -153,5 +153,28 @@ namespace Backend.Tests
                 Directory.Delete(two, true);
             }
         }
+
+        /// <summary>A data script the parser can't read stops the comparison with the side and
+        /// reader kind named.</summary>
+        [Fact]
+        public void ABrokenDataScriptStopsTheComparison()
+        {
+            var one = ScriptsFolder("INSERT INTO [dbo].[T] ([ID], [Name]) VALUES (1, N'Ann')\r\n");
+            var two = ScriptsFolder("INSERT INTO [dbo].[T] ([ID], [Name]) VALUES (1, \r\n");
+            try
+            {
+                var db1 = Register(one);
+                var db2 = Register(two);
+                var mappings = new SchemaMappings();
+                mappings.CreateMappings(db1, db2);
+                var error = Assert.Throws<ComparisonSessionSQLException>(() => new ComparisonSession().CompareDatabases(db1, db2, mappings, SessionSettings.Default));
+                Assert.Contains("parser encountered an error", error.Message);
+            }
+            finally
+            {
+                Directory.Delete(one, true);
+                Directory.Delete(two, true);
+            }
+        }
     }
 }
