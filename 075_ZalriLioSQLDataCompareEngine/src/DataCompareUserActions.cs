@@ -40,7 +40,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// <param name="schemaMappings">The schema mappings to be modified.  This could be obtained from the IComparisonSession.SchemaMappings property.</param>
         /// <param name="ds1">The comparison session's first data source</param>
         /// <param name="ds2">The comparison session's second data source</param>
-        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.DalbeBex.Engine.SelectTableEvent> selectTableActions, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2, ref SchemaMappings schemaMappings)
+        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.DalbeBex.Engine.SelectTableEvent> selectTableActions, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2, ref SchemaMappings schemaMappings)
         {
             // Table mappings are changed in place, so the caller's schema mappings show every
             // replayed action.
@@ -57,7 +57,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
             // When either side is a backup, custom key actions are skipped with no warning, even
             // before UseCustomKey could add one.
-            var mappingOneBackup = ds1 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource;
+            var mappingOneBackup = ds1 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource;
 
             // Actions are applied in the order given, since later actions can depend on mappings
             // created by earlier ones.
@@ -228,7 +228,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void UnmapColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference) ste.data;
+            var colRef = (ColumnReference) ste.data;
 
             TableMapping tableMapping;
             // The table name is the key in the lookup, and the column name is compared with the
@@ -343,7 +343,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UnmapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, ZalriLio.DalbeBex.Engine.EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void UnmapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {            
             TableMapping tableMapping;
             var tableName = (string)ste.data;
@@ -374,7 +374,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             
         }
 
-        static void MapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, ZalriLio.DalbeBex.Engine.EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void MapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             var tablePair = (ZalriLio.DalbeBex.Engine.TablePairReference)ste.data;
             TableMapping tableMapping1, tableMapping2;
@@ -403,7 +403,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetRightWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void SetRightWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
@@ -429,7 +429,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetLeftWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void SetLeftWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
@@ -456,7 +456,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void DeselectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string,TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -496,7 +496,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void SelectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -536,7 +536,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UseCustomKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.DalbeBex.Engine.IDataSource ds1, ZalriLio.DalbeBex.Engine.IDataSource ds2)
+        static void UseCustomKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             TableMapping tableMapping;
             var tableName = (string)ste.data;
@@ -544,7 +544,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             {
                 // With a backup on either side the custom key fails, but replay only reaches here
                 // when no backup is present.
-                if (ds1 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.ReadFromBackup.BackupDatabaseSource)
+                if (ds1 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource || ds2 is ZalriLio.DalbeBex.Engine.BackupDatabaseSource)
                 {
                     tableMapping.Include = false;
                     if (!fqn2Exclude.ContainsKey(tableName))
@@ -600,7 +600,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void DeselectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
@@ -633,7 +633,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         static void SelectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colRef = (ZalriLio.DalbeBex.Engine.ColumnReference)ste.data;
+            var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colRef.TableName, out tableMapping))
             {
