@@ -1,5 +1,6 @@
 using ZalriLio.Compare.CommonUI.Shared.Services.SOC;
 using ZalriLio.SqlSourceControl.Client;
+using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 
 namespace ZalriLio.SqlServer.SharedGUI
 {

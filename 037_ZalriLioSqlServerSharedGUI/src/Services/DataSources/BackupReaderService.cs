@@ -1,6 +1,7 @@
 using ZalriLio.BackupReader.SqbReader;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.DalbeBex.ASTParser;
+using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using System;

@@ -14,6 +14,7 @@ using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.UIProject;
 using SmartExceptionsUI;
+using JetBrains.Annotations;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using CurrentProjectService = ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 

@@ -12,6 +12,9 @@ namespace ZalriLio.SqlServer.ConnectionControl.ViewModels
 
         /// <summary>Fills in the password saved for the model's server and user, if there is one.</summary>
         void PopulatePasswordsFromWindowsCredentialStore();
+
+        /// <summary>Gives destination this one's connection details, and what the control shows of them (such as its server list).</summary>
+        void CopyTo(ILiveViewModel destination);
     }
 }
 

@@ -8,7 +8,9 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService
     public enum DataSourceSide
     {
         Left,
-        Right
+        Right,
+        /// <summary>Neither side: a scratch view model, as when the connection dialog swaps the sides.</summary>
+        Temp
     }
 
     /// <summary>Sizes of the data source icons, in pixels.</summary>

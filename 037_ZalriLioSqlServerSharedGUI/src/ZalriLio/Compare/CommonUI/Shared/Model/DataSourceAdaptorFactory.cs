@@ -1,4 +1,5 @@
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.UIProject.UIProject;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Model
@@ -29,6 +30,10 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model
                     return new DataSourceAdaptor(DataSourceType.Snapshot);
                 case FolderDataSource _:
                     return new DataSourceAdaptor(DataSourceType.ScriptsFolder);
+                case SourceControlDataSource _:
+                    return new DataSourceAdaptor(DataSourceType.SourceControl);
+                case ScaDataSource _:
+                    return new DataSourceAdaptor(DataSourceType.ScaProject);
                 default:
                     return new DataSourceAdaptor(DataSourceType.Unspecified);
             }
