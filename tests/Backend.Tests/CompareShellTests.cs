@@ -6,7 +6,11 @@ using System.Threading.Tasks;
 using Xunit;
 using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Compare.CommonUI.Shared;
+using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.DataSources;
+using ZalriLio.SqlServer.SharedGUI.Services.ProjectLister;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects;
 
 namespace Backend.Tests
 {
@@ -37,6 +41,34 @@ namespace Backend.Tests
 
             Assert.Null(result.SnapshotSource);
             Assert.Equal("Snapshot file not found", result.ErrorMessage);
+        }
+
+        // Job 2, My Projects: the folder's saved project is listed with its sides summarized, and a
+        // .scp file that is not a project is listed as corrupt instead of stopping the listing.
+        [Fact]
+        public async Task TheProjectListShowsASavedProjectAndACorruptFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                new Project { DataSource1 = new SnapshotSource(Path.Combine(folder, "a.snp")), DataSource2 = new FolderDataSource(folder) }
+                    .SaveToDisk(Path.Combine(folder, "widgets.scp"));
+                File.WriteAllText(Path.Combine(folder, "broken.scp"), "not a project");
+
+                var listed = await new ProjectListerService(new SqlServerProjectLoaderService()).GetProjectList(folder);
+
+                var invalid = Assert.IsType<InvalidProjectDetailsViewModel>(Assert.Single(listed, p => p is InvalidProjectDetailsViewModel));
+                Assert.Equal(InvalidProjectReason.Corrupt, invalid.Reason);
+                var project = (ProjectDetailsViewModel)Assert.Single(listed, p => !(p is InvalidProjectDetailsViewModel));
+                Assert.Equal("widgets.scp", project.FileName);
+                Assert.Equal(DataSourceType.Snapshot, project.LeftDataSource.Type);
+                Assert.Equal(folder, project.RightDataSource.SummaryLineOne);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         // A stage inserted at 0 shows first, and the bar counts each stage by its weight.
