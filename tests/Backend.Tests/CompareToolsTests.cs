@@ -17,6 +17,49 @@ namespace Backend.Tests
     public class CompareToolsTests
     {
         [Fact]
+        public void MainComparesTheTwoScriptsFoldersOfTheProjectItIsGiven()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "one"));
+            Directory.CreateDirectory(Path.Combine(dir, "two"));
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "one", "Orders.sql"), "CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
+                File.WriteAllText(Path.Combine(dir, "two", "Orders.sql"), "CREATE TABLE dbo.Orders (id INT)\nGO\n");
+                string file = Path.Combine(dir, "folders.ctproj");
+                new Project { DataSource1 = new FolderDataSource(Path.Combine(dir, "one")), DataSource2 = new FolderDataSource(Path.Combine(dir, "two")) }.SaveToDisk(file);
+
+                bool? identical = null;
+                Exception error = null;
+                var thread = new Thread(() => {
+                    try {
+                        // The main window's message loop starts only after the comparison: its
+                        // first idle reads the result and closes the window, which ends Main.
+                        System.Windows.Forms.Application.Idle += delegate {
+                            var main = ApplicationConfiguration.MainForm;
+                            if (main != null && main.Visible && identical == null) {
+                                identical = ApplicationConfiguration.Controller.Comparison.AllObjectsIdentical;
+                                main.Close();
+                            }
+                        };
+                        CompareProgram::CompareTools.Program.Main(new[] { file, "/compare" });
+                    } catch (Exception ex) {
+                        error = ex;
+                    }
+                });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
+                Assert.True(thread.Join(TimeSpan.FromMinutes(2)), "the program did not close");
+                Assert.Null(error);
+                Assert.False(identical);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void TheProjectChooserListsTheFoldersProjectsAndMarksAnUnreadableFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));

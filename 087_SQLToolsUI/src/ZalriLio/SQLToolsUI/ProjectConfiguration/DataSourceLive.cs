@@ -53,8 +53,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
 		static DataSourceLive()
 		{
-			globalServerSource = new SqlServerDataSource();
-			globalDatabaseSource = new CachedDatabaseSource();
+			globalServerSource = new SqlServerDatabaseSource();
+			globalDatabaseSource = new CachingDatabaseSource();
 			// Warms the shared server source on a pool thread once per process so the first popup
 			// can return sooner; done only if the source says it is thread safe.
 			if (globalServerSource.IsThreadSafe)

@@ -146,7 +146,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 try
                 {
                     SnapshotSource source = new SnapshotSource(m_scriptFromFileControl1.GetFileNameText());
-                    if (! ((DataSource)source).IsValid)
+                    if (! ((IDataSource)source).IsValid)
                         return false;
                 }
                 catch

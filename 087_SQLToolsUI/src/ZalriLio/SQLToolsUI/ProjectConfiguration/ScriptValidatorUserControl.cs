@@ -2,6 +2,7 @@
 using ZalriLio.Shared.Controls.Spinner;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 #endregion
 
 namespace ZalriLio.SQLToolsUI.ProjectConfiguration
@@ -38,14 +39,14 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             switch (ws)
             {
                 case WarningSeverity.Critical:
-                    m_CheckImage.Image = CommonImages.ScriptsError();
+                    m_CheckImage.Image = CommonImages.ScriptsError;
                     break;
                 case WarningSeverity.Error:
                 case WarningSeverity.Warning:
-                    m_CheckImage.Image = CommonImages.ScriptsWarning();
+                    m_CheckImage.Image = CommonImages.ScriptsWarning;
                     break;
-                case WarningSeverity.Message:
-                    m_CheckImage.Image = CommonImages.ScriptsOK();
+                case WarningSeverity.Information:
+                    m_CheckImage.Image = CommonImages.ScriptsOK;
                     break;
             }
             m_SchemaProgress.Visible = m_CheckImage.Visible = true;

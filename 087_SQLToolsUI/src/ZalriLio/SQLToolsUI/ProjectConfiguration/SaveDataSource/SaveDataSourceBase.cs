@@ -17,12 +17,14 @@ using ZalriLio.Shared.Utils.ProgressTasks;
 
 namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 {
+	using Options = ZalriLio.DalbeBex.Engine.Options;
+
 	public class SaveDataSourceBase : Form
 	{
 		/// <summary>
 		/// Registration options used until the user changes them
 		/// </summary>
-		private const Options DefaultRegistrationOptions = (Options)317002946838538L;
+		private static readonly Options DefaultRegistrationOptions = Options.Default;
 
 		/// <summary>
 		/// This is the datasource we'll export
@@ -464,7 +466,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 			}
 			else
 			{
-				m_RegistrationOptions &= ~Options.CaseSensitiveObjectDefinition;
+				m_RegistrationOptions = m_RegistrationOptions.SetOptions(Options.CaseSensitiveObjectDefinition, false);
 			}
 
 			if (decrypt)
@@ -473,7 +475,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 			}
 			else
 			{
-				m_RegistrationOptions &= ~Options.DecryptPost2KEncryptedObjects;
+				m_RegistrationOptions = m_RegistrationOptions.SetOptions(Options.DecryptPost2KEncryptedObjects, false);
 			}
 		}
 
