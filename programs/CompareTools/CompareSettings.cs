@@ -26,14 +26,14 @@ namespace CompareTools
     {
         internal const int LiveDatabase = 0, Backup = 1, ScriptsFolder = 2, Snapshot = 3;
 
-        private readonly List<DataSourceBase> m_DataSourceControls = new List<DataSourceBase>();
-
         /// <summary>
-        /// The data source pages that are in the build.
+        /// New pages for each data source panel (a page has one parent): the pages in the build,
+        /// the live database (scripts folder, snapshot and backup pages are still out of it).
         /// </summary>
-        public IList<DataSourceBase> DataSourceControls => m_DataSourceControls;
+        public IList<DataSourceBase> DataSourceControls => new List<DataSourceBase> { new DataSourceLive() };
 
-        public IList<DataSourceBase> DataSourceControlsForExport => m_DataSourceControls;
+        public IList<DataSourceBase> DataSourceControlsForExport =>
+            new List<DataSourceBase> { new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceLiveExport() };
 
         public int GetProjectType(IDataSource ds)
         {
