@@ -59,7 +59,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
         private static string GeneratorPath
         {
-            get { return ApplicationOptions.Options.Value(NamedApplicationOptions.GeneratorPath) as string; }
+            get { return ApplicationOptions.Options.Value(NamedApplicationOptions.PathToGenerators) as string; }
         }
 
         internal MemoryStream StdOutStream { get; set; }
@@ -80,7 +80,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
             // Each enumeration builds its own runtime, so no script state carries over between
             // runs.
-            var setup = Python.CreateRuntimeSetup(null);
+            var setup = IronPython.Hosting.Python.CreateRuntimeSetup(null);
             setup.HostType = typeof(ResourceAwareScriptHost);
             var runtime = new ScriptRuntime(setup);
 
@@ -196,7 +196,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
         private static void SetSearchPaths(ScriptEngine pythonEngine)
         {
-            var pythonPathsSetting = ApplicationOptions.Options.Value(NamedApplicationOptions.PythonPath) as string;
+            var pythonPathsSetting = ApplicationOptions.Options.Value(NamedApplicationOptions.PythonLibraryPaths) as string;
 
             // With no setting, the engine's default paths stay unchanged; they are still logged
             // below.

@@ -264,7 +264,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
             var syntaxError = e as SyntaxErrorException;
             var unboundNameEx = e as UnboundNameException;
             var importEx = e as ImportException;
-            var pythonVersion = ApplicationOptions.Options.Value(NamedApplicationOptions.PythonVersion) as string;
+            var pythonVersion = ApplicationOptions.Options.Value(NamedApplicationOptions.DetectedPythonVersion) as string;
 
             // An unreplaced placeholder is reported as a non-error hint, so the editor shows no
             // annotation for it.
@@ -451,7 +451,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
                                                 { 
                                                     "user_config_path", 
                                                     ApplicationOptions.Options.Value(
-                                                        NamedApplicationOptions.DataGeneratorConfigurationPath) as string
+                                                        NamedApplicationOptions.SharedFolderConfig) as string
                                                 }
                                             };
                     }
