@@ -69,13 +69,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
                 // here.
                 var cpNode = (IObjectExplorerNodeWithAssociatedConnection)node;
 
-                using (var querySummaryWriter = new StringWriter(querySummary))
+                using (var querySummaryWriter = new System.IO.StringWriter(querySummary))
                 {
                     // Output order is the comment header, then the optional summary, then the
                     // execution block. DateTime.Now gives local time.
                     querySummaryWriter.WriteLine(
                         "/*\r\nScript created by {0} version {1} from Contoso Inc at {2}\r\nRun this script on {3} to perform the Smart Rename refactoring.\r\n\r\nPlease back up your database before running this script.\r\n*/",
-                        ProductInfo.ProductName, Assembly.GetExecutingAssembly().GetName().Version, DateTime.Now, cpNode.ConnectionProperties.Database);
+                        ZalriLio.SqlPrompt.Metadata.ProductInfo.ProductName, Assembly.GetExecutingAssembly().GetName().Version, DateTime.Now, cpNode.ConnectionProperties.Database);
 
                     if (renameWizard.CreateSummaryWindow)
                     {

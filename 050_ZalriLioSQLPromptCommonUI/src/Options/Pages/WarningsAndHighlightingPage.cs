@@ -97,7 +97,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 		private CheckBox _warnForCreateCheckbox;
 		private CheckBox _warnForDrop;
 		private CheckBox _warnForTruncate;
-		private LineDivider highlightingLineDivider;
+		private ZalriLio.SQLPrompt.CommonUI.Controls.LineDivider highlightingLineDivider;
 		private InteractiveHelpIcon interactiveHelp;
 		private TableLayoutPanel tableLayoutPanel1;
 
