@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using Xunit;
 using ZalriLio.SQLPrompt.CommonUI.Commands;
 using ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects;
+using ZalriLio.SQLPrompt.CommonUI.Forms.ExecutionWarning.ViewModels;
 using ZalriLio.SqlPrompt.Core.Licensing;
+using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer.Names;
 
@@ -12,7 +15,8 @@ namespace Backend.Tests
 {
     /// <summary>
     /// Issue 19, job 9: Find Invalid Objects from the object explorer's command opens the invalid
-    /// objects view for the selected node's connection, and only while the licence is enabled.
+    /// objects view for the selected node's connection, and only while the licence is enabled;
+    /// executing destructive statements first shows a warning that names what would be lost.
     /// </summary>
     public class PromptUiTests
     {
@@ -60,6 +64,27 @@ namespace Backend.Tests
             licence.Enabled = true;
             command.Execute();
             Assert.Same(connection, Assert.Single(view.Shown));
+        }
+
+        [Fact]
+        public void ExecutionWarningNamesTheTableOfOneStatementAndCountsSeveralOfOneKind()
+        {
+            var delete = new ExecutionWarningStatement("dbo.Orders", DestructiveStatementType.Delete, Selection.Empty);
+            var single = new ExecutionWarningViewModel(new[] { delete });
+            Assert.Equal("You're about to execute a DELETE statement without a WHERE clause on:", single.WarningMessage);
+            Assert.Equal("dbo.Orders", single.WarningMessageTableName);
+            Assert.False(single.ShouldContinueExecution);
+            single.ExecuteAnywayCommand.Execute(null);
+            Assert.True(single.ShouldContinueExecution);
+
+            var drops = new ExecutionWarningViewModel(new[]
+            {
+                new ExecutionWarningStatement(null, DestructiveStatementType.Drop, Selection.Empty),
+                new ExecutionWarningStatement(null, DestructiveStatementType.Drop, Selection.Empty)
+            });
+            Assert.Equal("You're about to execute multiple DROP statements.", drops.WarningMessage);
+            Assert.False(drops.HasTableName);
+            Assert.Throws<Exception>(() => new ExecutionWarningViewModel(new IExecutionWarningStatement[0]));
         }
     }
 }

@@ -10,7 +10,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces
     {
         Delete,
         Update,
-        Truncate
+        Truncate,
+        Drop
     }
 
     /// <summary>
