@@ -16,7 +16,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
     [DefaultEvent("SelectedItemChanged")]
     internal sealed class ItemChooserControl : Control
     {
-        public Edition Edition { get; set; }
+        public ZalriLio.SqlPrompt.Metadata.Options.Edition Edition { get; set; }
 
         public IList<IOptionsItem> Items { get { return _items; } }
         private readonly List<IOptionsItem> _items = new List<IOptionsItem>();
