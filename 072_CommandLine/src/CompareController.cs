@@ -73,6 +73,20 @@ internal class CompareController : ProjectTaskRunner, IController, IDisposable
         }
     }
 
+    /// <summary>
+    /// The command processor queues one set for /synchronize and /scriptfile alike (64|256 for a
+    /// database target, 128|512|2048 for a scripts folder): /scriptfile gets the SQL, which
+    /// AddCreateSQLFromDependenciesTask saves, and only /synchronize changes the target.
+    /// </summary>
+    public override void AddTasks(int tasks)
+    {
+        if ((tasks & (128 | 2048)) != 0 && Parameters["scriptfile"] != null)
+            tasks |= 64;
+        if (Parameters["synchronize"] == null)
+            tasks &= ~(128 | 256 | 512 | 2048);
+        base.AddTasks(tasks);
+    }
+
     public bool GetAllowNothingToCompare()
     {
         return Executor.GetAllowNothingToCompare();

@@ -11,12 +11,13 @@ internal partial class ProjectTaskRunner
     /// <summary>
     /// Queues the tasks whose bits are set, in the order a run needs them: 1 and 2 register
     /// databases 1 and 2, 4 replays the owner mappings, 32 compares, 16 replays the object
-    /// selection, 8 builds the mapped database, 64 the dependencies, 256 the SQL from them,
-    /// 128 the scripts-folder actions, 512 checks them, 1024 synchronizes databases and 2048
-    /// scripts folders. (The command processors pass these numbers; their names are read from the
-    /// tasks' order here.)
+    /// selection, 8 builds the mapped database, 64 the dependencies and the SQL from them, 128 the
+    /// scripts-folder actions, 512 checks them, 256 runs the SQL on the target database and 2048
+    /// changes the target folder. A synchronization queues 64|256 for a database and 128|512|2048
+    /// for a scripts folder. (The command processors pass these numbers; their names are read from
+    /// the tasks' order here.)
     /// </summary>
-    public void AddTasks(int tasks)
+    public virtual void AddTasks(int tasks)
     {
         if ((tasks & 3) != 0)
             AddPendingTask(AddRegisterDatabaseTasks((tasks & 1) != 0, (tasks & 2) != 0));
@@ -29,14 +30,15 @@ internal partial class ProjectTaskRunner
         if ((tasks & 8) != 0)
             AddPendingTask(AddCreateMappedDatabaseTask(true));
         if ((tasks & 64) != 0)
+        {
             AddPendingTask(AddCreateDependenciesTask());
-        if ((tasks & 256) != 0)
             AddPendingTask(AddCreateSQLFromDependenciesTask());
+        }
         if ((tasks & 128) != 0)
             AddPendingTask(AddCreateFolderSynchronizationActionsTask());
         if ((tasks & 512) != 0)
             AddPendingTask(AddCheckFolderSynchronizationTask());
-        if ((tasks & 1024) != 0)
+        if ((tasks & 256) != 0)
             AddPendingTask(AddSynchronizeDatabasesTask());
         if ((tasks & 2048) != 0)
             AddPendingTask(AddSynchronizeFoldersTask());

@@ -26,6 +26,9 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>The folder's database settings (version, collation, script encoding); HasChanged once edited.</summary>
         public ScriptDatabaseInformation DatabaseInformation { get; set; } = new ScriptDatabaseInformation();
 
+        /// <summary>Whether the folder is brought to the latest version from source control before it is registered; off until set.</summary>
+        public bool GetLatestVersion { get; set; }
+
         public bool IsWriteable => true;
 
         public bool IsValid => !string.IsNullOrEmpty(Path) && System.IO.Directory.Exists(Path);

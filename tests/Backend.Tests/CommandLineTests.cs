@@ -136,6 +136,12 @@ namespace Backend.Tests
                 Assert.Equal("1to2", report.Root.Attribute("direction").Value);
                 Assert.All(report.Descendants("datasource"), e => Assert.Equal("folder", e.Attribute("type").Value));
                 Assert.Contains(report.Descendants("difference"), e => e.Attribute("status").Value == "different" && e.Attribute("fqn").Value.EndsWith("[dbo].[Orders]"));
+                // A source-controlled database against a SQL Change Automation project saves and loads back.
+                new Project { DataSource1 = new SourceControlDataSource { ScriptFolderLocation = new ZalriLio.DalbeBex.Engine.Migrations.ScriptsFolderLocation("<repo/>", "shop"), VersionType = ZalriLio.DalbeBex.Engine.Migrations.VersionType.Specific, SpecificVersion = "42" },
+                              DataSource2 = new ZalriLio.DalbeBex.Engine.UIProject.UIProject.ScaDataSource(null, "shop.sqlproj") }.SaveToDisk(file);
+                project = CompareHelpers.LoadProject(file);
+                Assert.Equal("<repo/>", ((SourceControlDataSource)project.DataSource1).ScriptFolderLocation.Xml);
+                Assert.Equal("shop.sqlproj", ((ZalriLio.DalbeBex.Engine.UIProject.UIProject.ScaDataSource)project.DataSource2).ProjectFilePath);
                 // A project file that is not there is refused.
                 Assert.ThrowsAny<Exception>(() => CompareHelpers.LoadProject(Path.Combine(root, "none.scp")));
             }
@@ -269,20 +275,21 @@ namespace Backend.Tests
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
                 var script = Path.Combine(root, "sync.sql");
                 Exception failure = null;
-                // Job 3: the script that makes shop2 like shop1 (the live-target tasks, 320).
+                // Job 3: the script that makes shop2 like shop1 (the folder-target tasks, 2688); the folder stays as it is.
                 using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/scriptfile:" + script) })
                 {
                     controller.AddTasks(1 | 2 | 4 | 16 | 32);
-                    controller.AddTasks(320);
+                    controller.AddTasks(2688);
                     Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
                     Assert.Null(failure);
                 }
                 Assert.Contains("[total]", File.ReadAllText(script));
+                Assert.DoesNotContain("total", File.ReadAllText(Path.Combine(root, "shop2", "schema.sql")));
                 // An existing script file is not overwritten without /force.
                 using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/scriptfile:" + script) })
                 {
                     controller.AddTasks(1 | 2 | 4 | 16 | 32);
-                    controller.AddTasks(320);
+                    controller.AddTasks(2688);
                     controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
                     Assert.IsType<FatalExecutionException>(failure);
                 }

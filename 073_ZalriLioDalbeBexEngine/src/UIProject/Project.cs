@@ -86,6 +86,8 @@ namespace ZalriLio.DalbeBex.Engine
             formatter.AddType("FolderDataSource", typeof(FolderDataSource));
             formatter.AddType("SnapshotSource", typeof(SnapshotSource));
             formatter.AddType("BackupDatabaseSource", typeof(BackupDatabaseSource));
+            formatter.AddType("SourceControlDataSource", typeof(SourceControlDataSource));
+            formatter.AddType("ScaDataSource", typeof(UIProject.UIProject.ScaDataSource));
             formatter.AddType("DifferenceFilter", typeof(DifferenceFilter));
             formatter.AddType("SyncObjectSelections", typeof(SyncObjectSelections));
             formatter.AddType("ObjectSelections", typeof(List<SyncObjectSelections.ObjectSelection>));

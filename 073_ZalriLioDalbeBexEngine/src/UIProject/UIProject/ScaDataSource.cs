@@ -9,6 +9,11 @@ namespace ZalriLio.DalbeBex.Engine.UIProject.UIProject
     {
         private readonly IScaProjectReader m_ScaProjectReader;
 
+        /// <summary>For a project file's loading (the formatter needs a parameterless constructor); Deserialize sets the path.</summary>
+        public ScaDataSource() : this(new ScaProjectReader(), null)
+        {
+        }
+
         public ScaDataSource(IScaProjectReader scaProjectReader, string projectFilePath)
         {
             m_ScaProjectReader = scaProjectReader;
