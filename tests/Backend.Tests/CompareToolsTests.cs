@@ -60,6 +60,43 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void MainOpensTheProjectChooserOverTheMainWindow()
+        {
+            bool chooserShown = false;
+            Exception error = null;
+            var thread = new Thread(() => {
+                try {
+                    // The chooser is modal: its first idle closes it, then the main window's first idle closes that.
+                    EventHandler idle = delegate {
+                        foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms) {
+                            if (form is ProjectChooserForm && form.Visible) {
+                                chooserShown = true;
+                                form.Close();
+                                return;
+                            }
+                        }
+                        var main = ApplicationConfiguration.MainForm;
+                        if (chooserShown && main != null && main.Visible)
+                            main.Close();
+                    };
+                    System.Windows.Forms.Application.Idle += idle;
+                    try {
+                        CompareProgram::CompareTools.Program.Main(new[] { "/projectchooser" });
+                    } finally {
+                        System.Windows.Forms.Application.Idle -= idle;
+                    }
+                } catch (Exception ex) {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(2)), "the program did not close");
+            Assert.Null(error);
+            Assert.True(chooserShown);
+        }
+
+        [Fact]
         public void TheProjectChooserListsTheFoldersProjectsAndMarksAnUnreadableFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
