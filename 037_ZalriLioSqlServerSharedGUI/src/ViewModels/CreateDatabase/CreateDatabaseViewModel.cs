@@ -92,7 +92,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.CreateDatabase
         public ObservableCollection<FileTypeViewModel> FileTypes { get; } = new ObservableCollection<FileTypeViewModel>
         {
             new FileTypeViewModel(DatabaseFile.FileTypeOption.Rows, "Rows Data"),
-            new FileTypeViewModel(DatabaseFile.FileTypeOption.FileStream, "Filestream"),
+            new FileTypeViewModel(DatabaseFile.FileTypeOption.Filestream, "Filestream"),
             new FileTypeViewModel(DatabaseFile.FileTypeOption.Log, "Log")
         };
 
