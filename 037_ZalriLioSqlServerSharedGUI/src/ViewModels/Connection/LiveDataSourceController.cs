@@ -1,6 +1,10 @@
 using System.Threading.Tasks;
 using ZalriLio.Compare.CommonUI.Shared.Utils;
 using ZalriLio.DalbeBex.ASTParser;
+using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
+using ZalriLio.SqlServer.ConnectionControl.Containers;
+using ZalriLio.SqlServer.SharedGUI.Utils;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Options;
 using ZalriLio.SqlServer.ConnectionControl.Controllers;
 using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.CreateDatabase.View;
@@ -21,6 +25,26 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 		private readonly IFileNameSanitizer m_FileNameSanitizer;
 		private readonly IMessageBoxPresenterService m_MessageBoxPresenterService;
 		private readonly IWindowLauncherService m_WindowLauncherService;
+
+		public LiveDataSourceController(LiveDataSourceViewModelOptions viewModelOptions,
+		                                IDialogService dialogService,
+		                                IWindowLauncherService windowLauncherService,
+		                                IDatabaseCreatorService databaseCreatorService,
+		                                ILiveControllerFactory liveControllerFactory,
+		                                IFileNameSanitizer fileNameSanitizer,
+		                                IMessageBoxPresenterService messageBoxPresenterService,
+		                                DataSourceSide side)
+		{
+			m_DialogService = dialogService;
+			m_WindowLauncherService = windowLauncherService;
+			m_DatabaseCreatorService = databaseCreatorService;
+			m_FileNameSanitizer = fileNameSanitizer;
+			m_MessageBoxPresenterService = messageBoxPresenterService;
+			m_LiveController = liveControllerFactory.Create();
+
+			var createDatabase = new AsyncDelegateCommand(ExecCreateDatabasesCommand, _ => viewModelOptions.CanCreateDatabase);
+			ViewModel = new LiveDataSourceViewModel(viewModelOptions, side, createDatabase, m_LiveController.ViewModel, m_LiveController.Initialize);
+		}
 
 		public LiveDataSourceViewModel ViewModel { get; }
 

@@ -23,6 +23,12 @@ namespace ZalriLio.SqlServer.ConnectionControl.Controllers
     /// <summary>Drives a live view model: lists the server's databases and gives the connection string.</summary>
     public interface ILiveController
     {
+        /// <summary>The view model this controller drives.</summary>
+        ViewModels.ILiveViewModel ViewModel { get; }
+
+        /// <summary>First fill of the view model's lists (servers, databases).</summary>
+        Task Initialize();
+
         Task LoadDatabases(bool force);
 
         RedactedString ToConnectionString();
@@ -35,5 +41,8 @@ namespace ZalriLio.SqlServer.ConnectionControl.Containers
     public interface ILiveControllerFactory
     {
         void AddRecentlyUsedServer(string serverName);
+
+        /// <summary>A new controller with its own view model, sharing this factory's server list.</summary>
+        Controllers.ILiveController Create();
     }
 }
