@@ -1,0 +1,14 @@
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors;
+
+namespace ZalriLio.SqlServer.SharedGUI.Extensions
+{
+    public static class DataSourceViewModelExtensions
+    {
+        /// <summary>Copies this view model's settings to another of the same kind (see CopyVisitor).</summary>
+        public static void CopyTo(this DataSourceViewModel from, DataSourceViewModel to)
+        {
+            from.Accept(new CopyVisitor(to));
+        }
+    }
+}
