@@ -1,0 +1,89 @@
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.Shared.SQL.ExecutionBlock;
+using ZalriLio.SQLDataCompare.Engine;
+
+/// <summary>
+/// The rest of ControllerBase, written from its callers: the schema information kept for each side,
+/// the members the command line's controller (CommandProcessor2, CommandProcessor) reads, and
+/// AddTasks, which queues the tasks whose bits the command processors pass.
+/// </summary>
+partial class ControllerBase
+{
+    private SchemaSideInfo sourceInfo;
+    private SchemaSideInfo targetInfo;
+
+    /// <summary>The exporter of the differences (CsvExporter, or DifferenceExporter on the command line).</summary>
+    public CsvExporter Exporter
+    {
+        get { return GetCoordinator(); }
+        set { SetCoordinator(value); }
+    }
+
+    public ComparisonSession Session
+    {
+        get { return GetComparisonSession(); }
+    }
+
+    public Database RawDB1
+    {
+        get { return GetSourceDatabase(); }
+    }
+
+    public Database RawDB2
+    {
+        get { return GetTargetDatabase(); }
+    }
+
+    public ExecutionBlock SynchronizationScript
+    {
+        get { return GetExecutionBlock(); }
+    }
+
+    public Messages Messages
+    {
+        get { return GetMessages(); }
+    }
+
+    public Messages Warnings
+    {
+        get { return GetWarnings(); }
+    }
+
+    public ScriptDatabaseInformation ScriptInfo
+    {
+        get { return GetScriptDatabaseInfo(); }
+    }
+
+    /// <summary>
+    /// Queues the tasks whose bits are set, numbered as the schema compare's controller numbers them:
+    /// 1 and 2 register databases 1 and 2, 4 creates the mappings (16: and replays the user's
+    /// actions onto them), 32 compares, 128 makes the scripts-folder actions, 256 the migration SQL,
+    /// 1024 synchronizes databases and 2048 scripts folders.
+    /// </summary>
+    public void AddTasks(int tasks)
+    {
+        if ((tasks & 3) != 0)
+            AddTask(AddRegisterDatabaseTasks((tasks & 1) != 0, (tasks & 2) != 0));
+        if ((tasks & 4) != 0)
+            AddTask(AddCreateMappingsTask((tasks & 16) != 0));
+        if ((tasks & 32) != 0)
+            AddTask(AddCompareDatabasesTask());
+        if ((tasks & 128) != 0)
+            AddTask(AddCreateFolderSynchronizationActionsTask());
+        if ((tasks & 256) != 0)
+            AddTask(AddCreateMigrationSqlTask());
+        if ((tasks & 1024) != 0)
+            AddTask(AddSynchronizeDatabasesTask());
+        if ((tasks & 2048) != 0)
+            AddTask(AddSynchronizeFoldersTask());
+    }
+}
+
+/// <summary>
+/// What the controller keeps of one side's schema (ControllerBase's source and target info); no
+/// caller reads into it yet.
+/// </summary>
+internal class SchemaSideInfo
+{
+}
