@@ -9,9 +9,9 @@ namespace ZalriLio.SQLDataCompare.Engine
     public struct UserActionWarning
     {
         readonly string m_Message;
-        readonly ZalriLio.DalbeBex.Engine.SelectTableEvent m_UserAction;
+        readonly ZalriLio.SQLDataCompare.Engine.SelectTableEvent m_UserAction;
 
-        internal UserActionWarning(ZalriLio.DalbeBex.Engine.SelectTableEvent userAction, string message)
+        internal UserActionWarning(ZalriLio.SQLDataCompare.Engine.SelectTableEvent userAction, string message)
         {
             m_Message = message;
             m_UserAction = userAction;
@@ -25,7 +25,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// <summary>
         /// The action that was not successful
         /// </summary>
-        public ZalriLio.DalbeBex.Engine.SelectTableEvent UserAction { get { return m_UserAction; } }
+        public ZalriLio.SQLDataCompare.Engine.SelectTableEvent UserAction { get { return m_UserAction; } }
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// <param name="schemaMappings">The schema mappings to be modified.  This could be obtained from the IComparisonSession.SchemaMappings property.</param>
         /// <param name="ds1">The comparison session's first data source</param>
         /// <param name="ds2">The comparison session's second data source</param>
-        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.DalbeBex.Engine.SelectTableEvent> selectTableActions, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2, ref SchemaMappings schemaMappings)
+        public static List<UserActionWarning> ReplayUserActions(IList<ZalriLio.SQLDataCompare.Engine.SelectTableEvent> selectTableActions, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2, ref SchemaMappings schemaMappings)
         {
             // Table mappings are changed in place, so the caller's schema mappings show every
             // replayed action.
@@ -65,13 +65,13 @@ namespace ZalriLio.SQLDataCompare.Engine
             {
                 switch (ste.action)
                 {
-                    case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SelectItem:
+                    case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SelectItem:
                         SelectItem(ste, fqn2Mapping, userActionWarnings);
                         break;
-                    case ZalriLio.DalbeBex.Engine.SelectTableEventAction.DeselectItem:
+                    case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem:
                         DeselectItem(ste, fqn2Mapping, userActionWarnings);
                         break;
-                    case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SelectAll:
+                    case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SelectAll:
                         // Everything is included first and then failed tables are excluded again,
                         // so this order matters.
                         foreach (var tableMapping in tms)
@@ -83,7 +83,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                             tableMapping.Include = false;
                         }
                         break;
-                    case ZalriLio.DalbeBex.Engine.SelectTableEventAction.DeselectAll:
+                    case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectAll:
                         // DeselectAll leaves the exclude set unchanged, so those tables are
                         // excluded again at the next SelectAll.
                         foreach (var tableMapping in tms)
@@ -91,51 +91,51 @@ namespace ZalriLio.SQLDataCompare.Engine
                             tableMapping.Include = false;
                         }
                         break;
-                    case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SelectColumn :
+                    case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SelectColumn :
                         SelectColumn(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.DeselectColumn:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectColumn:
                         DeselectColumn(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.UseKey:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.UseKey:
                         UseKey(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.UseCustomKey:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.UseCustomKey:
                         if (!mappingOneBackup)
                             UseCustomKey(ste, fqn2Mapping, fqn2Exclude, userActionWarnings, ds1, ds2);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SelectColumnAsKey:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SelectColumnAsKey:
                         if (!mappingOneBackup)
                             SelectColumnAsKey(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.DeselectColumnAsKey:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectColumnAsKey:
                         if (!mappingOneBackup)
                             DeselectColumnAsKey(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SetLeftWhereClause:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SetLeftWhereClause:
                         SetLeftWhereClause(ste, fqn2Mapping, fqn2Exclude, userActionWarnings, ds1, ds2);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.SetRightWhereClause:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.SetRightWhereClause:
                         SetRightWhereClause(ste, fqn2Mapping, fqn2Exclude, userActionWarnings, ds1, ds2);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.MapTables:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.MapTables:
                         MapTables(ste, tms, fqn2Mapping, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.UnmapTables:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.UnmapTables:
                         UnmapTables(ste, tms, fqn2Mapping, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.MapColumn:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.MapColumn:
                         MapColumn(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                     case ZalriLio.DalbeBex.Engine.SelectTableEventAction.UnmapColumn:
+                     case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.UnmapColumns:
                         UnmapColumn(ste, fqn2Mapping, fqn2Exclude, userActionWarnings);
                         break;
-                      case ZalriLio.DalbeBex.Engine.SelectTableEventAction.MapOwners:
+                      case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.MapOwners:
                         // Owner actions rebuild the lookup, so the returned dictionary must
                         // replace the old one.
                         fqn2Mapping = MapOwners(ste, schemaMappings, fqn2Mapping, userActionWarnings);
                         break;
-                      case ZalriLio.DalbeBex.Engine.SelectTableEventAction.UnmapOwners:
+                      case ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.UnmapOwners:
                         fqn2Mapping = UnmapOwner(ste, schemaMappings, fqn2Mapping, userActionWarnings);
                         break;
                 }
@@ -143,7 +143,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             return userActionWarnings;
         }
 
-        static Dictionary<string, TableMapping> UnmapOwner(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, SchemaMappings sms, Dictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static Dictionary<string, TableMapping> UnmapOwner(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, SchemaMappings sms, Dictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             // A missing or non-string value gives null here, so no owner matches and a warning is
             // added.
@@ -172,11 +172,11 @@ namespace ZalriLio.SQLDataCompare.Engine
             return fqn2Mapping;
         }
 
-        static Dictionary<string, TableMapping> MapOwners(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, SchemaMappings sms, Dictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static Dictionary<string, TableMapping> MapOwners(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, SchemaMappings sms, Dictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             // This direct cast throws if the action data is not an owner pair, and that ends the
             // whole replay.
-            var pair = (ZalriLio.DalbeBex.Engine.OwnerPairReference)ste.data;
+            var pair = (ZalriLio.SQLDataCompare.Engine.OwnerPairReference)ste.data;
             ZalriLio.DalbeBex.Engine.Mapping<ZalriLio.DalbeBex.Engine.IOwner> owner1 = null;
             ZalriLio.DalbeBex.Engine.Mapping<ZalriLio.DalbeBex.Engine.IOwner> owner2 = null;
             
@@ -226,7 +226,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             return fqn2Mapping;
         }
 
-        static void UnmapColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void UnmapColumn(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
             var colRef = (ColumnReference) ste.data;
 
@@ -278,9 +278,9 @@ namespace ZalriLio.SQLDataCompare.Engine
             }    
         }
 
-        static void MapColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void MapColumn(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var colPair = (ZalriLio.DalbeBex.Engine.ColumnPairReference)ste.data;
+            var colPair = (ZalriLio.SQLDataCompare.Engine.ColumnPairReference)ste.data;
             
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(colPair.Col1.TableName, out tableMapping))
@@ -343,7 +343,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UnmapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void UnmapTables(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {            
             TableMapping tableMapping;
             var tableName = (string)ste.data;
@@ -374,9 +374,9 @@ namespace ZalriLio.SQLDataCompare.Engine
             
         }
 
-        static void MapTables(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void MapTables(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, ZalriLio.DalbeBex.Engine.Mappings<TableMapping, ZalriLio.DalbeBex.Engine.ViewTableSuperClass, EngineDataCompareOptions> tms, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
-            var tablePair = (ZalriLio.DalbeBex.Engine.TablePairReference)ste.data;
+            var tablePair = (ZalriLio.SQLDataCompare.Engine.TablePairReference)ste.data;
             TableMapping tableMapping1, tableMapping2;
             // Both names must resolve before the side checks run; otherwise one shared warning is
             // added.
@@ -403,9 +403,9 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetRightWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
+        static void SetRightWhereClause(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
-            var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
+            var wcRef = (ZalriLio.SQLDataCompare.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(wcRef.TableName, out tableMapping))
             {
@@ -429,9 +429,9 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SetLeftWhereClause(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
+        static void SetLeftWhereClause(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
-            var wcRef = (ZalriLio.DalbeBex.Engine.WhereClauseReference)ste.data;
+            var wcRef = (ZalriLio.SQLDataCompare.Engine.WhereClauseReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(wcRef.TableName, out tableMapping))
             {
@@ -454,7 +454,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void DeselectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string,TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void DeselectColumnAsKey(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string,TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
             var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
@@ -494,7 +494,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void SelectColumnAsKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void SelectColumnAsKey(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
             var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
@@ -536,7 +536,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         }
 
-        static void UseCustomKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
+        static void UseCustomKey(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings, ZalriLio.Shared.SQL.IDataSource ds1, ZalriLio.Shared.SQL.IDataSource ds2)
         {
             TableMapping tableMapping;
             var tableName = (string)ste.data;
@@ -565,9 +565,9 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void UseKey(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void UseKey(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
-            var keyReference = (ZalriLio.DalbeBex.Engine.KeyReference)ste.data;
+            var keyReference = (ZalriLio.SQLDataCompare.Engine.KeyReference)ste.data;
             TableMapping tableMapping;
             if (fqn2Mapping.TryGetValue(keyReference.TableName, out tableMapping))
             {
@@ -598,7 +598,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void DeselectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void DeselectColumn(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
             var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
@@ -631,7 +631,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SelectColumn(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
+        static void SelectColumn(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, IDictionary<string, TableMapping> fqn2Exclude, ICollection<UserActionWarning> userActionWarnings)
         {
             var colRef = (ColumnReference)ste.data;
             TableMapping tableMapping;
@@ -662,7 +662,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void DeselectItem(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void DeselectItem(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             var fqn = (string)ste.data;
             TableMapping tableMapping;
@@ -678,7 +678,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             }
         }
 
-        static void SelectItem(ZalriLio.DalbeBex.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
+        static void SelectItem(ZalriLio.SQLDataCompare.Engine.SelectTableEvent ste, IDictionary<string, TableMapping> fqn2Mapping, ICollection<UserActionWarning> userActionWarnings)
         {
             var fqn = (string)ste.data;
             TableMapping tableMapping;
