@@ -137,12 +137,12 @@ internal class CommandProcessor2 : ControllerBase, IController, IDisposable
         get { return SynchronizationScript; }
     }
 
-    Messages IController.DirectedMessages
+    internal Messages DirectedMessages
     {
         get { return Messages; }
     }
 
-    Messages IController.DirectedWarnings
+    internal Messages DirectedWarnings
     {
         get { return Warnings; }
     }

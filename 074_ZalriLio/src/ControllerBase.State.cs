@@ -25,9 +25,11 @@ partial class ControllerBase
         get { return GetComparisonSession(); }
     }
 
+    /// <summary>A database set from outside (ScriptDataSourceCreator's) is not owned: its creator disposes it.</summary>
     public Database RawDB1
     {
         get { return GetSourceDatabase(); }
+        set { SetSourceDatabase(value); }
     }
 
     public Database RawDB2
