@@ -10,6 +10,7 @@ using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils.ProgressTasks;
 using Project = ZalriLio.DalbeBex.Engine.Project;
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
 
 partial class ControllerBase :
     IDisposable
@@ -73,7 +74,7 @@ partial class ControllerBase :
     public Messages GetMessages()
     {
         // Any direction other than Up reads from the reverse message, warning and action sets.
-        if (project.Direction != SynchronizationDirection.Up)
+        if (project.Direction != SynchronizationDirection.Forwards)
         {
             return executor.ReverseSyncMessages;
         }
@@ -82,7 +83,7 @@ partial class ControllerBase :
 
     public Messages GetWarnings()
     {
-        if (project.Direction != SynchronizationDirection.Up)
+        if (project.Direction != SynchronizationDirection.Forwards)
         {
             return executor.ReverseWarnings;
         }
@@ -91,7 +92,7 @@ partial class ControllerBase :
 
     public SortedDictionary<string, ScriptSynchronizationAction> GetScriptSynchronizationActions()
     {
-        if (project.Direction != SynchronizationDirection.Up)
+        if (project.Direction != SynchronizationDirection.Forwards)
         {
             return executor.ReverseScriptSyncActions;
         }

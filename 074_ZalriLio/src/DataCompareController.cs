@@ -10,6 +10,7 @@ using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.SQLDataCompare.Common;
 using ZalriLio.SQLDataCompare.Engine;
 using Project = ZalriLio.DalbeBex.Engine.Project;
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
 using BlockExecutor = ZalriLio.DalbeBex.Engine.BlockExecutor;
 using SelectTableEvent = ZalriLio.DalbeBex.Engine.SelectTableEvent;
 
@@ -158,7 +159,7 @@ internal class DataCompareController: ICancellable, IDisposable {
     /// </summary>
     public ExecutionBlock ActiveBlock {
         get {
-            if (projectContext.Project.Direction != SynchronizationDirection.Forward)
+            if (projectContext.Project.Direction != SynchronizationDirection.Forwards)
                 return ReverseBlock;
             else
                 return ForwardBlock;
@@ -167,7 +168,7 @@ internal class DataCompareController: ICancellable, IDisposable {
 
     public Messages ActiveMessages {
         get {
-            if (projectContext.Project.Direction != SynchronizationDirection.Forward)
+            if (projectContext.Project.Direction != SynchronizationDirection.Forwards)
                 return ReverseMessages;
             else
                 return ForwardMessages;
@@ -192,7 +193,7 @@ internal class DataCompareController: ICancellable, IDisposable {
     /// </summary>
     public Database TargetDatabase {
         get {
-            if (projectContext.Project.Direction != SynchronizationDirection.Forward)
+            if (projectContext.Project.Direction != SynchronizationDirection.Forwards)
                 return FirstDatabase;
             else
                 return SecondDatabase;
@@ -201,7 +202,7 @@ internal class DataCompareController: ICancellable, IDisposable {
 
     public IDataSource TargetDataSource {
         get {
-            if (projectContext.Project.Direction != SynchronizationDirection.Forward)
+            if (projectContext.Project.Direction != SynchronizationDirection.Forwards)
                 return projectContext.Project.DataSource1;
             else
                 return projectContext.Project.DataSource2;
@@ -317,7 +318,7 @@ internal class DataCompareController: ICancellable, IDisposable {
     /// </summary>
     public virtual void SynchroniseScripts() {
         sqlProvider.Synchronize();
-        if (Project.Direction == SynchronizationDirection.Forward) {
+        if (Project.Direction == SynchronizationDirection.Forwards) {
             ((FolderDataSource)Project.DataSource2).DatabaseInformation = scriptInfo = secondDatabase.DbInfo;
         } else {
             ((FolderDataSource)Project.DataSource1).DatabaseInformation = scriptInfo = firstDatabase.DbInfo;
@@ -448,7 +449,7 @@ internal class DataCompareController: ICancellable, IDisposable {
         ExecutionBlock block;
         try {
             //check developer has not messed up
-            if (projectContext.Project.Direction == SynchronizationDirection.Forward) {
+            if (projectContext.Project.Direction == SynchronizationDirection.Forwards) {
                 if (session.Database2 != null && session.Database2.DbInfo == null) {
                     session.Database2.DbInfo = scriptInfo;
                 }
@@ -458,7 +459,7 @@ internal class DataCompareController: ICancellable, IDisposable {
                 }
             }
             // The provider's flag is true only for the forward direction.
-            bool overwrite = (projectContext.Project.Direction == SynchronizationDirection.Forward); //get forward script if doing normal
+            bool overwrite = (projectContext.Project.Direction == SynchronizationDirection.Forwards); //get forward script if doing normal
 
             // With selection off, every differing row is migrated regardless of the trackers.
             if (selectionEnabled) {
@@ -477,7 +478,7 @@ internal class DataCompareController: ICancellable, IDisposable {
 
         // The new block replaces only the current direction's block, after disposing the old one;
         // the other direction's results stay valid.
-        if (projectContext.Project.Direction == ZalriLio.DalbeBex.Engine.SynchronizationDirection.Forward) {
+        if (projectContext.Project.Direction == ZalriLio.DalbeBex.Engine.SynchronizationDirection.Forwards) {
             if (forwardBlock != null) {
                 forwardBlock.Dispose();
             }

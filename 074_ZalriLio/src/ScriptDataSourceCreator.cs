@@ -28,7 +28,7 @@ internal sealed class ScriptDataSourceCreator : DataSourceCreator
 	/// <param name="dataSource"></param>
 	/// <param name="dbInfo"></param>
 	/// <param name="options"></param>
-	public override void CreateScripts(string folderPath, DataSource dataSource, ScriptDatabaseInformation dbInfo, Options options)
+	public override void CreateScripts(string folderPath, DataSource dataSource, ScriptDatabaseInformation dbInfo, ZalriLio.DalbeBex.Engine.Options options)
 	{
 		// The registered database is disposed when scripting and migration finish, including when
 		// a step throws.
