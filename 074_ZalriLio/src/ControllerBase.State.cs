@@ -2,6 +2,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SQLDataCompare.Engine;
+using ZalriLio.Shared.Utils.ProgressTasks;
 
 /// <summary>
 /// The rest of ControllerBase, written from its callers: the schema information kept for each side,
@@ -55,6 +56,22 @@ partial class ControllerBase
     public ScriptDatabaseInformation ScriptInfo
     {
         get { return GetScriptDatabaseInfo(); }
+    }
+
+    /// <summary>
+    /// The run's executor has finished: it is unhooked, and a Dispose that TryDisposeWhenIdle put
+    /// off while it ran happens now.
+    /// </summary>
+    private void OnWorkerThreadFinished(object sender, WorkerThreadFinishedEventArgs eventArgs)
+    {
+        lock (this)
+        {
+            if (progressExecutor != null)
+                progressExecutor.WorkerThreadFinishedEvent -= new WorkerThreadFinishedEvent(OnWorkerThreadFinished);
+            progressExecutor = null;
+            if (disposePending)
+                Dispose();
+        }
     }
 
     /// <summary>
