@@ -6,26 +6,13 @@ namespace CompareTools
 {
     /// <summary>
     /// The product's pictures are in no file of the tree: each is a blank square of the size its name
-    /// gives (16 when it names none), and the product image shows the product's name.
+    /// gives (16 when it names none); the product image is a blank 400x200.
     /// </summary>
     internal sealed class BlankImages : IZalriLioImageRepository
     {
         private static Image Blank(int size) => new Bitmap(size, size);
 
-        public Image ProductImage
-        {
-            get
-            {
-                var image = new Bitmap(400, 200);
-                using (Graphics g = Graphics.FromImage(image))
-                using (var font = new Font(FontFamily.GenericSansSerif, 24f))
-                {
-                    g.Clear(Color.White);
-                    g.DrawString(Program.ProductName, font, Brushes.Black, 20, 80);
-                }
-                return image;
-            }
-        }
+        public Image ProductImage => new Bitmap(400, 200);
 
         public Image Error => Blank(16);
         public Image Mag8x8 => Blank(8);
