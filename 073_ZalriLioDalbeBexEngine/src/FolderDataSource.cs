@@ -6,7 +6,7 @@ using ZalriLio.Shared.SQL;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>A scripts folder: one database's objects written as script files under Path.</summary>
-    public class FolderDataSource : IDataSource
+    public partial class FolderDataSource : IDataSource
     {
         public FolderDataSource()
         {

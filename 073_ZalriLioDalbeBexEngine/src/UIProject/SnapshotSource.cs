@@ -5,7 +5,7 @@ using ZalriLio.Shared.SQL;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>A snapshot file: a saved copy of a database's schema. It can't be deployed to.</summary>
-    public class SnapshotSource : IDataSource
+    public partial class SnapshotSource : IDataSource
     {
         public SnapshotSource()
         {
