@@ -94,7 +94,7 @@ namespace ZalriLio.DalbeBex.Engine.ApiHelpers
             SelectDifferences(differences, differenceFilterer);
 
             var builder = new SqlGenerationQueueBuilder();
-            var workVariations = builder.ProcessDifferences(differences, options: m_DeploymentOptions.Options);
+            var workVariations = builder.ProcessDifferences(differences, null, m_DeploymentOptions.Options, true);
             // Must follow ProcessDifferences, because the work variations it marks only exist
             // afterwards.
             workVariations.SetImplicitlySelectedDifferences();

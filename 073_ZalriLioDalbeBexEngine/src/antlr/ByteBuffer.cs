@@ -1,0 +1,35 @@
+// Stands in for the antlr 2 runtime's ByteBuffer, which the shipped lexers name but no file
+// holds (the rest of the runtime is 014's antlr/runtime); written from TSqlLexer's Stream
+// constructor.
+using System.IO;
+
+namespace antlr
+{
+	/// <summary>An InputBuffer over a Stream, one byte a character; the end of input reads as CharScanner.EOF_CHAR.</summary>
+	public class ByteBuffer : InputBuffer
+	{
+		protected internal Stream input;
+
+		public ByteBuffer(Stream input_)
+		{
+			input = input_;
+		}
+
+		public override void fill(int amount)
+		{
+			try
+			{
+				syncConsume();
+				while (queue.Count < amount + markerOffset)
+				{
+					int c = input.ReadByte();
+					queue.Add(c == -1 ? CharScanner.EOF_CHAR : (char) c);
+				}
+			}
+			catch (IOException io)
+			{
+				throw new CharStreamIOException(io);
+			}
+		}
+	}
+}
