@@ -5,6 +5,7 @@ using System.Linq;
 using Xunit;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Facts;
+using ZalriLio.DalbeBex.Engine.Filter;
 using ZalriLio.DalbeBex.Engine.Migrations;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
@@ -130,6 +131,111 @@ namespace Backend.Tests
             Assert.Equal("folder", facts["type"]);
             Assert.Equal(1, ((Dictionary<string, int>)facts["object-count-by-type"])["Table"]);
             Assert.Equal(true, ((Dictionary<string, object>)facts["datatype-usage"])["contains-text-ntext-image-columns"]);
+            // Asked about no database, the facts say so instead of failing.
+            Assert.Equal("{ empty = empty }", DatabaseFurFacts.GetPropertiesForDatabase(null).ToString());
+        }
+
+        [Fact]
+        public void AFolderWithABadStatementKeepsItsOtherObjectsAndReportsTheLine()
+        {
+            var database = Register("CREATE TABLE dbo.Orders (id INT)\nGO\nCREATE PROCEDURE dbo.GetOrders AS SELECT id FROM dbo.Orders\nGO\n" +
+                                    "CREATE TABLE dbo.Lines (id INT,, qty INT)\nGO\n");
+
+            Assert.NotNull(database.StoredProcedures["dbo", "GetOrders"]);
+            var message = Assert.Single(database.ParserMessages);
+            Assert.Equal(ParserMessageType.InvalidSyntax, message.Type);
+            Assert.Equal(5, message.LineNumber);
+        }
+
+        [Fact]
+        public void ASnapshotStreamReadsBackAndAStreamThatIsNoSnapshotIsRefused()
+        {
+            var saved = new MemoryStream();
+            Register("CREATE TABLE dbo.Orders (id INT)\nGO\n").SaveToStream(saved);
+            var readBack = new Database();
+            readBack.LoadFromStream(new MemoryStream(saved.ToArray()));
+            Assert.Equal("id", readBack.Tables["dbo", "Orders"].Fields.Single().Name);
+
+            var other = new MemoryStream();
+            new NullableBinaryWriter(other).Write("SNAPSHOT");
+            Assert.Throws<InvalidSnapshotFileException>(() => new Database().LoadFromStream(new MemoryStream(other.ToArray())));
+        }
+
+        [Fact]
+        public void AMappedTableComparesWithItsRenamedTwinAndAFilterLeavesOutTheView()
+        {
+            var source = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n");
+            var target = Register("CREATE TABLE dbo.OrdersV2 (id INT, total MONEY)\nGO\n");
+            var mappings = new DalbeBexOwnerMappings(false);
+            mappings.CreateMappings(source, target);
+            mappings.TableMappings.Join(source.Tables["dbo", "Orders"], target.Tables["dbo", "OrdersV2"]);
+
+            var differences = source.CompareWith(target, ZalriLio.DalbeBex.Engine.Options.Default, mappings);
+            Assert.Equal(DifferenceType.Equal, differences.Single(d => d.DatabaseObjectType == ObjectType.Table).Type);
+            var filter = new DifferenceFilter();
+            filter.SetObjectTypeExclude(ObjectType.View);
+            Assert.False(filter.DifferenceIncluded(differences.Single(d => d.DatabaseObjectType == ObjectType.View)));
+            // A mapping of nothing to nothing is refused.
+            Assert.Throws<ArgumentException>(() => mappings.TableMappings.Join(null, null));
+        }
+
+        [Fact]
+        public void SynchronisingAFolderWritesTheNewTableButNotPastAReadOnlyFile()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var targetFolder = Path.Combine(root, "target");
+            Directory.CreateDirectory(targetFolder);
+            try
+            {
+                var orders = Path.Combine(targetFolder, "Orders.sql");
+                File.WriteAllText(orders, "CREATE TABLE dbo.Orders (id INT)\nGO\n");
+                var target = new Database();
+                target.Register(targetFolder, new ScriptDatabaseInformation());
+                var differences = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n").CompareWith(target);
+                foreach (var difference in differences)
+                    difference.Selected = true;
+                var work = new Work();
+                work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true, new ScriptDatabaseInformation(), null);
+
+                File.SetAttributes(orders, FileAttributes.ReadOnly);
+                var refused = Assert.Throws<AggregateException>(() => work.ScriptSynchronizationActions.Check());
+                Assert.IsType<DalbeBexException>(refused.InnerException);
+                File.SetAttributes(orders, FileAttributes.Normal);
+                work.ScriptSynchronizationActions.Execute();
+
+                var readBack = new Database();
+                readBack.Register(targetFolder, new ScriptDatabaseInformation());
+                Assert.Equal(new[] { "id", "total" }, readBack.Tables["dbo", "Orders"].Fields.Select(f => f.Name));
+                Assert.NotNull(readBack.Tables["dbo", "Notes"]);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AnAssemblyBesideTheScriptsIsReadAndAMissingOneIsReported()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var built = typeof(EngineJobsTests).Assembly;
+                File.Copy(built.Location, Path.Combine(folder, "Sales.dll"));
+                File.WriteAllText(Path.Combine(folder, "Sales.sql"), "CREATE ASSEMBLY [Sales] FROM '/build/Sales.dll' WITH PERMISSION_SET = SAFE\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                Assert.Equal(built.ManifestModule.ModuleVersionId, database.Assemblies["[Sales]"].MvID);
+
+                File.Delete(Path.Combine(folder, "Sales.dll"));
+                var error = Assert.Throws<DalbeBexException>(() => new Database().Register(folder, new ScriptDatabaseInformation()));
+                Assert.Equal("Failed to locate the assembly file for the CLR assembly Sales.", error.Message);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }
