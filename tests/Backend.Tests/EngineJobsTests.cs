@@ -81,7 +81,8 @@ namespace Backend.Tests
             work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
 
             Assert.Contains("CREATE TABLE [dbo].[Notes]", work.ExecutionBlock.ToString());
-            Assert.NotEmpty(work.Warnings);
+            // The target's column "total", absent from the source, would be dropped with its data.
+            Assert.Contains(work.Warnings, w => w.MessageTypeID == "TableColumnDropDataLoss");
         }
 
         [Fact]
