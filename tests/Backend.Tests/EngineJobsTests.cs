@@ -163,7 +163,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void AMappedTableComparesWithItsRenamedTwinAndAFilterLeavesOutTheView()
+        public void MappedTablesAndSchemasPairTheirObjectsAndAFilterLeavesOutTheView()
         {
             var source = Register("CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n");
             var target = Register("CREATE TABLE dbo.OrdersV2 (id INT, total MONEY)\nGO\n");
@@ -176,6 +176,13 @@ namespace Backend.Tests
             var filter = new DifferenceFilter();
             filter.SetObjectTypeExclude(ObjectType.View);
             Assert.False(filter.DifferenceIncluded(differences.Single(d => d.DatabaseObjectType == ObjectType.View)));
+            var withSchema = Register("CREATE SCHEMA sales\nGO\nCREATE PROCEDURE sales.GetOrders AS SELECT 1\nGO\n");
+            var withDbo = Register("CREATE PROCEDURE dbo.GetOrders AS SELECT 1\nGO\n");
+            var owners = new DalbeBexOwnerMappings(false);
+            owners.CreateMappings(withSchema, withDbo);
+            owners.Join(withSchema.Schemas["[sales]"], withDbo.Schemas["[dbo]"]);
+            // With schema sales mapped to dbo the two procedures pair up, rather than one only in each.
+            Assert.Single(withSchema.CompareWith(withDbo, null, owners), d => d.DatabaseObjectType == ObjectType.StoredProcedure);
             // A mapping of nothing to nothing is refused.
             Assert.Throws<ArgumentException>(() => mappings.TableMappings.Join(null, null));
         }
