@@ -142,7 +142,7 @@ internal class ReportGenerator : ICancellable {
         // Keeps the trailing backslash so file names can be appended; for "C:\app\x.exe" the index
         // is 7 and the result is "C:\app\". With no backslash the index is 0 and the full location
         // is kept.
-        int index = m_sourceDir.LastIndexOf('\\') + 1;
+        int index = m_sourceDir.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1;
         if (index > 0) {
             m_sourceDir = m_sourceDir.Substring(0, index);
         }

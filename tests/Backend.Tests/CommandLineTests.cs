@@ -257,10 +257,17 @@ namespace Backend.Tests
                         else
                             Assert.IsType<FatalExecutionException>(failure);
                     }
+                // A scripts folder that is not there ends the run with the missing-input exit code.
+                ExitCode.ResetLock();
+                var processor = new ZalriLio.DalbeBex.CommandLine.CommandProcessor(Parse("/scripts1:" + Path.Combine(root, "shop1"), "/scripts2:" + Path.Combine(root, "none")));
+                var loading = Assert.Throws<System.Reflection.TargetInvocationException>(() => processor.GetType().GetMethod("LoadProject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(processor, null));
+                Assert.IsType<FatalExecutionException>(loading.InnerException);
+                Assert.Equal(ExitCodes.NoInput, ExitCode.Value);
             }
             finally
             {
                 Console.SetOut(console);
+                ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }
         }
@@ -294,6 +301,18 @@ namespace Backend.Tests
                     Assert.IsType<FatalExecutionException>(failure);
                 }
                 // Job 4: shop2's scripts folder is synchronized with shop1 (the folder-target tasks, 2688).
+                // A read-only script file is not changed without /force.
+                var target = new FileInfo(Path.Combine(root, "shop2", "schema.sql")) { IsReadOnly = true };
+                ExitCode.ResetLock();
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/synchronize") })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.AddTasks(2688);
+                    controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                    Assert.IsType<FatalExecutionException>(failure);
+                    Assert.Equal(ExitCodes.NoPermission, ExitCode.Value);
+                }
+                target.IsReadOnly = false;
                 failure = null;
                 using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/synchronize") })
                 {
@@ -323,7 +342,7 @@ namespace Backend.Tests
                 RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n").Dispose();
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
                 Console.SetOut(new System.IO.StringWriter());
-                foreach (var report in new[] { Path.Combine(root, "report.xml"), Path.Combine(root, "none", "report.xml") })
+                foreach (var report in new[] { Path.Combine(root, "report.xml"), Path.Combine(root, "report.html"), Path.Combine(root, "report.xls"), Path.Combine(root, "none", "report.xml") })
                     using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/report:" + report) })
                     {
                         controller.AddTasks(1 | 2 | 4 | 16 | 32);
@@ -334,6 +353,20 @@ namespace Backend.Tests
                             ExitCode.ResetLock();
                             Assert.Throws<FatalExecutionException>(() => controller.RunComparison());
                             Assert.Equal(ExitCodes.IOError, ExitCode.Value);
+                        }
+                        else if (report.EndsWith(".html"))
+                        {
+                            // Simple HTML and Excel go through their stylesheets.
+                            controller.RunComparison();
+                            var html = File.ReadAllText(report);
+                            Assert.Contains("<td>different</td>", html);
+                            // Identical objects are left out without /includeIdentical.
+                            Assert.DoesNotContain("db_owner", html);
+                        }
+                        else if (report.EndsWith(".xls"))
+                        {
+                            controller.RunComparison();
+                            Assert.Contains(System.Xml.Linq.XDocument.Load(report).Descendants(), e => e.Value == "different");
                         }
                         else
                         {
