@@ -49,24 +49,29 @@ namespace Backend.Tests
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
-                var db1 = RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n");
-                var db2 = RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Other (id INT NOT NULL)\nGO\n");
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Other (id INT NOT NULL)\nGO\n").Dispose();
                 var filter = new ZalriLio.DalbeBex.Engine.Filter.DifferenceFilter();
                 filter.SetObjectTypeExclude(ObjectType.View);
                 var file = Path.Combine(root, "noviews.scpf");
                 Assert.True(new FilterDefinition("No views", filter).Save(file));
 
-                var loaded = FilterDefinition.Load(file);
-                Assert.Equal("No views", loaded.Name);
-                var differences = db1.CompareWith(db2);
-                Assert.True(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[Orders]")));
-                Assert.False(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[AllOrders]")));
-                // A file that is not a filter is refused.
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/filter:" + file) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks(null));
+                    Assert.True(controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Selected);
+                    Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[AllOrders]").Selected);
+                }
+                // A file that is not a filter is refused as corrupt.
                 File.WriteAllText(file, "not a filter");
-                Assert.ThrowsAny<Exception>(() => FilterDefinition.Load(file));
+                ExitCode.ResetLock();
+                Assert.Throws<FatalExecutionException>(() => ZalriLio.DalbeBex.CommandLine.CommandProcessor.LoadDifferenceFilter(file));
+                Assert.Equal(ExitCodes.DataError, ExitCode.Value);
             }
             finally
             {
+                ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }
         }
