@@ -338,7 +338,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheComparisonIsReportedAsXml()
+        public void TheComparisonIsReportedAsXmlHtmlAndExcel()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             var console = Console.Out;
