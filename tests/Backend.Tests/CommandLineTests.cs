@@ -49,24 +49,29 @@ namespace Backend.Tests
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
-                var db1 = RegisterFolder(Path.Combine(root, "a"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n");
-                var db2 = RegisterFolder(Path.Combine(root, "b"), "CREATE TABLE dbo.Other (id INT NOT NULL)\nGO\n");
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE VIEW dbo.AllOrders AS SELECT id FROM dbo.Orders\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Other (id INT NOT NULL)\nGO\n").Dispose();
                 var filter = new ZalriLio.DalbeBex.Engine.Filter.DifferenceFilter();
                 filter.SetObjectTypeExclude(ObjectType.View);
                 var file = Path.Combine(root, "noviews.scpf");
                 Assert.True(new FilterDefinition("No views", filter).Save(file));
 
-                var loaded = FilterDefinition.Load(file);
-                Assert.Equal("No views", loaded.Name);
-                var differences = db1.CompareWith(db2);
-                Assert.True(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[Orders]")));
-                Assert.False(loaded.Filter.DifferenceIncluded(differences.Single(d => d.Name == "[dbo].[AllOrders]")));
-                // A file that is not a filter is refused.
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/filter:" + file) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks(null));
+                    Assert.True(controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Selected);
+                    Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[AllOrders]").Selected);
+                }
+                // A file that is not a filter is refused as corrupt.
                 File.WriteAllText(file, "not a filter");
-                Assert.ThrowsAny<Exception>(() => FilterDefinition.Load(file));
+                ExitCode.ResetLock();
+                Assert.Throws<FatalExecutionException>(() => ZalriLio.DalbeBex.CommandLine.CommandProcessor.LoadDifferenceFilter(file));
+                Assert.Equal(ExitCodes.DataError, ExitCode.Value);
             }
             finally
             {
+                ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }
         }
@@ -257,10 +262,17 @@ namespace Backend.Tests
                         else
                             Assert.IsType<FatalExecutionException>(failure);
                     }
+                // A scripts folder that is not there ends the run with the missing-input exit code.
+                ExitCode.ResetLock();
+                var processor = new ZalriLio.DalbeBex.CommandLine.CommandProcessor(Parse("/scripts1:" + Path.Combine(root, "shop1"), "/scripts2:" + Path.Combine(root, "none")));
+                var loading = Assert.Throws<System.Reflection.TargetInvocationException>(() => processor.GetType().GetMethod("LoadProject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(processor, null));
+                Assert.IsType<FatalExecutionException>(loading.InnerException);
+                Assert.Equal(ExitCodes.NoInput, ExitCode.Value);
             }
             finally
             {
                 Console.SetOut(console);
+                ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }
         }
@@ -294,6 +306,18 @@ namespace Backend.Tests
                     Assert.IsType<FatalExecutionException>(failure);
                 }
                 // Job 4: shop2's scripts folder is synchronized with shop1 (the folder-target tasks, 2688).
+                // A read-only script file is not changed without /force.
+                var target = new FileInfo(Path.Combine(root, "shop2", "schema.sql")) { IsReadOnly = true };
+                ExitCode.ResetLock();
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/synchronize") })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.AddTasks(2688);
+                    controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                    Assert.IsType<FatalExecutionException>(failure);
+                    Assert.Equal(ExitCodes.NoPermission, ExitCode.Value);
+                }
+                target.IsReadOnly = false;
                 failure = null;
                 using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/synchronize") })
                 {
@@ -314,7 +338,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheComparisonIsReportedAsXml()
+        public void TheComparisonIsReportedAsXmlHtmlAndExcel()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             var console = Console.Out;
@@ -323,7 +347,7 @@ namespace Backend.Tests
                 RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n").Dispose();
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
                 Console.SetOut(new System.IO.StringWriter());
-                foreach (var report in new[] { Path.Combine(root, "report.xml"), Path.Combine(root, "none", "report.xml") })
+                foreach (var report in new[] { Path.Combine(root, "report.xml"), Path.Combine(root, "report.html"), Path.Combine(root, "report.xls"), Path.Combine(root, "none", "report.xml") })
                     using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/report:" + report) })
                     {
                         controller.AddTasks(1 | 2 | 4 | 16 | 32);
@@ -334,6 +358,20 @@ namespace Backend.Tests
                             ExitCode.ResetLock();
                             Assert.Throws<FatalExecutionException>(() => controller.RunComparison());
                             Assert.Equal(ExitCodes.IOError, ExitCode.Value);
+                        }
+                        else if (report.EndsWith(".html"))
+                        {
+                            // Simple HTML and Excel go through their stylesheets.
+                            controller.RunComparison();
+                            var html = File.ReadAllText(report);
+                            Assert.Contains("<td>different</td>", html);
+                            // Identical objects are left out without /includeIdentical.
+                            Assert.DoesNotContain("db_owner", html);
+                        }
+                        else if (report.EndsWith(".xls"))
+                        {
+                            controller.RunComparison();
+                            Assert.Contains(System.Xml.Linq.XDocument.Load(report).Descendants(), e => e.Value == "different");
                         }
                         else
                         {
