@@ -16,6 +16,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Mappings;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Options;
 using SmartExceptionsUI;
 using System.Runtime.CompilerServices;
+using JetBrains.Annotations;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 {

@@ -431,8 +431,8 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Mappings
                     whereClauseWindow.DialogResult = r;
                     whereClauseWindow.Close();
                 },
-                leftIsLive: m_PersistenceData.Project.LeftDataSource.DataSourceType == DataSourceType.SqlServer,
-                rightIsLive: m_PersistenceData.Project.RightDataSource.DataSourceType == DataSourceType.SqlServer);
+                leftIsLive: DataSourceAdaptorFactory.FromDataSource(m_PersistenceData.Project.LeftDataSource).DataSourceType == DataSourceType.SqlServer,
+                rightIsLive: DataSourceAdaptorFactory.FromDataSource(m_PersistenceData.Project.RightDataSource).DataSourceType == DataSourceType.SqlServer);
 
             whereClauseWindow.DataContext = whereClauseViewModel;
 

@@ -13,6 +13,13 @@ namespace ZalriLio.Compare.CommonUI.Shared
 
         SynchronizationDirection SynchronizationDirection { get; set; }
 
+        ZalriLio.Shared.SQL.IDataSource LeftDataSource { get; }
+
+        ZalriLio.Shared.SQL.IDataSource RightDataSource { get; }
+
+        /// <summary>True when either side is a live database.</summary>
+        bool HasLiveDataSource { get; }
+
         /// <summary>True until the project has been saved to a file.</summary>
         bool IsNewProject();
 

@@ -35,6 +35,12 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model
             set => m_Project.Direction = value;
         }
 
+        public ZalriLio.Shared.SQL.IDataSource LeftDataSource => m_Project.DataSource1;
+
+        public ZalriLio.Shared.SQL.IDataSource RightDataSource => m_Project.DataSource2;
+
+        public bool HasLiveDataSource => LeftDataSource is LiveDatabaseSource || RightDataSource is LiveDatabaseSource;
+
         public bool IsNewProject() => string.IsNullOrEmpty(m_Project.FileName);
 
         public void SetNotDirty() => m_Project.SetClean();
