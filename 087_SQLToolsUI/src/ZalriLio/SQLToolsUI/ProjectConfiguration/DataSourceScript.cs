@@ -19,6 +19,8 @@ using System.Threading;
 using ZalriLio.Shared.Controls.InteractiveHelp;
 using ZalriLio.Shared.Controls.Spinner;
 using ZalriLio.Shared.Controls.UI;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 
 
 namespace ZalriLio.SQLToolsUI.ProjectConfiguration
@@ -906,7 +908,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                                                            (!string.IsNullOrEmpty(scriptFolderExplanation))
                                                                ? scriptFolderExplanation
                                                                : ProjectStrings.
-                                                                     DataSourceScriptValidSchema());
+                                                                     DataSourceScriptValidSchema);
                                                        m_CreateSchemaScripts.Enabled = enableCreateButton;
                                                        validate = true;
                                                        // After a valid result the folder is re-read and the
@@ -1013,7 +1015,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             // has focus. The first matching flag in the order below picks the message, and the
             // generic text is kept otherwise.
             if ((m_folderInfo.Errors != 0) &&
-                ((m_folderInfo.Errors & FolderInformationErrors.FolderIsEmpty) == 0) && (!string.IsNullOrEmpty(m_folderInfo.Path)) && 
+                ((m_folderInfo.Errors & FolderInformationErrors.DatabaseInformationNotFound) == 0) && (!string.IsNullOrEmpty(m_folderInfo.Path)) && 
                 (!m_suppressWarningsCollectionExpanderRestore))
             {
                 // we have tracked some errors
@@ -1021,19 +1023,19 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotValid;
 
                 #region Select the correct message to show
-                if ((m_folderInfo.Errors & FolderInformationErrors.FolderDoesNotExist)!=0)
+                if ((m_folderInfo.Errors & FolderInformationErrors.PathNotFound)!=0)
                 {
                     m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorDoesNotExist;
                 }
-                else if ((m_folderInfo.Errors & FolderInformationErrors.AccessDenied)!=0)
+                else if ((m_folderInfo.Errors & FolderInformationErrors.Unauthorized)!=0)
                 {
                     m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorAccessDenied;
                 }
-                else if ((m_folderInfo.Errors & FolderInformationErrors.PathNotSupported)!=0)
+                else if ((m_folderInfo.Errors & FolderInformationErrors.NotSupported)!=0)
                 {
                     m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorNotSupported;
                 }
-                else if ((m_folderInfo.Errors & FolderInformationErrors.CannotRead)!=0)
+                else if ((m_folderInfo.Errors & FolderInformationErrors.IOException)!=0)
                 {
                     m_ToolTip = ProjectStrings.DataSourceScriptFilenameErrorCantRead;
                 }
@@ -1252,7 +1254,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                     if (!m_previousDatabaseInformation.Equals(m_folderInfo.DatabaseInformation))
                     {
                         m_folderInfo.DatabaseInformation.HasChanged = true;
-                        FolderDataSource.WriteDatabaseInformationFile(m_folderInfo.DatabaseInformation, m_folderInfo.Path);
+                        FolderUtils.WriteDatabaseInformationFile(m_folderInfo.DatabaseInformation, m_folderInfo.Path);
                     }
                     OnConfigurationChanged(true);
                 }

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLToolsUI.Common;
+using ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages;
+using ObjectTypeHelper = ZalriLio.SQLToolsUI.Common.ObjectTypeHelper;
 
 namespace ZalriLio.SQLToolsUI.Synchronization
 {

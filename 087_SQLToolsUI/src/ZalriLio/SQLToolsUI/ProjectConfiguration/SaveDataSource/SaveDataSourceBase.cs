@@ -13,7 +13,7 @@ using ZalriLio.SQLToolsUI.Common;
 using ZalriLio.SQLToolsUI.Projects;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.Utils.ProgressTasks;
+using ZalriLio.Legacy.ProgressTasks;
 
 namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 {
@@ -61,17 +61,17 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 			m_ExportType.ForeColor = ApplicationConfiguration.Colors.LightGrayTextColor;
 
 			// Default values
-			m_DataSourceControl.DataSource = new LiveDatabaseSource();
+			m_DataSourceControl.SetDataSource(new LiveDatabaseSource());
 			m_SpecifyLocation.DirectoryName = DefaultFolderPath;
 
 			m_RegistrationOptions = DefaultRegistrationOptions;
 
-			m_CaseSensitive.Text = SaveDataSource.CaseSensitive;
+			m_CaseSensitive.Text = SaveDataSource.GetCaseSensitiveOption();
 			// The checkboxes start from the default option bits, so what the dialog shows matches
 			// m_RegistrationOptions until registration changes it.
 			m_CaseSensitive.Checked = ((m_RegistrationOptions & Options.CaseSensitiveObjectDefinition) != Options.None);
-			m_DecryptEncryptedObjects.Text = SaveDataSource.DecryptEncryptedObjects;
-			m_DecryptEncryptedObjects.Checked = ((m_RegistrationOptions & Options.DecryptPost2KEncryptedObjects) != Options.None);
+			m_DecryptEncryptedObjects.Text = SaveDataSource.GetDecryptPost2k5Option();
+			m_DecryptEncryptedObjects.Checked = ((m_RegistrationOptions & Options.DecryptPost2kEncryptedObjects) != Options.None);
 		}
 
 		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
@@ -259,7 +259,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 		{
 			if (m_DataSource == null)
 			{
-				m_DataSource = m_DataSourceControl.DataSource;
+				m_DataSource = m_DataSourceControl.GetNewDataSource();
 				if (RequirePasswords(m_DataSource as LiveDatabaseSource))
 				{
 					using (GetPasswordForm passwordForm = new GetPasswordForm())
@@ -288,9 +288,9 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 		{
 			// The file name is filled in only when the source is configured and the current
 			// location is not valid, so a name the user typed is kept.
-			if (m_DataSourceControl.IsConfigured && !m_SpecifyLocation.IsValid)
+			if (m_DataSourceControl.HasValidSource() && !m_SpecifyLocation.IsValid)
 			{
-				IDataSource previousDataSource = m_DataSourceControl.DataSource;
+				IDataSource previousDataSource = m_DataSourceControl.GetNewDataSource();
 				string fileName = (previousDataSource).DatabaseName;
 				// For a folder source, DatabaseName holds a path, and only its last segment is
 				// used. For example, "C:\Scripts\Sales" gives "Sales".
@@ -337,7 +337,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 		private void UpdateHints(object sender, EventArgs e)
 		{
 			m_CreateBtn.Enabled = IsValid;
-			m_SpecifyLocation.Enabled = m_DataSourceControl.IsConfigured;
+			m_SpecifyLocation.Enabled = m_DataSourceControl.HasValidSource();
 			// While the location is disabled its file is cleared, so IsValid stays false until a
 			// source is configured.
 			if (!m_SpecifyLocation.Enabled)
@@ -348,7 +348,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 
 		protected virtual bool IsValid
 		{
-			get { return m_DataSourceControl.IsConfigured && m_SpecifyLocation.IsValid; }
+			get { return m_DataSourceControl.HasValidSource() && m_SpecifyLocation.IsValid; }
 		}
 
 		/// <summary>
@@ -471,11 +471,11 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 
 			if (decrypt)
 			{
-				m_RegistrationOptions |= Options.DecryptPost2KEncryptedObjects;
+				m_RegistrationOptions |= Options.DecryptPost2kEncryptedObjects;
 			}
 			else
 			{
-				m_RegistrationOptions = m_RegistrationOptions.SetOptions(Options.DecryptPost2KEncryptedObjects, false);
+				m_RegistrationOptions = m_RegistrationOptions.SetOptions(Options.DecryptPost2kEncryptedObjects, false);
 			}
 		}
 
@@ -485,7 +485,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 		/// <exception cref="RetryOperationException">If database source requires the user to enter the password then we will retry</exception>
 		protected bool RunTasks(MinimizableProgressDialog progress)
 		{
-			progress.SetIcon(ApplicationConfiguration.ProductIcon);
+			progress.Icon = ApplicationConfiguration.ProductIcon;
 
 			bool retry = false;
 			// The handler only records that a retry is wanted and cancels the progress dialog.
@@ -502,7 +502,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 					}
 				};
 
-			DialogResult runResult = progress.RunTasks(this);
+			DialogResult runResult = progress.RunTasks();
 
 			// On a retry the half-registered database is disposed and DoWork runs again from the
 			// start. This repeats for as long as RetryOperationException is raised.
@@ -539,7 +539,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 		private void m_DataSourceControl_ProjectTypeChanged(object sender, EventArgs e)
 		{
 			// Source types not listed here leave the checkbox states as they were.
-			IDataSource dataSource = m_DataSourceControl.DataSource;
+			IDataSource dataSource = m_DataSourceControl.GetNewDataSource();
 
 			if (dataSource != null)
 			{

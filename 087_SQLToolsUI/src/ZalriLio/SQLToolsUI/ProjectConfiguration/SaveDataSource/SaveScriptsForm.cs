@@ -5,7 +5,7 @@ using ZalriLio.Shared.Controls;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.Utils.ProgressTasks;
+using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.SQLToolsUI.Common;
@@ -33,7 +33,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
                 m_Rosette.Visible = true;
             }
 
-            m_SubfolderOptionsLink.Text = SaveDataSource.ScriptSubfolderLinktext();
+            m_SubfolderOptionsLink.Text = SaveDataSource.GetEditScriptGenerationOptionsText();
 
             // The form starts from the global script options. Edits made through the options link
             // replace only this form's copy.
@@ -236,7 +236,7 @@ Please select an empty folder or specify the name of a new folder.", FileName));
             try
             {
                 m_Database.ConnectionProperties.Password = string.Empty;
-                m_Database.SaveToFolder(FileInfo.FullName, m_ScriptDBInfo);
+                m_Database.SaveToFolder(FileInfo.FullName, readOnlyDbInfo: m_ScriptDBInfo);
             }
             finally
             {

@@ -6,7 +6,7 @@ using ZalriLio.Shared.Controls;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.Utils;
-using ZalriLio.Shared.Utils.ProgressTasks;
+using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using System.Windows.Forms;
 using System.IO;
