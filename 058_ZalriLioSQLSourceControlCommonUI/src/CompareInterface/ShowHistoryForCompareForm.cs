@@ -7,7 +7,7 @@ using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
-using static ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.CompareInterface
 {

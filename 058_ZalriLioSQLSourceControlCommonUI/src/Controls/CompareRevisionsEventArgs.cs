@@ -22,12 +22,12 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
             m_SourceRevision = sourceRevision;
             m_TargetRevision = targetRevision;
 
-            // Only the previous and latest revision comparisons are accepted; any other value
+            // Only the schema and data comparisons are accepted; any other value
             // throws here, so code reading ComparisonType never needs a fallback case.
             switch (comparisonType)
             {
-                case ShowHistoryForm.RevertType.PreviousRevision:
-                case ShowHistoryForm.RevertType.LatestRevision:
+                case ShowHistoryForm.RevertType.Schema:
+                case ShowHistoryForm.RevertType.Data:
                     m_ComparisonType = comparisonType;
                     break;
                 default:

@@ -5,7 +5,8 @@ using Microsoft.Data.SqlClient;
 using ZalriLio.SQLSourceControl.CommonUI.Controls;
 using ZalriLio.SQLSourceControl.CommonUI.EventArguments;
 using ZalriLio.SQLSourceControl.CommonUI.RGEUI;
-using ZalriLio.SQLSourceControl.CommonUI.UiStrings;
+using ZalriLio.SQLSourceControl.CommonUI.Ssms;
+using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Model;
@@ -45,6 +46,49 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Forms
         internal ShowHistoryForm(IBoundDatabase boundDatabase, BreadcrumbTrail breadcrumbs, ICancellableOperation<IHistoryEntries> operation, bool selectable, IVcsOptions engineOptions, HelpSystem helpSystem)
             : this(boundDatabase, breadcrumbs, operation, selectable, ServiceLocator.Get<IViewController>(), ServiceLocator.Get<SsmsIntegrationProviderLink>(), engineOptions, helpSystem)
         {
+        }
+
+        /// <summary>
+        /// Starts the history load at once, as ShowHistoryForCompareForm (its copy for Compare) does.
+        /// A selected row with changes makes the selection valid and enables Select or the revert
+        /// buttons; the grid's revert menu and compare menu act on the rows clicked.
+        /// </summary>
+        internal ShowHistoryForm(IBoundDatabase boundDatabase, BreadcrumbTrail breadcrumbs, ICancellableOperation<IHistoryEntries> operation, bool selectable, IViewController viewController, SsmsIntegrationProviderLink ssmsIntegrationProviderLink, IVcsOptions engineOptions, HelpSystem helpSystem)
+            : base(ServiceLocator.Get<UIOptions>())
+        {
+            InitializeComponent();
+            m_BoundDatabase = boundDatabase;
+            m_SsmsIntegrationProviderLink = ssmsIntegrationProviderLink;
+            Text = UiStrings.ShowHistoryTitle;
+            m_HistoryForLabel.Text = UiStrings.ShowHistoryHistoryFor;
+            m_HistoryForNameLabel.Text = breadcrumbs.ToString();
+            SetVisibilities(selectable);
+            if (selectable)
+            {
+                m_CancelButton.Text = UiStrings.ShowHistorySelectableCloseButton;
+                m_SelectButton.Text = UiStrings.ShowHistorySelectableSelectButton;
+            }
+            m_HistoryGridControl.BindableControl.RevertMenuEnabled = !selectable;
+            m_HistoryGridControl.BindableControl.OnSelectionChanged += (sender, e) =>
+            {
+                ValidSelection = e.SchemaChanged || e.StaticDataChanged;
+                Revision = e.Revision;
+                Comment = e.Comment;
+                m_SelectButton.Enabled = ValidSelection;
+                m_RevertSchemaButton.Enabled = e.SchemaChanged;
+                m_RevertDataButton.Enabled = e.StaticDataChanged;
+            };
+            m_HistoryGridControl.BindableControl.OnRevertToRevisionClicked += (sender, e) =>
+            {
+                if (e.Type == RevertType.Data)
+                    DoDataRevert(e.Revision);
+                else
+                    DoSchemaRevert(e.Revision);
+            };
+            m_HistoryGridControl.BindableControl.OnCompareRevisionsClicked += (sender, e) => DoCompareRevisions(e);
+            m_RevertSchemaButton.Click += (sender, e) => DoSchemaRevert();
+            m_RevertDataButton.Click += (sender, e) => DoDataRevert();
+            m_HistoryGridControl.StartOperation(operation);
         }
 
         /// <summary>

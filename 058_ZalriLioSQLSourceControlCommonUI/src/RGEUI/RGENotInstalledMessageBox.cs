@@ -12,7 +12,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.RGEUI
             AcceptButton = m_OkButton;
             CancelButton = m_OkButton;
 
-            m_HtmlRtfBox.HelpSystem = helpSystem;
+            // This version's Html2RtfBox sends its links to the shared HelpSystem itself: no instance to set.
+            // m_HtmlRtfBox.HelpSystem = helpSystem;
 
             m_HtmlRtfBox.HTML = htmlMessage;
             // Must run after InitializeComponent, because it resizes the text box and the form to

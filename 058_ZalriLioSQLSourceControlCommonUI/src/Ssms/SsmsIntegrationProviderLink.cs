@@ -5,6 +5,8 @@ using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.Shared.Controls.Help;
 
+using ZalriLio.SQLSourceControl.CommonUI.RGEUI;
+
 namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
 {
     /// <summary>
@@ -69,7 +71,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
         /// </summary>
         private void ShowNotInstalledMessageBox(string htmlMessage)
         {
-            using(var dialogBox = new RGENotInstalledMessageBox(htmlMessage, m_HelpSystem))
+            using(var dialogBox = new RGENotInstalledMessageBox(m_HelpSystem, htmlMessage))
             {
                 dialogBox.ShowDialog();
             }
