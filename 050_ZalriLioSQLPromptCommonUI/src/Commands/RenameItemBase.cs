@@ -13,6 +13,7 @@ using ZalriLio.SqlPrompt.Core.Utils;
 using ZalriLio.SqlPrompt.Shell;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SqlPrompt.Shell.ObjectExplorer;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands

@@ -19,7 +19,7 @@ using ZalriLio.SqlPrompt.Engine.InvalidObjects;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Utils;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 

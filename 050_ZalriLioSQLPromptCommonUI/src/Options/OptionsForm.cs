@@ -19,7 +19,7 @@ using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SqlPrompt.Options;
 using ZalriLio.SqlPrompt.Options.ConnectionColoring;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options
 {

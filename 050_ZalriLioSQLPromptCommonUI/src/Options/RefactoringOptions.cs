@@ -1,6 +1,6 @@
 using System;
 using ZalriLio.DalbeBex.Rewriter;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options
 {

@@ -1,7 +1,7 @@
 using System;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Options.Layout;
 using ZalriLio.SqlPrompt.Options.TabHistory;
 

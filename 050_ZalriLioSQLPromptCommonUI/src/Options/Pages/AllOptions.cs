@@ -1,6 +1,7 @@
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Options.ConnectionColoring;
 using ZalriLio.SqlPrompt.Options.UI;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 {
@@ -11,6 +12,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
     public sealed class AllOptions
     {
         public UIOptions UI { get; } = OptionsBase.CreateInstance<UIOptions>();
+
+        public EngineOptions Engine { get; } = OptionsBase.CreateInstance<EngineOptions>();
 
         public ColoringSettings Coloring { get; } = new ColoringSettings();
     }

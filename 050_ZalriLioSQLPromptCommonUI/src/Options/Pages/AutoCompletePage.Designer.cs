@@ -3,6 +3,9 @@ using ZalriLio.SQLPrompt.CommonUI.Controls.InteractiveHelp;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 {
+    // 087 declares a LineDivider in the global namespace, which would hide this one.
+    using LineDivider = ZalriLio.SQLPrompt.CommonUI.Controls.LineDivider;
+
     public partial class AutoCompletePage
     {
         /// <summary>

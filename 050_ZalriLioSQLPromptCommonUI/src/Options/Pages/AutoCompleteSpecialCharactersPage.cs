@@ -7,6 +7,9 @@ using ZalriLio.SQLPrompt.CommonUI.Help;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 {
+    // 087 declares a LineDivider in the global namespace, which would hide this one.
+    using LineDivider = ZalriLio.SQLPrompt.CommonUI.Controls.LineDivider;
+
     /// <summary>
     /// Options page that maps each checkbox one-to-one onto a boolean in the engine options. Edits
     /// are written straight into the shared options object as the user clicks.

@@ -6,7 +6,7 @@ using ZalriLio.SQLPrompt.CommonUI.Controls.InteractiveHelp;
 using ZalriLio.SQLPrompt.CommonUI.Help;
 using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
 using ZalriLio.SqlPrompt.Metadata.Options;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 {

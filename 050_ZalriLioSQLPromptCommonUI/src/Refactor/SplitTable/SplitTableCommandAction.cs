@@ -11,7 +11,7 @@ using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SqlPrompt.Core.Utils;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;

@@ -5,7 +5,7 @@ using ZalriLio.SqlPrompt.Formatting.Bulk;
 using ZalriLio.SqlPrompt.Formatting.Bulk.Refactorings;
 using ZalriLio.SqlPrompt.Formatting.Bulk.Refactorings.Scripts;
 using ZalriLio.SqlPrompt.Metadata.UI;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Options.Layout;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SQLPrompt.CommonUI.Options.Controls;

@@ -9,7 +9,7 @@ using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Options.Layout;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format

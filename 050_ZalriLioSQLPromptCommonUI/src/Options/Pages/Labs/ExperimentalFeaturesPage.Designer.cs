@@ -4,10 +4,13 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.SQLPrompt.CommonUI.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Help;
-using ZalriLio.SqlPrompt.Options.Engine;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Labs
 {
+    // 087 declares a LineDivider in the global namespace, which would hide this one.
+    using LineDivider = ZalriLio.SQLPrompt.CommonUI.Controls.LineDivider;
+
     public class ExperimentalFeaturesPage : OptionsPageBase
     {
         private IContainer components = null;
