@@ -92,7 +92,7 @@ namespace ZalriLio.SQLDataGenerator.UI
 			if (result == ProgressExecResult.Error || (dataSource != null && dataSource.PasswordIsMissing()))
 			{
 				SDGProjectInitialization miniProject = loadedProject.ProjectInitialization;
-				result = (ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration.ProjectConfiguration.Show(ProjectConfigurationTab.Database, miniProject, validateOnCommit: false, delegate
+				result = (ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration.ProjectConfiguration.Show(ProjectConfigurationTab.Database, miniProject, skipCommitWhenUnchanged: false, delegate
 				{
 					// The snapshot is taken before reinitializing, because loadedProject is passed
 					// by ref and may be replaced.
@@ -409,7 +409,7 @@ namespace ZalriLio.SQLDataGenerator.UI
 		internal void ShowActionPlan()
 		{
 			// populateDatabase false opens the summary for viewing only. No generation follows.
-			using (ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary dataPopulationSummary = new ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary(this, populateDatabase: false))
+			using (ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary dataPopulationSummary = new ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary(this, generateData: false))
 			{
 				dataPopulationSummary.ShowDialog(Program.MainForm);
 			}
@@ -418,7 +418,7 @@ namespace ZalriLio.SQLDataGenerator.UI
 		internal void PopulateDatabase()
 		{
 			GenerationReport generationReport = null;
-			using (ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary dataPopulationSummary = new ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary(this, populateDatabase: true))
+			using (ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary dataPopulationSummary = new ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan.DataPopulationSummary(this, generateData: true))
 			{
 				if (dataPopulationSummary.ShowDialog(Program.MainForm) == DialogResult.OK)
 				{

@@ -8,6 +8,7 @@ namespace ZalriLio.SQLDataGenerator.UI
     using DevExpress.XtraEditors;
     using DevExpress.XtraEditors.Controls;
     using ZalriLio.SQLDataGenerator.UI.Controls;
+    using ZalriLio.SQLDataGenerator.UI.Properties;
 
     public class FindEditControl : UserControl
     {
@@ -550,7 +551,7 @@ namespace ZalriLio.SQLDataGenerator.UI
             int count = 0;
 
             //Tell the parent project to hide/unhide items
-            count = ParentProject.SetFilterTables(filterText);
+            count = ParentProject.SetFilterText(filterText);
 
             //Now display this count or a message in the info label
             string displayText;
@@ -577,7 +578,7 @@ namespace ZalriLio.SQLDataGenerator.UI
             PostSetFilterTables(count, displayText);
 
             //Force a rebuild of the tables
-            ParentProject.RebuildNodesInSync();
+            ParentProject.FilterChanged();
         }
 
         #region Component Designer generated code

@@ -13,6 +13,8 @@ namespace ZalriLio.SQLDataGenerator.UI
     {
         internal static MainForm MainForm { get; private set; }
 
+        internal static RegistryOptions RegistryOptions { get; } = new RegistryOptions();
+
         [STAThread]
         internal static void Main()
         {

@@ -16,7 +16,8 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Scrolling;
 using DevExpress.XtraTreeList.ViewInfo;
-using ZalriLio.SQLDataGenerator.Engine.ApplicationOptions;
+using log4net;
+using ZalriLio.SQLDataGenerator.Engine;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.Engine.Project.ErrorsAndWarnings;
@@ -957,7 +958,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 {
                     if (field.GeneratorDetails == null)
                     {
-                        if (field.SDGFieldType == SDGFieldType.UnsupportedField)
+                        if (field.SDGFieldType == SDGFieldType.NoGeneratorFound)
                         {
                             e.Appearance.ForeColor = m_ErrorColor;
                             text = "No generator available";
@@ -977,7 +978,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     tableInfo = "Not supported";
                     e.Appearance.ForeColor = m_ErrorColor;
                 }
-                else if (table.SDGTableType == SDGTableType.Standard && table.TableDataSource != null)
+                else if (table.SDGTableType == SDGTableType.Mapped && table.TableDataSource != null)
                 {
                     tableInfo = table.TableDataSource.ToString();
                 }

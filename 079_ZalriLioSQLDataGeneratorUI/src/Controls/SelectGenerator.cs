@@ -285,7 +285,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 {
                     counter = InitializeComputed();
                 }
-                else if (field.SDGFieldType == SDGFieldType.IdentityColumn)
+                else if (field.IsIdentity)
                 {
                     counter = InitializeSeverAssigned();
                 }

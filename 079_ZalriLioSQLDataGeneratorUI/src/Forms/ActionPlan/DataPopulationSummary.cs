@@ -10,7 +10,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTab;
-using ZalriLio.SQLDataGenerator.Engine.ApplicationOptions;
+using ZalriLio.SQLDataGenerator.Engine;
 using ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.UI.Common;
@@ -57,7 +57,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan
             GenerateData = generateData;
             // If this changes the box from its unchecked default, CheckedChanged fires and writes
             // the same value back to Options.
-            m_ShowGenerationReport.Checked = Options.ShowGenerationReportOnCompletion;
+            m_ShowGenerationReport.Checked = ApplicationOptions.Options.ShowGenerationReportOnCompletion;
         }
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan
             Image image = CommonUtils.GetImage("Table");
             switch (mw.TypeOfAction)
             {
-                case ActionType.PreActionScript:
-                case ActionType.PostActionScript:
+                case ActionType.PreScript:
+                case ActionType.PostScript:
                     image = Resources.script;
                     break;
             }
@@ -105,20 +105,19 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan
             string groupName;
             switch (mw.TypeOfAction)
             {
-                case ActionType.PostActionScript:
+                case ActionType.PostScript:
                     groupName = "Post Script";
                     break;
-                case ActionType.PreActionScript:
+                case ActionType.PreScript:
                     groupName = "Pre Script";
                     break;
                 case ActionType.CreateDatabase:
                     groupName = "Create Database";
                     break;
-                case ActionType.TruncateTable:
+                case ActionType.Delete:
                     groupName = "Delete";
                     break;
-                case ActionType.PopulateTableFull:
-                case ActionType.PopulateTableIncremental:
+                case ActionType.Generation:
                     groupName = "Generate Data";
                     break;
                 default:
@@ -320,7 +319,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan
         {
             // Saved at once, so the choice persists even if the dialog is closed without
             // generating.
-            Options.ShowGenerationReportOnCompletion = m_ShowGenerationReport.Checked;
+            ApplicationOptions.Options.ShowGenerationReportOnCompletion = m_ShowGenerationReport.Checked;
         }
 
         protected override void Dispose(bool disposing)

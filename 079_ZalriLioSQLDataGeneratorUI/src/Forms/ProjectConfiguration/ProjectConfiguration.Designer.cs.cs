@@ -28,7 +28,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration
             m_DatabaseSelectionTab = new System.Windows.Forms.TabPage();
             m_DatabaseTabSpacer = new System.Windows.Forms.Panel();
             m_DatabaseLabel = new System.Windows.Forms.Label();
-            m_ConnectionControl = new ZalriLio.SQLDataGenerator.UIComponents.ConnectionControl();
+            m_ConnectionControl = new ZalriLio.SQLDataGenerator.UI.Controls.SQLAuthentication();
             m_ScriptsTab = new System.Windows.Forms.TabPage();
             m_ScriptsPanel = new System.Windows.Forms.TableLayoutPanel();
             m_ScriptsTitleLabel = new System.Windows.Forms.Label();
@@ -607,7 +607,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration
         private System.Windows.Forms.Button m_btnOK;
         private System.Windows.Forms.Button m_btnCancel;
         private System.Windows.Forms.Label m_DatabaseLabel;
-        private UIComponents.ConnectionControl m_ConnectionControl;
+        private ZalriLio.SQLDataGenerator.UI.Controls.SQLAuthentication m_ConnectionControl;
         private System.Windows.Forms.TabPage m_OptionsTab;
         private System.Windows.Forms.CheckBox m_EnforceCheckConstraintsCheckBox;
         private System.Windows.Forms.CheckBox m_FireInsertTriggersCheckBox;

@@ -43,7 +43,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration
             // OK stays disabled until the connection control reports a valid connection through
             // ValidityChanged.
             m_btnOK.Enabled = false;
-            m_ConnectionControl.ValidityChanged += OnValidityChanged;
+            m_ConnectionControl.SQLAuthenticationEvent += OnValidityChanged;
             m_FireInsertTriggersHelp.HelpText =
                 Resources.SDG_IH_FireTriggers;
             m_FireDeleteTriggersHelp.HelpText =
@@ -80,7 +80,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration
         }
 
         private void OnValidityChanged(
-            object sender, UIComponents.EnabledEventArgs e)
+            object sender, ZalriLio.SQLDataGenerator.UI.Controls.EnabledEventArgs e)
         {
             if (e.IsEnabled)
             {

@@ -5,7 +5,7 @@ using ZalriLio.SQLDataGenerator.Engine;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.Engine.Utils;
-using ZalriLio.SQLDataGenerator.UIComponents;
+using ZalriLio.SQLDataGenerator.UI.Controls;
 using ZalriLio.SQLDataGenerator.UI.Properties;
 using ZalriLio.Shared.Controls.InteractiveHelp;
 

@@ -5,7 +5,6 @@ using ZalriLio.SQLDataGenerator.Engine;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.UI.Controls;
-using ZalriLio.SQLDataGenerator.UIComponents;
 
 namespace ZalriLio.SQLDataGenerator.UI.Forms.TableDetails
 {
@@ -162,7 +161,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.TableDetails
             // Computed columns and foreign-key value columns ignore a new selection, and no
             // Modified is raised for them.
             if (!m_SDGField.IsComputed &&
-                m_SDGField.SDGFieldType != SDGFieldType.ForeignKeyValue)
+                m_SDGField.SDGFieldType != SDGFieldType.ForeignKey)
             {
                 var generatorDetails = eventArgs.GeneratorDetails;
                 // Details with no GeneratorTypeName are passed on as null, so AssignGenerator

@@ -7,7 +7,7 @@ using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.Engine.TableSources;
 using ZalriLio.SQLDataGenerator.Engine.TableSources.SQL;
 using ZalriLio.SQLDataGenerator.UI.Controls;
-using ZalriLio.SQLDataGenerator.UIComponents;
+using ZalriLio.SQLDataGenerator.UI.Controls;
 using System.Data.SqlClient;
 using ZalriLio.SQLDataGenerator.UI.Helpers;
 using ZalriLio.DalbeBex.Engine;
@@ -41,7 +41,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Import.SQL
         readonly List<Control> m_Pages = new List<Control>();
         Control m_CurrentPage;
 
-        readonly ConnectionControl m_page1;
+        readonly SQLAuthentication m_page1;
         readonly SelectTableOrViewORSQL m_page2;
 
         PAGEID m_PageId;
@@ -66,8 +66,8 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Import.SQL
 
             InitializeComponent();
 
-            m_page1 = new ConnectionControl();
-            m_page1.ValidityChanged += OnValidityChanged;
+            m_page1 = new SQLAuthentication();
+            m_page1.SQLAuthenticationEvent += OnValidityChanged;
 
             m_page2 = new SelectTableOrViewORSQL();
             m_page2.ValidUserSelection += OnValidityChanged;
