@@ -26,7 +26,7 @@ internal class CsvExporter : ICancellable
     private bool m_AllowOverwrite;
     private ControllerBase m_EngineController;
     private ArrayList m_TableDifferences = new ArrayList();
-    private SessionSettings m_SessionSettings = SessionSettings.IncludeIdentical | SessionSettings.IncludeDifferent | SessionSettings.IncludeRecordsInOne | SessionSettings.IncludeRecordsInTwo;
+    private SessionSettings m_SessionSettings = SessionSettings.IncludeIdenticalRecords | SessionSettings.IncludeDifferentRecords | SessionSettings.IncludeRecordsInOne | SessionSettings.IncludeRecordsInTwo;
     /// <summary>
     /// UTF-8 with no byte-order mark. The second argument makes it throw on invalid characters
     /// instead of replacing them.
@@ -150,8 +150,8 @@ internal class CsvExporter : ICancellable
         }
 
 
-        bool blnIdent = ((this.SessionSettings & SessionSettings.IncludeIdentical) == SessionSettings.IncludeIdentical);
-        bool blnDiff = ((this.SessionSettings & SessionSettings.IncludeDifferent) == SessionSettings.IncludeDifferent);
+        bool blnIdent = ((this.SessionSettings & SessionSettings.IncludeIdenticalRecords) == SessionSettings.IncludeIdenticalRecords);
+        bool blnDiff = ((this.SessionSettings & SessionSettings.IncludeDifferentRecords) == SessionSettings.IncludeDifferentRecords);
         bool blnDestOnly = ((this.SessionSettings & SessionSettings.IncludeRecordsInTwo) == SessionSettings.IncludeRecordsInTwo);
         bool blnSrcOnly = ((this.SessionSettings & SessionSettings.IncludeRecordsInOne) == SessionSettings.IncludeRecordsInOne);
 

@@ -28,13 +28,13 @@ internal class RowResultTally {
         // Totals are fixed at construction; only the selection can change afterwards.
         totals = new ReadOnlyDictionaryWrapper<RowType, int>(new Dictionary<RowType, int> {
             {RowType.Different, differentRowCount},
-            {RowType.SourceOnly, sourceOnlyRowCount},
-            {RowType.TargetOnly, targetOnlyRowCount}
+            {RowType.In1, sourceOnlyRowCount},
+            {RowType.In2, targetOnlyRowCount}
         });
         
         defaultSelected.Add(RowType.Different, true);
-        defaultSelected.Add(RowType.SourceOnly, true);
-        defaultSelected.Add(RowType.TargetOnly, true);
+        defaultSelected.Add(RowType.In1, true);
+        defaultSelected.Add(RowType.In2, true);
     }
 
     public bool IsCounted(RowType rowResultType, int bookmark) {
@@ -59,7 +59,7 @@ internal class RowResultTally {
 
     public int TotalCount {
         get {
-            return CountRows(RowType.Total);
+            return CountRows(RowType.All);
         }
     }
 
@@ -70,8 +70,8 @@ internal class RowResultTally {
     public int CountRows(RowType rowResultType) {
         Guard(rowResultType);
 
-        if (rowResultType == RowType.Total) {
-            return CountRows(RowType.Different) + CountRows(RowType.SourceOnly) + CountRows(RowType.TargetOnly);
+        if (rowResultType == RowType.All) {
+            return CountRows(RowType.Different) + CountRows(RowType.In1) + CountRows(RowType.In2);
         }
 
         // With the default on, the count is the total minus the deselected rows; with it off, it
@@ -112,7 +112,7 @@ internal class RowResultTally {
     /// handled in CountRows.
     /// </summary>
     static void Guard(RowType rowResultType) {
-        if (rowResultType == RowType.Identical) {
+        if (rowResultType == RowType.Same) {
             throw new ArgumentException("Identical items are not deployed.", "rowResultType");
         }
     }

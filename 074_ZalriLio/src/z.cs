@@ -405,7 +405,7 @@ class MultiValueMap<T0, T1> : MultiValueDictionary<T0, T1, MultiValueMap<T0, T1>
         KeyValuePair<T0, ValueList> o;
         // Entries are stored as key/value pairs keyed by the key, so the bucket is the pair's
         // Value.
-        if (base.GetEntries().TryGetValue(key, out o)) {
+        if (InnerDictionary.TryGetValue(key, out o)) {
             value = o.Value;
             return true;
         }
@@ -420,7 +420,7 @@ class MultiValueMap<T0, T1> : MultiValueDictionary<T0, T1, MultiValueMap<T0, T1>
     {
         Guard.RequireKey(key);
         base.EnsureKey(key);
-        return base.GetEntries()[key].Value;
+        return InnerDictionary[key].Value;
     }
 
     /// <summary>

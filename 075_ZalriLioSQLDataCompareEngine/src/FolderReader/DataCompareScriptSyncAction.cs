@@ -1,9 +1,6 @@
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.ASTParser;
-using ZalriLio.DalbeBex.ASTRewriter;
-using ZalriLio.DalbeBex.Shared.ASTRewriter;
-using ZalriLio.SQLDataCompare.Engine.SQL;
 
 namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 {
@@ -13,7 +10,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
         /// The empty string is passed for the base's third argument. Check and Execute do nothing,
         /// so the action only carries the database information and the file name.
         /// </summary>
-        internal DataCompareScriptSyncAction(ScriptDatabaseInformation dbInfo, Options options, string filename) : base(dbInfo, options, "", filename) {}
+        internal DataCompareScriptSyncAction(ScriptDatabaseInformation dbInfo, ZalriLio.DalbeBex.Engine.Options options, string filename) : base(dbInfo, options, "", filename) {}
 
         public override ObjectType DatabaseObjectType
         {

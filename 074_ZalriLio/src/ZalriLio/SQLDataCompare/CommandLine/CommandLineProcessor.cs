@@ -101,7 +101,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 			if ( String.IsNullOrEmpty(Project.FileName) )
 			{
 				Project.DCOptions.SqlOptions |= SqlOptions.OutputComments;
-				Project.SessionSettings &= ~SessionSettings.IdenticalTables;
+				Project.SessionSettings &= ~SessionSettings.IncludeIdenticalRecords;
 			}
 
 			// Options are resolved after the project exists so that command-line options layer on
@@ -133,21 +133,21 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 						switch (setting.ToLowerInvariant())
 						{
 							case "identical":
-								incSessionSettings |= SessionSettings.IdenticalTables;
+								incSessionSettings |= SessionSettings.IncludeIdenticalRecords;
 								break;
 
 							case "different":
-								incSessionSettings |= SessionSettings.DifferentTables;
+								incSessionSettings |= SessionSettings.IncludeDifferentRecords;
 								gotAdditiveSetting = true;
 								break;
 
 							case "missing":
-								incSessionSettings |= SessionSettings.MissingTables;
+								incSessionSettings |= SessionSettings.IncludeRecordsInOne;
 								gotAdditiveSetting = true;
 								break;
 
 							case "additional":
-								incSessionSettings |= SessionSettings.ExtraTables;
+								incSessionSettings |= SessionSettings.IncludeRecordsInTwo;
 								gotAdditiveSetting = true;
 								break;
 						}
@@ -159,7 +159,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 				// with defaults of different and missing, "-include:additional" leaves only
 				// additional.
 				if (gotAdditiveSetting)
-					sessionSettings = sessionSettings & ~(SessionSettings.ExtraTables | SessionSettings.MissingTables | SessionSettings.DifferentTables | SessionSettings.IdenticalTables);
+					sessionSettings = sessionSettings & ~(SessionSettings.IncludeRecordsInTwo | SessionSettings.IncludeRecordsInOne | SessionSettings.IncludeDifferentRecords | SessionSettings.IncludeIdenticalRecords);
 
 				sessionSettings |= incSessionSettings;
 			}
@@ -176,16 +176,16 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 						switch (setting != null ? setting.ToLowerInvariant() : null)
 						{
 							case "identical":
-								sessionSettings = sessionSettings & ~SessionSettings.IdenticalTables;
+								sessionSettings = sessionSettings & ~SessionSettings.IncludeIdenticalRecords;
 								break;
 							case "different":
-								sessionSettings = sessionSettings & ~SessionSettings.DifferentTables;
+								sessionSettings = sessionSettings & ~SessionSettings.IncludeDifferentRecords;
 								break;
 							case "missing":
-								sessionSettings = sessionSettings & ~SessionSettings.MissingTables;
+								sessionSettings = sessionSettings & ~SessionSettings.IncludeRecordsInOne;
 								break;
 							case "additional":
-								sessionSettings = sessionSettings & ~SessionSettings.ExtraTables;
+								sessionSettings = sessionSettings & ~SessionSettings.IncludeRecordsInTwo;
 								break;
 						}
 					}
