@@ -176,5 +176,51 @@ namespace Backend.Tests
                 Directory.Delete(two, true);
             }
         }
+
+        /// <summary>Job 5: a data-compare project saved through 074's ProjectFileHelper loads back
+        /// with its two scripts folders, which then compare; a file that is not there is refused.</summary>
+        [Fact]
+        public void AProjectSavedAndLoadedBackComparesItsScriptsFolders()
+        {
+            const string insert = "INSERT INTO [dbo].[T] ([ID], [Name]) VALUES ";
+            var one = ScriptsFolder(insert + "(1, N'Ann')\r\n");
+            var two = ScriptsFolder(insert + "(1, N'Ann')\r\n" + insert + "(2, N'Bo')\r\n");
+            try
+            {
+                var file = Path.Combine(one, "shop.sdc");
+                ProjectFileHelper.SaveProjectToPath(new ZalriLio.DalbeBex.Engine.Project { DataSource1 = new ZalriLio.DalbeBex.Engine.FolderDataSource(one), DataSource2 = new ZalriLio.DalbeBex.Engine.FolderDataSource(two) }, file);
+
+                var project = ProjectFileHelper.LoadProject(file);
+                var db1 = Register(((ZalriLio.DalbeBex.Engine.FolderDataSource)project.DataSource1).Path);
+                var db2 = Register(((ZalriLio.DalbeBex.Engine.FolderDataSource)project.DataSource2).Path);
+                var mappings = new SchemaMappings();
+                mappings.CreateMappings(db1, db2);
+                using (var session = new ComparisonSession())
+                {
+                    session.CompareDatabases(db1, db2, mappings, SessionSettings.Default);
+                    var summary = Assert.Single(session.TableDifferences).DifferencesSummary;
+                    Assert.Equal(new[] { 1, 0, 1 }, new[] { Row.RowType.Same, Row.RowType.In1, Row.RowType.In2 }.Select(summary.DifferenceCount));
+                }
+                Assert.ThrowsAny<Exception>(() => ProjectFileHelper.LoadProject(Path.Combine(one, "none.sdc")));
+            }
+            finally
+            {
+                Directory.Delete(one, true);
+                Directory.Delete(two, true);
+            }
+        }
+
+        /// <summary>The row-selection tally counts each row kind's default selection less its
+        /// exceptions; identical rows are never deployed, so they can't be selected.</summary>
+        [Fact]
+        public void TheRowTallyCountsTheSelectedRows()
+        {
+            var tally = new RowResultTally(10, 5, 0);
+            tally.SetCounted(Row.RowType.Different, 3, false);
+            tally.SetCounted(Row.RowType.Different, 7, false);
+            Assert.False(tally.IsCounted(Row.RowType.Different, 3));
+            Assert.Equal(13, tally.TotalCount);
+            Assert.Throws<ArgumentException>(() => tally.SetCounted(Row.RowType.Same, 1, true));
+        }
     }
 }
