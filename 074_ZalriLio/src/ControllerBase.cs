@@ -58,17 +58,17 @@ partial class ControllerBase :
 
     public Database GetActiveDatabase()
     {
-        return executor.ActiveDatabase;
+        return executor.TargetDatabase;
     }
 
     public IDataSource GetDataSource()
     {
-        return executor.DataSource;
+        return executor.TargetDataSource;
     }
 
     public ExecutionBlock GetExecutionBlock()
     {
-        return executor.ExecutionBlock;
+        return executor.ActiveBlock;
     }
 
     public Messages GetMessages()
@@ -76,9 +76,9 @@ partial class ControllerBase :
         // Any direction other than Up reads from the reverse message, warning and action sets.
         if (project.Direction != SynchronizationDirection.Forwards)
         {
-            return executor.ReverseSyncMessages;
+            return executor.ReverseMessages;
         }
-        return executor.SyncMessages;
+        return executor.ForwardMessages;
     }
 
     public Messages GetWarnings()
@@ -87,16 +87,16 @@ partial class ControllerBase :
         {
             return executor.ReverseWarnings;
         }
-        return executor.Warnings;
+        return executor.ForwardWarnings;
     }
 
     public SortedDictionary<string, ScriptSynchronizationAction> GetScriptSynchronizationActions()
     {
         if (project.Direction != SynchronizationDirection.Forwards)
         {
-            return executor.ReverseScriptSyncActions;
+            return executor.ReverseActions;
         }
-        return executor.ScriptSyncActions;
+        return executor.ForwardActions;
     }
 
     public Database GetSourceDatabase()
@@ -146,7 +146,7 @@ partial class ControllerBase :
 
     public SqlProvider GetSqlProvider()
     {
-        return executor.SqlProvider;
+        return executor.Provider;
     }
 
     public TableDifferences GetTableDifferences()
@@ -198,7 +198,7 @@ partial class ControllerBase :
         {
             return (Hashtable) null;
         }
-        return executor.DifferenceItemsByName;
+        return executor.TableHandlers;
     }
 
     private Hashtable GetItemsByTable()
@@ -207,7 +207,7 @@ partial class ControllerBase :
         {
             return (Hashtable) null;
         }
-        return executor.DifferenceItemsByTable;
+        return executor.TableStates;
     }
 
     public virtual Project Project
@@ -283,7 +283,7 @@ partial class ControllerBase :
 
     public SchemaMappings GetProjectSchemaMappings()
     {
-        return executor.ProjectMappings;
+        return executor.EffectiveMappings;
     }
 
     protected virtual ProgressTask AddCreateFolderSynchronizationActionsTask()
@@ -295,8 +295,8 @@ partial class ControllerBase :
     {
         return new ProgressTask(executor.CreateFolderSynchronisationActions, executor.Session)
         {
-            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsProgressText(),
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsTaskText()
+            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsProgressText,
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsTaskText
         };
     }
 
@@ -310,8 +310,8 @@ partial class ControllerBase :
         // NullCancellable is passed here, so a cancel request has no effect on this step.
         return new ProgressTask(executor.SynchroniseScripts, new NullCancellable())
         {
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncTasksTaskText(),
-            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncTasksProgressText()
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncTasksTaskText,
+            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncTasksProgressText
         };
     }
 
@@ -438,12 +438,12 @@ partial class ControllerBase :
         if (includeApplyUserActions)
         {
             ProgressTask applyTask = new ProgressTask(executor.ApplyUserActions, executor);
-            applyTask.TaskName = ZalriLio.SQLDataCompare.Common.Controller.MappingUserActionTaskName();
+            applyTask.TaskName = ZalriLio.SQLDataCompare.Common.Controller.MappingUserActionTaskName;
             tasks.Add(applyTask);
         }
 
-        parent.ProgressText = ZalriLio.SQLDataCompare.Common.Controller.MappingProgressText();
-        parent.TaskName = ZalriLio.SQLDataCompare.Common.Controller.MappingTaskText();
+        parent.ProgressText = ZalriLio.SQLDataCompare.Common.Controller.MappingProgressText;
+        parent.TaskName = ZalriLio.SQLDataCompare.Common.Controller.MappingTaskText;
         parent.SetTasks(tasks);
         return parent;
     }
@@ -470,8 +470,8 @@ partial class ControllerBase :
             executor.SecondDatabase = database2;
         }
 
-        parent.ProgressText = ZalriLio.SQLDataCompare.Common.Controller.RegistrationProgressText();
-        parent.TaskName = ZalriLio.SQLDataCompare.Common.Controller.RegistrationTaskText();
+        parent.ProgressText = ZalriLio.SQLDataCompare.Common.Controller.RegistrationProgressText;
+        parent.TaskName = ZalriLio.SQLDataCompare.Common.Controller.RegistrationTaskText;
         parent.SetTasks(tasks);
         return parent;
     }
@@ -480,8 +480,8 @@ partial class ControllerBase :
     {
         return new ProgressTask(executor.CreateMigrationSql, executor.Session)
         {
-            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlProgressText(),
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlTaskText()
+            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlProgressText,
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlTaskText
         };
     }
 
@@ -489,8 +489,8 @@ partial class ControllerBase :
     {
         return new ProgressTask(executor.SynchronizeDatabase, executor.Session)
         {
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseTaskText(),
-            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseProgressText()
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseTaskText,
+            ProgressText = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseProgressText
         };
     }
 
@@ -498,7 +498,7 @@ partial class ControllerBase :
     {
         return new ProgressTask(executor.DoCompareDatabases, executor.Session)
         {
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseTaskText(), ProgressText = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseProgressText()
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseTaskText, ProgressText = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseProgressText
         };
     }
 
@@ -522,7 +522,7 @@ partial class ControllerBase :
         ProgressTask task = new ProgressTask(method, database);
         string label = ProjectFileHelper.SourceLabel(source);
         task.TaskName = label;
-        task.ProgressText = string.Format(ZalriLio.SQLDataCompare.Common.Controller.RegistrationDetailText(), label);
+        task.ProgressText = string.Format(ZalriLio.SQLDataCompare.Common.Controller.RegistrationDetailText, label);
         return task;
     }
 
@@ -530,7 +530,7 @@ partial class ControllerBase :
     {
         return new ProgressTask(GetCoordinator().Export, GetCoordinator())
         {
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.ExportTaskText(), ProgressText = ZalriLio.SQLDataCompare.Common.Controller.ExportProgressText()
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.ExportTaskText, ProgressText = ZalriLio.SQLDataCompare.Common.Controller.ExportProgressText
         };
     }
 
@@ -541,7 +541,7 @@ partial class ControllerBase :
         executor.TableMappings.Options = Project.DCOptions;
         return new ProgressTask(executor.DoCreateSchemaMappings, executor.Mappings)
         {
-            TaskName = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsTaskText(), ProgressText = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsProgressText()
+            TaskName = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsTaskText, ProgressText = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsProgressText
         };
     }
 
