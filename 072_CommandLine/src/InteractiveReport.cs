@@ -39,7 +39,7 @@ internal class InteractiveReport : XsltReportGenerator {
     }
 
     private void DoLocalizedReport(string targetFileName, string reportfileName) {
-        string imagesDir = Path.Combine(Application.StartupPath, @"Reporting\images");
+        string imagesDir = Path.Combine(Application.StartupPath, "Reporting", "images");
         // For "C:\out\report.html" the images go to "C:\out\report_images".
         string imagesTargetDir = Path.Combine(Path.GetDirectoryName(targetFileName), reportfileName + "_images");
         if(!Directory.Exists(imagesTargetDir)) {

@@ -390,6 +390,44 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheComparisonIsReportedAsAnInteractivePage()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var console = Console.Out;
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\n").Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
+                Console.SetOut(new System.IO.StringWriter());
+                var report = Path.Combine(root, "report.html");
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/report:" + report, "/reporttype:Interactive") })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.RunPendingTasks(null);
+                    // The images are copied from Reporting/images beside the program (Application.StartupPath). Under
+                    // the test runner that is the runner's own folder, which has none: after the page is written and its
+                    // images folder made, the run ends with the input/output exit code.
+                    ExitCode.ResetLock();
+                    Assert.Throws<FatalExecutionException>(() => controller.RunComparison());
+                    Assert.Equal(ExitCodes.IOError, ExitCode.Value);
+                }
+                // A click on a difference's row shows or hides its SQL; the row's marker is in report_images.
+                var html = File.ReadAllText(report);
+                Assert.Contains("<tr onclick=\"toggle('sql1')\"", html);
+                Assert.Contains("<tr id=\"sql1\" style=\"display:none\">", html);
+                Assert.Contains("[total]", html);
+                Assert.Contains("<img src=\"report_images/expand.gif\"", html);
+                Assert.True(Directory.Exists(Path.Combine(root, "report_images")));
+            }
+            finally
+            {
+                Console.SetOut(console);
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void AProjectsSavedSelectionsAreReplayedOntoTheDifferences()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
