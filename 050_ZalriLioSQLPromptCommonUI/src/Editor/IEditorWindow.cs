@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using ZalriLio.SqlPrompt.Metadata.Editor;
+using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor
 {
@@ -15,7 +16,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor
 
         bool HasSelectedText();
 
-        void EnsureVisible(Selection selection);
+        // Written in full: 027's older CommonUI.Editor.Selection stands in this namespace.
+        void EnsureVisible(ZalriLio.SqlPrompt.Metadata.Editor.Selection selection);
 
         object GetHoverPromptCandidateAtCaret();
 
@@ -24,5 +26,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor
         bool IsConnectedToDatabaseProject();
 
         void CloseCurrentHotSpotSession();
+
+        void AddMarker(ITextMarker marker);
+
+        /// <summary>
+        /// Runs only the selected part of the script, as the host's Execute does with a selection.
+        /// </summary>
+        void ExecuteSelection(ZalriLio.SqlPrompt.Metadata.Editor.Selection selection);
     }
 }

@@ -39,7 +39,7 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands
 			else
 			{
 				var command = new ExecuteToCursorCommand(
-					EnvironmentSpecificCommandNames.ExecuteCurrentToCursor.Name(),
+					EnvironmentSpecificCommandNames.ExecuteToCursor.Name(),
 					string.Empty, _editorWindowController);
 				command.Execute();
 			}

@@ -3,11 +3,15 @@ using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Editor;
+using ZalriLio.SqlPrompt.Metadata.ExtensionMethods;
 using System;
 using System.Linq;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands.ScopeExecution
 {
+    // 027 also has an older CommonUI.Editor.Selection; the markers and the editor take this one.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     /// <summary>
     /// Finds the range around the caret, runs it as a selection, or marks each parse error in the
     /// editor.

@@ -3,6 +3,9 @@ using ZalriLio.SqlPrompt.Metadata.Editor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     /// <summary>
     /// Registered in the container under its VariableName. It starts as InactiveHotSpot and is
     /// never auto-deleted, so it stays in place while the text is edited.

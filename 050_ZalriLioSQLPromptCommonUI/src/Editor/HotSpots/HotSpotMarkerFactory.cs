@@ -8,6 +8,9 @@ using ZalriLio.SqlPrompt.Metadata.Utils;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     internal class HotSpotMarkerFactory
     {
         private readonly IScriptProvider _scriptProvider;

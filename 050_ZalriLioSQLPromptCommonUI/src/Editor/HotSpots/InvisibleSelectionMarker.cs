@@ -3,6 +3,9 @@ using ZalriLio.SqlPrompt.Metadata.Editor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.HotSpots
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     /// <summary>
     /// Holds the final selection for a set of hot spots. Registering it sets the container's final
     /// location instead of adding a hot spot. Tooltip is never assigned.

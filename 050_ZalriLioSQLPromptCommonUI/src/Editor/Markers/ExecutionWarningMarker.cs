@@ -3,6 +3,9 @@ using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers;
 
+// 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
 public class ExecutionWarningMarker : ITextMarker
 {
     public Selection Area { get; }

@@ -3,6 +3,9 @@ using ZalriLio.SqlPrompt.Engine.Refactor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     /// <summary>
     /// Shows an engine unused-variable result as a warning. It is never auto-deleted, so edits
     /// alone never remove it.

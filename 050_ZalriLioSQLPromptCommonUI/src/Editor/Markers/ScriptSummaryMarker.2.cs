@@ -2,6 +2,9 @@ using ZalriLio.SqlPrompt.Metadata.Editor;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     internal class ScriptSummaryMarker : ITextMarker
     {
         public Selection Area { get; }

@@ -7,6 +7,9 @@ using ZalriLio.SqlPrompt.Metadata.Engine;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     internal class SyntaxErrorMarkerFactory
     {
         public IEnumerable<SyntaxErrorMarker> GetMarkersForNodes(IEnumerable<IErrorNode> errorNodes,
