@@ -13,7 +13,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using static ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.CompareInterface
 {
