@@ -43,6 +43,8 @@ namespace Backend.Tests
             public PresentableObjectType ObjectType { get; }
             public ChangeType ChangeType { get; }
             public bool RelatedToConflict => false;
+            public IEnumerable<IDifference> RelatedChanges => new IDifference[0];
+            public bool TryGetDataLossMessage(out string message) { message = null; return false; }
             public List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out List<ZalriLio.SQLSourceControl.ObjectDifferencePane.ComparisonRegion> collapsedRegions) { collapsedRegions = null; return null; }
         }
 

@@ -27,6 +27,7 @@ namespace Backend.Tests
             public PresentableObjectType ObjectType => PresentableObjectType.StoredProcedure;
             public ChangeType ChangeType => ChangeType.Edit;
             public bool RelatedToConflict => true;
+            public IEnumerable<IDifference> RelatedChanges => new IDifference[0];
             public ConflictResolution ConflictResolution { get; set; }
             public List<ComparisonString> GetComparisonStrings(out List<ComparisonRegion> collapsedRegions)
             {

@@ -79,5 +79,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         {
             return warnings.Select(w => w.WarningSeverity).OrderBy(GetSortIndexFor).First();
         }
+
+        /// <summary>A conflict counts as resolved once either side has been chosen.</summary>
+        public static bool IsResolved(Model.Comparison.ThreeDatabase.ConflictResolution conflictResolution)
+        {
+            return conflictResolution != Model.Comparison.ThreeDatabase.ConflictResolution.None;
+        }
     }
 }

@@ -36,6 +36,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff.IDifferences
 
         public bool RelatedToConflict => false;
 
+        public System.Collections.Generic.IEnumerable<IDifference> RelatedChanges => new IDifference[0];
+
         /// <summary>
         /// The difference names the script only, without its text, so there are no rows to show.
         /// </summary>

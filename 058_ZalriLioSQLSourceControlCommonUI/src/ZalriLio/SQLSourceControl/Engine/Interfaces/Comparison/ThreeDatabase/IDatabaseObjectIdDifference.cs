@@ -5,5 +5,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// </summary>
     public interface IDatabaseObjectIdDifference : IDifference
     {
+        /// <summary>Whether deploying the change would lose data, and the engine's reason.</summary>
+        bool TryGetDataLossMessage(out string message);
     }
 }

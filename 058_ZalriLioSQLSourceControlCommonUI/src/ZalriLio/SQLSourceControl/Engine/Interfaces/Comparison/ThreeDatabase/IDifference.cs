@@ -25,6 +25,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
         /// <summary>Whether the change takes part in a conflict (also when it can't be ticked).</summary>
         bool RelatedToConflict { get; }
 
+        /// <summary>The other changes that go with this one (the grid scrolls them into view with it).</summary>
+        System.Collections.Generic.IEnumerable<IDifference> RelatedChanges { get; }
+
         /// <summary>
         /// The database's script (left) against source control's (right), a row a line, with the
         /// regions the viewer may collapse.
