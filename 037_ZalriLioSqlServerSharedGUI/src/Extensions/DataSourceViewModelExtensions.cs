@@ -1,5 +1,6 @@
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Extensions
 {
@@ -9,6 +10,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Extensions
         public static void CopyTo(this DataSourceViewModel from, DataSourceViewModel to)
         {
             from.Accept(new CopyVisitor(to));
+        }
+
+        /// <summary>The engine data source this view model describes (see ToDataSourceVisitor).</summary>
+        public static IDataSource ToEngineDataSource(this DataSourceViewModel viewModel)
+        {
+            return viewModel.Accept(new ToDataSourceVisitor());
         }
     }
 }

@@ -12,6 +12,7 @@ using ZalriLio.SqlSourceControl.Client;
 using ZalriLio.SqlServer.SharedGUI.Services.SourceControl;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using AuthenticationType = ZalriLio.DalbeBex.Engine.AuthenticationType;
+using Migrations = ZalriLio.DalbeBex.Engine.Migrations;
 
 namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors
 {
@@ -68,10 +69,9 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors
 			// FolderDataSource's own values.
 			if (version != null)
 			{
-				source.DatabaseInformation.IsAzure = version.Version.EngineEdition == Shared.SQL.Server.EngineEdition.Azure;
+				source.DatabaseInformation.IsAzure = version.Version.IsAzure;
 				source.DatabaseInformation.SQLServerDBVersion = version.Version.GetShuSqlVersion();
 				source.DatabaseInformation.ServerVersionNumber = version.Version.Build;
-				source.DatabaseInformation.ServerVersion = version.Version;
 			}
 
 			return source;

@@ -20,6 +20,9 @@ namespace ZalriLio.Compare.CommonUI.Shared
         /// <summary>True when either side is a live database.</summary>
         bool HasLiveDataSource { get; }
 
+        /// <summary>Against the project as it was last compared.</summary>
+        NeedsRecomparison NeedsRecomparison { get; }
+
         /// <summary>True until the project has been saved to a file.</summary>
         bool IsNewProject();
 

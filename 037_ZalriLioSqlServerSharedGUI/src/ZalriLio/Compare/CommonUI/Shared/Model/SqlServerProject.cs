@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Model
@@ -10,6 +11,9 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model
     public class SqlServerProject : IProject
     {
         private readonly Project m_Project;
+
+        /// <summary>A copy of the project as it was last compared; null until then.</summary>
+        private Project m_Compared;
 
         public SqlServerProject(Project project)
         {
@@ -41,12 +45,38 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model
 
         public bool HasLiveDataSource => LeftDataSource is LiveDatabaseSource || RightDataSource is LiveDatabaseSource;
 
+        /// <summary>
+        /// Other data sources or options than at the last comparison need a new one; other
+        /// owner-mapping changes only need the mappings applied again.
+        /// </summary>
+        public NeedsRecomparison NeedsRecomparison
+        {
+            get
+            {
+                if (m_Compared == null || IsDifferent(m_Compared.DataSource1, m_Project.DataSource1) || IsDifferent(m_Compared.DataSource2, m_Project.DataSource2)
+                    || !m_Compared.ComparisonOptions.Equals(m_Project.ComparisonOptions))
+                    return NeedsRecomparison.RecomparisonNeeded;
+                return m_Compared.SelectTableActions.SequenceEqual(m_Project.SelectTableActions)
+                    ? NeedsRecomparison.NoRecomparisonNeeded
+                    : NeedsRecomparison.UiMappingsChanged;
+            }
+        }
+
+        private static bool IsDifferent(ZalriLio.Shared.SQL.IDataSource compared, ZalriLio.Shared.SQL.IDataSource now)
+        {
+            return compared == null ? now != null : compared.IsDifferentSource(now);
+        }
+
         public bool IsNewProject() => string.IsNullOrEmpty(m_Project.FileName);
 
         public void SetNotDirty() => m_Project.SetClean();
 
-        public void SetCompared() => m_Project.LastCompared = DateTime.Now;
+        public void SetCompared()
+        {
+            m_Project.LastCompared = DateTime.Now;
+            m_Compared = m_Project.Clone();
+        }
 
-        public IProject Clone() => new SqlServerProject(m_Project.Clone()) { IsSsmsTempProject = IsSsmsTempProject };
+        public IProject Clone() => new SqlServerProject(m_Project.Clone()) { IsSsmsTempProject = IsSsmsTempProject, m_Compared = m_Compared };
     }
 }

@@ -1,3 +1,4 @@
+using ZalriLio.Compare.CommonUI.Shared.Extensions;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL;
 
@@ -24,6 +25,18 @@ namespace ZalriLio.Compare.CommonUI.Shared.ViewModels.Mappings
         public bool IsCaseSensitive { get; }
         public bool IncludeNewTablesByDefault { get; }
         public MappingOptions MappingOptions { get; }
+
+        /// <summary>
+        /// The project's two data sources; names match case-sensitively when the project treats
+        /// items as case sensitive.
+        /// </summary>
+        public static MappingsInput MappingsInputFromProject(IProject project, bool includeNewTablesByDefault)
+        {
+            var engineProject = project.GetSCEProject();
+            var isCaseSensitive = engineProject.ComparisonOptions.AreAllEnabled(DalbeBex.Engine.Options.CaseSensitiveObjectDefinition);
+            return new MappingsInput(engineProject.DataSource1, engineProject.DataSource2, isCaseSensitive, includeNewTablesByDefault,
+                isCaseSensitive ? MappingOptions.CaseSensitive : MappingOptions.CaseInsensitive);
+        }
 
         /// <summary>True when either side now points at another source than in other.</summary>
         public bool DatabaseChanged(MappingsInput other)
