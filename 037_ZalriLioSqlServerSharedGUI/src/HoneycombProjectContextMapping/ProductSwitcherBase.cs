@@ -12,6 +12,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
+using StringWriter = System.IO.StringWriter;
 
 namespace ZalriLio.SqlServer.SharedGUI.HoneycombProjectContextMapping
 {

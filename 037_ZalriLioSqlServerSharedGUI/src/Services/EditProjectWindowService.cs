@@ -25,6 +25,8 @@ using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Message;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects;
+using ZalriLio.SqlServer.SharedGUI.HoneycombProjectContextMapping;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services
 {

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
-using ZalriLio.Compare.CommonUI.Shared.ViewModels.Connection;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services
 {

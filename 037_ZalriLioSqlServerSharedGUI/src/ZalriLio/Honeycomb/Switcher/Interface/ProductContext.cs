@@ -1,0 +1,77 @@
+using System;
+
+namespace ZalriLio.Honeycomb.Switcher.Interface
+{
+    /// <summary>
+    /// A data source or project handed from one program to another through the product switcher.
+    /// It carries the name of its own class, which the receiving program switches on.
+    /// </summary>
+    public abstract class ProductContext
+    {
+        protected ProductContext()
+        {
+            ProductContextClassName = GetType().Name;
+        }
+
+        public string ProductContextClassName { get; }
+    }
+
+    /// <summary>What a switcher entry offers.</summary>
+    public enum ProductContextTypes
+    {
+        ComparisonProject,
+        LiveDatabase,
+        SourceControl,
+        Snapshot,
+        Backup,
+        ScriptsFolder
+    }
+
+    /// <summary>The programs the switcher knows; this tree names none of them.</summary>
+    public enum KnownProgram
+    {
+    }
+
+    /// <summary>A program the switcher can start.</summary>
+    public interface ISwitcherProgram
+    {
+        string ExecutablePath { get; }
+    }
+
+    /// <summary>One entry of the switcher's list: its label and what it offers.</summary>
+    public interface IProductSwitcherContext
+    {
+        string Name { get; }
+
+        ProductContextTypes ContextType { get; }
+    }
+
+    /// <summary>
+    /// A switcher entry that either builds a context for the other program when chosen, or (for
+    /// the comparison project) runs an action with the chosen program.
+    /// </summary>
+    public class SwitcherContext : IProductSwitcherContext
+    {
+        public SwitcherContext(string name, ProductContextTypes contextType, Func<ProductContext> createContext)
+        {
+            Name = name;
+            ContextType = contextType;
+            CreateContext = createContext;
+        }
+
+        public SwitcherContext(string name, ProductContextTypes contextType, Action<ISwitcherProgram> runWithProgram)
+        {
+            Name = name;
+            ContextType = contextType;
+            RunWithProgram = runWithProgram;
+        }
+
+        public string Name { get; }
+
+        public ProductContextTypes ContextType { get; }
+
+        public Func<ProductContext> CreateContext { get; }
+
+        public Action<ISwitcherProgram> RunWithProgram { get; }
+    }
+}
