@@ -145,8 +145,10 @@ namespace DevExpress.XtraLayout
     using Padding = DevExpress.XtraLayout.Utils.Padding;
 
 
-    public abstract class BaseLayoutItem : Component
+    public abstract class BaseLayoutItem : Component, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public string Name { get; set; }
         public string Text { get; set; }
         public string CustomizationFormText { get; set; }
