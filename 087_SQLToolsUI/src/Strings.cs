@@ -52,4 +52,21 @@ internal static class Strings
     {
         return "create a snapshot";
     }
+
+    /// <summary>The comment line above the backup statement of the synchronization script.</summary>
+    internal static string BackupBeforeSyncNativeBackupSQLComment()
+    {
+        return "Back up the target database before it is synchronized";
+    }
+
+    internal static string BackupBeforeSyncFileNotEmpty()
+    {
+        return "Enter a file name for the backup.";
+    }
+
+    /// <summary>{0} the characters a file name can't hold, separated by ", ".</summary>
+    internal static string BackupBeforeSyncFileInvalidCharacters()
+    {
+        return "The backup file name can't contain any of these characters: {0}";
+    }
 }

@@ -4,7 +4,8 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 	using System.Runtime.InteropServices;
 
 	/// <summary>
-	/// The user32/gdi32 calls and window messages NativeUtils and UsefulFunctions use.
+	/// The user32/gdi32 calls and window messages NativeUtils and UsefulFunctions use, and the
+	/// netapi32 share listing BackupBeforeSyncController uses.
 	/// </summary>
 	internal static class Native
 	{
@@ -25,5 +26,11 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
 		[DllImport("gdi32.dll")]
 		internal static extern uint GetPixel(IntPtr hdc, int nXPos, int nYPos);
+
+		[DllImport("netapi32.dll", CharSet = CharSet.Unicode)]
+		internal static extern int NetShareEnum(System.Text.StringBuilder serverName, int level, ref IntPtr bufPtr, uint prefmaxlen, ref int entriesRead, ref int totalEntries, ref int resumeHandle);
+
+		[DllImport("netapi32.dll")]
+		internal static extern int NetApiBufferFree(IntPtr buffer);
 	}
 }

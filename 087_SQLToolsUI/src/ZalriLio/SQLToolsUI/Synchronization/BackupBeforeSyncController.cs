@@ -268,7 +268,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
 				LiveDatabaseSource destinationDatabase;
 				// The database being changed is the one on the receiving side of the sync
 				// direction; a script folder or snapshot gives null here.
-				if (project.Direction == ProjectDirection.Left2Right)
+				if (project.Direction == UISyncDirection.From1To2)
 					destinationDatabase = project.DataSource2 as LiveDatabaseSource;
 				else
 					destinationDatabase = project.DataSource1 as LiveDatabaseSource;
@@ -292,7 +292,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
 				}
 
 				LiveDatabaseSource destinationDatabase;
-				if (project.Direction == ProjectDirection.Left2Right)
+				if (project.Direction == UISyncDirection.From1To2)
 					destinationDatabase = project.DataSource2 as LiveDatabaseSource;
 				else
 					destinationDatabase = project.DataSource1 as LiveDatabaseSource;
@@ -458,10 +458,10 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         		return Strings.BackupBeforeSyncFileNotEmpty();
         	}
 
-        	if (Filename.IndexOfAny(GetInvalidFilenameChars()) >= 0)
+        	if (Filename.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
         	{
         		// The error text lists every invalid character separated by ", ".
-        		return string.Format(Strings.BackupBeforeSyncFileInvalidCharacters(), ToDelimitedString(GetInvalidFilenameChars(), ", "));
+        		return string.Format(Strings.BackupBeforeSyncFileInvalidCharacters(), ToDelimitedString(Path.GetInvalidFileNameChars(), ", "));
         	}
 
         	return null;
