@@ -8,6 +8,7 @@ using System.Drawing;
 using BackupReader = ZalriLio.BackupReader.SqbReader;
 using System.IO;
 using ZalriLio.Shared.Controls.Help;
+using ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages;
 
 namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 {
@@ -184,7 +185,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				if(String.IsNullOrEmpty(m_AttemptedToDecryptWith[i]))
 				{
 					attemptedDecryptionCount++;
-					if(BackupReader.SqbFile.CheckPassword(m_BackupFileNames[i], password))
+					if(BackupReader.SqbReader.SqbFile.CheckPassword(m_BackupFileNames[i], password))
 					{	
 						m_DataGridBackupFiles.Rows[i].Cells[0].Value = m_GreenTickImage;
 						// Storing the password marks this file as done, so later clicks skip it.
