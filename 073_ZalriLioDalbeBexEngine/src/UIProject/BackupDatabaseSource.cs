@@ -10,7 +10,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// A backup set read from one or more backup files. Files and Passwords pair by position; an
     /// empty password is a file that needs none. It can't be deployed to.
     /// </summary>
-    public class BackupDatabaseSource : IDataSource
+    public partial class BackupDatabaseSource : IDataSource
     {
         public BackupDatabaseSource()
         {
