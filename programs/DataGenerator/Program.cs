@@ -5,9 +5,9 @@ namespace DataGenerator
     internal static class Start
     {
         [STAThread]
-        private static void Main()
+        private static void Main(string[] args)
         {
-            ZalriLio.SQLDataGenerator.UI.Program.Main();
+            ZalriLio.SQLDataGenerator.UI.Program.Main(args);
         }
     }
 }

@@ -134,6 +134,14 @@ namespace DevExpress.Utils
         {
             cache.Graphics.DrawString(text ?? "", Font, brush, bounds, GetStringFormat());
         }
+        public void DrawString(Drawing.GraphicsCache cache, string text, Rectangle bounds, StringFormat format)
+        {
+            using (var b = new SolidBrush(GetForeColor())) cache.Graphics.DrawString(text ?? "", Font, b, bounds, format);
+        }
+        public void DrawString(Drawing.GraphicsCache cache, string text, Rectangle bounds, Font font, Brush brush, StringFormat format)
+        {
+            cache.Graphics.DrawString(text ?? "", font, brush, bounds, format);
+        }
         public SizeF CalcTextSize(Graphics g, string text, int width) { return g.MeasureString(text ?? "", Font, width, GetStringFormat()); }
         public void Reset() { Assign(new AppearanceObject()); }
         protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
