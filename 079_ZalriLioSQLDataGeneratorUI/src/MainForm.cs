@@ -39,7 +39,7 @@ namespace ZalriLio.SQLDataGenerator.UI
         internal void ShowProject()
         {
             m_ColumnDetail.SetUpGeneratorFactory(EngineClass.DataGeneratorController);
-            m_DatabaseTree.RepopulateTree(Controller.Engine?.Project, null);
+            m_DatabaseTree.ReloadingProject(Controller.Engine?.Project);
         }
 
         private void OnSelectedTableField(object sender, TableFieldSelectedEventArgs eventArgs)

@@ -28,7 +28,7 @@ namespace ZalriLio.SQLDataGenerator.UI
             MainForm = new MainForm();
             if (args.Length > 0)
             {
-                MainForm.Load += delegate
+                MainForm.Shown += delegate
                 {
                     Controller.Engine = EngineClass.OpenProject(args[0]);
                     MainForm.ShowProject();

@@ -99,6 +99,54 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void TheDatabaseTreeShowsAProjectsTablesAndFiltersThem()
+        {
+            // Issue 25, job 1: the main window's database tree (079) lists a new project's tables with their columns;
+            // the find box's filter hides the tables it doesn't match, and a filter matching none is reported (-1).
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"),
+                    "CREATE TABLE dbo.Customers (id INT NOT NULL PRIMARY KEY, name NVARCHAR(40) NOT NULL)\nGO\n" +
+                    "CREATE TABLE dbo.Orders (id INT NOT NULL PRIMARY KEY, customer_id INT NOT NULL REFERENCES dbo.Customers(id))\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(folder, "Shop.snp");
+                database.SaveToDisk(snapshot);
+                var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+                controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+
+                using (var databaseTree = new ZalriLio.SQLDataGenerator.UI.Controls.DatabaseTree())
+                {
+                    databaseTree.ReloadingProject(controller.SDGProject);
+                    var tree = Descendants(databaseTree).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                    Assert.Equal(new[] { "[dbo].[Customers]", "[dbo].[Orders]" },
+                        tree.Nodes.Select(n => ((SDGTable) n.GetValue("Table")).FullyQualifiedName));
+                    Assert.Equal(2, tree.Nodes.First().Nodes.Count);
+
+                    Assert.Equal(1, databaseTree.RepopulateTree(controller.SDGProject, "ord"));
+                    Assert.Equal("[dbo].[Orders]", ((SDGTable) tree.Nodes.Single().GetValue("Table")).FullyQualifiedName);
+                    Assert.Equal(-1, databaseTree.RepopulateTree(controller.SDGProject, "invoices"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
+        {
+            foreach (System.Windows.Forms.Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var grandChild in Descendants(child))
+                    yield return grandChild;
+            }
+        }
+
         private class NoUsage : ISqlDataGeneratorUsage
         {
             public Action<string, object> ReportFeatureUsageFunction => (e, p) => { };

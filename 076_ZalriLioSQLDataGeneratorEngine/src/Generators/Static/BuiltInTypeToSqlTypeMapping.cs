@@ -17,7 +17,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
 
         /// <summary>
         /// The return types of generators that name no SupportSqlType: a string generator fills
-        /// the text types; an object one (regex, script, list, CSV) any plain column type.
+        /// the text types; an object one (regex, script, list, CSV) the text and binary types and
+        /// CLR (UDT) columns, the types the regex generator checks its values' width against and
+        /// gives a CLR expression default for.
         /// </summary>
         static BuiltInTypeToSqlTypeMapping()
         {
@@ -26,10 +28,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
             m_SqlTypeMapping = new Dictionary<string, SqlType>();
             SqlType[] text = { SqlType.Char, SqlType.NChar, SqlType.VarChar, SqlType.NVarChar, SqlType.Text, SqlType.NText };
             Add(typeof(string), text);
-            Add(typeof(object), text.Concat(new[] { SqlType.Xml, SqlType.Bit, SqlType.TinyInt, SqlType.SmallInt, SqlType.Int, SqlType.BigInt,
-                SqlType.Real, SqlType.Float, SqlType.Decimal, SqlType.Numeric, SqlType.Money, SqlType.SmallMoney, SqlType.Date, SqlType.Time,
-                SqlType.DateTime, SqlType.DateTime2, SqlType.SmallDateTime, SqlType.DateTimeOffset, SqlType.UniqueIdentifier,
-                SqlType.Binary, SqlType.VarBinary, SqlType.Image }).ToArray());
+            Add(typeof(object), text.Concat(new[] { SqlType.Binary, SqlType.VarBinary, SqlType.UDT }).ToArray());
         }
 
         public static bool TryGetSqlTypeMapping(string typeName, out SqlType sqlType)
