@@ -30,10 +30,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Conversions
         {
             switch (changeType)
             {
+                case ChangeType.ExistsOnlyInDatabase:
                 case ChangeType.New:
                     return EngineStrings.ChangeTypeNew;
+                case ChangeType.ChangedOnlyInDatabase:
                 case ChangeType.Edit:
                     return EngineStrings.ChangeTypeEdit;
+                case ChangeType.ExistsOnlyInScriptsFolder:
                 case ChangeType.Drop:
                     return EngineStrings.ChangeTypeDrop;
                 case ChangeType.FilteringConfigNew:
@@ -64,10 +67,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Conversions
                     return EngineStrings.ChangeTypePostDeploymentScriptEdit;
                 case ChangeType.PostDeploymentScriptDelete:
                     return EngineStrings.ChangeTypePostDeploymentScriptDelete;
+                case ChangeType.DataFileNew:
                 case ChangeType.DataNew:
                     return EngineStrings.ChangeTypeDataNew;
+                case ChangeType.DataFileChanged:
                 case ChangeType.DataEdit:
                     return EngineStrings.ChangeTypeDataEdit;
+                case ChangeType.DataFileDeleted:
                 case ChangeType.DataRemoval:
                     return EngineStrings.ChangeTypeDataRemoval;
                 case ChangeType.ConflictedResolvable:
