@@ -137,6 +137,48 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void TheProgressDialogRunsItsOneTaskAndClosesFromItsOwnCloseButton()
+        {
+            // Issue 25: the program's progress dialog (079 MyProgressDialog over 069 ProgressDialogEx) runs the controller's
+            // one task; with "Close when finished" off it stays open on its success title, and its Close button, which must
+            // lie on the dialog, closes it with OK.
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"), "CREATE TABLE dbo.Customers (id INT NOT NULL PRIMARY KEY)\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(folder, "Shop.snp");
+                database.SaveToDisk(snapshot);
+                var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+                controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+
+                using (var dialog = new ZalriLio.SQLDataGenerator.UI.MyProgressDialog { TitleRunning = "Saving Project", TitleSuccess = "Project Saved" })
+                {
+                    var close = (System.Windows.Forms.Button) dialog.Controls.Find("m_Button", true).Single();
+                    bool closeOnDialog = false;
+                    EventHandler clickWhenDone = null;
+                    clickWhenDone = (s, e) =>
+                    {
+                        if (dialog.Text != "Project Saved") return;
+                        System.Windows.Forms.Application.Idle -= clickWhenDone;
+                        closeOnDialog = dialog.ClientRectangle.Contains(dialog.RectangleToClient(close.RectangleToScreen(close.ClientRectangle)));
+                        close.PerformClick();
+                    };
+                    System.Windows.Forms.Application.Idle += clickWhenDone;
+                    Assert.Equal(ZalriLio.Legacy.ProgressTasks.ProgressExecResult.OK, controller.SaveProject(dialog, Path.Combine(folder, "Shop.sqlgen")));
+                    Assert.True(closeOnDialog);
+                    Assert.True(File.Exists(Path.Combine(folder, "Shop.sqlgen")));
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         private static IEnumerable<System.Windows.Forms.Control> Descendants(System.Windows.Forms.Control control)
         {
             foreach (System.Windows.Forms.Control child in control.Controls)

@@ -371,7 +371,7 @@ namespace ZalriLio.Shared.Controls
             m_Button.Click += OnButtonClick;
 
             m_ButtonPanel.Dock = DockStyle.Bottom;
-            m_ButtonPanel.Height = 41;
+            m_ButtonPanel.Size = new Size(424, 41);
             m_ButtonPanel.Controls.Add(m_ChkAutoFinish);
             m_ButtonPanel.Controls.Add(m_Button);
 
