@@ -49,6 +49,7 @@ namespace CompareTools
             ApplicationConfiguration.ProjectUtilities = projects;
             ApplicationConfiguration.RecentProjectsList = new RecentProjects();
             ApplicationConfiguration.ComponentSettings = new CompareSettings();
+            ApplicationConfiguration.SourceControlIntegration = new NoSourceControl();
         }
     }
 }

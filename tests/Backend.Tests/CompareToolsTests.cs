@@ -97,6 +97,32 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheScriptsFolderPageAcceptsAFolderWithItsDatabaseInformationAndFlagsAnEmptyOne()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "scripts"));
+            Directory.CreateDirectory(Path.Combine(dir, "empty"));
+            try
+            {
+                CompareProgram::CompareTools.Program.Configure();
+                File.WriteAllText(Path.Combine(dir, "scripts", "Orders.sql"), "CREATE TABLE dbo.Orders (id INT)\nGO\n");
+                ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.WriteDatabaseInformationFile(new ZalriLio.DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation(), Path.Combine(dir, "scripts"));
+                using (var page = new ZalriLio.SQLToolsUI.ProjectConfiguration.DataSourceScript())
+                {
+                    page.PopulateFrom(new FolderDataSource(Path.Combine(dir, "empty")), true);
+                    Assert.False(page.IsValid);
+                    page.PopulateFrom(new FolderDataSource(Path.Combine(dir, "scripts")), true);
+                    Assert.True(page.IsValid);
+                    Assert.Equal(Path.Combine(dir, "scripts"), ((FolderDataSource)page.GetNewDataSource()).Path);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void TheProjectChooserListsTheFoldersProjectsAndMarksAnUnreadableFile()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ct-" + Guid.NewGuid().ToString("N"));
