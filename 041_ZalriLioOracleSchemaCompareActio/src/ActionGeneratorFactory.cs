@@ -31,7 +31,16 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions
             }
             foreach (Type generatorType in types)
             {
-                var attribute = (ActionGeneratorAttribute)Attribute.GetCustomAttribute(generatorType, typeof(ActionGeneratorAttribute));
+                ActionGeneratorAttribute attribute;
+                try
+                {
+                    attribute = (ActionGeneratorAttribute)Attribute.GetCustomAttribute(generatorType, typeof(ActionGeneratorAttribute));
+                }
+                catch (System.IO.FileNotFoundException)
+                {
+                    // A WPF window loads, but its base's attributes don't where WPF is missing.
+                    continue;
+                }
                 if (attribute != null)
                 {
                     s_GeneratorTypes.Add(attribute.DifferenceType, generatorType);
