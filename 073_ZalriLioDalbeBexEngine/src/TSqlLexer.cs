@@ -59,33 +59,6 @@ internal 	class TSqlLexer : antlr.CharScanner
 	private const int COMMENT_M = 366;
 
 	/// <summary>
-	/// The runtime keeps the look-ahead behind LA and the token text in bufferedText; these give
-	/// the rules below the names they use for them (as BooleanExpressionLexer does).
-	/// </summary>
-	private char cached_LA1 { get { return LA(1); } }
-	private char cached_LA2 { get { return LA(2); } }
-	private TokenText text { get { return new TokenText(this); } }
-
-	private sealed class TokenText
-	{
-		private readonly TSqlLexer m_Lexer;
-		public TokenText(TSqlLexer lexer) { m_Lexer = lexer; }
-		public int Length { get { return m_Lexer.bufferedTextLen; } set { m_Lexer.bufferedTextLen = value; } }
-		public string ToString(int start, int length) { return new string(m_Lexer.bufferedText, start, length); }
-	}
-
-	/// <summary>
-	/// Matches one character of the set; the runtime's CharScanner matches single characters and
-	/// ranges only.
-	/// </summary>
-	private void match(antlr.collections.impl.BitSet b)
-	{
-		if (!b.member(LA(1)))
-			throw new antlr.NoViableAltForCharException(LA(1), getFilename(), getLine(), getColumn());
-		consume();
-	}
-
-	/// <summary>
 	/// Called from the constructor before any scanning. It sets case-insensitive matching and fills
 	/// the keyword table.
 	/// </summary>

@@ -56,22 +56,6 @@ namespace ZalriLio.DalbeBex.Engine.Filter
             initialize();
         }
 
-        /// <summary>
-        /// The runtime keeps the look-ahead behind LA and the token text in bufferedText; these
-        /// give the rules below the names they use for them.
-        /// </summary>
-        private char cached_LA1 { get { return LA(1); } }
-        private char cached_LA2 { get { return LA(2); } }
-        private TokenText text { get { return new TokenText(this); } }
-
-        private sealed class TokenText
-        {
-            private readonly BooleanExpressionLexer m_Lexer;
-            public TokenText(BooleanExpressionLexer lexer) { m_Lexer = lexer; }
-            public int Length { get { return m_Lexer.bufferedTextLen; } set { m_Lexer.bufferedTextLen = value; } }
-            public string ToString(int start, int length) { return new string(m_Lexer.bufferedText, start, length); }
-        }
-
         private void initialize()
         {
             // Keywords and literals are matched without regard to case, so "AND", "And" and "and"

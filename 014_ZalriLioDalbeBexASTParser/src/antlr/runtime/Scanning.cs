@@ -285,6 +285,26 @@ namespace antlr
 			consume();
 		}
 
+		public virtual void match(antlr.collections.impl.BitSet b)
+		{
+			if (!b.member(LA(1)))
+				throw new NoViableAltForCharException(LA(1), getFilename(), getLine(), getColumn());
+			consume();
+		}
+
+		/// <summary>The generated rules' names for the look-ahead and the token text so far.</summary>
+		protected internal char cached_LA1 { get { return LA(1); } }
+		protected internal char cached_LA2 { get { return LA(2); } }
+		protected internal TokenText text { get { return new TokenText(this); } }
+
+		protected internal sealed class TokenText
+		{
+			private readonly CharScanner m_Scanner;
+			public TokenText(CharScanner scanner) { m_Scanner = scanner; }
+			public int Length { get { return m_Scanner.bufferedTextLen; } set { m_Scanner.bufferedTextLen = value; } }
+			public string ToString(int start, int length) { return new string(m_Scanner.bufferedText, start, length); }
+		}
+
 		public virtual void matchRange(char c1, char c2)
 		{
 			if (LA(1) < c1 || LA(1) > c2)

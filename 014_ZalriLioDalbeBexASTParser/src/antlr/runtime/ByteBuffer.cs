@@ -1,6 +1,5 @@
-// Stands in for the antlr 2 runtime's ByteBuffer, which the shipped lexers name but no file
-// holds (the rest of the runtime is 014's antlr/runtime); written from TSqlLexer's Stream
-// constructor.
+// Stands in for the antlr 2 runtime's ByteBuffer, beside the rest of the runtime here (CharBuffer in
+// Scanning.cs); written from TSqlLexer's Stream constructor.
 using System.IO;
 
 namespace antlr
