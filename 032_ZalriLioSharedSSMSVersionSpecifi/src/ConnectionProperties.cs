@@ -21,6 +21,25 @@ namespace ZalriLio.SharedSSMS
         public bool TrustServerCertificate { get; set; }
         public AuthenticationMethod AuthenticationMethod { get; set; }
 
+        public ConnectionProperties()
+        {
+        }
+
+        public ConnectionProperties(IConnectionProperties other)
+        {
+            ServerName = other.ServerName;
+            DatabaseName = other.DatabaseName;
+            UserName = other.UserName;
+            Password = other.Password;
+            IntegratedSecurity = other.IntegratedSecurity;
+            ApplicationName = other.ApplicationName;
+            ServerType = other.ServerType;
+            ServerVersion = other.ServerVersion;
+            Encrypt = other.Encrypt;
+            TrustServerCertificate = other.TrustServerCertificate;
+            AuthenticationMethod = other.AuthenticationMethod;
+        }
+
         public override bool Equals(object obj)
         {
             var other = obj as ConnectionProperties;

@@ -91,7 +91,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
 
         public T[] GetMenuItems()
         {
-            IObjectExplorerNode oeNode = ObjectExplorer.ObjectExplorer.ObjectExplorerSelection;
+            IObjectExplorerNode oeNode = SharedSSMS.ObjectExplorer.ObjectExplorer.ObjectExplorerSelection;
             List<ExplorerMenuItemBase> applicableMenuItems = GetApplicableMenuItems(oeNode);
             if (applicableMenuItems.Count == 0)
             {

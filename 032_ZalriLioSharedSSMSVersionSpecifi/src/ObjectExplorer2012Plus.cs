@@ -74,6 +74,12 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
             tree.ListenFirstForEvent("onAfterSelect", new TreeViewEventHandler(AfterSelect));
         }
 
+        // As 045's copy of this class: this studio's explorer needs the application to hook up.
+        public override void HookUpEvents()
+        {
+            throw new NotSupportedException();
+        }
+
         public override void UnHookEvents()
         {
             m_ContextService.ObjectExplorerContext.CurrentContextChanged -= OnObjectExplorerContextChanged;

@@ -6,5 +6,7 @@ namespace Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer
     {
         /// <summary>Opens the studio's connect dialog and adds the server connected to.</summary>
         void NewConnection();
+
+        void GetSelectedNodes(out int arraySize, out INodeInformation[] nodes);
     }
 }

@@ -72,6 +72,42 @@ namespace ZalriLio.SharedSSMS.Util
             throw new MissingMethodException(instance.GetType().FullName, method);
         }
 
+        public static void CallMethod<TInstance, TArg>(this TInstance instance, string method, TArg arg)
+        {
+            CallMethodWithUnknownTypes<TInstance, object>(instance, method, arg);
+        }
+
+        public static TResult CallMethod<TInstance, TArg, TResult>(this TInstance instance, string method, TArg arg)
+        {
+            return CallMethodWithUnknownTypes<TInstance, TResult>(instance, method, arg);
+        }
+
+        /// <summary>Makes an instance of the type through its constructor taking one TArg.</summary>
+        public static TResult Create<TArg, TResult>(this Type type, TArg arg)
+        {
+            var constructor = type.GetConstructor(c_BindingFlags & ~BindingFlags.Static, null, new[] { typeof(TArg) }, null);
+            if (constructor == null)
+                throw new MissingMethodException(type.FullName, ".ctor");
+            return (TResult)constructor.Invoke(new object[] { arg });
+        }
+
+        /// <summary>
+        /// Puts the handler before those already in the event's backing field, so it runs first.
+        /// </summary>
+        public static void ListenFirstForEvent<TInstance>(this TInstance instance, string backingField, Delegate handler)
+        {
+            for (var type = instance.GetType(); type != null; type = type.BaseType)
+            {
+                var fieldInfo = type.GetField(backingField, c_BindingFlags);
+                if (fieldInfo != null)
+                {
+                    fieldInfo.SetValue(instance, Delegate.Combine(handler, (Delegate)fieldInfo.GetValue(instance)));
+                    return;
+                }
+            }
+            throw new MissingMemberException(instance.GetType().FullName, backingField);
+        }
+
         private static PropertyInfo GetPropertyInfo(Type type, string property)
         {
             for (; type != null; type = type.BaseType)

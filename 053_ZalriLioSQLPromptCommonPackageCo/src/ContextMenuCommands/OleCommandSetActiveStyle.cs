@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using ZalriLio.SQLPrompt.CommonVS.Commands.FormattingMenu;
+using ZalriLio.SQLPrompt.CommonUI.Commands.FormattingMenu;
 using ZalriLio.SqlPrompt.Metadata.Commands;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands
