@@ -44,6 +44,11 @@ namespace Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer
             containedItem = item;
         }
 
+        public INavigableItem ContainedItem
+        {
+            get { return containedItem; }
+        }
+
         /// <summary>The studio fills a node's children on demand; here they are whatever was added.</summary>
         public void EnumerateChildrenSynchronously()
         {

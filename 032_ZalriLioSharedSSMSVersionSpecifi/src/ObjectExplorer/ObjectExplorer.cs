@@ -14,6 +14,7 @@ namespace ZalriLio.SharedSSMS.ObjectExplorer
         IObjectExplorerNode ObjectExplorerSelection { get; }
         void HookUpEvents(DTE2 application);
         void UnHookEvents();
+        void Select(IName name, IConnectionProperties connProp);
     }
 
     public static class ObjectExplorer
@@ -33,6 +34,13 @@ namespace ZalriLio.SharedSSMS.ObjectExplorer
         public static void UnHookEvents()
         {
             s_ObjectExplorer.UnHookEvents();
+        }
+
+        /// <summary>Selects the named node under the server the connection string names.</summary>
+        public static void Select(IName name, string connectionString)
+        {
+            var connection = VersionSpecific.ConnectionManager2016Plus.ConvertConnectionString(connectionString);
+            s_ObjectExplorer.Select(name, VersionSpecific.ConnectionManager2016Plus.ConvertConnectionProperties(connection));
         }
     }
 
@@ -69,11 +77,13 @@ namespace ZalriLio.SharedSSMS.ObjectExplorer.Names
 
     public class DatabaseName : IName
     {
-        public DatabaseName(string database)
+        public DatabaseName(string server, string database)
         {
+            Server = server;
             Database = database;
         }
 
+        public string Server { get; }
         public string Database { get; }
     }
 }
