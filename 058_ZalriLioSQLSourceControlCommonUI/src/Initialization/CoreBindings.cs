@@ -19,7 +19,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
         {
             // Options load lazily on first resolve through the service locator, so
             // IAppDataSettings must be bound by then.
-            root.Bind<IUIOptions, UIOptions>().ToMethod(ctx => Options.Load<UIOptions>(NinjectExtensions.ServiceLocator.Get<IAppDataSettings>())).InSingletonScope();
+            root.Bind<IUIOptions, UIOptions>().ToMethod(ctx => Engine.Utils.OptionsHandling.Options.Load<UIOptions>(NinjectExtensions.ServiceLocator.Get<IAppDataSettings>())).InSingletonScope();
 
             root.Bind<MainWindowVisibilitySaver>().ToSelf();
 

@@ -72,9 +72,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.RGEUI
 
         private static ProgressTask WrapOperationAsTask(ICancellableOperation operation)
         {
-            // The second delegate argument is ignored; only the status handler reaches the
-            // operation.
-            return new ProgressTask((status, x) => operation.Execute(status), operation)
+            return new ProgressTask(operation.Invoke, operation)
             {
                 TaskName = operation.DisplayName
             };

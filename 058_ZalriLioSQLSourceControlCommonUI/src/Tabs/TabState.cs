@@ -8,5 +8,7 @@ public enum TabState
     Selected,
     Unselected,
     Disabled,
-    Hidden
+    Hidden,
+    // The older tab header's name for Selected (TabbedContentControl switches content on it).
+    Active = Selected
 }

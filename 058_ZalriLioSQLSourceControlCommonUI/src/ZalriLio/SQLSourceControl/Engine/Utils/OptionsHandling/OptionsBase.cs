@@ -13,5 +13,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
         protected virtual void OnLoadComplete()
         {
         }
+
+        internal void LoadComplete() => OnLoadComplete();
     }
 }
