@@ -9,7 +9,11 @@ using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.CommonUI.Tabs;
+using ZalriLio.SQLSourceControl.Engine.Diff;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Logging;
@@ -92,6 +96,39 @@ namespace Backend.Tests
                 Assert.Equal(1, updates.Checks);
                 Assert.Equal("get latest", ((TabControlEx)content.Controls[1]).SelectedTab.Controls[0].Text);
             }
+        }
+
+        class Revert : ToRevertChangeSet, ICancellableOperationWithPostTask
+        {
+            public readonly List<string> Steps = new List<string>();
+            public override IDatabaseConnection LiveDatabaseConnection => null;
+            public override bool DoCaseSensitiveComparison => false;
+            public override ICompareDifferences SchemaDifferences => null;
+            public override ICancellableOperationWithPostTask GetCancellableRevert() => this;
+            public string DisplayName => "Undo changes";
+            public void Invoke() { Steps.Add("undo"); }
+            public ZalriLio.Legacy.ProgressTasks.StatusEventHandler Status { get; set; }
+            public void CancelOperation() { Steps.Add("cancel"); }
+            public void ExecutePostTask() { Steps.Add("post task"); }
+        }
+
+        class CancellingRunner : IUiTaskRunner
+        {
+            public DialogResult RunTask(IMultiStepCancellableOperation operations, string titleRunning, string titleSuccess, string titleCancelling, string titleCancelled, string titleAborted, string errorLogMessage) => throw new NotSupportedException();
+            public void RunTask(ICancellableOperation operation, ZalriLio.Legacy.ProgressTasks.ProgressTaskMethod completeTask, string titleRunning, string titleSuccess, string titleCancelling, string titleCancelled, string titleAborted, string errorLogMessage) => throw new NotSupportedException();
+            public DialogResult RunTask(ICancellableOperation operation, string titleRunning, string titleSuccess, string titleCancelling, string titleCancelled, string titleAborted, string errorLogMessage)
+            {
+                operation.CancelOperation();
+                return DialogResult.Cancel;
+            }
+        }
+
+        [Fact]
+        public void Undo_that_the_user_cancels_still_runs_its_post_task_and_says_it_was_cancelled()
+        {
+            var revert = new Revert();
+            Assert.Equal(DialogResult.Cancel, new WinformsRevertController(new CancellingRunner()).RevertChangeSet(revert));
+            Assert.Equal(new[] { "cancel", "post task" }, revert.Steps);
         }
     }
 }
