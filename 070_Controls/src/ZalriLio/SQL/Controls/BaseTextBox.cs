@@ -165,7 +165,7 @@ namespace ZalriLio.SQL.Controls
         private int m_intSelectionEndLineNumber;
         private GdiFormattedTextPainter m_OurGraphics;
         private bool m_bMouseDown;
-		private FindForm m_findWindow = new FindForm();
+		private ZalriLio.Shared.Controls.FindForm m_findWindow = new ZalriLio.Shared.Controls.FindForm();
 		private bool m_bOwnedFormBeingUsed;
 
 		protected int LineHeight
@@ -389,7 +389,7 @@ namespace ZalriLio.SQL.Controls
 
             InitializeComponent();
 
-			m_findWindow = new FindForm();
+			m_findWindow = new ZalriLio.Shared.Controls.FindForm();
 			m_findWindow.Find += new EventHandler(FindDialogSearchClick);
 
             // Switch the needed styles on.
@@ -485,7 +485,7 @@ namespace ZalriLio.SQL.Controls
                 try
                 {
                     hdc = graphics.GetHdc();
-                    m_intLineHeight = m_OurGraphics.LineHeight(hdc);
+                    m_intLineHeight = m_OurGraphics.CalculateLineHeightFromHDC(hdc);
                 }
                 finally
                 {
@@ -567,7 +567,7 @@ namespace ZalriLio.SQL.Controls
 						string text = GetLineText(l);
 						if (text != null)
 						{
-							int w = m_OurGraphics.TextWidth(hdc, text);
+							int w = m_OurGraphics.MeasureTextString(hdc, text);
 							if (w > maxWidth)
 								maxWidth = w;
 						}
@@ -990,7 +990,7 @@ namespace ZalriLio.SQL.Controls
 					try
 					{
 						hdc = graphics.GetHdc();
-						int x = m_OurGraphics.TextWidth(hdc, lineText, m_CaretCharIndex);
+						int x = m_OurGraphics.MeasureTextStringToCharIndex(hdc, lineText, m_CaretCharIndex);
 						m_OldCaretPosition = new Point(x, m_CaretLineIndex * m_intLineHeight);
 					}
 					finally
@@ -1060,7 +1060,7 @@ namespace ZalriLio.SQL.Controls
 					try
 					{
 						hdc = graphics.GetHdc();
-						m_OurGraphics.TextSize(hdc, text, x, out lineX, out charIndex);
+						m_OurGraphics.MeasureTextStringAtPosition(hdc, text, x, out lineX, out charIndex);
 					}
 					finally
 					{

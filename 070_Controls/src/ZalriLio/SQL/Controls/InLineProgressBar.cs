@@ -295,7 +295,7 @@ namespace ZalriLio.SQL.Controls
 			{
 				// Only the Finished and Cancelled states hide the strip; the hide is marshalled to
 				// the UI thread.
-				if (e.TasksState == ProgressExecState.Finished || e.TasksState == ProgressExecState.Cancelled)
+				if (e.TasksState == ProgressExecState.SUCCESSFULLY_COMPLETED || e.TasksState == ProgressExecState.CANCELLED)
 				{
 					if (this.InvokeRequired)
 					{

@@ -1,0 +1,91 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+using ZalriLio.SQL.Controls;
+using ZalriLio.SQL.Shared;
+
+namespace Backend.Tests
+{
+    // 070's Windows Forms controls, under Xvfb.
+    public class WpfKitAndControlsTests
+    {
+        class Token : ICancellable
+        {
+            public volatile bool Cancelled;
+            public StatusEventHandler Status { get; set; }
+            public void CancelOperation() { Cancelled = true; }
+        }
+
+        static bool PumpUntil(Func<bool> done)
+        {
+            return SpinWait.SpinUntil(() => { Application.DoEvents(); return done(); }, 10000);
+        }
+
+        [Fact]
+        public void SlideShowMovesOnWhenTheSlidesDurationEndsAndHoldsTheNextForItsOwn()
+        {
+            var show = new SlideShowControl { Size = new Size(40, 40) };
+            show.Slides.Add(new Slide { Image = new Bitmap(8, 8), Duration = 100 });
+            show.Slides.Add(new Slide { Image = new Bitmap(8, 8), Duration = 60000 });
+            using (var form = new Form())
+            {
+                form.Controls.Add(show);
+                form.Show();
+                Assert.True(PumpUntil(() => show.SelectedSlideIndex == 1));
+                Thread.Sleep(400);
+                Application.DoEvents();
+                Assert.Equal(1, show.SelectedSlideIndex);
+            }
+        }
+
+        [Fact]
+        public void ProgressDialogRunsShortWorkWithoutShowingItself()
+        {
+            using (var dialog = new ProgressDialog(true) { MaximumTimeWithoutDialog = 5000 })
+            {
+                bool ran = false;
+                dialog.Run(new Token(), () => ran = true);
+                Assert.True(ran);
+                Assert.False(dialog.IsHandleCreated);
+            }
+        }
+
+        [Fact]
+        public void ProgressDialogCancelStopsTheWorkAndRethrowsItsCancellation()
+        {
+            var token = new Token();
+            using (var dialog = new ProgressDialog(true) { MaximumTimeWithoutDialog = 50, MinimumTimeDialogIsShown = 0, CanceledText = "Stopped" })
+            {
+                dialog.Shown += delegate { dialog.Controls.OfType<Button>().Single().PerformClick(); };
+                Assert.Throws<OperationCancelledException>(() => dialog.Run(token, () =>
+                {
+                    while (!token.Cancelled)
+                        Thread.Sleep(10);
+                    throw new OperationCancelledException();
+                }));
+                Assert.True(token.Cancelled);
+                Assert.Contains(dialog.Controls.OfType<Label>(), l => l.Text == "Stopped");
+            }
+        }
+
+        [Fact]
+        public void InLineProgressBarHidesItselfWhenItsTasksFinish()
+        {
+            var bar = new InLineProgressBar();
+            using (var form = new Form())
+            {
+                form.Controls.Add(bar);
+                form.Show();
+                bool ran = false;
+                var tasks = new ProgressTasks();
+                tasks.Add(new ProgressTask(() => ran = true, new Token()));
+                bar.ExecuteTasks(tasks);
+                Assert.True(PumpUntil(() => !bar.Visible));
+                Assert.True(ran);
+            }
+        }
+    }
+}
