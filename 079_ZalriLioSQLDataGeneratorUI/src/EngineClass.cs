@@ -426,7 +426,7 @@ namespace ZalriLio.SQLDataGenerator.UI
 					// close by itself.
 					generationReport = GenerateData(dataPopulationSummary.ShowGenerationReportOnCompletion);
 				}
-				if ((generationReport != null && dataPopulationSummary.ShowGenerationReportOnCompletion) || generationReport.HasAnyErrors())
+				if (generationReport != null && (dataPopulationSummary.ShowGenerationReportOnCompletion || generationReport.HasAnyErrors()))
 				{
 					using (ZalriLio.SQLDataGenerator.UI.Forms.GenerationReport.GenerationReport generationReport2 = new ZalriLio.SQLDataGenerator.UI.Forms.GenerationReport.GenerationReport())
 					{

@@ -473,7 +473,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
                 }
 
                 var columnVariables =
-                    PythonBoilerplate.GetFieldVariablesScript(this.m_FieldNames);
+                    PythonBoilerplate.GetFieldVariablesScript(this.m_FieldNames, "");
 
                 // Column variables are set again before every row so that they hold the current
                 // row values.

@@ -115,7 +115,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.CLR
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = Resources.geometory;
+            this.pictureBox1.Image = Properties.Resources.geometory;
             this.pictureBox1.Location = new System.Drawing.Point(73, 3);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(148, 87);

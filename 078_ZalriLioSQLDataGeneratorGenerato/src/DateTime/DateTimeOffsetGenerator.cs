@@ -2,9 +2,7 @@ using System.Collections;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SQLDataGenerator.Engine;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
-using ZalriLio.SQLDataGenerator.Engine.Generators.Collections;
 using ZalriLio.SQLDataGenerator.Engine.Generators.Static;
-using ZalriLio.SQLDataGenerator.Engine.Generators.Utilities;
 using ZalriLio.SQLDataGenerator.Engine.SDGTypes;
 
 namespace ZalriLio.SQLDataGenerator.Generators.DateTime

@@ -12,12 +12,23 @@ namespace ZalriLio.SQLDataGenerator.Generators.Utilities
     {
         private SDGTable m_SDGTable;
         private SDGField m_SDGField;
+        private readonly PropertyGrid m_Grid;
 
         public GeneratorSettingsUI(object generator)
         {
-            var grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = generator, ToolbarVisible = false };
-            grid.PropertyValueChanged += (sender, e) => Modified?.Invoke(this, new ModifiedGeneratorDataEventArgs(m_SDGTable, m_SDGField));
-            Controls.Add(grid);
+            m_Grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = generator, ToolbarVisible = false };
+            m_Grid.PropertyValueChanged += (sender, e) => GeneratorChanged();
+            Controls.Add(m_Grid);
+        }
+
+        /// <summary>
+        /// The generator was changed outside the grid (by a settings panel's own button): the grid
+        /// shows its new values and the change is reported.
+        /// </summary>
+        protected void GeneratorChanged()
+        {
+            m_Grid.Refresh();
+            Modified?.Invoke(this, new ModifiedGeneratorDataEventArgs(m_SDGTable, m_SDGField));
         }
 
         public ModifiedGeneratorDataEventHandler Modified { get; set; }

@@ -82,9 +82,9 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 comboBox1.Items.Add(PopulationType.Proportion);
                 comboBox1.Items.Add(PopulationType.Time);
                 
-                if (table.SDGTableType == SDGTableType.Table) //can only set 'same as' population type on tables
+                if (table.SDGTableType == SDGTableType.Mapped) //can only set 'same as' population type on tables
                 {
-                    comboBox1.Items.Add(PopulationType.SameAsSource);
+                    comboBox1.Items.Add(PopulationType.MappedTableCount);
                 }
 
                 comboBox2.Items.Clear();
@@ -130,7 +130,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 case PopulationType.Proportion:
                     ConfigureForProportion();
                     break;
-                case PopulationType.SameAsSource:
+                case PopulationType.MappedTableCount:
                     ConfigureForMappedTable();
                     break;
                 case PopulationType.Time:
@@ -158,7 +158,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     case PopulationType.Proportion:
                         m_SDGTable.PopulationDetails.Populate(m_ProportionTable, m_Proportion);
                         break;
-                    case PopulationType.SameAsSource:
+                    case PopulationType.MappedTableCount:
                         m_SDGTable.PopulationDetails.Populate();
                         break;
                     case PopulationType.Time:
@@ -290,7 +290,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                             // Converts the percentage back to a fraction: 150 becomes 1.5.
                             m_Proportion = Convert.ToDouble(m_PercentageValue.Value) / 100.0;
                             break;
-                        case PopulationType.SameAsSource:
+                        case PopulationType.MappedTableCount:
                             break;
                         case PopulationType.Time:
                             m_TimeToPopulate = m_GenerationTime.Value.TimeOfDay;
@@ -396,7 +396,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     case PopulationType.Time:
                         name = "Generation time";
                         break;
-                    case PopulationType.SameAsSource:
+                    case PopulationType.MappedTableCount:
                         name = "Same as mapped data";
                         break;
                     default:
