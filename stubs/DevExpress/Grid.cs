@@ -594,9 +594,11 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public abstract GridColumn FocusedColumn { get; set; }
         public abstract void InvalidateRow(int rowHandle);
+        internal bool populating;
         public override void PopulateColumns()
         {
-            RefreshData();
+            populating = true;
+            try { RefreshData(); } finally { populating = false; }
             Columns.Clear();
             if (props == null) return;
             int i = 0;
@@ -953,7 +955,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected override void OnDataRefreshed()
         {
-            if (Dgv != null && Dgv.Columns.Count == 0 && Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && List.Count > 0) { PopulateColumns(); return; }
+            if (!populating && Dgv != null && Dgv.Columns.Count == 0 && Columns.Count == 0 && OptionsBehavior.AutoPopulateColumns && List.Count > 0) { PopulateColumns(); return; }
             FillRows();
         }
 
