@@ -15,5 +15,16 @@ namespace ZalriLio.SqlPrompt.Core.Utils
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
             return (T)instance.GetType().GetProperty(property, flags).GetValue(instance);
         }
+
+        /// <summary>
+        /// False, with value left at its default, when the object has no such property.
+        /// </summary>
+        public static bool TryGetPropertyValue<T>(this object instance, string property, out T value)
+        {
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            var info = instance.GetType().GetProperty(property, flags);
+            value = info == null ? default(T) : (T)info.GetValue(instance);
+            return info != null;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Metadata.Commands;
+using LicensingState = ZalriLio.SqlPrompt.Metadata.Options.Edition;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands.Decorators
 {
@@ -19,7 +20,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands.Decorators
 
 		protected bool TrialExpired => _licensingStatus.Edition == LicensingState.TrialExpired;
 		protected bool SubscriptionExpired => _licensingStatus.Edition == LicensingState.SubscriptionExpired;
-		protected bool LoginRequired => _licensingStatus.Edition == LicensingState.TrialExpired;
+		protected bool LoginRequired => _licensingStatus.Edition == LicensingState.LoginRequired;
 
 		/// <summary>
 		/// The first matching state decides the message. Otherwise the wrapped tooltip is used.
