@@ -26,6 +26,15 @@ namespace ZalriLio.SqlPrompt.Metadata.UI
             return true;
         }
 
+        /// <summary>
+        /// Closes the view model's window: ViewModelDefaultBehavior sets it to the window's Close
+        /// once the window has loaded; until then it does nothing.
+        /// </summary>
+        public Action Close { get; set; } = () => { };
+
+        /// <summary>Asked on every attempt to close the window; false keeps it open.</summary>
+        public virtual bool AllowClose() => true;
+
         /// <summary>An empty property name tells WPF that every property may have changed.</summary>
         public void RefreshAllBindings()
         {
