@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 using ZalriLio.SQLPrompt.CommonUI.Commands.Decorators;
+using ZalriLio.SQLPrompt.CommonUI.Forms.Errors.ViewModels;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Metadata.Commands;
@@ -65,6 +66,18 @@ namespace Backend.Tests
             Assert.Equal("Format SQL", decorated.Tooltip);
             decorated.Execute();
             Assert.Equal(1, command.Runs);
+        }
+
+        [Fact]
+        public void TheConnectionErrorPopupOpensADialogForTheDatabaseItNamesNow()
+        {
+            var popup = new ErrorPopupViewModel("Sales", new InvalidOperationException("Login failed for user 'app'."));
+            Assert.Equal("Login failed for user 'app'.", popup.ToolTipText);
+
+            popup.DatabaseName = "Sales_Archive";
+            var dialog = Assert.IsType<ConnectionErrorDialogViewModel>(popup.GetErrorDialogViewModel());
+            Assert.Equal("Sales_Archive", dialog.ObjectName);
+            Assert.Equal("Login failed for user 'app'.", dialog.ErrorMessage);
         }
     }
 }
