@@ -27,13 +27,22 @@ namespace CompareTools
         internal const int LiveDatabase = 0, Backup = 1, ScriptsFolder = 2, Snapshot = 3;
 
         /// <summary>
-        /// New pages for each data source panel (a page has one parent): the pages in the build,
-        /// the live database (scripts folder, snapshot and backup pages are still out of it).
+        /// New pages for each data source panel (a page has one parent), in project type order:
+        /// the live database, the backup, the scripts folder and the snapshot.
         /// </summary>
-        public IList<DataSourceBase> DataSourceControls => new List<DataSourceBase> { new DataSourceLive() };
+        public IList<DataSourceBase> DataSourceControls =>
+            new List<DataSourceBase> { new DataSourceLive(), new DataSourceBackup(), new DataSourceScript(), new DataSourceSnapshot() };
 
-        public IList<DataSourceBase> DataSourceControlsForExport =>
-            new List<DataSourceBase> { new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceLiveExport() };
+        /// <summary>
+        /// The save dialog's pages, in the order of its type list: database, backup, snapshot, scripts folder.
+        /// </summary>
+        public IList<DataSourceBase> DataSourceControlsForExport => new List<DataSourceBase>
+        {
+            new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceLiveExport(),
+            new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceBackupExport(),
+            new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceSnapshotExport(),
+            new ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource.DataSourceScriptExport(),
+        };
 
         public int GetProjectType(IDataSource ds)
         {

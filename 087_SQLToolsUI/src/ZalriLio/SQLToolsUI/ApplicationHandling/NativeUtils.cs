@@ -147,7 +147,17 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
 			// A zero window handle asks for the device context of the whole screen.
 			IntPtr desktop = IntPtr.Zero;
-			IntPtr screenCapture = Native.GetDC(desktop);
+			IntPtr screenCapture;
+			try
+			{
+				screenCapture = Native.GetDC(desktop);
+			}
+			catch (EntryPointNotFoundException)
+			{
+				// Where user32 has no GetDC (Windows Forms under Mono) the screen's DPI is unknown, as
+				// when no device context is obtained.
+				return -1;
+			}
 
 			int dpix = -1;
 

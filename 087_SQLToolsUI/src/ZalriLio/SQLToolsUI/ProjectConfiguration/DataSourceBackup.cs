@@ -6,6 +6,8 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using BackupDatabaseSource = ZalriLio.DalbeBex.Engine.BackupDatabaseSource;
+using BackupSetDatabase = ZalriLio.DalbeBex.Engine.BackupSetDatabase;
 using ZalriLio.DalbeBex.Engine.ReadFromBackup;
 using System.Windows.Forms.VisualStyles;
 using System.Collections.Generic;
@@ -13,8 +15,8 @@ using System.Text.RegularExpressions;
 using System.Drawing.Drawing2D;
 using ZalriLio.BackupReader.SqbReader;
 using ZalriLio.Shared.SQL;
-using ZalriLio.Shared.SQL.BackupReaderInterfaces;
-using ZalriLio.Shared.Utils.IO.Serialization;
+using ZalriLio.BackupReaderInterfaces;
+using ZalriLio.Legacy.Serialization;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
@@ -69,13 +71,13 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 					{
 						tooltip = ProjectStrings.BackupDatasourcePasswordNeededBackupSetToolTip;
 					}
-					else if ( backupSet.BackupType == BackupType.MssqlFileGroup || backupSet.BackupType == BackupType.MssqlLog )
+					else if ( backupSet.BackupType == BackupType.FileOrFileGroup || backupSet.BackupType == BackupType.Log )
 					{
 						tooltip = ProjectStrings.BackupDatasourceInvalidBackupSetType;
 					}
 					else
 					{
-						tooltip = ( backupSet.IsIncomplete ) ? ( backupSet.BackupType == BackupType.MssqlDifferential ) ? ProjectStrings.BackupDatasourceIncompleteBackupSetDifferential : ProjectStrings.BackupDatasourceIncompleteBackupSet : ProjectStrings.BackupDatasourceValidBackupSet;
+						tooltip = ( backupSet.IsIncomplete ) ? ( backupSet.BackupType == BackupType.DifferentialDatabase ) ? ProjectStrings.BackupDatasourceIncompleteBackupSetDifferential : ProjectStrings.BackupDatasourceIncompleteBackupSet : ProjectStrings.BackupDatasourceValidBackupSet;
 					}
 				}
 				else if ( col == "gridColCompare" )
@@ -117,7 +119,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 		/// incomplete and unhandleable, so it can never be selected. Equality and hashing use the
 		/// file path only.
 		/// </summary>
-		internal abstract class PlaceholderBackupSet : ZalriLio.Shared.SQL.BackupReaderInterfaces.IBackupSet, IZalriLioSerializable
+		internal abstract class PlaceholderBackupSet : IBackupSet, IZalriLioSerializable
 		{
 	 		private readonly string filename;
 			private readonly string name;
@@ -635,7 +637,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			m_BackupSetGrid.ToolTipController.GetActiveObjectInfo += new DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventHandler(DataSourceBackup_GetActiveObjectInfo);
 
 			// Above 96 DPI, auto-sizing is turned off so the buttons keep their designed size.
-			if(NativeUtils.LogicalDpiX() > 96.0f)
+			if(NativeUtils.LogicalDpiX > 96.0f)
 			{
 				m_selectBackupSet.AutoSize = false;
 				m_ClearListButton.AutoSize = false;
@@ -676,15 +678,15 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 		{
 			switch ( t )
 			{
-				case BackupType.MssqlDifferential:
+				case BackupType.DifferentialDatabase:
 					return 6;
-				case BackupType.MssqlFileGroup:
+				case BackupType.FileOrFileGroup:
 					return 2;
-				case BackupType.MssqlFull:
+				case BackupType.Database:
 					return 5;
-				case BackupType.MssqlLog:
+				case BackupType.Log:
 					return 3;
-				case BackupType.MssqlPartial:
+				case BackupType.Partial:
 					return 4;
 				case BackupType.Unknown:
 					return 1;
@@ -849,7 +851,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				of.FilterIndex = 1;
 				of.InitialDirectory = ApplicationConfiguration.SavedApplicationOptions.BackupFilesDirectory;
 				of.Multiselect = true;
-				of.Title = ProjectStrings.AddBackupOrCompressedFileDialog();
+				of.Title = ProjectStrings.BackupDatasource_AddBackupFilesCaption;
 				of.ReadOnlyChecked = true;
 				of.CheckFileExists = true;
 				of.CheckPathExists = true;
@@ -1481,7 +1483,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 							e.Value = m_lockImage;
 							return;
 						}
-						if ( bs is UnsupportedBackupSet || bs.BackupType == BackupType.MssqlLog || bs.BackupType == BackupType.MssqlFileGroup )
+						if ( bs is UnsupportedBackupSet || bs.BackupType == BackupType.Log || bs.BackupType == BackupType.FileOrFileGroup )
 						{
 							e.Value = m_errorImage;
 							return;
@@ -1501,19 +1503,19 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				{
 					switch ( bs.BackupType )
 					{
-						case BackupType.MssqlDifferential:
+						case BackupType.DifferentialDatabase:
 							e.Value = "Diff";
 							break;
-						case BackupType.MssqlFileGroup:
+						case BackupType.FileOrFileGroup:
 							e.Value = "File Group";
 							break;
-						case BackupType.MssqlFull:
+						case BackupType.Database:
 							e.Value = "Full";
 							break;
-						case BackupType.MssqlLog:
+						case BackupType.Log:
 							e.Value = "Log";
 							break;
-						case BackupType.MssqlPartial:
+						case BackupType.Partial:
 							e.Value = "Partial";
 							break;
 						case BackupType.Unknown:

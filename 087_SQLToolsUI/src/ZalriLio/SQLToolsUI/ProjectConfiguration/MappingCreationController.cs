@@ -158,7 +158,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
         protected bool IsCancelled()
         {
-            IProgressTaskExecutorEx executor = (IProgressTaskExecutorEx)Executor;
+            IProgressTaskExecutor executor = (IProgressTaskExecutor)Executor;
             if (executor == null)
                 return true;
             // Idle, Waiting, Cancelled and Aborted all count as not running; only other states
@@ -384,7 +384,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             }
         }
 
-        protected static bool IsCancelled(IProgressTaskExecutorEx e)
+        protected static bool IsCancelled(IProgressTaskExecutor e)
         {
             if (e == null)
                 return true;
@@ -413,7 +413,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             do
             {
                 Thread.Sleep(100);
-            } while (!IsCancelled((IProgressTaskExecutorEx)m_executor));
+            } while (!IsCancelled((IProgressTaskExecutor)m_executor));
             m_Controller.RunPendingTasks(m_executor);
         }
 
@@ -439,7 +439,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
         private bool m_disposed = false;
         private string m_exceptionMessage = null;
-        private TaskState m_taskState = TaskState.Idle;
+        private TaskState m_taskState = TaskState.None;
 
         private bool m_cancelling = false;
         private object savedState = null;

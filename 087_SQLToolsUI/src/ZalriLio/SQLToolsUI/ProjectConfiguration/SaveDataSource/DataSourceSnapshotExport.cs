@@ -8,9 +8,9 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
         {
             InitializeComponent();
             // The layout and header settings go to the nested file control, not to this control.
-            m_scriptFromFileControl1.tlpFileName.ColumnStyles[0].SizeType = SizeType.Absolute;
-            m_scriptFromFileControl1.tlpFileName.ColumnStyles[0].Width = 107;
-            m_scriptFromFileControl1.ShowSourceControl = false;
+            m_scriptFromFileControl1.snapshotPanel.ColumnStyles[0].SizeType = SizeType.Absolute;
+            m_scriptFromFileControl1.snapshotPanel.ColumnStyles[0].Width = 107;
+            this.ShowSourceControl = false;
         }
 
         public override bool HeaderVisible
