@@ -25,8 +25,8 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Partner;
 using SmartExceptionsUI;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
-using DataSource = ZalriLio.Compare.CommonUI.Shared.Model.LiveDataSource;
-using IScriptsFolderDataSource = ZalriLio.Compare.CommonUI.Shared.IScriptsFolderDataSource;
+using DataSource = ZalriLio.DalbeBex.Engine.LiveDatabaseSource;
+using IScriptsFolderDataSource = ZalriLio.DalbeBex.Engine.FolderDataSource;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services;
 
@@ -359,7 +359,7 @@ public class SqlServerProjectService : IProjectService
 
                 // Only the SaveAs result writes the file here. Any result other than Cancel still
                 // launches.
-                if (viewModel.Result == SaveResult.SaveAs)
+                if (viewModel.Result == SaveResult.SaveAndContinue)
                 {
                     // new file name specified, so persist it!
                     m_CurrentProjectService.CurrentProject.FileName = viewModel.ProjectFile.FullName;
@@ -470,7 +470,7 @@ public class SqlServerProjectService : IProjectService
     {
         if (dataSource is IScriptsFolderDataSource folderDataSource)
         {
-            m_ScriptFolderMRU.AddRecentlyReadScriptsFolder(folderDataSource.Folder);
+            m_ScriptFolderMRU.AddRecentlyReadScriptsFolder(folderDataSource.Path);
         }
     }
 
@@ -489,7 +489,7 @@ public class SqlServerProjectService : IProjectService
         if (dataSource is not DataSource liveDataSource)
             return;
 
-        m_LiveControllerFactory.AddRecentlyUsedServer(liveDataSource.LiveDatabaseSource.ServerName)
+        m_LiveControllerFactory.AddRecentlyUsedServer(liveDataSource.ServerName)
             .GetAwaiter()
             .GetResult();
     }
@@ -502,9 +502,9 @@ public class SqlServerProjectService : IProjectService
 
     private void AddSnapshotsToHistory(IDataSource dataSource)
     {
-        if (dataSource is SnapshotDataSource snapshotDataSource)
+        if (dataSource is ZalriLio.DalbeBex.Engine.SnapshotSource snapshotDataSource)
         {
-            m_SnapshotMRU.AddRecentlyReadSnapshot(snapshotDataSource.SnapshotSource.FileName);
+            m_SnapshotMRU.AddRecentlyReadSnapshot(snapshotDataSource.FileName);
         }
     }
 
@@ -517,7 +517,7 @@ public class SqlServerProjectService : IProjectService
     private void AddSOCRepoToHistory(IDataSource dataSource)
     {
         // Any non-SOC source becomes null through the as cast. Only a non-null repo is recorded.
-        var repo = SOCRepo.CreateFrom(dataSource as SocDataSource);
+        var repo = SOCRepo.CreateFrom(dataSource as ZalriLio.DalbeBex.Engine.SourceControlDataSource);
         if (repo is not null)
         {
             m_SOCMRU.AddRecentlyUsedRepo(repo);
@@ -532,7 +532,7 @@ public class SqlServerProjectService : IProjectService
 
     private void AddScaProjectToHistory(IDataSource dataSource)
     {
-        if (dataSource is ScaProjectDataSource scaProjectDataSource)
+        if (dataSource is ZalriLio.DalbeBex.Engine.UIProject.UIProject.ScaDataSource scaProjectDataSource)
         {
             m_ScaProjectMRU.AddRecentlyUsedProject(scaProjectDataSource.ProjectFilePath);
         }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter {
-    delegate bool MatchesSubstring(int index, String substring);
-
     /// <summary>
     /// Index of lower-cased strings keyed by their prefixes and, optionally, by every suffix, so a
     /// lookup finds substrings. Nodes that hit the depth limit return unverified candidates, which

@@ -40,7 +40,7 @@ namespace ZalriLio.SqlServer.ConnectionControl.Containers
     /// <summary>Makes the controllers of the live connection controls and keeps their shared server list.</summary>
     public interface ILiveControllerFactory
     {
-        void AddRecentlyUsedServer(string serverName);
+        Task AddRecentlyUsedServer(string serverName);
 
         /// <summary>A new controller with its own view model, sharing this factory's server list.</summary>
         Controllers.ILiveController Create();

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace ZalriLio.Honeycomb.Switcher.Interface
 {
@@ -14,6 +16,18 @@ namespace ZalriLio.Honeycomb.Switcher.Interface
         }
 
         public string ProductContextClassName { get; }
+
+        /// <summary>
+        /// Reads the context another program wrote for "/switcher": a JSON object whose
+        /// ProductContextClassName names its class among the Contexts, whose constructor takes
+        /// the other properties.
+        /// </summary>
+        public static ProductContext DeserializeFromFile(string path)
+        {
+            var json = JObject.Parse(File.ReadAllText(path));
+            var type = typeof(ProductContext).Assembly.GetType(typeof(ProductContext).Namespace + ".Contexts." + (string)json[nameof(ProductContextClassName)], true);
+            return (ProductContext)json.ToObject(type);
+        }
     }
 
     /// <summary>What a switcher entry offers.</summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Compare.CommonUI.Shared.Model.Data;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Data
@@ -8,5 +10,8 @@ namespace ZalriLio.Compare.CommonUI.Shared.Data
     public interface IRowLevelSelectionsService
     {
         IRowLevelSelections GetRowLevelSelections(IDataDifferenceRow dataDifferenceRow);
+
+        /// <summary>Forgets the selections of tables no longer among the differences.</summary>
+        void ClearUnusedSelections(IEnumerable<IDifferenceRow> differences);
     }
 }
