@@ -126,7 +126,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.CreateScriptsFolder
 			// default value.
 			SelectedDataSourceType = SupportedDataSourceTypes.FirstOrDefault();
 
-			m_LiveDatabaseDataSource = dataSourceViewModelFactory.Live(dialogService, DataSourceSide.RightSide, LiveDataSourceViewModelOptions.CannotSavePasswordOrCreateDatabase);
+			m_LiveDatabaseDataSource = dataSourceViewModelFactory.Live(dialogService, DataSourceSide.Right, LiveDataSourceViewModelOptions.CannotSavePasswordOrCreateDatabase);
 			m_ScriptsFolderDataSource = dataSourceViewModelFactory.ScriptsFolder(ScriptsFolderDataSourceViewModelOptions.NoCreateLink);
 			m_SnapshotDataSource = dataSourceViewModelFactory.Snapshot(SnapshotDataSourceViewModelOptions.NoCreateLink);
 			m_BackupDataSource = dataSourceViewModelFactory.Backup(dialogService);
@@ -401,9 +401,9 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.CreateScriptsFolder
 			}
 
 			// Starts from the engine defaults and overrides only case sensitivity and decryption.
-			var options = Options.Default
-				.SetOptions(Options.CaseSensitiveObjectDefinition, caseSensitive)
-				.SetOptions(Options.DecryptPost2kEncryptedObjects, DecryptEncryptedObjects);
+			var options = ZalriLio.DalbeBex.Engine.Options.Default
+				.SetOptions(ZalriLio.DalbeBex.Engine.Options.CaseSensitiveObjectDefinition, caseSensitive)
+				.SetOptions(ZalriLio.DalbeBex.Engine.Options.DecryptPost2kEncryptedObjects, DecryptEncryptedObjects);
 
 			await creationProgress.HandleErrorsIn(
 				m_ScriptsFolderCreationService.CreateScriptsFolder(dataSource, destinationPath, options, creationProgress));

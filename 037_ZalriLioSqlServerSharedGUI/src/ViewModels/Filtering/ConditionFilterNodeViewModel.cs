@@ -17,7 +17,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 		public ConditionFilterNodeViewModel(FilterNodeViewModel parent)
 			: base(parent)
 		{
-			m_FilterOn = FilterOn.OBJECT_NAME;
+			m_FilterOn = FilterOn.Name;
 			ConditionOperator = ConditionOperator.BeginsWith;
 			Expression = "";
 		}
@@ -39,17 +39,17 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 			filterExpression = sqlLikeSpecialCharacterEscaper.UnEscapeQuotes(filterExpression);
 			switch (conditionFilter.FilterType)
 			{
-				case FilterType.OPERATOR_EQUAL_TO:
+				case FilterType.EQ:
 					ConditionOperator = ConditionOperator.Equals;
 					Expression = filterExpression;
 					break;
-				case FilterType.OPERATOR_NOT_EQUAL_TO:
+				case FilterType.NEQ:
 					ConditionOperator = ConditionOperator.DoesNotEqual;
 					Expression = filterExpression;
 					break;
-				case FilterType.OPERATOR_LIKE:
-				case FilterType.OPERATOR_NOT_LIKE:
-					bool not = conditionFilter.FilterType == FilterType.OPERATOR_NOT_LIKE;
+				case FilterType.LIKE:
+				case FilterType.NLIKE:
+					bool not = conditionFilter.FilterType == FilterType.NLIKE;
 
 					// Example: "ab[_]c%" passes all three tests and becomes BeginsWith "ab_c".
 					// "a_c%" has a bare _ and stays Like. "%%" is only percentages and stays Like.
@@ -150,7 +150,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 		/// True only for the state the parameterless constructor creates: OBJECT_NAME, BeginsWith
 		/// and empty text.
 		/// </summary>
-		public override bool IsDefault => String.IsNullOrEmpty(m_Expression) && FilterOn == FilterOn.OBJECT_NAME && ConditionOperator == ConditionOperator.BeginsWith;
+		public override bool IsDefault => String.IsNullOrEmpty(m_Expression) && FilterOn == FilterOn.Name && ConditionOperator == ConditionOperator.BeginsWith;
 
 		/// <summary>
 		/// Compares by rebuilding a Condition from the current state. It matches only when
@@ -181,39 +181,39 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 			{
 				case ConditionOperator.BeginsWith:
 					filterExpression = sqlLikeSpecialCharacterEscaper.Escape(filterExpression) + "%";
-					filterType = FilterType.OPERATOR_LIKE;
+					filterType = FilterType.LIKE;
 					break;
 				case ConditionOperator.DoesNotBeginWith:
 					filterExpression = sqlLikeSpecialCharacterEscaper.Escape(filterExpression) + "%";
-					filterType = FilterType.OPERATOR_NOT_LIKE;
+					filterType = FilterType.NLIKE;
 					break;
 				case ConditionOperator.Contains:
 					filterExpression = "%" + sqlLikeSpecialCharacterEscaper.Escape(filterExpression) + "%";
-					filterType = FilterType.OPERATOR_LIKE;
+					filterType = FilterType.LIKE;
 					break;
 				case ConditionOperator.DoesNotContain:
 					filterExpression = "%" + sqlLikeSpecialCharacterEscaper.Escape(filterExpression) + "%";
-					filterType = FilterType.OPERATOR_NOT_LIKE;
+					filterType = FilterType.NLIKE;
 					break;
 				case ConditionOperator.EndsWith:
 					filterExpression = "%" + sqlLikeSpecialCharacterEscaper.Escape(filterExpression);
-					filterType = FilterType.OPERATOR_LIKE;
+					filterType = FilterType.LIKE;
 					break;
 				case ConditionOperator.DoesNotEndWith:
 					filterExpression = "%" + sqlLikeSpecialCharacterEscaper.Escape(filterExpression);
-					filterType = FilterType.OPERATOR_NOT_LIKE;
+					filterType = FilterType.NLIKE;
 					break;
 				case ConditionOperator.Equals:
-					filterType = FilterType.OPERATOR_EQUAL_TO;
+					filterType = FilterType.EQ;
 					break;
 				case ConditionOperator.DoesNotEqual:
-					filterType = FilterType.OPERATOR_NOT_EQUAL_TO;
+					filterType = FilterType.NEQ;
 					break;
 				case ConditionOperator.Like:
-					filterType = FilterType.OPERATOR_LIKE;
+					filterType = FilterType.LIKE;
 					break;
 				case ConditionOperator.NotLike:
-					filterType = FilterType.OPERATOR_NOT_LIKE;
+					filterType = FilterType.NLIKE;
 					break;
 				default:
 					throw new ArgumentException($"Unknown ConditionOperator {ConditionOperator}");
