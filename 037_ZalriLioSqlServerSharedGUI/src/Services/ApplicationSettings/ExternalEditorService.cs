@@ -145,9 +145,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings
             var argumentsBuilder = new StringBuilder();
             // Only live data sources pass connection details. Any other target gets just the
             // quoted file name.
-            if (target is LiveDataSource liveDataSource)
+            if (target is ZalriLio.DalbeBex.Engine.LiveDatabaseSource liveDataSource)
             {
-                var databaseSource = liveDataSource.LiveDatabaseSource;
+                var databaseSource = liveDataSource;
                 if (editor.UserDefined)
                 {
                     var argumentString = editor.Arguments;
