@@ -44,6 +44,17 @@ namespace ZalriLio.SQLSourceControl.ObjectDifferencePane
         public bool ShowLineNumbers { get; set; }
         public int HeaderHeight => m_HeaderPanel.Height;
 
+        public DockSize DockSize { get; private set; }
+
+        public event System.EventHandler<ChangeDockSizeEventArgs> DockSizeChanged;
+
+        /// <summary>Asks the pane's host to give the pane this share of the height.</summary>
+        public void ChangeDockSize(DockSize dockSize)
+        {
+            DockSize = dockSize;
+            DockSizeChanged?.Invoke(this, new ChangeDockSizeEventArgs(dockSize));
+        }
+
         /// <summary>Tiny, Small and Medium give 8, 9 and 10 point text.</summary>
         public FontSize FontSize
         {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -13,5 +15,14 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         bool DoCaseSensitiveComparison { get; }
 
         ICompareDifferences SchemaDifferences { get; }
+
+        /// <summary>The changes the list shows: those the filter lets through.</summary>
+        IList<IDifference> Changes { get; }
+
+        /// <summary>Every change, before the list sorts them.</summary>
+        IEnumerable<IDifference> RawChanges { get; }
+
+        /// <summary>How many objects the filter hides.</summary>
+        int NumberOfFilteredObjects { get; }
     }
 }

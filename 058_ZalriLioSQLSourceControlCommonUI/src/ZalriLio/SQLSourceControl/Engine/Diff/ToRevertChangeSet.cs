@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
@@ -15,6 +17,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public abstract bool DoCaseSensitiveComparison { get; }
 
         public abstract ICompareDifferences SchemaDifferences { get; }
+
+        public virtual IList<IDifference> Changes { get; } = new List<IDifference>();
+
+        public virtual IEnumerable<IDifference> RawChanges => Changes;
+
+        public virtual int NumberOfFilteredObjects => 0;
 
         /// <summary>
         /// The undo of the selected changes, run under a progress dialog; its post task runs
