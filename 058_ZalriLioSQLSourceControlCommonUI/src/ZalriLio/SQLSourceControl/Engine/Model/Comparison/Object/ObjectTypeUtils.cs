@@ -1,4 +1,6 @@
+using System;
 using System.Text;
+using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object
 {
@@ -26,6 +28,50 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object
             foreach (var c in name.Substring(1))
                 words.Append(char.IsUpper(c) ? " " + char.ToLowerInvariant(c) : c.ToString());
             return words.ToString();
+        }
+
+        /// <summary>
+        /// Whether the item is a database object the schema comparison knows (not data, a script,
+        /// a configuration or a folder).
+        /// </summary>
+        public static bool IsSchemaCompareObject(PresentableObjectType objectType)
+        {
+            return TryConvert(objectType, out _);
+        }
+
+        /// <summary>
+        /// The comparison engine's type for a database object: the function kinds are Function,
+        /// the user-defined type kinds UserDataType; the rest go by name.
+        /// </summary>
+        public static ObjectType ConvertObjectType(this PresentableObjectType objectType)
+        {
+            if (TryConvert(objectType, out var converted))
+                return converted;
+            throw new ArgumentOutOfRangeException(nameof(objectType), objectType, null);
+        }
+
+        private static bool TryConvert(PresentableObjectType objectType, out ObjectType converted)
+        {
+            switch (objectType)
+            {
+                case PresentableObjectType.AggregateFunction:
+                case PresentableObjectType.InlineTableValuedFunction:
+                case PresentableObjectType.ScalarFunction:
+                    converted = ObjectType.Function;
+                    return true;
+                case PresentableObjectType.AliasDataType:
+                case PresentableObjectType.TableType:
+                case PresentableObjectType.Udt:
+                    converted = ObjectType.UserDataType;
+                    return true;
+                case PresentableObjectType.ClrStoredProcedure:
+                    converted = ObjectType.StoredProcedure;
+                    return true;
+                case PresentableObjectType.Unknown:
+                    converted = ObjectType.None;
+                    return false;
+            }
+            return Enum.TryParse(objectType.ToString(), out converted);
         }
     }
 }
