@@ -38,6 +38,7 @@ namespace Backend.Tests
             public IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails => null;
             public ILinkedDatabase LinkedDatabase => null;
             public DevelopmentModel DevModel => default(DevelopmentModel);
+            public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => null;
             public string ConnectionString => DatabaseId.ConnectionString;
             public string DatabaseName => "Sales";
             public ServerConnection ServerConnection => null;

@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -17,5 +18,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         ILinkedDatabase LinkedDatabase { get; }
 
         DevelopmentModel DevModel { get; }
+
+        ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges();
     }
 }
