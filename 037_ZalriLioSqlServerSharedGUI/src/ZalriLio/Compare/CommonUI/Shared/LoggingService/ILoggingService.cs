@@ -53,7 +53,7 @@ namespace ZalriLio.Compare.CommonUI.Shared.LoggingService
             return new ComponentLogger(name);
         }
 
-        private sealed class ComponentLogger : ILogger
+        private sealed class ComponentLogger : ILogger, ZalriLio.DatabaseServerDiscovery.SqlServer.Logging.IProgressLogger
         {
             private readonly string m_Component;
 
