@@ -30,8 +30,19 @@ namespace ZalriLio.SqlPrompt.Metadata
             IsHighlighted = isHighlighted;
         }
 
+        public TextFragment(string text, bool isHighlighted, System.Drawing.Color color)
+            : this(text, isHighlighted)
+        {
+            Color = color;
+        }
+
         public string Text { get; }
 
         public bool IsHighlighted { get; }
+
+        /// <summary>
+        /// The colour to draw the text in; empty unless the fragment was made with one.
+        /// </summary>
+        public System.Drawing.Color Color { get; }
     }
 }

@@ -9,6 +9,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     internal static class TextHighlighter
     {
         /// <summary>
+        /// The same fragments, each in highlightColor where it matched and foreColor elsewhere.
+        /// </summary>
+        public static IEnumerable<TextFragment> GenerateHighlightFragments(string text, string filter, System.Drawing.Color foreColor, System.Drawing.Color highlightColor)
+        {
+            return GenerateHighlightFragments(text, filter)
+                .Select(f => new TextFragment(f.Text, f.IsHighlighted, f.IsHighlighted ? highlightColor : foreColor));
+        }
+
+        /// <summary>
         /// Splits text into fragments flagged as matching the filter or not. Concatenated in order,
         /// they give back the text.
         /// </summary>

@@ -38,6 +38,18 @@ namespace ZalriLio.SqlPrompt.Metadata.CandidateInterfaces
 		/// The icon shown in the suggestion list.
 		/// </summary>
 		System.Drawing.Image GetImage();
+
+		/// <summary>
+		/// The name a typed filter is matched against and highlighted in.
+		/// </summary>
+		string RawName { get; }
+		/// <summary>
+		/// The typed filter as this candidate matches it.
+		/// </summary>
+		string GetRawFilter(string filter);
+		bool IsPrefixNameMatch(string filter);
+		bool IsWordNameMatch(string filter);
+		bool IsPartialNameMatch(string filter);
 	}
 
 	public interface ICandidateWithCreateScript

@@ -103,6 +103,16 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
             return null;
         }
 
+        public virtual string RawName => Name;
+
+        public virtual string GetRawFilter(string filter) => filter;
+
+        public virtual bool IsPrefixNameMatch(string filter) => CamelCaseSupport.PrefixMatch(RawName, GetRawFilter(filter));
+
+        public virtual bool IsWordNameMatch(string filter) => CamelCaseSupport.IsCamelCaseMatch(RawName, GetRawFilter(filter));
+
+        public virtual bool IsPartialNameMatch(string filter) => CamelCaseSupport.PartialMatch(RawName, GetRawFilter(filter));
+
         public override string ToString()
         {
             return Name;
