@@ -193,6 +193,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.ActionsList.Views
 
         double IActionsList.Left
         {
+            get => Left;
             set => Left = value;
         }
 
