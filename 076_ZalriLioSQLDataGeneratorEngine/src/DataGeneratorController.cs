@@ -190,8 +190,6 @@ namespace ZalriLio.SQLDataGenerator.Engine
 
         public ProgressExecResult GeneratePreviewData(IProgressTaskExecutor progressTaskExecutor, SDGTable sdgTable, int rowCount)
         {
-            // GeneratePreviewDataTask also casts the project's source to LiveDatabaseSource for
-            // its connection.
             CheckGenerateHasProject();
             return Run(progressTaskExecutor, "Generating Preview Data",
                        delegate(CancellableController cancellable)
@@ -301,7 +299,7 @@ namespace ZalriLio.SQLDataGenerator.Engine
         internal void GeneratePreviewDataTask(SDGTable sdgTable, int rowCount, CancellableController cancellableController)
         {
             s_Log.DebugFormat("GeneratePreviewDataTask SDGTable {0} RowCount {1}", sdgTable.FullyQualifiedName, rowCount);
-            var connectionProperties = ((LiveDatabaseSource)SDGProject.DataSource).ToConnectionProperties();
+            var connectionProperties = (SDGProject.DataSource as LiveDatabaseSource)?.ToConnectionProperties();
             DataGenerationEngine.CreatePreviewTable(sdgTable, rowCount, cancellableController, connectionProperties);
         }
 

@@ -70,7 +70,7 @@ namespace Backend.Tests
         public void APreviewFillsEachColumnFromItsRegisteredGenerator()
         {
             // Issue 25, job 2: the plug-in generators (078's int, string and datetime ones, read from the Generators folder)
-            // are chosen per column of a new project, and the preview generates rows with them.
+            // are chosen per column of a new project over a snapshot, and the preview generates rows with them.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             try
@@ -85,7 +85,7 @@ namespace Backend.Tests
                 var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
                 controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
                 SDGTable people = controller.SDGProject.SDGTables.Cast<SDGTable>().Single();
-                DataGenerationEngine.CreatePreviewTable(people, 20, new CancellableController(), null);
+                controller.GeneratePreviewDataTask(people, 20, new CancellableController());
 
                 Assert.All(people.SDGFields.Cast<SDGField>(), f => Assert.NotNull(f.Generator));
                 Assert.Equal(20, people.PreviewTable.Rows.Count);
