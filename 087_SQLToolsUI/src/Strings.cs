@@ -14,6 +14,11 @@ internal static class Strings
     internal const string LaunchPartnerProgram_OKButtonText = "&OK";
     internal const string LaunchPartnerProgram_CancelButtonText = "Cancel";
     internal const string ProgressSendReport = "Send error report";
+    // The source control page's hint text links these names (its .resx, which holds the hint, is in no file).
+    internal const string SourceControlName = "source control add-in";
+    internal const string SSMSIPName = "integration pack";
+    internal const string SourceControlLink = "http://www.toolvendor.example/sourcecontrol";
+    internal const string SSMSIPLink = "http://www.toolvendor.example/integrationpack";
 
     /// <summary>{0} the target's description.</summary>
     internal static string ConfirmSyncSyncText()

@@ -25,6 +25,10 @@ using Microsoft.Win32;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using Message = ZalriLio.DalbeBex.Engine.Message;
+using WarningSeverity = ZalriLio.Shared.ComparisonInterfaces.Deployment.WarningSeverity;
+using WarningStrings = ZalriLio.SQLToolsUI.Common.WarningStrings;
+using ObjectTypeHelper = ZalriLio.SQLToolsUI.Common.ObjectTypeHelper;
+using FolderUtils = ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils;
 
 #pragma warning disable 618,612
 
@@ -73,10 +77,10 @@ internal class SyncReviewPage : SyncPageBase
     private static readonly EncodingItem[] ScriptEncodingTypes = new EncodingItem[]
     {
         new EncodingItem("ASCII", ScriptEncodingType.ASCII),
-        new EncodingItem("Unicode (UTF-16)", ScriptEncodingType.Unicode),
+        new EncodingItem("Unicode (UTF-16)", ScriptEncodingType.UTF16),
         new EncodingItem("Windows-1252", ScriptEncodingType.Windows1252),
         new EncodingItem("UTF-8", ScriptEncodingType.UTF8),
-        new EncodingItem("UTF-8 with preamble", ScriptEncodingType.UTF8WithPreamble)
+        new EncodingItem("UTF-8 with preamble", ScriptEncodingType.UTF8_BOM)
     };
 
     /// <summary>
@@ -203,7 +207,7 @@ internal class SyncReviewPage : SyncPageBase
             {
                 // The information file is written only when moving forward, so going back leaves
                 // the folder untouched.
-                FolderDataSource.WriteDatabaseInformationFile(destinationDataSource.DatabaseInformation, destinationDataSource.Path);
+                FolderUtils.WriteDatabaseInformationFile(destinationDataSource.DatabaseInformation, destinationDataSource.Path);
             }
         }
         return base.SaveState(moveNext);
@@ -229,11 +233,11 @@ internal class SyncReviewPage : SyncPageBase
                 try
                 {
                     FolderInformationErrors errors;
-                    databaseInformation = FolderDataSource.LoadScriptDatabaseInfomation(path, out errors);
+                    FolderUtils.TryLoadScriptDatabaseInfomation(path, out databaseInformation, out errors);
                     // An unsupported information file format still counts as an existing file. In
                     // that case the encoding box is locked below, so the existing folder keeps its
                     // stored encoding.
-                    exists = ((errors == FolderInformationErrors.NoError) || (errors == FolderInformationErrors.UnsupportedFolderInformationFileFormat));
+                    exists = ((errors == FolderInformationErrors.OK) || (errors == FolderInformationErrors.DatabaseInformationBadFormat));
                 }
                 catch
                 {
@@ -398,14 +402,7 @@ internal class SyncReviewPage : SyncPageBase
             }
             else if (actionsKvp.Value is ScriptSynchronizationActionRewrite)
             {
-                filesSummaryGroup = new FilesSummaryGroup(ObjectType.Server, actionsKvp.Value.ShortFileName);
-            }
-            else if (actionsKvp.Value is ScriptSynchronizationActionDBInfo)
-            {
-                filesSummaryGroup = new FilesSummaryGroup(ObjectType.Server, actionsKvp.Value.ShortFileName);
-                // The database information file is placed at the top of the list. Every other file
-                // keeps the key order of the sorted dictionary.
-                insertAtTop = true;
+                filesSummaryGroup = new FilesSummaryGroup(ObjectType.None, actionsKvp.Value.ShortFileName);
             }
             else
             {
@@ -465,7 +462,7 @@ internal class SyncReviewPage : SyncPageBase
             FilesSummaryGroup summaryGroup = (FilesSummaryGroup)textCell.Value;
             // Server-type groups are files that get rewritten, and all other groups are newly
             // created files. Note that "Modify file" has no trailing space before the title.
-            if (summaryGroup.ObjectType == ObjectType.Server)
+            if (summaryGroup.ObjectType == ObjectType.None)
             {
                 sb.Append("Modify file");
             }
@@ -482,7 +479,12 @@ internal class SyncReviewPage : SyncPageBase
 
     private void m_FindControl_SearchForward(object sender, SearchEventArgs e)
     {
-        e.Found = m_SyncScriptTextBox.FindString(e.SearchString, e.Forward, false);
+        e.Found = m_SyncScriptTextBox.FindString(e.SearchString, true, false);
+    }
+
+    private void m_FindControl_SearchBackward(object sender, SearchEventArgs e)
+    {
+        e.Found = m_SyncScriptTextBox.FindString(e.SearchString, false, false);
     }
 
     private void m_CopyScriptButton_Click(object sender, System.EventArgs e)
@@ -492,13 +494,13 @@ internal class SyncReviewPage : SyncPageBase
 
     private void m_SaveScriptButton_Click(object sender, System.EventArgs e)
     {
-        UsefulFunctions.SaveSQLScript(m_SyncScriptTextBox.ExecutionBlock, ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding, SynchronizationWizardExecutor.GetFileTitleOfCurrentTarget());
+        UsefulFunctions.SaveSQLScript(m_SyncScriptTextBox.ExecutionBlock, ApplicationConfiguration.SavedApplicationOptions.DefaultEncoding, SynchronizationWizardExecutor.GetDefaultAutoSaveFile());
     }
 
     private void m_ViewByComboBox_SelectedIndexChanged(object sender, EventArgs e)
     {
         SummaryGroupBy groupBy = ((SummaryGroupByItem) m_ViewByComboBox.SelectedItem).GetGroupBy();
-        m_SummaryGroupsGridView.SetSummaryGroups(new SummaryGroupList(ApplicationConfiguration.Controller.DirectedMessages, groupBy));
+        m_SummaryGroupsGridView.SetSummaryGroups(new SummaryGroupList(ApplicationConfiguration.Controller.DirectedMessages.OfType<Message>().ToList(), groupBy));
 
         switch (groupBy)
         {
@@ -543,7 +545,7 @@ internal class SyncReviewPage : SyncPageBase
         // as the drawn cell plus the message text.
         Message message = (Message)grdWarningsView.GetRow(e.RowHandle);
         var severity = message.WarningSeverity;
-        var sevAndTitle = string.Format("{0}: {1}", UsefulFunctions.GetTextForSeverity(severity), WarningStrings.GetOrCreateWarningStringDecoder().GetString(message.MessageTypeID));
+        var sevAndTitle = string.Format("{0}: {1}", UsefulFunctions.GetTextForSeverity(severity), WarningStrings.GetWarningStringHeading(message.MessageTypeID));
         e.DisplayText = sevAndTitle + "\n\n" + message.Text;
     }
 
@@ -552,7 +554,7 @@ internal class SyncReviewPage : SyncPageBase
         Message message = (Message)grdWarningsView.GetRow(e.RowHandle);
         var severity = message.WarningSeverity;
         var icon = UsefulFunctions.GetImageForSeverity(severity);
-        var sevAndTitle = string.Format("{0}: {1}", UsefulFunctions.GetTextForSeverity(severity), WarningStrings.GetOrCreateWarningStringDecoder().GetString(message.MessageTypeID));
+        var sevAndTitle = string.Format("{0}: {1}", UsefulFunctions.GetTextForSeverity(severity), WarningStrings.GetWarningStringHeading(message.MessageTypeID));
         var severityTitle = new Rectangle(e.Bounds.X + 2, e.Bounds.Y + 2,
                                                     icon.Width, icon.Height);
         e.Graphics.DrawImage(icon, severityTitle);
@@ -664,9 +666,8 @@ internal class SyncReviewPage : SyncPageBase
 
     private void m_FindControl_FindOpen(object sender, FindEventArgs e)
     {
-        // The text box's own find UI is cancelled, and the page's incremental search bar is used
-        // instead.
-        e.Cancel = true;
+        // The page's incremental search bar is shown (this version's FindEventArgs has no Cancel,
+        // so the text box's own bar opens too).
         m_FindControl.ShowInteractiveSearch();
     }
 
@@ -918,7 +919,6 @@ internal class SyncReviewPage : SyncPageBase
         m_SyncScriptTextBox.CaseSensitiveSearch = false;
         m_SyncScriptTextBox.Dock = DockStyle.Fill;
         m_SyncScriptTextBox.ExecutionBlock = null;
-        m_SyncScriptTextBox.FindMenuItemChecked = false;
         m_SyncScriptTextBox.Font = new Font("Lucida Console", (float)9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
         m_SyncScriptTextBox.HighlightCurrentLine = false;
         m_SyncScriptTextBox.Location = new Point(3, 39);
@@ -957,16 +957,14 @@ internal class SyncReviewPage : SyncPageBase
         m_FindControl.AllowClose = false;
         m_FindControl.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
         m_FindControl.BackColor = SystemColors.Window;
-        m_FindControl.DrawButtonFocus = true;
         m_FindControl.Location = new Point(251, 4);
         m_FindControl.MaximumSize = new Size(2000, 28);
         m_FindControl.MinimumSize = new Size(166, 28);
         m_FindControl.Name = "m_FindControl";
         m_FindControl.NotFoundColor = Color.Pink;
-        m_FindControl.NotFoundFlashColor = Color.Red;
         m_FindControl.Size = new Size(314, 28);
         m_FindControl.TabIndex = 2;
-        m_FindControl.SearchForPrevious += m_FindControl_SearchForward;
+        m_FindControl.SearchForPrevious += m_FindControl_SearchBackward;
         m_FindControl.SearchForNext += m_FindControl_SearchForward;
         // 
         // m_CopyScriptButton

@@ -23,6 +23,22 @@ namespace ZalriLio.DalbeBex.Engine
 
         public string SpecificVersion { get; set; }
 
+        /// <summary>
+        /// The older version's names (087's source control page): the newest revision is the latest
+        /// version, and the revision is the specific version chosen.
+        /// </summary>
+        public bool UseNewestRevision => VersionType == VersionType.Latest;
+
+        public string Revision => SpecificVersion;
+
+        /// <summary>
+        /// The local folder the chosen revision's scripts were exported to, and that revision's
+        /// commit comment (087's source control page).
+        /// </summary>
+        public string ExportFolder { get; set; }
+
+        public string Comment { get; set; }
+
         public bool IsWriteable => false;
 
         public bool IsValid => ScriptFolderLocation != null && (VersionType != VersionType.Specific || !string.IsNullOrEmpty(SpecificVersion));
