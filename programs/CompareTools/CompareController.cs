@@ -26,6 +26,7 @@ namespace CompareTools
         private CompareProject m_Project;
         private Database m_Database1, m_Database2;
         private EngineComparison m_Comparison;
+        private Work m_Work;
         private long m_Options;
 
         public CompareController(CompareProject project)
@@ -81,7 +82,7 @@ namespace CompareTools
 
         public DialogResult RefreshComparison(ZalriLio.SQLToolsUI.MainForm.MainForm mainForm, bool afterSync, ref bool hideDialog)
         {
-            return CompareNow(mainForm, mainForm.DesktopBounds, false);
+            return Compare();
         }
 
         /// <summary>
@@ -92,9 +93,19 @@ namespace CompareTools
         }
 
         /// <summary>
-        /// Registers and compares the project's two data sources; OK when the comparison was made.
+        /// Registers and compares the project's two data sources; OK when the comparison was made,
+        /// which the main window then shows when this is the current project's controller.
         /// </summary>
         public DialogResult CompareNow(Form form, Rectangle desktopBounds, bool newDataSources)
+        {
+            DialogResult result = Compare();
+            if (result == DialogResult.OK && ApplicationConfiguration.Controller == this) {
+                ApplicationConfiguration.MainForm.NewComparisonCreated(newDataSources);
+            }
+            return result;
+        }
+
+        private DialogResult Compare()
         {
             if (!m_Project.IsValid) {
                 return DialogResult.Cancel;
@@ -137,24 +148,81 @@ namespace CompareTools
 
         public string ActiveProjectFilename => m_Project.FileName;
 
+        /// <summary>
+        /// The wizard over the comparison; a synchronization it made is compared again when its
+        /// option says so.
+        /// </summary>
         public void ShowSyncWizard()
         {
             using (var wizard = new SynchronizationWizard()) {
-                wizard.ShowDialog(ApplicationConfiguration.MainForm);
+                if (wizard.ShowDialog(ApplicationConfiguration.MainForm) == DialogResult.OK && wizard.GetExecutor().DataSourcesRecomparedAfterSync) {
+                    object none = null;
+                    AppCommands.ExecuteCommand("Refresh", ref none);
+                }
+            }
+        }
+
+        private bool RunOnTwo => m_Project.Direction == UISyncDirection.From1To2;
+
+        private IDataSource Target => RunOnTwo ? m_Project.DataSource2 : m_Project.DataSource1;
+
+        /// <summary>
+        /// The engine's work over the selected differences, in the project's direction: a
+        /// scripts folder target gets its file actions, any other target its script. Gives the
+        /// number of selected objects.
+        /// </summary>
+        internal int CreateActions()
+        {
+            var options = m_Project.Inner.ComparisonOptions;
+            m_Work = new Work();
+            m_Work.ProcessDifferences(m_Comparison.Differences, null, options, RunOnTwo);
+            if (Target is FolderDataSource) {
+                m_Work.GenerateFolderSynchronizationActions(m_Comparison.Differences, null, options, RunOnTwo, ((FolderDataSource)Target).DatabaseInformation);
+            } else {
+                m_Work.GenerateSql(m_Comparison.Differences, null, options, RunOnTwo);
+            }
+            int selected = 0;
+            foreach (Difference difference in m_Comparison.Differences) {
+                if (difference.Selected) selected++;
+            }
+            return selected;
+        }
+
+        /// <summary>
+        /// Writes the actions into the target folder (checked first), or runs the script on the
+        /// target database.
+        /// </summary>
+        internal void Synchronize()
+        {
+            if (Target is FolderDataSource) {
+                m_Work.ScriptSynchronizationActions.Check();
+                m_Work.ScriptSynchronizationActions.Execute();
+            } else {
+                ConnectionProperties target = TargetDatabase.ConnectionProperties;
+                new ZalriLio.DalbeBex.Engine.BlockExecutor().ExecuteBlock(m_Work.ExecutionBlock, target.ServerName, target.DatabaseName, target.IntegratedSecurity, target.UserName, target.Password);
             }
         }
 
         public Database TargetDatabase => m_Project.Direction == UISyncDirection.From1To2 ? m_Database2 : m_Database1;
 
         /// <summary>
-        /// The synchronization script and its messages are made by the synchronization wizard's
-        /// executor; none is made before it runs.
+        /// The synchronization script and its messages, made by CreateActions (the wizard's
+        /// executor); none before it runs.
         /// </summary>
-        public ExecutionBlock DirectedExecutionBlock => null;
+        public ExecutionBlock DirectedExecutionBlock => m_Work?.ExecutionBlock as ExecutionBlock;
 
-        public ZalriLio.DalbeBex.Engine.Messages DirectedWarnings => new ZalriLio.DalbeBex.Engine.Messages();
+        public ZalriLio.DalbeBex.Engine.Messages DirectedWarnings => ToMessages(m_Work?.Warnings);
 
-        public ZalriLio.DalbeBex.Engine.Messages DirectedMessages => new ZalriLio.DalbeBex.Engine.Messages();
+        public ZalriLio.DalbeBex.Engine.Messages DirectedMessages => ToMessages(m_Work?.Messages);
+
+        private static ZalriLio.DalbeBex.Engine.Messages ToMessages(IEnumerable<ZalriLio.Shared.ComparisonInterfaces.Deployment.IDeploymentMessage> messages)
+        {
+            var list = new ZalriLio.DalbeBex.Engine.Messages();
+            foreach (var message in messages ?? new ZalriLio.Shared.ComparisonInterfaces.Deployment.IDeploymentMessage[0]) {
+                list.Add(message);
+            }
+            return list;
+        }
 
         /// <summary>
         /// Files are checked out by source control, which this program does not drive.
@@ -172,7 +240,8 @@ namespace CompareTools
         /// <summary>
         /// A scripts folder's file actions come from the synchronization wizard; none before it.
         /// </summary>
-        public SortedDictionary<string, ScriptSynchronizationAction> SortedActions => new SortedDictionary<string, ScriptSynchronizationAction>();
+        public SortedDictionary<string, ScriptSynchronizationAction> SortedActions =>
+            new SortedDictionary<string, ScriptSynchronizationAction>(m_Work?.ScriptSynchronizationActions?.SynchronizationActions ?? new Dictionary<string, ScriptSynchronizationAction>());
 
         public bool MappingConfigChanged { get; set; }
 
@@ -234,7 +303,7 @@ namespace CompareTools
         /// <summary>
         /// A made comparison: the engine's differences.
         /// </summary>
-        private sealed class EngineComparison : IComparison
+        internal sealed class EngineComparison : IComparison
         {
             public EngineComparison(Differences differences)
             {

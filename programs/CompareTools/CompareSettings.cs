@@ -79,15 +79,16 @@ namespace CompareTools
 
         public IList<ProjectConfigurationTab> AdditionalProjectConfigurationTabs(ProjectConfigurationForm pcf) => new List<ProjectConfigurationTab>();
 
-        // The product's own comparison screens (object grid, filter chooser, differences viewer,
-        // report form, grid print info, title, sync executor) are in no file of the tree.
+        // The product's own comparison screens are in no file of the tree: the object list,
+        // differences viewer, report and sync executor are this program's; the filter chooser
+        // and grid print info (DevExpress grid printing) are not written.
         public IFilterChooserControl GetFilterChooserControl(MainWindow mainForm) => throw Missing("filter chooser");
-        public BaseObjectGridControl GetObjectGrid(MainWindow mainForm) => throw Missing("object grid");
-        public IObjectDifferenceViewer GetObjectDifferencesViewer(MainWindow mainForm) => throw Missing("object differences viewer");
+        public BaseObjectGridControl GetObjectGrid(MainWindow mainForm) => new DifferenceList(mainForm);
+        public IObjectDifferenceViewer GetObjectDifferencesViewer(MainWindow mainForm) => new DifferenceViewer();
         public BaseViewPrintInfo CustomGridViewPrintInfo(PrintInfoArgs args, int groupingStyle, BaseObjectGridControl objectGrid) => throw Missing("grid print info");
         public BaseComparisonTitleControl ComparisonTitleControl(BaseObjectGridControl objectGrid) => new SmallComparisonTitleControl();
-        public IGenerateReportForm GenerateReportForm(MainWindow mainForm) => throw Missing("report form");
-        public SynchronizationWizardExecutor SyncWizardExecutor(SynchronizationWizard wizard) => throw Missing("synchronization wizard executor");
+        public IGenerateReportForm GenerateReportForm(MainWindow mainForm) => new ReportForm();
+        public SynchronizationWizardExecutor SyncWizardExecutor(SynchronizationWizard wizard) => new CompareSyncExecutor(wizard);
 
         private static NotSupportedException Missing(string what)
         {
