@@ -1,4 +1,6 @@
 using System.IO;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL;
 using System.Windows.Forms;
 using ZalriLio.Shared.Utils.ProgressTasks;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
@@ -14,8 +16,26 @@ namespace CompareTools
     /// </summary>
     internal sealed class CompareSyncExecutor : SynchronizationWizardExecutor
     {
-        public CompareSyncExecutor(SynchronizationWizard wizard) : base(wizard)
+        public CompareSyncExecutor(SynchronizationWizard wizard) : base(NameSources(wizard))
         {
+        }
+
+        /// <summary>
+        /// The base names its autosave script after both sources' server and database names; a
+        /// scripts folder or a snapshot has none, so it takes its kind and its folder's or file's name.
+        /// </summary>
+        private static SynchronizationWizard NameSources(SynchronizationWizard wizard)
+        {
+            foreach (IDataSource source in new[] { ApplicationConfiguration.Controller.Project.DataSource1, ApplicationConfiguration.Controller.Project.DataSource2 }) {
+                if (source is FolderDataSource folder && folder.DatabaseName == null) {
+                    folder.ServerName = "Scripts";
+                    folder.DatabaseName = Path.GetFileName(folder.Path);
+                } else if (source is SnapshotSource snapshot && snapshot.DatabaseName == null) {
+                    snapshot.ServerName = "Snapshot";
+                    snapshot.DatabaseName = Path.GetFileNameWithoutExtension(snapshot.FileName);
+                }
+            }
+            return wizard;
         }
 
         private static CompareController Controller => (CompareController)ApplicationConfiguration.Controller;
