@@ -124,6 +124,9 @@ namespace CompareTools
             var database = new Database();
             if (source is FolderDataSource) {
                 database.Register(((FolderDataSource)source).Path, ((FolderDataSource)source).DatabaseInformation, options);
+            } else if (source is SourceControlDataSource) {
+                // The revision's scripts as the source control page exported them.
+                database.Register(((SourceControlDataSource)source).ExportFolder, null, options);
             } else if (source is SnapshotSource) {
                 database.LoadFromDisk(((SnapshotSource)source).FileName, options);
             } else if (source is BackupDatabaseSource) {

@@ -28,10 +28,11 @@ namespace CompareTools
 
         /// <summary>
         /// New pages for each data source panel (a page has one parent), in project type order:
-        /// the live database, the backup, the scripts folder and the snapshot.
+        /// the live database, the backup, the scripts folder (087's switcher: a scripts folder or
+        /// a revision from source control) and the snapshot.
         /// </summary>
         public IList<DataSourceBase> DataSourceControls =>
-            new List<DataSourceBase> { new DataSourceLive(), new DataSourceBackup(), new DataSourceScript(), new DataSourceSnapshot() };
+            new List<DataSourceBase> { new DataSourceLive(), new DataSourceBackup(), new DataSourceControlSwitcher(), new DataSourceSnapshot() };
 
         /// <summary>
         /// The save dialog's pages, in the order of its type list: database, backup, snapshot, scripts folder.
@@ -47,7 +48,7 @@ namespace CompareTools
         public int GetProjectType(IDataSource ds)
         {
             if (ds is BackupDatabaseSource) return Backup;
-            if (ds is FolderDataSource) return ScriptsFolder;
+            if (ds is FolderDataSource || ds is SourceControlDataSource) return ScriptsFolder;
             if (ds is SnapshotSource) return Snapshot;
             return LiveDatabase;
         }

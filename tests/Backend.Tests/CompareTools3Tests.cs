@@ -160,5 +160,29 @@ namespace Backend.Tests
             Assert.False(activated);
             Assert.Equal(titleBefore, titleAfter);
         }
+
+        [Fact]
+        public void TheScriptsFolderPagesSourceControlChoiceIsRefusedWithoutItsAddInThenTheScriptsFolderComparesAgain()
+        {
+            bool refused = false;
+            bool? identical = null;
+            Exception error = Run(() => {
+                Command("EditProject");
+                identical = ApplicationConfiguration.Controller.Comparison.AllObjectsIdentical;
+            }, form => {
+                var dialog = form as ZalriLio.SQLToolsUI.ProjectConfiguration.ProjectConfigurationForm;
+                if (dialog == null) return;
+                var config = dialog.ProjectConfiguration;
+                config.DataSource2 = new SourceControlDataSource { ExportFolder = Path.Combine(m_Dir, "two") };
+                refused = config.DataSource2 is SourceControlDataSource && !config.IsValidSourcesConfiguration();
+                config.DataSource2 = new FolderDataSource(Path.Combine(m_Dir, "one"));
+                var compareNow = (IButtonControl)typeof(ZalriLio.SQLToolsUI.ProjectConfiguration.ProjectConfigurationForm)
+                    .GetField("m_btnCompareNow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+                compareNow.PerformClick();
+            });
+            Assert.Null(error);
+            Assert.True(refused, "a source control source was taken with no add-in installed");
+            Assert.True(identical);
+        }
     }
 }
