@@ -4,7 +4,9 @@
 // serves the installer files that the data file names (with byte ranges, so downloads resume).
 //
 // Data file: <Products><Product name="…" version="2.1.0.0" updateName="…" summary="…"
-//   details="…" installer="path/to/file" supportContract="true" channel="" id="1"/></Products>
+//   details="http://…" installer="path/to/file" supportContract="true" channel="" id="1"/></Products>
+// details is the release notes' address, handed on as it is: the client reads it as an absolute URI
+// (plain text there ends its check in "Invalid URI").
 using System;
 using System.Globalization;
 using System.IO;
