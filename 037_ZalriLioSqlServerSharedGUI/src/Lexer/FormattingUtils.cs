@@ -13,6 +13,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 		public static FormattingType GetFormattingType(string word)
 		{
 			// Word types not listed fall to Other, which is drawn in the plain window text colour.
+			// The shared word list has no data-type or data-access category, so nothing is DataType or
+			// DataAccess.
 			switch (SQLSpecialWords.GetWordType(word))
 			{
 				case WordType.Function:
@@ -21,15 +23,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 					return FormattingType.Comment;
 				case WordType.String:
 					return FormattingType.String;
-				case WordType.Type:
-					return FormattingType.DataType;
-				case WordType.DataAccess:
-					return FormattingType.DataAccess;
-				case WordType.System:
+				case WordType.SystemView:
 					return FormattingType.Global;
-				case WordType.Expression:
+				case WordType.Operator:
 					return FormattingType.Flow;
-				case WordType.Unaccented:
+				case WordType.Keyword:
 					return FormattingType.Keyword;
 				default:
 					return FormattingType.Other;
@@ -46,18 +44,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 			{
 				case FormattingType.Comment:
 					return DefaultColorScheme.GetFormattingColor(WordType.Comment);
-				case FormattingType.DataAccess:
-					return DefaultColorScheme.GetFormattingColor(WordType.DataAccess);
 				case FormattingType.String:
 					return DefaultColorScheme.GetFormattingColor(WordType.String);
-				case FormattingType.DataType:
-					return DefaultColorScheme.GetFormattingColor(WordType.Type);
 				case FormattingType.Flow:
-					return DefaultColorScheme.GetFormattingColor(WordType.Expression);
+					return DefaultColorScheme.GetFormattingColor(WordType.Operator);
 				case FormattingType.Global:
-					return DefaultColorScheme.GetFormattingColor(WordType.System);
+					return DefaultColorScheme.GetFormattingColor(WordType.SystemView);
 				case FormattingType.Keyword:
-					return DefaultColorScheme.GetFormattingColor(WordType.Unaccented);
+					return DefaultColorScheme.GetFormattingColor(WordType.Keyword);
 				default:
 					return SystemColors.WindowText;
 			}

@@ -28,11 +28,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
             // Routes the notification client's logging into this service's logger.
             var logger = new DefaultZalriLioClientLogger(
-                info: m_Log.Info,
-                warn: m_Log.Warn,
-                error: m_Log.Error,
-                verboseWithMessageAndException: m_Log.Warn,
-                verboseWithMessageAndExceptionAndOperationId: m_Log.Error
+                logInfo: m_Log.Info,
+                logWarn: m_Log.Warn,
+                logError: m_Log.Error,
+                logWarnWithException: m_Log.Warn,
+                logErrorWithException: m_Log.Error
                 );
 
             m_NotificationShim = new NotificationShim(logger);

@@ -205,6 +205,12 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer
                 m_EndOfLastWord = m_CurrentChar;
             }
 
+            /// <summary>This source keeps no formats: a found token only ends the current word.</summary>
+            public void FoundNextToken(ZalriLio.Compare.CommonUI.Interfaces.LexerService.FormattingType ft)
+            {
+                ClearWord();
+            }
+
             #endregion
         }
 
@@ -305,6 +311,12 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer
                     m_CurrentWord = new StringBuilder();
                 }
                 m_EndOfLastWord = m_CurrentChar;
+            }
+
+            /// <summary>This source keeps no formats: a found token only ends the current word.</summary>
+            public void FoundNextToken(ZalriLio.Compare.CommonUI.Interfaces.LexerService.FormattingType ft)
+            {
+                ClearWord();
             }
 
             public bool BufferingEnabled
@@ -416,6 +428,12 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer
                     m_CurrentWord = new StringBuilder();
                 }
                 m_EndOfLastWord = m_CurrentChar;
+            }
+
+            /// <summary>This source keeps no formats: a found token only ends the current word.</summary>
+            public void FoundNextToken(ZalriLio.Compare.CommonUI.Interfaces.LexerService.FormattingType ft)
+            {
+                ClearWord();
             }
 
             public bool BufferingEnabled

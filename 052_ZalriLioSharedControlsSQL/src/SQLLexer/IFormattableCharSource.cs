@@ -15,6 +15,10 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer
 			get;
 		}
 		bool MoveNext();
+		/// <summary>
+		/// The characters read since the last token, through Current, form one token of this type.
+		/// </summary>
+		void FoundNextToken(ZalriLio.Compare.CommonUI.Interfaces.LexerService.FormattingType ft);
 	}
 
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZalriLio.Compare.CommonUI.Interfaces.LexerService;
+using ZalriLio.Shared.Controls.SQL.SQLLexer;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.SqlServer.SharedGUI.Services;
 

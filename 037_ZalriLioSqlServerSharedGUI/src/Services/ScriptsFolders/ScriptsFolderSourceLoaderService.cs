@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
@@ -19,6 +20,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
             // missing folder still gets them. For example, "C:\Scripts\Sales" gives the name
             // "Sales".
             var folderDataSource = new FolderDataSource(pathToFolder);
+            // This engine's folder source reads its folder only when asked to.
+            folderDataSource.RefreshFromPath();
             var folderName = new DirectoryInfo(pathToFolder).Name;
             var defaultCollation = folderDataSource.DatabaseInformation.DefaultCollation;
             var sqlVersion = folderDataSource.DatabaseInformation.GetSqlVersionDetails();
@@ -47,15 +50,15 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
                     var dataToolsProject = databaseProject as IDataToolsProject;
                     if (dataToolsProject!=null) sqlVersion = dataToolsProject.ServerVersion;
                 }
-                else if (folderDataSource.Errors != FolderInformationErrors.None)
+                else if (folderDataSource.Errors != FolderInformationErrors.OK)
                 {
                     statusType = ErrorType.Error;
                     // Flags are tested in this order and the first match wins. Any other
                     // combination shows the Errors value as text.
-                    if (folderDataSource.Errors.HasFlag(FolderInformationErrors.UnsupportedVersion)) statusMessage = "Scripts folder found with unsupported SQL Server version";
-                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.МetadataXmlMissing)) statusMessage = "Scripts folder found with missing metadata file";
-                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.МetadataXmlPartial)) statusMessage = "Scripts folder found with partial metadata file";
-                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.InvalidMetadata)) statusMessage = "Scripts folder found with invalid metadata file";
+                    if (folderDataSource.Errors.HasFlag(FolderInformationErrors.UnsupportedSqlServerVersion)) statusMessage = "Scripts folder found with unsupported SQL Server version";
+                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.DatabaseInformationNotFound)) statusMessage = "Scripts folder found with missing metadata file";
+                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.DatabaseInformationPartialFile)) statusMessage = "Scripts folder found with partial metadata file";
+                    else if (folderDataSource.Errors.HasFlag(FolderInformationErrors.DatabaseInformationBadFormat)) statusMessage = "Scripts folder found with invalid metadata file";
                     else statusMessage = $"Scripts folder found with incomplete metadata ({folderDataSource.Errors})";
                 }
                 else

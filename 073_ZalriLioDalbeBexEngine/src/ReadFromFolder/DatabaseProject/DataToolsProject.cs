@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
 
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject
@@ -79,6 +81,25 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.DatabaseProject
 			{
 				var value = m_Document.Root.Elements(m_Namespace + "PropertyGroup").Elements(m_Namespace + "DefaultFileStructure").Select(e => e.Value.Trim()).FirstOrDefault();
 				return value == null ? DefaultFileStructure.BySchemaThenObjectType : DefaultFileStructureParser.Parse(value);
+			}
+		}
+
+		/// <summary>
+		/// The version named by the project's DSP property: ...Sql130DatabaseSchemaProvider gives 13.0
+		/// at level 130, an Azure provider an Azure 12.0. No DSP, or one not of these forms, gives Unknown.
+		/// </summary>
+		public SqlVersion ServerVersion
+		{
+			get
+			{
+				var dsp = m_Document.Root.Elements(m_Namespace + "PropertyGroup").Elements(m_Namespace + "DSP").Select(e => e.Value.Trim()).FirstOrDefault() ?? "";
+				if (Regex.IsMatch(dsp, @"\.SqlAzure\w*DatabaseSchemaProvider$"))
+					return new SqlVersion(true, new Version(12, 0), 120);
+				var match = Regex.Match(dsp, @"\.Sql(\d+)DatabaseSchemaProvider$");
+				if (!match.Success)
+					return WellKnownSqlVersions.Unknown;
+				var level = int.Parse(match.Groups[1].Value);
+				return new SqlVersion(false, new Version(level / 10, 0), level);
 			}
 		}
 

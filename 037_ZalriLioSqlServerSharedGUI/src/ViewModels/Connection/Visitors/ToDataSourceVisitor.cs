@@ -160,7 +160,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Visitors
 		/// Any UI authentication type without a branch here throws, so adding a UI type needs a
 		/// matching branch.
 		/// </summary>
-		AuthenticationType GetEngineAuthenticationType(ConnectionControl.Utils.AuthenticationType authenticationType)
+		internal static AuthenticationType GetEngineAuthenticationType(ConnectionControl.Utils.AuthenticationType authenticationType)
 		{
 			if (authenticationType == ConnectionControl.Utils.AuthenticationType.WindowsAuthentication)
 				return AuthenticationType.Windows;
