@@ -28,3 +28,12 @@ namespace ZalriLio.SqlServer.ConnectionControl.Utils
         public override string ToString() => DisplayName;
     }
 }
+
+namespace ZalriLio.SqlServer.ConnectionControl.Utils
+{
+    /// <summary>View models for the XAML designer, which has no controller factory.</summary>
+    public static class DesignTimeUtils
+    {
+        public static ViewModels.ILiveViewModel CreateILiveViewModel() => new ViewModels.LiveViewModel();
+    }
+}
