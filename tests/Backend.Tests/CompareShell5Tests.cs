@@ -4,6 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
+using Zalrilio.Client.Common.Domain;
+using ZalriLio.Compare.CommonUI.Interfaces.ErrorService;
+using ZalriLio.Compare.CommonUI.Interfaces.LicensingService;
+using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
+using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.Compare.CommonUI.Interfaces.LexerService;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.SqlServer.ConnectionControl.Containers;
@@ -11,6 +16,7 @@ using ZalriLio.SqlServer.ConnectionControl.Models;
 using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using ZalriLio.SqlServer.ConnectionControl.Utils;
 using ZalriLio.SqlServer.ConnectionControl.ViewModels;
+using ZalriLio.SqlServer.SharedGUI;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders;
 
@@ -83,6 +89,26 @@ namespace Backend.Tests
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        // Start-up job: the shared module loads into the application's kernel after the host's
+        // own binding, and serves the services the shell reads before any window opens. (The My
+        // Projects settings name a WPF grid column, which Mono can't load, so they aren't asked.)
+        [Fact]
+        public void TheSharedModuleServesTheShellsServicesBeforeAnyWindow()
+        {
+            var name = "CompareShell5 " + Guid.NewGuid().ToString("N");
+            var details = new ApplicationDetailsService(name, new Version(13, 1));
+            ObjectFactory.Bind<ProductInformation>().ToConstant(new ProductInformation { ProductName = name, MajorVersion = 13, MinorVersion = 1 });
+            // The logging menu's interface is only handed on to windows; none is opened here.
+            ObjectFactory.Load(new SqlServerCompareDISetup(details, null));
+
+            Assert.False(ObjectFactory.Get<ILicensingService>().Activated);
+            Assert.Contains(ObjectFactory.Get<ISupportedSqlVersionList>().GetSupportedSqlVersions(), v => v.ToString() == "SQL Server 2016");
+            Assert.Same(ObjectFactory.Get<IErrorService>(), ObjectFactory.Get<IErrorService>());
+            var liveControllers = ObjectFactory.Get<ILiveControllerFactory>();
+            Assert.Same(liveControllers, ObjectFactory.Get<ILiveControllerFactory>());
+            Assert.NotNull(liveControllers.Create());
         }
 
         // Difference viewer colouring: each character of one side gets its token's kind; a line

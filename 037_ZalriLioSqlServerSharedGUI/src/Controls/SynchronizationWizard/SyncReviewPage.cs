@@ -353,7 +353,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			SaveFileDialog saveFileDialog = new SaveFileDialog
 			{
 				Filter = "Query files (*.sql)|*.sql",
-				FileName = FileNameGenerator.GetFileInfo(DeploymentScriptSettingsService.DeploymentScriptFolderPath, m_Controller.SourceName, m_Controller.TargetName).FullName,
+				FileName = FileNameGenerator.GetFileInfo(DeploymentScriptSettingsService.DeploymentScriptFolderPath, m_Controller.SourceName, m_Controller.TargetName, ".sql").FullName,
 				InitialDirectory = m_Controller.SaveSyncScriptFileInfo.DirectoryName
 			};
 			if (saveFileDialog.ShowDialog() == DialogResult.OK)
