@@ -213,9 +213,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard
 
         public HelpPageContext HelpPageContext => m_Pages[m_CurrentIndex].HelpPageContext;
 
-        public bool CanSynchronize => TargetDataSource.DataSourceType == DataSourceType.ActiveDataSource;
+        public bool CanSynchronize => DataSourceAdaptorFactory.FromDataSource(TargetDataSource).DataSourceType == DataSourceType.ActiveDataSource;
 
-        public bool CanUpdateScriptsFolder => TargetDataSource.DataSourceType == DataSourceType.ScriptsFolder;
+        public bool CanUpdateScriptsFolder => DataSourceAdaptorFactory.FromDataSource(TargetDataSource).DataSourceType == DataSourceType.ScriptsFolder;
 
         public SynchronizationAction SyncAction
         {
