@@ -31,7 +31,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard
 
 		public ISynchronizationWizardPage MakeSyncReviewPage(ISynchronizationWizardController controller, ProgressTask runGenerateScriptActions, ProgressTask runFinalAction)
 		{
-			return new TaskPage(new SyncReviewPage(controller), runGenerateScriptActions, runFinalAction);
+			return new TaskPage(new global::ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.SyncReviewPage(controller), runGenerateScriptActions, runFinalAction);
 		}
 
 		public IDialog MakeConfirmSynchronizationDialog()
