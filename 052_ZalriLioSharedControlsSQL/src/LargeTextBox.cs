@@ -63,7 +63,7 @@ namespace ZalriLio.Shared.Controls.SQL
 			if (block == null)
 				return "";
 			
-			Line line = block.GetLine(lineIndex);
+			var line = block.GetLine(lineIndex);
 			if (line == null)
 				return null;
 			
@@ -84,7 +84,7 @@ namespace ZalriLio.Shared.Controls.SQL
 		{
 			if (block == null)
 				return 0;
-			Line line = block.GetLine(lineIndex);
+			var line = block.GetLine(lineIndex);
 			// A line past the end maps to the total character count.
 			if (line == null)
 				return block.CharCount;

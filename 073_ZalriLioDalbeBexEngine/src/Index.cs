@@ -543,11 +543,30 @@ namespace ZalriLio.DalbeBex.Engine
 
         private SpatialIndex(SpatialIndex index, Table newParent) : base(index, newParent)
         {
+            TesselationScheme = index.TesselationScheme;
+            BoundingBoxXMin = index.BoundingBoxXMin;
+            BoundingBoxXMax = index.BoundingBoxXMax;
+            BoundingBoxYMin = index.BoundingBoxYMin;
+            BoundingBoxYMax = index.BoundingBoxYMax;
         }
 
         internal SpatialIndex(NullableBinaryReader reader, float version) : base(reader, version)
         {
         }
+
+        /// <summary>
+        /// How the index divides space (USING GEOMETRY_AUTO_GRID and the like), and for a geometry index
+        /// its bounding box (BOUNDING_BOX = (xmin, ymin, xmax, ymax)), as whoever builds the index sets them.
+        /// </summary>
+        public TesselationScheme TesselationScheme { get; internal set; }
+
+        public double BoundingBoxXMin { get; internal set; }
+
+        public double BoundingBoxXMax { get; internal set; }
+
+        public double BoundingBoxYMin { get; internal set; }
+
+        public double BoundingBoxYMax { get; internal set; }
 
         internal override string GetSQL(Options options, bool includeConstraintNames, string supressedParentName,
             IFeatureChecker targetFeatures, string temporaryConstraintPrefix = null)

@@ -24,8 +24,8 @@ namespace ZalriLio.SQLDataGenerator.Generators.CLR
                     index.Fields.Count == 1 &&
                     index.Fields[0].Name == parameters.Field.Name
                     &&
-                    ((SpatialIndex) index).SpatialIndexType ==
-                    SpatialIndexType.GeometryAutoGrid)
+                    ((SpatialIndex) index).TesselationScheme ==
+                    TesselationScheme.GeometryAutoGrid)
                 {
                     var gridIndex = ((SpatialIndex) index);
                     m_MinX = gridIndex.BoundingBoxXMin;

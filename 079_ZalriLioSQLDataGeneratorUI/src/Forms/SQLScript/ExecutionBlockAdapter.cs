@@ -1,6 +1,6 @@
 using System.IO;
 using ZalriLio.Shared.Controls.SQL;
-using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using Line = ZalriLio.Shared.Controls.SQL.Line;
 
 namespace ZalriLio.SQLDataGenerator.UI.Forms.SQLScript
