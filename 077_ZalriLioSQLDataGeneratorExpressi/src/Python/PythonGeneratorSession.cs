@@ -27,7 +27,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
         public string ConnectionString
         {
-            get { return m_Session.ConnectionProperties.ConnectionString; }
+            get { return m_Session.ConnectionProperties?.ConnectionString; }
         }
 
         public int Seed { get; }
