@@ -216,7 +216,7 @@ namespace ZalriLio.SQLDataGenerator.Engine
 		string PrivateZalriLioFolder(string name)
 		{
 			var appData = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			var sdgFolder = Path.Combine(appData, @"ZalriLio\SQL Data Generator");
+			var sdgFolder = Path.Combine(appData, "ZalriLio", "SQL Data Generator");
 			if (!Directory.Exists(sdgFolder)) {
 				try {
 					Directory.CreateDirectory(sdgFolder);

@@ -5,14 +5,16 @@ using System.Linq;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLDataGenerator.Engine;
+using ZalriLio.SQLDataGenerator.Engine.Generators.Manager;
 using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.Engine.Usage;
 using ZalriLio.SQLDataGenerator.ExpressionGenerators.Python;
+using ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp;
 using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25: the Python script generator through IronPython (job 3); a project saved and loaded again (job 5).</summary>
+    /// <summary>Issue 25: the Python script generator through IronPython (job 3); a project saved and loaded again and a custom generator saved and offered again (job 5).</summary>
     public class DataGenerator5Tests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -57,6 +59,35 @@ namespace Backend.Tests
 
             var loadedName = loaded.SDGTables.Cast<SDGTable>().Single().SDGFields.Cast<SDGField>().Single(f => f.Name == "name");
             Assert.Equal("def main(config):\n    return ['x']\n", Assert.IsType<PythonScriptGenerator>(loadedName.Generator).Code);
+        }
+
+        [Fact]
+        public void AGeneratorSavedAsACustomOneIsOfferedForItsColumnAndKeepsItsSettings()
+        {
+            // Job 5: a column's generator saved with its settings as a custom generator (as SaveGeneratorAs does): a
+            // definitions file in the shared configuration folder, read back and offered for the column's type and name.
+            SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, code VARCHAR(10) NULL)");
+            SDGField code = people.SDGFields.Cast<SDGField>().Single(f => f.Name == "code");
+            var regex = (RegexpGenerator) code.Generator;
+            regex.Expression = "[A-Z]{3}-[0-9]{2}";
+            regex.NullsAllowed = false;
+            var current = m_Controller.GeneratorManager.SaveGeneratorProperties(code.Generator, code.GeneratorDetails);
+            var name = "Codes " + Path.GetFileName(m_Folder);
+            var file = Path.Combine((string) ApplicationOptions.Options.Value(NamedApplicationOptions.SharedFolderConfig), name + ".xml");
+            try
+            {
+                m_Controller.SaveGeneratorDetails(file, new GeneratorDetails(current.GeneratorType, current.CategoryName, name, current.Description, current.GeneratorPropertyBag),
+                    new List<SqlType> { code.BaseSqlType }, new List<SDGMatch> { new SDGMatch(null, "^code$", 5, -1, -1) });
+
+                code.AssignGenerator(code.GeneratorManager.GetGeneratorList(m_Controller.SDGProject, people, code).Single(d => d.DisplayName == name));
+                m_Controller.GeneratePreviewDataTask(people, 5, new CancellableController());
+                Assert.Equal(5, people.PreviewTable.Rows.Count);
+                Assert.All(people.PreviewTable.Rows, r => Assert.Matches("^[A-Z]{3}-[0-9]{2}$", (string) r[1]));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         private SDGField PythonColumn(string code)

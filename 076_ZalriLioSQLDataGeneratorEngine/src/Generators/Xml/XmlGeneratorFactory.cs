@@ -83,7 +83,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Xml
         }
 
         /// <summary>
-        /// Writes the definition to fileName and adds it to this factory.
+        /// Writes the definition to fileName; the generator manager reloads the folder it is in (the controller's
+        /// UpdateCustomGenerators), which makes it known.
         /// </summary>
         public bool SaveGeneratorDetails(string fileName, GeneratorDetails details, IList<SqlType> types, IList<SDGMatch> fieldMatchers)
         {
@@ -101,7 +102,6 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Xml
                     m.FieldMatcher == null ? null : new XAttribute("field", m.FieldMatcher),
                     new XAttribute("score", m.Score), new XAttribute("maxlength", m.MaxLength), new XAttribute("minlength", m.MinLength))));
             new XDocument(new XElement("generators", generator)).Save(fileName);
-            LoadSavedRegexs(fileName);
             return true;
         }
     }
