@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SQLDataGenerator.Engine;
+using ZalriLio.SQLDataGenerator.Engine.Generators.Manager;
+using ZalriLio.SQLDataGenerator.Engine.Project;
+using ZalriLio.SQLDataGenerator.Engine.Usage;
+using ZalriLio.SQLDataGenerator.ExpressionGenerators.Python;
+using ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Issue 25: the Python script generator through IronPython (job 3); a project saved and loaded again and a custom generator saved and offered again (job 5).</summary>
+    public class DataGenerator5Tests : IDisposable
+    {
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private DataGeneratorController m_Controller;
+
+        public DataGenerator5Tests()
+        {
+            Directory.CreateDirectory(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Folder, true);
+        }
+
+        [Fact]
+        public void APythonScriptsListFillsTheColumnAndAScriptErrorIsReported()
+        {
+            // Job 3: the "Python script" generator chosen for a column runs its script through IronPython; the list main
+            // returns fills the rows in turn. A script naming an unknown variable gives no rows and the field keeps the error.
+            SDGField name = PythonColumn("def main(config):\n    return [s.upper() for s in ['ann', 'bob', 'cy']]\n");
+
+            m_Controller.GeneratePreviewDataTask(name.SDGTable, 5, new CancellableController());
+            Assert.Equal(new object[] { "ANN", "BOB", "CY", "ANN", "BOB" }, name.SDGTable.PreviewTable.Rows.Select(r => r[1]));
+
+            ((PythonScriptGenerator) name.Generator).Code = "def main(config):\n    return nosuchname\n";
+            m_Controller.GeneratePreviewDataTask(name.SDGTable, 5, new CancellableController());
+            Assert.Empty(name.SDGTable.PreviewTable.Rows);
+            Assert.Contains("nosuchname", Assert.IsType<PythonException>(name.GenerationException).Message);
+        }
+
+        [Fact]
+        public void ASavedProjectLoadsWithItsColumnsScript()
+        {
+            // Job 5: a project saved and loaded again keeps a column's generator and its settings (the script).
+            SDGField name = PythonColumn("def main(config):\n    return ['x']\n");
+            var file = Path.Combine(m_Folder, "People.sqlgen");
+            m_Controller.SaveProjectTask(file);
+
+            SDGProject loaded;
+            new DataGeneratorController(ApplicationOptions.Options, new NoUsage()).LoadProjectTask(file, null, new CancellableController(), out loaded);
+
+            var loadedName = loaded.SDGTables.Cast<SDGTable>().Single().SDGFields.Cast<SDGField>().Single(f => f.Name == "name");
+            Assert.Equal("def main(config):\n    return ['x']\n", Assert.IsType<PythonScriptGenerator>(loadedName.Generator).Code);
+        }
+
+        [Fact]
+        public void AGeneratorSavedAsACustomOneIsOfferedForItsColumnAndKeepsItsSettings()
+        {
+            // Job 5: a column's generator saved with its settings as a custom generator (as SaveGeneratorAs does): a
+            // definitions file in the shared configuration folder, read back and offered for the column's type and name.
+            SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, code VARCHAR(10) NULL)");
+            SDGField code = people.SDGFields.Cast<SDGField>().Single(f => f.Name == "code");
+            var regex = (RegexpGenerator) code.Generator;
+            regex.Expression = "[A-Z]{3}-[0-9]{2}";
+            regex.NullsAllowed = false;
+            var current = m_Controller.GeneratorManager.SaveGeneratorProperties(code.Generator, code.GeneratorDetails);
+            var name = "Codes " + Path.GetFileName(m_Folder);
+            var file = Path.Combine((string) ApplicationOptions.Options.Value(NamedApplicationOptions.SharedFolderConfig), name + ".xml");
+            try
+            {
+                m_Controller.SaveGeneratorDetails(file, new GeneratorDetails(current.GeneratorType, current.CategoryName, name, current.Description, current.GeneratorPropertyBag),
+                    new List<SqlType> { code.BaseSqlType }, new List<SDGMatch> { new SDGMatch(null, "^code$", 5, -1, -1) });
+
+                code.AssignGenerator(code.GeneratorManager.GetGeneratorList(m_Controller.SDGProject, people, code).Single(d => d.DisplayName == name));
+                m_Controller.GeneratePreviewDataTask(people, 5, new CancellableController());
+                Assert.Equal(5, people.PreviewTable.Rows.Count);
+                Assert.All(people.PreviewTable.Rows, r => Assert.Matches("^[A-Z]{3}-[0-9]{2}$", (string) r[1]));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private SDGField PythonColumn(string code)
+        {
+            SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL)");
+            SDGField name = people.SDGFields.Cast<SDGField>().Single(f => f.Name == "name");
+            name.AssignGenerator(name.GeneratorManager.GetGeneratorList(m_Controller.SDGProject, people, name).Single(d => d.DisplayName == "Python script"));
+            ((PythonScriptGenerator) name.Generator).Code = code;
+            return name;
+        }
+
+        private SDGTable NewProject(string createTable)
+        {
+            File.WriteAllText(Path.Combine(m_Folder, "Tables.sql"), createTable + "\nGO\n");
+            var database = new Database();
+            database.Register(m_Folder, new ScriptDatabaseInformation());
+            var snapshot = Path.Combine(m_Folder, "Project.snp");
+            database.SaveToDisk(snapshot);
+            m_Controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+            m_Controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+            return m_Controller.SDGProject.SDGTables.Cast<SDGTable>().Single();
+        }
+
+        private class NoUsage : ISqlDataGeneratorUsage
+        {
+            public Action<string, object> ReportFeatureUsageFunction => (e, p) => { };
+            public void ReportProductUsage(SqlDataGeneratorProductUsageEventType usageEventType) { }
+            public void LicenceStateCheckedCallback(IDictionary<string, object> identifiable, IDictionary<string, object> nonIdentifiable) { }
+        }
+    }
+}
