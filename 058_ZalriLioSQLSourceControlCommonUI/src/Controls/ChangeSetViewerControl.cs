@@ -16,6 +16,7 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Utils;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.UI.Services.Events;

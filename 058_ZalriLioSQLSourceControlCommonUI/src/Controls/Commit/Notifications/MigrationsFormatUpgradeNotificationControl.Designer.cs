@@ -31,7 +31,7 @@ partial class MigrationsFormatUpgradeNotificationControl
     private void InitializeComponent()
     {
             this.m_Icon = new System.Windows.Forms.PictureBox();
-            this.m_MessageLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications.LinkLabelWithAnchorSupport();
+            this.m_MessageLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.LinkLabelWithAnchorSupport();
             ((System.ComponentModel.ISupportInitialize)(this.m_Icon)).BeginInit();
             this.SuspendLayout();
             // 

@@ -7,7 +7,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// <summary>
     /// A database linked to source control, as the add-in's screens reach it.
     /// </summary>
-    public interface IBoundDatabase
+    public interface IBoundDatabase : IDatabaseModel
     {
         DatabaseId DatabaseId { get; }
 
@@ -16,8 +16,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails { get; }
 
         ILinkedDatabase LinkedDatabase { get; }
-
-        DevelopmentModel DevModel { get; }
 
         ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges();
     }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// </summary>
     public interface IChangeSetWithWorkspace : IChangeSet
     {
+        /// <summary>
+        /// Raised when another operation wants the workspace's read lock that this change set holds;
+        /// the list showing it refreshes (written from the callers).
+        /// </summary>
+        event Action RelinquishReadLockRequested;
     }
 }

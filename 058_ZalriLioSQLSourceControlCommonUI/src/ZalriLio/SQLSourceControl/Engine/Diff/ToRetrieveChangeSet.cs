@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
@@ -22,5 +23,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public virtual IEnumerable<IDifference> RawChanges => Changes;
 
         public virtual int NumberOfFilteredObjects => 0;
+
+        public event Action RelinquishReadLockRequested;
     }
 }
