@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Data.SqlClient;
+using Xunit;
+using ZalriLio.Legacy.ProgressTasks;
+using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.Initialization;
+using ZalriLio.SQLSourceControl.CommonUI.Ssms;
+using ZalriLio.SQLSourceControl.Engine;
+using ZalriLio.SQLSourceControl.Engine.Diff;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl;
+using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.SQLSourceControl.Logging;
+using ZalriLio.Vcs.Common;
+
+namespace Backend.Tests
+{
+    public class SourceControl6Tests
+    {
+        class AppData : IAppDataSettings
+        {
+            public string Folder => Path.GetTempPath();
+        }
+
+        class UiFactory : IUIFactory
+        {
+            public bool UserWantsToUndoMigrationsChange(string descriptionOfMigrationToDelete) => false;
+            public DialogResult WindowStackShowDialog(Form form) => DialogResult.None;
+            public T WindowStackGetBlockingWithParent<T>(Func<IWin32Window, T> actionWithParent) => default(T);
+            public DialogResult RunTasksWithUI(IList<ProgressTask> tasks, string titleRunning, string titleSuccess, string titleCancelling, string titleCancelled,
+                string titleAborted, string errorLogMessage, Icon productIcon, ILogger logger, UIOptions uiOptions, LinkActionRouter linkActionRouter) => DialogResult.OK;
+        }
+
+        // The studio's query window: it records what the opened file held while it was open.
+        class QueryWindows : IView
+        {
+            public string OpenedPath, OpenedText;
+            public void OpenNewTab(string templateFile) { OpenedPath = templateFile; OpenedText = File.ReadAllText(templateFile); }
+            public bool TryGetCurrentDatabaseConnection(out IDatabaseConnection databaseConnection) { databaseConnection = null; return false; }
+            public void ActivateMainPane(bool grabFocus) { }
+            public void HideMainPane() { }
+            public void SaveTabVisibility() { }
+        }
+
+        // SqlException has no public constructor, and the client library's own factory touches
+        // Windows-only counters under Mono: the error list is filled field by field.
+        static SqlException SqlError(int number, string message)
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var error = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SqlError));
+            typeof(SqlError).GetField("_number", flags).SetValue(error, number);
+            var errors = (SqlErrorCollection)Activator.CreateInstance(typeof(SqlErrorCollection), true);
+            typeof(SqlErrorCollection).GetMethod("Add", flags).Invoke(errors, new[] { error });
+            var exception = (SqlException)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(SqlException));
+            typeof(SqlException).GetField("_errors", flags).SetValue(exception, errors);
+            typeof(Exception).GetField("_message", flags).SetValue(exception, message);
+            return exception;
+        }
+
+        [Fact]
+        public void Edit_script_link_of_a_failed_get_latest_opens_the_script_under_its_not_null_header_and_deletes_the_file()
+        {
+            var router = new LinkActionRouter();
+            var view = new QueryWindows();
+            new WinformsUiTaskRunner(new UiFactory(), ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling.Options.Load<UIOptions>(new AppData()), router, view);
+            var failure = new CannotExecuteSynchronizationScriptException(SourceControlOperation.GetFromSourceControl, "Sales*/]", "ALTER TABLE [dbo].[T] ADD [C] INT NOT NULL",
+                SqlError(515, "Cannot insert the value NULL into column 'C'"));
+
+            Assert.True(router.RouteAction(new Uri("http://internal-action.example/EditSynchronizationScript?" + router.GetTagForObject(failure))));
+
+            Assert.EndsWith(".sql", view.OpenedPath);
+            Assert.False(File.Exists(view.OpenedPath));
+            var header = LongExceptionExplainer.GetUpdateExceptionScriptTemplate(failure);
+            Assert.Equal(string.Format(header, "Sales* /]", "Sales*/]]") + Environment.NewLine + "ALTER TABLE [dbo].[T] ADD [C] INT NOT NULL", view.OpenedText);
+            Assert.NotEqual(LongExceptionExplainer.GetUpdateExceptionScriptTemplate(new CannotExecuteSynchronizationScriptException(
+                SourceControlOperation.GetFromSourceControl, "Sales", "", SqlError(208, "Invalid object name"))), header);
+        }
+
+        [Fact]
+        public void Explainer_takes_the_outermost_known_failure_but_out_of_memory_anywhere_first_and_an_unknown_sql_error_ends_the_search()
+        {
+            LongExceptionExplanation explanation;
+            var locked = new ItemLockedException("Tables/dbo.T.sql is locked");
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(new Exception("commit failed", locked), "tag", out explanation));
+            Assert.Equal("Tables/dbo.T.sql is locked", explanation.Details);
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(new Exception("commit failed", new SocGenerateDeploymentScriptException(locked)), "tag", out explanation));
+            Assert.Null(explanation.Explanation);
+
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(new SocGenerateDeploymentScriptException(new OutOfMemoryException("no memory")), null, out explanation));
+            Assert.Equal("no memory", explanation.Explanation);
+
+            Assert.False(LongExceptionExplainer.TryGetExceptionExplanation(new Exception("x", new UriFormatException("bad path", locked)), null, out explanation));
+            Assert.Null(explanation);
+            Assert.False(LongExceptionExplainer.TryGetExceptionExplanation(SqlError(208, "Invalid object name"), null, out explanation));
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(SqlError(4060, "Cannot open database"), null, out explanation));
+        }
+    }
+}
