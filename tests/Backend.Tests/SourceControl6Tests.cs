@@ -15,6 +15,11 @@ using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
 using ZalriLio.SQLSourceControl.Logging;
 using ZalriLio.Vcs.Common;
 
@@ -98,6 +103,62 @@ namespace Backend.Tests
             Assert.Null(explanation);
             Assert.False(LongExceptionExplainer.TryGetExceptionExplanation(SqlError(208, "Invalid object name"), null, out explanation));
             Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(SqlError(4060, "Cannot open database"), null, out explanation));
+        }
+
+        class Statuses : IStatusHandlerFactory
+        {
+            public IProgress<ProgressStatus> Create(Action<ProgressStatus> showStatus) => new Progress<ProgressStatus>(showStatus);
+        }
+
+        [Fact]
+        public void Task_runner_runs_each_step_under_the_progress_dialog_and_a_failed_step_aborts_the_rest()
+        {
+            // The steps report their errors through the core bindings' reporter, as in the add-in.
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new InlineModule("core", m =>
+            {
+                CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
+                m.Bind<IAppDataSettings>().ToConstant(new AppData());
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl6Tests>()));
+            }));
+            var ran = new List<string>();
+            ICancellableOperation Step(string name, bool fails = false) => new CancellableOperation(name, status =>
+            {
+                ran.Add(name);
+                if (fails) throw new InvalidOperationException(name + " failed");
+            }, new Statuses());
+            DialogResult first = DialogResult.None, second = DialogResult.None;
+            List<string> ranFirst = null;
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    var runner = new WinformsUiTaskRunner(new UIFactory(new WindowStack(null, null)), ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling.Options.Load<UIOptions>(new AppData()),
+                        new LinkActionRouter(), new QueryWindows());
+                    first = runner.RunTask(new MultiStepCancellableOperation(Step("Read"), Step("Write")), "Running", "Done", "Cancelling", "Cancelled", "Failed", "log");
+                    ranFirst = ran.ToList();
+                    ran.Clear();
+                    // A failed run leaves the dialog open for the user to read: close it as the user would.
+                    var close = new Timer { Interval = 1000 };
+                    close.Tick += (sender, e) => { foreach (var form in Application.OpenForms.OfType<ZalriLio.Shared.Controls.ProgressDialogEx>().ToList()) form.Close(); };
+                    close.Start();
+                    second = runner.RunTask(new MultiStepCancellableOperation(Step("Read", true), Step("Write")), "Running", "Done", "Cancelling", "Cancelled", "Failed", "log");
+                    close.Stop();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the progress dialog did not close");
+            Assert.Null(error);
+            Assert.Equal(DialogResult.OK, first);
+            Assert.Equal(new[] { "Read", "Write" }, ranFirst);
+            Assert.Equal(DialogResult.Abort, second);
+            Assert.Equal(new[] { "Read" }, ran);
         }
     }
 }

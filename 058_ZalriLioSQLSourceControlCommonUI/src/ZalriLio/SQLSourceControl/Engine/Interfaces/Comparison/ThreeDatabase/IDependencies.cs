@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
 {
     /// <summary>
@@ -5,5 +8,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// </summary>
     public interface IDependencies
     {
+        /// <summary>
+        /// The objects that satisfy the dependencies (written from the callers: the dependencies grid
+        /// and the confirmation texts list them).
+        /// </summary>
+        IEnumerable<DatabaseObjectId> SatisfyingObjects { get; }
     }
 }

@@ -50,6 +50,24 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object
             throw new ArgumentOutOfRangeException(nameof(objectType), objectType, null);
         }
 
+        /// <summary>
+        /// The presentable type for an engine type, for its icon (written from the callers). Function
+        /// and UserDataType each stand for several presentable types: they give the first of theirs
+        /// (ScalarFunction, AliasDataType); the rest go by name, and a type with no presentable twin is
+        /// Unknown.
+        /// </summary>
+        public static PresentableObjectType ConvertObjectType(ObjectType objectType)
+        {
+            switch (objectType)
+            {
+                case ObjectType.Function:
+                    return PresentableObjectType.ScalarFunction;
+                case ObjectType.UserDataType:
+                    return PresentableObjectType.AliasDataType;
+            }
+            return Enum.TryParse(objectType.ToString(), out PresentableObjectType converted) ? converted : PresentableObjectType.Unknown;
+        }
+
         private static bool TryConvert(PresentableObjectType objectType, out ObjectType converted)
         {
             switch (objectType)
