@@ -8,11 +8,16 @@ using Microsoft.Data.SqlClient;
 using Xunit;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications;
 using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.User;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
@@ -159,6 +164,34 @@ namespace Backend.Tests
             Assert.Equal(new[] { "Read", "Write" }, ranFirst);
             Assert.Equal(DialogResult.Abort, second);
             Assert.Equal(new[] { "Read" }, ran);
+        }
+
+        class Change : IDifference
+        {
+            public Change(ChangeType changeType) { ChangeType = changeType; }
+            public string OwnerName => "dbo";
+            public string ObjectName => "Migrations";
+            public bool Selected { get; set; }
+            public bool CanBeSelected => true;
+            public AssociatedUser AssociatedUser { get; } = new AssociatedUser(default(AssociatedUserState), true);
+            public PresentableObjectType ObjectType => PresentableObjectType.Unknown;
+            public ChangeType ChangeType { get; }
+            public bool RelatedToConflict => false;
+            public IEnumerable<IDifference> RelatedChanges => new IDifference[0];
+            public List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out List<ZalriLio.SQLSourceControl.ObjectDifferencePane.ComparisonRegion> collapsedRegions) { collapsedRegions = null; return null; }
+        }
+
+        [Fact]
+        public void Commit_list_shows_the_migrations_format_notice_only_while_a_legacy_format_change_is_ticked()
+        {
+            var legacy = new Change(ChangeType.LegacyMigrationFormat);
+            var changes = new List<IDifference> { legacy, new Change(ChangeType.Edit) { Selected = true } };
+            var factory = new MigrationsFormatUpgradeNotificationFactory();
+
+            Assert.Null(factory.CreateNotification(changes));
+            legacy.Selected = true;
+            using (var notice = factory.CreateNotification(changes))
+                Assert.IsType<MigrationsFormatUpgradeNotificationControl>(notice);
         }
     }
 }
