@@ -39,6 +39,9 @@ namespace Backend.Tests
             public ILinkedDatabase LinkedDatabase => null;
             public DevelopmentModel DevModel => default(DevelopmentModel);
             public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => null;
+            public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace.INotifyUserCallbacks callBacks) => null;
+            public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() => null;
+            public ICancellableOperation GetCancellablePush() => null;
             public string ConnectionString => DatabaseId.ConnectionString;
             public string DatabaseName => "Sales";
             public ServerConnection ServerConnection => null;

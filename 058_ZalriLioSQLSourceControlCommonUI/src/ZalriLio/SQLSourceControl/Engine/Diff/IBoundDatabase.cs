@@ -1,4 +1,5 @@
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -18,5 +19,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         ILinkedDatabase LinkedDatabase { get; }
 
         ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges();
+
+        ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks);
+
+        ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges();
+
+        ICancellableOperation GetCancellablePush();
     }
 }

@@ -3,7 +3,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// <summary>
     /// The changes of a database that are ready to commit to source control.
     /// </summary>
-    public interface IToCommitChangeSet
+    public interface IToCommitChangeSet : IChangeSetWithWorkspace
     {
     }
 }

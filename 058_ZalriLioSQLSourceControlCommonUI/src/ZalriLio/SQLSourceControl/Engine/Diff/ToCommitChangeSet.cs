@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// The changes of a database not yet in source control, as the commit list shows them; the
+    /// engine builds it from the workspace (written from the callers).
+    /// </summary>
+    public abstract class ToCommitChangeSet : IToCommitChangeSet
+    {
+        public abstract IDatabaseConnection LiveDatabaseConnection { get; }
+
+        public abstract bool DoCaseSensitiveComparison { get; }
+
+        public abstract ICompareDifferences SchemaDifferences { get; }
+
+        public virtual IList<IDifference> Changes { get; } = new List<IDifference>();
+
+        public virtual IEnumerable<IDifference> RawChanges => Changes;
+
+        public virtual int NumberOfFilteredObjects => 0;
+
+        public event Action RelinquishReadLockRequested;
+    }
+}
