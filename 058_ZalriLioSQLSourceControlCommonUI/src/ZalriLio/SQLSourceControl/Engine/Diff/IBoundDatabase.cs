@@ -1,4 +1,5 @@
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -7,7 +8,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// <summary>
     /// A database linked to source control, as the add-in's screens reach it.
     /// </summary>
-    public interface IBoundDatabase
+    public interface IBoundDatabase : IDatabaseModel
     {
         DatabaseId DatabaseId { get; }
 
@@ -17,8 +18,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         ILinkedDatabase LinkedDatabase { get; }
 
-        DevelopmentModel DevModel { get; }
-
         ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges();
+
+        ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks);
+
+        ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges();
+
+        ICancellableOperation GetCancellablePush();
     }
 }
