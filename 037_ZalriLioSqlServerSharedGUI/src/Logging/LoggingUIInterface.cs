@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Win32;
 using ZalriLio.Shared.Controls.LoggingSystemMenu;
-using ZalriLio.Logging.SharedUtilsLog;
+using SharedUtils = ZalriLio.Logging.SharedUtilsLog.SharedUtils;
 
 namespace ZalriLio.SqlServer.SharedGUI.Logging
 {
@@ -72,9 +72,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Logging
 		{
 			switch (level)
 			{
-				case LoggingUiLevel.All: return SharedUtils.Logging.LogLevel.LogLevelAll;
-				case LoggingUiLevel.InfoMessages: return SharedUtils.Logging.LogLevel.LogLevelDefault;
-				case LoggingUiLevel.Exceptions: return SharedUtils.Logging.LogLevel.LogLevelException;
+				case LoggingUiLevel.Verbose: return SharedUtils.Logging.LogLevel.LogLevelAll;
+				case LoggingUiLevel.Warning: return SharedUtils.Logging.LogLevel.LogLevelDefault;
+				case LoggingUiLevel.Error: return SharedUtils.Logging.LogLevel.LogLevelException;
 				case LoggingUiLevel.None: return default(SharedUtils.Logging.LogLevel);
 				default: throw new ArgumentOutOfRangeException(nameof(level), level, null);
 			}
@@ -86,9 +86,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Logging
 		/// </summary>
 		private LoggingUiLevel FromShuLoggingLevel(SharedUtils.Logging.LogLevel logLevel)
 		{
-			if (((int)logLevel & 1) != 0) return LoggingUiLevel.All;
-			if (((int)logLevel & 16) != 0) return LoggingUiLevel.InfoMessages;
-			if (((int)logLevel & 32) != 0) return LoggingUiLevel.Exceptions;
+			if (((int)logLevel & 1) != 0) return LoggingUiLevel.Verbose;
+			if (((int)logLevel & 16) != 0) return LoggingUiLevel.Warning;
+			if (((int)logLevel & 32) != 0) return LoggingUiLevel.Error;
 			return LoggingUiLevel.None;
 		}
 

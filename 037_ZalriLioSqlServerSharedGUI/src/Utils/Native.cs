@@ -10,6 +10,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils
     /// </summary>
     public static class Native
     {
+        [DllImport("user32.dll")]
+        public static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
         [DllImport("gdi32.dll", EntryPoint = "GetPixel")]
         public static extern uint GetPixel(IntPtr hdc, int x, int y);
 
@@ -34,5 +37,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils
         {
             (activeButton ?? acceptButton)?.PerformClick();
         }
+    }
+
+    /// <summary>The window messages the forms post to themselves.</summary>
+    public enum AppMessages : uint
+    {
+        WM_KEYDOWN = 0x0100,
+        WM_KEYUP = 0x0101
     }
 }

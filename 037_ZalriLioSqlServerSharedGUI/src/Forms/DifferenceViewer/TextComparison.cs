@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using System.Windows.Forms;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.Utilities;
 using ZalriLio.Shared.Controls.TextBoxControls;
 using ZalriLio.SqlServer.SharedGUI.Images.Helpers;
 using ZalriLio.SqlServer.SharedGUI.Colors;

@@ -44,14 +44,11 @@ using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences;
 using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data;
 using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema;
 using ZalriLio.SqlServer.SharedGUI.Events;
-using ZalriLio.SqlServer.SharedGUI.Forms.GridFormDialog;
-using ZalriLio.SqlServer.SharedGUI.Forms.ProjectOptionsForms;
 using ZalriLio.SqlServer.SharedGUI.Forwarders;
 using ZalriLio.SqlServer.SharedGUI.Images.Helpers;
 using ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands;
 using ZalriLio.SqlServer.SharedGUI.Model;
 using ZalriLio.SqlServer.SharedGUI.Properties;
-using ZalriLio.SqlServer.SharedGUI.Report;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Update.FrequentUpdates;
 using ZalriLio.SqlServer.SharedGUI.Utils;
@@ -535,7 +532,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             
             InitializeComponent();
 
-            m_LoggingHelpMenu.AppendDefaultLoggingItemsToMenu(m_LoggingToolStripMenuItem);
+            m_LoggingHelpMenu.AppendDefaultLoggingItemsToMenu(m_LoggingToolStripMenuItem, null);
             
             // These steps add controls to m_BackgroundPanel and m_DockingHolderControl, so they
             // must follow InitializeComponent.
@@ -700,7 +697,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
         /// </summary>
         private void ReportUsageOfProductSwitcher(string eventName, object payload)
         {
-            using (var writer = new StringWriter())
+            using (var writer = new System.IO.StringWriter())
             {
                 new JsonSerializer().Serialize(writer, payload);
                 Fur.ReportFeatureUsage(FeatureEventType.ProductSwitcherFur, new FurPayload { { eventName, writer.ToString() } });
@@ -899,7 +896,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
         {
             if (!FilterService.FilteringEnabled)
                 return;
-            var objectTypes = FilterService.GetSupportedObjectTypes().Select(x => ObjectTypes.ObjectTypeDescription.GetDescription(x));
+            var objectTypes = FilterService.GetSupportedObjectTypes().Select(x => Model.ObjectTypes.ObjectTypeDescription.GetDescription(x));
             m_FilterSettingsService = ObjectFactory.Get<IFilterSettingsService>();
 
             var filterChooserControl = new FilterChooserControl(HelpTextService, objectTypes)
@@ -1409,7 +1406,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarOpen
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarOpen, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectOpen);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarOpen, ZalriLio.SqlServer.SharedGUI.Command.ProjectOpen);
             this.m_ToolBarOpen.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Default;
             this.m_ToolBarOpen.Caption = "&Open Project...";
             this.m_ToolBarOpen.Enabled = false;
@@ -1483,7 +1480,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarNewProject
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarNewProject, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectNew);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarNewProject, ZalriLio.SqlServer.SharedGUI.Command.ProjectNew);
             this.m_ToolBarNewProject.Caption = "New...";
             this.m_ToolBarNewProject.Enabled = false;
             this.m_ToolBarNewProject.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.document_24x24;
@@ -1496,7 +1493,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarSave
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarSave, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectSave);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarSave, ZalriLio.SqlServer.SharedGUI.Command.ProjectSave);
             this.m_ToolBarSave.Caption = "&Save";
             this.m_ToolBarSave.Enabled = false;
             this.m_ToolBarSave.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.save_24x24;
@@ -1508,7 +1505,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarMyProjects
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarMyProjects, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectOpenMine);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarMyProjects, ZalriLio.SqlServer.SharedGUI.Command.ProjectOpenMine);
             this.m_ToolBarMyProjects.Caption = "My projects";
             this.m_ToolBarMyProjects.Enabled = false;
             this.m_ToolBarMyProjects.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.SmallBlackProductImage;
@@ -1521,7 +1518,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarEdit
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarEdit, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectEdit);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarEdit, ZalriLio.SqlServer.SharedGUI.Command.ProjectEdit);
             this.m_ToolBarEdit.Caption = "Edit project";
             this.m_ToolBarEdit.Enabled = false;
             this.m_ToolBarEdit.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.edit_24x24;
@@ -1534,7 +1531,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarRefresh
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarRefresh, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectRefreshComparison);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarRefresh, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectRefreshComparison);
             this.m_ToolBarRefresh.Caption = "Refresh";
             this.m_ToolBarRefresh.Enabled = false;
             this.m_ToolBarRefresh.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.refresh_24x24;
@@ -1547,7 +1544,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // 
             // m_ToolBarFilter
             // 
-            this.m_CommandController.SetBarItemCommand(this.m_ToolBarFilter, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectToggleFilterPanelVisibility);
+            this.m_CommandController.SetBarItemCommand(this.m_ToolBarFilter, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectToggleFilterPanelVisibility);
             this.m_ToolBarFilter.ButtonStyle = DevExpress.XtraBars.BarButtonStyle.Check;
             this.m_ToolBarFilter.Enabled = false;
             this.m_ToolBarFilter.Glyph = global::ZalriLio.SqlServer.SharedGUI.Properties.Resources.filter_24x24;
@@ -1560,7 +1557,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_FindPhraseEditor
             // 
             this.m_FindPhraseEditor.Alignment = DevExpress.XtraBars.BarItemLinkAlignment.Right;
-            this.m_CommandController.SetBarItemCommand(this.m_FindPhraseEditor, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.DifferencesFind);
+            this.m_CommandController.SetBarItemCommand(this.m_FindPhraseEditor, ZalriLio.SqlServer.SharedGUI.Command.DifferencesFind);
             this.m_FindPhraseEditor.Edit = this.m_FindComboBox;
             this.m_FindPhraseEditor.Enabled = false;
             this.m_FindPhraseEditor.Hint = "Group objects as you type";
@@ -1606,7 +1603,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_GroupTypeControl
             // 
             this.m_GroupTypeControl.Alignment = DevExpress.XtraBars.BarItemLinkAlignment.Right;
-            this.m_CommandController.SetBarItemCommand(this.m_GroupTypeControl, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.DifferencesGroupBy);
+            this.m_CommandController.SetBarItemCommand(this.m_GroupTypeControl, ZalriLio.SqlServer.SharedGUI.Command.DifferencesGroupBy);
             this.m_GroupTypeControl.Caption = "&Group by:";
             this.m_GroupTypeControl.Edit = this.m_GroupTypeComboBox;
             this.m_GroupTypeControl.EditValue = "Type of difference";
@@ -1766,7 +1763,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_NewProjectToolStripMenuItem
             // 
             this.m_NewProjectToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_NewProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectNew);
+            this.m_CommandController.SetMenuCommand(this.m_NewProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectNew);
             this.m_NewProjectToolStripMenuItem.Name = "m_NewProjectToolStripMenuItem";
             this.m_NewProjectToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.N)));
             this.m_NewProjectToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1775,7 +1772,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_OpenProjectToolStripMenuItem
             // 
             this.m_OpenProjectToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_OpenProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectOpen);
+            this.m_CommandController.SetMenuCommand(this.m_OpenProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectOpen);
             this.m_OpenProjectToolStripMenuItem.Name = "m_OpenProjectToolStripMenuItem";
             this.m_OpenProjectToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
             this.m_OpenProjectToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1790,7 +1787,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_SaveToolStripMenuItem
             // 
             this.m_SaveToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_SaveToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectSave);
+            this.m_CommandController.SetMenuCommand(this.m_SaveToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectSave);
             this.m_SaveToolStripMenuItem.Name = "m_SaveToolStripMenuItem";
             this.m_SaveToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
             this.m_SaveToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1799,7 +1796,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_SaveAsToolStripMenuItem
             // 
             this.m_SaveAsToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_SaveAsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectSaveAs);
+            this.m_CommandController.SetMenuCommand(this.m_SaveAsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectSaveAs);
             this.m_SaveAsToolStripMenuItem.Name = "m_SaveAsToolStripMenuItem";
             this.m_SaveAsToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
             this.m_SaveAsToolStripMenuItem.Text = "Save as...";
@@ -1812,7 +1809,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_EditProjectToolStripMenuItem
             // 
             this.m_EditProjectToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_EditProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectEdit);
+            this.m_CommandController.SetMenuCommand(this.m_EditProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectEdit);
             this.m_EditProjectToolStripMenuItem.Name = "m_EditProjectToolStripMenuItem";
             this.m_EditProjectToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.E)));
             this.m_EditProjectToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1821,7 +1818,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_CloseProjectToolStripMenuItem
             // 
             this.m_CloseProjectToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_CloseProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectClose);
+            this.m_CommandController.SetMenuCommand(this.m_CloseProjectToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectClose);
             this.m_CloseProjectToolStripMenuItem.Name = "m_CloseProjectToolStripMenuItem";
             this.m_CloseProjectToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.F4)));
             this.m_CloseProjectToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1835,7 +1832,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_CreateScriptsFolderToolStripMenuItem
             // 
             this.m_CreateScriptsFolderToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_CreateScriptsFolderToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ScriptsFolderCreate);
+            this.m_CommandController.SetMenuCommand(this.m_CreateScriptsFolderToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ScriptsFolderCreate);
             this.m_CreateScriptsFolderToolStripMenuItem.Name = "m_CreateScriptsFolderToolStripMenuItem";
             this.m_CreateScriptsFolderToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
             this.m_CreateScriptsFolderToolStripMenuItem.Text = "Create scri&pts folder...";
@@ -1843,7 +1840,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_CreateSnapshotToolStripMenuItem
             // 
             this.m_CreateSnapshotToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_CreateSnapshotToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CustomSnapshotCreate);
+            this.m_CommandController.SetMenuCommand(this.m_CreateSnapshotToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.CustomSnapshotCreate);
             this.m_CreateSnapshotToolStripMenuItem.Name = "m_CreateSnapshotToolStripMenuItem";
             this.m_CreateSnapshotToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
             this.m_CreateSnapshotToolStripMenuItem.Text = "Create sn&apshot...";
@@ -1856,7 +1853,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_ExitToolStripMenuItem
             // 
             this.m_ExitToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_ExitToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ApplicationExit);
+            this.m_CommandController.SetMenuCommand(this.m_ExitToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ApplicationExit);
             this.m_ExitToolStripMenuItem.Name = "m_ExitToolStripMenuItem";
             this.m_ExitToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.F4)));
             this.m_ExitToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
@@ -1879,7 +1876,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_IncludeAllToolStripMenuItem
             // 
             this.m_IncludeAllToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_IncludeAllToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.DifferencesIncludeAll);
+            this.m_CommandController.SetMenuCommand(this.m_IncludeAllToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.DifferencesIncludeAll);
             this.m_IncludeAllToolStripMenuItem.Name = "m_IncludeAllToolStripMenuItem";
             this.m_IncludeAllToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I)));
             this.m_IncludeAllToolStripMenuItem.Size = new System.Drawing.Size(268, 22);
@@ -1888,7 +1885,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_ExcludeAllToolStripMenuItem
             // 
             this.m_ExcludeAllToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_ExcludeAllToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.DifferencesExcludeAll);
+            this.m_CommandController.SetMenuCommand(this.m_ExcludeAllToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.DifferencesExcludeAll);
             this.m_ExcludeAllToolStripMenuItem.Name = "m_ExcludeAllToolStripMenuItem";
             this.m_ExcludeAllToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)(((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Shift) 
             | System.Windows.Forms.Keys.I)));
@@ -1903,7 +1900,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_RefreshComparisonToolStripMenuItem
             // 
             this.m_RefreshComparisonToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_RefreshComparisonToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectRefreshComparison);
+            this.m_CommandController.SetMenuCommand(this.m_RefreshComparisonToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectRefreshComparison);
             this.m_RefreshComparisonToolStripMenuItem.Name = "m_RefreshComparisonToolStripMenuItem";
             this.m_RefreshComparisonToolStripMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F5;
             this.m_RefreshComparisonToolStripMenuItem.Size = new System.Drawing.Size(268, 22);
@@ -1912,7 +1909,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_SwitchDeploymentDirectionToolStripMenuItem
             // 
             this.m_SwitchDeploymentDirectionToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_SwitchDeploymentDirectionToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectSwitchSynchronizationDirection);
+            this.m_CommandController.SetMenuCommand(this.m_SwitchDeploymentDirectionToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectSwitchSynchronizationDirection);
             this.m_SwitchDeploymentDirectionToolStripMenuItem.Name = "m_SwitchDeploymentDirectionToolStripMenuItem";
             this.m_SwitchDeploymentDirectionToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.D)));
             this.m_SwitchDeploymentDirectionToolStripMenuItem.Size = new System.Drawing.Size(268, 22);
@@ -1921,7 +1918,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_FilterSetupPaneToolStripMenuItem
             // 
             this.m_FilterSetupPaneToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_FilterSetupPaneToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectToggleFilterPanelVisibility);
+            this.m_CommandController.SetMenuCommand(this.m_FilterSetupPaneToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectToggleFilterPanelVisibility);
             this.m_FilterSetupPaneToolStripMenuItem.Name = "m_FilterSetupPaneToolStripMenuItem";
             this.m_FilterSetupPaneToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.L)));
             this.m_FilterSetupPaneToolStripMenuItem.Size = new System.Drawing.Size(268, 22);
@@ -1930,7 +1927,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_DeploymentWizardToolStripMenuItem
             // 
             this.m_DeploymentWizardToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_DeploymentWizardToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.CurrentProjectSynchronizationWizard);
+            this.m_CommandController.SetMenuCommand(this.m_DeploymentWizardToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.CurrentProjectSynchronizationWizard);
             this.m_DeploymentWizardToolStripMenuItem.Name = "m_DeploymentWizardToolStripMenuItem";
             this.m_DeploymentWizardToolStripMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F8;
             this.m_DeploymentWizardToolStripMenuItem.Size = new System.Drawing.Size(268, 22);
@@ -1949,7 +1946,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_CreateReportToolStripMenuItem
             // 
             this.m_CreateReportToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_CreateReportToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ReportsCreateReport);
+            this.m_CommandController.SetMenuCommand(this.m_CreateReportToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ReportsCreateReport);
             this.m_CreateReportToolStripMenuItem.Name = "m_CreateReportToolStripMenuItem";
             this.m_CreateReportToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.R)));
             this.m_CreateReportToolStripMenuItem.Size = new System.Drawing.Size(201, 22);
@@ -1958,7 +1955,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_ProjectOptionsToolStripMenuItem
             // 
             this.m_ProjectOptionsToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_ProjectOptionsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectOptions);
+            this.m_CommandController.SetMenuCommand(this.m_ProjectOptionsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectOptions);
             this.m_ProjectOptionsToolStripMenuItem.Name = "m_ProjectOptionsToolStripMenuItem";
             this.m_ProjectOptionsToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.J)));
             this.m_ProjectOptionsToolStripMenuItem.Size = new System.Drawing.Size(201, 22);
@@ -1967,7 +1964,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_ApplicationOptionsToolStripMenuItem
             // 
             this.m_ApplicationOptionsToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_ApplicationOptionsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ApplicationOptions);
+            this.m_CommandController.SetMenuCommand(this.m_ApplicationOptionsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ApplicationOptions);
             this.m_ApplicationOptionsToolStripMenuItem.Name = "m_ApplicationOptionsToolStripMenuItem";
             this.m_ApplicationOptionsToolStripMenuItem.Size = new System.Drawing.Size(201, 22);
             this.m_ApplicationOptionsToolStripMenuItem.Text = "&Application options...";
@@ -1990,7 +1987,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_HelpContentToolStripMenuItem
             // 
             this.m_HelpContentToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_HelpContentToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.HelpContents);
+            this.m_CommandController.SetMenuCommand(this.m_HelpContentToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.HelpContents);
             this.m_HelpContentToolStripMenuItem.Name = "m_HelpContentToolStripMenuItem";
             this.m_HelpContentToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.m_HelpContentToolStripMenuItem.Text = "&Content";
@@ -1998,7 +1995,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_ProvideFeedbackToolStripMenuItem
             // 
             this.m_ProvideFeedbackToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_ProvideFeedbackToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.HelpProvideFeedback);
+            this.m_CommandController.SetMenuCommand(this.m_ProvideFeedbackToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.HelpProvideFeedback);
             this.m_ProvideFeedbackToolStripMenuItem.Name = "m_ProvideFeedbackToolStripMenuItem";
             this.m_ProvideFeedbackToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.m_ProvideFeedbackToolStripMenuItem.Text = "&Provide feedback";
@@ -2006,7 +2003,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_SupportForumToolStripMenuItem
             // 
             this.m_SupportForumToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_SupportForumToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.HelpSupportForum);
+            this.m_CommandController.SetMenuCommand(this.m_SupportForumToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.HelpSupportForum);
             this.m_SupportForumToolStripMenuItem.Name = "m_SupportForumToolStripMenuItem";
             this.m_SupportForumToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.m_SupportForumToolStripMenuItem.Text = "&Zalrilio software support";
@@ -2026,7 +2023,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_EnterSerialNumberToolStripMenuItem
             // 
             this.m_EnterSerialNumberToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_EnterSerialNumberToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ManageLicenses);
+            this.m_CommandController.SetMenuCommand(this.m_EnterSerialNumberToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ManageLicenses);
             this.m_EnterSerialNumberToolStripMenuItem.Name = "m_EnterSerialNumberToolStripMenuItem";
             this.m_EnterSerialNumberToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.m_EnterSerialNumberToolStripMenuItem.Text = "&Manage my license...";
@@ -2040,7 +2037,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_AboutToolStripMenuItem
             // 
             this.m_AboutToolStripMenuItem.Enabled = false;
-            this.m_CommandController.SetMenuCommand(this.m_AboutToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.HelpAbout);
+            this.m_CommandController.SetMenuCommand(this.m_AboutToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.HelpAbout);
             this.m_AboutToolStripMenuItem.Name = "m_AboutToolStripMenuItem";
             this.m_AboutToolStripMenuItem.Size = new System.Drawing.Size(220, 22);
             this.m_AboutToolStripMenuItem.Text = "About";
@@ -2048,7 +2045,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
             // m_MyProjectsToolStripMenuItem
             // 
             this.m_MyProjectsToolStripMenuItem.Name = "m_MyProjectsToolStripMenuItem";
-            this.m_CommandController.SetMenuCommand(this.m_MyProjectsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands.Command.ProjectOpenMine);
+            this.m_CommandController.SetMenuCommand(this.m_MyProjectsToolStripMenuItem, ZalriLio.SqlServer.SharedGUI.Command.ProjectOpenMine);
             this.m_MyProjectsToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.M)));
             this.m_MyProjectsToolStripMenuItem.Size = new System.Drawing.Size(189, 22);
             this.m_MyProjectsToolStripMenuItem.Text = "&My projects";

@@ -19,10 +19,23 @@ namespace ZalriLio.Logging.SharedUtilsLog.SharedUtils.Logging
         Debug = 16,
         Trace = 32,
         Scl = 64,
+
+        // The levels the logging menu sets through Logger.Level: the shared logger's own values
+        // (022's All, Default, and Error | Fatal), which Level hands on unchanged.
+        LogLevelAll = 127,
+        LogLevelDefault = 126,
+        LogLevelException = 96,
     }
 
     public static class Logger
     {
+        /// <summary>The shared logger's level, as the logging menu reads and sets it.</summary>
+        public static LogLevel Level
+        {
+            get { return (LogLevel)(byte)SharedLogger.Level; }
+            set { SharedLogger.Level = (SharedLogLevel)(byte)value; }
+        }
+
         public static ZalriLio.Shared.Utils.Logging.ComponentLogger GetComponentLogger(string component) => SharedLogger.GetComponentLogger(component);
 
         public static void Log(LogLevel level, string component, string message)

@@ -490,7 +490,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Schema
         /// grouping and an IObjectTypeDescription for type grouping. Ungrouped leaves all three
         /// counts at 0.
         /// </summary>
-        protected override void GetGroupDifferenceCounts(object groupingData, GroupingColumnPosition groupingStyle, out int total, out int totalIncludingEqual, out int selected)
+        protected override void GetGroupDifferenceCounts(object groupingData, int groupingStyle, out int total, out int totalIncludingEqual, out int selected)
         {
             total = totalIncludingEqual = selected = 0;
             switch (groupingStyle)
@@ -948,14 +948,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Schema
             m_TitleControl.SetCounts(m_SelectedItems, m_TotalNonEqualDifferences);
         }
 
-        protected override void HandleGroupingInclusionExclusion(GridColumn gc, GroupingColumnPosition groupingStyle, object rowValue, bool include) { }
+        protected override void HandleGroupingInclusionExclusion(GridColumn gc, int groupingStyle, object rowValue, bool include) { }
 
         /// <summary>
         /// Switches the grouping column between state and type. Its Tag changes with it, so
         /// CompareRows picks the matching comparer. Ungrouped hides the column and drops the group
         /// level.
         /// </summary>
-        protected override void HandleGroupingColumn(GridColumn groupingColumn, GroupingColumnPosition groupingStyle)
+        protected override void HandleGroupingColumn(GridColumn groupingColumn, int groupingStyle)
         {
             switch (groupingStyle)
             {

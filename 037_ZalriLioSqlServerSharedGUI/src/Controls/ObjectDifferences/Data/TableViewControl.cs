@@ -32,7 +32,6 @@ using ZalriLio.Honeycomb.Winforms.ScreenResolution;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Shared.Controls.Utils;
 using ZalriLio.SqlServer.SharedGUI.Colors;
-using ZalriLio.SqlServer.SharedGUI.Colors.UILayout;
 using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data.Adapters;
 using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data.Rendering;
 using ZalriLio.SqlServer.SharedGUI.Events;

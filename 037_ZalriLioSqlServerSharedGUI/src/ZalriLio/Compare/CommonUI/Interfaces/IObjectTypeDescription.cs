@@ -4,7 +4,7 @@ using ZalriLio.DalbeBex.Engine;
 namespace ZalriLio.Compare.CommonUI.Interfaces
 {
     /// <summary>Display names and icons of one kind of schema object.</summary>
-    public interface IObjectTypeDescription
+    public interface IObjectTypeDescription : System.IComparable<IObjectTypeDescription>
     {
         ObjectType ObjectType { get; }
 

@@ -51,6 +51,8 @@ namespace ZalriLio.Honeycomb.Winforms.Drawing
         public static readonly Brush Gray2 = new SolidBrush(HoneycombColors.Gray2);
         public static readonly Brush Gray4 = new SolidBrush(HoneycombColors.Gray4);
         public static readonly Brush Gray5 = new SolidBrush(HoneycombColors.Gray5);
+        public static readonly Brush Gray6 = new SolidBrush(HoneycombColors.Gray6);
+        public static readonly Brush Gray7 = new SolidBrush(HoneycombColors.Gray7);
         public static readonly Brush Blue3 = new SolidBrush(HoneycombColors.Blue3);
         public static readonly Brush Blue5 = new SolidBrush(HoneycombColors.Blue5);
     }

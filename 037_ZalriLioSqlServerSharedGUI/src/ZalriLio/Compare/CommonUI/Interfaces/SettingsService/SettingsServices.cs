@@ -61,6 +61,12 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.SettingsService
         bool ViewSqlInGroups { get; set; }
     }
 
+    public interface IFilterSettingsService
+    {
+        /// <summary>The folder the filter open and save dialogs start in.</summary>
+        string FilterFolderPath { get; set; }
+    }
+
     public interface IMainFormSettingsService
     {
         int DifferencePanelHeight { get; set; }
