@@ -6,6 +6,9 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
         /// The first value is explicitly 0, so it is the default value of this type.
         /// </summary>
         TableLayout = 0,
-        FlowLayout
+        FlowLayout,
+        Single,
+        LeftToRight,
+        RightToLeft
     }
 }

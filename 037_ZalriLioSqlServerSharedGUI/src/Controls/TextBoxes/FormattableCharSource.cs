@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ZalriLio.Compare.CommonUI.Interfaces.LexerService;
 using ZalriLio.Compare.CommonUI.Shared.Model;
+using ZalriLio.Shared.Controls.SQL.SQLLexer;
 using ZalriLio.SqlServer.SharedGUI.Services;
 
 namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes

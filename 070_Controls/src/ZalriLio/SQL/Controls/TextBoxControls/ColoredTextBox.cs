@@ -72,30 +72,30 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 
 		public event EventHandler VScrolled;
 		public event EventHandler HScrolled;
-		public event SetupScrollBarsEventHandler SetupScrollBars;
-		public event CaretPositionChangedEventHandler CaretPositionChanged;
-		public event SelectionChangedEventHandler SelectionChanged;
+		public event EventHandler<SetupScrollBarsEventArgs> SetupScrollBars;
+		public event EventHandler<CaretPositionChangedEventArgs> CaretPositionChanged;
+		public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
 
 		[Category("Virtual")]
-		public event CopyToClipboardEventHandler CopyToClipboard;
+		public event EventHandler<CopyEventArgs> CopyToClipboard;
 		[Category("Virtual")]
-		public event GetLineEventHandler GetLine;
+		public event EventHandler<GetLineEventArgs> GetLine;
 		[Category("Virtual")]
-		public event GetLineCountEventHandler GetLineCount;
+		public event EventHandler<GetLineCountEventArgs> GetLineCount;
 		[Category("Virtual")]
-		public event GetFormatEventHandler GetFormat;
+		public event EventHandler<GetFormatEventArgs> GetFormat;
 
 		[Category("Appearance")]
-		public event PaintLineEventHandler PaintLine;
+		public event EventHandler<PaintLineEventArgs> PaintLine;
 
 		[Category("Search")]
-		public event SearchEventHandler SearchForNext;
+		public event EventHandler<SearchEventArgs> SearchForNext;
 		[Category("Search")]
-		public event SearchEventHandler SearchForPrevious;
+		public event EventHandler<SearchEventArgs> SearchForPrevious;
 		[Category("Search")]
 		public event EventHandler	SearchClosed;
 		[Category("Search")]
-		public event FindOpenEventHandler FindOpen;
+		public event EventHandler<FindEventArgs> FindOpen;
 		[Category("Search")]
 		public event EventHandler SearchOpened;
 
@@ -185,6 +185,23 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 				InvalidateLines(m_nCaretLineIndex, m_nCaretLineIndex);
 			}
 		}
+
+		/// <summary>The tick on the Find menu item (the find bar is open).</summary>
+		[DesignerSerializationVisibility (DesignerSerializationVisibility.Hidden)]
+		public bool FindMenuItemChecked
+		{
+			get { return menuItemFind.Checked; }
+			set { menuItemFind.Checked = value; }
+		}
+
+		/// <summary>The fill of the current line; Color.Empty leaves it unfilled.</summary>
+		public Color HighlightColor { get; set; } = Color.Empty;
+
+		/// <summary>The outline of the current line.</summary>
+		public Color HighlightBorderColor { get; set; } = SystemColors.WindowText;
+
+		/// <summary>Outline the current line solid even when the box has no focus.</summary>
+		public bool HighlightWithoutFocus { get; set; }
 
 		[DesignerSerializationVisibility (DesignerSerializationVisibility.Hidden)]
 		public bool IsFindVisible
@@ -671,6 +688,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 			{
 				FindOpen(this, e);
 			}
+			if (e.Cancel)
+				return;
 
 			// An empty string opens the find bar without prefilling it.
 			if (e.FindString == string.Empty)
@@ -1531,6 +1550,9 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 				Rectangle	bounds	=	new Rectangle(left, top, right - left, bottom - top);
 
 				OnPaintLineBackground(lineIndex, graphics, bounds);
+				if (m_bHighlightCurrentLine && lineIndex == m_nCaretLineIndex && HighlightColor != Color.Empty)
+					using (SolidBrush highlightBrush = new SolidBrush(HighlightColor))
+						graphics.FillRectangle(highlightBrush, bounds);
 			}
 
 			// Paint the text
@@ -1647,8 +1669,9 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 															LineHeight
 														);
 
-				if (Focused == true)
-					graphics.DrawRectangle(System.Drawing.SystemPens.WindowText, boxRect);
+				if (Focused == true || HighlightWithoutFocus)
+					using (Pen pen = new Pen(HighlightBorderColor))
+						graphics.DrawRectangle(pen, boxRect);
 				else
 					graphics.DrawRectangle(caretPen, boxRect);
 			}
@@ -2270,8 +2293,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 			this.m_IncrementalSearch.Size = new System.Drawing.Size(296, 28);
 			this.m_IncrementalSearch.TabIndex = 3;
 			this.m_IncrementalSearch.Visible = false;
-			this.m_IncrementalSearch.SearchForPrevious  +=	new  IncrementalSearch.SearchEventHandler(this.m_IncrementalSearch_SearchForPrevious);
-			this.m_IncrementalSearch.SearchForNext		+=	new  IncrementalSearch.SearchEventHandler(this.m_IncrementalSearch_SearchForNext);
+			this.m_IncrementalSearch.SearchForPrevious  +=	new  EventHandler<SearchEventArgs>(this.m_IncrementalSearch_SearchForPrevious);
+			this.m_IncrementalSearch.SearchForNext		+=	new  EventHandler<SearchEventArgs>(this.m_IncrementalSearch_SearchForNext);
 			this.m_IncrementalSearch.Close				+=	new  EventHandler(this.m_IncrementalSearch_Closed);
 
 			this.Controls.Add(this.m_IncrementalSearch);

@@ -22,6 +22,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 	public class FindEventArgs : EventArgs
 	{
 		public string FindString;
+		/// <summary>Set to keep the box's own find bar closed.</summary>
+		public bool Cancel;
 
 		public FindEventArgs(string findString)
 		{
@@ -36,6 +38,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 	{
 		public readonly string SearchString;
 		public bool Found;
+		/// <summary>True for find next, false for find previous.</summary>
+		public bool Forward = true;
 
 		public SearchEventArgs(string searchString)
 		{
@@ -50,6 +54,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 	{
 		public readonly int LineIndex;
 		public string Text;
+
+		public int Line { get { return LineIndex; } }
 
 		public GetLineEventArgs(int lineIndex)
 		{
@@ -83,6 +89,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public readonly int LineIndex;
 		public readonly Graphics Graphics;
 		public readonly Rectangle Bounds;
+
+		public int Line { get { return LineIndex; } }
 
 		public PaintLineEventArgs(int lineIndex, Graphics graphics, Rectangle bounds)
 		{
