@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -10,6 +12,8 @@ using UpdateServer;
 using Xunit;
 using ZalriLio.Shared.Controls.LoggingSystemMenu;
 using LoggingUIInterface = ZalriLio.SqlServer.SharedGUI.Logging.LoggingUIInterface;
+using ZalriLio.DalbeBex.Engine.Utilities;
+using ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer;
 using ZalriLio.Update.Client;
 using ZalriLio.Update.Client.Interfaces;
 using ZalriLio.Update.Client.WinForms;
@@ -102,6 +106,33 @@ namespace Backend.Tests
                 SharedLogger.Level = oldLevel;
                 Registry.CurrentUser.DeleteSubKeyTree(key, false);
             }
+        }
+
+        // Text comparison job: two object scripts compared as the text comparison form does; the
+        // line that differs is shaded on both sides, the line they share is not. (The form's own
+        // text boxes paint through gdi32, which Mono lacks, so its format provider is read here.)
+        [Fact]
+        public void ATextComparisonOfTwoObjectScriptsShadesOnlyTheDifferingLine()
+        {
+            TextComparisonFormatProvider.ClearLineState();
+            var lines = DiffHelper.CompareStrings("CREATE TABLE t (a int)\nGO", "CREATE TABLE t (a bit)\nGO", false, true, true);
+
+            Assert.Equal(new[] { true, false }, lines.Select(l => l.Different));
+            foreach (var inRight in new[] { false, true })
+            {
+                Assert.Contains(TextComparisonFormatProvider.DifferenceBackgroundColor, BackColors(lines, 0, inRight));
+                Assert.All(BackColors(lines, 1, inRight), c => Assert.Equal(Color.Transparent, c));
+            }
+        }
+
+        private static List<Color> BackColors(IList<DiffHelper.ComparisonString> lines, int line, bool inRight)
+        {
+            var provider = new TextComparisonFormatProvider(new Label(), line, lines[line], -1, -1, inRight, false);
+            var colors = new List<Color>();
+            provider.MoveTo(0);
+            while (provider.GetNextFormat(30))
+                colors.Add(provider.CurrentFormat.BackColor);
+            return colors;
         }
 
         private static UpdatesControl AddStrip(Form form, System.Version version, out UpdateFacade facade)
