@@ -12,6 +12,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.LexerService;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Honeycomb.Winforms.Drawing;
+using ZalriLio.Oracle.Utils;
 using ZalriLio.Shared.Controls;
 using ZalriLio.Shared.Controls.TextBoxControls;
 using ZalriLio.Shared.Utils.TextDifferencing;
@@ -20,6 +21,7 @@ using ZalriLio.SqlServer.SharedGUI.Images.DifferencesGridImages.ExpandContractIm
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 using Ninject;
+using SettingsService = ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 
 namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
 {
@@ -1183,9 +1185,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                     {
                         Image img;
                         if (regionMarker.Hidden)
-                            img = Resources.Expand;
+                            img = Images.DifferencesGridImages.ExpandContractImages.Resources.Expand;
                         else
-                            img = Resources.Contract;
+                            img = Images.DifferencesGridImages.ExpandContractImages.Resources.Contract;
 
                         // The icon is centred in the two-row band, and the same gap is used as its
                         // left inset.
