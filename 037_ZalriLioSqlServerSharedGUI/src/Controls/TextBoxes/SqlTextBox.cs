@@ -31,16 +31,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
 
         public bool EnableSyntaxHighlighting { get; set; }
 
-        // The base text box of this version draws neither a find menu nor a highlight border, so
-        // these designer settings are kept but change nothing on screen.
-        public bool FindMenuItemChecked { get; set; }
-
-        public Color HighlightBorderColor { get; set; }
-
-        public Color HighlightColor { get; set; }
-
-        public bool HighlightWithoutFocus { get; set; }
-
         public override int LineCount => (int) m_Lines.Count;
 
         /// <summary>
