@@ -7,6 +7,7 @@ using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.Forms.ActionsList.ViewModels;
 using ZalriLio.SQLPrompt.CommonUI.Hooks;
 using ZalriLio.SQLPrompt.CommonUI.Wpf;
+using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Core.Logging;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Options;

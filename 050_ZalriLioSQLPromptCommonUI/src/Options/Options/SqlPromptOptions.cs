@@ -1,67 +1,49 @@
 using System;
-using ZalriLio.SqlPrompt.Metadata;
-using ZalriLio.SqlPrompt.Metadata.Options;
-using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
-using ZalriLio.SqlPrompt.Options.Layout;
+using ZalriLio.SqlPrompt.Format.Layout;
+using ZalriLio.SqlPrompt.Options.ConnectionColoring;
 using ZalriLio.SqlPrompt.Options.TabHistory;
+using ZalriLio.SqlPrompt.Options.UI;
+using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
-namespace ZalriLio.SQLPrompt.CommonUI.Options.Options
+namespace ZalriLio.SqlPrompt.Options
 {
     /// <summary>
     /// SQL Prompt Options is one class that is an accumulation
     /// of UI and Engine Options
     /// </summary>
-    public class SqlPromptOptions : IDisposable, ISqlPromptOptions
+    public class SqlPromptOptions : IDisposable
     {
         /// <summary>
-        /// Protected, so outside code reaches this only through Load, which also starts the
-        /// settings watch; a subclass calling this directly gets no watch.
+        /// Protected, so outside code reaches this only through Load.
         /// </summary>
-        protected SqlPromptOptions(DevelopmentEnvironment devEnvironment, ILicence license)
+        protected SqlPromptOptions()
         {
-            UIOptions = UIOptions.Load(devEnvironment, license);
-            EngineOptions = new EngineOptionsLoader().Load();
-            LayoutOptions = new LayoutOptionsLoader().Load();
-            TabMagicOptions = new TabMagicOptionsLoader().Load();
-
-            // Ties UIOptions to the licence's LicenseChanged event; Dispose does not unsubscribe,
-            // so the licence keeps this handler alive.
-            license.LicenseChanged += UIOptions.OnEnabledChanged;
+            UI = new UIOptionsLoader().Load();
+            Engine = EngineOptions.Load();
+            Layout = LayoutOptions.Load();
+            TabHistory = TabMagicOptions.Load();
         }
 
-        private void WatchFilesForChanges()
-        {
-            UIOptions.WatchForSettingsChanges();
-        }
-
-        public IUIOptions IUIOptions => UIOptions;
-        public UIOptions UIOptions { get; }
-        public EngineOptions EngineOptions { get; set; }
-        public IEngineOptions IEngineOptions => EngineOptions;
-        public LayoutOptions LayoutOptions { get; }
-        public ILayoutOptions ILayoutOptions => LayoutOptions;
-        public ITabMagicOptions ITabMagicOptions => TabMagicOptions;
-        public TabMagicOptions TabMagicOptions { get; }
+        public UIOptions UI { get; }
+        public EngineOptions Engine { get; set; }
+        public LayoutOptions Layout { get; }
+        public TabMagicOptions TabHistory { get; }
+        public ColoringSettings Coloring { get; } = new ColoringSettings();
 
         /// <summary>
         /// Saves each option set in turn; a throw from one saver leaves the later sets unsaved.
         /// </summary>
         public void SaveOptions()
         {
-            new EngineOptionsSaver().Save(EngineOptions);
-            UIOptions.SaveOptions();
-            new LayoutOptionsSaver().Save(LayoutOptions);
-            new TabMagicOptionsSaver().Save(TabMagicOptions);
+            Engine.SaveOptions();
+            new UIOptionsSaver().Save(UI);
+            Layout.SaveOptions();
+            TabHistory.SaveOptions();
         }
 
-        /// <summary>
-        /// Watching starts only after the constructor has finished loading every option set.
-        /// </summary>
-        public static SqlPromptOptions Load(DevelopmentEnvironment devEnvironment, ILicence license)
+        public static SqlPromptOptions Load()
         {
-            var sqlPromptOptions = new SqlPromptOptions(devEnvironment, license);
-            sqlPromptOptions.WatchFilesForChanges();
-            return sqlPromptOptions;
+            return new SqlPromptOptions();
         }
 
         #region IDisposible
@@ -70,9 +52,25 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Options
         public void Dispose()
         {
             // Only UIOptions is disposed; the other option sets are left as they are.
-            UIOptions.Dispose();
+            UI.Dispose();
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// Writes every option set; the options form calls it once the staged values are copied back.
+    /// </summary>
+    public interface ISqlPromptOptionsSaver
+    {
+        void Save(SqlPromptOptions options);
+    }
+
+    public sealed class SqlPromptOptionsSaver : ISqlPromptOptionsSaver
+    {
+        public void Save(SqlPromptOptions options)
+        {
+            options.SaveOptions();
+        }
     }
 }

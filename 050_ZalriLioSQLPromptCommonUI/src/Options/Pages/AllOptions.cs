@@ -1,5 +1,7 @@
+using ZalriLio.SqlPrompt.Format.Layout;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Options.ConnectionColoring;
+using ZalriLio.SqlPrompt.Options.TabHistory;
 using ZalriLio.SqlPrompt.Options.UI;
 using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 
@@ -14,6 +16,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
         public UIOptions UI { get; } = OptionsBase.CreateInstance<UIOptions>();
 
         public EngineOptions Engine { get; } = OptionsBase.CreateInstance<EngineOptions>();
+
+        public LayoutOptions Layout { get; } = OptionsBase.CreateInstance<LayoutOptions>();
+
+        public TabMagicOptions TabHistory { get; } = OptionsBase.CreateInstance<TabMagicOptions>();
 
         public ColoringSettings Coloring { get; } = new ColoringSettings();
     }
