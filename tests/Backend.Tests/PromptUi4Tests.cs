@@ -1,15 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using Xunit;
 using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
+using ZalriLio.SQLPrompt.CommonUI.ProductIntegration;
+using ZalriLio.SQLPrompt.CommonUI.ProductIntegration.DependencyTracker;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData;
+using ZalriLio.SqlPrompt.Core.IO.FileSystem;
+using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Options;
 
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19: the add-in's options in the shape the options form and commands read them.
+    /// Issue 19: the add-in's options in the shape the options form and commands read them, and
+    /// the dependency tracker run through the process runner.
     /// </summary>
     [Collection("v1 options")]
     public class PromptUi4Tests
     {
+        private sealed class DiskFile : IFile
+        {
+            public bool Exists(string path) => File.Exists(path);
+            public string ReadAllText(string path) => File.ReadAllText(path);
+            public void WriteAllText(string path, string contents) => File.WriteAllText(path, contents);
+        }
+
+        private sealed class NotInstalled : IPathProvider
+        {
+            public string GetDirectoryPath(Product product) => string.Empty;
+        }
+
         [Fact]
         public void TheAddInsOptionsLoadEveryGroupAndStageIntoTheOptionsFormsCopy()
         {
@@ -28,6 +49,39 @@ namespace Backend.Tests
                 OptionsMapper.Map(options.Layout, staged.Layout);
                 Assert.Equal(1048576, staged.TabHistory.MaximumQuerySize);
                 Assert.Equal(options.Layout.FormatActionLayout, staged.Layout.FormatActionLayout);
+            }
+        }
+
+        [Fact]
+        public void TheDependencyTrackerIsRunWithTheConnectionAndObjectAndOnlyAZeroExitGivesItsOutput()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "sdt-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var tool = Path.Combine(dir, DependencyTrackerLocator.IntegrationExecutableFileName);
+            File.WriteAllText(tool, "#!/bin/sh\n[ \"$2\" = dbo.Missing ] && exit 3\necho \"$2 on $1\"\n");
+            Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("ZALRILIO_SQLPROMPT_INTEGRATIONPATH_SDT", dir);
+            try
+            {
+                var log = LogService.GetLogger();
+                var retriever = new DependenciesRetriever(log, new DependencyTrackerLocator(log, new DiskFile(), new NotInstalled()),
+                    new ProcessRunner(), UsageReportingService.GetUsageReporter());
+
+                string output = null;
+                var errors = 0;
+                retriever.GetDependencies("Server=s1;Database=Sales", "dbo.Orders", o => output = o, () => errors++);
+                Assert.Equal("dbo.Orders on Server=s1;Database=Sales", output?.Trim());
+                Assert.Equal(0, errors);
+
+                output = null;
+                retriever.GetDependencies("Server=s1;Database=Sales", "dbo.Missing", o => output = o, () => errors++);
+                Assert.Null(output);
+                Assert.Equal(1, errors);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ZALRILIO_SQLPROMPT_INTEGRATIONPATH_SDT", null);
+                Directory.Delete(dir, true);
             }
         }
     }

@@ -6,8 +6,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
-using ZalriLio.SQLPrompt.UsageReporting.UsageData.Reporting;
-using ZalriLio.SqlPrompt.Engine.Reporting;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Commands
 {

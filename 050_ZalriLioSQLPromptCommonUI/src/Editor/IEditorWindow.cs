@@ -33,5 +33,21 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor
         /// Runs only the selected part of the script, as the host's Execute does with a selection.
         /// </summary>
         void ExecuteSelection(ZalriLio.SqlPrompt.Metadata.Editor.Selection selection);
+
+        /// <summary>
+        /// Whether suggestions are on for this window (Rename needs them).
+        /// </summary>
+        bool PromptingEnabled { get; }
+
+        /// <summary>
+        /// Every occurrence of the object under the caret, or false when it can't be renamed.
+        /// </summary>
+        bool TryGetRenamePositionsAtCaret(out ZalriLio.SqlPrompt.Metadata.Utils.Range[] renamePositions);
+
+        /// <summary>
+        /// Turns each collection into linked hot spots and puts the caret at finalRange; rename says
+        /// the hot spots rename an object.
+        /// </summary>
+        void CreateHotSpotMarkersAtPositions(System.Collections.Generic.IEnumerable<ZalriLio.SqlPrompt.Metadata.Engine.Snippets.HotSpotCollectionReferences> hotSpots, ZalriLio.SqlPrompt.Metadata.Utils.Range finalRange, bool rename);
     }
 }

@@ -145,6 +145,30 @@ namespace ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage
 
         public static FeatureUsageEventType TrialStatus(IDictionary<string, object> data) => new FeatureUsageEventType("trial.status", data);
 
+        public static FeatureUsageEventType SuggestionsEnabled(SuggestionsEnabledPayload payload) =>
+            new FeatureUsageEventType("suggestions.enabled", payload.ToDictionary());
+
         public static FeatureUsageEventType WelcomeWindowOpened() => new FeatureUsageEventType("welcomewindow.opened");
+    }
+
+    /// <summary>
+    /// Where suggestions were switched on from.
+    /// </summary>
+    public sealed class SuggestionsEnabledPayload : IFeatureReportingPayload
+    {
+        public enum SuggestionContext
+        {
+            Menu,
+            RenameMenuItem
+        }
+
+        private readonly SuggestionContext _context;
+
+        public SuggestionsEnabledPayload(SuggestionContext context)
+        {
+            _context = context;
+        }
+
+        public IDictionary<string, object> ToDictionary() => new Dictionary<string, object> { { "context", _context.ToString() } };
     }
 }
