@@ -1,7 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
+using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
 using ZalriLio.SQLPrompt.CommonUI.ProductIntegration;
 using ZalriLio.SQLPrompt.CommonUI.ProductIntegration.DependencyTracker;
@@ -49,6 +52,30 @@ namespace Backend.Tests
                 OptionsMapper.Map(options.Layout, staged.Layout);
                 Assert.Equal(1048576, staged.TabHistory.MaximumQuerySize);
                 Assert.Equal(options.Layout.FormatActionLayout, staged.Layout.FormatActionLayout);
+            }
+        }
+
+        [Fact]
+        public void TheTabsPageShowsTheStagedHistoryOptionsAndWritesEveryChangeBack()
+        {
+            var options = new AllOptions();
+            options.TabHistory.MaximumNumberOfTabsToRestore = 50;
+            using (var page = new TabMagicPage(options))
+            {
+                page.RefreshData();
+                T Find<T>(string name) => (T)(object)page.Controls.Find(name, true).Single();
+                var tabs = Find<MaximumTabsToOpenComboBox>("_tabsToRestoreComboBox");
+                Assert.Equal(50, tabs.MaximumTabsToOpen);
+
+                Find<CheckBox>("_reconnectTabsCheckBox").Checked = false;
+                Assert.False(options.TabHistory.ReconnectTabs);
+                tabs.MaximumTabsToOpen = 7;
+                Assert.Equal(20, options.TabHistory.MaximumNumberOfTabsToRestore);
+
+                // Not restoring tabs greys out how many to restore.
+                Find<CheckBox>("_restoreTabsCheckBox").Checked = false;
+                Assert.False(options.TabHistory.OpenTabsOnStartup);
+                Assert.False(tabs.Enabled);
             }
         }
 
