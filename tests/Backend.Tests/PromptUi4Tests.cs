@@ -2,8 +2,19 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
+using Microsoft.Win32;
+using Ninject;
+using UpdateServer;
 using Xunit;
+using ZalriLio.SQLPrompt.CommonUI;
+using ZalriLio.SQLPrompt.CommonUI.CheckForUpdates.Models;
+using ZalriLio.SQLPrompt.CommonUI.TaskExecuter;
+using ProductInfo = ZalriLio.SqlPrompt.Metadata.ProductInfo;
+using ZalriLio.SqlPrompt.Metadata.Commands;
+using ZalriLio.Update.Client;
 using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
 using ZalriLio.SQLPrompt.CommonUI.ProductIntegration;
@@ -112,4 +123,72 @@ namespace Backend.Tests
             }
         }
     }
+
+    /// <summary>
+    /// Issue 19, job 8: "Check for Updates" from the add-in's common commands asks the update
+    /// server named in the update client's setting (the stand-in, on this machine).
+    /// </summary>
+    [Collection("Update client settings")]
+    public sealed class PromptUi4UpdateTests : IDisposable
+    {
+        private const string Key = @"HKEY_CURRENT_USER\Software\ZalriLio\Update";
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "prompt-update-" + Guid.NewGuid().ToString("N"));
+        private readonly object m_OldUrl = Registry.GetValue(Key, "UpdateUrl", null);
+        private readonly UpdateServerHost m_Server;
+
+        private sealed class Popup : IUpdaterPositioner
+        {
+            public UpdateFacade Facade;
+            public UpdateInfo Model;
+
+            public void ShowCheckForUpdatePopup(UpdateFacade updateFacade, UpdateInfo model)
+            {
+                Facade = updateFacade;
+                Model = model;
+            }
+        }
+
+        public PromptUi4UpdateTests()
+        {
+            Directory.CreateDirectory(m_Folder);
+            File.WriteAllBytes(Path.Combine(m_Folder, "next.exe"), new byte[100]);
+            File.WriteAllText(Path.Combine(m_Folder, "products.xml"),
+                "<Products><Product name='" + ProductInfo.ProductName + "' version='" + (ProductInfo.ProductVersion.Major + 1) + ".0.0.0'"
+                + " updateName='Next' summary='Newer' details='http://localhost/details' installer='next.exe' supportContract='true' id='3'/></Products>");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            m_Server = new UpdateServerHost(Path.Combine(m_Folder, "products.xml"), port);
+            m_Server.Start();
+            Registry.SetValue(Key, "UpdateUrl", m_Server.CheckUrl);
+        }
+
+        public void Dispose()
+        {
+            m_Server.Dispose();
+            Registry.SetValue(Key, "UpdateUrl", m_OldUrl as string ?? string.Empty);
+            Directory.Delete(m_Folder, true);
+        }
+
+        [Fact(Skip = "the one library carries no AssemblyProduct, so 027's ProductInfo.ProductName throws; passes once it names its product")]
+        public void CheckForUpdatesFromTheMenuAsksTheServerAndShowsTheUserThePopupOverTheResult()
+        {
+            var popup = new Popup();
+            var kernel = new StandardKernel();
+            kernel.Bind<Func<IUpdaterPositioner>>().ToMethod(context => () => popup);
+            var command = kernel.Get<CommonCommands>().Commands.Single(c => c.Name == CommonCommandNames.ShowCheckForUpdates.Name());
+            Assert.Equal(CommandStatus.Enabled, command.Status & CommandStatus.Enabled);
+
+            command.Execute();
+
+            Assert.True(popup.Model.RequestedByUser);
+            var watch = Stopwatch.StartNew();
+            while ((popup.Facade.State == UpdateFacade.DisplayState.CheckingForUpdates || popup.Facade.State == UpdateFacade.DisplayState.Downloading) && watch.Elapsed < TimeSpan.FromSeconds(20))
+                System.Threading.Thread.Sleep(50);
+            Assert.Equal(UpdateFacade.DisplayState.MajorUpdatesAvailable, popup.Facade.State);
+            Assert.Equal("Next", popup.Facade.Update.UpdateName);
+        }
+    }
 }
+

@@ -9,6 +9,7 @@ using ZalriLio.Client.ActivationPluginShim;
 using ZalriLio.Client.ActivationPluginShim.UI.WinForms;
 using ZalriLio.Client.Shims.Common;
 using ZalriLio.SqlPrompt.Core;
+using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Core.Logging;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
@@ -21,7 +22,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
     /// Adapts the licensing client to the add-in's edition model. Every status derives from the
     /// last licence fetched, and a null licence means unlicensed.
     /// </summary>
-    public class LicensingWrapper : ILicensingStatus, ILicensingUiController
+    public class LicensingWrapper : ILicensingStatus, ILicensingUiController, IAuthorizationInformation
     {
         private static readonly ILog s_Logger = LogService.GetLogger(typeof(LicensingWrapper));
         private static readonly IUsageReporter s_UsageReporter = UsageReportingService.GetUsageReporter(true);
