@@ -1,6 +1,6 @@
 using System.IO;
 using JetBrains.Annotations;
-using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Controls.SQL;
 using Line = ZalriLio.Shared.Controls.SQL.Line;
 
