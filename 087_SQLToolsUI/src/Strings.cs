@@ -74,4 +74,52 @@ internal static class Strings
     {
         return "The backup file name can't contain any of these characters: {0}";
     }
+
+    internal static string BackupBeforeSyncFolderNotEmpty()
+    {
+        return "Enter the folder on the server where the backup is written.";
+    }
+
+    /// <summary>{0} the folder.</summary>
+    internal static string BackupBeforeSyncFolderNotFound()
+    {
+        return "The folder {0} can't be found on the server.";
+    }
+
+    internal static string BackupBeforeSyncCompression1Description()
+    {
+        return "Fastest backup, largest file";
+    }
+
+    internal static string BackupBeforeSyncCompression2Description()
+    {
+        return "Slower backup, smaller file";
+    }
+
+    internal static string BackupBeforeSyncCompression3Description()
+    {
+        return "Slowest backup, smallest file";
+    }
+
+    /// <summary>{0} the product name.</summary>
+    internal static string SyncBackupSnapshotTitle()
+    {
+        return "Create a {0} snapshot";
+    }
+
+    internal static string SyncBackupFullBackupTitle()
+    {
+        return "Perform a full backup";
+    }
+
+    /// <summary>{0} the product name.</summary>
+    internal static string SyncBackupSnapshotDesc()
+    {
+        return "Save the target's schema as a {0} snapshot before it is synchronized.";
+    }
+
+    internal static string SyncBackupFullBackupDesc()
+    {
+        return "Back up the target database before it is synchronized.";
+    }
 }

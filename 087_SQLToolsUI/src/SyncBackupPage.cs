@@ -43,7 +43,7 @@ internal class SyncBackupPage : SyncPageBase
 		SetTextLabelSizes();
 
 		m_SyncNavigationPanel.Populate(items, Text+":");
-		m_SyncNavigationPanel.OnItemChanged += OnOptionChanged;
+		m_SyncNavigationPanel.AddSelectionChanged(OnOptionChanged);
 	}
 
     /// <summary>
@@ -81,16 +81,16 @@ internal class SyncBackupPage : SyncPageBase
 		{
 			defaultBackupAction = BackupAction.Snapshot;
 		}
-		else if (defaultBackupAction == BackupAction.None && !ApplicationConfiguration.ComponentSettings.CanBackupWithSnapshot)
+		else if (defaultBackupAction == BackupAction.Snapshot && !ApplicationConfiguration.ComponentSettings.CanBackupWithSnapshot)
 		{
 			defaultBackupAction = BackupAction.Backup;
 		}
-		IList<BackupActionItem> items = m_SyncNavigationPanel.Items;
+		IList<BackupActionItem> items = m_SyncNavigationPanel.GetItems();
 		for (int i = 0; i < items.Count; i++)
 		{
-			if ((BackupAction)items[i].UserData == defaultBackupAction)
+			if ((BackupAction)items[i].Command == defaultBackupAction)
 			{
-				m_SyncNavigationPanel.Index = i;
+				m_SyncNavigationPanel.SelectItem(i);
 				break;
 			}
 		}
@@ -175,7 +175,7 @@ internal class SyncBackupPage : SyncPageBase
     private void OnOptionChanged(object sender, SyncWizardNavPanel.NavSelectionEventArgs args)
     {
         // Actions other than Snapshot and Backup leave both option pages as they are.
-        m_BackupAction = (BackupAction)args.UserData;
+        m_BackupAction = (BackupAction)args.GetCommand();
         switch (m_BackupAction)
         {
             case BackupAction.Snapshot:

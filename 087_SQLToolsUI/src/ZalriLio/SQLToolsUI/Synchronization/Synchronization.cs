@@ -33,6 +33,16 @@ namespace ZalriLio.SQLToolsUI.Synchronization
 	}
 
 	/// <summary>
+	/// The tool that makes the backup before a sync: the server's own backup or SQL Backup. Stored
+	/// as a number (the backup settings' "Type").
+	/// </summary>
+	public enum BackupType
+	{
+		SqlServer = 0,
+		SqlBackup = 1
+	}
+
+	/// <summary>
 	/// Values rise with licence level, so a numeric comparison such as greater than or equal to
 	/// Standard tests for at least that level.
 	/// </summary>

@@ -20,8 +20,8 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         public event EventHandler<EventArgs> Cancelled;
 
         /// <summary>
-        /// The pages in their order: the tool's dependencies page when it shows one, then the
-        /// review; Back and Next move between them, Synchronize Now runs the executor's sync
+        /// The pages in their order: the tool's dependencies page when it shows one, the backup
+        /// page when the target is to be backed up first, then the review; Back and Next move between them, Synchronize Now runs the executor's sync
         /// action from the last. Each page fills itself as it is shown and saves as it is left.
         /// </summary>
         public SynchronizationWizard()
@@ -42,6 +42,8 @@ namespace ZalriLio.SQLToolsUI.Synchronization
             Load += delegate {
                 if (ApplicationConfiguration.ComponentSettings.ShowDependencies)
                     m_Pages.Add(ApplicationConfiguration.ComponentSettings.SyncDependenciesPage(this));
+                if (GetExecutor().BackupOrSnapshotTarget)
+                    m_Pages.Add(new SyncBackupPage(this));
                 m_Pages.Add(new SyncReviewPage(this));
                 foreach (SyncPageBase page in m_Pages) {
                     page.Dock = DockStyle.Fill;
