@@ -73,6 +73,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
             private int m_CharIndex;
             private CharacterFormat m_CurrentFormat;
             private FormattingType m_CurrentFormattingType;
+            private bool m_CurrentDifferent;
             private bool m_First = true;
 
             public CharacterFormatProvider(ILexerService lexerService,
@@ -117,7 +118,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                     m_First = false;
                     m_CurrentFormat.Start = m_CharIndex;
                     GetFormattingType(m_CharIndex, out m_CurrentFormattingType);
-                    SetCurrentFormat(m_CurrentFormattingType, IsSelected(m_CharIndex));
+                    SetCurrentFormat(m_CurrentFormattingType, IsSelected(m_CharIndex), IsDifferent(m_CharIndex));
                     return true;
                 }
 
@@ -128,10 +129,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                     if (!GetFormattingType(m_CharIndex, out formattingType)) return false;
 
                     var selected = IsSelected(m_CharIndex);
-                    if (formattingType != m_CurrentFormattingType || selected != m_CurrentFormat.Selected)
+                    var different = IsDifferent(m_CharIndex);
+                    if (formattingType != m_CurrentFormattingType || selected != m_CurrentFormat.Selected || different != m_CurrentDifferent)
                     {
                         m_CurrentFormattingType = formattingType;
-                        SetCurrentFormat(formattingType, selected);
+                        SetCurrentFormat(formattingType, selected, different);
                         break;
                     }
                     if (m_CharIndex >= maxChar) return false;
@@ -152,10 +154,18 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                 return charIndex >= m_SelectionStart && charIndex < m_SelectionEnd;
             }
 
-            private void SetCurrentFormat(FormattingType formattingType, bool selected)
+            /// <summary>Only the characters SetCharDifferent marked, on a different line.</summary>
+            private bool IsDifferent(int charIndex)
             {
+                var marks = m_CollapsibleTextBox.m_CharacterDifferent[m_LineIndex];
+                return charIndex < marks.Length && marks[charIndex] && m_CollapsibleTextBox.ComparisonStrings[m_LineIndex].Different;
+            }
+
+            private void SetCurrentFormat(FormattingType formattingType, bool selected, bool different)
+            {
+                m_CurrentDifferent = different;
                 m_CurrentFormat.ForeColor = m_LexerService.GetColor(formattingType);
-                m_CurrentFormat.BackColor = m_CollapsibleTextBox.ComparisonStrings[m_LineIndex].Different ? GetBackColor() : Color.Transparent;
+                m_CurrentFormat.BackColor = different ? GetBackColor() : Color.Transparent;
                 m_CurrentFormat.Selected = selected;
             }
 
@@ -218,6 +228,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
         }
 
         private FormattingType[][] m_CharacterFormat;
+        private bool[][] m_CharacterDifferent;
         private MenuItem m_CollapseAllMenuItem;
         private MenuItem m_ExpandAllMenuItem;
         private MenuItem m_FindThisSideMenuItem;
@@ -777,6 +788,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                 m_RegionMarkers.Add(new RegionMarker(definition.Name, definition.StartLine, definition.EndLine, GetObjectTypeCollapsedState(definition.Name), ComparisonStrings[definition.StartLine].Different || !ComparisonStrings[definition.StartLine].LeftStringPresent || !ComparisonStrings[definition.StartLine].RightStringPresent));
 
             m_CharacterFormat = new FormattingType[ComparisonStrings.Count][];
+            m_CharacterDifferent = new bool[ComparisonStrings.Count][];
 
             m_LineNumbers = new int[ComparisonStrings.Count];
             var lineNumber = 0;
@@ -834,6 +846,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                 // Sized to this side's text length. Lines absent on this side get zero-length
                 // arrays.
                 m_CharacterFormat[i] = new FormattingType[length];
+                m_CharacterDifferent[i] = new bool[length];
             }
 
             LexerService.Lex(this, ComparisonStrings, LeftSide);
@@ -1102,6 +1115,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
         public void SetCharFormat(int lineIndex, int charIndex, FormattingType formattingType)
         {
             m_CharacterFormat[lineIndex][charIndex] = formattingType;
+        }
+
+        /// <summary>Marks one character of a comparison string on this side as part of a difference.</summary>
+        public void SetCharDifferent(int lineIndex, int charIndex)
+        {
+            m_CharacterDifferent[lineIndex][charIndex] = true;
         }
 
         private string GetStringFromComparisonString(ComparisonString comparisonString)

@@ -7,6 +7,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
 	{
 		Left,
 		Middle,
-		Right
+		Right,
+		// The two halves of a region's heading band; DrawGroupBackground gives them the plain fill.
+		LeftHeaded,
+		RightHeaded
 	}
 }

@@ -357,6 +357,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Images.Helpers
                     return HoneycombColors.Gray5;
                 case Hue.White:
                     return HoneycombColors.White;
+                case Hue.Blue1:
+                    return HoneycombColors.Blue1;
+                case Hue.Blue5:
+                    return HoneycombColors.Blue5;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(hue), hue, null);
             }

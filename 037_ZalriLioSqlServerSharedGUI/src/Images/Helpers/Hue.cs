@@ -12,6 +12,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Images.Helpers
 		Black,
 		Orange,
 		White,
-		Gray
+		Gray,
+		Blue1,
+		Blue5
 	}
 }

@@ -30,5 +30,11 @@ namespace ZalriLio.Compare.CommonUI.Interfaces.LexerService
         public int Length { get; }
 
         public FormattingType FormattingType { get; }
+
+        /// <summary>The token's text within its line.</summary>
+        public static string GetText(SqlToken token, string line)
+        {
+            return line.Substring(token.StartColumn, token.Length);
+        }
     }
 }
