@@ -6,6 +6,7 @@ using ZalriLio.Shared.Controls.SQL;
 using ZalriLio.SqlServer.SharedGUI.Controls;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using System.ComponentModel;
 using ZalriLio.Honeycomb.Winforms;
 

@@ -107,12 +107,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
                 // A side where the object does not exist shows the not-compared image instead of
                 // the different image.
                 m_LineDifferences.LeftImage = objectDifference.LExists
-                    ? DifferencesGridImages.GroupingImages.Resources.IndividualDifferent
-                    : DifferencesGridImages.GroupingImages.Resources.IndividualNotCompared;
+                    ? Images.DifferencesGridImages.GroupingImages.Resources.IndividualDifferent
+                    : Images.DifferencesGridImages.GroupingImages.Resources.IndividualNotCompared;
 
                 m_LineDifferences.RightImage = objectDifference.RExists
-                    ? DifferencesGridImages.GroupingImages.Resources.IndividualDifferent
-                    : DifferencesGridImages.GroupingImages.Resources.IndividualNotCompared;
+                    ? Images.DifferencesGridImages.GroupingImages.Resources.IndividualDifferent
+                    : Images.DifferencesGridImages.GroupingImages.Resources.IndividualNotCompared;
             }
 
             m_FullTSQLComparison.Visible = !multipleDiffsSelected;
@@ -346,7 +346,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
             ToolTipController.SetToolTip(m_NextDifference, Strings.Tooltip_NextDifference);
             m_NextDifference.Click += NextDifference_Click;
 
-            var settingsImage = ObjectDifferencesGridImages.GeneralObjectDifferencesGridImages.Settings.Scale();
+            var settingsImage = Images.ObjectDifferencesGridImages.GeneralObjectDifferencesGridImages.Settings.Scale();
 
             m_SettingsButton = new Button
             {
