@@ -99,6 +99,23 @@ namespace ZalriLio.SqlServer.SharedGUI.Colors
             e.Handled = true;
         }
 
+        /// <summary>
+        /// The sort triangle of DrawHoneycombHeaderSort, centred in the bounds the grid gave its own
+        /// sort glyph.
+        /// </summary>
+        public static void DrawCustomSortedShape(ColumnHeaderCustomDrawEventArgs e, Rectangle bounds, ColumnSortOrder sortOrder)
+        {
+            if (sortOrder == ColumnSortOrder.None)
+                return;
+            var x = bounds.Left + bounds.Width / 2 - 4;
+            var y = bounds.Top + bounds.Height / 2;
+            var glyph = sortOrder == ColumnSortOrder.Ascending
+                ? new[] { new Point(x, y + 2), new Point(x + 8, y + 2), new Point(x + 4, y - 2) }
+                : new[] { new Point(x, y - 2), new Point(x + 8, y - 2), new Point(x + 4, y + 2) };
+            using (var brush = new SolidBrush(HoneycombColors.Gray5))
+                e.Graphics.FillPolygon(brush, glyph);
+        }
+
         /// <summary>The same colour as a WPF brush; brushes other than solid ones give transparent.</summary>
         public static WpfBrush ToWpfBrush(Brush brush)
         {

@@ -45,7 +45,7 @@ namespace ZalriLio.Shared.Controls.Utils
 		/// <param name="basis">Rectangle in whose centre the new rectangle should be centered.</param>
 		/// <param name="size">Size of the new rectangle.</param>
 		/// <returns>New rectangle, of <see cref="size"/> centered on <see cref="basis"/>'s centre.</returns>
-		public static Rectangle CentredRectangle(Rectangle basis, Size size)
+		public static Rectangle CentredRectangle(this Rectangle basis, Size size)
 		{
 			// Integer division floors odd differences. For example, width 11 inside width 20 gives
 			// offset 4, leaving 5 on the right.
@@ -65,7 +65,7 @@ namespace ZalriLio.Shared.Controls.Utils
 		/// <param name="align">Alignment of the new rectangle relative to <see cref="basis"/>.</param>
 		/// <returns>New rectangle, of <see cref="size"/>, aligned to the corresponding edge or
 		/// centre of <see cref="basis"/> as specified by <see cref="align"/>.</returns>
-		public static Rectangle CentredRectangle(Rectangle basis, Size size, ContentAlignment align)
+		public static Rectangle CentredRectangle(this Rectangle basis, Size size, ContentAlignment align)
 		{
 			int x, y;
 

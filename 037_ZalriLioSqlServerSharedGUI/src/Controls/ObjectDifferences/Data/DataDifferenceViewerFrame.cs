@@ -17,6 +17,7 @@ using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data.Rendering;
 using ZalriLio.SqlServer.SharedGUI.Events;
 using ZalriLio.SqlServer.SharedGUI.Images;
 using ZalriLio.SqlServer.SharedGUI.Images.Helpers;
+using ObjectDifferencesGridImages = ZalriLio.SqlServer.SharedGUI.Images.ObjectDifferencesGridImages;
 
 namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 {
@@ -438,10 +439,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
             this.components = new System.ComponentModel.Container();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this.m_down = new ZalriLio.SqlServer.SharedGUI.Images.Helpers.FlatButton();
-            this.m_up = new ZalriLio.SqlServer.SharedGUI.Images.Helpers.FlatButton();
-            this.m_right = new ZalriLio.SqlServer.SharedGUI.Images.Helpers.FlatButton();
-            this.m_left = new ZalriLio.SqlServer.SharedGUI.Images.Helpers.FlatButton();
+            this.m_down = new FlatButton();
+            this.m_up = new FlatButton();
+            this.m_right = new FlatButton();
+            this.m_left = new FlatButton();
             this.tableLayoutPanel1.SuspendLayout();
             this.SuspendLayout();
             // 

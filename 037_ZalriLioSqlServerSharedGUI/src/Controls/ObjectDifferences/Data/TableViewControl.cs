@@ -29,6 +29,7 @@ using ZalriLio.Compare.CommonUI.Shared.Model.Schema;
 using ZalriLio.Honeycomb.Winforms;
 using ZalriLio.Honeycomb.Winforms.Drawing;
 using ZalriLio.Honeycomb.Winforms.ScreenResolution;
+using ScreenResolution = ZalriLio.Honeycomb.Winforms.ScreenResolution;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.Shared.Controls.Utils;
 using ZalriLio.SqlServer.SharedGUI.Colors;
@@ -1568,6 +1569,19 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 			// The grid receives the full key list in the order the columns were first clicked.
 			m_GridView.SortInfo.ClearAndAddRange(m_GridSortActions.ToArray());
 			DoAsyncSort();
+		}
+
+		private void DoAsyncSort()
+		{
+			// The reader orders its rows on the worker thread; the finished handler refreshes the
+			// grid, or takes a new reader when the sort was cancelled or failed.
+			var keys = m_GridSortActions.Select(sortInfo =>
+			{
+				var columnData = (ValueColumnData)m_ColumnData[sortInfo.Column.AbsoluteIndex];
+				return (columnData.Field, columnData.InLeft, sortInfo.SortOrder == ColumnSortOrder.Ascending);
+			}).ToList();
+			m_DoingSort = true;
+			DoLongOperation(() => m_CurrentReader.Sort(keys));
 		}
 
         private ColumnSortOrder GetColumnSortOrder(GridColumn column)

@@ -23,5 +23,13 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model.Data
 
         /// <summary>A new reader over the rows of this kind; the caller disposes it.</summary>
         IReader GetReader(DataRowType rowType);
+
+        /// <summary>The WHERE clauses the comparison applied to each side; empty when none.</summary>
+        string LWhereClause { get; }
+
+        string RWhereClause { get; }
+
+        /// <summary>Some rows hold values that can't be deployed.</summary>
+        bool HasInvalidData { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZalriLio.Compare.CommonUI.Shared.Model.Data
 {
@@ -13,5 +14,11 @@ namespace ZalriLio.Compare.CommonUI.Shared.Model.Data
 
         /// <summary>The row as the grid shows it; enough to draw and measure its cells.</summary>
         IRow GetSummaryRow(int index);
+
+        /// <summary>
+        /// Orders the rows by these keys, first key first: the field, its side, ascending or not.
+        /// It can take long, so the grid runs it as a progress task.
+        /// </summary>
+        void Sort(IList<(IFieldPair Field, bool InLeft, bool Ascending)> keys);
     }
 }
