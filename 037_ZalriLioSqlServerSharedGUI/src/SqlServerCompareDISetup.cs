@@ -11,6 +11,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.ProjectService;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.Compare.CommonUI.Shared.LoggingService;
 using ZalriLio.Compare.CommonUI.Shared.Services;
+using ZalriLio.Compare.CommonUI.Shared.Services.ApplicationSettings;
 using ZalriLio.Compare.CommonUI.Shared.Services.SOC;
 using ZalriLio.DatabaseServerDiscovery.SqlServer.Logging;
 using ZalriLio.Shared.Controls.LoggingSystemMenu;
@@ -141,6 +142,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IProgressDialogRunner>().To<ProgressDialogRunner>().InSingletonScope();
 			Bind<ICaseSensitivityDetectionService>().To<CaseSensitivityDetectionService>().InSingletonScope();
 			Bind<ICloseOnCompletionSettingsService>().To<CloseOnCompletionSettingsService>().InSingletonScope();
+			Bind<ITransactionSettingsService>().To<TransactionSettingsService>().InSingletonScope();
 			Bind<ISnapshotSettingsService>().To<SnapshotSettingsService>().InSingletonScope();
 			Bind<IScriptsFolderSettingService>().To<ScriptsFolderSettingService>().InSingletonScope();
 			Bind<IScaSettingsService>().To<ScaSettingsService>().InSingletonScope();
