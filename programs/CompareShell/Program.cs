@@ -29,7 +29,7 @@ namespace CompareShell
             var logger = new SharedUtilsLoggingService().GetLogger("CompareShell");
             var loggingUi = new LoggingUIInterface(@"Software\ZalriLio\CompareShell\Logging", () => fileLogger.LogFolder, () => fileLogger.Filename);
 
-            ObjectFactory.Load(new SqlServerCompareDISetup(applicationDetails, loggingUi));
+            ObjectFactory.Load(new SqlServerCompareDISetup(applicationDetails, loggingUi), new SqlServerCompareProductDISetup());
 
             var usageSessions = new UsageSessionFactory(c_ProductId, applicationDetails.ApplicationVersion, new DefaultUsageLogger(m => logger.Info(m), (m, e) => logger.Error(m, e)));
             using (var usageSession = usageSessions.StartUsageSession(null))
