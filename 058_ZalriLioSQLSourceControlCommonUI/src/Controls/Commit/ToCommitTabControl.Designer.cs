@@ -33,8 +33,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit
             this.m_ToCommitChangeSetViewerControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.ToCommitChangeSetViewerControl();
             this.m_VersionControlSystemCheckInPanel = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.VersionControlSystemCheckInPanel();
             this.m_WorkingFolderCheckInPanel = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.WorkingFolderCheckInPanel();
-            this.m_DatabaseAndBranchNameControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.DatabaseAndBranchNameControl();
-            this.m_RefreshButtonControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.RefreshButtonControl();
+            this.m_DatabaseAndBranchNameControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.DatabaseAndBranchNameControl();
+            this.m_RefreshButtonControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.RefreshButtonControl();
             this.m_CommitNotificationsControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications.CommitNotificationsContainerControl();
             this.SuspendLayout();
 

@@ -16,8 +16,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         ICompareDifferences SchemaDifferences { get; }
 
-        /// <summary>The changes the list shows: those the filter lets through.</summary>
-        IList<IDifference> Changes { get; }
+        /// <summary>The changes the list shows; Filtered holds those the filter lets through.</summary>
+        DifferenceList Changes { get; }
 
         /// <summary>Every change, before the list sorts them.</summary>
         IEnumerable<IDifference> RawChanges { get; }

@@ -18,7 +18,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public abstract ICompareDifferences SchemaDifferences { get; }
 
-        public virtual IList<IDifference> Changes { get; } = new List<IDifference>();
+        public virtual DifferenceList Changes { get; } = new DifferenceList();
 
         public virtual IEnumerable<IDifference> RawChanges => Changes;
 

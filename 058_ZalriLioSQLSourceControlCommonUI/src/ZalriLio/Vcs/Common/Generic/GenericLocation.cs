@@ -21,6 +21,9 @@ namespace ZalriLio.Vcs.Common.Generic
 
         public IGenericHooksConfigFile HooksConfigFile { get; }
 
+        /// <summary>The user's own tool keeps the folder in source control, so this is no working folder system.</summary>
+        public virtual bool IsWorkingFolderSystem => false;
+
         public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
 
         public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);

@@ -12,5 +12,7 @@ namespace ZalriLio.Vcs.Common.Generic
             : base(localRepositoryFolder, hooksConfigFile)
         {
         }
+
+        public override bool IsWorkingFolderSystem => true;
     }
 }

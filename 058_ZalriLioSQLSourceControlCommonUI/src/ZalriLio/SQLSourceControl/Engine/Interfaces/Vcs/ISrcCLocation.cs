@@ -10,5 +10,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs
     public interface ISrcCLocation : ISOCCompareLocation, IVisitableSrcCLocation
     {
         IRemoteVcsOperations GetRemoteVcsOperations();
+
+        /// <summary>Whether the scripts live in a plain working folder (the commit tab shows its own panel for it).</summary>
+        bool IsWorkingFolderSystem { get; }
     }
 }
