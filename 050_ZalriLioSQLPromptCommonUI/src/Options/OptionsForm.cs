@@ -60,7 +60,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
             return stagedOptions;
         }
 
-        internal OptionsForm(ISqlPromptOptionsSaver optionsSaver, SqlPromptOptions options, Edition edition)
+        internal OptionsForm(ISqlPromptOptionsSaver optionsSaver, SqlPromptOptions options, ZalriLio.SqlPrompt.Metadata.Options.Edition edition)
         {
             _optionsSaver = optionsSaver;
             _currentOptions = options ?? throw new ArgumentNullException(nameof(options));
@@ -648,7 +648,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
             // _pageChooser
             // 
             this._pageChooser.Dock = DockStyle.Fill;
-            this._pageChooser.Edition = default(Edition);
+            this._pageChooser.Edition = default(ZalriLio.SqlPrompt.Metadata.Options.Edition);
             this._pageChooser.Location = new Point(3, 3);
             this._pageChooser.Name = "_pageChooser";
             this._pageChooser.SelectedIndex = -1;

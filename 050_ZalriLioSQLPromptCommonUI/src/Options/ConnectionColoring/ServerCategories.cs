@@ -17,6 +17,8 @@ namespace ZalriLio.SqlPrompt.Options.ConnectionColoring
 
         bool UseFlatColors { get; set; }
 
+        bool ColorStatusStrip { get; set; }
+
         bool TryGetCategory(string name, out IServerCategory category);
 
         void AddCategory(IServerCategory category);
@@ -41,6 +43,8 @@ namespace ZalriLio.SqlPrompt.Options.ConnectionColoring
         public IEnumerable<string> AllCategoryNames => _categories.Select(x => x.Name).ToList();
 
         public bool UseFlatColors { get; set; }
+
+        public bool ColorStatusStrip { get; set; }
 
         public bool TryGetCategory(string name, out IServerCategory category)
         {

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using ZalriLio.SQLPrompt.CommonUI.Options;
+using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
+using ZalriLio.SQLPrompt.CommonUI.Options.ImportExport;
+using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Issue 19: the options form's pieces (page chooser headings, export and import of the staged
+    /// options) through 050's own code.
+    /// </summary>
+    [Collection("v1 options")]
+    public class PromptUi5Tests
+    {
+        [Fact]
+        public void ExportedOptionsComeBackIntoAnotherStagedCopyAndItsPagesShowThem()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
+            try
+            {
+                var exported = new AllOptions();
+                exported.TabHistory.MaximumNumberOfTabsToRestore = 50;
+                exported.Layout.FormatActionLayout = false;
+                new ImportExportDialogCreator(exported, new IOptionsItem[0]).Export(file);
+
+                var staged = new AllOptions();
+                using (var page = new TabMagicPage(staged))
+                {
+                    var tabs = new OptionsCategory("Tabs") { SubItems = { page } };
+                    new ImportExportDialogCreator(staged, new IOptionsItem[] { tabs, page }).Import(file);
+
+                    Assert.Equal(50, staged.TabHistory.MaximumNumberOfTabsToRestore);
+                    Assert.False(staged.Layout.FormatActionLayout);
+                    var combo = (MaximumTabsToOpenComboBox)page.Controls.Find("_tabsToRestoreComboBox", true).Single();
+                    Assert.Equal(50, combo.MaximumTabsToOpen);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void TheChooserSkipsEmptyHeadingsAndOpensTheFirstPageUnderAHeading()
+        {
+            using (var chooser = new ItemChooserControl { Size = new System.Drawing.Size(200, 400) })
+            using (var page = new TabMagicPage(new AllOptions()))
+            {
+                var empty = new OptionsCategory("Suggestions");
+                var tabs = new OptionsCategory("Tabs") { SubItems = { page } };
+                chooser.Items.Add(empty);
+                chooser.Items.Add(tabs);
+                chooser.Edition = ZalriLio.SqlPrompt.Metadata.Options.Edition.Full;
+                chooser.ReworkItems();
+
+                chooser.SelectedIndex = 0;
+
+                Assert.Equal(2, chooser.ItemCount);
+                Assert.Same(page, chooser.SelectedItem);
+                Assert.Equal(new IOptionsItem[] { tabs, page }, chooser.SelectedItemHierarchy);
+            }
+        }
+    }
+}
