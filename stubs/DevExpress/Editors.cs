@@ -577,7 +577,10 @@ namespace DevExpress.XtraEditors
         {
             var cb = ComboBox;
             cb.SelectedIndexChanged += (s, e) => { SetValueFromInner(cb.SelectedItem); OnSelectedIndexChanged(e); };
-            cb.TextChanged += (s, e) => { OnTextChanged(e); if (cb.SelectedIndex < 0 && Properties.TextEditStyle == TextEditStyles.Standard) SetValueFromInner(cb.Text); };
+            cb.TextChanged += (s, e) => { OnTextChanged(e); if (cb.SelectedIndex < 0) SetValueFromInner(cb.Text); };
+            // Without the text editor the box still shows any text the code gives it, but takes no typing.
+            cb.KeyPress += (s, e) => { if (Properties.TextEditStyle != TextEditStyles.Standard) e.Handled = true; };
+            cb.KeyDown += (s, e) => { if (Properties.TextEditStyle != TextEditStyles.Standard && (e.KeyCode == Keys.Delete || e.Control)) e.Handled = e.SuppressKeyPress = true; };
             cb.DrawItem += (s, e) => DrawItem?.Invoke(this, new ListBoxDrawItemEventArgs(e, cb.Items.Count > e.Index && e.Index >= 0 ? cb.Items[e.Index] : null));
             cb.DropDownClosed += (s, e) => OnClosed(PopupCloseMode.Normal);
             Properties.Items.Changed += (s, e) => FillItems();
@@ -620,7 +623,6 @@ namespace DevExpress.XtraEditors
         internal override void ApplyProperties()
         {
             base.ApplyProperties();
-            ComboBox.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
             if (Properties.DropDownRows > 0) ComboBox.MaxDropDownItems = Properties.DropDownRows;
             if (Properties.DropDownItemHeight > 0) ComboBox.ItemHeight = Properties.DropDownItemHeight;
             if (Properties.PopupFormWidth > 0) ComboBox.DropDownWidth = Properties.PopupFormWidth;
