@@ -13,9 +13,9 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
     /// </summary>
     public class ProjectHeaderNewControl : UserControl
     {
-        private readonly ComboBox m_Type1 = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Left };
+        private readonly ComboBox m_Type1 = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Left, FormattingEnabled = true };
         private readonly Button m_Direction = new Button { Dock = DockStyle.Left, Width = 40 };
-        private readonly ComboBox m_Type2 = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Left };
+        private readonly ComboBox m_Type2 = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Left, FormattingEnabled = true };
         private bool m_Populating;
 
         /// <summary>Raised when the user picks another kind of data source.</summary>
