@@ -42,6 +42,7 @@ namespace Backend.Tests
             public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace.INotifyUserCallbacks callBacks) => null;
             public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() => null;
             public ICancellableOperation GetCancellablePush() => null;
+            public ICancellableOperation GetCancellablePull() => null;
             public string ConnectionString => DatabaseId.ConnectionString;
             public string DatabaseName => "Sales";
             public ServerConnection ServerConnection => null;

@@ -11,6 +11,8 @@ using Xunit;
 using ZalriLio.SQLSourceControl.CommonUI;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.Commit;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications;
+using ZalriLio.SQLSourceControl.CommonUI.Controls.Retrieve;
+using ZalriLio.SQLSourceControl.CommonUI.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.CommonUI.Tabs;
@@ -32,6 +34,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Logging;
 using ZalriLio.Vcs.Common.Generic;
+using ZalriLio.Vcs.Common.Git;
 using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
@@ -83,6 +86,13 @@ namespace Backend.Tests
             public override ICompareDifferences SchemaDifferences => null;
         }
 
+        class Retrievable : ToRetrieveChangeSet
+        {
+            public override IDatabaseConnection LiveDatabaseConnection => null;
+            public override bool DoCaseSensitiveComparison => false;
+            public override ICompareDifferences SchemaDifferences => null;
+        }
+
         class Link : ILinkedDatabase
         {
             public DatabaseId DatabaseId { get; set; }
@@ -102,8 +112,11 @@ namespace Backend.Tests
             public DevelopmentModel DevModel => DevelopmentModel.Dedicated;
             public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => null;
             public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks) => Commitable();
-            public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() => null;
+            public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() => Retrievable();
             public ICancellableOperation GetCancellablePush() => null;
+            public Func<ICancellableOperation<ToRetrieveChangeSet>> Retrievable;
+            public ICancellableOperation Pull;
+            public ICancellableOperation GetCancellablePull() => Pull;
             public string ConnectionString => DatabaseId.ConnectionString;
             public string DatabaseName => "Sales";
             public ServerConnection ServerConnection => null;
@@ -126,6 +139,37 @@ namespace Backend.Tests
         static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
+        // The view controller with one bound database, linked and connected.
+        static Fake<IViewController> ViewOf(Database database, Action<string, object[]> other = null) => new Fake<IViewController>((name, args) =>
+        {
+            switch (name)
+            {
+                case "TryGetCurrentBoundDatabase": args[0] = database; return true;
+                case "TryGetCurrentLinkedDatabase": args[0] = database.LinkedDatabaseDetails; return true;
+                case "TryGetCurrentDatabaseConnection": args[0] = database; return true;
+                case "GetCommitMessagesForLocation": return new string[0];
+                default: other?.Invoke(name, args); return null;
+            }
+        });
+
+        // The add-in's core bindings with a stand-in view controller; the list shows itself under Xvfb.
+        static DelayedInvoker Load(IViewController view, Action<Ninject.Modules.NinjectModule> more)
+        {
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("tabs", m =>
+            {
+                CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
+                m.Bind<IAppDataSettings>().ToConstant(new AppData());
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl7Tests>()));
+                m.Bind<IViewController>().ToConstant(view);
+                m.Bind<INotifyUserCallbacks>().ToConstant(new Fake<INotifyUserCallbacks>((name, args) => null).Object);
+                m.Bind<ITabSelector>().ToConstant(new Fake<ITabSelector>((name, args) => null).Object);
+                m.Bind<IUiTaskRunner>().ToConstant(new Fake<IUiTaskRunner>((name, args) => null).Object);
+                more(m);
+            }));
+            return (DelayedInvoker)ServiceLocator.Get<IDelayedInvoker>();
+        }
+
         [Fact]
         public void Commit_tab_of_a_working_folder_database_lists_its_changes_warns_only_of_those_the_filter_lets_through_and_saves_them()
         {
@@ -139,33 +183,13 @@ namespace Backend.Tests
             database.LinkedDatabase = new Link { DatabaseId = database.DatabaseId, ScriptFolderProjectRoot = new WorkingFolderGenericLocation(Path.GetTempPath(), GenericHooksConfigFiles.Blank) };
             database.Commitable = () => new MutexedCancellableOperation<IToCommitChangeSet>(status => changes, ServiceLocator.Get<IStatusHandlerFactory>());
             var checkedIn = new List<string>();
-            var view = new Fake<IViewController>((name, args) =>
+            var view = ViewOf(database, (name, args) =>
             {
-                switch (name)
-                {
-                    case "TryGetCurrentBoundDatabase": args[0] = database; return true;
-                    case "TryGetCurrentLinkedDatabase": args[0] = database.LinkedDatabaseDetails; return true;
-                    case "TryGetCurrentDatabaseConnection": args[0] = database; return true;
-                    case "CheckInAndDisposeChangeSet": checkedIn.Add(((IChangeSet)args[0]).Changes.Count + " '" + args[1] + "'"); return null;
-                    case "GetCommitMessagesForLocation": return new string[0];
-                    default: return null;
-                }
+                if (name == "CheckInAndDisposeChangeSet")
+                    checkedIn.Add(((IChangeSet)args[0]).Changes.Count + " '" + args[1] + "'");
             });
             var notices = new Notices();
-            CompositionRoot.Reset();
-            CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("commit tab", m =>
-            {
-                CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
-                m.Bind<IAppDataSettings>().ToConstant(new AppData());
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl7Tests>()));
-                m.Bind<IViewController>().ToConstant(view.Object);
-                m.Bind<ICommitNotificationMessageFactory>().ToConstant(notices);
-                m.Bind<INotifyUserCallbacks>().ToConstant(new Fake<INotifyUserCallbacks>((name, args) => null).Object);
-                m.Bind<ITabSelector>().ToConstant(new Fake<ITabSelector>((name, args) => null).Object);
-                m.Bind<IUiTaskRunner>().ToConstant(new Fake<IUiTaskRunner>((name, args) => null).Object);
-            }));
-
-            var invoker = (DelayedInvoker)ServiceLocator.Get<IDelayedInvoker>();
+            var invoker = Load(view.Object, m => m.Bind<ICommitNotificationMessageFactory>().ToConstant(notices));
             using (var form = new Form())
             {
                 // The add-in registers a window whose handle exists before any list shows.
@@ -194,6 +218,50 @@ namespace Backend.Tests
                 }
             }
             Assert.Equal(new[] { "2 ''" }, checkedIn);
+        }
+
+        [Fact]
+        public void Get_latest_with_no_tracking_branch_tells_the_user_which_branch_and_still_lists_the_changes_to_get()
+        {
+            var database = new Database();
+            var got = new List<Retrievable>();
+            database.Retrievable = () => new MutexedCancellableOperation<ToRetrieveChangeSet>(status => { got.Add(new Retrievable()); return got.Last(); }, ServiceLocator.Get<IStatusHandlerFactory>());
+            var invoker = Load(ViewOf(database).Object, m => m.Bind<WindowStack>().ToMethod(ctx => new WindowStack(null, ServiceLocator.Get<IDelayedInvoker>())));
+            database.Pull = new CancellableOperation("Pull", status => throw new GitPullException(PullError.NoTrackingBranch, "main", "no upstream"), ServiceLocator.Get<IStatusHandlerFactory>());
+            var told = new List<string>();
+            using (var form = new Form())
+            using (var close = new Timer { Interval = 200 })
+            {
+                // The user reads the message and presses OK.
+                close.Tick += (sender, e) =>
+                {
+                    foreach (var box in Application.OpenForms.OfType<ScrollableMessageBox>().ToList())
+                    {
+                        told.Add(box.Text + ": " + Field<RichTextBox>(box, "m_MessageBox").Text);
+                        box.Close();
+                    }
+                };
+                close.Start();
+                Assert.NotEqual(IntPtr.Zero, form.Handle);
+                invoker.AddCandidate(form);
+                try
+                {
+                    var list = new ToRetrieveChangeSetViewerControl { Dock = DockStyle.Fill };
+                    form.Controls.Add(list);
+                    form.Show();
+                    list.PullAndRefreshChangeSetView();
+                    var until = DateTime.Now.AddSeconds(20);
+                    while ((got.Count < 2 || list.CurrentChangeSet != got.Last()) && DateTime.Now < until)
+                        Application.DoEvents();
+
+                    Assert.Equal(new[] { "Pull error title: Pull error no tracking branch main" }, told);
+                    Assert.Same(got.Last(), list.CurrentChangeSet);
+                }
+                finally
+                {
+                    invoker.OnBeginShutdown();
+                }
+            }
         }
     }
 }

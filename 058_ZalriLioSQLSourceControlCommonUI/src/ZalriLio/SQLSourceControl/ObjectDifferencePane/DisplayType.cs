@@ -1,9 +1,10 @@
 namespace ZalriLio.SQLSourceControl.ObjectDifferencePane
 {
-    /// <summary>What the difference viewer is showing: changes to commit, or two texts (history).</summary>
+    /// <summary>What the difference viewer is showing: changes to commit, changes to get (the get-latest tab), or two texts (history).</summary>
     public enum DisplayType
     {
         ToCommit,
+        Hierarchical,
         TextContent
     }
 }

@@ -25,5 +25,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges();
 
         ICancellableOperation GetCancellablePush();
+
+        ICancellableOperation GetCancellablePull();
     }
 }
