@@ -100,6 +100,8 @@ namespace Backend.Tests
             public ISrcCLocation MigrationsFolderProjectRoot => null;
             public MigrationSupport MigrationSupport => default(MigrationSupport);
             public DevelopmentModel DevModel => DevelopmentModel.Dedicated;
+            public IWorkspaceId TransientId => null;
+            public IWorkspaceId WorkingBaseId => null;
         }
 
         class Database : IBoundDatabase, IDatabaseConnection

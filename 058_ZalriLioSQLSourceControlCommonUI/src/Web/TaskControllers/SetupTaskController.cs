@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using ZalriLio.SQLSourceControl.CommonUI.Web.Controllers;
-using ZalriLio.SQLSourceControl.Engine.Database;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;

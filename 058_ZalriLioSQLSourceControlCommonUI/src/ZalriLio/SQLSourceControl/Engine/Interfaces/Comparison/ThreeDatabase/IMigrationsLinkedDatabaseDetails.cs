@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -21,5 +22,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
         MigrationSupport MigrationSupport { get; }
 
         DevelopmentModel DevModel { get; }
+
+        /// <summary>The workspace the latest source-control scripts are fetched into.</summary>
+        IWorkspaceId TransientId { get; }
+
+        /// <summary>The workspace holding the scripts the database was last in step with.</summary>
+        IWorkspaceId WorkingBaseId { get; }
     }
 }

@@ -5,5 +5,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase
     /// </summary>
     public interface ICompareOptions
     {
+        /// <summary>These options with the named option turned on or off.</summary>
+        ICompareOptions Combine(string optionName, bool enabled);
     }
 }
