@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid;
 using ZalriLio.SQLSourceControl.CommonUI.Dialogs;
-using ZalriLio.SQLSourceControl.Data;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Diff.Interfaces;

@@ -5,5 +5,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// </summary>
     public interface INonDisposingGetLatestService
     {
+        void RetrieveChangeSet(ToRetrieveChangeSet changeSet, Engine.Interfaces.Comparison.TwoDatabase.IDependencyCallBacks dependencyCallBacks);
     }
 }

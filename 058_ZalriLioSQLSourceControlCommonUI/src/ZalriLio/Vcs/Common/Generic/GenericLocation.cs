@@ -24,6 +24,9 @@ namespace ZalriLio.Vcs.Common.Generic
         /// <summary>The user's own tool keeps the folder in source control, so this is no working folder system.</summary>
         public virtual bool IsWorkingFolderSystem => false;
 
+        /// <summary>The user's own tool does any pulling.</summary>
+        public bool IsDvcs => false;
+
         public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
 
         public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);

@@ -13,5 +13,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs
 
         /// <summary>Whether the scripts live in a plain working folder (the commit tab shows its own panel for it).</summary>
         bool IsWorkingFolderSystem { get; }
+
+        /// <summary>Whether the location is a distributed system's (the get-latest tab offers a pull for it).</summary>
+        bool IsDvcs { get; }
     }
 }
