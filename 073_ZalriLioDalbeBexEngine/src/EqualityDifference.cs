@@ -45,6 +45,14 @@ namespace ZalriLio.DalbeBex.Engine
         public object ValueIn1 { get; private set; }
         public object ValueIn2 { get; private set; }
 
+        /// <summary>The two values under the names the difference viewer reads them by.</summary>
+        public object SourceValue => ValueIn1;
+
+        public object TargetValue => ValueIn2;
+
+        /// <summary>A text value on either side; the viewer highlights such values character by character.</summary>
+        public bool IsFreeText => ValueIn1 is string || ValueIn2 is string;
+
         /// <summary>
         /// The property itself first, then each context added.
         /// </summary>

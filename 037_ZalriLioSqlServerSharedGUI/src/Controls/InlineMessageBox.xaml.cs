@@ -100,7 +100,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
                 DataContext = MessageBoxViewModel
             };
 
-            new WindowLauncherService().ShowDialog(window, this);
+            new WindowLauncherService().ShowDialog(window, (PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource)?.Handle ?? System.IntPtr.Zero);
         }
     }
 }

@@ -11,11 +11,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
 {
     public class SyncScript : IDeploymentResult
     {
-        private readonly SqlServerSynchronizationScript m_SqlServerSynchronizationScript;
+        private readonly ZalriLio.DalbeBex.Engine.SqlGenerationResult m_SqlServerSynchronizationScript;
 
         public List<ISyncAction> SyncActions { get; } = new List<ISyncAction>();
 
-        public SyncScript(SqlServerSynchronizationScript sqlServerSynchronizationScript,
+        public SyncScript(ZalriLio.DalbeBex.Engine.SqlGenerationResult sqlServerSynchronizationScript,
             IFileOperations fileOperations)
         {
             m_SqlServerSynchronizationScript = sqlServerSynchronizationScript;
@@ -68,14 +68,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
     {
         private readonly ExecutionBlockAdapter m_Lines;
 
-        public DeploymentScriptWrapper(SqlServerSynchronizationScript sqlServerSynchronizationScript)
+        public DeploymentScriptWrapper(ZalriLio.DalbeBex.Engine.SqlGenerationResult sqlServerSynchronizationScript)
         {
             ExecutionBlock = sqlServerSynchronizationScript.ExecutionBlock;
 
             m_Lines = new ExecutionBlockAdapter(ExecutionBlock);
         }
 
-        public ZalriLio.DalbeBex.Engine.ExecutionBlock ExecutionBlock { get; }
+        public ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock ExecutionBlock { get; }
 
         public Utils.IIndexable<string> Lines => m_Lines;
 
@@ -90,9 +90,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
 
         private class ExecutionBlockAdapter : Utils.IIndexable<string>
         {
-            private readonly ZalriLio.DalbeBex.Engine.ExecutionBlock m_ExecutionBlock;
+            private readonly ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock m_ExecutionBlock;
 
-            public ExecutionBlockAdapter(ZalriLio.DalbeBex.Engine.ExecutionBlock executionBlock)
+            public ExecutionBlockAdapter(ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock executionBlock)
             {
                 m_ExecutionBlock = executionBlock;
             }

@@ -16,7 +16,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 		{
 			// The samples cover each backup type together with the incomplete and password flags,
 			// so every visual state can be seen at design time.
-			BackupSets.AddRange(
+			BackupSets.AddRange(new[] {
 				CreateBackupSet(),
 				CreateBackupSet("database_2", "a_server_with_a_longer_name", new DateTime(2016, 1, 6, 10, 30, 56)),
 				CreateBackupSet("not_a_backup", serverName: "", date: new DateTime(), type: BackupSetType.NotABackup),
@@ -25,13 +25,13 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 				CreateBackupSet("partial", type: BackupSetType.PartialBackup, isIncomplete: true),
 				CreateBackupSet("needs_password", needsPassword: true),
 				CreateBackupSet("has_password")
-			);
+			});
 		}
 
 		private static BackupSetViewModel CreateBackupSet(string databaseName = "a_database", string serverName = "a_server", DateTime? date = null, BackupSetType? type = null, bool needsPassword = false, bool isIncomplete = false)
 		{
 			return new BackupSetViewModel(
-				new BackupSet(new NullBackupSet(), databaseName, serverName, date ?? new DateTime(2016, 1, 6, 10, 30, 56), type: type ?? BackupSetType.FullBackup, needsPassword: needsPassword, isIncomplete: isIncomplete, filePath: "")
+				new BackupSet(new NullBackupSet(), databaseName, serverName, date ?? new DateTime(2016, 1, 6, 10, 30, 56), type: type ?? BackupSetType.FullBackup, needsPassword: needsPassword, isIncomplete: isIncomplete)
 			);
 		}
 

@@ -20,7 +20,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.Summaries.
                                 {
                                     new ObjectSummaryGroup(new DesignTimeDbObject(), SynchronizationDirection.AtoB, GetActions()),
                                     new ObjectSummaryGroup(null, SynchronizationDirection.AtoB, GetActions()),
-                                    new ModificationSummaryGroup("Create tables", ImageResources.modification_new, GetActions())
+                                    new ModificationSummaryGroup("Create tables", Images.ImageResources.modification_new, GetActions())
                                 };
         }
 
