@@ -1,6 +1,5 @@
 using System.Linq;
 using ZalriLio.Compare.CommonUI.Interfaces;
-using ZalriLio.Shared.UI.DevExpress;
 using ZalriLio.SqlServer.SharedGUI.Colors;
 using ZalriLio.SqlServer.SharedGUI.Model.Data.Mapping;
 using ZalriLio.SqlServer.SharedGUI.Utils;
@@ -376,7 +375,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
             this.components = new System.ComponentModel.Container();
             this.panelControl1 = new DevExpress.XtraEditors.PanelControl();
             this.gridControl1 = new DevExpress.XtraGrid.GridControl();
-            this.m_GridView = new ZalriLio.Shared.UI.DevExpress.SafeGridView();
+            this.m_GridView = new SafeGridView();
             this.m_LType = new DevExpress.XtraGrid.Columns.GridColumn();
             this.m_LName = new DevExpress.XtraGrid.Columns.GridColumn();
             this.m_Include = new DevExpress.XtraGrid.Columns.GridColumn();
