@@ -25,10 +25,13 @@ namespace ZalriLio.Compare.CommonUI.Shared.Data
         RightOnly,
         InLeftSide,
         InRightSide,
-        MatchCount,
-        Unique,
-        Similar,
-        Unknown,
+
+        // The table view's reader names of the five tabs' row sets (TableViewTabs: only in source,
+        // different, only in target, identical), in the tabs' order.
+        MatchCount = OnlyInSource,
+        Unique = In1NotIn2,
+        Similar = OnlyInTarget,
+        Unknown = InBoth,
 
         // The grid's checkbox columns (0 all different, 1 LOnly, 3 ROnly) map to these.
         AllDifferent = Any,
