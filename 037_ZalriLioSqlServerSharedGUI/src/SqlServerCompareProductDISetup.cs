@@ -3,15 +3,17 @@ using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 using ZalriLio.Compare.CommonUI.Interfaces.HelpService;
 using ZalriLio.Compare.CommonUI.Interfaces.HelpTextService;
 using ZalriLio.Compare.CommonUI.Interfaces.ReportService;
+using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.SqlServer.SharedGUI.Services;
+using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 
 namespace ZalriLio.SqlServer.SharedGUI
 {
 	/// <summary>
 	/// Ninject module of the schema comparison product's own services, loaded after
 	/// SqlServerCompareDISetup: the current project, the product's switches, help, filters and
-	/// reports. Each has one instance per kernel.
+	/// reports, the filter folder and the partner program. Each has one instance per kernel.
 	/// </summary>
 	public class SqlServerCompareProductDISetup : NinjectModule
 	{
@@ -23,6 +25,8 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IHelpTextService>().To<HelpTextService>().InSingletonScope();
 			Bind<IFilterService>().To<FilterService>().InSingletonScope();
 			Bind<IReportsService>().To<ReportsService>().InSingletonScope();
+			Bind<IFilterSettingsService>().To<FilterSettingsService>().InSingletonScope();
+			Bind<IPartnerProgramService>().To<PartnerProgramService>().InSingletonScope();
 		}
 	}
 }
