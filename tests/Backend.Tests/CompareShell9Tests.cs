@@ -24,9 +24,10 @@ namespace Backend.Tests
 
         public void OnNext(FilterChanged message) => m_FilterChanges++;
 
-        // Filter job: a type ticked out in the filter pane is left out of the open project's
-        // comparison, an unsaved filter asks for a file, and the saved file brings the rule back
-        // under the file's name. Opening and closing the project tell the main window.
+        // Filter job: an opened project brings its filter into the pane; a type ticked out there is
+        // left out of the project's comparison, an unsaved filter asks for a file, and the saved
+        // file brings the rules back under the file's name. Opening and closing the project tell
+        // the main window.
         [Fact]
         public void AFilterTickedOutReachesTheOpenProjectAndComesBackFromItsFile()
         {
@@ -35,11 +36,14 @@ namespace Backend.Tests
             var details = new ApplicationDetailsService("CompareShell9 " + Guid.NewGuid().ToString("N"), new Version(13, 1));
             var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events), null);
             var filters = new FilterService(new ApplicationConfiguration(), currentProject, events, null);
+            events.AddListener(filters);
             var project = new SqlServerProject(new Project());
-            var file = Path.Combine(Path.GetTempPath(), "Views only " + Guid.NewGuid().ToString("N") + ".scpf");
+            project.Project.Filter.SetObjectTypeExclude(ObjectType.View);
+            var file = Path.Combine(Path.GetTempPath(), "No views or tables " + Guid.NewGuid().ToString("N") + ".scpf");
             try
             {
                 currentProject.UpdateProject(project);
+                Assert.Equal(ObjectFilterType.Exclude, filters.Filters.Single().ObjectTypeFilters.Single(f => f.ObjectType == ObjectType.View).FilterType);
                 filters.UpdateFilter(ObjectType.Table, false);
 
                 Assert.False(project.Project.Filter.GetFilter(ObjectType.Table).Include);
@@ -55,7 +59,7 @@ namespace Backend.Tests
                 currentProject.CloseProject();
                 Assert.False(currentProject.IsCurrentProject);
                 Assert.Equal(2, m_ProjectChanges);
-                Assert.Equal(3, m_FilterChanges);
+                Assert.Equal(4, m_FilterChanges);
             }
             finally
             {

@@ -97,13 +97,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
             SetProject(null);
         }
 
-        /// <summary>
-        /// Results of a comparison stay only while they are of this project, edited or not.
-        /// </summary>
+        /// <summary>The results there were stay until new ones are loaded or the project closes.</summary>
         public void UpdateProject(IProject newProject)
         {
-            if (ComparisonState != null && newProject?.FileName != ComparisonState.Project.FileName)
-                ComparisonState = null;
             SetProject(newProject);
         }
 

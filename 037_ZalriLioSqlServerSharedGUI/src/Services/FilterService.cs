@@ -10,15 +10,17 @@ using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Filter;
+using ZalriLio.SqlServer.SharedGUI.Events;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services
 {
     /// <summary>
     /// The one filter the differences are shown through: the engine's NamedFilter, unsaved
     /// ("Custom*") until it is saved to or loaded from a filter file. Every change is copied into
-    /// the current project's filter, which its comparison uses, and sends FilterChanged.
+    /// the current project's filter, which its comparison uses, and sends FilterChanged; an
+    /// opened project brings its own filter.
     /// </summary>
-    internal class FilterService : IFilterService
+    internal class FilterService : IFilterService, IListener<MainformProjectChanged>
     {
         /// <summary>The name NamedFilter shows as is for a filter with no file.</summary>
         private const string c_UnsavedFilterName = "Custom*";
@@ -115,6 +117,15 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
                 File.Delete(m_Filter.FileName);
             m_Filter = new NamedFilter(c_UnsavedFilterName, new DifferenceFilter());
             OnFilterChanged();
+        }
+
+        public void OnNext(MainformProjectChanged message)
+        {
+            if (m_CurrentProjectService.CurrentProject is SqlServerProject project)
+            {
+                m_Filter.Filter = project.Project.Filter;
+                m_EventAggregator.SendMessage<FilterChanged>();
+            }
         }
 
         private void OnFilterChanged()
