@@ -4,6 +4,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.HelpService;
 using ZalriLio.Compare.CommonUI.Interfaces.HelpTextService;
 using ZalriLio.Compare.CommonUI.Interfaces.ReportService;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
+using ZalriLio.Compare.CommonUI.Shared.Model.Options;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.Settings;
@@ -13,7 +14,8 @@ namespace ZalriLio.SqlServer.SharedGUI
 	/// <summary>
 	/// Ninject module of the schema comparison product's own services, loaded after
 	/// SqlServerCompareDISetup: the current project, the product's switches, help, filters and
-	/// reports, the filter folder and the partner program. Each has one instance per kernel.
+	/// reports, the filter folder, the partner program, comparisons, options and the supported data
+	/// source types. Each has one instance per kernel.
 	/// </summary>
 	public class SqlServerCompareProductDISetup : NinjectModule
 	{
@@ -27,6 +29,9 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IReportsService>().To<ReportsService>().InSingletonScope();
 			Bind<IFilterSettingsService>().To<FilterSettingsService>().InSingletonScope();
 			Bind<IPartnerProgramService>().To<PartnerProgramService>().InSingletonScope();
+			Bind<IComparisonService>().To<ComparisonService>().InSingletonScope();
+			Bind<IOptionsService>().To<OptionsService>().InSingletonScope();
+			Bind<ISupportedDatatypes>().To<SupportedDatatypes>().InSingletonScope();
 		}
 	}
 }

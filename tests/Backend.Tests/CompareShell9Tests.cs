@@ -66,5 +66,33 @@ namespace Backend.Tests
                 File.Delete(file);
             }
         }
+            // Comparison job: the product's comparison service reads both scripts folders of a
+        // project through the engine and hands back the project with what differs.
+        [Fact]
+        public void TheComparisonServiceComparesAProjectsTwoScriptsFolders()
+        {
+            var left = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var right = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(left);
+            Directory.CreateDirectory(right);
+            try
+            {
+                File.WriteAllText(Path.Combine(left, "schema.sql"), "CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n");
+                File.WriteAllText(Path.Combine(right, "schema.sql"), "CREATE TABLE dbo.Orders (id INT)\nGO\n");
+                var project = new SqlServerProject(new Project { DataSource1 = new FolderDataSource { Path = left }, DataSource2 = new FolderDataSource { Path = right } });
+
+                var state = (SqlServerComparisonState)new ComparisonService(null).RunPopulationAndComparison(null, project, true, false);
+
+                Assert.Same(project, state.Project);
+                var tables = state.Differences.Where(d => d.DatabaseObjectType == ObjectType.Table).ToDictionary(d => d.Name, d => d.Type);
+                Assert.Equal(DifferenceType.Different, tables.Single(d => d.Key.Contains("Orders")).Value);
+                Assert.Equal(DifferenceType.OnlyIn1, tables.Single(d => d.Key.Contains("Notes")).Value);
+            }
+            finally
+            {
+                Directory.Delete(left, true);
+                Directory.Delete(right, true);
+            }
+        }
     }
 }
