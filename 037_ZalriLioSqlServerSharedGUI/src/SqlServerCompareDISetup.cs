@@ -150,6 +150,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IScriptsFolderSettingService>().To<ScriptsFolderSettingService>().InSingletonScope();
 			Bind<IScaSettingsService>().To<ScaSettingsService>().InSingletonScope();
 			Bind<IScaProjectReader>().To<ScaProjectReader>().InSingletonScope();
+			Bind<ISqlServerProjectLoaderService>().To<SqlServerProjectLoaderService>().InSingletonScope();
 			Bind<ISOCLinkBuilderService>().To<SOCLinkBuilderService>().InSingletonScope();
 			Bind<IMainFormHandleService>().To<MainFormHandleService>().InSingletonScope();
 			Bind<IDatabaseCreatorService>().To<DatabaseCreatorService>().InSingletonScope();
