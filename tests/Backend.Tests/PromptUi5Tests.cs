@@ -3,20 +3,46 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.SQLPrompt.CommonUI.Commands.Decorators;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Options.ImportExport;
 using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
+using ZalriLio.SqlPrompt.Metadata.Commands;
 
 namespace Backend.Tests
 {
     /// <summary>
     /// Issue 19: the options form's pieces (page chooser headings, export and import of the staged
-    /// options) through 050's own code.
+    /// options) and the licence gate over LicensingWrapper, through 050's own code.
     /// </summary>
     [Collection("v1 options")]
     public class PromptUi5Tests
     {
+        private sealed class Counting : DefaultCommandImpl
+        {
+            public int Runs;
+            public Counting() : base("FormatSql", "Format SQL") { }
+            protected override void DoAction() => Runs++;
+        }
+
+        [Fact]
+        public void ALicensingWrapperLeftWithNoLicenceKeepsALicensedCommandOff()
+        {
+            // Initialize stops on ProductInfo (Backend.dll has no AssemblyProduct) before the client
+            // stand-in answers, so the wrapper keeps no licence: the state it must still refuse.
+            var wrapper = new LicensingWrapper();
+            wrapper.Initialize();
+            var command = new Counting();
+            var decorated = new LicensedFeatureDecorator(command, wrapper);
+
+            Assert.False(wrapper.IsActivated);
+            Assert.False(wrapper.IsEnabled);
+            Assert.Equal(CommandStatus.Visible, decorated.Status);
+            decorated.Execute();
+            Assert.Equal(0, command.Runs);
+        }
+
         [Fact]
         public void ExportedOptionsComeBackIntoAnotherStagedCopyAndItsPagesShowThem()
         {

@@ -11,7 +11,10 @@ using ZalriLio.Client.Shims.Common;
 using ZalriLio.SqlPrompt.Core;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Core.Logging;
+using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;
+using LicensingState = ZalriLio.SqlPrompt.Metadata.Options.Edition;
+using ZalriLio.SQLPrompt.CommonUI.Properties;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData;
@@ -36,9 +39,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
 
         public bool IsEnabled => Edition.EditionEnabled();
 
-        public bool IsActivated => Edition == Edition.EverythingActivated;
+        public bool IsActivated => Edition == LicensingState.Full;
 
-        public Edition Edition => GetEdition();
+        public LicensingState Edition => GetEdition();
 
         public bool IsLoginRequired => _newLicense?.HasFeature("LoginRequired") ?? false;
 
@@ -140,7 +143,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
                 return string.Empty;
             }
 
-            if (Edition == Edition.Expired)
+            if (Edition == LicensingState.TrialExpired)
             {
                 return UiStrings.ExpiredTrial;
             }
@@ -152,7 +155,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
 
         public FeatureUsageEventType GetTrialStatusFurEvent()
         {
-            if (Edition == Edition.Trial)
+            if (Edition == LicensingState.Trial)
             {
                 var message = GetTrialExpiryString();
 
@@ -183,18 +186,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
             return null;
         }
 
-        private Edition GetEdition()
+        private LicensingState GetEdition()
         {
             if (_newLicense == null)
             {
-                return Edition.Unlicensed;
+                return LicensingState.LoginRequired;
             }
             // LoginRequired takes priority over trial or licensed state.
             if (_newLicense.HasFeature("LoginRequired"))
             {
-                return Edition.AccountRequired;
+                return LicensingState.LoginRequired;
             }
-            return _newLicense.IsTrial ? Edition.Trial : _newLicense.IsLicensed ? Edition.EverythingActivated : Edition.Expired;
+            return _newLicense.IsTrial ? LicensingState.Trial : _newLicense.IsLicensed ? LicensingState.Full : LicensingState.TrialExpired;
         }
 
         public string GetSerialNumber()
