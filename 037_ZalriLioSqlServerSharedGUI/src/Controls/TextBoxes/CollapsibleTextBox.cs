@@ -107,9 +107,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
             }
 
             /// <summary>
-            /// Runs of characters with one lexer formatting type and selection state: the fore
-            /// colour is the lexer's colour of the type, the back colour the side's difference
-            /// colour on a different line. Each call after the first moves to the next run.
+            /// Runs of characters with one lexer formatting type, selection and difference state:
+            /// the fore colour is the lexer's colour of the type, the back colour the side's
+            /// difference colour on the characters marked different (SetCharDifferent). Each call
+            /// after the first moves to the next run.
             /// </summary>
             public bool GetNextFormat(int maxChar)
             {
