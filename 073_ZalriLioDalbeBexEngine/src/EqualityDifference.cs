@@ -4,8 +4,9 @@ namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
     /// One property that differs between an object and its counterpart: the property with its two
-    /// values, then the contexts it was found in (column, table, …) in the order they were added,
-    /// innermost first.
+    /// values, then the contexts it was found in, outermost (table, …) first: they are added
+    /// innermost first, and each goes in just after the property (037's summary view reads the
+    /// first context as the top level).
     /// </summary>
     public sealed class EqualityDifference
     {
@@ -29,6 +30,18 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 return string.Format("{0}: {1} / {2}", Name, SourceValue, TargetValue);
             }
+
+            // Two differences found in the same place share it: 037's summary view merges them with Distinct.
+            public override bool Equals(object obj)
+            {
+                var other = obj as Context;
+                return other != null && Name == other.Name && SourceValue == other.SourceValue && TargetValue == other.TargetValue;
+            }
+
+            public override int GetHashCode()
+            {
+                return (Name ?? "").GetHashCode() ^ (SourceValue ?? "").GetHashCode() ^ (TargetValue ?? "").GetHashCode();
+            }
         }
 
         private readonly List<Context> m_Location = new List<Context>();
@@ -44,6 +57,10 @@ namespace ZalriLio.DalbeBex.Engine
         public string Name { get; private set; }
         public object ValueIn1 { get; private set; }
         public object ValueIn2 { get; private set; }
+        public object SourceValue { get { return ValueIn1; } }
+        public object TargetValue { get { return ValueIn2; } }
+        /// <summary>Set where the two values were compared as free text (definitions, filters).</summary>
+        public bool IsFreeText { get; set; }
 
         /// <summary>
         /// The property itself first, then each context added.
@@ -65,7 +82,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         public EqualityDifference AddContext(string name, string sourceValue, string targetValue)
         {
-            m_Location.Add(new Context(name, sourceValue, targetValue));
+            m_Location.Insert(1, new Context(name, sourceValue, targetValue));
             return this;
         }
 

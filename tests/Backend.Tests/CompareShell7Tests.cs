@@ -5,9 +5,11 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using Xunit;
 using ZalriLio.Compare.CommonUI.Shared.Model;
+using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Utilities;
 using ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema;
 using ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes;
+using ZalriLio.SqlServer.SharedGUI.Model.Schema;
 using ZalriLio.SqlServer.SharedGUI.Services;
 
 namespace Backend.Tests
@@ -49,6 +51,41 @@ namespace Backend.Tests
 
             Assert.False(lines[0].Different);
             Assert.All(marks, side => Assert.Empty(Marked(side[0])));
+        }
+
+        // The viewer's summary of an object's differences: each changed property sits under its
+        // table and column, and only a property changed on both sides is highlighted.
+        [Fact]
+        public void TheSummaryNestsEachChangedPropertyUnderItsTableAndColumn()
+        {
+            var nulls = new EqualityDifference("Allow NULLs", true, false).AddContext("Column", "c1").AddContext("Table", "[dbo].[t]");
+            var added = new EqualityDifference("Column", "c2", null).AddContext("Table", "[dbo].[t]");
+
+            var table = Assert.Single(SummaryViewItemBuilder.CreateSummaryItems(new[] { nulls, added }));
+
+            Assert.Equal("[dbo].[t]", table.SourceValue.Value);
+            Assert.Equal(ChangeType.Modification, table.ChangeType);
+            Assert.Equal(new[] { "c1", "c2" }, table.SourceItems.Select(i => i.Value.Value));
+            Assert.Equal(new[] { "c1", null }, table.TargetItems.Select(i => i.Value.Value));
+            var property = Assert.Single(table.SourceItems.First().Items).Value;
+            Assert.Equal("Allow NULLs", property.Name);
+            Assert.Equal("True", property.Value);
+            Assert.True(property.ShouldHighlight);
+            Assert.False(table.SourceItems.Last().Value.ShouldHighlight);
+        }
+
+        // A free-text difference is shown character by character, the differing ones marked.
+        [Fact]
+        public void AFreeTextDifferenceMarksOnlyItsDifferingCharacters()
+        {
+            var definition = new EqualityDifference("Definition", "SELECT a", "SELECT b") { IsFreeText = true };
+
+            var item = Assert.Single(SummaryViewItemBuilder.CreateSummaryItems(new[] { definition }));
+
+            var characters = Assert.IsType<FreeTextSummaryItemValue>(item.SourceValue).Characters.ToList();
+            var isDifference = typeof(HighlightedCharacter).GetProperty("IsDifference", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("SELECT a", string.Concat(characters.Select(c => c.Character)));
+            Assert.Equal(new[] { 7 }, Enumerable.Range(0, characters.Count).Where(i => (bool)isDifference.GetValue(characters[i])));
         }
 
         /// <summary>The comparison's ApplyDifferenceHighlighting with Display's comparers; the marks each pane received.</summary>
