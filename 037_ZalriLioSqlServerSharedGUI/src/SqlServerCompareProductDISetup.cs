@@ -7,6 +7,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.Compare.CommonUI.Shared.Model.Options;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.SqlServer.SharedGUI.Services;
+using ZalriLio.SqlServer.SharedGUI.Services.Mappings;
 using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 
 namespace ZalriLio.SqlServer.SharedGUI
@@ -14,8 +15,8 @@ namespace ZalriLio.SqlServer.SharedGUI
 	/// <summary>
 	/// Ninject module of the schema comparison product's own services, loaded after
 	/// SqlServerCompareDISetup: the current project, the product's switches, help, filters and
-	/// reports, the filter folder, the partner program, comparisons, options and the supported data
-	/// source types. Each has one instance per kernel.
+	/// reports, the filter folder, the partner program, comparisons, options, the supported data
+	/// source types and the mappings. Each has one instance per kernel.
 	/// </summary>
 	public class SqlServerCompareProductDISetup : NinjectModule
 	{
@@ -32,6 +33,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IComparisonService>().To<ComparisonService>().InSingletonScope();
 			Bind<IOptionsService>().To<OptionsService>().InSingletonScope();
 			Bind<ISupportedDatatypes>().To<SupportedDatatypes>().InSingletonScope();
+			Bind<IMappingServiceFactory>().To<SchemaMappingServiceFactory>().InSingletonScope();
 		}
 	}
 }

@@ -35,6 +35,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
                 var ownerMappings = new DalbeBexOwnerMappings(database1.CaseSensitive);
                 ownerMappings.CreateMappings(database1, database2);
                 CompareHelpers.ApplyTableEvents(ownerMappings, engineProject.SelectTableActions);
+                ownerMappings.CreateTableMappings();
                 return new SqlServerComparisonState(project, database1.CompareWith(database2, engineProject.ComparisonOptions, ownerMappings));
             }
             catch (DalbeBexException e)
@@ -44,7 +45,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
             }
         }
 
-        private static Database Register(IDataSource dataSource, EngineOptions options)
+        internal static Database Register(IDataSource dataSource, EngineOptions options)
         {
             var database = new Database();
             if (dataSource is LiveDatabaseSource live)
