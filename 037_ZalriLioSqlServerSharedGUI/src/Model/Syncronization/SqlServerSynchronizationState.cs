@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ZalriLio.Compare.CommonUI.Shared;
+using ZalriLio.Compare.CommonUI.Shared.Model;
+using ZalriLio.Compare.CommonUI.Shared.Model.Syncronization;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ExtensionMethods;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
+using ZalriLio.Shared.SQL.Server;
+using ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard;
+using ZalriLio.SqlServer.SharedGUI.Services;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
+using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
+
+namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
+{
+    /// <summary>
+    /// The synchronization of one SQL Server comparison, over the engine's generation queues. The
+    /// rows are the differences that are not equal; a row is included when its difference is
+    /// Selected. The direction picks the target: LeftToRight deploys into the second data source.
+    /// A scripts-folder target gets the engine's folder actions beside the script; any other
+    /// target runs the script.
+    /// </summary>
+    public class SqlServerSynchronizationState : ISynchronizationState
+    {
+        private readonly Differences m_Differences;
+        private readonly EngineOptions m_Options;
+        private readonly IDataSource m_Target;
+        private readonly Dictionary<Difference, DifferenceRow> m_Rows;
+
+        public SqlServerSynchronizationState(SqlServerComparisonState comparison, SynchronizationDirection direction)
+        {
+            var project = ((SqlServerProject)comparison.Project).Project;
+            m_Differences = comparison.Differences;
+            m_Options = project.ComparisonOptions;
+            Direction = direction;
+            m_Target = direction == SynchronizationDirection.LeftToRight ? project.DataSource2 : project.DataSource1;
+            m_Rows = m_Differences.Where(d => d.Type != DifferenceType.Equal).ToDictionary(d => d, d => new DifferenceRow(d));
+        }
+
+        /// <summary>The engine's runOnTwo: true when database 2 is the target.</summary>
+        private bool RunOnTwo => Direction == SynchronizationDirection.LeftToRight;
+
+        public System.Windows.Forms.IWin32Window WindowParent { get; set; }
+
+        public IEnumerable<IDifferenceRow> SelectedDifferences => m_Rows.Values.Where(r => r.Include);
+
+        public bool CanSaveSnapshot => m_Target is LiveDatabaseSource;
+
+        public bool SaveSnapshot { get; set; }
+
+        public FileInfo SaveSnapshotFileInfo { get; set; }
+
+        public bool IncludeAllDependencies { get; set; } = true;
+
+        public IDictionary<IDifferenceRow, IList<IDifferenceRow>> DependenciesToDisplay { get; private set; } =
+            new Dictionary<IDifferenceRow, IList<IDifferenceRow>>();
+
+        public IEnumerable<ISyncIssue> SyncIssues => Enumerable.Empty<ISyncIssue>();
+
+        public EngineEdition TargetEngineEdition => EngineEdition.Unknown;
+
+        public bool ShowDependencies => true;
+
+        public SynchronizationDirection Direction { get; }
+
+        public bool BackupTarget { get; set; }
+
+        public SynchronizationAction SyncAction { get; set; }
+
+        public ISynchronizationWizardPage BackupPage => null;
+
+        public bool IsGhostObject(IDifferenceRow differenceRow) => false;
+
+        /// <summary>
+        /// Each unselected difference that a selected one needs is listed with the selected rows
+        /// that need it.
+        /// </summary>
+        public Task<bool> CalculateDependencies(SynchronizationAction syncAction, IProgress<string> message, CancellationToken token)
+        {
+            return Task.Run(() =>
+            {
+                var queues = new SqlGenerationQueueBuilder().ProcessDifferences(m_Differences, null, m_Options.Plus(EngineOptions.IncludeDependencies), RunOnTwo);
+                var dependencies = new Dictionary<IDifferenceRow, IList<IDifferenceRow>>();
+                foreach (var pair in queues.Dependencies.Where(p => p.Key.Selected && m_Rows.ContainsKey(p.Key)))
+                {
+                    foreach (var needed in pair.Value.Where(d => !d.Selected && m_Rows.ContainsKey(d)))
+                    {
+                        if (!dependencies.TryGetValue(m_Rows[needed], out var neededBy))
+                            dependencies[m_Rows[needed]] = neededBy = new List<IDifferenceRow>();
+                        neededBy.Add(m_Rows[pair.Key]);
+                    }
+                }
+                DependenciesToDisplay = dependencies;
+                return true;
+            }, token);
+        }
+
+        public Task<IDeploymentResult> GenerateScriptActions(SynchronizationAction syncAction, IProgress<string> progress, CancellationToken cancel)
+        {
+            return Task.Run(() =>
+            {
+                var options = IncludeAllDependencies ? m_Options.Plus(EngineOptions.IncludeDependencies) : m_Options;
+                var queues = new SqlGenerationQueueBuilder().ProcessDifferences(m_Differences, null, options, RunOnTwo);
+                var script = queues.GenerateSql();
+                ScriptSynchronizationActions folderActions = null;
+                if (syncAction == SynchronizationAction.UpdateScriptsFolder)
+                {
+                    m_Differences.GetSourceAndTargetDatabase(RunOnTwo, out var source, out var target);
+                    folderActions = queues.GenerateFolderSynchronizationActions(options, ((FolderDataSource)m_Target).DatabaseInformation,
+                        source, target, FileNameGeneratorFactory.CreateFromDatabase(target)).ScriptSynchronizationActions;
+                }
+                return (IDeploymentResult)new SyncScript(script, new FolderOperations(folderActions));
+            }, cancel);
+        }
+
+        /// <summary>
+        /// A scripts folder gets the folder actions (checked first, so a file that can't be
+        /// written stops them all); a live database runs the script, after the snapshot when one
+        /// is asked for.
+        /// </summary>
+        public bool RunSynchronization(IDataSource dataSource, FileInfo snapshotFileInfo, IDeploymentResult syncScript)
+        {
+            var folderActions = ((FolderOperations)syncScript.FileOperations).ScriptActions;
+            if (folderActions != null)
+            {
+                folderActions.Check();
+                folderActions.Execute();
+                return true;
+            }
+
+            if (snapshotFileInfo != null)
+                m_Differences.GetTargetDatabase(RunOnTwo).SaveToDisk(snapshotFileInfo.FullName);
+            var connection = ((LiveDatabaseSource)dataSource).ToConnectionProperties();
+            new BlockExecutor().ExecuteBlock(syncScript.DeploymentScript.ExecutionBlock, connection.ServerName, connection.DatabaseName,
+                connection.IntegratedSecurity, connection.UserName, connection.Password);
+            return true;
+        }
+
+        public Task<bool> FindSyncIssues(IProgress<string> message, CancellationToken token) => Task.FromResult(true);
+
+        public IEnumerable<IResolutionType> GetResolutions() => Enumerable.Empty<IResolutionType>();
+
+        /// <summary>One difference as a grid row; Include is the difference's Selected flag.</summary>
+        private sealed class DifferenceRow : IDifferenceRow
+        {
+            private readonly Difference m_Difference;
+
+            public DifferenceRow(Difference difference)
+            {
+                m_Difference = difference;
+            }
+
+            public bool LExists => m_Difference.ObjectIn1 != null;
+            public string LOwner => m_Difference.ObjectIn1?.Owner;
+            public string LName => m_Difference.ObjectIn1?.Name;
+            public string LFullyQualifiedName => m_Difference.ObjectIn1?.FullyQualifiedName;
+            public ObjectType? LeftObjectType => m_Difference.ObjectIn1?.ObjectType;
+            public bool RExists => m_Difference.ObjectIn2 != null;
+            public string ROwner => m_Difference.ObjectIn2?.Owner;
+            public string RName => m_Difference.ObjectIn2?.Name;
+            public string RFullyQualifiedName => m_Difference.ObjectIn2?.FullyQualifiedName;
+            public ObjectType? RightObjectType => m_Difference.ObjectIn2?.ObjectType;
+            public bool IsMigrations => false;
+
+            public bool Include
+            {
+                get => m_Difference.Selected;
+                set => m_Difference.Selected = value;
+            }
+        }
+
+        /// <summary>The engine's scripts-folder actions (null for any other target), one file an object.</summary>
+        private sealed class FolderOperations : IFileOperations
+        {
+            public FolderOperations(ScriptSynchronizationActions scriptActions)
+            {
+                ScriptActions = scriptActions;
+            }
+
+            public ScriptSynchronizationActions ScriptActions { get; }
+
+            public IEnumerable<ISyncFileAction> Actions =>
+                ScriptActions?.SynchronizationActions.Values.Select(a => new FileAction(a)) ?? Enumerable.Empty<ISyncFileAction>();
+
+            public void Dispose()
+            {
+            }
+
+            private sealed class FileAction : ISyncFileAction
+            {
+                private readonly ScriptSynchronizationAction m_Action;
+
+                public FileAction(ScriptSynchronizationAction action)
+                {
+                    m_Action = action;
+                }
+
+                public ObjectType ObjectType => m_Action.DatabaseObjectType;
+
+                public string FileName => m_Action.FileName;
+            }
+        }
+    }
+}
