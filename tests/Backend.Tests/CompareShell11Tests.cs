@@ -54,7 +54,7 @@ namespace Backend.Tests
             var events = new EventAggregator();
             var project = new SqlServerProject(new Project { DataSource1 = new FolderDataSource(left), DataSource2 = new FolderDataSource(right) });
             var comparison = (SqlServerComparisonState)new ComparisonService(null).RunPopulationAndComparison(null, project, true, false);
-            var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events), null);
+            var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events));
             currentProject.LoadProjectComparisonResults(comparison);
             var state = new SqlServerSynchronizationState(comparison, currentProject.SynchronizationDirection);
             foreach (Difference difference in comparison.Differences)

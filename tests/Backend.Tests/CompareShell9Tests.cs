@@ -34,7 +34,7 @@ namespace Backend.Tests
             var events = new EventAggregator();
             events.AddListener(this);
             var details = new ApplicationDetailsService("CompareShell9 " + Guid.NewGuid().ToString("N"), new Version(13, 1));
-            var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events), null);
+            var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events));
             var filters = new FilterService(new ApplicationConfiguration(), currentProject, events, null);
             events.AddListener(filters);
             var project = new SqlServerProject(new Project());

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.IO;
 using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
-using ZalriLio.Compare.CommonUI.Interfaces.ErrorService;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
@@ -30,18 +29,16 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
         private readonly IEventAggregator m_EventAggregator;
         private readonly ICommandService m_CommandService;
         private readonly IMainFormSettingsService m_MainFormSettingsService;
-        private readonly IErrorService m_ErrorService;
         private readonly DelegateCommand m_SwitchSynchronizationDirection;
         private readonly DelegateCommand m_RefreshComparison;
         private readonly DelegateCommand m_ShowSynchronizationWizard;
 
         public CurrentProjectService(IEventAggregator eventAggregator, ICommandService commandService,
-            IMainFormSettingsService mainFormSettingsService, IErrorService errorService)
+            IMainFormSettingsService mainFormSettingsService)
         {
             m_EventAggregator = eventAggregator;
             m_CommandService = commandService;
             m_MainFormSettingsService = mainFormSettingsService;
-            m_ErrorService = errorService;
 
             m_SwitchSynchronizationDirection = new DelegateCommand(_ => ExecSwitchSynchronizationDirection(), _ => IsCurrentProject);
             m_RefreshComparison = new DelegateCommand(_ => ExecRefreshComparison(), _ => IsCurrentProject);
@@ -155,7 +152,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
         /// </summary>
         private void ExecShowSynchronizationWizard()
         {
-            m_ErrorService.DisplayError("The deployment wizard is not available in this build.");
+            var syncState = new Model.Syncronization.SqlServerSynchronizationState((SqlServerComparisonState)ComparisonState, SynchronizationDirection);
+            new Forms.SynchronizationWizard.SynchronizationWizardWindow { SyncState = syncState }.ShowDialog();
         }
 
         /// <summary>Shows or hides the filter pane, and remembers the choice.</summary>
