@@ -20,7 +20,8 @@ using ZalriLio.SQLPrompt.CommonUI.TaskExecuter;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SQLPrompt.CommonVS;
 using ZalriLio.SQLPrompt.CommonVS.Editor;
-using ZalriLio.SQLPrompt.CommonVS.Managers;
+using FontManager = ZalriLio.SQLPrompt.CommonUI.FontManager;
+using UIOptions = ZalriLio.SqlPrompt.Options.UI.UIOptions;
 
 namespace ZalriLio.SQLPrompt.SSMSUI
 {
