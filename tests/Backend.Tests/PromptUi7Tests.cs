@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Microsoft.VisualStudio.Shell.Interop;
+using Microsoft.VisualStudio.TextManager.Interop;
+using Xunit;
+using ZalriLio.SQLPrompt.SSMSUI;
+using ZalriLio.SqlPrompt.Metadata.Commands;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Issue 19, job 1: the add-in starting in its host (010's Connect over 019's BaseConnect), with a
+    /// stand-in automation object whose document windows hold query editors.
+    /// </summary>
+    public class PromptUi7Tests
+    {
+        // Answers every call of an interface (and of the others it may be cast to) through one function.
+        sealed class Fake : RealProxy, IRemotingTypeInfo
+        {
+            readonly Func<string, object[], object> m_Answer;
+            readonly Type[] m_Types;
+            Fake(Type type, Func<string, object[], object> answer, Type[] others) : base(type) { m_Answer = answer; m_Types = others.Concat(new[] { type }).ToArray(); }
+            public static object Of(Type type, Func<string, object[], object> answer, params Type[] others) => new Fake(type, answer, others).GetTransparentProxy();
+            public static T Of<T>(Func<string, object[], object> answer, params Type[] others) => (T)Of(typeof(T), answer, others);
+            public string TypeName { get; set; }
+            public bool CanCastTo(Type fromType, object o) => m_Types.Any(fromType.IsAssignableFrom);
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var args = call.Args.ToArray();
+                return new ReturnMessage(m_Answer(call.MethodName, args), args, args.Length, call.LogicalCallContext, call);
+            }
+        }
+
+        public sealed class QueryDocument { public object Connection { get; set; } }
+
+        public sealed class QueryConnection
+        {
+            public string ServerName => "(local)";
+            public NameValueCollection AdvancedOptions { get; } = new NameValueCollection { { "DATABASE", "Sales" } };
+            public string UserName => "";
+            public string Password => "";
+            public int AuthenticationType => 0;
+        }
+
+        static IVsWindowFrame QueryWindow(Guid language, object docData)
+        {
+            var buffer = Fake.Of<IVsTextLines>((name, a) => { a[0] = language; return 0; });
+            var view = Fake.Of<IVsTextView>((name, a) => { a[0] = buffer; return 0; }, typeof(IVsWindowPane));
+            return Fake.Of<IVsWindowFrame>((name, a) => { a[1] = (int)a[0] == (int)__VSFPROPID.VSFPROPID_DocView ? view : docData; return 0; });
+        }
+
+        [Fact]
+        public void TheAddInStartsWithItsMenuAndAnEditorWindowForEachSqlQueryWindowOnly()
+        {
+            var sql = new Guid("9ead5e55-b4c2-4d9f-a5e7-24cd72f9b2ac");
+            var frames = new[]
+            {
+                QueryWindow(sql, new QueryDocument { Connection = new QueryConnection() }),
+                QueryWindow(sql, null),                 // a query window not connected yet
+                QueryWindow(Guid.NewGuid(), null)       // a text editor of another language: no editor window
+            };
+            var shell = Fake.Of<IVsUIShell>((name, a) =>
+            {
+                var next = 0;
+                a[0] = Fake.Of<IEnumWindowFrames>((n, b) =>
+                {
+                    var fetched = next < frames.Length ? 1u : 0u;
+                    if (fetched == 1) ((IVsWindowFrame[])b[1])[0] = frames[next++];
+                    b[2] = fetched;
+                    return fetched == 1 ? 0 : 1;
+                });
+                return 0;
+            });
+            var closed = new List<string>();
+            var saved = Fake.Of<EnvDTE.Document>((name, a) => { if (name == "Close") closed.Add("Saved.sql"); return name == "get_Saved" ? (object)true : null; });
+            var documents = Fake.Of<EnvDTE.Documents>((name, a) => new List<EnvDTE.Document> { saved }.GetEnumerator());
+            var mainWindow = Fake.Of<EnvDTE.Window>((name, a) => IntPtr.Zero);
+            var dte = Fake.Of(typeof(Connect).Assembly.GetType("EnvDTE80.DTE2"), (name, a) =>
+            {
+                if (name == "get_MainWindow") return mainWindow;
+                if (name == "get_Documents") return documents;
+                a[2] = (Guid)a[0] == typeof(SVsUIShell).GUID ? Marshal.GetIUnknownForObject(shell) : IntPtr.Zero;
+                return 0;
+            }, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider));
+
+            var connect = new Connect();
+            Array custom = new object[0];
+            connect.OnConnection(dte, default(Extensibility.ext_ConnectMode), null, ref custom);
+
+            Assert.Equal(new[] { "&Enable Suggestions", "Close All Unmodified", "Enable &Verbose Logging" }, connect.MainMenuItems.Select(c => c.Caption));
+            var windows = connect.EditorWindows.ToList();
+            Assert.Equal(2, windows.Count);
+            Assert.Equal("(local)", windows[0].ConnectionProperties.Server);
+            Assert.Equal("Sales", windows[0].ConnectionProperties.Database);
+            Assert.Null(windows[1].ConnectionProperties);
+
+            // The stand-in licence refuses: the licensed command stays off and closes nothing.
+            var closeUnmodified = connect.MainMenuItems[1];
+            Assert.False(closeUnmodified.Status.HasFlag(CommandStatus.Enabled));
+            closeUnmodified.Execute();
+            Assert.Empty(closed);
+        }
+    }
+}
