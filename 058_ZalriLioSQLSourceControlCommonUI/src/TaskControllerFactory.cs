@@ -1,5 +1,6 @@
 using System;
 using JetBrains.Annotations;
+using ZalriLio.SQLSourceControl.CommonUI.Controls;
 using ZalriLio.SQLSourceControl.CommonUI.Web.Controllers;
 using ZalriLio.SQLSourceControl.CommonUI.Web.TaskControllers;
 using ZalriLio.SQLSourceControl.Engine.Diff;

@@ -25,5 +25,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public virtual int NumberOfFilteredObjects => 0;
 
         public event Action RelinquishReadLockRequested;
+
+        public virtual void Dispose()
+        {
+        }
     }
 }
