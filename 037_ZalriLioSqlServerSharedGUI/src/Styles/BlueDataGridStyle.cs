@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
@@ -16,6 +17,31 @@ namespace ZalriLio.SqlServer.SharedGUI.Styles
                 return;
             if (grid.ItemContainerGenerator.ContainerFromItem(grid.SelectedItem) is DataGridRow row)
                 Keyboard.Focus(row);
+        }
+
+        /// <summary>
+        /// The items presenter of a grid's template took focus itself (tabbing into the grid):
+        /// hand it on to the selected row.
+        /// </summary>
+        public static void OnGotFocus(object sender, RoutedEventArgs e)
+        {
+            if (e.OriginalSource == sender && sender is ItemsPresenter presenter && presenter.TemplatedParent is DataGrid grid)
+                FocusSelectedRow(grid);
+        }
+
+        /// <summary>
+        /// Keyboard focus is about to land on the items presenter itself: the selected row takes
+        /// it instead, when there is one.
+        /// </summary>
+        public static void OnPreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
+        {
+            if (e.NewFocus != sender || !(sender is ItemsPresenter presenter) || !(presenter.TemplatedParent is DataGrid grid) || grid.SelectedItem == null)
+                return;
+            if (grid.ItemContainerGenerator.ContainerFromItem(grid.SelectedItem) is DataGridRow row)
+            {
+                e.Handled = true;
+                Keyboard.Focus(row);
+            }
         }
     }
 }

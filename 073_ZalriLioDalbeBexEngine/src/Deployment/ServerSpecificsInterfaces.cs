@@ -13,7 +13,12 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
         None,
         Lite,
         Standard,
-        Pro
+        Pro,
+        Web,
+        DevelopmentTeam,
+
+        // the name the backup pages (037) give None
+        Unlicensed = None
     }
 
     /// <summary>

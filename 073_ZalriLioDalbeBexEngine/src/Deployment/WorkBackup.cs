@@ -13,6 +13,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment
     {
         None,
         AES128,
-        AES256
+        AES256,
+
+        // the names the backup pages (037) give these levels
+        NoEncryption = None,
+        BackupsEncrypted128BitAes = AES128
     }
 }

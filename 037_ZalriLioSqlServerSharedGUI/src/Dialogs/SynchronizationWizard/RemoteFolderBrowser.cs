@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using Microsoft.Data.SqlClient;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.Shared.Controls.Spinner;
-using ZalriLio.SqlServer.Engine.SCTransaction;
-using ZalriLio.SqlServer.SharedGUI.Higgins;
 
 namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 {
@@ -274,7 +272,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 			if ((e.KeyData & Keys.KeyCode) == Keys.F1)
 			{
 				e.Handled = true;
-				HelpSystem.DefaultHelpSystem.ShowHelp(this, 500L);
+				HelpSystem.ShowHelp(this, 500L);
 			}
 			else
 				e.Handled = false;

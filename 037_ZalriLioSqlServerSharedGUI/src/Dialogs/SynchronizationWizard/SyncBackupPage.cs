@@ -156,7 +156,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
             {
                 m_PerformBackup.Checked = true;
 
-                if (m_BackupOptions.ProviderOfBackup == BackupProvider.NativeSql)
+                if (m_BackupOptions.ProviderOfBackup == BackupProvider.Native)
                 {
                     // The action is set explicitly before SelectedItem. Setting Checked fires
                     // UpdateCurrentBackupAction while the combo may still have no selection (the

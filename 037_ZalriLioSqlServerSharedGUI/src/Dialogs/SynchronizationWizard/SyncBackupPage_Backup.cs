@@ -58,7 +58,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 			m_PictNoPassword.Image =
 				HoneycombImageCache.GetImage(HoneycombImage.warning_16x16, Hue.Orange);
 			// This replaces the Native provider set by the designer.
-			m_BasicBackupControl.BackupProvider = BackupProvider.SQLBackup;
+			m_BasicBackupControl.BackupProvider = BackupProvider.SQB;
 			m_BasicBackupControl.PropertyChanged += BasicBackupControlOnPropertyChanged;
 			// m_IsValid starts false, so IsValid stays false until Validate has run.
 			OnPropertyChanged("IsValid");
@@ -131,7 +131,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 			// BackupEnabled is already set to true if the basic control fails to save. The other
 			// fields are left unchanged in that case.
 			if (!await m_BasicBackupControl.SaveSettings(projectBackupOptions)) return false;
-			projectBackupOptions.ProviderOfBackup = BackupProvider.SQLBackup;
+			projectBackupOptions.ProviderOfBackup = BackupProvider.SQB;
 			projectBackupOptions.CompressionLevel = !m_chkCompress.Checked ? 0 : m_trackCompressionLevel.Value + 1;
 			// This cast relies on enum value 0 meaning no encryption and on each combo index + 1
 			// matching the levels in list order. Index 0 is the 128-bit entry, as LoadSettings

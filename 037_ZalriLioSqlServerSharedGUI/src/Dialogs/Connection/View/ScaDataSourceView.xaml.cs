@@ -21,7 +21,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.Connection.View
             // opens help topic 56.
             HelpWidget.GetVisuals().OfType<System.Windows.Documents.Hyperlink>()
                 .Single(x => x.Name == "WorkingWithSCA")
-                .RequestNavigate += (o, e) => { HelpSystem.DefaultHelpSystem.ShowHelp(null, 56); };
+                .RequestNavigate += (o, e) => { HelpSystem.ShowHelp(null, 56); };
         }
     }
 }

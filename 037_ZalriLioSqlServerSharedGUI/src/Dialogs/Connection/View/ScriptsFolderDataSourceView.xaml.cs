@@ -30,7 +30,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.Connection.View
         private void OnRequestNavigate(object o, RequestNavigateEventArgs e)
         {
             // Same topic id as the create-scripts-folder window.
-            HelpSystem.DefaultHelpSystem.ShowHelp(null, 52);
+            HelpSystem.ShowHelp(null, 52);
         }
     }
 }
