@@ -4,7 +4,6 @@ using ZalriLio.SQLSourceControl.Engine.Diff.Interfaces;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Database;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
-using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ModelBased;
 using Microsoft.Data.SqlClient;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 
