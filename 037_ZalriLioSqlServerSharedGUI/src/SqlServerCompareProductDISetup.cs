@@ -8,7 +8,13 @@ using ZalriLio.Compare.CommonUI.Shared.Model.Options;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.Mappings;
+using ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders;
 using ZalriLio.SqlServer.SharedGUI.Services.Settings;
+using ZalriLio.SqlServer.SharedGUI.Services.Snapshots;
+using ZalriLio.Compare.CommonUI.Interfaces.ScriptsFolderDialogService;
+using ZalriLio.Compare.CommonUI.Interfaces.SnapshotService;
+using ZalriLio.Compare.CommonUI.Shared.Services.ScriptsFolders;
+using ZalriLio.Compare.CommonUI.Shared.Services.Snapshots;
 
 namespace ZalriLio.SqlServer.SharedGUI
 {
@@ -16,7 +22,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 	/// Ninject module of the schema comparison product's own services, loaded after
 	/// SqlServerCompareDISetup: the current project, the product's switches, help, filters and
 	/// reports, the filter folder, the partner program, comparisons, options, the supported data
-	/// source types and the mappings. Each has one instance per kernel.
+	/// source types, the mappings, and creating snapshots and scripts folders. Each has one instance per kernel.
 	/// </summary>
 	public class SqlServerCompareProductDISetup : NinjectModule
 	{
@@ -34,6 +40,10 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IOptionsService>().To<OptionsService>().InSingletonScope();
 			Bind<ISupportedDatatypes>().To<SupportedDatatypes>().InSingletonScope();
 			Bind<IMappingServiceFactory>().To<SchemaMappingServiceFactory>().InSingletonScope();
+			Bind<ISnapshotCreationService>().To<SnapshotCreationService>().InSingletonScope();
+			Bind<ISnapshotDialogService>().To<SnapshotDialogService>().InSingletonScope();
+			Bind<IScriptsFolderCreationService>().To<ScriptsFolderCreationService>().InSingletonScope();
+			Bind<IScriptsFolderDialogService>().To<ScriptsFolderDialogService>().InSingletonScope();
 		}
 	}
 }

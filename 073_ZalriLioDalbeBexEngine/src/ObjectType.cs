@@ -107,6 +107,8 @@ namespace ZalriLio.DalbeBex.Engine
         Undefined,
         ExternalDataSource,
         ExternalFileFormat,
-        ExternalTable
+        ExternalTable,
+        /// <summary>Not a kind of object: the filter rule that applies to objects of every type.</summary>
+        All
     }
 }

@@ -5,12 +5,15 @@ using System.Linq;
 using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 using ZalriLio.Compare.CommonUI.Interfaces.ErrorService;
 using ZalriLio.Compare.CommonUI.Shared.Events;
+using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.EventAggregation;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.Compare.CommonUI.Shared.Services;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Filter;
+using ZalriLio.SqlServer.SharedGUI.Dialogs.Filtering.View;
 using ZalriLio.SqlServer.SharedGUI.Events;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services
 {
@@ -48,13 +51,23 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
         public IEnumerable<ObjectType> GetSupportedObjectTypes()
         {
-            return Enum.GetValues(typeof(ObjectType)).Cast<ObjectType>().Where(DifferenceFilter.CanBeFiltered).Distinct();
+            return Enum.GetValues(typeof(ObjectType)).Cast<ObjectType>().Where(t => t != ObjectType.All && DifferenceFilter.CanBeFiltered(t)).Distinct();
         }
 
-        /// <summary>The rule editor (EditFilterWindow) is not in this build.</summary>
+        /// <summary>The rule editor, on a copy of the filter that OK writes back.</summary>
         public void DisplayCustomFilterDialog(ObjectType objectType)
         {
-            m_ErrorService.DisplayError("Custom filter rules can't be edited in this build.");
+            var filter = m_Filter.Filter.Clone();
+            var windowLauncher = ObjectFactory.Get<IWindowLauncherService>();
+            var window = new EditFilterWindow();
+            var viewModel = new EditFilterViewModel(objectType, filter.CaseSensitive, filter, new DialogService(windowLauncher, window));
+            window.DataContext = viewModel;
+            if (windowLauncher.ShowDialog(window, ObjectFactory.Get<IMainFormHandleService>().Handle) != true)
+                return;
+            viewModel.Update(filter);
+            m_Filter.Filter = filter;
+            m_Filter.IsDirty = true;
+            OnFilterChanged();
         }
 
         public void UpdateFilter(ObjectType objectType, bool include)

@@ -110,6 +110,14 @@ namespace ZalriLio.DalbeBex.Engine.Filter
             return !m_ObjectFilters.TryGetValue(objectId.ObjectType, out filter) || filter.ObjectIncluded(ids.Left, ids.Right);
         }
 
+        /// <summary>
+        ///     The types a filter can have rules for, as the rule editor lists them: All first.
+        /// </summary>
+        public static IEnumerable<ObjectType> ObjectTypes
+        {
+            get { return new[] { ObjectType.All }.Concat(Enum.GetValues(typeof(ObjectType)).Cast<ObjectType>().Where(t => t != ObjectType.All && CanBeFiltered(t)).Distinct()); }
+        }
+
         public static bool CanBeFiltered(ObjectType objectType)
         {
             return Enum.IsDefined(typeof(ObjectType), objectType) && objectType != ObjectType.None && objectType != ObjectType.Unknown && objectType != ObjectType.Undefined;

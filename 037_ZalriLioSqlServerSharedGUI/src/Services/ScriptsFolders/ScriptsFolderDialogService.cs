@@ -1,11 +1,12 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using ZalriLio.Compare.CommonUI.Interfaces.ScriptsFolderDialogService;
 using ZalriLio.Compare.CommonUI.Shared.Services.ScriptsFolders;
 using ZalriLio.Compare.CommonUI.Shared.Utils;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.CreateScriptsFolder.View;
 using ZalriLio.SqlServer.SharedGUI.Extensions;
+using ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands;
 using ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings;
 using ZalriLio.SqlServer.SharedGUI.Services.CaseSensitivityDetection;
 using ZalriLio.SqlServer.SharedGUI.Services.DataSources;
@@ -55,7 +56,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
             IFileExistenceService fileExistenceService,
             ICloseOnCompletionSettingsService closeOnCompletionSettingsService,
             IMainFormHandleService mainFormHandleService,
-            ILicensingEditionViewModel licensingEdition)
+            ILicensingEditionViewModel licensingEdition,
+            ICommandService commandService)
         {
             m_SupportedDatatypes = supportedDatatypes;
             m_OpenFolderDialogService = openFolderDialogService;
@@ -72,6 +74,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
             m_CloseOnCompletionSettingsService = closeOnCompletionSettingsService;
             m_MainFormHandleService = mainFormHandleService;
             m_LicensingEdition = licensingEdition;
+
+            // The main window's create scripts folder command opens the same dialog.
+            commandService[Command.ScriptsFolderCreate].Executer += () => ShowCreateScriptsFolderDialog.Execute(null);
+            commandService[Command.ScriptsFolderCreate].Enabled = true;
         }
 
         public ICommand ShowCreateScriptsFolderDialog

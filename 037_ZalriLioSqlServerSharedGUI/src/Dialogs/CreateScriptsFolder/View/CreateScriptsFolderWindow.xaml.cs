@@ -34,7 +34,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.CreateScriptsFolder.View
 
         private void OnRequestNavigate(object o, RequestNavigateEventArgs e)
         {
-            HelpSystem.DefaultHelpSystem.ShowHelp(null, c_WorkingWithScriptsFolderHelpId);
+            HelpSystem.ShowHelp(null, c_WorkingWithScriptsFolderHelpId);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.CreateSnapshot.View
 
         private void OnRequestNavigate(object o, RequestNavigateEventArgs e)
         {
-            HelpSystem.DefaultHelpSystem.ShowHelp(null, c_WorkingWithSnapshotsHelpId);
+            HelpSystem.ShowHelp(null, c_WorkingWithSnapshotsHelpId);
         }
     }
 }
