@@ -22,7 +22,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring
 			_connectionColoring = connectionColoring;
 		}
 
-		public OptionsForm Create(SqlPromptOptions options, Edition edition, Func<string> getCurrentQueryText)
+		public OptionsForm Create(SqlPromptOptions options, ZalriLio.SqlPrompt.Metadata.Options.Edition edition, Func<string> getCurrentQueryText)
 		{
 			var optionsForm = _baseFactory.Create(options, edition, getCurrentQueryText);
 

@@ -16,9 +16,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
         /// the Snippets page joins "Suggestions" despite its position. FinishAddingPages comes
         /// after the last AddPage.
         /// </summary>
-        public OptionsForm Create(SqlPromptOptions options, Edition edition, Func<string> getCurrentQueryText)
+        public OptionsForm Create(SqlPromptOptions options, ZalriLio.SqlPrompt.Metadata.Options.Edition edition, Func<string> getCurrentQueryText)
         {
-            var optionsForm = new OptionsForm(options, edition);
+            var optionsForm = new OptionsForm(new SqlPromptOptionsSaver(), options, edition);
             optionsForm.AddPage(x => new MainPage(x), "Suggestions");
             optionsForm.AddPage(x => new ConnectionPage(x), "Suggestions");
             optionsForm.AddPage(x => new SuggestionsJoinsPage(x), "Suggestions");

@@ -8,6 +8,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options {
         /// <summary>
         /// Query text is passed as a delegate so it can be read on demand.
         /// </summary>
-        OptionsForm Create(SqlPromptOptions options, Edition edition, Func<string> getCurrentQueryText);
+        OptionsForm Create(SqlPromptOptions options, ZalriLio.SqlPrompt.Metadata.Options.Edition edition, Func<string> getCurrentQueryText);
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Xml;
 using ZalriLio.SqlPrompt.Engine.Utils;
+using ZalriLio.SqlPrompt.Metadata.Engine.Snippets;
 
 namespace ZalriLio.SqlPrompt.Engine.Snippets
 {
@@ -21,10 +22,25 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
         private string m_shortcut;
         private string m_description;
         private string m_code;
+        private List<ISnippetPlaceholder> m_placeholders = new List<ISnippetPlaceholder>();
+        private bool m_isShared;
+        private string m_owner;
 
         public Snippet(string shortcut, string description, string code)
         {
             Init(shortcut, description, code);
+        }
+
+        /// <summary>
+        /// A snippet as the options page saves it: its placeholders' defaults, whether it is
+        /// shared and who owns it.
+        /// </summary>
+        public Snippet(string shortcut, string description, string code, IEnumerable<ISnippetPlaceholder> placeholders, bool isShared, string owner)
+        {
+            Init(shortcut, description, code);
+            m_placeholders.AddRange(placeholders ?? new ISnippetPlaceholder[0]);
+            m_isShared = isShared;
+            m_owner = owner;
         }
 
         /// <summary>
@@ -38,6 +54,18 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
             header.ForElement("Description", delegate(string value) { description = value; });
             var body = new XmlDecoder();
             body.ForElement("Code", delegate(string value) { code = value; });
+            var declarations = new XmlDecoder();
+            declarations.ForElement("Literal", delegate(XmlReader literalReader)
+                {
+                    string id = null, defaultValue = null;
+                    var literal = new XmlDecoder();
+                    literal.ForElement("ID", delegate(string value) { id = value; });
+                    literal.ForElement("Default", delegate(string value) { defaultValue = value; });
+                    literalReader.ReadStartElement("Literal");
+                    literal.Decode(literalReader);
+                    m_placeholders.Add(new SnippetPlaceholder(id, defaultValue ?? string.Empty));
+                });
+            body.ForElement("Declarations", declarations);
             var decoder = new XmlDecoder();
             decoder.ForElement("Header", header);
             decoder.ForElement("Snippet", body);
@@ -81,6 +109,16 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
             get { return m_code; }
         }
 
+        public IEnumerable<ISnippetPlaceholder> Placeholders
+        {
+            get { return m_placeholders; }
+        }
+
+        public bool IsShared
+        {
+            get { return m_isShared; }
+        }
+
         public override string Name
         {
             get { return m_shortcut; }
@@ -93,7 +131,7 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
 
         public override string Owner
         {
-            get { return null; }
+            get { return m_owner; }
         }
 
         public override string CompletionName
@@ -126,6 +164,19 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
             writer.WriteElementString("Description", m_description ?? String.Empty);
             writer.WriteEndElement();
             writer.WriteStartElement("Snippet");
+            // Placeholder defaults go in a Declarations element before the code, one Literal each.
+            if (m_placeholders.Count > 0)
+            {
+                writer.WriteStartElement("Declarations");
+                foreach (var placeholder in m_placeholders)
+                {
+                    writer.WriteStartElement("Literal");
+                    writer.WriteElementString("ID", placeholder.Name);
+                    writer.WriteElementString("Default", placeholder.DefaultValue ?? String.Empty);
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+            }
             writer.WriteStartElement("Code");
             writer.WriteAttributeString("Language", "sql");
             writer.WriteCData(m_code);

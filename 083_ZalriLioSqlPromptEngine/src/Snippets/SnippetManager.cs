@@ -17,7 +17,7 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
     /// <summary>
     /// Provides a manager for snippets.
     /// </summary>
-    public sealed class SnippetManager : IXmlSpitter, IDisposable
+    public sealed partial class SnippetManager : IXmlSpitter, IDisposable, ISnippetManager
     {
         /// <summary>
         /// Gets the instance.

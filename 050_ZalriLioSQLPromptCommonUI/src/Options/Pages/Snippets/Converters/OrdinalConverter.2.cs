@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Controls;
-using ZalriLio.SqlPrompt.Metadata.UI.Converters;
+using MahApps.Metro.Converters;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.Converters
 {

@@ -193,6 +193,19 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.ViewModels
             Code = Code.Replace($"${oldName}$", $"${newName}$");
         }
 
+        /// <summary>
+        /// Shown in the grid's Owner column: the owner of a shared snippet, else nothing.
+        /// </summary>
+        public string Owner => IsShared ? _originalSnippet?.Owner : string.Empty;
+
+        /// <summary>
+        /// The snippet as it now stands on the page (the grid asks it whether it is read-only).
+        /// </summary>
+        public Snippet GetSnippet()
+        {
+            return new Snippet(Shortcut, Description, Code, Placeholders.ToISnippetPlaceholders(), IsShared, _originalSnippet?.Owner);
+        }
+
         public SnippetViewModel Clone()
         {
             // The clone keeps the same original snippet, so its dirty state matches this instance.

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SqlPrompt.Engine.Snippets;
-using ZalriLio.Update.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Controls;
 using ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.ViewModels;
 using ZalriLio.SQLPrompt.CommonUI.Resources;
