@@ -5,10 +5,10 @@ using log4net;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
-using Microsoft.VisualStudio.Data;
 using ZalriLio.SQLPrompt.CommonUI.Commands;
 using ZalriLio.SQLPrompt.CommonUI.Options;
 using ZalriLio.SqlPrompt.Engine;  
+using ZalriLio.SqlPrompt.Metadata.Commands;
 
 #region MenuCommands
 

@@ -30,7 +30,7 @@ internal class VSConnectionEditorWindow : VSEditorWindow
     private HierarchyItemCallback _walker;
     private ConnectionProperties properties = null;
 
-    public VSConnectionEditorWindow(ZalriLio.SQLPrompt.VSUI.Connect connect, IVsTextView textView, ZalriLio.SQLPrompt.CommonUI.TaskExecuter.Executer taskExecuter, ZalriLio.SQLPrompt.CommonUI.Utils.UIThreadInvoker uiThreadInvoker, ZalriLio.SQLPrompt.CommonVS.Managers.FontManager fontManager, ZalriLio.SqlPrompt.Engine.EngineOptions engineOptions, ZalriLio.SqlPrompt.Format.Layout.LayoutOptions layoutOptions, ZalriLio.SQLPrompt.CommonUI.Options.UIOptions uiOptions, VSMainWindow vsMainWindow)
+    public VSConnectionEditorWindow(ZalriLio.SQLPrompt.VSUI.Connect connect, IVsTextView textView, ZalriLio.SQLPrompt.CommonUI.TaskExecuter.Executer taskExecuter, ZalriLio.SQLPrompt.CommonUI.Utils.UIThreadInvoker uiThreadInvoker, ZalriLio.SQLPrompt.CommonUI.FontManager fontManager, ZalriLio.SqlPrompt.Engine.EngineOptions engineOptions, ZalriLio.SqlPrompt.Format.Layout.LayoutOptions layoutOptions, ZalriLio.SqlPrompt.Options.UI.UIOptions uiOptions, VSMainWindow vsMainWindow)
         : base(textView, taskExecuter, uiThreadInvoker, fontManager, engineOptions, layoutOptions, uiOptions, vsMainWindow)
     {            
         m_Connect = connect;

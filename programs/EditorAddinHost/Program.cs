@@ -46,13 +46,18 @@ namespace EditorAddinHost
             var menu = new ToolStripMenuItem("Add-in");
             foreach (var command in connect.MainMenuItems)
             {
+                if (command.IsSeparator)
+                {
+                    menu.DropDownItems.Add(new ToolStripSeparator());
+                    continue;
+                }
                 var item = new ToolStripMenuItem(command.Caption.Replace("&", "")) { ToolTipText = command.Tooltip };
                 item.Click += (s, e) => command.Execute();
                 menu.DropDownItems.Add(item);
             }
             menu.DropDownOpening += (s, e) => Refresh(menu, connect);
             Refresh(menu, connect);
-            foreach (ToolStripMenuItem item in menu.DropDownItems)
+            foreach (var item in menu.DropDownItems.OfType<ToolStripMenuItem>())
                 Console.WriteLine("Menu: " + item.Text + (item.Enabled ? "" : " (disabled: " + item.ToolTipText + ")") + (item.Checked ? " [ticked]" : ""));
 
             if (args.Length > 1)
@@ -75,7 +80,8 @@ namespace EditorAddinHost
         {
             for (var i = 0; i < connect.MainMenuItems.Count; i++)
             {
-                var item = (ToolStripMenuItem)menu.DropDownItems[i];
+                if (!(menu.DropDownItems[i] is ToolStripMenuItem item))
+                    continue;
                 var status = connect.MainMenuItems[i].Status;
                 item.Enabled = status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Enabled);
                 item.Checked = status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Checked);

@@ -94,12 +94,17 @@ namespace Backend.Tests
             Array custom = new object[0];
             connect.OnConnection(dte, default(Extensibility.ext_ConnectMode), null, ref custom);
 
-            Assert.Equal(new[] { "&Enable Suggestions", "Close All Unmodified", "Enable &Verbose Logging" }, connect.MainMenuItems.Select(c => c.Caption));
+            Assert.Equal(new[] { "&Enable Suggestions", "Close All Unmodified", "Separator", "Enable &Verbose Logging" }, connect.MainMenuItems.Select(c => c.Caption));
             var windows = connect.EditorWindows.ToList();
             Assert.Equal(2, windows.Count);
             Assert.Equal("(local)", windows[0].ConnectionProperties.Server);
             Assert.Equal("Sales", windows[0].ConnectionProperties.Database);
             Assert.Null(windows[1].ConnectionProperties);
+
+            // 019's connection commands act on the window in front (the last one opened): not connected.
+            Assert.Same(windows[1], ZalriLio.SQLPrompt.CommonUI.Options.SqlPromptApplication.CurrentEditorWindow);
+            Assert.True(new ConnectToServerCommand().Status.HasFlag(CommandStatus.Visible));
+            Assert.False(new ChangeConnectionCommand().Status.HasFlag(CommandStatus.Visible));
 
             // The stand-in licence refuses: the licensed command stays off and closes nothing.
             var closeUnmodified = connect.MainMenuItems[1];

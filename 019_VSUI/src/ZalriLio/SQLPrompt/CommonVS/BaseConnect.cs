@@ -58,7 +58,7 @@ namespace ZalriLio.SQLPrompt.CommonVS
 
         public ILicensingStatus LicensingStatus { get; private set; }
 
-        public IList<ICommand> MainMenuItems { get; private set; }
+        public IList<MenuCommand> MainMenuItems { get; private set; }
 
         public IEnumerable<VSEditorWindow> EditorWindows => m_EditorWindows;
 
@@ -85,25 +85,34 @@ namespace ZalriLio.SQLPrompt.CommonVS
             var fontManager = new FontManager(FontAndColorCategory, this);
             foreach (var textView in DocumentFrames().Select(DocView).OfType<IVsTextView>())
             {
-                if (IsSqlEditor(LanguageOf(textView)))
-                    m_EditorWindows.Add(CreateVSEditorWindow(textView, executer, m_UIThreadInvoker, fontManager, options.Engine, options.Layout, options.UI, MainWindow));
+                if (!IsSqlEditor(LanguageOf(textView)))
+                    continue;
+                m_EditorWindows.Add(CreateVSEditorWindow(textView, executer, m_UIThreadInvoker, fontManager, options.Engine, options.Layout, options.UI, MainWindow));
+                // The window the host opened last is the one in front.
+                SqlPromptApplication.CurrentEditorWindow = m_EditorWindows.Last();
             }
         }
 
         /// <summary>
-        /// The commands every host's main menu shows; the close-tabs command needs a licence, as in the
-        /// package's command list.
+        /// The commands every host's main menu shows (a host adds its own in front of the first
+        /// separator); the close-tabs command needs a licence, as in the package's command list.
         /// </summary>
-        protected virtual IEnumerable<ICommand> GetMainMenuItems(SqlPromptOptions options, Executer executer)
+        protected virtual IEnumerable<MenuCommand> GetMainMenuItems(SqlPromptOptions options, Executer executer)
         {
-            yield return new TogglePromptEnabledCommand(CommonCommandNames.TogglePromptEnable.Name(), LicensingStatus, options.UI, new UIOptionsSaver(), UsageReportingService.GetUsageReporter(true));
-            yield return new LicensedFeatureDecorator(new CloseAllUnmodifiedTabsCommand("CloseAllUnmodifiedTabs", "Close All Unmodified", this), LicensingStatus);
-            yield return new VerboseLoggingCommand(CommonCommandNames.VerboseLogging.Name());
+            yield return new MenuCommand(new TogglePromptEnabledCommand(CommonCommandNames.TogglePromptEnable.Name(), LicensingStatus, options.UI, new UIOptionsSaver(), UsageReportingService.GetUsageReporter(true)));
+            yield return new MenuCommand(new LicensedFeatureDecorator(new CloseAllUnmodifiedTabsCommand("CloseAllUnmodifiedTabs", "Close All Unmodified", this), LicensingStatus));
+            yield return MenuCommand.Separator;
+            yield return new MenuCommand(new VerboseLoggingCommand(CommonCommandNames.VerboseLogging.Name()));
         }
 
-        public object GetService(Type serviceType, Type interfaceType)
+        public object GetService(Type serviceType, Type interfaceType = null)
         {
-            return GetService(serviceType.GUID, interfaceType.GUID);
+            return GetService(serviceType.GUID, interfaceType?.GUID);
+        }
+
+        public object GetService(Guid sid, Type interfaceType)
+        {
+            return GetService(sid, interfaceType.GUID);
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using System.Reflection;
 using System.Data.SqlClient;
 using ZalriLio.SqlPrompt.Engine;
+using ZalriLio.SqlPrompt.Options;
 
 namespace ZalriLio.SQLPrompt.VSUI
 {
@@ -86,10 +87,10 @@ namespace ZalriLio.SQLPrompt.VSUI
         /// </summary>
         public override VSEditorWindow CreateVSEditorWindow(IVsTextView textView, CommonUI.TaskExecuter.Executer taskExecuter,
                                                             ZalriLio.SQLPrompt.CommonUI.Utils.UIThreadInvoker
-                                                                uiThreadInvoker, CommonVS.Managers.FontManager fontManager,
+                                                                uiThreadInvoker, CommonUI.FontManager fontManager,
                                                             ZalriLio.SqlPrompt.Engine.EngineOptions engineOptions,
                                                             ZalriLio.SqlPrompt.Format.Layout.LayoutOptions layoutOptions,
-                                                            ZalriLio.SQLPrompt.CommonUI.Options.UIOptions uiOptions,
+                                                            ZalriLio.SqlPrompt.Options.UI.UIOptions uiOptions,
                                                             VSMainWindow vsMainWindow)
         {
             return new VSConnectionEditorWindow(this, textView, taskExecuter, uiThreadInvoker, fontManager, engineOptions, layoutOptions, uiOptions, vsMainWindow);

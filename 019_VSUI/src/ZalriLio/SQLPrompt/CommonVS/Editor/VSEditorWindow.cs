@@ -31,6 +31,16 @@ namespace ZalriLio.SQLPrompt.CommonVS.Editor
         /// </summary>
         public ConnectionProperties ConnectionProperties => m_ConnectionProperties ?? (m_ConnectionProperties = GetConnectionProperties());
 
+        public bool IsConnected() => ConnectionProperties != null;
+
+        /// <summary>
+        /// The connection the user chose for this window (019's connection commands).
+        /// </summary>
+        public void SetConnectionProperties(ConnectionProperties connectionProperties)
+        {
+            m_ConnectionProperties = connectionProperties;
+        }
+
         public abstract ConnectionProperties GetConnectionProperties();
     }
 }
