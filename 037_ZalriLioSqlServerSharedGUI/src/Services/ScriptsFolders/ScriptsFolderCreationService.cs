@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
 using ZalriLio.Compare.CommonUI.Shared.Services.ScriptsFolders;
@@ -19,6 +20,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders
                 using (var database = ComparisonService.Register(dataSource, options))
                 {
                     progress.Report(50, "Writing scripts");
+                    // The engine reads the target as an (empty) scripts folder first, so it must exist.
+                    Directory.CreateDirectory(destinationPath);
                     database.SaveToFolder(destinationPath, options);
                 }
                 progress.ReportComplete();
