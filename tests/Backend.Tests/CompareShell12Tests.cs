@@ -14,6 +14,7 @@ using ZalriLio.Compare.CommonUI.Shared.Services.ScriptsFolders;
 using ZalriLio.Compare.CommonUI.Shared.Services.Snapshots;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.Filter;
 using ZalriLio.DalbeBex.Engine.UIProject.UIProject;
 using ZalriLio.Compare.CommonUI.Shared.LoggingService;
 using ZalriLio.Compare.CommonUI.Shared.Services.SOC;
@@ -38,6 +39,7 @@ using ZalriLio.SqlServer.SharedGUI.Utils.Settings;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.CreateScriptsFolder;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.CreateSnapshot;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 using ZalriLio.Compare.CommonUI.Shared.Utils;
 using Zalrilio.Client.Common.Domain;
 using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
@@ -157,6 +159,33 @@ namespace Backend.Tests
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        // The filter rule editor: the rule for all object types comes first; OK writes back a
+        // changed condition as a condition and an emptied one as a plain include of the type.
+        [Fact]
+        public void TheRuleEditorListsAllTypesFirstAndWritesItsRulesBack()
+        {
+            // Every type opens with a stored rule: a new (default) rule tree needs WPF's command
+            // manager, which Mono lacks.
+            var filter = new DifferenceFilter();
+            foreach (var type in DifferenceFilter.ObjectTypes)
+                filter.SetObjectTypeFilter(type, true, new Condition(false, FilterOn.Name, FilterType.LIKE, "x%"));
+            var viewModel = new EditFilterViewModel(ObjectType.View, false, filter, null);
+            Assert.Equal(ObjectType.All, viewModel.ObjectTypeFilters[0].ObjectType);
+            Assert.Equal(ObjectType.View, viewModel.CurrentObjectTypeFilterViewModel.ObjectType);
+
+            ((ConditionFilterNodeViewModel)viewModel.CurrentObjectTypeFilterViewModel.Children[0]).Expression = "";
+            var tables = viewModel.ObjectTypeFilters.Single(f => f.ObjectType == ObjectType.Table);
+            tables.FilterMode = FilterMode.ExcludeIf;
+            ((ConditionFilterNodeViewModel)tables.Children[0]).Expression = "tmp";
+            Assert.True(viewModel.OkCommand.CanExecute(null));
+            viewModel.Update(filter);
+
+            Assert.True(filter.GetFilter(ObjectType.View).Include);
+            Assert.Null(filter.GetFilter(ObjectType.View).Filter);
+            Assert.False(filter.GetFilter(ObjectType.Table).Include);
+            Assert.Equal(true, filter.GetFilter(ObjectType.Table).Filter.ObjectIncluded(new FilterableObjectId("dbo", "tmpOrders", ObjectType.Table), null));
         }
 
         private static string ScriptsFolder(out string folder)
