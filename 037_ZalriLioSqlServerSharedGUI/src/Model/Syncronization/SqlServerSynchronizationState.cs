@@ -12,6 +12,9 @@ using ZalriLio.DalbeBex.Engine.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
 using ZalriLio.Shared.SQL.Server;
+using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
+using ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard;
+using ZalriLio.SqlServer.SharedGUI.Services.BackupSettings;
 using ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
@@ -32,6 +35,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
         private readonly EngineOptions m_Options;
         private readonly IDataSource m_Target;
         private readonly Dictionary<Difference, DifferenceRow> m_Rows;
+        private readonly ProjectBackupOptions m_BackupOptions = new ProjectBackupOptions();
+        private ISynchronizationWizardPage m_BackupPage;
 
         public SqlServerSynchronizationState(SqlServerComparisonState comparison, SynchronizationDirection direction)
         {
@@ -73,7 +78,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
 
         public SynchronizationAction SyncAction { get; set; }
 
-        public ISynchronizationWizardPage BackupPage => null;
+        /// <summary>
+        /// The step the wizard inserts when a backup of the target is asked for, made on first use;
+        /// only a live database is backed up. What it sets in the backup options goes into the
+        /// script (GenerateScriptActions).
+        /// </summary>
+        public ISynchronizationWizardPage BackupPage => !(m_Target is LiveDatabaseSource) ? null : m_BackupPage ?? (m_BackupPage = new Dialogs.SynchronizationWizard.SyncBackupPage(this, m_BackupOptions, m_Target,
+            TargetEngineEdition, ObjectFactory.Get<IBackupSettingsService>(), CanSaveSnapshot));
 
         public bool IsGhostObject(IDifferenceRow differenceRow) => false;
 
@@ -106,7 +117,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
             return Task.Run(() =>
             {
                 var options = IncludeAllDependencies ? m_Options.Plus(EngineOptions.IncludeDependencies) : m_Options;
-                var queues = new SqlGenerationQueueBuilder().ProcessDifferences(m_Differences, null, options, RunOnTwo);
+                var builder = new SqlGenerationQueueBuilder();
+                if (BackupTarget)
+                    builder.BackupOptions = m_BackupOptions;
+                var queues = builder.ProcessDifferences(m_Differences, null, options, RunOnTwo);
                 var script = queues.GenerateSql();
                 ScriptSynchronizationActions folderActions = null;
                 if (syncAction == SynchronizationAction.UpdateScriptsFolder)
