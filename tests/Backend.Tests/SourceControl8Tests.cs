@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
 using Xunit;
+using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.Controls;
 using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.CommonUI.Web.Routing.Callbacks;
@@ -16,6 +20,7 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.Data;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.User;
 using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
@@ -27,8 +32,11 @@ namespace Backend.Tests
     public class SourceControl8Tests
     {
         // Answers every call of an interface through one function (method name, arguments).
-        class Fake<T> : RealProxy
+        class Fake<T> : RealProxy, IRemotingTypeInfo
         {
+            // Also stands for any other interface the code casts it to.
+            public bool CanCastTo(Type fromType, object o) => fromType.IsInterface;
+            public string TypeName { get => typeof(T).FullName; set { } }
             readonly Func<string, object[], object> m_Answer;
             public readonly List<string> Calls = new List<string>();
             public Fake(Func<string, object[], object> answer = null) : base(typeof(T)) { m_Answer = answer ?? ((name, args) => null); }
@@ -92,7 +100,11 @@ namespace Backend.Tests
         {
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("errors", m =>
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl8Tests>()))));
+            {
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl8Tests>()));
+                m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
+                m.Bind<IExceptionReporter>().To<ExceptionReporterNoOp>();
+            }));
         }
 
         [Fact]
@@ -152,6 +164,45 @@ namespace Backend.Tests
             Assert.IsType<IDifferences.InvalidChangeSelectionException>(refused.InnerException);
             Assert.Equal(new[] { "Audit" }, shown);
             Assert.True(fetched.All(c => c.Disposed));
+        }
+    
+        [Fact]
+        public void Static_data_choices_reach_the_links_data_config_and_a_table_without_a_primary_key_cannot_be_chosen()
+        {
+            var orders = new DatabaseObjectId("Orders", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table);
+            var log = new DatabaseObjectId("Log", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table);
+            var country = new DatabaseObjectId("Country", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table);
+            var stored = new List<TableDataConfigRecordModel>();
+            var database = new Fake<IBoundDatabase>((name, args) =>
+            {
+                if (name == "UpdateStore")
+                    stored.AddRange((IEnumerable<TableDataConfigRecordModel>)args[0]);
+                return name != "GetCancellableTableDataConfig" ? null : new MutexedCancellableOperation<IList<TableDataConfigModel>>(status => new List<TableDataConfigModel>
+                {
+                    new TableDataConfigModel(orders, "PK_Orders", false, false),
+                    new TableDataConfigModel(log, null, false, false),
+                    new TableDataConfigModel(country, "PK_Country", true, true),
+                }, ServiceLocator.Get<IStatusHandlerFactory>());
+            }).Object;
+            var control = new ConfigureDataControl();
+            control.Initialize(new Fake<IBoundDatabaseGetter>((name, args) => { args[0] = database; return true; }).Object, new Fake<IUsageReporter>().Object);
+            control.InitialHightlightedItem = new[] { orders };
+            using (var form = new Form())
+            {
+                form.Controls.Add(control);
+                form.Show();
+                var grid = ((CancellableConfigureDataGridControl)typeof(ConfigureDataControl).GetField("m_CancellableConfigureDataControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control)).BindableControl;
+                var until = DateTime.Now.AddSeconds(20);
+                while (grid.BoundValue == null && DateTime.Now < until)
+                    Application.DoEvents();
+                Assert.Equal(new[] { 0 }, grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index));
+
+                // Space flips every chosen row that can be chosen; the keyless table stays as it was.
+                grid.SelectAll();
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Space) });
+                control.SaveState();
+            }
+            Assert.Equal(new[] { "dbo.Orders True False", "dbo.Log False False", "dbo.Country False True" }, stored.Select(r => r.ObjectId + " " + r.Selected + " " + r.InWorkingBase));
         }
     }
 }

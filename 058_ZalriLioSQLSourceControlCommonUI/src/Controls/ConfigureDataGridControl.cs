@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using ZalriLio.SQLSourceControl.Data;
 using ZalriLio.Shared.Controls.DataGridViewExtensions;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
