@@ -80,33 +80,40 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void Unlicensed_pane_shows_the_licence_message_tab_at_the_first_tab_click_not_at_start_and_only_once()
+        public void Unlicensed_pane_puts_every_tab_button_out_of_use_at_the_first_tab_click_not_at_start_and_only_once()
         {
             var licensing = new Licensing();
             var provider = new CachingLicenseProvider(new LicenseProvider(licensing), new TimeBasedInterval());
             var checker = new LicenseChecker(provider, new LicenseInfoEqualityComparer());
-            var tabs = new Fake<ITabSelector>((name, args) => name == "GetCurrentlySelectedTab" ? (object)Tab.Commit : null);
+            var tabs = new TabSelector();
             var events = new Fake<IEventAggregator>((name, args) => null);
-            checker.LicenseUpdated += new LicenseChangedHandler(tabs.Object, events.Object).HandleLicenseChanged;
-
-            // The main pane's start check fills the cache and changes nothing.
-            checker.CheckLicense(canChangeState: false);
-            Assert.DoesNotContain("SetSingletonTab", tabs.Calls);
+            checker.LicenseUpdated += new LicenseChangedHandler(tabs, events.Object).HandleLicenseChanged;
 
             using (var form = new Form())
             {
                 var header = new TabHeaderControl();
-                header.Initialize(tabs.Object, new TabButtonStyler(), checker);
+                header.Initialize(tabs, new TabButtonStyler(), checker);
                 form.Controls.Add(header);
                 form.Show();
-                var commit = (Button)header.Controls.Find("m_CommitButton", true).Single();
+                var buttons = header.Controls[0].Controls.OfType<Button>().ToList();
+
+                // The main pane's start: no tab, and a check that fills the cache and changes nothing.
+                tabs.SelectTab(Tab.Nothing);
+                checker.CheckLicense(canChangeState: false);
+                Assert.Equal(Tab.Nothing, tabs.GetCurrentlySelectedTab());
+                Assert.DoesNotContain(buttons, b => Equals(b.Tag, "Selected") || Equals(b.Tag, "Disabled"));
+
+                var commit = buttons.Single(b => b.Name == "m_CommitButton");
                 commit.PerformClick();
+                Assert.Equal(Tab.LicenseMessage, tabs.GetCurrentlySelectedTab());
+                Assert.All(buttons, b => Assert.Equal("Disabled", b.Tag));
+
                 commit.PerformClick();
+                Assert.Equal(Tab.LicenseMessage, tabs.GetCurrentlySelectedTab());
+                Assert.Equal("Disabled", commit.Tag);
             }
 
             Assert.Equal(1, licensing.Asked);
-            Assert.Equal(new object[] { Tab.LicenseMessage }, tabs.Args[tabs.Calls.IndexOf("SetSingletonTab")]);
-            Assert.Single(tabs.Calls, "SetSingletonTab");
             Assert.False(((LicenseChangedEvent)events.Args.Single()[0]).LicenseInfo.IsCurrentlyLicensed);
         }
     }

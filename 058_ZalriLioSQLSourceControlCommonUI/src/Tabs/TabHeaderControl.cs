@@ -63,8 +63,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Tabs
 
         private void OnTabStateChanged(object sender, TabStateChangedEventArgs e)
         {
-            // Single throws if the tab has no button or more than one.
-            var button = m_TabLookup.Single(p => p.Value == e.Tab).Key;
+            // None and LicenseMessage have no button; SingleOrDefault still throws for a tab with two.
+            var button = m_TabLookup.SingleOrDefault(p => p.Value == e.Tab).Key;
+            if (button == null)
+                return;
             m_ButtonStyler.StyleButton(button, e.State);
         }
 

@@ -27,6 +27,9 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Tabs
 					{ Tab.Locking, TabState.Unselected },
 					{ Tab.Setup, TabState.Unselected },
 					{ Tab.GetLatest, TabState.Selected },
+					// No tab (the pane's start, the commit in progress) and the licence message.
+					{ Tab.None, TabState.Unselected },
+					{ Tab.LicenseMessage, TabState.Unselected },
 				});
 		}
 
