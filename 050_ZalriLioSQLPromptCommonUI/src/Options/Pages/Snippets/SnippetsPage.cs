@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SQLPrompt.CommonUI.Help;
@@ -14,6 +15,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
     {
         private readonly SnippetsPageViewModel _viewModel;
         private readonly SnippetGrid _snippetGrid;
+        private readonly Button _newButton;
 
         public SnippetsPage(AllOptions options, SnippetsPageViewModel viewModel)
             : base(options)
@@ -27,7 +29,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
                 PlatformAvailabilityCheck = () => false
             };
             _snippetGrid.DeletingItems += DeleteSelectedSnippets;
+            _snippetGrid.EditingSelectedItem += EditSelectedSnippet;
+            _newButton = new Button { Text = "New...", Dock = DockStyle.Bottom };
+            _newButton.Click += (_, _) => EditSnippet(null);
             Controls.Add(_snippetGrid);
+            Controls.Add(_newButton);
             _viewModel.OnRefreshSnippetList += PopulateUi;
         }
 
@@ -43,6 +49,49 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
         protected override void PopulateUi()
         {
             _snippetGrid.SetSnippets(_viewModel.SnippetList, null);
+        }
+
+        /// <summary>
+        /// As the grid's Edit menu item: one selected snippet, else nothing.
+        /// </summary>
+        private void EditSelectedSnippet()
+        {
+            var selected = _snippetGrid.SelectedViewModels.ToList();
+            if (selected.Count == 1)
+                EditSnippet(selected[0]);
+        }
+
+        /// <summary>
+        /// Opens the snippet editor over a copy of the snippet (a new one when null); on Save the
+        /// copy takes its place in the list, and one it overwrites (same shortcut) leaves it.
+        /// </summary>
+        private void EditSnippet(SnippetViewModel snippet)
+        {
+            var copy = snippet?.Clone() ?? new SnippetViewModel(string.Empty, string.Empty, string.Empty, new PlaceholdersViewModel(new PlaceholderViewModel[0]));
+            using (var form = new AddEditSnippetForm(copy, shortcut => FindOther(shortcut, snippet) != null))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+
+            _viewModel.SnippetList.Remove(FindOther(copy.Shortcut, snippet));
+            var index = _viewModel.SnippetList.IndexOf(snippet);
+            if (index >= 0)
+                _viewModel.SnippetList[index] = copy;
+            else
+                _viewModel.SnippetList.Add(copy);
+
+            _viewModel.Snippets.Refresh();
+            PopulateUi();
+            _snippetGrid.SetSelectedSnippet(copy.Shortcut);
+        }
+
+        /// <summary>
+        /// Shortcuts match ignoring case, as the snippet manager keys them.
+        /// </summary>
+        private SnippetViewModel FindOther(string shortcut, SnippetViewModel edited)
+        {
+            return _viewModel.SnippetList.FirstOrDefault(s => s != edited && string.Equals(s.Shortcut, shortcut, StringComparison.InvariantCultureIgnoreCase));
         }
 
         /// <summary>

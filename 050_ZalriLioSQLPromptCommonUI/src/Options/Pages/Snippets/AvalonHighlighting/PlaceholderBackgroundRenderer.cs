@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Media;
 using ICSharpCode.AvalonEdit.Rendering;
 using ZalriLio.Honeycomb.Wpf.Editors.TSQL;
-using ZalriLio.SqlPrompt.Engine.Snippets.Candidates;
+using ZalriLio.SqlPrompt.Engine.Snippets;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.AvalonHighlighting
 {

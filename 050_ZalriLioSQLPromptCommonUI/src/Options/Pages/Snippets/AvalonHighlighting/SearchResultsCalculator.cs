@@ -4,7 +4,7 @@ using ICSharpCode.AvalonEdit.Document;
 using ZalriLio.Honeycomb.Wpf.Editors.TSQL;
 using ZalriLio.SqlPrompt.Core.DateAndTime;
 using ZalriLio.SqlPrompt.Engine.Snippets.BuiltInPlaceholders;
-using ZalriLio.SqlPrompt.Engine.Snippets.Candidates;
+using ZalriLio.SqlPrompt.Engine.Snippets;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.AvalonHighlighting
 {
