@@ -1,5 +1,5 @@
 // The example host of the studio add-in: it does only what the host does on start. It creates the
-// add-in's Connect, calls OnConnection with a stand-in automation object (DTE) whose document
+// add-in's Connect (the query studio's, or with --ide the development environment's), calls OnConnection with a stand-in automation object (DTE) whose document
 // windows hold SQL query editors, shows the add-in's main menu in a window and runs the command
 // named on the command line. The stand-ins answer only the calls the add-in makes.
 using System;
@@ -11,23 +11,28 @@ using System.Runtime.InteropServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using EnvDTE;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
-using ZalriLio.SQLPrompt.SSMSUI;
+using Microsoft.VisualStudio.Data;
+using ZalriLio.SQLPrompt.CommonVS;
 
 namespace EditorAddinHost
 {
     internal static class Program
     {
-        // Usage: EditorAddinHost.exe <script.sql> ["<menu caption to run>"]
+        // Usage: EditorAddinHost.exe [--ide] <script.sql> ["<menu caption to run>"]
         [STAThread]
         private static int Main(string[] args)
         {
+            var ide = args.FirstOrDefault() == "--ide";
+            args = args.Skip(ide ? 1 : 0).ToArray();
             if (args.Length < 1 || !File.Exists(args[0]))
             {
-                Console.Error.WriteLine("usage: EditorAddinHost <script.sql> [\"<menu caption>\"]");
+                Console.Error.WriteLine("usage: EditorAddinHost [--ide] <script.sql> [\"<menu caption>\"]");
                 return 64;
             }
 
@@ -36,7 +41,7 @@ namespace EditorAddinHost
             form.Controls.Add(editor);
 
             var host = new Host(form, Path.GetFileName(args[0]));
-            var connect = new Connect();
+            var connect = ide ? (BaseConnect)new ZalriLio.SQLPrompt.VSUI.Connect() : new ZalriLio.SQLPrompt.SSMSUI.Connect();
             Array custom = new object[0];
             connect.OnConnection(host.Dte, default(Extensibility.ext_ConnectMode), null, ref custom);
 
@@ -57,7 +62,7 @@ namespace EditorAddinHost
             }
             menu.DropDownOpening += (s, e) => Refresh(menu, connect);
             Refresh(menu, connect);
-            foreach (var item in menu.DropDownItems.OfType<ToolStripMenuItem>())
+            foreach (var item in menu.DropDownItems.OfType<ToolStripMenuItem>().Where(i => i.Available))
                 Console.WriteLine("Menu: " + item.Text + (item.Enabled ? "" : " (disabled: " + item.ToolTipText + ")") + (item.Checked ? " [ticked]" : ""));
 
             if (args.Length > 1)
@@ -76,7 +81,7 @@ namespace EditorAddinHost
             return 0;
         }
 
-        private static void Refresh(ToolStripMenuItem menu, Connect connect)
+        private static void Refresh(ToolStripMenuItem menu, BaseConnect connect)
         {
             for (var i = 0; i < connect.MainMenuItems.Count; i++)
             {
@@ -85,13 +90,16 @@ namespace EditorAddinHost
                 var status = connect.MainMenuItems[i].Status;
                 item.Enabled = status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Enabled);
                 item.Checked = status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Checked);
+                item.Available = status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Visible);
             }
         }
     }
 
     /// <summary>
-    /// Stand-in for the query studio: its automation object, shell and one query window (the script's
-    /// text view, connected through the window's document data) plus a saved second document.
+    /// Stand-in for the query studio or the development environment: its automation object, shell, the
+    /// SQL language service and one query window (the script's text view, connected through the window's
+    /// document data in the studio, its data connection's hierarchy in the environment) plus a saved
+    /// second document.
     /// </summary>
     internal sealed class Host
     {
@@ -104,7 +112,14 @@ namespace EditorAddinHost
             var buffer = Fake.Of<IVsTextLines>((name, a) => { a[0] = SqlLanguage; return 0; });
             var view = Fake.Of<IVsTextView>((name, a) => { a[0] = buffer; return 0; }, typeof(IVsWindowPane));
             var docData = new QueryDocument { Connection = new QueryConnection() };
-            var frame = Fake.Of<IVsWindowFrame>((name, a) => { a[1] = (int)a[0] == (int)__VSFPROPID.VSFPROPID_DocView ? view : (object)docData; return 0; });
+            var hierarchy = new Microsoft.VisualStudio.DataTools.DBPackage.DataViewHierarchy { DataConnection = new DataConnection(Protect("Data Source=(local);Initial Catalog=Sales;Integrated Security=True\0"), null) };
+            var frame = Fake.Of<IVsWindowFrame>((name, a) =>
+            {
+                var id = (int)a[0];
+                a[1] = id == (int)__VSFPROPID.VSFPROPID_DocView ? view : id == (int)__VSFPROPID.VSFPROPID_Hierarchy ? hierarchy : (object)docData;
+                return 0;
+            });
+            var language = Fake.Of<IVsLanguageInfo>((name, a) => { a[0] = "SQL"; return 0; });
             var shell = Fake.Of<IVsUIShell>((name, a) =>
             {
                 var left = 1;
@@ -114,12 +129,13 @@ namespace EditorAddinHost
             var window = Fake.Of<Window>((name, a) => mainWindow.Handle);
             var documents = Fake.Of<Documents>((name, a) => m_Open.Select(Document).ToList().GetEnumerator());
             // The add-in's library declares its own (embedded) DTE2: Mono keeps it apart from the package's.
-            Dte = Fake.Of(typeof(Connect).Assembly.GetType("EnvDTE80.DTE2"), (name, a) =>
+            Dte = Fake.Of(typeof(BaseConnect).Assembly.GetType("EnvDTE80.DTE2"), (name, a) =>
             {
                 if (name == "get_MainWindow") return window;
                 if (name == "get_Documents") return documents;
-                // QueryService: the shell is the only service asked for by pointer
-                a[2] = (Guid)a[0] == typeof(SVsUIShell).GUID ? Marshal.GetIUnknownForObject(shell) : IntPtr.Zero;
+                // QueryService: the shell and the SQL language service are the services asked for by pointer
+                var sid = (Guid)a[0];
+                a[2] = sid == typeof(SVsUIShell).GUID ? Marshal.GetIUnknownForObject(shell) : sid == SqlLanguage ? Marshal.GetIUnknownForObject(language) : IntPtr.Zero;
                 return 0;
             }, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider));
         }
@@ -127,6 +143,10 @@ namespace EditorAddinHost
         public object Dte { get; }
 
         public IEnumerable<string> OpenDocuments => m_Open;
+
+        // The environment keeps its connection strings protected for the user.
+        private static string Protect(string connectionString) =>
+            Convert.ToBase64String(ProtectedData.Protect(Encoding.Unicode.GetBytes(connectionString), null, DataProtectionScope.CurrentUser));
 
         private Document Document(string name) => Fake.Of<Document>((call, a) =>
         {
@@ -180,5 +200,14 @@ namespace EditorAddinHost
             var result = m_Answer(call.MethodName, args);
             return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
         }
+    }
+}
+
+namespace Microsoft.VisualStudio.DataTools.DBPackage
+{
+    // The environment's hierarchy of a query window opened on a data connection: the add-in knows it by name.
+    public sealed class DataViewHierarchy
+    {
+        public Microsoft.VisualStudio.Data.DataConnection DataConnection { get; set; }
     }
 }

@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Security.Cryptography;
+using System.Text;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Xunit;
@@ -56,16 +58,11 @@ namespace Backend.Tests
             return Fake.Of<IVsWindowFrame>((name, a) => { a[1] = (int)a[0] == (int)__VSFPROPID.VSFPROPID_DocView ? view : docData; return 0; });
         }
 
-        [Fact]
-        public void TheAddInStartsWithItsMenuAndAnEditorWindowForEachSqlQueryWindowOnly()
+        static readonly Guid Sql = new Guid("9ead5e55-b4c2-4d9f-a5e7-24cd72f9b2ac"), Basic = new Guid("e34acdc0-baae-11d0-88bf-00a0c9110049");
+
+        // The host's automation object: its document windows, documents, and the language services by name.
+        static object Dte(IVsWindowFrame[] frames, EnvDTE.Documents documents)
         {
-            var sql = new Guid("9ead5e55-b4c2-4d9f-a5e7-24cd72f9b2ac");
-            var frames = new[]
-            {
-                QueryWindow(sql, new QueryDocument { Connection = new QueryConnection() }),
-                QueryWindow(sql, null),                 // a query window not connected yet
-                QueryWindow(Guid.NewGuid(), null)       // a text editor of another language: no editor window
-            };
             var shell = Fake.Of<IVsUIShell>((name, a) =>
             {
                 var next = 0;
@@ -78,21 +75,34 @@ namespace Backend.Tests
                 });
                 return 0;
             });
-            var closed = new List<string>();
-            var saved = Fake.Of<EnvDTE.Document>((name, a) => { if (name == "Close") closed.Add("Saved.sql"); return name == "get_Saved" ? (object)true : null; });
-            var documents = Fake.Of<EnvDTE.Documents>((name, a) => new List<EnvDTE.Document> { saved }.GetEnumerator());
             var mainWindow = Fake.Of<EnvDTE.Window>((name, a) => IntPtr.Zero);
-            var dte = Fake.Of(typeof(Connect).Assembly.GetType("EnvDTE80.DTE2"), (name, a) =>
+            return Fake.Of(typeof(Connect).Assembly.GetType("EnvDTE80.DTE2"), (name, a) =>
             {
                 if (name == "get_MainWindow") return mainWindow;
                 if (name == "get_Documents") return documents;
-                a[2] = (Guid)a[0] == typeof(SVsUIShell).GUID ? Marshal.GetIUnknownForObject(shell) : IntPtr.Zero;
+                var sid = (Guid)a[0];
+                var language = Fake.Of<IVsLanguageInfo>((n, b) => { b[0] = sid == Sql ? "SQL" : "Basic"; return 0; });
+                a[2] = sid == typeof(SVsUIShell).GUID ? Marshal.GetIUnknownForObject(shell) : sid == Sql || sid == Basic ? Marshal.GetIUnknownForObject(language) : IntPtr.Zero;
                 return 0;
             }, typeof(Microsoft.VisualStudio.OLE.Interop.IServiceProvider));
+        }
 
+        [Fact]
+        public void TheAddInStartsWithItsMenuAndAnEditorWindowForEachSqlQueryWindowOnly()
+        {
+            var frames = new[]
+            {
+                QueryWindow(Sql, new QueryDocument { Connection = new QueryConnection() }),
+                QueryWindow(Sql, null),                 // a query window not connected yet
+                QueryWindow(Basic, null)       // a text editor of another language: no editor window
+            };
+            var closed = new List<string>();
+            var saved = Fake.Of<EnvDTE.Document>((name, a) => { if (name == "Close") closed.Add("Saved.sql"); return name == "get_Saved" ? (object)true : null; });
+            var documents = Fake.Of<EnvDTE.Documents>((name, a) => new List<EnvDTE.Document> { saved }.GetEnumerator());
+ 
             var connect = new Connect();
             Array custom = new object[0];
-            connect.OnConnection(dte, default(Extensibility.ext_ConnectMode), null, ref custom);
+            connect.OnConnection(Dte(frames, documents), default(Extensibility.ext_ConnectMode), null, ref custom);
 
             Assert.Equal(new[] { "&Enable Suggestions", "Close All Unmodified", "Separator", "Enable &Verbose Logging" }, connect.MainMenuItems.Select(c => c.Caption));
             var windows = connect.EditorWindows.ToList();
@@ -112,5 +122,36 @@ namespace Backend.Tests
             closeUnmodified.Execute();
             Assert.Empty(closed);
         }
+
+        [Fact]
+        public void TheEnvironmentsAddInTakesSqlByLanguageNameAndReadsTheProtectedConnectionOfTheQueryWindow()
+        {
+            var secret = ProtectedData.Protect(Encoding.Unicode.GetBytes("Data Source=db1;Initial Catalog=Sales;User ID=u;Password=p\0"), null, DataProtectionScope.CurrentUser);
+            var frames = new[]
+            {
+                QueryWindow(Basic, null),      // language named "Basic": no editor window
+                QueryWindow(Sql, new Microsoft.VisualStudio.Data.Package.DataExplorerConnection { EncryptedConnectionString = Convert.ToBase64String(secret) })
+            };
+            var connect = new ZalriLio.SQLPrompt.VSUI.Connect();
+            Array custom = new object[0];
+            connect.OnConnection(Dte(frames, Fake.Of<EnvDTE.Documents>((name, a) => new List<EnvDTE.Document>().GetEnumerator())), default(Extensibility.ext_ConnectMode), null, ref custom);
+
+            Assert.Equal(new[] { "&Enable Suggestions", "Close All Unmodified", "Separator", "Conn&ect to Server...", "Chan&ge Connection...", "Separator", "Enable &Verbose Logging" },
+                connect.MainMenuItems.Select(c => c.Caption));
+            var window = Assert.Single(connect.EditorWindows);
+            Assert.Equal("db1", window.ConnectionProperties.Server);
+            Assert.Equal("Sales", window.ConnectionProperties.Database);
+            Assert.False(connect.MainMenuItems[3].Status.HasFlag(CommandStatus.Visible));
+            Assert.True(connect.MainMenuItems[4].Status.HasFlag(CommandStatus.Visible));
+        }
+    }
+}
+
+namespace Microsoft.VisualStudio.Data.Package
+{
+    // The environment's hierarchy of a query window opened from its data connections: 019 knows it by name.
+    public sealed class DataExplorerConnection
+    {
+        public string EncryptedConnectionString { get; set; }
     }
 }
