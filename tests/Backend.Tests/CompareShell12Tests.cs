@@ -15,6 +15,7 @@ using ZalriLio.Compare.CommonUI.Shared.Services.Snapshots;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Filter;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.UIProject.UIProject;
 using ZalriLio.Compare.CommonUI.Shared.LoggingService;
 using ZalriLio.Compare.CommonUI.Shared.Services.SOC;
@@ -186,6 +187,36 @@ namespace Backend.Tests
             Assert.Null(filter.GetFilter(ObjectType.View).Filter);
             Assert.False(filter.GetFilter(ObjectType.Table).Include);
             Assert.Equal(true, filter.GetFilter(ObjectType.Table).Filter.ObjectIncluded(new FilterableObjectId("dbo", "tmpOrders", ObjectType.Table), null));
+        }
+
+        // Job 5: a rule for all object types, written in the rule editor, leaves out the objects
+        // it matches, whatever their type.
+        [Fact]
+        public void TheRuleForAllObjectTypesLeavesOutTheObjectsItMatches()
+        {
+            var root = ScriptsFolder(out var folder);
+            File.WriteAllText(Path.Combine(folder, "tmp.sql"), "CREATE TABLE dbo.tmpOrders (id INT)\nGO\nCREATE VIEW dbo.tmpTotals AS SELECT id FROM dbo.tmpOrders\nGO\n");
+            try
+            {
+                var source = new Database();
+                source.Register(folder, new ScriptDatabaseInformation());
+                var differences = source.CompareWith(source, EngineOptions.Default, null);
+                // Every type opens with a stored rule (a default rule tree needs WPF).
+                var filter = new DifferenceFilter();
+                foreach (var type in DifferenceFilter.ObjectTypes)
+                    filter.SetObjectTypeFilter(type, false, new Condition(false, FilterOn.Name, FilterType.LIKE, "x%"));
+                var viewModel = new EditFilterViewModel(ObjectType.All, false, filter, null);
+                ((ConditionFilterNodeViewModel)viewModel.CurrentObjectTypeFilterViewModel.Children[0]).Expression = "tmp";
+                viewModel.Update(filter);
+
+                Assert.True(filter.DifferenceIncluded(differences.Single(d => d.ObjectIn1.Name == "Orders")));
+                Assert.False(filter.DifferenceIncluded(differences.Single(d => d.ObjectIn1.Name == "tmpOrders")));
+                Assert.False(filter.DifferenceIncluded(differences.Single(d => d.ObjectIn1.Name == "tmpTotals")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
 
         private static string ScriptsFolder(out string folder)

@@ -174,10 +174,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
             public bool CanBeDeleted => !m_Filter.UnsavedFilter;
 
-            /// <summary>The engine's filter has rules per object type only.</summary>
-            public bool HasGlobalFilter => false;
+            /// <summary>The rule for all object types, when it has a condition.</summary>
+            public bool HasGlobalFilter => m_Filter.Filter.GetFilter(ObjectType.All).Filter != null;
 
-            public string GlobalFilterDescription => "";
+            public string GlobalFilterDescription => m_Filter.Filter.GetFilter(ObjectType.All).Filter?.ToString() ?? "";
 
             public IEnumerable<IObjectTypeFilter> ObjectTypeFilters =>
                 m_Filter.Filter.ObjectFilters.Select(f => (IObjectTypeFilter)new ObjectTypeFilter(f.Key, f.Value)).ToList();

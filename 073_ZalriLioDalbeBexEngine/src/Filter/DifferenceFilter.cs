@@ -98,7 +98,8 @@ namespace ZalriLio.DalbeBex.Engine.Filter
         }
 
         /// <summary>
-        ///     Whether the filter of the difference's object type includes its objects.
+        ///     Whether the filter of the difference's object type includes its objects, and the
+        ///     rule for all object types (one with a condition) too.
         /// </summary>
         public bool DifferenceIncluded(Difference difference)
         {
@@ -107,6 +108,8 @@ namespace ZalriLio.DalbeBex.Engine.Filter
             if (objectId == null)
                 return true;
             ObjectTypeFilter filter;
+            if (m_ObjectFilters.TryGetValue(ObjectType.All, out filter) && filter.Filter != null && !filter.ObjectIncluded(ids.Left, ids.Right))
+                return false;
             return !m_ObjectFilters.TryGetValue(objectId.ObjectType, out filter) || filter.ObjectIncluded(ids.Left, ids.Right);
         }
 

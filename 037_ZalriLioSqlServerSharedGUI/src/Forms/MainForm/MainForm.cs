@@ -24,6 +24,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.ProjectService;
 using ZalriLio.Compare.CommonUI.Interfaces.ReportService;
 using ZalriLio.Compare.CommonUI.Interfaces.SettingsService;
 using ZalriLio.Compare.CommonUI.Interfaces.SnapshotService;
+using ZalriLio.Compare.CommonUI.Interfaces.ScriptsFolderDialogService;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Events;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
@@ -137,6 +138,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ISnapshotDialogService SnapshotDialogService { get; set; }
+
+        [Inject]
+        [Obfuscation(Exclude = true)]
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public IScriptsFolderDialogService ScriptsFolderDialogService { get; set; }
 
         [Inject]
         [Obfuscation(Exclude = true)]

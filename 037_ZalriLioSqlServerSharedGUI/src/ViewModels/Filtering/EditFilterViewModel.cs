@@ -79,6 +79,9 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 		{
 			foreach (ObjectTypeFilterViewModel objectTypeFilterViewModel in ObjectTypeFilters)
 			{
+				// An untouched entry keeps the filter it opened with: the editor shows a type included or excluded whole alike.
+				if (!objectTypeFilterViewModel.IsDirty)
+					continue;
 				if (objectTypeFilterViewModel.IsDefault)
 				{
 					if (objectTypeFilterViewModel.FilterMode == FilterMode.IncludeIf)
