@@ -19,6 +19,8 @@ namespace Backend.Tests
         {
             RunSta(() =>
             {
+                // Its own queue for the page's awaits (another test turns AutoInstall off).
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 var options = new ProjectBackupOptions { NameFileAutomatically = true, Folder = "" };
                 using (var queries = DatabaseQueryService.Create(null, EngineEdition.Standard))
                 using (var form = new Form())
