@@ -4,13 +4,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Deployment;
+using ZalriLio.DalbeBex.Engine.Filter;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 
 namespace Backend.Tests
 {
-    /// <summary>The synchronization wizard's backup page (a live target's backup, job 6).</summary>
+    /// <summary>The synchronization wizard's backup page (a live target's backup, job 6); the rule editor's check (job 5).</summary>
     public class CompareShell13Tests
     {
         // The backup page won't go on while the backup folder is empty; once a folder is given it
@@ -48,6 +51,25 @@ namespace Backend.Tests
                     Assert.Equal(SqbEncryptionLevel.NoEncryption, options.EncryptionLevel);
                 }
             });
+        }
+
+        // Job 5's harmless mistake: a rule whose operator was changed but whose text was left
+        // empty keeps the rule editor's OK off until the text is typed.
+        [Fact]
+        public void ARuleLeftWithoutItsTextKeepsTheRuleEditorsOkOff()
+        {
+            // Every type opens with a stored rule (a default rule tree needs WPF).
+            var filter = new DifferenceFilter();
+            foreach (var type in DifferenceFilter.ObjectTypes)
+                filter.SetObjectTypeFilter(type, true, new Condition(false, FilterOn.Name, FilterType.LIKE, "x%"));
+            var viewModel = new EditFilterViewModel(ObjectType.Table, false, filter, null);
+            var rule = (ConditionFilterNodeViewModel)viewModel.CurrentObjectTypeFilterViewModel.Children[0];
+
+            rule.ConditionOperator = ConditionOperator.Contains;
+            rule.Expression = "";
+            Assert.False(viewModel.OkCommand.CanExecute(null));
+            rule.Expression = "tmp";
+            Assert.True(viewModel.OkCommand.CanExecute(null));
         }
 
         // The page's checks await work on the pool and come back through the UI thread's context.
