@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.ConvertHtml2Rtf;
+using ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf;
 using ZalriLio.SQLPrompt.CommonUI.Controls;
 using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 
