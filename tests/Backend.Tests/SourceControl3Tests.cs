@@ -62,6 +62,7 @@ namespace Backend.Tests
             public void DoComparison(string server, string databaseName, SourceControlRevision source, SourceControlRevision target) { }
             public string PreScriptFolderName => "Custom Scripts\\Pre-Deployment";
             public string PostScriptFolderName => "Custom Scripts\\Post-Deployment";
+            public string CustomScriptPreScriptFolderPath => null; public string CustomScriptPostScriptFolderPath => null; public string PreScriptFilename => null; public string PostScriptFilename => null;
         }
 
         class History : List<IHistoryEntry>, IHistoryEntries { }

@@ -102,6 +102,9 @@ namespace Backend.Tests
             public DevelopmentModel DevModel => DevelopmentModel.Dedicated;
             public IWorkspaceId TransientId => null;
             public IWorkspaceId WorkingBaseId => null;
+            public string ScriptFolderWorkspaceRootPath => null;
+            public DirectoryInfo GetLivePreScriptsLocation() => null;
+            public DirectoryInfo GetLivePostScriptsLocation() => null;
         }
 
         class Database : IBoundDatabase, IDatabaseConnection

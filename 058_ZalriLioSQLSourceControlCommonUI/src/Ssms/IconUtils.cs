@@ -75,12 +75,12 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
 			return null;
 		}
 
-		public static Icon GetComposite(Icon icon, DifferenceState differenceState)
+		public static Icon GetComposite(this Icon icon, DifferenceState differenceState)
 		{
 			return s_CompositeIconsByState.Get(new Pair<Icon, DifferenceState>(icon, differenceState));
 		}
 
-		public static Icon GetComposite(Icon icon, Image blob)
+		public static Icon GetComposite(this Icon icon, Image blob)
 		{
 			return s_CompositeIcons.Get(new Pair<Icon, Image>(icon, blob));
 		}

@@ -7,11 +7,10 @@ using ZalriLio.SQLSourceControl.CommonUI.Controls.MigrationBlocks;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
-using ZalriLio.SQLSourceControl.Engine.Diff.Migrations;
 using ZalriLio.SQLSourceControl.Engine.Model;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
-using ZalriLio.SQLSourceControl.Engine.Utils.ExtensionMethods;
+using ZalriLio.Shared.Utils.ExtensionMethods;
 using ZalriLio.SQLSourceControl.Resources.ScriptTemplates;
 using ZalriLio.SQLSourceControl.UI.Services.Events;
 using ZalriLio.SQLSourceControl.UI.Services.PrePostScripts;
@@ -149,7 +148,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.PrePostScripts
         private void ShowHistory(string scriptFolderPath)
         {
             // The object collection is empty; the history is looked up only by the folder path.
-            m_AuxiliaryDialogLauncher.ShowHistory(new PrePostObjectCollection(), new List<string> { scriptFolderPath }, HistoryType.ObjectExplorer);
+            m_AuxiliaryDialogLauncher.ShowHistory(new EmptyDatabaseObjectCollection(), new List<string> { scriptFolderPath }, HistoryType.ObjectExplorer);
         }
 
         private void DeleteScript(string scriptPath)

@@ -8,5 +8,14 @@ namespace ZalriLio.SQLSourceControl.Engine
         string PreScriptFolderName { get; }
 
         string PostScriptFolderName { get; }
+
+        /// <summary>The pre-deployment scripts folder, relative to the workspace root.</summary>
+        string CustomScriptPreScriptFolderPath { get; }
+
+        string CustomScriptPostScriptFolderPath { get; }
+
+        string PreScriptFilename { get; }
+
+        string PostScriptFilename { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
 {
     /// <summary>
@@ -6,5 +8,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// </summary>
     public interface ILinkedDatabase : IMigrationsLinkedDatabaseDetails
     {
+        /// <summary>The root of the scripts folder's workspace on this machine.</summary>
+        string ScriptFolderWorkspaceRootPath { get; }
+
+        /// <summary>The folder on this machine holding the live pre-deployment script.</summary>
+        DirectoryInfo GetLivePreScriptsLocation();
+
+        DirectoryInfo GetLivePostScriptsLocation();
     }
 }

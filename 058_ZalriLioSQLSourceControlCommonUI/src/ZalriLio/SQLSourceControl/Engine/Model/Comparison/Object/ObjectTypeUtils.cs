@@ -30,6 +30,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object
             return words.ToString();
         }
 
+        /// <summary>The singular name of an engine type, through its presentable type.</summary>
+        public static string GetSingularNameFor(ObjectType objectType) => ConvertObjectType(objectType).GetSingularNameFor();
+
         /// <summary>
         /// Whether the item is a database object the schema comparison knows (not data, a script,
         /// a configuration or a folder).

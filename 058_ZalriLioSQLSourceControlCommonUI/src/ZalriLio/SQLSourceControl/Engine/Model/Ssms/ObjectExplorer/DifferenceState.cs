@@ -6,6 +6,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer
     /// </summary>
     public sealed class DifferenceState
     {
+        /// <summary>A node with a connection but no object collection: shown as probably dropped.</summary>
+        public static readonly DifferenceState ProbablyDrop = new DifferenceState(false, false, true, false);
+
         public DifferenceState(bool hasNew, bool hasEdit, bool hasDrop, bool hasUnknown)
         {
             HasNew = hasNew;
@@ -21,6 +24,15 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer
         public bool HasDrop { get; }
 
         public bool HasUnknown { get; }
+
+        public bool HasAnything => HasNew || HasEdit || HasDrop || HasUnknown;
+
+        /// <summary>
+        /// An unknown state is still loading (IconUtils draws no marker for it); any other flag is
+        /// a difference.
+        /// </summary>
+        public DifferenceStateState State =>
+            HasUnknown ? DifferenceStateState.Loading : HasAnything ? DifferenceStateState.HasDifferences : DifferenceStateState.Equal;
 
         public override bool Equals(object obj)
         {

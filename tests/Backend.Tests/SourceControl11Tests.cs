@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Windows.Forms;
+using Xunit;
+using ZalriLio.SQLSourceControl.Analytics;
+using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.Controls.PrePostScripts;
+using ZalriLio.SQLSourceControl.CommonUI.Ssms;
+using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
+using ZalriLio.SQLSourceControl.Engine;
+using ZalriLio.SQLSourceControl.Engine.Diff;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer;
+using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
+using ZalriLio.SQLSourceControl.Resources.ScriptTemplates;
+using ZalriLio.SQLSourceControl.UI.Services.Tabs;
+
+namespace Backend.Tests
+{
+    public class SourceControl11Tests
+    {
+        // Answers every call of an interface through one function (method name, arguments).
+        class Fake<T> : RealProxy, IRemotingTypeInfo
+        {
+            public bool CanCastTo(Type fromType, object o) => fromType.IsInterface;
+            public string TypeName { get => typeof(T).FullName; set { } }
+            readonly Func<string, object[], object> m_Answer;
+            public readonly List<string> Calls = new List<string>();
+            public Fake(Func<string, object[], object> answer = null) : base(typeof(T)) { m_Answer = answer ?? ((name, args) => null); }
+            public T Object => (T)GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var args = call.Args.ToArray();
+                Calls.Add(call.MethodName + string.Concat(args.Select(a => " " + a)));
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                var result = m_Answer(call.MethodName, args) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+                return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void Pre_deployment_script_saved_for_a_linked_database_lands_in_its_working_folder_and_reads_back()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            var preFolder = Path.Combine(root, "Custom Scripts", "Pre-Deployment");
+            var link = new Fake<ILinkedDatabase>((name, args) =>
+                name == "GetLivePreScriptsLocation" ? new DirectoryInfo(preFolder) : name == "get_ScriptFolderWorkspaceRootPath" ? root : null);
+            var database = new Fake<IBoundDatabase>((name, args) => name == "get_LinkedDatabase" ? link.Object : null);
+            var getter = new Fake<IBoundDatabaseGetter>((name, args) => { args[0] = database.Object; return true; });
+            var locations = new Fake<IPrePostScriptLocations>((name, args) =>
+                name == "get_PreScriptFilename" ? "PreDeployment.sql" : name == "get_CustomScriptPreScriptFolderPath" ? Path.Combine("Custom Scripts", "Pre-Deployment") : null);
+            var opened = new List<object[]>();
+            var queryWindows = new Fake<IQueryWindowManager>((name, args) =>
+            {
+                if (name == "CreateDecoratedQueryWindow") opened.Add(args);
+                return name == "GetActiveQueryWindowText" ? "INSERT INTO dbo.Lookup VALUES (1);\r\n\r\n  " : null;
+            });
+            var activator = new Fake<IMainWindowActivator>();
+            var controller = new PrePostScriptsViewController(queryWindows.Object, new PrePostScriptFileInteraction(),
+                new Fake<ZalriLio.SQLSourceControl.CommonUI.Events.IEventAggregator>().Object, new Fake<IWinformsAuxiliaryDialogLauncher>().Object,
+                new Fake<IUsageReporter>().Object, activator.Object, getter.Object, locations.Object);
+            try
+            {
+                Assert.False(controller.HasHistoryForPreScript());
+                controller.OpenQueryWindowForPreScript();
+                Assert.Equal(PrePostScriptTemplates.PreScriptTemplate, opened[0][1]);
+
+                // The user presses "Save and close" on the editor docked above the query text.
+                using (var form = new Form())
+                {
+                    form.Controls.Add((Control)opened[0][0]);
+                    form.Show();
+                    ((Button)form.Controls.Find("m_SaveButton", true).Single()).PerformClick();
+                }
+
+                var scriptPath = Path.Combine(preFolder, "PreDeployment.sql");
+                Assert.Equal(scriptPath, controller.GetLivePreScriptFilePath());
+                Assert.Equal("INSERT INTO dbo.Lookup VALUES (1);", File.ReadAllText(scriptPath));
+                Assert.Contains("ActivateTab " + Tab.Commit, activator.Calls);
+                Assert.True(controller.HasHistoryForPreScript());
+
+                controller.OpenQueryWindowForPreScript();
+                Assert.Equal("INSERT INTO dbo.Lookup VALUES (1);", opened[1][1]);
+            }
+            finally
+            {
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Linked_database_with_changes_gets_the_changed_icon_and_an_unlinked_one_keeps_its_own()
+        {
+            var linked = new DatabaseId("Server=.;Database=Sales", ".", "Sales");
+            var unlinked = new DatabaseId("Server=.;Database=Scratch", ".", "Scratch");
+            var state = new Fake<IObjectExplorerStateService>((name, args) =>
+                name == "GetIsLinked" ? (object)Equals(args[0], linked) : name == "GetDifferenceState" ? new DifferenceState(false, true, false, false) : null);
+            var chooser = new IconChooser(new Fake<IQueryFactory>().Object, state.Object, new Fake<IUIOptions>().Object);
+            var ownIcon = Icon.FromHandle(new Bitmap(16, 16).GetHicon());
+            Func<DatabaseId, ObjectExplorerNodeDetails> node = id => new ObjectExplorerNodeDetails
+            {
+                Icon = ownIcon, IsDatabaseNode = true, IsDatabaseObject = true, DatabaseStatus = DatabaseStatus.Online,
+                DatabaseObjectCollection = new EmptyDatabaseObjectCollection(),
+                DatabaseConnection = new Fake<IDatabaseConnection>((name, args) => name == "get_DatabaseId" ? id : null).Object
+            };
+
+            var changed = chooser.GetVisualCue(node(linked));
+            Assert.Equal(UiStrings.ObjectExplorerLinkedDatabaseBlueBlobToolTip, changed.Text);
+            Assert.NotSame(ownIcon, changed.Icon);
+
+            var plain = chooser.GetVisualCue(node(unlinked));
+            Assert.Same(ownIcon, plain.Icon);
+            Assert.False(plain.HasTooltip);
+        }
+    }
+}
