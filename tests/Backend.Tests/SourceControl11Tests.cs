@@ -92,6 +92,11 @@ namespace Backend.Tests
 
                 controller.OpenQueryWindowForPreScript();
                 Assert.Equal("INSERT INTO dbo.Lookup VALUES (1);", opened[1][1]);
+
+                // Deleting it twice is harmless: the second time there is no file.
+                controller.DeletePreScript();
+                controller.DeletePreScript();
+                Assert.False(File.Exists(scriptPath));
             }
             finally
             {
