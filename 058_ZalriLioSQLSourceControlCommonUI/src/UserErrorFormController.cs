@@ -2,6 +2,7 @@ using System;
 using ZalriLio.Shared.Controls.Help;
 using ZalriLio.SQLSourceControl.Analytics.SmartAssembly;
 using ZalriLio.SQLSourceControl.CommonUI.Forms;
+using ZalriLio.SQLSourceControl.Engine.Model.CrossCutting.ErrorReporting;
 
 namespace ZalriLio.SQLSourceControl.CommonUI
 {

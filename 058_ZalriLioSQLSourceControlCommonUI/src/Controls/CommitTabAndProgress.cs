@@ -5,6 +5,7 @@ using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.Engine.Diff.Interfaces;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Utils;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp.Events;
+using ZalriLio.Shared.Controls.Utils;
 using ZalriLio.SQLSourceControl.Logging;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiArtwork;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
@@ -128,7 +128,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 			try
 			{
 				var args = new UriLaunchedEventArgs(externalLink);
-				ZalriLio.Honeycomb.Winforms.InteractiveHelp.Help.HelpSystem.HelpUriEventHandler(this, args);
+				ZalriLio.Shared.Controls.Help.HelpSystem.HelpUriEventHandler(this, args);
 			}
 			catch (Exception exception)
 			{

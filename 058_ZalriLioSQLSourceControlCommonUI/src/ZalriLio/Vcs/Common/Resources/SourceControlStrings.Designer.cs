@@ -56,5 +56,23 @@ namespace ZalriLio.Vcs.Common.Resources {
                 return ResourceManager.GetString("TfsCheckinPolicyFailure", resourceCulture);
             }
         }
+
+        internal static string TfsPolicesLinkBroken {
+            get {
+                return ResourceManager.GetString("TfsPolicesLinkBroken", resourceCulture);
+            }
+        }
+
+        internal static string TfsPolicesSupportLink {
+            get {
+                return ResourceManager.GetString("TfsPolicesSupportLink", resourceCulture);
+            }
+        }
+
+        internal static string TfsPolicesSupportText {
+            get {
+                return ResourceManager.GetString("TfsPolicesSupportText", resourceCulture);
+            }
+        }
     }
 }

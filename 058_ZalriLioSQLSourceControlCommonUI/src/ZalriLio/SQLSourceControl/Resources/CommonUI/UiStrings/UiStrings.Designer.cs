@@ -1442,5 +1442,29 @@ namespace ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings {
                 return ResourceManager.GetString("UnlinkProgressSuccess", resourceCulture);
             }
         }
+
+        internal static string CommitInProgressOnExitText {
+            get {
+                return ResourceManager.GetString("CommitInProgressOnExitText", resourceCulture);
+            }
+        }
+
+        internal static string CommitInProgressOnExitTitle {
+            get {
+                return ResourceManager.GetString("CommitInProgressOnExitTitle", resourceCulture);
+            }
+        }
+
+        internal static string CommitSuccessfullyCompleteToastText {
+            get {
+                return ResourceManager.GetString("CommitSuccessfullyCompleteToastText", resourceCulture);
+            }
+        }
+
+        internal static string CommitFailedToastText {
+            get {
+                return ResourceManager.GetString("CommitFailedToastText", resourceCulture);
+            }
+        }
     }
 }
