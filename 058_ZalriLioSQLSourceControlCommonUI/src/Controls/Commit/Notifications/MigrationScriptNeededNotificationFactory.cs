@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalriLio.SQLSourceControl.Engine.Availability;
 using ZalriLio.SQLSourceControl.Engine.Diff.Interfaces;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
-using ZalriLio.SQLSourceControl.Engine.Interfaces.Database.FeatureAvailability;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit.Notifications;
 
