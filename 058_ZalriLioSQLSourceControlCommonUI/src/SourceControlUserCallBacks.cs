@@ -17,7 +17,6 @@ namespace ZalriLio.SQLSourceControl.CommonUI
 	using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 	using ZalriLio.SQLSourceControl.Engine.Utils;
 	using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
-	using ZalriLio.SQLSourceControl.UI.Services.Windows;
 	using NinjectExtensions = ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 
 	/// <summary>

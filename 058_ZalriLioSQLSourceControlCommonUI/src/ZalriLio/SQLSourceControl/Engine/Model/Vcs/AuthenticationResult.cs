@@ -3,23 +3,18 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Vcs
     /// <summary>
     /// The answer to a sign-in prompt. The empty result means no credentials were supplied.
     /// </summary>
-    public class AuthenticationResult
+    public class AuthenticationResult : UsernameResult
     {
         public AuthenticationResult()
         {
         }
 
         public AuthenticationResult(string username, string password, bool succeeded)
+            : base(username, succeeded)
         {
-            Username = username;
             Password = password;
-            Succeeded = succeeded;
         }
 
-        public string Username { get; }
-
         public string Password { get; }
-
-        public bool Succeeded { get; }
     }
 }

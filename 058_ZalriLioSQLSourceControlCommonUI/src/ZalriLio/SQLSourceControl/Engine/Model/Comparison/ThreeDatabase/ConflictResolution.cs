@@ -8,6 +8,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase
     {
         None,
         KeepMine,
-        TakeSource
+        TakeSource,
+        ApplyTheirChanges = TakeSource
     }
 }
