@@ -3,7 +3,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
     using System;
     using ZalriLio.SqlPrompt.Engine.Snippets;
     using ZalriLio.SqlPrompt.Metadata.Options;
-    using ZalriLio.SQLPrompt.CommonUI.Options.Options;
+    using ZalriLio.SqlPrompt.Options;
     using ZalriLio.SQLPrompt.CommonUI.Options.Pages;
     using ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format;
     using ZalriLio.SQLPrompt.CommonUI.Options.Pages.Labs;
@@ -33,7 +33,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
             optionsForm.AddPage(x => new StylesPage(x, options, getCurrentQueryText, optionsForm), "Format");
             optionsForm.AddPage(x => new NavigationPage(x), "Navigation");
             // The Tabs page is added only when supported, so the form may have no "Tabs" group.
-            if (options.TabMagicOptions.Supported)
+            if (options.TabHistory.Supported)
             {
                 optionsForm.AddPage(x => new TabMagicPage(x), "Tabs");
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ZalriLio.SQLPrompt.CommonUI.Controls;
-using ZalriLio.SQLPrompt.CommonUI.Controls.BindingValidation;
 using ZalriLio.SQLPrompt.CommonUI.Controls.InteractiveHelp;
 using ZalriLio.SQLPrompt.CommonUI.Help;
 using ZalriLio.SQLPrompt.CommonUI.Options.Controls;
@@ -47,13 +46,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
             var serverFilterType = sender as ServerFilterComboBox;
             if (serverFilterType != null)
             {
-                if (serverFilterType.SelectedBehaviour == ServerFilterType.NoLimit)
+                if (serverFilterType.SelectedBehaviour == ServerFilterType.NoFilter)
                 {
                     wildcardsLabel.Visible = false;
                     includedDataGridView.Visible = false;
                     excludedDataGridView.Visible = false;
                 }
-                else if (serverFilterType.SelectedBehaviour == ServerFilterType.AllExcluding)
+                else if (serverFilterType.SelectedBehaviour == ServerFilterType.Exclude)
                 {
                     wildcardsLabel.Visible = true;
                     excludedDataGridView.Visible = true;

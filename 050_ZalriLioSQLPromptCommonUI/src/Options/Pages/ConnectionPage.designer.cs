@@ -309,7 +309,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
             this.suggestionsToLoadComboBox.IntegralHeight = false;
             this.suggestionsToLoadComboBox.Location = new System.Drawing.Point(3, 256);
             this.suggestionsToLoadComboBox.Name = "suggestionsToLoadComboBox";
-            this.suggestionsToLoadComboBox.SelectedBehaviour = ZalriLio.SqlPrompt.Metadata.Options.ServerFilterType.NoLimit;
+            this.suggestionsToLoadComboBox.SelectedBehaviour = ZalriLio.SqlPrompt.Metadata.Options.ServerFilterType.NoFilter;
             this.suggestionsToLoadComboBox.Size = new System.Drawing.Size(347, 23);
             this.suggestionsToLoadComboBox.TabIndex = 1;
             this.suggestionsToLoadComboBox.Tag = "Engine.FilterServers";

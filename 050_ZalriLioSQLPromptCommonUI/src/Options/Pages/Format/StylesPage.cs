@@ -10,13 +10,16 @@ using ZalriLio.SQLPrompt.UsageReporting.ErrorReporting;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
-using ZalriLio.SqlPrompt.Options.Layout;
+using ZalriLio.SqlPrompt.Format.Layout;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format
 {
+    // 087 declares a LineDivider in the global namespace, which would hide this one.
+    using LineDivider = ZalriLio.SQLPrompt.CommonUI.Controls.LineDivider;
+
     public class StylesPage : OptionsPageBase
     {
-        private readonly Options.Options.SqlPromptOptions _originalOptions;
+        private readonly ZalriLio.SqlPrompt.Options.SqlPromptOptions _originalOptions;
         private readonly OptionsForm _parentOptionsForm;
         private readonly string _currentQuery;
 
@@ -48,7 +51,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format
 
         public override HelpContextId HelpId => HelpContextId.OptionsStyles;
 
-        public StylesPage(AllOptions options, Options.Options.SqlPromptOptions originalOptions, Func<string> getCurrentQueryText, OptionsForm parentOptionsForm) 
+        public StylesPage(AllOptions options, ZalriLio.SqlPrompt.Options.SqlPromptOptions originalOptions, Func<string> getCurrentQueryText, OptionsForm parentOptionsForm) 
             : base(options)
         {
             InitializeComponent();
@@ -188,7 +191,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format
                              {
                                  // The query text was captured once at construction, so the editor
                                  // previews that snapshot, not any later editor text.
-                                 var w = new FormattingStylesWindow(StorageFolders.GetFormattingV2StylesPath(), Options.UI.FormatterActiveStyleName, _currentQuery);
+                                 var w = new FormattingStylesWindow(StorageFolders.GetFormattingV2StylesPath(), _options.UI.FormatterActiveStyleName, _currentQuery);
                                  // The styles window is WPF while this page is Windows Forms.
                                  // Setting the owner handle through WindowInteropHelper before
                                  // ShowDialog keeps the dialog tied to the options form.
@@ -198,7 +201,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Format
                                  // The active style is written to both this page's options and the
                                  // original options, then saved at once. The change therefore
                                  // persists even if the options form is later cancelled.
-                                 _originalOptions.IUIOptions.FormatterActiveStyleName = Options.UI.FormatterActiveStyleName = w.ActiveStyleName;
+                                 _originalOptions.UI.FormatterActiveStyleName = _options.UI.FormatterActiveStyleName = w.ActiveStyleName;
                                  _originalOptions.SaveOptions();
                              });
         }
