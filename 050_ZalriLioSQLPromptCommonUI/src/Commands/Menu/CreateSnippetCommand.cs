@@ -48,7 +48,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands.Menu
                 return;
 
             var selection = window.Selection.Normalised;
-            var snippet = EditNewSnippet(window.ScriptProvider.GetText(selection.Start, selection.End));
+            CreateSnippet(window.ScriptProvider.GetText(selection.Start, selection.End));
+        }
+
+        /// <summary>
+        /// A new snippet of the code, as the user completes it in the snippet editor, saved.
+        /// </summary>
+        internal void CreateSnippet(string code)
+        {
+            var snippet = EditNewSnippet(code);
             if (snippet == null)
                 return;
 
