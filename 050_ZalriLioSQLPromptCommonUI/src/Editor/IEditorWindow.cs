@@ -49,5 +49,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor
         /// the hot spots rename an object.
         /// </summary>
         void CreateHotSpotMarkersAtPositions(System.Collections.Generic.IEnumerable<ZalriLio.SqlPrompt.Metadata.Engine.Snippets.HotSpotCollectionReferences> hotSpots, ZalriLio.SqlPrompt.Metadata.Utils.Range finalRange, bool rename);
+
+        /// <summary>
+        /// The completion engine of this window (the refactorings read its default database).
+        /// </summary>
+        ZalriLio.SqlPrompt.Engine.Refactor.IPromptEngine PromptEngine { get; }
+
+        void RemoveMarkers<T>() where T : ITextMarker;
     }
 }

@@ -6,7 +6,8 @@ using ZalriLio.SQLPrompt.CommonUI.Text;
 using ZalriLio.SQLPrompt.CommonUI.Utils.Inlines;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.Engine;
-using ZalriLio.SqlPrompt.Refactor;
+using ZalriLio.SqlPrompt.Engine.Refactor;
+using ZalriLio.SqlPrompt.Metadata.Exceptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Refactor
 {

@@ -12,25 +12,41 @@ using ZalriLio.SQLPrompt.CommonUI.Forms;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Analysis.AutoFixes;
+#endif
 using ZalriLio.SqlPrompt.Analysis.Engine.Issues;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Core.Utils;
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Engine.Format;
+#endif
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Engine.Format.Refactor;
+#endif
 using ZalriLio.SqlPrompt.Engine.Refactor;
 using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Metadata.Editor;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Metadata.Engine.Options;
+#endif
 using ZalriLio.SqlPrompt.Metadata.Engine.Progress;
+using ZalriLio.SqlPrompt.Metadata.ExtensionMethods;
+using ZalriLio.SqlPrompt.Metadata.Options;
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Metadata.Exceptions;
+#endif
 using Format.Engine;
 using Format.Engine.Formatting.Options;
 using Format.Engine.Styles;
 using ZalriLio.SqlPrompt.Engine;
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Metadata.Engine.Format;
+#endif
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: namespace in no file, for the refactorings still out
 using ZalriLio.SqlPrompt.Options.Layout;
+#endif
 
 namespace ZalriLio.SQLPrompt.CommonUI.Refactor
 {
@@ -77,7 +93,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
             var duration = stopWatch.Elapsed.TotalSeconds;
 
             var payloadItems = ForSsms(activeStyleTracker.GetActiveStyle(), duration, scriptSize,
-                        editor.Options.Layout).ToArray();
+                        (IFormatActions)editor.Options.ILayoutOptions).ToArray();
 
             var usageReporter = UsageReportingService.GetUsageReporter(isForBackgroundMode: true);
             usageReporter.ReportFeatureUsage(featureName: "formatting.invoked", payload: payloadItems);
@@ -102,7 +118,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
             yield return new PayloadItem("duration_seconds", Math.Round(duration, 3).ToString(CultureInfo.InvariantCulture));
 
             yield return new PayloadItem("script_size_bytes", scriptSize);
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: needs the N'' prefix format action (the layout options hold none yet)
             yield return new PayloadItem("enabled_formatting_actions.n_unicode_strings", formatActions.FormatActionNUnicodeStrings);
+#endif
             yield return new PayloadItem("enabled_formatting_actions.expand_wildcards", formatActions.FormatActionExpandWildCards);
             yield return new PayloadItem("enabled_formatting_actions.qualify_object_names", formatActions.FormatActionQualifyObjectNames);
             yield return new PayloadItem("enabled_formatting_actions.insert_semicolons", formatActions.FormatActionInsertSemicolons);
@@ -115,6 +133,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                 yield return new PayloadItem("toolbelt.essentials.feature", true);
         }
 
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: needs RefactorEngine's other refactorings (recase, semicolons, wildcards, qualify, brackets, comments, commas, quotes, disable formatting, unformat, inline EXEC, INSERT to UPDATE) and the auto-fix adapter, in no file
         public static void RecaseKeywords(IEditorWindow editor, IInteractionService interactionService,
             IActiveStyleTracker activeStyleTracker)
         {
@@ -236,6 +255,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
             RunRefactorings(editor, interactionService, new[] { new RefactoringSource(autoFixRefactoringAdapter) });
         }
 
+#endif
         private static void RunRefactorings(IEditorWindow editor, IInteractionService interactionService, IEnumerable<RefactoringSource> refactorings)
         {
             // Both are checked before any usage is reported or the editor state is changed.
@@ -280,6 +300,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                 result.ApplyTo(editor, textHighlighter);
         }
 
+#if REFACTOR_ENGINE_REFACTORINGS // not yet: needs the refactor engine's AnalysisEngine (encapsulate, summarize, unused variables), ScriptSummary and their results, in no file
         public static EncapsulateStoredProcedureResult EncapsulateStoredProcedure(IEditorWindow editor, IInteractionService interactionService)
         {
             _usageReporter.ReportProductUsage(ProductUsageEventType.DatabaseRefactoring);
@@ -410,5 +431,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
             if (!any)
                 MessageBox.Show(text: "SQL Prompt could not find any unused variables in this script.", ProductInfo.ProductName, buttons: MessageBoxButtons.OK, icon: MessageBoxIcon.Information);
         }
+#endif
     }
 }

@@ -13,6 +13,9 @@ using ZalriLio.SqlPrompt.Metadata.Exceptions;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Refactor
 {
+    // 027 also has an older CommonUI.Editor.Selection, which this namespace would find first.
+    using Selection = ZalriLio.SqlPrompt.Metadata.Editor.Selection;
+
     /// <summary>
     /// Shows failed refactorings as editor markers and an error dialog, and logs or reports their
     /// exceptions.

@@ -65,8 +65,8 @@ namespace ZalriLio.SQLPrompt.UsageReporting.UsageData
             get { lock (s_Recorded) return s_Recorded.ToList(); }
         }
 
-        /// <param name="toolbeltEssentials">kept for the callers' form; all events go to the same local record</param>
-        public static IUsageReporter GetUsageReporter(bool toolbeltEssentials = false) => s_Reporter;
+        /// <param name="isForBackgroundMode">kept for the callers' form; all events go to the same local record</param>
+        public static IUsageReporter GetUsageReporter(bool isForBackgroundMode = false) => s_Reporter;
 
         private class LocalUsageReporter : IUsageReporter
         {

@@ -13,7 +13,7 @@ namespace ZalriLio.SQLPrompt.CommonVS.Editor
     /// CreateVSEditorWindow. Written from the callers (010's ConnectedEditorWindow, 019's
     /// VSConnectionEditorWindow): each host says where a window's connection comes from.
     /// </summary>
-    public abstract class VSEditorWindow
+    public abstract partial class VSEditorWindow
     {
         protected readonly IVsTextView m_ActiveTextView;
         private ConnectionProperties m_ConnectionProperties;
@@ -22,6 +22,8 @@ namespace ZalriLio.SQLPrompt.CommonVS.Editor
             EngineOptions engineOptions, LayoutOptions layoutOptions, UIOptions uiOptions, VSMainWindow vsMainWindow)
         {
             m_ActiveTextView = textView;
+            m_UIThreadInvoker = uiThreadInvoker;
+            m_Options = new WindowOptions(engineOptions, layoutOptions, uiOptions);
         }
 
         public IVsTextView TextView => m_ActiveTextView;
