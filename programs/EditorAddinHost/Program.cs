@@ -40,7 +40,7 @@ namespace EditorAddinHost
             var editor = new TextBox { Multiline = true, Dock = DockStyle.Fill, Text = File.ReadAllText(args[0]), Font = new System.Drawing.Font("Monospace", 10) };
             form.Controls.Add(editor);
 
-            var host = new Host(form, Path.GetFileName(args[0]));
+            var host = new Host(form, Path.GetFileName(args[0]), editor.Text);
             var connect = ide ? (BaseConnect)new ZalriLio.SQLPrompt.VSUI.Connect() : new ZalriLio.SQLPrompt.SSMSUI.Connect();
             Array custom = new object[0];
             connect.OnConnection(host.Dte, default(Extensibility.ext_ConnectMode), null, ref custom);
@@ -70,6 +70,8 @@ namespace EditorAddinHost
                 var command = connect.MainMenuItems.Single(c => c.Caption.Replace("&", "") == args[1]);
                 command.Execute();
                 Console.WriteLine("Ran " + args[1] + ": open documents " + string.Join(", ", host.OpenDocuments) + (command.Status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Checked) ? "; now ticked" : ""));
+                editor.Text = host.Script;
+                Console.WriteLine("Script now:" + Environment.NewLine + host.Script);
             }
 
             var strip = new MenuStrip();
@@ -106,10 +108,19 @@ namespace EditorAddinHost
         private static readonly Guid SqlLanguage = new Guid("9ead5e55-b4c2-4d9f-a5e7-24cd72f9b2ac");
         private readonly List<string> m_Open;
 
-        public Host(Form mainWindow, string scriptName)
+        public Host(Form mainWindow, string scriptName, string script)
         {
+            Script = script;
             m_Open = new List<string> { scriptName, "Saved.sql" };
-            var buffer = Fake.Of<IVsTextLines>((name, a) => { a[0] = SqlLanguage; return 0; });
+            // The query window's text buffer: the script, read and replaced whole (the form's editor shows it).
+            var buffer = Fake.Of<IVsTextLines>((name, a) =>
+            {
+                if (name == "GetLastLineIndex") { a[0] = 0; a[1] = 0; }
+                else if (name == "GetLineText") a[4] = Script;
+                else if (name == "ReplaceLines") Script = Marshal.PtrToStringUni((IntPtr)a[4], (int)a[5]);
+                else a[0] = SqlLanguage;
+                return 0;
+            });
             var view = Fake.Of<IVsTextView>((name, a) => { a[0] = buffer; return 0; }, typeof(IVsWindowPane));
             var docData = new QueryDocument { Connection = new QueryConnection() };
             var hierarchy = new Microsoft.VisualStudio.DataTools.DBPackage.DataViewHierarchy { DataConnection = new DataConnection(Protect("Data Source=(local);Initial Catalog=Sales;Integrated Security=True\0"), null) };
@@ -141,6 +152,8 @@ namespace EditorAddinHost
         }
 
         public object Dte { get; }
+
+        public string Script { get; private set; }
 
         public IEnumerable<string> OpenDocuments => m_Open;
 

@@ -23,6 +23,10 @@ using ZalriLio.SQLPrompt.CommonUI.TaskExecuter;
 using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SQLPrompt.CommonVS.Editor;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData;
+using Format.Engine;
+using Format.Engine.Styles;
+using ZalriLio.SQLPrompt.CommonUI.Forms.Errors.Standard.Views;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 using FontManager = ZalriLio.SQLPrompt.CommonUI.FontManager;
 
 namespace ZalriLio.SQLPrompt.CommonVS
@@ -39,6 +43,7 @@ namespace ZalriLio.SQLPrompt.CommonVS
         private static BaseConnect s_Connected;
 
         private readonly List<VSEditorWindow> m_EditorWindows = new List<VSEditorWindow>();
+        private readonly EditorWindowController m_EditorWindowController = new EditorWindowController();
         private UIThreadInvoker m_UIThreadInvoker;
 
         // The add-in's own type: its ProgId (ProgID) is what the host registers it under.
@@ -90,7 +95,22 @@ namespace ZalriLio.SQLPrompt.CommonVS
                 m_EditorWindows.Add(CreateVSEditorWindow(textView, executer, m_UIThreadInvoker, fontManager, options.Engine, options.Layout, options.UI, MainWindow));
                 // The window the host opened last is the one in front.
                 SqlPromptApplication.CurrentEditorWindow = m_EditorWindows.Last();
+                try
+                {
+                    SetCurrentEditorWindow(m_EditorWindows.Last());
+                }
+                catch (TypeLoadException)
+                {
+                    // A runtime without WPF (Mono) can't load the editor commands' window interface (its
+                    // child-window member names WPF's Window): the window then gets no editor commands.
+                }
             }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void SetCurrentEditorWindow(VSEditorWindow window)
+        {
+            m_EditorWindowController.CurrentEditorWindow = window.AsEditorWindow();
         }
 
         /// <summary>
@@ -103,6 +123,31 @@ namespace ZalriLio.SQLPrompt.CommonVS
             yield return new MenuCommand(new LicensedFeatureDecorator(new CloseAllUnmodifiedTabsCommand("CloseAllUnmodifiedTabs", "Close All Unmodified", this), LicensingStatus));
             yield return MenuCommand.Separator;
             yield return new MenuCommand(new VerboseLoggingCommand(CommonCommandNames.VerboseLogging.Name()));
+            MenuCommand formatSql = null;
+            try
+            {
+                formatSql = FormatSqlMenuCommand();
+            }
+            catch (TypeLoadException)
+            {
+                // Without WPF (Mono) the command's error dialogs and window interface can't load: no entry.
+            }
+            if (formatSql != null)
+                yield return formatSql;
+        }
+
+        /// <summary>
+        /// Format SQL lays the front window's script out with the active style (009's built-in default
+        /// until the style menu sets another); licensed, as the package's editor commands are.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private MenuCommand FormatSqlMenuCommand()
+        {
+            var activeStyle = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new Format.Engine.Formatting.Options.LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private));
+            var windowPosition = new ZalriLio.SQLPrompt.CommonUI.Forms.WindowPositionService(m_EditorWindowController);
+            var interactionService = new InteractionService(() => new ErrorDialog(windowPosition), () => new WarnDialog(windowPosition));
+            return new MenuCommand(new LicensedFeatureDecorator(new FormatSqlCommand("FormatSQL", interactionService, m_EditorWindowController,
+                new CapabilityUsagePersister(), new Formatter(), activeStyle), LicensingStatus));
         }
 
         public object GetService(Type serviceType, Type interfaceType = null)
