@@ -67,7 +67,13 @@ namespace EditorAddinHost
 
             if (args.Length > 1)
             {
-                var command = connect.MainMenuItems.Single(c => c.Caption.Replace("&", "") == args[1]);
+                var command = connect.MainMenuItems.SingleOrDefault(c => c.Caption.Replace("&", "") == args[1]);
+                if (command == null)
+                {
+                    // Under Mono the editor commands (Format SQL) are left out: their window interface names WPF types.
+                    Console.Error.WriteLine("No menu entry \"" + args[1] + "\" in this host");
+                    return 65;
+                }
                 command.Execute();
                 Console.WriteLine("Ran " + args[1] + ": open documents " + string.Join(", ", host.OpenDocuments) + (command.Status.HasFlag(ZalriLio.SqlPrompt.Metadata.Commands.CommandStatus.Checked) ? "; now ticked" : ""));
                 editor.Text = host.Script;
