@@ -182,6 +182,8 @@ namespace ZalriLio.SqlPrompt.Format.Layout
 
         public abstract bool FormatActionExpandWildCards { get; set; }
 
+        public abstract bool FormatActionNUnicodeStrings { get; set; }
+
         public abstract bool FormatActionQualifyObjectNames { get; set; }
 
         public abstract bool FormatActionRemoveSquareBrackets { get; set; }

@@ -9,6 +9,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
         bool FormatActionApplyCasing { get; set; }
         bool FormatActionInsertSemicolons { get; set; }
         bool FormatActionExpandWildCards { get; set; }
+        bool FormatActionNUnicodeStrings { get; set; }
         bool FormatActionQualifyObjectNames { get; set; }
         bool FormatActionRemoveSquareBrackets { get; set; }
         bool FormatActionAddRemoveAsFromTableAlias { get; set; }
