@@ -11,12 +11,15 @@ using System.Windows.Forms;
 using Xunit;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI;
+using ZalriLio.SQLSourceControl.CommonUI.Controls.MigrationBlocks;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.PrePostScripts;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
@@ -127,6 +130,47 @@ namespace Backend.Tests
             var plain = chooser.GetVisualCue(node(unlinked));
             Assert.Same(ownIcon, plain.Icon);
             Assert.False(plain.HasTooltip);
+        }
+
+        [Fact]
+        public void Migration_script_for_a_chosen_object_holds_its_change_and_leaves_the_unchosen_one_out()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                // The live database (database 1) has a new column and a new table; source control has neither.
+                var live = Register(Path.Combine(root, "live"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Notes (id INT)\nGO\n");
+                var sourceControl = Register(Path.Combine(root, "sc"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var differences = live.CompareWith(sourceControl);
+                foreach (var difference in differences)
+                    difference.Selected = difference.Name == "[dbo].[Orders]";
+                var changeSet = new Fake<IChangeSet>((name, args) => name == "get_SchemaDifferences" ? new CompareDifferences(differences) : null);
+                var workingBase = new Fake<IWorkspaceId>((name, args) => name == "get_RootPath" ? root : null);
+                var details = new Fake<IMigrationsLinkedDatabaseDetails>((name, args) => name == "get_WorkingBaseId" ? workingBase.Object : null);
+                var database = new Fake<IBoundDatabase>((name, args) => name == "get_LinkedDatabaseDetails" ? details.Object : null);
+
+                using (var temporaryFiles = new ZalriLio.SQLSourceControl.AtomicIO.TemporaryFileManager())
+                {
+                    var factory = new SocMigrationScriptFactory(new CompareMigrationScriptGenerator(new CompareWorkFactory(), new CompareOptionsFactory(), temporaryFiles), new MigrationScriptHeaderGenerator());
+                    var script = factory.CreateScript(new[] { new DatabaseObjectId("Orders", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table) }, changeSet.Object, database.Object);
+
+                    Assert.Contains("ALTER TABLE [dbo].[Orders] ADD [total] [MONEY] NULL", script.Content);
+                    Assert.DoesNotContain("[dbo].[Notes]", script.Content);
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        static ZalriLio.DalbeBex.Engine.Database Register(string folder, string script)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+            var database = new ZalriLio.DalbeBex.Engine.Database();
+            database.Register(folder, new ZalriLio.DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation());
+            return database;
         }
     }
 }

@@ -37,6 +37,7 @@ namespace Backend.Tests
             public IDatabaseConnection DatabaseConnection => this;
             public IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails => null;
             public ILinkedDatabase LinkedDatabase => null;
+            public bool IsLiveDatabaseCaseSensitive => false;
             public DevelopmentModel DevModel => default(DevelopmentModel);
             public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => null;
             public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace.INotifyUserCallbacks callBacks) => null;

@@ -114,6 +114,7 @@ namespace Backend.Tests
             public IDatabaseConnection DatabaseConnection => this;
             public IMigrationsLinkedDatabaseDetails LinkedDatabaseDetails => LinkedDatabase;
             public ILinkedDatabase LinkedDatabase { get; set; }
+            public bool IsLiveDatabaseCaseSensitive => false;
             public DevelopmentModel DevModel => DevelopmentModel.Dedicated;
             public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => null;
             public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks) => Commitable();

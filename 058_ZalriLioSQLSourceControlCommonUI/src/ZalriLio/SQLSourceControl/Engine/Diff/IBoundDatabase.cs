@@ -18,6 +18,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         ILinkedDatabase LinkedDatabase { get; }
 
+        bool IsLiveDatabaseCaseSensitive { get; }
+
         ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges();
 
         ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks);

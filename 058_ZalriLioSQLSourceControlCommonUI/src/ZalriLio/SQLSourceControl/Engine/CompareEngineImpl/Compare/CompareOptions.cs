@@ -21,6 +21,8 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare
 
         public IReadOnlyCollection<string> EnabledOptions { get; }
 
+        public bool DoCaseSensitiveComparison => EnabledOptions.Contains(nameof(DalbeBex.Engine.Option.CaseSensitiveObjectDefinition));
+
         public ICompareOptions Combine(string optionName, bool enabled)
         {
             var others = EnabledOptions.Where(name => name != optionName);

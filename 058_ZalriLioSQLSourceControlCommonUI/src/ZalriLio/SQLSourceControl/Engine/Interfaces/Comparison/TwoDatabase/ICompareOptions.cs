@@ -7,5 +7,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase
     {
         /// <summary>These options with the named option turned on or off.</summary>
         ICompareOptions Combine(string optionName, bool enabled);
+
+        bool DoCaseSensitiveComparison { get; }
     }
 }
