@@ -44,6 +44,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<ISnapshotDialogService>().To<SnapshotDialogService>().InSingletonScope();
 			Bind<IScriptsFolderCreationService>().To<ScriptsFolderCreationService>().InSingletonScope();
 			Bind<IScriptsFolderDialogService>().To<ScriptsFolderDialogService>().InSingletonScope();
+			Bind<ZalriLio.Compare.CommonUI.Interfaces.IObjectSyncScriptFormLauncher>().To<ObjectSyncScriptFormLauncher>().InSingletonScope();
 		}
 	}
 }

@@ -1,19 +1,31 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.Compare.CommonUI.Shared;
+using ZalriLio.Compare.CommonUI.Shared.Infrastructure.EventAggregation;
+using ZalriLio.Compare.CommonUI.Shared.Model;
+using ZalriLio.Compare.CommonUI.Shared.Services;
+using ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands;
+using ZalriLio.SqlServer.SharedGUI.Model.Syncronization;
+using ZalriLio.SqlServer.SharedGUI.Services;
+using ZalriLio.SqlServer.SharedGUI.Services.Common;
+using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Deployment;
 using ZalriLio.DalbeBex.Engine.Filter;
+using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 
 namespace Backend.Tests
 {
-    /// <summary>The synchronization wizard's backup page (a live target's backup, job 6); the rule editor's check (job 5).</summary>
+    /// <summary>The synchronization wizard's backup page (a live target's backup, job 6); the rule editor's check (job 5); the object script launcher (job 4).</summary>
     public class CompareShell13Tests
     {
         // The backup page won't go on while the backup folder is empty; once a folder is given it
@@ -70,6 +82,38 @@ namespace Backend.Tests
             Assert.False(viewModel.OkCommand.CanExecute(null));
             rule.Expression = "tmp";
             Assert.True(viewModel.OkCommand.CanExecute(null));
+        }
+
+        // The differences grids' "View object deployment script" (job 4): the launcher scripts the
+        // ticked row's changed table alone (not the other ticked one), in the current direction.
+        [Fact]
+        public void TheObjectScriptLauncherScriptsTheRowsChangedTableAlone()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var left = Directory.CreateDirectory(Path.Combine(root, "left")).FullName;
+            var right = Directory.CreateDirectory(Path.Combine(root, "right")).FullName;
+            File.WriteAllText(Path.Combine(left, "schema.sql"), "CREATE TABLE dbo.Orders (id INT NOT NULL, total MONEY NULL)\nGO\nCREATE TABLE dbo.Notes (id INT NOT NULL, body NVARCHAR(50) NULL)\nGO\n");
+            File.WriteAllText(Path.Combine(right, "schema.sql"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\nCREATE TABLE dbo.Notes (id INT NOT NULL)\nGO\n");
+            try
+            {
+                var details = new ApplicationDetailsService("CompareShell13 " + Guid.NewGuid().ToString("N"), new Version(13, 1));
+                var events = new EventAggregator();
+                var project = new SqlServerProject(new Project { DataSource1 = new FolderDataSource(left), DataSource2 = new FolderDataSource(right) });
+                var comparison = (SqlServerComparisonState)new ComparisonService(null).RunPopulationAndComparison(null, project, true, false);
+                var currentProject = new CurrentProjectService(events, new CommandService(new UIThreadInvoker()), new MainFormSettingsService(details, null, events));
+                currentProject.LoadProjectComparisonResults(comparison);
+                foreach (Difference difference in comparison.Differences)
+                    difference.Selected = difference.Type != DifferenceType.Equal;
+                var row = new SqlServerSynchronizationState(comparison, currentProject.SynchronizationDirection).SelectedDifferences.Single(r => r.LName == "Orders");
+
+                var script = new ObjectSyncScriptFormLauncher(currentProject, null).GetObjectSyncScript(row).GetString();
+                Assert.Contains("ALTER TABLE [dbo].[Orders] ADD [total]", script);
+                Assert.DoesNotContain("Notes", script);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
 
         // The page's checks await work on the pool and come back through the UI thread's context.

@@ -43,7 +43,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms
 			m_ToolTip.SetToolTip(m_ObjectName, m_ObjectName.Text);
 			// The cast accepts only the concrete ExecutionBlock; any other IExecutionBlock
 			// implementation throws InvalidCastException here.
-			m_SyncScript.ExecutionBlock = new ExecutionBlockAdapter((ExecutionBlock) executionBlock);
+			m_SyncScript.ExecutionBlock = (ExecutionBlock) executionBlock;
 		}
 
 		protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
@@ -59,9 +59,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms
 
 		private void m_CopyBtn_Click(object sender, EventArgs e)
 		{
-			// Depends on the adapter set in the constructor; the copied text comes from the
-			// underlying block, not from the text box.
-			ClipboardHelper.SetDataObject(((ExecutionBlockAdapter) m_SyncScript.ExecutionBlock).Underlying.GetString(), true);
+			// The copied text comes from the block set in the constructor, not from the text box.
+			ClipboardHelper.SetDataObject(m_SyncScript.ExecutionBlock.GetString(), true);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -12,6 +12,7 @@ using ZalriLio.DalbeBex.Engine.ExtensionMethods;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser;
 using ZalriLio.Shared.SQL.Server;
+using ExecutionBlock = ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.Services.BackupSettings;
@@ -154,6 +155,17 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
             new BlockExecutor().ExecuteBlock(syncScript.DeploymentScript.ExecutionBlock, connection.ServerName, connection.DatabaseName,
                 connection.IntegratedSecurity, connection.UserName, connection.Password);
             return true;
+        }
+
+        /// <summary>
+        /// The deployment script of the row's difference alone (the engine's single-difference
+        /// path), found by the row's object names and type.
+        /// </summary>
+        public ExecutionBlock GetObjectScript(IDifferenceRow row)
+        {
+            var difference = m_Differences.First(d => d.ObjectIn1?.FullyQualifiedName == row.LFullyQualifiedName
+                && d.ObjectIn2?.FullyQualifiedName == row.RFullyQualifiedName && (d.ObjectIn1 ?? d.ObjectIn2).ObjectType == (row.LeftObjectType ?? row.RightObjectType));
+            return new SqlGenerationQueueBuilder().ProcessDifferences(m_Differences, difference, m_Options, RunOnTwo).GenerateSql().ExecutionBlock;
         }
 
         public Task<bool> FindSyncIssues(IProgress<string> message, CancellationToken token) => Task.FromResult(true);
