@@ -66,6 +66,7 @@ namespace Backend.Tests
             public IEnumerable<IDifference> RelatedChanges => new IDifference[0];
             public List<ZalriLio.SQL.Shared.DiffHelper.ComparisonString> GetComparisonStrings(out List<ZalriLio.SQLSourceControl.ObjectDifferencePane.ComparisonRegion> collapsedRegions) { collapsedRegions = null; return null; }
             public bool TryGetDataLossMessage(out string message) { message = null; return false; }
+            public ZalriLio.SQLSourceControl.Engine.Model.Comparison.DatabaseObjectId DatabaseObjectId => null;
         }
 
         class Commitable : ToCommitChangeSet

@@ -7,5 +7,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     {
         /// <summary>Whether deploying the change would lose data, and the engine's reason.</summary>
         bool TryGetDataLossMessage(out string message);
+
+        /// <summary>The object the change is to.</summary>
+        ZalriLio.SQLSourceControl.Engine.Model.Comparison.DatabaseObjectId DatabaseObjectId { get; }
     }
 }
