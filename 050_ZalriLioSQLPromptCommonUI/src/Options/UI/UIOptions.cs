@@ -78,6 +78,12 @@ namespace ZalriLio.SqlPrompt.Options.UI
 
         [Option(DefaultValue = true)]
         public abstract bool EnableHighlightMatchingObjects { get; set; }
+
+        /// <summary>
+        /// The name of the formatting style the Styles page and the format commands use.
+        /// </summary>
+        [Option(DefaultValue = FormattingConstants.DefaultStyleName)]
+        public abstract string FormatterActiveStyleName { get; set; }
     }
 
     /// <summary>
