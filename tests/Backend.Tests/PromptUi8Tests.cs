@@ -19,8 +19,8 @@ namespace Backend.Tests
     public class PromptUi8Tests
     {
         /// <summary>
-        /// The form itself can't be built under Mono here (its icon resource is in no file), so the
-        /// page is given the staged copy as OptionsForm.MakeAllOptions makes it.
+        /// The form itself can't be built under Mono here (its constructor hooks the window thread
+        /// through kernel32), so the page is given the staged copy as OptionsForm.MakeAllOptions makes it.
         /// </summary>
         [Fact]
         public void ACheckBoxOnTheAliasesPageShowsTheStagedOptionAndChangesOnlyTheStagedCopy()
