@@ -1,7 +1,8 @@
 using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
-using ZalriLio.SQLPrompt.CommonVS.ResultsGrid.OpenInExcel;
+using ZalriLio.SQLPrompt.CommonUI.Excel;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 using ZalriLio.SqlPrompt.Metadata.Options;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands
@@ -15,11 +16,12 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands
 			ISqlPromptOptions options,
 			IDteAddinServices dteAddinServices,
 			IResultsWindow resultsWindow,
-			IPackageGuids packageGuids)
+			IPackageGuids packageGuids,
+			ICapabilityUsagePersister capabilityUsagePersister)
 		: base(new(packageGuids.SQLPromptEnvironmentSpecificCommandsGuid, 14))
 		{
 			_options = options;
-			_openInExcelController = new OpenInExcelController(dteAddinServices, resultsWindow);
+			_openInExcelController = new OpenInExcelController(dteAddinServices, resultsWindow, capabilityUsagePersister);
 		}
 
 		/// <summary>

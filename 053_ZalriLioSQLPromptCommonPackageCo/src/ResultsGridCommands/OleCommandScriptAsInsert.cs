@@ -6,6 +6,7 @@ using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Options;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 
 namespace ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands
 {
@@ -19,13 +20,14 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands
 			IQueryWindowFactory queryWindowFactory,
 			IResultsWindow resultsWindow,
 			ActiveWindowForVSAndSsms activeWindow,
-			IPackageGuids packageGuids)
+			IPackageGuids packageGuids,
+			ICapabilityUsagePersister capabilityUsagePersister)
 			: base(new(packageGuids.SQLPromptEnvironmentSpecificCommandsGuid, 12))
 		{
 			_options = options;
 			// The connection is passed as a method group, so it is fetched from the results window
 			// when the insert script runs, not at construction.
-			_scriptAsInsertController = new ScriptAsInsertController(queryWindowFactory, resultsWindow, resultsWindow.GetConnectionProperties);
+			_scriptAsInsertController = new ScriptAsInsertController(queryWindowFactory, resultsWindow, resultsWindow.GetConnectionProperties, capabilityUsagePersister);
 		}
 
 		/// <summary>

@@ -4,9 +4,9 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using ZalriLio.SqlPrompt.Core.Utils;
+using ZalriLio.SQLPrompt.CommonUI.Utils;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
-using ZalriLio.SQLPrompt.CommonUI.Editor.Shell;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
 {
@@ -56,7 +56,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
 
             private ResultsGridSelection CreateResultsGridSelection(object selection, object gridResultsPage, object focusedGrid)
             {
-                var getGridResultSetMethod = gridResultsPage.GetType().GetMethodInfo("GetGridResultSet", focusedGrid.GetType());
+                var getGridResultSetMethod = ReflectionUtils.GetMethodInfo(gridResultsPage.GetType(), "GetGridResultSet", focusedGrid.GetType());
 
                 var resultsSet = getGridResultSetMethod.Invoke(gridResultsPage, new [] { focusedGrid });
                 if (resultsSet == null)
@@ -81,11 +81,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
             {
                 var cell = new ResultsGridCell(column, rowNumber);
                 // Looked up on every cell.
-                var getCellDataMethod = resultsSet.GetType().GetMethodInfo("GetCellData", typeof(long), typeof(int));
+                var getCellDataMethod = ReflectionUtils.GetMethodInfo(resultsSet.GetType(), "GetCellData", typeof(long), typeof(int));
                 var cellData = getCellDataMethod.Invoke(resultsSet, new object[] { rowNumber, column.ColumnNumber });
                 // A cell object with a Value property is unwrapped. Anything else, including null,
                 // is stored as returned.
-                if (cellData != null && cellData.TryGetPropertyValue("Value", out var value))
+                if (cellData != null && cellData.TryGetPropertyValue("Value", out object value))
                 {
                     cellData = value;
                 }
