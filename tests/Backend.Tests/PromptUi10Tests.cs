@@ -1,8 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.SQLPrompt.CommonUI.Commands;
+using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
 using ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList.ToolTips;
+using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
+using ZalriLio.SqlPrompt.Metadata.Commands;
+using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Shell.Api;
 
 namespace Backend.Tests
 {
@@ -31,6 +44,82 @@ namespace Backend.Tests
                 Assert.Equal(Size.Empty, tip.GetPreferredSize(Size.Empty));
                 Assert.DoesNotContain("Press", text.Text);
             }
+        }
+    
+
+        // Job 7: a results grid holding two rows of a varchar and an int column.
+        sealed class Grid : IResultsWindow, IQueryWindowFactory
+        {
+            public string Script;
+            public ConnectionProperties GetConnectionProperties() => null;
+            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => Script = initialScript;
+
+            public IEnumerable<ResultsGridSelection> GetSelections()
+            {
+                var schema = new DataTable();
+                foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
+                    schema.Columns.Add(name, typeof(string));
+                foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
+                    schema.Columns.Add(name, typeof(int));
+                schema.Rows.Add("Name", "varchar", 20, 0, 0);
+                schema.Rows.Add("Qty", "int", 4, 10, 0);
+                var values = new object[,] { { "O'Brien", 3 }, { "Ann", null } };
+                yield return new ResultsGridSelection(1, 1, 2, 2, new[] { 0, 1 }, schema,
+                    (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1, column.ColumnNumber - 1] });
+            }
+        }
+
+        [Fact]
+        public void SelectedRowsAreScriptedAsInsertsIntoATempTableInANewQueryWindow()
+        {
+            var grid = new Grid();
+            var controller = new ScriptAsInsertController(grid, grid, grid.GetConnectionProperties, new CapabilityUsagePersister());
+            Assert.True(controller.CurrentSelectionIsValid());
+            controller.Execute();
+
+            var lines = grid.Script.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal(new[]
+            {
+                "CREATE TABLE #temptable ( [Name] varchar(20), [Qty] int )",
+                "INSERT INTO #temptable ([Name], [Qty])",
+                "VALUES",
+                "( 'O''Brien', 3 ), ",
+                "( 'Ann', NULL )",
+                "",
+                "DROP TABLE #temptable"
+            }, lines);
+        }
+
+        // Job 8: answers every call of an interface through one function.
+        sealed class Fake : RealProxy
+        {
+            readonly Func<string, object> m_Answer;
+            Fake(Type type, Func<string, object> answer) : base(type) { m_Answer = answer; }
+            public static T Of<T>(Func<string, object> answer) => (T)Of(typeof(T), answer);
+            public static object Of(Type type, Func<string, object> answer) => new Fake(type, answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(m_Answer(call.MethodName), call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void CloseAllUnmodifiedClosesOnlySavedTabsAndIsOffWhileThereAreNone()
+        {
+            var closed = new List<string>();
+            EnvDTE.Document Tab(string name, Func<object> saved) =>
+                Fake.Of<EnvDTE.Document>(call => { if (call == "Close") closed.Add(name); return call == "get_Saved" ? saved() : null; });
+            var tabs = new List<EnvDTE.Document> { Tab("edited", () => false), Tab("broken", () => throw new InvalidOperationException()) };
+            var documents = Fake.Of<EnvDTE.Documents>(call => tabs.ToList().GetEnumerator());
+            var command = new CloseAllUnmodifiedTabsCommand("CloseAllUnmodifiedTabs", "Close All Unmodified",
+                Fake.Of<IDteAddinServices>(call => Fake.Of(typeof(IDteAddinServices).GetProperty("Application").PropertyType, c => documents)));
+
+            Assert.Equal(CommandStatus.VsCommandDisabled, command.Status);
+            tabs.Add(Tab("saved", () => true));
+            Assert.Equal(CommandStatus.SupportedAndEnabled, command.Status);
+            command.Execute();
+            Assert.Equal(new[] { "saved" }, closed);
         }
     }
 }
