@@ -18,6 +18,7 @@ using ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.Services.BackupSettings;
 using ZalriLio.SqlServer.SharedGUI.Forms.SynchronizationWizard;
 using ZalriLio.SqlServer.SharedGUI.Services;
+using ZalriLio.SqlServer.SharedGUI.Model.Schema;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
 
@@ -35,7 +36,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
         private readonly Differences m_Differences;
         private readonly EngineOptions m_Options;
         private readonly IDataSource m_Target;
-        private readonly Dictionary<Difference, DifferenceRow> m_Rows;
+        private readonly Dictionary<Difference, SchemaDifferenceRow> m_Rows;
         private readonly ProjectBackupOptions m_BackupOptions = new ProjectBackupOptions();
         private ISynchronizationWizardPage m_BackupPage;
 
@@ -46,7 +47,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
             m_Options = project.ComparisonOptions;
             Direction = direction;
             m_Target = direction == SynchronizationDirection.LeftToRight ? project.DataSource2 : project.DataSource1;
-            m_Rows = m_Differences.Where(d => d.Type != DifferenceType.Equal).ToDictionary(d => d, d => new DifferenceRow(d));
+            m_Rows = m_Differences.Where(d => d.Type != DifferenceType.Equal).ToDictionary(d => d, d => new SchemaDifferenceRow(d, m_Options, direction));
         }
 
         /// <summary>The engine's runOnTwo: true when database 2 is the target.</summary>
@@ -171,35 +172,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Syncronization
         public Task<bool> FindSyncIssues(IProgress<string> message, CancellationToken token) => Task.FromResult(true);
 
         public IEnumerable<IResolutionType> GetResolutions() => Enumerable.Empty<IResolutionType>();
-
-        /// <summary>One difference as a grid row; Include is the difference's Selected flag.</summary>
-        private sealed class DifferenceRow : IDifferenceRow
-        {
-            private readonly Difference m_Difference;
-
-            public DifferenceRow(Difference difference)
-            {
-                m_Difference = difference;
-            }
-
-            public bool LExists => m_Difference.ObjectIn1 != null;
-            public string LOwner => m_Difference.ObjectIn1?.Owner;
-            public string LName => m_Difference.ObjectIn1?.Name;
-            public string LFullyQualifiedName => m_Difference.ObjectIn1?.FullyQualifiedName;
-            public ObjectType? LeftObjectType => m_Difference.ObjectIn1?.ObjectType;
-            public bool RExists => m_Difference.ObjectIn2 != null;
-            public string ROwner => m_Difference.ObjectIn2?.Owner;
-            public string RName => m_Difference.ObjectIn2?.Name;
-            public string RFullyQualifiedName => m_Difference.ObjectIn2?.FullyQualifiedName;
-            public ObjectType? RightObjectType => m_Difference.ObjectIn2?.ObjectType;
-            public bool IsMigrations => false;
-
-            public bool Include
-            {
-                get => m_Difference.Selected;
-                set => m_Difference.Selected = value;
-            }
-        }
 
         /// <summary>The engine's scripts-folder actions (null for any other target), one file an object.</summary>
         private sealed class FolderOperations : IFileOperations

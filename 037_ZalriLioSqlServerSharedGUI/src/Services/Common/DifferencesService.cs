@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Ninject;
 using ZalriLio.Compare.CommonUI.Interfaces;
+using ZalriLio.Compare.CommonUI.Interfaces.CurrentProjectService;
 using ZalriLio.Compare.CommonUI.Interfaces.ErrorService;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.DependencyInjection;
 using ZalriLio.Compare.CommonUI.Shared.Infrastructure.EventAggregation;
@@ -18,6 +19,7 @@ using ZalriLio.SqlServer.SharedGUI.Events;
 using ZalriLio.SqlServer.SharedGUI.Forms.MainForm;
 using ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands;
 using ZalriLio.SqlServer.SharedGUI.Model;
+using ZalriLio.SqlServer.SharedGUI.Model.Schema;
 using ZalriLio.SqlServer.SharedGUI.Utils;
 
 namespace ZalriLio.SqlServer.SharedGUI.Services.Common
@@ -25,7 +27,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Common
     /// <summary>
     /// Keeps the differences grid, the object viewer and the four differences commands in step. It
     /// also listens for DifferenceChanged to track the current row, and for project changes to
-    /// reset the viewer and the selection.
+    /// reset the viewer and the selection and to show the project's comparison results.
     /// </summary>
     internal class DifferencesService : IDifferencesService,
         IListener<DifferenceChanged>, IListener<MainformProjectChanged>
@@ -35,11 +37,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Common
         private readonly IEventAggregator m_EventAggregator;
         private readonly IMainForm m_MainForm;
         private readonly IRowLevelSelectionsService m_SelectionsService;
+        private readonly ICurrentProjectService m_CurrentProjectService;
 
         public DifferencesService(IMainForm mainForm, ICommandService commandService,
             IRowLevelSelectionsService selectionsService, IDifferencesGridControl differencesGridControl,
-            IEventAggregator eventAggregator)
+            IEventAggregator eventAggregator, ICurrentProjectService currentProjectService)
         {
+            m_CurrentProjectService = currentProjectService;
             m_MainForm = mainForm;
             m_EventAggregator = eventAggregator;
             m_SelectionsService = selectionsService;
@@ -171,6 +175,17 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Common
         {
             HideDifference();
             m_DifferencesGridControl.ClearSelection();
+            // The project's comparison results, while it has any, fill the grid.
+            if (m_CurrentProjectService.ComparisonState is SqlServerComparisonState comparison)
+            {
+                m_MainForm.ShowContent();
+                ShowDifferences(SchemaDifferenceRow.CreateRows(comparison));
+            }
+            else
+            {
+                HideDifferences();
+                m_MainForm.HideContent();
+            }
         }
 
         /// <summary>
