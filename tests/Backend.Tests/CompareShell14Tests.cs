@@ -65,6 +65,36 @@ namespace Backend.Tests
             }
         }
 
+        // Job 4 from the grid: a row's text comparison lines up both sides' scripts, and only the
+        // column the source alone has, with the line before it, differs.
+        [Fact]
+        public void AGridRowsTextComparisonMarksTheColumnOnlyTheSourceHas()
+        {
+            var left = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var right = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(left);
+            Directory.CreateDirectory(right);
+            try
+            {
+                File.WriteAllText(Path.Combine(left, "Orders.sql"), "CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
+                File.WriteAllText(Path.Combine(right, "Orders.sql"), "CREATE TABLE dbo.Orders (id INT)\nGO\n");
+                var project = new SqlServerProject(new Project { DataSource1 = new FolderDataSource { Path = left }, DataSource2 = new FolderDataSource { Path = right } });
+                var state = (SqlServerComparisonState)new ComparisonService(null).RunPopulationAndComparison(null, project, true, false);
+
+                var orders = SchemaDifferenceRow.CreateRows(state).Cast<ISchemaDifferenceRow>().Single(r => r.DifferenceType == SchemaDifferenceType.Different);
+                var text = orders.CreateTextualDifferences();
+
+                Assert.Same(orders, text.DifferenceRow);
+                Assert.Equal(new[] { "\t[id] [INT] NULL,", "\t[total] [MONEY] NULL" }, text.ComparisonStrings.Where(l => l.Different).Select(l => l.LeftString));
+                Assert.Contains(text.ComparisonStrings, l => l.RightString == "CREATE TABLE [dbo].[Orders]" && !l.Different);
+            }
+            finally
+            {
+                Directory.Delete(left, true);
+                Directory.Delete(right, true);
+            }
+        }
+
         /// <summary>Keeps the rows it was last handed.</summary>
         private sealed class Grid : IDifferencesGridControl
         {

@@ -117,14 +117,22 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Schema
         private IList<IRegion> ScriptRegions(IDatabaseObject databaseObject) =>
             IDatabaseObjectExtensionMethods.ScriptObject(databaseObject, m_Options).Select(r => (IRegion)new ScriptRegion(r)).ToList();
 
-        /// <summary>An engine script region as the text comparison lines it up: by its name.</summary>
+        /// <summary>
+        /// An engine script region as the text comparison lines it up: by its name. The comparison
+        /// reads a region's whole text through ToString.
+        /// </summary>
         private sealed class ScriptRegion : IRegion
         {
+            private readonly string m_Sql;
+
             public ScriptRegion(Region region)
             {
                 Name = region.Name;
                 SubRegions = region.SubRegions.Select(s => Tuple.Create(s.Key, s.Value)).ToList();
+                m_Sql = region.SQL;
             }
+
+            public override string ToString() => m_Sql;
 
             public string Name { get; }
             public string ComparisonKey => Name;
