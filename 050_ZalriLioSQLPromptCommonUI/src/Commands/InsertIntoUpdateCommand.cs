@@ -14,7 +14,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
 			IInteractionService interactionService, 
 			IEditorWindowController editorWindowController, 
 			ICapabilityUsagePersister capabilityUsagePersister)
-		: base(name, "Refactor INSERT into UPDATE", (x, _) => DoRefactoring(x, interactionService), capabilityUsagePersister, editorWindowController, null, true, shortcuts:"SQL::Ctrl+B, Ctrl+P")
+		: base(name, "Refactor INSERT into UPDATE", (x, _) => DoRefactoring(x, interactionService), capabilityUsagePersister, editorWindowController, null, true, keyboardShortcuts:"SQL::Ctrl+B, Ctrl+P")
 		{
 		}
 

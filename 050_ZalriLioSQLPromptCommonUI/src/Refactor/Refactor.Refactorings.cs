@@ -137,12 +137,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                             execStringsRefactoring);
         }
 
-        public static void InsertIntoUpdate(IEditorWindow editor, IInteractionService interactionService, int caretIndex)
-        {
-            RunRefactorings(editor, interactionService,
-                            ZalriLio.SqlPrompt.Engine.Refactor.RefactorEngine.GetInsertIntoUpdateRefactoring(caretIndex));
-        }
-
         public static void ApplyAutofix(IEditorWindow editor, IInteractionService interactionService,
             IFormatter formatter, IActiveStyleTracker activeStyleTracker, IAnalysisIssue issue)
         {

@@ -129,6 +129,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                 result => UpdateEditorText(editor, textHighlighter, result), errorReporter));
         }
 
+        public static void InsertIntoUpdate(IEditorWindow editor, IInteractionService interactionService, int caretIndex)
+        {
+            RunRefactorings(editor, interactionService,
+                            ZalriLio.SqlPrompt.Engine.Refactor.RefactorEngine.GetInsertIntoUpdateRefactoring(caretIndex));
+        }
+
         private static RunResults RunTask(ITaskRunner taskRunner)
         {
             try { return ProgressDialog.ShowProgress(taskRunner); }

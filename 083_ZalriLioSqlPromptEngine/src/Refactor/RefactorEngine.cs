@@ -21,7 +21,7 @@ namespace ZalriLio.SqlPrompt.Engine.Refactor
     /// runner that applies them to the editor's script. Written from the callers: only the layout
     /// (Format SQL) is here; the other refactorings are in no file.
     /// </summary>
-    public static class RefactorEngine
+    public static partial class RefactorEngine
     {
         /// <summary>
         /// The style's format actions other than layout (casing, semicolons, brackets…) are

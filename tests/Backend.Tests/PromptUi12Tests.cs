@@ -1,0 +1,42 @@
+using System.Linq;
+using System.Threading;
+using Xunit;
+using ZalriLio.SqlPrompt.Engine.Refactor;
+using ZalriLio.SqlPrompt.Metadata.Script;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Issue 19, job 5: the refactorings, as 050's Refactor entry points take them from the refactor engine,
+    /// on a query window's script. InsertIntoUpdateCommand and Refactor.InsertIntoUpdate take the editor
+    /// window interface, whose IFocusableWindow names WPF's Window (no class of it loads under Mono), so the
+    /// refactoring is run here as the runner runs it: its rewrites over the editor's script.
+    /// </summary>
+    public class PromptUi12Tests
+    {
+        // The editor holds its lines with CRLF ends (as StringScriptProvider does).
+        const string Script = "SELECT 1\r\nINSERT INTO dbo.Orders (id, total) VALUES (1, 2.5)\r\nSELECT 2";
+
+        static IRefactoring InsertIntoUpdate(int caretIndex) => RefactorEngine.GetInsertIntoUpdateRefactoring(caretIndex).Single().Refactoring;
+
+        [Fact]
+        public void TheInsertAtTheCaretBecomesAnUpdateOfItsColumnsToItsValues()
+        {
+            var rewrite = Assert.Single(InsertIntoUpdate(Script.IndexOf("Orders")).GetRewrites(new StringScriptProvider(Script), CancellationToken.None, out var errors));
+            Assert.Empty(errors);
+            var result = Script.Remove(rewrite.Start, rewrite.Length).Insert(rewrite.Start, rewrite.Replacement);
+            Assert.Equal("SELECT 1\r\nUPDATE dbo.Orders SET id = 1, total = 2.5\r\nSELECT 2", result);
+        }
+
+        [Fact]
+        public void ACaretOffAnInsertOrAnInsertOfSeveralRowsIsMarkedAndLeftAsItIs()
+        {
+            Assert.Empty(InsertIntoUpdate(3).GetRewrites(new StringScriptProvider(Script), CancellationToken.None, out var errors));
+            Assert.Equal("The cursor is not on an INSERT statement.", Assert.Single(errors).Message);
+
+            const string rows = "INSERT INTO t (a) VALUES (1), (2)";
+            Assert.Empty(InsertIntoUpdate(5).GetRewrites(new StringScriptProvider(rows), CancellationToken.None, out errors));
+            Assert.StartsWith("Only an INSERT with a column list and one row", Assert.Single(errors).Message);
+        }
+    }
+}
