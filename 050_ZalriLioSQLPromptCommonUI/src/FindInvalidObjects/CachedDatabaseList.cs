@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Shell.Api;
 
 namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 {
@@ -17,12 +19,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         /// Versions 8 and below are treated as SQL Server 2000, which has no sys.databases. For
         /// example, "8.00.2039" gives 8 and "15.0.2000.5" gives 15.
         /// </summary>
-        private static bool IsConnectionSQL2000(SqlConnection conn)
+        private static bool IsConnectionSQL2000(DbConnection conn)
         {
             return int.Parse(conn.ServerVersion.Split('.')[0]) <= 8;
         }
 
-        public string[] GetDatabases(ConnectionProperties connectionProperties, IConnectionCreator connectionCreator)
+        public string[] GetDatabases(ConnectionProperties connectionProperties, IConnectionFactory connectionFactory)
         {
             // A cached list is reused only if it contains the requested database. Otherwise the
             // server is queried again, which picks up new databases.
@@ -41,7 +43,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 
             var databaseList = new List<string>();
 
-            using (var conn = connectionCreator.CreateConnection(tempConnectionProperties))
+            using (var conn = (DbConnection)connectionFactory.CreateMsDataConnection(tempConnectionProperties))
             {
                 conn.Open();
                 try

@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Shell.Api;
 
 namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects

@@ -2,6 +2,7 @@ using System;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Shell.Api;
 

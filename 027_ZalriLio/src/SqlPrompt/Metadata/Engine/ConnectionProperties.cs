@@ -247,6 +247,17 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         }
 
         /// <summary>
+        /// How the connection logs in, from the settings above: universal (multi-factor) sign-in,
+        /// integrated security (Windows), a directory method, or else a SQL login.
+        /// </summary>
+        public AuthenticationType AuthenticationType =>
+            UsingActiveDirectoryUniversalAuthentication ? AuthenticationType.ActiveDirectoryUniversal
+            : m_UseIntegratedSecurity ? AuthenticationType.WindowsAuthentication
+            : m_AuthenticationMethod == AuthenticationMethod.ActiveDirectoryPassword ? AuthenticationType.ActiveDirectoryPassword
+            : m_AuthenticationMethod == AuthenticationMethod.ActiveDirectoryIntegrated ? AuthenticationType.ActiveDirectoryIntegrated
+            : AuthenticationType.SqlPassword;
+
+        /// <summary>
         /// Gets value indicating whether Microsoft Azure Directory Universal Authentication should be used.
         /// </summary>
         /// <remarks>
