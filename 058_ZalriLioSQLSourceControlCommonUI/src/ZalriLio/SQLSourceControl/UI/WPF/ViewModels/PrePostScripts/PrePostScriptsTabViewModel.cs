@@ -11,10 +11,11 @@ namespace ZalriLio.SQLSourceControl.UI.WPF.ViewModels.PrePostScripts
     /// The pre/post scripts tab (written from the callers: WinFormsTabFactory makes it the tab's
     /// DataContext, PrePostScriptsTabControl binds to it). Editing, deleting and history go to the
     /// scripts' view controller; the tab shows whether each script exists and has history, read
-    /// again when a script is saved or deleted and when the database changes.
+    /// again on each database context change (the view controller sends one after each save or
+    /// delete).
     /// </summary>
     internal sealed class PrePostScriptsTabViewModel : ViewModelBase, IRequireInitialization,
-        IListener<PrePostScriptChangedEvent>, IListener<DatabaseContextChangedEvent>
+        IListener<DatabaseContextChangedEvent>
     {
         private readonly IPrePostScriptsViewController m_Controller;
         private readonly IBoundDatabaseGetter m_BoundDatabaseGetter;
@@ -45,8 +46,6 @@ namespace ZalriLio.SQLSourceControl.UI.WPF.ViewModels.PrePostScripts
         public void ShowPreScriptHistory() => m_Controller.ShowPreScriptHistory();
 
         public void ShowPostScriptHistory() => m_Controller.ShowPostScriptHistory();
-
-        public void OnNext(PrePostScriptChangedEvent message) => Refresh();
 
         public void OnNext(DatabaseContextChangedEvent message) => Refresh();
 
