@@ -12,6 +12,7 @@ using Xunit;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.MigrationBlocks;
+using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.PrePostScripts;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
@@ -20,10 +21,12 @@ using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.Resources.ScriptTemplates;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
@@ -160,6 +163,63 @@ namespace Backend.Tests
             }
             finally
             {
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Left_out_dependency_of_a_migration_script_is_offered_and_a_refusal_keeps_the_selection()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                // The live database has a new table and a new view over it; only the table is chosen.
+                var live = Register(Path.Combine(root, "live"), "CREATE TABLE dbo.Customers (id INT)\nGO\nCREATE VIEW dbo.CustomerIds AS SELECT id FROM dbo.Customers\nGO\n");
+                var sourceControl = Register(Path.Combine(root, "sc"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var differences = live.CompareWith(sourceControl);
+                foreach (var difference in differences)
+                    difference.Selected = difference.Name == "[dbo].[Customers]";
+                var listed = new[] { "Customers", "CustomerIds" }.Select(n => new Fake<IDifference>((name, args) => name == "get_OwnerName" ? "dbo" : name == "get_ObjectName" ? n : null).Object).ToArray();
+                var changeSet = new Fake<IChangeSet>((name, args) => name == "get_SchemaDifferences" ? new CompareDifferences(differences) : name == "get_RawChanges" ? listed : null);
+                var workingBase = new Fake<IWorkspaceId>((name, args) => name == "get_RootPath" ? root : null);
+                var details = new Fake<IMigrationsLinkedDatabaseDetails>((name, args) => name == "get_WorkingBaseId" ? workingBase.Object : null);
+                var database = new Fake<IBoundDatabase>((name, args) => name == "get_LinkedDatabaseDetails" ? details.Object : null);
+                var invoker = new Fake<IDelayedInvoker>((name, args) => name == "Invoke" ? ((Delegate)args[0]).DynamicInvoke() : null);
+                CompositionRoot.Reset();
+                CompositionRoot.LoadModules(new InlineModule("prompt", m =>
+                {
+                    m.Bind<WindowStack>().ToMethod(ctx => new WindowStack(null, invoker.Object));
+                    m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
+                    m.Bind<IExceptionReporter>().To<ExceptionReporterNoOp>();
+                }));
+                var service = new DependencyVerificationService(new CompareWorkFactory(), new CompareOptionsFactory(),
+                    new DependencyVerificationPrompt(new Fake<IDependencyCallBacks>().Object, new Fake<IUsageReporter>().Object), new CompareDifferenceSelector());
+
+                var asked = new List<string>();
+                bool confirmed;
+                using (var answer = new Timer { Interval = 200 })
+                {
+                    // The user answers No to the dependencies question.
+                    answer.Tick += (sender, e) =>
+                    {
+                        foreach (var box in Application.OpenForms.Cast<Form>().ToList())
+                        {
+                            // Mono's message box draws its text itself and keeps it in this field.
+                            asked.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box));
+                            box.DialogResult = DialogResult.No;
+                        }
+                    };
+                    answer.Start();
+                    confirmed = service.ConfirmAllDependenciesIncluded(changeSet.Object, database.Object);
+                }
+
+                Assert.False(confirmed);
+                Assert.Contains("CustomerIds", Assert.Single(asked));
+                Assert.Equal(new[] { "[dbo].[Customers]" }, differences.Where(d => d.Selected).Select(d => d.Name));
+            }
+            finally
+            {
+                CompositionRoot.Reset();
                 if (Directory.Exists(root)) Directory.Delete(root, true);
             }
         }

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI.Forms.Dependencies;
-using ZalriLio.SQLSourceControl.Engine.Diff.Migrations;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 

@@ -13,6 +13,8 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare
     {
         public ICompareOptions CreateMigrationsScriptOptions(string workingBaseRootPath, bool isLiveDatabaseCaseSensitive) =>
             EngineOptions.Default.GetOptions().Aggregate((ICompareOptions)new CompareOptions(), (options, option) => options.Combine(option.ToString(), true))
-                .Combine(nameof(Option.CaseSensitiveObjectDefinition), isLiveDatabaseCaseSensitive);
+                .Combine(nameof(Option.CaseSensitiveObjectDefinition), isLiveDatabaseCaseSensitive)
+                // The dependency prompt offers what the work pulls in, which the engine walks only with this on.
+                .Combine(nameof(Option.IncludeDependencies), true);
     }
 }
