@@ -18,6 +18,7 @@ using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.MigrationBlocks;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
@@ -25,11 +26,13 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.MigrationBlocks;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.Resources.ScriptTemplates;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
+using ZalriLio.Vcs.Definitions.Utils.IO;
 
 namespace Backend.Tests
 {
@@ -220,6 +223,42 @@ namespace Backend.Tests
             finally
             {
                 CompositionRoot.Reset();
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Migration_script_saved_for_a_change_lands_in_the_working_folder_and_is_listed_back_for_that_object()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            var liveFolder = MigrationBlocksRegistrar.GetMigrationsFolderPath(root);
+            var orders = new DatabaseObjectId("Orders", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table);
+            var generated = SocMigrationScript.CreateNew("Covers changes to: Orders", "/* header */", new[] { orders });
+            var model = new MigrationScriptEditorModel(new DirectoryInfoWrapper(liveFolder), generated, MigrationEditorMode.Create);
+            const string typed = "ALTER TABLE dbo.Orders ADD total MONEY NULL\nGO\nUPDATE dbo.Orders SET total = 0";
+            var queryWindows = new Fake<IQueryWindowManager>((name, args) => name == "GetActiveQueryWindowText" ? typed + "\r\n" : null);
+            var activator = new Fake<IMainWindowActivator>();
+            var editor = new MigrationBlocksScriptEditor(model, queryWindows.Object, new Fake<ZalriLio.SQLSourceControl.CommonUI.Events.IEventAggregator>().Object, activator.Object,
+                new MigrationScriptEditorController(new MigrationBlocksLocalChangesController(), model, new SqlScriptAnalyzer(new Fake<IUsageReporter>().Object)), new Fake<IUsageReporter>().Object);
+            try
+            {
+                // The user names the script and presses "Save and close" on the editor above the query text.
+                using (var form = new Form())
+                {
+                    form.Controls.Add(editor);
+                    form.Show();
+                    form.Controls.Find("m_NameTextBox", true).Single().Text = "Add order totals";
+                    ((Button)form.Controls.Find("m_SaveButton", true).Single()).PerformClick();
+                }
+
+                Assert.Equal(typed, File.ReadAllText(Path.Combine(liveFolder, "Add order totals.sql")));
+                Assert.Contains("ActivateTab " + Tab.Commit, activator.Calls);
+                var listed = Assert.Single(new MigrationBlocksRegistrar().GetMigrationsFromScriptsFolder(new DirectoryInfoWrapper(root)));
+                Assert.Equal("Add order totals", listed.Name);
+                Assert.Equal(new[] { orders }, listed.ObjectIds);
+            }
+            finally
+            {
                 if (Directory.Exists(root)) Directory.Delete(root, true);
             }
         }

@@ -8,7 +8,6 @@ using ZalriLio.Honeycomb.Winforms;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
-using ZalriLio.SQLSourceControl.Engine.Diff.Migrations;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.UI.Services.Events;

@@ -2,9 +2,11 @@ namespace ZalriLio.Vcs.Definitions.Utils.IO
 {
     /// <summary>
     /// A folder of the working copy, as the migration script editor holds it (written from the
-    /// callers; those in the build call no member of it yet).
+    /// callers).
     /// </summary>
     public interface IDirectoryInfoWrapper
     {
+        /// <summary>The folder's full path.</summary>
+        string FullName { get; }
     }
 }
