@@ -13,5 +13,13 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         {
             return changeSet.Changes.OfType<IDatabaseObjectIdDifference>().Where(d => d.Selected);
         }
+
+        /// <summary>Ticks the chosen object changes and only those.</summary>
+        public static void SelectDifferences(this IChangeSet changeSet, IEnumerable<IDatabaseObjectIdDifference> chosenDifferences)
+        {
+            var chosen = new HashSet<IDatabaseObjectIdDifference>(chosenDifferences);
+            foreach (var difference in changeSet.Changes.OfType<IDatabaseObjectIdDifference>())
+                difference.Selected = chosen.Contains(difference);
+        }
     }
 }

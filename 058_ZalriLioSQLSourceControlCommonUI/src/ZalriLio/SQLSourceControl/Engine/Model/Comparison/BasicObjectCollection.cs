@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+
+namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
+{
+    /// <summary>
+    /// The objects of the chosen changes, each once; names match with or without case as the
+    /// comparison did (written from the callers).
+    /// </summary>
+    public sealed class BasicObjectCollection : IDatabaseObjectCollection
+    {
+        public BasicObjectCollection(IEnumerable<IDatabaseObjectIdDifference> differences, bool caseSensitive)
+        {
+            var comparer = caseSensitive ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
+            ObjectIds = differences.Select(d => d.DatabaseObjectId)
+                .GroupBy(id => Tuple.Create(comparer.GetHashCode(id.Owner ?? string.Empty), comparer.GetHashCode(id.Name ?? string.Empty), id.ObjectType))
+                .Select(group => group.First()).ToList();
+        }
+
+        public IEnumerable<DatabaseObjectId> ObjectIds { get; }
+
+        public IEnumerable<ObjectType> ContainedObjectTypes => ObjectIds.Select(id => id.ObjectType).Distinct();
+    }
+}
