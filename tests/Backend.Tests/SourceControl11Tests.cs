@@ -12,21 +12,27 @@ using Xunit;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.CommonUI;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.MigrationBlocks;
+using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.PrePostScripts;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms;
 using ZalriLio.SQLSourceControl.CommonUI.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.MigrationBlocks;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Locking;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.MigrationBlocks;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms.ObjectExplorer;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.Resources.ScriptTemplates;
 using ZalriLio.SQLSourceControl.UI.Services.Tabs;
+using ZalriLio.Vcs.Definitions.Utils.IO;
 
 namespace Backend.Tests
 {
@@ -157,6 +163,99 @@ namespace Backend.Tests
                     Assert.Contains("ALTER TABLE [dbo].[Orders] ADD [total] [MONEY] NULL", script.Content);
                     Assert.DoesNotContain("[dbo].[Notes]", script.Content);
                 }
+            }
+            finally
+            {
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Left_out_dependency_of_a_migration_script_is_offered_and_a_refusal_keeps_the_selection()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                // The live database has a new table and a new view over it; only the table is chosen.
+                var live = Register(Path.Combine(root, "live"), "CREATE TABLE dbo.Customers (id INT)\nGO\nCREATE VIEW dbo.CustomerIds AS SELECT id FROM dbo.Customers\nGO\n");
+                var sourceControl = Register(Path.Combine(root, "sc"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var differences = live.CompareWith(sourceControl);
+                foreach (var difference in differences)
+                    difference.Selected = difference.Name == "[dbo].[Customers]";
+                var listed = new[] { "Customers", "CustomerIds" }.Select(n => new Fake<IDifference>((name, args) => name == "get_OwnerName" ? "dbo" : name == "get_ObjectName" ? n : null).Object).ToArray();
+                var changeSet = new Fake<IChangeSet>((name, args) => name == "get_SchemaDifferences" ? new CompareDifferences(differences) : name == "get_RawChanges" ? listed : null);
+                var workingBase = new Fake<IWorkspaceId>((name, args) => name == "get_RootPath" ? root : null);
+                var details = new Fake<IMigrationsLinkedDatabaseDetails>((name, args) => name == "get_WorkingBaseId" ? workingBase.Object : null);
+                var database = new Fake<IBoundDatabase>((name, args) => name == "get_LinkedDatabaseDetails" ? details.Object : null);
+                var invoker = new Fake<IDelayedInvoker>((name, args) => name == "Invoke" ? ((Delegate)args[0]).DynamicInvoke() : null);
+                CompositionRoot.Reset();
+                CompositionRoot.LoadModules(new InlineModule("prompt", m =>
+                {
+                    m.Bind<WindowStack>().ToMethod(ctx => new WindowStack(null, invoker.Object));
+                    m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
+                    m.Bind<IExceptionReporter>().To<ExceptionReporterNoOp>();
+                }));
+                var service = new DependencyVerificationService(new CompareWorkFactory(), new CompareOptionsFactory(),
+                    new DependencyVerificationPrompt(new Fake<IDependencyCallBacks>().Object, new Fake<IUsageReporter>().Object), new CompareDifferenceSelector());
+
+                var asked = new List<string>();
+                bool confirmed;
+                using (var answer = new Timer { Interval = 200 })
+                {
+                    // The user answers No to the dependencies question.
+                    answer.Tick += (sender, e) =>
+                    {
+                        foreach (var box in Application.OpenForms.Cast<Form>().ToList())
+                        {
+                            // Mono's message box draws its text itself and keeps it in this field.
+                            asked.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box));
+                            box.DialogResult = DialogResult.No;
+                        }
+                    };
+                    answer.Start();
+                    confirmed = service.ConfirmAllDependenciesIncluded(changeSet.Object, database.Object);
+                }
+
+                Assert.False(confirmed);
+                Assert.Contains("CustomerIds", Assert.Single(asked));
+                Assert.Equal(new[] { "[dbo].[Customers]" }, differences.Where(d => d.Selected).Select(d => d.Name));
+            }
+            finally
+            {
+                CompositionRoot.Reset();
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void Migration_script_saved_for_a_change_lands_in_the_working_folder_and_is_listed_back_for_that_object()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ssc11-" + Guid.NewGuid().ToString("N"));
+            var liveFolder = MigrationBlocksRegistrar.GetMigrationsFolderPath(root);
+            var orders = new DatabaseObjectId("Orders", "dbo", ZalriLio.DalbeBex.Engine.ObjectType.Table);
+            var generated = SocMigrationScript.CreateNew("Covers changes to: Orders", "/* header */", new[] { orders });
+            var model = new MigrationScriptEditorModel(new DirectoryInfoWrapper(liveFolder), generated, MigrationEditorMode.Create);
+            const string typed = "ALTER TABLE dbo.Orders ADD total MONEY NULL\nGO\nUPDATE dbo.Orders SET total = 0";
+            var queryWindows = new Fake<IQueryWindowManager>((name, args) => name == "GetActiveQueryWindowText" ? typed + "\r\n" : null);
+            var activator = new Fake<IMainWindowActivator>();
+            var editor = new MigrationBlocksScriptEditor(model, queryWindows.Object, new Fake<ZalriLio.SQLSourceControl.CommonUI.Events.IEventAggregator>().Object, activator.Object,
+                new MigrationScriptEditorController(new MigrationBlocksLocalChangesController(), model, new SqlScriptAnalyzer(new Fake<IUsageReporter>().Object)), new Fake<IUsageReporter>().Object);
+            try
+            {
+                // The user names the script and presses "Save and close" on the editor above the query text.
+                using (var form = new Form())
+                {
+                    form.Controls.Add(editor);
+                    form.Show();
+                    form.Controls.Find("m_NameTextBox", true).Single().Text = "Add order totals";
+                    ((Button)form.Controls.Find("m_SaveButton", true).Single()).PerformClick();
+                }
+
+                Assert.Equal(typed, File.ReadAllText(Path.Combine(liveFolder, "Add order totals.sql")));
+                Assert.Contains("ActivateTab " + Tab.Commit, activator.Calls);
+                var listed = Assert.Single(new MigrationBlocksRegistrar().GetMigrationsFromScriptsFolder(new DirectoryInfoWrapper(root)));
+                Assert.Equal("Add order totals", listed.Name);
+                Assert.Equal(new[] { orders }, listed.ObjectIds);
             }
             finally
             {
