@@ -88,6 +88,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IApplicationService>().To<ApplicationService>().InSingletonScope();
 			Bind<IErrorService>().To<ErrorService>().InSingletonScope();
 			Bind<IDifferencesService>().To<DifferencesService>().InSingletonScope();
+			Bind<ZalriLio.Compare.CommonUI.Shared.Data.IRowLevelSelectionsService>().To<RowLevelSelectionsService>().InSingletonScope();
 			Bind<IWarningsService>().To<WarningsService>().InSingletonScope();
 			// Binding both service types in one statement makes the forwarder and IMainForm
 			// resolve to the same single instance.

@@ -249,7 +249,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
 
             public Image GetDataSourceTitleImage(DataSourceImageSize imageSize)
             {
-                return DataSourceImagesHelper.GetDataSourceImage(DataSourceAdaptorFactory.FromDataSource(m_DataSource).DataSourceType, imageSize, Hue.White);
+                // No project: the grid's header shows no image.
+                return m_DataSource == null ? null : DataSourceImagesHelper.GetDataSourceImage(DataSourceAdaptorFactory.FromDataSource(m_DataSource).DataSourceType, imageSize, Hue.White);
             }
         }
     }

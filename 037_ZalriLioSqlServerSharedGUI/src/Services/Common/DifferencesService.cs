@@ -38,6 +38,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Common
         private readonly IMainForm m_MainForm;
         private readonly IRowLevelSelectionsService m_SelectionsService;
         private readonly ICurrentProjectService m_CurrentProjectService;
+        private ZalriLio.Compare.CommonUI.Shared.IProject m_ShownProject;
 
         public DifferencesService(IMainForm mainForm, ICommandService commandService,
             IRowLevelSelectionsService selectionsService, IDifferencesGridControl differencesGridControl,
@@ -173,13 +174,21 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Common
 
         public void OnNext(MainformProjectChanged message)
         {
+            // New results of the project the grid already shows (a refresh compares the current
+            // project itself) keep the user's selection.
+            var refresh = IsDifferenceBinding && m_CurrentProjectService.CurrentProject == m_ShownProject;
+            m_ShownProject = m_CurrentProjectService.CurrentProject;
             HideDifference();
-            m_DifferencesGridControl.ClearSelection();
+            if (!refresh)
+                m_DifferencesGridControl.ClearSelection();
             // The project's comparison results, while it has any, fill the grid.
             if (m_CurrentProjectService.ComparisonState is SqlServerComparisonState comparison)
             {
                 m_MainForm.ShowContent();
-                ShowDifferences(SchemaDifferenceRow.CreateRows(comparison));
+                if (refresh)
+                    UpdateDifferences(SchemaDifferenceRow.CreateRows(comparison));
+                else
+                    ShowDifferences(SchemaDifferenceRow.CreateRows(comparison));
             }
             else
             {
