@@ -1,5 +1,5 @@
 // Stands in for ZalriLio.Honeycomb.Wpf.Editors (in no file): the T-SQL editor control and the
-// regex search over its document, as the snippet editor calls them.
+// regex search over its document, as the snippet editor and the invalid-objects script pane call them.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -10,6 +10,24 @@ namespace ZalriLio.Honeycomb.Wpf.Editors.TSQL
 {
     public class SqlTextEditor : TextEditor
     {
+        /// <summary>The script shown: the document's whole text.</summary>
+        public string ScriptText
+        {
+            get { return Document.Text; }
+            set { Document.Text = value ?? string.Empty; }
+        }
+
+        /// <summary>Marks the 1-based line (the invalid-objects pane's error line): the caret goes to its start.</summary>
+        public void HighlightLine(int lineNumber)
+        {
+            var offset = 0;
+            for (var line = 1; line < lineNumber && offset >= 0; line++)
+            {
+                offset = Document.Text.IndexOf('\n', offset);
+                offset = offset < 0 ? -1 : offset + 1;
+            }
+            CaretOffset = offset < 0 ? Document.TextLength : offset;
+        }
     }
 
     /// <summary>

@@ -5,7 +5,13 @@ using System.Data.Common;
 using System.Linq;
 using Xunit;
 using ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects;
+using ZalriLio.Honeycomb.Switcher.Interface;
+using ZalriLio.Honeycomb.Switcher.Programs;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
+using ZalriLio.SQLPrompt.CommonUI.ProductIntegration;
+using ZalriLio.SQLPrompt.CommonUI.ProductIntegration.DependencyTracker;
+using ZalriLio.SqlPrompt.Core.IO.FileSystem;
+using ZalriLio.SqlPrompt.Logging;
 using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
 using ZalriLio.SqlPrompt.Shell.Api;
@@ -14,6 +20,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// Issue 19, job 9 (find invalid objects): the tool window's server and database choice.
+    /// Also the dependency tracker's install folder (PathProvider over the installed-programs list).
     /// The search itself needs a live server and the engine's database check (not in the build).
     /// </summary>
     public class PromptUi11Tests
@@ -99,6 +106,35 @@ namespace Backend.Tests
                 // The names are read with no database named, so the query needs no access to one.
                 Assert.Equal(new[] { "prod/" }, server.Asked);
             }
+        }
+
+        private sealed class Installed : IMsiLocatorWrapper
+        {
+            public SwitcherProgram[] Programs;
+            public IEnumerable<SwitcherProgram> GetProducts() => Programs;
+        }
+
+        private sealed class Files : IFile
+        {
+            public string[] Present;
+            public bool Exists(string path) => Present.Contains(path);
+            public string ReadAllText(string path) => throw new NotSupportedException();
+            public void WriteAllText(string path, string contents) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void TheDependencyTrackerIsFoundBesideItsInstalledProgramAndNotFoundWhenNoneIsInstalled()
+        {
+            var log = LogService.GetLogger();
+            var exe = System.IO.Path.Combine("opt", "tracker", "Tracker.exe");
+            var integration = System.IO.Path.Combine("opt", "tracker", DependencyTrackerLocator.IntegrationExecutableFileName);
+            var files = new Files { Present = new[] { integration } };
+            var installed = new PathProvider(log, new Installed { Programs = new[] { new SwitcherProgram(KnownProgram.Sdt, exe) } });
+            var none = new PathProvider(log, new MsiLocatorWrapper(log));
+
+            Assert.Equal(integration, new DependencyTrackerLocator(log, files, installed).LocateExecutablePath());
+            Assert.Equal("", none.GetDirectoryPath(Product.SqlDependencyTracker));
+            Assert.Null(new DependencyTrackerLocator(log, files, none).LocateExecutablePath());
         }
     }
 }

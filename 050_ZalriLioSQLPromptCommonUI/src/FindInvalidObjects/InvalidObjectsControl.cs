@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Web;
 using System.Windows.Forms;
 using Ninject;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
+using ZalriLio.Shared.Controls.InteractiveHelp;
 using ZalriLio.SQLPrompt.CommonUI.Editor;
 using ZalriLio.SQLPrompt.CommonUI.ObjectExplorer;
 using ZalriLio.SQLPrompt.CommonUI.QueryWindows;
@@ -19,6 +19,7 @@ using ZalriLio.SqlPrompt.Engine.InvalidObjects;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.Utils;
 using ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces;
+using ZalriLio.SqlPrompt.Metadata.Options;
 using EngineOptions = ZalriLio.SqlPrompt.Engine.EngineOptions;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SqlPrompt.Metadata.Engine;
@@ -337,7 +338,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 		{
 			this._mainTableLayout = new System.Windows.Forms.TableLayoutPanel();
 			this._objectResultsLayout = new System.Windows.Forms.TableLayoutPanel();
-			this._resultsCount = new ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox();
+			this._resultsCount = new ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox();
 			this._objectsCheckedLabel = new System.Windows.Forms.Label();
 			this._splitContainer = new System.Windows.Forms.SplitContainer();
 			this._objectErrorLayoutPanel = new System.Windows.Forms.TableLayoutPanel();

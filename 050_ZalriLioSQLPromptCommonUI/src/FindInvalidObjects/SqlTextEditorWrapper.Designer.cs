@@ -6,7 +6,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         /// Required designer variable.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-        private ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox _errorMessage;
+        private ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox _errorMessage;
         private System.Windows.Forms.Label _informationMessage;
         private System.Windows.Forms.Integration.ElementHost SqlTextEditorHost;
 
@@ -36,7 +36,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         /// </summary>
         private void InitializeComponent()
         {
-            this._errorMessage = new ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox();
+            this._errorMessage = new ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox();
             this._informationMessage = new System.Windows.Forms.Label();
             this.SqlTextEditorHost = new System.Windows.Forms.Integration.ElementHost();
             this.SuspendLayout();

@@ -13,6 +13,12 @@ namespace ZalriLio.Honeycomb.Switcher.Programs
     /// <summary>An installed program the switcher knows: which one, and its executable.</summary>
     public class SwitcherProgram : ISwitcherProgram
     {
+        public SwitcherProgram(KnownProgram knownProgram, string executablePath)
+        {
+            KnownProgram = knownProgram;
+            ExecutablePath = executablePath;
+        }
+
         public KnownProgram KnownProgram { get; }
 
         public string ExecutablePath { get; }

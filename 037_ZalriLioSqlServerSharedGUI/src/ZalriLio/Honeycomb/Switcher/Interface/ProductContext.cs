@@ -41,9 +41,11 @@ namespace ZalriLio.Honeycomb.Switcher.Interface
         ScriptsFolder
     }
 
-    /// <summary>The programs the switcher knows; this tree names none of them.</summary>
+    /// <summary>The programs the switcher knows; only those the tree names.</summary>
     public enum KnownProgram
     {
+        /// <summary>The dependency tracker (050's PathProvider looks up its install folder).</summary>
+        Sdt
     }
 
     /// <summary>A program the switcher can start.</summary>

@@ -2,8 +2,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
 {
     /// <summary>
     /// How a connection logs in (027's ConnectionProperties.AuthenticationType), with the name the
-    /// log shows. Written from its one reader, DependenciesAvailabilityChecker; it belongs beside
-    /// ConnectionProperties in 027.
+    /// log shows. Written from its one reader, DependenciesAvailabilityChecker.
     /// </summary>
     public sealed class AuthenticationType
     {
