@@ -1,6 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Xunit;
+using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SQLPrompt.CommonUI.QueryWindows;
+using ZalriLio.SqlPrompt.Cache.Candidates;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Engine.Refactor;
 using ZalriLio.SqlPrompt.Metadata.Script;
 
@@ -37,6 +43,37 @@ namespace Backend.Tests
             const string rows = "INSERT INTO t (a) VALUES (1), (2)";
             Assert.Empty(InsertIntoUpdate(5).GetRewrites(new StringScriptProvider(rows), CancellationToken.None, out errors));
             Assert.StartsWith("Only an INSERT with a column list and one row", Assert.Single(errors).Message);
+        }
+
+        // Script as ALTER: ScriptAsAlterCommand hands the IAlterCandidate at the caret to QueryWindowForAlterCandidates
+        // (the command itself takes the editor window: see above). The procedure is the cache's own candidate, in a
+        // database not on the connected server (as a linked server's), so its ALTER comes from its cached CREATE.
+        const string Create = "CREATE PROCEDURE dbo.GetOrders AS\r\nCREATE TABLE #t (id int)\r\nSELECT id FROM #t";
+
+        sealed class Database : DatabaseCandidate
+        {
+            public Database() : base("Sales", "Latin1_General_CI_AS", null, null, null) { }
+            public override bool IsDatabaseOnServer => false;
+            public override string GetScript(int objectId) => objectId == 7 ? Create : null;
+        }
+
+        sealed class Windows : IQueryWindowFactory
+        {
+            public readonly List<(string Script, string Title, ConnectionProperties Connection)> Opened = new List<(string, string, ConnectionProperties)>();
+            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => Opened.Add((initialScript, title, connectionProperties));
+        }
+
+        [Fact]
+        public void ScriptAsAlterOpensTheObjectsCreateScriptAsAnAlterInAWindowNamedForIt()
+        {
+            var windows = new Windows();
+            new QueryWindowForAlterCandidates(windows, new[] { new StoredProcedureCandidate(7, "GetOrders", new SchemaCandidate("dbo", new Database()), false) }).Show();
+            var opened = Assert.Single(windows.Opened);
+            // Only the first CREATE becomes ALTER; the script ends with GO.
+            Assert.Equal("ALTER PROCEDURE dbo.GetOrders AS\r\nCREATE TABLE #t (id int)\r\nSELECT id FROM #t\r\nGO\r\n" + Environment.NewLine, opened.Script);
+            Assert.Equal("dbo.GetOrders", opened.Title);
+            // A linked server's object: the window is opened unconnected.
+            Assert.Equal(ConnectionProperties.Empty, opened.Connection);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using ZalriLio.Honeycomb.Winforms.InteractiveHelp;
+using ZalriLio.Shared.Controls.InteractiveHelp;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Forms.Errors
 {

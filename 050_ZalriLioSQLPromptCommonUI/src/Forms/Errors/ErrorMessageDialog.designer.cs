@@ -34,7 +34,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.Errors
             this.panel1 = new System.Windows.Forms.Panel();
             this._oK = new System.Windows.Forms.Button();
             this.gradientPanel1 = new ZalriLio.SQLPrompt.CommonUI.Controls.GradientPanel();
-            this.htmlErrorMessage = new ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox();
+            this.htmlErrorMessage = new ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.panel1.SuspendLayout();
             this.gradientPanel1.SuspendLayout();
@@ -126,6 +126,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.Errors
         private ZalriLio.SQLPrompt.CommonUI.Controls.GradientPanel gradientPanel1;
         private System.Windows.Forms.Button _oK;
         private System.Windows.Forms.PictureBox pictureBox1;
-        private ZalriLio.Honeycomb.Winforms.InteractiveHelp.Html2RtfBox htmlErrorMessage;
+        private ZalriLio.Shared.Controls.InteractiveHelp.Html2RtfBox htmlErrorMessage;
     }
 }
