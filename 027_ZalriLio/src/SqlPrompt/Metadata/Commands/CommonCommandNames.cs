@@ -47,6 +47,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Commands
 		/// </summary>
 		InlineExec = 37,
 		DisableFormatting,
-		TopLevelShowFormatOptions
+		TopLevelShowFormatOptions,
+		GenerateInsertUpdate
 	}
 }

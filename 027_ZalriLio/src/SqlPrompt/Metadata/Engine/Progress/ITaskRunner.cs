@@ -13,7 +13,12 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine.Progress
         Failed = 1,
         Cancelled = 2,
         Finished = 8,
-        Run = 16
+        Run = 16,
+        /// <summary>
+        /// The refactoring callers' name for a run that went to its end (the engine's runners return
+        /// Run | Finished); 4 stays unused.
+        /// </summary>
+        Success = Finished
     }
 
     /// <summary>
