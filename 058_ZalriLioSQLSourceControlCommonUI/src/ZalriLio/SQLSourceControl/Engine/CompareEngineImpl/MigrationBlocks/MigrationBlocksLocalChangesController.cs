@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,6 +20,9 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.MigrationBlocks
         {
             Directory.CreateDirectory(liveMigrationsFolder.FullName);
             var migrations = MigrationBlocksRegistrar.Load(liveMigrationsFolder.FullName);
+            // Before the SQL is written, so a script of the same name keeps its file.
+            if (migrations.GetMigrationScript(migrationScript.Name) != null)
+                throw new InvalidOperationException("A migration script named " + migrationScript.Name + " already exists.");
             var sqlFilePath = migrations.GetSqlFilePath(migrationScript.Name);
             File.WriteAllText(sqlFilePath, migrationScript.Content);
             migrations.AddScript(null, null, migrationScript.ObjectIds.Select(o => new ObjectIdentifier(o.Owner, o.Name, o.ObjectType)), sqlFilePath, string.Empty);

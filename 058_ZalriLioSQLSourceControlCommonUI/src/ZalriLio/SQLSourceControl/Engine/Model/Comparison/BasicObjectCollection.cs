@@ -14,9 +14,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
     {
         public BasicObjectCollection(IEnumerable<IDatabaseObjectIdDifference> differences, bool caseSensitive)
         {
-            var comparer = caseSensitive ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
+            Func<string, string> key = name => caseSensitive ? name ?? string.Empty : (name ?? string.Empty).ToUpperInvariant();
             ObjectIds = differences.Select(d => d.DatabaseObjectId)
-                .GroupBy(id => Tuple.Create(comparer.GetHashCode(id.Owner ?? string.Empty), comparer.GetHashCode(id.Name ?? string.Empty), id.ObjectType))
+                .GroupBy(id => Tuple.Create(key(id.Owner), key(id.Name), id.ObjectType))
                 .Select(group => group.First()).ToList();
         }
 
