@@ -89,6 +89,7 @@ namespace ZalriLio.SqlServer.SharedGUI
 			Bind<IErrorService>().To<ErrorService>().InSingletonScope();
 			Bind<IDifferencesService>().To<DifferencesService>().InSingletonScope();
 			Bind<ZalriLio.Compare.CommonUI.Shared.Data.IRowLevelSelectionsService>().To<RowLevelSelectionsService>().InSingletonScope();
+			Bind<ISchemaSelectionsService>().To<SchemaSelectionsService>().InSingletonScope();
 			Bind<IWarningsService>().To<WarningsService>().InSingletonScope();
 			// Binding both service types in one statement makes the forwarder and IMainForm
 			// resolve to the same single instance.

@@ -21,6 +21,7 @@ using ZalriLio.SqlServer.SharedGUI.Controls.Messages;
 using ZalriLio.SqlServer.SharedGUI.Forms.MainForm;
 using ZalriLio.SqlServer.SharedGUI.Forwarders;
 using ZalriLio.SqlServer.SharedGUI.Model;
+using ZalriLio.SqlServer.SharedGUI.Model.Syncronization;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.Fake;
 
@@ -37,10 +38,11 @@ namespace Backend.Tests
         private static readonly Type[] s_Controls = { typeof(SchemaDifferencesGridControl), typeof(WarningMessagesControl) };
 
         // Job 3: the differences grid, filled through the differences service from a comparison
-        // of two scripts folders, groups its rows by state and finds a name; a refresh of the
-        // comparison keeps the row the user selected.
+        // of two scripts folders, groups its rows by state and finds a name; a row unticked in the
+        // grid is left out of the deployment; a refresh of the comparison keeps the row the user
+        // selected and the tick.
         [Fact]
-        public void TheGridGroupsByStateFindsANameAndARefreshKeepsTheSelectedRow()
+        public void TheGridGroupsFindsAndUnticksAndARefreshKeepsTheSelectedRowAndTheTick()
         {
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             var left = Directory.CreateDirectory(Path.Combine(root, "left")).FullName;
@@ -63,7 +65,7 @@ namespace Backend.Tests
                     Bind<SchemaDifferencesGridControl, IApplicationConfiguration>(new FakeApplicationConfiguration());
                     Bind<SchemaDifferencesGridControl, ICurrentProjectService>(currentProject);
                     Bind<SchemaDifferencesGridControl, IObjectSyncScriptFormLauncher>(null);
-                    Bind<SchemaDifferencesGridControl, ISchemaSelectionsService>(null);
+                    Bind<SchemaDifferencesGridControl, ISchemaSelectionsService>(kernel.Get<ISchemaSelectionsService>());
                     Bind<WarningMessagesControl, IMainForm>(kernel.Get<IMainForm>());
                     kernel.Get<DifferencesGridControlForwarder>().DifferencesGridControl = grid = new Grid();
                     currentProject.LoadProjectComparisonResults(new ComparisonService(null).RunPopulationAndComparison(null, project, true, false));
@@ -79,11 +81,14 @@ namespace Backend.Tests
                     differences.ClearFind();
 
                     grid.AddSelection(grid.Rows().Single(r => r.LName == "Notes").DifferenceRow);
+                    grid.IncludeSelected(false);
+                    Assert.Equal(new[] { "Orders", "Tags" }, Deployed(currentProject));
                     File.WriteAllText(Path.Combine(right, "schema.sql"), "CREATE TABLE dbo.Orders (id INT)\nGO\n");
                     currentProject.LoadProjectComparisonResults(new ComparisonService(null).RunPopulationAndComparison(null, project, true, false));
 
                     Assert.Equal(new[] { "Notes" }, grid.GetSelectedDifferences().Select(d => d.LName));
                     Assert.Equal(SchemaDifferenceType.LeftOnly, grid.Rows().Single(r => r.LName == "Items").DifferenceType);
+                    Assert.Equal(new[] { "Items", "Orders" }, Deployed(currentProject));
                 }
                 finally
                 {
@@ -101,7 +106,15 @@ namespace Backend.Tests
         {
             public BindableSchemaRow[] Rows() =>
                 Enumerable.Range(0, m_CustomGridView.RowCount).Select(h => (BindableSchemaRow)m_CustomGridView.GetRow(h)).ToArray();
+
+            /// <summary>As the space key on the selected rows.</summary>
+            public void IncludeSelected(bool include) => SetSelectedState(include);
         }
+
+        /// <summary>The objects the deployment wizard's state would deploy, as the wizard command makes it.</summary>
+        private static string[] Deployed(ICurrentProjectService currentProject) =>
+            new SqlServerSynchronizationState((SqlServerComparisonState)currentProject.ComparisonState, currentProject.SynchronizationDirection)
+                .SelectedDifferences.Select(d => d.LName ?? d.RName).OrderBy(n => n).ToArray();
 
         private static void Bind<TControl, T>(T service)
         {

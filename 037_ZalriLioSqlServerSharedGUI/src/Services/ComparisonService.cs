@@ -3,6 +3,7 @@ using ZalriLio.Compare.CommonUI.Interfaces.ErrorService;
 using ZalriLio.Compare.CommonUI.Shared;
 using ZalriLio.Compare.CommonUI.Shared.Model;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.UIProject;
 using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
 
@@ -36,7 +37,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
                 ownerMappings.CreateMappings(database1, database2);
                 CompareHelpers.ApplyTableEvents(ownerMappings, engineProject.SelectTableActions);
                 ownerMappings.CreateTableMappings();
-                return new SqlServerComparisonState(project, database1.CompareWith(database2, engineProject.ComparisonOptions, ownerMappings));
+                var differences = database1.CompareWith(database2, engineProject.ComparisonOptions, ownerMappings);
+                // The user's saved ticks go back onto the objects they were made on.
+                engineProject.SelectedSyncObjects.SelectDifferences(differences, ViewMode.None);
+                return new SqlServerComparisonState(project, differences);
             }
             catch (DalbeBexException e)
             {

@@ -42,6 +42,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Schema
             return comparison.Differences.Select(d => new SchemaDifferenceRow(d, options, project.SynchronizationDirection)).ToList();
         }
 
+        /// <summary>The engine difference this row stands for.</summary>
+        internal Difference Difference => m_Difference;
+
         public bool LExists => m_Difference.ObjectIn1 != null;
         public string LOwner => m_Difference.ObjectIn1?.Owner;
         public string LName => m_Difference.ObjectIn1?.Name;
