@@ -146,10 +146,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
             LoadProjectComparisonResults(state);
         }
 
-        /// <summary>
-        /// The deployment wizard's window (SynchronizationWizardWindow) and the synchronization
-        /// state it is given are not in this build, so this says so.
-        /// </summary>
+        /// <summary>Shows the deployment wizard over the synchronization state of the current comparison.</summary>
         private void ExecShowSynchronizationWizard()
         {
             var syncState = new Model.Syncronization.SqlServerSynchronizationState((SqlServerComparisonState)ComparisonState, SynchronizationDirection);
