@@ -26,6 +26,15 @@ namespace ZalriLio.SQLSourceControl.ProductInformation
             get { return "SQLSourceControl"; }
         }
 
+        /// <summary>
+        /// The code the activation client knows the add-in by. No file holds its number; 0 names
+        /// no product (the activation stand-in asks no server and reports every product unlicensed).
+        /// </summary>
+        public static int ProductCode
+        {
+            get { return 0; }
+        }
+
         /// <summary>The name and the first number of the version, for example "SQLSourceControl 3".</summary>
         public static string ProductNameAndMajorVersion
         {
