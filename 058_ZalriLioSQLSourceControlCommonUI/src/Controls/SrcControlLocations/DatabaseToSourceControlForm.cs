@@ -11,7 +11,6 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Works
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
 using ZalriLio.SQLSourceControl.UI.Services.Models;
-using ZalriLio.SQLSourceControl.UI.Services.Services;
 using ZalriLio.Vcs.Common.Resources;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
@@ -167,7 +166,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
             this.m_HorizontalLine = new System.Windows.Forms.GroupBox();
             this.m_ButtonsPanel = new System.Windows.Forms.Panel();
             this.m_DevelopmentModelControl = new ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations.DevelopmentModelSelectionControl();
-            this.m_DatabaseContextNameLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid.DatabaseContextNameLabel();
+            this.m_DatabaseContextNameLabel = new ZalriLio.SQLSourceControl.CommonUI.Controls.DatabaseContextNameLabel();
             this.m_Chooser = new ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI.SyncWizardNavPanel();
             this.m_ContentPanel.SuspendLayout();
             this.m_ButtonsPanel.SuspendLayout();

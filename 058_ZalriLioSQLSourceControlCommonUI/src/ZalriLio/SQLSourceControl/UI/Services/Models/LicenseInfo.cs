@@ -25,6 +25,12 @@ namespace ZalriLio.SQLSourceControl.UI.Services.Models
 
         public string TrialMessage { get; }
 
+        /// <summary>
+        /// The serial the update check sends. LicensingClientProxy passes the licence's legacy serial
+        /// as the trial message, so it is read from there.
+        /// </summary>
+        public string SerialNumber => TrialMessage;
+
         /// <summary>The add-in may be used now: the user is logged in and holds a licence.</summary>
         public bool IsCurrentlyLicensed => IsLoggedIn && IsLicensed;
     }
