@@ -4,6 +4,7 @@ using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs.Svn;
 using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.SQLSourceControl.ProductInformation;
 using ZalriLio.SQLSourceControl.UI.Services;
 using ZalriLio.Vcs.Svn.Wrapper;

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace ZalriLio.SQLSourceControl.ProductInformation
@@ -39,6 +43,18 @@ namespace ZalriLio.SQLSourceControl.ProductInformation
         public static string ProductNameAndMajorVersion
         {
             get { return string.Format("{0} {1}", VersionlessProductName, ProductVersion.Major); }
+        }
+
+        /// <summary>The name with each earlier major version, newest first ("SQLSourceControl 2", "SQLSourceControl 1").</summary>
+        public static IEnumerable<string> ProductNameAndPreviousMajorVersions
+        {
+            get { return Enumerable.Range(1, Math.Max(ProductVersion.Major - 1, 0)).Reverse().Select(major => string.Format("{0} {1}", VersionlessProductName, major)); }
+        }
+
+        /// <summary>The company's folder under the user's local application data, where each product keeps its own.</summary>
+        public static string CompanyAppDataPath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ZalriLio"); }
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Linq;
 using ZalriLio.DalbeBex.Engine;
-using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
+using CompareEngineOptions = ZalriLio.DalbeBex.Engine.Options;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 
 namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare
@@ -12,7 +12,7 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare
     public class CompareOptionsFactory : ICompareOptionsFactory
     {
         public ICompareOptions CreateMigrationsScriptOptions(string workingBaseRootPath, bool isLiveDatabaseCaseSensitive) =>
-            EngineOptions.Default.GetOptions().Aggregate((ICompareOptions)new CompareOptions(), (options, option) => options.Combine(option.ToString(), true))
+            CompareEngineOptions.Default.GetOptions().Aggregate((ICompareOptions)new CompareOptions(), (options, option) => options.Combine(option.ToString(), true))
                 .Combine(nameof(Option.CaseSensitiveObjectDefinition), isLiveDatabaseCaseSensitive)
                 // The dependency prompt offers what the work pulls in, which the engine walks only with this on.
                 .Combine(nameof(Option.IncludeDependencies), true);

@@ -1,6 +1,6 @@
 using System.IO;
 using ZalriLio.DalbeBex.Engine;
-using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
+using CompareEngineOptions = ZalriLio.DalbeBex.Engine.Options;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Utils.IO;
@@ -16,7 +16,7 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare
         public Work Work { get; } = new Work();
 
         public void BuildFromDifferencesForScriptGeneration(ICompareDifferences differences, ICompareOptions options) =>
-            Work.BuildFromDifferences(((CompareDifferences)differences).EngineDifferences, EngineOptions.FromString(string.Join(",", ((CompareOptions)options).EnabledOptions)), true);
+            Work.BuildFromDifferences(((CompareDifferences)differences).EngineDifferences, CompareEngineOptions.FromString(string.Join(",", ((CompareOptions)options).EnabledOptions)), true);
 
         public void SetImplicitlySelectedDifferences(ICompareDifferences differences) =>
             Work.SetImplicitlySelectedDifferences(((CompareDifferences)differences).EngineDifferences);

@@ -4,10 +4,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.W
 {
     /// <summary>
     /// Every prompt the engine may put to the user, handed to it at start (written from the
-    /// callers: the add-in binds its dependency callbacks to the implementation; the engine's
-    /// IVcsCallbacks and ILinkCallbacks that it also stands for are in no file).
+    /// callers: the add-in binds its dependency callbacks to the implementation, and its
+    /// IVcsCallbacks and ILinkCallbacks to the one the host hands SqlSourceControlModule).
     /// </summary>
-    public interface ISourceControlUserCallBacks : IDependencyCallBacks
+    public interface ISourceControlUserCallBacks : IDependencyCallBacks, IVcsCallbacks, ILinkCallbacks
     {
     }
 }
