@@ -4,7 +4,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Windows.Forms;
 using ZalriLio.SQLSourceControl.Analytics;
 using ZalriLio.SQLSourceControl.Analytics.Notifications;
-using ZalriLio.SQLSourceControl.CommonResources.Events;
 using ZalriLio.SQLSourceControl.CommonUI.BaloonTips;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
 using ZalriLio.SQLSourceControl.CommonUI.Forms;

@@ -10,5 +10,7 @@ public enum TabState
     Disabled,
     Hidden,
     // The older tab header's name for Selected (TabbedContentControl switches content on it).
-    Active = Selected
+    Active = Selected,
+    // The main pane's name for a tab that has just been selected (it clears its hint bubbles).
+    Opened = Selected
 }

@@ -38,14 +38,18 @@ namespace ZalriLio.Honeycomb.Switcher.Interface
         SourceControl,
         Snapshot,
         Backup,
-        ScriptsFolder
+        ScriptsFolder,
+        /// <summary>The database the source-control add-in has bound (its switcher's one entry).</summary>
+        ExistingDatabase
     }
 
     /// <summary>The programs the switcher knows; only those the tree names.</summary>
     public enum KnownProgram
     {
         /// <summary>The dependency tracker (050's PathProvider looks up its install folder).</summary>
-        Sdt
+        Sdt,
+        /// <summary>The source-control add-in in the management studio (its switcher's own program).</summary>
+        SscSsms
     }
 
     /// <summary>A program the switcher can start.</summary>

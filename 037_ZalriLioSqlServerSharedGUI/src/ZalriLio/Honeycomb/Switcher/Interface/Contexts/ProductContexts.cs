@@ -1,9 +1,39 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace ZalriLio.Honeycomb.Switcher.Interface.Contexts
 {
+    /// <summary>
+    /// How a live database's connection signs in: the same member names as the SQL client's
+    /// SqlAuthenticationMethod, which the source-control add-in's switcher parses by name.
+    /// </summary>
+    public enum AuthenticationMethod
+    {
+        NotSpecified,
+        SqlPassword,
+        ActiveDirectoryPassword,
+        ActiveDirectoryIntegrated,
+        ActiveDirectoryInteractive,
+        ActiveDirectoryServicePrincipal,
+        ActiveDirectoryDeviceCodeFlow,
+        ActiveDirectoryManagedIdentity,
+        ActiveDirectoryMSI,
+        ActiveDirectoryDefault,
+        ActiveDirectoryWorkloadIdentity
+    }
+
     public class LiveDatabaseProductContext : ProductContext
     {
+        /// <summary>
+        /// The receiving programs read no authentication method, so it is not kept.
+        /// </summary>
+        public LiveDatabaseProductContext(string server, string database, bool integratedSecurity, AuthenticationMethod authenticationMethod, string username, string password)
+            : this(server, database, integratedSecurity, username, password)
+        {
+        }
+
+        /// <summary>The one the JSON reader of DeserializeFromFile uses.</summary>
+        [JsonConstructor]
         public LiveDatabaseProductContext(string server, string database, bool integratedSecurity, string username, string password)
         {
             Server = server;

@@ -609,6 +609,18 @@ namespace ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings {
             }
         }
 
+        internal static string SOC_IH_AfterAddBubble {
+            get {
+                return ResourceManager.GetString("SOC_IH_AfterAddBubble", resourceCulture);
+            }
+        }
+
+        internal static string SOC_IH_AfterLinkBubble {
+            get {
+                return ResourceManager.GetString("SOC_IH_AfterLinkBubble", resourceCulture);
+            }
+        }
+
         internal static string MultipleSsmsSameDatabase {
             get {
                 return ResourceManager.GetString("MultipleSsmsSameDatabase", resourceCulture);
