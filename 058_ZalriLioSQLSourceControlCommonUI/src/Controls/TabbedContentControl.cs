@@ -10,8 +10,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 	public partial class TabbedContentControl : UserControl
 	{
 		/// <summary>
-		/// Maps each Tab to its panel. Every Tab the selector reports must have an entry, or
-		/// OnTabStateChanged throws KeyNotFoundException.
+		/// Maps each Tab to its panel; OnTabStateChanged ignores the tab-like states without one.
 		/// </summary>
 		private readonly Dictionary<Tab, Control> m_TabLookup;
 		
@@ -89,7 +88,9 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 
         private void OnTabStateChanged(object sender, TabStateChangedEventArgs e)
         {
-            var tabControl = (Control)m_TabLookup[e.Tab];
+            // None and LicenseMessage have no panel (the main pane's start selects None).
+            if (!m_TabLookup.TryGetValue(e.Tab, out var tabControl))
+                return;
             // Only an Active state for a tab that is not already selected switches. Other states
             // and repeat activations are ignored, so no extra close message or update check is
             // sent.
