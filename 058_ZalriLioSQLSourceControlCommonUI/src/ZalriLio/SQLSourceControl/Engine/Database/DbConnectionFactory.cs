@@ -30,6 +30,14 @@ namespace ZalriLio.SQLSourceControl.Engine.Database
             return IsSqlAuthenticationMethodSupported(SqlConnectionStringHelper.GetAuthenticationMethod(connectionString));
         }
 
+        /// <summary>
+        /// Every Active Directory password connection signs in through the given provider.
+        /// </summary>
+        public static void Configure(SqlAuthenticationProvider activeDirectoryPasswordProvider)
+        {
+            SqlAuthenticationProvider.SetProvider(SqlAuthenticationMethod.ActiveDirectoryPassword, activeDirectoryPasswordProvider);
+        }
+
         public static SqlConnection CreateSqlServerConnection(string connectionString)
         {
             return new SqlConnection(connectionString);

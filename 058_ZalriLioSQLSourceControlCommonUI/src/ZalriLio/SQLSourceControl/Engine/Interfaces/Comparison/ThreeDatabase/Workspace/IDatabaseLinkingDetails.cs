@@ -10,5 +10,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.W
         IDatabaseConnection DatabaseConnection { get; }
 
         DevelopmentModel DevModel { get; }
+
+        /// <summary>Where the database's scripts folder goes in source control.</summary>
+        ISrcCLocations Locations { get; }
     }
 }

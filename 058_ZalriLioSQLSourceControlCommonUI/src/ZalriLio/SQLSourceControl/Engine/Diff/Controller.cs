@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
+using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Resources.Engine;
+using ZalriLio.Vcs.Common.Generic;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// The engine side of the add-in's view (written from the callers): links are kept in the
+    /// linked-database store, and a database's workspaces in the add-in's app-data folder.
+    /// </summary>
+    internal sealed class Controller : IController
+    {
+        readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
+        readonly IAppDataSettings m_AppDataSettings;
+        readonly IStatusHandlerFactory m_StatusHandlerFactory;
+        // The messages of this session, newest first, per scripts-folder location.
+        readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
+
+        public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
+                          IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory)
+        {
+            EngineOptions = engineOptions;
+            m_LinkedDatabaseStore = linkedDatabaseStore;
+            m_AppDataSettings = appDataSettings;
+            m_StatusHandlerFactory = statusHandlerFactory;
+        }
+
+        public IEngineOptions EngineOptions { get; }
+
+        public bool TryGetLinkedDatabase(DatabaseId databaseId, out IMigrationsLinkedDatabaseDetails linkedDatabase)
+        {
+            var found = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseId, out var link);
+            linkedDatabase = link;
+            return found;
+        }
+
+        public bool TryGetBoundDatabase(IDatabaseConnection databaseConnection, out IBoundDatabase boundDatabase)
+        {
+            boundDatabase = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseConnection.DatabaseId, out var link)
+                ? new BoundDatabase(databaseConnection, link)
+                : null;
+            return boundDatabase != null;
+        }
+
+        public void NotifyInteractedWith(IDatabaseConnection databaseConnection)
+        {
+            // The database poller that would put this database first is in no file.
+        }
+
+        public void LinkDatabase(IDatabaseLinkingDetails databaseLinkingDetails,
+                                 Action<DatabaseLinkStateChange> linkingCompleteCallback,
+                                 ICancellableOperationStatus status)
+        {
+            var location = databaseLinkingDetails.Locations.ScriptFolderLocation;
+            // Only a folder on this machine is linked here; the other systems check out through
+            // their own clients, which are in no file.
+            var folder = (location as GenericLocation)?.LocalRepositoryFolder
+                ?? throw new NotSupportedException("Linking to " + location.GetType().Name + " needs its source-control client.");
+            status.Report(new ProgressStatus(EngineStrings.AddOrLinkDatabaseToSourceControl, 0));
+
+            // An empty folder becomes a scripts folder; one that already is keeps its settings.
+            Directory.CreateDirectory(folder);
+            if (FolderUtils.GetDatabaseInformationFileNameToRead(folder) == null)
+                FolderUtils.WriteDatabaseInformationFile(new ScriptDatabaseInformation(), folder);
+            if (status.CheckForCancel())
+                return;
+
+            var databaseId = databaseLinkingDetails.DatabaseConnection.DatabaseId;
+            var workspaces = Path.Combine(m_AppDataSettings.Folder, "Workspaces", Guid.NewGuid().ToString("N"));
+            var link = new LinkedDatabase(databaseId, location, databaseLinkingDetails.DevModel, folder,
+                Directory.CreateDirectory(Path.Combine(workspaces, "Transient")).FullName,
+                Directory.CreateDirectory(Path.Combine(workspaces, "WorkingBase")).FullName);
+            m_LinkedDatabaseStore.Add(link);
+            m_LinkedDatabaseStore.Persist();
+            status.Report(new ProgressStatus(EngineStrings.AddOrLinkDatabaseToSourceControl, 100));
+            linkingCompleteCallback(DatabaseLinkStateChange.BecameLinked);
+        }
+
+        public ICancellableOperation UnlinkDatabaseAsync(DatabaseId databaseId)
+        {
+            return new CancellableOperation("Unlink " + databaseId, status =>
+            {
+                if (!m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseId, out var link))
+                    return;
+                m_LinkedDatabaseStore.Remove(databaseId);
+                m_LinkedDatabaseStore.Persist();
+                // The workspaces go with the link; the scripts folder stays the user's.
+                foreach (var workspace in new[] { link.TransientId, link.WorkingBaseId })
+                {
+                    if (workspace != null && Directory.Exists(workspace.RootPath))
+                        Directory.Delete(workspace.RootPath, true);
+                }
+            }, m_StatusHandlerFactory);
+        }
+
+        public IEnumerable<string> GetCommitMessagesForLocation(ISrcCLocation location) =>
+            m_CommitMessages.TryGetValue(location, out var messages) ? messages.ToArray() : new string[0];
+
+        public void RememberCommitMessage(ISrcCLocation location, string commitMessage)
+        {
+            if (!m_CommitMessages.TryGetValue(location, out var messages))
+                m_CommitMessages[location] = messages = new List<string>();
+            messages.Remove(commitMessage);
+            messages.Insert(0, commitMessage);
+        }
+    }
+}

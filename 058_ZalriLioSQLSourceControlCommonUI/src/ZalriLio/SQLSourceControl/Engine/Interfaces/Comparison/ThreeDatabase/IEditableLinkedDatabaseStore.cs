@@ -1,0 +1,18 @@
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+
+namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
+{
+    /// <summary>
+    /// The linked-database store as the engine's controller changes it: a link is added when a
+    /// database is linked, found again by its database, and removed on unlinking (written from the
+    /// controller's callers).
+    /// </summary>
+    public interface IEditableLinkedDatabaseStore : ILinkedDatabaseStore
+    {
+        bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase);
+
+        void Add(ILinkedDatabase linkedDatabase);
+
+        void Remove(DatabaseId databaseId);
+    }
+}

@@ -1,0 +1,15 @@
+using Ninject.Modules;
+
+namespace ZalriLio.SQLSourceControl.UI.Services
+{
+    /// <summary>
+    /// The UI services shared by the hosts (written from the composition that loads it; the run-time and compare modules bind the process service themselves).
+    /// </summary>
+    internal class UIServicesModule : NinjectModule
+    {
+        public override void Load()
+        {
+            // Nothing else in the build takes a UI service through the container.
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using Ninject;
+using Xunit;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
+using ZalriLio.SQLSourceControl.CommonUI.Initialization;
+using ZalriLio.SQLSourceControl.Engine;
+using ZalriLio.SQLSourceControl.Engine.Diff;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
+using ZalriLio.SQLSourceControl.Engine.Ninject;
+using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.Locking;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.Vcs.Common.Generic;
+using ZalriLio.Vcs.Common.Generic.Hooks;
+
+namespace Backend.Tests
+{
+    public class SourceControl19Tests
+    {
+        // Answers every call of an interface through one function (name, arguments).
+        class Fake<T> : RealProxy
+        {
+            readonly Func<string, object[], object> m_Answer;
+            public Fake(Func<string, object[], object> answer) : base(typeof(T)) { m_Answer = answer; }
+            public T Object => (T)GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                var result = m_Answer(call.MethodName, call.Args) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+                return new ReturnMessage(result, call.Args, call.Args.Length, call.LogicalCallContext, call);
+            }
+        }
+
+        // The linked-database store as the persistence module would bind it (kept in memory here).
+        class Store : IEditableLinkedDatabaseStore
+        {
+            public readonly Dictionary<DatabaseId, ILinkedDatabase> Links = new Dictionary<DatabaseId, ILinkedDatabase>();
+            public int Persisted;
+            public bool IsLinked(DatabaseId databaseId) => Links.ContainsKey(databaseId);
+            public void Persist() => Persisted++;
+            public bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase) => Links.TryGetValue(databaseId, out linkedDatabase);
+            public void Add(ILinkedDatabase linkedDatabase) => Links[linkedDatabase.DatabaseId] = linkedDatabase;
+            public void Remove(DatabaseId databaseId) => Links.Remove(databaseId);
+        }
+
+        class AppData : IAppDataSettings
+        {
+            public string Folder { get; } = Path.Combine(Path.GetTempPath(), "ssc19-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void Linking_a_database_to_a_working_folder_writes_the_folder_and_finds_the_link_until_it_is_unlinked()
+        {
+            var store = new Store();
+            var appData = new AppData();
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new ThreadManagementModule(), new EngineModule(), new InlineModule("host", m =>
+            {
+                m.Bind<ILinkedDatabaseStore>().ToConstant(store);
+                m.Bind<IAppDataSettings>().ToConstant(appData);
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
+                m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
+            }));
+            var controller = ServiceLocator.Get<IController>();
+            var sales = new DatabaseId("Server=.;Database=Sales", ".", "Sales");
+            var connection = new Fake<IDatabaseConnection>((n, a) => n == "get_DatabaseId" ? sales : null).Object;
+            var folder = Path.Combine(appData.Folder, "Sales scripts");
+            var details = new DatabaseLinkingDetails(connection, new Locations(new WorkingFolderGenericLocation(folder, GenericHooksConfigFiles.Blank)),
+                DevelopmentModel.Dedicated, "");
+            var changes = new List<DatabaseLinkStateChange>();
+            try
+            {
+                Assert.False(controller.TryGetLinkedDatabase(sales, out _));
+
+                // As the view controller runs it: one cancellable operation with the link inside.
+                new CancellableOperation("Link", s => controller.LinkDatabase(details, changes.Add, s), ServiceLocator.Get<IStatusHandlerFactory>()).Invoke();
+
+                Assert.True(controller.TryGetLinkedDatabase(sales, out var link));
+                Assert.Same(details.Locations.ScriptFolderLocation, link.ScriptFolderProjectRoot);
+                Assert.Equal(DatabaseLinkStateChange.BecameLinked, Assert.Single(changes));
+                Assert.True(FolderUtils.TryLoadScriptDatabaseInfomation(folder, out _, out _)); // a scripts folder now
+                Assert.True(controller.TryGetBoundDatabase(connection, out var bound));
+                Assert.Equal(Path.Combine(folder, "Custom Scripts", "Pre-Deployment"), bound.LinkedDatabase.GetLivePreScriptsLocation().FullName);
+                Assert.True(Directory.Exists(link.WorkingBaseId.RootPath));
+                Assert.Equal(1, store.Persisted);
+
+                controller.UnlinkDatabaseAsync(sales).Invoke();
+
+                Assert.False(controller.TryGetLinkedDatabase(sales, out _));
+                Assert.False(controller.TryGetBoundDatabase(connection, out _));
+                Assert.False(Directory.Exists(link.WorkingBaseId.RootPath));
+                Assert.True(FolderUtils.TryLoadScriptDatabaseInfomation(folder, out _, out _)); // the user's scripts stay
+                Assert.Equal(2, store.Persisted);
+            }
+            finally
+            {
+                CompositionRoot.Reset();
+                if (Directory.Exists(appData.Folder)) Directory.Delete(appData.Folder, true);
+            }
+        }
+
+        [Fact]
+        public void Only_the_first_acquire_of_the_single_instance_mutex_reports_the_first_instance()
+        {
+            var first = Task.Run(() => SingleInstanceCheck.AcquireMutex()).Result;
+            var second = Task.Run(() => SingleInstanceCheck.AcquireMutex()).Result;
+
+            Assert.True(first);
+            Assert.False(second);
+        }
+    }
+}
