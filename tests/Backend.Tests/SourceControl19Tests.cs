@@ -65,15 +65,15 @@ namespace Backend.Tests
         {
             var store = new Store();
             var appData = new AppData();
-            CompositionRoot.Reset();
-            CompositionRoot.LoadModules(new ThreadManagementModule(), new EngineModule(), new InlineModule("host", m =>
+            // The engine module as the composition loads it, with the host's and persistence's services.
+            var kernel = new StandardKernel(new ThreadManagementModule(), new EngineModule(), new InlineModule("host", m =>
             {
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
                 m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
             }));
-            var controller = ServiceLocator.Get<IController>();
+            var controller = kernel.Get<IController>();
             var sales = new DatabaseId("Server=.;Database=Sales", ".", "Sales");
             var connection = new Fake<IDatabaseConnection>((n, a) => n == "get_DatabaseId" ? sales : null).Object;
             var folder = Path.Combine(appData.Folder, "Sales scripts");
@@ -85,7 +85,7 @@ namespace Backend.Tests
                 Assert.False(controller.TryGetLinkedDatabase(sales, out _));
 
                 // As the view controller runs it: one cancellable operation with the link inside.
-                new CancellableOperation("Link", s => controller.LinkDatabase(details, changes.Add, s), ServiceLocator.Get<IStatusHandlerFactory>()).Invoke();
+                new CancellableOperation("Link", s => controller.LinkDatabase(details, changes.Add, s), kernel.Get<IStatusHandlerFactory>()).Invoke();
 
                 Assert.True(controller.TryGetLinkedDatabase(sales, out var link));
                 Assert.Same(details.Locations.ScriptFolderLocation, link.ScriptFolderProjectRoot);
@@ -106,7 +106,6 @@ namespace Backend.Tests
             }
             finally
             {
-                CompositionRoot.Reset();
                 if (Directory.Exists(appData.Folder)) Directory.Delete(appData.Folder, true);
             }
         }

@@ -41,12 +41,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public string ScriptFolderWorkspaceRootPath { get; }
 
-        public DirectoryInfo GetLivePreScriptsLocation() => GetCustomScriptsLocation("Pre-Deployment");
+        public DirectoryInfo GetLivePreScriptsLocation() =>
+            new DirectoryInfo(Path.Combine(ScriptFolderWorkspaceRootPath, new PrePostScriptLocations().CustomScriptPreScriptFolderPath));
 
-        public DirectoryInfo GetLivePostScriptsLocation() => GetCustomScriptsLocation("Post-Deployment");
-
-        DirectoryInfo GetCustomScriptsLocation(string folderName) =>
-            new DirectoryInfo(Path.Combine(ScriptFolderWorkspaceRootPath, new DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation().CustomScriptFolder, folderName));
+        public DirectoryInfo GetLivePostScriptsLocation() =>
+            new DirectoryInfo(Path.Combine(ScriptFolderWorkspaceRootPath, new PrePostScriptLocations().CustomScriptPostScriptFolderPath));
 
         private sealed class WorkspaceId : IWorkspaceId
         {

@@ -1,13 +1,19 @@
 using Ninject;
 using Ninject.Modules;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.MigrationBlocks;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase.Migrations.MigrationBlocks;
 
 namespace ZalriLio.SQLSourceControl.Engine.Ninject
 {
     /// <summary>
     /// The engine's controller, which the view controller, the database view controller and the
-    /// dialog launcher take (written from the callers).
+    /// dialog launcher take, and the compare engine's work and options, which the migration
+    /// scripts' generator and dependency check take, the migration scripts' local changes and registrar,
+    /// the pre/post-deployment scripts' locations (written from the callers).
     /// </summary>
     internal class EngineModule : NinjectModule
     {
@@ -16,6 +22,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Ninject
             Bind<IController>().To<Controller>().InSingletonScope();
             // The controller changes links through the store the persistence module binds.
             Bind<IEditableLinkedDatabaseStore>().ToMethod(c => (IEditableLinkedDatabaseStore)c.Kernel.Get<ILinkedDatabaseStore>());
+            Bind<ICompareWorkFactory>().To<CompareWorkFactory>();
+            Bind<ICompareOptionsFactory>().To<CompareOptionsFactory>();
+            Bind<IMigrationBlocksLocalChangesController>().To<MigrationBlocksLocalChangesController>();
+            Bind<IMigrationBlocksRegistrar>().To<MigrationBlocksRegistrar>();
+            Bind<IPrePostScriptLocations>().To<PrePostScriptLocations>();
         }
     }
 }
