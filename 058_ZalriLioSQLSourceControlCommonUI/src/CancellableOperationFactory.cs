@@ -15,5 +15,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI
 			return new CancellableOperation(displayName, cancellableOperationDelegate,
 				ServiceLocator.Get<IStatusHandlerFactory>());
 		}
+
+		/// <summary>
+		/// Called as the add-in's kernel is disposed. Create keeps no record of the operations it
+		/// makes (no tracker of them is in any file), so there is nothing to reset.
+		/// </summary>
+		public static void ResetTracker()
+		{
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+
 namespace ZalriLio.SQLSourceControl.CommonUI
 {
     /// <summary>
@@ -7,10 +9,20 @@ namespace ZalriLio.SQLSourceControl.CommonUI
     /// </summary>
     internal class StoreWatcher : IStoreWatcher
     {
+        readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
+
+        public StoreWatcher(IEditableLinkedDatabaseStore linkedDatabaseStore)
+        {
+            m_LinkedDatabaseStore = linkedDatabaseStore;
+        }
+
+        /// <summary>
+        /// Another studio instance may have linked or unlinked databases while it held the
+        /// handle, so the linked databases are read again from their file.
+        /// </summary>
         public void UpdateStores()
         {
-            // Of the stores in the build none keeps a copy to re-read: ILinkedDatabaseStore has
-            // IsLinked and Persist only, and PersistenceModule's persistent stores are in no file.
+            m_LinkedDatabaseStore.Reload();
         }
     }
 }

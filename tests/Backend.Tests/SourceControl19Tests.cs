@@ -43,18 +43,6 @@ namespace Backend.Tests
             }
         }
 
-        // The linked-database store as the persistence module would bind it (kept in memory here).
-        class Store : IEditableLinkedDatabaseStore
-        {
-            public readonly Dictionary<DatabaseId, ILinkedDatabase> Links = new Dictionary<DatabaseId, ILinkedDatabase>();
-            public int Persisted;
-            public bool IsLinked(DatabaseId databaseId) => Links.ContainsKey(databaseId);
-            public void Persist() => Persisted++;
-            public bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase) => Links.TryGetValue(databaseId, out linkedDatabase);
-            public void Add(ILinkedDatabase linkedDatabase) => Links[linkedDatabase.DatabaseId] = linkedDatabase;
-            public void Remove(DatabaseId databaseId) => Links.Remove(databaseId);
-        }
-
         class AppData : IAppDataSettings
         {
             public string Folder { get; } = Path.Combine(Path.GetTempPath(), "ssc19-" + Guid.NewGuid().ToString("N"));
@@ -63,8 +51,9 @@ namespace Backend.Tests
         [Fact]
         public void Linking_a_database_to_a_working_folder_writes_the_folder_and_finds_the_link_until_it_is_unlinked()
         {
-            var store = new Store();
             var appData = new AppData();
+            // The store as PersistenceModule binds it: one file in the add-in's app-data folder.
+            var store = new LinkedDatabaseStore(new PersistentStoreFactory(appData), "LinkedDatabases.xml");
             // The engine module as the composition loads it, with the host's and persistence's services.
             var kernel = new StandardKernel(new ThreadManagementModule(), new EngineModule(), new InlineModule("host", m =>
             {
@@ -88,13 +77,15 @@ namespace Backend.Tests
                 new CancellableOperation("Link", s => controller.LinkDatabase(details, changes.Add, s), kernel.Get<IStatusHandlerFactory>()).Invoke();
 
                 Assert.True(controller.TryGetLinkedDatabase(sales, out var link));
-                Assert.Same(details.Locations.ScriptFolderLocation, link.ScriptFolderProjectRoot);
+                Assert.Equal(folder, ((GenericLocation)link.ScriptFolderProjectRoot).LocalRepositoryFolder);
                 Assert.Equal(DatabaseLinkStateChange.BecameLinked, Assert.Single(changes));
                 Assert.True(FolderUtils.TryLoadScriptDatabaseInfomation(folder, out _, out _)); // a scripts folder now
                 Assert.True(controller.TryGetBoundDatabase(connection, out var bound));
                 Assert.Equal(Path.Combine(folder, "Custom Scripts", "Pre-Deployment"), bound.LinkedDatabase.GetLivePreScriptsLocation().FullName);
                 Assert.True(Directory.Exists(link.WorkingBaseId.RootPath));
-                Assert.Equal(1, store.Persisted);
+                // A restarted add-in reads the link back from the file, with its folder.
+                Assert.True(new LinkedDatabaseStore(new PersistentStoreFactory(appData), "LinkedDatabases.xml").TryGetLinkedDatabase(sales, out var restarted));
+                Assert.Equal(folder, restarted.ScriptFolderWorkspaceRootPath);
 
                 controller.UnlinkDatabaseAsync(sales).Invoke();
 
@@ -102,7 +93,7 @@ namespace Backend.Tests
                 Assert.False(controller.TryGetBoundDatabase(connection, out _));
                 Assert.False(Directory.Exists(link.WorkingBaseId.RootPath));
                 Assert.True(FolderUtils.TryLoadScriptDatabaseInfomation(folder, out _, out _)); // the user's scripts stay
-                Assert.Equal(2, store.Persisted);
+                Assert.False(new LinkedDatabaseStore(new PersistentStoreFactory(appData), "LinkedDatabases.xml").IsLinked(sales));
             }
             finally
             {

@@ -5,8 +5,23 @@ using System.Diagnostics;
 
 namespace ZalriLio.DalbeBex.Logging.Log
 {
+	/// <summary>Where component loggers write once a host has initialized the logging (the source-control add-in does).</summary>
+	public interface ILogger
+	{
+		void Write(string level, string component, string text);
+	}
+
 	public static class Logger
 	{
+		internal static ILogger s_Logger;
+		internal static string s_ProductName;
+
+		public static void Initialize(ILogger logger, string productName)
+		{
+			s_Logger = logger;
+			s_ProductName = productName;
+		}
+
 		public static ComponentLogger GetComponentLogger(string component)
 		{
 			return new ComponentLogger(component);
@@ -35,7 +50,10 @@ namespace ZalriLio.DalbeBex.Logging.Log
 		private void Write(string level, string message, object[] args)
 		{
 			string text = args != null && args.Length != 0 ? string.Format(message, args) : message;
-			Trace.WriteLine(string.Format("{0} [{1}]: {2}", level, m_Component, text));
+			if (Logger.s_Logger != null)
+				Logger.s_Logger.Write(level, Logger.s_ProductName + " " + m_Component, text);
+			else
+				Trace.WriteLine(string.Format("{0} [{1}]: {2}", level, m_Component, text));
 		}
 	}
 }

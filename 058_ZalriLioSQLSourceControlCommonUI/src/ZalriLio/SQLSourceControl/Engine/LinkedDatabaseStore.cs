@@ -4,6 +4,8 @@ using System.Linq;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.Vcs.Common.Generic;
+using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace ZalriLio.SQLSourceControl.Engine
 {
@@ -20,20 +22,28 @@ namespace ZalriLio.SQLSourceControl.Engine
             public string ServerAndInstanceName { get; set; }
 
             public string DatabaseName { get; set; }
+
+            public string ScriptFolder { get; set; }
+
+            public DevelopmentModel DevModel { get; set; }
+
+            public string TransientPath { get; set; }
+
+            public string WorkingBasePath { get; set; }
         }
     }
 
     /// <summary>
     /// The linked databases (written from the callers: PersistenceModule binds it as a singleton
     /// with the file name of the linked-databases store; the add-in asks IsLinked and calls Persist
-    /// as it shuts down). The file is read once, when the store is made; links change in memory
+    /// as it shuts down). The file is read when the store is made and on Reload; links change in memory
     /// until Persist writes them.
     /// </summary>
-    public class LinkedDatabaseStore : ILinkedDatabaseStore
+    public class LinkedDatabaseStore : IEditableLinkedDatabaseStore
     {
         readonly object m_Lock = new object();
         readonly IPersistentStore<LinkedDatabaseStoreSerializable> m_Store;
-        readonly LinkedDatabaseStoreSerializable m_Linked;
+        LinkedDatabaseStoreSerializable m_Linked;
 
         public LinkedDatabaseStore(IPersistentStoreFactory persistentStoreFactory, string fileName)
         {
@@ -49,26 +59,50 @@ namespace ZalriLio.SQLSourceControl.Engine
             }
         }
 
-        public void Link(DatabaseId databaseId)
+        public bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase)
         {
             lock (m_Lock)
             {
-                if (!m_Linked.LinkedDatabases.Any(entry => Names(entry, databaseId)))
-                {
-                    m_Linked.LinkedDatabases.Add(new LinkedDatabaseStoreSerializable.LinkedDatabaseEntry
-                    {
-                        ServerAndInstanceName = databaseId.ServerAndInstanceName,
-                        DatabaseName = databaseId.DatabaseName
-                    });
-                }
+                var entry = m_Linked.LinkedDatabases.FirstOrDefault(e => Names(e, databaseId));
+                // A working folder is the one kind of link the engine makes here (its controller).
+                linkedDatabase = entry == null ? null : new Diff.LinkedDatabase(databaseId,
+                    new WorkingFolderGenericLocation(entry.ScriptFolder, GenericHooksConfigFiles.Blank),
+                    entry.DevModel, entry.ScriptFolder, entry.TransientPath, entry.WorkingBasePath);
+                return entry != null;
             }
         }
 
-        public void Unlink(DatabaseId databaseId)
+        public void Add(ILinkedDatabase linkedDatabase)
+        {
+            lock (m_Lock)
+            {
+                var databaseId = linkedDatabase.DatabaseId;
+                m_Linked.LinkedDatabases.RemoveAll(entry => Names(entry, databaseId));
+                m_Linked.LinkedDatabases.Add(new LinkedDatabaseStoreSerializable.LinkedDatabaseEntry
+                {
+                    ServerAndInstanceName = databaseId.ServerAndInstanceName,
+                    DatabaseName = databaseId.DatabaseName,
+                    ScriptFolder = linkedDatabase.ScriptFolderWorkspaceRootPath,
+                    DevModel = linkedDatabase.DevModel,
+                    TransientPath = linkedDatabase.TransientId.RootPath,
+                    WorkingBasePath = linkedDatabase.WorkingBaseId.RootPath
+                });
+            }
+        }
+
+        public void Remove(DatabaseId databaseId)
         {
             lock (m_Lock)
             {
                 m_Linked.LinkedDatabases.RemoveAll(entry => Names(entry, databaseId));
+            }
+        }
+
+        public void Reload()
+        {
+            lock (m_Lock)
+            {
+                m_Linked = m_Store.Load();
             }
         }
 

@@ -3,13 +3,27 @@ using Ninject.Modules;
 namespace ZalriLio.SQLSourceControl.Logging
 {
     /// <summary>
-    /// The add-in's logging: its loggers come from LogManager, so nothing is bound here yet (the compare engine's logger the composition asks for is in no file).
+    /// The add-in's logging: its own loggers come from LogManager; the compare engine's logging
+    /// (initialized by the composition) writes to the add-in's log.
     /// </summary>
     internal class LoggingModule : NinjectModule
     {
         public override void Load()
         {
-            // Nothing in the build takes a logger through the container.
+            Bind<DalbeBex.Logging.Log.ILogger>().To<CompareEngineLogger>().InSingletonScope();
+        }
+
+        sealed class CompareEngineLogger : DalbeBex.Logging.Log.ILogger
+        {
+            readonly ILogger m_Logger = LogManager.GetLogger<CompareEngineLogger>();
+
+            public void Write(string level, string component, string text)
+            {
+                if (level == "Warning")
+                    m_Logger.Warn("{0}: {1}", component, text);
+                else
+                    m_Logger.Info("{0}: {1}", component, text);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.IO;
 using ZalriLio.Vcs.Definitions.Interfaces;
 
 namespace ZalriLio.Vcs.Common.Generic

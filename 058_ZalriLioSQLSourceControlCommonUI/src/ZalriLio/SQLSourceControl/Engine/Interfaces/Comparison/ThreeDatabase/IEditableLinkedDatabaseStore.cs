@@ -5,7 +5,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// <summary>
     /// The linked-database store as the engine's controller changes it: a link is added when a
     /// database is linked, found again by its database, and removed on unlinking (written from the
-    /// controller's callers).
+    /// controller's callers), and read again by the store watcher.
     /// </summary>
     public interface IEditableLinkedDatabaseStore : ILinkedDatabaseStore
     {
@@ -14,5 +14,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
         void Add(ILinkedDatabase linkedDatabase);
 
         void Remove(DatabaseId databaseId);
+
+        /// <summary>Reads the links again from disk, where another studio instance may have changed them.</summary>
+        void Reload();
     }
 }
