@@ -1,9 +1,9 @@
 /*
  * Stands in for native.dll, the memory engine's native helper (018_Engine ProcessList and
- * NativeDriver), and for user32's ValidateRgn (055 StripeViewer), so the memory tool runs on
- * Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
+ * NativeDriver), and for user32's ValidateRgn (055 StripeViewer) and ShowWindow (058's hint bubbles), so
+ * the memory tool and the source-control add-in's host run on Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
  * plain stand-in: it checks that the driver image exists and hands back a state block, and no
- * driver is loaded. Built by programs/MemoryMapper into libnative.so; the dllmaps in
+ * driver is loaded. Built by programs/MemoryMapper and programs/SourceControlAddinHost into libnative.so; the dllmaps in
  * Backend.dll.config and MemoryMapper.exe.config point the imports at it.
  */
 #include <ctype.h>
@@ -99,4 +99,12 @@ int NativeStopDriver(void *driverState)
 int ValidateRgn(void *window, void *region)
 {
 	return 1;
+}
+
+/* user32's ShowWindow for the source-control add-in's hint bubbles (058 BeakyManualToolTip), which
+ * hide themselves with it before they are ever shown. Under Mono's X11 driver a handle is no native
+ * window, so nothing is done; 0 says the window was not visible. */
+int ShowWindow(void *window, int command)
+{
+	return 0;
 }

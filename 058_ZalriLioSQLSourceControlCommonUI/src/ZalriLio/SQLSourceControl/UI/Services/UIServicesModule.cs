@@ -3,13 +3,13 @@ using Ninject.Modules;
 namespace ZalriLio.SQLSourceControl.UI.Services
 {
     /// <summary>
-    /// The UI services shared by the hosts (written from the composition that loads it; the run-time and compare modules bind the process service themselves).
+    /// The UI services shared by the hosts (written from the composition that loads it: the global options service the main pane takes; the run-time and compare modules bind the process service themselves).
     /// </summary>
     internal class UIServicesModule : NinjectModule
     {
         public override void Load()
         {
-            // Nothing else in the build takes a UI service through the container.
+            Bind<IGlobalOptionsService>().To<GlobalOptionsService>().InSingletonScope();
         }
     }
 }
