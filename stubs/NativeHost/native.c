@@ -4,7 +4,7 @@
  * the memory tool and the source-control add-in's host run on Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
  * plain stand-in: it checks that the driver image exists and hands back a state block, and no
  * driver is loaded. Built by programs/MemoryMapper and programs/SourceControlAddinHost into libnative.so; the dllmaps in
- * Backend.dll.config and MemoryMapper.exe.config point the imports at it.
+ * Backend.dll.config (the memory tool's, and the add-in host's own) and MemoryMapper.exe.config point the imports at it.
  */
 #include <ctype.h>
 #include <dirent.h>
