@@ -13,6 +13,7 @@ using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.SocEngine.Filtering;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.Filters;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiArtwork;
 using ZalriLio.SQLSourceControl.Resources.CommonUI.UiStrings;
+using ZalriLio.Shared.Controls.Utils;
 
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
 {
