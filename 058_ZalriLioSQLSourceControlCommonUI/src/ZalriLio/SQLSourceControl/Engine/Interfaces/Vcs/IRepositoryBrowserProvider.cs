@@ -5,5 +5,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs
     /// </summary>
     public interface IRepositoryBrowserProvider
     {
+        void CreateFolder(ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task.ICancellableOperationStatus status, string folderPath, string logMessage);
     }
 }

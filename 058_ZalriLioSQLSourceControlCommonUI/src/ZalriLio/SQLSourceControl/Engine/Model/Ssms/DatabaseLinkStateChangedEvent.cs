@@ -3,11 +3,11 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 namespace ZalriLio.SQLSourceControl.Engine.Model.Ssms
 {
     /// <summary>
-    /// Sent when a database becomes linked, unlinked or invalid, with the development model of the link.
+    /// Sent when a database becomes linked, unlinked or invalid, with the development model of the link (none when unlinked).
     /// </summary>
     public class DatabaseLinkStateChangedEvent
     {
-        public DatabaseLinkStateChangedEvent(DatabaseId databaseId, DatabaseLinkStateChange change, DevelopmentModel devModel)
+        public DatabaseLinkStateChangedEvent(DatabaseId databaseId, DatabaseLinkStateChange change, DevelopmentModel? devModel)
         {
             DatabaseId = databaseId;
             Change = change;
@@ -18,6 +18,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Ssms
 
         public DatabaseLinkStateChange Change { get; }
 
-        public DevelopmentModel DevModel { get; }
+        public DevelopmentModel? DevModel { get; }
     }
 }

@@ -3,7 +3,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     /// <summary>
     /// The engine's options, as the add-in reads them.
     /// </summary>
-    public interface IEngineOptions
+    public interface IEngineOptions : ZalriLio.Vcs.Definitions.Interfaces.IVcsOptions
     {
         bool EnableObjectLocking { get; }
 
