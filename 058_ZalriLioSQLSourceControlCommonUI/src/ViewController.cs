@@ -43,7 +43,7 @@ using ZalriLio.Vcs.Definitions.Interfaces.Git;
 
 namespace ZalriLio.SQLSourceControl.CommonUI
 {
-    internal class ViewController : IViewController
+    internal class ViewController : IViewController, IWinformsAuxiliaryDialogLauncher
     {
         readonly IView m_View;
         readonly IController m_Controller;

@@ -88,6 +88,7 @@ namespace Backend.Tests
 
         class Retrievable : ToRetrieveChangeSet
         {
+            public override ZalriLio.SQLSourceControl.Engine.Utils.Task.ICancellableOperationWithPostTask GetCancellableRetrieve(IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions) => throw new NotSupportedException();
             public override IDatabaseConnection LiveDatabaseConnection => null;
             public override bool DoCaseSensitiveComparison => false;
             public override ICompareDifferences SchemaDifferences => null;
@@ -130,6 +131,12 @@ namespace Backend.Tests
             public bool IsAzure => false;
             public bool IsMasterAvailable => true;
             public bool IsOnline => true;
+            public System.Version SqlServerBuild => null;
+            public ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase.IDifferenceFilterSet DifferenceFilterSet => null;
+            public void ApplyNewDifferenceFilter(ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase.IDifferenceFilterSet differenceFilterSet) => throw new NotSupportedException();
+            public Func<IEnumerable<string>> GetCancellableSchemaPath(IEnumerable<DatabaseObjectId> objectIds, IEnumerable<ZalriLio.DalbeBex.Engine.ObjectType> containedObjectTypes) => throw new NotSupportedException();
+            public string GetRelatedScriptsFolder(IDatabaseObjectCollection objectCollection) => throw new NotSupportedException();
+            public ICancellableOperation<IHistoryEntries> GetCancellableHistory(IEnumerable<ZalriLio.DalbeBex.Engine.ObjectType> containedObjectTypes, IEnumerable<DatabaseObjectId> databaseObjectIds, IEnumerable<string> customScriptPaths, ZalriLio.SQLSourceControl.Engine.Model.Vcs.HistoryType historyType) => throw new NotSupportedException();
         }
 
         class Notices : ICommitNotificationMessageFactory

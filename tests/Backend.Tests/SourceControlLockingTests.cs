@@ -24,6 +24,7 @@ namespace Backend.Tests
             public ServerConnection ServerConnection => null;
             public string ActiveUser => null;
             public bool IsMasterAvailable => true;
+            public System.Version SqlServerBuild => null;
             public bool TryGetDatabaseConnection(out IDatabaseConnection databaseConnection) { databaseConnection = this; return true; }
         }
 

@@ -1,4 +1,6 @@
 using System;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
@@ -8,5 +10,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// </summary>
     public interface IToCommitChangeSet : IChangeSetWithWorkspace, IDisposable
     {
+        /// <summary>
+        /// The commit of these changes with the message; the change set is disposed by it and must
+        /// not be used afterwards.
+        /// </summary>
+        ICommitTask CheckInAndDispose(string logMessage, IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions);
     }
 }

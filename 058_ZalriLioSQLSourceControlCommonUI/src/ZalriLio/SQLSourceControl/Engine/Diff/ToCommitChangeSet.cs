@@ -29,5 +29,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public virtual void Dispose()
         {
         }
+
+        /// <summary>
+        /// The engine's change set does the commit; this list alone cannot.
+        /// </summary>
+        public virtual ICommitTask CheckInAndDispose(string logMessage, IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions) =>
+            throw new NotSupportedException();
     }
 }

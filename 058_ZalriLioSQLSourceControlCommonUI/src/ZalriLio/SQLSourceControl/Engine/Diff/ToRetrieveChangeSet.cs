@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
@@ -25,5 +26,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public virtual int NumberOfFilteredObjects => 0;
 
         public event Action RelinquishReadLockRequested;
+
+        /// <summary>
+        /// Gets these changes into the database under a progress dialog; its post task runs
+        /// afterwards whatever the dialog's outcome.
+        /// </summary>
+        public abstract ICancellableOperationWithPostTask GetCancellableRetrieve(IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions);
     }
 }

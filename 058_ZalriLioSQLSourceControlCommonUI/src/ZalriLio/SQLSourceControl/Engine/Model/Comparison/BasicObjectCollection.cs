@@ -23,5 +23,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
         public IEnumerable<DatabaseObjectId> ObjectIds { get; }
 
         public IEnumerable<ObjectType> ContainedObjectTypes => ObjectIds.Select(id => id.ObjectType).Distinct();
+
+        /// <summary>
+        /// Down to the object when there is one; several objects stop at the database.
+        /// </summary>
+        public BreadcrumbTrail GetBreadCrumbs(string databaseName) =>
+            ObjectIds.Count() == 1 ? new BreadcrumbTrail(databaseName, ObjectIds.Single().ToString()) : new BreadcrumbTrail(databaseName);
     }
 }

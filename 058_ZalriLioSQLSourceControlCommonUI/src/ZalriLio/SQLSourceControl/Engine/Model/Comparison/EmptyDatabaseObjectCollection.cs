@@ -12,5 +12,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
         public IEnumerable<DatabaseObjectId> ObjectIds => Enumerable.Empty<DatabaseObjectId>();
 
         public IEnumerable<ObjectType> ContainedObjectTypes => Enumerable.Empty<ObjectType>();
+
+        public BreadcrumbTrail GetBreadCrumbs(string databaseName) => new BreadcrumbTrail(databaseName);
     }
 }

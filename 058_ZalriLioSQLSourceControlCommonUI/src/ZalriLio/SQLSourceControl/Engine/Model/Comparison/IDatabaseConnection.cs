@@ -1,3 +1,4 @@
+using System;
 using Microsoft.SqlServer.Management.Common;
 
 namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
@@ -22,5 +23,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
         bool IsMasterAvailable { get; }
 
         bool IsOnline { get; }
+
+        /// <summary>
+        /// The server's version; linking refuses major version 8 and below.
+        /// </summary>
+        Version SqlServerBuild { get; }
     }
 }

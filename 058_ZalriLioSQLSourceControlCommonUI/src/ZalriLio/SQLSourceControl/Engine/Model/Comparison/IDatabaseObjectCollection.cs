@@ -11,5 +11,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Model.Comparison
         IEnumerable<DatabaseObjectId> ObjectIds { get; }
 
         IEnumerable<ObjectType> ContainedObjectTypes { get; }
+
+        /// <summary>
+        /// Where in the database these objects are, for the history window's title.
+        /// </summary>
+        BreadcrumbTrail GetBreadCrumbs(string databaseName);
     }
 }

@@ -6,5 +6,14 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase
     /// </summary>
     public interface IFilterType
     {
+        /// <summary>
+        /// The text of its row in the filtering window.
+        /// </summary>
+        string Name { get; }
+
+        /// <summary>
+        /// Schemas are filtered by name only.
+        /// </summary>
+        bool IsSchemaType { get; }
     }
 }
