@@ -1,6 +1,6 @@
 /*
  * Stands in for native.dll, the memory engine's native helper (018_Engine ProcessList and
- * NativeDriver), and for user32's ValidateRgn (055 StripeViewer) and ShowWindow (058's hint bubbles), so
+ * NativeDriver), and for user32's ValidateRgn (055 StripeViewer) and ShowWindow and SendMessage (058's pane), so
  * the memory tool and the source-control add-in's host run on Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
  * plain stand-in: it checks that the driver image exists and hands back a state block, and no
  * driver is loaded. Built by programs/MemoryMapper and programs/SourceControlAddinHost into libnative.so; the dllmaps in
@@ -101,10 +101,16 @@ int ValidateRgn(void *window, void *region)
 	return 1;
 }
 
-/* user32's ShowWindow for the source-control add-in's hint bubbles (058 BeakyManualToolTip), which
- * hide themselves with it before they are ever shown. Under Mono's X11 driver a handle is no native
- * window, so nothing is done; 0 says the window was not visible. */
+/* user32's ShowWindow and SendMessage for the source-control add-in's pane (058 UnManagedApi): its
+ * hint bubbles hide themselves with ShowWindow before they are ever shown, and its tabs stop and
+ * restart their repainting with WM_SETREDRAW. Under Mono's X11 driver a handle is no native window
+ * and the driver repaints by itself, so nothing is done; 0 says the window was not visible. */
 int ShowWindow(void *window, int command)
+{
+	return 0;
+}
+
+void *SendMessage(void *window, unsigned int message, void *wParam, void *lParam)
 {
 	return 0;
 }

@@ -6,7 +6,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms;
 /// Tells the add-in when the studio's connection dialog has closed (written from the callers: the
 /// view controller handles first-run setup on it).
 /// </summary>
-internal interface IConnectionDialogWatcher
+public interface IConnectionDialogWatcher
 {
     event EventHandler ConnectionDialogClosed;
 }

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
@@ -40,6 +44,21 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public ICancellableOperation GetCancellablePush() => throw NoComparison();
 
         public ICancellableOperation GetCancellablePull() => throw NoComparison();
+
+        // The link's filter rules, history and script paths are kept by the source-control side of
+        // the engine, which is in no file either.
+        public IDifferenceFilterSet DifferenceFilterSet => throw NotKept();
+
+        public void ApplyNewDifferenceFilter(IDifferenceFilterSet differenceFilterSet) => throw NotKept();
+
+        public Func<IEnumerable<string>> GetCancellableSchemaPath(IEnumerable<DatabaseObjectId> objectIds, IEnumerable<ObjectType> containedObjectTypes) => throw NotKept();
+
+        public string GetRelatedScriptsFolder(IDatabaseObjectCollection objectCollection) => throw NotKept();
+
+        public ICancellableOperation<IHistoryEntries> GetCancellableHistory(IEnumerable<ObjectType> containedObjectTypes, IEnumerable<DatabaseObjectId> databaseObjectIds, IEnumerable<string> customScriptPaths, HistoryType historyType) => throw NotKept();
+
+        static Exception NotKept() =>
+            new NotSupportedException("The linked folder's filter, history and script paths are kept by engine parts in no file.");
 
         static Exception NoComparison() =>
             new NotSupportedException("The comparison of the live database with its linked workspaces is in no file.");

@@ -13,7 +13,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Ninject
     /// The engine's controller, which the view controller, the database view controller and the
     /// dialog launcher take, and the compare engine's work and options, which the migration
     /// scripts' generator and dependency check take, the migration scripts' local changes and registrar,
-    /// the pre/post-deployment scripts' locations, and the database-model builder the main pane takes (written from the callers).
+    /// the pre/post-deployment scripts' locations, the database-model builder the main pane takes the databases' wait handles, the change-set mapper and the conflict-resolution store factory the task controllers take (written from the callers).
     /// </summary>
     internal class EngineModule : NinjectModule
     {
@@ -28,6 +28,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Ninject
             Bind<IMigrationBlocksRegistrar>().To<MigrationBlocksRegistrar>();
             Bind<IPrePostScriptLocations>().To<PrePostScriptLocations>();
             Bind<IDatabaseModelBuilder>().To<DatabaseModelBuilder>();
+            Bind<IDatabaseEventWaitHandleStore>().To<DatabaseEventWaitHandleStore>().InSingletonScope();
+            Bind<IChangeSetMapper>().To<ChangeSetMapper>();
+            Bind<Diff.ConflictResolutionStores.IConflictResolutionStoreFactory>().To<Diff.ConflictResolutionStores.ConflictResolutionStoreFactory>();
         }
     }
 }
