@@ -28,6 +28,7 @@ namespace Backend.Tests
                 for (string line; lines.Count < 4 && (line = host.StandardOutput.ReadLine()) != null;)
                     lines.Add(line);
                 host.Kill();
+                host.WaitForExit();
                 Assert.Equal("Main pane: LicensedMainPaneControl shown", lines[0]);
                 Assert.Contains("Menu: Tools > Source control", lines);
             }
@@ -40,6 +41,7 @@ namespace Backend.Tests
                 {
                 }
                 host.Kill();
+                host.WaitForExit();
                 Assert.Equal("\"Open Working Folder\" needs a database selected in the Object Explorer; no server is connected", refusal);
             }
         }
