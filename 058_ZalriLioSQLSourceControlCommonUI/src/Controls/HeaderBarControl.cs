@@ -43,7 +43,6 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
             // 
             // m_TabHeader
             // 
-            this.m_TabHeader.Dock = DockStyle.Left;
             this.m_TabHeader.Location = new System.Drawing.Point(0, 0);
             this.m_TabHeader.Name = "m_TabHeader";
             this.m_TabHeader.TabIndex = 0;
