@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.SocEngine.Filtering;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.Vcs.Common.Generic;
@@ -30,6 +32,41 @@ namespace ZalriLio.SQLSourceControl.Engine
             public string TransientPath { get; set; }
 
             public string WorkingBasePath { get; set; }
+
+            /// <summary>The link's filter rules, one entry per filter type that has any.</summary>
+            public List<FilterEntry> Filter { get; set; } = new List<FilterEntry>();
+        }
+
+        /// <summary>
+        /// One filter type's settings: whether its objects are left out, and its rule (null: none),
+        /// whose conditions are AND'ed within a group and the groups OR'ed.
+        /// </summary>
+        public class FilterEntry
+        {
+            public string FilterType { get; set; }
+
+            public bool Excluded { get; set; }
+
+            public FilterRuleEntry Rule { get; set; }
+        }
+
+        public class FilterRuleEntry
+        {
+            public bool IsInclusionFilter { get; set; }
+
+            public List<FilterConditionEntry> Conditions { get; set; } = new List<FilterConditionEntry>();
+        }
+
+        /// <summary>A condition by the texts the rule grid shows for its property and operator.</summary>
+        public class FilterConditionEntry
+        {
+            public int Group { get; set; }
+
+            public string Property { get; set; }
+
+            public string Operator { get; set; }
+
+            public string Expression { get; set; }
         }
     }
 
@@ -37,7 +74,7 @@ namespace ZalriLio.SQLSourceControl.Engine
     /// The linked databases (written from the callers: PersistenceModule binds it as a singleton
     /// with the file name of the linked-databases store; the add-in asks IsLinked and calls Persist
     /// as it shuts down). The file is read when the store is made and on Reload; links change in memory
-    /// until Persist writes them.
+    /// until Persist writes them. A link's filter rules are kept with it (no scripts-folder file names them).
     /// </summary>
     public class LinkedDatabaseStore : IEditableLinkedDatabaseStore
     {
@@ -87,6 +124,24 @@ namespace ZalriLio.SQLSourceControl.Engine
                     TransientPath = linkedDatabase.TransientId.RootPath,
                     WorkingBasePath = linkedDatabase.WorkingBaseId.RootPath
                 });
+            }
+        }
+
+        public IDifferenceFilterSet GetDifferenceFilter(DatabaseId databaseId)
+        {
+            lock (m_Lock)
+            {
+                return DifferenceFilterSet.FromEntries(m_Linked.LinkedDatabases.FirstOrDefault(e => Names(e, databaseId))?.Filter);
+            }
+        }
+
+        public void SetDifferenceFilter(DatabaseId databaseId, IDifferenceFilterSet differenceFilterSet)
+        {
+            lock (m_Lock)
+            {
+                var entry = m_Linked.LinkedDatabases.FirstOrDefault(e => Names(e, databaseId));
+                if (entry != null)
+                    entry.Filter = DifferenceFilterSet.ToEntries(differenceFilterSet);
             }
         }
 

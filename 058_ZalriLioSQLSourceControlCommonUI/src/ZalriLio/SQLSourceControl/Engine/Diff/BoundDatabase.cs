@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
@@ -17,10 +23,16 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// </summary>
     internal sealed class BoundDatabase : IBoundDatabase
     {
-        public BoundDatabase(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase)
+        readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
+        readonly IObjectExplorerStateService m_ObjectExplorerStateService;
+
+        public BoundDatabase(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase,
+                             IEditableLinkedDatabaseStore linkedDatabaseStore, IObjectExplorerStateService objectExplorerStateService)
         {
             DatabaseConnection = databaseConnection;
             LinkedDatabase = linkedDatabase;
+            m_LinkedDatabaseStore = linkedDatabaseStore;
+            m_ObjectExplorerStateService = objectExplorerStateService;
         }
 
         public DatabaseId DatabaseId => DatabaseConnection.DatabaseId;
@@ -45,20 +57,65 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public ICancellableOperation GetCancellablePull() => throw NoComparison();
 
-        // The link's filter rules, history and script paths are kept by the source-control side of
-        // the engine, which is in no file either.
-        public IDifferenceFilterSet DifferenceFilterSet => throw NotKept();
+        /// <summary>
+        /// The link's filter rules as the store keeps them; the filtering window edits this copy.
+        /// </summary>
+        public IDifferenceFilterSet DifferenceFilterSet => m_LinkedDatabaseStore.GetDifferenceFilter(DatabaseId);
 
-        public void ApplyNewDifferenceFilter(IDifferenceFilterSet differenceFilterSet) => throw NotKept();
+        /// <summary>
+        /// Kept with the link on disk at once, and the Object Explorer is told (its state service
+        /// is missing only where the engine is composed without the studio's part).
+        /// </summary>
+        public void ApplyNewDifferenceFilter(IDifferenceFilterSet differenceFilterSet)
+        {
+            m_LinkedDatabaseStore.SetDifferenceFilter(DatabaseId, differenceFilterSet);
+            m_LinkedDatabaseStore.Persist();
+            m_ObjectExplorerStateService?.NotifyDatabaseDifferenceFilterChanged(DatabaseId, differenceFilterSet);
+        }
 
-        public Func<IEnumerable<string>> GetCancellableSchemaPath(IEnumerable<DatabaseObjectId> objectIds, IEnumerable<ObjectType> containedObjectTypes) => throw NotKept();
+        /// <summary>
+        /// The files the scripts folder holds the objects in, found by reading the folder as the
+        /// comparison engine does.
+        /// </summary>
+        public Func<IEnumerable<string>> GetCancellableSchemaPath(IEnumerable<DatabaseObjectId> objectIds, IEnumerable<ObjectType> containedObjectTypes)
+        {
+            var ids = objectIds.ToList();
+            return () =>
+            {
+                var folder = Path.GetFullPath(LinkedDatabase.ScriptFolderWorkspaceRootPath);
+                using (var scriptsFolder = new ZalriLio.DalbeBex.Engine.Database())
+                {
+                    scriptsFolder.Register(folder, ScriptsFolderInformation());
+                    var comparison = scriptsFolder.CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+                    return scriptsFolder.GetAllObjects().OfType<ScriptableDatabaseObject>()
+                        .Where(o => ids.Any(id => id.ObjectType == o.ObjectType && string.Equals(id.Owner, o.Owner, comparison) && string.Equals(id.Name, o.Name, comparison)))
+                        .SelectMany(o => o.ScriptSources).Where(source => source.FileInfo != null)
+                        .Select(source => source.FileInfo.FullName.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar))
+                        .Distinct().ToList();
+                }
+            };
+        }
 
-        public string GetRelatedScriptsFolder(IDatabaseObjectCollection objectCollection) => throw NotKept();
+        /// <summary>
+        /// The folder the scripts folder keeps the objects' type in, as its database information
+        /// names it; no type, or types kept in different folders, give the folder itself.
+        /// </summary>
+        public string GetRelatedScriptsFolder(IDatabaseObjectCollection objectCollection)
+        {
+            var prefixes = ScriptsFolderInformation().DBWriteToFileOptions.ObjectPrefixes;
+            var folders = objectCollection.ContainedObjectTypes.Select(t => (int)t < prefixes.Length ? prefixes[(int)t] : null).Distinct().ToList();
+            return folders.Count == 1 ? folders[0] ?? string.Empty : string.Empty;
+        }
 
-        public ICancellableOperation<IHistoryEntries> GetCancellableHistory(IEnumerable<ObjectType> containedObjectTypes, IEnumerable<DatabaseObjectId> databaseObjectIds, IEnumerable<string> customScriptPaths, HistoryType historyType) => throw NotKept();
+        /// <summary>
+        /// A working folder keeps no revisions (the user's own tool does), so there is no history
+        /// to show: the view controller offers history only for links that are no folder of this kind.
+        /// </summary>
+        public ICancellableOperation<IHistoryEntries> GetCancellableHistory(IEnumerable<ObjectType> containedObjectTypes, IEnumerable<DatabaseObjectId> databaseObjectIds, IEnumerable<string> customScriptPaths, HistoryType historyType) =>
+            throw new NotSupportedException("A working folder keeps no revisions, so it has no history.");
 
-        static Exception NotKept() =>
-            new NotSupportedException("The linked folder's filter, history and script paths are kept by engine parts in no file.");
+        ScriptDatabaseInformation ScriptsFolderInformation() =>
+            FolderUtils.TryLoadScriptDatabaseInfomation(LinkedDatabase.ScriptFolderWorkspaceRootPath, out var information, out _) ? information : new ScriptDatabaseInformation();
 
         static Exception NoComparison() =>
             new NotSupportedException("The comparison of the live database with its linked workspaces is in no file.");

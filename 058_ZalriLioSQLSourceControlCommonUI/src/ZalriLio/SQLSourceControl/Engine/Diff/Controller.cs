@@ -6,6 +6,7 @@ using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
@@ -18,23 +19,28 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
     /// <summary>
     /// The engine side of the add-in's view (written from the callers): links are kept in the
-    /// linked-database store, and a database's workspaces in the add-in's app-data folder.
+    /// linked-database store, and a database's workspaces in the add-in's app-data folder. The
+    /// Object Explorer's state service comes with the studio's part (none where the engine is
+    /// composed alone).
     /// </summary>
     internal sealed class Controller : IController
     {
         readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
         readonly IAppDataSettings m_AppDataSettings;
         readonly IStatusHandlerFactory m_StatusHandlerFactory;
+        readonly IObjectExplorerStateService m_ObjectExplorerStateService;
         // The messages of this session, newest first, per scripts-folder location.
         readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
 
         public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
-                          IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory)
+                          IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory,
+                          IObjectExplorerStateService objectExplorerStateService = null)
         {
             EngineOptions = engineOptions;
             m_LinkedDatabaseStore = linkedDatabaseStore;
             m_AppDataSettings = appDataSettings;
             m_StatusHandlerFactory = statusHandlerFactory;
+            m_ObjectExplorerStateService = objectExplorerStateService;
         }
 
         public IEngineOptions EngineOptions { get; }
@@ -49,7 +55,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public bool TryGetBoundDatabase(IDatabaseConnection databaseConnection, out IBoundDatabase boundDatabase)
         {
             boundDatabase = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseConnection.DatabaseId, out var link)
-                ? new BoundDatabase(databaseConnection, link)
+                ? new BoundDatabase(databaseConnection, link, m_LinkedDatabaseStore, m_ObjectExplorerStateService)
                 : null;
             return boundDatabase != null;
         }

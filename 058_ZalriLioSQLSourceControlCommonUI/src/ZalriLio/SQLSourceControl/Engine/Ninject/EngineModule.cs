@@ -31,6 +31,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Ninject
             Bind<IDatabaseEventWaitHandleStore>().To<DatabaseEventWaitHandleStore>().InSingletonScope();
             Bind<IChangeSetMapper>().To<ChangeSetMapper>();
             Bind<Diff.ConflictResolutionStores.IConflictResolutionStoreFactory>().To<Diff.ConflictResolutionStores.ConflictResolutionStoreFactory>();
+            Bind<Interfaces.Comparison.TwoDatabase.Filters.IFilterTypeFactory>().To<CompareEngineImpl.SocEngine.Filtering.FilterTypeFactory>();
         }
     }
 }

@@ -37,5 +37,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff.ObjectExplorerState
         /// </summary>
         public void NotifyDatabaseLoading(DatabaseId databaseId) =>
             DatabaseObjectsStateChanged?.Invoke(this, new DatabaseObjectsStateChangedEventArgs());
+
+        /// <summary>
+        /// The filter decides which objects the nodes show as changed, so they are drawn again.
+        /// </summary>
+        public void NotifyDatabaseDifferenceFilterChanged(DatabaseId databaseId, Engine.Interfaces.Comparison.TwoDatabase.IDifferenceFilterSet differenceFilterSet) =>
+            DatabaseObjectsStateChanged?.Invoke(this, new DatabaseObjectsStateChangedEventArgs());
     }
 }

@@ -1,3 +1,4 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
@@ -14,6 +15,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
         void Add(ILinkedDatabase linkedDatabase);
 
         void Remove(DatabaseId databaseId);
+
+        /// <summary>The link's filter rules, kept with the link (the bound database's callers).</summary>
+        IDifferenceFilterSet GetDifferenceFilter(DatabaseId databaseId);
+
+        void SetDifferenceFilter(DatabaseId databaseId, IDifferenceFilterSet differenceFilterSet);
 
         /// <summary>Reads the links again from disk, where another studio instance may have changed them.</summary>
         void Reload();

@@ -20,5 +20,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Ssms.ObjectExplorer
         DifferenceState GetDifferenceState(IDatabaseObjectCollection databaseObjectCollection);
 
         void NotifyDatabaseLoading(DatabaseId databaseId);
+
+        /// <summary>
+        /// The database's filter rules changed: its objects are shown again under them.
+        /// </summary>
+        void NotifyDatabaseDifferenceFilterChanged(DatabaseId databaseId, Comparison.TwoDatabase.IDifferenceFilterSet differenceFilterSet);
     }
 }
