@@ -12,15 +12,21 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
     /// <summary>
     /// A linked database together with its live connection, as the controller hands it out
-    /// (written from the callers). The change lists compare the live database with the linked
-    /// workspaces; that comparison (the three-database change sets) is in no file, so they refuse.
+    /// (written from the callers). The change lists compare the live database, as the model
+    /// builder reads it, with the working base and the working folder, each time they are fetched.
     /// </summary>
     internal sealed class BoundDatabase : IBoundDatabase
     {
-        public BoundDatabase(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase)
+        readonly IDatabaseModelBuilder m_DatabaseModelBuilder;
+        readonly IStatusHandlerFactory m_StatusHandlerFactory;
+
+        public BoundDatabase(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase,
+                             IDatabaseModelBuilder databaseModelBuilder, IStatusHandlerFactory statusHandlerFactory)
         {
             DatabaseConnection = databaseConnection;
             LinkedDatabase = linkedDatabase;
+            m_DatabaseModelBuilder = databaseModelBuilder;
+            m_StatusHandlerFactory = statusHandlerFactory;
         }
 
         public DatabaseId DatabaseId => DatabaseConnection.DatabaseId;
@@ -33,17 +39,24 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public DevelopmentModel DevModel => LinkedDatabase.DevModel;
 
-        public bool IsLiveDatabaseCaseSensitive => throw NoComparison();
+        public bool IsLiveDatabaseCaseSensitive => m_DatabaseModelBuilder.BuildLiveDatabase(DatabaseConnection).CaseSensitive;
 
-        public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() => throw NoComparison();
+        public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() =>
+            Fetch<ToRevertChangeSet>(comparison => new LinkedFolderToRevertChangeSet(comparison, m_StatusHandlerFactory));
 
-        public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks) => throw NoComparison();
+        public ICancellableOperation<IToCommitChangeSet> GetCancellableCommitableChanges(INotifyUserCallbacks callBacks) =>
+            Fetch<IToCommitChangeSet>(comparison => new LinkedFolderToCommitChangeSet(comparison));
 
-        public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() => throw NoComparison();
+        public ICancellableOperation<ToRetrieveChangeSet> GetCancellableRetrievableChanges() =>
+            Fetch<ToRetrieveChangeSet>(comparison => new LinkedFolderToRetrieveChangeSet(comparison, m_StatusHandlerFactory));
 
-        public ICancellableOperation GetCancellablePush() => throw NoComparison();
+        // A working folder has no remote repository: there is nothing to push or pull.
+        public ICancellableOperation GetCancellablePush() => new CancellableOperation("Push", status => { }, m_StatusHandlerFactory);
 
-        public ICancellableOperation GetCancellablePull() => throw NoComparison();
+        public ICancellableOperation GetCancellablePull() => new CancellableOperation("Pull", status => { }, m_StatusHandlerFactory);
+
+        ICancellableOperation<T> Fetch<T>(Func<LinkedFolderComparison, T> changeSet) =>
+            new MutexedCancellableOperation<T>(status => changeSet(new LinkedFolderComparison(DatabaseConnection, LinkedDatabase, m_DatabaseModelBuilder)), m_StatusHandlerFactory);
 
         // The link's filter rules, history and script paths are kept by the source-control side of
         // the engine, which is in no file either.
@@ -59,8 +72,5 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         static Exception NotKept() =>
             new NotSupportedException("The linked folder's filter, history and script paths are kept by engine parts in no file.");
-
-        static Exception NoComparison() =>
-            new NotSupportedException("The comparison of the live database with its linked workspaces is in no file.");
     }
 }

@@ -25,16 +25,19 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
         readonly IAppDataSettings m_AppDataSettings;
         readonly IStatusHandlerFactory m_StatusHandlerFactory;
+        readonly IDatabaseModelBuilder m_DatabaseModelBuilder;
         // The messages of this session, newest first, per scripts-folder location.
         readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
 
         public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
-                          IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory)
+                          IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory,
+                          IDatabaseModelBuilder databaseModelBuilder)
         {
             EngineOptions = engineOptions;
             m_LinkedDatabaseStore = linkedDatabaseStore;
             m_AppDataSettings = appDataSettings;
             m_StatusHandlerFactory = statusHandlerFactory;
+            m_DatabaseModelBuilder = databaseModelBuilder;
         }
 
         public IEngineOptions EngineOptions { get; }
@@ -49,7 +52,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public bool TryGetBoundDatabase(IDatabaseConnection databaseConnection, out IBoundDatabase boundDatabase)
         {
             boundDatabase = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseConnection.DatabaseId, out var link)
-                ? new BoundDatabase(databaseConnection, link)
+                ? new BoundDatabase(databaseConnection, link, m_DatabaseModelBuilder, m_StatusHandlerFactory)
                 : null;
             return boundDatabase != null;
         }

@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Data.SqlClient;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
+using ZalriLio.Shared.SQL.ExecutionBlock;
+using ZalriLio.SQLSourceControl.Engine.Database;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
+using CompareDatabase = ZalriLio.DalbeBex.Engine.Database;
+using CompareEngineOptions = ZalriLio.DalbeBex.Engine.Options;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// The three databases of a database linked to a working folder, read once for one change set
+    /// (written from the callers): the live database as the model builder reads it, the working
+    /// base (the state last committed or got) and the working folder, both scripts folders on disk.
+    /// The live database's changes are those since the working base, and so are the folder's.
+    /// </summary>
+    internal sealed class LinkedFolderComparison
+    {
+        public LinkedFolderComparison(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase, IDatabaseModelBuilder databaseModelBuilder)
+        {
+            DatabaseConnection = databaseConnection;
+            Live = databaseModelBuilder.BuildLiveDatabase(databaseConnection);
+            WorkingBasePath = linkedDatabase.WorkingBaseId.RootPath;
+            WorkingFolderPath = linkedDatabase.ScriptFolderWorkspaceRootPath;
+            WorkingBase = Register(WorkingBasePath);
+            WorkingFolder = Register(WorkingFolderPath);
+            Options = Live.CaseSensitive ? CompareEngineOptions.Default.Plus(CompareEngineOptions.CaseSensitiveObjectDefinition) : CompareEngineOptions.Default;
+        }
+
+        public IDatabaseConnection DatabaseConnection { get; }
+
+        public CompareDatabase Live { get; }
+
+        public CompareDatabase WorkingBase { get; }
+
+        public CompareDatabase WorkingFolder { get; }
+
+        public string WorkingBasePath { get; }
+
+        public string WorkingFolderPath { get; }
+
+        public CompareEngineOptions Options { get; }
+
+        public Differences Compare(CompareDatabase one, CompareDatabase two) => one.CompareWith(two, Options);
+
+        /// <summary>
+        /// The list's changes: each object not equal on both sides, a conflict where the other
+        /// side changed it too since the working base. databaseIsOne says which side of the
+        /// differences is the database's, for the script viewer.
+        /// </summary>
+        public IEnumerable<IDifference> ToChanges(Differences differences, Differences otherSideChanges, bool databaseIsOne)
+        {
+            var otherSide = new HashSet<string>(Changed(otherSideChanges).Select(Key));
+            return Changed(differences).Select(d => otherSide.Contains(Key(d))
+                ? new ConflictedDatabaseObjectDifference(d, databaseIsOne, Options)
+                : new DatabaseObjectDifference(d, ChangeTypeOf(d.Type), databaseIsOne, Options));
+        }
+
+        /// <summary>
+        /// Ticks in the other differences the objects ticked in these, so one choice deploys to
+        /// another target.
+        /// </summary>
+        public static Differences WithSelectionOf(Differences differences, Differences selection)
+        {
+            var ticked = new HashSet<string>(selection.Where(d => d.Selected).Select(Key));
+            foreach (var difference in differences)
+                difference.Selected = difference.Type != DifferenceType.Equal && ticked.Contains(Key(difference));
+            return differences;
+        }
+
+        /// <summary>
+        /// Writes the ticked objects of database 1 into the scripts folder that is database 2,
+        /// through the engine's folder synchronization (checked first, so a file that can't be
+        /// written stops them all).
+        /// </summary>
+        public void WriteToFolder(Differences differences, string folder)
+        {
+            var work = new Work();
+            work.BuildFromDifferences(differences, Options, true, Info(folder));
+            work.ScriptSynchronizationActions.Check();
+            work.ScriptSynchronizationActions.Execute();
+        }
+
+        /// <summary>
+        /// Runs on the live database the script that brings it to the ticked objects of the other
+        /// side; runOnTwo when the live database is database 2. SQL Server's refusal comes back
+        /// with the script.
+        /// </summary>
+        public void DeployToLive(Differences differences, bool runOnTwo, SourceControlOperation operation)
+        {
+            var work = new Work();
+            work.BuildFromDifferences(differences, Options, runOnTwo);
+            try
+            {
+                new DalbeBex.Engine.BlockExecutor().ExecuteBlock(work.ExecutionBlock, DbConnectionFactory.CreateSqlServerConnection(DatabaseConnection.ConnectionString));
+            }
+            catch (SqlException e)
+            {
+                throw new CannotExecuteSynchronizationScriptException(operation, DatabaseConnection.DatabaseName, work.ExecutionBlock.GetString(), e);
+            }
+        }
+
+        static IEnumerable<Difference> Changed(Differences differences) => differences.Where(d => d.Type != DifferenceType.Equal);
+
+        static string Key(Difference difference) => difference.DatabaseObjectType + ":" + difference.Name;
+
+        static ChangeType ChangeTypeOf(DifferenceType type) =>
+            type == DifferenceType.OnlyIn1 ? ChangeType.New : type == DifferenceType.OnlyIn2 ? ChangeType.Drop : ChangeType.Edit;
+
+        static CompareDatabase Register(string folder)
+        {
+            var database = new CompareDatabase();
+            database.Register(folder, Info(folder));
+            return database;
+        }
+
+        static ScriptDatabaseInformation Info(string folder) =>
+            FolderUtils.TryLoadScriptDatabaseInfomation(folder, out var information, out _) ? information : new ScriptDatabaseInformation();
+    }
+}

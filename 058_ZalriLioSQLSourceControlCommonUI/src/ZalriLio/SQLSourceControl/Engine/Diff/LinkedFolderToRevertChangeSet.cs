@@ -1,0 +1,38 @@
+using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+
+namespace ZalriLio.SQLSourceControl.Engine.Diff
+{
+    /// <summary>
+    /// The undo list of a database linked to a working folder (written from the callers): the live
+    /// changes since the working base. The undo runs on the live database the script that takes the
+    /// ticked objects back to the working base, which stays as it is.
+    /// </summary>
+    internal sealed class LinkedFolderToRevertChangeSet : ToRevertChangeSet
+    {
+        private readonly LinkedFolderComparison m_Comparison;
+        private readonly CompareDifferences m_SchemaDifferences;
+        private readonly IStatusHandlerFactory m_StatusHandlerFactory;
+
+        public LinkedFolderToRevertChangeSet(LinkedFolderComparison comparison, IStatusHandlerFactory statusHandlerFactory)
+        {
+            m_Comparison = comparison;
+            m_StatusHandlerFactory = statusHandlerFactory;
+            m_SchemaDifferences = new CompareDifferences(comparison.Compare(comparison.Live, comparison.WorkingBase));
+            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.WorkingFolder, comparison.WorkingBase), true));
+        }
+
+        public override IDatabaseConnection LiveDatabaseConnection => m_Comparison.DatabaseConnection;
+
+        public override bool DoCaseSensitiveComparison => m_Comparison.Live.CaseSensitive;
+
+        public override ICompareDifferences SchemaDifferences => m_SchemaDifferences;
+
+        // The live database is database 1 of these differences, so the script runs on it.
+        public override ICancellableOperationWithPostTask GetCancellableRevert() =>
+            new CancellableOperationWithPostTask("Undo changes", status =>
+                m_Comparison.DeployToLive(m_SchemaDifferences.EngineDifferences, false, SourceControlOperation.RevertFromSourceControl), m_StatusHandlerFactory);
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using Ninject;
+using Xunit;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using ZalriLio.SQLSourceControl.CommonUI.Initialization;
+using ZalriLio.SQLSourceControl.Engine;
+using ZalriLio.SQLSourceControl.Engine.Diff;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
+using ZalriLio.SQLSourceControl.Engine.Ninject;
+using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
+using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.Vcs.Common.Generic;
+using ZalriLio.Vcs.Common.Generic.Hooks;
+
+namespace Backend.Tests
+{
+    public class SourceControl21Tests : IDisposable
+    {
+        // Answers every call of an interface through one function (name, arguments).
+        class Fake<T> : RealProxy
+        {
+            readonly Func<string, object[], object> m_Answer;
+            public Fake(Func<string, object[], object> answer) : base(typeof(T)) { m_Answer = answer; }
+            public T Object => (T)GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                var result = m_Answer(call.MethodName, call.Args) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+                return new ReturnMessage(result, call.Args, call.Args.Length, call.LogicalCallContext, call);
+            }
+        }
+
+        class AppData : IAppDataSettings
+        {
+            public string Folder { get; } = Path.Combine(Path.GetTempPath(), "ssc21-" + Guid.NewGuid().ToString("N"));
+        }
+
+        // SQL Server can't run here: the "live" database is read from a scripts folder instead.
+        class FolderBuilder : IDatabaseModelBuilder
+        {
+            public string Folder;
+            public ZalriLio.DalbeBex.Engine.Database BuildLiveDatabase(IDatabaseConnection databaseConnection)
+            {
+                var database = new ZalriLio.DalbeBex.Engine.Database();
+                database.Register(Folder, new ScriptDatabaseInformation());
+                return database;
+            }
+        }
+
+        readonly AppData m_AppData = new AppData();
+        readonly string m_Live;
+        readonly string m_WorkingFolder;
+        readonly IBoundDatabase m_Bound;
+
+        // Links Sales to a working folder through the engine module as the composition loads it.
+        public SourceControl21Tests()
+        {
+            m_Live = Directory.CreateDirectory(Path.Combine(m_AppData.Folder, "live")).FullName;
+            m_WorkingFolder = Path.Combine(m_AppData.Folder, "Sales scripts");
+            var store = new LinkedDatabaseStore(new PersistentStoreFactory(m_AppData), "LinkedDatabases.xml");
+            var kernel = new StandardKernel(new ThreadManagementModule(), new EngineModule(), new InlineModule("host", m =>
+            {
+                m.Bind<ILinkedDatabaseStore>().ToConstant(store);
+                m.Bind<IAppDataSettings>().ToConstant(m_AppData);
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
+                m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
+                // A conditional binding wins over the module's plain one.
+                m.Bind<IDatabaseModelBuilder>().ToConstant(new FolderBuilder { Folder = m_Live }).WhenInjectedInto<Controller>();
+            }));
+            var controller = kernel.Get<IController>();
+            var sales = new DatabaseId("Server=.;Database=Sales", ".", "Sales");
+            var connection = new Fake<IDatabaseConnection>((n, a) => n == "get_DatabaseId" ? sales : null).Object;
+            var details = new DatabaseLinkingDetails(connection, new Locations(new WorkingFolderGenericLocation(m_WorkingFolder, GenericHooksConfigFiles.Blank)),
+                DevelopmentModel.Dedicated, "");
+            new CancellableOperation("Link", s => controller.LinkDatabase(details, c => { }, s), kernel.Get<IStatusHandlerFactory>()).Invoke();
+            Assert.True(controller.TryGetBoundDatabase(connection, out m_Bound));
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(m_AppData.Folder)) Directory.Delete(m_AppData.Folder, true);
+        }
+
+        void Table(string folder, string name, string columns) =>
+            File.WriteAllText(Path.Combine(folder, name + ".sql"), "CREATE TABLE dbo." + name + " (" + columns + ")\nGO\n");
+
+        IToCommitChangeSet Commitable() => m_Bound.GetCancellableCommitableChanges(null).Invoke();
+
+        [Fact]
+        public void A_new_live_table_is_listed_committed_into_the_working_folder_and_a_table_added_to_the_folder_is_listed_to_get()
+        {
+            Table(m_Live, "Orders", "id INT NOT NULL");
+            var first = Commitable();
+            var orders = Assert.Single(first.Changes);
+            Assert.Equal(("dbo", "Orders", ChangeType.New), (orders.OwnerName, orders.ObjectName, orders.ChangeType));
+
+            orders.Selected = true;
+            var done = new TaskCompletionSource<Task<IChangeSetDetails>>();
+            first.CheckInAndDispose("Orders", null, null, null).ContinueWith(done.SetResult);
+            Assert.True(done.Task.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Null(done.Task.Result.Exception);
+
+            Assert.Contains(Directory.GetFiles(m_WorkingFolder, "*.sql", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("[Orders]"));
+            Assert.Empty(Commitable().Changes);
+            // Orders is now equal on both sides: only the next new table is listed.
+            Table(m_Live, "Notes", "id INT");
+            Assert.Equal(new[] { "Notes" }, Commitable().Changes.Select(c => c.ObjectName));
+
+            Table(m_WorkingFolder, "Customers", "id INT");
+            var toGet = Assert.Single(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes);
+            Assert.Equal(("Customers", ChangeType.New), (toGet.ObjectName, toGet.ChangeType));
+        }
+
+        [Fact]
+        public void A_table_changed_live_and_in_the_working_folder_since_the_base_is_a_conflict_that_is_ticked_only_once_resolved()
+        {
+            Table(m_Live, "Orders", "id INT NOT NULL");
+            var first = Commitable();
+            first.Changes.Single().Selected = true;
+            var done = new TaskCompletionSource<Task<IChangeSetDetails>>();
+            first.CheckInAndDispose("", null, null, null).ContinueWith(done.SetResult);
+            Assert.True(done.Task.Wait(TimeSpan.FromSeconds(60)));
+
+            Table(m_Live, "Orders", "id INT NOT NULL, total MONEY");
+            Assert.Equal(ChangeType.Edit, Commitable().Changes.Single().ChangeType);
+            foreach (var file in Directory.GetFiles(m_WorkingFolder, "*Orders*.sql", SearchOption.AllDirectories))
+                File.WriteAllText(file, "CREATE TABLE dbo.Orders (id INT NOT NULL, note NVARCHAR(100))\nGO\n");
+
+            var conflict = Assert.IsAssignableFrom<IConflictedDifference>(Commitable().Changes.Single());
+            Assert.Equal(ChangeType.ChangedInScriptsFolderAndDatabase, conflict.ChangeType);
+            Assert.False(conflict.CanBeSelected);
+            conflict.ConflictResolution = ConflictResolution.KeepMine;
+            Assert.True(conflict.CanBeSelected);
+            Assert.IsAssignableFrom<IConflictedDifference>(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes.Single());
+        }
+    }
+}
