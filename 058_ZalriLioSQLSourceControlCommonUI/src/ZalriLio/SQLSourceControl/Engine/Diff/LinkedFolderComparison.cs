@@ -51,12 +51,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         /// <summary>
         /// The list's changes: each object not equal on both sides, a conflict where the other
-        /// side changed it too since the working base. databaseIsOne says which side of the
+        /// side (if given) changed it too since the working base. databaseIsOne says which side of the
         /// differences is the database's, for the script viewer.
         /// </summary>
         public IEnumerable<IDifference> ToChanges(Differences differences, Differences otherSideChanges, bool databaseIsOne)
         {
-            var otherSide = new HashSet<string>(Changed(otherSideChanges).Select(Key));
+            var otherSide = new HashSet<string>(otherSideChanges == null ? new string[0] : Changed(otherSideChanges).Select(Key));
             return Changed(differences).Select(d => otherSide.Contains(Key(d))
                 ? new ConflictedDatabaseObjectDifference(d, databaseIsOne, Options)
                 : new DatabaseObjectDifference(d, ChangeTypeOf(d.Type), databaseIsOne, Options));

@@ -21,7 +21,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_Comparison = comparison;
             m_StatusHandlerFactory = statusHandlerFactory;
             m_SchemaDifferences = new CompareDifferences(comparison.Compare(comparison.Live, comparison.WorkingBase));
-            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.WorkingFolder, comparison.WorkingBase), true));
+            // Undoing goes back to the working base whatever the folder holds: no change is a conflict here.
+            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, null, true));
         }
 
         public override IDatabaseConnection LiveDatabaseConnection => m_Comparison.DatabaseConnection;
