@@ -28,18 +28,21 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
         readonly IAppDataSettings m_AppDataSettings;
         readonly IStatusHandlerFactory m_StatusHandlerFactory;
+        readonly IDatabaseModelBuilder m_DatabaseModelBuilder;
         readonly IObjectExplorerStateService m_ObjectExplorerStateService;
         // The messages of this session, newest first, per scripts-folder location.
         readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
 
         public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
                           IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory,
+                          IDatabaseModelBuilder databaseModelBuilder,
                           IObjectExplorerStateService objectExplorerStateService = null)
         {
             EngineOptions = engineOptions;
             m_LinkedDatabaseStore = linkedDatabaseStore;
             m_AppDataSettings = appDataSettings;
             m_StatusHandlerFactory = statusHandlerFactory;
+            m_DatabaseModelBuilder = databaseModelBuilder;
             m_ObjectExplorerStateService = objectExplorerStateService;
         }
 
@@ -55,7 +58,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public bool TryGetBoundDatabase(IDatabaseConnection databaseConnection, out IBoundDatabase boundDatabase)
         {
             boundDatabase = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseConnection.DatabaseId, out var link)
-                ? new BoundDatabase(databaseConnection, link, m_LinkedDatabaseStore, m_ObjectExplorerStateService)
+                ? new BoundDatabase(databaseConnection, link, m_DatabaseModelBuilder, m_StatusHandlerFactory, m_LinkedDatabaseStore, m_ObjectExplorerStateService)
                 : null;
             return boundDatabase != null;
         }
