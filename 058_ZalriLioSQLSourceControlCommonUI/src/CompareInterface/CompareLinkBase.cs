@@ -9,6 +9,7 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
 using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.SQLSourceControl.Engine.Utils;
 using ZalriLio.SQLSourceControl.Engine.Utils.DependencyResolution;
 using ZalriLio.SQLSourceControl.Engine.Utils.IO;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;

@@ -72,6 +72,20 @@ namespace ZalriLio.SQLSourceControl.Engine
             }
         }
 
+        public IEnumerable<ILinkedDatabase> GetLinkedDatabases()
+        {
+            List<DatabaseId> databaseIds;
+            lock (m_Lock)
+            {
+                databaseIds = m_Linked.LinkedDatabases.Select(entry => new DatabaseId(null, entry.ServerAndInstanceName, entry.DatabaseName)).ToList();
+            }
+            foreach (var databaseId in databaseIds)
+            {
+                if (TryGetLinkedDatabase(databaseId, out var linkedDatabase))
+                    yield return linkedDatabase;
+            }
+        }
+
         public void Add(ILinkedDatabase linkedDatabase)
         {
             lock (m_Lock)

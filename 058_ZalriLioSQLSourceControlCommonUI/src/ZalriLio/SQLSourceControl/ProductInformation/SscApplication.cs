@@ -51,6 +51,18 @@ namespace ZalriLio.SQLSourceControl.ProductInformation
             get { return Enumerable.Range(1, Math.Max(ProductVersion.Major - 1, 0)).Reverse().Select(major => string.Format("{0} {1}", VersionlessProductName, major)); }
         }
 
+        /// <summary>The folder the add-in's assemblies are installed in.</summary>
+        public static string GetInstallPath()
+        {
+            return Path.GetDirectoryName(typeof(SscApplication).Assembly.Location);
+        }
+
+        /// <summary>Whether an assembly is one of the add-in's own (its names begin with the company's and the product's).</summary>
+        public static bool IsSscAssembly(AssemblyName assemblyName)
+        {
+            return assemblyName.Name.StartsWith("ZalriLio." + VersionlessProductName, StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>The company's folder under the user's local application data, where each product keeps its own.</summary>
         public static string CompanyAppDataPath
         {

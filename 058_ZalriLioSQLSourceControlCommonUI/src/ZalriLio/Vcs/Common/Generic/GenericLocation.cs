@@ -1,7 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
+using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.Vcs.Common.Common;
 using ZalriLio.Vcs.Common.Generic.Hooks;
+using ZalriLio.Vcs.Definitions.Model.History;
 
 namespace ZalriLio.Vcs.Common.Generic
 {
@@ -27,7 +34,7 @@ namespace ZalriLio.Vcs.Common.Generic
         /// <summary>The user's own tool does any pulling.</summary>
         public bool IsDvcs => false;
 
-        public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
+        public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations(LocalRepositoryFolder);
 
         public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);
 
@@ -36,6 +43,45 @@ namespace ZalriLio.Vcs.Common.Generic
         /// </summary>
         private sealed class LocalFolderOperations : IRemoteVcsOperations
         {
+            /// <summary>
+            /// The folder keeps only what it holds now, which the callers ask for as revision 0 (the
+            /// latest, as a history request for the whole location puts it).
+            /// </summary>
+            private static readonly SourceControlRevision s_Latest = new SourceControlRevision(0);
+
+            private readonly string m_Folder;
+
+            public LocalFolderOperations(string folder)
+            {
+                m_Folder = folder;
+            }
+
+            /// <summary>
+            /// Copies the folder's files as they are now; the folder keeps no earlier revision to
+            /// export.
+            /// </summary>
+            public void ExportRevision(ICancellableOperationStatus status, SourceControlRevision revision, string folder)
+            {
+                if (revision != null && !revision.Equals(s_Latest))
+                    throw new InvalidOperationException(string.Format("The folder {0} keeps no revision {1}", m_Folder, revision));
+
+                var files = Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories);
+                for (var i = 0; i < files.Length; i++)
+                {
+                    if (status.CheckForCancel())
+                        return;
+                    var target = Path.Combine(folder, files[i].Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(files[i], target, true);
+                    status.Report(new ProgressStatus(target, (i + 1) * 100 / files.Length));
+                }
+            }
+
+            public SourceControlRevision GetHeadRevision(ICancellableOperationStatus status) => s_Latest;
+
+            /// <summary>The folder keeps no revisions, so its history has no entries.</summary>
+            public IEnumerable<HistoryEntry> GetHistory(ICancellableOperationStatus status, HistoryRequest request) => new HistoryEntry[0];
+
             public void Dispose()
             {
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
@@ -10,6 +11,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     public interface IEditableLinkedDatabaseStore : ILinkedDatabaseStore
     {
         bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase);
+
+        /// <summary>Every link, as TryGetLinkedDatabase finds each (the compare link lists them).</summary>
+        IEnumerable<ILinkedDatabase> GetLinkedDatabases();
 
         void Add(ILinkedDatabase linkedDatabase);
 

@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task;
+using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.Vcs.Common.Common;
+using ZalriLio.Vcs.Definitions.Model.History;
 
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace
 {
@@ -8,5 +13,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.W
     /// </summary>
     public interface IRemoteVcsOperations : IDisposable
     {
+        /// <summary>Writes the location's files at a revision (null: the latest) into a folder.</summary>
+        void ExportRevision(ICancellableOperationStatus status, SourceControlRevision revision, string folder);
+
+        SourceControlRevision GetHeadRevision(ICancellableOperationStatus status);
+
+        /// <summary>The revisions of the requested paths, newest first.</summary>
+        IEnumerable<HistoryEntry> GetHistory(ICancellableOperationStatus status, HistoryRequest request);
     }
 }
