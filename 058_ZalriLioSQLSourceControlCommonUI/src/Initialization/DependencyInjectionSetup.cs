@@ -62,6 +62,9 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
             {
                 // Created right away and bound as a single constant instance.
                 k.Bind<IRepositoryCreator>().ToConstant(SvnRepositoryCreator.Create());
+                // The link dialog's evaluation panel asks for these.
+                k.Bind<Engine.Interfaces.Evaluation.IEvaluationRepositoryProvider>().To<Engine.Evaluation.EvaluationRepositoryProvider>();
+                k.Bind<Engine.Interfaces.Evaluation.IEvaluationRepositoryValidator>().To<Engine.Evaluation.EvaluationRepositoryValidator>();
             });
 
             NinjectExtensions.CompositionRoot.LoadModules(

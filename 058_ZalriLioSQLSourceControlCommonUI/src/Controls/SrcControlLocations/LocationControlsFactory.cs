@@ -1,7 +1,11 @@
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Evaluation;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs.Svn;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
+
 namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 {
     /// <summary>
-    /// The location controls the link dialog offers, working folder first.
+    /// The location controls the link dialogs offer, in the chooser's order.
     /// </summary>
     internal static class LocationControlsFactory
     {
@@ -12,9 +16,31 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 
         internal static ISrcLocationControl[] ForSqlSourceControl(IUIOptions uiOptions, string databaseName)
         {
-            // The Subversion, Team Foundation Server and evaluation controls are not built yet
-            // (see part.props); until they are, only the working folder is offered.
-            return ForWorkingFolder();
+            return new ISrcLocationControl[]
+            {
+                new SubversionLocationControl(),
+                new TeamFoundationServerLocationControl(),
+                new WorkingFolderLocationControl(),
+                new EvaluationLocationControl(
+                    databaseName,
+                    ServiceLocator.Get<IEvaluationRepositoryProvider>(),
+                    ServiceLocator.Get<IEvaluationRepositoryValidator>(),
+                    ServiceLocator.Get<IRepositoryCreator>())
+            };
+        }
+
+        /// <summary>
+        /// A database is compared with a location that holds its scripts already, so no evaluation
+        /// repository is made here.
+        /// </summary>
+        internal static ISrcLocationControl[] ForCompare(IUIOptions uiOptions)
+        {
+            return new ISrcLocationControl[]
+            {
+                new SubversionLocationControl(),
+                new TeamFoundationServerLocationControl(),
+                new WorkingFolderLocationControl()
+            };
         }
     }
 }

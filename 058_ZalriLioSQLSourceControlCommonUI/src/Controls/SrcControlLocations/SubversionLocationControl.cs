@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.Workspace;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
@@ -172,7 +173,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 			this.m_DatabaseBrowseButton = new System.Windows.Forms.Button();
 			this.m_ErrorProvider = new System.Windows.Forms.ErrorProvider(this.components);
 			this.m_DatabaseRepositoryUrlLabel = new System.Windows.Forms.Label();
-			this.m_InteractiveHelpAnchor = new ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations.InteractiveHelpAnchor();
+			this.m_InteractiveHelpAnchor = new ZalriLio.SQLSourceControl.CommonUI.Controls.InteractiveHelpAnchor();
 			((System.ComponentModel.ISupportInitialize)(this.m_ErrorProvider)).BeginInit();
 			this.SuspendLayout();
 			// 

@@ -27,7 +27,7 @@ namespace ZalriLio.Vcs.Common.Generic
         /// <summary>The user's own tool does any pulling.</summary>
         public bool IsDvcs => false;
 
-        public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations();
+        public IRemoteVcsOperations GetRemoteVcsOperations() => new LocalFolderOperations(LocalRepositoryFolder);
 
         public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);
 
@@ -36,6 +36,17 @@ namespace ZalriLio.Vcs.Common.Generic
         /// </summary>
         private sealed class LocalFolderOperations : IRemoteVcsOperations
         {
+            private readonly string m_Folder;
+
+            public LocalFolderOperations(string folder)
+            {
+                m_Folder = folder;
+            }
+
+            /// <summary>Nothing to connect to: the folder only has to pass the check.</summary>
+            public bool VerifyConnection(SQLSourceControl.Engine.Interfaces.CrossCutting.Task.ICancellableOperationStatus status, Common.CheckCanCreateFromRemote checkCanCreateFromRemote) =>
+                checkCanCreateFromRemote.CanCreateFrom(m_Folder);
+
             public void Dispose()
             {
             }

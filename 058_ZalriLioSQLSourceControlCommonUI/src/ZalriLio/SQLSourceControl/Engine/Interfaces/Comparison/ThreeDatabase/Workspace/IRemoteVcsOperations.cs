@@ -8,5 +8,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.W
     /// </summary>
     public interface IRemoteVcsOperations : IDisposable
     {
+        /// <summary>
+        /// Whether the server answers and the location passes the check; throws where the server
+        /// can't be reached.
+        /// </summary>
+        bool VerifyConnection(CrossCutting.Task.ICancellableOperationStatus status, ZalriLio.Vcs.Common.Common.CheckCanCreateFromRemote checkCanCreateFromRemote);
     }
 }
