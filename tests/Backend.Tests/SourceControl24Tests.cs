@@ -1,15 +1,18 @@
 using System;
 using System.IO;
+using Ninject;
 using Xunit;
+using ZalriLio.SOCCompareInterface;
 using ZalriLio.SQLSourceControl.CommonUI.CompareInterface;
+using ZalriLio.SQLSourceControl.CommonUI.ErrorHandling;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
-using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
-using ZalriLio.SQLSourceControl.Engine.Model.Vcs;
+using ZalriLio.SQLSourceControl.Engine.Utils.IO;
+using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
-using ZalriLio.SQLSourceControl.Engine.Utils.Task;
+using ZalriLio.SQLSourceControl.Logging;
 using ZalriLio.Vcs.Common.Generic;
 using ZalriLio.Vcs.Common.Generic.Hooks;
 
@@ -46,22 +49,33 @@ namespace Backend.Tests
             if (Directory.Exists(m_AppData.Folder)) Directory.Delete(m_AppData.Folder, true);
         }
 
-        ISrcCLocation LinkedScriptsLocation()
+        // The compare tool's progress display: never cancelled.
+        class Status : ISOCCompareStatus
         {
-            var linked = new CompareLinkedDatabase(Assert.Single(m_Store.GetLinkedDatabases()));
-            Assert.Equal("Sales", linked.DatabaseName);
-            return (ISrcCLocation)linked.ScriptsLocation;
+            public void Update(string message, int percentage) { }
+            public bool CheckForCancel() => false;
+            public void CancelOperation() { }
+            public event EventHandler Cancelled { add { } remove { } }
+        }
+
+        // The link as the compare tool makes it, over the add-in's store (its kernel set up elsewhere).
+        CompareLink2 Link()
+        {
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new InlineModule("compare", m => m.Bind<ILinkedDatabaseStore>().ToConstant(m_Store)));
+            return new CompareLink2(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl24Tests>()), new CompareCallBacksAdapter(), new FileSystem());
         }
 
         [Fact]
-        public void The_linked_working_folder_is_exported_at_its_head_revision()
+        public void The_compare_tool_has_a_linked_database_exported_at_its_head_revision()
         {
+            var link = Link();
+            var linked = Assert.Single(link.GetLinkedDatabases());
+            Assert.Equal("Sales", linked.DatabaseName);
             var export = Path.Combine(m_AppData.Folder, "Export");
-            using (var operations = LinkedScriptsLocation().GetRemoteVcsOperations())
-            {
-                var head = operations.GetHeadRevision(new SilentCancellableOperationStatus());
-                operations.ExportRevision(new SilentCancellableOperationStatus(), head, export);
-            }
+
+            var head = link.GetHeadRevision(linked.ScriptsLocation, null);
+            link.Export(linked.ScriptsLocation, export, head, new Status(), null);
 
             Assert.Equal("CREATE TABLE [dbo].[Orders] ([Id] [int] NOT NULL)", File.ReadAllText(Path.Combine(export, "Tables", "dbo.Orders.sql")));
         }
@@ -69,13 +83,11 @@ namespace Backend.Tests
         [Fact]
         public void A_revision_the_working_folder_does_not_keep_is_refused_and_nothing_is_exported()
         {
+            var link = Link();
             var export = Path.Combine(m_AppData.Folder, "Export");
-            using (var operations = LinkedScriptsLocation().GetRemoteVcsOperations())
-            {
-                Assert.Throws<InvalidOperationException>(() =>
-                    operations.ExportRevision(new SilentCancellableOperationStatus(), new SourceControlRevision(7), export));
-            }
 
+            Assert.Throws<InvalidOperationException>(() =>
+                link.Export(Assert.Single(link.GetLinkedDatabases()).ScriptsLocation, export, "7", new Status(), null));
             Assert.False(Directory.Exists(export));
         }
     }

@@ -82,6 +82,10 @@ namespace ZalriLio.Vcs.Common.Generic
             /// <summary>The folder keeps no revisions, so its history has no entries.</summary>
             public IEnumerable<HistoryEntry> GetHistory(ICancellableOperationStatus status, HistoryRequest request) => new HistoryEntry[0];
 
+            /// <summary>Nothing to connect to: the folder only has to pass the check.</summary>
+            public bool VerifyConnection(SQLSourceControl.Engine.Interfaces.CrossCutting.Task.ICancellableOperationStatus status, Common.CheckCanCreateFromRemote checkCanCreateFromRemote) =>
+                checkCanCreateFromRemote.CanCreateFrom(m_Folder);
+
             public void Dispose()
             {
             }

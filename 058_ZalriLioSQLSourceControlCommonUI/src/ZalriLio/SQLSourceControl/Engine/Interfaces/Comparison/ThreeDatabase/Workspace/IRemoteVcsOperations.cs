@@ -20,5 +20,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase.W
 
         /// <summary>The revisions of the requested paths, newest first.</summary>
         IEnumerable<HistoryEntry> GetHistory(ICancellableOperationStatus status, HistoryRequest request);
+
+        /// <summary>
+        /// Whether the server answers and the location passes the check; throws where the server
+        /// can't be reached.
+        /// </summary>
+        bool VerifyConnection(CrossCutting.Task.ICancellableOperationStatus status, ZalriLio.Vcs.Common.Common.CheckCanCreateFromRemote checkCanCreateFromRemote);
     }
 }
