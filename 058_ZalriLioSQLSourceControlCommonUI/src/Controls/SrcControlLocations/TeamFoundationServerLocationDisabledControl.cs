@@ -13,9 +13,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
         {
             Controls.Add(new Label
             {
-                AutoSize = true,
                 Location = new Point(20, 0),
-                MaximumSize = new Size(330, 0),
+                Size = new Size(330, 40),
                 Text = "To link to Team Foundation Server, install the Team Foundation client on this computer."
             });
             Font = new Font("Segoe UI", 9F);

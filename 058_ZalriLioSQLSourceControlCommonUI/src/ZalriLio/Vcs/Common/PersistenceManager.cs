@@ -5,8 +5,8 @@ namespace ZalriLio.Vcs.Common
 {
     /// <summary>
     /// Makes the source-control layer's remembered-data stores (written from the callers:
-    /// PersistenceModule binds each as a singleton; the Subversion location control, still out,
-    /// asks for its recent servers). Each is plain data: nothing in the build reads a member yet.
+    /// PersistenceModule binds each as a singleton; the Subversion location control asks for its
+    /// recent servers). Each is plain data; only the Subversion servers store has members.
     /// </summary>
     public static class PersistenceManager
     {
