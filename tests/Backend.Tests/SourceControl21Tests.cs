@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,6 +13,7 @@ using ZalriLio.SQLSourceControl.CommonUI.Initialization;
 using ZalriLio.SQLSourceControl.Engine;
 using ZalriLio.SQLSourceControl.Engine.Diff;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
@@ -98,6 +100,17 @@ namespace Backend.Tests
 
         IToCommitChangeSet Commitable() => m_Bound.GetCancellableCommitableChanges(null).Invoke();
 
+        void Commit(IToCommitChangeSet changes)
+        {
+            var done = new TaskCompletionSource<Task<IChangeSetDetails>>();
+            changes.CheckInAndDispose("", null, null, null).ContinueWith(done.SetResult);
+            Assert.True(done.Task.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Null(done.Task.Result.Exception);
+        }
+
+        string FolderScript(string name) =>
+            File.ReadAllText(Directory.GetFiles(m_WorkingFolder, "*" + name + "*.sql", SearchOption.AllDirectories).Single());
+
         [Fact]
         public void A_new_live_table_is_listed_committed_into_the_working_folder_and_a_table_added_to_the_folder_is_listed_to_get()
         {
@@ -144,6 +157,68 @@ namespace Backend.Tests
             conflict.ConflictResolution = ConflictResolution.KeepMine;
             Assert.True(conflict.CanBeSelected);
             Assert.IsAssignableFrom<IConflictedDifference>(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes.Single());
+        }
+
+        [Fact]
+        public void A_conflict_kept_mine_is_committed_one_taking_source_control_is_left_out_for_get_latest_and_both_choices_outlive_a_refresh()
+        {
+            Table(m_Live, "Orders", "id INT NOT NULL");
+            Table(m_Live, "Notes", "id INT NOT NULL");
+            var first = Commitable();
+            first.Changes.ForEach(c => c.Selected = true);
+            Commit(first);
+            Table(m_Live, "Orders", "id INT NOT NULL, total MONEY");
+            Table(m_Live, "Notes", "id INT NOT NULL, body NVARCHAR(100)");
+            File.WriteAllText(Directory.GetFiles(m_WorkingFolder, "*Orders*.sql", SearchOption.AllDirectories).Single(), "CREATE TABLE dbo.Orders (id INT NOT NULL, note NVARCHAR(100))\nGO\n");
+            File.WriteAllText(Directory.GetFiles(m_WorkingFolder, "*Notes*.sql", SearchOption.AllDirectories).Single(), "CREATE TABLE dbo.Notes (id INT NOT NULL, title NVARCHAR(50))\nGO\n");
+            var conflicts = Commitable().Changes.Cast<IConflictedDifference>().ToDictionary(c => c.ObjectName);
+            conflicts["Orders"].ConflictResolution = ConflictResolution.TakeSource;
+            conflicts["Notes"].ConflictResolution = ConflictResolution.KeepMine;
+
+            // Fetched again, as a refresh does: the choices stay, so both rows can be ticked.
+            var refreshed = Commitable();
+            Assert.All(refreshed.Changes, c => Assert.True(c.CanBeSelected));
+            refreshed.Changes.ForEach(c => c.Selected = true);
+            Commit(refreshed);
+
+            Assert.Contains("body", FolderScript("Notes"));
+            Assert.Contains("note", FolderScript("Orders"));
+            var toGet = Assert.IsAssignableFrom<IConflictedDifference>(Assert.Single(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes));
+            Assert.Equal(("Orders", ConflictResolution.TakeSource), (toGet.ObjectName, toGet.ConflictResolution));
+        }
+
+        [Fact]
+        public void An_object_of_a_type_the_link_filter_leaves_out_is_counted_as_filtered_not_listed()
+        {
+            Table(m_Live, "Orders", "id INT");
+            File.WriteAllText(Path.Combine(m_Live, "Recent.sql"), "CREATE VIEW dbo.Recent AS SELECT 1 AS id\nGO\n");
+            var filters = m_Bound.DifferenceFilterSet;
+            filters.SetIncluded(filters.FilterTypes.Single(t => t.Name == "Table"), false);
+            m_Bound.ApplyNewDifferenceFilter(filters);
+
+            var changes = Commitable();
+            Assert.Equal(new[] { "Recent" }, changes.Changes.Select(c => c.ObjectName));
+            Assert.Equal(1, changes.NumberOfFilteredObjects);
+        }
+
+        [Fact]
+        public void Get_latest_hands_the_engine_s_data_loss_warning_to_the_accepter_and_a_refusal_cancels_it()
+        {
+            Table(m_Live, "Orders", "id INT NOT NULL");
+            var first = Commitable();
+            first.Changes.Single().Selected = true;
+            Commit(first);
+            File.Delete(Directory.GetFiles(m_WorkingFolder, "*Orders*.sql", SearchOption.AllDirectories).Single());
+            var toGet = m_Bound.GetCancellableRetrievableChanges().Invoke();
+            toGet.Changes.Single().Selected = true;
+
+            var warned = new List<IWarning>();
+            var refuse = new Fake<IWarningsAccepter>((n, a) => { warned.AddRange((ICollection<IWarning>)a[0]); return false; }).Object;
+            Assert.Throws<OperationCanceledException>(() => toGet.GetCancellableRetrieve(refuse, null, null).Invoke());
+
+            Assert.Contains(warned, w => w.HasDatabaseObject && w.DatabaseObjectName == "Orders");
+            // Nothing ran: the working base still holds the table, so its drop is still to get.
+            Assert.Equal(ChangeType.Drop, m_Bound.GetCancellableRetrievableChanges().Invoke().Changes.Single().ChangeType);
         }
     }
 }

@@ -27,10 +27,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         readonly IStatusHandlerFactory m_StatusHandlerFactory;
         readonly IEditableLinkedDatabaseStore m_LinkedDatabaseStore;
         readonly IObjectExplorerStateService m_ObjectExplorerStateService;
+        readonly ConflictResolutionStores.ConflictResolutionStore m_ConflictResolutions;
 
         public BoundDatabase(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase,
                              IDatabaseModelBuilder databaseModelBuilder, IStatusHandlerFactory statusHandlerFactory,
-                             IEditableLinkedDatabaseStore linkedDatabaseStore, IObjectExplorerStateService objectExplorerStateService)
+                             IEditableLinkedDatabaseStore linkedDatabaseStore, IObjectExplorerStateService objectExplorerStateService,
+                             ConflictResolutionStores.ConflictResolutionStore conflictResolutions)
         {
             DatabaseConnection = databaseConnection;
             LinkedDatabase = linkedDatabase;
@@ -38,6 +40,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_StatusHandlerFactory = statusHandlerFactory;
             m_LinkedDatabaseStore = linkedDatabaseStore;
             m_ObjectExplorerStateService = objectExplorerStateService;
+            m_ConflictResolutions = conflictResolutions;
         }
 
         public DatabaseId DatabaseId => DatabaseConnection.DatabaseId;
@@ -67,7 +70,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public ICancellableOperation GetCancellablePull() => new CancellableOperation("Pull", status => { }, m_StatusHandlerFactory);
 
         ICancellableOperation<T> Fetch<T>(Func<LinkedFolderComparison, T> changeSet) =>
-            new MutexedCancellableOperation<T>(status => changeSet(new LinkedFolderComparison(DatabaseConnection, LinkedDatabase, m_DatabaseModelBuilder)), m_StatusHandlerFactory);
+            new MutexedCancellableOperation<T>(status => changeSet(new LinkedFolderComparison(DatabaseConnection, LinkedDatabase, m_DatabaseModelBuilder, DifferenceFilterSet, m_ConflictResolutions)), m_StatusHandlerFactory);
 
         /// <summary>
         /// The link's filter rules as the store keeps them; the filtering window edits this copy.

@@ -30,12 +30,13 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         readonly IStatusHandlerFactory m_StatusHandlerFactory;
         readonly IDatabaseModelBuilder m_DatabaseModelBuilder;
         readonly IObjectExplorerStateService m_ObjectExplorerStateService;
+        readonly ConflictResolutionStores.IConflictResolutionStoreFactory m_ConflictResolutionStoreFactory;
         // The messages of this session, newest first, per scripts-folder location.
         readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
 
         public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
                           IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory,
-                          IDatabaseModelBuilder databaseModelBuilder,
+                          IDatabaseModelBuilder databaseModelBuilder, ConflictResolutionStores.IConflictResolutionStoreFactory conflictResolutionStoreFactory,
                           IObjectExplorerStateService objectExplorerStateService = null)
         {
             EngineOptions = engineOptions;
@@ -44,6 +45,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_StatusHandlerFactory = statusHandlerFactory;
             m_DatabaseModelBuilder = databaseModelBuilder;
             m_ObjectExplorerStateService = objectExplorerStateService;
+            m_ConflictResolutionStoreFactory = conflictResolutionStoreFactory;
         }
 
         public IEngineOptions EngineOptions { get; }
@@ -58,7 +60,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public bool TryGetBoundDatabase(IDatabaseConnection databaseConnection, out IBoundDatabase boundDatabase)
         {
             boundDatabase = m_LinkedDatabaseStore.TryGetLinkedDatabase(databaseConnection.DatabaseId, out var link)
-                ? new BoundDatabase(databaseConnection, link, m_DatabaseModelBuilder, m_StatusHandlerFactory, m_LinkedDatabaseStore, m_ObjectExplorerStateService)
+                ? new BoundDatabase(databaseConnection, link, m_DatabaseModelBuilder, m_StatusHandlerFactory, m_LinkedDatabaseStore, m_ObjectExplorerStateService,
+                                  m_ConflictResolutionStoreFactory.For(databaseConnection.DatabaseId))
                 : null;
             return boundDatabase != null;
         }

@@ -6,8 +6,11 @@ using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SQLSourceControl.Engine.Database;
+using ZalriLio.SQLSourceControl.Engine.Diff.ConflictResolutionStores;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.Object;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using CompareDatabase = ZalriLio.DalbeBex.Engine.Database;
 using CompareEngineOptions = ZalriLio.DalbeBex.Engine.Options;
@@ -19,11 +22,19 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
     /// (written from the callers): the live database as the model builder reads it, the working
     /// base (the state last committed or got) and the working folder, both scripts folders on disk.
     /// The live database's changes are those since the working base, and so are the folder's.
+    /// The link's filter hides objects from the lists; the user's side of each conflict is kept
+    /// in the database's store.
     /// </summary>
     internal sealed class LinkedFolderComparison
     {
-        public LinkedFolderComparison(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase, IDatabaseModelBuilder databaseModelBuilder)
+        private readonly IDifferenceFilterSet m_FilterSet;
+        private readonly ConflictResolutionStore m_ConflictResolutions;
+
+        public LinkedFolderComparison(IDatabaseConnection databaseConnection, ILinkedDatabase linkedDatabase, IDatabaseModelBuilder databaseModelBuilder,
+                                      IDifferenceFilterSet filterSet, ConflictResolutionStore conflictResolutions)
         {
+            m_FilterSet = filterSet;
+            m_ConflictResolutions = conflictResolutions;
             DatabaseConnection = databaseConnection;
             Live = databaseModelBuilder.BuildLiveDatabase(databaseConnection);
             WorkingBasePath = linkedDatabase.WorkingBaseId.RootPath;
@@ -50,25 +61,38 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public Differences Compare(CompareDatabase one, CompareDatabase two) => one.CompareWith(two, Options);
 
         /// <summary>
-        /// The list's changes: each object not equal on both sides, a conflict where the other
-        /// side (if given) changed it too since the working base. databaseIsOne says which side of the
-        /// differences is the database's, for the script viewer.
+        /// Adds the list's changes: each object not equal on both sides that the filter lets
+        /// through, a conflict where the other side (if given) changed it too since the working
+        /// base. databaseIsOne says which side of the differences is the database's, for the script
+        /// viewer. Returns how many the filter hid.
         /// </summary>
-        public IEnumerable<IDifference> ToChanges(Differences differences, Differences otherSideChanges, bool databaseIsOne)
+        public int AddChanges(DifferenceList changes, Differences differences, Differences otherSideChanges, bool databaseIsOne)
         {
             var otherSide = new HashSet<string>(otherSideChanges == null ? new string[0] : Changed(otherSideChanges).Select(Key));
-            return Changed(differences).Select(d => otherSide.Contains(Key(d))
-                ? new ConflictedDatabaseObjectDifference(d, databaseIsOne, Options)
-                : new DatabaseObjectDifference(d, ChangeTypeOf(d.Type), databaseIsOne, Options));
+            var shown = Changed(differences).Where(d => !FilteredOut(d)).ToList();
+            changes.AddRange(shown.Select(d => otherSide.Contains(Key(d))
+                ? new ConflictedDatabaseObjectDifference(d, databaseIsOne, Options, m_ConflictResolutions, Key(d))
+                : new DatabaseObjectDifference(d, ChangeTypeOf(d.Type), databaseIsOne, Options)));
+            if (otherSideChanges != null)
+                m_ConflictResolutions.KeepOnly(Changed(differences).Select(Key).Where(otherSide.Contains));
+            return Changed(differences).Count() - shown.Count;
         }
 
         /// <summary>
-        /// Ticks in the other differences the objects ticked in these, so one choice deploys to
-        /// another target.
+        /// The objects a step applies: those ticked, a conflict only where the user chose the side
+        /// the step takes.
         /// </summary>
-        public static Differences WithSelectionOf(Differences differences, Differences selection)
+        public static HashSet<string> Applied(IEnumerable<IDifference> changes, ConflictResolution side) =>
+            new HashSet<string>(changes.OfType<DatabaseObjectDifference>()
+                .Where(d => d.Selected && (!(d is IConflictedDifference conflict) || conflict.ConflictResolution == side))
+                .Select(d => Key(d.EngineDifference)));
+
+        /// <summary>
+        /// Ticks in the differences exactly the objects given, so one choice deploys to another
+        /// target.
+        /// </summary>
+        public static Differences WithSelectionOf(Differences differences, HashSet<string> ticked)
         {
-            var ticked = new HashSet<string>(selection.Where(d => d.Selected).Select(Key));
             foreach (var difference in differences)
                 difference.Selected = difference.Type != DifferenceType.Equal && ticked.Contains(Key(difference));
             return differences;
@@ -90,12 +114,15 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         /// <summary>
         /// Runs on the live database the script that brings it to the ticked objects of the other
         /// side; runOnTwo when the live database is database 2. SQL Server's refusal comes back
-        /// with the script.
+        /// with the script. The engine's warnings (data loss, for one) go first to the accepter,
+        /// if one is given; its refusal runs nothing and returns false.
         /// </summary>
-        public void DeployToLive(Differences differences, bool runOnTwo, SourceControlOperation operation)
+        public bool DeployToLive(Differences differences, bool runOnTwo, SourceControlOperation operation, IWarningsAccepter warningsAccepter)
         {
             var work = new Work();
             work.BuildFromDifferences(differences, Options, runOnTwo);
+            if (warningsAccepter != null && !warningsAccepter.AcceptWarnings(work.Warnings.Select(w => (IWarning)new DeploymentWarning(w)).ToList()))
+                return false;
             try
             {
                 new DalbeBex.Engine.BlockExecutor().ExecuteBlock(work.ExecutionBlock, DbConnectionFactory.CreateSqlServerConnection(DatabaseConnection.ConnectionString));
@@ -104,9 +131,17 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             {
                 throw new CannotExecuteSynchronizationScriptException(operation, DatabaseConnection.DatabaseName, work.ExecutionBlock.GetString(), e);
             }
+            return true;
         }
 
         static IEnumerable<Difference> Changed(Differences differences) => differences.Where(d => d.Type != DifferenceType.Equal);
+
+        /// <summary>The filter set can test an object's type only: a type it leaves out hides its objects.</summary>
+        bool FilteredOut(Difference difference)
+        {
+            var typeName = ObjectTypeUtils.GetSingularNameFor(difference.DatabaseObjectType);
+            return m_FilterSet.FilterTypes.Any(t => t.Name == typeName && !m_FilterSet.IsIncluded(t));
+        }
 
         static string Key(Difference difference) => difference.DatabaseObjectType + ":" + difference.Name;
 

@@ -2,6 +2,7 @@ using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
 {
@@ -21,8 +22,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         {
             m_Comparison = comparison;
             m_SchemaDifferences = new CompareDifferences(comparison.Compare(comparison.Live, comparison.WorkingBase));
-            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.WorkingFolder, comparison.WorkingBase), true));
+            NumberOfFilteredObjects = comparison.AddChanges(Changes, m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.WorkingFolder, comparison.WorkingBase), true);
         }
+
+        public override int NumberOfFilteredObjects { get; }
 
         public override IDatabaseConnection LiveDatabaseConnection => m_Comparison.DatabaseConnection;
 
@@ -32,8 +35,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public override ICommitTask CheckInAndDispose(string logMessage, IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions)
         {
-            var toBase = m_SchemaDifferences.EngineDifferences;
-            var toFolder = LinkedFolderComparison.WithSelectionOf(m_Comparison.Compare(m_Comparison.Live, m_Comparison.WorkingFolder), toBase);
+            // A conflict is committed only where the user keeps the database's version.
+            var ticked = LinkedFolderComparison.Applied(Changes, ConflictResolution.KeepMine);
+            var toBase = LinkedFolderComparison.WithSelectionOf(m_SchemaDifferences.EngineDifferences, ticked);
+            var toFolder = LinkedFolderComparison.WithSelectionOf(m_Comparison.Compare(m_Comparison.Live, m_Comparison.WorkingFolder), ticked);
             Dispose();
             return new CommitTask(m_Comparison.DatabaseConnection,
                 ("Write the scripts to the working folder", () => m_Comparison.WriteToFolder(toFolder, m_Comparison.WorkingFolderPath)),

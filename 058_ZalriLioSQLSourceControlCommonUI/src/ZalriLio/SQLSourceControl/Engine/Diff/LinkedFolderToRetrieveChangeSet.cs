@@ -2,6 +2,7 @@ using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
@@ -23,8 +24,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_Comparison = comparison;
             m_StatusHandlerFactory = statusHandlerFactory;
             m_SchemaDifferences = new CompareDifferences(comparison.Compare(comparison.WorkingFolder, comparison.WorkingBase));
-            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.Live, comparison.WorkingBase), false));
+            NumberOfFilteredObjects = comparison.AddChanges(Changes, m_SchemaDifferences.EngineDifferences, comparison.Compare(comparison.Live, comparison.WorkingBase), false);
         }
+
+        public override int NumberOfFilteredObjects { get; }
 
         public override IDatabaseConnection LiveDatabaseConnection => m_Comparison.DatabaseConnection;
 
@@ -35,9 +38,16 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         public override ICancellableOperationWithPostTask GetCancellableRetrieve(IWarningsAccepter warningsAccepter, IDependencyCallBacks dependencyCallBacks, IEngineOptions engineOptions) =>
             new CancellableOperationWithPostTask("Get latest", status =>
             {
-                var toBase = m_SchemaDifferences.EngineDifferences;
-                m_Comparison.DeployToLive(LinkedFolderComparison.WithSelectionOf(m_Comparison.Compare(m_Comparison.WorkingFolder, m_Comparison.Live), toBase), true, SourceControlOperation.GetFromSourceControl);
-                m_Comparison.WriteToFolder(toBase, m_Comparison.WorkingBasePath);
+                // A conflict is got only where the user takes source control's version.
+                var ticked = LinkedFolderComparison.Applied(Changes, ConflictResolution.TakeSource);
+                var toLive = LinkedFolderComparison.WithSelectionOf(m_Comparison.Compare(m_Comparison.WorkingFolder, m_Comparison.Live), ticked);
+                // The user's refusal of the engine's warnings cancels the get, as a cancel would.
+                if (!m_Comparison.DeployToLive(toLive, true, SourceControlOperation.GetFromSourceControl, warningsAccepter))
+                {
+                    status.CancelOperation();
+                    return;
+                }
+                m_Comparison.WriteToFolder(LinkedFolderComparison.WithSelectionOf(m_SchemaDifferences.EngineDifferences, ticked), m_Comparison.WorkingBasePath);
             }, m_StatusHandlerFactory);
     }
 }

@@ -22,8 +22,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_StatusHandlerFactory = statusHandlerFactory;
             m_SchemaDifferences = new CompareDifferences(comparison.Compare(comparison.Live, comparison.WorkingBase));
             // Undoing goes back to the working base whatever the folder holds: no change is a conflict here.
-            Changes.AddRange(comparison.ToChanges(m_SchemaDifferences.EngineDifferences, null, true));
+            NumberOfFilteredObjects = comparison.AddChanges(Changes, m_SchemaDifferences.EngineDifferences, null, true);
         }
+
+        public override int NumberOfFilteredObjects { get; }
 
         public override IDatabaseConnection LiveDatabaseConnection => m_Comparison.DatabaseConnection;
 
@@ -31,9 +33,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public override ICompareDifferences SchemaDifferences => m_SchemaDifferences;
 
-        // The live database is database 1 of these differences, so the script runs on it.
+        // The live database is database 1 of these differences, so the script runs on it. The undo
+        // is handed no warnings accepter, so none is asked.
         public override ICancellableOperationWithPostTask GetCancellableRevert() =>
             new CancellableOperationWithPostTask("Undo changes", status =>
-                m_Comparison.DeployToLive(m_SchemaDifferences.EngineDifferences, false, SourceControlOperation.RevertFromSourceControl), m_StatusHandlerFactory);
+                m_Comparison.DeployToLive(m_SchemaDifferences.EngineDifferences, false, SourceControlOperation.RevertFromSourceControl, null), m_StatusHandlerFactory);
     }
 }
