@@ -123,13 +123,17 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             work.BuildFromDifferences(differences, Options, runOnTwo);
             if (warningsAccepter != null && !warningsAccepter.AcceptWarnings(work.Warnings.Select(w => (IWarning)new DeploymentWarning(w)).ToList()))
                 return false;
-            try
+            using (var block = work.ExecutionBlock)
+            using (var connection = DbConnectionFactory.CreateSqlServerConnection(DatabaseConnection.ConnectionString))
             {
-                new DalbeBex.Engine.BlockExecutor().ExecuteBlock(work.ExecutionBlock, DbConnectionFactory.CreateSqlServerConnection(DatabaseConnection.ConnectionString));
-            }
-            catch (SqlException e)
-            {
-                throw new CannotExecuteSynchronizationScriptException(operation, DatabaseConnection.DatabaseName, work.ExecutionBlock.GetString(), e);
+                try
+                {
+                    new DalbeBex.Engine.BlockExecutor().ExecuteBlock(block, connection);
+                }
+                catch (SqlException e)
+                {
+                    throw new CannotExecuteSynchronizationScriptException(operation, DatabaseConnection.DatabaseName, block.GetString(), e);
+                }
             }
             return true;
         }

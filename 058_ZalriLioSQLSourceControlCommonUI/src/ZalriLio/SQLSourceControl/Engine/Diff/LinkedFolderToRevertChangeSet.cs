@@ -1,6 +1,7 @@
 using ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.Compare;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
+using ZalriLio.SQLSourceControl.Engine.Model.Comparison.ThreeDatabase;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
@@ -33,10 +34,11 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public override ICompareDifferences SchemaDifferences => m_SchemaDifferences;
 
-        // The live database is database 1 of these differences, so the script runs on it. The undo
-        // is handed no warnings accepter, so none is asked.
+        // The live database is database 1 of these differences, so the script runs on it; only the
+        // listed changes the user ticked are undone. The undo is handed no warnings accepter, so none is asked.
         public override ICancellableOperationWithPostTask GetCancellableRevert() =>
             new CancellableOperationWithPostTask("Undo changes", status =>
-                m_Comparison.DeployToLive(m_SchemaDifferences.EngineDifferences, false, SourceControlOperation.RevertFromSourceControl, null), m_StatusHandlerFactory);
+                m_Comparison.DeployToLive(LinkedFolderComparison.WithSelectionOf(m_SchemaDifferences.EngineDifferences, LinkedFolderComparison.Applied(Changes, ConflictResolution.None)),
+                    false, SourceControlOperation.RevertFromSourceControl, null), m_StatusHandlerFactory);
     }
 }
