@@ -59,6 +59,7 @@ namespace Backend.Tests
             {
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
+                m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
                 m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
             }));

@@ -81,6 +81,7 @@ namespace Backend.Tests
             {
                 m.Bind<ILinkedDatabaseStore>().ToConstant(new LinkedDatabaseStore(new PersistentStoreFactory(m_AppData), "LinkedDatabases.xml"));
                 m.Bind<IAppDataSettings>().ToConstant(m_AppData);
+                m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
                 m.Bind<IBackgroundErrorReporter>().ToConstant(Any<IBackgroundErrorReporter>());
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 if (state != null) m.Bind<IObjectExplorerStateService>().ToConstant(state);

@@ -170,6 +170,7 @@ namespace Backend.Tests
                 CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
+                m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
                 m.Bind<IBackgroundErrorReporter>().ToConstant(Any<IBackgroundErrorReporter>());
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 m.Bind<IObjectExplorerStateService>().ToConstant(state);

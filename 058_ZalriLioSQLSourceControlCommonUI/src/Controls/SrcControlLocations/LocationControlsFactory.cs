@@ -1,3 +1,4 @@
+using System.Linq;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Evaluation;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs.Svn;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
@@ -16,17 +17,14 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations
 
         internal static ISrcLocationControl[] ForSqlSourceControl(IUIOptions uiOptions, string databaseName)
         {
-            return new ISrcLocationControl[]
+            return ForCompare(uiOptions).Concat(new ISrcLocationControl[]
             {
-                new SubversionLocationControl(),
-                new TeamFoundationServerLocationControl(),
-                new WorkingFolderLocationControl(),
                 new EvaluationLocationControl(
                     databaseName,
                     ServiceLocator.Get<IEvaluationRepositoryProvider>(),
                     ServiceLocator.Get<IEvaluationRepositoryValidator>(),
                     ServiceLocator.Get<IRepositoryCreator>())
-            };
+            }).ToArray();
         }
 
         /// <summary>

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using ZalriLio.SQLSourceControl.Engine.Interfaces.Vcs;
 using ZalriLio.Vcs.Common.Svn;
 using ZalriLio.Vcs.Common.Tfs;
 
@@ -6,7 +9,7 @@ namespace ZalriLio.Vcs.Common
     /// <summary>
     /// Makes the source-control layer's remembered-data stores (written from the callers:
     /// PersistenceModule binds each as a singleton; the Subversion location control asks for its
-    /// recent servers). Each is plain data; only the Subversion servers store has members.
+    /// recent servers; the engine's controller keeps the commit messages in theirs). Each is plain data.
     /// </summary>
     public static class PersistenceManager
     {
@@ -16,7 +19,10 @@ namespace ZalriLio.Vcs.Common
 
         public static CredentialsStore CredentialsStoreFactory() => new CredentialsStore();
 
-        public static SvnRecentScriptFolderServersStore SvnRecentScriptFolderServersStoreFactory() => new SvnRecentScriptFolderServersStore();
+        static readonly SvnRecentScriptFolderServersStore s_SvnRecentScriptFolderServersStore = new SvnRecentScriptFolderServersStore();
+
+        /// <summary>One list for the session: the Subversion location control asks here directly, not the kernel.</summary>
+        public static SvnRecentScriptFolderServersStore SvnRecentScriptFolderServersStoreFactory() => s_SvnRecentScriptFolderServersStore;
 
         public static TfsRecentServersStore TfsRecentServersStoreFactory() => new TfsRecentServersStore();
     }
@@ -24,10 +30,26 @@ namespace ZalriLio.Vcs.Common
     /// <summary>The commit messages used before, by location.</summary>
     public interface ICommitMessagesStore
     {
+        IEnumerable<string> GetCommitMessages(ISrcCLocation location);
+
+        void Remember(ISrcCLocation location, string commitMessage);
     }
 
+    /// <summary>The messages of this session, newest first, per scripts-folder location.</summary>
     public class CommitMessagesStore : ICommitMessagesStore
     {
+        private readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
+
+        public IEnumerable<string> GetCommitMessages(ISrcCLocation location) =>
+            m_CommitMessages.TryGetValue(location, out var messages) ? messages.ToArray() : new string[0];
+
+        public void Remember(ISrcCLocation location, string commitMessage)
+        {
+            if (!m_CommitMessages.TryGetValue(location, out var messages))
+                m_CommitMessages[location] = messages = new List<string>();
+            messages.Remove(commitMessage);
+            messages.Insert(0, commitMessage);
+        }
     }
 
     /// <summary>The HTTPS certificates the user accepted.</summary>

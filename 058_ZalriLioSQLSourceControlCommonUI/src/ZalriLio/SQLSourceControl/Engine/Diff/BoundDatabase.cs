@@ -53,7 +53,18 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         public DevelopmentModel DevModel => LinkedDatabase.DevModel;
 
-        public bool IsLiveDatabaseCaseSensitive => m_DatabaseModelBuilder.BuildLiveDatabase(DatabaseConnection).CaseSensitive;
+        /// <summary>The live database's collation, as the comparison engine reads it.</summary>
+        public bool IsLiveDatabaseCaseSensitive
+        {
+            get
+            {
+                using (var connection = new System.Data.SqlClient.SqlConnection(DatabaseConnection.ConnectionString))
+                {
+                    connection.Open();
+                    return ZalriLio.DalbeBex.Engine.Database.GetLiveDatabaseCaseSensitivity(connection);
+                }
+            }
+        }
 
         public ICancellableOperation<ToRevertChangeSet> GetCancellableRevertableChanges() =>
             Fetch<ToRevertChangeSet>(comparison => new LinkedFolderToRevertChangeSet(comparison, m_StatusHandlerFactory));
@@ -98,9 +109,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             return () =>
             {
                 var folder = Path.GetFullPath(LinkedDatabase.ScriptFolderWorkspaceRootPath);
-                using (var scriptsFolder = new ZalriLio.DalbeBex.Engine.Database())
+                using (var scriptsFolder = LinkedFolderComparison.Register(folder))
                 {
-                    scriptsFolder.Register(folder, ScriptsFolderInformation());
                     var comparison = scriptsFolder.CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
                     return scriptsFolder.GetAllObjects().OfType<ScriptableDatabaseObject>()
                         .Where(o => ids.Any(id => id.ObjectType == o.ObjectType && string.Equals(id.Owner, o.Owner, comparison) && string.Equals(id.Name, o.Name, comparison)))
@@ -117,7 +127,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         /// </summary>
         public string GetRelatedScriptsFolder(IDatabaseObjectCollection objectCollection)
         {
-            var prefixes = ScriptsFolderInformation().DBWriteToFileOptions.ObjectPrefixes;
+            var prefixes = LinkedFolderComparison.Info(LinkedDatabase.ScriptFolderWorkspaceRootPath).DBWriteToFileOptions.ObjectPrefixes;
             var folders = objectCollection.ContainedObjectTypes.Select(t => (int)t < prefixes.Length ? prefixes[(int)t] : null).Distinct().ToList();
             return folders.Count == 1 ? folders[0] ?? string.Empty : string.Empty;
         }
@@ -128,8 +138,5 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         /// </summary>
         public ICancellableOperation<IHistoryEntries> GetCancellableHistory(IEnumerable<ObjectType> containedObjectTypes, IEnumerable<DatabaseObjectId> databaseObjectIds, IEnumerable<string> customScriptPaths, HistoryType historyType) =>
             throw new NotSupportedException("A working folder keeps no revisions, so it has no history.");
-
-        ScriptDatabaseInformation ScriptsFolderInformation() =>
-            FolderUtils.TryLoadScriptDatabaseInfomation(LinkedDatabase.ScriptFolderWorkspaceRootPath, out var information, out _) ? information : new ScriptDatabaseInformation();
     }
 }

@@ -13,6 +13,7 @@ using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 using ZalriLio.SQLSourceControl.Resources.Engine;
+using ZalriLio.Vcs.Common;
 using ZalriLio.Vcs.Common.Generic;
 
 namespace ZalriLio.SQLSourceControl.Engine.Diff
@@ -31,12 +32,12 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         readonly IDatabaseModelBuilder m_DatabaseModelBuilder;
         readonly IObjectExplorerStateService m_ObjectExplorerStateService;
         readonly ConflictResolutionStores.IConflictResolutionStoreFactory m_ConflictResolutionStoreFactory;
-        // The messages of this session, newest first, per scripts-folder location.
-        readonly Dictionary<ISrcCLocation, List<string>> m_CommitMessages = new Dictionary<ISrcCLocation, List<string>>();
+        readonly ICommitMessagesStore m_CommitMessagesStore;
 
         public Controller(IEngineOptions engineOptions, IEditableLinkedDatabaseStore linkedDatabaseStore,
                           IAppDataSettings appDataSettings, IStatusHandlerFactory statusHandlerFactory,
                           IDatabaseModelBuilder databaseModelBuilder, ConflictResolutionStores.IConflictResolutionStoreFactory conflictResolutionStoreFactory,
+                          ICommitMessagesStore commitMessagesStore,
                           IObjectExplorerStateService objectExplorerStateService = null)
         {
             EngineOptions = engineOptions;
@@ -46,6 +47,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             m_DatabaseModelBuilder = databaseModelBuilder;
             m_ObjectExplorerStateService = objectExplorerStateService;
             m_ConflictResolutionStoreFactory = conflictResolutionStoreFactory;
+            m_CommitMessagesStore = commitMessagesStore;
         }
 
         public IEngineOptions EngineOptions { get; }
@@ -117,15 +119,8 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             }, m_StatusHandlerFactory);
         }
 
-        public IEnumerable<string> GetCommitMessagesForLocation(ISrcCLocation location) =>
-            m_CommitMessages.TryGetValue(location, out var messages) ? messages.ToArray() : new string[0];
+        public IEnumerable<string> GetCommitMessagesForLocation(ISrcCLocation location) => m_CommitMessagesStore.GetCommitMessages(location);
 
-        public void RememberCommitMessage(ISrcCLocation location, string commitMessage)
-        {
-            if (!m_CommitMessages.TryGetValue(location, out var messages))
-                m_CommitMessages[location] = messages = new List<string>();
-            messages.Remove(commitMessage);
-            messages.Insert(0, commitMessage);
-        }
+        public void RememberCommitMessage(ISrcCLocation location, string commitMessage) => m_CommitMessagesStore.Remember(location, commitMessage);
     }
 }

@@ -152,14 +152,14 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         static ChangeType ChangeTypeOf(DifferenceType type) =>
             type == DifferenceType.OnlyIn1 ? ChangeType.New : type == DifferenceType.OnlyIn2 ? ChangeType.Drop : ChangeType.Edit;
 
-        static CompareDatabase Register(string folder)
+        internal static CompareDatabase Register(string folder)
         {
             var database = new CompareDatabase();
             database.Register(folder, Info(folder));
             return database;
         }
 
-        static ScriptDatabaseInformation Info(string folder) =>
+        internal static ScriptDatabaseInformation Info(string folder) =>
             FolderUtils.TryLoadScriptDatabaseInfomation(folder, out var information, out _) ? information : new ScriptDatabaseInformation();
     }
 }

@@ -30,7 +30,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Ninject
             Bind<IDatabaseModelBuilder>().To<DatabaseModelBuilder>();
             Bind<IDatabaseEventWaitHandleStore>().To<DatabaseEventWaitHandleStore>().InSingletonScope();
             Bind<IChangeSetMapper>().To<ChangeSetMapper>();
-            Bind<Diff.ConflictResolutionStores.IConflictResolutionStoreFactory>().To<Diff.ConflictResolutionStores.ConflictResolutionStoreFactory>();
+            Bind<Diff.ConflictResolutionStores.IConflictResolutionStoreFactory>().To<Diff.ConflictResolutionStores.ConflictResolutionStoreFactory>().InSingletonScope();
             Bind<Interfaces.Comparison.TwoDatabase.Filters.IFilterTypeFactory>().To<CompareEngineImpl.SocEngine.Filtering.FilterTypeFactory>();
         }
     }

@@ -43,20 +43,22 @@ namespace ZalriLio.Vcs.Common.Svn
             }
 
             public bool VerifyConnection(ICancellableOperationStatus status, CheckCanCreateFromRemote check) =>
-                throw new InvalidOperationException("Cannot connect to " + m_Url.AbsoluteUri + ": no Subversion client is installed.");
+                throw NoClient();
 
             public void ExportRevision(ICancellableOperationStatus status, SourceControlRevision revision, string folder) =>
-                throw new InvalidOperationException("Cannot connect to " + m_Url.AbsoluteUri + ": no Subversion client is installed.");
+                throw NoClient();
 
             public SourceControlRevision GetHeadRevision(ICancellableOperationStatus status) =>
-                throw new InvalidOperationException("Cannot connect to " + m_Url.AbsoluteUri + ": no Subversion client is installed.");
+                throw NoClient();
 
             public IEnumerable<HistoryEntry> GetHistory(ICancellableOperationStatus status, HistoryRequest request) =>
-                throw new InvalidOperationException("Cannot connect to " + m_Url.AbsoluteUri + ": no Subversion client is installed.");
+                throw NoClient();
 
             public void Dispose()
             {
             }
+
+            Exception NoClient() => new InvalidOperationException("Cannot connect to " + m_Url.AbsoluteUri + ": no Subversion client is installed.");
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO;
 
 namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
 {
@@ -25,18 +26,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
             {
                 var previous = productNameAndPreviousMajorVersions.Select(name => Path.Combine(companyAppDataPath, name)).FirstOrDefault(Directory.Exists);
                 if (previous != null)
-                    CopyTree(previous, folder);
+                    DirectoryUtils.CopyDirectory(previous, folder);
             }
             return new AppDataSettings(folder);
-        }
-
-        static void CopyTree(string from, string to)
-        {
-            SettingsFiles.EnsureTreeExists(to);
-            foreach (var file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (var folder in Directory.GetDirectories(from))
-                CopyTree(folder, Path.Combine(to, Path.GetFileName(folder)));
         }
     }
 }

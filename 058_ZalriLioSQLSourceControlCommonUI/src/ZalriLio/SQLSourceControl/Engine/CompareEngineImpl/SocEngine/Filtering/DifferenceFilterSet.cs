@@ -99,8 +99,8 @@ namespace ZalriLio.SQLSourceControl.Engine.CompareEngineImpl.SocEngine.Filtering
                 {
                     var and = new AndFilterSet();
                     and.SubFilters.AddRange(group.Select(c => new Filter(
-                        new[] { ObjectPropertyType.ObjectName, ObjectPropertyType.ObjectType }.First(p => p.ToString() == c.Property),
-                        PropertyOperatorType.All.First(o => o.ToString() == c.Operator), c.Expression)));
+                        FilterConversions.GetFilterableProperties(false).First(p => p.ToString() == c.Property),
+                        FilterConversions.GetPropertyOperators().First(o => o.ToString() == c.Operator), c.Expression)));
                     rule.SubFilters.Add(and);
                 }
                 filterSet.SetRule(filterType, rule);
