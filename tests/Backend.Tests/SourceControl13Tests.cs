@@ -14,6 +14,7 @@ using ZalriLio.SQLSourceControl.Logging;
 
 namespace Backend.Tests
 {
+    [Collection("Source control composition")]
     public class SourceControl13Tests
     {
         [Fact]

@@ -8,6 +8,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 
 namespace Backend.Tests
 {
+    [Collection("Source control composition")]
     public class SourceControl18Tests : IDisposable
     {
         class AppData : IAppDataSettings

@@ -23,6 +23,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
+    [Collection("Source control composition")]
     public class SourceControl2Tests
     {
         [Fact]

@@ -29,6 +29,7 @@ using ZalriLio.Vcs.Common.Common;
 
 namespace Backend.Tests
 {
+    [Collection("Source control composition")]
     public class SourceControl3Tests
     {
         class Database : IBoundDatabase, IDatabaseConnection

@@ -30,6 +30,10 @@ using ZalriLio.Vcs.Common;
 
 namespace Backend.Tests
 {
+    // The add-in's composition root and the reporter ErrorDialog keeps are one per process, so the
+    // source-control test classes run one at a time (a class loading other modules meanwhile let a
+    // failed step be reported instead of aborting the run).
+    [Collection("Source control composition")]
     public class SourceControl6Tests
     {
         class AppData : IAppDataSettings

@@ -15,6 +15,7 @@ using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
 
 namespace Backend.Tests
 {
+    [Collection("Source control composition")]
     public class SourceControlLinkAndConflictTests
     {
         class Conflict : IConflictedDifference
