@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using ZalriLio.SQLSourceControl.ProductInformation;
 
@@ -10,6 +9,6 @@ namespace ZalriLio.SQLSourceControl.Engine
     public static class SocAppData
     {
         public static string DefaultFolder =>
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ZalriLio", SscApplication.ProductNameAndMajorVersion);
+            Path.Combine(SscApplication.CompanyAppDataPath, SscApplication.ProductNameAndMajorVersion);
     }
 }
