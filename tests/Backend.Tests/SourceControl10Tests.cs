@@ -32,7 +32,6 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl10Tests
     {
         // Answers every call of an interface through one function (name, arguments); records the calls.

@@ -36,7 +36,6 @@ using ZalriLio.Vcs.Definitions.Utils.IO;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl11Tests
     {
         // Answers every call of an interface through one function (method name, arguments).

@@ -41,7 +41,6 @@ using ZalriLio.SqlSourceControl.Engine.ObjectLocking.Model;
 namespace Backend.Tests
 {
     // The view models behind WinFormsTabFactory's four WPF tabs (WPF itself does not load under Mono).
-    [Collection("Source control composition")]
     public class SourceControl12Tests
     {
         // Answers every call of an interface through one function (method name, arguments).

@@ -14,7 +14,6 @@ using ZalriLio.SQLSourceControl.Logging;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl13Tests
     {
         [Fact]

@@ -15,7 +15,6 @@ using ZalriLio.Update.Client.WinForms;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl14Tests
     {
         // Answers every call of an interface through one function (name, arguments).

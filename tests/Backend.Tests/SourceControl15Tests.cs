@@ -9,7 +9,6 @@ using ZalriLio.SQLSourceControl.CommonUI.Notifications;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl15Tests
     {
         class Tracker : IActiveNotificationTracker

@@ -18,7 +18,6 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl16Tests
     {
         // Answers every call of an interface through one function (name, arguments).

@@ -15,7 +15,6 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.Filters;
 namespace Backend.Tests
 {
     // The filter window's rule grid, shown under Xvfb as the user edits it.
-    [Collection("Source control composition")]
     public class SourceControl17Tests
     {
         static void OnShownGrid(System.Action<CustomDataGridView> user)

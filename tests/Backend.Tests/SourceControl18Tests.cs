@@ -8,7 +8,6 @@ using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl18Tests : IDisposable
     {
         class AppData : IAppDataSettings

@@ -26,7 +26,6 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl19Tests
     {
         // Answers every call of an interface through one function (name, arguments).

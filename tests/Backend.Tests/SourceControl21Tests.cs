@@ -27,7 +27,6 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl21Tests : IDisposable
     {
         // Answers every call of an interface through one function (name, arguments).

@@ -36,7 +36,6 @@ using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 namespace Backend.Tests
 {
     // A database linked to a working folder: the command prompt on its folder, and its filter rules.
-    [Collection("Source control composition")]
     public class SourceControl22Tests : IDisposable
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).

@@ -41,7 +41,6 @@ using ZalriLio.Vcs.Common.Generic;
 namespace Backend.Tests
 {
     // The link dialogs' location panels, shown under Xvfb as the user fills them in.
-    [Collection("Source control composition")]
     public class SourceControl23Tests
     {
         static T Field<T>(object owner, string name) =>

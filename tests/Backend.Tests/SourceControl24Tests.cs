@@ -20,7 +20,6 @@ namespace Backend.Tests
 {
     // Job 6, compare against a revision: the compare tool lists the linked databases and has a
     // database's scripts exported at a revision into a folder it then compares.
-    [Collection("Source control composition")]
     public class SourceControl24Tests : IDisposable
     {
         class AppData : IAppDataSettings

@@ -23,7 +23,6 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl2Tests
     {
         [Fact]

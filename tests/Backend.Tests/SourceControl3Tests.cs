@@ -29,7 +29,6 @@ using ZalriLio.Vcs.Common.Common;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl3Tests
     {
         class Database : IBoundDatabase, IDatabaseConnection

@@ -24,7 +24,6 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl4Tests
     {
         class AppData : IAppDataSettings

@@ -25,7 +25,6 @@ using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl5Tests
     {
         // A proxy, not a class: a class implementing the interface can't load under Mono, since

@@ -30,10 +30,6 @@ using ZalriLio.Vcs.Common;
 
 namespace Backend.Tests
 {
-    // The add-in's composition root and the reporter ErrorDialog keeps are one per process, so the
-    // source-control test classes run one at a time (a class loading other modules meanwhile let a
-    // failed step be reported instead of aborting the run).
-    [Collection("Source control composition")]
     public class SourceControl6Tests
     {
         class AppData : IAppDataSettings
@@ -130,6 +126,10 @@ namespace Backend.Tests
                 m.Bind<IAppDataSettings>().ToConstant(new AppData());
                 m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl6Tests>()));
             }));
+            // ErrorDialog keeps the reporter it first reads in the process, which may be another test's
+            // (the disabled start binds the studio's, which shows a failed step and goes on): read this one's.
+            typeof(ZalriLio.SQLSourceControl.CommonUI.Forms.ErrorDialog).GetField("s_WithErrorsReported", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .SetValue(null, new Lazy<IWithErrorsReported>(() => ServiceLocator.Get<IWithErrorsReported>()));
             var ran = new List<string>();
             ICancellableOperation Step(string name, bool fails = false) => new CancellableOperation(name, status =>
             {

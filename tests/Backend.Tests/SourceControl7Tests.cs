@@ -39,7 +39,6 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl7Tests
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).

@@ -29,7 +29,6 @@ using ZalriLio.SQLSourceControl.Logging;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl8Tests
     {
         // Answers every call of an interface through one function (method name, arguments).

@@ -21,7 +21,6 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControl9Tests
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).

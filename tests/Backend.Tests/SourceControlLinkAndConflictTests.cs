@@ -15,7 +15,6 @@ using ComparisonString = ZalriLio.SQL.Shared.DiffHelper.ComparisonString;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControlLinkAndConflictTests
     {
         class Conflict : IConflictedDifference

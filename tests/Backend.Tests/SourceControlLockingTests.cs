@@ -8,7 +8,6 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace Backend.Tests
 {
-    [Collection("Source control composition")]
     public class SourceControlLockingTests
     {
         class Options : IEngineOptions { public bool EnableObjectLocking { get; set; } public ZalriLio.Shared.Utils.Logging.LogLevel LogLevel { get; set; } }
