@@ -1,8 +1,8 @@
 // The example host of the source-control add-in: it does only what the management studio does on start.
 // It builds the add-in's kernel through 058's DependencyInjectionSetup, handing in the studio's part as one
 // module (a stand-in automation object, session, command bars and the tool window that holds the main pane),
-// creates ConnectedSsmsAddIn from the kernel, calls OnStartupComplete and runs the Object Explorer command
-// named on the command line. The stand-ins answer only the calls the add-in makes.
+// creates ConnectedSsmsAddIn from the kernel, calls OnStartupComplete and looks up the Object Explorer command
+// named on the command line (with no server connected, none can run). The stand-ins answer only the calls the add-in makes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +34,7 @@ namespace SourceControlAddinHost
 {
     internal static class Program
     {
-        // Usage: SourceControlAddinHost.exe ["<Object Explorer command to run>"]
+        // Usage: SourceControlAddinHost.exe ["<Object Explorer command>"]
         [STAThread]
         private static int Main(string[] args)
         {
@@ -60,12 +60,8 @@ namespace SourceControlAddinHost
                     return 65;
                 }
                 // The commands act on the node selected in the Object Explorer; with no server connected there is none.
-                if (studio.Node == null)
-                {
-                    Console.Error.WriteLine("\"" + args[0] + "\" needs a database selected in the Object Explorer; no server is connected");
-                    return 66;
-                }
-                command.Execute(studio.Node, null);
+                Console.Error.WriteLine("\"" + args[0] + "\" needs a database selected in the Object Explorer; no server is connected");
+                return 66;
             }
 
             studio.Window.FormClosing += (s, e) => addIn.OnBeginShutdown();
@@ -119,7 +115,6 @@ namespace SourceControlAddinHost
         private readonly MenuStrip m_Menu = new MenuStrip();
         private readonly ToolStrip m_Toolbar = new ToolStrip();
         private readonly List<string> m_Menus = new List<string>();
-        private readonly Dictionary<uint, IOleCommandTarget> m_CommandTargets = new Dictionary<uint, IOleCommandTarget>();
 
         public Studio()
         {
@@ -153,8 +148,6 @@ namespace SourceControlAddinHost
             arraySize = 0;
         }
 
-        public SelectedNode Node => null;
-
         public ISocObjectExplorerNode ObjectExplorerSelection => null;
 
         public ISocObjectExplorerNode CurrentServerNode => null;
@@ -163,14 +156,10 @@ namespace SourceControlAddinHost
 
         public void OpenNewTab(string templateFile) => Console.WriteLine("New query window: " + templateFile);
 
-        public uint VsRegisterPriorityCommandTarget(IOleCommandTarget commandTarget)
-        {
-            var cookie = (uint)m_CommandTargets.Count + 1;
-            m_CommandTargets[cookie] = commandTarget;
-            return cookie;
-        }
+        // The add-in registers its one command target at start and unregisters it at shutdown.
+        public uint VsRegisterPriorityCommandTarget(IOleCommandTarget commandTarget) => 1;
 
-        public void VsUnregisterPriorityCommandTarget(uint cookie) => m_CommandTargets.Remove(cookie);
+        public void VsUnregisterPriorityCommandTarget(uint cookie) { }
 
         public bool TryGetCurrentDatabaseConnection(out IDatabaseConnection databaseConnection)
         {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Threading.Tasks;
 using Ninject;
 using Xunit;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
@@ -17,7 +16,6 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 using ZalriLio.SQLSourceControl.Engine.Model.Ssms;
 using ZalriLio.SQLSourceControl.Engine.Ninject;
 using ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting;
-using ZalriLio.SQLSourceControl.Engine.Utils.Locking;
 using ZalriLio.SQLSourceControl.Engine.Utils.NinjectExtensions;
 using ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling;
 using ZalriLio.SQLSourceControl.Engine.Utils.Task;
@@ -60,7 +58,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl19Tests>()));
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
             }));
             var controller = kernel.Get<IController>();
@@ -84,6 +82,10 @@ namespace Backend.Tests
                 Assert.True(controller.TryGetBoundDatabase(connection, out var bound));
                 Assert.Equal(Path.Combine(folder, "Custom Scripts", "Pre-Deployment"), bound.LinkedDatabase.GetLivePreScriptsLocation().FullName);
                 Assert.True(Directory.Exists(link.WorkingBaseId.RootPath));
+                // The commit tab remembers a message under the link's location; the check-in panel reads it under the next lookup's.
+                controller.RememberCommitMessage(link.ScriptFolderProjectRoot, "Add Orders");
+                Assert.True(controller.TryGetLinkedDatabase(sales, out var again));
+                Assert.Equal(new[] { "Add Orders" }, controller.GetCommitMessagesForLocation(again.ScriptFolderProjectRoot));
                 // A restarted add-in reads the link back from the file, with its folder.
                 Assert.True(new LinkedDatabaseStore(new PersistentStoreFactory(appData), "LinkedDatabases.xml").TryGetLinkedDatabase(sales, out var restarted));
                 Assert.Equal(folder, restarted.ScriptFolderWorkspaceRootPath);
@@ -100,16 +102,6 @@ namespace Backend.Tests
             {
                 if (Directory.Exists(appData.Folder)) Directory.Delete(appData.Folder, true);
             }
-        }
-
-        [Fact]
-        public void Only_the_first_acquire_of_the_single_instance_mutex_reports_the_first_instance()
-        {
-            var first = Task.Run(() => SingleInstanceCheck.AcquireMutex()).Result;
-            var second = Task.Run(() => SingleInstanceCheck.AcquireMutex()).Result;
-
-            Assert.True(first);
-            Assert.False(second);
         }
     }
 }

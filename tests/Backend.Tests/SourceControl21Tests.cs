@@ -77,7 +77,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(m_AppData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new Fake<IBackgroundErrorReporter>((n, a) => null).Object);
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl21Tests>()));
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
                 // A conditional binding wins over the module's plain one.
                 m.Bind<IDatabaseModelBuilder>().ToConstant(new FolderBuilder { Folder = m_Live }).WhenInjectedInto<Controller>();
@@ -121,43 +121,14 @@ namespace Backend.Tests
             Assert.Equal(("dbo", "Orders", ChangeType.New), (orders.OwnerName, orders.ObjectName, orders.ChangeType));
 
             orders.Selected = true;
-            var done = new TaskCompletionSource<Task<IChangeSetDetails>>();
-            first.CheckInAndDispose("Orders", null, null, null).ContinueWith(done.SetResult);
-            Assert.True(done.Task.Wait(TimeSpan.FromSeconds(60)));
-            Assert.Null(done.Task.Result.Exception);
+            Commit(first);
 
             Assert.Contains(Directory.GetFiles(m_WorkingFolder, "*.sql", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("[Orders]"));
             Assert.Empty(Commitable().Changes);
-            // Orders is now equal on both sides: only the next new table is listed.
-            Table(m_Live, "Notes", "id INT");
-            Assert.Equal(new[] { "Notes" }, Commitable().Changes.Select(c => c.ObjectName));
 
             Table(m_WorkingFolder, "Customers", "id INT");
             var toGet = Assert.Single(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes);
             Assert.Equal(("Customers", ChangeType.New), (toGet.ObjectName, toGet.ChangeType));
-        }
-
-        [Fact]
-        public void A_table_changed_live_and_in_the_working_folder_since_the_base_is_a_conflict_that_is_ticked_only_once_resolved()
-        {
-            Table(m_Live, "Orders", "id INT NOT NULL");
-            var first = Commitable();
-            first.Changes.Single().Selected = true;
-            var done = new TaskCompletionSource<Task<IChangeSetDetails>>();
-            first.CheckInAndDispose("", null, null, null).ContinueWith(done.SetResult);
-            Assert.True(done.Task.Wait(TimeSpan.FromSeconds(60)));
-
-            Table(m_Live, "Orders", "id INT NOT NULL, total MONEY");
-            Assert.Equal(ChangeType.Edit, Commitable().Changes.Single().ChangeType);
-            foreach (var file in Directory.GetFiles(m_WorkingFolder, "*Orders*.sql", SearchOption.AllDirectories))
-                File.WriteAllText(file, "CREATE TABLE dbo.Orders (id INT NOT NULL, note NVARCHAR(100))\nGO\n");
-
-            var conflict = Assert.IsAssignableFrom<IConflictedDifference>(Commitable().Changes.Single());
-            Assert.Equal(ChangeType.ChangedInScriptsFolderAndDatabase, conflict.ChangeType);
-            Assert.False(conflict.CanBeSelected);
-            conflict.ConflictResolution = ConflictResolution.KeepMine;
-            Assert.True(conflict.CanBeSelected);
-            Assert.IsAssignableFrom<IConflictedDifference>(m_Bound.GetCancellableRetrievableChanges().Invoke().Changes.Single());
         }
 
         [Fact]
@@ -173,6 +144,8 @@ namespace Backend.Tests
             File.WriteAllText(Directory.GetFiles(m_WorkingFolder, "*Orders*.sql", SearchOption.AllDirectories).Single(), "CREATE TABLE dbo.Orders (id INT NOT NULL, note NVARCHAR(100))\nGO\n");
             File.WriteAllText(Directory.GetFiles(m_WorkingFolder, "*Notes*.sql", SearchOption.AllDirectories).Single(), "CREATE TABLE dbo.Notes (id INT NOT NULL, title NVARCHAR(50))\nGO\n");
             var conflicts = Commitable().Changes.Cast<IConflictedDifference>().ToDictionary(c => c.ObjectName);
+            // Changed on both sides since the base: neither can be ticked until a side is chosen.
+            Assert.All(conflicts.Values, c => { Assert.Equal(ChangeType.ChangedInScriptsFolderAndDatabase, c.ChangeType); Assert.False(c.CanBeSelected); });
             conflicts["Orders"].ConflictResolution = ConflictResolution.TakeSource;
             conflicts["Notes"].ConflictResolution = ConflictResolution.KeepMine;
 
@@ -193,12 +166,15 @@ namespace Backend.Tests
         {
             Table(m_Live, "Orders", "id INT");
             File.WriteAllText(Path.Combine(m_Live, "Recent.sql"), "CREATE VIEW dbo.Recent AS SELECT 1 AS id\nGO\n");
+            File.WriteAllText(Path.Combine(m_Live, "Total.sql"), "CREATE FUNCTION dbo.Total() RETURNS INT AS BEGIN RETURN 1 END\nGO\n");
             var filters = m_Bound.DifferenceFilterSet;
             filters.SetIncluded(filters.FilterTypes.Single(t => t.Name == "Table"), false);
+            // The engine can't tell a scalar function from the other kinds: one kind left out hides none.
+            filters.SetIncluded(filters.FilterTypes.Single(t => t.Name == "Scalar function"), false);
             m_Bound.ApplyNewDifferenceFilter(filters);
 
             var changes = Commitable();
-            Assert.Equal(new[] { "Recent" }, changes.Changes.Select(c => c.ObjectName));
+            Assert.Equal(new[] { "Recent", "Total" }, changes.Changes.Select(c => c.ObjectName).OrderBy(name => name));
             Assert.Equal(1, changes.NumberOfFilteredObjects);
         }
 

@@ -82,7 +82,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(new LinkedDatabaseStore(new PersistentStoreFactory(m_AppData), "LinkedDatabases.xml"));
                 m.Bind<IAppDataSettings>().ToConstant(m_AppData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(Any<IBackgroundErrorReporter>());
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl22Tests>()));
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 if (state != null) m.Bind<IObjectExplorerStateService>().ToConstant(state);
             }));
@@ -112,7 +112,7 @@ namespace Backend.Tests
             File.WriteAllText(prompt, "#!/bin/sh\npwd > '" + started + "'\n");
             Process.Start("chmod", "+x '" + prompt + "'").WaitForExit();
             var options = new Fake<IUIOptions>((n, a) => n == "get_CommandPromptExecutable" ? prompt : null).Object;
-            var view = new Fake<IView>((n, a) => { a[0] = m_Connection; return n == "TryGetCurrentDatabaseConnection"; }).Object;
+            var view = new Fake<IView>((n, a) => { if (n != "TryGetCurrentDatabaseConnection") return null; a[0] = m_Connection; return true; }).Object;
             var controller = kernel.Get<IController>();
             var viewController = new ViewController(view, controller, options, Any<IEventAggregator>(), Any<IObjectExplorerStateService>(),
                 Any<IObjectExplorerSelectionService>(), Any<IUIFactory>(), Any<IDelayedInvoker>(), new StoreWatcher(kernel.Get<IEditableLinkedDatabaseStore>()),

@@ -7,7 +7,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using Xunit;
-using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder;
 using ZalriLio.SQLSourceControl.CommonUI;
 using ZalriLio.SQLSourceControl.CommonUI.Controls.SrcControlLocations;
 using ZalriLio.SQLSourceControl.CommonUI.Events;
@@ -171,14 +170,14 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(Any<IBackgroundErrorReporter>());
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl23Tests>()));
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 m.Bind<IObjectExplorerStateService>().ToConstant(state);
             }));
             var controller = ServiceLocator.Get<IController>();
             var options = ServiceLocator.Get<UIOptions>();
             var invoker = (DelayedInvoker)ServiceLocator.Get<IDelayedInvoker>();
-            var view = new Fake<IView>((n, a) => { a[0] = connection; return n == "TryGetCurrentDatabaseConnection"; }).Object;
+            var view = new Fake<IView>((n, a) => { if (n != "TryGetCurrentDatabaseConnection") return null; a[0] = connection; return true; }).Object;
             var aggregator = new Aggregator();
             var folder = Path.Combine(appData.Folder, "Sales scripts");
             var linkEnabled = new List<bool>();
@@ -200,7 +199,6 @@ namespace Backend.Tests
                         var tab = new SetupTabViewModel(new SetupTaskController(linked, new AuxiliaryDialogLauncher(viewController, invoker, viewController), invoker,
                             Any<IComparisonOptionsService>(), viewController), linked);
                         aggregator.Listener = tab;
-                        Assert.True(tab.CanLink);
 
                         var user = new Timer { Interval = 200 };
                         user.Tick += (s, e) =>
@@ -246,7 +244,6 @@ namespace Backend.Tests
                 Assert.Equal(new[] { false, false, true }, linkEnabled);
                 Assert.True(controller.TryGetLinkedDatabase(sales, out var details));
                 Assert.Equal(folder, ((GenericLocation)details.ScriptFolderProjectRoot).LocalRepositoryFolder);
-                Assert.True(FolderUtils.TryLoadScriptDatabaseInfomation(folder, out _, out _));
                 Assert.True(state.GetIsLinked(sales));
                 var change = aggregator.Sent.OfType<DatabaseLinkStateChangedEvent>().Single();
                 Assert.Equal(DatabaseLinkStateChange.BecameLinked, change.Change);

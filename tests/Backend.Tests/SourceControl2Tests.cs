@@ -92,6 +92,7 @@ namespace Backend.Tests
             public IEnumerable<LinkableDatabaseModel> GetDatabases(DatabaseId databaseId) =>
                 new[] { "master", "Sales", "Stock", "tempdb" }.Select(name => new LinkableDatabaseModel { ServerName = ".", DatabaseName = name, ConnectionString = "Server=.;Database=" + name });
             public bool IsLinked(DatabaseId databaseId) => databaseId.DatabaseName == "Stock";
+            public IEnumerable<ILinkedDatabase> GetLinkedDatabases() => throw new NotSupportedException();
             public void Persist() { }
         }
 

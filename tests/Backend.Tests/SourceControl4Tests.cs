@@ -87,6 +87,9 @@ namespace Backend.Tests
             {
                 content.Initialize(messages, updates, new Tabs(), selector, true);
 
+                // The main pane starts on no tab, which has no page.
+                selector.SelectTab(Tab.Nothing);
+                Assert.Empty(messages.Sent);
                 selector.SelectTab(Tab.Migrations);
                 Assert.Equal(new object[] { MessageType.CloseMessage, Tab.Migrations }, messages.Sent);
                 Assert.Equal(0, updates.Checks);

@@ -101,27 +101,23 @@ namespace ZalriLio.SQLSourceControl.Engine
             lock (m_Lock)
             {
                 var entry = m_Linked.LinkedDatabases.FirstOrDefault(e => Names(e, databaseId));
-                // A working folder is the one kind of link the engine makes here (its controller).
-                linkedDatabase = entry == null ? null : new Diff.LinkedDatabase(databaseId,
-                    new WorkingFolderGenericLocation(entry.ScriptFolder, GenericHooksConfigFiles.Blank),
-                    entry.DevModel, entry.ScriptFolder, entry.TransientPath, entry.WorkingBasePath);
+                linkedDatabase = entry == null ? null : ToLink(entry, databaseId);
                 return entry != null;
             }
         }
 
         public IEnumerable<ILinkedDatabase> GetLinkedDatabases()
         {
-            List<DatabaseId> databaseIds;
             lock (m_Lock)
             {
-                databaseIds = m_Linked.LinkedDatabases.Select(entry => new DatabaseId(null, entry.ServerAndInstanceName, entry.DatabaseName)).ToList();
-            }
-            foreach (var databaseId in databaseIds)
-            {
-                if (TryGetLinkedDatabase(databaseId, out var linkedDatabase))
-                    yield return linkedDatabase;
+                return m_Linked.LinkedDatabases.Select(entry => ToLink(entry, new DatabaseId(null, entry.ServerAndInstanceName, entry.DatabaseName))).ToList();
             }
         }
+
+        // A working folder is the one kind of link the engine makes here (its controller).
+        static ILinkedDatabase ToLink(LinkedDatabaseStoreSerializable.LinkedDatabaseEntry entry, DatabaseId databaseId) =>
+            new Diff.LinkedDatabase(databaseId, new WorkingFolderGenericLocation(entry.ScriptFolder, GenericHooksConfigFiles.Blank),
+                entry.DevModel, entry.ScriptFolder, entry.TransientPath, entry.WorkingBasePath);
 
         public void Add(ILinkedDatabase linkedDatabase)
         {

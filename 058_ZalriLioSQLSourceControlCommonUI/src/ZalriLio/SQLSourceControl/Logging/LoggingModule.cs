@@ -3,8 +3,8 @@ using Ninject.Modules;
 namespace ZalriLio.SQLSourceControl.Logging
 {
     /// <summary>
-    /// The add-in's logging: its own loggers come from LogManager; the compare engine's logging
-    /// (initialized by the composition) writes to the add-in's log.
+    /// The add-in's logging: its own loggers come from LogManager; the SQL parser's component
+    /// loggers (DalbeBex.Logging, initialized by the composition) write to the add-in's log.
     /// </summary>
     internal class LoggingModule : NinjectModule
     {

@@ -39,9 +39,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
             Live = databaseModelBuilder.BuildLiveDatabase(databaseConnection);
             WorkingBasePath = linkedDatabase.WorkingBaseId.RootPath;
             WorkingFolderPath = linkedDatabase.ScriptFolderWorkspaceRootPath;
-            WorkingBase = Register(WorkingBasePath);
-            WorkingFolder = Register(WorkingFolderPath);
+            // The folders are read as the live database compares: case sensitive or not.
             Options = Live.CaseSensitive ? CompareEngineOptions.Default.Plus(CompareEngineOptions.CaseSensitiveObjectDefinition) : CompareEngineOptions.Default;
+            WorkingBase = Register(WorkingBasePath, Options);
+            WorkingFolder = Register(WorkingFolderPath, Options);
         }
 
         public IDatabaseConnection DatabaseConnection { get; }
@@ -140,11 +141,17 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
 
         static IEnumerable<Difference> Changed(Differences differences) => differences.Where(d => d.Type != DifferenceType.Equal);
 
-        /// <summary>The filter set can test an object's type only: a type it leaves out hides its objects.</summary>
+        /// <summary>
+        /// The filter set can test an object's type only. The engine has one type for several of its
+        /// types (the function kinds are Function, the user-defined type kinds UserDataType, CLR
+        /// procedures StoredProcedure) and can't tell them apart: its objects are hidden once every
+        /// one of those is left out.
+        /// </summary>
         bool FilteredOut(Difference difference)
         {
-            var typeName = ObjectTypeUtils.GetSingularNameFor(difference.DatabaseObjectType);
-            return m_FilterSet.FilterTypes.Any(t => t.Name == typeName && !m_FilterSet.IsIncluded(t));
+            var types = m_FilterSet.FilterTypes.OfType<CompareEngineImpl.SocEngine.Filtering.FilterType>()
+                .Where(t => ObjectTypeUtils.IsSchemaCompareObject(t.ObjectType) && t.ObjectType.ConvertObjectType() == difference.DatabaseObjectType).ToList();
+            return types.Count > 0 && types.All(t => !m_FilterSet.IsIncluded(t));
         }
 
         static string Key(Difference difference) => difference.DatabaseObjectType + ":" + difference.Name;
@@ -152,10 +159,10 @@ namespace ZalriLio.SQLSourceControl.Engine.Diff
         static ChangeType ChangeTypeOf(DifferenceType type) =>
             type == DifferenceType.OnlyIn1 ? ChangeType.New : type == DifferenceType.OnlyIn2 ? ChangeType.Drop : ChangeType.Edit;
 
-        internal static CompareDatabase Register(string folder)
+        internal static CompareDatabase Register(string folder, CompareEngineOptions? options = null)
         {
             var database = new CompareDatabase();
-            database.Register(folder, Info(folder));
+            database.Register(folder, Info(folder), options);
             return database;
         }
 

@@ -10,10 +10,13 @@ using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase.Migrati
 namespace ZalriLio.SQLSourceControl.Engine.Ninject
 {
     /// <summary>
-    /// The engine's controller, which the view controller, the database view controller and the
-    /// dialog launcher take, and the compare engine's work and options, which the migration
-    /// scripts' generator and dependency check take, the migration scripts' local changes and registrar,
-    /// the pre/post-deployment scripts' locations, the database-model builder the main pane takes the databases' wait handles, the change-set mapper and the conflict-resolution store factory the task controllers take (written from the callers).
+    /// The engine's services, as their callers take them (written from the callers): the controller
+    /// (the view controller, the database view controller, the dialog launcher); the compare
+    /// engine's work and options (the migration scripts' generator and dependency check); the
+    /// migration scripts' local changes and registrar; the pre/post-deployment scripts' locations;
+    /// the database-model builder; the databases' wait handles (the main pane); the change-set
+    /// mapper and the conflict-resolution store factory (the task controllers); the filter types
+    /// (the filter window).
     /// </summary>
     internal class EngineModule : NinjectModule
     {

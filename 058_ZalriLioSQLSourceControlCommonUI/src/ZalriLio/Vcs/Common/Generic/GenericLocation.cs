@@ -39,6 +39,15 @@ namespace ZalriLio.Vcs.Common.Generic
         public T Accept<T>(ISrcCLocationVisitor<T> visitor) => visitor.Visit(this);
 
         /// <summary>
+        /// One folder is one location: the engine makes a new location at each lookup of a link, and
+        /// what is kept by location (the commit messages) is read back under the next one.
+        /// </summary>
+        public override bool Equals(object obj) =>
+            obj != null && obj.GetType() == GetType() && string.Equals(((GenericLocation)obj).LocalRepositoryFolder, LocalRepositoryFolder, StringComparison.OrdinalIgnoreCase);
+
+        public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(LocalRepositoryFolder ?? "");
+
+        /// <summary>
         /// The folder is on this machine: there is no server connection to hold or release.
         /// </summary>
         private sealed class LocalFolderOperations : IRemoteVcsOperations

@@ -1,16 +1,13 @@
 namespace ZalriLio.SQLSourceControl.Engine.Utils.ErrorReporting
 {
     /// <summary>
-    /// Hands the Git command-line module the reporter its background errors go to (written from
-    /// the caller).
+    /// Handed to the Git command-line module with the background errors' reporter (written from
+    /// the caller); the module reads nothing from it.
     /// </summary>
     public sealed class ErrorReportedFactory
     {
         public ErrorReportedFactory(IBackgroundErrorReporter backgroundErrorReporter)
         {
-            BackgroundErrorReporter = backgroundErrorReporter;
         }
-
-        public IBackgroundErrorReporter BackgroundErrorReporter { get; }
     }
 }

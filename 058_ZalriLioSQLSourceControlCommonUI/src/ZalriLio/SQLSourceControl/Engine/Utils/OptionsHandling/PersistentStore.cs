@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Xml.Serialization;
-using ZalriLio.SQLSourceControl.Logging;
 
 namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
 {
@@ -20,7 +18,7 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
     public interface IPersistentStore<T>
     {
         /// <summary>
-        /// The stored object; a new, empty one when the file is missing or can't be read.
+        /// The stored object; a new, empty one when the file is missing.
         /// </summary>
         T Load();
 
@@ -43,8 +41,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
 
         sealed class XmlFileStore<T> : IPersistentStore<T> where T : class, new()
         {
-            static readonly ILogger Log = LogManager.GetLogger<PersistentStoreFactory>();
-
             readonly string m_Path;
             readonly XmlSerializer m_Serializer;
 
@@ -58,17 +54,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Utils.OptionsHandling
             {
                 if (!File.Exists(m_Path))
                     return new T();
-                try
+                using (var stream = File.OpenRead(m_Path))
                 {
-                    using (var stream = File.OpenRead(m_Path))
-                    {
-                        return (T)m_Serializer.Deserialize(stream) ?? new T();
-                    }
-                }
-                catch (Exception e) when (e is IOException || e is InvalidOperationException || e is UnauthorizedAccessException)
-                {
-                    Log.Warn(e, "Could not read {0}; starting from an empty store", m_Path);
-                    return new T();
+                    return (T)m_Serializer.Deserialize(stream) ?? new T();
                 }
             }
 

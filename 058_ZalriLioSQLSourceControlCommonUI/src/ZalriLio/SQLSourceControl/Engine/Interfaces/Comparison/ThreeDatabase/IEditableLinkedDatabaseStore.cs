@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.TwoDatabase;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
@@ -12,9 +11,6 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     public interface IEditableLinkedDatabaseStore : ILinkedDatabaseStore
     {
         bool TryGetLinkedDatabase(DatabaseId databaseId, out ILinkedDatabase linkedDatabase);
-
-        /// <summary>Every link, as TryGetLinkedDatabase finds each (the compare link lists them).</summary>
-        IEnumerable<ILinkedDatabase> GetLinkedDatabases();
 
         void Add(ILinkedDatabase linkedDatabase);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ZalriLio.SQLSourceControl.Engine.Model.Comparison;
 
 namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
@@ -8,6 +9,9 @@ namespace ZalriLio.SQLSourceControl.Engine.Interfaces.Comparison.ThreeDatabase
     public interface ILinkedDatabaseStore
     {
         bool IsLinked(DatabaseId databaseId);
+
+        /// <summary>Every link (the compare link lists them).</summary>
+        IEnumerable<ILinkedDatabase> GetLinkedDatabases();
 
         /// <summary>Writes the list to disk (the add-in calls this as it shuts down).</summary>
         void Persist();
