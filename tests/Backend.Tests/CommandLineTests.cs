@@ -214,12 +214,19 @@ namespace Backend.Tests
                 ExitCode.ResetLock();
                 // No licence is stored and nothing starts a trial: the run is refused.
                 Assert.Equal((int)ExitCodes.ZalriLio_InvalidLicence, Program.Main(new[] { "/scripts1:" + Path.Combine(root, "a"), "/scripts2:" + Path.Combine(root, "b") }));
+                // A hand-made stored trial is refused too: no stored licence is good without its checked key.
+                string key = ZalriLio.Licensing.Client.Licence.GetStoreKey("SQL Compare", 8, 0);
+                using (var store = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+                    store.SetValue("SQL Compare", ZalriLio.Licensing.Client.Licence.CreateLicence("SQL Compare", 0, "", "", 8, 0, DateTime.UtcNow, "SQL Compare").ToBytes("SQL Compare"));
+                ExitCode.ResetLock();
+                Assert.Equal((int)ExitCodes.ZalriLio_InvalidLicence, Program.Main(new[] { "/scripts1:" + Path.Combine(root, "a"), "/scripts2:" + Path.Combine(root, "b") }));
                 // Without a second data source the switches are refused before the licence.
                 ExitCode.ResetLock();
                 Assert.Equal((int)ExitCodes.Usage, Program.Main(new[] { "/scripts1:" + Path.Combine(root, "a") }));
             }
             finally
             {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(ZalriLio.Licensing.Client.Licence.GetStoreKey("SQL Compare", 8, 0), false);
                 ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }

@@ -88,12 +88,44 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void WithoutAnActivatedLicenceTheEngineGetsNone()
+        public void WithoutAnActivatedLicenceTheEngineShowsItsLicenceFormAndStops()
         {
-            // No activation is good without its checked key, so the loader opens its nag form;
-            // the form's resources are in no file, so the check fails before a window shows.
-            Assert.Throws<MissingManifestResourceException>(() => LicenseLoader.CheckLicence(typeof(PackagerEngine), null, true));
-            Assert.Throws<MissingManifestResourceException>(() => new PackagerEngine());
+            // No activation is good without its checked key, so the loader opens its licence form;
+            // Exit ends the check and the engine gets no licence. A hand-made stored trial is
+            // withdrawn like a stored activation: its trial is over, so the form can't be skipped.
+            string key = ZalriLio.Licensing.Client.Licence.GetStoreKey("SQL Toolkit", 5, 0);
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            try
+            {
+                Assert.True(ExitLicenceForm(() => new PackagerEngine()));
+                using (var store = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+                    store.SetValue("SQL Toolkit", ZalriLio.Licensing.Client.Licence.CreateLicence("SQL Toolkit", 8, "", "", 5, 0, DateTime.UtcNow, "SQL Toolkit").ToBytes("SQL Toolkit"));
+                Assert.False(ExitLicenceForm(() => new PackagerEngine()));
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key, false);
+            }
+        }
+
+        /// <summary>Clicks Exit on the licence form once it shows; says whether it could be skipped.</summary>
+        static bool ExitLicenceForm(Action start)
+        {
+            bool? skippable = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var form = System.Windows.Forms.Application.OpenForms.OfType<LicenseLoader>().FirstOrDefault();
+                    if (form == null || skippable != null)
+                        return;
+                    skippable = form.skipButton.Enabled;
+                    ((System.Windows.Forms.Button)form.Controls["cmdExit"]).PerformClick();
+                };
+                timer.Start();
+                Assert.Throws<System.ComponentModel.LicenseException>(() => start());
+            }
+            return skippable.Value;
         }
     }
 }

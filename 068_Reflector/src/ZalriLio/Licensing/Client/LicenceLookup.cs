@@ -16,8 +16,8 @@ namespace ZalriLio.Licensing.Client
         /// The licence stored on this machine for a product version, as ToBytes wrote it under
         /// GetStoreKey. With nothing stored, or data that does not load or belongs to another
         /// revision, the product has no licence: its trial has not started and it is not
-        /// activated. An activation is only good with its signed key checked by the licence
-        /// engine, so a stored activation seen here is withdrawn.
+        /// activated. A stored licence is only good with its signed key checked by the licence
+        /// engine, which this build does not have, so one seen here is withdrawn, trial or not.
         /// </summary>
         public static Licence GetLicence(int revision, string productName, int majorType, int minorType)
         {
@@ -36,8 +36,7 @@ namespace ZalriLio.Licensing.Client
                     evaluatedAt = now
                 };
             }
-            if (licence.Activated)
-                licence.Invalidate(now);
+            licence.Invalidate(now);
             return licence;
         }
     }
