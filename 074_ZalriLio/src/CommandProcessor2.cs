@@ -137,12 +137,12 @@ internal class CommandProcessor2 : ControllerBase, IController, IDisposable
         get { return SynchronizationScript; }
     }
 
-    internal Messages DirectedMessages
+    internal ZalriLio.DalbeBex.Engine.Messages DirectedMessages
     {
         get { return Messages; }
     }
 
-    internal Messages DirectedWarnings
+    internal ZalriLio.DalbeBex.Engine.Messages DirectedWarnings
     {
         get { return Warnings; }
     }

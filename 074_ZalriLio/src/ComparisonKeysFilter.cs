@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ZalriLio.Shared.Utils.Collections;
 using ZalriLio.Shared.Utils.CommandLine;
 using ZalriLio.SQLToolsCommandLine;
@@ -30,9 +31,9 @@ internal sealed class ComparisonKeysFilter : RegexTableFilter
 		StringComparer comparer = caseSensitive ? StringComparer.InvariantCulture : StringComparer.InvariantCultureIgnoreCase;
 		// The index is matched by name on the side chosen by the synchronisation direction, using
 		// the same case rule as the table pattern.
-		SDC.IndexMapping indexMapping = (SDC.IndexMapping)tm.IndexMappings.FindFirst(delegate(SCE.Mapping<SCE.RelationalIndex> im) 
+		SDC.IndexMapping indexMapping = (SDC.IndexMapping)tm.IndexMappings.FirstOrDefault(delegate(SCE.Mapping<SCE.RelationalIndex> im) 
 			{
-				SCE.RelationalIndex obj = Executor.Project.Direction == SCE.SynchronizationDirection.SourceToMapped ? im.Obj1 : im.Obj2;
+				SCE.RelationalIndex obj = Executor.Project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.Forwards ? im.Obj1 : im.Obj2;
 				return comparer.Equals(obj.Name, indexName);
 			}
 		);
@@ -45,7 +46,7 @@ internal sealed class ComparisonKeysFilter : RegexTableFilter
 			// A named index missing from a matching table is fatal, and the error names the table
 			// from the same side.
 			FatalExecutionExceptionHelper.Throw(ExitCodes.FatalProcessingError, ZalriLio.SQLDataCompare.CommandLine.Strings.InvalidComparisonKeysError,
-				Executor.Project.Direction == SCE.SynchronizationDirection.SourceToMapped
+				Executor.Project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.Forwards
 					? tm.Obj1.FullyQualifiedName
 					: tm.Obj2.FullyQualifiedName, indexName);
 		}

@@ -43,12 +43,12 @@ partial class ControllerBase
         get { return GetExecutionBlock(); }
     }
 
-    public Messages Messages
+    public ZalriLio.DalbeBex.Engine.Messages Messages
     {
         get { return GetMessages(); }
     }
 
-    public Messages Warnings
+    public ZalriLio.DalbeBex.Engine.Messages Warnings
     {
         get { return GetWarnings(); }
     }

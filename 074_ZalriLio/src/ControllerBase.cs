@@ -71,7 +71,7 @@ partial class ControllerBase :
         return executor.ActiveBlock;
     }
 
-    public Messages GetMessages()
+    public ZalriLio.DalbeBex.Engine.Messages GetMessages()
     {
         // Any direction other than Up reads from the reverse message, warning and action sets.
         if (project.Direction != SynchronizationDirection.Forwards)
@@ -81,7 +81,7 @@ partial class ControllerBase :
         return executor.ForwardMessages;
     }
 
-    public Messages GetWarnings()
+    public ZalriLio.DalbeBex.Engine.Messages GetWarnings()
     {
         if (project.Direction != SynchronizationDirection.Forwards)
         {
@@ -293,7 +293,7 @@ partial class ControllerBase :
 
     private ProgressTask CreateFolderSyncActionsTask()
     {
-        return new ProgressTask(executor.CreateFolderSynchronisationActions, executor.Session)
+        return new ZalriLio.Legacy.ProgressTasks.ProgressTask(executor.CreateFolderSynchronisationActions, executor.Session)
         {
             ProgressText = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsProgressText,
             TaskName = ZalriLio.SQLDataCompare.Common.Controller.FolderSyncActionsTaskText
@@ -478,7 +478,7 @@ partial class ControllerBase :
 
     private ProgressTask CreateMigrationSqlTask()
     {
-        return new ProgressTask(executor.CreateMigrationSql, executor.Session)
+        return new ZalriLio.Legacy.ProgressTasks.ProgressTask(executor.CreateMigrationSql, executor.Session)
         {
             ProgressText = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlProgressText,
             TaskName = ZalriLio.SQLDataCompare.Common.Controller.GeneratingMigrationSqlTaskText
@@ -487,7 +487,7 @@ partial class ControllerBase :
 
     private ProgressTask CreateSynchronizeDatabasesTask()
     {
-        return new ProgressTask(executor.SynchronizeDatabase, executor.Session)
+        return new ZalriLio.Legacy.ProgressTasks.ProgressTask(executor.SynchronizeDatabase, executor.Session)
         {
             TaskName = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseTaskText,
             ProgressText = ZalriLio.SQLDataCompare.Common.Controller.SyncDatabaseProgressText
@@ -496,13 +496,13 @@ partial class ControllerBase :
 
     private ProgressTask CreateCompareDatabasesTask()
     {
-        return new ProgressTask(executor.DoCompareDatabases, executor.Session)
+        return new ZalriLio.Legacy.ProgressTasks.ProgressTask(executor.DoCompareDatabases, executor.Session)
         {
             TaskName = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseTaskText, ProgressText = ZalriLio.SQLDataCompare.Common.Controller.ComparingDatabaseProgressText
         };
     }
 
-    private static ProgressTask CreateRegisterDatabaseTask(DataSource source, ProgressTaskMethod method, out Database database)
+    private static ProgressTask CreateRegisterDatabaseTask(IDataSource source, ZalriLio.Legacy.ProgressTasks.ProgressTaskMethod method, out Database database)
     {
         // Backup sources need a BackupSetDatabase. Live and all other sources, such as script
         // folders, use a plain Database.
@@ -519,7 +519,7 @@ partial class ControllerBase :
             database = new Database();
         }
 
-        ProgressTask task = new ProgressTask(method, database);
+        ProgressTask task = new ZalriLio.Legacy.ProgressTasks.ProgressTask(method, database);
         string label = ProjectFileHelper.SourceLabel(source);
         task.TaskName = label;
         task.ProgressText = string.Format(ZalriLio.SQLDataCompare.Common.Controller.RegistrationDetailText, label);
@@ -539,7 +539,7 @@ partial class ControllerBase :
         // The project options are copied when the task is queued, not when it runs. Later changes
         // to Project.DCOptions do not reach an already queued task.
         executor.TableMappings.Options = Project.DCOptions;
-        return new ProgressTask(executor.DoCreateSchemaMappings, executor.Mappings)
+        return new ProgressTask(executor.DoCreateSchemaMappings, executor)
         {
             TaskName = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsTaskText, ProgressText = ZalriLio.SQLDataCompare.Common.Controller.CreateMappingsProgressText
         };

@@ -12,7 +12,8 @@ using ZalriLio.SQLDataCompare.Engine;
 using Project = ZalriLio.DalbeBex.Engine.Project;
 using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
 using BlockExecutor = ZalriLio.DalbeBex.Engine.BlockExecutor;
-using SelectTableEvent = ZalriLio.DalbeBex.Engine.SelectTableEvent;
+using SelectTableEvent = ZalriLio.SQLDataCompare.Engine.SelectTableEvent;
+using MappingOptions = ZalriLio.SQLDataCompare.Engine.MappingOptions;
 
 /// <summary>
 /// Holds both sides of one data comparison, the mappings between them, and a separate execution
@@ -28,10 +29,10 @@ internal class DataCompareController: ICancellable, IDisposable {
     protected ControllerBase projectContext;
     private ExecutionBlock forwardBlock;
     private ExecutionBlock reverseBlock;
-    private Messages forwardMessages;
-    private Messages reverseMessages;
-    private Messages forwardWarnings;
-    private Messages reverseWarnings;
+    private ZalriLio.DalbeBex.Engine.Messages forwardMessages;
+    private ZalriLio.DalbeBex.Engine.Messages reverseMessages;
+    private ZalriLio.DalbeBex.Engine.Messages forwardWarnings;
+    private ZalriLio.DalbeBex.Engine.Messages reverseWarnings;
     private readonly Hashtable tableHandlers;
     private readonly Hashtable tableStates;
     private readonly BlockExecutor executor;
@@ -86,25 +87,25 @@ internal class DataCompareController: ICancellable, IDisposable {
         }
     }
 
-    public Messages ForwardMessages {
+    public ZalriLio.DalbeBex.Engine.Messages ForwardMessages {
         get {
             return forwardMessages;
         }
     }
 
-    public Messages ReverseMessages {
+    public ZalriLio.DalbeBex.Engine.Messages ReverseMessages {
         get {
             return reverseMessages;
         }
     }
 
-    public Messages ForwardWarnings {
+    public ZalriLio.DalbeBex.Engine.Messages ForwardWarnings {
         get {
             return forwardWarnings;
         }
     }
 
-    public Messages ReverseWarnings {
+    public ZalriLio.DalbeBex.Engine.Messages ReverseWarnings {
         get {
             return reverseWarnings;
         }
@@ -166,7 +167,7 @@ internal class DataCompareController: ICancellable, IDisposable {
         }
     }
 
-    public Messages ActiveMessages {
+    public ZalriLio.DalbeBex.Engine.Messages ActiveMessages {
         get {
             if (projectContext.Project.Direction != SynchronizationDirection.Forwards)
                 return ReverseMessages;
@@ -289,11 +290,11 @@ internal class DataCompareController: ICancellable, IDisposable {
         if (secondDatabase == null) {
             mappings.Options.MappingOptions |= MappingOptions.AutomapOnName;
             mappings.CreateMappings(firstDatabase, null);
-            projectContext.c(false);
+            projectContext.SetOwnsDatabase1(false);
         } else {
             mappings.CreateMappings(firstDatabase, secondDatabase);
-            projectContext.c(false);
-            projectContext.d(false);
+            projectContext.SetOwnsDatabase1(false);
+            projectContext.SetOwnsDatabase2(false);
         }
         // Snapshot taken before any user actions are replayed, used by EffectiveMappings while the
         // project has unsaved changes.
@@ -331,20 +332,18 @@ internal class DataCompareController: ICancellable, IDisposable {
         }
     }
 
-    protected virtual void DoRegisterDatabaseForDataCompare(Database database, DataSource dataSource) {
+    protected virtual void DoRegisterDatabaseForDataCompare(Database database, IDataSource dataSource) {
         if (database == null) {
             return;
         }
 
-        // Without PreserveCaseOfDataAndSchema the exact-case flag is cleared; snapshot isolation
-        // is never forced in either case.
-        Options options = (Project.DCOptions.MappingOptions & MappingOptions.PreserveCaseOfDataAndSchema) == 0 ? Database.ForceCaseSensitive & ~Options.UseExactCase : Database.ForceCaseSensitive;
-        options &= ~Options.ForceReadSnapshotIsolationLevel;
+        // This engine's registration options hold no case or isolation flags: its defaults.
+        ZalriLio.DalbeBex.Engine.Options options = ZalriLio.DalbeBex.Engine.Options.Default;
 
         // Only folder, live and backup sources can be registered; any other source type throws.
         if (dataSource is FolderDataSource) {
             FolderDataSource scriptDataSource = (FolderDataSource)dataSource;
-            database.RegisterForDataCompare(scriptDataSource.Path, scriptDataSource.DatabaseInformation, options);
+            database.Register(scriptDataSource.Path, scriptDataSource.DatabaseInformation, options);
         } else if (dataSource is LiveDatabaseSource) {
             database.RegisterForDataCompare(((LiveDatabaseSource)dataSource).ToConnectionProperties(), options);
         } else if (dataSource is BackupDatabaseSource) {
@@ -394,9 +393,9 @@ internal class DataCompareController: ICancellable, IDisposable {
     /// the user's table selections.
     /// </summary>
     public virtual void DoCompareDatabases() {
-        ProgressPercentageTracker tracker = new ProgressPercentageTracker(session);
+        ZalriLio.Legacy.ProgressTasks.ProgressPercentageTracker tracker = new ZalriLio.Legacy.ProgressTasks.ProgressPercentageTracker(session);
 
-        tracker.Message = Controller.ComparingDatabasesConnectMessage();
+        tracker.Message = Controller.ComparingDatabasesConnectMessage;
 
         session.Options = projectContext.Project.DCOptions;
 
@@ -412,7 +411,7 @@ internal class DataCompareController: ICancellable, IDisposable {
     /// </summary>
     public virtual void ApplyUserActions() {
         DoCreateSchemaMappings();
-        userActionWarnings = DataCompareUserActions.ReplayUserActions(projectContext.Project.SelectTableActions, projectContext.Project.DataSource1, projectContext.Project.DataSource2, ref mappings);
+        userActionWarnings = DataCompareUserActions.ReplayUserActions(projectContext.Project.DataSelectTableActions, projectContext.Project.DataSource1, projectContext.Project.DataSource2, ref mappings);
     }
 
     public void ReplayUserActions(IList<SelectTableEvent> value) {
@@ -478,7 +477,7 @@ internal class DataCompareController: ICancellable, IDisposable {
 
         // The new block replaces only the current direction's block, after disposing the old one;
         // the other direction's results stay valid.
-        if (projectContext.Project.Direction == ZalriLio.DalbeBex.Engine.SynchronizationDirection.Forwards) {
+        if (projectContext.Project.Direction == SynchronizationDirection.Forwards) {
             if (forwardBlock != null) {
                 forwardBlock.Dispose();
             }

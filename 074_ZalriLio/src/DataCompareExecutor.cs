@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.Shared.Utils.CommandLine;
@@ -13,7 +14,10 @@ using ZalriLio.SQLDataCompare.Engine;
 using static ZalriLio.SQLDataCompare.Engine.ResultsStore.Row;
 using ZalriLio.SQLToolsCommandLine;
 using CommandProcessor = ZalriLio.SQLDataCompare.CommandLine.CommandProcessor;
-using Strings = ZalriLio.SQLDataCompare.CommandLine.Strings;
+using SynchronizationDirection = ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection;
+using MappingOptions = ZalriLio.SQLDataCompare.Engine.MappingOptions;
+using SelectTableEvent = ZalriLio.SQLDataCompare.Engine.SelectTableEvent;
+using SelectTableEventAction = ZalriLio.SQLDataCompare.Engine.SelectTableEventAction;
 using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 using Project = ZalriLio.DalbeBex.Engine.Project;
 
@@ -179,15 +183,15 @@ internal class DataCompareExecutor : DataCompareController
         return views.Contains(tableName);
     }
 
-    private static bool HasAnyNonIgnoredTables(EnumerableBase<Mapping<ViewTableSuperClass>> schemaMappings)
+    private static bool HasAnyNonIgnoredTables(IEnumerable<Mapping<ViewTableSuperClass>> schemaMappings)
     {
-        return schemaMappings.Exists(IncludedViaCommandLine);
+        return schemaMappings.Any(IncludedViaCommandLine);
     }
 
     private void DetermineNamesOfViews()
     {
         views = new Set<string>();
-        foreach (Mapping<ViewTableSuperClass> thisMapping in Controller.Mappings)
+        foreach (Mapping<ViewTableSuperClass> thisMapping in TableMappings)
         {
             TableMapping mapping = thisMapping as TableMapping;
             if (mapping != null)
@@ -195,7 +199,7 @@ internal class DataCompareExecutor : DataCompareController
                 // The side picked by the synchronization direction decides whether a mapping
                 // counts as a view.
                 ViewTableSuperClass superClass =
-                    (projectContext.Project.Direction == SynchronizationDirection.Right2Left) ? mapping.Obj1 : mapping.Obj2;
+                    (projectContext.Project.Direction == SynchronizationDirection.Backwards) ? mapping.Obj1 : mapping.Obj2;
                 if (superClass != null)
                 {
                     // Any object on that side that is not a Table is recorded as a view.
@@ -223,10 +227,10 @@ internal class DataCompareExecutor : DataCompareController
         bool mapTablesToViews = ((Project.DCOptions.MappingOptions & MappingOptions.TablesToViews) == MappingOptions.TablesToViews);
         IRuleFactory rcf = new DifferenceTypeRuleFactory();
         IRuleMatcherFactory rmf = new DBObjectTypeRuleMatcherFactory(mapTablesToViews);
-        Controller.InitRules(rcf, rmf);
+        Parameters.InitRules(rcf, rmf);
 
         // The rule set is read only after InitRules has built it.
-        RuleSet = Controller.Rules;
+        RuleSet = Parameters.Rules;
 
         // Comparison keys are applied before the column filter runs.
         ComparisonKeysFilter.ApplyComparisonKeys(this, mapTablesToViews);
@@ -237,11 +241,11 @@ internal class DataCompareExecutor : DataCompareController
     {
         // Fails with NothingToCompare when no mapping is both included and has field mappings,
         // unless the run is forced.
-        if (!(HasAnyNonIgnoredTables(Controller.Mappings)) &&
+        if (!(HasAnyNonIgnoredTables(TableMappings)) &&
             !(_showProject))
         {
             ExitCode.Value = ExitCodes.NothingToCompare;
-            throw new NothingToCompareException(Strings.NothingToCompareWarning);
+            throw new NothingToCompareException(ZalriLio.SQLDataCompare.CommandLine.Strings.NothingToCompareWarning);
         }
     }
 
@@ -258,7 +262,7 @@ internal class DataCompareExecutor : DataCompareController
         ApplyServerLevelIgnoreRules(); 
         SchemaMappings schemaMappings = this.Mappings; 
 
-        this.UserActionWarnings = DataCompareUserActions.ReplayUserActions(projectContext.Project.SelectTableActions, projectContext.Project.DataSource1, projectContext.Project.DataSource2, ref schemaMappings);
+        this.UserActionWarnings = DataCompareUserActions.ReplayUserActions(projectContext.Project.DataSelectTableActions, projectContext.Project.DataSource1, projectContext.Project.DataSource2, ref schemaMappings);
         this.Mappings = schemaMappings;
     }
 
@@ -270,7 +274,7 @@ internal class DataCompareExecutor : DataCompareController
         // calculate the selected / unselected tables by replaying the gui session in this session
         List<string> selectedTables = GetSelectedTableNames();
 
-        foreach (Mapping<ViewTableSuperClass> tableMapping in Mappings)
+        foreach (Mapping<ViewTableSuperClass> tableMapping in TableMappings)
         {
             // At least one side of a mapping is assumed to be present, or the type lookup fails.
             ViewTableSuperClass typeSource = tableMapping.Obj1 ?? tableMapping.Obj2;
@@ -287,10 +291,10 @@ internal class DataCompareExecutor : DataCompareController
 
                 // For a new project with a folder source, a table counts as scripted only when it
                 // has a data file.
-                if (Project.IsNewProject)
+                if (string.IsNullOrEmpty(Project.FileName))
                 {
-                    Database sourceDatabase = (Project.Direction == SynchronizationDirection.Right2Left) ? FirstDatabase : SecondDatabase;
-                    ViewTableSuperClass source = (Project.Direction == SynchronizationDirection.Right2Left) ? tableMapping.Obj1 : tableMapping.Obj2;
+                    Database sourceDatabase = (Project.Direction == SynchronizationDirection.Backwards) ? FirstDatabase : SecondDatabase;
+                    ViewTableSuperClass source = (Project.Direction == SynchronizationDirection.Backwards) ? tableMapping.Obj1 : tableMapping.Obj2;
 
                     // If the source database for this object is a folder datasource, and the scripts for this project have not been created..
                     if (sourceDatabase != null && source != null && ((source is Table) && source.ScriptSource != null))
@@ -300,16 +304,16 @@ internal class DataCompareExecutor : DataCompareController
                     }
                 }
 
-                bool leftObjectIsIncluded = tableMapping.Obj1 != null && Controller.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj1.FullyQualifiedName);
-                bool rightObjectIsIncluded = tableMapping.Obj2 != null && Controller.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj2.FullyQualifiedName);
+                bool leftObjectIsIncluded = tableMapping.Obj1 != null && RuleSet.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj1.FullyQualifiedName);
+                bool rightObjectIsIncluded = tableMapping.Obj2 != null && RuleSet.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj2.FullyQualifiedName);
                 // the object must be included and its type selected
-                if ((leftObjectIsIncluded || rightObjectIsIncluded) && Controller.ShouldInclude("type", "type", dbObjectType))
+                if ((leftObjectIsIncluded || rightObjectIsIncluded) && RuleSet.ShouldInclude("type", "type", dbObjectType))
                 {
-                    Project.SelectTableActions.Add(new SelectTableEvent(SelectTableEventAction.ToggleSelected, name));
+                    Project.DataSelectTableActions.Add(new SelectTableEvent(SelectTableEventAction.SelectItem, name));
                 }
                 else
                 {
-                    Project.SelectTableActions.Add(new SelectTableEvent(SelectTableEventAction.SelectTable, name));
+                    Project.DataSelectTableActions.Add(new SelectTableEvent(SelectTableEventAction.DeselectItem, name));
                 }
             }
         }
@@ -328,28 +332,28 @@ internal class DataCompareExecutor : DataCompareController
     {
         List<string> selectedTables = new List<string>();
         // With no project or no actions the selection is empty.
-        if (Project == null || Project.SelectTableActions == null) return selectedTables;
+        if (Project == null || Project.DataSelectTableActions == null) return selectedTables;
 
         // replay table selection
-        foreach (var action in Project.SelectTableActions) {
+        foreach (var action in Project.DataSelectTableActions) {
             string selectedTable = action.data as string;
             switch (action.action)
             {
-                case SelectTableEventAction.SelectTable:
+                case SelectTableEventAction.DeselectItem:
                     if (selectedTable != null)
                         selectedTables.Add(selectedTable);
                     break;
-                case SelectTableEventAction.ToggleSelected:
+                case SelectTableEventAction.SelectItem:
                     if (selectedTable != null)
                         selectedTables.Remove(selectedTable);
                     break;
-                case SelectTableEventAction.ClearAndToggleSelected:
+                case SelectTableEventAction.SelectAll:
                     selectedTables.Clear();
                     break;
                 // ClearAndSet rebuilds the selection from every current mapping.
-                case SelectTableEventAction.ClearAndSet:
+                case SelectTableEventAction.DeselectAll:
                     selectedTables.Clear();
-                    foreach (Mapping<ViewTableSuperClass> tableMapping in Mappings)
+                    foreach (Mapping<ViewTableSuperClass> tableMapping in TableMappings)
                     {
                         string name = AsName(tableMapping);
                         selectedTables.Add(name);
@@ -413,11 +417,11 @@ internal class DataCompareExecutor : DataCompareController
         // Nothing is written when no script file switch was given.
         if (fileName != null)
         {
-            WriteExecutionBlockToFile(fileName, SynchronizationScript);
+            WriteExecutionBlockToFile(fileName, Controller.SynchronizationScript);
         }
     }
 
-    protected override void DoRegisterDatabaseForDataCompare(Database database, DataSource dataSource)
+    protected override void DoRegisterDatabaseForDataCompare(Database database, IDataSource dataSource)
     {
         base.DoRegisterDatabaseForDataCompare(database, dataSource);
 
@@ -425,7 +429,7 @@ internal class DataCompareExecutor : DataCompareController
         if (fds != null)
         {
             // Parser messages are checked only for script-folder sources.
-            ZalriLio.SQLToolsCommandLine.CommandProcessor.CheckParserMessages(Controller, fds.Path, database.ParserMessages);
+            ZalriLio.SQLToolsCommandLine.CommandProcessor.CheckParserMessages(Parameters, fds.Path, database.ParserMessages);
         }
     }
 
@@ -433,13 +437,13 @@ internal class DataCompareExecutor : DataCompareController
     {
         base.DoCompareDatabases();
 
-        bool anythingChanged = Session.TableDifferences.Exists(TableDifferenceNeedsSynching);
+        bool anythingChanged = Session.TableDifferences.Any(TableDifferenceNeedsSynching);
         // Stops with NothingToCompare when no included table has a visible difference, unless the
         // run is forced.
         if (anythingChanged == false && _showProject == false)
         {
-            ExitCode.Value = ExitCodes.NothingToCompare;
-            throw new NothingToCompareException(Strings.DatabasesIdenticalLog);
+            ExitCode.Value = (ExitCodes)CustomExitCodes.IdenticalDatabases;
+            throw new NothingToCompareException(ZalriLio.SQLDataCompare.CommandLine.Strings.DatabasesIdenticalLog);
         }
     }
 

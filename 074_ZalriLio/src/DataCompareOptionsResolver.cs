@@ -7,6 +7,7 @@ using ZalriLio.SQLToolsCommandLine;
 using ZalriLio.Shared.Utils;
 using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 using ZalriLio.SQLDataCompare.Engine;
+using MappingOptions = ZalriLio.SQLDataCompare.Engine.MappingOptions;
 
 /// <summary>
 /// Resolves command line options and parameters into EngineCompareOptions instances
@@ -21,7 +22,7 @@ internal sealed class DataCompareOptionsResolver : OptionsResolver<EngineDataCom
 	/// </summary>
 	private static readonly Dictionary<string, SqlOptions> SqlOptionNames = new Dictionary<string, SqlOptions>(StringComparer.InvariantCultureIgnoreCase)
 		{
-			{"DisableAndReenableDDLTriggers", SqlOptions.DisableDDLTriggers}, // uniform with SQL Compare
+			{"DisableAndReenableDDLTriggers", SqlOptions.DDLTriggerDisable}, // uniform with SQL Compare
 			{"DisableAndReenableDMLTriggers", SqlOptions.DisableTriggers} // add the SQLC version
 		};
 
@@ -46,7 +47,7 @@ internal sealed class DataCompareOptionsResolver : OptionsResolver<EngineDataCom
 	{
 		// The base resolver calls ResolveOption for each named option, so by the next line the
 		// case flags have been set.
-		EngineDataCompareOptions options1 = base.ResolveOptions(parms, options.Clone, InitialCompareOptions);
+		EngineDataCompareOptions options1 = base.ResolveOptions(parms, () => (EngineDataCompareOptions)options.Clone(), InitialCompareOptions);
 
 		//Case sensitivity
 		//  if object name case sensitivity has not been specified as false, we enable it because we've been asked for case sensitivity
@@ -60,7 +61,7 @@ internal sealed class DataCompareOptionsResolver : OptionsResolver<EngineDataCom
 		{
 			// The options are cloned before the mapping flag is set so the instance returned by
 			// the base resolver is not changed.
-			options1 = options1.Clone();
+			options1 = (EngineDataCompareOptions)options1.Clone();
 			options1.MappingOptions |= MappingOptions.CaseSensitiveObjectName;
 		}
 		return options1;

@@ -57,11 +57,11 @@ internal sealed class ColumnFilterTask : RegexTableFilter
         // and never reported as unmatched.
         Set<string> columnSet = new Set<string>(columns, comparer);
 
-        foreach (Mapping<Field> fieldMapping in tm.FieldMappings)
+        foreach (Mapping<ZalriLio.DalbeBex.Engine.Model.IndexField> fieldMapping in tm.FieldMappings)
         {
             // Field names are read from the side the comparison runs from: Obj1 for a straight
             // comparison, Obj2 otherwise.
-            Field field = (this.Executor.CompareSettings.Direction == SynchronizationDirection.Straight) ? fieldMapping.Obj1 : fieldMapping.Obj2;
+            ZalriLio.DalbeBex.Engine.Model.IndexField field = (this.Executor.Project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.Forwards) ? fieldMapping.Obj1 : fieldMapping.Obj2;
 
             // Include sets every field: listed ones true, all others false. Exclude only turns
             // listed fields off and leaves the rest as they were.
@@ -82,12 +82,12 @@ internal sealed class ColumnFilterTask : RegexTableFilter
         {
             // The table name in the error comes from the same side as the field names, so the
             // message matches what the user typed.
-            string tableName = (this.Executor.CompareSettings.Direction == SynchronizationDirection.Straight) ? tm.Obj1.FullyQualifiedName : tm.Obj2.FullyQualifiedName;
+            string tableName = (this.Executor.Project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.Forwards) ? tm.Obj1.FullyQualifiedName : tm.Obj2.FullyQualifiedName;
             FatalExecutionExceptionHelper.Throw(ExitCodes.InvalidValue,
-                                 Strings.NoSuchColumnError,
-                                 (this.Executor.ContainsViewName(tableName)) ? Strings.ViewObjectTypeText :
-                                                                    Strings.TableObjectTypeText,
-                                 tableName, System.String.Join(", ", CollectionUtils.ToArray<string>(columnSet))
+                                 ZalriLio.SQLDataCompare.CommandLine.Strings.NoSuchColumnError,
+                                 (this.Executor.ContainsViewName(tableName)) ? ZalriLio.SQLDataCompare.CommandLine.Strings.ViewObjectTypeText :
+                                                                    ZalriLio.SQLDataCompare.CommandLine.Strings.TableObjectTypeText,
+                                 tableName, System.String.Join(", ", System.Linq.Enumerable.ToArray(columnSet))
                                );
         }
     }

@@ -5,7 +5,7 @@ using ZalriLio.Shared.SQL;
 using ZalriLio.DalbeBex.Engine;
 
 internal static class ProjectFileHelper {
-    public static String SourceLabel(DataSource source) {
+    public static String SourceLabel(IDataSource source) {
         return String.Format("{0}.{1}", source.ServerName, source.DatabaseName);
     }
 

@@ -48,7 +48,7 @@ internal abstract class RegexTableFilter
 			foreach (TableMapping tm in executor.TableMappings)
 			{
 				// Tables missing on the chosen side have a null object and are skipped.
-				ViewTableSuperClass obj = executor.Project.Direction == SynchronizationDirection.SourceToMapped ? tm.Obj1 : tm.Obj2;
+				ViewTableSuperClass obj = executor.Project.Direction == ZalriLio.Compare.CommonUI.Shared.Model.SynchronizationDirection.Forwards ? tm.Obj1 : tm.Obj2;
 				// Any table whose name matches gets the setting, so overlapping patterns apply in
 				// command-line order and the last one wins.
 				if (obj != null && regex.IsMatch(obj.FullyQualifiedName))

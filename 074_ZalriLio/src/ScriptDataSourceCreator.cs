@@ -6,6 +6,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.SQLToolsCommandLine;
+using Project = ZalriLio.DalbeBex.Engine.Project;
 
 /// <summary>
 /// Exposes some SQLDataCompare.Engine functionality. Allows the 
@@ -28,7 +29,7 @@ internal sealed class ScriptDataSourceCreator : DataSourceCreator
 	/// <param name="dataSource"></param>
 	/// <param name="dbInfo"></param>
 	/// <param name="options"></param>
-	public override void CreateScripts(string folderPath, DataSource dataSource, ScriptDatabaseInformation dbInfo, ZalriLio.DalbeBex.Engine.Options options)
+	public override void CreateScripts(string folderPath, IDataSource dataSource, ScriptDatabaseInformation dbInfo, ZalriLio.DalbeBex.Engine.Options options)
 	{
 		// The registered database is disposed when scripting and migration finish, including when
 		// a step throws.
@@ -41,7 +42,7 @@ internal sealed class ScriptDataSourceCreator : DataSourceCreator
 			Project dbProject = new Project
 				{
 					DataSource1 = dataSource,
-					DataSource2 = new FolderDataSource(folderPath, dbInfo),
+					DataSource2 = new FolderDataSource(folderPath) { DatabaseInformation = dbInfo },
 					ComparisonOptions = options
 				};
 
@@ -74,7 +75,7 @@ internal sealed class ScriptDataSourceCreator : DataSourceCreator
 				case ProgressExecResult.Completed:
 					Logger.Verbose(ZalriLio.SQLToolsCommandLine.Strings.LOG_OK);
 					break;
-				case ProgressExecResult.Failed:
+				case ProgressExecResult.Aborted:
 					processor.ProcessThreadException();
 					break;
 				case ProgressExecResult.Cancelled:

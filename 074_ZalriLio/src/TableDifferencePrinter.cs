@@ -24,11 +24,11 @@ internal sealed class TableDifferencePrinter : DiffPrinter
 	{
 		IColumnWidths columnWidths = new ColumnWidths();
 		PrintSummary(RawDB1, RawDB2,
-			CollectionUtils.ConvertAll(TableDifferences, delegate(TableDifference d)
+			System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(TableDifferences, delegate(TableDifference d)
 			{
 				// Every item shares one width set so the summary columns line up.
 				return new TableDifferenceItem(owner, d, columnWidths);
-			}), delegate {return true;}, columnWidths);
+			})), delegate {return true;}, columnWidths);
 	}
 
 	private sealed class ColumnWidths : IColumnWidths

@@ -351,6 +351,11 @@ namespace ZalriLio.SQLDataCompare.Engine
         IncludeIndexedViews = 32,
         [ZalriLio.SQLDataCompare.Engine.OptionDescription("NAME_IDENTITY", "TEXT_IDENTITY")]
         IncludeIdentities = 64,
+        // The command line's mapping flags (074): tables mapped to views, tables mapped by name
+        // alone when there is no second database, object names compared case-sensitively.
+        TablesToViews = 128,
+        AutomapOnName = 256,
+        CaseSensitiveObjectName = 512,
     }
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public enum SelectTableEventAction

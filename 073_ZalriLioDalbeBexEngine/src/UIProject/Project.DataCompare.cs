@@ -17,6 +17,10 @@ namespace ZalriLio.DalbeBex.Engine
             set { _dcOptions = value; Dirty = true; }
         }
 
+        /// <summary>The user's table and column choices of a data comparison, replayed in order onto new mappings.</summary>
+        public System.Collections.Generic.List<ZalriLio.SQLDataCompare.Engine.SelectTableEvent> DataSelectTableActions { get; } =
+            new System.Collections.Generic.List<ZalriLio.SQLDataCompare.Engine.SelectTableEvent>();
+
         public SessionSettings SessionSettings
         {
             get { return _sessionSettings; }

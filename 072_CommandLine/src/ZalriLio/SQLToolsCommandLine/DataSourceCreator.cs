@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.SQL;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 
 namespace ZalriLio.SQLToolsCommandLine
 {
@@ -25,6 +26,23 @@ namespace ZalriLio.SQLToolsCommandLine
             else
                 throw new ArgumentException(@"dataSource is not a recognised type", "dataSource");
             return database;
+        }
+
+        /// <summary>
+        /// Writes the data source as a scripts folder (the /makescripts switch): its schema; a
+        /// tool's creator adds its own content (074's, the data).
+        /// </summary>
+        public virtual void CreateScripts(string folderPath, IDataSource dataSource, ScriptDatabaseInformation dbInfo, Options options)
+        {
+            using (Database database = RegisterDatabase(dataSource, options))
+                CreateScriptsFromDatabase(database, dataSource, folderPath, dbInfo);
+        }
+
+        /// <summary>The database's schema written into the folder, which is made when missing.</summary>
+        protected void CreateScriptsFromDatabase(Database database, IDataSource dataSource, string folderPath, ScriptDatabaseInformation dbInfo)
+        {
+            System.IO.Directory.CreateDirectory(folderPath);
+            database.SaveToFolder(folderPath, null, dbInfo);
         }
     }
 }

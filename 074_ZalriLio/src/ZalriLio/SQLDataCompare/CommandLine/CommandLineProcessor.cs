@@ -54,7 +54,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 		{
 			var controller = new CommandProcessor2(project);
 			if (project.FileName == null)
-				controller.ReleaseResources(false);
+				controller.SetMappingsFlag(false);
 			return controller;
 		}
 
