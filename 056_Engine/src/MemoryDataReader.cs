@@ -143,13 +143,13 @@ internal class MemoryDataReader : ProfileDataReader
         FunctionInfo stFn = new FunctionInfo();
         stFn.id = ReadCompressedUInt();
         uStrId = ReadCompressedUInt();
-        stFn.fullName = symbolTable.Strings.GetString(uStrId);
+        stFn.fullName = symbolTable.ThreadNameMappings[uStrId];
         usClassId = ReadUShort();
-        stFn.owningClass = symbolTable.Classes.GetClass(usClassId);
+        stFn.owningClass = symbolTable.ClassInfos.GetClassInfo(usClassId);
         usClassId = ReadUShort();
-        stFn.returnClass = symbolTable.Classes.GetClass(usClassId);
+        stFn.returnClass = symbolTable.ClassInfos.GetClassInfo(usClassId);
         uStrId = ReadCompressedUInt();
-        stFn.filePath = symbolTable.Strings.GetString(uStrId);
+        stFn.filePath = symbolTable.ThreadNameMappings[uStrId];
         stFn.firstLine = ReadCompressedUInt();
         stFn.lastLine = ReadCompressedUInt();
         stFn.flags = base.ReadByte();
@@ -159,7 +159,7 @@ internal class MemoryDataReader : ProfileDataReader
         for (int i = 0; i < argumentClassIds.Length; i++)
         {
             stFn.arguments[i] = new ArgumentInfo();
-            stFn.arguments[i].classInfo = symbolTable.Classes.GetClass(argumentClassIds[i]);
+            stFn.arguments[i].classInfo = symbolTable.ClassInfos.GetClassInfo(argumentClassIds[i]);
         }
 
         // The attribute and name arrays are indexed against the arguments array, so each must be
@@ -167,39 +167,39 @@ internal class MemoryDataReader : ProfileDataReader
         uint[] argumentStrIds = ReadCompressedUIntArray();
         for (int i = 0; i < argumentStrIds.Length; i++)
         {
-            stFn.arguments[i].attribute = symbolTable.Strings.GetString(argumentStrIds[i]);
+            stFn.arguments[i].attribute = symbolTable.ThreadNameMappings[argumentStrIds[i]];
         }
 
         argumentStrIds = ReadCompressedUIntArray();
         for (int i = 0; i < argumentStrIds.Length; i++)
         {
-            stFn.arguments[i].name = symbolTable.Strings.GetString(argumentStrIds[i]);
+            stFn.arguments[i].name = symbolTable.ThreadNameMappings[argumentStrIds[i]];
         }
 
         // The file hash is looked up by the string id of the path as it is held in the snapshot.
-        uint fileId = symbolTable.Strings.GetId(stFn.filePath);
-        stFn.fileHash = symbolTable.FileHashes.GetHash(fileId);
+        uint fileId = symbolTable.ThreadNameMappings.GetId(stFn.filePath);
+        stFn.fileHash = symbolTable.RawDataTable.ContainsId(fileId);
 
         // Pipe data carries raw type names. These are reformatted, and a changed name is added to
         // the string table so a later GetId on it can resolve.
-        if (symbolTable.IsFromPipe())
+        if (symbolTable.IsFromPipe)
         {
             string newName = ClassInfo.FormatTypeName(stFn.fullName);
             if (newName != stFn.fullName)
             {
                 stFn.fullName = newName;
-                symbolTable.Strings.Add(newName);
+                symbolTable.ThreadNameMappings.GetOrAddId(newName);
             }
         }
 
         // The trailing type arguments and return attribute are present only when the snapshot's
         // FormatVersion check holds. Older streams end the record here.
-        if (symbolTable.FormatVersion())
+        if (symbolTable.IsNewTimingFormat)
         {
             argumentClassIds = ReadUShortArray();
             stFn.typeArgs = argumentClassIds;
             uStrId = ReadCompressedUInt();
-            stFn.returnAttribute = symbolTable.Strings.GetString(uStrId);
+            stFn.returnAttribute = symbolTable.ThreadNameMappings[uStrId];
         }
 
         return stFn;
@@ -215,11 +215,11 @@ internal class MemoryDataReader : ProfileDataReader
         stClassInfo.typeId = ReadUShort();
         stClassInfo.flags = base.ReadByte();
         strId = ReadCompressedUInt();
-        stClassInfo.className = symbolTable.Strings.GetString(strId);
+        stClassInfo.className = symbolTable.ThreadNameMappings[strId];
         strId = ReadCompressedUInt();
-        stClassInfo.assemblyName = symbolTable.Strings.GetString(strId);
+        stClassInfo.assemblyName = symbolTable.ThreadNameMappings[strId];
         strId = ReadCompressedUInt();
-        stClassInfo.moduleName = symbolTable.Strings.GetString(strId);
+        stClassInfo.moduleName = symbolTable.ThreadNameMappings[strId];
         stClassInfo.historyCount = ReadCompressedUInt();
         stClassInfo.historySize = ReadCompressedULong();
         stClassInfo.aliveCount = ReadCompressedUInt();
@@ -229,18 +229,18 @@ internal class MemoryDataReader : ProfileDataReader
         stClassInfo.removedCount = ReadCompressedUInt();
         stClassInfo.removedSize = ReadCompressedULong();
 
-        if (symbolTable.IsFromPipe())
+        if (symbolTable.IsFromPipe)
         {
             string newName = ClassInfo.FormatTypeName(stClassInfo.className);
             if (newName != stClassInfo.className)
             {
                 stClassInfo.className = newName;
-                symbolTable.Strings.Add(newName);
+                symbolTable.ThreadNameMappings.GetOrAddId(newName);
             }
         }
 
         // Type arguments, fields and array rank follow only for streams that pass FormatVersion.
-        if (symbolTable.FormatVersion())
+        if (symbolTable.IsNewTimingFormat)
         {
             uint i;
             ushort[] typeArguments = ReadUShortArray();
@@ -268,9 +268,9 @@ internal class MemoryDataReader : ProfileDataReader
         FieldInfo stField = new FieldInfo();
         stField.offset = ReadCompressedUInt();
         uint nameStrId = ReadCompressedUInt();
-        stField.name = symbolTable.Strings.GetString(nameStrId);
+        stField.name = symbolTable.ThreadNameMappings[nameStrId];
         uint ownerStrId = ReadCompressedUInt();
-        stField.ownerClassName = symbolTable.Strings.GetString(ownerStrId);
+        stField.ownerClassName = symbolTable.ThreadNameMappings[ownerStrId];
         return stField;
     }
 
@@ -281,13 +281,13 @@ internal class MemoryDataReader : ProfileDataReader
         stThread.RawClrId = ReadUInt();
         stThread.RawOsId = ReadUInt();
         uint strFunction = ReadUInt();
-        stThread.StartFunction = symbolTable.Functions.GetFunction(strFunction);
+        stThread.StartFunction = symbolTable.FunctionInfos[strFunction];
         stThread.StateFlags = base.ReadByte();
         uint[] callStack = ReadUIntArray();
         FunctionInfo[] thdStack = new FunctionInfo[callStack.Length];
         for (int j = 0; j < callStack.Length; j++)
         {
-            thdStack[j] = symbolTable.Functions.GetFunction(callStack[j]);
+            thdStack[j] = symbolTable.FunctionInfos[callStack[j]];
         }
         stThread.CallStack = thdStack;
         return stThread;
@@ -337,28 +337,28 @@ internal class MemoryDataReader : ProfileDataReader
         objInfo.uniqueId = ReadAddress(architecture);
         objInfo.size = ReadCompressedULong();
         ushort classId = ReadUShort();
-        objInfo.classInfo = symbolTable.Classes.GetClass(classId);
+        objInfo.classInfo = symbolTable.ClassInfos.GetClassInfo(classId);
         objInfo.refCount = ReadCompressedUInt();
         objInfo.rootList = ReadCompressedUInt();
         objInfo.rootStatic = ReadCompressedUInt();
 
         uint threadId = ReadCompressedUInt();
-        objInfo.threadInfo = symbolTable.Threads.GetThread(threadId);
+        objInfo.threadInfo = symbolTable.MemThreadInfos.GetThreadInfo(threadId);
         objInfo.generation = base.ReadByte();
         // Only non-pipe streams carry the truncated-content byte, so skipping this check would
         // shift every later field.
-        if (!symbolTable.IsFromPipe())
+        if (!symbolTable.IsFromPipe)
         {
             objInfo.truncatedContent = base.ReadByte();
         }
         uint descriptionStrId = ReadCompressedUInt();
-        objInfo.description = symbolTable.Strings.GetString(descriptionStrId);
+        objInfo.description = symbolTable.ThreadNameMappings[descriptionStrId];
         ulong[] uniqueIds = ReadAddressArray(architecture);
         objInfo.referenced = uniqueIds;
         uniqueIds = ReadAddressArray(architecture);
         objInfo.referencers = uniqueIds;
 
-        if (symbolTable.FormatVersion())
+        if (symbolTable.IsNewTimingFormat)
         {
             objInfo.value = ReadByte();
         }
@@ -377,7 +377,7 @@ internal class MemoryDataReader : ProfileDataReader
     {
         FunctionFlowInfo stFnFlow = new FunctionFlowInfo();
         uint nFunctionId = ReadUInt();
-        stFnFlow.function = symbolTable.Functions.GetFunction(nFunctionId);
+        stFnFlow.function = symbolTable.FunctionInfos[nFunctionId];
         stFnFlow.instancesCount = ReadUInt();
         stFnFlow.instancesWcCount = ReadUInt();
         stFnFlow.size = ReadCompressedULong();

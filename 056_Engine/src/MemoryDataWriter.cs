@@ -21,13 +21,13 @@ internal class MemoryDataWriter : DataWriterBase
     public void WriteFunctionInfo(FunctionInfo stFnItem)
     {
         WriteVarUInt32(stFnItem.id);
-        uint id = symbolTable.Strings.GetId(stFnItem.fullName);
+        uint id = symbolTable.ThreadNameMappings.GetId(stFnItem.fullName);
         WriteVarUInt32(id);
         ushort sid = stFnItem.owningClass.typeId;
         WriteUInt16(sid);
         sid = stFnItem.returnClass.typeId;
         WriteUInt16(sid);
-        id = symbolTable.Strings.GetId(stFnItem.filePath);
+        id = symbolTable.ThreadNameMappings.GetId(stFnItem.filePath);
         WriteVarUInt32(id);
         WriteVarUInt32(stFnItem.firstLine);
         WriteVarUInt32(stFnItem.lastLine);
@@ -42,14 +42,14 @@ internal class MemoryDataWriter : DataWriterBase
         uint[] argumentStrIds = new uint[stFnItem.arguments.Length];
         for (int i = 0; i < stFnItem.arguments.Length; i++)
         {
-            argumentStrIds[i] = symbolTable.Strings.GetId(stFnItem.arguments[i].attribute);
+            argumentStrIds[i] = symbolTable.ThreadNameMappings.GetId(stFnItem.arguments[i].attribute);
         }
         WriteVarUInt32Array(argumentStrIds);
 
         argumentStrIds = new uint[stFnItem.arguments.Length];
         for (int i = 0; i < stFnItem.arguments.Length; i++)
         {
-            argumentStrIds[i] = symbolTable.Strings.GetId(stFnItem.arguments[i].name);
+            argumentStrIds[i] = symbolTable.ThreadNameMappings.GetId(stFnItem.arguments[i].name);
         }
         WriteVarUInt32Array(argumentStrIds);
 
@@ -69,7 +69,7 @@ internal class MemoryDataWriter : DataWriterBase
             }
             WriteUInt16Array(typeArgRefs);
         }
-        id = symbolTable.Strings.GetId(stFnItem.returnAttribute);
+        id = symbolTable.ThreadNameMappings.GetId(stFnItem.returnAttribute);
         WriteVarUInt32(id);
     }
 
@@ -77,11 +77,11 @@ internal class MemoryDataWriter : DataWriterBase
     {
         WriteUInt16(stClassItem.typeId);
         WriteByte(stClassItem.flags);
-        uint id = symbolTable.Strings.GetId(stClassItem.className);
+        uint id = symbolTable.ThreadNameMappings.GetId(stClassItem.className);
         WriteVarUInt32(id);
-        id = symbolTable.Strings.GetId(stClassItem.assemblyName);
+        id = symbolTable.ThreadNameMappings.GetId(stClassItem.assemblyName);
         WriteVarUInt32(id);
-        id = symbolTable.Strings.GetId(stClassItem.moduleName);
+        id = symbolTable.ThreadNameMappings.GetId(stClassItem.moduleName);
         WriteVarUInt32(id);
         WriteVarUInt32(stClassItem.historyCount);
         WriteVarUInt64(stClassItem.historySize);
@@ -120,9 +120,9 @@ internal class MemoryDataWriter : DataWriterBase
     public void WriteFieldInfo(FieldInfo stFieldItem)
     {
         WriteVarUInt32(stFieldItem.offset);
-        uint fieldStrId = symbolTable.Strings.GetId(stFieldItem.name);
+        uint fieldStrId = symbolTable.ThreadNameMappings.GetId(stFieldItem.name);
         WriteVarUInt32(fieldStrId);
-        fieldStrId = symbolTable.Strings.GetId(stFieldItem.ownerClassName);
+        fieldStrId = symbolTable.ThreadNameMappings.GetId(stFieldItem.ownerClassName);
         WriteVarUInt32(fieldStrId);
     }
 
@@ -160,7 +160,7 @@ internal class MemoryDataWriter : DataWriterBase
         // The truncated-content byte is always written. The reader consumes it only for streams
         // that are not from a pipe.
         WriteByte(stObjectInfoItem.truncatedContent);
-        WriteVarUInt32(symbolTable.Strings.GetId(stObjectInfoItem.description));
+        WriteVarUInt32(symbolTable.ThreadNameMappings.GetId(stObjectInfoItem.description));
 
         int len;
         ulong[] idArray;

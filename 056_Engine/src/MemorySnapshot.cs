@@ -48,6 +48,17 @@ internal class MemorySnapshot : IDisposable
     internal uint FormatVersion => formatVersion;
     public Architecture TargetArchitecture => targetArchitecture;
 
+    // Read by MemoryResults and not carried by the snapshot stream: the snapshot is taken on this
+    // machine; the GC, overflow and peak counters are not in the stream this version reads.
+    internal string MachineName => Environment.MachineName;
+    internal uint CurrentGC { get; }
+    internal bool IsSoftOverflowed { get; }
+    internal bool IsHardOverflowed { get; }
+    internal bool IsRuntimeVersion2 { get; }
+    internal uint Snapshot { get; }
+    internal uint MemoryPeakSize { get; }
+    internal uint MemoryPeakGC { get; }
+
     private uint startTicks;
     private uint endTicks;
     private uint flags;
@@ -223,7 +234,7 @@ internal class MemorySnapshot : IDisposable
             {
                 uint ullc = b.ReadUInt();
                 byte[] sallc = b.ReadBytes();
-                rawData.AddRawData(ullc, sallc);
+                rawData.AddHash(ullc, sallc);
             }
         }
 
@@ -261,17 +272,17 @@ internal class MemorySnapshot : IDisposable
             FunctionInfo[] fiaalc = new FunctionInfo[uarfAllc.Length];
             for (int mi = 0; mi < uarfAllc.Length; mi++)
             {
-                fiaalc[mi] = FunctionInfos.ContainsId(uarfAllc[mi]);
+                fiaalc[mi] = FunctionInfos[uarfAllc[mi]];
             }
             functionAllocations.AddFunctionArray(ulamf, fiaalc);
         }
 
         uint uanmti = b.ReadUInt();
-        memThreadInfos.InitializeCapacity((int)uanmti);
+        memThreadInfos.InitializeSize((int)uanmti);
         for (uint ui = 0; ui < uanmti; ui++)
         {
             MemThreadInfo miti = b.ReadMemThreadInfo();
-            memThreadInfos.AddMemThreadInfo(miti);
+            memThreadInfos.Add(miti);
         }
 
         uint uanobj = b.ReadUInt();
@@ -295,27 +306,27 @@ internal class MemorySnapshot : IDisposable
         }
 
         uint uanFunctionFlow = b.ReadUInt();
-        entryFlow.InitializeCapacity((int)uanFunctionFlow);
+        entryFlow.InitializeSize((int)uanFunctionFlow);
         for (uint ui = 0; ui < uanFunctionFlow; ui++)
         {
             FunctionFlowInfo fi = b.ReadFunctionFlowInfo();
-            entryFlow.AddFunctionFlowInfo(fi);
+            entryFlow.Add(fi);
         }
 
         uanFunctionFlow = b.ReadUInt();
-        exitFlow.InitializeCapacity((int)uanFunctionFlow);
+        exitFlow.InitializeSize((int)uanFunctionFlow);
         for (uint ui = 0; ui < uanFunctionFlow; ui++)
         {
             FunctionFlowInfo fi = b.ReadFunctionFlowInfo();
-            exitFlow.AddFunctionFlowInfo(fi);
+            exitFlow.Add(fi);
         }
 
         uanFunctionFlow = b.ReadUInt();
-        throwFlow.InitializeCapacity((int)uanFunctionFlow);
+        throwFlow.InitializeSize((int)uanFunctionFlow);
         for (uint ui = 0; ui < uanFunctionFlow; ui++)
         {
             FunctionFlowInfo fi = b.ReadFunctionFlowInfo();
-            throwFlow.AddFunctionFlowInfo(fi);
+            throwFlow.Add(fi);
         }
 
         if (b.HasFileSource())
@@ -336,15 +347,15 @@ internal class MemorySnapshot : IDisposable
             }
         }
 
-        this.EntryFlow.Table();
-        this.ExitFlow.Table();
-        this.ThrowFlow.Table();
+        this.EntryFlow.CompleteConstruction();
+        this.ExitFlow.CompleteConstruction();
+        this.ThrowFlow.CompleteConstruction();
 
         if (this.IsFromPipe)
         {
             GetCompleteClasses();
         }
-        classInfos.Table();
+        classInfos.CompleteConstruction();
         if (!this.IsFromPipe)
         {
             targetArchitecture = t_Architecture;
@@ -382,15 +393,15 @@ internal class MemorySnapshot : IDisposable
 
         b.WriteByte((byte)targetArchitecture);
 
-        b.WriteUInt32((uint)rawData.Table().Count);
-        foreach (DictionaryEntry dec in rawData.Table())
+        b.WriteUInt32((uint)rawData.Table.Count);
+        foreach (DictionaryEntry dec in rawData.Table)
         {
             b.WriteUInt32((uint)dec.Key);
             b.WriteByteArray((byte[])dec.Value);
         }
 
-        b.WriteUInt32((uint)threadNames.Table().Count);
-        foreach (DictionaryEntry dec in threadNames.Table())
+        b.WriteUInt32((uint)threadNames.Table.Count);
+        foreach (DictionaryEntry dec in threadNames.Table)
         {
             b.WriteVarUInt32((uint)dec.Key);
             b.WriteStringEntry((string)dec.Value);
@@ -408,8 +419,8 @@ internal class MemorySnapshot : IDisposable
             b.WriteFunctionInfo(fi);
         }
 
-        b.WriteUInt32((uint)functionAllocations.Table().Count);
-        foreach (DictionaryEntry dec in functionAllocations.Table())
+        b.WriteUInt32((uint)functionAllocations.Table.Count);
+        foreach (DictionaryEntry dec in functionAllocations.Table)
         {
             b.WriteVarUInt32((uint)dec.Key);
             FunctionInfo[] fiar = (FunctionInfo[])dec.Value;
@@ -478,7 +489,7 @@ internal class MemorySnapshot : IDisposable
         reportLine.Append("Allocation function");
 
         sw.WriteLine(reportLine.ToText());
-        sw.WriteLine(new string('=', reportLine.Length()));
+        sw.WriteLine(new string('=', reportLine.Length));
         sw.WriteLine();
 
         foreach (ulong id in this.objectInfos.GetSortedUniqueIds())
@@ -505,7 +516,7 @@ internal class MemorySnapshot : IDisposable
         reportLine.AppendPadded(40, "ObjectValue");
         reportLine.Append("EmbeddedFields");
         sw.WriteLine(reportLine.ToText());
-        sw.WriteLine(new string('=', reportLine.Length()));
+        sw.WriteLine(new string('=', reportLine.Length));
         sw.WriteLine();
 
         foreach (ulong id in this.objectInfos.GetSortedUniqueIds())
@@ -539,7 +550,7 @@ internal class MemorySnapshot : IDisposable
         reportLine.AppendPadded(70, "Class");
         reportLine.Append("Allocation function");
         sw.WriteLine(reportLine.ToText());
-        sw.WriteLine(new string('=', reportLine.Length()));
+        sw.WriteLine(new string('=', reportLine.Length));
         sw.WriteLine();
 
         foreach (ulong id in this.objectInfos.GetSortedUniqueIds())

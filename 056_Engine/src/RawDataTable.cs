@@ -28,7 +28,7 @@ internal class RawDataTable : BaseInfos
 		{
 			if (result == null)
 			{
-				result = EmptyArrays.GetEmptyArgumentInfos();
+				result = EmptyArrays.EmptyRawBundle;
 			}
 			Items.Add(id, result);
 		}
@@ -43,7 +43,7 @@ internal class RawDataTable : BaseInfos
 		// result.
 		if (array == null)
 		{
-			string text = memoryState._1()._1(id);
+			string text = memoryState.ThreadNameMappings[id];
 			FileHash hashForFile = Utilities.GetHashForFile(text);
 			array = AddHash(id, hashForFile.Hash);
 		}

@@ -766,7 +766,7 @@ namespace ZalriLio.Profiler.Engine.Memory
                 if (typeArguments is ushort[])
 				{
 					if (typeArgumentSource != null)
-						typeArgumentSource.GetClassInfos().ResolveTypeArguments(ref typeArguments);
+						typeArgumentSource.ClassInfos.ResolveClassReferences(ref typeArguments);
 					else
 						return EmptyArrays.EmptyClassInfos;
 				}
@@ -995,7 +995,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 					// Method type arguments are resolved through the snapshot of the owning class.
 					// With no snapshot an empty array is returned and the ids are kept.
 					if (owningClass.typeArgumentSource != null)
-						owningClass.typeArgumentSource.GetClassInfos().ResolveTypeArguments(ref typeArgs);
+						owningClass.typeArgumentSource.ClassInfos.ResolveClassReferences(ref typeArgs);
 					else
 						return EmptyArrays.EmptyClassInfos;
 				}

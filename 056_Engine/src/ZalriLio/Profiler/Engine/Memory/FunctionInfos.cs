@@ -174,7 +174,7 @@ namespace ZalriLio.Profiler.Engine.Memory
                     {
                         signature.Append(' ');
                     }
-                    signature.Append(memoryState.Strings.GetId(part).ToString());
+                    signature.Append(memoryState.ThreadNameMappings.GetId(part).ToString());
                 }
             }
 

@@ -13,7 +13,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 	public sealed class MemoryResults : IProfilerResults, IDisposable
 	{
 		/// <summary>
-		/// Orders changed objects by difference kind, then class name, then the ce field, so report
+		/// Orders changed objects by difference kind, then class name, then unique id, so report
 		/// rows group by kind and class.
 		/// </summary>
 		private sealed class ObjectDifferenceComparer : IComparer
@@ -30,16 +30,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 				{
 					return num;
 				}
-				num = objectInfo.co.className.CompareTo(objectInfo2.co.className);
+				num = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
 				if (num != 0)
 				{
 					return num;
 				}
-				if (objectInfo.ce > objectInfo2.ce)
+				if (objectInfo.uniqueId > objectInfo2.uniqueId)
 				{
 					num = 1;
 				}
-				else if (objectInfo.ce < objectInfo2.ce)
+				else if (objectInfo.uniqueId < objectInfo2.uniqueId)
 				{
 					num = -1;
 				}
@@ -62,16 +62,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 				int num;
 				ObjectInfo objectInfo = (ObjectInfo)x;
 				ObjectInfo objectInfo2 = (ObjectInfo)y;
-				num = objectInfo.co.className.CompareTo(objectInfo2.co.className);
+				num = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
 				if (num != 0)
 				{
 					return num;
 				}
-				if (objectInfo.ce > objectInfo2.ce)
+				if (objectInfo.uniqueId > objectInfo2.uniqueId)
 				{
 					num = 1;
 				}
-				else if (objectInfo.ce < objectInfo2.ce)
+				else if (objectInfo.uniqueId < objectInfo2.uniqueId)
 				{
 					num = -1;
 				}
@@ -176,7 +176,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 			}
 		}
 
-		public Architecture Architecture => memoryState._1();
+		public Architecture Architecture => memoryState.TargetArchitecture;
 
 		public Guid Guid => guid;
 
@@ -219,33 +219,33 @@ namespace ZalriLio.Profiler.Engine.Memory
 
 		public bool Saved => saved;
 
-		public string MachineName => memoryState._1();
+		public string MachineName => memoryState.MachineName;
 
-		public string ProcessName => memoryState._2();
+		public string ProcessName => memoryState.ApplicationPath;
 
 		public ProfilerResultsType Type => ProfilerResultsType.Memory;
 
-		public uint CurrentGC => memoryState._2();
+		public uint CurrentGC => memoryState.CurrentGC;
 
-		public bool IsSoftOverflowed => memoryState._2();
+		public bool IsSoftOverflowed => memoryState.IsSoftOverflowed;
 
-		public bool IsHardOverflowed => memoryState._3();
+		public bool IsHardOverflowed => memoryState.IsHardOverflowed;
 
-		public bool IsRuntimeVersion2 => memoryState._4();
+		public bool IsRuntimeVersion2 => memoryState.IsRuntimeVersion2;
 
-		public bool IsOverflowed => memoryState._2() || memoryState._3();
+		public bool IsOverflowed => memoryState.IsSoftOverflowed || memoryState.IsHardOverflowed;
 
-		public uint Snapshot => memoryState._3();
+		public uint Snapshot => memoryState.Snapshot;
 
-		public uint MemoryPeakSize => memoryState._4();
+		public uint MemoryPeakSize => memoryState.MemoryPeakSize;
 
-		public uint MemoryPeakGC => memoryState._5();
+		public uint MemoryPeakGC => memoryState.MemoryPeakGC;
 
-		public FunctionInfos Functions => memoryState._1();
+		public FunctionInfos Functions => memoryState.FunctionInfos;
 
-		public ClassInfos Classes => memoryState._1();
+		public ClassInfos Classes => memoryState.ClassInfos;
 
-		public ObjectInfos Objects => memoryState._1();
+		public ObjectInfos Objects => memoryState.ObjectInfos;
 
 		/// <summary>
 		/// The snapshot chooses which of its two flow collections is exposed; callers always see
@@ -255,15 +255,15 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			get
 			{
-				if (memoryState._1())
+				if (memoryState.ProfileTimings)
 				{
-					return memoryState._1();
+					return memoryState.EntryFlow;
 				}
-				return memoryState._3();
+				return memoryState.ThrowFlow;
 			}
 		}
 
-		public MemThreadInfos Threads => memoryState._1();
+		public MemThreadInfos Threads => memoryState.MemThreadInfos;
 
 		/// <summary>
 		/// Results with a version below 3 are rejected before anything is written.
@@ -286,8 +286,8 @@ namespace ZalriLio.Profiler.Engine.Memory
 			byte[] array = project.ConvertToByteArray();
 			arrayList.Add(array);
 			ResultsFile obj = new ResultsFile();
-			obj.Values(arrayList);
-			obj.ResultsType(ProfilerResultsType.Memory);
+			obj.Values = arrayList;
+			obj.ResultsType = ProfilerResultsType.Memory;
 			obj.Save(fileName);
 			// Saved and FileName are set only after the file is written, so a failed save leaves
 			// both unchanged.
@@ -301,7 +301,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 		/// </summary>
 		internal static MemoryResults Load(ResultsFile b)
 		{
-			ArrayList arrayList = b._1();
+			ArrayList arrayList = b.Values;
 			MemorySnapshot obj = MemorySnapshot.FromList(arrayList, out int index);
 			MemoryResults memoryResults = new MemoryResults(obj);
 			memoryResults.saved = true;
@@ -309,17 +309,17 @@ namespace ZalriLio.Profiler.Engine.Memory
 			memoryResults.profilingStartTime = (DateTime)arrayList[index++];
 			// Older formats have no runtime version entry, so the index only advances when the
 			// snapshot reports it present.
-			if (obj.FormatVersion())
+			if (obj.IsNewTimingFormat)
 			{
 				memoryResults.RuntimeVersion = new Version((string)arrayList[index++]);
 			}
 			// The session guid is read back as a string and parsed, so the stored entry must be
 			// its string form.
 			memoryResults.sessionGuid = new Guid((string)arrayList[index++]);
-			memoryResults.m_Version = b._1();
+			memoryResults.m_Version = b.Version;
 			byte[] array = (byte[])arrayList[index++];
 			memoryResults.Project = Project.CreateFromByteToArray(array);
-			memoryResults.SetFileName(b._1());
+			memoryResults.SetFileName(b.FileName);
 			return memoryResults;
 		}
 
@@ -389,9 +389,9 @@ namespace ZalriLio.Profiler.Engine.Memory
 			ArrayList arrayList = new ArrayList();
 			foreach (ObjectInfo item in objectInfos)
 			{
-				// NotModified and NotCalculated objects are left out; only actual changes become
+				// Unchanged (Equals) and NotCalculated objects are left out; only actual changes become
 				// rows.
-				if (item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.NotModified && item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.NotCalculated)
+				if (item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.Equals && item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.NotCalculated)
 				{
 					arrayList.Add(item);
 				}
@@ -586,7 +586,7 @@ namespace ZalriLio.Profiler.Engine.Memory
 				{
 					Hashtable hashtable = new Hashtable();
 					FunctionInfo currentMainFunctionInfo = thread.CurrentMainFunctionInfo;
-					FunctionFlowInfo fromFunctionInfo = FunctionFlows.ContainsId(currentMainFunctionInfo.GetId());
+					FunctionFlowInfo fromFunctionInfo = FunctionFlows[currentMainFunctionInfo.GetId()];
 					WriteFunctionFlow(fromFunctionInfo, hashtable, xmlTextWriter);
 				}
 			}

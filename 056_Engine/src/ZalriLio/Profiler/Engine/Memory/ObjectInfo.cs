@@ -219,6 +219,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 			get { return CallStack.Length == 0 ? string.Empty : CallStack[0].FunctionName; }
 		}
 
+		public string AllocationModuleShortName
+		{
+			get { return CallStack.Length == 0 ? string.Empty : CallStack[0].ClassInfo.ModuleShortName; }
+		}
+
+		public bool IsAllocationFunctionExtern
+		{
+			get { return CallStack.Length != 0 && CallStack[0].IsExtern; }
+		}
+
 		public string AllocationMethod
 		{
 			get { return AllocationFunctionName; }

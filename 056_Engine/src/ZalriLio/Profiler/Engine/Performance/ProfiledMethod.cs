@@ -135,72 +135,72 @@ namespace ZalriLio.Profiler.Engine.Performance
 
         public int FirstSourceLine
         {
-            get { return methodInfo.FirstSequencePoint; }
+            get { return methodInfo.GetLineNumber(); }
         }
 
         public float Time
         {
-            get { return aggregateTimes.time; }
+            get { return aggregateTimes.LocalTime; }
         }
 
         public ulong Ticks
         {
-            get { return aggregateTimes.ticks; }
+            get { return aggregateTimes.LocalTimeInTicks; }
         }
 
         public float TimeWithChildren
         {
-            get { return aggregateTimes.timeWithChildren; }
+            get { return aggregateTimes.TotalLocalTimeInMilliseconds; }
         }
 
         public ulong TicksWithChildren
         {
-            get { return aggregateTimes.ticksWithChildren; }
+            get { return aggregateTimes.TotalTicks; }
         }
 
         public int HitCount
         {
-            get { return aggregateTimes.hits; }
+            get { return aggregateTimes.HitCount; }
         }
 
         public float MaxTime
         {
-            get { return aggregateTimes.maxTime; }
+            get { return aggregateTimes.MaximumTime; }
         }
 
         public ulong MaxTicks
         {
-            get { return aggregateTimes.maxTicks; }
+            get { return aggregateTimes.MaximumTimeInTicks; }
         }
 
         public float MinTime
         {
-            get { return aggregateTimes.minTime; }
+            get { return aggregateTimes.MinimumTime; }
         }
 
         public ulong MinTicks
         {
-            get { return aggregateTimes.minTicks; }
+            get { return aggregateTimes.MinimumTimeInTicks; }
         }
 
         public float AverageTime
         {
-            get { return aggregateTimes.averageTime; }
+            get { return aggregateTimes.AverageLocalTimeInMilliseconds; }
         }
 
         public ulong AverageTicks
         {
-            get { return aggregateTimes.averageTicks; }
+            get { return aggregateTimes.AverageLocalTimeInTicks; }
         }
 
         public float AverageTimeWithChildren
         {
-            get { return aggregateTimes.averageTimeWithChildren; }
+            get { return aggregateTimes.AverageTotalTimeInMilliseconds; }
         }
 
         public ulong AverageTicksWithChildren
         {
-            get { return aggregateTimes.averageTicksWithChildren; }
+            get { return aggregateTimes.AverageTotalTimeInTicks; }
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace ZalriLio.Profiler.Engine.Performance
             if (obj is ProfiledMethod)
             {
                 ProfiledMethod compareTo = (ProfiledMethod) obj;
-                return MethodInfo.CompareTo(compareTo.MethodInfo);
+                return MethodInfo.GetFullName().CompareTo(compareTo.MethodInfo.GetFullName());
             }
             else
             {
