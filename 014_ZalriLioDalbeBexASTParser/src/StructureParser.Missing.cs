@@ -34,7 +34,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 		private const int Decimal = Real;
 		private const int IGNORE_KEYWORD = IGNORE;
 		private const int BaseStatement = Generic;
-		private const int PropertyListPair = Generic;
+		private const int PropertyListPair = Options;
 		private const int AlterTableOrIndexRebuildWithOptions = Options;
 
 		// Words this grammar's lexer reads as plain identifiers (or as two tokens, like "+" "="),
@@ -481,7 +481,8 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		/// <summary>A comma-separated column list whose names are not reported as references.</summary>
+		/// <summary>A comma-separated column list whose names are not reported as references: the
+		/// OrderedColumn nodes as siblings, as orderedColumnList leaves them (the callers wrap them).</summary>
 		public void noStoreOrderedColumnList()
 		{
 			returnAST = null;
@@ -496,8 +497,6 @@ namespace ZalriLio.DalbeBex.ASTParser
 					astFactory.addASTChild(ref currentAST, astFactory.make(astFactory.create(OrderedColumn, "OrderedColumn"), column_AST, dir_AST));
 			}
 			while (LA(1) == COMMA);
-			if (0 == inputState.guessing)
-				SetRoot(ref currentAST, astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), currentAST.root));
 			returnAST = currentAST.root;
 		}
 
@@ -1509,9 +1508,9 @@ namespace ZalriLio.DalbeBex.ASTParser
 			if (LA(1) == NOT && LA(2) == FOR) nfr_AST = Sub(notForReplicationClause);
 			if (0 == inputState.guessing)
 				SetRoot(ref currentAST, astFactory.make(fk_AST ?? astFactory.create(ForeignKey, "ForeignKey"),
-					columns_AST,
+					columns_AST == null ? null : astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), columns_AST),
 					astFactory.make(NodeByCombiningTokens(TableName, ref_AST), table_AST,
-						refColumns_AST ?? astFactory.create(OrderedColumnList, "OrderedColumnList")),
+						astFactory.make(astFactory.create(OrderedColumnList, "OrderedColumnList"), refColumns_AST)),
 					astFactory.make(astFactory.create(Options, "Options"), actions.root, nfr_AST)));
 			returnAST = currentAST.root;
 		}
@@ -1688,7 +1687,50 @@ namespace ZalriLio.DalbeBex.ASTParser
 		public void alterRouteStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
 		public void alterSchemaStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
 		public void alterServiceStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
-		public void alterTableStatement() { CreateOrAlterOther(AlterTableStatement, 1); }
+		/// <summary>TABLE name, then the alteration as alterWhat builds it (ADD columns and constraints,
+		/// DROP, ALTER COLUMN, [WITH CHECK|NOCHECK] CHECK|NOCHECK CONSTRAINT, ...), the children
+		/// AlterTable reads; an alteration alterWhat doesn't take whole stays a run of tokens.</summary>
+		public void alterTableStatement()
+		{
+			if (!AlterWhatFollows())
+			{
+				CreateOrAlterOther(AlterTableStatement, 1);
+				return;
+			}
+			returnAST = null;
+			ASTPair currentAST = new ASTPair();
+			AST table_AST = ConsumeNode();
+			AST name_AST = Sub(objectName);
+			AST alteration_AST = Sub(alterWhat);
+			if (0 == inputState.guessing)
+			{
+				SetRoot(ref currentAST, Siblings(astFactory.make(astFactory.create(Generic), NodeByCombiningTokens(AlterTableStatement, table_AST)), name_AST, alteration_AST));
+				returnAST = currentAST.root;
+			}
+		}
+
+		/// <summary>Whether TABLE name is followed by an alteration alterWhat reads to the end of the
+		/// statement (tried while guessing, then rewound).</summary>
+		private bool AlterWhatFollows()
+		{
+			int start = mark();
+			inputState.guessing++;
+			bool whole;
+			try
+			{
+				consume();
+				objectName();
+				alterWhat();
+				whole = LA(1) == EOF || Array.IndexOf(statementStarts, LA(1)) >= 0;
+			}
+			catch (ANTLRException)
+			{
+				whole = false;
+			}
+			rewind(start);
+			inputState.guessing--;
+			return whole;
+		}
 		public void alterXMLSchemaCollectionStatement() { CreateOrAlterOther(AlterXmlSchemaCollectionStatement, 3); }
 
 		#endregion

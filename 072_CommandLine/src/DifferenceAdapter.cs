@@ -59,11 +59,11 @@ sealed class DifferenceAdapter : IDifference
                     Line2 = Line1;
                     break;
                 // An unknown difference type leaves both columns empty.
-                case DifferenceType.MissingFrom1:
+                case DifferenceType.OnlyIn1:
                     Line1 = ">>  ";
                     Line2 = "    ";
                     break;
-                case DifferenceType.MissingFrom2:
+                case DifferenceType.OnlyIn2:
                     Line1 = "    ";
                     Line2 = "<<  ";
                     break;

@@ -272,7 +272,7 @@ internal class ReportGenerator : ICancellable {
 
                 writer.WriteStartElement("difference");
                 writer.WriteAttributeString("objecttype", diff.DatabaseObjectType.ToString().ToLower());
-                writer.WriteAttributeString("status", diff.Type.ToString().ToLower());
+                writer.WriteAttributeString("status", StatusName(diff.Type));
                 writer.WriteAttributeString("fqn", diff.DatabaseObjectType.ToString().ToLower() + "-" + diff.Name);
                 if(diff.ObjectIn1 != null) {
                     writer.WriteStartElement("object");
@@ -358,6 +358,19 @@ internal class ReportGenerator : ICancellable {
             if(cancelRequested)
                 return false;
             return true;
+        }
+    }
+
+    /// <summary>
+    /// A status by the first name of its value (the enum gives each value several names, and
+    /// ToString picks any of them): equal, different, onlyin1, onlyin2.
+    /// </summary>
+    private static string StatusName(DifferenceType type) {
+        switch(type) {
+            case DifferenceType.Equal: return "equal";
+            case DifferenceType.Different: return "different";
+            case DifferenceType.OnlyIn1: return "onlyin1";
+            default: return "onlyin2";
         }
     }
 

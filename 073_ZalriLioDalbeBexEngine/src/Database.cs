@@ -292,7 +292,9 @@ namespace ZalriLio.DalbeBex.Engine
 
             var dbinfo = readOnlyDbInfo.WithInfoFromSourceDatabase(this);
             var scripter = new DalbeBexDatabaseScripter(o, generator, dbinfo);
-            var dbFolder = new DirectoryInfo(folderName);
+            // The folder is made first: one that is not there reads as no database at all (not even
+            // the objects every database holds), and they would be written to it.
+            var dbFolder = Directory.CreateDirectory(folderName);
             scripter.DeployToFolder(this, dbFolder);
             dbinfo.WriteDbInfoWithLogging(dbFolder);
         }

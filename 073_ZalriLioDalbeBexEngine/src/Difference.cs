@@ -8,7 +8,8 @@ namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
     /// How an object of the first database stands against its counterpart in the second. The
-    /// older names (Identical, Unchanged, MissingFrom1/2, Added, Removed) are the same values under other names.
+    /// older names (Identical, Unchanged, NotInTwo/NotInOne, Added, Removed) are the same values under other names;
+    /// where a value is written as text, it goes by its first name (Equal, Different, OnlyIn1, OnlyIn2).
     /// </summary>
     public enum DifferenceType
     {
@@ -18,8 +19,6 @@ namespace ZalriLio.DalbeBex.Engine
         OnlyIn2,
         Identical = Equal,
         Unchanged = Equal,
-        MissingFrom2 = OnlyIn1,
-        MissingFrom1 = OnlyIn2,
         NotInTwo = OnlyIn1,
         NotInOne = OnlyIn2,
         Added = OnlyIn1,

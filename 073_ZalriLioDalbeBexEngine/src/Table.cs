@@ -197,12 +197,23 @@ namespace ZalriLio.DalbeBex.Engine
                 yield return difference.AddContext(this, target);
         }
 
+        /// <summary>
+        /// An ALTER TABLE ... ADD statement of a scripts folder that added columns: when the table is
+        /// synchronized its CREATE TABLE gets every column, so the statement goes.
+        /// </summary>
+        internal void AddColumnsScriptSource(ScriptSource scriptSource)
+        {
+            m_ScriptSources["AddColumns" + m_ScriptSources.Count] = scriptSource;
+        }
+
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();
             regions.Add(new Region("Table", GetCreateSql(options, targetFeatures)));
             foreach (var index in Indexes)
                 regions.Add(new Region("Index " + index.Name, index.GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
+            foreach (var key in ForeignKeys)
+                regions.AddRange(key.ScriptObject(sqlSetOptions, options, targetFeatures));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);

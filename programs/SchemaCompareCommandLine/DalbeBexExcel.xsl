@@ -1,8 +1,7 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- Written for this build: the Excel report's stylesheet is in no file of the first commit.
      It turns ReportGenerator's XML into an Excel 2003 XML workbook with one row a difference.
-     includeidenticals: "true" keeps the identical objects (status equal, identical or unchanged:
-     the names of one enum value). -->
+     includeidenticals: "true" keeps the identical objects (status equal). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform"
     xmlns="urn:schemas-microsoft-com:office:spreadsheet" xmlns:ss="urn:schemas-microsoft-com:office:spreadsheet">
   <xsl:output method="xml" encoding="utf-8" indent="yes"/>
@@ -18,7 +17,7 @@
             <Cell><Data ss:Type="String">Status</Data></Cell>
             <Cell><Data ss:Type="String"><xsl:value-of select="datasources/datasource[@id='2']/database"/></Data></Cell>
           </Row>
-          <xsl:for-each select="differences/difference[$includeidenticals = 'true' or not(@status = 'equal' or @status = 'identical' or @status = 'unchanged')]">
+          <xsl:for-each select="differences/difference[$includeidenticals = 'true' or not(@status = 'equal')]">
             <Row>
               <Cell><Data ss:Type="String"><xsl:value-of select="@objecttype"/></Data></Cell>
               <Cell><Data ss:Type="String"><xsl:value-of select="object[@id='1']"/></Data></Cell>

@@ -36,7 +36,7 @@
         <noscript><p><xsl:value-of select="$enablescript"/></p></noscript>
         <table border="1">
           <tr><th></th><th><xsl:value-of select="$Type"/></th><th><xsl:value-of select="$db1"/></th><th><xsl:value-of select="$Status"/></th><th><xsl:value-of select="$db2"/></th></tr>
-          <xsl:for-each select="differences/difference[$includeidenticals = 'true' or not(@status = 'equal' or @status = 'identical' or @status = 'unchanged')]">
+          <xsl:for-each select="differences/difference[$includeidenticals = 'true' or not(@status = 'equal')]">
             <tr onclick="toggle('sql{position()}')" title="{$viewSQL}" style="cursor:pointer">
               <td><img src="{$reportFileName}_images/expand.gif" width="9" height="9" alt="+"/></td>
               <td><xsl:value-of select="@objecttype"/></td>

@@ -2,11 +2,11 @@
 <!-- Written for this build: the simple HTML report's stylesheet is in no file of the first commit.
      It turns ReportGenerator's XML (comparison/datasources/differences) into one table of the
      differences and, under it, each object's SQL side by side. includeidenticals: "true" keeps
-     the identical objects (status equal, identical or unchanged: the names of one enum value). -->
+     the identical objects (status equal). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
   <xsl:output method="html" encoding="utf-8" indent="yes"/>
   <xsl:param name="includeidenticals" select="'false'"/>
-  <xsl:variable name="shown" select="/comparison/differences/difference[$includeidenticals = 'true' or not(@status = 'equal' or @status = 'identical' or @status = 'unchanged')]"/>
+  <xsl:variable name="shown" select="/comparison/differences/difference[$includeidenticals = 'true' or not(@status = 'equal')]"/>
   <xsl:template match="/comparison">
     <html>
       <head><title>Comparison of <xsl:value-of select="datasources/datasource[@id='1']/database"/> and <xsl:value-of select="datasources/datasource[@id='2']/database"/></title></head>

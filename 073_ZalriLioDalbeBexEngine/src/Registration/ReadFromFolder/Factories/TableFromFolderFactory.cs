@@ -84,7 +84,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                         CreateTableProcessCheckConstraint(constraint, table, null, false, null);
                         break;
                     case ConstraintType.ForeignKey:
-                        CreateTableProcessForeignKey(constraint, table, null, false);
+                        CreateTableProcessForeignKey(constraint, table, null, false, null);
                         break;
                 }
             }
@@ -169,7 +169,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                         CreateTableProcessCheckConstraint(constraint, table, columns, false, null);
                         break;
                     case ConstraintType.ForeignKey:
-                        CreateTableProcessForeignKey(constraint, table, columns, false);
+                        CreateTableProcessForeignKey(constraint, table, columns, false, null);
                         break;
                 }
             }
@@ -196,14 +196,15 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         private RelationalIndex CreateKeyIndex(Constraint constraint, Table table, IList<string> columns, bool clustered, ScriptSource scriptSource)
         {
             bool systemNamed = string.IsNullOrEmpty(constraint.ConstraintName);
-            var name = systemNamed ? m_IdentifierGenerator.GetNewIdentifier().ToString() : constraint.ConstraintName;
+            var name = systemNamed ? GeneratedName(constraint.ConstraintType == ConstraintType.PrimaryKey ? "PK" : "UQ", table, columns ?? constraint.Columns) : constraint.ConstraintName;
             var index = new RelationalIndex(table, name, systemNamed, m_Database.CaseSensitive)
             {
                 Database = m_Database,
                 SysobjectID = m_IdentifierGenerator.GetNewIdentifier(),
                 Clustered = clustered,
                 Unique = true,
-                FileGroupOrPartitionScheme = constraint.PartitionSchemeName ?? constraint.Filegroup
+                FileGroupOrPartitionScheme = constraint.PartitionSchemeName ?? constraint.Filegroup,
+                ScriptSource = scriptSource ?? SourceOf(constraint)
             };
             AddIndexFields(index, table, columns ?? constraint.Columns, constraint);
             IndexPropertyMutator.CreateTableProcessIndexHints(constraint, index);
@@ -228,11 +229,11 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         /// A FOREIGN KEY clause; the referenced table may be in a later file, so the key's columns
         /// are joined by name once every file is read (DatabaseModelPostProcessor).
         /// </summary>
-        public ForeignKey CreateTableProcessForeignKey(Constraint constraint, Table table, IList<string> columns, bool noCheck)
+        public ForeignKey CreateTableProcessForeignKey(Constraint constraint, Table table, IList<string> columns, bool noCheck, ScriptSource scriptSource)
         {
             bool systemNamed = string.IsNullOrEmpty(constraint.ConstraintName);
             var referenced = constraint.ForeignTable;
-            var name = systemNamed ? m_IdentifierGenerator.GetNewIdentifier().ToString() : constraint.ConstraintName;
+            var name = systemNamed ? GeneratedName("FK", table, columns ?? constraint.Columns) : constraint.ConstraintName;
             var key = new ForeignKey(table, name, systemNamed, m_Database.CaseSensitive)
             {
                 Database = m_Database,
@@ -241,12 +242,31 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 DeleteAction = ToReferentialAction(constraint.ForeignOnDelete),
                 UpdateAction = ToReferentialAction(constraint.ForeignOnUpdate),
                 NoCheck = noCheck,
-                NotForReplication = constraint.IsNotForReplication
+                NotForReplication = constraint.IsNotForReplication,
+                ScriptSource = scriptSource ?? SourceOf(constraint)
             };
             key.SetNamesFromScript(columns ?? constraint.Columns, Utils.BuildFullyQualifiedName(referenced.Schema ?? m_DBInfo.DefaultOwner, referenced.Object));
             table.ForeignKeys.Add(key);
             m_Database.ForeignKeys.Add(key);
             return key;
+        }
+
+        /// <summary>
+        /// The name of a key written without one: its kind and table as the server names it, then
+        /// (but for the one primary key) its columns in place of the server's random suffix, so that
+        /// two folders name the same key alike.
+        /// </summary>
+        private static string GeneratedName(string kind, Table table, IEnumerable<string> columns)
+        {
+            return kind + "__" + table.Name + (kind == "PK" ? string.Empty : "__" + string.Join("_", columns));
+        }
+
+        /// <summary>
+        /// Where a constraint written inside its table's statement stands in the file.
+        /// </summary>
+        private ScriptSource SourceOf(Element constraint)
+        {
+            return new ScriptSource(m_FileInfo, constraint.TreeStart, constraint.TreeEnd);
         }
 
         private static ReferentialAction ToReferentialAction(FkAction action)
@@ -278,8 +298,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                     if (field != null)
                         checkConstraint.Fields.Add(field);
                 }
-            if (scriptSource != null)
-                checkConstraint.ScriptSourceForDefinition = scriptSource;
+            checkConstraint.ScriptSourceForDefinition = scriptSource ?? SourceOf(constraint);
             table.CheckConstraints.Add(checkConstraint);
             return checkConstraint;
         }
@@ -296,50 +315,44 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         }
 
         /// <summary>
-        /// ALTER TABLE ... ADD: columns and PRIMARY KEY, UNIQUE and CHECK constraints are added to a
-        /// table read earlier. Other alterations, and tables not yet read, are left to the ignorer's
-        /// message.
+        /// ALTER TABLE ... [WITH CHECK|NOCHECK] ADD: columns and PRIMARY KEY, UNIQUE, CHECK and FOREIGN KEY
+        /// constraints are added to a table read earlier. Other alterations, and tables not yet read,
+        /// are left to the ignorer's message.
         /// </summary>
         public void ProcessNodeAlterTable(Element currentNode)
         {
             var alterTable = currentNode as AstAlterTable;
-            if (alterTable == null || alterTable.NewObjectNode == null)
+            if (alterTable == null || alterTable.NewObjectNode == null || alterTable.AddWhat == null)
                 return;
             var name = alterTable.NewObjectNode;
             var table = m_Database.Tables[name.Schema ?? m_DBInfo.DefaultOwner, name.Object];
             if (table == null)
                 return;
             var scriptSource = new ScriptSource(m_FileInfo, currentNode.TreeStart, currentNode.TreeEnd);
-            bool noCheck = alterTable.GetChildren().Any(c => c.Type == ASTParser.StructureParserTokenTypes.WithNoCheck);
-            foreach (var add in alterTable.GetChildren().OfType<ASTParser.Syntax.Statements.CreateOrAlter.AlterTableAdd>())
+            bool noCheck = alterTable.Check == ASTParser.Syntax.Statements.CreateOrAlter.AlterTableWith.NoCheck;
+            if (alterTable.AddWhat.ColumnDefinitions.Count > 0)
+                table.AddColumnsScriptSource(scriptSource);
+            foreach (ColumnDefinition col in alterTable.AddWhat.ColumnDefinitions)
             {
-                foreach (var child in add.GetChildren())
+                table.Fields.Add(ProcessColumnDefinition(col, (short) (table.Fields.Count + 1), table));
+                AddInlineIndexForColumn(col, table);
+            }
+            foreach (var constraint in alterTable.AddWhat.TableConstraints.OfType<Constraint>())
+            {
+                switch (constraint.ConstraintType)
                 {
-                    var col = child as ColumnDefinition;
-                    if (col != null)
-                    {
-                        table.Fields.Add(ProcessColumnDefinition(col, (short) (table.Fields.Count + 1), table));
-                        AddInlineIndexForColumn(col, table);
-                        continue;
-                    }
-                    var constraint = child as Constraint;
-                    if (constraint == null)
-                        continue;
-                    switch (constraint.ConstraintType)
-                    {
-                        case ConstraintType.PrimaryKey:
-                            CreateTableProcessPrimaryKey(constraint, table, null, scriptSource);
-                            break;
-                        case ConstraintType.Unique:
-                            CreateTableProcessUniqueIndex(constraint, table, null, scriptSource);
-                            break;
-                        case ConstraintType.Check:
-                            CreateTableProcessCheckConstraint(constraint, table, null, noCheck, scriptSource);
-                            break;
-                        case ConstraintType.ForeignKey:
-                            CreateTableProcessForeignKey(constraint, table, null, noCheck);
-                            break;
-                    }
+                    case ConstraintType.PrimaryKey:
+                        CreateTableProcessPrimaryKey(constraint, table, null, scriptSource);
+                        break;
+                    case ConstraintType.Unique:
+                        CreateTableProcessUniqueIndex(constraint, table, null, scriptSource);
+                        break;
+                    case ConstraintType.Check:
+                        CreateTableProcessCheckConstraint(constraint, table, null, noCheck, scriptSource);
+                        break;
+                    case ConstraintType.ForeignKey:
+                        CreateTableProcessForeignKey(constraint, table, null, noCheck, scriptSource);
+                        break;
                 }
             }
         }
