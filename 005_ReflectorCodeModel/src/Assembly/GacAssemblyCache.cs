@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Reflector.CodeModel.Io;
 using ZalriLio.Reflector.Tools;
 
 namespace Reflector.CodeModel.Assembly
