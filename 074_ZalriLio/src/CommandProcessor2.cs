@@ -13,7 +13,7 @@ using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 /// Command-line controller that runs the comparison through a DataCompareExecutor and reports
 /// progress on the console.
 /// </summary>
-internal class CommandProcessor2 : ControllerBase, IController, IDisposable
+internal partial class CommandProcessor2 : ControllerBase, IController, IDisposable
 {
     internal CommandProcessor2(Project project) : base(project)
     {

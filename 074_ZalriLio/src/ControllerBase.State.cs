@@ -1,5 +1,6 @@
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
+using FolderDataSource = ZalriLio.DalbeBex.Engine.FolderDataSource;
 using ZalriLio.Shared.SQL.ExecutionBlock;
 using ZalriLio.SQLDataCompare.Engine;
 using ZalriLio.Shared.Utils.ProgressTasks;
@@ -75,12 +76,14 @@ partial class ControllerBase
     }
 
     /// <summary>
-    /// Queues the tasks whose bits are set, numbered as the schema compare's controller numbers them:
-    /// 1 and 2 register databases 1 and 2, 4 creates the mappings (16: and replays the user's
-    /// actions onto them), 32 compares, 128 makes the scripts-folder actions, 256 the migration SQL,
-    /// 1024 synchronizes databases and 2048 scripts folders.
+    /// Queues the tasks whose bits are set, in the order a run needs them: 1 and 2 register
+    /// databases 1 and 2, 4 creates the mappings (16: and replays the user's actions onto them),
+    /// 32 compares, 512 exports the results, 256 makes the migration SQL and 128 synchronizes the
+    /// target with it (a scripts folder through its actions, a database by running it). The
+    /// callers pass 38 (a new scripts folder against a registered source) and 384 (SQL, then
+    /// synchronization), so the SQL comes before the synchronization whatever the bits' order.
     /// </summary>
-    public void AddTasks(int tasks)
+    public virtual void AddTasks(int tasks)
     {
         if ((tasks & 3) != 0)
             AddTask(AddRegisterDatabaseTasks((tasks & 1) != 0, (tasks & 2) != 0));
@@ -88,14 +91,12 @@ partial class ControllerBase
             AddTask(AddCreateMappingsTask((tasks & 16) != 0));
         if ((tasks & 32) != 0)
             AddTask(AddCompareDatabasesTask());
-        if ((tasks & 128) != 0)
-            AddTask(AddCreateFolderSynchronizationActionsTask());
+        if ((tasks & 512) != 0)
+            AddTask(AddExportDataTask());
         if ((tasks & 256) != 0)
             AddTask(AddCreateMigrationSqlTask());
-        if ((tasks & 1024) != 0)
-            AddTask(AddSynchronizeDatabasesTask());
-        if ((tasks & 2048) != 0)
-            AddTask(AddSynchronizeFoldersTask());
+        if ((tasks & 128) != 0)
+            AddTask(GetDataSource() is FolderDataSource ? AddSynchronizeFoldersTask() : AddSynchronizeDatabasesTask());
     }
 }
 

@@ -304,10 +304,10 @@ internal class DataCompareExecutor : DataCompareController
                     }
                 }
 
-                bool leftObjectIsIncluded = tableMapping.Obj1 != null && RuleSet.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj1.FullyQualifiedName);
-                bool rightObjectIsIncluded = tableMapping.Obj2 != null && RuleSet.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj2.FullyQualifiedName);
+                bool leftObjectIsIncluded = tableMapping.Obj1 != null && Controller.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj1.FullyQualifiedName);
+                bool rightObjectIsIncluded = tableMapping.Obj2 != null && Controller.ShouldInclude(sourceScriptExists, "object", dbObjectType, tableMapping.Obj2.FullyQualifiedName);
                 // the object must be included and its type selected
-                if ((leftObjectIsIncluded || rightObjectIsIncluded) && RuleSet.ShouldInclude("type", "type", dbObjectType))
+                if ((leftObjectIsIncluded || rightObjectIsIncluded) && Controller.ShouldInclude("type", "type", dbObjectType))
                 {
                     Project.DataSelectTableActions.Add(new SelectTableEvent(SelectTableEventAction.SelectItem, name));
                 }

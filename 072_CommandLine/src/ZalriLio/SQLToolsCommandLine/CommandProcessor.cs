@@ -25,6 +25,9 @@ namespace ZalriLio.SQLToolsCommandLine
         /// <summary>The tasks that register both sources, map and compare them (the controller's AddTasks bits).</summary>
         protected const int CompareTasks = 1 | 2 | 4 | 16 | 32;
 
+        /// <summary>The task that exports the compared results (074's controller).</summary>
+        protected const int ExportTask = 512;
+
         private Exception _threadException;
 
         protected CommandProcessor(Parameters parameters)
@@ -82,7 +85,14 @@ namespace ZalriLio.SQLToolsCommandLine
         /// </summary>
         protected virtual void ProcessCommands()
         {
-            Controller.AddTasks(CompareTasks);
+            // /makescripts writes the first data source as a new scripts folder instead (074).
+            if (Parameters["makescripts"] is string folder)
+            {
+                GetDataSourceCreator().CreateScripts(folder, Project.DataSource1, new ScriptDatabaseInformation(), Project.ComparisonOptions);
+                return;
+            }
+            // /export (074) writes the results to files after the comparison.
+            Controller.AddTasks(CompareTasks | (Parameters["export"] != null ? ExportTask : 0));
             if ((Parameters["synchronize"] != null || Parameters["scriptfile"] != null) && !SetupControllerSynchronizationTasks())
                 return;
             if (RunPendingTasks(Strings.ERR_COMPARISONFAILED) == ProgressExecResult.Completed)
@@ -117,7 +127,7 @@ namespace ZalriLio.SQLToolsCommandLine
         /// <summary>The switches each of which gives the second data source.</summary>
         protected virtual Set<string> GetDatabase2Arguments()
         {
-            return new Set<string>(new[] { "database2", "scripts2" });
+            return new Set<string>(new[] { "database2", "scripts2", "makescripts" });
         }
 
         /// <summary>Without a project, a second data source is needed.</summary>
@@ -177,12 +187,16 @@ namespace ZalriLio.SQLToolsCommandLine
             };
         }
 
-        /// <summary>The folder is named after its database; a missing folder is an error.</summary>
+        /// <summary>The folder is named after its database and read with its database information; a missing folder is an error.</summary>
         protected virtual void ConfigureFolderDataSource(Project project, FolderDataSource scripts, int num)
         {
             if (!scripts.IsValid)
                 FatalExecutionExceptionHelper.Throw(ExitCodes.NoInput, Strings.ERR_NOSCRIPTSFOLDER, scripts.Path);
+            // The folder's own database information (its data files among it) is read with it.
+            scripts.RefreshFromPath();
             scripts.DatabaseName = new System.IO.DirectoryInfo(scripts.Path).Name;
+            // A folder has no server: its path stands in the server's place (074 checks that the target names both).
+            scripts.ServerName = scripts.Path;
         }
 
         /// <summary>True when /include names identical objects.</summary>
