@@ -1,4 +1,5 @@
 using System;
+using ZalriLio.LogRescue.Engine;
 
 /// <summary>
 /// Explicit layout: a packed 32-bit value at offset 0 and the related row id at offset 8.

@@ -13,7 +13,7 @@ internal class TimestampedLogEntry : LogEntry
 		fixed (byte* ptr = &data[0])
 		{
 			ordinal = BitConverter.ToInt16(data, offset + 24);
-			timestamp = SqlDateTimeHelper.ReadSqlDateTime(data, (ushort)(offset + 40));
+			timestamp = SqlDateTimeHelper.FromLogData(data, (ushort)(offset + 40));
 		}
 	}
 
@@ -48,6 +48,6 @@ internal class TimestampedLogEntry : LogEntry
 
 	internal static SqlDateTime ReadTimestamp(byte[] data, ushort offset)
 	{
-		return SqlDateTimeHelper.ReadSqlDateTime(data, (ushort)(offset + 40));
+		return SqlDateTimeHelper.FromLogData(data, (ushort)(offset + 40));
 	}
 }

@@ -189,14 +189,14 @@ namespace ZalriLio.LogRescue.Engine
 			this.combinedLogEntries = combinedLogEntries;
 			this.engine = engine;
 			sortCriteria = new SortCriteriaContainer(engine);
-			sortMessage = engine._1().GetString("ProgressSort");
+			sortMessage = engine.Resources.GetString("ProgressSort");
 		}
 
 		public LogEntryExtract this[int index]
 		{
 			get
 			{
-				return combinedLogEntries._1(indexArray[index]);
+				return combinedLogEntries[indexArray[index]];
 			}
 		}
 
@@ -247,12 +247,12 @@ namespace ZalriLio.LogRescue.Engine
 		[Conditional("SORTTEST")]
 		private void TestSorting(EntryComparer comparer)
 		{
-			if(combinedLogEntries._1() <= 1)
+			if(combinedLogEntries.Count <= 1)
 			{
 				return;
 			}
 			CombinedLogEntries.EntryIndex first = indexArray[0];
-			for(int i = 1; i < combinedLogEntries._1(); ++i)
+			for(int i = 1; i < combinedLogEntries.Count; ++i)
 			{
 				comparer.CompareEntries(ref first, ref indexArray[i]);
 			}
@@ -407,7 +407,7 @@ namespace ZalriLio.LogRescue.Engine
 					{
 						throw new InvalidOperationException("Enumeration has ended!");
 					}
-					return combinedLogEntryExtracts._1(entryIndexes[position]);
+					return combinedLogEntryExtracts[entryIndexes[position]];
 				}
 			}
 
@@ -470,8 +470,8 @@ namespace ZalriLio.LogRescue.Engine
 			/// </summary>
 			public int CompareEntries(ref CombinedLogEntries.EntryIndex i1, ref CombinedLogEntries.EntryIndex i2)
 			{
-				le1 = _combinedLogEntryExtracts._1(i1);
-				le2 = _combinedLogEntryExtracts._1(i2);
+				le1 = _combinedLogEntryExtracts[i1];
+				le2 = _combinedLogEntryExtracts[i2];
 
 				for(int i = 0; i < sortBy.Length; ++i)
 				{
@@ -486,13 +486,13 @@ namespace ZalriLio.LogRescue.Engine
 							result = le1.TableIdValue - le2.TableIdValue;
 							break;
 						case(SortBy.UserID):
-							result = le1.CoreInfo.afw - le2.CoreInfo.afw;
+							result = le1.CoreInfo.userId - le2.CoreInfo.userId;
 							break;
 						case(SortBy.DateTime):
 							result = le1.RecordLsn.TypedCompareTo(le2.RecordLsn);
 							break;
 						case(SortBy.TransactionID):
-							result = le1.CoreInfo._1.CompareTo(le2.CoreInfo._1);
+							result = le1.CoreInfo.Transaction.CompareTo(le2.CoreInfo.Transaction);
 							break;
 						case(SortBy.TableName):
 							// Equal IDs give 0 without a name lookup, so the engine is called only
@@ -504,10 +504,10 @@ namespace ZalriLio.LogRescue.Engine
 							}
 							break;
 						case(SortBy.UserName):
-							result = le1.CoreInfo.afw - le2.CoreInfo.afw;
+							result = le1.CoreInfo.userId - le2.CoreInfo.userId;
 							if(result != 0)
 							{
-								result = String.Compare(this.engine.UserIDToName(le1.CoreInfo.afw), this.engine.UserIDToName(le2.CoreInfo.afw));
+								result = String.Compare(this.engine.UserIDToName(le1.CoreInfo.userId), this.engine.UserIDToName(le2.CoreInfo.userId));
 							}
 							break;
 						case(SortBy.OperationName):

@@ -6,6 +6,7 @@ using ZalriLio.LogRescue.Engine.SqlLogDataTypes;
 
 namespace ZalriLio.LogRescue.Engine
 {
+	// Each reference field has an 8-byte aligned slot of its own, so the type loads in a 64-bit process too.
 	[StructLayout(LayoutKind.Explicit)]
 	public partial class LogEntryExtract : IComparable
 	{
@@ -39,40 +40,40 @@ namespace ZalriLio.LogRescue.Engine
 		[FieldOffset(0)]
 		internal LogTransaction.TransactionDetails CoreInfo;
 
-		[FieldOffset(4)]
+		[FieldOffset(8)]
 		internal int TableIdValue;
 
-		[FieldOffset(8)]
+		[FieldOffset(12)]
 		private uint flags;
 
-		[FieldOffset(12)]
+		[FieldOffset(16)]
 		internal LogSequenceNumber RecordLsn;
 
-		[FieldOffset(22)]
+		[FieldOffset(30)]
 		internal short FileId;
 
-		[FieldOffset(24)]
+		[FieldOffset(32)]
 		internal long LsnOffset;
 
-		[FieldOffset(32)]
+		[FieldOffset(40)]
 		internal long SectorOffset;
 
-		[FieldOffset(40)]
+		[FieldOffset(48)]
 		internal LogEntryExtract Previous;
 
-		[FieldOffset(44)]
+		[FieldOffset(56)]
 		internal LogEntryExtract Next;
 
-		[FieldOffset(48)]
+		[FieldOffset(64)]
 		private string text;
 
-		[FieldOffset(52)]
+		[FieldOffset(72)]
 		private short sequence;
 
-		[FieldOffset(54)]
+		[FieldOffset(76)]
 		private RowId rowId;
 
-		[FieldOffset(62)]
+		[FieldOffset(84)]
 		internal short SlotId;
 
 		public LogSequenceNumber LSN

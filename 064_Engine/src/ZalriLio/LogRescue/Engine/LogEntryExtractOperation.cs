@@ -5,7 +5,7 @@ namespace ZalriLio.LogRescue.Engine
 		/// <summary>
 		/// The kind of change the entry makes, as the engine classified it when it read the entry.
 		/// </summary>
-		[System.Runtime.InteropServices.FieldOffset(64)]
+		[System.Runtime.InteropServices.FieldOffset(88)]
 		internal SimpleOperation OperationValue ;
 
 		public SimpleOperation Operation

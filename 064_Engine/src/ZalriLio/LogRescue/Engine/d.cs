@@ -2,7 +2,6 @@ using System;
 
 using ZalriLio.SQL.Shared;
 using ZalriLio.LogRescue.Engine.SqlLogDataTypes;
-using ZalriLio.LogRescue.Engine.Schemata;
 
 using page_t = System.Int64;
 
@@ -50,7 +49,7 @@ namespace ZalriLio.LogRescue.Engine
 					// tail is reused.
 					this.SwapEntries(CacheSize - 2, CacheSize - 1);
 					keys[CacheSize - 2] = key;
-					rowIds[CacheSize - 2] = RowId.acl;
+					rowIds[CacheSize - 2] = RowId.NULL;
 					histories[CacheSize - 2] = history;
 				}
 			}
@@ -120,7 +119,7 @@ namespace ZalriLio.LogRescue.Engine
 			{
 				for(int i = 0; i < cacheUsed; ++i)
 				{
-					if(RowId._1(textKey, rowIds[i]) && histories[i] != null && histories[i].Length > 0)
+					if(RowId.IsEqual(textKey, rowIds[i]) && histories[i] != null && histories[i].Length > 0)
 					{
 						HistoryRow newest = null;
 						if(histories[i][0] != null && histories[i][0].LogEntryExtract != null)
