@@ -69,7 +69,7 @@ partial class BackupFileReader
                     if (lsnPosition >= 0 && lsnPosition + sizeof(LogSequenceNumber) <= PageSize)
                     {
                         diffBaseLogSequenceNumber = *((LogSequenceNumber*)(pTemp + dataPageOffset + offset));
-                        LogEngine._2("FDBBK - someLSN = " + diffBaseLogSequenceNumber);
+                        LogEngine.Log("FDBBK - someLSN = " + diffBaseLogSequenceNumber);
                     }
 
                     offset = *((short*)((pTemp + dataPageOffset) + 15 + 4));
@@ -103,11 +103,11 @@ partial class BackupFileReader
         DatabaseBackup pihFile = _masterAndStripeMediaFiles;
         this.ScanFile(pihFile, progress, cancellable, ref cancelled);
 
-        if (_masterAndStripeMediaFiles._1())
+        if (_masterAndStripeMediaFiles.IsRaided)
         {
-            for (int i = 0; i < _masterAndStripeMediaFiles._1().Sequence - 1; ++i)
+            for (int i = 0; i < _masterAndStripeMediaFiles.RAIDInformation.m_DeviceCount - 1; ++i)
             {
-                pihFile = _masterAndStripeMediaFiles.agf(i);
+                pihFile = _masterAndStripeMediaFiles.GetRaidDependant(i);
                 this.ScanFile(pihFile, progress, cancellable, ref cancelled);
             }
         }
@@ -135,7 +135,7 @@ partial class BackupFileReader
 
         while (pageOffset <= pageCount)
         {
-            if (instance._1()._1(pageOffset, localPageBuffer, 512) != 512)
+            if (instance.PhysicalBackupFile.Read(pageOffset, localPageBuffer, 512) != 512)
                 break;
 
             PageHeader currentPageHeader;
@@ -175,20 +175,20 @@ partial class BackupFileReader
     internal void LoadChain(DatabaseBackup dbbackup, ZalriLio.SQL.Shared.ICancellable e, ref bool c)
     {
         // A backup whose GUID differs from this one is ignored without notice.
-        if (dbbackup._1().fl == backupGuid)
+        if (dbbackup.DatabaseBindingID == backupGuid)
         {
             this.dbFile0 = dbbackup;
 
-            if (dbbackup._1())
+            if (dbbackup.IsRaided)
             {
                 // Slot 0 holds the given backup and the slots after it hold its stripe files.
                 // Unfilled slots stay null and are skipped below.
-                this._datafiles = new BackupChainLink[dbbackup._1().Sequence + 1];
+                this._datafiles = new BackupChainLink[dbbackup.RAIDInformation.m_DeviceCount + 1];
 
                 _datafiles[0] = new BackupChainLink(dbbackup);
 
-                for (int i = 0; i < dbbackup._1().Sequence - 1 && c == false; i++)
-                    _datafiles[i + 1] = new BackupChainLink(dbbackup.agf(i));
+                for (int i = 0; i < dbbackup.RAIDInformation.m_DeviceCount - 1 && c == false; i++)
+                    _datafiles[i + 1] = new BackupChainLink(dbbackup.GetRaidDependant(i));
             }
             else
             {
@@ -368,7 +368,7 @@ partial class BackupFileReader
         PageHeader dataPageHeader;
         offsetInFile = dbbackupLocater.offset + nPageId % 8 * PageSize;
 
-        if(dbbackupLocater.backup._1()._1(offsetInFile, data, PageSize) == PageSize) 
+        if(dbbackupLocater.backup.PhysicalBackupFile.Read(offsetInFile, data, PageSize) == PageSize) 
         {
             // The sector bits must be restored before the header or rows are read, or the last
             // byte of each sector is wrong.
@@ -485,7 +485,7 @@ partial class BackupFileReader
         {
             return diffBaseLogSequenceNumber;
         }
-        return this.dbFile0._1().ey;
+        return this.dbFile0.SqlConfigInfo.DifferentialBaseLsn;
     }
 
     internal RecordSource GetTableReader(int a)
@@ -505,7 +505,7 @@ partial class BackupFileReader
         }
 
         string format = "FDBB - Recovery: TableID={0}, IndexID={1}, Root={2}, FirstIAM={3}";
-        LogEngine._2(
+        LogEngine.Log(
             string.Format(
             format, c.IndexName(), c.IndexName(), c.IndexName(), c.Keys()
             )
