@@ -121,8 +121,8 @@ internal class PerformanceWriter : DataWriterBase
         for (int k = 0; k < callChain.Count; k++)
         {
             CallChainItem link = callChain[k];
-            this.WriteUInt64(link.CalledMethodID);
             this.WriteUInt64(link.CallingMethodID);
+            this.WriteUInt64(link.CalledMethodID);
             this.WriteInt32(link.Inlined ? 1 : 0);
         }
     }

@@ -6,12 +6,24 @@ using System.Collections.Generic;
 
 namespace ZalriLio.Profiler.Interop.ComPlus
 {
-	public class COMAdminCatalogClass
+	public interface COMAdminCatalog
+	{
+		object GetCollection(string bstrCollName);
+		void ShutdownApplication(string bstrApplIdOrName);
+	}
+
+	public class COMAdminCatalogClass : COMAdminCatalog
 	{
 		/// <summary>A collection of the catalogue by name ("Applications", ...).</summary>
 		public object GetCollection(string bstrCollName)
 		{
 			return new COMAdminCatalogCollection(bstrCollName);
+		}
+
+		/// <summary>No application is installed here, so there is none to shut down.</summary>
+		public void ShutdownApplication(string bstrApplIdOrName)
+		{
+			throw new System.Runtime.InteropServices.COMException("No COM+ application " + bstrApplIdOrName);
 		}
 	}
 
@@ -35,6 +47,12 @@ namespace ZalriLio.Profiler.Interop.ComPlus
 
 		public int Count { get { return _items.Count; } }
 
+		/// <summary>The related collection of one item (the "Components" of an application).</summary>
+		public object GetCollection(string bstrCollName, object varObjectKey)
+		{
+			return new COMAdminCatalogCollection(bstrCollName);
+		}
+
 		public object this[int lIndex] { get { return _items[lIndex]; } }
 
 		public IEnumerator GetEnumerator()
@@ -46,6 +64,8 @@ namespace ZalriLio.Profiler.Interop.ComPlus
 	public class COMAdminCatalogObject
 	{
 		private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+		public object Key { get { return get_Value("ID"); } }
 
 		public object get_Value(string bstrPropName)
 		{

@@ -4,18 +4,16 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using ANTS.Common;
 using ZalriLio.Profiler.Engine.Memory;
 using ZalriLio.Profiler.Transfer;
 using ZalriLio.Profiler.Engine.IIS;
 using ZalriLio.Profiler.Engine.Performance;
-using ZalriLio.Profiler.Win32;
 using System.Threading;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using ZalriLio.IIS.Management;
 using System.Security.Principal;
-using COMAdmin;
+using ZalriLio.Profiler.Interop.ComPlus;
 using Microsoft.Win32;
 using System.Security;
 
@@ -465,7 +463,7 @@ namespace ZalriLio.Profiler.Engine
             }
 
             m_pipeServer.Parameters.MethodsToProfileType = (int)m_project.MethodsToProfile;
-            m_pipeServer.Parameters.MethodsToProfileFilter = m_project.JoinedNamespaces();
+            m_pipeServer.Parameters.MethodsToProfileFilter = m_project.JoinedNamespaces;
             m_pipeServer.Parameters.ProfilingEnabled = m_project.ProfilerEnabled;
             m_enableProfiler = m_project.ProfilerEnabled;
 
@@ -1162,14 +1160,14 @@ namespace ZalriLio.Profiler.Engine
 
         public LicenseType License
         {
-            get { return Utilities.InternalLicenseType(); }
+            get { return Utilities.CurrentLicenseType; }
         }
 
         public static IProfilerResults LoadProfilerResultsFromDisk(string fileName)
         {
             ResultsFile resultsFile = new ResultsFile();
             resultsFile.Load(fileName);
-            if (resultsFile.ResultsType() == ProfilerResultsType.Performance)
+            if (resultsFile.ResultsType == ProfilerResultsType.Performance)
             {
                 return Performance.PerformanceResults.Load(resultsFile);
             }
