@@ -1540,7 +1540,39 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = currentAST.root;
 		}
 
-		public void tableConstraintOptionList() { OptionList(); }
+		/// <summary>The WITH options of a key, right after WITH: ( name = value, ... ), or the older
+		/// FILLFACTOR = n, as one ConstraintWith node over each option's name with its value (and any
+		/// further words of it) below, as Constraint.WithValue reads them.</summary>
+		public void tableConstraintOptionList()
+		{
+			returnAST = null;
+			ASTPair options = new ASTPair();
+			bool bracketed = LA(1) == LPAREN;
+			if (bracketed) match(LPAREN);
+			do
+			{
+				if (LA(1) == COMMA) match(COMMA);
+				AST name_AST = ConsumeNode();
+				match(EQUALS);
+				AST value_AST = ConsumeNode();
+				ASTPair words = new ASTPair();
+				int depth = 0;
+				while (bracketed && LA(1) != EOF && (depth > 0 || (LA(1) != COMMA && LA(1) != RPAREN)))
+				{
+					if (LA(1) == LPAREN) depth++;
+					else if (LA(1) == RPAREN) depth--;
+					AST node = ConsumeNode();
+					if (0 == inputState.guessing) astFactory.addASTChild(ref words, node);
+				}
+				if (0 == inputState.guessing)
+					astFactory.addASTChild(ref options, astFactory.make(name_AST, astFactory.make(value_AST, words.root)));
+			}
+			while (bracketed && LA(1) == COMMA);
+			if (bracketed) match(RPAREN);
+			if (0 == inputState.guessing)
+				returnAST = astFactory.make(astFactory.create(ConstraintWith, "ConstraintWith"), options.root);
+		}
+
 		public void tableOptionList() { OptionList(); }
 		public void spatialIndexOptionList() { OptionList(); }
 		public void lowPriorityLockWaitOptionList() { OptionList(); }

@@ -25,7 +25,7 @@ namespace Backend.Tests
 
         private const string Orders =
             "CREATE TABLE [dbo].[Orders] ([OrderID] int NOT NULL, [CustomerID] int NULL)\nGO\n" +
-            "ALTER TABLE [dbo].[Orders] ADD CONSTRAINT [PK_Orders] PRIMARY KEY CLUSTERED ([OrderID])\nGO\n" +
+            "ALTER TABLE [dbo].[Orders] ADD CONSTRAINT [PK_Orders] PRIMARY KEY CLUSTERED ([OrderID]) WITH (PAD_INDEX = OFF, FILLFACTOR = 80) ON [PRIMARY]\nGO\n" +
             "ALTER TABLE [dbo].[Orders] ADD [Total] money NULL\nGO\n";
 
         private const string OrdersForeignKey =
@@ -50,7 +50,8 @@ namespace Backend.Tests
 
                     var orders = database.Tables["dbo", "Orders"];
                     var ordersKey = orders.Indexes.Cast<RelationalIndex>().Single();
-                    Assert.Equal(new object[] { "PK_Orders", true, "OrderID" }, new object[] { ordersKey.Name, ordersKey.PrimaryKey, ordersKey.Fields.Single().Name });
+                    // The key's WITH options end at their bracket: the statements after it are read too.
+                    Assert.Equal(new object[] { "PK_Orders", true, "OrderID", (byte) 80 }, new object[] { ordersKey.Name, ordersKey.PrimaryKey, ordersKey.Fields.Single().Name, ordersKey.FillFactor });
                     Assert.Equal(new[] { "OrderID", "CustomerID", "Total" }, orders.Fields.OrderBy(f => f.Ordinal).Select(f => f.Name));
                     var key = orders.ForeignKeys.Single();
                     Assert.Equal(new object[] { "FK_Orders_Customers", true, ReferentialAction.Cascade, "CustomerID", "[dbo].[Customers]", "CustomerID" },

@@ -322,22 +322,24 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         public void ProcessNodeAlterTable(Element currentNode)
         {
             var alterTable = currentNode as AstAlterTable;
-            if (alterTable == null || alterTable.NewObjectNode == null || alterTable.AddWhat == null)
+            // Other alterations (and ones the parser kept as a run of words) hold no AlterTableAdd.
+            var add = alterTable?.GetChildren().OfType<ASTParser.Syntax.Statements.CreateOrAlter.AlterTableAdd>().FirstOrDefault();
+            if (add == null || alterTable.NewObjectNode == null)
                 return;
             var name = alterTable.NewObjectNode;
             var table = m_Database.Tables[name.Schema ?? m_DBInfo.DefaultOwner, name.Object];
             if (table == null)
                 return;
             var scriptSource = new ScriptSource(m_FileInfo, currentNode.TreeStart, currentNode.TreeEnd);
-            bool noCheck = alterTable.Check == ASTParser.Syntax.Statements.CreateOrAlter.AlterTableWith.NoCheck;
-            if (alterTable.AddWhat.ColumnDefinitions.Count > 0)
+            bool noCheck = add.Check == ASTParser.Syntax.Statements.CreateOrAlter.AlterTableWith.NoCheck;
+            if (add.NewProperties.ColumnDefinitions.Count > 0)
                 table.AddColumnsScriptSource(scriptSource);
-            foreach (ColumnDefinition col in alterTable.AddWhat.ColumnDefinitions)
+            foreach (ColumnDefinition col in add.NewProperties.ColumnDefinitions)
             {
                 table.Fields.Add(ProcessColumnDefinition(col, (short) (table.Fields.Count + 1), table));
                 AddInlineIndexForColumn(col, table);
             }
-            foreach (var constraint in alterTable.AddWhat.TableConstraints.OfType<Constraint>())
+            foreach (var constraint in add.NewProperties.TableConstraints.OfType<Constraint>())
             {
                 switch (constraint.ConstraintType)
                 {
