@@ -63,28 +63,32 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 table.Fields.Add(ProcessColumnDefinition(col, ordinal++, table));
                 AddInlineIndexForColumn(col, table);
             }
-            ProcessTableConstraints(definition.TableConstraints.OfType<Constraint>(), table);
+            ProcessTableConstraints(definition.TableConstraints.OfType<Constraint>(), table, false, null);
             AddTableInlinedIndexes(definition.InlineIndexes, table);
             return table;
         }
 
-        private void ProcessTableConstraints(IEnumerable<Constraint> constraints, Table table)
+        /// <summary>
+        /// Table-level constraints, of a CREATE TABLE (placed by their own text) or of an ALTER TABLE
+        /// ... ADD (placed by the statement, which may be WITH NOCHECK).
+        /// </summary>
+        private void ProcessTableConstraints(IEnumerable<Constraint> constraints, Table table, bool noCheck, ScriptSource scriptSource)
         {
             foreach (var constraint in constraints)
             {
                 switch (constraint.ConstraintType)
                 {
                     case ConstraintType.PrimaryKey:
-                        CreateTableProcessPrimaryKey(constraint, table, null, null);
+                        CreateTableProcessPrimaryKey(constraint, table, null, scriptSource);
                         break;
                     case ConstraintType.Unique:
-                        CreateTableProcessUniqueIndex(constraint, table, null, null);
+                        CreateTableProcessUniqueIndex(constraint, table, null, scriptSource);
                         break;
                     case ConstraintType.Check:
-                        CreateTableProcessCheckConstraint(constraint, table, null, false, null);
+                        CreateTableProcessCheckConstraint(constraint, table, null, noCheck, scriptSource);
                         break;
                     case ConstraintType.ForeignKey:
-                        CreateTableProcessForeignKey(constraint, table, null, false, null);
+                        CreateTableProcessForeignKey(constraint, table, null, noCheck, scriptSource);
                         break;
                 }
             }
@@ -339,24 +343,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 table.Fields.Add(ProcessColumnDefinition(col, (short) (table.Fields.Count + 1), table));
                 AddInlineIndexForColumn(col, table);
             }
-            foreach (var constraint in add.NewProperties.TableConstraints.OfType<Constraint>())
-            {
-                switch (constraint.ConstraintType)
-                {
-                    case ConstraintType.PrimaryKey:
-                        CreateTableProcessPrimaryKey(constraint, table, null, scriptSource);
-                        break;
-                    case ConstraintType.Unique:
-                        CreateTableProcessUniqueIndex(constraint, table, null, scriptSource);
-                        break;
-                    case ConstraintType.Check:
-                        CreateTableProcessCheckConstraint(constraint, table, null, noCheck, scriptSource);
-                        break;
-                    case ConstraintType.ForeignKey:
-                        CreateTableProcessForeignKey(constraint, table, null, noCheck, scriptSource);
-                        break;
-                }
-            }
+            ProcessTableConstraints(add.NewProperties.TableConstraints.OfType<Constraint>(), table, noCheck, scriptSource);
         }
     }
 }
