@@ -251,6 +251,9 @@ namespace ZalriLio.SQLDataGenerator.Engine
 			// eg <application folder>\Config
 			SetApplicationDefault(NamedApplicationOptions.PathToConfig, sharedConfig);
 			SetApplicationDefault(NamedApplicationOptions.InstallDir, appPath);
+			// The data files the generators read (File List, File Import, $"file" in a regular
+			// expression) ship beside the regular expression generators' definitions.
+			SetApplicationDefault(NamedApplicationOptions.CustomDatafilesFolder, sharedConfig);
 			
 			SetApplicationDefault(NamedApplicationOptions.AppStartup, ApplicationStartup.NEW_PROJECT);
 

@@ -1,6 +1,9 @@
 using System.Drawing;
 using System.Windows.Forms;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SQLDataGenerator.Engine.Project;
 using ZalriLio.SQLDataGenerator.UI.Controls;
+using ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration;
 using ZalriLio.SQLDataGenerator.UI.Forms.GlobalIncrementSeed;
 using ZalriLio.SQLDataGenerator.UI.Forms.TableDetails;
 
@@ -9,7 +12,7 @@ namespace ZalriLio.SQLDataGenerator.UI
     /// <summary>
     /// The data generator's main window: the project's tables and columns on the left, the selected
     /// column's generator and the selected table's row count and preview on the right; its menus
-    /// open and save the project, change the seeds and generate the data (EngineClass). Its views tell each other which table and column is selected
+    /// make, open and save the project, change the seeds and generate the data (EngineClass). Its views tell each other which table and column is selected
     /// through SelectedTableField.
     /// </summary>
     public class MainForm : Form
@@ -48,6 +51,8 @@ namespace ZalriLio.SQLDataGenerator.UI
             var generate = new ToolStripMenuItem("&Generate Data...", null, (sender, e) => Controller.Engine.PopulateDatabase(), Keys.F5);
             m_ProjectCommands = new ToolStripItem[] { save, saveAs, changeSeeds, actionPlan, generate };
             menu.Items.Add(new ToolStripMenuItem("&File", null,
+                new ToolStripMenuItem("&New Project...", null, (sender, e) => NewProject(), Keys.Control | Keys.N),
+                new ToolStripMenuItem("New Project from Scripts &Folder...", null, (sender, e) => NewProjectFromScriptsFolder()),
                 new ToolStripMenuItem("&Open Project...", null, (sender, e) => OpenProject(), Keys.Control | Keys.O),
                 save, saveAs, new ToolStripSeparator(),
                 new ToolStripMenuItem("E&xit", null, (sender, e) => Close())));
@@ -74,6 +79,20 @@ namespace ZalriLio.SQLDataGenerator.UI
         }
 
         /// <summary>
+        /// Makes a project on the source given and shows it; a project that is not made leaves the
+        /// one shown.
+        /// </summary>
+        internal void NewProject(SDGProjectInitialization miniProject)
+        {
+            EngineClass engine = EngineClass.CreateProject(miniProject);
+            if (engine != null)
+            {
+                Controller.Engine = engine;
+                ShowProject();
+            }
+        }
+
+        /// <summary>
         /// Shows the open project (Controller.Engine): its tables in the tree.
         /// </summary>
         internal void ShowProject()
@@ -89,6 +108,36 @@ namespace ZalriLio.SQLDataGenerator.UI
             foreach (ToolStripItem command in m_ProjectCommands)
             {
                 command.Enabled = Controller.Engine != null;
+            }
+        }
+
+        /// <summary>
+        /// The project configuration dialog (a database, its options and scripts) makes the project
+        /// when OK is pressed; a project that is not made keeps the dialog open.
+        /// </summary>
+        private void NewProject()
+        {
+            var miniProject = new SDGProjectInitialization(false);
+            EngineClass engine = null;
+            if (Forms.ProjectConfiguration.ProjectConfiguration.Show(ProjectConfigurationTab.Database, miniProject, false,
+                failing => (engine = EngineClass.CreateProject(miniProject)) != null))
+            {
+                Controller.Engine = engine;
+                ShowProject();
+            }
+        }
+
+        /// <summary>
+        /// A project whose schema is read from a scripts folder's CREATE scripts.
+        /// </summary>
+        private void NewProjectFromScriptsFolder()
+        {
+            using (var dialog = new FolderBrowserDialog { Description = "Scripts folder", ShowNewFolderButton = false })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    NewProject(new SDGProjectInitialization(new SnapshotSource(dialog.SelectedPath), false));
+                }
             }
         }
 

@@ -183,7 +183,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 			}
 			else if (project.DataSource is SnapshotSource)
 			{
-				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName);
+				LoadSnapshot(database, ((SnapshotSource)project.DataSource).FileName);
 				project.BuiltInCLRTypeUtils = null;
 
 				if (database.ConnectionProperties != null)
@@ -342,7 +342,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 			}
 			else if (project.DataSource is SnapshotSource)
 			{
-				database.LoadFromDisk(((SnapshotSource)project.DataSource).FileName);
+				LoadSnapshot(database, ((SnapshotSource)project.DataSource).FileName);
 				project.BuiltInCLRTypeUtils = null;
 
 				if (database.ConnectionProperties != null)
@@ -643,6 +643,22 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 					var newGen = generatorManager.GetDefaultGenerator(genParams);
 					sdgField.AssignGenerator(newGen, false);
 				}
+			}
+		}
+
+		/// <summary>
+		/// A snapshot source names a snapshot file or a scripts folder, whose scripts are read as the
+		/// schema (the window's new project over a scripts folder).
+		/// </summary>
+		private static void LoadSnapshot(Database database, string fileName)
+		{
+			if (Directory.Exists(fileName))
+			{
+				database.Register(fileName, new ZalriLio.DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation());
+			}
+			else
+			{
+				database.LoadFromDisk(fileName);
 			}
 		}
 

@@ -118,7 +118,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Text
     internal static class WarningMessages
     {
         internal const string InsertOfFKMayFailTitle = "Insert may fail";
-        internal const string InsertOfFKMayFailMessage = "Foreign key {0} references {1}, which is not populated: the insert may fail.";
+        internal const string InsertOfFKMayFailMessage = "Foreign key {0} references {1}, but the column's generator does not take its values from there: the insert may fail.";
         internal const string NoFieldsInUniqueConstraintAreUniqueTitle = "Unique constraint";
         internal const string NoFieldsInUniqueConstraintAreUniqueMessage = "No column of unique constraint {0} is set to unique values.";
         internal const string DeleteMightFailTitle = "Delete may fail";

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
+// The list is a value in its generator's saved property bag: the project's formatter learns its name here.
+[assembly: ZalriLio.SQLDataGenerator.Engine.Generators.Manager.RGSerializableClassName(typeof(ZalriLio.SQLDataGenerator.Generators.List.WeightedListItems), "WeightedListItems")]
 
 namespace ZalriLio.SQLDataGenerator.Generators.List
 {
@@ -35,9 +37,13 @@ namespace ZalriLio.SQLDataGenerator.Generators.List
 
             if (versionId == 1)
             {
-                // Replaces only the List property; the Collection base still wraps the list given
-                // at construction, so indexer and enumeration go on seeing the old items.
-                List = (List<WeightedListItem>)formatter.ReadList("WeightedListOfItems");
+                // The items go into the list the Collection base wraps, so the indexer, enumeration
+                // and List all see them.
+                Clear();
+                foreach (WeightedListItem item in (List<WeightedListItem>)formatter.ReadList("WeightedListOfItems"))
+                {
+                    Add(item);
+                }
 
                 ret = true;
             }

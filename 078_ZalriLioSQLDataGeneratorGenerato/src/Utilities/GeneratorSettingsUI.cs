@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.SQLDataGenerator.Engine.Generators;
 using ZalriLio.SQLDataGenerator.Engine.Project;
@@ -16,6 +19,9 @@ namespace ZalriLio.SQLDataGenerator.Generators.Utilities
 
         public GeneratorSettingsUI(object generator)
         {
+            // The members the generator hides from saving (its settings panel, this one among them)
+            // stay out of the grid: reading them while this panel is built would build another.
+            TypeDescriptor.AddProvider(new SavedPropertiesProvider(generator), generator);
             m_Grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = generator, ToolbarVisible = false };
             m_Grid.PropertyValueChanged += (sender, e) => GeneratorChanged();
             Controls.Add(m_Grid);
@@ -37,6 +43,39 @@ namespace ZalriLio.SQLDataGenerator.Generators.Utilities
         {
             m_SDGTable = table;
             m_SDGField = field;
+        }
+
+        /// <summary>
+        /// Describes a generator by the properties it saves (DesignerSerializationVisibility not Hidden).
+        /// </summary>
+        private sealed class SavedPropertiesProvider : TypeDescriptionProvider
+        {
+            public SavedPropertiesProvider(object generator) : base(TypeDescriptor.GetProvider(generator))
+            {
+            }
+
+            public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
+            {
+                return new SavedProperties(base.GetTypeDescriptor(objectType, instance));
+            }
+        }
+
+        private sealed class SavedProperties : CustomTypeDescriptor
+        {
+            public SavedProperties(ICustomTypeDescriptor parent) : base(parent)
+            {
+            }
+
+            public override PropertyDescriptorCollection GetProperties()
+            {
+                return GetProperties(null);
+            }
+
+            public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+            {
+                return new PropertyDescriptorCollection(base.GetProperties(attributes).Cast<PropertyDescriptor>()
+                    .Where(p => p.SerializationVisibility != DesignerSerializationVisibility.Hidden).ToArray());
+            }
         }
     }
 }

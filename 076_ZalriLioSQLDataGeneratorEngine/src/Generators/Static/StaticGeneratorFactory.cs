@@ -283,7 +283,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
 
         private readonly Dictionary<SqlType, GeneratorCandidate> m_DefaultSqlTypeGenerator = new Dictionary<SqlType, GeneratorCandidate>();
 
-        private readonly Dictionary<string, GeneratorCandidate> m_DefaultStringGenerator = new Dictionary<string, GeneratorCandidate>();
+        // Type names compare without case, as the matchers do: a script may write GEOGRAPHY.
+        private readonly Dictionary<string, GeneratorCandidate> m_DefaultStringGenerator = new Dictionary<string, GeneratorCandidate>(StringComparer.OrdinalIgnoreCase);
 
         private readonly IList<GeneratorDetails> m_FkGenerators = new List<GeneratorDetails>();
 
@@ -293,11 +294,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
 
         private readonly Dictionary<string, Type> m_GeneratorsToRegister = new Dictionary<string, Type>();
 
-        private readonly Dictionary<string, List<GeneratorDetails>> m_GeneratorStringLookup = new Dictionary<string, List<GeneratorDetails>>();
+        private readonly Dictionary<string, List<GeneratorDetails>> m_GeneratorStringLookup = new Dictionary<string, List<GeneratorDetails>>(StringComparer.OrdinalIgnoreCase);
 
         private readonly Dictionary<SqlType, List<GeneratorDetails>> m_UniqueGeneratorSqlTypeLookup = new Dictionary<SqlType, List<GeneratorDetails>>();
 
-        private readonly Dictionary<string, List<GeneratorDetails>> m_UniqueGeneratorStringLookup = new Dictionary<string, List<GeneratorDetails>>();
+        private readonly Dictionary<string, List<GeneratorDetails>> m_UniqueGeneratorStringLookup = new Dictionary<string, List<GeneratorDetails>>(StringComparer.OrdinalIgnoreCase);
 
         private static readonly ILog s_Log = LogManager.GetLogger("StaticGeneratorFactory");
 
