@@ -6,6 +6,7 @@ using System.IO.IsolatedStorage;
 using System.Security.Cryptography;
 
 using ZalriLio.LogRescue.Project;
+using ZalriLio.LogRescue.UI;
 
 internal class ProjectFileService
 {

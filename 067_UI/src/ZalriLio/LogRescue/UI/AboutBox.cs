@@ -83,7 +83,7 @@ namespace ZalriLio.LogRescue.UI
             this.m_SlideShowControl.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("m_SlideShowControl.RightToLeft")));
             this.m_SlideShowControl.SelectedSlideIndex = 0;
             this.m_SlideShowControl.Size = ((System.Drawing.Size)(resources.GetObject("m_SlideShowControl.Size")));
-            this.m_SlideShowControl.SizeMode = ZalriLio.SQL.Controls.FadingPictureBoxSizeMode.Fit;
+            this.m_SlideShowControl.SizeMode = ZalriLio.SQL.Controls.FadingPictureBoxSizeMode.StretchImage;
             this.m_SlideShowControl.Slides.Add(this.slide3);
             this.m_SlideShowControl.Slides.Add(this.slide4);
             this.m_SlideShowControl.TabIndex = ((int)(resources.GetObject("m_SlideShowControl.TabIndex")));
