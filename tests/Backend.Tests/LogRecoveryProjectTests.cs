@@ -63,8 +63,9 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 6: a project saved to disk loads back with its connection and backup files, and the
-        /// backup password only when the project keeps backup passwords.
+        /// Job 6, as the main window's Save and Open run it (ProjectFileService): a project saved
+        /// under its file name loads back with its connection and backup files, and the backup
+        /// password only when the project keeps backup passwords.
         /// </summary>
         [Fact]
         public void ProjectSavedToDiskLoadsBackWithItsBackupFilesAndPasswords()
@@ -78,9 +79,10 @@ namespace Backend.Tests
             project.BackupFiles.Add(backup);
             project.SaveBackupPasswords = true;
             string file = Path.Combine(folder, "shop.slr");
-            project.SaveToDisk(file);
+            project.Filename = file;
+            Assert.True(ProjectFileService.SaveProject(null, project, "Save", false));
 
-            RecoveryProject loaded = RecoveryProject.LoadFromDisk(file);
+            RecoveryProject loaded = ProjectFileService.LoadProject(null, file);
             Assert.Equal(file, loaded.Filename);
             Assert.Equal("shop", loaded.ConnectionProperties.DatabaseName);
             Assert.Equal(1, loaded.BackupFiles.Count);
@@ -89,8 +91,8 @@ namespace Backend.Tests
             Assert.DoesNotContain("s3cret", File.ReadAllText(file));
 
             loaded.SaveBackupPasswords = false;
-            loaded.SaveToDisk(file);
-            RecoveryProject reopened = RecoveryProject.LoadFromDisk(file);
+            Assert.True(ProjectFileService.SaveProject(null, loaded, "Save", false));
+            RecoveryProject reopened = ProjectFileService.LoadProject(null, file);
             reopened.BackupFiles[0].Examine();
             Assert.False(reopened.BackupFiles[0].IsPasswordSet);
         }
