@@ -94,5 +94,32 @@ namespace Backend.Tests
             Assert.All(found, lex => Assert.Equal(101, lex.TableID));
             Assert.All(found, lex => Assert.True(lex.UserFindSelected));
         }
+        /// <summary>
+        /// Job 3's row history: once processed, the entries of one row (by row ID) are linked in
+        /// log order, whichever source they came from, and other rows' entries are left out.
+        /// </summary>
+        [Fact]
+        public void RowHistoryListsTheEntriesOfOneRowOldestFirst()
+        {
+            LogEngine engine = NewEngine();
+            LogEntrySummary s1, s2, s3;
+            LogEntryExtract insert = Entry(10, LogEntryExtract.SimpleOperation.InsertRow, 101, 5, out s1, "item", null, "teapot");
+            LogEntryExtract other = Entry(20, LogEntryExtract.SimpleOperation.InsertRow, 101, 5, out s2, "item", null, "cup");
+            LogEntryExtract update = Entry(30, LogEntryExtract.SimpleOperation.UpdateRow, 101, 7, out s3, "item", "teapot", "kettle");
+            insert.SetRowId(new RowId(80u, (ushort)1, (short)3));
+            other.SetRowId(new RowId(80u, (ushort)1, (short)4));
+            update.SetRowId(new RowId(80u, (ushort)1, (short)3));
+            engine.AddLogEntries(new[] { update }, new[] { s3 });
+            engine.AddLogEntries(new[] { insert, other }, new[] { s1, s2 });
+            engine.InitPostProcessLogEntryExtracts();
+
+            HistoryRow[] history = engine.GetRowHistory(update);
+
+            Assert.Equal(2, history.Length);
+            Assert.Same(insert, history[0].LogEntryExtract);
+            Assert.Same(update, history[1].LogEntryExtract);
+            Assert.Same(s3, history[1].LogEntrySummary);
+            Assert.Same(history, engine.GetRowHistory(insert));
+        }
     }
 }
