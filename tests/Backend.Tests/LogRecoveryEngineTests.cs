@@ -94,6 +94,7 @@ namespace Backend.Tests
             Assert.All(found, lex => Assert.Equal(101, lex.TableID));
             Assert.All(found, lex => Assert.True(lex.UserFindSelected));
         }
+
         /// <summary>
         /// Job 3's row history: once processed, the entries of one row (by row ID) are linked in
         /// log order, whichever source they came from, and other rows' entries are left out.
