@@ -199,7 +199,7 @@ internal class DataCompareExecutor : DataCompareController
                 // The side picked by the synchronization direction decides whether a mapping
                 // counts as a view.
                 ViewTableSuperClass superClass =
-                    (projectContext.Project.Direction == SynchronizationDirection.Backwards) ? mapping.Obj1 : mapping.Obj2;
+                    (projectContext.Project.Direction == SynchronizationDirection.Forwards) ? mapping.Obj1 : mapping.Obj2;
                 if (superClass != null)
                 {
                     // Any object on that side that is not a Table is recorded as a view.
@@ -293,8 +293,8 @@ internal class DataCompareExecutor : DataCompareController
                 // has a data file.
                 if (string.IsNullOrEmpty(Project.FileName))
                 {
-                    Database sourceDatabase = (Project.Direction == SynchronizationDirection.Backwards) ? FirstDatabase : SecondDatabase;
-                    ViewTableSuperClass source = (Project.Direction == SynchronizationDirection.Backwards) ? tableMapping.Obj1 : tableMapping.Obj2;
+                    Database sourceDatabase = (Project.Direction == SynchronizationDirection.Forwards) ? FirstDatabase : SecondDatabase;
+                    ViewTableSuperClass source = (Project.Direction == SynchronizationDirection.Forwards) ? tableMapping.Obj1 : tableMapping.Obj2;
 
                     // If the source database for this object is a folder datasource, and the scripts for this project have not been created..
                     if (sourceDatabase != null && source != null && ((source is Table) && source.ScriptSource != null))

@@ -31,6 +31,23 @@ namespace Backend.Tests
             Folder("shop2", Insert + "(1, N'Ann')\r\n" + Insert + "(2, N'Bob')\r\n" + Insert + "(4, N'Di')\r\n");
         }
 
+        /// <summary>Adds a table Orders to both folders, one order in each: shop1's is missing from shop2 and the other way round.</summary>
+        private void AddOrders()
+        {
+            foreach (var shop in new[] { "shop1", "shop2" })
+            {
+                var folder = In(shop);
+                File.WriteAllText(Path.Combine(folder, "Orders.sql"), "CREATE TABLE [dbo].[Orders] ([ID] INT NOT NULL PRIMARY KEY)\nGO\n");
+                var info = new ScriptDatabaseInformation();
+                File.WriteAllText(Path.Combine(folder, "Data", "dbo.Orders_Data.sql"), "INSERT INTO [dbo].[Orders] ([ID]) VALUES (" + (shop == "shop1" ? 10 : 20) + ")\r\n", info.TextEncoder);
+                info.AddDataFileWritten("dbo.Customers_Data.sql");
+                info.AddDataFileWritten("dbo.Orders_Data.sql");
+                ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.WriteDatabaseInformationFile(info, folder);
+            }
+        }
+
+        private string Row(string table) => Lines.FirstOrDefault(l => l.Contains(table));
+
         public void Dispose()
         {
             ExitCode.ResetLock();
@@ -141,6 +158,112 @@ namespace Backend.Tests
             Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop1")));
             Assert.Contains("identical", output);
             Assert.Equal(ExitCodes.NoInput, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("none")));
+        }
+    
+
+        /// <summary>Job 2: /exclude of a table pattern leaves the table out; /excludeColumns leaves the
+        /// column out (Bo and Bob then match); /comparisonkeys compares by the named index (every
+        /// name differs), and an index the table has not ends the run; /exclude:additional leaves the
+        /// rows only in shop2 out.</summary>
+        [Fact]
+        public void TablesColumnsAndRowsAreFiltered()
+        {
+            AddOrders();
+            var scripts = new[] { "/scripts1:" + In("shop1"), "/scripts2:" + In("shop2") };
+            Assert.Equal(ExitCodes.OK, Run(scripts));
+            Assert.NotNull(Row("[dbo].[Orders]"));
+            Assert.Equal(ExitCodes.OK, Run(scripts.Concat(new[] { "/exclude:Table:Orders" }).ToArray()));
+            Assert.Null(Row("[dbo].[Orders]"));
+            Assert.Contains("1  <>  <>", Row("[dbo].[Customers]"));
+
+            Assert.Equal(ExitCodes.OK, Run(scripts.Concat(new[] { "/excludeColumns:Customers:Name" }).ToArray()));
+            Assert.Contains("1  >>", Row("[dbo].[Customers]"));
+            Assert.DoesNotContain("<>", Row("[dbo].[Customers]"));
+
+            Assert.Equal(ExitCodes.OK, Run(scripts.Concat(new[] { "/comparisonkeys:Customers:IX_Name" }).ToArray()));
+            Assert.Contains("2  >>", Row("[dbo].[Customers]"));
+            Assert.Equal(ExitCodes.FatalProcessingError, Run(scripts.Concat(new[] { "/comparisonkeys:Customers:IX_None" }).ToArray()));
+            Assert.Contains("IX_None", output);
+
+            Assert.Equal(ExitCodes.OK, Run(scripts.Concat(new[] { "/exclude:additional" }).ToArray()));
+            Assert.DoesNotContain(Lines, l => l.Contains("<<"));
+        }
+
+        /// <summary>Job 3: /export writes the summary and each table's rows as CSV; a folder that is
+        /// not there is refused without /force.</summary>
+        [Fact]
+        public void TheResultsAreExportedAsCsv()
+        {
+            var export = Directory.CreateDirectory(In("export")).FullName;
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/export:" + export));
+            var summary = File.ReadAllLines(Path.Combine(export, "Summary.csv"));
+            Assert.Contains("\"shop1 Only\"", summary[0]);
+            Assert.Contains("\"Customers\"", summary[1]);
+            var rows = File.ReadAllText(Path.Combine(export, "dbo.Customers.csv"));
+            Assert.Contains("\"Bob\"", rows);
+            Assert.Contains("\"Cy\"", rows);
+
+            Assert.Equal(ExitCodes.FatalExecutionError, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/export:" + In("none")));
+            Assert.Contains("does not exist", output);
+        }
+
+        /// <summary>Job 4: /scriptfile writes the UPDATE, INSERT and DELETE that make shop2's data like
+        /// shop1's and leaves shop2 as it is; the same file again needs /force.</summary>
+        [Fact]
+        public void TheSynchronizationScriptIsWritten()
+        {
+            var script = In("sync.sql");
+            var scripts = new[] { "/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/scriptfile:" + script };
+            Assert.Equal(ExitCodes.OK, Run(scripts));
+            var sql = File.ReadAllText(script);
+            Assert.Contains("UPDATE [dbo].[Customers] SET [Name]=N'Bo' WHERE [ID] = 2", sql);
+            Assert.Contains("INSERT INTO [dbo].[Customers] ([ID], [Name]) VALUES (3, N'Cy')", sql);
+            Assert.Contains("DELETE FROM [dbo].[Customers] WHERE [ID] = 4", sql);
+            Assert.Contains("N'Bob'", File.ReadAllText(Path.Combine(In("shop2"), "Data", "dbo.Customers_Data.sql"), new ScriptDatabaseInformation().TextEncoder));
+            Assert.Equal(ExitCodes.OutputFileExists, Run(scripts));
+        }
+
+        /// <summary>Job 5: a project saved to a file loads back through /project and compares its
+        /// folders; the user's table choices on the project are replayed by the controller; a project
+        /// file that is not there ends the run.</summary>
+        [Fact]
+        public void AProjectLoadsBackAndItsUserActionsAreReplayed()
+        {
+            AddOrders();
+            var file = In("shop.sdc");
+            ProjectFileHelper.SaveProjectToPath(new ZalriLio.DalbeBex.Engine.Project
+            {
+                DataSource1 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop1")),
+                DataSource2 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop2"))
+            }, file);
+            Assert.Equal(ExitCodes.OK, Run("/project:" + file));
+            Assert.NotNull(Row("[dbo].[Orders]"));
+
+            var project = ProjectFileHelper.LoadProject(file);
+            project.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Orders]:[dbo].[Orders]"));
+            project.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Gone]:[dbo].[Gone]"));
+            using (var controller = new CommandProcessor2(project) { Parameters = Parse("/project:" + file) })
+            {
+                controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks(null));
+                Assert.False(controller.GetTableMappings().Cast<ZalriLio.SQLDataCompare.Engine.TableMapping>().Single(m => m.Obj1.Name == "Orders").Include);
+                Assert.True(controller.GetTableMappings().Cast<ZalriLio.SQLDataCompare.Engine.TableMapping>().Single(m => m.Obj1.Name == "Customers").Include);
+                Assert.Single(controller.GetUserActionWarnings());
+            }
+            Assert.Equal(ExitCodes.NoInput, Run("/project:" + In("none.sdc")));
+        }
+
+        /// <summary>Job 6: /makescripts writes shop1 as a new scripts folder (its schema and database
+        /// information), then compares shop1's rows with it and makes the migration into it. A source
+        /// folder that is not there ends the run.</summary>
+        [Fact]
+        public void ADataSourceIsWrittenAsAScriptsFolder()
+        {
+            var made = In("made");
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/makescripts:" + made));
+            Assert.Contains("Creating migration SQL", output);
+            Assert.Contains(Directory.GetFiles(made, "*.sql", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("CREATE TABLE [dbo].[Customers]"));
+            Assert.Equal(ExitCodes.NoInput, Run("/scripts1:" + In("none"), "/makescripts:" + In("made2")));
         }
     }
 }
