@@ -254,8 +254,9 @@ namespace Backend.Tests
         }
 
         /// <summary>Job 6: /makescripts writes shop1 as a new scripts folder (its schema and database
-        /// information), then compares shop1's rows with it and makes the migration into it. A source
-        /// folder that is not there ends the run.</summary>
+        /// information), then compares shop1's rows with it and makes the migration into it; a script
+        /// from shop1 to the new folder then adds all the rows. A source folder that is not there
+        /// ends the run.</summary>
         [Fact]
         public void ADataSourceIsWrittenAsAScriptsFolder()
         {
@@ -264,6 +265,10 @@ namespace Backend.Tests
             Assert.Contains("Creating migration SQL", output);
             Assert.Contains(Directory.GetFiles(made, "*.sql", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("CREATE TABLE [dbo].[Customers]"));
             Assert.Equal(ExitCodes.NoInput, Run("/scripts1:" + In("none"), "/makescripts:" + In("made2")));
+            var script = In("made.sql");
+            // The new folder holds no rows yet: a script from shop1 adds all three.
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + made, "/scriptfile:" + script));
+            Assert.Contains("INSERT INTO [dbo].[Customers] ([Name], [ID]) VALUES (N'Cy', 3)", File.ReadAllText(script));
         }
     }
 }
