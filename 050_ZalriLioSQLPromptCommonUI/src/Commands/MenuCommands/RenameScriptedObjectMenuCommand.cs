@@ -30,12 +30,11 @@ public sealed class RenameScriptedObjectMenuCommand : IMenuCommand
     public void Execute()
     {
         // Built on each click from the environment-specific RenameScriptedObject name, with an
-        // empty second argument. The options saver is passed straight through.
+        // empty second argument. The built command saves the suggestions option itself.
         var command = new RenameScriptedObjectCommand(
             EnvironmentSpecificCommandNames.RenameScriptedObject.Name(), 
             string.Empty,
-            _editorWindowController,
-            _uiOptionsSaver);
+            _editorWindowController);
 
         command.Execute();
     }
