@@ -14,7 +14,7 @@ using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Engine.Memory;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
-using COMAdmin;
+using ZalriLio.Profiler.Interop.ComPlus;
 using System.ServiceProcess;
 using System.Runtime.Serialization.Formatters.Binary;
 using ZalriLio.Profiler.Transfer;
@@ -42,6 +42,15 @@ internal sealed partial class ProfilerUtilities {
 
     static public void RefreshControl(Control control) {
         EnableControlAndChildren(control, -1); 
+    }
+
+    // Repaints the control and its children down to the given depth (-1: all of them).
+    static private void EnableControlAndChildren(Control control, int depth) {
+        control.Refresh();
+        if (depth == 0) return;
+        foreach (Control child in control.Controls) {
+            EnableControlAndChildren(child, depth - 1);
+        }
     }
 
     static public string ApplicationTitle {
@@ -85,19 +94,19 @@ internal sealed partial class ProfilerUtilities {
 
     public static string DescribeProject(Project project) {
         string profilerType = "performance";
-        if (project.ProfilerType == ProfilerType.Memory) profilerType = "memory";
+        if (project.ProfilerType == ZalriLio.Profiler.Engine.ProfilerType.Memory) profilerType = "memory";
         string appType = "";
         switch (project.ApplicationDefinition.Type) {
-            case AppType.ClrServer:
+            case AppType.Desktop:
                 appType = ".NET desktop application";
                 break;
-            case AppType.ASPNET:
+            case AppType.Web:
                 appType = "ASP.NET web application";
                 break;
-            case AppType.COM:
+            case AppType.COMPlus:
                 appType = "COM+ server application";
                 break;
-            case AppType.NTService:
+            case AppType.Service:
                 appType = "Windows service";
                 break;
         }
@@ -108,13 +117,13 @@ internal sealed partial class ProfilerUtilities {
 
     static public string DescribeMethodsToProfile(Project project) {
         switch (project.MethodsToProfile) {
-            case MethodsToProfile.ProfileAll:
+            case MethodsToProfile.All:
                 return "Profiled all .NET methods";
-            case MethodsToProfile.ProfileOnlyNonLibraryMethods:
+            case MethodsToProfile.AllDebug:
                 return "Profiled only .NET methods that have source code";
-            case MethodsToProfile.ProfileOnlyIncludedNamespaces:
+            case MethodsToProfile.CustomInclude:
                 return "Profiled .NET methods that start with " + CondenseNamespacesIntoFlowingText(project.NamespacesToInclude);
-            case MethodsToProfile.ProfileEverythingButExcludedNamespaces:
+            case MethodsToProfile.CustomExclude:
                 return "Profiled .NET methods that do not start with " + CondenseNamespacesIntoFlowingText(project.NamespacesToExclude);
         }
         return string.Empty; //shouldn't ever happen
@@ -260,7 +269,7 @@ internal sealed partial class ProfilerUtilities {
 
     static internal List<string> GetComApplicationNames() {
         List<string> appList = new List<string>();
-        COMAdminCatalog catalog = new COMAdminCatalog();            
+        COMAdminCatalog catalog = new COMAdminCatalogClass();            
         object catalogObject =  catalog.GetCollection("Applications");            
         COMAdminCatalogCollection appCollection = (COMAdminCatalogCollection) catalogObject;
         appCollection.Populate(); 

@@ -594,21 +594,21 @@ namespace ZalriLio.Profiler.UI
         {
             get
             {
-                // DifferentValue and DifferentLayout both show as "Different". Any value not
+                // ModifiedDirectly and ModifiedIndirectly both show as "Different". Any value not
                 // listed throws instead of showing text, so a new ObjectDifferenceType member
                 // needs a case here.
                 switch (mObjectInfo.DifferenceWithPreviousSnapshot)
                 {
-                    case ObjectDifferenceType.New: 
+                    case ObjectDifferenceType.Created: 
                         return "New";
-                    case ObjectDifferenceType.Identical:
+                    case ObjectDifferenceType.Equals:
                         return "Identical";
-                    case ObjectDifferenceType.DifferentValue:
-                    case ObjectDifferenceType.DifferentLayout:
+                    case ObjectDifferenceType.ModifiedDirectly:
+                    case ObjectDifferenceType.ModifiedIndirectly:
                         return "Different";
-                    case ObjectDifferenceType.Removed:
+                    case ObjectDifferenceType.Deleted:
                         return "Deleted";
-                    case ObjectDifferenceType.NotAvailable:
+                    case ObjectDifferenceType.NotCalculated:
                         return "Not available";
                     default:
                         throw new Exception("Unknown ObjectDifferenceType");
@@ -668,7 +668,7 @@ namespace ZalriLio.Profiler.UI
             get { return mObjectInfo.UniqueId; }
         }
 
-        public uint Size
+        public ulong Size
         {
             get { return mObjectInfo.Size; }
         }
@@ -678,7 +678,7 @@ namespace ZalriLio.Profiler.UI
             get { return mObjectInfo.CallStack; }
         }
 
-        public uint SizeWithChildren
+        public ulong SizeWithChildren
         {
             get{ return mObjectInfo.SizeWC; }
         }
