@@ -306,7 +306,7 @@ internal sealed class NamespacesForm : Form
 
     private void NamespacesForm_HelpRequested(object sender, HelpEventArgs hlpevent)
     {
-        ProfilerUtilities.ShowHelp(this, 4150);
+        HelpLauncher.ShowHelp(this, 4150);
     }
 
     /// <summary>

@@ -667,7 +667,7 @@ namespace ZalriLio.Profiler.UI {
 
 		void OnHelpRequested(System.Object sender, System.Windows.Forms.HelpEventArgs hlpevent) {
 			// 4110 is the help topic for this panel.
-			ProfilerUtilities.ShowHelp(this, 4110);
+			HelpLauncher.ShowHelp(this, 4110);
 			hlpevent.Handled = true;
 		}
 		void toolTipController1_GetActiveObjectInfo(object sender, DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventArgs e) {

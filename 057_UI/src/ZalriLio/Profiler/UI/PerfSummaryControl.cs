@@ -1163,7 +1163,7 @@ namespace ZalriLio.Profiler.UI
 		{
 			// Opens help topic 4100 and marks the request handled so it does not bubble up to the
 			// parent.
-			ProfilerUtilities.ShowHelp(this, 4100);
+			HelpLauncher.ShowHelp(this, 4100);
 			hlpevent.Handled = true;
 		}
 	}

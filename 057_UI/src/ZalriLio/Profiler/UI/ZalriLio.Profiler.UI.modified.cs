@@ -1414,7 +1414,7 @@ namespace ZalriLio.Profiler.UI
 		{
 			// Help topic 4050 is shown for this panel, and the event is marked handled so no
 			// parent shows its own help.
-			ProfilerUtilities.ShowHelp((Control)this, 4050);
+			HelpLauncher.ShowHelp((Control)this, 4050);
 			hlpevent.Handled = true;
 		}
 
