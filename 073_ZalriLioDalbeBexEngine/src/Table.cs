@@ -206,6 +206,11 @@ namespace ZalriLio.DalbeBex.Engine
             m_ScriptSources["AddColumns" + m_ScriptSources.Count] = scriptSource;
         }
 
+        internal IEnumerable<ScriptSource> AddColumnsScriptSources
+        {
+            get { return m_ScriptSources.Where(p => p.Key.StartsWith("AddColumns") && p.Value != null).Select(p => p.Value); }
+        }
+
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();

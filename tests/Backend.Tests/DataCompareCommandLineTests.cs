@@ -268,7 +268,7 @@ namespace Backend.Tests
             var script = In("made.sql");
             // The new folder holds no rows yet: a script from shop1 adds all three.
             Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + made, "/scriptfile:" + script));
-            Assert.Contains("INSERT INTO [dbo].[Customers] ([Name], [ID]) VALUES (N'Cy', 3)", File.ReadAllText(script));
+            Assert.Contains("INSERT INTO [dbo].[Customers] ([ID], [Name]) VALUES (3, N'Cy')", File.ReadAllText(script));
         }
     }
 }

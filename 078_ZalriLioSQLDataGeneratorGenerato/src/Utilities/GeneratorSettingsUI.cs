@@ -16,12 +16,16 @@ namespace ZalriLio.SQLDataGenerator.Generators.Utilities
         private SDGTable m_SDGTable;
         private SDGField m_SDGField;
         private readonly PropertyGrid m_Grid;
+        private readonly object m_Generator;
+        private readonly TypeDescriptionProvider m_Provider;
 
         public GeneratorSettingsUI(object generator)
         {
             // The members the generator hides from saving (its settings panel, this one among them)
             // stay out of the grid: reading them while this panel is built would build another.
-            TypeDescriptor.AddProvider(new SavedPropertiesProvider(generator), generator);
+            m_Generator = generator;
+            m_Provider = new SavedPropertiesProvider(generator);
+            TypeDescriptor.AddProvider(m_Provider, generator);
             m_Grid = new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = generator, ToolbarVisible = false };
             m_Grid.PropertyValueChanged += (sender, e) => GeneratorChanged();
             Controls.Add(m_Grid);
@@ -38,6 +42,13 @@ namespace ZalriLio.SQLDataGenerator.Generators.Utilities
         }
 
         public ModifiedGeneratorDataEventHandler Modified { get; set; }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                TypeDescriptor.RemoveProvider(m_Provider, m_Generator);
+            base.Dispose(disposing);
+        }
 
         public void ConfigureFieldAndTable(SDGTable table, SDGField field)
         {

@@ -151,7 +151,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
                 string tableSql = TableSql.TableBodySql(sourceTable, m_Options, sourceTable.FullyQualifiedName, null, targetFeatures, null);
                 m_SyncToScriptRewriter.AddObjectRewrite(targetTable.ScriptSource, tableSql, m_Options, m_DbInfo, m_TargetDatabase);
                 // The statements that added columns to it are now in its column list.
-                foreach (var ss in targetTable.ScriptSources.Where(ss => !ReferenceEquals(ss, targetTable.ScriptSource)))
+                foreach (var ss in targetTable.AddColumnsScriptSources)
                     m_SyncToScriptRewriter.AddObjectRewrite(ss, string.Empty, m_Options, m_DbInfo, m_TargetDatabase);
                 foreach (ISyncToScriptTableFeatures features in new ISyncToScriptTableFeatures[] { m_Indexes, m_ForeignKeys, m_CheckConstraints })
                 {
