@@ -58,7 +58,7 @@ internal class SequenceLayout : Hierarchic.Layering.ISegmentProvider
          for (int i = ranks.Length - 1; i >= 0; i--) {
             ranks[i] = new GraphAlgorithms.NodeList();
          }
-         GraphAlgorithms.INodeCursor nodes = graph.vmethod_24();
+         GraphAlgorithms.INodeCursor nodes = graph.GetNodeCursor();
          while(nodes.IsValid) {
             GraphAlgorithms.Vertex node = nodes.Node;
             Object id = GetId(node);

@@ -6,8 +6,7 @@ namespace Backend.Tests
 {
     public class GraphLayoutTests
     {
-        // The layouts need Graph2, which stays out with its licence check (see the report);
-        // this goes through the library's own HashMap, which the layouts keep their data in.
+        // The layouts keep their data in the library's own HashMap.
         [Fact]
         public void AKeyIteratorFailsOnceItsMapChanged()
         {
@@ -21,6 +20,24 @@ namespace Backend.Tests
 
             Assert.Equal(3, map.Get("c"));
             Assert.Throws<ModificationConflictException>(() => keys.Next());
+        }
+
+        // The licence check reads a signature digit by digit and raises it to the public
+        // exponent modulo the key; exact geometry splits doubles into powers of two.
+        [Fact]
+        public void BigNumbersStayExactPastTheRangeOfALong()
+        {
+            BigNumber sixteen = new BigNumber("16");
+            BigNumber read = BigNumber.class955_2;
+            foreach (char digit in "1ff")
+            {
+                read = read.vmethod_31(sixteen).vmethod_3(BigNumber.smethod_0(int.Parse(digit.ToString(), System.Globalization.NumberStyles.HexNumber)));
+            }
+
+            Assert.Equal(new BigNumber("511"), read);
+            Assert.Equal(new BigNumber("445"), BigNumber.smethod_0(4).vmethod_37(new BigNumber("13"), new BigNumber("497")));
+            Assert.Equal("18446744073709551616", BigNumber.smethod_0(2).vmethod_32(64).ToString());
+            Assert.Equal(-1, BigNumber.smethod_0(long.MinValue).vmethod_4(BigNumber.smethod_0(1)).vmethod_5());
         }
     }
 }

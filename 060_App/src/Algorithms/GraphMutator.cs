@@ -134,7 +134,7 @@ namespace Algorithms
         {
             while (!this.pendingVertices.Empty)
             {
-                Vertex vertex = this.pendingVertices.vmethod_30();
+                Vertex vertex = this.pendingVertices.PopNode();
                 if (!this.graph.Contains(vertex))
                 {
                     ExcludeVertex(vertex);
@@ -145,7 +145,7 @@ namespace Algorithms
         {
             while (!this.pendingEdges.Empty)
             {
-                Edge edge = this.pendingEdges.vmethod_30();
+                Edge edge = this.pendingEdges.RemoveLastEdge();
                 if (!this.graph.Contains(edge))
                 {
                     ExcludeEdge(edge);
@@ -164,7 +164,7 @@ namespace Algorithms
                 Edge currentIn = inEdge;
                 // The next link is read before removal, since removing the edge breaks its chain.
                 inEdge = inEdge.NextInEdge;
-                this.pendingEdges.vmethod_10(currentIn);
+                this.pendingEdges.AddLast(currentIn);
                 if (this.suppressEvents)
                 {
                     this.graph.RemoveEdgeSilently(currentIn);
@@ -179,7 +179,7 @@ namespace Algorithms
             {
                 Edge currentOut = outEdge;
                 outEdge = outEdge.NextOutEdge;
-                this.pendingEdges.vmethod_10(currentOut);
+                this.pendingEdges.AddLast(currentOut);
                 if (this.suppressEvents)
                 {
                     this.graph.RemoveEdgeSilently(currentOut);
@@ -189,7 +189,7 @@ namespace Algorithms
                     this.graph.RemoveEdge(currentOut);
                 }
             }
-            this.pendingVertices.vmethod_10(vertex);
+            this.pendingVertices.AddLast(vertex);
             if (this.suppressEvents)
             {
                 this.graph.RemoveNodeSilently(vertex);
@@ -201,7 +201,7 @@ namespace Algorithms
         }
         public virtual void AddEdge(Edge edge)
         {
-            this.pendingEdges.vmethod_10(edge);
+            this.pendingEdges.AddLast(edge);
             if (this.suppressEvents)
             {
                 this.graph.RemoveEdgeSilently(edge);
@@ -366,7 +366,7 @@ namespace Algorithms
                 Edge pendingEdge = (Edge)pendingCell.Info;
                 if (pendingEdge.Graph == this.graph && marks.GetBoolValue(pendingEdge))
                 {
-                    this.pendingEdges.vmethod_20(pendingCell);
+                    this.pendingEdges.RemoveCell(pendingCell);
                 }
             }
         }
@@ -396,7 +396,7 @@ namespace Algorithms
             {
                 if (((Vertex)pendingCell.Info).Graph == this.graph)
                 {
-                    this.pendingVertices.vmethod_20(pendingCell);
+                    this.pendingVertices.RemoveCell(pendingCell);
                 }
             }
             if (removeEdges)
@@ -408,7 +408,7 @@ namespace Algorithms
                     {
                         if (marks.GetBoolValue(edge.Target) || marks.GetBoolValue(edge.Source))
                         {
-                            this.pendingEdges.vmethod_20(edgeCell);
+                            this.pendingEdges.RemoveCell(edgeCell);
                             ExcludeEdge(edge);
                         }
                     }
@@ -433,7 +433,7 @@ namespace Algorithms
                     Edge edge = (Edge)cell.Info;
                     if ((edge.Source == vertex && edge.Target.Graph == this.graph) || (edge.Target == vertex && edge.Source.Graph == this.graph))
                     {
-                        this.pendingEdges.vmethod_20(cell);
+                        this.pendingEdges.RemoveCell(cell);
                         ExcludeEdge(edge);
                     }
                 }
@@ -450,11 +450,11 @@ namespace Algorithms
         }
         public virtual INodeCursor GetVertexCursor()
         {
-            return this.pendingVertices.vmethod_27();
+            return this.pendingVertices.GetNodeCursor();
         }
         public virtual IEdgeCursor GetEdgeCursor()
         {
-            return this.pendingEdges.vmethod_27();
+            return this.pendingEdges.GetCursor2();
         }
     }
 }

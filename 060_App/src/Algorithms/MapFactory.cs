@@ -798,7 +798,7 @@ namespace Algorithms
 			/// or the casts below throw InvalidCastException.
 			/// </summary>
 			private readonly GraphAlgorithms.ITypedAccessor provider;
-			private readonly GraphAlgorithms.IPropertySetter acceptor;
+			private readonly GraphAlgorithms.IBackingMap acceptor;
 			private object defaultValue;
 			#endregion
 
@@ -817,7 +817,7 @@ namespace Algorithms
 			/// <param name="backingProvider">The backing provider.</param>
 			/// <param name="backingAcceptor">The backing acceptor.</param>
 			/// <param name="defaultValue">The default value.</param>
-		    public DefaultObjectMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IPropertySetter backingAcceptor, object defaultValue)
+		    public DefaultObjectMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IBackingMap backingAcceptor, object defaultValue)
 		    {
 			    provider = backingProvider;
 			    acceptor = backingAcceptor;
@@ -871,7 +871,7 @@ namespace Algorithms
 					map = new ObjectEntry();
 					map.Value = value;
 					map.Version = version;
-					acceptor.SetValue(key, map);
+					acceptor.SetObject(key, map);
 				}
 				else
 				{
@@ -942,7 +942,7 @@ namespace Algorithms
 			#region Fields
 			private int version;
 			private readonly GraphAlgorithms.ITypedAccessor provider;
-			private readonly GraphAlgorithms.IPropertySetter acceptor;
+			private readonly GraphAlgorithms.IBackingMap acceptor;
 	        private double defaultValue;
 		    /// <summary>
 		    /// Holds the default as a nullable, so GetValue can return it as an object. It is
@@ -969,9 +969,9 @@ namespace Algorithms
 		    /// Defines a <see langword="new"/> instance of the <see cref="DefaultDoubleMap"/> class.
 		    /// </summary>
 		    /// <param name="backingProvider">The p-map like interface that calls <see cref="GraphAlgorithms.ITypedAccessor.GetValue(object)"/> methods.</param>
-		    /// <param name="backingAcceptor">The a-map like interface that calls <see cref="GraphAlgorithms.IPropertySetter.SetValue(object,object)"/> methods.</param>
+		    /// <param name="backingAcceptor">The a-map like interface that calls <see cref="GraphAlgorithms.IBackingMap.SetObject(object,object)"/> methods.</param>
 		    /// <param name="defaultValue">The default value.</param>
-		    public DefaultDoubleMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IPropertySetter backingAcceptor, double defaultValue)
+		    public DefaultDoubleMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IBackingMap backingAcceptor, double defaultValue)
 		    {
 			    provider = backingProvider;
 			    acceptor = backingAcceptor;
@@ -1049,7 +1049,7 @@ namespace Algorithms
 					map = new DoubleEntry();
 					map.Value = value;
 					map.Version = version;
-					acceptor.SetValue(key, map);
+					acceptor.SetObject(key, map);
 				}
 				else
 				{
@@ -1092,7 +1092,7 @@ namespace Algorithms
 		{
 			#region Fields
 		    private int version;
-			private readonly GraphAlgorithms.IPropertySetter acceptor;
+			private readonly GraphAlgorithms.IBackingMap acceptor;
 			private readonly GraphAlgorithms.ITypedAccessor provider;
 			private int defaultValue;
 			/// <summary>
@@ -1116,7 +1116,7 @@ namespace Algorithms
 		  /// <param name="backingProvider">The backing provider.</param>
 		  /// <param name="backingAcceptor">The backing acceptor.</param>
 		  /// <param name="defaultValue">The default value.</param>
-		    public DefaultIntMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IPropertySetter backingAcceptor, int defaultValue) 
+		    public DefaultIntMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IBackingMap backingAcceptor, int defaultValue) 
 		    {
 			    provider = backingProvider;
 			    acceptor = backingAcceptor;
@@ -1193,7 +1193,7 @@ namespace Algorithms
 					map = new IntEntry();
 					map.Value = value;
 					map.Version = version;
-					acceptor.SetValue(key, map);
+					acceptor.SetObject(key, map);
 				}
 				else
 				{
@@ -1231,7 +1231,7 @@ namespace Algorithms
 			#region Fields
 			private int version;
 			private readonly GraphAlgorithms.ITypedAccessor provider;
-			private readonly GraphAlgorithms.IPropertySetter acceptor;
+			private readonly GraphAlgorithms.IBackingMap acceptor;
 			private bool defaultValue;
 		    /// <summary>
 		    /// Mirrors defaultValue so GetValue can return the default as a boxed bool.
@@ -1254,7 +1254,7 @@ namespace Algorithms
             /// <param name="backingProvider">The backing provider.</param>
             /// <param name="backingAcceptor">The backing acceptor.</param>
             /// <param name="defaultValue">The default value.</param>
-		    public DefaultBoolMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IPropertySetter backingAcceptor, bool defaultValue) 
+		    public DefaultBoolMap(GraphAlgorithms.ITypedAccessor backingProvider, GraphAlgorithms.IBackingMap backingAcceptor, bool defaultValue) 
 		    {
 			    provider = backingProvider;
 			    acceptor = backingAcceptor;
@@ -1320,7 +1320,7 @@ namespace Algorithms
 					map = new BoolEntry();
 					map.Value = value;
 					map.Version = version;
-					acceptor.SetValue(key, map);
+					acceptor.SetObject(key, map);
 				}
 				else
 				{

@@ -84,7 +84,7 @@ namespace Algorithms
             {
                 NodeList bucket = array[j];
                 ChainLink bucketCell = this.buckets.AddLast(bucket);
-                INodeCursor bucketCursor = bucket.Nodes();
+                INodeCursor bucketCursor = bucket.GetNodeCursor();
                 while (bucketCursor.IsValid)
                 {
                     this.nodeBuckets.SetObject(bucketCursor.Node, bucketCell);

@@ -183,7 +183,7 @@ namespace Algorithms
 			/// Reads in the reverse order of GetValue: the wrapped provider wins here, the wrapping
 			/// accessor only fills gaps.
 			/// </summary>
-			public object Get(object item)
+			public object GetValue(object item)
 			{
 				ITypedAccessor wrapped = owner.wrappedProvider;
 				if (wrapped != null)
@@ -197,17 +197,17 @@ namespace Algorithms
 				return owner.wrappingProvider.GetValue(item);
 			}
 
-			public int GetInt(object item)
+			public int GetIntValue(object item)
 			{
 				throw new InvalidOperationException("Only get(Object) may be used");
 			}
 
-			public double GetDouble(object item)
+			public double GetDoubleValue(object item)
 			{
 				throw new InvalidOperationException("Only get(Object) may be used");
 			}
 
-			public bool GetBool(object item)
+			public bool GetBoolValue(object item)
 			{
 				throw new InvalidOperationException("Only get(Object) may be used");
 			}
@@ -215,7 +215,7 @@ namespace Algorithms
 			/// <summary>
 			/// Writes go only to the wrapping accessor; the wrapped provider is never modified.
 			/// </summary>
-			public void Set(object item, object value)
+			public void SetObject(object item, object value)
 			{
 				((IPropertySetter)owner.wrappingProvider).SetValue(item, value);
 			}

@@ -229,7 +229,7 @@ namespace Genealogy
 
 				if (!hasAffectedEdges)
 				{
-					graph.DisposeEdgeMap(affectedEdges);
+					graph.RegisterEdgeMap(affectedEdges);
 					affectedEdges = null;
 				}
 
@@ -448,15 +448,15 @@ namespace Genealogy
 				}
 				if (familyNodeMap != null)
 				{
-					graph.AddDataProvider(DataKeys.GroupNodeKey, familyNodeMap);
+					graph.SetDataProvider(DataKeys.GroupNodeKey, familyNodeMap);
 				}
 				if (dummyNodeMap != null)
 				{
-					graph.AddDataProvider(DataKeys.ParentNodeIdKey, dummyNodeMap);
+					graph.SetDataProvider(DataKeys.ParentNodeIdKey, dummyNodeMap);
 				}
 				if (parentNodeMap != null)
 				{
-					graph.AddDataProvider(DataKeys.NodeIdKey, parentNodeMap);
+					graph.SetDataProvider(DataKeys.NodeIdKey, parentNodeMap);
 				}
 
 				tmpEraser.ProcessPending();
@@ -466,7 +466,7 @@ namespace Genealogy
 			// The cut edges are routed only after the main layout has placed every node.
 			if (affectedEdges != null)
 			{
-				graph.AddDataProvider(ChannelEdgeRouter.AffectedEdgesKey, affectedEdges);
+				graph.SetDataProvider(ChannelEdgeRouter.AffectedEdgesKey, affectedEdges);
 				OrthogonalPatternEdgeRouter affectedEdgesArranger = new OrthogonalPatternEdgeRouter();
 				affectedEdgesArranger.AffectedEdgesDpKey = ChannelEdgeRouter.AffectedEdgesKey;
 				try
@@ -476,7 +476,7 @@ namespace Genealogy
 				finally
 				{
 					graph.RemoveDataProvider(ChannelEdgeRouter.AffectedEdgesKey);
-					graph.DisposeEdgeMap(affectedEdges);
+					graph.RegisterEdgeMap(affectedEdges);
 				}
 			}
 		}
@@ -572,10 +572,10 @@ namespace Genealogy
 				itNMem.Advance();
 			}
 
-			graph.AddDataProvider(PortConstraintKeys.SourceGroupIdKey, sourceGroupIds);
-			graph.AddDataProvider(PortConstraintKeys.TargetGroupIdKey, targetGroupIds);
-			graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePortConstraints);
-			graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPortConstraints);
+			graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, sourceGroupIds);
+			graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, targetGroupIds);
+			graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePortConstraints);
+			graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPortConstraints);
 		}
 
 
@@ -653,12 +653,12 @@ namespace Genealogy
 				nodeIds.SetObject(fN, keys.GetAt(i));
 			}
 
-			graph.AddDataProvider(DataKeys.NodeIdKey, nodeIds);
-			graph.AddDataProvider(DataKeys.ParentNodeIdKey, parentNodeIds);
-			graph.AddDataProvider(DataKeys.GroupNodeKey, groupNodeFlags);
-			graph.AddDataProvider(DataKeys.GroupNodeInsetsKey, groupInsets);
+			graph.SetDataProvider(DataKeys.NodeIdKey, nodeIds);
+			graph.SetDataProvider(DataKeys.ParentNodeIdKey, parentNodeIds);
+			graph.SetDataProvider(DataKeys.GroupNodeKey, groupNodeFlags);
+			graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, groupInsets);
 
-			graph.AddDataProvider(LayouterSelector.LayouterKey, layouterMap);
+			graph.SetDataProvider(LayouterSelector.LayouterKey, layouterMap);
 		}
 
 
@@ -893,63 +893,63 @@ namespace Genealogy
 			if (sourceGroupIds != null)
 			{
 				graph.RemoveDataProvider(PortConstraintKeys.SourceGroupIdKey);
-				graph.DisposeEdgeMap(sourceGroupIds);
+				graph.RegisterEdgeMap(sourceGroupIds);
 				sourceGroupIds = null;
 			}
 
 			if (targetGroupIds != null)
 			{
 				graph.RemoveDataProvider(PortConstraintKeys.TargetGroupIdKey);
-				graph.DisposeEdgeMap(targetGroupIds);
+				graph.RegisterEdgeMap(targetGroupIds);
 				targetGroupIds = null;
 			}
 
 			if (sourcePortConstraints != null)
 			{
 				graph.RemoveDataProvider(PortConstraintKeys.SourcePortConstraintKey);
-				graph.DisposeEdgeMap(sourcePortConstraints);
+				graph.RegisterEdgeMap(sourcePortConstraints);
 				sourcePortConstraints = null;
 			}
 
 			if (targetPortConstraints != null)
 			{
 				graph.RemoveDataProvider(PortConstraintKeys.TargetPortConstraintKey);
-				graph.DisposeEdgeMap(targetPortConstraints);
+				graph.RegisterEdgeMap(targetPortConstraints);
 				targetPortConstraints = null;
 			}
 
 			if (groupInsets != null)
 			{
 				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsKey);
-				graph.DisposeNodeMap(groupInsets);
+				graph.RegisterNodeMap(groupInsets);
 				groupInsets = null;
 			}
 
 			if (layouterMap != null)
 			{
 				graph.RemoveDataProvider(LayouterSelector.LayouterKey);
-				graph.DisposeNodeMap(layouterMap);
+				graph.RegisterNodeMap(layouterMap);
 				layouterMap = null;
 			}
 
 			if (nodeIds != null)
 			{
 				graph.RemoveDataProvider(DataKeys.NodeIdKey);
-				graph.DisposeNodeMap(nodeIds);
+				graph.RegisterNodeMap(nodeIds);
 				nodeIds = null;
 			}
 
 			if (parentNodeIds != null)
 			{
 				graph.RemoveDataProvider(DataKeys.ParentNodeIdKey);
-				graph.DisposeNodeMap(parentNodeIds);
+				graph.RegisterNodeMap(parentNodeIds);
 				parentNodeIds = null;
 			}
 
 			if (groupNodeFlags != null)
 			{
 				graph.RemoveDataProvider(DataKeys.GroupNodeKey);
-				graph.DisposeNodeMap(groupNodeFlags);
+				graph.RegisterNodeMap(groupNodeFlags);
 				groupNodeFlags = null;
 			}
 
@@ -1028,9 +1028,9 @@ namespace Genealogy
 				graphMutator.ProcessPending();
 				if (familyNodeMap != null)
 				{
-					graph.AddDataProvider(DataKeys.GroupNodeKey, familyFlags);
-					graph.AddDataProvider(DataKeys.ParentNodeIdKey, parentIds);
-					graph.AddDataProvider(DataKeys.NodeIdKey, nodeIds);
+					graph.SetDataProvider(DataKeys.GroupNodeKey, familyFlags);
+					graph.SetDataProvider(DataKeys.ParentNodeIdKey, parentIds);
+					graph.SetDataProvider(DataKeys.NodeIdKey, nodeIds);
 				}
 				LayoutCore(graph);
 				graphMutator.AddVertices(collection);

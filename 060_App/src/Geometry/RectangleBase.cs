@@ -138,9 +138,9 @@ namespace Geometry
 			}
 		}
 
-		internal virtual void SetLocationAndSize(PointBase location, Extent size)
+		internal virtual void SetLocationAndSize(PointBase location, App.Geometry.Extent size)
 		{
-			SetBounds(location.X, location.Y, size.GetWidth(), size.GetHeight());
+			SetBounds(location.X, location.Y, size.Width, size.Height);
 		}
 
 		/// <summary>

@@ -65,7 +65,7 @@ namespace GraphAlgorithms
 			{
 				// Components are chained in the order they were found, so n components get n-1 new
 				// edges; with one component or none the loop adds nothing.
-				Edge edge = graph.CreateEdge(components[i].vmethod_28(), components[i + 1].vmethod_29());
+				Edge edge = graph.CreateEdge(components[i].GetFirstNode(), components[i + 1].GetLastNode());
 				addedEdges.Add(edge);
 			}
 			return addedEdges;
@@ -211,7 +211,7 @@ namespace GraphAlgorithms
 					// end is the node to connect.
 					if (block.Count == 1)
 					{
-						Edge singleEdge = block.vmethod_28();
+						Edge singleEdge = block.FirstEdge();
 						if (singleEdge.Source.Degree == 1)
 							candidate = singleEdge.Source;
 						else if (singleEdge.Target.Degree == 1)
@@ -219,7 +219,7 @@ namespace GraphAlgorithms
 					}
 					else
 					{
-						for (IEdgeCursor cursor = block.vmethod_27(); cursor.IsValid; cursor.Advance())
+						for (IEdgeCursor cursor = block.GetCursor2(); cursor.IsValid; cursor.Advance())
 						{
 							Edge edge = cursor.Edge;
 							// A block is a leaf when it touches exactly one articulation point. A
@@ -251,7 +251,7 @@ namespace GraphAlgorithms
 						// path.
 						if (candidate != null)
 						{
-							Edge firstEdge = block.vmethod_28();
+							Edge firstEdge = block.FirstEdge();
 							if (firstEdge.Source != candidate)
 								candidate = firstEdge.Source;
 							else
@@ -264,9 +264,9 @@ namespace GraphAlgorithms
 				Vertex next;
 				// Each call takes a node off the list, and every pair of consecutive nodes gets an
 				// edge. For example nodes a, b, c give the edges a-b and b-c.
-				for (Vertex previous = connectNodes.vmethod_30(); !connectNodes.Empty; previous = next)
+				for (Vertex previous = connectNodes.PopNode(); !connectNodes.Empty; previous = next)
 				{
-					next = connectNodes.vmethod_30();
+					next = connectNodes.PopNode();
 					addedEdges.PushFirst(graph.CreateEdge(previous, next));
 				}
 			}
@@ -373,7 +373,7 @@ namespace GraphAlgorithms
 			if (!graph.Empty && !startNodes.Empty)
 			{
 				NodeList nextLevel = new NodeList();
-				for (INodeCursor startCursor = startNodes.vmethod_27(); startCursor.IsValid; startCursor.Advance())
+				for (INodeCursor startCursor = startNodes.GetNodeCursor(); startCursor.IsValid; startCursor.Advance())
 				{
 					Vertex startNode = startCursor.Node;
 					// Start nodes are marked as visited at the start, so they are never reached
@@ -390,7 +390,7 @@ namespace GraphAlgorithms
 						break;
 					NodeList currentLevel = nextLevel;
 					nextLevel = new NodeList();
-					for (INodeCursor cursor = currentLevel.vmethod_27(); cursor.IsValid; cursor.Advance())
+					for (INodeCursor cursor = currentLevel.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 					{
 						Vertex node = cursor.Node;
 						if (direction >= 0)

@@ -36,7 +36,7 @@ namespace GraphAlgorithms
 					{
 						Finished = true;
 						int count = edges.Count;
-						IEdgeCursor cursor = edges.vmethod_27();
+						IEdgeCursor cursor = edges.GetCursor2();
 						cursor.Reset();
 						// Walks back from the tail and skips path edges until one touches the
 						// vertex that closes the cycle. The count tracks how many edges are still

@@ -80,7 +80,6 @@ namespace GraphAlgorithms
             return (Edge)this.PopFirst();
         }
 
-        // Most callers reach the four members above under these names.
 
         public virtual Edge[] EdgesToArray()
         {

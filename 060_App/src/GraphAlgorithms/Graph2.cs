@@ -803,7 +803,7 @@ namespace GraphAlgorithms
 		/// </summary>
 		public virtual EdgeList2 TransferTo(NodeList segment, Graph2 subGraph)
 		{
-			INodeCursor nit = segment.vmethod_27();
+			INodeCursor nit = segment.GetNodeCursor();
 			EdgeList2 spe = new EdgeList2();
 			// The marker array is indexed by node Index, so every index must be below NodeTally.
 			sbyte[] nodeVisited = new sbyte[NodeTally];

@@ -128,7 +128,7 @@ namespace GraphAlgorithms
             for (int i = 0; i < blocks.Length; i++)
             {
                 EdgeList2 block = blocks[i];
-                for (IEdgeCursor cursor = block.vmethod_27(); cursor.IsValid; cursor.Advance())
+                for (IEdgeCursor cursor = block.GetCursor2(); cursor.IsValid; cursor.Advance())
                 {
                     edgeBlocks.SetObject(cursor.Edge, block);
                 }
@@ -192,7 +192,7 @@ namespace GraphAlgorithms
 				return ;
 			visitedBlocks.Put(block, true);
 			Vertex[] endNodes = new Vertex[2];
-			for (IEdgeCursor cursor = block.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = block.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				Edge edge = cursor.Edge;
 				endNodes[0] = edge.Source;

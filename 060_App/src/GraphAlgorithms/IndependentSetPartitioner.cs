@@ -28,7 +28,7 @@ namespace GraphAlgorithms
             {
                 NodeList independentSet = IndependentSetPartitioner.ExtractIndependentSet(graph);
                 sets.Add(independentSet);
-                for (INodeCursor cursor = independentSet.vmethod_27(); cursor.IsValid; cursor.Advance())
+                for (INodeCursor cursor = independentSet.GetNodeCursor(); cursor.IsValid; cursor.Advance())
                 {
                     // Incident edges are registered before their nodes, so edges are removed
                     // before their end nodes.

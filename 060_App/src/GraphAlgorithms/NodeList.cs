@@ -89,7 +89,6 @@ namespace GraphAlgorithms
         /// </summary>
 		public virtual Vertex PopNode() => (Vertex) PopFirst();
 
-		// Most callers reach the four members above under these names.
 
         /// <summary>
         ///  Gets all the elements in the list.

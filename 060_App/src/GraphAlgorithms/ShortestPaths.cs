@@ -662,7 +662,7 @@ namespace GraphAlgorithms
 			// original nodes and edges.
 			while (!helperEdges.Empty)
 			{
-				graph.RemoveEdge((Edge)helperEdges.vmethod_30());
+				graph.RemoveEdge((Edge)helperEdges.RemoveLastEdge());
 			}
 			graph.RemoveNode(helper);
 			if (hasNegativeCycle)
@@ -729,7 +729,7 @@ namespace GraphAlgorithms
 			// layer 0 holds the source and is not expanded.
 			for (int i = targetLayer - 1; i > 0; i--)
 			{
-				INodeCursor nodeCursor = layers[i].vmethod_27();
+				INodeCursor nodeCursor = layers[i].GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					if (onPath.GetBoolValue(nodeCursor.Node))
@@ -949,7 +949,7 @@ namespace GraphAlgorithms
 				// Keeps only nodes and edges that lead back to marked nodes; nodes and edges must
 				// both be non-null here.
 				queue.Clear();
-				INodeCursor nodeCursor = nodes.vmethod_27();
+				INodeCursor nodeCursor = nodes.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;

@@ -34,7 +34,7 @@ namespace GraphAlgorithms
 			// Sorting works on the copy made from the edge cursor, so the graph's own edge order
 			// stays unchanged.
 			edges.SortWith(ComparerFactory.ForEdgeWeight(weights));
-			for (cursor = edges.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				Edge edge = cursor.Edge;
 				Vertex source = edge.Source;
@@ -139,7 +139,7 @@ namespace GraphAlgorithms
 		public static double TotalWeight(EdgeList2 edges, ITypedAccessor weights)
 		{
 			double total = 0;
-			for (IEdgeCursor cursor = edges.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				total = total + weights.GetDoubleValue(cursor.Edge);
 			}
@@ -181,7 +181,7 @@ namespace GraphAlgorithms
 				Int32 position = order[node.Index];
 				for (Int32 i = 0; i < (Int32)chains.Length; i++)
 				{
-					INodeCursor chainCursor = chains[i].vmethod_27();
+					INodeCursor chainCursor = chains[i].GetNodeCursor();
 					while (chainCursor.IsValid)
 					{
 						Vertex other = chainCursor.Node;
@@ -222,7 +222,7 @@ namespace GraphAlgorithms
 			Boolean[] collectedInit;
 			Int32[] order = TransitiveReduction.SortTopologically(graph);
 			NodeList sorted = GraphSorting.BuildOrderFromIndices(graph, order);
-			Vertex[] nodes = sorted.vmethod_31();
+			Vertex[] nodes = sorted.ToArray2();
 			Int32 length = (Int32)order.Length;
 			// reachable[i][j] says whether position i reaches position j. The matrix is n*n
 			// booleans, so memory grows with the square of the node count.
@@ -353,10 +353,10 @@ namespace GraphAlgorithms
 			while (!nodes.Empty)
 			{
 				NodeList chain = new NodeList();
-				Vertex last = nodes.vmethod_28();
+				Vertex last = nodes.GetFirstNode();
 				nodes.Remove(last);
 				chain.Add(last);
-				for (INodeCursor cursor = nodes.vmethod_27(); cursor.IsValid; cursor.Advance())
+				for (INodeCursor cursor = nodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 				{
 					Vertex node = cursor.Node;
 					if (last.FindOutEdgeTo(node) == null)
@@ -377,7 +377,7 @@ namespace GraphAlgorithms
 			Int32[] chainOf = new Int32[(Int32)order.Length];
 			for (Int32 i = 0; i < (Int32)chains.Length; i++)
 			{
-				INodeCursor cursor = chains[i].vmethod_27();
+				INodeCursor cursor = chains[i].GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					chainOf[order[cursor.Node.Index]] = i;
@@ -392,7 +392,7 @@ namespace GraphAlgorithms
 					reach[j][k] = Int32.MaxValue;
 				}
 			}
-			INodeCursor nodeCursor = sorted.vmethod_27();
+			INodeCursor nodeCursor = sorted.GetNodeCursor();
 			for (nodeCursor.Reset(); nodeCursor.IsValid; nodeCursor.Remove2())
 			{
 				Int32 position = order[nodeCursor.Node.Index];
@@ -459,13 +459,13 @@ namespace GraphAlgorithms
 			{
 				NodeList component = components[i];
 				EdgeList2 edges = new EdgeList2();
-				INodeCursor markCursor = component.vmethod_27();
+				INodeCursor markCursor = component.GetNodeCursor();
 				while (markCursor.IsValid)
 				{
 					marks[markCursor.Node.Index] = mark;
 					markCursor.Advance();
 				}
-				for (INodeCursor nodeCursor = component.vmethod_27(); nodeCursor.IsValid; nodeCursor.Advance())
+				for (INodeCursor nodeCursor = component.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 				{
 					Vertex node = nodeCursor.Node;
 					for (IEdgeCursor edgeCursor = node.EnumerateInEdgeList(); edgeCursor.IsValid; edgeCursor.Advance())
@@ -504,7 +504,7 @@ namespace GraphAlgorithms
 			}
 			while (!queue.Empty)
 			{
-				Vertex leaf = queue.vmethod_30();
+				Vertex leaf = queue.PopNode();
 				if (leaf.InDegree > 0)
 				{
 					Vertex parent = leaf.FirstInEdge.Source;
@@ -588,14 +588,14 @@ namespace GraphAlgorithms
 			}
 			while (!queue.Empty)
 			{
-				Vertex leaf = queue.vmethod_30();
+				Vertex leaf = queue.PopNode();
 				// A node may reach degree 0 once its last neighbour has been peeled; it is then
 				// skipped.
 				if (incident[leaf.Index].Count == 0)
 				{
 					continue;
 				}
-				Edge edge = incident[leaf.Index].vmethod_27().Edge;
+				Edge edge = incident[leaf.Index].GetCursor2().Edge;
 				Vertex neighbor = edge.GetOpposite(leaf);
 				collectedNodes[neighbor.Index].AppendList(collectedNodes[leaf.Index]);
 				collectedNodes[neighbor.Index].AddLast(leaf);
@@ -761,7 +761,7 @@ namespace GraphAlgorithms
 			}
 			// Layers grow inward from the leaves, so the last layer holds the centre of the tree.
 			NodeList[] layers = BreadthFirstLayers.ComputeLayers(graph, TreeAlgorithms.GetNodesByDegree(graph, false));
-			return layers[(Int32)layers.Length - 1].vmethod_28();
+			return layers[(Int32)layers.Length - 1].GetFirstNode();
 		}
 
 		/// <summary>
@@ -827,7 +827,7 @@ namespace GraphAlgorithms
 			// them back, so the graph ends as it began.
 			EdgeList2 reversed = TreeAlgorithms.CollectTreeEdges(graph, firstNode);
 			TreeAlgorithms.ComputeCentrality(firstNode, store, best, sizes, -1);
-			for (IEdgeCursor cursor = reversed.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = reversed.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				graph.ReverseEdge(cursor.Edge);
 			}
@@ -882,7 +882,7 @@ namespace GraphAlgorithms
 			DepthFirstVisitor collector = new TreeAlgorithms.BackEdgeCollector(result);
 			collector.DirectedMode = false;
 			collector.RunFrom(graph, root);
-			for (IEdgeCursor cursor = result.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = result.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				graph.ReverseEdge(cursor.Edge);
 			}
@@ -910,7 +910,7 @@ namespace GraphAlgorithms
 				return null;
 			}
 			Int32[] marks = new Int32[graph.NodeTally];
-			INodeCursor cursor = nodes.vmethod_27();
+			INodeCursor cursor = nodes.GetNodeCursor();
 			Vertex node = cursor.Node;
 			if (node == root)
 			{

@@ -73,8 +73,8 @@ namespace GraphLayout
             this.visitedNodes.SetBool((object)target, true);
             this.visitedEdges.SetBool((object)edge, true);
             NodeList pending = new NodeList();
-            pending.vmethod_10((object)target);
-            pending.vmethod_10((object)source);
+            pending.AddLast((object)target);
+            pending.AddLast((object)source);
             NodeList path = new NodeList();
             ChainLink link = pending.FirstCell;
             // Pending nodes are walked backwards through GetPrevious. New path nodes are inserted
@@ -180,7 +180,7 @@ namespace GraphLayout
             while (!this.visitedNodes.GetBoolValue((object)node))
             {
                 Edge edge = (Edge)edgeStore.GetValue((object)node);
-                path.vmethod_10((object)node);
+                path.AddLast((object)node);
                 this.visitedNodes.SetBool((object)node, true);
                 this.visitedEdges.SetBool((object)edge, true);
                 node = edge.GetOpposite(node);

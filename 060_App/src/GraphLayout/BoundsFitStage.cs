@@ -25,7 +25,7 @@ namespace GraphLayout
         /// Empty graphs are skipped.
         /// </summary>
         public override bool TryApply(LayoutGraph graph) => 
-            (graph.N != 0);
+            (graph.NodeCountodeCount != 0);
 
         public override void Apply(LayoutGraph graph)
         {

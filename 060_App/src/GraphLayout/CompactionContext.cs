@@ -39,11 +39,11 @@ namespace GraphLayout
             for (index = 0; index < Chains.Length; index++)
             {
                 var chain = Chains[index];
-                EnsureNodes(chain.GetEdgeCursor());
+                EnsureNodes(chain.GetCursor2());
                 layouter.ApplyLayout(Graph);
                 var root = Blocks[index].GetFirstNode();
                 var size = Graph.GetSize(root);
-                var bounds = Graph.GetBoundingBox();
+                var bounds = Graph.GetBounds();
                 // The root takes on the size of the whole chain's box. The stored box keeps the
                 // root's former size, so Compact can still find the root's own extent.
                 Graph.SetSize(root, bounds.Width, bounds.Height);
@@ -170,7 +170,7 @@ namespace GraphLayout
 
             // Releases the node map and drops the decomposition. After this, Compact cannot run
             // again without a new Initialize.
-            Graph.DisposeNodeMap(BoundsMap);
+            Graph.RegisterNodeMap(BoundsMap);
             Chains = null;
             Blocks = null;
             Aligner = null;
@@ -206,9 +206,9 @@ namespace GraphLayout
                 var edge = cursor.Edge;
                 // Endpoints are reinserted before the edge, because an edge can only be reinserted
                 // once both of its nodes are in the graph.
-                if (!Graph.Contains(edge.Source)) Graph.ReinsertNode(edge.Source);
-                if (!Graph.Contains(edge.Target)) Graph.ReinsertNode(edge.Target);
-                if (!Graph.Contains(edge)) Graph.ReinsertEdge(edge);
+                if (!Graph.Contains(edge.Source)) Graph.AddNode(edge.Source);
+                if (!Graph.Contains(edge.Target)) Graph.AddNode(edge.Target);
+                if (!Graph.Contains(edge)) Graph.AddEdge(edge);
                 cursor.Advance();
             }
         }

@@ -33,14 +33,14 @@ namespace GraphLayout
 	public virtual void AssignSpacing(LayoutGraph graph, NodeList[] ranks, 
 		 IMutableStore data) {
 		for(int r = 0; r < ranks.Length; r++) {
-			  INodeCursor nodes1 = ranks[r].vmethod_27();
+			  INodeCursor nodes1 = ranks[r].GetNodeCursor();
 			if (nodes1.IsValid) {
 			  Vertex node1 = nodes1.Node;
-			  double width1 = graph.vmethod_62(node1);
+			  double width1 = graph.GetHeight(node1);
 			  nodes1.Advance();
 			  while (nodes1.IsValid) {
 				 Vertex node2 = nodes1.Node;
-				 double width2 = graph.vmethod_62(node2);
+				 double width2 = graph.GetHeight(node2);
 
 				 if(width2 > 1.0 && width1 >1.0) {
 					 data.SetDouble(node1, StrongSpacing);
@@ -74,10 +74,10 @@ namespace GraphLayout
 		//check again the nodes and adjust the space for the ones that are 
 		//directly connected (through horizontal edges) to other nodes
 
-		Edge[] predecessor = new Edge[graph.E];
-		Edge[] successor = new Edge[graph.E];
+		Edge[] predecessor = new Edge[graph.EdgeCountdgeCount];
+		Edge[] successor = new Edge[graph.EdgeCountdgeCount];
 
-		INodeCursor nodeIt = graph.vmethod_24();
+		INodeCursor nodeIt = graph.GetNodeCursor();
 		while(nodeIt.IsValid) {
          Vertex node = nodeIt.Node;
 			// From each node without an @is value, follows the edges through chained nodes, which
@@ -115,14 +115,14 @@ namespace GraphLayout
 
 
 		for(int r = 0; r < ranks.Length; r++) {
-			  INodeCursor nodes1 = ranks[r].vmethod_27();
+			  INodeCursor nodes1 = ranks[r].GetNodeCursor();
 			if (nodes1.IsValid) {
 			  Vertex node1 = nodes1.Node;
-			  double width1 = graph.vmethod_61(node1);
+			  double width1 = graph.GetWidth(node1);
 			  nodes1.Advance();
 			  while (nodes1.IsValid) {
 				 Vertex node2 = nodes1.Node;
-				 double width2 = graph.vmethod_61(node2);
+				 double width2 = graph.GetWidth(node2);
 
 				 if(width2 <= 1.0 && width1 <=1.0) {
 					bool inLast = false;
@@ -137,8 +137,8 @@ namespace GraphLayout
 						if(hEdge1.Source == hEdge2.Source) {
 							// Example: ports at x 10 and 40, widths 2 and 4: 30 - 3 = 27, the
 							// largest gap that keeps both edges straight.
-							double mx = System.Math.Abs(graph.vmethod_81(hEdge1).XCoord
-								-graph.vmethod_81(hEdge2).XCoord)-0.5*(width2+width1);
+							double mx = System.Math.Abs(graph.GetSourcePointRel(hEdge1).XCoord
+								-graph.GetSourcePointRel(hEdge2).XCoord)-0.5*(width2+width1);
 							if(data.GetDoubleValue(node1) > mx)
 								data.SetDouble(node1, mx);
 							inLast = true;
@@ -154,8 +154,8 @@ namespace GraphLayout
 							hEdge2 = successor[hEdge2.Index];
 						}
 						if(hEdge1.Target == hEdge2.Target) {
-							double mx = System.Math.Abs(graph.vmethod_82(hEdge1).XCoord-
-								graph.vmethod_82(hEdge2).XCoord)-
+							double mx = System.Math.Abs(graph.GetTargetPointRel(hEdge1).XCoord-
+								graph.GetTargetPointRel(hEdge2).XCoord)-
 								0.5*(width2+width1);
 							double my = data.GetDoubleValue(node1);
 							// When the shared source already set a gap, the larger of the two

@@ -35,15 +35,15 @@ namespace GraphLayout
 
 		public override void Apply(LayoutGraph graph)
 		{
-			IMutablePropertyStore markers = graph.vmethod_39();
+			IMutablePropertyStore markers = graph.CreateEdgeMap();
 			EdgeList2 addedEdges = new EdgeList2();
 			// Without a group accessor no edges are added and only the wrapper runs.
-			ITypedAccessor groupAccessor = graph.imethod_4(BalloonLayouterCore.object_0);
+			ITypedAccessor groupAccessor = graph.GetDataProvider(BalloonLayouterCore.object_0);
 			HashMap groups;
 			if (groupAccessor != null)
 			{
 				groups = new HashMap();
-				INodeCursor cursor = graph.vmethod_24();
+				INodeCursor cursor = graph.GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
@@ -57,7 +57,7 @@ namespace GraphLayout
 							Vertex representative = (Vertex)groups.Get(key);
 							if (node.FindEdgeBetween(representative) == null)
 							{
-								Edge edge = graph.vmethod_3(node, representative);
+								Edge edge = graph.CreateEdge(node, representative);
 								// Marks the edge so the wrapper can tell it apart from the graph's
 								// own edges.
 								markers.SetBool(edge, true);
@@ -76,15 +76,15 @@ namespace GraphLayout
 			// The core layouter is swapped for the wrapper during the run and put back afterwards.
 			this.holder.CoreLayouter = new ComponentLayouter2.RoutingWrapper(this, markers, coreLayouter);
 			this.holder.Apply(graph);
-			IEdgeCursor edgeCursor = addedEdges.vmethod_27();
+			IEdgeCursor edgeCursor = addedEdges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge added = edgeCursor.Edge;
 				// Added edges are removed again so the graph keeps only its original edges.
-				graph.vmethod_6(added);
+				graph.RemoveEdge(added);
 				edgeCursor.Advance();
 			}
-			graph.vmethod_41(markers);
+			graph.RegisterEdgeMap(markers);
 			this.holder.CoreLayouter = coreLayouter;
 		}
 
@@ -113,7 +113,7 @@ namespace GraphLayout
 				EdgeList2 hiddenEdges = new EdgeList2();
 				if (this.owner.routeEdges)
 				{
-					IEdgeCursor cursor = graph.vmethod_25();
+					IEdgeCursor cursor = graph.GetEdgeCursor();
 					while (cursor.IsValid)
 					{
 						Edge edge = cursor.Edge;
@@ -122,7 +122,7 @@ namespace GraphLayout
 						if (this.markers.GetBoolValue(edge))
 						{
 							hiddenEdges.Add(edge);
-							graph.vmethod_13(edge);
+							graph.RemoveEdgeSilently(edge);
 						}
 						cursor.Advance();
 					}
@@ -130,11 +130,11 @@ namespace GraphLayout
 				this.coreLayouter.Apply(graph);
 				if (this.owner.routeEdges)
 				{
-					IEdgeCursor restoreCursor = hiddenEdges.vmethod_27();
+					IEdgeCursor restoreCursor = hiddenEdges.GetCursor2();
 					while (restoreCursor.IsValid)
 					{
 						Edge hidden = restoreCursor.Edge;
-						graph.vmethod_14(hidden);
+						graph.AddEdgeSilently(hidden);
 						restoreCursor.Advance();
 					}
 				}

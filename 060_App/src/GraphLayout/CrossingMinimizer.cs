@@ -95,7 +95,7 @@ namespace GraphLayout
                 this.parentMap = parentMap;
                 this.upperNodes = upperNodes;
                 this.lowerNodes = lowerNodes;
-                this.connectorEdges = graph.vmethod_38();
+                this.connectorEdges = graph.CreateNodeMap();
                 // Initialize must come before RebuildLayers and ComputeGroupIndices, since both
                 // work on the layers set up here.
                 this.sweepData.Initialize(graph, layerMap, layerCount);
@@ -150,7 +150,7 @@ namespace GraphLayout
             }
             copy.vmethod_42(LayouterKeys.object_0, nodeKeys);
             copy.vmethod_42(LayouterKeys.object_1, edgeKeys);
-            INodeCursor nodeCursor = graph.vmethod_24();
+            INodeCursor nodeCursor = graph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
                 Vertex original = nodeCursor.Node;
@@ -160,10 +160,10 @@ namespace GraphLayout
                 // Node ids must be unique in the graph: a duplicate id would overwrite the earlier
                 // entry and edges would attach to the wrong copy.
                 nodeMap.Put(nodeId, copyNode);
-                copy.vmethod_89(copyNode, graph.imethod_5(original));
+                copy.vmethod_89(copyNode, graph.GetNodeLayout(original));
                 nodeCursor.Advance();
             }
-            IEdgeCursor edgeCursor = graph.vmethod_25();
+            IEdgeCursor edgeCursor = graph.GetEdgeCursor();
             while (edgeCursor.IsValid)
             {
                 Edge original = edgeCursor.Edge;
@@ -172,7 +172,7 @@ namespace GraphLayout
                 Vertex source = (Vertex)nodeMap.Get(nodeIds.GetValue(original.Source));
                 Vertex target = (Vertex)nodeMap.Get(nodeIds.GetValue(original.Target));
                 Edge copyEdge = copy.vmethod_3(source, target);
-                copy.vmethod_90(copyEdge, graph.imethod_6(original));
+                copy.vmethod_90(copyEdge, graph.GetEdgeLayout(original));
                 object edgeId = edgeIds.GetValue(original);
                 edgeKeys.SetObject(copyEdge, edgeId);
                 edgeMap.Put(edgeId, copyEdge);
@@ -211,7 +211,7 @@ namespace GraphLayout
                 lowerCopies[index] = (Vertex)nodeMap.Get(nodeIds.GetValue(cell.Info));
             }
             IMutableStore copyLayers = copy.vmethod_38();
-            INodeCursor layerCursor = graph.vmethod_24();
+            INodeCursor layerCursor = graph.GetNodeCursor();
             while (layerCursor.IsValid)
             {
                 Vertex original = layerCursor.Node;
@@ -239,8 +239,8 @@ namespace GraphLayout
             }
             // Every node in this graph that is also a key in the state map is a nested group and
             // gets its connectors matched.
-            ITypedAccessor nodeKeys = state.graph.imethod_4(LayouterKeys.object_0);
-            INodeCursor cursor = state.graph.vmethod_24();
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
+            INodeCursor cursor = state.graph.GetNodeCursor();
             while (cursor.IsValid)
             {
                 Vertex vertex = cursor.Node;
@@ -264,10 +264,10 @@ namespace GraphLayout
         /// </summary>
         private void AssignConnectors(CrossingMinimizer.LayerState parent, CrossingMinimizer.LayerState child)
         {
-            ITypedAccessor childNodeKeys = child.graph.imethod_4(LayouterKeys.object_0);
+            ITypedAccessor childNodeKeys = child.graph.GetDataProvider(LayouterKeys.object_0);
             Vertex groupNode = (Vertex)parent.parentMap.Get(child.node);
-            ITypedAccessor parentNodeKeys = parent.graph.imethod_4(LayouterKeys.object_0);
-            ITypedAccessor parentEdgeKeys = parent.graph.imethod_4(LayouterKeys.object_1);
+            ITypedAccessor parentNodeKeys = parent.graph.GetDataProvider(LayouterKeys.object_0);
+            ITypedAccessor parentEdgeKeys = parent.graph.GetDataProvider(LayouterKeys.object_1);
             for (int i = 0; i < child.upperNodes.Length; i++)
             {
                 Vertex upperNode = child.upperNodes[i];
@@ -516,7 +516,7 @@ namespace GraphLayout
             }
             // Recursion descends one group level per call, so each group is handled after its
             // parent has its connectors.
-            INodeCursor cursor = child.graph.vmethod_24();
+            INodeCursor cursor = child.graph.GetNodeCursor();
             while (cursor.IsValid)
             {
                 Vertex vertex = cursor.Node;
@@ -537,7 +537,7 @@ namespace GraphLayout
         /// </summary>
         private void CollectChildStates(CrossingMinimizer.LayerState state)
         {
-            ITypedAccessor nodeKeys = state.graph.imethod_4(LayouterKeys.object_0);
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
             state.layers = new ObjectLinkedList[state.sweepData.layers.Length];
             for (int i = 0; i < state.sweepData.layers.Length; i++)
             {
@@ -595,8 +595,8 @@ namespace GraphLayout
         /// </summary>
         private void CollectOrdering(CrossingMinimizer.LayerState state, IMap ordering)
         {
-            ITypedAccessor nodeKeys = state.graph.imethod_4(LayouterKeys.object_0);
-            INodeCursor cursor = state.graph.vmethod_24();
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
+            INodeCursor cursor = state.graph.GetNodeCursor();
             while (cursor.IsValid)
             {
                 object key = nodeKeys.GetValue(cursor.Node);
@@ -618,7 +618,7 @@ namespace GraphLayout
         {
             LayerSequencer parentData = (parent != null) ? parent.sweepData : null;
             LayerSequencer data = state.sweepData;
-            state.graph.imethod_4(LayouterKeys.object_0);
+            state.graph.GetDataProvider(LayouterKeys.object_0);
             int crossings = 0;
             if (parent != null)
             {
@@ -709,7 +709,7 @@ namespace GraphLayout
         {
             LayerSequencer parentData = (parent != null) ? parent.sweepData : null;
             LayerSequencer data = state.sweepData;
-            state.graph.imethod_4(LayouterKeys.object_0);
+            state.graph.GetDataProvider(LayouterKeys.object_0);
             int crossings = 0;
             if (parent != null)
             {

@@ -215,7 +215,7 @@ namespace GraphLayout
                     // round.
                     queue.MoveToPreviousBucket(neighbor);
                 }
-                IEdgeCursor stepCursor = stepEdges.GetEdgeCursor();
+                IEdgeCursor stepCursor = stepEdges.GetCursor2();
                 while (stepCursor.IsValid)
                 {
                     Edge edge = stepCursor.Edge;
@@ -237,7 +237,7 @@ namespace GraphLayout
             // edges removed for good, so only the reduced graph's own edges stay.
             mutator.ProcessPending();
             queue.Dispose();
-            IEdgeCursor cleanupCursor = allEdges.GetEdgeCursor();
+            IEdgeCursor cleanupCursor = allEdges.GetCursor2();
             while (cleanupCursor.IsValid)
             {
                 Edge edge = cleanupCursor.Edge;
@@ -278,7 +278,7 @@ namespace GraphLayout
                 node = firstEdge.Target;
             }
             order.Add(node);
-            IEdgeCursor pathCursor = path.GetEdgeCursor();
+            IEdgeCursor pathCursor = path.GetCursor2();
             while (pathCursor.IsValid)
             {
                 Edge edge = pathCursor.Edge;
@@ -286,7 +286,7 @@ namespace GraphLayout
                 order.Add(node);
                 pathCursor.Advance();
             }
-            IEdgeCursor restoreCursor = allEdges.GetEdgeCursor();
+            IEdgeCursor restoreCursor = allEdges.GetCursor2();
             while (restoreCursor.IsValid)
             {
                 Edge edge = restoreCursor.Edge;

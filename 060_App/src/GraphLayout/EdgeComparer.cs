@@ -38,16 +38,16 @@ namespace GraphLayout
 				double targetDiff = this.nodeValues.GetDoubleValue(target) - this.nodeValues.GetDoubleValue(target2);
 				if (targetDiff == 0.0)
 				{
-					double firstTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.vmethod_82(first));
-					double secondTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.vmethod_82(second));
+					double firstTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.GetTargetPointRel(first));
+					double secondTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.GetTargetPointRel(second));
 					double targetOffsetDiff = firstTargetOffset - secondTargetOffset;
 					if (targetOffsetDiff == 0.0)
 					{
 						double sourceDiff = this.nodeValues.GetDoubleValue(first.Source) - this.nodeValues.GetDoubleValue(second.Source);
 						if (sourceDiff == 0.0)
 						{
-							double firstSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.vmethod_81(first));
-							double secondSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.vmethod_81(second));
+							double firstSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.GetSourcePointRel(first));
+							double secondSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.GetSourcePointRel(second));
 							double sourceOffsetDiff = firstSourceOffset - secondSourceOffset;
 							if (sourceOffsetDiff > 0.0)
 							{
@@ -134,16 +134,16 @@ namespace GraphLayout
 				double sourceDiff = this.nodeValues.GetDoubleValue(source) - this.nodeValues.GetDoubleValue(source2);
 				if (sourceDiff == 0.0)
 				{
-					double firstSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.vmethod_81(first));
-					double secondSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.vmethod_81(second));
+					double firstSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.GetSourcePointRel(first));
+					double secondSourceOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.GetSourcePointRel(second));
 					double sourceOffsetDiff = firstSourceOffset - secondSourceOffset;
 					if (sourceOffsetDiff == 0.0)
 					{
 						double targetDiff = this.nodeValues.GetDoubleValue(first.Target) - this.nodeValues.GetDoubleValue(second.Target);
 						if (targetDiff == 0.0)
 						{
-							double firstTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.vmethod_82(first));
-							double secondTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.vmethod_82(second));
+							double firstTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.GetTargetPointRel(first));
+							double secondTargetOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.GetTargetPointRel(second));
 							double targetOffsetDiff = firstTargetOffset - secondTargetOffset;
 							if (targetOffsetDiff > 0.0)
 							{
@@ -246,8 +246,8 @@ namespace GraphLayout
 				GraphAlgorithms.Edge first = (GraphAlgorithms.Edge)x;
 				GraphAlgorithms.Edge second = (GraphAlgorithms.Edge)y;
 				App.Maps.LayoutGraph graph = (App.Maps.LayoutGraph)first.Graph;
-				double firstOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.vmethod_81(first));
-				double secondOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.vmethod_81(second));
+				double firstOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, first), graph.GetSourcePointRel(first));
+				double secondOffset = EdgeComparer.ComputePortOffset(App.Maps.PortSide.GetSourceConstraint(graph, second), graph.GetSourcePointRel(second));
 				double offsetDiff = firstOffset - secondOffset;
 				if (offsetDiff > 0.0)
 				{
@@ -271,8 +271,8 @@ namespace GraphLayout
 				GraphAlgorithms.Edge first = (GraphAlgorithms.Edge)x;
 				GraphAlgorithms.Edge second = (GraphAlgorithms.Edge)y;
 				App.Maps.LayoutGraph graph = (App.Maps.LayoutGraph)first.Graph;
-				double firstOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.vmethod_82(first));
-				double secondOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.vmethod_82(second));
+				double firstOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, first), graph.GetTargetPointRel(first));
+				double secondOffset = EdgeComparer.ComputePortOffsetReverse(App.Maps.PortSide.GetTargetConstraint(graph, second), graph.GetTargetPointRel(second));
 				double offsetDiff = firstOffset - secondOffset;
 				if (offsetDiff > 0.0)
 				{

@@ -35,7 +35,7 @@ internal class EdgeOrderComparer : IComparer
 		Edge secondEdge = (Edge)y;
 		bool firstLeaves = (object)Origin == firstEdge.Source;
 		bool secondLeaves = (object)Origin == secondEdge.Source;
-		ObjectLinkedList firstPath = Layout.vmethod_75(firstEdge);
+		ObjectLinkedList firstPath = Layout.GetPathList(firstEdge);
 		firstCount = firstPath.Count;
 		bool firstStraight = firstCount == 2;
 		// A route is read from its first point when the edge leaves Origin and from its last point
@@ -52,7 +52,7 @@ internal class EdgeOrderComparer : IComparer
 			Point2 firstAfter = (Point2)firstPath.GetAt(index);
 			firstBendsBack = BendsBack(firstStart, firstNext, firstAfter);
 		}
-		ObjectLinkedList secondPath = Layout.vmethod_75(secondEdge);
+		ObjectLinkedList secondPath = Layout.GetPathList(secondEdge);
 		secondCount = secondPath.Count;
 		bool secondStraight = secondCount == 2;
 		index = (secondLeaves ? 0 : (secondCount - 1));
@@ -144,9 +144,9 @@ internal class EdgeOrderComparer : IComparer
 	{
 		if (vertical)
 		{
-			return Math.Abs(point.YCoord - Layout.vmethod_56(Origin));
+			return Math.Abs(point.YCoord - Layout.GetCenterY(Origin));
 		}
-		return Math.Abs(point.XCoord - Layout.vmethod_55(Origin));
+		return Math.Abs(point.XCoord - Layout.GetCenterX(Origin));
 	}
 
 	/// <summary>

@@ -211,18 +211,18 @@ namespace GraphLayout {
             App.Geometry.Point2 anchorPoint;
             if (source) {
                 anchors = App.Maps.PortSide.GetSourceConstraint(graph, edge);
-                anchorPoint = graph.imethod_6(edge).SourcePoint;
+                anchorPoint = graph.GetEdgeLayout(edge).SourcePoint;
             }
             else {
                 anchors = App.Maps.PortSide.GetTargetConstraint(graph, edge);
-                anchorPoint = graph.imethod_6(edge).TargetPoint;
+                anchorPoint = graph.GetEdgeLayout(edge).TargetPoint;
             }
             if (anchors != null) {
                 App.Maps.PortCandidate2 candidate = App.Maps.PortCandidate2.ForSide(anchors);
                 // A strong constraint pins the port to the edge's current end point instead of
                 // leaving only a side.
                 if (anchors.Strong) {
-                    anchorPoint = (source ? graph.imethod_6(edge).SourcePoint : graph.imethod_6(edge).TargetPoint);
+                    anchorPoint = (source ? graph.GetEdgeLayout(edge).SourcePoint : graph.GetEdgeLayout(edge).TargetPoint);
                     candidate = App.Maps.PortCandidate2.AtOffset(anchorPoint.XCoord, anchorPoint.YCoord, candidate.Direction);
                 }
                 // Null input creates a new list, so callers must use the returned collection.

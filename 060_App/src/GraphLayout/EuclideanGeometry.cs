@@ -75,7 +75,7 @@ namespace GraphLayout
 			LineSegment secondSegment = (LineSegment)second;
 			Line2 firstLine = new Line2(firstSegment.FirstEndPoint, firstSegment.SecondEndPoint);
 			Line2 secondLine = new Line2(secondSegment.FirstEndPoint, secondSegment.SecondEndPoint);
-			return Line2.smethod_0(firstLine, secondLine);
+			return Line2.Intersect(firstLine, secondLine);
 		}
 
 		public override object Min(object first, object second)

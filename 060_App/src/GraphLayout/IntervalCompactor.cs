@@ -823,9 +823,9 @@ namespace GraphLayout
 							// step can still favour it.
 							while (!(cycle = EdgeAlgorithms.BuildSearchTree(graph, true)).Empty)
 							{
-								Edge weakest = cycle.vmethod_28();
+								Edge weakest = cycle.FirstEdge();
 								int minWeight = edgeWeights.GetIntValue(weakest);
-								IEdgeCursor edgeCursor = cycle.vmethod_27();
+								IEdgeCursor edgeCursor = cycle.GetCursor2();
 								while (edgeCursor.IsValid)
 								{
 									Edge candidate = edgeCursor.Edge;
@@ -930,7 +930,7 @@ namespace GraphLayout
 							double step = 0.2 / (double)independentSets.Length;
 							for (int setIndex = 0; setIndex < independentSets.Length; setIndex++)
 							{
-								INodeCursor setCursor = independentSets[setIndex].vmethod_27();
+								INodeCursor setCursor = independentSets[setIndex].GetNodeCursor();
 								while (setCursor.IsValid)
 								{
 									Vertex node = setCursor.Node;

@@ -24,9 +24,9 @@ namespace GraphLayout {
 			ObjectLinkedList candidates = new ObjectLinkedList();
 			Rectangle2 labelBox = label.Box;
 			IEdgeLabelModel model = label.LabelModel;
-			Vertex node = graph.GetOwnerNode(label);
-			IRectangle nodeLayout = graph.GetLayout(node);
-			Rectangle2 nodeBox = graph.GetBoundingBox(node);
+			Vertex node = graph.GetNodeOfLabel(label);
+			IRectangle nodeLayout = graph.GetNodeLayout(node);
+			Rectangle2 nodeBox = graph.GetBounds(node);
 			// Larger graphs get fewer candidates per side to keep the search small: 15 up to 100
 			// nodes, 10 up to 500, 5 beyond that.
 			int maxCount = 15;
@@ -244,12 +244,12 @@ namespace GraphLayout {
 			Extent labelSize = label.Box;
 			double width = labelSize.Width;
 			double height = labelSize.Height;
-			Edge edge = graph.GetOwnerEdge(label);
+			Edge edge = graph.GetEdgeOfLabel(label);
 			Vertex source = edge.Source;
 			Vertex target = edge.Target;
 			IPathLayout path = graph.GetEdgeLayout(edge);
-			IRectangle sourceLayout = graph.GetLayout(edge.Source);
-			IRectangle targetLayout = graph.GetLayout(edge.Target);
+			IRectangle sourceLayout = graph.GetNodeLayout(edge.Source);
+			IRectangle targetLayout = graph.GetNodeLayout(edge.Target);
 			PointPath route = LayoutUtilities.ClipRouteToNodes(path, sourceLayout, targetLayout, 0.0);
 			ObjectLinkedList candidates = new ObjectLinkedList();
 			IPointHolder cursor = route.GetPointIterator();
@@ -303,10 +303,10 @@ namespace GraphLayout {
 						// source or target box. Any other anchor leaves the distance at 0, so
 						// every candidate is kept.
 						if ( nodeAnchor == 1 ) {
-							distance = BoundsDistance.RectangleGap(graph.GetBoundingBox(source), candidateBox);
+							distance = BoundsDistance.RectangleGap(graph.GetBounds(source), candidateBox);
 						} else {
 							if ( nodeAnchor == 2 ) {
-								distance = BoundsDistance.RectangleGap(graph.GetBoundingBox(target), candidateBox);
+								distance = BoundsDistance.RectangleGap(graph.GetBounds(target), candidateBox);
 							}
 						}
 						if ( distance < MaxNodeDistance ) {

@@ -21,7 +21,7 @@ namespace GraphLayout
 		{
 			INodeLabelModel LabelModel = labelHolder.LabelModel;
 			object ModelParameter = labelHolder.ModelParameter;
-			Edge edge = graph.vmethod_54(labelHolder);
+			Edge edge = graph.GetEdgeOfLabel(labelHolder);
 			// An active group holds only the label's current position; an inactive one holds every
 			// candidate the model yields.
 			if (Active)
@@ -35,9 +35,9 @@ namespace GraphLayout
 						ModelParameter = LabelModel.DefaultParameter;
 					}
 
-					IPathLayout pathLayout = graph.imethod_6(edge);
-					IRectangle sourceBounds = graph.imethod_5(edge.Source);
-					IRectangle targetBounds = graph.imethod_5(edge.Target);
+					IPathLayout pathLayout = graph.GetEdgeLayout(edge);
+					IRectangle sourceBounds = graph.GetNodeLayout(edge.Source);
+					IRectangle targetBounds = graph.GetNodeLayout(edge.Target);
 					Point2 location = LabelModel.ComputePosition(labelHolder.Box, pathLayout, sourceBounds, targetBounds, ModelParameter);
 					EdgePlacedLabel label = new EdgePlacedLabel(location, labelHolder.Box, ModelParameter, labelHolder);
 					items = new ObjectLinkedList();
@@ -46,7 +46,7 @@ namespace GraphLayout
 			}
 			else
 			{
-				items = LabelModel.FilterCandidates(labelHolder, graph.vmethod_50(edge), graph.vmethod_49(edge.Source), graph.vmethod_49(edge.Target));
+				items = LabelModel.FilterCandidates(labelHolder, graph.GetEdgeLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
 			}
 		}
 

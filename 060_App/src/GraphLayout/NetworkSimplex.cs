@@ -251,7 +251,7 @@ namespace GraphLayout
         private void InitializeRanks()
         {
             NodeList order = GraphSorting.TopologicalSort(graph);
-            INodeCursor ifac = order.vmethod_27();
+            INodeCursor ifac = order.GetNodeCursor();
             while (ifac.IsValid)
             {
                 Vertex node = ifac.Node;

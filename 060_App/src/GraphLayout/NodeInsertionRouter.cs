@@ -63,7 +63,7 @@ namespace GraphLayout {
 				this.usePorts = true;
 				cellMap = layoutGraph.CreateNodeMap();
 				IMutableStore positionStore = layoutGraph.CreateNodeMap();
-				positionMap = new MapFactory.DefaultIntMap((ITypedAccessor) positionStore, (IPropertySetter) positionStore, 0);
+				positionMap = new MapFactory.DefaultIntMap((ITypedAccessor) positionStore, positionStore, 0);
 				try
 				{
 					NullDataMap dataMap = new NullDataMap();

@@ -19,7 +19,7 @@ namespace GraphLayout {
 		public override void Apply(App.Maps.LayoutGraph graph) {
 			App.Maps.IEdgeLabelModel model = label.LabelModel;
 			object parameter = label.ModelParameter;
-			GraphAlgorithms.Vertex node = graph.GetOwnerNode(label);
+			GraphAlgorithms.Vertex node = graph.GetNodeOfLabel(label);
 			if ( Active() ) {
 				if ( model != null ) {
 					// A label that was never placed falls back to the model's default parameter,

@@ -61,7 +61,7 @@ namespace GraphLayout
 
 		public virtual IEdgeCursor Enumerate()
 		{
-			return Items.GetEdgeCursor();
+			return Items.GetCursor2();
 		}
 
 		public virtual Edge[] get_Segments()

@@ -38,7 +38,7 @@ namespace GraphLayout
                 // size of the smallest non-planar graph.
                 if (component.Count >= 9)
                 {
-                    GraphMutator.CopyEdges(inputGraph, component.GetEdgeCursor());
+                    GraphMutator.CopyEdges(inputGraph, component.GetCursor2());
 
                     // For a simple planar graph with at least three vertices, edges are at most 3V
                     // - 6. Going over this bound rejects the graph without any search.
@@ -47,7 +47,7 @@ namespace GraphLayout
                     else
                         planar = false;
 
-                    GraphMutator.RemoveEdgesAndIsolated(inputGraph, component.GetEdgeCursor());
+                    GraphMutator.RemoveEdgesAndIsolated(inputGraph, component.GetCursor2());
                 }
             }
             // Direction restoring comes after the vertex mutator has finished, so that it covers
@@ -151,7 +151,7 @@ namespace GraphLayout
                 // the first attachment gets 0. Attachments end up at even positions 0, 2, 4 and so
                 // on, and the vertices between them at the odd positions in between.
                 int attachments = -1;
-                IEdgeCursor cycleCursor = cycle.GetEdgeCursor();
+                IEdgeCursor cycleCursor = cycle.GetCursor2();
                 while (cycleCursor.IsValid)
                 {
                     Vertex source = cycleCursor.Edge.Source;
@@ -286,7 +286,7 @@ namespace GraphLayout
             ObjectLinkedList bridges = new ObjectLinkedList();
             IMutableStore onCycle = this.graph.CreateNodeMap();
             GraphMutator mutator = new GraphMutator(this.graph);
-            IEdgeCursor cycleCursor = cycle.GetEdgeCursor();
+            IEdgeCursor cycleCursor = cycle.GetCursor2();
             while (cycleCursor.IsValid)
             {
                 Edge edge = cycleCursor.Edge;
@@ -355,7 +355,7 @@ namespace GraphLayout
         internal virtual IMutableStore CollectNodeSet(EdgeList2 path)
         {
             IMutableStore nodeSet = this.graph.CreateNodeMap();
-            IEdgeCursor cursor = path.GetEdgeCursor();
+            IEdgeCursor cursor = path.GetCursor2();
             while (cursor.IsValid)
             {
                 nodeSet.SetBool(cursor.Edge.Source, true);
@@ -418,7 +418,7 @@ namespace GraphLayout
         /// </summary>
         internal virtual void ReorientEdges(EdgeList2 path, Vertex start)
         {
-            IEdgeCursor cursor = path.GetEdgeCursor();
+            IEdgeCursor cursor = path.GetCursor2();
             Edge edge = cursor.Edge;
             if (edge.Source != start)
             {
@@ -463,7 +463,7 @@ namespace GraphLayout
             Vertex start = ((Edge)firstBranch.Info).Source;
             Vertex end = ((Edge)secondBranch.Info).Source;
             GraphMutator mutator = new GraphMutator(this.graph);
-            IEdgeCursor cursor = path.GetEdgeCursor();
+            IEdgeCursor cursor = path.GetCursor2();
             while (cursor.IsValid)
             {
                 Edge edge = cursor.Edge;

@@ -376,9 +376,9 @@ namespace GraphLayout
 					// Both ports sit at x = leftWidth from the node's left edge. That keeps the
 					// edge on the line dividing left labels from right labels.
 					Point2 targetOffset = new Point2(-(rightWidth + leftWidth) / 2.0 + leftWidth, -height / 2.0);
-					graph.SetTargetPointRelative(node.FirstInEdge, targetOffset);
+					graph.SetTargetPointRel(node.FirstInEdge, targetOffset);
 					Point2 sourceOffset = new Point2(-(rightWidth + leftWidth) / 2.0 + leftWidth, height / 2.0);
-					graph.SetSourcePointRelative(node.FirstOutEdge, sourceOffset);
+					graph.SetSourcePointRel(node.FirstOutEdge, sourceOffset);
 					// On a reversed edge the layout runs upside down, so the vertical order of the
 					// labels is mirrored inside the node.
 					if (reversedEdges.GetBoolValue(realEdge))
@@ -464,7 +464,7 @@ namespace GraphLayout
 			}
 			ProcessEdgeLabels(edgeList);
 			ProcessSelfLoops();
-			graph.DisposeNodeMap(labelMap);
+			graph.RegisterNodeMap(labelMap);
 		}
 
 		public virtual void ProcessSelfLoops()
@@ -518,7 +518,7 @@ namespace GraphLayout
 		/// </summary>
 		public virtual void ProcessEdgeLabels(EdgeList2 edgeList)
 		{
-			for (IEdgeCursor edges = edgeList.GetEdgeCursor(); edges.IsValid; edges.Advance())
+			for (IEdgeCursor edges = edgeList.GetCursor2(); edges.IsValid; edges.Advance())
 			{
 				Edge edge = edges.Edge;
 				LabelCandidate2[] labels = GetEdgeLabels(edge);

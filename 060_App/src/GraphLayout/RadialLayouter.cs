@@ -79,7 +79,7 @@ namespace GraphLayout
 		{
 			ObjectLinkedList points = new ObjectLinkedList();
 			points.Add(this.PointOnCircle(centerX, centerY, radius, 0, 0));
-			Vertex[] array = graph.vmethod_22();
+			Vertex[] array = graph.GetNodeArray();
 			// Candidates at angles pi*j/i for odd j and i = 1, 2, 4, ...: 0, pi, pi/2, 3pi/2,
 			// pi/4... each round halves the spacing until at least twice the vertex count is
 			// reached.
@@ -115,8 +115,8 @@ namespace GraphLayout
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				Vertex node = nodes[i];
-				double num2 = graph.vmethod_55(node);
-				double num3 = graph.vmethod_56(node);
+				double num2 = graph.GetCenterX(node);
+				double num3 = graph.GetCenterY(node);
 				double angle = this.AngleBetween(point.XCoord, point.YCoord, num2, num3, centerX, centerY);
 				double num4 = this.Penalty(point.XCoord, point.YCoord, num2, num3, angle);
 				if (num4 < num)
@@ -130,7 +130,7 @@ namespace GraphLayout
 
 		private double DistanceToNode(LayoutGraph graph, Vertex node, Point2 point)
 		{
-			return point.DistanceTo(graph.vmethod_55(node), graph.vmethod_56(node));
+			return point.DistanceTo(graph.GetCenterX(node), graph.GetCenterY(node));
 		}
 
 		internal virtual double Penalty(double x1, double y1, double x2, double y2, double angle)
@@ -192,9 +192,9 @@ namespace GraphLayout
 			// Candidates lie Gap beyond the radius, outside the farthest vertex when the radius is
 			// automatic.
 			ICursor cursor = this.CreateCandidatePoints(graph, this.CurrentRadius + this.Gap, centerX, centerY).GetCursor();
-			IMutableStore assigned = graph.vmethod_38();
-			IMutableStore positions = graph.vmethod_38();
-			Vertex[] array = graph.vmethod_22();
+			IMutableStore assigned = graph.CreateNodeMap();
+			IMutableStore positions = graph.CreateNodeMap();
+			Vertex[] array = graph.GetNodeArray();
 			int num = 0;
 			this.resultNodes = new NodeList();
 			IComparer comparer = new RadialLayouter.AngleComparer(positions);
@@ -225,14 +225,14 @@ namespace GraphLayout
 			// When frozen, points are chosen and listed but vertices are not moved.
 			if (!this.Frozen)
 			{
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex current = nodeCursor.Node;
 					Point2 position = (Point2)positions.GetValue(current);
 					if (position != null)
 					{
-						graph.vmethod_65(current, position);
+						graph.SetCenter(current, position);
 					}
 					nodeCursor.Advance();
 				}
@@ -242,24 +242,24 @@ namespace GraphLayout
 				LayoutAlgorithmBase balloon = new LayoutAlgorithmBase();
 				balloon.AutomaticRadius = false;
 				balloon.FixedRadius = this.CurrentRadius;
-				Vertex first = this.resultNodes.vmethod_28();
-				double num2 = Math.Atan2(graph.vmethod_59(first), graph.vmethod_58(first));
+				Vertex first = this.resultNodes.GetFirstNode();
+				double num2 = Math.Atan2(graph.GetY(first), graph.GetX(first));
 				balloon.InitialAngle = num2;
-				balloon.vmethod_14(this.resultNodes.vmethod_27(), num2);
+				balloon.vmethod_14(this.resultNodes.GetNodeCursor(), num2);
 			}
 			// Both stores come from the graph and are handed back once the run ends.
-			graph.vmethod_40(positions);
-			graph.vmethod_40(assigned);
+			graph.RegisterNodeMap(positions);
+			graph.RegisterNodeMap(assigned);
 		}
 
 		private double HalfMaxDistance(LayoutGraph graph)
 		{
 			double num = 0.0;
-			Vertex[] array = graph.vmethod_22();
+			Vertex[] array = graph.GetNodeArray();
 			for (int i = 0; i < array.Length; i++)
 			{
 				Vertex node = array[i];
-				Point2 point = graph.vmethod_57(node);
+				Point2 point = graph.GetCenter(node);
 				for (int j = i + 1; j < array.Length; j++)
 				{
 					Vertex other = array[j];
@@ -272,10 +272,10 @@ namespace GraphLayout
 		private double MaxDistanceFromCenter(LayoutGraph graph, double centerX, double centerY)
 		{
 			double num = 0.0;
-			INodeCursor cursor = graph.vmethod_24();
+			INodeCursor cursor = graph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
-				Point2 point = graph.vmethod_57(cursor.Node);
+				Point2 point = graph.GetCenter(cursor.Node);
 				num = Math.Max(num, point.DistanceTo(centerX, centerY));
 				cursor.Advance();
 			}

@@ -19,17 +19,17 @@ namespace GraphLayout
 		{
 			GraphAlgorithms.ITypedAccessor labelAccessor;
 			this.router = new SpacingRouter(layoutGraph, spacing);
-			labelAccessor = layoutGraph.imethod_4(App.Maps.LabelLayoutKeys.NodeLabelLayoutKey);
+			labelAccessor = layoutGraph.GetDataProvider(App.Maps.LabelLayoutKeys.NodeLabelLayoutKey);
 			this.marginsMap = Algorithms.MapFactory.CreateDefaultNodeMap();
 			if (labelAccessor != null)
 			{
-				GraphAlgorithms.INodeCursor nodeCursor = layoutGraph.vmethod_24();
+				GraphAlgorithms.INodeCursor nodeCursor = layoutGraph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					GraphAlgorithms.Vertex node;
 					App.Geometry.Rectangle2 enclosing;
 					node = nodeCursor.Node;
-					enclosing = layoutGraph.vmethod_64(node);
+					enclosing = layoutGraph.GetRectangle(node);
 					App.Maps.LabelCandidate2[] labels = (App.Maps.LabelCandidate2[])labelAccessor.GetValue(nodeCursor.Node);
 					if (labels != null && labels.Length > 0)
 					{
@@ -37,12 +37,12 @@ namespace GraphLayout
 						{
 							App.Maps.LabelCandidate2 label = labels[i];
 							App.Geometry.Rectangle2 labelBounds =
-								this.OffsetBounds(label.Bounds, layoutGraph.vmethod_57(node));
+								this.OffsetBounds(label.Bounds, layoutGraph.GetCenter(node));
 							enclosing = this.Union(enclosing, labelBounds);
 						}
 					}
 					App.Geometry.Rectangle2 nodeBounds;
-					nodeBounds = layoutGraph.vmethod_64(node);
+					nodeBounds = layoutGraph.GetRectangle(node);
 					// Field names mirror CreateRoute's parameter order: "right" is the left
 					// overhang and "left" is the right overhang.
 					if (!nodeBounds.Equals(enclosing))
@@ -68,8 +68,8 @@ namespace GraphLayout
 		public virtual GraphAlgorithms.ObjectLinkedList ComputeRegions(App.Maps.LayoutGraph layoutGraph, GraphAlgorithms.Vertex node)
 		{
 			GraphAlgorithms.ObjectLinkedList regions = new GraphAlgorithms.ObjectLinkedList();
-			GraphAlgorithms.ITypedAccessor labelAccessor = layoutGraph.imethod_4(App.Maps.LabelLayoutKeys.NodeLabelLayoutKey);
-			App.Geometry.Rectangle2 nodeBounds = layoutGraph.vmethod_64(node);
+			GraphAlgorithms.ITypedAccessor labelAccessor = layoutGraph.GetDataProvider(App.Maps.LabelLayoutKeys.NodeLabelLayoutKey);
+			App.Geometry.Rectangle2 nodeBounds = layoutGraph.GetRectangle(node);
 			SpacingRouter.NodeMargins margins =
 				this.marginsMap != null ? (SpacingRouter.NodeMargins)this.marginsMap.GetValue(node) : null;
 			if (labelAccessor != null && margins != null)

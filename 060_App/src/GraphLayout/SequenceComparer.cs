@@ -49,14 +49,14 @@ namespace GraphLayout
             // position order.
             int xOrder = Ranks[source1.Index] - Ranks[source2.Index];
             if(xOrder == 0) {
-                int lso1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.vmethod_81(e1));
-                int lso2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.vmethod_81(e2));
+                int lso1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.GetSourcePointRel(e1));
+                int lso2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.GetSourcePointRel(e2));
                 int orderOfSourcePort = lso1-lso2;
                 if(orderOfSourcePort == 0) {
                     int dorder = Ranks[e1.Target.Index]-Ranks[e2.Target.Index];
                     if(dorder == 0) {
-                        int l1h = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.vmethod_82(e1));
-                        int l2h = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.vmethod_82(e2));
+                        int l1h = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.GetTargetPointRel(e1));
+                        int l2h = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.GetTargetPointRel(e2));
                         return l1h-l2h;
                     } else return dorder;
                 } else return orderOfSourcePort;
@@ -72,14 +72,14 @@ namespace GraphLayout
 
             int xOrder = Ranks[target1.Index] - Ranks[target2.Index];
             if(xOrder == 0) {
-                int lto1 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.vmethod_82(e1));
-                int lto2 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.vmethod_82(e2));
+                int lto1 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.GetTargetPointRel(e1));
+                int lto2 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.GetTargetPointRel(e2));
                 int orderOfTargetPort = lto1-lto2;
                 if(orderOfTargetPort == 0) {
                     int sorder = Ranks[e1.Source.Index]-Ranks[e2.Source.Index];
                     if(sorder == 0) {
-                        int lso1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.vmethod_81(e1));
-                        int lso2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.vmethod_81(e2));
+                        int lso1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.GetSourcePointRel(e1));
+                        int lso2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.GetSourcePointRel(e2));
                         return lso1-lso2;
                     } else return sorder;
                 } else return orderOfTargetPort;
@@ -92,8 +92,8 @@ namespace GraphLayout
             Edge e1 = (Edge) x;
             Edge e2 = (Edge) y;
             LayoutGraph graph = (LayoutGraph) e1.Graph;
-            int lho1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.vmethod_81(e1));
-            int lho2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.vmethod_81(e2));
+            int lho1 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e1), graph.GetSourcePointRel(e1));
+            int lho2 = GetNorthwardKey(PortSide.GetSourceConstraint(graph, e2), graph.GetSourcePointRel(e2));
             return lho1 - lho2;
         }
         case OrderByTargetPosition:
@@ -101,8 +101,8 @@ namespace GraphLayout
             Edge e1 = (Edge) x;
             Edge e2 = (Edge) y;
             LayoutGraph graph = (LayoutGraph) e1.Graph;
-            int lso1 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.vmethod_82(e1));
-            int lso2 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.vmethod_82(e2));
+            int lso1 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e1), graph.GetTargetPointRel(e1));
+            int lso2 = GetSouthwardKey(PortSide.GetTargetConstraint(graph, e2), graph.GetTargetPointRel(e2));
             return lso1 - lso2;
         }
         case OrderByTargetBend:
@@ -116,12 +116,12 @@ namespace GraphLayout
 
 	       int order1 = this.Ranks[d1.Index] - this.Ranks[d2.Index];
 	       if (order1 == 0) {
-		      double h1 = graph.vmethod_82(e1).XCoord;
-		      double h2 = graph.vmethod_82(e2).XCoord;
+		      double h1 = graph.GetTargetPointRel(e1).XCoord;
+		      double h2 = graph.GetTargetPointRel(e2).XCoord;
 		      double order2 = h1 - h2;
           // On equal target x, the source x breaks the tie; the double result is reduced to -1, 0
           // or 1 because truncating a small fraction to int would give 0.
-          if (order2 == 0) order2 = graph.vmethod_81(e1).XCoord - graph.vmethod_81(e2).XCoord;
+          if (order2 == 0) order2 = graph.GetSourcePointRel(e1).XCoord - graph.GetSourcePointRel(e2).XCoord;
           if (order2 < 0) return -1;
           else if (order2 > 0) return 1;
           else return 0;
@@ -141,11 +141,11 @@ namespace GraphLayout
 
             int order1 = this.Ranks[d1.Index] - this.Ranks[d2.Index];
             if(order1 == 0) {
-                    double h1 = graph.vmethod_81(e1).XCoord;
-                    double h2 = graph.vmethod_81(e2).XCoord;
+                    double h1 = graph.GetSourcePointRel(e1).XCoord;
+                    double h2 = graph.GetSourcePointRel(e2).XCoord;
                     double order2 = h1-h2;
                     if(order2 == 0)
-                        order2 = graph.vmethod_82(e1).XCoord - graph.vmethod_82(e2).XCoord;
+                        order2 = graph.GetTargetPointRel(e1).XCoord - graph.GetTargetPointRel(e2).XCoord;
                     if(order2 < 0)
                         return -1;
                     else if(order2 > 0)

@@ -43,7 +43,7 @@ namespace GraphLayout
 			depth = level;
 		}
 
-		public virtual ICursor GetItem()
+		public virtual GraphAlgorithms.ICursor GetItem()
 		{
 			if (this.IsLast())
 			{

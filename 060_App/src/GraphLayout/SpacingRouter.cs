@@ -30,14 +30,14 @@ namespace GraphLayout
 		{
 			graph = layoutGraph;
 			gridSpacing = spacing;
-			sourceDirections = layoutGraph.vmethod_39();
-			targetDirections = layoutGraph.vmethod_39();
-			sourcePoints = layoutGraph.vmethod_39();
-			targetPoints = layoutGraph.vmethod_39();
-			marginsMap = layoutGraph.vmethod_38();
+			sourceDirections = layoutGraph.CreateEdgeMap();
+			targetDirections = layoutGraph.CreateEdgeMap();
+			sourcePoints = layoutGraph.CreateEdgeMap();
+			targetPoints = layoutGraph.CreateEdgeMap();
+			marginsMap = layoutGraph.CreateNodeMap();
 			// Registers the margins map under MinDistKey so other layout stages can look up each
 			// node's reserved space; ReleaseMaps removes it again.
-			layoutGraph.vmethod_42(SpacingRouter.MinDistKey, marginsMap);
+			layoutGraph.SetDataProvider(SpacingRouter.MinDistKey, marginsMap);
 			return;
 		}
 
@@ -54,7 +54,7 @@ namespace GraphLayout
 			}
 			margins = new SpacingRouter.NodeMargins(this, node, top, bottom, right, left);
 			marginsMap.SetObject((object)node, (object)margins);
-			graph.vmethod_68(node, margins.ComputeBounds());
+			graph.SetSize(node, margins.ComputeBounds());
 			return margins;
 		}
 
@@ -64,12 +64,12 @@ namespace GraphLayout
 		/// </summary>
 		private void ReleaseMaps()
 		{
-			graph.vmethod_41(sourceDirections);
-			graph.vmethod_41(targetDirections);
-			graph.vmethod_41(sourcePoints);
-			graph.vmethod_41(targetPoints);
-			graph.vmethod_43(SpacingRouter.MinDistKey);
-			graph.vmethod_40(marginsMap);
+			graph.RegisterEdgeMap(sourceDirections);
+			graph.RegisterEdgeMap(targetDirections);
+			graph.RegisterEdgeMap(sourcePoints);
+			graph.RegisterEdgeMap(targetPoints);
+			graph.RemoveDataProvider(SpacingRouter.MinDistKey);
+			graph.RegisterNodeMap(marginsMap);
 			return;
 		}
 
@@ -83,7 +83,7 @@ namespace GraphLayout
 			GraphAlgorithms.ObjectLinkedList points;
 			App.Geometry.Point2 first;
 			App.Geometry.Point2 second;
-			points = graph.vmethod_75(edge);
+			points = graph.GetPathList(edge);
 			if (!fromSource)
 			{
 				points.Reverse();
@@ -118,18 +118,18 @@ namespace GraphLayout
 			{
 				return;
 			}
-			edgeCursor = graph.vmethod_25();
+			edgeCursor = graph.GetEdgeCursor();
 			while (edgeCursor.IsValid)
 			{
 				GraphAlgorithms.Edge edge;
 				edge = ((GraphAlgorithms.Edge)edgeCursor.Edge);
 				sourceDirections.SetObject((object)edge, (object)this.GetDirection(edge, true));
 				targetDirections.SetObject((object)edge, (object)this.GetDirection(edge, false));
-				sourcePoints.SetObject((object)edge, (object)this.graph.vmethod_85(edge));
-				targetPoints.SetObject((object)edge, (object)this.graph.vmethod_86(edge));
+				sourcePoints.SetObject((object)edge, (object)this.graph.GetSourcePointAbs(edge));
+				targetPoints.SetObject((object)edge, (object)this.graph.GetTargetPointAbs(edge));
 				edgeCursor.Advance();
 			}
-			nodeCursor = graph.vmethod_24();
+			nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
 				GraphAlgorithms.Vertex node;
@@ -223,7 +223,7 @@ namespace GraphLayout
 				this.margins[3] = leftSpace + leftPad;
 				// Size before enlargement, restored by ApplyMargins; CreateRoute resizes the node
 				// only after this constructor runs.
-				this.originalSize = this.router.graph.vmethod_63(vertex);
+				this.originalSize = this.router.graph.GetSize(vertex);
 				return;
 			}
 
@@ -256,8 +256,8 @@ namespace GraphLayout
 				double height;
 				App.Maps.LayoutGraph layoutGraph;
 				layoutGraph = (App.Maps.LayoutGraph)this.node.Graph;
-				width = layoutGraph.vmethod_61(this.node);
-				height = layoutGraph.vmethod_62(this.node);
+				width = layoutGraph.GetWidth(this.node);
+				height = layoutGraph.GetHeight(this.node);
 				for (int i = 0; i < this.margins.Length; i++)
 				{
 					if (i == 0 || i == 1)
@@ -280,12 +280,12 @@ namespace GraphLayout
 				{
 					return;
 				}
-				position = this.router.graph.vmethod_60(this.node);
+				position = this.router.graph.GetLocation(this.node);
 				// The position moves by the right and top margins, so the "right" margin acts as
 				// the leading X offset; Build computes it from the enclosing box's left side.
 				shifted = new App.Geometry.Point2(position.X + (double)this.RightMargin(), position.Y + (double)this.TopMargin());
-				this.router.graph.vmethod_68(this.node, this.originalSize);
-				this.router.graph.vmethod_70(this.node, shifted);
+				this.router.graph.SetSize(this.node, this.originalSize);
+				this.router.graph.SetLocation(this.node, shifted);
 				// For each in-edge, the point taken from sourcePoints with source direction is
 				// offset by the margin that faces that direction, e.g. an Up edge moves down by
 				// TopMargin.
@@ -298,19 +298,19 @@ namespace GraphLayout
 					Direction direction = (Direction)this.router.sourceDirections.GetValue(edge);
 					if (direction.IsSameAs(Direction.Up))
 					{
-						this.router.graph.vmethod_87(edge, new App.Geometry.Point2(point.X, point.Y + (double)this.TopMargin()));
+						this.router.graph.SetSourcePointAbs(edge, new App.Geometry.Point2(point.X, point.Y + (double)this.TopMargin()));
 					}
 					else if (direction.IsSameAs(Direction.Down))
 					{
-						this.router.graph.vmethod_87(edge, new App.Geometry.Point2(point.X, point.Y - (double)this.BottomMargin()));
+						this.router.graph.SetSourcePointAbs(edge, new App.Geometry.Point2(point.X, point.Y - (double)this.BottomMargin()));
 					}
 					else if (direction.IsSameAs(Direction.Left))
 					{
-						this.router.graph.vmethod_87(edge, new App.Geometry.Point2(point.X + (double)this.RightMargin(), point.Y));
+						this.router.graph.SetSourcePointAbs(edge, new App.Geometry.Point2(point.X + (double)this.RightMargin(), point.Y));
 					}
 					else if (direction.IsSameAs(Direction.Right))
 					{
-						this.router.graph.vmethod_87(edge, new App.Geometry.Point2(point.X - (double)this.LeftMargin(), point.Y));
+						this.router.graph.SetSourcePointAbs(edge, new App.Geometry.Point2(point.X - (double)this.LeftMargin(), point.Y));
 					}
 					inCursor.Advance();
 				}
@@ -324,19 +324,19 @@ namespace GraphLayout
 					Direction direction = (Direction)this.router.targetDirections.GetValue(edge);
 					if (direction.IsSameAs(Direction.Up))
 					{
-						this.router.graph.vmethod_88(edge, new App.Geometry.Point2(point.X, point.Y + (double)this.TopMargin()));
+						this.router.graph.SetTargetPointAbs(edge, new App.Geometry.Point2(point.X, point.Y + (double)this.TopMargin()));
 					}
 					else if (direction.IsSameAs(Direction.Down))
 					{
-						this.router.graph.vmethod_88(edge, new App.Geometry.Point2(point.X, point.Y - (double)this.BottomMargin()));
+						this.router.graph.SetTargetPointAbs(edge, new App.Geometry.Point2(point.X, point.Y - (double)this.BottomMargin()));
 					}
 					else if (direction.IsSameAs(Direction.Left))
 					{
-						this.router.graph.vmethod_88(edge, new App.Geometry.Point2(point.X + (double)this.RightMargin(), point.Y));
+						this.router.graph.SetTargetPointAbs(edge, new App.Geometry.Point2(point.X + (double)this.RightMargin(), point.Y));
 					}
 					else if (direction.IsSameAs(Direction.Right))
 					{
-						this.router.graph.vmethod_88(edge, new App.Geometry.Point2(point.X - (double)this.LeftMargin(), point.Y));
+						this.router.graph.SetTargetPointAbs(edge, new App.Geometry.Point2(point.X - (double)this.LeftMargin(), point.Y));
 					}
 					outCursor.Advance();
 				}

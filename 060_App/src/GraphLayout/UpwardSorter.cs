@@ -243,7 +243,7 @@ namespace GraphLayout
 		{
 			Edge[] shuffled = new EdgeList2(edges).ToEdgeArray();
 			random.Permute(shuffled);
-			return new EdgeList2(shuffled).GetEdgeCursor();
+			return new EdgeList2(shuffled).GetCursor2();
 		}
 
 		private INodeCursor ShuffleNodes(INodeCursor nodes)

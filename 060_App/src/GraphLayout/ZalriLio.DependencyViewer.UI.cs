@@ -80,7 +80,7 @@ namespace GraphLayout
 				excess[nodeIndex] = nodeSupply;
 				supplyCursor.Advance();
 			}
-			GraphAlgorithms.IEdgeCursor artificialCursor = artificialEdges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor artificialCursor = artificialEdges.GetCursor2();
 			while (artificialCursor.IsValid)
 			{
 				edge = artificialCursor.Edge;
@@ -242,7 +242,7 @@ namespace GraphLayout
 				}
 				delta /= 2;
 			}
-			GraphAlgorithms.IEdgeCursor reversedCursor = reversedEdges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor reversedCursor = reversedEdges.GetCursor2();
 			while (reversedCursor.IsValid)
 			{
 				edge = reversedCursor.Edge;
@@ -254,7 +254,7 @@ namespace GraphLayout
 				reversedCursor.Advance();
 			}
 			bool feasible = true;
-			GraphAlgorithms.IEdgeCursor feasibilityCursor = artificialEdges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor feasibilityCursor = artificialEdges.GetCursor2();
 			while (feasibilityCursor.IsValid)
 			{
 				edge = feasibilityCursor.Edge;
@@ -266,7 +266,7 @@ namespace GraphLayout
 			}
 			// Artificial edges are removed before the infeasibility exception is thrown, so the
 			// caller's graph is left without them either way.
-			GraphAlgorithms.IEdgeCursor removalCursor = artificialEdges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor removalCursor = artificialEdges.GetCursor2();
 			while (removalCursor.IsValid)
 			{
 				edge = removalCursor.Edge;
@@ -1136,12 +1136,12 @@ namespace GraphLayout
 
 		internal virtual void AddNode(GraphAlgorithms.Vertex node)
 		{
-			this.nodes.AddItem(node);
+			this.nodes.Add(node);
 		}
 
 		internal virtual void AddEdge(GraphAlgorithms.Edge edge)
 		{
-			this.edges.AddItem(edge);
+			this.edges.Add(edge);
 		}
 
 		/// <summary>
@@ -1151,7 +1151,7 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual void AddToGraph(GraphAlgorithms.Graph2 graph)
 		{
-			GraphAlgorithms.IEdgeCursor edgeCursor = this.edges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor edgeCursor = this.edges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				graph.RemoveEdgeSilently(edgeCursor.Edge);
@@ -1173,7 +1173,7 @@ namespace GraphLayout
 				graph.AddNodeSilently(nodeCursor.Node);
 				nodeCursor.Advance();
 			}
-			GraphAlgorithms.IEdgeCursor edgeCursor = this.edges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor edgeCursor = this.edges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				graph.AddEdgeSilently(edgeCursor.Edge);
@@ -1191,7 +1191,7 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual void ReportIncidentEdges(GraphAlgorithms.IMutableStore nodeFlags, GraphAlgorithms.IMutablePropertyStore edgeOwners)
 		{
-			GraphAlgorithms.IEdgeCursor cursor = this.edges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor cursor = this.edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				GraphAlgorithms.Edge edge = cursor.Edge;
@@ -1211,7 +1211,7 @@ namespace GraphLayout
 
 		internal virtual GraphAlgorithms.IEdgeCursor GetEdges()
 		{
-			return this.edges.GetEdgeCursor();
+			return this.edges.GetCursor2();
 		}
 
 		internal GraphAlgorithms.NodeList nodes;

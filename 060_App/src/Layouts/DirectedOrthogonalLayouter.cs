@@ -538,7 +538,7 @@ namespace Layouts
 					continue;
 				}
 				bool flag = false;
-				IEdgeCursor groupCursor = group.GetEdgeCursor();
+				IEdgeCursor groupCursor = group.GetCursor2();
 				while (groupCursor.IsValid)
 				{
 					if (directedEdges != null && directedEdges.GetBoolValue(groupCursor.Edge))
@@ -551,7 +551,7 @@ namespace Layouts
 				// One directed member makes the whole group directed; the flag is inverted on the
 				// target side.
 				GroupSettings value = new GroupSettings(flag ? ((short)1) : ((short)0), 1, flag ? ((short)2) : ((short)1), !atSource, LoopStub.None);
-				IEdgeCursor assignCursor = group.GetEdgeCursor();
+				IEdgeCursor assignCursor = group.GetCursor2();
 				while (assignCursor.IsValid)
 				{
 					settings.SetObject(assignCursor.Edge, value);

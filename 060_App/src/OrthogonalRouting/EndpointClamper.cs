@@ -24,7 +24,7 @@ namespace OrthogonalRouting
 
 		public override void Apply(LayoutGraph graph)
 		{
-			INodeCursor nodes = graph.vmethod_24();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
@@ -32,12 +32,12 @@ namespace OrthogonalRouting
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;
-					ObjectLinkedList path = graph.vmethod_75(edge);
+					ObjectLinkedList path = graph.GetPathList(edge);
 					if (edge.Source == node)
 					{
 						ChainLink firstCell = path.GetCellAt(0);
 						Point2 firstPoint = (Point2)firstCell.Info;
-						IRectangle sourceBox = graph.imethod_5(node);
+						IRectangle sourceBox = graph.GetNodeLayout(node);
 						if (firstPoint.YCoord < sourceBox.Y || firstPoint.YCoord > sourceBox.Y + sourceBox.Height || firstPoint.XCoord < sourceBox.X || firstPoint.XCoord > sourceBox.X + sourceBox.Width)
 						{
 							this.ClampToBounds(sourceBox, firstCell);
@@ -47,7 +47,7 @@ namespace OrthogonalRouting
 					{
 						ChainLink lastCell = path.GetCellAt(path.Count - 1);
 						Point2 lastPoint = (Point2)lastCell.Info;
-						IRectangle targetBox = graph.imethod_5(node);
+						IRectangle targetBox = graph.GetNodeLayout(node);
 						if (lastPoint.YCoord < targetBox.Y || lastPoint.YCoord > targetBox.Y + targetBox.Height || lastPoint.XCoord < targetBox.X || lastPoint.XCoord > targetBox.X + targetBox.Width)
 						{
 							this.ClampToBounds(targetBox, lastCell);
@@ -55,7 +55,7 @@ namespace OrthogonalRouting
 					}
 					// Writes the path back even when it is unchanged, because the edits are made
 					// on the list the path getter returned.
-					graph.vmethod_77(edge, path);
+					graph.SetPath(edge, path);
 					edges.Advance();
 				}
 				nodes.Advance();

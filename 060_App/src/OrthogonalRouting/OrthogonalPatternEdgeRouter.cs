@@ -426,7 +426,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                                 {
                                     if (reversed)
                                         bestRoute.Reverse();
-                                    graph.vmethod_77(edge, bestRoute);
+                                    graph.SetPath(edge, bestRoute);
                                     RegisterRoute(bestRoute);
                                 }
                             }
@@ -516,7 +516,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         for (var nodeCursor = graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
         {
             var node = nodeCursor.Node;
-            var box = ((LayoutGraph) node.Graph).vmethod_49(node);
+            var box = ((LayoutGraph) node.Graph).GetNodeLayout(node);
             var horizontalObject = new NodeSweepObject(node, box.X, box.Y, box.Width,
                 box.Height);
             var horizontalOpen = new SweepEvent(true, box.X, box.Y,
@@ -540,7 +540,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                 if (affectedEdges != null && !affectedEdges.GetBoolValue(edge))
                 {
                     Point2 previous = null;
-                    for (var iterator = graph.vmethod_75(edge).GetIterator();
+                    for (var iterator = graph.GetPathList(edge).GetIterator();
                         iterator.HasNext;)
                     {
                         var point = (Point2) iterator.Next();
@@ -625,8 +625,8 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                     if (constraint.Strong)
                     {
                         var location = !atSource
-                            ? graph.vmethod_82(edge)
-                            : graph.vmethod_81(edge);
+                            ? graph.GetTargetPointRel(edge)
+                            : graph.GetSourcePointRel(edge);
                         candidate = PortCandidate2.AtOffset(location.X, location.Y, (PortFlags) direction);
                     }
                     else

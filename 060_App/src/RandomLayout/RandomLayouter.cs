@@ -45,25 +45,25 @@ namespace RandomLayout
 			LayoutUtilities.ResetAllEdgeRoutes(graph);
 			double maxWidth = 0.0;
 			double maxHeight = 0.0;
-			INodeCursor nodes = graph.vmethod_24();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
-				maxWidth = Math.Max(maxWidth, graph.vmethod_61(nodes.Node));
-				maxHeight = Math.Max(maxHeight, graph.vmethod_62(nodes.Node));
+				maxWidth = Math.Max(maxWidth, graph.GetWidth(nodes.Node));
+				maxHeight = Math.Max(maxHeight, graph.GetHeight(nodes.Node));
 				nodes.Advance();
 			}
 			RectangleBase area = new RectangleBase.FrameRectangle();
 			// The area is shrunk by the largest node size so that centres stay far enough inside
 			// for the largest node to fit. If a node is larger than the bounds, the width or
 			// height becomes negative.
-			area.SetBounds(this.layoutBounds.int_4 + maxWidth / 2.0, this.layoutBounds.int_5 + maxHeight / 2.0, this.layoutBounds.int_6 - maxWidth, this.layoutBounds.int_7 - maxHeight);
+			area.SetBounds(this.layoutBounds.X + maxWidth / 2.0, this.layoutBounds.Y + maxHeight / 2.0, this.layoutBounds.Width - maxWidth, this.layoutBounds.Height - maxHeight);
 			// The same seed gives the same placement for the same node order.
 			LcgRandom random = new LcgRandom(this.seed);
-			INodeCursor nodes2 = graph.vmethod_24();
+			INodeCursor nodes2 = graph.GetNodeCursor();
 			while (nodes2.IsValid)
 			{
 				Point2 location = new Point2(random.NextDouble() * area.Width + area.X, random.NextDouble() * area.Height + area.Y);
-				graph.vmethod_65(nodes2.Node, location);
+				graph.SetCenter(nodes2.Node, location);
 				nodes2.Advance();
 			}
 		}

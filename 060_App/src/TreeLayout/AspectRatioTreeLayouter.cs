@@ -189,7 +189,7 @@ namespace TreeLayout
 			nodeInfoMap = (IMutableStore)layoutGraph.CreateNodeMap();
 			CalculateNodeInfo(root);
 			PlaceChildren(root);
-			layoutGraph.DisposeNodeMap(nodeInfoMap);
+			layoutGraph.RegisterNodeMap(nodeInfoMap);
 			while (!reversedEdges.Empty)
 			{
 				Edge edge;

@@ -88,15 +88,15 @@ namespace TreeLayout
 			Vertex rootNode = this.rootFinder.GetRoot();
 			// The size store is filled by PlaceSubtrees and read by ArrangeSubtree, so the two
 			// calls below must stay in this order; it is released right after.
-			this.subtreeInfoMap = layoutGraph.vmethod_38();
+			this.subtreeInfoMap = layoutGraph.CreateNodeMap();
 			this.PlaceSubtrees(rootNode);
 			this.ArrangeSubtree(rootNode);
-			layoutGraph.vmethod_40(this.subtreeInfoMap);
+			layoutGraph.RegisterNodeMap(this.subtreeInfoMap);
 			// Drains the list taken before layout, so every tree edge gets its path reversed
 			// exactly once.
 			while (!treeEdges.Empty)
 			{
-				LayoutUtilities.ReverseEdgePath(layoutGraph.vmethod_50(treeEdges.vmethod_30()));
+				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(treeEdges.vmethod_30()));
 			}
 		}
 
@@ -111,13 +111,13 @@ namespace TreeLayout
 		/// </summary>
 		protected virtual bool IsVerticalSubtree(Vertex node)
 		{
-			ITypedAccessor orientations = this.graph.imethod_4(HVTreeLayouter.SubtreeOrientationKey);
+			ITypedAccessor orientations = this.graph.GetDataProvider(HVTreeLayouter.SubtreeOrientationKey);
 			return orientations != null && orientations.GetValue(node) == HVTreeLayouter.VerticalSubtreeKey;
 		}
 
 		protected virtual bool IsHorizontalSubtree(Vertex node)
 		{
-			ITypedAccessor orientations = this.graph.imethod_4(HVTreeLayouter.SubtreeOrientationKey);
+			ITypedAccessor orientations = this.graph.GetDataProvider(HVTreeLayouter.SubtreeOrientationKey);
 			// A missing orientation map makes every node horizontal. A node whose value is neither
 			// key is neither vertical nor horizontal, and both dispatchers then skip it.
 			return orientations == null || orientations.GetValue(node) == HVTreeLayouter.HorizontalSubtreeKey;
@@ -159,8 +159,8 @@ namespace TreeLayout
 		internal virtual void PlaceVerticalSubtree(Vertex node)
 		{
 			SubtreeInfo info = new SubtreeInfo();
-			info.width = this.graph.vmethod_61(node);
-			info.height = this.graph.vmethod_62(node);
+			info.width = this.graph.GetWidth(node);
+			info.height = this.graph.GetHeight(node);
 			this.subtreeInfoMap.SetObject(node, info);
 			if (!this.rootFinder.IsLeaf(node))
 			{
@@ -190,8 +190,8 @@ namespace TreeLayout
 		internal virtual void PlaceHorizontalSubtree(Vertex node)
 		{
 			SubtreeInfo info = new SubtreeInfo();
-			info.width = this.graph.vmethod_61(node);
-			info.height = this.graph.vmethod_62(node);
+			info.width = this.graph.GetWidth(node);
+			info.height = this.graph.GetHeight(node);
 			this.subtreeInfoMap.SetObject(node, info);
 			if (!this.rootFinder.IsLeaf(node))
 			{
@@ -241,23 +241,23 @@ namespace TreeLayout
 		{
 			SubtreeInfo info = (SubtreeInfo)this.subtreeInfoMap.GetValue(node);
 			// Children start one gap right of and below the node's bottom-right corner.
-			double y = this.graph.vmethod_59(node) + this.graph.vmethod_62(node) + this.verticalSpace;
-			double x = this.graph.vmethod_58(node) + this.graph.vmethod_61(node) + this.horizontalSpace;
+			double y = this.graph.GetY(node) + this.graph.GetHeight(node) + this.verticalSpace;
+			double x = this.graph.GetX(node) + this.graph.GetWidth(node) + this.horizontalSpace;
 			IEdgeCursor cursor = node.EnumerateInEdgeList();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
 				Vertex target = edge.Target;
 				SubtreeInfo childInfo = (SubtreeInfo)this.subtreeInfoMap.GetValue(target);
-				this.graph.vmethod_69(target, x, y);
+				this.graph.SetLocation(target, x, y);
 				// Advances by the child's whole subtree height so stacked subtrees cannot overlap.
 				y += childInfo.height + this.verticalSpace;
 				// The child is positioned before its own subtree is arranged, because its children
 				// are placed relative to it.
 				this.ArrangeSubtree(target);
-				IPathLayout path = this.graph.vmethod_50(edge);
+				IPathLayout path = this.graph.GetEdgeLayout(edge);
 				path.ClearPoints();
-				path.AddPoint(this.graph.vmethod_55(node), this.graph.vmethod_56(target));
+				path.AddPoint(this.graph.GetCenterX(node), this.graph.GetCenterY(target));
 				cursor.Advance();
 			}
 		}
@@ -265,21 +265,21 @@ namespace TreeLayout
 		internal virtual void ArrangeVerticalChildren(Vertex node)
 		{
 			SubtreeInfo info = (SubtreeInfo)this.subtreeInfoMap.GetValue(node);
-			double y = this.graph.vmethod_59(node) + this.graph.vmethod_62(node) + this.verticalSpace;
-			double x = this.graph.vmethod_58(node) + this.graph.vmethod_61(node) + this.horizontalSpace;
+			double y = this.graph.GetY(node) + this.graph.GetHeight(node) + this.verticalSpace;
+			double x = this.graph.GetX(node) + this.graph.GetWidth(node) + this.horizontalSpace;
 			IEdgeCursor cursor = node.EnumerateInEdgeList();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
 				Vertex target = edge.Target;
 				SubtreeInfo childInfo = (SubtreeInfo)this.subtreeInfoMap.GetValue(target);
-				this.graph.vmethod_69(target, x, y);
+				this.graph.SetLocation(target, x, y);
 				// Advances by the child's whole subtree width.
 				x += childInfo.width + this.horizontalSpace;
 				this.ArrangeSubtree(target);
-				IPathLayout path = this.graph.vmethod_50(edge);
+				IPathLayout path = this.graph.GetEdgeLayout(edge);
 				path.ClearPoints();
-				path.AddPoint(this.graph.vmethod_55(target), this.graph.vmethod_56(node));
+				path.AddPoint(this.graph.GetCenterX(target), this.graph.GetCenterY(node));
 				cursor.Advance();
 			}
 		}

@@ -16,7 +16,7 @@ namespace TreeLayout
 		{
 			Vertex target = ((Edge)x).Target;
 			Vertex target2 = ((Edge)y).Target;
-			ITypedAccessor orderMap = target.Graph.imethod_4(NodeOrderComparer.NodeOrderKey);
+			ITypedAccessor orderMap = target.Graph.GetDataProvider(NodeOrderComparer.NodeOrderKey);
 			if (orderMap == null)
 			{
 				return 0;

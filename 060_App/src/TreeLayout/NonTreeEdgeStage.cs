@@ -18,16 +18,16 @@ namespace TreeLayout
 		{
 			// Edges marked under NonTreeEdgesKey are always treated as non-tree edges, even when
 			// they would fit the tree.
-			ITypedAccessor selection = graph.imethod_4(NonTreeEdgeStage.NonTreeEdgesKey);
+			ITypedAccessor selection = graph.GetDataProvider(NonTreeEdgeStage.NonTreeEdgesKey);
 			EdgeList2 selectedEdges = new EdgeList2();
 			if (selection != null)
 			{
-				IEdgeCursor cursor = graph.vmethod_25();
+				IEdgeCursor cursor = graph.GetEdgeCursor();
 				while (cursor.IsValid)
 				{
 					if (selection.GetBoolValue(cursor.Edge))
 					{
-						graph.vmethod_13(cursor.Edge);
+						graph.RemoveEdgeSilently(cursor.Edge);
 						selectedEdges.Add(cursor.Edge);
 					}
 					cursor.Advance();
@@ -37,48 +37,48 @@ namespace TreeLayout
 			// graph.
 			EdgeList2 connectingEdges = ComponentAlgorithms.ConnectComponents(graph);
 			EdgeList2 treeEdges = SpanningTrees.KruskalEdges(graph);
-			EdgeList2 nonTreeEdges = new EdgeList2(graph.vmethod_25());
+			EdgeList2 nonTreeEdges = new EdgeList2(graph.GetEdgeCursor());
 			// Everything not in the spanning tree is set aside; this list includes the temporary
 			// connecting edges until they are removed below.
 			nonTreeEdges.imethod_3(treeEdges);
-			IEdgeCursor connectingCursor = connectingEdges.vmethod_27();
+			IEdgeCursor connectingCursor = connectingEdges.GetCursor2();
 			while (connectingCursor.IsValid)
 			{
 				// The connecting edges are removed before hiding, so only real edges are restored
 				// afterwards.
-				graph.vmethod_6(connectingCursor.Edge);
+				graph.RemoveEdge(connectingCursor.Edge);
 				connectingCursor.Advance();
 			}
-			IEdgeCursor hideCursor = nonTreeEdges.vmethod_27();
+			IEdgeCursor hideCursor = nonTreeEdges.GetCursor2();
 			while (hideCursor.IsValid)
 			{
-				graph.vmethod_13(hideCursor.Edge);
+				graph.RemoveEdgeSilently(hideCursor.Edge);
 				hideCursor.Advance();
 			}
 			this.CoreLayouter.Apply(graph);
-			IEdgeCursor restoreCursor = nonTreeEdges.vmethod_27();
+			IEdgeCursor restoreCursor = nonTreeEdges.GetCursor2();
 			while (restoreCursor.IsValid)
 			{
-				graph.vmethod_14(restoreCursor.Edge);
+				graph.AddEdgeSilently(restoreCursor.Edge);
 				restoreCursor.Advance();
 			}
-			IEdgeCursor selectedCursor = selectedEdges.vmethod_27();
+			IEdgeCursor selectedCursor = selectedEdges.GetCursor2();
 			while (selectedCursor.IsValid)
 			{
-				graph.vmethod_14(selectedCursor.Edge);
+				graph.AddEdgeSilently(selectedCursor.Edge);
 				selectedCursor.Advance();
 			}
 			// Marked edges are added back to the list so that the router also routes them.
 			nonTreeEdges.vmethod_26(selectedEdges);
-			IMutablePropertyStore nonTreeEdgeMap = graph.vmethod_39();
-			IEdgeCursor markCursor = nonTreeEdges.vmethod_27();
+			IMutablePropertyStore nonTreeEdgeMap = graph.CreateEdgeMap();
+			IEdgeCursor markCursor = nonTreeEdges.GetCursor2();
 			while (markCursor.IsValid)
 			{
 				nonTreeEdgeMap.SetBool(markCursor.Edge, true);
 				markCursor.Advance();
 			}
 			this.ApplyRouter(graph, nonTreeEdgeMap);
-			graph.vmethod_41(nonTreeEdgeMap);
+			graph.RegisterEdgeMap(nonTreeEdgeMap);
 		}
 
 		/// <summary>
@@ -92,8 +92,8 @@ namespace TreeLayout
 				ITypedAccessor previousSelection = null;
 				if (this.nonTreeEdgeSelectionKey != null)
 				{
-					previousSelection = graph.imethod_4(this.nonTreeEdgeSelectionKey);
-					graph.vmethod_42(this.nonTreeEdgeSelectionKey, nonTreeEdgeMap);
+					previousSelection = graph.GetDataProvider(this.nonTreeEdgeSelectionKey);
+					graph.SetDataProvider(this.nonTreeEdgeSelectionKey, nonTreeEdgeMap);
 				}
 				NonTreeEdgeStage.NonTreeEdgeRouter2 defaultRouter = this.nonTreeEdgeRouter as NonTreeEdgeStage.NonTreeEdgeRouter2;
 				if (defaultRouter != null)
@@ -103,10 +103,10 @@ namespace TreeLayout
 					defaultRouter.edgeSelection = nonTreeEdgeMap;
 				}
 				this.nonTreeEdgeRouter.Apply(graph);
-				graph.vmethod_43(this.nonTreeEdgeSelectionKey);
+				graph.RemoveDataProvider(this.nonTreeEdgeSelectionKey);
 				if (previousSelection != null)
 				{
-					graph.vmethod_42(this.nonTreeEdgeSelectionKey, previousSelection);
+					graph.SetDataProvider(this.nonTreeEdgeSelectionKey, previousSelection);
 				}
 			}
 		}
@@ -160,7 +160,7 @@ namespace TreeLayout
 			{
 				if (this.edgeSelection != null)
 				{
-					IEdgeCursor cursor = graph.vmethod_25();
+					IEdgeCursor cursor = graph.GetEdgeCursor();
 					while (cursor.IsValid)
 					{
 						if (this.edgeSelection.GetBoolValue(cursor.Edge))

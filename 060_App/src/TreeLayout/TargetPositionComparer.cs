@@ -18,7 +18,7 @@ namespace TreeLayout
 			LayoutGraph graph = (LayoutGraph)firstTarget.Graph;
 			// The difference is scaled by 100 before truncation, so targets less than 0.01 apart
 			// compare as equal.
-			return (int)(100.0 * (graph.vmethod_55(firstTarget) - graph.vmethod_55(secondTarget)));
+			return (int)(100.0 * (graph.GetCenterX(firstTarget) - graph.GetCenterX(secondTarget)));
 		}
 	}
 }

@@ -82,7 +82,7 @@ namespace App.Layout
 		/// </summary>
 		public override void ApplyLayout(LayoutGraph graph)
 		{
-			if (graph == null || graph.N < 2)
+			if (graph == null || graph.NodeCountodeCount < 2)
 			{
 				if (graph != null)
 				{
@@ -91,31 +91,31 @@ namespace App.Layout
 			}
 			else
 			{
-				if (graph.N == 2)
+				if (graph.NodeCountodeCount == 2)
 				{
 					LayoutUtilities.ResetEdgeRoutes(graph, true);
-					INodeCursor cursor = graph.vmethod_24();
+					INodeCursor cursor = graph.GetNodeCursor();
 					Vertex first = cursor.Node;
-					graph.vmethod_66(first, 0.0, 0.0);
+					graph.SetCenter(first, 0.0, 0.0);
 					cursor.Advance();
 					if (nodeSizeAware)
 					{
-						graph.vmethod_66(cursor.Node, 0.0, (double)preferredEdgeLength + graph.vmethod_62(cursor.Node) / 2.0 + graph.vmethod_62(first) / 2.0);
+						graph.SetCenter(cursor.Node, 0.0, (double)preferredEdgeLength + graph.GetHeight(cursor.Node) / 2.0 + graph.GetHeight(first) / 2.0);
 					}
 					else
 					{
-						graph.vmethod_66(cursor.Node, 0.0, (double)preferredEdgeLength);
+						graph.SetCenter(cursor.Node, 0.0, (double)preferredEdgeLength);
 					}
 					return;
 				}
-				nodes = graph.vmethod_22();
+				nodes = graph.GetNodeArray();
 				if (nodeSizeAware)
 				{
 					averageNodeSize = 0.0;
 					for (int i = nodes.Length - 1; i >= 0; i--)
 					{
 						Vertex node = nodes[i];
-						averageNodeSize += (graph.vmethod_61(node) + graph.vmethod_62(node)) / 4.0;
+						averageNodeSize += (graph.GetWidth(node) + graph.GetHeight(node)) / 4.0;
 					}
 					averageNodeSize /= (double)nodes.Length;
 					// preferredEdgeLength is widened temporarily by the average half-size of the
@@ -216,7 +216,7 @@ namespace App.Layout
 				// Positions are stored by node index, so nodes[i] must have index i.
 				for (int i = nodeCount - 1; i >= 0; i--)
 				{
-					graph.vmethod_66(nodes[i], positionsX[i], positionsY[i]);
+					graph.SetCenter(nodes[i], positionsX[i], positionsY[i]);
 				}
 				ReleaseData();
 			}
@@ -453,8 +453,8 @@ namespace App.Layout
 				previousForcesY[i] = 0.0;
 				forcesX[i] = 0.0;
 				forcesY[i] = 0.0;
-				positionsX[i] = graph.vmethod_55(nodes[i]);
-				positionsY[i] = graph.vmethod_56(nodes[i]);
+				positionsX[i] = graph.GetCenterX(nodes[i]);
+				positionsY[i] = graph.GetCenterY(nodes[i]);
 			}
 		}
 
@@ -620,7 +620,7 @@ namespace App.Layout
 		{
 			double limit = 10000.0;
 			int firstSmallLevel = 0;
-			double budget = (double)layoutGraph.E * 2.0;
+			double budget = (double)layoutGraph.EdgeCountdgeCount * 2.0;
 			if (budget < limit)
 			{
 				budget = limit;
@@ -835,14 +835,14 @@ namespace App.Layout
 			// picked, 0 if suppressed and -1 if never reached.
 			int[] marks = new int[count + 1];
 			ArraySorter.smethod_16(marks, -1);
-			RingQueue visited = new RingQueue(graph.N);
-			RingQueue pending = new RingQueue(graph.N + maxDepth + 1);
-			int[] positions = new int[graph.N];
+			RingQueue visited = new RingQueue(graph.NodeCountodeCount);
+			RingQueue pending = new RingQueue(graph.NodeCountodeCount + maxDepth + 1);
+			int[] positions = new int[graph.NodeCountodeCount];
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				positions[nodes[i].Index] = i;
 			}
-			int[] labels = new int[graph.N];
+			int[] labels = new int[graph.NodeCountodeCount];
 			for (int j = 0; j < count; j++)
 			{
 				if (marks[j + 1] == -1)

@@ -73,7 +73,7 @@ namespace App.Layout
 			double centerx = 0, centery = 0, minx = double.MaxValue, maxx = double.MinValue, miny = double.MaxValue, maxy = double.MinValue;
 			for (int i = nodes.Length - 1; i >= 0; i--)
 			{
-				IRectangle layout = graph.GetLayout(nodes[i]);
+				IRectangle layout = graph.GetNodeLayout(nodes[i]);
 				// incorporate minimal node distance into node sizes
 				if (minDist > 0)
 				{

@@ -246,16 +246,16 @@ namespace App.Layout
 			{
 				coreLayouter.Apply(graph);
 			}
-			if (graph.N <= 0)
+			if (graph.NodeCountodeCount <= 0)
 			{
 				return;
 			}
 			nodes = graph.GetNodeArray();
-			bounds = new GraphBounds[graph.N];
+			bounds = new GraphBounds[graph.NodeCountodeCount];
 			// Holds the unrounded width and height of each node at 2*index and 2*index+1. They are
 			// written back at the end, so the margin and rounding added to bounds never change
 			// node sizes.
-			double[] sizes = new double[graph.N * 2];
+			double[] sizes = new double[graph.NodeCountodeCount * 2];
 			fixedNodeAccessor = (ITypedAccessor)graph.GetDataProvider(FixedNodeKey);
 			ITypedAccessor distanceAccessor = (ITypedAccessor)graph.GetDataProvider(MinimalDistanceKey);
 			double minimalDistance = MinimalNodeDistance;
@@ -266,7 +266,7 @@ namespace App.Layout
 			{
 				for (int nodeIndex = nodes.Length - 1; nodeIndex >= 0; nodeIndex--)
 				{
-					IRectangle layout = graph.GetLayout(nodes[nodeIndex]);
+					IRectangle layout = graph.GetNodeLayout(nodes[nodeIndex]);
 					sizes[nodeIndex * 2] = (double)layout.Width;
 					sizes[nodeIndex * 2 + 1] = (double)layout.Height;
 					int left = (int)Math.Floor(layout.X);
@@ -296,7 +296,7 @@ namespace App.Layout
 							halfDistance = minimalDistance * 0.5;
 						}
 					}
-					IRectangle layout = graph.GetLayout(nodes[nodeIndex]);
+					IRectangle layout = graph.GetNodeLayout(nodes[nodeIndex]);
 					sizes[nodeIndex * 2] = (double)layout.Width;
 					sizes[nodeIndex * 2 + 1] = (double)layout.Height;
 					int left = (int)Math.Floor(layout.X - halfDistance);

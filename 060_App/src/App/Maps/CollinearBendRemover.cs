@@ -28,24 +28,24 @@ namespace App.Maps
 		public override void Apply(LayoutGraph graph)
 		{
 			LayoutCore(graph);
-			var cursor = graph.vmethod_25();
+			var cursor = graph.GetEdgeCursor();
 			while (cursor.Ok)
 			{
 				var edge = cursor.Edge;
-				var path = graph.vmethod_50(edge);
+				var path = graph.GetEdgeLayout(edge);
 				// Edges without bends are skipped, so their paths are never rewritten.
 				if (path.GetPointCount() >= 1)
 				{
 					var points = new ObjectLinkedList();
 					// The source and target points are added around the bends so the first and
 					// last bends can also be tested for collinearity.
-					points.Add(graph.vmethod_85(edge));
+					points.Add(graph.GetSourcePointAbs(edge));
 					int num;
 					for (num = 0; num < path.GetPointCount(); num++)
 					{
 						points.Add(path.GetPoint(num));
 					}
-					points.Add(graph.vmethod_86(edge));
+					points.Add(graph.GetTargetPointAbs(edge));
 					var count = points.Count;
 					var firstCell = points.FirstCell;
 					var first = (Point2) firstCell.Info;
@@ -81,7 +81,7 @@ namespace App.Maps
 					{
 						points.PopFirst();
 						points.PopLast();
-						graph.vmethod_79(edge, points);
+						graph.SetPoints(edge, points);
 					}
 				}
 				cursor.imethod_0();

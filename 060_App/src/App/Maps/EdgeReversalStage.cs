@@ -74,22 +74,22 @@ namespace App.Maps {
 				bool flag3 = !newSourcePorts.Empty;
 				if (flag3)
 				{
-					graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, MapFactory.AdaptWritableNodeMap(newSourcePorts));
+					graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, MapFactory.AdaptWritableNodeMap(newSourcePorts));
 				}
 				bool flag4 = !newTargetPorts.Empty;
 				if (flag4)
 				{
-					graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, MapFactory.AdaptWritableNodeMap(newTargetPorts));
+					graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, MapFactory.AdaptWritableNodeMap(newTargetPorts));
 				}
 				bool flag5 = !newSourceGroups.Empty;
 				if (flag5)
 				{
-					graph.AddDataProvider(PortConstraintKeys.SourceGroupIdKey, MapFactory.AdaptWritableNodeMap(newSourceGroups));
+					graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, MapFactory.AdaptWritableNodeMap(newSourceGroups));
 				}
 				bool flag6 = !newTargetGroups.Empty;
 				if (flag6)
 				{
-					graph.AddDataProvider(PortConstraintKeys.TargetGroupIdKey, MapFactory.AdaptWritableNodeMap(newTargetGroups));
+					graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, MapFactory.AdaptWritableNodeMap(newTargetGroups));
 				}
 			}
 			else
@@ -99,22 +99,22 @@ namespace App.Maps {
 				bool flag7 = sourcePorts != null;
 				if (flag7)
 				{
-					graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, sourcePorts);
+					graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, sourcePorts);
 				}
 				bool flag8 = targetPorts != null;
 				if (flag8)
 				{
-					graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, targetPorts);
+					graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, targetPorts);
 				}
 				bool flag9 = sourceGroups != null;
 				if (flag9)
 				{
-					graph.AddDataProvider(PortConstraintKeys.TargetGroupIdKey, sourceGroups);
+					graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, sourceGroups);
 				}
 				bool flag10 = targetGroups != null;
 				if (flag10)
 				{
-					graph.AddDataProvider(PortConstraintKeys.SourceGroupIdKey, targetGroups);
+					graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, targetGroups);
 				}
 			}
 			// Edges are reversed before the core layout and reversed again after it, which
@@ -130,22 +130,22 @@ namespace App.Maps {
 			bool flag11 = sourcePorts != null;
 			if (flag11)
 			{
-				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePorts);
+				graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePorts);
 			}
 			bool flag12 = targetPorts != null;
 			if (flag12)
 			{
-				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPorts);
+				graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPorts);
 			}
 			bool flag13 = sourceGroups != null;
 			if (flag13)
 			{
-				graph.AddDataProvider(PortConstraintKeys.SourceGroupIdKey, sourceGroups);
+				graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, sourceGroups);
 			}
 			bool flag14 = targetGroups != null;
 			if (flag14)
 			{
-				graph.AddDataProvider(PortConstraintKeys.TargetGroupIdKey, targetGroups);
+				graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, targetGroups);
 			}
 		}
 
@@ -187,7 +187,7 @@ namespace App.Maps {
 			LayoutUtilities.ReverseEdgePath(graph.GetEdgeLayout(edge));
 			for (int j = 0; j < labels.Length; j++)
 			{
-				labels[j].ModelParameter = labels[j].LabelModel.CreateModelParameter(boxes[j], graph.GetPathLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
+				labels[j].ModelParameter = labels[j].LabelModel.CreateModelParameter(boxes[j], graph.GetEdgeLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
 			}
 		}
 

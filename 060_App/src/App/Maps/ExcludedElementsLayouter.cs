@@ -72,10 +72,10 @@ namespace App.Maps {
         /// </summary>
         private void RestoreExcluded(GraphAlgorithms.Graph2 graph) {
             for (; (this.removedNodes.Empty == false); ) {
-                graph.AddNodeSilently(this.removedNodes.vmethod_30());
+                graph.AddNodeSilently(this.removedNodes.PopNode());
             }
             for (; (this.removedEdges.Empty == false); ) {
-                graph.AddEdgeSilently(this.removedEdges.vmethod_30());
+                graph.AddEdgeSilently(this.removedEdges.RemoveLastEdge());
             }
         }
     }

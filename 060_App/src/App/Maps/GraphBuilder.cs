@@ -23,9 +23,9 @@ namespace App.Maps {
 		}
 
 		public GraphBuilder(LayoutGraph argGraph)
-			: this(argGraph, (ICursor)argGraph.GetNodes()) { }
+			: this(argGraph, (GraphAlgorithms.ICursor)argGraph.GetNodes()) { }
 
-		public GraphBuilder(LayoutGraph graph, ICursor nodeSubset)
+		public GraphBuilder(LayoutGraph graph, GraphAlgorithms.ICursor nodeSubset)
 			: base(graph, nodeSubset) {
 
 			PortNodes = new HashMap();
@@ -36,16 +36,16 @@ namespace App.Maps {
 			edgeBendStore = CreateEdgeMap();
 		}
 
-		protected override GraphCopier.ICopyFactory CreatePortCandidateProvider() => new LabelAwareGraphFactory.LabelAwareGraphBuilder();
+		protected override GraphCopier.ICopyFactory CreateDefaultCopyFactory() => new LabelAwareGraphFactory.LabelAwareGraphBuilder();
 
-		public GraphBuilder(GraphBuilder graph, ICursor nodeSubset)
+		public GraphBuilder(GraphBuilder graph, GraphAlgorithms.ICursor nodeSubset)
 			: this((LayoutGraph)graph, nodeSubset) { }
 
 		/// <summary>
 		/// Missing data is created once and stored, so later calls return the same rectangle and
 		/// changes to it persist.
 		/// </summary>
-		public override IRectangle GetNodeData(Vertex node) {
+		public override IRectangle GetNodeLayout(Vertex node) {
 			IRectangle data = (IRectangle)nodeDataStore.GetValue(node);
 			if (data == null) {
 				data = CreateNodeData();
@@ -61,7 +61,7 @@ namespace App.Maps {
 		/// <summary>
 		/// Lazily created and stored like node data.
 		/// </summary>
-		public override IPathLayout GetEdgeData(Edge edge) {
+		public override IPathLayout GetEdgeLayout(Edge edge) {
 			IPathLayout data = (IPathLayout)edgeDataStore.GetValue(edge);
 			if (data == null) {
 				data = CreateEdgeData();
@@ -73,7 +73,7 @@ namespace App.Maps {
 		/// <summary>
 		/// Never returns null; an empty array is stored on first read.
 		/// </summary>
-		public override ILabelHolder[] GetNodePorts(Vertex node) {
+		public override ILabelHolder[] GetNodeLabels(Vertex node) {
 			ILabelHolder[] ports = (ILabelHolder[])nodePortStore.GetValue(node);
 			if (ports == null) {
 				ports = new ILabelHolder[0];
@@ -125,7 +125,7 @@ namespace App.Maps {
 				BendEdges.Put(bends[i], edge);
 		}
 
-		public override IEdgeLabelHolder[] GetEdgeBends(Edge edge) {
+		public override IEdgeLabelHolder[] GetEdgeLabels(Edge edge) {
 			IEdgeLabelHolder[] array = (IEdgeLabelHolder[])edgeBendStore.GetValue(edge);
 			if (array == null) {
 				array = new IEdgeLabelHolder[0];
@@ -138,9 +138,9 @@ namespace App.Maps {
 		/// Only ports set through SetNodePorts are mapped; writes straight to nodePortStore are
 		/// not.
 		/// </summary>
-		public override Vertex GetPortNode(ILabelHolder port) => (Vertex)PortNodes.Get(port);
+		public override Vertex GetNodeOfLabel(ILabelHolder port) => (Vertex)PortNodes.Get(port);
 
-		public override Edge GetBendEdge(IEdgeLabelHolder bend) => (Edge)BendEdges.Get(bend);
+		public override Edge GetEdgeOfLabel(IEdgeLabelHolder bend) => (Edge)BendEdges.Get(bend);
 
 		protected virtual IPathLayout CreateEdgeData() => new EdgePathLayout();
 

@@ -90,10 +90,10 @@ namespace App.Maps
 				while (edgeCursor.IsValid)
 				{
 					Edge edge = edgeCursor.Edge;
-					IRectangle sourceLayout = g.GetNodeLayoutFor(edge.Source);
-					IRectangle targetLayout = g.GetNodeLayoutFor(edge.Target);
-					IPathLayout pathLayout = g.GetEdgeLayoutFor(edge);
-					IEdgeLabelHolder[] labels = g.GetEdgeLabelLayouts(edge);
+					IRectangle sourceLayout = g.GetNodeLayout(edge.Source);
+					IRectangle targetLayout = g.GetNodeLayout(edge.Target);
+					IPathLayout pathLayout = g.GetEdgeLayout(edge);
+					IEdgeLabelHolder[] labels = g.GetEdgeLabels(edge);
 					LabelCandidate2[] candidates = new LabelCandidate2[labels.Length];
 					for (int i = 0; i < labels.Length; i++)
 					{
@@ -118,8 +118,8 @@ namespace App.Maps
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
-					IRectangle nodeLayout = g.GetNodeLayoutFor(node);
-					ILabelHolder[] nodeLabels = g.GetNodeLabelLayouts(node);
+					IRectangle nodeLayout = g.GetNodeLayout(node);
+					ILabelHolder[] nodeLabels = g.GetNodeLabels(node);
 					LabelCandidate2[] nodeCandidates = new LabelCandidate2[nodeLabels.Length];
 					for (int j = 0; j < nodeLabels.Length; j++)
 					{
@@ -178,7 +178,7 @@ namespace App.Maps
 				if (nodeLabelData != null && writeBackNodeLabels)
 				{
 					LabelCandidate2[] nodeCandidates = (LabelCandidate2[])nodeLabelData.GetValue(node);
-					ILabelHolder[] nodeLabels = g.GetNodeLabelLayouts(node);
+					ILabelHolder[] nodeLabels = g.GetNodeLabels(node);
 					// If the label count changed during layout, that owner's labels are skipped
 					// rather than written back out of step.
 					if (nodeCandidates != null && nodeLabels != null && nodeCandidates.Length == nodeLabels.Length)
@@ -197,7 +197,7 @@ namespace App.Maps
 					while (edge != null)
 					{
 						LabelCandidate2[] edgeCandidates = (LabelCandidate2[])edgeLabelData.GetValue(edge);
-						IEdgeLabelHolder[] edgeLabels = g.GetEdgeLabelLayouts(edge);
+						IEdgeLabelHolder[] edgeLabels = g.GetEdgeLabels(edge);
 						if (edgeCandidates != null && edgeLabels != null && edgeCandidates.Length == edgeLabels.Length)
 						{
 							for (int j = 0; j < edgeLabels.Length; j++)
@@ -215,13 +215,13 @@ namespace App.Maps
 		private void WriteBackEdgeLabel(LayoutGraph g, Edge e, IEdgeLabelHolder l, LabelCandidate2 b)
 		{
 			INodeLabelModel labelModel = l.LabelModel;
-			l.ModelParameter = labelModel.CreateModelParameter(b.Bounds, g.GetEdgeLayoutFor(e), g.GetNodeLayoutFor(e.Source), g.GetNodeLayoutFor(e.Target));
+			l.ModelParameter = labelModel.CreateModelParameter(b.Bounds, g.GetEdgeLayout(e), g.GetNodeLayout(e.Source), g.GetNodeLayout(e.Target));
 		}
 
 		private void WriteBackNodeLabel(LayoutGraph g, Vertex n, ILabelHolder l, LabelCandidate2 b)
 		{
 			IEdgeLabelModel labelModel = l.LabelModel;
-			l.ModelParameter = labelModel.GetModelParameter(b.Bounds, g.GetNodeLayoutFor(n));
+			l.ModelParameter = labelModel.GetModelParameter(b.Bounds, g.GetNodeLayout(n));
 		}
 
 		public virtual bool TryApply(LayoutGraph g)

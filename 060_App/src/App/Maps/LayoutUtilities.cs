@@ -609,7 +609,7 @@ namespace App.Maps
                     Vector secondOffset = Vector.Perpendicular(new Vector(points[2], points[1]));
                     secondOffset.Scale(distance);
                     Line2 secondLine = new Line2(Vector.Add(points[2], secondOffset), Vector.Add(points[1], secondOffset));
-                    Point2 crossing = Line2.GetIntersection(firstLine, secondLine);
+                    Point2 crossing = Line2.Intersect(firstLine, secondLine);
                     if (crossing != null)
                     {
                         Vector toCrossing = new Vector(crossing, points[0]);
@@ -641,7 +641,7 @@ namespace App.Maps
                 Point2 from = Vector.Add(points[i], offset);
                 Point2 to = Vector.Add(points[i + 1], offset);
                 line = new Line2(from, to);
-                Point2 crossing = Line2.GetIntersection(previousLine, line);
+                Point2 crossing = Line2.Intersect(previousLine, line);
                 if (crossing != null)
                     bends.Add(crossing);
             }
@@ -671,7 +671,7 @@ namespace App.Maps
                     previousOffset.Scale(distance);
                     Line2 previousLine = new Line2(Vector.Add(points[count - 2], previousOffset), Vector.Add(points[count - 3], previousOffset));
                     Line2 lastLine = new Line2(Vector.Add(points[count - 1], lastOffset), Vector.Add(points[count - 2], lastOffset));
-                    Point2 crossing = Line2.GetIntersection(previousLine, lastLine);
+                    Point2 crossing = Line2.Intersect(previousLine, lastLine);
                     if (crossing != null)
                     {
                         Vector toCrossing = new Vector(crossing, points[count - 1]);

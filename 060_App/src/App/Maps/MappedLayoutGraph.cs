@@ -110,7 +110,7 @@ namespace App.Maps
 			return edge;
 		}
 
-		protected override GraphCopier.ICopyFactory CreateFactory()
+		protected override GraphCopier.ICopyFactory CreateDefaultCopyFactory()
 		{
 			return new CopyingFactory(this);
 		}

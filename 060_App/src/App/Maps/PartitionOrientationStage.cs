@@ -99,7 +99,7 @@ namespace App.Maps
 		{
 			// Registers this stage under a key for the duration of Apply so code running inside
 			// the core layout can find it; it is removed at the end.
-			graph.AddDataProvider(PartitionOrientationKey, ProviderFactory.Constant(this));
+			graph.SetDataProvider(PartitionOrientationKey, ProviderFactory.Constant(this));
 			ApplyOrientation(graph);
 			if (CoreLayouter != null)
 			{
@@ -124,7 +124,7 @@ namespace App.Maps
 		/// </summary>
 		private void MirrorGraph(LayoutGraph graph, sbyte mode)
 		{
-			GraphBounds bounds = graph.GetBoundingBox();
+			GraphBounds bounds = graph.GetBounds();
 			if (bounds.Width <= 0 || bounds.Height <= 0)
 			{
 				return;
@@ -144,12 +144,12 @@ namespace App.Maps
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;
-					Point2 first = graph.GetSourcePoint(edge);
+					Point2 first = graph.GetSourcePointRelRel(edge);
 					// Source and target points are plain negations, not reflections about the box,
 					// while node centres, bends and label centres go through FlipY.
-					graph.SetSourcePoint(edge, new Point2(first.X, 0.0 - first.Y));
-					Point2 second = graph.GetTargetPoint(edge);
-					graph.SetTargetPoint(edge, new Point2(second.X, 0.0 - second.Y));
+					graph.SetSourcePointRelRel(edge, new Point2(first.X, 0.0 - first.Y));
+					Point2 second = graph.GetTargetPointRelRel(edge);
+					graph.SetTargetPointRelRel(edge, new Point2(second.X, 0.0 - second.Y));
 					ObjectList points = new ObjectList();
 					IPointHolder pathPoints = graph.GetPath(edge).GetPointIterator();
 					while (pathPoints.IsValid)
@@ -194,10 +194,10 @@ namespace App.Maps
 			while (edges2.IsValid)
 			{
 				Edge edge2 = edges2.Edge;
-				Point2 first2 = graph.GetSourcePoint(edge2);
-				graph.SetSourcePoint(edge2, new Point2(0.0 - first2.X, first2.Y));
-				Point2 second2 = graph.GetTargetPoint(edge2);
-				graph.SetTargetPoint(edge2, new Point2(0.0 - second2.X, second2.Y));
+				Point2 first2 = graph.GetSourcePointRelRel(edge2);
+				graph.SetSourcePointRelRel(edge2, new Point2(0.0 - first2.X, first2.Y));
+				Point2 second2 = graph.GetTargetPointRelRel(edge2);
+				graph.SetTargetPointRelRel(edge2, new Point2(0.0 - second2.X, second2.Y));
 				points2.Clear();
 				IPointHolder pathPoints2 = graph.GetPath(edge2).GetPointIterator();
 				while (pathPoints2.IsValid)
@@ -301,7 +301,7 @@ namespace App.Maps
 				// The wrapper replaces the provider under the same key; UnwrapMinimumSizeProvider
 				// casts it back, so nothing else may replace that provider during the core layout.
 				provider = new SizeOrientationMapper(this, provider);
-				graph.AddDataProvider(DataKeys.MinimumNodeSizeKey, provider);
+				graph.SetDataProvider(DataKeys.MinimumNodeSizeKey, provider);
 			}
 		}
 
@@ -312,7 +312,7 @@ namespace App.Maps
 			{
 				provider = ((SizeOrientationMapper)provider).original;
 				graph.RemoveDataProvider(DataKeys.MinimumNodeSizeKey);
-				graph.AddDataProvider(DataKeys.MinimumNodeSizeKey, provider);
+				graph.SetDataProvider(DataKeys.MinimumNodeSizeKey, provider);
 			}
 		}
 
@@ -322,7 +322,7 @@ namespace App.Maps
 			if (GroupTree.IsGrouped(graph) && provider != null)
 			{
 				provider = new RectangleOrientationMapper(this, provider);
-				graph.AddDataProvider(DataKeys.GroupNodeInsetsKey, provider);
+				graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, provider);
 			}
 		}
 
@@ -335,7 +335,7 @@ namespace App.Maps
 			{
 				provider = ((RectangleOrientationMapper)provider).original;
 				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsKey);
-				graph.AddDataProvider(DataKeys.GroupNodeInsetsKey, provider);
+				graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, provider);
 			}
 		}
 
@@ -497,13 +497,13 @@ namespace App.Maps
 			// from null.
 			if (sourcePortProvider != null)
 			{
-				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePortProvider);
+				graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePortProvider);
 				sourcePortProvider = null;
 				rotatedSourcePortProvider = null;
 			}
 			if (targetPortProvider != null)
 			{
-				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPortProvider);
+				graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPortProvider);
 				targetPortProvider = null;
 				rotatedTargetPortProvider = null;
 			}
@@ -520,13 +520,13 @@ namespace App.Maps
 			if (sourcePortProvider != null)
 			{
 				rotatedSourcePortProvider = new PortSideOrientationMapper(this, sourcePortProvider);
-				graph.AddDataProvider(PortConstraintKeys.SourcePortConstraintKey, rotatedSourcePortProvider);
+				graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, rotatedSourcePortProvider);
 			}
 			targetPortProvider = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
 			if (targetPortProvider != null)
 			{
 				rotatedTargetPortProvider = new PortSideOrientationMapper(this, targetPortProvider);
-				graph.AddDataProvider(PortConstraintKeys.TargetPortConstraintKey, rotatedTargetPortProvider);
+				graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, rotatedTargetPortProvider);
 			}
 		}
 
@@ -795,7 +795,7 @@ namespace App.Maps
 			{
 				// The bounding box is read on every call, so the mirror must use the same box the
 				// stage mirrored with, which holds only if the graph does not change after Apply.
-				GraphBounds bounds = graph.GetBoundingBox();
+				GraphBounds bounds = graph.GetBounds();
 				Point2 mapped = stage.InverseRotatePoint(point);
 				if (stage.HasMirrorFlag(stage.orientation))
 				{

@@ -190,7 +190,7 @@ namespace App.Maps
         {
             // Returns null when the graph has no provider under the source key; a provider may
             // still hold null for this edge.
-            var value = graph.imethod_4(PortConstraintKeys.SourcePortConstraintKey);
+            var value = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintKey);
             if (value == null)
             {
                 return null;
@@ -210,7 +210,7 @@ namespace App.Maps
         /// </returns>
         public static PortSide GetTargetConstraint(LayoutGraph graph, Edge edge)
         {
-            var value = graph.imethod_4(PortConstraintKeys.TargetPortConstraintKey);
+            var value = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
             if (value == null)
             {
                 return null;

@@ -20,12 +20,12 @@ namespace App.Maps
             var sourceNode = atSource ? edge.Source : edge.Target;
             // The node box is grown by 2 on each side, so a segment ending right at the border
             // still crosses the tested box.
-            var num = graph.vmethod_58(sourceNode) - 2;
-            var num2 = graph.vmethod_59(sourceNode) - 2;
-            var x = num + graph.vmethod_61(sourceNode) + 4;
-            var y = num2 + graph.vmethod_62(sourceNode) + 4;
+            var num = graph.GetX(sourceNode) - 2;
+            var num2 = graph.GetY(sourceNode) - 2;
+            var x = num + graph.GetWidth(sourceNode) + 4;
+            var y = num2 + graph.GetHeight(sourceNode) + 4;
             LineSegment path;
-            var edgeLayout = graph.vmethod_74(edge);
+            var edgeLayout = graph.GetPath(edge);
             if (atSource)
             {
                 path = edgeLayout.GetSegment(0);
@@ -69,7 +69,7 @@ namespace App.Maps
         /// <param name="targetSides">the store that receives the target sides</param>
         public virtual void AssignSides(LayoutGraph graph, IMutablePropertyStore sourceSides, IMutablePropertyStore targetSides)
         {
-            AssignSidesForEdges(graph, graph.vmethod_25(), sourceSides, false, targetSides, false);
+            AssignSidesForEdges(graph, graph.GetEdgeCursor(), sourceSides, false, targetSides, false);
         }
 
         /// <summary>

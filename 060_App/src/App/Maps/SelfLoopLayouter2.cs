@@ -625,7 +625,7 @@ namespace App.Maps
 		private int DetermineFreeCorner(LayoutGraph graph, Vertex node)
 		{
 			Point2 center = graph.GetCenter(node);
-			Rectangle2 bounds = graph.GetBoundingBox(node);
+			Rectangle2 bounds = graph.GetBounds(node);
 			int[] counts = new int[4];
 			IEdgeCursor cursor = node.EnumerateIncidentEdges();
 			while (cursor.IsValid)
@@ -868,7 +868,7 @@ namespace App.Maps
 				{
 					// Pushed at the front so UnhideSelfLoops pops in reverse hide order.
 					this.hiddenSelfLoops.PushFirst(cursor.Edge);
-					graph.HideEdge(cursor.Edge);
+					graph.RemoveEdgeSilently(cursor.Edge);
 				}
 			}
 		}
@@ -877,7 +877,7 @@ namespace App.Maps
 		{
 			while (!this.hiddenSelfLoops.Empty)
 			{
-				graph.UnhideEdge(this.hiddenSelfLoops.PopEdge());
+				graph.AddEdgeSilently(this.hiddenSelfLoops.PopEdge());
 			}
 		}
 

@@ -18,11 +18,11 @@ namespace App.Maps
 
 		public override void Apply(LayoutGraph graph)
 		{
-			var sourceSides = graph.imethod_4(PortConstraintKeys.SourcePortConstraintKey);
-			var targetSides = graph.imethod_4(PortConstraintKeys.TargetPortConstraintKey);
+			var sourceSides = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintKey);
+			var targetSides = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
 			var sourcePoints = MapFactory.CreateDefaultWritableNodeMap();
 			var targetPoints = MapFactory.CreateDefaultWritableNodeMap();
-			var cursor = graph.vmethod_25();
+			var cursor = graph.GetEdgeCursor();
 			while (cursor.Ok)
 			{
 				var edge = cursor.Edge;
@@ -33,7 +33,7 @@ namespace App.Maps
 					{
 						// The end point is captured before the core layout runs, so later changes
 						// by that layout are undone.
-						sourcePoints.SetObject(edge, graph.vmethod_81(edge));
+						sourcePoints.SetObject(edge, graph.GetSourcePointRel(edge));
 					}
 				}
 				if (targetSides != null)
@@ -41,7 +41,7 @@ namespace App.Maps
 					var targetSide = (PortSide) targetSides.GetValue(edge);
 					if (targetSide != null && targetSide.Strong)
 					{
-						targetPoints.SetObject(edge, graph.vmethod_82(edge));
+						targetPoints.SetObject(edge, graph.GetTargetPointRel(edge));
 					}
 				}
 				cursor.imethod_0();
@@ -49,18 +49,18 @@ namespace App.Maps
 			// Restoring happens after the core layout, so the saved points overwrite whatever the
 			// layout produced.
 			LayoutCore(graph);
-			var restoreCursor = graph.vmethod_25();
+			var restoreCursor = graph.GetEdgeCursor();
 			while (restoreCursor.Ok)
 			{
 				var edge = restoreCursor.Edge;
 				Point2 point;
 				if ((point = (Point2) sourcePoints.GetValue(edge)) != null)
 				{
-					graph.vmethod_83(edge, point);
+					graph.SetSourcePointRel(edge, point);
 				}
 				if ((point = (Point2) targetPoints.GetValue(edge)) != null)
 				{
-					graph.vmethod_84(edge, point);
+					graph.SetTargetPointRel(edge, point);
 				}
 				restoreCursor.imethod_0();
 			}

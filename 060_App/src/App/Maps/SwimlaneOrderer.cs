@@ -51,8 +51,8 @@ namespace App.Maps {
                         isFixed.SetBool(lane, true);
                     }
                 }
-                GraphAlgorithms.Vertex[] movable = movableLanes.vmethod_31();
-                GraphAlgorithms.Vertex[] fixedNodes = fixedLanes.vmethod_31();
+                GraphAlgorithms.Vertex[] movable = movableLanes.ToArray2();
+                GraphAlgorithms.Vertex[] fixedNodes = fixedLanes.ToArray2();
                 GraphAlgorithms.IMutableStore comparerData = laneInfo;
                 System.Collections.IComparer comparer = new SwimlaneOrderer.SwimlanePosComparer(comparerData);
                 // Fixed lanes keep their original relative order. Only the movable lanes are
@@ -239,7 +239,7 @@ namespace App.Maps {
                             }
                         }
                     }
-                    GraphAlgorithms.Vertex[] lanes = groupLanes.vmethod_31();
+                    GraphAlgorithms.Vertex[] lanes = groupLanes.ToArray2();
                     for (int i = 0; (i < (lanes.Length - 1)); i++) {
                         GraphAlgorithms.Vertex first = lanes[i];
                         for (int j = (i + 1); (j < lanes.Length); j++) {
@@ -259,7 +259,7 @@ namespace App.Maps {
                         }
                     }
                     // Marks are cleared after each group so a lane can take part in later groups.
-                    for (GraphAlgorithms.INodeCursor resetCursor = groupLanes.vmethod_27(); resetCursor.IsValid; resetCursor.Advance()) {
+                    for (GraphAlgorithms.INodeCursor resetCursor = groupLanes.GetNodeCursor(); resetCursor.IsValid; resetCursor.Advance()) {
                         marked.SetBool(resetCursor.Node, false);
                     }
                 }

@@ -42,14 +42,14 @@ namespace Graph.Anchoring
     public virtual void Apply(LayoutGraph graph)
     {
       PointBase.MutablePoint point = new PointBase.MutablePoint();
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
-        point.pointX = graph.vmethod_55(nodeCursor.Node);
-        point.pointY = graph.vmethod_56(nodeCursor.Node);
+        point.pointX = graph.GetCenterX(nodeCursor.Node);
+        point.pointY = graph.GetCenterY(nodeCursor.Node);
         for (int index = 0; index < this.effects.Count; ++index)
           ((DistortionLayouter.IPointEffect) this.effects.GetElementAt(index)).ApplyTo(point);
-        graph.vmethod_66(nodeCursor.Node, point.pointX, point.pointY);
+        graph.SetCenter(nodeCursor.Node, point.pointX, point.pointY);
         nodeCursor.Advance();
       }
     }
@@ -70,13 +70,13 @@ namespace Graph.Anchoring
     public static void ApplyEffect(LayoutGraph graph, DistortionLayouter.IPointEffect distortion)
     {
       PointBase.MutablePoint point = new PointBase.MutablePoint();
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
-        point.pointX = graph.vmethod_55(nodeCursor.Node);
-        point.pointY = graph.vmethod_56(nodeCursor.Node);
+        point.pointX = graph.GetCenterX(nodeCursor.Node);
+        point.pointY = graph.GetCenterY(nodeCursor.Node);
         distortion.ApplyTo(point);
-        graph.vmethod_66(nodeCursor.Node, point.pointX, point.pointY);
+        graph.SetCenter(nodeCursor.Node, point.pointX, point.pointY);
         nodeCursor.Advance();
       }
     }

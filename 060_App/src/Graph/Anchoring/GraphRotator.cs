@@ -158,73 +158,73 @@ namespace Graph.Anchoring
     {
       if (this.CoreLayouter != null)
         this.CoreLayouter.Apply(graph);
-      GraphBounds graphBounds = graph.imethod_9();
+      GraphBounds graphBounds = graph.GetBounds();
       // An empty or flat graph has no centre or span to mirror or scale about, so nothing is
       // changed.
-      if (graphBounds.int_6 <= 0 || graphBounds.int_7 <= 0)
+      if (graphBounds.Width <= 0 || graphBounds.Height <= 0)
         return;
       switch (this.operation)
       {
         case 0:
-          INodeCursor verticalNodes = graph.vmethod_24();
+          INodeCursor verticalNodes = graph.GetNodeCursor();
           while (verticalNodes.IsValid)
           {
             Vertex node = verticalNodes.Node;
-            Point2 position = graph.vmethod_57(node);
+            Point2 position = graph.GetCenter(node);
             // Mirroring about the bounds keeps the graph in the same box: with top 10 and height
             // 100, y 30 becomes 2*10+100-30 = 90.
-            graph.vmethod_65(node, GraphRotator.MirrorVertically(position, graphBounds));
+            graph.SetCenter(node, GraphRotator.MirrorVertically(position, graphBounds));
             verticalNodes.Advance();
           }
-          IEdgeCursor verticalEdges = graph.vmethod_25();
+          IEdgeCursor verticalEdges = graph.GetEdgeCursor();
           while (verticalEdges.IsValid)
           {
             Edge edge = verticalEdges.Edge;
-            Point2 sourcePortOffset = graph.vmethod_81(edge);
+            Point2 sourcePortOffset = graph.GetSourcePointRel(edge);
             // Port offsets are relative to the node, so they are only negated, not reflected about
             // the bounds.
-            graph.vmethod_83(edge, new Point2(sourcePortOffset.X, -sourcePortOffset.Y));
-            Point2 targetPortOffset = graph.vmethod_82(edge);
-            graph.vmethod_84(edge, new Point2(targetPortOffset.X, -targetPortOffset.Y));
+            graph.SetSourcePointRel(edge, new Point2(sourcePortOffset.X, -sourcePortOffset.Y));
+            Point2 targetPortOffset = graph.GetTargetPointRel(edge);
+            graph.SetTargetPointRel(edge, new Point2(targetPortOffset.X, -targetPortOffset.Y));
             // A fresh list is made for each edge here, while the other branches clear and reuse
             // one list.
             ObjectList pointList = new ObjectList();
-            IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+            IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
             while (edgePoints.IsValid)
             {
               pointList.Add(GraphRotator.MirrorVertically(edgePoints.Point, graphBounds));
               edgePoints.Advance();
             }
-            graph.vmethod_78(edge, new PointPath((IObjectList) pointList));
+            graph.SetPoints(edge, new PointPath((IObjectList) pointList));
             verticalEdges.Advance();
           }
           break;
         case 1:
-          INodeCursor horizontalNodes = graph.vmethod_24();
+          INodeCursor horizontalNodes = graph.GetNodeCursor();
           while (horizontalNodes.IsValid)
           {
             Vertex node = horizontalNodes.Node;
-            Point2 position = graph.vmethod_57(node);
-            graph.vmethod_65(node, GraphRotator.MirrorHorizontally(position, graphBounds));
+            Point2 position = graph.GetCenter(node);
+            graph.SetCenter(node, GraphRotator.MirrorHorizontally(position, graphBounds));
             horizontalNodes.Advance();
           }
           ObjectList horizontalPoints = new ObjectList();
-          IEdgeCursor horizontalEdges = graph.vmethod_25();
+          IEdgeCursor horizontalEdges = graph.GetEdgeCursor();
           while (horizontalEdges.IsValid)
           {
             Edge edge = horizontalEdges.Edge;
-            Point2 sourcePortOffset = graph.vmethod_81(edge);
-            graph.vmethod_83(edge, new Point2(-sourcePortOffset.X, sourcePortOffset.Y));
-            Point2 targetPortOffset = graph.vmethod_82(edge);
-            graph.vmethod_84(edge, new Point2(-targetPortOffset.X, targetPortOffset.Y));
+            Point2 sourcePortOffset = graph.GetSourcePointRel(edge);
+            graph.SetSourcePointRel(edge, new Point2(-sourcePortOffset.X, sourcePortOffset.Y));
+            Point2 targetPortOffset = graph.GetTargetPointRel(edge);
+            graph.SetTargetPointRel(edge, new Point2(-targetPortOffset.X, targetPortOffset.Y));
             horizontalPoints.Clear();
-            IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+            IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
             while (edgePoints.IsValid)
             {
               horizontalPoints.Add(GraphRotator.MirrorHorizontally(edgePoints.Point, graphBounds));
               edgePoints.Advance();
             }
-            graph.vmethod_78(edge, new PointPath((IObjectList) horizontalPoints));
+            graph.SetPoints(edge, new PointPath((IObjectList) horizontalPoints));
             horizontalEdges.Advance();
           }
           break;
@@ -239,52 +239,52 @@ namespace Graph.Anchoring
         case 3:
           AffineTransform affineTransform = new AffineTransform();
           // Integer division: a width of 101 from x 0 gives a centre of 50, not 50.5.
-          double centerX = (double) (graphBounds.int_4 + graphBounds.int_6 / 2);
-          double centerY = (double) (graphBounds.int_5 + graphBounds.int_7 / 2);
+          double centerX = (double) (graphBounds.X + graphBounds.Width / 2);
+          double centerY = (double) (graphBounds.Y + graphBounds.Height / 2);
           PointBase.MutablePoint point = new PointBase.MutablePoint();
           // Translate, scale, translate back, so the scaling is about the centre of the bounds and
           // not the origin.
           affineTransform.vmethod_18(centerX, centerY);
           affineTransform.vmethod_19(this.scaleFactorX, this.scaleFactorY);
           affineTransform.vmethod_18(-centerX, -centerY);
-          INodeCursor scaleNodes = graph.vmethod_24();
+          INodeCursor scaleNodes = graph.GetNodeCursor();
           while (scaleNodes.IsValid)
           {
             Vertex node = scaleNodes.Node;
-            point.SetLocation(graph.vmethod_55(node), graph.vmethod_56(node));
+            point.SetLocation(graph.GetCenterX(node), graph.GetCenterY(node));
             affineTransform.vmethod_26(point, point);
             // Port offsets are scaled with node sizes so ends stay at the same relative place on
             // the node; an edge whose ends are both this node gets both offsets scaled.
             if (this.scaleNodeSize)
             {
-              graph.vmethod_67(node, graph.vmethod_61(node) * this.scaleFactorX, graph.vmethod_62(node) * this.scaleFactorY);
+              graph.SetSize(node, graph.GetWidth(node) * this.scaleFactorX, graph.GetHeight(node) * this.scaleFactorY);
               IEdgeCursor incidentEdges = node.EnumerateIncidentEdges();
               while (incidentEdges.IsValid)
               {
                 Edge edge = incidentEdges.Edge;
                 if (object.ReferenceEquals((object) edge.Source, (object) node))
                 {
-                  Point2 sourcePortOffset = graph.vmethod_81(edge);
-                  graph.vmethod_83(edge, new Point2(sourcePortOffset.XCoord * this.scaleFactorX, sourcePortOffset.YCoord * this.scaleFactorY));
+                  Point2 sourcePortOffset = graph.GetSourcePointRel(edge);
+                  graph.SetSourcePointRel(edge, new Point2(sourcePortOffset.XCoord * this.scaleFactorX, sourcePortOffset.YCoord * this.scaleFactorY));
                 }
                 if (object.ReferenceEquals((object) edge.Target, (object) node))
                 {
-                  Point2 targetPortOffset = graph.vmethod_82(edge);
-                  graph.vmethod_84(edge, new Point2(targetPortOffset.XCoord * this.scaleFactorX, targetPortOffset.YCoord * this.scaleFactorY));
+                  Point2 targetPortOffset = graph.GetTargetPointRel(edge);
+                  graph.SetTargetPointRel(edge, new Point2(targetPortOffset.XCoord * this.scaleFactorX, targetPortOffset.YCoord * this.scaleFactorY));
                 }
                 incidentEdges.Advance();
               }
             }
-            graph.vmethod_66(node, point.X, point.Y);
+            graph.SetCenter(node, point.X, point.Y);
             scaleNodes.Advance();
           }
           ObjectList scaledPoints = new ObjectList();
-          IEdgeCursor scaleEdges = graph.vmethod_25();
+          IEdgeCursor scaleEdges = graph.GetEdgeCursor();
           while (scaleEdges.IsValid)
           {
             Edge edge = scaleEdges.Edge;
             scaledPoints.Clear();
-            IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+            IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
             while (edgePoints.IsValid)
             {
               Point2 bend = edgePoints.Point;
@@ -293,7 +293,7 @@ namespace Graph.Anchoring
               scaledPoints.Add(new Point2(point.X, point.Y));
               edgePoints.Advance();
             }
-            graph.vmethod_78(edge, new PointPath((IObjectList) scaledPoints));
+            graph.SetPoints(edge, new PointPath((IObjectList) scaledPoints));
             scaleEdges.Advance();
           }
           break;
@@ -306,30 +306,30 @@ namespace Graph.Anchoring
     private static void RotateGraph(LayoutGraph graph, double angle, GraphBounds graphBounds)
     {
       AffineTransform affineTransform = new AffineTransform();
-      double centerX = (double) (graphBounds.int_4 + graphBounds.int_6 / 2);
-      double centerY = (double) (graphBounds.int_5 + graphBounds.int_7 / 2);
+      double centerX = (double) (graphBounds.X + graphBounds.Width / 2);
+      double centerY = (double) (graphBounds.Y + graphBounds.Height / 2);
       PointBase.MutablePoint point = new PointBase.MutablePoint();
       affineTransform.vmethod_18(centerX, centerY);
       // The angle is in degrees and turns about the centre of the given bounds; node sizes and
       // port offsets are not turned.
       affineTransform.vmethod_21(GeometryUtils.DegreesToRadians(angle));
       affineTransform.vmethod_18(-centerX, -centerY);
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
         Vertex node = nodeCursor.Node;
-        point.SetLocation(graph.vmethod_55(node), graph.vmethod_56(node));
+        point.SetLocation(graph.GetCenterX(node), graph.GetCenterY(node));
         affineTransform.vmethod_26(point, point);
-        graph.vmethod_66(node, point.X, point.Y);
+        graph.SetCenter(node, point.X, point.Y);
         nodeCursor.Advance();
       }
       ObjectList pointList = new ObjectList();
-      IEdgeCursor edgeCursor = graph.vmethod_25();
+      IEdgeCursor edgeCursor = graph.GetEdgeCursor();
       while (edgeCursor.IsValid)
       {
         Edge edge = edgeCursor.Edge;
         pointList.Clear();
-        IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+        IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
         while (edgePoints.IsValid)
         {
           Point2 bend = edgePoints.Point;
@@ -338,7 +338,7 @@ namespace Graph.Anchoring
           pointList.Add(new Point2(point.X, point.Y));
           edgePoints.Advance();
         }
-        graph.vmethod_78(edge, new PointPath((IObjectList) pointList));
+        graph.SetPoints(edge, new PointPath((IObjectList) pointList));
         edgeCursor.Advance();
       }
     }
@@ -349,7 +349,7 @@ namespace Graph.Anchoring
     public static double RotateToBestFit(LayoutGraph graph, double width, double height)
     {
       double angle = GraphRotator.ComputeBestFitAngle(graph, width, height);
-      GraphRotator.RotateGraph(graph, angle, graph.imethod_9());
+      GraphRotator.RotateGraph(graph, angle, graph.GetBounds());
       return angle;
     }
 
@@ -394,11 +394,11 @@ namespace Graph.Anchoring
       double minY = double.MaxValue;
       double maxX = double.MinValue;
       double maxY = double.MinValue;
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
         Vertex node = nodeCursor.Node;
-        IRectangle nodeRealizer = graph.vmethod_49(node);
+        IRectangle nodeRealizer = graph.GetNodeLayout(node);
         if (nodeRealizer.X < minX)
         {
           minX = nodeRealizer.X;
@@ -423,48 +423,48 @@ namespace Graph.Anchoring
       }
       // The current span is measured between the centres of the extreme nodes, while the extremes
       // were chosen by their outer edges.
-      GraphBounds currentBounds = new GraphBounds((int) graph.vmethod_55(leftmost), (int) graph.vmethod_56(topmost), (int) (graph.vmethod_55(rightmost) - graph.vmethod_55(leftmost)), (int) (graph.vmethod_56(bottommost) - graph.vmethod_56(topmost)));
-      double leftHalf = graph.vmethod_61(leftmost) / 2.0;
-      double rightHalf = graph.vmethod_61(rightmost) / 2.0;
-      double topHalf = graph.vmethod_62(topmost) / 2.0;
-      double bottomHalf = graph.vmethod_62(bottommost) / 2.0;
+      GraphBounds currentBounds = new GraphBounds((int) graph.GetCenterX(leftmost), (int) graph.GetCenterY(topmost), (int) (graph.GetCenterX(rightmost) - graph.GetCenterX(leftmost)), (int) (graph.GetCenterY(bottommost) - graph.GetCenterY(topmost)));
+      double leftHalf = graph.GetWidth(leftmost) / 2.0;
+      double rightHalf = graph.GetWidth(rightmost) / 2.0;
+      double topHalf = graph.GetHeight(topmost) / 2.0;
+      double bottomHalf = graph.GetHeight(bottommost) / 2.0;
       // The target box is shrunk by half the sizes of the extreme nodes so that their outer edges,
       // not just their centres, fit inside.
-      GraphBounds targetBounds = new GraphBounds((int) ((double) bounds.int_4 + leftHalf), (int) ((double) bounds.int_5 + rightHalf), (int) ((double) bounds.int_6 - leftHalf - rightHalf), (int) ((double) bounds.int_7 - topHalf - bottomHalf));
-      if (currentBounds.int_6 > 1 && currentBounds.int_7 > 1)
+      GraphBounds targetBounds = new GraphBounds((int) ((double) bounds.X + leftHalf), (int) ((double) bounds.Y + rightHalf), (int) ((double) bounds.Width - leftHalf - rightHalf), (int) ((double) bounds.Height - topHalf - bottomHalf));
+      if (currentBounds.Width > 1 && currentBounds.Height > 1)
       {
-        double scaleX = (double) targetBounds.int_6 / (double) currentBounds.int_6;
-        double scaleY = (double) targetBounds.int_7 / (double) currentBounds.int_7;
+        double scaleX = (double) targetBounds.Width / (double) currentBounds.Width;
+        double scaleY = (double) targetBounds.Height / (double) currentBounds.Height;
         factors[0] = scaleX;
         factors[1] = scaleY;
-        INodeCursor scaleCursor = graph.vmethod_24();
+        INodeCursor scaleCursor = graph.GetNodeCursor();
         while (scaleCursor.IsValid)
         {
           Vertex node = scaleCursor.Node;
           // Scaling is about the origin, so the graph moves as well; the translation below puts
           // its corner back on the target corner.
-          graph.vmethod_66(node, graph.vmethod_55(node) * scaleX, graph.vmethod_56(node) * scaleY);
+          graph.SetCenter(node, graph.GetCenterX(node) * scaleX, graph.GetCenterY(node) * scaleY);
           scaleCursor.Advance();
         }
         ObjectList pointList = new ObjectList();
-        IEdgeCursor edgeCursor = graph.vmethod_25();
+        IEdgeCursor edgeCursor = graph.GetEdgeCursor();
         while (edgeCursor.IsValid)
         {
           Edge edge = edgeCursor.Edge;
           pointList.Clear();
-          IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+          IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
           while (edgePoints.IsValid)
           {
             Point2 bend = edgePoints.Point;
             pointList.Add(new Point2(bend.XCoord * scaleX, bend.YCoord * scaleY));
             edgePoints.Advance();
           }
-          graph.vmethod_78(edge, new PointPath((IObjectList) pointList));
+          graph.SetPoints(edge, new PointPath((IObjectList) pointList));
           edgeCursor.Advance();
         }
-        GraphBounds graphBounds = graph.imethod_9();
-        double deltaX = (double) bounds.int_4 - (double) graphBounds.int_4;
-        double deltaY = (double) bounds.int_5 - (double) graphBounds.int_5;
+        GraphBounds graphBounds = graph.GetBounds();
+        double deltaX = (double) bounds.X - (double) graphBounds.X;
+        double deltaY = (double) bounds.Y - (double) graphBounds.Y;
         GraphRotator.TranslateGraph(graph, deltaX, deltaY);
         return factors;
       }
@@ -480,24 +480,24 @@ namespace Graph.Anchoring
     public static void ScaleGraphToFit(LayoutGraph graph, double x, double y, double w, double h)
     {
       RectangleBase.FrameRectangle frame = new RectangleBase.FrameRectangle(x, y, w, h);
-      if (graph.N == 0)
+      if (graph.NodeCountodeCount == 0)
         return;
       double minX = double.MaxValue;
       double minY = double.MaxValue;
       double maxX = double.MinValue;
       double maxY = double.MinValue;
-      INodeCursor boundsCursor = graph.vmethod_24();
+      INodeCursor boundsCursor = graph.GetNodeCursor();
       while (boundsCursor.IsValid)
       {
         Vertex node = boundsCursor.Node;
         // When any single node is wider or taller than the frame nothing is done, since no scaling
         // of positions can make it fit.
-        if (graph.vmethod_61(node) > w || !(graph.vmethod_62(node) <= h))
+        if (graph.GetWidth(node) > w || !(graph.GetHeight(node) <= h))
           return;
-        minX = Math.Min(minX, graph.vmethod_55(node));
-        minY = Math.Min(minY, graph.vmethod_56(node));
-        maxX = Math.Max(maxX, graph.vmethod_55(node));
-        maxY = Math.Max(maxY, graph.vmethod_56(node));
+        minX = Math.Min(minX, graph.GetCenterX(node));
+        minY = Math.Min(minY, graph.GetCenterY(node));
+        maxX = Math.Max(maxX, graph.GetCenterX(node));
+        maxY = Math.Max(maxY, graph.GetCenterY(node));
         boundsCursor.Advance();
       }
       double centerX = minX + (maxX - minX) / 2.0;
@@ -506,14 +506,14 @@ namespace Graph.Anchoring
       double halfHeight = h / 2.0;
       double scaleX = 1.0;
       double scaleY = 1.0;
-      INodeCursor scaleCursor = graph.vmethod_24();
+      INodeCursor scaleCursor = graph.GetNodeCursor();
       while (scaleCursor.IsValid)
       {
         Vertex node = scaleCursor.Node;
-        double distanceX = Math.Abs(centerX - graph.vmethod_55(node));
-        double distanceY = Math.Abs(centerY - graph.vmethod_56(node));
-        double roomX = halfWidth - graph.vmethod_61(node) / 2.0;
-        double roomY = halfHeight - graph.vmethod_62(node) / 2.0;
+        double distanceX = Math.Abs(centerX - graph.GetCenterX(node));
+        double distanceY = Math.Abs(centerY - graph.GetCenterY(node));
+        double roomX = halfWidth - graph.GetWidth(node) / 2.0;
+        double roomY = halfHeight - graph.GetHeight(node) / 2.0;
         // A node exactly at the centre gives a division by zero; the positive infinity that
         // results leaves the minimum unchanged.
         scaleX = Math.Min(scaleX, roomX / distanceX);
@@ -531,9 +531,9 @@ namespace Graph.Anchoring
         rotator.ScaleNodeSize = false;
         rotator.ApplyLayout(graph);
       }
-      RectangleBase nodeBounds = LayoutUtilities.GetGraphBounds(graph, graph.vmethod_24(), graph.vmethod_25());
+      RectangleBase nodeBounds = LayoutUtilities.GetGraphBounds(graph, graph.GetNodeCursor(), graph.GetEdgeCursor());
       if (!frame.Contains(nodeBounds))
-        LayoutUtilities.TranslateNodesAndInnerEdges(graph, graph.vmethod_24(), frame.CenterX - nodeBounds.CenterX, frame.CenterY - nodeBounds.CenterY);
+        LayoutUtilities.TranslateNodesAndInnerEdges(graph, graph.GetNodeCursor(), frame.CenterX - nodeBounds.CenterX, frame.CenterY - nodeBounds.CenterY);
     }
 
     /// <summary>
@@ -542,39 +542,39 @@ namespace Graph.Anchoring
     /// </summary>
     public static void TranslateGraph(LayoutGraph graph, double deltaX, double deltaY)
     {
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
         Vertex node = nodeCursor.Node;
-        graph.vmethod_66(node, graph.vmethod_55(node) + deltaX, graph.vmethod_56(node) + deltaY);
+        graph.SetCenter(node, graph.GetCenterX(node) + deltaX, graph.GetCenterY(node) + deltaY);
         nodeCursor.Advance();
       }
       ObjectList pointList = new ObjectList();
-      IEdgeCursor edgeCursor = graph.vmethod_25();
+      IEdgeCursor edgeCursor = graph.GetEdgeCursor();
       while (edgeCursor.IsValid)
       {
         Edge edge = edgeCursor.Edge;
         pointList.Clear();
-        IPointHolder edgePoints = graph.vmethod_72(edge).GetPointIterator();
+        IPointHolder edgePoints = graph.GetPoints(edge).GetPointIterator();
         while (edgePoints.IsValid)
         {
           Point2 bend = edgePoints.Point;
           pointList.Add(new Point2(bend.XCoord + deltaX, bend.YCoord + deltaY));
           edgePoints.Advance();
         }
-        graph.vmethod_78(edge, new PointPath((IObjectList) pointList));
+        graph.SetPoints(edge, new PointPath((IObjectList) pointList));
         edgeCursor.Advance();
       }
     }
 
     private static Point2 MirrorVertically(Point2 point, GraphBounds graphBounds)
     {
-      return new Point2(point.XCoord, (double) (2 * graphBounds.int_5 + graphBounds.int_7) - point.YCoord);
+      return new Point2(point.XCoord, (double) (2 * graphBounds.Y + graphBounds.Height) - point.YCoord);
     }
 
     private static Point2 MirrorHorizontally(Point2 point, GraphBounds graphBounds)
     {
-      return new Point2((double) (2 * graphBounds.int_4 + graphBounds.int_6) - point.XCoord, point.YCoord);
+      return new Point2((double) (2 * graphBounds.X + graphBounds.Width) - point.XCoord, point.YCoord);
     }
 
     /// <summary>
@@ -584,17 +584,17 @@ namespace Graph.Anchoring
     private static ObjectLinkedList CollectPoints(LayoutGraph graph)
     {
       ObjectLinkedList points = new ObjectLinkedList();
-      INodeCursor nodeCursor = graph.vmethod_24();
+      INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
-        IRectangle nodeRealizer = graph.vmethod_49(nodeCursor.Node);
+        IRectangle nodeRealizer = graph.GetNodeLayout(nodeCursor.Node);
         points.Add((object) new Point2(nodeRealizer.X + nodeRealizer.Width / 2.0, nodeRealizer.Y + nodeRealizer.Height / 2.0));
         nodeCursor.Advance();
       }
-      IEdgeCursor edgeCursor = graph.vmethod_25();
+      IEdgeCursor edgeCursor = graph.GetEdgeCursor();
       while (edgeCursor.IsValid)
       {
-        IPathLayout edgePath = graph.vmethod_50(edgeCursor.Edge);
+        IPathLayout edgePath = graph.GetEdgeLayout(edgeCursor.Edge);
         for (int index = 0; index < edgePath.GetPointCount(); ++index)
           points.Add((object) edgePath.GetPoint(index));
         edgeCursor.Advance();

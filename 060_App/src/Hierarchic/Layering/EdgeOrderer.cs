@@ -23,7 +23,7 @@ namespace Hierarchic.Layering
 			for (layerIndex = 0; layerIndex < layers.Length; layerIndex++)
 			{
 				int position = 0;
-				cursor = layers[layerIndex].Nodes();
+				cursor = layers[layerIndex].GetNodeCursor();
 				for ( ; cursor.IsValid; cursor.Advance())
 				{
 					nodeOrder[cursor.Node.Index] = position++;
@@ -65,7 +65,7 @@ namespace Hierarchic.Layering
 					for ( ; sourceSideEdges.IsValid; sourceSideEdges.Advance())
 					{
 						Edge edge = sourceSideEdges.Edge;
-						graph.SetSourcePoint(edge, new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
+						graph.SetSourcePointRelRel(edge, new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
 						x += step;
 					}
 				}
@@ -77,7 +77,7 @@ namespace Hierarchic.Layering
 					for ( ; targetSideEdges.IsValid; targetSideEdges.Advance())
 					{
 						Edge inEdge = targetSideEdges.Edge;
-						graph.SetTargetPoint(inEdge, new Point2(inX, graph.GetY(node)));
+						graph.SetTargetPointRelRel(inEdge, new Point2(inX, graph.GetY(node)));
 						inX += inStep;
 					}
 				}
@@ -114,7 +114,7 @@ namespace Hierarchic.Layering
 					ArraySorter.Sort(edgeBuffer, 0, count, sourceSideComparer);
 					for (int i = 0; i < count; i++)
 					{
-						graph.SetSourcePoint(edgeBuffer[i], new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
+						graph.SetSourcePointRelRel(edgeBuffer[i], new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
 						x += step;
 					}
 				}
@@ -133,7 +133,7 @@ namespace Hierarchic.Layering
 					ArraySorter.Sort(edgeBuffer, 0, inCount, targetSideComparer);
 					for (int j = 0; j < inCount; j++)
 					{
-						graph.SetTargetPoint(edgeBuffer[j], new Point2(inX, graph.GetY(node)));
+						graph.SetTargetPointRelRel(edgeBuffer[j], new Point2(inX, graph.GetY(node)));
 						inX += inStep;
 					}
 				}

@@ -407,20 +407,20 @@ namespace Hierarchic.Layering
 				{
 					if (primary)
 					{
-						difference = owner.layeredGraph.GetSourcePointRelative(first).X - owner.layeredGraph.GetSourcePointRelative(second).X;
+						difference = owner.layeredGraph.GetSourcePointRel(first).X - owner.layeredGraph.GetSourcePointRel(second).X;
 					}
 					else
 					{
-						difference = owner.layeredGraph.GetSourcePointRelative(first).Y - owner.layeredGraph.GetSourcePointRelative(second).Y;
+						difference = owner.layeredGraph.GetSourcePointRel(first).Y - owner.layeredGraph.GetSourcePointRel(second).Y;
 					}
 				}
 				else if (primary)
 				{
-					difference = owner.layeredGraph.GetTargetPointRelative(first).X - owner.layeredGraph.GetTargetPointRelative(second).X;
+					difference = owner.layeredGraph.GetTargetPointRel(first).X - owner.layeredGraph.GetTargetPointRel(second).X;
 				}
 				else
 				{
-					difference = owner.layeredGraph.GetTargetPointRelative(first).Y - owner.layeredGraph.GetTargetPointRelative(second).Y;
+					difference = owner.layeredGraph.GetTargetPointRel(first).Y - owner.layeredGraph.GetTargetPointRel(second).Y;
 				}
 				// Written with negated comparisons so that a NaN difference falls through to 0,
 				// treating the two as equal.
@@ -758,7 +758,7 @@ namespace Hierarchic.Layering
 				return;
 			}
 			// Shared scratch array, sized to the edge count so any node's edge lists fit.
-			Edge[] buffer = new Edge[layeredGraph.E];
+			Edge[] buffer = new Edge[layeredGraph.EdgeCountdgeCount];
 			ObjectList eastEdges = new ObjectList(31);
 			ObjectList westEdges = new ObjectList(31);
 			ObjectList centerEdges = new ObjectList(31);
@@ -845,7 +845,7 @@ namespace Hierarchic.Layering
 						for (int i = 0; i < eastEdges.Count; i++)
 						{
 							Edge edge = buffer[i];
-							double value = layeredGraph.GetSourcePointRelative(edge).Y;
+							double value = layeredGraph.GetSourcePointRel(edge).Y;
 							if (value != lastValue)
 							{
 								lastValue = value;
@@ -866,7 +866,7 @@ namespace Hierarchic.Layering
 						for (int i = westEdges.Count - 1; i >= 0; i--)
 						{
 							Edge edge = buffer[i];
-							double value = layeredGraph.GetSourcePointRelative(edge).Y;
+							double value = layeredGraph.GetSourcePointRel(edge).Y;
 							if (value != lastValue)
 							{
 								lastValue = value;
@@ -884,7 +884,7 @@ namespace Hierarchic.Layering
 						for (int i = centerEdges.Count - 1; i >= 0; i--)
 						{
 							Edge edge = buffer[i];
-							double value = layeredGraph.GetSourcePointRelative(edge).X;
+							double value = layeredGraph.GetSourcePointRel(edge).X;
 							if (value != lastValue)
 							{
 								lastValue = value;
@@ -902,7 +902,7 @@ namespace Hierarchic.Layering
 						for (int i = 0; i < oppositeEdges.Count; i++)
 						{
 							Edge edge = buffer[i];
-							double value = layeredGraph.GetSourcePointRelative(edge).X;
+							double value = layeredGraph.GetSourcePointRel(edge).X;
 							if (value != lastValue)
 							{
 								lastValue = value;
@@ -990,7 +990,7 @@ namespace Hierarchic.Layering
 					for (int i = eastEdges.Count - 1; i >= 0; i--)
 					{
 						Edge edge = buffer[i];
-						double value = layeredGraph.GetTargetPointRelative(edge).Y;
+						double value = layeredGraph.GetTargetPointRel(edge).Y;
 						if (value != lastValue)
 						{
 							lastValue = value;
@@ -1008,7 +1008,7 @@ namespace Hierarchic.Layering
 					for (int i = 0; i < westEdges.Count; i++)
 					{
 						Edge edge = buffer[i];
-						double value = layeredGraph.GetTargetPointRelative(edge).Y;
+						double value = layeredGraph.GetTargetPointRel(edge).Y;
 						if (value != lastValue)
 						{
 							lastValue = value;
@@ -1026,7 +1026,7 @@ namespace Hierarchic.Layering
 					for (int i = centerEdges.Count - 1; i >= 0; i--)
 					{
 						Edge edge = buffer[i];
-						double value = layeredGraph.GetTargetPointRelative(edge).X;
+						double value = layeredGraph.GetTargetPointRel(edge).X;
 						if (value != lastValue)
 						{
 							lastValue = value;
@@ -1044,7 +1044,7 @@ namespace Hierarchic.Layering
 					for (int i = 0; i < oppositeEdges.Count; i++)
 					{
 						Edge edge = buffer[i];
-						double value = layeredGraph.GetTargetPointRelative(edge).X;
+						double value = layeredGraph.GetTargetPointRel(edge).X;
 						if (value != lastValue)
 						{
 							lastValue = value;
@@ -1085,7 +1085,7 @@ namespace Hierarchic.Layering
 				maxDegree = Math.Max(maxDegree, Math.Max(node.InDegree, node.OutDegree));
 				nodeCursor.Advance();
 			}
-			edgeCells = new ChainLink[layeredGraph.E];
+			edgeCells = new ChainLink[layeredGraph.EdgeCountdgeCount];
 			ObjectLinkedList cellFactory = new ObjectLinkedList();
 			IEdgeCursor edgeCursor = layeredGraph.GetEdgeCursor();
 			while (edgeCursor.IsValid)
@@ -1749,7 +1749,7 @@ namespace Hierarchic.Layering
 				nodeCursor.Advance();
 			}
 			ApplyOrderToLayers();
-			layeredGraph.DisposeEdgeMap(chainRoots);
+			layeredGraph.RegisterEdgeMap(chainRoots);
 		}
 
 		private void AlignInChains()

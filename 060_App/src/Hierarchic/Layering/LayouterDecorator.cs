@@ -167,7 +167,7 @@ namespace Hierarchic.Layering
 				    // out-degree with the dummy at its centre.
 				    graph.CreateEdge(node, middleEdge, dummy, null, Toggle.const_1, Toggle.const_1);
 				    // A size of zero keeps the dummy from taking space in the layer.
-				    graph.vmethod_67(dummy, 0.0, 0.0);
+				    graph.SetSize(dummy, 0.0, 0.0);
 			    }
 		    }
 		    // Mirrors the downward pass for in-edges, placing dummies in the layer above.
@@ -215,7 +215,7 @@ namespace Hierarchic.Layering
 				    cellMap.SetObject(dummy2, previousLayer.vmethod_5(dummy2, leftCell2));
 				    layerIds.SetInt(dummy2, k - 1);
 				    graph.CreateEdge(dummy2, null, node2, middleEdge2, Toggle.const_1, Toggle.const_1);
-				    graph.vmethod_67(dummy2, 0.0, 0.0);
+				    graph.SetSize(dummy2, 0.0, 0.0);
 			    }
 		    }
 	    }
@@ -229,7 +229,7 @@ namespace Hierarchic.Layering
 			    Tuple tuple = (Tuple)cell.Info;
 			    Vertex node = (Vertex)tuple.o1;
 			    NodeList layer = (NodeList)tuple.o2;
-			    layer.vmethod_20((ChainLink)cellMap.GetValue(node));
+			    layer.RemoveCell((ChainLink)cellMap.GetValue(node));
 			    graph.RemoveNode(node);
 		    }
 	    }

@@ -59,8 +59,8 @@ namespace App.Grid.Layout
 				CoreLayouter.Apply(graph);
 				return;
 			}
-			originalGridProvider = graph.imethod_4(PartitionGrid.partitionKey);
-			originalCellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
+			originalGridProvider = graph.GetDataProvider(PartitionGrid.partitionKey);
+			originalCellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
 			if (!graph.Empty)
 			{
 				if (grid.OptimizeColumnOrder)
@@ -77,13 +77,13 @@ namespace App.Grid.Layout
 				if (HasNoSingleCellSpans(graph))
 				{
 					CellSpan defaultCell = grid.GetCell(0, 0);
-					ITypedAccessor groupNodeFlags = graph.imethod_4(DataKeys.object_2);
+					ITypedAccessor groupNodeFlags = graph.GetDataProvider(DataKeys.object_2);
 					PlacementResolver resolver = new PlacementResolver(this, groupNodeFlags, defaultCell);
-					graph.vmethod_42(PartitionGrid.partitionCellKey, resolver);
+					graph.SetDataProvider(PartitionGrid.partitionCellKey, resolver);
 				}
 			}
 			grid = CreateOrientedGrid(graph, grid);
-			ITypedAccessor previousParentProvider = graph.imethod_4(DataKeys.object_1);
+			ITypedAccessor previousParentProvider = graph.GetDataProvider(DataKeys.object_1);
 			// Nodes spanning several cells are hidden from the core layout, then restored by
 			// ProcessPending. They are sized to their cell union afterwards.
 			NodeList spanningNodes = CollectSpanningNodes(graph);
@@ -102,8 +102,8 @@ namespace App.Grid.Layout
 				LayoutEmptyGrid(grid);
 			}
 			mutator.ProcessPending();
-			ITypedAccessor cellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
-			INodeCursor nodeCursor = spanningNodes.vmethod_27();
+			ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
+			INodeCursor nodeCursor = spanningNodes.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
 				Vertex node = nodeCursor.Node;
@@ -127,11 +127,11 @@ namespace App.Grid.Layout
 				}
 				// Size is set before location, and both come from the union of the cells' computed
 				// bounds.
-				graph.vmethod_67(node, (maxX - minX), (maxY - minY));
-				graph.vmethod_69(node, minX, minY);
+				graph.SetSize(node, (maxX - minX), (maxY - minY));
+				graph.SetLocation(node, minX, minY);
 				nodeCursor.Advance();
 			}
-			INodeCursor edgeNodeCursor = spanningNodes.vmethod_27();
+			INodeCursor edgeNodeCursor = spanningNodes.GetNodeCursor();
 			while (edgeNodeCursor.IsValid)
 			{
 				IEdgeCursor edgeCursor = edgeNodeCursor.Node.EnumerateIncidentEdges();
@@ -149,20 +149,20 @@ namespace App.Grid.Layout
 			TransferGridGeometry(graph);
 			if (previousParentProvider != null)
 			{
-				graph.vmethod_42(DataKeys.object_1, previousParentProvider);
+				graph.SetDataProvider(DataKeys.object_1, previousParentProvider);
 			}
-			graph.vmethod_42(PartitionGrid.partitionCellKey, originalCellProvider);
-			graph.vmethod_42(PartitionGrid.partitionKey, originalGridProvider);
+			graph.SetDataProvider(PartitionGrid.partitionCellKey, originalCellProvider);
+			graph.SetDataProvider(PartitionGrid.partitionKey, originalGridProvider);
 		}
 
 		private Boolean HasNoSingleCellSpans(LayoutGraph graph)
 		{
-			ITypedAccessor cellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
+			ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
 			if (cellProvider == null)
 			{
 				return true;
 			}
-			INodeCursor nodeCursor = graph.vmethod_24();
+			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
 				Vertex node = nodeCursor.Node;
@@ -317,10 +317,10 @@ namespace App.Grid.Layout
 			}
 			// The lane map set in ConfigureSwimlanes is removed, and the provider that was
 			// registered before it is put back.
-			graph.vmethod_43(this.laneDescriptorKey);
+			graph.RemoveDataProvider(this.laneDescriptorKey);
 			if (this.previousLaneProvider != null)
 			{
-				graph.vmethod_42(this.laneDescriptorKey, this.previousLaneProvider);
+				graph.SetDataProvider(this.laneDescriptorKey, this.previousLaneProvider);
 			}
 			ObjectLinkedList columns = grid.Columns;
 			if (columns != null)
@@ -405,13 +405,13 @@ namespace App.Grid.Layout
 			NodeList spanningNodes = new NodeList();
 			if (GroupTree.smethod_0(graph))
 			{
-				ITypedAccessor nodeIdProvider = graph.imethod_4(DataKeys.object_0);
+				ITypedAccessor nodeIdProvider = graph.GetDataProvider(DataKeys.object_0);
 				GroupTree groupTree = new GroupTree(graph);
-				ITypedAccessor cellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
+				ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
 				if (cellProvider != null)
 				{
 					IMutableStore parentMap = MapFactory.CreateDefaultNodeMap();
-					INodeCursor nodeCursor = graph.vmethod_24();
+					INodeCursor nodeCursor = graph.GetNodeCursor();
 					while (nodeCursor.IsValid)
 					{
 						Vertex node = nodeCursor.Node;
@@ -438,7 +438,7 @@ namespace App.Grid.Layout
 						}
 						nodeCursor.Advance();
 					}
-					graph.vmethod_42(DataKeys.object_1, parentMap);
+					graph.SetDataProvider(DataKeys.object_1, parentMap);
 				}
 			}
 			return spanningNodes;
@@ -454,8 +454,8 @@ namespace App.Grid.Layout
 			// Null is added so that Contains always holds for a null column. The skip loop then
 			// stops rather than treating null as an unused column.
 			usedColumns.Add(null);
-			ITypedAccessor cellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
-			INodeCursor nodeCursor = graph.vmethod_24();
+			ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
+			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
 				Vertex node = nodeCursor.Node;
@@ -510,7 +510,7 @@ namespace App.Grid.Layout
 					}
 				}
 				IMutableStore laneMap = MapFactory.CreateDefaultNodeMap();
-				INodeCursor laneCursor = graph.vmethod_24();
+				INodeCursor laneCursor = graph.GetNodeCursor();
 				while (laneCursor.IsValid)
 				{
 					Vertex node = laneCursor.Node;
@@ -522,8 +522,8 @@ namespace App.Grid.Layout
 					}
 					laneCursor.Advance();
 				}
-				this.previousLaneProvider = graph.imethod_4(laneDescriptorKey);
-				graph.vmethod_42(laneDescriptorKey, laneMap);
+				this.previousLaneProvider = graph.GetDataProvider(laneDescriptorKey);
+				graph.SetDataProvider(laneDescriptorKey, laneMap);
 			}
 		}
 
@@ -533,7 +533,7 @@ namespace App.Grid.Layout
 			this.mirrored = grid.GetOrientationFlag(graph);
 			this.rowMapping = new HashMap();
 			this.columnMapping = new HashMap();
-			ITypedAccessor cellProvider = graph.imethod_4(PartitionGrid.partitionCellKey);
+			ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
 			PartitionGrid result = null;
 			IMutableStore cellMap = MapFactory.CreateDefaultNodeMap();
 			if (this.orientation == 0)
@@ -578,7 +578,7 @@ namespace App.Grid.Layout
 					this.rowMapping.Put(row, newRow);
 					rowCursor.Advance();
 				}
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -654,7 +654,7 @@ namespace App.Grid.Layout
 					this.rowMapping.Put(row, newColumn);
 					rowCursor.Advance();
 				}
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -731,7 +731,7 @@ namespace App.Grid.Layout
 					this.rowMapping.Put(row, newColumn);
 					rowCursor.Advance();
 				}
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -806,7 +806,7 @@ namespace App.Grid.Layout
 					this.rowMapping.Put(row, newRow);
 					rowCursor.Advance();
 				}
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -842,8 +842,8 @@ namespace App.Grid.Layout
 			}
 			// The original cell and grid providers are saved in Apply before this call and
 			// restored at its end.
-			graph.vmethod_42(PartitionGrid.partitionCellKey, cellMap);
-			graph.vmethod_42(PartitionGrid.partitionKey, ProviderFactory.Constant(result));
+			graph.SetDataProvider(PartitionGrid.partitionCellKey, cellMap);
+			graph.SetDataProvider(PartitionGrid.partitionKey, ProviderFactory.Constant(result));
 			return result;
 		}
 

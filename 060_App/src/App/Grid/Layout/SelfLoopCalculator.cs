@@ -114,7 +114,7 @@ namespace App.Grid.Layout
             // Copies the pooled list into the typed array, which may grow; only the first count
             // entries belong to this node.
             this.loops = (SelfLoopCalculator.LoopInfo[])this.loopList.CopyToTypedArray(this.loops);
-            IRectangle nodeBox = graph.imethod_5(node);
+            IRectangle nodeBox = graph.GetNodeLayout(node);
             IntervalCompactor[] compactors = new IntervalCompactor[4];
             double weight = 1.0;
             double nodeDistance = this.GetMinNodeDistance(graph, node);
@@ -205,8 +205,8 @@ namespace App.Grid.Layout
                 // Number of quarter turns clockwise from source side to target side, 0 to 3.
                 // Source 3 and target 0 give (4 + 0 - 3) & 3 = 1.
                 int turn = 4 + loop.TargetSide - loop.SourceSide & 3;
-                Point2 sourceOffset = graph.vmethod_81(loop.Edge);
-                Point2 targetOffset = graph.vmethod_82(loop.Edge);
+                Point2 sourceOffset = graph.GetSourcePointRel(loop.Edge);
+                Point2 targetOffset = graph.GetTargetPointRel(loop.Edge);
                 double edgeSpacing = this.GetMinEdgeDistance(graph, loop.Edge);
                 double firstSegment = this.GetMinFirstSegmentLength(graph, loop.Edge);
                 double lastSegment = this.GetMinLastSegmentLength(graph, loop.Edge);
@@ -374,15 +374,15 @@ namespace App.Grid.Layout
                 // Value is not read again after this point in the method.
                 extent -= 20.0;
                 SelfLoopCalculator.LoopInfo loop = this.loops[l];
-                IPathLayout path = graph.imethod_6(loop.Edge);
+                IPathLayout path = graph.GetEdgeLayout(loop.Edge);
                 // Any bends already on the edge are dropped before the new route is written.
                 path.ClearPoints();
                 int turn = 4 + loop.TargetSide - loop.SourceSide & 3;
                 int sourceSide = loop.SourceSide;
                 int targetSide = loop.TargetSide;
                 bool targetSideEven = (loop.TargetSide & 1) == 0;
-                Point2 sourceOffset = graph.vmethod_81(loop.Edge);
-                Point2 targetOffset = graph.vmethod_82(loop.Edge);
+                Point2 sourceOffset = graph.GetSourcePointRel(loop.Edge);
+                Point2 targetOffset = graph.GetTargetPointRel(loop.Edge);
                 switch (turn)
                 {
                     case 0:
@@ -465,7 +465,7 @@ namespace App.Grid.Layout
         {
             // A per-edge value from the graph's data provider takes precedence over the
             // constructor default; the same holds for the other getters.
-            ITypedAccessor accessor = graph.imethod_4(SelfLoopCalculator.MinimumFirstSegmentLengthKey);
+            ITypedAccessor accessor = graph.GetDataProvider(SelfLoopCalculator.MinimumFirstSegmentLengthKey);
             double result;
             if (accessor != null)
             {
@@ -480,7 +480,7 @@ namespace App.Grid.Layout
 
         protected virtual double GetMinLastSegmentLength(LayoutGraph graph, Edge edge)
         {
-            ITypedAccessor accessor = graph.imethod_4(SelfLoopCalculator.MinimumLastSegmentLengthKey);
+            ITypedAccessor accessor = graph.GetDataProvider(SelfLoopCalculator.MinimumLastSegmentLengthKey);
             double result;
             if (accessor != null)
             {
@@ -495,7 +495,7 @@ namespace App.Grid.Layout
 
         protected virtual double GetMinEdgeDistance(LayoutGraph graph, Edge edge)
         {
-            ITypedAccessor accessor = graph.imethod_4(SelfLoopCalculator.MinimumEdgeDistanceKey);
+            ITypedAccessor accessor = graph.GetDataProvider(SelfLoopCalculator.MinimumEdgeDistanceKey);
             double result;
             if (accessor != null)
             {
@@ -510,7 +510,7 @@ namespace App.Grid.Layout
 
         protected virtual double GetMinNodeDistance(LayoutGraph graph, Vertex node)
         {
-            ITypedAccessor accessor = graph.imethod_4(SelfLoopCalculator.MinimumNodeDistanceKey);
+            ITypedAccessor accessor = graph.GetDataProvider(SelfLoopCalculator.MinimumNodeDistanceKey);
             double result;
             if (accessor != null)
             {

@@ -375,10 +375,10 @@ namespace App.Grid.Layout
 				graph.RegisterNodeMap(laneStore);
 				// Bounds are taken before the swimlane nodes are restored, so they cover only the
 				// laid-out contents.
-				GraphBounds bounds = graph.GetBoundingBox();
+				GraphBounds bounds = graph.GetBounds();
 				mutator.ProcessPending();
-				double top = bounds.y;
-				double bottom = bounds.y + bounds.height;
+				double top = bounds.Y;
+				double bottom = bounds.Y + bounds.Height;
 				if (insetsProvider != null)
 				{
 					INodeCursor insetsCursor = swimlaneNodes.GetNodeCursor();
@@ -390,8 +390,8 @@ namespace App.Grid.Layout
 							// Extends the common lane top and bottom by the largest top and bottom
 							// insets among the swimlanes; without inset data a fixed margin of 10
 							// is used on each side.
-							top = System.Math.Min(bounds.y - groupInsets.top, top);
-							bottom = System.Math.Max(bounds.y + bounds.height + groupInsets.bottom, bottom);
+							top = System.Math.Min(bounds.Y - groupInsets.top, top);
+							bottom = System.Math.Max(bounds.Y + bounds.Height + groupInsets.bottom, bottom);
 						}
 						insetsCursor.Advance();
 					}
@@ -416,7 +416,7 @@ namespace App.Grid.Layout
 				{
 					Vertex node9 = laneCursor.Node;
 					SwimlaneLane lane3 = (SwimlaneLane)laneMap.Get(node9);
-					IRectangle laneBox = graph.GetNodeBounds(node9);
+					IRectangle laneBox = graph.GetNodeLayout(node9);
 					if (lane3.ComputedLaneIndex >= 0)
 					{
 						double leftExtra = 0.0;
@@ -450,7 +450,7 @@ namespace App.Grid.Layout
 							while (backCursor.IsValid)
 							{
 								Vertex node10 = backCursor.Node;
-								IRectangle previousBox = graph.GetNodeBounds(node10);
+								IRectangle previousBox = graph.GetNodeLayout(node10);
 								previousBox.SetSize(previousBox.Width, bottom - top);
 								previousBox.SetLocation(left - previousBox.Width - spacing, top);
 								left -= previousBox.Width + spacing;
@@ -477,7 +477,7 @@ namespace App.Grid.Layout
 						Vertex node11 = unusedCursor.Node;
 						if (((SwimlaneLane)laneMap.Get(node11)).ComputedLaneIndex < 0)
 						{
-							IRectangle unusedBox = graph.GetNodeBounds(node11);
+							IRectangle unusedBox = graph.GetNodeLayout(node11);
 							unusedBox.SetSize(unusedBox.Width, bottom - top);
 							unusedBox.SetLocation(maxRight + spacing, top);
 							maxRight = unusedBox.X + unusedBox.Width;
