@@ -32,14 +32,14 @@ namespace GraphLayout
 			}
 			if (this.currentPriority >= 0)
 			{
-				return this.buckets[this.currentPriority].vmethod_30();
+				return this.buckets[this.currentPriority].PopNode();
 			}
 			return null;
 		}
 
 		public virtual void Insert(Vertex node, int priority)
 		{
-			this.buckets[priority].vmethod_10(node);
+			this.buckets[priority].AddLast(node);
 			if (priority > this.currentPriority)
 			{
 				this.currentPriority = priority;

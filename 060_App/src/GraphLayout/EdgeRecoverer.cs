@@ -690,7 +690,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 		LinkTwins(secondSegment, firstTwinSegment);
 		// Listeners must hear of the split before the old edge and its twin leave the graph, so
 		// they can still read both.
-		NotifyEdgeSplit(edge, segments.vmethod_31());
+		NotifyEdgeSplit(edge, segments.EdgesToArray());
 		DetachEdge(edge);
 		DetachEdge(twin);
 		return crossing;
@@ -751,10 +751,10 @@ internal class EdgeRecoverer : PlanarEmbedding
 		{
 			UpdateRecoveryPath(edge, segments, FlagState.Value1);
 		}
-		NotifyEdgeSplit(edge, segments.vmethod_31());
+		NotifyEdgeSplit(edge, segments.EdgesToArray());
 		DetachEdge(edge);
 		DetachEdge(twin);
-		IEdgeCursor segmentCursor = segments.vmethod_27();
+		IEdgeCursor segmentCursor = segments.GetCursor2();
 		while (segmentCursor.IsValid)
 		{
 			Edge segment = segmentCursor.Edge;
@@ -764,7 +764,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 			GetEdgeInfo(segment).SetMarked(isMarked);
 			segmentCursor.Advance();
 		}
-		IEdgeCursor twinCursor = twinSegments.vmethod_27();
+		IEdgeCursor twinCursor = twinSegments.GetCursor2();
 		while (twinCursor.IsValid)
 		{
 			Edge twinSegment = twinCursor.Edge;
@@ -859,7 +859,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 		segments.AddFirst(secondSegment);
 		segments.AddFirst(firstSegment);
 		UpdateRecoveryPath(restored, segments, FlagState.Value0);
-		NotifyEdgeMerged(segments.vmethod_31(), restored);
+		NotifyEdgeMerged(segments.EdgesToArray(), restored);
 		return restored;
 	}
 
@@ -923,10 +923,10 @@ internal class EdgeRecoverer : PlanarEmbedding
 		{
 			EdgeList2 single = new EdgeList2();
 			single.Add(edge);
-			return single.vmethod_27();
+			return single.GetCursor2();
 		}
 		EdgeList2 segments = (EdgeList2)edgeSegments.GetValue(edge);
-		return segments.vmethod_27();
+		return segments.GetCursor2();
 	}
 
 	/// <summary>
@@ -956,7 +956,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 					splitEdges.Add(edge);
 				}
 				edgeSegments.SetObject(edge, segments);
-				IEdgeCursor cursor = segments.vmethod_27();
+				IEdgeCursor cursor = segments.GetCursor2();
 				while (cursor.IsValid)
 				{
 					Edge segment = cursor.Edge;
@@ -974,7 +974,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 				ChainLink oldCell = path.FindCell(edge);
 				Edge original = (Edge)segmentOriginals.GetValue(oldCell.Info);
 				ChainLink position = oldCell;
-				IEdgeCursor cursor = segments.vmethod_27();
+				IEdgeCursor cursor = segments.GetCursor2();
 				while (cursor.IsValid)
 				{
 					Edge segment = cursor.Edge;
@@ -989,7 +989,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 				path.RemoveCell(oldCell);
 				// Every segment in the path must point at the same list object, so the list is
 				// re-stamped on all of them after the splice.
-				IEdgeCursor pathCursor = path.vmethod_27();
+				IEdgeCursor pathCursor = path.GetCursor2();
 				while (pathCursor.IsValid)
 				{
 					edgeSegments.SetObject(pathCursor.Edge, path);
@@ -1000,7 +1000,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 		}
 		if (state == FlagState.Value0)
 		{
-			IEdgeCursor cursor = segments.vmethod_27();
+			IEdgeCursor cursor = segments.GetCursor2();
 			// Merging back: the restored edge takes over the path list and the back-link of the
 			// first segment, then is inserted right after that segment's cell so it keeps the
 			// segment's place in the path.
@@ -1047,30 +1047,30 @@ internal class EdgeRecoverer : PlanarEmbedding
 	{
 		LayoutGraph layoutGraph = (LayoutGraph)CurrentGraph;
 		ObjectLinkedList points = new ObjectLinkedList();
-		IEdgeCursor cursor = splitEdges.vmethod_27();
+		IEdgeCursor cursor = splitEdges.GetCursor2();
 		while (cursor.IsValid)
 		{
 			points.Clear();
 			Edge edge = cursor.Edge;
 			ReinsertEdge(edge);
-			IEdgeCursor segmentCursor = ((EdgeList2)edgeSegments.GetValue(edge)).vmethod_27();
+			IEdgeCursor segmentCursor = ((EdgeList2)edgeSegments.GetValue(edge)).GetCursor2();
 			if (segmentCursor != null && segmentCursor.IsValid)
 			{
 				while (segmentCursor.IsValid)
 				{
-					ObjectLinkedList segmentPoints = layoutGraph.vmethod_73(segmentCursor.Edge);
+					ObjectLinkedList segmentPoints = layoutGraph.GetPointList(segmentCursor.Edge);
 					points.AppendList(segmentPoints);
 					if (IsMarkedTwo(segmentCursor.Edge.Target))
 					{
-						points.Add(layoutGraph.vmethod_57(segmentCursor.Edge.Target));
+						points.Add(layoutGraph.GetCenter(segmentCursor.Edge.Target));
 					}
 					segmentCursor.Advance();
 				}
-				layoutGraph.vmethod_79(edge, points);
+				layoutGraph.SetPoints(edge, points);
 				segmentCursor.Initialize();
-				layoutGraph.vmethod_83(edge, layoutGraph.vmethod_81(segmentCursor.Edge));
+				layoutGraph.SetSourcePointRel(edge, layoutGraph.GetSourcePointRel(segmentCursor.Edge));
 				segmentCursor.Reset();
-				layoutGraph.vmethod_84(edge, layoutGraph.vmethod_82(segmentCursor.Edge));
+				layoutGraph.SetTargetPointRel(edge, layoutGraph.GetTargetPointRel(segmentCursor.Edge));
 			}
 			edgeSegments.SetObject(cursor.Edge, null);
 			cursor.Advance();
@@ -1093,7 +1093,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 	/// </summary>
 	public virtual void RestoreSegments(EdgeList2 edges)
 	{
-		IEdgeCursor cursor = edges.vmethod_27();
+		IEdgeCursor cursor = edges.GetCursor2();
 		while (cursor.IsValid)
 		{
 			ChainLink cell = splitEdges.FindCell(cursor.Edge);
@@ -1106,7 +1106,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 				NodeList crossings = new NodeList();
 				EdgeList2 path = (EdgeList2)edgeSegments.GetValue(cursor.Edge);
 				splitEdges.RemoveCell(cell);
-				IEdgeCursor segmentCursor = path.vmethod_27();
+				IEdgeCursor segmentCursor = path.GetCursor2();
 				while (segmentCursor.IsValid)
 				{
 					Edge segment = segmentCursor.Edge;
@@ -1117,7 +1117,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 					}
 					segmentCursor.Advance();
 				}
-				INodeCursor crossingCursor = crossings.vmethod_27();
+				INodeCursor crossingCursor = crossings.GetNodeCursor();
 				while (crossingCursor.IsValid)
 				{
 					RemoveCrossing(crossingCursor.Node);
@@ -1215,21 +1215,21 @@ internal class EdgeRecoverer : PlanarEmbedding
 	public virtual void ValidateRecovery()
 	{
 		bool[] covered = new bool[CurrentGraph.EdgeCount];
-		IEdgeCursor cursor = splitEdges.vmethod_27();
+		IEdgeCursor cursor = splitEdges.GetCursor2();
 		while (cursor.IsValid)
 		{
 			Edge edge = cursor.Edge;
 			EdgeList2 path = (EdgeList2)edgeSegments.GetValue(edge);
-			if (path.vmethod_28().Source != edge.Source)
+			if (path.FirstEdge().Source != edge.Source)
 			{
 				throw new Exception("Path has wrong source !!");
 			}
-			if (path.vmethod_29().Target != edge.Target)
+			if (path.LastEdge().Target != edge.Target)
 			{
 				throw new Exception("Path has wrong target !!");
 			}
 			Edge previous = null;
-			IEdgeCursor segmentCursor = path.vmethod_27();
+			IEdgeCursor segmentCursor = path.GetCursor2();
 			while (segmentCursor.IsValid)
 			{
 				Edge segment = segmentCursor.Edge;
@@ -1261,14 +1261,14 @@ internal class EdgeRecoverer : PlanarEmbedding
 
 	public virtual void DumpRecoveryInfo(bool perSegment)
 	{
-		IEdgeCursor cursor = splitEdges.vmethod_27();
+		IEdgeCursor cursor = splitEdges.GetCursor2();
 		Logger.WriteIfLevel(0, "Edge recovery info:");
 		if (perSegment)
 		{
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
-				IEdgeCursor segmentCursor = ((EdgeList2)edgeSegments.GetValue(edge)).vmethod_27();
+				IEdgeCursor segmentCursor = ((EdgeList2)edgeSegments.GetValue(edge)).GetCursor2();
 				while (segmentCursor.IsValid)
 				{
 					Logger.WriteIfLevel(0, "    segment: " + segmentCursor.Edge + " org. Edge: " + (Edge)segmentOriginals.GetValue(segmentCursor.Edge));

@@ -579,22 +579,22 @@ internal class EnergyModel : IDiagram
 
     public virtual double GetMaxY()
     {
-        return PowerMath.StandardDeviation(graph.N, energySum, energySquareSum);
+        return PowerMath.StandardDeviation(graph.NodeCount, energySum, energySquareSum);
     }
 
     public virtual double GetHeight()
     {
-        return PowerMath.StandardDeviation(graph.N, positionSum.GetX(), positionSquareSum.GetX());
+        return PowerMath.StandardDeviation(graph.NodeCount, positionSum.GetX(), positionSquareSum.GetX());
     }
 
     public virtual double GetMinX()
     {
-        return PowerMath.StandardDeviation(graph.N, positionSum.GetY(), positionSquareSum.GetY());
+        return PowerMath.StandardDeviation(graph.NodeCount, positionSum.GetY(), positionSquareSum.GetY());
     }
 
     public virtual double GetMinY()
     {
-        return PowerMath.StandardDeviation(graph.N, positionSum.GetZ(), positionSquareSum.GetZ());
+        return PowerMath.StandardDeviation(graph.NodeCount, positionSum.GetZ(), positionSquareSum.GetZ());
     }
 
     internal void UpdateAverageEnergy()

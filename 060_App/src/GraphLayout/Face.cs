@@ -28,7 +28,7 @@ namespace GraphLayout
 		
 		virtual public IEdgeCursor GetCursor()
 		{
-			return edgeList.vmethod_27();
+			return edgeList.GetCursor2();
 		}
 		
 		/// <summary>
@@ -37,7 +37,7 @@ namespace GraphLayout
 		/// </summary>
 		virtual public IMultiAddable GetEdgeCursor()
 		{
-			return new EdgePairCursor(edgeList.vmethod_27());
+			return new EdgePairCursor(edgeList.GetCursor2());
 		}
 		
 		virtual internal void  AddEdge(GraphAlgorithms.Edge edge)
@@ -111,7 +111,7 @@ namespace GraphLayout
 			GraphAlgorithms.ChainLink temp = tmpPos; // position of oldEdge
 			// Each edge is inserted directly after the old edge's cell, so the replacement edges
 			// end up in reverse order.
-			for (IEdgeCursor tmpPos2 = replacement.vmethod_27(); tmpPos2.IsValid; tmpPos2.Advance())
+			for (IEdgeCursor tmpPos2 = replacement.GetCursor2(); tmpPos2.IsValid; tmpPos2.Advance())
 			{
 				edgeList.InsertAfter(tmpPos2.Edge, temp);
 			}

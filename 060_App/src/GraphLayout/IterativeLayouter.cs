@@ -117,7 +117,7 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public override bool CanApplyLayout(LayoutGraph graph)
     {
-        return graph.N != 0;
+        return graph.NodeCount != 0;
     }
 
     public override void ApplyLayout(LayoutGraph graph)

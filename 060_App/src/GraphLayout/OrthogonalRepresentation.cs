@@ -554,7 +554,7 @@ namespace GraphLayout
 			int sourceAngle = GetAngle(edge);
 			int targetAngle = GetAngle(OppositeEdge(edge));
 			EdgeList2 segments = splitter.SplitEdgeInto(edge, count);
-			IEdgeCursor segmentCursor = segments.vmethod_27();
+			IEdgeCursor segmentCursor = segments.GetCursor2();
 			while (segmentCursor.IsValid)
 			{
 				Edge segment = segmentCursor.Edge;
@@ -588,7 +588,7 @@ namespace GraphLayout
 			EdgeRecoverer splitter = (EdgeRecoverer) BaseGraph();
 			EdgeList2 segments = splitter.SplitEdgeInto(edge, shape.Length - 1);
 			int index = 0;
-			IEdgeCursor segmentCursor = segments.vmethod_27();
+			IEdgeCursor segmentCursor = segments.GetCursor2();
 			while (segmentCursor.IsValid)
 			{
 				Edge segment = segmentCursor.Edge;
@@ -674,11 +674,11 @@ namespace GraphLayout
 							if (graph is LayoutGraph)
 							{
 								LayoutGraph layoutGraph = (LayoutGraph) graph;
-								layoutGraph.vmethod_87(merged, layoutGraph.vmethod_85(firstTwin));
-								layoutGraph.vmethod_88(merged, layoutGraph.vmethod_86(second));
+								layoutGraph.SetSourcePointAbs(merged, layoutGraph.GetSourcePointAbs(firstTwin));
+								layoutGraph.SetTargetPointAbs(merged, layoutGraph.GetTargetPointAbs(second));
 								// Stored bend points are cleared, because the joined shape now
 								// describes the route.
-								layoutGraph.vmethod_78(merged, PointPath.Empty);
+								layoutGraph.SetPoints(merged, PointPath.Empty);
 							}
 						}
 						else if (merged.Source == secondTwin.Source && merged.Target == first.Target)
@@ -692,9 +692,9 @@ namespace GraphLayout
 							if (graph is LayoutGraph)
 							{
 								LayoutGraph layoutGraph = (LayoutGraph) graph;
-								layoutGraph.vmethod_87(merged, layoutGraph.vmethod_85(secondTwin));
-								layoutGraph.vmethod_88(merged, layoutGraph.vmethod_86(first));
-								layoutGraph.vmethod_78(merged, PointPath.Empty);
+								layoutGraph.SetSourcePointAbs(merged, layoutGraph.GetSourcePointAbs(secondTwin));
+								layoutGraph.SetTargetPointAbs(merged, layoutGraph.GetTargetPointAbs(first));
+								layoutGraph.SetPoints(merged, PointPath.Empty);
 							}
 						}
 						else
@@ -728,28 +728,28 @@ namespace GraphLayout
 					Edge second = edgeCursor.Edge;
 					Edge firstTwin = edgeRecoverer.GetTwin(first);
 					Edge secondTwin = edgeRecoverer.GetTwin(second);
-					Point2 sourcePoint = layoutGraph.vmethod_85(firstTwin);
-					Point2 targetPoint = layoutGraph.vmethod_86(second);
-					Point2 bendPoint = layoutGraph.vmethod_57(node);
-					ObjectLinkedList points = layoutGraph.vmethod_73(firstTwin);
+					Point2 sourcePoint = layoutGraph.GetSourcePointAbs(firstTwin);
+					Point2 targetPoint = layoutGraph.GetTargetPointAbs(second);
+					Point2 bendPoint = layoutGraph.GetCenter(node);
+					ObjectLinkedList points = layoutGraph.GetPointList(firstTwin);
 					// The points are gathered before RemoveCrossing, while both edges still exist.
 					points.Add(bendPoint);
-					points.AppendList(layoutGraph.vmethod_73(second));
+					points.AppendList(layoutGraph.GetPointList(second));
 					Edge merged = edgeRecoverer.RemoveCrossing(node);
 					Edge mergedTwin = edgeRecoverer.GetTwin(merged);
 					if (merged.Source == firstTwin.Source && merged.Target == second.Target)
 					{
-						layoutGraph.vmethod_87(merged, sourcePoint);
-						layoutGraph.vmethod_88(merged, targetPoint);
-						layoutGraph.vmethod_79(merged, points);
+						layoutGraph.SetSourcePointAbs(merged, sourcePoint);
+						layoutGraph.SetTargetPointAbs(merged, targetPoint);
+						layoutGraph.SetPoints(merged, points);
 						// The twin gets the same route as the half that received the points.
 						LayoutUtilities.CopyEdgeRoute(layoutGraph, mergedTwin, merged);
 					}
 					else if (merged.Source == secondTwin.Source && merged.Target == first.Target)
 					{
-						layoutGraph.vmethod_87(mergedTwin, sourcePoint);
-						layoutGraph.vmethod_88(mergedTwin, targetPoint);
-						layoutGraph.vmethod_79(mergedTwin, points);
+						layoutGraph.SetSourcePointAbs(mergedTwin, sourcePoint);
+						layoutGraph.SetTargetPointAbs(mergedTwin, targetPoint);
+						layoutGraph.SetPoints(mergedTwin, points);
 						LayoutUtilities.CopyEdgeRoute(layoutGraph, merged, mergedTwin);
 					}
 					else

@@ -550,8 +550,8 @@ namespace GraphLayout
 		public virtual void LinkNodeEdges(Vertex node)
 		{
 			EdgeList2 order = new EdgeList2();
-			order.AddAll(GetInnerEdges(node).GetEdgeCursor());
-			order.AddAll(GetOuterEdges(node).GetEdgeCursor());
+			order.AddAll(GetInnerEdges(node).GetCursor2());
+			order.AddAll(GetOuterEdges(node).GetCursor2());
 			node.SortOutEdges(new PlanarOrdering.EdgeComparer(this, order));
 		}
 
@@ -650,7 +650,7 @@ namespace GraphLayout
 
 		private void PrintEdgeList(EdgeList2 list)
 		{
-			for (IEdgeCursor cursor = list.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = list.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				Console.Out.WriteLine(cursor.Edge + "\t" + this.GetTwinEdge(cursor.Edge));
 			}

@@ -71,7 +71,7 @@ namespace App.Grid.Layout
 				{
 					// The component id is read back from the first node of the list, because
 					// sorting may have moved lists away from their id positions.
-					object component = componentMap.GetValue(components[j].vmethod_28());
+					object component = componentMap.GetValue(components[j].GetFirstNode());
 					// Hides every other component so the single layerer sees only this one;
 					// RestoreAll must run before the graph is used again.
 					partitionIndex.HideOtherPartitions(component);
