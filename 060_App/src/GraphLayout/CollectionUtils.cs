@@ -856,7 +856,7 @@ namespace GraphLayout
 			// Elements are sorted by their natural ordering in an array copy and then written back
 			// in place.
 			object[] array = list.ToArray();
-			ArraySorter.Sort(array);
+			ArraySorter.smethod_78(array);
 			int num = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
@@ -871,7 +871,7 @@ namespace GraphLayout
 			// The sort works on a copy, and the results are written back in order through the
 			// iterator. The list keeps its length and identity.
 			object[] array = (object[])list.CopyToTypedArray(new object[list.Count]);
-			ArraySorter.SortWithComparer(array, comparer);
+			ArraySorter.smethod_93(array, comparer);
 			int num = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
@@ -1283,7 +1283,7 @@ namespace GraphLayout
 			return true;
 		}
 
-		private sealed class RepeatedList : AbstractObjectList
+		private sealed class RepeatedList : ListBase
 		{
 			private readonly int count;
 
@@ -1321,7 +1321,7 @@ namespace GraphLayout
 				}
 			}
 
-			public override object GetAt(int index)
+			public override object GetElementAt(int index)
 			{
 				// Valid indices are 0 to count-1, and every one of them returns the same element.
 				if (0 > index || index >= this.count)
@@ -1332,7 +1332,7 @@ namespace GraphLayout
 			}
 		}
 
-		private sealed class EmptyListImpl : AbstractObjectList
+		private sealed class EmptyListImpl : ListBase
 		{
 			public override bool Contains(object item)
 			{
@@ -1347,7 +1347,7 @@ namespace GraphLayout
 				}
 			}
 
-			public override object GetAt(int index)
+			public override object GetElementAt(int index)
 			{
 				throw new IndexOutOfRangeException();
 			}
@@ -1417,7 +1417,7 @@ namespace GraphLayout
 				return false;
 			}
 
-			public override IObjectSet Entries()
+			public override IObjectCollection GetEntries()
 			{
 				return CollectionUtils.EmptySet;
 			}
@@ -1427,14 +1427,14 @@ namespace GraphLayout
 				return null;
 			}
 
-			public override IObjectSet Keys()
+			public override IObjectSet GetKeys()
 			{
 				return CollectionUtils.EmptySet;
 			}
 
-			public override IObjectCollection Values()
+			public override IObjectSet GetValues()
 			{
-				return CollectionUtils.EmptyList;
+				return CollectionUtils.EmptySet;
 			}
 
 			private object GetSelf()
@@ -1540,7 +1540,7 @@ namespace GraphLayout
 			}
 		}
 
-		private sealed class SingletonList : AbstractObjectList
+		private sealed class SingletonList : ListBase
 		{
 			internal readonly object element;
 
@@ -1558,7 +1558,7 @@ namespace GraphLayout
 				return item == null;
 			}
 
-			public override object GetAt(int index)
+			public override object GetElementAt(int index)
 			{
 				if (index != 0)
 				{
@@ -1621,7 +1621,7 @@ namespace GraphLayout
 				return 1;
 			}
 
-			public override IObjectSet Entries()
+			public override IObjectCollection GetEntries()
 			{
 				return new SingletonMap.SingletonEntrySet(this);
 			}
@@ -1994,7 +1994,7 @@ namespace GraphLayout
 
 			public IEnumerator GetEnumerator()
 			{
-				return new CollectionHelper.NonGenericIteratorWrapper(this.GetIterator());
+				return new CollectionHelper.ObjectEnumerator<object>(this.GetIterator());
 			}
 
 			public void CopyTo(Array array, int index)
@@ -2924,7 +2924,7 @@ namespace GraphLayout
 
 			public IEnumerator GetEnumerator()
 			{
-				return new CollectionHelper.NonGenericIteratorWrapper(this.GetIterator());
+				return new CollectionHelper.ObjectEnumerator<object>(this.GetIterator());
 			}
 
 			public void CopyTo(Array array, int index)
