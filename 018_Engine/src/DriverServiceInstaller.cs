@@ -1,6 +1,5 @@
 using ZalriLio.Memory.Engine;
 using System;
-using System.Diagnostics;
 using System.IO;
 
 /// <summary>
@@ -16,21 +15,10 @@ public class DriverServiceInstaller : NativeDriver
         DisplayName = "Memory Engine Service";
         PrimaryDeviceName = "zDebug";
         
-        // The driver image is looked for next to the running executable first, then in the system
+        // The driver image is looked for next to the running program first (its application
+        // folder: under Mono the process's main module is the runtime), then in the system
         // folder. If neither exists, the constructor throws FileNotFoundException.
-        Process selfProcess = Process.GetCurrentProcess ();
-        try
-        {
-            string fileName = selfProcess.MainModule.FileName;
-            fileName = Path.GetDirectoryName ( fileName );
-
-            ImageFileName = Path.Combine ( fileName, "zDebug.sys" );
-        }
-        finally
-        {
-            // The Process object is disposed even if reading MainModule throws.
-            selfProcess.Dispose ();
-        }
+        ImageFileName = Path.Combine ( AppDomain.CurrentDomain.BaseDirectory, "zDebug.sys" );
 
         if ( !File.Exists ( ImageFileName ) )
         {

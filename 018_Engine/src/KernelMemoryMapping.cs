@@ -5,7 +5,7 @@ public partial class KernelMemoryAccessor
 {
     /// <summary>
     /// Walks the attached process's page tables, one page-table page at a time through the page
-    /// fetcher, and fills the map with one region per run of pages that share their access. A
+    /// fetcher (x64: level by level), and fills the map with one region per run of pages that share their access. A
     /// page-table page the fetcher cannot read leaves its whole span as one reserved region.
     /// </summary>
     public bool MapUserAddressSpace ( IMemoryRegionCollection map )
@@ -21,6 +21,11 @@ public partial class KernelMemoryAccessor
         MemoryAddress lower = m_MemoryConfig.UserAddressSpaceLowerBound;
         MemoryAddress upper = m_MemoryConfig.UserAddressSpaceUpperBound;
         long pageSize = m_MemoryConfig.PageSize;
+        if ( m_MemoryConfig.IsX64 )
+        {
+            MapX64Table ( list, null, 0, 0, lower, upper, pageSize );
+            return true;
+        }
         long span = m_PageTableLayout.EntriesPerPage * pageSize;
         long firstTable = (long) ( MemoryAddress.ToUInt64 ( lower ) / (ulong) span );
         long lastTable = (long) ( MemoryAddress.ToUInt64 ( upper ) / (ulong) span );
@@ -56,6 +61,49 @@ public partial class KernelMemoryAccessor
             }
         }
         return true;
+    }
+
+    /// <summary>
+    /// The x64 page tables as a 64-bit process sees them through their self-map: the table page of
+    /// each level (top level first), and the span one entry of that level covers.
+    /// </summary>
+    private static readonly ulong [ ] X64TableBases = { 0xFFFFF6FB7DBED000UL, 0xFFFFF6FB7DA00000UL, 0xFFFFF6FB40000000UL, 0xFFFFF68000000000UL };
+    private static readonly int [ ] X64EntryShifts = { 39, 30, 21, 12 };
+
+    /// <summary>
+    /// Reads the table of the given level that covers spanStart and walks down only through the
+    /// entries that are present, so the unused part of the 64-bit space costs no reads. A span
+    /// whose entry is absent, or whose table cannot be read, is one reserved region.
+    /// </summary>
+    private MemoryRegion MapX64Table ( IMemoryRegionList list, MemoryRegion current, int level, ulong spanStart, MemoryAddress lower, MemoryAddress upper, long pageSize )
+    {
+        int shift = X64EntryShifts [ level ];
+        ulong entrySpan = 1UL << shift;
+        int entries = m_PageTableLayout.EntriesPerPage;
+        ulong tableAddress = X64TableBases [ level ] + ( spanStart >> ( shift + 9 ) ) * (ulong) pageSize;
+        using ( PageBuffer page = new PageBuffer () )
+        {
+            bool read = m_PageFetcher.FetchPage ( MemoryAddress.FromUInt64 ( tableAddress ), (int) pageSize, page );
+            for ( int i = 0; i < entries; i++ )
+            {
+                MemoryAddress first = MemoryAddress.FromUInt64 ( spanStart + (ulong) i * entrySpan );
+                MemoryAddress last = first.Offset ( (long) entrySpan - 1 );
+                if ( MemoryAddress.IsLessThan ( last, lower ) || MemoryAddress.IsGreaterThan ( first, upper ) )
+                {
+                    continue;
+                }
+                ulong value = read ? page.GetQword ( i ) : 0;
+                bool valid = read && new X64PageEntry ( value ).IsValid;
+                if ( valid && level < X64TableBases.Length - 1 )
+                {
+                    current = MapX64Table ( list, current, level + 1, MemoryAddress.ToUInt64 ( first ), lower, upper, pageSize );
+                    continue;
+                }
+                // Bit 1 allows writes; bit 63 (no-execute) forbids running code.
+                current = AddPages ( list, current, Higher ( first, lower ), Lower ( last, upper ), valid, valid && ( value & 0x2 ) != 0, valid && ( value >> 63 ) == 0 );
+            }
+        }
+        return current;
     }
 
     private static MemoryAddress Higher ( MemoryAddress left, MemoryAddress right )

@@ -342,10 +342,20 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 			{
 				// Determine how far we can want to move in this block
 				long modulo=0;
+				long wholeRows=0;
+				distToMove.Height=1;
 				// A stripe crossing the row end is split: this piece fills the row and the carry
 				// goes on the next row. For example 30 bytes with 20 left draws 20 now and 10 on
-				// the next row.
-				if (distY>remainingPixels)
+				// the next row. From the start of a row, the whole rows a stripe fills are one
+				// piece (a 64-bit address space has stripes of millions of rows).
+				if (0==pointPixel.X && distY>=2*remainingPixels)
+				{
+					wholeRows=distY/remainingPixels;
+					modulo=distY-wholeRows*remainingPixels;
+					distY=remainingPixels;
+					distToMove.Height=wholeRows;
+				}
+				else if (distY>remainingPixels)
 				{
 					// Out of the X limit...push the modulo onto the next block
 					modulo=distY-remainingPixels;
@@ -408,13 +418,13 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 				pointPixel.X+=distY;
 				remainingPixels-=distY;
 
-				// Row full: return to column zero of the next row.
+				// Row full: return to column zero of the next row (past the whole rows drawn).
 				if (0==remainingPixels)
 				{
 					// if we're at the end then move the pixel y down a 
 					// row and reset the x pixel
 					pointPixel.X=0;
-					pointPixel.Y+=1;
+					pointPixel.Y+=Math.Max(1, wholeRows);
 					remainingPixels=(int)GetContentSize().Width;
 				}
 				

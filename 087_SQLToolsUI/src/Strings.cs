@@ -112,6 +112,11 @@ internal static class Strings
         return "Perform a full backup";
     }
 
+    internal static string SyncTargetCannotBeSynchronized()
+    {
+        return "The target can't be synchronized: only a live database or a scripts folder can be changed.";
+    }
+
     /// <summary>{0} the product name.</summary>
     internal static string SyncBackupSnapshotDesc()
     {

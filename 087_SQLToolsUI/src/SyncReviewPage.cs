@@ -106,7 +106,9 @@ internal class SyncReviewPage : SyncPageBase
         }
 
         var il = new ImageList();
-        foreach(WarningSeverity s in System.Enum.GetValues(typeof(WarningSeverity)))
+        // The tabs' images are the four severities GetImageForSeverity has one for (the engine's
+        // enum names many more).
+        foreach(WarningSeverity s in new[] { WarningSeverity.High, WarningSeverity.Medium, WarningSeverity.Low, WarningSeverity.Info })
             il.Images.Add(s.ToString(), UsefulFunctions.GetImageForSeverity(s));
         m_TabControl.ImageList = il;
 

@@ -50,6 +50,7 @@ namespace CompareTools
             ApplicationConfiguration.RecentProjectsList = new RecentProjects();
             ApplicationConfiguration.ComponentSettings = new CompareSettings();
             ApplicationConfiguration.SourceControlIntegration = new NoSourceControl();
+            ApplicationConfiguration.DeployNowSettings = new DeployNowSettings();
             // The partner program (the data compare window) is found through the installed
             // products' registry key; with none installed, Launch Partner Program starts nothing.
             ApplicationConfiguration.PartnerProgram = new InstalledProgram("DataCompare", 0, 0, uint.MaxValue, uint.MaxValue, "the data compare program", null, null);

@@ -2,8 +2,8 @@
  * Stands in for native.dll, the memory engine's native helper (018_Engine ProcessList and
  * NativeDriver), and for user32's ValidateRgn (055 StripeViewer) and ShowWindow and SendMessage (058's pane), so
  * the memory tool and the source-control add-in's host run on Linux under Mono. The running-process list is read from /proc. Starting the kernel driver is a
- * plain stand-in: it checks that the driver image exists and hands back a state block, and no
- * driver is loaded. Built by programs/MemoryMapper and programs/SourceControlAddinHost into libnative.so; the dllmaps in
+ * plain stand-in: it checks that the driver image exists and hands back the service's state block;
+ * the driver's answers are in kernel32.c. Built by programs/MemoryMapper and programs/SourceControlAddinHost into libnative.so; the dllmaps in
  * Backend.dll.config (the memory tool's, and the add-in host's own) and MemoryMapper.exe.config point the imports at it.
  */
 #include <ctype.h>
@@ -74,23 +74,42 @@ int NativeGetRunningProcessName(int index, char *buffer, int length)
 
 struct DriverState {
 	char serviceName[256];
+	int running;
 };
 
-/* Returns a state block when the driver image exists, NULL otherwise. */
+/* One state block per service, kept for the process's life: the engine stops a driver again when
+ * it is disposed after a detach, which must find the same block, already stopped. */
+#define MAX_DRIVERS 8
+static struct DriverState drivers[MAX_DRIVERS];
+
+/* Returns the service's state block when the driver image exists, NULL otherwise. */
 void *NativeStartDriver(const char *serviceName, const char *displayName, const char *imageFileName)
 {
-	struct DriverState *state;
+	int i, free = -1;
 	if (serviceName == NULL || imageFileName == NULL || access(imageFileName, R_OK) != 0)
 		return NULL;
-	state = (struct DriverState *)calloc(1, sizeof(struct DriverState));
-	if (state != NULL)
-		strncpy(state->serviceName, serviceName, sizeof(state->serviceName) - 1);
-	return state;
+	for (i = 0; i < MAX_DRIVERS; i++) {
+		if (drivers[i].serviceName[0] == '\0' && free < 0)
+			free = i;
+		if (strcmp(drivers[i].serviceName, serviceName) == 0)
+			break;
+	}
+	if (i == MAX_DRIVERS) {
+		if (free < 0)
+			return NULL;
+		i = free;
+		strncpy(drivers[i].serviceName, serviceName, sizeof(drivers[i].serviceName) - 1);
+	}
+	drivers[i].running = 1;
+	return &drivers[i];
 }
 
 int NativeStopDriver(void *driverState)
 {
-	free(driverState);
+	struct DriverState *state = (struct DriverState *)driverState;
+	if (state == NULL)
+		return 0;
+	state->running = 0;
 	return 1;
 }
 
@@ -113,4 +132,31 @@ int ShowWindow(void *window, int command)
 void *SendMessage(void *window, unsigned int message, void *wParam, void *lParam)
 {
 	return 0;
+}
+
+/* user32's caret calls for 070's coloured text boxes: under Mono's X11 driver there is no native
+ * caret to create, move, show or hide, so nothing is done; TRUE says the call succeeded. */
+int CreateCaret(void *window, void *bitmap, int width, int height)
+{
+	return 1;
+}
+
+int SetCaretPos(int x, int y)
+{
+	return 1;
+}
+
+int ShowCaret(void *window)
+{
+	return 1;
+}
+
+int HideCaret(void *window)
+{
+	return 1;
+}
+
+int DestroyCaret(void)
+{
+	return 1;
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Runtime.InteropServices;
 using Xunit;
 using ZalriLio.Memory.Engine;
@@ -149,24 +150,61 @@ namespace Backend.Tests.MemoryMapper
         }
 
         [Fact]
-        public void AttachingToARunningProcessFailsHarmlesslyWithoutTheDriver()
+        public void AttachingMapsTheChosenProcessFromItsOwnMapAndRefusesOneThatEnded()
         {
-            using (Process sleep = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
+            Process sleep = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false });
             using (MemoryEngine engine = new MemoryEngine())
             {
                 try
                 {
-                    // Neither the kernel driver nor the Windows system calls the session needs
-                    // are here, so the engine reports that it could not attach.
-                    Assert.False(engine.Attach(sleep.Id));
-                    Assert.False(engine.IsAttached);
-                    engine.Detach();
+                    Assert.True(engine.Attach(sleep.Id));
+                    Assert.True(engine.VirtualMemory.MapProcessMemory());
+                    IMemoryConfiguration config = engine.MemoryConfiguration;
+                    MemoryRegionCollection regions = engine.VirtualMemory.MemoryRegions;
+
+                    // The map covers the user address space from bound to bound, and each mapping
+                    // of the process shows with its own access.
+                    Assert.Equal(config.UserAddressSpaceLowerBound, regions[0].BaseAddress);
+                    Assert.Equal(config.UserAddressSpaceUpperBound, regions[regions.Count - 1].EndAddress);
+                    int checkedMappings = 0;
+                    foreach (string line in File.ReadAllLines("/proc/" + sleep.Id + "/maps"))
+                    {
+                        string[] fields = line.Split(' ');
+                        ulong start = Convert.ToUInt64(fields[0].Split('-')[0], 16);
+                        string access = fields[1];
+                        if (start > MemoryAddress.ToUInt64(config.UserAddressSpaceUpperBound) || access.StartsWith("---"))
+                            continue;
+                        MemoryRegionInfo region = RegionAt(regions, start);
+                        Assert.True(region.IsReadable, line);
+                        Assert.Equal(access[1] == 'w', region.IsWriteable);
+                        Assert.Equal(access[2] == 'x', region.IsExecutable);
+                        checkedMappings++;
+                    }
+                    Assert.True(checkedMappings > 3);
                 }
                 finally
                 {
                     sleep.Kill();
+                    sleep.WaitForExit();
+                    engine.Detach();
                 }
             }
+
+            // A process that has ended meanwhile can't be attached.
+            using (MemoryEngine engine = new MemoryEngine())
+            {
+                Assert.False(engine.Attach(sleep.Id));
+            }
+        }
+
+        private static MemoryRegionInfo RegionAt(MemoryRegionCollection regions, ulong address)
+        {
+            for (int i = 0; i < regions.Count; i++)
+            {
+                if (MemoryAddress.ToUInt64(regions[i].BaseAddress) <= address && address <= MemoryAddress.ToUInt64(regions[i].EndAddress))
+                    return regions[i];
+            }
+            throw new InvalidOperationException("no region at " + address.ToString("X"));
         }
 
         private static ScriptedDebugger ClrDebugger()

@@ -467,9 +467,20 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         	return null;
         }
 
+        /// <summary>
+        /// The server's own backup of the target, as the backup page set it up: the backup
+        /// statement runs on the target's server before the synchronization, and a failure stops it.
+        /// </summary>
         public static void DoBackup()
         {
-            
+            BackupBeforeSyncController controller = ApplicationConfiguration.Controller.BackupBeforeSyncController;
+            using (SqlConnection connection = new SqlConnection(controller.TargetConnection.ConnectionString))
+            using (SqlCommand command = new SqlCommand(controller.GetSql(), connection))
+            {
+                command.CommandTimeout = 0;
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
         }
 
         /// <summary>

@@ -538,6 +538,13 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         /// </summary>
         DialogResult SynchronizeDatabases(Form parent, WorkerThreadExceptionEvent exceptionHandler)
         {
+            // A target that can't be changed (a snapshot) is refused before anything is asked.
+            if (!CanSynchronize)
+            {
+                ShowFailureMessageBox(parent, Strings.SyncTargetCannotBeSynchronized());
+                return DialogResult.Abort;
+            }
+
             // The confirmation form is disposed before the sync starts. Any result other than OK
             // cancels without syncing.
             using (var form = new ConfirmSynchronization(ApplicationConfiguration.Controller, this))
@@ -557,6 +564,20 @@ namespace ZalriLio.SQLToolsUI.Synchronization
             if (!SynchronizeToFolder && this._autoSaveScript && !SaveScriptToAutoSaveLocation())
             {
                 return DialogResult.Cancel;
+            }
+
+            // The target is backed up first when the backup page asked for it: its schema saved
+            // as a snapshot to the page's file, or the server's own backup.
+            if (BackupOrSnapshotTarget)
+            {
+                if (TargetBackupAction == BackupAction.Snapshot)
+                {
+                    ApplicationConfiguration.Controller.TargetDatabase.SaveToDisk(GetSnapshotFileInfo().FullName);
+                }
+                else
+                {
+                    BackupBeforeSyncController.DoBackup();
+                }
             }
 
             // Passed by ref so the progress dialog can change the auto-hide choice, which is then

@@ -1,0 +1,175 @@
+extern alias CompareProgram;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.SQLToolsUI.DeployDialog;
+using ZalriLio.SQLToolsUI.Synchronization;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>The compare program (087, issue 63): a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
+    public class CompareTools5Tests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct5-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_Project;
+
+        public CompareTools5Tests()
+        {
+            foreach (string name in new[] { "one", "two" }) {
+                string path = Path.Combine(m_Dir, name);
+                Directory.CreateDirectory(path);
+                File.WriteAllText(Path.Combine(path, "Tables.sql"), name == "one" ? "CREATE TABLE dbo.T (id INT, name NVARCHAR(10))\nGO\n" : "CREATE TABLE dbo.T (id INT)\nGO\n");
+                ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.WriteDatabaseInformationFile(new ZalriLio.DalbeBex.Engine.ReadFromFolder.ScriptDatabaseInformation(), path);
+            }
+            m_Project = Path.Combine(m_Dir, "shop.ctproj");
+            new Project { DataSource1 = new FolderDataSource(Path.Combine(m_Dir, "one")), DataSource2 = new FolderDataSource(Path.Combine(m_Dir, "two")) }.SaveToDisk(m_Project);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Dir, true);
+        }
+
+        /// <summary>
+        /// Main on the project with /compare on an STA thread; once the main window shows, onMain
+        /// runs once and the window closes. Dialogs opened meanwhile go to onDialog.
+        /// </summary>
+        private Exception Run(Action onMain, Action<Form> onDialog)
+        {
+            Exception error = null;
+            var thread = new Thread(() => {
+                bool done = false;
+                EventHandler idle = delegate {
+                    try {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().ToArray()) {
+                            if (form != ApplicationConfiguration.MainForm && form.Visible) {
+                                onDialog(form);
+                                return;
+                            }
+                        }
+                        var main = ApplicationConfiguration.MainForm;
+                        if (!done && main != null && main.Visible) {
+                            done = true;
+                            onMain();
+                            main.Close();
+                        }
+                    } catch (Exception ex) {
+                        error = error ?? ex;
+                        for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                            Application.OpenForms[i].Close();
+                    }
+                };
+                Application.Idle += idle;
+                ApplicationConfiguration.Controller = null;
+                try {
+                    CompareProgram::CompareTools.Program.Main(new[] { m_Project, "/compare" });
+                } catch (Exception ex) {
+                    error = error ?? ex;
+                } finally {
+                    Application.Idle -= idle;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(3)), "the program did not close");
+            return error;
+        }
+
+        private static IEnumerable<Control> All(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        [Fact]
+        public void ASnapshotTargetIsRefusedBeforeTheConfirmation()
+        {
+            var dialogs = new List<string>();
+            DialogResult result = DialogResult.None;
+            Exception error = Run(() => {
+                string snapshot = Path.Combine(m_Dir, "two.snp");
+                ApplicationConfiguration.Controller.TargetDatabase.SaveToDisk(snapshot);
+                ApplicationConfiguration.Controller.Project.DataSource2 = new SnapshotSource(snapshot);
+                using (var wizard = new SynchronizationWizard()) {
+                    var executor = wizard.GetExecutor();
+                    executor.CreateActionList(wizard);
+                    executor.SyncAction = SynchronizationAction.SynchronizeDatabases;
+                    result = executor.RunSyncAction(wizard, null);
+                }
+            }, dialog => {
+                dialogs.Add(dialog.GetType().Name);
+                dialog.Close();
+            });
+            Assert.Null(error);
+            Assert.Equal(DialogResult.Abort, result);
+            Assert.Single(dialogs);
+            Assert.DoesNotContain("ConfirmSynchronization", dialogs);
+        }
+
+        [Fact]
+        public void ALiveTargetsSnapshotFromTheBackupPageIsWrittenBeforeTheScriptRuns()
+        {
+            string snapshot = Path.Combine(m_Dir, "before.snp");
+            Exception syncError = null;
+            bool confirmed = false;
+            Exception error = Run(() => {
+                ApplicationConfiguration.Controller.Project.DataSource2 = new LiveDatabaseSource { ServerName = "nosuchserver.invalid", DatabaseName = "Shop" };
+                using (var wizard = new SynchronizationWizard()) {
+                    var executor = wizard.GetExecutor();
+                    executor.BackupOrSnapshotTarget = true;
+                    executor.AutoSaveScript = false;
+                    executor.TargetBackupAction = BackupAction.Snapshot;
+                    executor.SnapshotFilename = new FileInfo(snapshot);
+                    executor.CreateActionList(wizard);
+                    executor.SyncAction = SynchronizationAction.SynchronizeDatabases;
+                    try {
+                        executor.RunSyncAction(wizard, null);
+                    } catch (Exception ex) {
+                        syncError = ex;
+                    }
+                }
+            }, dialog => {
+                confirmed = true;
+                ((IButtonControl)dialog.AcceptButton).PerformClick();
+            });
+            Assert.Null(error);
+            Assert.True(confirmed, "no confirmation was asked");
+            // The snapshot holds the target's schema; the script then went to the server, which isn't there.
+            Assert.True(File.Exists(snapshot) && new FileInfo(snapshot).Length > 0, "no snapshot was taken");
+            Assert.IsType<SqlException>(syncError);
+        }
+
+        [Fact]
+        public void DeployNowRunsTheCommandLineToolOnTheProjectFromTheDeployDialog()
+        {
+            DeployDialog.Result result = DeployDialog.Result.Success;
+            string tool = null, finished = null;
+            bool started = false;
+            Exception error = Run(() => {
+                tool = ApplicationConfiguration.DeployNowSettings.CommandLineToolFileName;
+                result = DeployDialog.Show(ApplicationConfiguration.MainForm, ApplicationConfiguration.Controller.Project, false);
+            }, dialog => {
+                var buttons = All(dialog).OfType<Button>().ToList();
+                if (!started) {
+                    started = true;
+                    buttons.Single(b => b.Text == "&Deploy Now").PerformClick();
+                } else if (buttons.Any(b => b.Text == "&Close")) {
+                    finished = string.Join("\n", All(dialog).Select(c => c.Text));
+                    dialog.Close();
+                } else {
+                    Thread.Sleep(50);
+                }
+            });
+            Assert.Null(error);
+            Assert.True(File.Exists(tool), tool);
+            Assert.NotNull(finished);
+            // The tool ran the saved project with /sync and refused it (no licence is stored here).
+            Assert.Contains("/project:", finished);
+            Assert.Equal(DeployDialog.Result.Failed, result);
+        }
+    }
+}
