@@ -46,9 +46,10 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         {
             get
             {
-                // Groups with a known object type show that type's icon; Unknown falls back to the
-                // generic modify-script image, so this never returns null.
-                if (m_ObjectType != ObjectType.Unknown)
+                // Groups with a known object type show that type's icon; Unknown, and None (a
+                // rewritten file, which holds no one type), fall back to the generic modify-script
+                // image, so this never returns null.
+                if (m_ObjectType != ObjectType.Unknown && m_ObjectType != ObjectType.None)
                     return Common.ObjectTypeHelper.GetImageForObjectType(m_ObjectType);
                 return ApplicationConfiguration.ImageRepository.ModifyScript;
             }
