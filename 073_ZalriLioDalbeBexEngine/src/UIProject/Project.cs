@@ -92,10 +92,11 @@ namespace ZalriLio.DalbeBex.Engine
             formatter.AddType("SyncObjectSelections", typeof(SyncObjectSelections));
             formatter.AddType("ObjectSelections", typeof(List<SyncObjectSelections.ObjectSelection>));
             formatter.AddType("ObjectSelection", typeof(SyncObjectSelections.ObjectSelection));
+            AddDataCompareTypes(formatter);
             return formatter;
         }
 
-        public int Version => 1;
+        public int Version => 2;
 
         public void Serialize(ISerializeFormatter formatter)
         {
@@ -106,11 +107,12 @@ namespace ZalriLio.DalbeBex.Engine
             formatter.Write("Filter", typeof(DifferenceFilter), Filter, ((IZalriLioSerializable)Filter).Version);
             formatter.Write("SCGroupingStyle", SCGroupingStyle);
             formatter.Write("SelectedSyncObjects", typeof(SyncObjectSelections), SelectedSyncObjects, SelectedSyncObjects.Version);
+            SerializeDataCompare(formatter);
         }
 
         public bool Deserialize(int versionId, ISerializeFormatter formatter)
         {
-            if (versionId != 1)
+            if (versionId != 1 && versionId != 2)
                 return false;
             DataSource1 = (IDataSource)formatter.ReadObject("DataSource1");
             DataSource2 = (IDataSource)formatter.ReadObject("DataSource2");
@@ -119,6 +121,8 @@ namespace ZalriLio.DalbeBex.Engine
             Filter = (DifferenceFilter)formatter.ReadObject("Filter");
             SCGroupingStyle = (UIProject.GroupingStyle)formatter.ReadEnum<UIProject.GroupingStyle>("SCGroupingStyle");
             SelectedSyncObjects = (SyncObjectSelections)formatter.ReadObject("SelectedSyncObjects");
+            if (versionId == 2)
+                DeserializeDataCompare(formatter);
             return true;
         }
     }

@@ -150,7 +150,11 @@ namespace ZalriLio.SQLToolsCommandLine
             {
                 try
                 {
-                    return CompareHelpers.LoadProject(projectFile);
+                    var loaded = CompareHelpers.LoadProject(projectFile);
+                    // A saved folder is read with its database information, as a folder named by a switch is.
+                    foreach (var folder in new[] { loaded.DataSource1, loaded.DataSource2 }.OfType<FolderDataSource>())
+                        folder.RefreshFromPath();
+                    return loaded;
                 }
                 catch (System.IO.IOException e)
                 {
