@@ -1065,6 +1065,38 @@ Script created by {2} from ZalriLio Software Ltd at {3}
             }
         }
 
+        /// <summary>A row's INSERT into the target, as WriteAddSql writes it (the source side's values).</summary>
+        internal static string InsertSqlForRow(TableDifference summary, IReader rs, Row row, bool runOnTwo)
+        {
+            var preInsertSql = new StringBuilder("INSERT INTO ").Append(summary.TargetTable(runOnTwo).FullyQualifiedName).Append(" (")
+                .Append(string.Join(", ", rs.Fields.Where(f => CanUpdate(f.Field(runOnTwo))).Select(f => f.EscapedFieldName(runOnTwo))))
+                .Append(") VALUES (");
+            var writer = new StringWriter();
+            WriteAddSqlForRow(writer, rs, runOnTwo, preInsertSql, row);
+            return writer.ToString().TrimEnd();
+        }
+
+        /// <summary>The SQL values of a row's columns that an INSERT writes, by the target's column name (the source side's values).</summary>
+        internal static IDictionary<string, string> ValuesForRow(IReader rs, Row row, bool runOnTwo)
+        {
+            var writer = new StringWriter();
+            var values = new Dictionary<string, string>();
+            foreach (FieldPair fieldPair in rs.Fields.Where(f => CanUpdate(f.Field(runOnTwo))))
+            {
+                var value = new StringBuilder();
+                AddValueToString(writer, value, row.Values[runOnTwo ? fieldPair.OrdinalInResults1 : fieldPair.OrdinalInResults2], fieldPair, runOnTwo);
+                values[fieldPair.EscapedFieldName(runOnTwo)] = value.ToString();
+            }
+            return values;
+        }
+
+        /// <summary>The target side's values of a row's comparison key, by column name.</summary>
+        internal static IDictionary<string, object> KeyOfRow(IReader rs, Row row, bool runOnTwo)
+        {
+            return rs.Fields.Where(f => f.Matching).ToDictionary(f => f.EscapedFieldName(runOnTwo),
+                f => row.Values[runOnTwo ? f.OrdinalInResults2 : f.OrdinalInResults1]);
+        }
+
         private static void WriteAddSqlForRow(IWriterBase writer, IReader rs, bool runOnTwo, StringBuilder preInsertSql,
             Row row)
         {

@@ -80,7 +80,37 @@ namespace ZalriLio.SQLDataCompare.Engine
             SqlWriter.ReenableConstraints(this, tables, runOnTwo, showComments, version, droppingClustered);
             SqlWriter.WriteTrailerSql(this, tables, session, runOnTwo, true, backupOptions);
             FinishWriting();
+            if (m_Database is Database folder && !string.IsNullOrEmpty(folder.ScriptFolderPath))
+                AddFolderActions(folder, tables, select, runOnTwo, missingFromTarget, onlyInTarget);
             return m_Block;
+        }
+
+        /// <summary>
+        /// A scripts folder target: one action for each table's data file, with the rows the
+        /// script deletes, updates and adds.
+        /// </summary>
+        private void AddFolderActions(Database folder, TableDifferences tables, SelectionDelegate select, bool runOnTwo,
+            Row.RowType missingFromTarget, Row.RowType onlyInTarget)
+        {
+            string dataFolder = System.IO.Path.Combine(folder.ScriptFolderPath, folder.DbInfo.DBWriteToFileOptions.ObjectPrefixes[(int)ObjectType.TableData]);
+            foreach (TableDifference summary in tables)
+            {
+                ViewTableSuperClass target = summary.TargetTable(runOnTwo);
+                string fileName = System.IO.Path.Combine(dataFolder, target.Owner + "." + target.Name + "_Data.sql");
+                var action = new FolderReader.DataCompareScriptSyncAction(folder.DbInfo, ZalriLio.DalbeBex.Engine.Options.Default, fileName);
+                Func<Row.RowType, Row, bool> selected = (type, r) => select == null || select(new SynchronizationRecord(summary.Name, type, r.Bookmark));
+                using (Reader rs = summary.ResultsStore.GetReader(onlyInTarget))
+                    foreach (Row r in rs.Where(r => selected(onlyInTarget, r)))
+                        action.DeleteRow(SqlWriter.KeyOfRow(rs, r, runOnTwo));
+                using (Reader rs = summary.ResultsStore.GetReader(Row.RowType.Different))
+                    foreach (Row r in rs.Where(r => selected(Row.RowType.Different, r)))
+                        action.UpdateRow(SqlWriter.KeyOfRow(rs, r, runOnTwo), SqlWriter.ValuesForRow(rs, r, runOnTwo));
+                using (Reader rs = summary.ResultsStore.GetReader(missingFromTarget))
+                    foreach (Row r in rs.Where(r => selected(missingFromTarget, r)))
+                        action.AddRow(SqlWriter.InsertSqlForRow(summary, rs, r, runOnTwo));
+                if (action.HasChanges)
+                    m_Actions[fileName] = action;
+            }
         }
 
         /// <summary>A live target runs the block on its server; a scripts folder takes the actions.</summary>

@@ -223,40 +223,54 @@ namespace Backend.Tests
             Assert.Equal(ExitCodes.OutputFileExists, Run(scripts));
         }
 
-        /// <summary>Job 5: a project saved to a file loads back through /project and compares its
-        /// folders; the user's table choices on the project are replayed by the controller; a project
-        /// file that is not there ends the run.</summary>
+        /// <summary>Job 5: a project saved to a file with the user's table choices loads back through
+        /// /project, compares its folders and replays the choices (Orders left out; a table that is
+        /// gone gives a warning); a project file that is not there ends the run.</summary>
         [Fact]
         public void AProjectLoadsBackAndItsUserActionsAreReplayed()
         {
             AddOrders();
             var file = In("shop.sdc");
-            ProjectFileHelper.SaveProjectToPath(new ZalriLio.DalbeBex.Engine.Project
+            var saved = new ZalriLio.DalbeBex.Engine.Project
             {
                 DataSource1 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop1")),
                 DataSource2 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop2"))
-            }, file);
+            };
+            saved.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Orders]:[dbo].[Orders]"));
+            saved.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Gone]:[dbo].[Gone]"));
+            ProjectFileHelper.SaveProjectToPath(saved, file);
             Assert.Equal(ExitCodes.OK, Run("/project:" + file));
-            Assert.NotNull(Row("[dbo].[Orders]"));
+            Assert.True(Row("[dbo].[Orders]") == null, output);
 
-            var project = ProjectFileHelper.LoadProject(file);
-            project.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Orders]:[dbo].[Orders]"));
-            project.DataSelectTableActions.Add(new ZalriLio.SQLDataCompare.Engine.SelectTableEvent(ZalriLio.SQLDataCompare.Engine.SelectTableEventAction.DeselectItem, "[dbo].[Gone]:[dbo].[Gone]"));
-            using (var controller = new CommandProcessor2(project) { Parameters = Parse("/project:" + file) })
+            using (var controller = new CommandProcessor2(ProjectFileHelper.LoadProject(file)) { Parameters = Parse("/project:" + file) })
             {
                 controller.AddTasks(1 | 2 | 4 | 16 | 32);
                 Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks(null));
                 Assert.False(controller.GetTableMappings().Cast<ZalriLio.SQLDataCompare.Engine.TableMapping>().Single(m => m.Obj1.Name == "Orders").Include);
-                Assert.True(controller.GetTableMappings().Cast<ZalriLio.SQLDataCompare.Engine.TableMapping>().Single(m => m.Obj1.Name == "Customers").Include);
                 Assert.Single(controller.GetUserActionWarnings());
             }
             Assert.Equal(ExitCodes.NoInput, Run("/project:" + In("none.sdc")));
         }
 
+        /// <summary>Job 4 with /synchronize: a scripts folder target takes the rows into its data file
+        /// (Bob updated, Di deleted, Cy added; Ann's line as it was), so the two folders then hold the
+        /// same data.</summary>
+        [Fact]
+        public void AScriptsFolderTargetIsSynchronized()
+        {
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/synchronize"));
+            var rows = File.ReadAllText(Path.Combine(In("shop2"), "Data", "dbo.Customers_Data.sql"), new ScriptDatabaseInformation().TextEncoder);
+            Assert.Contains(Insert + "(1, N'Ann')", rows);
+            Assert.Contains("N'Bo'", rows);
+            Assert.Contains("N'Cy'", rows);
+            Assert.DoesNotContain("N'Bob'", rows);
+            Assert.DoesNotContain("N'Di'", rows);
+            Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2")));
+        }
+
         /// <summary>Job 6: /makescripts writes shop1 as a new scripts folder (its schema and database
-        /// information), then compares shop1's rows with it and makes the migration into it; a script
-        /// from shop1 to the new folder then adds all the rows. A source folder that is not there
-        /// ends the run.</summary>
+        /// information), then compares shop1's rows with it and synchronizes them into it: the new
+        /// folder then holds shop1's data. A source folder that is not there ends the run.</summary>
         [Fact]
         public void ADataSourceIsWrittenAsAScriptsFolder()
         {
@@ -265,10 +279,7 @@ namespace Backend.Tests
             Assert.Contains("Creating migration SQL", output);
             Assert.Contains(Directory.GetFiles(made, "*.sql", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("CREATE TABLE [dbo].[Customers]"));
             Assert.Equal(ExitCodes.NoInput, Run("/scripts1:" + In("none"), "/makescripts:" + In("made2")));
-            var script = In("made.sql");
-            // The new folder holds no rows yet: a script from shop1 adds all three.
-            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + made, "/scriptfile:" + script));
-            Assert.Contains("INSERT INTO [dbo].[Customers] ([Name], [ID]) VALUES (N'Cy', 3)", File.ReadAllText(script));
+            Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("shop1"), "/scripts2:" + made));
         }
     }
 }
