@@ -254,12 +254,19 @@ namespace Backend.Tests
 
         /// <summary>Job 4 with /synchronize: a scripts folder target takes the rows into its data file
         /// (Bob updated, Di deleted, Cy added; Ann's line as it was), so the two folders then hold the
-        /// same data.</summary>
+        /// same data; a read-only data file is refused before any file is written.</summary>
         [Fact]
         public void AScriptsFolderTargetIsSynchronized()
         {
+            var file = Path.Combine(In("shop2"), "Data", "dbo.Customers_Data.sql");
+            File.SetAttributes(file, FileAttributes.ReadOnly);
+            var code = Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/synchronize");
+            File.SetAttributes(file, FileAttributes.Normal);
+            Assert.Equal(ExitCodes.FatalExecutionError, code);
+            Assert.Contains("no files have been altered", output);
+            Assert.Contains("N'Bob'", File.ReadAllText(file));
             Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/synchronize"));
-            var rows = File.ReadAllText(Path.Combine(In("shop2"), "Data", "dbo.Customers_Data.sql"), new ScriptDatabaseInformation().TextEncoder);
+            var rows = File.ReadAllText(file, new ScriptDatabaseInformation().TextEncoder);
             Assert.Contains(Insert + "(1, N'Ann')", rows);
             Assert.Contains("N'Bo'", rows);
             Assert.Contains("N'Cy'", rows);
