@@ -197,7 +197,7 @@ internal class DataCompareExecutor : DataCompareController
             if (mapping != null)
             {
                 // The side picked by the synchronization direction decides whether a mapping
-                // counts as a view.
+                // counts as a view (the older Right2Left names the comparison's first side: Forwards).
                 ViewTableSuperClass superClass =
                     (projectContext.Project.Direction == SynchronizationDirection.Forwards) ? mapping.Obj1 : mapping.Obj2;
                 if (superClass != null)
@@ -350,7 +350,7 @@ internal class DataCompareExecutor : DataCompareController
                 case SelectTableEventAction.SelectAll:
                     selectedTables.Clear();
                     break;
-                // ClearAndSet rebuilds the selection from every current mapping.
+                // DeselectAll rebuilds the selection from every current mapping.
                 case SelectTableEventAction.DeselectAll:
                     selectedTables.Clear();
                     foreach (Mapping<ViewTableSuperClass> tableMapping in TableMappings)
@@ -438,7 +438,7 @@ internal class DataCompareExecutor : DataCompareController
         base.DoCompareDatabases();
 
         bool anythingChanged = Session.TableDifferences.Any(TableDifferenceNeedsSynching);
-        // Stops with NothingToCompare when no included table has a visible difference, unless the
+        // Stops with IdenticalDatabases when no included table has a visible difference, unless the
         // run is forced.
         if (anythingChanged == false && _showProject == false)
         {
