@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issue 63): a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
+    /// <summary>The compare program (087, issue 63): the review page built, a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
     public class CompareTools5Tests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct5-" + Guid.NewGuid().ToString("N"));
@@ -97,6 +97,9 @@ namespace Backend.Tests
                 using (var wizard = new SynchronizationWizard()) {
                     var executor = wizard.GetExecutor();
                     executor.CreateActionList(wizard);
+                    // The review page the wizard shows builds its coloured script boxes (gdi32's text calls).
+                    using (var review = new SyncReviewPage(wizard))
+                        Assert.NotEmpty(All(review));
                     executor.SyncAction = SynchronizationAction.SynchronizeDatabases;
                     result = executor.RunSyncAction(wizard, null);
                 }
