@@ -4,6 +4,7 @@ using ZalriLio.Windows.Forms;
 
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 internal class FieldValueCellRenderer : AlternatingRowRenderer
 {

@@ -6,6 +6,7 @@ using ZalriLio.Windows.Forms;
 
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 internal class KeyIconCellRenderer : AlternatingRowRenderer
 {

@@ -1,6 +1,7 @@
 using System.Drawing;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 using ZalriLio.Windows.Forms;
 
 internal class OperationCellRenderer : TransactionCellRenderer

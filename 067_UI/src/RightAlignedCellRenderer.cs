@@ -1,4 +1,5 @@
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 /// <summary>
 /// The same as the alternating-row renderer, but every cell's text is right-aligned.

@@ -66,4 +66,37 @@ internal class RowColors
 			return ColorUtils.MidPoint(RowColors.LightControlMix, ColorUtils.MidPoint(RowColors.LightControlMix, ColorUtils.MidPoint(RowColors.LightControlMix, Color.Chartreuse)));
 		}
 	}
+
+	// The alternating row colours the cell renderers ask for (in no file: written from
+	// AlternatingRowRenderer and TransactionCellRenderer, which pair even rows with the darker mix,
+	// and from this class's own blends).
+	public static Color DarkAlternate
+	{
+		get { return LightControlMix; }
+	}
+
+	public static Color LightAlternate
+	{
+		get { return WindowBackground; }
+	}
+
+	public static Color EvenBackground
+	{
+		get { return DarkAlternate; }
+	}
+
+	public static Color OddBackground
+	{
+		get { return LightAlternate; }
+	}
+
+	public static Color ZalriLioTransactionBackground
+	{
+		get { return ChartreuseMixLight; }
+	}
+
+	public static Color ZalriLioTransactionBackgroundAlternate
+	{
+		get { return ChartreuseBlend; }
+	}
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using ZalriLio.Windows.Forms;
 
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 internal class TextOrDashCellRenderer : AlternatingRowRenderer
 {

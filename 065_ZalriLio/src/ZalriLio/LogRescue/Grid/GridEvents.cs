@@ -1,0 +1,216 @@
+using System;
+using System.Collections;
+
+namespace ZalriLio.LogRescue.Grid
+{
+	// The lightweight grid's events and their arguments (in no file: written from the grid's users
+	// in 065 and 067).
+
+	public delegate void GetCellDelegate(object sender, GetCellEventArgs e);
+	public delegate void GetCellCheckDelegate(object sender, CellCheckEventArgs e);
+	public delegate void SetCellCheckDelegate(object sender, CellCheckEventArgs e);
+	public delegate void GetCellCheckCountDelegate(object sender, CellCheckCountEventArgs e);
+	public delegate void GetDataDelegate(object sender, GetDataEventArgs e);
+	public delegate void RowEventDelegate(object sender, RowEventArgs e);
+	public delegate void FilterDelegate(object sender, FilterEventArgs e);
+	public delegate void DropDownDelegate(object sender, DropDownEventArgs e);
+
+	/// <summary>
+	/// Asks for the value of one cell; the cell renderer draws it.
+	/// </summary>
+	public class GetCellEventArgs : EventArgs
+	{
+		private readonly Column column;
+		private readonly int row;
+		private object value;
+
+		public GetCellEventArgs(Column column, int row)
+		{
+			this.column = column;
+			this.row = row;
+		}
+
+		public Column Column { get { return column; } }
+
+		/// <summary>
+		/// The actual row (the data row, not its place on screen).
+		/// </summary>
+		public int Row { get { return row; } }
+
+		public object Value
+		{
+			get { return value; }
+			set { this.value = value; }
+		}
+	}
+
+	/// <summary>
+	/// Asks how one cell is shown: whether it carries a "..." button and is highlighted.
+	/// </summary>
+	public class GetCellInfoEventArgs : EventArgs
+	{
+		private readonly Column column;
+		private readonly int row;
+		private bool hasButton;
+		private bool highlight;
+
+		public GetCellInfoEventArgs(Column column, int row)
+		{
+			this.column = column;
+			this.row = row;
+		}
+
+		public Column Column { get { return column; } }
+
+		public int Row { get { return row; } }
+
+		public bool HasButton
+		{
+			get { return hasButton; }
+			set { hasButton = value; }
+		}
+
+		public bool Highlight
+		{
+			get { return highlight; }
+			set { highlight = value; }
+		}
+	}
+
+	/// <summary>
+	/// The check box of an actual row: asked (GetCellCheck) or set (SetCellCheck).
+	/// </summary>
+	public class CellCheckEventArgs : EventArgs
+	{
+		private readonly int row;
+		private bool value;
+
+		public CellCheckEventArgs(int row, bool value)
+		{
+			this.row = row;
+			this.value = value;
+		}
+
+		public int Row { get { return row; } }
+
+		public bool Value
+		{
+			get { return value; }
+			set { this.value = value; }
+		}
+	}
+
+	/// <summary>
+	/// Asks how many of RowCount actual rows from FromRow are checked.
+	/// </summary>
+	public class CellCheckCountEventArgs : EventArgs
+	{
+		private readonly int fromRow;
+		private readonly int rowCount;
+		private int checkCount;
+
+		public CellCheckCountEventArgs(int fromRow, int rowCount)
+		{
+			this.fromRow = fromRow;
+			this.rowCount = rowCount;
+		}
+
+		public int FromRow { get { return fromRow; } }
+
+		public int RowCount { get { return rowCount; } }
+
+		public int CheckCount
+		{
+			get { return checkCount; }
+			set { checkCount = value; }
+		}
+	}
+
+	/// <summary>
+	/// Asks for the grid's rows, as regions of consecutive actual rows.
+	/// </summary>
+	public class GetDataEventArgs : EventArgs
+	{
+		private GridRegions gridRegions = new GridRegions();
+
+		public GridRegions GridRegions
+		{
+			get { return gridRegions; }
+			set { gridRegions = value; }
+		}
+	}
+
+	/// <summary>
+	/// A region of the grid: RowCount actual rows, marked with an ID.
+	/// </summary>
+	public class GridRegion
+	{
+		private readonly int id;
+		private readonly int rowCount;
+
+		public GridRegion(int id, int rowCount)
+		{
+			this.id = id;
+			this.rowCount = rowCount;
+		}
+
+		public int ID { get { return id; } }
+
+		public int RowCount { get { return rowCount; } }
+	}
+
+	public class GridRegions : CollectionBase
+	{
+		public GridRegion this[int index] { get { return (GridRegion)InnerList[index]; } }
+
+		public int Add(GridRegion region)
+		{
+			return InnerList.Add(region);
+		}
+	}
+
+	/// <summary>
+	/// An actual row that was selected or double-clicked; -1 when none is.
+	/// </summary>
+	public class RowEventArgs : EventArgs
+	{
+		private readonly int row;
+
+		public RowEventArgs(int row)
+		{
+			this.row = row;
+		}
+
+		public int Row { get { return row; } }
+	}
+
+	/// <summary>
+	/// A column's filter changed.
+	/// </summary>
+	public class FilterEventArgs : EventArgs
+	{
+		private readonly Column column;
+
+		public FilterEventArgs(Column column)
+		{
+			this.column = column;
+		}
+
+		public Column Column { get { return column; } }
+	}
+
+	/// <summary>
+	/// A column's filter box was opened.
+	/// </summary>
+	public class DropDownEventArgs : EventArgs
+	{
+		private readonly Column column;
+
+		public DropDownEventArgs(Column column)
+		{
+			this.column = column;
+		}
+
+		public Column Column { get { return column; } }
+	}
+}
