@@ -11,6 +11,7 @@ using DevExpress.XtraBars;
 using ZalriLio.LogRescue.Backup;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 using ZalriLio.SQL.Controls;
 using ZalriLio.SQL.Shared;
 using ProgressDialogStart = ZalriLio.SQL.Controls.ProgressDialogStart;
@@ -80,7 +81,7 @@ internal partial class BackupFileChooser : UserControl
 		m_Backups = backups;
 		m_ActualRows.Clear();
 
-		_AddChanged();
+		OnFilesChanged();
 
 		_ChangeState();
 	}
@@ -774,7 +775,7 @@ internal partial class BackupFileChooser : UserControl
 			}
 		}
 		
-		_AddChanged();
+		OnFilesChanged();
 		
 		_ChangeState();
 		
@@ -800,7 +801,7 @@ internal partial class BackupFileChooser : UserControl
 		
 		m_Backups.RemoveAt(row);
 
-		_AddChanged();
+		OnFilesChanged();
 		
 		_ChangeState();
 		
@@ -822,7 +823,7 @@ internal partial class BackupFileChooser : UserControl
 		
 		m_Backups.Clear();
 		
-		_AddChanged();
+		OnFilesChanged();
 		
 		_ChangeState();
 
@@ -1063,7 +1064,7 @@ internal partial class BackupFileChooser : UserControl
                 {
                 }
 
-                _AddChanged();
+                OnFilesChanged();
             }
             else
             {
@@ -1238,7 +1239,7 @@ internal partial class BackupFileChooser : UserControl
 		{
 			m_Backups.Clear();
 
-			_AddChanged();
+			OnFilesChanged();
 		}
 		
 		ProgressDialog progressDialog = new ProgressDialog(true);
@@ -1361,7 +1362,7 @@ internal partial class BackupFileChooser : UserControl
 			m_Backups.Add(backups[i] as BackupFile);
 		}
 
-		_AddChanged();
+		OnFilesChanged();
 		
 		_ChangeState();
 
@@ -1403,7 +1404,7 @@ internal partial class BackupFileChooser : UserControl
 			
 		m_Backups[row] = newBackup;
 		
-		_AddChanged();
+		OnFilesChanged();
 		
 		_ChangeState();
 		

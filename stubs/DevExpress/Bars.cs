@@ -586,9 +586,11 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A context menu of bar item links, shown as a ContextMenuStrip.</summary>
-    public class PopupMenu : Component
+    public class PopupMenu : Component, ISupportInitialize
     {
         ContextMenuStrip strip;
+        public void BeginInit() { }
+        public void EndInit() { }
         public PopupMenu() { LinksPersistInfo = new LinksInfo(ItemLinks); }
         public PopupMenu(IContainer container) : this() { container?.Add(this); }
         public PopupMenu(BarManager manager) : this() { Manager = manager; }

@@ -14,6 +14,7 @@ namespace ZalriLio.LogRescue.Grid
 	public delegate void RowEventDelegate(object sender, RowEventArgs e);
 	public delegate void FilterDelegate(object sender, FilterEventArgs e);
 	public delegate void DropDownDelegate(object sender, DropDownEventArgs e);
+	public delegate void CellDelegate(object sender, CellEventArgs e);
 
 	/// <summary>
 	/// Asks for the value of one cell; the cell renderer draws it.
@@ -212,5 +213,24 @@ namespace ZalriLio.LogRescue.Grid
 		}
 
 		public Column Column { get { return column; } }
+	}
+
+	/// <summary>
+	/// A cell of an actual row whose "..." button was clicked.
+	/// </summary>
+	public class CellEventArgs : EventArgs
+	{
+		private readonly Column column;
+		private readonly int row;
+
+		public CellEventArgs(Column column, int row)
+		{
+			this.column = column;
+			this.row = row;
+		}
+
+		public Column Column { get { return column; } }
+
+		public int Row { get { return row; } }
 	}
 }

@@ -47,6 +47,7 @@ namespace ZalriLio.LogRescue.Grid
 		public event RowEventDelegate RowDoubleClick;
 		public event FilterDelegate Filter;
 		public event DropDownDelegate DropDown;
+		public event CellDelegate ButtonClick;
 
 		public LightweightGrid()
 		{
@@ -528,6 +529,14 @@ namespace ZalriLio.LogRescue.Grid
 
 		#endregion
 
+		/// <summary>
+		/// Repaints the rows after the owner changed what they show.
+		/// </summary>
+		public void CustomInvalidate()
+		{
+			Invalidate();
+		}
+
 		#region Events raised for the model
 
 		internal void RaiseGetCell(GetCellEventArgs e)
@@ -673,6 +682,19 @@ namespace ZalriLio.LogRescue.Grid
 				return;
 			}
 			SelectRow(info.ActualRow);
+			int x = e.X - AutoScrollPosition.X;
+			foreach (Column2 column in model.ColumnCollection.Columns)
+			{
+				if (x >= column.Offset + column.Width - 16 && x < column.Offset + column.Width)
+				{
+					GetCellInfoEventArgs cellInfo = new GetCellInfoEventArgs(column.Column, info.ActualRow);
+					RaiseGetCellInfo(cellInfo);
+					if (cellInfo.HasButton && ButtonClick != null)
+					{
+						ButtonClick(this, new CellEventArgs(column.Column, info.ActualRow));
+					}
+				}
+			}
 		}
 
 		private void SelectRow(int actualRow)
