@@ -1,6 +1,7 @@
 using System;
 using ZalriLio.LogRescue.Backup;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 internal partial class BackupFilePasswordControl : System.Windows.Forms.UserControl
 {

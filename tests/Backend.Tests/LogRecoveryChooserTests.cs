@@ -66,5 +66,50 @@ namespace Backend.Tests
                 Assert.Equal("Not a supported backup file", cell.Value);
             }
         }
+
+        /// <summary>
+        /// Job 2, the passwords: the password panel lists the encrypted backups; Apply stays off
+        /// while the password is blank, then sets it on the ticked backup.
+        /// </summary>
+        [Fact]
+        public void PasswordPanelSetsThePasswordOfTheTickedBackup()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "logrec-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            byte[] block = new byte[512];
+            Encoding.ASCII.GetBytes("SSBE").CopyTo(block, 508);
+            block[506] = 0x01;
+            string sqb = Path.Combine(folder, "orders.sqb");
+            File.WriteAllBytes(sqb, block);
+            var backup = new BackupFile(sqb);
+            backup.Examine();
+            var files = new BackupFiles();
+            files.Add(backup);
+
+            using (var form = new Form())
+            using (var panel = new BackupFilePasswordControl())
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                panel.Files = files;
+                var grid = (LightweightGrid)panel.Controls.Find("m_Grid", true)[0];
+                var password = (TextBox)panel.Controls.Find("m_Password", true)[0];
+                var apply = (Button)panel.Controls.Find("m_Apply", true)[0];
+                Assert.Equal(1, grid.VisibleRowCount);
+
+                // The button follows each tick (and key release in the box).
+                password.Text = "   ";
+                grid.SetChecked(0, true);
+                Assert.False(apply.Enabled);
+                Assert.False(panel.AllPasswordsSet);
+
+                password.Text = "s3cret";
+                grid.SetChecked(0, true);
+                Assert.True(apply.Enabled);
+                apply.PerformClick();
+                Assert.Equal("s3cret", backup.Password);
+                Assert.True(panel.AllPasswordsSet);
+            }
+        }
     }
 }

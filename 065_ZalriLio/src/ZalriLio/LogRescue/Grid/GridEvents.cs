@@ -133,12 +133,72 @@ namespace ZalriLio.LogRescue.Grid
 	public class GetDataEventArgs : EventArgs
 	{
 		private GridRegions gridRegions = new GridRegions();
+		private GridState gridState = new GridState(new GroupState(null), new SortState(null, false));
+
+		/// <summary>
+		/// How the grid groups and sorts the rows it asks for.
+		/// </summary>
+		public GridState GridState
+		{
+			get { return gridState; }
+			set { gridState = value; }
+		}
 
 		public GridRegions GridRegions
 		{
 			get { return gridRegions; }
 			set { gridRegions = value; }
 		}
+	}
+
+	public class GridState
+	{
+		private readonly GroupState groupState;
+		private readonly SortState sortState;
+
+		public GridState(GroupState groupState, SortState sortState)
+		{
+			this.groupState = groupState;
+			this.sortState = sortState;
+		}
+
+		public GroupState GroupState { get { return groupState; } }
+
+		public SortState SortState { get { return sortState; } }
+	}
+
+	/// <summary>
+	/// The column the rows are grouped by; null when they are not grouped.
+	/// </summary>
+	public class GroupState
+	{
+		private readonly Column column;
+
+		public GroupState(Column column)
+		{
+			this.column = column;
+		}
+
+		public Column Column { get { return column; } }
+	}
+
+	/// <summary>
+	/// The column the rows are sorted by (null: in the owner's order) and its direction.
+	/// </summary>
+	public class SortState
+	{
+		private readonly Column column;
+		private readonly bool descending;
+
+		public SortState(Column column, bool descending)
+		{
+			this.column = column;
+			this.descending = descending;
+		}
+
+		public Column Column { get { return column; } }
+
+		public bool Descending { get { return descending; } }
 	}
 
 	/// <summary>

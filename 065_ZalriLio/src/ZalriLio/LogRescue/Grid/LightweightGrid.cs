@@ -223,6 +223,16 @@ namespace ZalriLio.LogRescue.Grid
 		public void Start(bool keepSelection, bool keepScroll, bool resetSorting)
 		{
 			GetDataEventArgs e = new GetDataEventArgs();
+			Column2 sorted = null;
+			foreach (Column2 column in model.ColumnCollection.Columns)
+			{
+				if (column._GetSorting() != Sorting.None && !resetSorting)
+				{
+					sorted = column;
+				}
+			}
+			e.GridState = new GridState(new GroupState(groupColumn == null ? null : groupColumn.Column),
+				new SortState(sorted == null ? null : sorted.Column, sorted != null && sorted._GetSorting() == Sorting.Descending));
 			if (GetData != null)
 			{
 				GetData(this, e);
