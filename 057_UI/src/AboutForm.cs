@@ -23,12 +23,12 @@ internal sealed class AboutForm : Form
     public AboutForm()
     {
         this.InitializeComponent();
-        m_ButtonLabel.Text = ProfilerUtilities.ApplicationTitle();
-        m_FadeBox.SetImage(m_ProfilerPicture.Image);
+        m_ButtonLabel.Text = ProfilerUtilities.ApplicationTitle;
+        m_FadeBox.BackgroundImage = m_ProfilerPicture.Image;
         m_Puzzle.Visible = false;
-        lblSerialNumber.Text = AppSettings.GetLicence().SerialNumber;
+        lblSerialNumber.Text = AppSettings.CurrentLicence.SerialNumber;
         lblSerialNumber.ContextMenu = lblSerialNumberContextMenu;
-        m_FadeBox.Faded += new EventHandler(this.FadeBox_Faded);
+        m_FadeBox.FadeCompleted += new EventHandler(this.FadeBox_Faded);
     }
 
     protected override void Dispose(bool disposing)
@@ -143,7 +143,7 @@ internal sealed class AboutForm : Form
         // m_FadeBox
         // 
         this.m_FadeBox.BackColor = System.Drawing.SystemColors.Window;
-        this.m_FadeBox.SetImage(null);
+        this.m_FadeBox.BackgroundImage = null;
         this.m_FadeBox.Location = new System.Drawing.Point(0, 0);
         this.m_FadeBox.Name = "m_FadeBox";
         this.m_FadeBox.Size = new System.Drawing.Size(392, 288);
@@ -179,7 +179,7 @@ internal sealed class AboutForm : Form
     {
         if (this.Visible)
         {
-            m_FadeBox.Start();
+            m_FadeBox.FadeIn();
         }
     }
 
@@ -198,8 +198,8 @@ internal sealed class AboutForm : Form
                 break;
             case 1:
                 m_state++;
-                m_FadeBox.SetImage(m_CompanyPicture.Image);
-                m_FadeBox.Start();
+                m_FadeBox.BackgroundImage = m_CompanyPicture.Image;
+                m_FadeBox.FadeIn();
                 break;
             case 2:
                 m_Puzzle.Visible = true;
@@ -239,12 +239,12 @@ internal sealed class AboutForm : Form
     private void menuItemEnterSerialNumber_Click(object sender, System.EventArgs e)
     {
         this.m_Timer.Stop();
-        AppSettings.GetLicence().DisplayUI();
+        AppSettings.CurrentLicence.DisplayUI();
         // The licence is re-read before saving and display, so the label shows the settings'
         // current serial number.
         AppSettings.RefreshLicence();
-        AppSettings.GetLicence().Save();
-        this.lblSerialNumber.Text = AppSettings.GetLicence().SerialNumber;
+        AppSettings.CurrentLicence.Save();
+        this.lblSerialNumber.Text = AppSettings.CurrentLicence.SerialNumber;
         this.m_Timer.Start();
     }
 }

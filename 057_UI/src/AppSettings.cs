@@ -7,6 +7,7 @@ using System.ServiceProcess;
 using System.Windows.Forms;
 using ZalriLio.Licensing.Client;
 using ZalriLio.Profiler.Engine;
+using ZalriLio.Profiler.Engine.IIS;
 using LicenseType = ZalriLio.Profiler.Transfer.LicenseType;
 
 /// <summary>
@@ -384,7 +385,7 @@ internal sealed class AppSettings
 	public static void SaveLastProject()
 	{
 		// write project file
-		byte[] projectFile = ProfilerUtilities.SerializeToBytes(ProfilerState.GetInstance().GetProject());
+		byte[] projectFile = ProfilerUtilities.SerializeToBytes(ProfilerState.GetInstance().Project);
 		ProfilerUtilities.WriteSetting("Last project", projectFile);
 	}
 
@@ -507,6 +508,25 @@ internal sealed class AppSettings
 		}
 		List<string> urls = new List<string>();
 		urls.AddRange(MetaBaseStore.Singleton.UrlList);
+		return urls;
+	}
+
+	/// <summary>
+	/// The sites of IIS 7 and later (application host configuration), one address a binding.
+	/// </summary>
+	public static List<string> GetApplicationHostUrls()
+	{
+		List<string> urls = new List<string>();
+		try
+		{
+			foreach (Site site in IISUtilities.GetInstance(IISVersion.IIS7).GetSites())
+				foreach (SiteBinding binding in site.Bindings)
+					urls.Add(string.Format("{0}://{1}:{2}/", binding.Protocol, binding.HostName.Length == 0 ? "localhost" : binding.HostName, binding.Port));
+		}
+		catch (Exception ex)
+		{
+			Logger.WriteLine("UI - IIS sites could not be listed: " + ex.Message);
+		}
 		return urls;
 	}
 

@@ -57,7 +57,7 @@ internal sealed class CodeTextBox : System.Windows.Forms.RichTextBox
 	{
 		findDialog = new FindForm();
 		CreateContextmenu();
-		AppSettings.GetApp().AddOwnedForm(findDialog);
+		AppSettings.MainWindow.AddOwnedForm(findDialog);
 		findDialog.FindNext += new EventHandler(OnFindNextClick);
 	}
 
@@ -141,7 +141,7 @@ internal sealed class CodeTextBox : System.Windows.Forms.RichTextBox
 	{
 		this.Focus();
 
-		string value = findDialog.SearchText();
+		string value = findDialog.SearchText;
 
 		// An empty search text reopens the dialog instead of searching.
 		if(value.Length==0)
@@ -161,7 +161,7 @@ internal sealed class CodeTextBox : System.Windows.Forms.RichTextBox
 		// get current status of textbox
 		SendMessage(this.Handle.ToInt32(), EM_GETSEL, ref start, ref end);
 
-		RichTextBoxFinds searchOptions = findDialog.GetFindOptions();
+		RichTextBoxFinds searchOptions = findDialog.GetFindOptions;
 		
 		// A result of -1 means no match.
 		int location = -1;
@@ -172,11 +172,11 @@ internal sealed class CodeTextBox : System.Windows.Forms.RichTextBox
 			// Reverse searches from the start of the text up to the selection start, and forward
 			// searches from the selection end. This way a repeated Find next moves past the
 			// current match.
-			location = Find(value,0,start,findDialog.GetFindOptions());
+			location = Find(value,0,start,findDialog.GetFindOptions);
 		}
 		else
 		{
-			location = Find(value,end,findDialog.GetFindOptions());
+			location = Find(value,end,findDialog.GetFindOptions);
 		}
 
 		// search was not successful if location remains -1

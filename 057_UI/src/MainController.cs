@@ -9,7 +9,9 @@ using System.Threading;
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Engine.IIS;
 using ZalriLio.Update;
+using Version = System.Version;
 using ZalriLio.Profiler.Transfer;
+using ProfilerType = ZalriLio.Profiler.Engine.ProfilerType;
 
 // Main controller - interacts with the profiler state and the main form
 sealed class MainController
@@ -172,7 +174,7 @@ sealed class MainController
 		m_ManualResetEvent.Reset();
 		if (m_ProjectWizard != null)
 		{
-			AppSettings.MainForm.Invoke(new MethodInvoker(m_ProjectWizard.Close));
+			AppSettings.MainWindow.Invoke(new MethodInvoker(m_ProjectWizard.Close));
 			m_ManualResetEvent.WaitOne();
 		}
 		m_AutoResetEvent.Set();
@@ -194,18 +196,18 @@ sealed class MainController
 		m_ManualResetEvent.Reset();
 		if (m_ProjectWizard != null)
 		{
-			AppSettings.MainForm.Invoke(new MethodInvoker(m_ProjectWizard.Close));
+			AppSettings.MainWindow.Invoke(new MethodInvoker(m_ProjectWizard.Close));
 			m_ManualResetEvent.WaitOne();
 		}
 
-		AppSettings.MainForm.Invoke(new MethodInvoker(ShowEditProject));
+		AppSettings.MainWindow.Invoke(new MethodInvoker(ShowEditProject));
 	}
 
 	void ShowEditProject()
 	{
 		try
 		{
-			if (AppSettings.LicenseType == LicenseType.Deactivated)
+			if (AppSettings.CurrentLicenseType == LicenseType.Deactivated)
 			{
 				m_AutoResetEvent.Set();
 				m_ManualResetEvent.Set();
@@ -213,7 +215,7 @@ sealed class MainController
 			}
 
 			// Don't show the wizard if there is a profiling session going on
-			if (m_Controller.IsProfiling())
+			if (m_Controller.IsProfiling)
 			{
 				MessageBox.Show("There is a profiling session running - please wait until it has finished.", "Profiling session",
 					MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -226,21 +228,21 @@ sealed class MainController
 			m_ProjectWizard = new ProjectWizardForm();
 			m_AutoResetEvent.Set();
 
-			m_ProjectWizard.CurrentProject = m_Controller.GetProject();
+			m_ProjectWizard.CurrentProject = m_Controller.Project;
 			Logger.WriteLine("About to show wizard");
-			DialogResult dialogResult = m_ProjectWizard.ShowDialog(AppSettings.MainForm);
+			DialogResult dialogResult = m_ProjectWizard.ShowDialog(AppSettings.MainWindow);
 			Logger.WriteLine("Wizard dialog returned");
 			// Wizard form modal loop has exited - release the image list and all the images within it
 			m_ProjectWizard.Dispose();
 			m_ProjectWizard = null;
-			AppSettings.MainForm.UpdateProfilingCommands();
+			AppSettings.MainWindow.UpdateProfilingCommands();
 			// If OK has been pressed, ask the user if they want to start profiling
 			if (dialogResult == DialogResult.OK)
 			{
 				DesiredPrivilegesForProcess();
 			}
 			// Set the status bar
-			AppSettings.MainForm.SetStatusMessage("Ready");
+			AppSettings.MainWindow.SetStatusMessage("Ready");
 			m_ManualResetEvent.Set();
 		}
 		catch (NullReferenceException e)
@@ -253,7 +255,7 @@ sealed class MainController
 
 	void DesiredPrivilegesForProcess()
 	{
-		string requestText = String.Format("Do you want to start profiling {0} now?", m_Controller.GetProject().Description);
+		string requestText = String.Format("Do you want to start profiling {0} now?", m_Controller.Project.Description);
 		DialogResult response = MessageBox.Show(requestText, "Start profiling", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
 		if (response == DialogResult.Yes)
@@ -265,7 +267,7 @@ sealed class MainController
 	// Receives the project changed notification
 	private void ProjectChanged(object sender, EventArgs e)
 	{
-		AppSettings.MainForm.SetDisableProfilerDown(m_Controller.GetProject().ProfilerEnabled);
+		AppSettings.MainWindow.SetDisableProfilerDown(m_Controller.Project.ProfilerEnabled);
 		this.EditProject();
 	}
 
@@ -279,19 +281,19 @@ sealed class MainController
 	// Called from the UI when the user has requested a help topic
 	public void ShowHelp()
 	{
-		ProfilerUtilities.RefreshControl(AppSettings.MainForm);
+		ProfilerUtilities.RefreshControl(AppSettings.MainWindow);
 	}
 
 	// Called from the menu to check for updates
 	private void HelpCheckForUpdates()
 	{
-		UpdateClient client = new UpdateClient();
-		client.CheckForUpdates("ANTS Profiler", "ANTS Profiler", 3, 3, 0);
+		// The client's instance check is obsolete (it throws); its dialog is the written way in.
+		UpdateClient.OpenDialog(AppSettings.MainWindow, null, "ANTS Profiler", "ANTS Profiler");
 	}
 
 	private void MenuFile_Exit()
 	{
-		AppSettings.MainForm.Close();
+		AppSettings.MainWindow.Close();
 	}
 
 	// Called to load a saved results file
@@ -360,7 +362,7 @@ sealed class MainController
 			// Set the cursor
 			Cursor.Current = Cursors.WaitCursor;
 			// Load the profile file
-			Project newProject = ProjectLoader.LoadFromDisk(filename);
+			Project newProject = ProjectLoader.OpenProjectFromPath(filename);
 			if (newProject != null)
 			{
 				m_Controller.ChangeProject(newProject);
@@ -374,7 +376,7 @@ sealed class MainController
 		}
 		finally
 		{
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.ResetCursor();
 		}
 	}
 
@@ -382,7 +384,7 @@ sealed class MainController
 	public void OpenProject()
 	{
 		// Don't show the dialog if there a profiling session running
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
 			MessageBox.Show("There is a profiling session running - please wait until it has finished.", "Profiling session",
 				MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -409,7 +411,7 @@ sealed class MainController
 				// Set the cursor
 				Cursor.Current = Cursors.WaitCursor;
 				// Load the profile file
-				Project newProject = ProjectLoader.LoadFromDisk(openFileDialog.FileName);
+				Project newProject = ProjectLoader.OpenProjectFromPath(openFileDialog.FileName);
 				if (newProject != null)
 				{
 					m_Controller.ChangeProject(newProject);
@@ -428,7 +430,7 @@ sealed class MainController
 	public void NewProject()
 	{
 		// Don't create a new project if there a profiling session running
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
 			MessageBox.Show("There is a profiling session running - please wait until it has finished.", "Profiling session",
 				MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -493,12 +495,12 @@ sealed class MainController
 				Cursor.Current = Cursors.WaitCursor;
 				AppSettings.AddRecentFile(saveFileDialog.FileName);
 
-				m_Controller.GetProject().SaveToDisk(saveFileDialog.FileName);
+				m_Controller.Project.SaveToDisk(saveFileDialog.FileName);
 
 				Cursor.Current = Cursors.Default;
 
 				m_Controller.SetDirty(false);
-				m_Controller.GetProject().IsTemporaryProject = false;
+				m_Controller.Project.IsTemporaryProject = false;
 				m_Controller.SetProjectFile(saveFileDialog.FileName);
 				AppSettings.ProjectDirectory = Path.GetDirectoryName(saveFileDialog.FileName);
 				return true;
@@ -523,7 +525,7 @@ sealed class MainController
 		{
 			Cursor.Current = Cursors.WaitCursor;
 
-			m_Controller.GetProject().SaveToDisk(m_Controller.GetProjectFile());
+			m_Controller.Project.SaveToDisk(m_Controller.GetProjectFile());
 			AppSettings.AddRecentFile(m_Controller.GetProjectFile());
 
 			Cursor.Current = Cursors.Default;
@@ -549,16 +551,16 @@ sealed class MainController
 			filterable.FilterChanged += new EventHandler(this.OnFilterChanged);
 		}
 
-		m_Controller.GetResultsList().Add(results);
+		m_Controller.Results.Add(results);
 
-		AppSettings.MainForm.ResetCursor();
+		AppSettings.MainWindow.ResetCursor();
 	}
 
 	// Filter changed handler - update the view
 	public void OnFilterChanged(object sender, EventArgs e)
 	{
 		IProfilerResults profilerResults = sender as IProfilerResults;
-		AppSettings.MainForm.RemoveResults(profilerResults);
+		AppSettings.MainWindow.RemoveResults(profilerResults);
 	}
 
 	// Save the profiler results to disk
@@ -605,8 +607,8 @@ sealed class MainController
 		// Make sure that all the results are saved
 		if (!this.SaveUnsavedResults(null))
 		{
-			m_Controller.GetResultsList().Clear();
-			AppSettings.MainForm.UpdateResultsCommands();
+			m_Controller.Results.ClearAll();
+			AppSettings.MainWindow.UpdateResultsCommands();
 		}
 	}
 
@@ -618,11 +620,11 @@ sealed class MainController
 			return;
 		}
 		// Make sure that all the other results are saved
-		if ((m_Controller.GetResultsList().Count > 1 && !this.SaveUnsavedResults(results)))
+		if ((m_Controller.Results.Count > 1 && !this.SaveUnsavedResults(results)))
 		{
 			// Remove the results and the tab!!
 			List<IProfilerResults> tempList = new List<IProfilerResults>();
-			foreach (IProfilerResults profilerResults in m_Controller.GetResultsList())
+			foreach (IProfilerResults profilerResults in m_Controller.Results)
 			{
 				tempList.Add(profilerResults);
 			}
@@ -630,10 +632,10 @@ sealed class MainController
 			{
 				if (profilerResults != results)
 				{
-					m_Controller.GetResultsList().Remove(profilerResults.Guid);
+					m_Controller.Results.Remove(profilerResults.Guid);
 				}
 			}
-			AppSettings.MainForm.UpdateResultsCommands();
+			AppSettings.MainWindow.UpdateResultsCommands();
 		}
 	}
 
@@ -669,7 +671,7 @@ sealed class MainController
 
 		if (fContinue)
 		{
-			m_Controller.GetResultsList().Remove(results.Guid);
+			m_Controller.Results.Remove(results.Guid);
 		}
 	}
 
@@ -678,7 +680,7 @@ sealed class MainController
 	public bool SaveUnsavedResults(IProfilerResults results)
 	{
 		int numUnsaved = 0;
-		foreach (IProfilerResults profilerResults in m_Controller.GetResultsList())
+		foreach (IProfilerResults profilerResults in m_Controller.Results)
 		{
 			if (profilerResults == results)
 				continue;
@@ -707,10 +709,10 @@ sealed class MainController
 					return true;
 				case DialogResult.Yes:
 				default:
-					int resultNo = m_Controller.GetResultsList().Count;
+					int resultNo = m_Controller.Results.Count;
 					for (int i = 0; i < resultNo; i++)
 					{
-						IProfilerResults profilerResults = m_Controller.GetResultsList().GetResults(resultNo - i - 1);
+						IProfilerResults profilerResults = m_Controller.Results[resultNo - i - 1];
 						if (profilerResults != results)
 						{
 							if (!profilerResults.Saved)
@@ -743,7 +745,7 @@ sealed class MainController
 	// Called from the UI to save the current results under a new name
 	public void SaveCurrentResults()
 	{
-		IProfilerResults profilerResults = m_Controller.GetResultsList().GetCurrentResults();
+		IProfilerResults profilerResults = m_Controller.Results.Current;
 		if (profilerResults != null)
 		{
 			SaveResultsAs(profilerResults);
@@ -799,47 +801,47 @@ sealed class MainController
 	//***********************************************************************
 	private void MenuView_Explorer()
 	{
-		AppSettings.MainForm.ActivateExplorerWindow();
+		AppSettings.MainWindow.ActivateExplorerWindow();
 	}
 
 	private void MenuView_Callstack()
 	{
-		AppSettings.MainForm.ActivateCallStackWindow();
+		AppSettings.MainWindow.ActivateCallStackWindow();
 	}
 
 	private void MenuView_Editor()
 	{
-		AppSettings.MainForm.ActivateEditorWindow();
+		AppSettings.MainWindow.ActivateEditorWindow();
 	}
 
 	private void MenuView_DetailsView()
 	{
-		AppSettings.MainForm.ActivateHierarchyWindow();
+		AppSettings.MainWindow.ActivateHierarchyWindow();
 	}
 
 	private void MenuView_SummaryView()
 	{
-		AppSettings.MainForm.ActivateSummaryWindow();
+		AppSettings.MainWindow.ActivateSummaryWindow();
 	}
 
 	private void MenuView_Methods()
 	{
-		AppSettings.MainForm.ActivateAllMethodsWindow();
+		AppSettings.MainWindow.ActivateAllMethodsWindow();
 	}
 
 	private void MenuView_Classes()
 	{
-		AppSettings.MainForm.ActivateAllClassesWindow();
+		AppSettings.MainWindow.ActivateAllClassesWindow();
 	}
 
 	private void MenuView_Objects()
 	{
-		AppSettings.MainForm.ActivateAllObjectsWindow();
+		AppSettings.MainWindow.ActivateAllObjectsWindow();
 	}
 
 	private void MenuView_StartPage()
 	{
-		AppSettings.MainForm.ActivateStartPageWindow();
+		AppSettings.MainWindow.ActivateStartPageWindow();
 	}
 
 	// Called from the UI to print the currently selected report
@@ -851,17 +853,17 @@ sealed class MainController
 
 	private void Export()
 	{
-		AppSettings.MainForm.ExportResults();
+		AppSettings.MainWindow.ExportResults();
 	}
 
 	private void MenuView_Back()
 	{
-		AppSettings.MainForm.NavigateBack();
+		AppSettings.MainWindow.NavigateBack();
 	}
 
 	private void MenuView_Forward()
 	{
-		AppSettings.MainForm.NavigateForward();
+		AppSettings.MainWindow.NavigateForward();
 	}
 
 	//****************************************
@@ -870,49 +872,49 @@ sealed class MainController
 	public void StartProfiling()
 	{
 		// Check for unlicensed
-		if (AppSettings.LicenseType == LicenseType.Deactivated)
+		if (AppSettings.CurrentLicenseType == LicenseType.Deactivated)
 		{
 			return;
 		}
 		// Check for standard license and memory mode
-		if (AppSettings.LicenseType == LicenseType.Standard)
+		if (AppSettings.CurrentLicenseType == LicenseType.Standard)
 		{
-			if (m_Controller.GetProject().ProfilerType == ProfilerType.Memory)
+			if (m_Controller.Project.ProfilerType == ProfilerType.Memory)
 			{
 				MessageBox.Show(ZalriLio.Profiler.UI.Resources.MemoryNotInStandardModeWarning, "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
-			if (m_Controller.GetProject().ProfilerType == ProfilerType.Fast)
+			if (m_Controller.Project.ProfilerType == ProfilerType.PerformanceFast)
 			{
 				MessageBox.Show("Fast mode is only available in ANTS Profiler Professional Edition", "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
 		}
 		// Don't start a new session if there a profiling session running
-		if (m_Controller.IsProfiling() == true)
+		if (m_Controller.IsProfiling == true)
 		{
 			MessageBox.Show("There is a profiling session running - please wait until it has finished.", "Profiling session",
 				MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			return;
 		}
 
-		if (m_Controller.GetProject().ProfilerType == ProfilerType.Memory)
+		if (m_Controller.Project.ProfilerType == ProfilerType.Memory)
 		{
 			MessageDialog.ShowWarning("You are about to profile the memory usage of a .NET application. To see how the memory " +
 				"is being used up you should take snapshots of the application while it is running.",
 				"MemoryWarningDialog");
 		}
-		else if (m_Controller.GetProject().ApplicationDefinition.Type == AppType.Win32 &&
-			(m_Controller.GetProject().ApplicationDefinition as Win32ApplicationDefinition).ApplicationType == Win32AppType.XBAP)
+		else if (m_Controller.Project.ApplicationDefinition.Type == AppType.Desktop &&
+			(m_Controller.Project.ApplicationDefinition as Win32ApplicationDefinition).ApplicationType == Win32AppType.XBAP)
 		{
 			MessageDialog.ShowOkOnly("You are about to profile an XBAP application. A final snapshot will not be taken " +
 				"automatically - you should take snapshots of the application while it is running.",
 				"XBAPSnapshotWarningDialog");
 		}
 
-		if (m_Controller.GetProject().ProfilerType == ProfilerType.StartUp || m_Controller.GetProject().ProfilerType == ProfilerType.Fast)
+		if (m_Controller.Project.ProfilerType == ProfilerType.PerformanceFast)
 		{
-			if (!m_Controller.GetProject().ProfilerEnabled)
+			if (!m_Controller.Project.ProfilerEnabled)
 			{
 				MessageDialog.ShowOkOnly("You are starting a profiling session with the profiler disabled. " +
 					"You will need to enable the profiler when your .NET application is running to obtain useful results.",
@@ -922,23 +924,23 @@ sealed class MainController
 
 		Logger.WriteLine("UI Start profiling");
 
-		m_Controller.SetSession(new ProfilingSession(m_Controller.GetProject()));
+		m_Controller.SetSession(new ProfilingSession(m_Controller.Project));
 		try
 		{
-			m_Controller.GetSession().Validate();
-			m_Controller.GetSession().CheckCore2Registered();
+			m_Controller.ProfilingSession.Validate();
+			m_Controller.ProfilingSession.CheckCore2Registered();
 
 		}
 		catch (NotDotNetException e)
 		{
 			string message = "Not .NET application";
-			if (m_Controller.GetProject().ApplicationDefinition.Type == AppType.Win32)
+			if (m_Controller.Project.ApplicationDefinition.Type == AppType.Desktop)
 			{
 				message = e.Message + "\n\nDo you want to continue profiling anyway?";
 			}
-			if (m_Controller.GetProject().ApplicationDefinition.Type == AppType.WindowsService)
+			if (m_Controller.Project.ApplicationDefinition.Type == AppType.Service)
 			{
-				ServiceApplicationDefinition service = m_Controller.GetProject().ApplicationDefinition as ServiceApplicationDefinition;
+				ServiceApplicationDefinition service = m_Controller.Project.ApplicationDefinition as ServiceApplicationDefinition;
 				message = string.Format("The Windows service {0} runs the process {1}. This is not a .NET application. " +
 					"\n\nDo you want to continue profiling anyway?", service.ServiceName, service.ExecutablePath);
 			}
@@ -951,21 +953,20 @@ sealed class MainController
 			MessageBox.Show(exception.Message, "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			return;
 		}
-		if (m_Controller.GetProject().ApplicationDefinition == null)
+		if (m_Controller.Project.ApplicationDefinition == null)
 		{
 			MessageBox.Show("There is no application to profile", "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			return;
 		}
 
-		if (m_Controller.GetProject().ApplicationDefinition is WebApplicationDefinition)
+		if (m_Controller.Project.ApplicationDefinition is WebApplicationDefinition)
 		{
-			WebApplicationDefinition webApplicationDefinition = m_Controller.GetProject().ApplicationDefinition as WebApplicationDefinition;
+			WebApplicationDefinition webApplicationDefinition = m_Controller.Project.ApplicationDefinition as WebApplicationDefinition;
 			if (webApplicationDefinition.HostType == WebApplicationHostType.IIS)
 			{
 				switch (webApplicationDefinition.IISVersion)
 				{
-					case IISVersion.Four:
-					case IISVersion.Five:
+					case IISVersion.IIS5:
 						break;
 					default:
 						if (MessageDialog.ShowMessage("You are about to profile a web application. ANTS Profiler must " +
@@ -979,7 +980,7 @@ sealed class MainController
 				}
 			}
 		}
-		if (m_Controller.GetProject().ApplicationDefinition is COMPlusApplicationDefinition)
+		if (m_Controller.Project.ApplicationDefinition is COMPlusApplicationDefinition)
 		{
 			if (MessageDialog.ShowMessage("You are about to profile a COM+ application. ANTS Profiler must " +
 				"unload the COM+ application to achieve this. Although this is safe in a development / " +
@@ -989,7 +990,7 @@ sealed class MainController
 				return;
 			}
 		}
-		if (m_Controller.GetProject().ApplicationDefinition is ServiceApplicationDefinition)
+		if (m_Controller.Project.ApplicationDefinition is ServiceApplicationDefinition)
 		{
 			if (MessageDialog.ShowMessage("You are about to profile a .NET windows service. " +
 				"ANTS Profiler must stop the service to achieve this. Do you want to continue?", "Hide windows service warning")
@@ -1000,33 +1001,33 @@ sealed class MainController
 		}
 
 		// Disable the start profiling controls
-		AppSettings.MainForm.SetProfilingControlsEnabled(false);
+		AppSettings.MainWindow.SetProfilingControlsEnabled(false);
 
 		// Session has been created
-		m_Controller.GetSession().SessionClosed += new EventHandler(this.SessionClosed);
-		m_Controller.GetSession().ProcessConnected += new EventHandler(this.ProcessConnected);
-		m_Controller.GetSession().RuntimeLoaded += new EventHandler(this.OnRuntimeLoaded);
-		m_Controller.GetSession().TransferError += new EventHandler<ErrorEventArgs>(this.TransferError);
-		m_Controller.GetSession().Status += new StatusEventHandler(this.OnStatus);
-		m_Controller.GetSession().ProfiledProcessTerminated += new EventHandler(this.ProcessTerminated);
-		m_Controller.GetSession().SnapshotReady += new EventHandler(this.SnapshotAvailable);
+		m_Controller.ProfilingSession.SessionClosed += new EventHandler(this.SessionClosed);
+		m_Controller.ProfilingSession.ProcessConnected += new EventHandler(this.ProcessConnected);
+		m_Controller.ProfilingSession.RuntimeLoaded += new EventHandler(this.OnRuntimeLoaded);
+		m_Controller.ProfilingSession.TransferError += new EventHandler<ErrorEventArgs>(this.TransferError);
+		m_Controller.ProfilingSession.Status += new StatusEventHandler(this.OnStatus);
+		m_Controller.ProfilingSession.ProfiledProcessTerminated += new EventHandler(this.ProcessTerminated);
+		m_Controller.ProfilingSession.SnapshotReady += new EventHandler(this.SnapshotAvailable);
 
 		// Start the profiler asynchronously - we do this otherwise the user will be unable to cancel
 		// profiling during the EE loading phase. Desktop applications are started directly.
-		if (m_Controller.GetProject().ApplicationDefinition is Win32ApplicationDefinition == false)
+		if (m_Controller.Project.ApplicationDefinition is Win32ApplicationDefinition == false)
 		{
 			AsyncCallback startProgressCallback = new AsyncCallback(CompleteProfilerStart);
-			MethodInvoker startProfilerMethodInvoker = new MethodInvoker(m_Controller.GetSession().StartProfiler);
+			MethodInvoker startProfilerMethodInvoker = new MethodInvoker(m_Controller.ProfilingSession.StartProfiler);
 			startProfilerMethodInvoker.BeginInvoke(startProgressCallback, null);
 			m_Controller.SetProfiling(true);
 			m_Controller.SetPaused(true);
-			AppSettings.MainForm.ShowWaitDialog("Initializing...");
+			AppSettings.MainWindow.ShowWaitDialog("Initializing...");
 		}
 		else
 		{
 			try
 			{
-				m_Controller.GetSession().StartProfiler();
+				m_Controller.ProfilingSession.StartProfiler();
 			}
 			catch (System.ComponentModel.Win32Exception)
 			{
@@ -1036,12 +1037,12 @@ sealed class MainController
 				m_Controller.SetProfiling(false);
 				m_Controller.SetPaused(false);
 				m_Controller.SetLocked(false);
-				AppSettings.MainForm.UpdateProfilingCommands();
+				AppSettings.MainWindow.UpdateProfilingCommands();
 				return;
 			}
 			m_Controller.SetProfiling(true);
 			m_Controller.SetPaused(true);
-			AppSettings.MainForm.UpdateProfilingCommands();
+			AppSettings.MainWindow.UpdateProfilingCommands();
 		}
 	}
 
@@ -1052,7 +1053,7 @@ sealed class MainController
 		{
 			TransferErrorInternal(transferErrorEventArgs);
 		};
-		AppSettings.MainForm.Invoke(methodInvoker);
+		AppSettings.MainWindow.Invoke(methodInvoker);
 	}
 
 	void TransferErrorInternal(ErrorEventArgs e)
@@ -1082,18 +1083,18 @@ sealed class MainController
 		Logger.WriteLine("UI Retrieve API snapshot");
 
 		// Disable the UI and set the status bar
-		AppSettings.MainForm.SetSnapshotEnabled(false);
-		AppSettings.MainForm.SetStopProfilingEnabled(false);
-		AppSettings.MainForm.SetForceGcEnabled(false);
-		AppSettings.MainForm.SetDisableProfilerEnabled(false);
-		AppSettings.MainForm.SetResetEnabled(false);
-		AppSettings.MainForm.SetStatusMessage("Retrieving snapshot");
+		AppSettings.MainWindow.SetSnapshotEnabled(false);
+		AppSettings.MainWindow.SetStopProfilingEnabled(false);
+		AppSettings.MainWindow.SetForceGcEnabled(false);
+		AppSettings.MainWindow.SetDisableProfilerEnabled(false);
+		AppSettings.MainWindow.SetResetEnabled(false);
+		AppSettings.MainWindow.SetStatusMessage("Retrieving snapshot");
 
-		AppSettings.MainForm.ResetCursor();
+		AppSettings.MainWindow.ResetCursor();
 
 		AsyncCallback getResultsCallback = new AsyncCallback(SnapshotProgressCallback);
 		GetResultsDelegate getResultsFromApiMethodInvoker =
-			new GetResultsDelegate(m_Controller.GetSession().GetProfilerResultsFromAPI);
+			new GetResultsDelegate(m_Controller.ProfilingSession.GetProfilerResultsFromAPI);
 		getResultsFromApiMethodInvoker.BeginInvoke(getResultsCallback, null);
 	}
 
@@ -1120,32 +1121,32 @@ sealed class MainController
 	private void BeginStopProfiling()
 	{
 		// Set the UI state so the user can't stop the profiler whilst we are stopping it!
-		AppSettings.MainForm.SetProfilingControlsEnabled(false);
-		AppSettings.MainForm.SetStatusMessage("Stopping profiler");
-		AppSettings.MainForm.ResetCursor();
+		AppSettings.MainWindow.SetProfilingControlsEnabled(false);
+		AppSettings.MainWindow.SetStatusMessage("Stopping profiler");
+		AppSettings.MainWindow.ResetCursor();
 		m_Controller.SetLocked(true);
 		m_TestHarness.Stop();
 
 		AsyncCallback callback = new AsyncCallback(StopProgressCallback);
-		StopProfilingDelegate stopProfilingDelegate = new StopProfilingDelegate(m_Controller.GetSession().StopProfiling);
+		StopProfilingDelegate stopProfilingDelegate = new StopProfilingDelegate(m_Controller.ProfilingSession.StopProfiling);
 		stopProfilingDelegate.BeginInvoke(callback, null);
 	}
 
 	// Called from the UI to attempt to enable the profiler
 	private void MenuProfile_Enable()
 	{
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
-			m_Controller.GetSession().EnableProfiler();
+			m_Controller.ProfilingSession.EnableProfiler();
 		}
 	}
 
 	// Called from the UI to attempt to disable the profiler
 	private void MenuProfile_Disable()
 	{
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
-			m_Controller.GetSession().DisableProfiler();
+			m_Controller.ProfilingSession.DisableProfiler();
 		}
 	}
 
@@ -1153,14 +1154,14 @@ sealed class MainController
 	private void MenuProfile_Reset()
 	{
 		// Check that we are profiling
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
 			DialogResult response = MessageDialog.ShowYesNo("Do you want to reset the performance profiler and remove all performance data collected up to this point?", "ResetProfilerWarning");
 			if (response == DialogResult.Yes)
 			{
 				try
 				{
-					m_Controller.GetSession().ResetProfiler();
+					m_Controller.ProfilingSession.ResetProfiler();
 				}
 				catch (Exception exception)
 				{
@@ -1180,11 +1181,11 @@ sealed class MainController
 		{
 			// Get the task
 			StopProfilingDelegate task = (StopProfilingDelegate)((AsyncResult)asyncResult).AsyncDelegate;
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.ResetCursor();
 		}
 		catch (Exception e)
 		{
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.ResetCursor();
 			// Handle the exception
 			if (!(e is CouldNotKillWin32ProcessException))
 			{
@@ -1199,12 +1200,12 @@ sealed class MainController
 			m_Controller.SetProfiling(false);
 			m_Controller.SetPaused(false);
 			m_Controller.SetLocked(false);
-			AppSettings.MainForm.UpdateProfilingCommands();
+			AppSettings.MainWindow.UpdateProfilingCommands();
 			try
 			{
 				// This may be invoked twice (we already would have called it when we took the
 				// snapshot) but we need to close the session
-				m_Controller.GetSession().Close();
+				m_Controller.ProfilingSession.Close();
 			}
 			catch (Exception e)
 			{
@@ -1213,20 +1214,20 @@ sealed class MainController
 				MessageBox.Show("There was a problem stopping the profiler\n\nPlease check the event log for more details", "Stop profiling",
 					MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
-			AppSettings.MainForm.SetStatusMessage("Ready");
-			AppSettings.MainForm.CloseIfRequested();
+			AppSettings.MainWindow.SetStatusMessage("Ready");
+			AppSettings.MainWindow.CloseIfRequested();
 		}
 	}
 
 	// Called when the test harness exits - stop profiling and get the final results
 	private void StopProfilingWithResults()
 	{
-		AppSettings.MainForm.SetProfilingControlsEnabled(false);
-		AppSettings.MainForm.SetStatusMessage("Stopping profiler");
+		AppSettings.MainWindow.SetProfilingControlsEnabled(false);
+		AppSettings.MainWindow.SetStatusMessage("Stopping profiler");
 		m_Controller.SetLocked(true);
 
 		AsyncCallback callback = new AsyncCallback(StopProfiling_CompletedSuccessfully);
-		GetResultsDelegate getResultsDelegate = new GetResultsDelegate(m_Controller.GetSession().GetResultsAndStopProfiling);
+		GetResultsDelegate getResultsDelegate = new GetResultsDelegate(m_Controller.ProfilingSession.GetResultsAndStopProfiling);
 		getResultsDelegate.BeginInvoke(callback, null);
 	}
 
@@ -1236,19 +1237,19 @@ sealed class MainController
 		Logger.WriteLine("UI Take snapshot");
 
 		// Disable the UI
-		AppSettings.MainForm.SetSnapshotEnabled(false);
-		AppSettings.MainForm.SetStopProfilingEnabled(false);
-		AppSettings.MainForm.SetForceGcEnabled(false);
-		AppSettings.MainForm.SetDisableProfilerEnabled(false);
-		AppSettings.MainForm.SetResetEnabled(false);
-		AppSettings.MainForm.SetStatusMessage("Taking snapshot");
+		AppSettings.MainWindow.SetSnapshotEnabled(false);
+		AppSettings.MainWindow.SetStopProfilingEnabled(false);
+		AppSettings.MainWindow.SetForceGcEnabled(false);
+		AppSettings.MainWindow.SetDisableProfilerEnabled(false);
+		AppSettings.MainWindow.SetResetEnabled(false);
+		AppSettings.MainWindow.SetStatusMessage("Taking snapshot");
 
-		AppSettings.MainForm.ResetCursor();
+		AppSettings.MainWindow.ResetCursor();
 
 		// Create the task to take the snapshot - results will be added to the view when complete
 		AsyncCallback callback = new AsyncCallback(SnapshotProgressCallback);
 		GetResultsDelegate delegateMethodInvoker = new GetResultsDelegate(
-			m_Controller.GetSession().GetProfilerResults);
+			m_Controller.ProfilingSession.GetProfilerResults);
 
 		delegateMethodInvoker.BeginInvoke(callback, null);
 	}
@@ -1259,16 +1260,16 @@ sealed class MainController
 		Logger.WriteLine("UI Force GC");
 
 		// Disable the UI
-		AppSettings.MainForm.SetSnapshotEnabled(false);
-		AppSettings.MainForm.SetStopProfilingEnabled(false);
-		AppSettings.MainForm.SetForceGcEnabled(false);
-		AppSettings.MainForm.SetDisableProfilerEnabled(false);
-		AppSettings.MainForm.SetResetEnabled(false);
-		AppSettings.MainForm.SetStatusMessage("Forcing garbage collection");
+		AppSettings.MainWindow.SetSnapshotEnabled(false);
+		AppSettings.MainWindow.SetStopProfilingEnabled(false);
+		AppSettings.MainWindow.SetForceGcEnabled(false);
+		AppSettings.MainWindow.SetDisableProfilerEnabled(false);
+		AppSettings.MainWindow.SetResetEnabled(false);
+		AppSettings.MainWindow.SetStatusMessage("Forcing garbage collection");
 
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
-			m_Controller.GetSession().ForceGC();
+			m_Controller.ProfilingSession.ForceGC();
 			ShowMessage();
 		}
 	}
@@ -1282,14 +1283,14 @@ sealed class MainController
 			return;
 		}
 		System.Threading.Thread.Sleep(1000);
-		AppSettings.MainForm.Invoke(new MethodInvoker(MethodInvoker));
+		AppSettings.MainWindow.Invoke(new MethodInvoker(MethodInvoker));
 	}
 
 	void MethodInvoker()
 	{
-		AppSettings.MainForm.SetStatusMessage("Ready");
-		AppSettings.MainForm.ResetCursor();
-		AppSettings.MainForm.UpdateProfilingCommands();
+		AppSettings.MainWindow.SetStatusMessage("Ready");
+		AppSettings.MainWindow.ResetCursor();
+		AppSettings.MainWindow.UpdateProfilingCommands();
 	}
 
 	private void StopProfiling_CompletedSuccessfully(IAsyncResult asyncResult)
@@ -1307,27 +1308,27 @@ sealed class MainController
 				MethodInvoker methodInvoker = delegate {
 					MessageBox.Show(e.Message, "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				};
-				AppSettings.MainForm.Invoke(methodInvoker);
+				AppSettings.MainWindow.Invoke(methodInvoker);
 			}
 			// Check to see if we have some results
 			if (results != null)
 			{
 				object[] param;
 				param = new object[] { results };
-				AppSettings.MainForm.Invoke(new ResultsAvailableHandler(this.UpdateProfilerView), param);
+				AppSettings.MainWindow.Invoke(new ResultsAvailableHandler(this.UpdateProfilerView), param);
 			}
 		}
 		catch (PipeHandlerException e)
 		{
-			AppSettings.MainForm.SetStatusMessage("Ready");
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.SetStatusMessage("Ready");
+			AppSettings.MainWindow.ResetCursor();
 			// Handle the exception
 			PipeHandlerException2MessageBox(e, true);
 		}
 		catch (Exception e)
 		{
 			// Handle the exception
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.ResetCursor();
 			MessageBox.Show("Unable to create profiler results " + e.Message);
 			Logger.WriteLine("UI - Exception trying to create profiler results. Stacktrace:\n" + e.StackTrace);
 		}
@@ -1336,11 +1337,11 @@ sealed class MainController
 			// Cleanup the state
 			try
 			{
-				m_Controller.GetSession().Close();
+				m_Controller.ProfilingSession.Close();
 			}
 			catch (Exception e)
 			{
-				AppSettings.MainForm.ResetCursor();
+				AppSettings.MainWindow.ResetCursor();
 				// Handle the exception
 				MessageBox.Show(e.ToString());
 			}
@@ -1348,9 +1349,9 @@ sealed class MainController
 			{
 				m_Controller.SetProfiling(false);
 				m_Controller.SetLocked(false);
-				AppSettings.MainForm.ResetCursor();
-				AppSettings.MainForm.UpdateProfilingCommands();
-				AppSettings.MainForm.SetStatusMessage("Ready");
+				AppSettings.MainWindow.ResetCursor();
+				AppSettings.MainWindow.UpdateProfilingCommands();
+				AppSettings.MainWindow.SetStatusMessage("Ready");
 			}
 		}
 	}
@@ -1359,7 +1360,7 @@ sealed class MainController
 	{
 		try
 		{
-			AppSettings.MainForm.SetStatusMessage("Creating results");
+			AppSettings.MainWindow.SetStatusMessage("Creating results");
 			// Get the results
 			GetResultsDelegate task = (GetResultsDelegate)((AsyncResult)asyncResult).AsyncDelegate;
 			IProfilerResults results = null;
@@ -1372,24 +1373,24 @@ sealed class MainController
 				{
 					MessageBox.Show(e.Message, "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				};
-				AppSettings.MainForm.Invoke(methodInvoker);
+				AppSettings.MainWindow.Invoke(methodInvoker);
 			}
 			// Check to see if we have some results
 			if (results != null)
 			{
 				object[] param;
 				param = new object[] { results };
-				AppSettings.MainForm.Invoke(new ResultsAvailableHandler(this.UpdateProfilerView), param);
+				AppSettings.MainWindow.Invoke(new ResultsAvailableHandler(this.UpdateProfilerView), param);
 			}
 		}
 		catch (PipeHandlerException phException)
 		{
 			lock (m_LockString)
 			{
-				if (!m_Controller.IsLocked())
+				if (!m_Controller.IsLocked)
 				{
-					AppSettings.MainForm.SetStatusMessage("Ready");
-					AppSettings.MainForm.ResetCursor();
+					AppSettings.MainWindow.SetStatusMessage("Ready");
+					AppSettings.MainWindow.ResetCursor();
 					PipeHandlerException2MessageBox(phException, false);
 					// Stop profiling after these errors
 					switch (phException.Error)
@@ -1407,14 +1408,14 @@ sealed class MainController
 		catch (Exception e)
 		{
 			// Handle the exception
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.ResetCursor();
 			MessageBox.Show(e.ToString());
 		}
 		finally
 		{
 			// Cleanup the state
-			AppSettings.MainForm.UpdateProfilingCommands();
-			AppSettings.MainForm.SetStatusMessage("Ready");
+			AppSettings.MainWindow.UpdateProfilingCommands();
+			AppSettings.MainWindow.SetStatusMessage("Ready");
 		}
 	}
 
@@ -1426,9 +1427,9 @@ sealed class MainController
 		switch (phException.Error)
 		{
 			case PipeHandlerErrors.NoDotNetContent:
-				switch (m_Controller.GetProject().ApplicationDefinition.Type)
+				switch (m_Controller.Project.ApplicationDefinition.Type)
 				{
-					case AppType.Win32:
+					case AppType.Desktop:
 						string s;
 						if (fSessionShutDown)
 						{
@@ -1437,26 +1438,26 @@ sealed class MainController
 						}
 						else
 						{
-							s = "not loaded the .NET Framework. Please check that " + m_Controller.GetProject().Description +
+							s = "not loaded the .NET Framework. Please check that " + m_Controller.Project.Description +
 								" is a .NET application or one that hosts the Common Language Runtime.";
 						}
 						message = String.Format("The profiled application {0} has {1}",
-							m_Controller.GetProject().Description, s);
+							m_Controller.Project.Description, s);
 						break;
 					case AppType.Web:
 						message = String.Format("The web application {0} has not loaded the .NET Framework. Please check that "
 							+ "{0} is an ASP.NET web application. Please note that accessing cached web pages will not load the .NET Framework.",
-							m_Controller.GetProject().Description);
+							m_Controller.Project.Description);
 						break;
 					case AppType.COMPlus:
 						message = String.Format("The COM+ application {0} has not loaded the .NET Framework. Please check that "
 							+ "{0} is a .NET application or one that hosts the Common Language Runtime. Please note that the COM+ application will not be loaded until the client application accesses it.",
-							m_Controller.GetProject().Description);
+							m_Controller.Project.Description);
 						break;
-					case AppType.WindowsService:
+					case AppType.Service:
 						message = String.Format("The Windows service {0} has not loaded the .NET Framework. Please check that "
 							+ "{0} is a .NET service or one that hosts the Common Language Runtime",
-							m_Controller.GetProject().Description);
+							m_Controller.Project.Description);
 						break;
 				}
 				break;
@@ -1465,19 +1466,19 @@ sealed class MainController
 				break;
 			case PipeHandlerErrors.PipeException:
 			case PipeHandlerErrors.Closed:
-				AppSettings.MainForm.SetDisableProfilerEnabled(false);
+				AppSettings.MainWindow.SetDisableProfilerEnabled(false);
 				messageBoxIcon = MessageBoxIcon.Error;
 				message = "The profiled application has exited whilst sending data, profiling will " +
 					"now stop. Please try again.";
 				break;
 			case PipeHandlerErrors.InsufficientMemory:
-				AppSettings.MainForm.SetDisableProfilerEnabled(false);
+				AppSettings.MainWindow.SetDisableProfilerEnabled(false);
 				messageBoxIcon = MessageBoxIcon.Error;
 				message = "There are insufficient system resources available for profiling, " +
 					"profiling will now stop. Please try again.";
 				break;
 			case PipeHandlerErrors.ResultsCorrupt:
-				AppSettings.MainForm.SetDisableProfilerEnabled(false);
+				AppSettings.MainWindow.SetDisableProfilerEnabled(false);
 				messageBoxIcon = MessageBoxIcon.Error;
 				message = "Corrupt data received during profiling, profiling will not stop. Please try again.";
 				break;
@@ -1488,7 +1489,7 @@ sealed class MainController
 	// Called to update status bar
 	public void OnStatus(object sender, StatusEventArgs e)
 	{
-		AppSettings.MainForm.SetStatusMessage(e.Message);
+		AppSettings.MainWindow.SetStatusMessage(e.Message);
 	}
 
 	// Called when the profiled application shuts down
@@ -1496,15 +1497,15 @@ sealed class MainController
 	{
 		Logger.WriteLine("UI SessionClosedHandler");
 
-		AppSettings.MainForm.SetProfilingControlsEnabled(false);
+		AppSettings.MainWindow.SetProfilingControlsEnabled(false);
 
-		if (m_Controller.GetSession().Project.ProfilerType == ProfilerType.Memory)
+		if (m_Controller.ProfilingSession.Project.ProfilerType == ProfilerType.Memory)
 		{
 			// We haven't already taken snapshot results
-			if (!m_Controller.GetSession().ResultsObtained)
+			if (!m_Controller.ProfilingSession.ResultsObtained)
 			{
 				// Warn the user that they didn't obtain a snapshot
-				AppSettings.MainForm.Invoke(new MethodInvoker(DisplayMemoryAppExitWarning));
+				AppSettings.MainWindow.Invoke(new MethodInvoker(DisplayMemoryAppExitWarning));
 			}
 			// Stop profiling!
 			BeginStopProfiling();
@@ -1512,26 +1513,26 @@ sealed class MainController
 		else
 		{
 			m_Controller.SetLocked(true);
-			if (m_Controller.GetProject().ApplicationDefinition.Type == AppType.Win32 &&
-				(m_Controller.GetProject().ApplicationDefinition as Win32ApplicationDefinition).ApplicationType == Win32AppType.XBAP)
+			if (m_Controller.Project.ApplicationDefinition.Type == AppType.Desktop &&
+				(m_Controller.Project.ApplicationDefinition as Win32ApplicationDefinition).ApplicationType == Win32AppType.XBAP)
 			{
 				// We haven't already taken snapshot results
-				if (!m_Controller.GetSession().ResultsObtained)
+				if (!m_Controller.ProfilingSession.ResultsObtained)
 				{
 					// Warn the user that they didn't obtain a snapshot
-					AppSettings.MainForm.Invoke(new MethodInvoker(DisplayXbapAppExitWarning));
+					AppSettings.MainWindow.Invoke(new MethodInvoker(DisplayXbapAppExitWarning));
 				}
 				// Stop profiling!
 				BeginStopProfiling();
 			}
 			else
 			{
-				AppSettings.MainForm.SetStatusMessage("Getting profiler results");
+				AppSettings.MainWindow.SetStatusMessage("Getting profiler results");
 
 				// Retrieve the results and then shut down the profiler
 				AsyncCallback callback = new AsyncCallback(StopProfiling_CompletedSuccessfully);
 				GetResultsDelegate getResultsMethodInvoker =
-					new GetResultsDelegate(m_Controller.GetSession().GetProfilerResults);
+					new GetResultsDelegate(m_Controller.ProfilingSession.GetProfilerResults);
 				getResultsMethodInvoker.BeginInvoke(callback, null);
 			}
 		}
@@ -1541,12 +1542,12 @@ sealed class MainController
 	{
 		lock (m_LockString)
 		{
-			if (m_Controller.IsLocked() == false)
+			if (m_Controller.IsLocked == false)
 			{
 				m_Controller.SetLocked(true);
-				AppSettings.MainForm.UpdateProfilingCommands();
+				AppSettings.MainWindow.UpdateProfilingCommands();
 
-				Win32ApplicationDefinition controllerDefinition = m_Controller.GetProject().ApplicationDefinition as Win32ApplicationDefinition;
+				Win32ApplicationDefinition controllerDefinition = m_Controller.Project.ApplicationDefinition as Win32ApplicationDefinition;
 				if (controllerDefinition == null || controllerDefinition.ApplicationType != Win32AppType.XBAP)
 				{
 					MessageBox.Show("The application that you are profiling has exited without shutting down normally. Profiling will now stop.",
@@ -1562,9 +1563,9 @@ sealed class MainController
 	private void ProcessConnected(object sender, EventArgs e)
 	{
 		m_Controller.SetPaused(false);
-		AppSettings.MainForm.UpdateProfilingCommands();
+		AppSettings.MainWindow.UpdateProfilingCommands();
 		// Update the status bar
-		AppSettings.MainForm.SetStatusMessage("Profiling " + m_Controller.GetProject().Description);
+		AppSettings.MainWindow.SetStatusMessage("Profiling " + m_Controller.Project.Description);
 	}
 
 	// Callback from the delegate that starts the profiler asynchronously
@@ -1582,9 +1583,9 @@ sealed class MainController
 		{
 			m_Controller.SetProfiling(false);
 
-			AppSettings.MainForm.SetProfilingStartEnabled(false);
-			AppSettings.MainForm.SetSnapshotEnabled(false);
-			AppSettings.MainForm.SetStatusMessage("Ready");
+			AppSettings.MainWindow.SetProfilingStartEnabled(false);
+			AppSettings.MainWindow.SetSnapshotEnabled(false);
+			AppSettings.MainWindow.SetStatusMessage("Ready");
 			// Log the error - we have not connected to the process
 			ProfilerUtilities.WriteEventLog("Unable to start profiler - exception details " + e, EventLogEntryType.Error);
 			String innerExceptionString;
@@ -1611,15 +1612,15 @@ sealed class MainController
 		}
 		finally
 		{
-			AppSettings.MainForm.UpdateProfilingCommands();
-			AppSettings.MainForm.ResetCursor();
+			AppSettings.MainWindow.UpdateProfilingCommands();
+			AppSettings.MainWindow.ResetCursor();
 		}
 	}
 
 	// Called when the test harness exits
 	private void TestHarnessExited(object sender, EventArgs e)
 	{
-		if (m_Controller.IsProfiling())
+		if (m_Controller.IsProfiling)
 		{
 			StopProfilingWithResults();
 		}

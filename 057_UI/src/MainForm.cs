@@ -18,6 +18,7 @@ using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Engine.Memory;
 using ZalriLio.Profiler.Engine.Performance;
 using ZalriLio.Profiler.Transfer;
+using ProfilerType = ZalriLio.Profiler.Engine.ProfilerType;
 using ZalriLio.Profiler.UI;
 
 #endregion
@@ -1352,11 +1353,11 @@ internal sealed partial class MainForm : Form
 			this.Invoke(new MethodInvoker(UpdateProfilingCommands));
 			return;
 		}
-		bool notProfiling = !myProjMgr.IsProfiling();
+		bool notProfiling = !myProjMgr.IsProfiling;
 		// Both plain and line-level performance profiling count as performance here. Force GC
 		// applies only to the other profiler types, and disable and reset only to these.
-		bool performance = myProjMgr.GetProject().ProfilerType == ProfilerType.Performance
-			|| myProjMgr.GetProject().ProfilerType == ProfilerType.LinePerformance;
+		bool performance = myProjMgr.Project.ProfilerType == ProfilerType.Performance
+			|| myProjMgr.Project.ProfilerType == ProfilerType.PerformanceFast;
 
 		// This value is overwritten further down, where the licence check is added.
 		myEditProjectButton.Enabled = notProfiling;
@@ -1370,7 +1371,7 @@ internal sealed partial class MainForm : Form
 
 		// The personal edition blocks project creation, opening and starting. Saving is gated on
 		// the licence alone, not on profiling state.
-		bool licensed = AppSettings.GetLicenseType() != LicenseType.PersonalEdition;
+		bool licensed = AppSettings.CurrentLicenseType != LicenseType.PersonalEdition;
 
 		myWizardButton.Enabled = notProfiling && licensed;
 		myOpenProjectButton.Enabled = notProfiling && licensed;
@@ -1399,8 +1400,8 @@ internal sealed partial class MainForm : Form
 		}
 
 		// Reset requires a live session that is not paused.
-		myResetProfilerButton.Enabled = performance && myProjMgr.IsProfiling() && !myProjMgr.IsPaused();
-		myLargeResetProfilerButton.Enabled = performance && myProjMgr.IsProfiling() && !myProjMgr.IsPaused();
+		myResetProfilerButton.Enabled = performance && myProjMgr.IsProfiling && !myProjMgr.IsPaused();
+		myLargeResetProfilerButton.Enabled = performance && myProjMgr.IsProfiling && !myProjMgr.IsPaused();
 		myEditProjectButton.Enabled = notProfiling && licensed;
 
 		// The start page has its own buttons, which follow the same state as these.
@@ -1408,7 +1409,7 @@ internal sealed partial class MainForm : Form
 
 		// A locked profiler state overrides everything above. This check must stay last, or the
 		// earlier assignments would re-enable the session buttons.
-		if (ProfilerState.GetInstance().IsLocked())
+		if (ProfilerState.GetInstance().IsLocked)
 		{
 			myStartProfilingButton.Enabled = false;
 			myLargeStartProfilingButton.Enabled = false;
@@ -1565,7 +1566,7 @@ internal sealed partial class MainForm : Form
 	{
 		// A running session always cancels this close. When the user says yes, stopping starts
 		// here, and the form closes later through CloseIfRequested.
-		if (myProjMgr.IsProfiling())
+		if (myProjMgr.IsProfiling)
 		{
 			DialogResult result = MessageBox.Show("There is a profiling session running. Do you want to terminate profiling now?",
 				"ANTS Profiler", MessageBoxButtons.YesNo,
@@ -1601,30 +1602,30 @@ internal sealed partial class MainForm : Form
 	private void CloseProcedure(object sender, System.EventArgs e)
 	{
 		// Save the state, size and location of the main window
-		AppSettings.InitialWindowState(WindowState);
+		AppSettings.InitialWindowState = WindowState;
 		// When the window is maximised or minimised, RestoreBounds is stored instead, so the next
 		// start opens at the normal size rather than the maximised one.
 		if (WindowState == FormWindowState.Normal)
 		{
-			AppSettings.InitialWindowSize(Size);
-			AppSettings.InitialWindowLocation(Location);
+			AppSettings.InitialWindowSize = Size;
+			AppSettings.InitialWindowLocation = Location;
 		}
 		else
 		{
 			Rectangle bounds = RestoreBounds;
-			AppSettings.InitialWindowSize(bounds.Size);
-			AppSettings.InitialWindowLocation(RestoreBounds.Location);
+			AppSettings.InitialWindowSize = bounds.Size;
+			AppSettings.InitialWindowLocation = RestoreBounds.Location;
 		}
 
 		AppSettings.SaveRecentLists();
 		AppSettings.SaveLastProject();
 
 		// Close down the current profiling session
-		if (myProjMgr.GetSession() != null)
+		if (myProjMgr.ProfilingSession != null)
 		{
 			// The session is closed before temporary files are deleted, because the session may
 			// still be using them.
-			myProjMgr.GetSession().Close();
+			myProjMgr.ProfilingSession.Close();
 		}
 
 		AppSettings.DeleteTempFiles();
@@ -1749,6 +1750,14 @@ internal sealed partial class MainForm : Form
 		myDisableProfilerButton.Down = !down;
 		myLargeDisableProfilerButton.Down = !down;
 	}
+
+	// The disable toggle shows the reverse of the project's ProfilerEnabled (SetDisableProfilerDown):
+	// pressed disables the profiler, released enables it.
+	private void OnDisableProfilerDownChanged(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+	{
+		BarButtonItem button = (BarButtonItem)e.Item;
+		MainController.Instance.ExecuteCommand(button.Down ? "DisableProfiler" : "EnableProfiler", null);
+	}
 	#endregion
 
 	#region Private member functions
@@ -1792,7 +1801,7 @@ internal sealed partial class MainForm : Form
 
 		GetCommandParameter(ref tagString, ref additionalInfo);
 
-		MainController.Instance().ExecuteCommand(tagString, additionalInfo);
+		MainController.Instance.ExecuteCommand(tagString, additionalInfo);
 	}
 	#endregion
 
@@ -2039,7 +2048,7 @@ internal sealed partial class MainForm : Form
 	{
 		ResultsViewState viewState = m_ResultsViewsByGuid[m_CurrentResults.Guid] as ResultsViewState;
 		KeyedLineEventArgs args = (KeyedLineEventArgs)e;
-		string methodID = args.Key();
+		string methodID = args.Key;
 
 		ResultsControls rc = m_ResultsControlsByGuid[m_CurrentResults.Guid] as ResultsControls;
 		SourceCodeControl editor = rc.IEditorControl as SourceCodeControl;
@@ -2055,7 +2064,7 @@ internal sealed partial class MainForm : Form
 			ProfiledSourceFile pf = pr.GetSourceCode(sourceFileName);
 			SourceMethodInfos sMI = pr.GetMethodsFromSourceFile(sourceFileName);
 			// The method id is passed both as the method and as the line key.
-			editor.LoadSource(sourceFileName, pf, sMI, pm.FullyQualifiedName, methodID, args.Key());
+			editor.LoadSource(sourceFileName, pf, sMI, pm.FullyQualifiedName, methodID, args.Key);
 
 			// The source window is brought forward only for selections made in the summary, and
 			// only when the file has mapped methods. Other selections update it without stealing
@@ -2145,7 +2154,7 @@ internal sealed partial class MainForm : Form
 	#region Private member functions
 	private void OnTitleChanged(object sender, System.EventArgs e)
 	{
-		Text = myProjMgr.GetTitle();
+		Text = myProjMgr.TitleText;
 	}
 
 	private void ActivateDetailWindows()
@@ -2179,7 +2188,7 @@ internal sealed partial class MainForm : Form
 		if (m_CurrentResults != null)
 			m_ProfilerModeBefore = (int)m_CurrentResults.Type;
 
-		m_CurrentResults = myProjMgr.GetSession().GetResults();
+		m_CurrentResults = myProjMgr.Results.Current;
 		if (m_CurrentResults != null)
 		{
 			// Controls are built once per results guid and reused when the user switches back, so
@@ -2328,9 +2337,9 @@ internal sealed partial class MainForm : Form
 			}
 			// The control states are copied to settings every time, even when the layout was not
 			// rebuilt.
-			AppSettings.SavedState(rc.IAllClassesControl.State);
-			AppSettings.SavedTarget(rc.IAllObjectsControl.State);
-			AppSettings.SavedFilter(rc.IHierarchyControl.State);
+			AppSettings.SavedState = rc.IAllClassesControl.State;
+			AppSettings.SavedTarget = rc.IAllObjectsControl.State;
+			AppSettings.SavedFilter = rc.IHierarchyControl.State;
 			return;
 		}
 
@@ -2358,8 +2367,8 @@ internal sealed partial class MainForm : Form
 				mySummaryWindow.Activate();
 			}
 		}
-		AppSettings.SavedSession(rc.IAllMethodsControl.State);
-		AppSettings.SavedOptions(rc.IHierarchyControl.State);
+		AppSettings.SavedSession = rc.IAllMethodsControl.State;
+		AppSettings.SavedOptions = rc.IHierarchyControl.State;
 	}
 	#endregion
 
@@ -2601,13 +2610,13 @@ internal sealed partial class MainForm : Form
 		}
 		if (previousCaption == "Ready")
 		{
-			if (myProjMgr.IsProfiling())
+			if (myProjMgr.IsProfiling)
 			{
-				return "Profiling " + ProfilerUtilities.DescribeProject(myProjMgr.GetProject());
+				return "Profiling " + ProfilerUtilities.DescribeProject(myProjMgr.Project);
 			}
-			return "Ready to profile " + ProfilerUtilities.DescribeProject(myProjMgr.GetProject());
+			return "Ready to profile " + ProfilerUtilities.DescribeProject(myProjMgr.Project);
 		}
-		return "Profiling " + ProfilerUtilities.DescribeProject(myProjMgr.GetProject());
+		return "Profiling " + ProfilerUtilities.DescribeProject(myProjMgr.Project);
 	}
 
 	private void DockManager_ToolWindowLayoutLoaded(object sender, System.EventArgs e)
@@ -2665,7 +2674,7 @@ internal sealed partial class MainForm : Form
 		{
 			try
 			{
-				Exporter.ExportMemoryResults(m_CurrentResults, rc.IAllClassesControl.GridView, rc.IAllObjectsControl.GridView);
+				ReportExporter.ExportObjectsAndClasses(m_CurrentResults, rc.IAllObjectsControl.GridView, rc.IAllClassesControl.GridView);
 			}
 			catch (Exception x)
 			{
@@ -2676,7 +2685,7 @@ internal sealed partial class MainForm : Form
 		{
 			try
 			{
-				Exporter.ExportPerformanceResults(m_CurrentResults, rc.IAllMethodsControl.GridView);
+				ReportExporter.ExportMethods(m_CurrentResults, rc.IAllMethodsControl.GridView);
 			}
 			catch (Exception x)
 			{
@@ -2688,7 +2697,7 @@ internal sealed partial class MainForm : Form
 	#region Private member functions
 	private void MainForm_HelpRequested(object sender, HelpEventArgs e)
 	{
-		ProfilerUtilities.ShowHelpTopic(this, 4120);
+		HelpLauncher.ShowHelp(this, 4120);
 		e.Handled = true;
 	}
 

@@ -126,7 +126,7 @@ internal sealed class MessageDialog : Form
         dlg.Size = new Size(dlg.Width, dlg.panel1.Top + dlg.panel1.Height + (dlg.Height - dlg.ClientSize.Height) + 5);
 
         g.Dispose();
-        AppSettings.MainForm.Activate();
+        AppSettings.MainWindow.Activate();
 
         DialogResult response = dlg.ShowDialog();
 

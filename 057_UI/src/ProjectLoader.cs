@@ -1,10 +1,14 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Windows.Forms;
 
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Transfer;
+using ProfilerType = ZalriLio.Profiler.Engine.ProfilerType;
 using ZalriLio.Profiler.UI;
+
+[assembly: InternalsVisibleTo("Profiler")]
 
 internal sealed class ProjectLoader
 {
@@ -111,10 +115,10 @@ internal sealed class ProjectLoader
                 }
             }
 
-            switch (AppSettings.LicenseType)
+            switch (AppSettings.CurrentLicenseType)
             {
                 case LicenseType.NoLicense:
-                    AppSettings.ShowLicenceBeforePassingScenario();
+                    AppSettings.CheckLicenceIfTrial();
                     break;
                 case LicenseType.TrialLicense:
                     // isADotProfilerFile is set only after a file loaded a non-null project, so
@@ -144,16 +148,16 @@ internal sealed class ProjectLoader
                 ProfilerState.GetInstance().ChangeProject(lastOldProject);
             }
 
-            if (!ProfilerState.GetInstance().IsProfiling())
+            if (!ProfilerState.GetInstance().IsProfiling)
             {
                 mainUI.UpdateProfilingCommands();
                 mainUI.UpdateResultsCommands();
             }
 
             // Profiling starts only when a project is actually set.
-            if (startImmediately && ProfilerState.GetInstance().GetProject() != null)
+            if (startImmediately && ProfilerState.GetInstance().Project != null)
             {
-                MainController.Instance().StartProfiling();
+                MainController.Instance.StartProfiling();
             }
 
             try
@@ -257,7 +261,7 @@ internal sealed class ProjectLoader
                 {
                     // On success the loaded project is read back from ProfilerState rather than
                     // from results.
-                    IProfilerResults results = MainController.Instance().LoadResults(projectFilePath, true);
+                    IProfilerResults results = MainController.Instance.LoadResults(projectFilePath, true);
                     if (results == null)
                     {
                         isTempResults = false;
@@ -265,7 +269,7 @@ internal sealed class ProjectLoader
                     }
 
                     isTempResults = true;
-                    return ProfilerState.GetInstance().GetProject();
+                    return ProfilerState.GetInstance().Project;
                 }
             default:
                 {
@@ -320,7 +324,7 @@ internal sealed class ProjectLoader
 
             case ".PROFILERRESULTS":
                 {
-                    MainController.Instance().LoadResults(projectFilePath, false);
+                    MainController.Instance.LoadResults(projectFilePath, false);
                     break;
                 }
         }

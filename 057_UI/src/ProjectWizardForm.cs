@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Transfer;
+using ProfilerType = ZalriLio.Profiler.Engine.ProfilerType;
 using ZalriLio.Profiler.Engine.IIS;
 using ZalriLio.Profiler.UI;
 
@@ -1070,7 +1071,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
 
         // Memory profiling and fast performance mode are offered only to Professional and Trial
         // licences. Other editions see the options disabled and labelled.
-        bool fullEdition = AppSettings.LicenseType == LicenseType.Professional || AppSettings.LicenseType == LicenseType.Trial;
+        bool fullEdition = AppSettings.CurrentLicenseType == LicenseType.Professional || AppSettings.CurrentLicenseType == LicenseType.Trial;
         m_ProfileMemory.Enabled = fullEdition;
         m_ProfileMemoryText.Enabled = fullEdition;
         m_ProfilerPerformanceFast.Enabled = fullEdition;
@@ -1095,7 +1096,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
 
         switch (definition.Type)
         {
-            case AppType.Win32:
+            case AppType.Desktop:
                 Win32ApplicationDefinition win32Definition = (Win32ApplicationDefinition)definition;
                 m_DesktopApp.Checked = true;
                 m_Executable.Text = win32Definition.ApplicationPath;
@@ -1129,7 +1130,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
                             AppPoolIdentityType identityType = default(AppPoolIdentityType);
                             string userName = null;
                             string password = null;
-                            IISUtilities.GetInstance(m_IISVersion).GetASPUserNameAndPassword(ref identityType, ref userName, ref password, webDefinition.FrameworkVersion, false, m_PathToIISWebApplication.Text);
+                            IISUtilities.GetInstance(m_IISVersion).GetASPUserNameAndPassword(out identityType, out userName, out password, webDefinition.FrameworkVersion, false, m_PathToIISWebApplication.Text);
                             // The handler is detached while the detected name is written.
                             // Otherwise m_ASPUsername_TextChanged would switch straight to manual
                             // credentials and clear the detected state.
@@ -1201,19 +1202,19 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
 
         switch (m_Project.MethodsToProfile)
         {
-            case MethodsToProfile.DebugOnly:
+            case MethodsToProfile.AllDebug:
                 m_MethodFilter_AllDebug.Checked = true;
                 break;
             case MethodsToProfile.All:
                 m_MethodFilter_All.Checked = true;
                 break;
-            case MethodsToProfile.ExcludeNamespaces:
+            case MethodsToProfile.CustomExclude:
                 m_IncludeNamespaces = false;
                 m_MethodFilter_Custom.Checked = true;
                 m_CustomFilterDescription.Enabled = true;
                 m_CustomFilterSettings.Enabled = true;
                 break;
-            case MethodsToProfile.IncludeNamespaces:
+            case MethodsToProfile.CustomInclude:
                 m_IncludeNamespaces = true;
                 m_MethodFilter_Custom.Checked = true;
                 m_CustomFilterDescription.Enabled = true;
@@ -1224,7 +1225,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
         // Editions other than Professional and Trial can only use detailed performance profiling,
         // whatever profiler type the project holds. This matches the options disabled in
         // ConfigureAvailableOptions.
-        if (AppSettings.LicenseType != LicenseType.Professional && AppSettings.LicenseType != LicenseType.Trial)
+        if (AppSettings.CurrentLicenseType != LicenseType.Professional && AppSettings.CurrentLicenseType != LicenseType.Trial)
         {
             m_PerformanceProfiling = true;
             m_ProfilePerformance.Checked = true;
@@ -1725,7 +1726,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
                 topic = HelpTopic.WizardWebApplication;
                 break;
         }
-        ProfilerUtilities.ShowHelp(this, topic);
+        HelpLauncher.ShowHelp(this, (long)topic);
         hlpevent.Handled = true;
     }
 
@@ -1828,7 +1829,7 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
         string password = null;
         try
         {
-            IISUtilities.GetInstance(m_IISVersion).GetASPUserNameAndPassword(ref identityType, ref userName, ref password, GetSelectedFrameworkVersion(), false, m_PathToIISWebApplication.Text);
+            IISUtilities.GetInstance(m_IISVersion).GetASPUserNameAndPassword(out identityType, out userName, out password, GetSelectedFrameworkVersion(), false, m_PathToIISWebApplication.Text);
             // Both values must be present. A missing one is handled the same way as an IIS
             // failure.
             if (userName == null || password == null)
@@ -1877,14 +1878,14 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
         switch (m_FrameworkVersionCombo.SelectedIndex)
         {
             case 0:
-                return FrameworkVersion.Net11;
+                return FrameworkVersion.OnePointOne;
             case 1:
-                return FrameworkVersion.Net20;
+                return FrameworkVersion.Two;
             case 2:
-                return FrameworkVersion.Net30;
+                return FrameworkVersion.Three;
             default:
                 Logger.WriteLine("UI - Unknown Framework Version with index " + m_FrameworkVersionCombo.SelectedIndex);
-                return FrameworkVersion.Net20;
+                return FrameworkVersion.Two;
         }
     }
 

@@ -27,4 +27,14 @@ internal sealed class ResultsViewState
         get { return this.mId; }
         set { this.mId = value; }
     }
+
+    // MainForm calls the members above in another form: the history is Placeholder, the key
+    // shown is Filter (the method or object key the history is filtered on), the active window
+    // is Id (-1 until one is entered).
+    public ResultsPlaceholder GetHistory() { return this.mPlaceholder; }
+    public void SetHistory(ResultsPlaceholder value) { this.mPlaceholder = value; }
+    public string GetCurrentKey() { return this.mFilter; }
+    public void SetCurrentKey(string value) { this.mFilter = value; }
+    public int GetActiveWindowIndex() { return this.mId; }
+    public void SetActiveWindowIndex(int value) { this.mId = value; }
 }

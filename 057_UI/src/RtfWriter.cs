@@ -3,6 +3,20 @@
 /// </summary>
 internal sealed class RtfWriter
 {
+	/// <summary>
+	/// The kinds of text the source view colours; each is its colour's index in the header's
+	/// colour table (black, red, green, blue, dark red).
+	/// </summary>
+	internal enum RtfOutputBlock
+	{
+		Normal = 1,
+		Property = 2,
+		Comment = 3,
+		Keyword = 4,
+		Tag = 5,
+		String = 5
+	}
+
 	#region Fields (3) 
 
 	private System.Text.StringBuilder _text;

@@ -169,6 +169,14 @@ namespace ActiproSoftware.UIStudio.Dock
             m_Manager.Show(this);
         }
 
+        /// <summary>Activates the window, moving the focus to it when asked.</summary>
+        public void Activate(bool focus)
+        {
+            Activate();
+            if (focus)
+                Page.Focus();
+        }
+
         public void Close()
         {
             m_Manager.Remove(this);

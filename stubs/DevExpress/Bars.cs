@@ -586,11 +586,13 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A context menu of bar item links, shown as a ContextMenuStrip.</summary>
-    public class PopupMenu : Component
+    public class PopupMenu : Component, ISupportInitialize
     {
         ContextMenuStrip strip;
         public PopupMenu() { LinksPersistInfo = new LinksInfo(ItemLinks); }
         public PopupMenu(IContainer container) : this() { container?.Add(this); }
+        public void BeginInit() { }
+        public void EndInit() { }
         public PopupMenu(BarManager manager) : this() { Manager = manager; }
         public BarManager Manager { get; set; }
         public string Name { get; set; }

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
-using AppSettings = Tray::AppSettings;
 using AsteriskExpansionSource = Tray::AsteriskExpansionSource;
 using CacheRegistry = Tray::CacheRegistry;
 using CompletionItem = Tray::CompletionItem;
@@ -51,7 +50,7 @@ namespace Backend.Tests
         static TrayCompletionTests()
         {
             Directory.CreateDirectory(Folder);
-            AppSettings.SettingsPath = Path.Combine(Folder, "Options.dat");
+            Tray::AppSettings.SettingsPath = Path.Combine(Folder, "Options.dat");
             CacheRegistry.CachePath = Path.Combine(Folder, "SchemaCache.dat");
         }
 
@@ -92,7 +91,7 @@ namespace Backend.Tests
         public void EachSourceCompletesFromTheCache()
         {
             SchemaCache cache = BuildCache();
-            AppSettings.OptionsAccess.Snippets["SSF"] = new SnippetDefinition("ssf", "SELECT * FROM ");
+            Tray::AppSettings.OptionsAccess.Snippets["SSF"] = new SnippetDefinition("ssf", "SELECT * FROM ");
 
             Assert.Equal(new[] { "OrderLines", "Orders", "OrderTotals" }, Names(Complete(c => new InsertCompleter(c), cache, "insert into dbo.Or", "dbo", "Or")));
             Assert.Equal(new[] { "Customers" }, Names(Complete(c => new UpdateCommandHandler(c), cache, "update Cu", "Cu")));
@@ -134,7 +133,7 @@ namespace Backend.Tests
         public void SnippetEditorCreatesTestsAndSavesASnippet()
         {
             SnippetEditorForm editor = new SnippetEditorForm();
-            editor.SetExistingShortcuts(AppSettings.OptionsAccess.GetShortcuts());
+            editor.SetExistingShortcuts(Tray::AppSettings.OptionsAccess.GetShortcuts());
             editor.Show();
             editor.SetShortcut("select");
             Assert.False(Field<Button>(editor, "saveButton").Enabled);
@@ -150,7 +149,7 @@ namespace Backend.Tests
 
             OptionsForm.GetInstance().AddSnippet(editor.GetSnippet());
             editor.Close();
-            Tray::PromptOptions saved = (Tray::PromptOptions)DpapiSerializer.Unprotect(File.ReadAllBytes(AppSettings.SettingsPath));
+            Tray::PromptOptions saved = (Tray::PromptOptions)DpapiSerializer.Unprotect(File.ReadAllBytes(Tray::AppSettings.SettingsPath));
             Assert.Equal("SELECT * FROM {TAB}", ((SnippetDefinition)saved.Snippets["SFT"]).Code);
         }
 

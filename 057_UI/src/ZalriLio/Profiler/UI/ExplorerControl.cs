@@ -447,7 +447,7 @@ namespace ZalriLio.Profiler.UI {
 
 				mCurrResultSetID = node.Id;
 
-				IProfilerResults results = ProfilerState.GetInstance().OpenResultsController.GetResultsById(resSet.ThreadId);
+				IProfilerResults results = ProfilerState.GetInstance().Results[resSet.ThreadId];
 				if (results.Type == ProfilerResultsType.Performance) {
 					IFilterable filterable = results as IFilterable;
 					ulong filteredThreadID = filterable.FilteredThreadID;
@@ -486,7 +486,7 @@ namespace ZalriLio.Profiler.UI {
 					// if the thread isn't already selected
 					if (mCurrThreadID != node.Id) {
 						mCurrThreadID = node.Id;
-						IFilterable filterable = ProfilerState.GetInstance().OpenResultsController.ActiveResults as IFilterable;
+						IFilterable filterable = ProfilerState.GetInstance().Results.Current as IFilterable;
 						filterable.FilteredThreadID = ((ThreadNodeTag)resSet).ThreadId;
 						ExplorerTree.Refresh();
 						return;
@@ -500,14 +500,14 @@ namespace ZalriLio.Profiler.UI {
 					ExplorerTree.Refresh();
 					// Here resSet.ThreadId is the base property, so this is the results Guid, not
 					// the thread.
-					IFilterable filterable = ProfilerState.GetInstance().OpenResultsController.GetResultsById(resSet.ThreadId) as IFilterable;
-					ProfilerState.GetInstance().OpenResultsController.SetResultAsActive(resSet.ThreadId);
+					IFilterable filterable = ProfilerState.GetInstance().Results[resSet.ThreadId] as IFilterable;
+					ProfilerState.GetInstance().Results.SetCurrentId(resSet.ThreadId);
 					filterable.FilteredThreadID = ((ThreadNodeTag)resSet).ThreadId;
 				}
 			}
 			// else if this results are new
 			else if (mCurrResultSetID != node.Id) 
-				ProfilerState.GetInstance().OpenResultsController.SetResultAsActive(resSet.ThreadId);
+				ProfilerState.GetInstance().Results.SetCurrentId(resSet.ThreadId);
 		}
 		/// <summary>
 		/// Set the flag to control collapsing the nodes.
@@ -606,7 +606,7 @@ namespace ZalriLio.Profiler.UI {
 			ResultsNodeTag resSet = node.Tag as ResultsNodeTag;
 			if (resSet == null)
 				return;
-			MainController.Instance.SaveResults(ProfilerState.GetInstance().OpenResultsController.GetResultsById(resSet.ThreadId));
+			MainController.Instance.SaveResults(ProfilerState.GetInstance().Results[resSet.ThreadId]);
 		}
 
 		void CloseResults() {
@@ -616,7 +616,7 @@ namespace ZalriLio.Profiler.UI {
 			ResultsNodeTag resSet = node.Tag as ResultsNodeTag;
 			if (resSet == null)
 				return;
-			MainController.Instance.CloseResults(ProfilerState.GetInstance().OpenResultsController.GetResultsById(resSet.ThreadId));
+			MainController.Instance.CloseResults(ProfilerState.GetInstance().Results[resSet.ThreadId]);
 		}
 
 		void CloseAllButThis() {
@@ -626,7 +626,7 @@ namespace ZalriLio.Profiler.UI {
 			ResultsNodeTag resSet = node.Tag as ResultsNodeTag;
 			if (resSet == null)
 				return;
-			MainController.Instance.CloseOtherResults(ProfilerState.GetInstance().OpenResultsController.GetResultsById((resSet.ThreadId)));
+			MainController.Instance.CloseOtherResults(ProfilerState.GetInstance().Results[resSet.ThreadId]);
 		}
 		void DevTreeList1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
 

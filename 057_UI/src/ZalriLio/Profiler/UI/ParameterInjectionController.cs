@@ -6,6 +6,7 @@ using System.Runtime.Remoting.Channels.Tcp;
 using System.Collections;
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Transfer;
+using ProfilerType = ZalriLio.Profiler.Engine.ProfilerType;
 
 namespace ZalriLio.Profiler.UI
 {
@@ -63,7 +64,7 @@ namespace ZalriLio.Profiler.UI
             // form.
             Action showMessageBox = () => MessageBox.Show(message);
             
-            Form form = AppSettings.MainForm;
+            Form form = AppSettings.MainWindow;
             form.Invoke(showMessageBox);
         }
 
@@ -75,12 +76,12 @@ namespace ZalriLio.Profiler.UI
         {
             // Ensure that the GUI is visible first off
             Logger.WriteLine("PARAMHOST - showing.");
-            Form mainForm = AppSettings.MainForm;
+            Form mainForm = AppSettings.MainWindow;
             
             Action showForm = () =>
                                   {
-                                      AppSettings.MainForm.Show();
-                                      AppSettings.MainForm.Activate();
+                                      AppSettings.MainWindow.Show();
+                                      AppSettings.MainWindow.Activate();
                                   };
             
             // Invoke waits, so the window is shown before the profiling check and any load.
@@ -91,7 +92,7 @@ namespace ZalriLio.Profiler.UI
             if (ProfilerState.GetInstance().IsProfiling)
             {
                 Action showMessageBox = () => MessageBox.Show("There is a profiling session running - please wait until it has finished.", "Profiling session", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                AppSettings.MainForm.Invoke(showMessageBox);
+                AppSettings.MainWindow.Invoke(showMessageBox);
                 return;
             }
 
@@ -116,9 +117,9 @@ namespace ZalriLio.Profiler.UI
         {
             Logger.WriteLine("PARAMHOST - LoadResults");
 
-            Form mainForm = AppSettings.MainForm;
+            Form mainForm = AppSettings.MainWindow;
             
-            Action showResults = () => MainController.Instance().LoadResults(filename, false);
+            Action showResults = () => MainController.Instance.LoadResults(filename, false);
             
             // BeginInvoke returns to the remote caller straight away; loading errors happen on the
             // UI thread, not in the caller.
@@ -129,7 +130,7 @@ namespace ZalriLio.Profiler.UI
         {
             Logger.WriteLine("PARAMHOST - LoadProject");
 
-            Form mainForm = AppSettings.MainForm;
+            Form mainForm = AppSettings.MainWindow;
             
             Action loadProject = () => LoadProjectAndSetFilenameAndLicense( filename );
             mainForm.BeginInvoke(loadProject);
@@ -141,7 +142,7 @@ namespace ZalriLio.Profiler.UI
         /// </summary>
         private void LoadProjectAndSetFilenameAndLicense(string filename)
         {
-            Project p = ProjectLoader.Load(filename);
+            Project p = ProjectLoader.OpenProjectFromPath(filename);
 
             if (p != null)
             {
@@ -175,8 +176,8 @@ namespace ZalriLio.Profiler.UI
             if (p != null)
             {
                 // The wizard is closed before the project is queued to load.
-                MainController.Instance().CloseWizard();
-                Form mainForm = AppSettings.MainForm;
+                MainController.Instance.CloseWizard();
+                Form mainForm = AppSettings.MainWindow;
                 Action loadProject = () => LoadProjectInvoked(projectBytes);
                 mainForm.BeginInvoke(loadProject); 
             }
@@ -186,7 +187,7 @@ namespace ZalriLio.Profiler.UI
         {
             Logger.WriteLine("LoadProjectInvoked running on thread {0}", Thread.CurrentThread.Name);
 
-            AppSettings.MainForm.Activate();
+            AppSettings.MainWindow.Activate();
 
             // We have to deserialize this in the same AD as the UI here
             Project p = Project.CreateFromByteToArray(projectBytes);
@@ -207,7 +208,7 @@ namespace ZalriLio.Profiler.UI
         /// </summary>
         private void PerformLicenseCheck(Project p)
         {
-            switch (AppSettings.LicenseType)
+            switch (AppSettings.CurrentLicenseType)
             {
                 case LicenseType.Unlicensed:
                     MessageBox.Show("You are currently running an unlicensed version of ANTS Profiler. You will not be able to profile applications.", "ANTS Profiler 3", MessageBoxButtons.OK, MessageBoxIcon.Information);

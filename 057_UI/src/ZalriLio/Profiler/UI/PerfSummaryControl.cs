@@ -702,7 +702,7 @@ namespace ZalriLio.Profiler.UI
 			colGrid = slowestLinesGridView.Columns.AddField("FullyQualifiedName");
 			colGrid.Caption = "Method name";
 			colGrid.VisibleIndex = 2;
-			if (ProfilerUtilities.ShowTicks())
+			if (ProfilerUtilities.ShowTicks)
 			{
 				colGrid = slowestLinesGridView.Columns.AddField("Ticks");
 				colGrid.Caption = "Time (ticks)";
@@ -723,7 +723,7 @@ namespace ZalriLio.Profiler.UI
 			colGrid.Caption = "Source file";
 			colGrid.VisibleIndex = 1;
 
-			if (ProfilerUtilities.ShowTicks())
+			if (ProfilerUtilities.ShowTicks)
 			{
 				colGrid = m_SlowestMethodsGridView.Columns.AddField("TicksString");
 				colGrid.Caption = "Time (ticks)";
@@ -744,7 +744,7 @@ namespace ZalriLio.Profiler.UI
 			colGrid.Caption = "Source file";
 			colGrid.VisibleIndex = 1;
 
-			if (ProfilerUtilities.ShowTicks())
+			if (ProfilerUtilities.ShowTicks)
 			{
 				colGrid = m_SlowestMethodsWithChildrenGridView.Columns.AddField("TicksWithChildrenString");
 				colGrid.Caption = "Time with children (ticks)";
@@ -779,11 +779,11 @@ namespace ZalriLio.Profiler.UI
 					app.Value = ".NET Desktop application";
 					break;
 
-				case AppType.AspDotNet:
+				case AppType.Web:
 					app.Value = "ASP.NET web application";
 					break;
 
-				case AppType.ComPlus:
+				case AppType.COMPlus:
 					app.Value = "COM+ server application";
 					break;
 
@@ -917,7 +917,7 @@ namespace ZalriLio.Profiler.UI
 
 			ArrayList valaray = new ArrayList();
 			ArrayList vallinearray = new ArrayList();
-			if (ProfilerUtilities.ShowTicks())
+			if (ProfilerUtilities.ShowTicks)
 			{
 				foreach (string file in files)
 				{
@@ -962,10 +962,10 @@ namespace ZalriLio.Profiler.UI
 
 			m_NumToShowLines = Math.Min(10, vals.Length);
 
-			// Line data is hidden outright for fast-mode results and for native Win32 desktop
-			// apps; the "no line data" label is shown only when line data could exist but none was
+			// Line data is hidden outright for fast-mode results (the engine has no native desktop
+			// kind); the "no line data" label is shown only when line data could exist but none was
 			// recorded.
-			if (perfResults.FastMode || (results.Project.ApplicationDefinition.Type == AppType.Desktop && ((Win32ApplicationDefinition)results.Project.ApplicationDefinition).ApplicationType == Win32AppType.Native))
+			if (perfResults.FastMode)
 			{
 				slowestLinesGrid.Hide();
 				slowestLinesNotPresentLabel.Hide();

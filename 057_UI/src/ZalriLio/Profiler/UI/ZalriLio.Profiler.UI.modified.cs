@@ -384,7 +384,7 @@ namespace ZalriLio.Profiler.UI
 			{
 				// Handlers are detached before the text box and tooltip are disposed, so a late
 				// scroll or paint does not reach disposed controls.
-				richTextBox1.Scrolled -= new System.EventHandler(this.richTextBox1_VScroll);
+				richTextBox1.VScroll -= new System.EventHandler(this.richTextBox1_VScroll);
 				picInfo.Paint -= new System.Windows.Forms.PaintEventHandler(this.picInfo_Paint);
 				HelpRequested -= new HelpEventHandler(this.SourceCode_HelpRequested);
 				Controls.Remove(richTextBox1);
@@ -433,7 +433,7 @@ namespace ZalriLio.Profiler.UI
 			lblSourceFile.TabIndex = 6;
 			lblSourceFile.Text = " File name:";
 			lblSourceFile.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			lblSourceFile.SetStyle(System.Drawing.StringTrimming.EllipsisPath);
+			lblSourceFile.Trimming = System.Drawing.StringTrimming.EllipsisPath;
 			// 
 			// panel1
 			// 
@@ -458,7 +458,7 @@ namespace ZalriLio.Profiler.UI
 			richTextBox1.TabIndex = 0;
 			richTextBox1.Text = "";
 			richTextBox1.WordWrap = false;
-			richTextBox1.Scrolled += new System.EventHandler(this.richTextBox1_VScroll);
+			richTextBox1.VScroll += new System.EventHandler(this.richTextBox1_VScroll);
 			// 
 			// picInfo
 			// 
@@ -490,7 +490,7 @@ namespace ZalriLio.Profiler.UI
 			label1.Size = new System.Drawing.Size(660, 20);
 			label1.TabIndex = 0;
 			label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			label1.SetStyle(System.Drawing.StringTrimming.EllipsisCharacter);
+			label1.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
 			// 
 			// SourceCodeViewer
 			// 
@@ -1165,7 +1165,7 @@ namespace ZalriLio.Profiler.UI
 			OutputText(source);
 
 			// Display the results
-			richTextBox1.Rtf = _rtf.Result();
+			richTextBox1.Rtf = _rtf.Result;
 
 			// Stored only after a successful parse and display, so a failed read leaves the old
 			// name and a retry is not skipped.
@@ -1256,7 +1256,7 @@ namespace ZalriLio.Profiler.UI
 				lineNumber = (int)info.FirstCodeLine;				
 
 				// Now get the file from the database - using the helper function
-				string tempFileName = AppSettings.GetOrCreateGuidEntry(ModuleId).StoreFileInDatabase(hash, info.FileHash);
+				string tempFileName = AppSettings.GetOrCreateGuidEntry(ModuleId).ResolveSourcePath(hash, info.FileHash);
 
 				// Check
 				if(tempFileName.Length > 0)

@@ -12,6 +12,12 @@ namespace ZalriLio.Licensing.Client
             return string.Format(@"SOFTWARE\ZalriLio\Licences\{0}\{1}.{2}", productName, majorType, minorType);
         }
 
+        /// <summary>Stores this licence where GetLicence reads it.</summary>
+        public void Save()
+        {
+            new RegistryProvider().SetValue(RegistryHive.LocalMachine, GetStoreKey(Product, MajorType, MinorType), Product, ToBytes(Product));
+        }
+
         /// <summary>
         /// The licence stored on this machine for a product version, as ToBytes wrote it under
         /// GetStoreKey. With nothing stored, or data that does not load or belongs to another

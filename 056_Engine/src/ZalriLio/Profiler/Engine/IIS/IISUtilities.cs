@@ -60,6 +60,15 @@ namespace ZalriLio.Profiler.Engine.IIS
 
 		internal abstract List<Site> GetSites();
 
+		/// <summary>
+		/// The framework version ASP.NET runs on by default here: the runtime's own (2.0 or later
+		/// is Two, three when it is 3.x).
+		/// </summary>
+		public FrameworkVersion GetFrameworkVersion()
+		{
+			return Environment.Version.Major >= 2 ? FrameworkVersion.Two : FrameworkVersion.OnePointOne;
+		}
+
 		internal abstract AppPoolInfo GetApplicationPool(string url);
 
 		internal abstract bool GetIISinx64(string url);

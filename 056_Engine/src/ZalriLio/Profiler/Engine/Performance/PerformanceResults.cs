@@ -225,6 +225,20 @@ namespace ZalriLio.Profiler.Engine.Performance
             }
         }
 
+        /// <summary>The instrumented methods written in one source file (the source view's method list).</summary>
+        public SourceMethodInfos GetMethodsFromSourceFile(string file)
+        {
+            SourceMethodInfos infos = new SourceMethodInfos(file);
+            foreach (MethodRecord method in data.Methods.Values)
+            {
+                if (method.FindFileInfo(file) != null)
+                {
+                    infos.Add(new SourceMethodInfo(method));
+                }
+            }
+            return infos;
+        }
+
         /// <summary>The line timings recorded in one source file, summed over the filtered threads.</summary>
         public ProfiledSourceFile GetSourceCode(string file)
         {
