@@ -593,8 +593,6 @@ namespace DevExpress.XtraBars
         public void EndInit() { }
         public PopupMenu() { LinksPersistInfo = new LinksInfo(ItemLinks); }
         public PopupMenu(IContainer container) : this() { container?.Add(this); }
-        public void BeginInit() { }
-        public void EndInit() { }
         public PopupMenu(BarManager manager) : this() { Manager = manager; }
         public BarManager Manager { get; set; }
         public string Name { get; set; }
