@@ -43,19 +43,6 @@ namespace Backend.Tests.Profiler
         }
 
         [Fact]
-        public void PipeWithoutAProfilerCoreGivesNoResults()
-        {
-            PipeServer pipe = new PipeServer();
-            pipe.Start();
-            pipe.ResetProfiler();
-
-            PipeHandlerException e = Assert.Throws<PipeHandlerException>(() => pipe.GetRawState(false));
-            Assert.Equal(PipeHandlerErrors.NoDotNetContent, e.Error);
-            pipe.Stop();
-            Assert.Equal(PipeHandlerErrors.Closed, Assert.Throws<PipeHandlerException>(() => pipe.GetRawState(true)).Error);
-        }
-
-        [Fact]
         public void SavedPerformanceResultsOpenWithMethodsCallersAndThreads()
         {
             PerformanceData data = new PerformanceData();

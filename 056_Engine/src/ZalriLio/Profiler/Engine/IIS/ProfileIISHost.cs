@@ -24,7 +24,7 @@ namespace ZalriLio.IIS.Management
 
 		public void StartProfilingIIS(string userName, ref string parameters, WebApplicationDefinition appDef)
 		{
-			Status?.Invoke(this, new StatusEventArgs(ProfilingState.StartingService, "Starting IIS profiling"));
+			throw new InvalidOperationException("The IIS profiling host is not available on port " + Port);
 		}
 
 		public void StopProfilingIIS()
