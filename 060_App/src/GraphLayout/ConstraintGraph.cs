@@ -107,7 +107,7 @@ namespace GraphLayout
             return segments.GetIterator();
         }
 
-        public virtual ICursor GetEdgeEnumerator()
+        public virtual GraphAlgorithms.ICursor GetEdgeEnumerator()
         {
             return segments.GetCursor();
         }

@@ -244,8 +244,8 @@ internal class EdgeRecoverer : PlanarEmbedding
 		}
 		// ReassignEdge places the new edge and its reverse in the edge order next to the twins of
 		// the bounding face edges, so the order around each node matches the new faces.
-		CurrentGraph.ReassignEdge(firstEdge, GetTwin(targetEdge), null, Toggle.const_1, Toggle.const_0);
-		CurrentGraph.ReassignEdge(secondEdge, GetTwin(sourceEdge), null, Toggle.const_1, Toggle.const_0);
+		CurrentGraph.ReassignEdge(firstEdge, GetTwin(targetEdge), null, Toggle.After, Toggle.Before);
+		CurrentGraph.ReassignEdge(secondEdge, GetTwin(sourceEdge), null, Toggle.After, Toggle.Before);
 		Face[] oldFaces = new Face[1];
 		oldFaces[0] = face;
 		Face[] newFaces = new Face[2];
@@ -481,11 +481,11 @@ internal class EdgeRecoverer : PlanarEmbedding
 		}
 		if (sourceEdge != null)
 		{
-			CurrentGraph.ReassignEdge(edge, GetTwin(sourceEdge), null, Toggle.const_1, Toggle.const_0);
+			CurrentGraph.ReassignEdge(edge, GetTwin(sourceEdge), null, Toggle.After, Toggle.Before);
 		}
 		if (targetEdge != null)
 		{
-			CurrentGraph.ReassignEdge(GetTwin(edge), GetTwin(targetEdge), null, Toggle.const_1, Toggle.const_0);
+			CurrentGraph.ReassignEdge(GetTwin(edge), GetTwin(targetEdge), null, Toggle.After, Toggle.Before);
 		}
 		Face[] newFaces = new Face[1];
 		newFaces[0] = bridgeFace;
@@ -624,7 +624,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 			// becomes the outer face.
 			if (firstFace.GetCursor().Size == 0 && secondFace.GetCursor().Size == 0)
 			{
-				SetOuterFace(EnumerateFaces().imethod_4());
+				SetOuterFace(EnumerateFaces().GetEntry());
 			}
 			DetachEdge(edge);
 			DetachEdge(twin);
@@ -660,15 +660,15 @@ internal class EdgeRecoverer : PlanarEmbedding
 		// A new crossing node carries mark 2; SplitFace turns a 2 into a 1 when an edge is laid at
 		// it, and FinishRecovery removes nodes with either mark.
 		MarkTwo(crossing);
-		Edge firstSegment = CurrentGraph.CreateEdge(source, edge, crossing, null, Toggle.const_0, Toggle.const_1);
+		Edge firstSegment = CurrentGraph.CreateEdge(source, edge, crossing, null, Toggle.Before, Toggle.After);
 		// Pieces on the forward side stay unmarked and pieces on the reverse side are marked, so
 		// RemoveCrossing can tell the two directions apart by this flag.
 		GetEdgeInfo(firstSegment).SetMarked(false);
-		Edge secondSegment = CurrentGraph.CreateEdge(crossing, null, target, edge, Toggle.const_1, Toggle.const_0);
+		Edge secondSegment = CurrentGraph.CreateEdge(crossing, null, target, edge, Toggle.After, Toggle.Before);
 		GetEdgeInfo(secondSegment).SetMarked(false);
-		Edge firstTwinSegment = CurrentGraph.CreateEdge(target, twin, crossing, null, Toggle.const_0, Toggle.const_1);
+		Edge firstTwinSegment = CurrentGraph.CreateEdge(target, twin, crossing, null, Toggle.Before, Toggle.After);
 		GetEdgeInfo(firstTwinSegment).SetMarked(true);
-		Edge secondTwinSegment = CurrentGraph.CreateEdge(crossing, null, source, twin, Toggle.const_1, Toggle.const_0);
+		Edge secondTwinSegment = CurrentGraph.CreateEdge(crossing, null, source, twin, Toggle.After, Toggle.Before);
 		GetEdgeInfo(secondTwinSegment).SetMarked(true);
 		EdgeList2 segments = new EdgeList2();
 		segments.Add(firstSegment);
@@ -721,9 +721,9 @@ internal class EdgeRecoverer : PlanarEmbedding
 		}
 		EdgeList2 segments = new EdgeList2();
 		EdgeList2 twinSegments = new EdgeList2();
-		Edge firstSegment = CurrentGraph.CreateEdge(source, edge, newNodes[0], null, Toggle.const_0, Toggle.const_1);
+		Edge firstSegment = CurrentGraph.CreateEdge(source, edge, newNodes[0], null, Toggle.Before, Toggle.After);
 		segments.AddLast(firstSegment);
-		Edge firstTwinSegment = CurrentGraph.CreateEdge(newNodes[0], null, source, twin, Toggle.const_1, Toggle.const_0);
+		Edge firstTwinSegment = CurrentGraph.CreateEdge(newNodes[0], null, source, twin, Toggle.After, Toggle.Before);
 		// Reverse pieces are added at the front, so twinSegments runs target to source, matching
 		// the direction of the twin.
 		twinSegments.AddFirst(firstTwinSegment);
@@ -736,9 +736,9 @@ internal class EdgeRecoverer : PlanarEmbedding
 			twinSegments.AddFirst(twinSegment);
 			LinkTwins(segment, twinSegment);
 		}
-		Edge lastSegment = CurrentGraph.CreateEdge(newNodes[count - 1], null, target, edge, Toggle.const_1, Toggle.const_0);
+		Edge lastSegment = CurrentGraph.CreateEdge(newNodes[count - 1], null, target, edge, Toggle.After, Toggle.Before);
 		segments.AddLast(lastSegment);
-		Edge lastTwinSegment = CurrentGraph.CreateEdge(target, twin, newNodes[count - 1], null, Toggle.const_0, Toggle.const_1);
+		Edge lastTwinSegment = CurrentGraph.CreateEdge(target, twin, newNodes[count - 1], null, Toggle.Before, Toggle.After);
 		twinSegments.AddFirst(lastTwinSegment);
 		LinkTwins(lastSegment, lastTwinSegment);
 		// The path is recorded on whichever direction is unmarked, so the kept path always follows

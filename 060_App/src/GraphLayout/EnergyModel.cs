@@ -482,7 +482,7 @@ internal class EnergyModel : IDiagram
 
     private void InitializeNodes(LayoutGraph layoutGraph)
     {
-        INodeCursor nodes = layoutGraph.GetNodes();
+        INodeCursor nodes = layoutGraph.GetNodeCursor();
         while (nodes.IsValid)
         {
             Vertex node = nodes.Node;
@@ -496,7 +496,7 @@ internal class EnergyModel : IDiagram
 
     private void InitializeEdges(LayoutGraph layoutGraph)
     {
-        IEdgeCursor edges = layoutGraph.GetEdges();
+        IEdgeCursor edges = layoutGraph.GetEdgeCursor();
         while (edges.IsValid)
         {
             Edge edge = edges.Edge;
@@ -515,7 +515,7 @@ internal class EnergyModel : IDiagram
     private void UpdateEdges()
     {
         edgeCount = graph.EdgeCount;
-        IEdgeCursor edges = graph.GetEdges();
+        IEdgeCursor edges = graph.GetEdgeCursor();
         while (edges.IsValid)
         {
             Edge edge = edges.Edge;
@@ -541,7 +541,7 @@ internal class EnergyModel : IDiagram
         energySquareSum = 0.0;
         positionSum.Normalize();
         positionSquareSum.Normalize();
-        INodeCursor nodes = graph.GetNodes();
+        INodeCursor nodes = graph.GetNodeCursor();
         while (nodes.IsValid)
         {
             Vertex node = nodes.Node;
@@ -657,7 +657,7 @@ internal class EnergyModel : IDiagram
 
     public virtual void ApplyToGraph()
     {
-        INodeCursor nodes = graph.GetNodes();
+        INodeCursor nodes = graph.GetNodeCursor();
         while (nodes.IsValid)
         {
             Vertex node = nodes.Node;
@@ -711,9 +711,9 @@ internal class EnergyModel : IDiagram
         {
             throw new InvalidOperationException();
         }
-        layoutGraph.RemoveNodeMap(nodeStates);
+        layoutGraph.RegisterNodeMap(nodeStates);
         nodeStates = null;
-        layoutGraph.RemoveEdgeMap(edgeStates);
+        layoutGraph.RegisterEdgeMap(edgeStates);
         edgeStates = null;
         graph = null;
     }

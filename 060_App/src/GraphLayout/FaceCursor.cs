@@ -1,10 +1,9 @@
 namespace GraphLayout
 {
-	using ICursor = GraphAlgorithms.ICursor;
 
 	internal class FaceCursor : IDescriptor
 	{
-		internal ICursor cursor;
+		internal GraphAlgorithms.ICursor cursor;
 
 		internal FaceCursor(GraphAlgorithms.ObjectLinkedList faces)
 		{

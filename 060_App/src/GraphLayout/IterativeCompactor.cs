@@ -94,7 +94,7 @@ namespace GraphLayout
 			// from an earlier pass do not build up.
 			constraintGraph.RebuildEdges();
 			ObjectLinkedList events = this.BuildEventList(constraintGraph.GetEdgeEnumerator());
-			ICursor cursor = events.GetCursor();
+			GraphAlgorithms.ICursor cursor = events.GetCursor();
 			IterativeCompactor.NeighborTracker tracker = new IterativeCompactor.NeighborTracker(this, constraintGraph);
 			while (cursor.IsValid)
 			{
@@ -160,7 +160,7 @@ namespace GraphLayout
 		/// Each segment spans from its previous neighbour's position to its next one's, and gets a
 		/// start event and an end event there.
 		/// </summary>
-		protected virtual ObjectLinkedList BuildEventList(ICursor segments)
+		protected virtual ObjectLinkedList BuildEventList(GraphAlgorithms.ICursor segments)
 		{
 			ObjectLinkedList events = new ObjectLinkedList();
 			while (segments.IsValid)

@@ -12,7 +12,7 @@ namespace GraphLayout {
 		public static PlacedLabel FindNearest(ObjectLinkedList labels, Point2 point) {
 			double bestDistance = double.MaxValue;
 			PlacedLabel result = null;
-			for ( ICursor cursor = labels.GetCursor(); cursor.IsValid; cursor.Advance() ) {
+			for ( GraphAlgorithms.ICursor cursor = labels.GetCursor(); cursor.IsValid; cursor.Advance() ) {
 				PlacedLabel candidate = (PlacedLabel)cursor.Current;
 				double distance = Point2.Distance(point, candidate.Location);
 				if ( distance < bestDistance ) {

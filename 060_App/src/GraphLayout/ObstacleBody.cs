@@ -247,7 +247,7 @@ namespace GraphLayout {
             EnergyModel.NodeEnergy nodeEnergy;
             dx = this.centerX - model.GetX();
             dy = this.centerY - model.GetY();
-            graphNodeCursor = model.GetBox().GetNodes();
+            graphNodeCursor = model.GetBox().GetNodeCursor();
             while (graphNodeCursor.IsValid) {
                 nodeEnergy = model.GetNodeState(graphNodeCursor.Node);
                 nodeEnergy.SetX(nodeEnergy.GetX() + dx);

@@ -533,7 +533,7 @@ namespace GraphLayout
 			components.Add(connection);
 		}
 
-		public virtual ICursor Components()
+		public virtual GraphAlgorithms.ICursor Components()
         {
 			return components.GetCursor(); 
 		}

@@ -216,7 +216,7 @@ namespace GraphLayout
 			{
 				list = GetOuterEdges(edge.Target);
 			}
-			Edge next = (Edge)list.CyclicSucc(list.FindCell(twin)).Info;
+			Edge next = (Edge)list.GetNextCircular(list.FindCell(twin)).Info;
 			return next;
 		}
 
@@ -574,9 +574,9 @@ namespace GraphLayout
 			}
 			EdgeList2 outer = GetOuterEdges(node);
 			ChainLink cell = outer.FindCell(start);
-			cell = outer.CyclicSucc(cell);
+			cell = outer.GetNextCircular(cell);
 			Edge first = TwinOf((Edge)cell.Info);
-			cell = outer.CyclicSucc(outer.CyclicSucc(cell));
+			cell = outer.GetNextCircular(outer.GetNextCircular(cell));
 			Edge second = (Edge)cell.Info;
 			Edge found = null;
 			IEdgeCursor cursor = face.GetCursor();

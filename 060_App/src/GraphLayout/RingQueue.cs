@@ -66,7 +66,7 @@ namespace GraphLayout
             }
         }
 
-        public RingQueue(ICursor cursor, int capacity) : this(capacity)
+        public RingQueue(GraphAlgorithms.ICursor cursor, int capacity) : this(capacity)
         {
             while (cursor.IsValid)
             {

@@ -127,7 +127,7 @@ namespace GraphLayout {
 
 		public virtual bool Matches(SimulationContext context) {
 			bool flag;
-			flag = (((context.Layout.GetBox().N >= 2)
+			flag = (((context.Layout.GetBox().NodeCount >= 2)
 			         && (context.ElapsedTicks <= this.maxTicks)) && (context.Iteration < this.maxIterations));
 			if (flag) {
 				if ((context.Layout.GetMaxX() < this.minEnergy)) {

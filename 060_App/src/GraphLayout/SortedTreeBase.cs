@@ -142,7 +142,7 @@ namespace GraphLayout
             return parent;
         }
 
-        public virtual ICursor Enumerate()
+        public virtual GraphAlgorithms.ICursor Enumerate()
         {
             return this.ToNodeList().GetCursor();
         }

@@ -81,7 +81,7 @@ namespace GraphLayout
 				return;
 			}
 			bool found = false;
-			ICursor cursor = list.GetCursor();
+			GraphAlgorithms.ICursor cursor = list.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (found)

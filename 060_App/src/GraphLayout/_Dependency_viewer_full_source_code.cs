@@ -207,7 +207,7 @@ namespace GraphLayout
             {
                 node = pathEdge.GetOpposite(node);
                 pathEdge = (Edge)predecessors.GetValue(node);
-                path.AddFirstEdge(pathEdge);
+                path.AddFirst(pathEdge);
             }
             return path;
         }
@@ -272,7 +272,7 @@ namespace GraphLayout
                             }
                             EdgeList2 parallel = (EdgeList2)parallelEdges.GetValue(firstEdge);
                             parallel.Add((object)edge);
-                            duplicates.AddLastEdge(edge);
+                            duplicates.AddLast(edge);
                             // The edge is removed while edgeCursor is still walking this node's
                             // incidence list, so the cursor must stay valid when its current edge
                             // is removed.
@@ -303,7 +303,7 @@ namespace GraphLayout
         /// </summary>
         public virtual void AppendEdges(EdgeRecoverer embedding, EdgeList2 target)
         {
-            IEdgeCursor edgeCursor = duplicates.GetEdgeCursor();
+            IEdgeCursor edgeCursor = duplicates.GetCursor2();
             while (edgeCursor.IsValid)
             {
                 target.Add((object)edgeCursor.Edge);
@@ -425,8 +425,8 @@ namespace GraphLayout
                 orderedNodes[++position] = nodeCursor.Node;
             }
             cutEdges.Clear();
-            GraphAlgorithms.Vertex first = nodes.FirstNode();
-            GraphAlgorithms.Vertex last = nodes.LastNode();
+            GraphAlgorithms.Vertex first = nodes.GetFirstNode();
+            GraphAlgorithms.Vertex last = nodes.GetLastNode();
             bool addedEdge = false;
             // An existing edge between first and last is looked for in both directions. Only when
             // none exists is one created; it is removed again before Solve returns.
@@ -526,7 +526,7 @@ namespace GraphLayout
 
             // Only the two paths' edges are put back; the cut edges remain removed and are
             // reported through CutEdges.
-            IEdgeCursor removedCursor = removedEdges.GetEdgeCursor();
+            IEdgeCursor removedCursor = removedEdges.GetCursor2();
             for(; removedCursor.IsValid; removedCursor.Advance())
             {
                 graph.AddEdgeSilently(removedCursor.Edge);
@@ -638,7 +638,7 @@ namespace GraphLayout
                         break;
                     }
                     // Nothing is propagated from the range's lowest node.
-                    if (node != range.FirstNode())
+                    if (node != range.GetFirstNode())
                     {
                         int edgeIndex = edge.Index;
                         ObjectList extended = new ObjectList((IObjectCollection)bestPath);

@@ -38,7 +38,7 @@ namespace App.Maps
             Point2 source = graph.GetSourcePointAbs(edge);
             double lastX = source.XCoord;
             double lastY = source.YCoord;
-            IPathLayout path = graph.GetEdgePathLayout(edge);
+            IPathLayout path = graph.GetEdgeLayout(edge);
             double x, y;
             double length = 0d;
             for (int i = 0; i < path.GetPointCount(); i++)
@@ -150,7 +150,7 @@ namespace App.Maps
                             points.RemoveCell(cell);
                         previous = (Point2)cell.Info;
                     }
-                    graph.SetPathList(edge, points);
+                    graph.SetPath(edge, points);
                 }
             }
         }
@@ -264,7 +264,7 @@ namespace App.Maps
             double maxY = double.MinValue;
             for (; nodes.IsValid; nodes.Advance())
             {
-                IRectangle rect = graph.GetNodeRectangle(nodes.Node);
+                IRectangle rect = graph.GetNodeLayout(nodes.Node);
                 minX = Math.Min(minX, rect.X);
                 minY = Math.Min(minY, rect.Y);
                 maxX = Math.Max(maxX, rect.X + rect.Width);
@@ -285,7 +285,7 @@ namespace App.Maps
             while (edges.IsValid)
             {
                 Edge edge = edges.Edge;
-                IPathLayout path = graph.GetEdgePathLayout(edge);
+                IPathLayout path = graph.GetEdgeLayout(edge);
                 for (int i = path.GetPointCount() - 1; i >= 0; i--)
                 {
                     point = path.GetPoint(i);
@@ -320,7 +320,7 @@ namespace App.Maps
                 while (nodes.IsValid)
                 {
                     ILabelHolder[] labels = graph.GetNodeLabels(nodes.Node);
-                    IRectangle nodeRect = graph.GetNodeRectangle(nodes.Node);
+                    IRectangle nodeRect = graph.GetNodeLayout(nodes.Node);
                     if (labels != null && labels.Length > 0)
                     {
                         for (int i = 0; i < labels.Length; i++)
@@ -376,7 +376,7 @@ namespace App.Maps
 
         public static PointPath CreateEdgeRouteFor(LayoutGraph graph, Edge edge)
         {
-            return CreateEdgeRoute(graph.GetEdgePathLayout(edge), graph.GetNodeRectangle(edge.Source), graph.GetNodeRectangle(edge.Target));
+            return CreateEdgeRoute(graph.GetEdgeLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target));
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace App.Maps
 
         public static bool IsEdgeInsideNodes(LayoutGraph graph, Edge edge)
         {
-            return HasPathOutsideNodes(graph.GetEdgePathLayout(edge), graph.GetNodeRectangle(edge.Source), graph.GetNodeRectangle(edge.Target), 0d);
+            return HasPathOutsideNodes(graph.GetEdgeLayout(edge), graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target), 0d);
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace App.Maps
         public static string DescribeEdgePoints(LayoutGraph graph, Edge edge)
         {
             StringBuilder builder = new StringBuilder();
-            for (ICursor cursor = graph.GetPoints(edge).GetCursor(); cursor.IsValid; cursor.Advance())
+            for (GraphAlgorithms.ICursor cursor = graph.GetPoints(edge).GetCursor(); cursor.IsValid; cursor.Advance())
             {
                 Point2 point = (Point2)cursor.Current;
                 builder.Append("X: " + point.X + " Y: " + point.Y + "\n");
@@ -562,7 +562,7 @@ namespace App.Maps
             Point2[] points = new Point2[count];
             Point2 start, end;
             int size = 0;
-            for (ICursor cursor = graph.GetPath(reference).GetCursor(); cursor.IsValid; cursor.Advance())
+            for (GraphAlgorithms.ICursor cursor = graph.GetPath(reference).GetCursor(); cursor.IsValid; cursor.Advance())
             {
                 Point2 point = (Point2)cursor.Current;
                 // Drops repeated points and merges collinear runs into one segment. Parallel
@@ -691,13 +691,15 @@ namespace App.Maps
             // them reversed and its end points swapped.
             if (reference.Source.Equals(edge.Source))
             {
-                graph.SetPointList(edge, bends);
-                graph.SetEndPoints(edge, start, end);
+                graph.SetPoints(edge, bends);
+                graph.SetSourcePointAbs(edge, start);
+                graph.SetTargetPointAbs(edge, end);
                 return;
             }
             bends.Reverse();
-            graph.SetPointList(edge, bends);
-            graph.SetEndPoints(edge, end, start);
+            graph.SetPoints(edge, bends);
+            graph.SetSourcePointAbs(edge, end);
+            graph.SetTargetPointAbs(edge, start);
         }
 
         public static void RouteEdgeBundle(LayoutGraph graph, Edge reference, EdgeList2 edges, double distance)
@@ -718,7 +720,7 @@ namespace App.Maps
             // 15, and the reference gets -5, so all lanes stay 10 apart.
             if (centered && edges.Count % 2 == 1)
                 shift -= distance * 0.5;
-            for (IEdgeCursor cursor = edges.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+            for (IEdgeCursor cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
             {
                 Edge edge = cursor.Edge;
                 RouteParallelEdgeWithOffset(graph, reference, edge, offset + shift, adjustEnds, endOffset, endRatio);
@@ -1121,11 +1123,11 @@ namespace App.Maps
                 if (bestRows != null)
                     rows = bestRows;
                 double y = 0d;
-                for (ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
+                for (GraphAlgorithms.ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
                 {
                     double x = 0d;
                     ObjectLinkedList row = (ObjectLinkedList)rowCursor.Current;
-                    for (ICursor cursor = row.GetCursor(); cursor.IsValid; cursor.Advance())
+                    for (GraphAlgorithms.ICursor cursor = row.GetCursor(); cursor.IsValid; cursor.Advance())
                     {
                         RectangleBase rect = (RectangleBase)cursor.Current;
                         rect.SetBounds(x, y, rect.Width, rect.Height);
@@ -1138,7 +1140,7 @@ namespace App.Maps
                 switch (alignment)
                 {
                     case Corner.Right:
-                        for (ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
+                        for (GraphAlgorithms.ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
                         {
                             ObjectLinkedList row = (ObjectLinkedList)rowCursor.Current;
                             double shift = totalWidth - GetRowWidth(row);
@@ -1150,7 +1152,7 @@ namespace App.Maps
                         }
                         break;
                     case Corner.Justify:
-                        for (ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
+                        for (GraphAlgorithms.ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
                         {
                             double x = 0d;
                             ObjectLinkedList row = (ObjectLinkedList)rowCursor.Current;
@@ -1171,7 +1173,7 @@ namespace App.Maps
                         }
                         break;
                     case Corner.Center:
-                        for (ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
+                        for (GraphAlgorithms.ICursor rowCursor = rows.GetCursor(); rowCursor.IsValid; rowCursor.Advance())
                         {
                             ObjectLinkedList row = (ObjectLinkedList)rowCursor.Current;
                             double shift = (totalWidth - GetRowWidth(row)) / 2d;
@@ -1402,7 +1404,7 @@ namespace App.Maps
                     gap = free / (nodes.Count - 1);
                 if (vertical)
                 {
-                    double y = graph.GetNodeLayout(nodes.FirstNode()).Y;
+                    double y = graph.GetNodeLayout(nodes.GetFirstNode()).Y;
                     for (INodeCursor cursor = nodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
                     {
                         IRectangle rect = graph.GetNodeLayout(cursor.Node);
@@ -1411,7 +1413,7 @@ namespace App.Maps
                     }
                     return;
                 }
-                double x = graph.GetNodeLayout(nodes.FirstNode()).X;
+                double x = graph.GetNodeLayout(nodes.GetFirstNode()).X;
                 for (INodeCursor cursor = nodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
                 {
                     IRectangle rect = graph.GetNodeLayout(cursor.Node);

@@ -132,7 +132,7 @@ namespace App.Maps
 			ITypedAccessor edgeLabels = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutKey);
 			if (mode == 0)
 			{
-				INodeCursor nodes = graph.GetNodes();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					Vertex node = nodes.Node;
@@ -140,16 +140,16 @@ namespace App.Maps
 					graph.SetCenter(node, FlipY(point, bounds));
 					nodes.Advance();
 				}
-				IEdgeCursor edges = graph.GetEdges();
+				IEdgeCursor edges = graph.GetEdgeCursor();
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;
-					Point2 first = graph.GetSourcePointRelRel(edge);
+					Point2 first = graph.GetSourcePointRel(edge);
 					// Source and target points are plain negations, not reflections about the box,
 					// while node centres, bends and label centres go through FlipY.
-					graph.SetSourcePointRelRel(edge, new Point2(first.X, 0.0 - first.Y));
-					Point2 second = graph.GetTargetPointRelRel(edge);
-					graph.SetTargetPointRelRel(edge, new Point2(second.X, 0.0 - second.Y));
+					graph.SetSourcePointRel(edge, new Point2(first.X, 0.0 - first.Y));
+					Point2 second = graph.GetTargetPointRel(edge);
+					graph.SetTargetPointRel(edge, new Point2(second.X, 0.0 - second.Y));
 					ObjectList points = new ObjectList();
 					IPointHolder pathPoints = graph.GetPath(edge).GetPointIterator();
 					while (pathPoints.IsValid)
@@ -179,7 +179,7 @@ namespace App.Maps
 				}
 				return;
 			}
-			INodeCursor nodes2 = graph.GetNodes();
+			INodeCursor nodes2 = graph.GetNodeCursor();
 			while (nodes2.IsValid)
 			{
 				Vertex node2 = nodes2.Node;
@@ -190,14 +190,14 @@ namespace App.Maps
 			// One list is reused for all edges here, cleared per edge, whereas the Y branch
 			// allocates a new list per edge.
 			ObjectList points2 = new ObjectList();
-			IEdgeCursor edges2 = graph.GetEdges();
+			IEdgeCursor edges2 = graph.GetEdgeCursor();
 			while (edges2.IsValid)
 			{
 				Edge edge2 = edges2.Edge;
-				Point2 first2 = graph.GetSourcePointRelRel(edge2);
-				graph.SetSourcePointRelRel(edge2, new Point2(0.0 - first2.X, first2.Y));
-				Point2 second2 = graph.GetTargetPointRelRel(edge2);
-				graph.SetTargetPointRelRel(edge2, new Point2(0.0 - second2.X, second2.Y));
+				Point2 first2 = graph.GetSourcePointRel(edge2);
+				graph.SetSourcePointRel(edge2, new Point2(0.0 - first2.X, first2.Y));
+				Point2 second2 = graph.GetTargetPointRel(edge2);
+				graph.SetTargetPointRel(edge2, new Point2(0.0 - second2.X, second2.Y));
 				points2.Clear();
 				IPointHolder pathPoints2 = graph.GetPath(edge2).GetPointIterator();
 				while (pathPoints2.IsValid)
@@ -341,7 +341,7 @@ namespace App.Maps
 
 		private void RotateNodes(LayoutGraph graph)
 		{
-			INodeCursor nodes = graph.GetNodes();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
@@ -383,7 +383,7 @@ namespace App.Maps
 
 		private void RestoreNodes(LayoutGraph graph)
 		{
-			INodeCursor nodes = graph.GetNodes();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
@@ -403,7 +403,7 @@ namespace App.Maps
 
 		private void RestoreEdges(LayoutGraph graph)
 		{
-			IEdgeCursor edges = graph.GetEdges();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				IPathLayout layout = graph.GetEdgeLayout(edges.Edge);
@@ -422,7 +422,7 @@ namespace App.Maps
 
 		private void RotateEdges(LayoutGraph graph)
 		{
-			IEdgeCursor edges = graph.GetEdges();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				IPathLayout layout = graph.GetEdgeLayout(edges.Edge);
@@ -540,7 +540,7 @@ namespace App.Maps
 			ITypedAccessor nodeLabels = graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutKey);
 			if (nodeLabels != null)
 			{
-				INodeCursor nodes = graph.GetNodes();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					LabelCandidate2[] array = (LabelCandidate2[])nodeLabels.GetValue(nodes.Node);
@@ -558,7 +558,7 @@ namespace App.Maps
 			ITypedAccessor edgeLabels = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutKey);
 			if (edgeLabels != null)
 			{
-				IEdgeCursor edges = graph.GetEdges();
+				IEdgeCursor edges = graph.GetEdgeCursor();
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;

@@ -319,7 +319,7 @@ namespace App.Grid.Layout
 		/// </summary>
 		public virtual LayoutSlot FindRow(int index)
 		{
-			ICursor cursor = rows.GetCursor();
+			GraphAlgorithms.ICursor cursor = rows.GetCursor();
 			while (cursor.IsValid)
 			{
 				LayoutSlot row = (LayoutSlot)cursor.Current;
@@ -334,7 +334,7 @@ namespace App.Grid.Layout
 
 		public virtual LayoutColumn FindColumn(int index)
 		{
-			ICursor cursor = columns.GetCursor();
+			GraphAlgorithms.ICursor cursor = columns.GetCursor();
 			while (cursor.IsValid)
 			{
 				LayoutColumn column = (LayoutColumn)cursor.Current;
@@ -396,7 +396,7 @@ namespace App.Grid.Layout
 		public virtual void ComputePositions(PartitionOrientationStage orientationStage, PartitionOrientationStage.OrientationPointMapper pointMapper)
 		{
 			bool horizontalOrientation = orientationStage.HorizontalOrientation;
-			ICursor columnCursor = Columns.GetCursor();
+			GraphAlgorithms.ICursor columnCursor = Columns.GetCursor();
 			while (columnCursor.IsValid)
 			{
 				LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -404,7 +404,7 @@ namespace App.Grid.Layout
 				column.SetComputedPosition(columnPoint.X);
 				columnCursor.Advance();
 			}
-			ICursor rowCursor = Rows.GetCursor();
+			GraphAlgorithms.ICursor rowCursor = Rows.GetCursor();
 			while (rowCursor.IsValid)
 			{
 				LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -507,7 +507,7 @@ namespace App.Grid.Layout
 						lanes.SortWith(comparer);
 					}
 					int position = 0;
-					ICursor laneCursor = lanes.GetCursor();
+					GraphAlgorithms.ICursor laneCursor = lanes.GetCursor();
 					while (laneCursor.IsValid)
 					{
 						SwimlaneOrderer.SwimlaneData laneInfo = (SwimlaneOrderer.SwimlaneData)laneData.Get(laneCursor.Current);
@@ -520,7 +520,7 @@ namespace App.Grid.Layout
 					int nextIndex = lanes.Count;
 					if (byRows)
 					{
-						ICursor rowCursor = Rows.GetCursor();
+						GraphAlgorithms.ICursor rowCursor = Rows.GetCursor();
 						while (rowCursor.IsValid)
 						{
 							LayoutSlot currentRow = (LayoutSlot)rowCursor.Current;
@@ -538,7 +538,7 @@ namespace App.Grid.Layout
 					}
 					else
 					{
-						ICursor columnCursor = Columns.GetCursor();
+						GraphAlgorithms.ICursor columnCursor = Columns.GetCursor();
 						while (columnCursor.IsValid)
 						{
 							LayoutColumn currentColumn = (LayoutColumn)columnCursor.Current;
