@@ -302,8 +302,8 @@ namespace GraphLayout
 				// map, so they can look up data for other nodes.
 				if (value is RepresentativeView)
 				{
-					((RepresentativeView)value).Nodes = side;
-					((RepresentativeView)value).Lookup = this.owner;
+					((RepresentativeView)value).set_Nodes(side);
+					((RepresentativeView)value).set_Lookup(this.owner);
 				}
 			}
 
@@ -477,18 +477,18 @@ namespace GraphLayout
 			if (this.mode != 3)
 			{
 				IterativeCompactor compactor = new IterativeCompactor();
-				compactor.CompactionMode = this.mode;
+				compactor.CompactionMode(this.mode);
 				compactor.Apply(this.representation, horizontal, vertical);
 				this.phase4Time = (int)timer.Elapsed();
 			}
-			GraphAlgorithms.INodeCursor cursor = this.representation.Graph.GetNodeCursor();
+			GraphAlgorithms.INodeCursor cursor = this.representation.Graph().GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				GraphAlgorithms.Vertex node = cursor.Node;
 				// Axis 1 holds y and axis 0 holds x, matching the constructor arguments above; the
 				// stored point is (x, y) despite the local names.
-				double height = vertical.GetSegment(node).GetCoordinate();
-				double width = horizontal.GetSegment(node).GetCoordinate();
+				double height = vertical.GetSegment(node).Position();
+				double width = horizontal.GetSegment(node).Position();
 				positions.SetObject(node, new App.Geometry.Point2(width, height));
 				cursor.Advance();
 			}

@@ -132,7 +132,7 @@ namespace GraphLayout
 		/// <returns> the node </returns>
 		public virtual GraphAlgorithms.Vertex GetNode(DepthTreeNode partition)
 		{
-			return partition.Node();
+			return partition.Node;
 		}
 
 		public override System.String ToString()

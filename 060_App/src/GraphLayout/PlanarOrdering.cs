@@ -208,7 +208,7 @@ namespace GraphLayout
 			Side sourceSide = partitionTree.GetPartition(edge.Source);
 			Edge twin = Embedding.GetTwin(edge);
 			EdgeList2 list;
-			if (targetSide == sourceSide.GetParent())
+			if (targetSide == sourceSide.Clone())
 			{
 				list = GetInnerEdges(edge.Target);
 			}
@@ -527,7 +527,7 @@ namespace GraphLayout
 				Vertex target = cursor.Edge.Target;
 				Side targetSide = partitionTree.GetPartition(target);
 				Side nodeSide = partitionTree.GetPartition(node);
-				if (nodeSide != targetSide.GetParent())
+				if (nodeSide != targetSide.Clone())
 				{
 					outer.AddLast(cursor.Edge);
 				}
@@ -550,8 +550,8 @@ namespace GraphLayout
 		public virtual void LinkNodeEdges(Vertex node)
 		{
 			EdgeList2 order = new EdgeList2();
-			order.AddAll(GetInnerEdges(node).GetCursor2());
-			order.AddAll(GetOuterEdges(node).GetCursor2());
+			order.AddAll(GetInnerEdges(node));
+			order.AddAll(GetOuterEdges(node));
 			node.SortOutEdges(new PlanarOrdering.EdgeComparer(this, order));
 		}
 

@@ -1457,8 +1457,8 @@ namespace App.Maps
             /// </summary>
             int IComparer.Compare(object x, object y)
             {
-                IRectangle first = graph.GetNodeLayout(x);
-                IRectangle second = graph.GetNodeLayout(y);
+                IRectangle first = graph.GetNodeLayout((GraphAlgorithms.Vertex)x);
+                IRectangle second = graph.GetNodeLayout((GraphAlgorithms.Vertex)y);
                 if (vertical)
                 {
                     double deltaY = first.Y + first.Height * 0.5 - (second.Y + second.Height * 0.5);
