@@ -82,7 +82,7 @@ namespace GraphLayout
             while (link != null)
             {
                 Vertex info = (Vertex)link.Info;
-                component.vmethod_1((object)info);
+                component.Add((object)info);
                 IEdgeCursor ifac2 = info.EnumerateIncidentEdges();
                 while (ifac2.IsValid)
                 {
@@ -112,7 +112,7 @@ namespace GraphLayout
                             ChainLink pathLink = path.FirstCell;
                             while (pathLink != null)
                             {
-                                pending.vmethod_8((object)pathLink.Info, link);
+                                pending.InsertBefore((object)pathLink.Info, link);
                                 pathLink = pathLink.GetPrevious();
                             }
                         }

@@ -22,7 +22,7 @@ namespace GraphLayout
 
 		public virtual void CompactGraph(ConstraintGraph constraintGraph)
 		{
-			Graph2 graph = constraintGraph.Graph();
+			Graph2 graph = constraintGraph.Graph;
 			int[] supply = new int[graph.NodeCount];
 			IMutablePropertyStore lengthMap = graph.CreateEdgeMap();
 			EdgeList2 addedEdges = new EdgeList2();
@@ -60,12 +60,12 @@ namespace GraphLayout
 				MinDistEdge minDist = constraintGraph.FindMinDistEdge(segment);
 				// Only the segment on the "from" side adds the reverse edge, so each min-distance
 				// pair gets one edge, not two.
-				if (minDist != null && minDist.From() == segment)
+				if (minDist != null && minDist.From == segment)
 				{
 					// The reverse edge, with the same length, bounds the gap from the other side
 					// as well.
-					Edge reverseEdge = graph.CreateEdge(minDist.To().StartNode(), minDist.From().StartNode());
-					lengthMap.SetInt(reverseEdge, (int)minDist.Distance());
+					Edge reverseEdge = graph.CreateEdge(minDist.To.StartNode(), minDist.From.StartNode());
+					lengthMap.SetInt(reverseEdge, (int)minDist.Distance);
 					addedEdges.Add(reverseEdge);
 				}
 				segmentCursor.Advance();
@@ -84,7 +84,7 @@ namespace GraphLayout
 				segment.Position(dualMap.GetIntValue(positionCursor.Node));
 				positionCursor.Advance();
 			}
-			IEdgeCursor addedCursor = addedEdges.GetEdgeCursor();
+			IEdgeCursor addedCursor = addedEdges.GetCursor2();
 			while (addedCursor.IsValid)
 			{
 				// The temporary reverse edges are removed so the constraint graph keeps only its

@@ -24,7 +24,7 @@ namespace GraphLayout
 
 		public virtual void CompactGraph(ConstraintGraph constraintGraph)
 		{
-			Graph2 graph = constraintGraph.Graph();
+			Graph2 graph = constraintGraph.Graph;
 			IMutablePropertyStore costMap = graph.CreateEdgeMap();
 			IMutablePropertyStore lengthMap = graph.CreateEdgeMap();
 			IMutableStore rankMap = graph.CreateNodeMap();

@@ -21,7 +21,7 @@ namespace GraphLayout
 
 		public virtual void CompactGraph(ConstraintGraph constraintGraph)
 		{
-			Graph2 graph = constraintGraph.Graph();
+			Graph2 graph = constraintGraph.Graph;
 			IMutableStore coordinates = graph.CreateNodeMap();
 			// Gets topological indices. The return value is ignored, so a cycle is not reported
 			// here.
@@ -50,15 +50,15 @@ namespace GraphLayout
 				}
 				Segment segment = constraintGraph.GetSegmentOf(node);
 				MinDistEdge minDist = constraintGraph.FindMinDistEdge(segment);
-				if (minDist != null && minDist.To() == segment)
+				if (minDist != null && minDist.To == segment)
 				{
-					Vertex fromNode = minDist.From().StartNode();
+					Vertex fromNode = minDist.From.StartNode();
 					// Pulls the partner up to within the distance and goes back to its index so it
 					// is processed again. Example: coordinate 10 and distance 3 lift the partner
 					// to 7.
-					if (coordinates.GetDoubleValue(fromNode) < coordinate - minDist.Distance())
+					if (coordinates.GetDoubleValue(fromNode) < coordinate - minDist.Distance)
 					{
-						coordinates.SetDouble(fromNode, coordinate - minDist.Distance());
+						coordinates.SetDouble(fromNode, coordinate - minDist.Distance);
 						index = order[fromNode.Index];
 					}
 					else

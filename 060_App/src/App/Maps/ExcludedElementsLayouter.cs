@@ -44,10 +44,10 @@ namespace App.Maps {
         
         /// <summary>
         /// Edges are removed before nodes so that no removed node still carries edges. A node
-        /// counts as excluded when its entry in the object_2 provider is false.
+        /// counts as excluded when its entry in the selected-nodes provider is false.
         /// </summary>
         private void RemoveExcluded(GraphAlgorithms.Graph2 graph) {
-            GraphAlgorithms.ITypedAccessor included = graph.GetDataProvider(LayouterKeys.object_2);
+            GraphAlgorithms.ITypedAccessor included = graph.GetDataProvider(LayouterKeys.SelectedNodesKey);
             if ((included != null)) {
                 for (GraphAlgorithms.IEdgeCursor edgeCursor = graph.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance()) {
                     GraphAlgorithms.Edge edge = edgeCursor.Edge;

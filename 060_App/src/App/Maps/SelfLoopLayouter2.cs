@@ -154,7 +154,7 @@ namespace App.Maps
 			double maxX = first.X;
 			double minY = first.Y;
 			double maxY = first.Y;
-			ICursor cursor = points.GetCursor();
+			GraphAlgorithms.ICursor cursor = points.GetCursor();
 			while (cursor.IsValid)
 			{
 				Point2 point = (Point2)cursor.Current;
@@ -321,7 +321,7 @@ namespace App.Maps
 							bool keepLoop = outEdges.Edge.SelfLoop && !this.ShouldLayout(graph, outEdges.Edge);
 							if (keepLoop)
 							{
-								ObjectLinkedList points = graph.GetPoints(outEdges.Edge);
+								ObjectLinkedList points = graph.GetPointList(outEdges.Edge);
 								bool hasPoints = points.Count > 0;
 								if (hasPoints)
 								{
@@ -364,7 +364,7 @@ namespace App.Maps
 				if (!empty)
 				{
 					int count = selfLoops.Count;
-					Edge[] loopEdges = selfLoops.ToEdgeArray();
+					Edge[] loopEdges = selfLoops.EdgesToArray();
 					IRectangle nodeLayout = graph.GetNodeLayout(node2);
 					double left = nodeLayout.X;
 					double top = nodeLayout.Y;
@@ -625,7 +625,7 @@ namespace App.Maps
 		private int DetermineFreeCorner(LayoutGraph graph, Vertex node)
 		{
 			Point2 center = graph.GetCenter(node);
-			Rectangle2 bounds = graph.GetBounds(node);
+			Rectangle2 bounds = graph.GetRectangle(node);
 			int[] counts = new int[4];
 			IEdgeCursor cursor = node.EnumerateIncidentEdges();
 			while (cursor.IsValid)
@@ -636,7 +636,7 @@ namespace App.Maps
 				bool counts_edge = !edge.SelfLoop || !this.ShouldLayout(graph, edge);
 				if (counts_edge)
 				{
-					ObjectLinkedList path = graph.GetPath(edge);
+					ObjectLinkedList path = graph.GetPathList(edge);
 					Point2 end = (Point2)((edge.Source == node) ? path.First : path.Last);
 					// Needs at least two path points, the port and its neighbor, to find the exit
 					// direction.
@@ -877,7 +877,7 @@ namespace App.Maps
 		{
 			while (!this.hiddenSelfLoops.Empty)
 			{
-				graph.AddEdgeSilently(this.hiddenSelfLoops.PopEdge());
+				graph.AddEdgeSilently((Edge)this.hiddenSelfLoops.PopFirst());
 			}
 		}
 
