@@ -208,7 +208,7 @@ namespace GraphLayout
 			Side sourceSide = partitionTree.GetPartition(edge.Source);
 			Edge twin = Embedding.GetTwin(edge);
 			EdgeList2 list;
-			if (targetSide == sourceSide.GetParent())
+			if (targetSide == sourceSide.Clone())
 			{
 				list = GetInnerEdges(edge.Target);
 			}
@@ -216,7 +216,7 @@ namespace GraphLayout
 			{
 				list = GetOuterEdges(edge.Target);
 			}
-			Edge next = (Edge)list.CyclicSucc(list.FindCell(twin)).Info;
+			Edge next = (Edge)list.GetNextCircular(list.FindCell(twin)).Info;
 			return next;
 		}
 
@@ -527,7 +527,7 @@ namespace GraphLayout
 				Vertex target = cursor.Edge.Target;
 				Side targetSide = partitionTree.GetPartition(target);
 				Side nodeSide = partitionTree.GetPartition(node);
-				if (nodeSide != targetSide.GetParent())
+				if (nodeSide != targetSide.Clone())
 				{
 					outer.AddLast(cursor.Edge);
 				}
@@ -550,8 +550,8 @@ namespace GraphLayout
 		public virtual void LinkNodeEdges(Vertex node)
 		{
 			EdgeList2 order = new EdgeList2();
-			order.AddAll(GetInnerEdges(node).GetCursor2());
-			order.AddAll(GetOuterEdges(node).GetCursor2());
+			order.AddAll(GetInnerEdges(node));
+			order.AddAll(GetOuterEdges(node));
 			node.SortOutEdges(new PlanarOrdering.EdgeComparer(this, order));
 		}
 
@@ -574,9 +574,9 @@ namespace GraphLayout
 			}
 			EdgeList2 outer = GetOuterEdges(node);
 			ChainLink cell = outer.FindCell(start);
-			cell = outer.CyclicSucc(cell);
+			cell = outer.GetNextCircular(cell);
 			Edge first = TwinOf((Edge)cell.Info);
-			cell = outer.CyclicSucc(outer.CyclicSucc(cell));
+			cell = outer.GetNextCircular(outer.GetNextCircular(cell));
 			Edge second = (Edge)cell.Info;
 			Edge found = null;
 			IEdgeCursor cursor = face.GetCursor();
