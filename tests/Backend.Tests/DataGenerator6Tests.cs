@@ -49,7 +49,7 @@ namespace Backend.Tests
         [Fact]
         public void ANewProjectOverAScriptsFolderGivesEveryColumnAGeneratorAndIsSavedAndOpenedAgain()
         {
-            using (var mainForm = new MainForm())
+            using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
             {
                 mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
                 SDGTable customers = Table("Customers");
@@ -89,7 +89,7 @@ namespace Backend.Tests
         public void TheColumnDetailsShowTheSettingsOfABinaryAndAWeightedListColumn()
         {
             // Selecting such a column built its settings panel inside itself until the stack overflowed.
-            using (var mainForm = new MainForm())
+            using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
             using (var columnDetail = new ColumnDetail())
             {
                 mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
@@ -108,7 +108,7 @@ namespace Backend.Tests
         [Fact]
         public void AFileListNamingAMissingFileIsReportedOnItsColumn()
         {
-            using (var mainForm = new MainForm())
+            using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
             {
                 mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
                 SDGField name = Field(Table("Customers"), "name");
