@@ -31,10 +31,13 @@ namespace Backend.Tests.Profiler
                     Application.DoEvents();
                     title = window.Text;
                     hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
-                    window.Close();
+                    window.Hide();
                 }
                 catch (Exception e) { failure = e; }
             });
+            // The program's UI thread carries this name (MainForm hands work to it by name), and the
+            // main window is one a process, which another test may have made on its own thread.
+            start.Name = "MainThread";
             start.SetApartmentState(ApartmentState.STA);
             start.Start();
             Assert.True(start.Join(60000));

@@ -42,6 +42,8 @@ namespace Backend.Tests.Profiler
                 }
                 catch (Exception e) { failure = e; }
             });
+            // The program's UI thread carries this name (MainForm hands work to it by name).
+            run.Name = "MainThread";
             run.SetApartmentState(ApartmentState.STA);
             run.Start();
             Assert.True(run.Join(60000));
