@@ -31,12 +31,12 @@ namespace Backend.Tests.Profiler
                     Application.DoEvents();
                     title = window.Text;
                     hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
-                    window.Hide();
+                    window.Close();
                 }
                 catch (Exception e) { failure = e; }
             });
-            // The program's UI thread carries this name (MainForm hands work to it by name), and the
-            // main window is one a process, which another test may have made on its own thread.
+            // The program's UI thread carries this name (MainForm hands work to it by name); the main
+            // window is one a process, which another test may have made on its own thread.
             start.Name = "MainThread";
             start.SetApartmentState(ApartmentState.STA);
             start.Start();
