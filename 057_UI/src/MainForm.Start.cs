@@ -17,10 +17,6 @@ internal sealed partial class MainForm
 	/// </summary>
 	public MainForm()
 	{
-		// The form and the controller hand work to the UI thread by this name.
-		if (Thread.CurrentThread.Name == null)
-			Thread.CurrentThread.Name = "MainThread";
-
 		InitializeComponent();
 
 		myProjMgr = ProfilerState.GetInstance();

@@ -17,6 +17,8 @@ internal sealed class ProjectLoader
     [STAThread]
     internal static void Main(string[] args)
     {
+        // The main window and the controller hand work to the UI thread by this name.
+        System.Threading.Thread.CurrentThread.Name = "MainThread";
         System.Threading.Mutex appMutex = null;
         bool IsThisTheOnlyANTSGui = false;
 

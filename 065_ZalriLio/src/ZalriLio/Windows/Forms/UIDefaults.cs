@@ -44,7 +44,7 @@ namespace ZalriLio.Windows.Forms
 	}
 
 	/// <summary>
-	/// Colour blending used by the row colours (in no file: written from its callers).
+	/// Colour blending used by the row colours (in no file: the names its callers use, over 060's ColorUtility).
 	/// </summary>
 	public static class ColorUtils
 	{
@@ -53,17 +53,12 @@ namespace ZalriLio.Windows.Forms
 		/// </summary>
 		public static Color Mix(Color a, Color b, int weightA, int weightB)
 		{
-			int total = weightA + weightB;
-			return Color.FromArgb(
-				(a.A * weightA + b.A * weightB) / total,
-				(a.R * weightA + b.R * weightB) / total,
-				(a.G * weightA + b.G * weightB) / total,
-				(a.B * weightA + b.B * weightB) / total);
+			return App.Graph.ColorUtility.Blend(a, b, weightA, weightB);
 		}
 
 		public static Color MidPoint(Color a, Color b)
 		{
-			return Mix(a, b, 1, 1);
+			return App.Graph.ColorUtility.Average(a, b);
 		}
 	}
 
