@@ -126,7 +126,7 @@ namespace ZalriLio.SQLPrompt.CommonVS
             MenuCommand formatSql = null;
             try
             {
-                formatSql = FormatSqlMenuCommand();
+                formatSql = FormatSqlMenuCommand(options);
             }
             catch (TypeLoadException)
             {
@@ -137,13 +137,14 @@ namespace ZalriLio.SQLPrompt.CommonVS
         }
 
         /// <summary>
-        /// Format SQL lays the front window's script out with the active style (009's built-in default
-        /// until the style menu sets another); licensed, as the package's editor commands are.
+        /// Format SQL lays the front window's script out with the active style (the one the options name:
+        /// the styles window and the style menu set it; 009's built-in default until then); licensed, as the package's editor commands are.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private MenuCommand FormatSqlMenuCommand()
+        private MenuCommand FormatSqlMenuCommand(SqlPromptOptions options)
         {
-            var activeStyle = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new Format.Engine.Formatting.Options.LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private));
+            var activeStyle = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new Format.Engine.Formatting.Options.LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private),
+                options.UI, new Format.Engine.Loader.StylesManager(ZalriLio.SqlPrompt.Metadata.StorageFolders.GetFormattingV2StylesPath()));
             var windowPosition = new ZalriLio.SQLPrompt.CommonUI.Forms.WindowPositionService(m_EditorWindowController);
             var interactionService = new InteractionService(() => new ErrorDialog(windowPosition), () => new WarnDialog(windowPosition));
             return new MenuCommand(new LicensedFeatureDecorator(new FormatSqlCommand("FormatSQL", interactionService, m_EditorWindowController,
