@@ -192,9 +192,9 @@ namespace Genealogy
 			}
 
 			GraphMutator graphEraser = new GraphMutator(graph);
-			ITypedAccessor familyNodeMap = graph.GetDataProvider(DataKeys.GroupNodeKey);
-			ITypedAccessor dummyNodeMap = graph.GetDataProvider(DataKeys.ParentNodeIdKey);
-			ITypedAccessor parentNodeMap = graph.GetDataProvider(DataKeys.NodeIdKey);
+			ITypedAccessor familyNodeMap = graph.GetDataProvider(DataKeys.GroupDpKey);
+			ITypedAccessor dummyNodeMap = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
+			ITypedAccessor parentNodeMap = graph.GetDataProvider(DataKeys.NodeIdDpKey);
 			GraphMutator tmpEraser = new GraphMutator(graph);
 
 			IMutablePropertyStore affectedEdges = null;
@@ -438,9 +438,9 @@ namespace Genealogy
 				// Hidden nodes are restored before the caller's data providers are put back, and
 				// any nodes that were inserted are removed again.
 				graphEraser.ProcessPending();
-				graph.RemoveDataProvider(DataKeys.GroupNodeKey);
-				graph.RemoveDataProvider(DataKeys.ParentNodeIdKey);
-				graph.RemoveDataProvider(DataKeys.NodeIdKey);
+				graph.RemoveDataProvider(DataKeys.GroupDpKey);
+				graph.RemoveDataProvider(DataKeys.ParentNodeIdDpKey);
+				graph.RemoveDataProvider(DataKeys.NodeIdDpKey);
 				if (insertedNodes != null)
 				{
 					for (int i = 0; i < insertedNodes.Count; i++) graph.RemoveNode((Vertex)insertedNodes.GetAt(i));
@@ -448,15 +448,15 @@ namespace Genealogy
 				}
 				if (familyNodeMap != null)
 				{
-					graph.SetDataProvider(DataKeys.GroupNodeKey, familyNodeMap);
+					graph.SetDataProvider(DataKeys.GroupDpKey, familyNodeMap);
 				}
 				if (dummyNodeMap != null)
 				{
-					graph.SetDataProvider(DataKeys.ParentNodeIdKey, dummyNodeMap);
+					graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, dummyNodeMap);
 				}
 				if (parentNodeMap != null)
 				{
-					graph.SetDataProvider(DataKeys.NodeIdKey, parentNodeMap);
+					graph.SetDataProvider(DataKeys.NodeIdDpKey, parentNodeMap);
 				}
 
 				tmpEraser.ProcessPending();
@@ -653,10 +653,10 @@ namespace Genealogy
 				nodeIds.SetObject(fN, keys.GetAt(i));
 			}
 
-			graph.SetDataProvider(DataKeys.NodeIdKey, nodeIds);
-			graph.SetDataProvider(DataKeys.ParentNodeIdKey, parentNodeIds);
-			graph.SetDataProvider(DataKeys.GroupNodeKey, groupNodeFlags);
-			graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, groupInsets);
+			graph.SetDataProvider(DataKeys.NodeIdDpKey, nodeIds);
+			graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, parentNodeIds);
+			graph.SetDataProvider(DataKeys.GroupDpKey, groupNodeFlags);
+			graph.SetDataProvider(DataKeys.GroupNodeInsetsDpKey, groupInsets);
 
 			graph.SetDataProvider(LayouterSelector.LayouterKey, layouterMap);
 		}
@@ -920,7 +920,7 @@ namespace Genealogy
 
 			if (groupInsets != null)
 			{
-				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsKey);
+				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsDpKey);
 				graph.RegisterNodeMap(groupInsets);
 				groupInsets = null;
 			}
@@ -934,21 +934,21 @@ namespace Genealogy
 
 			if (nodeIds != null)
 			{
-				graph.RemoveDataProvider(DataKeys.NodeIdKey);
+				graph.RemoveDataProvider(DataKeys.NodeIdDpKey);
 				graph.RegisterNodeMap(nodeIds);
 				nodeIds = null;
 			}
 
 			if (parentNodeIds != null)
 			{
-				graph.RemoveDataProvider(DataKeys.ParentNodeIdKey);
+				graph.RemoveDataProvider(DataKeys.ParentNodeIdDpKey);
 				graph.RegisterNodeMap(parentNodeIds);
 				parentNodeIds = null;
 			}
 
 			if (groupNodeFlags != null)
 			{
-				graph.RemoveDataProvider(DataKeys.GroupNodeKey);
+				graph.RemoveDataProvider(DataKeys.GroupDpKey);
 				graph.RegisterNodeMap(groupNodeFlags);
 				groupNodeFlags = null;
 			}
@@ -1028,15 +1028,15 @@ namespace Genealogy
 				graphMutator.ProcessPending();
 				if (familyNodeMap != null)
 				{
-					graph.SetDataProvider(DataKeys.GroupNodeKey, familyFlags);
-					graph.SetDataProvider(DataKeys.ParentNodeIdKey, parentIds);
-					graph.SetDataProvider(DataKeys.NodeIdKey, nodeIds);
+					graph.SetDataProvider(DataKeys.GroupDpKey, familyFlags);
+					graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, parentIds);
+					graph.SetDataProvider(DataKeys.NodeIdDpKey, nodeIds);
 				}
 				LayoutCore(graph);
 				graphMutator.AddVertices(collection);
-				graph.RemoveDataProvider(DataKeys.GroupNodeKey);
-				graph.RemoveDataProvider(DataKeys.ParentNodeIdKey);
-				graph.RemoveDataProvider(DataKeys.NodeIdKey);
+				graph.RemoveDataProvider(DataKeys.GroupDpKey);
+				graph.RemoveDataProvider(DataKeys.ParentNodeIdDpKey);
+				graph.RemoveDataProvider(DataKeys.NodeIdDpKey);
 			}
 
 

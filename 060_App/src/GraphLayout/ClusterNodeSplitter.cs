@@ -25,7 +25,7 @@ namespace GraphLayout
 			ordering = context;
 			edges = edgeList;
 			graph = context.OwningGraph();
-			insetsProvider = graph.GetDataProvider(Ranking.DataKeys.NodeInsetsKey);
+			insetsProvider = graph.GetDataProvider(Ranking.DataKeys.GroupNodeInsetsDpKey);
 			if (insetsProvider != null)
             {
 				// The insets map is made only when node insets are given; the code below tests

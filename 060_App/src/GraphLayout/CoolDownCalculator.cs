@@ -16,8 +16,8 @@ namespace GraphLayout {
 			this.factor = factor;
 		}
 
-		public override void AttachHandlers(IterativeLayouter layouter) {
-			base.AttachHandlers(layouter);
+		public override void Initialize(IterativeLayouter layouter) {
+			base.Initialize(layouter);
 			// Initial hook fills the map, step hook applies it on every step, final hook disposes
 			// it. The step hook needs the map from the initial hook.
 			layouter.AddInitialHook(new CoolDownCalculator.CoolDownFactorHandler(this));

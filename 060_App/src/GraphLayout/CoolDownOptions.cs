@@ -50,8 +50,8 @@ namespace GraphLayout {
 			return new CapEvaluator();
 		}
 
-		public override void RegisterParams(IterativeLayouter layouter) {
-			base.RegisterParams(layouter);
+		public override void Initialize(IterativeLayouter layouter) {
+			base.Initialize(layouter);
 			// Registration order sets the order the pre-processors run in.
 			layouter.AddPreProcessor(this.primaryParam);
 			layouter.AddPreProcessor(this.secondaryParam);

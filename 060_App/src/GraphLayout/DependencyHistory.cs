@@ -22,7 +22,7 @@ namespace GraphLayout
 			{
 				GraphAlgorithms.Vertex node = (GraphAlgorithms.Vertex)pendingNodes.PopFirst();
 				DepthTreeNode parent = (DepthTreeNode)pendingParents.PopFirst();
-				GraphAlgorithms.INodeCursor cursor = groupTree.GetChildren(node).Nodes();
+				GraphAlgorithms.INodeCursor cursor = groupTree.GetChildren(node).GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					GraphAlgorithms.Vertex child = cursor.Node;

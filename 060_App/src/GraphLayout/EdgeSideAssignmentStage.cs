@@ -45,8 +45,8 @@ namespace GraphLayout
 					layerNodes.Advance();
 				}
 			}
-			App.Maps.PortSide sourceSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.const_2);
-			App.Maps.PortSide targetSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.const_1);
+			App.Maps.PortSide sourceSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.South);
+			App.Maps.PortSide targetSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.North);
 			GraphAlgorithms.IEdgeCursor edges = graph.vmethod_25();
 			while (edges.IsValid)
 			{

@@ -41,7 +41,7 @@ namespace GraphLayout
             {
                 return;
             }
-            ITypedAccessor insetsProvider = graph.GetDataProvider(DataKeys.GroupNodeInsetsKey);
+            ITypedAccessor insetsProvider = graph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
             nodeForces = graph.CreateNodeMap();
             GroupTree groups = new GroupTree(graph);
             IMutableStore groupForces = graph.CreateNodeMap();

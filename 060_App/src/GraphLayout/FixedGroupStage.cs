@@ -15,9 +15,9 @@ namespace GraphLayout
         {
         }
 
-        public override void Configure(IterativeLayouter layouter)
+        public override void Initialize(IterativeLayouter layouter)
         {
-            base.Configure(layouter);
+            base.Initialize(layouter);
             RequireFeature(layouter, typeof(GroupedNodeAnimator));
             layouter.AddLayoutSettings(new LayoutSettings());
             FixedGroupPlacer placer = new FixedGroupPlacer(layouter);

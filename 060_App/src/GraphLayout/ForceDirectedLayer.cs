@@ -9,9 +9,9 @@ namespace GraphLayout;
 /// </summary>
 internal class ForceDirectedLayer : CoolDownOptions
 {
-	public override void RegisterParams(IterativeLayouter layouter)
+	public override void Initialize(IterativeLayouter layouter)
 	{
-		base.RegisterParams(layouter);
+		base.Initialize(layouter);
 		layouter.HideGroupNodes = false;
 		// One ForceState is shared by the hooks and the child-attraction model below, so the group
 		// tree built in the initial hook is the one the step hook and the force read, and the
@@ -259,7 +259,7 @@ internal class ForceDirectedLayer : CoolDownOptions
 				state.groupTree = null;
 				state.NodeOrder = null;
 				App.Maps.LayoutGraph graph = model.GetBox();
-				if (!Ranking.GroupTree.ContainsGroups(graph))
+				if (!Ranking.GroupTree.IsGrouped(graph))
 				{
 					return;
 				}

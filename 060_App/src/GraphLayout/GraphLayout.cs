@@ -770,7 +770,7 @@ namespace GraphLayout
 			public virtual void Process(SimulationContext context, EnergyModel model)
 			{
 				LayoutGraph graph = model.GetBox();
-				if (GroupTree.smethod_1(graph))
+				if (GroupTree.IsFlat(graph))
 					return;
 				GroupTree graphConnectivity = new GroupTree(graph);
 				try

@@ -43,7 +43,7 @@ internal class LabelSidePlacer
     {
       PortSide portSide = PortSide.GetTargetConstraint(this.graph, inEdge);
       if (portSide == null)
-        portSide = PortSide.ForSide(SideKind.AnySide);
+        portSide = PortSide.ForSide(SideKind.Any);
       // Port sides 1, 2, 4 and 8 map to shape sides 0, 2, 1 and 3. An unconstrained port falls
       // back to side 0.
       switch ((int) (sbyte) portSide.Side)

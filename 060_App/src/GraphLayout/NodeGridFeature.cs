@@ -25,9 +25,9 @@ namespace GraphLayout
             this.gridSize = gridSize;
         }
 
-        public override void Attach(IterativeLayouter layouter)
+        public override void Initialize(IterativeLayouter layouter)
         {
-            base.Attach(layouter);
+            base.Initialize(layouter);
             layouter.AddPreStepHook(new GridSetupHandler(this));
             layouter.AddInitialHook(new GridResetHandler(this));
             layouter.AddFinalHook(new GridCleanupHandler(this));

@@ -16,9 +16,9 @@ namespace GraphLayout
         internal override IFunctionEvaluator CreateSecondaryModel() => 
             new GridAcceleratedForce((NodeRepulsionForce2) base.CreateSecondaryModel());
 
-        protected override void Configure(IterativeLayouter layouter)
+        public override void Initialize(IterativeLayouter layouter)
         {
-            base.Configure(layouter);
+            base.Initialize(layouter);
             // GridAcceleratedForce reads the grid that this feature installs, so the stage cannot
             // run without it.
             this.RequireFeature(layouter, typeof(NodeGridFeature));

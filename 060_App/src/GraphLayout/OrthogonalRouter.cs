@@ -628,9 +628,9 @@ namespace GraphLayout
 
 		private bool reassignPortSides;
 
-		private static readonly PortSide DefaultSourceSide = PortSide.ForSide(SideKind.const_2);
+		private static readonly PortSide DefaultSourceSide = PortSide.ForSide(SideKind.South);
 
-		private static readonly PortSide DefaultTargetSide = PortSide.ForSide(SideKind.const_1);
+		private static readonly PortSide DefaultTargetSide = PortSide.ForSide(SideKind.North);
 
 		private ITypedAccessor originalSourcePortConstraints;
 
@@ -1277,16 +1277,16 @@ namespace GraphLayout
 								switch (chosen)
 								{
 								case 0:
-									constraint = PortSide.ForSide(SideKind.const_3);
+									constraint = PortSide.ForSide(SideKind.East);
 									break;
 								case 1:
-									constraint = PortSide.ForSide(SideKind.const_2);
+									constraint = PortSide.ForSide(SideKind.South);
 									break;
 								case 3:
-									constraint = PortSide.ForSide(SideKind.const_1);
+									constraint = PortSide.ForSide(SideKind.North);
 									break;
 								default:
-									constraint = PortSide.ForSide(SideKind.const_4);
+									constraint = PortSide.ForSide(SideKind.West);
 									break;
 								}
 							}
@@ -1352,16 +1352,16 @@ namespace GraphLayout
 								switch (chosen)
 								{
 								case 0:
-									constraint = PortSide.ForSide(SideKind.const_2);
+									constraint = PortSide.ForSide(SideKind.South);
 									break;
 								case 1:
-									constraint = PortSide.ForSide(SideKind.const_4);
+									constraint = PortSide.ForSide(SideKind.West);
 									break;
 								case 3:
-									constraint = PortSide.ForSide(SideKind.const_3);
+									constraint = PortSide.ForSide(SideKind.East);
 									break;
 								default:
-									constraint = PortSide.ForSide(SideKind.const_1);
+									constraint = PortSide.ForSide(SideKind.North);
 									break;
 								}
 							}

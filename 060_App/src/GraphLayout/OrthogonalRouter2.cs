@@ -485,33 +485,33 @@ namespace GraphLayout
 				ITypedAccessor oppositeAccessor = graph.imethod_4(PortConstraintKeys.TargetPortConstraintKey);
 				if (oppositeAccessor == null)
 				{
-					return PortSide.ForSide(SideKind.const_1);
+					return PortSide.ForSide(SideKind.North);
 				}
 
 				PortSide opposite = (PortSide)oppositeAccessor.GetValue(edge);
 				if (opposite == null || opposite.AtAnySide)
 				{
-					return PortSide.ForSide(SideKind.const_1);
+					return PortSide.ForSide(SideKind.North);
 				}
 
 				if (opposite.AtNorth)
 				{
-					return PortSide.ForSide(SideKind.const_4);
+					return PortSide.ForSide(SideKind.West);
 				}
 
 				if (opposite.AtWest)
 				{
-					return PortSide.ForSide(SideKind.const_1);
+					return PortSide.ForSide(SideKind.North);
 				}
 
 				if (opposite.AtSouth)
 				{
-					return PortSide.ForSide(SideKind.const_3);
+					return PortSide.ForSide(SideKind.East);
 				}
 
 				if (opposite.AtEast)
 				{
-					return PortSide.ForSide(SideKind.const_2);
+					return PortSide.ForSide(SideKind.South);
 				}
 			}
 
@@ -533,33 +533,33 @@ namespace GraphLayout
 				ITypedAccessor oppositeAccessor = graph.imethod_4(PortConstraintKeys.SourcePortConstraintKey);
 				if (oppositeAccessor == null)
 				{
-					return PortSide.ForSide(SideKind.const_4);
+					return PortSide.ForSide(SideKind.West);
 				}
 
 				PortSide opposite = (PortSide)oppositeAccessor.GetValue(edge);
 				if (opposite == null || opposite.AtAnySide)
 				{
-					return PortSide.ForSide(SideKind.const_4);
+					return PortSide.ForSide(SideKind.West);
 				}
 
 				if (opposite.AtNorth)
 				{
-					return PortSide.ForSide(SideKind.const_4);
+					return PortSide.ForSide(SideKind.West);
 				}
 
 				if (opposite.AtWest)
 				{
-					return PortSide.ForSide(SideKind.const_1);
+					return PortSide.ForSide(SideKind.North);
 				}
 
 				if (opposite.AtSouth)
 				{
-					return PortSide.ForSide(SideKind.const_3);
+					return PortSide.ForSide(SideKind.East);
 				}
 
 				if (opposite.AtEast)
 				{
-					return PortSide.ForSide(SideKind.const_2);
+					return PortSide.ForSide(SideKind.South);
 				}
 			}
 

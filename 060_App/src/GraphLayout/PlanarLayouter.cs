@@ -174,7 +174,7 @@ namespace GraphLayout
 			{
 				grouping = SpanningTreeBuilder.BuildSpanningTree(graph);
 			}
-			GraphAlgorithms.ITypedAccessor sizeProvider = graph.GetDataProvider(Ranking.DataKeys.MinimumSizeKey);
+			GraphAlgorithms.ITypedAccessor sizeProvider = graph.GetDataProvider(Ranking.DataKeys.MinimumNodeSizeDpKey);
 			if (sizeProvider != null)
 			{
 				Ranking.GroupTree groupTree = new Ranking.GroupTree(graph);

@@ -262,7 +262,7 @@ internal class SameLayerEdgeRouter
                         // end points are used as they are. Other ends start at the item's port and
                         // keep a minimum first or last segment, which bounds how close the link
                         // may run to the row.
-                        if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.const_3 && sourceSide.Side != App.Maps.SideKind.const_4))
+                        if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.East && sourceSide.Side != App.Maps.SideKind.West))
                         {
                             sourcePoint = graph.vmethod_85(edge);
                             if (upper)
@@ -286,7 +286,7 @@ internal class SameLayerEdgeRouter
                         }
                         App.Maps.PortSide targetSide = edgeInfo.TargetPortConstraint;
                         App.Geometry.Point2 targetPoint;
-                        if (targetSide == null || (targetSide.Side != App.Maps.SideKind.const_3 && targetSide.Side != App.Maps.SideKind.const_4))
+                        if (targetSide == null || (targetSide.Side != App.Maps.SideKind.East && targetSide.Side != App.Maps.SideKind.West))
                         {
                             targetPoint = graph.vmethod_86(edge);
                             if (upper)
@@ -539,13 +539,13 @@ internal class SameLayerEdgeRouter
                         {
                             // Port strength carries over from the old constraint; without one the
                             // new side is weak.
-                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.const_4, nearSide != null && nearSide.Strong));
-                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.const_3, farSide != null && farSide.Strong));
+                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
+                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
                         }
                         else
                         {
-                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.const_4, nearSide != null && nearSide.Strong));
-                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.const_3, farSide != null && farSide.Strong));
+                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
+                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
                         }
                     }
                 }
@@ -591,7 +591,7 @@ internal class SameLayerEdgeRouter
                 }
                 App.Maps.PortSide sourceSide = edgeInfo.SourcePortConstraint;
                 App.Geometry.Point2 sourcePoint;
-                if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.const_3 && sourceSide.Side != App.Maps.SideKind.const_4))
+                if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.East && sourceSide.Side != App.Maps.SideKind.West))
                 {
                     sourcePoint = graph.vmethod_85(edge);
                 }
@@ -604,7 +604,7 @@ internal class SameLayerEdgeRouter
                 }
                 App.Maps.PortSide targetSide = edgeInfo.TargetPortConstraint;
                 App.Geometry.Point2 targetPoint;
-                if (targetSide == null || (targetSide.Side != App.Maps.SideKind.const_3 && targetSide.Side != App.Maps.SideKind.const_4))
+                if (targetSide == null || (targetSide.Side != App.Maps.SideKind.East && targetSide.Side != App.Maps.SideKind.West))
                 {
                     targetPoint = graph.vmethod_86(edge);
                     path.AddPoint(sourcePoint.XCoord, compactor.GetPosition(edge));

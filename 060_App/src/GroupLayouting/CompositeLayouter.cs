@@ -67,17 +67,17 @@ namespace GroupLayouting
 		public override void Apply(App.Maps.LayoutGraph graph)
 		{
 			App.Maps.ILayoutStep coreLayouter = CoreLayouter;
-			if (GroupTree.smethod_0(graph))
+			if (GroupTree.IsGrouped(graph))
 			{
 				GroupTree wrapper = new GroupTree(graph);
 				PrepareMapper(graph);
 
 				// Both accessors are read before RemoveGroupingMappers takes their keys off the
 				// graph; the local references stay usable for partitioning and hiding.
-				GraphAlgorithms.ITypedAccessor parentIdMapper = graph.imethod_4(DataKeys.object_1);
+				GraphAlgorithms.ITypedAccessor parentIdMapper = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
 				Algorithms.PartitionIndex partitions = new Algorithms.PartitionIndex(graph, parentIdMapper);
 
-				GraphAlgorithms.ITypedAccessor nodeIdMapper = graph.imethod_4(DataKeys.object_0);
+				GraphAlgorithms.ITypedAccessor nodeIdMapper = graph.imethod_4(DataKeys.NodeIdDpKey);
 
 				if (coreLayouter != null)
 				{
@@ -92,12 +92,12 @@ namespace GroupLayouting
 				// save the ports of edges with strong port constraints
 				StorePortPositions(graph);
 
-				GraphAlgorithms.NodeList groups = wrapper.vmethod_5(wrapper.Root);
+				GraphAlgorithms.NodeList groups = wrapper.GetDescendants(wrapper.Root);
 				for (GraphAlgorithms.ChainLink rootCell = groups.LastCell;
 					 rootCell != null; rootCell = rootCell.GetNext())
 				{
 					GraphAlgorithms.Vertex contentNode = (GraphAlgorithms.Vertex)rootCell.Info;
-					if(wrapper.vmethod_6(contentNode)) 
+					if(wrapper.IsGroupNode(contentNode)) 
 					{
 						// The partition index is keyed by parent id, so passing this group's id
 						// leaves only its direct contents visible to the core layouter.
@@ -111,7 +111,7 @@ namespace GroupLayouting
 						{
 							Geometry.RectangleBase newFolderBounds = 
 								groupBoundsCalculator.Rank(graph, contentNode, 
-								wrapper.vmethod_4(contentNode));
+								wrapper.GetChildren(contentNode));
 							graph.vmethod_16(contentNode);
 							graph.vmethod_67(contentNode, newFolderBounds.Width, newFolderBounds.Height);
 							graph.vmethod_69(contentNode, newFolderBounds.X, newFolderBounds.Y);
@@ -134,7 +134,7 @@ namespace GroupLayouting
 				}
 				
 				// lay out the top level
-				GraphAlgorithms.NodeList rootNodes = wrapper.vmethod_4(wrapper.Root);
+				GraphAlgorithms.NodeList rootNodes = wrapper.GetChildren(wrapper.Root);
 				// The top level is the partition of the root's children, found through the parent
 				// id of any one of them; with no root children the key is null.
 				object root = rootNodes != null && rootNodes.Count > 0 ? parentIdMapper.GetValue(rootNodes.GetFirstNode()) : null;
@@ -191,7 +191,7 @@ namespace GroupLayouting
         private void ShiftGroupsBackOutside(App.Maps.LayoutGraph graph, GroupTree wrapper, 
 			GraphAlgorithms.Vertex group, double x, double y) 
 		{
-			for (GraphAlgorithms.ChainLink cell = wrapper.vmethod_4(group).FirstCell; cell != null; cell = cell.GetPrevious()) 
+			for (GraphAlgorithms.ChainLink cell = wrapper.GetChildren(group).FirstCell; cell != null; cell = cell.GetPrevious()) 
 			{
 				GraphAlgorithms.Vertex node = (GraphAlgorithms.Vertex)cell.Info;
 				App.Maps.IRectangle nodeLayout = graph.imethod_5(node);
@@ -209,8 +209,8 @@ namespace GroupLayouting
 					}
 
 					GraphAlgorithms.Vertex srcNode = edge.GetOpposite(node);
-					if(wrapper.vmethod_3(srcNode) == group ||
-						wrapper.vmethod_10(srcNode, wrapper.vmethod_3(node)) != null) 
+					if(wrapper.GetParent(srcNode) == group ||
+						wrapper.GetRepresentative(srcNode, wrapper.GetParent(node)) != null) 
 					{
 						// shift bend points and ports
 						ShiftEdge(graph, edge, x, y);
@@ -219,9 +219,9 @@ namespace GroupLayouting
 						portCandidateSet.SetBool(edge, true);
 					}
 				}
-				if (wrapper.vmethod_6(node))
+				if (wrapper.IsGroupNode(node))
 				{
-					for (GraphAlgorithms.IEdgeCursor outEnum = wrapper.vmethod_8(node).GetCursor2(); outEnum.Ok; outEnum.imethod_0())
+					for (GraphAlgorithms.IEdgeCursor outEnum = wrapper.GetEdgesGoingOut(node).GetCursor2(); outEnum.Ok; outEnum.imethod_0())
 					{
 						GraphAlgorithms.Edge edge = outEnum.Edge;
 						if(portCandidateSet.GetBoolValue(edge))
@@ -232,8 +232,8 @@ namespace GroupLayouting
 
 						GraphAlgorithms.Vertex sce = edge.Source;
 						GraphAlgorithms.Vertex tge = edge.Target;
-						if(wrapper.vmethod_10(sce, wrapper.vmethod_3(tge)) == null && 
-							wrapper.vmethod_10(tge, wrapper.vmethod_3(sce)) == null)
+						if(wrapper.GetRepresentative(sce, wrapper.GetParent(tge)) == null && 
+							wrapper.GetRepresentative(tge, wrapper.GetParent(sce)) == null)
 						{
 							// shift bend points and ports
 							ShiftEdge(graph, edge, x, y);
@@ -242,7 +242,7 @@ namespace GroupLayouting
 							portCandidateSet.SetBool(edge, true);
 						}
 					}
-					for (GraphAlgorithms.IEdgeCursor inEnum = wrapper.vmethod_9(node).GetCursor2(); inEnum.Ok; inEnum.imethod_0())
+					for (GraphAlgorithms.IEdgeCursor inEnum = wrapper.GetEdgesGoingIn(node).GetCursor2(); inEnum.Ok; inEnum.imethod_0())
 					{
 						GraphAlgorithms.Edge edge = inEnum.Edge;
 						if(portCandidateSet.GetBoolValue(edge))
@@ -253,8 +253,8 @@ namespace GroupLayouting
 
 						GraphAlgorithms.Vertex sce = edge.Source;
 						GraphAlgorithms.Vertex tge = edge.Target;
-						if(wrapper.vmethod_10(sce, wrapper.vmethod_3(tge)) == null &&
-							wrapper.vmethod_10(tge, wrapper.vmethod_3(sce)) == null)
+						if(wrapper.GetRepresentative(sce, wrapper.GetParent(tge)) == null &&
+							wrapper.GetRepresentative(tge, wrapper.GetParent(sce)) == null)
 						{
 							// shift bend points and ports
 							ShiftEdge(graph, edge, x, y);
@@ -299,19 +299,19 @@ namespace GroupLayouting
 
 		private void RemoveGroupingMappers(App.Maps.LayoutGraph graph)
 		{
-			savedGroupFlags = graph.imethod_4(DataKeys.object_2);
-			savedNodeIds = graph.imethod_4(DataKeys.object_0);
-			savedParentNodeIds = graph.imethod_4(DataKeys.object_1);
-			graph.vmethod_43(DataKeys.object_2);
-			graph.vmethod_43(DataKeys.object_0);
-			graph.vmethod_43(DataKeys.object_1);
+			savedGroupFlags = graph.imethod_4(DataKeys.GroupDpKey);
+			savedNodeIds = graph.imethod_4(DataKeys.NodeIdDpKey);
+			savedParentNodeIds = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
+			graph.vmethod_43(DataKeys.GroupDpKey);
+			graph.vmethod_43(DataKeys.NodeIdDpKey);
+			graph.vmethod_43(DataKeys.ParentNodeIdDpKey);
 		}
 
 		private void RestoreGroupingMappers(App.Maps.LayoutGraph graph)
 		{
-			graph.vmethod_42(DataKeys.object_2, savedGroupFlags);
-			graph.vmethod_42(DataKeys.object_0, savedNodeIds);
-			graph.vmethod_42(DataKeys.object_1, savedParentNodeIds);
+			graph.vmethod_42(DataKeys.GroupDpKey, savedGroupFlags);
+			graph.vmethod_42(DataKeys.NodeIdDpKey, savedNodeIds);
+			graph.vmethod_42(DataKeys.ParentNodeIdDpKey, savedParentNodeIds);
 		}
 
 		private void StorePortPositions(App.Maps.LayoutGraph graph)
@@ -366,9 +366,9 @@ namespace GroupLayouting
 			while (it.Ok)
 			{
 				GraphAlgorithms.Vertex node = it.Node;
-				if (wrapper.vmethod_6(node))
+				if (wrapper.IsGroupNode(node))
 				{
-					GraphAlgorithms.IEdgeCursor oe = wrapper.vmethod_8(node).GetCursor2();
+					GraphAlgorithms.IEdgeCursor oe = wrapper.GetEdgesGoingOut(node).GetCursor2();
 					while (oe.Ok)
 					{
 						GraphAlgorithms.Edge edge = oe.Edge;
@@ -393,7 +393,7 @@ namespace GroupLayouting
 							}
 							else
 							{
-								GraphAlgorithms.Vertex predDesc = wrapper.vmethod_10(edge.Source, wrapper.vmethod_3(node));
+								GraphAlgorithms.Vertex predDesc = wrapper.GetRepresentative(edge.Source, wrapper.GetParent(node));
 								if (predDesc != null && predDesc.Graph != null)
 								{
 									oldEdgeTargets.Put(edge, edge.Target);
@@ -406,7 +406,7 @@ namespace GroupLayouting
 						}
 						oe.imethod_0();
 					}
-					oe = wrapper.vmethod_9(node).GetCursor2();
+					oe = wrapper.GetEdgesGoingIn(node).GetCursor2();
 					while (oe.Ok)
 					{
 						GraphAlgorithms.Edge edge = oe.Edge;
@@ -424,7 +424,7 @@ namespace GroupLayouting
 							}
 							else
 							{
-								GraphAlgorithms.Vertex succDesc = wrapper.vmethod_10(edge.Target, wrapper.vmethod_3(node));
+								GraphAlgorithms.Vertex succDesc = wrapper.GetRepresentative(edge.Target, wrapper.GetParent(node));
 								if (succDesc != null && succDesc.Graph != null)
 								{
 									oldEdgeSources.Put(edge, edge.Source);
@@ -456,7 +456,7 @@ namespace GroupLayouting
 				if (otherEnd != null)
 				{
 					App.Geometry.Point2 oldEdgePos = graph.vmethod_85(edge);
-					App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.vmethod_3(edge.Source));
+					App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.GetParent(edge.Source));
 					graph.vmethod_11(edge, otherEnd, edge.Target);
 					// Subtracting the delta undoes the one added in FixPortConstraints when the
 					// edge was rerouted.
@@ -475,7 +475,7 @@ namespace GroupLayouting
                 if (otherEnd != null)
                 {
                     App.Geometry.Point2 oldEdgePos = graph.vmethod_86(edge);
-                    App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.vmethod_3(edge.Target));
+                    App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.GetParent(edge.Target));
                     graph.vmethod_11(edge, edge.Source, otherEnd);
                     graph.vmethod_88(edge, new App.Geometry.Point2(oldEdgePos.XCoord - delta.XCoord, oldEdgePos.YCoord - delta.YCoord));
                     if (edge.Graph != null)
@@ -527,7 +527,7 @@ namespace GroupLayouting
 				// Only ancestors strictly between the node and lastNode count; the walk starts at
 				// the node's parent and also stops at the root. For a node in G2 inside G1 with
 				// lastNode G1, the result is G2's vector alone.
-				for (var currentNode = wrapper.vmethod_3(node); currentNode != null; currentNode = wrapper.vmethod_3(currentNode))
+				for (var currentNode = wrapper.GetParent(node); currentNode != null; currentNode = wrapper.GetParent(currentNode))
 				{
 					if (currentNode == lastNode)
 					{

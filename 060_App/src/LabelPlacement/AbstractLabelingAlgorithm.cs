@@ -201,7 +201,7 @@ namespace LabelPlacement
 
 		private void CheckNodeSizes(IDataProvider provider, ILabelLayoutHost host)
 		{
-			ITypedAccessor groupNodes = provider.GetDataProvider(DataKeys.object_2);
+			ITypedAccessor groupNodes = provider.GetDataProvider(DataKeys.GroupDpKey);
 			if (groupNodes == null)
 			{
 				groupNodes = ProviderFactory.Constant(false);
@@ -271,7 +271,7 @@ namespace LabelPlacement
 			{
 				// A group tree is built only when group-node data is registered. Otherwise the
 				// node callback gets null and skips every group containment rule.
-				if (graph.GetDataProvider(DataKeys.object_2) != null)
+				if (graph.GetDataProvider(DataKeys.GroupDpKey) != null)
 				{
 					hierarchy = new GroupTree(graph);
 				}

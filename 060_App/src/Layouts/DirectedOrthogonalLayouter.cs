@@ -210,7 +210,7 @@ namespace Layouts
 			stage.IsBalanced(true);
 			stage.IsEdgeRouting(UseSketchDrawing);
 			stage.MinimumDistance(Grid);
-			PartitionOrientationStage orientationStage = new PartitionOrientationStage(keepDirection ? Direction.LeftToRight : Direction.TopToBottom);
+			PartitionOrientationStage orientationStage = new PartitionOrientationStage(keepDirection ? Direction.FlowLeftToRight : Direction.TopToBottom);
 			orientationStage.CoreLayouter = stage;
 			orientationStage.Apply(graph);
 			graph.RemoveDataProvider(GroupSettings.SourceGroupKey);

@@ -42,7 +42,7 @@ namespace OrthogonalRouting
 		public override void Apply(LayoutGraph graph)
 		{
 			OrthogonalEdgeRouter router = FindOrientationStage();
-			ITypedAccessor groupNodes = graph.GetDataProvider(DataKeys.GroupNodeKey);
+			ITypedAccessor groupNodes = graph.GetDataProvider(DataKeys.GroupDpKey);
 			bool addBorderNodes = checksCrossingCost;
 			// Border nodes only matter when crossings have a cost; a cost of zero or less turns
 			// them off.

@@ -227,7 +227,7 @@ namespace OrthogonalRouting
 
 		private void CheckSizes(IDataProvider dataProvider, ILabelLayoutHost layoutHost)
 		{
-			ITypedAccessor groupNodes = dataProvider.GetDataProvider(DataKeys.GroupNodeKey);
+			ITypedAccessor groupNodes = dataProvider.GetDataProvider(DataKeys.GroupDpKey);
 			if (groupNodes == null)
 			{
 				groupNodes = ProviderFactory.Constant(false);

@@ -49,9 +49,9 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         internal override double GetCrossingCost(Edge edge, double position, double rangeBegin, double rangeEnd, OrthogonalPatternEdgeRouter router)
         {
             var graph = edge.Graph;
-            var groupFlags = graph.GetDataProvider(DataKeys.object_2);
-            var nodeIds = graph.GetDataProvider(DataKeys.object_0);
-            var parentIds = graph.GetDataProvider(DataKeys.object_1);
+            var groupFlags = graph.GetDataProvider(DataKeys.GroupDpKey);
+            var nodeIds = graph.GetDataProvider(DataKeys.NodeIdDpKey);
+            var parentIds = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
             // A group node is free when it is the parent of either end of the edge. An edge may
             // then pass through its own group.
             if (nodeIds != null && parentIds != null && groupFlags != null
@@ -446,7 +446,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
 
     private void ValidateNodeSizes(IDataProvider dataProvider, ILabelLayoutHost layoutHost)
     {
-        var groupFlags = dataProvider.GetDataProvider(DataKeys.object_2) ?? ProviderFactory.Constant(false);
+        var groupFlags = dataProvider.GetDataProvider(DataKeys.GroupDpKey) ?? ProviderFactory.Constant(false);
         var nodes = dataProvider.GetNodes();
         while (nodes.HasNext)
         {

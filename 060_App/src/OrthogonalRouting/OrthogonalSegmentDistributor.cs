@@ -1673,7 +1673,7 @@ namespace OrthogonalRouting
 
 			public void Apply(LayoutGraph layoutGraph)
 			{
-				owner.orientation = Direction.LeftToRight;
+				owner.orientation = Direction.FlowLeftToRight;
 				owner.CollectOrder(layoutGraph, constraints);
 			}
 		}
@@ -1694,7 +1694,7 @@ namespace OrthogonalRouting
 
 			public void Apply(LayoutGraph layoutGraph)
 			{
-				owner.orientation = Direction.LeftToRight;
+				owner.orientation = Direction.FlowLeftToRight;
 				owner.Distribute(layoutGraph);
 			}
 		}
@@ -1887,7 +1887,7 @@ namespace OrthogonalRouting
 				// that rotates to LeftToRight, so constraints from both axes accumulate in the
 				// same array before the order is computed.
 				CollectOrder(layoutGraph, constraints);
-				PartitionOrientationStage firstStage = new PartitionOrientationStage(Direction.LeftToRight);
+				PartitionOrientationStage firstStage = new PartitionOrientationStage(Direction.FlowLeftToRight);
 				firstStage.CoreLayouter = new FirstPassStage(this, constraints);
 				firstStage.Apply(layoutGraph);
 				// The segment order must exist before either Distribute call, because the solver's
@@ -1899,7 +1899,7 @@ namespace OrthogonalRouting
 				useGridOffsetX = true;
 				orientation = Direction.TopToBottom;
 				Distribute(layoutGraph);
-				PartitionOrientationStage secondStage = new PartitionOrientationStage(Direction.LeftToRight);
+				PartitionOrientationStage secondStage = new PartitionOrientationStage(Direction.FlowLeftToRight);
 				useGridOffsetX = false;
 				secondStage.CoreLayouter = new SecondPassStage(this);
 				secondStage.Apply(layoutGraph);

@@ -126,22 +126,22 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       nodeCursor.Advance();
     }
     groupTree.Dispose();
-    this.savedGroupFlags = graph.GetDataProvider(DataKeys.GroupKey);
-    this.savedNodeIds = graph.GetDataProvider(DataKeys.NodeIdKey);
-    this.savedParentNodeIds = graph.GetDataProvider(DataKeys.ParentNodeIdKey);
+    this.savedGroupFlags = graph.GetDataProvider(DataKeys.GroupDpKey);
+    this.savedNodeIds = graph.GetDataProvider(DataKeys.NodeIdDpKey);
+    this.savedParentNodeIds = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
     // When every group is fixed, the grouping data is removed so the core runs as a flat layout.
     // Otherwise only fixed groups are masked out of the group flags.
     if (allFixed[0])
     {
-      graph.RemoveDataProvider(DataKeys.GroupKey);
-      graph.RemoveDataProvider(DataKeys.NodeIdKey);
-      graph.RemoveDataProvider(DataKeys.ParentNodeIdKey);
+      graph.RemoveDataProvider(DataKeys.GroupDpKey);
+      graph.RemoveDataProvider(DataKeys.NodeIdDpKey);
+      graph.RemoveDataProvider(DataKeys.ParentNodeIdDpKey);
     }
     else
     {
       if (this.savedGroupFlags == null)
         return;
-      graph.AddDataProvider(DataKeys.GroupKey, (ITypedAccessor) new FixedGroupLayoutStage.GroupEdgeFilter(this, fixedGroups));
+      graph.AddDataProvider(DataKeys.GroupDpKey, (ITypedAccessor) new FixedGroupLayoutStage.GroupEdgeFilter(this, fixedGroups));
     }
   }
 
@@ -153,17 +153,17 @@ internal class FixedGroupLayoutStage : LayoutStageBase
   {
     if (this.savedGroupFlags != null)
     {
-      graph.AddDataProvider(DataKeys.GroupKey, this.savedGroupFlags);
+      graph.AddDataProvider(DataKeys.GroupDpKey, this.savedGroupFlags);
       this.savedGroupFlags = (ITypedAccessor) null;
     }
     if (this.savedNodeIds != null)
     {
-      graph.AddDataProvider(DataKeys.NodeIdKey, this.savedNodeIds);
+      graph.AddDataProvider(DataKeys.NodeIdDpKey, this.savedNodeIds);
       this.savedNodeIds = (ITypedAccessor) null;
     }
     if (this.savedParentNodeIds != null)
     {
-      graph.AddDataProvider(DataKeys.ParentNodeIdKey, this.savedParentNodeIds);
+      graph.AddDataProvider(DataKeys.ParentNodeIdDpKey, this.savedParentNodeIds);
       this.savedParentNodeIds = (ITypedAccessor) null;
     }
     // Hidden nodes are reinserted before the visitor moves them back to their offsets.

@@ -670,7 +670,7 @@ namespace TreeLayout
 			if (this.groupingSupported && GroupTree.IsGrouped(graph))
 			{
 				hider = new GraphMutator(graph);
-				ITypedAccessor groupProvider = graph.GetDataProvider(DataKeys.GroupKey);
+				ITypedAccessor groupProvider = graph.GetDataProvider(DataKeys.GroupDpKey);
 				INodeCursor cursor = graph.GetNodeCursor();
 				while (cursor.IsValid)
 				{
@@ -835,7 +835,7 @@ namespace TreeLayout
 		private void AdjustLayersForGroupInsets(NodeList groupNodes)
 		{
 			ITypedAccessor layerProvider = this.LayoutGraph.GetDataProvider(LayeredNodePlacer.DistanceKey);
-			ITypedAccessor insetsProvider = this.LayoutGraph.GetDataProvider(DataKeys.GroupNodeInsetsKey);
+			ITypedAccessor insetsProvider = this.LayoutGraph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 			if (layerProvider != null && insetsProvider != null)
 			{
 				IMutableStore topInsets = MapFactory.NodeMapFromDoubles(new double[this.LayoutGraph.NodeCount]);
@@ -1236,7 +1236,7 @@ namespace TreeLayout
 			// the list ends up outermost.
 			if (this.groupTree != null && this.groupMembersMap != null && this.groupMembersMap.GetValue(node) != null)
 			{
-				ITypedAccessor insetsProvider = this.LayoutGraph.GetDataProvider(DataKeys.GroupNodeInsetsKey);
+				ITypedAccessor insetsProvider = this.LayoutGraph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 				NodeList groupNodes = (NodeList)this.groupMembersMap.GetValue(node);
 				ILayoutStage wrapped = null;
 				INodeCursor cursor = groupNodes.GetNodeCursor();

@@ -210,7 +210,7 @@ namespace TreeLayout
         public override bool CanApplyLayout(LayoutGraph graph)
         {
             GraphMutator mutator = null;
-            if (this.groupingSupported && GroupTree.smethod_0(graph))
+            if (this.groupingSupported && GroupTree.IsGrouped(graph))
             {
                 mutator = new GraphMutator(graph);
                 GroupTree groupTree = new GroupTree(graph);
@@ -279,9 +279,9 @@ namespace TreeLayout
 
         private bool HasGroupNodes(LayoutGraph graph)
         {
-            if (this.groupingSupported && GroupTree.smethod_0(graph))
+            if (this.groupingSupported && GroupTree.IsGrouped(graph))
             {
-                ITypedAccessor groupNodeMap = graph.imethod_4(DataKeys.object_2);
+                ITypedAccessor groupNodeMap = graph.imethod_4(DataKeys.GroupDpKey);
                 INodeCursor cursor = graph.vmethod_24();
                 while (cursor.IsValid)
                 {

@@ -396,7 +396,7 @@ namespace App.Layout {
             // determine start time
 
             bool noGroups =
-                GroupTree.smethod_1(graph);
+                GroupTree.IsFlat(graph);
             ITypedAccessor fixedNodes =
                 graph.imethod_4(
                     FixedNodeKey);
@@ -478,7 +478,7 @@ namespace App.Layout {
                         // bounds come from the current node bounds, so group contents are moved as
                         // a whole.
                         if (groupMode == 2 &&
-                            !GroupTree.smethod_1(
+                            !GroupTree.IsFlat(
                                 graph)) {
                             GroupTree groupHelper
                                 =

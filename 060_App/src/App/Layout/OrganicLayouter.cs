@@ -418,7 +418,7 @@ namespace App.Layout
                 return;
             }
             graph = layoutGraph;
-            bool grouped = GroupTree.smethod_0(layoutGraph);
+            bool grouped = GroupTree.IsGrouped(layoutGraph);
             CompactionContext compaction = null;
             if (grouped)
             {
@@ -575,7 +575,7 @@ namespace App.Layout
                 // -1 means the node is not inside any fixed group. fixedAncestors holds the index
                 // of the outermost fixed group otherwise.
                 fixedAncestors[node.Index] = -1;
-                Vertex ancestor = groupTree.vmethod_3(node);
+                Vertex ancestor = groupTree.GetParent(node);
                 if (ancestor != root)
                 {
                     bool insideFixedGroup = false;
@@ -588,16 +588,16 @@ namespace App.Layout
                                 insideFixedGroup = true;
                                 break;
                             }
-                            ancestor = groupTree.vmethod_3(ancestor);
+                            ancestor = groupTree.GetParent(ancestor);
                         }
                     }
                     if (!insideFixedGroup)
                     {
-                        ancestor = groupTree.vmethod_3(node);
+                        ancestor = groupTree.GetParent(node);
                         while (ancestor != root)
                         {
                             hierarchyEdges.Add(layoutGraph.vmethod_3(node, ancestor));
-                            ancestor = groupTree.vmethod_3(ancestor);
+                            ancestor = groupTree.GetParent(ancestor);
                         }
                     }
                     else
@@ -605,14 +605,14 @@ namespace App.Layout
                         // Walks on up to the root so that, with nested fixed groups, the outermost
                         // one owns the node and all of them move as one block.
                         Vertex topFixedGroup = ancestor;
-                        Vertex current = groupTree.vmethod_3(ancestor);
+                        Vertex current = groupTree.GetParent(ancestor);
                         while (current != root)
                         {
                             if (fixedGroups.GetBoolValue(current))
                             {
                                 topFixedGroup = current;
                             }
-                            current = groupTree.vmethod_3(current);
+                            current = groupTree.GetParent(current);
                         }
                         fixedAncestors[node.Index] = topFixedGroup.Index;
                     }
@@ -650,7 +650,7 @@ namespace App.Layout
             for (int i = 0; i < hierarchyEdges.Count; i++)
             {
                 Edge edge = (Edge)hierarchyEdges.GetElementAt(i);
-                if (groupTree.vmethod_3(edge.Source) == edge.Target)
+                if (groupTree.GetParent(edge.Source) == edge.Target)
                 {
                     edgeKinds[edge.Index] = 1;
                 }
@@ -726,7 +726,7 @@ namespace App.Layout
             {
                 Vertex node = nodeCursor2.Node;
                 OrganicNode organicNode = nodes[node.Index];
-                if (!groupTree.vmethod_6(node))
+                if (!groupTree.IsGroupNode(node))
                 {
                     organicNode.Kind = 0;
                 }
@@ -734,7 +734,7 @@ namespace App.Layout
                 {
                     fixedGroupPositions.Put(node, layoutGraph.vmethod_60(node));
                     organicNode.Kind = 3;
-                    ObjectLinkedList descendants = groupTree.vmethod_5(node);
+                    ObjectLinkedList descendants = groupTree.GetDescendants(node);
                     organicNode.Children = descendants;
                     // Children of a fixed group are stored relative to the group's centre. During
                     // the run they ride along with the group, and WriteBackPositions adds the
@@ -751,7 +751,7 @@ namespace App.Layout
                 }
                 else
                 {
-                    NodeList children = groupTree.vmethod_4(node);
+                    NodeList children = groupTree.GetChildren(node);
                     if (children != null && children.Count != 0)
                     {
                         organicNode.Kind = 1;
@@ -764,9 +764,9 @@ namespace App.Layout
                 }
                 // Fixed-group children already got their parent in the loop above. All other nodes
                 // are linked here to their direct group, if they have one.
-                if (organicNode.Parent == null && groupTree.vmethod_3(node) != groupTree.Root)
+                if (organicNode.Parent == null && groupTree.GetParent(node) != groupTree.Root)
                 {
-                    organicNode.Parent = nodes[groupTree.vmethod_3(node).Index];
+                    organicNode.Parent = nodes[groupTree.GetParent(node).Index];
                 }
                 nodeCursor2.Advance();
             }
@@ -781,7 +781,7 @@ namespace App.Layout
         /// </summary>
         private double ComputeGroupRadius(GroupTree tree, Vertex group)
         {
-            NodeList children = tree.vmethod_4(group);
+            NodeList children = tree.GetChildren(group);
             double sum = 0.0;
             for (ChainLink cell = children.FirstCell; cell != null; cell = cell.GetPrevious())
             {
@@ -790,7 +790,7 @@ namespace App.Layout
                 double radius;
                 // Fixed groups and empty groups keep the radius their OrganicNode took from the
                 // node's own size.
-                if (tree.vmethod_6(child) && !tree.vmethod_4(child).Empty && organicNode.Kind != 3)
+                if (tree.IsGroupNode(child) && !tree.GetChildren(child).Empty && organicNode.Kind != 3)
                 {
                     radius = ComputeGroupRadius(tree, child);
                     organicNode.GroupSize = radius;
@@ -1240,7 +1240,7 @@ namespace App.Layout
             // endpoint inside the block is measured relative to the group's position.
             if (node.Kind == 3)
             {
-                for (ChainLink cell = groupTree.vmethod_8(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
+                for (ChainLink cell = groupTree.GetEdgesGoingOut(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
                 {
                     Edge edge = (Edge) cell.Info;
                     OrganicNode source = nodes[edge.Source.Index];
@@ -1282,7 +1282,7 @@ namespace App.Layout
                     sumY += dy * force;
                     sumZ += dz * force;
                 }
-                for (ChainLink cell = groupTree.vmethod_9(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
+                for (ChainLink cell = groupTree.GetEdgesGoingIn(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
                 {
                     Edge edge = (Edge) cell.Info;
                     OrganicNode target = nodes[edge.Target.Index];
@@ -1745,7 +1745,7 @@ namespace App.Layout
             bool hasEdgeKinds = edgeKinds != null;
             if (node.Kind == 3)
             {
-                for (ChainLink cell = groupTree.vmethod_8(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
+                for (ChainLink cell = groupTree.GetEdgesGoingOut(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
                 {
                     Edge edge = (Edge) cell.Info;
                     OrganicNode source = nodes[edge.Source.Index];
@@ -1786,7 +1786,7 @@ namespace App.Layout
                     sumY += dy * force;
                     sumZ += dz * force;
                 }
-                for (ChainLink cell = groupTree.vmethod_9(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
+                for (ChainLink cell = groupTree.GetEdgesGoingIn(node.Node).FirstCell; cell != null; cell = cell.GetPrevious())
                 {
                     Edge edge = (Edge) cell.Info;
                     OrganicNode target = nodes[edge.Target.Index];
@@ -2339,7 +2339,7 @@ namespace App.Layout
         {
             if (groupTree != null)
             {
-                for (ChainLink cell = groupTree.vmethod_5(groupTree.Root).FirstCell; cell != null; cell = cell.GetPrevious())
+                for (ChainLink cell = groupTree.GetDescendants(groupTree.Root).FirstCell; cell != null; cell = cell.GetPrevious())
                 {
                     OrganicNode organicNode = nodes[((Vertex)cell.Info).Index];
                     OrganicNode group = organicNode.Parent;
@@ -2431,7 +2431,7 @@ namespace App.Layout
             {
                 if (CoreLayouter != null)
                 {
-                    if (GroupTree.smethod_0(layoutGraph))
+                    if (GroupTree.IsGrouped(layoutGraph))
                     {
                         // Policy 1 fixes every top-level group for this run unless the caller
                         // supplied fixed groups. Policy 2 hides group nodes and recomputes their
@@ -2445,10 +2445,10 @@ namespace App.Layout
                                 fixedGroups = layoutGraph.vmethod_38();
                                 layoutGraph.vmethod_42(OrganicLayouter.FixedGroupNodesKey, fixedGroups);
                                 GroupTree tree = new GroupTree(layoutGraph);
-                                for (ChainLink cell = tree.vmethod_4(tree.Root).FirstCell; cell != null; cell = cell.GetPrevious())
+                                for (ChainLink cell = tree.GetChildren(tree.Root).FirstCell; cell != null; cell = cell.GetPrevious())
                                 {
                                     Vertex node = (Vertex) cell.Info;
-                                    fixedGroups.SetBool(node, tree.vmethod_6(node));
+                                    fixedGroups.SetBool(node, tree.IsGroupNode(node));
                                 }
                                 tree.Dispose();
                             }

@@ -299,10 +299,10 @@ namespace App.Maps
 		{
 			// With grouping, temporary child-to-parent edges keep each group together with its
 			// members in one component. These edges are removed before returning.
-			if(this.GroupingActive && GroupTree.smethod_0(graph))
+			if(this.GroupingActive && GroupTree.IsGrouped(graph))
 			{
-				ITypedAccessor nodeIds = graph.imethod_4(DataKeys.object_0);
-				ITypedAccessor parentIds = graph.imethod_4(DataKeys.object_1);
+				ITypedAccessor nodeIds = graph.imethod_4(DataKeys.NodeIdDpKey);
+				ITypedAccessor parentIds = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
 				IMap map = new HashMap();
 				INodeCursor nodeCursor = graph.vmethod_24();
 				for(; nodeCursor.IsValid; nodeCursor.Advance())
@@ -1108,9 +1108,9 @@ namespace App.Maps
 				entries[i].Index = i;
 				entries[i].Grid = this.CreateComponentGrid(graph, nodeLists[i],
 					edgeLists[i], cellWidth, cellHeight, fillInterior);
-				entries[i].Rank = entries[i].Grid.Cells.vmethod_21();
+				entries[i].Rank = entries[i].Grid.Cells.Cardinality();
 			}
-			// The grids are sorted by the count from vmethod_21 on their cell vectors, largest
+			// The grids are sorted by the number of set cells (Cardinality), largest
 			// first. Entry 0 stays where it is and becomes the base that every other grid is
 			// merged into.
 			ArraySorter.smethod_93(entries, new ComponentLayouter2.GridEntryComparer());
@@ -1288,7 +1288,7 @@ namespace App.Maps
 				}
 				// First pass: records, for every row and every column, the leftmost and rightmost
 				// set cell.
-				int bit = this.Cells.vmethod_18(0);
+				int bit = this.Cells.NextSetBit(0);
 				while(bit >= 0)
 				{
 					int column = bit % this.Width;
@@ -1297,7 +1297,7 @@ namespace App.Maps
 					columnMin[column] = Math.Min(columnMin[column], row);
 					rowMax[row] = Math.Max(rowMax[row], column);
 					columnMax[column] = Math.Max(columnMax[column], row);
-					bit = this.Cells.vmethod_18(bit + 1);
+					bit = this.Cells.NextSetBit(bit + 1);
 				}
 				int rowStart = 0;
 				for(int k=0; k<this.Height; k++)
@@ -1320,7 +1320,7 @@ namespace App.Maps
 									break;
 								}
 							}
-							this.Cells.vmethod_4(rowStart + column, rowStart + end);
+							this.Cells.Set(rowStart + column, rowStart + end);
 						}
 						++column;
 					}
@@ -1520,11 +1520,11 @@ namespace App.Maps
 				int index = (y - this.OriginY) * this.Width + x - this.OriginX;
 				if(value)
 				{
-					this.Cells.vmethod_2(index);
+					this.Cells.Set(index);
 				}
 				else
 				{
-					this.Cells.vmethod_7(index);
+					this.Cells.Clear(index);
 				}
 			}
 
@@ -1538,11 +1538,11 @@ namespace App.Maps
 				int toIndex = (y - this.OriginY) * this.Width + toX - this.OriginX;
 				if(value)
 				{
-					this.Cells.vmethod_4(fromIndex, toIndex);
+					this.Cells.Set(fromIndex, toIndex);
 				}
 				else
 				{
-					this.Cells.vmethod_8(fromIndex, toIndex);
+					this.Cells.Clear(fromIndex, toIndex);
 				}
 			}
 
@@ -1567,14 +1567,14 @@ namespace App.Maps
 						Math.Max(other.OriginX + other.Width, this.OriginX + this.Width), 
 						Math.Max(other.OriginY + other.Height, this.OriginY + this.Height));
 				}
-				int bit = other.Cells.vmethod_18(0);
+				int bit = other.Cells.NextSetBit(0);
 				while(bit >= 0)
 				{
 					int x = bit % other.Width + other.OriginX;
 					int y = bit / other.Width + other.OriginY;
 					int index = x - this.OriginX + (y - this.OriginY) * this.Width;
-					this.Cells.vmethod_2(index);
-					bit = other.Cells.vmethod_18(bit + 1);
+					this.Cells.Set(index);
+					bit = other.Cells.NextSetBit(bit + 1);
 				}
 			}
 
@@ -1584,13 +1584,13 @@ namespace App.Maps
 				// Rebuilds the bit vector for the new width. Each set bit is re-indexed from its
 				// absolute cell coordinate, because a linear index depends on the row width.
 				BitVector cells = new BitVector(newWidth * (bottom - top));
-				int bit = this.Cells.vmethod_18(0);
+				int bit = this.Cells.NextSetBit(0);
 				while(bit >= 0)
 				{
 					int x = bit % this.Width + this.OriginX;
 					int y = bit / this.Width + this.OriginY;
-					cells.vmethod_2(x - left + (y - top) * newWidth);
-					bit = this.Cells.vmethod_18(bit + 1);
+					cells.Set(x - left + (y - top) * newWidth);
+					bit = this.Cells.NextSetBit(bit + 1);
 				}
 				this.Cells = cells;
 				this.OriginX = left;
@@ -1687,7 +1687,7 @@ namespace App.Maps
 							index += grid.Width - index % grid.Width;
 						}
 					}
-					index = grid.Cells.vmethod_18(index);
+					index = grid.Cells.NextSetBit(index);
 					if(index < 0)
 					{
 						return -1;
@@ -1727,7 +1727,7 @@ namespace App.Maps
 							index += this.Width - index % this.Width;
 						}
 					}
-					index = this.Cells.vmethod_18(index);
+					index = this.Cells.NextSetBit(index);
 					if(index < 0)
 					{
 						return -1;
@@ -1749,7 +1749,7 @@ namespace App.Maps
 				{
 					for(int j=0; j<this.Width; j++)
 					{
-						if (this.Cells.vmethod_0(index))
+						if (this.Cells.Get(index))
 						{
 							stringBuilder.Append('#');
 						}

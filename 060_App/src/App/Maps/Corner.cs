@@ -9,5 +9,8 @@ namespace App.Maps
 		Left        = 2,
 		Right       = 3,
 		Last        = 4,
+		// Row alignments of LayoutUtilities.PackRows besides Left and Right.
+		Justify     = 5,
+		Center      = 6,
 	}
 }

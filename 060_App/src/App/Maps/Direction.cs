@@ -9,5 +9,9 @@ namespace App.Maps
 		FlowLeftToRight  = 1,
 		FlowTopDown      = 3,
 		FlowBottomUp     = 2,
+		// The layout orientations as PartitionOrientationStage turns them: 0 keeps the top-to-bottom
+		// layout, 3 is the quarter turn opposite to FlowLeftToRight's.
+		TopToBottom      = 0,
+		RightToLeft      = 3,
 	}
 }

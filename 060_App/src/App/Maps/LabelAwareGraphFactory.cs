@@ -44,27 +44,27 @@ namespace App.Maps
 			protected override void OnBeginCopy(Graph2 g, Graph2 newGraph)
 			{
 				base.OnBeginCopy(g, newGraph);
-				groupData = g.GetDataProvider(DataKeys.GroupKey);
-				nodeIdData = g.GetDataProvider(DataKeys.NodeIdKey);
-				parentNodeIdData = g.GetDataProvider(DataKeys.ParentNodeIdKey);
+				groupData = g.GetDataProvider(DataKeys.GroupDpKey);
+				nodeIdData = g.GetDataProvider(DataKeys.NodeIdDpKey);
+				parentNodeIdData = g.GetDataProvider(DataKeys.ParentNodeIdDpKey);
 				if (groupData == null || nodeIdData == null || parentNodeIdData == null)
 				{
 					return;
 				}
-				groupMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.GroupKey);
-				nodeIdMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.NodeIdKey);
-				parentNodeIdMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.ParentNodeIdKey);
+				groupMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.GroupDpKey);
+				nodeIdMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.NodeIdDpKey);
+				parentNodeIdMap = (IBackingMap)newGraph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
 				if (groupMap == null)
 				{
-					newGraph.SetDataProvider(DataKeys.GroupKey, groupMap = newGraph.CreateNodeMap());
+					newGraph.SetDataProvider(DataKeys.GroupDpKey, groupMap = newGraph.CreateNodeMap());
 				}
 				if (nodeIdMap == null)
 				{
-					newGraph.SetDataProvider(DataKeys.NodeIdKey, nodeIdMap = newGraph.CreateNodeMap());
+					newGraph.SetDataProvider(DataKeys.NodeIdDpKey, nodeIdMap = newGraph.CreateNodeMap());
 				}
 				if (parentNodeIdMap == null)
 				{
-					newGraph.SetDataProvider(DataKeys.ParentNodeIdKey, parentNodeIdMap = newGraph.CreateNodeMap());
+					newGraph.SetDataProvider(DataKeys.ParentNodeIdDpKey, parentNodeIdMap = newGraph.CreateNodeMap());
 				}
 			}
 

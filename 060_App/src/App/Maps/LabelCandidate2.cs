@@ -68,7 +68,7 @@ namespace App.Maps
 		}
 
 		public LabelCandidate2(double width, double height)
-			: this(width, height, LabelPlacement2.Anywhere)
+			: this(width, height, LabelPlacement2.All | LabelPlacement2.AnySide)
 		{
 		}
 

@@ -295,47 +295,47 @@ namespace App.Maps
 
 		private void WrapMinimumSizeProvider(LayoutGraph graph)
 		{
-			ITypedAccessor provider = graph.GetDataProvider(DataKeys.MinimumNodeSizeKey);
+			ITypedAccessor provider = graph.GetDataProvider(DataKeys.MinimumNodeSizeDpKey);
 			if (provider != null)
 			{
 				// The wrapper replaces the provider under the same key; UnwrapMinimumSizeProvider
 				// casts it back, so nothing else may replace that provider during the core layout.
 				provider = new SizeOrientationMapper(this, provider);
-				graph.SetDataProvider(DataKeys.MinimumNodeSizeKey, provider);
+				graph.SetDataProvider(DataKeys.MinimumNodeSizeDpKey, provider);
 			}
 		}
 
 		private void UnwrapMinimumSizeProvider(LayoutGraph graph)
 		{
-			ITypedAccessor provider = graph.GetDataProvider(DataKeys.MinimumNodeSizeKey);
+			ITypedAccessor provider = graph.GetDataProvider(DataKeys.MinimumNodeSizeDpKey);
 			if (provider != null)
 			{
 				provider = ((SizeOrientationMapper)provider).original;
-				graph.RemoveDataProvider(DataKeys.MinimumNodeSizeKey);
-				graph.SetDataProvider(DataKeys.MinimumNodeSizeKey, provider);
+				graph.RemoveDataProvider(DataKeys.MinimumNodeSizeDpKey);
+				graph.SetDataProvider(DataKeys.MinimumNodeSizeDpKey, provider);
 			}
 		}
 
 		private void WrapInsetsProvider(LayoutGraph graph)
 		{
-			ITypedAccessor provider = graph.GetDataProvider(DataKeys.GroupNodeInsetsKey);
+			ITypedAccessor provider = graph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 			if (GroupTree.IsGrouped(graph) && provider != null)
 			{
 				provider = new RectangleOrientationMapper(this, provider);
-				graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, provider);
+				graph.SetDataProvider(DataKeys.GroupNodeInsetsDpKey, provider);
 			}
 		}
 
 		private void UnwrapInsetsProvider(LayoutGraph graph)
 		{
-			ITypedAccessor provider = graph.GetDataProvider(DataKeys.GroupNodeInsetsKey);
+			ITypedAccessor provider = graph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 			// The type check lets unwrap pass over a provider that was never wrapped, for example
 			// when the graph had no groups at apply time.
 			if (GroupTree.IsGrouped(graph) && provider is RectangleOrientationMapper)
 			{
 				provider = ((RectangleOrientationMapper)provider).original;
-				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsKey);
-				graph.SetDataProvider(DataKeys.GroupNodeInsetsKey, provider);
+				graph.RemoveDataProvider(DataKeys.GroupNodeInsetsDpKey);
+				graph.SetDataProvider(DataKeys.GroupNodeInsetsDpKey, provider);
 			}
 		}
 
@@ -749,7 +749,7 @@ namespace App.Maps
 							return PortSide.ForSideStrength(SideKind.South, strong);
 						}
 						break;
-					case Direction.LeftToRight:
+					case Direction.FlowLeftToRight:
 						switch (side.Side)
 						{
 						case SideKind.West:
@@ -764,7 +764,7 @@ namespace App.Maps
 						break;
 					// A half turn only swaps North and South here; West and East are returned
 					// unchanged.
-					case Direction.BottomToTop:
+					case Direction.FlowBottomUp:
 						switch (side.Side)
 						{
 						case SideKind.North:

@@ -244,20 +244,20 @@ namespace App.Maps
 			switch (directionMask)
 			{
 				case 16:
-					return PortSide.ForSideStrength(SideKind.const_2, Fixed);
+					return PortSide.ForSideStrength(SideKind.South, Fixed);
 				case 64:
-					return PortSide.ForSideStrength(SideKind.const_3, Fixed);
+					return PortSide.ForSideStrength(SideKind.East, Fixed);
 				case 128:
-					return PortSide.ForSideStrength(SideKind.const_4, Fixed);
+					return PortSide.ForSideStrength(SideKind.West, Fixed);
 				case 32:
-					return PortSide.ForSideStrength(SideKind.const_1, Fixed);
+					return PortSide.ForSideStrength(SideKind.North, Fixed);
 				case 1:
 				case 2:
 				case 4:
 				case 8:
 					return PortSide.ForSideStrength((SideKind) directionMask, Fixed);
 			}
-			return PortSide.ForSideStrength(SideKind.const_0, Fixed);
+			return PortSide.ForSideStrength(SideKind.Any, Fixed);
 		}
 
 		/// <summary>
@@ -270,20 +270,20 @@ namespace App.Maps
 			switch (rotated)
 			{
 				case 16:
-					return PortSide.ForSideStrength(SideKind.const_2, Fixed);
+					return PortSide.ForSideStrength(SideKind.South, Fixed);
 				case 64:
-					return PortSide.ForSideStrength(SideKind.const_3, Fixed);
+					return PortSide.ForSideStrength(SideKind.East, Fixed);
 				case 128:
-					return PortSide.ForSideStrength(SideKind.const_4, Fixed);
+					return PortSide.ForSideStrength(SideKind.West, Fixed);
 				case 32:
-					return PortSide.ForSideStrength(SideKind.const_1, Fixed);
+					return PortSide.ForSideStrength(SideKind.North, Fixed);
 				case 1:
 				case 2:
 				case 4:
 				case 8:
 					return PortSide.ForSideStrength((SideKind) rotated, Fixed);
 			}
-			return PortSide.ForSideStrength(SideKind.const_0, Fixed);
+			return PortSide.ForSideStrength(SideKind.Any, Fixed);
 		}
 
 		public override bool Equals(object @object)
@@ -324,7 +324,7 @@ namespace App.Maps
 		{
 			switch (direction)
 			{
-				case LayoutDirection.const_1:
+				case LayoutDirection.FlowLeftToRight:
 					{
 						// Each pair maps a source bit to a target bit, so with this table a mask
 						// of 1 becomes 4 and a mask of 5 (1|4) becomes 6 (4|2).
@@ -347,7 +347,7 @@ namespace App.Maps
 						}
 						return (PortFlags) (num | num3);
 					}
-				case LayoutDirection.const_2:
+				case LayoutDirection.FlowBottomUp:
 					{
 						int[][] numArray2 = new int[][]
 							                    {new int[]{1, 2}, new int[]{4, 4}, new int[]{2, 1}, new int[]{8, 8}};
@@ -366,7 +366,7 @@ namespace App.Maps
 						}
 						return (PortFlags) (num6 | num8);
 					}
-				case LayoutDirection.const_3:
+				case LayoutDirection.RightToLeft:
 					{
 						int[][] numArray3 = new int[][]
 							                    {new int[]{1, 8}, new int[]{8, 2}, new int[]{2, 4}, new int[]{4, 1}};
@@ -394,7 +394,7 @@ namespace App.Maps
 		{
 			switch (direction)
 			{
-				case LayoutDirection.const_1:
+				case LayoutDirection.FlowLeftToRight:
 					// In this direction the x offset comes from the y offset; its sign depends on
 					// flag_1 of the group flags.
 					if ((groupFlags & GroupFlags.flag_1) != 0)
@@ -402,9 +402,9 @@ namespace App.Maps
 						return YOffset;
 					}
 					return -YOffset;
-				case LayoutDirection.const_2:
+				case LayoutDirection.FlowBottomUp:
 					return XOffset;
-				case LayoutDirection.const_3:
+				case LayoutDirection.RightToLeft:
 					// Either flag_1 or flag_2 negates the y offset used as the x offset here.
 					if ((groupFlags & (GroupFlags.flag_1 | GroupFlags.flag_2)) != 0)
 					{
@@ -419,16 +419,16 @@ namespace App.Maps
 		{
 			switch (direction)
 			{
-				case LayoutDirection.const_1:
+				case LayoutDirection.FlowLeftToRight:
 					return XOffset;
-				case LayoutDirection.const_2:
+				case LayoutDirection.FlowBottomUp:
 					// flag_2 negates the y offset in this direction.
 					if ((groupFlags & GroupFlags.flag_2) != 0)
 					{
 						return -YOffset;
 					}
 					return YOffset;
-				case LayoutDirection.const_3:
+				case LayoutDirection.RightToLeft:
 					return -XOffset;
 			}
 			return YOffset;
@@ -442,11 +442,11 @@ namespace App.Maps
 		{
 			switch (direction)
 			{
-				case LayoutDirection.const_1:
+				case LayoutDirection.FlowLeftToRight:
 					return -YOffset;
-				case LayoutDirection.const_2:
+				case LayoutDirection.FlowBottomUp:
 					return XOffset;
-				case LayoutDirection.const_3:
+				case LayoutDirection.RightToLeft:
 					return YOffset;
 			}
 			return XOffset;
@@ -456,11 +456,11 @@ namespace App.Maps
 		{
 			switch (direction)
 			{
-				case LayoutDirection.const_1:
+				case LayoutDirection.FlowLeftToRight:
 					return XOffset;
-				case LayoutDirection.const_2:
+				case LayoutDirection.FlowBottomUp:
 					return -YOffset;
-				case LayoutDirection.const_3:
+				case LayoutDirection.RightToLeft:
 					return -XOffset;
 			}
 			return YOffset;

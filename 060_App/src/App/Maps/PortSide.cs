@@ -16,22 +16,22 @@ namespace App.Maps
         /// Shared instances handed out by ForSideStrength; the factory never returns other PortSide
         /// objects.
         /// </summary>
-        private static readonly PortSide anySide = new PortSide(SideKind.const_0, false);
-        private static readonly PortSide northSide = new PortSide(SideKind.const_1, false);
-        private static readonly PortSide southSide = new PortSide(SideKind.const_2, false);
-        private static readonly PortSide eastSide = new PortSide(SideKind.const_3, false);
-        private static readonly PortSide westSide = new PortSide(SideKind.const_4, false);
-        private static readonly PortSide anySideStrong = new PortSide(SideKind.const_0, true);
-        private static readonly PortSide eastSideStrong = new PortSide(SideKind.const_3, true);
-        private static readonly PortSide westSideStrong = new PortSide(SideKind.const_4, true);
-        private static readonly PortSide northSideStrong = new PortSide(SideKind.const_1, true);
-        private static readonly PortSide southSideStrong = new PortSide(SideKind.const_2, true);
+        private static readonly PortSide anySide = new PortSide(SideKind.Any, false);
+        private static readonly PortSide northSide = new PortSide(SideKind.North, false);
+        private static readonly PortSide southSide = new PortSide(SideKind.South, false);
+        private static readonly PortSide eastSide = new PortSide(SideKind.East, false);
+        private static readonly PortSide westSide = new PortSide(SideKind.West, false);
+        private static readonly PortSide anySideStrong = new PortSide(SideKind.Any, true);
+        private static readonly PortSide eastSideStrong = new PortSide(SideKind.East, true);
+        private static readonly PortSide westSideStrong = new PortSide(SideKind.West, true);
+        private static readonly PortSide northSideStrong = new PortSide(SideKind.North, true);
+        private static readonly PortSide southSideStrong = new PortSide(SideKind.South, true);
 
         private sbyte sideValue;
         private bool isStrong;
 
         [Obsolete("Use the factory method")]
-		public PortSide() : this(SideKind.const_0)
+		public PortSide() : this(SideKind.Any)
 		{
 		}
 
@@ -264,15 +264,15 @@ namespace App.Maps
             {
                 switch (side)
                 {
-                    case SideKind.const_0:
+                    case SideKind.Any:
                         return anySideStrong;
-                    case SideKind.const_1:
+                    case SideKind.North:
                         return northSideStrong;
-                    case SideKind.const_2:
+                    case SideKind.South:
                         return southSideStrong;
-                    case SideKind.const_3:
+                    case SideKind.East:
                         return eastSideStrong;
-                    case SideKind.const_4:
+                    case SideKind.West:
                         return westSideStrong;
                 }
             }
@@ -280,15 +280,15 @@ namespace App.Maps
             {
                 switch (side)
                 {
-                    case SideKind.const_0:
+                    case SideKind.Any:
                         return anySide;
-                    case SideKind.const_1:
+                    case SideKind.North:
                         return northSide;
-                    case SideKind.const_2:
+                    case SideKind.South:
                         return southSide;
-                    case SideKind.const_3:
+                    case SideKind.East:
                         return eastSide;
-                    case SideKind.const_4:
+                    case SideKind.West:
                         return westSide;
                 }
             }

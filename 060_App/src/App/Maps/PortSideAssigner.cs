@@ -42,23 +42,23 @@ namespace App.Maps
             // two of them, the first match wins.
             if (GeometryUtils.SegmentsIntersect(num, num2, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_4, strong);
+                return PortSide.ForSideStrength(SideKind.West, strong);
             }
             if (GeometryUtils.SegmentsIntersect(num, num2, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_1, strong);
+                return PortSide.ForSideStrength(SideKind.North, strong);
             }
             if (GeometryUtils.SegmentsIntersect(x, y, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_2, strong);
+                return PortSide.ForSideStrength(SideKind.South, strong);
             }
             if (GeometryUtils.SegmentsIntersect(x, y, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_3, strong);
+                return PortSide.ForSideStrength(SideKind.East, strong);
             }
             // A segment that crosses none of the box edges gets the any-side result with the
             // requested strength.
-            return PortSide.ForSideStrength(SideKind.const_0, strong);
+            return PortSide.ForSideStrength(SideKind.Any, strong);
         }
 
         /// <summary>

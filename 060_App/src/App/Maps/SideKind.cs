@@ -10,5 +10,11 @@ namespace App.Maps
 		Increment    = 2,
 		Orientation  = 4,
 		Hints        = 8,
+		// The port sides, as PortSide reads them (AtNorth is 1, AtSouth 2, AtEast 4, AtWest 8).
+		Any          = 0,
+		North        = 1,
+		South        = 2,
+		East         = 4,
+		West         = 8,
 	}
 }

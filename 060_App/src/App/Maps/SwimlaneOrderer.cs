@@ -21,7 +21,7 @@ namespace App.Maps {
         }
         
         public static void OptimizeOrdering(GraphAlgorithms.Graph2 graph, GraphAlgorithms.ITypedAccessor swimlaneData) {
-            SwimlaneOrderer.OptimizeSwimlanes(graph, swimlaneData, 5, Alignment.Both);
+            SwimlaneOrderer.OptimizeSwimlanes(graph, swimlaneData, 5, Alignment.Last);
         }
         
         public static void OptimizeSwimlanes(GraphAlgorithms.Graph2 graph, GraphAlgorithms.ITypedAccessor swimlaneData, int iterations, Alignment mode) {
@@ -217,18 +217,18 @@ namespace App.Maps {
                     zaldaNia.yFiles.Util.IMap laneNodes, 
                     GraphAlgorithms.IMutablePropertyStore edgeWeights, 
                     GraphAlgorithms.Edge[][] laneEdges) {
-            if ((Ranking.GroupTree.smethod_0(graph) == false)) {
+            if ((Ranking.GroupTree.IsGrouped(graph) == false)) {
                 return;
             }
             Ranking.GroupTree groupTree = new Ranking.GroupTree(graph);
             GraphAlgorithms.IMutableStore marked = laneGraph.CreateNodeMap();
             for (GraphAlgorithms.INodeCursor nodeCursor = graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance()) {
                 GraphAlgorithms.Vertex node = nodeCursor.Node;
-                if (groupTree.vmethod_6(node)) {
+                if (groupTree.IsGroupNode(node)) {
                     GraphAlgorithms.NodeList groupLanes = new GraphAlgorithms.NodeList();
-                    for (GraphAlgorithms.INodeCursor childCursor = groupTree.vmethod_5(node).vmethod_27(); childCursor.IsValid; childCursor.Advance()) {
+                    for (GraphAlgorithms.INodeCursor childCursor = groupTree.GetDescendants(node).GetNodeCursor(); childCursor.IsValid; childCursor.Advance()) {
                         GraphAlgorithms.Vertex child = childCursor.Node;
-                        if ((groupTree.vmethod_6(child) == false)) {
+                        if ((groupTree.IsGroupNode(child) == false)) {
                             object data = swimlaneData.GetValue(child);
                             if ((data != null)) {
                                 GraphAlgorithms.Vertex lane = ((GraphAlgorithms.Vertex)(laneNodes.Get(data)));

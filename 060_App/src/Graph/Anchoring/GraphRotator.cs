@@ -244,15 +244,15 @@ namespace Graph.Anchoring
           PointBase.MutablePoint point = new PointBase.MutablePoint();
           // Translate, scale, translate back, so the scaling is about the centre of the bounds and
           // not the origin.
-          affineTransform.vmethod_18(centerX, centerY);
-          affineTransform.vmethod_19(this.scaleFactorX, this.scaleFactorY);
-          affineTransform.vmethod_18(-centerX, -centerY);
+          affineTransform.Translate(centerX, centerY);
+          affineTransform.Scale(this.scaleFactorX, this.scaleFactorY);
+          affineTransform.Translate(-centerX, -centerY);
           INodeCursor scaleNodes = graph.GetNodeCursor();
           while (scaleNodes.IsValid)
           {
             Vertex node = scaleNodes.Node;
             point.SetLocation(graph.GetCenterX(node), graph.GetCenterY(node));
-            affineTransform.vmethod_26(point, point);
+            affineTransform.Transform(point, point);
             // Port offsets are scaled with node sizes so ends stay at the same relative place on
             // the node; an edge whose ends are both this node gets both offsets scaled.
             if (this.scaleNodeSize)
@@ -289,7 +289,7 @@ namespace Graph.Anchoring
             {
               Point2 bend = edgePoints.Point;
               point.SetLocation(bend.X, bend.Y);
-              affineTransform.vmethod_26(point, point);
+              affineTransform.Transform(point, point);
               scaledPoints.Add(new Point2(point.X, point.Y));
               edgePoints.Advance();
             }
@@ -299,7 +299,7 @@ namespace Graph.Anchoring
           break;
       }
       // Groups are updated only when the group check returns false.
-      if (!GroupTree.smethod_1(graph))
+      if (!GroupTree.IsFlat(graph))
         new CompositeLayouter().Apply(graph);
     }
 
@@ -309,17 +309,17 @@ namespace Graph.Anchoring
       double centerX = (double) (graphBounds.X + graphBounds.Width / 2);
       double centerY = (double) (graphBounds.Y + graphBounds.Height / 2);
       PointBase.MutablePoint point = new PointBase.MutablePoint();
-      affineTransform.vmethod_18(centerX, centerY);
+      affineTransform.Translate(centerX, centerY);
       // The angle is in degrees and turns about the centre of the given bounds; node sizes and
       // port offsets are not turned.
-      affineTransform.vmethod_21(GeometryUtils.DegreesToRadians(angle));
-      affineTransform.vmethod_18(-centerX, -centerY);
+      affineTransform.Rotate(GeometryUtils.DegreesToRadians(angle));
+      affineTransform.Translate(-centerX, -centerY);
       INodeCursor nodeCursor = graph.GetNodeCursor();
       while (nodeCursor.IsValid)
       {
         Vertex node = nodeCursor.Node;
         point.SetLocation(graph.GetCenterX(node), graph.GetCenterY(node));
-        affineTransform.vmethod_26(point, point);
+        affineTransform.Transform(point, point);
         graph.SetCenter(node, point.X, point.Y);
         nodeCursor.Advance();
       }
@@ -334,7 +334,7 @@ namespace Graph.Anchoring
         {
           Point2 bend = edgePoints.Point;
           point.SetLocation(bend.X, bend.Y);
-          affineTransform.vmethod_26(point, point);
+          affineTransform.Transform(point, point);
           pointList.Add(new Point2(point.X, point.Y));
           edgePoints.Advance();
         }

@@ -403,7 +403,7 @@ namespace Hierarchic.Layering
                         data.SwimlanePos = position++;
                         enumerator.Advance();
                     }
-                    SwimlaneOrderer.OptimizeSwimlanes(graph, nodeMap, 5, Alignment.Center);
+                    SwimlaneOrderer.OptimizeSwimlanes(graph, nodeMap, 5, Alignment.None);
                     // The optimized position is written back to every lane through ClientObject.
                     // Nodes of the same lane write the same value.
                     INodeCursor laneCursor = graph.GetNodeCursor();

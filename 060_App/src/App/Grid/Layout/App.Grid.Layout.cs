@@ -237,11 +237,11 @@ namespace App.Grid.Layout
 			this.descriptorMap = descriptorMap;
 			this.hierarchy = new HierarchyLayout(this, graph, nodeLookup);
 			this.laneRangeCache = new HashMap();
-			this.originalGroupNodeMap = graph.imethod_4(DataKeys.object_2);
+			this.originalGroupNodeMap = graph.imethod_4(DataKeys.GroupDpKey);
 			if (this.originalGroupNodeMap != null)
 			{
 				ITypedAccessor filter = new GroupNodeFilter(this);
-				graph.vmethod_42(DataKeys.object_2, filter);
+				graph.vmethod_42(DataKeys.GroupDpKey, filter);
 			}
 		}
 
@@ -1079,7 +1079,7 @@ namespace App.Grid.Layout
 			this.hierarchy = null;
 			if (this.originalGroupNodeMap != null)
 			{
-				this.LayoutGraph.vmethod_42(DataKeys.object_2, this.originalGroupNodeMap);
+				this.LayoutGraph.vmethod_42(DataKeys.GroupDpKey, this.originalGroupNodeMap);
 			}
 		}
 
@@ -1230,7 +1230,7 @@ namespace App.Grid.Layout
 
 		internal virtual string NodeLabel(Vertex node)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.object_0);
+			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
 			string result;
 			if (node == null)
 			{
@@ -1314,7 +1314,7 @@ namespace App.Grid.Layout
 
 		internal virtual string ToString(Vertex node, INodeDescriptor descriptor)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.object_0);
+			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
 			if (labels == null)
 			{
 				return string.Empty;
@@ -1347,7 +1347,7 @@ namespace App.Grid.Layout
 
 		internal virtual string NodeName(Vertex node)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.object_0);
+			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
 			return string.Concat(string.Empty, labels.GetValue(node));
 		}
 
@@ -1358,7 +1358,7 @@ namespace App.Grid.Layout
 				return null;
 			}
 			Insets insets = null;
-			ITypedAccessor accessor = this.LayoutGraph.imethod_4(DataKeys.object_3);
+			ITypedAccessor accessor = this.LayoutGraph.imethod_4(DataKeys.GroupNodeInsetsDpKey);
 			if (accessor != null)
 			{
 				insets = UtilityHelpers.AsSyncToken(accessor.GetValue(node));
@@ -1620,8 +1620,8 @@ namespace App.Grid.Layout
 						else if (this.IsDescendantOf(target, source))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else
 						{
@@ -1634,20 +1634,20 @@ namespace App.Grid.Layout
 						if (this.IsDescendantOf(target, source))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (this.IsDescendantOf(source, targetBounds.class612_0))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (object.ReferenceEquals(source, targetBounds.class612_0))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (firstLayer.Index > targetBounds.interface123_1.Index)
 						{
@@ -1704,8 +1704,8 @@ namespace App.Grid.Layout
 						else if (this.IsDescendantOf(source, target))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else
 						{
@@ -1718,20 +1718,20 @@ namespace App.Grid.Layout
 						if (this.IsDescendantOf(source, target))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (this.IsDescendantOf(target, sourceBounds.class612_0))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (object.ReferenceEquals(target, sourceBounds.class612_0))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.const_2));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.const_1));
+							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
+							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (firstLayer.Index > sourceBounds.interface123_1.Index)
 						{

@@ -77,13 +77,13 @@ namespace App.Grid.Layout
 				if (HasNoSingleCellSpans(graph))
 				{
 					CellSpan defaultCell = grid.GetCell(0, 0);
-					ITypedAccessor groupNodeFlags = graph.GetDataProvider(DataKeys.object_2);
+					ITypedAccessor groupNodeFlags = graph.GetDataProvider(DataKeys.GroupDpKey);
 					PlacementResolver resolver = new PlacementResolver(this, groupNodeFlags, defaultCell);
 					graph.SetDataProvider(PartitionGrid.partitionCellKey, resolver);
 				}
 			}
 			grid = CreateOrientedGrid(graph, grid);
-			ITypedAccessor previousParentProvider = graph.GetDataProvider(DataKeys.object_1);
+			ITypedAccessor previousParentProvider = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
 			// Nodes spanning several cells are hidden from the core layout, then restored by
 			// ProcessPending. They are sized to their cell union afterwards.
 			NodeList spanningNodes = CollectSpanningNodes(graph);
@@ -149,7 +149,7 @@ namespace App.Grid.Layout
 			TransferGridGeometry(graph);
 			if (previousParentProvider != null)
 			{
-				graph.SetDataProvider(DataKeys.object_1, previousParentProvider);
+				graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, previousParentProvider);
 			}
 			graph.SetDataProvider(PartitionGrid.partitionCellKey, originalCellProvider);
 			graph.SetDataProvider(PartitionGrid.partitionKey, originalGridProvider);
@@ -403,9 +403,9 @@ namespace App.Grid.Layout
 		private NodeList CollectSpanningNodes(LayoutGraph graph)
 		{
 			NodeList spanningNodes = new NodeList();
-			if (GroupTree.smethod_0(graph))
+			if (GroupTree.IsGrouped(graph))
 			{
-				ITypedAccessor nodeIdProvider = graph.GetDataProvider(DataKeys.object_0);
+				ITypedAccessor nodeIdProvider = graph.GetDataProvider(DataKeys.NodeIdDpKey);
 				GroupTree groupTree = new GroupTree(graph);
 				ITypedAccessor cellProvider = graph.GetDataProvider(PartitionGrid.partitionCellKey);
 				if (cellProvider != null)
@@ -422,7 +422,7 @@ namespace App.Grid.Layout
 						}
 						else
 						{
-							Vertex parent = groupTree.vmethod_3(node);
+							Vertex parent = groupTree.GetParent(node);
 							CellSpan parentSpan = (CellSpan)cellProvider.GetValue(parent);
 							// A non-spanning node's parent is walked up past spanning groups,
 							// because those groups are hidden during the core layout. The walk
@@ -430,7 +430,7 @@ namespace App.Grid.Layout
 							// ancestor's ID is used when one is provided.
 							while (parentSpan != null && parentSpan.IsCrossProduct())
 							{
-								parent = groupTree.vmethod_3(parent);
+								parent = groupTree.GetParent(parent);
 								parentSpan = (CellSpan)cellProvider.GetValue(parent);
 							}
 							Object replacement = (nodeIdProvider == null || nodeIdProvider.GetValue(parent) == null) ? parent : nodeIdProvider.GetValue(parent);
@@ -438,7 +438,7 @@ namespace App.Grid.Layout
 						}
 						nodeCursor.Advance();
 					}
-					graph.SetDataProvider(DataKeys.object_1, parentMap);
+					graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, parentMap);
 				}
 			}
 			return spanningNodes;

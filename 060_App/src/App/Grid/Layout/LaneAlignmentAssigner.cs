@@ -35,7 +35,7 @@ namespace App.Grid.Layout
         /// Default constructor
         /// </summary>
         public LaneAlignmentAssigner()
-            : this(RouteKind.Order2GroupsTop)
+            : this(RouteKind.Edge)
         {
         }
 
@@ -85,14 +85,14 @@ namespace App.Grid.Layout
 
             switch (Policy)
             {
-                case RouteKind.Order2GroupsTop:
-                case RouteKind.Order2GroupsTopAlternating:
+                case RouteKind.Edge:
+                case RouteKind.EdgeToTwoNodes:
                     {
                         OrderHelper(layerSequencing, rankAssignment, 0, forward);
                         break;
                     }
 
-                case RouteKind.OrderGroupsFirst:
+                case RouteKind.Node:
                     {
                         // A negative start index makes OrderHelper put new layers in front of the
                         // existing ones, one for each source layer.
@@ -100,8 +100,8 @@ namespace App.Grid.Layout
                         break;
                     }
 
-                case RouteKind.Order2Groups:
-                case RouteKind.Order2GroupsAlternating:
+                case RouteKind.TwoEdges:
+                case RouteKind.NodeToTwoEdges:
                     {
                         // Centered placement: 10 target layers and 4 source layers give a start
                         // index of 3, and more source than target layers gives a negative start.
@@ -111,8 +111,8 @@ namespace App.Grid.Layout
                     }
                     break;
 
-                case RouteKind.Order2GroupsAlternatingReversed:
-                case RouteKind.Order2GroupsReversed:
+                case RouteKind.TwoNodesToEdge:
+                case RouteKind.TwoNodes:
                     {
                         int count = layerSequencing.GetLayerCount();
                         // End-aligned placement: the last source layer lands on the last target
@@ -122,7 +122,7 @@ namespace App.Grid.Layout
                     }
                     break;
 
-                case RouteKind.OrderIdentity:
+                case RouteKind.Basic:
                 default:
                     {
                         // The default case appends all source layers after the existing target

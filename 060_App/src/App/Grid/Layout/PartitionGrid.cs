@@ -514,7 +514,7 @@ namespace App.Grid.Layout
 						laneInfo.SwimlanePos = position++;
 						laneCursor.Advance();
 					}
-					SwimlaneOrderer.OptimizeSwimlanes(graph, swimlaneMap, 5, Alignment.Center);
+					SwimlaneOrderer.OptimizeSwimlanes(graph, swimlaneMap, 5, Alignment.None);
 					// Lanes that no node uses take indices after all used lanes, in list order, so
 					// no two lanes share an index.
 					int nextIndex = lanes.Count;
