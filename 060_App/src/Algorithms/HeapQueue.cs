@@ -115,7 +115,7 @@ namespace Algorithms
 			// A node's bucket is found through its current key, so priorityMap must not change
 			// until this loop ends. Clearing a whole bucket also covers the other nodes that share
 			// it.
-			ICursor cursor = this.queuedNodes.GetCursor();
+			GraphAlgorithms.ICursor cursor = this.queuedNodes.GetCursor();
 			for(; cursor.IsValid; cursor.Advance())
 			{
 				Vertex current = (Vertex) cursor.Current;

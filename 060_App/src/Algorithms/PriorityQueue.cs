@@ -9,18 +9,18 @@ namespace Algorithms
     /// </summary>
     internal class PriorityQueue
     {
-        private DoublePriorityQueue queue;
+        private GraphLayout.DoublePriorityQueue queue;
         private ITypedAccessor provider;
         private IPropertySetter acceptor;
         public PriorityQueue(int initialSize, ITypedAccessor provider, IPropertySetter acceptor)
         {
             this.provider = provider;
             this.acceptor = acceptor;
-            queue = new DoublePriorityQueue(initialSize);
+            queue = new GraphLayout.DoublePriorityQueue(initialSize);
         }
         public virtual void Add(object item, double priority)
         {
-            DoublePriorityQueue.HeapNode node = queue.Enqueue(priority, item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = queue.Enqueue(priority, item);
             // Stores the heap node so the key-change and removal methods can find the item without
             // searching.
             acceptor.SetValue(item, node);
@@ -30,22 +30,22 @@ namespace Algorithms
         /// </summary>
         public virtual void DecreaseKey(object item, int priority)
         {
-            DoublePriorityQueue.HeapNode node = (DoublePriorityQueue.HeapNode)provider.GetValue(item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = (GraphLayout.DoublePriorityQueue.HeapNode)provider.GetValue(item);
             queue.DecreasePriority(node, priority);
         }
         public virtual void IncreaseKey(object item, int priority)
         {
-            DoublePriorityQueue.HeapNode node = (DoublePriorityQueue.HeapNode)provider.GetValue(item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = (GraphLayout.DoublePriorityQueue.HeapNode)provider.GetValue(item);
             queue.IncreasePriority(node, priority);
         }
         public virtual void UpdateKey(object item, int priority)
         {
-            DoublePriorityQueue.HeapNode node = (DoublePriorityQueue.HeapNode)provider.GetValue(item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = (GraphLayout.DoublePriorityQueue.HeapNode)provider.GetValue(item);
             queue.UpdatePriority(node, priority);
         }
         public virtual object ExtractMin()
         {
-            DoublePriorityQueue.HeapNode node = queue.Peek();
+            GraphLayout.DoublePriorityQueue.HeapNode node = queue.Peek();
             queue.Remove(node);
             object obj = node.Value;
             // Clearing the stored node is what makes Contains report false afterwards.
@@ -56,7 +56,7 @@ namespace Algorithms
         {
             get
             {
-                DoublePriorityQueue.HeapNode node = queue.Peek();
+                GraphLayout.DoublePriorityQueue.HeapNode node = queue.Peek();
                 return node.Value;
             }
         }
@@ -64,7 +64,7 @@ namespace Algorithms
         {
             get
             {
-                DoublePriorityQueue.HeapNode node = queue.Peek();
+                GraphLayout.DoublePriorityQueue.HeapNode node = queue.Peek();
                 return node.Priority;
             }
         }
@@ -86,12 +86,12 @@ namespace Algorithms
         }
         public virtual double GetPriority(object item)
         {
-            DoublePriorityQueue.HeapNode node = (DoublePriorityQueue.HeapNode)provider.GetValue(item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = (GraphLayout.DoublePriorityQueue.HeapNode)provider.GetValue(item);
             return node.Priority;
         }
         public virtual void Remove(object item)
         {
-            DoublePriorityQueue.HeapNode node = (DoublePriorityQueue.HeapNode)provider.GetValue(item);
+            GraphLayout.DoublePriorityQueue.HeapNode node = (GraphLayout.DoublePriorityQueue.HeapNode)provider.GetValue(item);
             queue.Remove(node);
             acceptor.SetValue(item, null);
         }

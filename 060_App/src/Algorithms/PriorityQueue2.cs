@@ -13,7 +13,7 @@ namespace Algorithms
     {
         
         
-        private IntPriorityQueue heap;
+        private GraphLayout.IntPriorityQueue heap;
         
         
         private ITypedAccessor provider;
@@ -26,7 +26,7 @@ namespace Algorithms
         {
             this.provider = provider;
             this.acceptor = acceptor;
-            this.heap = new IntPriorityQueue(initialSize);
+            this.heap = new GraphLayout.IntPriorityQueue(initialSize);
         }
         
         
@@ -36,7 +36,7 @@ namespace Algorithms
         /// </summary>
         public virtual void Add(object item, int priority)
         {
-            IntPriorityQueue.HeapNode node = this.heap.Enqueue(priority, item);
+            GraphLayout.IntPriorityQueue.HeapNode node = this.heap.Enqueue(priority, item);
             this.acceptor.SetValue(item, node);
         }
         
@@ -47,21 +47,21 @@ namespace Algorithms
         /// </summary>
         public virtual void DecreasePriority(object item, int priority)
         {
-            IntPriorityQueue.HeapNode node = (IntPriorityQueue.HeapNode)this.provider.GetValue(item);
+            GraphLayout.IntPriorityQueue.HeapNode node = (GraphLayout.IntPriorityQueue.HeapNode)this.provider.GetValue(item);
             this.heap.DecreasePriority(node, priority);
         }
         
         
         public virtual void IncreasePriority(object item, int priority)
         {
-            IntPriorityQueue.HeapNode node = (IntPriorityQueue.HeapNode)this.provider.GetValue(item);
+            GraphLayout.IntPriorityQueue.HeapNode node = (GraphLayout.IntPriorityQueue.HeapNode)this.provider.GetValue(item);
             this.heap.IncreasePriority(node, priority);
         }
         
         
         public virtual void SetPriority(object item, int priority)
         {
-            IntPriorityQueue.HeapNode node = (IntPriorityQueue.HeapNode)this.provider.GetValue(item);
+            GraphLayout.IntPriorityQueue.HeapNode node = (GraphLayout.IntPriorityQueue.HeapNode)this.provider.GetValue(item);
             this.heap.UpdatePriority(node, priority);
         }
         
@@ -72,7 +72,7 @@ namespace Algorithms
         /// </summary>
         public virtual object Dequeue()
         {
-            IntPriorityQueue.HeapNode node = this.heap.Peek();
+            GraphLayout.IntPriorityQueue.HeapNode node = this.heap.Peek();
             this.heap.Remove(node);
             object item = node.Value;
             this.acceptor.SetValue(item, null);
@@ -125,14 +125,14 @@ namespace Algorithms
         
         public virtual int GetPriority(object item)
         {
-            IntPriorityQueue.HeapNode node = (IntPriorityQueue.HeapNode)this.provider.GetValue(item);
+            GraphLayout.IntPriorityQueue.HeapNode node = (GraphLayout.IntPriorityQueue.HeapNode)this.provider.GetValue(item);
             return node.Priority;
         }
         
         
         public virtual void Remove(object item)
         {
-            IntPriorityQueue.HeapNode node = (IntPriorityQueue.HeapNode)this.provider.GetValue(item);
+            GraphLayout.IntPriorityQueue.HeapNode node = (GraphLayout.IntPriorityQueue.HeapNode)this.provider.GetValue(item);
             this.heap.Remove(node);
             this.acceptor.SetValue(item, null);
         }

@@ -122,7 +122,7 @@ namespace GraphLayout {
 			if ( !points.Empty ) {
 				Point2[] array = new Point2[points.Count];
 				int index = 0;
-				for ( ICursor cursor = points.GetCursor(); cursor.IsValid; cursor.Advance() ) {
+				for ( GraphAlgorithms.ICursor cursor = points.GetCursor(); cursor.IsValid; cursor.Advance() ) {
 					array[index++] = (Point2)cursor.Current;
 				}
 				return array;

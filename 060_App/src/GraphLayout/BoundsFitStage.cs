@@ -25,7 +25,7 @@ namespace GraphLayout
         /// Empty graphs are skipped.
         /// </summary>
         public override bool TryApply(LayoutGraph graph) => 
-            (graph.NodeCountodeCount != 0);
+            (graph.NodeCount != 0);
 
         public override void Apply(LayoutGraph graph)
         {

@@ -74,8 +74,8 @@ namespace GraphLayout
 		//check again the nodes and adjust the space for the ones that are 
 		//directly connected (through horizontal edges) to other nodes
 
-		Edge[] predecessor = new Edge[graph.EdgeCountdgeCount];
-		Edge[] successor = new Edge[graph.EdgeCountdgeCount];
+		Edge[] predecessor = new Edge[graph.EdgeCount];
+		Edge[] successor = new Edge[graph.EdgeCount];
 
 		INodeCursor nodeIt = graph.GetNodeCursor();
 		while(nodeIt.IsValid) {

@@ -59,7 +59,7 @@ namespace GraphLayout {
             }
             App.Maps.PortCandidate2 sourceCandidate;
             if (sourceCandidates.Empty) {
-                sourceCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.flag_8);
+                sourceCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.All);
             }
             else {
                 // Only the first candidate of a non-empty collection is kept; the rest are cleared
@@ -71,7 +71,7 @@ namespace GraphLayout {
             }
             App.Maps.PortCandidate2 targetCandidate;
             if (targetCandidates.Empty) {
-                targetCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.flag_8);
+                targetCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.All);
             }
             else {
                 targetCandidate = (App.Maps.PortCandidate2)targetCandidates.GetIterator().imethod_0();

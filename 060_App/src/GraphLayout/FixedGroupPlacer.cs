@@ -201,8 +201,8 @@ namespace GraphLayout
 
             // These maps can be disposed because their lists and forces are now referenced from
             // nodeForces.
-            graph.DisposeNodeMap(groupForces);
-            graph.DisposeNodeMap(boundsForces);
+            graph.RegisterNodeMap(groupForces);
+            graph.RegisterNodeMap(boundsForces);
             groups.Dispose();
         }
 
@@ -213,7 +213,7 @@ namespace GraphLayout
         {
             if (nodeForces != null)
             {
-                model.GetBox().DisposeNodeMap(nodeForces);
+                model.GetBox().RegisterNodeMap(nodeForces);
                 nodeForces = null;
             }
             if (dataProvider != null)

@@ -276,9 +276,9 @@ internal class ForceDirectedLayer : CoolDownOptions
 					}
 					// Only nodes nested under a real group get a parent; top-level nodes keep
 					// none, so ParentSpringForce skips them.
-					if (!object.ReferenceEquals(tree.GetParentOf(node), tree.Root))
+					if (!object.ReferenceEquals(tree.GetParent(node), tree.Root))
 					{
-						energy.Parent = model.GetVertex(tree.GetParentOf(node));
+						energy.Parent = model.GetVertex(tree.GetParent(node));
 					}
 				}
 				state.NodeOrder = tree.GetDescendants(tree.Root);

@@ -590,7 +590,7 @@ namespace GraphLayout
 			visited[root.Index] = true;
 			depths[root.Index] = 0;
 			IMutableVector delta = new Point3F();
-			for (Vertex current = root; current != null; current = queue.vmethod_30()) {
+			for (Vertex current = root; current != null; current = queue.PopNode()) {
 				int depth = depths[current.Index];
 				if (depth != 0) {
 					IVector other = diagram.GetVertex(current).GetVector();
@@ -624,7 +624,7 @@ namespace GraphLayout
 							visited[neighbor.Index] = true;
 							depths[neighbor.Index] = depth + 1;
 							distances[neighbor.Index] = distances[current.Index] + System.Math.Max(diagram.GetPoint(current.FindEdgeBetween(neighbor)).GetOffsetX(), 0.001);
-							queue.vmethod_1(neighbor);
+							queue.Add(neighbor);
 						}
 						neighbors.Advance();
 					}
@@ -703,7 +703,7 @@ namespace GraphLayout
 			visited[root.Index] = true;
 			depths[root.Index] = 0;
 			IMutableVector delta = new Point3F();
-			for (Vertex current = root; current != null; current = queue.vmethod_30()) {
+			for (Vertex current = root; current != null; current = queue.PopNode()) {
 				int depth = depths[current.Index];
 				if (depth != 0) {
 					IVector other = diagram.GetVertex(current).GetVector();
@@ -734,7 +734,7 @@ namespace GraphLayout
 						if (!visited[node.Index]) {
 							visited[node.Index] = true;
 							depths[node.Index] = depth + 1;
-							queue.vmethod_1(node);
+							queue.Add(node);
 						}
 						neighbors.Advance();
 					}
@@ -775,15 +775,15 @@ namespace GraphLayout
 				GroupTree graphConnectivity = new GroupTree(graph);
 				try
 				{
-					INodeCursor enumerator = graph.vmethod_24();
+					INodeCursor enumerator = graph.GetNodeCursor();
 					while (enumerator.IsValid)
 					{
 						Vertex current = enumerator.Node;
 						EnergyModel.NodeEnergy nodeState = model.GetNodeState(current);
-						if (graphConnectivity.vmethod_6(current) && graphConnectivity.vmethod_4(current).Count > 0)
+						if (graphConnectivity.IsGroupNode(current) && graphConnectivity.GetChildren(current).Count > 0)
 							nodeState.set_FixedX(true);
-						if (graphConnectivity.vmethod_3(current) != graphConnectivity.Root)
-							nodeState.set_Parent(model.GetVertex(graphConnectivity.vmethod_3(current)));
+						if (graphConnectivity.GetParent(current) != graphConnectivity.Root)
+							nodeState.set_Parent(model.GetVertex(graphConnectivity.GetParent(current)));
 						enumerator.Advance();
 					}
 				}

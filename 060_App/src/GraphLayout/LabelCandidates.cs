@@ -26,7 +26,7 @@ namespace GraphLayout {
 			IEdgeLabelModel model = label.LabelModel;
 			Vertex node = graph.GetNodeOfLabel(label);
 			IRectangle nodeLayout = graph.GetNodeLayout(node);
-			Rectangle2 nodeBox = graph.GetBounds(node);
+			Rectangle2 nodeBox = graph.GetRectangle(node);
 			// Larger graphs get fewer candidates per side to keep the search small: 15 up to 100
 			// nodes, 10 up to 500, 5 beyond that.
 			int maxCount = 15;
@@ -303,10 +303,10 @@ namespace GraphLayout {
 						// source or target box. Any other anchor leaves the distance at 0, so
 						// every candidate is kept.
 						if ( nodeAnchor == 1 ) {
-							distance = BoundsDistance.RectangleGap(graph.GetBounds(source), candidateBox);
+							distance = BoundsDistance.RectangleGap(graph.GetRectangle(source), candidateBox);
 						} else {
 							if ( nodeAnchor == 2 ) {
-								distance = BoundsDistance.RectangleGap(graph.GetBounds(target), candidateBox);
+								distance = BoundsDistance.RectangleGap(graph.GetRectangle(target), candidateBox);
 							}
 						}
 						if ( distance < MaxNodeDistance ) {

@@ -220,8 +220,8 @@ namespace GraphLayout
 				Point2 bottomRight = new Point2(topRight.X, bottomLeft.Y);
 				Point2[] corners = new Point2[4] { topLeft, topRight, bottomLeft, bottomRight };
 				double minDistance = double.MaxValue;
-				Edge edge = graph.vmethod_54((IEdgeLabelHolder)owner);
-				PointPath path = graph.vmethod_74(edge);
+				Edge edge = graph.GetEdgeOfLabel((IEdgeLabelHolder)owner);
+				PointPath path = graph.GetPath(edge);
 				IPointHolder points = path.GetPointIterator();
 				Point2 previous = points.Point;
 				points.Advance();
@@ -255,7 +255,7 @@ namespace GraphLayout
 
 		private double GetPathLength(LayoutGraph graph, Edge edge)
 		{
-			PointPath path = graph.vmethod_74(edge);
+			PointPath path = graph.GetPath(edge);
 			double length = 0.0;
 			ILineSegmentHolder segments = path.GetSegments();
 			while (segments.IsValid)
@@ -274,7 +274,7 @@ namespace GraphLayout
 			ILabelBoxHolder owner = label.Owner;
 			if (owner is IEdgeLabelHolder)
 			{
-				Edge edge = graph.vmethod_54((IEdgeLabelHolder)owner);
+				Edge edge = graph.GetEdgeOfLabel((IEdgeLabelHolder)owner);
 				double pathLength = GetPathLength(graph, edge);
 				// At least 100 or a fifth of the path; for example a 600-long path gives 120.
 				double range = Math.Max(100.0, pathLength * 0.2);
@@ -285,7 +285,7 @@ namespace GraphLayout
 				{
 					case PlaceAtSource:
 						{
-							Rectangle2 nodeBounds = graph.vmethod_64(edge.Source);
+							Rectangle2 nodeBounds = graph.GetRectangle(edge.Source);
 							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
 							if (distance > range)
 							{
@@ -298,7 +298,7 @@ namespace GraphLayout
 						}
 					case PlaceAtTarget:
 						{
-							Rectangle2 nodeBounds = graph.vmethod_64(edge.Target);
+							Rectangle2 nodeBounds = graph.GetRectangle(edge.Target);
 							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
 							if (distance > range)
 							{
@@ -309,7 +309,7 @@ namespace GraphLayout
 						}
 					case PlaceAtCenter:
 						{
-							PointPath path = graph.vmethod_74(edge);
+							PointPath path = graph.GetPath(edge);
 							// Picks the middle segment; for example 5 points give floor(4 * 0.5) =
 							// 2.
 							int middle = (int)Math.Floor((double)(path.PointCount() - 1) * 0.5);
@@ -334,7 +334,7 @@ namespace GraphLayout
 			for (int i = 0; i < groups.Length; i++)
 			{
 				RouteGroup group = groups[i];
-				ICursor cursor = group.Items.GetCursor();
+				GraphAlgorithms.ICursor cursor = group.Items.GetCursor();
 				while (cursor.IsValid)
 				{
 					PlacedLabel label = (PlacedLabel)cursor.Current;
@@ -353,7 +353,7 @@ namespace GraphLayout
 			for (int i = 0; i < groups.Length; i++)
 			{
 				RouteGroup group = groups[i];
-				ICursor cursor = group.Items.GetCursor();
+				GraphAlgorithms.ICursor cursor = group.Items.GetCursor();
 				while (cursor.IsValid)
 				{
 					PlacedLabel label = (PlacedLabel)cursor.Current;

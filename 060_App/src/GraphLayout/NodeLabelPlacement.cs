@@ -20,7 +20,7 @@ namespace GraphLayout {
 			App.Maps.IEdgeLabelModel model = label.LabelModel;
 			object parameter = label.ModelParameter;
 			GraphAlgorithms.Vertex node = graph.GetNodeOfLabel(label);
-			if ( Active() ) {
+			if ( Active ) {
 				if ( model != null ) {
 					// A label that was never placed falls back to the model's default parameter,
 					// the same value Reset restores.

@@ -35,7 +35,7 @@ namespace GraphLayout
 			p = (Point2) sorted.PopFirst();
 			ChainLink last = hull.AddLast(p);
 			Point2 p2;
-			ICursor cursor = sorted.GetCursor();
+			GraphAlgorithms.ICursor cursor = sorted.GetCursor();
 			while (cursor.IsValid)
 			{
 				p2 = (Point2) cursor.Current;

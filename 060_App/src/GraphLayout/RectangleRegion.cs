@@ -46,7 +46,7 @@ namespace GraphLayout
         internal virtual void FitIntoBounds(SimulationContext context, EnergyModel model)
         {
             LayoutGraph graph = model.GetBox();
-            if (graph.N == 0)
+            if (graph.NodeCount == 0)
             {
                 return;
             }

@@ -126,7 +126,7 @@ namespace GraphLayout
         {
             this.graphIndex = model.GetIndex();
             // For example, 10 nodes give a swap distance of 10/3 + 1 = 4.
-            this.swapDistance = (model.GetBox().N / 3) + 1;
+            this.swapDistance = (model.GetBox().NodeCount / 3) + 1;
             return model.GetBox().GetNodeArray();
         }
 

@@ -300,14 +300,14 @@ namespace LabelPlacement
 		{
 			HashMap selectedLabels = new HashMap();
 			object marker = new object();
-			ICursor nodeCursor = nodeLabels.GetCursor();
+			GraphAlgorithms.ICursor nodeCursor = nodeLabels.GetCursor();
 			while (nodeCursor.IsValid)
 			{
 				ILabelHolder label = (ILabelHolder)nodeCursor.Current;
 				selectedLabels.Put(label, marker);
 				nodeCursor.Advance();
 			}
-			ICursor edgeCursor = edgeLabels.GetCursor();
+			GraphAlgorithms.ICursor edgeCursor = edgeLabels.GetCursor();
 			while (edgeCursor.IsValid)
 			{
 				IEdgeLabelHolder label = (IEdgeLabelHolder)edgeCursor.Current;
@@ -360,12 +360,12 @@ namespace LabelPlacement
 			checked
 			{
 				int num = 0;
-				Vertex[] nodes = graph.vmethod_22();
+				Vertex[] nodes = graph.GetNodeArray();
 				int lastNode = nodes.Length - 1;
 				for (int i = 0; i <= lastNode; i++)
 				{
-					Rectangle2 nodeBox = graph.vmethod_64(nodes[i]);
-					ILabelHolder[] labels = graph.vmethod_51(nodes[i]);
+					Rectangle2 nodeBox = graph.GetRectangle(nodes[i]);
+					ILabelHolder[] labels = graph.GetNodeLabels(nodes[i]);
 					int j = 0;
 					while (j < labels.Length)
 					{
@@ -377,16 +377,16 @@ namespace LabelPlacement
 							// never treated as internal.
 							if (!moveInternalNodeLabels && IsInternalLabel(nodeBox, labels[j]))
 							{
-								groups[num].Active(true);
+								groups[num].Active = true;
 							}
 							else if (selection != null && !selection.GetBoolValue(labels[j]))
 							{
-								groups[num].Active(true);
+								groups[num].Active = true;
 							}
 						}
 						else
 						{
-							groups[num].Active(true);
+							groups[num].Active = true;
 						}
 						if (labels[j].LabelModel is OffsetLabelModel)
 						{
@@ -394,11 +394,11 @@ namespace LabelPlacement
 							// A fixed label still gets exactly one candidate at its current
 							// position, so it takes part in overlap checks as an obstacle. When
 							// the label has no parameter, the model's default parameter is used.
-							if (groups[num].Active())
+							if (groups[num].Active)
 							{
 								IEdgeLabelModel model = labels[j].LabelModel;
 								object parameter = (labels[j].ModelParameter == null) ? model.DefaultParameter : labels[j].ModelParameter;
-								Point2 position = model.GetPosition(labels[j].Box, graph.vmethod_49(nodes[i]), parameter);
+								Point2 position = model.GetPosition(labels[j].Box, graph.GetNodeLayout(nodes[i]), parameter);
 								OwnedLabel label = new OwnedLabel(position, (Extent)labels[j].Box, parameter, labels[j]);
 								candidates = new ObjectLinkedList();
 								candidates.Add(label);
@@ -417,32 +417,32 @@ namespace LabelPlacement
 						num++;
 					}
 				}
-				IEdgeCursor edges = graph.vmethod_25();
+				IEdgeCursor edges = graph.GetEdgeCursor();
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;
 					IPathLayout path = graph.GetEdgeLayout(edge);
 					IRectangle source = graph.GetNodeLayout(edge.Source);
 					IRectangle target = graph.GetNodeLayout(edge.Target);
-					IEdgeLabelHolder[] edgeLabels = graph.vmethod_52(edge);
+					IEdgeLabelHolder[] edgeLabels = graph.GetEdgeLabels(edge);
 					int k = 0;
 					while (k < edgeLabels.Length)
 					{
 						groups[num] = new LabelGroup(num, edgeLabels[k]);
 						if (!placeEdgeLabels)
 						{
-							groups[num].Active(true);
+							groups[num].Active = true;
 						}
 						else if (selection != null && !selection.GetBoolValue(edgeLabels[k]))
 						{
-							groups[num].Active(true);
+							groups[num].Active = true;
 						}
 						// Same scheme as node labels. Edge labels are fixed when edge placement is
 						// off or when they are not in the selection.
 						if (edgeLabels[k].LabelModel is RadialLabelModel)
 						{
 							ObjectLinkedList candidates;
-							if (groups[num].Active())
+							if (groups[num].Active)
 							{
 								INodeLabelModel model = edgeLabels[k].LabelModel;
 								object parameter = (edgeLabels[k].ModelParameter == null) ? model.DefaultParameter : edgeLabels[k].ModelParameter;
@@ -482,17 +482,17 @@ namespace LabelPlacement
 			checked
 			{
 				ObjectLinkedList obstacles = new ObjectLinkedList();
-				INodeCursor nodes = graph.vmethod_24();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
-					obstacles.Add(new NodeArea(graph.vmethod_64(nodes.Node), nodes.Node));
+					obstacles.Add(new NodeArea(graph.GetRectangle(nodes.Node), nodes.Node));
 					nodes.Advance();
 				}
 				int last = groups.Length - 1;
 				for (int i = 0; i <= last; i++)
 				{
-					ObjectLinkedList candidates = groups[i].Items();
-					ICursor cursor = candidates.GetCursor();
+					ObjectLinkedList candidates = groups[i].Items;
+					GraphAlgorithms.ICursor cursor = candidates.GetCursor();
 					while (cursor.IsValid)
 					{
 						obstacles.Add(cursor.Current);
@@ -508,7 +508,7 @@ namespace LabelPlacement
 					int lastGroup = groups.Length - 1;
 					for (int j = 0; j <= lastGroup; j++)
 					{
-						ObjectLinkedList candidates = groups[j].Items();
+						ObjectLinkedList candidates = groups[j].Items;
 						ChainLink cell = candidates.FirstCell;
 						while (cell != null)
 						{
@@ -532,15 +532,15 @@ namespace LabelPlacement
 				int last = groups.Length - 1;
 				for (int i = 0; i <= last; i++)
 				{
-					ObjectLinkedList candidates = groups[i].Items();
-					ICursor cursor = candidates.GetCursor();
+					ObjectLinkedList candidates = groups[i].Items;
+					GraphAlgorithms.ICursor cursor = candidates.GetCursor();
 					while (cursor.IsValid)
 					{
 						obstacles.Add(cursor.Current);
 						cursor.Advance();
 					}
 				}
-				IEdgeCursor edges = graph.vmethod_25();
+				IEdgeCursor edges = graph.GetEdgeCursor();
 				while (edges.IsValid)
 				{
 					// Edge routes are split into segments that remember their edge. The callbacks
@@ -562,7 +562,7 @@ namespace LabelPlacement
 					int lastGroup = groups.Length - 1;
 					for (int j = 0; j <= lastGroup; j++)
 					{
-						ObjectLinkedList candidates = groups[j].Items();
+						ObjectLinkedList candidates = groups[j].Items;
 						ChainLink cell = candidates.FirstCell;
 						while (cell != null)
 						{
@@ -583,13 +583,13 @@ namespace LabelPlacement
 			int num = 0;
 			checked
 			{
-				for (INodeCursor nodes = graph.vmethod_24(); nodes.IsValid; nodes.Advance())
+				for (INodeCursor nodes = graph.GetNodeCursor(); nodes.IsValid; nodes.Advance())
 				{
-					num += graph.vmethod_51(nodes.Node).Length;
+					num += graph.GetNodeLabels(nodes.Node).Length;
 				}
-				for (IEdgeCursor edges = graph.vmethod_25(); edges.IsValid; edges.Advance())
+				for (IEdgeCursor edges = graph.GetEdgeCursor(); edges.IsValid; edges.Advance())
 				{
-					num += graph.vmethod_52(edges.Edge).Length;
+					num += graph.GetEdgeLabels(edges.Edge).Length;
 				}
 				return num;
 			}
@@ -664,8 +664,8 @@ namespace LabelPlacement
 					int last = groups.Length - 1;
 					for (int i = 0; i <= last; i++)
 					{
-						ObjectLinkedList candidates = groups[i].Items();
-						ICursor cursor = candidates.GetCursor();
+						ObjectLinkedList candidates = groups[i].Items;
+						GraphAlgorithms.ICursor cursor = candidates.GetCursor();
 						while (cursor.IsValid)
 						{
 							rects.Add(cursor.Current);
@@ -764,42 +764,42 @@ namespace LabelPlacement
 				// ancestor chain and fully contains the candidate. Touching edges count as
 				// contained because the tests use <= and >=. Any other overlap falls through to
 				// the penalty.
-				if (label is OwnedLabel && hierarchy != null && node != null && hierarchy.vmethod_6(node))
+				if (label is OwnedLabel && hierarchy != null && node != null && hierarchy.IsGroupNode(node))
 				{
 					OwnedLabel nodeLabel = (OwnedLabel)label;
 					IRectangle nodeLayout = graph.GetNodeLayout(node);
-					Vertex parent = graph.vmethod_53((ILabelHolder)nodeLabel.Owner);
+					Vertex parent = graph.GetNodeOfLabel((ILabelHolder)nodeLabel.Owner);
 					while (parent != null)
 					{
 						if (parent == node && nodeLayout.X <= nodeLabel.X && nodeLayout.Y <= nodeLabel.Y && nodeLayout.X + nodeLayout.Width >= nodeLabel.X + nodeLabel.Width && nodeLayout.Y + nodeLayout.Height >= nodeLabel.Y + nodeLabel.Height)
 						{
 							return;
 						}
-						parent = hierarchy.vmethod_3(parent);
+						parent = hierarchy.GetParent(parent);
 					}
 				}
-				else if (label is EdgePlacedLabel && hierarchy != null && node != null && hierarchy.vmethod_6(node))
+				else if (label is EdgePlacedLabel && hierarchy != null && node != null && hierarchy.IsGroupNode(node))
 				{
 					EdgePlacedLabel edgeLabel = (EdgePlacedLabel)label;
-					Edge edge = graph.vmethod_54((IEdgeLabelHolder)edgeLabel.Owner);
+					Edge edge = graph.GetEdgeOfLabel((IEdgeLabelHolder)edgeLabel.Owner);
 					IRectangle nodeLayout = graph.GetNodeLayout(node);
-					Vertex sourceParent = hierarchy.vmethod_3(edge.Source);
+					Vertex sourceParent = hierarchy.GetParent(edge.Source);
 					while (sourceParent != null)
 					{
 						if (sourceParent == node && nodeLayout.X <= edgeLabel.X && nodeLayout.Y <= edgeLabel.Y && nodeLayout.X + nodeLayout.Width >= edgeLabel.X + edgeLabel.Width && nodeLayout.Y + nodeLayout.Height >= edgeLabel.Y + edgeLabel.Height)
 						{
 							return;
 						}
-						sourceParent = hierarchy.vmethod_3(sourceParent);
+						sourceParent = hierarchy.GetParent(sourceParent);
 					}
-					Vertex targetParent = hierarchy.vmethod_3(edge.Target);
+					Vertex targetParent = hierarchy.GetParent(edge.Target);
 					while (targetParent != null)
 					{
 						if (targetParent == node && nodeLayout.X <= edgeLabel.X && nodeLayout.Y <= edgeLabel.Y && nodeLayout.X + nodeLayout.Width >= edgeLabel.X + edgeLabel.Width && nodeLayout.Y + nodeLayout.Height >= edgeLabel.Y + edgeLabel.Height)
 						{
 							return;
 						}
-						targetParent = hierarchy.vmethod_3(targetParent);
+						targetParent = hierarchy.GetParent(targetParent);
 					}
 				}
 				// The penalty is a flat 1.0, not a measure of overlap area. The removal pass only
@@ -856,19 +856,19 @@ namespace LabelPlacement
 					Edge edge = segment.GetOwner();
 					ITypedAccessor groupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey);
 					object groupId = groupIds.GetValue(edge);
-					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.vmethod_54((IEdgeLabelHolder)label.Owner))))
+					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.GetEdgeOfLabel((IEdgeLabelHolder)label.Owner))))
 					{
 						return;
 					}
 					groupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 					groupId = groupIds.GetValue(edge);
-					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.vmethod_54((IEdgeLabelHolder)label.Owner))))
+					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.GetEdgeOfLabel((IEdgeLabelHolder)label.Owner))))
 					{
 						return;
 					}
 				}
 				// An internal label never counts as overlapping a segment of its own edge.
-				if (label.Internal && label.Owner is IEdgeLabelHolder && (object)graph.vmethod_54((IEdgeLabelHolder)label.Owner) == (object)segment.GetOwner())
+				if (label.Internal && label.Owner is IEdgeLabelHolder && (object)graph.GetEdgeOfLabel((IEdgeLabelHolder)label.Owner) == (object)segment.GetOwner())
 				{
 					return;
 				}

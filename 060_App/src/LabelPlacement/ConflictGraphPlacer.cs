@@ -62,7 +62,7 @@ namespace LabelPlacement
 			{
 				RouteGroup[] array = new RouteGroup[items.Count];
 				int num = 0;
-				for (ICursor cursor = items.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = items.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					array[num++] = (RouteGroup)cursor.Current;
 				}
@@ -76,11 +76,11 @@ namespace LabelPlacement
 			public virtual void AssignIndices()
 			{
 				int num = 0;
-				ICursor cursor = items.GetCursor();
+				GraphAlgorithms.ICursor cursor = items.GetCursor();
 				while (cursor.IsValid)
 				{
 					RouteGroup item = (RouteGroup)cursor.Current;
-					ICursor labels = item.Items().GetCursor();
+					GraphAlgorithms.ICursor labels = item.Items.GetCursor();
 					while (labels.IsValid)
 					{
 						PlacedLabel label = (PlacedLabel)labels.Current;
@@ -108,7 +108,7 @@ namespace LabelPlacement
 				{
 					owner.conflictGraph.AddNodeSilently(cursor.Node);
 				}
-				for (IEdgeCursor cursor = edges.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+				for (IEdgeCursor cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 				{
 					owner.conflictGraph.AddEdgeSilently(cursor.Edge);
 				}
@@ -482,12 +482,12 @@ namespace LabelPlacement
 			{
 				RouteGroup item = items[nodeItemIndex.GetIntValue(cursor.Node)];
 				((PlacedLabel)nodeLabels.GetValue(cursor.Node)).Propagate();
-				item.Active(true);
+				item.Active = true;
 				cursor.Advance();
 			}
 			for (int i = 0; i < items.Length; i++)
 			{
-				if (!items[i].Active())
+				if (!items[i].Active)
 				{
 					items[i].Reset();
 				}
@@ -498,10 +498,10 @@ namespace LabelPlacement
 		{
 			for (int i = 0; i < items.Length; i++)
 			{
-				ObjectLinkedList labels = items[i].Items();
+				ObjectLinkedList labels = items[i].Items;
 				if (labels != null)
 				{
-					ICursor cursor = labels.GetCursor();
+					GraphAlgorithms.ICursor cursor = labels.GetCursor();
 					while (cursor.IsValid)
 					{
 						PlacedLabel label = (PlacedLabel)cursor.Current;
@@ -555,7 +555,7 @@ namespace LabelPlacement
 				Edge edge = edgeCursor.Edge;
 				// Turns each edge path into one segment per pair of consecutive points, so a path
 				// with n points gives n-1 segment items.
-				ICursor points = layoutGraph.GetPath(edge).GetPointCursor();
+				GraphAlgorithms.ICursor points = layoutGraph.GetPath(edge).GetPointCursor();
 				Point2 start = (Point2)points.Current;
 				points.Advance();
 				while (points.IsValid)
@@ -577,14 +577,14 @@ namespace LabelPlacement
 				ILabelBoxHolder labelOwner = label.Owner;
 				if (labelOwner is IEdgeLabelHolder)
 				{
-					Edge value = layoutGraph.GetOwnerEdge((IEdgeLabelHolder)labelOwner);
+					Edge value = layoutGraph.GetEdgeOfLabel((IEdgeLabelHolder)labelOwner);
 					list.Add(new ConflictItem(this, value, label, 2));
 				}
 				else
 				{
 					if (labelOwner is ILabelHolder)
 					{
-						Vertex value2 = layoutGraph.GetOwnerNode((ILabelHolder)labelOwner);
+						Vertex value2 = layoutGraph.GetNodeOfLabel((ILabelHolder)labelOwner);
 						list.Add(new ConflictItem(this, value2, label, 2));
 					}
 					else
@@ -614,14 +614,14 @@ namespace LabelPlacement
 		internal virtual ILabelMeasurer CreateProfitModel(RouteGroup[] items)
 		{
 			LabelCostCalculator calculator = new LabelCostCalculator(items, graph);
-			calculator.NodeOverlapWeight(weights[(int)strategy][0]);
-			calculator.EdgeOverlapWeight(weights[(int)strategy][1]);
-			calculator.CrowdingWeight(weights[(int)strategy][4]);
-			calculator.AreaWeight(weights[(int)strategy][3]);
-			calculator.EdgeDistanceWeight(weights[(int)strategy][5]);
-			calculator.NodeDistanceWeight(weights[(int)strategy][6]);
-			calculator.Inner(ProfitModel);
-			calculator.InnerWeight(weights[(int)strategy][7]);
+			calculator.NodeOverlapWeight = weights[(int)strategy][0];
+			calculator.EdgeOverlapWeight = weights[(int)strategy][1];
+			calculator.CrowdingWeight = weights[(int)strategy][4];
+			calculator.AreaWeight = weights[(int)strategy][3];
+			calculator.EdgeDistanceWeight = weights[(int)strategy][5];
+			calculator.NodeDistanceWeight = weights[(int)strategy][6];
+			calculator.Inner = ProfitModel;
+			calculator.InnerWeight = weights[(int)strategy][7];
 			return calculator;
 		}
 

@@ -33,8 +33,8 @@ namespace LabelPlacement
 			{
 				Vertex nodeA = (Vertex)x;
 				Vertex nodeB = (Vertex)y;
-				bool flag = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active();
-				bool flag2 = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active();
+				bool flag = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active;
+				bool flag2 = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active;
 				if (flag)
 				{
 					if (flag2)
@@ -89,14 +89,14 @@ namespace LabelPlacement
 		/// </summary>
 		internal class FrontierQueue : IBoundsEditor
 		{
-			internal DoublePriorityQueue queue;
+			internal Algorithms.DoublePriorityQueue queue;
 
 			private readonly GreedyPlacer owner;
 
 			public FrontierQueue(GreedyPlacer placer)
 			{
 				this.owner = placer;
-				this.queue = new DoublePriorityQueue(owner.conflictGraph);
+				this.queue = new Algorithms.DoublePriorityQueue(owner.conflictGraph);
 			}
 
 			public virtual void Apply(NodeList nodes)

@@ -59,7 +59,7 @@ namespace OrthogonalRouting
 				IMutableStore borderNodes = graph.CreateNodeMap();
 				if (addBorderNodes)
 				{
-					graph.AddDataProvider(GroupBorderNodeKey, borderNodes);
+					graph.SetDataProvider(GroupBorderNodeKey, borderNodes);
 				}
 				GroupTree tree = new GroupTree(graph);
 				INodeCursor nodes = graph.GetNodes();
@@ -87,7 +87,7 @@ namespace OrthogonalRouting
 							graph.SetPoints(loop, borderPoints);
 							borderNodes.SetBool(border, true);
 						}
-						graph.HideNode(node);
+						graph.RemoveNodeSilently(node);
 					}
 					nodes.Advance();
 				}
@@ -98,11 +98,11 @@ namespace OrthogonalRouting
 				// The router is switched to selected edges, and the filter keeps the caller's
 				// original scope; the original scope is put back at the end.
 				router.SphereOfAction = Stroke.SelectedEdges;
-				graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
 				CoreLayouter.Apply(graph);
 				edgeFilter = new ContainedEdgeFilter(sphereOfAction, selectedEdges, selectedNodes, borderNodes, groupNodes);
-				graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
-				EdgeList2 pending = new EdgeList2(groupEdges.GetEdgeCursor());
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
+				EdgeList2 pending = new EdgeList2(groupEdges.GetCursor2());
 				IObjectSet blockedNodes = new HashSet();
 				EdgeList2 batch = new EdgeList2();
 				while (true)
@@ -144,26 +144,26 @@ namespace OrthogonalRouting
 					{
 						break;
 					}
-					IEdgeCursor batchEdges = batch.GetEdgeCursor();
+					IEdgeCursor batchEdges = batch.GetCursor2();
 					while (batchEdges.IsValid)
 					{
 						Edge edge2 = batchEdges.Edge;
 						if (!graph.Contains(edge2.Source))
 						{
-							graph.UnhideNode(edge2.Source);
+							graph.AddNodeSilently(edge2.Source);
 						}
 						if (!graph.Contains(edge2.Target))
 						{
-							graph.UnhideNode(edge2.Target);
+							graph.AddNodeSilently(edge2.Target);
 						}
 						if (!graph.Contains(edge2))
 						{
-							graph.UnhideEdge(edge2);
+							graph.AddEdgeSilently(edge2);
 						}
 						batchEdges.Advance();
 					}
 					CoreLayouter.Apply(graph);
-					IEdgeCursor routedEdges = batch.GetEdgeCursor();
+					IEdgeCursor routedEdges = batch.GetCursor2();
 					while (routedEdges.IsValid)
 					{
 						Edge edge3 = routedEdges.Edge;
@@ -180,7 +180,7 @@ namespace OrthogonalRouting
 							// ChangeEdge can change the bends, so the point list is saved first
 							// and set again after.
 							graph.ChangeEdge(edge3, dummySource, edge3.Target);
-							graph.SetPointList(edge3, sourcePoints);
+							graph.SetPoints(edge3, sourcePoints);
 							sourceGroups.SetObject(edge3, groupSource);
 						}
 						if (groupNodes.GetBoolValue(edge3.Target))
@@ -191,7 +191,7 @@ namespace OrthogonalRouting
 							graph.SetCenter(dummyTarget, (Point2)targetPoints.Last);
 							Vertex groupTarget = edge3.Target;
 							graph.ChangeEdge(edge3, edge3.Source, dummyTarget);
-							graph.SetPointList(edge3, targetPoints);
+							graph.SetPoints(edge3, targetPoints);
 							targetGroups.SetObject(edge3, groupTarget);
 						}
 						routedEdges.Advance();
@@ -201,7 +201,7 @@ namespace OrthogonalRouting
 					{
 						if (graph.Contains(groups.Node))
 						{
-							graph.HideNode(groups.Node);
+							graph.RemoveNodeSilently(groups.Node);
 						}
 					}
 				}
@@ -210,10 +210,10 @@ namespace OrthogonalRouting
 				{
 					if (!graph.Contains(restoredGroups.Node))
 					{
-						graph.UnhideNode(restoredGroups.Node);
+						graph.AddNodeSilently(restoredGroups.Node);
 					}
 				}
-				IEdgeCursor edges = groupEdges.GetEdgeCursor();
+				IEdgeCursor edges = groupEdges.GetCursor2();
 				while (edges.IsValid)
 				{
 					Edge edge4 = edges.Edge;
@@ -241,7 +241,7 @@ namespace OrthogonalRouting
 					}
 					ObjectLinkedList points = graph.GetPointList(edge4);
 					graph.ChangeEdge(edge4, source, target);
-					graph.SetPointList(edge4, points);
+					graph.SetPoints(edge4, points);
 					if (tempSource != null)
 					{
 						graph.RemoveNode(tempSource);
@@ -265,11 +265,11 @@ namespace OrthogonalRouting
 				graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 				if (selectedEdges != null)
 				{
-					graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
+					graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
 				}
-				graph.DisposeEdgeMap(sourceGroups);
-				graph.DisposeEdgeMap(targetGroups);
-				graph.DisposeNodeMap(borderNodes);
+				graph.RegisterEdgeMap(sourceGroups);
+				graph.RegisterEdgeMap(targetGroups);
+				graph.RegisterNodeMap(borderNodes);
 				tree.Dispose();
 				return;
 			}

@@ -317,10 +317,10 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         gridOrigin = new Point2(0.0, 0.0);
         affectedEdgesKey = AffectedEdgesKeyName;
         defaultCandidates = new ObjectList();
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.flag_0));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.flag_1));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.flag_3));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.flag_2));
+        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.Sublayouter));
+        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.SubLayoutOrient));
+        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.SwimLaneLayouter));
+        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.AutoOrientNodes));
         horizontalEvents = new ObjectList();
         verticalEvents = new ObjectList();
     }
@@ -485,21 +485,21 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         var cost = 0.1;
         var candidates = new HashSet();
         candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5 + minDistance,
-            (-nodeLayout.Height) * 0.5, PortFlags.flag_0, cost));
+            (-nodeLayout.Height) * 0.5, PortFlags.Sublayouter, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
-            (-nodeLayout.Height) * 0.5, PortFlags.flag_0, cost));
+            (-nodeLayout.Height) * 0.5, PortFlags.Sublayouter, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost(nodeLayout.Width * 0.5, minDistance - (nodeLayout.Height * 0.5),
-            PortFlags.flag_1, cost));
+            PortFlags.SubLayoutOrient, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost(nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
-            PortFlags.flag_1, cost));
+            PortFlags.SubLayoutOrient, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
-            nodeLayout.Height * 0.5, PortFlags.flag_3, cost));
+            nodeLayout.Height * 0.5, PortFlags.SwimLaneLayouter, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost((-nodeLayout.Width * 0.5) + minDistance,
-            nodeLayout.Height * 0.5, PortFlags.flag_3, cost));
+            nodeLayout.Height * 0.5, PortFlags.SwimLaneLayouter, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
-            PortFlags.flag_2, cost));
+            PortFlags.AutoOrientNodes, cost));
         candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5,
-            (-nodeLayout.Height) * 0.5 + minDistance, PortFlags.flag_2, cost));
+            (-nodeLayout.Height) * 0.5 + minDistance, PortFlags.AutoOrientNodes, cost));
         return candidates;
     }
 
@@ -696,36 +696,36 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
             while (iterator.HasNext)
             {
                 var candidate = (PortCandidate2) iterator.Next();
-                if ((candidate.Direction & PortFlags.flag_0) == PortFlags.flag_0)
+                if ((candidate.Direction & PortFlags.Sublayouter) == PortFlags.Sublayouter)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.flag_0, candidate.Cost));
+                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.Sublayouter, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.flag_0, candidate.Cost));
+                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.Sublayouter, candidate.Cost));
                 }
 
-                if ((candidate.Direction & PortFlags.flag_1) == PortFlags.flag_1)
+                if ((candidate.Direction & PortFlags.SubLayoutOrient) == PortFlags.SubLayoutOrient)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.flag_1, candidate.Cost));
+                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.SubLayoutOrient, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.flag_1, candidate.Cost));
+                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SubLayoutOrient, candidate.Cost));
                 }
 
-                if ((candidate.Direction & PortFlags.flag_3) == PortFlags.flag_3)
+                if ((candidate.Direction & PortFlags.SwimLaneLayouter) == PortFlags.SwimLaneLayouter)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.flag_3, candidate.Cost));
+                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.SwimLaneLayouter, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.flag_3, candidate.Cost));
+                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SwimLaneLayouter, candidate.Cost));
                 }
 
-                if ((candidate.Direction & PortFlags.flag_2) != PortFlags.flag_2)
+                if ((candidate.Direction & PortFlags.AutoOrientNodes) != PortFlags.AutoOrientNodes)
                     continue;
                 if (!candidate.Fixed)
-                    result.Add(PortCandidate2.ForDirectionCost(PortFlags.flag_2, candidate.Cost));
+                    result.Add(PortCandidate2.ForDirectionCost(PortFlags.AutoOrientNodes, candidate.Cost));
                 else
-                    result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.flag_2, candidate.Cost));
+                    result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.AutoOrientNodes, candidate.Cost));
             }
         }
 

@@ -158,7 +158,7 @@ namespace OrthogonalRouting
 				: base(EastSideKind, 0.0)
 			{
 				this.node = node;
-				IRectangle bounds = ((LayoutGraph)(object)node.Graph).imethod_5(node);
+				IRectangle bounds = ((LayoutGraph)(object)node.Graph).GetNodeLayout(node);
 				Point2 topLeft = new Point2(bounds.X, bounds.Y);
 				Point2 topRight = new Point2(bounds.X + bounds.Width, bounds.Y);
 				Point2 bottomLeft = new Point2(bounds.X, bounds.Y + bounds.Height);
@@ -291,7 +291,7 @@ namespace OrthogonalRouting
 
 			public virtual bool PrefersEast()
 			{
-				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).vmethod_75(edge);
+				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).GetPathList(edge);
 				if (HasPreviousSegment())
 				{
 					ChainLink previousLink = points.GetCellAt(GetSegmentIndex() - 1);
@@ -315,13 +315,13 @@ namespace OrthogonalRouting
 
 			private bool HasNextSegment()
 			{
-				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).vmethod_75(edge);
+				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).GetPathList(edge);
 				return GetSegmentIndex() < points.Count - 2;
 			}
 
 			public virtual bool PrefersWest()
 			{
-				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).vmethod_75(edge);
+				ObjectLinkedList points = ((LayoutGraph)(object)GetEdge().Graph).GetPathList(edge);
 				if (HasNextSegment())
 				{
 					ChainLink nextLink = points.GetCellAt(GetSegmentIndex() + 1);
@@ -1673,7 +1673,7 @@ namespace OrthogonalRouting
 
 			public void Apply(LayoutGraph layoutGraph)
 			{
-				owner.orientation = Direction.FlowLeftToRight;
+				owner.orientation = App.Maps.Direction.FlowLeftToRight;
 				owner.CollectOrder(layoutGraph, constraints);
 			}
 		}
@@ -1694,7 +1694,7 @@ namespace OrthogonalRouting
 
 			public void Apply(LayoutGraph layoutGraph)
 			{
-				owner.orientation = Direction.FlowLeftToRight;
+				owner.orientation = App.Maps.Direction.FlowLeftToRight;
 				owner.Distribute(layoutGraph);
 			}
 		}
@@ -1743,7 +1743,7 @@ namespace OrthogonalRouting
 
 		private bool preferredDistanceAdjustable;
 
-		private Direction orientation;
+		private App.Maps.Direction orientation;
 
 		public OrthogonalSegmentDistributor()
 		{
@@ -1882,12 +1882,12 @@ namespace OrthogonalRouting
 				// n(n-1)/2 pairs, so 3 edges give 6 ends and 15 slots. Slot for ends j > k is
 				// j(j-1)/2 + k.
 				sbyte[] constraints = new sbyte[endCount * (endCount - 1) / 2];
-				orientation = Direction.TopToBottom;
+				orientation = App.Maps.Direction.TopToBottom;
 				// The first sweep runs in the unrotated orientation, the second inside a stage
 				// that rotates to LeftToRight, so constraints from both axes accumulate in the
 				// same array before the order is computed.
 				CollectOrder(layoutGraph, constraints);
-				PartitionOrientationStage firstStage = new PartitionOrientationStage(Direction.FlowLeftToRight);
+				PartitionOrientationStage firstStage = new PartitionOrientationStage(App.Maps.Direction.FlowLeftToRight);
 				firstStage.CoreLayouter = new FirstPassStage(this, constraints);
 				firstStage.Apply(layoutGraph);
 				// The segment order must exist before either Distribute call, because the solver's
@@ -1897,9 +1897,9 @@ namespace OrthogonalRouting
 				// true only during the unrotated pass and must be reset before the rotated pass
 				// runs.
 				useGridOffsetX = true;
-				orientation = Direction.TopToBottom;
+				orientation = App.Maps.Direction.TopToBottom;
 				Distribute(layoutGraph);
-				PartitionOrientationStage secondStage = new PartitionOrientationStage(Direction.FlowLeftToRight);
+				PartitionOrientationStage secondStage = new PartitionOrientationStage(App.Maps.Direction.FlowLeftToRight);
 				useGridOffsetX = false;
 				secondStage.CoreLayouter = new SecondPassStage(this);
 				secondStage.Apply(layoutGraph);
@@ -2308,7 +2308,7 @@ namespace OrthogonalRouting
 				Edge edge = info.GetEdge();
 				if (info.IsSourceEnd())
 				{
-					IRectangle sourceBounds = ((LayoutGraph)(object)edge.Graph).imethod_5(edge.Source);
+					IRectangle sourceBounds = ((LayoutGraph)(object)edge.Graph).GetNodeLayout(edge.Source);
 					double sourceRight = sourceBounds.X + sourceBounds.Width;
 					// A segment that touches its own node's box may use space up to 1 unit right
 					// of that node's right border.
@@ -2316,7 +2316,7 @@ namespace OrthogonalRouting
 				}
 				if (info.IsTargetEnd())
 				{
-					IRectangle targetBounds = ((LayoutGraph)(object)edge.Graph).imethod_5(edge.Target);
+					IRectangle targetBounds = ((LayoutGraph)(object)edge.Graph).GetNodeLayout(edge.Target);
 					double targetRight = targetBounds.X + targetBounds.Width;
 					limit = Math.Max(limit, targetRight + 1.0);
 				}
@@ -2431,7 +2431,7 @@ namespace OrthogonalRouting
 				Edge edge = info2.GetEdge();
 				if (!info2.IsLocked() && !double.IsNaN(x))
 				{
-					ObjectLinkedList points = ((LayoutGraph)(object)edge.Graph).vmethod_75(edge);
+					ObjectLinkedList points = ((LayoutGraph)(object)edge.Graph).GetPathList(edge);
 					ChainLink startLink = points.GetCellAt(info2.GetSegmentIndex());
 					Point2 start = (Point2)startLink.Info;
 					ChainLink endLink = points.GetCellAt(info2.GetSegmentIndex() + 1);
@@ -2452,7 +2452,7 @@ namespace OrthogonalRouting
 					endLink.Info = end;
 					// The edge path is written back only after both bend points take the new x, so
 					// the segment stays vertical.
-					graph.vmethod_77(edge, points);
+					graph.SetPath(edge, points);
 				}
 			}
 			solver.Reset();
@@ -2576,8 +2576,8 @@ namespace OrthogonalRouting
 				{
 					Edge edge = edgeCursor.Edge;
 					int segmentIndex = 0;
-					int lastIndex = layoutGraph.vmethod_74(edge).method_6() - 2;
-					ILineSegmentHolder segmentCursor = layoutGraph.vmethod_74(edge).method_7();
+					int lastIndex = layoutGraph.GetPath(edge).method_6() - 2;
+					ILineSegmentHolder segmentCursor = layoutGraph.GetPath(edge).method_7();
 					while (segmentCursor.IsValid)
 					{
 						LineSegment segment = segmentCursor.LineSegment;
@@ -2638,13 +2638,13 @@ namespace OrthogonalRouting
 						Point2 endPoint;
 						if (atSource)
 						{
-							bounds = layoutGraph.imethod_5(edge.Source);
-							endPoint = layoutGraph.vmethod_74(edge).First;
+							bounds = layoutGraph.GetNodeLayout(edge.Source);
+							endPoint = layoutGraph.GetPath(edge).First;
 						}
 						else
 						{
-							bounds = layoutGraph.imethod_5(edge.Target);
-							endPoint = layoutGraph.vmethod_74(edge).Last;
+							bounds = layoutGraph.GetNodeLayout(edge.Target);
+							endPoint = layoutGraph.GetPath(edge).Last;
 						}
 						double portX = bounds.X + 0.5 * bounds.Width + candidate.GetXOffsetAt(orientation);
 						double portY = bounds.Y + 0.5 * bounds.Height + candidate.GetYOffsetAt(orientation);

@@ -317,7 +317,7 @@ namespace App.Geometry
 			for (ChainLink cell = items.FirstCell; cell != null; cell = cell.GetPrevious())
 			{
 				Rectangle2 box = ((IBoundingBoxHolder)cell.Info).BoundingBox;
-				double height = box.HeightValue;
+				double height = box.heightValue;
 				if (height >= 0.0)
 				{
 					minimum = System.Math.Min(minimum, box.Top);
@@ -347,13 +347,13 @@ namespace App.Geometry
 		protected static ObjectLinkedList CreateEventList(ObjectLinkedList items)
 		{
 			ObjectLinkedList events = new ObjectLinkedList();
-			ICursor cursor = items.GetCursor();
+			GraphAlgorithms.ICursor cursor = items.GetCursor();
 			while (cursor.IsValid)
 			{
 				IBoundingBoxHolder holder = (IBoundingBoxHolder)cursor.Current;
 				Rectangle2 box = holder.BoundingBox;
-				double height = box.HeightValue;
-				double width = box.WidthValue;
+				double height = box.heightValue;
+				double width = box.widthValue;
 				if (!(height < 0.0) && !(width < 0.0))
 				{
 					SweepInterval interval = new SweepInterval(box.Top, box.Top + height, holder);
@@ -374,13 +374,13 @@ namespace App.Geometry
 		internal static SweepEvent[] CreateSortedEventArray(ObjectLinkedList items)
 		{
 			ObjectLinkedList events = new ObjectLinkedList();
-			ICursor cursor = items.GetCursor();
+			GraphAlgorithms.ICursor cursor = items.GetCursor();
 			while (cursor.IsValid)
 			{
 				IBoundingBoxHolder holder = (IBoundingBoxHolder)cursor.Current;
 				Rectangle2 box = holder.BoundingBox;
-				double height = box.HeightValue;
-				double width = box.WidthValue;
+				double height = box.heightValue;
+				double width = box.widthValue;
 				if (!(height < 0.0) && !(width < 0.0))
 				{
 					SweepInterval interval = new SweepInterval(box.Top, box.Top + height, holder);
@@ -393,7 +393,7 @@ namespace App.Geometry
 			}
 			SweepEvent[] array = new SweepEvent[events.Count];
 			events.CopyToTypedArray(array);
-			ArraySorter.Sort(array, new SweepEventComparer());
+			ArraySorter.smethod_93(array, new SweepEventComparer());
 			return array;
 		}
 	}

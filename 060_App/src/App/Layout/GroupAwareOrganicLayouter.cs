@@ -8,6 +8,8 @@ using GraphAlgorithms;
 using GraphLayout;
 using Ranking;
 
+using ComponentLayouter2 = App.Maps.ComponentLayouter2;
+
 namespace App.Layout {
     /// <summary> An organic layouter that takes group nodes, fixed nodes, node labels and output
     /// restrictions into account.
@@ -107,12 +109,12 @@ namespace App.Layout {
                     if (!nodeOverlapsAllowed)
                         componentLayouter.ComponentSpacing = MinimalNodeDistance;
                     ITypedAccessor fixedNodes =
-                        graph.imethod_4(FixedNodeKey);
+                        graph.GetDataProvider(FixedNodeKey);
                     if (fixedNodes != null) {
                         // Components are grouped by NodeStyleProvider: all fixed nodes give null
                         // and all others share one id, so non-fixed nodes are treated as one
                         // component.
-                        graph.vmethod_42(ComponentLayouter2.GivenComponentIdKey,
+                        graph.SetDataProvider(ComponentLayouter2.GivenComponentIdKey,
                             new NodeStyleProvider(fixedNodes));
                     }
                 } else {
@@ -140,9 +142,9 @@ namespace App.Layout {
             }
 
             IMutablePropertyStore edgeMap =
-                graph.vmethod_39();
+                graph.CreateEdgeMap();
             IMutableStore nodeMap =
-                graph.vmethod_38();
+                graph.CreateNodeMap();
 
             // Must run before base.Apply, because the parallel edge and self-loop stages read the
             // flags written here.
@@ -152,18 +154,18 @@ namespace App.Layout {
             ITypedAccessor addedParallelEdgeData = null;
             if (ParallelEdgeLayouterEnabled &&
                 ParallelEdgeLayouter is ParallelEdgeLayouter2) {
-                if (graph.imethod_4(ParallelEdgeLayouter2.ScopeDpKey) == null) {
+                if (graph.GetDataProvider(ParallelEdgeLayouter2.ScopeDpKey) == null) {
                     addedParallelEdgeData = edgeMap;
-                    graph.vmethod_42(ParallelEdgeLayouter2.ScopeDpKey, edgeMap);
+                    graph.SetDataProvider(ParallelEdgeLayouter2.ScopeDpKey, edgeMap);
                 }
             }
             DataProviderBase2 selfLoopFilter = null;
             if (SelfLoopLayouterEnabled &&
                 SelfLoopLayouter is SelfLoopLayouter2) {
                 // Same rule for the self-loop filter: only an added filter is removed afterwards.
-                if (graph.imethod_4(SelfLoopLayouter2.KeepSelfLoopLayoutKey) == null) {
+                if (graph.GetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey) == null) {
                     selfLoopFilter = new SelfLoopEdgeFilter(nodeMap);
-                    graph.vmethod_42(SelfLoopLayouter2.KeepSelfLoopLayoutKey, selfLoopFilter);
+                    graph.SetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey, selfLoopFilter);
                 }
             }
 
@@ -177,13 +179,13 @@ namespace App.Layout {
                     RestoreComponentLayouter(graph, componentlayouter);
                 }
                 if (addedParallelEdgeData != null) {
-                    graph.vmethod_43(ParallelEdgeLayouter2.ScopeDpKey);
+                    graph.RemoveDataProvider(ParallelEdgeLayouter2.ScopeDpKey);
                 }
                 if (selfLoopFilter != null) {
-                    graph.vmethod_43(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
+                    graph.RemoveDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
                 }
-                graph.vmethod_41(edgeMap);
-                graph.vmethod_40(nodeMap);
+                graph.RegisterEdgeMap(edgeMap);
+                graph.RegisterNodeMap(nodeMap);
             }
         }
 
@@ -191,7 +193,7 @@ namespace App.Layout {
             ComponentLayouter2 componentLayouter) {
             // Removes only the key that ConfigureComponentLayouter may have added in smart mode.
             if (smartComponentLayout) {
-                graph.vmethod_43(ComponentLayouter2.GivenComponentIdKey);
+                graph.RemoveDataProvider(ComponentLayouter2.GivenComponentIdKey);
             }
             componentLayouter.ComponentSpacing = savedComponentSpacing;
         }
@@ -206,27 +208,27 @@ namespace App.Layout {
             // flag to avoid reading a map that was never created.
             if (considerNodeLabels) {
                 // keep the original node sizes for restoring them later
-                originalNodeBounds = graph.vmethod_38();
+                originalNodeBounds = graph.CreateNodeMap();
 
                 INodeCursor enumerator =
-                    graph.vmethod_24();
+                    graph.GetNodeCursor();
                 while (enumerator.IsValid) {
                     Vertex node = enumerator.Node;
 
                     //Add label bounds to the node geometry.
                     Rectangle2 rect0 =
-                        graph.vmethod_64(node);
-                    foreach (ILabelHolder label in graph.imethod_7(node)) {
+                        graph.GetRectangle(node);
+                    foreach (ILabelHolder label in graph.GetNodeLabels(node)) {
                         rect0 =
                             Union(rect0, label.Box);
                     }
                     // Saved before resizing, because afterwards the node size would already
                     // include the labels.
                     originalNodeBounds.SetObject(node,
-                        graph.vmethod_63(node));
+                        graph.GetSize(node));
                     // save original coordinates
                     Point2 coords =
-                        graph.vmethod_57(node);
+                        graph.GetCenter(node);
                     // Half the width is the larger distance from the center to either side of the
                     // union, so the doubled size keeps the node centered and still covers all
                     // labels. Example: center x 10, union from 0 to 50 gives max(10, 40) = 40 and
@@ -247,11 +249,11 @@ namespace App.Layout {
                                            rect0.Height -
                                            coords.Y) +
                                    LabelMargin);
-                    graph.vmethod_67(node,
+                    graph.SetSize(node,
                         2.0 * width,
                         2.0 * height);
                     // set bigger new bounds
-                    graph.vmethod_65(node, coords);
+                    graph.SetCenter(node, coords);
                     // place it to original center
                     enumerator.Advance();
                 }
@@ -262,20 +264,20 @@ namespace App.Layout {
         private void RestoreNodeSizes(LayoutGraph graph) {
             if (considerNodeLabels) {
                 INodeCursor enumerator =
-                    graph.vmethod_24();
+                    graph.GetNodeCursor();
                 while (enumerator.IsValid) {
                     Vertex node = enumerator.Node;
                     Point2 coord =
-                        graph.vmethod_57(node);
+                        graph.GetCenter(node);
                     // get updated position coordinates
-                    graph.vmethod_68(node, (Extent) originalNodeBounds.GetValue(node));
+                    graph.SetSize(node, (Extent) originalNodeBounds.GetValue(node));
                     // set original bounds
-                    graph.vmethod_65(node, coord);
+                    graph.SetCenter(node, coord);
                     // place it to updated center
                     enumerator.Advance();
                 }
                 // throw away this mapping
-                graph.vmethod_40(originalNodeBounds);
+                graph.RegisterNodeMap(originalNodeBounds);
             }
         }
 
@@ -311,7 +313,7 @@ namespace App.Layout {
                 MapFactory.CreateDefaultNodeMap();
 
             INodeCursor enumerator =
-                graph.vmethod_24();
+                graph.GetNodeCursor();
             while (enumerator.IsValid) {
                 Vertex node = enumerator.Node;
                 map2.SetBool(node,
@@ -320,17 +322,17 @@ namespace App.Layout {
             }
 
             ITypedAccessor
-                groupModes = graph.imethod_4(GroupNodeModeDataKey);
-            enumerator = graph.vmethod_24();
+                groupModes = graph.GetDataProvider(GroupNodeModeDataKey);
+            enumerator = graph.GetNodeCursor();
             while (enumerator.IsValid) {
                 Vertex node = enumerator.Node;
-                if (groupHelper.vmethod_6(node) &&
+                if (groupHelper.IsGroupNode(node) &&
                     IsFixContentsNode(node, groupModes) &&
                     !invertedMap.GetBoolValue(node)) {
                     NodeList child =
-                        groupHelper.vmethod_5(node);
+                        groupHelper.GetDescendants(node);
                     INodeCursor childEnumerator =
-                        child.vmethod_27();
+                        child.GetNodeCursor();
                     while (childEnumerator.IsValid) {
                         Vertex grandChild =
                             childEnumerator.Node;
@@ -368,7 +370,7 @@ namespace App.Layout {
             // if that key is missing, every node counts.
             if (groupMode == 3) {
                 ITypedAccessor fixedGroups =
-                    graph.imethod_4(
+                    graph.GetDataProvider(
                         FixedGroupStage.FixedGroupKey);
                 if (fixedGroups != null) {
                     return fixedGroups.GetBoolValue(node);
@@ -398,7 +400,7 @@ namespace App.Layout {
             bool noGroups =
                 GroupTree.IsFlat(graph);
             ITypedAccessor fixedNodes =
-                graph.imethod_4(
+                graph.GetDataProvider(
                     FixedNodeKey);
             // The caller's fixed-node data is replaced or removed here and always put back after
             // the overlap step, before the clean-up.
@@ -406,9 +408,9 @@ namespace App.Layout {
                 if (scope == 0) {
                     // In scope 0 every node may move, so the data is hidden from the stages for
                     // this run.
-                    graph.vmethod_43(FixedNodeKey);
+                    graph.RemoveDataProvider(FixedNodeKey);
                 } else if (!noGroups) {
-                    graph.vmethod_42(
+                    graph.SetDataProvider(
                         FixedNodeKey,
                         CreateSphereOfActionMap(graph,
                             fixedNodes));
@@ -453,14 +455,14 @@ namespace App.Layout {
                         // coordinates.
                         iterativeLayouter.NormalizeInput = false;
                         ITypedAccessor parallelEdges =
-                            graph.imethod_4(
+                            graph.GetDataProvider(
                                 ParallelEdgeLayouter2.ScopeDpKey);
                         // Routes of parallel edges in scope are reset so the parallel edge stage
                         // can lay them out again after nodes have moved.
                         if (parallelEdges != null) {
                             IEdgeCursor edgeCursor =
                                 graph
-                                    .vmethod_25();
+                                    .GetEdgeCursor();
                             while (edgeCursor.IsValid) {
                                 if (parallelEdges.GetBoolValue(
                                         edgeCursor.Edge)) {
@@ -490,7 +492,7 @@ namespace App.Layout {
                                     new
                                         HashSet
                                         (groupHelper
-                                            .vmethod_4(
+                                            .GetChildren(
                                                 groupHelper
                                                     .Root));
                             groupHelper.Dispose();
@@ -501,7 +503,7 @@ namespace App.Layout {
                                         LayouterSelector
                                         ();
 
-                            graph.vmethod_42(
+                            graph.SetDataProvider(
                                 LayouterSelector
                                     .LayouterKey,
                                 new
@@ -565,10 +567,10 @@ namespace App.Layout {
                 // commence last optimization for overlap avoidance
                 if (scope != 0) {
                     ITypedAccessor arr6 =
-                        graph.imethod_4(
+                        graph.GetDataProvider(
                             FixedNodeKey);
                     if (arr6 != null) {
-                        graph.vmethod_42(
+                        graph.SetDataProvider(
                             ShuffleLayouter
                                 .FixedNodeKey,
                             new
@@ -584,7 +586,7 @@ namespace App.Layout {
                         class2.BarycenterModeActive = false;
                     class2.
                         HorizontalOverlapCriterium =
-                        Wrapping.const_2;
+                        Wrapping.UnfixedPortLayout;
                     class2.
                         MinimalNodeDistance =
                         minimalNodeDistance;
@@ -635,7 +637,7 @@ namespace App.Layout {
                             false;
                         class4.
                             HorizontalOverlapCriterium =
-                            Wrapping.const_2;
+                            Wrapping.UnfixedPortLayout;
                         class4.
                             MinimalNodeDistance =
                             minimalNodeDistance;
@@ -649,7 +651,7 @@ namespace App.Layout {
                 // The temporary shuffle key is removed before the caller's fixed-node data is
                 // restored.
                 if (scope != 0)
-                    graph.vmethod_43(
+                    graph.RemoveDataProvider(
                         ShuffleLayouter
                             .FixedNodeKey);
             }
@@ -657,7 +659,7 @@ namespace App.Layout {
             // Puts back the map removed or replaced above, so the caller sees its own data after
             // the run.
             if (fixedNodes != null)
-                graph.vmethod_42(FixedNodeKey,
+                graph.SetDataProvider(FixedNodeKey,
                     fixedNodes);
 
             // Clean-up
@@ -670,11 +672,11 @@ namespace App.Layout {
         private void CleanUpGroupModeData(LayoutGraph graph) {
             switch (groupMode) {
                 case 2:
-                    graph.vmethod_43(
+                    graph.RemoveDataProvider(
                         OrganicLayouter.FixedGroupNodesKey);
                     break;
                 case 3:
-                    graph.vmethod_43(
+                    graph.RemoveDataProvider(
                         FixedGroupStage.FixedGroupKey);
                     break;
                 case 1:
@@ -690,15 +692,15 @@ namespace App.Layout {
             IPropertySetter nodeFlags, int scopeMode) {
             ITypedAccessor
                 fixedNodes =
-                    graph.imethod_4(
+                    graph.GetDataProvider(
                         FixedNodeKey);
             ITypedAccessor groupModes =
-                graph.imethod_4(
+                graph.GetDataProvider(
                     GroupNodeModeDataKey);
             if (groupModes == null &&
                 fixedNodes == null) {
                 IEdgeCursor edgeCursor =
-                    graph.vmethod_25();
+                    graph.GetEdgeCursor();
                 while (edgeCursor.IsValid) {
                     edgeFlags.SetFlag(
                         edgeCursor.Edge,
@@ -706,7 +708,7 @@ namespace App.Layout {
                     edgeCursor.Advance();
                 }
                 INodeCursor nodeCursor =
-                    graph.vmethod_24();
+                    graph.GetNodeCursor();
                 while (nodeCursor.IsValid) {
                     nodeFlags.SetFlag(
                         nodeCursor.Node,
@@ -718,7 +720,7 @@ namespace App.Layout {
                 // value of 2 or more is the index of the outermost fix-contents ancestor plus 2.
                 int[] numArray =
                     new int[
-                        graph.N];
+                        graph.NodeCount];
                 if (fixedNodes != null
                     && scopeMode != 0) {
                     // Scope 1 keeps nodes fixed that are fixed or lie fewer than 5 BFS layers from
@@ -727,7 +729,7 @@ namespace App.Layout {
                         int[] numArray2 =
                             new int[
                                 graph
-                                    .N];
+                                    .NodeCount];
                         IMutableStore nodeMap =
                             MapFactory
                                 .NodeMapFromInts(
@@ -738,7 +740,7 @@ namespace App.Layout {
                                 fixedNodes,
                                 nodeMap);
                         INodeCursor
-                            nodeCursor = graph.vmethod_24();
+                            nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
                             bool flag =
                                 fixedNodes
@@ -761,7 +763,7 @@ namespace App.Layout {
                         }
                     } else {
                         INodeCursor
-                            nodeCursor = graph.vmethod_24();
+                            nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
                             numArray[
                                     nodeCursor.Node.
@@ -790,14 +792,14 @@ namespace App.Layout {
                         int num2 = 0;
 
                         INodeCursor
-                            nodeCursor = graph.vmethod_24();
+                            nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
                             Vertex node
                                 =
                                 nodeCursor
                                     .Node;
                             if (groupTree
-                                .vmethod_6(
+                                .IsGroupNode(
                                     node))
                             {
                                 // Outside scope mode, or without fixed-node data, every group
@@ -853,7 +855,7 @@ namespace App.Layout {
                             INodeCursor
                                 nodeCursor =
                                     graph
-                                        .vmethod_24();
+                                        .GetNodeCursor();
                             while (
                                 nodeCursor.IsValid) {
                                 Vertex node2;
@@ -864,7 +866,7 @@ namespace App.Layout {
                                 Vertex ancestor
                                     =
                                     groupTree
-                                        .vmethod_3(
+                                        .GetParent(
                                             node2);
                                 Vertex node3
                                     =
@@ -885,7 +887,7 @@ namespace App.Layout {
                                     }
                                     ancestor
                                         = groupTree
-                                            .vmethod_3(
+                                            .GetParent(
                                                 ancestor);
                                 }
                                 if (node3 != null)
@@ -907,7 +909,7 @@ namespace App.Layout {
                     }
                 }
                 IEdgeCursor edgeCursor =
-                    graph.vmethod_25();
+                    graph.GetEdgeCursor();
                 while (edgeCursor.IsValid) {
                     Edge edge
                         = edgeCursor.Edge;
@@ -948,7 +950,7 @@ namespace App.Layout {
                         .Advance();
                 }
                 INodeCursor
-                    nodeCursor2 = graph.vmethod_24();
+                    nodeCursor2 = graph.GetNodeCursor();
                 while (nodeCursor2.IsValid) {
                     // Only nodes with code 0 are flagged.
                     nodeFlags.SetFlag(
@@ -969,9 +971,9 @@ namespace App.Layout {
             // Reset first, so a run without group data never keeps the mode of the previous run.
             groupMode = 1;
             ITypedAccessor fixedNodes =
-                graph.imethod_4(FixedNodeKey);
+                graph.GetDataProvider(FixedNodeKey);
             ITypedAccessor groupModes =
-                graph.imethod_4(GroupNodeModeDataKey);
+                graph.GetDataProvider(GroupNodeModeDataKey);
             if (groupModes != null ||
                 fixedNodes != null) {
                 if (GroupTree
@@ -990,14 +992,14 @@ namespace App.Layout {
                         int simpleNodeCount =
                             0;
                         INodeCursor
-                            nodeCursor = graph.vmethod_24();
+                            nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
                             Vertex node
                                 =
                                 nodeCursor
                                     .Node;
                             if (groupHelper
-                                .vmethod_6(
+                                .IsGroupNode(
                                     node))
                             {
                                 bool magnetNode
@@ -1052,7 +1054,7 @@ namespace App.Layout {
                             INodeCursor
                                 nodeCursor =
                                     graph
-                                        .vmethod_24
+                                        .GetNodeCursor
                                         ();
                             while (
                                 nodeCursor.IsValid) {
@@ -1063,7 +1065,7 @@ namespace App.Layout {
                                 // groupModes is not null in this branch, because simpleNodeCount
                                 // grows only from group-mode data.
                                 if (groupHelper
-                                    .vmethod_6(
+                                    .IsGroupNode(
                                         node2) &&
                                     groupModes
                                         .GetValue(
@@ -1078,7 +1080,7 @@ namespace App.Layout {
                                     .Advance();
                             }
                             graph
-                                .vmethod_42(
+                                .SetDataProvider(
                                     FixedGroupStage
                                         .FixedGroupKey,
                                     hashSet);
@@ -1091,7 +1093,7 @@ namespace App.Layout {
                             INodeCursor
                                 nodeCursor =
                                     graph
-                                        .vmethod_24
+                                        .GetNodeCursor
                                         ();
                             while (
                                 nodeCursor.IsValid) {
@@ -1102,7 +1104,7 @@ namespace App.Layout {
                                 // In scope mode only fixed fix-contents groups are kept, matching
                                 // the count above.
                                 if (groupHelper
-                                    .vmethod_6(
+                                    .IsGroupNode(
                                         node3) &&
                                     (scope ==
                                      0 ||
@@ -1124,7 +1126,7 @@ namespace App.Layout {
                                     .Advance();
                             }
                             graph
-                                .vmethod_42(
+                                .SetDataProvider(
                                     OrganicLayouter
                                         .FixedGroupNodesKey,
                                     set);
@@ -1325,8 +1327,8 @@ namespace App.Layout {
             organicLayouter.DisableAllStages();
             organicLayouter.PreferredEdgeLength =
                 (int) preferredEdgeLength;
-            organicLayouter.InitialPlacement = Alignment2.const_2; 
-            organicLayouter.SphereOfAction = Justification.const_0;
+            organicLayouter.InitialPlacement = Alignment2.UnfixedPortLayout; 
+            organicLayouter.SphereOfAction = Justification.UnfixedNodeLayout;
             organicLayouter.ActivateTreeBeautifier = false;
             organicLayouter.ActivateDeterministicMode =
                 deterministic;
@@ -1613,7 +1615,7 @@ namespace App.Layout {
                 Vertex vertex, NodeList children) {
                 // Uses the current node bounds, so a group's bounds do not change with its
                 // contents.
-                IRectangle node = graph.vmethod_49(vertex);
+                IRectangle node = graph.GetNodeLayout(vertex);
                 return new
                     RectangleBase.FrameRectangle(node.X, node.Y, node.Width,
                         node.Height);
@@ -1626,10 +1628,10 @@ namespace App.Layout {
                 LayoutGraph graph =
                     model.GetBox();
                 ITypedAccessor obstaclesIds =
-                    graph.imethod_4(GroupAwareOrganicLayouter.FixedNodeKey);
+                    graph.GetDataProvider(GroupAwareOrganicLayouter.FixedNodeKey);
                 if (obstaclesIds != null) {
                     INodeCursor enumerator =
-                        graph.vmethod_24();
+                        graph.GetNodeCursor();
                     while (enumerator.IsValid) {
                         Vertex node = enumerator.Node;
                         if (!obstaclesIds.GetBoolValue(node)) {
@@ -1653,10 +1655,10 @@ namespace App.Layout {
                 this.layouter = layouter;
                 this.graph = graph;
                 groupModes =
-                    graph.imethod_4(
+                    graph.GetDataProvider(
                         GroupAwareOrganicLayouter.GroupNodeModeDataKey);
                 fixedNodes =
-                    graph.imethod_4(
+                    graph.GetDataProvider(
                         GroupAwareOrganicLayouter.FixedNodeKey);
             }
 
@@ -1708,7 +1710,7 @@ namespace App.Layout {
                 // current data is used.
                 if (dataKey != null) {
                     nodeFilter =
-                        graph.imethod_4(dataKey);
+                        graph.GetDataProvider(dataKey);
                 }
                 if (nodeFilter != null &&
                     nodeFilter.GetBoolValue(
@@ -1716,7 +1718,7 @@ namespace App.Layout {
                     if (children.Empty) {
                         IRectangle layout7 =
                             graph
-                                .imethod_5(vertex);
+                                .GetNodeLayout(vertex);
                         // A childless group with no width or height takes its size from the
                         // wrapped calculator.
                         if (layout7.Width ==
@@ -1745,7 +1747,7 @@ namespace App.Layout {
                             graph, vertex, children);
                     IRectangle layout8 =
                         graph
-                            .imethod_5(vertex);
+                            .GetNodeLayout(vertex);
                     // A filtered group with children grows to enclose both its children and its
                     // current bounds, so it never shrinks.
                     double
@@ -1795,11 +1797,11 @@ namespace App.Layout {
                                 children);
                     double rank_centerx =
                         graph
-                            .vmethod_55(
+                            .GetCenterX(
                                 vertex);
                     double rank_centery =
                         graph
-                            .vmethod_56(
+                            .GetCenterY(
                                 vertex);
                     rectD13.SetBounds(
                         rank_centerx -

@@ -82,7 +82,7 @@ namespace App.Layout
 		/// </summary>
 		public override void ApplyLayout(LayoutGraph graph)
 		{
-			if (graph == null || graph.NodeCountodeCount < 2)
+			if (graph == null || graph.NodeCount < 2)
 			{
 				if (graph != null)
 				{
@@ -91,7 +91,7 @@ namespace App.Layout
 			}
 			else
 			{
-				if (graph.NodeCountodeCount == 2)
+				if (graph.NodeCount == 2)
 				{
 					LayoutUtilities.ResetEdgeRoutes(graph, true);
 					INodeCursor cursor = graph.GetNodeCursor();
@@ -620,7 +620,7 @@ namespace App.Layout
 		{
 			double limit = 10000.0;
 			int firstSmallLevel = 0;
-			double budget = (double)layoutGraph.EdgeCountdgeCount * 2.0;
+			double budget = (double)layoutGraph.EdgeCount * 2.0;
 			if (budget < limit)
 			{
 				budget = limit;
@@ -835,14 +835,14 @@ namespace App.Layout
 			// picked, 0 if suppressed and -1 if never reached.
 			int[] marks = new int[count + 1];
 			ArraySorter.smethod_16(marks, -1);
-			RingQueue visited = new RingQueue(graph.NodeCountodeCount);
-			RingQueue pending = new RingQueue(graph.NodeCountodeCount + maxDepth + 1);
-			int[] positions = new int[graph.NodeCountodeCount];
+			RingQueue visited = new RingQueue(graph.NodeCount);
+			RingQueue pending = new RingQueue(graph.NodeCount + maxDepth + 1);
+			int[] positions = new int[graph.NodeCount];
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				positions[nodes[i].Index] = i;
 			}
-			int[] labels = new int[graph.NodeCountodeCount];
+			int[] labels = new int[graph.NodeCount];
 			for (int j = 0; j < count; j++)
 			{
 				if (marks[j + 1] == -1)

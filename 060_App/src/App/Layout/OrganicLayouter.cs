@@ -200,7 +200,7 @@ namespace App.Layout
 
             set
             {
-                if (value != Spacing.const_0 && value != Spacing.const_1 && value != Spacing.const_2)
+                if (value != Spacing.UnfixedNodeLayout && value != Spacing.UnfixedLabelLayout && value != Spacing.UnfixedPortLayout)
                 {
                     throw new System.ArgumentException(System.Convert.ToString((sbyte)value));
                 }
@@ -330,7 +330,7 @@ namespace App.Layout
             {
                 sphereOfAction = (sbyte)value;
                 if (sphereOfAction != 0)
-                    InitialPlacement = Alignment2.const_2;
+                    InitialPlacement = Alignment2.UnfixedPortLayout;
             }
         }
 
@@ -554,21 +554,21 @@ namespace App.Layout
             }
             groupTree = new GroupTree(layoutGraph);
             hierarchyEdges = new ObjectList(500);
-            ITypedAccessor fixedGroups = layoutGraph.imethod_4(OrganicLayouter.FixedGroupNodesKey);
+            ITypedAccessor fixedGroups = layoutGraph.GetDataProvider(OrganicLayouter.FixedGroupNodesKey);
             int[] layers = null;
             if (sphereOfAction == 1)
             {
-                layers = new int[layoutGraph.N];
+                layers = new int[layoutGraph.NodeCount];
                 IMutableStore layerMap = MapFactory.NodeMapFromInts(layers);
-                BreadthFirstLayers.ComputeLayers(layoutGraph, layoutGraph.imethod_4(OrganicLayouter.SphereOfActionNodesKey), layerMap);
+                BreadthFirstLayers.ComputeLayers(layoutGraph, layoutGraph.GetDataProvider(OrganicLayouter.SphereOfActionNodesKey), layerMap);
             }
-            fixedAncestors = new int[layoutGraph.N];
+            fixedAncestors = new int[layoutGraph.NodeCount];
             Vertex root = groupTree.Root;
             if (fixedGroups != null)
             {
                 fixedGroupPositions = new HashMap();
             }
-            INodeCursor nodeCursor = layoutGraph.vmethod_24();
+            INodeCursor nodeCursor = layoutGraph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
                 Vertex node = nodeCursor.Node;
@@ -596,7 +596,7 @@ namespace App.Layout
                         ancestor = groupTree.GetParent(node);
                         while (ancestor != root)
                         {
-                            hierarchyEdges.Add(layoutGraph.vmethod_3(node, ancestor));
+                            hierarchyEdges.Add(layoutGraph.CreateEdge(node, ancestor));
                             ancestor = groupTree.GetParent(ancestor);
                         }
                     }
@@ -622,7 +622,7 @@ namespace App.Layout
             if (fixedGroups != null)
             {
                 hiddenEdges = new ObjectList(32);
-                IEdgeCursor edgeCursor = layoutGraph.vmethod_25();
+                IEdgeCursor edgeCursor = layoutGraph.GetEdgeCursor();
                 while (edgeCursor.IsValid)
                 {
                     Edge edge = edgeCursor.Edge;
@@ -638,13 +638,13 @@ namespace App.Layout
                         // block's offset afterwards.
                         if (targetGroup == sourceGroup)
                         {
-                            layoutGraph.vmethod_13(edge);
+                            layoutGraph.RemoveEdgeSilently(edge);
                             hiddenEdges.Add(edge);
                         }
                     }
                 }
             }
-            edgeKinds = new sbyte[layoutGraph.E];
+            edgeKinds = new sbyte[layoutGraph.EdgeCount];
             // Edge kinds: 1 marks an edge to the direct parent group, 2 an edge to a farther
             // ancestor, 0 an ordinary edge within one group, and 3 an edge that crosses groups.
             for (int i = 0; i < hierarchyEdges.Count; i++)
@@ -659,7 +659,7 @@ namespace App.Layout
                     edgeKinds[edge.Index] = 2;
                 }
             }
-            IEdgeCursor edgeCursor2 = layoutGraph.vmethod_25();
+            IEdgeCursor edgeCursor2 = layoutGraph.GetEdgeCursor();
             while (edgeCursor2.IsValid)
             {
                 Edge edge = edgeCursor2.Edge;
@@ -715,13 +715,13 @@ namespace App.Layout
                 {
                     for (int i = 0; i < hiddenEdges.Count; i++)
                     {
-                        layoutGraph.vmethod_14((Edge)hiddenEdges.GetElementAt(i));
+                        layoutGraph.AddEdgeSilently((Edge)hiddenEdges.GetElementAt(i));
                     }
                     hiddenEdges.Clear();
                 }
                 return false;
             }
-            INodeCursor nodeCursor2 = layoutGraph.vmethod_24();
+            INodeCursor nodeCursor2 = layoutGraph.GetNodeCursor();
             while (nodeCursor2.IsValid)
             {
                 Vertex node = nodeCursor2.Node;
@@ -732,7 +732,7 @@ namespace App.Layout
                 }
                 else if (fixedGroups != null && fixedGroups.GetBoolValue(node))
                 {
-                    fixedGroupPositions.Put(node, layoutGraph.vmethod_60(node));
+                    fixedGroupPositions.Put(node, layoutGraph.GetLocation(node));
                     organicNode.Kind = 3;
                     ObjectLinkedList descendants = groupTree.GetDescendants(node);
                     organicNode.Children = descendants;
@@ -744,8 +744,8 @@ namespace App.Layout
                         Vertex child = (Vertex) cell.Info;
                         OrganicNode childNode = nodes[child.Index];
                         childNode.Parent = organicNode;
-                        childNode.PositionX = layoutGraph.vmethod_55(child) - layoutGraph.vmethod_55(node);
-                        childNode.PositionY = layoutGraph.vmethod_56(child) - layoutGraph.vmethod_56(node);
+                        childNode.PositionX = layoutGraph.GetCenterX(child) - layoutGraph.GetCenterX(node);
+                        childNode.PositionY = layoutGraph.GetCenterY(child) - layoutGraph.GetCenterY(node);
                         childNode.PositionZ = 0.0;
                     }
                 }
@@ -818,7 +818,7 @@ namespace App.Layout
                     // removed edge is not removed a second time.
                     if (graph.Contains(edge))
                     {
-                        graph.vmethod_6(edge);
+                        graph.RemoveEdge(edge);
                     }
                 }
             }
@@ -827,14 +827,14 @@ namespace App.Layout
                 for (int i = 0; i < hiddenEdges.Count; i++)
                 {
                     Edge edge = (Edge)hiddenEdges.GetElementAt(i);
-                    graph.vmethod_14(edge);
-                    IPathLayout path = graph.imethod_6(edge);
+                    graph.AddEdgeSilently(edge);
+                    IPathLayout path = graph.GetEdgeLayout(edge);
                     // Bends of a hidden edge inside a fixed block are shifted by how far the block
                     // moved, so the route keeps its shape relative to the block.
                     if (path.GetPointCount() > 0)
                     {
                         Vertex group = nodes[edge.Source.Index].Parent.Node;
-                        Point2 current = graph.vmethod_60(group);
+                        Point2 current = graph.GetLocation(group);
                         Point2 original = (Point2)fixedGroupPositions.Get(group);
                         double dx = current.XCoord - original.XCoord;
                         double dy = current.YCoord - original.YCoord;
@@ -867,7 +867,7 @@ namespace App.Layout
         /// </summary>
         private bool InitializeNodes(LayoutGraph layoutGraph, int[] layers)
         {
-            if (layoutGraph == null || layoutGraph.N < 1)
+            if (layoutGraph == null || layoutGraph.NodeCount < 1)
             {
                 return false;
             }
@@ -909,7 +909,7 @@ namespace App.Layout
             {
                 startTemperature = Math.Max(MinTemperature, Math.Min(initialTemperature * preferredEdgeLength, maxTemperature));
             }
-            ITypedAccessor sphere = layoutGraph.imethod_4(OrganicLayouter.SphereOfActionNodesKey);
+            ITypedAccessor sphere = layoutGraph.GetDataProvider(OrganicLayouter.SphereOfActionNodesKey);
             if (layers == null && sphereOfAction == 1)
             {
                 layers = new int[nodeCount];
@@ -937,9 +937,9 @@ namespace App.Layout
                     break;
                 case 1:
                 {
-                    bool[] touched = new bool[layoutGraph.N];
+                    bool[] touched = new bool[layoutGraph.NodeCount];
                     count = 0;
-                    INodeCursor nodeCursor = layoutGraph.vmethod_24();
+                    INodeCursor nodeCursor = layoutGraph.GetNodeCursor();
                     while (nodeCursor.IsValid)
                     {
                         Vertex node = nodeCursor.Node;
@@ -964,7 +964,7 @@ namespace App.Layout
                     {
                         return false;
                     }
-                    IEdgeCursor edgeCursor = layoutGraph.vmethod_25();
+                    IEdgeCursor edgeCursor = layoutGraph.GetEdgeCursor();
                     while (edgeCursor.IsValid)
                     {
                         Edge edge = edgeCursor.Edge;
@@ -979,7 +979,7 @@ namespace App.Layout
                 case 2:
                 {
                     count = 0;
-                    IEdgeCursor edgeCursor = layoutGraph.vmethod_25();
+                    IEdgeCursor edgeCursor = layoutGraph.GetEdgeCursor();
                     while (edgeCursor.IsValid)
                     {
                         Edge edge = edgeCursor.Edge;
@@ -989,7 +989,7 @@ namespace App.Layout
                         }
                         edgeCursor.Advance();
                     }
-                    INodeCursor nodeCursor = layoutGraph.vmethod_24();
+                    INodeCursor nodeCursor = layoutGraph.GetNodeCursor();
                     while (nodeCursor.IsValid)
                     {
                         Vertex node = nodeCursor.Node;
@@ -1003,7 +1003,7 @@ namespace App.Layout
                 }
             }
             activeNodes = new OrganicNode[count];
-            INodeCursor nodeCursor3 = layoutGraph.vmethod_24();
+            INodeCursor nodeCursor3 = layoutGraph.GetNodeCursor();
             while (nodeCursor3.IsValid)
             {
                 Vertex node = nodeCursor3.Node;
@@ -1099,7 +1099,7 @@ namespace App.Layout
             }
             // Sphere mode 1 always uses per-edge lengths, so edges between unchosen nodes can keep
             // their current length.
-            if (layoutGraph.imethod_4(OrganicLayouter.EdgeLengthDataKey) != null || sphereOfAction == 1)
+            if (layoutGraph.GetDataProvider(OrganicLayouter.EdgeLengthDataKey) != null || sphereOfAction == 1)
             {
                 useEdgeLengths = true;
             }
@@ -1109,9 +1109,9 @@ namespace App.Layout
             }
             if (useEdgeLengths)
             {
-                edgeAttraction = new double[layoutGraph.E];
-                edgeRepulsion = new double[layoutGraph.E];
-                IEdgeCursor edgeCursor3 = layoutGraph.vmethod_25();
+                edgeAttraction = new double[layoutGraph.EdgeCount];
+                edgeRepulsion = new double[layoutGraph.EdgeCount];
+                IEdgeCursor edgeCursor3 = layoutGraph.GetEdgeCursor();
                 while (edgeCursor3.IsValid)
                 {
                     Edge edge = edgeCursor3.Edge;
@@ -1138,11 +1138,11 @@ namespace App.Layout
         private void PlaceNewNodes()
         {
             ObjectLinkedList queue = new ObjectLinkedList();
-            IMutableStore marks = graph.vmethod_38();
+            IMutableStore marks = graph.CreateNodeMap();
             object queued = new object();
             object placed = new object();
-            ITypedAccessor sphere = graph.imethod_4(OrganicLayouter.SphereOfActionNodesKey);
-            INodeCursor nodeCursor = graph.vmethod_24();
+            ITypedAccessor sphere = graph.GetDataProvider(OrganicLayouter.SphereOfActionNodesKey);
+            INodeCursor nodeCursor = graph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
                 Vertex node = nodeCursor.Node;
@@ -1194,7 +1194,7 @@ namespace App.Layout
                 }
                 marks.SetObject(node, placed);
             }
-            graph.vmethod_40(marks);
+            graph.RegisterNodeMap(marks);
         }
 
         /// <summary>
@@ -2354,7 +2354,7 @@ namespace App.Layout
             for (int i = nodes.Length - 1; i >= 0; i--)
             {
                 OrganicNode organicNode = nodes[i];
-                graph.vmethod_66(organicNode.Node, organicNode.PositionX, organicNode.PositionY);
+                graph.SetCenter(organicNode.Node, organicNode.PositionX, organicNode.PositionY);
             }
         }
 
@@ -2371,18 +2371,18 @@ namespace App.Layout
         private double GetEdgeLength(Edge edge)
         {
             double length = preferredEdgeLength;
-            ITypedAccessor lengths = graph.imethod_4(OrganicLayouter.EdgeLengthDataKey);
+            ITypedAccessor lengths = graph.GetDataProvider(OrganicLayouter.EdgeLengthDataKey);
             if (lengths != null && lengths.GetIntValue(edge) > 0)
             {
                 length = lengths.GetIntValue(edge);
             }
             if (sphereOfAction == 1)
             {
-                ITypedAccessor sphere = graph.imethod_4(OrganicLayouter.SphereOfActionNodesKey);
+                ITypedAccessor sphere = graph.GetDataProvider(OrganicLayouter.SphereOfActionNodesKey);
                 if (!sphere.GetBoolValue(edge.Source) && !sphere.GetBoolValue(edge.Target))
                 {
-                    double dx = graph.vmethod_55(edge.Source) - graph.vmethod_55(edge.Target);
-                    double dy = graph.vmethod_56(edge.Source) - graph.vmethod_56(edge.Target);
+                    double dx = graph.GetCenterX(edge.Source) - graph.GetCenterX(edge.Target);
+                    double dy = graph.GetCenterY(edge.Source) - graph.GetCenterY(edge.Target);
                     length = Math.Sqrt(dx * dx + dy * dy) * 0.95 + 1.0;
                     if (obeyNodeSize)
                     {
@@ -2440,10 +2440,10 @@ namespace App.Layout
                         if (policy == 1)
                         {
                             IMutableStore fixedGroups = null;
-                            if (layoutGraph.imethod_4(OrganicLayouter.FixedGroupNodesKey) == null)
+                            if (layoutGraph.GetDataProvider(OrganicLayouter.FixedGroupNodesKey) == null)
                             {
-                                fixedGroups = layoutGraph.vmethod_38();
-                                layoutGraph.vmethod_42(OrganicLayouter.FixedGroupNodesKey, fixedGroups);
+                                fixedGroups = layoutGraph.CreateNodeMap();
+                                layoutGraph.SetDataProvider(OrganicLayouter.FixedGroupNodesKey, fixedGroups);
                                 GroupTree tree = new GroupTree(layoutGraph);
                                 for (ChainLink cell = tree.GetChildren(tree.Root).FirstCell; cell != null; cell = cell.GetPrevious())
                                 {
@@ -2457,8 +2457,8 @@ namespace App.Layout
                             CoreLayouter.Apply(layoutGraph);
                             if (fixedGroups != null)
                             {
-                                layoutGraph.vmethod_43(OrganicLayouter.FixedGroupNodesKey);
-                                layoutGraph.vmethod_40(fixedGroups);
+                                layoutGraph.RemoveDataProvider(OrganicLayouter.FixedGroupNodesKey);
+                                layoutGraph.RegisterNodeMap(fixedGroups);
                             }
                         }
                         else if (policy == 2)
@@ -2533,7 +2533,7 @@ namespace App.Layout
                 Temperature = temperature;
                 LastForceDot = 1.0;
                 // The radius is a quarter of width plus height. Example: a 60×40 box gives 25.
-                Radius = (double) (layoutGraph.vmethod_61(node) + layoutGraph.vmethod_62(node)) / 4.0;
+                Radius = (double) (layoutGraph.GetWidth(node) + layoutGraph.GetHeight(node)) / 4.0;
                 OriginalStep = edgeLength;
                 switch (placement)
                 {
@@ -2553,8 +2553,8 @@ namespace App.Layout
                         PositionX = 0.0;
                         break;
                     default:
-                        PositionX = layoutGraph.vmethod_57(node).X;
-                        PositionY = layoutGraph.vmethod_57(node).Y;
+                        PositionX = layoutGraph.GetCenter(node).X;
+                        PositionY = layoutGraph.GetCenter(node).Y;
                         if (IsFree)
                         {
                             // Moving nodes get a small random depth so they can pass each other in

@@ -246,16 +246,16 @@ namespace App.Layout
 			{
 				coreLayouter.Apply(graph);
 			}
-			if (graph.NodeCountodeCount <= 0)
+			if (graph.NodeCount <= 0)
 			{
 				return;
 			}
 			nodes = graph.GetNodeArray();
-			bounds = new GraphBounds[graph.NodeCountodeCount];
+			bounds = new GraphBounds[graph.NodeCount];
 			// Holds the unrounded width and height of each node at 2*index and 2*index+1. They are
 			// written back at the end, so the margin and rounding added to bounds never change
 			// node sizes.
-			double[] sizes = new double[graph.NodeCountodeCount * 2];
+			double[] sizes = new double[graph.NodeCount * 2];
 			fixedNodeAccessor = (ITypedAccessor)graph.GetDataProvider(FixedNodeKey);
 			ITypedAccessor distanceAccessor = (ITypedAccessor)graph.GetDataProvider(MinimalDistanceKey);
 			double minimalDistance = MinimalNodeDistance;
@@ -319,7 +319,7 @@ namespace App.Layout
 					int[] sortedX = new int[bounds.Length];
 					int[] sortedY = new int[bounds.Length];
 					SavePositions(bounds, savedX, savedY);
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 					SavePositions(bounds, sortedX, sortedY);
 					RestorePositions(savedX, savedY, bounds);
@@ -331,7 +331,7 @@ namespace App.Layout
 				}
 				else
 				{
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 				}
 			}
@@ -346,7 +346,7 @@ namespace App.Layout
 				DoubleBounds(bounds);
 				ShrinkHorizontalOverlaps();
 				SavePositions(bounds, savedX, savedY);
-				ArraySorter.Sort(nodes, nodeComparer);
+				ArraySorter.smethod_93(nodes, nodeComparer);
 				CompactVertically();
 				SavePositions(bounds, sortedX, sortedY);
 				RestorePositions(savedX, savedY, bounds);
@@ -361,7 +361,7 @@ namespace App.Layout
 				// compaction now resolves horizontal overlaps.
 				SwapAxes();
 				SavePositions(bounds, savedX, savedY);
-				ArraySorter.Sort(nodes, nodeComparer);
+				ArraySorter.smethod_93(nodes, nodeComparer);
 				CompactVertically();
 				SavePositions(bounds, sortedX, sortedY);
 				RestorePositions(savedX, savedY, bounds);
@@ -377,7 +377,7 @@ namespace App.Layout
 			else
 			{
 				ShrinkHorizontalOverlaps();
-				ArraySorter.Sort(nodes, nodeComparer);
+				ArraySorter.smethod_93(nodes, nodeComparer);
 				CompactVertically();
 				// Extra passes compact the mirrored layout again, so free nodes can also be pushed
 				// upward past fixed nodes, not only downward.
@@ -385,7 +385,7 @@ namespace App.Layout
 				if (extraPasses)
 				{
 					MirrorVertically();
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
@@ -393,22 +393,22 @@ namespace App.Layout
 				// then works on the true widths.
 				RestoreWidths();
 				SwapAxes();
-				ArraySorter.Sort(nodes, nodeComparer);
+				ArraySorter.smethod_93(nodes, nodeComparer);
 				CompactVertically();
 				if (extraPasses)
 				{
 					MirrorVertically();
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
 				SwapAxes();
 				if (extraPasses)
 				{
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
-					ArraySorter.Sort(nodes, nodeComparer);
+					ArraySorter.smethod_93(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
@@ -478,7 +478,7 @@ namespace App.Layout
 		{
 			originalWidths = new int[bounds.Length];
 			originalXs = new int[bounds.Length];
-			ArraySorter.Sort(nodes, nodeComparer);
+			ArraySorter.smethod_93(nodes, nodeComparer);
 			ObjectLinkedList items = new ObjectLinkedList();
 			for (int index = nodes.Length - 1; index >= 0; index--)
 			{

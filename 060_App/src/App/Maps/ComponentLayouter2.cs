@@ -72,16 +72,16 @@ namespace App.Maps
 					// The check follows the same hide-and-show pattern as Apply. Each flagged
 					// component is shown alone, checked, and hidden again. Everything is shown
 					// again before returning, even after an early stop.
-					IMutableStore componentIds = graph.vmethod_38();   
+					IMutableStore componentIds = graph.CreateNodeMap();   
 					int componentCount = this.CountComponents(graph, componentIds);
  
 					IObjectList[] nodeLists = new ObjectList[componentCount];
 					IObjectList[] edgeLists = new ObjectList[componentCount];
 					bool[] layoutFlags = new bool[componentCount];
 					// Initial list capacities are the average component size, but at least 15.
-					int nodeCapacity = Math.Max(15, graph.N / componentCount);
-					int edgeCapacity = Math.Max(15, graph.E / componentCount);
-					ITypedAccessor layoutNodes = graph.imethod_4(ComponentLayouter2.LayoutNodeKey);
+					int nodeCapacity = Math.Max(15, graph.NodeCount / componentCount);
+					int edgeCapacity = Math.Max(15, graph.EdgeCount / componentCount);
+					ITypedAccessor layoutNodes = graph.GetDataProvider(ComponentLayouter2.LayoutNodeKey);
 					for(int m=0; m<componentCount; m++)
 					{
 						nodeLists[m] = new ObjectList(nodeCapacity);
@@ -89,21 +89,21 @@ namespace App.Maps
 						layoutFlags[m] = layoutNodes == null;
 					}
 
-					IEdgeCursor edgeCursor = graph.vmethod_25();
+					IEdgeCursor edgeCursor = graph.GetEdgeCursor();
 					while(edgeCursor.IsValid)
 					{
 						Edge edge = edgeCursor.Edge;
 						edgeLists[componentIds.GetIntValue(edge.Source)].Add(edge);
-						graph.vmethod_13(edge);
+						graph.RemoveEdgeSilently(edge);
 						edgeCursor.Advance();
 					}	
 
-					INodeCursor nodeCursor = graph.vmethod_24();
+					INodeCursor nodeCursor = graph.GetNodeCursor();
 					while(nodeCursor.IsValid)
 					{
 						Vertex node = nodeCursor.Node;
 						nodeLists[componentIds.GetIntValue(node)].Add(node);
-						graph.vmethod_15(nodeCursor.Node);
+						graph.RemoveNodeSilently(nodeCursor.Node);
 						if(layoutNodes != null && layoutNodes.GetBoolValue(node))
 						{
 							layoutFlags[componentIds.GetIntValue(node)] = true;
@@ -119,23 +119,23 @@ namespace App.Maps
 							int nodeIndex = nodeLists[component].Count - 1;
 							while(nodeIndex >= 0)
 							{
-								graph.vmethod_16((Vertex)nodeLists[component].GetElementAt(nodeIndex));
+								graph.AddNodeSilently((Vertex)nodeLists[component].GetElementAt(nodeIndex));
 								nodeIndex--;
 							}
 							for(int k = edgeLists[component].Count - 1; k >= 0; k--)
 							{
-								graph.vmethod_14((Edge)edgeLists[component].GetElementAt(k));
+								graph.AddEdgeSilently((Edge)edgeLists[component].GetElementAt(k));
 							}
 							// Stops at the first component the inner layout refuses. The lists are
 							// still restored below.
 							canLayout = this.CanLayoutCore(graph);
 							for(int i = edgeLists[component].Count - 1; i >= 0; i--)
 							{
-								graph.vmethod_13((Edge)edgeLists[component].GetElementAt(i));
+								graph.RemoveEdgeSilently((Edge)edgeLists[component].GetElementAt(i));
 							}
 							for(int j = nodeLists[component].Count - 1; j >= 0; j--)
 							{
-								graph.vmethod_15((Vertex)nodeLists[component].GetElementAt(j));
+								graph.RemoveNodeSilently((Vertex)nodeLists[component].GetElementAt(j));
 							}
 							if (!canLayout)
 							{
@@ -149,17 +149,17 @@ namespace App.Maps
 						int nodeIndex = nodeLists[n].Count - 1;
 						while(nodeIndex >= 0)
 						{
-							graph.vmethod_16((Vertex)nodeLists[n].GetElementAt(nodeIndex));
+							graph.AddNodeSilently((Vertex)nodeLists[n].GetElementAt(nodeIndex));
 							nodeIndex--;
 						}
 							
 						for(int edgeIndex = edgeLists[n].Count - 1; edgeIndex >= 0; edgeIndex--)
 						{
-							graph.vmethod_14((Edge)edgeLists[n].GetElementAt(edgeIndex));
+							graph.AddEdgeSilently((Edge)edgeLists[n].GetElementAt(edgeIndex));
 						}
 					}	
 
-					graph.vmethod_40(componentIds);	 
+					graph.RegisterNodeMap(componentIds);	 
 					return canLayout;
 				}
 				return true;
@@ -168,7 +168,7 @@ namespace App.Maps
 		
 		protected virtual int CountComponents(LayoutGraph graph, IMutableStore componentIds)
 		{
-			ITypedAccessor givenIds = graph.imethod_4(ComponentLayouter2.GivenComponentIdKey);
+			ITypedAccessor givenIds = graph.GetDataProvider(ComponentLayouter2.GivenComponentIdKey);
 	
 			if(givenIds != null)
 			{	 
@@ -176,7 +176,7 @@ namespace App.Maps
 				// Nodes without a given id collect under the null key. That key is removed again
 				// before the ids are counted.
 				map.Put(null, new ObjectList());
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while(nodeCursor.IsValid)
 				{
 					object id = givenIds.GetValue(nodeCursor.Node);
@@ -198,7 +198,7 @@ namespace App.Maps
 					// single component 0.
 					if(map.Size() < 2)
 					{
-						INodeCursor allNodes = graph.vmethod_24();
+						INodeCursor allNodes = graph.GetNodeCursor();
 						while(allNodes.IsValid)
 						{
 							componentIds.SetInt(allNodes.Node, 0);
@@ -301,16 +301,16 @@ namespace App.Maps
 			// members in one component. These edges are removed before returning.
 			if(this.GroupingActive && GroupTree.IsGrouped(graph))
 			{
-				ITypedAccessor nodeIds = graph.imethod_4(DataKeys.NodeIdDpKey);
-				ITypedAccessor parentIds = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
+				ITypedAccessor nodeIds = graph.GetDataProvider(DataKeys.NodeIdDpKey);
+				ITypedAccessor parentIds = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
 				IMap map = new HashMap();
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				for(; nodeCursor.IsValid; nodeCursor.Advance())
 				{
 					map.Put(nodeIds.GetValue(nodeCursor.Node),nodeCursor.Node);
 				}
 				EdgeList2 addedEdges = new EdgeList2();
-				INodeCursor cursor3 = graph.vmethod_24();
+				INodeCursor cursor3 = graph.GetNodeCursor();
 				while(cursor3.IsValid)
 				{
 					Vertex node = cursor3.Node;
@@ -320,7 +320,7 @@ namespace App.Maps
 						Vertex parent = (Vertex)map.Get(parentId);
 						if(parent != null)
 						{
-							addedEdges.vmethod_10(graph.vmethod_3(node,parent));
+							addedEdges.AddLast(graph.CreateEdge(node,parent));
 						}
 					 }
 					cursor3.Advance();
@@ -328,7 +328,7 @@ namespace App.Maps
 				int count = ComponentAlgorithms.AssignComponents(graph, componentIds);
 				while(addedEdges.Count > 0)
 				{
-					graph.vmethod_6(addedEdges.vmethod_30());
+					graph.RemoveEdge(addedEdges.PopFirst());
 				}
 				return count;
 			}
@@ -345,11 +345,11 @@ namespace App.Maps
 			// vmethod_40 in the finally block returns this per-node store even when the inner
 			// layout throws. It also clears components so that the comparers cannot see stale
 			// data.
-			IMutableStore componentIds = graph.vmethod_38();  
+			IMutableStore componentIds = graph.CreateNodeMap();  
 			try
 			{
 				GraphMutator mutator = new GraphMutator(graph);
-				ITypedAccessor givenIds = graph.imethod_4(GivenComponentIdKey);
+				ITypedAccessor givenIds = graph.GetDataProvider(GivenComponentIdKey);
 				// With given ids, edges between different groups are set aside through the mutator
 				// first. Otherwise they would be assigned to the source's component and moved with
 				// it. They are restored after the arrangement.
@@ -359,7 +359,7 @@ namespace App.Maps
 				}
 				int componentCount = this.CountComponents(graph, componentIds);
 				this.components = new ComponentInfo[componentCount];
-				ITypedAccessor layoutNodes = graph.imethod_4(LayoutNodeKey);
+				ITypedAccessor layoutNodes = graph.GetDataProvider(LayoutNodeKey);
 				for(int m=0; m<componentCount; m++)
 				{
 					this.components[m] = new ComponentInfo();
@@ -369,16 +369,16 @@ namespace App.Maps
 				// All edges and then all nodes are hidden, after each is recorded in its
 				// component. Later, each component is shown alone so that the inner layout and the
 				// bounds see only that component.
-				IEdgeCursor edgeCursor = graph.vmethod_25();
+				IEdgeCursor edgeCursor = graph.GetEdgeCursor();
 				while(edgeCursor.IsValid)
 				{
 					Edge edge = edgeCursor.Edge;
 					this.components[componentIds.GetIntValue(edge.Source)].Edges.Add(edge);
-					graph.vmethod_13(edge);
+					graph.RemoveEdgeSilently(edge);
 					edgeCursor.Advance();
 				}
 	  
-				INodeCursor nodeCursor = graph.vmethod_24();
+				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while(nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -387,7 +387,7 @@ namespace App.Maps
 						this.components[componentIds.GetIntValue(node)].HasLayoutNode = true;
 					}
 					this.components[componentIds.GetIntValue(node)].Nodes.Add(node);
-					graph.vmethod_15(nodeCursor.Node);
+					graph.RemoveNodeSilently(nodeCursor.Node);
 					nodeCursor.Advance();
 				}
 	  
@@ -396,12 +396,12 @@ namespace App.Maps
 					ComponentInfo info = this.components[m];
 					info.InitialCenter.pointX = 0.0;
 					info.InitialCenter.pointY = 0.0;
-					INodeCursor nodeCursor1 = info.Nodes.vmethod_27();
+					INodeCursor nodeCursor1 = info.Nodes.GetNodeCursor();
 					while(nodeCursor1.IsValid)
 					{
-						info.InitialCenter.pointX += graph.vmethod_55(nodeCursor1.Node);
-						info.InitialCenter.pointY += graph.vmethod_56(nodeCursor1.Node);
-						graph.vmethod_16(nodeCursor1.Node);
+						info.InitialCenter.pointX += graph.GetCenterX(nodeCursor1.Node);
+						info.InitialCenter.pointY += graph.GetCenterY(nodeCursor1.Node);
+						graph.AddNodeSilently(nodeCursor1.Node);
 						nodeCursor1.Advance();
 					}
 					// The component always has at least one node, because component ids come from
@@ -409,10 +409,10 @@ namespace App.Maps
 					info.InitialCenter.pointX /= info.Nodes.Count;
 					info.InitialCenter.pointY /= info.Nodes.Count;
 					
-					IEdgeCursor edgeSegmentCursor = info.Edges.vmethod_27();
+					IEdgeCursor edgeSegmentCursor = info.Edges.GetCursor2();
 					while(edgeSegmentCursor.IsValid)
 					{
-						graph.vmethod_14(edgeSegmentCursor.Edge);
+						graph.AddEdgeSilently(edgeSegmentCursor.Edge);
 						edgeSegmentCursor.Advance();
 					}
 					RectangleBase bounds = this.GetComponentBounds(graph);
@@ -439,21 +439,21 @@ namespace App.Maps
 					{
 						info.PaddedBounds.SetBounds(bounds.X,bounds.Y,bounds.Width + this.componentSpacing,bounds.Height + this.componentSpacing);   
 					}
-					IEdgeCursor edgeSegmentCursor1 = info.Edges.vmethod_27();
+					IEdgeCursor edgeSegmentCursor1 = info.Edges.GetCursor2();
 					while(edgeSegmentCursor1.IsValid)
 					{
-						graph.vmethod_13(edgeSegmentCursor1.Edge);
+						graph.RemoveEdgeSilently(edgeSegmentCursor1.Edge);
 						edgeSegmentCursor1.Advance();
 					}   
  
-					INodeCursor nodeCursor2 = info.Nodes.vmethod_27();
+					INodeCursor nodeCursor2 = info.Nodes.GetNodeCursor();
 					while(nodeCursor2.IsValid)
 					{
 						// FinalCenter starts at zero from the constructor and this step runs once
 						// per call, so the sum gives the average after the inner layout.
-						info.FinalCenter.pointX += graph.vmethod_55(nodeCursor2.Node);
-						info.FinalCenter.pointY += graph.vmethod_56(nodeCursor2.Node);
-						graph.vmethod_15(nodeCursor2.Node);
+						info.FinalCenter.pointX += graph.GetCenterX(nodeCursor2.Node);
+						info.FinalCenter.pointY += graph.GetCenterY(nodeCursor2.Node);
+						graph.RemoveNodeSilently(nodeCursor2.Node);
 						nodeCursor2.Advance();
 					}
 					info.FinalCenter.pointX /= info.Nodes.Count;
@@ -464,16 +464,16 @@ namespace App.Maps
 				// code read the positions of all components.
 				for(int m=0; m<componentCount; m++)
 				{
-					INodeCursor nodeCursor4 = this.components[m].Nodes.vmethod_27();
+					INodeCursor nodeCursor4 = this.components[m].Nodes.GetNodeCursor();
 					while(nodeCursor4.IsValid)
 					{
-						graph.vmethod_16(nodeCursor4.Node);
+						graph.AddNodeSilently(nodeCursor4.Node);
 						nodeCursor4.Advance();
 					}
-					IEdgeCursor edgeCursor1 = this.components[m].Edges.vmethod_27();
+					IEdgeCursor edgeCursor1 = this.components[m].Edges.GetCursor2();
 					while(edgeCursor1.IsValid)
 					{
-						graph.vmethod_14(edgeCursor1.Edge);
+						graph.AddEdgeSilently(edgeCursor1.Edge);
 						edgeCursor1.Advance();
 					}
 				}
@@ -501,13 +501,13 @@ namespace App.Maps
 			finally
 			{
 				this.components = null;
-				graph.vmethod_40(componentIds);
+				graph.RegisterNodeMap(componentIds);
 			}
 		}
 		
 		protected virtual RectangleBase GetComponentBounds(LayoutGraph graph)
 		{
-			return LayoutUtilities.GetLabelsBounds(graph, graph.vmethod_24(), graph.vmethod_25(), this.ConsiderLabels);
+			return LayoutUtilities.GetLabelsBounds(graph, graph.GetNodeCursor(), graph.GetEdgeCursor(), this.ConsiderLabels);
 		}
 		
 		public virtual bool ConsiderLabels
@@ -572,8 +572,8 @@ namespace App.Maps
 							Vertex[] boxNodes = new Vertex[this.components.Length];
 							for(int i1=0; i1 < this.components.Length; i1++)
 							{
-								boxNodes[i1] = boxGraph.vmethod_2();
-								IRectangle boxRect = boxGraph.imethod_5(boxNodes[i1]);
+								boxNodes[i1] = boxGraph.CreateNode();
+								IRectangle boxRect = boxGraph.GetNodeLayout(boxNodes[i1]);
 								boxRect.SetSize(boxes[i1].Width, boxes[i1].Height);
 								boxRect.SetLocation(boxes[i1].X, boxes[i1].Y);
 							}
@@ -581,11 +581,11 @@ namespace App.Maps
 							shuffleLayouter.BarycenterModeActive = true;
 							shuffleLayouter.SimpleModeActive = false;
 							shuffleLayouter.MinimalNodeDistance = 0.0;
-							shuffleLayouter.HorizontalOverlapCriterium = Wrapping.const_2;
+							shuffleLayouter.HorizontalOverlapCriterium = Wrapping.UnfixedPortLayout;
 							shuffleLayouter.Apply(boxGraph);
 							for(int i2=0;i2 < this.components.Length;i2++)
 							{
-								IRectangle shuffledRect = boxGraph.imethod_5(boxNodes[i2]);
+								IRectangle shuffledRect = boxGraph.GetNodeLayout(boxNodes[i2]);
 								boxes[i2].SetBounds(shuffledRect.X,shuffledRect.Y,shuffledRect.Width,shuffledRect.Height);
 							}
 						}
@@ -680,26 +680,26 @@ namespace App.Maps
 		{
 			double dx = - bounds.X + location.X;
 			double dy = - bounds.Y + location.Y;
-			INodeCursor nodeCursor = nodes.vmethod_27();
+			INodeCursor nodeCursor = nodes.GetNodeCursor();
 			while(nodeCursor.IsValid)
 			{
-				Point2 center = graph.vmethod_60(nodeCursor.Node);
-				graph.vmethod_70(nodeCursor.Node, new Point2(center.X + dx, center.Y + dy));
+				Point2 center = graph.GetLocation(nodeCursor.Node);
+				graph.SetLocation(nodeCursor.Node, new Point2(center.X + dx, center.Y + dy));
 				nodeCursor.Advance();
 			}
-			IEdgeCursor edgeCursor = edges.vmethod_27();
+			IEdgeCursor edgeCursor = edges.GetCursor2();
 			while(edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
 				IObjectList list = new ObjectList();
-				ICursor handle = graph.vmethod_72(edge).GetCursor();
+				GraphAlgorithms.ICursor handle = graph.GetPoints(edge).GetCursor();
 				while(handle.IsValid)
 				{
 					Point2 point = (Point2) handle.Current;
 					list.Add(new Point2(point.X + dx, point.Y + dy));
 					handle.Advance();
 				}
-				graph.vmethod_78(edge, new PointPath(list));
+				graph.SetPoints(edge, new PointPath(list));
 				edgeCursor.Advance();
 			}
 			this.MoveEdgeLabels(graph, nodes, edges, location, bounds);
@@ -707,7 +707,7 @@ namespace App.Maps
 		
 		private void HideInterComponentEdges(GraphMutator mutator, LayoutGraph graph, ITypedAccessor givenIds)
 		{
-			IEdgeCursor edgeCursor = graph.vmethod_25();
+			IEdgeCursor edgeCursor = graph.GetEdgeCursor();
 			while(edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
@@ -726,12 +726,12 @@ namespace App.Maps
 
 		private void MoveEdgeLabels(LayoutGraph graph, NodeList nodes, EdgeList2 edges, Point2 location, Rectangle2 bounds)
 		{
-			ITypedAccessor edgeLabels = graph.imethod_4(LabelLayoutKeys.EdgeLabelLayoutKey);
+			ITypedAccessor edgeLabels = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutKey);
 			if(edgeLabels != null)
 			{
 				double dx = - bounds.X + location.X;
 				double dy = - bounds.Y + location.Y;
-				IEdgeCursor edgeCursor = edges.vmethod_27();
+				IEdgeCursor edgeCursor = edges.GetCursor2();
 				while(edgeCursor.IsValid)
 				{
 					LabelCandidate2[] array = (LabelCandidate2[])edgeLabels.GetValue(edgeCursor.Edge);
@@ -802,15 +802,15 @@ namespace App.Maps
 			int maxX = int.MinValue;
 			int minY = int.MaxValue;
 			int maxY = int.MinValue;
-			ITypedAccessor edgeLabels = graph.imethod_4(LabelLayoutKeys.EdgeLabelLayoutKey);
+			ITypedAccessor edgeLabels = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutKey);
 			RectangleBase.FrameRectangle rectD = new RectangleBase.FrameRectangle();
 			// Each node and label is grown by half the component spacing on every side. Two grids
 			// that only touch therefore still keep the full spacing between their real contents.
 			double halfSpacing = this.ComponentSpacing * 0.5;
-			INodeCursor nodeCursor = nodes.vmethod_27();
+			INodeCursor nodeCursor = nodes.GetNodeCursor();
 			while(nodeCursor.IsValid)
 			{
-				IRectangle nodeRect = graph.imethod_5(nodeCursor.Node);
+				IRectangle nodeRect = graph.GetNodeLayout(nodeCursor.Node);
 				rectD.SetBounds(nodeRect.X - halfSpacing, nodeRect.Y - halfSpacing, nodeRect.Width + halfSpacing * 2.0, nodeRect.Height + halfSpacing * 2.0);
 				minX = Math.Min((int)Math.Floor(rectD.x / cellWidth), minX);
 				minY = Math.Min((int)Math.Floor(rectD.y / cellHeight), minY);
@@ -818,10 +818,10 @@ namespace App.Maps
 				maxY = Math.Max((int)Math.Floor((rectD.y + rectD.height) / cellHeight), maxY);
 				nodeCursor.Advance();
 			}
-			IEdgeCursor edgeCursor = edges.vmethod_27();
+			IEdgeCursor edgeCursor = edges.GetCursor2();
 			while(edgeCursor.IsValid)
 			{
-				PointPath path = graph.vmethod_74(edgeCursor.Edge);
+				PointPath path = graph.GetPath(edgeCursor.Edge);
 				IPointHolder handle = path.GetPointIterator();
 				while(handle.IsValid)
 				{
@@ -835,7 +835,7 @@ namespace App.Maps
 			}
 			if(edgeLabels != null)
 			{
-				IEdgeCursor edgeCursor1 = edges.vmethod_27();
+				IEdgeCursor edgeCursor1 = edges.GetCursor2();
 				while(edgeCursor1.IsValid)
 				{
 					LabelCandidate2[] array = (LabelCandidate2[])edgeLabels.GetValue(edgeCursor1.Edge);
@@ -861,20 +861,20 @@ namespace App.Maps
 			maxX += 2;
 			maxY += 2;
 			ComponentGrid grid = new ComponentGrid(minX, minY, maxX - minX, maxY - minY);
-			INodeCursor nodeCursor1 = nodes.vmethod_27();
+			INodeCursor nodeCursor1 = nodes.GetNodeCursor();
 			while(nodeCursor1.IsValid)
 			{
-				IRectangle nodeRect = graph.imethod_5(nodeCursor1.Node);
+				IRectangle nodeRect = graph.GetNodeLayout(nodeCursor1.Node);
 				rectD.SetBounds(nodeRect.X - halfSpacing, nodeRect.Y - halfSpacing, nodeRect.Width + halfSpacing * 2.0, nodeRect.Height + halfSpacing * 2.0);
 				// The right and bottom indexes are exclusive in MarkRectangle, so 1 is added to
 				// cover the last partly touched cell.
 				grid.MarkRectangle((int)Math.Floor(rectD.x / cellWidth), (int)Math.Floor(rectD.y / cellHeight), 1 + (int)Math.Floor((rectD.x + rectD.width) / cellWidth), 1 + (int)Math.Floor((rectD.y + rectD.height) / cellHeight));
 				nodeCursor1.Advance();
 			}
-			IEdgeCursor edgeCursor2 = edges.vmethod_27();
+			IEdgeCursor edgeCursor2 = edges.GetCursor2();
 			while(edgeCursor2.IsValid)
 			{
-				PointPath path = graph.vmethod_74(edgeCursor2.Edge);
+				PointPath path = graph.GetPath(edgeCursor2.Edge);
 				ILineSegmentHolder handle = path.GetSegments();
 				while(handle.IsValid)
 				{
@@ -886,7 +886,7 @@ namespace App.Maps
 			}
 			if (edgeLabels != null)
 			{
-				IEdgeCursor edgeCursor3 = edges.vmethod_27();
+				IEdgeCursor edgeCursor3 = edges.GetCursor2();
 				while(edgeCursor3.IsValid)
 				{
 					LabelCandidate2[] array = (LabelCandidate2[])edgeLabels.GetValue(edgeCursor3.Edge);

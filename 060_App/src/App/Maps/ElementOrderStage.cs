@@ -45,9 +45,9 @@ namespace App.Maps
 				throw new InvalidOperationException("Required DataProvider not registered with graph using key COMPARABLE_EDGE_DPKEY.");
 			}
 			IComparer comparer = ComparerFactory.ForVertexKey(nodeKeys);
-			ArraySorter.Sort(nodes, comparer);
+			ArraySorter.smethod_93(nodes, comparer);
 			IComparer comparer2 = ComparerFactory.ForVertexKey(edgeKeys);
-			ArraySorter.Sort(edges, comparer2);
+			ArraySorter.smethod_93(edges, comparer2);
 			int i;
 			for (i = 0; i < edges.Length; i++)
 			{
@@ -254,7 +254,7 @@ namespace App.Maps
 			/// </summary>
 			private void RouteWithFrame(LayoutGraph graph)
 			{
-				GraphBounds bounds = graph.GetBoundingBox();
+				GraphBounds bounds = graph.GetBounds();
 				double width = bounds.Width;
 				double height = bounds.Height;
 				double ratio;
@@ -678,16 +678,16 @@ namespace App.Maps
 							// divided among the bundle plus the representative plus one. Example:
 							// a 60x40 node and 2 extra edges give 20/4 = 5.
 							int count = bundle.Count + 1;
-							Rectangle2 bounds = graph.GetBounds(edge.Source);
+							Rectangle2 bounds = graph.GetRectangle(edge.Source);
 							double distance = Math.Min(bounds.Width, bounds.Height) * 0.5 / (double)(count + 1);
 							LayoutUtilities.RouteEdgeBundleWithOptions(graph, edge, bundle, Math.Floor(Math.Min(distance, this.lineDistance)), this.adjustLeadingEdge, false, this.absJoinEndDistance, this.relJoinEndDistance);
 						}
 						else if (graph.GetPointList(edge).Empty)
 						{
 							Vector direction = new Vector(graph.GetSourcePointAbs(edge), graph.GetTargetPointAbs(edge));
-							Rectangle2 sourceBounds = graph.GetBounds(edge.Source);
+							Rectangle2 sourceBounds = graph.GetRectangle(edge.Source);
 							ObjectLinkedList sideLines = ParallelEdgeLayouter2.GetOuterSideLines(sourceBounds, direction);
-							Rectangle2 targetBounds = graph.GetBounds(edge.Target);
+							Rectangle2 targetBounds = graph.GetRectangle(edge.Target);
 							sideLines.AppendList(ParallelEdgeLayouter2.GetOuterSideLines(targetBounds, direction));
 							sideLines.SortWith(new PointCoordinateComparer());
 							// Of the four sorted outer lines from both nodes, the two middle ones
@@ -709,12 +709,12 @@ namespace App.Maps
 							// Bent edges take the direction of their first and last segments to
 							// measure the room at the source and at the target separately.
 							Vector direction = path.GetSegment(0).GetReversedSegment();
-							Rectangle2 sourceBounds = graph.GetBounds(edge.Source);
+							Rectangle2 sourceBounds = graph.GetRectangle(edge.Source);
 							ObjectLinkedList sourceLines = ParallelEdgeLayouter2.GetOuterSideLines(sourceBounds, direction);
 							Line2 edgeLine = new Line2(graph.GetSourcePointAbs(edge), direction);
 							double distance = 2.0 * Math.Min(ParallelEdgeLayouter2.DistanceBetween((Line2)sourceLines.First, edgeLine, direction), ParallelEdgeLayouter2.DistanceBetween((Line2)sourceLines.Last, edgeLine, direction)) / (double)(bundle.Count + 2);
 							direction = path.GetSegment(path.PointCount() - 2).GetReversedSegment();
-							Rectangle2 targetBounds = graph.GetBounds(edge.Target);
+							Rectangle2 targetBounds = graph.GetRectangle(edge.Target);
 							ObjectLinkedList targetLines = ParallelEdgeLayouter2.GetOuterSideLines(targetBounds, direction);
 							distance = Math.Min(distance, ParallelEdgeLayouter2.DistanceBetween((Line2)targetLines.First, (Line2)targetLines.Last, direction) / (double)(bundle.Count + 2));
 							LayoutUtilities.RouteEdgeBundleWithOptions(graph, edge, bundle, Math.Floor(Math.Min(distance, maxDistance)), this.adjustLeadingEdge, this.joinEnds, this.absJoinEndDistance, this.relJoinEndDistance);
@@ -737,12 +737,12 @@ namespace App.Maps
 		
 		private void AdjustPorts(EdgeList2 edges, Vertex node, Line2 firstLine, Line2 secondLine, LayoutGraph graph)
 		{
-			Rectangle2 bounds = graph.GetBounds(node);
+			Rectangle2 bounds = graph.GetRectangle(node);
 			Point2 center = graph.GetCenter(node);
 			// The ports slide along the node's horizontal center line when both outer lines cross
 			// it inside the node, otherwise along the vertical center line.
 			bool horizontal = this.IntersectsHorizontally(bounds, firstLine, secondLine);
-			IEdgeCursor edgeCursor = edges.GetEdgeCursor();
+			IEdgeCursor edgeCursor = edges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
@@ -897,7 +897,7 @@ namespace App.Maps
 			{
 				// Edges were pushed to the front of the list, so popping restores them in reverse
 				// order of removal.
-				graph.AddEdgeSilently(this.pendingRemovedEdges.PopEdge());
+				graph.AddEdgeSilently(this.pendingRemovedEdges.PopFirst());
 			}
 		}
 		
@@ -1042,7 +1042,7 @@ namespace App.Maps
 								}
 								edgeLayout.SetPoint(0, endPoint.XCoord, endPoint.YCoord);
 							}
-							graph.SetSourcePoint(edge, intersection);
+							graph.SetSourcePointRel(edge, intersection);
 						}
 					}
 				}
@@ -1084,7 +1084,7 @@ namespace App.Maps
 								// last bend.
 								edgeLayout.AddPoint(endPoint.XCoord, endPoint.YCoord);
 							}
-							graph.SetTargetPoint(edge, intersection);
+							graph.SetTargetPointRel(edge, intersection);
 						}
 					}
 				}

@@ -217,7 +217,7 @@ namespace App.Maps
 			// value is cast straight to a direction mask.
 			if (side.AtAnySide)
 			{
-				return ForDirection(PortFlags.flag_0 | PortFlags.flag_1 | PortFlags.flag_2 | PortFlags.flag_3);
+				return ForDirection(PortFlags.Sublayouter | PortFlags.SubLayoutOrient | PortFlags.AutoOrientNodes | PortFlags.SwimLaneLayouter);
 			}
 			return ForDirection((PortFlags) side.Side);
 		}
@@ -397,7 +397,7 @@ namespace App.Maps
 				case LayoutDirection.FlowLeftToRight:
 					// In this direction the x offset comes from the y offset; its sign depends on
 					// flag_1 of the group flags.
-					if ((groupFlags & GroupFlags.flag_1) != 0)
+					if ((groupFlags & GroupFlags.Node) != 0)
 					{
 						return YOffset;
 					}
@@ -406,7 +406,7 @@ namespace App.Maps
 					return XOffset;
 				case LayoutDirection.RightToLeft:
 					// Either flag_1 or flag_2 negates the y offset used as the x offset here.
-					if ((groupFlags & (GroupFlags.flag_1 | GroupFlags.flag_2)) != 0)
+					if ((groupFlags & (GroupFlags.Node | GroupFlags.Port)) != 0)
 					{
 						return -YOffset;
 					}
@@ -423,7 +423,7 @@ namespace App.Maps
 					return XOffset;
 				case LayoutDirection.FlowBottomUp:
 					// flag_2 negates the y offset in this direction.
-					if ((groupFlags & GroupFlags.flag_2) != 0)
+					if ((groupFlags & GroupFlags.Port) != 0)
 					{
 						return -YOffset;
 					}
@@ -483,35 +483,35 @@ namespace App.Maps
 			{
 				stringBuilder.Append("[free]");
 			}
-			if (HasDirection(PortFlags.flag_0))
+			if (HasDirection(PortFlags.Sublayouter))
 			{
 				stringBuilder.Append(" NORTH");
 			}
-			if (HasDirection(PortFlags.flag_1))
+			if (HasDirection(PortFlags.SubLayoutOrient))
 			{
 				stringBuilder.Append(" EAST");
 			}
-			if (HasDirection(PortFlags.flag_3))
+			if (HasDirection(PortFlags.SwimLaneLayouter))
 			{
 				stringBuilder.Append(" SOUTH");
 			}
-			if (HasDirection(PortFlags.flag_2))
+			if (HasDirection(PortFlags.AutoOrientNodes))
 			{
 				stringBuilder.Append(" WEST");
 			}
-			if (HasDirection(PortFlags.flag_5))
+			if (HasDirection(PortFlags.SubLayouter))
 			{
 				stringBuilder.Append(" AGAINST_THE_FLOW");
 			}
-			if (HasDirection(PortFlags.flag_4))
+			if (HasDirection(PortFlags.TreeLayouter))
 			{
 				stringBuilder.Append(" WITH_THE_FLOW");
 			}
-			if (HasDirection(PortFlags.flag_6))
+			if (HasDirection(PortFlags.Ports))
 			{
 				stringBuilder.Append(" LEFT_IN_FLOW");
 			}
-			if (HasDirection(PortFlags.flag_7))
+			if (HasDirection(PortFlags.Labels))
 			{
 				stringBuilder.Append(" RIGHT_IN_FLOW");
 			}

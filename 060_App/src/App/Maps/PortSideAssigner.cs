@@ -85,7 +85,7 @@ namespace App.Maps
         {
             Edge edge;
             // The loop header stores both sides for the current edge before advancing the cursor.
-            for (; cursor.Ok; sourceSides.SetObject(edge, GetSideOfPort(graph, edge, true, sourceStrong)), targetSides.SetObject(edge, GetSideOfPort(graph, edge, false, targetStrong)), cursor.imethod_0())
+            for (; cursor.IsValid; sourceSides.SetObject(edge, GetSideOfPort(graph, edge, true, sourceStrong)), targetSides.SetObject(edge, GetSideOfPort(graph, edge, false, targetStrong)), cursor.Advance())
             {
                 edge = cursor.Edge;
             }

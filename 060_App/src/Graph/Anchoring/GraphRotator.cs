@@ -480,7 +480,7 @@ namespace Graph.Anchoring
     public static void ScaleGraphToFit(LayoutGraph graph, double x, double y, double w, double h)
     {
       RectangleBase.FrameRectangle frame = new RectangleBase.FrameRectangle(x, y, w, h);
-      if (graph.NodeCountodeCount == 0)
+      if (graph.NodeCount == 0)
         return;
       double minX = double.MaxValue;
       double minY = double.MaxValue;

@@ -758,7 +758,7 @@ namespace Hierarchic.Layering
 				return;
 			}
 			// Shared scratch array, sized to the edge count so any node's edge lists fit.
-			Edge[] buffer = new Edge[layeredGraph.EdgeCountdgeCount];
+			Edge[] buffer = new Edge[layeredGraph.EdgeCount];
 			ObjectList eastEdges = new ObjectList(31);
 			ObjectList westEdges = new ObjectList(31);
 			ObjectList centerEdges = new ObjectList(31);
@@ -1085,7 +1085,7 @@ namespace Hierarchic.Layering
 				maxDegree = Math.Max(maxDegree, Math.Max(node.InDegree, node.OutDegree));
 				nodeCursor.Advance();
 			}
-			edgeCells = new ChainLink[layeredGraph.EdgeCountdgeCount];
+			edgeCells = new ChainLink[layeredGraph.EdgeCount];
 			ObjectLinkedList cellFactory = new ObjectLinkedList();
 			IEdgeCursor edgeCursor = layeredGraph.GetEdgeCursor();
 			while (edgeCursor.IsValid)

@@ -260,7 +260,7 @@ namespace App.Grid.Layout
 			if (!this.Active)
 			{
 				this.Snapshot = new GroupNodeHiderStage();
-				this.Snapshot.vmethod_2(this.LayoutGraph);
+				this.Snapshot.Hide(this.LayoutGraph);
 			}
 			else
 			{
@@ -284,7 +284,7 @@ namespace App.Grid.Layout
 		{
 			if (!this.Active)
 			{
-				this.Snapshot.vmethod_3(this.LayoutGraph);
+				this.Snapshot.Unhide(this.LayoutGraph);
 			}
 			else if (this.mutator != null)
 			{

@@ -362,7 +362,7 @@ namespace App.Grid.Layout
                 if (matches == 0 && entries.Empty)
                 {
                     var dummyNode = candidateGraph.CreateNode();
-                    var dummyCandidate = PortCandidate2.ForDirection(PortFlags.Any);
+                    var dummyCandidate = PortCandidate2.ForDirection(PortFlags.All);
                     nodeByCandidate.Put(dummyCandidate, dummyNode);
                     candidateMap.SetObject(dummyNode, dummyCandidate);
                     candidateNodeList.Add(dummyNode);
