@@ -259,7 +259,7 @@ namespace GraphLayout
                         EnergyModel.NodeEnergy nodeEnergy = GetEndHandle(model, node);
                         if (nodeEnergy != null)
                         {
-                            nodeEnergy.set_Damping(UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value));
+                            nodeEnergy.Damping = UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value);
                         }
                     }
                     nodeDampings.Clear();
@@ -275,7 +275,7 @@ namespace GraphLayout
                         EnergyModel.NodeEnergy nodeEnergy = GetEndHandle(model, node);
                         if (nodeEnergy != null)
                         {
-                            nodeEnergy.set_Mass(UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value));
+                            nodeEnergy.Mass = UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value);
                         }
                     }
                     nodeMasses.Clear();
@@ -348,7 +348,7 @@ namespace GraphLayout
                         EnergyModel.NodeEnergy nodeEnergy = GetEndHandle(model, (Vertex) entry.Key);
                         if (nodeEnergy != null)
                         {
-                            nodeEnergy.set_Radius(UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value));
+                            nodeEnergy.Radius = UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value);
                         }
                     }
                     nodeRadii.Clear();
@@ -377,7 +377,7 @@ namespace GraphLayout
                         EnergyModel.EdgeEnergy edgeEnergy = GetStartHandle(model, edge);
                         if (edgeEnergy != null)
                         {
-                            edgeEnergy.set_Weight(UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value));
+                            edgeEnergy.Weight = UtilityHelpers.ConvertToDouble(((double?) entry.Value).Value);
                         }
                     }
                     edgeWeights.Clear();
@@ -494,7 +494,7 @@ namespace GraphLayout
 			IVector position = vertex.GetVector();
 			double scale = ComputeScale(context);
 			if (!double.IsNaN(scale) && !double.IsInfinity(scale) && scale >= 1E-07) {
-				position.Project(context.get_Layout().GetVector(), result);
+				position.Project(context.Layout.GetVector(), result);
 				result.Set(result.GetX() * scale - result.GetX(), result.GetY() / scale - result.GetY(), 0);
 				return result;
 			} return result;
@@ -515,8 +515,8 @@ namespace GraphLayout
 		#region Private Methods
 
 		internal virtual double ComputeScale(SimulationContext context) {
-			double height = context.get_Layout().GetHeight();
-			double minX = context.get_Layout().GetMinX();
+			double height = context.Layout.GetHeight();
+			double minX = context.Layout.GetMinX();
 			double ratio = height / minX;
 			return System.Math.Sqrt(factor / ratio);
 		}
@@ -579,7 +579,7 @@ namespace GraphLayout
 
 		#region IFunctionEvaluator
 		public virtual IVector Evaluate(IVertex vertex, SimulationContext context, IMutableVector result) {
-			IDiagram diagram = context.get_Layout();
+			IDiagram diagram = context.Layout;
 			bool[] visited = new bool[diagram.GetCount()];
 			int[] depths = new int[diagram.GetCount()];
 			double[] distances = new double[diagram.GetCount()];
@@ -693,7 +693,7 @@ namespace GraphLayout
 
 		#region IFunctionEvaluator
 		public virtual IVector Evaluate(IVertex vertex, SimulationContext context, IMutableVector result) {
-			IDiagram diagram = context.get_Layout();
+			IDiagram diagram = context.Layout;
 			bool[] visited = new bool[diagram.GetCount()];
 			int[] depths = new int[diagram.GetCount()];
 			IVector origin = vertex.GetVector();
@@ -710,7 +710,7 @@ namespace GraphLayout
 					origin.Project(other, delta);
 					double distance = origin.Angle(other);
 					double gap = System.Math.Max(distance - (vertex.GetMaxY() + diagram.GetVertex(current).GetMaxY()), 0.001);
-					double viewWidth = context.get_ViewWidth();
+					double viewWidth = context.ViewWidth;
 					delta.Translate(1.0 / gap);
 					double strength;
 					switch (mode) {
@@ -781,9 +781,9 @@ namespace GraphLayout
 						Vertex current = enumerator.Node;
 						EnergyModel.NodeEnergy nodeState = model.GetNodeState(current);
 						if (graphConnectivity.IsGroupNode(current) && graphConnectivity.GetChildren(current).Count > 0)
-							nodeState.set_FixedX(true);
+							nodeState.FixedX = true;
 						if (graphConnectivity.GetParent(current) != graphConnectivity.Root)
-							nodeState.set_Parent(model.GetVertex(graphConnectivity.GetParent(current)));
+							nodeState.Parent = model.GetVertex(graphConnectivity.GetParent(current));
 						enumerator.Advance();
 					}
 				}
@@ -821,7 +821,7 @@ namespace GraphLayout
 		public virtual void SetSpeed(double speed) {
 			scaleEffect.SetFactor(speed);
 			WeightedCalculator calculator = new WeightedCalculator(scaleEffect, WeightedCalculator.interface180_0, 0, 1E+03);
-			calculator.set_Factor(0.1);
+			calculator.Factor = 0.1;
 			activeEffect = calculator;
 		}
 
@@ -831,9 +831,9 @@ namespace GraphLayout
 			if (width > 0 && height > 0) {
 				double margin = System.Math.Max(10.0, System.Math.Min(50.0, System.Math.Min(width, height) / 3.0));
 				obstacle.SetBounds(x - margin, y - margin, width + 2.0 * margin, height + 2.0 * margin);
-				obstacle.set_Scale(margin);
+				obstacle.Scale = margin;
 				WeightedCalculator calculator = new WeightedCalculator(obstacle, WeightedCalculator.interface180_3, 0, 1.0);
-				calculator.set_Factor(1.0);
+				calculator.Factor = 1.0;
 				activeEffect = calculator;
 			} else {
 				throw new ArgumentException("Width and height must be > 0");
@@ -849,7 +849,7 @@ namespace GraphLayout
 			circleSpring.vmethod_3(radius + margin);
 			circleSpring.vmethod_1(margin);
 			WeightedCalculator calculator = new WeightedCalculator(circleSpring, WeightedCalculator.interface180_3, 0, 1.0);
-			calculator.set_Factor(1.0);
+			calculator.Factor = 1.0;
 			activeEffect = calculator;
 		}
 
@@ -866,12 +866,12 @@ namespace GraphLayout
 		public virtual void ShowRadial(double x, double y, double width, double height) {
 			if (width > 0 && height > 0) {
 				double margin = System.Math.Max(10.0, System.Math.Min(50.0, System.Math.Min(width / 3.0, height / 3.0)));
-				radialSpring.set_MinimumDistance(margin);
-				radialSpring.set_Anchor(new Point3F(x + width * 0.5, y + height * 0.5, 0.0));
-				radialSpring.set_NaturalLength(width * 0.5 - margin);
-				radialSpring.set_Stiffness(height * 0.5 - margin);
+				radialSpring.MinimumDistance = margin;
+				radialSpring.Anchor = new Point3F(x + width * 0.5, y + height * 0.5, 0.0);
+				radialSpring.NaturalLength = width * 0.5 - margin;
+				radialSpring.Stiffness = height * 0.5 - margin;
 				WeightedCalculator calculator = new WeightedCalculator(radialSpring, WeightedCalculator.interface180_3, 0, 1.0);
-				calculator.set_Factor(1.0);
+				calculator.Factor = 1.0;
 				activeEffect = calculator;
 			} else {
 				throw new ArgumentException("width and height must be > 0");

@@ -253,7 +253,7 @@ namespace GraphLayout {
 			PointPath route = LayoutUtilities.ClipRouteToNodes(path, sourceLayout, targetLayout, 0.0);
 			ObjectLinkedList candidates = new ObjectLinkedList();
 			IPointHolder cursor = route.GetPointIterator();
-			if ( !cursor.Ok ) {
+			if ( !cursor.IsValid ) {
 				return candidates;
 			}
 			// The candidate budget is split across the route's segments. Example: 4 points give 3
@@ -270,7 +270,7 @@ namespace GraphLayout {
 			maxCount = Math.Max(maxCount, 5);
 			Point2 current = cursor.Point;
 			cursor.Advance();
-			while ( cursor.Ok ) {
+			while ( cursor.IsValid ) {
 				Point2 previous = current;
 				current = cursor.Point;
 				double dx = current.X - previous.X;

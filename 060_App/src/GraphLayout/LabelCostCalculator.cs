@@ -230,7 +230,7 @@ namespace GraphLayout
 					LineSegment segment = new LineSegment(previous, points.Point);
 					for (int i = 0; i < corners.Length; i++)
 					{
-						double distance = BoundsDistance.smethod_6(segment, corners[i]);
+						double distance = BoundsDistance.PointToSegmentDistance(segment, corners[i]);
 						if (distance < minDistance)
 						{
 							minDistance = distance;
@@ -286,7 +286,7 @@ namespace GraphLayout
 					case PlaceAtSource:
 						{
 							Rectangle2 nodeBounds = graph.GetRectangle(edge.Source);
-							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
+							double distance = BoundsDistance.RectangleGap(boundingBox, nodeBounds);
 							if (distance > range)
 							{
 								return 0.0;
@@ -299,7 +299,7 @@ namespace GraphLayout
 					case PlaceAtTarget:
 						{
 							Rectangle2 nodeBounds = graph.GetRectangle(edge.Target);
-							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
+							double distance = BoundsDistance.RectangleGap(boundingBox, nodeBounds);
 							if (distance > range)
 							{
 								return 0.0;
@@ -315,7 +315,7 @@ namespace GraphLayout
 							int middle = (int)Math.Floor((double)(path.PointCount() - 1) * 0.5);
 							LineSegment segment = path.GetSegment(middle);
 							Point2 point = Point2.Midpoint(segment.FirstEndPoint, segment.SecondEndPoint);
-							double distance = BoundsDistance.smethod_5(boundingBox, point);
+							double distance = BoundsDistance.PointToRectDistance(boundingBox, point);
 							if (distance > range)
 							{
 								return 0.0;
@@ -369,14 +369,14 @@ namespace GraphLayout
 		internal virtual void AddNodeOverlap(PlacedLabel label, Vertex node, Rectangle2 bounds)
 		{
 			int id = UtilityHelpers.ConvertToInt32((IConvertible)(int?)labelIds.Get(label));
-			double overlap = BoundsDistance.smethod_0(label.BoundingBox, bounds);
+			double overlap = BoundsDistance.OverlapRatio(label.BoundingBox, bounds);
 			nodeOverlaps[id] += overlap;
 		}
 
 		internal virtual void AddEdgeOverlap(PlacedLabel label, Edge edge, LineSegment segment)
 		{
 			int id = UtilityHelpers.ConvertToInt32((IConvertible)(int?)labelIds.Get(label));
-			double overlap = BoundsDistance.smethod_2(label.BoundingBox, segment);
+			double overlap = BoundsDistance.EdgeFitScore(label.BoundingBox, segment);
 			edgeOverlaps[id] += overlap;
 		}
 

@@ -297,7 +297,7 @@ namespace GraphLayout
 
             while (!stack.Empty)
             {
-                Vertex key = (Vertex)stack.imethod_8(stack.Count - 1);
+                Vertex key = (Vertex)stack.GetElementAt(stack.Count - 1);
                 flagArray[key.Index] = true;
                 IEdgeCursor ifac1 = array[key.Index];
                 while (ifac1.IsValid)
@@ -319,7 +319,7 @@ namespace GraphLayout
 
                 // The node is popped only when no child was pushed, meaning its cursor is
                 // exhausted.
-                if (stack.imethod_8(stack.Count - 1) == (object)key)
+                if (stack.GetElementAt(stack.Count - 1) == (object)key)
                     stack.Remove(stack.Count - 1);
             }//while
 
@@ -348,7 +348,7 @@ namespace GraphLayout
 
             while (!stack.Empty)
             {
-                Vertex key = (Vertex)stack.imethod_8(stack.Count - 1);
+                Vertex key = (Vertex)stack.GetElementAt(stack.Count - 1);
                 flagArray[key.Index] = true;
                 IEdgeCursor ifac1 = array[key.Index];
 
@@ -381,7 +381,7 @@ namespace GraphLayout
                     stack.Add((object)child);
                 }
 
-                if (stack.imethod_8(stack.Count - 1) == (object)key)
+                if (stack.GetElementAt(stack.Count - 1) == (object)key)
                     stack.Remove(stack.Count - 1);
             }//while
 
@@ -651,7 +651,7 @@ namespace GraphLayout
             }//while
 
             for (int index3 = this.reversePath.Count - 1; index3 >= 0; --index3)
-                path.Add(this.reversePath.imethod_8(index3));
+                path.Add(this.reversePath.GetElementAt(index3));
 
             return from;
         }//method CollectCyclePath
@@ -786,7 +786,7 @@ namespace GraphLayout
 
             for (int position = 0; position < cyclePath.Count; ++position)
             {
-                edge = (Edge)cyclePath.imethod_8(position);
+                edge = (Edge)cyclePath.GetElementAt(position);
                 edgeIndex = edge.Index;
 
                 if (cycleDirections[edgeIndex] == leavingDirection)

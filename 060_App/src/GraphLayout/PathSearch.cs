@@ -132,7 +132,7 @@ namespace GraphLayout
 			{
 				while (!pendingNodes.Empty)
 				{
-					Vertex current = pendingNodes.vmethod_30();
+					Vertex current = pendingNodes.PopNode();
 					IEdgeCursor edgeCursor = (IEdgeCursor)edgeCursors.GetValue(current);
 					while (edgeCursor.IsValid)
 					{
@@ -267,7 +267,7 @@ namespace GraphLayout
 			// selects the biconnected components to keep.
 			path = ((target == source) ? new EdgeList2(source.EnumerateIncidentEdges()) : GraphAnalysis.FindPath(graph, source, target, false));
 			IObjectSet pathComponents = new HashSet();
-			IEdgeCursor pathCursor = path.vmethod_27();
+			IEdgeCursor pathCursor = path.GetCursor2();
 			while (pathCursor.IsValid)
 			{
 				Edge edge = pathCursor.Edge;

@@ -405,7 +405,7 @@ namespace LabelPlacement
 							}
 							else
 							{
-								candidates = LabelCandidates.smethod_0(labels[j], graph);
+								candidates = LabelCandidates.PlaceAroundBox(labels[j], graph);
 							}
 							groups[num].AssignItems(candidates);
 						}
@@ -455,7 +455,7 @@ namespace LabelPlacement
 							{
 								// UseAlternativeSideHandling only affects how edge label
 								// candidates are generated.
-								candidates = LabelCandidates.smethod_8(edgeLabels[k], graph, useAlternativeSideHandling);
+								candidates = LabelCandidates.GenerateLabelCandidates(edgeLabels[k], graph, useAlternativeSideHandling);
 							}
 							groups[num].AssignItems(candidates);
 						}
@@ -548,11 +548,11 @@ namespace LabelPlacement
 					PointPath route = LayoutUtilities.CreateEdgeRouteFor(graph, edges.Edge);
 					ILineSegmentHolder segments = route.GetSegments();
 					LineSegment segment;
-					while (segments.Ok)
+					while (segments.IsValid)
 					{
 						segment = segments.LineSegment;
 						obstacles.Add(new OwnedLineSegment(segment, edges.Edge));
-						segments.imethod_0();
+						segments.Advance();
 					}
 					edges.Advance();
 				}

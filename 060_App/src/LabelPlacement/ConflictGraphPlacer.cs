@@ -555,7 +555,7 @@ namespace LabelPlacement
 				Edge edge = edgeCursor.Edge;
 				// Turns each edge path into one segment per pair of consecutive points, so a path
 				// with n points gives n-1 segment items.
-				GraphAlgorithms.ICursor points = layoutGraph.GetPath(edge).GetPointCursor();
+				GraphAlgorithms.ICursor points = layoutGraph.GetPath(edge).GetCursor();
 				Point2 start = (Point2)points.Current;
 				points.Advance();
 				while (points.IsValid)
@@ -629,7 +629,7 @@ namespace LabelPlacement
 		{
 			if (strategy != 4)
 			{
-				double distance = BoundsDistance.Between(label.BoundingBox, otherLabel.BoundingBox);
+				double distance = BoundsDistance.RectangleGap(label.BoundingBox, otherLabel.BoundingBox);
 				edgeCosts.SetDouble(edge, distance);
 			}
 		}

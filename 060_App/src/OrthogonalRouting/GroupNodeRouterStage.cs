@@ -62,7 +62,7 @@ namespace OrthogonalRouting
 					graph.SetDataProvider(GroupBorderNodeKey, borderNodes);
 				}
 				GroupTree tree = new GroupTree(graph);
-				INodeCursor nodes = graph.GetNodes();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					Vertex node = nodes.Node;
@@ -177,9 +177,9 @@ namespace OrthogonalRouting
 							ObjectLinkedList sourcePoints = graph.GetPointList(edge3);
 							graph.SetCenter(dummySource, (Point2)sourcePoints.First);
 							Vertex groupSource = edge3.Source;
-							// ChangeEdge can change the bends, so the point list is saved first
+							// SetEdgeEnds can change the bends, so the point list is saved first
 							// and set again after.
-							graph.ChangeEdge(edge3, dummySource, edge3.Target);
+							graph.SetEdgeEnds(edge3, dummySource, edge3.Target);
 							graph.SetPoints(edge3, sourcePoints);
 							sourceGroups.SetObject(edge3, groupSource);
 						}
@@ -190,7 +190,7 @@ namespace OrthogonalRouting
 							ObjectLinkedList targetPoints = graph.GetPointList(edge3);
 							graph.SetCenter(dummyTarget, (Point2)targetPoints.Last);
 							Vertex groupTarget = edge3.Target;
-							graph.ChangeEdge(edge3, edge3.Source, dummyTarget);
+							graph.SetEdgeEnds(edge3, edge3.Source, dummyTarget);
 							graph.SetPoints(edge3, targetPoints);
 							targetGroups.SetObject(edge3, groupTarget);
 						}
@@ -240,7 +240,7 @@ namespace OrthogonalRouting
 						tempTarget = edge4.Target;
 					}
 					ObjectLinkedList points = graph.GetPointList(edge4);
-					graph.ChangeEdge(edge4, source, target);
+					graph.SetEdgeEnds(edge4, source, target);
 					graph.SetPoints(edge4, points);
 					if (tempSource != null)
 					{
@@ -252,7 +252,7 @@ namespace OrthogonalRouting
 					}
 					edges.Advance();
 				}
-				INodeCursor allNodes = graph.GetNodes();
+				INodeCursor allNodes = graph.GetNodeCursor();
 				for (; allNodes.IsValid; allNodes.Advance())
 				{
 					// Border nodes and their loops are removed only after all routing is done.

@@ -2078,7 +2078,7 @@ namespace OrthogonalRouting
 					break;
 				}
 			}
-			IIntPriorityQueue queue = new IntPriorityQueue(orderGraph);
+			IIntPriorityQueue queue = new Algorithms.IntPriorityQueue(orderGraph);
 			int nextPriority = 1;
 			int[] remainingInDegree = new int[orderGraph.NodeTally];
 			for (int l = 0; l < ranks.Length; l++)
@@ -2576,8 +2576,8 @@ namespace OrthogonalRouting
 				{
 					Edge edge = edgeCursor.Edge;
 					int segmentIndex = 0;
-					int lastIndex = layoutGraph.GetPath(edge).method_6() - 2;
-					ILineSegmentHolder segmentCursor = layoutGraph.GetPath(edge).method_7();
+					int lastIndex = layoutGraph.GetPath(edge).PointCount() - 2;
+					ILineSegmentHolder segmentCursor = layoutGraph.GetPath(edge).GetSegments();
 					while (segmentCursor.IsValid)
 					{
 						LineSegment segment = segmentCursor.LineSegment;

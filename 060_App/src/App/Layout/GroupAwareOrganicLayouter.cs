@@ -779,7 +779,7 @@ namespace App.Layout {
                     }
                 }
                 if (GroupTree
-                    .smethod_0(
+                    .IsGrouped(
                         graph))
                 {
                     GroupTree
@@ -977,7 +977,7 @@ namespace App.Layout {
             if (groupModes != null ||
                 fixedNodes != null) {
                 if (GroupTree
-                    .smethod_0(
+                    .IsGrouped(
                         graph)
                    ) {
                     GroupTree
@@ -1189,7 +1189,7 @@ namespace App.Layout {
             }
             CoolDownOptions forceModel;
             if (GroupTree
-                .smethod_1(
+                .IsFlat(
                     graph)) {
                 forceModel
                     = new CoolDownOptions();
