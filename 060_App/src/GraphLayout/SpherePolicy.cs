@@ -68,14 +68,14 @@ namespace GraphLayout
 
 		public virtual void Validate()
 		{
-			if (router.SphereOfAction == Stroke.const_1)
+			if (router.SphereOfAction == Stroke.Parallel)
 			{
 				if (graph.imethod_4(LayouterKeys.object_3) == null)
 				{
 					throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_3} registered with graph!");
 				}
 			}
-			else if (router.SphereOfAction == Stroke.const_2 && graph.imethod_4(LayouterKeys.object_2) == null)
+			else if (router.SphereOfAction == Stroke.Completed && graph.imethod_4(LayouterKeys.object_2) == null)
 			{
 				throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_2} registered with graph!");
 			}
@@ -102,7 +102,7 @@ namespace GraphLayout
 		{
 			// The original mode is saved before being overwritten; Restore depends on it.
 			savedSphere = (sbyte)router.SphereOfAction;
-			router.SphereOfAction = Stroke.const_1;
+			router.SphereOfAction = Stroke.Parallel;
 			savedSelection = graph.imethod_4(LayouterKeys.object_3);
 			ITypedAccessor nodeSelection = graph.imethod_4(LayouterKeys.object_2);
 			ITypedAccessor filter = null;
@@ -119,7 +119,7 @@ namespace GraphLayout
 			}
 			if (filter != null)
 			{
-				router.SphereOfAction = Stroke.const_1;
+				router.SphereOfAction = Stroke.Parallel;
 				graph.vmethod_42(LayouterKeys.object_3, filter);
 			}
 		}

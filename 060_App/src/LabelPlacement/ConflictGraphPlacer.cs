@@ -281,7 +281,7 @@ namespace LabelPlacement
 		internal abstract NodeList SelectNodes(RouteGroup[] items);
 
 		/// <summary>
-		/// Choosing Mode.None turns off splitting into components, so selection runs once over all
+		/// Choosing Mode.Unused turns off splitting into components, so selection runs once over all
 		/// items.
 		/// </summary>
 		public virtual Mode OptimizationStrategy
@@ -290,7 +290,7 @@ namespace LabelPlacement
 			set
 			{
 				strategy = (sbyte)value;
-				if (value == Mode.None)
+				if (value == Mode.Unused)
 				{
 					splitComponents = false;
 					return;

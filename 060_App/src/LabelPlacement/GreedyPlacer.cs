@@ -227,12 +227,12 @@ namespace LabelPlacement
 			return selected;
 		}
 		/// <summary>
-		/// With Mode.None, candidates are taken in a fixed order, and once one is kept its
+		/// With Mode.Unused, candidates are taken in a fixed order, and once one is kept its
 		/// conflicting neighbors are blocked and can never be kept.
 		/// </summary>
 		internal override NodeList SelectNodes(RouteGroup[] items)
 		{
-			if (OptimizationStrategy != Mode.None)
+			if (OptimizationStrategy != Mode.Unused)
 			{
 				return SelectGreedily(items);
 			}

@@ -197,11 +197,11 @@ namespace OrthogonalRouting
 					// Temporarily replaces the selected-edges data so the base router sees the
 					// affected edges as its selection.
 					graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, affectedEdges);
-					SphereOfAction = Stroke.RouteSelectedEdges;
+					SphereOfAction = Stroke.Parallel;
 				}
 				else
 				{
-					SphereOfAction = Stroke.RouteAllEdges;
+					SphereOfAction = Stroke.Cross;
 				}
 				SetBooleanOption("AllowRigModification", false);
 				LocalCrossingMinimization = false;

@@ -40,7 +40,7 @@ namespace OrthogonalRouting
 			NodeList affectedNodes = new NodeList();
 			// Affected nodes are the selected nodes plus their neighbours, or the ends of the
 			// selected edges; any other sphere of action leaves the list empty.
-			if (router.SphereOfAction == Stroke.const_2)
+			if (router.SphereOfAction == Stroke.Completed)
 			{
 				ITypedAccessor selectedNodes = graph.imethod_4(LayouterKeys.object_2);
 				if (selectedNodes != null)
@@ -62,7 +62,7 @@ namespace OrthogonalRouting
 					}
 				}
 			}
-			else if (router.SphereOfAction == Stroke.const_1)
+			else if (router.SphereOfAction == Stroke.Parallel)
 			{
 				ITypedAccessor selectedEdges = graph.imethod_4(LayouterKeys.object_3);
 				if (selectedEdges != null)

@@ -97,7 +97,7 @@ namespace OrthogonalRouting
 				ITypedAccessor edgeFilter = new BorderEdgeFilter(sphereOfAction, selectedEdges, selectedNodes, borderNodes);
 				// The router is switched to selected edges, and the filter keeps the caller's
 				// original scope; the original scope is put back at the end.
-				router.SphereOfAction = Stroke.SelectedEdges;
+				router.SphereOfAction = Stroke.Parallel;
 				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
 				CoreLayouter.Apply(graph);
 				edgeFilter = new ContainedEdgeFilter(sphereOfAction, selectedEdges, selectedNodes, borderNodes, groupNodes);

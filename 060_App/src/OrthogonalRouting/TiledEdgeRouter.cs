@@ -143,7 +143,7 @@ namespace OrthogonalRouting
 			ITypedAccessor previousSelection = graph.imethod_4(LayouterKeys.object_3);
 			// The router is switched to selected edges only, with the selection set to all
 			// non-long edges, so each partition pass leaves the long-edge routes as they are.
-			router.SphereOfAction = Stroke.const_1;
+			router.SphereOfAction = Stroke.Parallel;
 			graph.vmethod_42(LayouterKeys.object_3, ProviderFactory.Negated(longEdges));
 			PartitionIndex partitions = new PartitionIndex(graph, partitionMap);
 			partitions.HideAllNodes();

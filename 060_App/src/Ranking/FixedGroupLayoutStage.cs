@@ -55,7 +55,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
   private ILayoutStep CreateOrthogonalEdgeRouter()
   {
     OrthogonalEdgeRouter router = new OrthogonalEdgeRouter();
-    router.SphereOfAction = Stroke.SelectedEdges;
+    router.SphereOfAction = Stroke.Parallel;
     router.LocalCrossingMinimization = true;
     router.MinimumDistance = 4.0;
     router.MinimumDistanceToNode = 0.0;

@@ -76,7 +76,7 @@ namespace App.Layout {
             HideGroupNodes = false;
 
             ((SelfLoopLayouter2) SelfLoopLayouter)
-                .LayoutStyle = Visibility.const_1;
+                .LayoutStyle = Visibility.DifferentNodeSize;
         }
 
         /// <summary> A strategy to determine the geometric bounding box of group nodes. </summary>

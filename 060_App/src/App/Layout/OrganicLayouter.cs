@@ -78,7 +78,7 @@ namespace App.Layout
             groupBoundsCalculator = new DefaultGroupBoundsCalculator();
             base.AddLeadingStage(new GroupAwareStage(this));
             HideGroupNodes = false;
-            ((SelfLoopLayouter2)SelfLoopLayouter).LayoutStyle = Visibility.const_1;
+            ((SelfLoopLayouter2)SelfLoopLayouter).LayoutStyle = Visibility.DifferentNodeSize;
         }
 
         /// <summary>

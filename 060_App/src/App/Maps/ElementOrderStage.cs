@@ -349,7 +349,7 @@ namespace App.Maps
 			public virtual void Route(LayoutGraph graph, ITypedAccessor partitionIds, ITypedAccessor interEdges)
 			{
 				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, interEdges);
-				this.orthogonalEdgeRouter.SphereOfAction = Stroke.SelectedEdges;
+				this.orthogonalEdgeRouter.SphereOfAction = Stroke.Parallel;
 				this.orthogonalEdgeRouter.Apply(graph);
 				graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 			}
