@@ -9,9 +9,9 @@ namespace GraphLayout;
 /// </summary>
 internal class ForceDirectedLayer : CoolDownOptions
 {
-	public override void RegisterParams(IterativeLayouter layouter)
+	public override void Initialize(IterativeLayouter layouter)
 	{
-		base.RegisterParams(layouter);
+		base.Initialize(layouter);
 		layouter.HideGroupNodes = false;
 		// One ForceState is shared by the hooks and the child-attraction model below, so the group
 		// tree built in the initial hook is the one the step hook and the force read, and the
@@ -259,7 +259,7 @@ internal class ForceDirectedLayer : CoolDownOptions
 				state.groupTree = null;
 				state.NodeOrder = null;
 				App.Maps.LayoutGraph graph = model.GetBox();
-				if (!Ranking.GroupTree.ContainsGroups(graph))
+				if (!Ranking.GroupTree.IsGrouped(graph))
 				{
 					return;
 				}
@@ -276,9 +276,9 @@ internal class ForceDirectedLayer : CoolDownOptions
 					}
 					// Only nodes nested under a real group get a parent; top-level nodes keep
 					// none, so ParentSpringForce skips them.
-					if (!object.ReferenceEquals(tree.GetParentOf(node), tree.Root))
+					if (!object.ReferenceEquals(tree.GetParent(node), tree.Root))
 					{
-						energy.Parent = model.GetVertex(tree.GetParentOf(node));
+						energy.Parent = model.GetVertex(tree.GetParent(node));
 					}
 				}
 				state.NodeOrder = tree.GetDescendants(tree.Root);

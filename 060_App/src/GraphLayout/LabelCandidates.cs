@@ -26,7 +26,7 @@ namespace GraphLayout {
 			IEdgeLabelModel model = label.LabelModel;
 			Vertex node = graph.GetNodeOfLabel(label);
 			IRectangle nodeLayout = graph.GetNodeLayout(node);
-			Rectangle2 nodeBox = graph.GetBounds(node);
+			Rectangle2 nodeBox = graph.GetRectangle(node);
 			// Larger graphs get fewer candidates per side to keep the search small: 15 up to 100
 			// nodes, 10 up to 500, 5 beyond that.
 			int maxCount = 15;
@@ -253,7 +253,7 @@ namespace GraphLayout {
 			PointPath route = LayoutUtilities.ClipRouteToNodes(path, sourceLayout, targetLayout, 0.0);
 			ObjectLinkedList candidates = new ObjectLinkedList();
 			IPointHolder cursor = route.GetPointIterator();
-			if ( !cursor.Ok ) {
+			if ( !cursor.IsValid ) {
 				return candidates;
 			}
 			// The candidate budget is split across the route's segments. Example: 4 points give 3
@@ -270,7 +270,7 @@ namespace GraphLayout {
 			maxCount = Math.Max(maxCount, 5);
 			Point2 current = cursor.Point;
 			cursor.Advance();
-			while ( cursor.Ok ) {
+			while ( cursor.IsValid ) {
 				Point2 previous = current;
 				current = cursor.Point;
 				double dx = current.X - previous.X;
@@ -303,10 +303,10 @@ namespace GraphLayout {
 						// source or target box. Any other anchor leaves the distance at 0, so
 						// every candidate is kept.
 						if ( nodeAnchor == 1 ) {
-							distance = BoundsDistance.RectangleGap(graph.GetBounds(source), candidateBox);
+							distance = BoundsDistance.RectangleGap(graph.GetRectangle(source), candidateBox);
 						} else {
 							if ( nodeAnchor == 2 ) {
-								distance = BoundsDistance.RectangleGap(graph.GetBounds(target), candidateBox);
+								distance = BoundsDistance.RectangleGap(graph.GetRectangle(target), candidateBox);
 							}
 						}
 						if ( distance < MaxNodeDistance ) {

@@ -220,8 +220,8 @@ namespace GraphLayout
 				Point2 bottomRight = new Point2(topRight.X, bottomLeft.Y);
 				Point2[] corners = new Point2[4] { topLeft, topRight, bottomLeft, bottomRight };
 				double minDistance = double.MaxValue;
-				Edge edge = graph.vmethod_54((IEdgeLabelHolder)owner);
-				PointPath path = graph.vmethod_74(edge);
+				Edge edge = graph.GetEdgeOfLabel((IEdgeLabelHolder)owner);
+				PointPath path = graph.GetPath(edge);
 				IPointHolder points = path.GetPointIterator();
 				Point2 previous = points.Point;
 				points.Advance();
@@ -230,7 +230,7 @@ namespace GraphLayout
 					LineSegment segment = new LineSegment(previous, points.Point);
 					for (int i = 0; i < corners.Length; i++)
 					{
-						double distance = BoundsDistance.smethod_6(segment, corners[i]);
+						double distance = BoundsDistance.PointToSegmentDistance(segment, corners[i]);
 						if (distance < minDistance)
 						{
 							minDistance = distance;
@@ -255,7 +255,7 @@ namespace GraphLayout
 
 		private double GetPathLength(LayoutGraph graph, Edge edge)
 		{
-			PointPath path = graph.vmethod_74(edge);
+			PointPath path = graph.GetPath(edge);
 			double length = 0.0;
 			ILineSegmentHolder segments = path.GetSegments();
 			while (segments.IsValid)
@@ -274,7 +274,7 @@ namespace GraphLayout
 			ILabelBoxHolder owner = label.Owner;
 			if (owner is IEdgeLabelHolder)
 			{
-				Edge edge = graph.vmethod_54((IEdgeLabelHolder)owner);
+				Edge edge = graph.GetEdgeOfLabel((IEdgeLabelHolder)owner);
 				double pathLength = GetPathLength(graph, edge);
 				// At least 100 or a fifth of the path; for example a 600-long path gives 120.
 				double range = Math.Max(100.0, pathLength * 0.2);
@@ -285,8 +285,8 @@ namespace GraphLayout
 				{
 					case PlaceAtSource:
 						{
-							Rectangle2 nodeBounds = graph.vmethod_64(edge.Source);
-							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
+							Rectangle2 nodeBounds = graph.GetRectangle(edge.Source);
+							double distance = BoundsDistance.RectangleGap(boundingBox, nodeBounds);
 							if (distance > range)
 							{
 								return 0.0;
@@ -298,8 +298,8 @@ namespace GraphLayout
 						}
 					case PlaceAtTarget:
 						{
-							Rectangle2 nodeBounds = graph.vmethod_64(edge.Target);
-							double distance = BoundsDistance.smethod_4(boundingBox, nodeBounds);
+							Rectangle2 nodeBounds = graph.GetRectangle(edge.Target);
+							double distance = BoundsDistance.RectangleGap(boundingBox, nodeBounds);
 							if (distance > range)
 							{
 								return 0.0;
@@ -309,13 +309,13 @@ namespace GraphLayout
 						}
 					case PlaceAtCenter:
 						{
-							PointPath path = graph.vmethod_74(edge);
+							PointPath path = graph.GetPath(edge);
 							// Picks the middle segment; for example 5 points give floor(4 * 0.5) =
 							// 2.
 							int middle = (int)Math.Floor((double)(path.PointCount() - 1) * 0.5);
 							LineSegment segment = path.GetSegment(middle);
 							Point2 point = Point2.Midpoint(segment.FirstEndPoint, segment.SecondEndPoint);
-							double distance = BoundsDistance.smethod_5(boundingBox, point);
+							double distance = BoundsDistance.PointToRectDistance(boundingBox, point);
 							if (distance > range)
 							{
 								return 0.0;
@@ -334,7 +334,7 @@ namespace GraphLayout
 			for (int i = 0; i < groups.Length; i++)
 			{
 				RouteGroup group = groups[i];
-				ICursor cursor = group.Items.GetCursor();
+				GraphAlgorithms.ICursor cursor = group.Items.GetCursor();
 				while (cursor.IsValid)
 				{
 					PlacedLabel label = (PlacedLabel)cursor.Current;
@@ -353,7 +353,7 @@ namespace GraphLayout
 			for (int i = 0; i < groups.Length; i++)
 			{
 				RouteGroup group = groups[i];
-				ICursor cursor = group.Items.GetCursor();
+				GraphAlgorithms.ICursor cursor = group.Items.GetCursor();
 				while (cursor.IsValid)
 				{
 					PlacedLabel label = (PlacedLabel)cursor.Current;
@@ -369,14 +369,14 @@ namespace GraphLayout
 		internal virtual void AddNodeOverlap(PlacedLabel label, Vertex node, Rectangle2 bounds)
 		{
 			int id = UtilityHelpers.ConvertToInt32((IConvertible)(int?)labelIds.Get(label));
-			double overlap = BoundsDistance.smethod_0(label.BoundingBox, bounds);
+			double overlap = BoundsDistance.OverlapRatio(label.BoundingBox, bounds);
 			nodeOverlaps[id] += overlap;
 		}
 
 		internal virtual void AddEdgeOverlap(PlacedLabel label, Edge edge, LineSegment segment)
 		{
 			int id = UtilityHelpers.ConvertToInt32((IConvertible)(int?)labelIds.Get(label));
-			double overlap = BoundsDistance.smethod_2(label.BoundingBox, segment);
+			double overlap = BoundsDistance.EdgeFitScore(label.BoundingBox, segment);
 			edgeOverlaps[id] += overlap;
 		}
 

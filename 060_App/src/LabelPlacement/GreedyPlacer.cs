@@ -33,8 +33,8 @@ namespace LabelPlacement
 			{
 				Vertex nodeA = (Vertex)x;
 				Vertex nodeB = (Vertex)y;
-				bool flag = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active();
-				bool flag2 = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active();
+				bool flag = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active;
+				bool flag2 = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active;
 				if (flag)
 				{
 					if (flag2)
@@ -89,14 +89,14 @@ namespace LabelPlacement
 		/// </summary>
 		internal class FrontierQueue : IBoundsEditor
 		{
-			internal DoublePriorityQueue queue;
+			internal Algorithms.DoublePriorityQueue queue;
 
 			private readonly GreedyPlacer owner;
 
 			public FrontierQueue(GreedyPlacer placer)
 			{
 				this.owner = placer;
-				this.queue = new DoublePriorityQueue(owner.conflictGraph);
+				this.queue = new Algorithms.DoublePriorityQueue(owner.conflictGraph);
 			}
 
 			public virtual void Apply(NodeList nodes)
@@ -227,12 +227,12 @@ namespace LabelPlacement
 			return selected;
 		}
 		/// <summary>
-		/// With Mode.None, candidates are taken in a fixed order, and once one is kept its
+		/// With Mode.Unused, candidates are taken in a fixed order, and once one is kept its
 		/// conflicting neighbors are blocked and can never be kept.
 		/// </summary>
 		internal override NodeList SelectNodes(RouteGroup[] items)
 		{
-			if (OptimizationStrategy != Mode.None)
+			if (OptimizationStrategy != Mode.Unused)
 			{
 				return SelectGreedily(items);
 			}

@@ -42,7 +42,7 @@ namespace OrthogonalRouting
 		public override void Apply(LayoutGraph graph)
 		{
 			OrthogonalEdgeRouter router = FindOrientationStage();
-			ITypedAccessor groupNodes = graph.GetDataProvider(DataKeys.GroupNodeKey);
+			ITypedAccessor groupNodes = graph.GetDataProvider(DataKeys.GroupDpKey);
 			bool addBorderNodes = checksCrossingCost;
 			// Border nodes only matter when crossings have a cost; a cost of zero or less turns
 			// them off.
@@ -59,10 +59,10 @@ namespace OrthogonalRouting
 				IMutableStore borderNodes = graph.CreateNodeMap();
 				if (addBorderNodes)
 				{
-					graph.AddDataProvider(GroupBorderNodeKey, borderNodes);
+					graph.SetDataProvider(GroupBorderNodeKey, borderNodes);
 				}
 				GroupTree tree = new GroupTree(graph);
-				INodeCursor nodes = graph.GetNodes();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					Vertex node = nodes.Node;
@@ -87,7 +87,7 @@ namespace OrthogonalRouting
 							graph.SetPoints(loop, borderPoints);
 							borderNodes.SetBool(border, true);
 						}
-						graph.HideNode(node);
+						graph.RemoveNodeSilently(node);
 					}
 					nodes.Advance();
 				}
@@ -97,12 +97,12 @@ namespace OrthogonalRouting
 				ITypedAccessor edgeFilter = new BorderEdgeFilter(sphereOfAction, selectedEdges, selectedNodes, borderNodes);
 				// The router is switched to selected edges, and the filter keeps the caller's
 				// original scope; the original scope is put back at the end.
-				router.SphereOfAction = Stroke.SelectedEdges;
-				graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
+				router.SphereOfAction = Stroke.Parallel;
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
 				CoreLayouter.Apply(graph);
 				edgeFilter = new ContainedEdgeFilter(sphereOfAction, selectedEdges, selectedNodes, borderNodes, groupNodes);
-				graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
-				EdgeList2 pending = new EdgeList2(groupEdges.GetEdgeCursor());
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, edgeFilter);
+				EdgeList2 pending = new EdgeList2(groupEdges.GetCursor2());
 				IObjectSet blockedNodes = new HashSet();
 				EdgeList2 batch = new EdgeList2();
 				while (true)
@@ -144,26 +144,26 @@ namespace OrthogonalRouting
 					{
 						break;
 					}
-					IEdgeCursor batchEdges = batch.GetEdgeCursor();
+					IEdgeCursor batchEdges = batch.GetCursor2();
 					while (batchEdges.IsValid)
 					{
 						Edge edge2 = batchEdges.Edge;
 						if (!graph.Contains(edge2.Source))
 						{
-							graph.UnhideNode(edge2.Source);
+							graph.AddNodeSilently(edge2.Source);
 						}
 						if (!graph.Contains(edge2.Target))
 						{
-							graph.UnhideNode(edge2.Target);
+							graph.AddNodeSilently(edge2.Target);
 						}
 						if (!graph.Contains(edge2))
 						{
-							graph.UnhideEdge(edge2);
+							graph.AddEdgeSilently(edge2);
 						}
 						batchEdges.Advance();
 					}
 					CoreLayouter.Apply(graph);
-					IEdgeCursor routedEdges = batch.GetEdgeCursor();
+					IEdgeCursor routedEdges = batch.GetCursor2();
 					while (routedEdges.IsValid)
 					{
 						Edge edge3 = routedEdges.Edge;
@@ -177,10 +177,10 @@ namespace OrthogonalRouting
 							ObjectLinkedList sourcePoints = graph.GetPointList(edge3);
 							graph.SetCenter(dummySource, (Point2)sourcePoints.First);
 							Vertex groupSource = edge3.Source;
-							// ChangeEdge can change the bends, so the point list is saved first
+							// SetEdgeEnds can change the bends, so the point list is saved first
 							// and set again after.
-							graph.ChangeEdge(edge3, dummySource, edge3.Target);
-							graph.SetPointList(edge3, sourcePoints);
+							graph.SetEdgeEnds(edge3, dummySource, edge3.Target);
+							graph.SetPoints(edge3, sourcePoints);
 							sourceGroups.SetObject(edge3, groupSource);
 						}
 						if (groupNodes.GetBoolValue(edge3.Target))
@@ -190,8 +190,8 @@ namespace OrthogonalRouting
 							ObjectLinkedList targetPoints = graph.GetPointList(edge3);
 							graph.SetCenter(dummyTarget, (Point2)targetPoints.Last);
 							Vertex groupTarget = edge3.Target;
-							graph.ChangeEdge(edge3, edge3.Source, dummyTarget);
-							graph.SetPointList(edge3, targetPoints);
+							graph.SetEdgeEnds(edge3, edge3.Source, dummyTarget);
+							graph.SetPoints(edge3, targetPoints);
 							targetGroups.SetObject(edge3, groupTarget);
 						}
 						routedEdges.Advance();
@@ -201,7 +201,7 @@ namespace OrthogonalRouting
 					{
 						if (graph.Contains(groups.Node))
 						{
-							graph.HideNode(groups.Node);
+							graph.RemoveNodeSilently(groups.Node);
 						}
 					}
 				}
@@ -210,10 +210,10 @@ namespace OrthogonalRouting
 				{
 					if (!graph.Contains(restoredGroups.Node))
 					{
-						graph.UnhideNode(restoredGroups.Node);
+						graph.AddNodeSilently(restoredGroups.Node);
 					}
 				}
-				IEdgeCursor edges = groupEdges.GetEdgeCursor();
+				IEdgeCursor edges = groupEdges.GetCursor2();
 				while (edges.IsValid)
 				{
 					Edge edge4 = edges.Edge;
@@ -240,8 +240,8 @@ namespace OrthogonalRouting
 						tempTarget = edge4.Target;
 					}
 					ObjectLinkedList points = graph.GetPointList(edge4);
-					graph.ChangeEdge(edge4, source, target);
-					graph.SetPointList(edge4, points);
+					graph.SetEdgeEnds(edge4, source, target);
+					graph.SetPoints(edge4, points);
 					if (tempSource != null)
 					{
 						graph.RemoveNode(tempSource);
@@ -252,7 +252,7 @@ namespace OrthogonalRouting
 					}
 					edges.Advance();
 				}
-				INodeCursor allNodes = graph.GetNodes();
+				INodeCursor allNodes = graph.GetNodeCursor();
 				for (; allNodes.IsValid; allNodes.Advance())
 				{
 					// Border nodes and their loops are removed only after all routing is done.
@@ -265,11 +265,11 @@ namespace OrthogonalRouting
 				graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 				if (selectedEdges != null)
 				{
-					graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
+					graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
 				}
-				graph.DisposeEdgeMap(sourceGroups);
-				graph.DisposeEdgeMap(targetGroups);
-				graph.DisposeNodeMap(borderNodes);
+				graph.RegisterEdgeMap(sourceGroups);
+				graph.RegisterEdgeMap(targetGroups);
+				graph.RegisterNodeMap(borderNodes);
 				tree.Dispose();
 				return;
 			}

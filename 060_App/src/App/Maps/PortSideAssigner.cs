@@ -42,23 +42,23 @@ namespace App.Maps
             // two of them, the first match wins.
             if (GeometryUtils.SegmentsIntersect(num, num2, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_4, strong);
+                return PortSide.ForSideStrength(SideKind.West, strong);
             }
             if (GeometryUtils.SegmentsIntersect(num, num2, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_1, strong);
+                return PortSide.ForSideStrength(SideKind.North, strong);
             }
             if (GeometryUtils.SegmentsIntersect(x, y, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_2, strong);
+                return PortSide.ForSideStrength(SideKind.South, strong);
             }
             if (GeometryUtils.SegmentsIntersect(x, y, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
-                return PortSide.ForSideStrength(SideKind.const_3, strong);
+                return PortSide.ForSideStrength(SideKind.East, strong);
             }
             // A segment that crosses none of the box edges gets the any-side result with the
             // requested strength.
-            return PortSide.ForSideStrength(SideKind.const_0, strong);
+            return PortSide.ForSideStrength(SideKind.Any, strong);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace App.Maps
         {
             Edge edge;
             // The loop header stores both sides for the current edge before advancing the cursor.
-            for (; cursor.Ok; sourceSides.SetObject(edge, GetSideOfPort(graph, edge, true, sourceStrong)), targetSides.SetObject(edge, GetSideOfPort(graph, edge, false, targetStrong)), cursor.imethod_0())
+            for (; cursor.IsValid; sourceSides.SetObject(edge, GetSideOfPort(graph, edge, true, sourceStrong)), targetSides.SetObject(edge, GetSideOfPort(graph, edge, false, targetStrong)), cursor.Advance())
             {
                 edge = cursor.Edge;
             }
