@@ -3,7 +3,9 @@ using DevExpress.XtraBars;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Engine.Helpers;
 using ZalriLio.LogRescue.Scripting;
-using ZalriLio.Shared.IO;
+using ZalriLio.Shared.Controls;
+using ZalriLio.Profiler.IO;
+using ZalriLio.LogRescue.UI;
 using ZalriLio.SQL.Controls;
 using ZalriLio.SQL.Shared;
 using System;
@@ -27,7 +29,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
     private ExecutionBlock m_Block = null;
     private WarningsPanel m_WarningsGrid;
     private bool m_bSynced;
-    private ZalriLio.SQL.Shared.Utils m_Utils;
+    private BlockExecutor m_Utils;
     private bool m_bIsUndoScript = true;
     private WizardPage m_PageReview;
     private ScriptTextBox m_txtSQL;
@@ -54,10 +56,10 @@ internal class ReconstructionWizardForm : WizardDialogForm
     public ReconstructionWizardForm()
     {
         this.InitializeComponent();
-        base.Wizard.BackButtonText = Messages.LoadString("WIZARD_BACK");
-        base.Wizard.NextButtonText = Messages.LoadString("WIZARD_NEXT");
-        base.Wizard.CancelButtonText = Messages.LoadString("WIZARD_CANCEL");
-        base.Wizard.FinishButtonText = Messages.LoadString("WIZARD_FINISH");
+        base.Wizard.BackButtonText = Messages.GetResourceString("WIZARD_BACK");
+        base.Wizard.NextButtonText = Messages.GetResourceString("WIZARD_NEXT");
+        base.Wizard.CancelButtonText = Messages.GetResourceString("WIZARD_CANCEL");
+        base.Wizard.FinishButtonText = Messages.GetResourceString("WIZARD_FINISH");
         new ScriptTextBoxBinder(this.m_txtSQL);
     }
 
@@ -523,12 +525,12 @@ internal class ReconstructionWizardForm : WizardDialogForm
         {
             ProgressDialog dialog = new ProgressDialog(true);
             ProgressDialogStart start1 = new ProgressDialogStart(this.BuildScript);
-            dialog.StartedText = Messages.LoadString("");
-            dialog.AbortedText = Messages.LoadString("");
-            dialog.CanceledText = Messages.LoadString("");
-            dialog.CancellingText = Messages.LoadString("");
-            dialog.Image = Messages.LoadImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
-            dialog.Icon = Messages.LoadIcon();
+            dialog.StartedText = Messages.GetResourceString("");
+            dialog.AbortedText = Messages.GetResourceString("");
+            dialog.CanceledText = Messages.GetResourceString("");
+            dialog.CancellingText = Messages.GetResourceString("");
+            dialog.Image = Messages.GetImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
+            dialog.Icon = Messages.GetIcon();
             dialog.CancelAllowed = false;
             dialog.IsIndeterminate = true;
             dialog.Run(null, start1);
@@ -562,7 +564,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
             this.m_Block = null;
         }
         this.m_Block = new ExecutionBlock();
-        this.m_Script = ScriptingFactory.CreateScript(SqlServerVersion.Version80, this.m_Engine, new ConnectionOptions(), scriptType, this.m_Block);
+        this.m_Script = ScriptingFactory.CreateScript(SqlServerVersion.Sql2000, this.m_Engine, new ConnectionOptions(), scriptType, this.m_Block);
         this.m_Script.BeginTransaction();
         this.m_Script.AddSQL(this.m_Transactions);
         this.m_Script.CommitTransaction();
@@ -577,7 +579,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
         }
         SaveFileDialogWithEncoding encoding1 = new SaveFileDialogWithEncoding();
         encoding1.DefaultExt = "sql";
-        encoding1.Filter = Messages.LoadString("FILTER_SCRIPTFILES");
+        encoding1.Filter = Messages.GetResourceString("FILTER_SCRIPTFILES");
         encoding1.InitialDirectory = (string) RescueUtilities.ReadRegistryValue("SQL Path", AppHelp.GetDefaultFolder());
         if (encoding1.ShowDialog() != DialogResult.OK)
         {
@@ -586,7 +588,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
         try
         {
             Cursor.Current = Cursors.WaitCursor;
-            this.m_Block.SaveToFile(encoding1.FileName, encoding1.EncodingType);
+            this.m_Block.SaveToFile(encoding1.FileName, (EncodingType)encoding1.EncodingType);
             RescueUtilities.WriteRegistryValue("SQL Path", Path.GetDirectoryName(encoding1.FileName));
             Cursor.Current = Cursors.Default;
         }
@@ -614,7 +616,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
         try
         {
             string tempFilename = TemporaryFileManager.GetTemporaryFileManager(typeof(ReconstructionWizardForm)).GetTempFilename();
-            this.m_Block.SaveToFile(tempFilename, EncodingType.UnicodeWithSignature);
+            this.m_Block.SaveToFile(tempFilename, EncodingType.Unicode);
             ConnectionProperties properties = this.m_Engine.ConnectionProperties;
             string arguments = string.Format("-S {0} -d {1}", QuoteArgument(properties.ServerName), QuoteArgument(properties.DatabaseName));
             if (properties.IntegratedSecurity)
@@ -710,22 +712,22 @@ internal class ReconstructionWizardForm : WizardDialogForm
         {
             return;
         }
-        this.m_Utils = new ZalriLio.SQL.Shared.Utils();
+        this.m_Utils = new BlockExecutor();
         ProgressDialog dialog1 = new ProgressDialog(true);
         try
         {
-            dialog1.Icon = Messages.LoadIcon();
-            dialog1.Text = Messages.LoadString("MSG_RUNNINGRECOVERY");
-            dialog1.Image = Messages.LoadImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
-            dialog1.StartedText = Messages.LoadString("MSG_RUNNINGRECOVERY");
-            dialog1.CancellingText = Messages.LoadString("MSG_CANCELLINGRECOVERY");
-            dialog1.CanceledText = Messages.LoadString("MSG_RECOVERYCANCELLED");
+            dialog1.Icon = Messages.GetIcon();
+            dialog1.Text = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
+            dialog1.Image = Messages.GetImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
+            dialog1.StartedText = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
+            dialog1.CancellingText = Messages.GetResourceString("MSG_CANCELLINGRECOVERY");
+            dialog1.CanceledText = Messages.GetResourceString("MSG_RECOVERYCANCELLED");
             dialog1.Run(this.m_Utils, new ProgressDialogStart(this.ExecuteScript));
             this.m_bSynced = true;
         }
         catch (OperationCancelledException)
         {
-            MessageBox.Show(Messages.LoadString("MSG_RECOVERYCANCELLED"), Messages.LoadString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(Messages.GetResourceString("MSG_RECOVERYCANCELLED"), Messages.GetResourceString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
         catch (SqlException exception1)
         {
@@ -735,7 +737,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
             string text1 = exception1.Message;
             if ((errorArray1 != null) && (errorArray1.Length > 0))
             {
-                builder1.Append(Messages.LoadString(""));
+                builder1.Append(Messages.GetResourceString(""));
                 builder1.Append("\r\n\r\n");
                 foreach (SqlError error1 in errorArray1)
                 {
@@ -743,12 +745,12 @@ internal class ReconstructionWizardForm : WizardDialogForm
                 }
                 text1 = builder1.ToString();
                 errora1.DetailsBox.SelectionColor = Color.Red;
-                errora1.DetailsBox.AppendText(Messages.LoadString(""));
+                errora1.DetailsBox.AppendText(Messages.GetResourceString(""));
                 errora1.DetailsBox.AppendText("\r\n\r\n");
                 errora1.DetailsBox.SelectionColor = Color.Red;
                 errora1.DetailsBox.AppendText(string.Format("[{0}] {1}\r\n\r\n", exception1.Number, exception1.Message));
                 errora1.DetailsBox.SelectionColor = Color.Red;
-                errora1.DetailsBox.AppendText(Messages.LoadString("ERR_SQLCOMMAND"));
+                errora1.DetailsBox.AppendText(Messages.GetResourceString("ERR_SQLCOMMAND"));
                 errora1.DetailsBox.AppendText("\r\n\r\n");
                 errora1.DetailsBox.SelectionColor = Color.Red;
                 if (this.m_Utils.LastCommandText != null)
@@ -758,20 +760,20 @@ internal class ReconstructionWizardForm : WizardDialogForm
                 }
                 errora1.DetailsBox.SelectionColor = SystemColors.WindowText;
                 errora1.DetailsBox.AppendText(text1);
-                errora1.HeaderLabel.Text = Messages.LoadString("MSG_RECOVERYROLLBACK");
+                errora1.HeaderLabel.Text = Messages.GetResourceString("MSG_RECOVERYROLLBACK");
                 errora1.DetailsBox.SelectionStart = 0;
                 errora1.ShowDialog();
                 errora1.Dispose();
             }
             else
             {
-                MessageBox.Show(exception1.Message, Messages.LoadString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(exception1.Message, Messages.GetResourceString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 try
                 {
-                    EventLog.WriteEntry(Messages.LoadString("MSG_PRODUCTNAME"), text1, EventLogEntryType.Error);
+                    EventLog.WriteEntry(Messages.GetResourceString("MSG_PRODUCTNAME"), text1, EventLogEntryType.Error);
                 }
                 catch
                 {
@@ -874,7 +876,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
         set
         {
             this.m_bIsUndoScript = value;
-            base.TitleBarText = Messages.LoadString(this.m_bIsUndoScript ? "TITLE_UNDO" : "TITLE_REDO");
+            base.TitleBarText = Messages.GetResourceString(this.m_bIsUndoScript ? "TITLE_UNDO" : "TITLE_REDO");
         }
     }
 }

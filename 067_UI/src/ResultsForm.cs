@@ -10,6 +10,7 @@ using ZalriLio.SQL.Controls;
 using ZalriLio.SQL.Shared;
 using ZalriLio.LogRescue.Project;
 using ZalriLio.LogRescue.Grid;
+using ZalriLio.LogRescue.UI;
 
 using Microsoft.Win32;
 
@@ -56,7 +57,7 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         // This call is required by the Windows.Forms Designer.
         InitializeComponent();
         mLogEntryExtractsInsertionHandler = new LogEntryExtractsInsertionHandler(OnLogEntryExtractInsertion);
-        lightweightGrid1.NoDataMessage = Messages.GetText("MSG_NOMATCHES");
+        lightweightGrid1.NoDataMessage = Messages.GetResourceString("MSG_NOMATCHES");
     }
 
     /// <summary>
@@ -263,11 +264,11 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         using (ProgressDialog setupDialog = new ProgressDialog(true))
         {
             ProgressDialogStart start = new ProgressDialogStart(this.SetupEngine);
-            setupDialog.StartedText = Messages.GetText("MSG_PROCESSINGLOG");
-            setupDialog.AbortedText = Messages.GetText("MSG_LOGRETRIEVALABORTED");
-            setupDialog.CanceledText = Messages.GetText("MSG_LOGRETRIEVALCANCELLED");
-            setupDialog.CancellingText = Messages.GetText("MSG_CANCELLINGLOGRETRIEVAL");
-            setupDialog.Image = Messages.Images["ZalriLio.LogRescue.UI.images.logo48.png"];
+            setupDialog.StartedText = Messages.GetResourceString("MSG_PROCESSINGLOG");
+            setupDialog.AbortedText = Messages.GetResourceString("MSG_LOGRETRIEVALABORTED");
+            setupDialog.CanceledText = Messages.GetResourceString("MSG_LOGRETRIEVALCANCELLED");
+            setupDialog.CancellingText = Messages.GetResourceString("MSG_CANCELLINGLOGRETRIEVAL");
+            setupDialog.Image = Messages.UICache["ZalriLio.LogRescue.UI.images.logo48.png"];
             setupDialog.Icon = Messages.Icon;
             setupDialog.Run(mEngine, start);
         }
@@ -806,8 +807,8 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         // filtering being allowed.
         if (!mCanFilter)
         {
-            MessageBox.Show(this, Messages.GetText("WARN_CANNOTNAVIGATEWHILSTSEARCHING"),
-                    Messages.GetText("CAPTION_LOGVIEW"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(this, Messages.GetResourceString("WARN_CANNOTNAVIGATEWHILSTSEARCHING"),
+                    Messages.GetResourceString("CAPTION_LOGVIEW"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;
         }
 
@@ -820,8 +821,8 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
             // not-found warning.
             if (mLogEntryEntractList.Count < this.ResultCount)
             {
-                DialogResult result = MessageBox.Show(this, Messages.GetText("WARN_CANNOTFINDMUSTCLEARFILTERS"),
-                    Messages.GetText("CAPTION_LOGVIEW"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+                DialogResult result = MessageBox.Show(this, Messages.GetResourceString("WARN_CANNOTFINDMUSTCLEARFILTERS"),
+                    Messages.GetResourceString("CAPTION_LOGVIEW"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                 if (result == DialogResult.Yes)
                 {
                     ClearFilters();
@@ -837,8 +838,8 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
 
         if (leFilteredIndex < 0)
         {
-            MessageBox.Show(this, Messages.GetText("WARN_CANNOTFINDLOGENTRY"),
-                Messages.GetText("CAPTION_LOGVIEW"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(this, Messages.GetResourceString("WARN_CANNOTFINDLOGENTRY"),
+                Messages.GetResourceString("CAPTION_LOGVIEW"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;
         }
 
@@ -855,7 +856,7 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
 
     public void HandleNavigate(object sender, ComparisonEventArgs e)
     {
-        NavigateToExtract(e.ActiveResult());
+        NavigateToExtract(e.Extract);
     }
 
 

@@ -12,7 +12,10 @@ namespace ActiproSoftware.Wizard
     public enum WizardButtonEnabledDefault { Default, True, False }
 
     /// <summary>What the form's Cancel (Esc) does: Default closes the form, Custom leaves it to CancelButtonClick.</summary>
-    public enum WizardCancelButtonDefault { Default, Custom }
+    public enum WizardCancelButtonDefault { Default, Custom, Cancel }
+
+    /// <summary>What the form's Enter presses: Default leaves it to the page, Finish presses Finish.</summary>
+    public enum WizardAcceptButtonDefault { Default, Finish }
 
     public class WizardPageCancelEventArgs : CancelEventArgs
     {
@@ -50,6 +53,19 @@ namespace ActiproSoftware.Wizard
         public bool HelpButtonVisible { get; set; }
 
         public WizardButtonEnabledDefault FinishButtonEnabled { get; set; }
+
+        /// <summary>Raised when Back is pressed on this page, before the previous page is shown.</summary>
+        public event WizardPageCancelEventHandler BackButtonClick;
+
+        /// <summary>Raised when Next is pressed on this page, before the next page is shown; Cancel keeps it.</summary>
+        public event WizardPageCancelEventHandler NextButtonClick;
+
+        internal void OnButtonClick(bool next, WizardPageCancelEventArgs e)
+        {
+            WizardPageCancelEventHandler handler = next ? NextButtonClick : BackButtonClick;
+            if (handler != null)
+                handler(this, e);
+        }
     }
 
     public class WizardPageCollection : Collection<WizardPage>
@@ -110,11 +126,20 @@ namespace ActiproSoftware.Wizard
             NextButtonText = "Next >";
             FinishButtonText = "Finish";
             m_Cancel.Text = "Cancel";
-            m_Back.Click += delegate { Move(-1); };
+            m_Back.Click += delegate
+            {
+                WizardPageCancelEventArgs e = new WizardPageCancelEventArgs(SelectedPage);
+                if (SelectedPage != null)
+                    SelectedPage.OnButtonClick(false, e);
+                if (!e.Cancel)
+                    Move(-1);
+            };
             m_Next.Click += delegate
             {
                 WizardPageCancelEventArgs e = new WizardPageCancelEventArgs(SelectedPage);
-                if (NextButtonClick != null)
+                if (SelectedPage != null)
+                    SelectedPage.OnButtonClick(true, e);
+                if (!e.Cancel && NextButtonClick != null)
                     NextButtonClick(this, e);
                 if (!e.Cancel)
                     Move(1);
@@ -143,6 +168,10 @@ namespace ActiproSoftware.Wizard
         public string NextButtonText { get { return m_Next.Text; } set { m_Next.Text = value; } }
 
         public string FinishButtonText { get { return m_Finish.Text; } set { m_Finish.Text = value; } }
+
+        public string CancelButtonText { get { return m_Cancel.Text; } set { m_Cancel.Text = value; } }
+
+        public WizardAcceptButtonDefault FormAcceptButton { get; set; }
 
         public FlatStyle ButtonFlatStyle
         {
@@ -180,6 +209,14 @@ namespace ActiproSoftware.Wizard
 
         public void EndInit()
         {
+            if (m_SelectedIndex < 0 && Pages.Count > 0)
+                Select(0);
+        }
+
+        /// <summary>Shows the first page when the wizard is first shown, if no page was chosen yet.</summary>
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
             if (m_SelectedIndex < 0 && Pages.Count > 0)
                 Select(0);
         }

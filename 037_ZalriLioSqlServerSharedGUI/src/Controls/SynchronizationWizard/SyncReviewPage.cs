@@ -202,7 +202,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			((SummaryDetailsPanel)m_SummaryDetailsHost.Child).DataContext = summaryDetailsViewModel;
 			m_SummaryGroupsGridView.SummaryDetailsViewModel = summaryDetailsViewModel;
 			m_WarningsPanelViewModel = new WarningsPanelViewModel();
-			((WarningsPanel)m_WarningsPanelHost.Child).DataContext = m_WarningsPanelViewModel;
+			((Warnings.WarningsPanel)m_WarningsPanelHost.Child).DataContext = m_WarningsPanelViewModel;
 			int b;
 			using (var graphics = CreateGraphics())
 			{
@@ -712,7 +712,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			m_WarningsPanelHost.Dock = DockStyle.Fill;
 			m_WarningsPanelHost.Location = new Point(0, 0);
 			m_WarningsPanelHost.TabIndex = 2;
-			m_WarningsPanelHost.Child = new WarningsPanel();
+			m_WarningsPanelHost.Child = new Warnings.WarningsPanel();
 			// 
 			// m_WarningsGridColumn
 			// 

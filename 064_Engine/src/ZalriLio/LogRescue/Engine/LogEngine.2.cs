@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Resources;
+using ZalriLio.SQL.Shared;
 
 namespace ZalriLio.LogRescue.Engine
 {
@@ -17,7 +18,7 @@ namespace ZalriLio.LogRescue.Engine
 	/// The analysis of one database's log: the log sources read, the filter the results show and
 	/// the summaries of the entries' row values.
 	/// </summary>
-	public partial class LogEngine : IEngine
+	public partial class LogEngine : IEngine, ICancellable
 	{
 		private static readonly ResourceManager s_Resources = new ResourceManager("ZalriLio.LogRescue.Engine.EngineStrings", typeof(LogEngine).Assembly);
 
@@ -33,6 +34,19 @@ namespace ZalriLio.LogRescue.Engine
 		internal ResourceManager Resources
 		{
 			get { return s_Resources; }
+		}
+
+		/// <summary>
+		/// Where the setup's progress goes (the results view runs the setup behind a progress dialog).
+		/// </summary>
+		public StatusEventHandler Status { get; set; }
+
+		/// <summary>
+		/// Nothing of the setup here runs long enough to stop: the log reader is not built
+		/// (InitProcessLogFiles refuses at once).
+		/// </summary>
+		public void CancelOperation()
+		{
 		}
 
 		public void Close()

@@ -1,0 +1,85 @@
+extern alias LogRecoveryProgram;
+using System;
+using System.IO;
+using Xunit;
+using MainWindow = LogRecoveryProgram::LogRecovery.MainWindow;
+using LogEntriesFile = LogRecoveryProgram::LogRecovery.LogEntriesFile;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The log recovery program's main window (programs/LogRecovery) over an entries file made here:
+    /// the results view shows and ticks the log operations (job 1), the undo wizard waits for a
+    /// ticked operation (job 4), the search marks the matches (job 5).
+    /// </summary>
+    public class LogRecoveryWindowTests : IDisposable
+    {
+        private readonly string m_File = Path.Combine(Path.GetTempPath(), "lrw-" + Guid.NewGuid().ToString("N") + ".txt");
+
+        public LogRecoveryWindowTests()
+        {
+            File.WriteAllText(m_File,
+                "2026-03-01 09:15:00\tzoe\tdbo.Orders\tInsert\titem=>teapot\n" +
+                "2026-03-01 09:20:00\tadam\tdbo.Customers\tDelete\tname=Ann Smith>\n" +
+                "2026-03-01 10:02:00\tadam\tdbo.Orders\tUpdate\titem=teapot>kettle\n");
+        }
+
+        public void Dispose()
+        {
+            File.Delete(m_File);
+        }
+
+        /// <summary>
+        /// Job 1: the window opens the file's operations in ResultsForm, which ticks them all; a line
+        /// with an unknown operation is refused.
+        /// </summary>
+        [Fact]
+        public void MainWindowShowsTheOperationsInTheResultsView()
+        {
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                Assert.True(window.LoadEntries(m_File));
+                Assert.Equal(3, window.Results.ExtractCount);
+                Assert.Equal("dbo.Customers", window.Results.Engine.TableIDToName(window.Results.Extracts[1].TableID));
+                window.Results.CheckAllRows();
+                Assert.Equal(3, window.Results.SelectedCount);
+                Assert.True(window.Results.Extracts[2].UserSelected);
+            }
+            File.WriteAllText(m_File, "2026-03-01 09:15:00\tzoe\tdbo.Orders\tErase\n");
+            Assert.Throws<FormatException>(() => LogEntriesFile.Load(m_File));
+        }
+
+        /// <summary>
+        /// Job 4: with no operation ticked the results view opens no wizard.
+        /// </summary>
+        [Fact]
+        public void UndoWizardNeedsATickedOperation()
+        {
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                window.LoadEntries(m_File);
+                Assert.Equal(0, window.Results.SelectedCount);
+                Assert.False(window.Results.ShowSearchDialog(true));
+            }
+        }
+
+        /// <summary>
+        /// Job 5: the search finds the operations whose values hold the text, in any case, and marks them.
+        /// </summary>
+        [Fact]
+        public void FindMarksTheOperationsHoldingTheText()
+        {
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                window.LoadEntries(m_File);
+                Assert.Equal(2, window.Find("TEAPOT"));
+                Assert.True(window.Results.Extracts[0].UserFindSelected);
+                Assert.False(window.Results.Extracts[1].UserFindSelected);
+                Assert.True(window.Results.Extracts[2].UserFindSelected);
+            }
+        }
+    }
+}
