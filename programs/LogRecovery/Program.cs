@@ -16,6 +16,7 @@ namespace LogRecovery
         private static void Main(string[] args)
         {
             Application.EnableVisualStyles();
+            Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { ZalriLio.LogRescue.UI.RescueUtilities.ShowError(e.Exception); };
             Application.Run(new MainWindow(args.Length > 0 ? args[0] : null));
         }
     }
