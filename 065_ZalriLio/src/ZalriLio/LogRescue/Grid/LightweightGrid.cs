@@ -588,6 +588,22 @@ namespace ZalriLio.LogRescue.Grid
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			// An owner that only invalidates the grid after adding or removing rows (the backup file
+			// chooser) has its rows asked for again.
+			if (GetData != null)
+			{
+				GetDataEventArgs data = new GetDataEventArgs();
+				GetData(this, data);
+				int count = 0;
+				foreach (GridRegion region in data.GridRegions)
+				{
+					count += region.RowCount;
+				}
+				if (count != order.Count)
+				{
+					Start(true, true);
+				}
+			}
 			Graphics g = e.Graphics;
 			int scrollX = -AutoScrollPosition.X;
 			int scrollY = -AutoScrollPosition.Y;
