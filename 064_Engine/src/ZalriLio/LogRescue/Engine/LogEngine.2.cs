@@ -49,6 +49,60 @@ namespace ZalriLio.LogRescue.Engine
 		{
 		}
 
+		/// <summary>
+		/// A large value held whole in its log entry is read from it; the rest would be read from
+		/// the log's LOB pages, and the log reader is not built.
+		/// </summary>
+		internal System.IO.TextReader GetFullTextLOB(TextLOBExtract lob)
+		{
+			if (lob.InformationContent != LOBExtract.InformationContents.COMPLETE_INFORMATION || lob.Value == null)
+			{
+				throw new EngineException(LobNotReadable);
+			}
+			return new System.IO.StringReader(lob.Value);
+		}
+
+		internal System.IO.Stream GetFullImageLOB(ImageLOBExtract lob)
+		{
+			if (lob.InformationContent != LOBExtract.InformationContents.COMPLETE_INFORMATION || lob.Value == null)
+			{
+				throw new EngineException(LobNotReadable);
+			}
+			return new System.IO.MemoryStream(lob.Value, false);
+		}
+
+		private const string LobNotReadable = "The large value is not held whole in its log entry, and its pages cannot be read from the log here.";
+
+		internal object RetrieveLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveUnicodeLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveUnicodeLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveImageLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveImageLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
 		public void Close()
 		{
 			m_BackupFiles.Clear();
