@@ -74,7 +74,7 @@ internal class SqlDataTypeHelper
 		}
 
 		SqlDataTypeExtract dataTypeExtract	= new SqlDataTypeExtract(name, xType, length, prec, scale, status, sqlDataType);
-		_DataConversioMap.Add(dataTypeExtract.ID, dataTypeExtract);
+		_DataConversioMap.Add(dataTypeExtract.XUserType(), dataTypeExtract);
 	}
 
 	/// <summary>
@@ -89,13 +89,13 @@ internal class SqlDataTypeHelper
 
 		foreach(SqlDataTypeExtract dte in _DataConversioMap.Values)
 		{
-			if(dte.BaseType == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
+			if(dte.BaseType() == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
 			{
 				// find the base type
-				baseDataTypeExtract	= _DataConversioMap[(short)dte.SystemID] as SqlDataTypeExtract;
+				baseDataTypeExtract	= _DataConversioMap[(short)dte.XType()] as SqlDataTypeExtract;
 
 				if(baseDataTypeExtract != null)
-					dte.BaseType= baseDataTypeExtract.BaseType;
+					dte.BaseType(baseDataTypeExtract.BaseType());
 			}
 		}
 	}
@@ -126,18 +126,18 @@ internal class SqlDataTypeHelper
 	{
 		Debug.Assert(columnColumn != null, "Invalid paramter.");
 
-		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.UserDataTypeID];
+		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.LengthDataType];
 		if (dataTypeExtract == null)
 		{
 			// revert back to a system data type...
-			dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[(short)columnColumn.SysDataTypeID];
+			dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[(short)columnColumn.xType];
 			if (dataTypeExtract == null)
 				return SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN;
 
-			return dataTypeExtract.BaseType;
+			return dataTypeExtract.BaseType();
 		}
 
-		return dataTypeExtract.BaseType;
+		return dataTypeExtract.BaseType();
 	}
 
 	/// <summary>
@@ -156,7 +156,7 @@ internal class SqlDataTypeHelper
 		if (dataTypeExtract == null)
 			return SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN;
 
-		return dataTypeExtract.BaseType;
+		return dataTypeExtract.BaseType();
 	}
 
 	/// <summary>
@@ -171,7 +171,7 @@ internal class SqlDataTypeHelper
 
 		string			bareName;
 
-		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.UserDataTypeID];
+		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.LengthDataType];
 
 		if (dataTypeExtract == null)
 		{
@@ -180,72 +180,72 @@ internal class SqlDataTypeHelper
 		else
 		{
 			// RAW defined type
-			if (dataTypeExtract.Name != dataTypeExtract.BaseTypeName)
+			if (dataTypeExtract.XUserType() != dataTypeExtract.XType())
 			{
-				bareName			= dataTypeExtract.Name;
+				bareName			= dataTypeExtract.Name();
 			}
 			else
 			{
 				// none-raw types incling varchar, binary and decimal types
 
-				switch(dataTypeExtract.BaseType)
+				switch(dataTypeExtract.BaseType())
 				{
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_BINARY:
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_CHAR:
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_VARBINARY:
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_VARCHAR:
-						bareName = _BareDataTypeString.Lookup(columnColumn.SysDataTypeID,
-															columnColumn.Precision,
-															columnColumn.Scale,
+						bareName = _BareDataTypeString.Lookup(columnColumn.xType,
+															columnColumn.xPrecision,
+															columnColumn.xScale,
 															columnColumn.Length);
 						if (bareName == null)
 						{
 							// not found creation and caching required...
 							bareName = string.Format("{0}({1})", dataTypeExtract.Name, columnColumn.Length);
 
-							_BareDataTypeString.Store(columnColumn.SysDataTypeID,
-												columnColumn.Precision,
-												columnColumn.Scale,
+							_BareDataTypeString.Store(columnColumn.xType,
+												columnColumn.xPrecision,
+												columnColumn.xScale,
 												columnColumn.Length, bareName);
 						}
 						break;
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NCHAR:
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NVARCHAR:
 						// double the space length as it recorded in 16 bit chars but presented as 8.
-						bareName = _BareDataTypeString.Lookup(columnColumn.SysDataTypeID,
-															columnColumn.Precision,
-															columnColumn.Scale,
+						bareName = _BareDataTypeString.Lookup(columnColumn.xType,
+															columnColumn.xPrecision,
+															columnColumn.xScale,
 															columnColumn.Length);
 						if (bareName == null)
 						{
 							// not found creation and caching required...
 							bareName		= string.Format("{0}({1})", dataTypeExtract.Name, columnColumn.Length / 2);
 
-							_BareDataTypeString.Store(columnColumn.SysDataTypeID,
-												columnColumn.Precision,
-												columnColumn.Scale,
+							_BareDataTypeString.Store(columnColumn.xType,
+												columnColumn.xPrecision,
+												columnColumn.xScale,
 												columnColumn.Length, bareName);
 						}
 						break;
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_DECIMAL:
 					case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NUMERIC:
-						bareName = _BareDataTypeString.Lookup(columnColumn.SysDataTypeID,
-															columnColumn.Precision,
-															columnColumn.Scale,
+						bareName = _BareDataTypeString.Lookup(columnColumn.xType,
+															columnColumn.xPrecision,
+															columnColumn.xScale,
 															columnColumn.Length);
 						if (bareName == null)
 						{
 							// not found creation and caching required...
-							bareName		= string.Format("{0}({1},{2})", dataTypeExtract.Name, columnColumn.Precision, columnColumn.Scale);
+							bareName		= string.Format("{0}({1},{2})", dataTypeExtract.Name(), columnColumn.xPrecision, columnColumn.xScale);
 
-							_BareDataTypeString.Store(columnColumn.SysDataTypeID,
-												columnColumn.Precision,
-												columnColumn.Scale,
+							_BareDataTypeString.Store(columnColumn.xType,
+												columnColumn.xPrecision,
+												columnColumn.xScale,
 												columnColumn.Length, bareName);
 						}
 						break;
 					default:
-						bareName		= dataTypeExtract.Name;
+						bareName		= dataTypeExtract.Name();
 						break;
 				}
 
@@ -275,19 +275,19 @@ internal class SqlDataTypeHelper
 			length				= 0;
 		}
 
-		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[tableColumn.UserDataTypeID];
+		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[tableColumn.LengthDataType];
 		if (dataTypeExtract == null)
-			dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[(short)tableColumn.SysDataTypeID];
+			dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[(short)tableColumn.xType];
 
-		if (dataTypeExtract == null || dataTypeExtract.BaseType == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
-			throw new ArgumentException(string.Format("Unknown variable length datatype ({0}).", tableColumn.UserDataTypeID));
+		if (dataTypeExtract == null || dataTypeExtract.BaseType() == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
+			throw new ArgumentException(string.Format("Unknown variable length datatype ({0}).", tableColumn.LengthDataType));
 
 		SqlDataTypeExtract sqlDataType	= dataTypeExtract;
 
 		if (dataOffset < 0)
 			throw new ArgumentException(string.Format("Corrupt field offset value ({0}) detected.", dataOffset));
 
-		switch(sqlDataType.BaseType)
+		switch(sqlDataType.BaseType())
 		{
 			case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NVARCHAR:
 			case SqlDataTypeExtract.BaseSqlDataTypes.SQL_SYSNAME:
@@ -373,7 +373,7 @@ internal class SqlDataTypeHelper
 		}
 
 		
-		throw new EngineException(string.Format("Data type helper - unknown variable datatype {0}", sqlDataType.BaseType));
+		throw new EngineException(string.Format("Data type helper - unknown variable datatype {0}", sqlDataType.BaseType()));
 	}
 
 	/// <summary>
@@ -395,8 +395,8 @@ internal class SqlDataTypeHelper
 			return null;
 		}
 
-		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.UserDataTypeID];
-		if (dataTypeExtract == null || dataTypeExtract.BaseType == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
+		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[columnColumn.LengthDataType];
+		if (dataTypeExtract == null || dataTypeExtract.BaseType() == SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN)
 		{
 			LogEngine.Debug("SqlDataTypeHelper - Unable to identify requested datatype.");
 			return null;
@@ -412,7 +412,7 @@ internal class SqlDataTypeHelper
 		fixed (byte *fieldPtr = &fieldData[0])
 		{
 			// Handle non-variable length types.
-			switch(sqlDataType.BaseType)
+			switch(sqlDataType.BaseType())
 			{
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_BIGINT:
 					if (!HasBytes(fieldData, offset, sizeof(long)))
@@ -466,7 +466,7 @@ internal class SqlDataTypeHelper
 
 					try 
 					{
-						SqlDateTimeHelper dateTimeHelper= SqlDateTimeHelper.RetrieveDateTime(fieldData, (ushort)offset);
+						System.Data.SqlTypes.SqlDateTime dateTimeHelper= SqlDateTimeHelper.FromLogData(fieldData, (ushort)offset);
 						dataObject	= dateTimeHelper.Value;
 
 					}
@@ -507,13 +507,13 @@ internal class SqlDataTypeHelper
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NCHAR:
 				{
 					// Handle as a string, decode, and like char strip padding.
-					char[] valueBuffer	= new char[columnColumn.Length / 2];
+					char[] unicodeBuffer	= new char[columnColumn.Length / 2];
 
 					// Decode binary string.
 					Decoder valueDecoder= Encoding.Unicode.GetDecoder();
-					valueDecoder.GetChars(fieldData, offset, columnColumn.Length, valueBuffer, 0);
+					valueDecoder.GetChars(fieldData, offset, columnColumn.Length, unicodeBuffer, 0);
 
-					returnString		= new string(valueBuffer);
+					returnString		= new string(unicodeBuffer);
 					returnString		= returnString.TrimEnd(new char[]{});
 
 					dataObject			= returnString;
@@ -538,7 +538,7 @@ internal class SqlDataTypeHelper
 						decimalBuffer[i]= ((int *)(fieldPtr + offset + 1))[i];
 					}
 					
-					System.Data.SqlTypes.SqlDecimal myDecimal	= new System.Data.SqlTypes.SqlDecimal(38, columnColumn.Scale, (fieldPtr[offset] == 1), decimalBuffer);
+					System.Data.SqlTypes.SqlDecimal myDecimal	= new System.Data.SqlTypes.SqlDecimal(38, columnColumn.xScale, (fieldPtr[offset] == 1), decimalBuffer);
 					dataObject	= myDecimal;
 					break;
 				
@@ -615,7 +615,7 @@ internal class SqlDataTypeHelper
 
 					// Variable data types (text messages and records).
 				default:
-					LogEngine.Debug(string.Format("SqlDataTypeHelper - Unknown datatype ({0}, {1}).", columnColumn.UserDataTypeID, columnColumn.SysDataTypeID));
+					LogEngine.Debug(string.Format("SqlDataTypeHelper - Unknown datatype ({0}, {1}).", columnColumn.LengthDataType, columnColumn.xType));
 					dataObject	= null;
 					break;
 			}
@@ -637,13 +637,13 @@ internal class SqlDataTypeHelper
 	unsafe internal object		ReadBlobValue(byte[] fieldData, short dataOffset, short length, SqlColumnInfo tableColumn, 
 											LogEngine logEngine, LogSequenceNumber currentSequenceNumber)
 	{
-		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[tableColumn.UserDataTypeID];
+		SqlDataTypeExtract dataTypeExtract = (SqlDataTypeExtract)_DataConversioMap[tableColumn.LengthDataType];
 		if (dataTypeExtract == null)
-			throw new EngineException(string.Format("SqlDataTypeHelper - Unknown variable length datatype ({0}).", tableColumn.UserDataTypeID));
+			throw new EngineException(string.Format("SqlDataTypeHelper - Unknown variable length datatype ({0}).", tableColumn.LengthDataType));
 		
 		SqlDataTypeExtract sqlDataType	= dataTypeExtract;
 
-		switch(sqlDataType.BaseType)
+		switch(sqlDataType.BaseType())
 		{
 			case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NTEXT:
 
@@ -655,7 +655,7 @@ internal class SqlDataTypeHelper
 					fixed (byte *lobPtr = &fieldData[0])
 					{
 						RecordLocator		myBlobText = *(RecordLocator *)(lobPtr + dataOffset);
-						LogEngine.Debug(string.Format("SqlDataTypeHelper - LOB data  text ptr: {0}:{1}:{2}", myBlobText.PackedValue.FileId, myBlobText.PackedValue.PageId, myBlobText.PackedValue.SlotId) );
+						LogEngine.Debug(string.Format("SqlDataTypeHelper - LOB data  text ptr: {0}:{1}:{2}", myBlobText.RelatedRecordIdentifier.File, myBlobText.RelatedRecordIdentifier.Page, myBlobText.RelatedRecordIdentifier.Slot) );
 						return logEngine.RetrieveUnicodeLOB(ref myBlobText, currentSequenceNumber, 0, this._EngineSettings.maximumLOBSize);
 					}
 				}
@@ -701,7 +701,7 @@ internal class SqlDataTypeHelper
 					fixed (byte *lobPtr = &fieldData[0])
 					{
 						RecordLocator		myBlobText = *(RecordLocator *)(lobPtr + dataOffset);
-						LogEngine.Debug(string.Format("SqlDataTypeHelper - LOB data  text ptr: {0}:{1}:{2}", myBlobText.PackedValue.FileId, myBlobText.PackedValue.PageId, myBlobText.PackedValue.SlotId) );
+						LogEngine.Debug(string.Format("SqlDataTypeHelper - LOB data  text ptr: {0}:{1}:{2}", myBlobText.RelatedRecordIdentifier.File, myBlobText.RelatedRecordIdentifier.Page, myBlobText.RelatedRecordIdentifier.Slot) );
 						return logEngine.RetrieveLOB(ref myBlobText, currentSequenceNumber, 0, _EngineSettings.maximumLOBSize);
 					}
 				}
@@ -720,7 +720,7 @@ internal class SqlDataTypeHelper
 				if (length == 10 && fieldData[dataOffset] == 0 && fieldData[dataOffset + 1] == 4)
 					return null;
 
-				throw new EngineException(string.Format("Unhandled BLOB type for {0}.", tableColumn.UserDataTypeID));
+				throw new EngineException(string.Format("Unhandled BLOB type for {0}.", tableColumn.LengthDataType));
 		}
 	}
 
@@ -877,7 +877,7 @@ internal class SqlDataTypeHelper
 					if (bAsLOB != null && aAsLOB != null)
 					{
 						// base on the page id of the first block and ignore the rest
-						if (bAsLOB.FirstBlockPage == aAsLOB.FirstBlockPage)
+						if (RowId.IsEqual(bAsLOB.GetRowId(), aAsLOB.GetRowId()))
 							return true;
 						return false;
 					}
