@@ -29,16 +29,6 @@ namespace ZalriLio.LogRescue.Scripting
 		}
 
 		/// <summary>
-		/// Generates a Transact-SQL binary string (0x0A1B...) from a byte array; the same as
-		/// SqlValueHelper.cs's, which waits on SqlVariantContainer (project and backup-file
-		/// passwords are written with it).
-		/// </summary>
-		public static string ToSQLBinary(byte[] value)
-		{
-			return ToSQLBinary(value, 0, value.Length, true);
-		}
-
-		/// <summary>
 		/// Reads back a binary string written by <see cref="ToSQLBinary(byte[])"/>; the '0x' leader
 		/// may be left out.
 		/// </summary>
