@@ -16,7 +16,7 @@ internal class CharLobBlockReader : BlockReader
 
     public CharLobBlockReader(LogEngine engine, Column column, bool useNewValue, int blockSizeBytes, bool allInOne) : base(blockSizeBytes, allInOne)
     {
-        object rawValue = useNewValue ? column.Field.NewValue : column.Field.OldValue;
+        object rawValue = useNewValue ? column.LogEntryField.NewValue : column.LogEntryField.OldValue;
         if (rawValue == null) throw new ArgumentNullException(nameof(rawValue), "Raw value may not be null.");
         this.isUnicode = column.IsUnicode;
         if (rawValue is TextLOBExtract) {
@@ -41,16 +41,16 @@ internal class CharLobBlockReader : BlockReader
         if (!this.hasMoreBlocks) return false;
         if (this.charBuffer == null)
             //Handle UNICODE
-            this.charBuffer = new char[isUnicode ? this.BlockSizeBytes / 2 : this.BlockSizeBytes];
+            this.charBuffer = new char[isUnicode ? this.GetBlockSizeBytes() / 2 : this.GetBlockSizeBytes()];
         if (this.blockBuffer == null)
             this.blockBuffer = new StringBuilder(this.charBuffer.Length);
         else
             this.blockBuffer.Length = 0;
         int length = 0;
-        while ((length = this.reader.Read(this.charBuffer, 0, this.charBuffer.Length)) > 0 && this.AllInOne)
+        while ((length = this.reader.Read(this.charBuffer, 0, this.charBuffer.Length)) > 0 && this.GetAllInOne())
             this.blockBuffer.Append(this.charBuffer, 0, length);
 
-        if (!this.AllInOne && length > 0)
+        if (!this.GetAllInOne() && length > 0)
             this.blockBuffer.Append(this.charBuffer, 0, length);
 
         if (this.blockBuffer.Length == 0) {

@@ -6,10 +6,12 @@ using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Scripting;
 using SysDebug = System.Diagnostics.Debug;
 
+namespace ZalriLio.LogRescue.Scripting
+{
 /// <summary>
 /// Column definition built from a field of a log entry.
 /// </summary>
-internal class Column : ColumnBase, IColumn
+internal partial class Column : ColumnBase, IColumn
 {
     private TableScript _parent;
     private LogEntrySummary.Field _schemaRow;
@@ -358,4 +360,5 @@ internal class Column : ColumnBase, IColumn
     {
         get { return ObjectType.Column; }
     }
+}
 }

@@ -4,6 +4,8 @@ using System.Text;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Scripting;
 
+namespace ZalriLio.LogRescue.Scripting
+{
 /// <summary>
 /// Two-way collection for storing columns in and referencing by ordinal or name - we don't allow mutation, because
 /// it would require invalidating and regenerating backing store for hashtable, which wouldn't be worth it
@@ -140,4 +142,5 @@ internal class ColumnCollection : TypedArrayList, IDiffable, IColumn
                 diff.Append(new ColumnDifference(null, backDef));
         }
     }
+}
 }

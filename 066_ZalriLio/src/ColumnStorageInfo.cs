@@ -32,11 +32,11 @@ internal class ColumnStorageInfo
 
 			if (column.IsDifferent)
 			{
-				if (column.IsNull)
-					nullColumns[column.Name] = column;
+				if ((useNewValues ? column.LogEntryField.NewValue : column.LogEntryField.OldValue) == null)
+					nullColumns[column.FullColumnName] = column;
 				else
 				{
-					nonNullColumns[column.Name] = column; 
+					nonNullColumns[column.FullColumnName] = column; 
 
 					int colwidth = column.GetLobLength(useNewValues);
 					if (colwidth > maxColumnWidth)
@@ -99,12 +99,12 @@ internal class ColumnStorageInfo
 		if (!column.IsLob)
 			throw new InvalidLobColumnException(column);
 
-		if (column.IsNull)
+		if ((useNewValues ? column.LogEntryField.NewValue : column.LogEntryField.OldValue) == null)
 			return "NULL";
 
 		if (column.GetLobLength(useNewValues) <= 8000 || howeverLargeLobIsForceTextPointer)
 		{
-			object data = useNewValues ? column.Field.NewValue : column.Field.OldValue;
+			object data = useNewValues ? column.LogEntryField.NewValue : column.LogEntryField.OldValue;
 			if (null == data)
 				return "NULL";
 

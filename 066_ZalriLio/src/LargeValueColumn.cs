@@ -5,6 +5,8 @@ using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Scripting;
 using SysDebug = System.Diagnostics.Debug;
 
+namespace ZalriLio.LogRescue.Scripting
+{
 /// <summary>
 /// Lets caller request successive portions of a large value column from a recovery log
 /// </summary>
@@ -226,4 +228,5 @@ internal class LobBlockReader : BlockReader
     {
         Dispose2(true);
     }
+}
 }

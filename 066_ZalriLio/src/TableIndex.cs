@@ -20,20 +20,20 @@ internal class TableIndex : ColumnBase, IColumn
 
 		foreach (Column column in columns)
 		{
-			if (column.Field.PrimaryKeyColumn)
+			if (column.LogEntryField.PrimaryKeyColumn)
 				this.isPrimaryKey = true;
 
-			if (column.Field.IsClustering)
+			if (column.LogEntryField.IsClustering)
 				this.isClustered = true;
 
-			if (column.Field.IsUniqueButNotPrimaryKey)
+			if (column.LogEntryField.IsUniqueButNotPrimaryKey)
 				this.isUnique = true;
 
-			if (!column.Field.PrimaryKeyColumn
-				&& !column.Field.IsClustering
-				&& !column.Field.IsUniqueButNotPrimaryKey)
+			if (!column.LogEntryField.PrimaryKeyColumn
+				&& !column.LogEntryField.IsClustering
+				&& !column.LogEntryField.IsUniqueButNotPrimaryKey)
 			{
-				throw new ArgumentException(String.Format(Messages.GetString("ERR_NOTPARTOFINDEX"), column.Field.Name, this.owner.QualifiedTableName));
+				throw new ArgumentException(String.Format(Messages.GetString("ERR_NOTPARTOFINDEX"), column.FullColumnName, this.owner.QualifiedTableName));
 			}
 		}
 	}
@@ -98,7 +98,7 @@ internal class TableIndex : ColumnBase, IColumn
 
 	public bool IsColumnSetEmpty
 	{
-		get { return columns.IsEmpty; }
+		get { return columns.Count == 0; }
 	}
 
 	public bool IsUsable(bool permitLOBDeletes)
@@ -159,7 +159,7 @@ internal class TableIndex : ColumnBase, IColumn
 
 		for (int i = 0, len = columns.Count; i < len; i++)
 		{
-			sql.Append(((Column) columns[i]).Name);
+			sql.Append(((Column) columns[i]).FullColumnName);
 
 			if (i < len - 1)
 				sql.Append(", ");
@@ -199,7 +199,7 @@ internal class TableIndex : ColumnBase, IColumn
 
 		for (int i = 0, len = columns.Count; i < len; i++)
 		{
-			sql.Append(((Column)columns[i]).Name);
+			sql.Append(((Column)columns[i]).FullColumnName);
 
 			if (i < len - 1)
 				sql.Append(", ");

@@ -1,5 +1,6 @@
 using System.Collections;
 using ZalriLio.LogRescue.Engine;
+using ZalriLio.LogRescue.Scripting;
 using static ZalriLio.LogRescue.Engine.LogEntrySummary;
 
 internal class TableIndexFactory
@@ -16,7 +17,7 @@ internal class TableIndexFactory
 
 		foreach (Column column in columns)
 		{
-			Field field = column.Field;
+			Field field = column.LogEntryField;
 
 			if (field.PrimaryKeyColumn)
 				pkFieldList.Add(field);

@@ -204,7 +204,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
 
     private void AppendColumnValue(StringBuilder output, Column column, Object columnValue) {
         bool unicode = column.IsUnicode;
-        if (column.IsLob) throw new ArgumentException("This method cannot be used for writing LOB columns such as " + column.Name + ".", "column");
+        if (column.IsLob) throw new ArgumentException("This method cannot be used for writing LOB columns such as " + column.FullColumnName + ".", "column");
 
         if (column.IsImage) {
             string typeString = SqlValueHelper.GetSQLTypeString(columnValue);
@@ -223,7 +223,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
 
     private void WriteLobColumns(ColumnStorageInfo storage) {
         if (!(storage.FitsInRow || storage.UsesTextPointer)) {
-            IList listLOBColumns = storage.LobColumns;
+            IList listLOBColumns = new ArrayList(storage.NonNullColumns.Values);
             if (listLOBColumns.Count > 0) {
                 BlockReader blenumeratorLOBValueEnumerator = null;
                 StringBuilder buffer = new StringBuilder();
@@ -232,18 +232,18 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
                     int cumulativeLength = 0;
                     lobcolumnColumn = listLOBColumns[i] as Column;
                     try {
-                        if (lobcolumnColumn.BaseType != SqlDataTypeExtract.BaseSqlDataTypes.Image) {
-                            blenumeratorLOBValueEnumerator = new CharLobBlockReader(this.engine as LogEngine, lobcolumnColumn, storage.UseNewValue, this.scriptingOptions.TextPointerBlockSizeBytes, false);
+                        if (lobcolumnColumn.BaseDataType != SqlDataTypeExtract.BaseSqlDataTypes.Image) {
+                            blenumeratorLOBValueEnumerator = new CharLobBlockReader(this.engine as LogEngine, lobcolumnColumn, storage.UseNewValues, this.scriptingOptions.TextPointerBlockSizeBytes, false);
                         }
                         else {
-                            blenumeratorLOBValueEnumerator = new LobBlockReader(this.engine as LogEngine, lobcolumnColumn, storage.UseNewValue, this.scriptingOptions.TextPointerBlockSizeBytes, false);
+                            blenumeratorLOBValueEnumerator = new LobBlockReader(this.engine as LogEngine, lobcolumnColumn, storage.UseNewValues, this.scriptingOptions.TextPointerBlockSizeBytes, false);
                         }
 
                         while (blenumeratorLOBValueEnumerator.MoveNextBlock()) {
                             buffer.Length = 0;
                             buffer.Append("DECLARE @ptrValue binary(16)\r\n");
-                            buffer.Append("SELECT @ptrValue = TEXTPTR( " + lobcolumnColumn.Name + " ) FROM " + QualifiedTableName + " WHERE " + BuildWhereClause(storage.UseNewValue) + "\r\n");
-                            buffer.Append("UPDATETEXT " + QualifiedTableName + '.' + lobcolumnColumn.Name + " @ptrValue " + cumulativeLength + " NULL\r\n");
+                            buffer.Append("SELECT @ptrValue = TEXTPTR( " + lobcolumnColumn.FullColumnName + " ) FROM " + QualifiedTableName + " WHERE " + BuildWhereClause(storage.UseNewValues) + "\r\n");
+                            buffer.Append("UPDATETEXT " + QualifiedTableName + '.' + lobcolumnColumn.FullColumnName + " @ptrValue " + cumulativeLength + " NULL\r\n");
                             buffer.Append(blenumeratorLOBValueEnumerator.CurrentBlock());
                             if (scriptingOptions.TextPointerBlockSizeBytes > 8000) {
                                 buffer = ScriptFormatter.SplitBatchedStatement(buffer);
@@ -285,9 +285,9 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
             if (todelete.IsNotTimestamp)
             {
                 if (todelete.IsUnknown) {
-                    warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTINSERTCOLUMNVALUE"), todelete.Name, QualifiedTableName), WarningSeverity.ShowStopper);
+                    warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTINSERTCOLUMNVALUE"), todelete.FullColumnName, QualifiedTableName), WarningSeverity.ShowStopper);
                 } else {
-                    buffer.Append($"{todelete.Name}, ");
+                    buffer.Append($"{todelete.FullColumnName}, ");
                     numsaveid++;
                 }
             }
@@ -303,7 +303,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
             for (int i = 0, j = columns.Count; i < j; i++) {
                 Column toinsert = columns[i] as Column;
                 if (toinsert.IsNotTimestamp && !toinsert.IsUnknown) {
-                    value = usenew ? toinsert.Field.NewValue : toinsert.Field.OldValue;
+                    value = usenew ? toinsert.LogEntryField.NewValue : toinsert.LogEntryField.OldValue;
                     if (toinsert.IsLob) {
                         try {
                             lobStringValue = savepoint.GetColumnValueSql(toinsert, !savepoint.FitsInRow && savepoint.UsesTextPointer);
@@ -315,7 +315,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
                             buffer.Append("NULL");
                         } catch (UnableToRetrieveLOBDataException retrievalFailure) {
                             warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTRETRIEVELOBDATAFORINSERT"), retrievalFailure.Column, QualifiedTableName), WarningSeverity.ShowStopper);
-                            if (toinsert.BaseType == SqlDataTypeExtract.BaseSqlDataTypes.Image) {
+                            if (toinsert.BaseDataType == SqlDataTypeExtract.BaseSqlDataTypes.Image) {
                                 buffer.Append("0x");
                             } else {
                                 if (toinsert.IsUnicode) buffer.Append('N');
@@ -363,7 +363,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
 
         StringBuilder buffer = new StringBuilder();
         for (int i = 0, j = hashKeyColumns.Count; i < j; i++) {
-            LogEntrySummary.Field decision = ((Column)hashKeyColumns[i]).Field;
+            LogEntrySummary.Field decision = ((Column)hashKeyColumns[i]).LogEntryField;
             if (!decision.IsLOB && !decision.Unknown) {
                 buffer.Append('[');
                 buffer.Append(SqlValueHelper.EscapeTSQLIdentifierProblematicCharacters(decision.Name));
@@ -402,7 +402,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
             if (todelete.IsNotTimestamp && todelete.IsDifferent) {
                 limit++;
                 if (todelete.IsUnknown)
-                    warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTUPDATEUNKNOWNCOLUMN"), todelete.Name, QualifiedTableName), WarningSeverity.ShowStopper);
+                    warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTUPDATEUNKNOWNCOLUMN"), todelete.FullColumnName, QualifiedTableName), WarningSeverity.ShowStopper);
                 else
                     numsaveid++;
             }
@@ -417,8 +417,8 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
                 for (int i = 0, j = this.columns.Count; i < j; i++) {
                     todelete = (Column)this.columns[i];
                     if (todelete.IsNotTimestamp && todelete.IsDifferent && !todelete.IsUnknown) {
-                        value = usenew ? todelete.Field.OldValue : todelete.Field.NewValue;
-                        buffer.Append(todelete.Name);
+                        value = usenew ? todelete.LogEntryField.OldValue : todelete.LogEntryField.NewValue;
+                        buffer.Append(todelete.FullColumnName);
                         buffer.Append(" = ");
                         if (todelete.IsLob) {
                             try {
@@ -431,7 +431,7 @@ internal class TableScript : ColumnBase, IColumn, IDiffable
                                 buffer.Append("NULL");
                             } catch (UnableToRetrieveLOBDataException retrievalFailure) {
                                 warnings.Warning(this.QualifiedTableName, string.Format(Messages.GetString("WARN_CANNOTRETRIEVELOBDATAFORUPDATE"), retrievalFailure.Column, QualifiedTableName), WarningSeverity.ShowStopper);
-                                if (todelete.BaseType == SqlDataTypeExtract.BaseSqlDataTypes.Image) {
+                                if (todelete.BaseDataType == SqlDataTypeExtract.BaseSqlDataTypes.Image) {
                                     buffer.Append("0x");
                                 } else {
                                     if (todelete.IsUnicode) buffer.Append('N');

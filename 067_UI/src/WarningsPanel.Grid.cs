@@ -57,10 +57,10 @@ internal partial class WarningsPanel
 	{
 		if (m_firstColumn == null)
 		{
-			m_firstColumn = new Column("Severity", 80);
-			m_secondColumn = new Column("#", 40);
-			m_thirdColumn = new Column("Table", 150);
-			m_fourthColumn = new Column("Warning", 500);
+			m_firstColumn = new ZalriLio.LogRescue.Grid.Column("Severity", 80);
+			m_secondColumn = new ZalriLio.LogRescue.Grid.Column("#", 40);
+			m_thirdColumn = new ZalriLio.LogRescue.Grid.Column("Table", 150);
+			m_fourthColumn = new ZalriLio.LogRescue.Grid.Column("Warning", 500);
 			m_Grid.AddColumn(m_firstColumn, null);
 			m_Grid.AddColumn(m_secondColumn, null);
 			m_Grid.AddColumn(m_thirdColumn, new TextOrDashCellRenderer());

@@ -2,6 +2,8 @@ extern alias LogRecoveryProgram;
 using System;
 using System.IO;
 using Xunit;
+using ZalriLio.LogRescue.Scripting;
+using ZalriLio.SQL.Shared;
 using MainWindow = LogRecoveryProgram::LogRecovery.MainWindow;
 using LogEntriesFile = LogRecoveryProgram::LogRecovery.LogEntriesFile;
 
@@ -51,17 +53,34 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 4: with no operation ticked the results view opens no wizard.
+        /// Job 4: with no operation ticked the results view opens no wizard; for the ticked ones the
+        /// wizard's script (ScriptingFactory, as its BuildScript makes it) undoes them newest first.
         /// </summary>
         [Fact]
-        public void UndoWizardNeedsATickedOperation()
+        public void UndoScriptReversesTheTickedOperationsNewestFirst()
         {
             using (var window = new MainWindow(null))
             {
                 window.Show();
                 window.LoadEntries(m_File);
-                Assert.Equal(0, window.Results.SelectedCount);
                 Assert.False(window.Results.ShowSearchDialog(true));
+
+                window.Results.CheckAllRows();
+                using (var block = new ExecutionBlock())
+                {
+                    ISqlScript script = ScriptingFactory.CreateScript(SqlServerVersion.Sql2000, window.Results.Engine, new ConnectionOptions(), ScriptType.Undo, block);
+                    script.BeginTransaction();
+                    script.AddSQL(window.Results.Extracts);
+                    script.CommitTransaction();
+                    script.EndScript();
+
+                    string sql = block.GetString();
+                    int update = sql.IndexOf("UPDATE [adam].[dbo.Orders] SET [item] = 'teapot' WHERE [item] = 'kettle'");
+                    int insert = sql.IndexOf("INSERT INTO [adam].[dbo.Customers] ( [name] ) VALUES ( 'Ann Smith' )");
+                    int delete = sql.IndexOf("DELETE FROM [zoe].[dbo.Orders] WHERE [item] = 'teapot'");
+                    Assert.True(update > 0 && insert > update && delete > insert, sql);
+                    Assert.Equal(3, script.Summary.OperationCount);
+                }
             }
         }
 
