@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Resources;
+using ZalriLio.SQL.Shared;
 
 namespace ZalriLio.LogRescue.Engine
 {
@@ -17,7 +18,7 @@ namespace ZalriLio.LogRescue.Engine
 	/// The analysis of one database's log: the log sources read, the filter the results show and
 	/// the summaries of the entries' row values.
 	/// </summary>
-	public partial class LogEngine : IEngine
+	public partial class LogEngine : IEngine, ICancellable
 	{
 		private static readonly ResourceManager s_Resources = new ResourceManager("ZalriLio.LogRescue.Engine.EngineStrings", typeof(LogEngine).Assembly);
 
@@ -33,6 +34,73 @@ namespace ZalriLio.LogRescue.Engine
 		internal ResourceManager Resources
 		{
 			get { return s_Resources; }
+		}
+
+		/// <summary>
+		/// Where the setup's progress goes (the results view runs the setup behind a progress dialog).
+		/// </summary>
+		public StatusEventHandler Status { get; set; }
+
+		/// <summary>
+		/// Nothing of the setup here runs long enough to stop: the log reader is not built
+		/// (InitProcessLogFiles refuses at once).
+		/// </summary>
+		public void CancelOperation()
+		{
+		}
+
+		/// <summary>
+		/// A large value held whole in its log entry is read from it; the rest would be read from
+		/// the log's LOB pages, and the log reader is not built.
+		/// </summary>
+		internal System.IO.TextReader GetFullTextLOB(TextLOBExtract lob)
+		{
+			if (lob.InformationContent != LOBExtract.InformationContents.COMPLETE_INFORMATION || lob.Value == null)
+			{
+				throw new EngineException(LobNotReadable);
+			}
+			return new System.IO.StringReader(lob.Value);
+		}
+
+		internal System.IO.Stream GetFullImageLOB(ImageLOBExtract lob)
+		{
+			if (lob.InformationContent != LOBExtract.InformationContents.COMPLETE_INFORMATION || lob.Value == null)
+			{
+				throw new EngineException(LobNotReadable);
+			}
+			return new System.IO.MemoryStream(lob.Value, false);
+		}
+
+		private const string LobNotReadable = "The large value is not held whole in its log entry, and its pages cannot be read from the log here.";
+
+		internal object RetrieveLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveUnicodeLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveUnicodeLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveImageLOB(ref RecordLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn, int offset, int maximumSize)
+		{
+			throw new EngineException(LobNotReadable);
+		}
+
+		internal object RetrieveImageLOB(LobLocator locator, ZalriLio.LogRescue.Engine.SqlLogDataTypes.LogSequenceNumber lsn)
+		{
+			throw new EngineException(LobNotReadable);
 		}
 
 		public void Close()
