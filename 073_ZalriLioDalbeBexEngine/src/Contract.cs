@@ -15,8 +15,13 @@ namespace ZalriLio.DalbeBex.Engine
     /// A Service Broker contract: the message types a conversation may carry and which side sends
     /// each.
     /// </summary>
-    public sealed class Contract : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class Contract : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable, IIsSystemObject
     {
+        /// <summary>
+        /// The contracts every database has (DEFAULT and the http://schemas.microsoft.com/SQL/... ones).
+        /// </summary>
+        public bool IsSystemObject => Name == "DEFAULT" || (Name != null && Name.StartsWith("http://schemas.microsoft.com/SQL/", StringComparison.Ordinal));
+
         internal Contract(bool caseSensitive)
         {
             CaseSensitive = caseSensitive;

@@ -14,7 +14,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A Service Broker message type and the validation SQL Server applies to its messages.
     /// </summary>
-    public sealed class MessageType : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class MessageType : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable, IIsSystemObject
     {
         internal MessageType(bool caseSensitive)
         {

@@ -14,7 +14,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A Service Broker queue, with its status, retention, activation and poison message settings.
     /// </summary>
-    public sealed class Queue : SchemaObjectWithAuthorization, IPatchUpAfterDeserialization, ISqlComparable, IExecuteAs
+    public sealed class Queue : SchemaObjectWithAuthorization, IPatchUpAfterDeserialization, ISqlComparable, IExecuteAs, IIsSystemObject
     {
         internal Queue(bool caseSensitive)
         {

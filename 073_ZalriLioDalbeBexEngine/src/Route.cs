@@ -14,7 +14,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A Service Broker route: where messages to a remote service are sent.
     /// </summary>
-    public sealed class Route : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class Route : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable, IIsSystemObject
     {
         internal Route(bool caseSensitive)
         {

@@ -14,8 +14,13 @@ namespace ZalriLio.DalbeBex.Engine
     /// <summary>
     /// A Service Broker service: a queue and the contracts conversations with it may follow.
     /// </summary>
-    public sealed class Service : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable
+    public sealed class Service : DatabaseObjectWithAuthorizationAndExtendedProperties, IPatchUpAfterDeserialization, ISqlComparable, IIsSystemObject
     {
+        /// <summary>
+        /// The services every database has (the http://schemas.microsoft.com/SQL/... ones).
+        /// </summary>
+        public bool IsSystemObject => Name != null && Name.StartsWith("http://schemas.microsoft.com/SQL/", StringComparison.Ordinal);
+
         internal Service(bool caseSensitive)
         {
             CaseSensitive = caseSensitive;

@@ -96,7 +96,7 @@ namespace Dependencies
 
 		internal DatabaseCollection()
 		{
-			this.eventHandlers = ZalriLio.Util.EventHandlerSet.smethod_0(new ZalriLio.Util.EventHandlerSet());
+			this.eventHandlers = ZalriLio.Util.EventHandlerSet.Synchronized(new ZalriLio.Util.EventHandlerSet());
 			this.syncRoot = new object();
 			this.databases = new List<IDatabase>();
 			// The case-insensitive comparer makes name lookups, Contains and duplicate checks
@@ -224,11 +224,11 @@ namespace Dependencies
 		{
 			add
 			{
-				this.eventHandlers.vmethod_0(DatabaseCollection.DatabaseAddedKey, value);
+				this.eventHandlers.AddHandler(DatabaseCollection.DatabaseAddedKey, value);
 			}
 			remove
 			{
-				this.eventHandlers.vmethod_1(DatabaseCollection.DatabaseAddedKey, value);
+				this.eventHandlers.RemoveHandler(DatabaseCollection.DatabaseAddedKey, value);
 			}
 		}
 
@@ -236,11 +236,11 @@ namespace Dependencies
 		{
 			add
 			{
-				this.eventHandlers.vmethod_0(DatabaseCollection.DatabaseRemovedKey, value);
+				this.eventHandlers.AddHandler(DatabaseCollection.DatabaseRemovedKey, value);
 			}
 			remove
 			{
-				this.eventHandlers.vmethod_1(DatabaseCollection.DatabaseRemovedKey, value);
+				this.eventHandlers.RemoveHandler(DatabaseCollection.DatabaseRemovedKey, value);
 			}
 		}
 
@@ -248,11 +248,11 @@ namespace Dependencies
 		{
 			add
 			{
-				this.eventHandlers.vmethod_0(DatabaseCollection.ClearedKey, value);
+				this.eventHandlers.AddHandler(DatabaseCollection.ClearedKey, value);
 			}
 			remove
 			{
-				this.eventHandlers.vmethod_1(DatabaseCollection.ClearedKey, value);
+				this.eventHandlers.RemoveHandler(DatabaseCollection.ClearedKey, value);
 			}
 		}
 
@@ -288,17 +288,17 @@ namespace Dependencies
 
 		protected virtual void OnDatabaseAdded(IDatabase database)
 		{
-			this.eventHandlers.vmethod_2(DatabaseCollection.DatabaseAddedKey, this, new DatabaseEventArgs(database));
+			this.eventHandlers.Fire(DatabaseCollection.DatabaseAddedKey, this, new DatabaseEventArgs(database));
 		}
 
 		protected virtual void OnDatabaseRemoved(IDatabase database)
 		{
-			this.eventHandlers.vmethod_2(DatabaseCollection.DatabaseRemovedKey, this, new DatabaseEventArgs(database));
+			this.eventHandlers.Fire(DatabaseCollection.DatabaseRemovedKey, this, new DatabaseEventArgs(database));
 		}
 
 		protected virtual void OnCleared()
 		{
-			this.eventHandlers.vmethod_2(DatabaseCollection.ClearedKey, this, EventArgs.Empty);
+			this.eventHandlers.Fire(DatabaseCollection.ClearedKey, this, EventArgs.Empty);
 		}
 	}
 }

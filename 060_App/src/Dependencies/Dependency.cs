@@ -18,11 +18,11 @@ namespace Dependencies
         {
             add
             {
-                this.eventHandlers.vmethod_0(Dependency.SourceResolvedKey, value);
+                this.eventHandlers.AddHandler(Dependency.SourceResolvedKey, value);
             }
             remove
             {
-                this.eventHandlers.vmethod_1(Dependency.SourceResolvedKey, value);
+                this.eventHandlers.RemoveHandler(Dependency.SourceResolvedKey, value);
             }
         }
 
@@ -30,11 +30,11 @@ namespace Dependencies
         {
             add
             {
-                this.eventHandlers.vmethod_0(Dependency.TargetResolvedKey, value);
+                this.eventHandlers.AddHandler(Dependency.TargetResolvedKey, value);
             }
             remove
             {
-                this.eventHandlers.vmethod_1(Dependency.TargetResolvedKey, value);
+                this.eventHandlers.RemoveHandler(Dependency.TargetResolvedKey, value);
             }
         }
 
@@ -151,6 +151,32 @@ namespace Dependencies
             get
             {
                 return IsSourceResolved && IsTargetResolved;
+            }
+        }
+
+        public bool IsInternalDependency
+        {
+            get
+            {
+                ObjectName target = ObjectName.QualifyWith(SourceName, TargetName);
+                return !IsInterServerDependency && string.Equals(SourceName.Database, target.Database, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        public bool IsInterDatabaseDependency
+        {
+            get
+            {
+                return !IsInterServerDependency && !IsInternalDependency;
+            }
+        }
+
+        public bool IsInterServerDependency
+        {
+            get
+            {
+                ObjectName target = ObjectName.QualifyWith(SourceName, TargetName);
+                return !string.Equals(SourceName.Server, target.Server, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -366,7 +392,7 @@ namespace Dependencies
 
         public string ToText()
         {
-            return Compression.KeyFormatter.smethod_0(this);
+            return Compression.KeyFormatter.SerializeToString(this);
         }
 
         public int CompareTo(IDependency other)
@@ -455,7 +481,7 @@ namespace Dependencies
             {
                 // The dependency registers itself in the object's outgoing list before
                 // SourceResolved is raised, so handlers already see the link in place.
-                Source.OutgoingDependencies.method_7(this);
+                Source.OutgoingDependencies.AddChecked(this);
                 RaiseSourceResolved();
             }
         }
@@ -471,7 +497,7 @@ namespace Dependencies
             Target = dependencyObject;
             if (Target != null)
             {
-                Target.IncomingDependencies.method_7(this);
+                Target.IncomingDependencies.AddChecked(this);
                 RaiseTargetResolved();
             }
         }
@@ -487,12 +513,12 @@ namespace Dependencies
 
         private void RaiseSourceResolved()
         {
-            eventHandlers.vmethod_2(Dependency.SourceResolvedKey, this, EventArgs.Empty);
+            eventHandlers.Fire(Dependency.SourceResolvedKey, this, EventArgs.Empty);
         }
 
         private void RaiseTargetResolved()
         {
-            eventHandlers.vmethod_2(Dependency.TargetResolvedKey, this, EventArgs.Empty);
+            eventHandlers.Fire(Dependency.TargetResolvedKey, this, EventArgs.Empty);
         }
 
         private const string DependencyElement = "Dependency";
@@ -529,7 +555,7 @@ namespace Dependencies
 
         protected static readonly object TargetResolvedKey = new object();
 
-        private readonly ZalriLio.Util.EventHandlerSet eventHandlers = ZalriLio.Util.EventHandlerSet.smethod_0(new ZalriLio.Util.EventHandlerSet());
+        private readonly ZalriLio.Util.EventHandlerSet eventHandlers = ZalriLio.Util.EventHandlerSet.Synchronized(new ZalriLio.Util.EventHandlerSet());
 
         private readonly bool hasSourceDependencyViewerId;
 

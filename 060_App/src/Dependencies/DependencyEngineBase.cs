@@ -23,14 +23,14 @@ namespace Dependencies
 			{
 				switch (action)
 				{
-				// Any value other than the three phases, including None, throws.
+				// Any value other than the three phases, including Idle, throws.
 				default:
 					throw new ArgumentOutOfRangeException("action");
-				case LoadAction.LoadObjects:
+				case LoadAction.Loading:
 					return resourceManager.GetString("PRESENT_LOADOBJECTS");
-				case LoadAction.ResolveStandard:
+				case LoadAction.ResolvingStandard:
 					return resourceManager.GetString("PRESENT_RESOLVESTANDARD");
-				case LoadAction.ResolveParsed:
+				case LoadAction.ResolvingParsed:
 					return resourceManager.GetString("PRESENT_RESOLVEPARSED");
 				}
 			}
@@ -41,11 +41,11 @@ namespace Dependencies
 				{
 				default:
 					throw new ArgumentOutOfRangeException("action");
-				case LoadAction.LoadObjects:
+				case LoadAction.Loading:
 					return resourceManager.GetString("CONTINUOUS_LOADOBJECTS");
-				case LoadAction.ResolveStandard:
+				case LoadAction.ResolvingStandard:
 					return resourceManager.GetString("CONTINUOUS_RESOLVESTANDARD");
-				case LoadAction.ResolveParsed:
+				case LoadAction.ResolvingParsed:
 					return resourceManager.GetString("CONTINUOUS_RESOLVEPARSED");
 				}
 			}
@@ -53,10 +53,10 @@ namespace Dependencies
 
 		protected enum LoadAction
 		{
-			None,
-			LoadObjects,
-			ResolveStandard,
-			ResolveParsed
+			Idle,
+			Loading,
+			ResolvingStandard,
+			ResolvingParsed
 		}
 
 		private const string CannotPerformActionKey = "ERR_CANNOTPERFORMACTION";
@@ -257,7 +257,7 @@ namespace Dependencies
 		}
 
 		/// <summary>
-		/// The owner may be replaced later through SetOwnerEngine.
+		/// The owner may be replaced later through SetOwner.
 		/// </summary>
 		protected DependencyEngineBase(DependencyViewerEngine owner)
 		{
@@ -291,49 +291,49 @@ namespace Dependencies
 
 		protected virtual void OnObjectLoadingStarted()
 		{
-			eventHandlers.RaiseEvent(ObjectLoadingStartedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ObjectLoadingStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnObjectLoadingFinished()
 		{
-			eventHandlers.RaiseEvent(ObjectLoadingFinishedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ObjectLoadingFinishedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnObjectLoadingFailed(Exception exception)
 		{
 			// Failure events carry the exception in ErrorEventArgs. An exception thrown by a
 			// handler reaches the caller of the On* method unwrapped.
-			eventHandlers.RaiseEvent(ObjectLoadingFailedKey, this, new ErrorEventArgs(exception));
+			eventHandlers.Fire(ObjectLoadingFailedKey, this, new ErrorEventArgs(exception));
 		}
 
 		protected virtual void OnStandardResolutionStarted()
 		{
-			eventHandlers.RaiseEvent(StandardResolutionStartedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(StandardResolutionStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnStandardResolutionFinished()
 		{
-			eventHandlers.RaiseEvent(StandardResolutionFinishedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(StandardResolutionFinishedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnStandardResolutionFailed(Exception exception)
 		{
-			eventHandlers.RaiseEvent(StandardResolutionFailedKey, this, new ErrorEventArgs(exception));
+			eventHandlers.Fire(StandardResolutionFailedKey, this, new ErrorEventArgs(exception));
 		}
 
 		protected virtual void OnParsedResolutionStarted()
 		{
-			eventHandlers.RaiseEvent(ParsedResolutionStartedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ParsedResolutionStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnParsedResolutionFinished()
 		{
-			eventHandlers.RaiseEvent(ParsedResolutionFinishedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ParsedResolutionFinishedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnParsedResolutionFailed(Exception exception)
 		{
-			eventHandlers.RaiseEvent(ParsedResolutionFailedKey, this, new ErrorEventArgs(exception));
+			eventHandlers.Fire(ParsedResolutionFailedKey, this, new ErrorEventArgs(exception));
 		}
 
 		/// <summary>
@@ -341,14 +341,14 @@ namespace Dependencies
 		/// </summary>
 		protected virtual void OnStatus(string message, int percentComplete)
 		{
-			eventHandlers.RaiseEvent(StatusKey, this, new StatusEventArgs(message, percentComplete));
+			eventHandlers.Fire(StatusKey, this, new StatusEventArgs(message, percentComplete));
 		}
 
 		protected void ChangeLoadAction(LoadAction action)
 		{
 		}
 
-		internal virtual void SetOwnerEngine(DependencyViewerEngine engine)
+		internal virtual void SetOwner(DependencyViewerEngine engine)
 		{
 			owner = engine;
 		}

@@ -9,6 +9,8 @@ using ZalriLio.Util;
 
 namespace Dependencies;
 
+using IDatabase = ZalriLio.DependencyViewer.Engine.IDatabase;
+
 internal class DependencyObjectReference : DependencyObjectBase
 {
 	private const string InvalidObjectTypeKey = "ERR_INVALIDOBJECTTYPE";
@@ -70,30 +72,30 @@ internal class DependencyObjectReference : DependencyObjectBase
 
 	internal DependencyObjectReference(DefaultDatabase database, Database dalbeBexDB, XmlReader reader)
 	{
-		vmethod_1(database);
-		reader.ReadStartElement(string_0);
-		vmethod_0(long.Parse(reader.ReadElementString(string_1)));
+		SetDatabase(database);
+		reader.ReadStartElement(DatabaseObjectWrapperTag);
+		SetDependencyViewerId(long.Parse(reader.ReadElementString(DependencyViewerIdTag)));
 		// The element read here is discarded, but it must still be consumed to keep the reader
 		// aligned with the following elements.
-		if (bool.Parse(reader.ReadElementString(string_2)))
+		if (bool.Parse(reader.ReadElementString(HasSysObjectIdTag)))
 		{
-			reader.ReadElementString(string_3);
+			reader.ReadElementString(SysObjectIdTag);
 		}
-		string objectName = reader.ReadElementString(string_4);
+		string objectName = reader.ReadElementString(ShortNameTag);
 		string objectOwner = null;
 		// The owner is stored only when the saved object had one. Otherwise objectOwner stays
 		// null, and null compares unequal to any non-null owner in the searches below.
-		if (bool.Parse(reader.ReadElementString(string_5)))
+		if (bool.Parse(reader.ReadElementString(HasOwnerTag)))
 		{
-			objectOwner = reader.ReadElementString(string_6);
+			objectOwner = reader.ReadElementString(OwnerTag);
 		}
-		if (bool.Parse(reader.ReadElementString(string_7)))
+		if (bool.Parse(reader.ReadElementString(HasQualifiedNameTag)))
 		{
 			// The qualified name is restored from the file only when present. Unlike the live
 			// constructor, it is not rebuilt from server and database names here.
 			qualifiedName = new ObjectName(reader);
 		}
-		DependencyViewerObjectType result = (DependencyViewerObjectType)System.Enum.Parse(typeof(DependencyViewerObjectType), reader.ReadElementString(string_8));
+		DependencyViewerObjectType result = (DependencyViewerObjectType)System.Enum.Parse(typeof(DependencyViewerObjectType), reader.ReadElementString(ObjectTypeTag));
 		bool flag = false;
 		switch (result)
 		{
@@ -422,7 +424,7 @@ internal class DependencyObjectReference : DependencyObjectBase
 		// The XML is read in a fixed order: id, an optional skipped element, name, optional owner,
 		// optional qualified name, type, and selection. Reordering these reads would break loading
 		// of saved projects.
-		IsSelected = bool.Parse(reader.ReadElementString(string_9));
+		IsSelected = bool.Parse(reader.ReadElementString(IsSelectedTag));
 		reader.ReadEndElement();
 		if (flag)
 		{
@@ -430,7 +432,7 @@ internal class DependencyObjectReference : DependencyObjectBase
 		}
 		// Registration runs only after the object is fully resolved and the element has been read
 		// completely.
-		database.WrapperFactory.method_0(this);
+		database.WrapperFactory.RegisterWrapper(this);
 	}
 
 	private void ResolveByOwnerAndName<T>(IDatabaseObjects<T> objects, string owner, string name) where T : IDatabaseObject

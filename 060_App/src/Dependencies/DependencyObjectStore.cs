@@ -62,7 +62,22 @@ namespace Dependencies
         }
 
         public abstract IDependencyObject FindByName(ObjectName name);
-        public abstract void Replace(IDependencyObject oldObject, IDependencyObject newObject);
+        public virtual void Replace(IDependencyObject oldObject, IDependencyObject newObject)
+        {
+            lock (this.syncRoot)
+            {
+                ObjectName name = this.qualifiedNamesByObject[oldObject] as ObjectName;
+                if (name == null)
+                {
+                    return;
+                }
+                this.qualifiedNamesByObject.Remove(oldObject);
+                this.objectsById.Remove(oldObject.DependencyViewerID);
+                this.objectsByQualifiedName[name] = newObject;
+                this.qualifiedNamesByObject[newObject] = name;
+                this.objectsById[newObject.DependencyViewerID] = newObject;
+            }
+        }
         /// <summary>
         /// FindMatch scans the list with RefersTo, so matching follows ObjectName's rules, not the
         /// hash comparer, and costs time linear in the store size.
@@ -132,7 +147,7 @@ namespace Dependencies
 
         public string ToText()
         {
-            return KeyFormatter.Format(this);
+            return KeyFormatter.SerializeToString(this);
         }
 
         protected ObjectName FindMatch(ObjectName name)
@@ -162,21 +177,20 @@ namespace Dependencies
             // equality.
             this.Owner = loader;
             this.qualifiedNames = new ArrayList();
-            switch (isCaseSensitive)
+            if (isCaseSensitive == TriState.False)
             {
-                case TriState.False:
-                    this.objectsByQualifiedName = new Hashtable(StringComparer.InvariantCultureIgnoreCase);
-                    break;
-
-                case TriState.True:
-                    this.caseSensitive = true;
-                    this.objectsByQualifiedName = new Hashtable();
-                    break;
-
-                // Unknown sensitivity is rejected because the name map's comparer must be fixed at
-                // creation.
-                case TriState.Unknown:
-                    throw new ArgumentException(resources.GetString("ERR_MUSTKNOWCASESENSITIVITY"), "owner");
+                this.objectsByQualifiedName = new Hashtable(StringComparer.InvariantCultureIgnoreCase);
+            }
+            else if (isCaseSensitive == TriState.True)
+            {
+                this.caseSensitive = true;
+                this.objectsByQualifiedName = new Hashtable();
+            }
+            // Unknown sensitivity is rejected because the name map's comparer must be fixed at
+            // creation.
+            else if (isCaseSensitive == TriState.Unknown)
+            {
+                throw new ArgumentException(resources.GetString("ERR_MUSTKNOWCASESENSITIVITY"), "owner");
             }
             this.qualifiedNamesByObject = new Hashtable();
             this.objectsById = new Hashtable();

@@ -77,7 +77,7 @@ namespace Dependencies
 
 		string IXmlExportable.ToText()
 		{
-			return KeyFormatter.Format(this);
+			return KeyFormatter.SerializeToString(this);
 		}
 
 		public override string ToString()

@@ -78,11 +78,11 @@ internal static class LiveDatabaseSourceXml
 		// Any value other than "Yes" selects SQL Server authentication.
 		if (text != null && text.ToLower(CultureInfo.CurrentUICulture) == "Yes".ToLower(CultureInfo.CurrentUICulture))
 		{
-			liveDatabaseSource.AuthenticationType = AuthenticationType.WindowsNT;
+			liveDatabaseSource.AuthenticationType = AuthenticationType.Windows;
 		}
 		else
 		{
-			liveDatabaseSource.AuthenticationType = AuthenticationType.SqlServer;
+			liveDatabaseSource.AuthenticationType = AuthenticationType.Sql;
 		}
 		// These elements are read only to move past them; ReadElementString needs each in the
 		// order written.

@@ -78,7 +78,7 @@ internal class MessageCategoryHelper
 
 	public static bool IsResolveExternalReferences(MessageCategory category)
 	{
-		return MessageCategory.ExternalReferenceResolution == (MessageCategory.ExternalReferenceResolution & category);
+		return MessageCategory.ResolveExternalReferences == (MessageCategory.ResolveExternalReferences & category);
 	}
 
 	public static bool IsCustom1(MessageCategory category)

@@ -348,7 +348,7 @@ namespace Dependencies
 
         string IXmlExportable.ToText()
         {
-            return KeyFormatter.Format(this);
+            return KeyFormatter.SerializeToString(this);
         }
 
         /// <summary>

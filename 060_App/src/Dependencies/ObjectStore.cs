@@ -1,6 +1,5 @@
 using System.Xml;
 using ZalriLio.DependencyViewer.Engine;
-using ZalriLio.DependencyViewer.Interface.Structure;
 using ZalriLio.Util;
 
 namespace Dependencies

@@ -64,7 +64,7 @@ namespace Dependencies
                 case ObjectType.EventNotification:
                 case ObjectType.PartitionScheme:
                 case ObjectType.PartitionFunction:
-                case ObjectType.Field:
+                case ObjectType.Column:
                 case ObjectType.Index:
                 case ObjectType.Schema:
                 case ObjectType.ServiceBinding:
@@ -198,7 +198,7 @@ namespace Dependencies
                     return DependencyViewerObjectType.PartitionScheme;
                 case ObjectType.PartitionFunction:
                     return DependencyViewerObjectType.PartitionFunction;
-                case ObjectType.Field:
+                case ObjectType.Column:
                     return DependencyViewerObjectType.Field;
                 case ObjectType.Index:
                     return DependencyViewerObjectType.Index;

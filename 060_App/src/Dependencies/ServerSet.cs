@@ -9,15 +9,15 @@ using System.Collections.Generic;
 
 using Compression;
 using ZalriLio.DependencyViewer.Engine;
-using ZalriLio.DependencyViewer.UsageReporting;
 using ZalriLio.Legacy.ProgressTasks;
 using ZalriLio.DalbeBex.Engine;
-using ZalriLio.DalbeBex.Engine.Core;
 using ZalriLio.DalbeBex.Engine.UIProject;
 using ZalriLio.Util;
 
 namespace Dependencies
 {
+	using Message = ZalriLio.DependencyViewer.Engine.Message;
+
 	internal class ServerSet : DependencyEngineBase, IDisposable, IXmlExportable, IDependencyLoader, IDependencyLookup, IRefreshable, IDependencyFinder, IIndexProvider, IDependencySession
 	{
 		private const string ERR_UNKNOWNLOADINGSTATUS = "ERR_UNKNOWNLOADINGSTATUS";
@@ -81,7 +81,7 @@ namespace Dependencies
 				// Deserialize. Only that many bytes are copied out, so the server records that
 				// follow stay unread in the source.
 				long length = reader.ReadInt64();
-				StreamCompression.CopyBytes( source, tempStream, length );
+				StreamCompression.CopyLength(source, tempStream, length);
 				// Rewind the copy so the XML reader starts at its first byte.
 				tempStream.Seek( 0, SeekOrigin.Begin );
 
@@ -202,6 +202,27 @@ namespace Dependencies
 			Servers servers = Servers;
 		}
 
+		/// <summary>
+		/// Drops the network's unresolved references before a fresh load; the servers reload
+		/// their own databases' objects.
+		/// </summary>
+		private void ClearObjects()
+		{
+			objectStore.Clear();
+		}
+
+		/// <summary>
+		/// The network holds no dependencies of its own: each server clears its databases' links
+		/// in its own pass, and the unresolved references are found again by name.
+		/// </summary>
+		private void ClearStandardDependencies()
+		{
+		}
+
+		private void ClearParsedDependencies()
+		{
+		}
+
 		#region Server event handlers
 		private void OnServerObjectLoadingStartedHandler( object sender, System.EventArgs e )
 		{
@@ -211,12 +232,12 @@ namespace Dependencies
 		{
 			// Counts down one awaited server, but only during a load. PulseAll wakes every thread
 			// waiting on SyncRoot so it can recheck the count.
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				if( LoadAction.Loading == CurrentLoadAction )
 				{
 					numberOfAwaitedCallbacks--;
-					Monitor.PulseAll( SyncRoot );
+					Monitor.PulseAll( syncRoot );
 				}
 			}
 		}
@@ -229,7 +250,7 @@ namespace Dependencies
 		private void NotifyServeLoadError( IServer server, ErrorEventArgs errorEventArgs, string messageId)
 		{
 			Exception exception = errorEventArgs.GetException();
-			Owner.Messages.Add( new Message( MessageCategory.ObjectLoading, MessageSeverity.CriticalError, String.Format( resourceManager.GetString( messageId ), server.Name, exception.Message ), exception.Message, exception ) );
+			Owner.Messages.Report( new Message( MessageCategory.ObjectLoading, MessageSeverity.CriticalError, String.Format( resourceManager.GetString( messageId ), server.Name, exception.Message ), exception.Message, exception ) );
 		}
 
 		private void OnServerObjectLoadingFailedHandler(object sender, System.IO.ErrorEventArgs e)
@@ -372,11 +393,11 @@ namespace Dependencies
 
 		public override void LoadObjects(LoadBehaviour loadBehaviour)
 		{
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
                 // Waits under SyncRoot until no other load action is running before this one
                 // starts.
-                WaitForIdle(LoadAction.Loading);
+                ChangeLoadAction(LoadAction.Loading);
 
 				try
 				{
@@ -455,9 +476,9 @@ namespace Dependencies
 
 		public override void ResolveStandard( LoadBehaviour loadBehaviour )
 		{
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
-                WaitForIdle(LoadAction.ResolvingStandard);
+                ChangeLoadAction(LoadAction.ResolvingStandard);
 
 				try
 				{
@@ -497,7 +518,7 @@ namespace Dependencies
 						catch( Exception e )
 						{
 							// these aren't fatal, but can't get the dependencies from this server
-							Owner.Messages.Add( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGSTANDARD ), server.Name, e.Message ), e.Message, e ) );
+							Owner.Messages.Report( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGSTANDARD ), server.Name, e.Message ), e.Message, e ) );
 						}
 						i++;
 					}
@@ -531,7 +552,7 @@ namespace Dependencies
 		{
             // Unlike the other entry points, this takes no lock of its own; ResolveParsed already
             // holds SyncRoot.
-            WaitForIdle(LoadAction.ResolvingParsed);
+            ChangeLoadAction(LoadAction.ResolvingParsed);
 
 			try
 			{
@@ -576,7 +597,7 @@ namespace Dependencies
 					catch( Exception e )
 					{
 						// these aren't fatal, but can't get the dependencies from this server
-						Owner.Messages.Add( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGPARSED ), iserver.Name, e.Message ), e.Message, e ) );
+						Owner.Messages.Report( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGPARSED ), iserver.Name, e.Message ), e.Message, e ) );
 					}
 					i++;
 				}
@@ -636,7 +657,7 @@ namespace Dependencies
 					catch( Exception e )
 					{
 						// these aren't fatal, but can't get the dependencies from this server
-						Owner.Messages.Add( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGPARSED ), iserver.Name, e.Message ), e.Message, e ) );
+						Owner.Messages.Report( new Message( MessageCategory.StandardDependencyResolution, MessageSeverity.Warning, string.Format( resourceManager.GetString( MSG_ERRRESOLVINGPARSED ), iserver.Name, e.Message ), e.Message, e ) );
 					}
 					i++;
 				}
@@ -666,7 +687,7 @@ namespace Dependencies
 		}
 		public override void ResolveParsed( LoadBehaviour loadBehaviour )
 		{
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				// Both phases run under one SyncRoot lock, so no other load action can start
 				// between them.
@@ -677,7 +698,7 @@ namespace Dependencies
 
 		public override void Stop()
 		{
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				foreach( IServer server in Servers )
 					server.Stop();
@@ -711,7 +732,7 @@ namespace Dependencies
 					binaryWriter.Flush();
 					stream.Flush();
 
-					StreamCompression.CopyBytes( memoryStream, stream );
+					StreamCompression.Copy(memoryStream, stream);
 				}
 				finally
 				{
@@ -756,7 +777,7 @@ namespace Dependencies
 					{
 						// it's in an external database
 						matches.Add(objectStore.FindByName(qualifiedName));
-						Owner.Messages.Add( MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning, String.Format(resourceManager.GetString(WARN_CANNOTFINDSERVER), new object[] {qualifiedName, server, database, ObjectTypeLabels.GetDependencyViewerLabel(dependencyObject.ObjectType).ToLower(), dependencyObject.QualifiedName}));
+						Owner.Messages.Log( MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning, String.Format(resourceManager.GetString(WARN_CANNOTFINDSERVER), new object[] {qualifiedName, server, database, ObjectTypeLabels.GetDependencyViewerLabel(dependencyObject.ObjectType).ToLower(), dependencyObject.QualifiedName}));
 					}
 				}
 			}
@@ -796,13 +817,13 @@ namespace Dependencies
 
 		public string ToText()
 		{
-			return KeyFormatter.Format( this );
+			return KeyFormatter.SerializeToString( this );
 		}
 
 		public IDependencyObject GetById(long id)
 		{
 			List<IServer> list;
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				// Lookups run over a snapshot, so the list can't change while servers are queried.
 				list = new List<IServer>( Servers );
@@ -822,7 +843,7 @@ namespace Dependencies
 		public IDependency GetDependencyById(long id)
 		{
 			List<IServer> list;
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				list = new List<IServer>( Servers );
 			}
@@ -840,7 +861,7 @@ namespace Dependencies
 		public void Refresh()
 		{
 			List<IServer> list;
-			lock( SyncRoot )
+			lock( syncRoot )
 			{
 				list = new List<IServer>( Servers );
 			}

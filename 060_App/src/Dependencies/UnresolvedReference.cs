@@ -27,17 +27,17 @@ namespace Dependencies
 		/// </summary>
 		internal UnresolvedReference(IDatabase database, XmlReader reader)
 		{
-			this.vmethod_1(database);
-			reader.ReadStartElement(string_0);
-			this.vmethod_0(long.Parse(reader.ReadElementString(string_1)));
-			reader.ReadElementString(string_2);
-			reader.ReadElementString(string_4);
-			reader.ReadElementString(string_5);
-			reader.ReadElementString(string_6);
-			reader.ReadElementString(string_7);
+			this.SetDatabase(database);
+			reader.ReadStartElement(DatabaseObjectWrapperTag);
+			this.SetDependencyViewerId(long.Parse(reader.ReadElementString(DependencyViewerIdTag)));
+			reader.ReadElementString(HasSysObjectIdTag);
+			reader.ReadElementString(ShortNameTag);
+			reader.ReadElementString(HasOwnerTag);
+			reader.ReadElementString(OwnerTag);
+			reader.ReadElementString(HasQualifiedNameTag);
 			this.qualifiedName = new ObjectName(reader);
-			reader.ReadElementString(string_8);
-			this.IsSelected = bool.Parse(reader.ReadElementString(string_9));
+			reader.ReadElementString(ObjectTypeTag);
+			this.IsSelected = bool.Parse(reader.ReadElementString(IsSelectedTag));
 			reader.ReadEndElement();
 		}
 		public override bool HasSysObjectID

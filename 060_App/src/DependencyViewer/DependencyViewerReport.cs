@@ -9,6 +9,7 @@ using System.Xml;
 
 namespace DependencyViewer
 {
+	using IDatabase = ZalriLio.DependencyViewer.Engine.IDatabase;
     /// <summary>
     /// Writes one SqlServerInstance element per server, each with its databases and, per object,
     /// its Uses and UsedBy references.

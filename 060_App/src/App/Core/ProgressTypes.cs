@@ -2,7 +2,7 @@ using System;
 
 namespace App.Core
 {
-  internal delegate void ProgressEventHandler(object sender, EventArgs0 e);
+  internal delegate void ProgressEventHandler(object sender, EventArgs e);
 
   /// <summary>
   /// Default and None are both 0.

@@ -281,7 +281,7 @@ namespace App.Core
 			EnsureNotDisposed();
 			// Calls CreateStream with 4114, so an existing stream of that name is truncated and
 			// replaced.
-			return new StorageStream(storage.OpenStream(name, CreateReadWriteExclusive, 0, 0));
+			return new ComStream(storage.OpenStream(name, CreateReadWriteExclusive, 0, 0));
 		}
 
 		public ProjectArchive OpenSubStorage(string name)
@@ -297,7 +297,7 @@ namespace App.Core
 			EnsureNotDisposed();
 			// Calls OpenStream with 18: read-write, nothing is created, and a missing name makes
 			// the COM call fail.
-			return new StorageStream(storage.OpenStreamRaw(name, IntPtr.Zero, ReadWriteExclusive, 0));
+			return new ComStream(storage.OpenStreamRaw(name, IntPtr.Zero, ReadWriteExclusive, 0));
 		}
 
 		public ProjectArchive OpenSubStorageWrite(string name)

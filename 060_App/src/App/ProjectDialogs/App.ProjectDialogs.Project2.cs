@@ -329,7 +329,7 @@ namespace App.ProjectDialogs
 			{
 				project = ProjectArchive.Create(fileName);
 
-				xmlStream = project.CreateEntry(@"ProjectXML");
+				xmlStream = project.OpenStream(@"ProjectXML");
 				xmlTextWriter = new XmlTextWriter(xmlStream, Encoding.UTF8);
 				// The XML entry must be complete before the next entry is created, since all
 				// entries share one archive.
@@ -339,13 +339,13 @@ namespace App.ProjectDialogs
 
 				xmlTextWriter.WriteEndDocument();
 
-				engineStream = project.CreateEntry(@"Engine");
+				engineStream = project.OpenStream(@"Engine");
 				Diagram.Engine.SaveResults(engineStream);
 
-				graphStream = project.CreateEntry(@"Graph");
+				graphStream = project.OpenStream(@"Graph");
 				Diagram.Controller.GraphPanel.Save(diagram, graphStream);
 
-				controllerStream = project.CreateEntry(@"DiagramController");
+				controllerStream = project.OpenStream(@"DiagramController");
 				Diagram.Controller.Save(controllerStream);
 			}
 			catch (ProjectException)
@@ -392,7 +392,7 @@ namespace App.ProjectDialogs
 			{
 				project = ProjectArchive.Open(fileName);
 
-				xmlStream = project.GetEntryStream(@"ProjectXML");
+				xmlStream = project.OpenStreamWrite(@"ProjectXML");
 				var xmlDocument = new XmlDocument();
 				xmlDocument.Load(xmlStream);
 
@@ -400,7 +400,7 @@ namespace App.ProjectDialogs
                 // new diagram sees the loaded options.
                 ReadXml(xmlDocument, sourceFactory);
 				 
-				engineStream = project.GetEntryStream(@"Engine");
+				engineStream = project.OpenStreamWrite(@"Engine");
 				DiscardDiagram();
 				diagram = new ProjectDiagram(this, AppHost.MainForm.GraphPanel, engineStream);
 
@@ -409,14 +409,14 @@ namespace App.ProjectDialogs
 				diagram.ResolveConstraintDependencies();
 				diagram.CreateGraph();
 
-				graphStream = project.GetEntryStream(@"Graph");
+				graphStream = project.OpenStreamWrite(@"Graph");
 				AppHost.MainForm.GraphPanel.Load(diagram, graphStream);
 
 				// Older archives may lack the controller entry; in that case the controller keeps
 				// its fresh state.
-				if (project.HasEntry(@"DiagramController"))
+				if (project.HasStream(@"DiagramController"))
 				{
-					controllerStream = project.GetEntryStream(@"DiagramController");
+					controllerStream = project.OpenStreamWrite(@"DiagramController");
 					diagram.Controller.Load(controllerStream);
 				}
 

@@ -104,6 +104,10 @@ namespace DependencyTracker.Core
         IDataSource Create(ProjectType type);
     }
 
+    internal interface IOptionCollection : System.Collections.IEnumerable
+    {
+    }
+
     internal interface IOption
     {
         string Name { get; }

@@ -7,6 +7,8 @@ using System.Data.SqlClient;
 
 namespace ZalriLio.DependencyViewer.Engine
 {
+	using Options = ZalriLio.DalbeBex.Engine.Options;
+
 	/// <summary>
 	/// Reference-counted holder of one live Database registration; ordered by last access so the
 	/// cache can evict the oldest idle ones.
@@ -30,7 +32,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
 		private readonly object syncRoot = new object();
 
-		private readonly EventHandlerSet eventHandlers = EventHandlerSet.smethod_0(new EventHandlerSet());
+		private readonly EventHandlerSet eventHandlers = EventHandlerSet.Synchronized(new EventHandlerSet());
 
 		private long lastAccessTime = DateTime.Now.Ticks;
 
@@ -126,11 +128,11 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			add
 			{
-				this.eventHandlers.vmethod_0(StatusEventKey, value);
+				this.eventHandlers.AddHandler(StatusEventKey, value);
 			}
 			remove
 			{
-				this.eventHandlers.vmethod_1(StatusEventKey, value);
+				this.eventHandlers.RemoveHandler(StatusEventKey, value);
 			}
 		}
 		/// <summary>
@@ -173,7 +175,7 @@ namespace ZalriLio.DependencyViewer.Engine
 						this.IsCaseSensitive = (Database.GetLiveDatabaseCaseSensitivity(sqlConnection) ? TriState.True : TriState.False);
 					}
 					Options options = DalbeBexDatabaseWrapper.BuildOptions(this.IsCaseSensitive);
-					this.database.RegisterForDependencyViewer(connectionInstructions, new Options?(options));
+					this.database.RegisterForDependencyViewer(this.liveDatabaseSource.ToConnectionProperties(), new Options?(options));
 					this.registered = true;
 				}
 			}
@@ -220,7 +222,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		}
 		private void OnStatus(EventArgs e)
 		{
-			this.eventHandlers.vmethod_2(StatusEventKey, this, e);
+			this.eventHandlers.Fire(StatusEventKey, this, e);
 		}
 		private void HandleDatabaseStatus(object sender, StatusEventArgs e)
 		{

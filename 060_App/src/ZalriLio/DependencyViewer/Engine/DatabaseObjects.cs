@@ -305,7 +305,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public string ToText()
         {
-            return KeyFormatter.Format(this);
+            return KeyFormatter.SerializeToString(this);
         }
 
         /// <summary>
@@ -519,7 +519,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 }
                 catch (ObjectLoadException ex)
                 {
-                    owner.Owner.Messages.Add(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError, ex.Message, null, ex));
+                    owner.Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError, ex.Message, null, ex));
                 }
                 num++;
             }

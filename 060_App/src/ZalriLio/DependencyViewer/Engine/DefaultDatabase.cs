@@ -14,11 +14,13 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.Facts;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Util;
-using DifferenceType = ZalriLio.Shared.ComparisonInterfaces.DifferenceType;
+using DifferenceType = ZalriLio.DalbeBex.Engine.DifferenceType;
 using Queue = ZalriLio.DalbeBex.Engine.Queue;
 
 namespace ZalriLio.DependencyViewer.Engine
 {
+    using Options = ZalriLio.DalbeBex.Engine.Options;
+
     /// <summary>
     /// Holds data for all objects in the sql dependency view for a single database.  
     /// </summary>
@@ -33,68 +35,68 @@ namespace ZalriLio.DependencyViewer.Engine
         private readonly EventHandlerSet m_EventHandlers = EventHandlerSet.Synchronized(new EventHandlerSet());
         public event EventHandler UpdateStarted
         {
-            add => m_EventHandlers.Add(s_UpdateStarted, value);
-            remove => m_EventHandlers.Remove(s_UpdateStarted, value);
+            add => m_EventHandlers.AddHandler(s_UpdateStarted, value);
+            remove => m_EventHandlers.RemoveHandler(s_UpdateStarted, value);
         }
 
         private void OnUpdateStarted()
         {
-            m_EventHandlers.Run(s_UpdateStarted, this, EventArgs.Empty);
+            m_EventHandlers.Fire(s_UpdateStarted, this, EventArgs.Empty);
         }
 
         public event EventHandler UpdateFinished
         {
-            add => m_EventHandlers.Add(s_UpdateFinished, value);
-            remove => m_EventHandlers.Remove(s_UpdateFinished, value);
+            add => m_EventHandlers.AddHandler(s_UpdateFinished, value);
+            remove => m_EventHandlers.RemoveHandler(s_UpdateFinished, value);
         }
 
         private void OnUpdateFinished()
         {
-            m_EventHandlers.Run(s_UpdateFinished, this, EventArgs.Empty);
+            m_EventHandlers.Fire(s_UpdateFinished, this, EventArgs.Empty);
         }
 
         public event ErrorEventHandler UpdateFailed
         {
-            add => m_EventHandlers.Add(s_UpdateFailed, value);
-            remove => m_EventHandlers.Remove(s_UpdateFailed, value);
+            add => m_EventHandlers.AddHandler(s_UpdateFailed, value);
+            remove => m_EventHandlers.RemoveHandler(s_UpdateFailed, value);
         }
 
         private void OnUpdateFailed(Exception exception)
         {
-            m_EventHandlers.Run(s_UpdateFailed, this, new ErrorEventArgs(exception));
+            m_EventHandlers.Fire(s_UpdateFailed, this, new ErrorEventArgs(exception));
         }
 
         public event CollectionChangedHandler ObjectsRemoved
         {
-            add => m_EventHandlers.Add(s_ObjectsRemoved, value);
-            remove => m_EventHandlers.Remove(s_ObjectsRemoved, value);
+            add => m_EventHandlers.AddHandler(s_ObjectsRemoved, value);
+            remove => m_EventHandlers.RemoveHandler(s_ObjectsRemoved, value);
         }
 
         private void OnObjectsRemoved(IList objectsRemoved)
         {
-            m_EventHandlers.Run(s_ObjectsRemoved, this, new DatabaseObjectsEventArgs(objectsRemoved));
+            m_EventHandlers.Fire(s_ObjectsRemoved, this, new DatabaseObjectsEventArgs(objectsRemoved));
         }
 
         public event CollectionChangedHandler ObjectsAdded
         {
-            add { m_EventHandlers.Add(s_ObjectsAdded, value); }
-            remove { m_EventHandlers.Remove(s_ObjectsAdded, value); }
+            add { m_EventHandlers.AddHandler(s_ObjectsAdded, value); }
+            remove { m_EventHandlers.RemoveHandler(s_ObjectsAdded, value); }
         }
 
         private void OnObjectsAdded(IList objectsAdded)
         {
-            m_EventHandlers.Run(s_ObjectsAdded, this, new DatabaseObjectsEventArgs(objectsAdded));
+            m_EventHandlers.Fire(s_ObjectsAdded, this, new DatabaseObjectsEventArgs(objectsAdded));
         }
 
         public event CollectionChangedHandler ObjectsModified
         {
-            add{m_EventHandlers.Add(s_ObjectsModified, value);}
-            remove{m_EventHandlers.Remove(s_ObjectsModified, value);}
+            add{m_EventHandlers.AddHandler(s_ObjectsModified, value);}
+            remove{m_EventHandlers.RemoveHandler(s_ObjectsModified, value);}
         }
 
         private void OnObjectsModified(IList objectsModified)
         {
-            m_EventHandlers.Run(s_ObjectsModified, this, new DatabaseObjectsEventArgs(objectsModified));
+            m_EventHandlers.Fire(s_ObjectsModified, this, new DatabaseObjectsEventArgs(objectsModified));
         }
 
         #endregion
@@ -148,7 +150,7 @@ namespace ZalriLio.DependencyViewer.Engine
         private IServer                       m_Server;
         private int                           m_BaseUpdatePercent;
         private TriState                      m_IsCaseSensitive = TriState.Unknown;
-        public Object                         FurFacts => DatabaseFurFacts.GetPropertiesForDatabase(m_DatabaseWrapper.Database, "SqlDependencyTracker");
+        public Object                         FurFacts => DatabaseFurFacts.GetPropertiesForDatabase(m_DatabaseWrapper.Database);
 
         [DoNotCaptureVariables]
         internal DefaultDatabase(DependencyViewerEngine owner, LiveDatabaseSource liveDatabaseSource, TriState isCaseSensitive) : base(owner)
@@ -178,10 +180,10 @@ namespace ZalriLio.DependencyViewer.Engine
             // Read in the database
             BinaryReader binaryReader = new BinaryReader(input, Encoding.Unicode);
             long dataLength = binaryReader.ReadInt64();
-            string file = temporaryFileManager.NextFile();
+            string file = temporaryFileManager.CreateTempFile();
             using (FileStream fileStream = new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             {
-                StreamCompression.CopyBytes(input, fileStream, dataLength);
+                StreamCompression.CopyLength(input, fileStream, dataLength);
             }
 
             m_DependencyFactory  = new DependencyFactory(this);
@@ -194,10 +196,10 @@ namespace ZalriLio.DependencyViewer.Engine
 
             // Read in data for this object
             dataLength = binaryReader.ReadInt64();
-            file = temporaryFileManager.NextFile();
+            file = temporaryFileManager.CreateTempFile();
             using (FileStream fileStream = new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             {
-                StreamCompression.CopyBytes(input, fileStream, dataLength);
+                StreamCompression.CopyLength(input, fileStream, dataLength);
             }
 
             using (FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
@@ -272,16 +274,16 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public override void LoadObjects(LoadBehaviour loadBehaviour)
         {
-            lock (Monitor)
+            lock (syncRoot)
             {
-                SetCurrentLoadActionAndWait(LoadAction.Loading);
-                OnLoadStarted();
+                ChangeLoadAction(LoadAction.Loading);
+                OnObjectLoadingStarted();
 
 	            // An existing wrapper is reused unless the load is incremental. In that case the
 	            // load is reported finished without touching the database.
 	            if (m_DatabaseWrapper != null && LoadBehaviour.Incremental != loadBehaviour)
 	            {
-	                OnLoadFinished();
+	                OnObjectLoadingFinished();
 	                return;
 	            }
 
@@ -314,17 +316,17 @@ namespace ZalriLio.DependencyViewer.Engine
                     // passed to the constructor.
                     IsCaseSensitive = m_DatabaseWrapper.IsCaseSensitive;
 
-                    ReportStatus("Loading dependency objects", 33);
+                    OnStatus("Loading dependency objects", 33);
 
                     var objectProgress = new ScaledProgressReporter(new SimpleCancellable(), 0.3, 33, 66);
-                    objectProgress.Status = statusHandler;
+                    ((ICancellable)objectProgress).Status = statusHandler;
                     LoadObjectCollections(objectProgress);
 
                     m_LoadStatus = DependencyLoadStatus.AllObjectsLoaded;
                     CurrentLoadAction = LoadAction.Idle;
 
                     // Notify that database load finished. 
-                    OnLoadFinished();
+                    OnObjectLoadingFinished();
                 }
                 catch (StackOverflowException)
                 {
@@ -337,10 +339,10 @@ namespace ZalriLio.DependencyViewer.Engine
                 catch (Exception exception)
                 {
                     CurrentLoadAction = LoadAction.Idle;
-                    Owner.Messages.AddMessage(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
+                    Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
                                                           string.Format(s_Resources.GetString(ERR_LOADINGOBJECTS), LiveDatabaseSource.ServerName, LiveDatabaseSource.DatabaseName,
                                                                         exception.Message), null, exception));
-                    OnLoadFailed(exception);
+                    OnObjectLoadingFailed(exception);
                     throw;
                 }
             }
@@ -358,16 +360,16 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public override void ResolveStandard(LoadBehaviour loadBehaviour)
         {
-            lock (Monitor)
+            lock (syncRoot)
             {
-                SetCurrentLoadActionAndWait(LoadAction.ResolvingStandard);
-                OnResolveStandardStarted();
+                ChangeLoadAction(LoadAction.ResolvingStandard);
+                OnStandardResolutionStarted();
 
                 // A finished standard pass is kept unless the load is incremental. An incremental
                 // load first clears the old links through Stop.
                 if (LoadStatus >= DependencyLoadStatus.AllStandardDependenciesResolved && LoadBehaviour.Incremental != loadBehaviour)
                 {
-                    OnResolveStandardFinished();
+                    OnStandardResolutionFinished();
                     return;
                 }
 
@@ -408,7 +410,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
                     m_LoadStatus = DependencyLoadStatus.AllStandardDependenciesResolved;
                     CurrentLoadAction = LoadAction.Idle;
-                    OnResolveStandardFinished();
+                    OnStandardResolutionFinished();
                 }
                 catch (StackOverflowException)
                 {
@@ -421,10 +423,10 @@ namespace ZalriLio.DependencyViewer.Engine
                 catch (Exception exception)
                 {
                     CurrentLoadAction = LoadAction.Idle;
-                    Owner.Messages.AddMessage(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
+                    Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
                                                           string.Format(s_Resources.GetString(ERR_RESOLVINGSTANDARD), LiveDatabaseSource.ServerName,
                                                                         LiveDatabaseSource.DatabaseName, exception.Message), null, exception));
-                    OnResolveStandardFailed(exception);
+                    OnStandardResolutionFailed(exception);
                     throw;
                 }
             }
@@ -436,7 +438,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public override void ResolveParsed(LoadBehaviour loadBehaviour)
         {
-            lock (Monitor)
+            lock (syncRoot)
             {
                 // Both passes run under one lock, so the deferred names cannot be cleared between
                 // them.
@@ -447,14 +449,14 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public virtual void ResolveParsedDependencies(LoadBehaviour loadBehaviour)
         {
-            lock (Monitor)
+            lock (syncRoot)
             {
                 // The pending map is created before each pass. LinkOnName records deferred names
                 // in it only while it is non-null.
                 m_ParsedThatNeedPostProcessing = new Hashtable();
 
-                SetCurrentLoadActionAndWait(LoadAction.ResolvingParsed);
-                OnResolveParsedStarted();
+                ChangeLoadAction(LoadAction.ResolvingParsed);
+                OnParsedResolutionStarted();
 
                 if (LoadStatus < DependencyLoadStatus.AllParsedDependenciesResolved ||
                     LoadBehaviour.Incremental == loadBehaviour ||
@@ -510,22 +512,22 @@ namespace ZalriLio.DependencyViewer.Engine
                     catch (Exception exception)
                     {
                         CurrentLoadAction = LoadAction.Idle;
-                        Owner.Messages.AddMessage(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
+                        Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
                                                               string.Format(s_Resources.GetString(ERR_RESOLVINGPARSED), LiveDatabaseSource.ServerName,
                                                                             LiveDatabaseSource.DatabaseName, exception.Message), null, exception));
-                        OnResolveParsedFailed(exception);
+                        OnParsedResolutionFailed(exception);
                         throw;
                     }
                 }
 
-                OnResolveParsedFinished();
+                OnParsedResolutionFinished();
             }
         }
 
 	    public virtual void PostProcessParsedDependencies(LoadBehaviour loadBehaviour)
 	    {
             // Names deferred during parsing are linked again, now allowing unresolved objects
-		    lock (Monitor)
+		    lock (syncRoot)
 		    {
 			    // The keys are copied first, so the pass does not enumerate the table while it is
 			    // in use.
@@ -545,7 +547,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
 				m_LoadStatus = DependencyLoadStatus.AllParsedDependenciesResolved;
 				CurrentLoadAction = LoadAction.Idle;
-				OnResolveParsedFinished();
+				OnParsedResolutionFinished();
 			}
 	    }
 
@@ -622,7 +624,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     if ( m_AllObjects.Contains(spaceInfoID) )
                     {
                         IDependencyObject i = m_AllObjects[spaceInfoID]; 
-                        Owner.Messages.AddMessage(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
+                        Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
                             string.Format(s_Resources.GetString(ERR_DUPLICATEOBJECTID)
                                 , m_liveDatabaseSource.ServerName
                                 , m_liveDatabaseSource.DatabaseName
@@ -838,7 +840,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 // Partitioned indexes are stored on a partition scheme, not a single file group,
                 // so they are skipped.
                 if (!index.IsPartitioned)
-                    fileGroupManager.AddByName(index.FileGroup);
+                    fileGroupManager.AddByName(index.FileGroupOrPartitionScheme);
             }
         }
 
@@ -859,7 +861,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 {
                     Index index = ((ViewTableSuperClass)provider).KeyIndexForFullTextIndex;
                     if (index != null && !index.IsPartitioned)
-                        fileGroupManager.AddByName(index.FileGroup);
+                        fileGroupManager.AddByName(index.FileGroupOrPartitionScheme);
                 }
             }
             foreach (View provider in database.Views)
@@ -867,7 +869,8 @@ namespace ZalriLio.DependencyViewer.Engine
             // Scheme file groups are added by name, for the file group links made in
             // ResolveFileGroupDependencies.
             foreach (PartitionScheme scheme in database.PartitionSchemes)
-                fileGroupManager.AddFileGroups(scheme.FileGroups);
+                foreach (string fileGroup in scheme.FileGroups)
+                    fileGroupManager.AddByName(fileGroup);
             foreach (Queue queue in database.Queues)
                 fileGroupManager.AddByName(queue.FileGroup);
         }
@@ -925,13 +928,12 @@ namespace ZalriLio.DependencyViewer.Engine
                 // A dependency is created from the two IDs even when a wrapper is missing, and
                 // only the ends that are found are attached. Links with an end that has neither an
                 // object nor a name are removed later.
-                ICollection<IDatabaseObject> parents = graph.GetShallowParents((IDatabaseObject)identifiable);
+                ICollection<int> parents = graph.GetShallowParents(id);
                 if ( null == parents )
                     continue;
 
-                foreach (ISysobjectIdentifiable parent in parents.OfType<ISysobjectIdentifiable>())
+                foreach (int parentId in parents)
                 {
-                    int parentId = parent.SysobjectID;
                     Dependency dependency = m_DependencyFactory.GetOrCreateByIds(parentId, id) as Dependency;
 
                     IDependencyObject wrapper = m_AllObjects[parentId];
@@ -961,7 +963,7 @@ namespace ZalriLio.DependencyViewer.Engine
         private ViewTableSuperClass GetTableFromForeignKey(ForeignKey foreignKey)
         {
             // Get the list of tables referenced by this foreign key's fields.
-            Fields fields = foreignKey.Fields;
+            IList<IField> fields = foreignKey.Fields;
             // Several key fields usually share one table, so tables are collected once each.
             IList fi = new ArrayList();
             foreach(IField inf in fields)
@@ -1112,8 +1114,8 @@ namespace ZalriLio.DependencyViewer.Engine
             // Both kinds of user-defined type resolve through the UserDefinedType bucket by type
             // name. Other SQL types add no link.
             switch(parameter.SqlType) {
-            case SqlType.UserDefinedType:                 // User-defined type came from [sysobjects], resolve user types.
-            case SqlType.TableType:                       // User-defined type came from [sys.table_types], resolve tables.
+            case SqlType.Other:                 // User-defined type came from [sysobjects], resolve user types.
+            case SqlType.Table:                       // User-defined type came from [sys.table_types], resolve tables.
 	            IList parameterInterfaces = m_AllObjects[DependencyViewerObjectType.UserDefinedType, parameter.TypeName];
 	            if (parameterInterfaces != null)
 	                foreach (IDependencyObject resolvedParameter in parameterInterfaces)
@@ -1228,7 +1230,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 }
 
                 // get dependent tables or functions ...
-                var usingClrTypes = originalDatabase.ActionableDependencies.GetConsumers(collection).Select(richdep => richdep.Consumer).ToList();
+                var usingClrTypes = collection.DependentFields.Select(field => (object)field.TableOrView).Concat(collection.DependentFunctions).Concat(collection.DependentStoredProcedures).ToList();
                 
                 // xsc tables
                 foreach (Table table in usingClrTypes.OfType<Table>())
@@ -1306,7 +1308,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     // their partition scheme instead.
                     if (!inf.IsPartitioned)
                     {
-                        string sName = inf.FileGroup;
+                        string sName = inf.FileGroupOrPartitionScheme;
                         if (sName != null)
                             m_DependencyFactory.GetOrCreateByEndpoints(house, m_WrapperFactory[m_FileGroups[sName]]);
                     }
@@ -1389,7 +1391,7 @@ namespace ZalriLio.DependencyViewer.Engine
             {
                 SqlType ty = field.SqlType;
               
-                if (ty == SqlType.UserDefinedType || ty == SqlType.TableType)
+                if (ty == SqlType.Other || ty == SqlType.Table)
                 {
                     IList tocheck = m_AllObjects[DependencyViewerObjectType.UserDefinedType, field.TypeName];
                     if ( null != tocheck )
@@ -1446,7 +1448,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
         public override void Stop()
         {
-            lock (Monitor)
+            lock (syncRoot)
             {
                 // There is nothing to clear until standard dependencies exist. Loaded objects are
                 // kept either way.
@@ -1454,7 +1456,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     return;
 
                 foreach (DependencyObjectBase piece in m_AllObjects)
-                    piece.ClearStandardDependencies();
+                    piece.ClearDependencies();
 
                 // A fresh factory forgets every dependency ID, so GetDependencyById returns
                 // nothing for IDs handed out before the reset.
@@ -1500,7 +1502,7 @@ namespace ZalriLio.DependencyViewer.Engine
                         throw new NullReferenceException(String.Format("Cannot find wrapper for index '{0}'.", index.Name));
                     }
 
-                    ICollection partitionSchemes = m_AllObjects[DependencyViewerObjectType.PartitionScheme, index.PartitionScheme.Name];
+                    ICollection partitionSchemes = m_AllObjects[DependencyViewerObjectType.PartitionScheme, index.FileGroupOrPartitionScheme];
                     if (null != partitionSchemes)
                     {
                         foreach (IDependencyObject partitionScheme in partitionSchemes)
@@ -1550,7 +1552,7 @@ namespace ZalriLio.DependencyViewer.Engine
                                 throw new NullReferenceException(String.Format("Cannot find wrapper for full text index '{0}'.", keyIndex.Name));
                             }
 
-                            var partitions = m_AllObjects[DependencyViewerObjectType.PartitionScheme, keyIndex.PartitionScheme.Name];
+                            var partitions = m_AllObjects[DependencyViewerObjectType.PartitionScheme, keyIndex.FileGroupOrPartitionScheme];
                             if ( null != partitions )
                             {
                                 foreach ( IDependencyObject partitionScheme in partitions )
@@ -1854,7 +1856,7 @@ namespace ZalriLio.DependencyViewer.Engine
             // Reports from a wrapper that has since been replaced are dropped.
             if (sender != m_DatabaseWrapper)
                 return;
-            ReportStatus(e.Message, e.Percentage);
+            OnStatus(e.Message, e.Percentage);
         }
 
         private void RemoveInvalidDependencies(DependencyCollection dependencies)
@@ -2130,7 +2132,7 @@ namespace ZalriLio.DependencyViewer.Engine
                             twoPartMatches.Add(newUnresolved);
 
                         var pieceName = piece.QualifiedName != null ? piece.QualifiedName.ToString() : "<null>";
-                        Owner.Messages.AddMessage(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning,
+                        Owner.Messages.Log(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning,
                             String.Format(s_Resources.GetString(WARN_CANNOTRESOLVETWOPART), ni, 
                                 Name,
                                 ObjectTypeLabels.GetDependencyViewerLabel(piece.ObjectType).ToLower(),
@@ -2161,7 +2163,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     }
                     break;
                 default:
-                    Owner.Messages.AddMessage(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning,
+                    Owner.Messages.Log(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning,
                         String.Format(s_Resources.GetString(WARN_STRANGEIDENTIFIER),
                             ObjectTypeLabels.GetDependencyViewerLabel(piece.ObjectType).ToLower(),
                             piece.QualifiedName, m_liveDatabaseSource.ServerName, Name, ni));
@@ -2188,7 +2190,7 @@ namespace ZalriLio.DependencyViewer.Engine
             }
 
             var pieceName = piece.QualifiedName != null ? piece.QualifiedName.ToString() : "<null>";
-            Owner.Messages.AddMessage(new Message(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning, 
+            Owner.Messages.Report(new Message(MessageCategory.ParsedDependencyResolution, MessageSeverity.Warning, 
                 string.Format(s_Resources.GetString(WARN_CANNOTRESOLVEQUOTEDSINGLEPART), name, m_liveDatabaseSource.ServerName, Name,
                     ObjectTypeLabels.GetDependencyViewerLabel(piece.ObjectType).ToLower(), pieceName)));
             return ci;
@@ -2220,7 +2222,7 @@ namespace ZalriLio.DependencyViewer.Engine
             // Comparer progress is halved and then shifted by the base. With a base of 0, a report
             // of 40% shows as 20; with a base of 50 (during the compare), it shows as 70. Together
             // the two phases fill 0 to 100.
-            ReportStatus(e.Message, m_BaseUpdatePercent + e.Percentage / 2);
+            OnStatus(e.Message, m_BaseUpdatePercent + e.Percentage / 2);
         }
 
         [DoNotCaptureVariables]
@@ -2248,7 +2250,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     {
                         LiveConnectionInstructions instructions = LiveConnectionInstructions.FromConnectionString(newDatabaseSource.ToConnectionString());
                         Options options = DalbeBexDatabaseWrapper.BuildOptions(IsCaseSensitive);
-                        facettedCollection.RegisterForDependencyViewer(instructions, options);
+                        facettedCollection.RegisterForDependencyViewer(newDatabaseSource.ToConnectionProperties(), options);
                         done = true;
                     }
                     catch(System.Data.SqlClient.SqlException e)
@@ -2292,7 +2294,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
             if ( null == serverDbRemoved )
             {
-                Owner.Messages.AddMessage(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
+                Owner.Messages.Log(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
                     String.Format(s_Resources.GetString(ERR_CANNOTFINDREMOVED), ServerName, Name, objectThatWasRemoved));
                 return;
             }
@@ -2372,9 +2374,9 @@ namespace ZalriLio.DependencyViewer.Engine
             ObjectType ot = ((ITSqlObject)objectThatWasAdded).ObjectType;
             // Object types without a viewer mapping are reported and dropped. Their sub-objects
             // are not visited either.
-            if ( DependencyViewerObjectType.Error == ObjectTypeLabels.ToDependencyViewerObjectType(ot) )
+            if ( DependencyViewerObjectType.None == ObjectTypeLabels.ToDependencyViewerObjectType(ot) )
             {
-                Owner.Messages.AddMessage(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
+                Owner.Messages.Log(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
                                           "Ignoring new object of type " + ot.GetType());
                 return;
             }
@@ -2642,7 +2644,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 if ( serverDbNew is IDatabaseObject )
                     fname += serverDbNew is IDatabaseObject ? ((IDatabaseObject)serverDbNew).FullyQualifiedName : "";
 
-                Owner.Messages.AddMessage(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
+                Owner.Messages.Log(MessageCategory.DiagramRefresh, MessageSeverity.NonCriticalError,
                     "Update discovered unhandled object " + fname);
                 return;
             }
@@ -2675,7 +2677,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 if ( maybeModified is IDatabaseObject )
                     fname += maybeModified is IDatabaseObject ? ((IDatabaseObject)maybeModified).FullyQualifiedName : "";
 
-                Owner.Messages.AddMessage(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
+                Owner.Messages.Log(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError,
                     "Update discovered unhandled object " + fname);
                 return;
             }
@@ -2931,8 +2933,8 @@ namespace ZalriLio.DependencyViewer.Engine
         {
             foreach (Difference scc in sCCs)
             {
-                if ((null != scc.ObjectIn1 && ObjectType.CredentialMapping == ((ITSqlObject)scc.ObjectIn1).ObjectType) ||
-                    (null != scc.ObjectIn2 && ObjectType.CredentialMapping == ((ITSqlObject)scc.ObjectIn2).ObjectType))
+                if ((null != scc.ObjectIn1 && ObjectType.Credential == ((ITSqlObject)scc.ObjectIn1).ObjectType) ||
+                    (null != scc.ObjectIn2 && ObjectType.Credential == ((ITSqlObject)scc.ObjectIn2).ObjectType))
                 {
                     // We don't handle these, skip it
                 }
@@ -2977,7 +2979,7 @@ namespace ZalriLio.DependencyViewer.Engine
             TempFileManager temporaryFileManager = Owner.TemporaryFileManager;
 
             // Write out the database
-            string file = temporaryFileManager.NextFile();
+            string file = temporaryFileManager.CreateTempFile();
             // The database file is written before the XML, matching the read order in the
             // restoring constructor.
             m_DatabaseWrapper.Database.SaveToDisk(file);
@@ -2989,11 +2991,11 @@ namespace ZalriLio.DependencyViewer.Engine
                 binaryWriter.Write(fileStream.Length);
                 binaryWriter.Flush();
                 stream.Flush();
-                StreamCompression.CopyTo(fileStream, stream);
+                StreamCompression.Copy(fileStream, stream);
             }
 
             // Write out data for this object
-            file = temporaryFileManager.NextFile();
+            file = temporaryFileManager.CreateTempFile();
             using (FileStream fileStream = new FileStream(file, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
             {
                 XmlTextWriter writer = null;
@@ -3016,7 +3018,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 binaryWriter.Write(fileStream.Length);
                 binaryWriter.Flush();
                 stream.Flush();
-                StreamCompression.CopyTo(fileStream, stream);
+                StreamCompression.Copy(fileStream, stream);
             }
         }
 
@@ -3033,7 +3035,7 @@ namespace ZalriLio.DependencyViewer.Engine
             writer.WriteEndElement();
         }
 
-        public string ToText() => KeyFormatter.Format(this);
+        public string ToText() => KeyFormatter.SerializeToString(this);
 
         #endregion
 

@@ -118,7 +118,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		}
 		public string ToText()
 		{
-			return KeyFormatter.smethod_0(this);
+			return KeyFormatter.SerializeToString(this);
 		}
 		/// <summary>
 		/// Joins the parts in reverse order with dots. Parts that hold a dot are wrapped in

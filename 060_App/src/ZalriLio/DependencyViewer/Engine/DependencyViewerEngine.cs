@@ -216,19 +216,19 @@ namespace ZalriLio.DependencyViewer.Engine
 			return new DefaultDatabase(this, liveDatabaseSource, isCaseSensitive);
 		}
 
-		public override void StartLoading(LoadBehaviour behaviour)
+		public override void LoadObjects(LoadBehaviour behaviour)
 		{
 			ThrowIfDisposed();
 			_Network.LoadObjects(behaviour);
 		}
 
-		public override void FinishLoading(LoadBehaviour behaviour)
+		public override void ResolveStandard(LoadBehaviour behaviour)
 		{
 			ThrowIfDisposed();
 			_Network.ResolveStandard(behaviour);
 		}
 
-		public override void Reload(LoadBehaviour behaviour)
+		public override void ResolveParsed(LoadBehaviour behaviour)
 		{
 			ThrowIfDisposed();
 			// The flag brackets ResolveParsed so the finished handler knows to reload manual
@@ -238,13 +238,13 @@ namespace ZalriLio.DependencyViewer.Engine
 			_InUpdate = false;
 		}
 
-		public override void StopLoading()
+		public override void Stop()
 		{
 			ThrowIfDisposed();
 			_Network.Stop();
 		}
 
-		public override void LoadFromStream(Stream stream)
+		public override void Deserialize(Stream stream)
 		{
 			ThrowIfDisposed();
 			// Saved networks are zlib-compressed; the compression stream is disposed once
@@ -335,37 +335,37 @@ namespace ZalriLio.DependencyViewer.Engine
 
 		private void OnObjectLoadingStarted(object sender, EventArgs e)
 		{
-			RaiseObjectLoadingStarted();
+			OnObjectLoadingStarted();
 		}
 
 		private void OnObjectLoadingFinished(object sender, EventArgs e)
 		{
-			RaiseObjectLoadingFinished();
+			OnObjectLoadingFinished();
 		}
 
 		private void OnObjectLoadingFailed(object sender, ErrorEventArgs e)
 		{
-			RaiseObjectLoadingFailed(e.GetException());
+			OnObjectLoadingFailed(e.GetException());
 		}
 
 		private void OnStandardResolutionStarted(object sender, EventArgs e)
 		{
-			RaiseStandardResolutionStarted();
+			OnStandardResolutionStarted();
 		}
 
 		private void OnStandardResolutionFinished(object sender, EventArgs e)
 		{
-			RaiseStandardResolutionFinished();
+			OnStandardResolutionFinished();
 		}
 
 		private void OnStandardResolutionFailed(object sender, ErrorEventArgs e)
 		{
-			RaiseStandardResolutionFailed(e.GetException());
+			OnStandardResolutionFailed(e.GetException());
 		}
 
 		private void OnParsedResolutionStarted(object sender, EventArgs e)
 		{
-			RaiseParsedResolutionStarted();
+			OnParsedResolutionStarted();
 		}
 
 		private void OnParsedResolutionFinished(object sender, EventArgs e)
@@ -376,17 +376,17 @@ namespace ZalriLio.DependencyViewer.Engine
 			{
 				LoadManuallyAddedReferences(GetManuallyAddedReferences());
 			}
-			RaiseParsedResolutionFinished();
+			OnParsedResolutionFinished();
 		}
 
 		private void OnParsedResolutionFailed(object sender, ErrorEventArgs e)
 		{
-			RaiseParsedResolutionFailed(e.GetException());
+			OnParsedResolutionFailed(e.GetException());
 		}
 
 		private void OnStatus(object sender, StatusEventArgs e)
 		{
-			RaiseStatus(e.Message, e.Percentage);
+			OnStatus(e.Message, e.Percentage);
 		}
 
 		/// <summary>
@@ -509,8 +509,8 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
         public event EventHandler UpdateStarted
         {
-			add { _eventHandlerSet.Add(_updateStarted, value); }
-			remove { _eventHandlerSet.Remove(_updateStarted, value); }
+			add { _eventHandlerSet.AddHandler(_updateStarted, value); }
+			remove { _eventHandlerSet.RemoveHandler(_updateStarted, value); }
         }
 
         /// <summary>
@@ -531,7 +531,7 @@ namespace ZalriLio.DependencyViewer.Engine
 
 		private void OnUpdateStarted()
         {
-        	_eventHandlerSet.RaiseEvent(_updateStarted, this, EventArgs.Empty);
+        	_eventHandlerSet.Fire(_updateStarted, this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -539,13 +539,13 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
         public event EventHandler UpdateFinished
         {
-			add { _eventHandlerSet.Add(_updateFinished, value); }
-			remove { _eventHandlerSet.Remove(_updateFinished, value); }
+			add { _eventHandlerSet.AddHandler(_updateFinished, value); }
+			remove { _eventHandlerSet.RemoveHandler(_updateFinished, value); }
         }
 
         private void OnUpdateFinished()
         {
-        	_eventHandlerSet.RaiseEvent(_updateFinished, this, EventArgs.Empty);
+        	_eventHandlerSet.Fire(_updateFinished, this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -553,13 +553,13 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
         public event ErrorEventHandler UpdateFailed
         {
-			add { _eventHandlerSet.Add(_updateFailed, value); }
-			remove { _eventHandlerSet.Remove(_updateFailed, value); }
+			add { _eventHandlerSet.AddHandler(_updateFailed, value); }
+			remove { _eventHandlerSet.RemoveHandler(_updateFailed, value); }
         }
 
         private void OnUpdateFailed(Exception ex)
         {
-        	_eventHandlerSet.RaiseEvent(_updateFailed, this, new ErrorEventArgs(ex));
+        	_eventHandlerSet.Fire(_updateFailed, this, new ErrorEventArgs(ex));
         }
 
         /// <summary>
@@ -567,13 +567,13 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
         public event CollectionChangedHandler ObjectsRemoved
         {
-			add { _eventHandlerSet.Add(_objectsRemoved, value); }
-			remove { _eventHandlerSet.Remove(_objectsRemoved, value); }
+			add { _eventHandlerSet.AddHandler(_objectsRemoved, value); }
+			remove { _eventHandlerSet.RemoveHandler(_objectsRemoved, value); }
         }
 
         private void OnObjectsRemoved(IList list)
         {
-        	_eventHandlerSet.RaiseEvent(_objectsRemoved, this, new DatabaseObjectsEventArgs(list));
+        	_eventHandlerSet.Fire(_objectsRemoved, this, new DatabaseObjectsEventArgs(list));
         }
 
         /// <summary>
@@ -581,13 +581,13 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
 		public event CollectionChangedHandler ObjectsModified
         {
-			add { _eventHandlerSet.Add(_objectsModified, value); }
-			remove { _eventHandlerSet.Remove(_objectsModified, value); }
+			add { _eventHandlerSet.AddHandler(_objectsModified, value); }
+			remove { _eventHandlerSet.RemoveHandler(_objectsModified, value); }
         }
 
         private void OnObjectsModified(IList list)
         {
-        	_eventHandlerSet.RaiseEvent(_objectsModified, this, new DatabaseObjectsEventArgs(list));
+        	_eventHandlerSet.Fire(_objectsModified, this, new DatabaseObjectsEventArgs(list));
         }
 
         /// <summary>
@@ -595,13 +595,13 @@ namespace ZalriLio.DependencyViewer.Engine
         /// </summary>
         public event CollectionChangedHandler ObjectsAdded
         {
-			add { _eventHandlerSet.Add(_objectsAdded, value);}
-			remove { _eventHandlerSet.Remove(_objectsAdded, value);}
+			add { _eventHandlerSet.AddHandler(_objectsAdded, value);}
+			remove { _eventHandlerSet.RemoveHandler(_objectsAdded, value);}
         }
 
         private void OnObjectsAdded(IList list)
         {
-        	_eventHandlerSet.RaiseEvent(_objectsAdded, this, new DatabaseObjectsEventArgs(list));
+        	_eventHandlerSet.Fire(_objectsAdded, this, new DatabaseObjectsEventArgs(list));
         }
 
         /// <summary>
@@ -1100,7 +1100,7 @@ namespace ZalriLio.DependencyViewer.Engine
 			private readonly string _databaseName;
 			private readonly string _serverName;
 
-			internal DatabaseKey(IDataSource liveDatabaseSource)
+			internal DatabaseKey(ZalriLio.Shared.SQL.IDataSource liveDatabaseSource)
 			{
 				_serverName = liveDatabaseSource.ServerName;
 				_databaseName = liveDatabaseSource.DatabaseName;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using ZalriLio.DalbeBex.Engine;
+using Queue = ZalriLio.DalbeBex.Engine.Queue;
 
 namespace ZalriLio.DependencyViewer.Engine;
 

@@ -84,7 +84,7 @@ internal class FileGroupManager : IEnumerable, IXmlExportable
 
 	public string ToText()
 	{
-		return KeyFormatter.smethod_0(this);
+		return KeyFormatter.SerializeToString(this);
 	}
 
 	public void AddByName(string name)

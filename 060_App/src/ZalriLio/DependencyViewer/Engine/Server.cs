@@ -103,7 +103,7 @@ namespace ZalriLio.DependencyViewer.Engine
 			// records that follow.
 			using( var stream = new MemoryStream() )
 			{
-				StreamCompression.CopyStream(source, stream, l);
+				StreamCompression.CopyLength(source, stream, l);
 				stream.Seek(0, SeekOrigin.Begin);
 
 				using (var objXmlStreamReader = new StreamReader(stream, System.Text.Encoding.Unicode))
@@ -169,7 +169,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		/// </param>
 		override internal void SetOwner(DependencyViewerEngine dependencyViewerEngine)
 		{
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				base.SetOwner(dependencyViewerEngine);
 
@@ -248,12 +248,12 @@ namespace ZalriLio.DependencyViewer.Engine
 		/// </summary>
 		private void _HandleDatabaseFinished()
 		{
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				if( LoadAction.Loading == CurrentLoadAction )
 				{
 					_DatabasesToFinishLoading--;
-					System.Threading.Monitor.PulseAll(m_ObjectCoordinator);
+					System.Threading.Monitor.PulseAll(syncRoot);
 				}
 			}
 		}
@@ -267,7 +267,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			var ex = e.GetException();
 
-			Owner.Messages.Add(
+			Owner.Messages.Report(
 				new Message(MessageCategory.ObjectLoading,
 					MessageSeverity.Warning,
 					String.Format(
@@ -287,7 +287,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		/// </summary>
 		private void ObjectLoadingFailedHandler(object sender, ErrorEventArgs e)
 		{
-			lock (m_ObjectCoordinator)
+			lock (syncRoot)
 			{
 				if (LoadAction.Loading == CurrentLoadAction)
 				{
@@ -356,7 +356,7 @@ namespace ZalriLio.DependencyViewer.Engine
 						{
 							totalProgress += (int)_DatabaseLoadingProgress[i];
 						}
-						_ProgressChanged(e.Message, totalProgress / _DatabaseLoadingProgress.Count);
+						OnStatus(e.Message, totalProgress / _DatabaseLoadingProgress.Count);
 					}
 					break;
 			}
@@ -486,14 +486,14 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			List<IDatabase> databasesToLoad;
 
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
-				_TakeLoadAction(LoadAction.Loading);
+				ChangeLoadAction(LoadAction.Loading);
 
 				try
 				{
 					CurrentLoadAction = LoadAction.Loading;
-					OnLoadStarted();
+					OnObjectLoadingStarted();
 
 					lock( Databases.SyncRoot )
 					{
@@ -531,7 +531,7 @@ namespace ZalriLio.DependencyViewer.Engine
 						}
 						catch (Exception e)
 						{
-							Owner.Messages.Add(
+							Owner.Messages.Report(
 								new Message(
 									MessageCategory.StandardDependencyResolution,
 									MessageSeverity.Warning,
@@ -559,23 +559,23 @@ namespace ZalriLio.DependencyViewer.Engine
 							String.Format(resourceManager.GetString(ERR_FAILEDALLLOADING), Name),
 							commonDatabaseException);
 
-						OnLoadFailed(unableToLoadException);
+						OnObjectLoadingFailed(unableToLoadException);
 						throw unableToLoadException;
 					}
 					else
 					{
-						_ProgressChanged(String.Format(
+						OnStatus(String.Format(
 							resourceManager.GetString(MSG_OBJECTLOADINGCOMPLETE),
 							Name
 						), 100);
 					}
 
-					OnLoadFinished();
+					OnObjectLoadingFinished();
 				}
 				catch (Exception e)
 				{
 					CurrentLoadAction = LoadAction.Idle;
-					OnLoadFailed(e);
+					OnObjectLoadingFailed(e);
 					throw;
 				}
 				finally
@@ -589,14 +589,14 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			List<IDatabase> databasesToResolveDependenciesFrom;
 
-			lock (m_ObjectCoordinator)
+			lock (syncRoot)
 			{
-				_TakeLoadAction(LoadAction.ResolvingStandard);
+				ChangeLoadAction(LoadAction.ResolvingStandard);
 
 				try
 				{
 					CurrentLoadAction = LoadAction.ResolvingStandard;
-					OnDependencyResolutionStarted();
+					OnStandardResolutionStarted();
 
 					lock (Databases.SyncRoot)
 					{
@@ -608,7 +608,7 @@ namespace ZalriLio.DependencyViewer.Engine
 						var db = databasesToResolveDependenciesFrom[i];
 						// For example, with 4 databases the figures are 0, 25, 50 and 75, and the
 						// final 100 is reported after the loop.
-						_ProgressChanged(
+						OnStatus(
 							String.Format(resourceManager.GetString(MSG_RESOLVINGSTANDARD),Name,db.Name),
 							(i * 100 / databasesToResolveDependenciesFrom.Count)
 						);
@@ -630,7 +630,7 @@ namespace ZalriLio.DependencyViewer.Engine
 							}
 							catch (Exception e)
 							{
-								Owner.Messages.Add
+								Owner.Messages.Report
 								(
 									new Message
 									(
@@ -647,16 +647,16 @@ namespace ZalriLio.DependencyViewer.Engine
 
 					CurrentLoadAction = LoadAction.Idle;
 
-					_ProgressChanged(String.Format(
+					OnStatus(String.Format(
 						resourceManager.GetString(MSG_RESOLVINGSTANDARDCOMPLETE),
 						Name
 					), 100);
-					OnDependencyResolutionFinished();
+					OnStandardResolutionFinished();
 				}
 				catch (Exception e)
 				{
 					CurrentLoadAction = LoadAction.Idle;
-					OnDependencyResolutionFailed(e);
+					OnStandardResolutionFailed(e);
 					throw;
 				}
 				finally
@@ -674,14 +674,14 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			List<IDatabase> databasesToResolveDependenciesFrom;
 
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
-				_TakeLoadAction(LoadAction.ResolvingParsed);
+				ChangeLoadAction(LoadAction.ResolvingParsed);
 
 				try
 				{
 					CurrentLoadAction = LoadAction.ResolvingParsed;
-					OnResolveParsedDependenciesStart();
+					OnParsedResolutionStarted();
 
 					lock( Databases.SyncRoot )
 					{
@@ -694,7 +694,7 @@ namespace ZalriLio.DependencyViewer.Engine
 						// This first half of the parsed resolution reports progress from 0 to
 						// below 50. For example, with 4 databases the figures are 0, 12, 25 and
 						// 37. CompleteParsedResolution covers 50 to 100.
-						_ProgressChanged(
+						OnStatus(
 							String.Format(resourceManager.GetString(MSG_RESOLVINGPARSED),Name,db.Name),
 							(i * 100 / (2 * databasesToResolveDependenciesFrom.Count))
 						);
@@ -722,7 +722,7 @@ namespace ZalriLio.DependencyViewer.Engine
 							}
 							catch (Exception e)
 							{
-								Owner.Messages.Add
+								Owner.Messages.Report
 								(
 									new Message
 									(
@@ -741,7 +741,7 @@ namespace ZalriLio.DependencyViewer.Engine
 				catch (Exception e)
 				{
 					CurrentLoadAction = LoadAction.Idle;
-					OnResolveParsedDependenciesFailed(e);
+					OnParsedResolutionFailed(e);
 					throw;
 				}
 			}
@@ -751,7 +751,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			List<IDatabase> databasesToResolveDependenciesFrom;
 
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				try
 				{
@@ -763,7 +763,7 @@ namespace ZalriLio.DependencyViewer.Engine
 					for (var i = 0; i < databasesToResolveDependenciesFrom.Count; i++)
 					{
 						var db = databasesToResolveDependenciesFrom[i];
-						_ProgressChanged(
+						OnStatus(
 							String.Format(resourceManager.GetString(MSG_RESOLVINGPARSED),Name,db.Name),
 							50 + (i * 100 / (2 * databasesToResolveDependenciesFrom.Count))
 						);
@@ -789,7 +789,7 @@ namespace ZalriLio.DependencyViewer.Engine
 							}
 							catch (Exception e)
 							{
-								Owner.Messages.Add
+								Owner.Messages.Report
 								(
 									new Message
 									(
@@ -806,16 +806,16 @@ namespace ZalriLio.DependencyViewer.Engine
 
 					CurrentLoadAction = LoadAction.Idle;
 
-					_ProgressChanged(String.Format(
+					OnStatus(String.Format(
 						resourceManager.GetString(MSG_RESOLVINGPARSEDCOMPLETE),
 						Name
 					), 100);
-					OnResolveParsedDependenciesFinished();
+					OnParsedResolutionFinished();
 				}
 				catch (Exception e)
 				{
 					CurrentLoadAction = LoadAction.Idle;
-					OnResolveParsedDependenciesFailed(e);
+					OnParsedResolutionFailed(e);
 					throw;
 				}
 			}
@@ -828,7 +828,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		public override void ResolveParsed(LoadBehaviour choice)
 		{
 			// Both halves run under one lock, so no other action can run between them.
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				ResolveParsedDependencies(choice);
 				CompleteParsedResolution(choice);
@@ -840,7 +840,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		/// </summary>
 		public override void Stop()
 		{
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				IEnumerator enumerator = Databases.GetEnumerator();
 				try
@@ -884,7 +884,7 @@ namespace ZalriLio.DependencyViewer.Engine
 					bw.Flush();
 					stream.Flush();
 
-					StreamCompression.CopyStream(memoryStream, stream);
+					StreamCompression.Copy(memoryStream, stream);
 				}
 				finally
 				{
@@ -911,7 +911,7 @@ namespace ZalriLio.DependencyViewer.Engine
 			_mayNotHaveBeenAdded.Add(
 				_DependencyParser.FindByName(obj)
 			);
-			Owner.Messages.Add(
+			Owner.Messages.Log(
 				MessageCategory.ParsedDependencyResolution,
 				MessageSeverity.Warning,
 				String.Format(
@@ -989,7 +989,7 @@ namespace ZalriLio.DependencyViewer.Engine
 					result.Add(
 						_DependencyParser.FindByName(qualifiedName)
 					);
-					Owner.Messages.Add(
+					Owner.Messages.Log(
 						MessageCategory.ParsedDependencyResolution,
 						MessageSeverity.Warning,
 						String.Format(
@@ -1062,13 +1062,13 @@ namespace ZalriLio.DependencyViewer.Engine
 			xmlWriter.WriteEndElement();
 		}
 
-		string IXmlExportable.ToText() => KeyFormatter.Format(this);
+		string IXmlExportable.ToText() => KeyFormatter.SerializeToString(this);
 
 		public IDependencyObject GetById(Int64 Id)
 		{
 			List<IDatabase> dbs;
 
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				dbs = new List<IDatabase>(Databases);
 			}
@@ -1087,7 +1087,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			List<IDatabase> dbs;
 
-			lock( m_ObjectCoordinator )
+			lock( syncRoot )
 			{
 				dbs = new List<IDatabase>(Databases);
 			}
@@ -1104,7 +1104,7 @@ namespace ZalriLio.DependencyViewer.Engine
         {
 	        List<IDatabase> dbs;
 
-	        lock( m_ObjectCoordinator )
+	        lock( syncRoot )
 	        {
 		        dbs = new List<IDatabase>(Databases);
 	        }

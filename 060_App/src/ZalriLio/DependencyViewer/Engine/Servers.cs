@@ -19,7 +19,7 @@ namespace ZalriLio.DependencyViewer.Engine {
         private static readonly object ServerAddedKey;
         private static readonly object ServerRemovedKey;
         private static readonly object ClearedKey;
-        private readonly EventHandlerSet eventHandlers = EventHandlerSet.smethod_0(new EventHandlerSet());
+        private readonly EventHandlerSet eventHandlers = EventHandlerSet.Synchronized(new EventHandlerSet());
 
         private readonly List<IServer> servers = new List<IServer>();
         private readonly object syncRoot = new object();
@@ -109,26 +109,26 @@ namespace ZalriLio.DependencyViewer.Engine {
         }
         public event ResolutionEventHandler ServerAdded {
             add {
-                this.eventHandlers.vmethod_0(ServerAddedKey, value);
+                this.eventHandlers.AddHandler(ServerAddedKey, value);
             }
             remove {
-                this.eventHandlers.vmethod_1(ServerAddedKey, value);
+                this.eventHandlers.RemoveHandler(ServerAddedKey, value);
             }
         }
         public event ResolutionEventHandler ServerRemoved {
             add {
-                this.eventHandlers.vmethod_0(ServerRemovedKey, value);
+                this.eventHandlers.AddHandler(ServerRemovedKey, value);
             }
             remove {
-                this.eventHandlers.vmethod_1(ServerRemovedKey, value);
+                this.eventHandlers.RemoveHandler(ServerRemovedKey, value);
             }
         }
         public event EventHandler Cleared {
             add {
-                this.eventHandlers.vmethod_0(ClearedKey, value);
+                this.eventHandlers.AddHandler(ClearedKey, value);
             }
             remove {
-                this.eventHandlers.vmethod_1(ClearedKey, value);
+                this.eventHandlers.RemoveHandler(ClearedKey, value);
             }
         }
         public bool Contains(IServer server) {
@@ -219,13 +219,13 @@ namespace ZalriLio.DependencyViewer.Engine {
             this.OnCleared();
         }
         protected virtual void OnServerAdded(IServer server) {
-            this.eventHandlers.vmethod_2(ServerAddedKey, this, new ServerEventArgs(server));
+            this.eventHandlers.Fire(ServerAddedKey, this, new ServerEventArgs(server));
         }
         protected virtual void OnServerRemoved(IServer server) {
-            this.eventHandlers.vmethod_2(ServerRemovedKey, this, new ServerEventArgs(server));
+            this.eventHandlers.Fire(ServerRemovedKey, this, new ServerEventArgs(server));
         }
         protected virtual void OnCleared() {
-            this.eventHandlers.vmethod_2(ClearedKey, this, EventArgs.Empty);
+            this.eventHandlers.Fire(ClearedKey, this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 		public void SetupEngineForMerge(IProgressReporter progress)
 		{
 			ReportStatus(progress, s_strings["ResolvingStandardDependencies"]);
-			Engine.FinishLoading(LoadBehaviour.Full);
+			Engine.ResolveStandard(LoadBehaviour.Full);
 
 			ReportStatus(progress, s_strings["ResolvingParsedDependencies"]);
 			Engine.Reload(LoadBehaviour.Full);
@@ -315,7 +315,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 		public void SetupEngineForUI(IProgressReporter progress)
 		{
 			ReportStatus(progress, s_strings["ResolvingStandardDependencies"]);
-			Engine.FinishLoading(LoadBehaviour.Incremental);
+			Engine.ResolveStandard(LoadBehaviour.Incremental);
 
 			ReportStatus(progress, s_strings["ResolvingParsedDependencies"]);
 			Engine.Reload(LoadBehaviour.Incremental);
