@@ -66,7 +66,7 @@ namespace DependencyTracker.Core
         {
             if (element.LocalName != ElementName) throw new ArgumentException();
 
-            fileName = new XmlElementReader(element).GetChild("fileName").Value;
+            fileName = new XmlElementReader(element).GetOrAddChild("fileName").Value;
         }
     }
 }

@@ -63,7 +63,7 @@ namespace DependencyTracker.Core
 
             var reader = new XmlElementReader(element);
 
-            databaseName = reader.GetChild("database").Value;
+            databaseName = reader.GetOrAddChild("database").Value;
         }
     }
 }

@@ -356,9 +356,9 @@ namespace DependencyTracker.Core
 				{
 										
 					// Parse last compared element.
-					XmlElementReader enumerator2 = enumerator1.GetElement(@"lastCompared");
-					DateTime dateTime1 = enumerator2.ReadDateTime(@"date");
-					DateTime dateTime2 = enumerator2.ReadDateTime(@"time");
+					XmlElementReader enumerator2 = enumerator1.GetOrAddChild(@"lastCompared");
+					DateTime dateTime1 = enumerator2.GetAttributeDateTime(@"date");
+					DateTime dateTime2 = enumerator2.GetAttributeDateTime(@"time");
 					// Year, month and day come from the date attribute, and the time of day from
 					// the time attribute.
 					LastCompared = new DateTime(dateTime1.Year, dateTime1.Month, dateTime1.Day, dateTime2.Hour, dateTime2.Minute, dateTime2.Second, dateTime2.Millisecond);

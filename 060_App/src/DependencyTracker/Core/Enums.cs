@@ -6,12 +6,12 @@ namespace DependencyTracker.Core
     /// </summary>
     internal enum ProjectType : int
     {
-        Value0 = 0,
-        Value1 = 1,
-        Value2 = 2,
-        Value3 = 3,
-        Value4 = 4,
-        Value5 = 5,
+        Server = 0,
+        Database = 1,
+        Snapshot = 2,
+        Backup = 3,
+        Script = 4,
+        FileSystem = 5,
     }
 
     /// <summary>
@@ -25,7 +25,7 @@ namespace DependencyTracker.Core
 
     internal enum SourceKind : int
     {
-        Value0 = 0,
-        Value1 = 1,
+        Properties = 0,
+        Resource = 1,
     }
 }

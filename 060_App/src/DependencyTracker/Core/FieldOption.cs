@@ -26,7 +26,7 @@ namespace DependencyTracker.Core
                 {
                     return attribute.Name;
                 }
-                return field.Name;
+                return this.field.Name;
             }
         }
 
@@ -51,7 +51,7 @@ namespace DependencyTracker.Core
                 {
                     // Converts to the field's own type, e.g. true becomes 1 for an int field; if
                     // conversion or the write fails the field is left unchanged without error.
-                    RawValue = Convert.ChangeType(value, field.FieldType);
+                    RawValue = Convert.ChangeType(value, this.field.FieldType);
                 }
                 catch (Exception)
                 {
@@ -99,11 +99,11 @@ namespace DependencyTracker.Core
         {
             get
             {
-                return field.GetValue(container);
+                return this.field.GetValue(container);
             }
             set
             {
-                field.SetValue(container, value);
+                this.field.SetValue(container, value);
             }
         }
 

@@ -8,7 +8,7 @@ namespace DependencyTracker.Core
     {
         private readonly ArrayList paths = new ArrayList();
 
-        private readonly string fileDialogFilter = LocalizedStrings.GetString("Filter.AllFiles");
+        private readonly string fileDialogFilter = LocalizedStrings.GetText("Filter.AllFiles");
         private readonly bool supportFiles = true;
         private readonly bool supportFolders = true;
 
@@ -67,7 +67,7 @@ namespace DependencyTracker.Core
 
         public virtual string GetDisplayName()
         {
-            return string.Format(LocalizedStrings.GetString("DataSource.FilesAndFolders.FileNameString.FilesAndFolders"), Paths.Count);
+            return string.Format(LocalizedStrings.GetText("DataSource.FilesAndFolders.FileNameString.FilesAndFolders"), Paths.Count);
         }
 
         public virtual string ElementName => "fileSystemSourceBase";
@@ -83,7 +83,7 @@ namespace DependencyTracker.Core
         {
             if (element.LocalName != ElementName) throw new ArgumentException();
 
-            foreach (string value in ReadList("path", new XmlElementReader(element).GetChild("paths").Inner)) Paths.Add(value);
+            foreach (string value in ReadList("path", new XmlElementReader(element).GetOrAddChild("paths").Inner)) Paths.Add(value);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace DependencyTracker.Core
                 {
                     // A null or empty category falls back to localized text. If that lookup also
                     // yields null, an empty string is used.
-                    category = LocalizedStrings.smethod_0("Options.Category.Unknown");
+                    category = LocalizedStrings.GetText("Options.Category.Unknown");
                 }
                 if (category == null)
                 {
@@ -47,7 +47,7 @@ namespace DependencyTracker.Core
                 string subCategory = this.Option.SubCategory;
                 if ((subCategory == null) || (subCategory.Length == 0))
                 {
-                    subCategory = LocalizedStrings.smethod_0("Options.SubCategory.Unknown");
+                    subCategory = LocalizedStrings.GetText("Options.SubCategory.Unknown");
                 }
                 if (subCategory == null)
                 {

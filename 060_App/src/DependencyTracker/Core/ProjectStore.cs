@@ -85,7 +85,7 @@ namespace DependencyTracker.Core
 				// same name further.
 				name = BuildUniqueName(folder, project);
 				if (name == null || name.Length == 0)
-					name = LocalizedStrings.smethod_0("FileNameNothing");
+					name = LocalizedStrings.GetText("FileNameNothing");
 
 				if (IsTooLong(folder, name))
 					name = Shorten(name, attempt, true);
@@ -142,15 +142,15 @@ namespace DependencyTracker.Core
 		{
 			string firstName;
 			if (project.DataSource1 == null)
-				firstName = LocalizedStrings.smethod_0("FileNameNothing");
+				firstName = LocalizedStrings.GetText("FileNameNothing");
 			else
-				firstName = project.DataSource1.imethod_1();
+				firstName = project.DataSource1.GetDisplayName();
 
 			string secondName;
 			if (project.DataSource2 == null)
-				secondName = LocalizedStrings.smethod_0("FileNameNothing");
+				secondName = LocalizedStrings.GetText("FileNameNothing");
 			else
-				secondName = project.DataSource2.imethod_1();
+				secondName = project.DataSource2.GetDisplayName();
 
 			string name;
 			int attempt = 0;
@@ -158,7 +158,7 @@ namespace DependencyTracker.Core
 			{
 				string firstPart = Shorten(firstName, attempt, false);
 				string secondPart = Shorten(secondName, attempt, false);
-				name = string.Format(LocalizedStrings.smethod_0("FileNameTemplate"), firstPart, secondPart);
+				name = string.Format(LocalizedStrings.GetText("FileNameTemplate"), firstPart, secondPart);
 
 				if (IsTooLong(folder, name))
 					name = Shorten(name, attempt, false);

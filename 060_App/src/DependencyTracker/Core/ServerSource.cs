@@ -102,10 +102,10 @@ namespace DependencyTracker.Core
             if (element.LocalName != ElementName) throw new ArgumentException();
             var reader = new XmlElementReader(element);
 
-            serverName = reader.GetChild("serverName").Value;
-            userName = reader.GetChild("userName").Value;
-            password = reader.GetChild("password").Value;
-            integratedSecurity = reader.GetChild("integratedSecurity").BoolValue;
+            serverName = reader.GetOrAddChild("serverName").Value;
+            userName = reader.GetOrAddChild("userName").Value;
+            password = reader.GetOrAddChild("password").Value;
+            integratedSecurity = reader.GetOrAddChild("integratedSecurity").BoolValue;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace DependencyTracker.Core
     internal class SnapshotSource : IDataSource, IXmlNode, IFileSource
     {
         private string fileName = string.Empty;
-        private readonly string fileDialogFilter = LocalizedStrings.GetString("Filter.AllFiles");
+        private readonly string fileDialogFilter = LocalizedStrings.GetText("Filter.AllFiles");
 
         public virtual string FileName
         {
@@ -69,7 +69,7 @@ namespace DependencyTracker.Core
         {
             if (element.LocalName != ElementName) throw new ArgumentException("element");
 
-            fileName = new XmlElementReader(element).GetChild("fileName").Value;
+            fileName = new XmlElementReader(element).GetOrAddChild("fileName").Value;
         }
     }
 }
