@@ -1,0 +1,69 @@
+using System.IO;
+using Dependencies;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DependencyViewer.Engine;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// Issue 56: the dependency viewer's engine (060, over 073). It reads live databases only and no
+    /// SQL Server runs here, so the tests stop where a connection would be made.
+    /// </summary>
+    public class DependencyViewerTests
+    {
+        // Job 2: a project keeps its engine in the "Engine" entry; the network written there
+        // (zlib-compressed) reads back with its servers.
+        [Fact]
+        public void AnEngineSavedForItsProjectReadsBackWithItsServers()
+        {
+            var engine = new DependencyViewerEngine();
+            engine.Network.Servers.Add(engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" }));
+            var saved = new MemoryStream();
+            engine.Deserialize(saved);
+
+            var reloaded = new DependencyViewerEngine(new MemoryStream(saved.ToArray()));
+
+            Assert.Equal("dbhost", reloaded.GetServer("dbhost").Name);
+            Assert.Null(reloaded.GetServer("otherhost"));
+        }
+
+        // Job 3: loading objects runs through every server of the network and reports the end.
+        [Fact]
+        public void LoadingTheNetworksObjectsReportsItsProgress()
+        {
+            var engine = new DependencyViewerEngine();
+            engine.Network.Servers.Add(engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" }));
+            int finished = 0;
+            string status = null;
+            engine.ObjectLoadingFinished += (s, e) => finished++;
+            engine.Status += (s, e) => status = e.Message;
+
+            engine.LoadObjects(LoadBehaviour.Full);
+
+            Assert.Equal(1, finished);
+            Assert.False(string.IsNullOrEmpty(status));
+        }
+
+        // Job 3: a name no loaded database holds becomes one unresolved reference, found again
+        // by the same name; Replace hands its place to the object it turned out to be.
+        [Fact]
+        public void AnUnresolvedNameIsKeptOnceUntilItIsReplaced()
+        {
+            var engine = new DependencyViewerEngine();
+            IServer server = engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" });
+            IDependencyIndex index = ((Server)server).GetIndex();
+            var name = new ObjectName("dbhost", "shop", "dbo", "orders", false);
+
+            IDependencyObject first = index.FindByName(name);
+            Assert.True(first.IsUnresolvedReference);
+            Assert.Same(first, index.FindByName(new ObjectName("DBHOST", "Shop", "dbo", "ORDERS", false)));
+
+            var real = new UnresolvedReference(null, name);
+            index.Replace(first, real);
+            Assert.Same(real, index.FindByName(name));
+            Assert.Same(real, index.GetById(real.DependencyViewerID));
+            Assert.Null(index.GetById(first.DependencyViewerID));
+        }
+    }
+}
