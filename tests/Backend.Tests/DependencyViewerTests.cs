@@ -1,4 +1,6 @@
 using System.IO;
+using System.Xml;
+using DependencyViewer;
 using Dependencies;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DependencyViewer.Engine;
@@ -64,6 +66,22 @@ namespace Backend.Tests
             Assert.Same(real, index.FindByName(name));
             Assert.Same(real, index.GetById(real.DependencyViewerID));
             Assert.Null(index.GetById(first.DependencyViewerID));
+        }
+
+        // Job 6: the XML report names each server of the engine in its own instance element.
+        [Fact]
+        public void TheXmlReportListsTheEnginesServers()
+        {
+            var engine = new DependencyViewerEngine();
+            engine.Network.Servers.Add(engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" }));
+            engine.Network.Servers.Add(engine.CreateServer(new LiveDatabaseSource { ServerName = "reporting" }));
+
+            var xml = new XmlDocument();
+            xml.LoadXml(new DependencyViewerReport().GetExportText(engine));
+
+            XmlNodeList servers = xml.SelectNodes("/DependencyViewerReport/SqlServerInstance/Name");
+            Assert.Equal(new[] { "dbhost", "reporting" }, new[] { servers[0].InnerText, servers[1].InnerText });
+            Assert.False(string.IsNullOrEmpty(xml.SelectSingleNode("/DependencyViewerReport/Comment").InnerText));
         }
     }
 }
