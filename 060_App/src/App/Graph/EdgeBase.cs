@@ -139,6 +139,8 @@ namespace App.Graph
 		/// </summary>
 		public EdgeBase(GraphNodeBase source, GraphNodeBase target)
 		{
+			this.source = source;
+			this.target = target;
 			if (source == null)
 			{
 				throw new System.ArgumentNullException("source");

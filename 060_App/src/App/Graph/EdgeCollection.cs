@@ -92,7 +92,7 @@ namespace App.Graph
 			}
 			set
 			{
-				this.vmethod_1(new Rectangle(value, this.Size));
+				this.SetBounds(new Rectangle(value, this.Size));
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace App.Graph
 			}
 			set
 			{
-				this.vmethod_1(new Rectangle(this.Location, value));
+				this.SetBounds(new Rectangle(this.Location, value));
 			}
 		}
 
@@ -117,7 +117,7 @@ namespace App.Graph
 			int num = (newSize.Width - bounds.Width) / 2;
 			int num2 = (newSize.Height - bounds.Height) / 2;
 			Rectangle rectangle = new Rectangle(new Point(bounds.X - num, bounds.Y - num2), newSize);
-			this.vmethod_1(rectangle);
+			this.SetBounds(rectangle);
 			foreach (IEdge edge in this.OutgoingEdgesThreadSafeCopy)
 			{
 				// Only self-loop edges (target is this node) are rerouted, and other edges keep
