@@ -54,7 +54,7 @@ namespace App.Core
 		{
 			lock (this)
 			{
-				string s = new XmlElementReader(element).method_0("colorGenerator")["next"];
+				string s = new XmlElementReader(element).GetOrAddChild("colorGenerator")["next"];
 				// Restores the counter so a reloaded project continues the colour sequence instead
 				// of repeating it.
 				nextIndex = int.Parse(s);
