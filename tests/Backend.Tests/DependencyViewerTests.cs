@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml;
+using App.Graph;
 using DependencyViewer;
 using Dependencies;
 using ZalriLio.DalbeBex.Engine;
@@ -82,6 +83,26 @@ namespace Backend.Tests
             XmlNodeList servers = xml.SelectNodes("/DependencyViewerReport/SqlServerInstance/Name");
             Assert.Equal(new[] { "dbhost", "reporting" }, new[] { servers[0].InnerText, servers[1].InnerText });
             Assert.False(string.IsNullOrEmpty(xml.SelectSingleNode("/DependencyViewerReport/Comment").InnerText));
+        }
+
+        // Job 4: the diagram's factory makes nodes and the edges between them; a new edge runs
+        // from its source node's centre to its target's.
+        [Fact]
+        public void AnEdgeJoinsItsNodesCentreToCentre()
+        {
+            var factory = new GraphItemFactory(new DependencyViewerEngine());
+            var orders = (GraphNode)factory.CreateNode("orders");
+            var report = (GraphNode)factory.CreateNode("report");
+            orders.Location = new System.Drawing.Point(0, 0);
+            orders.Size = new System.Drawing.Size(40, 20);
+            report.Location = new System.Drawing.Point(100, 60);
+            report.Size = new System.Drawing.Size(40, 20);
+
+            IEdge edge = factory.CreateEdge("uses", report, orders);
+
+            Assert.Same(report, edge.SourceNode);
+            Assert.Same(orders, edge.TargetNode);
+            Assert.Equal(new[] { new System.Drawing.Point(120, 70), new System.Drawing.Point(20, 10) }, ((EdgeBase)edge).Path);
         }
     }
 }
