@@ -203,17 +203,17 @@ internal class ColouredTextBox : BaseTextBox
 	/// <summary>
 	/// Character offset where each line starts. Entry 0 is always 0.
 	/// </summary>
-	private ArrayList lines;
+	private ArrayList lines = new ArrayList(new object[] { 0 });
 	private byte colourIndex = 0;
 	private int totalChars = 0;
 	/// <summary>
 	/// Colour index per character, grown 64K entries at a time.
 	/// </summary>
-	private byte[] colours = null;
+	private byte[] colours = new byte[0];
 	private int maxLineLength = 0;
 	private int tempLineLength = 0;
 	private int totalLines = 0;
-	private System.Text.StringBuilder sb = null;
+	private System.Text.StringBuilder sb = new System.Text.StringBuilder();
 	private Brush blackBrush = new SolidBrush(Color.Red);
 	private Brush greenBrush = new SolidBrush(Color.Green);
 	private Brush blueBrush = new SolidBrush(Color.Blue);
@@ -221,8 +221,8 @@ internal class ColouredTextBox : BaseTextBox
 
 	#region Constructors/Initialisers
 	/// <summary>
-	/// Reset must run first because sb and lines are null until it does, and the overrides below
-	/// read them.
+	/// The fields start empty because the base constructor's font change (under Mono) already
+	/// calls the overrides below; Reset then sets them up.
 	/// </summary>
 	public ColouredTextBox()
 	{

@@ -5,6 +5,8 @@ using System.Data;
 using System.Windows.Forms;
 using System.IO;
 using ZalriLio.SQL.Controls;
+using ZalriLio.LogRescue.UI;
+using TextComparisonControl = ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer.TextComparison;
 
 internal partial class CompositeComparisonControl : UserControl
 {
@@ -191,7 +193,7 @@ internal partial class CompositeComparisonControl : UserControl
 
 	private void cboStyle_SelectionChangeCommitted(object sender, System.EventArgs e)
 	{
-		BinaryStyle style = ((StyleItem)(cboStyle.SelectedItem)).Style();
+		BinaryStyle style = ((StyleItem)(cboStyle.SelectedItem)).Style;
 		Display(style);
 	}
 }

@@ -3,6 +3,7 @@ using System.Drawing;
 using ZalriLio.LogRescue.Engine;
 using ZalriLio.LogRescue.Grid;
 using ZalriLio.LogRescue.Scripting;
+using ZalriLio.LogRescue.UI;
 using ZalriLio.Windows.Forms;
 
 /// <summary>
@@ -21,13 +22,13 @@ internal class SqlValueCellRenderer : DefaultGridCellRenderer
 		numeric = false;
 		// Row changes and unknowns are checked before DataType() is read, so those cells never
 		// show a value.
-		if (cell.IsRowChange())
+		if (cell.IsRowChange)
 			return "[DELETED]";
 
-		if (cell.IsUnknown())
+		if (cell.IsUnknown)
 			return "[UNKNOWN]";
 
-		object value = cell.DataType();
+		object value = cell.Value;
 		if (value == null)
 			return "NULL";
 
@@ -44,8 +45,8 @@ internal class SqlValueCellRenderer : DefaultGridCellRenderer
 			{
 				// Unicode lengths are halved before comparing with the character count: Length 200
 				// with 80 characters gives 100 > 80, so "..." is appended.
-				if (cell.IsUnicode() && ((TextLOBExtract) value).Length/2 > text.Length
-				    || !cell.IsUnicode() && ((TextLOBExtract) value).Length > text.Length)
+				if (cell.IsUnicode && ((TextLOBExtract) value).Length/2 > text.Length
+				    || !cell.IsUnicode && ((TextLOBExtract) value).Length > text.Length)
 					text = text + "..."; // eliding the text
 			}
 			return text == null ? "NULL" : "'" + text + "'";
@@ -75,9 +76,9 @@ internal class SqlValueCellRenderer : DefaultGridCellRenderer
 		{
 			// Rows alternate by index, and before-image values get the orange variant.
 			if (cellInfoEvent.Row % 2 == 0)
-				Background = dataColumnValue.IsBefore() ? RowColors.OrangeBlend : RowColors.WindowBackground;
+				Background = dataColumnValue.IsBefore ? RowColors.OrangeBlend : RowColors.WindowBackground;
 			else
-				Background = dataColumnValue.IsBefore() ? RowColors.OrangeMixLight : RowColors.LightControlMix;
+				Background = dataColumnValue.IsBefore ? RowColors.OrangeMixLight : RowColors.LightControlMix;
 		}
 
 		if (isBlank)
@@ -85,9 +86,9 @@ internal class SqlValueCellRenderer : DefaultGridCellRenderer
 		else
 		{
 			// Row changes show [DELETED] in the normal colour, not red.
-			if (dataColumnValue.IsUnknown() && !dataColumnValue.IsRowChange())
+			if (dataColumnValue.IsUnknown && !dataColumnValue.IsRowChange)
 				Foreground = RowColors.Red;
-			else if (dataColumnValue.IsChanged())
+			else if (dataColumnValue.IsChanged)
 				Foreground = RowColors.Blue;
 			else
 				Foreground = UIDefaults.ColorWindowText;

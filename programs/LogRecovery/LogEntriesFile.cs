@@ -14,7 +14,8 @@ namespace LogRecovery
 {
     /// <summary>
     /// One entry a line: time (yyyy-MM-dd HH:mm:ss), user, table, operation (Insert, Update,
-    /// Delete), then the changed fields as name=old>new separated by ';' (an empty side is NULL).
+    /// Delete), then the changed fields as name=old>new separated by ';' (an empty side is NULL; a
+    /// side written 0x followed by hex digits is a binary value).
     /// Lines starting with '#' and blank lines are skipped. Each line is its own transaction.
     /// </summary>
     internal static class LogEntriesFile
@@ -85,12 +86,40 @@ namespace LogRecovery
                 int arrow = values.IndexOf('>');
                 string oldValue = arrow < 0 ? values : values.Substring(0, arrow);
                 string newValue = arrow < 0 ? "" : values.Substring(arrow + 1);
+                bool binary = IsHex(oldValue) || IsHex(newValue);
                 LogEntrySummary.Field field = new LogEntrySummary.Field(equals < 0 ? item : item.Substring(0, equals),
-                    oldValue.Length == 0 ? null : oldValue, newValue.Length == 0 ? null : newValue, false);
-                field.BaseDataTypeValue = SqlDataTypeExtract.BaseSqlDataTypes.VarChar;
+                    Value(oldValue, binary), Value(newValue, binary), false);
+                field.BaseDataTypeValue = binary ? SqlDataTypeExtract.BaseSqlDataTypes.VarBinary : SqlDataTypeExtract.BaseSqlDataTypes.VarChar;
                 fields.Add(field);
             }
             return fields.ToArray();
+        }
+
+        private static bool IsHex(string text)
+        {
+            if (!text.StartsWith("0x", StringComparison.OrdinalIgnoreCase) || text.Length % 2 != 0)
+                return false;
+            for (int i = 2; i < text.Length; i++)
+                if (!Uri.IsHexDigit(text[i]))
+                    return false;
+            return true;
+        }
+
+        /// <summary>
+        /// An empty side is NULL; in a binary field each side must be hex.
+        /// </summary>
+        private static object Value(string text, bool binary)
+        {
+            if (text.Length == 0)
+                return null;
+            if (!binary)
+                return text;
+            if (!IsHex(text))
+                throw new FormatException(string.Format("'{0}' is not a binary value (0x and pairs of hex digits).", text));
+            byte[] bytes = new byte[(text.Length - 2) / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = byte.Parse(text.Substring(2 + 2 * i, 2), NumberStyles.HexNumber);
+            return bytes;
         }
     }
 }

@@ -12,11 +12,13 @@ namespace LogRecovery
     /// <summary>
     /// The program's main window (in no file: written for this build): it hosts 067's results view
     /// (ResultsForm) and opens its dialogs: the undo and redo wizards, the search, the project
-    /// files, the backup files and the about box.
+    /// files, the backup files and the about box. Below the results, the selected operation's field
+    /// values and their comparison (EntryView).
     /// </summary>
     internal class MainWindow : Form
     {
         private readonly ResultsForm m_Results = new ResultsForm();
+        private readonly EntryView m_Entry = new EntryView();
         private readonly StatusStrip m_Status = new StatusStrip();
         private readonly ToolStripStatusLabel m_StatusText = new ToolStripStatusLabel();
         private RecoveryProject m_Project = new RecoveryProject();
@@ -24,7 +26,7 @@ namespace LogRecovery
         public MainWindow(string entriesFile)
         {
             Text = "Log Recovery";
-            ClientSize = new Size(820, 480);
+            ClientSize = new Size(900, 700);
             Icon = Messages.Icon;
             MenuStrip menu = new MenuStrip();
             ToolStripMenuItem file = new ToolStripMenuItem("&File");
@@ -46,7 +48,15 @@ namespace LogRecovery
             m_Results.Dock = DockStyle.Fill;
             m_Results.ContentRefreshed += delegate { ShowCounts(); };
             m_Results.DataChanged += delegate { ShowCounts(); };
+            m_Results.ExtractSelected += m_Entry.OnExtractSelected;
+            m_Entry.Navigate += m_Results.HandleNavigate;
+            m_Entry.Dock = DockStyle.Bottom;
+            m_Entry.Height = 260;
+            Splitter splitter = new Splitter();
+            splitter.Dock = DockStyle.Bottom;
             Controls.Add(m_Results);
+            Controls.Add(splitter);
+            Controls.Add(m_Entry);
             Controls.Add(m_Status);
             Controls.Add(menu);
             MainMenuStrip = menu;
@@ -58,6 +68,11 @@ namespace LogRecovery
         internal ResultsForm Results
         {
             get { return m_Results; }
+        }
+
+        internal EntryView Entry
+        {
+            get { return m_Entry; }
         }
 
         internal RecoveryProject Project

@@ -1,7 +1,11 @@
 extern alias LogRecoveryProgram;
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
+using ZalriLio.LogRescue.UI;
+using ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer;
 using ZalriLio.LogRescue.Scripting;
 using ZalriLio.SQL.Shared;
 using MainWindow = LogRecoveryProgram::LogRecovery.MainWindow;
@@ -11,8 +15,9 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The log recovery program's main window (programs/LogRecovery) over an entries file made here:
-    /// the results view shows and ticks the log operations (job 1), the undo wizard waits for a
-    /// ticked operation (job 4), the search marks the matches (job 5).
+    /// the results view shows and ticks the log operations (job 1), the selected operation's values
+    /// are compared (job 3), the undo wizard waits for a ticked operation (job 4), the search marks
+    /// the matches (job 5).
     /// </summary>
     public class LogRecoveryWindowTests : IDisposable
     {
@@ -50,6 +55,41 @@ namespace Backend.Tests
             }
             File.WriteAllText(m_File, "2026-03-01 09:15:00\tzoe\tdbo.Orders\tErase\n");
             Assert.Throws<FormatException>(() => LogEntriesFile.Load(m_File));
+        }
+
+        /// <summary>
+        /// Job 3: the operation selected in the results view shows its fields below, a text field's
+        /// values are compared as text and a binary field's as bytes; Back and Forward walk the
+        /// operations shown.
+        /// </summary>
+        [Fact]
+        public void SelectedOperationsValuesAreComparedWithBackAndForward()
+        {
+            File.AppendAllText(m_File, "2026-03-01 11:00:00\tadam\tdbo.Photos\tUpdate\tthumb=0x0102>0x01FF\n");
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                window.LoadEntries(m_File);
+                var results = window.Results;
+                results.OnExtractSelected(new ExtractSelectedEventArgs(results.Extracts[2], results.Engine, false));
+                Assert.Equal("'kettle'", window.Entry.Fields.Items[0].SubItems[2].Text);
+                Assert.IsType<TextComparison>(Shown(window.Entry.Viewer));
+
+                results.OnExtractSelected(new ExtractSelectedEventArgs(results.Extracts[3], results.Engine, false));
+                Assert.IsType<CompositeComparisonControl>(Shown(window.Entry.Viewer));
+                Assert.Equal("0x01FF", window.Entry.Fields.Items[0].SubItems[2].Text);
+
+                window.Entry.Back();
+                Assert.Same(results.Extracts[2], window.Entry.Extract);
+                Assert.False(window.Entry.CanGoBack);
+                window.Entry.Forward();
+                Assert.Same(results.Extracts[3], window.Entry.Extract);
+            }
+        }
+
+        private static Control Shown(Control viewer)
+        {
+            return viewer.Controls.Cast<Control>().Single(c => c.Visible);
         }
 
         /// <summary>

@@ -5,6 +5,8 @@ namespace ZalriLio.LogRescue.UI
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
+	using TextComparisonControl = ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer.TextComparison;
+	using CompositeViewerControl = ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer.CompositeViewer;
 	
 	internal class ComparisonViewer : System.Windows.Forms.UserControl
 	{
@@ -252,9 +254,9 @@ namespace ZalriLio.LogRescue.UI
 					}
 				}
 			}
-			this.colouredTextBox._1();
-			this.colouredTextBox._1(text);
-			this.colouredTextBox._3();
+			this.colouredTextBox.Reset();
+			this.colouredTextBox.AppendText(text);
+			this.colouredTextBox.FinishLayout();
 			this.HideAll();
 			this.colouredTextBox.Show();
 			base.Show();
@@ -273,7 +275,7 @@ namespace ZalriLio.LogRescue.UI
 			try
 			{
 				this.HideAll();
-				this.compositeViewer._1(value);
+				this.compositeViewer.Display(value == null ? null : StreamHelpers.ReadAllBytes(value));
 				this.compositeViewer.Show();
 				base.Show();
 			}
@@ -308,7 +310,7 @@ namespace ZalriLio.LogRescue.UI
 			try
 			{
 				this.HideAll();
-				this.textComparison._1(StreamHelpers.ReadText(textReader), StreamHelpers.ReadText(textReader2));
+				this.textComparison.Display(StreamHelpers.ReadText(textReader), StreamHelpers.ReadText(textReader2));
 				this.textComparison.Show();
 				base.Show();
 			}
@@ -334,7 +336,7 @@ namespace ZalriLio.LogRescue.UI
 			try
 			{
 				this.HideAll();
-				this.compositeComparison._1(valueCurrent, valuePrevious);
+				this.compositeComparison.SetStreams(valueCurrent, valuePrevious);
 				this.compositeComparison.Show();
 				base.Show();
 			}

@@ -17,6 +17,7 @@ namespace ZalriLio.LogRescue.UI
 		private bool m_isUnknown;
 		private bool m_isUnicode;
 		private bool m_showBeforeData;
+		private bool m_isBefore;
 
 		public FieldChangeInfo(LogEntryExtract lex, LogEntrySummary.Field field)
 		{
@@ -30,7 +31,18 @@ namespace ZalriLio.LogRescue.UI
 			m_isUnicode = (field != null && field.IsUnicode);
 			// Row-change means an Update, Delete or Data operation, so only these show
 			// before-data. A null extract gives false.
+			m_isBefore = false;
 			m_showBeforeData = (lex != null && (lex.Operation == LogEntryExtract.SimpleOperation.Update || lex.Operation == LogEntryExtract.SimpleOperation.Delete || lex.Operation == LogEntryExtract.SimpleOperation.Data));
+		}
+
+		/// <summary>
+		/// The same for the value before the change (the field's old value) when isBefore is set.
+		/// </summary>
+		public FieldChangeInfo(LogEntryExtract lex, LogEntrySummary.Field field, bool isBefore) : this(lex, field)
+		{
+			if (isBefore)
+				m_value = (field == null ? null : field.OldValue);
+			m_isBefore = isBefore;
 		}
 
 		public object Value { get { return m_value; } }
@@ -40,5 +52,6 @@ namespace ZalriLio.LogRescue.UI
 		public bool IsUnknown { get { return m_isUnknown; } }
 		public bool IsUnicode { get { return m_isUnicode; } }
 		public bool IsRowChange { get { return m_showBeforeData; } }
+		public bool IsBefore { get { return m_isBefore; } }
 	}
 }
