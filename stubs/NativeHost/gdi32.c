@@ -82,12 +82,18 @@ int SetBkMode(void *hdc, int mode)
 	return previous;
 }
 
+/* GetTextExtentPoint32 counts trailing spaces (a run ending in a space keeps its width). */
 static void *TypographicFormat(void)
 {
 	int (*create)(void **) = (int (*)(void **))Gdiplus("GdipStringFormatGetGenericTypographic");
+	int (*getFlags)(void *, int *) = (int (*)(void *, int *))Gdiplus("GdipGetStringFormatFlags");
+	int (*setFlags)(void *, int) = (int (*)(void *, int))Gdiplus("GdipSetStringFormatFlags");
 	void *format = NULL;
+	int flags = 0;
 	if (create != NULL)
 		create(&format);
+	if (format != NULL && getFlags != NULL && setFlags != NULL && getFlags(format, &flags) == 0)
+		setFlags(format, flags | 0x800);
 	return format;
 }
 
