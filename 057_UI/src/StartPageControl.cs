@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using ZalriLio.Profiler.Transfer;
 
 /// <summary>
 /// The main window's start page: buttons for a new project, opening a project and starting to
@@ -28,12 +29,14 @@ internal sealed class StartPageControl : UserControl
     }
 
     /// <summary>
-    /// Follows the main window's commands: enabled while not profiling and not locked.
+    /// Follows the main window's commands: enabled while not profiling and not locked, and, as the
+    /// personal edition blocks project creation, opening and starting, not in that edition.
     /// </summary>
     public void EnableButtons()
     {
         ProfilerState state = ProfilerState.GetInstance();
-        bool enabled = !state.IsProfiling && !state.IsLocked;
+        bool licensed = AppSettings.CurrentLicenseType != LicenseType.PersonalEdition;
+        bool enabled = !state.IsProfiling && !state.IsLocked && licensed;
         mNewProject.Enabled = enabled;
         mOpenProject.Enabled = enabled;
         mStartProfiling.Enabled = enabled;

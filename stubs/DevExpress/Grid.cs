@@ -598,11 +598,15 @@ namespace DevExpress.XtraGrid.Views.Base
         public override void PopulateColumns()
         {
             populating = true;
-            try { RefreshData(); } finally { populating = false; }
-            Columns.Clear();
-            if (props == null) return;
-            int i = 0;
-            foreach (PropertyDescriptor p in props) { var c = Columns.AddField(p.Name); c.Caption = p.DisplayName; c.VisibleIndex = i++; }
+            try
+            {
+                RefreshData();
+                Columns.Clear();
+                if (props == null) return;
+                int i = 0;
+                foreach (PropertyDescriptor p in props) { var c = Columns.AddField(p.Name); c.Caption = p.DisplayName; c.VisibleIndex = i++; }
+            }
+            finally { populating = false; }
             LayoutChanged();
         }
         public void PopulateColumns(object dataSource) { PopulateColumns(); }
@@ -969,7 +973,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             try
             {
                 d.RowCount = 0;
-                d.RowCount = RowCount;
+                // A DataGridView holds no rows before it has columns (Mono's throws), as while columns are populated.
+                d.RowCount = d.Columns.Count == 0 ? 0 : RowCount;
                 selected.Clear();
                 if (RowCount > 0) { d.ClearSelection(); }
                 d.Invalidate();

@@ -1,49 +1,155 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.Profiler.Engine;
+using ZalriLio.Profiler.Engine.Performance;
+using ZalriLio.Profiler.UI;
 
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// The program's start after its splash (ProjectLoader.Main, which programs/Profiler calls:
-    /// the splash pumps native window messages, which the test host has no stand-in for): the
-    /// main window from AppSettings with a project set, showing its start page and the project's
-    /// title.
+    /// The one main window (AppSettings.MainWindow) of the program's start after its splash
+    /// (ProjectLoader.Main, which programs/Profiler calls): job 1, its start page and title; job 4,
+    /// saved results opened through the main controller and a method's source shown with its line
+    /// timings; job 6, the about box from the Help command. The window is closed once, after them.
     /// </summary>
-    public class ProfilerStartTests
+    public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainWindowCloser>, IDisposable
     {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "profiler-window-" + Guid.NewGuid().ToString("N"));
+
+        public ProfilerStartTests(MainWindowCloser closer)
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
         [Fact]
         public void MainWindowOpensWithItsStartPage()
         {
-            Exception failure = null;
             string title = null;
             bool hasStartPage = false;
-            var start = new Thread(() =>
+            OnMainThread(() =>
             {
-                try
-                {
-                    MainForm window = AppSettings.MainWindow;
-                    ProfilerState.GetInstance().ChangeProject(ProfilerState.GetInstance().CreateEmptyProject());
-                    window.Show();
-                    Application.DoEvents();
-                    title = window.Text;
-                    hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
-                    window.Close();
-                }
-                catch (Exception e) { failure = e; }
+                MainForm window = AppSettings.MainWindow;
+                ProfilerState.GetInstance().ChangeProject(ProfilerState.GetInstance().CreateEmptyProject());
+                window.Show();
+                Application.DoEvents();
+                title = window.Text;
+                hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
             });
-            // The program's UI thread carries this name (MainForm hands work to it by name); the main
-            // window is one a process, which another test may have made on its own thread.
-            start.Name = "MainThread";
-            start.SetApartmentState(ApartmentState.STA);
-            start.Start();
-            Assert.True(start.Join(60000));
-            Assert.Null(failure);
             Assert.Equal(ProfilerState.GetInstance().TitleText, title);
             Assert.True(hasStartPage);
+        }
+
+        [Fact]
+        public void MethodChosenInSavedResultsShowsItsSourceWithLineTimings()
+        {
+            string source = Path.Combine(_dir, "Program.cs");
+            File.WriteAllText(source, "namespace Sample\n{\n    class Program\n    {\n        static int Work(int n)\n        {\n            return n * 2;\n        }\n    }\n}\n");
+            string file = Path.Combine(_dir, "sample.profilerresults");
+            SavePerformanceResults(source, file);
+            string signatureLine = null, entryLine = null, bodyLine = null, shownText = null;
+
+            OnMainThread(() =>
+            {
+                AppSettings.MainWindow.Show();
+                PerformanceResults opened = (PerformanceResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                SourceCodeControl editor = (SourceCodeControl)views.IEditorControl;
+                ((PerfAllMethodsControl)views.IAllMethodsControl).SetFocusedObject(opened.ProfiledMethods[1].UniqueKey);
+                shownText = Descendants(editor).OfType<CodeTextBox>().Single().Text;
+                signatureLine = editor.LineTiming(5);
+                entryLine = editor.LineTiming(6);
+                bodyLine = editor.LineTiming(7);
+            });
+
+            Assert.Equal(File.ReadAllText(source), shownText.Replace("\r\n", "\n"));
+            // The entry's time moves from the opening brace to the signature (SourceLineAdjuster).
+            Assert.Equal(2.0F.ToString("f4"), signatureLine);
+            Assert.Equal(string.Empty, entryLine);
+            Assert.Equal(1.0F.ToString("f4"), bodyLine);
+        }
+
+        [Fact]
+        public void HelpAboutShowsTheAboutBox()
+        {
+            string shown = null;
+            OnMainThread(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    AboutForm about = Application.OpenForms.OfType<AboutForm>().FirstOrDefault();
+                    if (about == null)
+                        return;
+                    timer.Stop();
+                    shown = about.Text;
+                    about.Close();
+                };
+                timer.Start();
+                MainController.Instance.ExecuteCommand("About", null);
+                timer.Dispose();
+            });
+            Assert.StartsWith("About ", shown);
+        }
+
+        /// <summary>Main (1) called Work (2), whose lines 6 and 7 of the source took 2 s and 1 s.</summary>
+        private static void SavePerformanceResults(string source, string file)
+        {
+            PerformanceData data = new PerformanceData();
+            data.Assemblies = new AssemblyMap();
+            data.Methods = new MethodMap();
+            data.Methods.AddMethod(MethodRecord.CreateMethod(1, "void Sample.Program.Main()", false));
+            MethodRecord work = MethodRecord.CreateMethod(2, "int Sample.Program.Work(int)", true);
+            work.SetLineInfos(new LineInfos { LineInfo.Create(0, 0, 6, 9, 6, 10), LineInfo.Create(0, 1, 7, 13, 7, 26) });
+            work.AddFile(source, new FileHash());
+            data.Methods.AddMethod(work);
+            ThreadInfo thread = new ThreadInfo(10, "Main thread");
+            thread.CallChain.Add(new CallChainItem(2, 1, false));
+            thread.ProfiledMethodInfos.Register(new ProfiledMethodInfo { MethodID = 1, Hits = 1, TotalTime = 100, MinimumTime = 100, MaximumTime = 100, ChildTime = 60 });
+            ulong second = (ulong)Stopwatch.Frequency;
+            thread.ProfiledMethodInfos.Register(new ProfiledMethodInfo
+            {
+                MethodID = 2, Hits = 1, TotalTime = 60, MinimumTime = 60, MaximumTime = 60,
+                LineTimings = new LineTimings { LineTiming.Create(6, 1, 2 * second), LineTiming.Create(7, 1, second) },
+            });
+            data.Threads = new ThreadInfos();
+            data.Threads.Add(thread);
+            PerformanceResults results = new PerformanceResults(data, false);
+            Project project = new Project();
+            project.ApplicationDefinition = new Win32ApplicationDefinition(Path.Combine(Path.GetDirectoryName(source), "Sample.exe"), "", Path.GetDirectoryName(source));
+            results.Project = project;
+            results.SaveToDisk(file);
+        }
+
+        /// <summary>
+        /// Runs on an STA thread with the program's UI thread name (MainForm hands work to it by
+        /// name); the main window is one a process, which another test may have made on its own thread.
+        /// </summary>
+        private static void OnMainThread(Action action)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try { action(); }
+                catch (Exception e) { failure = e; }
+            });
+            thread.Name = "MainThread";
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(60000));
+            Assert.Null(failure);
         }
 
         private static IEnumerable<Control> Descendants(Control control)
@@ -53,6 +159,15 @@ namespace Backend.Tests.Profiler
                 yield return child;
                 foreach (Control grandChild in Descendants(child))
                     yield return grandChild;
+            }
+        }
+
+        /// <summary>Closes the main window after this class's tests: left open, it stays among the open forms that other tests read.</summary>
+        public sealed class MainWindowCloser : IDisposable
+        {
+            public void Dispose()
+            {
+                OnMainThread(() => AppSettings.MainWindow.Close());
             }
         }
     }

@@ -1,8 +1,11 @@
 // The main window's result views (performance: all methods, hierarchy, source; memory: summary,
 // objects, classes, hierarchy, call stack). They were in no file: each is written from MainForm's
-// calls as a plain grid of the results it is handed.
+// calls as a grid over the first commit's records (BaseProfilerRecordsUI: ProfiledMethodRecord,
+// ObjectInfoUI and their collections), and the source view as the first commit's CodeTextBox with
+// the recorded time of each line beside it.
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraGrid;
@@ -39,15 +42,18 @@ namespace ZalriLio.Profiler.UI
             get { return null; }
         }
 
+        protected IList Rows
+        {
+            get { return mGrid.DataSource as IList; }
+        }
+
         protected void Show(IList rows)
         {
             mGrid.DataSource = rows;
         }
 
-        protected void Focus(object row)
+        protected void Focus(int index)
         {
-            IList rows = mGrid.DataSource as IList;
-            int index = rows == null ? -1 : rows.IndexOf(row);
             if (index >= 0)
                 mView.FocusedRowHandle = mView.GetRowHandle(index);
         }
@@ -60,15 +66,6 @@ namespace ZalriLio.Profiler.UI
         protected virtual void OnRowFocused(object row)
         {
         }
-
-        protected static ArrayList ListOf(IEnumerable items)
-        {
-            ArrayList list = new ArrayList();
-            if (items != null)
-                foreach (object item in items)
-                    list.Add(item);
-            return list;
-        }
     }
 
     /// <summary>Every method of the results, with its time and hits.</summary>
@@ -76,25 +73,29 @@ namespace ZalriLio.Profiler.UI
     {
         public event EventHandler MethodSelected;
 
-        public PerfAllMethodsControl() : base("FullyQualifiedName", "Time", "TimeWithChildren", "HitCount") { }
+        public PerfAllMethodsControl() : base("MethodName", "Time", "TimeWithChildren", "HitCount") { }
 
         public void LoadResults(IProfilerResults results)
         {
-            Show(ListOf(((PerformanceResults)results).ProfiledMethods));
+            ProfiledMethodCollection rows = new ProfiledMethodCollection();
+            foreach (ProfiledMethod method in ((PerformanceResults)results).ProfiledMethods)
+                rows.Add(new ProfiledMethodRecord(method));
+            Show(rows);
         }
 
         public void SetFocusedObject(object focusedObject)
         {
-            PerformanceResults results = ProfilerState.GetInstance().Results.Current as PerformanceResults;
-            if (results != null)
-                Focus(results.ProfiledMethods[(string)focusedObject]);
+            IList rows = Rows;
+            for (int i = 0; rows != null && i < rows.Count; i++)
+                if (((ProfiledMethodRecord)rows[i]).GetUniqueKey() == (string)focusedObject)
+                    Focus(i);
         }
 
         protected override void OnRowFocused(object row)
         {
-            ProfiledMethod method = row as ProfiledMethod;
+            ProfiledMethodRecord method = row as ProfiledMethodRecord;
             if (method != null && MethodSelected != null)
-                MethodSelected(this, new KeyedLineEventArgs(method.UniqueKey));
+                MethodSelected(this, new KeyedLineEventArgs(method.GetUniqueKey()));
         }
     }
 
@@ -103,13 +104,13 @@ namespace ZalriLio.Profiler.UI
     {
         public event EventHandler MethodSelected;
 
-        public PerfHierarchyControl() : base("Relation", "Method", "Time", "HitCount") { }
+        public PerfHierarchyControl() : base("Relation", "MethodName", "Time", "HitCount") { }
 
         public void Display(object content)
         {
             PerformanceResults results = ProfilerState.GetInstance().Results.Current as PerformanceResults;
             ProfiledMethod method = results == null ? null : results.ProfiledMethods[(string)content];
-            ArrayList rows = new ArrayList();
+            ProfiledMethodCollection rows = new ProfiledMethodCollection();
             if (method != null)
             {
                 foreach (ProfiledMethod parent in method.Parents)
@@ -122,69 +123,168 @@ namespace ZalriLio.Profiler.UI
 
         protected override void OnRowFocused(object row)
         {
-            Link link = row as Link;
+            ProfiledMethodRecord link = row as ProfiledMethodRecord;
             if (link != null && MethodSelected != null)
-                MethodSelected(this, new KeyedLineEventArgs(link.Key));
+                MethodSelected(this, new KeyedLineEventArgs(link.GetUniqueKey()));
         }
 
-        private sealed class Link
+        /// <summary>A caller or callee: the method's record and how it is linked.</summary>
+        private sealed class Link : ProfiledMethodRecord
         {
-            private readonly ProfiledMethod mMethod;
-            public Link(string relation, ProfiledMethod method) { Relation = relation; mMethod = method; }
+            public Link(string relation, ProfiledMethod method) : base(method) { Relation = relation; }
             public string Relation { get; private set; }
-            public string Method { get { return mMethod.FullyQualifiedName; } }
-            public float Time { get { return mMethod.Time; } }
-            public int HitCount { get { return mMethod.HitCount; } }
-            public string Key { get { return mMethod.UniqueKey; } }
         }
     }
 
-    /// <summary>The source file of the method selected, a line a row.</summary>
-    public sealed class SourceCodeControl : ResultsGridControl, IEditorControl
+    /// <summary>
+    /// The source file of the method selected in the first commit's CodeTextBox, its methods' first
+    /// lines moved to their signatures (SourceLineAdjuster), and the time recorded for each line
+    /// drawn in the margin beside it (ticks when the Show ticks setting is on). A click on a timed
+    /// line in the margin selects the method that line belongs to.
+    /// </summary>
+    public sealed class SourceCodeControl : UserControl, IEditorControl
     {
+        private readonly EllipsisLabel mFileLabel = new EllipsisLabel();
+        private readonly PictureBox mTimings = new PictureBox();
+        private readonly CodeTextBox mText = new CodeTextBox();
+        private ProfiledSourceFile mSourceFile;
+
         public event EventHandler MethodSelected;
 
-        public SourceCodeControl() : base("Line", "Text") { }
+        public SourceCodeControl()
+        {
+            mText.Dock = DockStyle.Fill;
+            mText.ReadOnly = true;
+            mText.WordWrap = false;
+            mText.BorderStyle = BorderStyle.None;
+            mText.Font = new Font("Courier New", 9.75F);
+            mText.VScroll += delegate { mTimings.Invalidate(); };
+            mText.Painted += delegate { mTimings.Invalidate(); };
+            mTimings.Dock = DockStyle.Left;
+            mTimings.Width = 90;
+            mTimings.BackColor = SystemColors.Window;
+            mTimings.Paint += OnTimingsPaint;
+            mTimings.MouseClick += OnTimingsClick;
+            mFileLabel.Dock = DockStyle.Top;
+            mFileLabel.Height = 20;
+            mFileLabel.Trimming = StringTrimming.EllipsisPath;
+            mFileLabel.Text = " File name:";
+            Controls.Add(mText);
+            Controls.Add(mTimings);
+            Controls.Add(mFileLabel);
+            Dock = DockStyle.Fill;
+        }
 
         public Guid SessionGuid { get; set; }
 
+        /// <summary>The source is loaded when a method is selected, whether its pane shows or not.</summary>
         public void SetVisibility(bool visible)
         {
-            Visible = visible;
         }
 
         public void LoadSource(string fileName, ProfiledSourceFile sourceFile, SourceMethodInfos methods, string methodName, string methodId, string key)
         {
-            ArrayList rows = new ArrayList();
-            if (File.Exists(fileName))
+            mSourceFile = null;
+            mText.Clear();
+            string path = AppSettings.GetOrCreateGuidEntry(SessionGuid).ResolveSourcePath(fileName, sourceFile.FileHash);
+            if (path.Length == 0)
             {
-                string[] lines = File.ReadAllLines(fileName);
-                for (int i = 0; i < lines.Length; i++)
-                    rows.Add(new SourceLine(i + 1, lines[i]));
+                mFileLabel.Text = " There is no source code available for " + methodName;
+                mTimings.Invalidate();
+                return;
             }
-            Show(rows);
+            mText.Text = File.ReadAllText(path);
+            SourceLineAdjuster.AdjustFirstLines(sourceFile, methods, mText, LanguageOf(path));
+            mSourceFile = sourceFile;
+            mFileLabel.Text = " File name:   " + path;
+            foreach (SourceMethodInfo method in methods)
+            {
+                if (method.UniqueKey == methodId)
+                {
+                    mText.SelectionStart = mText.GetFirstCharIndexFromLine(Math.Max(0, method.FirstLine - 1));
+                    mText.ScrollToCaret();
+                }
+            }
+            mTimings.Invalidate();
         }
 
-        private sealed class SourceLine
+        /// <summary>The margin's text for a line of the file (1 for the first): its recorded time, or nothing.</summary>
+        internal string LineTiming(int line)
         {
-            public SourceLine(int line, string text) { Line = line; Text = text; }
-            public int Line { get; private set; }
-            public string Text { get; private set; }
+            LineProfile profile = mSourceFile == null ? null : mSourceFile.LineProfiles[line];
+            if (profile == null)
+                return string.Empty;
+            return ProfilerUtilities.ShowTicks ? profile.TotalTicks.ToString("#,0") : profile.TotalTimeInSeconds.ToString("f4");
+        }
+
+        public void Reset()
+        {
+            mSourceFile = null;
+            mText.Clear();
+            mFileLabel.Text = " File name:";
+        }
+
+        private static SourceLanguage LanguageOf(string path)
+        {
+            switch (Path.GetExtension(path).ToLower())
+            {
+                case ".cs":
+                    return SourceLanguage.CS;
+                case ".vb":
+                    return SourceLanguage.VB;
+                default:
+                    return SourceLanguage.Other;
+            }
+        }
+
+        /// <summary>The line of the text box (0 for the first) at a height of the margin.</summary>
+        private int LineAt(int y)
+        {
+            return mText.GetLineFromCharIndex(mText.GetCharIndexFromPosition(new Point(1, y)));
+        }
+
+        private void OnTimingsPaint(object sender, PaintEventArgs e)
+        {
+            if (mSourceFile == null || mText.TextLength == 0)
+                return;
+            using (Brush brush = new SolidBrush(Color.Maroon))
+            {
+                for (int line = LineAt(1); line < mText.Lines.Length; line++)
+                {
+                    int top = mText.GetPositionFromCharIndex(mText.GetFirstCharIndexFromLine(line)).Y;
+                    if (top > mTimings.Height)
+                        break;
+                    e.Graphics.DrawString(LineTiming(line + 1), mText.Font, brush, 2, top);
+                }
+            }
+        }
+
+        private void OnTimingsClick(object sender, MouseEventArgs e)
+        {
+            if (mSourceFile == null)
+                return;
+            int line = LineAt(e.Y) + 1;
+            LineProfile profile = mSourceFile.LineProfiles[line];
+            if (profile != null && MethodSelected != null)
+                MethodSelected(this, new KeyedLineEventArgs(profile.UniqueKey, line));
         }
     }
 
-    /// <summary>The classes of the snapshot with their live instances.</summary>
+    /// <summary>The 20 largest objects of the snapshot.</summary>
     public sealed class MemorySummaryControl : ResultsGridControl, ISummaryControl
     {
         public event EventHandler ObjectSelected;
 
-        public MemorySummaryControl() : base("Description", "Size", "SizeWC") { }
+        public MemorySummaryControl() : base("Description", "SizeString", "SizeWithChildrenString", "SourceFileOrNA") { }
 
         public void LoadResults(IProfilerResults results)
         {
-            ArrayList largest = ListOf(((MemoryResults)results).Objects);
+            ArrayList largest = new ArrayList(((MemoryResults)results).Objects);
             largest.Sort(new SizeComparer());
-            Show(largest.GetRange(0, Math.Min(20, largest.Count)));
+            ObjectInfosUI rows = new ObjectInfosUI();
+            for (int i = 0; i < Math.Min(20, largest.Count); i++)
+                rows.Add(new ObjectInfoSummaryUI((ObjectInfo)largest[i]));
+            Show(rows);
         }
 
         public void ShowFirstEntry()
@@ -194,9 +294,9 @@ namespace ZalriLio.Profiler.UI
 
         protected override void OnRowFocused(object row)
         {
-            ObjectInfo info = row as ObjectInfo;
+            ObjectInfoUI info = row as ObjectInfoUI;
             if (info != null && ObjectSelected != null)
-                ObjectSelected(this, new ObjectInfoEventArgs(new ObjectInfoUI(info)));
+                ObjectSelected(this, new ObjectInfoEventArgs(info));
         }
 
         private sealed class SizeComparer : IComparer
@@ -212,9 +312,8 @@ namespace ZalriLio.Profiler.UI
     public sealed class MemoryObjectsControl : ResultsGridControl, IAllObjectsControl
     {
         private EventHandler mSelectionChanged;
-        private MemoryResults mResults;
 
-        public MemoryObjectsControl() : base("Description", "Size", "SizeWC", "Age") { }
+        public MemoryObjectsControl() : base("Description", "Size", "SizeWithChildren", "Age") { }
 
         public void AddSelectionChanged(EventHandler handler) { mSelectionChanged += handler; }
 
@@ -222,36 +321,43 @@ namespace ZalriLio.Profiler.UI
 
         public void LoadResults(IProfilerResults results)
         {
-            mResults = (MemoryResults)results;
-            Show(ListOf(mResults.Objects));
+            ObjectInfosUI rows = new ObjectInfosUI();
+            foreach (ObjectInfo info in ((MemoryResults)results).Objects)
+                rows.Add(new ObjectInfoUI(info));
+            Show(rows);
         }
 
         public void SetFocusedObject(ulong uniqueID)
         {
-            if (mResults != null)
-                Focus(mResults.Objects.GetFromUniqueID(uniqueID));
+            IList rows = Rows;
+            for (int i = 0; rows != null && i < rows.Count; i++)
+                if (((ObjectInfoUI)rows[i]).UniqueID == uniqueID)
+                    Focus(i);
         }
 
         protected override void OnRowFocused(object row)
         {
-            ObjectInfo info = row as ObjectInfo;
+            ObjectInfoUI info = row as ObjectInfoUI;
             if (info == null || mSelectionChanged == null)
                 return;
-            ObjectInfoEventArgs args = new ObjectInfoEventArgs(new ObjectInfoUI(info));
+            ObjectInfoEventArgs args = new ObjectInfoEventArgs(info);
             // The grid already shows the selection.
             args.HasChanged = true;
             mSelectionChanged(this, args);
         }
     }
 
-    /// <summary>Every class of the snapshot with its instance count.</summary>
+    /// <summary>Every class of the snapshot with its live and total instances.</summary>
     public sealed class MemoryClassesControl : ResultsGridControl, IAllClassesControl
     {
-        public MemoryClassesControl() : base("ClassName", "HistoryInstancesCount") { }
+        public MemoryClassesControl() : base("ClassName", "AliveInstancesCount", "HistoryInstancesCount") { }
 
         public void LoadResults(IProfilerResults results)
         {
-            Show(ListOf(((MemoryResults)results).Classes));
+            ClassInfosUI rows = new ClassInfosUI();
+            foreach (ClassInfo info in ((MemoryResults)results).Classes)
+                rows.Add(info);
+            Show(rows);
         }
     }
 
@@ -272,28 +378,28 @@ namespace ZalriLio.Profiler.UI
 
         public void Display(object content)
         {
-            ObjectInfoUI shown = (ObjectInfoUI)content;
-            MemoryResults results = ProfilerState.GetInstance().Results.Current as MemoryResults;
-            ObjectInfo info = results == null ? null : results.Objects.GetFromUniqueID(shown.UniqueID);
-            Show(info == null ? new ArrayList() : ListOf(info.Parents));
+            ObjectInfosUI rows = new ObjectInfosUI();
+            foreach (ObjectInfo parent in ((ObjectInfoUI)content).ObjectInfo.Parents)
+                rows.Add(new ObjectInfoUI(parent));
+            Show(rows);
         }
 
         protected override void OnRowFocused(object row)
         {
-            ObjectInfo info = row as ObjectInfo;
+            ObjectInfoUI info = row as ObjectInfoUI;
             if (info != null && mNavigated != null)
-                mNavigated(this, new ObjectInfoEventArgs(new ObjectInfoUI(info)));
+                mNavigated(this, new ObjectInfoEventArgs(info));
         }
     }
 
-    /// <summary>The call stack that allocated the object shown.</summary>
+    /// <summary>The call stack that allocated the object shown, innermost frame first.</summary>
     public sealed class MemoryCallStackControl : ResultsGridControl, ICallStackControl
     {
-        public MemoryCallStackControl() : base("AllocationMethod") { }
+        public MemoryCallStackControl() : base("FunctionName", "FilePath", "FirstCodeLine") { }
 
         public void Display(object content)
         {
-            Show(new ArrayList { content });
+            Show(((ObjectInfoUI)content).CallStack);
         }
     }
 }
