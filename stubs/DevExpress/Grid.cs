@@ -893,6 +893,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         void OnHeaderClick(object sender, DataGridViewCellMouseEventArgs e)
         {
+            if (e.Button == MouseButtons.Right && e.ColumnIndex >= 0) { ShowColumnMenu((GridColumn)Dgv.Columns[e.ColumnIndex].Tag); return; }
             if (e.Button != MouseButtons.Left || e.ColumnIndex < 0) return;
             var c = (GridColumn)Dgv.Columns[e.ColumnIndex].Tag;
             if (!OptionsCustomization.AllowSort || !c.OptionsColumn.AllowSort) return;
@@ -933,6 +934,16 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             finally { filling = false; }
             FillRows();
+        }
+
+        /// <summary>A column header's menu: the items the PopupMenuShowing handlers add.</summary>
+        void ShowColumnMenu(GridColumn column)
+        {
+            var menu = new Menu.GridViewMenu(this);
+            var point = Dgv.PointToClient(Control.MousePosition);
+            var e = new PopupMenuShowingEventArgs(GridMenuType.Column, menu, new DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo { Column = column, HitTest = DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitTest.Column, HitPoint = point }, true);
+            RaisePopupMenu(e);
+            if (e.Allow && menu.Items.Count > 0) menu.ShowPopup(Dgv, point);
         }
 
         static DataGridViewContentAlignment ToAlign(TextOptions t) { return Drawing.GridCellAlignment.FromTextOptions(t); }

@@ -16,15 +16,18 @@ namespace Backend.Tests.Profiler
     /// <summary>
     /// The one main window (AppSettings.MainWindow) of the program's start after its splash
     /// (ProjectLoader.Main, which programs/Profiler calls): job 1, its start page and title; job 4,
-    /// saved results opened through the main controller and a method's source shown with its line
-    /// timings; job 6, the about box from the Help command. The window is closed once, after them.
+    /// saved results opened through the main controller, a method's source shown with its line
+    /// timings, and the methods filtered by namespace; job 6, the about box from the Help command. The window is closed once, after them.
     /// </summary>
-    public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainWindowCloser>, IDisposable
+    public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainThread>, IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "profiler-window-" + Guid.NewGuid().ToString("N"));
 
-        public ProfilerStartTests(MainWindowCloser closer)
+        private readonly MainThread _mainThread;
+
+        public ProfilerStartTests(MainThread mainThread)
         {
+            _mainThread = mainThread;
             Directory.CreateDirectory(_dir);
         }
 
@@ -38,7 +41,7 @@ namespace Backend.Tests.Profiler
         {
             string title = null;
             bool hasStartPage = false;
-            OnMainThread(() =>
+            _mainThread.Run(() =>
             {
                 MainForm window = AppSettings.MainWindow;
                 ProfilerState.GetInstance().ChangeProject(ProfilerState.GetInstance().CreateEmptyProject());
@@ -54,13 +57,12 @@ namespace Backend.Tests.Profiler
         [Fact]
         public void MethodChosenInSavedResultsShowsItsSourceWithLineTimings()
         {
-            string source = Path.Combine(_dir, "Program.cs");
-            File.WriteAllText(source, "namespace Sample\n{\n    class Program\n    {\n        static int Work(int n)\n        {\n            return n * 2;\n        }\n    }\n}\n");
+            string source = WriteSource();
             string file = Path.Combine(_dir, "sample.profilerresults");
             SavePerformanceResults(source, file);
             string signatureLine = null, entryLine = null, bodyLine = null, shownText = null;
 
-            OnMainThread(() =>
+            _mainThread.Run(() =>
             {
                 AppSettings.MainWindow.Show();
                 PerformanceResults opened = (PerformanceResults)MainController.Instance.LoadResults(file, false);
@@ -82,10 +84,50 @@ namespace Backend.Tests.Profiler
         }
 
         [Fact]
+        public void NamespacesChosenInTheCustomFilterLeaveOnlyTheirMethods()
+        {
+            string source = WriteSource();
+            string file = Path.Combine(_dir, "filter.profilerresults");
+            SavePerformanceResults(source, file);
+            string[] offered = null;
+            List<string> shown = new List<string>();
+
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                PerformanceResults opened = (PerformanceResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                var methods = (PerfAllMethodsControl)views.IAllMethodsControl;
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    CustomFilterDialog dialog = Application.OpenForms.OfType<CustomFilterDialog>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    var list = (DevExpress.XtraEditors.CheckedListBoxControl)typeof(CustomFilterDialog).GetField("checkedListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    offered = list.Items.Cast<DevExpress.XtraEditors.Controls.CheckedListBoxItem>().Select(i => (string)i.Value).ToArray();
+                    for (int i = 0; i < offered.Length; i++)
+                        list.SetItemChecked(i, offered[i] == "Sample");
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                };
+                timer.Start();
+                methods.ShowCustomFilter(methods.GridView.Columns["Namespace"]);
+                timer.Dispose();
+                for (int i = 0; i < methods.GridView.DataRowCount; i++)
+                    shown.Add((string)methods.GridView.GetRowCellValue(i, "MethodName"));
+            });
+
+            Assert.Equal(new[] { "Launcher", "Sample" }, offered);
+            Assert.Equal(new[] { "Program.Work(int)" }, shown);
+        }
+
+        [Fact]
         public void HelpAboutShowsTheAboutBox()
         {
             string shown = null;
-            OnMainThread(() =>
+            _mainThread.Run(() =>
             {
                 var timer = new System.Windows.Forms.Timer { Interval = 200 };
                 timer.Tick += delegate
@@ -104,13 +146,20 @@ namespace Backend.Tests.Profiler
             Assert.StartsWith("About ", shown);
         }
 
-        /// <summary>Main (1) called Work (2), whose lines 6 and 7 of the source took 2 s and 1 s.</summary>
+        private string WriteSource()
+        {
+            string source = Path.Combine(_dir, "Program.cs");
+            File.WriteAllText(source, "namespace Sample\n{\n    class Program\n    {\n        static int Work(int n)\n        {\n            return n * 2;\n        }\n    }\n}\n");
+            return source;
+        }
+
+        /// <summary>Launcher.Entry.Main (1) called Sample.Program.Work (2), whose lines 6 and 7 of the source took 2 s and 1 s.</summary>
         private static void SavePerformanceResults(string source, string file)
         {
             PerformanceData data = new PerformanceData();
             data.Assemblies = new AssemblyMap();
             data.Methods = new MethodMap();
-            data.Methods.AddMethod(MethodRecord.CreateMethod(1, "void Sample.Program.Main()", false));
+            data.Methods.AddMethod(MethodRecord.CreateMethod(1, "void Launcher.Entry.Main()", false));
             MethodRecord work = MethodRecord.CreateMethod(2, "int Sample.Program.Work(int)", true);
             work.SetLineInfos(new LineInfos { LineInfo.Create(0, 0, 6, 9, 6, 10), LineInfo.Create(0, 1, 7, 13, 7, 26) });
             work.AddFile(source, new FileHash());
@@ -133,25 +182,6 @@ namespace Backend.Tests.Profiler
             results.SaveToDisk(file);
         }
 
-        /// <summary>
-        /// Runs on an STA thread with the program's UI thread name (MainForm hands work to it by
-        /// name); the main window is one a process, which another test may have made on its own thread.
-        /// </summary>
-        private static void OnMainThread(Action action)
-        {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { action(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.Name = "MainThread";
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(60000));
-            Assert.Null(failure);
-        }
-
         private static IEnumerable<Control> Descendants(Control control)
         {
             foreach (Control child in control.Controls)
@@ -162,12 +192,50 @@ namespace Backend.Tests.Profiler
             }
         }
 
-        /// <summary>Closes the main window after this class's tests: left open, it stays among the open forms that other tests read.</summary>
-        public sealed class MainWindowCloser : IDisposable
+        /// <summary>
+        /// The program's UI thread (STA, with its name, by which MainForm hands work to it), running
+        /// a message loop for this class's tests: the main window is one a process, and its messages
+        /// go to the thread that showed it. After the tests the window is closed there.
+        /// </summary>
+        public sealed class MainThread : IDisposable
         {
+            private readonly Thread _thread;
+            private Control _marshal;
+
+            public MainThread()
+            {
+                var ready = new ManualResetEvent(false);
+                _thread = new Thread(() =>
+                {
+                    _marshal = new Control();
+                    _marshal.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                });
+                _thread.Name = "MainThread";
+                _thread.SetApartmentState(ApartmentState.STA);
+                _thread.IsBackground = true;
+                _thread.Start();
+                ready.WaitOne();
+            }
+
+            public void Run(Action action)
+            {
+                Exception failure = null;
+                IAsyncResult done = _marshal.BeginInvoke((MethodInvoker)delegate
+                {
+                    try { action(); }
+                    catch (Exception e) { failure = e; }
+                });
+                Assert.True(done.AsyncWaitHandle.WaitOne(60000));
+                Assert.Null(failure);
+            }
+
             public void Dispose()
             {
-                OnMainThread(() => AppSettings.MainWindow.Close());
+                Run(() => AppSettings.MainWindow.Close());
+                _marshal.BeginInvoke((MethodInvoker)Application.ExitThread);
+                _thread.Join(10000);
             }
         }
     }

@@ -5,10 +5,13 @@
 // the recorded time of each line beside it.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using DevExpress.Utils.Menu;
 using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Engine.Memory;
@@ -68,19 +71,106 @@ namespace ZalriLio.Profiler.UI
         }
     }
 
-    /// <summary>Every method of the results, with its time and hits.</summary>
+    /// <summary>
+    /// Every method of the results, with its time and hits. A column header's menu offers a custom
+    /// filter: the namespaces to include (CustomFilterDialog) for the namespace column, two
+    /// conditions (ColorSyncedFilterDialog) for the others; the rows shown are those whose values
+    /// meet every column's filter, evaluated term by term (FilterExpressionParser, FilterEvaluator).
+    /// </summary>
     public sealed class PerfAllMethodsControl : ResultsGridControl, IAllMethodsControl
     {
+        private readonly ProfiledMethodCollection mAll = new ProfiledMethodCollection();
+
         public event EventHandler MethodSelected;
 
-        public PerfAllMethodsControl() : base("MethodName", "Time", "TimeWithChildren", "HitCount") { }
+        public PerfAllMethodsControl() : base("Namespace", "MethodName", "Time", "TimeWithChildren", "HitCount")
+        {
+            GridView.PopupMenuShowing += OnColumnMenu;
+        }
 
         public void LoadResults(IProfilerResults results)
         {
-            ProfiledMethodCollection rows = new ProfiledMethodCollection();
+            mAll.Clear();
             foreach (ProfiledMethod method in ((PerformanceResults)results).ProfiledMethods)
-                rows.Add(new ProfiledMethodRecord(method));
+                mAll.Add(new ProfiledMethodRecord(method));
+            ShowFiltered();
+        }
+
+        private void OnColumnMenu(object sender, PopupMenuShowingEventArgs e)
+        {
+            GridColumn column = e.HitInfo.Column;
+            if (e.MenuType == GridMenuType.Column && column != null)
+                e.Menu.Items.Add(new DXMenuItem("Custom filter...", delegate { ShowCustomFilter(column); }));
+        }
+
+        internal void ShowCustomFilter(GridColumn column)
+        {
+            CustomFilterDialog namespaces = null;
+            Form dialog;
+            if (column.FieldName == "Namespace")
+            {
+                ArrayList names = new ArrayList();
+                foreach (ProfiledMethodRecord record in mAll)
+                    if (!names.Contains(record.Namespace))
+                        names.Add(record.Namespace);
+                names.Sort();
+                namespaces = new CustomFilterDialog(column);
+                namespaces.LoadNamespaces((string[])names.ToArray(typeof(string)));
+                dialog = namespaces;
+            }
+            else
+            {
+                // Its OK writes the two conditions into the column's filter.
+                dialog = new ColorSyncedFilterDialog(column, true);
+            }
+            using (dialog)
+            {
+                if (dialog.ShowDialog() != DialogResult.OK)
+                    return;
+                if (namespaces != null)
+                    column.FilterInfo = new ColumnFilterInfo(namespaces.BuildFilterString);
+            }
+            ShowFiltered();
+        }
+
+        private void ShowFiltered()
+        {
+            ProfiledMethodCollection rows = new ProfiledMethodCollection();
+            foreach (ProfiledMethodRecord record in mAll)
+                if (Passes(record))
+                    rows.Add(record);
             Show(rows);
+        }
+
+        private bool Passes(ProfiledMethodRecord record)
+        {
+            foreach (GridColumn column in GridView.Columns)
+            {
+                string filter = column.FilterInfo == null ? null : column.FilterInfo.FilterString;
+                if (string.IsNullOrEmpty(filter))
+                    continue;
+                // The filter's terms and logical operators stand in postfix order.
+                FilterExpressionParser parser = new FilterExpressionParser(filter);
+                object value = ProfiledMethodCollection.GetRowValue(record, column.FieldName);
+                Stack<bool> results = new Stack<bool>();
+                foreach (string item in parser.RuleIL)
+                {
+                    if (parser.IsLogicalOperator(item))
+                    {
+                        bool right = results.Pop();
+                        results.Push(FilterEvaluator.CombineLogical(results.Pop(), right, item));
+                    }
+                    else
+                    {
+                        FilterComparison term = null;
+                        parser.ExtractTerm(ref term, item);
+                        results.Push(FilterEvaluator.EvaluateOperator(value, term.LiteralValue, term.Operator));
+                    }
+                }
+                if (results.Count > 0 && !results.Pop())
+                    return false;
+            }
+            return true;
         }
 
         public void SetFocusedObject(object focusedObject)
