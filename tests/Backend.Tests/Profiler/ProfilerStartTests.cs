@@ -234,8 +234,6 @@ namespace Backend.Tests.Profiler
             public void Dispose()
             {
                 Run(() => AppSettings.MainWindow.Close());
-                _marshal.BeginInvoke((MethodInvoker)Application.ExitThread);
-                _thread.Join(10000);
             }
         }
     }
