@@ -598,11 +598,15 @@ namespace DevExpress.XtraGrid.Views.Base
         public override void PopulateColumns()
         {
             populating = true;
-            try { RefreshData(); } finally { populating = false; }
-            Columns.Clear();
-            if (props == null) return;
-            int i = 0;
-            foreach (PropertyDescriptor p in props) { var c = Columns.AddField(p.Name); c.Caption = p.DisplayName; c.VisibleIndex = i++; }
+            try
+            {
+                RefreshData();
+                Columns.Clear();
+                if (props == null) return;
+                int i = 0;
+                foreach (PropertyDescriptor p in props) { var c = Columns.AddField(p.Name); c.Caption = p.DisplayName; c.VisibleIndex = i++; }
+            }
+            finally { populating = false; }
             LayoutChanged();
         }
         public void PopulateColumns(object dataSource) { PopulateColumns(); }
@@ -889,6 +893,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         void OnHeaderClick(object sender, DataGridViewCellMouseEventArgs e)
         {
+            if (e.Button == MouseButtons.Right && e.ColumnIndex >= 0) { ShowColumnMenu((GridColumn)Dgv.Columns[e.ColumnIndex].Tag); return; }
             if (e.Button != MouseButtons.Left || e.ColumnIndex < 0) return;
             var c = (GridColumn)Dgv.Columns[e.ColumnIndex].Tag;
             if (!OptionsCustomization.AllowSort || !c.OptionsColumn.AllowSort) return;
@@ -931,6 +936,16 @@ namespace DevExpress.XtraGrid.Views.Grid
             FillRows();
         }
 
+        /// <summary>A column header's menu: the items the PopupMenuShowing handlers add.</summary>
+        void ShowColumnMenu(GridColumn column)
+        {
+            var menu = new Menu.GridViewMenu(this);
+            var point = Dgv.PointToClient(Control.MousePosition);
+            var e = new PopupMenuShowingEventArgs(GridMenuType.Column, menu, new DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitInfo { Column = column, HitTest = DevExpress.XtraGrid.Views.Grid.ViewInfo.GridHitTest.Column, HitPoint = point }, true);
+            RaisePopupMenu(e);
+            if (e.Allow && menu.Items.Count > 0) menu.ShowPopup(Dgv, point);
+        }
+
         static DataGridViewContentAlignment ToAlign(TextOptions t) { return Drawing.GridCellAlignment.FromTextOptions(t); }
 
         void ApplyOptions()
@@ -969,7 +984,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             try
             {
                 d.RowCount = 0;
-                d.RowCount = RowCount;
+                // A DataGridView holds no rows before it has columns (Mono's throws), as while columns are populated.
+                d.RowCount = d.Columns.Count == 0 ? 0 : RowCount;
                 selected.Clear();
                 if (RowCount > 0) { d.ClearSelection(); }
                 d.Invalidate();

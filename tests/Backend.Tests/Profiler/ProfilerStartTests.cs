@@ -1,49 +1,185 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.Profiler.Engine;
+using ZalriLio.Profiler.Engine.Performance;
+using ZalriLio.Profiler.UI;
 
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// The program's start after its splash (ProjectLoader.Main, which programs/Profiler calls:
-    /// the splash pumps native window messages, which the test host has no stand-in for): the
-    /// main window from AppSettings with a project set, showing its start page and the project's
-    /// title.
+    /// The one main window (AppSettings.MainWindow) of the program's start after its splash
+    /// (ProjectLoader.Main, which programs/Profiler calls): job 1, its start page and title; job 4,
+    /// saved results opened through the main controller, a method's source shown with its line
+    /// timings, and the methods filtered by namespace; job 6, the about box from the Help command. The window is closed once, after them.
     /// </summary>
-    public class ProfilerStartTests
+    public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainThread>, IDisposable
     {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "profiler-window-" + Guid.NewGuid().ToString("N"));
+
+        private readonly MainThread _mainThread;
+
+        public ProfilerStartTests(MainThread mainThread)
+        {
+            _mainThread = mainThread;
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
         [Fact]
         public void MainWindowOpensWithItsStartPage()
         {
-            Exception failure = null;
             string title = null;
             bool hasStartPage = false;
-            var start = new Thread(() =>
+            _mainThread.Run(() =>
             {
-                try
-                {
-                    MainForm window = AppSettings.MainWindow;
-                    ProfilerState.GetInstance().ChangeProject(ProfilerState.GetInstance().CreateEmptyProject());
-                    window.Show();
-                    Application.DoEvents();
-                    title = window.Text;
-                    hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
-                    window.Close();
-                }
-                catch (Exception e) { failure = e; }
+                MainForm window = AppSettings.MainWindow;
+                ProfilerState.GetInstance().ChangeProject(ProfilerState.GetInstance().CreateEmptyProject());
+                window.Show();
+                Application.DoEvents();
+                title = window.Text;
+                hasStartPage = Descendants(window).OfType<StartPageControl>().Any();
             });
-            // The program's UI thread carries this name (MainForm hands work to it by name); the main
-            // window is one a process, which another test may have made on its own thread.
-            start.Name = "MainThread";
-            start.SetApartmentState(ApartmentState.STA);
-            start.Start();
-            Assert.True(start.Join(60000));
-            Assert.Null(failure);
             Assert.Equal(ProfilerState.GetInstance().TitleText, title);
             Assert.True(hasStartPage);
+        }
+
+        [Fact]
+        public void MethodChosenInSavedResultsShowsItsSourceWithLineTimings()
+        {
+            string source = WriteSource();
+            string file = Path.Combine(_dir, "sample.profilerresults");
+            SavePerformanceResults(source, file);
+            string signatureLine = null, entryLine = null, bodyLine = null, shownText = null;
+
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                PerformanceResults opened = (PerformanceResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                SourceCodeControl editor = (SourceCodeControl)views.IEditorControl;
+                ((PerfAllMethodsControl)views.IAllMethodsControl).SetFocusedObject(opened.ProfiledMethods[1].UniqueKey);
+                shownText = Descendants(editor).OfType<CodeTextBox>().Single().Text;
+                signatureLine = editor.LineTiming(5);
+                entryLine = editor.LineTiming(6);
+                bodyLine = editor.LineTiming(7);
+            });
+
+            Assert.Equal(File.ReadAllText(source), shownText.Replace("\r\n", "\n"));
+            // The entry's time moves from the opening brace to the signature (SourceLineAdjuster).
+            Assert.Equal(2.0F.ToString("f4"), signatureLine);
+            Assert.Equal(string.Empty, entryLine);
+            Assert.Equal(1.0F.ToString("f4"), bodyLine);
+        }
+
+        [Fact]
+        public void NamespacesChosenInTheCustomFilterLeaveOnlyTheirMethods()
+        {
+            string source = WriteSource();
+            string file = Path.Combine(_dir, "filter.profilerresults");
+            SavePerformanceResults(source, file);
+            string[] offered = null;
+            List<string> shown = new List<string>();
+
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                PerformanceResults opened = (PerformanceResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                var methods = (PerfAllMethodsControl)views.IAllMethodsControl;
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    CustomFilterDialog dialog = Application.OpenForms.OfType<CustomFilterDialog>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    var list = (DevExpress.XtraEditors.CheckedListBoxControl)typeof(CustomFilterDialog).GetField("checkedListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                    offered = list.Items.Cast<DevExpress.XtraEditors.Controls.CheckedListBoxItem>().Select(i => (string)i.Value).ToArray();
+                    for (int i = 0; i < offered.Length; i++)
+                        list.SetItemChecked(i, offered[i] == "Sample");
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                };
+                timer.Start();
+                methods.ShowCustomFilter(methods.GridView.Columns["Namespace"]);
+                timer.Dispose();
+                for (int i = 0; i < methods.GridView.DataRowCount; i++)
+                    shown.Add((string)methods.GridView.GetRowCellValue(i, "MethodName"));
+            });
+
+            Assert.Equal(new[] { "Launcher", "Sample" }, offered);
+            Assert.Equal(new[] { "Program.Work(int)" }, shown);
+        }
+
+        [Fact]
+        public void HelpAboutShowsTheAboutBox()
+        {
+            string shown = null;
+            _mainThread.Run(() =>
+            {
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    AboutForm about = Application.OpenForms.OfType<AboutForm>().FirstOrDefault();
+                    if (about == null)
+                        return;
+                    timer.Stop();
+                    shown = about.Text;
+                    about.Close();
+                };
+                timer.Start();
+                MainController.Instance.ExecuteCommand("About", null);
+                timer.Dispose();
+            });
+            Assert.StartsWith("About ", shown);
+        }
+
+        private string WriteSource()
+        {
+            string source = Path.Combine(_dir, "Program.cs");
+            File.WriteAllText(source, "namespace Sample\n{\n    class Program\n    {\n        static int Work(int n)\n        {\n            return n * 2;\n        }\n    }\n}\n");
+            return source;
+        }
+
+        /// <summary>Launcher.Entry.Main (1) called Sample.Program.Work (2), whose lines 6 and 7 of the source took 2 s and 1 s.</summary>
+        private static void SavePerformanceResults(string source, string file)
+        {
+            PerformanceData data = new PerformanceData();
+            data.Assemblies = new AssemblyMap();
+            data.Methods = new MethodMap();
+            data.Methods.AddMethod(MethodRecord.CreateMethod(1, "void Launcher.Entry.Main()", false));
+            MethodRecord work = MethodRecord.CreateMethod(2, "int Sample.Program.Work(int)", true);
+            work.SetLineInfos(new LineInfos { LineInfo.Create(0, 0, 6, 9, 6, 10), LineInfo.Create(0, 1, 7, 13, 7, 26) });
+            work.AddFile(source, new FileHash());
+            data.Methods.AddMethod(work);
+            ThreadInfo thread = new ThreadInfo(10, "Main thread");
+            thread.CallChain.Add(new CallChainItem(2, 1, false));
+            thread.ProfiledMethodInfos.Register(new ProfiledMethodInfo { MethodID = 1, Hits = 1, TotalTime = 100, MinimumTime = 100, MaximumTime = 100, ChildTime = 60 });
+            ulong second = (ulong)Stopwatch.Frequency;
+            thread.ProfiledMethodInfos.Register(new ProfiledMethodInfo
+            {
+                MethodID = 2, Hits = 1, TotalTime = 60, MinimumTime = 60, MaximumTime = 60,
+                LineTimings = new LineTimings { LineTiming.Create(6, 1, 2 * second), LineTiming.Create(7, 1, second) },
+            });
+            data.Threads = new ThreadInfos();
+            data.Threads.Add(thread);
+            PerformanceResults results = new PerformanceResults(data, false);
+            Project project = new Project();
+            project.ApplicationDefinition = new Win32ApplicationDefinition(Path.Combine(Path.GetDirectoryName(source), "Sample.exe"), "", Path.GetDirectoryName(source));
+            results.Project = project;
+            results.SaveToDisk(file);
         }
 
         private static IEnumerable<Control> Descendants(Control control)
@@ -53,6 +189,51 @@ namespace Backend.Tests.Profiler
                 yield return child;
                 foreach (Control grandChild in Descendants(child))
                     yield return grandChild;
+            }
+        }
+
+        /// <summary>
+        /// The program's UI thread (STA, with its name, by which MainForm hands work to it), running
+        /// a message loop for this class's tests: the main window is one a process, and its messages
+        /// go to the thread that showed it. After the tests the window is closed there.
+        /// </summary>
+        public sealed class MainThread : IDisposable
+        {
+            private readonly Thread _thread;
+            private Control _marshal;
+
+            public MainThread()
+            {
+                var ready = new ManualResetEvent(false);
+                _thread = new Thread(() =>
+                {
+                    _marshal = new Control();
+                    _marshal.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                });
+                _thread.Name = "MainThread";
+                _thread.SetApartmentState(ApartmentState.STA);
+                _thread.IsBackground = true;
+                _thread.Start();
+                ready.WaitOne();
+            }
+
+            public void Run(Action action)
+            {
+                Exception failure = null;
+                IAsyncResult done = _marshal.BeginInvoke((MethodInvoker)delegate
+                {
+                    try { action(); }
+                    catch (Exception e) { failure = e; }
+                });
+                Assert.True(done.AsyncWaitHandle.WaitOne(60000));
+                Assert.Null(failure);
+            }
+
+            public void Dispose()
+            {
+                Run(() => AppSettings.MainWindow.Close());
             }
         }
     }
