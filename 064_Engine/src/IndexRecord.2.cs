@@ -5,10 +5,6 @@ internal partial class IndexRecord
 	{
 		get
 		{
-			if( rowData.Length < 12 )
-			{
-				return 0;
-			}
 			fixed( byte* pData = &rowData[0] )
 			{
 				return *(int*)(pData+8);

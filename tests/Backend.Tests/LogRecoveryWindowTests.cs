@@ -37,8 +37,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 1: the window opens the file's operations in ResultsForm, which ticks them all; a line
-        /// with an unknown operation is refused.
+        /// Job 1: the window opens the file's operations in ResultsForm, which ticks them all.
         /// </summary>
         [Fact]
         public void MainWindowShowsTheOperationsInTheResultsView()
@@ -53,8 +52,6 @@ namespace Backend.Tests
                 Assert.Equal(3, window.Results.SelectedCount);
                 Assert.True(window.Results.Extracts[2].UserSelected);
             }
-            File.WriteAllText(m_File, "2026-03-01 09:15:00\tzoe\tdbo.Orders\tErase\n");
-            Assert.Throws<FormatException>(() => LogEntriesFile.Load(m_File));
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace App.Maps
 			{
 				return;
 			}
-			// vmethod_40 in the finally block returns this per-node store even when the inner
+			// RegisterNodeMap in the finally block returns this per-node store even when the inner
 			// layout throws. It also clears components so that the comparers cannot see stale
 			// data.
 			IMutableStore componentIds = graph.CreateNodeMap();  
