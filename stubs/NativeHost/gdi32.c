@@ -82,17 +82,20 @@ int SetBkMode(void *hdc, int mode)
 	return previous;
 }
 
-/* GetTextExtentPoint32 counts trailing spaces (a run ending in a space keeps its width). */
+/* GetTextExtentPoint32 counts trailing spaces (a run ending in a space keeps its width): a copy of
+ * the generic typographic format, so the process's shared one keeps its flags. */
 static void *TypographicFormat(void)
 {
+	static void *format = NULL;
 	int (*create)(void **) = (int (*)(void **))Gdiplus("GdipStringFormatGetGenericTypographic");
+	int (*clone)(void *, void **) = (int (*)(void *, void **))Gdiplus("GdipCloneStringFormat");
 	int (*getFlags)(void *, int *) = (int (*)(void *, int *))Gdiplus("GdipGetStringFormatFlags");
 	int (*setFlags)(void *, int) = (int (*)(void *, int))Gdiplus("GdipSetStringFormatFlags");
-	void *format = NULL;
+	void *generic = NULL;
 	int flags = 0;
-	if (create != NULL)
-		create(&format);
-	if (format != NULL && getFlags != NULL && setFlags != NULL && getFlags(format, &flags) == 0)
+	if (format != NULL || create == NULL || clone == NULL || create(&generic) != 0 || generic == NULL || clone(generic, &format) != 0)
+		return format;
+	if (getFlags != NULL && setFlags != NULL && getFlags(format, &flags) == 0)
 		setFlags(format, flags | 0x800);
 	return format;
 }
