@@ -19,6 +19,8 @@ internal partial class ResultsForm
 		mUserColumn = new Column("User", 100);
 		mTimeColumn = new Column("Time", 150);
 		mSourceColumn = new Column("Transaction", 110);
+		mTableColumn.CanFilter = true;
+		mUserColumn.CanFilter = true;
 		lightweightGrid1.AddColumn(mOperationColumn, new OperationCellRenderer());
 		lightweightGrid1.AddColumn(mTableColumn, new TextOrDashCellRenderer());
 		lightweightGrid1.AddColumn(mUserColumn, new TextOrDashCellRenderer());
@@ -57,18 +59,34 @@ internal partial class ResultsForm
 	}
 
 	/// <summary>
-	/// A column's filter changed in the grid: the rows are asked for again.
+	/// A table or user was chosen in (or cleared from) a column's filter box: the engine's filter
+	/// takes it and the filtered entries are shown again (a search shows its own list).
 	/// </summary>
 	private void lightweightGrid1_Filter(object sender, FilterEventArgs e)
 	{
-		lightweightGrid1.Start(true, true);
+		NamedValue chosen = e.Value as NamedValue;
+		if (e.Column == mTableColumn)
+		{
+			mFilter.Tables.Clear();
+			if (chosen != null)
+				mFilter.Tables.Add(new TableConstraint((int)chosen.Value));
+		}
+		else if (e.Column == mUserColumn)
+		{
+			mFilter.Users.Clear();
+			if (chosen != null)
+				mFilter.Users.Add(new UserConstraint(chosen.Value, (short)chosen.Value));
+		}
+		if (!mDoingSearch)
+			ReapplyFilteredResults();
 		OnFilterApplied();
 	}
 
 	/// <summary>
-	/// The grid keeps no drop-down list of its own (ClosePopup), so there is nothing to fill.
+	/// The filter box of the table or user column lists the engine's tables or users.
 	/// </summary>
 	private void lightweightGrid1_DropDown(object sender, DropDownEventArgs e)
 	{
+		e.Values = e.Column == mTableColumn ? mTableNameList : e.Column == mUserColumn ? mUserNameList : null;
 	}
 }

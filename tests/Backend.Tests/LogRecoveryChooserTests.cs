@@ -64,6 +64,15 @@ namespace Backend.Tests
                     new BackupFileCellRenderer().RenderCell(null, new RowInfo(1, 0, 0, false), g, new Rectangle(0, 0, 300, 20), false, cell, new GetCellInfoEventArgs(null, 1));
                 }
                 Assert.Equal("Not a supported backup file", cell.Value);
+
+                // The chooser's grid shows each added file under its File and Type columns.
+                var grid = (LightweightGrid)typeof(BackupFileChooser)
+                    .GetField("m_Grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chooser);
+                var shown = new System.Collections.Generic.List<string>();
+                grid.GetCell += (s, e) => shown.Add(e.Column.Text + ": " + e.Value);
+                grid.Refresh();
+                Assert.Contains("File: " + script, shown);
+                Assert.Contains("Type: " + mtf, shown);
             }
         }
 

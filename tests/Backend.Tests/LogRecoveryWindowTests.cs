@@ -84,6 +84,39 @@ namespace Backend.Tests
             }
         }
 
+        /// <summary>
+        /// Job 3, the filter: the table column's filter box lists the engine's tables; the table
+        /// chosen leaves only its operations, "(All)" (no value) shows every one again.
+        /// </summary>
+        [Fact]
+        public void TableChosenInTheColumnFilterLeavesOnlyItsOperations()
+        {
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                window.LoadEntries(m_File);
+                var results = window.Results;
+                var table = (ZalriLio.LogRescue.Grid.Column)Member(results, "mTableColumn");
+                Assert.True(table.CanFilter);
+                // What the grid raises when the column's drop-down is opened and a value chosen.
+                var dropDown = new ZalriLio.LogRescue.Grid.DropDownEventArgs(table);
+                Member(results, "lightweightGrid1_DropDown", null, dropDown);
+                object orders = dropDown.Values.Cast<object>().Single(v => v.ToString() == "dbo.Orders");
+                Member(results, "lightweightGrid1_Filter", null, new ZalriLio.LogRescue.Grid.FilterEventArgs(table, orders));
+                Assert.Equal(2, results.ExtractCount);
+                Assert.True(results.HasFilter);
+                Member(results, "lightweightGrid1_Filter", null, new ZalriLio.LogRescue.Grid.FilterEventArgs(table, null));
+                Assert.Equal(3, results.ExtractCount);
+            }
+        }
+
+        private static object Member(object owner, string name, params object[] args)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            return args.Length == 0 ? owner.GetType().GetField(name, flags).GetValue(owner)
+                : owner.GetType().GetMethod(name, flags).Invoke(owner, args);
+        }
+
         private static Control Shown(Control viewer)
         {
             return viewer.Controls.Cast<Control>().Single(c => c.Visible);

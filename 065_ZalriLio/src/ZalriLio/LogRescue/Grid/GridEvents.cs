@@ -246,26 +246,35 @@ namespace ZalriLio.LogRescue.Grid
 	}
 
 	/// <summary>
-	/// A column's filter changed.
+	/// A column's filter changed: the value chosen from its drop-down, null when cleared.
 	/// </summary>
 	public class FilterEventArgs : EventArgs
 	{
 		private readonly Column column;
+		private readonly object value;
 
-		public FilterEventArgs(Column column)
+		public FilterEventArgs(Column column) : this(column, null)
+		{
+		}
+
+		public FilterEventArgs(Column column, object value)
 		{
 			this.column = column;
+			this.value = value;
 		}
 
 		public Column Column { get { return column; } }
+
+		public object Value { get { return value; } }
 	}
 
 	/// <summary>
-	/// A column's filter box was opened.
+	/// A column's filter box was opened: the owner gives the values to choose from.
 	/// </summary>
 	public class DropDownEventArgs : EventArgs
 	{
 		private readonly Column column;
+		private IList values;
 
 		public DropDownEventArgs(Column column)
 		{
@@ -273,6 +282,12 @@ namespace ZalriLio.LogRescue.Grid
 		}
 
 		public Column Column { get { return column; } }
+
+		public IList Values
+		{
+			get { return values; }
+			set { values = value; }
+		}
 	}
 
 	/// <summary>

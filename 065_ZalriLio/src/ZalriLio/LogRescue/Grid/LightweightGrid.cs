@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -11,7 +12,8 @@ namespace ZalriLio.LogRescue.Grid
 	/// with the members they call). It holds no data: it asks its owner for the rows (GetData), each
 	/// cell's value (GetCell) and check state (GetCellCheck), draws the rows with 065's GridRenderer
 	/// and each column's cell renderer, the headers with GridCellPainter, and scrolls, selects,
-	/// checks, sorts (header click) and groups the rows.
+	/// checks, sorts (header click) and groups the rows; a filtering column's header drop-down offers
+	/// the values its owner gives (DropDown) and reports the one chosen (Filter).
 	/// </summary>
 	public class LightweightGrid : UserControl
 	{
@@ -408,8 +410,8 @@ namespace ZalriLio.LogRescue.Grid
 		}
 
 		/// <summary>
-		/// Closes a column's open filter box. This grid opens its filter boxes as the owner's
-		/// DropDown handler does, and keeps none open itself, so there is nothing to close.
+		/// Closes a column's open filter box. The box is a context menu that closes itself once a
+		/// value is chosen or the user clicks elsewhere, so there is nothing to close.
 		/// </summary>
 		public void ClosePopup()
 		{
@@ -642,10 +644,12 @@ namespace ZalriLio.LogRescue.Grid
 			Column2 column = (Column2)e.Item.Data;
 			if (canFilter && column.CanFilter && e.Click.X >= e.Item.Area.Right - 16)
 			{
+				DropDownEventArgs args = new DropDownEventArgs(column.Column);
 				if (DropDown != null)
 				{
-					DropDown(this, new DropDownEventArgs(column.Column));
+					DropDown(this, args);
 				}
+				ShowFilterMenu(column, args.Values, new Point(e.Item.Area.Right - 16, e.Item.Area.Bottom));
 				return;
 			}
 			if (!canSort || !column.CanSort)
@@ -660,6 +664,37 @@ namespace ZalriLio.LogRescue.Grid
 			column._SetSorting(next);
 			SortOrder(column);
 			BuildRows();
+		}
+
+		/// <summary>
+		/// The filter box: "(All)" and the owner's values; the one chosen becomes the column's filter.
+		/// </summary>
+		private void ShowFilterMenu(Column2 column, IList values, Point location)
+		{
+			ContextMenu menu = new ContextMenu();
+			List<object> choices = new List<object>();
+			choices.Add(null);
+			if (values != null)
+			{
+				foreach (object value in values)
+				{
+					choices.Add(value);
+				}
+			}
+			foreach (object choice in choices)
+			{
+				object value = choice;
+				menu.MenuItems.Add(value == null ? "(All)" : value.ToString(), delegate
+				{
+					column._SetFilter(value);
+					if (Filter != null)
+					{
+						Filter(this, new FilterEventArgs(column.Column, value));
+					}
+					Invalidate();
+				});
+			}
+			menu.Show(this, location);
 		}
 
 		private int HitRow(Point location)
