@@ -4,11 +4,34 @@ namespace ZalriLio.Shared.SQL.Server
 {
     /// <summary>
     /// Builds connection strings for a SQL Server: Windows authentication when no user name is
-    /// given, SQL Server authentication otherwise.
+    /// given, SQL Server authentication otherwise. An instance holds an open connection to the
+    /// server's master database.
     /// </summary>
-    public static class SQLServer
+    public class SQLServer : System.IDisposable
     {
         private const string APPLICATION_NAME = "ZalriLio";
+
+        private readonly SqlConnection m_Connection;
+
+        public SQLServer(bool integratedSecurity, string server, string userName, string password)
+        {
+            m_Connection = new SqlConnection(GetConnectionString(server, "master", integratedSecurity ? null : userName, password));
+            m_Connection.Open();
+        }
+
+        /// <summary>
+        /// The server's version, read from the connection's "major.minor.build" text.
+        /// </summary>
+        public SQLServerVersion GetVersion()
+        {
+            string[] parts = m_Connection.ServerVersion.Split('.');
+            return new SQLServerVersion(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
+        }
+
+        public void Dispose()
+        {
+            m_Connection.Dispose();
+        }
 
         public static string GetConnectionString(string server, string database, string userName, string password)
         {

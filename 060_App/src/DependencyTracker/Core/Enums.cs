@@ -6,7 +6,7 @@ namespace DependencyTracker.Core
     /// </summary>
     internal enum ProjectType : int
     {
-        Server = 0,
+        SqlServer = 0,
         Database = 1,
         Snapshot = 2,
         Backup = 3,

@@ -47,8 +47,8 @@ namespace DependencyTracker.Core
         private TextEdit m_txtDirectiory;
         private TextEdit m_UserArgs;
         private TextEdit m_UserExe;
-        private Control6 multiPane1;
-        private Control10 optionsFormNavigationPane1;
+        private MultiPane multiPane1;
+        private OptionsFormNavigationPane optionsFormNavigationPane1;
         private PanelControl panelControl1;
         private PanelControl panelControl2;
         private PanelControl panelControl5;
@@ -65,7 +65,7 @@ namespace DependencyTracker.Core
 
         public OptionsDialog()
         {
-            this.Initialize(Images.class298_0.image_9);
+            this.Initialize(Images.Images2.ProjectImage);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace DependencyTracker.Core
             this.panelControl5 = new PanelControl();
             this.btnCancel = new SimpleButton();
             this.btnOK = new SimpleButton();
-            this.multiPane1 = new Control6();
+            this.multiPane1 = new MultiPane();
             this.groupControl2 = new GroupControl();
             this.m_FocusTSQL = new CheckEdit();
             this.groupControl1 = new GroupControl();
@@ -128,7 +128,7 @@ namespace DependencyTracker.Core
             this.label2 = new Label();
             this.panelControl2 = new PanelControl();
             this.panelControl9 = new PanelControl();
-            this.optionsFormNavigationPane1 = new Control10();
+            this.optionsFormNavigationPane1 = new OptionsFormNavigationPane();
             this.panelControl1.BeginInit();
             this.panelControl1.SuspendLayout();
             this.panelControl5.BeginInit();
@@ -500,7 +500,7 @@ namespace DependencyTracker.Core
                         action.CaptureValues();
                     }
                 }
-                this.projectOptionsPage.method_1(this.iOptions);
+                this.projectOptionsPage.LoadItems(this.iOptions);
             }
         }
 

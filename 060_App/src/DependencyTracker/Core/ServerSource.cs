@@ -52,7 +52,7 @@ namespace DependencyTracker.Core
             set => password = value;
         }
 
-        public virtual ProjectType Type => ProjectType.Server;
+        public virtual ProjectType Type => ProjectType.SqlServer;
 
         [DoNotCaptureVariables]
         public virtual bool IsSameSource(IDataSource other)

@@ -23,7 +23,7 @@ namespace DependencyTracker.Core
 
             switch (type)
             {
-                case ProjectType.Server:
+                case ProjectType.SqlServer:
                     return new ServerSource();
 
                 case ProjectType.Database:

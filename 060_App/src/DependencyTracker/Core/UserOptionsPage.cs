@@ -8,7 +8,7 @@ namespace DependencyTracker.Core
 	/// <summary>
 	/// Base for options pages: a bold caption strip docked at the top.
 	/// </summary>
-	internal class UserOptionsPage : Control8
+	internal class UserOptionsPage : MultiPanePage
 	{
 		public UserOptionsPage()
 		{
