@@ -1,4 +1,4 @@
-using ns22;
+using ZalriLio.Shared.Controls.SQL;
 using ZalriLio.Shared.SQL.Server;
 using ZalriLio.SQLTools.UI.MyComparisonProjects.Util;
 
@@ -29,7 +29,7 @@ namespace DependencyTracker.Core
 				this.SetConnectionDetails("(local)", database, userName, password, true);
 				return;
 			}
-			this.method_1(server, database);
+			this.Init(server, database);
 			this.txtPassword1.Text = password;
 			this.txtUserName1.Text = userName;
 			if (integratedSecurity)
@@ -40,7 +40,7 @@ namespace DependencyTracker.Core
 			this.optSQLAuthentication1.Checked = true;
 		}
 
-		public override string[] GetAvailableServers(bool refresh)
+		public override string[] GetServerNames(bool refresh)
 		{
 			string[] result = new string[]
 			{
