@@ -31,9 +31,9 @@ namespace ns22
 
             btnRemove.Enabled = false;
 
-            btnAddFile.Image = CreateCompatibleImage(Images.Default.AddFile);
-            btnAddFolder.Image = CreateCompatibleImage(Images.Default.AddFolder);
-            btnRemove.Image = CreateCompatibleImage(Images.Default.Remove);
+            btnAddFile.Image = CreateCompatibleImage(Images.Images2.AddFileImage);
+            btnAddFolder.Image = CreateCompatibleImage(Images.Images2.AddFolderImage);
+            btnRemove.Image = CreateCompatibleImage(Images.Images2.DeleteImage);
 
             addFolderLocation = btnAddFolder.Location;
             UpdateButtons();
@@ -103,10 +103,10 @@ namespace ns22
 
         private void LocalizeCaptions()
         {
-            lblFilesAndFolders.Text = LocalizedStrings.GetString("SelectFilesFolders.lblFilesAndFolders.Caption");
-            btnAddFile.Text = LocalizedStrings.GetString("SelectFilesFolders.btnAddFile.Caption");
-            btnRemove.Text = LocalizedStrings.GetString("SelectFilesFolders.btnRemove.Caption");
-            btnAddFolder.Text = LocalizedStrings.GetString("SelectFilesFolders.btnAddFolder.Caption");
+            lblFilesAndFolders.Text = LocalizedStrings.GetText("SelectFilesFolders.lblFilesAndFolders.Caption");
+            btnAddFile.Text = LocalizedStrings.GetText("SelectFilesFolders.btnAddFile.Caption");
+            btnRemove.Text = LocalizedStrings.GetText("SelectFilesFolders.btnRemove.Caption");
+            btnAddFolder.Text = LocalizedStrings.GetText("SelectFilesFolders.btnAddFolder.Caption");
         }
 
         private void InitializeComponent()
@@ -178,7 +178,7 @@ namespace ns22
             openFileDialog.CheckFileExists = true;
             openFileDialog.CheckPathExists = true;
             openFileDialog.Multiselect = true;
-            openFileDialog.Title = LocalizedStrings.GetString("FilesAndFolders.SelectFile.Caption");
+            openFileDialog.Title = LocalizedStrings.GetText("FilesAndFolders.SelectFile.Caption");
             openFileDialog.Filter = Filter;
 
             if (openFileDialog.ShowDialog(this) == DialogResult.OK)
@@ -191,7 +191,7 @@ namespace ns22
             var folderBrowserDialog = new FolderBrowserDialog();
 
             folderBrowserDialog.ShowNewFolderButton = false;
-            folderBrowserDialog.Description = LocalizedStrings.GetString("FilesAndFolders.SelectFolder.Description");
+            folderBrowserDialog.Description = LocalizedStrings.GetText("FilesAndFolders.SelectFolder.Description");
 
             if (folderBrowserDialog.ShowDialog(this) == DialogResult.OK)
                 listBox.Items.Add(folderBrowserDialog.SelectedPath);
