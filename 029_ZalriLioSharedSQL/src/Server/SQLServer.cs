@@ -13,8 +13,17 @@ namespace ZalriLio.Shared.SQL.Server
 
         private readonly SqlConnection m_Connection;
 
+        private readonly string m_Server;
+        private readonly bool m_IntegratedSecurity;
+        private readonly string m_UserName;
+        private readonly string m_Password;
+
         public SQLServer(bool integratedSecurity, string server, string userName, string password)
         {
+            m_Server = server;
+            m_IntegratedSecurity = integratedSecurity;
+            m_UserName = userName;
+            m_Password = password;
             m_Connection = new SqlConnection(GetConnectionString(server, "master", integratedSecurity ? null : userName, password));
             m_Connection.Open();
         }
@@ -26,6 +35,14 @@ namespace ZalriLio.Shared.SQL.Server
         {
             string[] parts = m_Connection.ServerVersion.Split('.');
             return new SQLServerVersion(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
+        }
+
+        /// <summary>
+        /// The names of this server's databases, as this instance's login sees them.
+        /// </summary>
+        public string[] GetDatabases(bool forceRefresh)
+        {
+            return GetDatabases(m_Server, m_IntegratedSecurity, m_UserName, m_Password, forceRefresh);
         }
 
         public void Dispose()

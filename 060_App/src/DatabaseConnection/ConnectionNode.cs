@@ -36,9 +36,9 @@ namespace DatabaseConnection
 			{
 				ConnectionSettings loginInformation = loginNode.GetValue(0) as ConnectionSettings;
 
-				// With integrated security the password is sent as null, but the user name is
-				// still passed.
-				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.Password, loginInformation.UserName, -1));
+				// With integrated security the user name is sent as null, which asks for the
+				// Windows login.
+				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.UserName, loginInformation.Password, -1));
                 sqlConnection.Open();
             }
 			catch (Exception e)

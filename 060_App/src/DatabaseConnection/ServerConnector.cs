@@ -32,9 +32,9 @@ namespace DatabaseConnection
 				if (SqlServerConnection != null)
 					SqlServerConnection.Dispose();
 				State = ConnectionState.Disconnected;
-				// The password is passed only for SQL authentication; integrated security sends
+				// The user name is passed only for SQL authentication; integrated security sends
 				// null.
-				SqlServerConnection = new SQLServer(UseIntegratedSecurity, Name, UseIntegratedSecurity ? null : Password, UserName);
+				SqlServerConnection = new SQLServer(UseIntegratedSecurity, Name, UseIntegratedSecurity ? null : UserName, Password);
                 // A null version counts as a failed connection, so State ends as Failed rather
                 // than Connected.
                 if (SqlServerConnection.GetVersion() == null)
