@@ -4,11 +4,51 @@ namespace ZalriLio.Shared.SQL.Server
 {
     /// <summary>
     /// Builds connection strings for a SQL Server: Windows authentication when no user name is
-    /// given, SQL Server authentication otherwise.
+    /// given, SQL Server authentication otherwise. An instance holds an open connection to the
+    /// server's master database.
     /// </summary>
-    public static class SQLServer
+    public class SQLServer : System.IDisposable
     {
         private const string APPLICATION_NAME = "ZalriLio";
+
+        private readonly SqlConnection m_Connection;
+
+        private readonly string m_Server;
+        private readonly bool m_IntegratedSecurity;
+        private readonly string m_UserName;
+        private readonly string m_Password;
+
+        public SQLServer(bool integratedSecurity, string server, string userName, string password)
+        {
+            m_Server = server;
+            m_IntegratedSecurity = integratedSecurity;
+            m_UserName = userName;
+            m_Password = password;
+            m_Connection = new SqlConnection(GetConnectionString(server, "master", integratedSecurity ? null : userName, password));
+            m_Connection.Open();
+        }
+
+        /// <summary>
+        /// The server's version, read from the connection's "major.minor.build" text.
+        /// </summary>
+        public SQLServerVersion GetVersion()
+        {
+            string[] parts = m_Connection.ServerVersion.Split('.');
+            return new SQLServerVersion(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
+        }
+
+        /// <summary>
+        /// The names of this server's databases, as this instance's login sees them.
+        /// </summary>
+        public string[] GetDatabases(bool forceRefresh)
+        {
+            return GetDatabases(m_Server, m_IntegratedSecurity, m_UserName, m_Password, forceRefresh);
+        }
+
+        public void Dispose()
+        {
+            m_Connection.Dispose();
+        }
 
         public static string GetConnectionString(string server, string database, string userName, string password)
         {
