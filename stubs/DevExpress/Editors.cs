@@ -190,7 +190,15 @@ namespace DevExpress.XtraEditors.Controls
         public CheckedListBoxItem(object value, string description) { Value = value; Description = description; }
         public object Value { get; set; }
         public string Description { get; set; }
-        public CheckState CheckState { get; set; }
+        CheckState checkState;
+        internal System.Windows.Forms.CheckedListBox Owner;
+        // Setting an item's state in code ticks or clears its row, so the list's CheckedItems follow it.
+        public CheckState CheckState
+        {
+            get { return checkState; }
+            set { checkState = value; int i = Owner == null ? -1 : Owner.Items.IndexOf(this); if (i >= 0 && Owner.GetItemCheckState(i) != value) Owner.SetItemCheckState(i, value); }
+        }
+        internal void SetCheckState(CheckState value) { checkState = value; }
         public bool Enabled { get; set; } = true;
         public override string ToString() { return Description ?? Value?.ToString() ?? ""; }
     }
@@ -780,7 +788,7 @@ namespace DevExpress.XtraEditors
         void BeginInvokeIfCreated(Action a) { if (IsHandleCreated) BeginInvoke(a); else a(); }
         CheckedListBoxItemCollection items;
         public new CheckedListBoxItemCollection Items { get { return items ?? (items = new CheckedListBoxItemCollection(this)); } }
-        protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs e) { base.OnItemCheck(e); if (e.Index >= 0 && e.Index < base.Items.Count) ((CheckedListBoxItem)base.Items[e.Index]).CheckState = e.NewValue; }
+        protected override void OnItemCheck(System.Windows.Forms.ItemCheckEventArgs e) { base.OnItemCheck(e); if (e.Index >= 0 && e.Index < base.Items.Count) ((CheckedListBoxItem)base.Items[e.Index]).SetCheckState(e.NewValue); }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public new event Controls.ItemCheckEventHandler ItemCheck;
         public event ItemCheckingEventHandler ItemChecking;

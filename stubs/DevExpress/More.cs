@@ -158,10 +158,10 @@ namespace DevExpress.XtraEditors.Controls
         internal CheckedListBoxItemCollection(CheckedListBox box) { this.box = box; }
         public int Count { get { return box.Items.Count; } }
         public CheckedListBoxItem this[int index] { get { return (CheckedListBoxItem)box.Items[index]; } }
-        public int Add(CheckedListBoxItem item) { int i = box.Items.Add(item); box.SetItemCheckState(i, item.CheckState); return i; }
+        public int Add(CheckedListBoxItem item) { item.Owner = box; int i = box.Items.Add(item); box.SetItemCheckState(i, item.CheckState); return i; }
         public int Add(object value) { return Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); }
         public int Add(object value, bool isChecked) { return Add(new CheckedListBoxItem(value, isChecked)); }
-        public void Insert(int index, CheckedListBoxItem item) { box.Items.Insert(index, item); box.SetItemCheckState(index, item.CheckState); }
+        public void Insert(int index, CheckedListBoxItem item) { item.Owner = box; box.Items.Insert(index, item); box.SetItemCheckState(index, item.CheckState); }
         public void Remove(CheckedListBoxItem item) { box.Items.Remove(item); }
         public void RemoveAt(int index) { box.Items.RemoveAt(index); }
         public void Clear() { box.Items.Clear(); }

@@ -4,6 +4,13 @@
  * start. Under Mono the Windows Forms queue is Mono's own, so no native message is ever waiting:
  * PeekMessage finds none and the pumps return at once. Built into libnative.so by
  * NativeHost.targets; Backend.dll.config maps the three user32 entries to it.
+ *
+ * SendMessageA, which the profiler's source text box (057 CodeTextBox, and SourceCodeViewer's line
+ * numbers) sends EM_GETFIRSTVISIBLELINE, EM_LINESCROLL and EM_GETSEL with, is mapped to native.c's
+ * SendMessage (the source-control pane's). Under Mono's X11 driver a handle is no native edit
+ * control and the text box's lines and selection are Mono's own, so nothing is done and 0 comes back:
+ * the first visible line reads as 0, the box does not scroll, and EM_GETSEL leaves its two
+ * positions as the caller set them (0), so Find starts from the top.
  */
 int PeekMessage(void *msg, int window, int filterMin, int filterMax, int remove) { return 0; }
 int TranslateMessage(void *msg) { return 0; }

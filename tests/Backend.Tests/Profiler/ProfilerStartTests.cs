@@ -108,8 +108,9 @@ namespace Backend.Tests.Profiler
                     timer.Stop();
                     var list = (DevExpress.XtraEditors.CheckedListBoxControl)typeof(CustomFilterDialog).GetField("checkedListBoxControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
                     offered = list.Items.Cast<DevExpress.XtraEditors.Controls.CheckedListBoxItem>().Select(i => (string)i.Value).ToArray();
-                    for (int i = 0; i < offered.Length; i++)
-                        list.SetItemChecked(i, offered[i] == "Sample");
+                    // None clears every tick (the item's CheckState), then Sample alone is ticked.
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "&None").PerformClick();
+                    list.SetItemChecked(Array.IndexOf(offered, "Sample"), true);
                     dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
                 };
                 timer.Start();
