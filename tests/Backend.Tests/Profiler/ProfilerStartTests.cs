@@ -195,46 +195,47 @@ namespace Backend.Tests.Profiler
 
         /// <summary>
         /// The program's UI thread (STA, with its name, by which MainForm hands work to it), running
-        /// a message loop for this class's tests: the main window is one a process, and its messages
-        /// go to the thread that showed it. After the tests the window is closed there.
+        /// this class's tests one after another: the main window is one a process, made and shown
+        /// on this thread. After the tests the window is closed there and the thread ends; it keeps
+        /// no message loop of its own between the tests (the dialogs run theirs).
         /// </summary>
         public sealed class MainThread : IDisposable
         {
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> _work = new System.Collections.Concurrent.BlockingCollection<Action>();
             private readonly Thread _thread;
-            private Control _marshal;
 
             public MainThread()
             {
-                var ready = new ManualResetEvent(false);
                 _thread = new Thread(() =>
                 {
-                    _marshal = new Control();
-                    _marshal.CreateControl();
-                    ready.Set();
-                    Application.Run();
+                    foreach (Action action in _work.GetConsumingEnumerable())
+                        action();
                 });
                 _thread.Name = "MainThread";
                 _thread.SetApartmentState(ApartmentState.STA);
                 _thread.IsBackground = true;
                 _thread.Start();
-                ready.WaitOne();
             }
 
             public void Run(Action action)
             {
                 Exception failure = null;
-                IAsyncResult done = _marshal.BeginInvoke((MethodInvoker)delegate
+                var done = new ManualResetEvent(false);
+                _work.Add(() =>
                 {
-                    try { action(); }
+                    try { action(); Application.DoEvents(); }
                     catch (Exception e) { failure = e; }
+                    finally { done.Set(); }
                 });
-                Assert.True(done.AsyncWaitHandle.WaitOne(60000));
+                Assert.True(done.WaitOne(60000));
                 Assert.Null(failure);
             }
 
             public void Dispose()
             {
                 Run(() => AppSettings.MainWindow.Close());
+                _work.CompleteAdding();
+                Assert.True(_thread.Join(60000));
             }
         }
     }
