@@ -5,20 +5,16 @@ namespace ZalriLio.DependencyViewer.UsageReporting
 	/// <summary>
 	/// Stand-in for the program's usage reporting (a host service, not rebuilt): written for this
 	/// build from its callers (AppHost, the add-objects dialog, the diagram, the work area). It
-	/// sends nothing anywhere; it only keeps the last event it was handed.
+	/// sends nothing anywhere.
 	/// </summary>
 	internal class DependencyTrackerApplicationUsageHelper : IDisposable
 	{
-		public object LastEvent { get; private set; }
-
 		public void ReportFeatureUsage(FeatureUsageEvent usageEvent)
 		{
-			LastEvent = usageEvent;
 		}
 
 		public void ReportProductUsage(ProductUsageEventType eventType)
 		{
-			LastEvent = eventType;
 		}
 
 		public void Dispose()
