@@ -37,7 +37,7 @@ internal class SqbMessageParser
 		catch (System.Resources.MissingManifestResourceException)
 		{
 			string messageFormat = Messages.FastRes(errorCode < 500 ? "SQB2MTF_WARNING" : "SQB2MTF_ERROR");
-			message = string.Format(messageFormat, line.Substring(errorMarker.Index + errorMarkerString.Length).Trim());
+			message = string.Format(messageFormat, line.Substring(errorMarker.Index + errorMarker.Length).Trim());
 		}
 
 		if (errorCode < 500)

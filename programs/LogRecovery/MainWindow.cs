@@ -127,13 +127,8 @@ namespace LogRecovery
 
         private void ShowBackupFiles()
         {
-            using (Form dialog = new Form())
+            using (BackupFilesDialog dialog = new BackupFilesDialog())
             {
-                BackupFileChooser chooser = new BackupFileChooser();
-                chooser.Dock = DockStyle.Fill;
-                dialog.Text = "Backup Files";
-                dialog.ClientSize = new Size(520, 320);
-                dialog.Controls.Add(chooser);
                 dialog.ShowDialog(this);
             }
         }

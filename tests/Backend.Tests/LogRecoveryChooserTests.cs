@@ -1,6 +1,8 @@
+extern alias LogRecoveryProgram;
 using System;
 using System.Drawing;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -8,6 +10,8 @@ using Xunit;
 using ZalriLio.LogRescue.Backup;
 using ZalriLio.LogRescue.Grid;
 using ZalriLio.LogRescue.UI;
+using ZalriLio.BackupReader.SqbReader;
+using BackupFilesDialog = LogRecoveryProgram::LogRecovery.BackupFilesDialog;
 
 namespace Backend.Tests
 {
@@ -77,47 +81,89 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 2, the passwords: the password panel lists the encrypted backups; Apply stays off
-        /// while the password is blank, then sets it on the ticked backup.
+        /// Job 2, the passwords, in the program's Backup Files dialog: an encrypted SQB backup made here
+        /// is examined by the chooser and listed in the password panel; Apply stays off while the
+        /// password is blank; a wrong password is set, the converter refuses it and the panel's row
+        /// holds why; the right one converts the backup to its native stream.
         /// </summary>
         [Fact]
-        public void PasswordPanelSetsThePasswordOfTheTickedBackup()
+        public void WrongPasswordIsReportedAndTheRightOneConvertsTheBackup()
         {
             string folder = Path.Combine(Path.GetTempPath(), "logrec-" + Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            byte[] block = new byte[512];
-            Encoding.ASCII.GetBytes("SSBE").CopyTo(block, 508);
-            block[506] = 0x01;
             string sqb = Path.Combine(folder, "orders.sqb");
-            File.WriteAllBytes(sqb, block);
-            var backup = new BackupFile(sqb);
-            backup.Examine();
-            var files = new BackupFiles();
-            files.Add(backup);
+            byte[] payload = Encoding.ASCII.GetBytes("TAPE log backup of Sales " + new string('x', 3000));
+            WriteEncryptedSqb(sqb, payload, "s3cret");
 
-            using (var form = new Form())
-            using (var panel = new BackupFilePasswordControl())
+            using (var dialog = new BackupFilesDialog())
             {
-                form.Controls.Add(panel);
-                form.Show();
-                panel.Files = files;
-                var grid = (LightweightGrid)panel.Controls.Find("m_Grid", true)[0];
-                var password = (TextBox)panel.Controls.Find("m_Password", true)[0];
-                var apply = (Button)panel.Controls.Find("m_Apply", true)[0];
-                Assert.Equal(1, grid.VisibleRowCount);
+                dialog.Show();
+                var backup = new BackupFile(sqb);
+                dialog.Chooser.GetBackupFiles().Add(backup);
+                var examiner = (BackupFileExaminer)typeof(BackupFileChooser)
+                    .GetField("m_Examiner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog.Chooser);
+                examiner.Examine(backup);
+                DateTime until = DateTime.Now.AddSeconds(10);
+                while (dialog.Passwords.Files.Count == 0 && DateTime.Now < until)
+                {
+                    Application.DoEvents();
+                }
+                Assert.True(backup.IsEncrypted);
+                Assert.Same(backup, dialog.Passwords.Files[0]);
 
-                // The button follows each tick (and key release in the box).
+                var grid = (LightweightGrid)dialog.Passwords.Controls.Find("m_Grid", true)[0];
+                var password = (TextBox)dialog.Passwords.Controls.Find("m_Password", true)[0];
+                var apply = (Button)dialog.Passwords.Controls.Find("m_Apply", true)[0];
                 password.Text = "   ";
                 grid.SetChecked(0, true);
                 Assert.False(apply.Enabled);
-                Assert.False(panel.AllPasswordsSet);
+
+                password.Text = "wrong";
+                grid.SetChecked(0, true);
+                apply.PerformClick();
+                Assert.Contains("Incorrect SQB password", backup.LastError.Message);
+                Assert.False(backup.IsExtracted);
+                Assert.False(dialog.Passwords.AllPasswordsSet);
 
                 password.Text = "s3cret";
-                grid.SetChecked(0, true);
-                Assert.True(apply.Enabled);
                 apply.PerformClick();
-                Assert.Equal("s3cret", backup.Password);
-                Assert.True(panel.AllPasswordsSet);
+                Assert.Null(backup.LastError);
+                Assert.Equal(payload, File.ReadAllBytes(backup.ExtractedFilename));
+                Assert.True(dialog.Passwords.AllPasswordsSet);
+            }
+        }
+
+        /// <summary>
+        /// An SQB file in the 512-byte header layout, its header and one zlib extent encrypted in
+        /// Enc256v3 mode (020's reader, which the converter stand-in reads it with).
+        /// </summary>
+        private static void WriteEncryptedSqb(string path, byte[] payload, string password)
+        {
+            byte[] header = new byte[512];
+            header[0] = 4;
+            Encoding.ASCII.GetBytes("SSBE").CopyTo(header, 1);
+            header[5] = 2;                                            // major version
+            BitConverter.GetBytes((long)payload.Length).CopyTo(header, 9);
+            header[505] = 2;                                          // zlib
+            header[506] = 2;                                          // log backup
+            header[507] = 4;
+            Encoding.ASCII.GetBytes("SSBE").CopyTo(header, 508);
+            byte[] key, counter;
+            AES.GetKeys(password, null, out key, out counter, TVDIEncryptionMode.Enc256v3);
+            AES.DecryptBlock(header, 0, 506, key, new byte[AES.AESBlockSizeInBytes]);
+
+            var zlib = new MemoryStream();
+            zlib.WriteByte(0x78); zlib.WriteByte(0x9C);
+            using (var deflate = new DeflateStream(zlib, CompressionMode.Compress, true)) deflate.Write(payload, 0, payload.Length);
+            zlib.Write(new byte[4], 0, 4);                            // adler32, not checked by the reader
+            byte[] extent = zlib.ToArray();
+            AES.DecryptBlock(extent, 0, extent.Length, key, counter);
+            using (FileStream fs = File.Create(path))
+            {
+                fs.Write(header, 0, header.Length);
+                fs.Write(BitConverter.GetBytes(extent.Length), 0, 4);
+                fs.Write(extent, 0, extent.Length);
+                fs.Write(BitConverter.GetBytes(0), 0, 4);
             }
         }
     }
