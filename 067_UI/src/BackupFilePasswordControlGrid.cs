@@ -13,8 +13,8 @@ internal partial class BackupFilePasswordControl
 	/// </summary>
 	protected override void OnLoad(EventArgs e)
 	{
-		m_Grid.AddColumn(new Column("File", 230), new AlternatingRowRenderer());
-		m_Grid.AddColumn(new Column("Password", 260), new BackupFileCellRenderer2());
+		m_Grid.AddColumn(new Column("File", 200), new AlternatingRowRenderer());
+		m_Grid.AddColumn(new Column("Password", 320), new BackupFileCellRenderer2());
 		base.OnLoad(e);
 	}
 
