@@ -169,7 +169,12 @@ namespace LogRecovery
             }
             m_Results.RefreshDisplay();
             if (first != null)
+            {
+                // NavigateToExtract selects the row without raising the grid's row change: the
+                // entry view is told here.
                 m_Results.NavigateToExtract(first);
+                m_Results.OnExtractSelected(new ExtractSelectedEventArgs(first, m_Results.Engine, false));
+            }
             m_StatusText.Text = string.Format("{0} found for '{1}'", finder.MatchesFound, text);
             return finder.MatchesFound;
         }

@@ -168,6 +168,7 @@ namespace Backend.Tests
                 Assert.True(window.Results.Extracts[0].UserFindSelected);
                 Assert.False(window.Results.Extracts[1].UserFindSelected);
                 Assert.True(window.Results.Extracts[2].UserFindSelected);
+                Assert.Same(window.Results.Extracts[0], window.Entry.Extract);
             }
         }
     }
