@@ -6,7 +6,7 @@ namespace ZalriLio.Profiler.Transfer
 	{
 		/// <summary>32-bit Intel; addresses in the data stream are 4 bytes.</summary>
 		IA32 = 0,
-		/// <summary>Another name for the same 32-bit Intel architecture.</summary>
-		x86 = IA32
+		/// <summary>Addresses are 8 bytes, as a saved memory snapshot holds them (MemorySnapshot reads a file under it).</summary>
+		x86 = 1
 	}
 }

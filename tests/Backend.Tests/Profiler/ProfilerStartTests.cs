@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using ZalriLio.Profiler.Engine;
+using ZalriLio.Profiler.Engine.Memory;
 using ZalriLio.Profiler.Engine.Performance;
 using ZalriLio.Profiler.UI;
 
@@ -17,7 +18,7 @@ namespace Backend.Tests.Profiler
     /// The one main window (AppSettings.MainWindow) of the program's start after its splash
     /// (ProjectLoader.Main, which programs/Profiler calls): job 1, its start page and title; job 4,
     /// saved results opened through the main controller, a method's source shown with its line
-    /// timings, and the methods filtered by namespace; job 6, the about box from the Help command. The window is closed once, after them.
+    /// timings, the methods filtered by namespace, and a saved object's allocating source; job 6, the about box from the Help command. The window is closed once, after them.
     /// </summary>
     public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainThread>, IDisposable
     {
@@ -125,6 +126,34 @@ namespace Backend.Tests.Profiler
         }
 
         [Fact]
+        public void ObjectInSavedMemoryResultsShowsItsAllocatingSource()
+        {
+            string source = WriteSource();
+            string file = Path.Combine(_dir, "memory.profilerresults");
+            SaveMemoryResults(source, file);
+            string[] shownObjects = null, labels = null;
+            string shownText = null;
+
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                MemoryResults opened = (MemoryResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                var objects = (MemoryObjectsControl)views.IAllObjectsControl;
+                shownObjects = Enumerable.Range(0, objects.GridView.DataRowCount).Select(i => (string)objects.GridView.GetRowCellValue(i, "Description")).ToArray();
+                var viewer = (Control)views.IEditorControl;
+                shownText = Descendants(viewer).OfType<CodeTextBox>().Single().Text;
+                labels = Descendants(viewer).OfType<EllipsisLabel>().Select(l => l.Text).ToArray();
+            });
+
+            // The whole 64-bit id comes back from the file.
+            Assert.Equal(new[] { "Order ID " + 0x7f0012345678 }, shownObjects);
+            Assert.Contains(" File name:   " + source, labels);
+            Assert.Equal(File.ReadAllText(source), shownText.Replace("\r\n", "\n"));
+        }
+
+        [Fact]
         public void HelpAboutShowsTheAboutBox()
         {
             string shown = null;
@@ -180,6 +209,41 @@ namespace Backend.Tests.Profiler
             Project project = new Project();
             project.ApplicationDefinition = new Win32ApplicationDefinition(Path.Combine(Path.GetDirectoryName(source), "Sample.exe"), "", Path.GetDirectoryName(source));
             results.Project = project;
+            results.SaveToDisk(file);
+        }
+
+        /// <summary>Sample.Program.Work (lines 5 to 8 of the source) allocated one Sample.Order, saved as the results' own save does.</summary>
+        internal static void SaveMemoryResults(string source, string file)
+        {
+            MemorySnapshot snapshot = new MemorySnapshot(false);
+            foreach (string text in new[] { "Sample.Order", "Sample.Program", "Sample", "Sample.exe", "Work", source })
+                snapshot.ThreadNameMappings.GetOrAddId(text);
+            ClassInfo order = new ClassInfo { typeId = 7, className = "Sample.Order", assemblyName = "Sample", moduleName = "Sample.exe", aliveCount = 1, aliveSize = 24, historyCount = 1 };
+            ClassInfo program = new ClassInfo { typeId = 8, className = "Sample.Program", assemblyName = "Sample", moduleName = "Sample.exe" };
+            snapshot.ClassInfos.AddClassInfo(order);
+            snapshot.ClassInfos.AddClassInfo(program);
+            FunctionInfo work = FunctionInfo.CreateWithId(3);
+            work.fullName = "Work";
+            work.owningClass = program;
+            work.filePath = source;
+            work.firstLine = 5;
+            work.lastLine = 8;
+            snapshot.FunctionInfos.AddFunctionInfo(work);
+            MemThreadInfo allocation = MemThreadInfo.Create(1);
+            allocation.StartFunction = work;
+            allocation.CallStack = new[] { work };
+            snapshot.MemThreadInfos.Add(allocation);
+            ObjectInfo instance = ObjectInfo.GetEmptyObjectInfo(0x7f0012345678);
+            instance.size = 24;
+            instance.classInfo = order;
+            instance.threadInfo = allocation;
+            instance.description = "Sample.Order";
+            snapshot.ObjectInfos.InitializeCapacity(1);
+            snapshot.ObjectInfos.UniqueIds[0] = snapshot.ObjectInfos.GetSortedUniqueIds()[0] = snapshot.ObjectInfos.GetAddressesByUniqueId()[0] = instance.uniqueId;
+            snapshot.ObjectInfos.GetObjects()[0] = instance;
+            MemoryResults results = new MemoryResults(snapshot);
+            results.SetVersion(3F);
+            results.Project = new Project();
             results.SaveToDisk(file);
         }
 
