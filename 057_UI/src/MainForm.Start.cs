@@ -43,6 +43,8 @@ internal sealed partial class MainForm
 		}
 
 		CreateToolWindows();
+		// No results are shown yet (as after PrepareForNewResults), so the first results shown lay out their windows.
+		m_ProfilerModeBefore = -1;
 
 		myProjMgr.AddStateChanged(new EventHandler(this.OnTitleChanged));
 		myProjMgr.AddProjectChanged(new EventHandler(this.OnTitleChanged));
