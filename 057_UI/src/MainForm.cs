@@ -2674,7 +2674,7 @@ internal sealed partial class MainForm : Form
 		{
 			try
 			{
-				ReportExporter.ExportObjectsAndClasses(m_CurrentResults, rc.IAllObjectsControl.GridView, rc.IAllClassesControl.GridView);
+				ReportExporter.ExportObjectsAndClasses(m_CurrentResults, rc.IAllClassesControl.GridView, rc.IAllObjectsControl.GridView);
 			}
 			catch (Exception x)
 			{
