@@ -2674,6 +2674,7 @@ internal sealed partial class MainForm : Form
 		{
 			try
 			{
+				// ExportObjectsAndClasses saves its third grid as the objects file and its second as the classes file.
 				ReportExporter.ExportObjectsAndClasses(m_CurrentResults, rc.IAllClassesControl.GridView, rc.IAllObjectsControl.GridView);
 			}
 			catch (Exception x)

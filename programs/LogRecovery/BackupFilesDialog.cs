@@ -9,8 +9,8 @@ namespace LogRecovery
     /// <summary>
     /// File > Backup Files (in no file: written from its parts' callers): 067's backup file chooser and,
     /// below it, the password panel listing the chosen encrypted SQB backups
-    /// (BackupFiles.GetPasswordProtectedFiles). Apply sets the typed password on the ticked backups; the
-    /// encrypted backups are then converted with their passwords (066's SqbFileExtractor, which runs
+    /// (BackupFiles.GetPasswordProtectedFiles). Apply sets the typed password on the ticked backups; once each
+    /// chosen encrypted backup has one (BackupFiles.AreAllPasswordsSet), they are converted with their passwords (066's SqbFileExtractor, which runs
     /// sqb2mtf), and one its password does not open shows the converter's error in the panel.
     /// </summary>
     internal class BackupFilesDialog : Form
@@ -30,7 +30,7 @@ namespace LogRecovery
             EventHandler listEncrypted = delegate { Passwords.Files = Chooser.GetBackupFiles().GetPasswordProtectedFiles(); };
             Chooser.AddSelectionChanged(listEncrypted);
             Chooser.AddFilesChanged(listEncrypted);
-            Passwords.StateChanged += delegate { ExtractPasswordProtected(); };
+            Passwords.StateChanged += delegate { if (Passwords.Files.AreAllPasswordsSet) ExtractPasswordProtected(); };
         }
 
         /// <summary>

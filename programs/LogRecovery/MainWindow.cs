@@ -170,7 +170,7 @@ namespace LogRecovery
             m_Results.RefreshDisplay();
             if (first != null)
             {
-                // NavigateToExtract selects the row without raising the grid's row change: the
+                // NavigateToExtract only brings the row into view and raises no row change: the
                 // entry view is told here.
                 m_Results.NavigateToExtract(first);
                 m_Results.OnExtractSelected(new ExtractSelectedEventArgs(first, m_Results.Engine, false));
