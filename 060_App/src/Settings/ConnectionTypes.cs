@@ -12,5 +12,9 @@ namespace Settings
     Connected = 2,
     Failed = 3,
     Cancelled = 4,
+    // The two kinds of options change that a project's diagram handles (ProjectDiagram's
+    // onOptionsChanged reads them from OptionsChangedEventArgs.Type).
+    FileGroupVisibility = 5,
+    ConstraintVisibility = 6,
   }
 }
