@@ -712,9 +712,9 @@ namespace App.ProjectDialogs
 		private void treeList_BeforeExpand(object sender, DevExpress.XtraTreeList.BeforeExpandEventArgs e)
 		{
 			ServerConnector instance = e.Node.GetValue(0) as ServerConnector;
-			// Only a server in the Available state connects. A node that is already connected or
-			// failed expands with whatever children it has.
-			if (instance.State != ServerConnector.ConnectionState.Available) 
+			// Only a server not yet connected (Disconnected) connects. A node that is already
+			// connected or failed expands with whatever children it has.
+			if (instance.State != ServerConnector.ConnectionState.Disconnected) 
 				return;
 
 			this.Cursor = Cursors.WaitCursor;
@@ -747,8 +747,8 @@ namespace App.ProjectDialogs
 							{
 								db.Connected = true;
 								db.UseIntegratedSecurity = oIntegratedLogin.UseIntegratedSecurity;
-								db.Password = oIntegratedLogin.UserName;
-								db.UserName = oIntegratedLogin.Password;
+								db.UserName = oIntegratedLogin.UserName;
+								db.Password = oIntegratedLogin.Password;
 							}
 						}
 					}
@@ -777,7 +777,7 @@ namespace App.ProjectDialogs
 
 			// is this an instance node?
 			//
-			if ((instance != null) && (instance.State != ServerConnector.ConnectionState.Available))
+			if ((instance != null) && (instance.State != ServerConnector.ConnectionState.Disconnected))
 			{
 				// an instance node
 				//
