@@ -29,7 +29,7 @@ namespace ns12
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.GroupBox groupBox1;
-		private App.Controls.Control4 m_MiniPrintPreviewControl;
+		private App.Controls.PreviewControl m_MiniPrintPreviewControl;
 		private System.Windows.Forms.GroupBox groupBox2;
 		private System.Windows.Forms.GroupBox groupBox3;
 		private DevExpress.XtraEditors.SimpleButton m_btnIncrease;
@@ -81,7 +81,7 @@ namespace ns12
 			if (m_bSuppressRecalculateData)
 				return;
 
-			m_MiniPrintPreviewControl.method_0(null);
+			m_MiniPrintPreviewControl.SetPageSelection(null);
 			m_lblPagesRequired.Hide();
 			m_pagesProgress.Value = 0;
 			m_pagesProgress.Show();
@@ -487,7 +487,7 @@ namespace ns12
 				m_lblPagesRequired.Text = pagesRequired.ToString();
 				m_lblPagesRequired.Show();
 				m_pagesProgress.Hide();
-				m_MiniPrintPreviewControl.method_0(printedPages);
+				m_MiniPrintPreviewControl.SetPageSelection(printedPages);
 				m_MiniPrintPreviewControl.Invalidate();
 				Document = m_graphicsPrintController.document;
 				m_graphicsPrintController = null;
@@ -571,7 +571,7 @@ namespace ns12
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.m_MiniPrintPreviewControl = new App.Controls.Control4();
+            this.m_MiniPrintPreviewControl = new App.Controls.PreviewControl();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.m_comboPaper = new System.Windows.Forms.ComboBox();
             this.label5 = new System.Windows.Forms.Label();

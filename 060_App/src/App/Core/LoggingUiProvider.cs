@@ -22,9 +22,9 @@ internal class LoggingUiProvider : ILoggingUIInterface
     LoggingUiLevel ILoggingUIInterface.LoggingUiLevel => loggingUiLevel;
 
     /// <summary>
-    /// Nothing shown calls this, so the level keeps its default value.
+    /// The logging menu's choice of level (ILoggingUIInterface.UpdateLogLevels).
     /// </summary>
-    private void SetLoggingUiLevel(LoggingUiLevel value)
+    void ILoggingUIInterface.UpdateLogLevels(LoggingUiLevel value)
     {
         loggingUiLevel = value;
     }

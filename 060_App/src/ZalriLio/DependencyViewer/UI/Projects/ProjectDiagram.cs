@@ -610,21 +610,21 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			BarSubItem isi = new BarSubItem(m_BarManager, "&Select");
 			{
 				BarButtonItem selectAll = new BarButtonItem(m_BarManager, "&All");
-				selectAll.ItemClick += delegate { AppHost.MainForm.method_4("SELECTALL"); };
+				selectAll.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTALL"); };
 				BarButtonItem selectNone = new BarButtonItem(m_BarManager, "&None");
-				selectNone.ItemClick += delegate { AppHost.MainForm.method_4("SELECTNONE"); };
+				selectNone.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTNONE"); };
 				BarButtonItem selectConnected = new BarButtonItem(m_BarManager, "&Connected objects");
-				selectConnected.ItemClick += delegate { AppHost.MainForm.method_4("SELECTCONNECTED"); };
+				selectConnected.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTCONNECTED"); };
 				BarButtonItem invertSelection = new BarButtonItem(m_BarManager, "&Invert");
-				invertSelection.ItemClick += delegate { AppHost.MainForm.method_4("INVERTSELECT"); };
+				invertSelection.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("INVERTSELECT"); };
 				BarButtonItem selectSameType = new BarButtonItem(m_BarManager, "Same &type");
-				selectSameType.ItemClick += delegate { AppHost.MainForm.method_4("SELECTSAMETYPE"); };
+				selectSameType.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTSAMETYPE"); };
 				BarButtonItem selectSameOwner = new BarButtonItem(m_BarManager, "Same &owner");
-				selectSameOwner.ItemClick += delegate { AppHost.MainForm.method_4("SELECTSAMEOWNER"); };
+				selectSameOwner.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTSAMEOWNER"); };
 				BarButtonItem selectSameDatabase = new BarButtonItem(m_BarManager, "Same &database");
-				selectSameDatabase.ItemClick += delegate { AppHost.MainForm.method_4("SELECTSAMEDATABASE"); };
+				selectSameDatabase.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTSAMEDATABASE"); };
 				BarButtonItem selectIndependent = new BarButtonItem(m_BarManager, "I&ndependent objects");
-				selectIndependent.ItemClick += delegate { AppHost.MainForm.method_4("SELECTINDEPENDENT"); };
+				selectIndependent.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SELECTINDEPENDENT"); };
 
 				isi.AddItem(selectAll);
 				isi.AddItem(selectNone);
@@ -639,14 +639,14 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			m_PopupMenu.AddItem(isi).BeginGroup = true;
 
 			BarButtonItem hide = new BarButtonItem(m_BarManager, "&Hide");
-			hide.ItemClick += delegate { AppHost.MainForm.method_4("HIDE"); };
+			hide.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("HIDE"); };
 			m_PopupMenu.AddItem(hide).BeginGroup = true;
 			BarButtonItem showHidden = new BarButtonItem(m_BarManager, "Sho&w hidden");
-			showHidden.ItemClick += delegate { AppHost.MainForm.method_4("SHOWHIDDEN"); };
+			showHidden.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("SHOWHIDDEN"); };
 			m_PopupMenu.AddItem(showHidden);
 
 			BarButtonItem remove = new BarButtonItem(m_BarManager, "&Remove from project");
-			remove.ItemClick += delegate { AppHost.MainForm.method_4("REMOVEFROMPROJECT"); };
+			remove.ItemClick += delegate { AppHost.MainForm.ExecuteCommand("REMOVEFROMPROJECT"); };
 			m_PopupMenu.AddItem(remove).BeginGroup = true;
 
 			m_PopupMenu.AddItem(barButtonItem7).BeginGroup = true;
@@ -784,8 +784,8 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			{
 				if (AppHost.MainForm != null)
 				{
-					AppHost.MainForm.method_1();
-					AppHost.MainForm.method_2();
+					AppHost.MainForm.UpdateCommandStates();
+					AppHost.MainForm.RefreshViews();
 				}
 			}
 			catch (Exception)

@@ -1,0 +1,277 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+using App.Controls;
+using App.Diagram;
+using App.ProjectDialogs;
+using DevExpress.XtraBars;
+using ZalriLio.DependencyViewer.Graph;
+using ZalriLio.DependencyViewer.UI.Diagram;
+
+namespace App.Core
+{
+	/// <summary>
+	/// The main window (AppHost.MainForm). Written for this build from its callers; the original
+	/// form is in no file. It hosts the file menu (FileMenuControl, under the File button), the
+	/// warning banner, the list of the diagram's objects and the diagram's work area, whose graph
+	/// panel every project's diagram draws on. Actions are allowed only while the product licence
+	/// lets the product run; the licence is verified when the window is first shown, and the
+	/// start's project (the file named on the command line, else a new one) opens behind it.
+	/// </summary>
+	internal class DependencyViewerForm : Form
+	{
+		private static readonly ResourceStrings resourceStrings = AppHost.CreateResourceStrings("Forms.DependencyViewerForm");
+
+		private readonly LoggingUiProvider loggingUiProvider;
+
+		private readonly BarManager barManager;
+
+		private readonly FileMenuControl fileMenu;
+
+		private readonly TipBanner warningBanner;
+
+		private readonly GraphNodeListControl nodeList;
+
+		private readonly GraphWorkArea workArea;
+
+		private readonly VisualTheme theme = new VisualTheme();
+
+		public DependencyViewerForm(LoggingUiProvider loggingUiProvider)
+		{
+			this.loggingUiProvider = loggingUiProvider;
+			Text = AppHost.ProductName;
+			ClientSize = new Size(1024, 720);
+			StartPosition = FormStartPosition.CenterScreen;
+			barManager = new BarManager { Form = this };
+			workArea = new GraphWorkArea { Dock = DockStyle.Fill };
+			nodeList = new GraphNodeListControl { Dock = DockStyle.Left, Width = 260 };
+			warningBanner = new TipBanner { Dock = DockStyle.Top, Visible = false };
+			warningBanner.CloseClick += delegate { CloseWarning(); };
+			fileMenu = new FileMenuControl();
+			fileMenu.NewClick += delegate { AppHost.NewProject(this); };
+			fileMenu.NewGraphClick += delegate { AppHost.NewProject(this); };
+			fileMenu.OpenClick += delegate { AppHost.ShowOpenProjectDialog(this); };
+			fileMenu.OpenMRU += delegate(object sender, LinkClickedEventArgs e) { AppHost.LoadProject(this, e.LinkText); };
+			fileMenu.SaveClick += delegate { AppHost.SaveProject(this); };
+			fileMenu.SaveAsClick += delegate { AppHost.SaveProjectAs(this); };
+			fileMenu.PrintClick += delegate { AppHost.PrintDiagram(this); };
+			fileMenu.ExportImageClick += delegate { AppHost.ExportImage(this); };
+			fileMenu.ExportXMLClick += delegate { AppHost.ExportXml(this); };
+			fileMenu.CloseClick += delegate { AppHost.ConfirmCloseProject(this); };
+			fileMenu.ExitClick += delegate { Close(); };
+			ToolStripDropDown fileDropDown = new ToolStripDropDown();
+			fileDropDown.Items.Add(new ToolStripControlHost(fileMenu));
+			ToolStrip toolStrip = new ToolStrip { Dock = DockStyle.Top };
+			toolStrip.Items.Add(new ToolStripDropDownButton(resourceStrings["File"]) { DropDown = fileDropDown });
+			Controls.Add(workArea);
+			Controls.Add(new Splitter { Dock = DockStyle.Left });
+			Controls.Add(nodeList);
+			Controls.Add(warningBanner);
+			Controls.Add(toolStrip);
+			AppHost.ProjectChanged += OnProjectChanged;
+			Application.Idle += OnIdle;
+		}
+
+		/// <summary>The panel every project's diagram draws on (Project2.ResetDiagram, LoadFromFile).</summary>
+		public GraphPanel GraphPanel
+		{
+			get { return workArea.GraphPanel; }
+		}
+
+		/// <summary>The menu manager the diagram builds its context menus with.</summary>
+		public BarManager BarManager
+		{
+			get { return barManager; }
+		}
+
+		public VisualTheme Theme
+		{
+			get { return theme; }
+		}
+
+		/// <summary>
+		/// Set while a long operation runs (loading, mapping objects); the idle refresh of the
+		/// commands waits until it is cleared.
+		/// </summary>
+		public bool DisableIdleProcessing { get; set; }
+
+		/// <summary>
+		/// Whether the toolbars, menus and grids may act: only while the product licence lets the
+		/// product run (licensed or in trial).
+		/// </summary>
+		public bool IsActionAllowedMaster
+		{
+			get
+			{
+				return AppHost.DependencyViewerProductLicence != null && AppHost.DependencyViewerProductLicence.ProductMayRun;
+			}
+		}
+
+		/// <summary>
+		/// Runs a diagram command by name (the diagram's context menu items): the selection
+		/// commands, hiding and showing, and removal from the project.
+		/// </summary>
+		public void ExecuteCommand(string command)
+		{
+			if (AppHost.Project == null || !IsActionAllowedMaster)
+			{
+				return;
+			}
+			DiagramController controller = AppHost.Project.Diagram.Controller;
+			switch (command)
+			{
+				case "SELECTALL":
+					controller.SelectAllNodes(SortColumn.Default);
+					break;
+				case "SELECTNONE":
+					controller.ClearSelection();
+					break;
+				case "SELECTCONNECTED":
+					controller.SelectConnectedNodes(false);
+					break;
+				case "INVERTSELECT":
+					controller.InvertSelection();
+					break;
+				case "SELECTSAMETYPE":
+					controller.SelectNodesOfSameObjectType(SortColumn.Default);
+					break;
+				case "SELECTSAMEOWNER":
+					controller.SelectNodesOfSameOwner(SortColumn.Default);
+					break;
+				case "SELECTSAMEDATABASE":
+					controller.SelectNodesOfSameDatabase(SortColumn.Default);
+					break;
+				case "SELECTINDEPENDENT":
+					controller.SelectIsolatedNodes(SortColumn.Default);
+					break;
+				case "HIDE":
+					controller.HideSelectedNodes();
+					break;
+				case "SHOWHIDDEN":
+					controller.ShowAllNodes();
+					break;
+				case "REMOVEFROMPROJECT":
+					controller.RemoveSelectedNodes();
+					break;
+			}
+		}
+
+		/// <summary>Brings the title and the work area's toolbar up to the current project.</summary>
+		public void UpdateCommandStates()
+		{
+			Project2 project = AppHost.Project;
+			Text = project == null ? AppHost.ProductName : string.Format(resourceStrings["TitleFormat"], project.Name, project.IsDirty ? "*" : string.Empty, AppHost.ProductName);
+			workArea.UpdateToolbarState();
+		}
+
+		/// <summary>Redraws the object list and the diagram after the options changed.</summary>
+		public void RefreshViews()
+		{
+			nodeList.Refresh();
+			workArea.Invalidate(true);
+		}
+
+		/// <summary>The object list's connection columns follow the diagram's edges.</summary>
+		public void UpdateConnectColumnNames()
+		{
+			nodeList.Refresh();
+		}
+
+		/// <summary>Closes the warning banner when a layout starts or the diagram's nodes change.</summary>
+		public void CloseWarning()
+		{
+			warningBanner.Visible = false;
+		}
+
+		/// <summary>
+		/// Called after nodes are removed from the project. No undo list is kept in this build
+		/// (no file holds one), so there is nothing to clear.
+		/// </summary>
+		public void ClearUndoHistory()
+		{
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			AppHost.DependencyViewerProductLicence.Verify();
+			UpdateCommandStates();
+			if (!IsActionAllowedMaster)
+			{
+				return;
+			}
+			if (AppHost.StartupProjectFile != null)
+			{
+				AppHost.LoadProject(this, AppHost.StartupProjectFile);
+			}
+			else
+			{
+				AppHost.NewProject(this);
+			}
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			if (!AppHost.ConfirmCloseProject(this))
+			{
+				e.Cancel = true;
+			}
+			base.OnFormClosing(e);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				AppHost.ProjectChanged -= OnProjectChanged;
+				Application.Idle -= OnIdle;
+				barManager.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void OnProjectChanged(object sender, EventArgs e)
+		{
+			UpdateCommandStates();
+		}
+
+		private void OnIdle(object sender, EventArgs e)
+		{
+			if (!DisableIdleProcessing)
+			{
+				UpdateCommandStates();
+			}
+		}
+
+		/// <summary>The window theme the lists draw their group buttons with.</summary>
+		internal class VisualTheme
+		{
+			public bool IsLoaded
+			{
+				get { return Application.RenderWithVisualStyles; }
+			}
+
+			public void DrawExpandButton(IntPtr hdc, Rectangle bounds, bool expanded)
+			{
+				using (Graphics graphics = Graphics.FromHdc(hdc))
+				{
+					if (VisualStyleRenderer.IsSupported)
+					{
+						new VisualStyleRenderer(expanded ? VisualStyleElement.TreeView.Glyph.Opened : VisualStyleElement.TreeView.Glyph.Closed).DrawBackground(graphics, bounds);
+						return;
+					}
+					Rectangle box = new Rectangle(bounds.X + (bounds.Width - 9) / 2, bounds.Y + (bounds.Height - 9) / 2, 8, 8);
+					graphics.FillRectangle(SystemBrushes.Window, box);
+					graphics.DrawRectangle(SystemPens.ControlDark, box);
+					graphics.DrawLine(SystemPens.ControlText, box.Left + 2, box.Top + 4, box.Right - 2, box.Top + 4);
+					if (!expanded)
+					{
+						graphics.DrawLine(SystemPens.ControlText, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2);
+					}
+				}
+			}
+		}
+	}
+}
