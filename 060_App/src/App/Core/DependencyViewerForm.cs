@@ -158,11 +158,20 @@ namespace App.Core
 			}
 		}
 
-		/// <summary>Brings the title and the work area's toolbar up to the current project.</summary>
+		/// <summary>
+		/// Brings the title, the file menu's commands and the work area's toolbar up to the
+		/// current project: saving, printing and exporting need a project and the licence.
+		/// </summary>
 		public void UpdateCommandStates()
 		{
 			Project2 project = AppHost.Project;
 			Text = project == null ? AppHost.ProductName : string.Format(resourceStrings["TitleFormat"], project.Name, project.IsDirty ? "*" : string.Empty, AppHost.ProductName);
+			bool projectActions = project != null && IsActionAllowedMaster;
+			fileMenu.SaveButton.Enabled = projectActions;
+			fileMenu.SaveAsButton.Enabled = projectActions;
+			fileMenu.PrintButton.Enabled = projectActions;
+			fileMenu.ExportButton.Enabled = projectActions;
+			fileMenu.CloseButton.Enabled = project != null;
 			workArea.UpdateToolbarState();
 		}
 
