@@ -137,8 +137,8 @@ namespace App.Connections
 				{
 					eventHandler(this, EventArgs.Empty);
 				}
-				// If Run throws, EndBusy is not raised, so BeginBusy handlers may not be paired.
-				bool result = (bool)runner.Run(this, control);
+				// If RunWithArgument throws, EndBusy is not raised, so BeginBusy handlers may not be paired.
+				bool result = (bool)runner.RunWithArgument(this, control);
 				EventHandler eventHandler2 = endBusy;
 				if (eventHandler2 != null)
 				{
