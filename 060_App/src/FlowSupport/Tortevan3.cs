@@ -417,8 +417,8 @@ namespace FlowSupport {
         /// routed, so later edges see the crossings added by earlier ones.
         /// </summary>
         public virtual void RouteAll(GraphAlgorithms.EdgeList2 edges) {
-            EmbeddingBuilder builder = new EmbeddingBuilder(this.embedding, edges);
-            builder.vmethod_29();
+            GraphLayout.DualGraph builder = new GraphLayout.DualGraph(this.embedding, edges);
+            builder.AttachToHost();
             GraphAlgorithms.IEdgeCursor cursor = edges.vmethod_27();
             while (cursor.IsValid) {
                 GraphAlgorithms.Edge edge = cursor.Edge;
@@ -429,14 +429,14 @@ namespace FlowSupport {
                     throw new Exception("Combinatorial Embedder failed !");
                 cursor.Advance();
             }
-            builder.vmethod_30();
-            builder.vmethod_20();
+            builder.DetachFromHost();
+            builder.RemoveMarkedEdges();
         }
         public virtual void RouteSingleEdge(GraphAlgorithms.Edge edge) {
-            EmbeddingBuilder builder = new EmbeddingBuilder(this.embedding);
+            GraphLayout.DualGraph builder = new GraphLayout.DualGraph(this.embedding);
             GraphAlgorithms.EdgeList2 path = this.RouteEdge(edge, ChoiceKind.Value1, builder, null);
             this.splitter.Split(path, edge);
-            builder.vmethod_20();
+            builder.RemoveMarkedEdges();
         }
         /// <summary>
         /// Adds a temporary source node linked to every face around the edge's source, and a
@@ -444,21 +444,21 @@ namespace FlowSupport {
         /// dual for the cheapest path between them and removes both temporary nodes before
         /// returning.
         /// </summary>
-        protected virtual GraphAlgorithms.EdgeList2 RouteEdge(GraphAlgorithms.Edge edge, ChoiceKind resultKind, EmbeddingBuilder builder, GraphAlgorithms.Edge[] excludedEdges) {
-            GraphAlgorithms.Graph2 dual = builder.vmethod_0();
+        protected virtual GraphAlgorithms.EdgeList2 RouteEdge(GraphAlgorithms.Edge edge, ChoiceKind resultKind, GraphLayout.DualGraph builder, GraphAlgorithms.Edge[] excludedEdges) {
+            GraphAlgorithms.Graph2 dual = builder.Graph();
             GraphAlgorithms.Vertex source = dual.CreateNode();
             GraphAlgorithms.Vertex target = dual.CreateNode();
             GraphAlgorithms.IEdgeCursor sourceEdges = edge.Source.EnumerateInEdgeList();
             while (sourceEdges.IsValid) {
                 GraphAlgorithms.Edge adjacent = sourceEdges.Edge;
-                GraphAlgorithms.Vertex faceNode = builder.vmethod_32(this.embedding.GetFace(adjacent));
+                GraphAlgorithms.Vertex faceNode = builder.GetDualNode(this.embedding.GetFace(adjacent));
                 dual.CreateEdge(source, faceNode);
                 sourceEdges.Advance();
             }
             GraphAlgorithms.IEdgeCursor targetEdges = edge.Target.EnumerateInEdgeList();
             while (targetEdges.IsValid) {
                 GraphAlgorithms.Edge adjacent = targetEdges.Edge;
-                GraphAlgorithms.Vertex faceNode = builder.vmethod_32(this.embedding.GetFace(adjacent));
+                GraphAlgorithms.Vertex faceNode = builder.GetDualNode(this.embedding.GetFace(adjacent));
                 dual.CreateEdge(faceNode, target);
                 targetEdges.Advance();
             }
@@ -477,7 +477,7 @@ namespace FlowSupport {
                 GraphAlgorithms.IEdgeCursor edges = this.embedding.Graph().GetEdgeCursor();
                 while (edges.IsValid) {
                     GraphAlgorithms.Edge original = edges.Edge;
-                    GraphAlgorithms.Edge dualEdge = builder.vmethod_34(original);
+                    GraphAlgorithms.Edge dualEdge = builder.GetDualEdge(original);
                     this.edgeCosts[dualEdge.Index] = this.GetEdgeCost(original);
                     edges.Advance();
                 }
@@ -526,7 +526,7 @@ namespace FlowSupport {
                 return this.costProvider.GetIntValue(this.embedding.GetTwin(edge));
             return this.costProvider.GetIntValue(edge);
         }
-        private GraphAlgorithms.EdgeList2 ConvertPath(EmbeddingBuilder builder, GraphAlgorithms.EdgeList2 dualPath) {
+        private GraphAlgorithms.EdgeList2 ConvertPath(GraphLayout.DualGraph builder, GraphAlgorithms.EdgeList2 dualPath) {
             GraphAlgorithms.EdgeList2 result = new GraphAlgorithms.EdgeList2();
             if (dualPath == null)
                 return null;
@@ -538,7 +538,7 @@ namespace FlowSupport {
             cursor.Reset();
             while (cursor.IsValid) {
                 dualEdge = cursor.Edge;
-                original = builder.vmethod_33(dualEdge);
+                original = builder.GetOriginalEdge(dualEdge);
                 // AddFirst reverses the order, and Remove2 empties the dual path while it is
                 // converted.
                 result.AddFirst(original);
@@ -555,8 +555,8 @@ namespace FlowSupport {
             bool done = false;
             int rounds = 0;
             int gain = 0;
-            EmbeddingBuilder builder = new EmbeddingBuilder(this.embedding);
-            builder.vmethod_29();
+            GraphLayout.DualGraph builder = new GraphLayout.DualGraph(this.embedding);
+            builder.AttachToHost();
             while (!done) {
                 GraphAlgorithms.EdgeList2 candidates = new GraphAlgorithms.EdgeList2(edges.vmethod_27());
                 GraphAlgorithms.IEdgeCursor cursor = candidates.vmethod_27();
@@ -577,15 +577,14 @@ namespace FlowSupport {
                 GraphAlgorithms.IEdgeCursor candidateCursor = candidates.vmethod_27();
                 while (candidateCursor.IsValid) {
                     GraphAlgorithms.Edge candidate = candidateCursor.Edge;
-                    // Two slots per segment: the segment's dual edge and the partner returned by
-                    // vmethod_3.
+                    // Two slots per segment: the segment's dual edge and its twin.
                     GraphAlgorithms.Edge[] excluded = new GraphAlgorithms.Edge[2 * this.embedding.GetSegments(candidate).Size];
                     int count = 0;
                     GraphAlgorithms.IEdgeCursor segmentCursor = this.embedding.GetSegments(candidate);
                     while (segmentCursor.IsValid) {
-                        GraphAlgorithms.Edge dualEdge = builder.vmethod_34(segmentCursor.Edge);
+                        GraphAlgorithms.Edge dualEdge = builder.GetDualEdge(segmentCursor.Edge);
                         excluded[count++] = dualEdge;
-                        excluded[count++] = builder.vmethod_3(dualEdge);
+                        excluded[count++] = builder.GetTwin(dualEdge);
                         segmentCursor.Advance();
                     }
                     GraphAlgorithms.EdgeList2 path = this.RouteEdge(candidate, ChoiceKind.Value0, builder, excluded);
@@ -618,8 +617,8 @@ namespace FlowSupport {
                 if (!improved)
                     done = true;
             }
-            builder.vmethod_30();
-            builder.vmethod_20();
+            builder.DetachFromHost();
+            builder.RemoveMarkedEdges();
             if (gain == 0)
                 Algorithms.Logger.TraceLineAtLevel(this, 0, "  no improvement gained by rerouting edges");
             else

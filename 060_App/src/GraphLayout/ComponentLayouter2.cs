@@ -38,7 +38,7 @@ namespace GraphLayout
 			IMutablePropertyStore markers = graph.CreateEdgeMap();
 			EdgeList2 addedEdges = new EdgeList2();
 			// Without a group accessor no edges are added and only the wrapper runs.
-			ITypedAccessor groupAccessor = graph.GetDataProvider(BalloonLayouterCore.object_0);
+			ITypedAccessor groupAccessor = graph.GetDataProvider(BalloonLayouterCore.NodeGroupKey);
 			HashMap groups;
 			if (groupAccessor != null)
 			{

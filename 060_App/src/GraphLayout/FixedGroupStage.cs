@@ -19,7 +19,7 @@ namespace GraphLayout
         {
             base.Initialize(layouter);
             RequireFeature(layouter, typeof(GroupedNodeAnimator));
-            layouter.AddLayoutSettings(new LayoutSettings());
+            layouter.AddStage(new LayoutSettings());
             FixedGroupPlacer placer = new FixedGroupPlacer(layouter);
             layouter.AddInitialHook(placer);
             // The handler shares the same placer instance, so Cleanup can release exactly what

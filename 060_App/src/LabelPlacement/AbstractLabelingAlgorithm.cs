@@ -328,22 +328,22 @@ namespace LabelPlacement
 			int num = graph.NodeCount + graph.EdgeCount + labelCount;
 			if (num > 5000)
 			{
-				layouter.vmethod_11(20.0);
+				layouter.SetPasses(20.0);
 			}
 			else if (num > 1000)
 			{
-				layouter.vmethod_11(10.0);
+				layouter.SetPasses(10.0);
 			}
 			else
 			{
-				layouter.vmethod_11(5.0);
+				layouter.SetPasses(5.0);
 			}
-			layouter.vmethod_9(35.0);
-			layouter.vmethod_3(5.0);
-			layouter.vmethod_5(true);
-			layouter.vmethod_7(true);
-			layouter.vmethod_1(false);
-			layouter.vmethod_13(graph, selection);
+			layouter.SetStepLimit(35.0);
+			layouter.SetSpacing(5.0);
+			layouter.SetHorizontalEnabled(true);
+			layouter.SetVerticalEnabled(true);
+			layouter.SetPreferOriginal(false);
+			layouter.Run(graph, selection);
 		}
 
 		private bool IsInternalLabel(Rectangle2 nodeBox, ILabelHolder label)

@@ -8,10 +8,11 @@ namespace Ranking
 
 	/// <summary>
 	/// Takes the group nodes (GroupDpKey) and their edges out of the graph while the core layout runs,
-	/// puts them back afterwards and fits each group around its children (plus its GroupNodeInsetsDpKey
-	/// insets), innermost groups first. Written from its callers (the class was in no file): the
-	/// canonical multi-stage layouter's stage chain, the fixed-group stage and the hierarchic layouter's
-	/// snapshot (Hide before, Unhide after).
+	/// puts them back afterwards and fits each group around its children (GroupBoundsCalculator, by
+	/// default the children's box plus the group's insets), innermost groups first. Written from its
+	/// callers (the class was in no file): the canonical multi-stage layouter's stage chain, the
+	/// fixed-group stage, the organic layouter and the hierarchic layouter's snapshot (Hide before,
+	/// Unhide after).
 	/// </summary>
 	internal class GroupNodeHiderStage : LayoutStageBase
 	{
@@ -75,6 +76,23 @@ namespace Ranking
 
 		private GroupTree groupTree;
 
+		private IRanker groupBoundsCalculator = new GraphLayout.DefaultGroupBoundsCalculator();
+
+		/// <summary>
+		/// Gives each group with children its bounds when the groups are put back.
+		/// </summary>
+		public virtual IRanker GroupBoundsCalculator
+		{
+			get
+			{
+				return groupBoundsCalculator;
+			}
+			set
+			{
+				groupBoundsCalculator = value;
+			}
+		}
+
 		public virtual void Unhide(LayoutGraph graph)
 		{
 			if (mutator == null)
@@ -83,7 +101,6 @@ namespace Ranking
 			}
 			mutator.ProcessPending();
 			mutator = null;
-			ITypedAccessor insets = graph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 			for (INodeCursor cursor = hiddenGroups.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Vertex group = cursor.Node;
@@ -92,24 +109,9 @@ namespace Ranking
 				{
 					continue;
 				}
-				double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
-				for (INodeCursor child = children.GetNodeCursor(); child.IsValid; child.Advance())
-				{
-					minX = Math.Min(minX, graph.GetX(child.Node));
-					minY = Math.Min(minY, graph.GetY(child.Node));
-					maxX = Math.Max(maxX, graph.GetX(child.Node) + graph.GetWidth(child.Node));
-					maxY = Math.Max(maxY, graph.GetY(child.Node) + graph.GetHeight(child.Node));
-				}
-				Insets inset = insets == null ? null : insets.GetValue(group) as Insets;
-				if (inset != null)
-				{
-					minX -= inset.left;
-					minY -= inset.top;
-					maxX += inset.right;
-					maxY += inset.bottom;
-				}
-				graph.SetLocation(group, minX, minY);
-				graph.SetSize(group, maxX - minX, maxY - minY);
+				RectangleBase bounds = groupBoundsCalculator.Rank(graph, group, children);
+				graph.SetLocation(group, bounds.X, bounds.Y);
+				graph.SetSize(group, bounds.Width, bounds.Height);
 			}
 			groupTree.Dispose();
 			groupTree = null;

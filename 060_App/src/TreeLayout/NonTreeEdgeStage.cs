@@ -39,8 +39,9 @@ namespace TreeLayout
 			EdgeList2 treeEdges = SpanningTrees.KruskalEdges(graph);
 			EdgeList2 nonTreeEdges = new EdgeList2(graph.GetEdgeCursor());
 			// Everything not in the spanning tree is set aside; this list includes the temporary
-			// connecting edges until they are removed below.
-			nonTreeEdges.imethod_3(treeEdges);
+			// connecting edges until they are removed below. (The list's RetainAll drops the
+			// elements the other collection holds.)
+			nonTreeEdges.RetainAll(treeEdges);
 			IEdgeCursor connectingCursor = connectingEdges.GetCursor2();
 			while (connectingCursor.IsValid)
 			{
@@ -69,7 +70,7 @@ namespace TreeLayout
 				selectedCursor.Advance();
 			}
 			// Marked edges are added back to the list so that the router also routes them.
-			nonTreeEdges.vmethod_26(selectedEdges);
+			nonTreeEdges.AddAll(selectedEdges);
 			IMutablePropertyStore nonTreeEdgeMap = graph.CreateEdgeMap();
 			IEdgeCursor markCursor = nonTreeEdges.GetCursor2();
 			while (markCursor.IsValid)
