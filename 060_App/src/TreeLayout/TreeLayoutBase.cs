@@ -16,7 +16,6 @@ namespace TreeLayout
 	using IObjectList = Collections.IObjectList;
 	using Point2 = App.Geometry.Point2;
 	using LayoutGraph = App.Maps.LayoutGraph;
-	using PortSide = App.Maps.PortSide;
 	using SideKind = App.Maps.SideKind;
 	using ILabelLayoutHost = App.Maps.ILabelLayoutHost;
 	using RectangleBase = Geometry.RectangleBase;
@@ -187,22 +186,22 @@ namespace TreeLayout
 		/// </summary>
 		/// <param name="node">The node to be checked.</param>
 		/// <returns>The side of the incoming edge, transformed into the coordinate system of this layout.</returns>
-		protected virtual PortSide GetIncomingSide(Vertex node)
+		protected virtual App.Maps.PortSide GetIncomingSide(Vertex node)
 		{
 			Edge edge = node.FirstInEdge;
-			PortSide result;
+			App.Maps.PortSide result;
 			if (edge == null)
 			{
 				// A node without an incoming edge, or whose edge has no target constraint, reports
 				// Any, which TransformSide returns unchanged.
-				result = PortSide.ForSide(SideKind.Any);
+				result = App.Maps.PortSide.ForSide(SideKind.Any);
 			}
 			else
 			{
-				result = PortSide.GetTargetConstraint(this.graph, edge);
+				result = App.Maps.PortSide.GetTargetConstraint(this.graph, edge);
 				if (result == null)
 				{
-					result = PortSide.ForSide(SideKind.Any);
+					result = App.Maps.PortSide.ForSide(SideKind.Any);
 				}
 			}
 			return this.TransformSide(result);
@@ -212,7 +211,7 @@ namespace TreeLayout
 		/// Only the four single sides are rotated; any other side, such as Any, passes through
 		/// untouched because it has no direction to rotate.
 		/// </summary>
-		private PortSide TransformSide(PortSide side)
+		private App.Maps.PortSide TransformSide(App.Maps.PortSide side)
 		{
 			CompassDirection direction;
 			if (side.AtNorth)
@@ -240,19 +239,19 @@ namespace TreeLayout
 			direction = direction.Transform(this.modificationMatrix.GetInverse());
 			if (direction.Equals(CompassDirection.North))
 			{
-				return PortSide.ForSide(SideKind.North);
+				return App.Maps.PortSide.ForSide(SideKind.North);
 			}
 			if (direction.Equals(CompassDirection.East))
 			{
-				return PortSide.ForSide(SideKind.East);
+				return App.Maps.PortSide.ForSide(SideKind.East);
 			}
 			if (direction.Equals(CompassDirection.South))
 			{
-				return PortSide.ForSide(SideKind.South);
+				return App.Maps.PortSide.ForSide(SideKind.South);
 			}
 			if (direction.Equals(CompassDirection.West))
 			{
-				return PortSide.ForSide(SideKind.West);
+				return App.Maps.PortSide.ForSide(SideKind.West);
 			}
 			// Unreachable while every matrix maps a unit vector to a unit vector, which holds for
 			// all eight constants.

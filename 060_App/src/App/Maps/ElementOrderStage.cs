@@ -125,7 +125,7 @@ namespace App.Maps
 			public ChannelInterEdgeRouter()
 			{
 				OrthogonalRouting.ChannelEdgeRouter.AffectedEdgesStage pathFinder = new OrthogonalRouting.ChannelEdgeRouter.AffectedEdgesStage();
-				pathFinder.RoutingStyle = Shape2.Orthogonal;
+				pathFinder.RoutingStyle = Shape2.Minimum;
 				pathFinder.CenterToSpaceRatio = 0.75;
 				this.channelEdgeRouter = new OrthogonalRouting.ChannelEdgeRouter();
 				this.channelEdgeRouter.PathFinderStrategy = pathFinder;
