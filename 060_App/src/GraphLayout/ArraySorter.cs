@@ -44,5 +44,38 @@ namespace GraphLayout
 		{
 			smethod_93(array, null);
 		}
+
+		/// <summary>
+		/// The array as a list of its elements, in order.
+		/// </summary>
+		public static Collections.IObjectList AsList<T>(T[] array)
+		{
+			ObjectList list = new ObjectList(array.Length);
+			foreach (T item in array)
+			{
+				list.Add(item);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// True when both are null, or have the same length and equal elements at each index.
+		/// </summary>
+		public static bool ArraysEqual(double[] first, double[] second)
+		{
+			if (first == null || second == null)
+			{
+				return first == second;
+			}
+			return first.SequenceEqual(second);
+		}
+
+		/// <summary>
+		/// The elements in brackets, separated by commas: "[a, b]".
+		/// </summary>
+		public static string FormatArray<T>(T[] array)
+		{
+			return "[" + string.Join(", ", array.Select(item => item == null ? "null" : item.ToString())) + "]";
+		}
 	}
 }

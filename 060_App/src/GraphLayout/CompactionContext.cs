@@ -47,7 +47,8 @@ namespace GraphLayout
                 // The root takes on the size of the whole chain's box. The stored box keeps the
                 // root's former size, so Compact can still find the root's own extent.
                 Graph.SetSize(root, bounds.Width, bounds.Height);
-                bounds.SetSize((int)size.Width, (int)size.Height);
+                bounds.Width = (int)size.Width;
+                bounds.Height = (int)size.Height;
                 BoundsMap.SetObject(root, bounds);
                 while (!Graph.Empty) Graph.RemoveNode(Graph.FirstNode);
             }

@@ -41,9 +41,9 @@ internal class LabelSidePlacer
       return;
     if ((int) side < 0)
     {
-      PortSide portSide = PortSide.GetTargetConstraint(this.graph, inEdge);
+      App.Maps.PortSide portSide = App.Maps.PortSide.GetTargetConstraint(this.graph, inEdge);
       if (portSide == null)
-        portSide = PortSide.ForSide(SideKind.Any);
+        portSide = App.Maps.PortSide.ForSide(SideKind.Any);
       // Port sides 1, 2, 4 and 8 map to shape sides 0, 2, 1 and 3. An unconstrained port falls
       // back to side 0.
       switch ((int) (sbyte) portSide.Side)
@@ -67,7 +67,7 @@ internal class LabelSidePlacer
     }
     double connectorX = shape.ConnectorX;
     double connectorY = shape.ConnectorY;
-    IRectangle layout = this.graph.GetLayout(this.node);
+    IRectangle layout = this.graph.GetNodeLayout(this.node);
     for (int index = 0; index < preferredPlacementArray.Length; ++index)
     {
       LabelCandidate2 label = preferredPlacementArray[index];
@@ -121,7 +121,7 @@ internal class LabelSidePlacer
   /// </summary>
   internal virtual void ShiftLabels(GenericTreeLayouter.SubtreeShape shape)
   {
-    IRectangle layout = this.graph.GetLayout(this.node);
+    IRectangle layout = this.graph.GetNodeLayout(this.node);
     ITypedAccessor data = this.graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutKey);
     if (data != null)
     {

@@ -34,7 +34,7 @@ namespace TreeLayout {
 			}
 		}
 		protected virtual void AssignTargetPoint(LayoutGraph layoutGraph, Vertex node, Edge edge) {
-			IPathLayout path = layoutGraph.imethod_6(edge);
+			IPathLayout path = layoutGraph.GetEdgeLayout(edge);
 			switch (anchorMode) {
 			case 1: {
 				App.Maps.PortSide constraint = GetTargetSide(layoutGraph, edge);
@@ -43,7 +43,7 @@ namespace TreeLayout {
 					break;
 				}
 				if (constraint != null && !constraint.AtAnySide) {
-					IRectangle bounds = layoutGraph.imethod_5(node);
+					IRectangle bounds = layoutGraph.GetNodeLayout(node);
 					if (constraint.AtNorth) {
 						// Offsets are from the node's center. For example, a node 40 high gets a
 						// north anchor at (0, -20).
@@ -66,7 +66,7 @@ namespace TreeLayout {
 			}
 		}
 		protected virtual void AssignSourcePoint(LayoutGraph layoutGraph, Vertex node, Edge edge, int index) {
-			IPathLayout path = layoutGraph.imethod_6(edge);
+			IPathLayout path = layoutGraph.GetEdgeLayout(edge);
 			switch (anchorMode) {
 			case 1: {
 				App.Maps.PortSide constraint = GetSourceSide(layoutGraph, edge, index);
@@ -74,7 +74,7 @@ namespace TreeLayout {
 					break;
 				}
 				if (constraint != null && !constraint.AtAnySide) {
-					IRectangle bounds = layoutGraph.imethod_5(node);
+					IRectangle bounds = layoutGraph.GetNodeLayout(node);
 					if (constraint.AtNorth) {
 						path.SourcePoint = new Point2(0.0, (0.0 - bounds.Height) * 0.5);
 					} else if (constraint.AtEast) {

@@ -623,7 +623,7 @@ namespace TreeLayout
 			}
 		}
 
-		protected virtual IPropertySetter SourcePortConstraintDataAcceptor
+		protected virtual IBackingMap SourcePortConstraintDataAcceptor
 		{
 			get
 			{
@@ -631,7 +631,7 @@ namespace TreeLayout
 			}
 		}
 
-		protected virtual IPropertySetter TargetPortConstraintDataAcceptor
+		protected virtual IBackingMap TargetPortConstraintDataAcceptor
 		{
 			get
 			{
@@ -810,7 +810,7 @@ namespace TreeLayout
 					hider.ProcessPending();
 					// Group bounds are computed only after the group nodes are back in the graph,
 					// because before that their members are hidden from the bounds calculation.
-					new CompositeLayouter(null, new GenericTreeLayouter.GroupBoundsDecorator(new DefaultGroupBoundsCalculator())).Apply(graph);
+					new GroupLayouting.CompositeLayouter(null, new GenericTreeLayouter.GroupBoundsDecorator(new DefaultGroupBoundsCalculator())).Apply(graph);
 					graph.RegisterNodeMap(this.groupMembersMap);
 					graph.RegisterNodeMap(this.groupAncestorMap);
 				}
@@ -968,7 +968,7 @@ namespace TreeLayout
 
 		private static Vertex FindCommonAncestorOfAll(Vertex root, NodeList nodes, IMutableStore depthMap)
 		{
-			Vertex ancestor = nodes.FirstNode();
+			Vertex ancestor = nodes.GetFirstNode();
 			INodeCursor cursor = nodes.GetNodeCursor();
 			while (cursor.IsValid)
 			{
@@ -1314,7 +1314,7 @@ namespace TreeLayout
 		protected virtual EdgeList2 ExtractSpanningEdges()
 		{
 			EdgeList2 edges = TreeAlgorithms.GetTreeEdges(this.LayoutGraph);
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				this.LayoutGraph.ReverseEdge(cursor.Edge);
@@ -1329,14 +1329,14 @@ namespace TreeLayout
 			while (cell != null)
 			{
 				Edge edge = (Edge)cell.Info;
-				LayoutUtilities.ReverseEdgePath(this.LayoutGraph.GetLayout(edge));
-				PortSide sourceConstraint = PortSide.GetSourceConstraint(this.LayoutGraph, edge);
-				PortSide targetConstraint = PortSide.GetTargetConstraint(this.LayoutGraph, edge);
+				LayoutUtilities.ReverseEdgePath(this.LayoutGraph.GetEdgeLayout(edge));
+				App.Maps.PortSide sourceConstraint = App.Maps.PortSide.GetSourceConstraint(this.LayoutGraph, edge);
+				App.Maps.PortSide targetConstraint = App.Maps.PortSide.GetTargetConstraint(this.LayoutGraph, edge);
 				this.LayoutGraph.ReverseEdge(edge);
 				// Reversing an edge swaps its ends, so the source and target port constraints are
 				// swapped to stay attached to the same nodes.
-				this.SourcePortConstraintDataAcceptor.SetValue(edge, targetConstraint);
-				this.TargetPortConstraintDataAcceptor.SetValue(edge, sourceConstraint);
+				this.SourcePortConstraintDataAcceptor.SetObject(edge, targetConstraint);
+				this.TargetPortConstraintDataAcceptor.SetObject(edge, sourceConstraint);
 				// The list is walked backwards so edges are restored in the reverse order of
 				// extraction.
 				cell = cell.GetPrevious();

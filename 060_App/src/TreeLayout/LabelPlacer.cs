@@ -26,19 +26,19 @@ namespace TreeLayout
 			EdgeRouting.EdgeEndpointPair endpoints = new EdgeRouting.EdgeEndpointPair(nodeLayout, nodeLayout);
 			nodeLayout.Commit();
 			Edge firstInEdge = node.FirstInEdge;
-			PortSide incomingSide;
+			App.Maps.PortSide incomingSide;
 			// A root, or an edge without a target constraint, falls back to the default port side,
 			// so incomingSide is never null below.
 			if (firstInEdge == null)
 			{
-				incomingSide = PortSide.ForSide(Enum85.const_0);
+				incomingSide = App.Maps.PortSide.ForSide(SideKind.Any);
 			}
 			else
 			{
-				incomingSide = PortSide.GetTargetConstraint(graph, firstInEdge);
+				incomingSide = App.Maps.PortSide.GetTargetConstraint(graph, firstInEdge);
 				if (incomingSide == null)
 				{
-					incomingSide = PortSide.ForSide(Enum85.const_0);
+					incomingSide = App.Maps.PortSide.ForSide(SideKind.Any);
 				}
 			}
 			switch (placement)
@@ -46,66 +46,66 @@ namespace TreeLayout
 			case LayerPlacement.Outermost:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				}
-				endpoints.vmethod_11(1);
+				endpoints.ExtendNorth(1);
 				break;
-			case LayerPlacement.const_1:
+			case LayerPlacement.Next:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(0, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				}
-				endpoints.vmethod_5(1);
+				endpoints.ExtendEast(1);
 				break;
-			case LayerPlacement.const_2:
+			case LayerPlacement.Beyond:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				}
-				endpoints.vmethod_14(1);
+				endpoints.ExtendSouth(1);
 				break;
-			case LayerPlacement.const_3:
+			case LayerPlacement.Farthest:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				}
-				endpoints.vmethod_8(1);
+				endpoints.ExtendWest(1);
 				break;
 			}
 			nodeLayout.Commit();

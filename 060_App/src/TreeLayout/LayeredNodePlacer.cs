@@ -41,12 +41,12 @@ namespace TreeLayout
 			/// </summary>
 			public virtual void Apply(IBackingMap nodePlacerMap, IBackingMap portAssignmentMap, IBackingMap comparatorMap)
 			{
-				if (this.graph.imethod_4(LayeredNodePlacer.DistanceKey) == null)
+				if (this.graph.GetDataProvider(LayeredNodePlacer.DistanceKey) == null)
 				{
-					this.distanceMap = this.graph.vmethod_38();
-					this.graph.vmethod_42(LayeredNodePlacer.DistanceKey, this.distanceMap);
+					this.distanceMap = this.graph.CreateNodeMap();
+					this.graph.SetDataProvider(LayeredNodePlacer.DistanceKey, this.distanceMap);
 				}
-				this.BuildLayers((IMutableStore)this.graph.imethod_4(LayeredNodePlacer.DistanceKey), nodePlacerMap);
+				this.BuildLayers((IMutableStore)this.graph.GetDataProvider(LayeredNodePlacer.DistanceKey), nodePlacerMap);
 			}
 
 			/// <summary>
@@ -61,7 +61,7 @@ namespace TreeLayout
 				queue.Add(this.root);
 				while (queue.Count > 0)
 				{
-					Vertex node = queue.vmethod_30();
+					Vertex node = queue.PopNode();
 					Layer layer;
 					if (node != this.root && node.FirstInEdge != null)
 					{
@@ -77,7 +77,7 @@ namespace TreeLayout
 					LayoutNodeWrapper nodeLayout = new LayoutNodeWrapper(this.placer.modificationMatrix, shape);
 					layer.AddNode(node, nodeLayout, this.placer.modificationMatrix);
 					layerMap.SetObject(node, layer);
-					ILayoutStage stage = (ILayoutStage)nodePlacerMap.imethod_0(node);
+					ILayoutStage stage = (ILayoutStage)nodePlacerMap.GetValue(node);
 					// Descends only into nodes handled by a LayeredNodePlacer with an equal Id.
 					// Other subtrees keep their own layout and do not join these layers.
 					if (stage is LayeredNodePlacer && this.placer.Id.Equals(((LayeredNodePlacer)stage).Id))
@@ -98,8 +98,8 @@ namespace TreeLayout
 			{
 				if (this.distanceMap != null)
 				{
-					this.graph.vmethod_40(this.distanceMap);
-					this.graph.vmethod_43(LayeredNodePlacer.DistanceKey);
+					this.graph.RegisterNodeMap(this.distanceMap);
+					this.graph.RemoveDataProvider(LayeredNodePlacer.DistanceKey);
 				}
 			}
 
@@ -220,8 +220,8 @@ namespace TreeLayout
 			internal virtual void AddNode(Vertex node, LayoutNodeWrapper nodeLayout, OrientationMatrix matrix)
 			{
 				this.nodes.Add(node);
-				BoxExtent extent = new BoxExtent(matrix.GetInverse(), this.owner.GetGraph().imethod_5(node));
-				double busPosition = extent.vmethod_8() + extent.vmethod_3() * this.busAlignment;
+				BoxExtent extent = new BoxExtent(matrix.GetInverse(), this.owner.GetGraph().GetNodeLayout(node));
+				double busPosition = extent.GetY() + extent.GetHeight() * this.busAlignment;
 				double before = busPosition - nodeLayout.GetMinY();
 				double after = nodeLayout.GetMaxY() - busPosition;
 				if (before > this.leftExtent)
@@ -238,8 +238,8 @@ namespace TreeLayout
 			{
 				GenericTreeLayouter.SubtreeShape shape = layouter.CreateNodeShape(node);
 				LayoutNodeWrapper nodeLayout = new LayoutNodeWrapper(matrix, shape);
-				BoxExtent extent = new BoxExtent(matrix.GetInverse(), this.owner.GetGraph().imethod_5(node));
-				double busPosition = extent.vmethod_8() + extent.vmethod_3() * this.busAlignment;
+				BoxExtent extent = new BoxExtent(matrix.GetInverse(), this.owner.GetGraph().GetNodeLayout(node));
+				double busPosition = extent.GetY() + extent.GetHeight() * this.busAlignment;
 				double before = busPosition - nodeLayout.GetMinY() + extraBefore;
 				double after = nodeLayout.GetMaxY() - busPosition + extraAfter;
 				if (before > this.leftExtent)
@@ -367,7 +367,7 @@ namespace TreeLayout
 				this.ConfigureIncomingEdge(node, direction, nodeLayout);
 				return nodeLayout;
 			}
-			ITypedAccessor distances = this.graph.imethod_4(LayeredNodePlacer.DistanceKey);
+			ITypedAccessor distances = this.graph.GetDataProvider(LayeredNodePlacer.DistanceKey);
 			// The distance map is written by LayerBuilder.Apply, which must run before this
 			// method.
 			if (distances == null)
@@ -376,8 +376,8 @@ namespace TreeLayout
 			}
 			Layer layer = (Layer)distances.GetValue(node);
 			double layerExtent = layer.GetLayerExtent();
-			BoxExtent extent = new BoxExtent(this.ModificationMatrix.GetInverse(), this.graph.vmethod_49(node));
-			double alignedPosition = extent.vmethod_8() + extent.vmethod_3() * this.verticalAlignment;
+			BoxExtent extent = new BoxExtent(this.ModificationMatrix.GetInverse(), this.graph.GetNodeLayout(node));
+			double alignedPosition = extent.GetY() + extent.GetHeight() * this.verticalAlignment;
 			double childPosition = alignedPosition + layerExtent;
 			double busBase = alignedPosition + layer.GetRightExtent();
 			// The bus line is placed busAlignment of the layer spacing below this layer's lower
@@ -389,8 +389,8 @@ namespace TreeLayout
 			{
 				Vertex target = edge.Target;
 				LayoutNodeWrapper childLayout = this.CreateAndRegisterNodeLayout(target);
-				BoxExtent childExtent = new BoxExtent(this.ModificationMatrix.GetInverse(), this.graph.vmethod_49(target));
-				double childAligned = childExtent.vmethod_8() + childExtent.vmethod_3() * this.verticalAlignment;
+				BoxExtent childExtent = new BoxExtent(this.ModificationMatrix.GetInverse(), this.graph.GetNodeLayout(target));
+				double childAligned = childExtent.GetY() + childExtent.GetHeight() * this.verticalAlignment;
 				double dist = childPosition - childAligned;
 				childLayout.ShiftY(dist);
 				if (combined != null)
@@ -408,7 +408,7 @@ namespace TreeLayout
 					combined.AbsorbShape(childLayout);
 				}
 			}
-			this.rootAlignment.Align(nodeLayout, this.interface85_0, this.spacing);
+			this.rootAlignment.Align(nodeLayout, this.nodeLayouts, this.spacing);
 			nodeLayout.Apply();
 			for (Edge outEdge = node.FirstOutEdge; outEdge != null; outEdge = outEdge.NextOutEdge)
 			{
@@ -417,7 +417,7 @@ namespace TreeLayout
 				// route straight.
 				if (!this.UsesBusRouting() && !this.PolylineLabelingEnabled)
 				{
-					this.graph.imethod_6(outEdge).ClearPoints();
+					this.graph.GetEdgeLayout(outEdge).ClearPoints();
 				}
 				else
 				{
@@ -425,14 +425,14 @@ namespace TreeLayout
 					EdgeRouting.EdgeLayoutPath path = this.CreateEdgeLayout(outEdge, childLayout);
 					if (this.UsesBusRouting())
 					{
-						path.vmethod_0(anchor);
-						path.vmethod_11(1);
-						path.vmethod_8(0);
+						path.SetAnchor(anchor);
+						path.ExtendNorth(1);
+						path.ExtendWest(0);
 					}
-					path.vmethod_22();
+					path.Finish();
 				}
 			}
-			nodeLayout.AbsorbChildShapes(this.interface85_0);
+			nodeLayout.AbsorbChildShapes(this.nodeLayouts);
 			this.ConfigureIncomingEdge(node, direction, nodeLayout);
 			return nodeLayout;
 		}
@@ -455,71 +455,71 @@ namespace TreeLayout
 			{
 				return;
 			}
-			PortSide incomingSide = this.GetIncomingSide(node);
+			App.Maps.PortSide incomingSide = this.GetIncomingSide(node);
 			EdgeRouting.EdgeEndpointPair endpoints = this.CreateEdgeEndpoints(node, nodeLayout);
 			switch (direction)
 			{
 			case 0:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_9(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtBorder(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				}
 				break;
 			case 1:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(1, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(1, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(1, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				}
 				break;
 			case 2:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_9(1, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(1, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(1, true);
 					break;
 				default:
-					endpoints.vmethod_9(1, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
 				}
 				break;
 			case 3:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(1, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				}
 				break;
@@ -529,7 +529,7 @@ namespace TreeLayout
 
 		public override ILayoutContext CreateContext(GenericTreeLayouter layouter, LayoutGraph layoutGraph, Vertex root)
 		{
-			ITypedAccessor distances = layoutGraph.imethod_4(LayeredNodePlacer.DistanceKey);
+			ITypedAccessor distances = layoutGraph.GetDataProvider(LayeredNodePlacer.DistanceKey);
 			// A root already assigned a layer belongs to an enclosing layered placer, so no new
 			// layers are built for it.
 			if (distances != null && distances.GetValue(root) != null)

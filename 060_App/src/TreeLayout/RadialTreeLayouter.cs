@@ -165,7 +165,7 @@ namespace TreeLayout {
             // Every collected tree edge is reversed exactly once, after coordinates exist, because
             // the layout steps walk out-edges away from the root.
             while (!treeEdges.Empty)
-                layoutGraph.ReverseEdge(treeEdges.PopEdge());
+                layoutGraph.ReverseEdge(treeEdges.RemoveLastEdge());
             layoutGraph.RegisterNodeMap(this.subtreeWeights);
         }
 
@@ -278,7 +278,7 @@ namespace TreeLayout {
             }
             // The sort ranks children by subtree weight first. Only children whose weights differ
             // by no more than WeightTolerance are ranked by AngleSum.
-            ArraySorter.Sort(edgeArray, new RadialTreeLayouter.LevelAngleComparer(this));
+            ArraySorter.smethod_93(edgeArray, new RadialTreeLayouter.LevelAngleComparer(this));
             for (int i = 0; i < edgeArray.Length; ++i)
                 this.graph.RemoveEdgeSilently(edgeArray[i]);
             // The sorted edges are re-added from both ends inward: smallest, largest, second
@@ -305,7 +305,7 @@ namespace TreeLayout {
                 edges.Advance();
                 ++index;
             }
-            ArraySorter.Sort(edgeArray, new RadialTreeLayouter.AngleSumComparer(this));
+            ArraySorter.smethod_93(edgeArray, new RadialTreeLayouter.AngleSumComparer(this));
             for (int i = 0; i < edgeArray.Length; ++i)
                 this.graph.RemoveEdgeSilently(edgeArray[i]);
             // Even positions are added in ascending order, then odd positions in descending order,
@@ -433,7 +433,7 @@ namespace TreeLayout {
             double minY = double.MaxValue;
             double maxX = double.MinValue;
             double maxY = double.MinValue;
-            ICursor cursor = hull.GetCursor();
+            GraphAlgorithms.ICursor cursor = hull.GetCursor();
             while (cursor.IsValid) {
                 Point2 point = (Point2)cursor.Current;
                 if (point.X < minX)

@@ -101,7 +101,7 @@ namespace TreeLayout
 			// Only the direction of the port offset survives: TransformPoint maps it to one of the
 			// unit vectors or Zero, so an offset of (5, 0) becomes East (1, 0) before the inverse
 			// matrix is applied.
-			return TreeLayoutBase.TransformPoint(this.modificationMatrix, this.graph.GetSourcePortOffset(edge));
+			return TreeLayoutBase.TransformPoint(this.modificationMatrix, this.graph.GetSourcePointRel(edge));
 		}
 
 		/// <summary>

@@ -21,10 +21,10 @@ namespace TreeLayout {
 		private static readonly IComparer horizontalPlacementComparer;
 		private static readonly IComparer verticalPlacementComparer;
 		public TreeNodePlacer()
-			: this(Direction.Up, NodeAlignment.Center, PortSide.Right, 40.0, 40.0) {
+			: this(Direction.Up, NodeAlignment.Slot2, PortSide.Right, 40.0, 40.0) {
 		}
 		public TreeNodePlacer(Direction childPlacement, double verticalDistance, double horizontalDistance)
-			: this(childPlacement, NodeAlignment.Center, PortSide.Right, verticalDistance, horizontalDistance) {
+			: this(childPlacement, NodeAlignment.Slot2, PortSide.Right, verticalDistance, horizontalDistance) {
 		}
 		public TreeNodePlacer(Direction childPlacement, NodeAlignment rootAlignment, double verticalDistance, double horizontalDistance)
 			: this(childPlacement, rootAlignment, PortSide.Right, verticalDistance, horizontalDistance) {
@@ -43,7 +43,7 @@ namespace TreeLayout {
 		/// </summary>
 		protected override GenericTreeLayouter.SubtreeShape PlaceSubtree(Vertex node, LayerPlacement layerPlacement) {
 			GenericTreeLayouter.SubtreeShape shape;
-			IRectangle nodeBounds = graph.imethod_5(node);
+			IRectangle nodeBounds = graph.GetNodeLayout(node);
 			if (node.OutDegree == 0) {
 				shape = GetSecondaryResult(node);
 			} else {
@@ -127,7 +127,7 @@ namespace TreeLayout {
 					// case 2 is the default and centers the node over the span of the children.
 					// Case 3 centers it over the middle connector instead. Cases 0 and 5 put it
 					// beside the row with a spacing gap, and 6 and 7 do the same but also move it
-					// back by the value graph.vmethod_56 gives for the node. Values not listed
+					// back by the node's center y. Values not listed
 					// fall back to centering.
 					switch (alignmentMode) {
 					case 0:
@@ -150,11 +150,11 @@ namespace TreeLayout {
 						break;
 					case 6:
 						offsetX = childShapes.MaxX - bounds.MinX + horizontalSpacing;
-						offsetY = 0.0 - graph.vmethod_56(node);
+						offsetY = 0.0 - graph.GetCenterY(node);
 						break;
 					case 7:
 						offsetX = childShapes.MinX - bounds.MaxX - horizontalSpacing;
-						offsetY = 0.0 - graph.vmethod_56(node);
+						offsetY = 0.0 - graph.GetCenterY(node);
 						break;
 					}
 					shape.Translate(offsetX, offsetY);
@@ -235,11 +235,11 @@ namespace TreeLayout {
 						break;
 					case 6:
 						offsetY = childShapes.MaxY - bounds.MinY + verticalSpacing;
-						offsetX = 0.0 - graph.vmethod_55(node);
+						offsetX = 0.0 - graph.GetCenterX(node);
 						break;
 					case 7:
 						offsetY = childShapes.MinY - bounds.MaxY - verticalSpacing;
-						offsetX = 0.0 - graph.vmethod_55(node);
+						offsetX = 0.0 - graph.GetCenterX(node);
 						break;
 					}
 					shape.Translate(offsetX, offsetY);
@@ -256,7 +256,7 @@ namespace TreeLayout {
 			// Only the first incoming edge is routed, so this code treats a node as having at most
 			// one parent.
 			if (node.FirstInEdge != null) {
-				IPathLayout path = graph.imethod_6(node.FirstInEdge);
+				IPathLayout path = graph.GetEdgeLayout(node.FirstInEdge);
 				RouteParentEdge(graph, node, nodeBounds, shape, node.FirstInEdge, path, (sbyte)layerPlacement);
 			}
 			return shape;
@@ -450,7 +450,7 @@ namespace TreeLayout {
 		/// nodeBounds and shape are not used here; each call just empties the edge's stored path.
 		/// </summary>
 		protected virtual void ClearEdgeBends(IRectangle nodeBounds, GenericTreeLayouter.SubtreeShape shape, Edge edge) {
-			IPathLayout path = graph.imethod_6(edge);
+			IPathLayout path = graph.GetEdgeLayout(edge);
 			path.ClearPoints();
 		}
 		/// <summary>
@@ -462,11 +462,11 @@ namespace TreeLayout {
 			if (routingMode == 3) {
 				return;
 			}
-			IPathLayout path = graph.imethod_6(edge);
+			IPathLayout path = graph.GetEdgeLayout(edge);
 			path.ClearPoints();
 			switch (routingMode) {
 			case 1: {
-				Point2 point = graph.vmethod_85(edge);
+				Point2 point = graph.GetSourcePointAbs(edge);
 				if (childSide == 2 || childSide == 0) {
 					path.AddPoint(point.XCoord, 0.0);
 					path.AddPoint(shape.ConnectorX, 0.0);
@@ -477,7 +477,7 @@ namespace TreeLayout {
 				break;
 			}
 			case 2: {
-				Point2 point = graph.vmethod_85(edge);
+				Point2 point = graph.GetSourcePointAbs(edge);
 				if (childSide == 2 || childSide == 0) {
 					path.AddPoint(shape.ConnectorX, point.YCoord);
 				} else {
@@ -554,8 +554,8 @@ namespace TreeLayout {
 			verticalPlacementComparer = new ChildComparer(false);
 		}
 		/// <summary>
-		/// Orders child edges by the value the graph gives for each target node, using vmethod_56
-		/// or vmethod_55. A direction of -1 reverses the order. Both operands must be Edge objects,
+		/// Orders child edges by the target nodes' center y
+		/// or center x. A direction of -1 reverses the order. Both operands must be Edge objects,
 		/// or the cast throws.
 		/// </summary>
 		internal sealed class ChildComparer : IComparer {
@@ -581,10 +581,10 @@ namespace TreeLayout {
 				LayoutGraph layoutGraph = (LayoutGraph)(object)first.Graph;
 				double difference;
 				if (useAlternateAxis) {
-					difference = layoutGraph.vmethod_56(first.Target) - layoutGraph.vmethod_56(second.Target);
+					difference = layoutGraph.GetCenterY(first.Target) - layoutGraph.GetCenterY(second.Target);
 				}
 				else {
-					difference = layoutGraph.vmethod_55(first.Target) - layoutGraph.vmethod_55(second.Target);
+					difference = layoutGraph.GetCenterX(first.Target) - layoutGraph.GetCenterX(second.Target);
 				}
 				// Only the sign of the difference is used, so the fractional distance cannot be
 				// cut off and the order of very close values is kept.
