@@ -55,9 +55,9 @@ namespace GraphAlgorithms
 			EdgeList2 result = new EdgeList2();
 			// Prim: every node starts in the queue at +infinity, so each node is removed exactly
 			// once.
-			IDoublePriorityQueue queue = new DoublePriorityQueue(graph);
+			IDoublePriorityQueue queue = new Algorithms.DoublePriorityQueue(graph);
 			double[] bestWeights = new double[graph.NodeTally];
-			ArraySorter.smethod_22(bestWeights, Double.PositiveInfinity);
+			ArraySorter.Fill(bestWeights, Double.PositiveInfinity);
 			Edge[] bestEdges = new Edge[graph.NodeTally];
 			for (INodeCursor cursor = graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
@@ -822,7 +822,7 @@ namespace GraphAlgorithms
 			Vertex firstNode = graph.FirstNode;
 			Vertex[] best = new Vertex[1];
 			Int32[] sizes = new Int32[graph.NodeCount];
-			ArraySorter.smethod_16(sizes, -1);
+			ArraySorter.Fill(sizes, -1);
 			// Edges are directed away from firstNode for the recursion. The loop below reverses
 			// them back, so the graph ends as it began.
 			EdgeList2 reversed = TreeAlgorithms.CollectTreeEdges(graph, firstNode);

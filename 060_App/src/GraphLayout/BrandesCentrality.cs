@@ -196,7 +196,7 @@ namespace GraphLayout
 			IMutableStore settled = MapFactory.NodeMapFromBools(new bool[nodeCount]);
 			IMutableStore dependencies = MapFactory.NodeMapFromDoubles(new double[nodeCount]);
 			IMutablePropertyStore dependencyOfEdge = MapFactory.EdgeMapFromDoubles(new double[graph.EdgeCount]);
-			DoublePriorityQueue queue = new DoublePriorityQueue(graph);
+			Algorithms.DoublePriorityQueue queue = new Algorithms.DoublePriorityQueue(graph);
 			IListIterator sourceIterator = nodes.GetListIterator();
 			while (sourceIterator.HasNext)
 			{

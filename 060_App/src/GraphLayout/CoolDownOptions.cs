@@ -17,20 +17,20 @@ namespace GraphLayout {
 		public CoolDownOptions() {
 			// Last two arguments look like the value range for each calculator, e.g. 0 to 50 for
 			// the primary one.
-			this.primaryParam = new WeightedCalculator(this.CreatePrimaryModel(), WeightedCalculator.DefaultModel, 0, 50);
-			this.primaryParam.TimeModel = WeightedCalculator.StandardTimeModel;
+			this.primaryParam = new WeightedCalculator(this.CreatePrimaryModel(), WeightedCalculator.Linear, 0, 50);
+			this.primaryParam.TimeModel = WeightedCalculator.Constant;
 			this.primaryParam.Factor = 1;
-			this.secondaryParam = new WeightedCalculator(this.CreateSecondaryModel(), WeightedCalculator.DefaultModel, 0, 50);
-			this.secondaryParam.TimeModel = WeightedCalculator.StandardTimeModel;
+			this.secondaryParam = new WeightedCalculator(this.CreateSecondaryModel(), WeightedCalculator.Linear, 0, 50);
+			this.secondaryParam.TimeModel = WeightedCalculator.Constant;
 			this.secondaryParam.Factor = 1;
-			this.rangeParam = new WeightedCalculator(this.CreateRangeState(), WeightedCalculator.DefaultModel, 0, 200);
-			this.rangeParam.TimeModel = WeightedCalculator.RangeTimeModel;
+			this.rangeParam = new WeightedCalculator(this.CreateRangeState(), WeightedCalculator.Linear, 0, 200);
+			this.rangeParam.TimeModel = WeightedCalculator.LinearNeg;
 			this.rangeParam.Factor = 0.3;
-			this.capParam = new WeightedCalculator(this.CreateCapModel(), WeightedCalculator.DefaultModel, 0, 10000);
-			this.capParam.TimeModel = WeightedCalculator.StandardTimeModel;
+			this.capParam = new WeightedCalculator(this.CreateCapModel(), WeightedCalculator.Linear, 0, 10000);
+			this.capParam.TimeModel = WeightedCalculator.Constant;
 			this.capParam.Factor = 0;
-			this.ratioParam = new WeightedCalculator(new RatioEvaluator(), WeightedCalculator.DefaultModel, 0, 1);
-			this.ratioParam.TimeModel = WeightedCalculator.RatioTimeModel;
+			this.ratioParam = new WeightedCalculator(new RatioEvaluator(), WeightedCalculator.Linear, 0, 1);
+			this.ratioParam.TimeModel = WeightedCalculator.Linear;
 			this.ratioParam.Factor = 0.01;
 		}
 
@@ -148,19 +148,19 @@ namespace GraphLayout {
 		/// </summary>
 		public virtual int SecondaryCount {
 			get {
-				return ((NodeRepulsionForce2)this.secondaryParam.CoreCalculator).Mode;
+				return ((NodeRepulsionForce2)this.secondaryParam.CoreCalculator).Mode();
 			}
 			set {
-				((NodeRepulsionForce2)this.secondaryParam.CoreCalculator).Mode = value;
+				((NodeRepulsionForce2)this.secondaryParam.CoreCalculator).Mode(value);
 			}
 		}
 
 		public virtual int PrimaryCount {
 			get {
-				return ((EdgeAttractionForce)this.primaryParam.CoreCalculator).Mode;
+				return ((EdgeAttractionForce)this.primaryParam.CoreCalculator).Mode();
 			}
 			set {
-				((EdgeAttractionForce)this.primaryParam.CoreCalculator).Mode = value;
+				((EdgeAttractionForce)this.primaryParam.CoreCalculator).Mode(value);
 			}
 		}
 

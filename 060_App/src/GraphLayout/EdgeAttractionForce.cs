@@ -40,7 +40,7 @@ namespace GraphLayout
                 {
                     IDiagram layout = context.Layout;
                     IVertex otherVertex = layout.GetVertex(other);
-                    double edgeLength = layout.GetPoint(edge).GetLength();
+                    double edgeLength = layout.GetPoint(edge).GetOffsetY();
                     IVector otherPosition = otherVertex.GetVector();
                     double dx = otherPosition.GetX() - position.GetX();
                     double dy = otherPosition.GetY() - position.GetY();

@@ -76,15 +76,15 @@ namespace GraphLayout
                     // 100 it is 10.
                     double margin = Math.Min(innerWidth, innerHeight) / 10d;
                     // The obstacle keeps member nodes inside the inner area of the group.
-                    WeightedCalculator obstacle = new WeightedCalculator(new ObstacleBody(innerX, innerY, innerWidth, innerHeight, margin), WeightedCalculator.RisingTimeModel, 0d, 1d);
+                    WeightedCalculator obstacle = new WeightedCalculator(new ObstacleBody(innerX, innerY, innerWidth, innerHeight, margin), WeightedCalculator.Linear, 0d, 1d);
                     obstacle.Factor = 10d;
                     ObjectList forces = new ObjectList(1);
                     forces.Add(obstacle);
                     groupForces.SetObject(node, forces);
                     // The bounds force uses the group box grown by the margin on each side. It
                     // keeps the group itself as one body for nodes outside the group.
-                    WeightedCalculator boundsForce = new WeightedCalculator(new RoundedBoundsForce(graph.GetX(node) - margin, graph.GetY(node) - margin, graph.GetWidth(node) + 2d * margin, graph.GetHeight(node) + 2d * margin, margin), WeightedCalculator.ConstantTimeModel, 0d, 1d);
-                    boundsForce.TimeModel = WeightedCalculator.FadingTimeModel;
+                    WeightedCalculator boundsForce = new WeightedCalculator(new RoundedBoundsForce(graph.GetX(node) - margin, graph.GetY(node) - margin, graph.GetWidth(node) + 2d * margin, graph.GetHeight(node) + 2d * margin, margin), WeightedCalculator.Constant, 0d, 1d);
+                    boundsForce.TimeModel = WeightedCalculator.LinearNeg;
                     boundsForce.Factor = 10d;
                     // Bounds forces of top-level fixed groups act on nodes that have no fixed
                     // ancestor.

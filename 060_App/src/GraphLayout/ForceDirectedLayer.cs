@@ -22,8 +22,8 @@ internal class ForceDirectedLayer : CoolDownOptions
 		layouter.AddFinalHook(state.CreateCleanupStep());
 		// The parent spring is added before the group-child attraction; both use the same
 		// weighting range of 0 to 200.
-		layouter.AddPreProcessor(new WeightedCalculator(new ParentSpringForce(), WeightedCalculator.DefaultTimeModel, 0.0, 200.0));
-		layouter.AddPreProcessor(new WeightedCalculator(state.GetForceModel(), WeightedCalculator.DefaultTimeModel, 0.0, 200.0));
+		layouter.AddPreProcessor(new WeightedCalculator(new ParentSpringForce(), WeightedCalculator.Constant, 0.0, 200.0));
+		layouter.AddPreProcessor(new WeightedCalculator(state.GetForceModel(), WeightedCalculator.Constant, 0.0, 200.0));
 	}
 
 	internal override IFunctionEvaluator CreatePrimaryModel()
@@ -562,7 +562,7 @@ internal class ForceDirectedLayer : CoolDownOptions
 				}
 				IDiagram layout = context.Layout;
 				IVertex otherVertex = layout.GetVertex(other);
-				double length = layout.GetPoint(edge).GetLength();
+				double length = layout.GetPoint(edge).GetOffsetY();
 				int mode = exponent;
 				if (!object.ReferenceEquals(parent, otherVertex.GetParent()))
 				{

@@ -820,7 +820,7 @@ namespace GraphLayout
 		[SpecialName]
 		public virtual void SetSpeed(double speed) {
 			scaleEffect.SetFactor(speed);
-			WeightedCalculator calculator = new WeightedCalculator(scaleEffect, WeightedCalculator.interface180_0, 0, 1E+03);
+			WeightedCalculator calculator = new WeightedCalculator(scaleEffect, WeightedCalculator.Linear, 0, 1E+03);
 			calculator.Factor = 0.1;
 			activeEffect = calculator;
 		}
@@ -832,7 +832,7 @@ namespace GraphLayout
 				double margin = System.Math.Max(10.0, System.Math.Min(50.0, System.Math.Min(width, height) / 3.0));
 				obstacle.SetBounds(x - margin, y - margin, width + 2.0 * margin, height + 2.0 * margin);
 				obstacle.Scale = margin;
-				WeightedCalculator calculator = new WeightedCalculator(obstacle, WeightedCalculator.interface180_3, 0, 1.0);
+				WeightedCalculator calculator = new WeightedCalculator(obstacle, WeightedCalculator.Quad, 0, 1.0);
 				calculator.Factor = 1.0;
 				activeEffect = calculator;
 			} else {
@@ -845,10 +845,10 @@ namespace GraphLayout
 				throw new ArgumentException("Radius must be > 0");
 			}
 			double margin = Math.Max(10.0, Math.Min(50.0, radius / 3.0));
-			circleSpring.vmethod_5(new Point3F(centerX, centerY, 0.0));
-			circleSpring.vmethod_3(radius + margin);
-			circleSpring.vmethod_1(margin);
-			WeightedCalculator calculator = new WeightedCalculator(circleSpring, WeightedCalculator.interface180_3, 0, 1.0);
+			circleSpring.SetAnchor(new Point3F(centerX, centerY, 0.0));
+			circleSpring.SetLimit(radius + margin);
+			circleSpring.SetLength(margin);
+			WeightedCalculator calculator = new WeightedCalculator(circleSpring, WeightedCalculator.Quad, 0, 1.0);
 			calculator.Factor = 1.0;
 			activeEffect = calculator;
 		}
@@ -870,7 +870,7 @@ namespace GraphLayout
 				radialSpring.Anchor = new Point3F(x + width * 0.5, y + height * 0.5, 0.0);
 				radialSpring.NaturalLength = width * 0.5 - margin;
 				radialSpring.Stiffness = height * 0.5 - margin;
-				WeightedCalculator calculator = new WeightedCalculator(radialSpring, WeightedCalculator.interface180_3, 0, 1.0);
+				WeightedCalculator calculator = new WeightedCalculator(radialSpring, WeightedCalculator.Quad, 0, 1.0);
 				calculator.Factor = 1.0;
 				activeEffect = calculator;
 			} else {

@@ -310,7 +310,7 @@ namespace GraphLayout {
 							}
 						}
 						if ( distance < MaxNodeDistance ) {
-							object parameter = label.LabelModel.GetModelParameter(candidateBox, path, sourceLayout, targetLayout);
+							object parameter = label.LabelModel.CreateModelParameter(candidateBox, path, sourceLayout, targetLayout);
 							EdgePlacedLabel candidate = new EdgePlacedLabel(location, labelSize, parameter, label, false);
 							candidates.Add(candidate);
 						}

@@ -115,7 +115,7 @@ namespace GraphLayout
 				}
 				pendingNodes = new NodeList();
 				visited.SetBool(Source, true);
-				pendingNodes.vmethod_10(Source);
+				pendingNodes.PushFirst(Source);
 				workingPath = new EdgeList2();
 				CurrentPath = FindNextPath();
 			}
@@ -147,7 +147,7 @@ namespace GraphLayout
 						{
 							// For a loop search from a node to itself, stepping straight back over
 							// the edge just taken is not a path.
-							if (Source == Target && !workingPath.Empty && edge == workingPath.vmethod_29())
+							if (Source == Target && !workingPath.Empty && edge == workingPath.LastEdge())
 							{
 								edgeCursor.Advance();
 								continue;
@@ -158,20 +158,20 @@ namespace GraphLayout
 							{
 								// Pushes current back so the next call resumes its edge cursor
 								// after the reported edge.
-								pendingNodes.vmethod_10(current);
+								pendingNodes.PushFirst(current);
 								EdgeList2 result = new EdgeList2(workingPath);
 								// The edge to Target is dropped again so the working path ends at
 								// current.
-								workingPath.vmethod_12();
+								workingPath.PopLast();
 								return result;
 							}
-							workingPath.vmethod_12();
+							workingPath.PopLast();
 						}
 						else if (!visited.GetBoolValue(opposite))
 						{
 							visited.SetBool(opposite, true);
 							// Current is pushed before descending so backtracking returns to it.
-							pendingNodes.vmethod_10(current);
+							pendingNodes.PushFirst(current);
 							workingPath.Add(edge);
 							edgeCursor.Advance();
 							edgeCursor = (IEdgeCursor)edgeCursors.GetValue(opposite);
@@ -186,7 +186,7 @@ namespace GraphLayout
 					// again by other paths, and its cursor restarts for those.
 					if (!workingPath.Empty)
 					{
-						workingPath.vmethod_20(workingPath.LastCell);
+						workingPath.RemoveCell(workingPath.LastCell);
 					}
 					visited.SetBool(current, false);
 					edgeCursor.Initialize();

@@ -317,7 +317,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 					PlanarLink backPort = (PlanarLink)backPorts.Next();
 					backPort.From().Kind().AddFrontPort(backPort);
 				}
-				Collections.IObjectIterator children = node.GetEdgeList().Iterator();
+				Collections.IObjectIterator children = node.GetEdgeList().GetIterator();
 				while (children.HasNext)
 				{
 					stack.Add(((PlanarEdge)children.Next()).GetTargetVertex());
@@ -385,7 +385,7 @@ internal class PlanarEmbedder3 : IPredicateTest
 	{
 		while (node.HasTrailingEdge(rank))
 		{
-			node.ConnectEdge(node.GetEdgeList().LastEdge(), side ^ 1, side);
+			node.ConnectEdge(node.GetEdgeList().PeekLast(), side ^ 1, side);
 		}
 	}
 

@@ -83,7 +83,7 @@ namespace GraphLayout
             this.TraceBegin(cycle);
             this.Trace(">>>isPlanar");
             ObjectLinkedList bridges = this.FindBridges(cycle);
-            ICursor addCursor = bridges.GetCursor();
+            GraphAlgorithms.ICursor addCursor = bridges.GetCursor();
             while (addCursor.IsValid)
             {
                 GraphPatch patch = (GraphPatch) addCursor.Current;
@@ -91,7 +91,7 @@ namespace GraphLayout
                 addCursor.Advance();
             }
             bool planar = true;
-            ICursor checkCursor = bridges.GetCursor();
+            GraphAlgorithms.ICursor checkCursor = bridges.GetCursor();
             while (checkCursor.IsValid)
             {
                 GraphPatch patch = (GraphPatch) checkCursor.Current;
@@ -114,7 +114,7 @@ namespace GraphLayout
             }
             // All patches are removed again before the conflict check, leaving the graph as the
             // caller passed it to this level.
-            ICursor removeCursor = bridges.GetCursor();
+            GraphAlgorithms.ICursor removeCursor = bridges.GetCursor();
             while (removeCursor.IsValid)
             {
                 GraphPatch patch = (GraphPatch) removeCursor.Current;

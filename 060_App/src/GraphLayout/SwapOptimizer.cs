@@ -66,7 +66,7 @@ namespace GraphLayout
                 if (energy.GetMaxX() == 1.0)
                 {
                     energy.ClearEnergy();
-                    energy.Damping = this.options.ComputeDamping(energy, context);
+                    energy.Damping = this.evaluator.Evaluate(energy, context);
                 }
                 else
                 {
@@ -91,9 +91,9 @@ namespace GraphLayout
                 {
                     this.Swap(index, ((index + this.swapDistance) + 1) % this.nodes.Length);
                 }
-                if ((this.nodes.Length > 2) && (context.Random.NextInt(0, 2) == 1))
+                if ((this.nodes.Length > 2) && (context.Random.NextIntInRange(0, 2) == 1))
                 {
-                    this.Swap(context.Random.NextInt(index + 1, index + this.swapDistance) % this.nodes.Length, context.Random.NextInt(index + 1, index + this.swapDistance) % this.nodes.Length);
+                    this.Swap(context.Random.NextIntInRange(index + 1, index + this.swapDistance) % this.nodes.Length, context.Random.NextIntInRange(index + 1, index + this.swapDistance) % this.nodes.Length);
                 }
             }
             else
@@ -117,9 +117,9 @@ namespace GraphLayout
                 energy.AddEnergy(force.Evaluate(energy, context, this.forceVector));
                 this.AfterForce(force);
             }
-            energy.Damping = this.options.ComputeDamping(energy, context);
+            energy.Damping = this.evaluator.Evaluate(energy, context);
             this.scratchVector.Normalize();
-            this.dataSource.Apply(energy, context, this.scratchVector);
+            this.runner.Run(energy, context, this.scratchVector);
         }
 
         private Vertex[] CollectNodes(EnergyModel model)

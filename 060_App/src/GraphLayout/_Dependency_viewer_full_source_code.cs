@@ -1106,7 +1106,7 @@ namespace GraphLayout
 
         private int direction = 1;
 
-        internal PlanarLink(PlanarVertex from, PlanarVertex to, PlanarEdge edge)
+        internal PlanarLink(PlanarVertex from, PlanarVertex to, GraphAlgorithms.Edge edge)
         {
             edges = null;
             edges = new CircularLinkedList();
@@ -1209,7 +1209,7 @@ namespace GraphLayout
         /// Links built with the two-argument constructor have a null list, so calling this on them
         /// throws.
         /// </summary>
-        internal virtual void AddEdge(PlanarEdge edge)
+        internal virtual void AddEdge(GraphAlgorithms.Edge edge)
         {
             edges.Add(edge);
         }
@@ -1226,9 +1226,9 @@ namespace GraphLayout
         /// <summary>
         /// Returns the first edge without removing it. This throws for plain links.
         /// </summary>
-        internal virtual PlanarEdge TakeEdge()
+        internal virtual GraphAlgorithms.Edge TakeEdge()
         {
-            return (PlanarEdge)edges.PeekFirst();
+            return (GraphAlgorithms.Edge)edges.PeekFirst();
         }
 
         internal virtual void Close()

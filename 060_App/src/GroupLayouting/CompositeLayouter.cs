@@ -1,4 +1,5 @@
 using GraphLayout;
+using Ranking;
 
 namespace GroupLayouting
 {
@@ -74,16 +75,16 @@ namespace GroupLayouting
 
 				// Both accessors are read before RemoveGroupingMappers takes their keys off the
 				// graph; the local references stay usable for partitioning and hiding.
-				GraphAlgorithms.ITypedAccessor parentIdMapper = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
+				GraphAlgorithms.ITypedAccessor parentIdMapper = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
 				Algorithms.PartitionIndex partitions = new Algorithms.PartitionIndex(graph, parentIdMapper);
 
-				GraphAlgorithms.ITypedAccessor nodeIdMapper = graph.imethod_4(DataKeys.NodeIdDpKey);
+				GraphAlgorithms.ITypedAccessor nodeIdMapper = graph.GetDataProvider(DataKeys.NodeIdDpKey);
 
 				if (coreLayouter != null)
 				{
 					// Only filled when a core layouter runs; the compensation methods treat a null
 					// store as "no shift".
-					oldGroupLocations = graph.vmethod_38();
+					oldGroupLocations = graph.CreateNodeMap();
 				}
 
 				// remove the grouping mappers while the core layouter runs
@@ -112,18 +113,18 @@ namespace GroupLayouting
 							Geometry.RectangleBase newFolderBounds = 
 								groupBoundsCalculator.Rank(graph, contentNode, 
 								wrapper.GetChildren(contentNode));
-							graph.vmethod_16(contentNode);
-							graph.vmethod_67(contentNode, newFolderBounds.Width, newFolderBounds.Height);
-							graph.vmethod_69(contentNode, newFolderBounds.X, newFolderBounds.Y);
+							graph.AddNodeSilently(contentNode);
+							graph.SetSize(contentNode, newFolderBounds.Width, newFolderBounds.Height);
+							graph.SetLocation(contentNode, newFolderBounds.X, newFolderBounds.Y);
 						}
 						else 
 						{
-							graph.vmethod_16(contentNode);
+							graph.AddNodeSilently(contentNode);
 						}
 						if(coreLayouter != null) 
 						{
 							// remember where the group was placed together with its contents
-							App.Maps.IRectangle groupLayout = graph.imethod_5(contentNode);
+							App.Maps.IRectangle groupLayout = graph.GetNodeLayout(contentNode);
 							// This point must be stored before ShiftGroupsBack and before the
 							// top-level layout moves the group, since every later compensation is
 							// measured against it.
@@ -152,11 +153,11 @@ namespace GroupLayouting
 				// move the group contents along with their groups
 				if (coreLayouter != null) 
 				{
-					portCandidateSet = graph.vmethod_39();
+					portCandidateSet = graph.CreateEdgeMap();
 					// The offset starts at zero because top-level nodes were placed by the last
 					// core run and are already final.
 					ShiftGroupsBackOutside(graph, wrapper, wrapper.Root, 0d, 0d);
-					graph.vmethod_41(portCandidateSet);
+					graph.RegisterEdgeMap(portCandidateSet);
 					portCandidateSet = null;
 				}
 
@@ -169,7 +170,7 @@ namespace GroupLayouting
 
 				if (coreLayouter != null)
 				{
-					graph.vmethod_40(oldGroupLocations);
+					graph.RegisterNodeMap(oldGroupLocations);
 				}
 				// Cleared so GetCompensationVector and CompensatePorts return zero vectors outside
 				// this pass.
@@ -194,10 +195,10 @@ namespace GroupLayouting
 			for (GraphAlgorithms.ChainLink cell = wrapper.GetChildren(group).FirstCell; cell != null; cell = cell.GetPrevious()) 
 			{
 				GraphAlgorithms.Vertex node = (GraphAlgorithms.Vertex)cell.Info;
-				App.Maps.IRectangle nodeLayout = graph.imethod_5(node);
+				App.Maps.IRectangle nodeLayout = graph.GetNodeLayout(node);
 				nodeLayout.SetLocation(nodeLayout.X + x, nodeLayout.Y + y);
-				for (GraphAlgorithms.IEdgeCursor eit = node.EnumerateIncidentEdges(); eit.Ok;
-					eit.imethod_0())
+				for (GraphAlgorithms.IEdgeCursor eit = node.EnumerateIncidentEdges(); eit.IsValid;
+					eit.Advance())
 				{
 					GraphAlgorithms.Edge edge = eit.Edge;
 					// An edge is reached from both of its end nodes and from group edge lists, so
@@ -221,7 +222,7 @@ namespace GroupLayouting
 				}
 				if (wrapper.IsGroupNode(node))
 				{
-					for (GraphAlgorithms.IEdgeCursor outEnum = wrapper.GetEdgesGoingOut(node).GetCursor2(); outEnum.Ok; outEnum.imethod_0())
+					for (GraphAlgorithms.IEdgeCursor outEnum = wrapper.GetEdgesGoingOut(node).GetCursor2(); outEnum.IsValid; outEnum.Advance())
 					{
 						GraphAlgorithms.Edge edge = outEnum.Edge;
 						if(portCandidateSet.GetBoolValue(edge))
@@ -242,7 +243,7 @@ namespace GroupLayouting
 							portCandidateSet.SetBool(edge, true);
 						}
 					}
-					for (GraphAlgorithms.IEdgeCursor inEnum = wrapper.GetEdgesGoingIn(node).GetCursor2(); inEnum.Ok; inEnum.imethod_0())
+					for (GraphAlgorithms.IEdgeCursor inEnum = wrapper.GetEdgesGoingIn(node).GetCursor2(); inEnum.IsValid; inEnum.Advance())
 					{
 						GraphAlgorithms.Edge edge = inEnum.Edge;
 						if(portCandidateSet.GetBoolValue(edge))
@@ -277,7 +278,7 @@ namespace GroupLayouting
 
         private void ShiftEdge(App.Maps.LayoutGraph graph, GraphAlgorithms.Edge edge, double dx, double dy) 
 		{
-			App.Maps.IPathLayout eel = graph.imethod_6(edge);
+			App.Maps.IPathLayout eel = graph.GetEdgeLayout(edge);
 			for(int i = 0; i < eel.GetPointCount(); i++) 
 			{
 				App.Geometry.Point2 point = eel.GetPoint(i);
@@ -299,52 +300,52 @@ namespace GroupLayouting
 
 		private void RemoveGroupingMappers(App.Maps.LayoutGraph graph)
 		{
-			savedGroupFlags = graph.imethod_4(DataKeys.GroupDpKey);
-			savedNodeIds = graph.imethod_4(DataKeys.NodeIdDpKey);
-			savedParentNodeIds = graph.imethod_4(DataKeys.ParentNodeIdDpKey);
-			graph.vmethod_43(DataKeys.GroupDpKey);
-			graph.vmethod_43(DataKeys.NodeIdDpKey);
-			graph.vmethod_43(DataKeys.ParentNodeIdDpKey);
+			savedGroupFlags = graph.GetDataProvider(DataKeys.GroupDpKey);
+			savedNodeIds = graph.GetDataProvider(DataKeys.NodeIdDpKey);
+			savedParentNodeIds = graph.GetDataProvider(DataKeys.ParentNodeIdDpKey);
+			graph.RemoveDataProvider(DataKeys.GroupDpKey);
+			graph.RemoveDataProvider(DataKeys.NodeIdDpKey);
+			graph.RemoveDataProvider(DataKeys.ParentNodeIdDpKey);
 		}
 
 		private void RestoreGroupingMappers(App.Maps.LayoutGraph graph)
 		{
-			graph.vmethod_42(DataKeys.GroupDpKey, savedGroupFlags);
-			graph.vmethod_42(DataKeys.NodeIdDpKey, savedNodeIds);
-			graph.vmethod_42(DataKeys.ParentNodeIdDpKey, savedParentNodeIds);
+			graph.SetDataProvider(DataKeys.GroupDpKey, savedGroupFlags);
+			graph.SetDataProvider(DataKeys.NodeIdDpKey, savedNodeIds);
+			graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, savedParentNodeIds);
 		}
 
 		private void StorePortPositions(App.Maps.LayoutGraph graph)
 		{
-			GraphAlgorithms.IEdgeCursor edges = graph.vmethod_25();
-			while (edges.Ok)
+			GraphAlgorithms.IEdgeCursor edges = graph.GetEdgeCursor();
+			while (edges.IsValid)
 			{
 				GraphAlgorithms.Edge currentEdge = edges.Edge;
 				// Only end points under strong constraints are saved, and only they are written
 				// back after layout.
 				if (sourcePortConstraints != null && IsTightEdge(currentEdge, sourcePortConstraints))
-					oldSourcePorts.Put(currentEdge, graph.vmethod_81(currentEdge));
+					oldSourcePorts.Put(currentEdge, graph.GetSourcePointRel(currentEdge));
 				if (targetPortConstraints != null && IsTightEdge(currentEdge, targetPortConstraints))
-					oldTargetPorts.Put(currentEdge, graph.vmethod_82(currentEdge));
-				edges.imethod_0();
+					oldTargetPorts.Put(currentEdge, graph.GetTargetPointRel(currentEdge));
+				edges.Advance();
 			}
 		}
 
 		private void RestorePortPositions(App.Maps.LayoutGraph graph)
 		{
 			App.Geometry.Point2 oldPort;
-			GraphAlgorithms.IEdgeCursor edges = graph.vmethod_25();
-			while (edges.Ok)
+			GraphAlgorithms.IEdgeCursor edges = graph.GetEdgeCursor();
+			while (edges.IsValid)
 			{
 				GraphAlgorithms.Edge currentEdge = edges.Edge;
 				oldPort = (App.Geometry.Point2)oldSourcePorts.Get(currentEdge);
 				// The saved point is written back only when it differs from the current one.
-				if (oldPort != null && graph.vmethod_81(currentEdge).CompareTo(oldPort) != 0)
-					graph.vmethod_83(currentEdge, oldPort);
+				if (oldPort != null && graph.GetSourcePointRel(currentEdge).CompareTo(oldPort) != 0)
+					graph.SetSourcePointRel(currentEdge, oldPort);
 				oldPort = (App.Geometry.Point2)oldTargetPorts.Get(currentEdge);
-				if (oldPort != null && graph.vmethod_82(currentEdge).CompareTo(oldPort) != 0)
-					graph.vmethod_84(currentEdge, oldPort);
-				edges.imethod_0();
+				if (oldPort != null && graph.GetTargetPointRel(currentEdge).CompareTo(oldPort) != 0)
+					graph.SetTargetPointRel(currentEdge, oldPort);
+				edges.Advance();
 			}
 		}
 
@@ -356,20 +357,20 @@ namespace GroupLayouting
 			oldEdgeTargets = new HashMap();
 			oldSourcePorts = new HashMap();
 			oldTargetPorts = new HashMap();
-			sourcePortConstraints = graph.imethod_4(App.Maps.PortConstraintKeys.SourcePortConstraintKey);
-			targetPortConstraints = graph.imethod_4(App.Maps.PortConstraintKeys.TargetPortConstraintKey);
+			sourcePortConstraints = graph.GetDataProvider(App.Maps.PortConstraintKeys.SourcePortConstraintKey);
+			targetPortConstraints = graph.GetDataProvider(App.Maps.PortConstraintKeys.TargetPortConstraintKey);
 		}
 
 		private void FixPortConstraints(App.Maps.LayoutGraph graph, GroupTree wrapper)
 		{
-			GraphAlgorithms.INodeCursor it = graph.vmethod_24();
-			while (it.Ok)
+			GraphAlgorithms.INodeCursor it = graph.GetNodeCursor();
+			while (it.IsValid)
 			{
 				GraphAlgorithms.Vertex node = it.Node;
 				if (wrapper.IsGroupNode(node))
 				{
 					GraphAlgorithms.IEdgeCursor oe = wrapper.GetEdgesGoingOut(node).GetCursor2();
-					while (oe.Ok)
+					while (oe.IsValid)
 					{
 						GraphAlgorithms.Edge edge = oe.Edge;
 						if (edge.Target != node)
@@ -380,16 +381,16 @@ namespace GroupLayouting
 							if (edge.Source.Graph != null)
 							{
 								oldEdgeTargets.Put(edge, edge.Target);
-								App.Geometry.Point2 oldEdgePos = graph.vmethod_86(edge);
+								App.Geometry.Point2 oldEdgePos = graph.GetTargetPointAbs(edge);
 								App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, edge.Target, node);
 								// The edge is rerouted to end at the group node and the original
 								// target is remembered in oldEdgeTargets, so ShiftGroupsBack can
 								// put it back. The end point is moved by the ancestors'
 								// compensation so it keeps its place relative to the real target.
-								graph.vmethod_11(edge, edge.Source, node);
-								graph.vmethod_88(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
+								graph.SetEdgeEnds(edge, edge.Source, node);
+								graph.SetTargetPointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
 								if (edge.Graph == null)
-									graph.vmethod_14(edge);
+									graph.AddEdgeSilently(edge);
 							}
 							else
 							{
@@ -397,17 +398,17 @@ namespace GroupLayouting
 								if (predDesc != null && predDesc.Graph != null)
 								{
 									oldEdgeTargets.Put(edge, edge.Target);
-									App.Geometry.Point2 oldEdgePos = graph.vmethod_86(edge);
+									App.Geometry.Point2 oldEdgePos = graph.GetTargetPointAbs(edge);
 									App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, edge.Target, node);
-									graph.vmethod_11(edge, edge.Source, node);
-									graph.vmethod_88(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
+									graph.SetEdgeEnds(edge, edge.Source, node);
+									graph.SetTargetPointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
 								}
 							}
 						}
-						oe.imethod_0();
+						oe.Advance();
 					}
 					oe = wrapper.GetEdgesGoingIn(node).GetCursor2();
-					while (oe.Ok)
+					while (oe.IsValid)
 					{
 						GraphAlgorithms.Edge edge = oe.Edge;
 						if (edge.Source != node)
@@ -415,12 +416,12 @@ namespace GroupLayouting
 							if (edge.Target.Graph != null)
 							{
 								oldEdgeSources.Put(edge, edge.Source);
-								App.Geometry.Point2 oldEdgePos = graph.vmethod_85(edge);
+								App.Geometry.Point2 oldEdgePos = graph.GetSourcePointAbs(edge);
 								App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, edge.Source, node);
-								graph.vmethod_11(edge, node, edge.Target);
-								graph.vmethod_87(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
+								graph.SetEdgeEnds(edge, node, edge.Target);
+								graph.SetSourcePointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
 								if (edge.Graph == null)
-									graph.vmethod_14(edge);
+									graph.AddEdgeSilently(edge);
 							}
 							else
 							{
@@ -428,17 +429,17 @@ namespace GroupLayouting
 								if (succDesc != null && succDesc.Graph != null)
 								{
 									oldEdgeSources.Put(edge, edge.Source);
-									App.Geometry.Point2 oldEdgePos = graph.vmethod_85(edge);
+									App.Geometry.Point2 oldEdgePos = graph.GetSourcePointAbs(edge);
 									App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, edge.Source, node);
-									graph.vmethod_11(edge, node, edge.Target);
-									graph.vmethod_87(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
+									graph.SetEdgeEnds(edge, node, edge.Target);
+									graph.SetSourcePointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord + delta.XCoord, oldEdgePos.YCoord + delta.YCoord));
 								}
 							}
 						}
-						oe.imethod_0();
+						oe.Advance();
 					}
 				}
-				it.imethod_0();
+				it.Advance();
 			}
 		}
 
@@ -446,42 +447,42 @@ namespace GroupLayouting
         {
             // Both passes walk the same copied list, so changing edge ends does not change which
             // edges are visited.
-            var enumerator = new GraphAlgorithms.EdgeList2(graph.vmethod_25());
+            var enumerator = new GraphAlgorithms.EdgeList2(graph.GetEdgeCursor());
 			var edgeEnumerator = enumerator.GetCursor2();
 			// shift the edges back
-			while (edgeEnumerator.Ok)
+			while (edgeEnumerator.IsValid)
 			{
 				GraphAlgorithms.Edge edge = edgeEnumerator.Edge;
 				var otherEnd = (GraphAlgorithms.Vertex)oldEdgeSources.Get(edge);
 				if (otherEnd != null)
 				{
-					App.Geometry.Point2 oldEdgePos = graph.vmethod_85(edge);
+					App.Geometry.Point2 oldEdgePos = graph.GetSourcePointAbs(edge);
 					App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.GetParent(edge.Source));
-					graph.vmethod_11(edge, otherEnd, edge.Target);
+					graph.SetEdgeEnds(edge, otherEnd, edge.Target);
 					// Subtracting the delta undoes the one added in FixPortConstraints when the
 					// edge was rerouted.
-					graph.vmethod_87(edge, new App.Geometry.Point2(oldEdgePos.XCoord - delta.XCoord, oldEdgePos.YCoord - delta.YCoord));
+					graph.SetSourcePointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord - delta.XCoord, oldEdgePos.YCoord - delta.YCoord));
 					if (edge.Graph != null)
-						graph.vmethod_13(edge);
+						graph.RemoveEdgeSilently(edge);
 				}
-				edgeEnumerator.imethod_0();
+				edgeEnumerator.Advance();
 			}
 			
 			edgeEnumerator = enumerator.GetCursor2();
-            while (edgeEnumerator.Ok)
+            while (edgeEnumerator.IsValid)
             {
                 GraphAlgorithms.Edge edge = edgeEnumerator.Edge;
                 var otherEnd = (GraphAlgorithms.Vertex)oldEdgeTargets.Get(edge);
                 if (otherEnd != null)
                 {
-                    App.Geometry.Point2 oldEdgePos = graph.vmethod_86(edge);
+                    App.Geometry.Point2 oldEdgePos = graph.GetTargetPointAbs(edge);
                     App.Geometry.Point2 delta = CompensatePorts(graph, wrapper, otherEnd, wrapper.GetParent(edge.Target));
-                    graph.vmethod_11(edge, edge.Source, otherEnd);
-                    graph.vmethod_88(edge, new App.Geometry.Point2(oldEdgePos.XCoord - delta.XCoord, oldEdgePos.YCoord - delta.YCoord));
+                    graph.SetEdgeEnds(edge, edge.Source, otherEnd);
+                    graph.SetTargetPointAbs(edge, new App.Geometry.Point2(oldEdgePos.XCoord - delta.XCoord, oldEdgePos.YCoord - delta.YCoord));
                     if (edge.Graph != null)
-                        graph.vmethod_13(edge);
+                        graph.RemoveEdgeSilently(edge);
                 }
-                edgeEnumerator.imethod_0();
+                edgeEnumerator.Advance();
             }
 		}
 
@@ -499,7 +500,7 @@ namespace GroupLayouting
 		private App.Geometry.Point2 GetCompensationVector(App.Maps.LayoutGraph graph, GraphAlgorithms.Vertex node)
 		{
 			App.Geometry.Point2 result = null;
-			var folder = graph.imethod_5(node);
+			var folder = graph.GetNodeLayout(node);
 			if (oldGroupLocations != null)
 			{
 				var oldContentVec = (Geometry.PointBase.MutablePoint)oldGroupLocations.GetValue(node);

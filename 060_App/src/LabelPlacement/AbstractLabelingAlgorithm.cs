@@ -907,7 +907,7 @@ namespace LabelPlacement
 			/// The node's box is copied into a sweep obstacle that remembers its node, so the
 			/// callback can relate the overlap back to the group tree.
 			/// </summary>
-			public NodeArea(Rectangle2 box, Vertex node) : base(box.Left, box.Top, box.double_0, box.double_1)
+			public NodeArea(Rectangle2 box, Vertex node) : base(box.Left, box.Top, box.widthValue, box.heightValue)
 			{
 				this.node = node;
 			}

@@ -75,6 +75,12 @@ namespace Ranking
 
 		private GroupTree groupTree;
 
+		/// <summary>
+		/// When set, it gives each group's bounds from its children in place of their box plus insets.
+		/// </summary>
+		public virtual IRanker GroupBoundsCalculator { get; set; }
+
+
 		public virtual void Unhide(LayoutGraph graph)
 		{
 			if (mutator == null)
@@ -90,6 +96,13 @@ namespace Ranking
 				NodeList children = groupTree.GetChildren(group);
 				if (children.Empty)
 				{
+					continue;
+				}
+				if (GroupBoundsCalculator != null)
+				{
+					RectangleBase bounds = GroupBoundsCalculator.Rank(graph, group, children);
+					graph.SetLocation(group, bounds.X, bounds.Y);
+					graph.SetSize(group, bounds.Width, bounds.Height);
 					continue;
 				}
 				double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;

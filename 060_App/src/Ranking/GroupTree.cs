@@ -132,6 +132,14 @@ namespace Ranking
 		}
 
 		/// <summary>
+		/// True when both ends of the edge lie directly in the same group.
+		/// </summary>
+		public virtual bool IsGroupEdge(Edge edge)
+		{
+			return GetParent(edge.Source) == GetParent(edge.Target);
+		}
+
+		/// <summary>
 		/// The child of the group that holds the node (the node itself when it is a child of the group),
 		/// or null when the node is not inside the group.
 		/// </summary>

@@ -9,6 +9,7 @@ using GraphLayout;
 using Ranking;
 
 using ComponentLayouter2 = App.Maps.ComponentLayouter2;
+using CompositeLayouter = GroupLayouting.CompositeLayouter;
 
 namespace App.Layout {
     /// <summary> An organic layouter that takes group nodes, fixed nodes, node labels and output
@@ -688,8 +689,8 @@ namespace App.Layout {
 
         /// <summary> Marks the edges and nodes that are affected by the layout, taking fixed nodes and group node modes into account. </summary>
         private static void MarkAffectedElements(LayoutGraph graph,
-            IPropertySetter edgeFlags,
-            IPropertySetter nodeFlags, int scopeMode) {
+            IBackingMap edgeFlags,
+            IBackingMap nodeFlags, int scopeMode) {
             ITypedAccessor
                 fixedNodes =
                     graph.GetDataProvider(
@@ -702,7 +703,7 @@ namespace App.Layout {
                 IEdgeCursor edgeCursor =
                     graph.GetEdgeCursor();
                 while (edgeCursor.IsValid) {
-                    edgeFlags.SetFlag(
+                    edgeFlags.SetBool(
                         edgeCursor.Edge,
                         true);
                     edgeCursor.Advance();
@@ -710,7 +711,7 @@ namespace App.Layout {
                 INodeCursor nodeCursor =
                     graph.GetNodeCursor();
                 while (nodeCursor.IsValid) {
-                    nodeFlags.SetFlag(
+                    nodeFlags.SetBool(
                         nodeCursor.Node,
                         true);
                     nodeCursor.Advance();
@@ -853,15 +854,15 @@ namespace App.Layout {
                         // the root.
                         if (num2 > 0) {
                             INodeCursor
-                                nodeCursor =
+                                innerCursor =
                                     graph
                                         .GetNodeCursor();
                             while (
-                                nodeCursor.IsValid) {
+                                innerCursor.IsValid) {
                                 Vertex node2;
                                 node2
                                     =
-                                    nodeCursor
+                                    innerCursor
                                         .Node;
                                 Vertex ancestor
                                     =
@@ -898,7 +899,7 @@ namespace App.Layout {
                                         node3.Index +
                                         2;
                                 }
-                                nodeCursor
+                                innerCursor
                                     .Advance();
                             }
                         }
@@ -928,14 +929,14 @@ namespace App.Layout {
                         if (num3 != num4)
                         {
                             edgeFlags
-                                .SetFlag(
+                                .SetBool(
                                     edge,
                                     true);
                         }
                         else
                         {
                             edgeFlags
-                                .SetFlag(
+                                .SetBool(
                                     edge,
                                     false);
                         }
@@ -943,7 +944,7 @@ namespace App.Layout {
                     else
                     {
                         edgeFlags
-                            .SetFlag(
+                            .SetBool(
                                 edge, true);
                     }
                     edgeCursor
@@ -953,7 +954,7 @@ namespace App.Layout {
                     nodeCursor2 = graph.GetNodeCursor();
                 while (nodeCursor2.IsValid) {
                     // Only nodes with code 0 are flagged.
-                    nodeFlags.SetFlag(
+                    nodeFlags.SetBool(
                         nodeCursor2.Node,
                         numArray[
                                 nodeCursor2.
@@ -1052,15 +1053,15 @@ namespace App.Layout {
                                         ();
                             groupMode = 3;
                             INodeCursor
-                                nodeCursor =
+                                innerCursor =
                                     graph
                                         .GetNodeCursor
                                         ();
                             while (
-                                nodeCursor.IsValid) {
+                                innerCursor.IsValid) {
                                 Vertex node2
                                     =
-                                    nodeCursor
+                                    innerCursor
                                         .Node;
                                 // groupModes is not null in this branch, because simpleNodeCount
                                 // grows only from group-mode data.
@@ -1076,7 +1077,7 @@ namespace App.Layout {
                                         .SetBool(node2,
                                             true);
                                 }
-                                nodeCursor
+                                innerCursor
                                     .Advance();
                             }
                             graph
@@ -1091,15 +1092,15 @@ namespace App.Layout {
                                     MapFactory
                                         .CreateDefaultNodeMap();
                             INodeCursor
-                                nodeCursor =
+                                innerCursor =
                                     graph
                                         .GetNodeCursor
                                         ();
                             while (
-                                nodeCursor.IsValid) {
+                                innerCursor.IsValid) {
                                 Vertex node3
                                     =
-                                    nodeCursor
+                                    innerCursor
                                         .Node;
                                 // In scope mode only fixed fix-contents groups are kept, matching
                                 // the count above.
@@ -1122,7 +1123,7 @@ namespace App.Layout {
                                             node3,
                                             true);
                                 }
-                                nodeCursor
+                                innerCursor
                                     .Advance();
                             }
                             graph
@@ -1161,10 +1162,10 @@ namespace App.Layout {
                 new
                     WeightedCalculator(
                         simpleRepulsionForce,
-                        WeightedCalculator.interface180_0,
+                        WeightedCalculator.Linear,
                         0d, 50.0);
             nodeBiasRepulsionForce.TimeModel =
-                WeightedCalculator.interface180_0;
+                WeightedCalculator.Linear;
             // The factor starts at 0; CreateIterativeLayouter sets it from the force model before
             // use.
             nodeBiasRepulsionForce.Factor =
@@ -1177,7 +1178,7 @@ namespace App.Layout {
             IterativeLayouter iterativeLayouter =
                 new IterativeLayouter(
                     false);
-            iterativeLayouter.vmethod_7();
+            iterativeLayouter.DisableAllStages();
             // In scope mode the hook sets a value of 1.0 on the state of every node not marked
             // under FixedNodeKey before the iterations start.
             if (scope != 0) {
@@ -1636,7 +1637,7 @@ namespace App.Layout {
                         Vertex node = enumerator.Node;
                         if (!obstaclesIds.GetBoolValue(node)) {
                             model.GetNodeState(node)
-                                .vmethod_16(1.0);
+                                .Mass = 1.0;
                         }
                         enumerator.Advance();
                     }

@@ -834,7 +834,7 @@ namespace App.Layout
 			// marks is 1-based: slot 0 returns the number of picked nodes, slot p+1 is 1 if
 			// picked, 0 if suppressed and -1 if never reached.
 			int[] marks = new int[count + 1];
-			ArraySorter.smethod_16(marks, -1);
+			ArraySorter.Fill(marks, -1);
 			RingQueue visited = new RingQueue(graph.NodeCount);
 			RingQueue pending = new RingQueue(graph.NodeCount + maxDepth + 1);
 			int[] positions = new int[graph.NodeCount];

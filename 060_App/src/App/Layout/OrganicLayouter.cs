@@ -8,6 +8,7 @@ namespace App.Layout
     using GraphLayout;
     using Ranking;
     using System;
+    using CompositeLayouter = GroupLayouting.CompositeLayouter;
 
     internal class OrganicLayouter : CanonicalMultiStageLayouter
     {
@@ -666,7 +667,7 @@ namespace App.Layout
                 int index = edge.Index;
                 if (edgeKinds[index] == 0)
                 {
-                    if (groupTree.vmethod_7(edge))
+                    if (groupTree.IsGroupEdge(edge))
                     {
                         edgeKinds[index] = 0;
                     }

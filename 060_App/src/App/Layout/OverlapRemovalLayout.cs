@@ -106,7 +106,7 @@ namespace App.Layout
 			edgeDependent.MinimalNodeDistance = minDist;
 			edgeDependent.SimpleModeActive = false;
 			edgeDependent.BarycenterModeActive = true;
-			edgeDependent.HorizontalOverlapCriterium = Wrapping.SMALLEST_RADIUS;
+			edgeDependent.HorizontalOverlapCriterium = Wrapping.UnfixedNodeLayout;
 			// run at most 10 more times to produce an acceptable layout
 			int count = 10;
 			bool changedToSmall;

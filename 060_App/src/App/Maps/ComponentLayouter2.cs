@@ -328,7 +328,7 @@ namespace App.Maps
 				int count = ComponentAlgorithms.AssignComponents(graph, componentIds);
 				while(addedEdges.Count > 0)
 				{
-					graph.RemoveEdge(addedEdges.PopFirst());
+					graph.RemoveEdge(addedEdges.RemoveLastEdge());
 				}
 				return count;
 			}
@@ -607,7 +607,7 @@ namespace App.Maps
 						// the order is the component index order.
 						if((styleFlags & 32) == 32)
 						{
-							ArraySorter.smethod_93(rowOrder, new ComponentLayouter2.CenterXComparer(this));
+							ArraySorter.Sort(rowOrder, 0, rowOrder.Length, new ComponentLayouter2.CenterXComparer(this));
 						}
 						double currentX = 0.0;
 						for(int i4=0; i4 < rowOrder.Length; i4++)
@@ -627,7 +627,7 @@ namespace App.Maps
 						}
 						if ((styleFlags & 32) == 32)
 						{
-							ArraySorter.smethod_93(columnOrder, new ComponentLayouter2.CenterYComparer(this));
+							ArraySorter.Sort(columnOrder, 0, columnOrder.Length, new ComponentLayouter2.CenterYComparer(this));
 						}
 						double currentY = 0.0;
 						for(int i6=0; i6 < columnOrder.Length; i6++)

@@ -514,7 +514,7 @@ namespace App.Maps
 			public ComponentPlacer()
 			{
 				this.componentLayouter = new ComponentLayouter2();
-				this.componentLayouter.Style = EdgeFlags.Packed;
+				this.componentLayouter.Style = EdgeFlags.NodeSize;
 			}
 			
 			public virtual void PlacePartitions(LayoutGraph graph, ITypedAccessor partitionIds, ITypedAccessor interEdges)
@@ -897,7 +897,7 @@ namespace App.Maps
 			{
 				// Edges were pushed to the front of the list, so popping restores them in reverse
 				// order of removal.
-				graph.AddEdgeSilently(this.pendingRemovedEdges.PopFirst());
+				graph.AddEdgeSilently(this.pendingRemovedEdges.RemoveLastEdge());
 			}
 		}
 		
@@ -984,8 +984,8 @@ namespace App.Maps
 		protected virtual void AdjustEdgeEnds(LayoutGraph graph)
 		{
 			double epsilon = 0.001;
-			ITypedAccessor sourceCalculators = graph.GetDataProvider(IntersectionCalculatorKeys.SourceCalculatorKey);
-			ITypedAccessor targetCalculators = graph.GetDataProvider(IntersectionCalculatorKeys.TargetCalculatorKey);
+			ITypedAccessor sourceCalculators = graph.GetDataProvider(IntersectionCalculatorKeys.SourceIntersectionCalculatorKey);
+			ITypedAccessor targetCalculators = graph.GetDataProvider(IntersectionCalculatorKeys.TargetIntersectionCalculatorKey);
 			ITypedAccessor sourceConstraints = graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintKey);
 			ITypedAccessor targetConstraints = graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
 			IEdgeCursor edgeCursor = graph.GetEdgeCursor();
@@ -1023,7 +1023,7 @@ namespace App.Maps
 						dx /= length;
 						dy /= length;
 						Point2 center = graph.GetCenter(source);
-						Point2 intersection = calculator.ComputeIntersection(graph.GetNodeLayout(source), endX - center.XCoord, endY - center.YCoord, dx, dy);
+						Point2 intersection = calculator.GetLabelLocation(graph.GetNodeLayout(source), endX - center.XCoord, endY - center.YCoord, dx, dy);
 						if (intersection != null && !this.IsSamePoint(center.XCoord + intersection.XCoord, center.YCoord + intersection.YCoord, endX, endY))
 						{
 							// The cross product gives the distance of the clipped point from the
@@ -1074,7 +1074,7 @@ namespace App.Maps
 						dy /= length;
 						Vertex target = edge.Target;
 						Point2 center = graph.GetCenter(target);
-						Point2 intersection = calculator.ComputeIntersection(graph.GetNodeLayout(target), endX - center.XCoord, endY - center.YCoord, dx, dy);
+						Point2 intersection = calculator.GetLabelLocation(graph.GetNodeLayout(target), endX - center.XCoord, endY - center.YCoord, dx, dy);
 						if (intersection != null && !this.IsSamePoint(center.XCoord + intersection.XCoord, center.YCoord + intersection.YCoord, endX, endY))
 						{
 							double offset = dy * (center.XCoord + intersection.XCoord - previousPoint.XCoord) - dx * (center.YCoord + intersection.YCoord - previousPoint.YCoord);

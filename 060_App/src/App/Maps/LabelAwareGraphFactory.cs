@@ -169,7 +169,7 @@ namespace App.Maps
 					ILabelHolder label = labels[i];
 					copies[i] = CopyNodeLabel(label);
 				}
-				builder.SetNodeLabels(targetNode, copies);
+				builder.SetNodePorts(targetNode, copies);
 			}
 		}
 
@@ -224,7 +224,7 @@ namespace App.Maps
 					IEdgeLabelHolder label = labels[i];
 					copies[i] = CopyEdgeLabel(label);
 				}
-				builder.SetEdgeLabels(targetEdge, copies);
+				builder.SetEdgeBends(targetEdge, copies);
 			}
 		}
 

@@ -39,7 +39,7 @@ namespace App.Maps
     private double distance = 2.0;
 
     public PlacementLabelModel()
-      : this(NodeFlags.DefaultPositions)
+      : this(NodeFlags.All)
     {
     }
 
@@ -48,10 +48,10 @@ namespace App.Maps
       this.candidateMask = (int) candidateMask;
       // Only the on-edge or centered mask uses a centered segment model; every other mask offsets
       // labels to one side.
-      if (candidateMask == NodeFlags.OnEdgePositions || candidateMask == NodeFlags.CenteredPositions)
-        this.segmentModel = new SegmentLabelModel(Anchor.Centered);
+      if (candidateMask == NodeFlags.ScalableSubLayouter || candidateMask == NodeFlags.OptimizedLayerSpacing)
+        this.segmentModel = new SegmentLabelModel(Anchor.HorizontalLayers);
       else
-        this.segmentModel = new SegmentLabelModel(Anchor.Offset);
+        this.segmentModel = new SegmentLabelModel(Anchor.VerticalLayers);
     }
 
     public virtual double Distance
@@ -183,49 +183,49 @@ namespace App.Maps
       double ratio = 0.0;
       switch (position)
       {
-        case NodeFlags.Anywhere:
+        case NodeFlags.All:
           break;
-        case NodeFlags.FirstSideCenter:
+        case NodeFlags.AutoOptimizeLayers:
           side = (sbyte) 1;
           index = longestIndex;
           ratio = 0.5;
           break;
-        case NodeFlags.FirstSideSource:
+        case NodeFlags.AutoOrientNodes:
           side = (sbyte) 1;
           index = 0;
           ratio = 0.0;
           break;
-        case NodeFlags.SecondSideSource:
+        case NodeFlags.SubLayoutOrientation:
           side = (sbyte) 2;
           index = 0;
           ratio = 0.0;
           break;
-        case NodeFlags.SecondSideCenter:
+        case NodeFlags.SubLayoutUsePrimaryDirection:
           side = (sbyte) 2;
           index = longestIndex;
           ratio = 0.5;
           break;
-        case NodeFlags.SecondSideTarget:
+        case NodeFlags.SubLayoutSortEdges:
           side = (sbyte) 2;
           index = lastIndex;
           ratio = 1.0;
           break;
-        case NodeFlags.OnEdgeSource:
+        case NodeFlags.OptimizeLayerSize:
           side = (sbyte) 0;
           index = 0;
           ratio = 0.0;
           break;
-        case NodeFlags.FirstSideTarget:
+        case NodeFlags.OptimizeLayersSubLayoutOnly:
           side = (sbyte) 1;
           index = lastIndex;
           ratio = 1.0;
           break;
-        case NodeFlags.OnEdgeTarget:
+        case NodeFlags.ScalingSubLayoutOnly:
           side = (sbyte) 0;
           index = lastIndex;
           ratio = 1.0;
           break;
-        case NodeFlags.OnEdgeCenter:
+        case NodeFlags.OptimizedLayerSpacing:
           side = (sbyte) 0;
           index = longestIndex;
           ratio = 0.5;

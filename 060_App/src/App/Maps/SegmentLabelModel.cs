@@ -221,7 +221,7 @@ namespace App.Maps {
             if (candidates.Empty) {
                 return this.DefaultParameter;
             }
-            PlacedLabel closest = GraphLayout.LabelPlacer.smethod_0(candidates, labelBounds.Location);
+            PlacedLabel closest = GraphLayout.LabelPlacer.FindNearest(candidates, labelBounds.Location);
             if ((closest == null)) {
                 return this.DefaultParameter;
             }
