@@ -328,22 +328,22 @@ namespace LabelPlacement
 			int num = graph.NodeCount + graph.EdgeCount + labelCount;
 			if (num > 5000)
 			{
-				layouter.vmethod_11(20.0);
+				layouter.SetPasses(20.0);
 			}
 			else if (num > 1000)
 			{
-				layouter.vmethod_11(10.0);
+				layouter.SetPasses(10.0);
 			}
 			else
 			{
-				layouter.vmethod_11(5.0);
+				layouter.SetPasses(5.0);
 			}
-			layouter.vmethod_9(35.0);
-			layouter.vmethod_3(5.0);
-			layouter.vmethod_5(true);
-			layouter.vmethod_7(true);
-			layouter.vmethod_1(false);
-			layouter.vmethod_13(graph, selection);
+			layouter.SetStepLimit(35.0);
+			layouter.SetSpacing(5.0);
+			layouter.SetHorizontalEnabled(true);
+			layouter.SetVerticalEnabled(true);
+			layouter.SetPreferOriginal(false);
+			layouter.Run(graph, selection);
 		}
 
 		private bool IsInternalLabel(Rectangle2 nodeBox, ILabelHolder label)
@@ -907,7 +907,7 @@ namespace LabelPlacement
 			/// The node's box is copied into a sweep obstacle that remembers its node, so the
 			/// callback can relate the overlap back to the group tree.
 			/// </summary>
-			public NodeArea(Rectangle2 box, Vertex node) : base(box.Left, box.Top, box.double_0, box.double_1)
+			public NodeArea(Rectangle2 box, Vertex node) : base(box.Left, box.Top, box.widthValue, box.heightValue)
 			{
 				this.node = node;
 			}
