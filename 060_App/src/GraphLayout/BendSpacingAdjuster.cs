@@ -87,7 +87,7 @@ namespace GraphLayout {
 			layoutGraph = (LayoutGraph)representation.Graph();
 			network = (EdgeRecoverer)representation.BaseGraph();
 			halfSize = 0;
-			cursor = selectedEdges.vmethod_27();
+			cursor = selectedEdges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				edge = cursor.Edge;
@@ -122,7 +122,7 @@ namespace GraphLayout {
 							// Up and down use one size of the target and left and right use the
 							// other, so the halved value is the extent across the side the edge
 							// leaves from.
-							halfSize = layoutGraph.vmethod_61(target) * 0.5;
+							halfSize = layoutGraph.GetWidth(target) * 0.5;
 						}
 						else if (direction.IsSameAs(Direction.Down))
 						{
@@ -130,7 +130,7 @@ namespace GraphLayout {
 							representation.SetAngle(inEdge, 1);
 							representation.SetAngle(edge, angle - 1);
 							representation.SetAngle(twin, 4);
-							halfSize = layoutGraph.vmethod_61(target) * 0.5;
+							halfSize = layoutGraph.GetWidth(target) * 0.5;
 						}
 						else if (direction.IsSameAs(Direction.Right))
 						{
@@ -138,7 +138,7 @@ namespace GraphLayout {
 							representation.SetAngle(inEdge, 1);
 							representation.SetAngle(edge, angle - 1);
 							representation.SetAngle(twin, 4);
-							halfSize = layoutGraph.vmethod_62(target) * 0.5;
+							halfSize = layoutGraph.GetHeight(target) * 0.5;
 						}
 						else
 						{
@@ -151,7 +151,7 @@ namespace GraphLayout {
 							representation.SetAngle(inEdge, 1);
 							representation.SetAngle(edge, angle - 1);
 							representation.SetAngle(twin, 4);
-							halfSize = layoutGraph.vmethod_62(target) * 0.5;
+							halfSize = layoutGraph.GetHeight(target) * 0.5;
 						}
 						representation.MirrorShapeToOpposite(edge);
 						break;

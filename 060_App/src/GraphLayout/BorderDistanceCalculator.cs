@@ -29,19 +29,19 @@ namespace GraphLayout
 		/// Providers are looked up once per layout run; hasProviders lets GetMinimumDistance skip
 		/// all lookups when none are registered.
 		/// </summary>
-		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
-			leftBorderProvider = graph.imethod_4(LeftBorderKey);
-			rightBorderProvider = graph.imethod_4(RightBorderKey);
-			leftMinDistanceProvider = graph.imethod_4(LeftMinDistanceKey);
-			rightMinDistanceProvider = graph.imethod_4(RightMinDistanceKey);
+			leftBorderProvider = graph.GetDataProvider(LeftBorderKey);
+			rightBorderProvider = graph.GetDataProvider(RightBorderKey);
+			leftMinDistanceProvider = graph.GetDataProvider(LeftMinDistanceKey);
+			rightMinDistanceProvider = graph.GetDataProvider(RightMinDistanceKey);
 			hasProviders = ((leftMinDistanceProvider != null) || (rightMinDistanceProvider != null) || (leftBorderProvider != null) || (rightBorderProvider != null));
 		}
 
 		/// <summary>
 		/// Clears the providers so a later run without registered data does not reuse stale values.
 		/// </summary>
-		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			leftMinDistanceProvider = null;
 			rightMinDistanceProvider = null;
@@ -50,7 +50,7 @@ namespace GraphLayout
 			hasProviders = false;
 		}
 
-		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, INodeLookup nodeLookup, Vertex leftNode, Vertex rightNode)
+		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, App.Grid.Layout.INodeLookup nodeLookup, Vertex leftNode, Vertex rightNode)
 		{
 			// Without any provider registered, this model never demands spacing and returns 0.
 			if (!hasProviders)

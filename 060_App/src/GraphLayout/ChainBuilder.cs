@@ -37,7 +37,7 @@ namespace GraphLayout
 
 		private void AssignEdgePaths()
 		{
-			GraphAlgorithms.IEdgeCursor cursor = edges.EdgeCursor();
+			GraphAlgorithms.IEdgeCursor cursor = edges.EdgeCursor;
 			while (cursor.IsValid)
 			{
 				GraphAlgorithms.EdgeList2 primaryList;
@@ -78,7 +78,7 @@ namespace GraphLayout
 			if (twin != null)
 			{
 				chain = ordering.GetOwnerList(twin);
-				GraphAlgorithms.IEdgeCursor chainCursor = chain.EdgeCursor();
+				GraphAlgorithms.IEdgeCursor chainCursor = chain.EdgeCursor;
 				while (chainCursor.IsValid)
 				{
 					GraphAlgorithms.Edge chainEdge = chainCursor.Edge;
@@ -99,7 +99,7 @@ namespace GraphLayout
 				// An edge with no chain counts as a chain of one edge.
 				chain = new GraphAlgorithms.EdgeList2(edge);
 			}
-			GraphAlgorithms.IEdgeCursor cursor = chain.EdgeCursor();
+			GraphAlgorithms.IEdgeCursor cursor = chain.EdgeCursor;
 			cursor.Initialize();
 			points.Add(layoutGraph.GetSourcePointAbs(cursor.Edge));
 			for (; cursor.IsValid; cursor.Advance())
@@ -136,7 +136,7 @@ namespace GraphLayout
 					return;
 				}
 				DepthTreeNode partition = (DepthTreeNode)cursor;
-				GraphAlgorithms.Vertex node = partition.Node();
+				GraphAlgorithms.Vertex node = partition.Node;
 				builder.layoutGraph.AddNodeSilently(node);
 				double x;
 				double y;
@@ -145,13 +145,13 @@ namespace GraphLayout
 				double maxX = double.MinValue;
 				double minY = double.MaxValue;
 				double maxY = double.MinValue;
-				GraphAlgorithms.IEdgeCursor edgeCursor = builder.ordering.GetExtraEdges(node).EdgeCursor();
+				GraphAlgorithms.IEdgeCursor edgeCursor = builder.ordering.GetExtraEdges(node).EdgeCursor;
 				GraphAlgorithms.Edge edge;
 				App.Geometry.IPointHolder points;
 				while (edgeCursor.IsValid)
 				{
 					edge = edgeCursor.Edge;
-					points = builder.layoutGraph.GetPath(edge).GetPointCursor();
+					points = builder.layoutGraph.GetPath(edge).GetCursor();
 					while (points.IsValid)
 					{
 						x = points.Point.X;

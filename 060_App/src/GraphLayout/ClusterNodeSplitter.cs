@@ -89,7 +89,7 @@ namespace GraphLayout
 			recoverer.AddListener(new BorderInfoPropagator(this, borderInfoMap));
 			// The outer face is taken from the first outer edge of the root partition's node.
 			DepthTreeNode root = (DepthTreeNode)partitions.GetCursor().GetItem().Current;
-			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node()).EdgeCursor().Edge;
+			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node).EdgeCursor().Edge;
 			recoverer.SetOuterFace(recoverer.GetFace(rootEdge));
 		}
 
@@ -144,7 +144,7 @@ namespace GraphLayout
 					return;
 				}
 				DepthTreeNode partition = (DepthTreeNode)cursor;
-				GraphAlgorithms.Vertex node = partition.Node();
+				GraphAlgorithms.Vertex node = partition.Node;
 				GraphAlgorithms.EdgeList2 innerEdges = splitter.ordering.GetInnerEdges(node);
 				if (innerEdges.Count == 0)
 				{
@@ -155,7 +155,7 @@ namespace GraphLayout
 				GraphAlgorithms.Edge partner;
 				GraphAlgorithms.Edge partnerTwin;
 				GraphAlgorithms.NodeList borderNodes = new GraphAlgorithms.NodeList();
-				GraphAlgorithms.IEdgeCursor edgeCursor = innerEdges.EdgeCursor();
+				GraphAlgorithms.IEdgeCursor edgeCursor = innerEdges.EdgeCursor;
 				edgeCursor.Reset();
 				GraphAlgorithms.Vertex borderNode;
 				GraphAlgorithms.EdgeList2 outerEdges;

@@ -84,7 +84,7 @@ namespace GraphLayout
 			// vertical connection.
 			if (this.mode == 1)
 			{
-				ICursor faces = this.representation.Faces();
+				GraphAlgorithms.ICursor faces = this.representation.Faces();
 				while (faces.IsValid)
 				{
 					Face face = (Face)faces.Current;
@@ -115,7 +115,7 @@ namespace GraphLayout
 			this.statistics.PreprocessingTime = (int)timer.Elapsed();
 			timer.Reset();
 			LabelLayoutStage stage = new LabelLayoutStage();
-			stage.Mode(this.passes);
+			stage.Mode = this.passes;
 			// An unknown compactor value is logged and no main or pre layouter is set, but the
 			// stage still runs.
 			switch (this.compactor)
@@ -124,21 +124,21 @@ namespace GraphLayout
 				Logger.ErrorLine("Unknown Compactor !");
 				break;
 			case 0:
-				stage.MainLayouter(new SspCompactor());
-				stage.PreLayouter(new RectangleDecomposer());
+				stage.MainLayouter = new SspCompactor();
+				stage.PreLayouter = new RectangleDecomposer();
 				break;
 			case 1:
-				stage.MainLayouter(new FlowCompactor());
-				stage.PreLayouter(new RectangleDecomposer());
+				stage.MainLayouter = new FlowCompactor();
+				stage.PreLayouter = new RectangleDecomposer();
 				break;
 			case 2:
-				stage.MainLayouter(new SimplexCompactor());
-				stage.PreLayouter(new RectangleDecomposer());
+				stage.MainLayouter = new SimplexCompactor();
+				stage.PreLayouter = new RectangleDecomposer();
 				break;
 			}
 			IMutableStore coordinates = this.layoutGraph.CreateNodeMap();
-			stage.Graph(this.representation);
-			stage.Enabled(this.allowFlip);
+			stage.Graph = this.representation;
+			stage.Enabled = this.allowFlip;
 			stage.ApplyLayout(coordinates);
 			this.statistics.MainTime = (int)timer.Elapsed();
 			timer.Reset();
@@ -158,10 +158,10 @@ namespace GraphLayout
 			// The coordinates map is registered only once it holds the scaled positions, so
 			// readers never see unscaled values.
 			this.layoutGraph.RegisterNodeMap(coordinates);
-			this.statistics.InitTime = stage.Phase1Time();
-			this.statistics.HeuristicTime = stage.Phase2Time();
-			this.statistics.MainLoopTime = stage.Phase3Time();
-			this.statistics.PostStepTime = stage.Phase4Time();
+			this.statistics.InitTime = stage.Phase1Time;
+			this.statistics.HeuristicTime = stage.Phase2Time;
+			this.statistics.MainLoopTime = stage.Phase3Time;
+			this.statistics.PostStepTime = stage.Phase4Time;
 			Logger.TraceLine(this, "Prof: -> Total running time of compaction Phase: " + timer);
 			Logger.TraceLine(this, "<<<------- Leaving Compaction Phase");
 		}

@@ -76,14 +76,14 @@ namespace GraphLayout
             timer.Reset();
             Logger.TraceLineAtLevel(this, 2, "-----> Do compaction");
             var stage = new LabelLayoutStage();
-            stage.MainLayouter(CreateCompactor());
-            stage.Graph(layout.OutputNetwork);
+            stage.MainLayouter = CreateCompactor();
+            stage.Graph = layout.OutputNetwork;
             var store = layout.OutputNetwork.Graph().CreateNodeMap();
             var cells = layout.NodeCells;
             // Only a RectangleDecomposer2 strategy receives the node cells as its filter.
             if (strategy is RectangleDecomposer2) ((RectangleDecomposer2)strategy).Filter = cells;
-            stage.PreLayouter(strategy);
-            stage.Mode(minimumGap);
+            stage.PreLayouter = strategy;
+            stage.Mode = minimumGap;
             stage.ApplyLayout(store);
             statistics.MainTime = (int)timer.Elapsed();
             timer.Reset();
@@ -95,10 +95,10 @@ namespace GraphLayout
             statistics.TotalEdgeLength = layout.TotalSpan;
             statistics.Height = layout.Height;
             statistics.Width = layout.Width;
-            statistics.InitTime = stage.Phase1Time();
-            statistics.HeuristicTime = stage.Phase2Time();
-            statistics.MainLoopTime = stage.Phase3Time();
-            statistics.PostStepTime = stage.Phase4Time();
+            statistics.InitTime = stage.Phase1Time;
+            statistics.HeuristicTime = stage.Phase2Time;
+            statistics.MainLoopTime = stage.Phase3Time;
+            statistics.PostStepTime = stage.Phase4Time;
             Logger.TraceLineAtLevel(this, 3, "-> Total running time of compaction Phase: " + timer);
             Logger.TraceLineAtLevel(this, 1, "<<<------- Leaving Compaction Phase");
         }

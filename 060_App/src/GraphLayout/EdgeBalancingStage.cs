@@ -86,14 +86,14 @@ namespace GraphLayout
 		/// </summary>
 		private static void AssignEdgeGroups(App.Maps.LayoutGraph graph, App.Grid.Layout.ILayerCollection layers, App.Grid.Layout.IGraphEditor editor, App.Grid.Layout.INodeLookup lookup)
 		{
-			GraphAlgorithms.ITypedAccessor fixedPorts = graph.imethod_4(App.Maps.PortCandidateSet.DpKey);
+			GraphAlgorithms.ITypedAccessor fixedPorts = graph.GetDataProvider(App.Maps.PortCandidateSet.DpKey);
 			GraphAlgorithms.IMutableStore layerIndex = Algorithms.MapFactory.CreateDefaultNodeMap();
 			// Every node in a layer gets its layer index here; a node missing from all layers
 			// reads back as the map's default value in IsBackward.
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
 				App.Grid.Layout.ILayerList layer = layers.GetLayer(i);
-				GraphAlgorithms.INodeCursor layerNodes = layer.List.vmethod_27();
+				GraphAlgorithms.INodeCursor layerNodes = layer.List.GetNodeCursor();
 				while (layerNodes.IsValid)
 				{
 					GraphAlgorithms.Vertex node = layerNodes.Node;
@@ -107,7 +107,7 @@ namespace GraphLayout
 			Algorithms.IntPriorityQueue outForward = new Algorithms.IntPriorityQueue(graph);
 			Algorithms.IntPriorityQueue inBackward = new Algorithms.IntPriorityQueue(graph);
 			Algorithms.IntPriorityQueue outBackward = new Algorithms.IntPriorityQueue(graph);
-			GraphAlgorithms.INodeCursor nodes = graph.vmethod_24();
+			GraphAlgorithms.INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				GraphAlgorithms.Vertex node = nodes.Node;
@@ -273,7 +273,7 @@ namespace GraphLayout
 			}
 			// Where the other end can also be grouped, the group id is copied to it, so both ends
 			// of the edge share one id.
-			GraphAlgorithms.IEdgeCursor allEdges = graph.vmethod_25();
+			GraphAlgorithms.IEdgeCursor allEdges = graph.GetEdgeCursor();
 			while (allEdges.IsValid)
 			{
 				GraphAlgorithms.Edge edge = allEdges.Edge;
@@ -290,7 +290,7 @@ namespace GraphLayout
 				}
 				allEdges.Advance();
 			}
-			GraphAlgorithms.IEdgeCursor groupedEdges = graph.vmethod_25();
+			GraphAlgorithms.IEdgeCursor groupedEdges = graph.GetEdgeCursor();
 			while (groupedEdges.IsValid)
 			{
 				GraphAlgorithms.Edge edge = groupedEdges.Edge;

@@ -1259,7 +1259,7 @@ internal sealed class EdgeComparers
 	{
 		// This is scratch space for sorting one group of edges at a time. Only the first Count
 		// slots are valid after each CopyTo.
-		Edge[] array = new Edge[graph.E];
+		Edge[] array = new Edge[graph.EdgeCount];
 		ObjectList eastEdges = new ObjectList(31);
 		ObjectList westEdges = new ObjectList(31);
 		ObjectList otherEdges = new ObjectList(31);

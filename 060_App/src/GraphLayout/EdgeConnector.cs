@@ -39,7 +39,7 @@ namespace GraphLayout
 					}
 					collected = GraphAlgorithms.ComponentAlgorithms.ConnectBlocks(owner.graph);
 				}
-				for (GraphAlgorithms.IEdgeCursor edgeCursor = collected.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+				for (GraphAlgorithms.IEdgeCursor edgeCursor = collected.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 				{
 					bucket.AddEdge(edgeCursor.Edge);
 					owner.result.Add(edgeCursor.Edge);

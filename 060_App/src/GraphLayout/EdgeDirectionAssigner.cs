@@ -46,7 +46,7 @@ namespace GraphLayout {
 			{
 				if (cursor.Edge.SelfLoop)
 				{
-					selfLoops.vmethod_10(cursor.Edge);
+					selfLoops.AddLast(cursor.Edge);
 					sourceGraph.RemoveEdgeSilently(cursor.Edge);
 				}
 				cursor.Advance();
@@ -171,7 +171,7 @@ namespace GraphLayout {
 					cursor.MoveForwardWrap();
 					next = cursor.Edge;
 				}
-				first = loops.vmethod_30();
+				first = loops.PopFirst();
 				graph.AddEdgeSilently(first);
 				// With an anchor the first loop is put into the existing circular order between
 				// previous and next, and the angles on both sides are split again from the shapes.
@@ -200,7 +200,7 @@ namespace GraphLayout {
 				}
 				previous = first;
 				next = firstTwin;
-				loopCursor = loops.vmethod_27();
+				loopCursor = loops.GetCursor2();
 				// Later loops nest on the twin of the one before them with zero angles, so they
 				// stack on the same side as the first loop.
 				while (loopCursor.IsValid)
@@ -266,7 +266,7 @@ namespace GraphLayout {
 			// Indexed by node index, so the node count must not change between grouping and the
 			// insertion loop.
 			loopsByNode = new EdgeList2[graph.NodeCount];
-			cursor = selfLoops.vmethod_27();
+			cursor = selfLoops.GetCursor2();
 			while (cursor.IsValid)
 			{
 				edge = cursor.Edge;

@@ -24,7 +24,7 @@ namespace GraphLayout
 		{
 			internal LayoutGraph graph;
 
-			internal INodeLookup nodeLookup;
+			internal App.Grid.Layout.INodeLookup nodeLookup;
 
 			/// <summary>
 			/// Maps a turn value 0..3 to a rank: only turn 2 ranks after the others. Turn 2 is
@@ -38,7 +38,7 @@ namespace GraphLayout
 				0
 			};
 
-			internal PortCandidateComparer(LayoutGraph graph, INodeLookup nodeLookup)
+			internal PortCandidateComparer(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.graph = graph;
 				this.nodeLookup = nodeLookup;
@@ -89,9 +89,9 @@ namespace GraphLayout
 		{
 			private readonly LayoutGraph graph;
 
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
-			public SourceSideFunction(LayoutGraph graph, INodeLookup nodeLookup)
+			public SourceSideFunction(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.graph = graph;
 				this.nodeLookup = nodeLookup;
@@ -107,9 +107,9 @@ namespace GraphLayout
 		{
 			private readonly LayoutGraph graph;
 
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
-			public TargetSideFunction(LayoutGraph graph, INodeLookup nodeLookup)
+			public TargetSideFunction(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.graph = graph;
 				this.nodeLookup = nodeLookup;
@@ -126,11 +126,11 @@ namespace GraphLayout
 		/// </summary>
 		private sealed class FirstSegmentLengthFunction : DataProviderBase2
 		{
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			private readonly EdgePortAssigner owner;
 
-			public FirstSegmentLengthFunction(EdgePortAssigner owner, INodeLookup nodeLookup)
+			public FirstSegmentLengthFunction(EdgePortAssigner owner, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.owner = owner;
 				this.nodeLookup = nodeLookup;
@@ -153,11 +153,11 @@ namespace GraphLayout
 		/// </summary>
 		private sealed class LastSegmentLengthFunction : DataProviderBase2
 		{
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			private readonly EdgePortAssigner owner;
 
-			public LastSegmentLengthFunction(EdgePortAssigner owner, INodeLookup nodeLookup)
+			public LastSegmentLengthFunction(EdgePortAssigner owner, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.owner = owner;
 				this.nodeLookup = nodeLookup;
@@ -176,11 +176,11 @@ namespace GraphLayout
 
 		private sealed class MinimumDistanceFunction : DataProviderBase2
 		{
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			private readonly EdgePortAssigner owner;
 
-			public MinimumDistanceFunction(EdgePortAssigner owner, INodeLookup nodeLookup)
+			public MinimumDistanceFunction(EdgePortAssigner owner, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.owner = owner;
 				this.nodeLookup = nodeLookup;
@@ -202,11 +202,11 @@ namespace GraphLayout
 		/// </summary>
 		private sealed class NodeMinimumDistanceFunction : DataProviderBase2
 		{
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			private readonly EdgePortAssigner owner;
 
-			public NodeMinimumDistanceFunction(EdgePortAssigner owner, INodeLookup nodeLookup)
+			public NodeMinimumDistanceFunction(EdgePortAssigner owner, App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.owner = owner;
 				this.nodeLookup = nodeLookup;
@@ -259,7 +259,7 @@ namespace GraphLayout
 		{
 			if (graph.Contains(edge))
 			{
-				graph.HideEdge(edge);
+				graph.RemoveEdgeSilently(edge);
 			}
 			this.selfLoops.Add(edge);
 		}
@@ -272,7 +272,7 @@ namespace GraphLayout
 		{
 			if (!graph.Contains(edge))
 			{
-				graph.UnhideEdge(edge);
+				graph.AddEdgeSilently(edge);
 			}
 		}
 
@@ -308,7 +308,7 @@ namespace GraphLayout
 			return this.nodePorts.ContainsKey(node);
 		}
 
-		public virtual void AssignPorts(LayoutGraph graph, INodeLookup nodeLookup)
+		public virtual void AssignPorts(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			ChainLink cell = this.selfLoops.FirstCell;
 			while (cell != null)
@@ -319,7 +319,7 @@ namespace GraphLayout
 				bool wasVisible = graph.Contains(edge);
 				if (!wasVisible)
 				{
-					graph.UnhideEdge(edge);
+					graph.AddEdgeSilently(edge);
 				}
 				ForwardingLayerWrapper ports = this.GetNodePorts(graph, edge.Source);
 				// Every loop is registered with its node, even one whose two ends are both fixed,
@@ -374,7 +374,7 @@ namespace GraphLayout
 				}
 				if (!wasVisible)
 				{
-					graph.HideEdge(edge);
+					graph.RemoveEdgeSilently(edge);
 				}
 				cell = cell.GetPrevious();
 			}
@@ -385,7 +385,7 @@ namespace GraphLayout
 		/// reads through SelfLoopCalculator keys. The finally block removes them again, even when
 		/// layout fails partway.
 		/// </summary>
-		public virtual void ArrangePorts(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void ArrangePorts(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			ITypedAccessor sourceSideFunction = new EdgePortAssigner.SourceSideFunction(graph, nodeLookup);
 			ITypedAccessor targetSideFunction = new EdgePortAssigner.TargetSideFunction(graph, nodeLookup);
@@ -393,10 +393,10 @@ namespace GraphLayout
 			ITypedAccessor lastSegmentFunction = new EdgePortAssigner.LastSegmentLengthFunction(this, nodeLookup);
 			ITypedAccessor distanceFunction = new EdgePortAssigner.MinimumDistanceFunction(this, nodeLookup);
 			ITypedAccessor nodeDistanceFunction = new EdgePortAssigner.NodeMinimumDistanceFunction(this, nodeLookup);
-			graph.AddDataProvider(SelfLoopCalculator.MinimumEdgeDistanceKey, distanceFunction);
-			graph.AddDataProvider(SelfLoopCalculator.MinimumLastSegmentLengthKey, lastSegmentFunction);
-			graph.AddDataProvider(SelfLoopCalculator.MinimumNodeDistanceKey, nodeDistanceFunction);
-			graph.AddDataProvider(SelfLoopCalculator.MinimumFirstSegmentLengthKey, firstSegmentFunction);
+			graph.SetDataProvider(SelfLoopCalculator.MinimumEdgeDistanceKey, distanceFunction);
+			graph.SetDataProvider(SelfLoopCalculator.MinimumLastSegmentLengthKey, lastSegmentFunction);
+			graph.SetDataProvider(SelfLoopCalculator.MinimumNodeDistanceKey, nodeDistanceFunction);
+			graph.SetDataProvider(SelfLoopCalculator.MinimumFirstSegmentLengthKey, firstSegmentFunction);
 			try
 			{
 				// Holds one border function per side, indexed 0..3. The array is reused for each
@@ -450,7 +450,7 @@ namespace GraphLayout
 									bool wasVisible = graph.Contains(edge);
 									if (!wasVisible)
 									{
-										graph.UnhideEdge(edge);
+										graph.AddEdgeSilently(edge);
 									}
 									PortSide sourceSide = EdgePortAssigner.GetSourceSide(graph, nodeLookup, edge);
 									PortSide targetSide = EdgePortAssigner.GetTargetSide(graph, nodeLookup, edge);
@@ -486,7 +486,7 @@ namespace GraphLayout
 											break;
 										}
 										}
-										graph.SetSourcePoint(edge, sourcePoint);
+										graph.SetSourcePointRel(edge, sourcePoint);
 									}
 									if (!targetSide.Strong)
 									{
@@ -512,11 +512,11 @@ namespace GraphLayout
 											break;
 										}
 										}
-										graph.SetTargetPoint(edge, targetPoint);
+										graph.SetTargetPointRel(edge, targetPoint);
 									}
 									if (!wasVisible)
 									{
-										graph.HideEdge(edge);
+										graph.RemoveEdgeSilently(edge);
 									}
 									edgeCell = edgeCell.GetPrevious();
 								}
@@ -595,7 +595,7 @@ namespace GraphLayout
 		/// Bends were computed relative to a node at the origin, so each one is shifted by its
 		/// source node's final position. Hidden loops are skipped and keep their relative bends.
 		/// </summary>
-		public virtual void TranslateBends(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void TranslateBends(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			ChainLink cell = this.selfLoops.FirstCell;
 			while (cell != null)
@@ -621,7 +621,7 @@ namespace GraphLayout
 		/// With no fixed source side, the source side is derived from the target constraint so the
 		/// loop turns around a corner. With neither end fixed, the loop runs from North to West.
 		/// </summary>
-		internal static PortSide GetSourceSide(LayoutGraph graph, INodeLookup nodeLookup, Edge edge)
+		internal static PortSide GetSourceSide(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup, Edge edge)
 		{
 			PortSide sourceConstraint = nodeLookup.GetEdgeInfo(edge).Spc;
 			PortSide result;
@@ -664,7 +664,7 @@ namespace GraphLayout
 		/// With no fixed target side, the target side is derived from the source constraint. A
 		/// North source gives a West target and a West source gives a North target.
 		/// </summary>
-		internal static PortSide GetTargetSide(LayoutGraph graph, INodeLookup nodeLookup, Edge edge)
+		internal static PortSide GetTargetSide(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup, Edge edge)
 		{
 			PortSide targetConstraint = nodeLookup.GetEdgeInfo(edge).Tpc;
 			PortSide result;

@@ -26,13 +26,13 @@ namespace GraphLayout
 				if (!sourcePart.IsLeaf())
 				{
 					DepthTreeNode sourceLeaf = (DepthTreeNode)TreeNodeUtils.FindFirstLeaf(sourcePart);
-					source = sourceLeaf.Node();
+					source = sourceLeaf.Node;
 					redirected = true;
 				}
 				if (!targetPart.IsLeaf())
 				{
 					DepthTreeNode targetLeaf = (DepthTreeNode)TreeNodeUtils.FindFirstLeaf(targetPart);
-					target = targetLeaf.Node();
+					target = targetLeaf.Node;
 					redirected = true;
 				}
 				if (redirected)
@@ -64,7 +64,7 @@ namespace GraphLayout
 		/// </summary>
 		public static void RestoreEdgeChains(PlanarOrdering ordering, EdgeList2 edges)
 		{
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -102,7 +102,7 @@ namespace GraphLayout
 		/// </summary>
 		private static void MarkEdgesOutsideChain(PlanarOrdering ordering, EdgeList2 edges, Vertex from, Vertex to)
 		{
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid && cursor.Edge.Source != from)
 			{
 				ordering.MarkVisited(cursor.Edge);

@@ -80,7 +80,7 @@ internal class EdgeRouter2
 	/// </summary>
 	public virtual void RouteEdges(EdgeList2 edges)
 	{
-		var cursor = edges.GetEdgeCursor();
+		var cursor = edges.GetCursor2();
 		while (cursor.IsValid)
 		{
 			if (solver == null)
@@ -131,7 +131,7 @@ internal class EdgeRouter2
 	private void FollowPath(EdgeList2 path)
 	{
 		Edge replaced = null;
-		var cursor = path.GetEdgeCursor();
+		var cursor = path.GetCursor2();
 		while (cursor.IsValid)
 		{
 			var pathEdge = cursor.Edge;

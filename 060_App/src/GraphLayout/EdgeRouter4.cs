@@ -189,7 +189,7 @@ namespace GraphLayout {
         /// </summary>
         private static bool ShareDirection(App.Maps.PortCandidate2 first, App.Maps.PortCandidate2 second)
         {
-            return (first.HasDirection(App.Maps.PortFlags.flag_0) && second.HasDirection(App.Maps.PortFlags.flag_0)) || (first.HasDirection(App.Maps.PortFlags.flag_3) && second.HasDirection(App.Maps.PortFlags.flag_3)) || (first.HasDirection(App.Maps.PortFlags.flag_1) && second.HasDirection(App.Maps.PortFlags.flag_1)) || (first.HasDirection(App.Maps.PortFlags.flag_2) && second.HasDirection(App.Maps.PortFlags.flag_2));
+            return (first.HasDirection(App.Maps.PortFlags.Sublayouter) && second.HasDirection(App.Maps.PortFlags.Sublayouter)) || (first.HasDirection(App.Maps.PortFlags.SwimLaneLayouter) && second.HasDirection(App.Maps.PortFlags.SwimLaneLayouter)) || (first.HasDirection(App.Maps.PortFlags.SubLayoutOrient) && second.HasDirection(App.Maps.PortFlags.SubLayoutOrient)) || (first.HasDirection(App.Maps.PortFlags.AutoOrientNodes) && second.HasDirection(App.Maps.PortFlags.AutoOrientNodes));
         }
 
         /// <summary>

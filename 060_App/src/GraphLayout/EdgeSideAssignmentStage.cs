@@ -37,7 +37,7 @@ namespace GraphLayout
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
 				App.Grid.Layout.ILayerList layer = layers.GetLayer(i);
-				GraphAlgorithms.INodeCursor layerNodes = layer.List.vmethod_27();
+				GraphAlgorithms.INodeCursor layerNodes = layer.List.GetNodeCursor();
 				while (layerNodes.IsValid)
 				{
 					GraphAlgorithms.Vertex node = layerNodes.Node;
@@ -47,7 +47,7 @@ namespace GraphLayout
 			}
 			App.Maps.PortSide sourceSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.South);
 			App.Maps.PortSide targetSide = App.Maps.PortSide.ForSide(App.Maps.SideKind.North);
-			GraphAlgorithms.IEdgeCursor edges = graph.vmethod_25();
+			GraphAlgorithms.IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				GraphAlgorithms.Edge edge = edges.Edge;

@@ -26,23 +26,23 @@ namespace GraphLayout
 			this.weightValue = weight;
 		}
 
-		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
-			this.distances = MapFactory.NodeMapFromDoubles(new double[graph.N]);
+			this.distances = MapFactory.NodeMapFromDoubles(new double[graph.NodeCount]);
 			this.ComputeDistances(graph, layers, lookup, this.distances);
 		}
 
-		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			this.distances = null;
 		}
 
-		private void ComputeDistances(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup, IMutableStore distanceMap)
+		private void ComputeDistances(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup, IMutableStore distanceMap)
 		{
 			// Indexed by edge index; each entry begins as the edge itself and is later replaced by
 			// the outer edge of its bend chain.
-			Edge[] firstChainEdges = new Edge[graph.E];
-			Edge[] lastChainEdges = new Edge[graph.E];
+			Edge[] firstChainEdges = new Edge[graph.EdgeCount];
+			Edge[] lastChainEdges = new Edge[graph.EdgeCount];
 			IEdgeCursor edgeCursor = graph.GetEdgeCursor();
 			while (edgeCursor.IsValid)
 			{
@@ -176,7 +176,7 @@ namespace GraphLayout
 			return false;
 		}
 
-		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, INodeLookup lookup, Vertex first, Vertex second)
+		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, App.Grid.Layout.INodeLookup lookup, Vertex first, Vertex second)
 		{
 			if (first != null && second != null)
 			{

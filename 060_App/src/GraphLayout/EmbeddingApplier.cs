@@ -26,7 +26,7 @@ namespace GraphLayout
 			removedEdges.AddAll(solver.GetRemovedEdges());
 			// The edges are taken out before the inserted edges are added to the ordering, and
 			// Restore runs only once both steps are done.
-			for (IEdgeCursor c = removedEdges.GetEdgeCursor(); c.IsValid; c.Advance())
+			for (IEdgeCursor c = removedEdges.GetCursor2(); c.IsValid; c.Advance())
 				graph.RemoveEdgeSilently(c.Edge);
 			for (IEdgeCursor c = solver.GetInsertedEdges().GetEdgeCursor(); c.IsValid; c.Advance())
 				ordering.CreateEdge(c.Edge);

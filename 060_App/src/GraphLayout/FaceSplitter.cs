@@ -72,7 +72,7 @@ namespace GraphLayout
 					selectedFace = recoverer.GetFace(recoverer.GetTwin(tmpEdge));
 			}
 
-			IEdgeCursor edges = pathEdges.vmethod_27();
+			IEdgeCursor edges = pathEdges.GetCursor2();
 			Edge pathEdge;
 			Vertex nextVertex;
 			EdgeList2 v2FacePath;
@@ -111,7 +111,7 @@ namespace GraphLayout
 
 				faceEdgeAfterE = null;
 				selectedFace = null;
-				faceEdges = v2FacePath.vmethod_27();
+				faceEdges = v2FacePath.GetCursor2();
 				
 				// The next face is the face of an out-edge of the new vertex whose following edge
 				// is one of the in-edge halves.

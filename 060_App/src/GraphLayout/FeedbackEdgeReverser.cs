@@ -34,7 +34,7 @@ namespace GraphLayout
 		{
 			IMutableStore nodeStore = MapFactory.CreateDefaultNodeMap();
 			IMutablePropertyStore edgeStore = MapFactory.CreateDefaultWritableNodeMap();
-			INodeLookup lookup = new LayoutDataProvider(nodeStore, edgeStore);
+			App.Grid.Layout.INodeLookup lookup = new LayoutDataProvider(nodeStore, edgeStore);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
@@ -392,7 +392,7 @@ namespace GraphLayout
 			}
 		}
 
-		internal sealed class LayoutDataProvider : INodeLookup
+		internal sealed class LayoutDataProvider : App.Grid.Layout.INodeLookup
 		{
 			internal IMutableStore nodeStore;
 
@@ -423,11 +423,11 @@ namespace GraphLayout
 		{
 			internal readonly IObjectList layers;
 
-			internal readonly INodeLookup nodeLookup;
+			internal readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			internal bool needsReindex;
 
-			internal LayerList(INodeLookup nodeLookup)
+			internal LayerList(App.Grid.Layout.INodeLookup nodeLookup)
 			{
 				this.layers = new ObjectList();
 				this.nodeLookup = nodeLookup;

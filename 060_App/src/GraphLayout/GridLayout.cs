@@ -294,7 +294,7 @@ namespace GraphLayout
 
 		private void CopyComponents(OrthogonalRepresentation source, OrthogonalRepresentation target)
 		{
-			for (ICursor cursor = source.Components(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = source.Components(); cursor.IsValid; cursor.Advance())
 			{
 				Connection connection = (Connection)cursor.Current;
 				target.AddComponent(TranslateConnection(connection));
@@ -632,12 +632,12 @@ namespace GraphLayout
 							EdgeList2 after = new EdgeList2();
 							Edge middle = SplitEdgeGroup(node, direction, before, after, sideKinds);
 							EdgeList2 ordered = new EdgeList2();
-							ordered.AddFromCursor(before.GetEdgeCursor());
+							ordered.AddFromCursor(before.GetCursor2());
 							ordered.Add(middle);
-							ordered.AddFromCursor(after.GetEdgeCursor());
+							ordered.AddFromCursor(after.GetCursor2());
 							char shape = direction.IsVertical() ? '>' : '_';
 							Edge current = null;
-							IEdgeCursor edges = ordered.GetEdgeCursor();
+							IEdgeCursor edges = ordered.GetCursor2();
 							while (edges.IsValid)
 							{
 								Edge previous = current;
@@ -823,7 +823,7 @@ namespace GraphLayout
 					spacing = (slots * load - reserved) / (count * 2d);
 				}
 			}
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			int last = lowCells + offset;
 			for (int n = 0; n < perCell.Length; n++)
 			{
@@ -930,15 +930,15 @@ namespace GraphLayout
 			// swapped to keep one coordinate order.
 			if (!direction.IsSameAs(Direction.Left) && !direction.IsSameAs(Direction.Down))
 			{
-				before.AddFromCursor(leading.GetEdgeCursor());
-				after.AddFromCursor(trailing.GetEdgeCursor());
+				before.AddFromCursor(leading.GetCursor2());
+				after.AddFromCursor(trailing.GetCursor2());
 			}
 			else
 			{
 				leading.Reverse();
 				trailing.Reverse();
-				before.AddFromCursor(trailing.GetEdgeCursor());
-				after.AddFromCursor(leading.GetEdgeCursor());
+				before.AddFromCursor(trailing.GetCursor2());
+				after.AddFromCursor(leading.GetCursor2());
 			}
 			// With no natural middle edge, the end of the larger group next to the middle is taken
 			// instead. On a tie the edge comes from 'after'.
@@ -1102,7 +1102,7 @@ namespace GraphLayout
 				}
 				if (GraphInput.IsFlat(source))
 				{
-					layout.SetSourcePoint(edge, sourcePoint);
+					layout.SetSourcePointRel(edge, sourcePoint);
 				}
 				else
 				{
@@ -1110,7 +1110,7 @@ namespace GraphLayout
 				}
 				if (GraphInput.IsFlat(target))
 				{
-					layout.SetTargetPoint(edge, targetPoint);
+					layout.SetTargetPointRel(edge, targetPoint);
 				}
 				else
 				{
@@ -1143,7 +1143,7 @@ namespace GraphLayout
 				}
 				edges.Advance();
 			}
-			IEdgeCursor candidateCursor = candidates.GetEdgeCursor();
+			IEdgeCursor candidateCursor = candidates.GetCursor2();
 			while (candidateCursor.IsValid)
 			{
 				Edge candidate = candidateCursor.Edge;

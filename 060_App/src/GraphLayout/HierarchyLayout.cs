@@ -13,7 +13,7 @@ namespace GraphLayout
 	{
 		internal LayoutGraph Graph;
 
-		internal INodeLookup nodeLookup;
+		internal App.Grid.Layout.INodeLookup nodeLookup;
 
 		internal IMutableStore groupMap;
 
@@ -23,7 +23,7 @@ namespace GraphLayout
 
 		internal bool routingRequired;
 
-		internal HierarchyLayout(SwimLaneLayouter laneLayouter, LayoutGraph graph, INodeLookup lookup) : base(laneLayouter, null)
+		internal HierarchyLayout(SwimLaneLayouter laneLayouter, LayoutGraph graph, App.Grid.Layout.INodeLookup lookup) : base(laneLayouter, null)
 		{
 			this.routingRequired = true;
 			this.Graph = graph;
@@ -88,7 +88,7 @@ namespace GraphLayout
 					object parentItem = itemsById.Get(parentId);
 					// Items with no matching group id are parented to this outermost wrapper.
 					GroupBounds parent = (GroupBounds)(parentItem ?? this);
-					HierarchicLayouter.INodeDataMutable nodeData = (HierarchicLayouter.INodeDataMutable)lookup.GetNodeInfo(node);
+					FeedbackEdgeReverser.IMutableNodeInfo nodeData = (FeedbackEdgeReverser.IMutableNodeInfo)lookup.GetNodeInfo(node);
 					nodeData.SetGroupNode(parent.Node);
 					this.AddItem(item, parent);
 					assignCursor.Advance();
@@ -163,14 +163,14 @@ namespace GraphLayout
 			this.FinishLayerAssignment();
 		}
 
-		internal virtual void ResolveEdgeChains(INodeLookup lookup)
+		internal virtual void ResolveEdgeChains(App.Grid.Layout.INodeLookup lookup)
 		{
 			IMutableStore visited = MapFactory.NodeMapFromBools(new bool[this.Graph.NodeTally]);
 			INodeCursor cursor = this.Graph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
-				HierarchicLayouter.INodeDataMutable nodeData = (HierarchicLayouter.INodeDataMutable)lookup.GetNodeInfo(node);
+				FeedbackEdgeReverser.IMutableNodeInfo nodeData = (FeedbackEdgeReverser.IMutableNodeInfo)lookup.GetNodeInfo(node);
 				if (nodeData.Type == NodeKind.Bend)
 				{
 					Edge associatedEdge = nodeData.AssociatedEdge;
@@ -227,7 +227,7 @@ namespace GraphLayout
 								}
 							}
 							node = node.FirstOutEdge.Target;
-							nodeData = (HierarchicLayouter.INodeDataMutable)lookup.GetNodeInfo(node);
+							nodeData = (FeedbackEdgeReverser.IMutableNodeInfo)lookup.GetNodeInfo(node);
 						}
 					}
 				}
@@ -246,7 +246,7 @@ namespace GraphLayout
 					this.GetParentWrapper(bend).AddChild(bend);
 					if (hasLanes)
 					{
-						this.ClampToLane(descriptor.GroupNode, (HierarchicLayouter.INodeDataMutable)descriptor);
+						this.ClampToLane(descriptor.GroupNode, (FeedbackEdgeReverser.IMutableNodeInfo)descriptor);
 					}
 				}
 				bendCursor.Advance();
@@ -257,7 +257,7 @@ namespace GraphLayout
 		/// Pulls a bend's lane into the min..max lane range of its group, for example lane 7 with
 		/// range 2..5 becomes 5. A bend with no lane, or an open bound, is left as it is.
 		/// </summary>
-		internal virtual void ClampToLane(Vertex groupNode, HierarchicLayouter.INodeDataMutable nodeData)
+		internal virtual void ClampToLane(Vertex groupNode, FeedbackEdgeReverser.IMutableNodeInfo nodeData)
 		{
 			SwimlaneLane lane = nodeData.SwimLaneDescriptor;
 			SwimlaneLane minLane = this.LaneLayouter.GetMinLane(groupNode);
@@ -267,11 +267,11 @@ namespace GraphLayout
 				int laneIndex = lane.ComputedLaneIndex;
 				if (minLane != null && minLane.ComputedLaneIndex > laneIndex)
 				{
-					nodeData.SetSwimLaneDescriptor(minLane);
+					nodeData.SetSwimLane(minLane);
 				}
 				if (maxLane != null && maxLane.ComputedLaneIndex < laneIndex)
 				{
-					nodeData.SetSwimLaneDescriptor(maxLane);
+					nodeData.SetSwimLane(maxLane);
 				}
 			}
 		}
@@ -292,7 +292,7 @@ namespace GraphLayout
 
 		internal virtual void SetGroupNode(Vertex node, GroupBounds group)
 		{
-			HierarchicLayouter.INodeDataMutable nodeData = (HierarchicLayouter.INodeDataMutable)this.nodeLookup.GetNodeInfo(node);
+			FeedbackEdgeReverser.IMutableNodeInfo nodeData = (FeedbackEdgeReverser.IMutableNodeInfo)this.nodeLookup.GetNodeInfo(node);
 			nodeData.SetGroupNode(group.Node);
 		}
 
@@ -336,7 +336,7 @@ namespace GraphLayout
 		/// When one end is a port of a group proxy and the other end lies inside that same group,
 		/// both ends move to the group's parent. Returns whether that happened.
 		/// </summary>
-		internal virtual bool TryMergeEdge(Edge edge, INodeLookup lookup)
+		internal virtual bool TryMergeEdge(Edge edge, App.Grid.Layout.INodeLookup lookup)
 		{
 			Vertex source = edge.Source;
 			Vertex target = edge.Target;
@@ -391,7 +391,7 @@ namespace GraphLayout
 			return false;
 		}
 
-		public virtual void RouteEdgeGroups(ILayerCollection layers, INodeLookup lookup)
+		public virtual void RouteEdgeGroups(ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			IEdgeCursor cursor = this.Graph.GetEdgeCursor();
 			while (cursor.IsValid)
@@ -479,7 +479,7 @@ namespace GraphLayout
 		/// group proxies and one group is nested in the other, the proxy goes to the parent of the
 		/// inner group.
 		/// </summary>
-		public virtual void AssignNodeLanes(ILayerCollection layers, INodeLookup lookup)
+		public virtual void AssignNodeLanes(ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			INodeCursor cursor = this.Graph.GetNodeCursor();
 			while (cursor.IsValid)
@@ -523,7 +523,7 @@ namespace GraphLayout
 			}
 		}
 
-		public virtual void ApplyLayers(ILayerCollection layers, INodeLookup lookup)
+		public virtual void ApplyLayers(ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
@@ -543,7 +543,7 @@ namespace GraphLayout
 		/// Rebuilds each group's per-layer content. A group-border node also adds its group as one
 		/// entry in the parent's layer, so the parent sees a nested group as a single item.
 		/// </summary>
-		public virtual void IndexNodeLanes(ILayerCollection layers, INodeLookup lookup)
+		public virtual void IndexNodeLanes(ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			for (int i = 0; i < this.Wrappers.Count; i++)
 			{
@@ -587,7 +587,7 @@ namespace GraphLayout
 				ObjectLinkedList firstAncestors = this.CollectAncestors(first);
 				ObjectLinkedList secondAncestors = this.CollectAncestors(second);
 				marks[first.Index]++;
-				ICursor firstCursor = firstAncestors.GetCursor();
+				GraphAlgorithms.ICursor firstCursor = firstAncestors.GetCursor();
 				while (firstCursor.IsValid)
 				{
 					object item = firstCursor.Current;
@@ -610,7 +610,7 @@ namespace GraphLayout
 				{
 					return first;
 				}
-				ICursor secondCursor = secondAncestors.GetCursor();
+				GraphAlgorithms.ICursor secondCursor = secondAncestors.GetCursor();
 				while (secondCursor.IsValid)
 				{
 					object item = secondCursor.Current;

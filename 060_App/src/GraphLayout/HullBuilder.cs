@@ -48,7 +48,7 @@ namespace GraphLayout
 			}
 			last = sorted.PopFirst();
 			ChainLink current = hull.AddLast(last);
-			ICursor cursor = sorted.GetCursor();
+			GraphAlgorithms.ICursor cursor = sorted.GetCursor();
 			while (cursor.IsValid)
 			{
 				object point = cursor.Current;

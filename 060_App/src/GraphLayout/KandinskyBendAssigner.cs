@@ -81,7 +81,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		if (weights == null) {
 			IMutablePropertyStore flow = Graph.CreateEdgeMap();
 			ApplyFlow(flow);
-			Representation.AssignDirections(flow, Graph.GetEdgeCursor().Edge, Direction.Up);
+			Representation.ComputeShapes(flow, Graph.GetEdgeCursor().Edge, Direction.Up);
 			Graph.RegisterEdgeMap(flow);
 		} else {
 			ApplyFlow(weights);
@@ -94,16 +94,16 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 	/// it, and demand edges into T do not.
 	/// </summary>
 	protected override int BuildFlowNetwork(Graph2 network, IMutablePropertyStore costs, ObjectList bundles, Vertex[] terminals, IMutableStore nodeLabels, ObjectList bundleGroups) {
-		AngleEdges = Graph.CreateEdgeMap();
-		VertexEdges = Graph.CreateEdgeMap();
-		FaceEdges = Graph.CreateEdgeMap();
-		RightBendEdges = Graph.CreateEdgeMap();
-		LeftBendEdges = Graph.CreateEdgeMap();
+		nodePathUpwardsMap = Graph.CreateEdgeMap();
+		nodePathDownwardsMap = Graph.CreateEdgeMap();
+		nodePredecessorMap = Graph.CreateEdgeMap();
+		leftSpiralUpwardsMap = Graph.CreateEdgeMap();
+		leftSpiralDownwardsMap = Graph.CreateEdgeMap();
 		clusterBendEdges = Graph.CreateEdgeMap();
 		IMutablePropertyStore edgeNodes = Graph.CreateEdgeMap();
-		IPropertyWriter faceNodes = Representation.CreateFaceMap();
-		PreviousCoupledEdges = network.CreateEdgeMap();
-		NextCoupledEdges = network.CreateEdgeMap();
+		IPropertyWriter faceNodes = Representation.Numbering();
+		mirroredBendMap = network.CreateEdgeMap();
+		mirroredReverseBendMap = network.CreateEdgeMap();
 		Vertex source = network.CreateNode();
 		nodeLabels.SetObject(source, "S");
 		Vertex sink = network.CreateNode();
@@ -121,8 +121,8 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 				Edge edge = edgeCursor.Edge;
 				if (selectedEdges.GetBoolValue(edge)) {
 					ObjectLinkedList paths = (ObjectLinkedList)nodeBendPaths.GetValue(edge.Target);
-					Edge reverse = Representation.GetReverseEdge(edge);
-					ICursor pathCursor = paths.GetCursor();
+					Edge reverse = Representation.OppositeEdge(edge);
+					GraphAlgorithms.ICursor pathCursor = paths.GetCursor();
 					while (pathCursor.IsValid) {
 						BendPath path = (BendPath)pathCursor.Current;
 						if (path.GetEdges().Edge == reverse) {
@@ -145,11 +145,11 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 			Vertex node = clusterCursor.Node;
 			// Cluster nodes get port nodes instead of a vertex node. A direction-0 path marks
 			// which edges serve as the cluster's first and last reference edges.
-			if (Representation.IsClusterNode(node)) {
+			if (Representation.IsReflex(node)) {
 				Edge lastEdge = null;
 				Edge firstEdge = null;
 				ObjectLinkedList paths = (ObjectLinkedList)nodeBendPaths.GetValue(node);
-				ICursor pathCursor = paths.GetCursor();
+				GraphAlgorithms.ICursor pathCursor = paths.GetCursor();
 				while (pathCursor.IsValid) {
 					BendPath path = (BendPath)pathCursor.Current;
 					if (path.GetDirection() == 0) {
@@ -191,7 +191,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 							bundles.Add(new PathBundle(supplyEdge, 2));
 							supply += 2;
 						}
-						current = Representation.GetEmbedding().CyclicSuccessor(current);
+						current = Representation.BaseGraph().CyclicSuccessor(current);
 					}
 					// The capacity-1 link lets one unit pass from the second port back to the
 					// first.
@@ -205,7 +205,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		INodeCursor vertexCursor = Graph.GetNodeCursor();
 		while (vertexCursor.IsValid) {
 			Vertex node = vertexCursor.Node;
-			if (!Representation.IsClusterNode(node)) {
+			if (!Representation.IsReflex(node)) {
 				Vertex vertexNode = network.CreateNode();
 				nodeLabels.SetObject(vertexNode, "V(" + node + ")");
 				// A node starts with four units of angle to hand out, less one for each incident
@@ -213,7 +213,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 				int excess = 4 - node.InDegree;
 				if (nodeBendPaths != null) {
 					ObjectLinkedList paths = (ObjectLinkedList)nodeBendPaths.GetValue(node);
-					ICursor pathCursor = paths.GetCursor();
+					GraphAlgorithms.ICursor pathCursor = paths.GetCursor();
 					while (pathCursor.IsValid) {
 						BendPath path = (BendPath)pathCursor.Current;
 						Vertex pathNode = network.CreateNode();
@@ -275,7 +275,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 			vertexCursor.Advance();
 		}
 		int faceIndex = 0;
-		IDescriptor faceCursor = Representation.GetFaceCursor();
+		IDescriptor faceCursor = Representation.Faces();
 		while (faceCursor.IsValid) {
 			Face face = faceCursor.GetEntry();
 			Vertex faceNode = network.CreateNode();
@@ -283,18 +283,18 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 			// Inner faces with fewer than 4 edges supply 4 - size, so a triangle supplies 1.
 			// Larger inner faces demand size - 4. The outer face demands size + 4, so a 6-edge
 			// outer face demands 10.
-			if (face.GetCursor().Size < 4 && Representation.GetOuterFace() != face) {
+			if (face.GetCursor().Size < 4 && Representation.OuterFace() != face) {
 				Edge supplyEdge = network.CreateEdge(source, faceNode);
 				costs.SetObject(supplyEdge, ZeroCost);
 				bundles.Add(new PathBundle(supplyEdge, 4 - face.GetCursor().Size));
 				supply += 4 - face.GetCursor().Size;
 			}
-			if (face.GetCursor().Size > 4 && Representation.GetOuterFace() != face) {
+			if (face.GetCursor().Size > 4 && Representation.OuterFace() != face) {
 				Edge demandEdge = network.CreateEdge(faceNode, sink);
 				costs.SetObject(demandEdge, ZeroCost);
 				bundles.Add(new PathBundle(demandEdge, face.GetCursor().Size - 4));
 			}
-			if (Representation.GetOuterFace() == face) {
+			if (Representation.OuterFace() == face) {
 				Edge demandEdge = network.CreateEdge(faceNode, sink);
 				costs.SetObject(demandEdge, ZeroCost);
 				bundles.Add(new PathBundle(demandEdge, face.GetCursor().Size + 4));
@@ -302,20 +302,20 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 			faceNodes.SetValue(face, faceNode);
 			faceCursor.Advance();
 		}
-		IDescriptor edgeFaceCursor = Representation.GetFaceCursor();
+		IDescriptor edgeFaceCursor = Representation.Faces();
 		while (edgeFaceCursor.IsValid) {
 			Face face = edgeFaceCursor.GetEntry();
 			Vertex faceNode = (Vertex)faceNodes.GetValue(face);
 			IEdgeCursor faceEdges = face.GetCursor();
 			while (faceEdges.IsValid) {
 				Edge edge = faceEdges.Edge;
-				Face neighborFace = Representation.GetFace(Representation.GetReverseEdge(edge));
+				Face neighborFace = Representation.FaceOf(Representation.OppositeEdge(edge));
 				Vertex neighborNode = (Vertex)faceNodes.GetValue(neighborFace);
 				Edge faceEdge = network.CreateEdge(faceNode, neighborNode);
 				// Flow across an edge into the neighbouring face is priced by the cost provider
 				// for that edge. This is what makes bends on costly edges expensive.
 				costs.SetObject(faceEdge, costProvider.GetIntValue(edge));
-				FaceEdges.SetObject(edge, faceEdge);
+				nodePredecessorMap.SetObject(edge, faceEdge);
 				// Face-to-face capacity is unbounded, so only cost limits the bends.
 				bundles.Add(new PathBundle(faceEdge, int.MaxValue));
 				Vertex edgeNode = (Vertex)edgeNodes.GetValue(edge);
@@ -323,12 +323,12 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 				costs.SetObject(angleEdge, ZeroCost);
 				// Angle edges leaving a dummy source get capacity 0, so no angle flow reaches the
 				// face there. Other angle edges are capped at 3.
-				if (Representation.IsDummyNode(edge.Source)) {
+				if (Representation.IsConvex(edge.Source)) {
 					bundles.Add(new PathBundle(angleEdge, 0));
 				} else {
 					bundles.Add(new PathBundle(angleEdge, 3));
 				}
-				AngleEdges.SetObject(edge, angleEdge);
+				nodePathUpwardsMap.SetObject(edge, angleEdge);
 				faceEdges.Advance();
 			}
 			edgeFaceCursor.Advance();
@@ -346,12 +346,12 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					Edge inEdge = inEdges.Edge;
 					Vertex halfNode = network.CreateNode();
 					Vertex edgeNode = (Vertex)edgeNodes.GetValue(inEdge);
-					nodeLabels.SetObject(halfNode, "H(" + node.Index + "," + nodeLabels.GetValue(faceNodes.GetValue(Representation.GetFace(inEdge))) + ")");
+					nodeLabels.SetObject(halfNode, "H(" + node.Index + "," + nodeLabels.GetValue(faceNodes.GetValue(Representation.FaceOf(inEdge))) + ")");
 					halfEdgeNodes.SetObject(inEdge, halfNode);
 					Edge vertexEdge = network.CreateEdge(halfNode, edgeNode);
 					costs.SetObject(vertexEdge, ZeroCost);
 					bundles.Add(new PathBundle(vertexEdge, 1));
-					VertexEdges.SetObject(inEdge, vertexEdge);
+					nodePathDownwardsMap.SetObject(inEdge, vertexEdge);
 					inEdges.Advance();
 				}
 				// Resets the cursor and pairs each edge with its cyclic successor. This gives one
@@ -368,8 +368,8 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					inEdges.MoveForwardWrap();
 					previousEdge = nextEdge;
 					nextEdge = inEdges.Edge;
-					Face nextFace = Representation.GetFace(nextEdge);
-					Face previousFace = Representation.GetFace(previousEdge);
+					Face nextFace = Representation.FaceOf(nextEdge);
+					Face previousFace = Representation.FaceOf(previousEdge);
 					Vertex leftNode = network.CreateNode();
 					Vertex rightNode = network.CreateNode();
 					bendNodes.Add(leftNode);
@@ -380,11 +380,11 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					Edge leftEdge = network.CreateEdge((Vertex)faceNodes.GetValue(nextFace), leftNode);
 					costs.SetInt(leftEdge, cost);
 					bundles.Add(new PathBundle(leftEdge, 1));
-					LeftBendEdges.SetObject(previousEdge, leftEdge);
+					leftSpiralDownwardsMap.SetObject(previousEdge, leftEdge);
 					Edge rightEdge = network.CreateEdge((Vertex)faceNodes.GetValue(previousFace), rightNode);
 					costs.SetInt(rightEdge, cost);
 					bundles.Add(new PathBundle(rightEdge, 1));
-					RightBendEdges.SetObject(previousEdge, rightEdge);
+					leftSpiralUpwardsMap.SetObject(previousEdge, rightEdge);
 					Edge leftLink = network.CreateEdge(leftNode, (Vertex)halfEdgeNodes.GetValue(previousEdge));
 					costs.SetObject(leftLink, ZeroCost);
 					Edge rightLink = network.CreateEdge(rightNode, (Vertex)halfEdgeNodes.GetValue(nextEdge));
@@ -392,12 +392,12 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					// Left links are chained forward and right links backward, so the solver can
 					// see neighbouring bends around the node as coupled.
 					if (lastLeft != null) {
-						NextCoupledEdges.SetObject(leftLink, lastLeft);
-						PreviousCoupledEdges.SetObject(lastLeft, leftLink);
+						mirroredReverseBendMap.SetObject(leftLink, lastLeft);
+						mirroredBendMap.SetObject(lastLeft, leftLink);
 					}
 					if (lastRight != null) {
-						PreviousCoupledEdges.SetObject(rightLink, lastRight);
-						NextCoupledEdges.SetObject(lastRight, rightLink);
+						mirroredBendMap.SetObject(rightLink, lastRight);
+						mirroredReverseBendMap.SetObject(lastRight, rightLink);
 					}
 					lastRight = rightLink;
 					lastLeft = leftLink;
@@ -417,7 +417,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					// Selected edges into a cluster may also take a bend from the cluster's port.
 					// Kind 2 uses the left node, kind 1 the right node, and kind 0 adds none. Any
 					// other kind throws.
-					if (selectedEdges != null && selectedEdges.GetBoolValue(previousEdge) && Representation.IsClusterNode(previousEdge.Target)) {
+					if (selectedEdges != null && selectedEdges.GetBoolValue(previousEdge) && Representation.IsReflex(previousEdge.Target)) {
 						Vertex bendNode = null;
 						if (bendKinds.GetIntValue(previousEdge) == 2) {
 							bendNode = leftNode;
@@ -431,7 +431,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 						// Requires a reference edge on the cluster. The port used is the one on
 						// that reference edge's cyclic successor.
 						if (bendNode != null && previousEdge != null && clusterReferenceEdges.GetValue(previousEdge.Target) != null) {
-							Vertex portNode = (Vertex)edgeNodes.GetValue(Representation.GetEmbedding().CyclicSuccessor((Edge)clusterReferenceEdges.GetValue(previousEdge.Target)));
+							Vertex portNode = (Vertex)edgeNodes.GetValue(Representation.BaseGraph().CyclicSuccessor((Edge)clusterReferenceEdges.GetValue(previousEdge.Target)));
 							Edge clusterEdge = network.CreateEdge(portNode, bendNode);
 							costs.SetInt(clusterEdge, cost);
 							bundles.Add(new PathBundle(clusterEdge, 1));
@@ -442,29 +442,29 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 				// Closes the coupling chains into rings, so the last link around the node couples
 				// back to the first.
 				bundleGroups.Add(group);
-				NextCoupledEdges.SetObject(firstLeft, lastLeft);
-				PreviousCoupledEdges.SetObject(lastLeft, firstLeft);
-				PreviousCoupledEdges.SetObject(firstRight, lastRight);
-				NextCoupledEdges.SetObject(lastRight, firstRight);
+				mirroredReverseBendMap.SetObject(firstLeft, lastLeft);
+				mirroredBendMap.SetObject(lastLeft, firstLeft);
+				mirroredBendMap.SetObject(firstRight, lastRight);
+				mirroredReverseBendMap.SetObject(lastRight, firstRight);
 			}
 			bendCursor.Advance();
 		}
 		INodeCursor clusterWeightCursor = Graph.GetNodeCursor();
 		while (clusterWeightCursor.IsValid) {
 			Vertex node = clusterWeightCursor.Node;
-			if (Representation.IsClusterNode(node)) {
+			if (Representation.IsReflex(node)) {
 				ObjectLinkedList paths = (ObjectLinkedList)nodeBendPaths.GetValue(node);
 				// The straight cost keeps this high value unless a direction-2 path sets it from
 				// that path's max bends.
 				int straightCost = 1073741823;
-				ICursor pathCursor = paths.GetCursor();
+				GraphAlgorithms.ICursor pathCursor = paths.GetCursor();
 				while (pathCursor.IsValid) {
 					BendPath path = (BendPath)pathCursor.Current;
 					int maxBends = UtilityHelpers.ConvertToInt32((IConvertible)path.GetMaxBends());
 					IEdgeCursor pathEdges = path.GetEdges();
 					// The second edge of each path carries the path's max bends as its angle cost.
 					pathEdges.Advance();
-					Edge angleEdge = (Edge)AngleEdges.GetValue(pathEdges.Edge);
+					Edge angleEdge = (Edge)nodePathUpwardsMap.GetValue(pathEdges.Edge);
 					costs.SetInt(angleEdge, maxBends);
 					if (path.GetDirection() == 2) {
 						straightCost = maxBends;
@@ -475,7 +475,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 				while (inEdges.IsValid) {
 					// Cluster bend edges are stored under the outgoing edge, so the reverse of
 					// each incoming edge is looked up.
-					Edge clusterEdge = (Edge)clusterBendEdges.GetValue(Representation.GetReverseEdge(inEdges.Edge));
+					Edge clusterEdge = (Edge)clusterBendEdges.GetValue(Representation.OppositeEdge(inEdges.Edge));
 					if (clusterEdge != null) {
 						costs.SetInt(clusterEdge, straightCost);
 					}
@@ -503,27 +503,27 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		PausableTimer timer = new PausableTimer();
 		IMutablePropertyStore flow = network.CreateEdgeMap();
 		double result = -1.0;
-		result = FlowSolver.Solve(network, terminals[0], terminals[1], costs, flow, totalSupply, bundles, bundleGroups, NextCoupledEdges, PreviousCoupledEdges);
+		result = FlowSolver.Solve(network, terminals[0], terminals[1], costs, flow, totalSupply, bundles, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
 		timer.Reset();
 		IEdgeCursor edgeCursor = Graph.GetEdgeCursor();
 		while (edgeCursor.IsValid) {
 			Edge edge = edgeCursor.Edge;
-			Edge reverse = Representation.GetReverseEdge(edgeCursor.Edge);
+			Edge reverse = Representation.OppositeEdge(edgeCursor.Edge);
 			// The shape string for an edge holds one '<' or '>' per unit of bend flow. It covers
 			// the edge's own bend edges, both face crossings, and the reverse edge's bend edges.
 			StringBuilder shape = new StringBuilder();
-			object leftEdge = LeftBendEdges.GetValue(edge);
-			object rightEdge = RightBendEdges.GetValue(edge);
+			object leftEdge = leftSpiralDownwardsMap.GetValue(edge);
+			object rightEdge = leftSpiralUpwardsMap.GetValue(edge);
 			int leftFlow = leftEdge == null ? 0 : flow.GetIntValue(leftEdge);
 			int rightFlow = rightEdge == null ? 0 : flow.GetIntValue(rightEdge);
 			OrthogonalFlowRouter.AppendRepeated(shape, rightFlow, '<');
 			OrthogonalFlowRouter.AppendRepeated(shape, leftFlow, '>');
-			int faceFlow = flow.GetIntValue(FaceEdges.GetValue(edge));
-			int reverseFaceFlow = flow.GetIntValue(FaceEdges.GetValue(reverse));
+			int faceFlow = flow.GetIntValue(nodePredecessorMap.GetValue(edge));
+			int reverseFaceFlow = flow.GetIntValue(nodePredecessorMap.GetValue(reverse));
 			OrthogonalFlowRouter.AppendRepeated(shape, reverseFaceFlow, '>');
 			OrthogonalFlowRouter.AppendRepeated(shape, faceFlow, '<');
-			leftEdge = LeftBendEdges.GetValue(reverse);
-			rightEdge = RightBendEdges.GetValue(reverse);
+			leftEdge = leftSpiralDownwardsMap.GetValue(reverse);
+			rightEdge = leftSpiralUpwardsMap.GetValue(reverse);
 			int reverseLeftFlow = leftEdge == null ? 0 : flow.GetIntValue(leftEdge);
 			int reverseRightFlow = rightEdge == null ? 0 : flow.GetIntValue(rightEdge);
 			OrthogonalFlowRouter.AppendRepeated(shape, reverseLeftFlow, '<');
@@ -532,11 +532,11 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 			// is halved at the end.
 			BendCount += shape.Length;
 			edgeLabels.SetObject(edge, shape.ToString());
-			int angleFlow = flow.GetIntValue(AngleEdges.GetValue(edge));
+			int angleFlow = flow.GetIntValue(nodePathUpwardsMap.GetValue(edge));
 			int vertexFlow = 0;
 			// Dummy and cluster sources have no vertex edge, so their vertex flow counts as 0.
 			if (!IsSpecialNode(edge.Source)) {
-				vertexFlow = flow.GetIntValue(VertexEdges.GetValue(edge));
+				vertexFlow = flow.GetIntValue(nodePathDownwardsMap.GetValue(edge));
 			}
 			// Angle is angle flow minus vertex flow plus one. For example, angle flow 2 with no
 			// vertex flow gives 3.
@@ -546,10 +546,10 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		INodeCursor nodeCursor = Graph.GetNodeCursor();
 		while (nodeCursor.IsValid) {
 			Vertex node = nodeCursor.Node;
-			if (Representation.IsClusterNode(node)) {
+			if (Representation.IsReflex(node)) {
 				IEdgeCursor inEdges = node.EnumerateInEdgeList();
 				while (inEdges.IsValid) {
-					Edge reverse = Representation.GetReverseEdge(inEdges.Edge);
+					Edge reverse = Representation.OppositeEdge(inEdges.Edge);
 					if (selectedEdges != null && selectedEdges.GetBoolValue(reverse)) {
 						Edge referenceEdge = (Edge)clusterReferenceEdges.GetValue(node);
 						Edge clusterEdge = (Edge)clusterBendEdges.GetValue(reverse);
@@ -560,13 +560,13 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 							// the cluster and empties the selected edge's own labels.
 							if (clusterFlow > 0) {
 								Representation.SetAngle(referenceEdge, Representation.GetAngle(referenceEdge) + clusterFlow);
-								Edge inEdge = Representation.GetReverseEdge(reverse);
+								Edge inEdge = Representation.OppositeEdge(reverse);
 								string outLabel = (string)edgeLabels.GetValue(reverse);
 								string inLabel = (string)edgeLabels.GetValue(inEdge);
 								IEdgeCursor neighbors = node.EnumerateInEdgeListFrom(inEdge);
 								neighbors.MoveForwardWrap();
 								Edge neighbor = neighbors.Edge;
-								Edge neighborReverse = Representation.GetReverseEdge(neighbors.Edge);
+								Edge neighborReverse = Representation.OppositeEdge(neighbors.Edge);
 								string neighborLabel = (string)edgeLabels.GetValue(neighbor);
 								string neighborReverseLabel = (string)edgeLabels.GetValue(neighborReverse);
 								edgeLabels.SetObject(neighbor, outLabel + neighborLabel);
@@ -583,11 +583,11 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		}
 		// Halved because every edge was counted once from each direction.
 		BendCount /= 2;
-		Graph.RegisterEdgeMap(AngleEdges);
-		Graph.RegisterEdgeMap(VertexEdges);
-		Graph.RegisterEdgeMap(FaceEdges);
-		Graph.RegisterEdgeMap(RightBendEdges);
-		Graph.RegisterEdgeMap(LeftBendEdges);
+		Graph.RegisterEdgeMap(nodePathUpwardsMap);
+		Graph.RegisterEdgeMap(nodePathDownwardsMap);
+		Graph.RegisterEdgeMap(nodePredecessorMap);
+		Graph.RegisterEdgeMap(leftSpiralUpwardsMap);
+		Graph.RegisterEdgeMap(leftSpiralDownwardsMap);
 		Graph.RegisterEdgeMap(clusterBendEdges);
 		network.RegisterEdgeMap(flow);
 		return result;
@@ -597,8 +597,8 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 	/// A node is special if it is a dummy or a cluster node.
 	/// </summary>
 	private bool IsSpecialNode(Vertex node) {
-		if (!Representation.IsDummyNode(node)) {
-			return Representation.IsClusterNode(node);
+		if (!Representation.IsConvex(node)) {
+			return Representation.IsReflex(node);
 		}
 		return true;
 	}

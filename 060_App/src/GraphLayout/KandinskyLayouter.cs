@@ -29,7 +29,7 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 			costs.SetInt(edge, 1);
 			edgeCursor.Advance();
 		}
-		IEdgeCursor extraEdges = CollectExtraEdges().GetEdgeCursor();
+		IEdgeCursor extraEdges = CollectExtraEdges().GetCursor2();
 		while (extraEdges.IsValid) {
 			Edge edge = extraEdges.Edge;
 			// The cost is set on the reverse edge, not the collected edge itself.
@@ -58,8 +58,8 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 			// from the nodes in between.
 			if (!cursor.IsFirst() && !cursor.IsLast()) {
 				DepthTreeNode treeNode = (DepthTreeNode)cursor;
-				Vertex node = treeNode.Node();
-				IEdgeCursor edges = layouter.ordering.GetExtraEdges(node).GetEdgeCursor();
+				Vertex node = treeNode.Node;
+				IEdgeCursor edges = layouter.ordering.GetExtraEdges(node).GetCursor2();
 				while (edges.IsValid) {
 					Edge edge = edges.Edge;
 					Edges.Add(edge);

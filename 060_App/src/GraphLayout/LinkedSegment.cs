@@ -145,7 +145,7 @@ namespace GraphLayout {
         public virtual void RemoveLink(bool forward, LinkedSegment segment)
         {
             ObjectLinkedList links = forward ? Forward : Backward;
-            ICursor cursor = links.GetCursor();
+            GraphAlgorithms.ICursor cursor = links.GetCursor();
             while (cursor.IsValid) {
                 if (segment == cursor.Current) {
                     links.RemoveAt(cursor);
@@ -170,11 +170,11 @@ namespace GraphLayout {
         {
             ObjectLinkedList links = forward ? Forward : Backward;
             if (replacement == null) {
-                ICursor cursor = links.GetCursor();
+                GraphAlgorithms.ICursor cursor = links.GetCursor();
                 while (cursor.IsValid) {
                     LinkedSegment linked = (LinkedSegment) cursor.Current;
                     ObjectLinkedList backLinks = forward ? linked.Backward : linked.Forward;
-                    ICursor backCursor = backLinks.GetCursor();
+                    GraphAlgorithms.ICursor backCursor = backLinks.GetCursor();
                     while (backCursor.IsValid) {
                         LinkedSegment candidate = (LinkedSegment) backCursor.Current;
                         if (this == candidate) {
@@ -186,7 +186,7 @@ namespace GraphLayout {
                 }
                 return;
             }
-            ICursor linkCursor = links.GetCursor();
+            GraphAlgorithms.ICursor linkCursor = links.GetCursor();
             while (linkCursor.IsValid) {
                 LinkedSegment linked = (LinkedSegment) linkCursor.Current;
                 ObjectLinkedList backLinks = forward ? linked.Backward : linked.Forward;
@@ -300,7 +300,7 @@ namespace GraphLayout {
             }
             bool removed;
             removed = false;
-            ICursor cursor = edges.GetCursor();
+            GraphAlgorithms.ICursor cursor = edges.GetCursor();
             while (cursor.IsValid) {
                 if (removed) {
                     break;
@@ -324,7 +324,7 @@ namespace GraphLayout {
             }
             bool removed;
             removed = false;
-            ICursor cursor = edges.GetCursor();
+            GraphAlgorithms.ICursor cursor = edges.GetCursor();
             while (cursor.IsValid) {
                 if (removed) {
                     break;

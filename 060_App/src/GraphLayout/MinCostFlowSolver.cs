@@ -48,7 +48,7 @@ namespace GraphLayout
 					nodeExtents.SetObject(node, extent);
 					// The node is sized on the grid with half a cell added. For example, grid 10
 					// and extent 2 give 25.
-					layoutGraph.vmethod_67(node, extent.int_0 * gridSize + gridSize / 2, extent.int_1 * gridSize + gridSize / 2);
+					layoutGraph.SetSize(node, extent.int_0 * gridSize + gridSize / 2, extent.int_1 * gridSize + gridSize / 2);
 				}
 				cursor.Advance();
 			}
@@ -392,7 +392,7 @@ namespace GraphLayout
 				GraphAlgorithms.Edge edge = cursor.Edge;
 				if (!skipped.GetBoolValue(edge))
 				{
-					App.Geometry.Vector edgeVector = new App.Geometry.Vector(layoutGraph.vmethod_86(edge), layoutGraph.vmethod_85(edge));
+					App.Geometry.Vector edgeVector = new App.Geometry.Vector(layoutGraph.GetTargetPointAbs(edge), layoutGraph.GetSourcePointAbs(edge));
 					double angle = App.Geometry.Vector.AngleBetween(reference, edgeVector);
 					angles[edge.Index] = angle;
 					edgeAngles.SetDouble(edge, angle);
@@ -442,8 +442,8 @@ namespace GraphLayout
 							// from the orientation of the two vectors: 3 or -1.
 							if (turn == 0.0)
 							{
-								App.Geometry.Vector first = new App.Geometry.Vector(layoutGraph.vmethod_81(pair[0]));
-								App.Geometry.Vector second = new App.Geometry.Vector(layoutGraph.vmethod_81(pair[1]));
+								App.Geometry.Vector first = new App.Geometry.Vector(layoutGraph.GetSourcePointRel(pair[0]));
+								App.Geometry.Vector second = new App.Geometry.Vector(layoutGraph.GetSourcePointRel(pair[1]));
 								direction = ((!App.Geometry.Vector.IsCounterClockwise(first, second)) ? 3 : (-1));
 							}
 							else
@@ -521,7 +521,7 @@ namespace GraphLayout
 
 		public virtual GraphAlgorithms.IEdgeCursor GetEdges()
 		{
-			return edges.vmethod_27();
+			return edges.GetCursor2();
 		}
 
 		public virtual int GetBendCount()

@@ -95,7 +95,7 @@ internal class NodeReducer
 		var innerEdges = context.GetInnerEdges(node);
 		var outerEdges = context.GetOuterEdges(node);
 		var reordered = new EdgeList2();
-		var cursor = innerEdges.GetEdgeCursor();
+		var cursor = innerEdges.GetCursor2();
 		while (cursor.IsValid)
 		{
 			var edge = cursor.Edge;

@@ -8,14 +8,14 @@ namespace GraphLayout
 {
 	internal class NodeSpacingCalculator : IRouteCostModel
 	{
-		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, INodeLookup nodeLookup, Vertex leftNode, Vertex rightNode)
+		public virtual double GetMinimumDistance(LayoutGraph graph, ILayerList layer, App.Grid.Layout.INodeLookup nodeLookup, Vertex leftNode, Vertex rightNode)
 		{
 			if (leftNode != null && rightNode != null)
 			{
 				INodeDescriptor rightInfo = nodeLookup.GetNodeInfo(rightNode);
-				IRectangle rightBounds = graph.imethod_5(rightNode);
+				IRectangle rightBounds = graph.GetNodeLayout(rightNode);
 				INodeDescriptor leftInfo = nodeLookup.GetNodeInfo(leftNode);
-				IRectangle leftBounds = graph.imethod_5(leftNode);
+				IRectangle leftBounds = graph.GetNodeLayout(leftNode);
 				PiecewiseFunction rightSide = rightInfo.GetSideLine(3);
 				PiecewiseFunction leftSide = leftInfo.GetSideLine(1);
 				double distance = 0.0;
@@ -66,7 +66,7 @@ namespace GraphLayout
 			if (rightNode != null)
 			{
 				INodeDescriptor rightOnlyInfo = nodeLookup.GetNodeInfo(rightNode);
-				IRectangle rightOnlyBounds = graph.imethod_5(rightNode);
+				IRectangle rightOnlyBounds = graph.GetNodeLayout(rightNode);
 				PiecewiseFunction rightOnlySide = rightOnlyInfo.GetSideLine(3);
 				if (rightOnlyInfo.NodeLayoutDescriptor != null)
 				{
@@ -80,7 +80,7 @@ namespace GraphLayout
 			if (leftNode != null)
 			{
 				INodeDescriptor leftOnlyInfo = nodeLookup.GetNodeInfo(leftNode);
-				IRectangle leftOnlyBounds = graph.imethod_5(leftNode);
+				IRectangle leftOnlyBounds = graph.GetNodeLayout(leftNode);
 				PiecewiseFunction leftOnlySide = leftOnlyInfo.GetSideLine(1);
 				if (leftOnlyInfo.NodeLayoutDescriptor != null)
 				{
@@ -94,11 +94,11 @@ namespace GraphLayout
 			return result;
 		}
 
-		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void Dispose(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 		}
 
-		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void Initialize(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 		}
 	}

@@ -109,7 +109,7 @@ namespace GraphLayout
             // weights and compaction run.
             if (sizeProvider != null)
             {
-                ICursor faceCursor = representation.Faces();
+                GraphAlgorithms.ICursor faceCursor = representation.Faces();
                 while (faceCursor.IsValid)
                 {
                     Face face = (Face)faceCursor.Current;
@@ -211,7 +211,7 @@ namespace GraphLayout
                     }
                     faceCursor.Advance();
                 }
-                ICursor rectangleCursor = representation.Faces();
+                GraphAlgorithms.ICursor rectangleCursor = representation.Faces();
                 while (rectangleCursor.IsValid)
                 {
                     Face rectangle = (Face)rectangleCursor.Current;
@@ -293,7 +293,7 @@ namespace GraphLayout
                         // The loop body splits these edges, so it walks a list built before any
                         // split.
                         EdgeList2 nodeEdges = new EdgeList2(node.EnumerateInEdgeList());
-                        IEdgeCursor nodeEdgeCursor = nodeEdges.GetEdgeCursor();
+                        IEdgeCursor nodeEdgeCursor = nodeEdges.GetCursor2();
                         while (nodeEdgeCursor.IsValid)
                         {
                             Edge nodeEdge = nodeEdgeCursor.Edge;
@@ -375,7 +375,7 @@ namespace GraphLayout
                         // Starting from the last out-edge makes the first bridge join the last
                         // edge to the first one. The ring around the node then closes cyclically.
                         Edge previous = node.LastOutEdge;
-                        IEdgeCursor ringCursor = new EdgeList2(node.EnumerateInEdgeList()).GetEdgeCursor();
+                        IEdgeCursor ringCursor = new EdgeList2(node.EnumerateInEdgeList()).GetCursor2();
                         while (ringCursor.IsValid)
                         {
                             Edge ringEdge = ringCursor.Edge;
@@ -533,31 +533,31 @@ namespace GraphLayout
             statistics.PreprocessingTime = (int)timer.Elapsed();
             timer.Reset();
             LabelLayoutStage stage = new LabelLayoutStage();
-            stage.Mode(iterations);
+            stage.Mode = iterations;
             switch (compactorKind)
             {
             default:
                 Logger.ErrorLine("Unknown Compactor !");
                 break;
             case 0:
-                stage.MainLayouter(new SspCompactor());
-                stage.PreLayouter(new RectangleDecomposer());
+                stage.MainLayouter = new SspCompactor();
+                stage.PreLayouter = new RectangleDecomposer();
                 break;
             case 1:
-                stage.MainLayouter(new FlowCompactor());
-                stage.PreLayouter(new RectangleDecomposer());
+                stage.MainLayouter = new FlowCompactor();
+                stage.PreLayouter = new RectangleDecomposer();
                 break;
             case 2:
-                stage.MainLayouter(new SimplexCompactor());
-                stage.PreLayouter(new RectangleDecomposer());
+                stage.MainLayouter = new SimplexCompactor();
+                stage.PreLayouter = new RectangleDecomposer();
                 break;
             }
             // Receives grid coordinates from the stage. It is disposed after the centers have been
             // copied out.
             IMutableStore layout = graph.CreateNodeMap();
-            stage.Graph(representation);
+            stage.Graph = representation;
             // The outer face is kept as is only when preserveOuterFace is true.
-            stage.Enabled(preserveOuterFace);
+            stage.Enabled = preserveOuterFace;
             stage.ApplyLayout(layout);
             statistics.MainTime = (int)timer.Elapsed();
             timer.Reset();
@@ -575,12 +575,12 @@ namespace GraphLayout
                 graph.SetCenter(placed, position.X, position.Y);
                 placeCursor.Advance();
             }
-            graph.DisposeNodeMap(layout);
+            graph.RegisterNodeMap(layout);
             // Phase timings come from the stage after ApplyLayout has run.
-            statistics.InitTime = stage.Phase1Time();
-            statistics.HeuristicTime = stage.Phase2Time();
-            statistics.MainLoopTime = stage.Phase3Time();
-            statistics.PostStepTime = stage.Phase4Time();
+            statistics.InitTime = stage.Phase1Time;
+            statistics.HeuristicTime = stage.Phase2Time;
+            statistics.MainLoopTime = stage.Phase3Time;
+            statistics.PostStepTime = stage.Phase4Time;
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace GraphLayout
 				nodes.Advance();
 			}
 			GroupingManager grouping = new GroupingManager();
-			grouping.UseGroupRouting(isEdgeRouting);
+			grouping.UseGroupRouting = isEdgeRouting;
 			sourceGroups = graph.GetDataProvider(GroupSettings.SourceGroupKey);
 			targetGroups = graph.GetDataProvider(GroupSettings.TargetGroupKey);
 			IMutableStore groupNodes = graph.CreateNodeMap();
@@ -271,14 +271,14 @@ namespace GraphLayout
 				grouping.MarkEdgesForRouting(graph, orientation, primaryMarks, groupNodes, secondaryMarks);
 				PlanarEmbedder embedder = new PlanarEmbedder();
 				embedder.SetLimit(orientation);
-				embedder.set_EdgeSetOne(primaryMarks);
-				embedder.set_AllowRandomization(true);
-				embedder.set_NodeEdges(groupNodes);
-				embedder.set_DummyEdges(edgeMap);
-				embedder.set_EdgeSetThree(secondaryMarks);
+				embedder.EdgeSetOne = primaryMarks;
+				embedder.AllowRandomization = true;
+				embedder.NodeEdges = groupNodes;
+				embedder.DummyEdges = edgeMap;
+				embedder.EdgeSetThree = secondaryMarks;
 				embedder.vmethod_0(isBalanced);
-				embedder.set_EdgeSetFour(grouping.DummyEdges());
-				embedder.set_RandomizationBound(maximumIterations);
+				embedder.EdgeSetFour = grouping.DummyEdges;
+				embedder.RandomizationBound = maximumIterations;
 				edgeRouter = embedder;
 				OrthogonalRouter3 router = new OrthogonalRouter3();
 				router.SetShouldCompact(isOrthogonal);
@@ -287,17 +287,17 @@ namespace GraphLayout
 				router.SetBlockers(edgeMap);
 				router.SetNodeOrientations(groupNodes);
 				router.SetSecondaryMarks(secondaryMarks);
-				router.SetTertiaryMarks(grouping.DummyEdges());
+				router.SetTertiaryMarks(grouping.DummyEdges);
 				router.SetOptions(layerer);
 				representationRouter = router;
 			}
 			CompactionPhase compaction = new CompactionPhase();
-			compaction.set_PreserveOrder(isPreprocessed);
+			compaction.PreserveOrder = isPreprocessed;
 			compaction.SetIndex(MinimumDistance());
-			compaction.set_PreferredWedge(edgeSpacing);
-			compaction.set_CompactorKind(bendCost);
-			compaction.set_MinimumGap(layerSpacing);
-			compaction.set_Enabled(true);
+			compaction.PreferredWedge = edgeSpacing;
+			compaction.CompactorKind = bendCost;
+			compaction.MinimumGap = layerSpacing;
+			compaction.Enabled = true;
 			layouter.SetEdgeRouter(edgeRouter);
 			layouter.SetRepresentationRouter(representationRouter);
 			layouter.SetPortAssigner(compaction);

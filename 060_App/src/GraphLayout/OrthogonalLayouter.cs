@@ -238,7 +238,7 @@ namespace GraphLayout {
 			// exist and skips the statistics and timing at the end.
 			if (graph.EdgeCount == 0)
 			{
-				graph.vmethod_66(graph.GetNodeCursor().Node, 0, 0);
+				graph.SetCenter(graph.GetNodeCursor().Node, 0, 0);
 				return;
 			}
 			else

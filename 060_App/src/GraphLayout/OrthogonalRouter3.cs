@@ -173,10 +173,10 @@ namespace GraphLayout
             this.index =  bendAssigner.GetIndex();
             this.Embedding.CheckConsistency();
             recoverer.RemoveListener(conflictRule);
-            this.Graph.DisposeEdgeMap(weights);
-            this.Graph.DisposeEdgeMap(costs);
-            this.Graph.DisposeEdgeMap(selected);
-            this.Graph.DisposeNodeMap(nodeData);
+            this.Graph.RegisterEdgeMap(weights);
+            this.Graph.RegisterEdgeMap(costs);
+            this.Graph.RegisterEdgeMap(selected);
+            this.Graph.RegisterNodeMap(nodeData);
             return;
         }
         /// <summary>
@@ -271,8 +271,8 @@ namespace GraphLayout
         /// </summary>
         private void AssignInitialShapes(IMutablePropertyStore selected)
         {
-            string[] shapes =   new string[this.Graph.E];
-            string[] reverseShapes =   new string[this.Graph.E];
+            string[] shapes =   new string[this.Graph.EdgeCount];
+            string[] reverseShapes =   new string[this.Graph.EdgeCount];
             INodeCursor nodeCursor =   this.Graph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {

@@ -59,7 +59,7 @@ namespace GraphLayout
 					if (!this.router.fixedEdges.GetBoolValue(edge))
 					{
 						bool atSource = this.node == edge.Source;
-						ObjectLinkedList points = this.graph.vmethod_75(edge);
+						ObjectLinkedList points = this.graph.GetPathList(edge);
 						int count = points.Count;
 						Point2 endPoint;
 						Point2 nextPoint;
@@ -101,7 +101,7 @@ namespace GraphLayout
 				{
 					Edge edge = cursor.Edge;
 					bool atSource = this.node == edge.Source;
-					ObjectLinkedList points = this.graph.vmethod_75(edge);
+					ObjectLinkedList points = this.graph.GetPathList(edge);
 					Point2 endPoint;
 					Point2 nextPoint;
 					int count = points.Count;
@@ -135,12 +135,12 @@ namespace GraphLayout
 				int result;
 				if (Math.Abs(endPoint.XCoord - nextPoint.XCoord) < Epsilon)
 				{
-					double centerY = this.graph.vmethod_59(this.node) + this.graph.vmethod_62(this.node) / 2.0;
+					double centerY = this.graph.GetY(this.node) + this.graph.GetHeight(this.node) / 2.0;
 					result = ((nextPoint.YCoord <= centerY) ? 0 : 1);
 				}
 				else if (Math.Abs(endPoint.YCoord - nextPoint.YCoord) < Epsilon)
 				{
-					double centerX = this.graph.vmethod_58(this.node) + this.graph.vmethod_61(this.node) / 2.0;
+					double centerX = this.graph.GetX(this.node) + this.graph.GetWidth(this.node) / 2.0;
 					result = ((nextPoint.XCoord <= centerX) ? 2 : 3);
 				}
 				else
@@ -340,7 +340,7 @@ namespace GraphLayout
 			{
 				if (this.edges != null)
 				{
-					return this.edges.vmethod_27();
+					return this.edges.GetCursor2();
 				}
 				return null;
 			}
@@ -362,7 +362,7 @@ namespace GraphLayout
 					System.Console.Out.WriteLine("  no real edges here");
 					return;
 				}
-				for (IEdgeCursor cursor = this.edges.vmethod_27(); cursor.IsValid; cursor.Advance())
+				for (IEdgeCursor cursor = this.edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 				{
 					System.Console.Out.WriteLine("  dec.edge() = " + cursor.Edge);
 				}
@@ -466,7 +466,7 @@ namespace GraphLayout
 			{
 				bool result = true;
 				int demandSum = 0;
-				ICursor cursor = this.capacities.GetCursor();
+				GraphAlgorithms.ICursor cursor = this.capacities.GetCursor();
 				cursor.Reset();
 				while (cursor.IsValid)
 				{
@@ -667,7 +667,7 @@ namespace GraphLayout
 					state.SetFlag(false, true);
 				}
 				bool noBends;
-				if ((noBends = (this.graph.vmethod_73(edge).Count == 0)) && state.GetFlag(true) && !state.GetFlag(false))
+				if ((noBends = (this.graph.GetPointList(edge).Count == 0)) && state.GetFlag(true) && !state.GetFlag(false))
 				{
 					state.SetMark(false, true);
 				}
@@ -714,7 +714,7 @@ namespace GraphLayout
 			}
 			this.nodeSegments = segmentGraph.CreateNodeMap();
 			this.segmentNodes = new SegmentFilter();
-			ICursor horizontalCursor = this.horizontalPatches.GetCursor();
+			GraphAlgorithms.ICursor horizontalCursor = this.horizontalPatches.GetCursor();
 			while (horizontalCursor.IsValid)
 			{
 				Segment2 segment = (Segment2)horizontalCursor.Current;
@@ -726,7 +726,7 @@ namespace GraphLayout
 				}
 				horizontalCursor.Advance();
 			}
-			ICursor verticalCursor = this.verticalPatches.GetCursor();
+			GraphAlgorithms.ICursor verticalCursor = this.verticalPatches.GetCursor();
 			while (verticalCursor.IsValid)
 			{
 				Segment2 segment = (Segment2)verticalCursor.Current;
@@ -736,7 +736,7 @@ namespace GraphLayout
 					this.segmentNodes.Store(segment, vertex);
 					this.nodeSegments.SetObject(vertex, segment);
 					RectangleBase.FrameRectangle bounds = new RectangleBase.FrameRectangle(segment.Start.XCoord, segment.Start.YCoord, segment.End.XCoord - segment.Start.XCoord, segment.End.YCoord - segment.Start.YCoord);
-					ICursor adjacentCursor = ((ObjectLinkedList)this.segmentAdjacency.GetValue(segment)).GetCursor();
+					GraphAlgorithms.ICursor adjacentCursor = ((ObjectLinkedList)this.segmentAdjacency.GetValue(segment)).GetCursor();
 					while (adjacentCursor.IsValid)
 					{
 						Segment2 adjacent = (Segment2)adjacentCursor.Current;
@@ -831,13 +831,13 @@ namespace GraphLayout
 				state = new SideState();
 				this.sideStates.SetObject(edge, state);
 			}
-			ILineSegmentHolder lines = this.graph.vmethod_74(edge).method_7();
+			ILineSegmentHolder lines = this.graph.GetPath(edge).GetSegments();
 			LineSegment lineSegment = lines.LineSegment;
 			Point2 firstEndPoint = lineSegment.FirstEndPoint;
 			Point2 secondEndPoint = lineSegment.SecondEndPoint;
 			// Both end points inside the source bounds means the first line never leaves the node,
 			// so it cannot be placed on a track.
-			if (this.graph.vmethod_64(source).Contains(firstEndPoint) && this.graph.vmethod_64(source).Contains(secondEndPoint))
+			if (this.graph.GetRectangle(source).Contains(firstEndPoint) && this.graph.GetRectangle(source).Contains(secondEndPoint))
 			{
 				this.fixedEdges.SetBool(edge, true);
 				return;
@@ -929,7 +929,7 @@ namespace GraphLayout
 				break;
 			}
 			bool found = false;
-			ICursor cursor = candidates.GetCursor();
+			GraphAlgorithms.ICursor cursor = candidates.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (found)
@@ -980,12 +980,12 @@ namespace GraphLayout
 			int result;
 			if (Math.Abs(start.XCoord - end.XCoord) < Epsilon)
 			{
-				double centerY = this.graph.vmethod_59(node) + this.graph.vmethod_62(node) / 2.0;
+				double centerY = this.graph.GetY(node) + this.graph.GetHeight(node) / 2.0;
 				result = ((end.YCoord <= centerY) ? 0 : 1);
 			}
 			else if (Math.Abs(start.YCoord - end.YCoord) < Epsilon)
 			{
-				double centerX = this.graph.vmethod_58(node) + this.graph.vmethod_61(node) / 2.0;
+				double centerX = this.graph.GetX(node) + this.graph.GetWidth(node) / 2.0;
 				result = ((end.XCoord <= centerX) ? 2 : 3);
 			}
 			else
@@ -1049,19 +1049,19 @@ namespace GraphLayout
 				{
 					Vertex node = cursor.Node;
 					DirectionalBuckets buckets = (DirectionalBuckets)this.vertexPatches.GetValue(node);
-					for (ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
+					for (GraphAlgorithms.ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
 					{
 						((SegmentRegister)north.Current).ClearEstimates(false);
 					}
-					for (ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
+					for (GraphAlgorithms.ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
 					{
 						((SegmentRegister)south.Current).ClearEstimates(true);
 					}
-					for (ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
+					for (GraphAlgorithms.ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
 					{
 						((SegmentRegister)west.Current).ClearEstimates(false);
 					}
-					for (ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
+					for (GraphAlgorithms.ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
 					{
 						((SegmentRegister)east.Current).ClearEstimates(true);
 					}
@@ -1115,7 +1115,7 @@ namespace GraphLayout
 				Edge edge = cursor.Edge;
 				if (edge.SelfLoop)
 				{
-					ObjectLinkedList points = layoutGraph.vmethod_75(edge);
+					ObjectLinkedList points = layoutGraph.GetPathList(edge);
 					if (points.Count >= 5)
 					{
 						ObjectLinkedList firstPoints = new ObjectLinkedList();
@@ -1123,8 +1123,8 @@ namespace GraphLayout
 						firstPoints.Add(points.PopFirst());
 						firstPoints.Add(points.First);
 						Vertex helper = layoutGraph.CreateNode();
-						layoutGraph.vmethod_67(helper, 1.0, 1.0);
-						layoutGraph.vmethod_65(helper, (Point2)points.First);
+						layoutGraph.SetSize(helper, 1.0, 1.0);
+						layoutGraph.SetCenter(helper, (Point2)points.First);
 						Edge helperEdge = layoutGraph.CreateEdge(edge.Source, helper);
 						SideState helperState = new SideState();
 						if (((SideState)this.sideStates.GetValue(edge)).GetFlag(true))
@@ -1136,9 +1136,9 @@ namespace GraphLayout
 							helperState.SetFlag(false, true);
 						}
 						this.sideStates.SetObject(helperEdge, helperState);
-						layoutGraph.vmethod_77(helperEdge, firstPoints);
+						layoutGraph.SetPath(helperEdge, firstPoints);
 						layoutGraph.SetEdgeEnds(edge, helper, edge.Target);
-						layoutGraph.vmethod_77(edge, points);
+						layoutGraph.SetPath(edge, points);
 						this.splitNodes.Add(helper);
 					}
 				}
@@ -1159,14 +1159,14 @@ namespace GraphLayout
 				Vertex helper = (Vertex)iterator.Next();
 				Edge outEdge = helper.FirstOutEdge;
 				Edge inEdge = helper.FirstInEdge;
-				ObjectLinkedList outPoints = this.graph.vmethod_75(outEdge);
-				ObjectLinkedList inPoints = this.graph.vmethod_75(inEdge);
+				ObjectLinkedList outPoints = this.graph.GetPathList(outEdge);
+				ObjectLinkedList inPoints = this.graph.GetPathList(inEdge);
 				inPoints.PopLast();
 				inPoints.AppendList(outPoints);
 				this.graph.RemoveEdge(inEdge);
 				this.graph.SetEdgeEnds(outEdge, inEdge.Source, outEdge.Target);
 				this.graph.RemoveNode(helper);
-				this.graph.vmethod_77(outEdge, inPoints);
+				this.graph.SetPath(outEdge, inPoints);
 			}
 			this.splitNodes = null;
 		}
@@ -1221,19 +1221,19 @@ namespace GraphLayout
 					if (selected.GetBoolValue(node))
 					{
 						DirectionalBuckets buckets = (DirectionalBuckets)this.vertexPatches.GetValue(node);
-						for (ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
+						for (GraphAlgorithms.ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
 						{
 							((SegmentRegister)north.Current).ClearEstimates(false);
 						}
-						for (ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
+						for (GraphAlgorithms.ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
 						{
 							((SegmentRegister)south.Current).ClearEstimates(true);
 						}
-						for (ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
+						for (GraphAlgorithms.ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
 						{
 							((SegmentRegister)west.Current).ClearEstimates(false);
 						}
-						for (ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
+						for (GraphAlgorithms.ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
 						{
 							((SegmentRegister)east.Current).ClearEstimates(true);
 						}
@@ -1302,7 +1302,7 @@ namespace GraphLayout
 			this.graph.RegisterNodeMap(marked);
 			IntPriorityQueue queue = new IntPriorityQueue(this.graph);
 			this.sidePlans = this.graph.CreateNodeMap();
-			for (INodeCursor cursor = groupNodes.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (INodeCursor cursor = groupNodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Vertex node = cursor.Node;
 				SidePlan plan = new SidePlan(this, node, portGroups);
@@ -1338,23 +1338,23 @@ namespace GraphLayout
 			}
 			if (this.BalanceTracks)
 			{
-				for (INodeCursor cursor = groupNodes.vmethod_27(); cursor.IsValid; cursor.Advance())
+				for (INodeCursor cursor = groupNodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 				{
 					Vertex node = cursor.Node;
 					DirectionalBuckets buckets = (DirectionalBuckets)this.vertexPatches.GetValue(node);
-					for (ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
+					for (GraphAlgorithms.ICursor north = buckets.North.GetCursor(); north.IsValid; north.Advance())
 					{
 						((SegmentRegister)north.Current).ClearEstimates(false);
 					}
-					for (ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
+					for (GraphAlgorithms.ICursor south = buckets.South.GetCursor(); south.IsValid; south.Advance())
 					{
 						((SegmentRegister)south.Current).ClearEstimates(true);
 					}
-					for (ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
+					for (GraphAlgorithms.ICursor west = buckets.West.GetCursor(); west.IsValid; west.Advance())
 					{
 						((SegmentRegister)west.Current).ClearEstimates(false);
 					}
-					for (ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
+					for (GraphAlgorithms.ICursor east = buckets.East.GetCursor(); east.IsValid; east.Advance())
 					{
 						((SegmentRegister)east.Current).ClearEstimates(true);
 					}
@@ -1440,21 +1440,21 @@ namespace GraphLayout
 				ascending = false;
 				break;
 			}
-			SegmentDistanceComparer distanceComparer = new SegmentDistanceComparer(this.graph.vmethod_60(node));
+			SegmentDistanceComparer distanceComparer = new SegmentDistanceComparer(this.graph.GetLocation(node));
 			segments.SortWith(distanceComparer);
 			this.ComputeEstimates(segments, ascending);
 			SegmentFilter firstNodes = new SegmentFilter();
 			// Candidate tracks are chained through SetLink in register order. The chain is later
 			// walked by BoundaryWalker to count capacity.
 			SweepNode previous = null;
-			ICursor segmentCursor = segments.GetCursor();
+			GraphAlgorithms.ICursor segmentCursor = segments.GetCursor();
 			while (segmentCursor.IsValid)
 			{
 				SegmentRegister register = (SegmentRegister)segmentCursor.Current;
 				ObjectLinkedList estimates = register.GetEstimates(ascending);
 				if (estimates != null)
 				{
-					ICursor estimateCursor = estimates.GetCursor();
+					GraphAlgorithms.ICursor estimateCursor = estimates.GetCursor();
 					while (estimateCursor.IsValid)
 					{
 						SegmentRegister.EstimateCoord estimate = (SegmentRegister.EstimateCoord)estimateCursor.Current;
@@ -1482,7 +1482,7 @@ namespace GraphLayout
 			// previous is reset so that edge nodes form their own chain, separate from the chain
 			// of tracks.
 			previous = null;
-			IEdgeCursor portCursor = ports.vmethod_27();
+			IEdgeCursor portCursor = ports.GetCursor2();
 			while (portCursor.IsValid)
 			{
 				Edge edge = portCursor.Edge;
@@ -1503,7 +1503,7 @@ namespace GraphLayout
 					edgeNode.IsDirect = false;
 					edgeNode.SetPayload(edge);
 					this.sweepNodes.SetObject(sweepVertex, edgeNode);
-					ICursor chain = state.GetChain();
+					GraphAlgorithms.ICursor chain = state.GetChain();
 					if (atSource)
 					{
 						chain.Initialize();
@@ -1566,7 +1566,7 @@ namespace GraphLayout
 					// An edge with exactly two points is straight. It can only move to registers
 					// that border the same two patches. A bent edge can move to any register that
 					// touches its next segment.
-					if (this.graph.vmethod_75(edge).Count == 2)
+					if (this.graph.GetPathList(edge).Count == 2)
 					{
 						overlapping = this.FindParallelSegments(node, edge, segments);
 					}
@@ -1574,7 +1574,7 @@ namespace GraphLayout
 					{
 						overlapping = this.FindAdjacentSegments(node, edge, segments);
 					}
-					ICursor overlapCursor = overlapping.GetCursor();
+					GraphAlgorithms.ICursor overlapCursor = overlapping.GetCursor();
 					while (overlapCursor.IsValid)
 					{
 						SegmentRegister register = (SegmentRegister)overlapCursor.Current;
@@ -1693,7 +1693,7 @@ namespace GraphLayout
 					bool reached = false;
 					BoundaryWalker walker = new BoundaryWalker(this);
 					walker.Trace(current);
-					IEdgeCursor edges = sorted.vmethod_27();
+					IEdgeCursor edges = sorted.GetCursor2();
 					while (edges.IsValid && !reached)
 					{
 						Edge edge = edges.Edge;
@@ -1791,7 +1791,7 @@ namespace GraphLayout
 						oppositeInfo = (SweepNode)this.sweepNodes.GetValue(opposite);
 						Edge routed = (Edge)oppositeInfo.GetPayload();
 						SideState state = (SideState)this.sideStates.GetValue(routed);
-						ICursor chain = state.GetChain();
+						GraphAlgorithms.ICursor chain = state.GetChain();
 						bool atSource;
 						if (atSource = (node == routed.Source))
 						{
@@ -1858,8 +1858,8 @@ namespace GraphLayout
 		private void RemapEdgeLines(Edge edge)
 		{
 			SideState state = (SideState)this.sideStates.GetValue(edge);
-			ILineSegmentHolder lines = this.graph.vmethod_74(edge).method_7();
-			ICursor chain = state.GetChain();
+			ILineSegmentHolder lines = this.graph.GetPath(edge).GetSegments();
+			GraphAlgorithms.ICursor chain = state.GetChain();
 			ObjectLinkedList newChain = new ObjectLinkedList();
 			while (chain.IsValid)
 			{
@@ -1885,7 +1885,7 @@ namespace GraphLayout
 		private void MoveEdgeEnd(Edge edge, bool atSource, double coordinate, SegmentRegister newRegister)
 		{
 			SideState state = (SideState)this.sideStates.GetValue(edge);
-			ICursor chain = state.GetChain();
+			GraphAlgorithms.ICursor chain = state.GetChain();
 			if (atSource)
 			{
 				chain.Initialize();
@@ -1896,15 +1896,15 @@ namespace GraphLayout
 			}
 			LineSegment oldLine = (LineSegment)chain.Current;
 			SegmentRegister register = (SegmentRegister)this.lineRegisters.GetValue(oldLine);
-			IPathLayout path = this.graph.vmethod_50(edge);
+			IPathLayout path = this.graph.GetEdgeLayout(edge);
 			Point2 endPoint = null;
 			Point2 bendPoint = null;
 			if (atSource)
 			{
 				if (register.GetVertical())
 				{
-					endPoint = new Point2(coordinate, this.graph.vmethod_85(edge).YCoord);
-					this.graph.vmethod_87(edge, endPoint);
+					endPoint = new Point2(coordinate, this.graph.GetSourcePointAbs(edge).YCoord);
+					this.graph.SetSourcePointAbs(edge, endPoint);
 					if (path.GetPointCount() > 0)
 					{
 						bendPoint = new Point2(coordinate, path.GetPoint(0).YCoord);
@@ -1912,14 +1912,14 @@ namespace GraphLayout
 					}
 					else
 					{
-						bendPoint = new Point2(coordinate, this.graph.vmethod_86(edge).YCoord);
-						this.graph.vmethod_88(edge, bendPoint);
+						bendPoint = new Point2(coordinate, this.graph.GetTargetPointAbs(edge).YCoord);
+						this.graph.SetTargetPointAbs(edge, bendPoint);
 					}
 				}
 				else
 				{
-					endPoint = new Point2(this.graph.vmethod_85(edge).XCoord, coordinate);
-					this.graph.vmethod_87(edge, endPoint);
+					endPoint = new Point2(this.graph.GetSourcePointAbs(edge).XCoord, coordinate);
+					this.graph.SetSourcePointAbs(edge, endPoint);
 					if (path.GetPointCount() > 0)
 					{
 						bendPoint = new Point2(path.GetPoint(0).XCoord, coordinate);
@@ -1927,15 +1927,15 @@ namespace GraphLayout
 					}
 					else
 					{
-						bendPoint = new Point2(this.graph.vmethod_86(edge).XCoord, coordinate);
-						this.graph.vmethod_88(edge, bendPoint);
+						bendPoint = new Point2(this.graph.GetTargetPointAbs(edge).XCoord, coordinate);
+						this.graph.SetTargetPointAbs(edge, bendPoint);
 					}
 				}
 			}
 			else if (register.GetVertical())
 			{
-				endPoint = new Point2(coordinate, this.graph.vmethod_86(edge).YCoord);
-				this.graph.vmethod_88(edge, endPoint);
+				endPoint = new Point2(coordinate, this.graph.GetTargetPointAbs(edge).YCoord);
+				this.graph.SetTargetPointAbs(edge, endPoint);
 				if (path.GetPointCount() > 0)
 				{
 					bendPoint = new Point2(coordinate, path.GetPoint(path.GetPointCount() - 1).YCoord);
@@ -1943,14 +1943,14 @@ namespace GraphLayout
 				}
 				else
 				{
-					bendPoint = new Point2(coordinate, this.graph.vmethod_85(edge).YCoord);
-					this.graph.vmethod_87(edge, bendPoint);
+					bendPoint = new Point2(coordinate, this.graph.GetSourcePointAbs(edge).YCoord);
+					this.graph.SetSourcePointAbs(edge, bendPoint);
 				}
 			}
 			else
 			{
-				endPoint = new Point2(this.graph.vmethod_86(edge).XCoord, coordinate);
-				this.graph.vmethod_88(edge, endPoint);
+				endPoint = new Point2(this.graph.GetTargetPointAbs(edge).XCoord, coordinate);
+				this.graph.SetTargetPointAbs(edge, endPoint);
 				if (path.GetPointCount() > 0)
 				{
 					bendPoint = new Point2(path.GetPoint(path.GetPointCount() - 1).XCoord, coordinate);
@@ -1958,8 +1958,8 @@ namespace GraphLayout
 				}
 				else
 				{
-					bendPoint = new Point2(this.graph.vmethod_85(edge).XCoord, coordinate);
-					this.graph.vmethod_87(edge, bendPoint);
+					bendPoint = new Point2(this.graph.GetSourcePointAbs(edge).XCoord, coordinate);
+					this.graph.SetSourcePointAbs(edge, bendPoint);
 				}
 			}
 			LineSegment newLine = new LineSegment(endPoint, bendPoint);
@@ -1977,7 +1977,7 @@ namespace GraphLayout
 		{
 			ObjectLinkedList result = new ObjectLinkedList();
 			SideState state = (SideState)this.sideStates.GetValue(edge);
-			ICursor chain = state.GetChain();
+			GraphAlgorithms.ICursor chain = state.GetChain();
 			chain.Initialize();
 			Segment2 firstSegment = (Segment2)this.lineRegisters.GetValue(chain.Current);
 			double thickness = firstSegment.GetThickness();
@@ -1990,7 +1990,7 @@ namespace GraphLayout
 			{
 				lowNode = (Vertex)lowList.First;
 				highNode = (Vertex)highList.First;
-				ICursor cursor = segments.GetCursor();
+				GraphAlgorithms.ICursor cursor = segments.GetCursor();
 				while (cursor.IsValid)
 				{
 					Segment2 candidate = (Segment2)cursor.Current;
@@ -2030,7 +2030,7 @@ namespace GraphLayout
 		{
 			ObjectLinkedList result = new ObjectLinkedList();
 			SideState state = (SideState)this.sideStates.GetValue(edge);
-			ICursor chain = state.GetChain();
+			GraphAlgorithms.ICursor chain = state.GetChain();
 			LineSegment nextLine;
 			Segment2 endSegment;
 			if (node == edge.Source)
@@ -2049,7 +2049,7 @@ namespace GraphLayout
 			}
 			Segment2 nextSegment = (Segment2)this.lineRegisters.GetValue(nextLine);
 			Vertex nextVertex = (Vertex)this.segmentNodes.GetValue(nextSegment);
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				Segment2 candidate = (Segment2)cursor.Current;
@@ -2082,7 +2082,7 @@ namespace GraphLayout
 			{
 				return;
 			}
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				SegmentRegister register = (SegmentRegister)cursor.Current;
@@ -2102,7 +2102,7 @@ namespace GraphLayout
 				SegmentRegister neighbour = (SegmentRegister)this.nodeSegments.GetValue(neighbours.Node);
 				if (neighbour != null)
 				{
-					ICursor segments = neighbour.OpenCursor();
+					GraphAlgorithms.ICursor segments = neighbour.OpenCursor();
 					if (segments != null)
 					{
 						while (segments.IsValid)
@@ -2147,7 +2147,7 @@ namespace GraphLayout
 				// owner. This decides which end of each edge (source or target) is checked for
 				// strong or marked flags.
 				owner = (Vertex)neighbours.First;
-				ICursor segments = register.OpenCursor();
+				GraphAlgorithms.ICursor segments = register.OpenCursor();
 				if (segments != null && segments.Size > 0)
 				{
 					register.Reversed();
@@ -2160,7 +2160,7 @@ namespace GraphLayout
 							ObjectLinkedList gridCoords = this.GetGridCoords(register.GetStartAxis(), coordinate - 1.0, register.GetVertical());
 							if (gridCoords != null)
 							{
-								for (ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
+								for (GraphAlgorithms.ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
 								{
 									double value = UtilityHelpers.ConvertToDouble((IConvertible)grid.Current);
 									register.AddEstimate(value, register.GetThickness(), ascending);
@@ -2172,7 +2172,7 @@ namespace GraphLayout
 							ObjectLinkedList forward = register.Forward;
 							double lowerLimit = register.GetStartAxis() - this.PreferredPitch;
 							double lastCoord = lowerLimit - 1.0;
-							ICursor forwardCursor = forward.GetCursor();
+							GraphAlgorithms.ICursor forwardCursor = forward.GetCursor();
 							while (forwardCursor.IsValid)
 							{
 								SegmentRegister other = (SegmentRegister)forwardCursor.Current;
@@ -2283,7 +2283,7 @@ namespace GraphLayout
 							ObjectLinkedList gridCoords = this.GetGridCoords(segment.coord + 1.0, register.GetEndAxis(), register.GetVertical());
 							if (gridCoords != null)
 							{
-								for (ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
+								for (GraphAlgorithms.ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
 								{
 									double value = UtilityHelpers.ConvertToDouble((IConvertible)grid.Current);
 									register.AddEstimate(value, register.GetThickness(), ascending);
@@ -2295,7 +2295,7 @@ namespace GraphLayout
 							ObjectLinkedList backward = register.Backward;
 							double upperLimit = register.GetEndAxis() + this.PreferredPitch;
 							double firstCoord = upperLimit + 1.0;
-							ICursor backwardCursor = backward.GetCursor();
+							GraphAlgorithms.ICursor backwardCursor = backward.GetCursor();
 							while (backwardCursor.IsValid)
 							{
 								SegmentRegister other = (SegmentRegister)backwardCursor.Current;
@@ -2336,7 +2336,7 @@ namespace GraphLayout
 						ObjectLinkedList gridCoords = this.GetSegmentGridCoords(register);
 						if (gridCoords != null)
 						{
-							for (ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
+							for (GraphAlgorithms.ICursor grid = gridCoords.GetCursor(); grid.IsValid; grid.Advance())
 							{
 								double value = UtilityHelpers.ConvertToDouble((IConvertible)grid.Current);
 								register.AddEstimate(value, register.GetThickness(), ascending);
@@ -2348,7 +2348,7 @@ namespace GraphLayout
 						ObjectLinkedList neighbourSegments = register.Forward;
 						double lowerLimit = register.GetStartAxis() - this.PreferredPitch;
 						double lastCoord = lowerLimit - 1.0;
-						ICursor forwardCursor = neighbourSegments.GetCursor();
+						GraphAlgorithms.ICursor forwardCursor = neighbourSegments.GetCursor();
 						while (forwardCursor.IsValid)
 						{
 							SegmentRegister other = (SegmentRegister)forwardCursor.Current;
@@ -2371,7 +2371,7 @@ namespace GraphLayout
 						neighbourSegments = register.Backward;
 						double upperLimit = register.GetEndAxis() + this.PreferredPitch;
 						double firstCoord = upperLimit + 1.0;
-						ICursor backwardCursor = neighbourSegments.GetCursor();
+						GraphAlgorithms.ICursor backwardCursor = neighbourSegments.GetCursor();
 						while (backwardCursor.IsValid)
 						{
 							SegmentRegister other = (SegmentRegister)backwardCursor.Current;
@@ -2457,7 +2457,7 @@ namespace GraphLayout
 			{
 				return;
 			}
-			ICursor cursor = estimates.GetCursor();
+			GraphAlgorithms.ICursor cursor = estimates.GetCursor();
 			while (cursor.IsValid)
 			{
 				SegmentRegister.EstimateCoord estimate = (SegmentRegister.EstimateCoord)cursor.Current;
@@ -2488,7 +2488,7 @@ namespace GraphLayout
 			{
 				return;
 			}
-			ICursor cursor = estimates.GetCursor();
+			GraphAlgorithms.ICursor cursor = estimates.GetCursor();
 			while (cursor.IsValid)
 			{
 				SegmentRegister.EstimateCoord estimate = (SegmentRegister.EstimateCoord)cursor.Current;
@@ -2579,7 +2579,7 @@ namespace GraphLayout
 		private void ReleaseCapacity(ObjectLinkedList entries, double upTo, double at)
 		{
 			bool done = false;
-			ICursor cursor = entries.GetCursor();
+			GraphAlgorithms.ICursor cursor = entries.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (done)
@@ -2619,7 +2619,7 @@ namespace GraphLayout
 		{
 			bool result = true;
 			int demandSum = 0;
-			ICursor cursor = entries.GetCursor();
+			GraphAlgorithms.ICursor cursor = entries.GetCursor();
 			// Reset places the cursor on the last entry, and Remove2 then steps back toward the
 			// first. The walk therefore runs from the largest width to the smallest, which is what
 			// makes the demand sum cumulative toward narrower entries.
@@ -2657,7 +2657,7 @@ namespace GraphLayout
 
 		private void PruneLeaves(NodeList leaves)
 		{
-			INodeCursor cursor = leaves.vmethod_27();
+			INodeCursor cursor = leaves.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex leaf = cursor.Node;

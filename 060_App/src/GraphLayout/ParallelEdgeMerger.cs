@@ -113,7 +113,7 @@ namespace GraphLayout
 
 		public virtual void SplitEdges(EdgeRecoverer context, EdgeList2 otherEdges, EdgeList2 forwardEdges)
 		{
-			IEdgeCursor cursor = hiddenEdges.GetEdgeCursor();
+			IEdgeCursor cursor = hiddenEdges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;

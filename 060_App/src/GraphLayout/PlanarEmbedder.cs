@@ -261,7 +261,7 @@ internal class PlanarEmbedder : IRangeBoundary
         CheckPreconditions(true, true);
         EdgeList2 hidden = new EdgeList2();
         EdgeList2 toInsert = new EdgeList2();
-        IEdgeCursor contentCursor = planarizer.GetContent().vmethod_27();
+        IEdgeCursor contentCursor = planarizer.GetContent().GetCursor2();
         while (contentCursor.IsValid)
         {
             Edge contentEdge = contentCursor.Edge;
@@ -284,7 +284,7 @@ internal class PlanarEmbedder : IRangeBoundary
         SwapFinder swapFinder = new SwapFinder(nodeEdges, orientation, dummyEdges);
         swapFinder.FindSwaps(planarMap);
         EdgeList2 rootEdges = planarizer.GetRoot();
-        IEdgeCursor rootCursor = rootEdges.vmethod_27();
+        IEdgeCursor rootCursor = rootEdges.GetCursor2();
         while (rootCursor.IsValid)
         {
             // Both directions of every root edge are marked as inserted. This lets the CostFilter

@@ -248,7 +248,7 @@ namespace GraphLayout
                 UtilityHelpers.WriteStackTrace(ex, Console.Error);
             }
 
-            ICursor faceCursor = dualEmbedding.EnumerateFaces();
+            GraphAlgorithms.ICursor faceCursor = dualEmbedding.EnumerateFaces();
             while (faceCursor.IsValid)
             {
                 Face dualFace = (Face)faceCursor.Current;
@@ -407,7 +407,7 @@ namespace GraphLayout
                 int maxY = int.MinValue;
 
                 ObjectLinkedList centers = (ObjectLinkedList)dualCenters.GetValue(node);
-                ICursor centerCursor = centers.GetCursor();
+                GraphAlgorithms.ICursor centerCursor = centers.GetCursor();
                 while (centerCursor.IsValid)
                 {
                     Point2 center = (Point2)centerCursor.Current;
@@ -570,7 +570,7 @@ namespace GraphLayout
                 return GetMedian(second);
             }
 
-            ICursor firstCursor = first.GetCursor();
+            GraphAlgorithms.ICursor firstCursor = first.GetCursor();
             while (firstCursor.IsValid)
             {
                 int? item = (int?)firstCursor.Current;
@@ -578,7 +578,7 @@ namespace GraphLayout
                 firstCursor.Advance();
             }
 
-            ICursor secondCursor = second.GetCursor();
+            GraphAlgorithms.ICursor secondCursor = second.GetCursor();
             while (secondCursor.IsValid)
             {
                 int? item2 = (int?)secondCursor.Current;
@@ -593,7 +593,7 @@ namespace GraphLayout
         {
             values.SortWith(new NullableIntComparer());
 
-            ICursor cursor = values.GetCursor();
+            GraphAlgorithms.ICursor cursor = values.GetCursor();
             // Takes the upper median: four sorted values 1,3,5,7 give 5.
             for (int i = 0; i < values.Count / 2; i++)
             {

@@ -209,7 +209,7 @@ namespace GraphLayout
 			// computed on the graph with the split edges in place.
 			SplitNestedEdges(labelMap);
 			GraphAlgorithms.EdgeList2 connectingEdges = EdgeConnector.CollectInEdges(ordering.OwningGraph(), ordering.SideTable());
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = connectingEdges.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = connectingEdges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				ordering.MarkTagged(edgeCursor.Edge);
 			}
@@ -231,7 +231,7 @@ namespace GraphLayout
 			kandinskyLayouter.SetLayoutGraph(ordering);
 			layouter.SetRepresentationRouter(kandinskyLayouter);
 			BendSizer bendSizer = new BendSizer();
-			bendSizer.set_MinimumGap(1);
+			bendSizer.MinimumGap = 1;
 			// Every node gets the same border value of 5 through a constant provider.
 			graph.SetDataProvider(CompactionPhase.BorderDpKey, Algorithms.ProviderFactory.Constant(5));
 			layouter.SetPortAssigner(bendSizer);

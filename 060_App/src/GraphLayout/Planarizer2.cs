@@ -102,7 +102,7 @@ namespace GraphLayout
 			else
 			{
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
-				IEdgeCursor reinsertCursor = removedEdges.vmethod_27();
+				IEdgeCursor reinsertCursor = removedEdges.GetCursor2();
 				while (reinsertCursor.IsValid)
 				{
 					graph.AddEdgeSilently(reinsertCursor.Edge);
@@ -124,7 +124,7 @@ namespace GraphLayout
 			// carries over to the split pieces.
 			if (this.edgeSelection != null)
 			{
-				IEdgeCursor removedCursor = removedEdges.vmethod_27();
+				IEdgeCursor removedCursor = removedEdges.GetCursor2();
 				while (removedCursor.IsValid)
 				{
 					Edge removedEdge = removedCursor.Edge;
@@ -154,8 +154,8 @@ namespace GraphLayout
 			while (pointCursor.IsValid)
 			{
 				Vertex node = pointCursor.Node;
-				double x = graph.vmethod_55(node);
-				double y = graph.vmethod_56(node);
+				double x = graph.GetCenterX(node);
+				double y = graph.GetCenterY(node);
 				object point = Planarizer2.CreateRoundedPoint(x, y, predicates);
 				pointMap.SetObject(node, point);
 				ObjectList nodesHere = (ObjectList)nodesAtPoint.Get(point);
@@ -172,10 +172,10 @@ namespace GraphLayout
 			while (boxCursor.IsValid)
 			{
 				Vertex boxNode = boxCursor.Node;
-				double left = Math.Floor(graph.vmethod_58(boxNode));
-				double top = Math.Floor(graph.vmethod_59(boxNode));
-				double width = Math.Floor(graph.vmethod_61(boxNode));
-				double height = Math.Floor(graph.vmethod_62(boxNode));
+				double left = Math.Floor(graph.GetX(boxNode));
+				double top = Math.Floor(graph.GetY(boxNode));
+				double width = Math.Floor(graph.GetWidth(boxNode));
+				double height = Math.Floor(graph.GetHeight(boxNode));
 				// The box is the node bounds, floored and widened by the margin, so it starts at
 				// margin before left and top and ends at 2 * margin after width and height.
 				// Example: left 10, width 20, margin 1 gives x from 9 to 32.
@@ -249,7 +249,7 @@ namespace GraphLayout
 				object targetPoint = pointMap.GetValue(edge.Target);
 				path.Add(sourcePoint);
 				object lastPoint = sourcePoint;
-				IPointHolder bendCursor = graph.vmethod_74(edge).method_1();
+				IPointHolder bendCursor = graph.GetPath(edge).method_1();
 				while (bendCursor.IsValid)
 				{
 					Point2 bend = bendCursor.Point;
@@ -470,12 +470,12 @@ namespace GraphLayout
 				if (originalNodes.GetValue(planarNode) == null)
 				{
 					Vertex dummy = graph.CreateNode();
-					graph.vmethod_67(dummy, 0.0, 0.0);
+					graph.SetSize(dummy, 0.0, 0.0);
 					pointMap.SetObject(dummy, nodeInfo.GetValue(planarNode));
 					object dummyLocation = nodeInfo.GetValue(planarNode);
 					// The dummy center is taken from the planar location through Negate and
 					// Reciprocal, the same way source ports are built further down.
-					graph.vmethod_65(dummy, new Point2(predicates.Negate(dummyLocation).imethod_10(), predicates.Reciprocal(dummyLocation).imethod_10()));
+					graph.SetCenter(dummy, new Point2(predicates.Negate(dummyLocation).imethod_10(), predicates.Reciprocal(dummyLocation).imethod_10()));
 					originalNodes.SetObject(planarNode, dummy);
 					// Out-degree 4 marks a crossing dummy and out-degree 2 marks a bend dummy.
 					// LogStatistics counts IsMarkedOne as crossings and IsMarkedTwo as bends.
@@ -660,7 +660,7 @@ namespace GraphLayout
 					if (this.owner.IsUnmarked(vertex))
 					{
 						EdgeList2 vertexEdges = new EdgeList2(vertex.EnumerateInEdgeList());
-						IEdgeCursor vertexEdgeCursor = vertexEdges.vmethod_27();
+						IEdgeCursor vertexEdgeCursor = vertexEdges.GetCursor2();
 						while (vertexEdgeCursor.IsValid)
 						{
 							Edge current = vertexEdgeCursor.Edge;
@@ -681,7 +681,7 @@ namespace GraphLayout
 									break;
 								}
 								Edge otherEdge = (current == bendNode.FirstInEdge) ? bendNode.LastInEdge : bendNode.FirstInEdge;
-								targetPort = graph.vmethod_85(otherEdge);
+								targetPort = graph.GetSourcePointAbs(otherEdge);
 								current = this.owner.RemoveCrossing(bendNode);
 								// RemoveCrossing may hand back the reversed direction, so the edge
 								// is switched to its twin to keep the source at vertex.
@@ -693,13 +693,13 @@ namespace GraphLayout
 							}
 							if (sourcePort != null)
 							{
-								graph.vmethod_87(current, sourcePort);
-								graph.vmethod_88(this.owner.GetTwin(current), sourcePort);
+								graph.SetSourcePointAbs(current, sourcePort);
+								graph.SetTargetPointAbs(this.owner.GetTwin(current), sourcePort);
 							}
 							if (targetPort != null)
 							{
-								graph.vmethod_88(current, targetPort);
-								graph.vmethod_87(this.owner.GetTwin(current), targetPort);
+								graph.SetTargetPointAbs(current, targetPort);
+								graph.SetSourcePointAbs(this.owner.GetTwin(current), targetPort);
 							}
 							vertexEdgeCursor.Advance();
 						}
@@ -730,13 +730,13 @@ namespace GraphLayout
 			graph.RegisterNodeMap(boxMap);
 			// Nodes and edges removed earlier are added back before the maps are registered, and
 			// then hidden again. The outer method later routes them with FaceEdgeInserter.
-			INodeCursor restoreNodeCursor = removedNodes.vmethod_27();
+			INodeCursor restoreNodeCursor = removedNodes.GetNodeCursor();
 			while (restoreNodeCursor.IsValid)
 			{
 				graph.AddNodeSilently(restoreNodeCursor.Node);
 				restoreNodeCursor.Advance();
 			}
-			IEdgeCursor restoreEdgeCursor = removedEdges.vmethod_27();
+			IEdgeCursor restoreEdgeCursor = removedEdges.GetCursor2();
 			while (restoreEdgeCursor.IsValid)
 			{
 				graph.AddEdgeSilently(restoreEdgeCursor.Edge);
@@ -745,7 +745,7 @@ namespace GraphLayout
 			graph.RegisterEdgeMap(segmentMap);
 			graph.RegisterEdgeMap(edgeRank);
 			graph.RegisterEdgeMap(planarEdgeOf);
-			IEdgeCursor hideCursor = removedEdges.vmethod_27();
+			IEdgeCursor hideCursor = removedEdges.GetCursor2();
 			while (hideCursor.IsValid)
 			{
 				graph.RemoveEdgeSilently(hideCursor.Edge);
@@ -783,7 +783,7 @@ namespace GraphLayout
 			while (firstCursor.IsValid)
 			{
 				Edge edge = firstCursor.Edge;
-				Point2[] points = graph.vmethod_74(edge).method_4();
+				Point2[] points = graph.GetPath(edge).method_4();
 				object segment = Planarizer2.RegisterSegment(points, factory, upperGroups, lowerGroups, anchors);
 				if (segment != null)
 				{
@@ -795,7 +795,7 @@ namespace GraphLayout
 			while (secondCursor.IsValid)
 			{
 				Edge edge = secondCursor.Edge;
-				Point2[] points = graph.vmethod_74(edge).method_5().method_4();
+				Point2[] points = graph.GetPath(edge).method_5().method_4();
 				object segment = Planarizer2.RegisterSegment(points, factory, upperGroups, lowerGroups, anchors);
 				if (segment != null)
 				{
@@ -846,23 +846,23 @@ namespace GraphLayout
 				if (endEdges.Get(segment) != null)
 				{
 					Edge endEdge = (Edge)endEdges.Get(segment);
-					Point2 endPoint = graph.vmethod_86(endEdge);
-					graph.vmethod_88(endEdge, Vector.Add(endPoint, shift));
-					int lastIndex = graph.imethod_6(endEdge).imethod_0() - 1;
-					Point2 lastBend = graph.imethod_6(endEdge).imethod_1(lastIndex);
+					Point2 endPoint = graph.GetTargetPointAbs(endEdge);
+					graph.SetTargetPointAbs(endEdge, Vector.Add(endPoint, shift));
+					int lastIndex = graph.GetEdgeLayout(endEdge).imethod_0() - 1;
+					Point2 lastBend = graph.GetEdgeLayout(endEdge).imethod_1(lastIndex);
 					lastBend = Vector.Add(lastBend, shift);
 					// Both the port and the adjacent bend are moved, so the end segment keeps its
 					// direction while it is shifted.
-					graph.imethod_6(endEdge).imethod_2(lastIndex, lastBend.X, lastBend.Y);
+					graph.GetEdgeLayout(endEdge).imethod_2(lastIndex, lastBend.X, lastBend.Y);
 				}
 				if (startEdges.Get(segment) != null)
 				{
 					Edge startEdge = (Edge)startEdges.Get(segment);
-					Point2 startPoint = graph.vmethod_85(startEdge);
-					graph.vmethod_87(startEdge, Vector.Add(startPoint, shift));
-					Point2 firstBend = graph.imethod_6(startEdge).imethod_1(0);
+					Point2 startPoint = graph.GetSourcePointAbs(startEdge);
+					graph.SetSourcePointAbs(startEdge, Vector.Add(startPoint, shift));
+					Point2 firstBend = graph.GetEdgeLayout(startEdge).imethod_1(0);
 					firstBend = Vector.Add(firstBend, shift);
-					graph.imethod_6(startEdge).imethod_2(0, firstBend.X, firstBend.Y);
+					graph.GetEdgeLayout(startEdge).imethod_2(0, firstBend.X, firstBend.Y);
 				}
 				index++;
 			}

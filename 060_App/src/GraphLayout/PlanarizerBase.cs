@@ -298,7 +298,7 @@ namespace GraphLayout
 							copyCursor.Advance();
 						}
 					}
-					IEdgeCursor edgeCursor = this.PlanarEdges.GetEdgeCursor();
+					IEdgeCursor edgeCursor = this.PlanarEdges.GetCursor2();
 					while (edgeCursor.IsValid)
 					{
 						// Cut edges are put back after each attempt so the next Solve sees the
@@ -390,7 +390,7 @@ namespace GraphLayout
 		/// </summary>
 		protected virtual void MapIncidentEdges(EdgeList2 edges, IMutableStore incidentEdges)
 		{
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -468,7 +468,7 @@ namespace GraphLayout
 				}
 				if (leftList != null)
 				{
-					IEdgeCursor leftCursor = leftList.GetEdgeCursor();
+					IEdgeCursor leftCursor = leftList.GetCursor2();
 					while (leftCursor.IsValid)
 					{
 						edge = leftCursor.Edge;
@@ -508,7 +508,7 @@ namespace GraphLayout
 				}
 				if (rightList != null)
 				{
-					IEdgeCursor rightCursor = rightList.GetEdgeCursor();
+					IEdgeCursor rightCursor = rightList.GetCursor2();
 					while (rightCursor.IsValid)
 					{
 						edge = rightCursor.Edge;
@@ -538,7 +538,7 @@ namespace GraphLayout
 		{
 			// Edges are copied to a list first so adding reverse edges does not disturb the walk.
 			EdgeList2 edges = new EdgeList2(this.Graph.GetEdgeCursor());
-			IEdgeCursor cursor = edges.GetEdgeCursor();
+			IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				this.Context.AddReverseEdge(cursor.Edge);
@@ -573,7 +573,7 @@ namespace GraphLayout
 				Logger.WriteIfLevel(0, " edge: " + secondSet.GetElementAt(j));
 			}
 			Logger.WriteIfLevel(0, "HIDDEN EDGES");
-			IEdgeCursor cursor = this.PlanarEdges.GetEdgeCursor();
+			IEdgeCursor cursor = this.PlanarEdges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				Logger.WriteIfLevel(0, " edge: " + cursor.Edge);
@@ -597,7 +597,7 @@ namespace GraphLayout
 				layout.SetNodeLayout(node, rectangle);
 				cursor.Advance();
 			}
-			IEdgeCursor edgeCursor = firstPath.GetEdgeCursor();
+			IEdgeCursor edgeCursor = firstPath.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				EdgePathLayout path = new EdgePathLayout();
@@ -606,7 +606,7 @@ namespace GraphLayout
 				layout.SetEdgeLayout(edgeCursor.Edge, path);
 				edgeCursor.Advance();
 			}
-			edgeCursor = secondPath.GetEdgeCursor();
+			edgeCursor = secondPath.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				EdgePathLayout path2 = new EdgePathLayout();
@@ -628,7 +628,7 @@ namespace GraphLayout
 				EdgeList2 edges = (EdgeList2)firstIncident.GetValue(node);
 				if (edges != null)
 				{
-					IEdgeCursor firstCursor = edges.GetEdgeCursor();
+					IEdgeCursor firstCursor = edges.GetCursor2();
 					while (firstCursor.IsValid)
 					{
 						Logger.WriteIfLevel(0, "  MIS1: Node: " + node + " Edge: " + firstCursor.Edge);
@@ -638,7 +638,7 @@ namespace GraphLayout
 				edges = (EdgeList2)secondIncident.GetValue(node);
 				if (edges != null)
 				{
-					IEdgeCursor secondCursor = edges.GetEdgeCursor();
+					IEdgeCursor secondCursor = edges.GetCursor2();
 					while (secondCursor.IsValid)
 					{
 						Logger.WriteIfLevel(0, "  MIS2: Node: " + node + " Edge: " + secondCursor.Edge);

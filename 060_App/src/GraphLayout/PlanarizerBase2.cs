@@ -97,7 +97,7 @@ internal class PlanarizerBase2 : IEditableContainer
         while (num < components.Length)
         {
             component = components[num];
-            IEdgeCursor componentCursor = component.vmethod_27();
+            IEdgeCursor componentCursor = component.GetCursor2();
             while (componentCursor.IsValid)
             {
                 graph.AddEdgeSilently(componentCursor.Edge);
@@ -139,7 +139,7 @@ internal class PlanarizerBase2 : IEditableContainer
             SavePlanarization(incomingOrders, outgoingOrders, unorientedOrdersFirst, unorientedOrdersSecond, undirectedEdges);
             Algorithms.Logger.TraceLineAtLevel(this, 0, "Store hidden edges...");
             EdgeList2 content = planarizer.GetContent();
-            IEdgeCursor hiddenCursor = content.vmethod_27();
+            IEdgeCursor hiddenCursor = content.GetCursor2();
             while (hiddenCursor.IsValid)
             {
                 hiddenEdges.Add(hiddenCursor.Edge);
@@ -148,7 +148,7 @@ internal class PlanarizerBase2 : IEditableContainer
 
             if (planarizer.GetRoot() != null)
             {
-                hiddenCursor = planarizer.GetRoot().vmethod_27();
+                hiddenCursor = planarizer.GetRoot().GetCursor2();
                 while (hiddenCursor.IsValid)
                 {
                     rootEdges.Add(hiddenCursor.Edge);
@@ -164,7 +164,7 @@ internal class PlanarizerBase2 : IEditableContainer
                 modelEdges.vmethod_4(planarizer.GetModel());
             }
 
-            nodeCursor = isolatedNodes.vmethod_27();
+            nodeCursor = isolatedNodes.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
                 graph.AddNodeSilently(nodeCursor.Node);
@@ -189,14 +189,14 @@ internal class PlanarizerBase2 : IEditableContainer
         }
 
         // Puts every original edge back, and then takes out the ones some component hid.
-        edgeCursor = detachedEdges.vmethod_27();
+        edgeCursor = detachedEdges.GetCursor2();
         while (edgeCursor.IsValid)
         {
             graph.AddEdgeSilently(edgeCursor.Edge);
             edgeCursor.Advance();
         }
 
-        edgeCursor = hiddenEdges.vmethod_27();
+        edgeCursor = hiddenEdges.GetCursor2();
         while (edgeCursor.IsValid)
         {
             graph.RemoveEdgeSilently(edgeCursor.Edge);
@@ -315,7 +315,7 @@ internal class PlanarizerBase2 : IEditableContainer
                     }
                     while (incomingCursor.Edge != firstIn && incomingCursor.Edge != firstOut);
 
-                    IEdgeCursor collectedCursor = collected.vmethod_27();
+                    IEdgeCursor collectedCursor = collected.GetCursor2();
                     while (collectedCursor.IsValid)
                     {
                         // Each block is prepended through vmethod_0, while outgoing edges use Add.
@@ -363,7 +363,7 @@ internal class PlanarizerBase2 : IEditableContainer
             if (incoming != null && !incoming.Empty)
             {
                 orientation.SetFirstIncoming(node, incoming.vmethod_28());
-                edgeCursor = incoming.vmethod_27();
+                edgeCursor = incoming.GetCursor2();
                 while (edgeCursor.IsValid)
                 {
                     order.Add(edgeCursor.Edge);
@@ -385,7 +385,7 @@ internal class PlanarizerBase2 : IEditableContainer
             if (outgoing != null && !outgoing.Empty)
             {
                 orientation.SetFirstOutgoing(node, outgoing.vmethod_28());
-                edgeCursor = outgoing.vmethod_27();
+                edgeCursor = outgoing.GetCursor2();
                 while (edgeCursor.IsValid)
                 {
                     order.Add(edgeCursor.Edge);
@@ -416,7 +416,7 @@ internal class PlanarizerBase2 : IEditableContainer
 
     public virtual IEdgeCursor GetModel()
     {
-        return modelEdges.vmethod_27();
+        return modelEdges.GetCursor2();
     }
 
     protected virtual EdgeList2[] SplitIntoComponents(EdgeRecoverer recoverer, IMutablePropertyStore components)

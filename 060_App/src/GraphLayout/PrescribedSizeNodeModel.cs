@@ -91,8 +91,8 @@ namespace GraphLayout
 					}
 					int verticalCount = ((sideCounts[1] > sideCounts[3]) ? sideCounts[1] : sideCounts[3]);
 					int horizontalCount = ((sideCounts[0] > sideCounts[2]) ? sideCounts[0] : sideCounts[2]);
-					double halfWidth = ((double)graph.vmethod_61(node) - (double)right - (double)left) / 2.0;
-					double halfHeight = ((double)graph.vmethod_62(node) - (double)top - (double)bottom) / 2.0;
+					double halfWidth = ((double)graph.GetWidth(node) - (double)right - (double)left) / 2.0;
+					double halfHeight = ((double)graph.GetHeight(node) - (double)top - (double)bottom) / 2.0;
 					// The border may take at most half the usable extent; otherwise the room left
 					// for edges would go negative.
 					if ((double)border > Math.Min(halfWidth, halfHeight))
@@ -172,8 +172,8 @@ namespace GraphLayout
 							left = nodeMargins.LeftMargin();
 						}
 					}
-					double halfWidth = graph.vmethod_61(node) / 2.0;
-					double halfHeight = graph.vmethod_62(node) / 2.0;
+					double halfWidth = graph.GetWidth(node) / 2.0;
+					double halfHeight = graph.GetHeight(node) / 2.0;
 					// Sizes are rounded up to whole spacing units per half and doubled, so column
 					// and row counts are always even.
 					int columns = (int)Math.Ceiling(halfWidth / (double)spacing) * 2;

@@ -761,7 +761,7 @@ namespace GraphLayout
 			while (i < j)
 			{
 				bool flag = false;
-				for (ICursor cursor = rules.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = rules.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					IRectRule rule = (IRectRule)cursor.Current;
 					flag = rule.Matches(bends);

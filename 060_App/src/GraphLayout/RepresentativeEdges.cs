@@ -29,14 +29,14 @@ namespace GraphLayout
 		/// </summary>
 		public virtual void AttachTo(GraphAlgorithms.Graph2 graph)
 		{
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				graph.RemoveEdgeSilently(edgeCursor.Edge);
 			}
 			for (GraphAlgorithms.ICursor nodeCursor = nodes.GetItem(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				DepthTreeNode node = (DepthTreeNode) nodeCursor.Current;
-				graph.RemoveNodeSilently(node.Node());
+				graph.RemoveNodeSilently(node.Node);
 			}
 		}
 		/// <summary>
@@ -47,9 +47,9 @@ namespace GraphLayout
 			for (GraphAlgorithms.ICursor nodeCursor = nodes.GetItem(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				DepthTreeNode node = (DepthTreeNode) nodeCursor.Current;
-				graph.AddNodeSilently(node.Node());
+				graph.AddNodeSilently(node.Node);
 			}
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				graph.AddEdgeSilently(edgeCursor.Edge);
 			}

@@ -138,7 +138,7 @@ namespace GraphLayout
 				targetRepresentative = (DepthTreeNode) children[1];
 				// Example: for an edge from a node in group A1 inside A to a node in B, with A and
 				// B under the same root, the replacement joins A's node and B's node.
-				GraphAlgorithms.Edge replacement = graph.CreateEdge(sourceRepresentative.Node(), targetRepresentative.Node());
+				GraphAlgorithms.Edge replacement = graph.CreateEdge(sourceRepresentative.Node, targetRepresentative.Node);
 				replacedEdges.Add(replacement);
 				originalEdges.SetObject(replacement, edge);
 				graph.RemoveEdgeSilently(edge);
@@ -150,7 +150,7 @@ namespace GraphLayout
 		/// </summary>
 		public virtual void RestoreEdges()
 		{
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = replacedEdges.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = replacedEdges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = edgeCursor.Edge;
 				graph.AddEdgeSilently((GraphAlgorithms.Edge) originalEdges.GetValue(edge));

@@ -92,7 +92,7 @@ namespace GraphLayout
 					IEdgeCursor edgeCursor = node.EnumerateInEdgeList();
 					this.MoveCursorTo(edgeCursor, startEdge);
 					EdgeList2 changes = this.CollectShapeChanges(edgeCursor);
-					IEdgeCursor changeCursor = changes.vmethod_27();
+					IEdgeCursor changeCursor = changes.GetCursor2();
 					// The change list starts and ends with the start edge, so consecutive pairs
 					// cover the whole cycle once.
 					Edge currentChange = changeCursor.Edge;

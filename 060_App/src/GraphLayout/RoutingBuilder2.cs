@@ -114,7 +114,7 @@ namespace GraphLayout
 			// map.
 			EdgeList2 path = ShortestPaths.FindShortestPathWithCost(graph, startVertex, endVertex, true, routing.EdgeCosts());
 			EdgeList2 crossedEdges = new EdgeList2();
-			IEdgeCursor pathCursor = path.vmethod_27();
+			IEdgeCursor pathCursor = path.GetCursor2();
 			while (pathCursor.IsValid)
 			{
 				Edge crossEdge = routing.GetCrossEdge(pathCursor.Edge);

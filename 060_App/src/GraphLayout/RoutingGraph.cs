@@ -76,7 +76,7 @@ namespace GraphLayout
 		{
 			Graph2 routingGraph = base.Graph();
 			hiddenEdges.Add(edge);
-			IEdgeCursor addCursor = hiddenEdges.vmethod_27();
+			IEdgeCursor addCursor = hiddenEdges.GetCursor2();
 			for (; addCursor.IsValid; addCursor.Advance())
 			{
 				sourceGraph.AddEdgeSilently(addCursor.Edge);
@@ -84,7 +84,7 @@ namespace GraphLayout
 			// The hidden edges and the edge being inserted are added only for level assignment, so
 			// levels respect them, and are removed again before faces are walked.
 			this.levelCount = this.AssignLevels(nodeLevels);
-			IEdgeCursor removeCursor = hiddenEdges.vmethod_27();
+			IEdgeCursor removeCursor = hiddenEdges.GetCursor2();
 			for (; removeCursor.IsValid; removeCursor.Advance())
 			{
 				sourceGraph.RemoveEdgeSilently(removeCursor.Edge);
@@ -230,14 +230,14 @@ namespace GraphLayout
 			IMutablePropertyStore filter = new LeftSideEdgeFilter(this);
 			NodeList sortedNodes = TopologicalOrdering.SortNodes(sourceGraph, filter);
 			int maxLevel = 0;
-			INodeCursor resetCursor = sortedNodes.vmethod_27();
+			INodeCursor resetCursor = sortedNodes.GetNodeCursor();
 			while (resetCursor.IsValid)
 			{
 				// Reset to -1 so a node without predecessors ends at -1 + 1 = 0.
 				levels.SetInt(resetCursor.Node, -1);
 				resetCursor.Advance();
 			}
-			INodeCursor nodeCursor = sortedNodes.vmethod_27();
+			INodeCursor nodeCursor = sortedNodes.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
 				Vertex node = nodeCursor.Node;

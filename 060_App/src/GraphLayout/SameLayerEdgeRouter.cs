@@ -63,7 +63,7 @@ internal class SameLayerEdgeRouter
 
     public virtual void CollectSameLayerEdges(App.Maps.LayoutGraph graph)
     {
-        GraphAlgorithms.IEdgeCursor cursor = graph.vmethod_25();
+        GraphAlgorithms.IEdgeCursor cursor = graph.GetEdgeCursor();
         while (cursor.IsValid)
         {
             GraphAlgorithms.Edge edge = cursor.Edge;
@@ -84,7 +84,7 @@ internal class SameLayerEdgeRouter
         // edge twice does not hide it twice; it is still added to the list again.
         if (graph.Contains(edge))
         {
-            graph.vmethod_13(edge);
+            graph.RemoveEdgeSilently(edge);
         }
         graphEditor.imethod_4(edge);
         sameLayerEdges.Add(edge);
@@ -94,7 +94,7 @@ internal class SameLayerEdgeRouter
     {
         if (!graph.Contains(edge))
         {
-            graph.vmethod_14(edge);
+            graph.AddEdgeSilently(edge);
         }
     }
 
@@ -143,7 +143,7 @@ internal class SameLayerEdgeRouter
                     {
                         GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)edgeCell.Info;
                         App.Grid.Layout.IEdgeDescriptor edgeInfo = lookup.GetEdgeInfo(edge);
-                        if (edgeInfo.Type == App.Grid.Layout.EdgeKind.const_4)
+                        if (edgeInfo.Type == App.Grid.Layout.EdgeKind.TwoEdges)
                         {
                             continue;
                         }
@@ -152,7 +152,7 @@ internal class SameLayerEdgeRouter
                         // The opposite end must already have been walked (its Position is below
                         // the count so far), so each link is handled once, from its later end.
                         // Ports fixed to a side other than east or west rule the link out.
-                        if ((oppositeInfo.Type == App.Grid.Layout.NodeKind.const_0 || oppositeInfo.Type == App.Grid.Layout.NodeKind.const_12 || oppositeInfo.Type == App.Grid.Layout.NodeKind.const_13 || oppositeInfo.Type == App.Grid.Layout.NodeKind.const_15) && lookup.GetNodeInfo(opposite).Position < visitedCells.Count && (edgeInfo.SourcePortConstraint == null || edgeInfo.SourcePortConstraint.AtAnySide || edgeInfo.SourcePortConstraint.AtEast || edgeInfo.SourcePortConstraint.AtWest) && (edgeInfo.TargetPortConstraint == null || edgeInfo.TargetPortConstraint.AtAnySide || edgeInfo.TargetPortConstraint.AtEast || edgeInfo.TargetPortConstraint.AtWest))
+                        if ((oppositeInfo.Type == App.Grid.Layout.NodeKind.DontCare || oppositeInfo.Type == App.Grid.Layout.NodeKind.FixedCenter || oppositeInfo.Type == App.Grid.Layout.NodeKind.FixedLeft || oppositeInfo.Type == App.Grid.Layout.NodeKind.Fixed) && lookup.GetNodeInfo(opposite).Position < visitedCells.Count && (edgeInfo.SourcePortConstraint == null || edgeInfo.SourcePortConstraint.AtAnySide || edgeInfo.SourcePortConstraint.AtEast || edgeInfo.SourcePortConstraint.AtWest) && (edgeInfo.TargetPortConstraint == null || edgeInfo.TargetPortConstraint.AtAnySide || edgeInfo.TargetPortConstraint.AtEast || edgeInfo.TargetPortConstraint.AtWest))
                         {
                             int position = lookup.GetNodeInfo(opposite).Position;
                             GraphAlgorithms.ChainLink oppositeCell = (GraphAlgorithms.ChainLink)visitedCells.GetElementAt(position);
@@ -254,7 +254,7 @@ internal class SameLayerEdgeRouter
                     double maxPosition = double.MaxValue;
                     double minPosition = double.MinValue;
                     App.Grid.Layout.IEdgeDescriptor edgeInfo = lookup.GetEdgeInfo(edge);
-                    if (edgeInfo.Type != App.Grid.Layout.EdgeKind.const_4)
+                    if (edgeInfo.Type != App.Grid.Layout.EdgeKind.TwoEdges)
                     {
                         App.Maps.PortSide sourceSide = edgeInfo.SourcePortConstraint;
                         App.Geometry.Point2 sourcePoint;
@@ -264,7 +264,7 @@ internal class SameLayerEdgeRouter
                         // may run to the row.
                         if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.East && sourceSide.Side != App.Maps.SideKind.West))
                         {
-                            sourcePoint = graph.vmethod_85(edge);
+                            sourcePoint = graph.GetSourcePointAbs(edge);
                             if (upper)
                             {
                                 if (HasMinimumSegmentLength(lookup.GetNodeInfo(edge.Source)))
@@ -281,14 +281,14 @@ internal class SameLayerEdgeRouter
                         }
                         else
                         {
-                            App.Maps.IPathLayout sourcePath = graph.imethod_6(edge);
+                            App.Maps.IPathLayout sourcePath = graph.GetEdgeLayout(edge);
                             sourcePoint = sourcePath.GetPoint(0);
                         }
                         App.Maps.PortSide targetSide = edgeInfo.TargetPortConstraint;
                         App.Geometry.Point2 targetPoint;
                         if (targetSide == null || (targetSide.Side != App.Maps.SideKind.East && targetSide.Side != App.Maps.SideKind.West))
                         {
-                            targetPoint = graph.vmethod_86(edge);
+                            targetPoint = graph.GetTargetPointAbs(edge);
                             if (upper)
                             {
                                 if (HasMinimumSegmentLength(lookup.GetNodeInfo(edge.Target)))
@@ -304,7 +304,7 @@ internal class SameLayerEdgeRouter
                         }
                         else
                         {
-                            App.Maps.IPathLayout targetPath = graph.imethod_6(edge);
+                            App.Maps.IPathLayout targetPath = graph.GetEdgeLayout(edge);
                             targetPoint = targetPath.GetPoint(targetPath.GetPointCount() - 1);
                         }
                         double distance = GetEdgeDistance(graph, lookup, edge);
@@ -329,9 +329,9 @@ internal class SameLayerEdgeRouter
     /// </summary>
     private static bool HasMinimumSegmentLength(App.Grid.Layout.INodeDescriptor nodeInfo)
     {
-        if (nodeInfo.Type != App.Grid.Layout.NodeKind.const_0)
+        if (nodeInfo.Type != App.Grid.Layout.NodeKind.DontCare)
         {
-            return nodeInfo.Type == App.Grid.Layout.NodeKind.const_5;
+            return nodeInfo.Type == App.Grid.Layout.NodeKind.FreeBottomLeft;
         }
         return true;
     }
@@ -393,8 +393,8 @@ internal class SameLayerEdgeRouter
     {
         if (edges.Count > 0)
         {
-            App.Maps.IRectangle firstLayout = graph.imethod_5(firstNode);
-            App.Maps.IRectangle secondLayout = graph.imethod_5(secondNode);
+            App.Maps.IRectangle firstLayout = graph.GetNodeLayout(firstNode);
+            App.Maps.IRectangle secondLayout = graph.GetNodeLayout(secondNode);
             IntervalCompactor compactor = new IntervalCompactor();
             double extraWidth = 0.0;
             compactor.SetMinimumPosition(0.0);
@@ -407,7 +407,7 @@ internal class SameLayerEdgeRouter
             for (int i = 0; i < edges.Count; i++)
             {
                 GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)edges.GetElementAt(i);
-                App.Maps.IPathLayout path = graph.imethod_6(edge);
+                App.Maps.IPathLayout path = graph.GetEdgeLayout(edge);
                 path.ClearPoints();
                 double sameLayerSegmentLength = GetEdgeDistance(graph, lookup, edge);
                 double thickness = defaultThickness;
@@ -448,7 +448,7 @@ internal class SameLayerEdgeRouter
             for (int j = 0; j < edges.Count; j++)
             {
                 GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)edges.GetElementAt(j);
-                App.Maps.IPathLayout path = graph.imethod_6(edge);
+                App.Maps.IPathLayout path = graph.GetEdgeLayout(edge);
                 double position = compactor.GetPosition(edge);
                 if (!double.IsNaN(position))
                 {
@@ -501,7 +501,7 @@ internal class SameLayerEdgeRouter
                 GraphAlgorithms.Vertex node = (GraphAlgorithms.Vertex)cell.Info;
                 App.Grid.Layout.INodeDescriptor nodeInfo = lookup.GetNodeInfo(node);
                 App.Grid.Layout.NodeKind kind = nodeInfo.Type;
-                if (kind == App.Grid.Layout.NodeKind.const_0 || kind == App.Grid.Layout.NodeKind.const_12 || kind == App.Grid.Layout.NodeKind.const_13 || kind == App.Grid.Layout.NodeKind.const_15)
+                if (kind == App.Grid.Layout.NodeKind.DontCare || kind == App.Grid.Layout.NodeKind.FixedCenter || kind == App.Grid.Layout.NodeKind.FixedLeft || kind == App.Grid.Layout.NodeKind.Fixed)
                 {
                     for (GraphAlgorithms.ChainLink edgeCell = nodeInfo.FirstSameLayerEdgeCell; edgeCell != null; edgeCell = edgeCell.GetPrevious())
                     {
@@ -551,7 +551,7 @@ internal class SameLayerEdgeRouter
                 }
                 // Updated after the edges are checked, so an item is never the blocker of its own
                 // links.
-                if (kind == App.Grid.Layout.NodeKind.const_0)
+                if (kind == App.Grid.Layout.NodeKind.DontCare)
                 {
                     lastPlainPosition = position;
                 }
@@ -581,32 +581,32 @@ internal class SameLayerEdgeRouter
                 {
                     continue;
                 }
-                graph.vmethod_14(edge);
-                App.Maps.IPathLayout path = graph.imethod_6(edge);
+                graph.AddEdgeSilently(edge);
+                App.Maps.IPathLayout path = graph.GetEdgeLayout(edge);
                 App.Grid.Layout.IEdgeDescriptor edgeInfo = lookup.GetEdgeInfo(edge);
-                if (edgeInfo.Type == App.Grid.Layout.EdgeKind.const_4)
+                if (edgeInfo.Type == App.Grid.Layout.EdgeKind.TwoEdges)
                 {
-                    graph.vmethod_13(edge);
+                    graph.RemoveEdgeSilently(edge);
                     continue;
                 }
                 App.Maps.PortSide sourceSide = edgeInfo.SourcePortConstraint;
                 App.Geometry.Point2 sourcePoint;
                 if (sourceSide == null || (sourceSide.Side != App.Maps.SideKind.East && sourceSide.Side != App.Maps.SideKind.West))
                 {
-                    sourcePoint = graph.vmethod_85(edge);
+                    sourcePoint = graph.GetSourcePointAbs(edge);
                 }
                 else
                 {
                     sourcePoint = path.GetPoint(0);
                     // A side port keeps its X, but its Y moves by the row offset to match the
                     // compacted positions.
-                    path.SetPoint(0, sourcePoint.XCoord, graph.vmethod_85(edge).YCoord + offset);
+                    path.SetPoint(0, sourcePoint.XCoord, graph.GetSourcePointAbs(edge).YCoord + offset);
                 }
                 App.Maps.PortSide targetSide = edgeInfo.TargetPortConstraint;
                 App.Geometry.Point2 targetPoint;
                 if (targetSide == null || (targetSide.Side != App.Maps.SideKind.East && targetSide.Side != App.Maps.SideKind.West))
                 {
-                    targetPoint = graph.vmethod_86(edge);
+                    targetPoint = graph.GetTargetPointAbs(edge);
                     path.AddPoint(sourcePoint.XCoord, compactor.GetPosition(edge));
                     path.AddPoint(targetPoint.XCoord, compactor.GetPosition(edge));
                 }
@@ -617,9 +617,9 @@ internal class SameLayerEdgeRouter
                     // source and two more points run across and down to the port.
                     path.SetPoint(path.GetPointCount() - 1, sourcePoint.XCoord, compactor.GetPosition(edge));
                     path.AddPoint(targetPoint.XCoord, compactor.GetPosition(edge));
-                    path.AddPoint(targetPoint.XCoord, graph.vmethod_86(edge).YCoord + offset);
+                    path.AddPoint(targetPoint.XCoord, graph.GetTargetPointAbs(edge).YCoord + offset);
                 }
-                graph.vmethod_13(edge);
+                graph.RemoveEdgeSilently(edge);
             }
         }
     }

@@ -171,7 +171,7 @@ namespace GraphLayout
 			if (segments != null)
 			{
 				global::System.Console.Out.WriteLine("rp = " + this);
-				for (ICursor cursor = segments.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = segments.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					global::System.Console.Out.WriteLine("  reg seg = " + (Segment)cursor.Current);
 				}
@@ -192,7 +192,7 @@ namespace GraphLayout
 			double startOffset = GetStartOffset();
 			double endOffset = GetEndOffset();
 			bool removed = false;
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (removed)
@@ -220,7 +220,7 @@ namespace GraphLayout
 			double startOffset = GetStartOffset();
 			double endOffset = GetEndOffset();
 			bool removed = false;
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (removed)
@@ -242,7 +242,7 @@ namespace GraphLayout
 			if (segments != null)
 			{
 				bool removed = false;
-				ICursor cursor = segments.GetCursor();
+				GraphAlgorithms.ICursor cursor = segments.GetCursor();
 				while (cursor.IsValid)
 				{
 					if (removed)
@@ -273,7 +273,7 @@ namespace GraphLayout
 			double startOffset = GetStartOffset();
 			double endOffset = GetEndOffset();
 			bool found = false;
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (found)
@@ -303,7 +303,7 @@ namespace GraphLayout
 			Segment result = null;
 			double startOffset = GetStartOffset();
 			double endOffset = GetEndOffset();
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				Segment segment = (Segment)cursor.Current;
@@ -538,7 +538,7 @@ namespace GraphLayout
 				{
 					continue;
 				}
-				ICursor cursor = estimates[i].GetCursor();
+				GraphAlgorithms.ICursor cursor = estimates[i].GetCursor();
 				while (cursor.IsValid)
 				{
 					EstimateCoord estimate = (EstimateCoord)cursor.Current;
@@ -655,7 +655,7 @@ namespace GraphLayout
 			}
 			bool done = false;
 			bool result = false;
-			ICursor cursor = overlaps.GetCursor();
+			GraphAlgorithms.ICursor cursor = overlaps.GetCursor();
 			while (cursor.IsValid)
 			{
 				if (done)
@@ -704,7 +704,7 @@ namespace GraphLayout
 			// Counts distinct coords; starting just below the start axis makes the first segment
 			// count. Throws if no segment was ever added.
 			double lastCoord = GetStartAxis() - 1.0;
-			ICursor cursor = segments.GetCursor();
+			GraphAlgorithms.ICursor cursor = segments.GetCursor();
 			while (cursor.IsValid)
 			{
 				Segment segment = (Segment)cursor.Current;

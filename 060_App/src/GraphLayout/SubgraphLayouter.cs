@@ -111,7 +111,7 @@ namespace GraphLayout
 			NodeReducer.Reduce(ordering);
 			ordering.SortAllNodes();
 			EdgeRouter2 router = new EdgeRouter2(ordering);
-			router.set_Enabled(straighten);
+			router.Enabled = straighten;
 			router.RouteEdges(routedEdges);
 			router.Flush();
 			if (routeGroups)
@@ -159,7 +159,7 @@ namespace GraphLayout
 					graph.RemoveEdge(edge_);
 				}
 			}
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = routedEdges.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = routedEdges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				graph.AddEdgeSilently(edgeCursor.Edge);
 			}

@@ -522,7 +522,7 @@ namespace GraphLayout
 		public SweeplineVisibility(LayoutGraph graph)
 		{
 			this.graph = graph;
-			this.nodes = new NodeList(graph.Nodes());
+			this.nodes = new NodeList(graph.Nodes);
 			this.edges = graph.EdgeList;
 			this.InitializeDefaults();
 		}
@@ -530,7 +530,7 @@ namespace GraphLayout
 		public SweeplineVisibility(LayoutGraph graph, EdgeList2 edges)
 		{
 			this.graph = graph;
-			this.nodes = new NodeList(graph.Nodes());
+			this.nodes = new NodeList(graph.Nodes);
 			this.edges = edges;
 			this.InitializeDefaults();
 		}
@@ -546,7 +546,7 @@ namespace GraphLayout
 			{
 				ITypedAccessor nodeSelection = graph.GetDataProvider(nodeKey);
 				this.nodes = new NodeList();
-				for (INodeCursor nodeCursor = graph.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+				for (INodeCursor nodeCursor = graph.Nodes; nodeCursor.IsValid; nodeCursor.Advance())
 				{
 					if (nodeSelection.GetBoolValue(nodeCursor.Node))
 					{
@@ -556,13 +556,13 @@ namespace GraphLayout
 			}
 			else
 			{
-				this.nodes = new NodeList(graph.Nodes());
+				this.nodes = new NodeList(graph.Nodes);
 			}
 			if (edgeKey != null)
 			{
 				ITypedAccessor edgeSelection = graph.GetDataProvider(edgeKey);
 				this.edges = new EdgeList2();
-				for (IEdgeCursor edgeCursor = graph.Edges(); edgeCursor.IsValid; edgeCursor.Advance())
+				for (IEdgeCursor edgeCursor = graph.Edges; edgeCursor.IsValid; edgeCursor.Advance())
 				{
 					if (edgeSelection.GetBoolValue(edgeCursor.Edge))
 					{
@@ -793,7 +793,7 @@ namespace GraphLayout
 		/// </summary>
 		private void TransposeGraph()
 		{
-			IEdgeCursor edgeCursor = this.graph.Edges();
+			IEdgeCursor edgeCursor = this.graph.Edges;
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
@@ -807,7 +807,7 @@ namespace GraphLayout
 				}
 				edgeCursor.Advance();
 			}
-			for (INodeCursor nodeCursor = this.graph.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = this.graph.Nodes; nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
 				double x = this.graph.GetX(node);
@@ -885,11 +885,11 @@ namespace GraphLayout
 		private void InitializeSegmentAdjacency()
 		{
 			this.segmentAdjacency = new SegmentFilter();
-			for (ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				this.segmentAdjacency.Store((Segment2)cursor.Current, new ObjectLinkedList());
 			}
-			for (ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				this.segmentAdjacency.Store((Segment2)cursor.Current, new ObjectLinkedList());
 			}
@@ -911,7 +911,7 @@ namespace GraphLayout
 			{
 				patches = this.horizontalPatches;
 			}
-			for (ICursor cursor = patches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = patches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Segment2 segment = (Segment2)cursor.Current;
 				SweepEvent firstEvent = segment.GetFirstNeighbor();
@@ -948,7 +948,7 @@ namespace GraphLayout
 		{
 			ObjectLinkedList result = new ObjectLinkedList();
 			Segment2 previous = null;
-			for (ICursor cursor = sweepEvents.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = sweepEvents.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Segment2 segment = (Segment2)((SweepEvent)cursor.Current).Payload();
 				if (segment != previous && segment != null)
@@ -969,11 +969,11 @@ namespace GraphLayout
 		{
 			if (this.vertical)
 			{
-				for (ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					LinkedSegment segment = (LinkedSegment)cursor.Current;
 					ObjectLinkedList forward = segment.Forward;
-					for (ICursor linkCursor = forward.GetCursor(); linkCursor.IsValid; linkCursor.Advance())
+					for (GraphAlgorithms.ICursor linkCursor = forward.GetCursor(); linkCursor.IsValid; linkCursor.Advance())
 					{
 						LinkedSegment link = (LinkedSegment)linkCursor.Current;
 						link.AddLink(false, segment);
@@ -981,11 +981,11 @@ namespace GraphLayout
 				}
 				return;
 			}
-			for (ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				LinkedSegment segment = (LinkedSegment)cursor.Current;
 				ObjectLinkedList forward = segment.Forward;
-				for (ICursor linkCursor = forward.GetCursor(); linkCursor.IsValid; linkCursor.Advance())
+				for (GraphAlgorithms.ICursor linkCursor = forward.GetCursor(); linkCursor.IsValid; linkCursor.Advance())
 				{
 					LinkedSegment link = (LinkedSegment)linkCursor.Current;
 					link.AddLink(false, segment);
@@ -1058,11 +1058,11 @@ namespace GraphLayout
 		internal virtual void FindIntersections()
 		{
 			ObjectLinkedList boxes = new ObjectLinkedList();
-			for (ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.horizontalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				boxes.Add(new SweeplineVisibility.SegmentBox((Segment2)cursor.Current));
 			}
-			for (ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.verticalPatches.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				boxes.Add(new SweeplineVisibility.SegmentBox((Segment2)cursor.Current));
 			}
@@ -1237,7 +1237,7 @@ namespace GraphLayout
 		/// </summary>
 		private void CloseRemainingEvents()
 		{
-			for (ICursor cursor = this.openTree.Items.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = this.openTree.Items.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				SweepEvent openEvent = (SweepEvent)cursor.Current;
 				double coord = openEvent.Coord();
@@ -1269,7 +1269,7 @@ namespace GraphLayout
 			this.events.SortWith(new SweeplineVisibility.SweepEventComparer());
 			ObjectLinkedList sortedEvents = this.events;
 			this.AddInitialOpenEvent();
-			ICursor cursor = sortedEvents.GetCursor();
+			GraphAlgorithms.ICursor cursor = sortedEvents.GetCursor();
 			double coord = ((SweepEvent)cursor.Current).Coord();
 			while (cursor.IsValid)
 			{
@@ -1322,8 +1322,8 @@ namespace GraphLayout
 			{
 				newPatches = new ObjectLinkedList();
 			}
-			ICursor closeCursor = this.pendingCloses.GetCursor();
-			ICursor openCursor;
+			GraphAlgorithms.ICursor closeCursor = this.pendingCloses.GetCursor();
+			GraphAlgorithms.ICursor openCursor;
 			SweepEvent current = null;
 			SweepEvent open;
 			SweepEvent added;
@@ -1395,7 +1395,7 @@ namespace GraphLayout
 				this.openTree.Insert(this.boundingBox.Y, added);
 				if (this.useBendSegments)
 				{
-					for (ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
+					for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
 					{
 						added.AddItem(true, (Segment2)patchCursor.Current);
 					}
@@ -1428,7 +1428,7 @@ namespace GraphLayout
 						this.openTree.Insert(reach, added);
 						if (this.useBendSegments)
 						{
-							for (ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
+							for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
 							{
 								added.AddItem(true, (Segment2)patchCursor.Current);
 							}
@@ -1442,7 +1442,7 @@ namespace GraphLayout
 				this.openTree.Insert(to, added);
 				if (this.useBendSegments)
 				{
-					for (ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
+					for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
 					{
 						added.AddItem(true, (Segment2)patchCursor.Current);
 					}
@@ -1502,7 +1502,7 @@ namespace GraphLayout
 						this.openTree.Insert(gapStart, added);
 						if (this.useBendSegments)
 						{
-							for (ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
+							for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
 							{
 								added.AddItem(true, (Segment2)patchCursor.Current);
 							}
@@ -1521,7 +1521,7 @@ namespace GraphLayout
 					this.openTree.Insert(gapStart, added);
 					if (this.useBendSegments)
 					{
-						for (ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
+						for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
 						{
 							added.AddItem(true, (Segment2)patchCursor.Current);
 						}
@@ -1542,13 +1542,13 @@ namespace GraphLayout
 			{
 				return;
 			}
-			ICursor pendingCursor = this.pendingOpens.GetCursor();
+			GraphAlgorithms.ICursor pendingCursor = this.pendingOpens.GetCursor();
 			while (pendingCursor.IsValid)
 			{
 				SweepEvent current = (SweepEvent)pendingCursor.Current;
 				double from = current.From();
 				double to = current.To();
-				ICursor openCursor = this.openTree.Items.GetCursor();
+				GraphAlgorithms.ICursor openCursor = this.openTree.Items.GetCursor();
 				bool done = false;
 				while (openCursor.IsValid)
 				{
@@ -1609,14 +1609,14 @@ namespace GraphLayout
 							{
 								if (below != null)
 								{
-									for (ICursor itemCursor = open.starts.GetCursor(); itemCursor.IsValid; itemCursor.Advance())
+									for (GraphAlgorithms.ICursor itemCursor = open.starts.GetCursor(); itemCursor.IsValid; itemCursor.Advance())
 									{
 										below.AddItem(true, (Segment2)itemCursor.Current);
 									}
 								}
 								if (above != null)
 								{
-									for (ICursor itemCursor = open.starts.GetCursor(); itemCursor.IsValid; itemCursor.Advance())
+									for (GraphAlgorithms.ICursor itemCursor = open.starts.GetCursor(); itemCursor.IsValid; itemCursor.Advance())
 									{
 										above.AddItem(true, (Segment2)itemCursor.Current);
 									}
@@ -1639,8 +1639,8 @@ namespace GraphLayout
 		/// </summary>
 		private void LinkBuckets()
 		{
-			ICursor closeCursor = this.closeTree.Items.GetCursor();
-			ICursor openCursor = this.openTree.Items.GetCursor();
+			GraphAlgorithms.ICursor closeCursor = this.closeTree.Items.GetCursor();
+			GraphAlgorithms.ICursor openCursor = this.openTree.Items.GetCursor();
 			if (closeCursor.Size == 0)
 			{
 				return;
@@ -1783,7 +1783,7 @@ namespace GraphLayout
 			double openTo = openEvent.To();
 			if (direction == 2)
 			{
-				for (ICursor cursor = edgeEvents.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = edgeEvents.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					if (blocked)
 					{
@@ -1799,7 +1799,7 @@ namespace GraphLayout
 			}
 			else
 			{
-				for (ICursor cursor = edgeEvents.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = edgeEvents.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					if (blocked)
 					{
@@ -1849,7 +1849,7 @@ namespace GraphLayout
 		{
 			// Marks the edges under routing. IsSightBlocked only looks at ports of the edges left
 			// unmarked.
-			IMutablePropertyStore routedEdges = MapFactory.EdgeMapFromBools(new bool[this.graph.E]);
+			IMutablePropertyStore routedEdges = MapFactory.EdgeMapFromBools(new bool[this.graph.EdgeCount]);
 			for (IEdgeCursor edgeCursor = this.edges.Edges(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				routedEdges.SetBool(edgeCursor.Edge, true);

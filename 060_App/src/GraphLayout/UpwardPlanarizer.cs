@@ -86,7 +86,7 @@ namespace GraphLayout
 		{
 			if (reversedEdges != null)
 			{
-				return reversedEdges.GetEdgeCursor();
+				return reversedEdges.GetCursor2();
 			}
 			return null;
 		}
@@ -182,7 +182,7 @@ namespace GraphLayout
 		/// </summary>
 		protected override void DetachEdges()
 		{
-			IEdgeCursor cursor = new EdgeList2(Graph.GetEdgeCursor()).GetEdgeCursor();
+			IEdgeCursor cursor = new EdgeList2(Graph.GetEdgeCursor()).GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -260,7 +260,7 @@ namespace GraphLayout
 				}
 				if (leftEdges != null)
 				{
-					IEdgeCursor leftCursor = leftEdges.GetEdgeCursor();
+					IEdgeCursor leftCursor = leftEdges.GetCursor2();
 					while (leftCursor.IsValid)
 					{
 						edge = leftCursor.Edge;
@@ -329,7 +329,7 @@ namespace GraphLayout
 				}
 				if (rightEdges != null)
 				{
-					IEdgeCursor rightCursor = rightEdges.GetEdgeCursor();
+					IEdgeCursor rightCursor = rightEdges.GetCursor2();
 					while (rightCursor.IsValid)
 					{
 						edge = rightCursor.Edge;

@@ -746,7 +746,7 @@ namespace GraphLayout
 			nodeLabels = layoutGraph.CreateNodeMap();
 			labelModel = null;
 			layoutGraph.SetDataProvider(EdgeLabelPlacer2.EdgeLabelRefKey, nodeLabels);
-			GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				GraphAlgorithms.Edge edge = edgeCursor.Edge;
@@ -780,7 +780,7 @@ namespace GraphLayout
 
 		private void RemoveVisitedEdges(GraphAlgorithms.EdgeList2 segments, PlanarOrdering ordering)
 		{
-			GraphAlgorithms.IEdgeCursor edgeCursor = segments.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor edgeCursor = segments.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				GraphAlgorithms.Edge edge = edgeCursor.Edge;
@@ -943,7 +943,7 @@ namespace GraphLayout
 			replacer.CollapseEdges();
 			replacer.RepresentEdges();
 			VisitComponents();
-			GraphAlgorithms.IEdgeCursor edgeCursor = treeEdges.GetEdgeCursor();
+			GraphAlgorithms.IEdgeCursor edgeCursor = treeEdges.GetCursor2();
 			// Each tree edge is replaced by its representative when one exists; edges without a
 			// representative are kept in place.
 			edgeCursor.Reset();
@@ -995,7 +995,7 @@ namespace GraphLayout
 				// remains attached; it is reattached right after to leave the graph unchanged.
 				CurrentStep.DetachFrom(owner.graph);
 				spanningEdges = GraphAlgorithms.SpanningTrees.KruskalEdges(owner.graph);
-				owner.treeEdges.AddFromCursor(spanningEdges.GetEdgeCursor());
+				owner.treeEdges.AddFromCursor(spanningEdges.GetCursor2());
 				CurrentStep.AttachTo(owner.graph);
 			}
 		}

@@ -61,28 +61,28 @@ namespace App.Layout
 		{
 			if (this.coreLayouter != null)
 			{
-				IMutableStore nodeOrigins = graph.vmethod_38();
-				IMutablePropertyStore edgeOrigins = graph.vmethod_39();
+				IMutableStore nodeOrigins = graph.CreateNodeMap();
+				IMutablePropertyStore edgeOrigins = graph.CreateEdgeMap();
 				this.SplitEdges(graph, nodeOrigins, edgeOrigins, this.SplitSegmentLength);
-				ITypedAccessor proxyAccessor = graph.imethod_4(LayouterKeys.object_3);
-				ITypedAccessor originalAccessor = graph.imethod_4(LayouterKeys.object_2);
+				ITypedAccessor proxyAccessor = graph.GetDataProvider(LayouterKeys.object_3);
+				ITypedAccessor originalAccessor = graph.GetDataProvider(LayouterKeys.object_2);
 				ITypedAccessor filter = new EdgeSplitter.SplitNodeFilter(nodeOrigins, proxyAccessor, originalAccessor);
 				// While the core layouter runs, lookups under this key go through the filter so
 				// proxies answer for their origin; the old accessor is put back right after.
-				graph.vmethod_42(LayouterKeys.object_2, filter);
+				graph.SetDataProvider(LayouterKeys.object_2, filter);
 				this.coreLayouter.Apply(graph);
-				graph.vmethod_42(LayouterKeys.object_2, originalAccessor);
+				graph.SetDataProvider(LayouterKeys.object_2, originalAccessor);
 				this.RestoreEdges(graph, nodeOrigins);
 				// The temporary stores are handed back to the graph only after restoring, because
 				// restoring still reads the node origins.
-				graph.vmethod_40(nodeOrigins);
-				graph.vmethod_41(edgeOrigins);
+				graph.RegisterNodeMap(nodeOrigins);
+				graph.RegisterEdgeMap(edgeOrigins);
 			}
 		}
 
 		private void SplitEdges(LayoutGraph graph, IMutableStore nodeOrigins, IMutablePropertyStore edgeOrigins, double segmentLength)
 		{
-			Edge[] array = graph.vmethod_23();
+			Edge[] array = graph.GetEdgeArray();
 			for (int i = 0; i < array.Length; i++)
 			{
 				this.SplitEdge(graph, array[i], nodeOrigins, edgeOrigins, segmentLength);
@@ -102,7 +102,7 @@ namespace App.Layout
 			// Rounds the segment length so the edge divides into equal parts: a length of 350 with
 			// a setting of 100 gives 3 parts of about 116.7 each.
 			segmentLength = num / (double)num2;
-			ObjectLinkedList points = graph.vmethod_75(edge);
+			ObjectLinkedList points = graph.GetPathList(edge);
 			Point2 current = (Point2)points.PopFirst();
 			Point2 previous = null;
 			Vertex source = edge.Source;
@@ -139,11 +139,11 @@ namespace App.Layout
 					{
 						double num10 = previous.XCoord + num7 * num5;
 						double num11 = previous.YCoord + num7 * num6;
-						Vertex proxy = graph.vmethod_2();
-						graph.vmethod_67(proxy, this.ProxyNodeSizeValue, this.ProxyNodeSizeValue);
-						graph.vmethod_66(proxy, num10, num11);
+						Vertex proxy = graph.CreateNode();
+						graph.SetSize(proxy, this.ProxyNodeSizeValue, this.ProxyNodeSizeValue);
+						graph.SetCenter(proxy, num10, num11);
 						nodeOrigins.SetObject(proxy, original);
-						Edge segment = graph.vmethod_3(source, proxy);
+						Edge segment = graph.CreateEdge(source, proxy);
 						edgeOrigins.SetObject(segment, original);
 						source = proxy;
 					}
@@ -161,14 +161,14 @@ namespace App.Layout
 			}
 			// The final segment reaches the real target; only after the chain is complete is the
 			// input edge removed.
-			Edge lastSegment = graph.vmethod_3(source, edge.Target);
+			Edge lastSegment = graph.CreateEdge(source, edge.Target);
 			edgeOrigins.SetObject(lastSegment, original);
-			graph.vmethod_13(edge);
+			graph.RemoveEdgeSilently(edge);
 		}
 
 		private void RestoreEdges(LayoutGraph graph, IMutableStore nodeOrigins)
 		{
-			INodeCursor cursor = graph.vmethod_24();
+			INodeCursor cursor = graph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
@@ -183,7 +183,7 @@ namespace App.Layout
 					{
 						node = predecessor;
 					}
-					graph.vmethod_14(original);
+					graph.AddEdgeSilently(original);
 					Edge segment = node.FirstInEdge;
 					ObjectLinkedList points = new ObjectLinkedList();
 					Point2 last = null;
@@ -191,13 +191,13 @@ namespace App.Layout
 					// skipping a point equal to the one just added so joints are not duplicated.
 					while (nodeOrigins.GetValue(segment.Target) != null)
 					{
-						Point2 first = graph.vmethod_85(segment);
+						Point2 first = graph.GetSourcePointAbs(segment);
 						if (!first.Equals(last))
 						{
 							points.Add(first);
 						}
-						points.AppendList(graph.vmethod_73(segment));
-						last = graph.vmethod_86(segment);
+						points.AppendList(graph.GetPointList(segment));
+						last = graph.GetTargetPointAbs(segment);
 						if (!last.Equals(first))
 						{
 							points.Add(last);
@@ -206,29 +206,29 @@ namespace App.Layout
 					}
 					// The segment ending at the real target is handled after the loop because the
 					// loop stops once the target is not a proxy.
-					Point2 lastFirst = graph.vmethod_85(segment);
+					Point2 lastFirst = graph.GetSourcePointAbs(segment);
 					if (!lastFirst.Equals(last))
 					{
 						points.Add(lastFirst);
 					}
-					points.AppendList(graph.vmethod_73(segment));
-					last = graph.vmethod_86(segment);
+					points.AppendList(graph.GetPointList(segment));
+					last = graph.GetTargetPointAbs(segment);
 					if (!last.Equals(lastFirst))
 					{
 						points.Add(last);
 					}
-					graph.vmethod_77(original, points);
+					graph.SetPath(original, points);
 				}
 				cursor.Advance();
 			}
 			// Proxies are removed in a second pass so the first pass never walks a chain with
 			// nodes already gone.
-			INodeCursor proxies = graph.vmethod_24();
+			INodeCursor proxies = graph.GetNodeCursor();
 			while (proxies.IsValid)
 			{
 				if (nodeOrigins.GetValue(proxies.Node) != null)
 				{
-					graph.vmethod_5(proxies.Node);
+					graph.RemoveNode(proxies.Node);
 				}
 				proxies.Advance();
 			}
@@ -237,12 +237,12 @@ namespace App.Layout
 		internal virtual double ComputeAverageEdgeCost(LayoutGraph graph)
 		{
 			double num = 0.0;
-			for (IEdgeCursor cursor = graph.vmethod_25(); cursor.IsValid; cursor.Advance())
+			for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				num += this.ComputeEdgeCost(graph, cursor.Edge);
 			}
 			// An empty edge set gives 0/0, which is NaN.
-			return num / (double)graph.E;
+			return num / (double)graph.EdgeCount;
 		}
 
 		internal virtual double ComputeEdgeCost(LayoutGraph graph, Edge edge)
@@ -405,7 +405,7 @@ namespace Hierarchic.Layering {
 			INodeCursor[] array = new INodeCursor[layers.Length];
 			for (int i = 0; i < layers.Length; i++)
 			{
-				array[i] = layers[i].vmethod_27();
+				array[i] = layers[i].GetNodeCursor();
 			}
 			this.ComputeLayerCoordinates(graph, array);
 		}
@@ -428,15 +428,15 @@ namespace Hierarchic.Layering {
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
-					num2 = System.Math.Max(num2, graph.vmethod_62(cursor.Node));
+					num2 = System.Math.Max(num2, graph.GetHeight(cursor.Node));
 					cursor.Advance();
 				}
 				array[i] = num2;
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
-					double num3 = (array[i] - graph.vmethod_62(cursor.Node)) / 2.0;
-					graph.vmethod_70(cursor.Node, new Point2(graph.vmethod_58(cursor.Node), num + num3));
+					double num3 = (array[i] - graph.GetHeight(cursor.Node)) / 2.0;
+					graph.SetLocation(cursor.Node, new Point2(graph.GetX(cursor.Node), num + num3));
 					cursor.Advance();
 				}
 				// The gap below a layer is the minimal layer distance unless an incoming edge of
@@ -444,7 +444,7 @@ namespace Hierarchic.Layering {
 				double num4 = this.MinimalLayerDistance;
 				if (this.EdgeLengthKeyValue != null)
 				{
-					ITypedAccessor edgeLengths = graph.imethod_4(this.EdgeLengthKeyValue);
+					ITypedAccessor edgeLengths = graph.GetDataProvider(this.EdgeLengthKeyValue);
 					if (edgeLengths != null)
 					{
 						cursor.Initialize();
@@ -482,32 +482,32 @@ namespace Hierarchic.Layering {
 
 		public virtual double GetLeftBorder(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_58(node) - this.GetLeftMargin(node);
+			return this.CurrentGraph.GetX(node) - this.GetLeftMargin(node);
 		}
 
 		public virtual double GetRightBorder(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_58(node) + this.CurrentGraph.vmethod_61(node) + this.GetRightMargin(node);
+			return this.CurrentGraph.GetX(node) + this.CurrentGraph.GetWidth(node) + this.GetRightMargin(node);
 		}
 
 		public virtual double GetTopBorder(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_59(node) - this.GetTopMargin(node);
+			return this.CurrentGraph.GetY(node) - this.GetTopMargin(node);
 		}
 
 		public virtual double GetBottomBorder(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_59(node) + this.CurrentGraph.vmethod_62(node) + this.GetBottomMargin(node);
+			return this.CurrentGraph.GetY(node) + this.CurrentGraph.GetHeight(node) + this.GetBottomMargin(node);
 		}
 
 		public virtual double GetHorizontalExtent(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_61(node) + this.GetLeftMargin(node) + this.GetRightMargin(node);
+			return this.CurrentGraph.GetWidth(node) + this.GetLeftMargin(node) + this.GetRightMargin(node);
 		}
 
 		public virtual double GetVerticalExtent(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_62(node) + this.GetTopMargin(node) + this.GetBottomMargin(node);
+			return this.CurrentGraph.GetHeight(node) + this.GetTopMargin(node) + this.GetBottomMargin(node);
 		}
 
 		public virtual double GetLeftMargin(Vertex node)
@@ -518,7 +518,7 @@ namespace Hierarchic.Layering {
 			{
 				return 0.0;
 			}
-			ITypedAccessor accessor = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderLeftKey);
+			ITypedAccessor accessor = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderLeftKey);
 			if (accessor == null)
 			{
 				return 0.0;
@@ -532,7 +532,7 @@ namespace Hierarchic.Layering {
 			{
 				return 0.0;
 			}
-			ITypedAccessor accessor = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderRightKey);
+			ITypedAccessor accessor = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderRightKey);
 			if (accessor == null)
 			{
 				return 0.0;
@@ -546,7 +546,7 @@ namespace Hierarchic.Layering {
 			{
 				return 0.0;
 			}
-			ITypedAccessor accessor = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderTopKey);
+			ITypedAccessor accessor = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderTopKey);
 			if (accessor == null)
 			{
 				return 0.0;
@@ -560,7 +560,7 @@ namespace Hierarchic.Layering {
 			{
 				return 0.0;
 			}
-			ITypedAccessor accessor = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderBottomKey);
+			ITypedAccessor accessor = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderBottomKey);
 			if (accessor == null)
 			{
 				return 0.0;
@@ -570,30 +570,30 @@ namespace Hierarchic.Layering {
 
 		public virtual double GetLeftHalfSpan(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_61(node) / 2.0 + this.GetLeftMargin(node);
+			return this.CurrentGraph.GetWidth(node) / 2.0 + this.GetLeftMargin(node);
 		}
 
 		public virtual double GetRightHalfSpan(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_61(node) / 2.0 + this.GetRightMargin(node);
+			return this.CurrentGraph.GetWidth(node) / 2.0 + this.GetRightMargin(node);
 		}
 
 		public virtual double GetTopHalfSpan(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_62(node) / 2.0 + this.GetTopMargin(node);
+			return this.CurrentGraph.GetHeight(node) / 2.0 + this.GetTopMargin(node);
 		}
 
 		public virtual double GetBottomHalfSpan(Vertex node)
 		{
-			return this.CurrentGraph.vmethod_62(node) / 2.0 + this.GetBottomMargin(node);
+			return this.CurrentGraph.GetHeight(node) / 2.0 + this.GetBottomMargin(node);
 		}
 
 		protected virtual void InitializeLayerData(NodeList[] layers)
 		{
-			ITypedAccessor rightBorders = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderRightKey);
-			ITypedAccessor leftBorders = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeBorderLeftKey);
-			ITypedAccessor distances = this.CurrentGraph.imethod_4(NodeBorderKeys.NodeDistanceKey);
-			this.nodeCoordinates = MapFactory.NodeMapFromDoubles(new double[this.CurrentGraph.N]);
+			ITypedAccessor rightBorders = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderRightKey);
+			ITypedAccessor leftBorders = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeBorderLeftKey);
+			ITypedAccessor distances = this.CurrentGraph.GetDataProvider(NodeBorderKeys.NodeDistanceKey);
+			this.nodeCoordinates = MapFactory.NodeMapFromDoubles(new double[this.CurrentGraph.NodeCount]);
 			// Without explicit node distances the compactor computes them using edge spacing for
 			// weak and node spacing for strong separations.
 			if (distances == null)
@@ -605,7 +605,7 @@ namespace Hierarchic.Layering {
 			}
 			else
 			{
-				INodeCursor nodes = this.CurrentGraph.vmethod_24();
+				INodeCursor nodes = this.CurrentGraph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					Vertex node = nodes.Node;
@@ -617,7 +617,7 @@ namespace Hierarchic.Layering {
 			// node's distance; the last node of a layer gets nothing added.
 			for (int i = 0; i < layers.Length; i++)
 			{
-				INodeCursor cursor = layers[i].vmethod_27();
+				INodeCursor cursor = layers[i].GetNodeCursor();
 				if (cursor.IsValid)
 				{
 					Vertex current = cursor.Node;
@@ -685,7 +685,7 @@ namespace Hierarchic.Layering {
 			double num = 0.0;
 			for (int i = 0; i < layers.Length; i++)
 			{
-				INodeCursor cursor = layers[i].vmethod_27();
+				INodeCursor cursor = layers[i].GetNodeCursor();
 				double num2 = 0.0;
 				double num3 = 0.0;
 				double num4 = 1.7976931348623157E+308;
@@ -694,7 +694,7 @@ namespace Hierarchic.Layering {
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
-					IRectangle bounds = graph.imethod_5(node);
+					IRectangle bounds = graph.GetNodeLayout(node);
 					num4 = System.Math.Min(num4, bounds.Y);
 					num5 = System.Math.Max(num5, bounds.Y + bounds.Height);
 					double num6 = AlignmentDecorator.GetAlignmentOffset(node);
@@ -710,8 +710,8 @@ namespace Hierarchic.Layering {
 				while (cursor.IsValid)
 				{
 					Vertex node2 = cursor.Node;
-					Point2 location = new Point2(graph.vmethod_55(node2), num8 - AlignmentDecorator.GetAlignmentOffset(node2));
-					graph.vmethod_66(node2, location.XCoord, location.YCoord);
+					Point2 location = new Point2(graph.GetCenterX(node2), num8 - AlignmentDecorator.GetAlignmentOffset(node2));
+					graph.SetCenter(node2, location.XCoord, location.YCoord);
 					cursor.Advance();
 				}
 				// Layers below move down by the extra height: a layer that spanned 50 and now
@@ -722,7 +722,7 @@ namespace Hierarchic.Layering {
 
 		private static double GetAlignmentOffset(Vertex node)
 		{
-			ITypedAccessor accessor = node.Graph.imethod_4(AlignmentDecorator.NodeAlignmentPointKey);
+			ITypedAccessor accessor = node.Graph.GetDataProvider(AlignmentDecorator.NodeAlignmentPointKey);
 			if (accessor == null)
 			{
 				return 0.0;
@@ -782,7 +782,7 @@ namespace Hierarchic.Layering {
 			{
 				Vertex node = (Vertex)item;
 				LayoutGraph graph = (LayoutGraph)(object)node.Graph;
-				double num = graph.vmethod_62(node);
+				double num = graph.GetHeight(node);
 				return -0.5 * num;
 			}
 		}
@@ -793,7 +793,7 @@ namespace Hierarchic.Layering {
 			{
 				Vertex node = (Vertex)item;
 				LayoutGraph graph = (LayoutGraph)(object)node.Graph;
-				double num = graph.vmethod_61(node);
+				double num = graph.GetWidth(node);
 				return -0.5 * num;
 			}
 		}
@@ -804,7 +804,7 @@ namespace Hierarchic.Layering {
 			{
 				Vertex node = (Vertex)item;
 				LayoutGraph graph = (LayoutGraph)(object)node.Graph;
-				double num = graph.vmethod_61(node);
+				double num = graph.GetWidth(node);
 				return -0.5 * num;
 			}
 		}
@@ -815,7 +815,7 @@ namespace Hierarchic.Layering {
 			{
 				Vertex node = (Vertex)item;
 				LayoutGraph graph = (LayoutGraph)(object)node.Graph;
-				double num = graph.vmethod_62(node);
+				double num = graph.GetHeight(node);
 				return 0.5 * num;
 			}
 		}
@@ -907,12 +907,12 @@ namespace Hierarchic.Layering {
 			{
 				return 0;
 			}
-			Vertex[] array = graph.vmethod_22();
+			Vertex[] array = graph.GetNodeArray();
 			NodeBandAssigner.BandTopComparer comparer = new NodeBandAssigner.BandTopComparer(this, graph);
 			ArraySorter.smethod_93(array, comparer);
 			int num = 0;
 			// The first node seeds the layer with its plain bottom, not its band bottom.
-			double num2 = graph.vmethod_59(array[0]) + graph.vmethod_62(array[0]);
+			double num2 = graph.GetY(array[0]) + graph.GetHeight(array[0]);
 			layerIds.SetInt(array[0], 0);
 			for (int i = 1; i < array.Length; i++)
 			{
@@ -938,7 +938,7 @@ namespace Hierarchic.Layering {
 
 		protected virtual double GetBandTop(LayoutGraph graph, Vertex node)
 		{
-			IRectangle bounds = graph.imethod_5(node);
+			IRectangle bounds = graph.GetNodeLayout(node);
 			// Band height is twice the halo plus the scaled node height, clamped to the minimum
 			// and maximum, and centred on the node: height 40, halo 5, factor 1 gives 50, reaching
 			// 5 above and below.
@@ -948,12 +948,12 @@ namespace Hierarchic.Layering {
 
 		protected virtual double GetBandBottom(LayoutGraph graph, Vertex node)
 		{
-			IRectangle bounds = graph.imethod_5(node);
+			IRectangle bounds = graph.GetNodeLayout(node);
 			double val = System.Math.Max(this.minimumNodeSize, System.Math.Min(this.maximumNodeSize, this.nodeHalo * 2.0 + bounds.Height * this.scalingFactor));
 			return bounds.Y + 0.5 * (bounds.Height + val);
 		}
 
-		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			LegacyLayerer intermediateStep = new LegacyLayerer(this);
 			intermediateStep.Layer2(graph, layers, lookup);
@@ -1005,11 +1005,11 @@ namespace Hierarchic.Layering {
 			{
 				return 0;
 			}
-			ITypedAccessor sourceMarks = graph.imethod_4(SourceFirstLayerer.SourceNodeKey);
+			ITypedAccessor sourceMarks = graph.GetDataProvider(SourceFirstLayerer.SourceNodeKey);
 			NodeList sources = new NodeList();
 			if (sourceMarks != null)
 			{
-				INodeCursor nodes = graph.vmethod_24();
+				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
 					if (sourceMarks.GetBoolValue(nodes.Node))
@@ -1029,7 +1029,7 @@ namespace Hierarchic.Layering {
 				{
 					NodeList component = array[i];
 					bool flag = false;
-					INodeCursor cursor = component.vmethod_27();
+					INodeCursor cursor = component.GetNodeCursor();
 					while (cursor.IsValid)
 					{
 						if (cursor.Node.InDegree == 0)
@@ -1048,21 +1048,21 @@ namespace Hierarchic.Layering {
 			NodeList[] result = BreadthFirstLayers.ComputeLayers(graph, sources, layerIds);
 			// The output list is cleared first, so it holds only the edges reversed by this call.
 			list.Clear();
-			IEdgeCursor edges = graph.vmethod_25();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				Edge edge = edges.Edge;
 				if (layerIds.GetIntValue(edge.Source) > layerIds.GetIntValue(edge.Target))
 				{
 					list.PushFirst(edge);
-					graph.vmethod_12(edge);
+					graph.ReverseEdge(edge);
 				}
 				edges.Advance();
 			}
 			return result.Length;
 		}
 
-		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			LegacyLayerer intermediateStep = new LegacyLayerer(this);
 			intermediateStep.Layer2(graph, layers, lookup);

@@ -29,7 +29,7 @@ namespace App.Maps
 		{
 			LayoutCore(graph);
 			var cursor = graph.GetEdgeCursor();
-			while (cursor.Ok)
+			while (cursor.IsValid)
 			{
 				var edge = cursor.Edge;
 				var path = graph.GetEdgeLayout(edge);
@@ -84,7 +84,7 @@ namespace App.Maps
 						graph.SetPoints(edge, points);
 					}
 				}
-				cursor.imethod_0();
+				cursor.Advance();
 			}
 		}
 

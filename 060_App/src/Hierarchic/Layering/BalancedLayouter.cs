@@ -25,25 +25,25 @@ namespace Hierarchic.Layering
 		    // already has its x fixed when the later one is placed.
 		    NodeList sortedPaths = GraphSorting.TopologicalSort(pathGraph);
 		    double[] layerLimits = new double[layers.Length];
-		    for (INodeCursor pathCursor = sortedPaths.vmethod_27(); pathCursor.IsValid; pathCursor.Advance())
+		    for (INodeCursor pathCursor = sortedPaths.GetNodeCursor(); pathCursor.IsValid; pathCursor.Advance())
 		    {
 			    Vertex pathNode = pathCursor.Node;
 			    NodeList members = (NodeList)pathMembers.GetValue(pathNode);
 			    double centerX = 0.0;
-			    for (INodeCursor memberCursor = members.vmethod_27(); memberCursor.IsValid; memberCursor.Advance())
+			    for (INodeCursor memberCursor = members.GetNodeCursor(); memberCursor.IsValid; memberCursor.Advance())
 			    {
 				    Vertex member = memberCursor.Node;
 				    // One x serves the whole path, so it takes the largest free position over all
 				    // layers the path crosses; that keeps the chain straight.
-				    centerX = Math.Max(centerX, layerLimits[layerIds.GetIntValue(member)] + CurrentGraph.vmethod_61(member) / 2.0);
+				    centerX = Math.Max(centerX, layerLimits[layerIds.GetIntValue(member)] + CurrentGraph.GetWidth(member) / 2.0);
 			    }
-			    for (INodeCursor placeCursor = members.vmethod_27(); placeCursor.IsValid; placeCursor.Advance())
+			    for (INodeCursor placeCursor = members.GetNodeCursor(); placeCursor.IsValid; placeCursor.Advance())
 			    {
 				    Vertex placed = placeCursor.Node;
-				    CurrentGraph.vmethod_66(placed, centerX, CurrentGraph.vmethod_56(placed));
+				    CurrentGraph.SetCenter(placed, centerX, CurrentGraph.GetCenterY(placed));
 				    // Each layer's next free x starts one node spacing beyond the right edge of
 				    // the node just placed.
-				    layerLimits[layerIds.GetIntValue(placed)] = centerX + CurrentGraph.vmethod_61(placed) / 2.0 + NodeSpacingValue;
+				    layerLimits[layerIds.GetIntValue(placed)] = centerX + CurrentGraph.GetWidth(placed) / 2.0 + NodeSpacingValue;
 			    }
 		    }
 		    BalanceX(layers);
@@ -77,7 +77,7 @@ namespace Hierarchic.Layering
 					    for (Vertex target = node.FirstOutEdge.Target; IsPathNode(target); target = target.FirstOutEdge.Target)
 					    {
 						    pathOf.SetObject(target, chainNode);
-						    chain.vmethod_1(target);
+						    chain.Add(target);
 					    }
 					    pathMembers.SetObject(chainNode, chain);
 				    }
@@ -96,7 +96,7 @@ namespace Hierarchic.Layering
 		    {
 			    NodeList layer = layers[i];
 			    int lastPosition = 0;
-			    for (INodeCursor layerCursor = layer.vmethod_27(); layerCursor.IsValid; layerCursor.Advance())
+			    for (INodeCursor layerCursor = layer.GetNodeCursor(); layerCursor.IsValid; layerCursor.Advance())
 			    {
 				    Vertex layerNode = layerCursor.Node;
 				    Vertex layerPath = (Vertex)pathOf.GetValue(layerNode);
@@ -117,7 +117,7 @@ namespace Hierarchic.Layering
 						    for (Vertex member = layerNode; IsPathNode(member); member = member.FirstOutEdge.Target)
 						    {
 							    pathOf.SetObject(member, splitNode);
-							    newChain.vmethod_1(member);
+							    newChain.Add(member);
 							    // Each node moved to the new chain drops one element from the old
 							    // chain, keeping the two disjoint.
 							    oldChain.vmethod_12();
@@ -129,7 +129,7 @@ namespace Hierarchic.Layering
 					    }
 				    }
 			    }
-			    INodeCursor orderCursor = layer.vmethod_27();
+			    INodeCursor orderCursor = layer.GetNodeCursor();
 			    orderCursor.Initialize();
 			    Vertex previous = (Vertex)pathOf.GetValue(orderCursor.Node);
 			    // Positions are 1-based so that zero can mean "not yet seen".
@@ -183,25 +183,25 @@ namespace Hierarchic.Layering
 			    for (int row = 0; row < layers.Length - 1; row++)
 			    {
 				    double upperLimitX = double.MaxValue;
-				    INodeCursor downCursor = layers[row].vmethod_27();
+				    INodeCursor downCursor = layers[row].GetNodeCursor();
 				    Logger.TraceLine(this, "ROW : " + row);
 				    downCursor.Reset();
 				    while (downCursor.IsValid)
 				    {
 					    Vertex downNode = downCursor.Node;
-					    Logger.TraceLine(this, "balancing node " + downNode + " old centerX = " + CurrentGraph.vmethod_57(downNode).X);
+					    Logger.TraceLine(this, "balancing node " + downNode + " old centerX = " + CurrentGraph.GetCenter(downNode).X);
 					    if (!IsPathNode(downNode))
 					    {
-						    double medianX = MedianX(downNode, downNode.EnumerateOutTargetNodes()) - CurrentGraph.vmethod_61(downNode) / 2.0;
+						    double medianX = MedianX(downNode, downNode.EnumerateOutTargetNodes()) - CurrentGraph.GetWidth(downNode) / 2.0;
 						    Logger.TraceLine(this, "medianX = " + medianX + "  upperLimitX = " + upperLimitX);
 						    // The new x never goes below the current x and stays left of the limit
 						    // set by the node processed before it.
-						    double freshX = Math.Max(CurrentGraph.vmethod_58(downNode), Math.Min(medianX, upperLimitX - CurrentGraph.vmethod_61(downNode)));
-						    Logger.TraceLine(this, "node " + downNode + " previous posX = " + CurrentGraph.vmethod_58(downNode) + " freshX = " + freshX);
-						    CurrentGraph.vmethod_70(downNode, new Point2(freshX, CurrentGraph.vmethod_59(downNode)));
+						    double freshX = Math.Max(CurrentGraph.GetX(downNode), Math.Min(medianX, upperLimitX - CurrentGraph.GetWidth(downNode)));
+						    Logger.TraceLine(this, "node " + downNode + " previous posX = " + CurrentGraph.GetX(downNode) + " freshX = " + freshX);
+						    CurrentGraph.SetLocation(downNode, new Point2(freshX, CurrentGraph.GetY(downNode)));
 					    }
 					    // Every node, moved or not, tightens the limit for the next one.
-					    upperLimitX = CurrentGraph.vmethod_58(downNode) - MinimalNodeDistance;
+					    upperLimitX = CurrentGraph.GetX(downNode) - MinimalNodeDistance;
 					    // Remove2 advances as it consumes, so the loop ends when the layer cursor
 					    // is empty.
 					    downCursor.Remove2();
@@ -210,18 +210,18 @@ namespace Hierarchic.Layering
 			    for (int row = layers.Length - 1; row > 0; row--)
 			    {
 				    double upperLimitX = double.MaxValue;
-				    INodeCursor upCursor = layers[row].vmethod_27();
+				    INodeCursor upCursor = layers[row].GetNodeCursor();
 				    upCursor.Reset();
 				    while (upCursor.IsValid)
 				    {
 					    Vertex upNode = upCursor.Node;
 					    if (!IsPathNode(upNode))
 					    {
-						    double medianX = MedianX(upNode, upNode.EnumerateInSourceNodes()) - CurrentGraph.vmethod_61(upNode) / 2.0;
-						    double x = Math.Max(CurrentGraph.vmethod_58(upNode), Math.Min(medianX, upperLimitX - CurrentGraph.vmethod_61(upNode)));
-						    CurrentGraph.vmethod_70(upNode, new Point2(x, CurrentGraph.vmethod_59(upNode)));
+						    double medianX = MedianX(upNode, upNode.EnumerateInSourceNodes()) - CurrentGraph.GetWidth(upNode) / 2.0;
+						    double x = Math.Max(CurrentGraph.GetX(upNode), Math.Min(medianX, upperLimitX - CurrentGraph.GetWidth(upNode)));
+						    CurrentGraph.SetLocation(upNode, new Point2(x, CurrentGraph.GetY(upNode)));
 					    }
-					    upperLimitX = CurrentGraph.vmethod_58(upNode) - MinimalNodeDistance;
+					    upperLimitX = CurrentGraph.GetX(upNode) - MinimalNodeDistance;
 					    upCursor.Remove2();
 				    }
 			    }
@@ -235,14 +235,14 @@ namespace Hierarchic.Layering
 	    {
 		    if (!neighbours.IsValid)
 		    {
-			    return CurrentGraph.vmethod_57(node).X;
+			    return CurrentGraph.GetCenter(node).X;
 		    }
 		    // For 4 neighbours this takes 1 step, to the second entry.
 		    for (int steps = (neighbours.Size - 1) / 2; steps > 0; steps--)
 		    {
 			    neighbours.Advance();
 		    }
-		    return CurrentGraph.vmethod_57(neighbours.Node).X;
+		    return CurrentGraph.GetCenter(neighbours.Node).X;
 	    }
 
 	    private sealed class TargetXComparer : IComparer
@@ -260,7 +260,7 @@ namespace Hierarchic.Layering
 			    Vertex second = ((Edge)y).Target;
 			    // The difference is truncated to int, so targets less than one unit apart compare
 			    // as equal.
-			    return (int)(owner.CurrentGraph.vmethod_58(first) - owner.CurrentGraph.vmethod_58(second));
+			    return (int)(owner.CurrentGraph.GetX(first) - owner.CurrentGraph.GetX(second));
 		    }
 	    }
 
@@ -277,7 +277,7 @@ namespace Hierarchic.Layering
 		    {
 			    Vertex first = ((Edge)x).Source;
 			    Vertex second = ((Edge)y).Source;
-			    return (int)(owner.CurrentGraph.vmethod_58(first) - owner.CurrentGraph.vmethod_58(second));
+			    return (int)(owner.CurrentGraph.GetX(first) - owner.CurrentGraph.GetX(second));
 		    }
 	    }
     }

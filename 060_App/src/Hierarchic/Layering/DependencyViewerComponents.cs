@@ -153,8 +153,8 @@ namespace Hierarchic.Layering
 
         protected virtual void ReleaseNeighbors()
         {
-            this.CurrentGraph.vmethod_40(leftNeighborMap);
-            this.CurrentGraph.vmethod_40(rightNeighborMap);
+            this.CurrentGraph.RegisterNodeMap(leftNeighborMap);
+            this.CurrentGraph.RegisterNodeMap(rightNeighborMap);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Hierarchic.Layering
             do
             {
                 moved = false;
-                ICursor cursor = chains.GetCursor();
+                GraphAlgorithms.ICursor cursor = chains.GetCursor();
                 while (cursor.IsValid)
                 {
                     NodeList chain = (NodeList)cursor.Current;
@@ -236,7 +236,7 @@ namespace Hierarchic.Layering
             chainTiming.Toggle();
             IMutableStore chainOfNode = MapFactory.NodeMapFromObjects(new object[this.CurrentGraph.NodeCount]);
             ObjectLinkedList chains = new ObjectLinkedList();
-            INodeCursor nodes = this.CurrentGraph.vmethod_24();
+            INodeCursor nodes = this.CurrentGraph.GetNodeCursor();
             while (nodes.IsValid)
             {
                 Vertex node = nodes.Node;
@@ -298,15 +298,15 @@ namespace Hierarchic.Layering
             double target = (range[0] + range[1]) / 2.0;
             if (range[0] <= double.MinValue)
             {
-                range[0] = Math.Min(this.CurrentGraph.vmethod_55(first), this.CurrentGraph.vmethod_55(last));
+                range[0] = Math.Min(this.CurrentGraph.GetCenterX(first), this.CurrentGraph.GetCenterX(last));
                 double lower = range[0];
                 if (first.InDegree == 1)
                 {
-                    lower = Math.Min(lower, this.CurrentGraph.vmethod_55(first.EnumerateInSourceNodes().Node));
+                    lower = Math.Min(lower, this.CurrentGraph.GetCenterX(first.EnumerateInSourceNodes().Node));
                 }
                 if (last.OutDegree == 1)
                 {
-                    lower = Math.Min(lower, this.CurrentGraph.vmethod_55(last.EnumerateOutTargetNodes().Node));
+                    lower = Math.Min(lower, this.CurrentGraph.GetCenterX(last.EnumerateOutTargetNodes().Node));
                 }
                 range[0] = lower;
                 // Keeps the widened lower bound from passing the upper bound, so the interval
@@ -319,15 +319,15 @@ namespace Hierarchic.Layering
             }
             if (range[1] >= double.MaxValue)
             {
-                range[1] = Math.Max(this.CurrentGraph.vmethod_55(first), this.CurrentGraph.vmethod_55(last));
+                range[1] = Math.Max(this.CurrentGraph.GetCenterX(first), this.CurrentGraph.GetCenterX(last));
                 double upper = range[1];
                 if (first.InDegree == 1)
                 {
-                    upper = Math.Max(upper, this.CurrentGraph.vmethod_55(first.EnumerateInSourceNodes().Node));
+                    upper = Math.Max(upper, this.CurrentGraph.GetCenterX(first.EnumerateInSourceNodes().Node));
                 }
                 if (last.OutDegree == 1)
                 {
-                    upper = Math.Max(upper, this.CurrentGraph.vmethod_55(last.EnumerateOutTargetNodes().Node));
+                    upper = Math.Max(upper, this.CurrentGraph.GetCenterX(last.EnumerateOutTargetNodes().Node));
                 }
                 range[1] = upper;
                 // Same guard for the upper bound.
@@ -340,11 +340,11 @@ namespace Hierarchic.Layering
             do
             {
                 Vertex node = (Vertex)startCell.Info;
-                if (Math.Abs(this.CurrentGraph.vmethod_55(node) - target) > 5.0)
+                if (Math.Abs(this.CurrentGraph.GetCenterX(node) - target) > 5.0)
                 {
                     moved = true;
                 }
-                this.CurrentGraph.vmethod_66(node, target, this.CurrentGraph.vmethod_56(node));
+                this.CurrentGraph.SetCenter(node, target, this.CurrentGraph.GetCenterY(node));
                 startCell = startCell.GetPrevious();
             }
             while (startCell != endCell.GetPrevious());
@@ -377,7 +377,7 @@ namespace Hierarchic.Layering
         {
             relaxTiming.Toggle();
             int steps = 0;
-            NodeList queue = new NodeList(this.CurrentGraph.vmethod_24());
+            NodeList queue = new NodeList(this.CurrentGraph.GetNodeCursor());
             bool[] dequeued = new bool[this.CurrentGraph.NodeCount];
             while (!queue.Empty)
             {
@@ -386,7 +386,7 @@ namespace Hierarchic.Layering
                     break;
                 }
                 steps++;
-                Vertex node = queue.vmethod_30();
+                Vertex node = queue.PopNode();
                 dequeued[node.Index] = true;
                 double shift = this.ComputeWeightedOffset(node, node.EnumerateIncidentEdges());
                 shift = this.ClampDisplacement(node, shift);
@@ -417,7 +417,7 @@ namespace Hierarchic.Layering
         protected virtual void ShiftEdgeGroup(ObjectLinkedList groups, int direction)
         {
             shiftTiming.Toggle();
-            ICursor cursor = groups.GetCursor();
+            GraphAlgorithms.ICursor cursor = groups.GetCursor();
             while (cursor.IsValid)
             {
                 NodeList group = (NodeList)cursor.Current;
@@ -446,7 +446,7 @@ namespace Hierarchic.Layering
         {
             collectTiming.Toggle();
             ObjectLinkedList segments = new ObjectLinkedList();
-            for (INodeCursor nodes = layer.vmethod_27(); nodes.IsValid; nodes.Advance())
+            for (INodeCursor nodes = layer.GetNodeCursor(); nodes.IsValid; nodes.Advance())
             {
                 NodeList segment = new NodeList();
                 segment.Add(nodes.Node);
@@ -511,7 +511,7 @@ namespace Hierarchic.Layering
                 Edge edge = edges.Edge;
                 double weight = this.GetEdgeWeight(edge);
                 totalWeight += weight;
-                weightedSum += weight * (this.CurrentGraph.vmethod_55(edge.GetOpposite(node)) - this.CurrentGraph.vmethod_55(node));
+                weightedSum += weight * (this.CurrentGraph.GetCenterX(edge.GetOpposite(node)) - this.CurrentGraph.GetCenterX(node));
                 edges.Advance();
             }
             if (weightedSum == 0.0)
@@ -574,7 +574,7 @@ namespace Hierarchic.Layering
         /// Mean of the per-node weighted offsets. Direction -1 uses out-links, 0 all links, any
         /// other value in-links. An empty cursor gives 0/0, i.e. NaN.
         /// </summary>
-        protected virtual double AverageDisplacement(ICursor nodes, int direction)
+        protected virtual double AverageDisplacement(GraphAlgorithms.ICursor nodes, int direction)
         {
             averageTiming.Toggle();
             int count = 0;
@@ -610,7 +610,7 @@ namespace Hierarchic.Layering
         /// </summary>
         protected virtual void MoveNode(Vertex node, double shift)
         {
-            double x = this.CurrentGraph.vmethod_55(node) + shift;
+            double x = this.CurrentGraph.GetCenterX(node) + shift;
             if (this.snapToGrid)
             {
                 if (this.interface94_0.GetValue(node) == null)
@@ -622,10 +622,10 @@ namespace Hierarchic.Layering
                     x = ((int)((x + (this.edgeGridSize / 2.0)) / this.edgeGridSize)) * this.edgeGridSize;
                 }
             }
-            this.CurrentGraph.vmethod_66(node, x, this.CurrentGraph.vmethod_56(node));
+            this.CurrentGraph.SetCenter(node, x, this.CurrentGraph.GetCenterY(node));
         }
 
-        protected virtual void MoveNodes(ICursor nodes, double shift)
+        protected virtual void MoveNodes(GraphAlgorithms.ICursor nodes, double shift)
         {
             nodes.Initialize();
             while (nodes.IsValid)
@@ -643,12 +643,12 @@ namespace Hierarchic.Layering
         {
             energyTiming.Toggle();
             double energy = 0.0;
-            for (INodeCursor nodes = this.CurrentGraph.vmethod_24(); nodes.IsValid; nodes.Advance())
+            for (INodeCursor nodes = this.CurrentGraph.GetNodeCursor(); nodes.IsValid; nodes.Advance())
             {
                 for (IEdgeCursor edges = nodes.Node.EnumerateIncidentEdges(); edges.IsValid; edges.Advance())
                 {
                     Edge edge = edges.Edge;
-                    energy += this.GetEdgeWeight(edge) * Math.Abs(this.CurrentGraph.vmethod_55(edge.Source) - this.CurrentGraph.vmethod_55(edge.Target));
+                    energy += this.GetEdgeWeight(edge) * Math.Abs(this.CurrentGraph.GetCenterX(edge.Source) - this.CurrentGraph.GetCenterX(edge.Target));
                 }
             }
             energyTiming.Toggle();
@@ -749,7 +749,7 @@ namespace Hierarchic.Layering
             {
                 double x = 0.0;
                 Vertex previous = null;
-                for (INodeCursor nodes = layers[i].vmethod_27(); nodes.IsValid; nodes.Advance())
+                for (INodeCursor nodes = layers[i].GetNodeCursor(); nodes.IsValid; nodes.Advance())
                 {
                     Vertex node = nodes.Node;
                     if (previous != null)
@@ -761,7 +761,7 @@ namespace Hierarchic.Layering
                     // x moves from the previous right edge to this node's centre: half-width plus
                     // left margin plus separation. Snapping can shift it, so spacing is only
                     // approximate when snapping is on.
-                    x += (this.CurrentGraph.imethod_5(node).Width / 2.0) + (this.GetLeftMargin(node) + this.GetSeparation(node, true));
+                    x += (this.CurrentGraph.GetNodeLayout(node).Width / 2.0) + (this.GetLeftMargin(node) + this.GetSeparation(node, true));
                     if (this.snapToGrid)
                     {
                         if (this.interface94_0.GetValue(node) == null)
@@ -773,8 +773,8 @@ namespace Hierarchic.Layering
                             x = ((int)((x + (this.edgeGridSize / 2.0)) / this.edgeGridSize)) * this.edgeGridSize;
                         }
                     }
-                    this.CurrentGraph.vmethod_66(node, x, this.CurrentGraph.vmethod_56(node));
-                    x += (this.CurrentGraph.imethod_5(node).Width / 2.0) + this.GetRightMargin(node);
+                    this.CurrentGraph.SetCenter(node, x, this.CurrentGraph.GetCenterY(node));
+                    x += (this.CurrentGraph.GetNodeLayout(node).Width / 2.0) + this.GetRightMargin(node);
                 }
             }
             distributeTiming.Toggle();
@@ -834,7 +834,7 @@ namespace Hierarchic.Layering
                 ObjectLinkedList layer = layers[i];
                 Vertex[] row = this.rows[i] = new Vertex[layer.Count];
                 int position = 0;
-                for (ICursor cursor = layer.GetCursor(); cursor.IsValid; cursor.Advance())
+                for (GraphAlgorithms.ICursor cursor = layer.GetCursor(); cursor.IsValid; cursor.Advance())
                 {
                     Vertex node = (Vertex)cursor.Current;
                     this.positionInRow[node.Index] = position;
@@ -864,8 +864,8 @@ namespace Hierarchic.Layering
                 Vertex[] row = this.rows[i];
                 for (int j = 0; j < row.Length; j++)
                 {
-                    width += this.CurrentGraph.vmethod_63(row[j]).Width;
-                    height = Math.Max(height, this.CurrentGraph.vmethod_63(row[j]).Height);
+                    width += this.CurrentGraph.GetSize(row[j]).Width;
+                    height = Math.Max(height, this.CurrentGraph.GetSize(row[j]).Height);
                 }
                 // One spacing between each pair of neighbours; an empty row gives a negative
                 // width, which only affects centring.
@@ -884,9 +884,9 @@ namespace Hierarchic.Layering
                 for (int m = 0; m < row.Length; m++)
                 {
                     node = row[m];
-                    top = y + ((rowHeights[k] - this.CurrentGraph.vmethod_63(node).Height) / 2.0);
-                    this.CurrentGraph.vmethod_70(node, new Point2(x, top));
-                    x += this.CurrentGraph.vmethod_63(node).Width + this.NodeSpacingValue;
+                    top = y + ((rowHeights[k] - this.CurrentGraph.GetSize(node).Height) / 2.0);
+                    this.CurrentGraph.SetLocation(node, new Point2(x, top));
+                    x += this.CurrentGraph.GetSize(node).Width + this.NodeSpacingValue;
                 }
                 y += rowHeights[k] + this.LayerSpacingValue;
             }
@@ -925,20 +925,20 @@ namespace Hierarchic.Layering
         internal virtual double ComputeTotalDeviation()
         {
             double total = 0.0;
-            INodeCursor nodes = this.CurrentGraph.vmethod_24();
+            INodeCursor nodes = this.CurrentGraph.GetNodeCursor();
             while (nodes.IsValid)
             {
                 Vertex node = nodes.Node;
-                double x = this.CurrentGraph.vmethod_57(node).X;
+                double x = this.CurrentGraph.GetCenter(node).X;
                 double upper = 0.0;
                 double lower = 0.0;
                 for (INodeCursor sources = node.EnumerateInSourceNodes(); sources.IsValid; sources.Advance())
                 {
-                    upper += this.CurrentGraph.vmethod_57(sources.Node).X - x;
+                    upper += this.CurrentGraph.GetCenter(sources.Node).X - x;
                 }
                 for (INodeCursor targets = node.EnumerateOutTargetNodes(); targets.IsValid; targets.Advance())
                 {
-                    lower += this.CurrentGraph.vmethod_57(targets.Node).X - x;
+                    lower += this.CurrentGraph.GetCenter(targets.Node).X - x;
                 }
                 total += Math.Abs(upper + lower);
                 nodes.Advance();
@@ -957,7 +957,7 @@ namespace Hierarchic.Layering
                 do
                 {
                     merged = false;
-                    ICursor cursor = this.chains.GetCursor();
+                    GraphAlgorithms.ICursor cursor = this.chains.GetCursor();
                     while (cursor.IsValid)
                     {
                         NodeChain chain = (NodeChain)cursor.Current;
@@ -986,7 +986,7 @@ namespace Hierarchic.Layering
                 do
                 {
                     merged = false;
-                    ICursor cursor = this.chains.GetCursor();
+                    GraphAlgorithms.ICursor cursor = this.chains.GetCursor();
                     while (cursor.IsValid)
                     {
                         NodeChain chain = (NodeChain)cursor.Current;
@@ -1004,7 +1004,7 @@ namespace Hierarchic.Layering
 
         internal virtual void ClampChainShifts(Vertex[] row)
         {
-            ICursor cursor = this.chains.GetCursor();
+            GraphAlgorithms.ICursor cursor = this.chains.GetCursor();
             while (cursor.IsValid)
             {
                 double gap;
@@ -1049,11 +1049,11 @@ namespace Hierarchic.Layering
                 }
                 else
                 {
-                    double x = this.CurrentGraph.vmethod_57(node).X;
+                    double x = this.CurrentGraph.GetCenter(node).X;
                     double sum = 0.0;
                     for (INodeCursor sources = node.EnumerateInSourceNodes(); sources.IsValid; sources.Advance())
                     {
-                        sum += this.CurrentGraph.vmethod_57(sources.Node).X - x;
+                        sum += this.CurrentGraph.GetCenter(sources.Node).X - x;
                     }
                     this.nodeOffsets[node.Index] = sum / node.InDegree;
                 }
@@ -1071,11 +1071,11 @@ namespace Hierarchic.Layering
                 }
                 else
                 {
-                    double x = this.CurrentGraph.vmethod_57(node).X;
+                    double x = this.CurrentGraph.GetCenter(node).X;
                     double sum = 0.0;
                     for (INodeCursor targets = node.EnumerateOutTargetNodes(); targets.IsValid; targets.Advance())
                     {
-                        sum += this.CurrentGraph.vmethod_57(targets.Node).X - x;
+                        sum += this.CurrentGraph.GetCenter(targets.Node).X - x;
                     }
                     this.nodeOffsets[node.Index] = sum / node.OutDegree;
                 }
@@ -1110,7 +1110,7 @@ namespace Hierarchic.Layering
                 if ((this.GetGap(last, rightNode) < this.NodeSpacingValue) && (chain.GetAverageOffset() >= rightChain.GetAverageOffset()))
                 {
                     merged = true;
-                    ICursor cursor = rightChain.nodes.GetCursor();
+                    GraphAlgorithms.ICursor cursor = rightChain.nodes.GetCursor();
                     while (cursor.IsValid)
                     {
                         Vertex node = (Vertex)cursor.Current;
@@ -1131,9 +1131,9 @@ namespace Hierarchic.Layering
         /// </summary>
         internal virtual double GetGap(Vertex left, Vertex right)
         {
-            Point2 leftPosition = this.CurrentGraph.vmethod_60(left);
-            Point2 rightPosition = this.CurrentGraph.vmethod_60(right);
-            double leftEnd = leftPosition.X + this.CurrentGraph.vmethod_63(left).Width;
+            Point2 leftPosition = this.CurrentGraph.GetLocation(left);
+            Point2 rightPosition = this.CurrentGraph.GetLocation(right);
+            double leftEnd = leftPosition.X + this.CurrentGraph.GetSize(left).Width;
             double rightStart = rightPosition.X;
             return (rightStart - leftEnd);
         }
@@ -1219,7 +1219,7 @@ namespace Hierarchic.Layering
                     // Integer division, so globalStep only changes when the total step change
                     // reaches NodeCount.
                     this.globalStep += (newStep - oldStep) / this.CurrentGraph.NodeCount;
-                    this.CurrentGraph.vmethod_70(node, this.CurrentGraph.vmethod_60(node).Translate(x, 0.0));
+                    this.CurrentGraph.SetLocation(node, this.CurrentGraph.GetLocation(node).Translate(x, 0.0));
                     this.lastDisplacements[node.Index] = x;
                     this.stepSizes[node.Index] = newStep;
                 }
@@ -1233,12 +1233,12 @@ namespace Hierarchic.Layering
         {
             Point2 position;
             double sum = 0.0;
-            double x = this.CurrentGraph.vmethod_57(node).X;
+            double x = this.CurrentGraph.GetCenter(node).X;
             if (node.Degree > 0)
             {
                 for (INodeCursor neighbors = node.EnumerateNeighborNodes(); neighbors.IsValid; neighbors.Advance())
                 {
-                    position = this.CurrentGraph.vmethod_57(neighbors.Node);
+                    position = this.CurrentGraph.GetCenter(neighbors.Node);
                     sum += position.X - x;
                 }
                 sum /= node.Degree;
@@ -1279,7 +1279,7 @@ namespace Hierarchic.Layering
             internal virtual double GetAverageOffset()
             {
                 double sum = 0.0;
-                for (ICursor cursor = this.nodes.GetCursor(); cursor.IsValid; cursor.Advance())
+                for (GraphAlgorithms.ICursor cursor = this.nodes.GetCursor(); cursor.IsValid; cursor.Advance())
                 {
                     sum += this.owner.nodeOffsets[((Vertex)cursor.Current).Index];
                 }
@@ -1288,11 +1288,11 @@ namespace Hierarchic.Layering
 
             internal virtual void Shift(double offset)
             {
-                ICursor cursor = this.nodes.GetCursor();
+                GraphAlgorithms.ICursor cursor = this.nodes.GetCursor();
                 while (cursor.IsValid)
                 {
                     Vertex node = (Vertex)cursor.Current;
-                    this.owner.CurrentGraph.vmethod_70(node, this.owner.CurrentGraph.vmethod_60(node).Translate(offset, 0.0));
+                    this.owner.CurrentGraph.SetLocation(node, this.owner.CurrentGraph.GetLocation(node).Translate(offset, 0.0));
                     cursor.Advance();
                 }
             }

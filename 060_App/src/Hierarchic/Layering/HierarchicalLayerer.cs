@@ -158,7 +158,7 @@ namespace Hierarchic.Layering
 				NodeBandAssigner bandAssigner = new NodeBandAssigner();
 				// The root is put above every sketch coordinate so that the band assigner gives it
 				// the first band.
-				graph.vmethod_69(root, 0.0, double.MinValue);
+				graph.SetLocation(root, 0.0, double.MinValue);
 				layerCount = bandAssigner.Measure(graph, ranks, edges);
 			}
 			// Within a rank, nodes that reach fewer descendants are moved first.
@@ -175,7 +175,7 @@ namespace Hierarchic.Layering
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)
 			{
-				Vertex current = queue.vmethod_30();
+				Vertex current = queue.PopNode();
 				int rank = ranks.GetIntValue(current);
 				// The occupancy is rebuilt for every node because each earlier move changes it.
 				// This costs one scan of all nodes and edges per node.
@@ -387,9 +387,9 @@ namespace Hierarchic.Layering
 			// graph.
 			while (!connectingEdges.Empty)
 			{
-				graph.RemoveEdge(connectingEdges.vmethod_30());
+				graph.RemoveEdge(connectingEdges.PopFirst());
 			}
-			for (IEdgeCursor treeCursor = treeEdges.vmethod_27(); treeCursor.IsValid; treeCursor.Advance())
+			for (IEdgeCursor treeCursor = treeEdges.GetCursor2(); treeCursor.IsValid; treeCursor.Advance())
 			{
 				Edge treeEdge = treeCursor.Edge;
 				if (treeEdge.Graph == null)
@@ -469,7 +469,7 @@ namespace Hierarchic.Layering
 			int num = 0;
 			bool[] descendants = new bool[graph.NodeTally];
 			NodeList siblings = CollectGroupSiblings(graph, start, placed);
-			for (INodeCursor cursor = siblings.vmethod_27(); cursor.IsValid; cursor.Advance())
+			for (INodeCursor cursor = siblings.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Vertex node = cursor.Node;
 				num += MarkDescendants(node, descendants);
@@ -661,7 +661,7 @@ namespace Hierarchic.Layering
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)
 			{
-				Vertex current = queue.vmethod_30();
+				Vertex current = queue.PopNode();
 				int rank = ranks.GetIntValue(current);
 				int[] occupancy = new int[layerCount];
 				for (INodeCursor cursor = graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
@@ -821,7 +821,7 @@ namespace Hierarchic.Layering
 				// The sorted order is reversed before ranks are assigned, so each rank is its
 				// position in the reversed list.
 				order.vmethod_23();
-				for (INodeCursor cursor3 = order.vmethod_27(); cursor3.IsValid; cursor3.Advance())
+				for (INodeCursor cursor3 = order.GetNodeCursor(); cursor3.IsValid; cursor3.Advance())
 				{
 					Vertex node3 = cursor3.Node;
 					ranks.SetInt(node3, layerCount++);
@@ -847,7 +847,7 @@ namespace Hierarchic.Layering
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)
 			{
-				Vertex current = queue.vmethod_30();
+				Vertex current = queue.PopNode();
 				int rank = ranks.GetIntValue(current);
 				int[] occupancy = new int[layerCount];
 				for (INodeCursor cursor5 = graph.GetNodeCursor(); cursor5.IsValid; cursor5.Advance())
@@ -926,7 +926,7 @@ namespace Hierarchic.Layering
 		/// <summary>
 		/// Delegates to LegacyLayerer with this instance.
 		/// </summary>
-		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			new LegacyLayerer(this).Layer2(graph, layers, lookup);
 		}

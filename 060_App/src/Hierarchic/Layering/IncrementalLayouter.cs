@@ -396,7 +396,7 @@ namespace Hierarchic.Layering
                     // order. Example: movable B before C and fixed A give B=0, C=1, A=2.
                     lanes.SortWith(new SwimlaneComparer());
                     int position = 0;
-                    ICursor enumerator = lanes.GetCursor();
+                    GraphAlgorithms.ICursor enumerator = lanes.GetCursor();
                     while (enumerator.IsValid)
                     {
                         SwimlaneOrderer.SwimlaneData data = (SwimlaneOrderer.SwimlaneData) map.Get(enumerator.Current);

@@ -1641,7 +1641,7 @@ namespace Hierarchic.Layering
 			ObjectLinkedList[][] chainsByRoot = new ObjectLinkedList[layeredGraph.NodeCount][];
 			for (int layer = layers.Length - 1; layer >= 0; layer--)
 			{
-				ICursor cursor = layers[layer].GetCursor();
+				GraphAlgorithms.ICursor cursor = layers[layer].GetCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = (Vertex)cursor.Current;
@@ -1665,7 +1665,7 @@ namespace Hierarchic.Layering
 			int layerIndex = 0;
 			while (layerIndex < layers.Length)
 			{
-				ICursor cursor = layers[layerIndex].GetCursor();
+				GraphAlgorithms.ICursor cursor = layers[layerIndex].GetCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = (Vertex)cursor.Current;
@@ -1759,7 +1759,7 @@ namespace Hierarchic.Layering
 			ObjectLinkedList[][] chainsByRoot = new ObjectLinkedList[layeredGraph.NodeCount][];
 			for (int layer = 0; layer < layers.Length; layer++)
 			{
-				ICursor cursor = layers[layer].GetCursor();
+				GraphAlgorithms.ICursor cursor = layers[layer].GetCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = (Vertex)cursor.Current;
@@ -1782,7 +1782,7 @@ namespace Hierarchic.Layering
 			}
 			for (int layer = layers.Length - 1; layer >= 0; layer--)
 			{
-				ICursor cursor = layers[layer].GetCursor();
+				GraphAlgorithms.ICursor cursor = layers[layer].GetCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = (Vertex)cursor.Current;
@@ -2318,7 +2318,7 @@ namespace Hierarchic.Layering
 		/// </summary>
 		private void SortLayer(ObjectLinkedList layer, IComparer comparer)
 		{
-			ICursor cursor = layer.GetCursor();
+			GraphAlgorithms.ICursor cursor = layer.GetCursor();
 			for (int i = 0; i < layer.Count; i++)
 			{
 				nodeBuffer[i] = (Vertex)cursor.Current;

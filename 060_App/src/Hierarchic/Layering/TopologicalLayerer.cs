@@ -128,7 +128,7 @@ namespace Hierarchic.Layering
 			for (int i = layerCount - 1; i >= 0; i--)
 			{
 				ObjectLinkedList bucket = buckets[i];
-				ICursor items = bucket.GetCursor();
+				GraphAlgorithms.ICursor items = bucket.GetCursor();
 				while (items.IsValid)
 				{
 					Vertex node = (Vertex)items.Current;
@@ -175,7 +175,7 @@ namespace Hierarchic.Layering
 			return result;
 		}
 
-		public virtual void Layer2(LayoutGraph graph, ILayerCollection layerCollection, INodeLookup lookup)
+		public virtual void Layer2(LayoutGraph graph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup lookup)
 		{
 			new LegacyLayerer(this).Layer2(graph, layerCollection, lookup);
 		}

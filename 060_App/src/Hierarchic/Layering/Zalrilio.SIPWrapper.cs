@@ -103,7 +103,7 @@ namespace Hierarchic.Layering
             {
                 int position = 0;
                 Vertex previous = null;
-                INodeCursor enumerator = layers[index].vmethod_27();
+                INodeCursor enumerator = layers[index].GetNodeCursor();
                 while (enumerator.IsValid)
                 {
                     Vertex node = enumerator.Node;
@@ -160,10 +160,10 @@ namespace Hierarchic.Layering
             while (edges2.IsValid)
             {
                 Edge edge = edges2.Edge;
-                Point2 point = this.CurrentGraph.vmethod_81(edge);
-                this.CurrentGraph.vmethod_83(edge, new Point2(-point.X, point.Y));
-                Point2 targetPoint = this.CurrentGraph.vmethod_82(edge);
-                this.CurrentGraph.vmethod_84(edge, new Point2(-targetPoint.X, targetPoint.Y));
+                Point2 point = this.CurrentGraph.GetSourcePointRel(edge);
+                this.CurrentGraph.SetSourcePointRel(edge, new Point2(-point.X, point.Y));
+                Point2 targetPoint = this.CurrentGraph.GetTargetPointRel(edge);
+                this.CurrentGraph.SetTargetPointRel(edge, new Point2(-targetPoint.X, targetPoint.Y));
                 edges2.Advance();
             }
         }
@@ -180,10 +180,10 @@ namespace Hierarchic.Layering
             {
                 Edge edge = edges.Edge;
                 this.CurrentGraph.ReverseEdge(edge);
-                Point2 point = this.CurrentGraph.vmethod_81(edge);
-                Point2 targetPoint = this.CurrentGraph.vmethod_82(edge);
-                this.CurrentGraph.vmethod_84(edge, point);
-                this.CurrentGraph.vmethod_83(edge, targetPoint);
+                Point2 point = this.CurrentGraph.GetSourcePointRel(edge);
+                Point2 targetPoint = this.CurrentGraph.GetTargetPointRel(edge);
+                this.CurrentGraph.SetTargetPointRel(edge, point);
+                this.CurrentGraph.SetSourcePointRel(edge, targetPoint);
                 edges.Advance();
             }
             // Popping from the end of a list built from the layers writes them back in reverse
@@ -226,7 +226,7 @@ namespace Hierarchic.Layering
             {
                 int position = 0;
                 Vertex previous = null;
-                INodeCursor nodes = layers[index].vmethod_27();
+                INodeCursor nodes = layers[index].GetNodeCursor();
                 while (nodes.IsValid)
                 {
                     Vertex node = nodes.Node;
@@ -241,7 +241,7 @@ namespace Hierarchic.Layering
                         // keeps 0 because it has no right neighbour.
                         this.gaps[previous.Index] = this.GetNodeCoordinate(previous);
                     }
-                    this.nodeWidths[index2] = this.CurrentGraph.vmethod_61(node);
+                    this.nodeWidths[index2] = this.CurrentGraph.GetWidth(node);
                     previous = node;
                     nodes.Advance();
                 }
@@ -290,8 +290,8 @@ namespace Hierarchic.Layering
                 int lowerBound = -1;
                 int processed = 0;
                 int current = 0;
-                INodeCursor enumerator = nodeMap[index].vmethod_27();
-                INodeCursor nodes = nodeMap[index].vmethod_27();
+                INodeCursor enumerator = nodeMap[index].GetNodeCursor();
+                INodeCursor nodes = nodeMap[index].GetNodeCursor();
                 while (nodes.IsValid)
                 {
                     Vertex node = nodes.Node;
@@ -372,7 +372,7 @@ namespace Hierarchic.Layering
                             {
                                 break;
                             }
-                            IPathLayout path = this.CurrentGraph.vmethod_50(inEdge);
+                            IPathLayout path = this.CurrentGraph.GetEdgeLayout(inEdge);
                             Vertex source = inEdge.Source;
                             int sourceIndex = source.Index;
                             // A node may join only one block. While it is still unaligned,
@@ -425,10 +425,10 @@ namespace Hierarchic.Layering
             // class sink and has not been handled before.
             for (int index = 0; index < layers.Length; index++)
             {
-                INodeCursor edges = layers[index].vmethod_27();
+                INodeCursor edges = layers[index].GetNodeCursor();
                 if (edges.IsValid)
                 {
-                    Vertex node = layers[index].vmethod_27().Node;
+                    Vertex node = layers[index].GetNodeCursor().Node;
                     int nodeIndex = node.Index;
                     if ((this.sinks[this.roots[nodeIndex]] == nodeIndex) && !this.visited[nodeIndex])
                     {
@@ -661,7 +661,7 @@ namespace Hierarchic.Layering
             {
                 Vertex node = enumerator2.Node;
                 int index = node.Index;
-                Point2 center = g.vmethod_57(node);
+                Point2 center = g.GetCenter(node);
                 offsets[0] = this.coordinates[0][index] - means[0];
                 offsets[1] = this.coordinates[1][index] - means[1];
                 offsets[2] = this.coordinates[2][index] - means[2];
@@ -669,7 +669,7 @@ namespace Hierarchic.Layering
                 // The offsets must be sorted so that indices 1 and 2 hold the two middle values.
                 ArraySorter.smethod_66(offsets);
                 double x = (offsets[1] + offsets[2]) / 2.0;
-                g.vmethod_65(node, new Point2(x, center.Y));
+                g.SetCenter(node, new Point2(x, center.Y));
                 enumerator2.Advance();
             }
         }
@@ -778,8 +778,8 @@ namespace Hierarchic.Layering
         /// </summary>
         protected internal virtual double ComputeSlack(Vertex node, bool leftSide)
         {
-            IRectangle bounds = this.currentGraph.imethod_5(node);
-            ILabelHolder[] ports = this.currentGraph.vmethod_51(node);
+            IRectangle bounds = this.currentGraph.GetNodeLayout(node);
+            ILabelHolder[] ports = this.currentGraph.GetNodeLabels(node);
             if ((ports != null) && (ports.Length > 0))
             {
                 double x = 0.0;

@@ -127,7 +127,7 @@ namespace Hierarchic.Layering {
 			int b = 0;
 			HashMap c = new HashMap();
 			HashMap d = new HashMap();
-			INodeCursor e = helperNodes.vmethod_27();
+			INodeCursor e = helperNodes.GetNodeCursor();
 			while (e.IsValid) {
 				Vertex g = e.Node;
 				INodeCursor h = g.EnumerateNeighborNodes();
@@ -139,14 +139,14 @@ namespace Hierarchic.Layering {
 				e.Advance();
 			}
 
-			INodeCursor k = helperNodes.vmethod_27();
+			INodeCursor k = helperNodes.GetNodeCursor();
 			while (k.IsValid) {
 				Vertex m = k.Node;
 				constraintGraph.RemoveNode(m);
 				k.Advance();
 			}
 
-			INodeCursor n = helperNodes.vmethod_27();
+			INodeCursor n = helperNodes.GetNodeCursor();
 			while (n.IsValid) {
 				Vertex o = n.Node;
 				Vertex p = (Vertex)(c.Get(o));
@@ -185,7 +185,7 @@ namespace Hierarchic.Layering {
 			// the new edges create no cycle. Length 1 and weight 100 push them onto adjacent
 			// layers.
 			GraphSorting.SetValuesByPosition(GraphSorting.TopologicalSort(constraintGraph), v);
-			INodeCursor w = a.vmethod_27();
+			INodeCursor w = a.GetNodeCursor();
 			while (w.IsValid) {
 				Vertex y = w.Node;
 				Vertex z = (Vertex)(c.Get(y));
@@ -226,7 +226,7 @@ namespace Hierarchic.Layering {
 			// heavyWeight must exceed the total of the ordinary unit edge weights. Here it is the
 			// edge count plus 10, plus one for each above or below rule already counted.
 			heavyWeight += graph.EdgeTally + 10;
-			IEdgeCursor a = sameComponentEdges.vmethod_27();
+			IEdgeCursor a = sameComponentEdges.GetCursor2();
 			while (a.IsValid) {
 				Edge b = a.Edge;
 				Vertex c = (Vertex)(representatives.GetValue(b.Source));
@@ -235,7 +235,7 @@ namespace Hierarchic.Layering {
 				a.Advance();
 			}
 
-			IEdgeCursor h = crossComponentEdges.vmethod_27();
+			IEdgeCursor h = crossComponentEdges.GetCursor2();
 			while (h.IsValid) {
 				Edge i = h.Edge;
 				Vertex j = (Vertex)(representatives.GetValue(i.Source));
@@ -345,14 +345,14 @@ namespace Hierarchic.Layering {
 			// Edges the core layerer reports as reversed are turned back, so the constraint graph
 			// keeps its direction.
 			int n = coreLayerer.Measure(constraintGraph, componentLayers, a);
-			IEdgeCursor o = a.vmethod_27();
+			IEdgeCursor o = a.GetCursor2();
 			while (o.IsValid) {
 				Edge p = o.Edge;
 				constraintGraph.ReverseEdge(p);
 				o.Advance();
 			}
 
-			IEdgeCursor q = b.vmethod_27();
+			IEdgeCursor q = b.GetCursor2();
 			while (q.IsValid) {
 				Edge r = q.Edge;
 				constraintGraph.RemoveEdge(r);
@@ -393,7 +393,7 @@ namespace Hierarchic.Layering {
 					int j = a.GetIntValue(i);
 					NodeList k = (NodeList)(groupedNodes.GetValue(i));
 					if (k != null) {
-						INodeCursor m = k.vmethod_27();
+						INodeCursor m = k.GetNodeCursor();
 						while (m.IsValid) {
 							Vertex n = m.Node;
 							b.SetInt(n, j);
@@ -466,7 +466,7 @@ namespace Hierarchic.Layering {
 					.GetValue(b != null ? b.GetValue(j) : j));
 					if (n != null) {
 						noConstraints = false;
-						ICursor p = n.GetCursor();
+						GraphAlgorithms.ICursor p = n.GetCursor();
 						while (p.IsValid) {
 							object q = p.Current;
 							if (q is ConstraintRecord) {
@@ -585,7 +585,7 @@ namespace Hierarchic.Layering {
 			// to ci with their representative updated, and topNode and bottomNode follow the
 			// survivor. Copies of the edge lists are taken because SetEdgeEnds changes the lists
 			// of cj.
-			IEdgeCursor cg = c.vmethod_27();
+			IEdgeCursor cg = c.GetCursor2();
 			while (cg.IsValid) {
 				Edge ch = cg.Edge;
 				Vertex ci = ch.Source;
@@ -593,7 +593,7 @@ namespace Hierarchic.Layering {
 				constraintGraph.RemoveEdge(ch);
 				if (((object)ci) != ((object)cj) || !a.GetBoolValue(ch)) {
 					EdgeList2 ck = new EdgeList2(cj.EnumerateInEdgeList());
-					IEdgeCursor cl = ck.vmethod_27();
+					IEdgeCursor cl = ck.GetCursor2();
 					while (cl.IsValid) {
 						Edge cm = cl.Edge;
 						constraintGraph.SetEdgeEnds(cm, ci, cm.Target);
@@ -601,7 +601,7 @@ namespace Hierarchic.Layering {
 					}
 
 					EdgeList2 cn = new EdgeList2(cj.EnumerateOutEdgeList());
-					IEdgeCursor co = cn.vmethod_27();
+					IEdgeCursor co = cn.GetCursor2();
 					while (co.IsValid) {
 						Edge cp = co.Edge;
 						constraintGraph.SetEdgeEnds(cp, cp.Source, ci);
@@ -611,7 +611,7 @@ namespace Hierarchic.Layering {
 					NodeList cq = (NodeList)(groupedNodes.GetValue(cj));
 					NodeList cr = (NodeList)(groupedNodes.GetValue(ci));
 					if (cq != null) {
-						INodeCursor cs = cq.vmethod_27();
+						INodeCursor cs = cq.GetNodeCursor();
 						while (cs.IsValid) {
 							Vertex ct = cs.Node;
 							cr.Add((object)(ct));
@@ -663,7 +663,7 @@ namespace Hierarchic.Layering {
 		}
 
 		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers,
-		INodeLookup lookup) {
+		App.Grid.Layout.INodeLookup lookup) {
 			new LegacyLayerer(this).Layer2(graph, layers, lookup);
 			return;
 		}
@@ -843,7 +843,7 @@ namespace Hierarchic.Layering {
 		}
 
 		public virtual void RemoveEdges(Graph2 graph, EdgeList2 edges) {
-			IEdgeCursor a = edges.vmethod_27();
+			IEdgeCursor a = edges.GetCursor2();
 			while (a.IsValid) {
 				graph.ReverseEdge(a.Edge);
 				a.Advance();
@@ -907,7 +907,7 @@ namespace Hierarchic.Layering {
 		}
 
 		public virtual void Layer2(LayoutGraph graph, ILayerCollection layers,
-		INodeLookup lookup) {
+		App.Grid.Layout.INodeLookup lookup) {
 			new LegacyLayerer(this).Layer2(graph, layers, lookup);
 			return;
 		}

@@ -119,8 +119,8 @@ namespace App.Grid.Layout
 					GroupBounds xBounds = (GroupBounds)x;
 					// int_6 must hold the group's index into the min/max arrays. ComputeEdgeOrder
 					// assigns it before this comparer is used.
-					xMin = this.minPositions[xBounds.int_6];
-					xMax = this.maxPositions[xBounds.int_6];
+					xMin = this.minPositions[xBounds.Index];
+					xMax = this.maxPositions[xBounds.Index];
 					xSpans = (xMin != xMax);
 				}
 				bool ySpans;
@@ -132,8 +132,8 @@ namespace App.Grid.Layout
 				else
 				{
 					GroupBounds yBounds = (GroupBounds)y;
-					yMin = this.minPositions[yBounds.int_6];
-					yMax = this.maxPositions[yBounds.int_6];
+					yMin = this.minPositions[yBounds.Index];
+					yMax = this.maxPositions[yBounds.Index];
 					ySpans = (yMin != yMax);
 				}
 				int result;
@@ -237,11 +237,11 @@ namespace App.Grid.Layout
 			this.descriptorMap = descriptorMap;
 			this.hierarchy = new HierarchyLayout(this, graph, nodeLookup);
 			this.laneRangeCache = new HashMap();
-			this.originalGroupNodeMap = graph.imethod_4(DataKeys.GroupDpKey);
+			this.originalGroupNodeMap = graph.GetDataProvider(DataKeys.GroupDpKey);
 			if (this.originalGroupNodeMap != null)
 			{
 				ITypedAccessor filter = new GroupNodeFilter(this);
-				graph.vmethod_42(DataKeys.GroupDpKey, filter);
+				graph.SetDataProvider(DataKeys.GroupDpKey, filter);
 			}
 		}
 
@@ -268,9 +268,9 @@ namespace App.Grid.Layout
 				for (int i = 0; i < this.hierarchy.Wrappers.Count; i++)
 				{
 					GroupBounds bounds = (GroupBounds)this.hierarchy.Wrappers.GetElementAt(i);
-					if (bounds.class612_0 != null && bounds.class612_0.Graph != null)
+					if (bounds.Node != null && bounds.Node.Graph != null)
 					{
-						this.mutator.AddVertex(bounds.class612_0);
+						this.mutator.AddVertex(bounds.Node);
 					}
 				}
 			}
@@ -350,39 +350,39 @@ namespace App.Grid.Layout
 						{
 							Vertex node = (Vertex)cell.Info;
 							INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-							if (descriptor.Type == NodeKind.const_12 || descriptor.Type == NodeKind.const_13)
+							if (descriptor.Type == NodeKind.FixedCenter || descriptor.Type == NodeKind.FixedLeft)
 							{
-								double x = this.LayoutGraph.vmethod_58(node);
-								if (descriptor.Type == NodeKind.const_13)
+								double x = this.LayoutGraph.GetX(node);
+								if (descriptor.Type == NodeKind.FixedLeft)
 								{
 									// An END border node contributes its right edge (x plus
 									// width), while a BEGIN node contributes its left x. The box
 									// therefore covers the whole horizontal extent.
-									x += this.LayoutGraph.vmethod_61(node);
+									x += this.LayoutGraph.GetWidth(node);
 								}
 								GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
 								// The first border node seen creates a zero-sized box, and later
 								// nodes grow it.
-								if (object.ReferenceEquals(bounds.class939_0, null))
+								if (object.ReferenceEquals(bounds.Box, null))
 								{
-									bounds.class939_0 = new RectangleBase.FrameRectangle(x, this.LayoutGraph.vmethod_59(node), 0.0, 0.0);
+									bounds.Box = new RectangleBase.FrameRectangle(x, this.LayoutGraph.GetY(node), 0.0, 0.0);
 								}
 								else
 								{
-									bounds.class939_0.Add(x, this.LayoutGraph.vmethod_59(node));
+									bounds.Box.Add(x, this.LayoutGraph.GetY(node));
 								}
-								if (descriptor.Type == NodeKind.const_12)
+								if (descriptor.Type == NodeKind.FixedCenter)
 								{
 									// In the group's top and bottom layers, the BEGIN node's y is
 									// pushed out by the stored upper and lower insets (double_0
 									// and double_1). SetPositionsOnGroup computes those insets.
-									if (object.ReferenceEquals(bounds.interface123_2, layer))
+									if (object.ReferenceEquals(bounds.FirstRegularLayer, layer))
 									{
-										bounds.class939_0.Add(x, this.LayoutGraph.vmethod_59(node) - bounds.double_0);
+										bounds.Box.Add(x, this.LayoutGraph.GetY(node) - bounds.TopInset);
 									}
-									if (object.ReferenceEquals(bounds.interface123_3, layer))
+									if (object.ReferenceEquals(bounds.LastRegularLayer, layer))
 									{
-										bounds.class939_0.Add(x, this.LayoutGraph.vmethod_59(node) + bounds.double_1);
+										bounds.Box.Add(x, this.LayoutGraph.GetY(node) + bounds.BottomInset);
 									}
 								}
 							}
@@ -398,8 +398,8 @@ namespace App.Grid.Layout
 					// node by this point, or class939_0 is null here.
 					if (bounds != this.hierarchy)
 					{
-						this.LayoutGraph.vmethod_67(bounds.class612_0, bounds.class939_0.Width, bounds.class939_0.Height);
-						this.LayoutGraph.vmethod_69(bounds.class612_0, bounds.class939_0.X, bounds.class939_0.Y);
+						this.LayoutGraph.SetSize(bounds.Node, bounds.Box.Width, bounds.Box.Height);
+						this.LayoutGraph.SetLocation(bounds.Node, bounds.Box.X, bounds.Box.Y);
 					}
 				}
 			}
@@ -462,8 +462,8 @@ namespace App.Grid.Layout
 			int minLane = (lane != null) ? lane.ComputedLaneIndex : 0;
 			lane = this.GetMaxLane(groupNode);
 			int maxLane = (lane != null) ? lane.ComputedLaneIndex : 0;
-			int lastLayer = bounds.interface123_1.Index;
-			int firstLayer = bounds.interface123_0.Index;
+			int lastLayer = bounds.LastLayer.Index;
+			int firstLayer = bounds.FirstLayer.Index;
 			// There is one bucket per layer in [firstLayer, lastLayer]. Example: layers 4..6 give
 			// three buckets.
 			ObjectLinkedList[] members = new ObjectLinkedList[lastLayer + 1 - firstLayer];
@@ -477,7 +477,7 @@ namespace App.Grid.Layout
 			{
 				members[i - firstLayer] = new ObjectLinkedList();
 				ILayerList layer = layers.GetLayer(i);
-				INodeCursor cursor = layer.List.vmethod_27();
+				INodeCursor cursor = layer.List.GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
@@ -529,13 +529,13 @@ namespace App.Grid.Layout
 								GroupBounds parentBounds = this.GetGroupNodeData(crossingParent);
 								if (parentBounds != null)
 								{
-									if (minOtherLayer > parentBounds.interface123_0.Index)
+									if (minOtherLayer > parentBounds.FirstLayer.Index)
 									{
-										minOtherLayer = parentBounds.interface123_0.Index;
+										minOtherLayer = parentBounds.FirstLayer.Index;
 									}
-									if (maxOtherLayer < parentBounds.interface123_1.Index)
+									if (maxOtherLayer < parentBounds.LastLayer.Index)
 									{
-										maxOtherLayer = parentBounds.interface123_1.Index;
+										maxOtherLayer = parentBounds.LastLayer.Index;
 									}
 								}
 							}
@@ -649,7 +649,7 @@ namespace App.Grid.Layout
 						if (!members[l].Empty)
 						{
 							ILayerList layer = layers.GetLayer(firstLayer + l);
-							ICursor cursor = members[l].GetCursor();
+							GraphAlgorithms.ICursor cursor = members[l].GetCursor();
 							while (cursor.IsValid)
 							{
 								layer.Remove((Vertex)cursor.Current);
@@ -663,7 +663,7 @@ namespace App.Grid.Layout
 						if (!members[m].Empty)
 						{
 							ILayerList layer = layers.Insert(Level.Append, splitLayer + afterMembers);
-							ICursor cursor = members[m].GetCursor();
+							GraphAlgorithms.ICursor cursor = members[m].GetCursor();
 							while (cursor.IsValid)
 							{
 								layer.Add((Vertex)cursor.Current);
@@ -680,7 +680,7 @@ namespace App.Grid.Layout
 				for (int n = 0; n < count; n++)
 				{
 					ILayerList layer = layers.Insert(Level.Append, afterMembers + n);
-					ICursor cursor = trailingLayers[n].GetCursor();
+					GraphAlgorithms.ICursor cursor = trailingLayers[n].GetCursor();
 					while (cursor.IsValid)
 					{
 						layer.Add((Vertex)cursor.Current);
@@ -690,7 +690,7 @@ namespace App.Grid.Layout
 				for (int n = 0; n < count; n++)
 				{
 					ILayerList layer = layers.Insert(Level.Append, splitLayer + n);
-					ICursor cursor = leadingLayers[n].GetCursor();
+					GraphAlgorithms.ICursor cursor = leadingLayers[n].GetCursor();
 					while (cursor.IsValid)
 					{
 						layer.Add((Vertex)cursor.Current);
@@ -701,7 +701,7 @@ namespace App.Grid.Layout
 				// is rearranged.
 				this.ApplyLayout(layers);
 			}
-			INodeCursor children = this.CollectChildren(groupNode).vmethod_27();
+			INodeCursor children = this.CollectChildren(groupNode).GetNodeCursor();
 			while (children.IsValid)
 			{
 				if (this.IsGroupedNode(children.Node))
@@ -761,7 +761,7 @@ namespace App.Grid.Layout
 			int fromAbove = 0;
 			int toBelow = 0;
 			IObjectSet nodeSet = new HashSet((IObjectCollection)nodes);
-			INodeCursor cursor = nodes.vmethod_27();
+			INodeCursor cursor = nodes.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				int layer = this.nodeLookup.GetNodeInfo(cursor.Node).Layer;
@@ -809,7 +809,7 @@ namespace App.Grid.Layout
 		/// </summary>
 		private void MoveLeafNodes(Vertex groupNode, ILayerCollection layers, ObjectLinkedList[] targets, int firstLayer)
 		{
-			INodeCursor cursor = this.CollectChildren(groupNode).vmethod_27();
+			INodeCursor cursor = this.CollectChildren(groupNode).GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
@@ -875,7 +875,7 @@ namespace App.Grid.Layout
 				return;
 			}
 			SwimlaneLane[] range = new SwimlaneLane[2];
-			INodeCursor cursor = this.CollectChildren(node).vmethod_27();
+			INodeCursor cursor = this.CollectChildren(node).GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				if (this.IsGroupedNode(cursor.Node))
@@ -926,14 +926,14 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			float[] positions = new float[this.LayoutGraph.N];
+			float[] positions = new float[this.LayoutGraph.NodeCount];
 			this.ResetLayerFlags(0, layers.GetLayerCount());
 			// For every layer the root spans, writes each node's index within the layer as its
 			// position before the hierarchy reorders that layer.
-			if (this.hierarchy.interface123_0 != null && this.hierarchy.interface123_1 != null)
+			if (this.hierarchy.FirstLayer != null && this.hierarchy.LastLayer != null)
 			{
-				int first = this.hierarchy.interface123_0.Index;
-				int last = this.hierarchy.interface123_1.Index;
+				int first = this.hierarchy.FirstLayer.Index;
+				int last = this.hierarchy.LastLayer.Index;
 				for (int i = first; i <= last; i++)
 				{
 					ObjectLinkedList list = layers.GetLayer(i).List;
@@ -984,7 +984,7 @@ namespace App.Grid.Layout
 				return;
 			}
 			ITypedAccessor map = this.GetLayerMap();
-			float[] positions = new float[this.LayoutGraph.N];
+			float[] positions = new float[this.LayoutGraph.NodeCount];
 			if (useOrder)
 			{
 				for (int i = 0; i < positions.Length; i++)
@@ -1000,8 +1000,8 @@ namespace App.Grid.Layout
 				}
 			}
 			this.ResetLayerFlags(0, layerLists.Length);
-			int first = this.hierarchy.interface123_0.Index;
-			int last = this.hierarchy.interface123_1.Index;
+			int first = this.hierarchy.FirstLayer.Index;
+			int last = this.hierarchy.LastLayer.Index;
 			for (int k = first; k <= last; k++)
 			{
 				ObjectLinkedList list = layerLists[k];
@@ -1028,9 +1028,9 @@ namespace App.Grid.Layout
 			for (int i = wrappers.Count - 1; i >= 0; i--)
 			{
 				GroupBounds bounds = (GroupBounds)wrappers.GetElementAt(i);
-				if (bounds.interface123_0 != null && bounds.interface123_1 != null && bounds.interface123_0.Index >= firstLayer && bounds.interface123_1.Index <= lastLayer)
+				if (bounds.FirstLayer != null && bounds.LastLayer != null && bounds.FirstLayer.Index >= firstLayer && bounds.LastLayer.Index <= lastLayer)
 				{
-					bounds.int_4 = -1;
+					bounds.LayerMark = -1;
 				}
 			}
 		}
@@ -1079,7 +1079,7 @@ namespace App.Grid.Layout
 			this.hierarchy = null;
 			if (this.originalGroupNodeMap != null)
 			{
-				this.LayoutGraph.vmethod_42(DataKeys.GroupDpKey, this.originalGroupNodeMap);
+				this.LayoutGraph.SetDataProvider(DataKeys.GroupDpKey, this.originalGroupNodeMap);
 			}
 		}
 
@@ -1089,20 +1089,20 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			INodeCursor cursor = this.LayoutGraph.vmethod_24();
+			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_12 || descriptor.Type == NodeKind.const_13)
+				if (descriptor.Type == NodeKind.FixedCenter || descriptor.Type == NodeKind.FixedLeft)
 				{
 					while (node.InDegree > 0)
 					{
-						this.LayoutGraph.vmethod_6(node.FirstInEdge);
+						this.LayoutGraph.RemoveEdge(node.FirstInEdge);
 					}
 					while (node.OutDegree > 0)
 					{
-						this.LayoutGraph.vmethod_6(node.FirstOutEdge);
+						this.LayoutGraph.RemoveEdge(node.FirstOutEdge);
 					}
 				}
 				cursor.Advance();
@@ -1130,7 +1130,7 @@ namespace App.Grid.Layout
 				{
 					Vertex node = (Vertex)cell.Info;
 					INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-					if (descriptor.Type == NodeKind.const_12)
+					if (descriptor.Type == NodeKind.FixedCenter)
 					{
 						object associatedNode = descriptor.AssociatedNode;
 						Vertex previous = (Vertex)lastBegin.Get(associatedNode);
@@ -1140,7 +1140,7 @@ namespace App.Grid.Layout
 						}
 						lastBegin.Put(associatedNode, node);
 					}
-					if (descriptor.Type == NodeKind.const_13)
+					if (descriptor.Type == NodeKind.FixedLeft)
 					{
 						object associatedNode = descriptor.AssociatedNode;
 						Vertex previous = (Vertex)lastEnd.Get(associatedNode);
@@ -1195,7 +1195,7 @@ namespace App.Grid.Layout
 				{
 					Vertex node = (Vertex)cell.Info;
 					NodeKind kind = this.nodeLookup.GetNodeInfo(node).Type;
-					if (kind == NodeKind.const_12 || kind == NodeKind.const_13)
+					if (kind == NodeKind.FixedCenter || kind == NodeKind.FixedLeft)
 					{
 						list.RemoveCell(cell);
 					}
@@ -1204,14 +1204,14 @@ namespace App.Grid.Layout
 				layer.ReorderTo(list);
 			}
 			this.hierarchy.vmethod_16(this.nodeLookup);
-			INodeCursor cursor = this.LayoutGraph.vmethod_24();
+			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
 				NodeKind kind = this.nodeLookup.GetNodeInfo(node).Type;
-				if (kind == NodeKind.const_12 || kind == NodeKind.const_13)
+				if (kind == NodeKind.FixedCenter || kind == NodeKind.FixedLeft)
 				{
-					this.LayoutGraph.vmethod_5(node);
+					this.LayoutGraph.RemoveNode(node);
 				}
 				cursor.Advance();
 			}
@@ -1219,7 +1219,7 @@ namespace App.Grid.Layout
 
 		internal virtual void PrintNodeList(NodeList nodes)
 		{
-			INodeCursor cursor = nodes.vmethod_27();
+			INodeCursor cursor = nodes.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				System.Console.Out.Write(this.NodeLabel(cursor.Node) + " ");
@@ -1230,7 +1230,7 @@ namespace App.Grid.Layout
 
 		internal virtual string NodeLabel(Vertex node)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
+			ITypedAccessor labels = this.LayoutGraph.GetDataProvider(DataKeys.NodeIdDpKey);
 			string result;
 			if (node == null)
 			{
@@ -1286,7 +1286,7 @@ namespace App.Grid.Layout
 		internal virtual string ToString(ObjectLinkedList list)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			ICursor cursor = list.GetCursor();
+			GraphAlgorithms.ICursor cursor = list.GetCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = (Vertex)cursor.Current;
@@ -1301,7 +1301,7 @@ namespace App.Grid.Layout
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append("TYPE=" + (sbyte)layer.Type + ": ");
-			INodeCursor cursor = layer.List.vmethod_27();
+			INodeCursor cursor = layer.List.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
@@ -1314,7 +1314,7 @@ namespace App.Grid.Layout
 
 		internal virtual string ToString(Vertex node, INodeDescriptor descriptor)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
+			ITypedAccessor labels = this.LayoutGraph.GetDataProvider(DataKeys.NodeIdDpKey);
 			if (labels == null)
 			{
 				return string.Empty;
@@ -1322,18 +1322,18 @@ namespace App.Grid.Layout
 			string text = "?(" + node.ToString() + ")";
 			GroupBounds bounds = this.hierarchy.GetParentWrapper(node);
 			object parentLabel = "?";
-			if (bounds != null && bounds.class612_0 != null)
+			if (bounds != null && bounds.Node != null)
 			{
-				parentLabel = labels.GetValue(bounds.class612_0);
+				parentLabel = labels.GetValue(bounds.Node);
 			}
 			text = text + "[" + parentLabel + "]";
 			NodeKind kind = descriptor.Type;
-			if (kind == NodeKind.const_12)
+			if (kind == NodeKind.FixedCenter)
 			{
 				HierarchicLayouter.GroupBoundaryData data = (HierarchicLayouter.GroupBoundaryData)descriptor;
 				text = "BEGIN(" + labels.GetValue(data.AssociatedNode) + ")";
 			}
-			else if (kind == NodeKind.const_13)
+			else if (kind == NodeKind.FixedLeft)
 			{
 				HierarchicLayouter.GroupBoundaryData data = (HierarchicLayouter.GroupBoundaryData)descriptor;
 				text = "END(" + labels.GetValue(data.AssociatedNode) + ")";
@@ -1347,7 +1347,7 @@ namespace App.Grid.Layout
 
 		internal virtual string NodeName(Vertex node)
 		{
-			ITypedAccessor labels = this.LayoutGraph.imethod_4(DataKeys.NodeIdDpKey);
+			ITypedAccessor labels = this.LayoutGraph.GetDataProvider(DataKeys.NodeIdDpKey);
 			return string.Concat(string.Empty, labels.GetValue(node));
 		}
 
@@ -1358,7 +1358,7 @@ namespace App.Grid.Layout
 				return null;
 			}
 			Insets insets = null;
-			ITypedAccessor accessor = this.LayoutGraph.imethod_4(DataKeys.GroupNodeInsetsDpKey);
+			ITypedAccessor accessor = this.LayoutGraph.GetDataProvider(DataKeys.GroupNodeInsetsDpKey);
 			if (accessor != null)
 			{
 				insets = UtilityHelpers.AsSyncToken(accessor.GetValue(node));
@@ -1395,35 +1395,35 @@ namespace App.Grid.Layout
 			{
 				Vertex node = (Vertex)cell.Info;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_12)
+				if (descriptor.Type == NodeKind.FixedCenter)
 				{
 					GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
 					if (compactor.ContainsKey(bounds))
 					{
 						double position = compactor.GetPosition(bounds);
-						Insets insets = this.GetNodeBounds(bounds.class612_0);
-						if (upper && object.ReferenceEquals(bounds.interface123_2, layer))
+						Insets insets = this.GetNodeBounds(bounds.Node);
+						if (upper && object.ReferenceEquals(bounds.FirstRegularLayer, layer))
 						{
 							double top = position;
 							// This is the distance from the BEGIN node down to the group's top,
 							// including spacing. The boundary is then raised to the top plus the
 							// group's top inset.
-							bounds.double_0 = this.LayoutGraph.vmethod_59(node) + spacing - top;
-							bounds.double_2 = top;
+							bounds.TopInset = this.LayoutGraph.GetY(node) + spacing - top;
+							bounds.Top = top;
 							if (!object.ReferenceEquals(boundary, null))
 							{
 								IntervalCompactor.Interval interval = compactor.GetInterval(bounds);
 								boundary.ApplyMaxRange(interval.Start, interval.End, top + insets.top);
 							}
 						}
-						else if (!upper && object.ReferenceEquals(bounds.interface123_3, layer))
+						else if (!upper && object.ReferenceEquals(bounds.LastRegularLayer, layer))
 						{
 							double bottom = position;
-							bounds.double_3 = bottom + spacing;
+							bounds.Bottom = bottom + spacing;
 							// This is the distance from the BEGIN node to the bottom, with spacing
 							// taken off. double_3 holds the outer bottom position including
 							// spacing.
-							bounds.double_1 = bottom - spacing - this.LayoutGraph.vmethod_59(node);
+							bounds.BottomInset = bottom - spacing - this.LayoutGraph.GetY(node);
 							if (!object.ReferenceEquals(boundary, null))
 							{
 								IntervalCompactor.Interval interval = compactor.GetInterval(bounds);
@@ -1475,12 +1475,12 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			INodeCursor cursor = this.LayoutGraph.vmethod_24();
+			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_12 || descriptor.Type == NodeKind.const_13)
+				if (descriptor.Type == NodeKind.FixedCenter || descriptor.Type == NodeKind.FixedLeft)
 				{
 					store.SetBool(node, true);
 				}
@@ -1488,17 +1488,17 @@ namespace App.Grid.Layout
 			}
 			this.ApplyLayoutWithMap(layers, store);
 			this.UpdateLaneNodes(layers);
-			INodeCursor secondCursor = this.LayoutGraph.vmethod_24();
+			INodeCursor secondCursor = this.LayoutGraph.GetNodeCursor();
 			while (secondCursor.IsValid)
 			{
 				Vertex node = secondCursor.Node;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_12 || descriptor.Type == NodeKind.const_13)
+				if (descriptor.Type == NodeKind.FixedCenter || descriptor.Type == NodeKind.FixedLeft)
 				{
 					GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
-					if (bounds.interface123_0 != null && bounds.interface123_1 != null)
+					if (bounds.FirstLayer != null && bounds.LastLayer != null)
 					{
-						if (bounds.interface123_0.Index <= descriptor.Layer && bounds.interface123_1.Index >= descriptor.Layer)
+						if (bounds.FirstLayer.Index <= descriptor.Layer && bounds.LastLayer.Index >= descriptor.Layer)
 						{
 							store.SetBool(node, false);
 						}
@@ -1525,21 +1525,21 @@ namespace App.Grid.Layout
 					// Nodes of kinds const_6 and const_7 join the group of their single neighbour:
 					// the source of the first in-edge or the target of the first out-edge. That
 					// edge must exist.
-					if (descriptor.Type == NodeKind.const_6)
+					if (descriptor.Type == NodeKind.FreeBottomRight)
 					{
 						Vertex source = node.FirstInEdge.Source;
 						INodeDescriptor sourceInfo = this.nodeLookup.GetNodeInfo(source);
-						((HierarchicLayouter.INodeDataMutable)descriptor).imethod_5(sourceInfo.GroupNode);
+						((FeedbackEdgeReverser.IMutableNodeInfo)descriptor).SetGroupNode(sourceInfo.GroupNode);
 						this.hierarchy.AddItem(node, this.GetGroupNodeData(sourceInfo.GroupNode));
-						this.hierarchy.ClampToLane(sourceInfo.GroupNode, (HierarchicLayouter.INodeDataMutable)descriptor);
+						this.hierarchy.ClampToLane(sourceInfo.GroupNode, (FeedbackEdgeReverser.IMutableNodeInfo)descriptor);
 					}
-					else if (descriptor.Type == NodeKind.const_7)
+					else if (descriptor.Type == NodeKind.FreeAnywhere)
 					{
 						Vertex target = node.FirstOutEdge.Target;
 						INodeDescriptor targetInfo = this.nodeLookup.GetNodeInfo(target);
-						((HierarchicLayouter.INodeDataMutable)descriptor).imethod_5(targetInfo.GroupNode);
+						((FeedbackEdgeReverser.IMutableNodeInfo)descriptor).SetGroupNode(targetInfo.GroupNode);
 						this.hierarchy.AddItem(node, this.GetGroupNodeData(targetInfo.GroupNode));
-						this.hierarchy.ClampToLane(targetInfo.GroupNode, (HierarchicLayouter.INodeDataMutable)descriptor);
+						this.hierarchy.ClampToLane(targetInfo.GroupNode, (FeedbackEdgeReverser.IMutableNodeInfo)descriptor);
 					}
 					cell = cell.GetPrevious();
 				}
@@ -1552,15 +1552,15 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			INodeCursor cursor = this.LayoutGraph.vmethod_24();
+			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_6 || descriptor.Type == NodeKind.const_7)
+				if (descriptor.Type == NodeKind.FreeBottomRight || descriptor.Type == NodeKind.FreeAnywhere)
 				{
-					HierarchicLayouter.INodeDataMutable data = (HierarchicLayouter.INodeDataMutable)descriptor;
-					data.imethod_5(null);
+					FeedbackEdgeReverser.IMutableNodeInfo data = (FeedbackEdgeReverser.IMutableNodeInfo)descriptor;
+					data.SetGroupNode(null);
 					this.hierarchy.SetGroupNode(node, this.hierarchy);
 				}
 				cursor.Advance();
@@ -1571,7 +1571,7 @@ namespace App.Grid.Layout
 
 		public virtual bool IsGroupedNode(Vertex node)
 		{
-			return this.Active && !object.ReferenceEquals(this.hierarchy.interface94_0.GetValue(node), null);
+			return this.Active && !object.ReferenceEquals(this.hierarchy.groupMap.GetValue(node), null);
 		}
 
 		/// <summary>
@@ -1586,7 +1586,7 @@ namespace App.Grid.Layout
 				return;
 			}
 			this.EndSession();
-			IEdgeCursor cursor = this.LayoutGraph.vmethod_25();
+			IEdgeCursor cursor = this.LayoutGraph.GetEdgeCursor();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -1596,8 +1596,8 @@ namespace App.Grid.Layout
 				if (this.IsGroupedNode(source))
 				{
 					GroupBounds sourceBounds = this.GetGroupNodeData(source);
-					ILayerList firstLayer = sourceBounds.interface123_0;
-					ILayerList lastLayer = sourceBounds.interface123_1;
+					ILayerList firstLayer = sourceBounds.FirstLayer;
+					ILayerList lastLayer = sourceBounds.LastLayer;
 					INodeDescriptor targetInfo = this.nodeLookup.GetNodeInfo(target);
 					if (targetInfo == null)
 					{
@@ -1637,23 +1637,23 @@ namespace App.Grid.Layout
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (this.IsDescendantOf(source, targetBounds.class612_0))
+						else if (this.IsDescendantOf(source, targetBounds.Node))
 						{
 							layer = lastLayer;
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (object.ReferenceEquals(source, targetBounds.class612_0))
+						else if (object.ReferenceEquals(source, targetBounds.Node))
 						{
 							layer = firstLayer;
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (firstLayer.Index > targetBounds.interface123_1.Index)
+						else if (firstLayer.Index > targetBounds.LastLayer.Index)
 						{
 							layer = firstLayer;
 						}
-						else if (lastLayer.Index < targetBounds.interface123_0.Index)
+						else if (lastLayer.Index < targetBounds.FirstLayer.Index)
 						{
 							layer = lastLayer;
 						}
@@ -1661,8 +1661,8 @@ namespace App.Grid.Layout
 						{
 							// Two group spans that overlap meet in the middle of the overlap.
 							// Example: spans 2..8 and 5..10 give overlap 5..8, and layer 6.
-							int lower = Math.Max(firstLayer.Index, targetBounds.interface123_0.Index);
-							int upper = Math.Min(lastLayer.Index, targetBounds.interface123_1.Index);
+							int lower = Math.Max(firstLayer.Index, targetBounds.FirstLayer.Index);
+							int upper = Math.Min(lastLayer.Index, targetBounds.LastLayer.Index);
 							if (upper < lower)
 							{
 								throw new InvalidOperationException("huh?");
@@ -1672,19 +1672,19 @@ namespace App.Grid.Layout
 						}
 					}
 					Vertex dummy = editor.imethod_35(source, sourceBounds, layer, edge);
-					Point2 port = this.LayoutGraph.vmethod_85(edge);
+					Point2 port = this.LayoutGraph.GetSourcePointAbs(edge);
 					this.hierarchy.AddItem(dummy, sourceBounds);
-					this.LayoutGraph.vmethod_11(edge, dummy, edge.Target);
+					this.LayoutGraph.SetEdgeEnds(edge, dummy, edge.Target);
 					// The dummy takes over the edge's former port position, and the edge's port at
 					// that end is reset to the origin.
-					this.LayoutGraph.vmethod_65(dummy, port);
-					this.LayoutGraph.vmethod_83(edge, Point2.Origin);
+					this.LayoutGraph.SetCenter(dummy, port);
+					this.LayoutGraph.SetSourcePointRel(edge, Point2.Origin);
 				}
 				if (this.IsGroupedNode(target))
 				{
 					GroupBounds targetBounds = this.GetGroupNodeData(target);
-					ILayerList firstLayer = targetBounds.interface123_0;
-					ILayerList lastLayer = targetBounds.interface123_1;
+					ILayerList firstLayer = targetBounds.FirstLayer;
+					ILayerList lastLayer = targetBounds.LastLayer;
 					INodeDescriptor sourceInfo = this.nodeLookup.GetNodeInfo(source);
 					if (sourceInfo == null)
 					{
@@ -1721,30 +1721,30 @@ namespace App.Grid.Layout
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (this.IsDescendantOf(target, sourceBounds.class612_0))
+						else if (this.IsDescendantOf(target, sourceBounds.Node))
 						{
 							layer = firstLayer;
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (object.ReferenceEquals(target, sourceBounds.class612_0))
+						else if (object.ReferenceEquals(target, sourceBounds.Node))
 						{
 							layer = firstLayer;
 							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
 							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
 						}
-						else if (firstLayer.Index > sourceBounds.interface123_1.Index)
+						else if (firstLayer.Index > sourceBounds.LastLayer.Index)
 						{
 							layer = firstLayer;
 						}
-						else if (lastLayer.Index < sourceBounds.interface123_0.Index)
+						else if (lastLayer.Index < sourceBounds.FirstLayer.Index)
 						{
 							layer = lastLayer;
 						}
 						else
 						{
-							int lower = Math.Max(firstLayer.Index, sourceBounds.interface123_0.Index);
-							int upper = Math.Min(lastLayer.Index, sourceBounds.interface123_1.Index);
+							int lower = Math.Max(firstLayer.Index, sourceBounds.FirstLayer.Index);
+							int upper = Math.Min(lastLayer.Index, sourceBounds.LastLayer.Index);
 							if (upper < lower)
 							{
 								throw new InvalidOperationException("huh?");
@@ -1754,11 +1754,11 @@ namespace App.Grid.Layout
 						}
 					}
 					Vertex dummy = editor.imethod_35(target, targetBounds, layer, edge);
-					Point2 port = this.LayoutGraph.vmethod_86(edge);
+					Point2 port = this.LayoutGraph.GetTargetPointAbs(edge);
 					this.hierarchy.AddItem(dummy, targetBounds);
-					this.LayoutGraph.vmethod_11(edge, edge.Source, dummy);
-					this.LayoutGraph.vmethod_65(dummy, port);
-					this.LayoutGraph.vmethod_84(edge, Point2.Origin);
+					this.LayoutGraph.SetEdgeEnds(edge, edge.Source, dummy);
+					this.LayoutGraph.SetCenter(dummy, port);
+					this.LayoutGraph.SetTargetPointRel(edge, Point2.Origin);
 				}
 				cursor.Advance();
 			}
@@ -1787,7 +1787,7 @@ namespace App.Grid.Layout
 				{
 					Vertex node = (Vertex)cell.Info;
 					INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-					if (descriptor.Type == NodeKind.const_15)
+					if (descriptor.Type == NodeKind.Fixed)
 					{
 						ChainLink edgeCell = descriptor.FirstSameLayerEdgeCell;
 						if (edgeCell != null)
@@ -1796,20 +1796,20 @@ namespace App.Grid.Layout
 							GroupBounds bounds = this.GetGroupNodeData(data.GroupNode);
 							Edge edge = (Edge)edgeCell.Info;
 							IEdgeDescriptor edgeInfo = this.nodeLookup.GetEdgeInfo(edge);
-							if (edgeInfo.Type == EdgeKind.const_4 || ((bounds.interface123_0.Index != data.Layer || !edgeInfo.UpperSameLayerEdge) && (bounds.interface123_1.Index != data.Layer || edgeInfo.UpperSameLayerEdge)))
+							if (edgeInfo.Type == EdgeKind.TwoEdges || ((bounds.FirstLayer.Index != data.Layer || !edgeInfo.UpperSameLayerEdge) && (bounds.LastLayer.Index != data.Layer || edgeInfo.UpperSameLayerEdge)))
 							{
-								groupMembers = bounds.vmethod_14(data.Layer);
+								groupMembers = bounds.GetLayerContent(data.Layer);
 								Vertex first = (Vertex)groupMembers.First;
 								Vertex last = (Vertex)groupMembers.Last;
-								HierarchicLayouter.INodeDataMutable firstInfo = (HierarchicLayouter.INodeDataMutable)this.nodeLookup.GetNodeInfo(first);
-								HierarchicLayouter.INodeDataMutable lastInfo = (HierarchicLayouter.INodeDataMutable)this.nodeLookup.GetNodeInfo(last);
+								FeedbackEdgeReverser.IMutableNodeInfo firstInfo = (FeedbackEdgeReverser.IMutableNodeInfo)this.nodeLookup.GetNodeInfo(first);
+								FeedbackEdgeReverser.IMutableNodeInfo lastInfo = (FeedbackEdgeReverser.IMutableNodeInfo)this.nodeLookup.GetNodeInfo(last);
 								while (edgeCell != null)
 								{
 									edge = (Edge)edgeCell.Info;
 									Vertex opposite = edge.GetOpposite(node);
-									HierarchicLayouter.INodeDataMutable oppositeInfo = (HierarchicLayouter.INodeDataMutable)this.nodeLookup.GetNodeInfo(opposite);
+									FeedbackEdgeReverser.IMutableNodeInfo oppositeInfo = (FeedbackEdgeReverser.IMutableNodeInfo)this.nodeLookup.GetNodeInfo(opposite);
 									Vertex anchor = null;
-									HierarchicLayouter.INodeDataMutable anchorInfo = null;
+									FeedbackEdgeReverser.IMutableNodeInfo anchorInfo = null;
 									// Opposite nodes outside the member span attach to the nearer
 									// end. Inside the span, the choice depends on which side of
 									// the const_15 node they lie.
@@ -1837,17 +1837,17 @@ namespace App.Grid.Layout
 									data.imethod_8(edgeCell);
 									if (object.ReferenceEquals(edge.Source, node))
 									{
-										this.LayoutGraph.vmethod_11(edge, anchor, edge.Target);
+										this.LayoutGraph.SetEdgeEnds(edge, anchor, edge.Target);
 									}
 									else
 									{
-										this.LayoutGraph.vmethod_11(edge, edge.Source, anchor);
+										this.LayoutGraph.SetEdgeEnds(edge, edge.Source, anchor);
 									}
 									edgeCell = edgeCell.GetPrevious();
 								}
 								if (node.Degree == 0 && data.CountSameLayerEdges() == 0)
 								{
-									this.LayoutGraph.vmethod_5(node);
+									this.LayoutGraph.RemoveNode(node);
 									layer.List.RemoveCell(cell);
 									groupMembers.Remove((object)node);
 									removed = true;
@@ -1907,82 +1907,82 @@ namespace App.Grid.Layout
 				return;
 			}
 			bool skipClipping = false;
-			INodeCursor cursor = this.LayoutGraph.vmethod_24();
+			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				if (descriptor.Type == NodeKind.const_15)
+				if (descriptor.Type == NodeKind.Fixed)
 				{
-					IEdgeCursor outEdges = new EdgeList2(node.EnumerateOutEdgeList()).vmethod_27();
+					IEdgeCursor outEdges = new EdgeList2(node.EnumerateOutEdgeList()).GetCursor2();
 					while (outEdges.IsValid)
 					{
 						Edge edge = outEdges.Edge;
 						this.nodeLookup.GetEdgeInfo(edge);
 						GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
-						Vertex groupNode = bounds.class612_0;
-						RectangleBase box = bounds.class939_0;
-						ObjectLinkedList points = this.LayoutGraph.vmethod_75(edge);
+						Vertex groupNode = bounds.Node;
+						RectangleBase box = bounds.Box;
+						ObjectLinkedList points = this.LayoutGraph.GetPathList(edge);
 						if (!skipClipping)
 						{
 							this.ClipBendsToLane(points, false, true, new Rectangle2(box.X, box.Y, box.Width, box.Height));
 						}
-						this.LayoutGraph.vmethod_11(edge, edge.Source, groupNode);
-						this.LayoutGraph.vmethod_77(edge, points);
+						this.LayoutGraph.SetEdgeEnds(edge, edge.Source, groupNode);
+						this.LayoutGraph.SetPath(edge, points);
 						outEdges.Advance();
 					}
-					IEdgeCursor inEdges = new EdgeList2(node.EnumerateInEdgeList()).vmethod_27();
+					IEdgeCursor inEdges = new EdgeList2(node.EnumerateInEdgeList()).GetCursor2();
 					while (inEdges.IsValid)
 					{
 						Edge edge = inEdges.Edge;
 						this.nodeLookup.GetEdgeInfo(edge);
 						GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
-						Vertex groupNode = bounds.class612_0;
-						ObjectLinkedList points = this.LayoutGraph.vmethod_75(edge);
-						RectangleBase box = bounds.class939_0;
-						this.LayoutGraph.vmethod_11(edge, groupNode, edge.Target);
+						Vertex groupNode = bounds.Node;
+						ObjectLinkedList points = this.LayoutGraph.GetPathList(edge);
+						RectangleBase box = bounds.Box;
+						this.LayoutGraph.SetEdgeEnds(edge, groupNode, edge.Target);
 						if (!skipClipping)
 						{
 							this.ClipBendsToLane(points, true, false, new Rectangle2(box.X, box.Y, box.Width, box.Height));
 						}
-						this.LayoutGraph.vmethod_77(edge, points);
+						this.LayoutGraph.SetPath(edge, points);
 						inEdges.Advance();
 					}
-					this.LayoutGraph.vmethod_5(node);
+					this.LayoutGraph.RemoveNode(node);
 				}
-				else if (descriptor.Type == NodeKind.const_12 || descriptor.Type == NodeKind.const_13)
+				else if (descriptor.Type == NodeKind.FixedCenter || descriptor.Type == NodeKind.FixedLeft)
 				{
-					IEdgeCursor edges = new EdgeList2(node.EnumerateIncidentEdges()).vmethod_27();
+					IEdgeCursor edges = new EdgeList2(node.EnumerateIncidentEdges()).GetCursor2();
 					while (edges.IsValid)
 					{
 						Edge edge = edges.Edge;
 						this.nodeLookup.GetNodeInfo(edge.GetOpposite(node));
 						IEdgeDescriptor edgeInfo = this.nodeLookup.GetEdgeInfo(edge);
-						if (edgeInfo.Type != EdgeKind.const_6)
+						if (edgeInfo.Type != EdgeKind.NodeEdges)
 						{
 							GroupBounds bounds = this.GetGroupNodeData(descriptor.GroupNode);
-							Vertex groupNode = bounds.class612_0;
+							Vertex groupNode = bounds.Node;
 							if (object.ReferenceEquals(edge.Target, node))
 							{
-								ObjectLinkedList points = this.LayoutGraph.vmethod_75(edge);
-								RectangleBase box = bounds.class939_0;
+								ObjectLinkedList points = this.LayoutGraph.GetPathList(edge);
+								RectangleBase box = bounds.Box;
 								if (!skipClipping)
 								{
 									this.ClipBendsToLane(points, false, true, new Rectangle2(box.X, box.Y, box.Width, box.Height));
 								}
-								this.LayoutGraph.vmethod_11(edge, edge.Source, groupNode);
-								this.LayoutGraph.vmethod_77(edge, points);
+								this.LayoutGraph.SetEdgeEnds(edge, edge.Source, groupNode);
+								this.LayoutGraph.SetPath(edge, points);
 							}
 							else if (object.ReferenceEquals(edge.Source, node))
 							{
-								ObjectLinkedList points = this.LayoutGraph.vmethod_75(edge);
-								RectangleBase box = bounds.class939_0;
-								this.LayoutGraph.vmethod_11(edge, groupNode, edge.Target);
+								ObjectLinkedList points = this.LayoutGraph.GetPathList(edge);
+								RectangleBase box = bounds.Box;
+								this.LayoutGraph.SetEdgeEnds(edge, groupNode, edge.Target);
 								if (!skipClipping)
 								{
 									this.ClipBendsToLane(points, true, false, new Rectangle2(box.X, box.Y, box.Width, box.Height));
 								}
-								this.LayoutGraph.vmethod_77(edge, points);
+								this.LayoutGraph.SetPath(edge, points);
 							}
 						}
 						edges.Advance();
@@ -2019,9 +2019,9 @@ namespace App.Grid.Layout
 				{
 					Vertex node = (Vertex)cell.Info;
 					INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-					if (descriptor is HierarchicLayouter.INodeDataMutable)
+					if (descriptor is FeedbackEdgeReverser.IMutableNodeInfo)
 					{
-						((HierarchicLayouter.INodeDataMutable)descriptor).imethod_4(position);
+						((FeedbackEdgeReverser.IMutableNodeInfo)descriptor).SetPosition(position);
 					}
 					cell = cell.GetPrevious();
 					position++;
@@ -2129,11 +2129,11 @@ namespace App.Grid.Layout
 					while (cell != null)
 					{
 						Vertex node = (Vertex)cell.Info;
-						HierarchicLayouter.INodeDataMutable data = (HierarchicLayouter.INodeDataMutable)this.nodeLookup.GetNodeInfo(node);
-						if (data.Type == NodeKind.const_1 || data.Type == NodeKind.const_4)
+						FeedbackEdgeReverser.IMutableNodeInfo data = (FeedbackEdgeReverser.IMutableNodeInfo)this.nodeLookup.GetNodeInfo(node);
+						if (data.Type == NodeKind.Free || data.Type == NodeKind.FreeTopRight)
 						{
-							data.imethod_5(bounds.class612_0);
-							bounds.vmethod_0(node);
+							data.SetGroupNode(bounds.Node);
+							bounds.AddChild(node);
 						}
 						// The group for the next cell is taken from the current node's group. Each
 						// const_1/const_4 node is therefore moved into the group of the node
@@ -2153,12 +2153,12 @@ namespace App.Grid.Layout
 		internal virtual bool IsLayerBoundary(Vertex node)
 		{
 			NodeKind kind = this.nodeLookup.GetNodeInfo(node).Type;
-			return kind == NodeKind.const_12 || kind == NodeKind.const_13;
+			return kind == NodeKind.FixedCenter || kind == NodeKind.FixedLeft;
 		}
 
 		internal virtual void ResetEdgeSegments()
 		{
-			IEdgeCursor cursor = this.LayoutGraph.vmethod_25();
+			IEdgeCursor cursor = this.LayoutGraph.GetEdgeCursor();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -2236,7 +2236,7 @@ namespace App.Grid.Layout
 			for (int i = 0; i < this.hierarchy.Wrappers.Count; i++)
 			{
 				GroupBounds bounds = (GroupBounds)this.hierarchy.Wrappers.GetElementAt(i);
-				bounds.int_6 = i;
+				bounds.Index = i;
 			}
 			for (int j = 0; j < layerLists.Length; j++)
 			{
@@ -2248,7 +2248,7 @@ namespace App.Grid.Layout
 
 		private int ShiftPositions(GroupBounds group, int layerIndex, int[] positions, int[] minPositions, int[] maxPositions, IComparer comparer, int offset)
 		{
-			WeightedList items = group.vmethod_14(layerIndex);
+			WeightedList items = group.GetLayerContent(layerIndex);
 			ObjectList sorted = new ObjectList((IObjectCollection)items);
 			CollectionUtils.SortListWith(sorted, comparer);
 			for (int i = 0; i < sorted.Count; i++)
@@ -2257,7 +2257,7 @@ namespace App.Grid.Layout
 				if (item is GroupBounds)
 				{
 					GroupBounds child = (GroupBounds)item;
-					bool spansRange = minPositions[child.int_6] != maxPositions[child.int_6];
+					bool spansRange = minPositions[child.Index] != maxPositions[child.Index];
 					if (spansRange && i > 0)
 					{
 						object previous = sorted.GetElementAt(i - 1);
@@ -2267,12 +2267,12 @@ namespace App.Grid.Layout
 							int position = positions[node.Index] - offset;
 							// Before a spanning group, a gap is added when the previous node is
 							// unplaced (-1) or sits at the group's first position.
-							if (position == -1 || position == minPositions[child.int_6])
+							if (position == -1 || position == minPositions[child.Index])
 							{
 								offset++;
 							}
 						}
-						else if (minPositions[((GroupBounds)previous).int_6] == maxPositions[child.int_6])
+						else if (minPositions[((GroupBounds)previous).Index] == maxPositions[child.Index])
 						{
 							offset++;
 						}
@@ -2286,12 +2286,12 @@ namespace App.Grid.Layout
 							if (next is Vertex)
 							{
 								Vertex node = (Vertex)next;
-								if (positions[node.Index] <= maxPositions[child.int_6])
+								if (positions[node.Index] <= maxPositions[child.Index])
 								{
 									offset++;
 								}
 							}
-							else if (minPositions[((GroupBounds)next).int_6] <= maxPositions[child.int_6])
+							else if (minPositions[((GroupBounds)next).Index] <= maxPositions[child.Index])
 							{
 								offset++;
 							}
@@ -2316,9 +2316,9 @@ namespace App.Grid.Layout
 		{
 			// A value of MaxValue/-1 marks a group with no placed member in this layer. Negative
 			// positions count as unplaced.
-			minPositions[group.int_6] = int.MaxValue;
-			maxPositions[group.int_6] = -1;
-			ObjectLinkedList items = group.vmethod_14(layerIndex);
+			minPositions[group.Index] = int.MaxValue;
+			maxPositions[group.Index] = -1;
+			ObjectLinkedList items = group.GetLayerContent(layerIndex);
 			ChainLink cell = items.FirstCell;
 			while (cell != null)
 			{
@@ -2326,15 +2326,15 @@ namespace App.Grid.Layout
 				{
 					GroupBounds child = (GroupBounds)cell.Info;
 					this.ComputeChildRange(child, positions, layerIndex, minPositions, maxPositions);
-					int childMin = minPositions[child.int_6];
+					int childMin = minPositions[child.Index];
 					if (childMin >= 0)
 					{
-						minPositions[group.int_6] = Math.Min(minPositions[group.int_6], childMin);
+						minPositions[group.Index] = Math.Min(minPositions[group.Index], childMin);
 					}
-					int childMax = maxPositions[child.int_6];
+					int childMax = maxPositions[child.Index];
 					if (childMax >= 0)
 					{
-						maxPositions[group.int_6] = Math.Max(maxPositions[group.int_6], childMax);
+						maxPositions[group.Index] = Math.Max(maxPositions[group.Index], childMax);
 					}
 				}
 				else
@@ -2343,8 +2343,8 @@ namespace App.Grid.Layout
 					int position = positions[node.Index];
 					if (position >= 0)
 					{
-						minPositions[group.int_6] = Math.Min(minPositions[group.int_6], position);
-						maxPositions[group.int_6] = Math.Max(maxPositions[group.int_6], position);
+						minPositions[group.Index] = Math.Min(minPositions[group.Index], position);
+						maxPositions[group.Index] = Math.Max(maxPositions[group.Index], position);
 					}
 				}
 				cell = cell.GetPrevious();
@@ -2357,7 +2357,7 @@ namespace App.Grid.Layout
 			{
 				return null;
 			}
-			GroupBounds bounds = (GroupBounds)this.hierarchy.interface94_0.GetValue(node);
+			GroupBounds bounds = (GroupBounds)this.hierarchy.groupMap.GetValue(node);
 			return bounds;
 		}
 
@@ -2385,13 +2385,13 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			IObjectIterator iterator = group.vmethod_18().GetIterator();
+			IObjectIterator iterator = group.Children.GetIterator();
 			while (iterator.HasNext)
 			{
 				object item = iterator.Next();
 				if (item is Vertex)
 				{
-					visitor.Visit((Vertex)item, group.class612_0);
+					visitor.Visit((Vertex)item, group.Node);
 				}
 				else if (item is GroupBounds)
 				{
@@ -2420,7 +2420,7 @@ namespace App.Grid.Layout
 			}
 			GroupBounds bounds = this.GetGroupNodeData(node);
 			NodeList children = new NodeList();
-			IObjectIterator iterator = bounds.vmethod_18().GetIterator();
+			IObjectIterator iterator = bounds.Children.GetIterator();
 			while (iterator.HasNext)
 			{
 				object next = iterator.Next();
@@ -2431,7 +2431,7 @@ namespace App.Grid.Layout
 				else
 				{
 					GroupBounds child = (GroupBounds)next;
-					children.Add(child.class612_0);
+					children.Add(child.Node);
 				}
 			}
 			return children;
@@ -2446,7 +2446,7 @@ namespace App.Grid.Layout
 			// GetParentWrapper must return a wrapper for every node passed in. The root wrapper's
 			// class612_0 yields null, and that null ends the upward walks.
 			GroupBounds bounds = this.hierarchy.GetParentWrapper(node);
-			return bounds.class612_0;
+			return bounds.Node;
 		}
 
 		public virtual bool IsDescendantOf(Vertex node, Vertex ancestor)

@@ -181,7 +181,7 @@ namespace App.Grid.Layout
 			PartitionGrid grid = (PartitionGrid)this.originalGridProvider.GetValue(graph);
 			if (this.orientation == 0)
 			{
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -201,7 +201,7 @@ namespace App.Grid.Layout
 					column.SetComputedWidth(source.ComputedWidth);
 					columnCursor.Advance();
 				}
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -216,7 +216,7 @@ namespace App.Grid.Layout
 			{
 				// In this orientation the original columns were laid out as rows and the rows as
 				// columns. Widths come from heights and heights come from widths.
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -225,7 +225,7 @@ namespace App.Grid.Layout
 					column.SetComputedWidth(source.ComputedHeight);
 					columnCursor.Advance();
 				}
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -247,7 +247,7 @@ namespace App.Grid.Layout
 			}
 			if (this.orientation == 3)
 			{
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -258,7 +258,7 @@ namespace App.Grid.Layout
 					column.SetComputedWidth(source.ComputedHeight);
 					columnCursor.Advance();
 				}
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -278,7 +278,7 @@ namespace App.Grid.Layout
 			}
 			if (this.orientation == 2)
 			{
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -294,7 +294,7 @@ namespace App.Grid.Layout
 					column.SetComputedWidth(source.ComputedWidth);
 					columnCursor.Advance();
 				}
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -337,7 +337,7 @@ namespace App.Grid.Layout
 						ObjectLinkedList leadingColumns = (ObjectLinkedList)this.leadingColumnsByLane.Get(lane);
 						if (leadingColumns != null)
 						{
-							ICursor leadingCursor = leadingColumns.GetCursor();
+							GraphAlgorithms.ICursor leadingCursor = leadingColumns.GetCursor();
 							while (leadingCursor.IsValid)
 							{
 								LayoutColumn leadingColumn = (LayoutColumn)leadingCursor.Current;
@@ -363,7 +363,7 @@ namespace App.Grid.Layout
 					// to right) gives 20 at 480 and 30 at 450.
 					Double position = this.lastLaneColumn.ComputedPosition + this.lastLaneColumn.ComputedWidth;
 					this.trailingColumns.Reverse();
-					ICursor trailingCursor = this.trailingColumns.GetCursor();
+					GraphAlgorithms.ICursor trailingCursor = this.trailingColumns.GetCursor();
 					while (trailingCursor.IsValid)
 					{
 						LayoutColumn trailingColumn = (LayoutColumn)trailingCursor.Current;
@@ -540,7 +540,7 @@ namespace App.Grid.Layout
 			{
 				Int32 lastColumn = grid.Columns.Count - 1;
 				result = new PartitionGrid(grid.Rows.Count, grid.Columns.Count);
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -565,7 +565,7 @@ namespace App.Grid.Layout
 					this.columnMapping.Put(column, newColumn);
 					columnCursor.Advance();
 				}
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -615,7 +615,7 @@ namespace App.Grid.Layout
 			else if (this.orientation == 1)
 			{
 				result = new PartitionGrid(grid.Columns.Count, grid.Rows.Count);
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -629,7 +629,7 @@ namespace App.Grid.Layout
 					columnCursor.Advance();
 				}
 				Int32 lastRow = grid.Rows.Count - 1;
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -694,7 +694,7 @@ namespace App.Grid.Layout
 			{
 				result = new PartitionGrid(grid.Columns.Count, grid.Rows.Count);
 				Int32 lastColumn = grid.Columns.Count - 1;
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -708,7 +708,7 @@ namespace App.Grid.Layout
 					columnCursor.Advance();
 				}
 				Int32 lastRow = grid.Rows.Count - 1;
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;
@@ -769,7 +769,7 @@ namespace App.Grid.Layout
 			{
 				result = new PartitionGrid(grid.Rows.Count, grid.Columns.Count);
 				Int32 lastColumn = grid.Columns.Count - 1;
-				ICursor columnCursor = grid.Columns.GetCursor();
+				GraphAlgorithms.ICursor columnCursor = grid.Columns.GetCursor();
 				while (columnCursor.IsValid)
 				{
 					LayoutColumn column = (LayoutColumn)columnCursor.Current;
@@ -793,7 +793,7 @@ namespace App.Grid.Layout
 					columnCursor.Advance();
 				}
 				Int32 lastRow = grid.Rows.Count - 1;
-				ICursor rowCursor = grid.Rows.GetCursor();
+				GraphAlgorithms.ICursor rowCursor = grid.Rows.GetCursor();
 				while (rowCursor.IsValid)
 				{
 					LayoutSlot row = (LayoutSlot)rowCursor.Current;

@@ -25,7 +25,7 @@ namespace App.Grid.Layout
 
 		public virtual void RouteEdges(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup, IGraphEditor editor)
 		{
-			sameLayerEdgeRouter.SameLayerEdges();
+			sameLayerEdgeRouter.SameLayerEdges;
 			IObjectList dummyNodes = new ObjectList(64);
 			int sameLayerEdgeCount = 0;
 			INodeCursor nodeCursor = graph.GetNodeCursor();
@@ -36,9 +36,9 @@ namespace App.Grid.Layout
 			}
 			// Each same-layer edge is counted once at each end, so half the count is the number of
 			// helper nodes added below; their indices follow the original nodes.
-			int[] layerIndices = new int[graph.N + sameLayerEdgeCount / 2];
-			int[] positions = new int[graph.N + sameLayerEdgeCount / 2];
-			int originalNodeCount = graph.N;
+			int[] layerIndices = new int[graph.NodeCount + sameLayerEdgeCount / 2];
+			int[] positions = new int[graph.NodeCount + sameLayerEdgeCount / 2];
+			int originalNodeCount = graph.NodeCount;
 			// Indexed by helper node index minus the original node count, which holds only because
 			// helper nodes are created after all original nodes and numbered in order.
 			Edge[] originalEdges = new Edge[sameLayerEdgeCount / 2];
@@ -101,10 +101,10 @@ namespace App.Grid.Layout
 			}
 			// Side and position arrays are sized after the helper edges exist, so they cover both
 			// original and helper edges.
-			sbyte[] outSides = new sbyte[graph.E];
-			sbyte[] inSides = new sbyte[graph.E];
-			int[] outPositions = new int[graph.E];
-			int[] inPositions = new int[graph.E];
+			sbyte[] outSides = new sbyte[graph.EdgeCount];
+			sbyte[] inSides = new sbyte[graph.EdgeCount];
+			int[] outPositions = new int[graph.EdgeCount];
+			int[] inPositions = new int[graph.EdgeCount];
 			EdgeComparers graphComparers = EdgeComparers.CreateFromGraph(graph, layers, nodeLookup, layerIndices, positions, outSides, outPositions, inSides, inPositions, 1, 0);
 			IComparer outSourceOrder = graphComparers.CreateSourceOrder(true);
 			IComparer inSourceOrder = graphComparers.CreateSourceOrder(false);
@@ -401,8 +401,8 @@ namespace App.Grid.Layout
 						{
 							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetTargetPoint(firstOutEdge));
-						graph.SetTargetPoint(edge, graph.GetTargetPoint(lastOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPoint(firstOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPoint(lastOutEdge));
 					}
 					else
 					{
@@ -414,8 +414,8 @@ namespace App.Grid.Layout
 						{
 							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetTargetPoint(lastOutEdge));
-						graph.SetTargetPoint(edge, graph.GetTargetPoint(firstOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPoint(lastOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPoint(firstOutEdge));
 					}
 				}
 				else
@@ -434,8 +434,8 @@ namespace App.Grid.Layout
 						{
 							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetSourcePoint(firstInEdge));
-						graph.SetTargetPoint(edge, graph.GetSourcePoint(lastInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePoint(firstInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePoint(lastInEdge));
 					}
 					else
 					{
@@ -447,8 +447,8 @@ namespace App.Grid.Layout
 						{
 							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetSourcePoint(lastInEdge));
-						graph.SetTargetPoint(edge, graph.GetSourcePoint(firstInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePoint(lastInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePoint(firstInEdge));
 					}
 				}
 				graph.ReinsertEdge(edge);
@@ -515,11 +515,11 @@ namespace App.Grid.Layout
 				double y = 0.0;
 				if (edge.Source == node)
 				{
-					graph.SetSourcePoint(edge, options.CreateSize(x, y));
+					graph.SetSourcePointRel(edge, options.CreateSize(x, y));
 				}
 				else
 				{
-					graph.SetTargetPoint(edge, options.CreateSize(x, y));
+					graph.SetTargetPointRel(edge, options.CreateSize(x, y));
 				}
 			}
 		}
