@@ -89,7 +89,7 @@ namespace GraphLayout
 			recoverer.AddListener(new BorderInfoPropagator(this, borderInfoMap));
 			// The outer face is taken from the first outer edge of the root partition's node.
 			DepthTreeNode root = (DepthTreeNode)partitions.GetCursor().GetItem().Current;
-			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node).EdgeCursor().Edge;
+			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node).EdgeCursor.Edge;
 			recoverer.SetOuterFace(recoverer.GetFace(rootEdge));
 		}
 

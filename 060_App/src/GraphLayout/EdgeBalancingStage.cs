@@ -297,7 +297,7 @@ namespace GraphLayout
 				object sourceGroup = sourceGroups.GetValue(edge);
 				object targetGroup = targetGroups.GetValue(edge);
 				// Every edge is passed on, including ones where both ids are null.
-				editor.imethod_33(edge, sourceGroup, targetGroup);
+				editor.CreateGroupEdgeDescriptor(edge, sourceGroup, targetGroup);
 				groupedEdges.Advance();
 			}
 		}

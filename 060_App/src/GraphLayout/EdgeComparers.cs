@@ -893,7 +893,7 @@ internal sealed class EdgeComparers
 			Edge edge2 = (Edge)x;
 			// A flag chooses source or target point and X or Y coordinate. The double difference
 			// is reduced to a sign, which avoids the truncation of casting to int.
-			double difference = (UseSource ? (UseFirstMetric ? (Graph.GetSourcePoint(edge).XCoord - Graph.GetSourcePoint(edge2).XCoord) : (Graph.GetSourcePoint(edge).YCoord - Graph.GetSourcePoint(edge2).YCoord)) : (UseFirstMetric ? (Graph.GetTargetPoint(edge).XCoord - Graph.GetTargetPoint(edge2).XCoord) : (Graph.GetTargetPoint(edge).YCoord - Graph.GetTargetPoint(edge2).YCoord)));
+			double difference = (UseSource ? (UseFirstMetric ? (Graph.GetSourcePointRel(edge).XCoord - Graph.GetSourcePointRel(edge2).XCoord) : (Graph.GetSourcePointRel(edge).YCoord - Graph.GetSourcePointRel(edge2).YCoord)) : (UseFirstMetric ? (Graph.GetTargetPointRel(edge).XCoord - Graph.GetTargetPointRel(edge2).XCoord) : (Graph.GetTargetPointRel(edge).YCoord - Graph.GetTargetPointRel(edge2).YCoord)));
 			if (difference > 0.0)
 			{
 				return 1;
@@ -928,7 +928,7 @@ internal sealed class EdgeComparers
 					for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 					{
 						PortSide constraint = lookup.GetEdgeInfo(edge).Spc;
-						Point2 point = graph.GetSourcePoint(edge);
+						Point2 point = graph.GetSourcePointRel(edge);
 						float offset;
 						if (constraint != null && !constraint.AtAnySide)
 						{
@@ -992,7 +992,7 @@ internal sealed class EdgeComparers
 		{
 			PortSide constraint = Lookup.GetEdgeInfo(edge).Spc;
 			float offset;
-			Point2 point = Graph.GetSourcePoint(edge);
+			Point2 point = Graph.GetSourcePointRel(edge);
 			if (constraint != null && !constraint.AtAnySide)
 			{
 				offset = (sbyte)constraint.Side switch
@@ -1041,7 +1041,7 @@ internal sealed class EdgeComparers
 					for (Edge edge = node.FirstInEdge; edge != null; edge = edge.NextInEdge)
 					{
 						PortSide constraint = lookup.GetEdgeInfo(edge).Tpc;
-						Point2 point = graph.GetTargetPoint(edge);
+						Point2 point = graph.GetTargetPointRel(edge);
 						float offset;
 						if (constraint != null && !constraint.AtAnySide)
 						{
@@ -1103,7 +1103,7 @@ internal sealed class EdgeComparers
 		{
 			PortSide constraint = Lookup.GetEdgeInfo(edge).Tpc;
 			float offset;
-			Point2 point = Graph.GetTargetPoint(edge);
+			Point2 point = Graph.GetTargetPointRel(edge);
 			if (constraint != null && !constraint.AtAnySide)
 			{
 				offset = (sbyte)constraint.Side switch
@@ -1354,7 +1354,7 @@ internal sealed class EdgeComparers
 					for (int j = 0; j < eastEdges.Count; j++)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetSourcePoint(sorted).YCoord;
+						double coord = graph.GetSourcePointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;
@@ -1375,7 +1375,7 @@ internal sealed class EdgeComparers
 					for (int j = westEdges.Count - 1; j >= 0; j--)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetSourcePoint(sorted).YCoord;
+						double coord = graph.GetSourcePointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;
@@ -1395,7 +1395,7 @@ internal sealed class EdgeComparers
 					for (int j = otherEdges.Count - 1; j >= 0; j--)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetSourcePoint(sorted).XCoord;
+						double coord = graph.GetSourcePointRel(sorted).XCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;
@@ -1460,7 +1460,7 @@ internal sealed class EdgeComparers
 					for (int j = eastEdges.Count - 1; j >= 0; j--)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetTargetPoint(sorted).YCoord;
+						double coord = graph.GetTargetPointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;
@@ -1478,7 +1478,7 @@ internal sealed class EdgeComparers
 					for (int j = 0; j < westEdges.Count; j++)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetTargetPoint(sorted).YCoord;
+						double coord = graph.GetTargetPointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;
@@ -1496,7 +1496,7 @@ internal sealed class EdgeComparers
 					for (int j = otherEdges.Count - 1; j >= 0; j--)
 					{
 						Edge sorted = array[j];
-						double coord = graph.GetTargetPoint(sorted).XCoord;
+						double coord = graph.GetTargetPointRel(sorted).XCoord;
 						if (coord != lastCoord)
 						{
 							lastCoord = coord;

@@ -417,7 +417,7 @@ namespace GraphLayout
 							ForwardingLayerWrapper ports = this.GetNodePorts(graph, node);
 							// The comparer must run before end points are assigned, because the
 							// candidate positions depend on the order of the list.
-							ports.GetBounds().Sort(comparer);
+							ports.GetBounds().SortWith(comparer);
 							if (ports.GetBounds().Count >= 1)
 							{
 								double x = nodeLayout.X;

@@ -60,11 +60,11 @@ namespace GraphLayout
 					// given the shared side.
 					if (info.SourcePortConstraint == null || info.SourcePortConstraint.AtAnySide)
 					{
-						editor.imethod_32(edge, true, sourceSide);
+						editor.CreatePortEdgeDescriptor(edge, true, sourceSide);
 					}
 					if (info.TargetPortConstraint == null || info.TargetPortConstraint.AtAnySide)
 					{
-						editor.imethod_32(edge, false, targetSide);
+						editor.CreatePortEdgeDescriptor(edge, false, targetSide);
 					}
 				}
 				edges.Advance();

@@ -111,7 +111,7 @@ namespace GraphLayout
 								// and x 25 give 15.
 								if (previousIn.Source == currentIn.Source)
 								{
-									double sourceGap = System.Math.Abs(graph.GetSourcePointRelative(previousIn).X - graph.GetSourcePointRelative(currentIn).X);
+									double sourceGap = System.Math.Abs(graph.GetSourcePointRel(previousIn).X - graph.GetSourcePointRel(currentIn).X);
 									distanceMap.SetDouble(previousNode, sourceGap);
 									distanceSet = true;
 								}
@@ -124,7 +124,7 @@ namespace GraphLayout
 								currentOut = lastChainEdges[currentOut.Index];
 								if (previousOut.Target == currentOut.Target)
 								{
-									double targetGap = System.Math.Abs(graph.GetTargetPointRelative(previousOut).X - graph.GetTargetPointRelative(currentOut).X);
+									double targetGap = System.Math.Abs(graph.GetTargetPointRel(previousOut).X - graph.GetTargetPointRel(currentOut).X);
 									if (distanceSet)
 									{
 										double existing = distanceMap.GetDoubleValue(previousNode);

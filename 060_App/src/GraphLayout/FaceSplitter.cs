@@ -65,7 +65,7 @@ namespace GraphLayout
 			{
 				// The start face is whichever side of the first path edge has v1 on its boundary,
 				// tested by edge sources only.
-				tmpEdge = pathEdges.vmethod_28();
+				tmpEdge = pathEdges.FirstEdge();
 				if (recoverer.GetFace(tmpEdge).HasVertex(currentVertex))
 					selectedFace = recoverer.GetFace(tmpEdge);
 				else
@@ -96,14 +96,14 @@ namespace GraphLayout
 				// The anchor edges may be the edge just split, so they are moved onto the new
 				// halves to stay valid.
 				if (pathEdge == faceEdgeAfterE)
-					faceEdgeAfterE = (Edge) newFacePath.vmethod_28();
+					faceEdgeAfterE = (Edge) newFacePath.FirstEdge();
 				else if (recoverer.GetTwin(pathEdge) == faceEdgeAfterE)
-					faceEdgeAfterE = (Edge) newFacePath.vmethod_29();
+					faceEdgeAfterE = (Edge) newFacePath.LastEdge();
 				
 				if (pathEdge == faceEdgeLastE)
-					faceEdgeLastE = (Edge) newFacePath.vmethod_28();
+					faceEdgeLastE = (Edge) newFacePath.FirstEdge();
 				else if (recoverer.GetTwin(pathEdge) == faceEdgeLastE)
-					faceEdgeLastE = (Edge) newFacePath.vmethod_29();
+					faceEdgeLastE = (Edge) newFacePath.LastEdge();
 				
 				tmpEdge = graph.CreateEdge(currentVertex, nextVertex);
 				path.Add(tmpEdge);

@@ -390,7 +390,7 @@ namespace GraphLayout
 				// Incoming sources are chained in x order. Neighbours whose boxes overlap
 				// vertically get an extra edge, unless an edge between them already exists.
 				GraphAlgorithms.EdgeList2 sorted = new GraphAlgorithms.EdgeList2(nodeGroup.IncomingEdges);
-				sorted.Sort(new GroupingManager.SourceXComparer(graph));
+				sorted.SortWith(new GroupingManager.SourceXComparer(graph));
 				GraphAlgorithms.IEdgeCursor cursor = sorted.GetCursor2();
 				GraphAlgorithms.Edge previous = cursor.Edge;
 				App.Geometry.Rectangle2 previousBox = graph.GetRectangle(previous.Source);
@@ -409,7 +409,7 @@ namespace GraphLayout
 				}
 				// This is the same pass in y order, linking neighbours whose boxes overlap
 				// horizontally.
-				sorted.Sort(new GroupingManager.SourceYComparer(graph));
+				sorted.SortWith(new GroupingManager.SourceYComparer(graph));
 				cursor = sorted.GetCursor2();
 				previous = cursor.Edge;
 				previousBox = graph.GetRectangle(previous.Source);

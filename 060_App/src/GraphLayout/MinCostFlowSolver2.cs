@@ -139,7 +139,7 @@ namespace GraphLayout
 			queue = new IntPriorityQueue(flowGraph);
 			for (int i = 0; i < bundles.Count; i++)
 			{
-				PathBundle bundle = (PathBundle)bundles.imethod_8(i);
+				PathBundle bundle = (PathBundle)bundles.GetElementAt(i);
 				IEdgeCursor bundleEdges = bundle.Enumerate();
 				while (bundleEdges.IsValid)
 				{
@@ -350,7 +350,7 @@ namespace GraphLayout
 			}
 			for (int i = 0; i < visitedNodes.Count; i++)
 			{
-				int index = ((Vertex)visitedNodes.imethod_8(i)).Index;
+				int index = ((Vertex)visitedNodes.GetElementAt(i)).Index;
 				// Only settled nodes shift, by distance minus sink distance, which keeps the
 				// reduced costs non-negative on the edges the next search uses.
 				potentials[index] += distances[index] - sinkDistance;
@@ -366,12 +366,12 @@ namespace GraphLayout
 		{
 			for (int groupIndex = 0; groupIndex < intervalGroups.Count; groupIndex++)
 			{
-				ObjectList group = (ObjectList)intervalGroups.imethod_8(groupIndex);
+				ObjectList group = (ObjectList)intervalGroups.GetElementAt(groupIndex);
 				if (group.Count == 0)
 				{
 					continue;
 				}
-				PathBundle bundle = (PathBundle)group.imethod_8(0);
+				PathBundle bundle = (PathBundle)group.GetElementAt(0);
 				Edge edge = bundle.Enumerate().Edge;
 				Edge start = null;
 				Edge lastFlowing = null;

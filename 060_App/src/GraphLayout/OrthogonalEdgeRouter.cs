@@ -252,7 +252,7 @@ namespace GraphLayout {
 						if (distanceEdges.Count != 0) {
 							Geometry.RectangleBase.FrameRectangle bounds = sameLayerRouter.LayoutSameLayerEdges(graph, lookup, previousNode, node, distanceEdges);
 							if (bounds != null) {
-								distanceNodes.Add(editor.CreateDistanceNode(layer, bounds, (GraphAlgorithms.Edge[])distanceEdges.CopyToTypedArray(new GraphAlgorithms.Edge[distanceEdges.Count])));
+								distanceNodes.Add(editor.CreateLabelNode(layer, bounds, (GraphAlgorithms.Edge[])distanceEdges.CopyToTypedArray(new GraphAlgorithms.Edge[distanceEdges.Count])));
 								// The editor appends new nodes at the tail of the layer list. This
 								// cell is moved from there to sit beside the current cell, so the
 								// layer order shows where the node belongs.
@@ -363,7 +363,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(westLowerLeft, sideComparer);
 							for (int j = westLowerLeft.Count - 1; j >= 0; j--) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)westLowerLeft.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkAfter(proxyCell, cell);
@@ -383,7 +383,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(westLowerRight, sideComparer);
 							for (int j = westLowerRight.Count - 1; j >= 0; j--) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)westLowerRight.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkAfter(proxyCell, cell);
@@ -393,7 +393,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(westUpperLeft, sideComparer);
 							for (int j = 0; j < westUpperLeft.Count; j++) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)westUpperLeft.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkAfter(proxyCell, cell);
@@ -413,7 +413,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(westUpperRight, sideComparer);
 							for (int j = 0; j < westUpperRight.Count; j++) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)westUpperRight.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkAfter(proxyCell, cell);
@@ -426,7 +426,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(eastUpperLeft, sideComparer);
 							for (int j = eastUpperLeft.Count - 1; j >= 0; j--) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)eastUpperLeft.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkBefore(proxyCell, eastAnchor);
@@ -448,7 +448,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(eastUpperRight, sideComparer);
 							for (int j = eastUpperRight.Count - 1; j >= 0; j--) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)eastUpperRight.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkBefore(proxyCell, eastAnchor);
@@ -459,7 +459,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(eastLowerLeft, sideComparer);
 							for (int j = 0; j < eastLowerLeft.Count; j++) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)eastLowerLeft.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkBefore(proxyCell, eastAnchor);
@@ -481,7 +481,7 @@ namespace GraphLayout {
 							CollectionUtils.SortListWith(eastLowerRight, sideComparer);
 							for (int j = 0; j < eastLowerRight.Count; j++) {
 								GraphAlgorithms.Edge edge = (GraphAlgorithms.Edge)eastLowerRight.GetElementAt(j);
-								switchProxyNodes.Add(editor.CreateSameLayerSwitchProxy(layer, node, edge));
+								switchProxyNodes.Add(editor.InsertNode(layer, node, edge));
 								GraphAlgorithms.ChainLink proxyCell = nodes.LastCell;
 								nodes.RemoveCell(proxyCell);
 								nodes.LinkBefore(proxyCell, eastAnchor);
@@ -504,7 +504,7 @@ namespace GraphLayout {
 		public virtual void Rewind(App.Maps.LayoutGraph graph, App.Grid.Layout.ILayerCollection layers, App.Grid.Layout.INodeLookup lookup, App.Grid.Layout.IGraphEditor editor) {
 			for (int i = 0; i < proxyNodes.Count; i++) {
 				GraphAlgorithms.Vertex proxy = (GraphAlgorithms.Vertex)proxyNodes.GetElementAt(i);
-				editor.DestroyProxyNode(proxy);
+				editor.ReplaceProxyNode(proxy);
 			}
 			proxyNodes.Clear();
 		}
@@ -538,7 +538,7 @@ namespace GraphLayout {
 						}
 					}
 				}
-				editor.DestroySameLayerSwitchProxy(proxy);
+				editor.DestroyNode(proxy);
 			}
 			switchProxyNodes.Clear();
 		}
@@ -549,7 +549,7 @@ namespace GraphLayout {
 		public virtual void Resume(App.Maps.LayoutGraph graph, App.Grid.Layout.ILayerCollection layers, App.Grid.Layout.INodeLookup lookup, App.Grid.Layout.IGraphEditor editor) {
 			for (int i = 0; i < distanceNodes.Count; i++) {
 				GraphAlgorithms.Vertex distanceNode = (GraphAlgorithms.Vertex)distanceNodes.GetElementAt(i);
-				editor.DestroyDistanceNode(distanceNode);
+				editor.DestroyLabelNode(distanceNode);
 			}
 			distanceNodes.Clear();
 		}
@@ -609,10 +609,10 @@ namespace GraphLayout {
 			App.Maps.PortSide targetSide = edgeInfo.TargetPortConstraint;
 			if (sourceSide != null && targetSide != null) {
 				if (sourceSide.AtSouth && targetSide.AtNorth) {
-					sameLayerProxyNodes.Add(editor.CreateSameLayerProxy(layer, edge));
+					sameLayerProxyNodes.Add(editor.SplitEdgeAt(layer, edge));
 				}
 				else if (sourceSide.AtNorth && targetSide.AtSouth) {
-					sameLayerProxyNodes.Add(editor.CreateSameLayerProxy(layer, edge));
+					sameLayerProxyNodes.Add(editor.SplitEdgeAt(layer, edge));
 				}
 			}
 		}
@@ -624,12 +624,12 @@ namespace GraphLayout {
 		public virtual void StepBackward(App.Maps.LayoutGraph graph, App.Grid.Layout.ILayerList layer, App.Grid.Layout.IEdgeDescriptor edgeInfo, App.Grid.Layout.IGraphEditor editor, GraphAlgorithms.Vertex node, GraphAlgorithms.Edge edge) {
 			if (node == edge.Target) {
 				if (edgeInfo.TargetPortConstraint != null && edgeInfo.TargetPortConstraint.AtSouth) {
-					GraphAlgorithms.Edge proxyEdge = editor.CreateConnectorProxyForEdge(layer, edge, node);
+					GraphAlgorithms.Edge proxyEdge = editor.RouteThroughLayer(layer, edge, node);
 					connectorProxyEdges.Add(proxyEdge);
 				}
 			}
 			else if (edgeInfo.SourcePortConstraint != null && edgeInfo.SourcePortConstraint.AtNorth) {
-				GraphAlgorithms.Edge proxyEdge = editor.CreateConnectorProxyForEdge(layer, edge, node);
+				GraphAlgorithms.Edge proxyEdge = editor.RouteThroughLayer(layer, edge, node);
 				connectorProxyEdges.Add(proxyEdge);
 			}
 		}
@@ -645,7 +645,7 @@ namespace GraphLayout {
 			}
 			for (int j = 0; j < sameLayerProxyNodes.Count; j++) {
 				GraphAlgorithms.Vertex proxy = (GraphAlgorithms.Vertex)sameLayerProxyNodes.GetElementAt(j);
-				editor.DestroySameLayerProxy(proxy);
+				editor.MergeEdgeAt(proxy);
 			}
 			sameLayerProxyNodes.Clear();
 			sameLayerProxyNodes = null;

@@ -1003,7 +1003,7 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual void AssignTracksByPriority()
 		{
-			IntPriorityQueue queue = new IntPriorityQueue(this.graph);
+			Algorithms.IntPriorityQueue queue = new Algorithms.IntPriorityQueue(this.graph);
 			this.sidePlans = this.graph.CreateNodeMap();
 			for (INodeCursor cursor = this.graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
@@ -1173,7 +1173,7 @@ namespace GraphLayout
 
 		internal virtual void AssignSelectedTracks()
 		{
-			IntPriorityQueue queue = new IntPriorityQueue(this.graph);
+			Algorithms.IntPriorityQueue queue = new Algorithms.IntPriorityQueue(this.graph);
 			this.sidePlans = this.graph.CreateNodeMap();
 			ITypedAccessor selected = this.graph.GetDataProvider(LayouterKeys.object_2);
 			for (INodeCursor cursor = this.graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
@@ -1300,7 +1300,7 @@ namespace GraphLayout
 				}
 			}
 			this.graph.RegisterNodeMap(marked);
-			IntPriorityQueue queue = new IntPriorityQueue(this.graph);
+			Algorithms.IntPriorityQueue queue = new Algorithms.IntPriorityQueue(this.graph);
 			this.sidePlans = this.graph.CreateNodeMap();
 			for (INodeCursor cursor = groupNodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{

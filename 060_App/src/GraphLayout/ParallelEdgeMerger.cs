@@ -63,14 +63,14 @@ namespace GraphLayout
 								parallelEdges.SetObject(edge, merged);
 								parallelEdges.SetObject(existing, null);
 								merged.Add(existing);
-								hiddenEdges.Push(existing);
+								hiddenEdges.PushFirst(existing);
 								graph.RemoveEdgeSilently(existing);
 							}
 							else
 							{
 								EdgeList2 merged = (EdgeList2)parallelEdges.GetValue(existing);
 								merged.Add(edge);
-								hiddenEdges.Push(edge);
+								hiddenEdges.PushFirst(edge);
 								graph.RemoveEdgeSilently(edge);
 							}
 						}

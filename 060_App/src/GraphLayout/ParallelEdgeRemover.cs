@@ -56,7 +56,7 @@ namespace GraphLayout
 			{
 				if (cursor.Edge.SelfLoop)
 				{
-					this.removedEdges.Push(cursor.Edge);
+					this.removedEdges.PushFirst(cursor.Edge);
 					this.workGraph.RemoveEdgeSilently(cursor.Edge);
 				}
 				cursor.Advance();
@@ -88,7 +88,7 @@ namespace GraphLayout
 						}
 						else
 						{
-							this.removedEdges.Push(edge);
+							this.removedEdges.PushFirst(edge);
 							this.workGraph.RemoveEdgeSilently(edge);
 						}
 					}

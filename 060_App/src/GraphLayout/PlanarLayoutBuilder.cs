@@ -529,8 +529,8 @@ namespace GraphLayout
                     }
 
                     graph.SetPath(edge, new PointPath(points));
-                    graph.SetSourcePointRelative(edge, new Point2(0.0, 0.0));
-                    graph.SetTargetPointRelative(edge, new Point2(0.0, 0.0));
+                    graph.SetSourcePointRel(edge, new Point2(0.0, 0.0));
+                    graph.SetTargetPointRel(edge, new Point2(0.0, 0.0));
                     edges.Advance();
                 }
             }

@@ -446,13 +446,13 @@ namespace GraphLayout
 				if (leftList != null)
 				{
 					this.LeftComparer.SetReferenceNode(node);
-					leftList.Sort(this.LeftComparer);
+					leftList.SortWith(this.LeftComparer);
 				}
 				rightList = (EdgeList2)rightIncident.GetValue(node);
 				if (rightList != null)
 				{
 					this.RightComparer.SetReferenceNode(node);
-					rightList.Sort(this.RightComparer);
+					rightList.SortWith(this.RightComparer);
 				}
 				Edge edge = (Edge)leftEdges.GetValue(node);
 				if (edge != null)

@@ -362,7 +362,7 @@ internal class PlanarizerBase2 : IEditableContainer
             EdgeList2 incoming = (EdgeList2)incomingOrders.GetValue(node);
             if (incoming != null && !incoming.Empty)
             {
-                orientation.SetFirstIncoming(node, incoming.vmethod_28());
+                orientation.SetFirstIncoming(node, incoming.FirstEdge());
                 edgeCursor = incoming.GetCursor2();
                 while (edgeCursor.IsValid)
                 {
@@ -384,7 +384,7 @@ internal class PlanarizerBase2 : IEditableContainer
             outgoing = (EdgeList2)outgoingOrders.GetValue(node);
             if (outgoing != null && !outgoing.Empty)
             {
-                orientation.SetFirstOutgoing(node, outgoing.vmethod_28());
+                orientation.SetFirstOutgoing(node, outgoing.FirstEdge());
                 edgeCursor = outgoing.GetCursor2();
                 while (edgeCursor.IsValid)
                 {

@@ -129,11 +129,11 @@ namespace GraphLayout
 			// The first and last path edges map back to the original edge at the node the route
 			// left or entered, and the neighbour before it fixes where the new edge is inserted
 			// around that node.
-			Edge originalEdge = (Edge)originalEdges.GetValue(path.vmethod_28());
+			Edge originalEdge = (Edge)originalEdges.GetValue(path.FirstEdge());
 			IEdgeCursor aroundCursor = edge.Source.EnumerateInEdgeListFrom(originalEdge);
 			aroundCursor.MoveBackwardWrap();
 			Edge sourceTwin = planarMap.GetTwin(aroundCursor.Edge);
-			originalEdge = (Edge)originalEdges.GetValue(path.vmethod_29());
+			originalEdge = (Edge)originalEdges.GetValue(path.LastEdge());
 			aroundCursor = edge.Target.EnumerateInEdgeListFrom(originalEdge);
 			aroundCursor.MoveBackwardWrap();
 			Edge targetTwin = planarMap.GetTwin(aroundCursor.Edge);
@@ -141,9 +141,9 @@ namespace GraphLayout
 			graph.RegisterEdgeMap(originalEdges);
 			// If the route left through the outer face, the new edge becomes the start node's
 			// first outgoing edge, taken in the direction that leaves the start node.
-			if (path.vmethod_28() == startOuterEdge)
+			if (path.FirstEdge() == startOuterEdge)
 			{
-				Edge firstEdge = splitEdges.vmethod_28();
+				Edge firstEdge = splitEdges.FirstEdge();
 				if (firstEdge.Source == startNode)
 				{
 					orientation.SetFirstOutgoing(startNode, firstEdge);
@@ -153,9 +153,9 @@ namespace GraphLayout
 					orientation.SetFirstOutgoing(startNode, planarMap.GetTwin(firstEdge));
 				}
 			}
-			if (path.vmethod_29() == endOuterEdge)
+			if (path.LastEdge() == endOuterEdge)
 			{
-				Edge lastEdge = splitEdges.vmethod_29();
+				Edge lastEdge = splitEdges.LastEdge();
 				if (lastEdge.Source == endNode)
 				{
 					orientation.SetFirstIncoming(endNode, lastEdge);

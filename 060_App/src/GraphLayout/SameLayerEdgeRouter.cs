@@ -86,7 +86,7 @@ internal class SameLayerEdgeRouter
         {
             graph.RemoveEdgeSilently(edge);
         }
-        graphEditor.imethod_4(edge);
+        graphEditor.RemoveEdge(edge);
         sameLayerEdges.Add(edge);
     }
 
@@ -534,18 +534,18 @@ internal class SameLayerEdgeRouter
                         {
                             continue;
                         }
-                        editor.imethod_31(edge);
+                        editor.RemoveEdgeDescriptor(edge);
                         if (isSource)
                         {
                             // Port strength carries over from the old constraint; without one the
                             // new side is weak.
-                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
-                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
+                            editor.CreatePortEdgeDescriptor(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
+                            editor.CreatePortEdgeDescriptor(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
                         }
                         else
                         {
-                            editor.imethod_32(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
-                            editor.imethod_32(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
+                            editor.CreatePortEdgeDescriptor(edge, false, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.West, nearSide != null && nearSide.Strong));
+                            editor.CreatePortEdgeDescriptor(edge, true, App.Maps.PortSide.ForSideStrength(App.Maps.SideKind.East, farSide != null && farSide.Strong));
                         }
                     }
                 }

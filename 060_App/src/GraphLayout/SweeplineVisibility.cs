@@ -797,8 +797,8 @@ namespace GraphLayout
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
-				this.graph.SetSourcePointRelative(edge, Point2.Transpose(this.graph.GetSourcePointRelative(edge)));
-				this.graph.SetTargetPointRelative(edge, Point2.Transpose(this.graph.GetTargetPointRelative(edge)));
+				this.graph.SetSourcePointRel(edge, Point2.Transpose(this.graph.GetSourcePointRel(edge)));
+				this.graph.SetTargetPointRel(edge, Point2.Transpose(this.graph.GetTargetPointRel(edge)));
 				IPathLayout path = this.graph.GetEdgeLayout(edge);
 				for (int i = 0; i < path.GetPointCount(); i++)
 				{
@@ -857,7 +857,7 @@ namespace GraphLayout
 			{
 				return new RectangleBase.FrameRectangle(0.0, 0.0, 0.0, 0.0);
 			}
-			RectangleBase bounds = LayoutUtilities.GetGraphBounds(this.graph, this.nodes.Nodes(), this.edges.Edges());
+			RectangleBase bounds = LayoutUtilities.GetGraphBounds(this.graph, this.nodes.GetNodeCursor(), this.edges.GetCursor2());
 			return new RectangleBase.FrameRectangle((int)bounds.X, (int)bounds.Y, (int)bounds.Width, (int)bounds.Height);
 		}
 
@@ -876,7 +876,7 @@ namespace GraphLayout
 			this.eventBuckets = new GroupFilter();
 			this.patchAdjacency = new SegmentFilter();
 			this.vertexPatches = new NodeValueStore();
-			for (INodeCursor nodeCursor = this.nodes.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = this.nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				this.vertexPatches.Store((Vertex)nodeCursor.Current, new DirectionalBuckets());
 			}
@@ -920,7 +920,7 @@ namespace GraphLayout
 			}
 			if (this.vertical)
 			{
-				for (INodeCursor nodeCursor = this.nodes.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+				for (INodeCursor nodeCursor = this.nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 				{
 					DirectionalBuckets buckets = (DirectionalBuckets)this.vertexPatches.GetValue((Vertex)nodeCursor.Current);
 					buckets.North = this.ToSegmentList(buckets.North);
@@ -930,7 +930,7 @@ namespace GraphLayout
 				}
 				return;
 			}
-			for (INodeCursor nodeCursor = this.nodes.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = this.nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				DirectionalBuckets buckets = (DirectionalBuckets)this.vertexPatches.GetValue((Vertex)nodeCursor.Current);
 				buckets.West = this.ToSegmentList(buckets.West);
@@ -1822,7 +1822,7 @@ namespace GraphLayout
 		private void AddNodeEvents()
 		{
 			ITypedAccessor groupBorderNodes = this.graph.GetDataProvider(GroupNodeRouterStage.GroupBorderNodeKey);
-			for (INodeCursor nodeCursor = this.nodes.Nodes(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = this.nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
 				Rectangle2 box = this.graph.GetRectangle(node);
@@ -1850,12 +1850,12 @@ namespace GraphLayout
 			// Marks the edges under routing. IsSightBlocked only looks at ports of the edges left
 			// unmarked.
 			IMutablePropertyStore routedEdges = MapFactory.EdgeMapFromBools(new bool[this.graph.EdgeCount]);
-			for (IEdgeCursor edgeCursor = this.edges.Edges(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (IEdgeCursor edgeCursor = this.edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				routedEdges.SetBool(edgeCursor.Edge, true);
 			}
 			ITypedAccessor groupBorderNodes = this.graph.GetDataProvider(GroupNodeRouterStage.GroupBorderNodeKey);
-			for (IEdgeCursor edgeCursor = this.edges.Edges(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (IEdgeCursor edgeCursor = this.edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				Edge edge = edgeCursor.Edge;
 				double extension = this.halo;

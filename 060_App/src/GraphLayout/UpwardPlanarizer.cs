@@ -230,13 +230,13 @@ namespace GraphLayout
 				if (leftEdges != null)
 				{
 					LeftComparer.SetNode(node);
-					leftEdges.Sort(LeftComparer);
+					leftEdges.SortWith(LeftComparer);
 				}
 				EdgeList2 rightEdges = (EdgeList2)rightMap.GetValue(node);
 				if (rightEdges != null)
 				{
 					RightComparer.SetNode(node);
-					rightEdges.Sort(RightComparer);
+					rightEdges.SortWith(RightComparer);
 				}
 				Edge edge = (Edge)firstEdges.GetValue(node);
 				if (edge != null)

@@ -61,7 +61,7 @@ namespace GraphLayout
 			INodeCursor starts = (randomized ? ShuffleNodes(startNodes.GetNodeCursor()) : startNodes.GetNodeCursor());
 			while (starts.IsValid)
 			{
-				readyNodes.Push(starts.Node);
+				readyNodes.PushFirst(starts.Node);
 				starts.Advance();
 			}
 			visited2 = new bool[edgeGraph.NodeCount];
@@ -89,7 +89,7 @@ namespace GraphLayout
 							if (fixedEdges.GetBoolValue(edge))
 							{
 								Vertex source = edge.Source;
-								readyNodes.Push(source);
+								readyNodes.PushFirst(source);
 							}
 							outEdges.Advance();
 						}
@@ -104,7 +104,7 @@ namespace GraphLayout
 								unfixedInDegree[index]--;
 								if (IsReady(neighbor))
 								{
-									readyNodes.Push(neighbor);
+									readyNodes.PushFirst(neighbor);
 								}
 							}
 							degrees[index]--;
@@ -223,7 +223,7 @@ namespace GraphLayout
 						unfixedInDegree[index]--;
 						if (IsReady(neighbor))
 						{
-							readyNodes.Push(neighbor);
+							readyNodes.PushFirst(neighbor);
 							// Tells the pending loop in SortUpward to stop so the freed node is
 							// handled first.
 							stopRequested = true;

@@ -1041,7 +1041,7 @@ namespace Hierarchic.Layering {
 					}
 					if (!flag)
 					{
-						sources.Add(component.vmethod_28());
+						sources.Add(component.GetFirstNode());
 					}
 				}
 			}

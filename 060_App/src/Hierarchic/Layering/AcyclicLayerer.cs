@@ -124,13 +124,13 @@ namespace Hierarchic.Layering
 		{
 			NodeList order = GraphSorting.TopologicalSortDfs(graph);
 			order.Reverse();
-			INodeCursor cursor = order.Nodes();
+			INodeCursor cursor = order.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				layers.SetInt(cursor.Node, 0);
 				cursor.Advance();
 			}
-			INodeCursor ordered = order.Nodes();
+			INodeCursor ordered = order.GetNodeCursor();
 			int maxLayer = 0;
 			while (ordered.IsValid)
 			{

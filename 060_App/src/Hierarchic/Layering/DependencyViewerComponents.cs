@@ -180,7 +180,7 @@ namespace Hierarchic.Layering
                     // range starts as the free interval of the chain's first element; it is
                     // intersected with each further cell's interval while the intersection stays
                     // non-empty.
-                    Vertex node = chain.vmethod_28();
+                    Vertex node = chain.GetFirstNode();
                     range[0] = this.GetBoundary(node, true);
                     range[1] = this.GetBoundary(node, false);
                     ChainLink start = chain.FirstCell;
@@ -424,7 +424,7 @@ namespace Hierarchic.Layering
                 double shift = this.AverageDisplacement(group.GetCursor(), direction);
                 if (shift < 0.0)
                 {
-                    shift = this.ClampDisplacement(group.vmethod_28(), shift);
+                    shift = this.ClampDisplacement(group.GetFirstNode(), shift);
                     this.MoveNodes(group.GetCursor(), shift);
                 }
                 else
@@ -466,7 +466,7 @@ namespace Hierarchic.Layering
                     if (cell != null)
                     {
                         NodeList right = (NodeList)cell.Info;
-                        if (this.HasRoomBetween((Vertex)left.Last, right.vmethod_28()))
+                        if (this.HasRoomBetween((Vertex)left.Last, right.GetFirstNode()))
                         {
                             double leftShift = this.AverageDisplacement(left.GetCursor(), direction);
                             double rightShift = this.AverageDisplacement(right.GetCursor(), direction);

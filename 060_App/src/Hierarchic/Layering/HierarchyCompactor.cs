@@ -59,7 +59,7 @@ namespace Hierarchic.Layering
 			for (layerIndex = 0; layerIndex < layers.Length; layerIndex++)
 			{
 				int position = 0;
-				cursor = layers[layerIndex].Nodes();
+				cursor = layers[layerIndex].GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
@@ -74,7 +74,7 @@ namespace Hierarchic.Layering
 			Edge[] layerLinks = new Edge[layers.Length - 1];
 			for (layerIndex = 0; layerIndex < layers.Length - 1; layerIndex++)
 			{
-				cursor = layers[layerIndex].Nodes();
+				cursor = layers[layerIndex].GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					if (cursor.Node.OutDegree > 0)
@@ -106,7 +106,7 @@ namespace Hierarchic.Layering
 				Vertex previousBlock = null;
 				Vertex previousNode = null;
 				int offset = 0;
-				cursor = layers[layerIndex].Nodes();
+				cursor = layers[layerIndex].GetNodeCursor();
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
@@ -147,10 +147,10 @@ namespace Hierarchic.Layering
 				for (layerIndex = 0; layerIndex < layers.Length - 1; layerIndex++)
 				{
 					Edge link = layerLinks[layerIndex];
-					double sourceX = this.CurrentGraph.GetSourcePoint(link).X;
-					double targetX = this.CurrentGraph.GetTargetPoint(link).X;
+					double sourceX = this.CurrentGraph.GetSourcePointRel(link).X;
+					double targetX = this.CurrentGraph.GetTargetPointRel(link).X;
 					int shift = coordinates.GetIntValue(nodeBlocks[link.Source.Index]) - coordinates.GetIntValue(nodeBlocks[link.Target.Index]) + (int)(2520.0 * (sourceX - targetX));
-					INodeCursor nextLayer = layers[layerIndex + 1].Nodes();
+					INodeCursor nextLayer = layers[layerIndex + 1].GetNodeCursor();
 					while (nextLayer.IsValid)
 					{
 						Vertex nextNode = nextLayer.Node;
@@ -262,8 +262,8 @@ namespace Hierarchic.Layering
 						Edge toTarget = constraintGraph.CreateEdge(bendBlock, targetBlock);
 						edgeCosts.SetInt(toSource, weight);
 						edgeCosts.SetInt(toTarget, weight);
-						double sourceX = 2520.0 * this.CurrentGraph.GetSourcePoint(edge).X;
-						double targetX = 2520.0 * this.CurrentGraph.GetTargetPoint(edge).X;
+						double sourceX = 2520.0 * this.CurrentGraph.GetSourcePointRel(edge).X;
+						double targetX = 2520.0 * this.CurrentGraph.GetTargetPointRel(edge).X;
 						if (sourceX > targetX)
 						{
 							// Port offsets are rounded to whole scaled units so the solver always
@@ -327,7 +327,7 @@ namespace Hierarchic.Layering
 				this.CurrentGraph.SetCenter(placed, (double)coordinates.GetIntValue(nodeBlocks[placed.Index]) / 2520.0, this.CurrentGraph.GetCenterY(placed));
 				placement.Advance();
 			}
-			IEdgeCursor added = addedEdges.Edges();
+			IEdgeCursor added = addedEdges.GetCursor2();
 			while (added.IsValid)
 			{
 				this.CurrentGraph.RemoveEdge(added.Edge);

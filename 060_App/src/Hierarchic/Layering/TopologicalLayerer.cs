@@ -75,13 +75,13 @@ namespace Hierarchic.Layering
 			NodeList order = GraphSorting.TopologicalSortDfs(graph);
 			order.Reverse();
 			int maxLayer = 0;
-			INodeCursor cursor = order.Nodes();
+			INodeCursor cursor = order.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				layers.SetInt(cursor.Node, -1);
 				cursor.Advance();
 			}
-			INodeCursor ordered = order.Nodes();
+			INodeCursor ordered = order.GetNodeCursor();
 			while (ordered.IsValid)
 			{
 				Vertex node = ordered.Node;

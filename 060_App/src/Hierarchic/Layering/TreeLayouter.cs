@@ -98,7 +98,7 @@ namespace Hierarchic.Layering
 			INodeCursor[] layerCursors = new INodeCursor[layers.Length];
 			for (int i = 0; i < layers.Length; i++)
 			{
-				layerCursors[i] = layers[i].Nodes();
+				layerCursors[i] = layers[i].GetNodeCursor();
 			}
 			base.ComputeLayerCoordinates(graph, layerCursors);
 			GenericTreeLayouter treeLayouter = new GenericTreeLayouter();

@@ -152,9 +152,9 @@ namespace Hierarchic.Layering {
 				Vertex p = (Vertex)(c.Get(o));
 				Vertex q = (Vertex)(d.Get(o));
 				int r = layers.GetIntValue(((NodeList)
-				(groupedNodes.GetValue(p))).vmethod_28());
+				(groupedNodes.GetValue(p))).GetFirstNode());
 				int s = layers.GetIntValue(((NodeList)
-				(groupedNodes.GetValue(q))).vmethod_28());
+				(groupedNodes.GetValue(q))).GetFirstNode());
 				// Pairs already on different layers keep their order and their current distance,
 				// with weight 1.
 				if (((object)p) != ((object)q)) {

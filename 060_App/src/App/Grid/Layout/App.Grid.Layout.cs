@@ -1136,7 +1136,7 @@ namespace App.Grid.Layout
 						Vertex previous = (Vertex)lastBegin.Get(associatedNode);
 						if (previous != null && previous.FindOutEdgeTo(node) == null)
 						{
-							editor.imethod_34(previous, node);
+							editor.ConnectNodes(previous, node);
 						}
 						lastBegin.Put(associatedNode, node);
 					}
@@ -1146,7 +1146,7 @@ namespace App.Grid.Layout
 						Vertex previous = (Vertex)lastEnd.Get(associatedNode);
 						if (previous != null && previous.FindOutEdgeTo(node) == null)
 						{
-							editor.imethod_34(previous, node);
+							editor.ConnectNodes(previous, node);
 						}
 						lastEnd.Put(associatedNode, node);
 					}
@@ -1620,8 +1620,8 @@ namespace App.Grid.Layout
 						else if (this.IsDescendantOf(target, source))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else
 						{
@@ -1634,20 +1634,20 @@ namespace App.Grid.Layout
 						if (this.IsDescendantOf(target, source))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (this.IsDescendantOf(source, targetBounds.Node))
 						{
 							layer = lastLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (object.ReferenceEquals(source, targetBounds.Node))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (firstLayer.Index > targetBounds.LastLayer.Index)
 						{
@@ -1671,7 +1671,7 @@ namespace App.Grid.Layout
 							layer = layers.GetLayer(index);
 						}
 					}
-					Vertex dummy = editor.imethod_35(source, sourceBounds, layer, edge);
+					Vertex dummy = editor.CreateGroupNode(source, sourceBounds, layer, edge);
 					Point2 port = this.LayoutGraph.GetSourcePointAbs(edge);
 					this.hierarchy.AddItem(dummy, sourceBounds);
 					this.LayoutGraph.SetEdgeEnds(edge, dummy, edge.Target);
@@ -1704,8 +1704,8 @@ namespace App.Grid.Layout
 						else if (this.IsDescendantOf(source, target))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else
 						{
@@ -1718,20 +1718,20 @@ namespace App.Grid.Layout
 						if (this.IsDescendantOf(source, target))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (this.IsDescendantOf(target, sourceBounds.Node))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (object.ReferenceEquals(target, sourceBounds.Node))
 						{
 							layer = firstLayer;
-							editor.imethod_32(edge, true, PortSide.ForSide(SideKind.South));
-							editor.imethod_32(edge, false, PortSide.ForSide(SideKind.North));
+							editor.CreatePortEdgeDescriptor(edge, true, PortSide.ForSide(SideKind.South));
+							editor.CreatePortEdgeDescriptor(edge, false, PortSide.ForSide(SideKind.North));
 						}
 						else if (firstLayer.Index > sourceBounds.LastLayer.Index)
 						{
@@ -1753,7 +1753,7 @@ namespace App.Grid.Layout
 							layer = layers.GetLayer(index);
 						}
 					}
-					Vertex dummy = editor.imethod_35(target, targetBounds, layer, edge);
+					Vertex dummy = editor.CreateGroupNode(target, targetBounds, layer, edge);
 					Point2 port = this.LayoutGraph.GetTargetPointAbs(edge);
 					this.hierarchy.AddItem(dummy, targetBounds);
 					this.LayoutGraph.SetEdgeEnds(edge, edge.Source, dummy);

@@ -228,8 +228,8 @@ namespace App.Grid.Layout
 						}
 						ObjectLinkedList points = graph.GetPoints(edge);
 						Edge sameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.Info;
-						points.AddFirst(graph.GetSourcePoint(sameLayerEdge));
-						points.AddLast(graph.GetTargetPoint(edge));
+						points.AddFirst(graph.GetSourcePointRel(sameLayerEdge));
+						points.AddLast(graph.GetTargetPointRel(edge));
 						Point2 end = (Point2) points.Last;
 						Point2 start = (Point2) points.First;
 						ChainLink link = points.LastCell.GetNext();
@@ -260,8 +260,8 @@ namespace App.Grid.Layout
 						}
 						ObjectLinkedList points = graph.GetPoints(edge);
 						Edge sameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.Info;
-						points.AddLast(graph.GetTargetPoint(sameLayerEdge));
-						points.AddFirst(graph.GetSourcePoint(edge));
+						points.AddLast(graph.GetTargetPointRel(sameLayerEdge));
+						points.AddFirst(graph.GetSourcePointRel(edge));
 						Point2 end = (Point2) points.Last;
 						Point2 start = (Point2) points.First;
 						ChainLink link = points.FirstCell.GetPrevious();
@@ -293,13 +293,13 @@ namespace App.Grid.Layout
 						Edge secondSameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.GetPrevious().Info;
 						if (firstSameLayerEdge.GetOpposite(node) == edge.Source)
 						{
-							points.AddFirst(graph.GetSourcePoint(firstSameLayerEdge));
-							points.AddLast(graph.GetTargetPoint(secondSameLayerEdge));
+							points.AddFirst(graph.GetSourcePointRel(firstSameLayerEdge));
+							points.AddLast(graph.GetTargetPointRel(secondSameLayerEdge));
 						}
 						else
 						{
-							points.AddFirst(graph.GetSourcePoint(secondSameLayerEdge));
-							points.AddLast(graph.GetTargetPoint(firstSameLayerEdge));
+							points.AddFirst(graph.GetSourcePointRel(secondSameLayerEdge));
+							points.AddLast(graph.GetTargetPointRel(firstSameLayerEdge));
 						}
 						Point2 start = (Point2) points.First;
 						Point2 end = (Point2) points.Last;
@@ -392,8 +392,8 @@ namespace App.Grid.Layout
 							sourceNode = edge.Source;
 							targetNode = edge.Target;
 							edge = groupEdge;
-							sourcePoint = graph.GetSourcePoint(edge);
-							targetPoint = graph.GetTargetPoint(edge);
+							sourcePoint = graph.GetSourcePointRel(edge);
+							targetPoint = graph.GetTargetPointRel(edge);
 						}
 						else
 						{
@@ -402,14 +402,14 @@ namespace App.Grid.Layout
 								sourceNode = edge.Source;
 								edge = lookup.GetEdgeInfo(edge).AssociatedEdge;
 								targetNode = edge.Target;
-								sourcePoint = graph.GetSourcePoint(edge);
+								sourcePoint = graph.GetSourcePointRel(edge);
 							}
 							if (targetInfo.Type == NodeKind.InEdgeHub || targetInfo.Type == NodeKind.OutEdgeHub)
 							{
 								targetNode = edge.Target;
 								edge = lookup.GetEdgeInfo(edge).AssociatedEdge;
 								sourceNode = edge.Source;
-								targetPoint = graph.GetTargetPoint(edge);
+								targetPoint = graph.GetTargetPointRel(edge);
 							}
 						}
 						ObjectLinkedList points = graph.GetPoints(edge);
@@ -429,7 +429,7 @@ namespace App.Grid.Layout
 							}
 							if (inEdge != null)
 							{
-								points.AddFirst(graph.GetSourcePoint(inEdge));
+								points.AddFirst(graph.GetSourcePointRel(inEdge));
 							}
 						}
 						if (targetPoint != null)
@@ -445,7 +445,7 @@ namespace App.Grid.Layout
 							}
 							if (outEdge != null)
 							{
-								points.AddLast(graph.GetTargetPoint(outEdge));
+								points.AddLast(graph.GetTargetPointRel(outEdge));
 							}
 						}
 						// Bends interpolate only within their own layer's extent, unlike hubs,

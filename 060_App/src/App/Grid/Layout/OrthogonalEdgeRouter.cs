@@ -74,12 +74,12 @@ namespace App.Grid.Layout
 								if (edgeInfo.UpperSameLayerEdge)
 								{
 									editor.CreateReverseDummyEdge(dummy, node, edge, false, true);
-									editor.CreateDummyEdge(dummy, edge.Target, edge, false, true);
+									editor.CreateEdge(dummy, edge.Target, edge, false, true);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.InDegree);
 								}
 								else
 								{
-									editor.CreateDummyEdge(node, dummy, edge, true, false);
+									editor.CreateEdge(node, dummy, edge, true, false);
 									editor.CreateReverseDummyEdge(edge.Target, dummy, edge, true, false);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.OutDegree);
 								}
@@ -395,27 +395,27 @@ namespace App.Grid.Layout
 					{
 						if (firstOutInfo.TargetPortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, firstOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, firstOutInfo.TargetPortConstraint);
 						}
 						if (lastOutInfo.TargetPortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, lastOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePointRel(edge, graph.GetTargetPoint(firstOutEdge));
-						graph.SetTargetPointRel(edge, graph.GetTargetPoint(lastOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPointRel(firstOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPointRel(lastOutEdge));
 					}
 					else
 					{
 						if (lastOutInfo.TargetPortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, lastOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, lastOutInfo.TargetPortConstraint);
 						}
 						if (firstOutInfo.TargetPortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, firstOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePointRel(edge, graph.GetTargetPoint(lastOutEdge));
-						graph.SetTargetPointRel(edge, graph.GetTargetPoint(firstOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPointRel(lastOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPointRel(firstOutEdge));
 					}
 				}
 				else
@@ -428,27 +428,27 @@ namespace App.Grid.Layout
 					{
 						if (firstInInfo.SourcePortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, firstInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, firstInInfo.SourcePortConstraint);
 						}
 						if (lastInInfo.SourcePortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, lastInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePointRel(edge, graph.GetSourcePoint(firstInEdge));
-						graph.SetTargetPointRel(edge, graph.GetSourcePoint(lastInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePointRel(firstInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePointRel(lastInEdge));
 					}
 					else
 					{
 						if (lastInInfo.SourcePortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, lastInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, lastInInfo.SourcePortConstraint);
 						}
 						if (firstInInfo.SourcePortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, firstInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePointRel(edge, graph.GetSourcePoint(lastInEdge));
-						graph.SetTargetPointRel(edge, graph.GetSourcePoint(firstInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePointRel(lastInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePointRel(firstInEdge));
 					}
 				}
 				graph.ReinsertEdge(edge);
@@ -755,7 +755,7 @@ namespace App.Grid.Layout
 				}
 				// A side of 0 falls back to south at the source or north at the target, the sides
 				// treated as default when assigning slots.
-				editor.SetTemporaryPortConstraint(edge, atSource, (newSide != 0) ? PortSide.ForSide((newSide < 0) ? SideKind.West : SideKind.East) : PortSide.ForSide(atSource ? SideKind.South : SideKind.North));
+				editor.CreatePortEdgeDescriptor(edge, atSource, (newSide != 0) ? PortSide.ForSide((newSide < 0) ? SideKind.West : SideKind.East) : PortSide.ForSide(atSource ? SideKind.South : SideKind.North));
 				sides[edge.Index] = newSide;
 				// The next pending edge searches only from this insertion point onward, which
 				// keeps the pending edges in their order.

@@ -641,17 +641,17 @@ namespace App.Grid.Layout
         private void ApplyPortCandidate(LayoutGraph graph, Edge edge, PortCandidate2 candidate, bool atSource,
             IGraphEditor editor)
         {
-            editor.SetTemporaryPortConstraint(edge, atSource, CreatePortSide(candidate, atSource));
+            editor.CreatePortEdgeDescriptor(edge, atSource, CreatePortSide(candidate, atSource));
             if (candidate.Fixed)
             {
                 if (atSource)
                 {
-                    graph.SetSourcePointRelative(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
+                    graph.SetSourcePointRel(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
                         candidate.GetYOffsetAt((Direction)layoutOrientation)));
                 }
                 else
                 {
-                    graph.SetTargetPointRelative(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
+                    graph.SetTargetPointRel(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
                         candidate.GetYOffsetAt((Direction)layoutOrientation)));
                 }
             }
