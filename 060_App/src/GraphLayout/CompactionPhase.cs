@@ -70,18 +70,18 @@ namespace GraphLayout
             Logger.TraceLineAtLevel(this, 2, "-----> Split nodes");
             var layout = new GridLayout(Context, preferredWedge, MaximumGap);
             GridLayout.SetDebugMode(preserveOrder);
-            layout.SimplifyEdges = Enabled;
+            layout.set_SimplifyEdges(Enabled);
             layout.ComputeLayout();
             statistics.PreprocessingTime = (int)timer.Elapsed();
             timer.Reset();
             Logger.TraceLineAtLevel(this, 2, "-----> Do compaction");
             var stage = new LabelLayoutStage();
             stage.MainLayouter = CreateCompactor();
-            stage.Graph = layout.OutputNetwork;
-            var store = layout.OutputNetwork.Graph().CreateNodeMap();
-            var cells = layout.NodeCells;
+            stage.Graph = layout.get_OutputNetwork();
+            var store = layout.get_OutputNetwork().Graph().CreateNodeMap();
+            var cells = layout.get_NodeCells();
             // Only a RectangleDecomposer2 strategy receives the node cells as its filter.
-            if (strategy is RectangleDecomposer2) ((RectangleDecomposer2)strategy).Filter = cells;
+            if (strategy is RectangleDecomposer2) ((RectangleDecomposer2)strategy).set_Filter(cells);
             stage.PreLayouter = strategy;
             stage.Mode = minimumGap;
             stage.ApplyLayout(store);
@@ -90,11 +90,11 @@ namespace GraphLayout
             layout.ApplyLayout(store, Graph);
             // The store belongs to the output network's graph, so it is disposed there only after
             // the layout has been copied back.
-            layout.OutputNetwork.Graph().DisposeNodeMap(store);
+            layout.get_OutputNetwork().Graph().RegisterNodeMap(store);
             statistics.PostprocessingTime = (int)timer.Elapsed();
-            statistics.TotalEdgeLength = layout.TotalSpan;
-            statistics.Height = layout.Height;
-            statistics.Width = layout.Width;
+            statistics.TotalEdgeLength = layout.get_TotalSpan();
+            statistics.Height = layout.get_Height();
+            statistics.Width = layout.get_Width();
             statistics.InitTime = stage.Phase1Time;
             statistics.HeuristicTime = stage.Phase2Time;
             statistics.MainLoopTime = stage.Phase3Time;

@@ -915,7 +915,7 @@ internal sealed class EdgeComparers
 		/// fraction from its source point. For example, position 2 with X = 500 gives 2.05.
 		/// Dividing by 10000 keeps coordinates under 10000 inside one position slot.
 		/// </summary>
-		public OutOffsetComparer(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public OutOffsetComparer(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			Offsets = new float[graph.EdgeCount];
 			for (int i = 0; i < layers.GetLayerCount(); i++)
@@ -971,13 +971,13 @@ internal sealed class EdgeComparers
 
 	internal sealed class SourceEndpointComparer : IComparer
 	{
-		private readonly INodeLookup Lookup;
+		private readonly App.Grid.Layout.INodeLookup Lookup;
 
 		private readonly LayoutGraph Graph;
 
 		private readonly ILayerCollection Layers;
 
-		public SourceEndpointComparer(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public SourceEndpointComparer(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			Graph = graph;
 			Lookup = lookup;
@@ -1028,7 +1028,7 @@ internal sealed class EdgeComparers
 	{
 		private readonly float[] Offsets;
 
-		public InOffsetComparer(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public InOffsetComparer(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			Offsets = new float[graph.EdgeCount];
 			for (int i = 0; i < layers.GetLayerCount(); i++)
@@ -1082,13 +1082,13 @@ internal sealed class EdgeComparers
 
 	internal sealed class TargetEndpointComparer : IComparer
 	{
-		private readonly INodeLookup Lookup;
+		private readonly App.Grid.Layout.INodeLookup Lookup;
 
 		private readonly LayoutGraph Graph;
 
 		private readonly ILayerCollection Layers;
 
-		public TargetEndpointComparer(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup)
+		public TargetEndpointComparer(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			Graph = graph;
 			Lookup = lookup;
@@ -1255,7 +1255,7 @@ internal sealed class EdgeComparers
 	/// from the port constraints, and then builds the comparers. Null side or port arrays are
 	/// allocated here with one slot per edge.
 	/// </summary>
-	public static EdgeComparers CreateFromGraph(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup, int[] layerIndices, int[] positions, sbyte[] sourceSides, int[] sourcePorts, sbyte[] targetSides, int[] targetPorts, sbyte sidePolicy, sbyte portPolicy)
+	public static EdgeComparers CreateFromGraph(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup, int[] layerIndices, int[] positions, sbyte[] sourceSides, int[] sourcePorts, sbyte[] targetSides, int[] targetPorts, sbyte sidePolicy, sbyte portPolicy)
 	{
 		// This is scratch space for sorting one group of edges at a time. Only the first Count
 		// slots are valid after each CopyTo.

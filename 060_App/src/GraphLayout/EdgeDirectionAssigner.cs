@@ -171,7 +171,7 @@ namespace GraphLayout {
 					cursor.MoveForwardWrap();
 					next = cursor.Edge;
 				}
-				first = loops.PopFirst();
+				first = (GraphAlgorithms.Edge)loops.PopFirst();
 				graph.AddEdgeSilently(first);
 				// With an anchor the first loop is put into the existing circular order between
 				// previous and next, and the angles on both sides are split again from the shapes.

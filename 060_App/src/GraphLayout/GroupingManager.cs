@@ -847,7 +847,7 @@ namespace GraphLayout
 					{
 						list.Add(this.TargetTraceEdge);
 					}
-					return list.ToEdgeArray();
+					return list.EdgesToArray();
 				}
 			}
 

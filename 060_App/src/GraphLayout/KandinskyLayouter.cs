@@ -22,8 +22,8 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 	/// 50000. Bends then strongly avoid those edges. The base layout runs with this cost map.
 	/// </summary>
 	public override void Exit() {
-		IMutablePropertyStore costs = Representation.GetGraph().CreateEdgeMap();
-		IEdgeCursor edgeCursor = Representation.GetGraph().GetEdgeCursor();
+		IMutablePropertyStore costs = Representation.Graph().CreateEdgeMap();
+		IEdgeCursor edgeCursor = Representation.Graph().GetEdgeCursor();
 		while (edgeCursor.IsValid) {
 			Edge edge = edgeCursor.Edge;
 			costs.SetInt(edge, 1);
@@ -38,7 +38,7 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 		}
 		SetCostProvider(costs);
 		base.Exit();
-		Graph2 graph = Representation.GetGraph();
+		Graph2 graph = Representation.Graph();
 		graph.RegisterEdgeMap(costs);
 	}
 

@@ -87,7 +87,7 @@ namespace GraphLayout
             PausableTimer timer = new PausableTimer();
             // Edges not yet inserted get their shapes split first, so every later step works on
             // edges that already carry their own shape.
-            foreach (Edge graphEdge in graph.EnumerateEdges())
+            foreach (Edge graphEdge in graph.GetEdgeCursor())
             {
                 if (!(representation.IsInserted(graphEdge)))
                 {
@@ -430,9 +430,9 @@ namespace GraphLayout
                                 if (ringAngle == 2)
                                 {
                                     EdgeList2 twoBendPieces = dual.SplitEdgeInto(bridge, 2);
-                                    first = twoBendPieces.PopFirst();
-                                    second = twoBendPieces.PopFirst();
-                                    third = twoBendPieces.PopFirst();
+                                    first = (GraphAlgorithms.Edge)twoBendPieces.PopFirst();
+                                    second = (GraphAlgorithms.Edge)twoBendPieces.PopFirst();
+                                    third = (GraphAlgorithms.Edge)twoBendPieces.PopFirst();
                                     representation.SetShape(first, ringDirection.CounterClockwise().ToString());
                                     representation.MirrorShapeToOpposite(first);
                                     representation.SetShape(second, ringDirection.ToString());
@@ -470,10 +470,10 @@ namespace GraphLayout
                                 else if (ringAngle == 3)
                                 {
                                     pieces = dual.SplitEdgeInto(bridge, 3);
-                                    first = pieces.PopFirst();
-                                    second = pieces.PopFirst();
-                                    third = pieces.PopFirst();
-                                    Edge fourth = pieces.PopFirst();
+                                    first = (GraphAlgorithms.Edge)pieces.PopFirst();
+                                    second = (GraphAlgorithms.Edge)pieces.PopFirst();
+                                    third = (GraphAlgorithms.Edge)pieces.PopFirst();
+                                    Edge fourth = (GraphAlgorithms.Edge)pieces.PopFirst();
                                     representation.SetShape(first, ringDirection.Opposite().ToString());
                                     representation.MirrorShapeToOpposite(first);
                                     representation.SetShape(second, ringDirection.CounterClockwise().ToString());

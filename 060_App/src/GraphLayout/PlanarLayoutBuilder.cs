@@ -542,8 +542,8 @@ namespace GraphLayout
                 while (layoutEdges.IsValid)
                 {
                     Edge layoutEdge = layoutEdges.Edge;
-                    graph.SetSourcePointAbsolute(layoutEdge, dualGraph.GetCenter((Vertex)leftDualNodes.GetValue(layoutEdge)));
-                    graph.SetTargetPointAbsolute(layoutEdge, dualGraph.GetCenter((Vertex)rightDualNodes.GetValue(layoutEdge)));
+                    graph.SetSourcePointAbs(layoutEdge, dualGraph.GetCenter((Vertex)leftDualNodes.GetValue(layoutEdge)));
+                    graph.SetTargetPointAbs(layoutEdge, dualGraph.GetCenter((Vertex)rightDualNodes.GetValue(layoutEdge)));
                     graph.SetPath(layoutEdge, dualGraph.GetPath((Edge)dualEdgeMap.GetValue(layoutEdge)));
                     layoutEdges.Advance();
                 }

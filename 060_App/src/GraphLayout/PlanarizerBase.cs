@@ -362,19 +362,19 @@ namespace GraphLayout
 			while (cursor2.IsValid)
 			{
 				Vertex node2 = cursor2.Node;
-				ChainLink link = nodeOrder.FindLink(node2);
+				ChainLink link = nodeOrder.FindCell(node2);
 				IEdgeCursor edgeCursor = node2.EnumerateIncidentEdges();
 				while (edgeCursor.IsValid)
 				{
 					Edge edge = edgeCursor.Edge;
 					// If several edges lead to the same neighbour, the last one enumerated wins.
-					if (node2 != (Vertex)nodeOrder.First && edge.GetOpposite(node2) == (Vertex)nodeOrder.CyclicPrevious(link).Info)
+					if (node2 != (Vertex)nodeOrder.First && edge.GetOpposite(node2) == (Vertex)nodeOrder.GetPreviousCircular(link).Info)
 					{
 						leftEdges.SetObject(node2, edge);
 					}
 					else
 					{
-						if (node2 != (Vertex)nodeOrder.Last && edge.GetOpposite(node2) == (Vertex)nodeOrder.CyclicNext(link).Info)
+						if (node2 != (Vertex)nodeOrder.Last && edge.GetOpposite(node2) == (Vertex)nodeOrder.GetNextCircular(link).Info)
 						{
 							rightEdges.SetObject(node2, edge);
 						}

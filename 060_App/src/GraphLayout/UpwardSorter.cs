@@ -241,7 +241,7 @@ namespace GraphLayout
 
 		private IEdgeCursor ShuffleEdges(IEdgeCursor edges)
 		{
-			Edge[] shuffled = new EdgeList2(edges).ToEdgeArray();
+			Edge[] shuffled = new EdgeList2(edges).EdgesToArray();
 			random.Permute(shuffled);
 			return new EdgeList2(shuffled).GetCursor2();
 		}

@@ -762,7 +762,7 @@ namespace GraphLayout
 						{
 							RemoveVisitedEdges(segments, ordering);
 						}
-						DistributeLabels(edge, segments.ToEdgeArray());
+						DistributeLabels(edge, segments.EdgesToArray());
 					}
 					if (labelModel == null)
 					{

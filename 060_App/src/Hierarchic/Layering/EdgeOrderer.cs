@@ -65,7 +65,7 @@ namespace Hierarchic.Layering
 					for ( ; sourceSideEdges.IsValid; sourceSideEdges.Advance())
 					{
 						Edge edge = sourceSideEdges.Edge;
-						graph.SetSourcePointRelRel(edge, new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
+						graph.SetSourcePointAbs(edge, new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
 						x += step;
 					}
 				}
@@ -77,7 +77,7 @@ namespace Hierarchic.Layering
 					for ( ; targetSideEdges.IsValid; targetSideEdges.Advance())
 					{
 						Edge inEdge = targetSideEdges.Edge;
-						graph.SetTargetPointRelRel(inEdge, new Point2(inX, graph.GetY(node)));
+						graph.SetTargetPointAbs(inEdge, new Point2(inX, graph.GetY(node)));
 						inX += inStep;
 					}
 				}
@@ -114,7 +114,7 @@ namespace Hierarchic.Layering
 					ArraySorter.Sort(edgeBuffer, 0, count, sourceSideComparer);
 					for (int i = 0; i < count; i++)
 					{
-						graph.SetSourcePointRelRel(edgeBuffer[i], new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
+						graph.SetSourcePointAbs(edgeBuffer[i], new Point2(x, graph.GetY(node) + graph.GetHeight(node)));
 						x += step;
 					}
 				}
@@ -133,7 +133,7 @@ namespace Hierarchic.Layering
 					ArraySorter.Sort(edgeBuffer, 0, inCount, targetSideComparer);
 					for (int j = 0; j < inCount; j++)
 					{
-						graph.SetTargetPointRelRel(edgeBuffer[j], new Point2(inX, graph.GetY(node)));
+						graph.SetTargetPointAbs(edgeBuffer[j], new Point2(inX, graph.GetY(node)));
 						inX += inStep;
 					}
 				}

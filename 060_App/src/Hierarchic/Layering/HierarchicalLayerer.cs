@@ -170,7 +170,7 @@ namespace Hierarchic.Layering
 			}
 			IComparer comparer = new RankThenTieComparer(ranks, reachCounts);
 			NodeList queue = new NodeList(graph.GetNodeArray());
-			queue.vmethod_24(comparer);
+			queue.SortWith(comparer);
 			ITypedAccessor sourceGroups = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey);
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)
@@ -656,7 +656,7 @@ namespace Hierarchic.Layering
 		{
 			IComparer comparer = new ReverseRankComparer(ranks);
 			NodeList queue = new NodeList(graph.GetNodeArray());
-			queue.vmethod_24(comparer);
+			queue.SortWith(comparer);
 			ITypedAccessor sourceGroups = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey);
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)
@@ -842,7 +842,7 @@ namespace Hierarchic.Layering
 			}
 			IComparer comparer = new RankThenSecondaryComparer(ranks, subtreeSizes);
 			NodeList queue = new NodeList(graph.GetNodeArray());
-			queue.vmethod_24(comparer);
+			queue.SortWith(comparer);
 			ITypedAccessor sourceGroups = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey);
 			ITypedAccessor targetGroups = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			while (!queue.Empty)

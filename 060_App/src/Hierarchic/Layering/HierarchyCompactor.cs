@@ -86,7 +86,7 @@ namespace Hierarchic.Layering
 				}
 				if (layerLinks[layerIndex] == null)
 				{
-					layerLinks[layerIndex] = this.CurrentGraph.CreateEdge(layers[layerIndex].FirstNode(), layers[layerIndex + 1].FirstNode());
+					layerLinks[layerIndex] = this.CurrentGraph.CreateEdge(layers[layerIndex].GetFirstNode(), layers[layerIndex + 1].GetFirstNode());
 					addedEdges.Add(layerLinks[layerIndex]);
 				}
 			}

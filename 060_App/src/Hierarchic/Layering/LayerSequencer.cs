@@ -839,7 +839,7 @@ namespace Hierarchic.Layering
 					if (eastEdges.Count > 0)
 					{
 						eastEdges.CopyToTypedArray(buffer);
-						ArraySorter.SortRange(buffer, 0, eastEdges.Count, outSecondaryComparer);
+						ArraySorter.Sort(buffer, 0, eastEdges.Count, outSecondaryComparer);
 						int group = 0;
 						double lastValue = double.MinValue;
 						for (int i = 0; i < eastEdges.Count; i++)
@@ -857,7 +857,7 @@ namespace Hierarchic.Layering
 					if (westEdges.Count > 0)
 					{
 						westEdges.CopyToTypedArray(buffer);
-						ArraySorter.SortRange(buffer, 0, westEdges.Count, outSecondaryComparer);
+						ArraySorter.Sort(buffer, 0, westEdges.Count, outSecondaryComparer);
 						int group = 0;
 						double lastValue = double.MinValue;
 						// West and center are walked from the end of the descending sort, so group
@@ -878,7 +878,7 @@ namespace Hierarchic.Layering
 					if (centerEdges.Count > 0)
 					{
 						centerEdges.CopyToTypedArray(buffer);
-						ArraySorter.SortRange(buffer, 0, centerEdges.Count, outPrimaryComparer);
+						ArraySorter.Sort(buffer, 0, centerEdges.Count, outPrimaryComparer);
 						int group = 0;
 						double lastValue = double.MinValue;
 						for (int i = centerEdges.Count - 1; i >= 0; i--)
@@ -896,7 +896,7 @@ namespace Hierarchic.Layering
 					if (oppositeEdges.Count > 0)
 					{
 						oppositeEdges.CopyToTypedArray(buffer);
-						ArraySorter.SortRange(buffer, 0, oppositeEdges.Count, outPrimaryComparer);
+						ArraySorter.Sort(buffer, 0, oppositeEdges.Count, outPrimaryComparer);
 						int group = 0;
 						double lastValue = double.MinValue;
 						for (int i = 0; i < oppositeEdges.Count; i++)
@@ -984,7 +984,7 @@ namespace Hierarchic.Layering
 				if (eastEdges.Count > 0)
 				{
 					eastEdges.CopyToTypedArray(buffer);
-					ArraySorter.SortRange(buffer, 0, eastEdges.Count, inSecondaryComparer);
+					ArraySorter.Sort(buffer, 0, eastEdges.Count, inSecondaryComparer);
 					int group = 0;
 					double lastValue = double.MinValue;
 					for (int i = eastEdges.Count - 1; i >= 0; i--)
@@ -1002,7 +1002,7 @@ namespace Hierarchic.Layering
 				if (westEdges.Count > 0)
 				{
 					westEdges.CopyToTypedArray(buffer);
-					ArraySorter.SortRange(buffer, 0, westEdges.Count, inSecondaryComparer);
+					ArraySorter.Sort(buffer, 0, westEdges.Count, inSecondaryComparer);
 					int group = 0;
 					double lastValue = double.MinValue;
 					for (int i = 0; i < westEdges.Count; i++)
@@ -1020,7 +1020,7 @@ namespace Hierarchic.Layering
 				if (centerEdges.Count > 0)
 				{
 					centerEdges.CopyToTypedArray(buffer);
-					ArraySorter.SortRange(buffer, 0, centerEdges.Count, inPrimaryComparer);
+					ArraySorter.Sort(buffer, 0, centerEdges.Count, inPrimaryComparer);
 					int group = 0;
 					double lastValue = double.MinValue;
 					for (int i = centerEdges.Count - 1; i >= 0; i--)
@@ -1038,7 +1038,7 @@ namespace Hierarchic.Layering
 				if (oppositeEdges.Count > 0)
 				{
 					oppositeEdges.CopyToTypedArray(buffer);
-					ArraySorter.SortRange(buffer, 0, oppositeEdges.Count, inPrimaryComparer);
+					ArraySorter.Sort(buffer, 0, oppositeEdges.Count, inPrimaryComparer);
 					int group = 0;
 					double lastValue = double.MinValue;
 					for (int i = 0; i < oppositeEdges.Count; i++)
@@ -2324,7 +2324,7 @@ namespace Hierarchic.Layering
 				nodeBuffer[i] = (Vertex)cursor.Current;
 				cursor.Advance();
 			}
-			ArraySorter.SortRange(nodeBuffer, 0, layer.Count, comparer);
+			ArraySorter.Sort(nodeBuffer, 0, layer.Count, comparer);
 			int position = 0;
 			ChainLink cell = layer.FirstCell;
 			while (cell != null)

@@ -130,7 +130,7 @@ namespace Hierarchic.Layering
 					    edges[outCount] = nextOutEdge;
 					    outCount++;
 				    }
-				    ArraySorter.smethod_91(edges, 0, outCount, targetComparer);
+				    ArraySorter.Sort(edges, 0, outCount, targetComparer);
 				    // For degree 4 the middle pair is sorted edges 1 and 2.
 				    int middle = node.OutDegree / 2 - 1;
 				    Edge middleEdge = edges[middle];
@@ -187,7 +187,7 @@ namespace Hierarchic.Layering
 					    edges[inCount] = nextInEdge;
 					    inCount++;
 				    }
-				    ArraySorter.smethod_91(edges, 0, inCount, sourceComparer);
+				    ArraySorter.Sort(edges, 0, inCount, sourceComparer);
 				    int middle2 = node2.InDegree / 2 - 1;
 				    Edge middleEdge2 = edges[middle2];
 				    ChainLink leftCell2 = (ChainLink)cellMap.GetValue(edges[middle2].Source);

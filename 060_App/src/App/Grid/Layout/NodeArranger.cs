@@ -458,13 +458,13 @@ namespace App.Grid.Layout
 						// Border nodes snap to the left or right edge of their group's rectangle,
 						// as computed by the swim-lane layouter.
 						GroupBounds groupBounds = this.swimLaneLayouter.GetGroupNodeData(nodeInfo.GroupNode);
-						graph.SetCenter(node, groupBounds.Rect.X, y);
+						graph.SetCenter(node, groupBounds.Box.X, y);
 						break;
 					}
 					case NodeKind.GroupRightBorder:
 					{
 						GroupBounds groupBounds = this.swimLaneLayouter.GetGroupNodeData(nodeInfo.GroupNode);
-						graph.SetCenter(node, groupBounds.Rect.X + groupBounds.Rect.Width, y);
+						graph.SetCenter(node, groupBounds.Box.X + groupBounds.Box.Width, y);
 						break;
 					}
 					default:

@@ -21,5 +21,10 @@ namespace App.Grid.Layout
 		FixedLeft       = 13,
 		FixedRight      = 14,
 		Fixed           = 15,
+		// The layering's names for the node types: 0 is a normal node, 12 and 13 the border nodes
+		// that begin and end a group's interval in a layer (SwimLaneLayouter.ApplyGroupBounds).
+		Normal          = 0,
+		GroupBegin      = 12,
+		GroupEnd        = 13,
 	}
 }

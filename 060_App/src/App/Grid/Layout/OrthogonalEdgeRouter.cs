@@ -153,8 +153,8 @@ namespace App.Grid.Layout
 							{
 								// Two stable sorts in a row: the second order decides, and ties
 								// keep the order from the first.
-								ArraySorter.StableSort(edges, 0, inCount, inSourceOrder);
-								ArraySorter.StableSort(edges, 0, inCount, inNodeOrder);
+								ArraySorter.Sort(edges, 0, inCount, inSourceOrder);
+								ArraySorter.Sort(edges, 0, inCount, inNodeOrder);
 								// Cells are reused from one node to the next; spare cells come
 								// back before new ones are allocated.
 								ChainLink listCell = activeCells.FirstCell;
@@ -246,8 +246,8 @@ namespace App.Grid.Layout
 							}
 							if (outCount > 0)
 							{
-								ArraySorter.StableSort(edges, 0, outCount, outSourceOrder);
-								ArraySorter.StableSort(edges, 0, outCount, outNodeOrder);
+								ArraySorter.Sort(edges, 0, outCount, outSourceOrder);
+								ArraySorter.Sort(edges, 0, outCount, outNodeOrder);
 								ChainLink listCell = activeCells.FirstCell;
 								for (int j = 0; j < outCount; j++)
 								{

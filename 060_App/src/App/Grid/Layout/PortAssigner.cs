@@ -646,13 +646,13 @@ namespace App.Grid.Layout
             {
                 if (atSource)
                 {
-                    graph.SetSourcePointRel(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
-                        candidate.GetYOffsetAt((Direction)layoutOrientation)));
+                    graph.SetSourcePointRel(edge, new Point2(candidate.GetXOffsetAt((App.Maps.Direction)layoutOrientation),
+                        candidate.GetYOffsetAt((App.Maps.Direction)layoutOrientation)));
                 }
                 else
                 {
-                    graph.SetTargetPointRel(edge, new Point2(candidate.GetXOffsetAt((Direction)layoutOrientation),
-                        candidate.GetYOffsetAt((Direction)layoutOrientation)));
+                    graph.SetTargetPointRel(edge, new Point2(candidate.GetXOffsetAt((App.Maps.Direction)layoutOrientation),
+                        candidate.GetYOffsetAt((App.Maps.Direction)layoutOrientation)));
                 }
             }
         }
@@ -804,7 +804,7 @@ namespace App.Grid.Layout
         internal int GetSideIndex(int referenceSide, int side16, int side32, int side128, int side64, int sideAll,
             PortCandidate2 candidate)
         {
-            var direction = (int)candidate.RotateDirection((Direction)layoutOrientation);
+            var direction = (int)candidate.RotateDirection((App.Maps.Direction)layoutOrientation);
             int side;
             switch (direction)
             {
@@ -948,20 +948,20 @@ namespace App.Grid.Layout
                         switch (firstSide)
                         {
                             case 0:
-                                difference = first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 2:
-                                difference = second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 1:
-                                difference = first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             default:
-                                difference = second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                         }
 
@@ -1017,20 +1017,20 @@ namespace App.Grid.Layout
                         switch (firstSide)
                         {
                             case 0:
-                                difference = second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 2:
-                                difference = first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 1:
-                                difference = second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             default:
-                                difference = first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                         }
 
@@ -1098,20 +1098,20 @@ namespace App.Grid.Layout
                         switch (firstSide)
                         {
                             case 0:
-                                difference = second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 2:
-                                difference = first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 1:
-                                difference = second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             default:
-                                difference = first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                         }
 
@@ -1172,20 +1172,20 @@ namespace App.Grid.Layout
                         switch (firstSide)
                         {
                             case 0:
-                                difference = second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 2:
-                                difference = first.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetXOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetXOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             case 1:
-                                difference = second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                             default:
-                                difference = first.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
-                                       second.GetYOffsetFlagged((Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
+                                difference = first.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask) -
+                                       second.GetYOffsetFlagged((App.Maps.Direction)owner.layoutOrientation, (GroupFlags)owner.mirrorMask);
                                 break;
                         }
 
