@@ -148,8 +148,8 @@ namespace GraphLayout
                 targetPorts = copy.vmethod_38();
                 copy.vmethod_42(PortConstraintKeys.TargetPortConstraintKey, targetPorts);
             }
-            copy.vmethod_42(LayouterKeys.object_0, nodeKeys);
-            copy.vmethod_42(LayouterKeys.object_1, edgeKeys);
+            copy.vmethod_42(LayouterKeys.NodeIdKey, nodeKeys);
+            copy.vmethod_42(LayouterKeys.EdgeIdKey, edgeKeys);
             INodeCursor nodeCursor = graph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
@@ -239,7 +239,7 @@ namespace GraphLayout
             }
             // Every node in this graph that is also a key in the state map is a nested group and
             // gets its connectors matched.
-            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             INodeCursor cursor = state.graph.GetNodeCursor();
             while (cursor.IsValid)
             {
@@ -264,10 +264,10 @@ namespace GraphLayout
         /// </summary>
         private void AssignConnectors(CrossingMinimizer.LayerState parent, CrossingMinimizer.LayerState child)
         {
-            ITypedAccessor childNodeKeys = child.graph.GetDataProvider(LayouterKeys.object_0);
+            ITypedAccessor childNodeKeys = child.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             Vertex groupNode = (Vertex)parent.parentMap.Get(child.node);
-            ITypedAccessor parentNodeKeys = parent.graph.GetDataProvider(LayouterKeys.object_0);
-            ITypedAccessor parentEdgeKeys = parent.graph.GetDataProvider(LayouterKeys.object_1);
+            ITypedAccessor parentNodeKeys = parent.graph.GetDataProvider(LayouterKeys.NodeIdKey);
+            ITypedAccessor parentEdgeKeys = parent.graph.GetDataProvider(LayouterKeys.EdgeIdKey);
             for (int i = 0; i < child.upperNodes.Length; i++)
             {
                 Vertex upperNode = child.upperNodes[i];
@@ -537,7 +537,7 @@ namespace GraphLayout
         /// </summary>
         private void CollectChildStates(CrossingMinimizer.LayerState state)
         {
-            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             state.layers = new ObjectLinkedList[state.sweepData.layers.Length];
             for (int i = 0; i < state.sweepData.layers.Length; i++)
             {
@@ -595,7 +595,7 @@ namespace GraphLayout
         /// </summary>
         private void CollectOrdering(CrossingMinimizer.LayerState state, IMap ordering)
         {
-            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.object_0);
+            ITypedAccessor nodeKeys = state.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             INodeCursor cursor = state.graph.GetNodeCursor();
             while (cursor.IsValid)
             {
@@ -618,7 +618,7 @@ namespace GraphLayout
         {
             LayerSequencer parentData = (parent != null) ? parent.sweepData : null;
             LayerSequencer data = state.sweepData;
-            state.graph.GetDataProvider(LayouterKeys.object_0);
+            state.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             int crossings = 0;
             if (parent != null)
             {
@@ -709,7 +709,7 @@ namespace GraphLayout
         {
             LayerSequencer parentData = (parent != null) ? parent.sweepData : null;
             LayerSequencer data = state.sweepData;
-            state.graph.GetDataProvider(LayouterKeys.object_0);
+            state.graph.GetDataProvider(LayouterKeys.NodeIdKey);
             int crossings = 0;
             if (parent != null)
             {

@@ -128,7 +128,7 @@ internal class SameLayerEdgeRouter
         for (int i = 0; i < layers.GetLayerCount(); i++)
         {
             App.Grid.Layout.ILayerList layer = layers.GetLayer(i);
-            if (layer.Type == App.Grid.Layout.Level.const_1)
+            if (layer.Type == App.Grid.Layout.Level.NodeLabel)
             {
                 continue;
             }
@@ -489,7 +489,7 @@ internal class SameLayerEdgeRouter
         for (int i = 0; i < layers.GetLayerCount(); i++)
         {
             App.Grid.Layout.ILayerList layer = layers.GetLayer(i);
-            if (layer.Type == App.Grid.Layout.Level.const_1)
+            if (layer.Type == App.Grid.Layout.Level.NodeLabel)
             {
                 continue;
             }

@@ -64,14 +64,14 @@ namespace App.Layout
 				IMutableStore nodeOrigins = graph.CreateNodeMap();
 				IMutablePropertyStore edgeOrigins = graph.CreateEdgeMap();
 				this.SplitEdges(graph, nodeOrigins, edgeOrigins, this.SplitSegmentLength);
-				ITypedAccessor proxyAccessor = graph.GetDataProvider(LayouterKeys.object_3);
-				ITypedAccessor originalAccessor = graph.GetDataProvider(LayouterKeys.object_2);
+				ITypedAccessor proxyAccessor = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
+				ITypedAccessor originalAccessor = graph.GetDataProvider(LayouterKeys.SelectedNodesKey);
 				ITypedAccessor filter = new EdgeSplitter.SplitNodeFilter(nodeOrigins, proxyAccessor, originalAccessor);
 				// While the core layouter runs, lookups under this key go through the filter so
 				// proxies answer for their origin; the old accessor is put back right after.
-				graph.SetDataProvider(LayouterKeys.object_2, filter);
+				graph.SetDataProvider(LayouterKeys.SelectedNodesKey, filter);
 				this.coreLayouter.Apply(graph);
-				graph.SetDataProvider(LayouterKeys.object_2, originalAccessor);
+				graph.SetDataProvider(LayouterKeys.SelectedNodesKey, originalAccessor);
 				this.RestoreEdges(graph, nodeOrigins);
 				// The temporary stores are handed back to the graph only after restoring, because
 				// restoring still reads the node origins.

@@ -165,7 +165,7 @@ namespace Hierarchic.Layering
 				    layerIds.SetInt(dummy, j + 1);
 				    // The new edge is attached next to the middle edge, giving the node an odd
 				    // out-degree with the dummy at its centre.
-				    graph.CreateEdge(node, middleEdge, dummy, null, Toggle.const_1, Toggle.const_1);
+				    graph.CreateEdge(node, middleEdge, dummy, null, Toggle.After, Toggle.After);
 				    // A size of zero keeps the dummy from taking space in the layer.
 				    graph.SetSize(dummy, 0.0, 0.0);
 			    }
@@ -214,7 +214,7 @@ namespace Hierarchic.Layering
 				    dummyNodes.Add(Tuple.smethod_0(dummy2, previousLayer));
 				    cellMap.SetObject(dummy2, previousLayer.vmethod_5(dummy2, leftCell2));
 				    layerIds.SetInt(dummy2, k - 1);
-				    graph.CreateEdge(dummy2, null, node2, middleEdge2, Toggle.const_1, Toggle.const_1);
+				    graph.CreateEdge(dummy2, null, node2, middleEdge2, Toggle.After, Toggle.After);
 				    graph.SetSize(dummy2, 0.0, 0.0);
 			    }
 		    }

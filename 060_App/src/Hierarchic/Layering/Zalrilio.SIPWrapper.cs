@@ -133,7 +133,7 @@ namespace Hierarchic.Layering
                         {
                             Edge movedEdge = firstInEdge;
                             firstInEdge = firstInEdge.NextInEdge;
-                            this.CurrentGraph.ReassignEdge(movedEdge, movedEdge.NextOutEdge, lastInEdge, Toggle.const_0, Toggle.const_1);
+                            this.CurrentGraph.ReassignEdge(movedEdge, movedEdge.NextOutEdge, lastInEdge, Toggle.Before, Toggle.After);
                             edges--;
                         }
                     }
@@ -147,7 +147,7 @@ namespace Hierarchic.Layering
                         {
                             Edge movedEdge = firstOutEdge;
                             firstOutEdge = firstOutEdge.NextOutEdge;
-                            this.CurrentGraph.ReassignEdge(movedEdge, lastOutEdge, movedEdge.NextInEdge, Toggle.const_1, Toggle.const_0);
+                            this.CurrentGraph.ReassignEdge(movedEdge, lastOutEdge, movedEdge.NextInEdge, Toggle.After, Toggle.Before);
                             edges--;
                         }
                     }

@@ -343,7 +343,7 @@ namespace App.Grid.Layout
 					ILayerList layer = layers.GetLayer(i);
 					// Layers of types const_2 and const_3 are left out when the box is
 					// accumulated.
-					if (layer.Type != Level.const_2 && layer.Type != Level.const_3)
+					if (layer.Type != Level.SourceGroupNodes && layer.Type != Level.TargetGroupNodes)
 					{
 						ChainLink cell = layer.List.FirstCell;
 						while (cell != null)
@@ -1833,8 +1833,8 @@ namespace App.Grid.Layout
 										anchor = first;
 										anchorInfo = firstInfo;
 									}
-									anchorInfo.imethod_7(edge);
-									data.imethod_8(edgeCell);
+									anchorInfo.AddEdgeCell(edge);
+									data.RemoveEdgeCell(edgeCell);
 									if (object.ReferenceEquals(edge.Source, node))
 									{
 										this.LayoutGraph.SetEdgeEnds(edge, anchor, edge.Target);
@@ -2121,7 +2121,7 @@ namespace App.Grid.Layout
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
 				ILayerList layer = layers.GetLayer(i);
-				if (layer.Type == Level.const_1)
+				if (layer.Type == Level.NodeLabel)
 				{
 					changed = true;
 					GroupBounds bounds = this.hierarchy;

@@ -9,5 +9,9 @@ namespace App.Grid.Layout
 		NodeLabel      = 1,
 		NodePort       = 2,
 		NodePortLabel  = 3,
+		// The layering's names for the layers of a group's source and target group nodes
+		// (SwimLaneLayouter.ApplyGroupBounds leaves out types 2 and 3 as HierarchyLayout does).
+		SourceGroupNodes = 2,
+		TargetGroupNodes = 3,
 	}
 }

@@ -21,9 +21,11 @@ namespace App.Grid.Layout
 		FixedLeft       = 13,
 		FixedRight      = 14,
 		Fixed           = 15,
-		// The layering's names for the node types: 0 is a normal node, 12 and 13 the border nodes
-		// that begin and end a group's interval in a layer (SwimLaneLayouter.ApplyGroupBounds).
+		// The layering's names for the node types: 0 is a normal node, 1 a bend (a dummy node of a
+		// long edge: SwimLaneLayerPlacer.IsZeroWidthBend), 12 and 13 the border nodes that begin and
+		// end a group's interval in a layer (SwimLaneLayouter.ApplyGroupBounds, IsGroupBorderNode).
 		Normal          = 0,
+		Bend            = 1,
 		GroupBegin      = 12,
 		GroupEnd        = 13,
 	}
