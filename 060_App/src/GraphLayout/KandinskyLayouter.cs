@@ -22,14 +22,14 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 	/// 50000. Bends then strongly avoid those edges. The base layout runs with this cost map.
 	/// </summary>
 	public override void Exit() {
-		IMutablePropertyStore costs = Representation.GetGraph().CreateEdgeMap();
-		IEdgeCursor edgeCursor = Representation.GetGraph().GetEdgeCursor();
+		IMutablePropertyStore costs = Representation.Graph().CreateEdgeMap();
+		IEdgeCursor edgeCursor = Representation.Graph().GetEdgeCursor();
 		while (edgeCursor.IsValid) {
 			Edge edge = edgeCursor.Edge;
 			costs.SetInt(edge, 1);
 			edgeCursor.Advance();
 		}
-		IEdgeCursor extraEdges = CollectExtraEdges().GetEdgeCursor();
+		IEdgeCursor extraEdges = CollectExtraEdges().GetCursor2();
 		while (extraEdges.IsValid) {
 			Edge edge = extraEdges.Edge;
 			// The cost is set on the reverse edge, not the collected edge itself.
@@ -38,7 +38,7 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 		}
 		SetCostProvider(costs);
 		base.Exit();
-		Graph2 graph = Representation.GetGraph();
+		Graph2 graph = Representation.Graph();
 		graph.RegisterEdgeMap(costs);
 	}
 
@@ -58,8 +58,8 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 			// from the nodes in between.
 			if (!cursor.IsFirst() && !cursor.IsLast()) {
 				DepthTreeNode treeNode = (DepthTreeNode)cursor;
-				Vertex node = treeNode.Node();
-				IEdgeCursor edges = layouter.ordering.GetExtraEdges(node).GetEdgeCursor();
+				Vertex node = treeNode.Node;
+				IEdgeCursor edges = layouter.ordering.GetExtraEdges(node).GetCursor2();
 				while (edges.IsValid) {
 					Edge edge = edges.Edge;
 					Edges.Add(edge);

@@ -63,14 +63,14 @@ namespace GraphLayout
 								parallelEdges.SetObject(edge, merged);
 								parallelEdges.SetObject(existing, null);
 								merged.Add(existing);
-								hiddenEdges.Push(existing);
+								hiddenEdges.PushFirst(existing);
 								graph.RemoveEdgeSilently(existing);
 							}
 							else
 							{
 								EdgeList2 merged = (EdgeList2)parallelEdges.GetValue(existing);
 								merged.Add(edge);
-								hiddenEdges.Push(edge);
+								hiddenEdges.PushFirst(edge);
 								graph.RemoveEdgeSilently(edge);
 							}
 						}
@@ -113,7 +113,7 @@ namespace GraphLayout
 
 		public virtual void SplitEdges(EdgeRecoverer context, EdgeList2 otherEdges, EdgeList2 forwardEdges)
 		{
-			IEdgeCursor cursor = hiddenEdges.GetEdgeCursor();
+			IEdgeCursor cursor = hiddenEdges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;

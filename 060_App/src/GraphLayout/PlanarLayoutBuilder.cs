@@ -248,7 +248,7 @@ namespace GraphLayout
                 UtilityHelpers.WriteStackTrace(ex, Console.Error);
             }
 
-            ICursor faceCursor = dualEmbedding.EnumerateFaces();
+            GraphAlgorithms.ICursor faceCursor = dualEmbedding.EnumerateFaces();
             while (faceCursor.IsValid)
             {
                 Face dualFace = (Face)faceCursor.Current;
@@ -407,7 +407,7 @@ namespace GraphLayout
                 int maxY = int.MinValue;
 
                 ObjectLinkedList centers = (ObjectLinkedList)dualCenters.GetValue(node);
-                ICursor centerCursor = centers.GetCursor();
+                GraphAlgorithms.ICursor centerCursor = centers.GetCursor();
                 while (centerCursor.IsValid)
                 {
                     Point2 center = (Point2)centerCursor.Current;
@@ -529,8 +529,8 @@ namespace GraphLayout
                     }
 
                     graph.SetPath(edge, new PointPath(points));
-                    graph.SetSourcePointRelative(edge, new Point2(0.0, 0.0));
-                    graph.SetTargetPointRelative(edge, new Point2(0.0, 0.0));
+                    graph.SetSourcePointRel(edge, new Point2(0.0, 0.0));
+                    graph.SetTargetPointRel(edge, new Point2(0.0, 0.0));
                     edges.Advance();
                 }
             }
@@ -542,8 +542,8 @@ namespace GraphLayout
                 while (layoutEdges.IsValid)
                 {
                     Edge layoutEdge = layoutEdges.Edge;
-                    graph.SetSourcePointAbsolute(layoutEdge, dualGraph.GetCenter((Vertex)leftDualNodes.GetValue(layoutEdge)));
-                    graph.SetTargetPointAbsolute(layoutEdge, dualGraph.GetCenter((Vertex)rightDualNodes.GetValue(layoutEdge)));
+                    graph.SetSourcePointAbs(layoutEdge, dualGraph.GetCenter((Vertex)leftDualNodes.GetValue(layoutEdge)));
+                    graph.SetTargetPointAbs(layoutEdge, dualGraph.GetCenter((Vertex)rightDualNodes.GetValue(layoutEdge)));
                     graph.SetPath(layoutEdge, dualGraph.GetPath((Edge)dualEdgeMap.GetValue(layoutEdge)));
                     layoutEdges.Advance();
                 }
@@ -570,7 +570,7 @@ namespace GraphLayout
                 return GetMedian(second);
             }
 
-            ICursor firstCursor = first.GetCursor();
+            GraphAlgorithms.ICursor firstCursor = first.GetCursor();
             while (firstCursor.IsValid)
             {
                 int? item = (int?)firstCursor.Current;
@@ -578,7 +578,7 @@ namespace GraphLayout
                 firstCursor.Advance();
             }
 
-            ICursor secondCursor = second.GetCursor();
+            GraphAlgorithms.ICursor secondCursor = second.GetCursor();
             while (secondCursor.IsValid)
             {
                 int? item2 = (int?)secondCursor.Current;
@@ -593,7 +593,7 @@ namespace GraphLayout
         {
             values.SortWith(new NullableIntComparer());
 
-            ICursor cursor = values.GetCursor();
+            GraphAlgorithms.ICursor cursor = values.GetCursor();
             // Takes the upper median: four sorted values 1,3,5,7 give 5.
             for (int i = 0; i < values.Count / 2; i++)
             {

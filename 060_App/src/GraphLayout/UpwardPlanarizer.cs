@@ -86,7 +86,7 @@ namespace GraphLayout
 		{
 			if (reversedEdges != null)
 			{
-				return reversedEdges.GetEdgeCursor();
+				return reversedEdges.GetCursor2();
 			}
 			return null;
 		}
@@ -182,7 +182,7 @@ namespace GraphLayout
 		/// </summary>
 		protected override void DetachEdges()
 		{
-			IEdgeCursor cursor = new EdgeList2(Graph.GetEdgeCursor()).GetEdgeCursor();
+			IEdgeCursor cursor = new EdgeList2(Graph.GetEdgeCursor()).GetCursor2();
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
@@ -230,13 +230,13 @@ namespace GraphLayout
 				if (leftEdges != null)
 				{
 					LeftComparer.SetNode(node);
-					leftEdges.Sort(LeftComparer);
+					leftEdges.SortWith(LeftComparer);
 				}
 				EdgeList2 rightEdges = (EdgeList2)rightMap.GetValue(node);
 				if (rightEdges != null)
 				{
 					RightComparer.SetNode(node);
-					rightEdges.Sort(RightComparer);
+					rightEdges.SortWith(RightComparer);
 				}
 				Edge edge = (Edge)firstEdges.GetValue(node);
 				if (edge != null)
@@ -260,7 +260,7 @@ namespace GraphLayout
 				}
 				if (leftEdges != null)
 				{
-					IEdgeCursor leftCursor = leftEdges.GetEdgeCursor();
+					IEdgeCursor leftCursor = leftEdges.GetCursor2();
 					while (leftCursor.IsValid)
 					{
 						edge = leftCursor.Edge;
@@ -329,7 +329,7 @@ namespace GraphLayout
 				}
 				if (rightEdges != null)
 				{
-					IEdgeCursor rightCursor = rightEdges.GetEdgeCursor();
+					IEdgeCursor rightCursor = rightEdges.GetCursor2();
 					while (rightCursor.IsValid)
 					{
 						edge = rightCursor.Edge;

@@ -75,13 +75,13 @@ namespace Hierarchic.Layering
 			NodeList order = GraphSorting.TopologicalSortDfs(graph);
 			order.Reverse();
 			int maxLayer = 0;
-			INodeCursor cursor = order.Nodes();
+			INodeCursor cursor = order.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				layers.SetInt(cursor.Node, -1);
 				cursor.Advance();
 			}
-			INodeCursor ordered = order.Nodes();
+			INodeCursor ordered = order.GetNodeCursor();
 			while (ordered.IsValid)
 			{
 				Vertex node = ordered.Node;
@@ -128,7 +128,7 @@ namespace Hierarchic.Layering
 			for (int i = layerCount - 1; i >= 0; i--)
 			{
 				ObjectLinkedList bucket = buckets[i];
-				ICursor items = bucket.GetCursor();
+				GraphAlgorithms.ICursor items = bucket.GetCursor();
 				while (items.IsValid)
 				{
 					Vertex node = (Vertex)items.Current;
@@ -175,7 +175,7 @@ namespace Hierarchic.Layering
 			return result;
 		}
 
-		public virtual void Layer2(LayoutGraph graph, ILayerCollection layerCollection, INodeLookup lookup)
+		public virtual void Layer2(LayoutGraph graph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup lookup)
 		{
 			new LegacyLayerer(this).Layer2(graph, layerCollection, lookup);
 		}

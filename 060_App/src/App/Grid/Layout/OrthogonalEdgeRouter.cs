@@ -25,7 +25,7 @@ namespace App.Grid.Layout
 
 		public virtual void RouteEdges(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup, IGraphEditor editor)
 		{
-			sameLayerEdgeRouter.SameLayerEdges();
+			sameLayerEdgeRouter.SameLayerEdges;
 			IObjectList dummyNodes = new ObjectList(64);
 			int sameLayerEdgeCount = 0;
 			INodeCursor nodeCursor = graph.GetNodeCursor();
@@ -36,9 +36,9 @@ namespace App.Grid.Layout
 			}
 			// Each same-layer edge is counted once at each end, so half the count is the number of
 			// helper nodes added below; their indices follow the original nodes.
-			int[] layerIndices = new int[graph.N + sameLayerEdgeCount / 2];
-			int[] positions = new int[graph.N + sameLayerEdgeCount / 2];
-			int originalNodeCount = graph.N;
+			int[] layerIndices = new int[graph.NodeCount + sameLayerEdgeCount / 2];
+			int[] positions = new int[graph.NodeCount + sameLayerEdgeCount / 2];
+			int originalNodeCount = graph.NodeCount;
 			// Indexed by helper node index minus the original node count, which holds only because
 			// helper nodes are created after all original nodes and numbered in order.
 			Edge[] originalEdges = new Edge[sameLayerEdgeCount / 2];
@@ -74,12 +74,12 @@ namespace App.Grid.Layout
 								if (edgeInfo.UpperSameLayerEdge)
 								{
 									editor.CreateReverseDummyEdge(dummy, node, edge, false, true);
-									editor.CreateDummyEdge(dummy, edge.Target, edge, false, true);
+									editor.CreateEdge(dummy, edge.Target, edge, false, true);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.InDegree);
 								}
 								else
 								{
-									editor.CreateDummyEdge(node, dummy, edge, true, false);
+									editor.CreateEdge(node, dummy, edge, true, false);
 									editor.CreateReverseDummyEdge(edge.Target, dummy, edge, true, false);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.OutDegree);
 								}
@@ -101,10 +101,10 @@ namespace App.Grid.Layout
 			}
 			// Side and position arrays are sized after the helper edges exist, so they cover both
 			// original and helper edges.
-			sbyte[] outSides = new sbyte[graph.E];
-			sbyte[] inSides = new sbyte[graph.E];
-			int[] outPositions = new int[graph.E];
-			int[] inPositions = new int[graph.E];
+			sbyte[] outSides = new sbyte[graph.EdgeCount];
+			sbyte[] inSides = new sbyte[graph.EdgeCount];
+			int[] outPositions = new int[graph.EdgeCount];
+			int[] inPositions = new int[graph.EdgeCount];
 			EdgeComparers graphComparers = EdgeComparers.CreateFromGraph(graph, layers, nodeLookup, layerIndices, positions, outSides, outPositions, inSides, inPositions, 1, 0);
 			IComparer outSourceOrder = graphComparers.CreateSourceOrder(true);
 			IComparer inSourceOrder = graphComparers.CreateSourceOrder(false);
@@ -153,8 +153,8 @@ namespace App.Grid.Layout
 							{
 								// Two stable sorts in a row: the second order decides, and ties
 								// keep the order from the first.
-								ArraySorter.StableSort(edges, 0, inCount, inSourceOrder);
-								ArraySorter.StableSort(edges, 0, inCount, inNodeOrder);
+								ArraySorter.Sort(edges, 0, inCount, inSourceOrder);
+								ArraySorter.Sort(edges, 0, inCount, inNodeOrder);
 								// Cells are reused from one node to the next; spare cells come
 								// back before new ones are allocated.
 								ChainLink listCell = activeCells.FirstCell;
@@ -246,8 +246,8 @@ namespace App.Grid.Layout
 							}
 							if (outCount > 0)
 							{
-								ArraySorter.StableSort(edges, 0, outCount, outSourceOrder);
-								ArraySorter.StableSort(edges, 0, outCount, outNodeOrder);
+								ArraySorter.Sort(edges, 0, outCount, outSourceOrder);
+								ArraySorter.Sort(edges, 0, outCount, outNodeOrder);
 								ChainLink listCell = activeCells.FirstCell;
 								for (int j = 0; j < outCount; j++)
 								{
@@ -395,27 +395,27 @@ namespace App.Grid.Layout
 					{
 						if (firstOutInfo.TargetPortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, firstOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, firstOutInfo.TargetPortConstraint);
 						}
 						if (lastOutInfo.TargetPortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, lastOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetTargetPoint(firstOutEdge));
-						graph.SetTargetPoint(edge, graph.GetTargetPoint(lastOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPointRel(firstOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPointRel(lastOutEdge));
 					}
 					else
 					{
 						if (lastOutInfo.TargetPortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, lastOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, lastOutInfo.TargetPortConstraint);
 						}
 						if (firstOutInfo.TargetPortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstOutInfo.TargetPortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, firstOutInfo.TargetPortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetTargetPoint(lastOutEdge));
-						graph.SetTargetPoint(edge, graph.GetTargetPoint(firstOutEdge));
+						graph.SetSourcePointRel(edge, graph.GetTargetPointRel(lastOutEdge));
+						graph.SetTargetPointRel(edge, graph.GetTargetPointRel(firstOutEdge));
 					}
 				}
 				else
@@ -428,27 +428,27 @@ namespace App.Grid.Layout
 					{
 						if (firstInInfo.SourcePortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, firstInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, firstInInfo.SourcePortConstraint);
 						}
 						if (lastInInfo.SourcePortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, lastInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, lastInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetSourcePoint(firstInEdge));
-						graph.SetTargetPoint(edge, graph.GetSourcePoint(lastInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePointRel(firstInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePointRel(lastInEdge));
 					}
 					else
 					{
 						if (lastInInfo.SourcePortConstraint != edgeInfo.SourcePortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, true, lastInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, true, lastInInfo.SourcePortConstraint);
 						}
 						if (firstInInfo.SourcePortConstraint != edgeInfo.TargetPortConstraint)
 						{
-							edgeInfo = editor.SetTemporaryPortConstraint(edge, false, firstInInfo.SourcePortConstraint);
+							edgeInfo = editor.CreatePortEdgeDescriptor(edge, false, firstInInfo.SourcePortConstraint);
 						}
-						graph.SetSourcePoint(edge, graph.GetSourcePoint(lastInEdge));
-						graph.SetTargetPoint(edge, graph.GetSourcePoint(firstInEdge));
+						graph.SetSourcePointRel(edge, graph.GetSourcePointRel(lastInEdge));
+						graph.SetTargetPointRel(edge, graph.GetSourcePointRel(firstInEdge));
 					}
 				}
 				graph.ReinsertEdge(edge);
@@ -515,11 +515,11 @@ namespace App.Grid.Layout
 				double y = 0.0;
 				if (edge.Source == node)
 				{
-					graph.SetSourcePoint(edge, options.CreateSize(x, y));
+					graph.SetSourcePointRel(edge, options.CreateSize(x, y));
 				}
 				else
 				{
-					graph.SetTargetPoint(edge, options.CreateSize(x, y));
+					graph.SetTargetPointRel(edge, options.CreateSize(x, y));
 				}
 			}
 		}
@@ -755,7 +755,7 @@ namespace App.Grid.Layout
 				}
 				// A side of 0 falls back to south at the source or north at the target, the sides
 				// treated as default when assigning slots.
-				editor.SetTemporaryPortConstraint(edge, atSource, (newSide != 0) ? PortSide.ForSide((newSide < 0) ? SideKind.West : SideKind.East) : PortSide.ForSide(atSource ? SideKind.South : SideKind.North));
+				editor.CreatePortEdgeDescriptor(edge, atSource, (newSide != 0) ? PortSide.ForSide((newSide < 0) ? SideKind.West : SideKind.East) : PortSide.ForSide(atSource ? SideKind.South : SideKind.North));
 				sides[edge.Index] = newSide;
 				// The next pending edge searches only from this insertion point onward, which
 				// keeps the pending edges in their order.
