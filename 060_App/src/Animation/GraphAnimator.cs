@@ -32,7 +32,7 @@ namespace Animation
 
 		private bool enabled = true;
 
-		private readonly EventHandlerSet eventHandlers = EventHandlerSet.smethod_0(new EventHandlerSet());
+		private readonly EventHandlerSet eventHandlers = EventHandlerSet.Synchronized(new EventHandlerSet());
 
 		private int frameIntervalMillis = 20;
 
@@ -60,11 +60,11 @@ namespace Animation
 		{
 			add
 			{
-				eventHandlers.vmethod_0(AnimationStartedKey, value);
+				eventHandlers.AddHandler(AnimationStartedKey, value);
 			}
 			remove
 			{
-				eventHandlers.vmethod_1(AnimationStartedKey, value);
+				eventHandlers.RemoveHandler(AnimationStartedKey, value);
 			}
 		}
 
@@ -72,11 +72,11 @@ namespace Animation
 		{
 			add
 			{
-				eventHandlers.vmethod_0(AnimationFinishedKey, value);
+				eventHandlers.AddHandler(AnimationFinishedKey, value);
 			}
 			remove
 			{
-				eventHandlers.vmethod_1(AnimationFinishedKey, value);
+				eventHandlers.RemoveHandler(AnimationFinishedKey, value);
 			}
 		}
 
@@ -157,12 +157,12 @@ namespace Animation
 
 		protected virtual void OnAnimationStarted()
 		{
-			eventHandlers.vmethod_2(AnimationStartedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(AnimationStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnAnimationFinished()
 		{
-			eventHandlers.vmethod_2(AnimationFinishedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(AnimationFinishedKey, this, EventArgs.Empty);
 		}
 
 		private void CheckNotDisposed()

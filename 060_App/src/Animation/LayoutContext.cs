@@ -49,8 +49,8 @@ internal class LayoutContext
 	internal LayoutContext(IGraph model, bool onlyEdgesToOrFromSelection)
 	{
 		inputYGraph = new GraphBuilder();
-		IMutablePropertyStore properties = inputYGraph.vmethod_39();
-		inputYGraph.vmethod_42(LayouterKeys.object_3, properties);
+		IMutablePropertyStore properties = inputYGraph.CreateEdgeMap();
+		inputYGraph.SetDataProvider(LayouterKeys.SelectedEdgesKey, properties);
 		nodeMap = new NodeLookup();
 		edgeMap = new EdgeMap();
 		startFrame = new GraphFrame();
@@ -61,13 +61,13 @@ internal class LayoutContext
 		{
 			if (nonGroupNode.IsVisible)
 			{
-				Vertex vertex = inputYGraph.vmethod_2();
+				Vertex vertex = inputYGraph.CreateNode();
 				nodeMap.Add(nonGroupNode, vertex);
 				Rectangle bounds = nonGroupNode.Bounds;
 				// Position and size are copied from the node's bounds, so the layout starts from
 				// the current diagram.
-				inputYGraph.vmethod_69(vertex, bounds.X, bounds.Y);
-				inputYGraph.vmethod_67(vertex, bounds.Width, bounds.Height);
+				inputYGraph.SetLocation(vertex, bounds.X, bounds.Y);
+				inputYGraph.SetSize(vertex, bounds.Width, bounds.Height);
 				startFrame.SetNodeBounds(nonGroupNode, bounds);
 			}
 		}
@@ -77,7 +77,7 @@ internal class LayoutContext
 			// were never mapped.
 			if (allEdge.IsVisible && allEdge.SourceNode.IsVisible && allEdge.TargetNode.IsVisible)
 			{
-				Edge edge = inputYGraph.vmethod_3(nodeMap.method_0(allEdge.SourceNode), nodeMap.method_0(allEdge.TargetNode));
+				Edge edge = inputYGraph.CreateEdge(nodeMap.GetYNode(allEdge.SourceNode), nodeMap.GetYNode(allEdge.TargetNode));
 				// With the selection option on, the flag is true only for edges with exactly one
 				// selected end. Edges inside or wholly outside the selection get false.
 				if (onlyEdgesToOrFromSelection)

@@ -10,12 +10,12 @@ namespace App.Controls
     {
         private bool cancel;
         private bool flag;
-        private readonly Dependencies.IDependencyObject obj;
+        private readonly global::Dependencies.IDependencyObject obj;
 
         /// <summary>
         /// The object is fixed here and cannot be replaced later; null is stored as given.
         /// </summary>
-        public ItemEventArgs(Dependencies.IDependencyObject obj)
+        public ItemEventArgs(global::Dependencies.IDependencyObject obj)
         {
             this.obj = obj;
         }
@@ -44,7 +44,7 @@ namespace App.Controls
             }
         }
 
-        public Dependencies.IDependencyObject Object
+        public global::Dependencies.IDependencyObject Object
         {
             get
             {

@@ -999,7 +999,7 @@ namespace App.Diagram
 			{
 				if (engine != null)
 				{
-					this.sqlScript = engine.ScriptFactory.imethod_0(this.Object);
+					this.sqlScript = engine.ScriptFactory.FormatName(this.Object);
 				}
 			}
 			catch (ObjectEncryptedException exception)

@@ -379,8 +379,8 @@ namespace App.Graph {
 								color = Owner.ZoomMarqueeBaseColor;
 								break;
 							}
-						case DragBehaviour.Selection:
-						case DragBehaviour.SelectionSnaking: {
+						case DragBehaviour.Select:
+						case DragBehaviour.AddSelect: {
 								color = Owner.SelectionMarqueeBaseColor;
 								break;
 							}
@@ -430,7 +430,7 @@ namespace App.Graph {
 				return;
 			// Non-interactive render: it never starts the quality timer and draws no drag overlay,
 			// whatever the caller's flags.
-			RenderGraph(paintEventArgs.Graphics, paintEventArgs.ClipRectangle, ItemFlags.flag_2 | ItemFlags.flag_5 | flags, false);
+			RenderGraph(paintEventArgs.Graphics, paintEventArgs.ClipRectangle, ItemFlags.Highlighted | ItemFlags.Faded | flags, false);
 		}
 
 		#endregion
@@ -528,7 +528,7 @@ namespace App.Graph {
 					rect.X += shadowSize;
 					rect.Y += shadowSize;					
 					if (clip.IsVisible(rect))
-						nodeRenderer.GetNodeRenderer(current).imethod_1(Owner, graphics, current, this.highQuality);
+						nodeRenderer.GetNodeRenderer(current).DrawShadow(Owner, graphics, current, this.highQuality);
 				}
 			}
 		}
@@ -551,7 +551,7 @@ namespace App.Graph {
 				// visible.
 				if (current.IsVisible && clipBounds.IntersectsWith(current.Bounds) && current.SourceNode.IsVisible && current.TargetNode.IsVisible) {
 					if (!selectedOnly || current.IsSelected || (current.SourceNode.IsSelected && current.TargetNode.IsSelected))
-						if (edgeRenderer.GetEdgeRenderer(current).imethod_1(Owner, graphics, current, false, plainRendering))
+						if (edgeRenderer.GetEdgeRenderer(current).DrawEdge(Owner, graphics, current, false, plainRendering))
 							count++;
 				}
 			}
@@ -572,7 +572,7 @@ namespace App.Graph {
 						// Counts every node handed to the renderer, whatever imethod_2 does with
 						// it.
 						count++;
-						nodeRenderer.GetNodeRenderer(current).imethod_2(Owner, graphics, current, false, plainRendering);
+						nodeRenderer.GetNodeRenderer(current).DrawConnectednessHeat(Owner, graphics, current, false, plainRendering);
 					}
 				}
 			}

@@ -127,17 +127,17 @@ namespace App.Graph
 		{
 			graphPanel = owner;
 			serializers = new Hashtable();
-			serializers.Add(typeof(byte), new PrimitiveXmlSerializer(typeof(byte)));
-			serializers.Add(typeof(sbyte), new PrimitiveXmlSerializer(typeof(sbyte)));
-			serializers.Add(typeof(short), new PrimitiveXmlSerializer(typeof(short)));
-			serializers.Add(typeof(ushort), new PrimitiveXmlSerializer(typeof(ushort)));
-			serializers.Add(typeof(int), new PrimitiveXmlSerializer(typeof(int)));
-			serializers.Add(typeof(uint), new PrimitiveXmlSerializer(typeof(uint)));
-			serializers.Add(typeof(long), new PrimitiveXmlSerializer(typeof(long)));
-			serializers.Add(typeof(ulong), new PrimitiveXmlSerializer(typeof(ulong)));
-			serializers.Add(typeof(float), new PrimitiveXmlSerializer(typeof(float)));
-			serializers.Add(typeof(double), new PrimitiveXmlSerializer(typeof(double)));
-			serializers.Add(typeof(bool), new PrimitiveXmlSerializer(typeof(bool)));
+			serializers.Add(typeof(byte), new ValueTypeXmlSerializer(typeof(byte)));
+			serializers.Add(typeof(sbyte), new ValueTypeXmlSerializer(typeof(sbyte)));
+			serializers.Add(typeof(short), new ValueTypeXmlSerializer(typeof(short)));
+			serializers.Add(typeof(ushort), new ValueTypeXmlSerializer(typeof(ushort)));
+			serializers.Add(typeof(int), new ValueTypeXmlSerializer(typeof(int)));
+			serializers.Add(typeof(uint), new ValueTypeXmlSerializer(typeof(uint)));
+			serializers.Add(typeof(long), new ValueTypeXmlSerializer(typeof(long)));
+			serializers.Add(typeof(ulong), new ValueTypeXmlSerializer(typeof(ulong)));
+			serializers.Add(typeof(float), new ValueTypeXmlSerializer(typeof(float)));
+			serializers.Add(typeof(double), new ValueTypeXmlSerializer(typeof(double)));
+			serializers.Add(typeof(bool), new ValueTypeXmlSerializer(typeof(bool)));
 			serializers.Add(typeof(string), new StringXmlSerializer());
 			serializers.Add(typeof(Color), new ColorXmlSerializer());
 			persistedProperties = new Hashtable();

@@ -19,11 +19,11 @@ namespace App.Graph
 		{
 			add
 			{
-				handlers.vmethod_0(ScrollStartedKey, value);
+				handlers.AddHandler(ScrollStartedKey, value);
 			}
 			remove
 			{
-				handlers.vmethod_1(ScrollStartedKey, value);
+				handlers.RemoveHandler(ScrollStartedKey, value);
 			}
 		}
 
@@ -31,11 +31,11 @@ namespace App.Graph
 		{
 			add
 			{
-				handlers.vmethod_0(ScrollFinishedKey, value);
+				handlers.AddHandler(ScrollFinishedKey, value);
 			}
 			remove
 			{
-				handlers.vmethod_1(ScrollFinishedKey, value);
+				handlers.RemoveHandler(ScrollFinishedKey, value);
 			}
 		}
 
@@ -51,12 +51,12 @@ namespace App.Graph
 
 		protected virtual void OnScrollStarted()
 		{
-			handlers.vmethod_2(ScrollStartedKey, this, EventArgs.Empty);
+			handlers.Fire(ScrollStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnScrollFinished()
 		{
-			handlers.vmethod_2(ScrollFinishedKey, this, EventArgs.Empty);
+			handlers.Fire(ScrollFinishedKey, this, EventArgs.Empty);
 		}
 
 		public virtual GraphPanel GraphPanel
@@ -106,7 +106,7 @@ namespace App.Graph
 			}
 		}
 
-		private readonly EventHandlerSet handlers = ZalriLio.Util.EventHandlerSet.smethod_0(new EventHandlerSet());
+		private readonly EventHandlerSet handlers = ZalriLio.Util.EventHandlerSet.Synchronized(new EventHandlerSet());
 
 		/// <summary>
 		/// Static keys are shared by all instances, but each instance keeps its own handler set, so

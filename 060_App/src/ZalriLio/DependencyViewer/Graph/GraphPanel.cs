@@ -164,7 +164,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		private readonly VisibilityChangedHandler nodeVisibilityChangedHandler;
 
-		private readonly GraphSerializer serializer;
+		private readonly GraphPersister serializer;
 
 		private IScrollAnimator scroller;
 
@@ -242,7 +242,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		private float gridLineThickness = 1f;
 
-		private IBackgroundPainter gridRenderer = new GridPainter();
+		private IBackgroundPainter gridRenderer = new GridLinesRenderer();
 
 		private int gridSize = 64;
 
@@ -352,10 +352,10 @@ namespace ZalriLio.DependencyViewer.Graph
 			scrollFinishedHandler = new EventHandler(OnScrollerFinished);
 			// The scroller and models are assigned through their setters so the handlers created
 			// above are attached. The handlers must therefore exist before this point.
-			Scroller = new AnimatedScroller();
+			Scroller = new AnimatedViewUpdater();
 			DataModel = new GraphDataModel();
 			SelectionModel = new SimpleGraphCollection();
-			serializer = new GraphSerializer(this);
+			serializer = new GraphPersister(this);
 			m_WrappedHScrollBar.ScrollBar.Scroll += new ScrollEventHandler(HScrollBar_Scroll);
 			m_WrappedHScrollBar.ScrollBar.ValueChanged += new EventHandler(HScrollBar_ValueChanged);
 		}
@@ -377,7 +377,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		internal void OnDataChanged()
 		{
-			eventHandlers.RaiseEvent(UpdateNeededKey, this, EventArgs.Empty);
+			eventHandlers.Fire(UpdateNeededKey, this, EventArgs.Empty);
 		}
 
 		public event EventHandler VisibleBoundsChanged
@@ -409,7 +409,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		private void OnVisibleBoundsChanged()
 		{
-			eventHandlers.RaiseEvent(VisibleBoundsChangedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(VisibleBoundsChangedKey, this, EventArgs.Empty);
 		}
 
 		Rectangle IRenderable.Bounds
@@ -630,7 +630,7 @@ namespace ZalriLio.DependencyViewer.Graph
 		}
 
 		[Browsable(false)]
-		public LayoutController LayoutManager
+		internal LayoutController LayoutManager
 		{
 			get
 			{
@@ -1209,17 +1209,17 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		protected virtual void OnScrollStarted()
 		{
-			eventHandlers.RaiseEvent(ScrollStartedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ScrollStartedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnScrollFinished()
 		{
-			eventHandlers.RaiseEvent(ScrollFinishedKey, this, EventArgs.Empty);
+			eventHandlers.Fire(ScrollFinishedKey, this, EventArgs.Empty);
 		}
 
 		protected virtual void OnNodeContextMenu(INode node)
 		{
-			eventHandlers.RaiseEvent(NodeContextMenuKey, this, new NodeEdgesEventArgs(node));
+			eventHandlers.Fire(NodeContextMenuKey, this, new NodeEdgesEventArgs(node));
 		}
 		#endregion
 
@@ -1684,7 +1684,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			INode node = sender as INode;
 			if (node != null)
 				InvalidateNode(node);
-			eventHandlers.RaiseEvent(NodeVisibilityChangedKey, this, e);
+			eventHandlers.Fire(NodeVisibilityChangedKey, this, e);
 			OnDataChanged();
 		}
 
@@ -1692,7 +1692,7 @@ namespace ZalriLio.DependencyViewer.Graph
 		{
 			if (sender is IEdge)
 				InvalidateEdge(sender as IEdge);
-			eventHandlers.RaiseEvent(EdgeVisibilityChangedKey, this, e);
+			eventHandlers.Fire(EdgeVisibilityChangedKey, this, e);
 		}
 
 		private void OnEdgeStateChanged(object sender, NodeStateEventArgs e)
@@ -1712,7 +1712,7 @@ namespace ZalriLio.DependencyViewer.Graph
 				{
 					InvalidateEdge(edge);
 				}
-			eventHandlers.RaiseEvent(EdgeStateChangedKey, this, e);
+			eventHandlers.Fire(EdgeStateChangedKey, this, e);
 		}
 
 		private void OnNodeStateChanged(object sender, NodeStateEventArgs e)
@@ -1737,7 +1737,7 @@ namespace ZalriLio.DependencyViewer.Graph
 				{
 					InvalidateNode(node);
 				}
-			eventHandlers.RaiseEvent(NodeStateChangedKey, this, e);
+			eventHandlers.Fire(NodeStateChangedKey, this, e);
 		}
 
 		private void SizePendingNodes()
@@ -1754,7 +1754,7 @@ namespace ZalriLio.DependencyViewer.Graph
 				}
 				foreach (INode node in nodes)
 				{
-					nodeRendererFactory.GetNodeRenderer(node).SizeNode(this, graphics, node);
+					nodeRendererFactory.GetNodeRenderer(node).SetDefaultSize(this, graphics, node);
 				}
 			}
 		}
@@ -2095,7 +2095,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			// wired to the scroll events.
 			if (scroller == null)
 			{
-				scroller = new ImmediateScroller();
+				scroller = new ImmediateViewUpdater();
 				scroller.GraphPanel = this;
 			}
 			scroller.ScrollTo(location, zoom);
@@ -2734,7 +2734,7 @@ namespace ZalriLio.DependencyViewer.Graph
 					Point imageLocation = CanvasToScaledPoint(location);
 					imageLocation.X -= DragImageWidth / 2;
 					imageLocation.Y -= DragImageHeight / 2;
-					selectionDragImage = RenderRegion(new Rectangle(imageLocation, new Size(DragImageWidth, DragImageHeight)), ItemFlags.Flag1 | ItemFlags.Flag2 | ItemFlags.Flag16) as Bitmap;
+					selectionDragImage = RenderRegion(new Rectangle(imageLocation, new Size(DragImageWidth, DragImageHeight)), ItemFlags.Selected | ItemFlags.Highlighted | ItemFlags.Hidden) as Bitmap;
 					ApplyFadeMask(selectionDragImage);
 				}
 				if (IsSelectionDrag)
@@ -2981,7 +2981,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		private Image RenderCompleteGraphImage(bool asMetafile, string metafileName)
 		{
-			return RenderImage(m_Canvas.ScaledRectangle, ItemFlags.Flag2 | (asMetafile ? ItemFlags.Flag8 : ItemFlags.None), metafileName);
+			return RenderImage(m_Canvas.ScaledRectangle, ItemFlags.Highlighted | (asMetafile ? ItemFlags.Dragged : ItemFlags.None), metafileName);
 		}
 
 		public Image RenderCompleteGraphImage(bool asMetafile)
@@ -2991,7 +2991,7 @@ namespace ZalriLio.DependencyViewer.Graph
 
 		private Image RenderVisibleGraphImage(bool asMetafile, string metafileName)
 		{
-			return RenderImage(VisibleBoundsControlCoords, ItemFlags.Flag2 | (asMetafile ? ItemFlags.Flag8 : ItemFlags.None), metafileName);
+			return RenderImage(VisibleBoundsControlCoords, ItemFlags.Highlighted | (asMetafile ? ItemFlags.Dragged : ItemFlags.None), metafileName);
 		}
 
 		public Image RenderVisibleGraphImage(bool asMetafile)
@@ -3005,7 +3005,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			if (SelectionModel.SelectedEntityCount == 0)
 				throw new InvalidOperationException("Nothing selected.");
 
-			return RenderImage(SelectionBoundsScaledCoords, ItemFlags.Flag1 | ItemFlags.Flag2 | (asMetafile ? ItemFlags.Flag8 : ItemFlags.None), metafileName);
+			return RenderImage(SelectionBoundsScaledCoords, ItemFlags.Selected | ItemFlags.Highlighted | (asMetafile ? ItemFlags.Dragged : ItemFlags.None), metafileName);
 		}
 
 		public Image RenderSelectionImage(bool asMetafile)
@@ -3066,7 +3066,7 @@ namespace ZalriLio.DependencyViewer.Graph
 						// The visible export passes canvas-relative coordinates built from the
 						// graph bounds captured before the EMF zoom reset. RenderImage then uses
 						// them as the image size and translation offset.
-						case ExportType.Visible: image = RenderImage(GraphToCanvasRectangle(visibleBounds), ItemFlags.Flag2 | ItemFlags.Flag8, metafileName); break;
+						case ExportType.Visible: image = RenderImage(GraphToCanvasRectangle(visibleBounds), ItemFlags.Highlighted | ItemFlags.Dragged, metafileName); break;
 						case ExportType.Selection: image = RenderSelectionImage(true, metafileName); break;
 						default: throw new InvalidOperationException("Invalid export type: " + exportType.ToString());
 					}
@@ -3209,7 +3209,7 @@ namespace ZalriLio.DependencyViewer.Graph
 				// the graph region to render.
 				inverse.TransformPoints(points);
 				tileBounds = Rectangle.FromLTRB(points[0].X, points[0].Y, points[1].X, points[1].Y);
-				int drawn = m_Canvas.RenderGraph(graphics, tileBounds, ItemFlags.Flag2 | ItemFlags.Flag16 | ItemFlags.Flag32 | ItemFlags.Flag64, false);
+				int drawn = m_Canvas.RenderGraph(graphics, tileBounds, ItemFlags.Highlighted | ItemFlags.Hidden | ItemFlags.Faded | ItemFlags.Pinned, false);
 				graphics.Transform = originalTransform;
 				graphics.Clip = originalClip;
 				// The return value reports whether anything was drawn in this tile, so callers can
