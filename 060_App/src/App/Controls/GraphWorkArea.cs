@@ -81,24 +81,24 @@ namespace App.Controls
 
             // Remember the current selection so that we can revert later if the selection is 
             // invalid for the current layout
-            IAlgorithmInfo layoutAlgo = headerToolbarControl.ToolbarContainer.GetSelectedLayoutAlgorithm() as IAlgorithmInfo;
+            IAlgorithmInfo layoutAlgo = headerToolbarControl.ToolbarContainer.GetLayoutValue() as IAlgorithmInfo;
 
-            headerToolbarControl.ToolbarContainer.ClearLayoutCombo();
+            headerToolbarControl.ToolbarContainer.ClearLayoutItems();
 
-            // Items are added inside Begin/EndLayoutComboUpdate so the combo is not redrawn, and
+            // Items are added inside Begin/EndComboUpdate so the combo is not redrawn, and
             // may not raise selection events, once per item.
-            headerToolbarControl.ToolbarContainer.BeginLayoutComboUpdate();
+            headerToolbarControl.ToolbarContainer.BeginComboUpdate();
 
             // Add all layout algorithms to the combo
             foreach(IAlgorithmInfo algo in graphPanel.LayoutManager.SupportedAlgorithms)
             {
                 if (IsAlgorithmSelectable(algo))
                 {
-                    headerToolbarControl.ToolbarContainer.AddLayoutComboItem(algo.Name,
+                    headerToolbarControl.ToolbarContainer.AddLayoutItem(algo.Name,
                         AppHost.Images.Controls["Dependencies_Small"], algo);
                 }
             }
-            headerToolbarControl.ToolbarContainer.EndLayoutComboUpdate();
+            headerToolbarControl.ToolbarContainer.EndComboUpdate();
 
 
             // Find the currently selected item
@@ -108,7 +108,7 @@ namespace App.Controls
             if (current == null || !IsAlgorithmSelectable(current))
                 current = graphPanel.LayoutManager.DefaultAlgorithm;
 
-            headerToolbarControl.ToolbarContainer.SelectLayoutComboItem(current);
+            headerToolbarControl.ToolbarContainer.SetLayoutValue(current);
 
             // Display a message if the selected algorithm isn't valid.
             if (layoutAlgo != null && !IsAlgorithmSelectable(layoutAlgo) && layoutAlgo != current 
@@ -350,7 +350,7 @@ namespace App.Controls
         private void _OnLayoutFinished()
         {
             RefreshVisiblePanels();
-            headerToolbarControl.ToolbarContainer.SelectLayoutComboItem(graphPanel.LayoutManager.CurrentAlgorithm);
+            headerToolbarControl.ToolbarContainer.SetLayoutValue(graphPanel.LayoutManager.CurrentAlgorithm);
         }
 
         /// <summary>
