@@ -234,7 +234,7 @@ namespace GraphLayout
 					horizontalPoints.Add(array2[i]);
 				}
 			}
-			IObjectIterator enumerator = horizontalPoints.imethod_2();
+			IObjectIterator enumerator = horizontalPoints.GetIterator();
 			while (enumerator.HasNext)
 			{
 				Point2 point = (Point2)enumerator.Next();
@@ -262,7 +262,7 @@ namespace GraphLayout
 					verticalPoints.Add(array2[i]);
 				}
 			}
-			enumerator = verticalPoints.imethod_2();
+			enumerator = verticalPoints.GetIterator();
 			while (enumerator.HasNext)
 			{
 				Point2 point2 = (Point2)enumerator.Next();
@@ -281,8 +281,8 @@ namespace GraphLayout
 			// discovery order.
 			if (hits.Count == 2)
 			{
-				Point2 first = (Point2)hits.imethod_8(0);
-				Point2 second = (Point2)hits.imethod_8(1);
+				Point2 first = (Point2)hits.GetElementAt(0);
+				Point2 second = (Point2)hits.GetElementAt(1);
 				Vector axis = new Vector(1.0, 0.0);
 				Vector centerVector = new Vector(corner.X + size.Width / 2.0, corner.Y + size.Height / 2.0);
 				Vector firstVector = new Vector(first.X, first.Y);
@@ -305,7 +305,7 @@ namespace GraphLayout
 			{
 				for (int i = 0; i < hits.Count; i++)
 				{
-					array[i] = (Point2)hits.imethod_8(i);
+					array[i] = (Point2)hits.GetElementAt(i);
 				}
 			}
 			return array;

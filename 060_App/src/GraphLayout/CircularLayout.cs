@@ -48,42 +48,42 @@ internal class CircularLayout : LayoutAlgorithmBase
 
     public virtual void RunSteps(IterativeLayouter layouter, long maxTicks)
     {
-        ((SmoothedThresholdPolicy)layouter.get_TerminationCriterion()).set_MaxTicks(maxTicks);
+        ((SmoothedThresholdPolicy)layouter.TerminationCriterion).set_MaxTicks(maxTicks);
     }
 
     internal override double ApplyLayout(INodeCursor nodes, double radius)
     {
-        // The radius can never drop below the value derived from double_5 divided by 2π, so a
+        // The radius can never drop below the value derived from MinimalRingLength divided by 2π, so a
         // caller passing a small radius still gets at least that ring.
-        this.maxRadius = Math.Max(this.double_5 / 6.283185307179586, radius);
+        this.maxRadius = Math.Max(this.MinimalRingLength / 6.283185307179586, radius);
         if (this.previousOrder == null)
             this.previousOrder = [];
 
         // The ring must hold every node of the previous order and roughly 4(√n − 1) + 1 nodes. For
         // example, n = 25 gives 4·4 + 1 = 17.
         var minCircleCount = Math.Max(this.previousOrder.Count,
-            (int)(4.0 * (Math.Sqrt(this.class625_0.NodeTally) - 1.0) + 1.0));
-        this.nodeCount = this.class625_0.NodeTally;
+            (int)(4.0 * (Math.Sqrt(this.Graph.NodeTally) - 1.0) + 1.0));
+        this.nodeCount = this.Graph.NodeTally;
         this.orderedNodes = new NodeList(nodes);
         // With 8 or fewer nodes, or with too few nodes to leave an interior, every node goes on
         // the circle in the given order.
-        if (this.class625_0.NodeTally > 8 && this.class625_0.NodeTally > minCircleCount - 1)
+        if (this.Graph.NodeTally > 8 && this.Graph.NodeTally > minCircleCount - 1)
         {
             double result;
-            this.circleNodeMap = this.class625_0.CreateNodeMap();
+            this.circleNodeMap = this.Graph.CreateNodeMap();
             IterativeLayouter layouter = new IterativeLayouter(false);
             var coolDown = new CoolDownOptions();
             layouter.AddStage(coolDown);
-            layouter.set_UseEnergyModel(true);
+            layouter.UseEnergyModel = true;
             // The tick budget grows as (inner node count)^0.75 × 1000, with a floor of 500. For
             // example, 16 inner nodes give 1000·8 = 8000 ticks.
             var maxTicks = Math.Max((long)(1000.0 *
-                                           Math.Pow(this.class625_0.NodeTally - this.circleNodes.Count, 0.75)), 500L);
+                                           Math.Pow(this.Graph.NodeTally - this.circleNodes.Count, 0.75)), 500L);
             var termination = new SmoothedThresholdPolicy();
-            termination.set_MaxTicks(maxTicks);
-            termination.set_MinEnergy(0.05);
-            termination.set_MinSpeed(0.03);
-            layouter.set_TerminationCriterion(termination);
+            termination.MaxTicks = maxTicks;
+            termination.MinEnergy = 0.05;
+            termination.MinSpeed = 0.03;
+            layouter.TerminationCriterion = termination;
             layouter.AddPreStepHook(new SizeWeightUpdater(this));
             layouter.AddPreStepHook(new UnitWeightUpdater(this));
             if (this.compact)
@@ -92,32 +92,32 @@ internal class CircularLayout : LayoutAlgorithmBase
                 result = this.LayoutWithSprings(layouter, radius, minCircleCount, coolDown);
             // Refinement runs for both modes and can change the radius, so its value is the one
             // returned.
-            result = this.RefineLayout(layouter, result, coolDown, this.int_0);
+            result = this.RefineLayout(layouter, result, coolDown, this.PreferredEdgeLength);
             // The circle map is registered only after refinement, because refinement still reads
             // it.
-            this.class625_0.RegisterNodeMap(this.circleNodeMap);
+            this.Graph.RegisterNodeMap(this.circleNodeMap);
             return result;
         }
 
         // Offsets the first node by half a slot, π/n, so no node sits exactly on the start axis.
-        var angle = 3.141592653589793 / this.class625_0.NodeTally;
+        var angle = 3.141592653589793 / this.Graph.NodeTally;
         this.InitialAngle = angle;
         this.circleNodes = this.orderedNodes;
-        return base.ApplyLayout(this.orderedNodes.vmethod_27(), radius);
+        return base.ApplyLayout(this.orderedNodes.GetNodeCursor(), radius);
     }
 
     private double LayoutCompact(IterativeLayouter layouter, CoolDownOptions coolDown)
     {
-        // When bool_8 is set, the current positions are kept as the starting point and no organic
+        // When FromSketch is set, the current positions are kept as the starting point and no organic
         // prelayout runs.
-        if (!this.bool_8)
+        if (!this.FromSketch)
         {
             this.circleNodes = [];
             EdgeList2 addedEdges;
             // Temporary edges join the components so the organic layout keeps them together. They
             // are removed again once it has run.
-            if (!GraphPredicates.IsBiconnected(this.class625_0))
-                addedEdges = ComponentAlgorithms.ConnectComponents(this.class625_0);
+            if (!GraphPredicates.IsBiconnected(this.Graph))
+                addedEdges = ComponentAlgorithms.ConnectComponents(this.Graph);
             else
                 addedEdges = [];
             var organic = new GroupAwareOrganicLayouter
@@ -126,53 +126,53 @@ internal class CircularLayout : LayoutAlgorithmBase
                 Deterministic = true,
                 NodeSizeAware = true,
                 QualityTimeRatio = 0.5,
-                PreferredEdgeLength = this.int_0,
-                MinimalNodeDistance = this.int_0
+                PreferredEdgeLength = this.PreferredEdgeLength,
+                MinimalNodeDistance = this.PreferredEdgeLength
             };
             organic.DisableAllStages();
-            organic.Apply(this.class625_0);
+            organic.Apply(this.Graph);
             if (addedEdges.Count > 0)
             {
-                var edgeCursor = addedEdges.vmethod_27();
+                var edgeCursor = addedEdges.GetCursor2();
                 while (edgeCursor.IsValid)
                 {
                     var edge = edgeCursor.Edge;
-                    this.class625_0.RemoveEdge(edge);
+                    this.Graph.RemoveEdge(edge);
                     edgeCursor.Advance();
                 }
             }
 
-            // Rescales so the farthest node lies at distance double_0. If every node sits at the
+            // Rescales so the farthest node lies at distance FixedRadius. If every node sits at the
             // origin, maxDistance is zero and this divides by zero.
-            if (!this.bool_7)
+            if (!this.AutomaticRadius)
             {
                 var maxDistance = this.MaxDistanceFromOrigin();
                 var rotator = new GraphRotator();
-                rotator.ScaleFactor = this.double_0 / maxDistance;
-                rotator.ApplyLayout(this.class625_0);
+                rotator.ScaleFactor = this.FixedRadius / maxDistance;
+                rotator.ApplyLayout(this.Graph);
             }
         }
 
         var radial = new RadialLayouter();
         radial.Listener(this.circleNodeMap);
-        radial.SetAutoRadius(this.bool_7);
-        var bounds = LayoutUtilities.GetNodesBounds(this.class625_0, this.class625_0.GetNodeCursor());
+        radial.SetAutoRadius(this.AutomaticRadius);
+        var bounds = LayoutUtilities.GetNodesBounds(this.Graph, this.Graph.GetNodeCursor());
         var center = new Point2(bounds.CenterX, bounds.CenterY);
         var x = center.X;
         var y = center.Y;
         // Moves the bounding-box centre to the origin. Later steps treat the origin as the circle
         // centre.
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            this.class625_0.vmethod_71(node, -x, -y);
+            this.Graph.vmethod_71(node, -x, -y);
             cursor.Advance();
         }
 
-        if (!this.bool_8)
+        if (!this.FromSketch)
         {
-            radial.Margin(this.double_3);
+            radial.Margin(this.MinimalNodeDistance);
             radial.Locked(false);
         }
         else
@@ -186,9 +186,9 @@ internal class CircularLayout : LayoutAlgorithmBase
             radial.Locked(false);
         }
 
-        if (!this.bool_7)
-            radial.SetFallbackRadius(this.double_0);
-        radial.Apply(this.class625_0);
+        if (!this.AutomaticRadius)
+            radial.SetFallbackRadius(this.FixedRadius);
+        radial.Apply(this.Graph);
         this.circleNodes = radial.ResultNodes();
         return radial.Radius();
     }
@@ -201,27 +201,27 @@ internal class CircularLayout : LayoutAlgorithmBase
     private double LayoutWithSprings(IterativeLayouter layouter, double radius, int minCircleCount,
         CoolDownOptions coolDown)
     {
-        this.forceMap = this.class625_0.CreateNodeMap();
+        this.forceMap = this.Graph.CreateNodeMap();
         double result;
         // An anchored sequencer fixes the angle of the first ring node toward the anchor point, so
         // the start angle is measured from there rather than set to half a slot.
-        if (this.bool_8 && NodeSequencer is LayoutAlgorithmBase.AnchoredSequencer anchored)
+        if (this.FromSketch && NodeSequencer is LayoutAlgorithmBase.AnchoredSequencer anchored)
         {
             this.SelectCircleNodesRadially();
-            var first = this.circleNodes.vmethod_28();
-            var anchorX = anchored.vmethod_0().X;
-            var anchorY = anchored.vmethod_0().Y;
-            var angle = Math.Atan2(this.class625_0.vmethod_56(first) - anchorY,
-                this.class625_0.vmethod_55(first) - anchorX);
+            var first = this.circleNodes.GetFirstNode();
+            var anchorX = anchored.GetAnchor().X;
+            var anchorY = anchored.GetAnchor().Y;
+            var angle = Math.Atan2(this.Graph.GetCenterY(first) - anchorY,
+                this.Graph.GetCenterX(first) - anchorX);
             this.InitialAngle = angle;
-            result = base.ApplyLayout(this.circleNodes.vmethod_27(), radius);
+            result = base.ApplyLayout(this.circleNodes.GetNodeCursor(), radius);
         }
         else
         {
-            this.SelectCircleNodes(minCircleCount, this.class625_0.NodeTally);
-            var angle = 3.141592653589793 / this.circleNodes.vmethod_27().Size;
+            this.SelectCircleNodes(minCircleCount, this.Graph.NodeTally);
+            var angle = 3.141592653589793 / this.circleNodes.GetNodeCursor().Size;
             this.InitialAngle = angle;
-            result = base.ApplyLayout(this.circleNodes.vmethod_27(), radius);
+            result = base.ApplyLayout(this.circleNodes.GetNodeCursor(), radius);
         }
 
         // Every inner node starts at the origin, so the springs push them outward evenly.
@@ -231,33 +231,33 @@ internal class CircularLayout : LayoutAlgorithmBase
         this.springForce.SetLimit(result);
         this.springForce.SetLength(0.2 * result);
         var calculator = new WeightedCalculator(this.springForce, WeightedCalculator.interface180_3, 0.0, 1.0);
-        calculator.set_Factor(1.0);
-        calculator.set_TimeModel(WeightedCalculator.interface180_2);
+        calculator.Factor = 1.0;
+        calculator.TimeModel = WeightedCalculator.interface180_2;
         layouter.AddPreProcessor(calculator);
         var compaction = new RadialCompactionStep(this);
         layouter.AddStepHook(compaction);
         compaction.SetRadius(result);
         compaction.SetStep(0.2 * result);
-        layouter.set_EdgeSpacing(this.int_0);
-        layouter.set_NodeSpacing(this.int_0);
-        coolDown.set_SecondaryValue(2.0);
+        layouter.EdgeSpacing = this.PreferredEdgeLength;
+        layouter.NodeSpacing = this.PreferredEdgeLength;
+        coolDown.SecondaryValue = 2.0;
         // The compaction hook and spring calculator are removed after this run so the refinement
         // phase can set up its own forces.
-        layouter.ApplyLayout(this.class625_0);
+        layouter.ApplyLayout(this.Graph);
         layouter.RemoveStepHook(compaction);
         layouter.RemovePreProcessor(calculator);
-        this.class625_0.RegisterNodeMap(this.forceMap);
+        this.Graph.RegisterNodeMap(this.forceMap);
         result = this.MaxDistanceFromOrigin();
-        // Nodes within max(double_3/2, int_0) of the outermost distance also join the ring.
-        var margin = Math.Max(this.double_3 / 2.0, this.int_0);
+        // Nodes within max(MinimalNodeDistance/2, PreferredEdgeLength) of the outermost distance also join the ring.
+        var margin = Math.Max(this.MinimalNodeDistance / 2.0, this.PreferredEdgeLength);
         this.CollectOuterNodes(result, margin);
         this.InsertBetweenNeighbours();
         // The start angle is taken from the first ring node's current position, so the final
         // circle keeps the simulation's rotation.
-        var start = this.circleNodes.vmethod_28();
-        var startAngle = Math.Atan2(this.class625_0.vmethod_56(start), this.class625_0.vmethod_55(start));
+        var start = this.circleNodes.GetFirstNode();
+        var startAngle = Math.Atan2(this.Graph.GetCenterY(start), this.Graph.GetCenterX(start));
         this.InitialAngle = startAngle;
-        result = base.ApplyLayout(this.circleNodes.vmethod_27(), result);
+        result = base.ApplyLayout(this.circleNodes.GetNodeCursor(), result);
         return result;
     }
 
@@ -267,81 +267,81 @@ internal class CircularLayout : LayoutAlgorithmBase
     /// </summary>
     private double RefineLayout(IterativeLayouter layouter, double radius, CoolDownOptions coolDown, double spacing)
     {
-        // When bool_7 is set, the drawing is scaled down to maxRadius but node sizes are kept, so
+        // When AutomaticRadius is set, the drawing is scaled down to maxRadius but node sizes are kept, so
         // boxes may now overlap. The later loop handles that.
-        if (this.bool_7 && radius > this.maxRadius)
+        if (this.AutomaticRadius && radius > this.maxRadius)
         {
             var factor = this.maxRadius / radius;
             var rotator = new GraphRotator();
             rotator.ScaleFactor = factor;
             rotator.ScaleNodeSize = false;
-            rotator.ApplyLayout(this.class625_0);
+            rotator.ApplyLayout(this.Graph);
             radius = this.maxRadius;
         }
 
-        coolDown.set_RangeValue(3.0);
-        layouter.set_NodeSpacing(spacing);
-        layouter.set_EdgeSpacing(spacing);
+        coolDown.RangeValue = 3.0;
+        layouter.NodeSpacing = spacing;
+        layouter.EdgeSpacing = spacing;
         var repulsion = new WeightedCalculator(new NodeRepulsion(), WeightedCalculator.interface180_0, 0.0,
-            Math.Max(spacing, this.double_3));
-        ((NodeRepulsion)repulsion.get_CoreCalculator()).set_NodeSpacing(spacing);
-        repulsion.set_Factor(0.25);
-        repulsion.set_TimeModel(WeightedCalculator.interface180_9);
+            Math.Max(spacing, this.MinimalNodeDistance));
+        ((NodeRepulsion)repulsion.CoreCalculator).set_NodeSpacing(spacing);
+        repulsion.Factor = 0.25;
+        repulsion.TimeModel = WeightedCalculator.interface180_9;
         layouter.AddPreProcessor(repulsion);
         this.springForce = new SpringForce();
-        var halfSpacing = Math.Max(spacing / 2.0, this.double_3 / 2.0);
+        var halfSpacing = Math.Max(spacing / 2.0, this.MinimalNodeDistance / 2.0);
         // Inner nodes are held at least half a spacing inside the ring.
         this.springForce.SetLimit(radius - halfSpacing);
         this.springForce.SetLength(halfSpacing);
         var spring = new WeightedCalculator(this.springForce, WeightedCalculator.interface180_3, 0.0, 1.0);
         layouter.AddPreProcessor(spring);
-        spring.set_Factor(1.0);
+        spring.Factor = 1.0;
         long ticks;
         // In auto-radius, non-compact mode, the ticks already used in the first phase become the
         // budget. Otherwise the budget follows the same (inner count)^0.75 formula. The minimum is
         // always 200.
-        if (this.bool_7 && !this.compact)
-            ticks = layouter.get_Context().get_ElapsedTicks();
+        if (this.AutomaticRadius && !this.compact)
+            ticks = layouter.Context.get_ElapsedTicks();
         else
             ticks = (long)(1000.0 *
-                           Math.Pow(this.class625_0.NodeTally - this.circleNodes.Count,
+                           Math.Pow(this.Graph.NodeTally - this.circleNodes.Count,
                                0.75));
 
         this.RunSteps(layouter, Math.Max(200L, ticks));
-        layouter.ApplyLayout(this.class625_0);
-        if (this.bool_7)
+        layouter.ApplyLayout(this.Graph);
+        if (this.AutomaticRadius)
         {
             // A fixed seed keeps overlap removal deterministic across runs.
             var sampler = new RandomSampler(42L);
             var overlapRemoval = new OverlapRemovalLayout(sampler, spacing);
-            overlapRemoval.Apply(this.class625_0);
+            overlapRemoval.Apply(this.Graph);
         }
 
         // The radius before snapping is kept so inner nodes can be rescaled by the ring's growth.
         var previousRadius = radius;
         radius = this.MaxDistanceFromOrigin();
-        this.CollectOuterNodes(radius, this.double_3 / 2.0);
-        var start = this.circleNodes.vmethod_28();
-        var startAngle = Math.Atan2(this.class625_0.vmethod_56(start),
-            this.class625_0.vmethod_55(start));
-        if (this.bool_7)
+        this.CollectOuterNodes(radius, this.MinimalNodeDistance / 2.0);
+        var start = this.circleNodes.GetFirstNode();
+        var startAngle = Math.Atan2(this.Graph.GetCenterY(start),
+            this.Graph.GetCenterX(start));
+        if (this.AutomaticRadius)
         {
             this.InitialAngle = startAngle;
-            radius = base.ApplyLayout(this.circleNodes.vmethod_27(), radius);
+            radius = base.ApplyLayout(this.circleNodes.GetNodeCursor(), radius);
         }
         else
         {
             this.InitialAngle = startAngle;
             // Without auto-radius, ring nodes are placed at their current distances rather than on
             // a new radius.
-            base.ApplyLayoutInPlace(this.circleNodes.vmethod_27(), 0.0);
+            base.ApplyLayoutInPlace(this.circleNodes.GetNodeCursor(), 0.0);
         }
 
         var maxSize = 0.0;
-        var cursor = this.circleNodes.vmethod_27();
+        var cursor = this.circleNodes.GetNodeCursor();
         while (cursor.IsValid)
         {
-            var size = this.class625_0.vmethod_64(cursor.Node);
+            var size = this.Graph.GetRectangle(cursor.Node);
             maxSize = Math.Max(maxSize, size.Height);
             maxSize = Math.Max(maxSize, size.Width);
             cursor.Advance();
@@ -352,9 +352,9 @@ internal class CircularLayout : LayoutAlgorithmBase
         var scale = (radius - maxSize) / previousRadius;
         if (scale > 1.0)
             this.ScaleInnerNodes(scale);
-        if (this.bool_7)
+        if (this.AutomaticRadius)
         {
-            var overlaps = this.FindOverlaps(this.class625_0.GetNodeCursor(), spacing);
+            var overlaps = this.FindOverlaps(this.Graph.GetNodeCursor(), spacing);
             this.RemoveResolvedOverlaps(overlaps, spacing);
             previousRadius = radius;
             // Each step grows the radius by a fifth of the largest box, but at least 5. There are
@@ -377,13 +377,13 @@ internal class CircularLayout : LayoutAlgorithmBase
 
     private void ScaleAll(double factor)
     {
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            var x = this.class625_0.vmethod_55(node);
-            var y = this.class625_0.vmethod_56(node);
-            this.class625_0.vmethod_66(node, x * factor, y * factor);
+            var x = this.Graph.GetCenterX(node);
+            var y = this.Graph.GetCenterY(node);
+            this.Graph.SetCenter(node, x * factor, y * factor);
             cursor.Advance();
         }
     }
@@ -421,7 +421,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         while (nodes.IsValid)
         {
             var node = nodes.Node;
-            boxes.Add(new NodeBox(this, node, Enlarge(this.class625_0.vmethod_64(node), half)));
+            boxes.Add(new NodeBox(this, node, Enlarge(this.Graph.GetRectangle(node), half)));
             nodes.Advance();
         }
 
@@ -437,8 +437,8 @@ internal class CircularLayout : LayoutAlgorithmBase
     /// </summary>
     private void SelectCircleNodes(int minCount, int count)
     {
-        var costMap = this.class625_0.CreateNodeMap();
-        var n = this.class625_0.NodeTally;
+        var costMap = this.Graph.CreateNodeMap();
+        var n = this.Graph.NodeTally;
         if (this.previousOrder != null)
         {
             var iterator = this.previousOrder.GetIterator();
@@ -449,10 +449,10 @@ internal class CircularLayout : LayoutAlgorithmBase
             }
         }
 
-        var nodeArray = this.orderedNodes.vmethod_31();
-        var indexMap = this.class625_0.CreateNodeMap();
+        var nodeArray = this.orderedNodes.ToArray2();
+        var indexMap = this.Graph.CreateNodeMap();
         var position = 0;
-        var cursor = this.orderedNodes.vmethod_27();
+        var cursor = this.orderedNodes.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
@@ -461,7 +461,7 @@ internal class CircularLayout : LayoutAlgorithmBase
             ++position;
         }
 
-        var isTree = TreeAlgorithms.IsTreeByTraversal(this.class625_0);
+        var isTree = TreeAlgorithms.IsTreeByTraversal(this.Graph);
         for (var index = 0; index < nodeArray.Length; ++index)
         {
             var node = nodeArray[index];
@@ -514,7 +514,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         // Ring membership is rebuilt in the input order, not the cost order, so the circle follows
         // the sequencer.
         NodeList onCircle = [];
-        var orderedCursor = this.orderedNodes.vmethod_27();
+        var orderedCursor = this.orderedNodes.GetNodeCursor();
         while (orderedCursor.IsValid)
         {
             var node = orderedCursor.Node;
@@ -526,8 +526,8 @@ internal class CircularLayout : LayoutAlgorithmBase
         this.circleNodes = onCircle;
         if (this.circleNodes.Count <= count)
             this.InsertBetweenNeighbours();
-        this.class625_0.RegisterNodeMap(costMap);
-        this.class625_0.RegisterNodeMap(indexMap);
+        this.Graph.RegisterNodeMap(costMap);
+        this.Graph.RegisterNodeMap(indexMap);
     }
 
     /// <summary>
@@ -540,7 +540,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         if (this.circleNodes.Count >= this.nodeCount)
             return;
         NodeList remaining = [];
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
@@ -553,7 +553,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         do
         {
             inserted = false;
-            var remainingCursor = remaining.vmethod_27();
+            var remainingCursor = remaining.GetNodeCursor();
             while (remainingCursor.IsValid)
             {
                 var node = remainingCursor.Node;
@@ -570,8 +570,8 @@ internal class CircularLayout : LayoutAlgorithmBase
                 // Nodes with one ring neighbour, or with three or more, are never inserted here.
                 if (circleNeighbours.Count == 2)
                 {
-                    var first = circleNeighbours.vmethod_28();
-                    var last = circleNeighbours.vmethod_29();
+                    var first = circleNeighbours.GetFirstNode();
+                    var last = circleNeighbours.GetLastNode();
                     var firstCell = this.circleNodes.FindCell(first);
                     var lastCell = this.circleNodes.FindCell(last);
                     if (this.circleNodes.GetNextCircular(firstCell) == lastCell)
@@ -599,15 +599,15 @@ internal class CircularLayout : LayoutAlgorithmBase
 
     private void ScaleInnerNodes(double factor)
     {
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
             if (!this.circleNodeMap.GetBoolValue(node))
             {
-                var x = this.class625_0.vmethod_55(node);
-                var y = this.class625_0.vmethod_56(node);
-                this.class625_0.vmethod_66(node, x * factor, y * factor);
+                var x = this.Graph.GetCenterX(node);
+                var y = this.Graph.GetCenterY(node);
+                this.Graph.SetCenter(node, x * factor, y * factor);
             }
 
             cursor.Advance();
@@ -617,12 +617,12 @@ internal class CircularLayout : LayoutAlgorithmBase
     private double MaxDistanceFromOrigin()
     {
         var maxDistance = 0.0;
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            var x = this.class625_0.vmethod_55(node);
-            var y = this.class625_0.vmethod_56(node);
+            var x = this.Graph.GetCenterX(node);
+            var y = this.Graph.GetCenterY(node);
             var distance = Math.Sqrt(x * x + y * y);
             maxDistance = Math.Max(maxDistance, distance);
             cursor.Advance();
@@ -638,12 +638,12 @@ internal class CircularLayout : LayoutAlgorithmBase
     private void CollectOuterNodes(double radius, double tolerance)
     {
         NodeList outer = [];
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            var x = this.class625_0.vmethod_55(node);
-            var y = this.class625_0.vmethod_56(node);
+            var x = this.Graph.GetCenterX(node);
+            var y = this.Graph.GetCenterY(node);
             var distance = Math.Sqrt(x * x + y * y);
             if (distance >= radius - tolerance)
                 this.circleNodeMap.SetBool(node, true);
@@ -658,34 +658,34 @@ internal class CircularLayout : LayoutAlgorithmBase
 
     internal override void ApplyLayoutInPlace(INodeCursor nodes, double radius)
     {
-        this.circleNodeMap = this.class625_0.CreateNodeMap();
+        this.circleNodeMap = this.Graph.CreateNodeMap();
         this.orderedNodes = new NodeList(nodes);
         var layouter = new IterativeLayouter(false);
         var coolDown = new CoolDownOptions();
         layouter.AddStage(coolDown);
-        layouter.set_UseEnergyModel(true);
+        layouter.UseEnergyModel = true;
         layouter.AddPreStepHook(new SizeWeightUpdater(this));
         layouter.AddPreStepHook(new UnitWeightUpdater(this));
-        this.nodeCount = this.class625_0.NodeTally;
+        this.nodeCount = this.Graph.NodeTally;
         if (!this.compact)
         {
             this.SelectCircleNodes(8, this.nodeCount);
             // If the ring already holds every node, inner refinement is skipped and the plain
             // ordered circle is used.
-            if (this.class625_0.NodeTally > 8 && this.class625_0.NodeTally > this.circleNodes.Count)
+            if (this.Graph.NodeTally > 8 && this.Graph.NodeTally > this.circleNodes.Count)
             {
                 var circleAngle = 3.141592653589793 / this.circleNodes.Count;
                 this.InitialAngle = circleAngle;
-                base.ApplyLayoutInPlace(this.circleNodes.vmethod_27(), 0.0);
+                base.ApplyLayoutInPlace(this.circleNodes.GetNodeCursor(), 0.0);
                 this.ResetPositions();
-                this.RefineLayout(layouter, this.double_0,
-                    coolDown, this.double_0 / Math.Sqrt(this.class625_0.NodeTally));
+                this.RefineLayout(layouter, this.FixedRadius,
+                    coolDown, this.FixedRadius / Math.Sqrt(this.Graph.NodeTally));
             }
             else
             {
-                var angle = 3.141592653589793 / this.class625_0.NodeTally;
+                var angle = 3.141592653589793 / this.Graph.NodeTally;
                 this.InitialAngle = angle;
-                base.ApplyLayoutInPlace(this.orderedNodes.vmethod_27(), 0.0);
+                base.ApplyLayoutInPlace(this.orderedNodes.GetNodeCursor(), 0.0);
                 this.circleNodes = this.orderedNodes;
                 return;
             }
@@ -693,40 +693,40 @@ internal class CircularLayout : LayoutAlgorithmBase
         else
         {
             this.LayoutCompact(layouter, coolDown);
-            this.RefineLayout(layouter, this.double_0, coolDown,
-                this.double_0 / Math.Sqrt(this.class625_0.NodeTally));
+            this.RefineLayout(layouter, this.FixedRadius, coolDown,
+                this.FixedRadius / Math.Sqrt(this.Graph.NodeTally));
         }
 
-        this.class625_0.RegisterNodeMap(this.circleNodeMap);
+        this.Graph.RegisterNodeMap(this.circleNodeMap);
     }
 
     internal virtual void ResetPositions()
     {
-        var cursor = this.class625_0.GetNodeCursor();
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
             if (!this.circleNodeMap.GetBoolValue(node))
-                this.class625_0.vmethod_66(node, 0.0, 0.0);
+                this.Graph.SetCenter(node, 0.0, 0.0);
             cursor.Advance();
         }
     }
 
     /// <summary>
     /// Takes nodes within two standard deviations of the mean distance from the centroid and places
-    /// them radially. It then marks every node whose distance reaches the ring mean minus double_3.
+    /// them radially. It then marks every node whose distance reaches the ring mean minus MinimalNodeDistance.
     /// </summary>
     private void SelectCircleNodesRadially()
     {
-        var center = this.Centroid(this.class625_0.GetNodeCursor());
+        var center = this.Centroid(this.Graph.GetNodeCursor());
         var sum = 0.0;
         var sumOfSquares = 0.0;
-        var count = this.class625_0.NodeTally;
-        var cursor = this.class625_0.GetNodeCursor();
+        var count = this.Graph.NodeTally;
+        var cursor = this.Graph.GetNodeCursor();
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            var distance = center.DistanceTo(this.class625_0.vmethod_57(node));
+            var distance = center.DistanceTo(this.Graph.GetCenter(node));
             sum += distance;
             sumOfSquares += distance * distance;
             cursor.Advance();
@@ -742,11 +742,11 @@ internal class CircularLayout : LayoutAlgorithmBase
         NodeList outliers = [];
         if (deviation > 0.1)
         {
-            var outlierCursor = this.class625_0.GetNodeCursor();
+            var outlierCursor = this.Graph.GetNodeCursor();
             while (outlierCursor.IsValid)
             {
                 var node = outlierCursor.Node;
-                var distance = center.DistanceTo(this.class625_0.vmethod_57(node));
+                var distance = center.DistanceTo(this.Graph.GetCenter(node));
                 if (distance < mean - 2.0 * deviation || distance > mean + 2.0 * deviation)
                     outliers.Add(node);
                 outlierCursor.Advance();
@@ -755,7 +755,7 @@ internal class CircularLayout : LayoutAlgorithmBase
 
         // Outliers are hidden while the radial layout runs, and ProcessPending restores them
         // afterwards.
-        var hider = new GraphMutator(this.class625_0);
+        var hider = new GraphMutator(this.Graph);
         hider.AddVertices(outliers);
         var radial = new RadialLayouter();
         radial.Locked(true);
@@ -765,28 +765,28 @@ internal class CircularLayout : LayoutAlgorithmBase
         radial.SetFallbackRadius(mean);
         radial.Margin(mean);
         radial.Locked(true);
-        radial.Apply(this.class625_0);
+        radial.Apply(this.Graph);
         var ring = radial.ResultNodes();
         hider.ProcessPending();
-        center = this.Centroid(ring.vmethod_27());
+        center = this.Centroid(ring.GetNodeCursor());
         sum = 0.0;
         var ringCount = ring.Count;
-        var ringCursor = ring.vmethod_27();
+        var ringCursor = ring.GetNodeCursor();
         while (ringCursor.IsValid)
         {
             var node = ringCursor.Node;
-            var distance = center.DistanceTo(this.class625_0.vmethod_57(node));
+            var distance = center.DistanceTo(this.Graph.GetCenter(node));
             sum += distance;
             ringCursor.Advance();
         }
 
         var ringMean = sum / ringCount;
-        var allCursor = this.class625_0.GetNodeCursor();
+        var allCursor = this.Graph.GetNodeCursor();
         while (allCursor.IsValid)
         {
             var node = allCursor.Node;
-            var distance = center.DistanceTo(this.class625_0.vmethod_57(node));
-            if (distance >= ringMean - this.double_3)
+            var distance = center.DistanceTo(this.Graph.GetCenter(node));
+            if (distance >= ringMean - this.MinimalNodeDistance)
                 this.circleNodeMap.SetBool(node, true);
             allCursor.Advance();
         }
@@ -804,9 +804,9 @@ internal class CircularLayout : LayoutAlgorithmBase
         this.circleNodes = [];
         var sequencer = NodeSequencer;
         if (sequencer is LayoutAlgorithmBase.AnchoredSequencer anchored)
-            anchored.vmethod_1(new Point2(center.X, center.Y));
-        this.orderedNodes = new NodeList(sequencer.ReduceGraph(this.class625_0));
-        var orderedCursor = this.orderedNodes.vmethod_27();
+            anchored.SetAnchor(new Point2(center.X, center.Y));
+        this.orderedNodes = new NodeList(sequencer.ReduceGraph(this.Graph));
+        var orderedCursor = this.orderedNodes.GetNodeCursor();
         while (orderedCursor.IsValid)
         {
             var node = orderedCursor.Node;
@@ -828,8 +828,8 @@ internal class CircularLayout : LayoutAlgorithmBase
         while (nodes.IsValid)
         {
             var node = nodes.Node;
-            sumX += this.class625_0.vmethod_55(node);
-            sumY += this.class625_0.vmethod_56(node);
+            sumX += this.Graph.GetCenterX(node);
+            sumY += this.Graph.GetCenterY(node);
             nodes.Advance();
         }
 
@@ -878,13 +878,13 @@ internal class CircularLayout : LayoutAlgorithmBase
         {
             if (spacing > 0.0)
             {
-                var distance = RectangleUtils.RectangleDistance(this.layout.class625_0.vmethod_64(this.first),
-                    this.layout.class625_0.vmethod_64(this.second));
+                var distance = RectangleUtils.RectangleDistance(this.layout.Graph.GetRectangle(this.first),
+                    this.layout.Graph.GetRectangle(this.second));
                 return distance < spacing;
             }
 
-            return Rectangle2.Intersects(this.layout.class625_0.vmethod_64(this.first),
-                this.layout.class625_0.vmethod_64(this.second));
+            return Rectangle2.Intersects(this.layout.Graph.GetRectangle(this.first),
+                this.layout.Graph.GetRectangle(this.second));
         }
     }
 
@@ -913,10 +913,10 @@ internal class CircularLayout : LayoutAlgorithmBase
         {
             var first = (Vertex)x;
             var second = (Vertex)y;
-            var firstAngle = Math.Atan2(this.layout.class625_0.vmethod_56(first),
-                this.layout.class625_0.vmethod_55(first));
-            var secondAngle = Math.Atan2(this.layout.class625_0.vmethod_56(second),
-                this.layout.class625_0.vmethod_55(second));
+            var firstAngle = Math.Atan2(this.layout.Graph.GetCenterY(first),
+                this.layout.Graph.GetCenterX(first));
+            var secondAngle = Math.Atan2(this.layout.Graph.GetCenterY(second),
+                this.layout.Graph.GetCenterX(second));
             if (firstAngle < secondAngle)
                 return -1;
             return firstAngle > secondAngle ? 1 : 0;
@@ -939,8 +939,8 @@ internal class CircularLayout : LayoutAlgorithmBase
             {
                 var node = cursor.Node;
                 var state = model.GetNodeState(node);
-                var radius = Math.Max(graph.vmethod_61(node), graph.vmethod_62(node));
-                state.set_Radius(radius);
+                var radius = Math.Max(graph.GetWidth(node), graph.GetHeight(node));
+                state.Radius = radius;
                 cursor.Advance();
             }
         }
@@ -955,12 +955,12 @@ internal class CircularLayout : LayoutAlgorithmBase
 
         public virtual void Process(SimulationContext context, EnergyModel model)
         {
-            var cursor = this.layout.circleNodes.vmethod_27();
+            var cursor = this.layout.circleNodes.GetNodeCursor();
             while (cursor.IsValid)
             {
                 var node = cursor.Node;
                 var state = model.GetNodeState(node);
-                state.set_Mass(1.0);
+                state.Mass = 1.0;
                 cursor.Advance();
             }
         }
@@ -1029,7 +1029,7 @@ internal class CircularLayout : LayoutAlgorithmBase
 
             var average = weighted / (graph.NodeTally - this.layout.circleNodes.Count);
             var threshold = this.step;
-            var cooling = 1.0 - context.get_Energy();
+            var cooling = 1.0 - context.Energy;
             var growth = this.step * average * cooling;
             if (average != 0.0 && growth >= threshold)
             {
@@ -1037,7 +1037,7 @@ internal class CircularLayout : LayoutAlgorithmBase
                 this.radius += growth;
                 this.layout.springForce.SetLimit(this.radius);
                 var factor = this.radius / previous;
-                var circleCursor = this.layout.circleNodes.vmethod_27();
+                var circleCursor = this.layout.circleNodes.GetNodeCursor();
                 while (circleCursor.IsValid)
                 {
                     var node = circleCursor.Node;

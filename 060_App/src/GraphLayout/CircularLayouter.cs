@@ -85,7 +85,7 @@ namespace GraphLayout {
 			INodeCursor nodeCursor = this.GetNodeCursor();
 			while (nodeCursor.IsValid) {
 				NodeList children = this.GetChildren(nodeCursor.Node);
-				INodeCursor childCursor = children.vmethod_27();
+				INodeCursor childCursor = children.GetNodeCursor();
 				while (childCursor.IsValid) {
 					Vertex child = childCursor.Node;
 					// Marking happens before the edge scan, so an edge only counts as inner once
@@ -94,7 +94,7 @@ namespace GraphLayout {
 					childCursor.Advance();
 				}
 				EdgeList2 innerEdges = new EdgeList2();
-				INodeCursor memberCursor = children.vmethod_27();
+				INodeCursor memberCursor = children.GetNodeCursor();
 				while (memberCursor.IsValid) {
 					Vertex member = memberCursor.Node;
 					int memberComponent = componentIds[member.Index];
@@ -106,7 +106,7 @@ namespace GraphLayout {
 						// Targets in groups visited later still hold an older id or zero, so they
 						// never match the current group's id.
 						if (targetComponent == memberComponent) {
-							innerEdges.vmethod_10(edge);
+							innerEdges.AddLast(edge);
 						}
 						edgeCursor.Advance();
 					}
@@ -135,7 +135,7 @@ namespace GraphLayout {
 			while (edgeCursor.IsValid) {
 				Edge edge = edgeCursor.Edge;
 				EdgeList2 subedges = this.GetEdgeSubedges(edge);
-				IEdgeCursor subedgeCursor = subedges.vmethod_27();
+				IEdgeCursor subedgeCursor = subedges.GetCursor2();
 				while (subedgeCursor.IsValid) {
 					Edge subedge = subedgeCursor.Edge;
 					Vertex source = subedge.Source;
@@ -281,7 +281,7 @@ namespace GraphLayout {
 			EdgeList2 treeEdges = SpanningTrees.MinimumSpanningTree(this, weights);
 			bool[] inTree = new bool[this.EdgeTally];
 			this.nonTreeEdges = new EdgeList2();
-			IEdgeCursor treeCursor = treeEdges.vmethod_27();
+			IEdgeCursor treeCursor = treeEdges.GetCursor2();
 			while (treeCursor.IsValid) {
 				inTree[treeCursor.Edge.Index] = true;
 				treeCursor.Advance();
@@ -329,7 +329,7 @@ namespace GraphLayout {
 				// and gets no block group; groupMap has no entry for that component, so the second
 				// loop skips it.
 				if (component.Count == 1) {
-					Edge bridge = component.vmethod_28();
+					Edge bridge = component.FirstEdge();
 					if (cutVertices.GetBoolValue(bridge.Source) && cutVertices.GetBoolValue(bridge.Target)) {
 						Edge groupEdge = this.CreateEdge((Vertex)groupMap.Get(bridge.Source), (Vertex)groupMap.Get(bridge.Target));
 						EdgeList2 subedges = new EdgeList2();
@@ -340,7 +340,7 @@ namespace GraphLayout {
 				}
 				Vertex blockGroup = this.CreateNode();
 				NodeList blockMembers = new NodeList();
-				IEdgeCursor edgeCursor = component.vmethod_27();
+				IEdgeCursor edgeCursor = component.GetCursor2();
 				while (edgeCursor.IsValid) {
 					Edge edge = edgeCursor.Edge;
 					Vertex end = edge.Source;
@@ -368,14 +368,14 @@ namespace GraphLayout {
 				EdgeList2 component = components[j];
 				Vertex blockGroup = (Vertex)groupMap.Get(component);
 				if (blockGroup != null) {
-					IEdgeCursor markCursor = component.vmethod_27();
+					IEdgeCursor markCursor = component.GetCursor2();
 					while (markCursor.IsValid) {
 						// Edges are mapped to their component first, so the check on incident
 						// edges below can tell which of a cut vertex's edges belong to this block.
 						componentOfEdge[markCursor.Edge.Index] = component;
 						markCursor.Advance();
 					}
-					IEdgeCursor edgeCursor = component.vmethod_27();
+					IEdgeCursor edgeCursor = component.GetCursor2();
 					while (edgeCursor.IsValid) {
 						ends[0] = edgeCursor.Edge.Source;
 						ends[1] = edgeCursor.Edge.Target;
@@ -419,10 +419,10 @@ namespace GraphLayout {
 					Edge edge = edgeCursor.Edge;
 					EdgeList2 subedges = this.GetEdgeSubedges(edge);
 					if (subedges.Count > 1) {
-						IEdgeCursor subedgeCursor = subedges.vmethod_27();
+						IEdgeCursor subedgeCursor = subedges.GetCursor2();
 						// This assumes the target of a block-cut group edge is the cut group,
 						// whose single child is the cut vertex.
-						Vertex cutVertex = this.GetChildren(edge.Target).vmethod_28();
+						Vertex cutVertex = this.GetChildren(edge.Target).GetFirstNode();
 						Vertex previous = subedgeCursor.Edge.GetOpposite(cutVertex);
 						subedgeCursor.Advance();
 						while (subedgeCursor.IsValid) {
@@ -482,7 +482,7 @@ namespace GraphLayout {
 				Vertex node = nodeCursor.Node;
 				Logger.Error("node " + node + ", subnodes-> [");
 				NodeList children = this.GetChildren(node);
-				INodeCursor childCursor = children.vmethod_27();
+				INodeCursor childCursor = children.GetNodeCursor();
 				while (childCursor.IsValid) {
 					Logger.Error(" " + childCursor.Node);
 					childCursor.Advance();
@@ -495,7 +495,7 @@ namespace GraphLayout {
 				Edge edge = edgeCursor.Edge;
 				Logger.Error("edge " + edge + ", subedges-> [");
 				EdgeList2 subedges = this.GetEdgeSubedges(edge);
-				IEdgeCursor subedgeCursor = subedges.vmethod_27();
+				IEdgeCursor subedgeCursor = subedges.GetCursor2();
 				while (subedgeCursor.IsValid) {
 					Logger.Error(" " + subedgeCursor.Edge);
 					subedgeCursor.Advance();
@@ -574,7 +574,7 @@ namespace GraphLayout {
 			IMutableStore order = this.CreateNodeMap();
 			for (int i = 0; i < levels.Length; i++) {
 				NodeList level = levels[i];
-				INodeCursor levelCursor = level.vmethod_27();
+				INodeCursor levelCursor = level.GetNodeCursor();
 				while (levelCursor.IsValid) {
 					Vertex node = levelCursor.Node;
 					parentPartitions.HideOtherPartitions(node);
@@ -634,7 +634,7 @@ namespace GraphLayout {
 			bool[] placed = new bool[this.NodeTally];
 			int[] positions = new int[this.NodeTally];
 			int num = 0;
-			INodeCursor pathCursor = path.vmethod_27();
+			INodeCursor pathCursor = path.GetNodeCursor();
 			while (pathCursor.IsValid) {
 				Vertex node = pathCursor.Node;
 				placed[node.Index] = true;

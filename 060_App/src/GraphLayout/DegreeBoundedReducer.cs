@@ -35,7 +35,7 @@ namespace GraphLayout
             NodeList order = this.BuildDecomposition();
             while (!addedEdges.Empty)
             {
-                graph.RemoveEdge(addedEdges.PopEdge());
+                graph.RemoveEdge(addedEdges.PopFirst());
             }
             return order.GetNodeCursor();
         }

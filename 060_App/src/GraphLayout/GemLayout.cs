@@ -159,7 +159,7 @@ namespace GraphLayout
 			for (int i = 0; i < components.Length; i++)
 			{
 				component = components[i];
-				IEdgeCursor componentCursor = component.GetEdgeCursor();
+				IEdgeCursor componentCursor = component.GetCursor2();
 				while (componentCursor.IsValid)
 				{
 					this.graph.AddEdgeSilently(componentCursor.Edge);
@@ -187,7 +187,7 @@ namespace GraphLayout
 				// between components keeps its edges from every pass.
 				this.SaveEmbedding(embedding);
 				Logger.TraceLineAtLevel(this, 0, "Store hidden edges...");
-				IEdgeCursor hiddenCursor = this.inner.GetContent().GetEdgeCursor();
+				IEdgeCursor hiddenCursor = this.inner.GetContent().GetCursor2();
 				while (hiddenCursor.IsValid)
 				{
 					this.hiddenEdges.Add(hiddenCursor.Edge);
@@ -213,13 +213,13 @@ namespace GraphLayout
 					graphEdgeCursor.Advance();
 				}
 			}
-			IEdgeCursor removedCursor = removedEdges.GetEdgeCursor();
+			IEdgeCursor removedCursor = removedEdges.GetCursor2();
 			while (removedCursor.IsValid)
 			{
 				this.graph.AddEdgeSilently(removedCursor.Edge);
 				removedCursor.Advance();
 			}
-			IEdgeCursor hiddenEdgeCursor = this.hiddenEdges.GetEdgeCursor();
+			IEdgeCursor hiddenEdgeCursor = this.hiddenEdges.GetCursor2();
 			while (hiddenEdgeCursor.IsValid)
 			{
 				this.graph.RemoveEdgeSilently(hiddenEdgeCursor.Edge);

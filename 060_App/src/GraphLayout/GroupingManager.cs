@@ -194,7 +194,7 @@ namespace GraphLayout
 									this.groupEdges.Add(dummyEdge);
 									this.dummyEdgeMap.SetBool(dummyEdge, true);
 									this.targetGroupMap.SetObject(dummyEdge, group);
-									for (GraphAlgorithms.IEdgeCursor cursor = incoming.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+									for (GraphAlgorithms.IEdgeCursor cursor = incoming.GetCursor2(); cursor.IsValid; cursor.Advance())
 									{
 										GraphAlgorithms.Edge edge = cursor.Edge;
 										GroupingManager.EdgeTraces traces = (GroupingManager.EdgeTraces)this.edgeTraceMap.GetValue(edge);
@@ -229,7 +229,7 @@ namespace GraphLayout
 									this.groupEdges.Add(dummyEdge);
 									this.dummyEdgeMap.SetBool(dummyEdge, true);
 									this.sourceGroupMap.SetObject(dummyEdge, group);
-									for (GraphAlgorithms.IEdgeCursor cursor = outgoing.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+									for (GraphAlgorithms.IEdgeCursor cursor = outgoing.GetCursor2(); cursor.IsValid; cursor.Advance())
 									{
 										GraphAlgorithms.Edge edge = cursor.Edge;
 										GroupingManager.EdgeTraces traces = (GroupingManager.EdgeTraces)this.edgeTraceMap.GetValue(edge);
@@ -257,7 +257,7 @@ namespace GraphLayout
 								this.groupEdges.Add(dummyEdge);
 								this.dummyEdgeMap.SetBool(dummyEdge, true);
 								this.targetGroupMap.SetObject(dummyEdge, group);
-								for (GraphAlgorithms.IEdgeCursor cursor = combined.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+								for (GraphAlgorithms.IEdgeCursor cursor = combined.GetCursor2(); cursor.IsValid; cursor.Advance())
 								{
 									GraphAlgorithms.Edge edge = cursor.Edge;
 									GroupingManager.EdgeTraces traces = (GroupingManager.EdgeTraces)this.edgeTraceMap.GetValue(edge);
@@ -390,8 +390,8 @@ namespace GraphLayout
 				// Incoming sources are chained in x order. Neighbours whose boxes overlap
 				// vertically get an extra edge, unless an edge between them already exists.
 				GraphAlgorithms.EdgeList2 sorted = new GraphAlgorithms.EdgeList2(nodeGroup.IncomingEdges);
-				sorted.Sort(new GroupingManager.SourceXComparer(graph));
-				GraphAlgorithms.IEdgeCursor cursor = sorted.GetEdgeCursor();
+				sorted.SortWith(new GroupingManager.SourceXComparer(graph));
+				GraphAlgorithms.IEdgeCursor cursor = sorted.GetCursor2();
 				GraphAlgorithms.Edge previous = cursor.Edge;
 				App.Geometry.Rectangle2 previousBox = graph.GetRectangle(previous.Source);
 				cursor.Advance();
@@ -409,8 +409,8 @@ namespace GraphLayout
 				}
 				// This is the same pass in y order, linking neighbours whose boxes overlap
 				// horizontally.
-				sorted.Sort(new GroupingManager.SourceYComparer(graph));
-				cursor = sorted.GetEdgeCursor();
+				sorted.SortWith(new GroupingManager.SourceYComparer(graph));
+				cursor = sorted.GetCursor2();
 				previous = cursor.Edge;
 				previousBox = graph.GetRectangle(previous.Source);
 				cursor.Advance();
@@ -492,7 +492,7 @@ namespace GraphLayout
 			{
 				return;
 			}
-			for (GraphAlgorithms.IEdgeCursor cursor = this.hiddenEdges.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = this.hiddenEdges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = cursor.Edge;
 				// The originals go back before their paths are rebuilt, and before the dummy nodes
@@ -599,7 +599,7 @@ namespace GraphLayout
 		{
 			// Each path is cleared and rebuilt in the order source trace, original trace, target
 			// trace, so the bends run from the edge's source to its target.
-			for (GraphAlgorithms.IEdgeCursor cursor = this.hiddenEdges.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = this.hiddenEdges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = cursor.Edge;
 				App.Maps.IPathLayout layout = graph.GetEdgeLayout(edge);
@@ -644,14 +644,14 @@ namespace GraphLayout
 			// The flags are indexed by Edge.Index and sized by EdgeCount, which assumes indices
 			// run from 0 to EdgeCount - 1.
 			bool[] inTree = new bool[graph.EdgeCount];
-			for (GraphAlgorithms.IEdgeCursor cursor = tree.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = tree.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				inTree[cursor.Edge.Index] = true;
 			}
 			bool[] visited = new bool[graph.EdgeCount];
 			if (tree.Count > 0)
 			{
-				for (GraphAlgorithms.IEdgeCursor cursor = tree.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.IEdgeCursor cursor = tree.GetCursor2(); cursor.IsValid; cursor.Advance())
 				{
 					GraphAlgorithms.Edge edge = cursor.Edge;
 					// From every labelled tree edge, the tree is walked. Branches that lead to no
@@ -661,7 +661,7 @@ namespace GraphLayout
 						this.MarkSubtree(edge.Source, inTree, visited, orientation);
 					}
 				}
-				for (GraphAlgorithms.IEdgeCursor cursor = tree.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.IEdgeCursor cursor = tree.GetCursor2(); cursor.IsValid; cursor.Advance())
 				{
 					GraphAlgorithms.Edge edge = cursor.Edge;
 					// The tree edges still reached after pruning join the labelled set. They
@@ -753,8 +753,8 @@ namespace GraphLayout
 				get
 				{
 					GraphAlgorithms.EdgeList2 list = new GraphAlgorithms.EdgeList2();
-					list.AddEdges(this.IncomingEdges);
-					list.AddEdges(this.OutgoingEdges);
+					list.AddFromCursor(this.IncomingEdges);
+					list.AddFromCursor(this.OutgoingEdges);
 					return list;
 				}
 			}
@@ -766,17 +766,17 @@ namespace GraphLayout
 
 			public virtual GraphAlgorithms.IEdgeCursor AllEdges
 			{
-				get { return this.CombinedEdges.GetEdgeCursor(); }
+				get { return this.CombinedEdges.GetCursor2(); }
 			}
 
 			public virtual GraphAlgorithms.IEdgeCursor IncomingEdges
 			{
-				get { return this.incomingEdges.GetEdgeCursor(); }
+				get { return this.incomingEdges.GetCursor2(); }
 			}
 
 			public virtual GraphAlgorithms.IEdgeCursor OutgoingEdges
 			{
-				get { return this.outgoingEdges.GetEdgeCursor(); }
+				get { return this.outgoingEdges.GetCursor2(); }
 			}
 
 			public virtual int EdgeCount()
@@ -847,7 +847,7 @@ namespace GraphLayout
 					{
 						list.Add(this.TargetTraceEdge);
 					}
-					return list.ToEdgeArray();
+					return list.EdgesToArray();
 				}
 			}
 

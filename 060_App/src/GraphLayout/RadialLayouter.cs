@@ -191,7 +191,7 @@ namespace GraphLayout
 			}
 			// Candidates lie Gap beyond the radius, outside the farthest vertex when the radius is
 			// automatic.
-			ICursor cursor = this.CreateCandidatePoints(graph, this.CurrentRadius + this.Gap, centerX, centerY).GetCursor();
+			GraphAlgorithms.ICursor cursor = this.CreateCandidatePoints(graph, this.CurrentRadius + this.Gap, centerX, centerY).GetCursor();
 			IMutableStore assigned = graph.CreateNodeMap();
 			IMutableStore positions = graph.CreateNodeMap();
 			Vertex[] array = graph.GetNodeArray();
@@ -245,7 +245,7 @@ namespace GraphLayout
 				Vertex first = this.resultNodes.GetFirstNode();
 				double num2 = Math.Atan2(graph.GetY(first), graph.GetX(first));
 				balloon.InitialAngle = num2;
-				balloon.vmethod_14(this.resultNodes.GetNodeCursor(), num2);
+				balloon.ApplyLayout(this.resultNodes.GetNodeCursor(), num2);
 			}
 			// Both stores come from the graph and are handed back once the run ends.
 			graph.RegisterNodeMap(positions);

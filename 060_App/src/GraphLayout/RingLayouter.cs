@@ -243,7 +243,7 @@ namespace GraphLayout
 				Console.Error.WriteLine("Internal Error in Face calculation !");
 				UtilityHelpers.WriteStackTrace(ex, Console.Error);
 			}
-			ICursor faceCursor = this.splitEmbedding.EnumerateFaces();
+			IDescriptor faceCursor = this.splitEmbedding.EnumerateFaces();
 			while (faceCursor.IsValid)
 			{
 				Face face = (Face)faceCursor.Current;
@@ -382,7 +382,7 @@ namespace GraphLayout
 				int minY = int.MaxValue;
 				int maxY = int.MinValue;
 				ObjectLinkedList placedPoints = (ObjectLinkedList)connectionPoints.GetValue(placed);
-				ICursor pointCursor = placedPoints.GetCursor();
+				GraphAlgorithms.ICursor pointCursor = placedPoints.GetCursor();
 				while (pointCursor.IsValid)
 				{
 					Point2 point = (Point2)pointCursor.Current;
@@ -472,7 +472,7 @@ namespace GraphLayout
 				{
 					Edge edge = edges.Edge;
 					Vertex end = edge.Source;
-					ObjectLinkedList bends = this.splitGraph.GetPoints((Edge)this.edgeMap.GetValue(edge));
+					ObjectLinkedList bends = this.splitGraph.GetPointList((Edge)this.edgeMap.GetValue(edge));
 					if (end.OutDegree > this.degreeThreshold)
 					{
 						Point2 sourcePort = this.splitGraph.GetCenter((Vertex)this.sourceNodeMap.GetValue(edge));
@@ -518,7 +518,7 @@ namespace GraphLayout
 				while (ringEdges.IsValid)
 				{
 					Edge ringEdge = ringEdges.Edge;
-					ObjectLinkedList ringPath = this.splitGraph.GetPath((Edge)this.edgeMap.GetValue(ringEdge));
+					ObjectLinkedList ringPath = this.splitGraph.GetPathList((Edge)this.edgeMap.GetValue(ringEdge));
 					if (!this.embedding.IsEdgeMarked(ringEdge))
 					{
 						this.RouteEdge(ringEdge, ringPath);
@@ -555,7 +555,7 @@ namespace GraphLayout
 						while (nodeEdges.IsValid)
 						{
 							Edge nodeEdge = nodeEdges.Edge;
-							ObjectLinkedList nodePath = this.originalGraph.GetPath(nodeEdge);
+							ObjectLinkedList nodePath = this.originalGraph.GetPathList(nodeEdge);
 							Point2 first = (Point2)nodePath.PopFirst();
 							Point2 second = (Point2)nodePath.PopFirst();
 							// A vertical first segment (x differing by less than 0.1) means the
@@ -600,11 +600,11 @@ namespace GraphLayout
 						for (int side = 0; side < sides.Length; side++)
 						{
 							EdgeList2 middle = sides[side][1];
-							IEdgeCursor middleEdges = middle.GetEdgeCursor();
+							IEdgeCursor middleEdges = middle.GetCursor2();
 							while (middleEdges.IsValid)
 							{
 								Edge middleEdge = middleEdges.Edge;
-								ObjectLinkedList middlePath = this.originalGraph.GetPath(middleEdge);
+								ObjectLinkedList middlePath = this.originalGraph.GetPathList(middleEdge);
 								// Edges in the middle part keep their coordinate along the side.
 								// Their first point is moved onto the side of the box.
 								Point2 port = (Point2)middlePath.PopFirst();
@@ -646,8 +646,8 @@ namespace GraphLayout
 							double position = top + span - 0.5 * step;
 							while (!corner.Empty)
 							{
-								Edge edge = corner.PopFirstEdge();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								Edge edge = (Edge)corner.PopFirst();
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(port.XCoord, position));
 								path.PushFirst(new Point2(left, position));
@@ -670,7 +670,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopLast();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(port.XCoord, position));
 								path.PushFirst(new Point2(right, position));
@@ -693,7 +693,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopLast();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(position, port.YCoord));
 								path.PushFirst(new Point2(position, top));
@@ -716,7 +716,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopFirst();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(position, port.YCoord));
 								path.PushFirst(new Point2(position, bottom));
@@ -739,7 +739,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopFirst();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(position, port.YCoord));
 								path.PushFirst(new Point2(position, top));
@@ -762,7 +762,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopLast();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(position, port.YCoord));
 								path.PushFirst(new Point2(position, bottom));
@@ -785,7 +785,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopLast();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(port.XCoord, position));
 								path.PushFirst(new Point2(left, position));
@@ -808,7 +808,7 @@ namespace GraphLayout
 							while (!corner.Empty)
 							{
 								Edge edge = (Edge)corner.PopFirst();
-								ObjectLinkedList path = this.originalGraph.GetPath(edge);
+								ObjectLinkedList path = this.originalGraph.GetPathList(edge);
 								Point2 port = (Point2)path.PopFirst();
 								path.PushFirst(new Point2(port.XCoord, position));
 								path.PushFirst(new Point2(right, position));
@@ -887,7 +887,7 @@ namespace GraphLayout
 		private int Median(ObjectLinkedList values)
 		{
 			values.SortWith(new RingLayouter.NullableIntComparer(this));
-			ICursor cursor = values.GetCursor();
+			GraphAlgorithms.ICursor cursor = values.GetCursor();
 			for (int i = 0; i < values.Count / 2; i++)
 			{
 				cursor.Advance();

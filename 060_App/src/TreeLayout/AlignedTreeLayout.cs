@@ -129,7 +129,7 @@ namespace TreeLayout
 				// null too and the loop ends.
 				previousLayout = followingLayout;
 			}
-			this.rootAlignment.Align(nodeLayout, this.interface85_0, this.spacing / 2.0);
+			this.rootAlignment.Align(nodeLayout, this.nodeLayouts, this.spacing / 2.0);
 			// Widens the span of the shared line to cover the root's box, so the line reaches both
 			// the root and the outermost connectors.
 			minConnector = Math.Min(minConnector, nodeLayout.GetMinX());

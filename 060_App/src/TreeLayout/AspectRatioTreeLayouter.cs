@@ -193,7 +193,7 @@ namespace TreeLayout
 			while (!reversedEdges.Empty)
 			{
 				Edge edge;
-				edge = reversedEdges.PopEdge();
+				edge = (Edge)reversedEdges.PopFirst();
 				// The path is reversed before the edge itself, so the bend order still runs from
 				// the new source to the new target.
 				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(edge));
@@ -373,7 +373,7 @@ namespace TreeLayout
 			INodeCursor children;
 			// Copying into a NodeList lets the cursor be re-initialized for the second pass. The
 			// offsets are then read in the same order as the boxes were packed.
-			children = new NodeList(GetSortedChildren(node)).CreateNodeCursor();
+			children = new NodeList(GetSortedChildren(node)).GetNodeCursor();
 			if (RoutingHorizontalValue.Equals(routing))
 			{
 				// With horizontal routing each row needs room for the horizontal bend leg above
@@ -393,7 +393,7 @@ namespace TreeLayout
 					cursor.Advance();
 				}
 				int rowCount;
-				rowCount = LayoutUtilities.PackRows(array, bounds, ratio, Corner.TopLeft);
+				rowCount = LayoutUtilities.PackRows(array, bounds, ratio, Corner.Left);
 				num = 0;
 				children.Initialize();
 				for (; children.IsValid; children.Advance())
@@ -432,7 +432,7 @@ namespace TreeLayout
 				childCursor.Advance();
 			}
 			int packedRows;
-			packedRows = LayoutUtilities.PackRows(array, bounds, 1.0 / ratio, Corner.TopLeft);
+			packedRows = LayoutUtilities.PackRows(array, bounds, 1.0 / ratio, Corner.Left);
 			bounds.SetBounds(bounds.Y, bounds.X, bounds.Height, bounds.Width);
 			index = 0;
 			children.Initialize();

@@ -32,7 +32,7 @@ namespace TreeLayout
 			this.lastOnBottomPlacer = new LastOnBottomPlacer(modificationMatrix);
 			// Default placer for the helper node's children: leading alignment with a bus, and the
 			// root centered over them.
-			this.childNodePlacer = new RootAlignedTreeLayouter(modificationMatrix, TreeLayoutBase.Alignment.Leading);
+			this.childNodePlacer = new RootAlignedTreeLayouter(modificationMatrix, TreeLayoutBase.Alignment.LeftEdge);
 			((RootAlignedTreeLayouter)this.childNodePlacer).CreateBus = true;
 			((RootAlignedTreeLayouter)this.childNodePlacer).RootAlignment = TreeLayoutBase.Alignment.Median;
 		}
@@ -52,7 +52,7 @@ namespace TreeLayout
 
 		protected virtual GenericTreeLayouter.SubtreeShape GetNodeLayout(Vertex node)
 		{
-			return (GenericTreeLayouter.SubtreeShape)this.nodeShapes.GetValue(node);
+			return (GenericTreeLayouter.SubtreeShape)this.nodeShapeMap.GetValue(node);
 		}
 
 		public override ILayoutContext CreateContext(GenericTreeLayouter layouter, LayoutGraph layoutGraph, Vertex localRoot)
@@ -89,15 +89,15 @@ namespace TreeLayout
 			}
 			else
 			{
-				this.nodeShapes = nodeShapes;
-				this.subtreeShapes = subtreeShapes;
+				this.nodeShapeMap = nodeShapes;
+				this.shapeMap = subtreeShapes;
 				this.graph = layoutGraph;
-				this.shapeList = new ObjectList();
+				this.nodeLayouts = new ObjectList();
 				// After the context has run, the only non-assistant child edge left is the one to
 				// the helper node. Moving it to the end of the out-edge list lets the
 				// last-on-bottom placer put the helper and its subtree below the assistants.
 				Edge mainEdge = AssistantNodePlacer.FindNonAssistantEdge(layoutGraph, localRoot);
-				layoutGraph.ChangeEdgeAt(mainEdge, mainEdge.Source, mainEdge.Source.LastOutEdge, Toggle.After, mainEdge.Target, null, Toggle.Before);
+				layoutGraph.ReassignEdgeEnds(mainEdge, mainEdge.Source, mainEdge.Source.LastOutEdge, Toggle.After, mainEdge.Target, null, Toggle.Before);
 				result = this.lastOnBottomPlacer.Compute(nodeShapes, subtreeShapes, layoutGraph, localRoot, layerPlacement);
 			}
 			return result;
@@ -179,10 +179,10 @@ namespace TreeLayout
 				// The helper is 1x1 at the origin, so it takes up almost no space and its center
 				// becomes the bend point the moved edges share.
 				Vertex dummy = this.graph.CreateNode();
-				IRectangle dummyLayout = this.graph.GetLayout(dummy);
+				IRectangle dummyLayout = this.graph.GetNodeLayout(dummy);
 				dummyLayout.SetSize(1.0, 1.0);
 				dummyLayout.SetLocation(0.0, 0.0);
-				edgeRouters.SetValue(dummy, this.assistantState);
+				edgeRouters.SetObject(dummy, this.assistantState);
 				ITypedAccessor assistantMarks = this.graph.GetDataProvider(AssistantNodePlacer.AssistantKey);
 				Edge firstEdge = this.root.FirstOutEdge;
 				if (firstEdge != null)
@@ -207,12 +207,12 @@ namespace TreeLayout
 						// The sort fixes the order in which the edges are attached to the helper,
 						// and that becomes the order of its children.
 						edges.SortWith(comparer);
-						IEdgeCursor cursor = edges.GetEdgeCursor();
+						IEdgeCursor cursor = edges.GetCursor2();
 						while (cursor.IsValid)
 						{
 							// Edges move in sorted order. Only the cursor's snapshot is walked, so
 							// changing the root's out edges does not disturb the loop.
-							this.graph.ChangeEdge(cursor.Edge, dummy, cursor.Edge.Target);
+							this.graph.SetEdgeEnds(cursor.Edge, dummy, cursor.Edge.Target);
 							cursor.Advance();
 						}
 					}
@@ -227,7 +227,7 @@ namespace TreeLayout
 							next = edge.NextOutEdge;
 							if (assistantMarks == null || !assistantMarks.GetBoolValue(edge.Target))
 							{
-								this.graph.ChangeEdge(edge, dummy, edge.Target);
+								this.graph.SetEdgeEnds(edge, dummy, edge.Target);
 							}
 						}
 					}
@@ -235,7 +235,7 @@ namespace TreeLayout
 				// The root-to-helper edge is created last, after the moves, so it is the single
 				// non-assistant edge that FindNonAssistantEdge later finds.
 				this.dummyEdge = this.graph.CreateEdge(this.root, dummy);
-				nodePlacers.SetValue(dummy, this.owner.childNodePlacer);
+				nodePlacers.SetObject(dummy, this.owner.childNodePlacer);
 			}
 
 			public virtual void Reset()
@@ -245,16 +245,16 @@ namespace TreeLayout
 				// starts at the old source point. The helper node is removed after that.
 				Vertex dummy = this.dummyEdge.Target;
 				Point2 sourcePoint = this.graph.GetSourcePointAbs(this.dummyEdge);
-				ObjectLinkedList points = this.graph.GetPathPoints(this.dummyEdge);
+				ObjectLinkedList points = this.graph.GetPathList(this.dummyEdge);
 				points.Add(this.graph.GetCenter(dummy));
 				Edge edge = dummy.FirstOutEdge;
 				while (edge != null)
 				{
 					Edge next = edge.NextOutEdge;
-					this.graph.ChangeEdge(edge, this.root, edge.Target);
+					this.graph.SetEdgeEnds(edge, this.root, edge.Target);
 					ObjectLinkedList combined = new ObjectLinkedList((IObjectCollection)points);
-					combined.AddAll(this.graph.GetPathPoints(edge));
-					this.graph.SetPathPoints(edge, combined);
+					combined.AddAll(this.graph.GetPathList(edge));
+					this.graph.SetPath(edge, combined);
 					this.graph.SetSourcePointAbs(edge, sourcePoint);
 					edge = next;
 				}

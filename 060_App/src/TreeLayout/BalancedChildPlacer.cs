@@ -120,7 +120,7 @@ namespace TreeLayout
 				// Each loop stacks its shapes outward from the border it starts on, and that
 				// border keeps moving.
 				LayoutNodeWrapper lastSecond = null;
-				IEdgeCursor secondCursor = secondGroup.GetEdgeCursor();
+				IEdgeCursor secondCursor = secondGroup.GetCursor2();
 				while (secondCursor.IsValid)
 				{
 					Edge edge = secondCursor.Edge;
@@ -141,7 +141,7 @@ namespace TreeLayout
 					secondCursor.Advance();
 				}
 				LayoutNodeWrapper lastFirst = null;
-				IEdgeCursor firstCursor = firstGroup.GetEdgeCursor();
+				IEdgeCursor firstCursor = firstGroup.GetCursor2();
 				while (firstCursor.IsValid)
 				{
 					Edge edge = firstCursor.Edge;
@@ -169,7 +169,7 @@ namespace TreeLayout
 					result.ShrinkToSide2(gap);
 				}
 				LayoutNodeWrapper lastFourth = null;
-				IEdgeCursor fourthCursor = fourthGroup.GetEdgeCursor();
+				IEdgeCursor fourthCursor = fourthGroup.GetCursor2();
 				while (fourthCursor.IsValid)
 				{
 					Edge edge = fourthCursor.Edge;
@@ -190,7 +190,7 @@ namespace TreeLayout
 					fourthCursor.Advance();
 				}
 				LayoutNodeWrapper lastThird = null;
-				IEdgeCursor thirdCursor = thirdGroup.GetEdgeCursor();
+				IEdgeCursor thirdCursor = thirdGroup.GetCursor2();
 				while (thirdCursor.IsValid)
 				{
 					Edge edge = thirdCursor.Edge;

@@ -33,10 +33,10 @@ namespace TreeLayout {
 			if (node.OutDegree == 0) {
 				return (GenericTreeLayouter.SubtreeShape)primaryAccessor.GetValue(node);
 			}
-			interface81_1 = primaryAccessor;
-			interface81_0 = secondaryAccessor;
+			nodeShapeMap = primaryAccessor;
+			shapeMap = secondaryAccessor;
 			graph = layoutGraph;
-			interface85_0 = new ObjectList();
+			nodeLayouts = new ObjectList();
 			LayoutNodeWrapper nodeLayout = CreateNodeLayout(node);
 			double minX = nodeLayout.GetMinX();
 			double minY = nodeLayout.GetMinY();
@@ -47,7 +47,7 @@ namespace TreeLayout {
 			NodeList leading = GetLeadingChildren(node);
 			NodeList trailing = GetTrailingChildren(node);
 			for (int i = 0; i < leading.Count; i++) {
-				Vertex child = (Vertex)leading.imethod_8(i);
+				Vertex child = (Vertex)leading.GetElementAt(i);
 				LayoutNodeWrapper registered = CreateAndRegisterNodeLayout(child);
 				LayoutNodeWrapper measured = CreateNodeLayout(child);
 				if (orientation == 0) {
@@ -61,7 +61,7 @@ namespace TreeLayout {
 				nodeLayout.AbsorbShape(registered);
 			}
 			for (int i = 0; i < trailing.Count; i++) {
-				Vertex child = (Vertex)trailing.imethod_8(i);
+				Vertex child = (Vertex)trailing.GetElementAt(i);
 				LayoutNodeWrapper registered = CreateAndRegisterNodeLayout(child);
 				LayoutNodeWrapper measured = CreateNodeLayout(child);
 				if (orientation == 0) {
@@ -152,17 +152,17 @@ namespace TreeLayout {
 				this.root = root;
 			}
 			public virtual void Apply(IBackingMap placerMap, IBackingMap secondMap, IBackingMap thirdMap) {
-				IRectangle rootBounds = layoutGraph.imethod_5(root);
-				upperLeftNode = layoutGraph.vmethod_2();
-				IRectangle upperLeftBounds = layoutGraph.vmethod_49(upperLeftNode);
+				IRectangle rootBounds = layoutGraph.GetNodeLayout(root);
+				upperLeftNode = layoutGraph.CreateNode();
+				IRectangle upperLeftBounds = layoutGraph.GetNodeLayout(upperLeftNode);
 				upperLeftBounds.SetSize(rootBounds.Width, rootBounds.Height);
 				upperLeftBounds.SetLocation(rootBounds.X, rootBounds.Y);
-				placerMap.imethod_4(upperLeftNode, owner.upperLeftPlacer);
-				lowerRightNode = layoutGraph.vmethod_2();
-				IRectangle lowerRightBounds = layoutGraph.vmethod_49(lowerRightNode);
+				placerMap.SetObject(upperLeftNode, owner.upperLeftPlacer);
+				lowerRightNode = layoutGraph.CreateNode();
+				IRectangle lowerRightBounds = layoutGraph.GetNodeLayout(lowerRightNode);
 				lowerRightBounds.SetSize(rootBounds.Width, rootBounds.Height);
 				lowerRightBounds.SetLocation(rootBounds.X, rootBounds.Y);
-				placerMap.imethod_4(lowerRightNode, owner.lowerRightPlacer);
+				placerMap.SetObject(lowerRightNode, owner.lowerRightPlacer);
 				int leadingCount = root.OutDegree / 2;
 				int index = 0;
 				Edge next;
@@ -170,11 +170,11 @@ namespace TreeLayout {
 				// edge out of this node's out-edge list.
 				for (Edge edge = root.FirstOutEdge; edge != null; edge = next) {
 					next = edge.NextOutEdge;
-					layoutGraph.vmethod_11(edge, (index >= leadingCount) ? lowerRightNode : upperLeftNode, edge.Target);
+					layoutGraph.SetEdgeEnds(edge, (index >= leadingCount) ? lowerRightNode : upperLeftNode, edge.Target);
 					index++;
 				}
-				layoutGraph.vmethod_3(root, upperLeftNode);
-				layoutGraph.vmethod_3(root, lowerRightNode);
+				layoutGraph.CreateEdge(root, upperLeftNode);
+				layoutGraph.CreateEdge(root, lowerRightNode);
 			}
 			/// <summary>
 			/// Every child edge is moved back to the root before the helper nodes are removed.
@@ -184,14 +184,14 @@ namespace TreeLayout {
 				Edge next;
 				for (Edge edge = upperLeftNode.FirstOutEdge; edge != null; edge = next) {
 					next = edge.NextOutEdge;
-					layoutGraph.vmethod_11(edge, root, edge.Target);
+					layoutGraph.SetEdgeEnds(edge, root, edge.Target);
 				}
-				layoutGraph.vmethod_5(upperLeftNode);
+				layoutGraph.RemoveNode(upperLeftNode);
 				for (Edge edge = lowerRightNode.FirstOutEdge; edge != null; edge = next) {
 					next = edge.NextOutEdge;
-					layoutGraph.vmethod_11(edge, root, edge.Target);
+					layoutGraph.SetEdgeEnds(edge, root, edge.Target);
 				}
-				layoutGraph.vmethod_5(lowerRightNode);
+				layoutGraph.RemoveNode(lowerRightNode);
 			}
 		}
 	}

@@ -96,7 +96,7 @@ namespace TreeLayout
 			// exactly once.
 			while (!treeEdges.Empty)
 			{
-				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(treeEdges.vmethod_30()));
+				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout((Edge)treeEdges.PopFirst()));
 			}
 		}
 

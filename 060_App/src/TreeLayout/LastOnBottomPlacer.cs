@@ -55,7 +55,7 @@ namespace TreeLayout
 						direction = 3;
 					}
 					firstSide = !firstSide;
-					directionMap.imethod_5(target, this.ApplyModification(direction));
+					directionMap.SetInt(target, this.ApplyModification(direction));
 					index++;
 				}
 			}

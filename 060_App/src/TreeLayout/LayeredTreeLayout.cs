@@ -134,12 +134,12 @@ namespace TreeLayout
 					{
 						// Both bend points sit at the cell's top edge: first under the parent's
 						// port, then over the child's connector.
-						edgeLayout.AddPoint(this.graph.GetSourcePortOffset(inEdge).XCoord, child.y);
+						edgeLayout.AddPoint(this.graph.GetSourcePointAbs(inEdge).XCoord, child.y);
 						edgeLayout.AddPoint(layout.ConnectorX, child.y);
 					}
 					else
 					{
-						edgeLayout.AddPoint(child.y, this.graph.GetSourcePortOffset(inEdge).YCoord);
+						edgeLayout.AddPoint(child.y, this.graph.GetSourcePointAbs(inEdge).YCoord);
 						edgeLayout.AddPoint(child.y, layout.ConnectorY);
 					}
 					layout.CopyBendPointsTo(edgeLayout);
@@ -152,7 +152,7 @@ namespace TreeLayout
 			if (node.InDegree > 0)
 			{
 				// Only the first incoming edge is considered; a tree node has at most one parent.
-				Point2 p = this.graph.GetTargetPortOffset(node.FirstInEdge);
+				Point2 p = this.graph.GetTargetPointAbs(node.FirstInEdge);
 
 				switch (placement)
 				{

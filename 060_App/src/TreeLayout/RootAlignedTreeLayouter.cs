@@ -126,7 +126,7 @@ namespace TreeLayout
             }
             // Alignment needs the children in their final places, so it runs after the loop. Apply
             // then writes the parent's aligned position back into the original shape.
-            alignment.Align(nodeLayout, interface85_0, spacing);
+            alignment.Align(nodeLayout, nodeLayouts, spacing);
             nodeLayout.Apply();
             // With a bus, every child edge meets the parent at the bus height,
             // levelBorder.MaxValue. Without one, the shared point drops by half the parent's
@@ -149,7 +149,7 @@ namespace TreeLayout
             }
             // Merges the child borders into the parent's shape, so the parent's caller sees the
             // whole subtree as one outline.
-            nodeLayout.AbsorbChildShapes(interface85_0);
+            nodeLayout.AbsorbChildShapes(nodeLayouts);
             if (firstChild != null)
             {
                 // The connector spans from the leftmost to the rightmost of the parent's extent

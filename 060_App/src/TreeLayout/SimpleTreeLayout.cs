@@ -161,7 +161,7 @@ namespace TreeLayout
 			{
 				for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 				{
-					map.imethod_4(edge.Target, this.owner);
+					map.SetObject(edge.Target, this.owner);
 					this.VisitDescendants(edge.Target, map);
 				}
 			}

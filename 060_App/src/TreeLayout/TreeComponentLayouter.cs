@@ -112,17 +112,17 @@ namespace TreeLayout
             // The same operation runs over every edge before and after the second decomposition.
             // The second decomposition therefore sees the edges in that changed state, while the
             // graph is brought back to its state before the pass.
-            IEdgeCursor edgeCursor = graph.vmethod_25();
+            IEdgeCursor edgeCursor = graph.GetEdgeCursor();
             while (edgeCursor.IsValid)
             {
-                graph.vmethod_12(edgeCursor.Edge);
+                graph.ReverseEdge(edgeCursor.Edge);
                 edgeCursor.Advance();
             }
             NodeList[] components2 = TreeAlgorithms.FindChainDecomposition(graph);
-            IEdgeCursor edgeCursor2 = graph.vmethod_25();
+            IEdgeCursor edgeCursor2 = graph.GetEdgeCursor();
             while (edgeCursor2.IsValid)
             {
-                graph.vmethod_12(edgeCursor2.Edge);
+                graph.ReverseEdge(edgeCursor2.Edge);
                 edgeCursor2.Advance();
             }
             if (components2.Length == 1 && components2[0].Count == graph.NodeCount)
@@ -151,7 +151,7 @@ namespace TreeLayout
                 {
                     NodeList nodes = components[i];
                     EdgeList2 edges = componentEdges[i];
-                    nodes.vmethod_28();
+                    nodes.GetFirstNode();
                     // Components with two or fewer nodes get no dummy and are left for the core
                     // layouter to place as they are.
                     if (nodes.Count <= 2)
@@ -160,8 +160,8 @@ namespace TreeLayout
                     }
                     // The component is laid out as a tree before its bounding box is measured, so
                     // the box reflects the tree layout.
-                    GraphMutator.CopyEdges(graph, edges.vmethod_27());
-                    GraphBounds graphBounds = graph.imethod_9();
+                    GraphMutator.CopyEdges(graph, edges.GetCursor2());
+                    GraphBounds graphBounds = graph.GetBounds();
                     ILayoutStep treeLayouter4 = treeComponentCoreLayouter;
                     treeLayouter4.Apply(graph);
                     double minX = double.MaxValue;
@@ -170,11 +170,11 @@ namespace TreeLayout
                     double maxY = double.MinValue;
                     // The first node of each component is skipped when measuring the box, because
                     // its cursor advances once before the loop.
-                    INodeCursor nodeCursor = nodes.vmethod_27();
+                    INodeCursor nodeCursor = nodes.GetNodeCursor();
                     nodeCursor.Advance();
                     while (nodeCursor.IsValid)
                     {
-                        IRectangle rect = graph.imethod_5(nodeCursor.Node);
+                        IRectangle rect = graph.GetNodeLayout(nodeCursor.Node);
                         minX = Math.Min(minX, rect.X);
                         minY = Math.Min(minY, rect.Y);
                         maxX = Math.Max(maxX, rect.X + rect.Width);
@@ -183,10 +183,10 @@ namespace TreeLayout
                     }
                     // Edge bend points are added to the box, so the dummy covers routed edges as
                     // well as nodes.
-                    IEdgeCursor componentEdgeCursor = edges.vmethod_27();
+                    IEdgeCursor componentEdgeCursor = edges.GetCursor2();
                     while (componentEdgeCursor.IsValid)
                     {
-                        IPathLayout path = graph.imethod_6(componentEdgeCursor.Edge);
+                        IPathLayout path = graph.GetEdgeLayout(componentEdgeCursor.Edge);
                         for (int j = 0; j < path.GetPointCount(); j++)
                         {
                             Point2 point = path.GetPoint(j);
@@ -197,17 +197,17 @@ namespace TreeLayout
                         }
                         componentEdgeCursor.Advance();
                     }
-                    nodeCursor = nodes.vmethod_27();
+                    nodeCursor = nodes.GetNodeCursor();
                     nodeCursor.Advance();
                     // The dummy has the same size as the component and is connected to the
                     // component's first node, so the core layouter places and links it in the
                     // component's place.
-                    Vertex dummyNode = graph.vmethod_2();
+                    Vertex dummyNode = graph.CreateNode();
                     dummyNodes.Add(dummyNode);
-                    IRectangle dummyRect = graph.imethod_5(dummyNode);
+                    IRectangle dummyRect = graph.GetNodeLayout(dummyNode);
                     dummyRect.SetSize(maxX - minX, maxY - minY);
-                    dummyRect.SetLocation(graphBounds.int_4, graphBounds.int_5);
-                    Edge dummyEdge = graph.vmethod_3(nodes.vmethod_28(), dummyNode);
+                    dummyRect.SetLocation(graphBounds.X, graphBounds.Y);
+                    Edge dummyEdge = graph.CreateEdge(nodes.GetFirstNode(), dummyNode);
                     mutator.AddVertices(nodes);
                     mutator.AddAllVertices();
                     ComponentEdgeInfo info = new ComponentEdgeInfo();
@@ -225,7 +225,7 @@ namespace TreeLayout
                 for (int k = 0; k < infos.Count; k++)
                 {
                     ComponentEdgeInfo info2 = (ComponentEdgeInfo)infos.GetElementAt(k);
-                    INodeCursor componentCursor = info2.ComponentNodes.vmethod_27();
+                    INodeCursor componentCursor = info2.ComponentNodes.GetNodeCursor();
                     componentCursor.Advance();
                     while (componentCursor.IsValid)
                     {
@@ -243,35 +243,35 @@ namespace TreeLayout
                 for (int l = 0; l < infos.Count; l++)
                 {
                     ComponentEdgeInfo info3 = (ComponentEdgeInfo)infos.GetElementAt(l);
-                    Point2 sourcePoint = graph.imethod_6(info3.Edge).SourcePoint;
-                    IPathLayout dummyPath = graph.imethod_6(info3.Edge);
+                    Point2 sourcePoint = graph.GetEdgeLayout(info3.Edge).SourcePoint;
+                    IPathLayout dummyPath = graph.GetEdgeLayout(info3.Edge);
                     bool horizontal;
                     // The dummy edge's first segment counts as horizontal when its x change
                     // exceeds its y change. That decides the axis of the extra bend added later.
                     if (dummyPath.GetPointCount() > 0)
                     {
-                        Point2 start = graph.vmethod_85(info3.Edge);
+                        Point2 start = graph.GetSourcePointAbs(info3.Edge);
                         Point2 firstBend = dummyPath.GetPoint(0);
                         horizontal = Math.Abs(start.XCoord - firstBend.XCoord) > Math.Abs(start.YCoord - firstBend.YCoord);
                     }
                     else
                     {
-                        Point2 start2 = graph.vmethod_85(info3.Edge);
-                        Point2 end = graph.vmethod_86(info3.Edge);
+                        Point2 start2 = graph.GetSourcePointAbs(info3.Edge);
+                        Point2 end = graph.GetTargetPointAbs(info3.Edge);
                         horizontal = Math.Abs(start2.XCoord - end.XCoord) > Math.Abs(start2.YCoord - end.YCoord);
                     }
-                    IRectangle placedRect = graph.imethod_5(info3.Node);
+                    IRectangle placedRect = graph.GetNodeLayout(info3.Node);
                     double oldCenterX = info3.Bounds.CenterX;
                     double oldCenterY = info3.Bounds.CenterY;
                     double newCenterX = placedRect.X + placedRect.Width / 2.0;
                     double newCenterY = placedRect.Y + placedRect.Height / 2.0;
-                    INodeCursor memberCursor = info3.ComponentNodes.vmethod_27();
-                    graph.imethod_5(memberCursor.Node);
+                    INodeCursor memberCursor = info3.ComponentNodes.GetNodeCursor();
+                    graph.GetNodeLayout(memberCursor.Node);
                     // A component is mirrored on an axis whenever its dummy edge points toward
                     // negative coordinates on that axis.
-                    bool mirrorX = graph.vmethod_86(info3.Edge).XCoord < graph.vmethod_85(info3.Edge).XCoord;
-                    bool mirrorY = graph.vmethod_86(info3.Edge).YCoord < graph.vmethod_85(info3.Edge).YCoord;
-                    graph.vmethod_6(info3.Edge);
+                    bool mirrorX = graph.GetTargetPointAbs(info3.Edge).XCoord < graph.GetSourcePointAbs(info3.Edge).XCoord;
+                    bool mirrorY = graph.GetTargetPointAbs(info3.Edge).YCoord < graph.GetSourcePointAbs(info3.Edge).YCoord;
+                    graph.RemoveEdge(info3.Edge);
                     // Adds the component's node count when it is not mirrored and subtracts it
                     // when it is. A negative total later flips the whole drawing, so most nodes
                     // keep the original orientation.
@@ -280,7 +280,7 @@ namespace TreeLayout
                     memberCursor.Advance();
                     while (memberCursor.IsValid)
                     {
-                        IRectangle memberRect = graph.imethod_5(memberCursor.Node);
+                        IRectangle memberRect = graph.GetNodeLayout(memberCursor.Node);
                         double centerX = memberRect.X + memberRect.Width / 2.0;
                         double centerY = memberRect.Y + memberRect.Height / 2.0;
                         // Each node is moved from the old box center to the dummy's center, with
@@ -293,14 +293,14 @@ namespace TreeLayout
                         memberCursor.Advance();
                     }
                     IObjectList points = new ObjectList(6);
-                    IEdgeCursor memberEdgeCursor = info3.ComponentEdges.vmethod_27();
+                    IEdgeCursor memberEdgeCursor = info3.ComponentEdges.GetCursor2();
                     while (memberEdgeCursor.IsValid)
                     {
                         // Bend points are collected into a copy before the path is cleared,
                         // because rewriting the path while reading it would lose the remaining
                         // points.
                         points.Clear();
-                        IPathLayout edgePath = graph.imethod_6(memberEdgeCursor.Edge);
+                        IPathLayout edgePath = graph.GetEdgeLayout(memberEdgeCursor.Edge);
                         points.Clear();
                         for (int m = 0; m < edgePath.GetPointCount(); m++)
                         {
@@ -320,15 +320,15 @@ namespace TreeLayout
                         // Edges leaving the component's first node take their source point from
                         // the dummy edge and gain a leading bend along the dummy's axis, so they
                         // join orthogonally.
-                        if (memberEdgeCursor.Edge.Source == info3.ComponentNodes.vmethod_28())
+                        if (memberEdgeCursor.Edge.Source == info3.ComponentNodes.GetFirstNode())
                         {
                             Point2 targetPoint = edgePath.TargetPoint;
                             edgePath.TargetPoint = new Point2(mirrorX ? (-targetPoint.XCoord) : targetPoint.XCoord, mirrorY ? (-targetPoint.YCoord) : targetPoint.YCoord);
                             edgePath.SourcePoint = sourcePoint;
-                            Point2 edgeStart = graph.vmethod_85(memberEdgeCursor.Edge);
+                            Point2 edgeStart = graph.GetSourcePointAbs(memberEdgeCursor.Edge);
                             Point2 nextPoint;
-                            nextPoint = ((edgePath.GetPointCount() <= 0) ? graph.vmethod_86(memberEdgeCursor.Edge) : edgePath.GetPoint(0));
-                            ObjectLinkedList bends = graph.vmethod_73(memberEdgeCursor.Edge);
+                            nextPoint = ((edgePath.GetPointCount() <= 0) ? graph.GetTargetPointAbs(memberEdgeCursor.Edge) : edgePath.GetPoint(0));
+                            ObjectLinkedList bends = graph.GetPointList(memberEdgeCursor.Edge);
                             if (horizontal)
                             {
                                 bends.AddFirst(new Point2(nextPoint.XCoord, edgeStart.YCoord));
@@ -337,7 +337,7 @@ namespace TreeLayout
                             {
                                 bends.AddFirst(new Point2(edgeStart.XCoord, nextPoint.YCoord));
                             }
-                            graph.vmethod_79(memberEdgeCursor.Edge, bends);
+                            graph.SetPoints(memberEdgeCursor.Edge, bends);
                         }
                         else
                         {
@@ -349,7 +349,7 @@ namespace TreeLayout
                         memberEdgeCursor.Advance();
                     }
                     // The dummy is removed only after its geometry has been read.
-                    graph.vmethod_5(info3.Node);
+                    graph.RemoveNode(info3.Node);
                 }
                 // A global flip happens only when orientation optimization is on and at least one
                 // axis balance is negative.
@@ -358,11 +358,11 @@ namespace TreeLayout
                     infos.Clear();
                     return;
                 }
-                INodeCursor allNodes = graph.vmethod_24();
+                INodeCursor allNodes = graph.GetNodeCursor();
                 while (allNodes.IsValid)
                 {
                     Vertex node = allNodes.Node;
-                    IRectangle nodeBounds = graph.imethod_5(node);
+                    IRectangle nodeBounds = graph.GetNodeLayout(node);
                     if (xBalance < 0)
                     {
                         // Mirrors a node across the axis while keeping its width. A node at x 10
@@ -377,10 +377,10 @@ namespace TreeLayout
                     while (nodeEdges.IsValid)
                     {
                         Edge edge = nodeEdges.Edge;
-                        IPathLayout pathLayout = graph.imethod_6(edge);
+                        IPathLayout pathLayout = graph.GetEdgeLayout(edge);
                         pathLayout.SourcePoint = new Point2((xBalance < 0) ? (-pathLayout.SourcePoint.XCoord) : pathLayout.SourcePoint.XCoord, (yBalance < 0) ? (-pathLayout.SourcePoint.YCoord) : pathLayout.SourcePoint.YCoord);
                         pathLayout.TargetPoint = new Point2((xBalance < 0) ? (-pathLayout.TargetPoint.XCoord) : pathLayout.TargetPoint.XCoord, (yBalance < 0) ? (-pathLayout.TargetPoint.YCoord) : pathLayout.TargetPoint.YCoord);
-                        ObjectLinkedList bendList = graph.vmethod_73(edge);
+                        ObjectLinkedList bendList = graph.GetPointList(edge);
                         // Every bend point is negated on the flipped axes. The loop walks the list
                         // through GetPrevious starting from FirstCell.
                         for (ChainLink cell = bendList.FirstCell; cell != null; cell = cell.GetPrevious())
@@ -388,7 +388,7 @@ namespace TreeLayout
                             Point2 bendPoint = (Point2)cell.Info;
                             cell.Info = new Point2((xBalance < 0) ? (-bendPoint.XCoord) : bendPoint.XCoord, (yBalance < 0) ? (-bendPoint.YCoord) : bendPoint.YCoord);
                         }
-                        graph.vmethod_79(edge, bendList);
+                        graph.SetPoints(edge, bendList);
                         nodeEdges.Advance();
                     }
                     allNodes.Advance();
@@ -400,9 +400,9 @@ namespace TreeLayout
         protected virtual void LayoutCore(LayoutGraph graph, ITypedAccessor dummyNodeAccessor)
         {
             ILayoutStep layouter = CoreLayouter;
-            graph.vmethod_42(DummyNodeKey, dummyNodeAccessor);
+            graph.SetDataProvider(DummyNodeKey, dummyNodeAccessor);
             layouter.Apply(graph);
-            graph.vmethod_43(DummyNodeKey);
+            graph.RemoveDataProvider(DummyNodeKey);
         }
 
         public virtual ILayoutStep CoreLayouter

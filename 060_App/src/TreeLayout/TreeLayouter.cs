@@ -21,7 +21,7 @@ namespace TreeLayout
 			for (Edge edge = root.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 			{
 				Vertex target = edge.Target;
-				map.imethod_5(target, 0x0);
+				map.SetInt(target, 0x0);
 			}
 		}
 
@@ -48,7 +48,7 @@ namespace TreeLayout
 			while (edge != null)
 			{
 				Vertex target = edge.Target;
-				graph.vmethod_79(edge, new ObjectLinkedList());
+				graph.SetPoints(edge, new ObjectLinkedList());
 				GenericTreeLayouter.SubtreeShape childShape = (GenericTreeLayouter.SubtreeShape)subtreeShapes.GetValue(target); // box container for result of computation of this inner tree
 				// Moves the child down just far enough to clear the lower border of the children
 				// already placed.
@@ -71,7 +71,7 @@ namespace TreeLayout
 			// Centres the root over the span of the children. For example, a right border of 170
 			// with a spacing of 30 gives rootX = 100.
 			double rootX = (maxValue + subtreeDistance) * 0.5;
-			double rootWidth = graph.vmethod_55(node); // box width of root node
+			double rootWidth = graph.GetCenterX(node); // box width of root node
 			double rootBottom = shape.MaxY; // lower border of root node
 			shape.Translate(rootX - rootWidth, upperBorder - rootBottom - this.minimumRootDistance);
 			// Keeps rootBottom equal to the shape's lower border after the vertical shift above.
@@ -88,9 +88,9 @@ namespace TreeLayout
 				childShape2.AddBendPoint(childShape2.ConnectorX, junctionY);
 				// The second segment runs along the junction level to the x stored for this edge,
 				// so that each line has a vertical drop followed by a horizontal run.
-				childShape2.AddSegmentBorders(childShape2.ConnectorX, childShape2.ConnectorY, graph.vmethod_85(childEdge).double_0, junctionY);
-				childShape2.AddBendPoint(graph.vmethod_85(childEdge).double_0, junctionY);
-				childShape2.CopyBendPointsTo(graph.imethod_6(childEdge));
+				childShape2.AddSegmentBorders(childShape2.ConnectorX, childShape2.ConnectorY, graph.GetSourcePointAbs(childEdge).XCoord, junctionY);
+				childShape2.AddBendPoint(graph.GetSourcePointAbs(childEdge).XCoord, junctionY);
+				childShape2.CopyBendPointsTo(graph.GetEdgeLayout(childEdge));
 				// Child borders are merged only after their bend points are added, so the node's
 				// outline also covers the routed lines.
 				shape.CopyBordersFrom(childShape2);
@@ -102,18 +102,18 @@ namespace TreeLayout
 			{
 				switch (placement)
 				{
-				case LayerPlacement.const_1:
+				case LayerPlacement.Next:
 					shape.AddBendPoint(shape.ConnectorX, shape.MinY - this.MinimumSubtreeDistance);
 					shape.AddBendPoint(shape.MaxX, shape.ConnectorY);
 					shape.AddBendSegments();
 					break;
-				case LayerPlacement.const_2:
+				case LayerPlacement.Beyond:
 					shape.AddBendPoint(shape.ConnectorX, shape.MinY - this.MinimumSubtreeDistance);
 					shape.AddBendPoint(shape.MinX - this.MinimumSubtreeDistance, shape.ConnectorY);
 					shape.AddBendPoint(shape.ConnectorX, shape.MaxY);
 					shape.AddBendSegments();
 					break;
-				case LayerPlacement.const_3:
+				case LayerPlacement.Farthest:
 					shape.AddBendPoint(shape.ConnectorX, shape.MinY - this.MinimumSubtreeDistance);
 					shape.AddBendPoint(shape.MinX, shape.ConnectorY);
 					shape.AddBendSegments();

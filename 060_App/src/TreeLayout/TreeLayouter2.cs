@@ -109,7 +109,7 @@ namespace TreeLayout
 
             public virtual void Route(LayoutGraph graph, Vertex node)
             {
-                ITypedAccessor placerMap = graph.imethod_4(GenericTreeLayouter.NodePlacerKey);
+                ITypedAccessor placerMap = graph.GetDataProvider(GenericTreeLayouter.NodePlacerKey);
                 ILayoutStage stage = (ILayoutStage)placerMap.GetValue(node);
                 // Nodes whose placer is not a TreeLayoutBase are treated as unrotated.
                 TreeLayoutBase.OrientationMatrix matrix = TreeLayoutBase.OrientationMatrix.Identity;
@@ -119,7 +119,7 @@ namespace TreeLayout
                 }
                 // The inverse matrix maps the node box back to the placer's own orientation, so
                 // "top" and "bottom" below follow the layout direction, not the screen.
-                BoxExtent extent = new BoxExtent(matrix.GetInverse(), graph.imethod_5(node));
+                BoxExtent extent = new BoxExtent(matrix.GetInverse(), graph.GetNodeLayout(node));
                 // Incoming ports are set before outgoing ones; both use the same extent.
                 this.PlaceInEdges(node, graph, extent);
                 this.PlaceOutEdges(node, graph, extent);
@@ -139,7 +139,7 @@ namespace TreeLayout
                     Edge edge = cursor.Edge;
                     // Each of these edges gets the bottom-center point, half the node height below
                     // the center.
-                    graph.vmethod_83(edge, new Point2(0.0, extent.vmethod_3() / 2.0));
+                    graph.SetSourcePointRel(edge, new Point2(0.0, extent.vmethod_3() / 2.0));
                     cursor.Advance();
                 }
             }
@@ -151,7 +151,7 @@ namespace TreeLayout
                 // alone.
                 if (firstInEdge != null)
                 {
-                    graph.vmethod_84(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
+                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
                 }
             }
         }
@@ -166,7 +166,7 @@ namespace TreeLayout
                 Edge firstInEdge = node.FirstInEdge;
                 if (firstInEdge != null)
                 {
-                    graph.vmethod_84(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
+                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
                 }
             }
 
@@ -182,7 +182,7 @@ namespace TreeLayout
                 while (cursor.IsValid)
                 {
                     Edge edge = cursor.Edge;
-                    graph.vmethod_83(edge, new Point2(-extent.vmethod_4() / 2.0 + (double)(index + 1) * step, extent.vmethod_3() / 2.0));
+                    graph.SetSourcePointRel(edge, new Point2(-extent.vmethod_4() / 2.0 + (double)(index + 1) * step, extent.vmethod_3() / 2.0));
                     index++;
                     cursor.Advance();
                 }
@@ -214,11 +214,11 @@ namespace TreeLayout
             {
                 mutator = new GraphMutator(graph);
                 GroupTree groupTree = new GroupTree(graph);
-                INodeCursor cursor = graph.vmethod_24();
+                INodeCursor cursor = graph.GetNodeCursor();
                 while (cursor.IsValid)
                 {
                     Vertex node = cursor.Node;
-                    if (groupTree.vmethod_6(node))
+                    if (groupTree.IsGroupNode(node))
                     {
                         mutator.AddVertex(node);
                     }
@@ -281,8 +281,8 @@ namespace TreeLayout
         {
             if (this.groupingSupported && GroupTree.IsGrouped(graph))
             {
-                ITypedAccessor groupNodeMap = graph.imethod_4(DataKeys.GroupDpKey);
-                INodeCursor cursor = graph.vmethod_24();
+                ITypedAccessor groupNodeMap = graph.GetDataProvider(DataKeys.GroupDpKey);
+                INodeCursor cursor = graph.GetNodeCursor();
                 while (cursor.IsValid)
                 {
                     if (groupNodeMap.GetBoolValue(cursor.Node))
@@ -301,13 +301,13 @@ namespace TreeLayout
         /// </summary>
         private void ApplyClassicLayout(LayoutGraph graph)
         {
-            Class468 layouter = new Class468();
-            layouter.vmethod_12(this.Comparator);
-            layouter.vmethod_16((int)this.LayoutStyle);
-            layouter.vmethod_20(this.MinimalLayerDistance);
-            layouter.vmethod_18(this.MinimalNodeDistance);
-            layouter.vmethod_14((int)this.PortStyle);
-            layouter.vmethod_0(graph);
+            ClassicTreeLayouter layouter = new ClassicTreeLayouter();
+            layouter.Comparator = this.Comparator;
+            layouter.LayoutStyle = (int)this.LayoutStyle;
+            layouter.MinimalLayerDistance = this.MinimalLayerDistance;
+            layouter.MinimalNodeDistance = this.MinimalNodeDistance;
+            layouter.PortStyle = (int)this.PortStyle;
+            layouter.ApplyLayout(graph);
         }
 
         /// <summary>
@@ -317,12 +317,12 @@ namespace TreeLayout
         /// </summary>
         private void ApplyGenericLayout(LayoutGraph graph)
         {
-            IMutableStore placerMap = graph.vmethod_38();
-            graph.vmethod_42(GenericTreeLayouter.NodePlacerKey, placerMap);
-            IMutableStore comparatorMap = graph.vmethod_38();
-            graph.vmethod_42(GenericTreeLayouter.ChildComparatorKey, comparatorMap);
-            IMutableStore portAssignmentMap = graph.vmethod_38();
-            graph.vmethod_42(GenericTreeLayouter.PortAssignmentKey, portAssignmentMap);
+            IMutableStore placerMap = graph.CreateNodeMap();
+            graph.SetDataProvider(GenericTreeLayouter.NodePlacerKey, placerMap);
+            IMutableStore comparatorMap = graph.CreateNodeMap();
+            graph.SetDataProvider(GenericTreeLayouter.ChildComparatorKey, comparatorMap);
+            IMutableStore portAssignmentMap = graph.CreateNodeMap();
+            graph.SetDataProvider(GenericTreeLayouter.PortAssignmentKey, portAssignmentMap);
             // The same matrix is passed twice, and all nodes share this one placer, so every
             // subtree uses the same orientation.
             LayeredNodePlacer placer = new LayeredNodePlacer(this.modificationMatrix, this.modificationMatrix)
@@ -351,7 +351,7 @@ namespace TreeLayout
                     router = null;
                     break;
             }
-            INodeCursor cursor = graph.vmethod_24();
+            INodeCursor cursor = graph.GetNodeCursor();
             while (cursor.IsValid)
             {
                 Vertex node = cursor.Node;
@@ -366,12 +366,12 @@ namespace TreeLayout
                 IntegratedNodeLabeling = this.integratedNodeLabeling,
                 GroupingSupported = this.groupingSupported
             }.ApplyLayout(graph);
-            graph.vmethod_40(placerMap);
-            graph.vmethod_40(comparatorMap);
-            graph.vmethod_40(portAssignmentMap);
-            graph.vmethod_43(GenericTreeLayouter.NodePlacerKey);
-            graph.vmethod_43(GenericTreeLayouter.ChildComparatorKey);
-            graph.vmethod_43(GenericTreeLayouter.PortAssignmentKey);
+            graph.RegisterNodeMap(placerMap);
+            graph.RegisterNodeMap(comparatorMap);
+            graph.RegisterNodeMap(portAssignmentMap);
+            graph.RemoveDataProvider(GenericTreeLayouter.NodePlacerKey);
+            graph.RemoveDataProvider(GenericTreeLayouter.ChildComparatorKey);
+            graph.RemoveDataProvider(GenericTreeLayouter.PortAssignmentKey);
         }
 
         public virtual IComparer Comparator
