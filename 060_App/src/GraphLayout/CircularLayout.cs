@@ -48,7 +48,7 @@ internal class CircularLayout : LayoutAlgorithmBase
 
     public virtual void RunSteps(IterativeLayouter layouter, long maxTicks)
     {
-        ((SmoothedThresholdPolicy)layouter.TerminationCriterion).set_MaxTicks(maxTicks);
+        ((SmoothedThresholdPolicy)layouter.TerminationCriterion).MaxTicks = maxTicks;
     }
 
     internal override double ApplyLayout(INodeCursor nodes, double radius)
@@ -166,7 +166,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         while (cursor.IsValid)
         {
             var node = cursor.Node;
-            this.Graph.vmethod_71(node, -x, -y);
+            this.Graph.MoveBy(node, -x, -y);
             cursor.Advance();
         }
 
@@ -230,9 +230,9 @@ internal class CircularLayout : LayoutAlgorithmBase
         // The spring reach is the ring radius minus 20% of it. Nodes beyond 0.8·r are pulled back.
         this.springForce.SetLimit(result);
         this.springForce.SetLength(0.2 * result);
-        var calculator = new WeightedCalculator(this.springForce, WeightedCalculator.interface180_3, 0.0, 1.0);
+        var calculator = new WeightedCalculator(this.springForce, WeightedCalculator.Quad, 0.0, 1.0);
         calculator.Factor = 1.0;
-        calculator.TimeModel = WeightedCalculator.interface180_2;
+        calculator.TimeModel = WeightedCalculator.Constant;
         layouter.AddPreProcessor(calculator);
         var compaction = new RadialCompactionStep(this);
         layouter.AddStepHook(compaction);
@@ -282,18 +282,18 @@ internal class CircularLayout : LayoutAlgorithmBase
         coolDown.RangeValue = 3.0;
         layouter.NodeSpacing = spacing;
         layouter.EdgeSpacing = spacing;
-        var repulsion = new WeightedCalculator(new NodeRepulsion(), WeightedCalculator.interface180_0, 0.0,
+        var repulsion = new WeightedCalculator(new NodeRepulsion(), WeightedCalculator.Linear, 0.0,
             Math.Max(spacing, this.MinimalNodeDistance));
-        ((NodeRepulsion)repulsion.CoreCalculator).set_NodeSpacing(spacing);
+        ((NodeRepulsion)repulsion.CoreCalculator).NodeSpacing = spacing;
         repulsion.Factor = 0.25;
-        repulsion.TimeModel = WeightedCalculator.interface180_9;
+        repulsion.TimeModel = WeightedCalculator.Linear05;
         layouter.AddPreProcessor(repulsion);
         this.springForce = new SpringForce();
         var halfSpacing = Math.Max(spacing / 2.0, this.MinimalNodeDistance / 2.0);
         // Inner nodes are held at least half a spacing inside the ring.
         this.springForce.SetLimit(radius - halfSpacing);
         this.springForce.SetLength(halfSpacing);
-        var spring = new WeightedCalculator(this.springForce, WeightedCalculator.interface180_3, 0.0, 1.0);
+        var spring = new WeightedCalculator(this.springForce, WeightedCalculator.Quad, 0.0, 1.0);
         layouter.AddPreProcessor(spring);
         spring.Factor = 1.0;
         long ticks;
@@ -301,7 +301,7 @@ internal class CircularLayout : LayoutAlgorithmBase
         // budget. Otherwise the budget follows the same (inner count)^0.75 formula. The minimum is
         // always 200.
         if (this.AutomaticRadius && !this.compact)
-            ticks = layouter.Context.get_ElapsedTicks();
+            ticks = layouter.Context.ElapsedTicks;
         else
             ticks = (long)(1000.0 *
                            Math.Pow(this.Graph.NodeTally - this.circleNodes.Count,

@@ -30,12 +30,12 @@ namespace GraphLayout
             }
             if (!this.get_IsLockedNow())
             {
-                addedEdges.Splice(ComponentAlgorithms.ConnectBlocks(graph));
+                addedEdges.AppendList(ComponentAlgorithms.ConnectBlocks(graph));
             }
             NodeList order = this.BuildDecomposition();
             while (!addedEdges.Empty)
             {
-                graph.RemoveEdge(addedEdges.PopFirst());
+                graph.RemoveEdge((Edge)addedEdges.PopFirst());
             }
             return order.GetNodeCursor();
         }
@@ -226,8 +226,8 @@ namespace GraphLayout
                     }
                     stepCursor.Advance();
                 }
-                // Splice moves the edges out of stepEdges, leaving it empty for the next round.
-                allEdges.Splice(stepEdges);
+                // AppendList moves the edges out of stepEdges, leaving it empty for the next round.
+                allEdges.AppendList(stepEdges);
                 // The mutator holds the removed node until ProcessPending, so the remaining graph
                 // is what the path search sees.
                 mutator.AddVertex(current);
@@ -335,7 +335,7 @@ namespace GraphLayout
                         if (cells.GetValue(neighbor) != null)
                         {
                             ChainLink anchor = (ChainLink)cells.GetValue(neighbor);
-                            Vertex next = (Vertex)order.GetCyclicNext(anchor).Info;
+                            Vertex next = (Vertex)order.GetNextCircular(anchor).Info;
                             ChainLink inserted = null;
                             // The node goes after its anchor when it is also linked to the
                             // anchor's cyclic successor, otherwise before it, so it sits between

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using App.Geometry;
 using App.Maps;
@@ -81,8 +82,56 @@ namespace GraphLayout
 				Extend(true, reference);
 			}
 
+			/// <summary>
+			/// The child's connector as the wrapper has it now: the placers move the child after
+			/// making the path, so the route starts from where the connector stands at the first move.
+			/// </summary>
+			internal virtual Point2 GetConnector()
+			{
+				return new Point2(childLayout.GetConnectorX(), childLayout.GetConnectorY());
+			}
+
+			/// <summary>
+			/// The vertical run the route takes from the child's connector to the parent's center
+			/// level (reference 0) or the anchor's (reference 1), as a border over y at the
+			/// connector's x: the placers add it to the child's outline (ShrinkToOuterSides) so the
+			/// next subtrees keep their spacing from the edge too. The leading border is asked for
+			/// children that meet the anchor going south, the trailing one going north; the run is
+			/// the same line.
+			/// </summary>
+			internal virtual PiecewiseFunction GetLeadingBorder(int reference)
+			{
+				return VerticalRun(reference);
+			}
+
+			internal virtual PiecewiseFunction GetTrailingBorder(int reference)
+			{
+				return VerticalRun(reference);
+			}
+
+			private PiecewiseFunction VerticalRun(int reference)
+			{
+				Point2 connector = GetConnector();
+				double level = Level(false, reference);
+				return new PiecewiseFunction(Math.Min(connector.YCoord, level), Math.Max(connector.YCoord, level), connector.XCoord);
+			}
+
+			private double Level(bool horizontal, int reference)
+			{
+				if (reference == 1 && anchor != null)
+				{
+					return horizontal ? anchor.Point.XCoord : anchor.Point.YCoord;
+				}
+				BoxExtent parent = new BoxExtent(matrix.GetInverse(), graph.GetNodeLayout(edge.Source));
+				return horizontal ? parent.GetAnchorX() : parent.GetY() + parent.GetHeight() / 2.0;
+			}
+
 			private void Extend(bool horizontal, int reference)
 			{
+				if (points.Count == 1)
+				{
+					points[0] = GetConnector();
+				}
 				Point2 last = points[points.Count - 1];
 				double target;
 				if (reference == 1 && anchor != null)

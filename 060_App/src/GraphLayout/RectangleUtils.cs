@@ -97,7 +97,7 @@ namespace GraphLayout
 			}
 			Point2[] array = new Point2[points.Count];
 			int num = 0;
-			ICursor cursor = points.GetCursor();
+			GraphAlgorithms.ICursor cursor = points.GetCursor();
 			while (cursor.IsValid)
 			{
 				array[num++] = (Point2)cursor.Current;

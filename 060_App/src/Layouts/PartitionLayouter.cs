@@ -74,7 +74,7 @@ namespace Layouts {
                 this.aspectRatio = value;
                 if ((this.PartitionPlacer is App.Maps.PartitionedLayouter.ComponentPlacer)) {
                     App.Maps.PartitionedLayouter.ComponentPlacer componentPlacer = ((App.Maps.PartitionedLayouter.ComponentPlacer)(this.PartitionPlacer));
-                    componentPlacer.ComponentLayouter.vmethod_2(value, 1);
+                    componentPlacer.ComponentLayouter.SetPreferredSize(value, 1);
                 }
                 if ((this.InterEdgeRouter is App.Maps.PartitionedLayouter.ChannelInterEdgeRouter)) {
                     App.Maps.PartitionedLayouter.ChannelInterEdgeRouter channelRouter = ((App.Maps.PartitionedLayouter.ChannelInterEdgeRouter)(this.InterEdgeRouter));

@@ -18,7 +18,7 @@ namespace TreeLayout
 
 		public AlignedTreeLayout(OrientationMatrix modificationMatrix) : base(modificationMatrix)
 		{
-			this.rootAlignment = Alignment.class1710_0;
+			this.rootAlignment = Alignment.Center;
 		}
 
 		protected override sbyte ComputeDirection(Vertex node)
@@ -52,13 +52,13 @@ namespace TreeLayout
 			childrenLayout.PlaceAtPort0Gap(lowestBorder, this.spacing / 2.0);
 			childrenLayout.PlaceAtPort3Gap(rightBorder, this.spacing / 2.0);
 			EdgeRouting.EdgeLayoutPath firstPath = this.CreateEdgeLayout(firstOutEdge, childrenLayout);
-			firstPath.vmethod_11(0);
-			firstPath.vmethod_20();
+			firstPath.ExtendNorth(0);
+			firstPath.Finish();
 			minConnector = Math.Min(minConnector, childrenLayout.GetConnectorX());
 			maxConnector = Math.Max(maxConnector, childrenLayout.GetConnectorX());
 			// The first child's connector sets the y of the shared line that the root is later
 			// shrunk to.
-			double y = firstPath.vmethod_19().Y; // Y-coordinate of connector of this subtree
+			double y = firstPath.GetConnector().Y; // Y-coordinate of connector of this subtree
 			childrenLayout.Commit();
 			childrenLayout.ExpandToSide1(rightBorder);
 			childrenLayout.ExpandToSide2(leftBorder);
@@ -106,8 +106,8 @@ namespace TreeLayout
 				{
 					followingLayout.PlaceAtPort3Gap(rightBorder, this.spacing / 2.0);
 					EdgeRouting.EdgeLayoutPath followingPath = this.CreateEdgeLayout(followingEdge, followingLayout);
-					followingPath.vmethod_11(0);
-					followingPath.vmethod_20();
+					followingPath.ExtendNorth(0);
+					followingPath.Finish();
 					minConnector = Math.Min(minConnector, followingLayout.GetConnectorX());
 					maxConnector = Math.Max(maxConnector, followingLayout.GetConnectorX());
 					followingLayout.Commit();
@@ -116,8 +116,8 @@ namespace TreeLayout
 					childrenLayout.AbsorbShape(followingLayout);
 				}
 				EdgeRouting.EdgeLayoutPath nextPath = this.CreateEdgeLayout(nextOutEdge, nextLayout);
-				nextPath.vmethod_11(0);
-				nextPath.vmethod_20();
+				nextPath.ExtendNorth(0);
+				nextPath.Finish();
 				minConnector = Math.Min(minConnector, nextLayout.GetConnectorX());
 				maxConnector = Math.Max(maxConnector, nextLayout.GetConnectorX());
 				nextLayout.Commit();
@@ -155,98 +155,98 @@ namespace TreeLayout
 			}
 			// Side values 1, 2, 4 and 8 are flags; cases not listed fall through to the final
 			// end-1 call only.
-			PortSide incomingSide = this.GetIncomingSide(node);
+			App.Maps.PortSide incomingSide = this.GetIncomingSide(node);
 			switch (direction)
 			{
 			case 0:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 8U:
-					endpoints.vmethod_9(0, true);
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				case 2U:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(0, true);
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
 				case 1U:
 				case 3U:
 					break;
 				}
-				endpoints.vmethod_11(1);
+				endpoints.ExtendNorth(1);
 				break;
 			case 1:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 8U:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 2U:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				default:
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				}
-				endpoints.vmethod_5(1);
+				endpoints.ExtendEast(1);
 				break;
 			case 2:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 8U:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
 				case 2U:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_6(1, true);
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtCenter(1, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_6(1, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtCenter(1, true);
 					break;
 				default:
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
 				}
-				endpoints.vmethod_14(1);
+				endpoints.ExtendSouth(1);
 				break;
 			case 3:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 2U:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 1U:
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 8U:
 				default:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				}
-				endpoints.vmethod_8(1);
+				endpoints.ExtendWest(1);
 				break;
 			}
 			nodeLayout.Commit();

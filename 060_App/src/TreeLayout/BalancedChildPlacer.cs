@@ -69,7 +69,7 @@ namespace TreeLayout
 				// one spacing between them.
 				PiecewiseFunction connectorLeft = new PiecewiseFunction(result.GetConnectorX() - this.spacing / 2.0);
 				PiecewiseFunction connectorRight = new PiecewiseFunction(result.GetConnectorX() + this.spacing / 2.0);
-				PortSide incomingSide = this.GetIncomingSide(localRoot);
+				App.Maps.PortSide incomingSide = this.GetIncomingSide(localRoot);
 				// Keeps the side where the incoming edge arrives one spacing clear of the upper
 				// rows.
 				if (incomingSide.AtEast || incomingSide.AtSouth)
@@ -235,11 +235,11 @@ namespace TreeLayout
 			shape.Commit();
 			if (localRoot.FirstInEdge != null)
 			{
-				PortSide incomingSide = this.GetIncomingSide(localRoot);
+				App.Maps.PortSide incomingSide = this.GetIncomingSide(localRoot);
 				switch (direction)
 				{
 				case 0:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -255,7 +255,7 @@ namespace TreeLayout
 					endpoints.ExtendNorth(1);
 					break;
 				case 1:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -277,7 +277,7 @@ namespace TreeLayout
 					endpoints.ExtendEast(1);
 					break;
 				case 2:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -303,7 +303,7 @@ namespace TreeLayout
 					endpoints.ExtendSouth(1);
 					break;
 				case 3:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);

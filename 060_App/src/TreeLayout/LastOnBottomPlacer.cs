@@ -115,16 +115,16 @@ namespace TreeLayout
 					childLayout.OffsetYUp(dist2);
 					EdgeRouting.EdgeLayoutPath path = this.CreateEdgeLayout(edge, childLayout);
 					childLayout.Commit();
-					path.vmethod_20();
+					path.Finish();
 				}
 				else if (placeLeft)
 				{
 					childLayout.PlaceAtPort1Gap(leftBorder, this.spacing);
 					EdgeRouting.EdgeLayoutPath leftPath = this.CreateEdgeLayout(edge, childLayout);
-					leftPath.vmethod_5(0);
+					leftPath.ExtendEast(0);
 					childLayout.Commit();
 					childLayout.PlaceAtPort0Gap(leftFloor, this.spacing);
-					leftPath.vmethod_20();
+					leftPath.Finish();
 					// Only the side branches update the floors, so the bottom child never pushes
 					// siblings down.
 					childLayout.ExpandToSide2(leftFloor);
@@ -134,10 +134,10 @@ namespace TreeLayout
 				{
 					childLayout.PlaceAtPort3Gap(rightBorder, this.spacing);
 					EdgeRouting.EdgeLayoutPath rightPath = this.CreateEdgeLayout(edge, childLayout);
-					rightPath.vmethod_8(0);
+					rightPath.ExtendWest(0);
 					childLayout.Commit();
 					childLayout.PlaceAtPort0Gap(rightFloor, this.spacing);
-					rightPath.vmethod_20();
+					rightPath.Finish();
 					childLayout.ExpandToSide2(rightFloor);
 					placeLeft = !placeLeft;
 				}
@@ -155,72 +155,72 @@ namespace TreeLayout
 			{
 				return;
 			}
-			PortSide incomingSide = this.GetIncomingSide(node);
+			App.Maps.PortSide incomingSide = this.GetIncomingSide(node);
 			EdgeRouting.EdgeEndpointPair endpoints = this.CreateEdgeEndpoints(node, nodeLayout);
 			switch (direction)
 			{
 			case 0:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				}
 				break;
 			case 1:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(1, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				}
 				break;
 			case 2:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_6(1, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtCenter(1, true);
 					break;
-				case Enum85.const_4:
-					endpoints.vmethod_9(1, true);
+				case SideKind.West:
+					endpoints.AnchorAtBorder(1, true);
 					break;
-				case Enum85.const_3:
+				case SideKind.East:
 				default:
-					endpoints.vmethod_6(1, true);
+					endpoints.AnchorAtCenter(1, true);
 					break;
 				}
 				break;
 			case 3:
 				switch (incomingSide.Side)
 				{
-				case Enum85.const_1:
-					endpoints.vmethod_12(0, true);
+				case SideKind.North:
+					endpoints.AnchorAtConnector(0, true);
 					break;
-				case Enum85.const_2:
-					endpoints.vmethod_15(0, true);
+				case SideKind.South:
+					endpoints.AnchorAtCorner(0, true);
 					break;
-				case Enum85.const_3:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(0, true);
+				case SideKind.East:
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				}
 				break;

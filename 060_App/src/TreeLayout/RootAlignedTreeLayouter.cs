@@ -141,10 +141,10 @@ namespace TreeLayout
                 Vertex childNode = childEdge.Target;
                 LayoutNodeWrapper childShape = CreateAndRegisterNodeLayout(childNode);
                 EdgeRouting.EdgeLayoutPath edgePath = CreateEdgeLayout(childEdge, childShape);
-                edgePath.vmethod_0(anchor);
-                edgePath.vmethod_11(1);
-                edgePath.vmethod_8(0);
-                edgePath.vmethod_22();
+                edgePath.SetAnchor(anchor);
+                edgePath.ExtendNorth(1);
+                edgePath.ExtendWest(0);
+                edgePath.Finish();
                 edgeCursor.Advance();
             }
             // Merges the child borders into the parent's shape, so the parent's caller sees the
@@ -173,7 +173,7 @@ namespace TreeLayout
             {
                 return;
             }
-            PortSide side = GetIncomingSide(node);
+            App.Maps.PortSide side = GetIncomingSide(node);
             EdgeRouting.EdgeEndpointPair endpoints = CreateEdgeEndpoints(node, nodeLayout);
             switch (direction)
             {
@@ -181,77 +181,77 @@ namespace TreeLayout
                     switch ((sbyte)side.Side)
                     {
                         case 8:
-                            endpoints.vmethod_9(0, true);
+                            endpoints.AnchorAtBorder(0, true);
                             break;
                         case 2:
-                            endpoints.vmethod_15(0, true);
-                            endpoints.vmethod_9(0, true);
+                            endpoints.AnchorAtCorner(0, true);
+                            endpoints.AnchorAtBorder(0, true);
                             break;
                         case 4:
-                            endpoints.vmethod_6(0, true);
+                            endpoints.AnchorAtCenter(0, true);
                             break;
                     }
-                    endpoints.vmethod_11(1);
+                    endpoints.ExtendNorth(1);
                     break;
                 case 1:
                     switch ((sbyte)side.Side)
                     {
                         case 8:
-                            endpoints.vmethod_9(0, true);
-                            endpoints.vmethod_12(1, true);
+                            endpoints.AnchorAtBorder(0, true);
+                            endpoints.AnchorAtConnector(1, true);
                             break;
                         case 2:
-                            endpoints.vmethod_15(0, true);
-                            endpoints.vmethod_9(0, true);
-                            endpoints.vmethod_12(1, true);
+                            endpoints.AnchorAtCorner(0, true);
+                            endpoints.AnchorAtBorder(0, true);
+                            endpoints.AnchorAtConnector(1, true);
                             break;
                         case 4:
-                            endpoints.vmethod_6(0, true);
-                            endpoints.vmethod_12(1, true);
+                            endpoints.AnchorAtCenter(0, true);
+                            endpoints.AnchorAtConnector(1, true);
                             break;
                         default:
-                            endpoints.vmethod_12(1, true);
+                            endpoints.AnchorAtConnector(1, true);
                             break;
                     }
-                    endpoints.vmethod_5(1);
+                    endpoints.ExtendEast(1);
                     break;
                 case 2:
                     switch ((sbyte)side.Side)
                     {
                         case 1:
-                            endpoints.vmethod_12(0, true);
-                            endpoints.vmethod_9(1, true);
+                            endpoints.AnchorAtConnector(0, true);
+                            endpoints.AnchorAtBorder(1, true);
                             break;
                         case 2:
-                            endpoints.vmethod_15(0, true);
-                            endpoints.vmethod_9(1, true);
+                            endpoints.AnchorAtCorner(0, true);
+                            endpoints.AnchorAtBorder(1, true);
                             break;
                         case 4:
-                            endpoints.vmethod_6(0, true);
-                            endpoints.vmethod_12(0, true);
-                            endpoints.vmethod_9(1, true);
+                            endpoints.AnchorAtCenter(0, true);
+                            endpoints.AnchorAtConnector(0, true);
+                            endpoints.AnchorAtBorder(1, true);
                             break;
                         default:
-                            endpoints.vmethod_9(1, true);
+                            endpoints.AnchorAtBorder(1, true);
                             break;
                     }
-                    endpoints.vmethod_14(1);
+                    endpoints.ExtendSouth(1);
                     break;
                 case 3:
                     switch ((sbyte)side.Side)
                     {
                         case 1:
-                            endpoints.vmethod_12(0, true);
+                            endpoints.AnchorAtConnector(0, true);
                             break;
                         case 2:
-                            endpoints.vmethod_15(0, true);
+                            endpoints.AnchorAtCorner(0, true);
                             break;
                         case 4:
-                            endpoints.vmethod_6(0, true);
-                            endpoints.vmethod_12(1, true);
+                            endpoints.AnchorAtCenter(0, true);
+                            endpoints.AnchorAtConnector(1, true);
                             break;
                     }
-                    endpoints.vmethod_8(1);
+                    endpoints.ExtendWest(1);
                     break;
             }
             // Commit only after the ports are set, so the bend segments include them.

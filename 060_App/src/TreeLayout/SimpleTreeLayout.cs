@@ -39,10 +39,10 @@ namespace TreeLayout
 				LayoutNodeWrapper childLayout = this.CreateAndRegisterNodeLayout(target);
 				nodeLayout.AbsorbShape(childLayout);
 				EdgeRouting.EdgeLayoutPath path = this.CreateEdgeLayout(edge, childLayout);
-				path.vmethod_11(0);
+				path.ExtendNorth(0);
 				// The child is committed between the two path calls; that order is kept as is.
 				childLayout.Commit();
-				path.vmethod_20();
+				path.Finish();
 				cursor.Advance();
 			}
 			this.AssignPorts(node, direction, nodeLayout);
@@ -59,75 +59,75 @@ namespace TreeLayout
 			{
 				return;
 			}
-			PortSide incomingSide = this.GetIncomingSide(node);
+			App.Maps.PortSide incomingSide = this.GetIncomingSide(node);
 			EdgeRouting.EdgeEndpointPair endpoints = this.CreateEdgeEndpoints(node, nodeLayout);
 			switch (direction)
 			{
 			case 0:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 2U:
-					endpoints.vmethod_15(0, true);
-					endpoints.vmethod_9(0, true);
+					endpoints.AnchorAtCorner(0, true);
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
 				case 8U:
-					endpoints.vmethod_9(0, true);
+					endpoints.AnchorAtBorder(0, true);
 					break;
 				}
-				endpoints.vmethod_11(1);
+				endpoints.ExtendNorth(1);
 				break;
 			case 1:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 1U:
-					endpoints.vmethod_12(1, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				case 2U:
-					endpoints.vmethod_15(0, true);
+					endpoints.AnchorAtCorner(0, true);
 					break;
 				case 4U:
 					break;
 				case 8U:
-					endpoints.vmethod_9(0, true);
-					endpoints.vmethod_12(1, true);
+					endpoints.AnchorAtBorder(0, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				}
-				endpoints.vmethod_5(1);
+				endpoints.ExtendEast(1);
 				break;
 			case 2:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 1U:
-					endpoints.vmethod_12(0, true);
-					endpoints.vmethod_9(1, true);
+					endpoints.AnchorAtConnector(0, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
+					endpoints.AnchorAtCenter(0, true);
 					break;
 				case 8U:
-					endpoints.vmethod_9(1, true);
+					endpoints.AnchorAtBorder(1, true);
 					break;
 				}
-				endpoints.vmethod_14(1);
+				endpoints.ExtendSouth(1);
 				break;
 			case 3:
-				switch (incomingSide.Side)
+				switch ((uint)incomingSide.Side)
 				{
 				case 1U:
-					endpoints.vmethod_12(0, true);
+					endpoints.AnchorAtConnector(0, true);
 					break;
 				case 2U:
-					endpoints.vmethod_15(0, true);
+					endpoints.AnchorAtCorner(0, true);
 					break;
 				case 4U:
-					endpoints.vmethod_6(0, true);
-					endpoints.vmethod_12(1, true);
+					endpoints.AnchorAtCenter(0, true);
+					endpoints.AnchorAtConnector(1, true);
 					break;
 				}
-				endpoints.vmethod_8(1);
+				endpoints.ExtendWest(1);
 				break;
 			}
 			nodeLayout.Commit();

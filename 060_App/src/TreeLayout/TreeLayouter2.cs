@@ -139,7 +139,7 @@ namespace TreeLayout
                     Edge edge = cursor.Edge;
                     // Each of these edges gets the bottom-center point, half the node height below
                     // the center.
-                    graph.SetSourcePointRel(edge, new Point2(0.0, extent.vmethod_3() / 2.0));
+                    graph.SetSourcePointRel(edge, new Point2(0.0, extent.GetHeight() / 2.0));
                     cursor.Advance();
                 }
             }
@@ -151,7 +151,7 @@ namespace TreeLayout
                 // alone.
                 if (firstInEdge != null)
                 {
-                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
+                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.GetHeight() / 2.0));
                 }
             }
         }
@@ -166,14 +166,14 @@ namespace TreeLayout
                 Edge firstInEdge = node.FirstInEdge;
                 if (firstInEdge != null)
                 {
-                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.vmethod_3() / 2.0));
+                    graph.SetTargetPointRel(firstInEdge, new Point2(0.0, -extent.GetHeight() / 2.0));
                 }
             }
 
             protected override void PlaceOutEdges(Vertex node, LayoutGraph graph, BoxExtent extent)
             {
                 int outDegree = node.OutDegree;
-                double width = extent.vmethod_4();
+                double width = extent.GetWidth();
                 // The width is split into degree+1 gaps so no port sits on a corner; for example,
                 // width 60 with 2 edges gives step 20 and x offsets -10 and +10.
                 double step = width / (double)(outDegree + 1);
@@ -182,7 +182,7 @@ namespace TreeLayout
                 while (cursor.IsValid)
                 {
                     Edge edge = cursor.Edge;
-                    graph.SetSourcePointRel(edge, new Point2(-extent.vmethod_4() / 2.0 + (double)(index + 1) * step, extent.vmethod_3() / 2.0));
+                    graph.SetSourcePointRel(edge, new Point2(-extent.GetWidth() / 2.0 + (double)(index + 1) * step, extent.GetHeight() / 2.0));
                     index++;
                     cursor.Advance();
                 }

@@ -615,7 +615,7 @@ namespace Graph.Anchoring
       double maxY = double.MinValue;
       double cos = Math.Cos(angle);
       double sin = Math.Sin(angle);
-      ICursor cursor = points.GetCursor();
+      GraphAlgorithms.ICursor cursor = points.GetCursor();
       while (cursor.IsValid)
       {
         Point2 current = (Point2) cursor.Current;
