@@ -924,8 +924,8 @@ internal class CircularLayout : LayoutAlgorithmBase
     }
 
     /// <summary>
-    /// Sets each node's simulation radius to the larger of the two values from vmethod_61 and
-    /// vmethod_62, so large boxes repel from farther away.
+    /// Sets each node's simulation radius to the larger of the two values from GetWidth and
+    /// GetHeight, so large boxes repel from farther away.
     /// </summary>
     internal class SizeWeightUpdater(CircularLayout owner) : IWorkItem
     {

@@ -222,7 +222,7 @@ namespace TreeLayout
 						while (next != null)
 						{
 							Edge edge = next;
-							// The next edge is read before the move, because ChangeEdge takes the
+							// The next edge is read before the move, because SetEdgeEnds takes the
 							// edge out of the root's out-edge list.
 							next = edge.NextOutEdge;
 							if (assistantMarks == null || !assistantMarks.GetBoolValue(edge.Target))

@@ -5,7 +5,7 @@ using App.Maps;
 namespace TreeLayout
 {
 	/// <summary>
-	/// Orders edges by the position of their targets returned by vmethod_55.
+	/// Orders edges by the position of their targets returned by GetCenterX.
 	/// </summary>
 	internal class TargetPositionComparer : IComparer
 	{
