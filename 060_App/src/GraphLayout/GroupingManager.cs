@@ -753,8 +753,8 @@ namespace GraphLayout
 				get
 				{
 					GraphAlgorithms.EdgeList2 list = new GraphAlgorithms.EdgeList2();
-					list.AddEdges(this.IncomingEdges);
-					list.AddEdges(this.OutgoingEdges);
+					list.AddFromCursor(this.IncomingEdges);
+					list.AddFromCursor(this.OutgoingEdges);
 					return list;
 				}
 			}

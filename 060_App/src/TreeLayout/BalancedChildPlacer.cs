@@ -69,7 +69,7 @@ namespace TreeLayout
 				// one spacing between them.
 				PiecewiseFunction connectorLeft = new PiecewiseFunction(result.GetConnectorX() - this.spacing / 2.0);
 				PiecewiseFunction connectorRight = new PiecewiseFunction(result.GetConnectorX() + this.spacing / 2.0);
-				PortSide incomingSide = this.GetIncomingSide(localRoot);
+				App.Maps.PortSide incomingSide = this.GetIncomingSide(localRoot);
 				// Keeps the side where the incoming edge arrives one spacing clear of the upper
 				// rows.
 				if (incomingSide.AtEast || incomingSide.AtSouth)
@@ -120,7 +120,7 @@ namespace TreeLayout
 				// Each loop stacks its shapes outward from the border it starts on, and that
 				// border keeps moving.
 				LayoutNodeWrapper lastSecond = null;
-				IEdgeCursor secondCursor = secondGroup.GetEdgeCursor();
+				IEdgeCursor secondCursor = secondGroup.GetCursor2();
 				while (secondCursor.IsValid)
 				{
 					Edge edge = secondCursor.Edge;
@@ -141,7 +141,7 @@ namespace TreeLayout
 					secondCursor.Advance();
 				}
 				LayoutNodeWrapper lastFirst = null;
-				IEdgeCursor firstCursor = firstGroup.GetEdgeCursor();
+				IEdgeCursor firstCursor = firstGroup.GetCursor2();
 				while (firstCursor.IsValid)
 				{
 					Edge edge = firstCursor.Edge;
@@ -169,7 +169,7 @@ namespace TreeLayout
 					result.ShrinkToSide2(gap);
 				}
 				LayoutNodeWrapper lastFourth = null;
-				IEdgeCursor fourthCursor = fourthGroup.GetEdgeCursor();
+				IEdgeCursor fourthCursor = fourthGroup.GetCursor2();
 				while (fourthCursor.IsValid)
 				{
 					Edge edge = fourthCursor.Edge;
@@ -190,7 +190,7 @@ namespace TreeLayout
 					fourthCursor.Advance();
 				}
 				LayoutNodeWrapper lastThird = null;
-				IEdgeCursor thirdCursor = thirdGroup.GetEdgeCursor();
+				IEdgeCursor thirdCursor = thirdGroup.GetCursor2();
 				while (thirdCursor.IsValid)
 				{
 					Edge edge = thirdCursor.Edge;
@@ -235,11 +235,11 @@ namespace TreeLayout
 			shape.Commit();
 			if (localRoot.FirstInEdge != null)
 			{
-				PortSide incomingSide = this.GetIncomingSide(localRoot);
+				App.Maps.PortSide incomingSide = this.GetIncomingSide(localRoot);
 				switch (direction)
 				{
 				case 0:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -255,7 +255,7 @@ namespace TreeLayout
 					endpoints.ExtendNorth(1);
 					break;
 				case 1:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -277,7 +277,7 @@ namespace TreeLayout
 					endpoints.ExtendEast(1);
 					break;
 				case 2:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
@@ -303,7 +303,7 @@ namespace TreeLayout
 					endpoints.ExtendSouth(1);
 					break;
 				case 3:
-					switch (incomingSide.Side)
+					switch ((int)incomingSide.Side)
 					{
 					case 8:
 						endpoints.AnchorAtBorder(0, true);
