@@ -113,7 +113,7 @@ namespace Ranking
 				graph.SetLocation(group, bounds.X, bounds.Y);
 				graph.SetSize(group, bounds.Width, bounds.Height);
 			}
-			groupTree.Dispose();
+			groupTree?.Dispose();
 			groupTree = null;
 		}
 	}
