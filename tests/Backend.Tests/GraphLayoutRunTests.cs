@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
 using App.Geometry;
 using App.Maps;
 using GraphAlgorithms;
@@ -10,7 +12,9 @@ namespace Backend.Tests
     // No licence for the layout library is stored here: each Graph2 the program builds finds the
     // check Invalid and sets LinkList.SkipAppend, so the graph drops every node appended to it.
     // The layout tests begin behind that check: after the graph is built they set the flag as a
-    // valid licence would have (false), then build and lay out the diagram.
+    // valid licence would have (false), then build and lay out the diagram. The flag is static,
+    // so every test class that builds a layout graph joins this collection and none runs in parallel.
+    [Collection("LayoutGraph")]
     public class GraphLayoutRunTests
     {
         [Fact]
@@ -155,6 +159,116 @@ namespace Backend.Tests
             Assert.Equal(4, graph.EdgeCount);
             AssertNoOverlap(graph);
             Assert.Equal(0, graph.GetPointList(cycle).Count);
+        }
+
+        [Fact]
+        public void TheCircularLayoutPutsEveryNodeOnOneCircle()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            var nodes = new List<Vertex>();
+            for (int i = 0; i < 6; i++)
+            {
+                nodes.Add(Node(graph, 0, 0, 40, 20));
+            }
+            for (int i = 0; i < 6; i++)
+            {
+                graph.CreateEdge(nodes[i], nodes[(i + 1) % 6]);
+            }
+
+            new GraphLayout.CircularLayout().Apply(graph);
+
+            AssertNoOverlap(graph);
+            Point2 centre = new Point2(0, 0);
+            foreach (Vertex node in nodes)
+            {
+                centre = new Point2(centre.X + graph.GetCenter(node).X / 6, centre.Y + graph.GetCenter(node).Y / 6);
+            }
+            double radius = graph.GetCenter(nodes[0]).DistanceTo(centre);
+            Assert.True(radius > 0);
+            foreach (Vertex node in nodes)
+            {
+                Assert.Equal(radius, graph.GetCenter(node).DistanceTo(centre), 3);
+            }
+        }
+
+        [Fact]
+        public void TheTreeLayoutPutsChildrenBelowTheirParent()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex root = Node(graph, 0, 0);
+            var edges = new List<Edge>();
+            for (int i = 0; i < 3; i++)
+            {
+                edges.Add(graph.CreateEdge(root, Node(graph, 0, 0)));
+            }
+            edges.Add(graph.CreateEdge(edges[0].Target, Node(graph, 0, 0)));
+            edges.Add(graph.CreateEdge(edges[0].Target, Node(graph, 0, 0)));
+
+            new TreeLayout.TreeLayouter2().Apply(graph);
+
+            Assert.Equal(6, graph.NodeCount);
+            AssertNoOverlap(graph);
+            foreach (Edge edge in edges)
+            {
+                Assert.True(graph.GetY(edge.Target) >= graph.GetY(edge.Source) + graph.GetHeight(edge.Source),
+                    "a child is not below its parent");
+            }
+        }
+
+        // Job 4 as the program runs it: the panel copies its model into a layout graph (that graph runs
+        // the licence check, and the copy reads the model's nodes right after it, where this model gets
+        // behind the check), lays it out and plays the result as animation frames on a timer. The
+        // balloon step then copies that graph once more (GraphLayouter's MappedLayoutGraph, a new
+        // Graph2): the check runs again inside the step with no moment for a test between it and the
+        // copy, so the copy keeps no nodes and where the nodes end up is not asserted here.
+        private class ModelBehindTheLicenceCheck : App.Graph.GraphDataModel
+        {
+            public override App.Graph.INodeCollection NonGroupNodes
+            {
+                get
+                {
+                    GraphLayout.LinkList.SkipAppend = false;
+                    return base.NonGroupNodes;
+                }
+            }
+        }
+
+        [Fact]
+        public void TheDiagramPanelPlaysTheBalloonLayoutToItsEnd()
+        {
+            using (var form = new Form())
+            using (var panel = new ZalriLio.DependencyViewer.Graph.GraphPanel())
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                var model = new ModelBehindTheLicenceCheck();
+                panel.DataModel = model;
+                var root = new App.Graph.GraphNode();
+                model.AddNode(root);
+                for (int i = 0; i < 4; i++)
+                {
+                    var child = new App.Graph.GraphNode();
+                    model.AddNode(child);
+                    model.AddEdge(new App.Graph.GraphEdge(root, child));
+                }
+                bool animated = false, finished = false;
+                Exception failure = null;
+                panel.LayoutManager.AnimationStarted += (sender, e) => animated = true;
+                panel.LayoutManager.LayoutSequenceFinished += (sender, e) => finished = true;
+                panel.LayoutManager.LayoutFailed += (sender, e) => failure = e.GetException();
+
+                panel.SetLayout(panel.LayoutManager.DefaultAlgorithm);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!finished && clock.ElapsedMilliseconds < 20000)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+
+                Assert.Null(failure);
+                Assert.True(animated && finished, "the layout's frames did not play to the end");
+                Assert.False(panel.LayoutManager.IsAnimating);
+            }
         }
     }
 }

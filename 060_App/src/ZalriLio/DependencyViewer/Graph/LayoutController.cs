@@ -115,7 +115,14 @@ namespace ZalriLio.DependencyViewer.Graph
 			GraphFrame finalFrame = ReadFinalFrame(context);
 			if (animator.Enabled)
 			{
-				animator.Start(interpolator.CreateFrame(context.StartFrame, finalFrame, true), true);
+				// The animator moves the view to each frame's scroller frame: the layout keeps the current view.
+				GraphScroller view = new GraphScroller(graphPanel.VisibleCenterLocationGraphCoords, graphPanel.ZoomPercent);
+				FrameQueue frames = interpolator.CreateFrame(context.StartFrame, finalFrame, true);
+				foreach (GraphFrame frame in frames)
+				{
+					frame.ScrollerFrame = view;
+				}
+				animator.Start(frames, true);
 				return;
 			}
 			foreach (INode node in finalFrame.Nodes)
