@@ -8,6 +8,7 @@ using App.Diagram;
 using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.Controls.SQL;
+using ExecutionBlock = ZalriLio.Shared.SQL.ExecutionBlock.ExecutionBlock;
 using DevExpress.XtraTab;
 using System.ComponentModel;
 using DevExpress.XtraEditors;
@@ -343,8 +344,8 @@ namespace ns12
 
         private void RedrawDiagram()
 		{
-			AppHost.Project.Diagram.Controller.method_28();
-			AppHost.Project.Diagram.Controller.method_29();
+			AppHost.Project.Diagram.Controller.InvalidateMainForm();
+			AppHost.Project.Diagram.Controller.UpdateMainForm();
 		}
 
         /// <summary>
@@ -516,7 +517,7 @@ namespace ns12
         internal class ScriptTextSource : IDisposable, ZalriLio.Shared.Controls.SQL.IIndexableLongString
 
         {
-		    private readonly ZalriLio.DalbeBex.Engine.ExecutionBlock underlying;
+		    private readonly ExecutionBlock underlying;
             public ScriptTextSource(ExecutionBlock underlying)
             {
                 this.underlying = underlying;
@@ -557,7 +558,7 @@ namespace ns12
             /// </summary>
             ZalriLio.Shared.Controls.SQL.Line ZalriLio.Shared.Controls.SQL.IIndexableLongString.GetLine(int lineIndex)
             {
-                ZalriLio.DalbeBex.Engine.Line line = this.Underlying.GetLine((long)lineIndex);
+                ZalriLio.Shared.SQL.ExecutionBlock.Line line = this.Underlying.GetLine((long)lineIndex);
                 return new ZalriLio.Shared.Controls.SQL.Line(line.Contents, line.StartIndex);
             }
 

@@ -31,7 +31,7 @@ namespace App.Controls
         private DevExpress.XtraGrid.Columns.GridColumn colVisible;
         private readonly System.ComponentModel.Container components = null;
         private GraphSearchControl graphSearchControl;
-        private NodeGridControl gridControl;
+        private ObjectGridControl gridControl;
         private readonly ResourceStrings resources = AppHost.CreateResourceStrings("Controls.GraphNodeListControl");
         private SelectionGridView gridView;
         private bool dragging_ = false;
@@ -267,7 +267,7 @@ namespace App.Controls
 
         private void InitializeComponent()
         {
-            this.gridControl = new NodeGridControl();
+            this.gridControl = new ObjectGridControl();
             this.gridView = new SelectionGridView();
             this.colName = new DevExpress.XtraGrid.Columns.GridColumn();
             this.colDatabase = new DevExpress.XtraGrid.Columns.GridColumn();
@@ -911,13 +911,13 @@ namespace App.Controls
                             }
                             else if (row.IsVisible)
                             {
-                                AppHost.Project.Diagram.Controller.SetSelectedNodesNotVisible();
+                                AppHost.Project.Diagram.Controller.HideSelectedNodesWithoutClearing();
                             }
                             else
                             {
-                                AppHost.Project.Diagram.Controller.SetSelectedNodesVisible();
+                                AppHost.Project.Diagram.Controller.ShowSelectedNodes();
                             }
-                            AppHost.Project.Diagram.Controller.Draw();
+                            AppHost.Project.Diagram.Controller.InvalidateMainForm();
                             this.gridView.InvalidateRow(hitInfo.RowHandle);
                             this.toggling_ = true;
                             this.toggle_value_ = row.IsVisible;
@@ -957,7 +957,7 @@ namespace App.Controls
                                         }
                                     }
                                 }
-                                AppHost.Project.Diagram.Controller.SelectNodes(list, SortColumn.Extended);
+                                AppHost.Project.Diagram.Controller.SelectNodesByFilter(list, SortColumn.Extended);
                             }
                             if (!flag2 && !flag)
                             {
@@ -965,7 +965,7 @@ namespace App.Controls
                             }
                             if (!isSelected)
                             {
-                                AppHost.Project.Diagram.Controller.SelectNodes(new object[] { row }, SortColumn.Extended);
+                                AppHost.Project.Diagram.Controller.SelectNodesByFilter(new object[] { row }, SortColumn.Extended);
                             }
                             else
                             {
@@ -993,7 +993,7 @@ namespace App.Controls
             ObjectNode row = this.gridView.GetRow(rowHandle) as ObjectNode;
             if (row != null)
             {
-                AppHost.Project.Diagram.Controller.SelectNodes(new object[] { row }, SortColumn.Extended);
+                AppHost.Project.Diagram.Controller.SelectNodesByFilter(new object[] { row }, SortColumn.Extended);
             }
         }
 
@@ -1081,7 +1081,7 @@ namespace App.Controls
                     }
                     this.lastRowHandle = info.RowHandle;
                 }
-                AppHost.Project.Diagram.Controller.Draw();
+                AppHost.Project.Diagram.Controller.InvalidateMainForm();
             }
         }
 
@@ -1118,7 +1118,7 @@ namespace App.Controls
                         if (!row.IsSelected)
                         {
                             AppHost.Project.Diagram.Controller.ClearSelection();
-                            AppHost.Project.Diagram.Controller.SelectNodes(new object[] { row }, SortColumn.Extended);
+                            AppHost.Project.Diagram.Controller.SelectNodesByFilter(new object[] { row }, SortColumn.Extended);
                         }
                         AppHost.Project.Diagram.ShowContextMenu();
                     }

@@ -472,7 +472,7 @@ internal class GraphSearchControl : UserControl
 	{
 		// Typing only restarts the batch timer; the search is raised from ProdBack, so a burst of
 		// keystrokes can lead to one request.
-		searchTimer.method_0();
+		searchTimer.Trigger();
 	}
 
 	private void searchTimer_ProdBack(object sender, EventArgs e)

@@ -383,7 +383,7 @@ namespace App.Controls
             IsApplyingLayout = true;
 
             if (AppHost.Project != null)
-                AppHost.Project.Diagram.Controller.Layout(layout);
+                AppHost.Project.Diagram.Controller.ApplyLayout(layout);
         }
 
         /// <summary>
@@ -624,7 +624,7 @@ namespace App.Controls
         {
             // With no project there is nothing to check against, so every algorithm is offered.
             if (AppHost.Project != null)
-                return AppHost.Project.Diagram.Controller.CheckLayoutAlgorithm(algo);
+                return AppHost.Project.Diagram.Controller.IsLayoutAllowed(algo);
             else
                 return true;
         }
@@ -705,17 +705,17 @@ namespace App.Controls
         {
             // These selection handlers assume a project exists. UpdateToolbarState disables the
             // buttons when there is none or there are no nodes.
-            AppHost.Project.Diagram.Controller.SelectAll(SortColumn.Default);
+            AppHost.Project.Diagram.Controller.SelectAllNodes(SortColumn.Default);
         }
 
         private void OnButtonDeselectAll(object sender, ItemClickEventArgs e)
         {
-            AppHost.Project.Diagram.Controller.DeselectAll();
+            AppHost.Project.Diagram.Controller.ClearSelection();
         }
 
         private void OnButtonSelectDependencies(object sender, ItemClickEventArgs e)
         {
-            AppHost.Project.Diagram.Controller.SelectDependencies(false);
+            AppHost.Project.Diagram.Controller.SelectConnectedNodes(false);
         }
 
         private void OnButtonInvertSelection(object sender, ItemClickEventArgs e)
@@ -730,12 +730,12 @@ namespace App.Controls
 
         private void OnButtonDeleteSelection(object sender, ItemClickEventArgs e)
         {
-            AppHost.Project.Diagram.Controller.DeleteSelectedNodes();
+            AppHost.Project.Diagram.Controller.RemoveSelectedNodes();
         }
 
         private void OnButtonShowHidden(object sender, ItemClickEventArgs e)
         {
-            AppHost.Project.Diagram.Controller.ShowHiddenNodes();
+            AppHost.Project.Diagram.Controller.ShowAllNodes();
         }
 
         #endregion

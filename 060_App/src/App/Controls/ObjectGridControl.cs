@@ -57,9 +57,9 @@ internal class ObjectGridControl : GridControl {
 		if(node != null)
 			show = !node.IsVisible;
 		if(show)
-			AppHost.Project.Diagram.Controller.method_24();
+			AppHost.Project.Diagram.Controller.ShowSelectedNodes();
 		else
-			AppHost.Project.Diagram.Controller.method_26();
+			AppHost.Project.Diagram.Controller.HideSelectedNodesWithoutClearing();
 	}
 
 	/// <summary>
@@ -73,7 +73,7 @@ internal class ObjectGridControl : GridControl {
 			node.IsVisible = !node.IsVisible;
 			GridView.InvalidateRow(GridView.FocusedRowHandle);
 		}
-		AppHost.Project.Diagram.Controller.method_28();
+		AppHost.Project.Diagram.Controller.InvalidateMainForm();
 	}
 
 	/// <summary>
@@ -84,7 +84,7 @@ internal class ObjectGridControl : GridControl {
 			return;
 		ObjectNode node = GridView.GetRow(GridView.FocusedRowHandle) as ObjectNode;
 		if(node != null) {
-			AppHost.Project.Diagram.Controller.method_10(new object[] { node });
+			AppHost.Project.Diagram.Controller.RemoveNodes(new object[] { node });
 			AppHost.Project.IsDirty = true;
 		}
 	}
@@ -101,11 +101,11 @@ internal class ObjectGridControl : GridControl {
 	}
 
 	public void DeleteSelectedItems() {
-		AppHost.Project.Diagram.Controller.method_13();
+		AppHost.Project.Diagram.Controller.RemoveSelectedNodes();
 	}
 
 	public void ClearAllSelection() {
-		AppHost.Project.Diagram.Controller.method_14();
+		AppHost.Project.Diagram.Controller.ClearSelection();
 	}
 
 	protected override void OnKeyDown(KeyEventArgs e) {
@@ -121,7 +121,7 @@ internal class ObjectGridControl : GridControl {
 					ToggleFocusedVisibility();
 				else
 					ToggleFocusedRowVisible();
-				AppHost.Project.Diagram.Controller.method_28();
+				AppHost.Project.Diagram.Controller.InvalidateMainForm();
 				// Returns early so Space does not reach the grid's own key handling.
 				return;
 			}
@@ -140,16 +140,16 @@ internal class ObjectGridControl : GridControl {
 				}
 				if(node != null) {
 					if(wasSelected)
-						AppHost.Project.Diagram.Controller.method_16(new object[] { node });
+						AppHost.Project.Diagram.Controller.DeselectNodes(new object[] { node });
 					else
-						AppHost.Project.Diagram.Controller.method_15(new object[] { node }, SortColumn.Extended);
+						AppHost.Project.Diagram.Controller.SelectNodesByFilter(new object[] { node }, SortColumn.Extended);
 					GridView.InvalidateRow(GridView.FocusedRowHandle);
 				}
 				return;
 			}
 			if(e.KeyCode == Keys.A && e.Control) {
-				AppHost.Project.Diagram.Controller.method_17(SortColumn.Extended);
-				AppHost.Project.Diagram.Controller.method_28();
+				AppHost.Project.Diagram.Controller.SelectAllNodes(SortColumn.Extended);
+				AppHost.Project.Diagram.Controller.InvalidateMainForm();
 			}
 		}
 		// Navigation keys are sent on with Ctrl added and held, so the grid moves focus without

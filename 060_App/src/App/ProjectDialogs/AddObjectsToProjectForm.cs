@@ -774,7 +774,7 @@ namespace App.ProjectDialogs
 		{
 			// Objects already in the diagram are skipped without Flag. Flag marks only objects
 			// hidden by the type filter or the search, and those feed the "not displayed" count.
-			e.Cancel = AppHost.Project.Diagram.Controller.ContainsObject(e.Object);
+			e.Cancel = AppHost.Project.Diagram.Controller.ContainsEntity(e.Object);
 
 			if (graphSearchControl1.Filtering && e.Object.ObjectType != graphSearchControl1.Filter)
 			{

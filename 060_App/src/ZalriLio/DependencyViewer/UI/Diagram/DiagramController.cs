@@ -443,7 +443,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 				_dependencyMap.RemoveView(entity);
 				_activeDataModel.RemoveNode(entity);
 				// Requires a selection model; a removed node must not stay selected.
-				_activeDataModel.SelectionModel.Deselect(entity);
+				_activeDataModel.SelectionModel.DeselectNode(entity);
 			}
 			RemoveEdges(edges);
 			// The type map is rebuilt from the remaining nodes because removal cannot be undone
@@ -499,7 +499,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 
 		public void ClearSelection()
 		{
-			_activeDataModel.SelectionModel.UnselectAll();
+			_activeDataModel.SelectionModel.Clear();
 		}
 
 		public void SelectNodesByFilter(ICollection nodes, SortColumn nodesToSelect)
@@ -508,7 +508,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 			// ones only and Alternate hidden ones only.
 			if (nodesToSelect == SortColumn.Extended)
 			{
-				_activeDataModel.SelectionModel.QueueNodes(nodes);
+				_activeDataModel.SelectionModel.SelectNodes(nodes);
 			}
 			else
 			{
@@ -520,13 +520,22 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 						selectNodes.Add(node);
 					}
 				}
-				_activeDataModel.SelectionModel.QueueNodes(selectNodes);
+				_activeDataModel.SelectionModel.SelectNodes(selectNodes);
 			}
+		}
+
+		/// <summary>
+		/// Takes the given nodes out of the selection (the object list's rows toggled off).
+		/// </summary>
+		public void DeselectNodes(ICollection nodes)
+		{
+			_activeDataModel.SelectionModel.DeselectNodes(nodes);
 		}
 
 		public void SetSelection(ICollection nodes)
 		{
-			_activeDataModel.SelectionModel.ReplaceSelection(nodes);
+			_activeDataModel.SelectionModel.Clear();
+			_activeDataModel.SelectionModel.SelectNodes(nodes);
  		}
 
 		public void SelectAllNodes(SortColumn nodesToSelect)
@@ -789,7 +798,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 
 		public void ReadXml(XmlElement xmlElement)
 		{
-			XmlElementReader xml = new XmlElementReader(xmlElement).Find("diagramController");
+			XmlElementReader xml = new XmlElementReader(xmlElement).GetOrAddChild("diagramController");
 			_colorMap.ReadXml(xml.Inner);
 		}
 
@@ -822,7 +831,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
                 if (edge.SourceNode != null) AffectedNodes[edge.SourceNode] = true;
                 if (edge.TargetNode != null) AffectedNodes[edge.TargetNode] = true;
             }
-			_aggregateDependencyUpdateTimer.Prod();
+			_aggregateDependencyUpdateTimer.Trigger();
 		}
 
 		void ColorMap_ColorChanged(object sender, DatabaseColorChangedEventArgs e)
@@ -851,7 +860,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 		private readonly CollectionChangeEventHandler _nodesCollectionChangedHandler;
 		void AllNodes_CollectionChanged(object sender, CollectionChangeEventArgs e)
 		{
-			_nodesCollectionChangedUpdateTimer.Prod();
+			_nodesCollectionChangedUpdateTimer.Trigger();
 		}
 
 		private readonly StateChangedHandler _panelNodeStateChangedHandler;
@@ -863,10 +872,10 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 			// changes.
 			if (e.Entity.IsSelected)
 			{
-				_nodeSelectionChangedUpdateTimer.Prod();
+				_nodeSelectionChangedUpdateTimer.Trigger();
 				return;
 			}
-            _nodeStateChangedUpdateTimer.Prod();
+            _nodeStateChangedUpdateTimer.Trigger();
         }
 
 		private void nodeStateChangedBatchProd_ProdBack(object sender, EventArgs e)
