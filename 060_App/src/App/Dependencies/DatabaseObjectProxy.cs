@@ -842,7 +842,7 @@ namespace App.Dependencies
             if(list == null || cD == null)
                 return;
             if (list is DependencyList)
-                ((DependencyList)list).AddProxy(cD);
+                ((DependencyList)list).AddItem(cD);
         }
         private DependencyProxy FindConfiguredDependency(DependencyCollection list, IHasDependencyId dependency, DatabaseObjectProxy source, DatabaseObjectProxy target)
         {

@@ -324,7 +324,7 @@ namespace App.Dependencies
 		{
 			EnsureNotDisposed();
 			// Throws ObjectDisposedException after Dispose.
-			Network.Servers.method_1();
+			Network.Servers.Clear();
 		}
 
 		public void Populate(ILoginCollection logins, IWin32Window owner, IProgressReporter reporter)

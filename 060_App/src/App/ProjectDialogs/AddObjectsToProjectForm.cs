@@ -625,7 +625,7 @@ namespace App.ProjectDialogs
 
 			// This runs after the finally block, so usage is reported only when the add completed
 			// without throwing.
-			AppHost.ApplicationUsageHelper.ReportFeatureUsage(ZalriLio.DependencyViewer.UsageReporting.FeatureUsageEvent.AddObjectsEvent(serverGroup.Network.Servers.GetCount()));
+			AppHost.ApplicationUsageHelper.ReportFeatureUsage(ZalriLio.DependencyViewer.UsageReporting.FeatureUsageEvent.AddObjectsEvent(serverGroup.Network.Servers.Count));
 		}
 
 		private void btnClose_Click(object sender, System.EventArgs e)

@@ -146,7 +146,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 		public INode CreateNode(string persistedEntityID)
 		{
 			long nativeDependencyViewerID = long.Parse(persistedEntityID);
-			IDependencyObject persistedObject = AllDatabaseObjectProxies.method_15(nativeDependencyViewerID);
+			IDependencyObject persistedObject = AllDatabaseObjectProxies.GetProxyById(nativeDependencyViewerID);
 			return MapNodeFromProxy(persistedObject);
 		}
 
@@ -190,7 +190,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			if (Engine.GetById(targetId) == null)
 				inner = new InvalidOperationException(string.Format(s_strings["Error.TargetObjectWithPersistedIDNotFound"], targetId), inner);
 
-			IDependency dependency = AllDatabaseObjectProxies.method_19(dependencyId, sourceId, targetId);
+			IDependency dependency = AllDatabaseObjectProxies.FindDependency(dependencyId, sourceId, targetId);
 			if (dependency == null)
 				throw new InvalidOperationException(string.Format(s_strings["Error.DependencyNotFoundForPersistedEdgeIDX"], persistedEdgeID), inner);
 
@@ -259,7 +259,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 			SetupEngineForUI(progress);
 
-			AllDatabaseObjectProxies.method_2(Engine);
+			AllDatabaseObjectProxies.RemoveUnrecognisedObjects(Engine);
 
 			// Runs after the proxy refresh so that nodes whose objects no longer exist are found
 			// and removed.
@@ -309,7 +309,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 			ResolveConstraintDependencies();
 
-			AllDatabaseObjectProxies.method_5(m_Project.Options.ShowConstraintsAsDependencies, Engine);
+			AllDatabaseObjectProxies.RebuildDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
 		}
 
 		public void SetupEngineForUI(IProgressReporter progress)
@@ -322,12 +322,12 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 			ResolveConstraintDependencies();
 
-			AllDatabaseObjectProxies.method_5(m_Project.Options.ShowConstraintsAsDependencies, Engine);
+			AllDatabaseObjectProxies.RebuildDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
 		}
 
 		public void ReRunResolveDependencies()
 		{
-			AllDatabaseObjectProxies.method_5(m_Project.Options.ShowConstraintsAsDependencies, Engine);
+			AllDatabaseObjectProxies.RebuildDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
 		}
 
 		public void RecomputeImportance(DependencyViewerEngine engine)
@@ -501,7 +501,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 			RefreshNodeStates();
 
-			AllDatabaseObjectProxies.method_2(Engine);
+			AllDatabaseObjectProxies.RemoveUnrecognisedObjects(Engine);
 
 			RemoveOldDatabases();
 
@@ -513,7 +513,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			AppHost.MainForm.DisableIdleProcessing = false;
 
 			// Reported even when the update failed in the catch above.
-			AppHost.ApplicationUsageHelper.ReportFeatureUsage(FeatureUsageEvent.UpdateObjectsEvent(Network.Servers.method_0()));
+			AppHost.ApplicationUsageHelper.ReportFeatureUsage(FeatureUsageEvent.UpdateObjectsEvent(Network.Servers.Count));
 			progressDialog.Close();
 		}
 		#endregion SyncObjects Handling
@@ -1422,7 +1422,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 				Engine.ObjectsRemoved -= m_OnObjectsRemoved;
 			}
 
-			AllDatabaseObjectProxies.method_2(Engine);
+			AllDatabaseObjectProxies.RemoveUnrecognisedObjects(Engine);
 
 			RemoveOldDatabases();
 
@@ -1473,7 +1473,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 				// DependencyProxy; others make these casts throw.
 				DatabaseObjectProxy entity = (DatabaseObjectProxy)node.Object;
 
-				if (AllDatabaseObjectProxies.method_18(entity))
+				if (AllDatabaseObjectProxies.ContainsObject(entity))
 					continue;
 
 				nodesToUnmap.Add(node);
@@ -1562,9 +1562,9 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			{
 				ArrayList objectsToMap = new ArrayList();
 
-				AllDatabaseObjectProxies.method_0(e.DatabaseObjects, m_Project.Options.ShowConstraintsAsDependencies, objectsToMap);
+				AllDatabaseObjectProxies.AddObjects(e.DatabaseObjects, m_Project.Options.ShowConstraintsAsDependencies, objectsToMap);
 
-				AllDatabaseObjectProxies.method_6(m_Project.Options.ShowConstraintsAsDependencies, Engine);
+				AllDatabaseObjectProxies.LinkDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
 
 				ArrayList newNodes = new ArrayList();
 				foreach (IDependencyObject obj in objectsToMap)
@@ -1618,7 +1618,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 		private void EngineManager_ObjectsRemoved(object sender, DatabaseObjectsEventArgs e)
 		{
 			AllDatabaseObjectProxies.method_3(e.DatabaseObjects);
-			AllDatabaseObjectProxies.method_1(e.DatabaseObjects);
+			AllDatabaseObjectProxies.RemoveObjects(e.DatabaseObjects);
 
 			RemoveOldDatabases();
 		}
