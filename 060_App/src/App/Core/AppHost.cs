@@ -294,11 +294,11 @@ namespace App.Core
 		/// Returns null when there is no project, diagram or engine. The NullReferenceException
 		/// from that chain is caught and turned into null.
 		/// </summary>
-		public static Messages Messages
+		public static ZalriLio.DependencyViewer.Engine.Messages Messages
 		{
 			get
 			{
-				Messages result;
+				ZalriLio.DependencyViewer.Engine.Messages result;
 				try
 				{
 					result = AppHost.Project.Diagram.Engine.Messages;
@@ -508,11 +508,11 @@ namespace App.Core
 					// extension is written as PNG.
 					if (filename.ToLower().EndsWith(".emf"))
 					{
-						AppHost.Project.Diagram.Controller.GraphPanel.ExportImage(filename, ImageFormat.Emf);
+						AppHost.Project.Diagram.Controller.GraphPanel.SaveCompleteToFile(filename, ImageFormat.Emf);
 					}
 					else
 					{
-						AppHost.Project.Diagram.Controller.GraphPanel.ExportImage(filename, ImageFormat.Png);
+						AppHost.Project.Diagram.Controller.GraphPanel.SaveCompleteToFile(filename, ImageFormat.Png);
 					}
 				}
 				catch (Exception ex)

@@ -343,7 +343,7 @@ namespace App.ProjectDialogs
 				Diagram.Engine.SaveResults(engineStream);
 
 				graphStream = project.OpenStream(@"Graph");
-				Diagram.Controller.GraphPanel.Save(diagram, graphStream);
+				Diagram.Controller.GraphPanel.SaveGraphData(diagram, graphStream);
 
 				controllerStream = project.OpenStream(@"DiagramController");
 				Diagram.Controller.Save(controllerStream);
@@ -410,7 +410,7 @@ namespace App.ProjectDialogs
 				diagram.CreateGraph();
 
 				graphStream = project.OpenStreamWrite(@"Graph");
-				AppHost.MainForm.GraphPanel.Load(diagram, graphStream);
+				AppHost.MainForm.GraphPanel.LoadGraphData(diagram, graphStream);
 
 				// Older archives may lack the controller entry; in that case the controller keeps
 				// its fresh state.
