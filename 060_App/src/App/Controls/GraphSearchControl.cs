@@ -256,13 +256,13 @@ internal class GraphSearchControl : UserControl
 		{
 			DependencyViewerObjectType value = (DependencyViewerObjectType)(int)item.Value;
 			string text = ObjectTypeLabels.GetDependencyViewerLabel(value);
-			Image image = GraphicsHelper.smethod_10(text + "_SmallImage", DatabaseObjectImages.GetTypeImage(value), 16, 16);
+			Image image = GraphicsHelper.GetScaledImage(text + "_SmallImage", DatabaseObjectImages.GetTypeImage(value), 16, 16);
 			if (value == DependencyViewerObjectType.None)
 			{
 				text = resources["NoFiltering"];
 				// The None entry reads as "no filtering" and shows the filter icon in place of a
 				// type image.
-				image = GraphicsHelper.smethod_10("Filter_SmallImage", AppHost.Images.Controls["Filter"], 16, 16);
+				image = GraphicsHelper.GetScaledImage("Filter_SmallImage", AppHost.Images.Controls["Filter"], 16, 16);
 			}
 			BarCheckItem barCheckItem = new BarCheckItem(barManager);
 			barCheckItem.Caption = text;
@@ -511,7 +511,7 @@ internal class GraphSearchControl : UserControl
 		if (!noFilter)
 		{
 			filterImage = DatabaseObjectImages.GetTypeImage(filter);
-			size = GraphicsHelper.smethod_0(filterImage, rectangle.Size);
+			size = GraphicsHelper.ScaleToFit(filterImage, rectangle.Size);
 		}
 		else
 		{

@@ -422,7 +422,7 @@ namespace App.Controls
             }
             if (this.IsConstraintNode(e.Node, false))
             {
-                windowText = GraphicsHelper.smethod_11(windowText, backColor);
+                windowText = GraphicsHelper.Mix(windowText, backColor);
                 // Constraint nodes always draw the mixed-state glyph with dimmed text, whatever
                 // state they have stored.
                 num = 2;

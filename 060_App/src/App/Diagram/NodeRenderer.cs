@@ -128,9 +128,9 @@ namespace App.Diagram
             {
                 if (isRadarPaint)
                 {
-                    GraphicsHelper.smethod_25(graphics, graphicsPath, backColor);
+                    GraphicsHelper.FillPath(graphics, graphicsPath, backColor);
                 }else{
-                    GraphicsHelper.smethod_26(graphics, rectangle, graphicsPath, backColor, borderColor, penSize, 30);
+                    GraphicsHelper.FillAndOutline(graphics, rectangle, graphicsPath, backColor, borderColor, penSize, 30);
                 }
             }
             if (isRadarPaint)
@@ -163,7 +163,7 @@ namespace App.Diagram
             {
                 RectangleF rectangleF = new RectangleF(layout.ImportanceBarRect.Location, layout.ImportanceBarRect.Size);
                 rectangleF.Inflate(-2f, -2f);
-                using (Brush brush2 = new SolidBrush(GraphicsHelper.smethod_11(backColor, Color.Black)))
+                using (Brush brush2 = new SolidBrush(GraphicsHelper.Mix(backColor, Color.Black)))
                 {
                     graphics.FillRectangle(brush2, rectangleF);
                 }
@@ -210,7 +210,7 @@ namespace App.Diagram
             Color color = panel.ShadowBaseColor;
             if (fade)
             {
-                color = GraphicsHelper.smethod_27(color, panel.BackColor);
+                color = GraphicsHelper.Mix(color, panel.BackColor);
             }
             if (objectNode.HasHiddenDependencies)
             {
@@ -220,7 +220,7 @@ namespace App.Diagram
             }
             using (GraphicsPath graphicsPath = this.CreateOutlinePath(node, rectangle))
             {
-                GraphicsHelper.smethod_25(graphics, graphicsPath, color);
+                GraphicsHelper.FillPath(graphics, graphicsPath, color);
             }
         }
 
@@ -421,7 +421,7 @@ namespace App.Diagram
 
         private GraphicsPath CreateOutlinePath(INode node, Rectangle rectangle)
         {
-            return GraphicsHelper.smethod_23(rectangle, 30);
+            return GraphicsHelper.CreateRoundedRectangle(rectangle, 30);
         }
 
         /// <summary>

@@ -81,8 +81,8 @@ namespace App.ProjectDialogs
 				NoObjectsMatchLogic();
 				htmlLabel.LinkClicked += new LinkLabelLinkClickedEventHandler(htmlLabel_LinkClicked);
 
-				htmlLabel.BackColor = GraphicsHelper.BlendColors(SystemColors.Highlight, SystemColors.Window);
-				htmlLabel.BackColor = GraphicsHelper.BlendColors(htmlLabel.BackColor, SystemColors.Window);
+				htmlLabel.BackColor = GraphicsHelper.Mix(SystemColors.Highlight, SystemColors.Window);
+				htmlLabel.BackColor = GraphicsHelper.Mix(htmlLabel.BackColor, SystemColors.Window);
 
 				UpdateControlEnabledStates();
 
