@@ -81,8 +81,8 @@ namespace App.ProjectDialogs
 				NoObjectsMatchLogic();
 				htmlLabel.LinkClicked += new LinkLabelLinkClickedEventHandler(htmlLabel_LinkClicked);
 
-				htmlLabel.BackColor = GraphicsHelper.BlendColors(SystemColors.Highlight, SystemColors.Window);
-				htmlLabel.BackColor = GraphicsHelper.BlendColors(htmlLabel.BackColor, SystemColors.Window);
+				htmlLabel.BackColor = GraphicsHelper.Mix(SystemColors.Highlight, SystemColors.Window);
+				htmlLabel.BackColor = GraphicsHelper.Mix(htmlLabel.BackColor, SystemColors.Window);
 
 				UpdateControlEnabledStates();
 
@@ -625,7 +625,7 @@ namespace App.ProjectDialogs
 
 			// This runs after the finally block, so usage is reported only when the add completed
 			// without throwing.
-			AppHost.ApplicationUsageHelper.ReportFeatureUsage(ZalriLio.DependencyViewer.UsageReporting.FeatureUsageEvent.AddObjectsEvent(serverGroup.Network.Servers.GetCount()));
+			AppHost.ApplicationUsageHelper.ReportFeatureUsage(ZalriLio.DependencyViewer.UsageReporting.FeatureUsageEvent.AddObjectsEvent(serverGroup.Network.Servers.Count));
 		}
 
 		private void btnClose_Click(object sender, System.EventArgs e)
@@ -774,7 +774,7 @@ namespace App.ProjectDialogs
 		{
 			// Objects already in the diagram are skipped without Flag. Flag marks only objects
 			// hidden by the type filter or the search, and those feed the "not displayed" count.
-			e.Cancel = AppHost.Project.Diagram.Controller.ContainsObject(e.Object);
+			e.Cancel = AppHost.Project.Diagram.Controller.ContainsEntity(e.Object);
 
 			if (graphSearchControl1.Filtering && e.Object.ObjectType != graphSearchControl1.Filter)
 			{
