@@ -130,7 +130,7 @@ namespace GraphAlgorithms
 			dataProviders = new HashMap( 11 );
 
 			// This flag is static, so the result of the last constructed graph applies to every
-			// NodeList, not just to this graph's lists.
+			// LinkList, not just to this graph's lists.
 			GraphLayout.LinkList.SkipAppend = isInvalid;
 		}
 

@@ -17,12 +17,12 @@ namespace App.Core
 			this.assembly = assembly;
 		}
 
-		public static ResourceLoader smethod_0(Assembly assembly)
+		public static ResourceLoader ForAssembly(Assembly assembly)
 		{
 			return new ResourceLoader(assembly);
 		}
 
-		public Image method_3(string folder, string table, string name)
+		public Image GetImage(string folder, string table, string name)
 		{
 			Stream stream = assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.UI." + folder + "." + table + "." + name);
 			if (stream == null)

@@ -131,7 +131,7 @@ namespace App.Diagram
 		{
 			// The first argument appends "48x48" to the file name, e.g. "table_48.png48x48", and
 			// the image is requested at 48 by 48 pixels to match the "_48" file suffix.
-			return App.Core.GraphicsHelper.GetScaledImage((fileName + "48x48"), resourceLoader.method_3("Images", "DatabaseObjectTypes", fileName), 48, 48);
+			return App.Core.GraphicsHelper.GetScaledImage((fileName + "48x48"), resourceLoader.GetImage("Images", "DatabaseObjectTypes", fileName), 48, 48);
 		}
 
 		private static string GetImageFileName(DependencyViewerObjectType objectType)
@@ -243,7 +243,7 @@ namespace App.Diagram
 		/// </summary>
 		static DatabaseObjectImages()
 		{
-			resourceLoader = App.Core.ResourceLoader.smethod_0(Assembly.GetAssembly(typeof(DatabaseObjectImages)));
+			resourceLoader = App.Core.ResourceLoader.ForAssembly(Assembly.GetAssembly(typeof(DatabaseObjectImages)));
 			imageCache = new System.Collections.Hashtable();
 			resourceStrings = App.Core.AppHost.CreateResourceStrings("Diagram.DatabaseObjectTypeImages");
 		}
