@@ -16,8 +16,6 @@ namespace Animation
 
 		public ICollection OurNodes => yNodesByOurNode.Keys;
 
-		public ICollection YNodes => ourNodesByYNode.Keys;
-
 		internal NodeLookup()
 		{
 			yNodesByOurNode = new Hashtable();
@@ -33,11 +31,6 @@ namespace Animation
 		internal Vertex GetYNode(INode ourNode)
 		{
 			return yNodesByOurNode[ourNode] as Vertex;
-		}
-
-		internal INode GetOurNode(Vertex yNode)
-		{
-			return ourNodesByYNode[yNode] as INode;
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace App.Core
 		/// </summary>
 		public static Color Mix(Color first, Color second)
 		{
-			return Color.FromArgb((first.A + second.A) / 2, (first.R + second.R) / 2, (first.G + second.G) / 2, (first.B + second.B) / 2);
+			return App.Graph.ColorUtility.Average(first, second);
 		}
 
 		/// <summary>

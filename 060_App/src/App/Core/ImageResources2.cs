@@ -66,7 +66,15 @@ namespace App.Core
 
 			private Image Load(string name)
 			{
-				Stream stream = assembly.GetManifestResourceStream(prefix + name + ".png");
+				return LoadResource(assembly, prefix + name + ".png");
+			}
+
+			/// <summary>
+			/// The embedded image of that name, or a blank placeholder when there is none (also ResourceLoader's).
+			/// </summary>
+			internal static Image LoadResource(Assembly assembly, string resourceName)
+			{
+				Stream stream = assembly.GetManifestResourceStream(resourceName);
 				if (stream == null)
 				{
 					return new Bitmap(16, 16);

@@ -1,12 +1,11 @@
 using System.Drawing;
-using System.IO;
 using System.Reflection;
 
 namespace App.Core
 {
 	/// <summary>
 	/// Reads images embedded in an assembly under ZalriLio.DependencyViewer.UI.{folder}.{table}.{name} (name holds the extension),
-	/// as ImageResources2 does. An image that isn't there is a blank placeholder.
+	/// through ImageResources2's loader. An image that isn't there is a blank placeholder.
 	/// </summary>
 	internal class ResourceLoader
 	{
@@ -24,15 +23,7 @@ namespace App.Core
 
 		public Image GetImage(string folder, string table, string name)
 		{
-			Stream stream = assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.UI." + folder + "." + table + "." + name);
-			if (stream == null)
-			{
-				return new Bitmap(16, 16);
-			}
-			using (stream)
-			{
-				return new Bitmap(Image.FromStream(stream));
-			}
+			return ImageResources2.ImageTable.LoadResource(assembly, "ZalriLio.DependencyViewer.UI." + folder + "." + table + "." + name);
 		}
 	}
 }
