@@ -4,6 +4,7 @@ using App.Core;
 using App.Diagram;
 using Aspose.Words;
 using Dependencies.Progress;
+using IProgressReporter = Dependencies.Progress.IProgressReporter;
 
 namespace DependencyReport
 {

@@ -7,6 +7,7 @@ using Aspose.Words;
 using Aspose.Words.Drawing;
 using Aspose.Words.Tables;
 using Dependencies.Progress;
+using IProgressReporter = Dependencies.Progress.IProgressReporter;
 using ImageResources;
 
 using Color = System.Drawing.Color;
