@@ -11,6 +11,8 @@
  *    the x64 page tables, read through their self-map as a 64-bit process sees it, is built from the
  *    process's /proc/<pid>/maps: a page is present when its mapping grants any access, writeable
  *    with 'w', executable with 'x'. No physical page numbers are given.
+ * And FormatMessage, for the DependencyViewer's project files (060 ProjectArchive): the text of the
+ * structured-storage codes that ole32.c returns.
  * Built by programs/MemoryMapper and programs/CompareTools into libnative.so; Backend.dll.config
  * maps the kernel32 entries to it.
  */
@@ -379,5 +381,48 @@ int Heap32First(struct HeapEntry32 *entry, int processId, int heapId)
 
 int Heap32Next(struct HeapEntry32 *entry)
 {
+	return 0;
+}
+
+/*
+ * FormatMessage for the DependencyViewer's project files (060 ProjectArchive, whose failed
+ * StgCreateDocfile/StgOpenStorage is reported by the code's text): the system's text
+ * (FORMAT_MESSAGE_FROM_SYSTEM) of the structured-storage codes ole32.c returns, inserts left as
+ * they are. Any other code, or another source, has no text here: 0 is returned, as for a code
+ * the system has no text for. The buffer is the caller's (CharSet.Auto: UTF-8 under Mono) and
+ * size its length in characters.
+ */
+static const struct {
+	unsigned int code;
+	const char *text;
+} storageMessages[] = {
+	{ 0x80030001u, "Unable to perform requested operation." },
+	{ 0x80030002u, "%1 could not be found." },
+	{ 0x80030003u, "The path %1 could not be found." },
+	{ 0x80030005u, "Access Denied." },
+	{ 0x80030008u, "There is insufficient memory available to complete operation." },
+	{ 0x80030009u, "Invalid pointer error." },
+	{ 0x8003001Du, "A disk error occurred during a write operation." },
+	{ 0x8003001Eu, "A disk error occurred during a read operation." },
+	{ 0x80030050u, "%1 already exists." },
+	{ 0x800300FCu, "The name %1 is not valid." },
+	{ 0x80030102u, "The element has been reverted or taken out of its storage." },
+	{ 0x80030109u, "The compound file %1 is corrupt." },
+};
+
+int FormatMessage(unsigned int flags, const void *source, unsigned int messageId, unsigned int languageId, char *buffer, int size, void *arguments)
+{
+	size_t i, length;
+	if (!(flags & 0x1000) || (flags & 0x100) || buffer == NULL || size <= 0)
+		return 0;
+	for (i = 0; i < sizeof(storageMessages) / sizeof(storageMessages[0]); i++) {
+		if (storageMessages[i].code != messageId)
+			continue;
+		length = strlen(storageMessages[i].text);
+		if (length >= (size_t)size)
+			return 0;
+		memcpy(buffer, storageMessages[i].text, length + 1);
+		return (int)length;
+	}
 	return 0;
 }

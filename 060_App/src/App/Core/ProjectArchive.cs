@@ -100,10 +100,10 @@ namespace App.Core
 		internal static extern int FormatMessage(int flags, nint source, int messageId, int languageId, StringBuilder buffer, int size, nint arguments);
 
 		[DllImport("ole32.dll", CharSet = CharSet.Unicode, ExactSpelling = true)]
-		private static extern int StgOpenStorage(string name, nint priority, int mode, nint exclude, int reserved, ref INativeStorage storage);
+		private static extern int StgOpenStorage(string name, nint priority, int mode, nint exclude, int reserved, [In, Out] ref INativeStorage storage);
 
 		[DllImport("ole32.dll", CharSet = CharSet.Unicode, ExactSpelling = true)]
-		private static extern int StgCreateDocfile(string name, int mode, int reserved, ref INativeStorage storage);
+		private static extern int StgCreateDocfile(string name, int mode, int reserved, [In, Out] ref INativeStorage storage);
 
 		private const int StgmDirect = 0;
 
