@@ -14,7 +14,7 @@
  * element being (little-endian) u8 kind (1 storage, 2 stream), u16 name length, the UTF-16 name,
  * 16 bytes class id, u32 state bits, u64 creation and u64 modification FILETIME, then for a stream
  * u64 size and its bytes, for a storage u32 element count and its elements.
- * Built into libnative.so by NativeHost.targets; Backend.dll.config maps ole32 to it.
+ * Built into libnative.so by NativeHost.targets; Backend.dll.config maps the two ole32 entries to it.
  */
 #include <errno.h>
 #include <stdint.h>
