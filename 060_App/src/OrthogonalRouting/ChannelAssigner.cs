@@ -61,7 +61,8 @@ namespace OrthogonalRouting
             this.Reset(min, max, orientation);
         }
 
-        public ChannelAssigner(double min, double max) : this(min, max, Fill2.Horizontal)
+        // Fill2 value 1 is the horizontal channel (0, the vertical one, is turned by swapping X and Y).
+        public ChannelAssigner(double min, double max) : this(min, max, Fill2.Down)
         {
         }
 
@@ -182,7 +183,7 @@ namespace OrthogonalRouting
                 }
                 // The sort order decides which segment is stacked first and therefore gets the
                 // lower lanes; see SegmentComparer.
-                ArraySorter.Sort(array, new SegmentComparer(this));
+                ArraySorter.smethod_93(array, new SegmentComparer(this));
                 ObjectLinkedList profile = new ObjectLinkedList();
                 // The profile is a step function along X, holding the highest lane used so far; it
                 // starts at -1 so that the first segment gets lane 0.

@@ -35,7 +35,7 @@ namespace OrthogonalRouting
                 Edge edge = edgeCursor.Edge;
                 if (selection == null || selection.GetBoolValue(edge))
                 {
-                    ObjectLinkedList path = graph.GetPath(edge);
+                    ObjectLinkedList path = graph.GetPathList(edge);
                     ChainLink cell = path.FirstCell;
                     Point2 previous = (Point2)cell.Info;
                     Point2 origin = previous;
@@ -86,7 +86,7 @@ namespace OrthogonalRouting
             while (iterator.HasNext)
             {
                 CollinearBendHider.HiddenBend bend = (CollinearBendHider.HiddenBend)iterator.Next();
-                ObjectLinkedList path = graph.GetPath(bend.edge);
+                ObjectLinkedList path = graph.GetPathList(bend.edge);
                 Point2 first = (Point2)path.First;
                 ChainLink cell;
                 // Steps to the cell before the bend's original index; index 1 inserts the point

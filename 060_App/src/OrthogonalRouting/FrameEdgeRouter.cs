@@ -42,10 +42,10 @@ namespace OrthogonalRouting
 			// selected edges; any other sphere of action leaves the list empty.
 			if (router.SphereOfAction == Stroke.Completed)
 			{
-				ITypedAccessor selectedNodes = graph.imethod_4(LayouterKeys.object_2);
+				ITypedAccessor selectedNodes = graph.GetDataProvider(LayouterKeys.SelectedNodesKey);
 				if (selectedNodes != null)
 				{
-					INodeCursor nodes = graph.vmethod_24();
+					INodeCursor nodes = graph.GetNodeCursor();
 					while (nodes.IsValid)
 					{
 						if (selectedNodes.GetBoolValue(nodes.Node))
@@ -64,10 +64,10 @@ namespace OrthogonalRouting
 			}
 			else if (router.SphereOfAction == Stroke.Parallel)
 			{
-				ITypedAccessor selectedEdges = graph.imethod_4(LayouterKeys.object_3);
+				ITypedAccessor selectedEdges = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
 				if (selectedEdges != null)
 				{
-					IEdgeCursor edges = graph.vmethod_25();
+					IEdgeCursor edges = graph.GetEdgeCursor();
 					while (edges.IsValid)
 					{
 						if (selectedEdges.GetBoolValue(edges.Edge))
@@ -79,14 +79,14 @@ namespace OrthogonalRouting
 					}
 				}
 			}
-			RectangleBase frame = LayoutUtilities.GetNodesBounds(graph, affectedNodes.vmethod_27());
+			RectangleBase frame = LayoutUtilities.GetNodesBounds(graph, affectedNodes.GetNodeCursor());
 			// The margin is at least 50 units, for example a minimum distance of 4 gives max(20,
 			// 50) = 50.
 			double margin = Math.Max(5 * router.MinimumDistance, 50);
 			frame.SetBounds(frame.X - margin, frame.Y - margin, frame.Width + 2.0 * margin, frame.Height + 2.0 * margin);
 			GraphMutator hiddenElements = new GraphMutator(graph);
 			IObjectSet crossingEnds = new HashSet();
-			IEdgeCursor edges2 = graph.vmethod_25();
+			IEdgeCursor edges2 = graph.GetEdgeCursor();
 			while (edges2.IsValid)
 			{
 				Edge edge = edges2.Edge;
@@ -101,11 +101,11 @@ namespace OrthogonalRouting
 				}
 				edges2.Advance();
 			}
-			INodeCursor nodes2 = graph.vmethod_24();
+			INodeCursor nodes2 = graph.GetNodeCursor();
 			while (nodes2.IsValid)
 			{
 				Vertex node = nodes2.Node;
-				IRectangle nodeBox = graph.vmethod_49(node);
+				IRectangle nodeBox = graph.GetNodeLayout(node);
 				// Nodes outside the frame stay visible if they end an edge that crosses the frame,
 				// so those edges keep both of their ends.
 				if (!frame.IntersectsRect(nodeBox.X, nodeBox.Y, nodeBox.Width, nodeBox.Height) && !crossingEnds.Contains(node))
@@ -114,25 +114,25 @@ namespace OrthogonalRouting
 				}
 				nodes2.Advance();
 			}
-			Vertex leftBar = graph.vmethod_2();
+			Vertex leftBar = graph.CreateNode();
 			// The side bars are 20 units taller than the frame so they reach the corners and close
 			// the frame without gaps.
-			graph.vmethod_67(leftBar, 10.0, 20.0 + frame.Height);
-			graph.vmethod_69(leftBar, frame.X - 10.0, frame.Y - 10.0);
-			Vertex rightBar = graph.vmethod_2();
-			graph.vmethod_67(rightBar, 10.0, 20.0 + frame.Height);
-			graph.vmethod_69(rightBar, frame.X + frame.Width, frame.Y - 10.0);
-			Vertex topBar = graph.vmethod_2();
-			graph.vmethod_67(topBar, 20.0 + frame.Width, 10.0);
-			graph.vmethod_69(topBar, frame.X - 10.0, frame.Y - 10.0);
-			Vertex bottomBar = graph.vmethod_2();
-			graph.vmethod_67(bottomBar, 20.0 + frame.Width, 10.0);
-			graph.vmethod_69(bottomBar, frame.X - 10.0, frame.Y + frame.Height);
+			graph.SetSize(leftBar, 10.0, 20.0 + frame.Height);
+			graph.SetLocation(leftBar, frame.X - 10.0, frame.Y - 10.0);
+			Vertex rightBar = graph.CreateNode();
+			graph.SetSize(rightBar, 10.0, 20.0 + frame.Height);
+			graph.SetLocation(rightBar, frame.X + frame.Width, frame.Y - 10.0);
+			Vertex topBar = graph.CreateNode();
+			graph.SetSize(topBar, 20.0 + frame.Width, 10.0);
+			graph.SetLocation(topBar, frame.X - 10.0, frame.Y - 10.0);
+			Vertex bottomBar = graph.CreateNode();
+			graph.SetSize(bottomBar, 20.0 + frame.Width, 10.0);
+			graph.SetLocation(bottomBar, frame.X - 10.0, frame.Y + frame.Height);
 			this.CoreLayouter.Apply(graph);
-			graph.vmethod_5(leftBar);
-			graph.vmethod_5(rightBar);
-			graph.vmethod_5(topBar);
-			graph.vmethod_5(bottomBar);
+			graph.RemoveNode(leftBar);
+			graph.RemoveNode(rightBar);
+			graph.RemoveNode(topBar);
+			graph.RemoveNode(bottomBar);
 			hiddenElements.ProcessPending();
 		}
 		public virtual int ActivationThreshold
@@ -161,7 +161,7 @@ namespace OrthogonalRouting
 		{
 			// Applies only when a restricted sphere of action is set and the node count plus edge
 			// count is at least 200 by default.
-			return router.SphereOfAction != 0 && graph.N + graph.E >= this.ActivationThreshold;
+			return router.SphereOfAction != 0 && graph.NodeCount + graph.EdgeCount >= this.ActivationThreshold;
 		}
 	}
 }

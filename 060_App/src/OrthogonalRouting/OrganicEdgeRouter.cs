@@ -128,7 +128,7 @@ namespace OrthogonalRouting
 				CheckNodeSizes(graph);
 				// The provider is registered so that nested steps skip the size check. It is
 				// removed at the end only if it was added here.
-				graph.AddDataProvider(NodeSizeCheckedKey, ProviderFactory.Constant(true));
+				graph.SetDataProvider(NodeSizeCheckedKey, ProviderFactory.Constant(true));
 				sizeCheckAdded = true;
 			}
 			if (coreLayouter != null)
@@ -175,14 +175,14 @@ namespace OrthogonalRouting
 			{
 				RestoreMergedNodes(mergedNodes, graph, edgeMap, mutator);
 			}
-			graph.DisposeEdgeMap(edgeMap);
+			graph.RegisterEdgeMap(edgeMap);
 			SelfLoopLayouter2 selfLoopLayouter = new SelfLoopLayouter2();
-			selfLoopLayouter.LayoutStyle = Visibility.Rounded;
+			selfLoopLayouter.LayoutStyle = Visibility.DifferentNodeSize;
 			if (routeEdge != null)
 			{
 				// Self-loops on edges excluded from routing keep their layout, because the negated
 				// route-edge provider marks them.
-				graph.AddDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey, ProviderFactory.Negated(routeEdge));
+				graph.SetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey, ProviderFactory.Negated(routeEdge));
 			}
 			selfLoopLayouter.Apply(graph);
 			if (routeEdge != null)
@@ -313,7 +313,7 @@ namespace OrthogonalRouting
 				nodeCursor.Advance();
 			}
 			graph.SetSize(mergedNode, maxWidth, maxHeight);
-			graph.SetCenter(mergedNode, graph.GetCenter(nodes.FirstNode()));
+			graph.SetCenter(mergedNode, graph.GetCenter(nodes.GetFirstNode()));
 			INodeCursor mergeCursor = nodes.GetNodeCursor();
 			while (mergeCursor.IsValid)
 			{
@@ -351,7 +351,7 @@ namespace OrthogonalRouting
 				return mergedNodes;
 			}
 			Vertex[] nodes = graph.GetNodeArray();
-			ArraySorter.Sort(nodes, new OrganicEdgeRouter.NodeOrderComparer(this, graph));
+			ArraySorter.smethod_93(nodes, new OrganicEdgeRouter.NodeOrderComparer(this, graph));
 			// Sorting by centre, x first and then y, makes nodes with equal centres adjacent, so a
 			// single pass can group them.
 			Point2 groupCenter = graph.GetCenter(nodes[0]);
@@ -390,7 +390,7 @@ namespace OrthogonalRouting
 			// A fixed seed makes the jitter, and with it the whole layout, repeatable for the same
 			// input.
 			random = new RandomSampler(42L);
-			int cellCount = 1 + currentGraph.N;
+			int cellCount = 1 + currentGraph.NodeCount;
 			// The grid has about N + 1 cells, shaped to the bounds' aspect ratio. For 8 nodes in a
 			// box twice as wide as it is high: sqrt(9) * 2 = 6 columns, ceil(9 / 6) = 2 rows, and
 			// at least 1 of each.
@@ -399,7 +399,7 @@ namespace OrthogonalRouting
 			cellWidth = bounds.width / (double)columns;
 			cellHeight = bounds.height / (double)rows;
 			grid = (ObjectList[][])UtilityHelpers.CreateJaggedArray(typeof(ObjectList), rows, columns);
-			int capacity = 5 + currentGraph.N / (4 * rows * columns);
+			int capacity = 5 + currentGraph.NodeCount / (4 * rows * columns);
 			for (int i = rows - 1; i >= 0; i--)
 			{
 				ObjectList[] gridRow = grid[i];
@@ -1324,7 +1324,7 @@ namespace OrthogonalRouting
 				ILayoutStep layouter = CoreLayouter;
 				if (layouter != null)
 				{
-					double[] sizes = new double[graph.N * 2];
+					double[] sizes = new double[graph.NodeCount * 2];
 					INodeCursor nodeCursor = graph.GetNodeCursor();
 					while (nodeCursor.IsValid)
 					{

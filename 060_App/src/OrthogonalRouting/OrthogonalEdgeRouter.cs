@@ -31,7 +31,7 @@ namespace OrthogonalRouting
 
 		private bool innerPorts;
 
-		private Shape2 routingStyle = Shape2.Minimum;
+		private Shape2 routingStyle = Shape2.Center;
 
 		private readonly Dictionary<string, bool> booleanOptions = new Dictionary<string, bool>();
 
@@ -95,8 +95,9 @@ namespace OrthogonalRouting
 		}
 
 		/// <summary>
-		/// The style of the routes; this router has one, the orthogonal (0), and routes every
-		/// edge so.
+		/// Where the router's own line in each free gap lies: Minimum keeps MinimumDistance from
+		/// the gap's lower (left/top) side, Center takes its middle, Maximum keeps MinimumDistance
+		/// from its upper side.
 		/// </summary>
 		public virtual Shape2 RoutingStyle
 		{
@@ -104,6 +105,11 @@ namespace OrthogonalRouting
 			set { routingStyle = value; }
 		}
 
+		/// <summary>
+		/// "AllowRigModification" (on unless set): the runs of the edges left as they are add their
+		/// lines to the grid; off, the grid is built from the nodes alone and those runs count only
+		/// where they lie on its lines.
+		/// </summary>
 		public virtual void SetBooleanOption(string name, bool value)
 		{
 			booleanOptions[name] = value;
@@ -293,6 +299,11 @@ namespace OrthogonalRouting
 						if (last != null && (last.XCoord == point.XCoord || last.YCoord == point.YCoord))
 						{
 							fixedRuns.Add(new double[] { last.XCoord, last.YCoord, point.XCoord, point.YCoord });
+						}
+						bool rigModification;
+						if (last != null && (last.XCoord == point.XCoord || last.YCoord == point.YCoord)
+							&& (!router.booleanOptions.TryGetValue("AllowRigModification", out rigModification) || rigModification))
+						{
 							xList.Add(point.XCoord);
 							xList.Add(last.XCoord);
 							yList.Add(point.YCoord);
@@ -302,8 +313,8 @@ namespace OrthogonalRouting
 					}
 				}
 				double frame = margin + Math.Max(router.MinimumDistance, 1.0);
-				xs = Lines(xList, xCenters, frame, router.MinimumDistance, out xPreferred);
-				ys = Lines(yList, yCenters, frame, router.MinimumDistance, out yPreferred);
+				xs = Lines(xList, xCenters, frame, router.MinimumDistance, router.RoutingStyle, out xPreferred);
+				ys = Lines(yList, yCenters, frame, router.MinimumDistance, router.RoutingStyle, out yPreferred);
 				nx = xs.Length;
 				ny = ys.Length;
 				int points = nx * ny;
@@ -344,11 +355,11 @@ namespace OrthogonalRouting
 			}
 
 			/// <summary>
-			/// The sorted distinct line coordinates: the given ones, the node centers, a middle line
-			/// in each gap wider than twice the edge distance, and a frame line outside all of them.
-			/// Centers and middles are the preferred lines.
+			/// The sorted distinct line coordinates: the given ones, the node centers, a line in each
+			/// gap wider than twice the edge distance (placed by the routing style), and a frame line
+			/// outside all of them. Centers and the gap lines are the preferred lines.
 			/// </summary>
-			private static double[] Lines(List<double> coordinates, List<double> centers, double frame, double distance, out bool[] preferred)
+			private static double[] Lines(List<double> coordinates, List<double> centers, double frame, double distance, Shape2 style, out bool[] preferred)
 			{
 				SortedDictionary<double, bool> lines = new SortedDictionary<double, bool>();
 				foreach (double c in coordinates)
@@ -360,7 +371,7 @@ namespace OrthogonalRouting
 				{
 					if (sorted[k] - sorted[k - 1] > 2.0 * distance)
 					{
-						lines[(sorted[k] + sorted[k - 1]) / 2.0] = true;
+						lines[style == Shape2.Minimum ? sorted[k - 1] + distance : style == Shape2.Maximum ? sorted[k] - distance : (sorted[k] + sorted[k - 1]) / 2.0] = true;
 					}
 				}
 				foreach (double c in centers)

@@ -8,6 +8,7 @@ using App.Maps;
 using Geometry;
 using Algorithms;
 using GraphLayout;
+using ICursor = GraphAlgorithms.ICursor;
 namespace OrthogonalRouting
 {
 	/// <summary>
@@ -50,7 +51,7 @@ namespace OrthogonalRouting
 				this.CoreLayouter.Apply(graph);
 				return;
 			}
-			IMutableStore partitionMap = graph.vmethod_38();
+			IMutableStore partitionMap = graph.CreateNodeMap();
 			int bestTileCount = int.MaxValue;
 			// The smallest problem size is capped at 200, so a threshold of 1000 starts the search
 			// at 200 and doubles through 400, 800 and 1600 up to 2000.
@@ -63,7 +64,7 @@ namespace OrthogonalRouting
 				int partitionCount = this.SplitIntoTiles(graph, partitionMap, problemSize);
 				// Throws DivideByZeroException if SplitIntoTiles returns zero, which only happens
 				// for a graph with no nodes.
-				int nodesPerPartition = graph.N / partitionCount;
+				int nodesPerPartition = graph.NodeCount / partitionCount;
 				IObjectSet tiles = this.FindBestTileSize(graph, partitionMap);
 				// A size is accepted only while the nodes per partition also stay below the best
 				// tile count found so far.
@@ -77,10 +78,10 @@ namespace OrthogonalRouting
 			// tried, not the best one.
 			int finalPartitionCount = this.SplitIntoTiles(graph, partitionMap, bestProblemSize);
 			IObjectSet finalTiles = this.FindBestTileSize(graph, partitionMap);
-			IMutableStore longEdgeEnds = graph.vmethod_38();
-			IMutablePropertyStore longEdges = graph.vmethod_39();
+			IMutableStore longEdgeEnds = graph.CreateNodeMap();
+			IMutablePropertyStore longEdges = graph.CreateEdgeMap();
 			EdgeList2 longEdgeList = new EdgeList2();
-			IEdgeCursor edges = graph.vmethod_25();
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				Edge edge = edges.Edge;
@@ -96,7 +97,7 @@ namespace OrthogonalRouting
 				edges.Advance();
 			}
 			GraphMutator hiddenEdges = new GraphMutator(graph);
-			IEdgeCursor edges2 = graph.vmethod_25();
+			IEdgeCursor edges2 = graph.GetEdgeCursor();
 			while (edges2.IsValid)
 			{
 				if (!longEdges.GetBoolValue(edges2.Edge))
@@ -106,7 +107,7 @@ namespace OrthogonalRouting
 				edges2.Advance();
 			}
 			GraphMutator hiddenNodes = new GraphMutator(graph);
-			INodeCursor nodes = graph.vmethod_24();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				if (!longEdgeEnds.GetBoolValue(nodes.Node))
@@ -122,10 +123,10 @@ namespace OrthogonalRouting
 			while (tileIterator.HasNext)
 			{
 				RectangleBase tile = (RectangleBase)tileIterator.Next();
-				Vertex tileNode = graph.vmethod_2();
+				Vertex tileNode = graph.CreateNode();
 				tileNodes.Add(tileNode);
-				graph.vmethod_67(tileNode, tile.Width, tile.Height);
-				graph.vmethod_69(tileNode, tile.X, tile.Y);
+				graph.SetSize(tileNode, tile.Width, tile.Height);
+				graph.SetLocation(tileNode, tile.X, tile.Y);
 			}
 			// First pass: only long edges, their end nodes and the tile nodes are in the graph.
 			this.CoreLayouter.Apply(graph);
@@ -134,17 +135,17 @@ namespace OrthogonalRouting
 			{
 				// Tile nodes are removed before the hidden nodes and edges come back, so no hidden
 				// edge ends up attached to a tile node.
-				graph.vmethod_5((Vertex)tileNodeIterator.Next());
+				graph.RemoveNode((Vertex)tileNodeIterator.Next());
 			}
 			// Nodes come back before edges because an edge needs both of its ends in the graph.
 			hiddenNodes.ProcessPending();
 			hiddenEdges.ProcessPending();
 			Stroke sphereOfAction = router.SphereOfAction;
-			ITypedAccessor previousSelection = graph.imethod_4(LayouterKeys.object_3);
+			ITypedAccessor previousSelection = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
 			// The router is switched to selected edges only, with the selection set to all
 			// non-long edges, so each partition pass leaves the long-edge routes as they are.
 			router.SphereOfAction = Stroke.Parallel;
-			graph.vmethod_42(LayouterKeys.object_3, ProviderFactory.Negated(longEdges));
+			graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, ProviderFactory.Negated(longEdges));
 			PartitionIndex partitions = new PartitionIndex(graph, partitionMap);
 			partitions.HideAllNodes();
 			NodeList addedNodes = new NodeList();
@@ -167,16 +168,16 @@ namespace OrthogonalRouting
 			// stage leaves the graph's data keys as it found them.
 			if (previousSelection != null)
 			{
-				graph.vmethod_42(LayouterKeys.object_3, previousSelection);
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, previousSelection);
 			}
 			else
 			{
-				graph.vmethod_43(LayouterKeys.object_3);
+				graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 			}
 			router.SphereOfAction = sphereOfAction;
-			graph.vmethod_41(longEdges);
-			graph.vmethod_40(longEdgeEnds);
-			graph.vmethod_40(partitionMap);
+			graph.RegisterEdgeMap(longEdges);
+			graph.RegisterNodeMap(longEdgeEnds);
+			graph.RegisterNodeMap(partitionMap);
 		}
 		internal virtual OrthogonalEdgeRouter FindOrthogonalRouter()
 		{
@@ -195,11 +196,11 @@ namespace OrthogonalRouting
 		{
 			while (!addedEdges.Empty)
 			{
-				graph.vmethod_13(addedEdges.vmethod_30());
+				graph.RemoveEdgeSilently(addedEdges.RemoveLastEdge());
 			}
 			while (!addedNodes.Empty)
 			{
-				graph.vmethod_15(addedNodes.vmethod_30());
+				graph.RemoveNodeSilently(addedNodes.PopNode());
 			}
 		}
 		/// <summary>
@@ -213,13 +214,13 @@ namespace OrthogonalRouting
 			RectangleBase nodeBox = new RectangleBase.FrameRectangle();
 			addedEdges.Clear();
 			addedNodes.Clear();
-			RectangleBase bbox = LayoutUtilities.GetNodesBounds(graph, graph.vmethod_24());
+			RectangleBase bbox = LayoutUtilities.GetNodesBounds(graph, graph.GetNodeCursor());
 			bbox.SetBounds(bbox.X - 10.0, bbox.Y - 10.0, bbox.Width + 20.0, bbox.Height + 20.0);
-			IEdgeCursor edges = longEdges.vmethod_27();
+			IEdgeCursor edges = longEdges.GetCursor2();
 			while (edges.IsValid)
 			{
 				Edge edge = edges.Edge;
-				ObjectLinkedList path = graph.vmethod_75(edge);
+				ObjectLinkedList path = graph.GetPathList(edge);
 				ICursor points = path.GetCursor();
 				while (points.IsValid)
 				{
@@ -229,32 +230,32 @@ namespace OrthogonalRouting
 						addedEdges.Add(edge);
 						if (edge.Source.Graph == null)
 						{
-							graph.vmethod_16(edge.Source);
+							graph.AddNodeSilently(edge.Source);
 							addedNodes.Add(edge.Source);
 						}
 						if (edge.Target.Graph == null)
 						{
-							graph.vmethod_16(edge.Target);
+							graph.AddNodeSilently(edge.Target);
 							addedNodes.Add(edge.Target);
 						}
-						graph.vmethod_14(edge);
+						graph.AddEdgeSilently(edge);
 						// One point inside the area is enough, so the rest of the path is skipped.
 						break;
 					}
 					points.Advance();
 				}
-				IRectangle sourceBox = graph.vmethod_49(edge.Source);
+				IRectangle sourceBox = graph.GetNodeLayout(edge.Source);
 				nodeBox.SetBounds(sourceBox.X, sourceBox.Y, sourceBox.Width, sourceBox.Height);
 				if (edge.Source.Graph == null && bbox.Intersects(nodeBox))
 				{
-					graph.vmethod_16(edge.Source);
+					graph.AddNodeSilently(edge.Source);
 					addedNodes.Add(edge.Source);
 				}
-				IRectangle targetBox = graph.vmethod_49(edge.Target);
+				IRectangle targetBox = graph.GetNodeLayout(edge.Target);
 				nodeBox.SetBounds(targetBox.X, targetBox.Y, targetBox.Width, targetBox.Height);
 				if (edge.Target.Graph == null && bbox.Intersects(nodeBox))
 				{
-					graph.vmethod_16(edge.Target);
+					graph.AddNodeSilently(edge.Target);
 					addedNodes.Add(edge.Target);
 				}
 				edges.Advance();
@@ -262,7 +263,7 @@ namespace OrthogonalRouting
 		}
 		internal virtual int SplitIntoTiles(LayoutGraph graph, IMutableStore partitionMap, int problemSize)
 		{
-			Vertex[] nodes = graph.vmethod_22();
+			Vertex[] nodes = graph.GetNodeArray();
 			IComparer xComparer = new TiledEdgeRouter.AxisComparer(graph, true);
 			IComparer yComparer = new TiledEdgeRouter.AxisComparer(graph, false);
 			return this.SplitRecursively(partitionMap, problemSize, nodes, 0, nodes.Length, xComparer, yComparer, true, 0);
@@ -289,7 +290,7 @@ namespace OrthogonalRouting
 				IComparer comparer = splitByX ? xComparer : yComparer;
 				// Only the current range [start, end) is sorted, so the halves split earlier are
 				// not disturbed.
-				ArraySorter.smethod_91(nodes, start, end, comparer);
+				ArraySorter.Sort(nodes, start, end, comparer);
 				nextId = this.SplitRecursively(partitionMap, problemSize, nodes, start, start + span / 2, xComparer, yComparer, !splitByX, nextId);
 				nextId = this.SplitRecursively(partitionMap, problemSize, nodes, start + span / 2, end, xComparer, yComparer, !splitByX, nextId);
 			}
@@ -302,15 +303,15 @@ namespace OrthogonalRouting
 			{
 				return 0.0;
 			}
-			INodeCursor nodes = graph.vmethod_24();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
-				total += graph.vmethod_61(nodes.Node);
-				total += graph.vmethod_62(nodes.Node);
+				total += graph.GetWidth(nodes.Node);
+				total += graph.GetHeight(nodes.Node);
 				nodes.Advance();
 			}
 			// The average is taken over both width and height, so it counts 2N values in total.
-			return total / (2.0 * graph.N);
+			return total / (2.0 * graph.NodeCount);
 		}
 		/// <summary>
 		/// Tries tile edge lengths from half the average node size down to just above 10, and from
@@ -319,8 +320,8 @@ namespace OrthogonalRouting
 		internal virtual IObjectSet FindBestTileSize(LayoutGraph graph, ITypedAccessor partitionMap)
 		{
 			double averageSize = this.AverageNodeSize(graph);
-			IMutableStore longEdgeEnds = MapFactory.NodeMapFromBools(new bool[graph.N]);
-			IEdgeCursor edges = graph.vmethod_25();
+			IMutableStore longEdgeEnds = MapFactory.NodeMapFromBools(new bool[graph.NodeCount]);
+			IEdgeCursor edges = graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
 				Edge edge = edges.Edge;
@@ -364,16 +365,16 @@ namespace OrthogonalRouting
 			IObjectSet tiles = new HashSet();
 			IObjectSet longEdgeTiles = new HashSet();
 			RectangleBase.FrameRectangle cell = new RectangleBase.FrameRectangle();
-			INodeCursor nodes = graph.vmethod_24();
+			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
 				if (longEdgeEnds.GetBoolValue(node))
 				{
-					double x = graph.vmethod_58(node);
-					double y = graph.vmethod_59(node);
-					double width = graph.vmethod_61(node);
-					double height = graph.vmethod_62(node);
+					double x = graph.GetX(node);
+					double y = graph.GetY(node);
+					double width = graph.GetWidth(node);
+					double height = graph.GetHeight(node);
 					for (double cellX = (int)(x / tileSize) * tileSize; cellX < x + width; cellX += tileSize)
 					{
 						for (double cellY = (int)(y / tileSize) * tileSize; cellY < y + height; cellY += tileSize)
@@ -390,16 +391,16 @@ namespace OrthogonalRouting
 				}
 				nodes.Advance();
 			}
-			INodeCursor nodes2 = graph.vmethod_24();
+			INodeCursor nodes2 = graph.GetNodeCursor();
 			while (nodes2.IsValid)
 			{
 				Vertex node = nodes2.Node;
 				if (!longEdgeEnds.GetBoolValue(node))
 				{
-					double x = graph.vmethod_58(node);
-					double y = graph.vmethod_59(node);
-					double width = graph.vmethod_61(node);
-					double height = graph.vmethod_62(node);
+					double x = graph.GetX(node);
+					double y = graph.GetY(node);
+					double width = graph.GetWidth(node);
+					double height = graph.GetHeight(node);
 					bool overlapsLongEdgeTile = false;
 					for (double cellX = (int)(x / tileSize) * tileSize; cellX < x + width && !overlapsLongEdgeTile; cellX += tileSize)
 					{
@@ -471,7 +472,7 @@ namespace OrthogonalRouting
 		{
 			// Runs only when the router's sphere of action is 0 and the node count plus edge count
 			// reaches the threshold; otherwise it just delegates.
-			return router.SphereOfAction == 0 && graph.N + graph.E >= this.ActivationThreshold;
+			return router.SphereOfAction == 0 && graph.NodeCount + graph.EdgeCount >= this.ActivationThreshold;
 		}
 		private sealed class YThenXComparer : IComparer
 		{
@@ -546,7 +547,7 @@ namespace OrthogonalRouting
 			{
 				// Sorts by the main axis first and breaks ties on the other axis, so the order is
 				// fixed for nodes that share a coordinate.
-				double difference = this.sortByX ? (this.graph.vmethod_58((Vertex)x) - this.graph.vmethod_58((Vertex)y)) : (this.graph.vmethod_59((Vertex)x) - this.graph.vmethod_59((Vertex)y));
+				double difference = this.sortByX ? (this.graph.GetX((Vertex)x) - this.graph.GetX((Vertex)y)) : (this.graph.GetY((Vertex)x) - this.graph.GetY((Vertex)y));
 				if (difference > 0.0)
 				{
 					return 1;
@@ -555,7 +556,7 @@ namespace OrthogonalRouting
 				{
 					return -1;
 				}
-				difference = (!this.sortByX ? (this.graph.vmethod_58((Vertex)x) - this.graph.vmethod_58((Vertex)y)) : (this.graph.vmethod_59((Vertex)x) - this.graph.vmethod_59((Vertex)y)));
+				difference = (!this.sortByX ? (this.graph.GetX((Vertex)x) - this.graph.GetX((Vertex)y)) : (this.graph.GetY((Vertex)x) - this.graph.GetY((Vertex)y)));
 				if (difference > 0.0)
 				{
 					return 1;

@@ -54,7 +54,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
 
   private ILayoutStep CreateOrthogonalEdgeRouter()
   {
-    OrthogonalEdgeRouter router = new OrthogonalEdgeRouter();
+    OrthogonalRouting.OrthogonalEdgeRouter router = new OrthogonalRouting.OrthogonalEdgeRouter();
     router.SphereOfAction = Stroke.Parallel;
     router.LocalCrossingMinimization = true;
     router.MinimumDistance = 4.0;
@@ -111,7 +111,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
     NodeList fixedNodes = new NodeList();
     this.VisitGroups(groupTree, (FixedGroupLayoutStage.IGroupVisitor) new FixedGroupLayoutStage.GroupNodeVisitor(this, fixedGroups, fixedNodes, allFixed, groupTree, graph));
     NodeList nodes = new NodeList();
-    INodeCursor fixedCursor = fixedNodes.GetCursor();
+    INodeCursor fixedCursor = fixedNodes.GetNodeCursor();
     while (fixedCursor.IsValid)
     {
       // The descendants of fixed groups are hidden from the graph so the core layouter sees each
@@ -119,7 +119,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       nodes.AddAll(groupTree.GetDescendants(fixedCursor.Node));
       fixedCursor.Advance();
     }
-    INodeCursor nodeCursor = nodes.GetCursor();
+    INodeCursor nodeCursor = nodes.GetNodeCursor();
     while (nodeCursor.IsValid)
     {
       this.graphMutator.AddVertex(nodeCursor.Node);
@@ -141,7 +141,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
     {
       if (this.savedGroupFlags == null)
         return;
-      graph.AddDataProvider(DataKeys.GroupDpKey, (ITypedAccessor) new FixedGroupLayoutStage.GroupEdgeFilter(this, fixedGroups));
+      graph.SetDataProvider(DataKeys.GroupDpKey, (ITypedAccessor) new FixedGroupLayoutStage.GroupEdgeFilter(this, fixedGroups));
     }
   }
 
@@ -153,17 +153,17 @@ internal class FixedGroupLayoutStage : LayoutStageBase
   {
     if (this.savedGroupFlags != null)
     {
-      graph.AddDataProvider(DataKeys.GroupDpKey, this.savedGroupFlags);
+      graph.SetDataProvider(DataKeys.GroupDpKey, this.savedGroupFlags);
       this.savedGroupFlags = (ITypedAccessor) null;
     }
     if (this.savedNodeIds != null)
     {
-      graph.AddDataProvider(DataKeys.NodeIdDpKey, this.savedNodeIds);
+      graph.SetDataProvider(DataKeys.NodeIdDpKey, this.savedNodeIds);
       this.savedNodeIds = (ITypedAccessor) null;
     }
     if (this.savedParentNodeIds != null)
     {
-      graph.AddDataProvider(DataKeys.ParentNodeIdDpKey, this.savedParentNodeIds);
+      graph.SetDataProvider(DataKeys.ParentNodeIdDpKey, this.savedParentNodeIds);
       this.savedParentNodeIds = (ITypedAccessor) null;
     }
     // Hidden nodes are reinserted before the visitor moves them back to their offsets.
@@ -178,7 +178,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       Point2 sourcePoint = graph.GetSourcePointAbs(edge);
       // Reattaching an edge changes its endpoint node, so the absolute port point is saved and set
       // again to keep it in place.
-      graph.ChangeEdge(edge, (Vertex) this.originalSources.Get((object) edge), edge.Target);
+      graph.SetEdgeEnds(edge, (Vertex) this.originalSources.Get((object) edge), edge.Target);
       graph.SetSourcePointAbs(edge, sourcePoint);
       markedEdges.SetBool((object) edge, true);
     }
@@ -187,7 +187,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
     {
       Edge edge = (Edge) targetIterator.Next();
       Point2 targetPoint = graph.GetTargetPointAbs(edge);
-      graph.ChangeEdge(edge, edge.Source, (Vertex) this.originalTargets.Get((object) edge));
+      graph.SetEdgeEnds(edge, edge.Source, (Vertex) this.originalTargets.Get((object) edge));
       graph.SetTargetPointAbs(edge, targetPoint);
       markedEdges.SetBool((object) edge, true);
     }
@@ -209,12 +209,12 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       ITypedAccessor selectedEdges = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
       // The router works only on selected edges, so the reattached edges temporarily replace the
       // caller's selection, which is then restored afterwards.
-      graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, (ITypedAccessor) markedEdges);
+      graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, (ITypedAccessor) markedEdges);
       this.OrthogonalEdgeRouter.Apply(graph);
       if (selectedEdges == null)
         graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
       else
-        graph.AddDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
+        graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, selectedEdges);
     }
     else if (this.routingStyle == (sbyte) 0)
     {
@@ -237,7 +237,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       }
     }
     groupTree.Dispose();
-    graph.DisposeEdgeMap(markedEdges);
+    graph.RegisterEdgeMap(markedEdges);
     this.graphMutator = (GraphMutator) null;
     this.originalSources = (IMap) null;
     this.originalTargets = (IMap) null;
@@ -256,7 +256,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
   private void VisitGroups(GroupTree groupTree, FixedGroupLayoutStage.IGroupVisitor visitor)
   {
     NodeList nodes = new NodeList();
-    INodeCursor rootCursor = groupTree.GetChildren(groupTree.Root).GetCursor();
+    INodeCursor rootCursor = groupTree.GetChildren(groupTree.Root).GetNodeCursor();
     while (rootCursor.IsValid)
     {
       Vertex node = rootCursor.Node;
@@ -273,7 +273,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
       }
       else
       {
-        INodeCursor childCursor = groupTree.GetChildren(node).GetCursor();
+        INodeCursor childCursor = groupTree.GetChildren(node).GetNodeCursor();
         childCursor.Reset();
         while (childCursor.IsValid)
         {
@@ -337,7 +337,7 @@ internal class FixedGroupLayoutStage : LayoutStageBase
     /// </summary>
     public void Visit(Vertex node)
     {
-      IEdgeCursor inCursor = this.groupTree.GetEdgesGoingIn(node).GetCursor();
+      IEdgeCursor inCursor = this.groupTree.GetEdgesGoingIn(node).GetCursor2();
       while (inCursor.IsValid)
       {
         Edge edge = inCursor.Edge;
@@ -345,12 +345,12 @@ internal class FixedGroupLayoutStage : LayoutStageBase
         {
           this.stage.originalTargets.Put((object) edge, (object) edge.Target);
           Point2 targetPoint = this.graph.GetTargetPointAbs(edge);
-          this.graph.ChangeEdge(edge, edge.Source, node);
+          this.graph.SetEdgeEnds(edge, edge.Source, node);
           this.graph.SetTargetPointAbs(edge, targetPoint);
         }
         inCursor.Advance();
       }
-      IEdgeCursor outCursor = this.groupTree.GetEdgesGoingOut(node).GetCursor();
+      IEdgeCursor outCursor = this.groupTree.GetEdgesGoingOut(node).GetCursor2();
       while (outCursor.IsValid)
       {
         Edge edge = outCursor.Edge;
@@ -358,13 +358,13 @@ internal class FixedGroupLayoutStage : LayoutStageBase
         {
           this.stage.originalSources.Put((object) edge, (object) edge.Source);
           Point2 sourcePoint = this.graph.GetSourcePointAbs(edge);
-          this.graph.ChangeEdge(edge, node, edge.Target);
+          this.graph.SetEdgeEnds(edge, node, edge.Target);
           this.graph.SetSourcePointAbs(edge, sourcePoint);
         }
         outCursor.Advance();
       }
       NodeList internalNodesList = this.groupTree.GetDescendants(node);
-      RectangleBase boundingBox = LayoutUtilities.GetNodesBounds(this.graph, internalNodesList.GetCursor());
+      RectangleBase boundingBox = LayoutUtilities.GetNodesBounds(this.graph, internalNodesList.GetNodeCursor());
       // Offset of the contents' bounding box from the group's top-left corner. For example, a
       // group at (100, 100) with contents starting at (110, 120) gives (10, 20).
       Point2 offset = new Point2(boundingBox.X - this.graph.GetX(node), boundingBox.Y - this.graph.GetY(node));
@@ -415,10 +415,10 @@ internal class FixedGroupLayoutStage : LayoutStageBase
     {
       NodeList internalNodesList = this.groupTree.GetDescendants(node);
       Point2 offset = (Point2) this.stage.groupOffsets.Get((object) node);
-      RectangleBase boundingBox = LayoutUtilities.GetNodesBounds(this.graph, internalNodesList.GetCursor());
+      RectangleBase boundingBox = LayoutUtilities.GetNodesBounds(this.graph, internalNodesList.GetNodeCursor());
       // Translates the contents so that their bounding box again sits at the stored offset from
       // the group's new position.
-      LayoutUtilities.TranslateNodesAndInnerEdges(this.graph, internalNodesList.GetCursor(), this.graph.GetX(node) + offset.XCoord - boundingBox.X, this.graph.GetY(node) + offset.YCoord - boundingBox.Y);
+      LayoutUtilities.TranslateNodesAndInnerEdges(this.graph, internalNodesList.GetNodeCursor(), this.graph.GetX(node) + offset.XCoord - boundingBox.X, this.graph.GetY(node) + offset.YCoord - boundingBox.Y);
     }
 
     private sealed class AcceptAllItems : DataProviderBase2

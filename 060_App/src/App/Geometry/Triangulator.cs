@@ -101,7 +101,7 @@ namespace App.Geometry
 			int flipCount = 0;
 			while (!pending.Empty)
 			{
-				Edge current = pending.PopEdge();
+				Edge current = pending.RemoveLastEdge();
 				Edge twin = (Edge)reverseEdges.GetValue(current);
 				if (onHull[current.Index] || onHull[twin.Index])
 				{

@@ -46,9 +46,10 @@ namespace App.Maps {
 		private readonly int mask;
 
 		/// <summary>
-		/// The inset between label and node box defaults to 4.0.
+		/// The inset between label and node box defaults to 4.0; the candidates to the eight positions
+		/// outside the box (bits 1 to 128).
 		/// </summary>
-		public CandidateLabelModel() : this(ViewFlags.DefaultCandidates)
+		public CandidateLabelModel() : this((ViewFlags)255)
 		{
 		}
 

@@ -42,11 +42,11 @@ namespace App.Maps
 				candidate = labelCandidate;
 				if (HasSidePlacement())
 				{
-					placementModel = new SegmentLabelModel(Anchor.Side);
+					placementModel = new SegmentLabelModel(Anchor.VerticalLayers);
 				}
 				else
 				{
-					placementModel = new SegmentLabelModel(Anchor.Center);
+					placementModel = new SegmentLabelModel(Anchor.HorizontalLayers);
 				}
 			}
 
@@ -254,7 +254,7 @@ namespace App.Maps
 					{
 						IEdgeLabelHolder label = resultLabels[j];
 						INodeLabelModel labelModel = label.LabelModel;
-						Point2 position = labelModel.ComputePosition(new Extent(resultCandidate.Width, resultCandidate.Height), mappedGraph.GetEdgeLayoutFor(mappedEdge), mappedGraph.GetNodeLayoutFor(mappedEdge.Source), mappedGraph.GetNodeLayoutFor(mappedEdge.Target), label.ModelParameter);
+						Point2 position = labelModel.ComputePosition(new Extent(resultCandidate.Width, resultCandidate.Height), mappedGraph.GetEdgeLayout(mappedEdge), mappedGraph.GetNodeLayout(mappedEdge.Source), mappedGraph.GetNodeLayout(mappedEdge.Target), label.ModelParameter);
 						// The result is stored as an absolute position rather than a centre offset
 						// like the one the translator writes.
 						resultCandidate.SetPosition(position.XCoord, position.YCoord);

@@ -23,7 +23,7 @@ namespace App.Maps
 			var sourcePoints = MapFactory.CreateDefaultWritableNodeMap();
 			var targetPoints = MapFactory.CreateDefaultWritableNodeMap();
 			var cursor = graph.GetEdgeCursor();
-			while (cursor.Ok)
+			while (cursor.IsValid)
 			{
 				var edge = cursor.Edge;
 				if (sourceSides != null)
@@ -44,13 +44,13 @@ namespace App.Maps
 						targetPoints.SetObject(edge, graph.GetTargetPointRel(edge));
 					}
 				}
-				cursor.imethod_0();
+				cursor.Advance();
 			}
 			// Restoring happens after the core layout, so the saved points overwrite whatever the
 			// layout produced.
 			LayoutCore(graph);
 			var restoreCursor = graph.GetEdgeCursor();
-			while (restoreCursor.Ok)
+			while (restoreCursor.IsValid)
 			{
 				var edge = restoreCursor.Edge;
 				Point2 point;
@@ -62,7 +62,7 @@ namespace App.Maps
 				{
 					graph.SetTargetPointRel(edge, point);
 				}
-				restoreCursor.imethod_0();
+				restoreCursor.Advance();
 			}
 		}
 	}
