@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using GraphLayout;
 namespace FlowSupport {
     /// <summary>
     /// Adds memoized subtree costs to the embedder. CachedCosts is indexed by node rank, and -1

@@ -21,7 +21,8 @@ namespace Genealogy
 		{
 			sequenceMemento = null;
 			HideGroupNodes = false;
-			((PartitionOrientationStage)OrientationLayouter).MirrorMask = GroupFlags.Flag3 | GroupFlags.Flag4;
+			// The mask bits 4 and 8: mirrored when laid out bottom to top or right to left (PartitionOrientationStage.HasMirrorFlag).
+			((PartitionOrientationStage)OrientationLayouter).MirrorMask = GroupFlags.Label | GroupFlags.Edge;
 			topLayouter = null;
 		}
 
@@ -130,7 +131,7 @@ namespace Genealogy
 				return false;
 			}
 
-			INodeCursor iTR = graph.GetNodes();
+			INodeCursor iTR = graph.GetNodeCursor();
 
 			while (iTR.IsValid)
 			{
@@ -208,7 +209,7 @@ namespace Genealogy
 			{
 				affectedEdges = graph.CreateEdgeMap();
 				bool hasAffectedEdges = false;
-				IEdgeCursor iteEMem = graph.GetEdges();
+				IEdgeCursor iteEMem = graph.GetEdgeCursor();
 				while (iteEMem.IsValid)
 				{
 					Edge edge = iteEMem.Edge;
@@ -233,7 +234,7 @@ namespace Genealogy
 					affectedEdges = null;
 				}
 
-				INodeCursor iteNMem = graph.GetNodes();
+				INodeCursor iteNMem = graph.GetNodeCursor();
 				while (iteNMem.IsValid)
 				{
 					Vertex individualNode = iteNMem.Node;
@@ -269,7 +270,7 @@ namespace Genealogy
 			if (familyNodeMap != null)
 			{
 				GroupTree parentMap = new GroupTree(graph);
-				INodeCursor itNMem = graph.GetNodes();
+				INodeCursor itNMem = graph.GetNodeCursor();
 				while (itNMem.IsValid)
 				{
 					Vertex individualNode = itNMem.Node;
@@ -305,7 +306,7 @@ namespace Genealogy
 
 						if (parentCollection.Count == 0)
 						{
-							Vertex masterNode = parentMap.GetChildren(individualNode).FirstNode();
+							Vertex masterNode = parentMap.GetChildren(individualNode).GetFirstNode();
 							parentIds.SetObject(individualNode, dummyNodeMap.GetValue(masterNode));
 							nodeIds.SetObject(individualNode, parentNodeMap.GetValue(masterNode));
 						}
@@ -427,7 +428,7 @@ namespace Genealogy
 			LayoutStageBase familyTreePostProcessor = new FamilyTreeStage(graphEraser, familyNodeMap, familyFlags, parentIds, nodeIds, TopLayouter);
 			LayouterSelector genealogyLayouter = new LayouterSelector();
 			genealogyLayouter.CoreLayouter = familyTreePostProcessor;
-			CompositeLayouter placesLayouter = new CompositeLayouter(genealogyLayouter);
+			GroupLayouting.CompositeLayouter placesLayouter = new GroupLayouting.CompositeLayouter(genealogyLayouter);
 
 			try
 			{
@@ -499,7 +500,7 @@ namespace Genealogy
 
 			CreateGroups(graph, nodePlacer);
 
-			INodeCursor itNMem = graph.GetNodes();
+			INodeCursor itNMem = graph.GetNodeCursor();
 			while (itNMem.IsValid)
 			{
 				Vertex node = itNMem.Node;
@@ -595,7 +596,7 @@ namespace Genealogy
 			layouterMap = graph.CreateNodeMap();
 			groupInsets = graph.CreateNodeMap();
 
-			INodeCursor itNMem = graph.GetNodes();
+			INodeCursor itNMem = graph.GetNodeCursor();
 			while (itNMem.IsValid)
 			{
 				NodeList collection = new NodeList();
@@ -1067,7 +1068,7 @@ namespace Genealogy
 				{
 					Vertex male = null;
 					Vertex female = null;
-					INodeCursor itNMem = graph.GetNodes();
+					INodeCursor itNMem = graph.GetNodeCursor();
 
 					while (itNMem.IsValid)
 					{
@@ -1128,7 +1129,7 @@ namespace Genealogy
 				NodeList list2 = new NodeList();
 				NodeList list3 = new NodeList();
 
-				INodeCursor itNMem1 = graph.GetNodes();
+				INodeCursor itNMem1 = graph.GetNodeCursor();
 				while (itNMem1.IsValid)
 				{
 					Vertex node1 = itNMem1.Node;
@@ -1198,7 +1199,7 @@ namespace Genealogy
 				{
 					for (int i = 0; i < collection3.Count; i++)
 					{
-						IRectangle item2 = graph.GetNodeLayout(collection3.GetAt(i));
+						IRectangle item2 = graph.GetNodeLayout((Vertex)collection3.GetAt(i));
 						if (layouter.alignment == 1)
 						{
 							item2.SetLocation(item2.X, -(item2.Height - minHeight / 2));

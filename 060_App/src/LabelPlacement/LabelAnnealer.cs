@@ -5,6 +5,7 @@ using App.Maps;
 using LabelPlacement;
 using Algorithms;
 using zaldaNia.yFiles.Algorithms;
+using ICursor = GraphAlgorithms.ICursor;
 
 namespace LabelPlacement
 {
@@ -132,7 +133,7 @@ namespace LabelPlacement
 			for (int i = 0; i < this.groups.Length; i++)
 			{
 				RouteGroup group = this.groups[i];
-				ObjectLinkedList items = group.Items();
+				ObjectLinkedList items = group.Items;
 				this.candidates[i] = new Vertex[items.Count];
 				int index = 0;
 				ICursor cursor = items.GetCursor();
@@ -205,7 +206,7 @@ namespace LabelPlacement
 		private Vertex FindPropagatedCandidate(RouteGroup group)
 		{
 			PlacedLabel found = null;
-			ICursor cursor = group.Items().GetCursor();
+			ICursor cursor = group.Items.GetCursor();
 			while (cursor.IsValid)
 			{
 				PlacedLabel label = (PlacedLabel)cursor.Current;
@@ -230,8 +231,8 @@ namespace LabelPlacement
 		private double GetCandidateCost(Vertex node)
 		{
 			double cost = 0.0;
-			PlacedLabel label = (PlacedLabel)this.nodeToLabel.GetValue(node);
-			if (label.OverlapPenalty > 0.0 && this.OptimizationStrategy == Mode.CountOverlaps)
+			PlacedLabel label = (PlacedLabel)this.nodeLabels.GetValue(node);
+			if (label.OverlapPenalty > 0.0 && this.OptimizationStrategy == Mode.Tertiary)
 			{
 				cost = 1.0;
 			}
@@ -259,20 +260,20 @@ namespace LabelPlacement
 						Vertex other = edge.GetOpposite(node);
 						if (this.selectedMap.GetBoolValue(other))
 						{
-							if (this.OptimizationStrategy == Mode.CountOverlaps)
+							if (this.OptimizationStrategy == Mode.Tertiary)
 							{
 								this.conflictCosts[i] += 1.0;
 							}
 							else
 							{
-								double weight = this.edgeWeights.GetDoubleValue(edge) * this.EdgeWeight();
+								double weight = this.edgeCosts.GetDoubleValue(edge) * this.EdgeWeight();
 								this.conflictCosts[i] += weight;
 								total += weight;
 							}
 						}
 						cursor.Advance();
 					}
-					if (this.conflictCosts[i] > 0.0 && this.OptimizationStrategy == Mode.CountOverlaps)
+					if (this.conflictCosts[i] > 0.0 && this.OptimizationStrategy == Mode.Tertiary)
 					{
 						total += 1.0;
 					}
@@ -342,10 +343,10 @@ namespace LabelPlacement
 						Vertex other = edge.GetOpposite(previous);
 						if (this.selectedMap.GetBoolValue(other))
 						{
-							int otherGroup = this.nodeToGroup.GetIntValue(other);
+							int otherGroup = this.nodeItemIndex.GetIntValue(other);
 							if (otherGroup != groupIndex)
 							{
-								double weight = this.edgeWeights.GetDoubleValue(edge) * this.EdgeWeight();
+								double weight = this.edgeCosts.GetDoubleValue(edge) * this.EdgeWeight();
 								this.conflictCosts[otherGroup] -= weight;
 								this.conflictCosts[groupIndex] -= weight;
 								this.totalCost -= 2.0 * weight;
@@ -360,10 +361,10 @@ namespace LabelPlacement
 						Vertex other = edge.GetOpposite(candidate);
 						if (this.selectedMap.GetBoolValue(other))
 						{
-							int otherGroup = this.nodeToGroup.GetIntValue(other);
+							int otherGroup = this.nodeItemIndex.GetIntValue(other);
 							if (otherGroup != groupIndex)
 							{
-								double weight = this.edgeWeights.GetDoubleValue(edge) * this.EdgeWeight();
+								double weight = this.edgeCosts.GetDoubleValue(edge) * this.EdgeWeight();
 								this.conflictCosts[otherGroup] += weight;
 								this.conflictCosts[groupIndex] += weight;
 								this.totalCost += 2.0 * weight;
@@ -393,10 +394,10 @@ namespace LabelPlacement
 								Vertex other = edge.GetOpposite(previous);
 								if (this.selectedMap.GetBoolValue(other))
 								{
-									int otherGroup = this.nodeToGroup.GetIntValue(other);
+									int otherGroup = this.nodeItemIndex.GetIntValue(other);
 									if (otherGroup != groupIndex)
 									{
-										this.conflictCosts[otherGroup] += this.edgeWeights.GetDoubleValue(edge) * this.EdgeWeight();
+										this.conflictCosts[otherGroup] += this.edgeCosts.GetDoubleValue(edge) * this.EdgeWeight();
 									}
 								}
 								restoreEdges.Advance();
@@ -408,10 +409,10 @@ namespace LabelPlacement
 								Vertex other = edge.GetOpposite(candidate);
 								if (this.selectedMap.GetBoolValue(other))
 								{
-									int otherGroup = this.nodeToGroup.GetIntValue(other);
+									int otherGroup = this.nodeItemIndex.GetIntValue(other);
 									if (otherGroup != groupIndex)
 									{
-										this.conflictCosts[otherGroup] -= this.edgeWeights.GetDoubleValue(edge) * this.EdgeWeight();
+										this.conflictCosts[otherGroup] -= this.edgeCosts.GetDoubleValue(edge) * this.EdgeWeight();
 									}
 								}
 								revertEdges.Advance();
@@ -438,7 +439,7 @@ namespace LabelPlacement
 		/// </summary>
 		internal virtual bool TryMoves(Vertex[] assignment, double temperature, int groupCount)
 		{
-			if (this.OptimizationStrategy != Mode.CountOverlaps)
+			if (this.OptimizationStrategy != Mode.Tertiary)
 			{
 				return this.TryWeightedMoves(assignment, temperature, groupCount);
 			}
@@ -472,7 +473,7 @@ namespace LabelPlacement
 							Vertex neighbor = previousNeighbors.Node;
 							if (this.selectedMap.GetBoolValue(neighbor) && neighbor != previous)
 							{
-								int otherGroup = this.nodeToGroup.GetIntValue(neighbor);
+								int otherGroup = this.nodeItemIndex.GetIntValue(neighbor);
 								if (otherGroup != groupIndex)
 								{
 									this.conflictCosts[otherGroup] -= 1.0;
@@ -493,7 +494,7 @@ namespace LabelPlacement
 							Vertex neighbor = candidateNeighbors.Node;
 							if (this.selectedMap.GetBoolValue(neighbor) && neighbor != candidate)
 							{
-								int otherGroup = this.nodeToGroup.GetIntValue(neighbor);
+								int otherGroup = this.nodeItemIndex.GetIntValue(neighbor);
 								if (otherGroup != groupIndex)
 								{
 									this.conflictCosts[otherGroup] += 1.0;
@@ -534,7 +535,7 @@ namespace LabelPlacement
 								while (restoreNeighbors.IsValid)
 								{
 									Vertex neighbor = restoreNeighbors.Node;
-									int otherGroup = this.nodeToGroup.GetIntValue(neighbor);
+									int otherGroup = this.nodeItemIndex.GetIntValue(neighbor);
 									if (otherGroup != groupIndex && this.selectedMap.GetBoolValue(neighbor))
 									{
 										this.conflictCosts[otherGroup] += 1.0;
@@ -545,7 +546,7 @@ namespace LabelPlacement
 								while (revertNeighbors.IsValid)
 								{
 									Vertex neighbor = revertNeighbors.Node;
-									int otherGroup = this.nodeToGroup.GetIntValue(neighbor);
+									int otherGroup = this.nodeItemIndex.GetIntValue(neighbor);
 									if (otherGroup != groupIndex && this.selectedMap.GetBoolValue(neighbor))
 									{
 										this.conflictCosts[otherGroup] -= 1.0;

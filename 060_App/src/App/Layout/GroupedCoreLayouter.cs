@@ -15,7 +15,7 @@ namespace App.Layout
 		/// </summary>
 		public GroupedCoreLayouter(ILayoutStep core)
 		{
-			compositeLayouter = new CompositeLayouter();
+			compositeLayouter = new GroupLayouting.CompositeLayouter();
 			ShuffleLayouter = core;
 		}
 
@@ -60,6 +60,6 @@ namespace App.Layout
 			}
 		}
 
-		private CompositeLayouter compositeLayouter;
+		private GroupLayouting.CompositeLayouter compositeLayouter;
 	}
 }

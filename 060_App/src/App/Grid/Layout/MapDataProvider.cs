@@ -11,7 +11,7 @@ namespace App.Grid.Layout
 	{
 		private ITypedAccessor dataProvider;
 
-		private IPropertySetter accessor;
+		private IBackingMap accessor;
 
 		private ValueAccessor valueAccessor;
 
@@ -27,7 +27,7 @@ namespace App.Grid.Layout
 		{
 		}
 
-		public MapDataProvider(IPropertySetter acc, ITypedAccessor dp)
+		public MapDataProvider(IBackingMap acc, ITypedAccessor dp)
 		{
 			valueAccessor = new ValueAccessor(this);
 			dataProvider = dp;
@@ -87,7 +87,7 @@ namespace App.Grid.Layout
 				{
 					if (node != null && owner.accessor != null)
 					{
-						owner.accessor.SetIndex(node, value);
+						owner.accessor.SetInt(node, value);
 						return;
 					}
 					throw new InvalidOperationException();

@@ -107,17 +107,17 @@ namespace App.Grid.Layout
             Vertex node2
             )
         {
-            // A null node stands for an edge or border position, and a context node beside it
+            // A null node stands for an edge or border position, and a bend node (an edge point) beside it
             // keeps only the edge-to-edge gap.
             if (node1 == null || node2 == null)
             {
                 if (node1 != null &&
-                    diagramDesign.GetNodeInfo(node1).Type == NodeKind.visNodeContext)
+                    diagramDesign.GetNodeInfo(node1).Type == NodeKind.Bend)
                 {
                     return Edge2EdgeDistance;
                 }
                 if (node2 != null &&
-                    diagramDesign.GetNodeInfo(node2).Type == NodeKind.visNodeContext)
+                    diagramDesign.GetNodeInfo(node2).Type == NodeKind.Bend)
                 {
                     return Edge2EdgeDistance;
                 }

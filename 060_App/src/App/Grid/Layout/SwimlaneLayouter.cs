@@ -262,7 +262,7 @@ namespace App.Grid.Layout
 				mutator.ProcessPending();
 				if (orderSwimlanesFromSketch)
 				{
-					swimlaneNodes.Sort(comparer);
+					swimlaneNodes.SortWith(comparer);
 				}
 				double maxHeight = 0.0;
 				INodeCursor heightCursor = swimlaneNodes.GetNodeCursor();
@@ -327,7 +327,7 @@ namespace App.Grid.Layout
 				// first one.
 				if (usedSwimlanes.Count != swimlaneNodes.Count && orderSwimlanesFromSketch)
 				{
-					swimlaneNodes.Sort(comparer);
+					swimlaneNodes.SortWith(comparer);
 					double pendingWidth = 0.0;
 					SwimlaneLane previousLane = null;
 					INodeCursor orderCursor = swimlaneNodes.GetNodeCursor();
