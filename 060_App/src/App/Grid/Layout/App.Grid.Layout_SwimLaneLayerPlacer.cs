@@ -155,7 +155,7 @@ namespace App.Grid.Layout
 		private static bool IsZeroWidthBend(INodeLookup nodeLookup, Vertex node)
 		{
 			// A bend node with zero width; chains of these form long edge segments.
-			if (((LayoutGraph)node.Graph).vmethod_61(node) == 0.0 && nodeLookup.GetNodeInfo(node).Type == NodeKind.const_1)
+			if (((LayoutGraph)node.Graph).GetWidth(node) == 0.0 && nodeLookup.GetNodeInfo(node).Type == NodeKind.Bend)
 			{
 				return true;
 			}
@@ -165,9 +165,9 @@ namespace App.Grid.Layout
 		private static bool IsGroupBorderNode(INodeLookup nodeLookup, Vertex node)
 		{
 			NodeKind type = nodeLookup.GetNodeInfo(node).Type;
-			if (type != NodeKind.const_12)
+			if (type != NodeKind.GroupBegin)
 			{
-				return type == NodeKind.const_13;
+				return type == NodeKind.GroupEnd;
 			}
 			return true;
 		}
@@ -352,7 +352,7 @@ namespace App.Grid.Layout
 			ChainLink cell = nodes.FirstCell;
 			while (cell != null)
 			{
-				double height = graph.vmethod_62((Vertex)cell.Info);
+				double height = graph.GetHeight((Vertex)cell.Info);
 				maxHeight = Math.Max(maxHeight, height);
 				cell = cell.GetPrevious();
 			}
@@ -365,12 +365,12 @@ namespace App.Grid.Layout
 			while (cell != null)
 			{
 				Vertex node = (Vertex)cell.Info;
-				double height = graph.vmethod_62((Vertex)cell.Info);
+				double height = graph.GetHeight((Vertex)cell.Info);
 				double alignment = this.GetLayerAlignment(graph, nodeLookup, node, layerIndex, layerHeight);
 				// Alignment 0 puts the node at the layer top, 1 at the bottom; e.g. height 20 in a
 				// 50-high layer at 0.5 gives top + 15.
 				double nodeTop = layerTop + alignment * (layerHeight - height);
-				graph.vmethod_66(node, graph.vmethod_55(node), nodeTop + height * 0.5);
+				graph.SetCenter(node, graph.GetCenterX(node), nodeTop + height * 0.5);
 				cell = cell.GetPrevious();
 			}
 		}
@@ -384,7 +384,7 @@ namespace App.Grid.Layout
 			{
 				ILayerList layer = layers.GetLayer(i);
 				// Layers of other types are stacked as usual below the current top.
-				if (layer.Type != NodeKind.const_0)
+				if (layer.Type != Level.Append)
 				{
 					double height = this.GetLayerHeight(graph, nodeLookup, layer);
 					height = Math.Max(height, this.GetMaxNodeHeight(graph, layer.List));
@@ -403,14 +403,14 @@ namespace App.Grid.Layout
 				while (cell != null)
 				{
 					Vertex node = (Vertex)cell.Info;
-					double nodeHeight = graph.vmethod_62(node);
+					double nodeHeight = graph.GetHeight(node);
 					if (this.IsIncrementalNode(graph, nodeLookup, node, true))
 					{
 						if (nextFixed == null)
 						{
 							nextFixed = cell;
 						}
-						double nodeTop = graph.vmethod_59(node);
+						double nodeTop = graph.GetY(node);
 						minY = Math.Min(minY, nodeTop);
 						maxY = Math.Max(maxY, nodeTop + nodeHeight);
 					}
@@ -454,7 +454,7 @@ namespace App.Grid.Layout
 				double fallbackY;
 				if (nextFixed != null)
 				{
-					fallbackY = graph.vmethod_56((Vertex)nextFixed.Info) + offset;
+					fallbackY = graph.GetCenterY((Vertex)nextFixed.Info) + offset;
 				}
 				else
 				{
@@ -471,16 +471,16 @@ namespace App.Grid.Layout
 						{
 							nextFixed = nextFixed.GetPrevious();
 						}
-						fallbackY = ((nextFixed == null) ? (graph.vmethod_56((Vertex)currentFixed.Info) + offset) : (0.5 * (graph.vmethod_56((Vertex)nextFixed.Info) + graph.vmethod_56((Vertex)currentFixed.Info)) + offset));
+						fallbackY = ((nextFixed == null) ? (graph.GetCenterY((Vertex)currentFixed.Info) + offset) : (0.5 * (graph.GetCenterY((Vertex)nextFixed.Info) + graph.GetCenterY((Vertex)currentFixed.Info)) + offset));
 					}
 					Vertex node = (Vertex)current.Info;
 					if (this.IsIncrementalNode(graph, nodeLookup, node, true))
 					{
-						graph.vmethod_66(node, graph.vmethod_55(node), graph.vmethod_56(node) + offset);
+						graph.SetCenter(node, graph.GetCenterX(node), graph.GetCenterY(node) + offset);
 					}
 					else
 					{
-						double nodeHeight = graph.vmethod_62((Vertex)current.Info);
+						double nodeHeight = graph.GetHeight((Vertex)current.Info);
 						double alignment = this.GetLayerAlignment(graph, nodeLookup, node, i, layerHeight);
 						double nodeTop;
 						// Nodes lower than 1 take the y of the nearest fixed nodes (halfway
@@ -493,7 +493,7 @@ namespace App.Grid.Layout
 						{
 							nodeTop = top + alignment * (layerHeight - nodeHeight);
 						}
-						graph.vmethod_66(node, graph.vmethod_55(node), nodeTop + nodeHeight * 0.5);
+						graph.SetCenter(node, graph.GetCenterX(node), nodeTop + nodeHeight * 0.5);
 					}
 					current = current.GetPrevious();
 				}
@@ -510,7 +510,7 @@ namespace App.Grid.Layout
 			INodeDescriptor info = nodeLookup.GetNodeInfo(node);
 			if (verticalPlacement)
 			{
-				if (info != null && info.Type == NodeKind.const_0)
+				if (info != null && info.Type == NodeKind.Normal)
 				{
 					// For vertical placement both const_5 and const_3 hints count as fixed; for
 					// horizontal placement const_4 and const_3.
@@ -522,7 +522,7 @@ namespace App.Grid.Layout
 				}
 				return false;
 			}
-			if (info != null && info.Type == NodeKind.const_0)
+			if (info != null && info.Type == NodeKind.Normal)
 			{
 				if (info.IncrementalHint.Type != Bend.const_4)
 				{
@@ -796,7 +796,7 @@ namespace App.Grid.Layout
 					if (SwimLaneLayerPlacer.IsGroupBorderNode(nodeLookup, node))
 					{
 						INodeDescriptor borderInfo = nodeLookup.GetNodeInfo(node);
-						if (borderInfo.Type == NodeKind.const_12)
+						if (borderInfo.Type == NodeKind.GroupBegin)
 						{
 							Vertex groupLeft = (Vertex)groupLeftVertices.Get(borderInfo.AssociatedNode);
 							if (groupLeft == null)
@@ -856,7 +856,7 @@ namespace App.Grid.Layout
 							Edge inEdge = node.FirstInEdge;
 							while (inEdge != null)
 							{
-								upperPortX = Math.Min(upperPortX, graph.imethod_6(inEdge).TargetPoint.double_0);
+								upperPortX = Math.Min(upperPortX, graph.GetEdgeLayout(inEdge).TargetPoint.XCoord);
 								inEdge = inEdge.NextInEdge;
 							}
 						}
@@ -865,7 +865,7 @@ namespace App.Grid.Layout
 							Edge outEdge = node.FirstOutEdge;
 							while (outEdge != null)
 							{
-								lowerPortX = Math.Min(lowerPortX, graph.imethod_6(outEdge).SourcePoint.double_0);
+								lowerPortX = Math.Min(lowerPortX, graph.GetEdgeLayout(outEdge).SourcePoint.XCoord);
 								outEdge = outEdge.NextOutEdge;
 							}
 						}
@@ -879,11 +879,11 @@ namespace App.Grid.Layout
 								double portX;
 								if (sameLayerEdge.Source == node)
 								{
-									portX = graph.imethod_6(sameLayerEdge).SourcePoint.double_0;
+									portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XCoord;
 								}
 								else
 								{
-									portX = graph.imethod_6(sameLayerEdge).TargetPoint.double_0;
+									portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XCoord;
 								}
 								IEdgeDescriptor edgeInfo = nodeLookup.GetEdgeInfo(sameLayerEdge);
 								if (edgeInfo != null)
@@ -950,7 +950,7 @@ namespace App.Grid.Layout
 								Edge inEdge = lastUpperPortNode.FirstInEdge;
 								while (inEdge != null)
 								{
-									maxPortX = Math.Max(maxPortX, graph.imethod_6(inEdge).TargetPoint.double_0);
+									maxPortX = Math.Max(maxPortX, graph.GetEdgeLayout(inEdge).TargetPoint.XCoord);
 									inEdge = inEdge.NextInEdge;
 								}
 								ChainLink sameLayerCell = nodeLookup.GetNodeInfo(lastUpperPortNode).FirstSameLayerEdgeCell;
@@ -960,11 +960,11 @@ namespace App.Grid.Layout
 									double portX;
 									if (sameLayerEdge.Source == node)
 									{
-										portX = graph.imethod_6(sameLayerEdge).SourcePoint.double_0;
+										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XCoord;
 									}
 									else
 									{
-										portX = graph.imethod_6(sameLayerEdge).TargetPoint.double_0;
+										portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XCoord;
 									}
 									IEdgeDescriptor edgeInfo = nodeLookup.GetEdgeInfo(sameLayerEdge);
 									if (edgeInfo != null && edgeInfo.UpperSameLayerEdge)
@@ -999,7 +999,7 @@ namespace App.Grid.Layout
 								Edge outEdge = lastLowerPortNode.FirstOutEdge;
 								while (outEdge != null)
 								{
-									maxPortX = Math.Max(maxPortX, graph.imethod_6(outEdge).SourcePoint.double_0);
+									maxPortX = Math.Max(maxPortX, graph.GetEdgeLayout(outEdge).SourcePoint.XCoord);
 									outEdge = outEdge.NextOutEdge;
 								}
 								ChainLink sameLayerCell = nodeLookup.GetNodeInfo(lastLowerPortNode).FirstSameLayerEdgeCell;
@@ -1009,11 +1009,11 @@ namespace App.Grid.Layout
 									double portX;
 									if (sameLayerEdge.Source == node)
 									{
-										portX = graph.imethod_6(sameLayerEdge).SourcePoint.double_0;
+										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XCoord;
 									}
 									else
 									{
-										portX = graph.imethod_6(sameLayerEdge).TargetPoint.double_0;
+										portX = graph.GetEdgeLayout(sameLayerEdge).TargetPoint.XCoord;
 									}
 									IEdgeDescriptor edgeInfo = nodeLookup.GetEdgeInfo(sameLayerEdge);
 									if (edgeInfo != null && !edgeInfo.UpperSameLayerEdge)
@@ -1045,11 +1045,11 @@ namespace App.Grid.Layout
 						{
 							// The first node of a layer is kept right of its lane's left separator
 							// plus the lane inset, or of the left border when it has no separator.
-							this.AddConstraint(laneSeparators[laneOf[nodeIndex] - 1], vertex, this.GetEdgeSeparation(graph, layer, null, node) + graph.vmethod_61(node) * 0.5 + laneLeft[laneOf[nodeIndex]], 0, constraintGraph, edgeWeights, edgeLengths);
+							this.AddConstraint(laneSeparators[laneOf[nodeIndex] - 1], vertex, this.GetEdgeSeparation(graph, layer, null, node) + graph.GetWidth(node) * 0.5 + laneLeft[laneOf[nodeIndex]], 0, constraintGraph, edgeWeights, edgeLengths);
 						}
 						else
 						{
-							this.AddConstraint(leftBorder, vertex, this.GetEdgeSeparation(graph, layer, null, node) + graph.vmethod_61(node) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
+							this.AddConstraint(leftBorder, vertex, this.GetEdgeSeparation(graph, layer, null, node) + graph.GetWidth(node) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
 						}
 					}
 					else
@@ -1062,11 +1062,11 @@ namespace App.Grid.Layout
 							// stays between its own lane's separators.
 							if (lane > 0 && lane <= laneSeparators.Length)
 							{
-								this.AddConstraint(laneSeparators[lane - 1], vertex, this.GetEdgeSeparation(graph, layer, null, node) + laneLeft[lane] + graph.vmethod_61(node) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(laneSeparators[lane - 1], vertex, this.GetEdgeSeparation(graph, layer, null, node) + laneLeft[lane] + graph.GetWidth(node) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
 							}
 							if (lastLane >= 0 && lastLane < laneSeparators.Length)
 							{
-								this.AddConstraint(lastNodeVertex, laneSeparators[lastLane], this.GetEdgeSeparation(graph, layer, lastNode, null) + laneRight[lastLane] + graph.vmethod_61(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(lastNodeVertex, laneSeparators[lastLane], this.GetEdgeSeparation(graph, layer, lastNode, null) + laneRight[lastLane] + graph.GetWidth(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
 							}
 						}
 					}
@@ -1079,7 +1079,7 @@ namespace App.Grid.Layout
 								// Weight 1 only when the previous proxy belongs to this node;
 								// other separations are hard limits with zero weight.
 								int adjacency = ((lowerInfo.Type != NodeKind.const_15 && lowerInfo.AssociatedNode == node) ? 1 : 0);
-								this.AddConstraint(lowerVertex, vertex, graph.vmethod_61(node) * 0.5 + this.GetEdgeSeparation(graph, layer, lowerNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(lowerVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, lowerNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
 								lowerVertex = null;
 								lowerInfo = null;
@@ -1089,7 +1089,7 @@ namespace App.Grid.Layout
 							if (upperVertex != null)
 							{
 								int adjacency = ((upperInfo.Type != NodeKind.const_15 && upperInfo.AssociatedNode == node) ? 1 : 0);
-								this.AddConstraint(upperVertex, vertex, graph.vmethod_61(node) * 0.5 + this.GetEdgeSeparation(graph, layer, upperNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(upperVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, upperNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								upperMaxY = double.MinValue;
 								upperVertex = null;
 								upperInfo = null;
@@ -1098,18 +1098,18 @@ namespace App.Grid.Layout
 							}
 							if (lastNodeVertex != null)
 							{
-								this.AddConstraint(lastNodeVertex, vertex, 0.5 * (graph.vmethod_61(lastNode) + graph.vmethod_61(node)) + this.GetEdgeSeparation(graph, layer, lastNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(lastNodeVertex, vertex, 0.5 * (graph.GetWidth(lastNode) + graph.GetWidth(node)) + this.GetEdgeSeparation(graph, layer, lastNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 							}
-							if (info.Type == NodeKind.const_0)
+							if (info.Type == NodeKind.Normal)
 							{
 								if (lastNormalVertex != null && lastNormalVertex != lastNodeVertex)
 								{
-									this.AddConstraint(lastNormalVertex, vertex, 0.5 * (graph.vmethod_61(lastNormalNode) + graph.vmethod_61(node)) + this.GetEdgeSeparation(graph, layer, lastNormalNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
+									this.AddConstraint(lastNormalVertex, vertex, 0.5 * (graph.GetWidth(lastNormalNode) + graph.GetWidth(node)) + this.GetEdgeSeparation(graph, layer, lastNormalNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 								}
 								lastNormalVertex = vertex;
 								lastNormalNode = node;
 							}
-							if (info.Type == NodeKind.const_13)
+							if (info.Type == NodeKind.GroupEnd)
 							{
 								Vertex group = info.AssociatedNode;
 								Vertex groupLeft = (Vertex)groupLeftVertices.Get(group);
@@ -1155,12 +1155,12 @@ namespace App.Grid.Layout
 							else if (lastNodeVertex != null)
 							{
 								int adjacency = ((lastNode == owner) ? 1 : 0);
-								this.AddConstraint(lastNodeVertex, vertex, graph.vmethod_61(lastNode) * 0.5 + this.GetEdgeSeparation(graph, layer, lastNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(lastNodeVertex, vertex, graph.GetWidth(lastNode) * 0.5 + this.GetEdgeSeparation(graph, layer, lastNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 							}
 							// Tracks the vertical extent of upper and lower proxies, so a proxy on
 							// the other side is kept apart only when they overlap.
-							upperMaxY = Math.Max(upperMaxY, graph.vmethod_56(node));
-							if (lowerVertex != null && lowerOwner != owner && lowerMinY <= graph.vmethod_56(node))
+							upperMaxY = Math.Max(upperMaxY, graph.GetCenterY(node));
+							if (lowerVertex != null && lowerOwner != owner && lowerMinY <= graph.GetCenterY(node))
 							{
 								this.AddConstraint(lowerVertex, vertex, this.GetEdgeSeparation(graph, layer, lowerNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
@@ -1183,10 +1183,10 @@ namespace App.Grid.Layout
 							else if (lastNodeVertex != null)
 							{
 								int adjacency = ((lastNode == owner) ? 1 : 0);
-								this.AddConstraint(lastNodeVertex, vertex, graph.vmethod_61(lastNode) * 0.5 + this.GetEdgeSeparation(graph, layer, lastNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
+								this.AddConstraint(lastNodeVertex, vertex, graph.GetWidth(lastNode) * 0.5 + this.GetEdgeSeparation(graph, layer, lastNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 							}
-							lowerMinY = Math.Min(lowerMinY, graph.vmethod_56(node));
-							if (upperVertex != null && upperOwner != owner && upperMaxY >= graph.vmethod_56(node))
+							lowerMinY = Math.Min(lowerMinY, graph.GetCenterY(node));
+							if (upperVertex != null && upperOwner != owner && upperMaxY >= graph.GetCenterY(node))
 							{
 								this.AddConstraint(upperVertex, vertex, this.GetEdgeSeparation(graph, layer, upperNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 								upperMaxY = double.MinValue;
@@ -1220,12 +1220,12 @@ namespace App.Grid.Layout
 				}
 				if (lastNode != null)
 				{
-					this.AddConstraint(lastNodeVertex, rightBorder, this.GetEdgeSeparation(graph, layer, lastNode, null) + graph.vmethod_61(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
+					this.AddConstraint(lastNodeVertex, rightBorder, this.GetEdgeSeparation(graph, layer, lastNode, null) + graph.GetWidth(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
 					int lastLane = laneOf[lastNode.Index];
 					// The last node of a layer must also end before its lane's right separator.
 					if (lastLane >= 0 && lastLane < laneSeparators.Length)
 					{
-						this.AddConstraint(lastNodeVertex, laneSeparators[lastLane], this.GetEdgeSeparation(graph, layer, lastNode, null) + laneRight[lastLane] + graph.vmethod_61(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
+						this.AddConstraint(lastNodeVertex, laneSeparators[lastLane], this.GetEdgeSeparation(graph, layer, lastNode, null) + laneRight[lastLane] + graph.GetWidth(lastNode) * 0.5, 0, constraintGraph, edgeWeights, edgeLengths);
 					}
 				}
 			}
@@ -1391,8 +1391,8 @@ namespace App.Grid.Layout
 							// Port offsets relative to the node centers; the length on the
 							// opposite side makes a straight edge mean source port and target port
 							// on one x.
-							double sourceOffset = 2520.0 * graph.vmethod_81(edge).X;
-							double targetOffset = 2520.0 * graph.vmethod_82(edge).X;
+							double sourceOffset = 2520.0 * graph.GetSourcePointRel(edge).X;
+							double targetOffset = 2520.0 * graph.GetTargetPointRel(edge).X;
 							if (sourceOffset > targetOffset)
 							{
 								int difference = (int)UtilityHelpers.RoundToEven(sourceOffset - targetOffset);
@@ -1430,7 +1430,7 @@ namespace App.Grid.Layout
 							Edge toNode = constraintGraph.CreateEdge(helper, nodeVertex);
 							edgeWeights.SetInt(toAnchor, anchorWeight);
 							edgeWeights.SetInt(toNode, anchorWeight);
-							double fixedX = 2520.0 * graph.vmethod_55(node);
+							double fixedX = 2520.0 * graph.GetCenterX(node);
 							double originX = 0.0;
 							if (fixedX > originX)
 							{
@@ -1462,7 +1462,7 @@ namespace App.Grid.Layout
 					totalWeight += ((weight == 0) ? 1 : weight);
 					constraintCursor.Advance();
 				}
-				IEdgeCursor groupCursor = groupEdges.vmethod_27();
+				IEdgeCursor groupCursor = groupEdges.GetCursor2();
 				while (groupCursor.IsValid)
 				{
 					Edge edge = groupCursor.Edge;
@@ -1472,7 +1472,7 @@ namespace App.Grid.Layout
 			}
 			else
 			{
-				IEdgeCursor groupCursor = groupEdges.vmethod_27();
+				IEdgeCursor groupCursor = groupEdges.GetCursor2();
 				while (groupCursor.IsValid)
 				{
 					Edge edge = groupCursor.Edge;
@@ -1574,7 +1574,7 @@ namespace App.Grid.Layout
 					int vertexIndex = nodeVertices[node.Index].Index;
 					if (anchor == null || !this.IsIncrementalNode(graph, nodeLookup, node, false))
 					{
-						graph.vmethod_66(node, (double)(leftPositions[vertexIndex] + rightPositions[vertexIndex] + shift) * scale, graph.vmethod_56(node));
+						graph.SetCenter(node, (double)(leftPositions[vertexIndex] + rightPositions[vertexIndex] + shift) * scale, graph.GetCenterY(node));
 					}
 					placeCursor.Advance();
 				}
@@ -1645,7 +1645,7 @@ namespace App.Grid.Layout
 					{
 						Vertex nodeVertex = nodeVertices[node.Index];
 						int position = positions[nodeVertex.Index];
-						graph.vmethod_66(node, (double)(shift + position) * scale, graph.vmethod_56(node));
+						graph.SetCenter(node, (double)(shift + position) * scale, graph.GetCenterY(node));
 					}
 					placeCursor.Advance();
 				}
@@ -1718,7 +1718,7 @@ namespace App.Grid.Layout
 					{
 						// Target position of a fixed node in solver units (x * 2520) minus where
 						// the solver put it; a positive delta moves it right.
-						int delta = (int)UtilityHelpers.RoundToEven(graph.vmethod_55(node) * 2520.0) - (offset + positions[nodeVertices[node.Index].Index]);
+						int delta = (int)UtilityHelpers.RoundToEven(graph.GetCenterX(node) * 2520.0) - (offset + positions[nodeVertices[node.Index].Index]);
 						if (delta != 0 || previousDelta != 0)
 						{
 							if (previousFixed == null)

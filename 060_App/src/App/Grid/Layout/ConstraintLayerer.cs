@@ -6,6 +6,7 @@ using GraphAlgorithms;
 using App.Maps;
 using Hierarchic.Layering;
 using Algorithms;
+using ICursor = GraphAlgorithms.ICursor;
 
 namespace App.Grid.Layout
 {
@@ -268,7 +269,7 @@ namespace App.Grid.Layout
 				}
 				layerIndex++;
 			}
-			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
+			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdKey);
 			this.nodeById = new HashMap();
 			if (nodeIds != null)
 			{
@@ -699,14 +700,14 @@ namespace App.Grid.Layout
 				// without touching the weights.
 				if (cycle.Count == 1)
 				{
-					Edge edge = cycle.GetFirstEdge();
+					Edge edge = cycle.FirstEdge();
 					removedEdges.Add(edge);
 					graph.RemoveEdge(edge);
 				}
 				else
 				{
 					int minimum = int.MaxValue;
-					IEdgeCursor cycleCursor = cycle.GetEdgeCursor();
+					IEdgeCursor cycleCursor = cycle.GetCursor2();
 					while (cycleCursor.IsValid)
 					{
 						int weight = remaining.GetIntValue(cycleCursor.Edge);
@@ -716,7 +717,7 @@ namespace App.Grid.Layout
 						}
 						cycleCursor.Advance();
 					}
-					cycleCursor = cycle.GetEdgeCursor();
+					cycleCursor = cycle.GetCursor2();
 					while (cycleCursor.IsValid)
 					{
 						Edge edge = cycleCursor.Edge;
@@ -734,7 +735,7 @@ namespace App.Grid.Layout
 			// Heavier edges are restored first, so under a conflict the cheaper constraint is the
 			// one left out.
 			removedEdges.SortWith(new ConstraintLayerer.LayerDescendingComparer(edgeWeights));
-			IEdgeCursor restoreCursor = removedEdges.GetEdgeCursor();
+			IEdgeCursor restoreCursor = removedEdges.GetCursor2();
 			while (restoreCursor.IsValid)
 			{
 				Edge edge = restoreCursor.Edge;
@@ -755,28 +756,28 @@ namespace App.Grid.Layout
 			// to 0.
 			this.helperWeight += 10;
 
-			IEdgeCursor edgeCursor = this.sameComponentEdges.GetEdgeCursor();
+			IEdgeCursor edgeCursor = this.sameComponentEdges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
 				this.helperWeight += this.GetEdgeWeight(edge);
 				edgeCursor.Advance();
 			}
-			edgeCursor = this.crossComponentEdges.GetEdgeCursor();
+			edgeCursor = this.crossComponentEdges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
 				this.helperWeight += this.GetEdgeWeight(edge);
 				edgeCursor.Advance();
 			}
-			edgeCursor = this.sameComponentEdges.GetEdgeCursor();
+			edgeCursor = this.sameComponentEdges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
 				this.AddEdgeConstraint(edge, cellProvider);
 				edgeCursor.Advance();
 			}
-			edgeCursor = this.crossComponentEdges.GetEdgeCursor();
+			edgeCursor = this.crossComponentEdges.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
@@ -934,7 +935,7 @@ namespace App.Grid.Layout
 			}
 			FeedbackEdgeReverser reverser = new FeedbackEdgeReverser(this.coreLayerer);
 			int layerCount = reverser.Measure(this.constraintGraph, this.layerIndices, reversedEdges);
-			IEdgeCursor reversedCursor = reversedEdges.GetEdgeCursor();
+			IEdgeCursor reversedCursor = reversedEdges.GetCursor2();
 			while (reversedCursor.IsValid)
 			{
 				Edge edge = reversedCursor.Edge;
@@ -943,7 +944,7 @@ namespace App.Grid.Layout
 			}
 			// The temporary edges only serve to measure layerIndices. They are removed again, and
 			// helper nodes model them afterwards.
-			IEdgeCursor addedCursor = addedEdges.GetEdgeCursor();
+			IEdgeCursor addedCursor = addedEdges.GetCursor2();
 			while (addedCursor.IsValid)
 			{
 				Edge edge = addedCursor.Edge;
@@ -1057,7 +1058,7 @@ namespace App.Grid.Layout
 			{
 				return false;
 			}
-			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
+			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdKey);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
@@ -1085,7 +1086,7 @@ namespace App.Grid.Layout
 
 		private void BuildConstraintGraph(LayoutGraph graph)
 		{
-			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdDpKey);
+			ITypedAccessor nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdKey);
 			this.topNode = this.constraintGraph.CreateNode();
 			this.groupMembers.SetObject(this.topNode, new NodeList());
 			this.bottomNode = this.constraintGraph.CreateNode();
@@ -1412,7 +1413,7 @@ namespace App.Grid.Layout
 					if (kept != merged && merged != null && !this.IsConnectedByPath(kept, merged))
 					{
 						EdgeList2 edges = new EdgeList2(merged.EnumerateInEdgeList());
-						IEdgeCursor inCursor = edges.GetEdgeCursor();
+						IEdgeCursor inCursor = edges.GetCursor2();
 						while (inCursor.IsValid)
 						{
 							Edge edge = inCursor.Edge;
@@ -1423,7 +1424,7 @@ namespace App.Grid.Layout
 							inCursor.Advance();
 						}
 						edges = new EdgeList2(merged.EnumerateOutEdgeList());
-						IEdgeCursor outCursor = edges.GetEdgeCursor();
+						IEdgeCursor outCursor = edges.GetCursor2();
 						while (outCursor.IsValid)
 						{
 							Edge edge = outCursor.Edge;

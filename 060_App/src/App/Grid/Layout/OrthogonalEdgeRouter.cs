@@ -25,7 +25,7 @@ namespace App.Grid.Layout
 
 		public virtual void RouteEdges(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup, IGraphEditor editor)
 		{
-			sameLayerEdgeRouter.SameLayerEdges;
+			sameLayerEdgeRouter.ReinsertAllEdges(graph);
 			IObjectList dummyNodes = new ObjectList(64);
 			int sameLayerEdgeCount = 0;
 			INodeCursor nodeCursor = graph.GetNodeCursor();
@@ -73,14 +73,14 @@ namespace App.Grid.Layout
 								// grows at the target decides the buffer size.
 								if (edgeInfo.UpperSameLayerEdge)
 								{
-									editor.CreateReverseDummyEdge(dummy, node, edge, false, true);
+									editor.CreateSameLayerEdge(dummy, node, edge, false, true);
 									editor.CreateEdge(dummy, edge.Target, edge, false, true);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.InDegree);
 								}
 								else
 								{
 									editor.CreateEdge(node, dummy, edge, true, false);
-									editor.CreateReverseDummyEdge(edge.Target, dummy, edge, true, false);
+									editor.CreateSameLayerEdge(edge.Target, dummy, edge, true, false);
 									maxDegree = System.Math.Max(maxDegree, edge.Target.OutDegree);
 								}
 								maxDegree = System.Math.Max(2, maxDegree);
@@ -451,7 +451,7 @@ namespace App.Grid.Layout
 						graph.SetTargetPointRel(edge, graph.GetSourcePointRel(firstInEdge));
 					}
 				}
-				graph.ReinsertEdge(edge);
+				graph.AddEdge(edge);
 			}
 			for (int m = 0; m < dummyNodes.Count; m++)
 			{

@@ -236,7 +236,7 @@ namespace App.Grid.Layout
                                 break;
                         }
                         // A loop on a single side needs room for whichever end segment is longer.
-                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, start, true, end, true).double_7 = Math.Max(firstSegment, lastSegment);
+                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, start, true, end, true).MinPosition = Math.Max(firstSegment, lastSegment);
                         break;
                     }
                     case 1:
@@ -276,8 +276,8 @@ namespace App.Grid.Layout
                                 targetEnd = -extent - sourceOffset.YCoord;
                                 break;
                         }
-                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, sourceEnd, true).double_7 = firstSegment;
-                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, targetEnd, true).double_7 = lastSegment;
+                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, sourceEnd, true).MinPosition = firstSegment;
+                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, targetEnd, true).MinPosition = lastSegment;
                         break;
                     }
                     case 2:
@@ -316,9 +316,9 @@ namespace App.Grid.Layout
                         // A U-shaped loop covers the source side, the opposite-facing middle side
                         // after it and the target side; the outer ends are stretched by a further
                         // extent so they reach across the whole middle side.
-                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, middleStart + extent, true).double_7 = firstSegment;
+                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, middleStart + extent, true).MinPosition = firstSegment;
                         compactors[loop.SourceSide + 1 & 3].AddInterval(loop, weight, edgeSpacing, middleStart, true, middleEnd, true);
-                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, middleEnd - extent, true).double_7 = lastSegment;
+                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, middleEnd - extent, true).MinPosition = lastSegment;
                         break;
                     }
                     case 3:
@@ -357,8 +357,8 @@ namespace App.Grid.Layout
                                 targetEnd = extent - sourceOffset.YCoord;
                                 break;
                         }
-                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, sourceEnd, true).double_7 = firstSegment;
-                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, targetEnd, true).double_7 = lastSegment;
+                        compactors[loop.SourceSide].AddInterval(loop, weight, edgeSpacing, sourceStart, true, sourceEnd, true).MinPosition = firstSegment;
+                        compactors[loop.TargetSide].AddInterval(loop, weight, edgeSpacing, targetStart, true, targetEnd, true).MinPosition = lastSegment;
                         break;
                     }
                 }
