@@ -97,7 +97,7 @@ namespace GraphLayout
 					}
 					edges1.Advance();
 				}
-				INodeCursor nodeCursor = groupNodes.CyclicNodes();
+				INodeCursor nodeCursor = groupNodes.GetNodeCursor();
 				while (nodeCursor.IsValid)
 				{
 					Vertex node = nodeCursor.Node;
@@ -134,7 +134,7 @@ namespace GraphLayout
 		private FaceCorners GetCorners(EdgeList2 edgeList)
 		{
 			FaceCorners corners = new FaceCorners(this);
-			IEdgeCursor edgeCursor = edgeList.CyclicEdges();
+			IEdgeCursor edgeCursor = edgeList.GetCursor2();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;

@@ -111,7 +111,7 @@ namespace GraphLayout {
 					predecessorList = (ObjectList)predecessors.GetValue(current);
 					int position;
 					for (position = predecessorList.Count; position != 0; --position) {
-						Vertex predecessor = (Vertex)predecessorList.imethod_8(position - 1);
+						Vertex predecessor = (Vertex)predecessorList.GetElementAt(position - 1);
 						// The share passed to a predecessor is its path count divided by the
 						// current vertex's path count, times (1 + current dependency). Example:
 						// predecessor 2 paths, current 4 paths, current dependency 1 gives 2 * (1
@@ -233,7 +233,7 @@ namespace GraphLayout {
 					// Path counts are summed at settle time. All predecessors were settled
 					// earlier, so their counts are already final.
 					for (int count = nearestPredecessors.Count; count != 0; --count) {
-						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue((Vertex)nearestPredecessors.imethod_8(count - 1)));
+						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue((Vertex)nearestPredecessors.GetElementAt(count - 1)));
 					}
 					// Path-count overflow is detected as positive infinity after summation.
 					if (pathCounts.GetDoubleValue(nearest) == double.PositiveInfinity) {
@@ -321,7 +321,7 @@ namespace GraphLayout {
 					ObjectList currentPredecessors = (ObjectList)predecessors.GetValue(current);
 					int position;
 					for (position = currentPredecessors.Count; position != 0; --position) {
-						Vertex predecessor = (Vertex)currentPredecessors.imethod_8(position - 1);
+						Vertex predecessor = (Vertex)currentPredecessors.GetElementAt(position - 1);
 						// The same dependency formula as the unweighted case is used, with
 						// weighted shortest-path counts.
 						newValue = dependencies.GetDoubleValue(predecessor) + pathCounts.GetDoubleValue(predecessor) * (1 + dependencies.GetDoubleValue(current)) / pathCounts.GetDoubleValue(current);
@@ -436,7 +436,7 @@ namespace GraphLayout {
 					current = (Vertex)visitOrder.Remove(visitOrder.Count - 1);
 					ObjectList currentPredecessors = (ObjectList)predecessors.GetValue(current);
 					for (int position = currentPredecessors.Count - 1; position >= 0; --position) {
-						Edge predecessorEdge = (Edge)currentPredecessors.imethod_8(position);
+						Edge predecessorEdge = (Edge)currentPredecessors.GetElementAt(position);
 						Vertex predecessor = predecessorEdge.GetOpposite(current);
 						// The predecessor gathers the same amount the edge receives. Example:
 						// predecessor 1 path, current 2 paths, current dependency 3 gives 1 / 2 *
@@ -552,7 +552,7 @@ namespace GraphLayout {
 					// Each predecessor edge leads back to a settled vertex whose path count is
 					// added here.
 					for (int count = nearestPredecessors.Count - 1; count >= 0; --count) {
-						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue(((Edge)nearestPredecessors.imethod_8(count)).GetOpposite(nearest)));
+						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue(((Edge)nearestPredecessors.GetElementAt(count)).GetOpposite(nearest)));
 					}
 					if (pathCounts.GetDoubleValue(nearest) == double.PositiveInfinity) {
 						throw new ArithmeticException("Number of Paths between " + source + " and " + nearest + " overflows double");
@@ -633,7 +633,7 @@ namespace GraphLayout {
 					Vertex current = (Vertex)visitOrder.Remove(visitOrder.Count - 1);
 					ObjectList currentPredecessors = (ObjectList)predecessors.GetValue(current);
 					for (int position = currentPredecessors.Count - 1; position >= 0; --position) {
-						Edge predecessorEdge = (Edge)currentPredecessors.imethod_8(position);
+						Edge predecessorEdge = (Edge)currentPredecessors.GetElementAt(position);
 						Vertex predecessor = predecessorEdge.GetOpposite(current);
 						edgeDependencySums.SetDouble(predecessor, edgeDependencySums.GetDoubleValue(predecessor) + pathCounts.GetDoubleValue(predecessor) / pathCounts.GetDoubleValue(current) * (edgeDependencySums.GetDoubleValue(current) + 1.0));
 						edgeDependencies.SetDouble(predecessorEdge, pathCounts.GetDoubleValue(predecessor) / pathCounts.GetDoubleValue(current) * (edgeDependencySums.GetDoubleValue(current) + 1.0));
@@ -741,7 +741,7 @@ namespace GraphLayout {
 					current = (Vertex)visitOrder.Remove(visitOrder.Count - 1);
 					ObjectList currentPredecessors = (ObjectList)predecessors.GetValue(current);
 					for (int position = currentPredecessors.Count - 1; position >= 0; --position) {
-						Edge predecessorEdge = (Edge)currentPredecessors.imethod_8(position);
+						Edge predecessorEdge = (Edge)currentPredecessors.GetElementAt(position);
 						neighbor = predecessorEdge.GetOpposite(current);
 						// This is the vertex dependency recurrence, using the vertex on the source
 						// side of the edge.
@@ -866,7 +866,7 @@ namespace GraphLayout {
 					// Path counts are summed over the far ends of the predecessor edges, all of
 					// which are already settled.
 					for (int count = nearestPredecessors.Count - 1; count >= 0; --count) {
-						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue(((Edge)nearestPredecessors.imethod_8(count)).GetOpposite(nearest)));
+						pathCounts.SetDouble(nearest, pathCounts.GetDoubleValue(nearest) + pathCounts.GetDoubleValue(((Edge)nearestPredecessors.GetElementAt(count)).GetOpposite(nearest)));
 					}
 					if (pathCounts.GetDoubleValue(nearest) == double.PositiveInfinity) {
 						throw new ArithmeticException("Number of Paths between " + source + " and " + nearest + " overflows double");
@@ -945,7 +945,7 @@ namespace GraphLayout {
 					Vertex current = (Vertex)visitOrder.Remove(visitOrder.Count - 1);
 					ObjectList currentPredecessors = (ObjectList)predecessors.GetValue(current);
 					for (int position = currentPredecessors.Count - 1; position >= 0; --position) {
-						Edge predecessorEdge = (Edge)currentPredecessors.imethod_8(position);
+						Edge predecessorEdge = (Edge)currentPredecessors.GetElementAt(position);
 						Vertex predecessor = predecessorEdge.GetOpposite(current);
 						newValue = dependencies.GetDoubleValue(predecessor) + pathCounts.GetDoubleValue(predecessor) * (1 + dependencies.GetDoubleValue(current)) / pathCounts.GetDoubleValue(current);
 						if (newValue == double.PositiveInfinity) {

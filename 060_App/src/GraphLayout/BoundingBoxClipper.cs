@@ -6,7 +6,6 @@ namespace GraphLayout
 	using Edge = GraphAlgorithms.Edge;
 	using Vertex = GraphAlgorithms.Vertex;
 	using ObjectLinkedList = GraphAlgorithms.ObjectLinkedList;
-	using ICursor = GraphAlgorithms.ICursor;
 	using NodeList = GraphAlgorithms.NodeList;
 	using LayoutGraph = App.Maps.LayoutGraph;
 	using Point2 = App.Geometry.Point2;
@@ -39,10 +38,10 @@ namespace GraphLayout
 				currentVertex = nodes.Node;
 				// Each node gives the four corners of its box, x to x plus width and y to y plus
 				// height. Each corner is mapped back to the node.
-				double x1 = gmap.vmethod_58(currentVertex);
-				double x2 = gmap.vmethod_58(currentVertex) + gmap.vmethod_61(currentVertex);
-				double y1 = gmap.vmethod_59(currentVertex);
-				double y2 = gmap.vmethod_59(currentVertex) + gmap.vmethod_62(currentVertex);
+				double x1 = gmap.GetX(currentVertex);
+				double x2 = gmap.GetX(currentVertex) + gmap.GetWidth(currentVertex);
+				double y1 = gmap.GetY(currentVertex);
+				double y2 = gmap.GetY(currentVertex) + gmap.GetHeight(currentVertex);
 				Point2 corner1 = new Point2(x1, y1);
 				set.Add(corner1);
 				pointNodeTable.Put(corner1, currentVertex);
@@ -67,7 +66,7 @@ namespace GraphLayout
 			{
 				// add each point of the edge
 				e = edges.Edge;
-				p = gmap.vmethod_72(e);
+				p = gmap.GetPoints(e);
 				points = p.GetPointIterator();
 				for (; points.IsValid; points.Advance())
 					set.Add(points.Point);
@@ -84,7 +83,7 @@ namespace GraphLayout
 			double xmax = double.MinValue;
 			double ymin = double.MaxValue;
 			double ymax = double.MinValue;
-			ICursor tmpConvexHull = convexHull.GetCursor();
+			GraphAlgorithms.ICursor tmpConvexHull = convexHull.GetCursor();
 			Point2 tmpPoint;
 			while (tmpConvexHull.IsValid)
 			{
@@ -192,7 +191,7 @@ namespace GraphLayout
 						GraphAlgorithms.Vertex tmpVertice;
 						tmpVertice = gmap.CreateNode();
 						faces.Add(tmpVertice);
-						gmap.vmethod_67(tmpVertice, frameStepSize, frameStepSize);
+						gmap.SetSize(tmpVertice, frameStepSize, frameStepSize);
 						// Left-side nodes found before the first turn are gathered apart and put
 						// at the front of side 0 further down.
 						if (lastDirection == 0 && direction == 0)
@@ -200,18 +199,18 @@ namespace GraphLayout
 						else
 							frameFaces[direction].AddLast(tmpVertice);
 						if (direction == 0)
-							gmap.vmethod_66(tmpVertice, xmin - mod, p1.Y);
+							gmap.SetCenter(tmpVertice, xmin - mod, p1.Y);
 						if (direction == 1)
-							gmap.vmethod_66(tmpVertice, p1.X, ymax + mod);
+							gmap.SetCenter(tmpVertice, p1.X, ymax + mod);
 						if (direction == 2)
-							gmap.vmethod_66(tmpVertice, xmax + mod, p1.Y);
+							gmap.SetCenter(tmpVertice, xmax + mod, p1.Y);
 						if (direction == 3)
-							gmap.vmethod_66(tmpVertice, p1.X, ymin - mod);
+							gmap.SetCenter(tmpVertice, p1.X, ymin - mod);
 						
 						// insert edge
 						GraphAlgorithms.Edge tmpEdge;
 						tmpEdge = gmap.CreateEdge(tmpVertice, v1);
-						gmap.vmethod_88(tmpEdge, p1);
+						gmap.SetTargetPointAbs(tmpEdge, p1);
 					}
 					else
 						convexHull.RemoveCell(it);
@@ -224,7 +223,7 @@ namespace GraphLayout
 				it = convexHull.GetNextCell(it);
 			}
 			
-			ICursor itFrontFace = frontFace.GetCursor();
+			GraphAlgorithms.ICursor itFrontFace = frontFace.GetCursor();
 			while (itFrontFace.IsValid)
 			{
 				// Add at the front one at a time reverses the gathered nodes.
@@ -241,20 +240,20 @@ namespace GraphLayout
 			{
 				finalTmp = gmap.CreateNode();
 				faces.Add(finalTmp);
-				gmap.vmethod_67(finalTmp, frameStepSize, frameStepSize);
+				gmap.SetSize(finalTmp, frameStepSize, frameStepSize);
 				
 				frameFaces[j].AddLast(finalTmp);
 				frameFaces[(j + 1) % 4].AddFirst(finalTmp);
 				
 				// link position for boundingbox
 				if (j == 0)
-					gmap.vmethod_66(finalTmp, xmin - mod, ymax + mod);
+					gmap.SetCenter(finalTmp, xmin - mod, ymax + mod);
 				if (j == 1)
-					gmap.vmethod_66(finalTmp, xmax + mod, ymax + mod);
+					gmap.SetCenter(finalTmp, xmax + mod, ymax + mod);
 				if (j == 2)
-					gmap.vmethod_66(finalTmp, xmax + mod, ymin - mod);
+					gmap.SetCenter(finalTmp, xmax + mod, ymin - mod);
 				if (j == 3)
-					gmap.vmethod_66(finalTmp, xmin - mod, ymin - mod);
+					gmap.SetCenter(finalTmp, xmin - mod, ymin - mod);
 			}
 			
 			// insert edges
@@ -262,7 +261,7 @@ namespace GraphLayout
 			GraphAlgorithms.Vertex v2;
 			for (int faceindex = 0; faceindex < 4; faceindex++)
 			{
-				external = frameFaces[faceindex].vmethod_27();
+				external = frameFaces[faceindex].GetNodeCursor();
 				v1 = external.Node;
 				external.Advance();
 				// Consecutive nodes on each side are joined. The corners shared between sides
@@ -283,7 +282,7 @@ namespace GraphLayout
 		public virtual void RemoveFaces(LayoutGraph gmap)
 		{
 			INodeCursor it;
-			for (it = faces.vmethod_27(); it.IsValid; it.Advance())
+			for (it = faces.GetNodeCursor(); it.IsValid; it.Advance())
 				gmap.RemoveNode(it.Node);
 		}
 

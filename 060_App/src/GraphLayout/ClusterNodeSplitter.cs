@@ -89,7 +89,7 @@ namespace GraphLayout
 			recoverer.AddListener(new BorderInfoPropagator(this, borderInfoMap));
 			// The outer face is taken from the first outer edge of the root partition's node.
 			DepthTreeNode root = (DepthTreeNode)partitions.GetCursor().GetItem().Current;
-			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node).EdgeCursor.Edge;
+			GraphAlgorithms.Edge rootEdge = ordering.GetOuterEdges(root.Node).GetCursor2().Edge;
 			recoverer.SetOuterFace(recoverer.GetFace(rootEdge));
 		}
 
@@ -155,7 +155,7 @@ namespace GraphLayout
 				GraphAlgorithms.Edge partner;
 				GraphAlgorithms.Edge partnerTwin;
 				GraphAlgorithms.NodeList borderNodes = new GraphAlgorithms.NodeList();
-				GraphAlgorithms.IEdgeCursor edgeCursor = innerEdges.EdgeCursor;
+				GraphAlgorithms.IEdgeCursor edgeCursor = innerEdges.GetCursor2();
 				edgeCursor.Reset();
 				GraphAlgorithms.Vertex borderNode;
 				GraphAlgorithms.EdgeList2 outerEdges;
@@ -198,8 +198,8 @@ namespace GraphLayout
 				GraphAlgorithms.EdgeList2 ringEdges = new GraphAlgorithms.EdgeList2();
 				// Starting from the last border node closes the ring: the first ring edge joins
 				// the last node to the first.
-				GraphAlgorithms.Vertex previous = borderNodes.LastNode();
-				GraphAlgorithms.INodeCursor nodeCursor = borderNodes.NodeCursor();
+				GraphAlgorithms.Vertex previous = borderNodes.GetLastNode();
+				GraphAlgorithms.INodeCursor nodeCursor = borderNodes.GetNodeCursor();
 				GraphAlgorithms.Vertex current;
 				GraphAlgorithms.Edge ringEdge;
 				GraphAlgorithms.Edge ringTwin;

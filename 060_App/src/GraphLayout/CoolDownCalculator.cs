@@ -51,7 +51,7 @@ namespace GraphLayout {
 					return;
 				}
 
-				graph.DisposeNodeMap((IMutableStore)dataProvider);
+				graph.RegisterNodeMap((IMutableStore)dataProvider);
 			}
 		}
 
@@ -68,11 +68,11 @@ namespace GraphLayout {
 				IMutableStore dataProvider;
 				graph = model.GetBox();
 				dataProvider = graph.CreateNodeMap();
-				graph.AddDataProvider(FactorKey, dataProvider);
+				graph.SetDataProvider(FactorKey, dataProvider);
 				foreach (NodeList component in ComponentAlgorithms.ConnectedComponents(graph)) {
 					INodeCursor edgeNodeCursor;
 					Vertex node;
-					edgeNodeCursor = component.GetNodes();
+					edgeNodeCursor = component.GetNodeCursor();
 					while (edgeNodeCursor.IsValid) {
 						node = edgeNodeCursor.Node;
 						dataProvider.SetDouble(node, this.ComputeFactor(component.Count));
@@ -118,7 +118,7 @@ namespace GraphLayout {
 					return;
 				}
 
-				graphNodeCursor = coolDownGraph.GetNodes();
+				graphNodeCursor = coolDownGraph.GetNodeCursor();
 				while (graphNodeCursor.IsValid) {
 					node = graphNodeCursor.Node;
 					lyNodeLayout = model.GetNodeState(node);

@@ -196,7 +196,7 @@ namespace GraphLayout {
 					network.FindFaces();
 					// Any face will do as the outer face here, since the node has no other edges
 					// taking up room.
-					network.SetOuterFace(network.EnumerateFaces().imethod_4());
+					network.SetOuterFace(network.EnumerateFaces().GetEntry());
 				}
 				previous = first;
 				next = firstTwin;

@@ -354,7 +354,7 @@ namespace GraphLayout {
 						}
 					}
 					//inform about dimension
-					graph.SetNodeSize(n, maxWN + maxWS, minHeight);
+					graph.SetSize(n, maxWN + maxWS, minHeight);
 					//directly place tail and head points
 					App.Geometry.Point2 newTail = new App.Geometry.Point2(-(maxWN + maxWS) / 2 + maxWS,
 							-minHeight / 2);
@@ -468,7 +468,7 @@ namespace GraphLayout {
 					}
 					// move helper node to its position after routing
 					double x = graph.GetTargetPointAbs(n.FirstInEdge).XCoord;
-					double y = graph.GetNodeY(n);
+					double y = graph.GetY(n);
 	
 					// The box is shrunk to a point and both ports are reset, so the chain passes
 					// straight through the helper location.

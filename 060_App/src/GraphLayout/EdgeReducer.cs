@@ -29,7 +29,7 @@ namespace GraphLayout
 		{
 			SortByCounter(edges);
 
-			for (GraphAlgorithms.IEdgeCursor cursor = edges.EdgeCursor; cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				currentEdge = cursor.Edge;
 				// Tagged edges and edges whose counter is below one are skipped; only an untagged
@@ -56,7 +56,7 @@ namespace GraphLayout
 
 		public virtual void ReduceEdgesOf(GraphAlgorithms.EdgeList2 edges)
 		{			
-			for (GraphAlgorithms.IEdgeCursor cursor = edges.EdgeCursor; cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = edges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				MergeEdgePair(cursor.Edge);
 			}

@@ -23,13 +23,13 @@ namespace GraphLayout
 				Vertex target = edge.Target;
 				DepthTreeNode sourcePart = sides.GetPartition(source);
 				DepthTreeNode targetPart = sides.GetPartition(target);
-				if (!sourcePart.IsLeaf())
+				if (!sourcePart.IsLast())
 				{
 					DepthTreeNode sourceLeaf = (DepthTreeNode)TreeNodeUtils.FindFirstLeaf(sourcePart);
 					source = sourceLeaf.Node;
 					redirected = true;
 				}
-				if (!targetPart.IsLeaf())
+				if (!targetPart.IsLast())
 				{
 					DepthTreeNode targetLeaf = (DepthTreeNode)TreeNodeUtils.FindFirstLeaf(targetPart);
 					target = targetLeaf.Node;

@@ -64,7 +64,7 @@ namespace GraphLayout {
             else {
                 // Only the first candidate of a non-empty collection is kept; the rest are cleared
                 // below.
-                sourceCandidate = (App.Maps.PortCandidate2)sourceCandidates.GetIterator().imethod_0();
+                sourceCandidate = (App.Maps.PortCandidate2)sourceCandidates.GetIterator().Next();
             }
             if (targetCandidates == null) {
                 targetCandidates = new ObjectList(1);
@@ -74,7 +74,7 @@ namespace GraphLayout {
                 targetCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.All);
             }
             else {
-                targetCandidate = (App.Maps.PortCandidate2)targetCandidates.GetIterator().imethod_0();
+                targetCandidate = (App.Maps.PortCandidate2)targetCandidates.GetIterator().Next();
             }
             // Side arrays use the index order of ToSideArray, so the index arithmetic below steps
             // through the four sides in that fixed order.

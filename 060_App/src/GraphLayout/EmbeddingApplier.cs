@@ -23,12 +23,12 @@ namespace GraphLayout
 			removedEdges.Clear();
 			EdgeLabelSolver solver = new EdgeLabelSolver(ordering.OwningGraph(), ordering.SideTable());
 			solver.Run();
-			removedEdges.AddAll(solver.GetRemovedEdges());
+			removedEdges.AddAll(solver.GetResultEdges());
 			// The edges are taken out before the inserted edges are added to the ordering, and
 			// Restore runs only once both steps are done.
 			for (IEdgeCursor c = removedEdges.GetCursor2(); c.IsValid; c.Advance())
 				graph.RemoveEdgeSilently(c.Edge);
-			for (IEdgeCursor c = solver.GetInsertedEdges().GetEdgeCursor(); c.IsValid; c.Advance())
+			for (IEdgeCursor c = solver.GetTreeEdges().GetCursor2(); c.IsValid; c.Advance())
 				ordering.CreateEdge(c.Edge);
 			solver.Restore();
 		}

@@ -53,7 +53,7 @@ namespace GraphLayout
 		public IntervalTree(ObjectLinkedList events)
 		{
 			ObjectSet endpoints = new ObjectSet();
-			ICursor cursor = events.GetCursor();
+			GraphAlgorithms.ICursor cursor = events.GetCursor();
 			while (cursor.IsValid)
 			{
 				IntervalSweep.SweepInterval interval = ((IntervalSweep.SweepEvent)cursor.Current).GetInterval();

@@ -33,7 +33,7 @@ internal class KandinskyLayouter : KandinskyBendAssigner {
 		while (extraEdges.IsValid) {
 			Edge edge = extraEdges.Edge;
 			// The cost is set on the reverse edge, not the collected edge itself.
-			costs.SetInt(Representation.GetReverseEdge(edge), 50000);
+			costs.SetInt(Representation.OppositeEdge(edge), 50000);
 			extraEdges.Advance();
 		}
 		SetCostProvider(costs);

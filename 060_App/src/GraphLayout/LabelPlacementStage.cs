@@ -66,9 +66,9 @@ namespace GraphLayout
 		{
 			reportedPairs = new HashMap();
 			graph = layoutGraph;
-			nodeShapes = layoutGraph.imethod_4(NodeShapeKey);
-			nodeLabelBoxes = layoutGraph.imethod_4(NodeToLabelBoxesKey);
-			edgeOffsets = layoutGraph.imethod_4(EdgeToMultiEdgesKey);
+			nodeShapes = layoutGraph.GetDataProvider(NodeShapeKey);
+			nodeLabelBoxes = layoutGraph.GetDataProvider(NodeToLabelBoxesKey);
+			edgeOffsets = layoutGraph.GetDataProvider(EdgeToMultiEdgesKey);
 			// Both values are clamped to at least 1, so a zero or negative setting still leaves a
 			// gap.
 			nodeMargin = Math.Max(1, nodeMargin);
@@ -78,25 +78,25 @@ namespace GraphLayout
 			EdgeList2 treeEdges = TreeAlgorithms.CollectTreeEdges(layoutGraph, root);
 			// Tree edge paths are reversed before compaction. The loop after compaction reverses
 			// them again, which puts them back as they were.
-			for (IEdgeCursor edgeCursor = treeEdges.vmethod_27(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (IEdgeCursor edgeCursor = treeEdges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
-				LayoutUtilities.ReverseEdgePath(layoutGraph.vmethod_50(edgeCursor.Edge));
+				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(edgeCursor.Edge));
 			}
 
-			NodeList nodes = new NodeList(layoutGraph.vmethod_24());
-			IMutableStore layers = layoutGraph.vmethod_38();
+			NodeList nodes = new NodeList(layoutGraph.GetNodeCursor());
+			IMutableStore layers = layoutGraph.CreateNodeMap();
 			PlaceNodeLabels(root, layers);
-			IMutableStore subtreeAreas = layoutGraph.vmethod_38();
+			IMutableStore subtreeAreas = layoutGraph.CreateNodeMap();
 			PlaceSubtreeLabels(root, subtreeAreas);
-			IMutableStore fanOrder = layoutGraph.vmethod_38();
+			IMutableStore fanOrder = layoutGraph.CreateNodeMap();
 			AssignFanOrder(fanOrder);
 			// The sort fixes the order in which subtrees are compacted. Subtrees handled earlier
 			// get first claim on free space.
 			nodes.SortWith(new PriorityComparer(layers, subtreeAreas, fanOrder));
 
 			ObjectLinkedList candidates = CreateCandidates();
-			IMutableStore savedPositions = layoutGraph.vmethod_38();
-			for (INodeCursor nodeCursor = nodes.vmethod_27(); nodeCursor.IsValid; nodeCursor.Advance())
+			IMutableStore savedPositions = layoutGraph.CreateNodeMap();
+			for (INodeCursor nodeCursor = nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
 				// The root has no parent edge, so it is never moved.
@@ -107,17 +107,17 @@ namespace GraphLayout
 				}
 			}
 
-			for (IEdgeCursor edgeCursor = treeEdges.vmethod_27(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (IEdgeCursor edgeCursor = treeEdges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				Edge edge = edgeCursor.Edge;
-				layoutGraph.vmethod_12(edge);
-				LayoutUtilities.ReverseEdgePath(layoutGraph.vmethod_50(edge));
+				layoutGraph.ReverseEdge(edge);
+				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(edge));
 			}
 			// Temporary stores are released only after the edges are restored.
-			layoutGraph.vmethod_40(savedPositions);
-			layoutGraph.vmethod_40(fanOrder);
-			layoutGraph.vmethod_40(layers);
-			layoutGraph.vmethod_40(subtreeAreas);
+			layoutGraph.RegisterNodeMap(savedPositions);
+			layoutGraph.RegisterNodeMap(fanOrder);
+			layoutGraph.RegisterNodeMap(layers);
+			layoutGraph.RegisterNodeMap(subtreeAreas);
 		}
 
 		/// <summary>
@@ -127,20 +127,20 @@ namespace GraphLayout
 		/// </summary>
 		private void AssignFanOrder(IMutableStore fanOrder)
 		{
-			for (INodeCursor nodeCursor = graph.vmethod_24(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
 				if (node.OutDegree > 4)
 				{
-					Point2 center = graph.vmethod_57(node);
-					Point2 parentCenter = node.InDegree > 0 ? graph.vmethod_57(node.FirstInEdge.Source) : null;
+					Point2 center = graph.GetCenter(node);
+					Point2 parentCenter = node.InDegree > 0 ? graph.GetCenter(node.FirstInEdge.Source) : null;
 					// A node with no incoming edge uses π as the reference angle.
 					double referenceAngle = parentCenter == null ? Math.PI : GetAngle(center, parentCenter);
 					IComparer comparer = new AngleComparer(this, center, referenceAngle);
 					EdgeList2 edges = new EdgeList2(node.EnumerateInEdgeList());
 					edges.SortWith(comparer);
 					NodeList children = new NodeList();
-					for (IEdgeCursor edgeCursor = edges.vmethod_27(); edgeCursor.IsValid; edgeCursor.Advance())
+					for (IEdgeCursor edgeCursor = edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 					{
 						children.Add(edgeCursor.Edge.Target);
 					}
@@ -148,7 +148,7 @@ namespace GraphLayout
 					while (!children.Empty)
 					{
 						bool take = true;
-						for (INodeCursor childCursor = children.vmethod_27(); childCursor.IsValid; childCursor.Advance())
+						for (INodeCursor childCursor = children.GetNodeCursor(); childCursor.IsValid; childCursor.Advance())
 						{
 							if (take)
 							{
@@ -179,11 +179,11 @@ namespace GraphLayout
 			Vertex subtreeRoot = edge.Target;
 			IMutableStore inSubtree = MapFactory.NodeMapFromBools(new bool[graph.NodeCount]);
 			NodeList subtreeNodes = CollectSubtree(subtreeRoot);
-			for (INodeCursor nodeCursor = subtreeNodes.vmethod_27(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = subtreeNodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				inSubtree.SetBool(nodeCursor.Node, true);
 			}
-			LineSegment path = new LineSegment(graph.vmethod_86(edge), graph.vmethod_85(edge));
+			LineSegment path = new LineSegment(graph.GetTargetPointAbs(edge), graph.GetSourcePointAbs(edge));
 			// The sweep area grows each node box by the full path vector, so it covers every
 			// position the halving search can reach.
 			Rectangle2 sweepArea = GetSweepArea(path, subtreeNodes, nodeMargin);
@@ -199,10 +199,10 @@ namespace GraphLayout
 			{
 				// Positions are saved before every try because a rejected try must put the whole
 				// subtree back exactly where it was.
-				SavePositions(subtreeNodes.vmethod_27(), savedPositions);
+				SavePositions(subtreeNodes.GetNodeCursor(), savedPositions);
 				Point2 start = path.FirstEndPoint;
 				Point2 middle = GetMidpoint(path);
-				LayoutUtilities.TranslateNodesAndInnerEdges(graph, subtreeNodes.vmethod_27(), middle.X - start.X, middle.Y - start.Y);
+				LayoutUtilities.TranslateNodesAndInnerEdges(graph, subtreeNodes.GetNodeCursor(), middle.X - start.X, middle.Y - start.Y);
 				if (IsPlacementValid(edge, relevant))
 				{
 					path = new LineSegment(GetMidpoint(path), path.SecondEndPoint);
@@ -210,7 +210,7 @@ namespace GraphLayout
 				else
 				{
 					path = new LineSegment(path.FirstEndPoint, GetMidpoint(path));
-					RestorePositions(subtreeNodes.vmethod_27(), savedPositions);
+					RestorePositions(subtreeNodes.GetNodeCursor(), savedPositions);
 				}
 			}
 		}
@@ -231,7 +231,7 @@ namespace GraphLayout
 					bool moving = inSubtree.GetBoolValue(node);
 					if (moving)
 					{
-						Rectangle2 box = graph.vmethod_64(node);
+						Rectangle2 box = graph.GetRectangle(node);
 						Rectangle2 enlarged = EnlargeBox(box, nodeMargin);
 						candidate.Placement = enlarged;
 						candidate.Bounds = box;
@@ -247,7 +247,7 @@ namespace GraphLayout
 					}
 					else if (candidate.IsActive)
 					{
-						Rectangle2 box = graph.vmethod_64(node);
+						Rectangle2 box = graph.GetRectangle(node);
 						candidate.Placement = box;
 						candidate.Bounds = box;
 						candidate.IsActive = false;
@@ -274,7 +274,7 @@ namespace GraphLayout
 					else
 					{
 						Vertex node = (Vertex)candidate.Owner;
-						Point2 center = graph.vmethod_57(node);
+						Point2 center = graph.GetCenter(node);
 						Rectangle2 offset = candidate.Bounds;
 						// Label Bounds are stored as an offset from the node centre, so the
 						// label's placement is rebuilt from the node's current centre.
@@ -329,9 +329,9 @@ namespace GraphLayout
 			double minY = double.MaxValue;
 			double maxX = double.MinValue;
 			double maxY = double.MinValue;
-			for (INodeCursor nodeCursor = nodes.vmethod_27(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = nodes.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
-				IRectangle box = graph.vmethod_49(nodeCursor.Node);
+				IRectangle box = graph.GetNodeLayout(nodeCursor.Node);
 				if (dx > 0d)
 				{
 					minX = Math.Min(minX, box.X);
@@ -374,7 +374,7 @@ namespace GraphLayout
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
-				IRectangle box = layoutGraph.vmethod_49(node);
+				IRectangle box = layoutGraph.GetNodeLayout(node);
 				minX = Math.Min(minX, box.X);
 				minY = Math.Min(minY, box.Y);
 				maxX = Math.Max(maxX, box.X + box.Width);
@@ -382,7 +382,7 @@ namespace GraphLayout
 				ObjectLinkedList labelBoxes = GetNodeLabelBoxes(node);
 				if (labelBoxes != null && !labelBoxes.Empty)
 				{
-					Point2 center = graph.vmethod_57(node);
+					Point2 center = graph.GetCenter(node);
 					for (ICursor cursor = labelBoxes.GetCursor(); cursor.IsValid; cursor.Advance())
 					{
 						Rectangle2 offset = (Rectangle2)cursor.Current;
@@ -402,7 +402,7 @@ namespace GraphLayout
 			for (; nodes.IsValid; nodes.Advance())
 			{
 				Vertex node = nodes.Node;
-				positions.SetObject(node, graph.vmethod_57(node));
+				positions.SetObject(node, graph.GetCenter(node));
 			}
 		}
 
@@ -411,13 +411,13 @@ namespace GraphLayout
 			for (; nodes.IsValid; nodes.Advance())
 			{
 				Vertex node = nodes.Node;
-				graph.vmethod_65(node, (Point2)positions.GetValue(node));
+				graph.SetCenter(node, (Point2)positions.GetValue(node));
 			}
 		}
 
 		private double GetRadius(Vertex node)
 		{
-			return Math.Max(graph.vmethod_61(node), graph.vmethod_62(node)) * 0.5;
+			return Math.Max(graph.GetWidth(node), graph.GetHeight(node)) * 0.5;
 		}
 
 		private sbyte ClassifyEdge(Edge edge, IMutableStore inSubtree)
@@ -439,7 +439,7 @@ namespace GraphLayout
 		/// </summary>
 		private bool IsPlacementValid(Edge edge, ObjectLinkedList[] candidates)
 		{
-			double length = Point2.Distance(graph.vmethod_85(edge), graph.vmethod_86(edge));
+			double length = Point2.Distance(graph.GetSourcePointAbs(edge), graph.GetTargetPointAbs(edge));
 			if (length < labelSpacing)
 			{
 				return false;
@@ -571,7 +571,7 @@ namespace GraphLayout
 			{
 				double firstRadius = Math.Max(first.BoundingBox.Width, first.BoundingBox.Height) * 0.5;
 				double secondRadius = Math.Max(second.BoundingBox.Width, second.BoundingBox.Height) * 0.5;
-				return Point2.Distance(graph.vmethod_57(firstNode), graph.vmethod_57(secondNode)) - firstRadius - secondRadius < 0d;
+				return Point2.Distance(graph.GetCenter(firstNode), graph.GetCenter(secondNode)) - firstRadius - secondRadius < 0d;
 			}
 			// With one round and one rectangular node, the rectangle is treated as a circle of
 			// half its diagonal. For example, a 6 by 8 box gives 5.
@@ -581,7 +581,7 @@ namespace GraphLayout
 			double height = rectangular.BoundingBox.Height;
 			double halfDiagonal = Math.Sqrt(height * height + width * width) * 0.5;
 			double radius = Math.Max(round.BoundingBox.Width, round.BoundingBox.Height) * 0.5;
-			return Point2.Distance(graph.vmethod_57(firstNode), graph.vmethod_57(secondNode)) - radius - halfDiagonal < 0d;
+			return Point2.Distance(graph.GetCenter(firstNode), graph.GetCenter(secondNode)) - radius - halfDiagonal < 0d;
 		}
 
 		/// <summary>
@@ -590,19 +590,19 @@ namespace GraphLayout
 		/// </summary>
 		internal bool IsSegmentClearOfNode(Vertex node, LineSegment segment)
 		{
-			if (!Rectangle2.Intersects(graph.vmethod_64(node), segment.BoundingBox))
+			if (!Rectangle2.Intersects(graph.GetRectangle(node), segment.BoundingBox))
 			{
 				return false;
 			}
 			double clearance = 0d;
 			if (IsRoundNode(node))
 			{
-				clearance = GetPointSegmentDistance(segment, graph.vmethod_57(node)) - GetRadius(node) - minimumClearance;
+				clearance = GetPointSegmentDistance(segment, graph.GetCenter(node)) - GetRadius(node) - minimumClearance;
 			}
 			else
 			{
-				double halfDiagonal = Point2.Distance(graph.vmethod_57(node), graph.vmethod_60(node));
-				clearance = GetPointSegmentDistance(segment, graph.vmethod_57(node)) - halfDiagonal - minimumClearance;
+				double halfDiagonal = Point2.Distance(graph.GetCenter(node), graph.GetLocation(node));
+				clearance = GetPointSegmentDistance(segment, graph.GetCenter(node)) - halfDiagonal - minimumClearance;
 			}
 			return clearance < 0d;
 		}
@@ -617,18 +617,18 @@ namespace GraphLayout
 		{
 			if (IsRoundNode(first) && IsRoundNode(second))
 			{
-				double gap = Point2.Distance(graph.vmethod_57(first), graph.vmethod_57(second)) - GetRadius(first) - GetRadius(second);
+				double gap = Point2.Distance(graph.GetCenter(first), graph.GetCenter(second)) - GetRadius(first) - GetRadius(second);
 				return gap > nodeMargin;
 			}
 			if (IsRectangularNode(first) && IsRectangularNode(second))
 			{
-				Rectangle2 enlarged = EnlargeBox(graph.vmethod_64(first), nodeMargin);
-				return !Rectangle2.Intersects(enlarged, graph.vmethod_64(second));
+				Rectangle2 enlarged = EnlargeBox(graph.GetRectangle(first), nodeMargin);
+				return !Rectangle2.Intersects(enlarged, graph.GetRectangle(second));
 			}
 			Vertex rectangular = IsRectangularNode(first) ? first : second;
 			Vertex round = IsRoundNode(first) ? first : second;
-			double halfDiagonal = Point2.Distance(graph.vmethod_57(rectangular), graph.vmethod_60(rectangular));
-			double distance = Point2.Distance(graph.vmethod_57(first), graph.vmethod_57(second)) - halfDiagonal - GetRadius(round);
+			double halfDiagonal = Point2.Distance(graph.GetCenter(rectangular), graph.GetLocation(rectangular));
+			double distance = Point2.Distance(graph.GetCenter(first), graph.GetCenter(second)) - halfDiagonal - GetRadius(round);
 			return distance > nodeMargin;
 		}
 
@@ -637,17 +637,17 @@ namespace GraphLayout
 			double distance = 0d;
 			if (IsRoundNode(first) && IsRoundNode(second))
 			{
-				distance = Point2.Distance(graph.vmethod_57(first), graph.vmethod_57(second)) - GetRadius(first) - GetRadius(second);
+				distance = Point2.Distance(graph.GetCenter(first), graph.GetCenter(second)) - GetRadius(first) - GetRadius(second);
 			}
 			else if (IsRectangularNode(first) && IsRectangularNode(second))
 			{
-				distance = GetBoxDistance(graph.vmethod_64(first), graph.vmethod_64(second));
+				distance = GetBoxDistance(graph.GetRectangle(first), graph.GetRectangle(second));
 			}
 			else
 			{
 				Vertex rectangular = IsRectangularNode(first) ? first : second;
 				Vertex round = IsRoundNode(first) ? first : second;
-				distance = GetPointDistance(graph.vmethod_64(rectangular), graph.vmethod_57(round)) - GetRadius(round);
+				distance = GetPointDistance(graph.GetRectangle(rectangular), graph.GetCenter(round)) - GetRadius(round);
 			}
 			// Overlapping nodes give 0 instead of a negative distance.
 			return Math.Max(0d, distance);
@@ -696,11 +696,11 @@ namespace GraphLayout
 			LineSegment segment = GetEdgeSegment(edge);
 			if (IsRoundNode(node))
 			{
-				distance = GetPointSegmentDistance(segment, graph.vmethod_57(node)) - GetRadius(node);
+				distance = GetPointSegmentDistance(segment, graph.GetCenter(node)) - GetRadius(node);
 			}
 			else
 			{
-				distance = GetBoxSegmentDistance(graph.vmethod_64(node), segment);
+				distance = GetBoxSegmentDistance(graph.GetRectangle(node), segment);
 			}
 			return Math.Max(0d, distance);
 		}
@@ -725,7 +725,7 @@ namespace GraphLayout
 			double labelRadius = Math.Sqrt(labelBox.Height * labelBox.Height + labelBox.Width * labelBox.Width) * 0.5;
 			double nodeRadius = Math.Max(nodeCandidate.Bounds.Width, nodeCandidate.Bounds.Height) * 0.5;
 			Point2 labelCenter = new Point2(labelBox.X + labelBox.Width * 0.5, labelBox.Y + labelBox.Height * 0.5);
-			return Point2.Distance(graph.vmethod_57(node), labelCenter) - nodeRadius - labelRadius < 0d;
+			return Point2.Distance(graph.GetCenter(node), labelCenter) - nodeRadius - labelRadius < 0d;
 		}
 
 		internal bool HasSingleActiveCandidate(LabelPlacementStage.LabelCandidate first, LabelPlacementStage.LabelCandidate second)
@@ -784,7 +784,7 @@ namespace GraphLayout
 				if (candidate.IsNodeCandidate())
 				{
 					Vertex node = (Vertex)candidate.Owner;
-					Rectangle2 box = graph.vmethod_64(node);
+					Rectangle2 box = graph.GetRectangle(node);
 					Rectangle2 enlarged = EnlargeBox(box, nodeMargin);
 					candidate.Bounds = box;
 					candidate.Placement = enlarged;
@@ -821,7 +821,7 @@ namespace GraphLayout
 				else
 				{
 					Vertex node = (Vertex)candidate.Owner;
-					Point2 center = graph.vmethod_57(node);
+					Point2 center = graph.GetCenter(node);
 					Rectangle2 offset = candidate.Bounds;
 					Rectangle2 box = new Rectangle2(center.X + offset.X, center.Y + offset.Y, offset.Width, offset.Height);
 					candidate.Placement = box;
@@ -859,14 +859,14 @@ namespace GraphLayout
 		{
 			ObjectLinkedList candidates = new ObjectLinkedList();
 			int nextIndex = 1;
-			for (INodeCursor nodeCursor = graph.vmethod_24(); nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
-				candidates.Add(new LabelCandidate(this, node, nextIndex++, graph.vmethod_64(node), graph.vmethod_64(node), LabelCandidate.NodeKind));
+				candidates.Add(new LabelCandidate(this, node, nextIndex++, graph.GetRectangle(node), graph.GetRectangle(node), LabelCandidate.NodeKind));
 				ObjectLinkedList labelBoxes = GetNodeLabelBoxes(node);
 				if (labelBoxes != null && !labelBoxes.Empty)
 				{
-					Point2 center = graph.vmethod_57(node);
+					Point2 center = graph.GetCenter(node);
 					for (ICursor boxCursor = labelBoxes.GetCursor(); boxCursor.IsValid; boxCursor.Advance())
 					{
 						Rectangle2 offset = (Rectangle2)boxCursor.Current;
@@ -875,7 +875,7 @@ namespace GraphLayout
 					}
 				}
 			}
-			for (IEdgeCursor edgeCursor = graph.vmethod_25(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (IEdgeCursor edgeCursor = graph.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				Edge edge = edgeCursor.Edge;
 				candidates.Add(new LabelCandidate(this, edge, nextIndex++, GetEdgeSegment(edge), LabelCandidate.EdgeKind));
@@ -899,7 +899,7 @@ namespace GraphLayout
 
 		private LineSegment GetEdgeSegment(Edge edge)
 		{
-			return new LineSegment(graph.vmethod_85(edge), graph.vmethod_86(edge));
+			return new LineSegment(graph.GetSourcePointAbs(edge), graph.GetTargetPointAbs(edge));
 		}
 
 		private NodeList CollectSubtree(Vertex subtreeRoot)
@@ -947,7 +947,7 @@ namespace GraphLayout
 		/// </summary>
 		private double ComputeSubtreeArea(Vertex node, IMutableStore subtreeAreas)
 		{
-			double area = graph.vmethod_61(node) * graph.vmethod_62(node);
+			double area = graph.GetWidth(node) * graph.GetHeight(node);
 			for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 			{
 				Vertex child = edge.Target;
@@ -1011,8 +1011,8 @@ namespace GraphLayout
 			/// </summary>
 			int IComparer.Compare(object x, object y)
 			{
-				Point2 firstTarget = owner.graph.vmethod_57(((Edge)x).Target);
-				Point2 secondTarget = owner.graph.vmethod_57(((Edge)y).Target);
+				Point2 firstTarget = owner.graph.GetCenter(((Edge)x).Target);
+				Point2 secondTarget = owner.graph.GetCenter(((Edge)y).Target);
 				double firstAngle = LabelPlacementStage.GetAngle(center, firstTarget);
 				if (firstAngle < referenceAngle)
 				{
@@ -1446,8 +1446,8 @@ namespace GraphLayout
 			/// </summary>
 			internal virtual LineSegment ComputeSegment(LayoutGraph layoutGraph)
 			{
-				Point2 source = layoutGraph.vmethod_57(edge.Source);
-				Point2 target = layoutGraph.vmethod_57(edge.Target);
+				Point2 source = layoutGraph.GetCenter(edge.Source);
+				Point2 target = layoutGraph.GetCenter(edge.Target);
 				LineSegment segment = new LineSegment(Point2.Add(source, sourceOffset), Point2.Add(target, targetOffset));
 				return segment;
 			}

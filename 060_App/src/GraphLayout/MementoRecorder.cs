@@ -110,17 +110,17 @@ namespace GraphLayout
 		{
 			// Setting null discards the owner's list; the next record for that owner starts a
 			// fresh one.
-			backingMap.Set(owner, null);
+			backingMap.SetObject(owner, null);
 		}
 
 		private void AddEntry(object owner, EntryWithPriority entry)
 		{
 			// The list is created lazily on the first record for an owner.
-			ObjectLinkedList entries = (ObjectLinkedList)backingMap.Get(owner);
+			ObjectLinkedList entries = (ObjectLinkedList)backingMap.GetValue(owner);
 			if (entries == null)
 			{
 				entries = new ObjectLinkedList();
-				backingMap.Set(owner, entries);
+				backingMap.SetObject(owner, entries);
 			}
 			entries.Add(entry);
 		}

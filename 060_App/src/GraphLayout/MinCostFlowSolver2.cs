@@ -136,7 +136,7 @@ namespace GraphLayout
 			intervalGroups = groups;
 			visitedNodes = new ObjectList(flowGraph.NodeCount);
 			statistics.Start();
-			queue = new IntPriorityQueue(flowGraph);
+			queue = new Algorithms.IntPriorityQueue(flowGraph);
 			for (int i = 0; i < bundles.Count; i++)
 			{
 				PathBundle bundle = (PathBundle)bundles.GetElementAt(i);
@@ -214,7 +214,7 @@ namespace GraphLayout
 							flows[index] += amount;
 							// The bundle total tracks forward flow only; the search skips a bundle
 							// once this total equals its capacity.
-							edgeBundles[index].int_5 += amount;
+							edgeBundles[index].Weight += amount;
 							residuals[index] -= amount;
 							node = edge.Source;
 						}
@@ -276,7 +276,7 @@ namespace GraphLayout
 				while (edge != null)
 				{
 					int edgeIndex = edge.Index;
-					if (residuals[edgeIndex] >= 1 && edgeBundles[edgeIndex].int_5 != edgeBundles[edgeIndex].Index)
+					if (residuals[edgeIndex] >= 1 && edgeBundles[edgeIndex].Weight != edgeBundles[edgeIndex].Index)
 					{
 						Vertex target = edge.Target;
 						int targetIndex = target.Index;

@@ -156,8 +156,8 @@ namespace GraphLayout {
 				{
 					// Both node maps are disposed even when insertion throws, so the graph does
 					// not keep map slots it no longer needs.
-					layoutGraph.DisposeNodeMap(cellMap);
-					layoutGraph.DisposeNodeMap(positionStore);
+					layoutGraph.RegisterNodeMap(cellMap);
+					layoutGraph.RegisterNodeMap(positionStore);
 					positionMap = (MapFactory.DefaultIntMap) null;
 					layerLists = (NodeList[]) null;
 					queue = (PriorityQueue2) null;

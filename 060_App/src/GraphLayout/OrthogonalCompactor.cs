@@ -87,7 +87,7 @@ namespace GraphLayout
             PausableTimer timer = new PausableTimer();
             // Edges not yet inserted get their shapes split first, so every later step works on
             // edges that already carry their own shape.
-            foreach (Edge graphEdge in graph.GetEdgeCursor())
+            foreach (Edge graphEdge in graph.Edges)
             {
                 if (!(representation.IsInserted(graphEdge)))
                 {

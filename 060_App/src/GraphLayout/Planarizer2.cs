@@ -627,7 +627,7 @@ namespace GraphLayout
 								}
 							}
 							chain.Add(current);
-							this.owner.NotifyEdgeSplit(originalEdge, chain.vmethod_31());
+							this.owner.NotifyEdgeSplit(originalEdge, chain.EdgesToArray());
 							this.owner.UpdateRecoveryPath(originalEdge, chain, FlagState.Value1);
 						}
 						startEdges.Advance();

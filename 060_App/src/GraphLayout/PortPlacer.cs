@@ -15,7 +15,7 @@ namespace GraphLayout
 		{
 		}
 
-		public virtual void PlaceLayoutPorts(LayoutGraph graph, INodeLookup lookup, sbyte labelMode, bool includeUndescribed)
+		public virtual void PlaceLayoutPorts(LayoutGraph graph, App.Grid.Layout.INodeLookup lookup, sbyte labelMode, bool includeUndescribed)
 		{
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
@@ -31,7 +31,7 @@ namespace GraphLayout
 			}
 		}
 
-		public virtual void PlaceNodePorts(LayoutGraph graph, Vertex node, INodeLookup lookup)
+		public virtual void PlaceNodePorts(LayoutGraph graph, Vertex node, App.Grid.Layout.INodeLookup lookup)
 		{
 			INodeDescriptor descriptor = lookup.GetNodeInfo(node);
 			if (descriptor.Type == NodeKind.Normal)
@@ -39,7 +39,7 @@ namespace GraphLayout
 				LabelCandidate2[] labels = this.GetNodePorts(graph, node);
 				if (labels != null && labels.Length > 0)
 				{
-					IRectangle bounds = graph.GetLayout(node);
+					IRectangle bounds = graph.GetNodeLayout(node);
 					double x = bounds.X;
 					double y = bounds.Y;
 					// Bounds are moved to the origin so the side lines are built in node-relative

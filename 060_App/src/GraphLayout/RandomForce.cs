@@ -9,7 +9,7 @@ namespace GraphLayout
     {
         public virtual IVector Evaluate(IVertex vertex, SimulationContext context, IMutableVector result)
         {
-            result.Set(context.Random.NextDouble(-1.0, 1.0), context.Random.NextDouble(-1.0, 1.0), context.Random.NextDouble(-1.0, 1.0));
+            result.Set(context.Random.NextDoubleInRange(-1.0, 1.0), context.Random.NextDoubleInRange(-1.0, 1.0), context.Random.NextDoubleInRange(-1.0, 1.0));
             return result;
         }
     }

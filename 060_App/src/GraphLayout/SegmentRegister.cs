@@ -178,7 +178,7 @@ namespace GraphLayout
 			}
 		}
 
-		public virtual ICursor OpenCursor()
+		public virtual GraphAlgorithms.ICursor OpenCursor()
 		{
 			return segments?.GetCursor();
 		}

@@ -15,7 +15,7 @@ namespace GraphLayout {
         /// </summary>
         public static sbyte GetPointSide(LayoutGraph graph, Vertex node, Point2 point)
         {
-            IRectangle box = graph.vmethod_49( node );
+            IRectangle box = graph.GetNodeLayout( node );
             double left = box.X;
             double top = box.Y;
             double right = left + box.Width;
@@ -41,7 +41,7 @@ namespace GraphLayout {
         /// </summary>
         public static sbyte GetRelativeSide(LayoutGraph graph, Vertex node, Point2 point, Vertex other)
         {
-            IRectangle box = graph.vmethod_49( other );
+            IRectangle box = graph.GetNodeLayout( other );
             double left = box.X;
             double top = box.Y;
             double right = left + box.Width;
@@ -135,38 +135,38 @@ namespace GraphLayout {
         /// </summary>
         public static RectangleBase GetSideBounds(LayoutGraph graph, Vertex node, NodeList nodes, sbyte side)
         {
-            RectangleBase bounds = LayoutUtilities.GetNodesBounds( graph, nodes.vmethod_27() );
+            RectangleBase bounds = LayoutUtilities.GetNodesBounds( graph, nodes.GetNodeCursor() );
             RectangleBase.FrameRectangle frame = new RectangleBase.FrameRectangle();
             switch (side) {
                 case 8: {
                     double x = bounds.X + bounds.Width;
-                    double y = System.Math.Min(bounds.Y, graph.vmethod_59(node));
-                    double width = graph.vmethod_58(node) - (bounds.X + bounds.Width);
-                    double height = System.Math.Max(graph.vmethod_59(node) + graph.vmethod_62(node), bounds.Y + bounds.Height) - y;
+                    double y = System.Math.Min(bounds.Y, graph.GetY(node));
+                    double width = graph.GetX(node) - (bounds.X + bounds.Width);
+                    double height = System.Math.Max(graph.GetY(node) + graph.GetHeight(node), bounds.Y + bounds.Height) - y;
                     frame.SetBounds(x, y, width, height);
                     break;
                 }
                 case 1: {
-                    double x2 = System.Math.Min(graph.vmethod_58(node), bounds.X);
+                    double x2 = System.Math.Min(graph.GetX(node), bounds.X);
                     double y2 = bounds.Y + bounds.Height;
-                    double width2 = System.Math.Max(graph.vmethod_58(node) + graph.vmethod_61(node), bounds.X + bounds.Width) - x2;
-                    double height2 = graph.vmethod_59(node) - y2;
+                    double width2 = System.Math.Max(graph.GetX(node) + graph.GetWidth(node), bounds.X + bounds.Width) - x2;
+                    double height2 = graph.GetY(node) - y2;
                     frame.SetBounds(x2, y2, width2, height2);
                     break;
                 }
                 case 2: {
-                    double x3 = System.Math.Min(graph.vmethod_58(node), bounds.X);
-                    double y3 = graph.vmethod_59(node) + graph.vmethod_62(node);
-                    double width3 = System.Math.Max(graph.vmethod_58(node) + graph.vmethod_61(node), bounds.X + bounds.Width) - x3;
+                    double x3 = System.Math.Min(graph.GetX(node), bounds.X);
+                    double y3 = graph.GetY(node) + graph.GetHeight(node);
+                    double width3 = System.Math.Max(graph.GetX(node) + graph.GetWidth(node), bounds.X + bounds.Width) - x3;
                     double height3 = bounds.Y - y3;
                     frame.SetBounds(x3, y3, width3, height3);
                     break;
                 }
                 case 4: {
-                    double x4 = graph.vmethod_58(node) + graph.vmethod_61(node);
-                    double y4 = System.Math.Min(bounds.Y, graph.vmethod_59(node));
+                    double x4 = graph.GetX(node) + graph.GetWidth(node);
+                    double y4 = System.Math.Min(bounds.Y, graph.GetY(node));
                     double width4 = bounds.X - x4;
-                    double height4 = System.Math.Max(graph.vmethod_59(node) + graph.vmethod_62(node), bounds.Y + bounds.Height) - y4;
+                    double height4 = System.Math.Max(graph.GetY(node) + graph.GetHeight(node), bounds.Y + bounds.Height) - y4;
                     frame.SetBounds(x4, y4, width4, height4);
                     break;
                 }
@@ -182,16 +182,16 @@ namespace GraphLayout {
         /// </summary>
         public static NodeList FilterNodesOnSide(LayoutGraph graph, Vertex node, NodeList nodes, sbyte side, double distance)
         {
-            IRectangle box = graph.vmethod_49( node );
+            IRectangle box = graph.GetNodeLayout( node );
             double left = box.X;
             double top = box.Y;
             double right = left + box.Width;
             double bottom = top + box.Height;
             NodeList result = new NodeList();
-            INodeCursor cursor = nodes.vmethod_27();
+            INodeCursor cursor = nodes.GetNodeCursor();
             while (cursor.IsValid) {
                 Vertex candidate = cursor.Node;
-                IRectangle candidateBox = graph.vmethod_49( candidate );
+                IRectangle candidateBox = graph.GetNodeLayout( candidate );
                 switch (side) {
                     case 8:
                         if (left - distance >= candidateBox.X + candidateBox.Width) {
@@ -227,16 +227,16 @@ namespace GraphLayout {
         /// </summary>
         public static sbyte GetMajoritySide(LayoutGraph graph, Vertex node, EdgeList2 edges, bool useSource)
         {
-            IRectangle box = graph.vmethod_49( node );
+            IRectangle box = graph.GetNodeLayout( node );
             double left = box.X;
             double top = box.Y;
             double right = left + box.Width;
             double bottom = top + box.Height;
             double[] counts = new double[4];
-            IEdgeCursor cursor = edges.vmethod_27();
+            IEdgeCursor cursor = edges.GetCursor2();
             while (cursor.IsValid) {
                 Vertex other = useSource ? cursor.Edge.Source : cursor.Edge.Target;
-                IRectangle otherBox = graph.vmethod_49( other );
+                IRectangle otherBox = graph.GetNodeLayout( other );
                 if (otherBox.Y + otherBox.Height < top) {
                     counts[0] += 1.0;
                 }
@@ -275,13 +275,13 @@ namespace GraphLayout {
         /// </summary>
         public static sbyte GetBestSide(LayoutGraph graph, Vertex node, EdgeList2 edges)
         {
-            IRectangle box = graph.vmethod_49( node );
+            IRectangle box = graph.GetNodeLayout( node );
             double left = box.X;
             double top = box.Y;
             double right = left + box.Width;
             double bottom = top + box.Height;
             double[] counts = new double[4];
-            PortSide targetConstraint = PortSide.GetTargetConstraint( graph, edges.vmethod_28() );
+            PortSide targetConstraint = PortSide.GetTargetConstraint( graph, edges.FirstEdge() );
             if (targetConstraint != null && !targetConstraint.AtAnySide) {
                 if (targetConstraint.AtNorth) {
                     counts[0] += 1.0;
@@ -296,7 +296,7 @@ namespace GraphLayout {
                     counts[3] += 1.0;
                 }
             }
-            IEdgeCursor cursor = edges.vmethod_27();
+            IEdgeCursor cursor = edges.GetCursor2();
             while (cursor.IsValid) {
                 Edge edge = cursor.Edge;
                 PortSide sourceConstraint = PortSide.GetSourceConstraint( graph, edge );
@@ -317,7 +317,7 @@ namespace GraphLayout {
                     }
                 }
                 Vertex other = edge.Source;
-                IRectangle otherBox = graph.vmethod_49( other );
+                IRectangle otherBox = graph.GetNodeLayout( other );
                 if (otherBox.Y + otherBox.Height < top) {
                     counts[0] += 1.0;
                 }
@@ -367,22 +367,22 @@ namespace GraphLayout {
         {
             double meanX = 0.0;
             double meanY = 0.0;
-            IEdgeCursor cursor = edges.vmethod_27();
+            IEdgeCursor cursor = edges.GetCursor2();
             while (cursor.IsValid) {
                 Edge edge = cursor.Edge;
-                meanX += graph.vmethod_55( edge.Source );
-                meanY += graph.vmethod_56( edge.Source );
+                meanX += graph.GetCenterX( edge.Source );
+                meanY += graph.GetCenterY( edge.Source );
                 cursor.Advance();
             }
             meanX /= edges.Count;
             meanY /= edges.Count;
             double spreadX = 0.0;
             double spreadY = 0.0;
-            IEdgeCursor cursor2 = edges.vmethod_27();
+            IEdgeCursor cursor2 = edges.GetCursor2();
             while (cursor2.IsValid) {
-                double delta = meanY - graph.vmethod_56( cursor2.Edge.Source );
+                double delta = meanY - graph.GetCenterY( cursor2.Edge.Source );
                 spreadY += delta * delta;
-                delta = meanX - graph.vmethod_55( cursor2.Edge.Source );
+                delta = meanX - graph.GetCenterX( cursor2.Edge.Source );
                 spreadX += delta * delta;
                 cursor2.Advance();
             }
@@ -424,13 +424,13 @@ namespace GraphLayout {
             Point2 first = (Point2)points.GetAt( 0 );
             Point2 second = (Point2)points.GetAt( 1 );
             if (first.XCoord == second.XCoord) {
-                if (first.YCoord < graph.vmethod_56( node )) {
+                if (first.YCoord < graph.GetCenterY( node )) {
                     return 1;
                 }
                 return 2;
             }
             else {
-                if (first.XCoord < graph.vmethod_55( node )) {
+                if (first.XCoord < graph.GetCenterX( node )) {
                     return 8;
                 }
                 return 4;

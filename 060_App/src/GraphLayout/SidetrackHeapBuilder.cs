@@ -57,7 +57,7 @@ namespace GraphLayout
         /// <param name="k">number of paths</param>
         /// <returns>an enumerable list of at most k different paths from src to dest, sorted in ascending order
         /// with respect to total weight</returns>
-        public virtual ICursor CreatePathEnumerator(Graph2 graph, ITypedAccessor weights,
+        public virtual GraphAlgorithms.ICursor CreatePathEnumerator(Graph2 graph, ITypedAccessor weights,
         Vertex src, Vertex dest, int k)
         {
             return new PathEnumerator(this,
@@ -313,7 +313,7 @@ namespace GraphLayout
         /// <summary>
         /// PathEnumerator: a path enumeration
         /// </summary>
-        internal class PathEnumerator : ICursor
+        internal class PathEnumerator : GraphAlgorithms.ICursor
         {
 
             /// <summary>
@@ -629,7 +629,7 @@ namespace GraphLayout
                         current = Source;   // source (node)
                         // The sidetracks are listed in path order. Each gap between them and the
                         // final stretch to Target follows the shortest-path tree.
-                        var sides = spurpath.vmethod_27();
+                        var sides = spurpath.GetCursor2();
                         Edge link;
 
                         while (sides.IsValid)

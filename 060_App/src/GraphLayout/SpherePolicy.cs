@@ -70,12 +70,12 @@ namespace GraphLayout
 		{
 			if (router.SphereOfAction == Stroke.Parallel)
 			{
-				if (graph.imethod_4(LayouterKeys.object_3) == null)
+				if (graph.GetDataProvider(LayouterKeys.object_3) == null)
 				{
 					throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_3} registered with graph!");
 				}
 			}
-			else if (router.SphereOfAction == Stroke.Completed && graph.imethod_4(LayouterKeys.object_2) == null)
+			else if (router.SphereOfAction == Stroke.Completed && graph.GetDataProvider(LayouterKeys.object_2) == null)
 			{
 				throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_2} registered with graph!");
 			}
@@ -86,15 +86,15 @@ namespace GraphLayout
 			Prepare();
 			// A copy is taken now so that later changes to the provider cannot alter this run's
 			// selection.
-			ITypedAccessor selection = graph.imethod_4(LayouterKeys.object_3);
+			ITypedAccessor selection = graph.GetDataProvider(LayouterKeys.object_3);
 			if (selection != null)
 			{
-				selectionMap = graph.vmethod_39();
-				for (IEdgeCursor cursor = graph.vmethod_25(); cursor.IsValid; cursor.Advance())
+				selectionMap = graph.CreateEdgeMap();
+				for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
 				{
 					selectionMap.SetBool(cursor.Edge, selection.GetBoolValue(cursor.Edge));
 				}
-				graph.vmethod_42(LayouterKeys.object_3, selectionMap);
+				graph.SetDataProvider(LayouterKeys.object_3, selectionMap);
 			}
 		}
 
@@ -103,8 +103,8 @@ namespace GraphLayout
 			// The original mode is saved before being overwritten; Restore depends on it.
 			savedSphere = (sbyte)router.SphereOfAction;
 			router.SphereOfAction = Stroke.Parallel;
-			savedSelection = graph.imethod_4(LayouterKeys.object_3);
-			ITypedAccessor nodeSelection = graph.imethod_4(LayouterKeys.object_2);
+			savedSelection = graph.GetDataProvider(LayouterKeys.object_3);
+			ITypedAccessor nodeSelection = graph.GetDataProvider(LayouterKeys.object_2);
 			ITypedAccessor filter = null;
 			// Mode 0 selects every edge and mode 4 selects edges touching selected nodes; other
 			// modes keep the registered selection.
@@ -120,7 +120,7 @@ namespace GraphLayout
 			if (filter != null)
 			{
 				router.SphereOfAction = Stroke.Parallel;
-				graph.vmethod_42(LayouterKeys.object_3, filter);
+				graph.SetDataProvider(LayouterKeys.object_3, filter);
 			}
 		}
 
@@ -132,17 +132,17 @@ namespace GraphLayout
 			{
 				if (savedSelection != null)
 				{
-					graph.vmethod_42(LayouterKeys.object_3, savedSelection);
+					graph.SetDataProvider(LayouterKeys.object_3, savedSelection);
 				}
 				else
 				{
-					graph.vmethod_43(LayouterKeys.object_3);
+					graph.RemoveDataProvider(LayouterKeys.object_3);
 				}
 				router.SphereOfAction = (Stroke)savedSphere;
 			}
 			if (selectionMap != null)
 			{
-				graph.vmethod_41(selectionMap);
+				graph.RegisterEdgeMap(selectionMap);
 			}
 		}
 	}

@@ -250,17 +250,17 @@ namespace GraphLayout
 
 			// Labels are reapplied after the loop because later splits may have rewritten the
 			// labels of edges added earlier.
-			IEdgeCursor forwardCursor = forwardEdges.vmethod_27();
+			IEdgeCursor forwardCursor = forwardEdges.GetCursor2();
 			while (forwardCursor.IsValid) {
 				orientation.SetEdgeLabel( forwardCursor.Edge, 1 );
 				forwardCursor.Advance();
 			}
-			IEdgeCursor backwardCursor = backwardEdges.vmethod_27();
+			IEdgeCursor backwardCursor = backwardEdges.GetCursor2();
 			while (backwardCursor.IsValid) {
 				orientation.SetEdgeLabel( backwardCursor.Edge, 1 );
 				backwardCursor.Advance();
 			}
-			IEdgeCursor reverseCursor = reverseEdges.vmethod_27();
+			IEdgeCursor reverseCursor = reverseEdges.GetCursor2();
 			while (reverseCursor.IsValid) {
 				orientation.SetEdgeLabel( reverseCursor.Edge, 2 );
 				reverseCursor.Advance();
@@ -499,12 +499,12 @@ namespace GraphLayout
 				addedEdges.Add( newEdge );
 				upwardEdges.Add( newEdge );
 				downwardEdges.Add( planarMap.GetTwin( newEdge ) );
-				IEdgeCursor upwardCursor = upwardEdges.vmethod_27();
+				IEdgeCursor upwardCursor = upwardEdges.GetCursor2();
 				while (upwardCursor.IsValid) {
 					orientation.SetEdgeLabel( upwardCursor.Edge, 1 );
 					upwardCursor.Advance();
 				}
-				IEdgeCursor downwardCursor = downwardEdges.vmethod_27();
+				IEdgeCursor downwardCursor = downwardEdges.GetCursor2();
 				while (downwardCursor.IsValid) {
 					orientation.SetEdgeLabel( downwardCursor.Edge, 2 );
 					downwardCursor.Advance();

@@ -87,7 +87,7 @@ namespace GraphLayout
 			{
 				if (c.Count > 1)
 				{
-					ret_.Splice(c);
+					ret_.AppendList(c);
 				}
 			}
 			return ret_;

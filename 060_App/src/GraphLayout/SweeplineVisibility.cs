@@ -1132,7 +1132,7 @@ namespace GraphLayout
 						PortSide sourceConstraint = PortSide.GetSourceConstraint(this.graph, edge);
 						if (sourceConstraint != null && sourceConstraint.Strong && (sourceConstraint.AtAnySide || (sbyte)sourceConstraint.Side == side))
 						{
-							Point2 sourcePort = this.graph.GetSourcePointAbsolute(edge);
+							Point2 sourcePort = this.graph.GetSourcePointAbs(edge);
 							if (from.XCoord == to.XCoord && Math.Abs(from.XCoord - sourcePort.XCoord) < 1.0)
 							{
 								return true;
@@ -1148,7 +1148,7 @@ namespace GraphLayout
 						PortSide targetConstraint = PortSide.GetTargetConstraint(this.graph, edge);
 						if (targetConstraint != null && targetConstraint.Strong && (targetConstraint.AtAnySide || (sbyte)targetConstraint.Side == side))
 						{
-							Point2 targetPort = this.graph.GetTargetPointAbsolute(edge);
+							Point2 targetPort = this.graph.GetTargetPointAbs(edge);
 							if (from.XCoord == to.XCoord && Math.Abs(from.XCoord - targetPort.XCoord) < 1.0)
 							{
 								return true;

@@ -23,14 +23,14 @@ namespace GraphLayout
 			lanes = null;
 		}
 
-		public virtual void AssignLaneIndices(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void AssignLaneIndices(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			if (!hasLanes)
 			{
 				return;
 			}
 			// Indexed by node index, so every node's Index must be below graph.N.
-			int[] laneIndices = new int[graph.N];
+			int[] laneIndices = new int[graph.NodeCount];
 			IComparer comparer = new LaneIndexComparer(laneIndices);
 			INodeCursor nodes = graph.GetNodeCursor();
 			while (nodes.IsValid)
@@ -117,7 +117,7 @@ namespace GraphLayout
 			}
 		}
 
-		public virtual void ComputeSwimLanes(LayoutGraph graph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void ComputeSwimLanes(LayoutGraph graph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			IObjectList descriptors = new ObjectList();
 			for (int i = 0; i < layers.GetLayerCount(); i++)

@@ -113,7 +113,7 @@ namespace GraphLayout {
         }
 
         public virtual bool Matches(SimulationContext context) {
-            if (!(((context.Layout.GetBox().N >= 2)
+            if (!(((context.Layout.GetBox().NodeCount >= 2)
                    && (((PausableLayouter)context.GetModel()).GetElapsedSinceCheck() <= maxTicks))
                   && (context.Iteration < maxIterations))) {
                 return true;

@@ -248,7 +248,7 @@ namespace GraphLayout
 
 		private INodeCursor ShuffleNodes(INodeCursor nodes)
 		{
-			Vertex[] shuffled = new NodeList(nodes).ToNodeArray();
+			Vertex[] shuffled = new NodeList(nodes).ToArray2();
 			random.Permute(shuffled);
 			return new NodeList(shuffled).GetNodeCursor();
 		}

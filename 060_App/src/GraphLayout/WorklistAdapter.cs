@@ -11,7 +11,7 @@ namespace GraphLayout
 
 		public virtual Vertex GetNode()
 		{
-			return nodes.Empty ? null : nodes.vmethod_30();
+			return nodes.Empty ? null : nodes.PopNode();
 		}
 
 		public virtual void Insert(Vertex node, int key)
