@@ -158,7 +158,7 @@ namespace GraphLayout {
 			IMutableStore dependencies = MapFactory.NodeMapFromDoubles(new double[vertexCount]);
 			IMutableStore tentativeDistances = MapFactory.NodeMapFromDoubles(new double[vertexCount]);
 			IMutableStore settled = MapFactory.NodeMapFromBools(new bool[vertexCount]);
-			DoublePriorityQueue queue = new DoublePriorityQueue(graph);
+			Algorithms.DoublePriorityQueue queue = new Algorithms.DoublePriorityQueue(graph);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid) {
 				Vertex source = nodeCursor.Node;
@@ -479,7 +479,7 @@ namespace GraphLayout {
 			// edgeDependencySums, not in dependencies.
 			IMutableStore edgeDependencySums = MapFactory.NodeMapFromDoubles(new double[vertexCount]);
 			IMutablePropertyStore edgeDependencies = MapFactory.EdgeMapFromDoubles(new double[graph.EdgeCount]);
-			DoublePriorityQueue queue = new DoublePriorityQueue(graph);
+			Algorithms.DoublePriorityQueue queue = new Algorithms.DoublePriorityQueue(graph);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid) {
 				Vertex source = nodeCursor.Node;
@@ -793,7 +793,7 @@ namespace GraphLayout {
 			IMutableStore settled = MapFactory.NodeMapFromBools(new bool[vertexCount]);
 			IMutableStore edgeDependencySums = MapFactory.NodeMapFromDoubles(new double[vertexCount]);
 			IMutablePropertyStore edgeDependencies = MapFactory.EdgeMapFromDoubles(new double[graph.EdgeCount]);
-			DoublePriorityQueue queue = new DoublePriorityQueue(graph);
+			Algorithms.DoublePriorityQueue queue = new Algorithms.DoublePriorityQueue(graph);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid) {
 				Vertex source = nodeCursor.Node;

@@ -37,7 +37,7 @@ namespace GraphLayout
 
 		private void AssignEdgePaths()
 		{
-			GraphAlgorithms.IEdgeCursor cursor = edges.EdgeCursor;
+			GraphAlgorithms.IEdgeCursor cursor = edges.GetCursor2();
 			while (cursor.IsValid)
 			{
 				GraphAlgorithms.EdgeList2 primaryList;
@@ -78,7 +78,7 @@ namespace GraphLayout
 			if (twin != null)
 			{
 				chain = ordering.GetOwnerList(twin);
-				GraphAlgorithms.IEdgeCursor chainCursor = chain.EdgeCursor;
+				GraphAlgorithms.IEdgeCursor chainCursor = chain.GetCursor2();
 				while (chainCursor.IsValid)
 				{
 					GraphAlgorithms.Edge chainEdge = chainCursor.Edge;
@@ -99,7 +99,7 @@ namespace GraphLayout
 				// An edge with no chain counts as a chain of one edge.
 				chain = new GraphAlgorithms.EdgeList2(edge);
 			}
-			GraphAlgorithms.IEdgeCursor cursor = chain.EdgeCursor;
+			GraphAlgorithms.IEdgeCursor cursor = chain.GetCursor2();
 			cursor.Initialize();
 			points.Add(layoutGraph.GetSourcePointAbs(cursor.Edge));
 			for (; cursor.IsValid; cursor.Advance())
@@ -145,13 +145,13 @@ namespace GraphLayout
 				double maxX = double.MinValue;
 				double minY = double.MaxValue;
 				double maxY = double.MinValue;
-				GraphAlgorithms.IEdgeCursor edgeCursor = builder.ordering.GetExtraEdges(node).EdgeCursor;
+				GraphAlgorithms.IEdgeCursor edgeCursor = builder.ordering.GetExtraEdges(node).GetCursor2();
 				GraphAlgorithms.Edge edge;
 				App.Geometry.IPointHolder points;
 				while (edgeCursor.IsValid)
 				{
 					edge = edgeCursor.Edge;
-					points = builder.layoutGraph.GetPath(edge).GetCursor();
+					points = builder.layoutGraph.GetPath(edge).GetPointIterator();
 					while (points.IsValid)
 					{
 						x = points.Point.X;

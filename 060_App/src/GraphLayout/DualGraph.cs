@@ -22,10 +22,10 @@ namespace GraphLayout
 			if (hiddenEdges != null)
 			{
 				IEdgeCursor cursor = hiddenEdges.GetCursor2();
-				while (cursor.Ok)
+				while (cursor.IsValid)
 				{
 					primalGraph.AddEdgeSilently(cursor.Edge);
-					cursor.Next();
+					cursor.Advance();
 				}
 			}
 
@@ -36,10 +36,10 @@ namespace GraphLayout
 			if (hiddenEdges != null)
 			{
 				IEdgeCursor cursor2 = hiddenEdges.GetCursor2();
-				while (cursor2.Ok)
+				while (cursor2.IsValid)
 				{
 					primalGraph.RemoveEdgeSilently(cursor2.Edge);
-					cursor2.Next();
+					cursor2.Advance();
 				}
 			}
 
@@ -107,25 +107,25 @@ namespace GraphLayout
 			dual.Clear();
 			faceToNode.Clear();
 			IDescriptor faces = primalEmbedding.EnumerateFaces();
-			while (faces.Ok)
+			while (faces.IsValid)
 			{
 				Face face = faces.GetEntry();
 				Vertex node = dual.CreateNode();
 				this.MapFace(face, node);
-				faces.Next();
+				faces.Advance();
 			}
 			// This is a second pass because the target lookup needs the node of the twin's face,
 			// which may come later in the enumeration.
 			IDescriptor faces2 = primalEmbedding.EnumerateFaces();
-			while (faces2.Ok)
+			while (faces2.IsValid)
 			{
 				Face face2 = faces2.GetEntry();
 				Vertex source = (Vertex)faceToNode.Get(face2);
 				IEdgeCursor cursor = face2.GetCursor();
 				// Each face boundary is walked from last to first, which fixes the order of the
 				// out-edges created at each dual node.
-				cursor.ToLast();
-				while (cursor.Ok)
+				cursor.Reset();
+				while (cursor.IsValid)
 				{
 					Edge reverse = null;
 					Edge edge = cursor.Edge;
@@ -144,9 +144,9 @@ namespace GraphLayout
 						}
 					}
 					this.MapEdge(edge, dualEdge);
-					cursor.Prev();
+					cursor.Remove2();
 				}
-				faces2.Next();
+				faces2.Advance();
 			}
 			// There must be one dual edge per primal edge and one dual node per face; dualComputed
 			// is set only after this check passes.
@@ -166,22 +166,22 @@ namespace GraphLayout
 			IMutablePropertyStore edgeIndex = MapFactory.EdgeMapFromInts(new int[primalGraph.EdgeTally]);
 			this.FindFaces();
 			IDescriptor faces = this.EnumerateFaces();
-			while (faces.Ok)
+			while (faces.IsValid)
 			{
 				Face face = faces.GetEntry();
 				IEdgeCursor cursor = face.GetCursor();
 				int num = 0;
-				while (cursor.Ok)
+				while (cursor.IsValid)
 				{
 					Edge primalEdge = (Edge)dualToPrimalEdge.GetValue(cursor.Edge);
 					// Each dual face's boundary is numbered from 0, and the number is stored on
 					// the twin of the primal edge, not on the edge itself.
 					edgeIndex.SetInt(primalEmbedding.GetTwin(primalEdge), num++);
-					cursor.Next();
+					cursor.Advance();
 				}
-				faces.Next();
+				faces.Advance();
 			}
-			for (INodeCursor nodes = primalGraph.GetNodeCursor(); nodes.Ok; nodes.Next())
+			for (INodeCursor nodes = primalGraph.GetNodeCursor(); nodes.IsValid; nodes.Advance())
 			{
 				nodes.Node.SortOutEdges(new DualGraph.EdgeIndexComparer(edgeIndex));
 			}
@@ -274,7 +274,7 @@ namespace GraphLayout
 			{
 				Vertex node = newNodes[k];
 				IEdgeCursor cursor = newFaces[k].GetCursor();
-				while (cursor.Ok)
+				while (cursor.IsValid)
 				{
 					Edge faceEdge = cursor.Edge;
 					if (faceEdge == edge)
@@ -295,7 +295,7 @@ namespace GraphLayout
 						CurrentGraph.SetEdgeEnds(faceDualEdge, node, faceDualEdge.Target);
 						CurrentGraph.SetEdgeEnds(faceTwinDualEdge, faceTwinDualEdge.Source, node);
 					}
-					cursor.Next();
+					cursor.Advance();
 				}
 			}
 			this.LinkTwins(dualEdge, twinDualEdge);
@@ -326,7 +326,7 @@ namespace GraphLayout
 			{
 				Vertex node = newNodes[k];
 				IEdgeCursor cursor = newFaces[k].GetCursor();
-				while (cursor.Ok)
+				while (cursor.IsValid)
 				{
 					Edge faceEdge = cursor.Edge;
 					Edge faceTwin = primalEmbedding.GetTwin(cursor.Edge);
@@ -334,7 +334,7 @@ namespace GraphLayout
 					Edge faceTwinDualEdge = this.GetDualEdge(faceTwin);
 					CurrentGraph.SetEdgeEnds(faceDualEdge, node, faceDualEdge.Target);
 					CurrentGraph.SetEdgeEnds(faceTwinDualEdge, faceTwinDualEdge.Source, node);
-					cursor.Next();
+					cursor.Advance();
 				}
 			}
 			for (int l = 0; l < oldNodes.Length; l++)

@@ -927,7 +927,7 @@ internal sealed class EdgeComparers
 					Vertex node = (Vertex)link.Info;
 					for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 					{
-						PortSide constraint = lookup.GetEdgeInfo(edge).Spc;
+						PortSide constraint = lookup.GetEdgeInfo(edge).SourcePortConstraint;
 						Point2 point = graph.GetSourcePointRel(edge);
 						float offset;
 						if (constraint != null && !constraint.AtAnySide)
@@ -990,7 +990,7 @@ internal sealed class EdgeComparers
 		/// </summary>
 		internal float SourceEndpointPosition(Edge edge)
 		{
-			PortSide constraint = Lookup.GetEdgeInfo(edge).Spc;
+			PortSide constraint = Lookup.GetEdgeInfo(edge).SourcePortConstraint;
 			float offset;
 			Point2 point = Graph.GetSourcePointRel(edge);
 			if (constraint != null && !constraint.AtAnySide)
@@ -1040,7 +1040,7 @@ internal sealed class EdgeComparers
 					Vertex node = (Vertex)link.Info;
 					for (Edge edge = node.FirstInEdge; edge != null; edge = edge.NextInEdge)
 					{
-						PortSide constraint = lookup.GetEdgeInfo(edge).Tpc;
+						PortSide constraint = lookup.GetEdgeInfo(edge).TargetPortConstraint;
 						Point2 point = graph.GetTargetPointRel(edge);
 						float offset;
 						if (constraint != null && !constraint.AtAnySide)
@@ -1101,7 +1101,7 @@ internal sealed class EdgeComparers
 		/// </summary>
 		internal float TargetEndpointPosition(Edge edge)
 		{
-			PortSide constraint = Lookup.GetEdgeInfo(edge).Tpc;
+			PortSide constraint = Lookup.GetEdgeInfo(edge).TargetPortConstraint;
 			float offset;
 			Point2 point = Graph.GetTargetPointRel(edge);
 			if (constraint != null && !constraint.AtAnySide)
@@ -1270,10 +1270,10 @@ internal sealed class EdgeComparers
 		sourceSides = sourceSides ?? new sbyte[graph.EdgeCount];
 		// Every side slot starts as -2 (unset), so edges that are never visited below, and any
 		// array passed in by the caller, read as unconstrained rather than keeping stale values.
-		ArraySorter.Fill(sourceSides, -2);
+		ArraySorter.Fill(sourceSides, (sbyte)-2);
 		sourcePorts = sourcePorts ?? new int[graph.EdgeCount];
 		targetSides = targetSides ?? new sbyte[graph.EdgeCount];
-		ArraySorter.Fill(targetSides, -2);
+		ArraySorter.Fill(targetSides, (sbyte)-2);
 		targetPorts = targetPorts ?? new int[graph.EdgeCount];
 		for (int i = 0; i < layers.GetLayerCount(); i++)
 		{
@@ -1299,7 +1299,7 @@ internal sealed class EdgeComparers
 				for (Edge outEdge = node.FirstOutEdge; outEdge != null; outEdge = outEdge.NextOutEdge)
 				{
 					int outIndex = outEdge.Index;
-					PortSide sourceConstraint = lookup.GetEdgeInfo(outEdge).Spc;
+					PortSide sourceConstraint = lookup.GetEdgeInfo(outEdge).SourcePortConstraint;
 					if (sourceConstraint != null && !sourceConstraint.AtAnySide)
 					{
 						// A weak constraint records its side but gets no port rank, so its port
@@ -1345,7 +1345,7 @@ internal sealed class EdgeComparers
 				}
 				if (eastEdges.Count > 0)
 				{
-					eastEdges.CopyTo(array);
+					eastEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, eastEdges.Count, sourceYComparer);
 					int rank = 0;
 					// Starting at double.MinValue makes the first edge always count as a new
@@ -1365,7 +1365,7 @@ internal sealed class EdgeComparers
 				}
 				if (westEdges.Count > 0)
 				{
-					westEdges.CopyTo(array);
+					westEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, westEdges.Count, sourceYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
@@ -1386,7 +1386,7 @@ internal sealed class EdgeComparers
 				}
 				if (otherEdges.Count > 0)
 				{
-					otherEdges.CopyTo(array);
+					otherEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, otherEdges.Count, sourceXComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
@@ -1410,7 +1410,7 @@ internal sealed class EdgeComparers
 				for (Edge inEdge = node.FirstInEdge; inEdge != null; inEdge = inEdge.NextInEdge)
 				{
 					int inIndex = inEdge.Index;
-					PortSide targetConstraint = lookup.GetEdgeInfo(inEdge).Tpc;
+					PortSide targetConstraint = lookup.GetEdgeInfo(inEdge).TargetPortConstraint;
 					if (targetConstraint != null && !targetConstraint.AtAnySide)
 					{
 						if (!targetConstraint.Strong)
@@ -1451,7 +1451,7 @@ internal sealed class EdgeComparers
 				}
 				if (eastEdges.Count > 0)
 				{
-					eastEdges.CopyTo(array);
+					eastEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, eastEdges.Count, targetYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
@@ -1471,7 +1471,7 @@ internal sealed class EdgeComparers
 				}
 				if (westEdges.Count > 0)
 				{
-					westEdges.CopyTo(array);
+					westEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, westEdges.Count, targetYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
@@ -1489,7 +1489,7 @@ internal sealed class EdgeComparers
 				}
 				if (otherEdges.Count > 0)
 				{
-					otherEdges.CopyTo(array);
+					otherEdges.CopyTo(array, 0);
 					ArraySorter.Sort(array, 0, otherEdges.Count, targetXComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;

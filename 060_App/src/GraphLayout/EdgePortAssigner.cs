@@ -623,11 +623,11 @@ namespace GraphLayout
 		/// </summary>
 		internal static PortSide GetSourceSide(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup, Edge edge)
 		{
-			PortSide sourceConstraint = nodeLookup.GetEdgeInfo(edge).Spc;
+			PortSide sourceConstraint = nodeLookup.GetEdgeInfo(edge).SourcePortConstraint;
 			PortSide result;
 			if (sourceConstraint == null || sourceConstraint.AtAnySide)
 			{
-				PortSide targetConstraint = nodeLookup.GetEdgeInfo(edge).Tpc;
+				PortSide targetConstraint = nodeLookup.GetEdgeInfo(edge).TargetPortConstraint;
 				if (targetConstraint == null || targetConstraint.AtAnySide)
 				{
 					result = PortSide.ForSide(SideKind.North);
@@ -666,11 +666,11 @@ namespace GraphLayout
 		/// </summary>
 		internal static PortSide GetTargetSide(LayoutGraph graph, App.Grid.Layout.INodeLookup nodeLookup, Edge edge)
 		{
-			PortSide targetConstraint = nodeLookup.GetEdgeInfo(edge).Tpc;
+			PortSide targetConstraint = nodeLookup.GetEdgeInfo(edge).TargetPortConstraint;
 			PortSide result;
 			if (targetConstraint == null || targetConstraint.AtAnySide)
 			{
-				PortSide sourceConstraint = nodeLookup.GetEdgeInfo(edge).Spc;
+				PortSide sourceConstraint = nodeLookup.GetEdgeInfo(edge).SourcePortConstraint;
 				if (sourceConstraint == null || sourceConstraint.AtAnySide)
 				{
 					result = PortSide.ForSide(SideKind.West);

@@ -665,7 +665,7 @@ namespace GraphLayout
 		/// </summary>
 		private void CenterEdges()
 		{
-			ITypedAccessor labelCandidates = GraphInput.Graph().GetDataProvider(EdgeLabelPlacer2.NodeLabelKey);
+			ITypedAccessor labelCandidates = GraphInput.Graph().GetDataProvider(EdgeLabelPlacer2.EdgeLabelRefKey);
 			ITypedAccessor margins = GraphInput.Graph().GetDataProvider(SpacingRouter.MinDistKey);
 			bool useLabels = nodeModel is PrescribedSizeNodeModel && labelCandidates != null;
 			INodeCursor cursor = InputGraph.GetNodeCursor();

@@ -191,7 +191,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 							bundles.Add(new PathBundle(supplyEdge, 2));
 							supply += 2;
 						}
-						current = Representation.BaseGraph().CyclicSuccessor(current);
+						current = Representation.BaseGraph().NextInCircularOrder(current);
 					}
 					// The capacity-1 link lets one unit pass from the second port back to the
 					// first.
@@ -431,7 +431,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 						// Requires a reference edge on the cluster. The port used is the one on
 						// that reference edge's cyclic successor.
 						if (bendNode != null && previousEdge != null && clusterReferenceEdges.GetValue(previousEdge.Target) != null) {
-							Vertex portNode = (Vertex)edgeNodes.GetValue(Representation.BaseGraph().CyclicSuccessor((Edge)clusterReferenceEdges.GetValue(previousEdge.Target)));
+							Vertex portNode = (Vertex)edgeNodes.GetValue(Representation.BaseGraph().NextInCircularOrder((Edge)clusterReferenceEdges.GetValue(previousEdge.Target)));
 							Edge clusterEdge = network.CreateEdge(portNode, bendNode);
 							costs.SetInt(clusterEdge, cost);
 							bundles.Add(new PathBundle(clusterEdge, 1));
@@ -503,7 +503,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		PausableTimer timer = new PausableTimer();
 		IMutablePropertyStore flow = network.CreateEdgeMap();
 		double result = -1.0;
-		result = FlowSolver.Solve(network, terminals[0], terminals[1], costs, flow, totalSupply, bundles, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
+		result = solver.ComputeCost(network, terminals[0], terminals[1], costs, flow, totalSupply, bundles, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
 		timer.Reset();
 		IEdgeCursor edgeCursor = Graph.GetEdgeCursor();
 		while (edgeCursor.IsValid) {

@@ -222,7 +222,7 @@ namespace GraphLayout
 			ObjectLinkedList[] result = new ObjectLinkedList[2];
 			result[activeIndex] = new ObjectLinkedList();
 			result[allIndex] = new ObjectLinkedList();
-			for (ICursor cursor = candidates.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = candidates.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				LabelCandidate candidate = (LabelCandidate)cursor.Current;
 				if (candidate.IsNodeCandidate())
@@ -383,7 +383,7 @@ namespace GraphLayout
 				if (labelBoxes != null && !labelBoxes.Empty)
 				{
 					Point2 center = graph.GetCenter(node);
-					for (ICursor cursor = labelBoxes.GetCursor(); cursor.IsValid; cursor.Advance())
+					for (GraphAlgorithms.ICursor cursor = labelBoxes.GetCursor(); cursor.IsValid; cursor.Advance())
 					{
 						Rectangle2 offset = (Rectangle2)cursor.Current;
 						minX = Math.Min(minX, center.X + offset.X);
@@ -447,7 +447,7 @@ namespace GraphLayout
 			ObjectLinkedList offsets = GetEdgeOffsets(edge);
 			if (offsets != null)
 			{
-				for (ICursor cursor = offsets.GetCursor(); cursor.IsValid; cursor.Advance())
+				for (GraphAlgorithms.ICursor cursor = offsets.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					LabelOffset offset = (LabelOffset)cursor.Current;
 					length = offset.ComputeSegment(graph).GetReversedScope();
@@ -513,7 +513,7 @@ namespace GraphLayout
 			}
 			Point2[] result = new Point2[points.Count];
 			int index = 0;
-			for (ICursor cursor = points.GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = points.GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				result[index++] = (Point2)cursor.Current;
 			}
@@ -778,7 +778,7 @@ namespace GraphLayout
 			double minY = double.MaxValue;
 			double maxX = double.MinValue;
 			double maxY = double.MinValue;
-			for (ICursor cursor = candidates[activeIndex].GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = candidates[activeIndex].GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				LabelCandidate candidate = (LabelCandidate)cursor.Current;
 				if (candidate.IsNodeCandidate())
@@ -833,7 +833,7 @@ namespace GraphLayout
 			}
 			Rectangle2 area = new Rectangle2(minX, minY, maxX - minX, maxY - minY);
 			ObjectLinkedList nearby = new ObjectLinkedList();
-			for (ICursor cursor = candidates[allIndex].GetCursor(); cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.ICursor cursor = candidates[allIndex].GetCursor(); cursor.IsValid; cursor.Advance())
 			{
 				LabelCandidate candidate = (LabelCandidate)cursor.Current;
 				// Active candidates are always checked. Inactive ones are kept only near the
@@ -867,7 +867,7 @@ namespace GraphLayout
 				if (labelBoxes != null && !labelBoxes.Empty)
 				{
 					Point2 center = graph.GetCenter(node);
-					for (ICursor boxCursor = labelBoxes.GetCursor(); boxCursor.IsValid; boxCursor.Advance())
+					for (GraphAlgorithms.ICursor boxCursor = labelBoxes.GetCursor(); boxCursor.IsValid; boxCursor.Advance())
 					{
 						Rectangle2 offset = (Rectangle2)boxCursor.Current;
 						Rectangle2 box = new Rectangle2(center.X + offset.X, center.Y + offset.Y, offset.Width, offset.Height);
@@ -882,7 +882,7 @@ namespace GraphLayout
 				ObjectLinkedList offsets = GetEdgeOffsets(edge);
 				if (offsets != null && !offsets.Empty)
 				{
-					for (ICursor offsetCursor = offsets.GetCursor(); offsetCursor.IsValid; offsetCursor.Advance())
+					for (GraphAlgorithms.ICursor offsetCursor = offsets.GetCursor(); offsetCursor.IsValid; offsetCursor.Advance())
 					{
 						LabelOffset offset = (LabelOffset)offsetCursor.Current;
 						LineSegment segment = offset.ComputeSegment(graph);

@@ -10,6 +10,8 @@ namespace GraphLayout
 	/// </summary>
 	internal abstract class MapBase : IMap, ICloneable
 	{
+		internal IObjectSet KeySetView;
+		internal IObjectCollection ValuesView;
 		public abstract IObjectCollection GetEntries();
 
 		public virtual object Put(object key, object value)

@@ -1,4 +1,5 @@
 using System;
+using App.Geometry;
 
 namespace GraphLayout
 {
@@ -48,7 +49,7 @@ namespace GraphLayout
 					nodeExtents.SetObject(node, extent);
 					// The node is sized on the grid with half a cell added. For example, grid 10
 					// and extent 2 give 25.
-					layoutGraph.SetSize(node, extent.int_0 * gridSize + gridSize / 2, extent.int_1 * gridSize + gridSize / 2);
+					layoutGraph.SetSize(node, (int)extent.Width * gridSize + gridSize / 2, (int)extent.Height * gridSize + gridSize / 2);
 				}
 				cursor.Advance();
 			}
@@ -67,13 +68,13 @@ namespace GraphLayout
 		public virtual int IndexOf(GraphAlgorithms.Vertex node)
 		{
 			Extent extent = (Extent)nodeExtents.GetValue(node);
-			return extent.int_0;
+			return (int)extent.Width;
 		}
 
 		public virtual int CountOf(GraphAlgorithms.Vertex node)
 		{
 			Extent extent = (Extent)nodeExtents.GetValue(node);
-			return extent.int_1;
+			return (int)extent.Height;
 		}
 
 		public virtual bool ContainsAny(GraphAlgorithms.Vertex node)

@@ -30,7 +30,7 @@ namespace GraphLayout {
 		/// </summary>
 		private int stamp;
 		private ILayerCollection layers = null;
-		private INodeLookup nodeLookup = null;
+		private App.Grid.Layout.INodeLookup nodeLookup = null;
 		private MapFactory.DefaultIntMap positionMap = null;
 		private ITypedAccessor edgeAccessor = null;
 		/// <summary>
@@ -39,7 +39,7 @@ namespace GraphLayout {
 		/// those are valid only while their Stamp equals the current stamp.
 		/// </summary>
 		private QueueItem[][] items = null;
-		private IGraphEditor editor = null;
+		private App.Grid.Layout.IGraphEditor editor = null;
 		private bool usePorts;
 		
 		/// <summary>
@@ -47,7 +47,7 @@ namespace GraphLayout {
 		/// anything else throws. The new order of every layer is written back only after all
 		/// insertions succeed.
 		/// </summary>
-		public virtual void InsertNodes(LayoutGraph layoutGraph, ILayerCollection layerCollection, INodeLookup lookup, IGraphEditor graphEditor, IObjectList elements, ITypedAccessor accessor)
+		public virtual void InsertNodes(LayoutGraph layoutGraph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup lookup, App.Grid.Layout.IGraphEditor graphEditor, IObjectList elements, ITypedAccessor accessor)
 		{
 			if (elements != null && elements.Count >= 1)
 			{
@@ -69,7 +69,7 @@ namespace GraphLayout {
 					NullDataMap dataMap = new NullDataMap();
 					// The queue capacity is the node count plus one per layer, sized before any
 					// dummy nodes are added.
-					queue = new PriorityQueue2(layoutGraph.N + layerCount, dataMap, dataMap);
+					queue = new PriorityQueue2(layoutGraph.NodeCount + layerCount, dataMap, dataMap);
 					stamp = 1;
 					InitializeLayers();
 					IMap nodeEdges = (IMap) new HashMap();
@@ -150,7 +150,7 @@ namespace GraphLayout {
 						InsertSingleEdge(edge);
 					}
 					for (int index = 0; index < layerCollection.GetLayerCount(); ++index)
-						layerCollection.GetLayer(index).SetNodeOrder(layerLists[index]);
+						layerCollection.GetLayer(index).ReorderTo(layerLists[index]);
 				}
 				finally
 				{
@@ -162,10 +162,10 @@ namespace GraphLayout {
 					layerLists = (NodeList[]) null;
 					queue = (PriorityQueue2) null;
 					edgeAccessor = (ITypedAccessor) null;
-					nodeLookup = (INodeLookup) null;
+					nodeLookup = (App.Grid.Layout.INodeLookup) null;
 					graph = (LayoutGraph) null;
 					layers = (ILayerCollection) null;
-					editor = (IGraphEditor) null;
+					editor = (App.Grid.Layout.IGraphEditor) null;
 					positionMap = (MapFactory.DefaultIntMap) null;
 					cellMap = (IMutableStore) null;
 					items = (QueueItem[][]) null;
@@ -183,7 +183,7 @@ namespace GraphLayout {
 			items = new QueueItem[layerCount][];
 			for (int index = 0; index < layerLists.Length; ++index)
 			{
-				layerLists[index] = new NodeList(layers.GetLayer(index).List.Nodes());
+				layerLists[index] = new NodeList(layers.GetLayer(index).List.GetNodeCursor());
 				int position = 0;
 				// This walk follows GetPrevious from FirstCell, so GetPrevious means moving
 				// forward in these lists. Every later walk uses the same direction.
@@ -676,15 +676,15 @@ namespace GraphLayout {
 			}
 			else if (span == 1)
 			{
-				this.editor.InsertEdge(edge);
+				this.editor.SplitEdge(edge);
 			}
 			else if (span == 0)
 			{
-				this.editor.InsertEdge(edge);
+				this.editor.SplitEdge(edge);
 			}
 			else if (span == -1)
 			{
-				this.editor.InsertEdge(edge);
+				this.editor.SplitEdge(edge);
 			}
 			else if (span < 0)
 			{
@@ -700,7 +700,7 @@ namespace GraphLayout {
 		/// </summary>
 		private void PositionDummyNodes(Edge edge, ObjectLinkedList path)
 		{
-			EdgeList2 chain = this.editor.InsertEdge(edge);
+			EdgeList2 chain = this.editor.SplitEdge(edge);
 			if (chain != null)
 			{
 				ChainLink pathCell = path.LastCell;

@@ -32,7 +32,7 @@ namespace GraphLayout
 
 		public OrthogonalFlowRouter()
 		{
-			solver = new MinCostFlowSolver();
+			solver = new global::MinCostFlowSolver();
 		}
 
 		public virtual void SetState(OrthogonalRepresentation orthogonal)

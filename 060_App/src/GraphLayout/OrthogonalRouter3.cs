@@ -44,7 +44,7 @@ namespace GraphLayout
             this.auxiliaryMarks = null;
             // The bend solver defaults to a min-cost-flow solver. SetOptions can replace it before
             // Exit.
-            this.pathCost = new MinCostFlowSolver();
+            this.pathCost = new global::MinCostFlowSolver();
             return;
         }
         public virtual void SetSides(Direction direction)

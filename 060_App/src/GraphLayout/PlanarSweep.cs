@@ -136,7 +136,7 @@ namespace GraphLayout
 		public virtual void Sweep(IExpressionFactory param, IObjectCollection edgeProperties)
 		{
 			this.factory = param;
-			SortedMap eventQueue = new SortedMap(param.imethod_2());
+			SortedMap eventQueue = new SortedMap(param.GetAddOperator());
 			YStructure sweepLine = new YStructure(this);
 			this.InitializeEvents(edgeProperties, eventQueue, sweepLine);
 			SweepSegment[] neighbours = new SweepSegment[2];
@@ -215,24 +215,24 @@ namespace GraphLayout
 		/// </summary>
 		private void InitializeEvents(IObjectCollection edgeProperties, SortedMap eventQueue, YStructure sweepLine)
 		{
-			IComparer comparer = this.factory.imethod_2();
+			IComparer comparer = this.factory.GetAddOperator();
 			double num = 1.0;
 			IObjectIterator iterator = edgeProperties.GetIterator();
 			while (iterator.HasNext)
 			{
 				object segment = iterator.Next();
-				object start = this.factory.imethod_13(segment);
-				object end = this.factory.imethod_14(segment);
+				object start = this.factory.Square(segment);
+				object end = this.factory.Abs(segment);
 				if (comparer.Compare(start, end) > 0)
 				{
 					object swap = end;
 					end = start;
 					start = swap;
 				}
-				double val = this.factory.imethod_0(start).ToDouble();
-				double val2 = this.factory.imethod_1(start).ToDouble();
-				double val3 = this.factory.imethod_0(end).ToDouble();
-				double val4 = this.factory.imethod_1(end).ToDouble();
+				double val = this.factory.Negate(start).ToDouble();
+				double val2 = this.factory.Reciprocal(start).ToDouble();
+				double val3 = this.factory.Negate(end).ToDouble();
+				double val4 = this.factory.Reciprocal(end).ToDouble();
 				if (val < 0.0)
 				{
 					val = -val;
@@ -283,8 +283,8 @@ namespace GraphLayout
 			object topRight = this.factory.Create(num, num);
 			object bottomLeft = this.factory.Create(-num, -num);
 			object bottomRight = this.factory.Create(num, -num);
-			object topKey = this.factory.imethod_12(topLeft, topRight);
-			object bottomKey = this.factory.imethod_12(bottomLeft, bottomRight);
+			object topKey = this.factory.Multiply(topLeft, topRight);
+			object bottomKey = this.factory.Multiply(bottomLeft, bottomRight);
 			SweepSegment top = new SweepSegment(this, topLeft, topRight, topKey);
 			SweepSegment bottom = new SweepSegment(this, bottomLeft, bottomRight, bottomKey);
 			// Horizontal sentinels at +num and -num keep every event between two stored segments,
@@ -300,17 +300,17 @@ namespace GraphLayout
 		/// </summary>
 		protected virtual void AddSplitVertex(object point, SortedMap eventQueue, SweepSegment first, SweepSegment second)
 		{
-			object inter = this.factory.imethod_16(first.Key, second.Key);
+			object inter = this.factory.Max(first.Key, second.Key);
 			if (inter == null)
 			{
 				return;
 			}
-			if (this.factory.imethod_2().Compare(point, inter) < 0)
+			if (this.factory.GetAddOperator().Compare(point, inter) < 0)
 			{
 				bool flag = false;
 				do
 				{
-					if (this.factory.imethod_2().Compare(inter, first.End) < 0)
+					if (this.factory.GetAddOperator().Compare(inter, first.End) < 0)
 					{
 						flag = true;
 					}
@@ -320,7 +320,7 @@ namespace GraphLayout
 				bool flag2 = false;
 				do
 				{
-					if (this.factory.imethod_2().Compare(inter, second.End) < 0)
+					if (this.factory.GetAddOperator().Compare(inter, second.End) < 0)
 					{
 						flag2 = true;
 					}
@@ -343,7 +343,7 @@ namespace GraphLayout
 		public virtual void ResolveCrossings(IExpressionFactory param, IObjectCollection edgeProperties, Graph2 targetGraph, IMutableStore pointStore, IMutablePropertyStore segmentStore, bool crossingInfo)
 		{
 			Triangle reference = new Triangle(new RationalNumber(0L), new RationalNumber(-1L), new RationalNumber(1L));
-			IComparer posComparer = param.imethod_2();
+			IComparer posComparer = param.GetAddOperator();
 			INodeCursor nodes = targetGraph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
@@ -357,8 +357,8 @@ namespace GraphLayout
 					Edge edge = inEdges.Edge;
 					object segment = segmentStore.GetValue(edge);
 					object targetPos = pointStore.GetValue(edge.Target);
-					object direction = param.imethod_5(pos, targetPos);
-					double angle = param.imethod_6(reference, direction);
+					object direction = param.Add(pos, targetPos);
+					double angle = param.Distance(reference, direction);
 					// An angle of 0 is moved to 2π so that direction sorts last, not first.
 					if (angle == 0.0)
 					{
@@ -392,7 +392,7 @@ namespace GraphLayout
 			}
 			// With twin edges, each segment meets a point through twice as many edges.
 			int multiplicity = crossingInfo ? 2 : 1;
-			SortedMap vertices = new SortedMap(param.imethod_2());
+			SortedMap vertices = new SortedMap(param.GetAddOperator());
 			INodeCursor enumerator = targetGraph.GetNodeCursor();
 			while (enumerator.IsValid)
 			{
@@ -412,38 +412,38 @@ namespace GraphLayout
 				for (int j = i + 1; j < edges.Length; j++)
 				{
 					object second = edges[j];
-					object start = param.imethod_13(first);
-					object secondStart = param.imethod_13(second);
-					object end = param.imethod_14(first);
-					object secondEnd = param.imethod_14(second);
+					object start = param.Square(first);
+					object secondStart = param.Square(second);
+					object end = param.Abs(first);
+					object secondEnd = param.Abs(second);
 					// 0 or 1 is the number of edges expected at an endpoint where the segment
 					// ends. An interior touch point always expects 2.
-					int num = param.imethod_20(first) ? 0 : 1;
-					int num2 = param.imethod_20(second) ? 0 : 1;
+					int num = param.IsZero(first) ? 0 : 1;
+					int num2 = param.IsZero(second) ? 0 : 1;
 					bool flag = false;
-					if (param.imethod_19(first, secondStart))
+					if (param.IsGreater(first, secondStart))
 					{
 						flag = true;
 						this.ConnectCrossing(vertices, segmentStore, secondStart, first, second, 2, num2, multiplicity);
 					}
-					if (param.imethod_19(first, secondEnd))
+					if (param.IsGreater(first, secondEnd))
 					{
 						flag = true;
 						this.ConnectCrossing(vertices, segmentStore, secondEnd, first, second, 2, num2, multiplicity);
 					}
-					if (param.imethod_19(second, start))
+					if (param.IsGreater(second, start))
 					{
 						flag = true;
 						this.ConnectCrossing(vertices, segmentStore, start, first, second, num, 2, multiplicity);
 					}
-					if (param.imethod_19(second, end))
+					if (param.IsGreater(second, end))
 					{
 						flag = true;
 						this.ConnectCrossing(vertices, segmentStore, end, first, second, num, 2, multiplicity);
 					}
 					if (!flag)
 					{
-						object inter = param.imethod_15(first, second);
+						object inter = param.Min(first, second);
 						// Touches at a shared endpoint only are left out, since neither segment is
 						// split there.
 						if (inter != null && (!start.Equals(inter) && !end.Equals(inter) || (!secondStart.Equals(inter) && !secondEnd.Equals(inter))))
@@ -525,7 +525,7 @@ namespace GraphLayout
 				this.Start = start;
 				this.End = end;
 				this.Segment = segment;
-				this.Key = this.owner.factory.imethod_12(this.Start, this.End);
+				this.Key = this.owner.factory.Multiply(this.Start, this.End);
 				this.Next = null;
 			}
 
@@ -547,7 +547,7 @@ namespace GraphLayout
 			{
 				get
 				{
-					return this.Start.Equals(this.owner.factory.imethod_13(this.Segment));
+					return this.Start.Equals(this.owner.factory.Square(this.Segment));
 				}
 			}
 		}
@@ -605,7 +605,7 @@ namespace GraphLayout
 					SweepSegment segment = (SweepSegment) this.segments.GetCellValue(sweep);
 					// Positive means the segment lies above the point, zero means through it, and
 					// negative means below it.
-					int num = this.owner.factory.imethod_8(segment.Key, point);
+					int num = this.owner.factory.Compare(segment.Key, point);
 					if (num > 0)
 					{
 						above = sweep;
@@ -724,7 +724,7 @@ namespace GraphLayout
 				while (cell != null)
 				{
 					SweepSegment segment = (SweepSegment) this.segments.GetCellValue(cell);
-					if (this.owner.factory.imethod_18(segment.Key, point))
+					if (this.owner.factory.IsLess(segment.Key, point))
 					{
 						if (flag)
 						{
@@ -824,7 +824,7 @@ namespace GraphLayout
 			{
 				SweepSegment first = (SweepSegment) x;
 				SweepSegment second = (SweepSegment) y;
-				int num = this.owner.factory.imethod_7(second.Start, second.End, this.SweepPoint);
+				int num = this.owner.factory.Clamp(second.Start, second.End, this.SweepPoint);
 				if (num != 0)
 				{
 					return -num;
@@ -887,7 +887,7 @@ namespace GraphLayout
 			public ForwardSegmentComparer(PlanarSweep owner)
 			{
 				this.owner = owner;
-				this.Comparer = this.owner.factory.imethod_17();
+				this.Comparer = this.owner.factory.GetDivideOperator();
 			}
 		}
 
@@ -911,7 +911,7 @@ namespace GraphLayout
 			public ReverseSegmentComparer(PlanarSweep owner)
 			{
 				this.owner = owner;
-				this.Comparer = this.owner.factory.imethod_17();
+				this.Comparer = this.owner.factory.GetDivideOperator();
 			}
 		}
 	}

@@ -132,7 +132,7 @@ internal class PlanarizerBase2 : IEditableContainer
             Algorithms.Logger.ErrorLine(string.Concat(array));
             // The outer edge from the last component processed decides the outer face after
             // FindFaces. If components is empty, SetOuterFace below still uses the null outerEdge.
-            outerEdge = planarMap.OuterFace().vmethod_1().Edge;
+            outerEdge = planarMap.OuterFace().GetCursor().Edge;
             Algorithms.Logger.TraceLineAtLevel(this, 0, "Save planarization...");
             // Must run while only this component's edges are present, so the orders saved for each
             // node cover just this component.
@@ -161,7 +161,7 @@ internal class PlanarizerBase2 : IEditableContainer
 
             if (planarizer.GetModel() != null)
             {
-                modelEdges.vmethod_4(planarizer.GetModel());
+                modelEdges.AddFromCursor(planarizer.GetModel());
             }
 
             nodeCursor = isolatedNodes.GetNodeCursor();
@@ -310,7 +310,7 @@ internal class PlanarizerBase2 : IEditableContainer
                     IEdgeCursor incomingCursor = node.EnumerateInEdgeListFrom(firstIn);
                     do
                     {
-                        collected.vmethod_0(incomingCursor.Edge);
+                        collected.AddFirst(incomingCursor.Edge);
                         incomingCursor.MoveForwardWrap();
                     }
                     while (incomingCursor.Edge != firstIn && incomingCursor.Edge != firstOut);
@@ -318,10 +318,10 @@ internal class PlanarizerBase2 : IEditableContainer
                     IEdgeCursor collectedCursor = collected.GetCursor2();
                     while (collectedCursor.IsValid)
                     {
-                        // Each block is prepended through vmethod_0, while outgoing edges use Add.
+                        // Each block is prepended through AddFirst, while outgoing edges use Add.
                         // This changes how the slices from several components are ordered relative
                         // to each other.
-                        incomingList.vmethod_0(collectedCursor.Edge);
+                        incomingList.AddFirst(collectedCursor.Edge);
                         collectedCursor.Advance();
                     }
 
@@ -378,7 +378,7 @@ internal class PlanarizerBase2 : IEditableContainer
             EdgeList2 l = (EdgeList2)unorientedOrdersSecond.GetValue(node);
             if (l != null)
             {
-                order.imethod_0(l);
+                order.AddAll(l);
             }
 
             outgoing = (EdgeList2)outgoingOrders.GetValue(node);
@@ -400,7 +400,7 @@ internal class PlanarizerBase2 : IEditableContainer
             EdgeList2 l2 = (EdgeList2)unorientedOrdersFirst.GetValue(node);
             if (l2 != null)
             {
-                order.imethod_0(l2);
+                order.AddAll(l2);
             }
 
             // Edges not in order get IndexOf -1, so they sort ahead of all listed edges.

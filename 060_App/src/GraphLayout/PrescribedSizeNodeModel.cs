@@ -1,4 +1,5 @@
 using System;
+using App.Geometry;
 using System.Runtime.CompilerServices;
 using GraphAlgorithms;
 using App.Maps;
@@ -204,12 +205,12 @@ namespace GraphLayout
 
 		public virtual int Degree(Vertex node)
 		{
-			return ((Extent)offsets.GetValue(node)).int_0;
+			return (int)((Extent)offsets.GetValue(node)).Width;
 		}
 
 		public virtual int Rank(Vertex node)
 		{
-			return ((Extent)offsets.GetValue(node)).int_1;
+			return (int)((Extent)offsets.GetValue(node)).Height;
 		}
 
 		public virtual bool Contains(Vertex node)
@@ -219,12 +220,12 @@ namespace GraphLayout
 
 		public virtual int IndexOf(Vertex node)
 		{
-			return ((Extent)sizes.GetValue(node)).int_0;
+			return (int)((Extent)sizes.GetValue(node)).Width;
 		}
 
 		public virtual int CountOf(Vertex node)
 		{
-			return ((Extent)sizes.GetValue(node)).int_1;
+			return (int)((Extent)sizes.GetValue(node)).Height;
 		}
 
 		public virtual bool ContainsAny(Vertex node)

@@ -506,7 +506,7 @@ namespace GraphLayout
 							{
 								bend.SetSelected(true);
 							}
-							if (representation.IsMarked(representation.OppositeEdge(representation.BaseGraph().GetNextEdge(edge))))
+							if (representation.IsMarked(representation.OppositeEdge(representation.BaseGraph().NextInCircularOrder(edge))))
 							{
 								bend.SetLocked(true);
 							}

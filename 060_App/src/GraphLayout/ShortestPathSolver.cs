@@ -102,7 +102,7 @@ namespace GraphLayout
 			PrepareDualGraph(source, target);
 	        
 			double[] costs = GraphAlgorithms.ShortestPaths.CreateUnitEdgeWeights(CopyGraph);
-			for (GraphAlgorithms.IEdgeCursor cursor = freeEdges.EdgeCursor; cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = freeEdges.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = cursor.Edge;
 				GraphAlgorithms.Edge copy = GetCopyEdge(edge);
@@ -137,7 +137,7 @@ namespace GraphLayout
 	        
 			double[] costs = GraphAlgorithms.ShortestPaths.CreateUnitEdgeWeights(CopyGraph);
 	        
-			for (GraphAlgorithms.IEdgeCursor cursor = ownerList.EdgeCursor; cursor.IsValid; cursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor cursor = ownerList.GetCursor2(); cursor.IsValid; cursor.Advance())
 			{
 				GraphAlgorithms.Edge ownerEdge = cursor.Edge;
 				GraphAlgorithms.Edge copy = GetCopyEdge(ownerEdge);
@@ -159,7 +159,7 @@ namespace GraphLayout
         {
 			// The source dummy connects to the face of each outer edge of the source, so a path
 			// may start in any face around it.
-			GraphAlgorithms.IEdgeCursor sourceCursor = this.Context.GetOuterEdges(source).EdgeCursor;
+			GraphAlgorithms.IEdgeCursor sourceCursor = this.Context.GetOuterEdges(source).GetCursor2();
 			for (; sourceCursor.IsValid; sourceCursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = sourceCursor.Edge;
@@ -169,7 +169,7 @@ namespace GraphLayout
 				this.AddTempEdge(dualEdge);
 			}
 
-			GraphAlgorithms.IEdgeCursor targetCursor = this.Context.GetOuterEdges(target).EdgeCursor;
+			GraphAlgorithms.IEdgeCursor targetCursor = this.Context.GetOuterEdges(target).GetCursor2();
 			for (; targetCursor.IsValid; targetCursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = targetCursor.Edge;
@@ -211,7 +211,7 @@ namespace GraphLayout
             GraphAlgorithms.Vertex toFace;
             GraphAlgorithms.Edge partner;
             GraphAlgorithms.Edge dualEdge;
-            for (GraphAlgorithms.IEdgeCursor cursor = innerEdges.EdgeCursor; cursor.IsValid; cursor.Advance())
+            for (GraphAlgorithms.IEdgeCursor cursor = innerEdges.GetCursor2(); cursor.IsValid; cursor.Advance())
             {
                 edge = cursor.Edge;
                 Face face = Context.FaceOf(edge);
@@ -246,7 +246,7 @@ namespace GraphLayout
         
         private void ClearTempEdges()
         {            
-            for (GraphAlgorithms.IEdgeCursor cursor = tempEdges.EdgeCursor; cursor.IsValid; cursor.Advance())
+            for (GraphAlgorithms.IEdgeCursor cursor = tempEdges.GetCursor2(); cursor.IsValid; cursor.Advance())
             {
                 // An edge may already be gone because its face node was removed, so it is checked
                 // before removal.

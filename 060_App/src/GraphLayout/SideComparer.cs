@@ -86,7 +86,7 @@ namespace GraphLayout {
             int num = 0;
             if (anchors != null)
             {
-                switch (anchors.Side)
+                switch ((int)anchors.Side)
                 {
                     case 0:
                         num = 0;

@@ -70,14 +70,14 @@ namespace GraphLayout
 		{
 			if (router.SphereOfAction == Stroke.Parallel)
 			{
-				if (graph.GetDataProvider(LayouterKeys.object_3) == null)
+				if (graph.GetDataProvider(LayouterKeys.SelectedEdgesKey) == null)
 				{
-					throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_3} registered with graph!");
+					throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.SelectedEdgesKey} registered with graph!");
 				}
 			}
-			else if (router.SphereOfAction == Stroke.Completed && graph.GetDataProvider(LayouterKeys.object_2) == null)
+			else if (router.SphereOfAction == Stroke.Completed && graph.GetDataProvider(LayouterKeys.SelectedNodesKey) == null)
 			{
-				throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.object_2} registered with graph!");
+				throw new global::System.InvalidOperationException($"No DataProvider {LayouterKeys.SelectedNodesKey} registered with graph!");
 			}
 		}
 
@@ -86,7 +86,7 @@ namespace GraphLayout
 			Prepare();
 			// A copy is taken now so that later changes to the provider cannot alter this run's
 			// selection.
-			ITypedAccessor selection = graph.GetDataProvider(LayouterKeys.object_3);
+			ITypedAccessor selection = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
 			if (selection != null)
 			{
 				selectionMap = graph.CreateEdgeMap();
@@ -94,7 +94,7 @@ namespace GraphLayout
 				{
 					selectionMap.SetBool(cursor.Edge, selection.GetBoolValue(cursor.Edge));
 				}
-				graph.SetDataProvider(LayouterKeys.object_3, selectionMap);
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, selectionMap);
 			}
 		}
 
@@ -103,8 +103,8 @@ namespace GraphLayout
 			// The original mode is saved before being overwritten; Restore depends on it.
 			savedSphere = (sbyte)router.SphereOfAction;
 			router.SphereOfAction = Stroke.Parallel;
-			savedSelection = graph.GetDataProvider(LayouterKeys.object_3);
-			ITypedAccessor nodeSelection = graph.GetDataProvider(LayouterKeys.object_2);
+			savedSelection = graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
+			ITypedAccessor nodeSelection = graph.GetDataProvider(LayouterKeys.SelectedNodesKey);
 			ITypedAccessor filter = null;
 			// Mode 0 selects every edge and mode 4 selects edges touching selected nodes; other
 			// modes keep the registered selection.
@@ -120,7 +120,7 @@ namespace GraphLayout
 			if (filter != null)
 			{
 				router.SphereOfAction = Stroke.Parallel;
-				graph.SetDataProvider(LayouterKeys.object_3, filter);
+				graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, filter);
 			}
 		}
 
@@ -132,11 +132,11 @@ namespace GraphLayout
 			{
 				if (savedSelection != null)
 				{
-					graph.SetDataProvider(LayouterKeys.object_3, savedSelection);
+					graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, savedSelection);
 				}
 				else
 				{
-					graph.RemoveDataProvider(LayouterKeys.object_3);
+					graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 				}
 				router.SphereOfAction = (Stroke)savedSphere;
 			}

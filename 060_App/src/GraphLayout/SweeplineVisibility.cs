@@ -522,15 +522,15 @@ namespace GraphLayout
 		public SweeplineVisibility(LayoutGraph graph)
 		{
 			this.graph = graph;
-			this.nodes = new NodeList(graph.Nodes);
-			this.edges = graph.EdgeList;
+			this.nodes = new NodeList(graph.GetNodeCursor());
+			this.edges = new EdgeList2(graph.GetEdgeCursor());
 			this.InitializeDefaults();
 		}
 
 		public SweeplineVisibility(LayoutGraph graph, EdgeList2 edges)
 		{
 			this.graph = graph;
-			this.nodes = new NodeList(graph.Nodes);
+			this.nodes = new NodeList(graph.GetNodeCursor());
 			this.edges = edges;
 			this.InitializeDefaults();
 		}
@@ -546,7 +546,7 @@ namespace GraphLayout
 			{
 				ITypedAccessor nodeSelection = graph.GetDataProvider(nodeKey);
 				this.nodes = new NodeList();
-				for (INodeCursor nodeCursor = graph.Nodes; nodeCursor.IsValid; nodeCursor.Advance())
+				for (INodeCursor nodeCursor = graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 				{
 					if (nodeSelection.GetBoolValue(nodeCursor.Node))
 					{
@@ -556,13 +556,13 @@ namespace GraphLayout
 			}
 			else
 			{
-				this.nodes = new NodeList(graph.Nodes);
+				this.nodes = new NodeList(graph.GetNodeCursor());
 			}
 			if (edgeKey != null)
 			{
 				ITypedAccessor edgeSelection = graph.GetDataProvider(edgeKey);
 				this.edges = new EdgeList2();
-				for (IEdgeCursor edgeCursor = graph.Edges; edgeCursor.IsValid; edgeCursor.Advance())
+				for (IEdgeCursor edgeCursor = graph.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
 				{
 					if (edgeSelection.GetBoolValue(edgeCursor.Edge))
 					{
@@ -572,7 +572,7 @@ namespace GraphLayout
 			}
 			else
 			{
-				this.edges = graph.EdgeList;
+				this.edges = new EdgeList2(graph.GetEdgeCursor());
 			}
 			this.InitializeDefaults();
 		}
@@ -793,7 +793,7 @@ namespace GraphLayout
 		/// </summary>
 		private void TransposeGraph()
 		{
-			IEdgeCursor edgeCursor = this.graph.Edges;
+			IEdgeCursor edgeCursor = this.graph.GetEdgeCursor();
 			while (edgeCursor.IsValid)
 			{
 				Edge edge = edgeCursor.Edge;
@@ -807,7 +807,7 @@ namespace GraphLayout
 				}
 				edgeCursor.Advance();
 			}
-			for (INodeCursor nodeCursor = this.graph.Nodes; nodeCursor.IsValid; nodeCursor.Advance())
+			for (INodeCursor nodeCursor = this.graph.GetNodeCursor(); nodeCursor.IsValid; nodeCursor.Advance())
 			{
 				Vertex node = nodeCursor.Node;
 				double x = this.graph.GetX(node);

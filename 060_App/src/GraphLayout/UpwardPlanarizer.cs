@@ -216,8 +216,8 @@ namespace GraphLayout
 			// Twins must exist before the loop, because GetTwin is used to pick the outgoing copy
 			// of each edge.
 			DetachEdges();
-			LeftComparer.SetVertexOrder(ranks);
-			RightComparer.SetVertexOrder(ranks);
+			LeftComparer.SetOrder(ranks);
+			RightComparer.SetOrder(ranks);
 			INodeCursor nodes = Graph.GetNodeCursor();
 			while (nodes.IsValid)
 			{
@@ -229,13 +229,13 @@ namespace GraphLayout
 				EdgeList2 leftEdges = (EdgeList2)leftMap.GetValue(node);
 				if (leftEdges != null)
 				{
-					LeftComparer.SetNode(node);
+					LeftComparer.SetReferenceNode(node);
 					leftEdges.SortWith(LeftComparer);
 				}
 				EdgeList2 rightEdges = (EdgeList2)rightMap.GetValue(node);
 				if (rightEdges != null)
 				{
-					RightComparer.SetNode(node);
+					RightComparer.SetReferenceNode(node);
 					rightEdges.SortWith(RightComparer);
 				}
 				Edge edge = (Edge)firstEdges.GetValue(node);
@@ -378,7 +378,7 @@ namespace GraphLayout
 				// this node.
 				model.SetFirstIncoming(node, firstIn == null ? null : Context.GetTwin(firstIn));
 				model.SetFirstOutgoing(node, firstOut);
-				EdgeOrderComparer.SetEdgeOrder(ordered);
+				EdgeOrderComparer.SetEdges(ordered);
 				node.SortOutEdges(EdgeOrderComparer);
 				nodes.Advance();
 			}

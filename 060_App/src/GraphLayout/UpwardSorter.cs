@@ -121,16 +121,16 @@ namespace GraphLayout
 					{
 						break;
 					}
-					SelectMinimal(neighborNodes, minimalNodes);
-					if (minimalNodes.Empty)
+					SelectMinimal(neighbors, candidates);
+					if (candidates.Empty)
 					{
-						SelectMinimal(pending, minimalNodes);
+						SelectMinimal(pending, candidates);
 					}
-					if (minimalNodes.Empty)
+					if (candidates.Empty)
 					{
 						throw new Exception("UpwardGT: Graph contains a directed circle");
 					}
-					RemoveSource(pending, minimalNodes, neighborNodes, order);
+					RemoveSource(pending, candidates, neighbors, order);
 				}
 			}
 			// Nodes are added in dependency-first order and reversed to give the final order.
@@ -242,14 +242,14 @@ namespace GraphLayout
 		private IEdgeCursor ShuffleEdges(IEdgeCursor edges)
 		{
 			Edge[] shuffled = new EdgeList2(edges).EdgesToArray();
-			random.Permute(shuffled);
+			random.Shuffle(shuffled);
 			return new EdgeList2(shuffled).GetCursor2();
 		}
 
 		private INodeCursor ShuffleNodes(INodeCursor nodes)
 		{
 			Vertex[] shuffled = new NodeList(nodes).ToArray2();
-			random.Permute(shuffled);
+			random.Shuffle(shuffled);
 			return new NodeList(shuffled).GetNodeCursor();
 		}
 

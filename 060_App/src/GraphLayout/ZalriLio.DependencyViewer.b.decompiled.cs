@@ -182,7 +182,7 @@ namespace GraphLayout
 						// so it never blocks itself; it is added back at its new position below.
 						App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 						double start = layoutGraph.GetX(otherEdge.Target) + layoutGraph.GetWidth(otherEdge.Target);
-						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 						// The search strip runs from the right side of the neighbouring node to
 						// the far side of the label box, widened by five units and stretched to
 						// reach the edge point.
@@ -214,7 +214,7 @@ namespace GraphLayout
 					GraphAlgorithms.ChainLink link = (GraphAlgorithms.ChainLink)boxLinks.GetValue(node);
 					App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 					double start = layoutGraph.GetX(labelEdge.Target) + layoutGraph.GetWidth(labelEdge.Target);
-					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 					App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(start, inflated.Y, inflated.X + inflated.Width - start, inflated.Height);
 					GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 					double extent = start;
@@ -252,7 +252,7 @@ namespace GraphLayout
 						// Vertical counterpart of the horizontal pass: Y and height take the roles
 						// of X and width.
 						double start = layoutGraph.GetY(otherEdge.Target) + layoutGraph.GetHeight(otherEdge.Target);
-						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 						App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, start, inflated.Width, inflated.Y + inflated.Height - start);
 						GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 						double extent = start;
@@ -276,7 +276,7 @@ namespace GraphLayout
 					GraphAlgorithms.ChainLink link = (GraphAlgorithms.ChainLink)boxLinks.GetValue(node);
 					App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 					double start = layoutGraph.GetY(labelEdge.Target) + layoutGraph.GetHeight(labelEdge.Target);
-					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 					App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, start, inflated.Width, inflated.Y + inflated.Height - start);
 					GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 					double extent = start;
@@ -316,7 +316,7 @@ namespace GraphLayout
 						// node, so the label is placed so its far side stops five units short of
 						// the nearest obstacle.
 						double start = layoutGraph.GetX(labelEdge.Target);
-						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 						App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, inflated.Y, start - inflated.X, inflated.Height);
 						GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 						double extent = start;
@@ -342,7 +342,7 @@ namespace GraphLayout
 					GraphAlgorithms.ChainLink link = (GraphAlgorithms.ChainLink)boxLinks.GetValue(node);
 					App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 					double start = layoutGraph.GetX(otherEdge.Target);
-					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 					App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, inflated.Y, start - inflated.X, inflated.Height);
 					GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 					double extent = start;
@@ -378,7 +378,7 @@ namespace GraphLayout
 						GraphAlgorithms.ChainLink link = (GraphAlgorithms.ChainLink)boxLinks.GetValue(node);
 						App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 						double start = layoutGraph.GetY(otherEdge.Target);
-						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+						App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 						App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, inflated.Y, inflated.Width, start - inflated.Y);
 						GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 						double extent = start;
@@ -402,7 +402,7 @@ namespace GraphLayout
 					GraphAlgorithms.ChainLink link = (GraphAlgorithms.ChainLink)boxLinks.GetValue(node);
 					App.Geometry.Rectangle2 box = (App.Geometry.Rectangle2)boxes.RemoveCell(link);
 					double start = layoutGraph.GetY(labelEdge.Target);
-					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetEdgePoint(labelEdge));
+					App.Geometry.Rectangle2 inflated = InflateToPoint(box, layoutGraph.GetSourcePointAbs(labelEdge));
 					App.Geometry.Rectangle2 searchArea = new App.Geometry.Rectangle2(inflated.X, inflated.Y, inflated.Width, start - inflated.Y);
 					GraphAlgorithms.ObjectLinkedList overlapping = FindOverlapping(searchArea, boxes);
 					double extent = start;
