@@ -1356,7 +1356,7 @@ namespace GraphLayout
 			return true;
 		}
 
-		public virtual void Sequence(LayoutGraph graph, ILayerCollection layerCollection, INodeLookup nodeLookup, IGraphEditor graphEditor)
+		public virtual void Sequence(LayoutGraph graph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup nodeLookup, App.Grid.Layout.IGraphEditor graphEditor)
 		{
 			this.swimLaneLayouter = (SwimLaneLayouter)graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).GetValue(graph);
 			this.pathFinder = (IPathFinder)graph.GetDataProvider(HierarchicLayouter.ConstraintSupportDpKey).GetValue(graph);

@@ -47,7 +47,7 @@ namespace GraphLayout
 
 		public OrthogonalLayoutStage()
 		{
-			layerer = new MinCostFlowSolver();
+			layerer = new global::MinCostFlowSolver();
 		}
 
 		[SpecialName]

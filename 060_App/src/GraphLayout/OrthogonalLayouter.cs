@@ -21,7 +21,7 @@ namespace GraphLayout {
 		protected IStateMachine portAssigner;
 		protected ISelectionModel gridCompactor;
 		protected EdgeLabelPlacer2 labelPlacer;
-		protected ComponentLayouter2 componentPacker;
+		protected App.Maps.ComponentLayouter2 componentPacker;
 		private PlanarOrdering layoutContext;
 
 		public OrthogonalLayouter() : base()
@@ -33,7 +33,7 @@ namespace GraphLayout {
 			statistics = null;
 			this.ParallelEdgeLayouterEnabled = false;
 			this.SelfLoopLayouterEnabled = false;
-			componentPacker = new ComponentLayouter2();
+			componentPacker = new App.Maps.ComponentLayouter2();
 			this.ComponentLayouter = componentPacker;
 			this.ComponentLayouterEnabled = true;
 			labelPlacer = new EdgeLabelPlacer2();
@@ -259,7 +259,7 @@ namespace GraphLayout {
 				{
 					ITypedAccessor labelAccessor = graph.GetDataProvider(LabelLayoutKeys.EdgeLabelLayoutKey);
 					if (labelAccessor != null)
-						labelPlacer.vmethod_0(network, labelAccessor);
+						labelPlacer.Initialize(network, labelAccessor);
 				}
 				zaldaNia.yFiles.Algorithms.AlgorithmAbortedException.ThrowIfAborted("before phase 1");
 				EdgeDirectionAssigner selfLoopAssigner = new EdgeDirectionAssigner();
@@ -350,8 +350,8 @@ namespace GraphLayout {
 				}
 				if (GetApplyFinalPass())
 				{
-					labelPlacer.vmethod_1(representation);
-					labelPlacer.vmethod_3();
+					labelPlacer.SetRepresentation(representation);
+					labelPlacer.ExpandLabelEdges();
 				}
 				timer.Reset();
 				LayoutUtilities.ResetAllEdgeRoutes(graph);
@@ -369,7 +369,7 @@ namespace GraphLayout {
 				if (gridCompactor != null)
 					gridCompactor.SelectAll();
 				if (applyFinalPass)
-					labelPlacer.vmethod_2();
+					labelPlacer.Cleanup();
 				// A reused network gets its bends removed, not collapsed, since the router never
 				// expanded it in this run.
 				if (reuseNetwork)

@@ -564,18 +564,18 @@ namespace GraphLayout
 		{
 			if (this.Mode == 2)
 			{
-				ITypedAccessor provider = layoutGraph.GetDataProvider(LayouterKeys.object_3);
+				ITypedAccessor provider = layoutGraph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
 				if (provider == null)
 				{
-					throw new System.InvalidOperationException("No DataProvider " + LayouterKeys.object_3 + " registered with graph!");
+					throw new System.InvalidOperationException("No DataProvider " + LayouterKeys.SelectedEdgesKey + " registered with graph!");
 				}
 			}
 			else if (this.Mode == 4)
 			{
-				ITypedAccessor provider = layoutGraph.GetDataProvider(LayouterKeys.object_2);
+				ITypedAccessor provider = layoutGraph.GetDataProvider(LayouterKeys.SelectedNodesKey);
 				if (provider == null)
 				{
-					throw new System.InvalidOperationException("No DataProvider " + LayouterKeys.object_2 + " registered with graph!");
+					throw new System.InvalidOperationException("No DataProvider " + LayouterKeys.SelectedNodesKey + " registered with graph!");
 				}
 			}
 			ILayoutStep coreLayouter = this.CoreLayouter;
@@ -1175,7 +1175,7 @@ namespace GraphLayout
 		{
 			Algorithms.IntPriorityQueue queue = new Algorithms.IntPriorityQueue(this.graph);
 			this.sidePlans = this.graph.CreateNodeMap();
-			ITypedAccessor selected = this.graph.GetDataProvider(LayouterKeys.object_2);
+			ITypedAccessor selected = this.graph.GetDataProvider(LayouterKeys.SelectedNodesKey);
 			for (INodeCursor cursor = this.graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Vertex node = cursor.Node;
@@ -1281,7 +1281,7 @@ namespace GraphLayout
 		internal virtual void AssignTracksByPortGroup()
 		{
 			NodeList groupNodes = new NodeList();
-			ITypedAccessor portGroups = this.graph.GetDataProvider(LayouterKeys.object_3);
+			ITypedAccessor portGroups = this.graph.GetDataProvider(LayouterKeys.SelectedEdgesKey);
 			IMutableStore marked = this.graph.CreateNodeMap();
 			for (INodeCursor cursor = this.graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{

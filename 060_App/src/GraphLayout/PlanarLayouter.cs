@@ -85,7 +85,7 @@ namespace GraphLayout
 			grouping = null;
 			HideGroupNodes = false;
 			ParallelEdgeLayouterEnabled = false;
-			ComponentLayouter = new Ranking.DefaultComponentLayouter();
+			ComponentLayouter = new App.Maps.ComponentLayouter2();
 			ComponentLayouterEnabled = true;
 			set_Spacing(25);
 		}

@@ -238,7 +238,7 @@ namespace GraphLayout
 		/// Reorders each layer by topological order, but only when ApplySequences had to break
 		/// cycles. Otherwise the layers are left as they are.
 		/// </summary>
-		public virtual void Link(Graph2 graph, ILayerCollection layers, INodeLookup lookup)
+		public virtual void Link(Graph2 graph, ILayerCollection layers, App.Grid.Layout.INodeLookup lookup)
 		{
 			if (this.currentState == null)
 			{
@@ -416,7 +416,7 @@ namespace GraphLayout
 		/// Merges the state saved by SetVisible into the current one, then drops the reachability
 		/// matrix.
 		/// </summary>
-		public virtual void SetEnabled(Graph2 graph, INodeLookup lookup, bool incremental)
+		public virtual void SetEnabled(Graph2 graph, App.Grid.Layout.INodeLookup lookup, bool incremental)
 		{
 			if (this.previousState != null)
 			{
@@ -431,7 +431,7 @@ namespace GraphLayout
 		/// Keeps the current state as previousState until SetEnabled merges them. Reset throws
 		/// while such a state is pending.
 		/// </summary>
-		public virtual void SetVisible(Graph2 graph, INodeLookup lookup, bool incremental)
+		public virtual void SetVisible(Graph2 graph, App.Grid.Layout.INodeLookup lookup, bool incremental)
 		{
 			this.previousState = this.currentState;
 			this.currentState = new SequenceConstraintSupport.ConstraintState(graph, lookup, incremental, this.ignoreGrouping);
