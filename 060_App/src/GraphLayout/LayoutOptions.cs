@@ -115,13 +115,13 @@ namespace GraphLayout
 			IBoundary edgeRouter = CreateTrack();
 			IStateReader representationRouter = CreateShape();
 			CompactionPhase compactionPhase = CreateOptions();
-			compactionPhase.set_PreserveOrder(isEnabled);
+			compactionPhase.PreserveOrder = isEnabled;
 			// The compaction index is fed from the same gap value that sets the layouter spacing,
 			// so one setter drives both.
 			compactionPhase.SetIndex(get_Gap());
-			compactionPhase.set_PreferredWedge(Spacing);
-			compactionPhase.set_CompactorKind(Margin);
-			compactionPhase.set_MinimumGap(depth);
+			compactionPhase.PreferredWedge = Spacing;
+			compactionPhase.CompactorKind = Margin;
+			compactionPhase.MinimumGap = depth;
 			layouter.SetEdgeRouter(edgeRouter);
 			layouter.SetRepresentationRouter(representationRouter);
 			layouter.SetPortAssigner(compactionPhase);
@@ -142,35 +142,35 @@ namespace GraphLayout
 			case 0:
 			{
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
-				embedder.UseBiconnected(true);
-				embedder.AllowRandomization(true);
-				embedder.RerouteEdges(true);
-				embedder.RerouteIterations(-1);
+				embedder.SetUseBiconnected(true);
+				embedder.SetAllowRandomization(true);
+				embedder.SetRerouteEdges(true);
+				embedder.SetRerouteIterations(-1);
 				return embedder;
 			}
 			case 1:
 			{
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
-				embedder.UseBiconnected(true);
-				embedder.AllowRandomization(true);
-				embedder.RerouteEdges(false);
+				embedder.SetUseBiconnected(true);
+				embedder.SetAllowRandomization(true);
+				embedder.SetRerouteEdges(false);
 				return embedder;
 			}
 			case 2:
 			{
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
-				embedder.UseBiconnected(true);
-				embedder.AllowRandomization(false);
-				embedder.RerouteEdges(true);
-				embedder.RerouteIterations(-1);
+				embedder.SetUseBiconnected(true);
+				embedder.SetAllowRandomization(false);
+				embedder.SetRerouteEdges(true);
+				embedder.SetRerouteIterations(-1);
 				return embedder;
 			}
 			case 3:
 			{
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
-				embedder.UseBiconnected(true);
-				embedder.AllowRandomization(false);
-				embedder.RerouteEdges(false);
+				embedder.SetUseBiconnected(true);
+				embedder.SetAllowRandomization(false);
+				embedder.SetRerouteEdges(false);
 				return embedder;
 			}
 			case 4:
@@ -192,13 +192,13 @@ namespace GraphLayout
 			case 0:
 			{
 				OrthogonalFlowRouter router = new OrthogonalFlowRouter();
-				router.set_Solver(new MinCostFlowSolver2());
+				router.Solver = new MinCostFlowSolver2();
 				return router;
 			}
 			case 1:
 			{
 				OrthogonalFlowRouter router = new OrthogonalFlowRouter();
-				router.set_Solver(new MinCostFlowSolver());
+				router.Solver = new global::MinCostFlowSolver();
 				return router;
 			}
 			}

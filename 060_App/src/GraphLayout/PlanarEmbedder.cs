@@ -307,7 +307,7 @@ internal class PlanarEmbedder : IRangeBoundary
         {
             // CreateRoute receives toInsert, so it may consume more than the one edge removed
             // here. The loop ends only when the list is empty.
-            Edge edge = (Edge)toInsert.vmethod_9();
+            Edge edge = (Edge)toInsert.PopFirst();
             routingBuilder.CreateRoute(edge, toInsert, rootEdges);
             CheckPreconditions(true, true);
         }

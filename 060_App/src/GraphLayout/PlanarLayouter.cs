@@ -28,8 +28,8 @@ namespace GraphLayout
 				App.Maps.LabelCandidate2 _y = (App.Maps.LabelCandidate2) y;
 				// Masking with 7 keeps only the low three bits, so higher flag bits never change
 				// the rank.
-				int val_x = Rank(_x.PreferredPlacement & 7);
-				int val_y = Rank(_y.PreferredPlacement & 7);
+				int val_x = Rank((int)_x.PreferredPlacement & 7);
+				int val_y = Rank((int)_y.PreferredPlacement & 7);
 				if (val_x < val_y)
 				{
 					return - 1;
@@ -147,8 +147,8 @@ namespace GraphLayout
 			graph = layoutGraph;
 			nodes = new GraphAlgorithms.NodeList();
 			edges = new GraphAlgorithms.EdgeList2();
-			nodes.AddAll(graph.GetNodeCursor());
-			edges.AddAll(graph.GetEdgeCursor());
+			nodes.AddFromCursor(graph.GetNodeCursor());
+			edges.AddFromCursor(graph.GetEdgeCursor());
 			// Maps each edge to its label candidates in placement order, for use by the label
 			// distribution and the label placer below.
 			GraphAlgorithms.IMutablePropertyStore labelMap = graph.CreateEdgeMap();
@@ -350,7 +350,7 @@ namespace GraphLayout
 				for (Collections.IObjectIterator objectCursor = labels.GetIterator(); objectCursor.HasNext; )
 				{
 					App.Maps.LabelCandidate2 label = (App.Maps.LabelCandidate2) objectCursor.Next();
-					int num = label.PreferredPlacement & 7;
+					int num = (int)label.PreferredPlacement & 7;
 					if (atSource)
 					{
 						if (num == 1)

@@ -249,7 +249,7 @@ namespace GraphLayout
 				object targetPoint = pointMap.GetValue(edge.Target);
 				path.Add(sourcePoint);
 				object lastPoint = sourcePoint;
-				IPointHolder bendCursor = graph.GetPath(edge).method_1();
+				IPointHolder bendCursor = graph.GetPath(edge).GetPointIterator();
 				while (bendCursor.IsValid)
 				{
 					Point2 bend = bendCursor.Point;
@@ -475,7 +475,7 @@ namespace GraphLayout
 					object dummyLocation = nodeInfo.GetValue(planarNode);
 					// The dummy center is taken from the planar location through Negate and
 					// Reciprocal, the same way source ports are built further down.
-					graph.SetCenter(dummy, new Point2(predicates.Negate(dummyLocation).imethod_10(), predicates.Reciprocal(dummyLocation).imethod_10()));
+					graph.SetCenter(dummy, new Point2(predicates.Negate(dummyLocation).ToDouble(), predicates.Reciprocal(dummyLocation).ToDouble()));
 					originalNodes.SetObject(planarNode, dummy);
 					// Out-degree 4 marks a crossing dummy and out-degree 2 marks a bend dummy.
 					// LogStatistics counts IsMarkedOne as crossings and IsMarkedTwo as bends.
@@ -689,7 +689,7 @@ namespace GraphLayout
 								{
 									current = this.owner.GetTwin(current);
 								}
-								sourcePort = new Point2(predicates.Negate(point).imethod_10(), predicates.Reciprocal(point).imethod_10());
+								sourcePort = new Point2(predicates.Negate(point).ToDouble(), predicates.Reciprocal(point).ToDouble());
 							}
 							if (sourcePort != null)
 							{
@@ -783,7 +783,7 @@ namespace GraphLayout
 			while (firstCursor.IsValid)
 			{
 				Edge edge = firstCursor.Edge;
-				Point2[] points = graph.GetPath(edge).method_4();
+				Point2[] points = graph.GetPath(edge).ToArray();
 				object segment = Planarizer2.RegisterSegment(points, factory, upperGroups, lowerGroups, anchors);
 				if (segment != null)
 				{
@@ -795,7 +795,7 @@ namespace GraphLayout
 			while (secondCursor.IsValid)
 			{
 				Edge edge = secondCursor.Edge;
-				Point2[] points = graph.GetPath(edge).method_5().method_4();
+				Point2[] points = graph.GetPath(edge).Reversed().ToArray();
 				object segment = Planarizer2.RegisterSegment(points, factory, upperGroups, lowerGroups, anchors);
 				if (segment != null)
 				{
@@ -838,7 +838,7 @@ namespace GraphLayout
 			while (index < group.Count)
 			{
 				object segment = group.GetElementAt(index);
-				Vector shift = new Vector(factory.Negate(factory.Square(segment)).imethod_10(), factory.Reciprocal(factory.Square(segment)).imethod_10(), factory.Negate(factory.Abs(segment)).imethod_10(), factory.Reciprocal(factory.Abs(segment)).imethod_10());
+				Vector shift = new Vector(factory.Negate(factory.Square(segment)).ToDouble(), factory.Reciprocal(factory.Square(segment)).ToDouble(), factory.Negate(factory.Abs(segment)).ToDouble(), factory.Reciprocal(factory.Abs(segment)).ToDouble());
 				shift = Vector.Perpendicular(shift);
 				// The scale grows with the position in the sorted group, so no two segments in a
 				// group get the same offset.
@@ -848,21 +848,21 @@ namespace GraphLayout
 					Edge endEdge = (Edge)endEdges.Get(segment);
 					Point2 endPoint = graph.GetTargetPointAbs(endEdge);
 					graph.SetTargetPointAbs(endEdge, Vector.Add(endPoint, shift));
-					int lastIndex = graph.GetEdgeLayout(endEdge).imethod_0() - 1;
-					Point2 lastBend = graph.GetEdgeLayout(endEdge).imethod_1(lastIndex);
+					int lastIndex = graph.GetEdgeLayout(endEdge).GetPointCount() - 1;
+					Point2 lastBend = graph.GetEdgeLayout(endEdge).GetPoint(lastIndex);
 					lastBend = Vector.Add(lastBend, shift);
 					// Both the port and the adjacent bend are moved, so the end segment keeps its
 					// direction while it is shifted.
-					graph.GetEdgeLayout(endEdge).imethod_2(lastIndex, lastBend.X, lastBend.Y);
+					graph.GetEdgeLayout(endEdge).SetPoint(lastIndex, lastBend.X, lastBend.Y);
 				}
 				if (startEdges.Get(segment) != null)
 				{
 					Edge startEdge = (Edge)startEdges.Get(segment);
 					Point2 startPoint = graph.GetSourcePointAbs(startEdge);
 					graph.SetSourcePointAbs(startEdge, Vector.Add(startPoint, shift));
-					Point2 firstBend = graph.GetEdgeLayout(startEdge).imethod_1(0);
+					Point2 firstBend = graph.GetEdgeLayout(startEdge).GetPoint(0);
 					firstBend = Vector.Add(firstBend, shift);
-					graph.GetEdgeLayout(startEdge).imethod_2(0, firstBend.X, firstBend.Y);
+					graph.GetEdgeLayout(startEdge).SetPoint(0, firstBend.X, firstBend.Y);
 				}
 				index++;
 			}
@@ -977,7 +977,7 @@ namespace GraphLayout
 
 			int IComparer.Compare(object x, object y)
 			{
-				return this.factory.Invert(y).imethod_9(this.factory.Invert(x));
+				return this.factory.Invert(y).CompareTo(this.factory.Invert(x));
 			}
 
 			private readonly IExpressionFactory factory;
@@ -992,7 +992,7 @@ namespace GraphLayout
 
 			int IComparer.Compare(object x, object y)
 			{
-				return this.factory.Invert(y).imethod_9(this.factory.Invert(x));
+				return this.factory.Invert(y).CompareTo(this.factory.Invert(x));
 			}
 
 			private readonly IExpressionFactory factory;
