@@ -215,6 +215,33 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void TheHierarchicLayoutPutsEveryEdgeTargetInALowerLayer()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex a = Node(graph, 0, 0), b = Node(graph, 0, 0), c = Node(graph, 0, 0, 60, 20);
+            Vertex d = Node(graph, 0, 0), e = Node(graph, 0, 0);
+            var edges = new List<Edge>
+            {
+                graph.CreateEdge(a, b), graph.CreateEdge(a, c), graph.CreateEdge(b, d),
+                graph.CreateEdge(c, d), graph.CreateEdge(d, e),
+            };
+            Edge longEdge = graph.CreateEdge(a, e);
+            edges.Add(longEdge);
+
+            new App.Grid.Layout.HierarchicLayouter().Apply(graph);
+
+            Assert.Equal(5, graph.NodeCount);
+            Assert.Equal(6, graph.EdgeCount);
+            AssertNoOverlap(graph);
+            foreach (Edge edge in edges)
+            {
+                Assert.True(graph.GetY(edge.Target) >= graph.GetY(edge.Source) + graph.GetHeight(edge.Source),
+                    "an edge does not point down to a lower layer");
+            }
+            Assert.True(graph.GetPointList(longEdge).Count > 0, "the long edge has no bends");
+        }
+
         // Job 4 as the program runs it: the panel copies its model into a layout graph (that graph runs
         // the licence check, and the copy reads the model's nodes right after it, where this model gets
         // behind the check), lays it out and plays the result as animation frames on a timer. The
