@@ -101,7 +101,7 @@ internal class MementoLayerer : IDistanceCalculator
 			object id = GetId(node);
 			// Each entry stores the layer together with layerTag. Later measurements overwrite the
 			// entry for the same id.
-			memento.layerData.Put(id, zaldaNia.yFiles.Algorithms.Util.Tuple.Create(layers.GetIntValue(node), layerTag));
+			memento.layerData.Put(id, zaldaNia.yFiles.Algorithms.Util.Tuple.Of(layers.GetIntValue(node), layerTag));
 		}
 		return measured;
 	}

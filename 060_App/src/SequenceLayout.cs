@@ -80,7 +80,7 @@ internal class SequenceLayout : Hierarchic.Layering.ISegmentProvider
             // Empty ranks are dropped, so the returned array can be shorter than w and its indices
             // need not match rank numbers.
             if(rank.Count > 0) {
-               rank.vmethod_24(comparer);
+               rank.SortWith(comparer);
                result.Add(rank);
             }
          }

@@ -42,12 +42,12 @@ namespace GraphLayout {
 				App.Grid.Layout.INodeDescriptor nodeData = lookup.GetNodeInfo(node);
 				// A chain is handled once. After its original edge is restored, its other helpers
 				// fail the Contains check.
-				if (nodeData.Type == App.Grid.Layout.NodeKind.Dummy && !graph.Contains(nodeData.AssociatedEdge)) {
+				if (nodeData.Type == App.Grid.Layout.NodeKind.Bend && !graph.Contains(nodeData.AssociatedEdge)) {
 
 					GraphAlgorithms.Vertex previousHelper = node.FirstInEdge.Source;
 					// Walks back to the first helper of the chain so that points are collected in
 					// path order.
-					while (lookup.GetNodeInfo(previousHelper).Type == App.Grid.Layout.NodeKind.Dummy) {
+					while (lookup.GetNodeInfo(previousHelper).Type == App.Grid.Layout.NodeKind.Bend) {
 						// find first dummy
 						node = previousHelper;
 						previousHelper = node.FirstInEdge.Source;
@@ -59,12 +59,12 @@ namespace GraphLayout {
 					GraphAlgorithms.Edge edge = node.FirstInEdge;
 					GraphAlgorithms.ObjectLinkedList bends = new GraphAlgorithms.ObjectLinkedList();
 
-					while (lookup.GetNodeInfo(edge.Target).Type == App.Grid.Layout.NodeKind.Dummy) {
+					while (lookup.GetNodeInfo(edge.Target).Type == App.Grid.Layout.NodeKind.Bend) {
 						
 	                    App.Geometry.Point2 pos = graph.GetSourcePointAbs(edge);
 						
 						bends.Add(pos);
-						bends.AppendList(graph.GetBendPoints(edge));						
+						bends.AppendList(graph.GetPointList(edge));						
 						App.Geometry.Point2 pos2 = graph.GetTargetPointAbs(edge);
 						// The target point is added only when it differs from the source point,
 						// which avoids a duplicate point where the ports meet.
@@ -78,13 +78,13 @@ namespace GraphLayout {
 					// added here.
 					App.Geometry.Point2 pos3 = graph.GetSourcePointAbs(edge);
 					bends.Add(pos3);
-					bends.AppendList(graph.GetBendPoints(edge));						
+					bends.AppendList(graph.GetPointList(edge));						
 					App.Geometry.Point2 pos4 = graph.GetTargetPointAbs(edge);
 					if (!pos4.Equals(pos3)) {
 						bends.Add(pos4);
 					}
 
-					graph.SetPathPoints(nodeData.AssociatedEdge, bends);
+					graph.SetPath(nodeData.AssociatedEdge, bends);
 				}
 				nit.Advance();
 			}
@@ -93,7 +93,7 @@ namespace GraphLayout {
 			// helpers that may come later in node order.
 			GraphAlgorithms.INodeCursor nit2 = graph.GetNodeCursor();
 			while(nit2.IsValid) {
-				if (lookup.GetNodeInfo(nit2.Node).Type == App.Grid.Layout.NodeKind.Dummy) {
+				if (lookup.GetNodeInfo(nit2.Node).Type == App.Grid.Layout.NodeKind.Bend) {
 					graph.RemoveNode(nit2.Node);	
 				}
 				nit2.Advance();
@@ -173,9 +173,9 @@ namespace GraphLayout {
 			// layer 6 gets helpers in layers 2 to 5, for 4 helpers and 5 edges.
 			for (int i = sourceData.Layer + 1; i < targetData.Layer; i++) {
 				// create dummy and insert into layer
-				GraphAlgorithms.Vertex dummy = editor.CreateDummyNode(layers.GetLayer(i), edge);
+				GraphAlgorithms.Vertex dummy = editor.CreateEdgeNode(layers.GetLayer(i), edge);
 	            // create new lhs connecting edge
-				GraphAlgorithms.Edge lhs = editor.CreateDummyEdge(src, dummy, edge, src == edge.Source, false);
+				GraphAlgorithms.Edge lhs = editor.CreateEdge(src, dummy, edge, src == edge.Source, false);
 	            if(tunnelEdges != null) {
 	                tunnelEdges.AddLast(lhs);
 	            }
@@ -184,7 +184,7 @@ namespace GraphLayout {
 				src = dummy;
 			}
 	        // connect last node and target
-			GraphAlgorithms.Edge rhs = editor.CreateDummyEdge(src, edge.Target,
+			GraphAlgorithms.Edge rhs = editor.CreateEdge(src, edge.Target,
 					edge, false, true);
             if(tunnelEdges != null) {
                 tunnelEdges.AddLast(rhs);

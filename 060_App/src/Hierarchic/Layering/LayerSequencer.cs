@@ -726,7 +726,7 @@ namespace Hierarchic.Layering
 					object groupId = GetGroupId(node);
 					if (groupId is IConvertible)
 					{
-						if (layerGroupIds[k] != null && ArraySorter.BinarySearch(layerGroupIds[k], UtilityHelpers.ConvertToInt32((IConvertible)groupId)) >= 0)
+						if (layerGroupIds[k] != null && Array.BinarySearch(layerGroupIds[k], UtilityHelpers.ConvertToInt32((IConvertible)groupId)) >= 0)
 						{
 							nodeGroupIds[node.Index] = UtilityHelpers.ConvertToInt32((IConvertible)groupId);
 						}
@@ -1109,7 +1109,7 @@ namespace Hierarchic.Layering
 			usingGroups = layeredGraph.GetDataProvider(GroupKey) != null;
 			// Must happen before ComputePortConstraints and the comparer choice, which depend on
 			// edges already being in a consistent order.
-			layeredGraph.SortEdges(initialInComparer, initialOutComparer);
+			layeredGraph.SortNodesAndEdges(initialInComparer, initialOutComparer);
 			ComputePortConstraints();
 			// The port-aware comparers are only used when the matching group arrays exist;
 			// otherwise edges sort by plain position.
@@ -1163,7 +1163,7 @@ namespace Hierarchic.Layering
 				nodeKeys[cursor.Node.Index] = random.NextInt();
 				cursor.Advance();
 			}
-			layeredGraph.SortEdges(new SourceKeyComparer(this), new TargetKeyComparer(this));
+			layeredGraph.SortNodesAndEdges(new SourceKeyComparer(this), new TargetKeyComparer(this));
 		}
 
 		/// <summary>
@@ -1184,7 +1184,7 @@ namespace Hierarchic.Layering
 				// Orders are all zero here, so initialOutComparer sees only ties and keeps the
 				// random edge order just set.
 				ArraySorter.Fill(nodeOrder, 0);
-				layeredGraph.SortEdges(null, initialOutComparer);
+				layeredGraph.SortNodesAndEdges(null, initialOutComparer);
 			}
 			Vertex start = layeredGraph.FirstNode;
 			INodeCursor cursor = layeredGraph.GetNodeCursor();
@@ -1209,7 +1209,7 @@ namespace Hierarchic.Layering
 
 		private void SortEdgesByOrder()
 		{
-			layeredGraph.SortEdges(backwardOrderComparer, forwardOrderComparer);
+			layeredGraph.SortNodesAndEdges(backwardOrderComparer, forwardOrderComparer);
 		}
 
 		/// <summary>
@@ -1397,7 +1397,7 @@ namespace Hierarchic.Layering
 		{
 			// Edges must be sorted by side and group before counting. The per-node crossing counts
 			// depend on the cells being opened in that order.
-			layeredGraph.SortEdges(inSideComparer, outSideComparer);
+			layeredGraph.SortNodesAndEdges(inSideComparer, outSideComparer);
 			int crossings = 0;
 			for (int i = layers.Length - 1; i > 0; i--)
 			{
@@ -2158,7 +2158,7 @@ namespace Hierarchic.Layering
 					count++;
 				}
 			}
-			ArraySorter.SortFloatRange(positionBuffer, 0, count);
+			ArraySorter.Sort(positionBuffer, 0, count, null);
 			// An odd count takes the middle value, and two values take the mean. Larger even
 			// counts weight the two middle values toward the tighter side. Example: 0, 1, 5, 9
 			// gives spreads 1 and 4, so (1 * 4 + 5 * 1) / 5 = 1.8.

@@ -158,10 +158,10 @@ namespace Hierarchic.Layering
 					    }
 				    }
 				    Vertex dummy = graph.CreateNode();
-				    dummyNodes.Add(Tuple.smethod_0(dummy, nextLayer));
+				    dummyNodes.Add(Tuple.Of(dummy, nextLayer));
 				    // The dummy goes into the next layer at the meeting cell, so it lies between
 				    // the two middle neighbours.
-				    cellMap.SetObject(dummy, nextLayer.vmethod_5(dummy, leftCell));
+				    cellMap.SetObject(dummy, nextLayer.InsertBefore(dummy, leftCell));
 				    layerIds.SetInt(dummy, j + 1);
 				    // The new edge is attached next to the middle edge, giving the node an odd
 				    // out-degree with the dummy at its centre.
@@ -211,8 +211,8 @@ namespace Hierarchic.Layering
 					    }
 				    }
 				    Vertex dummy2 = graph.CreateNode();
-				    dummyNodes.Add(Tuple.smethod_0(dummy2, previousLayer));
-				    cellMap.SetObject(dummy2, previousLayer.vmethod_5(dummy2, leftCell2));
+				    dummyNodes.Add(Tuple.Of(dummy2, previousLayer));
+				    cellMap.SetObject(dummy2, previousLayer.InsertBefore(dummy2, leftCell2));
 				    layerIds.SetInt(dummy2, k - 1);
 				    graph.CreateEdge(dummy2, null, node2, middleEdge2, Toggle.After, Toggle.After);
 				    graph.SetSize(dummy2, 0.0, 0.0);

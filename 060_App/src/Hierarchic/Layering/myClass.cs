@@ -71,7 +71,7 @@ namespace Hierarchic.Layering {
 				constraintsProvider = null;
 			}
 
-			ITypedAccessor b = graph.GetDataProvider(LayouterKeys.object_0);
+			ITypedAccessor b = graph.GetDataProvider(LayouterKeys.NodeIdKey);
 			nodesById = new HashMap();
 			userEdgeWeights = graph.GetDataProvider(EdgeWeightsKey);
 			representatives = graph.CreateNodeMap();
@@ -450,7 +450,7 @@ namespace Hierarchic.Layering {
 			IMutablePropertyStore a = constraintGraph.CreateEdgeMap();
 			flowWeights = constraintGraph.CreateEdgeMap();
 			minLengths = constraintGraph.CreateEdgeMap();
-			ITypedAccessor b = graph.GetDataProvider(LayouterKeys.object_0);
+			ITypedAccessor b = graph.GetDataProvider(LayouterKeys.NodeIdKey);
 			EdgeList2 c = new EdgeList2();
 			IMutableStore d = constraintGraph.CreateNodeMap();
 			IMutableStore e = constraintGraph.CreateNodeMap();
@@ -753,7 +753,7 @@ namespace Hierarchic.Layering {
 			/// This removes every rule stored for the node.
 			/// </summary>
 			public virtual void Remove(object node) {
-				constraints.SetValue(node, null);
+				constraints.SetObject(node, null);
 				return;
 			}
 
@@ -761,7 +761,7 @@ namespace Hierarchic.Layering {
 				ObjectLinkedList a = (ObjectLinkedList)(constraints.GetValue(node));
 				if (a == null) {
 					a = new ObjectLinkedList();
-					constraints.SetValue(node, a);
+					constraints.SetObject(node, a);
 				}
 
 				a.Add((object)(record));
@@ -857,7 +857,7 @@ namespace Hierarchic.Layering {
 		public static readonly object LayerIdKey = "y.layout.hierarchic.GivenLayersLayerer.LAYER_ID_KEY";
 
 		public virtual int CompactLayers(Graph2 graph, ITypedAccessor layerIds,
-		IPropertySetter layers) {
+		IMutableStore layers) {
 			if (graph.Empty) {
 				return 0;
 			}
@@ -879,7 +879,7 @@ namespace Hierarchic.Layering {
 					d += e - c - 1;
 				}
 
-				layers.SetIndex(a[l], e - d);
+				layers.SetInt(a[l], e - d);
 				c = e;
 			}
 
