@@ -205,7 +205,7 @@ namespace Hierarchic.Layering
 				}
 				IMap groupSpans = new HashMap();
 				CollectGroupSpans(graph, ranks, groupSpans);
-				IObjectIterator entries = groupSpans.GetKeys().imethod_2();
+				IObjectIterator entries = groupSpans.GetEntries().GetIterator();
 				while (entries.HasNext)
 				{
 					IMapEntry entry = (IMapEntry)entries.Next();
@@ -387,7 +387,7 @@ namespace Hierarchic.Layering
 			// graph.
 			while (!connectingEdges.Empty)
 			{
-				graph.RemoveEdge(connectingEdges.PopFirst());
+				graph.RemoveEdge((Edge)connectingEdges.PopFirst());
 			}
 			for (IEdgeCursor treeCursor = treeEdges.GetCursor2(); treeCursor.IsValid; treeCursor.Advance())
 			{
@@ -398,7 +398,7 @@ namespace Hierarchic.Layering
 				}
 			}
 			EdgeList2 otherEdges = new EdgeList2(graph.GetEdgeCursor());
-			otherEdges.imethod_3(treeEdges);
+			otherEdges.RemoveAll(treeEdges);
 			mutator.AddEdges(otherEdges);
 		}
 
@@ -611,7 +611,7 @@ namespace Hierarchic.Layering
 					}
 				}
 				Vertex chosen = (Vertex)best.Info;
-				candidates.vmethod_20(best);
+				candidates.RemoveCell(best);
 				for (Edge edge = chosen.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
 				{
 					if (--remaining[edge.Target.Index] == 0)
@@ -686,7 +686,7 @@ namespace Hierarchic.Layering
 				}
 				IMap groupSpans = new HashMap();
 				CollectGroupSpans(graph, ranks, groupSpans);
-				IObjectIterator entries = groupSpans.GetKeys().imethod_2();
+				IObjectIterator entries = groupSpans.GetEntries().GetIterator();
 				while (entries.HasNext)
 				{
 					IMapEntry entry = (IMapEntry)entries.Next();
@@ -726,7 +726,7 @@ namespace Hierarchic.Layering
 		/// Renumbers ranks so that no layer is left empty and the first one is 0. For example,
 		/// ranks 1, 3, 3, 6 become 0, 1, 1, 2 and the method returns 3. An empty graph returns 0.
 		/// </summary>
-		private int CompactRanks(Graph2 graph, ITypedAccessor ranks, IPropertySetter target)
+		private int CompactRanks(Graph2 graph, ITypedAccessor ranks, IMutableStore target)
 		{
 			if (graph.Empty)
 			{
@@ -744,7 +744,7 @@ namespace Hierarchic.Layering
 				{
 					gaps += rank - previous - 1;
 				}
-				target.SetIndex(nodes[i], rank - gaps);
+				target.SetInt(nodes[i], rank - gaps);
 				previous = rank;
 			}
 			return previous - gaps + 1;
@@ -820,7 +820,7 @@ namespace Hierarchic.Layering
 				NodeList order = GraphSorting.TopologicalSortDfs(graph);
 				// The sorted order is reversed before ranks are assigned, so each rank is its
 				// position in the reversed list.
-				order.vmethod_23();
+				order.Reverse();
 				for (INodeCursor cursor3 = order.GetNodeCursor(); cursor3.IsValid; cursor3.Advance())
 				{
 					Vertex node3 = cursor3.Node;
@@ -872,7 +872,7 @@ namespace Hierarchic.Layering
 				}
 				IMap groupSpans = new HashMap();
 				CollectGroupSpans(graph, ranks, groupSpans);
-				IObjectIterator entries = groupSpans.GetKeys().imethod_2();
+				IObjectIterator entries = groupSpans.GetEntries().GetIterator();
 				while (entries.HasNext)
 				{
 					IMapEntry entry = (IMapEntry)entries.Next();
