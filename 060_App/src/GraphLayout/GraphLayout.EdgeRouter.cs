@@ -99,7 +99,7 @@ namespace GraphLayout
 		/// connector edges through new group nodes. Each insertion increments i, so the loop skips
 		/// the helper layers it has just added.
 		/// </summary>
-		public virtual void RouteLayerEdges(LayoutGraph layoutGraph, ILayerCollection layers, INodeLookup nodeLookup, IGraphEditor graphEditor)
+		public virtual void RouteLayerEdges(LayoutGraph layoutGraph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup, App.Grid.Layout.IGraphEditor graphEditor)
 		{
 			ITypedAccessor groupingAccessor = layoutGraph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey);
 			SwimLaneLayouter swimLanes = groupingAccessor != null ? (SwimLaneLayouter)groupingAccessor.GetValue(layoutGraph) : null;
@@ -347,7 +347,7 @@ namespace GraphLayout
 								SwimlaneLane groupLane = laneSorter.GetLaneDescriptor(groupLaneIndex);
 								if (groupLane != null)
 								{
-									((HierarchicLayouter.INodeDataMutable)nodeLookup.GetNodeInfo(dummy)).SetSwimLaneDescriptor(groupLane);
+									((FeedbackEdgeReverser.IMutableNodeInfo)nodeLookup.GetNodeInfo(dummy)).SetSwimLane(groupLane);
 								}
 							}
 						}
@@ -614,7 +614,7 @@ namespace GraphLayout
 								SwimlaneLane groupLane = laneSorter.GetLaneDescriptor(groupLaneIndex);
 								if (groupLane != null)
 								{
-									((HierarchicLayouter.INodeDataMutable)nodeLookup.GetNodeInfo(dummy)).SetSwimLaneDescriptor(groupLane);
+									((FeedbackEdgeReverser.IMutableNodeInfo)nodeLookup.GetNodeInfo(dummy)).SetSwimLane(groupLane);
 								}
 							}
 						}
@@ -633,7 +633,7 @@ namespace GraphLayout
 		/// Rebuilds each hidden edge's path from its helper segments, then removes all group nodes.
 		/// It must run before ReleaseState, which clears the group lists.
 		/// </summary>
-		public virtual void ApplyRoutes(LayoutGraph layoutGraph, ILayerCollection layers, INodeLookup nodeLookup)
+		public virtual void ApplyRoutes(LayoutGraph layoutGraph, ILayerCollection layers, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			ChainLink groupCell = sourceGroups.FirstCell;
 			while (groupCell != null)

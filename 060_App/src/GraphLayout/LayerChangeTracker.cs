@@ -348,7 +348,7 @@ namespace GraphLayout
 			this.randomizationRounds = rounds;
 		}
 
-		private EdgeComparers CreateEdgeComparers(LayoutGraph graph, ILayerCollection layerCollection, INodeLookup nodeLookup, int[] nodePositions, int[] nodeLayers)
+		private EdgeComparers CreateEdgeComparers(LayoutGraph graph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup nodeLookup, int[] nodePositions, int[] nodeLayers)
 		{
 			this.sourceSides = new sbyte[graph.EdgeCount];
 			ArraySorter.Fill(this.sourceSides, UnsetMark);
@@ -1356,7 +1356,7 @@ namespace GraphLayout
 			return true;
 		}
 
-		public virtual void Sequence(LayoutGraph graph, ILayerCollection layerCollection, INodeLookup nodeLookup, IGraphEditor graphEditor)
+		public virtual void Sequence(LayoutGraph graph, ILayerCollection layerCollection, App.Grid.Layout.INodeLookup nodeLookup, App.Grid.Layout.IGraphEditor graphEditor)
 		{
 			this.swimLaneLayouter = (SwimLaneLayouter)graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).GetValue(graph);
 			this.pathFinder = (IPathFinder)graph.GetDataProvider(HierarchicLayouter.ConstraintSupportDpKey).GetValue(graph);
@@ -1413,14 +1413,14 @@ namespace GraphLayout
 								proxyNodes.Add(proxy);
 								if (edgeDescriptor.UpperSameLayerEdge)
 								{
-									graphEditor.CreateReversedDummyEdge(proxy, node, edge, false, true);
-									graphEditor.CreateDummyEdge(proxy, edge.Target, edge, false, true);
+									graphEditor.CreateSameLayerEdge(proxy, node, edge, false, true);
+									graphEditor.CreateEdge(proxy, edge.Target, edge, false, true);
 									maxDegree = Math.Max(maxDegree, edge.Target.InDegree);
 								}
 								else
 								{
-									graphEditor.CreateDummyEdge(node, proxy, edge, true, false);
-									graphEditor.CreateReversedDummyEdge(edge.Target, proxy, edge, true, false);
+									graphEditor.CreateEdge(node, proxy, edge, true, false);
+									graphEditor.CreateSameLayerEdge(edge.Target, proxy, edge, true, false);
 									maxDegree = Math.Max(maxDegree, edge.Target.OutDegree);
 								}
 								// A proxy always has exactly two edges, so the median buffer needs
@@ -1676,7 +1676,7 @@ namespace GraphLayout
 			this.layers = null;
 		}
 
-		internal virtual bool AssignSwimLanes(Graph2 graph, ObjectLinkedList[] layerLists, INodeLookup nodeLookup)
+		internal virtual bool AssignSwimLanes(Graph2 graph, ObjectLinkedList[] layerLists, App.Grid.Layout.INodeLookup nodeLookup)
 		{
 			int[] lanes = new int[graph.NodeTally];
 			for (int i = 0; i < lanes.Length; i++)

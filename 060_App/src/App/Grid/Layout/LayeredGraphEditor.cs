@@ -209,10 +209,17 @@ namespace App.Grid.Layout
 			return edge;
 		}
 
+		/// <summary>
+		/// A piece standing in for the original edge but running against it (the callers name it
+		/// CreateReverseDummyEdge: the proxy of a same-layer edge hangs one such piece towards an
+		/// end); its descriptor is marked reversed.
+		/// </summary>
 		public virtual Edge CreateSameLayerEdge(Vertex source, Vertex target, Edge original, bool atSource, bool atTarget)
 		{
 			Edge edge = this.graph.CreateEdge(source, target);
-			this.edgeStore.SetObject(edge, new EdgeData(EdgeKind.TwoEdges, original, this.GetEdgeLayoutDescriptor(original)));
+			EdgeData data = new EdgeData(EdgeKind.Intern, original, this.GetEdgeLayoutDescriptor(original));
+			data.reversed = true;
+			this.edgeStore.SetObject(edge, data);
 			return edge;
 		}
 
