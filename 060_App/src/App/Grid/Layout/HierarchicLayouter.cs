@@ -233,6 +233,7 @@ namespace App.Grid.Layout
 			}
 			EdgeList2 sameLayerEdges = new EdgeList2();
 			EdgeList2 reversedEdges = new EdgeList2();
+			bool routed = false;
 			try
 			{
 				this.layerer.Layer2(graph, layers, lookup);
@@ -287,10 +288,20 @@ namespace App.Grid.Layout
 				this.nodePlacer.ComputeLayout(graph, lookup, layers, this.drawingDistanceCalculator);
 				this.drawingDistanceCalculator.Dispose(graph, layers, lookup);
 				this.RouteEdges(graph, editor, chains, reversedEdges, sameLayerEdges);
+				routed = true;
 			}
 			finally
 			{
 				editor.RestoreEdges();
+				// A stage that failed leaves the turned edges turned; they go back as they came.
+				for (ChainLink cell = reversedEdges.FirstCell; cell != null && !routed; cell = cell.GetPrevious())
+				{
+					Edge edge = (Edge)cell.Info;
+					if (edge.Graph == graph)
+					{
+						graph.ReverseEdge(edge);
+					}
+				}
 				for (ChainLink cell = sameLayerEdges.FirstCell; cell != null; cell = cell.GetPrevious())
 				{
 					Edge edge = (Edge)cell.Info;
