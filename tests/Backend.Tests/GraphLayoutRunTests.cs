@@ -270,5 +270,59 @@ namespace Backend.Tests
                 Assert.False(panel.LayoutManager.IsAnimating);
             }
         }
+
+        // The circular step lays out the panel's copy itself (no second copy), so the nodes' end
+        // positions can be asserted.
+        [Fact]
+        public void TheDiagramPanelPlaysTheCircularLayoutOntoOneCircle()
+        {
+            using (var form = new Form())
+            using (var panel = new ZalriLio.DependencyViewer.Graph.GraphPanel())
+            {
+                form.Controls.Add(panel);
+                form.Show();
+                var model = new ModelBehindTheLicenceCheck();
+                panel.DataModel = model;
+                var nodes = new List<App.Graph.GraphNode>();
+                for (int i = 0; i < 6; i++)
+                {
+                    var node = new App.Graph.GraphNode();
+                    model.AddNode(node);
+                    nodes.Add(node);
+                }
+                for (int i = 0; i < 6; i++)
+                {
+                    model.AddEdge(new App.Graph.GraphEdge(nodes[i], nodes[(i + 1) % 6]));
+                }
+                bool finished = false;
+                Exception failure = null;
+                panel.LayoutManager.LayoutSequenceFinished += (sender, e) => finished = true;
+                panel.LayoutManager.LayoutFailed += (sender, e) => failure = e.GetException();
+
+                panel.SetLayout(Array.Find(panel.LayoutManager.SupportedAlgorithms, a => a is Animation.CircularLayout));
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!finished && clock.ElapsedMilliseconds < 20000)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+
+                Assert.Null(failure);
+                Assert.True(finished, "the layout did not play to its end");
+                double cx = 0, cy = 0;
+                foreach (var node in nodes)
+                {
+                    cx += (node.Bounds.X + node.Bounds.Width / 2.0) / 6;
+                    cy += (node.Bounds.Y + node.Bounds.Height / 2.0) / 6;
+                }
+                Func<App.Graph.GraphNode, double> radius = node => Math.Sqrt(Math.Pow(node.Bounds.X + node.Bounds.Width / 2.0 - cx, 2) + Math.Pow(node.Bounds.Y + node.Bounds.Height / 2.0 - cy, 2));
+                Assert.True(radius(nodes[0]) > 10, "the nodes were not spread out");
+                foreach (var node in nodes)
+                {
+                    // The panel keeps whole-pixel bounds.
+                    Assert.True(Math.Abs(radius(node) - radius(nodes[0])) <= 1.5, "a node is off the circle");
+                }
+            }
+        }
     }
 }

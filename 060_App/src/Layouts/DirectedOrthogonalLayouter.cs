@@ -5,6 +5,7 @@ using GraphAlgorithms;
 using App.Maps;
 using Algorithms;
 using Collections;
+using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 using zaldaNia.yFiles.Util;
 
 namespace Layouts

@@ -4,6 +4,7 @@ using App.Maps;
 using Algorithms;
 using TreeLayout;
 using System;
+using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 
 namespace Layouts
 {
@@ -359,11 +360,11 @@ namespace Layouts
 				PlanarEmbedder2 embedder = new PlanarEmbedder2();
 				// A reroute count of -1 is passed as is; face maximization turns off the
 				// biconnected mode and turns on handling of multiple edges.
-				embedder.RerouteIterations(-1);
-				embedder.UseBiconnected(!useFaceMaximization);
-				embedder.AllowRandomization(useRandomization);
-				embedder.RerouteEdges(useCrossingPostprocessing);
-				embedder.HandleMultipleEdges(useFaceMaximization);
+				embedder.SetRerouteIterations(-1);
+				embedder.SetUseBiconnected(!useFaceMaximization);
+				embedder.SetAllowRandomization(useRandomization);
+				embedder.SetRerouteEdges(useCrossingPostprocessing);
+				embedder.SetHandleMultipleEdges(useFaceMaximization);
 				crossingCalculator = embedder;
 			}
 			if (isOrthogonalStyle)
@@ -371,55 +372,55 @@ namespace Layouts
 				if (useSketchDrawing)
 				{
 					OrthogonalEdgeLayouter edgeLayouter = new OrthogonalEdgeLayouter();
-					edgeLayouter.SetEdgeSelection(selection);
+					edgeLayouter.SetSkippedEdges(selection);
 					bendConverter = edgeLayouter;
 				}
 				else
 				{
 					OrthogonalFlowRouter flowRouter = new OrthogonalFlowRouter();
-					flowRouter.set_CompactSizes(optimizePerceivedBends);
+					flowRouter.CompactSizes = optimizePerceivedBends;
 					bendConverter = flowRouter;
 				}
 			}
 			else
 			{
 				BendMinimizingLayout bendLayout = new BendMinimizingLayout();
-				bendLayout.SetOptimizePerceivedBends(optimizePerceivedBends);
+				bendLayout.EnableLabels(optimizePerceivedBends);
 				bendConverter = bendLayout;
 			}
 			if (isOrthogonalStyle)
 			{
 				CompactionPhase compactionPhase = new CompactionPhase();
-				compactionPhase.set_PreserveOrder(false);
+				compactionPhase.PreserveOrder = false;
 				// The border provider is set on the graph only while the layout runs and is
 				// removed afterward.
 				graph.SetDataProvider(CompactionPhase.BorderDpKey, ProviderFactory.Constant(5));
 				switch (layoutStyle)
 				{
 				case 1:
-					compactionPhase.set_PreferredWedge(1);
+					compactionPhase.PreferredWedge = 1;
 					break;
 				case 0:
 				case 4:
-					compactionPhase.set_PreferredWedge(0);
+					compactionPhase.PreferredWedge = 0;
 					break;
 				}
 				// Rectangle decomposition overrides the wedge chosen by the style and turns order
 				// preservation back on.
 				if (useRectangleDecomposition)
 				{
-					compactionPhase.set_PreferredWedge(3);
-					compactionPhase.set_Strategy(new RectangleDecomposer());
-					compactionPhase.set_PreserveOrder(true);
+					compactionPhase.PreferredWedge = 3;
+					compactionPhase.Strategy = new RectangleDecomposer();
+					compactionPhase.PreserveOrder = true;
 				}
-				compactionPhase.set_CompactorKind(0);
+				compactionPhase.CompactorKind = 0;
 				if (useLengthReduction)
 				{
-					compactionPhase.set_MinimumGap(2);
+					compactionPhase.MinimumGap = 2;
 				}
 				else
 				{
-					compactionPhase.set_MinimumGap(3);
+					compactionPhase.MinimumGap = 3;
 				}
 				cirExtractor = compactionPhase;
 			}
@@ -472,11 +473,11 @@ namespace Layouts
 				RingLayouter ringLayouter = new RingLayouter();
 				if (LayoutStyle == Scale.FixedMixed)
 				{
-					ringLayouter.set_Mode(2);
+					ringLayouter.Mode = 2;
 				}
 				else
 				{
-					ringLayouter.set_Mode(3);
+					ringLayouter.Mode = 3;
 				}
 				coreRouter = ringLayouter;
 			}

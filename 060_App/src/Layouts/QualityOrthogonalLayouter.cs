@@ -3,6 +3,7 @@ using GraphLayout;
 using GraphAlgorithms;
 using App.Maps;
 using LabelPlacement;
+using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 
 namespace Layouts
 {

@@ -1,16 +1,16 @@
 namespace Layouts
 {
 	/// <summary>
-	/// Sequential values from 0.
+	/// Sequential values from 0: the orthogonal layouter's layout styles.
 	/// </summary>
 	internal enum Scale : sbyte
 	{
-		Self           = 0,
-		Reversed       = 1,
-		NonTree        = 2,
-		Tree           = 3,
-		SpanningTree   = 4,
-		NodeNodeEdge   = 5,
-		NodeEdgeEdge   = 6,
+		Normal         = 0,
+		Uniform        = 1,
+		Box            = 2,
+		Mixed          = 3,
+		NormalTree     = 4,
+		FixedMixed     = 5,
+		FixedBox       = 6,
 	}
 }

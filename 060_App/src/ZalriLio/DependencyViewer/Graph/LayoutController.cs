@@ -38,7 +38,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			animator = new GraphAnimator(owner);
 			animator.AnimationStarted += Animator_AnimationStarted;
 			animator.AnimationFinished += Animator_AnimationFinished;
-			supportedAlgorithms = new IAlgorithmInfo[] { new BalloonLayout() };
+			supportedAlgorithms = new IAlgorithmInfo[] { new BalloonLayout(), new CircularLayout(), new TreeLayout2(), new SpringLayout() };
 		}
 
 		public event EventHandler LayoutStarted
@@ -165,6 +165,19 @@ namespace ZalriLio.DependencyViewer.Graph
 			if (balloon != null)
 			{
 				return new BalloonLayoutStep(balloon);
+			}
+			if (algorithm is CircularLayout)
+			{
+				return new CircularLayoutStep();
+			}
+			TreeLayout2 tree = algorithm as TreeLayout2;
+			if (tree != null)
+			{
+				return new TreeLayout2Step(tree);
+			}
+			if (algorithm is SpringLayout)
+			{
+				return new SpringLayoutStep();
 			}
 			throw new NotSupportedException(algorithm.Name);
 		}
