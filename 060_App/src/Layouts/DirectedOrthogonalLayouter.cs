@@ -322,14 +322,14 @@ namespace Layouts
 					{
 						// Each distinct settings object gets exactly one replacement, so edges
 						// that shared a group still share one after the rewrite.
-						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), 1, inverted: false, LoopStub.None);
+						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), 1, false, GroupSettings.LowPriority);
 						replacements.Put(sourceSettings, replacement);
 					}
 					GroupSettings targetSettings = (GroupSettings)targetGroups.GetValue(forwardCursor.Edge);
 					replacement = (GroupSettings)replacements.Get(targetSettings);
 					if (replacement == null && targetSettings.IsTargetRole())
 					{
-						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), 1, inverted: false, LoopStub.None);
+						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), 1, false, GroupSettings.LowPriority);
 						replacements.Put(targetSettings, replacement);
 					}
 				}
@@ -402,14 +402,14 @@ namespace Layouts
 					GroupSettings replacement = (GroupSettings)replacements.Get(sourceSettings);
 					if (replacement == null && sourceSettings.IsFixed())
 					{
-						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), sourceSettings.SourceGroupType(), inverted: false, LoopStub.None);
+						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), sourceSettings.SourceGroupType(), false, GroupSettings.LowPriority);
 						replacements.Put(sourceSettings, replacement);
 					}
 					GroupSettings targetSettings = (GroupSettings)targetGroups.GetValue(collectCursor.Edge);
 					replacement = (GroupSettings)replacements.Get(targetSettings);
 					if (replacement == null && targetSettings.IsFixed())
 					{
-						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), targetSettings.SourceGroupType(), inverted: false, LoopStub.None);
+						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), targetSettings.SourceGroupType(), false, GroupSettings.LowPriority);
 						replacements.Put(targetSettings, replacement);
 					}
 				}
@@ -449,13 +449,13 @@ namespace Layouts
 				Edge edge = cursor.Edge;
 				if (directedEdges != null && directedEdges.GetBoolValue(edge))
 				{
-					GroupSettings value = new GroupSettings(1, 2, 2, inverted: false, LoopStub.None);
+					GroupSettings value = new GroupSettings(1, 2, 2, false, GroupSettings.LowPriority);
 					sourceGroups.SetObject(edge, value);
 					targetGroups.SetObject(edge, value);
 				}
 				else
 				{
-					GroupSettings value2 = new GroupSettings(0, 2, 1, inverted: false, LoopStub.None);
+					GroupSettings value2 = new GroupSettings(0, 2, 1, false, GroupSettings.LowPriority);
 					sourceGroups.SetObject(edge, value2);
 					targetGroups.SetObject(edge, value2);
 				}
@@ -551,7 +551,7 @@ namespace Layouts
 				}
 				// One directed member makes the whole group directed; the flag is inverted on the
 				// target side.
-				GroupSettings value = new GroupSettings(flag ? ((short)1) : ((short)0), 1, flag ? ((short)2) : ((short)1), !atSource, LoopStub.None);
+				GroupSettings value = new GroupSettings(flag ? ((short)1) : ((short)0), 1, flag ? ((short)2) : ((short)1), !atSource, GroupSettings.LowPriority);
 				IEdgeCursor assignCursor = group.GetCursor2();
 				while (assignCursor.IsValid)
 				{
