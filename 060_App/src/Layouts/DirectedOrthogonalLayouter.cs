@@ -6,6 +6,7 @@ using App.Maps;
 using Algorithms;
 using Collections;
 using ComponentLayouter2 = App.Maps.ComponentLayouter2;
+using Direction = App.Maps.Direction;
 using zaldaNia.yFiles.Util;
 
 namespace Layouts
@@ -238,9 +239,9 @@ namespace Layouts
 				Edge edge = cursor.Edge;
 				// The bend path is reversed with the edge so the drawn route stays the same after
 				// source and target swap.
-				ObjectLinkedList patternLayout = graph.GetPath(edge);
+				App.Geometry.PointPath patternLayout = graph.GetPath(edge);
 				graph.ReverseEdge(edge);
-				patternLayout.Reverse();
+				patternLayout = patternLayout.Reversed();
 				graph.SetPath(edge, patternLayout);
 				if (labelProvider != null)
 				{
