@@ -5,6 +5,8 @@ using GraphAlgorithms;
 using App.Maps;
 using Algorithms;
 using Collections;
+using ComponentLayouter2 = App.Maps.ComponentLayouter2;
+using Direction = App.Maps.Direction;
 using zaldaNia.yFiles.Util;
 
 namespace Layouts
@@ -237,9 +239,9 @@ namespace Layouts
 				Edge edge = cursor.Edge;
 				// The bend path is reversed with the edge so the drawn route stays the same after
 				// source and target swap.
-				ObjectLinkedList patternLayout = graph.GetPath(edge);
+				App.Geometry.PointPath patternLayout = graph.GetPath(edge);
 				graph.ReverseEdge(edge);
-				patternLayout.Reverse();
+				patternLayout = patternLayout.Reversed();
 				graph.SetPath(edge, patternLayout);
 				if (labelProvider != null)
 				{
@@ -321,14 +323,14 @@ namespace Layouts
 					{
 						// Each distinct settings object gets exactly one replacement, so edges
 						// that shared a group still share one after the rewrite.
-						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), 1, inverted: false, LoopStub.None);
+						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), 1, false, GroupSettings.LowPriority);
 						replacements.Put(sourceSettings, replacement);
 					}
 					GroupSettings targetSettings = (GroupSettings)targetGroups.GetValue(forwardCursor.Edge);
 					replacement = (GroupSettings)replacements.Get(targetSettings);
 					if (replacement == null && targetSettings.IsTargetRole())
 					{
-						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), 1, inverted: false, LoopStub.None);
+						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), 1, false, GroupSettings.LowPriority);
 						replacements.Put(targetSettings, replacement);
 					}
 				}
@@ -401,14 +403,14 @@ namespace Layouts
 					GroupSettings replacement = (GroupSettings)replacements.Get(sourceSettings);
 					if (replacement == null && sourceSettings.IsFixed())
 					{
-						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), sourceSettings.SourceGroupType(), inverted: false, LoopStub.None);
+						replacement = new GroupSettings(sourceSettings.SourceGroupId(), sourceSettings.TargetGroupId(), sourceSettings.SourceGroupType(), false, GroupSettings.LowPriority);
 						replacements.Put(sourceSettings, replacement);
 					}
 					GroupSettings targetSettings = (GroupSettings)targetGroups.GetValue(collectCursor.Edge);
 					replacement = (GroupSettings)replacements.Get(targetSettings);
 					if (replacement == null && targetSettings.IsFixed())
 					{
-						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), targetSettings.SourceGroupType(), inverted: false, LoopStub.None);
+						replacement = new GroupSettings(targetSettings.SourceGroupId(), targetSettings.TargetGroupId(), targetSettings.SourceGroupType(), false, GroupSettings.LowPriority);
 						replacements.Put(targetSettings, replacement);
 					}
 				}
@@ -448,13 +450,13 @@ namespace Layouts
 				Edge edge = cursor.Edge;
 				if (directedEdges != null && directedEdges.GetBoolValue(edge))
 				{
-					GroupSettings value = new GroupSettings(1, 2, 2, inverted: false, LoopStub.None);
+					GroupSettings value = new GroupSettings(1, 2, 2, false, GroupSettings.LowPriority);
 					sourceGroups.SetObject(edge, value);
 					targetGroups.SetObject(edge, value);
 				}
 				else
 				{
-					GroupSettings value2 = new GroupSettings(0, 2, 1, inverted: false, LoopStub.None);
+					GroupSettings value2 = new GroupSettings(0, 2, 1, false, GroupSettings.LowPriority);
 					sourceGroups.SetObject(edge, value2);
 					targetGroups.SetObject(edge, value2);
 				}
@@ -550,7 +552,7 @@ namespace Layouts
 				}
 				// One directed member makes the whole group directed; the flag is inverted on the
 				// target side.
-				GroupSettings value = new GroupSettings(flag ? ((short)1) : ((short)0), 1, flag ? ((short)2) : ((short)1), !atSource, LoopStub.None);
+				GroupSettings value = new GroupSettings(flag ? ((short)1) : ((short)0), 1, flag ? ((short)2) : ((short)1), !atSource, GroupSettings.LowPriority);
 				IEdgeCursor assignCursor = group.GetCursor2();
 				while (assignCursor.IsValid)
 				{
