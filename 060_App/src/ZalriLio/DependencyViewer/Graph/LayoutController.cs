@@ -38,7 +38,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			animator = new GraphAnimator(owner);
 			animator.AnimationStarted += Animator_AnimationStarted;
 			animator.AnimationFinished += Animator_AnimationFinished;
-			supportedAlgorithms = new IAlgorithmInfo[] { new BalloonLayout(), new CircularLayout(), new TreeLayout2(), new SpringLayout() };
+			supportedAlgorithms = new IAlgorithmInfo[] { new BalloonLayout(), new CircularLayout(), new TreeLayout2(), new SpringLayout(), new HierarchicalLayout() };
 		}
 
 		public event EventHandler LayoutStarted
@@ -178,6 +178,10 @@ namespace ZalriLio.DependencyViewer.Graph
 			if (algorithm is SpringLayout)
 			{
 				return new SpringLayoutStep();
+			}
+			if (algorithm is HierarchicalLayout)
+			{
+				return new HierarchicalLayoutStep((HierarchicalLayout)algorithm);
 			}
 			throw new NotSupportedException(algorithm.Name);
 		}
