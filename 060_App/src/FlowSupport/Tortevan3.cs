@@ -55,7 +55,7 @@ namespace FlowSupport {
             // Keeps connecting trailing edges until none remain at this index. Each new port is
             // numbered 2 plus the node's subtree cost.
             while (node.HasTrailingEdge(index)) {
-                NumberedPort port = (NumberedPort)node.ConnectEdge(node.GetEdgeList().vmethod_15(), side ^ 1, side);
+                NumberedPort port = (NumberedPort)node.ConnectEdge(node.GetEdgeList().PeekLast(), side ^ 1, side);
                 port.SetNumber(2 + ComputeSubtreeCost(node));
             }
         }
@@ -77,10 +77,10 @@ namespace FlowSupport {
             int anchorSide = 0;
             // The pending lists and the result list are shared fields, so they must be cleared
             // before this fragment starts.
-            this.PendingLists[0].vmethod_1();
-            this.PendingLists[1].vmethod_1();
-            this.ResultList.vmethod_1();
-            this.ResultList.vmethod_4(startLink);
+            this.PendingLists[0].CrossLinks();
+            this.PendingLists[1].CrossLinks();
+            this.ResultList.CrossLinks();
+            this.ResultList.AppendElement(startLink);
             int entrySide = 0;
             bool reached = false;
             bool joined = false;
@@ -189,7 +189,7 @@ namespace FlowSupport {
                                             else
                                                 node.Connect(backPort);
                                             link = backPort;
-                                            this.PendingLists[i].vmethod_4(backPort);
+                                            this.PendingLists[i].AppendElement(backPort);
                                             // Once reached, the other side is closed as well. If
                                             // this closes it now for the first time, it counts
                                             // toward closedSides.
@@ -223,9 +223,9 @@ namespace FlowSupport {
                         if (previousSide == chosen)
                             previousEdge.Reverse();
                         if (chosen == 0)
-                            current.Links().vmethod_9(previousEdge.Links());
+                            current.Links().PrependRing(previousEdge.Links());
                         else
-                            current.Links().vmethod_8(previousEdge.Links());
+                            current.Links().AppendRing(previousEdge.Links());
                     } else {
                         if (chosen == 0)
                             current.Disconnect(startLink);
@@ -235,26 +235,26 @@ namespace FlowSupport {
                         // instead, and the back port it came from is consumed.
                         current.PopBackPort();
                     }
-                    this.ResultList.vmethod_8(this.PendingLists[chosen]);
+                    this.ResultList.AppendRing(this.PendingLists[chosen]);
                     // Without a reach, the links from the other side are also kept, added at the
                     // other end of the result.
                     if (!reached)
-                        this.ResultList.vmethod_11(this.PendingLists[chosen ^ 1]);
+                        this.ResultList.PrependReversedRing(this.PendingLists[chosen ^ 1]);
                     // An edge of the root's rank ends the fragment. Every collected link is
                     // re-anchored to it and closed before being spliced in.
                     if (lastEdge.Rank() == rank) {
                         result = true;
-                        Collections.IObjectIterator iterator = this.ResultList.vmethod_3();
+                        Collections.IObjectIterator iterator = this.ResultList.GetIterator();
                         while (iterator.HasNext) {
                             PlanarLink resultLink = (PlanarLink)iterator.Next();
                             resultLink.From(lastEdge);
                             resultLink.Close();
                         }
                         if (lastSide == 0)
-                            lastEdge.Links().vmethod_9(this.ResultList);
+                            lastEdge.Links().PrependRing(this.ResultList);
                         else
-                            lastEdge.Links().vmethod_10(this.ResultList);
-                        this.ResultList.vmethod_1();
+                            lastEdge.Links().AppendReversedRing(this.ResultList);
+                        this.ResultList.CrossLinks();
                     } else {
                         // Otherwise this edge becomes the next starting point, and the side count
                         // restarts for it.
@@ -264,8 +264,8 @@ namespace FlowSupport {
                         current = lastEdge.Kind();
                         closedSides = 0;
                     }
-                    this.PendingLists[0].vmethod_1();
-                    this.PendingLists[1].vmethod_1();
+                    this.PendingLists[0].CrossLinks();
+                    this.PendingLists[1].CrossLinks();
                 }
             }
             return result;
@@ -353,7 +353,7 @@ namespace FlowSupport {
         /// </summary>
         public virtual void ReinsertEdges() {
             GraphAlgorithms.Graph2 graph = this.embedding.Graph();
-            GraphAlgorithms.IEdgeCursor cursor = this.selfLoops.vmethod_27();
+            GraphAlgorithms.IEdgeCursor cursor = this.selfLoops.GetCursor2();
             while (cursor.IsValid) {
                 GraphAlgorithms.Edge loop = cursor.Edge;
                 // A loop on an isolated node has no neighbouring edge to attach to. It is added on
@@ -362,7 +362,7 @@ namespace FlowSupport {
                     graph.AddEdgeSilently(loop);
                     this.embedding.AddReverseEdge(loop);
                     this.embedding.FindFaces();
-                    this.embedding.SetOuterFace(this.embedding.EnumerateFaces().imethod_4());
+                    this.embedding.SetOuterFace(this.embedding.EnumerateFaces().GetEntry());
                 } else {
                     GraphAlgorithms.Edge anchor = null;
                     GraphAlgorithms.IEdgeCursor edges = loop.Source.EnumerateInEdgeList();
@@ -371,7 +371,7 @@ namespace FlowSupport {
                         // has size 1 replaces it, and the last such edge wins.
                         if (anchor == null)
                             anchor = edges.Edge;
-                        if (this.embedding.GetFace(edges.Edge).vmethod_1().Size == 1)
+                        if (this.embedding.GetFace(edges.Edge).GetCursor().Size == 1)
                             anchor = edges.Edge;
                         edges.Advance();
                     }
@@ -420,7 +420,7 @@ namespace FlowSupport {
         public virtual void RouteAll(GraphAlgorithms.EdgeList2 edges) {
             GraphLayout.DualGraph builder = new GraphLayout.DualGraph(this.embedding, edges);
             builder.AttachToHost();
-            GraphAlgorithms.IEdgeCursor cursor = edges.vmethod_27();
+            GraphAlgorithms.IEdgeCursor cursor = edges.GetCursor2();
             while (cursor.IsValid) {
                 GraphAlgorithms.Edge edge = cursor.Edge;
                 GraphAlgorithms.EdgeList2 path = this.RouteEdge(edge, ChoiceKind.Value1, builder, null);
@@ -471,7 +471,7 @@ namespace FlowSupport {
                 this.edgeCosts = new int[2 * this.edgeCosts.Length];
             while (this.distances.Length < dual.NodeTally)
                 this.distances = new int[2 * this.distances.Length];
-            ArraySorter.smethod_16(this.edgeCosts, 1);
+            ArraySorter.Fill(this.edgeCosts, 1);
             // Custom costs come from the provider for each original edge. A marked edge takes its
             // twin's value.
             if (this.costProvider != null) {
@@ -505,7 +505,7 @@ namespace FlowSupport {
                     throw new Exception("Error computing shortest dual path");
             }
             if (path != null) {
-                path.vmethod_30();
+                path.RemoveLastEdge();
                 // The final edge is dropped from the path before it is returned.
                 path.Remove(path.Last);
             }
@@ -535,7 +535,7 @@ namespace FlowSupport {
                 return result;
             GraphAlgorithms.Edge dualEdge = null;
             GraphAlgorithms.Edge original = null;
-            GraphAlgorithms.IEdgeCursor cursor = dualPath.vmethod_27();
+            GraphAlgorithms.IEdgeCursor cursor = dualPath.GetCursor2();
             cursor.Reset();
             while (cursor.IsValid) {
                 dualEdge = cursor.Edge;
@@ -559,8 +559,8 @@ namespace FlowSupport {
             GraphLayout.DualGraph builder = new GraphLayout.DualGraph(this.embedding);
             builder.AttachToHost();
             while (!done) {
-                GraphAlgorithms.EdgeList2 candidates = new GraphAlgorithms.EdgeList2(edges.vmethod_27());
-                GraphAlgorithms.IEdgeCursor cursor = candidates.vmethod_27();
+                GraphAlgorithms.EdgeList2 candidates = new GraphAlgorithms.EdgeList2(edges.GetCursor2());
+                GraphAlgorithms.IEdgeCursor cursor = candidates.GetCursor2();
                 while (cursor.IsValid) {
                     GraphAlgorithms.Edge edge = cursor.Edge;
                     GraphAlgorithms.IEdgeCursor segments = this.embedding.GetSegments(edge);
@@ -575,7 +575,7 @@ namespace FlowSupport {
                 // Edges with the most segments, and so the most crossings, are tried first.
                 candidates.SortWith(new DegreeComparer(this));
                 bool improved = false;
-                GraphAlgorithms.IEdgeCursor candidateCursor = candidates.vmethod_27();
+                GraphAlgorithms.IEdgeCursor candidateCursor = candidates.GetCursor2();
                 while (candidateCursor.IsValid) {
                     GraphAlgorithms.Edge candidate = candidateCursor.Edge;
                     // Two slots per segment: the segment's dual edge and its twin.
@@ -591,7 +591,7 @@ namespace FlowSupport {
                     GraphAlgorithms.EdgeList2 path = this.RouteEdge(candidate, ChoiceKind.Value0, builder, excluded);
                     int crossings = 0;
                     if (path.Count != 0) {
-                        GraphAlgorithms.IEdgeCursor pathCursor = path.vmethod_27();
+                        GraphAlgorithms.IEdgeCursor pathCursor = path.GetCursor2();
                         while (pathCursor.IsValid) {
                             // Only edges with positive cost count as crossings. Zero-cost excluded
                             // edges are the candidate's own segments.
@@ -642,7 +642,7 @@ namespace FlowSupport {
                 this.embedding.RemoveEdge(segment);
                 cursor.Advance();
             }
-            GraphAlgorithms.INodeCursor nodeCursor = crossings.vmethod_27();
+            GraphAlgorithms.INodeCursor nodeCursor = crossings.GetNodeCursor();
             while (nodeCursor.IsValid) {
                 this.embedding.RemoveCrossing(nodeCursor.Node);
                 nodeCursor.Advance();
@@ -995,13 +995,13 @@ namespace FlowSupport {
                         portCost = FixedPortCost;
                     else
                         portCost = FreePortCost;
-                    if (candidate.HasDirection(App.Maps.PortFlags.flag_0))
+                    if (candidate.HasDirection(App.Maps.PortFlags.Sublayouter))
                         portCost -= DirectionCost;
-                    if (candidate.HasDirection(App.Maps.PortFlags.flag_3))
+                    if (candidate.HasDirection(App.Maps.PortFlags.SwimLaneLayouter))
                         portCost -= DirectionCost;
-                    if (candidate.HasDirection(App.Maps.PortFlags.flag_2))
+                    if (candidate.HasDirection(App.Maps.PortFlags.AutoOrientNodes))
                         portCost -= DirectionCost;
-                    if (candidate.HasDirection(App.Maps.PortFlags.flag_1))
+                    if (candidate.HasDirection(App.Maps.PortFlags.SubLayoutOrient))
                         portCost -= DirectionCost;
                     cost = Math.Min(portCost, cost);
                 }

@@ -52,10 +52,10 @@ namespace GraphLayout
 				PortSide targetY = EdgePortAssigner.GetTargetSide(this.graph, this.nodeLookup, (Edge)y);
 				// The source side is rotated with offset 2 and the target side with offset 0, so a
 				// loop leaving and entering on the same side gives a turn of 2.
-				int sourceIndexX = OrthogonalEdgeRouter.ToSideIndex((sbyte)sourceX.Side, 2);
-				int sourceIndexY = OrthogonalEdgeRouter.ToSideIndex((sbyte)sourceY.Side, 2);
-				int targetIndexX = OrthogonalEdgeRouter.ToSideIndex((sbyte)targetX.Side, 0);
-				int targetIndexY = OrthogonalEdgeRouter.ToSideIndex((sbyte)targetY.Side, 0);
+				int sourceIndexX = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)sourceX.Side, 2);
+				int sourceIndexY = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)sourceY.Side, 2);
+				int targetIndexX = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)targetX.Side, 0);
+				int targetIndexY = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)targetY.Side, 0);
 				// Because + and - bind tighter than &, this is (4 + target - source) & 3, a turn
 				// in 0..3. For example, target 1 and source 3 gives (4 + 1 - 3) & 3 = 2.
 				int turnX = 4 + targetIndexX - sourceIndexX & 3;
@@ -329,8 +329,8 @@ namespace GraphLayout
 				PortSide targetSide = EdgePortAssigner.GetTargetSide(graph, nodeLookup, edge);
 				bool sourceFree = !sourceSide.Strong;
 				bool targetFree = !targetSide.Strong;
-				int sourceIndex = OrthogonalEdgeRouter.ToSideIndex((sbyte)sourceSide.Side, 2);
-				int targetIndex = OrthogonalEdgeRouter.ToSideIndex((sbyte)targetSide.Side, 0);
+				int sourceIndex = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)sourceSide.Side, 2);
+				int targetIndex = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)targetSide.Side, 0);
 				int turn = 4 + targetIndex - sourceIndex & 3;
 				// Only ends whose side is not strong take a slot. A strong end keeps the point it
 				// already has and uses no candidate space.
@@ -454,8 +454,8 @@ namespace GraphLayout
 									}
 									PortSide sourceSide = EdgePortAssigner.GetSourceSide(graph, nodeLookup, edge);
 									PortSide targetSide = EdgePortAssigner.GetTargetSide(graph, nodeLookup, edge);
-									int sourceIndex = OrthogonalEdgeRouter.ToSideIndex((sbyte)sourceSide.Side, 2);
-									int targetIndex = OrthogonalEdgeRouter.ToSideIndex((sbyte)targetSide.Side, 0);
+									int sourceIndex = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)sourceSide.Side, 2);
+									int targetIndex = App.Grid.Layout.OrthogonalEdgeRouter.MapSideToIndex((sbyte)targetSide.Side, 0);
 									Point2 sourcePoint = null;
 									Point2 targetPoint = null;
 									int turn = 4 + targetIndex - sourceIndex & 3;

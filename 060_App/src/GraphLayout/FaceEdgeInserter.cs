@@ -1,3 +1,4 @@
+using FlowSupport;
 namespace GraphLayout
 {
 	using EdgeList2 = GraphAlgorithms.EdgeList2;

@@ -41,7 +41,7 @@ namespace GraphLayout
 
         protected virtual void MoveEdge(Edge copy, Edge original)
         {
-            graph.UpdateEdge(copy);
+            graph.RemoveEdge(copy);
             IncreaseNodeWeights(original.Source);
             IncreaseNodeWeights(original.Target);
         }
@@ -53,7 +53,7 @@ namespace GraphLayout
 
         protected virtual void MoveNode(Vertex copy, Vertex original)
         {
-            graph.UpdateNode(copy);
+            graph.RemoveNode(copy);
             IncreaseNodeWeights(original);
         }
 
@@ -82,7 +82,7 @@ namespace GraphLayout
                 var forceNode = layouter.GetForceNode(neighbor);
                 if (forceNode != null)
                     weight = forceNode.GetMinY();
-                layouter.ExecutionPolicy.SetDouble(neighbor, Math.Min(1, weight + 0.5));
+                layouter.ExecutionPolicy.SetWidthOf(neighbor, Math.Min(1, weight + 0.5));
                 cursor.Advance();
             }
         }

@@ -257,10 +257,10 @@ namespace GraphLayout
 				planarizer.EdgeSelection(selection);
 				edgeRouter = planarizer;
 				OrthogonalEdgeLayouter edgeLayouter = new OrthogonalEdgeLayouter();
-				edgeLayouter.vmethod_0(selection);
+				edgeLayouter.SetSkippedEdges(selection);
 				// The edge layouter is set up with 100 and 20.
-				edgeLayouter.vmethod_2(100);
-				edgeLayouter.vmethod_4(20);
+				edgeLayouter.SetMaxBends(100);
+				edgeLayouter.SetPrimaryCost(20);
 				representationRouter = edgeLayouter;
 			}
 			else
@@ -276,7 +276,7 @@ namespace GraphLayout
 				embedder.NodeEdges = groupNodes;
 				embedder.DummyEdges = edgeMap;
 				embedder.EdgeSetThree = secondaryMarks;
-				embedder.vmethod_0(isBalanced);
+				embedder.ReroutingEnabled = isBalanced;
 				embedder.EdgeSetFour = grouping.DummyEdges;
 				embedder.RandomizationBound = maximumIterations;
 				edgeRouter = embedder;

@@ -5,6 +5,7 @@ using App.Geometry;
 using GraphAlgorithms;
 using App.Maps;
 using Algorithms;
+using FlowSupport;
 using Geometry;
 namespace GraphLayout
 {

@@ -1,5 +1,6 @@
 using System;
 using GraphAlgorithms;
+using FlowSupport;
 
 namespace GraphLayout;
 

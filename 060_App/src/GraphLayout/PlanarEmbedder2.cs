@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using GraphAlgorithms;
 using Algorithms;
+using FlowSupport;
 
 namespace GraphLayout
 {

@@ -178,6 +178,17 @@ namespace OrthogonalRouting
 			}
 		}
 
+		/// <summary>
+		/// Whether the node is one of the selected nodes whose edges the sphere of action
+		/// (Completed) routes; false in the other modes. (FlowSupport's EdgeCostComparer puts the
+		/// edges at such nodes first.)
+		/// </summary>
+		internal virtual bool IsFirstNodeType(Vertex node)
+		{
+			ITypedAccessor sphere = sphereOfAction == Stroke.Completed ? GetSphereProvider((LayoutGraph)node.Graph) : null;
+			return sphere != null && sphere.GetBoolValue(node);
+		}
+
 		private bool InSphere(Edge edge, ITypedAccessor sphere)
 		{
 			switch (sphereOfAction)

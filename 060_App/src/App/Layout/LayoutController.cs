@@ -25,7 +25,7 @@ namespace App.Layout
         }
         public virtual void Initialize()
         {
-            layouter.Reset();
+            layouter.DisableAllStages();
         }
         public virtual bool AutomaticStructureUpdateEnabled
         {
