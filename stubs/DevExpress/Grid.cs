@@ -1133,6 +1133,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool GetRowExpanded(int rowHandle) { return true; }
         public void ExpandGroupRow(int rowHandle) { }
         public void CollapseGroupRow(int rowHandle) { }
+        public void ExpandGroupRow(int rowHandle, bool recursive) { ExpandGroupRow(rowHandle); }
+        public void CollapseGroupRow(int rowHandle, bool recursive) { CollapseGroupRow(rowHandle); }
         public void ExpandAllGroups() { }
         public void CollapseAllGroups() { }
 

@@ -408,13 +408,18 @@ namespace DevExpress.Utils.Drawing
         public void DrawFocusRectangle(Graphics g, Rectangle r, Color foreColor, Color backColor) { ControlPaint.DrawFocusRectangle(g, r, foreColor, backColor); }
     }
 
-    public class ObjectInfoArgs
+    /// <summary>The drawing surface and bounds every element's paint information carries.</summary>
+    public class GraphicsInfoArgs
     {
-        public ObjectInfoArgs() { }
-        public ObjectInfoArgs(GraphicsCache cache) { Cache = cache; }
         public GraphicsCache Cache { get; set; }
         public Graphics Graphics { get { return Cache?.Graphics; } }
         public Rectangle Bounds { get; set; }
+    }
+
+    public class ObjectInfoArgs : GraphicsInfoArgs
+    {
+        public ObjectInfoArgs() { }
+        public ObjectInfoArgs(GraphicsCache cache) { Cache = cache; }
         public ObjectState State { get; set; }
     }
 

@@ -330,7 +330,7 @@ namespace ns12
                 }
                 this.scriptBlock = new ExecutionBlock();
                 this.scriptBlock.AddBatch(sqlScript);
-                scriptTextBox.ExecutionBlock = new NodePropertiesForm.ScriptTextSource(this.scriptBlock);
+                scriptTextBox.ExecutionBlock = this.scriptBlock;
                 return;
             }
             // Move off the script page before hiding it, so the tab control is not left with a

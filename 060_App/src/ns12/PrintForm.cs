@@ -426,7 +426,7 @@ namespace ns12
 					graphicsPrintController.originalController = graphicsPrintController.document.PrintController;
 					// Printing through this controller only counts pages and reports progress; the
 					// original controller is kept so the finished document can print for real.
-					graphicsPrintController.document.PrintController = new Control2.Control3(new Control2.Control3.PagesCompleteHandler(UpdateProgressBar));
+					graphicsPrintController.document.PrintController = new PrintPreviewPanel.ProgressPreviewController(new PrintPreviewPanel.ProgressPreviewController.PagesCompleteHandler(UpdateProgressBar));
 				    graphicsPrintController.document.Print();
 				}
 			}

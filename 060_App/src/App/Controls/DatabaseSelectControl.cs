@@ -423,7 +423,7 @@ namespace App.Controls
 			}
 			else if (node.status == ConnectableNode.ConnectStatus.Failed)
 			{
-				text = string.Format(DatabaseSelectControl.resourceStrings["toolTipCantLogin"], node.name, node.displayName);
+				text = string.Format(DatabaseSelectControl.resourceStrings["toolTipCantLogin"], node.name, node.lastError);
 			}
 			if (text != string.Empty)
 			{
@@ -1151,7 +1151,7 @@ namespace App.Controls
 
 		private void RefreshDatabasesAfterLoginChange(TreeListNode nodeInstance)
 		{
-			ThreadPoolHelper.QueueUserWorkItem(this.treeList, new WaitCallback(this.RefreshDatabasesAfterLoginChangeThreadEntryPoint), nodeInstance);
+			this.treeList.BeginInvoke(new WaitCallback(this.RefreshDatabasesAfterLoginChangeThreadEntryPoint), nodeInstance);
 		}
 
 		private void RefreshDatabasesAfterLoginChangeThreadEntryPoint(object state)

@@ -98,7 +98,7 @@ namespace App.Controls {
 						matrix.Scale((float) scaleX, (float) scaleY);
 						matrix.Translate(-graphBounds.X, -graphBounds.Y);
 						graphics.Transform = matrix;
-						graphPanel.PaintRadar(new PaintEventArgs(graphics, graphBounds), ItemFlags.flag_7);
+						graphPanel.PaintRadar(new PaintEventArgs(graphics, graphBounds), ItemFlags.Pinned);
 					}
 				}
 				var totalWidth = (thumbnailSize.Width + pageGap) * pagesNeeded.int_0;

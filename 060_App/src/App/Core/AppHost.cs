@@ -9,6 +9,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Reflection;
 using System.Resources;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -30,6 +31,8 @@ using ZalriLio.SIPFrameworkShared;
 using ZalriLio.Shared.Controls.UI;
 using Settings;
 using Message = ZalriLio.DependencyViewer.Engine.Message;
+
+[assembly: InternalsVisibleTo("DependencyViewer")]
 
 namespace App.Core
 {
@@ -88,7 +91,7 @@ namespace App.Core
 		}
 
 		[STAThread]
-		private static void Main(string[] args)
+		internal static void Main(string[] args)
 		{
 			// If UpgradeOldVersion returns false, the application exits before any UI or settings
 			// are touched.
@@ -115,7 +118,7 @@ namespace App.Core
 			StartupInitializer.InstallDefaultServerLoggingInEnvironmentData();
 			AppHost.ApplicationUsageHelper = new DependencyTrackerApplicationUsageHelper();
 			AppHost.sourceFactory.SetSupported(ProjectType.SqlServer, true);
-			Application.AddMessageFilter(new MessageFilter());
+			Application.AddMessageFilter(new ZalriLio.SqlServer.SharedGUI.MouseWheelFilter());
 			AppHost.Settings.LoadSettings();
 			AppHost.MainForm = new DependencyViewerForm(loggingUiProvider);
 			// Parameters are parsed after the main form is constructed. Anything the form's

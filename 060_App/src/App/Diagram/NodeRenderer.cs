@@ -468,7 +468,7 @@ namespace App.Diagram
                 HsvColor hsvColor = HsvColor.FromColor(backColor);
                 // Radar colours are made more saturated and darker, clamped to the 0–255 range.
                 hsvColor.saturation = Math.Min(255, hsvColor.saturation + 50);
-                hsvColor.int_8 = Math.Max(0, hsvColor.int_8 - 100);
+                hsvColor.value = Math.Max(0, hsvColor.value - 100);
                 backColor = HsvColor.ToColor(hsvColor);
             }else if (objectNode.IsSelected)
             {

@@ -690,7 +690,7 @@ namespace App.ProjectDialogs
 			Enabled = false;
 			using (ActionRunner modal = new ActionRunner())
 			{
-				modal.RunModal(this, new object[] { modalOption, objectToPassToModalMethod });
+				modal.RunWithArgument(this, new object[] { modalOption, objectToPassToModalMethod });
 			}
 			Enabled = true;
 		}
@@ -742,7 +742,7 @@ namespace App.ProjectDialogs
 				AppHost.Project.LoginCredentials.MergeLogins(databases);
 
 			Control_statustext(strings["EnumeratingDatabaseObjects"]);
-			AppHost.Project.Diagram.Sync(serverGroup.Engine.Network, databases, objectCollection, ProjectDiagram.MapMode.MappedNodes, this);
+			AppHost.Project.Diagram.TakeOverEngine(serverGroup.Engine.Network, databases, objectCollection, ProjectDiagram.MapMode.MappedNodes, this);
 			AppHost.Project.IsDirty = true;
 		}
 
@@ -879,7 +879,7 @@ namespace App.ProjectDialogs
 			bool dbSelected = (dbSelect.SelectedDatabaseCount > 0);
 			// Adding needs at least one selected object and at least one object type enabled in
 			// the filter map.
-			bool objectsOfATypeSelected = (objSelect.SelectedCount > 0 && objSelect.TypeExistenceMap.HasEnabledObjects());
+			bool objectsOfATypeSelected = (objSelect.SelectedCount > 0 && objSelect.TypeExistenceMap.HasSelection());
 
 			bool notCloseApa = !CannotClose;
 

@@ -340,7 +340,7 @@ namespace App.ProjectDialogs
 				xmlTextWriter.WriteEndDocument();
 
 				engineStream = project.OpenStream(@"Engine");
-				Diagram.Engine.SaveResults(engineStream);
+				Diagram.Engine.Deserialize(engineStream);
 
 				graphStream = project.OpenStream(@"Graph");
 				Diagram.Controller.GraphPanel.SaveGraphData(diagram, graphStream);
@@ -407,7 +407,7 @@ namespace App.ProjectDialogs
 				// Constraint dependencies are resolved and the graph built from the engine results
 				// before the saved layout is applied to it.
 				diagram.ResolveConstraintDependencies();
-				diagram.CreateGraph();
+				diagram.ReRunResolveDependencies();
 
 				graphStream = project.OpenStreamWrite(@"Graph");
 				AppHost.MainForm.GraphPanel.LoadGraphData(diagram, graphStream);
@@ -421,7 +421,7 @@ namespace App.ProjectDialogs
 				}
 
 				diagram.RefreshDatabaseObjectProxies();
-				diagram.RestoreSoftEndpoints(diagram.Engine);
+				diagram.RecomputeImportance(diagram.Engine);
 			}
 			catch (ProjectException)
 			{

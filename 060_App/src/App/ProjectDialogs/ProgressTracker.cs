@@ -147,7 +147,7 @@ namespace App.ProjectDialogs
 			try
 			{
                 project.Diagram.Load(project.Options.ShowConstraintsAsDependencies, this);
-				project.Diagram.method_7(this);
+				project.Diagram.SetupEngineForUI(this);
 			}
 			catch (Exception ex)
 			{
@@ -165,7 +165,7 @@ namespace App.ProjectDialogs
 		{
 			try
 			{
-				project.Diagram.method_49(this);
+				project.Diagram.MapDatabaseObjectsOnly(this);
 			}
 			catch (Exception ex)
 			{
@@ -181,7 +181,7 @@ namespace App.ProjectDialogs
 		{
 			try
 			{
-				project.Diagram.method_67(this);
+				project.Diagram.MapAllEdges(this);
 			}
 			catch (Exception ex)
 			{
@@ -197,7 +197,7 @@ namespace App.ProjectDialogs
 		{
 			try
 			{
-				project.Diagram.Controller.method_1(this);
+				project.Diagram.Controller.RefreshLayoutStatus(this);
 			}
 			catch (Exception ex)
 			{

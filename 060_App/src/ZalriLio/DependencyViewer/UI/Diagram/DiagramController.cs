@@ -395,6 +395,18 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 			return EntityMap.ContainsKey(DatabaseObjectId.FromDatabaseObject(entity));
 		}
 
+		/// <summary>
+		/// Whether the object shows on the diagram: one of its nodes is visible (AppHost's XML
+		/// export leaves out the others). Written for this build from that caller.
+		/// </summary>
+		public bool ShowObject(IDependencyObject entity)
+		{
+			foreach (IGraphItem item in EntityMap.GetViewsForItem(entity))
+				if (item is INode && ((INode)item).IsVisible)
+					return true;
+			return false;
+		}
+
 		public void AddNode(INode node)
 		{
 			_activeDataModel.AddNode(node);

@@ -122,7 +122,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 			liveDatabaseSource.UserName = loginCredential.UserName;
 			liveDatabaseSource.Password = loginCredential.Password;
-			liveDatabaseSource.AuthenticationType = loginCredential.UseIntegratedSecurity ? AuthenticationType.Integrated : AuthenticationType.Sql;
+			liveDatabaseSource.AuthenticationType = loginCredential.UseIntegratedSecurity ? AuthenticationType.Windows : AuthenticationType.Sql;
 		}
 
 		#endregion
@@ -305,7 +305,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			Engine.ResolveStandard(LoadBehaviour.Full);
 
 			ReportStatus(progress, s_strings["ResolvingParsedDependencies"]);
-			Engine.Reload(LoadBehaviour.Full);
+			Engine.ResolveParsed(LoadBehaviour.Full);
 
 			ResolveConstraintDependencies();
 
@@ -318,7 +318,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			Engine.ResolveStandard(LoadBehaviour.Incremental);
 
 			ReportStatus(progress, s_strings["ResolvingParsedDependencies"]);
-			Engine.Reload(LoadBehaviour.Incremental);
+			Engine.ResolveParsed(LoadBehaviour.Incremental);
 
 			ResolveConstraintDependencies();
 
@@ -352,7 +352,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 				{
 					foreach (INode node in Controller.AllNodes)
 					{
-						((NodeRenderer)Controller.GraphPanel.NodeRendererFactory.imethod_0(node)).MeasureLayout(Controller.GraphPanel, graphics, node);
+						((NodeRenderer)Controller.GraphPanel.NodeRendererFactory.GetNodeRenderer(node)).MeasureLayout(Controller.GraphPanel, graphics, node);
 					}
 					if (updateStates)
 						Controller.InvalidateMainForm();
@@ -537,7 +537,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 
 		public void RefreshDatabaseObjectProxies()
 		{
-			AllDatabaseObjectProxies.method_12(Engine);
+			AllDatabaseObjectProxies.RemoveUnrecognisedObjects(Engine);
 		}
 
 		public void RefreshSelectedNodeStates()
@@ -1617,7 +1617,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 		/// </summary>
 		private void EngineManager_ObjectsRemoved(object sender, DatabaseObjectsEventArgs e)
 		{
-			AllDatabaseObjectProxies.method_3(e.DatabaseObjects);
+			AllDatabaseObjectProxies.RemoveDependenciesInvolving(e.DatabaseObjects);
 			AllDatabaseObjectProxies.RemoveObjects(e.DatabaseObjects);
 
 			RemoveOldDatabases();
@@ -1701,7 +1701,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			if (dependency.Source == null || dependency.Target == null)
 			{
 				string message = GetDependencyErrorMessage(dependency);
-				Engine.Messages.imethod_1(MessageCategory.Custom1, MessageSeverity.NonCriticalError, message, string.Empty);
+				Engine.Messages.LogDetailed(MessageCategory.Custom1, MessageSeverity.NonCriticalError, message, string.Empty);
 			}
 		}
 
@@ -1714,7 +1714,7 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			using (Graphics graphics = Graphics.FromHwnd(Controller.GraphPanel.Handle))
 			{
 				foreach (INode node in Controller.AllNodes)
-					((NodeRenderer)Controller.GraphPanel.NodeRendererFactory.imethod_0(node)).SetNodeSize(Controller.GraphPanel, graphics, node);
+					((NodeRenderer)Controller.GraphPanel.NodeRendererFactory.GetNodeRenderer(node)).SetNodeSize(Controller.GraphPanel, graphics, node);
 
 				Controller.InvalidateMainForm();
 			}
