@@ -16,7 +16,9 @@ namespace App.Core
 	/// The main window (AppHost.MainForm). Written for this build from its callers; the original
 	/// form is in no file. It hosts the file menu (FileMenuControl, under the File button), the
 	/// warning banner, the list of the diagram's objects and the diagram's work area, whose graph
-	/// panel every project's diagram draws on. Actions are allowed only while the product licence
+	/// panel every project's diagram draws on, and the project menu: editing the project
+	/// (EditProjectForm), adding objects (AddObjectsToProjectForm), reloading, the options and the
+	/// PDF export, which nothing else in the tree opens. Actions are allowed only while the product licence
 	/// lets the product run; the licence is verified when the window is first shown, and the
 	/// start's project (the file named on the command line, else a new one) opens behind it.
 	/// </summary>
@@ -37,6 +39,16 @@ namespace App.Core
 		private readonly GraphWorkArea workArea;
 
 		private readonly VisualTheme theme = new VisualTheme();
+
+		private readonly ToolStripMenuItem editProjectItem;
+
+		private readonly ToolStripMenuItem addObjectsItem;
+
+		private readonly ToolStripMenuItem reloadItem;
+
+		private readonly ToolStripMenuItem optionsItem;
+
+		private readonly ToolStripMenuItem exportPdfItem;
 
 		public DependencyViewerForm(LoggingUiProvider loggingUiProvider)
 		{
@@ -65,6 +77,14 @@ namespace App.Core
 			fileDropDown.Items.Add(new ToolStripControlHost(fileMenu));
 			ToolStrip toolStrip = new ToolStrip { Dock = DockStyle.Top };
 			toolStrip.Items.Add(new ToolStripDropDownButton(resourceStrings["File"]) { DropDown = fileDropDown });
+			editProjectItem = new ToolStripMenuItem(resourceStrings["EditProject"], null, delegate { EditProjectForm.ShowEditDialog(this, AppHost.Project); });
+			addObjectsItem = new ToolStripMenuItem(resourceStrings["AddObjects"], null, delegate { ShowAddObjects(); });
+			reloadItem = new ToolStripMenuItem(resourceStrings["Reload"], null, delegate { AppHost.ReloadProject(); });
+			optionsItem = new ToolStripMenuItem(resourceStrings["Options"], null, delegate { SsmsIntegration.OpenOptions(AppHost.Project, this); });
+			exportPdfItem = new ToolStripMenuItem(resourceStrings["ExportPdf"], null, delegate { AppHost.ExportPdf(this, AppHost.ExportOptions.BothOptions); });
+			ToolStripDropDownButton projectButton = new ToolStripDropDownButton(resourceStrings["Project"]);
+			projectButton.DropDownItems.AddRange(new ToolStripItem[] { editProjectItem, addObjectsItem, reloadItem, new ToolStripSeparator(), optionsItem, new ToolStripSeparator(), exportPdfItem });
+			toolStrip.Items.Add(projectButton);
 			Controls.Add(workArea);
 			Controls.Add(new Splitter { Dock = DockStyle.Left });
 			Controls.Add(nodeList);
@@ -172,7 +192,25 @@ namespace App.Core
 			fileMenu.PrintButton.Enabled = projectActions;
 			fileMenu.ExportButton.Enabled = projectActions;
 			fileMenu.CloseButton.Enabled = project != null;
+			editProjectItem.Enabled = projectActions;
+			addObjectsItem.Enabled = projectActions;
+			reloadItem.Enabled = projectActions;
+			optionsItem.Enabled = projectActions;
+			exportPdfItem.Enabled = projectActions;
 			workArea.UpdateToolbarState();
+		}
+
+		/// <summary>
+		/// Adds objects from the project's databases to its diagram (AddObjectsToProjectForm), then
+		/// brings the views up to them.
+		/// </summary>
+		private void ShowAddObjects()
+		{
+			using (AddObjectsToProjectForm form = new AddObjectsToProjectForm())
+			{
+				form.ShowDialog(this);
+			}
+			RefreshViews();
 		}
 
 		/// <summary>Redraws the object list and the diagram after the options changed.</summary>
