@@ -77,7 +77,7 @@ namespace App.Core
 			fileDropDown.Items.Add(new ToolStripControlHost(fileMenu));
 			ToolStrip toolStrip = new ToolStrip { Dock = DockStyle.Top };
 			toolStrip.Items.Add(new ToolStripDropDownButton(resourceStrings["File"]) { DropDown = fileDropDown });
-			editProjectItem = new ToolStripMenuItem(resourceStrings["EditProject"], null, delegate { EditProjectForm.ShowEditDialog(this, AppHost.Project); });
+			editProjectItem = new ToolStripMenuItem(resourceStrings["EditProject"], null, delegate { EditProject(); });
 			addObjectsItem = new ToolStripMenuItem(resourceStrings["AddObjects"], null, delegate { ShowAddObjects(); });
 			reloadItem = new ToolStripMenuItem(resourceStrings["Reload"], null, delegate { AppHost.ReloadProject(); });
 			optionsItem = new ToolStripMenuItem(resourceStrings["Options"], null, delegate { SsmsIntegration.OpenOptions(AppHost.Project, this); });
@@ -198,6 +198,20 @@ namespace App.Core
 			optionsItem.Enabled = projectActions;
 			exportPdfItem.Enabled = projectActions;
 			workArea.UpdateToolbarState();
+		}
+
+		/// <summary>
+		/// Edits the project's servers, databases and logins (EditProjectForm); its Retry answer
+		/// (the create button) asks for the diagram to be built from them as well, which the
+		/// project's start progress (Project2.StartProgress) does on the work area's panel.
+		/// </summary>
+		private void EditProject()
+		{
+			if (EditProjectForm.ShowEditDialog(this, AppHost.Project) == DialogResult.Retry)
+			{
+				Project2.StartProgress.Start(AppHost.Project, this, GraphPanel);
+			}
+			RefreshViews();
 		}
 
 		/// <summary>
