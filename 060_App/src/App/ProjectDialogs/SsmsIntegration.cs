@@ -50,7 +50,7 @@ namespace App.ProjectDialogs
                 project.Options.HideProgressDialogs = dependencyOptionsForm.HideProgress;
                 // Settings are saved before being merged into the project options, so the merge
                 // sees the values the dialog holds.
-                dependencyOptionsForm.DependencyOptions.SaveSettings();
+                dependencyOptionsForm.DependencyOptions.ApplySettings();
                 project.Options.Merge(dependencyOptionsForm.DependencyOptions.Settings);
             }
         }
@@ -183,11 +183,11 @@ namespace App.ProjectDialogs
             // chosen set of objects.
             var databaseObjectIds = new DatabaseObjectIdList();
 
-            AppHost.Project.Diagram.Network.Add(liveDatabaseSource)
-                .InitForDatabase(liveDatabaseSource);
+            AppHost.Project.Diagram.Network.GetServerForSource(liveDatabaseSource)
+                .AddLiveDatabase(liveDatabaseSource);
             // Logins are merged before mapping, so the project keeps this server's credentials.
             AppHost.Project.LoginCredentials.MergeLogins(loginCredentials);
-            AppHost.Project.Diagram.MapDependencies(AppHost.Project.Diagram.Network,
+            AppHost.Project.Diagram.TakeOverEngine(AppHost.Project.Diagram.Network,
                                               loginCredentials,
                                               databaseObjectIds,
                                               ProjectDiagram.MapMode.Default,
@@ -332,8 +332,8 @@ namespace App.ProjectDialogs
             
             // The server source is added before the object or folder lookup, because a folder node
             // reads its objects from the diagram.
-            AppHost.Project.Diagram.Network.Add(ssmsContextServerSource)
-                .InitForDatabase(ssmsContextServerSource);
+            AppHost.Project.Diagram.Network.GetServerForSource(ssmsContextServerSource)
+                .AddLiveDatabase(ssmsContextServerSource);
             
             var objectExplorerObjectNodeDescriptor =
                 nodeDescriptor as ObjectExplorerObjectNodeDescriptor;
@@ -344,7 +344,7 @@ namespace App.ProjectDialogs
             if (objectExplorerObjectNodeDescriptor != null)
             {
                 // Configure the diagram so it shows a single object
-                AppHost.Project.Diagram.Reset(
+                AppHost.Project.Diagram.Load(
                     AppHost.Project.Options.ShowConstraintsAsDependencies, new SilentProgressReporter());
 
                 // If a schema hasn't been provided, default it to one from the database
@@ -365,7 +365,7 @@ namespace App.ProjectDialogs
             else if (objectExplorerFolderNodeDescriptor != null)
             {
                 // Configure the diagram so it shows all the objects within the current folder
-                AppHost.Project.Diagram.Reset(
+                AppHost.Project.Diagram.Load(
                     AppHost.Project.Options.ShowConstraintsAsDependencies, new SilentProgressReporter());
 
                 // Suppose to show all objects within that folder
@@ -401,7 +401,7 @@ namespace App.ProjectDialogs
             AppHost.Project.LoginCredentials.MergeLogins(loginCredentialsSsmsContext);
             // A database node that is neither object nor folder keeps the Default mode and an
             // empty list, so the whole database is mapped.
-            AppHost.Project.Diagram.MapDependencies(AppHost.Project.Diagram.Network,
+            AppHost.Project.Diagram.TakeOverEngine(AppHost.Project.Diagram.Network,
                                               loginCredentialsSsmsContext,
                                               projectDependencySpecifications,
                                               diagramMode,

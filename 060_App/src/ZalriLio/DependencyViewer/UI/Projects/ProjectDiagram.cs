@@ -325,6 +325,15 @@ namespace ZalriLio.DependencyViewer.UI.Projects
 			AllDatabaseObjectProxies.RebuildDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
 		}
 
+		/// <summary>
+		/// A rendering switch for images made from the diagram: while it is not being printed,
+		/// nodes keep their on-screen colours (NodeRenderer.UseNodeColorsWhenPrinting).
+		/// </summary>
+		public void SetPrinting(bool printing)
+		{
+			NodeRenderer.UseNodeColorsWhenPrinting = !printing;
+		}
+
 		public void ReRunResolveDependencies()
 		{
 			AllDatabaseObjectProxies.RebuildDependencies(m_Project.Options.ShowConstraintsAsDependencies, Engine);
