@@ -269,7 +269,8 @@ namespace App.Core
 			}
 			else
 			{
-				AppHost.NewProject(this);
+				// A new project, then the /context or /switcher database the start was given.
+				SsmsIntegration.OnFormFirstShown(this);
 			}
 		}
 

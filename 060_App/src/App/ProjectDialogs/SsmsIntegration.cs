@@ -90,7 +90,7 @@ namespace App.ProjectDialogs
             });
         }
 
-        private static void OnFormFirstShown(object state)
+        internal static void OnFormFirstShown(object state)
         {
             // Subscribers are raised before the project exists, so they must not rely on the new
             // project.
