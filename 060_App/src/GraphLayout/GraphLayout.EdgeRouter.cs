@@ -169,7 +169,7 @@ namespace GraphLayout
 					{
 						EdgeGroup group = (EdgeGroup)newGroups.GetElementAt(j);
 						sourceGroups.Add(group);
-						Vertex dummy = graphEditor.CreateEdgeGroupNode(groupLayer, group.groupKey);
+						Vertex dummy = graphEditor.CreateNode(groupLayer, group.groupKey);
 						group.dummyNode = dummy;
 						sourceGroupsByNode.Put(dummy, group);
 						EdgeGroup previous = (EdgeGroup)openSourceGroups.Get(group.groupKey);
@@ -181,7 +181,7 @@ namespace GraphLayout
 							// Any pending edge serves as the connector's template; if none is
 							// pending, null is passed.
 							Edge representative = previous.pendingEdges.Empty ? null : (Edge)previous.pendingEdges.GetIterator().Next();
-							Edge connector = graphEditor.CreateGroupConnectorEdge(previous.dummyNode, dummy, representative);
+							Edge connector = graphEditor.CreateRedirectedEdge(previous.dummyNode, dummy, representative);
 							group.lastEdge = connector;
 							previous.firstEdge = connector;
 							group.previousGroup = previous;
@@ -214,7 +214,7 @@ namespace GraphLayout
 									labelStore.SetObject(sourceConnector, sourceLabels.CopyToTypedArray(new LabelCandidate2[sourceLabels.Count]));
 									sourceLabels.Clear();
 								}
-								sourceConnector = graphEditor.CreateConnectorEdge(source, dummy, edge, true, false);
+								sourceConnector = graphEditor.CreateEdge(source, dummy, edge, true, false);
 								if (useLanes)
 								{
 									INodeDescriptor sourceInfo = nodeLookup.GetNodeInfo(source);
@@ -246,7 +246,7 @@ namespace GraphLayout
 										// Labels preferring the source end go to the shared source
 										// connector; all others go to the edge's own target
 										// connector.
-										if ((labels[index].PreferredPlacement & LabelPlacement2.AtSource) != 0)
+										if ((labels[index].PreferredPlacement & LabelPlacement2.Node) != 0)
 										{
 											sourceLabels.Add(labels[index]);
 										}
@@ -260,7 +260,7 @@ namespace GraphLayout
 							object targetGroup = nodeLookup.GetEdgeInfo(edge).TargetGroup;
 							if (targetGroup == null)
 							{
-								Edge targetConnector = graphEditor.CreateConnectorEdge(dummy, edge.Target, edge, false, true);
+								Edge targetConnector = graphEditor.CreateEdge(dummy, edge.Target, edge, false, true);
 								group.edgeMap.Put(edge, targetConnector);
 								if (edgeLabels.Count > 0)
 								{
@@ -389,7 +389,7 @@ namespace GraphLayout
 					{
 						EdgeGroup group = (EdgeGroup)newGroups.GetElementAt(j);
 						targetGroups.Add(group);
-						Vertex dummy = graphEditor.CreateEdgeGroupNode(groupLayer, group.groupKey);
+						Vertex dummy = graphEditor.CreateNode(groupLayer, group.groupKey);
 						group.dummyNode = dummy;
 						targetGroupsByNode.Put(dummy, group);
 						EdgeGroup previous = (EdgeGroup)openTargetGroups.Get(group.groupKey);
@@ -421,7 +421,7 @@ namespace GraphLayout
 									labelStore.SetObject(targetConnector, targetLabels.CopyToTypedArray(new LabelCandidate2[targetLabels.Count]));
 									targetLabels.Clear();
 								}
-								targetConnector = graphEditor.CreateConnectorEdge(dummy, target, edge, false, true);
+								targetConnector = graphEditor.CreateEdge(dummy, target, edge, false, true);
 								if (useLanes)
 								{
 									INodeDescriptor targetInfo = nodeLookup.GetNodeInfo(target);
@@ -476,7 +476,7 @@ namespace GraphLayout
 							EdgeGroup chainGroup = group;
 							if (sourceGroup == null)
 							{
-								Edge sourceConnector = graphEditor.CreateConnectorEdge(edge.Source, chainGroup.dummyNode, edge, true, false);
+								Edge sourceConnector = graphEditor.CreateEdge(edge.Source, chainGroup.dummyNode, edge, true, false);
 								chainGroup.edgeMap.Put(edge, sourceConnector);
 								if (edgeLabels.Count > 0)
 								{
@@ -514,7 +514,7 @@ namespace GraphLayout
 									}
 									if (chainGroup.lastEdge == null)
 									{
-										Edge connector = graphEditor.CreateGroupConnectorEdge(chainGroup.previousGroup.dummyNode, chainGroup.dummyNode, edge);
+										Edge connector = graphEditor.CreateRedirectedEdge(chainGroup.previousGroup.dummyNode, chainGroup.dummyNode, edge);
 										chainGroup.previousGroup.firstEdge = connector;
 										chainGroup.lastEdge = connector;
 									}
@@ -524,7 +524,7 @@ namespace GraphLayout
 								Edge groupEdge = sourceGroupData.dummyNode.FindOutEdgeTo(chainGroup.dummyNode);
 								if (groupEdge == null)
 								{
-									groupEdge = graphEditor.CreateGroupConnectorEdge(sourceGroupData.dummyNode, chainGroup.dummyNode, edge);
+									groupEdge = graphEditor.CreateRedirectedEdge(sourceGroupData.dummyNode, chainGroup.dummyNode, edge);
 									if (edgeLabels.Count > 0)
 									{
 										labelStore.SetObject(groupEdge, edgeLabels.CopyToTypedArray(new LabelCandidate2[edgeLabels.Count]));
@@ -649,16 +649,16 @@ namespace GraphLayout
 					if (!layoutGraph.Contains(edge))
 					{
 						layoutGraph.AddEdgeSilently(edge);
-						path = layoutGraph.GetEdgePath(edge);
+						path = layoutGraph.GetEdgeLayout(edge);
 						path.ClearPoints();
 					}
 					else
 					{
-						path = layoutGraph.GetEdgePath(edge);
+						path = layoutGraph.GetEdgeLayout(edge);
 					}
 					for (Edge segment = group.dummyNode.FindInEdgeFrom(edge.Source); segment != null; segment = FollowSourceChain(segment.Target, edge))
 					{
-						IPathLayout segmentPath = layoutGraph.GetEdgePath(segment);
+						IPathLayout segmentPath = layoutGraph.GetEdgeLayout(segment);
 						if (segment.Source == edge.Source)
 						{
 							path.SourcePoint = segmentPath.SourcePoint;
@@ -702,19 +702,19 @@ namespace GraphLayout
 					if (!layoutGraph.Contains(edge))
 					{
 						layoutGraph.AddEdgeSilently(edge);
-						path = layoutGraph.GetEdgePath(edge);
+						path = layoutGraph.GetEdgeLayout(edge);
 						path.ClearPoints();
 					}
 					else
 					{
-						path = layoutGraph.GetEdgePath(edge);
+						path = layoutGraph.GetEdgeLayout(edge);
 					}
 					// Target chains are followed backward from the target, so points are collected
 					// in reverse and added in forward order afterward.
 					points.Clear();
 					for (Edge segment = group.dummyNode.FindOutEdgeTo(edge.Target); segment != null; segment = FollowTargetChain(segment.Source, edge))
 					{
-						IPathLayout segmentPath = layoutGraph.GetEdgePath(segment);
+						IPathLayout segmentPath = layoutGraph.GetEdgeLayout(segment);
 						if (segment.Target == edge.Target)
 						{
 							path.TargetPoint = segmentPath.TargetPoint;

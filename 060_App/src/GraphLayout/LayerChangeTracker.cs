@@ -1669,7 +1669,7 @@ namespace GraphLayout
 			{
 				for (int layer = 0; layer < layerCollection.GetLayerCount(); layer++)
 				{
-					layerCollection.GetLayer(layer).SetList(this.layers[layer]);
+					layerCollection.GetLayer(layer).ReorderTo(this.layers[layer]);
 				}
 				this.swimLaneLayouter.ApplyLayerCoordinates(layerCollection);
 			}
@@ -2364,7 +2364,7 @@ namespace GraphLayout
 				}
 				return (float)((otherLayerSize - 1) * order[node.Index]) / (float)(layerSize - 1);
 			}
-			ArraySorter.Sort(this.edgeValueBuffer, 0, count);
+			ArraySorter.Sort(this.edgeValueBuffer, 0, count, null);
 			int middle = count >> 1;
 			if (count % 2 == 1)
 			{

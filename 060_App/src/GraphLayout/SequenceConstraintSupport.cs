@@ -120,7 +120,7 @@ namespace GraphLayout
 				partitions.RestorePartition(component);
 				NodeList sorted = GraphSorting.TopologicalSort(constraintGraph);
 				int position = 0;
-				for (INodeCursor cursor = sorted.vmethod_27(); cursor.IsValid; cursor.Advance())
+				for (INodeCursor cursor = sorted.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 				{
 					Vertex node = cursor.Node;
 					orderMap.SetInt(node, position++);
@@ -211,7 +211,7 @@ namespace GraphLayout
 		{
 			if (this.currentState == null)
 			{
-				return CollectionUtils.interface85_0;
+				return CollectionUtils.EmptyList;
 			}
 			Graph2 constraintGraph = this.currentState.constraintGraph;
 			IObjectList pairs = new ObjectList(constraintGraph.EdgeCount);
@@ -265,7 +265,7 @@ namespace GraphLayout
 				{
 					buffer[count++] = (Vertex)cell.Info;
 				}
-				ArraySorter.smethod_91(buffer, 0, count, comparer);
+				ArraySorter.Sort(buffer, 0, count, comparer);
 				count = 0;
 				// The sorted nodes go back into the same cells, walked in the same direction as
 				// the read, so the list keeps its cells and changes only their contents.
@@ -273,7 +273,7 @@ namespace GraphLayout
 				{
 					cell.Info = buffer[count++];
 				}
-				layers.GetLayer(layerIndex).imethod_1(list);
+				layers.GetLayer(layerIndex).ReorderTo(list);
 				layerIndex++;
 			}
 		}
@@ -328,7 +328,7 @@ namespace GraphLayout
 					while (iterator.HasNext)
 					{
 						Vertex node = (Vertex)iterator.Next();
-						for (INodeCursor cursor = predecessors.vmethod_27(); cursor.IsValid; cursor.Advance())
+						for (INodeCursor cursor = predecessors.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 						{
 							Vertex predecessor = cursor.Node;
 							Vertex predecessorCopy = this.currentState.GetCopiedNode(predecessor);
@@ -577,7 +577,7 @@ namespace GraphLayout
 
 		private sealed class ConstraintState
 		{
-			internal ConstraintState(Graph2 sourceGraph, INodeLookup nodeLookup, bool incremental, bool ignoreGrouping)
+			internal ConstraintState(Graph2 sourceGraph, App.Grid.Layout.INodeLookup nodeLookup, bool incremental, bool ignoreGrouping)
 			{
 				this.sourceGraph = sourceGraph;
 				this.nodeLookup = nodeLookup;
@@ -593,12 +593,12 @@ namespace GraphLayout
 			internal bool IsGroupNode(Vertex node)
 			{
 				INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-				return descriptor != null && NodeKind.const_1 == descriptor.Type;
+				return descriptor != null && NodeKind.Bend == descriptor.Type;
 			}
 
 			private bool IsGroupNodeInfo(SequenceConstraintSupport.NodeConstraintInfo info)
 			{
-				return info.representative != null && this.nodeLookup.GetNodeInfo(info.representative) != null && NodeKind.const_1 == this.nodeLookup.GetNodeInfo(info.representative).Type;
+				return info.representative != null && this.nodeLookup.GetNodeInfo(info.representative) != null && NodeKind.Bend == this.nodeLookup.GetNodeInfo(info.representative).Type;
 			}
 
 			internal bool IsConstraintEdge(Edge edge)
@@ -721,7 +721,7 @@ namespace GraphLayout
 				ITypedAccessor headTail = memento.GetDataProvider(SequenceConstraintKeys.HeadTailKey);
 				IMutableStore mementoCopies = memento.CreateNodeMap();
 				HashSet visited = new HashSet();
-				ITypedAccessor nodeIds = this.sourceGraph.GetDataProvider(LayouterKeys.object_0);
+				ITypedAccessor nodeIds = this.sourceGraph.GetDataProvider(LayouterKeys.NodeIdKey);
 				int[] laneIndices = new int[this.sourceGraph.NodeTally];
 				int maxLane = -1;
 				for (INodeCursor cursor = this.sourceGraph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
@@ -730,7 +730,7 @@ namespace GraphLayout
 					Vertex node;
 					// Group head and tail member nodes act for their group node and take no lane
 					// of their own.
-					if (descriptor != null && (NodeKind.const_12 == descriptor.Type || NodeKind.const_13 == descriptor.Type))
+					if (descriptor != null && (NodeKind.GroupBegin == descriptor.Type || NodeKind.GroupEnd == descriptor.Type))
 					{
 						node = descriptor.GroupNode;
 						descriptor = null;
@@ -963,7 +963,7 @@ namespace GraphLayout
 					{
 						switch (descriptor.Type)
 						{
-						case NodeKind.const_12:
+						case NodeKind.GroupBegin:
 						{
 							owner = descriptor.GroupNode;
 							IObjectList members = (IObjectList)headMembers.Get(owner);
@@ -976,7 +976,7 @@ namespace GraphLayout
 							isGroupMember = true;
 							break;
 						}
-						case NodeKind.const_13:
+						case NodeKind.GroupEnd:
 						{
 							owner = descriptor.GroupNode;
 							IObjectList members = (IObjectList)tailMembers.Get(owner);
@@ -1164,8 +1164,8 @@ namespace GraphLayout
 							Vertex group = descriptor.GroupNode;
 							switch (descriptor.Type)
 							{
-							case NodeKind.const_12:
-								for (INodeCursor childCursor = grouping.CollectChildren(group).vmethod_27(); childCursor.IsValid; childCursor.Advance())
+							case NodeKind.GroupBegin:
+								for (INodeCursor childCursor = grouping.CollectChildren(group).GetNodeCursor(); childCursor.IsValid; childCursor.Advance())
 								{
 									if (grouping.IsGroupedNode(childCursor.Node))
 									{
@@ -1178,7 +1178,7 @@ namespace GraphLayout
 									else
 									{
 										INodeDescriptor childDescriptor = this.nodeLookup.GetNodeInfo(childCursor.Node);
-										if (childDescriptor == null || (NodeKind.const_12 != childDescriptor.Type && NodeKind.const_13 != childDescriptor.Type))
+										if (childDescriptor == null || (NodeKind.GroupBegin != childDescriptor.Type && NodeKind.GroupEnd != childDescriptor.Type))
 										{
 											Vertex childCopy = this.GetCopiedNode(childCursor.Node);
 											if (node != childCopy && childCopy != null && node.FindOutEdgeTo(childCopy) == null)
@@ -1189,8 +1189,8 @@ namespace GraphLayout
 									}
 								}
 								break;
-							case NodeKind.const_13:
-								for (INodeCursor childCursor = grouping.CollectChildren(group).vmethod_27(); childCursor.IsValid; childCursor.Advance())
+							case NodeKind.GroupEnd:
+								for (INodeCursor childCursor = grouping.CollectChildren(group).GetNodeCursor(); childCursor.IsValid; childCursor.Advance())
 								{
 									if (grouping.IsGroupedNode(childCursor.Node))
 									{
@@ -1203,7 +1203,7 @@ namespace GraphLayout
 									else
 									{
 										INodeDescriptor childDescriptor = this.nodeLookup.GetNodeInfo(childCursor.Node);
-										if (childDescriptor == null || (NodeKind.const_12 != childDescriptor.Type && NodeKind.const_13 != childDescriptor.Type))
+										if (childDescriptor == null || (NodeKind.GroupBegin != childDescriptor.Type && NodeKind.GroupEnd != childDescriptor.Type))
 										{
 											Vertex childCopy = this.GetCopiedNode(childCursor.Node);
 											if (node != childCopy && childCopy != null && node.FindInEdgeFrom(childCopy) == null)
@@ -1253,7 +1253,7 @@ namespace GraphLayout
 				// breaking prefers to reverse constraint edges over structural ones. With 40
 				// edges, reversing one non-constraint edge costs as much as reversing 40
 				// constraint edges.
-				ConstraintLayerer.MakeAcyclic(this.constraintGraph, new SequenceConstraintSupport.ConstraintState.ConstraintWeightProvider(this, edgeCount));
+				App.Grid.Layout.ConstraintLayerer.MakeAcyclic(this.constraintGraph, new SequenceConstraintSupport.ConstraintState.ConstraintWeightProvider(this, edgeCount));
 				this.topologicalOrder = new int[this.constraintGraph.NodeCount];
 				if (!GraphSorting.IsAcyclic(this.constraintGraph, this.topologicalOrder))
 				{
@@ -1268,7 +1268,7 @@ namespace GraphLayout
 				double[] weights = new double[this.constraintGraph.EdgeCount];
 				double[][] distances = (double[][])UtilityHelpers.CreateJaggedArray(typeof(double), this.constraintGraph.NodeCount, this.constraintGraph.NodeCount);
 				// All edges weigh 1.0, so a finite distance means target is reachable from source.
-				ArraySorter.smethod_22(weights, 1.0);
+				ArraySorter.Fill(weights, 1.0);
 				ShortestPaths.TryUpdatePotentials(this.constraintGraph, true, weights, distances);
 				this.reachability = (bool[][])UtilityHelpers.CreateJaggedArray(typeof(bool), distances.Length, distances.Length);
 				for (int row = 0; row < this.reachability.Length; row++)
@@ -1303,26 +1303,26 @@ namespace GraphLayout
 				return copy;
 			}
 
-			private bool IsInGroupHead(SwimLaneLayouter grouping, INodeLookup lookup, Vertex node, Vertex other)
+			private bool IsInGroupHead(SwimLaneLayouter grouping, App.Grid.Layout.INodeLookup lookup, Vertex node, Vertex other)
 			{
 				Vertex nodeRepresentative = this.GetNodeInfo(node).representative;
 				Vertex otherRepresentative = this.GetNodeInfo(other).representative;
 				if (nodeRepresentative != null && otherRepresentative != null)
 				{
 					INodeDescriptor descriptor = lookup.GetNodeInfo(otherRepresentative);
-					return descriptor != null && descriptor.Type == NodeKind.const_12 && grouping.IsDescendantOf(nodeRepresentative, descriptor.GroupNode);
+					return descriptor != null && descriptor.Type == NodeKind.GroupBegin && grouping.IsDescendantOf(nodeRepresentative, descriptor.GroupNode);
 				}
 				return false;
 			}
 
-			private bool IsInGroupTail(SwimLaneLayouter grouping, INodeLookup lookup, Vertex node, Vertex other)
+			private bool IsInGroupTail(SwimLaneLayouter grouping, App.Grid.Layout.INodeLookup lookup, Vertex node, Vertex other)
 			{
 				Vertex nodeRepresentative = this.GetNodeInfo(node).representative;
 				Vertex otherRepresentative = this.GetNodeInfo(other).representative;
 				if (nodeRepresentative != null && otherRepresentative != null)
 				{
 					INodeDescriptor descriptor = lookup.GetNodeInfo(otherRepresentative);
-					return descriptor != null && descriptor.Type == NodeKind.const_13 && grouping.IsDescendantOf(nodeRepresentative, descriptor.GroupNode);
+					return descriptor != null && descriptor.Type == NodeKind.GroupEnd && grouping.IsDescendantOf(nodeRepresentative, descriptor.GroupNode);
 				}
 				return false;
 			}
@@ -1333,7 +1333,7 @@ namespace GraphLayout
 			/// </summary>
 			private void PropagateSide(SwimLaneLayouter grouping, NodeList nodes, sbyte side)
 			{
-				for (INodeCursor cursor = nodes.vmethod_27(); cursor.IsValid; cursor.Advance())
+				for (INodeCursor cursor = nodes.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 				{
 					Vertex copy = this.GetCopiedNode(cursor.Node);
 					if (copy != null && this.GetNodeInfo(copy).sideKind == 0)
@@ -1358,7 +1358,7 @@ namespace GraphLayout
 				if (sides == null)
 				{
 					int combined = 0;
-					for (INodeCursor cursor = grouping.CollectDescendants(group).vmethod_27(); cursor.IsValid; cursor.Advance())
+					for (INodeCursor cursor = grouping.CollectDescendants(group).GetNodeCursor(); cursor.IsValid; cursor.Advance())
 					{
 						Vertex copy = this.GetCopiedNode(cursor.Node);
 						if (copy != null)
@@ -1386,7 +1386,7 @@ namespace GraphLayout
 
 			private readonly Graph2 sourceGraph;
 
-			private readonly INodeLookup nodeLookup;
+			private readonly App.Grid.Layout.INodeLookup nodeLookup;
 
 			private readonly bool incremental;
 

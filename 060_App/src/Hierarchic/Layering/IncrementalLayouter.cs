@@ -578,13 +578,13 @@ namespace Hierarchic.Layering
                 default:
                     // The from-scratch layerer is used as is when no constraints apply or when it
                     // is already a ConstraintLayerer, so it is never wrapped twice.
-                    if (!flag || (this.FromScratchLayerer is ConstraintLayerer))
+                    if (!flag || (this.FromScratchLayerer is App.Grid.Layout.ConstraintLayerer))
                     {
                         layouter.Layerer = this.FromScratchLayerer;
                     }
                     else
                     {
-                        layouter.Layerer = new ConstraintLayerer(this.FromScratchLayerer);
+                        layouter.Layerer = new App.Grid.Layout.ConstraintLayerer(this.FromScratchLayerer);
                     }
                     layouter.Sequencer = this.FromScratchSequencer;
                     break;

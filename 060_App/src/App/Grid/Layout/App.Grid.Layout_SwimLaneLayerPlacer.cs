@@ -512,11 +512,12 @@ namespace App.Grid.Layout
 			{
 				if (info != null && info.Type == NodeKind.Normal)
 				{
-					// For vertical placement both const_5 and const_3 hints count as fixed; for
-					// horizontal placement const_4 and const_3.
-					if (info.IncrementalHint.Type != Bend.const_5)
+					// For vertical placement both TerminationGreaterThan and TerminationSameOrigin
+					// hints count as fixed; for horizontal placement TerminationLessThan and
+					// TerminationSameOrigin.
+					if (info.IncrementalHint.Type != Bend.TerminationGreaterThan)
 					{
-						return info.IncrementalHint.Type == Bend.const_3;
+						return info.IncrementalHint.Type == Bend.TerminationSameOrigin;
 					}
 					return true;
 				}
@@ -524,9 +525,9 @@ namespace App.Grid.Layout
 			}
 			if (info != null && info.Type == NodeKind.Normal)
 			{
-				if (info.IncrementalHint.Type != Bend.const_4)
+				if (info.IncrementalHint.Type != Bend.TerminationLessThan)
 				{
-					return info.IncrementalHint.Type == Bend.const_3;
+					return info.IncrementalHint.Type == Bend.TerminationSameOrigin;
 				}
 				return true;
 			}
@@ -847,7 +848,7 @@ namespace App.Grid.Layout
 					{
 						nodeVertices[nodeIndex] = (vertex = constraintGraph.CreateNode());
 					}
-					if (info.Type != NodeKind.const_15)
+					if (info.Type != NodeKind.Fixed)
 					{
 						double upperPortX = double.MaxValue;
 						double lowerPortX = double.MaxValue;
@@ -921,7 +922,7 @@ namespace App.Grid.Layout
 							lastUpperPortNode = node;
 						}
 					}
-					if (info.Type == NodeKind.const_15)
+					if (info.Type == NodeKind.Fixed)
 					{
 						bool upperSide;
 						if (node.Degree == 0)
@@ -1070,15 +1071,15 @@ namespace App.Grid.Layout
 							}
 						}
 					}
-					if (info.Type != NodeKind.const_2 && info.Type != NodeKind.const_3)
+					if (info.Type != NodeKind.Integer && info.Type != NodeKind.FreeTopLeft)
 					{
-						if (info.Type != NodeKind.const_15)
+						if (info.Type != NodeKind.Fixed)
 						{
 							if (lowerVertex != null)
 							{
 								// Weight 1 only when the previous proxy belongs to this node;
 								// other separations are hard limits with zero weight.
-								int adjacency = ((lowerInfo.Type != NodeKind.const_15 && lowerInfo.AssociatedNode == node) ? 1 : 0);
+								int adjacency = ((lowerInfo.Type != NodeKind.Fixed && lowerInfo.AssociatedNode == node) ? 1 : 0);
 								this.AddConstraint(lowerVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, lowerNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
 								lowerVertex = null;
@@ -1088,7 +1089,7 @@ namespace App.Grid.Layout
 							}
 							if (upperVertex != null)
 							{
-								int adjacency = ((upperInfo.Type != NodeKind.const_15 && upperInfo.AssociatedNode == node) ? 1 : 0);
+								int adjacency = ((upperInfo.Type != NodeKind.Fixed && upperInfo.AssociatedNode == node) ? 1 : 0);
 								this.AddConstraint(upperVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, upperNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								upperMaxY = double.MinValue;
 								upperVertex = null;
@@ -1127,7 +1128,7 @@ namespace App.Grid.Layout
 					}
 					else
 					{
-						if (info.Type != NodeKind.const_15)
+						if (info.Type != NodeKind.Fixed)
 						{
 							owner = info.AssociatedNode;
 						}
@@ -1136,7 +1137,7 @@ namespace App.Grid.Layout
 							owner = lastNormalNode;
 						}
 						bool upperSide;
-						if (info.Type != NodeKind.const_2 && info.Type != NodeKind.const_15)
+						if (info.Type != NodeKind.Integer && info.Type != NodeKind.Fixed)
 						{
 							IEdgeDescriptor edgeInfo = nodeLookup.GetEdgeInfo(info.AssociatedEdge);
 							upperSide = edgeInfo.UpperSameLayerEdge;
@@ -1165,7 +1166,7 @@ namespace App.Grid.Layout
 								this.AddConstraint(lowerVertex, vertex, this.GetEdgeSeparation(graph, layer, lowerNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
 							}
-							if (info.Type != NodeKind.const_15)
+							if (info.Type != NodeKind.Fixed)
 							{
 								upperOwner = owner;
 							}
@@ -1194,7 +1195,7 @@ namespace App.Grid.Layout
 							lowerNode = node;
 							lowerVertex = vertex;
 							lowerInfo = info;
-							if (info.Type != NodeKind.const_15)
+							if (info.Type != NodeKind.Fixed)
 							{
 								lowerOwner = owner;
 							}

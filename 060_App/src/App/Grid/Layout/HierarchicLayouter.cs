@@ -188,6 +188,11 @@ namespace App.Grid.Layout
 			return new SequenceConstraints(graph);
 		}
 
+		public virtual IPriorityMemento CreateEdgeCoordinator(Graph2 graph)
+		{
+			return new MementoRecorder(graph);
+		}
+
 		public override bool CanApplyLayout(LayoutGraph graph)
 		{
 			return true;
@@ -390,10 +395,18 @@ namespace App.Grid.Layout
 		/// </summary>
 		internal sealed class IncrementalHint2
 		{
-			public static readonly IncrementalHint2 Default = new IncrementalHint2();
+			public static readonly IncrementalHint2 Default = new IncrementalHint2(Bend.Invalid);
 
-			private IncrementalHint2()
+			/// <summary>
+			/// The hint's type; SwimLaneLayerPlacer keeps a node's place for TerminationSameOrigin
+			/// (both coordinates), TerminationGreaterThan (layer coordinate) and TerminationLessThan
+			/// (sequence coordinate). Default has none (Invalid).
+			/// </summary>
+			public readonly Bend Type;
+
+			private IncrementalHint2(Bend type)
 			{
+				this.Type = type;
 			}
 		}
 

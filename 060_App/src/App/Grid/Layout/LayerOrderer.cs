@@ -964,10 +964,10 @@ namespace App.Grid.Layout
 		/// <param name="editor">interface to create the temporary edges.</param>
 		public virtual void Sequence(LayoutGraph graph, ILayerCollection layering, INodeLookup nodeLookup, IGraphEditor editor) {
 			//initialize
-			groupLayouter = (SwimLaneLayouter) graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).Get(graph);
+			groupLayouter = (SwimLaneLayouter) graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).GetValue(graph);
 
 			//layering constraints
-			constraints = (IPathFinder) graph.GetDataProvider(HierarchicLayouter.ConstraintSupportDpKey).Get(graph);
+			constraints = (IPathFinder) graph.GetDataProvider(HierarchicLayouter.ConstraintSupportDpKey).GetValue(graph);
 
 			//order of nodes within each layer
 			layers = new ObjectLinkedList[layering.GetLayerCount()];
@@ -1029,13 +1029,13 @@ namespace App.Grid.Layout
 								// Lower ones route through a dummy below, with both edges pointing
 								// out.
 								if (edgeInfo.UpperSameLayerEdge) {
-									editor.CreateReversedDummyEdge(dummy, node, edge, false, true);
-									editor.CreateDummyEdge(dummy, edge.Target, edge, false, true);
+									editor.CreateSameLayerEdge(dummy, node, edge, false, true);
+									editor.CreateEdge(dummy, edge.Target, edge, false, true);
 
 									maxDegree = Math.Max(maxDegree, edge.Target.InDegree);
 								} else {
-									editor.CreateDummyEdge(node, dummy, edge, true, false);
-									editor.CreateReversedDummyEdge(edge.Target, dummy, edge, true, false);
+									editor.CreateEdge(node, dummy, edge, true, false);
+									editor.CreateSameLayerEdge(edge.Target, dummy, edge, true, false);
 
 									maxDegree = Math.Max(maxDegree, edge.Target.OutDegree);
 								}
@@ -1257,7 +1257,7 @@ namespace App.Grid.Layout
 			// The computed order is handed back to the layering only after the dummies are gone.
 			if (layers != null) {
 				for (int layerIndex = 0; layerIndex < layering.GetLayerCount(); layerIndex++) {
-					layering.GetLayer(layerIndex).SetNodeOrder(layers[layerIndex]);
+					layering.GetLayer(layerIndex).ReorderTo(layers[layerIndex]);
 				}
 				groupLayouter.ApplyLayerCoordinates(layering);
 			}
@@ -1724,7 +1724,7 @@ namespace App.Grid.Layout
 				       (float) (count - 1);
 			}
 
-			ArraySorter.Sort(neighborValues, 0, neighborCount);
+			ArraySorter.Sort(neighborValues, 0, neighborCount, null);
 			int middle = neighborCount >> 1;
 
 			// An odd count gives the exact middle value.

@@ -21,7 +21,7 @@ namespace App.Grid.Layout
 		{
 			// The grouping data provider must hold a SwimLaneLayouter; any other type makes this
 			// cast throw.
-			this.swimLaneLayouter = (SwimLaneLayouter) graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).Get(graph);
+			this.swimLaneLayouter = (SwimLaneLayouter) graph.GetDataProvider(HierarchicLayouter.GroupingSupportDpKey).GetValue(graph);
 			int layerCount = layers.GetLayerCount();
 			double[] layerTop = new double[layerCount];
 			double[] layerBottom = new double[layerCount];
@@ -98,12 +98,12 @@ namespace App.Grid.Layout
 			for (int index = 0; index < layerCount; index++)
 			{
 				ILayerList layer = layers.GetLayer(index);
-				if (layer.Type == Level.UpperConnector)
+				if (layer.Type == Level.SourceGroupNodes)
 				{
 					// An upper connector at the last index, or any connector at index 0, reads
 					// outside the layer range; a layout is expected to place connectors only
 					// between real layers.
-					if (layers.GetLayer(index + 1).Type == Level.LowerConnector)
+					if (layers.GetLayer(index + 1).Type == Level.TargetGroupNodes)
 					{
 						layerCenter[index] = (layerBottom[index - 1] * 3.0 + layerTop[index + 2]) * 0.25;
 					}
@@ -112,9 +112,9 @@ namespace App.Grid.Layout
 						layerCenter[index] = (layerBottom[index - 1] + layerTop[index + 1]) * 0.5;
 					}
 				}
-				else if (layer.Type == Level.LowerConnector)
+				else if (layer.Type == Level.TargetGroupNodes)
 				{
-					if (layers.GetLayer(index - 1).Type == Level.UpperConnector)
+					if (layers.GetLayer(index - 1).Type == Level.SourceGroupNodes)
 					{
 						layerCenter[index] = (layerBottom[index - 2] + layerTop[index + 1] * 3.0) * 0.25;
 					}
@@ -135,10 +135,10 @@ namespace App.Grid.Layout
 				ILayerList layer = layers.GetLayer(index);
 				int previousLayer;
 				int nextLayer;
-				if (layer.Type == Level.UpperConnector)
+				if (layer.Type == Level.SourceGroupNodes)
 				{
 					previousLayer = index - 1;
-					if (layers.GetLayer(index + 1).Type == Level.LowerConnector)
+					if (layers.GetLayer(index + 1).Type == Level.TargetGroupNodes)
 					{
 						nextLayer = index + 2;
 					}
@@ -147,10 +147,10 @@ namespace App.Grid.Layout
 						nextLayer = index + 1;
 					}
 				}
-				else if (layer.Type == Level.LowerConnector)
+				else if (layer.Type == Level.TargetGroupNodes)
 				{
 					nextLayer = index + 1;
-					if (layers.GetLayer(index - 1).Type == Level.UpperConnector)
+					if (layers.GetLayer(index - 1).Type == Level.SourceGroupNodes)
 					{
 						previousLayer = index - 2;
 					}
@@ -188,7 +188,7 @@ namespace App.Grid.Layout
 							{
 								associatedEdge = associatedInfo.AssociatedEdge;
 							}
-							ObjectLinkedList path = graph.GetPath(associatedEdge);
+							ObjectLinkedList path = graph.GetPathList(associatedEdge);
 							x += NodeArranger.InterpolateX(path, ((Point2) path.First).YCoord, layerTop[nextLayer], y);
 						}
 						x /= (double) node.InDegree;
@@ -207,7 +207,7 @@ namespace App.Grid.Layout
 							{
 								associatedEdge = associatedInfo.AssociatedEdge;
 							}
-							ObjectLinkedList path = graph.GetPath(associatedEdge);
+							ObjectLinkedList path = graph.GetPathList(associatedEdge);
 							x += NodeArranger.InterpolateX(path, layerBottom[previousLayer], ((Point2) path.Last).YCoord, y);
 						}
 						x /= (double) node.OutDegree;
@@ -226,7 +226,7 @@ namespace App.Grid.Layout
 						{
 							edge = edgeInfo.AssociatedEdge;
 						}
-						ObjectLinkedList points = graph.GetPoints(edge);
+						ObjectLinkedList points = graph.GetPointList(edge);
 						Edge sameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.Info;
 						points.AddFirst(graph.GetSourcePointRel(sameLayerEdge));
 						points.AddLast(graph.GetTargetPointRel(edge));
@@ -258,7 +258,7 @@ namespace App.Grid.Layout
 						{
 							edge = edgeInfo.AssociatedEdge;
 						}
-						ObjectLinkedList points = graph.GetPoints(edge);
+						ObjectLinkedList points = graph.GetPointList(edge);
 						Edge sameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.Info;
 						points.AddLast(graph.GetTargetPointRel(sameLayerEdge));
 						points.AddFirst(graph.GetSourcePointRel(edge));
@@ -288,7 +288,7 @@ namespace App.Grid.Layout
 						// A north source port or a south target port makes the edge run upward, so
 						// only segments going in that direction are considered.
 						bool ascending = (sourceSide != null && sourceSide.AtNorth) || (targetSide != null && targetSide.AtSouth);
-						ObjectLinkedList points = graph.GetPoints(edge);
+						ObjectLinkedList points = graph.GetPointList(edge);
 						Edge firstSameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.Info;
 						Edge secondSameLayerEdge = (Edge) nodeInfo.FirstSameLayerEdgeCell.GetPrevious().Info;
 						if (firstSameLayerEdge.GetOpposite(node) == edge.Source)
@@ -412,7 +412,7 @@ namespace App.Grid.Layout
 								targetPoint = graph.GetTargetPointRel(edge);
 							}
 						}
-						ObjectLinkedList points = graph.GetPoints(edge);
+						ObjectLinkedList points = graph.GetPointList(edge);
 						if (sourcePoint != null)
 						{
 							points.AddFirst(sourcePoint);
