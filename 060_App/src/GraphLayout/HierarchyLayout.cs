@@ -102,7 +102,7 @@ namespace GraphLayout
 			}
 		}
 
-		internal virtual void RouteSegments(ILayerCollection layers, IGraphEditor editor)
+		internal virtual void RouteSegments(ILayerCollection layers, App.Grid.Layout.IGraphEditor editor)
 		{
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{

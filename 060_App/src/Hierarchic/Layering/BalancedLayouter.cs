@@ -72,7 +72,7 @@ namespace Hierarchic.Layering
 					    for (Vertex source = node.FirstInEdge.Source; IsPathNode(source); source = source.FirstInEdge.Source)
 					    {
 						    pathOf.SetObject(source, chainNode);
-						    chain.vmethod_0(source);
+						    chain.AddFirst(source);
 					    }
 					    for (Vertex target = node.FirstOutEdge.Target; IsPathNode(target); target = target.FirstOutEdge.Target)
 					    {
@@ -120,7 +120,7 @@ namespace Hierarchic.Layering
 							    newChain.Add(member);
 							    // Each node moved to the new chain drops one element from the old
 							    // chain, keeping the two disjoint.
-							    oldChain.vmethod_12();
+							    oldChain.PopLast();
 						    }
 					    }
 					    else

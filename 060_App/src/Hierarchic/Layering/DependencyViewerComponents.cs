@@ -613,7 +613,7 @@ namespace Hierarchic.Layering
             double x = this.CurrentGraph.GetCenterX(node) + shift;
             if (this.snapToGrid)
             {
-                if (this.interface94_0.GetValue(node) == null)
+                if (this.dummyMap.GetValue(node) == null)
                 {
                     x = ((int)((x + (this.nodeGridSize / 2.0)) / this.nodeGridSize)) * this.nodeGridSize;
                 }
@@ -661,15 +661,15 @@ namespace Hierarchic.Layering
         /// </summary>
         protected virtual double GetEdgeWeight(Edge edge)
         {
-            if (this.interface94_0.GetValue(edge.Source) == null)
+            if (this.dummyMap.GetValue(edge.Source) == null)
             {
-                if (this.interface94_0.GetValue(edge.Target) == null)
+                if (this.dummyMap.GetValue(edge.Target) == null)
                 {
                     return 1.0;
                 }
                 return (this.mixedEdgeWeight * 1.0);
             }
-            if (this.interface94_0.GetValue(edge.Target) == null)
+            if (this.dummyMap.GetValue(edge.Target) == null)
             {
                 return (this.mixedEdgeWeight * 1.0);
             }
@@ -723,8 +723,8 @@ namespace Hierarchic.Layering
                 }
                 neighbor = (Vertex)this.rightNeighborMap.GetValue(node);
             }
-            Edge nodeEdge = (Edge)this.interface94_0.GetValue(node);
-            Edge neighborEdge = (Edge)this.interface94_0.GetValue(neighbor);
+            Edge nodeEdge = (Edge)this.dummyMap.GetValue(node);
+            Edge neighborEdge = (Edge)this.dummyMap.GetValue(neighbor);
             if ((nodeEdge != null) && (neighborEdge != null))
             {
                 if (!ReferenceEquals(nodeEdge.Target, neighborEdge.Source) && !ReferenceEquals(nodeEdge.Target, neighborEdge.Target))
@@ -764,7 +764,7 @@ namespace Hierarchic.Layering
                     x += (this.CurrentGraph.GetNodeLayout(node).Width / 2.0) + (this.GetLeftMargin(node) + this.GetSeparation(node, true));
                     if (this.snapToGrid)
                     {
-                        if (this.interface94_0.GetValue(node) == null)
+                        if (this.dummyMap.GetValue(node) == null)
                         {
                             x = ((int)((x + (this.nodeGridSize / 2.0)) / this.nodeGridSize)) * this.nodeGridSize;
                         }

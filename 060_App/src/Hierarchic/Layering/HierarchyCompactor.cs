@@ -92,7 +92,7 @@ namespace Hierarchic.Layering
 			}
 			
 			IMutablePropertyStore markedEdges = MapFactory.EdgeMapFromBools(new bool[this.CurrentGraph.EdgeTally]);
-			CoordinateAssigner.RemoveOutOfRangeEdges(layers, markedEdges, this.DummyMapValue, positions);
+			CoordinateAssigner.RemoveOutOfRangeEdges(layers, markedEdges, this.dummyMap, positions);
 			
 			Graph2 constraintGraph = new Graph2();
 			IMutablePropertyStore edgeCosts = constraintGraph.CreateEdgeMap();

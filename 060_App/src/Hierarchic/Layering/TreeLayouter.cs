@@ -72,9 +72,9 @@ namespace Hierarchic.Layering
 		protected override void ArrangeLayers(NodeList[] layers, ITypedAccessor portConstraints)
 		{
 			LayoutGraph graph = this.CurrentGraph;
-			if (this.alternativeDrawer != null && this.DummyMapValue != null)
+			if (this.alternativeDrawer != null && this.dummyMap != null)
 			{
-				this.alternativeDrawer.DummyMap = this.DummyMapValue;
+				this.alternativeDrawer.DummyMap = this.dummyMap;
 			}
 			// A tree has exactly one node in its top layer.
 			if (layers[0].Count != 1)

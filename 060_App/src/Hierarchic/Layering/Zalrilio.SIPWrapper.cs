@@ -46,7 +46,7 @@ namespace Hierarchic.Layering
             this.InitializeArrays(graph, nodeLayers);
             // Marked edges are never used for alignment in any of the four passes. They are
             // computed once, before any mirroring, and indexed by edge.
-            RemoveOutOfRangeEdges(nodeLayers, MapFactory.EdgeMapFromBools(this.markedEdges), this.interface94_0, this.layerPositions);
+            RemoveOutOfRangeEdges(nodeLayers, MapFactory.EdgeMapFromBools(this.markedEdges), this.dummyMap, this.layerPositions);
             this.ResetAlignment(graph, this.coordinates[0]);
             this.AlignMedianEdges(graph, nodeLayers);
             this.ComputeCoordinates(graph, this.coordinates[0], nodeLayers);
@@ -667,7 +667,7 @@ namespace Hierarchic.Layering
                 offsets[2] = this.coordinates[2][index] - means[2];
                 offsets[3] = this.coordinates[3][index] - means[3];
                 // The offsets must be sorted so that indices 1 and 2 hold the two middle values.
-                ArraySorter.smethod_66(offsets);
+                ArraySorter.Sort(offsets, 0, offsets.Length, null);
                 double x = (offsets[1] + offsets[2]) / 2.0;
                 g.SetCenter(node, new Point2(x, center.Y));
                 enumerator2.Advance();
