@@ -1604,7 +1604,7 @@ namespace GraphLayout {
 				Collections.IObjectList group = new ObjectList(polygonalEdges.Count);
 				// ArraySorter orders the keys through SortKey.CompareTo, so only the x coordinate
 				// counts. Keys with equal x keep no guaranteed relative order.
-				ArraySorter.Sort(keys, 0, keyCount);
+				ArraySorter.Sort(keys, 0, keyCount, null);
 				// The bit vector is indexed by edge.Index, so it must be sized to graph.EdgeCount
 				// and not to the number of polygonal edges. Every edge is marked when its first
 				// key is met and cleared at its second key, so each edge is open for exactly one

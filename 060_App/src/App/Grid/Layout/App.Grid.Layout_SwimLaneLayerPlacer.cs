@@ -848,7 +848,7 @@ namespace App.Grid.Layout
 					{
 						nodeVertices[nodeIndex] = (vertex = constraintGraph.CreateNode());
 					}
-					if (info.Type != NodeKind.Fixed)
+					if (info.Type != NodeKind.ProxyNode)
 					{
 						double upperPortX = double.MaxValue;
 						double lowerPortX = double.MaxValue;
@@ -922,7 +922,7 @@ namespace App.Grid.Layout
 							lastUpperPortNode = node;
 						}
 					}
-					if (info.Type == NodeKind.Fixed)
+					if (info.Type == NodeKind.ProxyNode)
 					{
 						bool upperSide;
 						if (node.Degree == 0)
@@ -1071,15 +1071,15 @@ namespace App.Grid.Layout
 							}
 						}
 					}
-					if (info.Type != NodeKind.Integer && info.Type != NodeKind.FreeTopLeft)
+					if (info.Type != NodeKind.SideProxy && info.Type != NodeKind.SameLayerSideProxy)
 					{
-						if (info.Type != NodeKind.Fixed)
+						if (info.Type != NodeKind.ProxyNode)
 						{
 							if (lowerVertex != null)
 							{
 								// Weight 1 only when the previous proxy belongs to this node;
 								// other separations are hard limits with zero weight.
-								int adjacency = ((lowerInfo.Type != NodeKind.Fixed && lowerInfo.AssociatedNode == node) ? 1 : 0);
+								int adjacency = ((lowerInfo.Type != NodeKind.ProxyNode && lowerInfo.AssociatedNode == node) ? 1 : 0);
 								this.AddConstraint(lowerVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, lowerNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
 								lowerVertex = null;
@@ -1089,7 +1089,7 @@ namespace App.Grid.Layout
 							}
 							if (upperVertex != null)
 							{
-								int adjacency = ((upperInfo.Type != NodeKind.Fixed && upperInfo.AssociatedNode == node) ? 1 : 0);
+								int adjacency = ((upperInfo.Type != NodeKind.ProxyNode && upperInfo.AssociatedNode == node) ? 1 : 0);
 								this.AddConstraint(upperVertex, vertex, graph.GetWidth(node) * 0.5 + this.GetEdgeSeparation(graph, layer, upperNode, node), adjacency, constraintGraph, edgeWeights, edgeLengths);
 								upperMaxY = double.MinValue;
 								upperVertex = null;
@@ -1128,7 +1128,7 @@ namespace App.Grid.Layout
 					}
 					else
 					{
-						if (info.Type != NodeKind.Fixed)
+						if (info.Type != NodeKind.ProxyNode)
 						{
 							owner = info.AssociatedNode;
 						}
@@ -1137,7 +1137,7 @@ namespace App.Grid.Layout
 							owner = lastNormalNode;
 						}
 						bool upperSide;
-						if (info.Type != NodeKind.Integer && info.Type != NodeKind.Fixed)
+						if (info.Type != NodeKind.SideProxy && info.Type != NodeKind.ProxyNode)
 						{
 							IEdgeDescriptor edgeInfo = nodeLookup.GetEdgeInfo(info.AssociatedEdge);
 							upperSide = edgeInfo.UpperSameLayerEdge;
@@ -1166,7 +1166,7 @@ namespace App.Grid.Layout
 								this.AddConstraint(lowerVertex, vertex, this.GetEdgeSeparation(graph, layer, lowerNode, node), 0, constraintGraph, edgeWeights, edgeLengths);
 								lowerMinY = double.MaxValue;
 							}
-							if (info.Type != NodeKind.Fixed)
+							if (info.Type != NodeKind.ProxyNode)
 							{
 								upperOwner = owner;
 							}
@@ -1195,7 +1195,7 @@ namespace App.Grid.Layout
 							lowerNode = node;
 							lowerVertex = vertex;
 							lowerInfo = info;
-							if (info.Type != NodeKind.Fixed)
+							if (info.Type != NodeKind.ProxyNode)
 							{
 								lowerOwner = owner;
 							}

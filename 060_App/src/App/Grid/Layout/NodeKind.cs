@@ -28,5 +28,11 @@ namespace App.Grid.Layout
 		Bend            = 1,
 		GroupBegin      = 12,
 		GroupEnd        = 13,
+		// 2 and 3 are proxies beside the node that owns them (AssociatedNode), 3 the one of a
+		// same-layer edge (SwimLaneLayerPlacer reads its edge's UpperSameLayerEdge), 15 a proxy
+		// with no owner; the orthogonal router skips the first two and routes 15 as a node.
+		SideProxy          = 2,
+		SameLayerSideProxy = 3,
+		ProxyNode          = 15,
 	}
 }
