@@ -1,6 +1,8 @@
 using System.IO;
 using System.Reflection;
 using App.Core;
+using App.ProjectDialogs;
+using ZalriLio.DependencyViewer.UI.Licensing;
 using Xunit;
 
 namespace Backend.Tests
@@ -34,6 +36,39 @@ namespace Backend.Tests
             {
                 File.Delete(project);
                 File.Delete(context);
+            }
+        }
+
+        // Job 2: a new project saved to its file (through ProjectArchive's structured storage)
+        // opens again as the current project with its options.
+        [Fact]
+        public void ANewProjectSavedToItsFileOpensAgainWithItsOptions()
+        {
+            DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
+            typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
+            typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            string file = Path.GetTempFileName();
+            try
+            {
+                window.Show();
+                AppHost.NewProject(null);
+                AppHost.Project.Options.HideProgressDialogs = !AppHost.Project.Options.HideProgressDialogs;
+                bool hidden = AppHost.Project.Options.HideProgressDialogs;
+                AppHost.Project.FileName = file;
+                Assert.True(AppHost.SaveProject(null));
+                Project2 saved = AppHost.Project;
+
+                Assert.True(AppHost.LoadProject(null, file));
+
+                Assert.NotSame(saved, AppHost.Project);
+                Assert.Equal(file, AppHost.Project.FileName);
+                Assert.Equal(hidden, AppHost.Project.Options.HideProgressDialogs);
+                Assert.False(AppHost.Project.IsDirty);
+            }
+            finally
+            {
+                window.Dispose();
+                File.Delete(file);
             }
         }
     }
