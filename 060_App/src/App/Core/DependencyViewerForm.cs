@@ -17,8 +17,8 @@ namespace App.Core
 	/// form is in no file. It hosts the file menu (FileMenuControl, under the File button), the
 	/// warning banner, the list of the diagram's objects and the diagram's work area, whose graph
 	/// panel every project's diagram draws on, and the project menu: editing the project
-	/// (EditProjectForm), adding objects (AddObjectsToProjectForm), reloading, the options and the
-	/// PDF export, which nothing else in the tree opens. Actions are allowed only while the product licence
+	/// (EditProjectForm), adding objects (AddObjectsToProjectForm), reloading and the PDF export,
+	/// which nothing else in the tree opens. Actions are allowed only while the product licence
 	/// lets the product run; the licence is verified when the window is first shown, and the
 	/// start's project (the file named on the command line, else a new one) opens behind it.
 	/// </summary>
@@ -46,8 +46,6 @@ namespace App.Core
 
 		private readonly ToolStripMenuItem reloadItem;
 
-		private readonly ToolStripMenuItem optionsItem;
-
 		private readonly ToolStripMenuItem exportPdfItem;
 
 		public DependencyViewerForm(LoggingUiProvider loggingUiProvider)
@@ -65,7 +63,7 @@ namespace App.Core
 			fileMenu.NewClick += delegate { AppHost.NewProject(this); };
 			fileMenu.NewGraphClick += delegate { AppHost.NewProject(this); };
 			fileMenu.OpenClick += delegate { AppHost.ShowOpenProjectDialog(this); };
-			fileMenu.OpenMRU += delegate(object sender, LinkClickedEventArgs e) { AppHost.LoadProject(this, e.LinkText); };
+			fileMenu.OpenMRU += delegate(object sender, LinkClickedEventArgs e) { if (IsActionAllowedMaster) AppHost.LoadProject(this, e.LinkText); };
 			fileMenu.SaveClick += delegate { AppHost.SaveProject(this); };
 			fileMenu.SaveAsClick += delegate { AppHost.SaveProjectAs(this); };
 			fileMenu.PrintClick += delegate { AppHost.PrintDiagram(this); };
@@ -80,10 +78,9 @@ namespace App.Core
 			editProjectItem = new ToolStripMenuItem(resourceStrings["EditProject"], null, delegate { EditProject(); });
 			addObjectsItem = new ToolStripMenuItem(resourceStrings["AddObjects"], null, delegate { ShowAddObjects(); });
 			reloadItem = new ToolStripMenuItem(resourceStrings["Reload"], null, delegate { AppHost.ReloadProject(); });
-			optionsItem = new ToolStripMenuItem(resourceStrings["Options"], null, delegate { SsmsIntegration.OpenOptions(AppHost.Project, this); });
 			exportPdfItem = new ToolStripMenuItem(resourceStrings["ExportPdf"], null, delegate { AppHost.ExportPdf(this, AppHost.ExportOptions.BothOptions); });
 			ToolStripDropDownButton projectButton = new ToolStripDropDownButton(resourceStrings["Project"]);
-			projectButton.DropDownItems.AddRange(new ToolStripItem[] { editProjectItem, addObjectsItem, reloadItem, new ToolStripSeparator(), optionsItem, new ToolStripSeparator(), exportPdfItem });
+			projectButton.DropDownItems.AddRange(new ToolStripItem[] { editProjectItem, addObjectsItem, reloadItem, new ToolStripSeparator(), exportPdfItem });
 			toolStrip.Items.Add(projectButton);
 			Controls.Add(workArea);
 			Controls.Add(new Splitter { Dock = DockStyle.Left });
@@ -192,10 +189,11 @@ namespace App.Core
 			fileMenu.PrintButton.Enabled = projectActions;
 			fileMenu.ExportButton.Enabled = projectActions;
 			fileMenu.CloseButton.Enabled = project != null;
+			fileMenu.NewButton.Enabled = IsActionAllowedMaster;
+			fileMenu.OpenButton.Enabled = IsActionAllowedMaster;
 			editProjectItem.Enabled = projectActions;
 			addObjectsItem.Enabled = projectActions;
 			reloadItem.Enabled = projectActions;
-			optionsItem.Enabled = projectActions;
 			exportPdfItem.Enabled = projectActions;
 			workArea.UpdateToolbarState();
 		}
