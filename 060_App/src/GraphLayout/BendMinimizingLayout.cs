@@ -188,7 +188,7 @@ namespace GraphLayout
 			PausableTimer timer = new PausableTimer();
 			this.bendCount = 0;
 			IMutablePropertyStore flow = network.CreateEdgeMap();
-			Solver solver = new Solver();
+			MinCostFlowSolver solver = new MinCostFlowSolver();
 			solver.Solve(network, null, capacities, costs, supplies, flow, null);
 			Logger.TraceLineAtLevel(this, 3, "Prof: ---> Solving Network took " + timer);
 			timer.Reset();
