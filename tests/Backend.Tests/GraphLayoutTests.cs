@@ -39,5 +39,16 @@ namespace Backend.Tests
             Assert.Equal("18446744073709551616", BigNumber.smethod_0(2).vmethod_32(64).ToString());
             Assert.Equal(-1, BigNumber.smethod_0(long.MinValue).vmethod_4(BigNumber.smethod_0(1)).vmethod_5());
         }
+
+        // An exact point is kept reduced: its three coordinates are divided by their common divisor.
+        [Fact]
+        public void AnExactPointIsReducedByItsCommonDivisor()
+        {
+            var point = (HomogeneousPoint)ExpansionPredicates.Instance().Create(12.5, -3.25);
+
+            Assert.Equal(50.0, point.X().ToDouble());
+            Assert.Equal(-13.0, point.Y().ToDouble());
+            Assert.Equal(4.0, point.W().ToDouble());
+        }
     }
 }

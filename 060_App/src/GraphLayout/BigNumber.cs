@@ -73,9 +73,9 @@ namespace GraphLayout
 			return (double)value;
 		}
 
-		public virtual BigNumber vmethod_30(BigNumber exponent)
+		public virtual BigNumber vmethod_30(BigNumber other)
 		{
-			return new BigNumber(BigInteger.Pow(value, (int)exponent.value));
+			return new BigNumber(BigInteger.GreatestCommonDivisor(value, other.value));
 		}
 
 		public virtual BigNumber vmethod_31(BigNumber other)
