@@ -5,16 +5,9 @@ namespace Animation
 {
 	internal class HierarchicalLayoutStep : LayoutStep
 	{
-		private readonly HierarchicalLayout algorithm;
-
-		public HierarchicalLayoutStep(HierarchicalLayout algorithm)
-		{
-			this.algorithm = algorithm;
-		}
-
 		/// <summary>
-		/// Lays the graph out in layers, each object above the objects it depends on; a new
-		/// layouter is built on every call.
+		/// Lays the graph out in layers, each object above the objects it depends on; the choice
+		/// has no settings of its own.
 		/// </summary>
 		public override void Apply(LayoutContext context)
 		{

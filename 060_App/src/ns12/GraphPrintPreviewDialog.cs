@@ -26,9 +26,6 @@ namespace ns12
 			ToolStrip toolStrip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
 			toolStrip.Items.Add(new ToolStripButton("Print", null, delegate { DialogResult = DialogResult.OK; }));
 			toolStrip.Items.Add(new ToolStripSeparator());
-			toolStrip.Items.Add(new ToolStripButton("Zoom In", null, delegate { Zoom(1.25f); }));
-			toolStrip.Items.Add(new ToolStripButton("Zoom Out", null, delegate { Zoom(0.8f); }));
-			toolStrip.Items.Add(new ToolStripSeparator());
 			toolStrip.Items.Add(new ToolStripButton("Close", null, delegate { DialogResult = DialogResult.Cancel; }));
 			Controls.Add(previewPanel);
 			Controls.Add(toolStrip);
@@ -38,12 +35,6 @@ namespace ns12
 		{
 			get { return previewPanel.Document; }
 			set { previewPanel.Document = value; }
-		}
-
-		private void Zoom(float factor)
-		{
-			previewPanel.ZoomLevel = previewPanel.ZoomLevel * factor;
-			previewPanel.RefreshPreviewIfReady();
 		}
 	}
 }

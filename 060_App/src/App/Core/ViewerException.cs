@@ -9,9 +9,5 @@ namespace App.Core
 	/// </summary>
 	internal class ViewerException : Exception
 	{
-		public ViewerException(string message)
-			: base(message)
-		{
-		}
 	}
 }

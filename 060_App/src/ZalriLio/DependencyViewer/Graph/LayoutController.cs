@@ -181,7 +181,7 @@ namespace ZalriLio.DependencyViewer.Graph
 			}
 			if (algorithm is HierarchicalLayout)
 			{
-				return new HierarchicalLayoutStep((HierarchicalLayout)algorithm);
+				return new HierarchicalLayoutStep();
 			}
 			throw new NotSupportedException(algorithm.Name);
 		}
