@@ -2,6 +2,7 @@ using System.IO;
 using System.Reflection;
 using App.Core;
 using App.ProjectDialogs;
+using DependencyTracker.Core;
 using ZalriLio.DependencyViewer.UI.Licensing;
 using Xunit;
 
@@ -64,6 +65,29 @@ namespace Backend.Tests
                 Assert.Equal(file, AppHost.Project.FileName);
                 Assert.Equal(hidden, AppHost.Project.Options.HideProgressDialogs);
                 Assert.False(AppHost.Project.IsDirty);
+            }
+            finally
+            {
+                window.Dispose();
+                File.Delete(file);
+            }
+        }
+
+        // Job 2's harmless mistake: a file that is no project archive fails to open as a
+        // ProjectException (the main window shows its message) and keeps the name it was given.
+        [Fact]
+        public void AFileThatIsNoProjectFailsToOpenAsAProjectError()
+        {
+            DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
+            typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<project version=\"1\" />");
+                Project2 project = new Project2();
+
+                Assert.Throws<ProjectException>(() => project.LoadFromFile(file, AppHost.DataSourceFactory));
+                Assert.Equal(file, project.FileName);
             }
             finally
             {
