@@ -51,7 +51,7 @@ namespace App.ProjectDialogs
 			
             this.treeList.BeforeExpand += new DevExpress.XtraTreeList.BeforeExpandEventHandler(this.treeList_BeforeExpand);
 
-			if (Project == null)
+			if (AppHost.Project == null)
 			{
 				this.DialogResult = DialogResult.Cancel;
 				this.Close();
