@@ -768,7 +768,9 @@ namespace DevExpress.XtraGrid.Views.Grid
         GridColumn focusedColumn;
         bool suppressSelection;
         readonly HashSet<int> selected = new HashSet<int>();
-        public GridView() { OptionsView.Changed = ApplyOptions; }
+        // The view's layout, which 060's object list (GraphNodeListControl.GetViewInfo) reads by reflection under this name.
+        readonly GridViewInfo fViewInfo;
+        public GridView() { OptionsView.Changed = ApplyOptions; fViewInfo = new GridViewInfo(this); }
         public GridView(GridControl grid) : this() { SetGridControl(grid); }
         public GridViewAppearances Appearance { get; } = new GridViewAppearances();
         public GridViewAppearances AppearancePrint { get; } = new GridViewAppearances();

@@ -11,7 +11,15 @@
  * control and the text box's lines and selection are Mono's own, so nothing is done and 0 comes back:
  * the first visible line reads as 0, the box does not scroll, and EM_GETSEL leaves its two
  * positions as the caller set them (0), so Find starts from the top.
+ *
+ * SetWindowPlacement and GetWindowPlacement, with which 060's properties window (NodePropertiesForm,
+ * through NativeMethods.SetWindowBounds/GetWindowBounds) puts itself where it was last and remembers
+ * where that is: under Mono's X11 driver a handle is no native window to place, so nothing is done
+ * and 0 (failed) comes back: the window stays where Mono put it and the placement read back is the
+ * caller's own (empty).
  */
 int PeekMessage(void *msg, int window, int filterMin, int filterMax, int remove) { return 0; }
 int TranslateMessage(void *msg) { return 0; }
 int DispatchMessage(void *msg) { return 0; }
+int SetWindowPlacement(void *window, const void *placement) { return 0; }
+int GetWindowPlacement(void *window, void *placement) { return 0; }
