@@ -102,7 +102,7 @@ namespace Backend.Tests
         /// </summary>
         private static DialogResult EditOptions(Form window, string optionsButton)
         {
-            int step = 0;
+            int step = 0, ticks = 0;
             using (Timer user = new Timer { Interval = 100 })
             {
                 user.Tick += delegate
@@ -127,6 +127,13 @@ namespace Backend.Tests
                     {
                         step++;
                         ((Button)Find(edit, "btnCancel")).PerformClick();
+                    }
+                    else if (++ticks > 100)
+                    {
+                        // A dialog that never came: close what is open, so the test fails, not hangs.
+                        foreach (Form open in new[] { options, edit })
+                            if (open != null)
+                                open.DialogResult = DialogResult.Abort;
                     }
                 };
                 user.Start();
