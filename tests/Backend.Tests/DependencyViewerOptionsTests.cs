@@ -24,6 +24,7 @@ namespace Backend.Tests
         [Fact]
         public void OptionsChosenInTheDialogAreTheProjectsAndSurviveASaveAndOpen()
         {
+            // Saving a project also writes the options as the user's defaults: they are put back.
             string defaults = (string)typeof(Project2).GetProperty("SettingsFullFilePath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             byte[] userDefaults = File.Exists(defaults) ? File.ReadAllBytes(defaults) : null;
             string file = Path.GetTempFileName();
