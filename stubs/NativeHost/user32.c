@@ -17,9 +17,15 @@
  * where that is: under Mono's X11 driver a handle is no native window to place, so nothing is done
  * and 0 (failed) comes back: the window stays where Mono put it and the placement read back is the
  * caller's own (empty).
+ *
+ * GetSystemMenu and EnableMenuItem, with which 060's Add Objects dialog (NativeMethods.SetCloseButtonEnabled)
+ * greys its close button while it works: Mono's X11 windows have no system menu, so none comes back
+ * and enabling an item of it answers -1 (no such item); the close button stays as it is.
  */
 int PeekMessage(void *msg, int window, int filterMin, int filterMax, int remove) { return 0; }
 int TranslateMessage(void *msg) { return 0; }
 int DispatchMessage(void *msg) { return 0; }
 int SetWindowPlacement(void *window, const void *placement) { return 0; }
 int GetWindowPlacement(void *window, void *placement) { return 0; }
+void *GetSystemMenu(void *window, int revert) { return 0; }
+int EnableMenuItem(void *menu, unsigned int item, unsigned int enable) { return -1; }

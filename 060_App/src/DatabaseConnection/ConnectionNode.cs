@@ -37,8 +37,9 @@ namespace DatabaseConnection
 				ConnectionSettings loginInformation = loginNode.GetValue(0) as ConnectionSettings;
 
 				// With integrated security the user name is sent as null, which asks for the
-				// Windows login.
-				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.UserName, loginInformation.Password, -1));
+				// Windows login. The server node's setting keeps the user name in Password and the
+				// password in UserName (EditProjectForm's columns).
+				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.Password, loginInformation.UserName, -1));
                 sqlConnection.Open();
             }
 			catch (Exception e)

@@ -33,8 +33,8 @@ namespace DatabaseConnection
 					SqlServerConnection.Dispose();
 				State = ConnectionState.Disconnected;
 				// The user name is passed only for SQL authentication; integrated security sends
-				// null.
-				SqlServerConnection = new SQLServer(UseIntegratedSecurity, Name, UseIntegratedSecurity ? null : UserName, Password);
+				// null. EditProjectForm keeps the user name in Password and the password in UserName.
+				SqlServerConnection = new SQLServer(UseIntegratedSecurity, Name, UseIntegratedSecurity ? null : Password, UserName);
                 // A null version counts as a failed connection, so State ends as Failed rather
                 // than Connected.
                 if (SqlServerConnection.GetVersion() == null)

@@ -205,6 +205,12 @@ namespace App.Core
 		/// </summary>
 		private void EditProject()
 		{
+			// The edit dialog saves the project to its file (Project2.SaveToDisk): a new project is
+			// given one first.
+			if (AppHost.Project.IsNewProject && !AppHost.SaveProjectAs(this))
+			{
+				return;
+			}
 			if (EditProjectForm.ShowEditDialog(this, AppHost.Project) == DialogResult.Retry)
 			{
 				Project2.StartProgress.Start(AppHost.Project, this, GraphPanel);

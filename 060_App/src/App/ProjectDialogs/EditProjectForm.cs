@@ -747,8 +747,10 @@ namespace App.ProjectDialogs
 							{
 								db.Connected = true;
 								db.UseIntegratedSecurity = oIntegratedLogin.UseIntegratedSecurity;
-								db.UserName = oIntegratedLogin.UserName;
-								db.Password = oIntegratedLogin.Password;
+								// The form keeps the user name in Password and the password in UserName
+								// (the columns' cells), as the server node's load above does.
+								db.Password = oIntegratedLogin.UserName;
+								db.UserName = oIntegratedLogin.Password;
 							}
 						}
 					}
