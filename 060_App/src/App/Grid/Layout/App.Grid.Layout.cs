@@ -318,7 +318,7 @@ namespace App.Grid.Layout
 		{
 			if (this.Active)
 			{
-				this.hierarchy.vmethod_12(layers, this.nodeLookup, this.hierarchy);
+				this.hierarchy.AssignBorderNodes(layers, this.nodeLookup, this.hierarchy);
 			}
 		}
 
@@ -946,9 +946,9 @@ namespace App.Grid.Layout
 						cell = cell.GetPrevious();
 						position++;
 					}
-					this.hierarchy.vmethod_13(i, positions, this.GetLayerMap(), this.nodeLookup);
-					this.hierarchy.vmethod_7(i, this.GetLayerMap());
-					this.hierarchy.vmethod_5(i, list.FirstCell);
+					this.hierarchy.AssignLayerWeights(i, positions, this.GetLayerMap(), this.nodeLookup);
+					this.hierarchy.SortLayerContent(i, this.GetLayerMap());
+					this.hierarchy.WriteLayerOrder(i, list.FirstCell);
 				}
 				this.RefreshGroupState();
 			}
@@ -968,7 +968,7 @@ namespace App.Grid.Layout
 		{
 			if (this.Active)
 			{
-				this.hierarchy.vmethod_3(layerIndex);
+				this.hierarchy.MarkStartLayer(layerIndex);
 			}
 		}
 
@@ -1005,9 +1005,9 @@ namespace App.Grid.Layout
 			for (int k = first; k <= last; k++)
 			{
 				ObjectLinkedList list = layerLists[k];
-				this.hierarchy.vmethod_13(k, positions, map, this.nodeLookup);
-				this.hierarchy.vmethod_7(k, map);
-				this.hierarchy.vmethod_5(k, list.FirstCell);
+				this.hierarchy.AssignLayerWeights(k, positions, map, this.nodeLookup);
+				this.hierarchy.SortLayerContent(k, map);
+				this.hierarchy.WriteLayerOrder(k, list.FirstCell);
 				// order must be indexed by node index and must cover every node in the graph.
 				this.StoreOrder(list, order);
 			}
@@ -1059,9 +1059,9 @@ namespace App.Grid.Layout
 				return;
 			}
 			ITypedAccessor map = this.GetLayerMap();
-			this.hierarchy.vmethod_13(layerIndex, positions, map, this.nodeLookup);
-			this.hierarchy.vmethod_7(layerIndex, map);
-			this.hierarchy.vmethod_5(layerIndex, list.FirstCell);
+			this.hierarchy.AssignLayerWeights(layerIndex, positions, map, this.nodeLookup);
+			this.hierarchy.SortLayerContent(layerIndex, map);
+			this.hierarchy.WriteLayerOrder(layerIndex, list.FirstCell);
 			this.StoreOrder(list, order);
 		}
 
@@ -1071,7 +1071,7 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			this.hierarchy.vmethod_6();
+			this.hierarchy.ClearLayerLists();
 		}
 
 		internal virtual void Dispose()
@@ -1167,18 +1167,18 @@ namespace App.Grid.Layout
 
 		internal virtual void RefreshGroupState()
 		{
-			this.hierarchy.vmethod_4();
+			this.hierarchy.ClearLayerWeights();
 			IObjectIterator iterator = this.hierarchy.Wrappers.GetIterator();
 			while (iterator.HasNext)
 			{
 				GroupBounds bounds = (GroupBounds)iterator.Next();
-				bounds.vmethod_4();
+				bounds.ClearLayerWeights();
 			}
 		}
 
 		/// <summary>
 		/// Removes the border nodes from every layer and then from the graph. The list is rebuilt
-		/// with ReorderTo, and vmethod_16 runs while the border nodes are still in the graph.
+		/// with ReorderTo, and RemoveBorderNodes runs while the border nodes are still in the graph.
 		/// </summary>
 		internal virtual void RemoveGroupNodeEdges(ILayerCollection layers)
 		{
@@ -1203,7 +1203,7 @@ namespace App.Grid.Layout
 				}
 				layer.ReorderTo(list);
 			}
-			this.hierarchy.vmethod_16(this.nodeLookup);
+			this.hierarchy.RemoveBorderNodes(this.nodeLookup);
 			INodeCursor cursor = this.LayoutGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
@@ -1380,7 +1380,7 @@ namespace App.Grid.Layout
 			{
 				return;
 			}
-			this.hierarchy.vmethod_17(compactor, layer, upper, spacing);
+			this.hierarchy.AddGroupIntervals(compactor, layer, upper, spacing);
 		}
 
 		internal virtual void SetPositionsOnGroup(IntervalCompactor compactor, ILayerList layer, bool upper, double spacing)
@@ -1890,7 +1890,7 @@ namespace App.Grid.Layout
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
 				ObjectLinkedList list = layers.GetLayer(i).List;
-				this.hierarchy.vmethod_5(i, list.FirstCell);
+				this.hierarchy.WriteLayerOrder(i, list.FirstCell);
 				layers.GetLayer(i).ReorderTo(list);
 			}
 		}
@@ -2000,7 +2000,7 @@ namespace App.Grid.Layout
 			}
 			for (int i = 0; i < layers.GetLayerCount(); i++)
 			{
-				this.hierarchy.vmethod_2(layers.GetLayer(i), this.LayoutGraph);
+				this.hierarchy.ClearBorderEdges(layers.GetLayer(i), this.LayoutGraph);
 			}
 		}
 
@@ -2165,31 +2165,21 @@ namespace App.Grid.Layout
 				if (this.IsGroupedNode(edge.Source) || this.IsGroupedNode(edge.Target))
 				{
 					IEdgeDescriptor descriptor = this.nodeLookup.GetEdgeInfo(edge);
-					if (descriptor is HierarchicLayouter.Class823)
+					// The edge descriptor (LayeredGraphEditor.EdgeData) drops its port constraint
+					// at this end; it keeps no port candidates, so there are none to drop.
+					if (descriptor is LayeredGraphEditor.EdgeData)
 					{
-						HierarchicLayouter.Class823 data = (HierarchicLayouter.Class823)descriptor;
-						data.imethod_1(true, null);
-						data.vmethod_2(null);
-					}
-					else if (descriptor is HierarchicLayouter.Class821)
-					{
-						HierarchicLayouter.Class821 data = (HierarchicLayouter.Class821)descriptor;
-						data.imethod_1(true, null);
+						LayeredGraphEditor.EdgeData data = (LayeredGraphEditor.EdgeData)descriptor;
+						data.sourcePortConstraint = null;
 					}
 				}
 				if (this.IsGroupedNode(edge.Target) || this.IsGroupedNode(edge.Source))
 				{
 					IEdgeDescriptor descriptor = this.nodeLookup.GetEdgeInfo(edge);
-					if (descriptor is HierarchicLayouter.Class823)
+					if (descriptor is LayeredGraphEditor.EdgeData)
 					{
-						HierarchicLayouter.Class823 data = (HierarchicLayouter.Class823)descriptor;
-						data.imethod_1(false, null);
-						data.vmethod_3(null);
-					}
-					else if (descriptor is HierarchicLayouter.Class821)
-					{
-						HierarchicLayouter.Class821 data = (HierarchicLayouter.Class821)descriptor;
-						data.imethod_1(false, null);
+						LayeredGraphEditor.EdgeData data = (LayeredGraphEditor.EdgeData)descriptor;
+						data.targetPortConstraint = null;
 					}
 				}
 				cursor.Advance();

@@ -12,5 +12,10 @@ namespace App.Grid.Layout
 		TwoEdges    = 4,
 		NodeEdge    = 5,
 		NodeEdges   = 6,
+		// 4 is the same-layer edge that is not routed round (it keeps its neighbours apart):
+		// SameLayerEdgeRouter passes over 4 when it routes same-layer edges, and GraphLayout's
+		// OrthogonalEdgeRouter takes SameLayerDistance edges to a distance node instead of routing
+		// them; LayeredGraphEditor's same-layer descriptor is TwoEdges.
+		SameLayerDistance = 4,
 	}
 }

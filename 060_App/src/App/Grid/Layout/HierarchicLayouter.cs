@@ -411,6 +411,78 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
+		/// The descriptor of a group's border node in a layer (GroupBegin or GroupEnd): it belongs
+		/// to the group it borders, whose node is both its GroupNode and its AssociatedNode
+		/// (SwimLaneLayouter reads the one for the group's box and the other for its name).
+		/// </summary>
+		internal sealed class GroupBoundaryData : FeedbackEdgeReverser.LayoutNodeInfoBase
+		{
+			private readonly NodeKind kind;
+
+			private Vertex groupNode;
+
+			internal GroupBoundaryData(NodeKind kind, Vertex groupNode) : base(null, null)
+			{
+				this.kind = kind;
+				this.groupNode = groupNode;
+				this.SetGroupNode(groupNode);
+			}
+
+			public override NodeKind Type
+			{
+				get
+				{
+					return this.kind;
+				}
+			}
+
+			public override Vertex AssociatedNode
+			{
+				get
+				{
+					return this.groupNode;
+				}
+			}
+
+			public override void SetAssociatedNode(Vertex node)
+			{
+				this.groupNode = node;
+			}
+		}
+
+		/// <summary>
+		/// The descriptor of the proxy a group node gets in one of its layers for the edges at it
+		/// (GroupNodeProxy): its GroupNode is the group it stands for, and it keeps the
+		/// same-layer edges it takes over as a normal node does.
+		/// </summary>
+		internal sealed class GroupNodeData : FeedbackEdgeReverser.LayoutNodeInfo
+		{
+			private readonly object groupId;
+
+			internal GroupNodeData(Vertex groupNode, object groupId) : base(null, null, null)
+			{
+				this.groupId = groupId;
+				this.SetGroupNode(groupNode);
+			}
+
+			public override NodeKind Type
+			{
+				get
+				{
+					return NodeKind.GroupNodeProxy;
+				}
+			}
+
+			public override object GroupId
+			{
+				get
+				{
+					return this.groupId;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Orders the nodes of each layer by the barycentre of their neighbours in the layer
 		/// above (sweeping down) and below (sweeping up), keeping the order with the fewest
 		/// crossings. Every edge must join neighbouring layers, downwards.

@@ -96,6 +96,11 @@ namespace App.Grid.Layout
 			(ILayerList   layer,
 			 Edge         edge,
 			 Vertex       node);
+
+		/// <summary>
+		/// Undoes RouteThroughLayer, given the piece it made.
+		/// </summary>
+		void DestroyConnectorProxyForEdge(Edge proxyEdge);
 		
 		/// <summary>
 		/// Returns the edge after reversal.

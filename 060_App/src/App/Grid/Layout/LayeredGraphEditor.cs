@@ -240,6 +240,26 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
+		/// Undoes RouteThroughLayer: the edge ending at the piece's source node for the same
+		/// original edge gets the piece's target back, and the piece goes.
+		/// </summary>
+		public virtual void DestroyConnectorProxyForEdge(Edge proxyEdge)
+		{
+			Vertex node = proxyEdge.Source;
+			Edge original = this.GetOriginalEdge(proxyEdge);
+			for (Edge edge = node.FirstInEdge; edge != null; edge = edge.NextInEdge)
+			{
+				if (edge != proxyEdge && this.GetOriginalEdge(edge) == original)
+				{
+					this.graph.SetEdgeEnds(edge, edge.Source, proxyEdge.Target);
+					break;
+				}
+			}
+			this.RemoveEdgeDescriptor(proxyEdge);
+			this.graph.RemoveEdge(proxyEdge);
+		}
+
+		/// <summary>
 		/// Turns the edge round in the graph and marks its descriptor reversed.
 		/// </summary>
 		public virtual Edge ReverseEdge(Edge edge)

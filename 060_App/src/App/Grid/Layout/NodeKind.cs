@@ -34,5 +34,27 @@ namespace App.Grid.Layout
 		SideProxy          = 2,
 		SameLayerSideProxy = 3,
 		ProxyNode          = 15,
+		// 15 is also the proxy a group node gets in one of its own layers (HierarchyLayout's
+		// GroupNodeProxy): SwimLaneLayouter.RouteEdgesAcrossLanes makes it in the group
+		// (CreateGroupNode) for an edge at the group node, and UpdateEdgeBends and CompactLanes
+		// test 15 and hand its edges back to its GroupNode, the group it stands for, as
+		// HierarchyLayout reads a GroupNodeProxy's GroupNode.
+		GroupNodeProxy     = 15,
+		// 6 and 7 bundle an edge group at its source and at its target (HierarchyLayout's
+		// SourceGroupPort/TargetGroupPort, GraphLayout's SourceGroupNode/TargetGroupNode, whose
+		// AssociatedNode is the node the edges are bundled at): SwimLaneLayouter.AttachLaneEdges
+		// puts a 6 in the group of its in-edge's source and a 7 in that of its out-edge's target,
+		// that node; SpacingPolicy counts both as edge parts.
+		SourceGroupPort    = 6,
+		TargetGroupPort    = 7,
+		SourceGroupNode    = 6,
+		TargetGroupNode    = 7,
+		// 12, the begin node, stands for its group in a layer: HierarchyLayout.IndexNodeLanes adds
+		// the group once per layer, at its GroupBorder node (both 12 and 13 would add it twice),
+		// and the begin node is the one SetPositionsOnGroup and ApplyGroupBounds' insets read.
+		GroupBorder        = 12,
+		// 5 is a group node: GraphLayout's OrthogonalEdgeRouter.IsRegularNode (Normal or Group
+		// reserve minimum segment lengths) is SameLayerEdgeRouter.HasMinimumSegmentLength (0 or 5).
+		Group              = 5,
 	}
 }
