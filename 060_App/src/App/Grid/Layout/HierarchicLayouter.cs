@@ -193,6 +193,14 @@ namespace App.Grid.Layout
 			return new MementoRecorder(graph);
 		}
 
+		/// <summary>
+		/// Makes the incremental hints a caller binds to nodes under IncrementalHintsDpKey.
+		/// </summary>
+		public virtual IRouteScorer GetLayerHintProvider()
+		{
+			return new IncrementalHint2.Factory();
+		}
+
 		public override bool CanApplyLayout(LayoutGraph graph)
 		{
 			return true;
@@ -407,6 +415,23 @@ namespace App.Grid.Layout
 			private IncrementalHint2(Bend type)
 			{
 				this.Type = type;
+			}
+
+			/// <summary>
+			/// One hint type a method, in the order both are declared (the five types Bend
+			/// defines besides Invalid); the item is not kept.
+			/// </summary>
+			internal sealed class Factory : IRouteScorer
+			{
+				public object Evaluate(object item) => new IncrementalHint2(Bend.SameOrigin);
+
+				public object EvaluateSource(object item) => new IncrementalHint2(Bend.LessThan);
+
+				public object EvaluateTarget(object item) => new IncrementalHint2(Bend.TerminationSameOrigin);
+
+				public object EvaluateNode(object item) => new IncrementalHint2(Bend.TerminationLessThan);
+
+				public object EvaluateEdge(object item) => new IncrementalHint2(Bend.TerminationGreaterThan);
 			}
 		}
 

@@ -34,5 +34,18 @@ namespace App.Grid.Layout
 		SideProxy          = 2,
 		SameLayerSideProxy = 3,
 		ProxyNode          = 15,
+		// NodeArranger's names. 6 and 7 are the hubs of an edge group: SwimLaneLayouter.AttachLaneEdges
+		// puts a 6 node into the group of its in-edge's source and a 7 node into that of its out-edge's
+		// target, so 6 fans out the edges of one source and 7 gathers those of one target (SpacingPolicy
+		// spaces both as edge parts with no associated edge). 10 is the same-layer bend that holds two
+		// same-layer edges: SpacingPolicy spaces 8, 9 and 10 (and 1) as edge parts with an associated
+		// edge, as NodeArranger reads all three same-layer bends, and EdgeWeightAssigner.AreChainNodes
+		// counts 8 and 9 but not 10 as nodes on an edge's chain. 12 and 13 are a group's left and right
+		// borders (SpacingPolicy: the left one takes the group's left inset, the right one its right).
+		OutEdgeHub         = 6,
+		InEdgeHub          = 7,
+		SameLayerSpanBend  = 10,
+		GroupLeftBorder    = 12,
+		GroupRightBorder   = 13,
 	}
 }
