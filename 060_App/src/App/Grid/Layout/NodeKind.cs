@@ -21,19 +21,6 @@ namespace App.Grid.Layout
 		FixedLeft       = 13,
 		FixedRight      = 14,
 		Fixed           = 15,
-		// The layering's names for the node types: 0 is a normal node, 1 a bend (a dummy node of a
-		// long edge: SwimLaneLayerPlacer.IsZeroWidthBend), 12 and 13 the border nodes that begin and
-		// end a group's interval in a layer (SwimLaneLayouter.ApplyGroupBounds, IsGroupBorderNode).
-		Normal          = 0,
-		Bend            = 1,
-		GroupBegin      = 12,
-		GroupEnd        = 13,
-		// 2 and 3 are proxies beside the node that owns them (AssociatedNode), 3 the one of a
-		// same-layer edge (SwimLaneLayerPlacer reads its edge's UpperSameLayerEdge), 15 a proxy
-		// with no owner; the orthogonal router skips the first two and routes 15 as a node.
-		SideProxy          = 2,
-		SameLayerSideProxy = 3,
-		ProxyNode          = 15,
 		// NodeArranger's names. 6 and 7 are the hubs of an edge group: SwimLaneLayouter.AttachLaneEdges
 		// puts a 6 node into the group of its in-edge's source and a 7 node into that of its out-edge's
 		// target, so 6 fans out the edges of one source and 7 gathers those of one target (SpacingPolicy
@@ -47,5 +34,18 @@ namespace App.Grid.Layout
 		SameLayerSpanBend  = 10,
 		GroupLeftBorder    = 12,
 		GroupRightBorder   = 13,
+		// The layering's names for the node types: 0 is a normal node, 1 a bend (a dummy node of a
+		// long edge: SwimLaneLayerPlacer.IsZeroWidthBend), 12 and 13 the border nodes that begin and
+		// end a group's interval in a layer (SwimLaneLayouter.ApplyGroupBounds, IsGroupBorderNode).
+		Normal          = 0,
+		Bend            = 1,
+		GroupBegin      = 12,
+		GroupEnd        = 13,
+		// 2 and 3 are proxies beside the node that owns them (AssociatedNode), 3 the one of a
+		// same-layer edge (SwimLaneLayerPlacer reads its edge's UpperSameLayerEdge), 15 a proxy
+		// with no owner; the orthogonal router skips the first two and routes 15 as a node.
+		SideProxy          = 2,
+		SameLayerSideProxy = 3,
+		ProxyNode          = 15,
 	}
 }
