@@ -47,7 +47,7 @@ namespace GraphLayout
 
 		private LayoutGraph graph;
 
-		private OrthogonalEdgeRouter router;
+		private OrthogonalRouting.OrthogonalEdgeRouter router;
 
 		private sbyte savedSphere;
 
@@ -55,7 +55,7 @@ namespace GraphLayout
 
 		private IMutablePropertyStore selectionMap;
 
-		public SpherePolicy(LayoutGraph graph, OrthogonalEdgeRouter router)
+		public SpherePolicy(LayoutGraph graph, OrthogonalRouting.OrthogonalEdgeRouter router)
 		{
 			this.graph = graph;
 			this.router = router;

@@ -17,5 +17,6 @@ namespace App.Grid.Layout
 		// OrthogonalEdgeRouter takes SameLayerDistance edges to a distance node instead of routing
 		// them; LayeredGraphEditor's same-layer descriptor is TwoEdges.
 		SameLayerDistance = 4,
+		Grouped           = 1, // lead's choice: no file creates or tests 1, 2, 3 or 5; the lowest free number
 	}
 }

@@ -32,6 +32,8 @@ namespace App.Grid.Layout
 		OutEdgeHub         = 6,
 		InEdgeHub          = 7,
 		SameLayerSpanBend  = 10,
+		SameLayerSourceBend = 8, // lead's choice: every reader treats 8 and 9 alike; source before target, as the hubs 6/7 and the borders 12/13 are
+		SameLayerTargetBend = 9, // lead's choice: every reader treats 8 and 9 alike; source before target, as the hubs 6/7 and the borders 12/13 are
 		GroupLeftBorder    = 12,
 		GroupRightBorder   = 13,
 		// The layering's names for the node types: 0 is a normal node, 1 a bend (a dummy node of a
@@ -69,5 +71,6 @@ namespace App.Grid.Layout
 		// 5 is a group node: GraphLayout's OrthogonalEdgeRouter.IsRegularNode (Normal or Group
 		// reserve minimum segment lengths) is SameLayerEdgeRouter.HasMinimumSegmentLength (0 or 5).
 		Group              = 5,
+		EdgeProxy          = 11, // lead's choice: of the kinds nothing else names, 8-10 are the same-layer bends; 11 has its own SpacingPolicy class, 14 is spaced as a normal node
 	}
 }
