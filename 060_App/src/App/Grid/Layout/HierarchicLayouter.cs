@@ -70,7 +70,7 @@ namespace App.Grid.Layout
 		{
 			this.ComponentLayouterEnabled = false;
 			this.layerer = new ComponentLayerer(new AcyclicLayerer());
-			this.sequencer = new BarycenterSequencer();
+			this.sequencer = new LayerOrderer();
 			this.nodePlacer = new LayerNodePlacer();
 			this.drawingDistanceCalculator = new SpacingPolicy();
 		}
@@ -232,12 +232,14 @@ namespace App.Grid.Layout
 			{
 				editor.CreateNormalEdgeDescriptor(cursor.Edge);
 			}
-			// The stages read these two without a null check; a flat graph without sequence
-			// constraints has null for both.
+			// The stages read these two without a null check; the grouping support is inactive
+			// without group providers, and a graph without sequence constraints has null for them.
 			bool groupingBound = graph.GetDataProvider(GroupingSupportDpKey) == null;
+			SwimLaneLayouter grouping = null;
 			if (groupingBound)
 			{
-				graph.SetDataProvider(GroupingSupportDpKey, ProviderFactory.Constant(null));
+				grouping = new SwimLaneLayouter(graph, lookup, laneDescriptors);
+				graph.SetDataProvider(GroupingSupportDpKey, ProviderFactory.Constant(grouping));
 			}
 			bool constraintsBound = graph.GetDataProvider(ConstraintSupportDpKey) == null;
 			if (constraintsBound)
@@ -326,6 +328,7 @@ namespace App.Grid.Layout
 				if (groupingBound)
 				{
 					graph.RemoveDataProvider(GroupingSupportDpKey);
+					grouping.Dispose();
 				}
 				if (constraintsBound)
 				{
@@ -504,156 +507,6 @@ namespace App.Grid.Layout
 				{
 					return this.groupId;
 				}
-			}
-		}
-
-		/// <summary>
-		/// Orders the nodes of each layer by the barycentre of their neighbours in the layer
-		/// above (sweeping down) and below (sweeping up), keeping the order with the fewest
-		/// crossings. Every edge must join neighbouring layers, downwards.
-		/// </summary>
-		internal class BarycenterSequencer : IRouteFinisher
-		{
-			private int rounds = 6;
-
-			public virtual int Rounds
-			{
-				get
-				{
-					return this.rounds;
-				}
-				set
-				{
-					this.rounds = value;
-				}
-			}
-
-			public virtual void Sequence(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup, IGraphEditor editor)
-			{
-				int count = layers.GetLayerCount();
-				List<Vertex>[] order = new List<Vertex>[count];
-				for (int i = 0; i < count; i++)
-				{
-					order[i] = new List<Vertex>(layers.GetLayer(i).List.ToArray2());
-				}
-				List<Vertex>[] best = Copy(order);
-				int bestCrossings = CountCrossings(order);
-				for (int round = 0; round < this.rounds && bestCrossings > 0; round++)
-				{
-					for (int i = 1; i < count; i++)
-					{
-						SortByBarycenter(order[i], order[i - 1], true);
-					}
-					for (int i = count - 2; i >= 0; i--)
-					{
-						SortByBarycenter(order[i], order[i + 1], false);
-					}
-					int crossings = CountCrossings(order);
-					if (crossings < bestCrossings)
-					{
-						bestCrossings = crossings;
-						best = Copy(order);
-					}
-				}
-				for (int i = 0; i < count; i++)
-				{
-					ObjectLinkedList sorted = new ObjectLinkedList();
-					foreach (Vertex node in best[i])
-					{
-						sorted.Add(node);
-					}
-					layers.GetLayer(i).ReorderTo(sorted);
-				}
-			}
-
-			private static List<Vertex>[] Copy(List<Vertex>[] order)
-			{
-				List<Vertex>[] copy = new List<Vertex>[order.Length];
-				for (int i = 0; i < order.Length; i++)
-				{
-					copy[i] = new List<Vertex>(order[i]);
-				}
-				return copy;
-			}
-
-			/// <summary>
-			/// A node without neighbours in the fixed layer keeps its place; ties keep their order.
-			/// </summary>
-			private static void SortByBarycenter(List<Vertex> layer, List<Vertex> fixedLayer, bool fromAbove)
-			{
-				Dictionary<Vertex, int> fixedPositions = Positions(fixedLayer);
-				double[] keys = new double[layer.Count];
-				for (int i = 0; i < layer.Count; i++)
-				{
-					Vertex node = layer[i];
-					double sum = 0.0;
-					int degree = 0;
-					for (Edge edge = fromAbove ? node.FirstInEdge : node.FirstOutEdge; edge != null; edge = fromAbove ? edge.NextInEdge : edge.NextOutEdge)
-					{
-						int position;
-						if (fixedPositions.TryGetValue(fromAbove ? edge.Source : edge.Target, out position))
-						{
-							sum += position;
-							degree++;
-						}
-					}
-					keys[i] = (degree > 0) ? (sum / degree) : i;
-				}
-				int[] indices = new int[layer.Count];
-				for (int i = 0; i < indices.Length; i++)
-				{
-					indices[i] = i;
-				}
-				Array.Sort(indices, (a, b) => (keys[a] != keys[b]) ? keys[a].CompareTo(keys[b]) : a.CompareTo(b));
-				Vertex[] sorted = new Vertex[layer.Count];
-				for (int i = 0; i < indices.Length; i++)
-				{
-					sorted[i] = layer[indices[i]];
-				}
-				layer.Clear();
-				layer.AddRange(sorted);
-			}
-
-			private static Dictionary<Vertex, int> Positions(List<Vertex> layer)
-			{
-				Dictionary<Vertex, int> positions = new Dictionary<Vertex, int>();
-				for (int i = 0; i < layer.Count; i++)
-				{
-					positions[layer[i]] = i;
-				}
-				return positions;
-			}
-
-			private static int CountCrossings(List<Vertex>[] order)
-			{
-				int crossings = 0;
-				for (int i = 0; i + 1 < order.Length; i++)
-				{
-					Dictionary<Vertex, int> lower = Positions(order[i + 1]);
-					List<int[]> ends = new List<int[]>();
-					for (int j = 0; j < order[i].Count; j++)
-					{
-						for (Edge edge = order[i][j].FirstOutEdge; edge != null; edge = edge.NextOutEdge)
-						{
-							int position;
-							if (lower.TryGetValue(edge.Target, out position))
-							{
-								ends.Add(new int[] { j, position });
-							}
-						}
-					}
-					for (int a = 0; a < ends.Count; a++)
-					{
-						for (int b = a + 1; b < ends.Count; b++)
-						{
-							if ((ends[a][0] - ends[b][0]) * (ends[a][1] - ends[b][1]) < 0)
-							{
-								crossings++;
-							}
-						}
-					}
-				}
-				return crossings;
 			}
 		}
 
