@@ -70,7 +70,7 @@ namespace App.Grid.Layout
 		{
 			this.ComponentLayouterEnabled = false;
 			this.layerer = new ComponentLayerer(new AcyclicLayerer());
-			this.sequencer = new BarycenterSequencer();
+			this.sequencer = new LayerOrderer();
 			this.nodePlacer = new LayerNodePlacer();
 			this.drawingDistanceCalculator = new SpacingPolicy();
 		}
@@ -193,6 +193,14 @@ namespace App.Grid.Layout
 			return new MementoRecorder(graph);
 		}
 
+		/// <summary>
+		/// Makes the incremental hints a caller binds to nodes under IncrementalHintsDpKey.
+		/// </summary>
+		public virtual IRouteScorer GetLayerHintProvider()
+		{
+			return new IncrementalHint2.Factory();
+		}
+
 		public override bool CanApplyLayout(LayoutGraph graph)
 		{
 			return true;
@@ -224,12 +232,14 @@ namespace App.Grid.Layout
 			{
 				editor.CreateNormalEdgeDescriptor(cursor.Edge);
 			}
-			// The stages read these two without a null check; a flat graph without sequence
-			// constraints has null for both.
+			// The stages read these two without a null check; the grouping support is inactive
+			// without group providers, and a graph without sequence constraints has null for them.
 			bool groupingBound = graph.GetDataProvider(GroupingSupportDpKey) == null;
+			SwimLaneLayouter grouping = null;
 			if (groupingBound)
 			{
-				graph.SetDataProvider(GroupingSupportDpKey, ProviderFactory.Constant(null));
+				grouping = new SwimLaneLayouter(graph, lookup, laneDescriptors);
+				graph.SetDataProvider(GroupingSupportDpKey, ProviderFactory.Constant(grouping));
 			}
 			bool constraintsBound = graph.GetDataProvider(ConstraintSupportDpKey) == null;
 			if (constraintsBound)
@@ -318,6 +328,7 @@ namespace App.Grid.Layout
 				if (groupingBound)
 				{
 					graph.RemoveDataProvider(GroupingSupportDpKey);
+					grouping.Dispose();
 				}
 				if (constraintsBound)
 				{
@@ -408,155 +419,94 @@ namespace App.Grid.Layout
 			{
 				this.Type = type;
 			}
+
+			/// <summary>
+			/// One hint type a method, in the order both are declared (the five types Bend
+			/// defines besides Invalid); the item is not kept.
+			/// </summary>
+			internal sealed class Factory : IRouteScorer
+			{
+				public object Evaluate(object item) => new IncrementalHint2(Bend.SameOrigin);
+
+				public object EvaluateSource(object item) => new IncrementalHint2(Bend.LessThan);
+
+				public object EvaluateTarget(object item) => new IncrementalHint2(Bend.TerminationSameOrigin);
+
+				public object EvaluateNode(object item) => new IncrementalHint2(Bend.TerminationLessThan);
+
+				public object EvaluateEdge(object item) => new IncrementalHint2(Bend.TerminationGreaterThan);
+			}
 		}
 
 		/// <summary>
-		/// Orders the nodes of each layer by the barycentre of their neighbours in the layer
-		/// above (sweeping down) and below (sweeping up), keeping the order with the fewest
-		/// crossings. Every edge must join neighbouring layers, downwards.
+		/// The descriptor of a group's border node in a layer (GroupBegin or GroupEnd): it belongs
+		/// to the group it borders, whose node is both its GroupNode and its AssociatedNode
+		/// (SwimLaneLayouter reads the one for the group's box and the other for its name).
 		/// </summary>
-		internal class BarycenterSequencer : IRouteFinisher
+		internal sealed class GroupBoundaryData : FeedbackEdgeReverser.LayoutNodeInfoBase
 		{
-			private int rounds = 6;
+			private readonly NodeKind kind;
 
-			public virtual int Rounds
+			private Vertex groupNode;
+
+			internal GroupBoundaryData(NodeKind kind, Vertex groupNode) : base(null, null)
+			{
+				this.kind = kind;
+				this.groupNode = groupNode;
+				this.SetGroupNode(groupNode);
+			}
+
+			public override NodeKind Type
 			{
 				get
 				{
-					return this.rounds;
-				}
-				set
-				{
-					this.rounds = value;
+					return this.kind;
 				}
 			}
 
-			public virtual void Sequence(LayoutGraph graph, ILayerCollection layers, INodeLookup lookup, IGraphEditor editor)
+			public override Vertex AssociatedNode
 			{
-				int count = layers.GetLayerCount();
-				List<Vertex>[] order = new List<Vertex>[count];
-				for (int i = 0; i < count; i++)
+				get
 				{
-					order[i] = new List<Vertex>(layers.GetLayer(i).List.ToArray2());
-				}
-				List<Vertex>[] best = Copy(order);
-				int bestCrossings = CountCrossings(order);
-				for (int round = 0; round < this.rounds && bestCrossings > 0; round++)
-				{
-					for (int i = 1; i < count; i++)
-					{
-						SortByBarycenter(order[i], order[i - 1], true);
-					}
-					for (int i = count - 2; i >= 0; i--)
-					{
-						SortByBarycenter(order[i], order[i + 1], false);
-					}
-					int crossings = CountCrossings(order);
-					if (crossings < bestCrossings)
-					{
-						bestCrossings = crossings;
-						best = Copy(order);
-					}
-				}
-				for (int i = 0; i < count; i++)
-				{
-					ObjectLinkedList sorted = new ObjectLinkedList();
-					foreach (Vertex node in best[i])
-					{
-						sorted.Add(node);
-					}
-					layers.GetLayer(i).ReorderTo(sorted);
+					return this.groupNode;
 				}
 			}
 
-			private static List<Vertex>[] Copy(List<Vertex>[] order)
+			public override void SetAssociatedNode(Vertex node)
 			{
-				List<Vertex>[] copy = new List<Vertex>[order.Length];
-				for (int i = 0; i < order.Length; i++)
-				{
-					copy[i] = new List<Vertex>(order[i]);
-				}
-				return copy;
+				this.groupNode = node;
+			}
+		}
+
+		/// <summary>
+		/// The descriptor of the proxy a group node gets in one of its layers for the edges at it
+		/// (GroupNodeProxy): its GroupNode is the group it stands for, and it keeps the
+		/// same-layer edges it takes over as a normal node does.
+		/// </summary>
+		internal sealed class GroupNodeData : FeedbackEdgeReverser.LayoutNodeInfo
+		{
+			private readonly object groupId;
+
+			internal GroupNodeData(Vertex groupNode, object groupId) : base(null, null, null)
+			{
+				this.groupId = groupId;
+				this.SetGroupNode(groupNode);
 			}
 
-			/// <summary>
-			/// A node without neighbours in the fixed layer keeps its place; ties keep their order.
-			/// </summary>
-			private static void SortByBarycenter(List<Vertex> layer, List<Vertex> fixedLayer, bool fromAbove)
+			public override NodeKind Type
 			{
-				Dictionary<Vertex, int> fixedPositions = Positions(fixedLayer);
-				double[] keys = new double[layer.Count];
-				for (int i = 0; i < layer.Count; i++)
+				get
 				{
-					Vertex node = layer[i];
-					double sum = 0.0;
-					int degree = 0;
-					for (Edge edge = fromAbove ? node.FirstInEdge : node.FirstOutEdge; edge != null; edge = fromAbove ? edge.NextInEdge : edge.NextOutEdge)
-					{
-						int position;
-						if (fixedPositions.TryGetValue(fromAbove ? edge.Source : edge.Target, out position))
-						{
-							sum += position;
-							degree++;
-						}
-					}
-					keys[i] = (degree > 0) ? (sum / degree) : i;
+					return NodeKind.GroupNodeProxy;
 				}
-				int[] indices = new int[layer.Count];
-				for (int i = 0; i < indices.Length; i++)
-				{
-					indices[i] = i;
-				}
-				Array.Sort(indices, (a, b) => (keys[a] != keys[b]) ? keys[a].CompareTo(keys[b]) : a.CompareTo(b));
-				Vertex[] sorted = new Vertex[layer.Count];
-				for (int i = 0; i < indices.Length; i++)
-				{
-					sorted[i] = layer[indices[i]];
-				}
-				layer.Clear();
-				layer.AddRange(sorted);
 			}
 
-			private static Dictionary<Vertex, int> Positions(List<Vertex> layer)
+			public override object GroupId
 			{
-				Dictionary<Vertex, int> positions = new Dictionary<Vertex, int>();
-				for (int i = 0; i < layer.Count; i++)
+				get
 				{
-					positions[layer[i]] = i;
+					return this.groupId;
 				}
-				return positions;
-			}
-
-			private static int CountCrossings(List<Vertex>[] order)
-			{
-				int crossings = 0;
-				for (int i = 0; i + 1 < order.Length; i++)
-				{
-					Dictionary<Vertex, int> lower = Positions(order[i + 1]);
-					List<int[]> ends = new List<int[]>();
-					for (int j = 0; j < order[i].Count; j++)
-					{
-						for (Edge edge = order[i][j].FirstOutEdge; edge != null; edge = edge.NextOutEdge)
-						{
-							int position;
-							if (lower.TryGetValue(edge.Target, out position))
-							{
-								ends.Add(new int[] { j, position });
-							}
-						}
-					}
-					for (int a = 0; a < ends.Count; a++)
-					{
-						for (int b = a + 1; b < ends.Count; b++)
-						{
-							if ((ends[a][0] - ends[b][0]) * (ends[a][1] - ends[b][1]) < 0)
-							{
-								crossings++;
-							}
-						}
-					}
-				}
-				return crossings;
 			}
 		}
 
