@@ -93,6 +93,8 @@ namespace Backend.Tests
             {
                 window.Dispose();
                 File.Delete(file);
+                // The closed window's lists stay subscribed to the next project's readiness.
+                typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
     }

@@ -37,8 +37,8 @@ namespace DatabaseConnection
 				ConnectionSettings loginInformation = loginNode.GetValue(0) as ConnectionSettings;
 
 				// With integrated security the user name is sent as null, which asks for the
-				// Windows login. The server node's setting keeps the user name in Password and the
-				// password in UserName (EditProjectForm's columns).
+				// Windows login. The login node's setting (the server's or the database's own)
+				// keeps the user name in Password and the password in UserName (EditProjectForm).
 				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.Password, loginInformation.UserName, -1));
                 sqlConnection.Open();
             }

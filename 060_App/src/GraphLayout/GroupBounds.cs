@@ -430,7 +430,9 @@ namespace GraphLayout
 		internal virtual ChainLink RouteLayer(ILayerList layer, ChainLink cell, App.Grid.Layout.IGraphEditor editor, HierarchyLayout root)
 		{
 			NodeList list = layer.List;
-			ChainLink first = cell;
+			// The begin node goes before the cell that follows the run, so it stays outside the
+			// begin nodes of nested groups whose runs start at the same cell.
+			ChainLink before = cell.GetNext();
 			ChainLink last = null;
 			while (cell != null)
 			{
@@ -462,7 +464,14 @@ namespace GraphLayout
 				Vertex end = editor.CreateGroupBorderNode(this.Node, layer, (sbyte)NodeKind.GroupEnd);
 				list.Remove(begin);
 				list.Remove(end);
-				list.InsertAfter(begin, first);
+				if (before != null)
+				{
+					list.InsertBefore(begin, before);
+				}
+				else
+				{
+					list.InsertAfter(begin, list.LastCell);
+				}
 				list.InsertBefore(end, last);
 			}
 			return cell;

@@ -33,10 +33,11 @@ namespace App.Grid.Layout
 		public static readonly object SwimLaneDescriptorDpKey = "y.layout.hierarchic.incremental.HierarchicLayouter.SWIMLANE_DESCRIPTOR_DPKEY";
 
 		/// <summary>
-		/// Bound to the graph during a run; its value (for the graph) is the grouping support, or
-		/// null for a graph without groups.
+		/// Bound to the graph during a run; its value (for the graph) is the grouping support (a
+		/// SwimLaneLayouter, inactive for a graph without groups). HierarchicalLayerer reads it
+		/// under this name.
 		/// </summary>
-		internal static readonly object GroupingSupportDpKey = "y.layout.hierarchic.incremental.HierarchicLayouter.GROUPING_SUPPORT_DPKEY";
+		internal static readonly object GroupingSupportDpKey = "groupingSupport";
 
 		/// <summary>
 		/// Bound to the graph during a run; its value (for the graph) is the sequence constraint
@@ -422,7 +423,8 @@ namespace App.Grid.Layout
 
 			/// <summary>
 			/// One hint type a method, in the order both are declared (the five types Bend
-			/// defines besides Invalid); the item is not kept.
+			/// defines besides Invalid); the item is not kept. A reading: nothing in the tree calls
+			/// these methods or IncrementalLayouter.CreateLayoutDataProvider to settle the pairing.
 			/// </summary>
 			internal sealed class Factory : IRouteScorer
 			{
