@@ -88,6 +88,7 @@ namespace App.Core
 			Controls.Add(warningBanner);
 			Controls.Add(toolStrip);
 			AppHost.ProjectChanged += OnProjectChanged;
+			workArea.GraphPanel.NodeContextMenu += OnNodeContextMenu;
 			Application.Idle += OnIdle;
 		}
 
@@ -296,6 +297,24 @@ namespace App.Core
 				barManager.Dispose();
 			}
 			base.Dispose(disposing);
+		}
+
+		/// <summary>
+		/// A right-click on a diagram node opens the diagram's context menu, as a right-click in
+		/// the object list does: a node not yet selected becomes the selection first.
+		/// </summary>
+		private void OnNodeContextMenu(object sender, App.Graph.NodeEdgesEventArgs e)
+		{
+			if (AppHost.Project == null)
+			{
+				return;
+			}
+			if (!e.Node.IsSelected)
+			{
+				AppHost.Project.Diagram.Controller.ClearSelection();
+				AppHost.Project.Diagram.Controller.SelectNodesByFilter(new object[] { e.Node }, SortColumn.Extended);
+			}
+			AppHost.Project.Diagram.ShowContextMenu();
 		}
 
 		private void OnProjectChanged(object sender, EventArgs e)
