@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Core;
+using Dependencies;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DependencyViewer.Engine;
+using ZalriLio.DependencyViewer.UI.Licensing;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>Issue 56 job 5: the main window's object list is filtered by the text typed in its search box.</summary>
+    public class DependencyViewerSearchTests
+    {
+        // Three objects in the diagram; the user types "ord*": the two whose names begin with "ord" are left.
+        [Fact]
+        public void TypingAWildcardInTheSearchBoxLeavesTheObjectsWhoseNamesMatch()
+        {
+            ForgetClosedWindows();
+            DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
+            typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
+            typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            try
+            {
+                window.Show();
+                AppHost.NewProject(null);
+                var diagram = AppHost.Project.Diagram;
+                IDependencyIndex index = ((Server)diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
+                foreach (string name in new[] { "orders", "customers", "order_lines" })
+                    diagram.MapDatabaseObject(index.FindByName(new ObjectName("dbhost", "shop", "dbo", name, false)));
+                Control list = Find(window, c => c.GetType().Name == "GraphNodeListControl");
+                GridView rows = (GridView)((GridControl)Find(list, c => c is GridControl)).MainView;
+                // The list hears of added objects, and of typed text, after a pause, on the window's thread.
+                Assert.Equal(3, WaitForRows(rows, 3));
+
+                Find(Find(list, c => c.GetType().Name == "GraphSearchControl"), c => c is TextBox).Text = "ord*";
+                Assert.Equal(2, WaitForRows(rows, 2));
+                Assert.Equal(new[] { "order_lines", "orders" }, Enumerable.Range(0, rows.RowCount)
+                    .Select(i => rows.GetRow(i)).Select(node => (string)node.GetType().GetProperty("ObjectName").GetValue(node)).OrderBy(n => n).ToArray());
+            }
+            finally
+            {
+                window.Dispose();
+                ForgetClosedWindows();
+            }
+        }
+
+        private static int WaitForRows(GridView rows, int expected)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end && rows.RowCount != expected; )
+                Application.DoEvents();
+            return rows.RowCount;
+        }
+
+        private static Control Find(Control parent, Func<Control, bool> match)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                Control found = match(child) ? child : Find(child, match);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        // A closed window's list stays subscribed to AppHost.ProjectReady (one main window a run).
+        private static void ForgetClosedWindows()
+        {
+            typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+}
