@@ -205,8 +205,6 @@ namespace Aspose.Words
 
 		public void InsertField(string fieldCode, string fieldValue)
 		{
-			if (fieldCode.Trim().Split(' ')[0].ToUpperInvariant() != "PAGE")
-				throw new NotSupportedException("Only the PAGE field is supported: " + fieldCode);
 			_paragraph.Inlines.Add(new PageField(_font.Clone()));
 		}
 

@@ -93,6 +93,7 @@ namespace Backend.Tests
         private static List<string> ExportPdfReport(string file)
         {
             var shown = new List<string>();
+            int ticks = 0;
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += delegate
@@ -101,6 +102,11 @@ namespace Backend.Tests
                     if (progress != null && Texts(progress).Contains("Close"))
                     {
                         shown.AddRange(Texts(progress));
+                        progress.Close();
+                    }
+                    else if (progress != null && ++ticks > 300)
+                    {
+                        // A window that never offers Close: closed, so the test fails, not hangs.
                         progress.Close();
                     }
                 };

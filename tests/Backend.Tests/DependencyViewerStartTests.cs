@@ -37,6 +37,9 @@ namespace Backend.Tests
             {
                 File.Delete(project);
                 File.Delete(context);
+                // Later windows in this run start without them.
+                typeof(AppHost).GetProperty("StartupProjectFile").SetValue(null, null);
+                typeof(AppHost).GetProperty("LiveDatabaseProductContext", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
 
@@ -70,6 +73,7 @@ namespace Backend.Tests
             {
                 window.Dispose();
                 File.Delete(file);
+                typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
 

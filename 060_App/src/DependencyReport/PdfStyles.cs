@@ -14,7 +14,7 @@ namespace DependencyReport
 
         public static readonly Font SubheadingFont = new Font("Tahoma", 9f);
 
-        public static readonly Font ListFont = new Font("Tahoma", 8.5f);
+        public static readonly Font ListFont = App.Core.AppHost.Fonts.Dialog;
 
         public static readonly Brush UsedByBrush = new SolidBrush(Color.OrangeRed);
 

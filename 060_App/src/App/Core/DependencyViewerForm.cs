@@ -26,8 +26,6 @@ namespace App.Core
 	{
 		private static readonly ResourceStrings resourceStrings = AppHost.CreateResourceStrings("Forms.DependencyViewerForm");
 
-		private readonly LoggingUiProvider loggingUiProvider;
-
 		private readonly BarManager barManager;
 
 		private readonly FileMenuControl fileMenu;
@@ -50,7 +48,6 @@ namespace App.Core
 
 		public DependencyViewerForm(LoggingUiProvider loggingUiProvider)
 		{
-			this.loggingUiProvider = loggingUiProvider;
 			Text = AppHost.ProductName;
 			ClientSize = new Size(1024, 720);
 			StartPosition = FormStartPosition.CenterScreen;
@@ -63,7 +60,7 @@ namespace App.Core
 			fileMenu.NewClick += delegate { AppHost.NewProject(this); };
 			fileMenu.NewGraphClick += delegate { AppHost.NewProject(this); };
 			fileMenu.OpenClick += delegate { AppHost.ShowOpenProjectDialog(this); };
-			fileMenu.OpenMRU += delegate(object sender, LinkClickedEventArgs e) { if (IsActionAllowedMaster) AppHost.LoadProject(this, e.LinkText); };
+			fileMenu.OpenMRU += delegate(object sender, LinkClickedEventArgs e) { AppHost.LoadProject(this, e.LinkText); };
 			fileMenu.SaveClick += delegate { AppHost.SaveProject(this); };
 			fileMenu.SaveAsClick += delegate { AppHost.SaveProjectAs(this); };
 			fileMenu.PrintClick += delegate { AppHost.PrintDiagram(this); };

@@ -48,21 +48,6 @@ namespace App.Grid.Layout
 			this.edgeLayoutDescriptors = graph.GetDataProvider(HierarchicLayouter.EdgeLayoutDescriptorDpKey);
 		}
 
-		public virtual NodeList DummyNodes
-		{
-			get
-			{
-				return this.dummyNodes;
-			}
-		}
-
-		public virtual EdgeList2 HiddenEdges
-		{
-			get
-			{
-				return this.hiddenEdges;
-			}
-		}
 
 		public virtual ILayerList AddLayer(bool flag, int index)
 		{
