@@ -6,6 +6,7 @@ using App.ProjectDialogs;
 using ns12;
 using Settings;
 using ZalriLio.DependencyViewer.UI.Licensing;
+using ZalriLio.DependencyViewer.UsageReporting;
 using Xunit;
 
 namespace Backend.Tests
@@ -57,6 +58,7 @@ namespace Backend.Tests
         private static DependencyViewerForm StartWithANewProject()
         {
             ForgetClosedWindows();
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));

@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DependencyViewer.UI.Licensing;
+using ZalriLio.DependencyViewer.UsageReporting;
 using Xunit;
 
 namespace Backend.Tests
@@ -21,6 +22,7 @@ namespace Backend.Tests
         public void TypingAWildcardInTheSearchBoxLeavesTheObjectsWhoseNamesMatch()
         {
             ForgetClosedWindows();
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));

@@ -4,6 +4,7 @@ using App.Core;
 using App.ProjectDialogs;
 using DependencyTracker.Core;
 using ZalriLio.DependencyViewer.UI.Licensing;
+using ZalriLio.DependencyViewer.UsageReporting;
 using Xunit;
 
 namespace Backend.Tests
@@ -48,6 +49,7 @@ namespace Backend.Tests
         [Fact]
         public void ANewProjectSavedToItsFileOpensAgainWithItsOptions()
         {
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
@@ -82,6 +84,7 @@ namespace Backend.Tests
         [Fact]
         public void AFileThatIsNoProjectFailsToOpenAsAProjectError()
         {
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             string file = Path.GetTempFileName();
