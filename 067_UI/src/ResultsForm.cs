@@ -586,6 +586,7 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
                 mSelectedRowCount++;
             else
                 mSelectedRowCount--;
+            OnDataChanged();
         }
     }
 

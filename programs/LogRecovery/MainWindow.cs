@@ -129,6 +129,7 @@ namespace LogRecovery
         {
             using (BackupFilesDialog dialog = new BackupFilesDialog())
             {
+                dialog.Chooser.SetBackupFiles(m_Project.BackupFiles);
                 dialog.ShowDialog(this);
             }
         }
@@ -147,8 +148,8 @@ namespace LogRecovery
         }
 
         /// <summary>
-        /// Searches the shown log operations' tables and values; the matches are ticked as found and
-        /// the first is shown.
+        /// Searches the shown log operations' tables and values; the matches are flagged as found
+        /// (UserFindSelected) and ticked, the ticked count is taken again, and the first is shown.
         /// </summary>
         internal int Find(string text)
         {
@@ -156,7 +157,7 @@ namespace LogRecovery
                 return 0;
             Finder finder = new Finder();
             LogEntryExtract first = null;
-            finder.MatchFound += delegate(object sender, FindEventArgs e) { if (first == null) first = e.Extract; };
+            finder.MatchFound += delegate(object sender, FindEventArgs e) { if (first == null) first = e.Extract; e.Extract.UserSelected = true; };
             try
             {
                 m_Results.Engine.ClearUserFindSelectedFlags();
@@ -167,7 +168,7 @@ namespace LogRecovery
                 RescueUtilities.ShowError(ex);
                 return 0;
             }
-            m_Results.RefreshDisplay();
+            m_Results.ApplyExtracts(m_Results.Engine, m_Results.Extracts, false);
             if (first != null)
             {
                 // NavigateToExtract only brings the row into view and raises no row change: the

@@ -4,20 +4,23 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using ZalriLio.LogRescue.Backup;
 using ZalriLio.LogRescue.UI;
 using ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer;
 using ZalriLio.LogRescue.Scripting;
 using ZalriLio.SQL.Shared;
 using MainWindow = LogRecoveryProgram::LogRecovery.MainWindow;
 using LogEntriesFile = LogRecoveryProgram::LogRecovery.LogEntriesFile;
+using BackupFilesDialog = LogRecoveryProgram::LogRecovery.BackupFilesDialog;
 
 namespace Backend.Tests
 {
     /// <summary>
     /// The log recovery program's main window (programs/LogRecovery) over an entries file made here:
-    /// the results view shows and ticks the log operations (job 1), the selected operation's values
-    /// are compared (job 3), the undo wizard waits for a ticked operation (job 4), the search marks
-    /// the matches (job 5).
+    /// the results view shows and ticks the log operations, the status bar counting the ticked ones
+    /// (job 1), the selected operation's values are compared (job 3), the undo wizard waits for a
+    /// ticked operation (job 4), the search ticks the matches (job 5), the backup files chosen are
+    /// kept in the project (job 6), Help > About shows the about box.
     /// </summary>
     public class LogRecoveryWindowTests : IDisposable
     {
@@ -51,6 +54,7 @@ namespace Backend.Tests
                 window.Results.CheckAllRows();
                 Assert.Equal(3, window.Results.SelectedCount);
                 Assert.True(window.Results.Extracts[2].UserSelected);
+                Assert.Equal("3 log operations, 3 ticked", window.Controls.OfType<StatusStrip>().Single().Items[0].Text);
             }
         }
 
@@ -155,7 +159,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 5: the search finds the operations whose values hold the text, in any case, and marks them.
+        /// Job 5: the search finds the operations whose values hold the text, in any case, and ticks them.
         /// </summary>
         [Fact]
         public void FindMarksTheOperationsHoldingTheText()
@@ -169,6 +173,86 @@ namespace Backend.Tests
                 Assert.False(window.Results.Extracts[1].UserFindSelected);
                 Assert.True(window.Results.Extracts[2].UserFindSelected);
                 Assert.Same(window.Results.Extracts[0], window.Entry.Extract);
+                Assert.True(window.Results.Extracts[2].UserSelected);
+                Assert.False(window.Results.Extracts[1].UserSelected);
+                Assert.Equal(2, window.Results.SelectedCount);
+            }
+        }
+
+        /// <summary>
+        /// Job 6: the backup files chosen in File > Backup Files are the project's, so Save Project
+        /// writes them and, once the project is opened again, Backup Files lists them.
+        /// </summary>
+        [Fact]
+        public void BackupFilesChosenAreSavedWithTheProjectAndListedWhenItIsOpened()
+        {
+            string project = Path.ChangeExtension(m_File, ".slr");
+            string[] chosen = { Path.ChangeExtension(m_File, ".sqb"), Path.ChangeExtension(m_File, ".trn") };
+            string[] listed = null;
+            try
+            {
+                using (var window = new MainWindow(null))
+                {
+                    window.Show();
+                    WhileShown<BackupFilesDialog>(MenuItem(window, 0, "&Backup Files..."), dialog =>
+                    {
+                        foreach (string file in chosen)
+                            dialog.Chooser.GetBackupFiles().Add(new BackupFile(file));
+                    });
+                    window.Project.Filename = project;
+                    Assert.True(ProjectFileService.SaveProject(window, window.Project, "Save Project", false));
+                    Assert.NotNull(window.OpenProject(project));
+                    WhileShown<BackupFilesDialog>(MenuItem(window, 0, "&Backup Files..."), dialog =>
+                        listed = dialog.Chooser.GetBackupFiles().Cast<BackupFile>().Select(f => f.Filename).ToArray());
+                }
+                Assert.Equal(chosen, listed);
+            }
+            finally
+            {
+                File.Delete(project);
+            }
+        }
+
+        /// <summary>
+        /// Help > About shows the about box, laid out by its .resx.
+        /// </summary>
+        [Fact]
+        public void HelpAboutShowsTheAboutBox()
+        {
+            string title = null;
+            using (var window = new MainWindow(null))
+            {
+                window.Show();
+                WhileShown<AboutBox>(MenuItem(window, 2, "&About"), about => title = about.Text);
+            }
+            Assert.Equal("About", title);
+        }
+
+        private static ToolStripItem MenuItem(MainWindow window, int menu, string text)
+        {
+            return ((ToolStripMenuItem)window.MainMenuStrip.Items[menu]).DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == text);
+        }
+
+        /// <summary>
+        /// Clicks the menu item, which shows a dialog of type T; once the dialog is up it is handed to
+        /// look, then closed.
+        /// </summary>
+        private static void WhileShown<T>(ToolStripItem item, Action<T> look) where T : Form
+        {
+            using (var timer = new Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += delegate
+                {
+                    T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    look(dialog);
+                    dialog.Close();
+                };
+                timer.Start();
+                item.PerformClick();
             }
         }
     }
