@@ -24,10 +24,12 @@ namespace EditorAddinHost
 {
     internal static class Program
     {
-        // Usage: EditorAddinHost.exe [--ide] <script.sql> ["<menu caption to run>"]
+        // Usage: EditorAddinHost.exe [--ide] <script.sql> ["<menu caption to run>"], or --package (PackageMode)
         [STAThread]
         private static int Main(string[] args)
         {
+            if (args.FirstOrDefault() == "--package")
+                return PackageMode.Run(args.Skip(1).ToArray());
             var ide = args.FirstOrDefault() == "--ide";
             args = args.Skip(ide ? 1 : 0).ToArray();
             if (args.Length < 1 || !File.Exists(args[0]))

@@ -13,6 +13,17 @@ using ZalriLio.SharedSSMS.ObjectExplorer.NodeSelection;
 using ZalriLio.SharedSSMS.ObjectExplorer;
 using ZalriLio.SharedSSMS.Util;
 using ZalriLio.SharedSSMS.VersionSpecific;
+using ZalriLio.SqlPrompt.Core.Licensing;
+using ZalriLio.SqlPrompt.Metadata.Commands;
+using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Metadata.Options;
+using ZalriLio.SqlPrompt.Shell.Api;
+using ZalriLio.SQLPrompt.CommonPackageCommands;
+using ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands;
+using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
+using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
+using ZalriLio.SQLPrompt.CommonUI.Plugins.Services;
+using ZalriLio.SQLPrompt.UsageReporting.UsageData.Capabilities;
 
 namespace Backend.Tests
 {
@@ -117,6 +128,136 @@ namespace Backend.Tests
             Assert.Equal("Server/Databases/Database/UserTables/Table", node.Path);
             Assert.Equal("Table", node.Type);
             Assert.Equal("Sales", ((IObjectExplorerNodeWithAssociatedConnection)node).ConnectionProperties.DatabaseName);
+        }
+    }
+
+    /// <summary>
+    /// The studio package (053's SqlPromptPackage): started as the studio starts it, with the studio's
+    /// services handed in; the licence stand-in refuses.
+    /// </summary>
+    public class PromptPackageStartTests
+    {
+        private sealed class NoServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider
+        {
+            public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject) { ppvObject = IntPtr.Zero; return -2147467262; }
+        }
+
+        private sealed class Studio : Ninject.Modules.NinjectModule
+        {
+            public readonly System.ComponentModel.Design.MenuCommandService Menu = new System.ComponentModel.Design.MenuCommandService(new System.ComponentModel.Design.ServiceContainer());
+            public readonly List<string> QueryWindows = new List<string>();
+            public override void Load()
+            {
+                Bind<System.ComponentModel.Design.IMenuCommandService>().ToConstant(Menu);
+                Bind<IResultsWindow>().ToConstant(new Grid());
+                Bind<IQueryWindowFactory>().ToConstant(new Windows(QueryWindows));
+                Bind<IDteAddinServices>().ToConstant((IDteAddinServices)null);
+                Bind<IDTECommandExecutor>().ToConstant((IDTECommandExecutor)null);
+            }
+        }
+
+        private sealed class Windows : IQueryWindowFactory
+        {
+            private readonly List<string> m_Scripts;
+            public Windows(List<string> scripts) { m_Scripts = scripts; }
+            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => m_Scripts.Add(initialScript);
+        }
+
+        private sealed class Licensed : ILicensingStatus
+        {
+            public event Action LicenseChanged { add { } remove { } }
+            public bool IsEnabled => true;
+            public bool IsActivated => true;
+            public Edition Edition => Edition.Full;
+        }
+
+        private sealed class Grid : IResultsWindow
+        {
+            public ConnectionProperties GetConnectionProperties() => null;
+            public IEnumerable<ResultsGridSelection> GetSelections()
+            {
+                var schema = new System.Data.DataTable();
+                foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
+                    schema.Columns.Add(name, typeof(string));
+                foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
+                    schema.Columns.Add(name, typeof(int));
+                schema.Rows.Add("Id", "int", 4, 10, 0);
+                yield return new ResultsGridSelection(1, 1, 1, 2, new[] { 0 }, schema, (column, row) => new ResultsGridCell(column, row) { CellData = (int)row * 10 });
+            }
+        }
+
+        private static (SqlPromptPackage, Studio, CommandIdFactory) Start()
+        {
+            var studio = new Studio();
+            var package = new SqlPromptPackage(studio);
+            ((Microsoft.VisualStudio.Shell.Interop.IVsPackage)package).SetSite(new NoServices());
+            return (package, studio, new CommandIdFactory(new PackageGuids()));
+        }
+
+        private static bool Visible(System.ComponentModel.Design.MenuCommand command) => (command.OleStatus & 0x10) == 0 && command.Visible;
+
+        [Fact]
+        public void StartAddsEachCommandToTheStudiosMenuAndTheLicenceHidesTheGatedOnes()
+        {
+            var (_, studio, ids) = Start();
+            Assert.True(Visible(studio.Menu.FindCommand(ids.ExpiredMenu)));
+            Assert.False(Visible(studio.Menu.FindCommand(ids.Menu)));
+            Assert.False(Visible(studio.Menu.FindCommand(ids.CopyAsInClause)));
+            Assert.NotNull(studio.Menu.FindCommand(ids.ScriptAsInsert));
+            Assert.True(Visible(studio.Menu.FindCommand(ids.ForCommonCommand(CommonCommandNames.ShowCheckForUpdates))));
+        }
+
+        [Fact]
+        public void VerboseLoggingFromThePackageIsTickedOnceRun()
+        {
+            var (_, studio, ids) = Start();
+            var command = studio.Menu.FindCommand(ids.ForCommonCommand(CommonCommandNames.VerboseLogging));
+            var was = (command.OleStatus & 4) != 0;
+            command.Invoke();
+            try
+            {
+                Assert.Equal(!was, (command.OleStatus & 4) != 0);
+            }
+            finally
+            {
+                if ((command.OleStatus & 4) != 0 != was)
+                    command.Invoke();
+            }
+        }
+
+        [Fact]
+        public void CheckForUpdatesFromThePackageShowsTheUpdatePopup()
+        {
+            var (_, studio, ids) = Start();
+            studio.Menu.FindCommand(ids.ForCommonCommand(CommonCommandNames.ShowCheckForUpdates)).Invoke();
+            var popup = Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.Text == "SQL Prompt - Check for Updates");
+            Assert.NotNull(popup);
+            popup.Close();
+        }
+
+        [Fact]
+        public void AStyleSlotSetsTheActiveStyle()
+        {
+            var (package, studio, ids) = Start();
+            var slot = studio.Menu.FindCommand(ids.ForFormattingMenu(1));
+            Assert.True(Visible(slot));
+            slot.Invoke();
+            Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
+        }
+
+        [Fact]
+        public void BehindTheLicenceAGridIsCopiedAsAnInClauseAndScriptedAsInserts()
+        {
+            var scripts = new List<string>();
+            var options = new PackageOptions(ZalriLio.SqlPrompt.Options.SqlPromptOptions.Load(), new Licensed());
+            var copy = new OleCommandCopyAsInClause(options, new Grid(), new PackageGuids());
+            var insert = new OleCommandScriptAsInsert(options, new Windows(scripts), new Grid(), null, new PackageGuids(), new CapabilityUsagePersister());
+            Assert.True(Visible(copy) && Visible(insert));
+            copy.Invoke();
+            insert.Invoke();
+            var nl = Environment.NewLine;
+            Assert.Equal("IN" + nl + "(" + nl + "10," + nl + "20" + nl + ")" + nl, Clipboard.GetText());
+            Assert.Contains("INSERT", Assert.Single(scripts));
         }
     }
 }

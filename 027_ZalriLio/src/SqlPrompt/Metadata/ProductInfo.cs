@@ -27,11 +27,15 @@ namespace ZalriLio.SqlPrompt.Metadata
             }
         }
 
+        /// <summary>
+        /// The add-in's name as its settings and log folders spell it ("SQL Prompt 9"); the library
+        /// holds several products and carries no AssemblyProduct of its own.
+        /// </summary>
         public static string ProductName
         {
             get
             {
-                return GetAttribute<AssemblyProductAttribute>().Product;
+                return "SQL Prompt";
             }
         }
 
