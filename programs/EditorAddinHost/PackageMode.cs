@@ -1,7 +1,7 @@
 // The host's --package mode: what the management studio does for the add-in's package. It hands the
 // package its services (a menu command service, a query window factory, the results grid of the rows
 // given, the add-in's DTE services as the older entry gives them, a command executor), loads it
-// (SetSite), lists the visible commands with their ids and runs the one named by id or caption.
+// (Initialize, as SetSite does), lists the visible commands with their ids and runs the one named by id or caption.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
@@ -46,7 +46,9 @@ namespace EditorAddinHost
 
             var studio = new Studio(new GridResults(grid), connect);
             var package = new SqlPromptPackage(studio);
-            ((IVsPackage)package).SetSite(Fake.Of<Microsoft.VisualStudio.OLE.Interop.IServiceProvider>((name, a) => { a[2] = IntPtr.Zero; return -2147467262; }));
+            // The studio's SetSite first sets the shell's global provider, which asks WPF's dispatcher (Mono has no
+            // WPF); the host then calls the Initialize SetSite would call.
+            typeof(Package).GetMethod("Initialize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(package, null);
 
             var names = typeof(IPackageGuids).GetProperties().ToDictionary(p => (Guid)p.GetValue(package.Kernel.Get<IPackageGuids>()), p => p.Name.Replace("SQLPrompt", "").Replace("Guid", ""));
             string Id(MenuCommand c) => names[c.CommandID.Guid] + ":" + c.CommandID.ID;

@@ -15,7 +15,6 @@ using ZalriLio.SharedSSMS.Util;
 using ZalriLio.SharedSSMS.VersionSpecific;
 using ZalriLio.SqlPrompt.Core.Licensing;
 using ZalriLio.SqlPrompt.Metadata.Commands;
-using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SQLPrompt.CommonPackageCommands;
@@ -137,11 +136,6 @@ namespace Backend.Tests
     /// </summary>
     public class PromptPackageStartTests
     {
-        private sealed class NoServices : Microsoft.VisualStudio.OLE.Interop.IServiceProvider
-        {
-            public int QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject) { ppvObject = IntPtr.Zero; return -2147467262; }
-        }
-
         private sealed class Studio : Ninject.Modules.NinjectModule
         {
             public readonly System.ComponentModel.Design.MenuCommandService Menu = new System.ComponentModel.Design.MenuCommandService(new System.ComponentModel.Design.ServiceContainer());
@@ -160,7 +154,7 @@ namespace Backend.Tests
         {
             private readonly List<string> m_Scripts;
             public Windows(List<string> scripts) { m_Scripts = scripts; }
-            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => m_Scripts.Add(initialScript);
+            public void OpenNewQueryWindow(string initialScript, string title, ZalriLio.SqlPrompt.Metadata.Engine.ConnectionProperties connectionProperties) => m_Scripts.Add(initialScript);
         }
 
         private sealed class Licensed : ILicensingStatus
@@ -173,7 +167,7 @@ namespace Backend.Tests
 
         private sealed class Grid : IResultsWindow
         {
-            public ConnectionProperties GetConnectionProperties() => null;
+            public ZalriLio.SqlPrompt.Metadata.Engine.ConnectionProperties GetConnectionProperties() => null;
             public IEnumerable<ResultsGridSelection> GetSelections()
             {
                 var schema = new System.Data.DataTable();
@@ -190,7 +184,7 @@ namespace Backend.Tests
         {
             var studio = new Studio();
             var package = new SqlPromptPackage(studio);
-            ((Microsoft.VisualStudio.Shell.Interop.IVsPackage)package).SetSite(new NoServices());
+            typeof(Microsoft.VisualStudio.Shell.Package).GetMethod("Initialize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(package, null);
             return (package, studio, new CommandIdFactory(new PackageGuids()));
         }
 
@@ -242,7 +236,7 @@ namespace Backend.Tests
             var slot = studio.Menu.FindCommand(ids.ForFormattingMenu(1));
             Assert.True(Visible(slot));
             slot.Invoke();
-            Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
+            Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<global::Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
         }
 
         [Fact]
