@@ -205,7 +205,7 @@ namespace ZalriLio.DalbeBex.Engine
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();
-            regions.Add(new Region("Foreign key", "ALTER TABLE " + DefinedTable.FullyQualifiedName +
+            regions.Add(new Region("Foreign key " + Name, "ALTER TABLE " + DefinedTable.FullyQualifiedName +
                 (NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + GetSQL(options, true) + "\r\nGO\r\n"));
             return regions;
         }

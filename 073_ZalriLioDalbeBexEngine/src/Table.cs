@@ -219,6 +219,9 @@ namespace ZalriLio.DalbeBex.Engine
                 regions.Add(new Region("Index " + index.Name, index.GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
             foreach (var key in ForeignKeys)
                 regions.AddRange(key.ScriptObject(sqlSetOptions, options, targetFeatures));
+            foreach (var check in CheckConstraints)
+                regions.Add(new Region("Check constraint " + check.Name, "ALTER TABLE " + FullyQualifiedName +
+                    (check.NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + check.GetSQL(options, true) + "\r\nGO\r\n"));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);

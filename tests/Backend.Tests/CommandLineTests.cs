@@ -244,7 +244,7 @@ namespace Backend.Tests
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
                 Exception failure = null;
                 Console.SetOut(output);
-                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/exclude:missing") })
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/exclude:missing", "/verbose") })
                 {
                     controller.AddTasks(1 | 2 | 4 | 16 | 32);
                     Assert.Equal(ZalriLio.Shared.Utils.ProgressTasks.ProgressExecResult.Completed, controller.RunPendingTasks((sender, e) => failure = e.WorkerException));
@@ -255,6 +255,8 @@ namespace Backend.Tests
                     Assert.False(controller.Differences.Single(d => d.Name == "[dbo].[Customers]").Selected);
                 }
                 Assert.Contains(output.ToString().Split('\n'), line => line.Contains("[dbo].[Orders]") && line.Contains("<>  <>"));
+                // /verbose prints each differing line too.
+                Assert.Contains(output.ToString().Split('\n'), line => line.StartsWith(">> ") && line.Contains("[total]"));
                 // A snapshot of shop2 compares as shop2 does; a snapshot file that is not there ends the run.
                 var snapshot = Path.Combine(root, "shop2.snp");
                 new SnapshotDataSourceCreator().SaveSnapshot(snapshot, new FolderDataSource(Path.Combine(root, "shop2")), ZalriLio.DalbeBex.Engine.Options.Default);
@@ -280,6 +282,7 @@ namespace Backend.Tests
             {
                 Console.SetOut(console);
                 ExitCode.ResetLock();
+                ZalriLio.Shared.Utils.CommandLine.CommandLine.OperationMode = OperationMode.Normal;
                 Directory.Delete(root, true);
             }
         }

@@ -51,6 +51,7 @@ namespace Backend.Tests
         public void Dispose()
         {
             ExitCode.ResetLock();
+            ZalriLio.Shared.Utils.CommandLine.CommandLine.OperationMode = OperationMode.Normal;
             Directory.Delete(root, true);
         }
 
@@ -250,6 +251,41 @@ namespace Backend.Tests
                 Assert.Single(controller.GetUserActionWarnings());
             }
             Assert.Equal(ExitCodes.NoInput, Run("/project:" + In("none.sdc")));
+        }
+
+        /// <summary>Job 5: a project's folders are named as the switches name them, so /project with
+        /// /scriptfile writes the script and /export heads the summary with the folder's name.</summary>
+        [Fact]
+        public void AProjectWritesTheScriptAndCsvAsTheSwitchesDo()
+        {
+            var file = In("shop.sdc");
+            ProjectFileHelper.SaveProjectToPath(new ZalriLio.DalbeBex.Engine.Project
+            {
+                DataSource1 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop1")),
+                DataSource2 = new ZalriLio.DalbeBex.Engine.FolderDataSource(In("shop2"))
+            }, file);
+            Assert.Equal(ExitCodes.OK, Run("/project:" + file, "/scriptfile:" + In("sync.sql")));
+            Assert.Contains("UPDATE [dbo].[Customers] SET [Name]=N'Bo' WHERE [ID] = 2", File.ReadAllText(In("sync.sql")));
+            var export = Directory.CreateDirectory(In("export")).FullName;
+            Assert.Equal(ExitCodes.OK, Run("/project:" + file, "/export:" + export));
+            Assert.Contains("\"shop1 Only\"", File.ReadLines(Path.Combine(export, "Summary.csv")).First());
+        }
+
+        /// <summary>Job 2b: /exportidenticaltables exports identical data instead of ending with exit 63.</summary>
+        [Fact]
+        public void IdenticalTablesAreExportedWhenAsked()
+        {
+            var export = Directory.CreateDirectory(In("export")).FullName;
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop1"), "/export:" + export, "/exportidenticaltables"));
+            Assert.Contains("\"Customers\"", File.ReadAllLines(Path.Combine(export, "Summary.csv"))[1]);
+        }
+
+        /// <summary>Job 1b: /verbose is a switch of the program and prints what only verbose prints.</summary>
+        [Fact]
+        public void VerbosePrintsMore()
+        {
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2"), "/verbose"));
+            Assert.Contains(Lines, l => l.Trim() == "OK");
         }
 
         /// <summary>Job 4 with /synchronize: a scripts folder target takes the rows into its data file

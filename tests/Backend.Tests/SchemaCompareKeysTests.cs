@@ -31,6 +31,10 @@ namespace Backend.Tests
         private const string OrdersForeignKey =
             "ALTER TABLE [dbo].[Orders] WITH NOCHECK ADD CONSTRAINT [FK_Orders_Customers] FOREIGN KEY ([CustomerID]) REFERENCES [dbo].[Customers] ([CustomerID]) ON DELETE CASCADE\nGO\n";
 
+        private const string Checks =
+            "CREATE TABLE dbo.Items (ItemID INT NOT NULL CHECK (ItemID > 0), Price MONEY NULL, CONSTRAINT CK_Items_Price CHECK (Price >= 0))\nGO\n" +
+            "ALTER TABLE [dbo].[Orders] WITH NOCHECK ADD CONSTRAINT [CK_Orders_Total] CHECK ([Total] >= 0)\nGO\n";
+
         [Fact]
         public void KeysDeclaredInlineAtTableLevelAndByAlterTableAreRegistered()
         {
@@ -70,7 +74,7 @@ namespace Backend.Tests
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
-                RegisterFolder(Path.Combine(root, "shop1"), Customers + Orders + OrdersForeignKey).Dispose();
+                RegisterFolder(Path.Combine(root, "shop1"), Customers + Orders + OrdersForeignKey + Checks).Dispose();
                 RegisterFolder(Path.Combine(root, "shop2"), Customers + Orders).Dispose();
                 var script = Path.Combine(root, "sync.sql");
                 foreach (var switches in new[] { "/scriptfile:" + script, "/synchronize" })
@@ -103,12 +107,13 @@ namespace Backend.Tests
             var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
-                using (var database = RegisterFolder(Path.Combine(root, "shop"), Customers + Orders + OrdersForeignKey))
+                using (var database = RegisterFolder(Path.Combine(root, "shop"), Customers + Orders + OrdersForeignKey + Checks))
                 {
                     database.SaveToFolder(Path.Combine(root, "saved"));
                     using (var saved = RegisterFolder(Path.Combine(root, "saved"), null))
                     {
                         Assert.Equal(2, saved.ForeignKeys.Count);
+                        Assert.Equal(3, saved.Tables.Sum(t => t.CheckConstraints.Count));
                         Assert.All(database.CompareWith(saved), d => Assert.Equal(DifferenceType.Equal, d.Type));
                     }
                 }
@@ -149,6 +154,32 @@ namespace Backend.Tests
             finally
             {
                 Console.SetOut(console);
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void TheReportPairsEachForeignKeyWithItsOwn()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            const string invoicesKey = "ALTER TABLE [dbo].[Orders] ADD CONSTRAINT [FK_Orders_Invoices] FOREIGN KEY ([OrderID]) REFERENCES [dbo].[Invoices] ([InvoiceID])\nGO\n";
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), Customers + Orders + OrdersForeignKey + invoicesKey).Dispose();
+                RegisterFolder(Path.Combine(root, "shop2"), Customers + Orders + invoicesKey).Dispose();
+                var report = Path.Combine(root, "report.xml");
+                using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/report:" + report) })
+                {
+                    controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                    controller.RunPendingTasks(null);
+                    controller.RunComparison();
+                }
+                Assert.Contains(System.Xml.Linq.XDocument.Load(report).Descendants("line"),
+                    l => l.Element("left").Value.Contains("[FK_Orders_Invoices]") && l.Element("right").Value.Contains("[FK_Orders_Invoices]"));
+            }
+            finally
+            {
                 ExitCode.ResetLock();
                 Directory.Delete(root, true);
             }

@@ -151,9 +151,13 @@ namespace ZalriLio.SQLToolsCommandLine
                 try
                 {
                     var loaded = CompareHelpers.LoadProject(projectFile);
-                    // A saved folder is read with its database information, as a folder named by a switch is.
+                    // A saved folder is read with its database information and named, as a folder named by a switch is.
                     foreach (var folder in new[] { loaded.DataSource1, loaded.DataSource2 }.OfType<FolderDataSource>())
+                    {
                         folder.RefreshFromPath();
+                        folder.DatabaseName = new System.IO.DirectoryInfo(folder.Path).Name;
+                        folder.ServerName = folder.Path;
+                    }
                     return loaded;
                 }
                 catch (System.IO.IOException e)

@@ -55,6 +55,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 			var controller = new CommandProcessor2(project);
 			if (project.FileName == null)
 				controller.SetMappingsFlag(false);
+			controller.SetForced(IncludeIdenticalSpecified());
 			return controller;
 		}
 
