@@ -1,4 +1,5 @@
 using ZalriLio.Shared.Controls.SQL;
+using SQLLexer = ZalriLio.Shared.Controls.SQL.SQLLexer;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

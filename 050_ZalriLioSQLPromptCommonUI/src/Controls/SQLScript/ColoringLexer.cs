@@ -1,5 +1,5 @@
 using System.Collections;
-using ZalriLio.Shared.Controls.SQL;
+using SQLLexer = ZalriLio.Shared.Controls.SQL.SQLLexer;
 
 
 namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
@@ -55,8 +55,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 		public static SyntacticTokens Lex(string code)
 		{
 			var result = new SyntacticTokens();
-			foreach (var region in new SQLLexer.EnumerableColorLexer(code).GetRegions())
+			var regions = new SQLLexer.EnumerableColorLexer(code).GetRegionEnumerator();
+			while (regions.MoveNext())
 			{
+				var region = regions.Current;
 				result.Add(new Token((int) region.Start, code.Substring((int) region.Start, (int) region.Length), (SQLLexer.WordType) region.WordType));
 			}
 			return result;
