@@ -44,7 +44,7 @@ namespace ZalriLio.SQLDataGenerator.UI
             Controls.Add(m_DatabaseTree);
 
             var menu = new MenuStrip();
-            var save = new ToolStripMenuItem("&Save Project", null, (sender, e) => Controller.Engine.SaveProject(), Keys.Control | Keys.S);
+            var save = new ToolStripMenuItem("&Save Project", null, (sender, e) => { if (string.IsNullOrEmpty(Controller.Engine.ProjectFileName)) SaveProjectAs(); else Controller.Engine.SaveProject(); }, Keys.Control | Keys.S);
             var saveAs = new ToolStripMenuItem("Save Project &As...", null, (sender, e) => SaveProjectAs());
             var changeSeeds = new ToolStripMenuItem("&Change All Seeds...", null, (sender, e) => ChangeAllSeeds());
             var actionPlan = new ToolStripMenuItem("Show &Action Plan...", null, (sender, e) => Controller.Engine.ShowActionPlan());
@@ -98,8 +98,8 @@ namespace ZalriLio.SQLDataGenerator.UI
         internal void ShowProject()
         {
             m_ColumnDetail.SetUpGeneratorFactory(EngineClass.DataGeneratorController);
-            m_DatabaseTree.ReloadingProject(Controller.Engine?.Project);
             m_TableDetail.Visible = m_ColumnDetail.Visible = false;
+            m_DatabaseTree.ReloadingProject(Controller.Engine?.Project);
             EnableProjectCommands();
         }
 

@@ -121,6 +121,50 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void ANewProjectShowsItsFirstTablesDetails()
+        {
+            using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
+            {
+                mainForm.Show();
+                mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
+
+                Assert.True(Descendants(mainForm).OfType<TableDetail>().Single().Visible);
+            }
+        }
+
+        [Fact]
+        public void SavingANewProjectAsksForItsFileAndWritesIt()
+        {
+            var file = Path.Combine(m_Folder, "Shop.sqlgen");
+            // The user types the file's name into the save dialog and presses Save.
+            EventHandler answerSaveDialog = (sender, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.OfType<Form>().Where(f => f.Visible && f.Text == "Save As").ToList())
+                {
+                    Descendants(dialog).OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                    Descendants(dialog).OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                }
+            };
+            Application.Idle += answerSaveDialog;
+            try
+            {
+                using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
+                {
+                    mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
+                    mainForm.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First().DropDownItems.OfType<ToolStripMenuItem>()
+                        .Single(i => i.Text == "&Save Project").PerformClick();
+
+                    Assert.Equal(file, Controller.Engine.ProjectFileName);
+                    Assert.True(File.Exists(file));
+                }
+            }
+            finally
+            {
+                Application.Idle -= answerSaveDialog;
+            }
+        }
+
         private static SDGTable Table(string name)
         {
             return Controller.Engine.Project.SDGTables.Cast<SDGTable>().Single(t => t.Name == name);

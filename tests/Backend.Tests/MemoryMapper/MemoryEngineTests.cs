@@ -167,6 +167,7 @@ namespace Backend.Tests.MemoryMapper
                     Assert.Equal(config.UserAddressSpaceLowerBound, regions[0].BaseAddress);
                     Assert.Equal(config.UserAddressSpaceUpperBound, regions[regions.Count - 1].EndAddress);
                     int checkedMappings = 0;
+                    long mappedBytes = 0;
                     foreach (string line in File.ReadAllLines("/proc/" + sleep.Id + "/maps"))
                     {
                         string[] fields = line.Split(' ');
@@ -179,8 +180,19 @@ namespace Backend.Tests.MemoryMapper
                         Assert.Equal(access[1] == 'w', region.IsWriteable);
                         Assert.Equal(access[2] == 'x', region.IsExecutable);
                         checkedMappings++;
+                        mappedBytes += (long) (Convert.ToUInt64(fields[0].Split('-')[1], 16) - start);
                     }
                     Assert.True(checkedMappings > 3);
+
+                    // The memory-info list's totals by kind: the mapped bytes, and the unmapped rest as unknown content.
+                    long mappedTotal = 0, unknownTotal = 0;
+                    MemoryRegionCollection byType = engine.VirtualMemory.MemoryRegionsByType;
+                    for (int i = 0; i < byType.Count; i++)
+                    {
+                        if (byType[i].ContentType == ContentKind.Unknown) unknownTotal += byType[i].Extent; else mappedTotal += byType[i].Extent;
+                    }
+                    Assert.Equal(mappedBytes, mappedTotal);
+                    Assert.Equal(MemoryAddress.Difference(config.UserAddressSpaceUpperBound, config.UserAddressSpaceLowerBound) + 1 - mappedBytes, unknownTotal);
                 }
                 finally
                 {
