@@ -138,7 +138,7 @@ public partial class KernelMemoryAccessor
         region.Set_IsReadable ( readable );
         region.Set_IsWriteable ( writeable );
         region.Set_IsExecutable ( executable );
-        region.Set_ContentType ( (int) ( readable ? ContentKind.NativeContent : ContentKind.Unknown ) );
+        region.Set_ContentType ( (int) ( readable ? ContentKind.Unknown : ContentKind.NativeContent ) );
         list.Add ( region );
         return region;
     }

@@ -44,7 +44,7 @@ namespace ZalriLio.SQLDataGenerator.UI
             Controls.Add(m_DatabaseTree);
 
             var menu = new MenuStrip();
-            var save = new ToolStripMenuItem("&Save Project", null, (sender, e) => { if (string.IsNullOrEmpty(Controller.Engine.ProjectFileName)) SaveProjectAs(); else Controller.Engine.SaveProject(); }, Keys.Control | Keys.S);
+            var save = new ToolStripMenuItem("&Save Project", null, (sender, e) => { if (string.IsNullOrEmpty(Controller.Engine.ProjectFileName)) SaveProjectAs(); else Controller.Engine.SaveProject(); }) { ShortcutKeys = Keys.Control | Keys.S };
             var saveAs = new ToolStripMenuItem("Save Project &As...", null, (sender, e) => SaveProjectAs());
             var changeSeeds = new ToolStripMenuItem("&Change All Seeds...", null, (sender, e) => ChangeAllSeeds());
             var actionPlan = new ToolStripMenuItem("Show &Action Plan...", null, (sender, e) => Controller.Engine.ShowActionPlan());

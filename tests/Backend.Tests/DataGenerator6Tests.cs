@@ -152,8 +152,9 @@ namespace Backend.Tests
                 using (var mainForm = new ZalriLio.SQLDataGenerator.UI.MainForm())
                 {
                     mainForm.NewProject(new SDGProjectInitialization(new SnapshotSource(m_Folder), false));
+                    // Ctrl+S's item (Mono drops a shortcut given to ToolStripMenuItem's constructor).
                     mainForm.MainMenuStrip.Items.OfType<ToolStripMenuItem>().First().DropDownItems.OfType<ToolStripMenuItem>()
-                        .Single(i => i.Text == "&Save Project").PerformClick();
+                        .Single(i => i.ShortcutKeys == (Keys.Control | Keys.S)).PerformClick();
 
                     Assert.Equal(file, Controller.Engine.ProjectFileName);
                     Assert.True(File.Exists(file));

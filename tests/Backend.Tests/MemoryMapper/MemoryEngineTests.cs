@@ -184,15 +184,16 @@ namespace Backend.Tests.MemoryMapper
                     }
                     Assert.True(checkedMappings > 3);
 
-                    // The memory-info list's totals by kind: the mapped bytes, and the unmapped rest as unknown content.
-                    long mappedTotal = 0, unknownTotal = 0;
+                    // The memory-info list's totals by kind: the mapped bytes, and apart from them the unmapped rest as the
+                    // kind the map draws in the legend's free-memory colour (StripeMapView: NativeContent is white).
+                    long mappedTotal = 0, freeTotal = 0;
                     MemoryRegionCollection byType = engine.VirtualMemory.MemoryRegionsByType;
                     for (int i = 0; i < byType.Count; i++)
                     {
-                        if (byType[i].ContentType == ContentKind.Unknown) unknownTotal += byType[i].Extent; else mappedTotal += byType[i].Extent;
+                        if (byType[i].ContentType == ContentKind.NativeContent) freeTotal += byType[i].Extent; else mappedTotal += byType[i].Extent;
                     }
                     Assert.Equal(mappedBytes, mappedTotal);
-                    Assert.Equal(MemoryAddress.Difference(config.UserAddressSpaceUpperBound, config.UserAddressSpaceLowerBound) + 1 - mappedBytes, unknownTotal);
+                    Assert.Equal(MemoryAddress.Difference(config.UserAddressSpaceUpperBound, config.UserAddressSpaceLowerBound) + 1 - mappedBytes, freeTotal);
                 }
                 finally
                 {
