@@ -335,9 +335,8 @@ internal class SyncReviewPage : SyncPageBase
                 {
                     warnings.Add(warning);
                     // A lower sort index means a more severe warning, so the tab icon follows the
-                    // most severe warning seen. While highestSeverity is still null, the
-                    // comparison is made against the enum's default value.
-                    if (UsefulFunctions.GetSortIndexForWarningSeverity(warning.WarningSeverity) <= UsefulFunctions.GetSortIndexForWarningSeverity(highestSeverity.GetValueOrDefault(default(WarningSeverity))))
+                    // most severe warning seen; the first warning is the most severe so far.
+                    if (!highestSeverity.HasValue || UsefulFunctions.GetSortIndexForWarningSeverity(warning.WarningSeverity) <= UsefulFunctions.GetSortIndexForWarningSeverity(highestSeverity.Value))
                     {
                         highestSeverity = warning.WarningSeverity;
                     }
@@ -353,7 +352,7 @@ internal class SyncReviewPage : SyncPageBase
                         warnings.Add(warning);
                         // Uses the same severity ranking as the directed warnings, so one icon
                         // covers warnings from both sources.
-                        if (UsefulFunctions.GetSortIndexForWarningSeverity(warning.WarningSeverity) <= UsefulFunctions.GetSortIndexForWarningSeverity(highestSeverity.GetValueOrDefault(default(WarningSeverity))))
+                        if (!highestSeverity.HasValue || UsefulFunctions.GetSortIndexForWarningSeverity(warning.WarningSeverity) <= UsefulFunctions.GetSortIndexForWarningSeverity(highestSeverity.Value))
                         {
                             highestSeverity = warning.WarningSeverity;
                         }

@@ -170,19 +170,18 @@ namespace CompareTools
         private IDataSource Target => RunOnTwo ? m_Project.DataSource2 : m_Project.DataSource1;
 
         /// <summary>
-        /// The engine's work over the selected differences, in the project's direction: a
-        /// scripts folder target gets its file actions, any other target its script. Gives the
-        /// number of selected objects.
+        /// The engine's work over the selected differences, in the project's direction: every
+        /// target gets its script and messages, a scripts folder target its file actions too. Gives
+        /// the number of selected objects.
         /// </summary>
         internal int CreateActions()
         {
             var options = m_Project.Inner.ComparisonOptions;
             m_Work = new Work();
             m_Work.ProcessDifferences(m_Comparison.Differences, null, options, RunOnTwo);
+            m_Work.GenerateSql(m_Comparison.Differences, null, options, RunOnTwo);
             if (Target is FolderDataSource) {
                 m_Work.GenerateFolderSynchronizationActions(m_Comparison.Differences, null, options, RunOnTwo, ((FolderDataSource)Target).DatabaseInformation);
-            } else {
-                m_Work.GenerateSql(m_Comparison.Differences, null, options, RunOnTwo);
             }
             int selected = 0;
             foreach (Difference difference in m_Comparison.Differences) {

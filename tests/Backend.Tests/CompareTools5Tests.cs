@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issue 63): the review page built, a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
+    /// <summary>The compare program (087, issues 63 and 72): the review page built and filled, a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
     public class CompareTools5Tests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct5-" + Guid.NewGuid().ToString("N"));
@@ -111,6 +111,27 @@ namespace Backend.Tests
             Assert.Equal(DialogResult.Abort, result);
             Assert.Single(dialogs);
             Assert.DoesNotContain("ConfirmSynchronization", dialogs);
+        }
+
+        [Fact]
+        public void AFolderTargetsReviewPageListsAndDrawsTheEnginesWarnings()
+        {
+            string tab = null;
+            Exception error = Run(() => {
+                using (var wizard = new SynchronizationWizard()) {
+                    // Load builds the pages and fills the review page: the altered table gives an information warning.
+                    wizard.Show(ApplicationConfiguration.MainForm);
+                    var review = wizard.Controls.OfType<SyncReviewPage>().Single();
+                    var warnings = All(review).OfType<TabPage>().Single(t => t.Text.Contains("Warning"));
+                    tab = warnings.Text;
+                    var grid = All(warnings).OfType<DataGridView>().Single();
+                    using (var bitmap = new System.Drawing.Bitmap(grid.Width, grid.Height))
+                        grid.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+                    wizard.Close();
+                }
+            }, dialog => dialog.Close());
+            Assert.Null(error);
+            Assert.Equal("1 Warning", tab);
         }
 
         [Fact]

@@ -310,16 +310,24 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 		public static int GetSortIndexForWarningSeverity(WarningSeverity severity)
 		{
 			// Lower index means more severe, so an ascending sort puts High first (High 1 … Info
-			// 4).
+			// 4); the engine's other names take the place of the one of these they mean. None is
+			// no warning.
 			switch (severity)
 			{
 				case WarningSeverity.High:
+				case WarningSeverity.ExtremelyHigh: case WarningSeverity.Error: case WarningSeverity.Blocking: case WarningSeverity.Critical:
+				case WarningSeverity.Fatal: case WarningSeverity.Major: case WarningSeverity.Serious: case WarningSeverity.Severe:
+				case WarningSeverity.Unsupported: case WarningSeverity.One:
 					return 1;
 				case WarningSeverity.Medium:
+				case WarningSeverity.Moderate: case WarningSeverity.Warning: case WarningSeverity.SeverityWarning: case WarningSeverity.SummaryWarning:
 					return 2;
 				case WarningSeverity.Low:
+				case WarningSeverity.LowWarning: case WarningSeverity.Minor: case WarningSeverity.Possibility: case WarningSeverity.Noncritical:
 					return 3;
 				case WarningSeverity.Info:
+				case WarningSeverity.Information: case WarningSeverity.Informational: case WarningSeverity.Note: case WarningSeverity.Normal:
+				case WarningSeverity.Enhancement: case WarningSeverity.NoWarning:
 					return 4;
 				default:
 					throw new ArgumentException("Unexpected Enum value in WarningSeverity");
@@ -343,15 +351,16 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 		/// <returns>A 16x16 pixel image suitable for display to the end user.</returns>
 		public static Image GetImageForSeverity(WarningSeverity severity)
 		{
-			switch (severity)
+			// A severity shows the image of its place in the sort order.
+			switch (GetSortIndexForWarningSeverity(severity))
 			{
-				case WarningSeverity.High:
+				case 1:
 					return ApplicationConfiguration.ImageRepository.Warning_High16;
-				case WarningSeverity.Medium:
+				case 2:
 					return ApplicationConfiguration.ImageRepository.Warning_Med16;
-				case WarningSeverity.Low:
+				case 3:
 					return ApplicationConfiguration.ImageRepository.Warning_Low16;
-				case WarningSeverity.Info:
+				case 4:
 					return ApplicationConfiguration.ImageRepository.Warning_Info16;
 				default:
 					throw new ArgumentException("Unexpected Enum value in WarningSeverity");
