@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using ZalriLio.Shared.SQL;
 using ZalriLio.Shared.SQL.ExecutionBlock;
@@ -215,7 +216,11 @@ namespace CompareTools
 
         public ZalriLio.DalbeBex.Engine.Messages DirectedWarnings => ToMessages(m_Work?.Warnings);
 
-        public ZalriLio.DalbeBex.Engine.Messages DirectedMessages => ToMessages(m_Work?.Messages);
+        /// <summary>
+        /// Every message of the work, by object: the engine's result keeps as plain messages only those
+        /// of no severity, and its actions ("Creating …", "Altering …") each carry one.
+        /// </summary>
+        public ZalriLio.DalbeBex.Engine.Messages DirectedMessages => ToMessages(m_Work?.Messages.Concat(m_Work.Warnings));
 
         private static ZalriLio.DalbeBex.Engine.Messages ToMessages(IEnumerable<ZalriLio.Shared.ComparisonInterfaces.Deployment.IDeploymentMessage> messages)
         {

@@ -116,7 +116,7 @@ namespace Backend.Tests
         [Fact]
         public void AFolderTargetsReviewPageListsAndDrawsTheEnginesWarnings()
         {
-            string tab = null;
+            string tab = null, objects = null;
             Exception error = Run(() => {
                 using (var wizard = new SynchronizationWizard()) {
                     // Load builds the pages and fills the review page: the altered table gives an information warning.
@@ -124,6 +124,7 @@ namespace Backend.Tests
                     var review = wizard.Controls.OfType<SyncReviewPage>().Single();
                     var warnings = All(review).OfType<TabPage>().Single(t => t.Text.Contains("Warning"));
                     tab = warnings.Text;
+                    objects = All(review).OfType<Label>().Single(l => l.Name == "m_ObjectNumber").Text;
                     var grid = All(warnings).OfType<DataGridView>().Single();
                     using (var bitmap = new System.Drawing.Bitmap(grid.Width, grid.Height))
                         grid.DrawToBitmap(bitmap, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
@@ -132,6 +133,7 @@ namespace Backend.Tests
             }, dialog => dialog.Close());
             Assert.Null(error);
             Assert.Equal("1 Warning", tab);
+            Assert.Equal("1", objects);
         }
 
         [Fact]
