@@ -35,11 +35,11 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands
 	{
 		public override void Load()
 		{
-			// From CommonUIModule: one LicensingWrapper serves every licence interface.
+			// From CommonUIModule: one LicensingWrapper serves the licence interface the commands call.
 			Bind<Func<IUpdaterPositioner>>().ToMethod(context => () => context.Kernel.Get<IUpdaterPositioner>());
 			Bind<VersionChecker>().ToSelf().InSingletonScope();
 			Bind<ICommandSource>().To<CommonCommands>().InSingletonScope();
-			Bind<ILicensingUiController, ILicensingStatus, IAuthorizationInformation, LicensingWrapper>().To<LicensingWrapper>().InSingletonScope();
+			Bind<ILicensingStatus, LicensingWrapper>().To<LicensingWrapper>().InSingletonScope();
 			Bind<IEditorWindowController>().To<EditorWindowController>().InSingletonScope();
 
 			Bind<IPackageGuids>().To<PackageGuids>().InSingletonScope();

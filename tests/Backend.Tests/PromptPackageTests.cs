@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.SqlServer.Management.Common;
@@ -193,7 +195,8 @@ namespace Backend.Tests
         [Fact]
         public void StartAddsEachCommandToTheStudiosMenuAndTheLicenceHidesTheGatedOnes()
         {
-            var (_, studio, ids) = Start();
+            var (package, studio, ids) = Start();
+            Assert.Equal(Edition.TrialExpired, Ninject.ResolutionExtensions.Get<ILicensingStatus>(package.Kernel).Edition);
             Assert.True(Visible(studio.Menu.FindCommand(ids.ExpiredMenu)));
             Assert.False(Visible(studio.Menu.FindCommand(ids.Menu)));
             Assert.False(Visible(studio.Menu.FindCommand(ids.CopyAsInClause)));
@@ -237,6 +240,29 @@ namespace Backend.Tests
             Assert.True(Visible(slot));
             slot.Invoke();
             Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<global::Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
+        }
+
+        [Fact]
+        public void TheHostListsThePackagesCommandsAndRefusesAnUnknownId()
+        {
+            var rows = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".csv");
+            File.WriteAllText(rows, "Id,Name\n1,Ann\n");
+            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(PromptPackageStartTests).Assembly.Location),
+                "../../../../../programs/EditorAddinHost/bin/Debug/net48/EditorAddinHost.exe"));
+            try
+            {
+                using (var host = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --package \"" + rows + "\" Nope:1") { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    var output = host.StandardOutput.ReadToEnd();
+                    host.WaitForExit();
+                    Assert.Contains("Command CommonCommands:2: Check for Updates", output);
+                    Assert.Equal(65, host.ExitCode);
+                }
+            }
+            finally
+            {
+                File.Delete(rows);
+            }
         }
 
         [Fact]
