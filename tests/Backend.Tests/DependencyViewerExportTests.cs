@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using App.Core;
 using Dependencies;
 using DependencyReport;
+using DependencyViewer;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using ZalriLio.DalbeBex.Engine;
@@ -69,6 +70,24 @@ namespace Backend.Tests
                 {
                     File.Delete(file);
                 }
+            }
+        }
+
+        // Job 6: the XML report asks AppHost, for each engine object, whether the diagram shows it:
+        // an object on the diagram (whose node holds the object's proxy) is kept.
+        [Fact]
+        public void TheXmlReportKeepsTheObjectsTheDiagramShows()
+        {
+            using (NewProjectWithObjects())
+            {
+                IDependencyIndex index = ((Server)AppHost.Project.Diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
+                IDependencyObject orders = index.FindByName(new ObjectName("dbhost", "shop", "dbo", "orders", false));
+                AppHost.Project.Diagram.MapDatabaseObject(orders);
+                var reporting = new ObjectReportingEventArgs(orders);
+
+                typeof(AppHost).GetMethod("XmlWriter_ReportingObject", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new DependencyViewerReport(), reporting });
+
+                Assert.False(reporting.Cancel);
             }
         }
 

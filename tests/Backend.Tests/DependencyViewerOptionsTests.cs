@@ -54,6 +54,34 @@ namespace Backend.Tests
             }
         }
 
+        // Job 3: Project > Add Objects, then its Close button: the dialog closes and the main
+        // window is enabled again.
+        [Fact]
+        public void ClosingAddObjectsEnablesTheMainWindowAgain()
+        {
+            DependencyViewerForm window = StartWithANewProject();
+            try
+            {
+                using (Timer user = new Timer { Interval = 100 })
+                {
+                    user.Tick += delegate
+                    {
+                        Form add = Shown(typeof(AddObjectsToProjectForm));
+                        if (add != null)
+                            ((IButtonControl)Find(add, "btnClose")).PerformClick();
+                    };
+                    user.Start();
+                    typeof(DependencyViewerForm).GetMethod("ShowAddObjects", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, null);
+                }
+
+                Assert.True(window.Enabled);
+            }
+            finally
+            {
+                Close(window);
+            }
+        }
+
         /// <summary>The main window with a new project holding the built-in options.</summary>
         private static DependencyViewerForm StartWithANewProject()
         {
@@ -62,6 +90,7 @@ namespace Backend.Tests
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            DependencyViewerStartTests.FirstShownWorkDone(true);
             window.Show();
             AppHost.NewProject(null);
             AppHost.Project.Options.CopyFrom(new DependencyOptions());
@@ -71,6 +100,7 @@ namespace Backend.Tests
         private static void Close(Form window)
         {
             window.Dispose();
+            DependencyViewerStartTests.FirstShownWorkDone(false);
             ForgetClosedWindows();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -26,6 +27,7 @@ namespace Backend.Tests
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            DependencyViewerStartTests.FirstShownWorkDone(true);
             try
             {
                 window.Show();
@@ -47,6 +49,54 @@ namespace Backend.Tests
             finally
             {
                 window.Dispose();
+                DependencyViewerStartTests.FirstShownWorkDone(false);
+                ForgetClosedWindows();
+            }
+        }
+
+        // Job 4: the diagram's objects show on screen: the screen under the diagram panel holds
+        // what its canvas draws.
+        [Fact]
+        public void TheDiagramPanelShowsItsObjectsOnScreen()
+        {
+            ForgetClosedWindows();
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
+            DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
+            typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
+            typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            DependencyViewerStartTests.FirstShownWorkDone(true);
+            try
+            {
+                window.Show();
+                AppHost.NewProject(null);
+                var diagram = AppHost.Project.Diagram;
+                IDependencyIndex index = ((Server)diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
+                foreach (string name in new[] { "orders", "customers" })
+                    diagram.MapDatabaseObject(index.FindByName(new ObjectName("dbhost", "shop", "dbo", name, false)));
+                for (DateTime end = DateTime.Now.AddSeconds(2); DateTime.Now < end; )
+                    Application.DoEvents();
+
+                Control canvas = window.GraphPanel.Canvas;
+                Assert.True(canvas.Visible);
+                Rectangle onScreen = canvas.RectangleToScreen(canvas.ClientRectangle);
+                using (var drawn = new Bitmap(onScreen.Width, onScreen.Height))
+                using (var shown = new Bitmap(onScreen.Width, onScreen.Height))
+                {
+                    canvas.DrawToBitmap(drawn, new Rectangle(Point.Empty, onScreen.Size));
+                    using (Graphics graphics = Graphics.FromImage(shown))
+                        graphics.CopyFromScreen(onScreen.Location, Point.Empty, onScreen.Size);
+                    int same = 0;
+                    for (int x = 0; x < onScreen.Width; x += 4)
+                        for (int y = 0; y < onScreen.Height; y += 4)
+                            if (drawn.GetPixel(x, y) == shown.GetPixel(x, y))
+                                same++;
+                    Assert.True(same * 16 > onScreen.Width * onScreen.Height * 9 / 10, same + " of the sampled pixels on screen are the canvas's");
+                }
+            }
+            finally
+            {
+                window.Dispose();
+                DependencyViewerStartTests.FirstShownWorkDone(false);
                 ForgetClosedWindows();
             }
         }

@@ -1,8 +1,14 @@
+using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using App.Core;
 using App.ProjectDialogs;
 using DependencyTracker.Core;
+using Dependencies;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DependencyViewer.UI.Licensing;
 using ZalriLio.DependencyViewer.UsageReporting;
 using Xunit;
@@ -11,10 +17,92 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The Dependency Tracker's start (AppHost.Main, which programs/DependencyViewer calls): the
-    /// arguments it reads once the main window is built.
+    /// arguments it reads once the main window is built. Windows shown here begin behind the
+    /// first-shown work (SsmsIntegration's licence check), as if it had run.
     /// </summary>
     public class DependencyViewerStartTests
     {
+        // Job 1: the main window's first show runs SsmsIntegration's first-shown work: a new
+        // project, then the licence check, which closes the window the refusing client gives no
+        // licence.
+        [Fact]
+        public void TheFirstShowClosesTheWindowAtTheLicence()
+        {
+            DependencyViewerForm window = NewWindow();
+            try
+            {
+                window.Show();
+                for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end && window.Visible; )
+                    Application.DoEvents();
+
+                Assert.False(window.Visible);
+            }
+            finally
+            {
+                window.Dispose();
+                FirstShownWorkDone(false);
+                typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        // Job 2: Edit Project's Save keeps the window's diagram panel on the open project's
+        // diagram (the project's clone makes no diagram of its own).
+        [Fact]
+        public void EditProjectsSaveKeepsTheDiagramOnTheWindowsPanel()
+        {
+            DependencyViewerForm window = NewWindow();
+            FirstShownWorkDone(true);
+            string file = Path.GetTempFileName();
+            try
+            {
+                window.Show();
+                AppHost.NewProject(null);
+                AppHost.Project.FileName = file;
+                IDependencyIndex index = ((Server)AppHost.Project.Diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
+                AppHost.Project.Diagram.MapDatabaseObject(index.FindByName(new ObjectName("dbhost", "shop", "dbo", "orders", false)));
+                using (Timer user = new Timer { Interval = 100 })
+                {
+                    user.Tick += delegate
+                    {
+                        Form edit = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form is EditProjectForm && form.Visible);
+                        if (edit != null)
+                            ((IButtonControl)edit.Controls.Find("btnSave", true)[0]).PerformClick();
+                    };
+                    user.Start();
+                    Assert.Equal(DialogResult.OK, EditProjectForm.ShowEditDialog(window, AppHost.Project));
+                }
+
+                Assert.Same(AppHost.Project.Diagram.Controller.AllNodes, window.GraphPanel.DataModel.AllNodes);
+                Assert.Equal(1, window.GraphPanel.DataModel.AllNodes.Count);
+            }
+            finally
+            {
+                window.Dispose();
+                File.Delete(file);
+                FirstShownWorkDone(false);
+                typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        /// <summary>The main window as AppHost.Main builds it, with the refusing licence.</summary>
+        private static DependencyViewerForm NewWindow()
+        {
+            typeof(AppHost).GetProperty("ApplicationUsageHelper").SetValue(null, new DependencyTrackerApplicationUsageHelper());
+            DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
+            typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
+            typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            return window;
+        }
+
+        /// <summary>
+        /// SsmsIntegration's first-shown work runs once a process: tests begin behind it by
+        /// marking it done, and clear the mark after.
+        /// </summary>
+        internal static void FirstShownWorkDone(bool done)
+        {
+            typeof(SsmsIntegration).GetField("formShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, done);
+        }
+
         // Job 1: a project file named first is kept for the main window to open once shown;
         // "/switcher <file>" (in any case) reads the live database another program handed over.
         [Fact]
@@ -53,6 +141,7 @@ namespace Backend.Tests
             DependencyViewerForm window = new DependencyViewerForm(new LoggingUiProvider("SQL Dependency Tracker 1"));
             typeof(AppHost).GetProperty("MainForm").SetValue(null, window);
             typeof(AppHost).GetProperty("DependencyViewerProductLicence").SetValue(null, new DependencyViewerProductLicence(window, null));
+            FirstShownWorkDone(true);
             string file = Path.GetTempFileName();
             try
             {
@@ -75,6 +164,7 @@ namespace Backend.Tests
             {
                 window.Dispose();
                 File.Delete(file);
+                FirstShownWorkDone(false);
                 typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }

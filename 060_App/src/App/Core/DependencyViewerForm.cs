@@ -19,8 +19,9 @@ namespace App.Core
 	/// panel every project's diagram draws on, and the project menu: editing the project
 	/// (EditProjectForm), adding objects (AddObjectsToProjectForm), reloading and the PDF export,
 	/// which nothing else in the tree opens. Actions are allowed only while the product licence
-	/// lets the product run; the licence is verified when the window is first shown, and the
-	/// start's project (the file named on the command line, else a new one) opens behind it.
+	/// lets the product run. The window is watched by SsmsIntegration, whose first-shown work makes
+	/// a new project, applies the start's contexts and checks the licence (closing the window when
+	/// the product may not run); a project file named on the command line opens behind the licence.
 	/// </summary>
 	internal class DependencyViewerForm : Form
 	{
@@ -87,6 +88,7 @@ namespace App.Core
 			AppHost.ProjectChanged += OnProjectChanged;
 			workArea.GraphPanel.NodeContextMenu += OnNodeContextMenu;
 			Application.Idle += OnIdle;
+			SsmsIntegration.WatchFormVisibility(this);
 		}
 
 		/// <summary>The panel every project's diagram draws on (Project2.ResetDiagram, LoadFromFile).</summary>
@@ -259,20 +261,9 @@ namespace App.Core
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
-			AppHost.DependencyViewerProductLicence.Verify();
-			UpdateCommandStates();
-			if (!IsActionAllowedMaster)
-			{
-				return;
-			}
-			if (AppHost.StartupProjectFile != null)
+			if (AppHost.StartupProjectFile != null && IsActionAllowedMaster)
 			{
 				AppHost.LoadProject(this, AppHost.StartupProjectFile);
-			}
-			else
-			{
-				// A new project, then the /context or /switcher database the start was given.
-				SsmsIntegration.OnFormFirstShown(this);
 			}
 		}
 

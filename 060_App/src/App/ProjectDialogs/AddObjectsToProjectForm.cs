@@ -630,8 +630,7 @@ namespace App.ProjectDialogs
 
 		private void btnClose_Click(object sender, System.EventArgs e)
 		{
-			DialogResult = DialogResult.Cancel;
-			Close();
+			ForceClose();
 		}
 
 		private void btnOptions_Click(object sender, System.EventArgs e)

@@ -469,12 +469,13 @@ namespace App.ProjectDialogs
 		
 		#region protected Overrides
 		/// <summary>
-		/// Returns a new instance of the class.
+		/// Returns a new instance of the class: a memberwise copy, which makes no diagram of its
+		/// own, so the main form's graph panel stays with this project's diagram.
 		/// </summary>
 		/// <returns></returns>
 		protected override IProject CreateClone()
 		{
-			return new Project2();
+			return (IProject)MemberwiseClone();
 		}
 
 		/// <summary>

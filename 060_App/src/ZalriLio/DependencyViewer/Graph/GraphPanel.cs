@@ -536,9 +536,11 @@ namespace ZalriLio.DependencyViewer.Graph
 					IAlgorithmInfo layout = CurrentLayout;
 					if (selectionModel != null)
 						dataModel.SelectionModel = selectionModel;
-					// Without a layout the pending nodes are sized now. Otherwise SetLayout sizes
-					// them before applying the layout.
-					if (layout == null)
+					// Without a layout the pending nodes are sized now, once the panel has its
+					// window (else the canvas's paint sizes them: a window made before the panel
+					// has a parent stays off screen under Mono). Otherwise SetLayout sizes them
+					// before applying the layout.
+					if (layout == null && IsHandleCreated)
 						RefreshNodes();
 					InvalidateAll();
 					m_Canvas.Invalidate();

@@ -397,11 +397,12 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 
 		/// <summary>
 		/// Whether the object shows on the diagram: one of its nodes is visible (AppHost's XML
-		/// export leaves out the others). Written for this build from that caller.
+		/// export leaves out the others). Written for this build from that caller, which hands the
+		/// engine's object while the nodes hold its proxy: the nodes are found by the object's id.
 		/// </summary>
 		public bool ShowObject(IDependencyObject entity)
 		{
-			foreach (IGraphItem item in EntityMap.GetViewsForItem(entity))
+			foreach (IGraphItem item in EntityMap.GetViewsForKey(DatabaseObjectId.FromDatabaseObject(entity)))
 				if (item is INode && ((INode)item).IsVisible)
 					return true;
 			return false;
