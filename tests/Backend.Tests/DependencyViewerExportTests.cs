@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -74,7 +75,7 @@ namespace Backend.Tests
         }
 
         // Job 6: the XML report asks AppHost, for each engine object, whether the diagram shows it:
-        // an object on the diagram (whose node holds the object's proxy) is kept.
+        // an object added to the project (whose node holds the object's proxy) is kept.
         [Fact]
         public void TheXmlReportKeepsTheObjectsTheDiagramShows()
         {
@@ -82,7 +83,9 @@ namespace Backend.Tests
             {
                 IDependencyIndex index = ((Server)AppHost.Project.Diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
                 IDependencyObject orders = index.FindByName(new ObjectName("dbhost", "shop", "dbo", "orders", false));
-                AppHost.Project.Diagram.MapDatabaseObject(orders);
+                var proxies = new ArrayList();
+                AppHost.Project.Diagram.AllDatabaseObjectProxies.AddObjects(new[] { orders }, false, proxies);
+                AppHost.Project.Diagram.MapDatabaseObject((IDependencyObject)proxies[0]);
                 var reporting = new ObjectReportingEventArgs(orders);
 
                 typeof(AppHost).GetMethod("XmlWriter_ReportingObject", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new DependencyViewerReport(), reporting });
