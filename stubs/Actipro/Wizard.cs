@@ -144,7 +144,14 @@ namespace ActiproSoftware.Wizard
                 if (!e.Cancel)
                     Move(1);
             };
-            m_Finish.Click += delegate { if (FinishButtonClick != null) FinishButtonClick(this, EventArgs.Empty); };
+            m_Finish.Click += delegate
+            {
+                if (FinishButtonClick != null)
+                    FinishButtonClick(this, EventArgs.Empty);
+                Form form = FindForm();
+                if (form != null)
+                    form.Close();
+            };
             m_Cancel.Click += delegate
             {
                 if (CancelButtonClick != null)
