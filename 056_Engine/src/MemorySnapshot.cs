@@ -350,6 +350,7 @@ internal class MemorySnapshot : IDisposable
         this.EntryFlow.CompleteConstruction();
         this.ExitFlow.CompleteConstruction();
         this.ThrowFlow.CompleteConstruction();
+        objectInfos.ResolveAllReferences();
 
         if (this.IsFromPipe)
         {

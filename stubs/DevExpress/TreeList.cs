@@ -459,11 +459,14 @@ namespace DevExpress.XtraTreeList
         }
 
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode) { return AppendNode(nodeData, parentNode, null); }
+        /// <summary>Adds a node; the first node added to an empty tree takes the focus, as the control's does.</summary>
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode, object tag)
         {
             var list = parentNode == null ? nodes : parentNode.Nodes;
             var data = nodeData as object[] ?? (nodeData == null ? new object[0] : new[] { nodeData });
-            return list.AddNode(data, tag);
+            var node = list.AddNode(data, tag);
+            if (parentNode == null && nodes.Count == 1) FocusedNode = node;
+            return node;
         }
         internal static IEnumerable<TreeListNode> All(TreeListNodes list) { foreach (var n in list) { yield return n; foreach (var c in All(n.Nodes)) yield return c; } }
         public void ClearNodes() { nodes.Clear(); SetFocused(null); }

@@ -131,7 +131,7 @@ namespace Backend.Tests.Profiler
             string source = WriteSource();
             string file = Path.Combine(_dir, "memory.profilerresults");
             SaveMemoryResults(source, file);
-            string[] shownObjects = null, labels = null;
+            string[] shownObjects = null, labels = null, referrers = null;
             string shownText = null;
 
             _mainThread.Run(() =>
@@ -145,12 +145,40 @@ namespace Backend.Tests.Profiler
                 var viewer = (Control)views.IEditorControl;
                 shownText = Descendants(viewer).OfType<CodeTextBox>().Single().Text;
                 labels = Descendants(viewer).OfType<EllipsisLabel>().Select(l => l.Text).ToArray();
+                var hierarchy = (MemoryHierarchyControl)views.IHierarchyControl;
+                referrers = Enumerable.Range(0, hierarchy.GridView.DataRowCount).Select(i => (string)hierarchy.GridView.GetRowCellValue(i, "Description")).ToArray();
             });
 
-            // The whole 64-bit id comes back from the file.
-            Assert.Equal(new[] { "Order ID " + 0x7f0012345678 }, shownObjects);
+            // The whole 64-bit id comes back from the file; the Hierarchy shows the object's referrer.
+            Assert.Equal(new[] { "Order ID " + 0x7f0012345678, "Program ID " + 0x7f0012345680 }, shownObjects);
+            Assert.Equal(new[] { "Program ID " + 0x7f0012345680 }, referrers);
             Assert.Contains(" File name:   " + source, labels);
             Assert.Equal(File.ReadAllText(source), shownText.Replace("\r\n", "\n"));
+        }
+
+        [Fact]
+        public void OpenedResultsAreListedInTheResultsPaneUntilClosed()
+        {
+            string file = Path.Combine(_dir, "listed.profilerresults");
+            SavePerformanceResults(WriteSource(), file);
+            string[] listed = null, afterClose = null, afterCloseAll = null;
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                var explorer = (ExplorerControl)typeof(MainForm).GetField("myExplorerControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppSettings.MainWindow);
+                var tree = Descendants(explorer).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                Func<string[]> shown = () => tree.Nodes.Select(n => (string)n.GetValue(0)).ToArray();
+                IProfilerResults opened = MainController.Instance.LoadResults(file, false);
+                listed = shown();
+                MainController.Instance.CloseResults(opened);
+                afterClose = shown();
+                MainController.Instance.LoadResults(file, false);
+                MainController.Instance.CloseAllResults();
+                afterCloseAll = shown();
+            });
+            Assert.Contains(listed, text => text.EndsWith(" listed"));
+            Assert.DoesNotContain(afterClose, text => text.EndsWith(" listed"));
+            Assert.Empty(afterCloseAll);
         }
 
         [Fact]
@@ -212,7 +240,7 @@ namespace Backend.Tests.Profiler
             results.SaveToDisk(file);
         }
 
-        /// <summary>Sample.Program.Work (lines 5 to 8 of the source) allocated one Sample.Order, saved as the results' own save does.</summary>
+        /// <summary>Sample.Program.Work (lines 5 to 8 of the source) allocated one Sample.Order, which a Sample.Program refers to, saved as the results' own save does.</summary>
         internal static void SaveMemoryResults(string source, string file)
         {
             MemorySnapshot snapshot = new MemorySnapshot(false);
@@ -238,12 +266,23 @@ namespace Backend.Tests.Profiler
             instance.classInfo = order;
             instance.threadInfo = allocation;
             instance.description = "Sample.Order";
-            snapshot.ObjectInfos.InitializeCapacity(1);
-            snapshot.ObjectInfos.UniqueIds[0] = snapshot.ObjectInfos.GetSortedUniqueIds()[0] = snapshot.ObjectInfos.GetAddressesByUniqueId()[0] = instance.uniqueId;
-            snapshot.ObjectInfos.GetObjects()[0] = instance;
+            ObjectInfo holder = ObjectInfo.GetEmptyObjectInfo(0x7f0012345680);
+            holder.size = 12;
+            holder.classInfo = program;
+            holder.referenced = new ulong[] { instance.uniqueId };
+            instance.referencers = new ulong[] { holder.uniqueId };
+            snapshot.ObjectInfos.InitializeCapacity(2);
+            foreach (ObjectInfo info in new[] { instance, holder })
+            {
+                int i = info == instance ? 0 : 1;
+                snapshot.ObjectInfos.UniqueIds[i] = snapshot.ObjectInfos.GetSortedUniqueIds()[i] = snapshot.ObjectInfos.GetAddressesByUniqueId()[i] = info.uniqueId;
+                snapshot.ObjectInfos.GetObjects()[i] = info;
+            }
             MemoryResults results = new MemoryResults(snapshot);
             results.SetVersion(3F);
-            results.Project = new Project();
+            Project project = new Project();
+            project.ApplicationDefinition = new Win32ApplicationDefinition(Path.Combine(Path.GetDirectoryName(source), "Sample.exe"), "", Path.GetDirectoryName(source));
+            results.Project = project;
             results.SaveToDisk(file);
         }
 

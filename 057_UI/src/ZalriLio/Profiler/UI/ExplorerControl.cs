@@ -112,6 +112,7 @@ namespace ZalriLio.Profiler.UI {
 			InitializeComponent();
 			InitializeColumns();
 			Dock = DockStyle.Fill;
+			ProfilerState.GetInstance().Results.ResultsChanged += new EventHandler(OnResultsChanged);
 		}
 
 		protected override void Dispose(bool disposing) {
@@ -350,6 +351,19 @@ namespace ZalriLio.Profiler.UI {
 			node.Expanded = false;
 			mProfilerResults[results.Guid] = node;
 	
+		}
+		/// <summary>
+		/// Called when the profiler state's results change: added results are registered, removed
+		/// ones leave the tree, and a clear of them all clears it.
+		/// </summary>
+		void OnResultsChanged(object sender, System.EventArgs e) {
+			ResultsEventArgs args = (ResultsEventArgs) e;
+			if (args.ChangeKind == ResultsChangeKind.Added)
+				RegisterProfilerResults(args.Results);
+			else if (args.ChangeKind == ResultsChangeKind.Removed)
+				OnBeforeResultsRemoved(args.Results);
+			else
+				ClearExplorerTree();
 		}
 		/// <summary>
 		/// Called when results are about to be removed.

@@ -456,6 +456,7 @@ namespace ZalriLio.Profiler.UI
     {
         private readonly Version mRuntimeVersion;
         private EventHandler mNavigated;
+        private bool mDisplaying;
 
         public MemoryHierarchyControl(Version runtimeVersion) : base("Description", "Size")
         {
@@ -471,13 +472,16 @@ namespace ZalriLio.Profiler.UI
             ObjectInfosUI rows = new ObjectInfosUI();
             foreach (ObjectInfo parent in ((ObjectInfoUI)content).ObjectInfo.Parents)
                 rows.Add(new ObjectInfoUI(parent));
+            // Loading the rows focuses the first one: only the user's focus change navigates.
+            mDisplaying = true;
             Show(rows);
+            mDisplaying = false;
         }
 
         protected override void OnRowFocused(object row)
         {
             ObjectInfoUI info = row as ObjectInfoUI;
-            if (info != null && mNavigated != null)
+            if (info != null && mNavigated != null && !mDisplaying)
                 mNavigated(this, new ObjectInfoEventArgs(info));
         }
     }
