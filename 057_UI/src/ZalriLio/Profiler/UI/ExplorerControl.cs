@@ -116,6 +116,7 @@ namespace ZalriLio.Profiler.UI {
 		}
 
 		protected override void Dispose(bool disposing) {
+			ProfilerState.GetInstance().Results.ResultsChanged -= new EventHandler(OnResultsChanged);
 			if (disposing && components != null) {
 				components.Dispose();
 			}
