@@ -21,7 +21,8 @@ namespace App.Core
 	/// which nothing else in the tree opens. Actions are allowed only while the product licence
 	/// lets the product run. The window is watched by SsmsIntegration, whose first-shown work makes
 	/// a new project, applies the start's contexts and checks the licence (closing the window when
-	/// the product may not run); a project file named on the command line opens behind the licence.
+	/// the product may not run); a project file named on the command line opens after that work,
+	/// behind the licence.
 	/// </summary>
 	internal class DependencyViewerForm : Form
 	{
@@ -261,9 +262,22 @@ namespace App.Core
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
-			if (AppHost.StartupProjectFile != null && IsActionAllowedMaster)
+			if (AppHost.StartupProjectFile != null)
 			{
-				AppHost.LoadProject(this, AppHost.StartupProjectFile);
+				// Opened after SsmsIntegration's first-shown work (its new project and licence check).
+				EventHandler load = null;
+				load = delegate
+				{
+					SsmsIntegration.FormFirstVisible -= load;
+					BeginInvoke(new MethodInvoker(delegate
+					{
+						if (!IsDisposed && IsActionAllowedMaster)
+						{
+							AppHost.LoadProject(this, AppHost.StartupProjectFile);
+						}
+					}));
+				};
+				SsmsIntegration.FormFirstVisible += load;
 			}
 		}
 
