@@ -336,7 +336,9 @@ namespace Backend.Tests.Profiler
 
             public void Dispose()
             {
-                Run(() => AppSettings.MainWindow.Close());
+                // Disposed on its own thread before that thread ends: its controls keep handles and
+                // the explorer's subscription to the profiler state's results.
+                Run(() => { AppSettings.MainWindow.Close(); AppSettings.MainWindow.Dispose(); });
                 _work.CompleteAdding();
                 Assert.True(_thread.Join(60000));
             }
