@@ -55,6 +55,8 @@ internal class CacheRegistry
 
 	/// <summary>
 	/// A cache file that can't be read or decrypted is logged and leaves the caches held as they are.
+	/// The file is read under the same lock as AddCache writes it, so the watcher's reload never
+	/// holds it open while a loader saves.
 	/// </summary>
 	private void LoadCaches()
 	{
@@ -62,9 +64,10 @@ internal class CacheRegistry
 			return;
 		try
 		{
-			Hashtable loaded = (Hashtable)DpapiSerializer.Unprotect(File.ReadAllBytes(CachePath));
+			Hashtable loaded;
 			lock (this)
 			{
+				loaded = (Hashtable)DpapiSerializer.Unprotect(File.ReadAllBytes(CachePath));
 				caches = loaded;
 			}
 			log.Write("Loaded {0} schema caches from {1}", loaded.Count, CachePath);
