@@ -8,6 +8,7 @@ using App.ProjectDialogs;
 using DependencyTracker.Core;
 using Dependencies;
 using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DependencyViewer.UI.Licensing;
 using ZalriLio.DependencyViewer.UsageReporting;
@@ -46,20 +47,25 @@ namespace Backend.Tests
         }
 
         // Job 2: Edit Project's Save keeps the window's diagram panel on the open project's
-        // diagram (the project's clone makes no diagram of its own).
+        // diagram (the project's clone makes no diagram of its own), and the project saved after
+        // it reopens with its objects and their dependencies.
         [Fact]
         public void EditProjectsSaveKeepsTheDiagramOnTheWindowsPanel()
         {
             DependencyViewerForm window = NewWindow();
             FirstShownWorkDone(true);
             string file = Path.GetTempFileName();
+            string folder = Path.Combine(Path.GetTempPath(), "DependencyViewerStartTests-" + Guid.NewGuid().ToString("N"));
             try
             {
                 window.Show();
                 AppHost.NewProject(null);
                 AppHost.Project.FileName = file;
-                IDependencyIndex index = ((Server)AppHost.Project.Diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" })).GetIndex();
-                AppHost.Project.Diagram.MapDatabaseObject(index.FindByName(new ObjectName("dbhost", "shop", "dbo", "orders", false)));
+                MapFolderAsLiveDatabase(folder,
+                    "CREATE TABLE [dbo].[customers] ([id] int NOT NULL PRIMARY KEY, [name] nvarchar(50))\nGO\n" +
+                    "CREATE TABLE [dbo].[orders] ([id] int NOT NULL PRIMARY KEY, [customer] int NOT NULL REFERENCES [dbo].[customers]([id]))\nGO\n" +
+                    "CREATE VIEW [dbo].[ordertotals] AS SELECT o.id, c.name FROM dbo.orders o JOIN dbo.customers c ON c.id = o.customer\nGO\n");
+                int nodes = AppHost.Project.Diagram.Controller.AllNodes.Count, edges = AppHost.Project.Diagram.Controller.AllEdges.Count;
                 using (Timer user = new Timer { Interval = 100 })
                 {
                     user.Tick += delegate
@@ -73,15 +79,47 @@ namespace Backend.Tests
                 }
 
                 Assert.Same(AppHost.Project.Diagram.Controller.AllNodes, window.GraphPanel.DataModel.AllNodes);
-                Assert.Equal(1, window.GraphPanel.DataModel.AllNodes.Count);
+                Assert.True(edges > 0);
+                Assert.True(AppHost.SaveProject(null));
+                Assert.True(AppHost.LoadProject(null, file));
+                Assert.Equal(nodes, window.GraphPanel.DataModel.AllNodes.Count);
+                Assert.Equal(edges, AppHost.Project.Diagram.Controller.AllEdges.Count);
             }
             finally
             {
                 window.Dispose();
                 File.Delete(file);
+                Directory.Delete(folder, true);
                 FirstShownWorkDone(false);
                 typeof(AppHost).GetField("ProjectReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
+        }
+
+        /// <summary>
+        /// No SQL Server runs here: a database the engine reads from a scripts folder is handed to
+        /// the live-database cache for dbhost.shop, which the project's network then loads and maps
+        /// as the /switcher start does (ProjectDiagram.TakeOverEngine).
+        /// </summary>
+        private static void MapFolderAsLiveDatabase(string folder, string script)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "schema.sql"), script);
+            var database = new Database();
+            database.Register(folder, new ScriptDatabaseInformation());
+            var source = new LiveDatabaseSource { ServerName = "dbhost", DatabaseName = "shop" };
+            Assembly backend = typeof(AppHost).Assembly;
+            Type cacheType = backend.GetType("Dependencies.DalbeBexDatabaseCache");
+            object cache = cacheType.GetMethod("GetInstance", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            object wrapper = cacheType.GetMethod("GetDatabase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cache, new object[] { source });
+            wrapper.GetType().GetMethod("SetDatabase", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wrapper, new object[] { database });
+
+            var diagram = AppHost.Project.Diagram;
+            IServer server = diagram.Engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" });
+            diagram.Engine.Network.Servers.Add(server);
+            server.Databases.Add((ZalriLio.DependencyViewer.Engine.IDatabase)Activator.CreateInstance(backend.GetType("ZalriLio.DependencyViewer.Engine.DefaultDatabase"),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { diagram.Engine, source, ZalriLio.Util.TriState.False }, null));
+            diagram.TakeOverEngine(diagram.Network, null, null, ZalriLio.DependencyViewer.UI.Projects.ProjectDiagram.MapMode.Default,
+                (IProgressReporter)Activator.CreateInstance(backend.GetType("App.Core.SilentProgressReporter"), true));
         }
 
         /// <summary>The main window as AppHost.Main builds it, with the refusing licence.</summary>
