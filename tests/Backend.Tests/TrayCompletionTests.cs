@@ -162,8 +162,11 @@ namespace Backend.Tests
             Assert.Contains("Decryption failed. Error d", Logger.GetInstance().ToString());
             Assert.Null(CacheRegistry.GetInstance().GetCachebyDataSource(Connection));
 
+            // Each save makes the watcher reload the file: the saves after it wait for the reload
+            // instead of failing on the open file.
             SchemaCache cache = BuildCache();
-            CacheRegistry.GetInstance().AddCache(Connection, cache);
+            for (int i = 0; i < 50; i++)
+                CacheRegistry.GetInstance().AddCache(Connection, cache);
             CacheRegistry.GetInstance().StartWatching();
             SchemaCache loaded = CacheRegistry.GetInstance().GetCachebyDataSource(Connection);
             Assert.NotSame(cache, loaded);
