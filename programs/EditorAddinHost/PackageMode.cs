@@ -1,5 +1,5 @@
 // The host's --package mode: what the management studio does for the add-in's package. It hands the
-// package its services (a menu command service, a query window factory, the results grid of the rows
+// package its services (a menu command service, its query windows under 050's query window factory, the results grid of the rows
 // given, the add-in's DTE services as the older entry gives them, a command executor), loads it
 // (Initialize, as SetSite does), lists the visible commands with their ids and runs the one named by id or caption.
 using System;
@@ -117,7 +117,8 @@ namespace EditorAddinHost
                 Bind<IMenuCommandService>().ToConstant(Menu);
                 Bind<IResultsWindow>().ToConstant(m_Results);
                 Bind<IDteAddinServices>().ToConstant(m_Dte);
-                Bind<IQueryWindowFactory>().To<QueryWindows>();
+                Bind<IQueryWindowManager>().To<QueryWindows>();
+                Bind<IQueryWindowFactory>().To<ZalriLio.SQLPrompt.CommonUI.SsmsQueryWindowFactory>();
                 Bind<IDTECommandExecutor>().To<CommandExecutor>();
             }
         }
@@ -140,11 +141,18 @@ namespace EditorAddinHost
             }
         }
 
-        // A new query window: the studio opens it; the host prints it.
-        private sealed class QueryWindows : IQueryWindowFactory
+        // The studio's query windows: the host prints a new one once its script is written.
+        private sealed class QueryWindows : IQueryWindowManager
         {
-            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) =>
-                Console.WriteLine("New query window \"" + title + "\":" + Environment.NewLine + initialScript);
+            public TextWriter CreateNewQueryWindow(ConnectionProperties connectionProperties, string title, Control control)
+            {
+                Console.WriteLine("New query window \"" + title + "\":");
+                return new StringWriter();
+            }
+
+            public void MarkAsSaved(TextWriter queryWindowWriter) => Console.WriteLine(queryWindowWriter);
+
+            public bool ToolWindowSelected() => false;
         }
 
         private sealed class CommandExecutor : IDTECommandExecutor
