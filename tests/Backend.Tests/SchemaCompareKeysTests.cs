@@ -32,7 +32,7 @@ namespace Backend.Tests
             "ALTER TABLE [dbo].[Orders] WITH NOCHECK ADD CONSTRAINT [FK_Orders_Customers] FOREIGN KEY ([CustomerID]) REFERENCES [dbo].[Customers] ([CustomerID]) ON DELETE CASCADE\nGO\n";
 
         private const string Checks =
-            "CREATE TABLE dbo.Items (ItemID INT NOT NULL CHECK (ItemID > 0), Price MONEY NULL, CONSTRAINT CK_Items_Price CHECK (Price >= 0))\nGO\n" +
+            "CREATE TABLE dbo.Items (ItemID INT NOT NULL CHECK (ItemID > 0), Price MONEY NULL DEFAULT (1), CONSTRAINT CK_Items_Price CHECK (Price >= 0), CHECK (Price < 1000), CHECK (ItemID < 1000))\nGO\n" +
             "ALTER TABLE [dbo].[Orders] WITH NOCHECK ADD CONSTRAINT [CK_Orders_Total] CHECK ([Total] >= 0)\nGO\n";
 
         [Fact]
@@ -88,6 +88,8 @@ namespace Backend.Tests
                         Assert.Equal(DifferenceType.Different, controller.Differences.Single(d => d.Name == "[dbo].[Orders]").Type);
                     }
                 Assert.Contains("[FK_Orders_Customers] FOREIGN KEY ([CustomerID]) REFERENCES [dbo].[Customers] ([CustomerID]) ON DELETE CASCADE", File.ReadAllText(script));
+                // Unnamed CHECKs and DEFAULTs are named by kind, table and column (a table-level CHECK by its place).
+                Assert.All(new[] { "[CK__Items__ItemID] CHECK", "[CK__Items__4] CHECK", "[DF__Items__Price] DEFAULT" }, name => Assert.Contains(name, File.ReadAllText(script)));
                 using (var shop1 = RegisterFolder(Path.Combine(root, "shop1"), null))
                 using (var shop2 = RegisterFolder(Path.Combine(root, "shop2"), null))
                 {
@@ -113,7 +115,7 @@ namespace Backend.Tests
                     using (var saved = RegisterFolder(Path.Combine(root, "saved"), null))
                     {
                         Assert.Equal(2, saved.ForeignKeys.Count);
-                        Assert.Equal(3, saved.Tables.Sum(t => t.CheckConstraints.Count));
+                        Assert.Equal(5, saved.Tables.Sum(t => t.CheckConstraints.Count));
                         Assert.All(database.CompareWith(saved), d => Assert.Equal(DifferenceType.Equal, d.Type));
                     }
                 }

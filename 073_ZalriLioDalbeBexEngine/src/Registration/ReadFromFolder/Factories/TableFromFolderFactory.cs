@@ -144,7 +144,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             if (defaultConstraint != null)
             {
                 field.DefaultText = m_ScriptFileReader.ReadFromScriptFile(defaultConstraint.DefaultExpression);
-                field.DRIDefault = defaultConstraint.ConstraintName;
+                field.DRIDefault = defaultConstraint.ConstraintName ?? (owner is Table table ? GeneratedName("DF", table, new[] { col.ColumnName }) : null);
                 field.DRIDefaultIsSystemNamed = string.IsNullOrEmpty(defaultConstraint.ConstraintName);
                 field.DRIDefaultID = m_IdentifierGenerator.GetNewIdentifier();
             }
@@ -256,9 +256,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         }
 
         /// <summary>
-        /// The name of a key written without one: its kind and table as the server names it, then
-        /// (but for the one primary key) its columns in place of the server's random suffix, so that
-        /// two folders name the same key alike.
+        /// The name of a key or constraint written without one: its kind and table as the server names
+        /// it, then (but for the one primary key) its columns (a table-level check: its place among the
+        /// table's checks) in place of the server's random suffix, so that two folders name it alike.
         /// </summary>
         private static string GeneratedName(string kind, Table table, IEnumerable<string> columns)
         {
@@ -287,7 +287,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         public CheckConstraint CreateTableProcessCheckConstraint(Constraint constraint, Table table, IList<string> columns, bool noCheck, ScriptSource scriptSource)
         {
             bool systemNamed = string.IsNullOrEmpty(constraint.ConstraintName);
-            var checkConstraint = new CheckConstraint(systemNamed ? null : constraint.ConstraintName, systemNamed, m_Database.CaseSensitive)
+            var checkConstraint = new CheckConstraint(systemNamed ? GeneratedName("CK", table, columns ?? new[] { (table.CheckConstraints.Count + 1).ToString() }) : constraint.ConstraintName, systemNamed, m_Database.CaseSensitive)
             {
                 Table = table,
                 SysobjectID = m_IdentifierGenerator.GetNewIdentifier(),
