@@ -20,7 +20,7 @@ using ZalriLio.SQLPrompt.CommonUI.ValueAwareness;
 namespace ZalriLio.SQLPrompt.CommonPackageCommands
 {
 	/// <summary>
-	/// The package the studio loads (its SetSite calls Initialize): builds the add-in's kernel over
+	/// The package the studio loads (its SetSite calls Initialize): begins the add-in's log, builds the add-in's kernel over
 	/// the studio's services module the host hands in, starts the licence as BaseConnect does, and
 	/// adds each command of this part to the studio's menu command service.
 	/// </summary>
@@ -38,6 +38,7 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands
 		protected override void Initialize()
 		{
 			base.Initialize();
+			ZalriLio.SqlPrompt.Metadata.Logging.LogService.GetLogService().InitialiseLogging();
 			Kernel = new StandardKernel(new CommonToolWindowModule(), new ValueAwarenessModule(), new PackageModule(), _studioServices);
 			Kernel.Get<LicensingWrapper>().Initialize();
 			var menuCommandService = Kernel.Get<IMenuCommandService>();

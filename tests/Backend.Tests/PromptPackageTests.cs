@@ -205,15 +205,21 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void VerboseLoggingFromThePackageIsTickedOnceRun()
+        public void VerboseLoggingFromThePackageIsTickedOnceRunAndKeptInTheLogThePackageBegan()
         {
+            // As in a fresh studio: no log begun, log4net unconfigured.
+            typeof(ZalriLio.SqlPrompt.Metadata.Logging.LogService).GetField("s_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            log4net.LogManager.ResetConfiguration();
             var (_, studio, ids) = Start();
+            Assert.True(File.Exists(log4net.LogManager.GetRepository().GetAppenders().OfType<log4net.Appender.FileAppender>().Single().File));
             var command = studio.Menu.FindCommand(ids.ForCommonCommand(CommonCommandNames.VerboseLogging));
             var was = (command.OleStatus & 4) != 0;
             command.Invoke();
             try
             {
                 Assert.Equal(!was, (command.OleStatus & 4) != 0);
+                var configuration = System.Xml.Linq.XDocument.Parse(File.ReadAllText(Path.Combine(ZalriLio.SqlPrompt.Metadata.StorageFolders.GetOptionsFolderPath(), "LoggingConfiguration.xml")));
+                Assert.Equal(was ? "INFO" : "DEBUG", configuration.Root.Element("root").Element("level").Attribute("value").Value);
             }
             finally
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting;
@@ -143,6 +145,45 @@ namespace Backend.Tests
             Assert.Equal("Sales", window.ConnectionProperties.Database);
             Assert.False(connect.MainMenuItems[3].Status.HasFlag(CommandStatus.Visible));
             Assert.True(connect.MainMenuItems[4].Status.HasFlag(CommandStatus.Visible));
+        }
+
+        [Fact]
+        public void TheHostsStartBeginsTheAddInsLogWhichKeepsVerboseLoggingAcrossARestart()
+        {
+            var home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            var script = Path.Combine(home, "q.sql");
+            File.WriteAllText(script, "SELECT 1");
+            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(PromptUi7Tests).Assembly.Location),
+                "../../../../../programs/EditorAddinHost/bin/Debug/net48/EditorAddinHost.exe"));
+            string Run(string caption)
+            {
+                var start = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + script + "\" \"" + caption + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+                start.EnvironmentVariables["HOME"] = home;
+                start.EnvironmentVariables.Remove("XDG_DATA_HOME");
+                using (var host = Process.Start(start))
+                {
+                    var output = "";
+                    for (var line = ""; line != null && !line.StartsWith("Ran "); output += line + "\n")
+                        line = host.StandardOutput.ReadLine();
+                    if (!host.HasExited)
+                        host.Kill();    // a command run leaves the host's window open
+                    host.WaitForExit();
+                    return output;
+                }
+            }
+            try
+            {
+                var first = Run("Enable Verbose Logging");
+                var second = Run("Nope");   // a caption the host doesn't have: it lists the menu and exits 65
+                Assert.Contains("Menu: Enable Verbose Logging\n", first);
+                Assert.Contains("; now ticked", first);
+                Assert.Contains("Menu: Enable Verbose Logging [ticked]\n", second);
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(home, ".local/share/ZalriLio/Logs"), "sqlpromptlog-*.log", SearchOption.AllDirectories));
+            }
+            finally
+            {
+                Directory.Delete(home, true);
+            }
         }
     }
 }

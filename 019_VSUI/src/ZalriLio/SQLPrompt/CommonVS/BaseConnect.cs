@@ -32,8 +32,8 @@ using FontManager = ZalriLio.SQLPrompt.CommonUI.FontManager;
 namespace ZalriLio.SQLPrompt.CommonVS
 {
     /// <summary>
-    /// The add-in object the host loads (010's and 019's Connect derive from it): on connection it keeps
-    /// the host's automation object, builds the main window, the licence status and the main menu's
+    /// The add-in object the host loads (010's and 019's Connect derive from it): on connection it begins
+    /// the add-in's log, keeps the host's automation object, builds the main window, the licence status and the main menu's
     /// commands, and an editor window for each SQL text view the host has open. Written from the callers:
     /// each host says which language is SQL, its font category and its editor window.
     /// </summary>
@@ -74,6 +74,7 @@ namespace ZalriLio.SQLPrompt.CommonVS
 
         public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom)
         {
+            ZalriLio.SqlPrompt.Metadata.Logging.LogService.GetLogService().InitialiseLogging();
             Application = (DTE2)application;
             s_Connected = this;
             m_UIThreadInvoker = new UIThreadInvoker();

@@ -277,7 +277,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Logging
             try
             {
                 LoggingHierarchy.Root.Level = level;
-                var doc = XDocument.Load(ConfigFilename);
+                var doc = XDocument.Parse(File.ReadAllText(ConfigFilename));
                 var rootLevelNode = doc.XPathSelectElement("/log4net/root/level");
                 var rootLevelValue = rootLevelNode.Attribute("value");
                 if (rootLevelValue != null)
@@ -293,7 +293,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Logging
 
         private static void UpgradeLogFile()
         {
-            var configXml = XDocument.Load(ConfigFilename);
+            var configXml = XDocument.Parse(File.ReadAllText(ConfigFilename));
 
             var fileNameNode = configXml.XPathSelectElement("/log4net/appender[@type='log4net.Appender.FileAppender']/file");
             var fileNameValue = fileNameNode.Attribute("value");
