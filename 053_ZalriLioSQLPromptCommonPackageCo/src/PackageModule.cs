@@ -50,7 +50,7 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands
 			// As BaseConnect's Format SQL: the style the options name, 009's built-in default until then.
 			Bind<IActiveStyleTracker>().ToMethod(context => new ActiveStyleTracker(
 				new FormattingStyle(Guid.Empty, "Default", new Format.Engine.Formatting.Options.LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private),
-				context.Kernel.Get<SqlPromptOptions>().UI, context.Kernel.Get<StylesManager>())).InSingletonScope();
+				context.Kernel.Get<SqlPromptOptions>().UI, context.Kernel.Get<IStylesSource>())).InSingletonScope();
 			Bind<IStylesSource>().To<StylesSource>().InSingletonScope();
 			Bind<ICommandRegistrar>().To<CommandRegistrar>().InSingletonScope();
 			Bind<FormattingContextMenuCommands>().ToSelf().InSingletonScope();
@@ -168,12 +168,14 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands
 
 	/// <summary>
 	/// The styles folder's styles (the user's, then the built-in ones) as the style menu lists them;
-	/// each name keeps one Id for the session.
+	/// each name keeps one Id for the session, and a style whose layout is unchanged keeps its object
+	/// (the one the style menu's entry and the active style tracker share).
 	/// </summary>
 	public sealed class StylesSource : IStylesSource
 	{
 		private readonly StylesManager _styles;
 		private readonly Dictionary<string, Guid> _ids = new Dictionary<string, Guid>();
+		private List<FormattingStyle> _built = new List<FormattingStyle>();
 
 		public StylesSource(StylesManager styles)
 		{
@@ -182,7 +184,7 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands
 
 		public IEnumerable<FormattingStyle> GetStyles()
 		{
-			return _styles.GetStyles().Select(layout => new FormattingStyle(IdOf(layout.Name), layout.Name, layout,
+			return _built = _styles.GetStyles().Select(layout => _built.FirstOrDefault(style => style.LayoutOptions.Equals(layout)) ?? new FormattingStyle(IdOf(layout.Name), layout.Name, layout,
 				layout.IsEmbeddedStyle ? StyleSource.BuiltIn : StyleSource.User, StyleStatus.Private)).ToList();
 		}
 

@@ -20,6 +20,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 using ZalriLio.SqlPrompt.Metadata.Options;
 using ZalriLio.SqlPrompt.Shell.Api;
 using ZalriLio.SQLPrompt.CommonPackageCommands;
+using ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands;
 using ZalriLio.SQLPrompt.CommonPackageCommands.ResultsGridCommands;
 using ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands;
 using ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid;
@@ -136,6 +137,7 @@ namespace Backend.Tests
     /// The studio package (053's SqlPromptPackage): started as the studio starts it, with the studio's
     /// services handed in; the licence stand-in refuses.
     /// </summary>
+    [Collection("v1 options")]
     public class PromptPackageStartTests
     {
         private sealed class Studio : Ninject.Modules.NinjectModule
@@ -232,14 +234,27 @@ namespace Backend.Tests
             popup.Close();
         }
 
+        private static int[] Ticked(Studio studio, CommandIdFactory ids) => Enumerable.Range(0, OleCommandSetActiveStyle.c_NumSetStyleCommands)
+            .Where(i => (studio.Menu.FindCommand(ids.ForFormattingMenu(i)).OleStatus & 4) != 0).ToArray();
+
         [Fact]
-        public void AStyleSlotSetsTheActiveStyle()
+        public void AStyleSlotSetsTheActiveStyleAndAloneIsTickedThenAndAfterARestart()
         {
             var (package, studio, ids) = Start();
-            var slot = studio.Menu.FindCommand(ids.ForFormattingMenu(1));
+            var was = Assert.Single(Ticked(studio, ids));
+            var slot = studio.Menu.FindCommand(ids.ForFormattingMenu(was == 1 ? 2 : 1));
             Assert.True(Visible(slot));
             slot.Invoke();
-            Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<global::Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
+            try
+            {
+                Assert.Equal(((Microsoft.VisualStudio.Shell.OleMenuCommand)slot).Text, Ninject.ResolutionExtensions.Get<global::Format.Engine.Styles.IActiveStyleTracker>(package.Kernel).GetActiveStyle().Name);
+                Assert.Equal(new[] { slot.CommandID.ID - 101 }, Ticked(studio, ids));
+                Assert.Equal(new[] { slot.CommandID.ID - 101 }, Ticked(Start().Item2, ids));
+            }
+            finally
+            {
+                studio.Menu.FindCommand(ids.ForFormattingMenu(was)).Invoke();
+            }
         }
 
         [Fact]

@@ -20,6 +20,7 @@ namespace Backend.Tests
     /// options; Format SQL's layout reads it through the tracker as 019's BaseConnect builds it, and the
     /// style menu sets that name. The window and FormatSqlCommand are WPF-bound (see PromptUi9Tests).
     /// </summary>
+    [Collection("v1 options")]
     public class PromptUi14Tests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "styles-" + Guid.NewGuid().ToString("N"));
@@ -38,7 +39,8 @@ namespace Backend.Tests
             team.PlaceCommasBeforeListItems = true;
             styles.SaveStyle(team);
             var options = ZalriLio.SqlPrompt.Metadata.Options.OptionsBase.CreateInstance<UIOptions>();
-            var tracker = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private), options, styles);
+            var source = new ZalriLio.SQLPrompt.CommonPackageCommands.StylesSource(styles);
+            var tracker = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private), options, source);
 
             // What the styles window's "Set as active" leaves in the options.
             options.FormatterActiveStyleName = "Team";
@@ -52,7 +54,7 @@ namespace Backend.Tests
             Assert.Equal("Team", tracker.GetActiveStyle().Name);
 
             // The style menu's entry for the built-in Default names it in the options.
-            var builtIn = new FormattingStyle(Guid.NewGuid(), "Default", styles.GetStyle("Default"), StyleSource.BuiltIn, StyleStatus.Private);
+            var builtIn = source.GetStyles().Single(style => style.Name == "Default");
             var entry = new CommandsFactory(tracker).CreateCommands(new[] { builtIn }).Single(c => c.Caption == "Default");
             entry.Execute();
             Assert.Equal("Default", options.FormatterActiveStyleName);

@@ -1,4 +1,5 @@
-using Format.Engine.Loader;
+using System.Linq;
+using Format.Engine.Styles.Loading;
 using ZalriLio.SqlPrompt.Options.UI;
 
 namespace Format.Engine.Styles
@@ -7,13 +8,13 @@ namespace Format.Engine.Styles
     /// Keeps the style that formatting uses now: the one it starts with until the style menu
     /// (SetActiveStyleCommand) sets another. Given the add-in's options, the active style is the
     /// one their FormatterActiveStyleName names (the name the styles window and the Styles page
-    /// set), found among the styles folder's styles; the style menu sets that name. Written from
-    /// the callers.
+    /// set), the styles source's own object (the one the style menu's entry holds); the style menu
+    /// sets and saves that name. Written from the callers.
     /// </summary>
     public sealed class ActiveStyleTracker : IActiveStyleTracker
     {
         private readonly UIOptions m_Options;
-        private readonly StylesManager m_Styles;
+        private readonly IStylesSource m_Styles;
         private FormattingStyle m_ActiveStyle;
 
         public ActiveStyleTracker(FormattingStyle activeStyle)
@@ -21,7 +22,7 @@ namespace Format.Engine.Styles
             m_ActiveStyle = activeStyle;
         }
 
-        public ActiveStyleTracker(FormattingStyle activeStyle, UIOptions options, StylesManager styles) : this(activeStyle)
+        public ActiveStyleTracker(FormattingStyle activeStyle, UIOptions options, IStylesSource styles) : this(activeStyle)
         {
             m_Options = options;
             m_Styles = styles;
@@ -30,12 +31,13 @@ namespace Format.Engine.Styles
         public FormattingStyle GetActiveStyle()
         {
             var name = m_Options?.FormatterActiveStyleName;
-            if (name == null || name == m_ActiveStyle.Name)
+            if (name == null)
                 return m_ActiveStyle;
-            // A name no style has any more (its file deleted) leaves the style formatting had.
-            var layout = m_Styles.GetStyle(name);
-            if (layout != null)
-                m_ActiveStyle = new FormattingStyle(System.Guid.Empty, name, layout, layout.IsEmbeddedStyle ? StyleSource.BuiltIn : StyleSource.User, StyleStatus.Private);
+            // The chosen entry's style while the source lists it, else the named one (built-in first, as
+            // StylesManager.GetStyle); a name no style has any more (its file deleted) leaves the style formatting had.
+            var styles = m_Styles.GetStyles().Where(style => style.Name == name).ToList();
+            if (!styles.Contains(m_ActiveStyle))
+                m_ActiveStyle = styles.FirstOrDefault(style => style.Source == StyleSource.BuiltIn) ?? styles.FirstOrDefault() ?? m_ActiveStyle;
             return m_ActiveStyle;
         }
 
@@ -43,7 +45,10 @@ namespace Format.Engine.Styles
         {
             m_ActiveStyle = style;
             if (m_Options != null)
+            {
                 m_Options.FormatterActiveStyleName = style.Name;
+                m_Options.SaveOptions();
+            }
         }
     }
 }

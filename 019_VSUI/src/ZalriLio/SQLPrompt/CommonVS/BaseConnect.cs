@@ -144,7 +144,7 @@ namespace ZalriLio.SQLPrompt.CommonVS
         private MenuCommand FormatSqlMenuCommand(SqlPromptOptions options)
         {
             var activeStyle = new ActiveStyleTracker(new FormattingStyle(Guid.Empty, "Default", new Format.Engine.Formatting.Options.LayoutOptions(), StyleSource.BuiltIn, StyleStatus.Private),
-                options.UI, new Format.Engine.Loader.StylesManager(ZalriLio.SqlPrompt.Metadata.StorageFolders.GetFormattingV2StylesPath()));
+                options.UI, new ZalriLio.SQLPrompt.CommonPackageCommands.StylesSource(new Format.Engine.Loader.StylesManager(ZalriLio.SqlPrompt.Metadata.StorageFolders.GetFormattingV2StylesPath())));
             var windowPosition = new ZalriLio.SQLPrompt.CommonUI.Forms.WindowPositionService(m_EditorWindowController);
             var interactionService = new InteractionService(() => new ErrorDialog(windowPosition), () => new WarnDialog(windowPosition));
             return new MenuCommand(new LicensedFeatureDecorator(new FormatSqlCommand("FormatSQL", interactionService, m_EditorWindowController,
