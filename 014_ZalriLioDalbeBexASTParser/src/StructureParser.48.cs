@@ -636,9 +636,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 				// backtracks over a SET statement never flips the stream's quoting or null mode.
 				if (0 == inputState.guessing)
 				{
-					// Stream settings change only when ON or OFF was matched. A numeric, variable
-					// or identifier value leaves QuotedIdentifiers and AnsiNulls untouched.
-					if ((onOffToken != null) || (prev_onOffToken != null))
+					// Stream settings change only when ON or OFF was matched and the options were
+					// built (an objects-only parse builds no nodes). A numeric, variable or
+					// identifier value leaves QuotedIdentifiers and AnsiNulls untouched.
+					if (setOptions_AST != null && ((onOffToken != null) || (prev_onOffToken != null)))
 					{
 						// Only the first option in the list decides whether the token stream's
 						// settings change. For example, "SET QUOTED_IDENTIFIER, ANSI_NULLS ON"

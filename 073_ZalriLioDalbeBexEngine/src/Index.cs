@@ -43,7 +43,7 @@ namespace ZalriLio.DalbeBex.Engine
         // Column names read from a snapshot until the parent's columns are known.
         private List<Tuple<string, bool, bool>> m_FieldsFromSnapshot;
 
-        internal Index(Table parent, string name, bool isSystemNamed, bool caseSensitive)
+        internal Index(ViewTableSuperClass parent, string name, bool isSystemNamed, bool caseSensitive)
         {
             Parent = parent;
             Name = name;
@@ -362,7 +362,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// </summary>
     public sealed class RelationalIndex : Index, Model.ICompressionPartition
     {
-        internal RelationalIndex(Table parent, string name, bool isSystemNamed, bool caseSensitive)
+        internal RelationalIndex(ViewTableSuperClass parent, string name, bool isSystemNamed, bool caseSensitive)
             : base(parent, name, isSystemNamed, caseSensitive)
         {
         }

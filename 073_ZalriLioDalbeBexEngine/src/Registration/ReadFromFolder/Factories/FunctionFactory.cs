@@ -10,7 +10,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
     /// <summary>
     /// The model of a function read from a CREATE FUNCTION or CREATE AGGREGATE statement: its
     /// name, owner (the script's default owner when the name has no schema), a new identifier and
-    /// its kind. Parameters, return type and text are added by the caller.
+    /// its kind. A function's text is kept under its own identifier; parameters, return type and
+    /// the text itself are added by the caller.
     /// </summary>
     internal sealed class FunctionFactory
     {
@@ -29,6 +30,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
         {
             var function = Create(database, functionAst.NewObjectNode, dbInfo, identifierGenerator);
             function.FunctionType = functionAst.NewObjectType == SqlObjectType.TableFunction ? FunctionType.Table : FunctionType.Scalar;
+            function.TextID = function.SysobjectID;
             return function;
         }
 

@@ -36,11 +36,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var on = indexAst == null ? null : indexAst.IndexObject;
             if (on == null)
                 return null;
-            var table = m_Database.Tables[on.Schema ?? m_DBInfo.DefaultOwner, on.Object];
+            var owner = on.Schema ?? m_DBInfo.DefaultOwner;
+            var table = (ViewTableSuperClass) m_Database.Tables[owner, on.Object] ?? m_Database.Views[owner, on.Object];
             return table == null ? null : CreateIndex(indexAst, table, fileInfo);
         }
 
-        public RelationalIndex CreateIndex(AstIndex indexAst, Table table, FileInfo fileInfo)
+        public RelationalIndex CreateIndex(AstIndex indexAst, ViewTableSuperClass table, FileInfo fileInfo)
         {
             var name = indexAst.NewObjectNode == null ? null : indexAst.NewObjectNode.Object;
             if (name == null || table.Indexes.ContainsKey(name))
@@ -57,9 +58,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             };
             // The key columns and the INCLUDE list stand under the statement's ON group (an inline
             // index holds its key columns itself).
+            // A view read from a script has no columns of its own: its index names them.
             foreach (var column in indexAst.Columns ?? indexAst.GetChildren().OfType<OrderedColumnList>().FirstOrDefault() ?? Enumerable.Empty<IOrderedColumn>())
             {
-                var field = table.Fields[column.ColumnName];
+                var field = table.Fields[column.ColumnName] ?? (table is View ? new Field(column.ColumnName) { Database = m_Database, TableOrView = table } : null);
                 if (field != null && !index.Fields.ContainsKey(column.ColumnName))
                     index.Fields.Add(new Model.IndexField(field) { Descending = column.Ordering == ColumnOrdering.Descending });
             }
