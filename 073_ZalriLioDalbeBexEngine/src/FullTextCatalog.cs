@@ -76,6 +76,11 @@ namespace ZalriLio.DalbeBex.Engine
             get { return ObjectType.FullTextCatalog; }
         }
 
+        /// <summary>
+        /// The catalog's bare name, which the deployment's generators enclose in brackets.
+        /// </summary>
+        public override string FullyQualifiedName => Name;
+
         public override string AlterAuthorizationClassType
         {
             get { return "FULLTEXT CATALOG"; }
@@ -140,7 +145,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal string GetCreateSql(Options options)
         {
             var sb = new System.Text.StringBuilder();
-            sb.Append("CREATE FULLTEXT CATALOG " + FullyQualifiedName);
+            sb.Append("CREATE FULLTEXT CATALOG " + Utils.EncloseInSquareBrackets(Name));
             if (!options.AreAllEnabled(Options.IgnoreFileGroups) && !string.IsNullOrEmpty(FileGroup))
                 sb.Append("\r\nON FILEGROUP " + Utils.EncloseInSquareBrackets(FileGroup));
             if (!string.IsNullOrEmpty(Path))

@@ -222,6 +222,8 @@ namespace ZalriLio.DalbeBex.Engine
             foreach (var check in CheckConstraints)
                 regions.Add(new Region("Check constraint " + check.Name, "ALTER TABLE " + FullyQualifiedName +
                     (check.NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + check.GetSQL(options, true) + "\r\nGO\r\n"));
+            foreach (var trigger in Triggers)
+                regions.AddRange(trigger.ScriptObject(sqlSetOptions, options, targetFeatures));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);

@@ -126,6 +126,8 @@ namespace ZalriLio.DalbeBex.Engine
                 yield return new EqualityDifference("Column", null, targetField.Name);
             foreach (var difference in Indexes.CompareWith(target.Indexes, context))
                 yield return difference;
+            foreach (var difference in ListComparisonUtils.CompareLists(Triggers, target.Triggers, t => t.FullyQualifiedName, "Trigger", context))
+                yield return difference;
             foreach (var difference in Permissions.CompareWith(target.Permissions, context))
                 yield return difference;
             foreach (var difference in ExtendedProperties.CompareWith(ExtendedProperties, target.ExtendedProperties, context))

@@ -7,8 +7,9 @@ using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
-    /// The column list of a table as CREATE TABLE and CREATE TYPE ... AS TABLE write it. Keys,
-    /// indexes and constraints of a table are added by their own statements after it is created.
+    /// The column list of a table as CREATE TABLE writes it, whose keys, indexes and constraints
+    /// are added by their own statements after it is created; and the body of a table type, which
+    /// takes them inline and unnamed.
     /// </summary>
     internal static class TableSql
     {
@@ -23,9 +24,19 @@ namespace ZalriLio.DalbeBex.Engine
             return "CREATE TABLE " + name + "\r\n" + ColumnList(table, options, targetFeatures);
         }
 
+        /// <summary>
+        /// What CREATE TYPE ... AS takes: TABLE, then the columns with their DEFAULTs, the primary
+        /// key, unique keys, indexes and CHECK constraints; a table type's constraints have no names.
+        /// </summary>
         internal static string TypeTableBodySQL(Table typeTable, Options options, IFeatureChecker targetFeatures)
         {
-            return ColumnList(typeTable, options, targetFeatures);
+            var unnamed = options.Plus(Options.IgnoreConstraintNames, Options.IgnoreSystemNamedConstraintNames);
+            var lines = typeTable.Fields.OrderBy(f => f.Ordinal).Select(f => f.GetSQL(unnamed, true, targetFeatures))
+                .Concat(typeTable.Indexes.OfType<RelationalIndex>().OrderBy(i => i.PrimaryKey ? 0 : i.UniqueConstraint ? 1 : 2).Select(i => i.PrimaryKey || i.UniqueConstraint
+                    ? i.GetSQL(options, false, null, targetFeatures)
+                    : "INDEX " + Utils.EncloseInSquareBrackets(i.Name) + (i.Clustered ? " CLUSTERED (" : " NONCLUSTERED (") + i.FieldListSql(false) + ")"))
+                .Concat(typeTable.CheckConstraints.Select(c => c.GetSQL(unnamed, false)));
+            return "TABLE (\r\n\t" + string.Join(",\r\n\t", lines) + "\r\n)";
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
     /// <summary>
     /// Emits the core objects of the transactional section: CLR modules rebuilt for a changed
     /// assembly, table renames, then the creates and alters of functions, tables, views,
-    /// procedures and security policies in dependency order. A table that cannot be altered in
+    /// procedures, security policies and synonyms in dependency order. A table that cannot be altered in
     /// place is rebuilt: a new copy is created under a temporary name, the rows are copied over,
     /// the old table is dropped and the copy takes its name.
     /// </summary>
@@ -104,6 +104,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 workItems.Add(new WorkItem(securityPolicy.SysobjectID, securityPolicy, WorkType.Create));
             foreach (SecurityPolicy securityPolicy in PlannedChanges.SecurityPolicies.SecurityPoliciesToAlter)
                 workItems.Add(new WorkItem(securityPolicy.SysobjectID, securityPolicy, WorkType.Alter));
+            foreach (Synonym synonym in PlannedChanges.Synonyms.SynonymsToCreate)
+                workItems.Add(new WorkItem(synonym.ID, synonym, WorkType.Create));
 
             if (onlyDifferenceToInclude == null)
                 workItems.SortByDependency(sourceDatabase.DependenciesGraph);
@@ -149,6 +151,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                             m_SecurityPolicySqlGenerator.BuildSecurityPolicyCreate(sqlBuilder, securityPolicy, options);
                         else
                             m_SecurityPolicySqlGenerator.BuildSecurityPolicyAlter(sqlBuilder, securityPolicy, options);
+                        break;
+                    case ObjectType.Synonym:
+                        sqlBuilder.AddBatch(new CreateSynonymStatement((Synonym)item, options));
                         break;
                     case ObjectType.Table:
                         var table = (Table)item;
