@@ -187,7 +187,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal IEnumerable<EqualityDifference> CompareWith(Table target, ComparisonContext context)
         {
             var options = context.Options;
-            if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null)
+            if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null && UserDefinedType == null)
                 yield return new EqualityDifference("Name", FullyQualifiedName, target.FullyQualifiedName).AddContext(this, target);
             foreach (var difference in CompareMembersWith(target, context))
                 yield return difference.AddContext(this, target);

@@ -123,6 +123,8 @@ namespace ZalriLio.DalbeBex.Engine
             regions.Add(new Region("View", sql));
             foreach (var index in Indexes)
                 regions.Add(new Region("Index " + index.Name, index.GetStatementSql(options, targetFeatures) + "\r\nGO\r\n"));
+            foreach (var trigger in Triggers)
+                regions.AddRange(trigger.ScriptObject(sqlSetOptions, options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;

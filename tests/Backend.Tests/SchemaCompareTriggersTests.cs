@@ -12,20 +12,22 @@ using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 namespace Backend.Tests
 {
     /// <summary>
-    /// A table's DML triggers, a synonym, a full-text catalog and a table type of a scripts folder
+    /// DML triggers of a table and a view, a synonym, a full-text catalog and a table type of a scripts folder
     /// (073), scripted and synchronized by the command-line schema compare (072).
     /// </summary>
     [Collection("Console")]
     public class SchemaCompareTriggersTests
     {
         private const string Schema =
+            "CREATE TYPE [dbo].[Code] FROM [varchar] (10) NOT NULL\nGO\n" +
+            "CREATE TYPE [dbo].[LineItems] AS TABLE ( [Id] [int] NOT NULL PRIMARY KEY, [Qty] [int] NOT NULL DEFAULT ((1)), [Price] [money] NULL CHECK ([Price] > 0) )\nGO\n" +
             "CREATE TABLE [dbo].[A] ([Id] int NOT NULL, [Qty] int NULL)\nGO\n" +
             "CREATE TRIGGER [dbo].[A_One] ON [dbo].[A] FOR INSERT AS UPDATE [dbo].[A] SET [Qty] = 1\nGO\n" +
             "CREATE TRIGGER [dbo].[A_Two] ON [dbo].[A] FOR DELETE AS UPDATE [dbo].[A] SET [Qty] = 2\nGO\n" +
             "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]\nGO\n" +
             "CREATE FULLTEXT CATALOG [DocsCatalog] WITH ACCENT_SENSITIVITY = ON\nGO\n" +
-            "CREATE TYPE [dbo].[Code] FROM [varchar] (10) NOT NULL\nGO\n" +
-            "CREATE TYPE [dbo].[LineItems] AS TABLE ( [Id] [int] NOT NULL PRIMARY KEY, [Qty] [int] NOT NULL DEFAULT ((1)), [Price] [money] NULL CHECK ([Price] > 0) )\nGO\n";
+            "CREATE VIEW [dbo].[V] AS SELECT [Id], [Qty] FROM [dbo].[A]\nGO\n" +
+            "CREATE TRIGGER [dbo].[V_Ins] ON [dbo].[V] INSTEAD OF INSERT AS INSERT INTO [dbo].[A] ([Id]) SELECT [Id] FROM inserted\nGO\n";
 
         [Fact]
         public void AFolderIsScriptedAndSynchronizedOntoAnEmptyFolder()
@@ -39,7 +41,7 @@ namespace Backend.Tests
                 Run(root, "/scriptfile:" + script).Dispose();
                 Run(root, "/synchronize").Dispose();
                 var text = File.ReadAllText(script);
-                Assert.All(new[] { "CREATE TRIGGER [dbo].[A_One]", "CREATE TRIGGER [dbo].[A_Two]", "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]", "CREATE FULLTEXT CATALOG [DocsCatalog]" },
+                Assert.All(new[] { "CREATE TRIGGER [dbo].[A_One]", "CREATE TRIGGER [dbo].[A_Two]", "CREATE TRIGGER [dbo].[V_Ins]", "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]", "CREATE FULLTEXT CATALOG [DocsCatalog]" },
                     s => Assert.Contains(s, text));
                 var type = text.Substring(text.IndexOf("CREATE TYPE [dbo].[LineItems] AS TABLE", StringComparison.Ordinal));
                 type = type.Substring(0, type.IndexOf("\nGO", StringComparison.Ordinal));
