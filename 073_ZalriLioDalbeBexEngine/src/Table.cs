@@ -187,7 +187,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal IEnumerable<EqualityDifference> CompareWith(Table target, ComparisonContext context)
         {
             var options = context.Options;
-            if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null)
+            if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null && UserDefinedType == null)
                 yield return new EqualityDifference("Name", FullyQualifiedName, target.FullyQualifiedName).AddContext(this, target);
             foreach (var difference in CompareMembersWith(target, context))
                 yield return difference.AddContext(this, target);
@@ -222,6 +222,8 @@ namespace ZalriLio.DalbeBex.Engine
             foreach (var check in CheckConstraints)
                 regions.Add(new Region("Check constraint " + check.Name, "ALTER TABLE " + FullyQualifiedName +
                     (check.NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + check.GetSQL(options, true) + "\r\nGO\r\n"));
+            foreach (var trigger in Triggers)
+                regions.AddRange(trigger.ScriptObject(sqlSetOptions, options, targetFeatures));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
