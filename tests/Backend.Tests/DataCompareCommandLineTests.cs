@@ -22,6 +22,7 @@ namespace Backend.Tests
     public class DataCompareCommandLineTests : IDisposable
     {
         private const string Insert = "INSERT INTO [dbo].[Customers] ([ID], [Name]) VALUES ";
+        private const string I = "INSERT INTO [dbo].[Kinds] ([Id], [Blob]) VALUES ";
         private readonly string root = Path.Combine(Path.GetTempPath(), "dccl-" + Guid.NewGuid().ToString("N"));
         private string output;
 
@@ -309,6 +310,34 @@ namespace Backend.Tests
             Assert.DoesNotContain("N'Bob'", rows);
             Assert.DoesNotContain("N'Di'", rows);
             Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2")));
+        }
+
+        /// <summary>Issue 89: a binary value's hex digits are read in either case: capital, small and mixed
+        /// digits are scripted with their own bytes, and folders differing only in the digits' case are identical,
+        /// also with the binary column as comparison key (its index values sorted as bytes).</summary>
+        [Fact]
+        public void BinaryValuesAreReadWhateverTheCaseOfTheirHexDigits()
+        {
+            foreach (var (name, rows) in new[] { ("k1", "(1, 0xABCDEF)\r\n" + I + "(2, 0x0102ff)\r\n" + I + "(3, 0xaBcD0F)\r\n"),
+                ("k2", "(1, 0xabcdef)\r\n" + I + "(2, 0x0102FF)\r\n" + I + "(3, 0xAbCd0f)\r\n"), ("k3", null) })
+            {
+                var folder = Folder(name, null);
+                File.WriteAllText(Path.Combine(folder, "Kinds.sql"), "CREATE TABLE [dbo].[Kinds] ([Id] INT NOT NULL PRIMARY KEY, [Blob] VARBINARY(16) NULL)\nGO\nCREATE UNIQUE INDEX [IX_Blob] ON [dbo].[Kinds] ([Blob])\nGO\n");
+                var info = new ScriptDatabaseInformation();
+                if (rows != null)
+                {
+                    File.WriteAllText(Path.Combine(folder, "Data", "dbo.Kinds_Data.sql"), I + rows, info.TextEncoder);
+                    info.AddDataFileWritten("dbo.Kinds_Data.sql");
+                }
+                ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.FolderUtils.WriteDatabaseInformationFile(info, folder);
+            }
+            Assert.Equal(ExitCodes.OK, Run("/scripts1:" + In("k1"), "/scripts2:" + In("k3"), "/scriptfile:" + In("k.sql")));
+            var sql = File.ReadAllText(In("k.sql"));
+            Assert.Contains(I + "(1, 0xabcdef)", sql);
+            Assert.Contains(I + "(2, 0x0102ff)", sql);
+            Assert.Contains(I + "(3, 0xabcd0f)", sql);
+            Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("k1"), "/scripts2:" + In("k2")));
+            Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("k1"), "/scripts2:" + In("k2"), "/comparisonkeys:Kinds:IX_Blob"));
         }
 
         /// <summary>Job 6: /makescripts writes shop1 as a new scripts folder (its schema and database

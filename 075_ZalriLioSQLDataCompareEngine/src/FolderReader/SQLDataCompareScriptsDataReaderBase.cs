@@ -182,8 +182,8 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
         }
 
         /// <summary>
-        /// A string value is read as a literal of the form 0x followed by hex digits. Only
-        /// lowercase a to f are treated as letters. A missing value gives a null string and returns
+        /// A string value is read as a literal of the form 0x followed by hex digits, a to f in
+        /// either case. A missing value gives a null string and returns
         /// SqlBinary.Null.
         /// </summary>
         public System.Data.SqlTypes.SqlBinary GetSqlBinary(int i)
@@ -210,8 +210,8 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
             int copyIndex = 0;
             for (int i2 = 2; i2 < hexString.Length; i2 += 2)
             {
-                char c1 = hexString[i2];
-                char c2 = hexString[i2 + 1];
+                char c1 = char.ToLowerInvariant(hexString[i2]);
+                char c2 = char.ToLowerInvariant(hexString[i2 + 1]);
                 // The high nibble is shifted into place first, and the low nibble is then added to
                 // the same byte. "a5" gives 0xA0 + 5 = 0xA5.
                 result[copyIndex] = (byte)(((c1 >= 'a' && c1 <= 'f') ? c1 - 'a' + 10 : c1 - '0') << 4);
@@ -269,8 +269,8 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
                     if ((bufferoffset + (dataIndex - fieldOffset)) < buffer.Length)
                     {
                         //2 because of 0x
-                        var c1 = colvalue[2 + (int)(dataIndex * 2)];
-                        var c2 = colvalue[2 + (int)(dataIndex * 2) + 1];
+                        var c1 = char.ToLowerInvariant(colvalue[2 + (int)(dataIndex * 2)]);
+                        var c2 = char.ToLowerInvariant(colvalue[2 + (int)(dataIndex * 2) + 1]);
                         buffer[dataIndex - fieldOffset + bufferoffset] = (byte)(((c1 >= 'a' && c1 <= 'f') ? c1 - 'a' + 10 : c1 - '0') << 4);
                         buffer[dataIndex - fieldOffset + bufferoffset] += (byte)((c2 >= 'a' && c2 <= 'f') ? c2 - 'a' + 10 : c2 - '0');
                         count++;

@@ -116,9 +116,9 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 			{
 				if (sourceIndex < dataLength && bufferoffset < buffer.Length)
 				{
-					char c1 = value.Value[(int)sourceIndex * 2+2];
-					char c2 = value.Value[(int)sourceIndex * 2 + 3];
-					// Digits are decoded as lower case a-f or 0-9; the high nibble is written
+					char c1 = char.ToLowerInvariant(value.Value[(int)sourceIndex * 2+2]);
+					char c2 = char.ToLowerInvariant(value.Value[(int)sourceIndex * 2 + 3]);
+					// Digits are lowered above and decoded as a-f or 0-9; the high nibble is written
 					// first and the low nibble added to it.
 					buffer[bufferoffset] = (byte)(((c1 >= 'a' && c1 <= 'f' ? c1 - 'a' + 10 : c1 - '0') << 4));
 					buffer[bufferoffset] += (byte)(c2 >= 'a' && c2 <= 'f' ? c2 - 'a' + 10 : c2 - '0');
