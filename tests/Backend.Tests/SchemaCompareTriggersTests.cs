@@ -26,6 +26,7 @@ namespace Backend.Tests
             "CREATE TRIGGER [dbo].[A_Two] ON [dbo].[A] FOR DELETE AS UPDATE [dbo].[A] SET [Qty] = 2\nGO\n" +
             "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]\nGO\n" +
             "CREATE FULLTEXT CATALOG [DocsCatalog] WITH ACCENT_SENSITIVITY = ON\nGO\n" +
+            "ALTER AUTHORIZATION ON FULLTEXT CATALOG::[DocsCatalog] TO [Readers]\nGO\n" +
             "CREATE VIEW [dbo].[V] AS SELECT [Id], [Qty] FROM [dbo].[A]\nGO\n" +
             "CREATE TRIGGER [dbo].[V_Ins] ON [dbo].[V] INSTEAD OF INSERT AS INSERT INTO [dbo].[A] ([Id]) SELECT [Id] FROM inserted\nGO\n";
 
@@ -41,7 +42,7 @@ namespace Backend.Tests
                 Run(root, "/scriptfile:" + script).Dispose();
                 Run(root, "/synchronize").Dispose();
                 var text = File.ReadAllText(script);
-                Assert.All(new[] { "CREATE TRIGGER [dbo].[A_One]", "CREATE TRIGGER [dbo].[A_Two]", "CREATE TRIGGER [dbo].[V_Ins]", "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]", "CREATE FULLTEXT CATALOG [DocsCatalog]" },
+                Assert.All(new[] { "CREATE TRIGGER [dbo].[A_One]", "CREATE TRIGGER [dbo].[A_Two]", "CREATE TRIGGER [dbo].[V_Ins]", "CREATE SYNONYM [dbo].[Cust] FOR [sales].[Customer]", "CREATE FULLTEXT CATALOG [DocsCatalog]", "AUTHORIZATION [Readers]" },
                     s => Assert.Contains(s, text));
                 var type = text.Substring(text.IndexOf("CREATE TYPE [dbo].[LineItems] AS TABLE", StringComparison.Ordinal));
                 type = type.Substring(0, type.IndexOf("\nGO", StringComparison.Ordinal));

@@ -86,7 +86,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 						// Full-text catalogs and the Service Broker and key objects below are
 						// database-scoped, so they are looked up without a schema even when the
 						// statement gives one.
-						space = m_Database.FullTextCatalogs[Utils.BuildFullyQualifiedName(null, alterAuthorization.EntityName.Object)];
+						space = m_Database.FullTextCatalogs[alterAuthorization.EntityName.Object];
 						if (space != null)
 						{
 							((FullTextCatalog)space).Owner = alterAuthorization.Principal;
