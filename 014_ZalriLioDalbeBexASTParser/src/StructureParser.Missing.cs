@@ -178,6 +178,41 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 		}
 
+		/// <summary>
+		/// ALTER FULLTEXT INDEX ON table ...: after the head, the table under its own node, the
+		/// alteration and an options node, as AlterFulltextIndex reads them. ADD (column [TYPE COLUMN
+		/// c] [LANGUAGE l], ...) becomes a columns node over one FulltextColumn a column; any other
+		/// alteration stays the run of its words.
+		/// </summary>
+		public void alterFulltextIndexStatement()
+		{
+			returnAST = null;
+			ASTPair currentAST = new ASTPair();
+			AST head = NodeByCombiningTokens(AlterFulltextIndexStatement, ConsumeNode(), ConsumeNode());
+			AST name = Sub(objectName);
+			AST alteration = TokenRun(Generic, true, DROP, SET, ALTER);
+			if (0 == inputState.guessing)
+			{
+				IList<Element> words = alteration == null ? new List<Element>() : ((Element) alteration).GetChildren();
+				if (words.Count > 0 && Syntax.Statements.CreateOrAlter.StatementWords.Is(words[0], "ADD"))
+				{
+					Element columns = (Element) astFactory.create(FulltextIndexColumns, "ADD");
+					foreach (IList<Element> item in Syntax.Statements.CreateOrAlter.StatementWords.Split(Syntax.Statements.CreateOrAlter.StatementWords.BracketedAt(words, 1)))
+					{
+						AST column = astFactory.create(FulltextIndexColumn, "FulltextColumn");
+						foreach (Element word in item) column.addChild(Syntax.Statements.CreateOrAlter.StatementWords.Copy(word));
+						columns.addChild(column);
+					}
+					columns.TreeStart = ((Element) alteration).TreeStart;
+					columns.TreeEnd = ((Element) alteration).TreeEnd;
+					alteration = columns;
+				}
+				AST result = Siblings(astFactory.make(astFactory.create(Generic), head), Node(FulltextIndexTable, "ON", name), alteration, Node(Options, "Options"));
+				SetRoot(ref currentAST, result);
+				returnAST = currentAST.root;
+			}
+		}
+
 		/// <summary>A permission statement (GRANT, DENY, REVOKE): the keyword heads the tokens up to
 		/// the end of the statement; the permission words inside are not statement starts.</summary>
 		private void PermissionStatement(int keyword, int type)
@@ -1708,7 +1743,6 @@ namespace ZalriLio.DalbeBex.ASTParser
 		public void alterAuthorizationStatement() { CreateOrAlterOther(AlterAuthorizationStatement, 1); }
 		public void alterDBOrEncKeyStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
 		public void alterFulltextCatalogStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
-		public void alterFulltextIndexStatement() { CreateOrAlterOther(AlterFulltextIndexStatement, 2); }
 		public void alterFulltextStoplistStatement() { CreateOrAlterOther(AlterFulltextStoplistStatement, 1); }
 		public void alterIndexStatement() { CreateOrAlterOther(AlterIndexStatement, 1); }
 		public void alterMessageTypeStatement() { CreateOrAlterOther(AlterMiscStatement, 2); }

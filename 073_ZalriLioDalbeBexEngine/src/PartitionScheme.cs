@@ -179,7 +179,7 @@ namespace ZalriLio.DalbeBex.Engine
         internal string GetCreateSql(Options options)
         {
             return "CREATE PARTITION SCHEME " + FullyQualifiedName + "\r\nAS PARTITION " + FunctionName +
-                "\r\nTO (" + FileGroupsText + ")";
+                "\r\n" + (AllPartitionsSpecified ? "ALL " : string.Empty) + "TO (" + FileGroupsText + ")";
         }
 
         internal void GetSql(ISqlSectionBuilder sqlBuilder, Options options)

@@ -189,6 +189,8 @@ namespace ZalriLio.DalbeBex.Engine
             var options = context.Options;
             if (!Utils.IdenticalStrings(FullyQualifiedName, target.FullyQualifiedName, options) && context.TableMapping == null)
                 yield return new EqualityDifference("Name", FullyQualifiedName, target.FullyQualifiedName).AddContext(this, target);
+            if (!Utils.IdenticalStrings(PartitionScheme?.FullyQualifiedName, target.PartitionScheme?.FullyQualifiedName, options) || !Utils.IdenticalStrings(PartitionedField?.Name, target.PartitionedField?.Name, options))
+                yield return new EqualityDifference("Partition scheme", PartitionScheme?.FullyQualifiedName, target.PartitionScheme?.FullyQualifiedName).AddContext(this, target);
             foreach (var difference in CompareMembersWith(target, context))
                 yield return difference.AddContext(this, target);
             foreach (var difference in CheckConstraints.CompareWith(target.CheckConstraints, context))
@@ -222,10 +224,24 @@ namespace ZalriLio.DalbeBex.Engine
             foreach (var check in CheckConstraints)
                 regions.Add(new Region("Check constraint " + check.Name, "ALTER TABLE " + FullyQualifiedName +
                     (check.NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + check.GetSQL(options, true) + "\r\nGO\r\n"));
+            if (HasFullTextIndex && CatalogUsedForFullTextIndex != null && KeyIndexForFullTextIndex != null && !options.AreAllEnabled(Options.IgnoreFullTextIndexing))
+                regions.Add(new Region("Full-text index", GetFullTextIndexSql(sqlSetOptions, options, targetFeatures)));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;
+        }
+
+        /// <summary>
+        /// CREATE FULLTEXT INDEX, then ALTER FULLTEXT INDEX ... ADD for each of its columns.
+        /// </summary>
+        private string GetFullTextIndexSql(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
+        {
+            var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
+            writer.AddBatch(GetCreateFullTextIndexStatement(options, targetFeatures));
+            foreach (var field in Fields.Where(f => f.IsIncludedInFullTextIndex))
+                writer.AddBatch(new Deployment.SyncScriptGeneration.SqlScriptStatements.FullText.AlterFullTextIndexAddColumnStatement(field, FullyQualifiedName, options));
+            return writer.ToString();
         }
 
         /// <summary>
@@ -238,7 +254,7 @@ namespace ZalriLio.DalbeBex.Engine
             sql.Append(FullyQualifiedName);
             sql.Append("\r\n(\r\n");
             sql.Append(string.Join(",\r\n", Fields.OrderBy(f => f.Ordinal).Select(f => "\t" + f.GetSQL(options, true, targetFeatures))));
-            sql.Append("\r\n)\r\nGO\r\n");
+            sql.Append("\r\n)" + TableSql.PartitionSql(this) + "\r\nGO\r\n");
             return sql.ToString();
         }
     }

@@ -1076,6 +1076,19 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 		public override bool IsAlter => NewObjectNames.IsAlter(Type);
 
 		public override SqlObjectType NewObjectType => SqlObjectType.Table;
+
+		/// <summary>ON partition_scheme (column): the scheme; null when the table is on a filegroup or has no ON.</summary>
+		public string PartitionSchemeName => NewObjectNames.IdentifierUnder(this, StructureParserTokenTypes.OnPartition);
+
+		/// <summary>The column of ON partition_scheme (column); null without one.</summary>
+		public string PartitionColumnName
+		{
+			get
+			{
+				Element column = PartitionSchemeName == null ? null : (Element) ChildElementNamed(StructureParserTokenTypes.OnPartition).getFirstChild().getNextSibling();
+				return column == null ? null : Name.RemoveQuotesFromIdentifier(column.getText());
+			}
+		}
 	}
 
 	[Serializable]

@@ -20,7 +20,16 @@ namespace ZalriLio.DalbeBex.Engine
             Table rebuildTargetTable = null, Dictionary<IField, IField> modifiedFieldTargets = null)
         {
             var name = string.IsNullOrEmpty(rebuildPrefix) ? tableName : Utils.BuildFullyQualifiedName(table.Owner, rebuildPrefix + table.Name);
-            return "CREATE TABLE " + name + "\r\n" + ColumnList(table, options, targetFeatures);
+            return "CREATE TABLE " + name + "\r\n" + ColumnList(table, options, targetFeatures) + PartitionSql(table);
+        }
+
+        /// <summary>
+        /// ON scheme (column) of a partitioned table; nothing for a table on a filegroup.
+        /// </summary>
+        internal static string PartitionSql(Table table)
+        {
+            return table.PartitionScheme == null || table.PartitionedField == null ? string.Empty
+                : "\r\nON " + table.PartitionScheme.FullyQualifiedName + " (" + table.PartitionedField.QualifiedName + ")";
         }
 
         internal static string TypeTableBodySQL(Table typeTable, Options options, IFeatureChecker targetFeatures)

@@ -56,7 +56,58 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             m_Database.ForeignKeys.ParseFields();
             m_PermissionsProcessor.ProcessPermissions();
             AddRoleMembers();
+            SetXmlSchemaCollections();
+            SetPartitionSchemes();
+            SetFullTextIndexes();
+            AddContractMessages();
             BuildDependencies();
+        }
+
+        /// <summary>
+        /// A typed xml column gets its collection; one not read leaves the column untyped.
+        /// </summary>
+        private void SetXmlSchemaCollections()
+        {
+            foreach (var entry in m_ObjectsToPostProcess.XmlCollectionNamesForFields)
+                entry.Key.XmlSchemaCollection = m_Database.XmlSchemaCollections[entry.Value];
+        }
+
+        private void SetPartitionSchemes()
+        {
+            foreach (var entry in m_ObjectsToPostProcess.PartitionSchemeNamesForTables)
+                entry.Key.PartitionScheme = m_Database.PartitionSchemes[Utils.EncloseInSquareBrackets(entry.Value)];
+        }
+
+        /// <summary>
+        /// CREATE and ALTER FULLTEXT INDEX, then the older sp_fulltext_table and sp_fulltext_column
+        /// calls, once the key indexes and catalogs are read.
+        /// </summary>
+        private void SetFullTextIndexes()
+        {
+            m_FullTextFromFolderFactory.Process();
+            m_FullTextFromFolderFactory.ProcessFulltextTables();
+            m_FullTextFromFolderFactory.ProcessFulltextColumns();
+        }
+
+        /// <summary>
+        /// Each "message SENT BY INITIATOR|TARGET|ANY" of a contract, once the message types are read;
+        /// a message type not read is left out.
+        /// </summary>
+        private void AddContractMessages()
+        {
+            foreach (var contract in m_Database.Contracts.Where(c => c.ContractMessagesFromReadFromScripts != null))
+            {
+                foreach (var message in contract.ContractMessagesFromReadFromScripts)
+                {
+                    var words = message.GetChildren().ToList();
+                    var messageType = words.Count == 0 ? null : m_Database.MessageTypes[Utils.EncloseInSquareBrackets(ASTParser.Syntax.Name.RemoveQuotesFromIdentifier(words[0].getText()))];
+                    if (messageType == null || contract.Usages.ContainsKey(messageType.FullyQualifiedName))
+                        continue;
+                    var sentBy = words.Last().getText().ToUpperInvariant();
+                    contract.Usages.Add(new MessageUsage { MessageType = messageType, SentByInitiator = sentBy != "TARGET", SentByTarget = sentBy != "INITIATOR" });
+                }
+                contract.ContractMessagesFromReadFromScripts = null;
+            }
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using ZalriLio.DalbeBex.ASTParser.Interfaces;
 
 namespace ZalriLio.DalbeBex.ASTParser.Syntax.DataType
@@ -96,9 +97,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.DataType
 			get { return Nth(0) is Syntax.Name; }
 		}
 
+		/// <summary>The object name of a named parameter, as in xml (CONTENT schema.collection); null when none is written.</summary>
 		public Syntax.Name Name
 		{
-			get { return Nth(0) as Syntax.Name; }
+			get { return NamedParameter == null ? null : NamedParameter.GetChildren().OfType<Syntax.Name>().FirstOrDefault(); }
+		}
+
+		/// <summary>The (max), CONTENT or DOCUMENT form, or a lone collection name: (keyword [schema.]name) or (name).</summary>
+		private Element NamedParameter
+		{
+			get { return Nth(0) != null && Nth(0).Type == StructureParserTokenTypes.DataTypeNamedParameter ? Nth(0) : null; }
 		}
 
 		public bool HasSize
@@ -121,9 +129,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.DataType
 			get { return ToInt(Nth(1)); }
 		}
 
+		/// <summary>The word before the object name, or the lone word: max, CONTENT, DOCUMENT or a collection's name.</summary>
 		public string Keyword
 		{
-			get { return IsMax ? Nth(0).getText() : null; }
+			get
+			{
+				Element word = NamedParameter == null ? null : NamedParameter.getFirstChild();
+				return IsMax ? Nth(0).getText() : word == null || word is Syntax.Name ? null : Syntax.Name.RemoveQuotesFromIdentifier(word.getText());
+			}
 		}
 	}
 }

@@ -65,6 +65,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             }
             ProcessTableConstraints(definition.TableConstraints.OfType<Constraint>(), table, false, null);
             AddTableInlinedIndexes(definition.InlineIndexes, table);
+            // ON scheme (column): the scheme may be in a later file, so it is joined by name once every file is read.
+            if (tableAst.PartitionSchemeName != null)
+            {
+                table.PartitionedField = table.Fields[tableAst.PartitionColumnName];
+                m_PostProcessing.AddTablePartitionSchemeToPostProcess(table, tableAst.PartitionSchemeName);
+            }
             return table;
         }
 
@@ -122,6 +128,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             {
                 field.SqlType = new NonComputedColumnDataTypeFromFolderFactory(m_Database.ServerMajorVersion, m_DBInfo.DefaultCollation)
                     .CreateNonComputedColumnDataType(field, col);
+                if (field.SqlType == SqlType.Xml && col.DataType.Parameters != null)
+                    QueueXmlSchemaCollection(field, col.DataType.Parameters);
                 if (col.Collation != null)
                     field.Collation = col.Collation;
                 // A column is nullable unless NOT NULL is given, or it is in a primary key
@@ -149,6 +157,20 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                 field.DRIDefaultID = m_IdentifierGenerator.GetNewIdentifier();
             }
             return field;
+        }
+
+        /// <summary>
+        /// xml (DOCUMENT|CONTENT collection) or xml (collection): the collection may be in a later file,
+        /// so it is joined by name once every file is read.
+        /// </summary>
+        private void QueueXmlSchemaCollection(Field field, ASTParser.Interfaces.IDataTypeParameters parameters)
+        {
+            var keyword = parameters.Keyword;
+            field.XmlDocument = string.Equals(keyword, "DOCUMENT", System.StringComparison.OrdinalIgnoreCase);
+            var collection = parameters.Name != null ? parameters.Name.Object
+                : field.XmlDocument || string.Equals(keyword, "CONTENT", System.StringComparison.OrdinalIgnoreCase) ? null : keyword;
+            if (!string.IsNullOrEmpty(collection))
+                m_PostProcessing.AddXmlCollectionNameForField(field, Utils.BuildFullyQualifiedName(parameters.Name?.Schema ?? m_DBInfo.DefaultOwner, collection));
         }
 
         /// <summary>

@@ -72,9 +72,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
             {
                 createFtIndex.Append("(");
             }
-            createFtIndex.Append("[");
             createFtIndex.Append(m_Statement.Parent.CatalogUsedForFullTextIndex.FullyQualifiedName);
-            createFtIndex.Append("]");
 
             if (ScriptFullTextFileGroup())
             {
