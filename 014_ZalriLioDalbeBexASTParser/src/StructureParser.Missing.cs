@@ -185,23 +185,49 @@ namespace ZalriLio.DalbeBex.ASTParser
 			returnAST = null;
 			ASTPair currentAST = new ASTPair();
 			AST key = MatchNode(keyword);
-			ASTPair run = new ASTPair();
-			int depth = 0;
-			bool afterTo = false;
-			while (LA(1) != EOF)
+			// The five parts GrantOrRevoke reads: permissions, ON securable ("class :: name" kept as
+			// class . name), TO/FROM grantees, options, AS grantor.
+			grantPermissionList();
+			AST permissions = returnAST;
+			ASTPair securable = new ASTPair();
+			if (LA(1) == ON)
 			{
-				int t = LA(1);
-				if (depth == 0 && (t == SEMICOLON || t == GO || t == RPAREN)) break;
-				if (depth == 0 && afterTo && Array.IndexOf(statementStarts, t) >= 0 && t != AS) break;
-				if (t == TO || t == FROM) afterTo = true;
-				if (t == LPAREN) depth++;
-				else if (t == RPAREN) depth--;
-				AST node = ConsumeNode();
-				if (0 == inputState.guessing) astFactory.addASTChild(ref run, node);
+				match(ON);
+				if (LA(2) == COLON)
+				{
+					astFactory.addASTChild(ref securable, ConsumeNode());
+					match(COLON);
+					astFactory.addASTChild(ref securable, NodeByCombiningTokens(PERIOD, MatchNode(COLON)));
+				}
+				objectName();
+				astFactory.addASTChild(ref securable, returnAST);
+			}
+			if (LA(1) == TO || LA(1) == FROM) consume();
+			grantIdentifierList();
+			AST grantees = returnAST;
+			ASTPair options = new ASTPair();
+			AST grantor = null;
+			while (LA(1) == WITH || LA(1) == CASCADE || LA(1) == AS)
+			{
+				if (LA(1) == AS)
+				{
+					match(AS);
+					identifier();
+					grantor = NodeByCombiningTokens(Identifier, returnAST);
+				}
+				else if (LA(1) == WITH)
+					astFactory.addASTChild(ref options, NodeByCombiningTokens(WithGrantOption, true, MatchNode(WITH), MatchNode(GRANT), MatchNode(OPTION)));
+				else
+					astFactory.addASTChild(ref options, ConsumeNode());
 			}
 			if (0 == inputState.guessing)
 			{
-				SetRoot(ref currentAST, astFactory.make(NodeByCombiningTokens(type, key), run.root));
+				SetRoot(ref currentAST, astFactory.make(NodeByCombiningTokens(type, key),
+					astFactory.make(astFactory.create(GrantPermissions, "GrantPermissions"), astFactory.make(astFactory.create(PermissionList, "PermissionList"), permissions)),
+					astFactory.make(astFactory.create(GrantOnWhat, "GrantOnWhat"), securable.root),
+					astFactory.make(astFactory.create(GrantTo, "GrantTo"), grantees),
+					astFactory.make(astFactory.create(Options, "Options"), options.root),
+					astFactory.make(astFactory.create(GrantAs, "GrantAs"), grantor)));
 				returnAST = currentAST.root;
 			}
 		}
@@ -1076,12 +1102,11 @@ namespace ZalriLio.DalbeBex.ASTParser
 
 		#region EXECUTE and DECLARE
 
-		/// <summary>The arguments of EXECUTE proc: [@name =] value [OUTPUT|OUT|DEFAULT], ... under
-		/// an ExecuteProcedureParameterList node.</summary>
+		/// <summary>The arguments of EXECUTE proc: [@name =] value [OUTPUT|OUT|DEFAULT], ... as
+		/// siblings; execProc puts them under its ExecuteProcedureParameterList node.</summary>
 		public void execParameterList()
 		{
 			returnAST = null;
-			ASTPair currentAST = new ASTPair();
 			ASTPair list = new ASTPair();
 			if (tokenSet_232_.member(LA(1)))
 			{
@@ -1108,9 +1133,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 				}
 				while (LA(1) == COMMA);
 			}
-			if (0 == inputState.guessing)
-				SetRoot(ref currentAST, astFactory.make(astFactory.create(ExecuteProcedureParameterList, "ExecuteProcedureParameterList"), list.root));
-			returnAST = currentAST.root;
+			returnAST = list.root;
 		}
 
 		/// <summary>EXECUTE ( 'string' + ... ) [AS LOGIN|USER = '...'] [AT server].</summary>

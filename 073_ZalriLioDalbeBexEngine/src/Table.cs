@@ -222,6 +222,9 @@ namespace ZalriLio.DalbeBex.Engine
             foreach (var check in CheckConstraints)
                 regions.Add(new Region("Check constraint " + check.Name, "ALTER TABLE " + FullyQualifiedName +
                     (check.NoCheck && !options.AreAllEnabled(Options.IgnoreWithNocheck) ? " WITH NOCHECK" : "") + " ADD " + check.GetSQL(options, true) + "\r\nGO\r\n"));
+            foreach (var field in Fields.Where(f => !options.AreAllEnabled(Options.IgnoreBindings) && (f.Rule != null || f.Default != null)))
+                regions.Add(new Region("Bindings " + field.Name, (field.Rule == null ? "" : "EXEC sp_bindrule N'" + field.Rule.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")
+                    + (field.Default == null ? "" : "EXEC sp_bindefault N'" + field.Default.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
+using ZalriLio.DalbeBex.ASTParser.Syntax;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories;
 using AstIndex = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter.Index;
 
@@ -56,6 +59,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             m_Database.ForeignKeys.ParseFields();
             m_PermissionsProcessor.ProcessPermissions();
             AddRoleMembers();
+            AddExtendedProperties();
+            BindDefaultsAndRules();
             BuildDependencies();
         }
 
@@ -87,6 +92,76 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 if (role != null && owner != null && !role.Members.ContainsKey(member.MemberName))
                     role.Members.Add(owner);
             }
+        }
+
+        /// <summary>
+        /// Each sp_addextendedproperty goes to the object it addresses (a column's to its table),
+        /// one addressing no object to the database; one whose object was not read is dropped.
+        /// Each kind of object keeps its own ExtendedProperties member.
+        /// </summary>
+        private void AddExtendedProperties()
+        {
+            foreach (var property in m_ObjectsToPostProcess.ExtendedPropertiesToPostprocess)
+            {
+                object parent;
+                try
+                {
+                    parent = (object) property.GetObjectFromTypeAndName() ?? m_Database;
+                }
+                catch (ObjectNotInDatabaseException)
+                {
+                    continue;
+                }
+                var properties = parent.GetType().GetProperty("ExtendedProperties")?.GetValue(parent) as ExtendedProperties;
+                if (properties != null && !properties.Contains(property))
+                    properties.Add(property);
+            }
+        }
+
+        /// <summary>
+        /// sp_bindrule and sp_bindefault on a column ('table.column'): the rule or default read is
+        /// bound to the column, and the statement is the column's source for it.
+        /// </summary>
+        private void BindDefaultsAndRules()
+        {
+            foreach (var binding in m_ObjectsToPostProcess.DefaultAndRuleBindingsToPostprocess)
+            {
+                var statement = binding.Key;
+                var arguments = statement.Parameters.OfType<ExecuteProcedureParameter>()
+                    .Select(p => p.ConstantValue != null ? p.ConstantValue.StringValue : p.IdentifierValue).ToArray();
+                if (arguments.Length < 2 || arguments[0] == null || arguments[1] == null)
+                    continue;
+                var bound = SplitName(arguments[0]);
+                var column = SplitName(arguments[1]);
+                if (column.Length < 2)
+                    continue;
+                var table = (ViewTableSuperClass) m_Database.Tables[column.Length > 2 ? column[column.Length - 3] : m_DBInfo.DefaultOwner, column[column.Length - 2]]
+                            ?? m_Database.Views[column.Length > 2 ? column[column.Length - 3] : m_DBInfo.DefaultOwner, column[column.Length - 2]];
+                var field = table?.Fields[column[column.Length - 1]];
+                var boundOwner = bound.Length > 1 ? bound[bound.Length - 2] : m_DBInfo.DefaultOwner;
+                var source = new ScriptSource(binding.Value, statement.TreeStart, statement.TreeEnd);
+                if (field == null)
+                    continue;
+                if (statement.Name.Object.Equals("sp_bindrule", System.StringComparison.OrdinalIgnoreCase))
+                {
+                    field.Rule = m_Database.Rules[boundOwner, bound[bound.Length - 1]];
+                    field.ScriptSourceForRule = source;
+                }
+                else
+                {
+                    field.Default = m_Database.Defaults[boundOwner, bound[bound.Length - 1]];
+                    field.ScriptSourceForDefault = source;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The parts of a name such as [dbo].[A].[Qty], without their brackets or quotes.
+        /// </summary>
+        private static string[] SplitName(string name)
+        {
+            return Regex.Matches(name, @"\[(?:[^\]]|\]\])*\]|""[^""]*""|[^.]+").Cast<Match>()
+                .Select(m => Name.RemoveQuotesFromIdentifier(m.Value.Trim())).ToArray();
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             var type = GetStatementType(statement.StatementType);
             var permissionNames = statement.IsAllPrivileges
                 ? new[] { "ALL" }
-                : statement.Permissions.Select(p => p.getText().ToUpperInvariant()).ToArray();
+                : statement.Permissions.OfType<PermissionGroup>().Select(p => p.Permission.ToUpperInvariant()).ToArray();
             foreach (var principal in statement.GrantedTo)
                 foreach (var permissionName in permissionNames)
                     securable.Permissions.Add(principal, new PermissionLevel(permissionName), type);

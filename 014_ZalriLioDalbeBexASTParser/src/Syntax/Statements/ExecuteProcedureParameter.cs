@@ -43,13 +43,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 		}
 
 		/// <summary>
-		/// Looks through a unary wrapper, so -5 is read as the constant 5.
+		/// Looks through an Expression wrapper and a unary one, so -5 is read as the constant 5.
 		/// </summary>
 		private Element ValueElement
 		{
 			get
 			{
 				AST valueSet = getFirstChild().getNextSibling().getFirstChild();
+				// An Expression holding one node is read as that node.
+				if (valueSet is Expression && valueSet.getFirstChild() != null && valueSet.getFirstChild().getNextSibling() == null)
+					valueSet = valueSet.getFirstChild();
 				Unary containedUnary = valueSet as Unary;
 				if (containedUnary != null)
 				{

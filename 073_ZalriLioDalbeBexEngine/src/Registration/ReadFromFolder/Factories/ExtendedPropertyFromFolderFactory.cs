@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.Shared.SQL.Server;
 
@@ -41,7 +42,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                         value = new ExtendedPropertyValue(parameter.ConstantValue.StringValue, 0, 0, -1, "nvarchar", SqlType.NVarchar);
                     continue;
                 }
-                arguments[index] = parameter.ConstantValue != null ? parameter.ConstantValue.StringValue : parameter.IdentifierValue;
+                if (parameter.ConstantValue == null || parameter.ConstantValue.ConstantType != ConstantType.Null)
+                    arguments[index] = parameter.ConstantValue != null ? parameter.ConstantValue.StringValue : parameter.IdentifierValue;
             }
             var property = new ExtendedProperty(arguments[0], value, arguments[2], arguments[3], arguments[4], arguments[5], arguments[6], arguments[7])
             {
