@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Statements;
 using ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories;
@@ -183,37 +182,28 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                     .Select(p => p.ConstantValue != null ? p.ConstantValue.StringValue : p.IdentifierValue).ToArray();
                 if (arguments.Length < 2 || arguments[0] == null || arguments[1] == null)
                     continue;
-                var bound = SplitName(arguments[0]);
-                var column = SplitName(arguments[1]);
-                if (column.Length < 2)
+                var bound = Utils.RetrieveNames(arguments[0]);
+                var column = Utils.RetrieveNames(arguments[1]);
+                if (column.Count < 2)
                     continue;
-                var table = (ViewTableSuperClass) m_Database.Tables[column.Length > 2 ? column[column.Length - 3] : m_DBInfo.DefaultOwner, column[column.Length - 2]]
-                            ?? m_Database.Views[column.Length > 2 ? column[column.Length - 3] : m_DBInfo.DefaultOwner, column[column.Length - 2]];
-                var field = table?.Fields[column[column.Length - 1]];
-                var boundOwner = bound.Length > 1 ? bound[bound.Length - 2] : m_DBInfo.DefaultOwner;
-                var source = new ScriptSource(binding.Value, statement.TreeStart, statement.TreeEnd);
+                var tableOwner = column.Count > 2 ? column[column.Count - 3] : m_DBInfo.DefaultOwner;
+                var table = (ViewTableSuperClass) m_Database.Tables[tableOwner, column[column.Count - 2]] ?? m_Database.Views[tableOwner, column[column.Count - 2]];
+                var field = table?.Fields[column[column.Count - 1]];
                 if (field == null)
                     continue;
+                var boundOwner = bound.Count > 1 ? bound[bound.Count - 2] : m_DBInfo.DefaultOwner;
+                var source = new ScriptSource(binding.Value, statement.TreeStart, statement.TreeEnd);
                 if (statement.Name.Object.Equals("sp_bindrule", System.StringComparison.OrdinalIgnoreCase))
                 {
-                    field.Rule = m_Database.Rules[boundOwner, bound[bound.Length - 1]];
+                    field.Rule = m_Database.Rules[boundOwner, bound[bound.Count - 1]];
                     field.ScriptSourceForRule = source;
                 }
                 else
                 {
-                    field.Default = m_Database.Defaults[boundOwner, bound[bound.Length - 1]];
+                    field.Default = m_Database.Defaults[boundOwner, bound[bound.Count - 1]];
                     field.ScriptSourceForDefault = source;
                 }
             }
-        }
-
-        /// <summary>
-        /// The parts of a name such as [dbo].[A].[Qty], without their brackets or quotes.
-        /// </summary>
-        private static string[] SplitName(string name)
-        {
-            return Regex.Matches(name, @"\[(?:[^\]]|\]\])*\]|""[^""]*""|[^.]+").Cast<Match>()
-                .Select(m => Name.RemoveQuotesFromIdentifier(m.Value.Trim())).ToArray();
         }
 
         /// <summary>
