@@ -111,6 +111,11 @@ namespace ZalriLio.DalbeBex.Engine
 
         public ExtendedProperties ExtendedProperties { get; internal set; }
 
+        /// <summary>
+        /// The firing order set by sp_settriggerorder ('First' or 'Last'), by statement type (INSERT, UPDATE, DELETE).
+        /// </summary>
+        public SortedDictionary<string, string> Order { get; } = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
         public string Text => Database?.Comments?.GetBlob(TextID);
 
         /// <summary>
@@ -144,6 +149,10 @@ namespace ZalriLio.DalbeBex.Engine
                 yield return new EqualityDifference("Definition", Text, target.Text).AddContext(this, target);
             if (IsDisabled != target.IsDisabled)
                 yield return new EqualityDifference("Disabled", IsDisabled, target.IsDisabled).AddContext(this, target);
+            var order = string.Join(", ", Order.Select(o => o.Key + " " + o.Value));
+            var targetOrder = string.Join(", ", target.Order.Select(o => o.Key + " " + o.Value));
+            if (!context.Options.AreAllEnabled(Options.IgnoreTriggerOrder) && !string.Equals(order, targetOrder, StringComparison.OrdinalIgnoreCase))
+                yield return new EqualityDifference("Order", order, targetOrder).AddContext(this, target);
             foreach (var difference in ExtendedProperties.CompareWith(ExtendedProperties, target.ExtendedProperties, context))
                 yield return difference.AddContext(this, target);
         }
@@ -152,6 +161,11 @@ namespace ZalriLio.DalbeBex.Engine
         {
             var regions = new Regions();
             regions.Add(new Region("Trigger", GetSql(options, false)));
+            var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
+            foreach (var order in Order)
+                writer.AddBatch(new Deployment.SyncScriptGeneration.SqlScriptStatements.SetTriggerOrderStatement(this, order.Value, order.Key, options));
+            if (Order.Count > 0)
+                regions.Add(new Region("Trigger order", writer.ToString()));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;
         }

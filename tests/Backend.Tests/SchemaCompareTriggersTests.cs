@@ -87,6 +87,47 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void ATriggerOrderIsScriptedSynchronizedAndComparedUnlessIgnored()
+        {
+            const string ordered = "CREATE TABLE [dbo].[A] ([Id] int NOT NULL)\nGO\n" +
+                "CREATE TRIGGER [dbo].[A_One] ON [dbo].[A] FOR INSERT AS PRINT 1\nGO\nCREATE TRIGGER [dbo].[A_Two] ON [dbo].[A] FOR INSERT AS PRINT 2\nGO\n" +
+                "EXEC sp_settriggerorder N'[dbo].[A_One]', 'last', 'insert', null\nGO\n";
+            var setFirst = "EXEC sp_settriggerorder N'[dbo].[A_Two]', 'first', 'insert', null";
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), ordered + setFirst + "\nGO\n").Dispose();
+                Directory.CreateDirectory(Path.Combine(root, "shop2"));
+                var script = Path.Combine(root, "sync.sql");
+                Run(root, "/scriptfile:" + script).Dispose();
+                Run(root, "/synchronize").Dispose();
+                Assert.Contains(setFirst, File.ReadAllText(script));
+                Assert.Contains("EXEC sp_settriggerorder N'[dbo].[A_One]', 'last', 'insert', null", File.ReadAllText(script));
+                Assert.Contains(setFirst, File.ReadAllText(Directory.GetFiles(Path.Combine(root, "shop2"), "*.sql", SearchOption.AllDirectories).Single()));
+                using (var shop1 = RegisterFolder(Path.Combine(root, "shop1"), null))
+                using (var shop2 = RegisterFolder(Path.Combine(root, "shop2"), null))
+                    Assert.All(shop1.CompareWith(shop2), d => Assert.Equal(DifferenceType.Equal, d.Type));
+
+                // The same folder without A_Two's order.
+                Directory.Delete(Path.Combine(root, "shop2"), true);
+                RegisterFolder(Path.Combine(root, "shop2"), ordered).Dispose();
+                script = Path.Combine(root, "update.sql");
+                using (var controller = Run(root, "/scriptfile:" + script))
+                    Assert.Equal(DifferenceType.Different, controller.Differences.Single(d => d.Name == "[dbo].[A]").Type);
+                Assert.Contains(setFirst, File.ReadAllText(script));
+                Assert.DoesNotContain("ALTER TRIGGER", File.ReadAllText(script));
+                using (var shop1 = RegisterFolder(Path.Combine(root, "shop1"), null))
+                using (var shop2 = RegisterFolder(Path.Combine(root, "shop2"), null))
+                    Assert.Equal(DifferenceType.Equal, shop1.CompareWith(shop2, ZalriLio.DalbeBex.Engine.Options.Default.Plus(ZalriLio.DalbeBex.Engine.Options.IgnoreTriggerOrder)).Single(d => d.Name == "[dbo].[A]").Type);
+            }
+            finally
+            {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
         private static CompareController Run(string root, string switches)
         {
             var controller = new CompareController(NewProject(root)) { Parameters = Parse(switches) };

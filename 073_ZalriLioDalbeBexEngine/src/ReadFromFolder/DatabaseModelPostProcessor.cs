@@ -50,6 +50,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
         public void FinalizeDatabase()
         {
             AttachTriggers();
+            SetTriggerOrders();
             foreach (var statement in m_ObjectsToPostProcess.Indexes)
             {
                 var indexAst = statement.Key as AstIndex;
@@ -131,6 +132,30 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 if (trigger.Owner == null)
                     trigger.Owner = parent.Owner;
                 parent.Triggers.Add(trigger);
+            }
+        }
+
+        /// <summary>
+        /// sp_settriggerorder 'trigger', 'first|last|none', 'insert|update|delete' on a trigger read;
+        /// 'none' clears the statement type's order.
+        /// </summary>
+        private void SetTriggerOrders()
+        {
+            foreach (var statement in m_ObjectsToPostProcess.TriggerOrderToPostprocess.Select(s => s.Key))
+            {
+                var arguments = statement.Parameters.OfType<ExecuteProcedureParameter>()
+                    .Select(p => p.ConstantValue != null ? p.ConstantValue.StringValue : p.IdentifierValue).ToArray();
+                if (arguments.Length < 3 || arguments.Take(3).Any(a => a == null))
+                    continue;
+                var name = Utils.RetrieveNames(arguments[0]);
+                var fullName = Utils.BuildFullyQualifiedName(name.Count > 1 ? name[name.Count - 2] : m_DBInfo.DefaultOwner, name[name.Count - 1]);
+                var trigger = m_TriggersToPostprocess.FirstOrDefault(t => t.Parent != null && Utils.IdenticalStrings(t.FullyQualifiedName, fullName, m_Options));
+                if (trigger == null)
+                    continue;
+                if (arguments[1].Equals("none", System.StringComparison.OrdinalIgnoreCase))
+                    trigger.Order.Remove(arguments[2]);
+                else
+                    trigger.Order[arguments[2]] = arguments[1];
             }
         }
 

@@ -96,12 +96,19 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 triggers.TriggerTargets.TryGetValue(trigger, out target);
                 bool targetIsEncrypted = target != null && target.Encrypted;
                 m_WorkFields.WorkResult.Messages.Add(new Message("TriggersAlter", null, trigger, WarningSeverity.Information, "Alter trigger {0}", trigger.FullyQualifiedName));
+                if (triggers.TriggerOrderDifferenceOnly.Contains(trigger) && !triggers.TriggersToDrop.Contains(trigger))
+                {
+                    AddOrder(trigger, target, sqlBuilder, options);
+                    m_ProgressTracker.Increment();
+                    continue;
+                }
                 if (triggers.TriggersToDrop.Contains(trigger))
                     sqlBuilder.AddBatch(new CreateTriggerStatement(trigger, targetIsEncrypted, options));
                 else
                     sqlBuilder.AddBatch(new ArbitrarySqlStatement(SqlScriptAdjuster.ChangeCreateToAlter(trigger.GetSql(options, targetIsEncrypted)), BatchType.DataDefinition, trigger.ObjectType));
                 sqlBuilder.AddErrorHandling(options);
                 AddDisableIfNeeded(trigger, sqlBuilder, options);
+                AddOrder(trigger, null, sqlBuilder, options);
                 m_ProgressTracker.Increment();
             }
             foreach (Trigger trigger in triggers.TriggersToCreate)
@@ -110,9 +117,24 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 sqlBuilder.AddBatch(new CreateTriggerStatement(trigger, false, options));
                 sqlBuilder.AddErrorHandling(options);
                 AddDisableIfNeeded(trigger, sqlBuilder, options);
+                AddOrder(trigger, null, sqlBuilder, options);
                 m_ProgressTracker.Increment();
             }
             m_Canceler.ThrowIfCancelled();
+        }
+
+        /// <summary>
+        /// The trigger's firing order (a CREATE or ALTER TRIGGER leaves it unset); given the target of an
+        /// order-only change, the statement types ordered in the target alone are set to None.
+        /// </summary>
+        private static void AddOrder(Trigger trigger, Trigger target, ISqlSectionBuilder sqlBuilder, Options options)
+        {
+            foreach (var type in trigger.Order.Keys.Union(target?.Order.Keys ?? Enumerable.Empty<string>(), System.StringComparer.OrdinalIgnoreCase))
+            {
+                string order;
+                sqlBuilder.AddBatch(new SetTriggerOrderStatement(trigger, trigger.Order.TryGetValue(type, out order) ? order : "None", type, options));
+                sqlBuilder.AddErrorHandling(options);
+            }
         }
 
         private static void AddDisableIfNeeded(Trigger trigger, ISqlSectionBuilder sqlBuilder, Options options)
