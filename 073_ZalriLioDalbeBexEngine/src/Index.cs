@@ -586,7 +586,7 @@ namespace ZalriLio.DalbeBex.Engine
     /// </summary>
     public sealed class Statistics : Index
     {
-        internal Statistics(Table parent, string name, bool caseSensitive)
+        internal Statistics(ViewTableSuperClass parent, string name, bool caseSensitive)
             : base(parent, name, false, caseSensitive)
         {
         }

@@ -10,7 +10,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
     /// <summary>
     /// The second pass over a script folder, once every file is read: what was kept because it
     /// names objects that may be in later files is joined to them. DML triggers go to their tables
-    /// and views, CREATE INDEX statements become indexes, foreign keys meet the tables they name, queued permissions and role members are
+    /// and views, CREATE INDEX and CREATE STATISTICS statements become indexes and statistics (a primary key
+    /// without CLUSTERED is then nonclustered beside another clustered index), foreign keys meet the tables they name, queued permissions and role members are
     /// set, typed xml columns, partitioned tables, full-text indexes, contract messages, extended properties and bound rules and
     /// defaults meet what they name, and the text dependencies of each object become the database's dependency graph.
     /// </summary>
@@ -56,6 +57,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 if (indexAst != null)
                     m_IndexFromFolderFactory.CreateIndex(indexAst, statement.Value);
             }
+            foreach (var key in m_ObjectsToPostProcess.PrimaryKeysWithUnspecifiedClustering.Where(k => k.Parent.Indexes.Relational.Any(i => i != k && i.Clustered)))
+                key.Clustered = false;
+            AddStatistics();
             m_Database.ForeignKeys.ParseFields();
             m_PermissionsProcessor.ProcessPermissions();
             AddRoleMembers();
@@ -112,6 +116,33 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                     contract.Usages.Add(new MessageUsage { MessageType = messageType, SentByInitiator = sentBy != "TARGET", SentByTarget = sentBy != "INITIATOR" });
                 }
                 contract.ContractMessagesFromReadFromScripts = null;
+            }
+        }
+
+        /// <summary>
+        /// Each CREATE STATISTICS becomes statistics of the table or view it names, on the columns
+        /// it lists; statistics on an object not read are dropped.
+        /// </summary>
+        private void AddStatistics()
+        {
+            foreach (var statement in m_ObjectsToPostProcess.StatisticsToPostprocess.Where(s => s.Key?.Table != null && s.Key.NewObjectNode != null))
+            {
+                var on = statement.Key.Table;
+                var owner = on.Schema ?? m_DBInfo.DefaultOwner;
+                var parent = (ViewTableSuperClass) m_Database.Tables[owner, on.Object] ?? m_Database.Views[owner, on.Object];
+                var name = statement.Key.NewObjectNode.Object;
+                if (parent == null || parent.Indexes[name] != null)
+                    continue;
+                var statistics = new Statistics(parent, name, m_Database.CaseSensitive) { Database = m_Database, ScriptSource = new ScriptSource(statement.Value, statement.Key.TreeStart, statement.Key.TreeEnd) };
+                var columns = statement.Key.ChildElementNamed(ASTParser.StructureParserTokenTypes.StatisticsColumns, ASTParser.StructureParserTokenTypes.ColumnList);
+                foreach (Element column in columns == null ? Enumerable.Empty<Element>() : columns.GetChildren())
+                {
+                    var columnName = column is ASTParser.Syntax.Name columnNode ? columnNode.ColumnName ?? columnNode.Object : ASTParser.Syntax.Name.RemoveQuotesFromIdentifier(column.getText());
+                    var field = parent.Fields[columnName] ?? (parent is View ? new Field(columnName) { Database = m_Database, TableOrView = parent } : null);
+                    if (field != null && !statistics.Fields.ContainsKey(columnName))
+                        statistics.Fields.Add(new Model.IndexField(field));
+                }
+                parent.Indexes.Add(statistics);
             }
         }
 

@@ -203,9 +203,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
         public RelationalIndex CreateTableProcessPrimaryKey(Constraint constraint, Table table, IList<string> columns, ScriptSource scriptSource)
         {
-            // A primary key is clustered unless NONCLUSTERED is stated.
+            // A primary key is clustered unless NONCLUSTERED is stated, or unless (found once every file
+            // is read) the table has another clustered index.
             var index = CreateKeyIndex(constraint, table, columns, constraint.Clustering != ClusteringType.NonClustered, scriptSource);
             index.PrimaryKey = true;
+            if (constraint.Clustering == ClusteringType.NotSpecified)
+                m_PostProcessing.AddPrimaryKeyWithUnspecifiedClustering(index);
             foreach (var indexField in index.Fields)
                 indexField.Field.AllowNulls = false;
             return index;
