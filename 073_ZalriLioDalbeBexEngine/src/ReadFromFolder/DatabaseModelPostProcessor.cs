@@ -77,8 +77,13 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 entry.Key.XmlSchemaCollection = m_Database.XmlSchemaCollections[entry.Value];
         }
 
+        /// <summary>
+        /// Each scheme gets its function, and each partitioned table its scheme.
+        /// </summary>
         private void SetPartitionSchemes()
         {
+            foreach (var scheme in m_Database.PartitionSchemes)
+                scheme.PatchUpAfterDeserialization(m_Database);
             foreach (var entry in m_ObjectsToPostProcess.PartitionSchemeNamesForTables)
                 entry.Key.PartitionScheme = m_Database.PartitionSchemes[Utils.EncloseInSquareBrackets(entry.Value)];
         }

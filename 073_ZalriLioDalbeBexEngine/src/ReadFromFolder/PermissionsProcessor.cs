@@ -48,6 +48,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             foreach (var principal in statement.GrantedTo)
                 foreach (var permissionName in permissionNames)
                     securable.Permissions.Add(principal, new PermissionLevel(permissionName), type);
+            // Where the statement stands, so a folder synchronization can rewrite or remove it.
+            (securable as ScriptableDatabaseObject)?.ScriptSource?.PermissionsSources.Add(new ScriptSource(fileInfo, statement.TreeStart, statement.TreeEnd));
             return true;
         }
 
