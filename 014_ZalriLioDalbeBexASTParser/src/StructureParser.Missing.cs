@@ -1760,7 +1760,50 @@ namespace ZalriLio.DalbeBex.ASTParser
 		public void createCredentialStatement() { CreateOrAlterOther(CreateMiscStatement, 1); }
 		public void createEndpointStatement() { CreateOrAlterOther(CreateMiscStatement, 1); }
 		public void createMasterKeyStatement() { CreateOrAlterOther(CreateMiscStatement, 2); }
-		public void createEventNotificationStatement() { CreateOrAlterOther(CreateEventNotificationStatement, 2); }
+		/// <summary>
+		/// CREATE EVENT NOTIFICATION name ON {SERVER | DATABASE | QUEUE queue} [WITH FAN_IN] FOR
+		/// event, ... TO SERVICE 'service', 'instance': after the head, the parts in the order
+		/// EventNotification reads them: the name, the scope (a queue over its name), the fan-in,
+		/// the events in a list, and the two strings.
+		/// </summary>
+		public void createEventNotificationStatement()
+		{
+			returnAST = null;
+			ASTPair currentAST = new ASTPair();
+			AST head = NodeByCombiningTokens(CreateEventNotificationStatement, ConsumeNode(), ConsumeNode());
+			AST name = Sub(objectName);
+			match(ON);
+			AST scope = ConsumeNode();
+			AST queue = scope.Type == QUEUE ? Sub(objectName) : null;
+			AST fanIn = null;
+			if (LA(1) == WITH)
+			{
+				consume();
+				fanIn = MatchNode(FAN_IN);
+			}
+			match(FOR);
+			AST events = astFactory.create(LIST, "LIST");
+			events.addChild(ConsumeNode());
+			while (LA(1) == COMMA)
+			{
+				consume();
+				events.addChild(ConsumeNode());
+			}
+			match(TO);
+			match(SERVICE);
+			AST service = ConsumeNode();
+			match(COMMA);
+			AST instance = ConsumeNode();
+			if (0 == inputState.guessing)
+			{
+				AST result = Siblings(astFactory.make(astFactory.create(Generic), head), Node(ElementTypes.DEFINE_EVENT_NOTIFICATION, "DEFINE", name),
+					Node(EventNotification, "ON", astFactory.make(scope, queue)), Node(ElementTypes.DATA_IS, "DATA IS", fanIn),
+					Node(DataTypeNamedParameter, "FOR", events), Node(Generic, "TO SERVICE", service, instance));
+				SetRoot(ref currentAST, result);
+				returnAST = currentAST.root;
+			}
+		}
+
 
 		public void alterAssemblyStatement() { CreateOrAlterOther(AlterAssemblyStatement, 1); }
 		public void alterAuthorizationStatement() { CreateOrAlterOther(AlterAuthorizationStatement, 1); }

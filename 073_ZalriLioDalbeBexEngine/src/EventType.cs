@@ -5,7 +5,8 @@ using System.Linq;
 namespace ZalriLio.DalbeBex.Engine
 {
     /// <summary>
-    /// A DDL event a DDL trigger or event notification fires on. The names follow SQL Server's
+    /// A DDL event a DDL trigger or event notification fires on, or one of the two events of a
+    /// queue (QUEUE_ACTIVATION, BROKER_QUEUE_DISABLED). The names follow SQL Server's
     /// event names (CREATE_TABLE is CreateTable). Stored as an integer in snapshots: add new
     /// members at the end.
     /// </summary>
@@ -102,7 +103,9 @@ namespace ZalriLio.DalbeBex.Engine
         DenyDatabase,
         RevokeDatabase,
         AlterAuthorizationDatabase,
-        Rename
+        Rename,
+        QueueActivation,
+        BrokerQueueDisabled
     }
 
     /// <summary>

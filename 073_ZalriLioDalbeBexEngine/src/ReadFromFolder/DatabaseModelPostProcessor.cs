@@ -12,7 +12,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
     /// names objects that may be in later files is joined to them. DML triggers go to their tables
     /// and views, CREATE INDEX statements become indexes, foreign keys meet the tables they name, queued permissions and role members are
     /// set, typed xml columns, partitioned tables, full-text indexes, contract messages, extended properties and bound rules and
-    /// defaults meet what they name, and the text dependencies of each object become the database's dependency graph.
+    /// defaults meet what they name, event notifications meet their queues, CLR assemblies those they reference, and the
+    /// text dependencies of each object become the database's dependency graph.
     /// </summary>
     internal sealed class DatabaseModelPostProcessor
     {
@@ -65,6 +66,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             AddContractMessages();
             AddExtendedProperties();
             BindDefaultsAndRules();
+            AddQueueEventNotifications();
+            AddClrAssemblyDependencies();
             BuildDependencies();
         }
 
@@ -204,6 +207,42 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                     field.ScriptSourceForDefault = source;
                 }
             }
+        }
+
+        /// <summary>
+        /// A notification ON QUEUE goes to its queue, and with the queue as its parent to the
+        /// database's notifications; one whose queue was not read is dropped.
+        /// </summary>
+        private void AddQueueEventNotifications()
+        {
+            foreach (var entry in m_ObjectsToPostProcess.QueueEventNotificationsToPostprocess)
+            {
+                var queue = m_Database.Queues[entry.Value];
+                if (queue == null)
+                    continue;
+                entry.Key.Parent = queue;
+                queue.EventNotifications.Add(entry.Key);
+                m_Database.EventNotifications.Add(entry.Key);
+            }
+        }
+
+        /// <summary>
+        /// Each assembly depends on the assemblies read that its binary references (by assembly
+        /// name); the assemblies are then ordered so that each comes after those it references.
+        /// </summary>
+        private void AddClrAssemblyDependencies()
+        {
+            foreach (var entry in m_ObjectsToPostProcess.ClrAssemblyDependenciesToPostprocess)
+            {
+                foreach (var reference in entry.Value)
+                {
+                    var referenced = m_Database.Assemblies.FirstOrDefault(a => string.Equals(a.StrongName, reference.Name, System.StringComparison.OrdinalIgnoreCase));
+                    if (referenced != null)
+                        m_Database.ClrAssemblyDependenciesBuilder.Add(entry.Key.ID, referenced.ID);
+                }
+            }
+            m_Database.ExpandClrAssemblyDependencies();
+            m_Database.Assemblies.SortByDependency(m_Database.ClrAssemblyDependenciesGraph);
         }
 
         /// <summary>
