@@ -165,7 +165,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 			{
 				consume();
 				consume();
-				while (Uri.IsHexDigit(LA(1))) consume();
+				// A backslash before a line break continues the literal on the next line.
+				while (Uri.IsHexDigit(LA(1)) || (LA(1) == '\\' && (LA(2) == '\r' || LA(2) == '\n')))
+					if (LA(1) == '\\') { consume(); if (LA(1) == '\r') consume(); if (LA(1) == '\n') consume(); }
+					else consume();
 				return StructureParserTokenTypes.HexLiteral;
 			}
 			if (IsDigit(c) || (c == '.' && IsDigit(LA(2)) && !FollowsOperand()))

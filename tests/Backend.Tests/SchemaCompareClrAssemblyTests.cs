@@ -36,6 +36,15 @@ namespace Backend.Tests
                 Run(root, "/scriptfile:" + script);
                 var text = File.ReadAllText(script);
                 Assert.True(text.IndexOf("CREATE ASSEMBLY [ZBase]", StringComparison.Ordinal) < text.IndexOf("CREATE ASSEMBLY [AUser]", StringComparison.Ordinal));
+                // Synchronized into the empty folder (its hex broken over lines by backslashes), both read back.
+                Run(root, "/synchronize");
+                using (var synchronized = new Database())
+                {
+                    synchronized.Register(Path.Combine(root, "shop2"), new ScriptDatabaseInformation());
+                    Assert.Equal(new[] { "[AUser]", "[ZBase]" }, synchronized.Assemblies.Select(a => a.FullyQualifiedName).OrderBy(n => n));
+                }
+                Directory.Delete(Path.Combine(root, "shop2"), true);
+                Directory.CreateDirectory(Path.Combine(root, "shop2"));
                 // Against a folder whose [ZBase] differs, the assembly is altered.
                 File.WriteAllText(Path.Combine(root, "shop2", "assemblies.sql"), "CREATE ASSEMBLY [ZBase] AUTHORIZATION [dbo] FROM 0x" +
                     Compile(Directory.CreateDirectory(Path.Combine(root, "v3")).FullName, "Base", "public class Base { public static int Two() { return 3; } }") + " WITH PERMISSION_SET=SAFE\nGO\n");

@@ -49,10 +49,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 			}
 		}
 
-		/// <summary>The bytes of a hex literal: 0x0A0B gives { 0x0A, 0x0B }; an odd digit count takes a leading 0.</summary>
+		/// <summary>The bytes of a hex literal: 0x0A0B gives { 0x0A, 0x0B }; an odd digit count takes a leading 0,
+		/// and its backslash line continuations are left out.</summary>
 		public byte[] HexLiteralToByteArray()
 		{
-			string digits = getText().Substring(2);
+			string digits = new string(Array.FindAll(getText().Substring(2).ToCharArray(), Uri.IsHexDigit));
 			if (digits.Length % 2 != 0) digits = "0" + digits;
 			var bytes = new byte[digits.Length / 2];
 			for (int i = 0; i < bytes.Length; i++)
