@@ -1804,7 +1804,6 @@ namespace ZalriLio.DalbeBex.ASTParser
 			}
 		}
 
-
 		public void alterAssemblyStatement() { CreateOrAlterOther(AlterAssemblyStatement, 1); }
 		public void alterAuthorizationStatement() { CreateOrAlterOther(AlterAuthorizationStatement, 1); }
 		public void alterDBOrEncKeyStatement() { CreateOrAlterOther(AlterMiscStatement, 1); }
