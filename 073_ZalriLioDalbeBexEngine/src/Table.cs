@@ -228,13 +228,21 @@ namespace ZalriLio.DalbeBex.Engine
                 regions.AddRange(trigger.ScriptObject(sqlSetOptions, options, targetFeatures));
             if (HasFullTextIndex && CatalogUsedForFullTextIndex != null && KeyIndexForFullTextIndex != null && !options.AreAllEnabled(Options.IgnoreFullTextIndexing))
                 regions.Add(new Region("Full-text index", GetFullTextIndexSql(sqlSetOptions, options, targetFeatures)));
-            foreach (var field in Fields.Where(f => !options.AreAllEnabled(Options.IgnoreBindings) && (f.Rule != null || f.Default != null)))
-                regions.Add(new Region("Bindings " + field.Name, (field.Rule == null ? "" : "EXEC sp_bindrule N'" + field.Rule.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")
-                    + (field.Default == null ? "" : "EXEC sp_bindefault N'" + field.Default.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")));
+            regions.AddRange(GetBindingRegions(options));
             regions.AddRange(GetAlterAuthRegion(options, targetFeatures));
             regions.AddRange(Permissions.ScriptObjectPermissions(options, targetFeatures));
             ExtendedProperties.AddRegion(regions, options, targetFeatures);
             return regions;
+        }
+
+        /// <summary>
+        /// sp_bindrule and sp_bindefault for each column a rule or default is bound to.
+        /// </summary>
+        internal IEnumerable<Region> GetBindingRegions(Options options)
+        {
+            return Fields.Where(f => !options.AreAllEnabled(Options.IgnoreBindings) && (f.Rule != null || f.Default != null))
+                .Select(field => new Region("Bindings " + field.Name, (field.Rule == null ? "" : "EXEC sp_bindrule N'" + field.Rule.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")
+                    + (field.Default == null ? "" : "EXEC sp_bindefault N'" + field.Default.FullyQualifiedName + "', N'" + FullyQualifiedName + ".[" + field.Name + "]'\r\nGO\r\n")));
         }
 
         /// <summary>

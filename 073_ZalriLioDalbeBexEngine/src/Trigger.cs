@@ -119,6 +119,15 @@ namespace ZalriLio.DalbeBex.Engine
         public string Text => Database?.Comments?.GetBlob(TextID);
 
         /// <summary>
+        /// An EXEC sp_settriggerorder statement of a scripts folder naming the trigger: a folder
+        /// synchronization removes it with the trigger's own statement (ScriptSources).
+        /// </summary>
+        internal void AddOrderScriptSource(ScriptSource scriptSource)
+        {
+            m_ScriptSources["Order" + m_ScriptSources.Count] = scriptSource;
+        }
+
+        /// <summary>
         /// An encrypted trigger whose text could not be read cannot be scripted or compared.
         /// </summary>
         public bool HasNonRecoverableContent => Encrypted && string.IsNullOrEmpty(Text);

@@ -11,7 +11,8 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The command-line schema compare (072) synchronizing a scripts folder (073) from another:
-    /// into an empty folder, and onto a copy whose table lacks its description and its GRANT.
+    /// into an empty folder, onto a copy whose table lacks its description and its GRANT, and onto
+    /// copies whose table differs in its triggers, their order or its column bindings.
     /// </summary>
     [Collection("Console")]
     public class SchemaCompareSynchronizeFolderTests
@@ -67,6 +68,40 @@ namespace Backend.Tests
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// Onto a folder where the table stands: a trigger's body changed; a trigger, its order and a
+        /// binding only in shop2, then only in shop1. Each statement is then written once.
+        /// </summary>
+        [Fact]
+        public void TriggersOrderAndBindingsAreSynchronizedOntoTheTable()
+        {
+            const string one = "CREATE TRIGGER [dbo].[A_One] ON [dbo].[A] FOR INSERT AS SELECT 1\nGO\n";
+            const string two = "CREATE TRIGGER [dbo].[A_Two] ON [dbo].[A] FOR INSERT AS RETURN\nGO\n";
+            const string order = "EXEC sp_settriggerorder N'[dbo].[A_Two]', 'first', 'insert', null\nGO\n";
+            var full = Table + Grant + "\nGO\n" + one + two + order;
+            var less = full.Replace("EXEC sp_bindefault N'[dbo].[Zero]', N'[dbo].[A].[Qty]'\nGO\n", "").Replace(two, "").Replace(order, "");
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                foreach (var pair in new[] { new[] { full, full.Replace("SELECT 1", "SELECT 11") }, new[] { less, full }, new[] { full, less } })
+                {
+                    Write(Path.Combine(root, "shop1"), pair[0]);
+                    Write(Path.Combine(root, "shop2"), pair[1]);
+                    Assert.NotEqual(DifferenceType.Equal, Run(root, "/synchronize"));
+                    AssertIdentical(root);
+                    var lines = File.ReadAllLines(Path.Combine(root, "shop2", "Tables", "dbo.A.sql"));
+                    foreach (var start in new[] { "CREATE TRIGGER", "EXEC sp_", "GRANT" })
+                        Assert.Equal(pair[0].Split('\n').Count(l => l.StartsWith(start)), lines.Count(l => l.StartsWith(start)));
+                    Directory.Delete(root, true);
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(root))
+                    Directory.Delete(root, true);
             }
         }
 

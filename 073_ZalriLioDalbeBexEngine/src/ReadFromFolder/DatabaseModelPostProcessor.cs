@@ -176,12 +176,13 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 
         /// <summary>
         /// sp_settriggerorder 'trigger', 'first|last|none', 'insert|update|delete' on a trigger read;
-        /// 'none' clears the statement type's order.
+        /// 'none' clears the statement type's order. The trigger records where the statement stands.
         /// </summary>
         private void SetTriggerOrders()
         {
-            foreach (var statement in m_ObjectsToPostProcess.TriggerOrderToPostprocess.Select(s => s.Key))
+            foreach (var entry in m_ObjectsToPostProcess.TriggerOrderToPostprocess)
             {
+                var statement = entry.Key;
                 var arguments = statement.Parameters.OfType<ExecuteProcedureParameter>()
                     .Select(p => p.ConstantValue != null ? p.ConstantValue.StringValue : p.IdentifierValue).ToArray();
                 if (arguments.Length < 3 || arguments.Take(3).Any(a => a == null))
@@ -191,6 +192,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 var trigger = m_TriggersToPostprocess.FirstOrDefault(t => t.Parent != null && Utils.IdenticalStrings(t.FullyQualifiedName, fullName, m_Options));
                 if (trigger == null)
                     continue;
+                trigger.AddOrderScriptSource(new ScriptSource(entry.Value, statement.TreeStart, statement.TreeEnd));
                 if (arguments[1].Equals("none", System.StringComparison.OrdinalIgnoreCase))
                     trigger.Order.Remove(arguments[2]);
                 else

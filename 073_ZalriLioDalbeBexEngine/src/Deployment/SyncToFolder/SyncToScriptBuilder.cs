@@ -133,8 +133,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
         /// <summary>
         /// The object's statement is replaced by the source's script, and its own SET and permission
         /// statements are removed, since the new script writes them. A table's statement becomes
-        /// the source's column list, permissions and descriptions; its indexes, keys and checks that
-        /// were written inside it are added again as their own statements.
+        /// the source's column list, triggers, bindings, permissions and descriptions; its indexes,
+        /// keys and checks that were written inside it are added again as their own statements.
         /// </summary>
         private void AddAlter(ScriptableDatabaseObject sourceObject, ScriptableDatabaseObject targetObject, ProgressTracker progressTracker, IFeatureChecker targetFeatures)
         {
@@ -149,11 +149,15 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncToFolder
             if (sourceTable != null && targetTable != null)
             {
                 string tableSql = TableSql.TableBodySql(sourceTable, m_Options, sourceTable.FullyQualifiedName, null, targetFeatures, null);
-                // Its permissions and descriptions are the source's: the folder's statements of them go
-                // and the source's follow the CREATE TABLE, before its own GO.
-                foreach (var ss in targetTable.ScriptSource.PermissionsSources.Concat(targetTable.ExtendedProperties.Select(p => p.ScriptSource)))
+                // Its triggers (with their order), column bindings, permissions and descriptions are the
+                // source's: the folder's statements of them go and the source's follow the CREATE TABLE,
+                // before its own GO.
+                foreach (var ss in targetTable.ScriptSource.PermissionsSources.Concat(targetTable.ExtendedProperties.Select(p => p.ScriptSource))
+                    .Concat(targetTable.Triggers.SelectMany(t => t.ScriptSources.GetAllSubScriptSources().Concat(t.ExtendedProperties.Select(p => p.ScriptSource))))
+                    .Concat(targetTable.Fields.Where(f => !m_Options.AreAllEnabled(Options.IgnoreBindings)).SelectMany(f => new[] { f.ScriptSourceForRule, f.ScriptSourceForDefault })))
                     m_SyncToScriptRewriter.AddObjectRewrite(ss, string.Empty, m_Options, m_DbInfo, m_TargetDatabase);
-                string tail = string.Concat(sourceTable.Permissions.ScriptObjectPermissions(m_Options, targetFeatures).Concat(sourceTable.ExtendedProperties.GetRegion(m_Options, targetFeatures)).Select(r => r.SQL)).TrimEnd();
+                string tail = string.Concat(sourceTable.Triggers.SelectMany(t => t.ScriptObject(new SqlSetOptions(), m_Options, targetFeatures)).Concat(sourceTable.GetBindingRegions(m_Options))
+                    .Concat(sourceTable.Permissions.ScriptObjectPermissions(m_Options, targetFeatures)).Concat(sourceTable.ExtendedProperties.GetRegion(m_Options, targetFeatures)).Select(r => r.SQL)).TrimEnd();
                 if (tail.EndsWith("GO"))
                     tableSql += "\r\nGO\r\n" + tail.Substring(0, tail.Length - 2).TrimEnd();
                 m_SyncToScriptRewriter.AddObjectRewrite(targetTable.ScriptSource, tableSql, m_Options, m_DbInfo, m_TargetDatabase);
