@@ -228,11 +228,10 @@ namespace ZalriLio.DalbeBex.ASTParser
 			if (LA(1) == ON)
 			{
 				match(ON);
-				if (LA(2) == COLON)
+				if (LA(2) == COLCOL)
 				{
 					astFactory.addASTChild(ref securable, ConsumeNode());
-					match(COLON);
-					astFactory.addASTChild(ref securable, NodeByCombiningTokens(PERIOD, MatchNode(COLON)));
+					astFactory.addASTChild(ref securable, NodeByCombiningTokens(PERIOD, MatchNode(COLCOL)));
 				}
 				objectName();
 				astFactory.addASTChild(ref securable, returnAST);

@@ -38,7 +38,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
             var name = statement.Securable;
             if (name == null)
                 return false;
-            var securable = FindSecurable(name.Schema ?? m_DBInfo.DefaultOwner, name.Object);
+            var securable = FindSecurable(statement.SecurableClass, name.Schema ?? m_DBInfo.DefaultOwner, name.Object);
             if (securable == null)
                 return false;
             var type = GetStatementType(statement.StatementType);
@@ -62,8 +62,19 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 TryProcessObjectLevelPermission(permission.Key, permission.Value, false);
         }
 
-        private IHasPermissions FindSecurable(string owner, string name)
+        /// <summary>
+        /// A schema (SCHEMA::) by its bare name, a type (TYPE::) among the user-defined types, an
+        /// object (OBJECT:: or no class) among the tables, views, procedures and functions; a
+        /// securable of another class is not looked up.
+        /// </summary>
+        private IHasPermissions FindSecurable(PermissionClass securableClass, string owner, string name)
         {
+            if (securableClass == PermissionClass.Schema)
+                return m_Database.Schemas[null, name];
+            if (securableClass == PermissionClass.Type)
+                return m_Database.UserDefinedTypes[owner, name];
+            if (securableClass != PermissionClass.Object && securableClass != PermissionClass.ObjectNotSpecified)
+                return null;
             return (IHasPermissions) m_Database.Tables[owner, name]
                    ?? (IHasPermissions) m_Database.Views[owner, name]
                    ?? (IHasPermissions) m_Database.StoredProcedures[owner, name]
