@@ -124,12 +124,12 @@ namespace ZalriLio.DalbeBex.Engine
         public bool HasNonRecoverableContent => Encrypted && string.IsNullOrEmpty(Text);
 
         /// <summary>
-        /// The trigger's definition, with the SET options it needs.
+        /// The trigger's definition, one batch; the deployment script sets QUOTED_IDENTIFIER and
+        /// ANSI_NULLS before it (CreateTriggerStatement.RequiredSqlSetOptions).
         /// </summary>
         internal string GetSql(Options options, bool targetIsEncrypted)
         {
-            return string.Format("SET QUOTED_IDENTIFIER {0}\r\nGO\r\nSET ANSI_NULLS {1}\r\nGO\r\n{2}\r\nGO\r\n",
-                QuotedIdentifierOn ? "ON" : "OFF", AnsiNullsOn ? "ON" : "OFF", Text);
+            return Text;
         }
 
         public override bool Equals(IDatabaseObject target, ComparisonContext context)
@@ -160,7 +160,8 @@ namespace ZalriLio.DalbeBex.Engine
         public override Regions ScriptObject(SqlSetOptions sqlSetOptions, Options options, IFeatureChecker targetFeatures)
         {
             var regions = new Regions();
-            regions.Add(new Region("Trigger", GetSql(options, false)));
+            regions.Add(new Region("Trigger", string.Format("SET QUOTED_IDENTIFIER {0}\r\nGO\r\nSET ANSI_NULLS {1}\r\nGO\r\n{2}\r\nGO\r\n",
+                QuotedIdentifierOn ? "ON" : "OFF", AnsiNullsOn ? "ON" : "OFF", GetSql(options, false))));
             var writer = new StringWriter(options, targetFeatures, sqlSetOptions);
             foreach (var order in Order)
                 writer.AddBatch(new Deployment.SyncScriptGeneration.SqlScriptStatements.SetTriggerOrderStatement(this, order.Value, order.Key, options));

@@ -88,6 +88,32 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TriggersAreScriptedUnderTheirFilesSetOptionsOneGoABatch()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                RegisterFolder(Path.Combine(root, "shop1"), "CREATE TABLE [dbo].[A] ([Id] int NULL)\nGO\nCREATE TRIGGER [dbo].[A_One] ON [dbo].[A] FOR INSERT AS PRINT 1\nGO\n" +
+                    "SET QUOTED_IDENTIFIER OFF\nGO\nCREATE TRIGGER [dbo].[A_Q] ON [dbo].[A] FOR DELETE AS PRINT \"x\"\nGO\n").Dispose();
+                Directory.CreateDirectory(Path.Combine(root, "shop2"));
+                var script = Path.Combine(root, "sync.sql");
+                Run(root, "/scriptfile:" + script).Dispose();
+                // The script's header sets QUOTED_IDENTIFIER and ANSI_NULLS ON; only A_Q, after its file's SET, is created under QUOTED_IDENTIFIER OFF.
+                var text = File.ReadAllText(script);
+                Assert.DoesNotContain("ANSI_NULLS OFF", text);
+                Assert.DoesNotMatch(@"GO\s+GO", text);
+                var off = text.IndexOf("SET QUOTED_IDENTIFIER OFF", StringComparison.Ordinal);
+                Assert.Equal(off, text.LastIndexOf("SET QUOTED_IDENTIFIER OFF", StringComparison.Ordinal));
+                Assert.StartsWith("SET QUOTED_IDENTIFIER OFF\r\nGO\r\nCREATE TRIGGER [dbo].[A_Q]", text.Substring(off));
+            }
+            finally
+            {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void ATriggerOrderIsScriptedSynchronizedAndComparedUnlessIgnored()
         {
             const string ordered = "CREATE TABLE [dbo].[A] ([Id] int NOT NULL)\nGO\n" +

@@ -105,7 +105,11 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 if (triggers.TriggersToDrop.Contains(trigger))
                     sqlBuilder.AddBatch(new CreateTriggerStatement(trigger, targetIsEncrypted, options));
                 else
+                {
+                    sqlBuilder.SetOption(SqlSetOption.QUOTED_IDENTIFIER, trigger.QuotedIdentifierOn);
+                    sqlBuilder.SetOption(SqlSetOption.ANSI_NULLS, trigger.AnsiNullsOn);
                     sqlBuilder.AddBatch(new ArbitrarySqlStatement(SqlScriptAdjuster.ChangeCreateToAlter(trigger.GetSql(options, targetIsEncrypted)), BatchType.DataDefinition, trigger.ObjectType));
+                }
                 sqlBuilder.AddErrorHandling(options);
                 AddDisableIfNeeded(trigger, sqlBuilder, options);
                 AddOrder(trigger, null, sqlBuilder, options);

@@ -12,6 +12,20 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlScriptStat
 		public Trigger Trigger { get { return Item1; } }
 		public bool TargetIsEncrypted { get { return Item2; } }
 
+		/// <summary>
+		/// As for CreateViewStatement: the trigger's own QUOTED_IDENTIFIER and ANSI_NULLS settings.
+		/// </summary>
+		public override SqlSetOptions RequiredSqlSetOptions
+		{
+			get
+			{
+				var setOptions = new SqlSetOptions();
+				setOptions[SqlSetOption.QUOTED_IDENTIFIER] = Trigger.QuotedIdentifierOn;
+				setOptions[SqlSetOption.ANSI_NULLS] = Trigger.AnsiNullsOn;
+				return setOptions;
+			}
+		}
+
 		public override string Accept(ISqlGenerator visitor)
 		{
 			return visitor.SqlFor(this);

@@ -35,7 +35,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             {
                 Database = m_Database,
                 ParentFromDeserialization = parentName,
-                LastModified = m_FileInfo.LastWriteTime
+                LastModified = m_FileInfo.LastWriteTime,
+                QuotedIdentifierOn = triggerStatement.QuotedIdentifiers,
+                AnsiNullsOn = triggerStatement.AnsiNulls
             };
             int numberOfTrailingCrLfs;
             string text = m_ScriptFileReader.ReadFromScriptFile(triggerStatement, endOfPreviousStatement, true, out numberOfTrailingCrLfs);
