@@ -62,9 +62,11 @@ namespace Backend.Tests
             try
             {
                 RegisterFolder(Path.Combine(root, "shop1"), Modules).Dispose();
-                RegisterFolder(Path.Combine(root, "shop2"), Modules.Replace("@n * 2", "@n + @n")).Dispose();
+                // Years is created with ANSI_NULLS OFF in shop2 only.
+                RegisterFolder(Path.Combine(root, "shop2"), Modules.Replace("@n * 2", "@n + @n").Replace("CREATE FUNCTION [dbo].[Years]", "SET ANSI_NULLS OFF\nGO\nCREATE FUNCTION [dbo].[Years]")
+                    .Replace("CREATE PROCEDURE", "SET ANSI_NULLS ON\nGO\nCREATE PROCEDURE")).Dispose();
                 var script = Path.Combine(root, "sync.sql");
-                Run(root, "/scriptfile:" + script, c => Assert.Equal(DifferenceType.Different, c.Differences.Single(d => d.Name == "[dbo].[Twice]").Type));
+                Run(root, "/scriptfile:" + script, c => Assert.All(new[] { "[dbo].[Twice]", "[dbo].[Years]" }, n => Assert.Equal(DifferenceType.Different, c.Differences.Single(d => d.Name == n).Type)));
                 Assert.Contains("ALTER FUNCTION [dbo].[Twice] (@n int) RETURNS int AS BEGIN RETURN @n * 2 END", File.ReadAllText(script));
             }
             finally

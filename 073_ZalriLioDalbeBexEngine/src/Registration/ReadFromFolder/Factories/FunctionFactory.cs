@@ -31,6 +31,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             var function = Create(database, functionAst.NewObjectNode, dbInfo, identifierGenerator);
             function.FunctionType = functionAst.NewObjectType == SqlObjectType.TableFunction ? FunctionType.Table : FunctionType.Scalar;
             function.TextID = function.SysobjectID;
+            function.QuotedIdentifierOn = functionAst.QuotedIdentifiers;
+            function.AnsiNullsOn = functionAst.AnsiNulls;
             return function;
         }
 
