@@ -278,7 +278,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         public void SaveToStream(Stream stream)
         {
-            DatabaseFromSnapshot.SaveToStream(this, stream, true, false, 13.32f);
+            DatabaseFromSnapshot.SaveToStream(this, stream, true, false, 13.33f);
         }
 
         public void SaveToFolder(string folderName, Options? optionsParam = null, ScriptDatabaseInformation readOnlyDbInfo = null, IFileNameGenerator generator = null)
@@ -363,11 +363,11 @@ namespace ZalriLio.DalbeBex.Engine
 
                 AddPercentage(15, ref totalPosition, ref progress);
                 // Every later read depends on this version. It is stored on the reader so that
-                // LoadMember can check for the missing-member marker. Snapshots newer than 13.32,
+                // LoadMember can check for the missing-member marker. Snapshots newer than 13.33,
                 // the version SaveToStream writes, are refused instead of being misread.
                 float snapshotVersion = reader.ReadSingle();
                 reader.Version = snapshotVersion;
-                if (snapshotVersion > 13.32f)
+                if (snapshotVersion > 13.33f)
                     throw new UnsupportedSnapshotException("The database snapshot was saved by a newer version of SQL Compare");
 
                 // This flag is set on every load, not only for mapping clones. Dispose relies on

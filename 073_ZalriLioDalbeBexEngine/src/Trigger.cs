@@ -36,6 +36,10 @@ namespace ZalriLio.DalbeBex.Engine
             CLRObject = reader.ReadBoolean();
             ExtendedProperties = new ExtendedProperties(reader);
             ScriptSource = Registration.ReadFromSnapshot.ScriptSourceFromSnapshot.Deserialize(reader);
+            // The firing order is in snapshots from 13.33 on.
+            if (reader.Version >= 13.33f)
+                for (int count = reader.ReadInt32(); count > 0; count--)
+                    Order[reader.ReadString()] = reader.ReadString();
         }
 
         internal void Serialize(NullableBinaryWriter writer)
@@ -52,6 +56,12 @@ namespace ZalriLio.DalbeBex.Engine
             writer.Write(CLRObject);
             ExtendedProperties.Serialize(writer);
             Registration.ReadFromSnapshot.ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            writer.Write(Order.Count);
+            foreach (var order in Order)
+            {
+                writer.Write(order.Key);
+                writer.Write(order.Value);
+            }
         }
 
         internal void PatchUpAfterDeserialization(ViewTableSuperClass parent, Database database)

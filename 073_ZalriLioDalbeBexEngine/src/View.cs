@@ -29,6 +29,12 @@ namespace ZalriLio.DalbeBex.Engine
             Permissions = new Permissions(reader);
             ExtendedProperties = new ExtendedProperties(reader);
             Registration.ReadFromSnapshot.ScriptSourceFromSnapshot.Deserialize(reader);
+            // The indexes and triggers are in snapshots from 13.33 on; the patch-up passes attach them.
+            if (reader.Version >= 13.33f)
+            {
+                Indexes = new Indexes(reader);
+                Triggers = new Triggers(reader);
+            }
         }
 
         internal void Serialize(NullableBinaryWriter writer)
@@ -46,6 +52,8 @@ namespace ZalriLio.DalbeBex.Engine
             Permissions.Serialize(writer);
             ExtendedProperties.Serialize(writer);
             Registration.ReadFromSnapshot.ScriptSourceToSnapshot.SerializeScriptSource(writer, ScriptSource);
+            Indexes.Serialize(writer);
+            Triggers.Serialize(writer);
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
         {
             using (var stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
             {
-                SaveToStream(database, stream, reportProgress, forMappings, 13.32f);
+                SaveToStream(database, stream, reportProgress, forMappings, 13.33f);
             }
         }
 
