@@ -1,3 +1,4 @@
+extern alias SchemaCompare;
 extern alias Snapshot;
 using System;
 using System.IO;
@@ -7,6 +8,12 @@ using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.Shared.Utils.CommandLine;
 using CommandLineParser = ZalriLio.Shared.Utils.CommandLine.CommandLine;
 using Database = ZalriLio.DalbeBex.Engine.Database;
+using DifferenceType = ZalriLio.DalbeBex.Engine.DifferenceType;
+using FolderDataSource = ZalriLio.DalbeBex.Engine.FolderDataSource;
+using IDataSource = ZalriLio.Shared.SQL.IDataSource;
+using Program = SchemaCompare::ZalriLio.DalbeBex.CommandLine.Program;
+using Project = ZalriLio.DalbeBex.Engine.Project;
+using SnapshotSource = ZalriLio.DalbeBex.Engine.SnapshotSource;
 using SnapperCommandProcessor = Snapshot::ZalriLio.DalbeBex.SQLSnapper.SnapperCommandProcessor;
 
 namespace Backend.Tests
@@ -60,6 +67,56 @@ namespace Backend.Tests
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ASnapshotKeepsTheTablesPartitionSchemeTypedXmlBindingsAndFullTextIndex()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var folder = Path.Combine(root, "shop1");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"),
+                    "CREATE TABLE [dbo].[A] ([Id] int NOT NULL, [Qty] int NULL, [Yr] int NOT NULL, [Doc] [xml] (CONTENT [dbo].[NoteSchema]) NULL) ON [ByYearScheme] ([Yr])\nGO\n" +
+                    "EXEC sp_bindrule N'[dbo].[Positive]', N'[dbo].[A].[Qty]'\nGO\nEXEC sp_bindefault N'[dbo].[Zero]', N'[dbo].[A].[Qty]'\nGO\n" +
+                    "CREATE TABLE [dbo].[Doc] ([Id] int NOT NULL, [Body] nvarchar(max) NULL, CONSTRAINT [PK_Doc] PRIMARY KEY CLUSTERED ([Id]))\nGO\n" +
+                    "CREATE FULLTEXT INDEX ON [dbo].[Doc] KEY INDEX [PK_Doc] ON [DocsCatalog]\nGO\nALTER FULLTEXT INDEX ON [dbo].[Doc] ADD ([Body] LANGUAGE 1033)\nGO\n");
+                File.WriteAllText(Path.Combine(folder, "Others.sql"),
+                    "CREATE RULE [dbo].[Positive] AS @value > 0\nGO\nCREATE DEFAULT [dbo].[Zero] AS 0\nGO\nCREATE FULLTEXT CATALOG [DocsCatalog]\nGO\n" +
+                    "CREATE PARTITION FUNCTION [ByYear] (int) AS RANGE RIGHT FOR VALUES (2019, 2020)\nGO\nCREATE PARTITION SCHEME [ByYearScheme] AS PARTITION [ByYear] ALL TO ([PRIMARY])\nGO\n" +
+                    "CREATE XML SCHEMA COLLECTION [dbo].[NoteSchema] AS N'<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"><xsd:element name=\"note\" type=\"xsd:string\"/></xsd:schema>'\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(root, "shop1.snp");
+                database.SaveToDisk(snapshot);
+
+                var readBack = new Database();
+                readBack.LoadFromDisk(snapshot);
+                Assert.Empty(readBack.CompareWith(database).Where(d => d.Type != DifferenceType.Equal).Select(d => d.Name));
+
+                // /synchronize into an empty folder writes the same table files from the snapshot as from the folder.
+                foreach (var source in new IDataSource[] { new FolderDataSource(folder), new SnapshotSource(snapshot) })
+                {
+                    var target = Directory.CreateDirectory(Path.Combine(root, source.GetType().Name)).FullName;
+                    using (var spec = typeof(Program).Assembly.GetManifestResourceStream("SchemaCompareCommandLine.xml"))
+                    using (var controller = new CompareController(new Project { DataSource1 = source, DataSource2 = new FolderDataSource(target) { DatabaseName = "shop2" } })
+                        { Parameters = CommandLineParser.ParseCommandLine(spec, new[] { "/synchronize" }, false, false) })
+                    {
+                        Exception failure = null;
+                        controller.AddTasks(1 | 2 | 4 | 16 | 32);
+                        controller.AddTasks(2688);
+                        controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
+                        Assert.Null(failure);
+                    }
+                }
+                foreach (var file in new[] { "dbo.A.sql", "dbo.Doc.sql" })
+                    Assert.Equal(File.ReadAllText(Path.Combine(root, "FolderDataSource", "Tables", file)), File.ReadAllText(Path.Combine(root, "SnapshotSource", "Tables", file)));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
             }
         }
     }

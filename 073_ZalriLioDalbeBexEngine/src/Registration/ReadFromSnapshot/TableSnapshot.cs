@@ -6,11 +6,12 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
     /// <summary>
     /// Writes a table in the layout <see cref="TableFromSnapshot"/> reads: the table's own
     /// settings, then its columns, indexes, check constraints, foreign keys, triggers, permissions
-    /// and extended properties.
+    /// and extended properties; from 13.3 on its partition scheme and full-text index, and what its
+    /// columns name elsewhere, by name.
     /// </summary>
     internal static class TableToSnapshot
     {
-        internal const float Version = 13.2f;
+        internal const float Version = 13.3f;
 
         internal static void Serialize(Table table, NullableBinaryWriter writer)
         {
@@ -36,16 +37,35 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             writer.Write(table.HistoryRetentionPeriod.Unit);
             writer.Write((byte)table.Durability);
             writer.Write((int)table.RemoteDataArchiveState);
+            writer.Write(table.PartitionScheme?.FullyQualifiedName);
+            writer.Write(table.PartitionedField?.Name);
+            writer.Write(table.HasFullTextIndex);
+            writer.Write(table.CatalogUsedForFullTextIndex?.FullyQualifiedName);
+            writer.Write(table.FullTextFileGroup);
+            writer.Write((int)table.FullTextChangeTracking);
+            writer.Write((int)table.FullTextStoplistType);
+            writer.Write(table.FullTextStoplist?.FullyQualifiedName);
+            writer.Write(table.FullTextSearchPropertyList?.FullyQualifiedName);
+            foreach (Field field in table.Fields)
+                FieldToSnapshot.SerializeLinks(field, writer);
         }
     }
 
     /// <summary>
     /// Reads a table written by <see cref="TableToSnapshot"/>. The parts of the table that point
     /// to other objects are restored in two passes once the whole database has been read: first
-    /// the columns, constraints and triggers, then the indexes (which can refer to one another).
+    /// the columns, constraints and triggers, then the indexes (which can refer to one another),
+    /// full-text index and partition scheme.
     /// </summary>
     internal class TableFromSnapshot
     {
+        /// <summary>
+        /// The names kept in a 13.3 snapshot: the partition scheme and its column, the full-text
+        /// catalog, stoplist and search property list, and each column's xml collection, rule and default.
+        /// </summary>
+        private string[] m_Names;
+        private readonly Dictionary<Field, string[]> m_FieldNames = new Dictionary<Field, string[]>();
+
         public Table Table { get; set; }
 
         public Table FromSnapshot(NullableBinaryReader reader)
@@ -55,7 +75,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             return Table;
         }
 
-        protected static void Read(Table table, NullableBinaryReader reader)
+        protected void Read(Table table, NullableBinaryReader reader)
         {
             var version = reader.ReadSingle();
             table.Owner = reader.ReadString();
@@ -85,6 +105,19 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
                 table.Durability = (DurabilityTypes)reader.ReadByte();
                 table.RemoteDataArchiveState = (RemoteDataArchiveState)reader.ReadInt32();
             }
+            if (version >= 13.3f)
+            {
+                m_Names = new[] { reader.ReadString(), reader.ReadString(), null, null, null };
+                table.HasFullTextIndex = reader.ReadBoolean();
+                m_Names[2] = reader.ReadString();
+                table.FullTextFileGroup = reader.ReadString();
+                table.FullTextChangeTracking = (FullTextChangeTracking)reader.ReadInt32();
+                table.FullTextStoplistType = (FullTextStoplistType)reader.ReadInt32();
+                m_Names[3] = reader.ReadString();
+                m_Names[4] = reader.ReadString();
+                foreach (Field field in table.Fields)
+                    m_FieldNames[field] = FieldsFromSnapshot.ReadLinks(field, reader);
+            }
         }
 
         internal void PatchUpAfterDeserialization(Database database)
@@ -92,18 +125,42 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             Table.PatchUpAfterDeserialization(database);
             Table.CheckConstraints.PatchUpAfterDeserialization(Table);
             Table.ForeignKeys.PatchUpAfterDeserialization(Table);
-        }
-
-        internal void PatchUpAfterDeserialization2(Database database)
-        {
-            Table.Indexes.PatchUpAfterDeserialization2();
+            foreach (var pair in m_FieldNames)
+            {
+                pair.Key.XmlSchemaCollection = pair.Value[0] == null ? null : database.XmlSchemaCollections?[pair.Value[0]];
+                pair.Key.Rule = pair.Value[1] == null ? null : database.Rules?[pair.Value[1]];
+                pair.Key.Default = pair.Value[2] == null ? null : database.Defaults?[pair.Value[2]];
+            }
         }
 
         /// <summary>
-        /// Snapshots written here keep no partitioning, so there is nothing to restore.
+        /// The full-text catalog, stoplist, search property list and partition scheme are found by
+        /// name only once their own collections have been patched up, after the first pass.
+        /// </summary>
+        internal void PatchUpAfterDeserialization2(Database database)
+        {
+            Table.Indexes.PatchUpAfterDeserialization2();
+            if (m_Names?[2] != null)
+            {
+                Table.CatalogUsedForFullTextIndex = database.FullTextCatalogs?[m_Names[2]];
+                Table.CatalogUsedForFullTextIndex?.ViewsAndTables.AddIfNotExists(Table);
+            }
+            if (m_Names?[3] != null)
+                Table.FullTextStoplist = database.FullTextStoplists?[m_Names[3]];
+            if (m_Names?[4] != null)
+                Table.FullTextSearchPropertyList = database.SearchPropertyLists?[m_Names[4]];
+            PatchUpAfterDeserializationPartitions(database);
+        }
+
+        /// <summary>
+        /// The partition scheme and its column, kept by name in snapshots from 13.3 on.
         /// </summary>
         internal void PatchUpAfterDeserializationPartitions(Database database)
         {
+            if (m_Names?[0] == null)
+                return;
+            Table.PartitionScheme = database.PartitionSchemes?[m_Names[0]];
+            Table.PartitionedField = m_Names[1] == null ? null : Table.Fields[m_Names[1]];
         }
     }
 
@@ -155,6 +212,22 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             writer.Write(field.Sparse);
             writer.Write(field.Filestream);
         }
+
+        /// <summary>
+        /// What a table's column names elsewhere (its xml schema collection, bound rule and default,
+        /// by name), its column set and its full-text settings; written after the table from 13.3 on.
+        /// </summary>
+        internal static void SerializeLinks(Field field, NullableBinaryWriter writer)
+        {
+            writer.Write(field.XmlDocument);
+            writer.Write(field.XmlSchemaCollection?.FullyQualifiedName);
+            writer.Write(field.Rule?.FullyQualifiedName);
+            writer.Write(field.Default?.FullyQualifiedName);
+            writer.Write(field.ColumnSet);
+            writer.Write(field.IsIncludedInFullTextIndex);
+            writer.Write(field.FullTextLanguage);
+            writer.Write(field.FullTextTypeColumn);
+        }
     }
 
     internal static class FieldsFromSnapshot
@@ -192,6 +265,21 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             field.Sparse = reader.ReadBoolean();
             field.Filestream = reader.ReadBoolean();
             return field;
+        }
+
+        /// <summary>
+        /// Reads what <see cref="FieldToSnapshot.SerializeLinks"/> wrote; returns the names of the
+        /// xml schema collection, rule and default, joined once the whole database has been read.
+        /// </summary>
+        internal static string[] ReadLinks(Field field, NullableBinaryReader reader)
+        {
+            field.XmlDocument = reader.ReadBoolean();
+            var names = new[] { reader.ReadString(), reader.ReadString(), reader.ReadString() };
+            field.ColumnSet = reader.ReadBoolean();
+            field.IsIncludedInFullTextIndex = reader.ReadBoolean();
+            field.FullTextLanguage = reader.ReadInt32();
+            field.FullTextTypeColumn = reader.ReadString();
+            return names;
         }
     }
 }
