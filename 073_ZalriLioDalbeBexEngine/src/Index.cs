@@ -146,8 +146,7 @@ namespace ZalriLio.DalbeBex.Engine
                 return;
             foreach (var stored in m_FieldsFromSnapshot)
             {
-                // A view read from scripts has no columns; its index names them, as the folder reader's does.
-                var field = parent.Fields[stored.Item1] ?? (parent is View ? new Field(stored.Item1) { Database = parent.Database, TableOrView = parent } : null);
+                var field = parent.FieldOrViewColumn(stored.Item1);
                 if (field != null)
                     Fields.Add(new IndexField(field) { Included = stored.Item2, Descending = stored.Item3 });
             }

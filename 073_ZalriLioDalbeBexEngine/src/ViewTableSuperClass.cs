@@ -36,6 +36,15 @@ namespace ZalriLio.DalbeBex.Engine
             protected internal set { m_Fields = value; }
         }
 
+        /// <summary>
+        /// The column of that name. A view read from scripts has no columns of its own, so its
+        /// indexes and statistics are given a column of each name they list.
+        /// </summary>
+        internal IField FieldOrViewColumn(string name)
+        {
+            return Fields[name] ?? (this is View ? new Field(name) { Database = Database, TableOrView = this } : null);
+        }
+
         public virtual Indexes Indexes
         {
             get { return m_Indexes; }

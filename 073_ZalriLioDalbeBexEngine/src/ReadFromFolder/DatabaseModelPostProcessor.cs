@@ -147,7 +147,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
                 foreach (Element column in columns == null ? Enumerable.Empty<Element>() : columns.GetChildren())
                 {
                     var columnName = column is ASTParser.Syntax.Name columnNode ? columnNode.ColumnName ?? columnNode.Object : ASTParser.Syntax.Name.RemoveQuotesFromIdentifier(column.getText());
-                    var field = parent.Fields[columnName] ?? (parent is View ? new Field(columnName) { Database = m_Database, TableOrView = parent } : null);
+                    var field = parent.FieldOrViewColumn(columnName);
                     if (field != null && !statistics.Fields.ContainsKey(columnName))
                         statistics.Fields.Add(new Model.IndexField(field));
                 }

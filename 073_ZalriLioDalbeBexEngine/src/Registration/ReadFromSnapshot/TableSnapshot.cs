@@ -59,11 +59,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
     /// </summary>
     internal class TableFromSnapshot
     {
-        /// <summary>
-        /// The names kept in a 13.3 snapshot: the partition scheme and its column, the full-text
-        /// catalog, stoplist and search property list, and each column's xml collection, rule and default.
-        /// </summary>
-        private string[] m_Names;
+        // The names kept in a 13.3 snapshot, joined in the patch-up passes: the partition scheme and
+        // its column, the full-text catalog, stoplist and search property list, and each column's xml
+        // collection, rule and default.
+        private string m_PartitionSchemeName, m_PartitionedFieldName, m_CatalogName, m_StoplistName, m_SearchPropertyListName;
         private readonly Dictionary<Field, string[]> m_FieldNames = new Dictionary<Field, string[]>();
 
         public Table Table { get; set; }
@@ -107,14 +106,15 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             }
             if (version >= 13.3f)
             {
-                m_Names = new[] { reader.ReadString(), reader.ReadString(), null, null, null };
+                m_PartitionSchemeName = reader.ReadString();
+                m_PartitionedFieldName = reader.ReadString();
                 table.HasFullTextIndex = reader.ReadBoolean();
-                m_Names[2] = reader.ReadString();
+                m_CatalogName = reader.ReadString();
                 table.FullTextFileGroup = reader.ReadString();
                 table.FullTextChangeTracking = (FullTextChangeTracking)reader.ReadInt32();
                 table.FullTextStoplistType = (FullTextStoplistType)reader.ReadInt32();
-                m_Names[3] = reader.ReadString();
-                m_Names[4] = reader.ReadString();
+                m_StoplistName = reader.ReadString();
+                m_SearchPropertyListName = reader.ReadString();
                 foreach (Field field in table.Fields)
                     m_FieldNames[field] = FieldsFromSnapshot.ReadLinks(field, reader);
             }
@@ -140,15 +140,15 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
         internal void PatchUpAfterDeserialization2(Database database)
         {
             Table.Indexes.PatchUpAfterDeserialization2();
-            if (m_Names?[2] != null)
+            if (m_CatalogName != null)
             {
-                Table.CatalogUsedForFullTextIndex = database.FullTextCatalogs?[m_Names[2]];
+                Table.CatalogUsedForFullTextIndex = database.FullTextCatalogs?[m_CatalogName];
                 Table.CatalogUsedForFullTextIndex?.ViewsAndTables.AddIfNotExists(Table);
             }
-            if (m_Names?[3] != null)
-                Table.FullTextStoplist = database.FullTextStoplists?[m_Names[3]];
-            if (m_Names?[4] != null)
-                Table.FullTextSearchPropertyList = database.SearchPropertyLists?[m_Names[4]];
+            if (m_StoplistName != null)
+                Table.FullTextStoplist = database.FullTextStoplists?[m_StoplistName];
+            if (m_SearchPropertyListName != null)
+                Table.FullTextSearchPropertyList = database.SearchPropertyLists?[m_SearchPropertyListName];
             PatchUpAfterDeserializationPartitions(database);
         }
 
@@ -157,10 +157,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
         /// </summary>
         internal void PatchUpAfterDeserializationPartitions(Database database)
         {
-            if (m_Names?[0] == null)
+            if (m_PartitionSchemeName == null)
                 return;
-            Table.PartitionScheme = database.PartitionSchemes?[m_Names[0]];
-            Table.PartitionedField = m_Names[1] == null ? null : Table.Fields[m_Names[1]];
+            Table.PartitionScheme = database.PartitionSchemes?[m_PartitionSchemeName];
+            Table.PartitionedField = m_PartitionedFieldName == null ? null : Table.Fields[m_PartitionedFieldName];
         }
     }
 

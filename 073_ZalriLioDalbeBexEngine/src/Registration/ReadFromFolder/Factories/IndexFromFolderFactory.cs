@@ -58,10 +58,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             };
             // The key columns and the INCLUDE list stand under the statement's ON group (an inline
             // index holds its key columns itself).
-            // A view read from a script has no columns of its own: its index names them.
             foreach (var column in indexAst.Columns ?? indexAst.GetChildren().OfType<OrderedColumnList>().FirstOrDefault() ?? Enumerable.Empty<IOrderedColumn>())
             {
-                var field = table.Fields[column.ColumnName] ?? (table is View ? new Field(column.ColumnName) { Database = m_Database, TableOrView = table } : null);
+                var field = table.FieldOrViewColumn(column.ColumnName);
                 if (field != null && !index.Fields.ContainsKey(column.ColumnName))
                     index.Fields.Add(new Model.IndexField(field) { Descending = column.Ordering == ColumnOrdering.Descending });
             }
