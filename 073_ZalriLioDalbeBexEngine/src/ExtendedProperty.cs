@@ -246,6 +246,7 @@ namespace ZalriLio.DalbeBex.Engine
         {
             foreach (var property in this)
                 property.Database = database;
+            PatchUpAfterDeserialization();
         }
 
         /// <summary>

@@ -126,6 +126,36 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void ASnapshotsDescriptionsAreFoundByName()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var folder = Path.Combine(root, "shop1");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                const string schema = "CREATE TABLE [dbo].[A] ([Id] int NOT NULL, [Qty] int NULL)\nGO\nCREATE PROCEDURE [dbo].[P] AS SELECT 1\nGO\n" +
+                    "EXEC sp_addextendedproperty N'MS_Description', N'Yearly rows', 'SCHEMA', N'dbo', 'TABLE', N'A', NULL, NULL\nGO\n" +
+                    "EXEC sp_addextendedproperty N'MS_Description', N'Quantity', 'SCHEMA', N'dbo', 'TABLE', N'A', 'COLUMN', N'Qty'\nGO\n" +
+                    "EXEC sp_addextendedproperty N'MS_Description', N'Runs', 'SCHEMA', N'dbo', 'PROCEDURE', N'P', NULL, NULL\nGO\n";
+                File.WriteAllText(Path.Combine(folder, "schema.sql"), schema);
+                var snapshot = SaveAndCompare(folder, Path.Combine(root, "shop.snp"));
+
+                // A description whose text differs is updated, not dropped.
+                File.WriteAllText(Path.Combine(folder, "schema.sql"), schema.Replace("N'Quantity'", "N'Count'"));
+                var script = Path.Combine(root, "update.sql");
+                Synchronize(new SnapshotSource(snapshot), folder, "/scriptfile:" + script);
+                var sql = File.ReadAllText(script);
+                Assert.Contains("EXEC sp_updateextendedproperty N'MS_Description', N'Quantity', 'SCHEMA', N'dbo', 'TABLE', N'A', 'COLUMN', N'Qty'", sql);
+                Assert.DoesNotContain("sp_dropextendedproperty", sql);
+            }
+            finally
+            {
+                ExitCode.ResetLock();
+                Directory.Delete(root, true);
+            }
+        }
+
         /// <summary>
         /// Reads the folder, writes its snapshot and checks the snapshot read back compares identical with the folder.
         /// </summary>
@@ -145,14 +175,14 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Runs the command-line compare's /synchronize from the source into a new empty scripts folder.
+        /// Runs the command-line compare's /synchronize (or the given switch) from the source into the target scripts folder, made when missing.
         /// </summary>
-        private static void Synchronize(IDataSource source, string target)
+        private static void Synchronize(IDataSource source, string target, string switchText = "/synchronize")
         {
             Directory.CreateDirectory(target);
             var project = new Project { DataSource1 = source, DataSource2 = new FolderDataSource(target) { DatabaseName = "shop2" } };
             using (var spec = typeof(Program).Assembly.GetManifestResourceStream("SchemaCompareCommandLine.xml"))
-            using (var controller = new CompareController(project) { Parameters = CommandLineParser.ParseCommandLine(spec, new[] { "/synchronize" }, false, false) })
+            using (var controller = new CompareController(project) { Parameters = CommandLineParser.ParseCommandLine(spec, new[] { switchText }, false, false) })
             {
                 Exception failure = null;
                 controller.AddTasks(1 | 2 | 4 | 16 | 32);
