@@ -90,7 +90,8 @@ namespace ZalriLio.Oracle.BatchSplitting.ContextStates
         public IDictionary<State, IEnumerable<InnerTransition>> PossibleInnerTransitions => new Dictionary<State, IEnumerable<InnerTransition>>
         {
             {Declare, new[]{ new InnerTransition(new RoutineDefinitionStates(true))}},
-            {Begin, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}}
+            {Begin, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}},
+            {Exception, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}}
         };
     }
 }
