@@ -212,10 +212,10 @@ namespace ZalriLio.Oracle
 				if (!match)
 					continue;
 
-				// The current character already holds the first keyword character. Moving Length
-				// times leaves the buffer one character past the keyword, so it leads the position
-				// of single-character tokens by one.
-				for (int j = 0; j < SqlLexer.Keywords[i].Length; j++)
+				// The current character already holds the first keyword character. Moving Length - 1
+				// times leaves the buffer on the last keyword character, the same as for
+				// single-character tokens.
+				for (int j = 1; j < SqlLexer.Keywords[i].Length; j++)
 					m_LexBuffer.MoveNext();
 
 				return GetToken(SqlLexer.KeywordsTypes[i]);
