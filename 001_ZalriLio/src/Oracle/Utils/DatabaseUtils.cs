@@ -68,7 +68,11 @@ namespace ZalriLio.Oracle.Utils
 
 		public static string GetCurrentUser(IDatabaseAdapter conn)
 		{
-			return conn.Execute(c_CurrentUser).GetString(0);
+			using (IDataReader reader = conn.Execute(c_CurrentUser))
+			{
+				reader.Read();
+				return reader.GetString(0);
+			}
 		}
 
 		public static Permissions GetListOfAccessiblePermissions(ILiveDataSource dataSource, IDatabaseAdapterFactory databaseAdapterFactory)
@@ -137,7 +141,7 @@ namespace ZalriLio.Oracle.Utils
 		{
 			// Quoted user ids keep their exact case, and all others are upper-cased to match how
 			// Oracle stores them.
-			var query = string.Format(c_ListOfAccessiblePermissions, EscapeSqlLiteral(DatabaseConnection.IsUserIdBetweenDoubleQuotes(userId) ? userId : userId.ToUpper()));
+			var query = string.Format(c_ListOfAccessiblePermissions, EscapeSqlLiteral(DatabaseConnection.IsUserIdBetweenDoubleQuotes(userId) ? NormalizeSchema(userId) : userId.ToUpper()));
 			return ExecuteDataReader(conn,
 				new[]
 					{
