@@ -80,7 +80,7 @@ namespace ZalriLio.Oracle.Utils
         /// Indent writers autmoatically indent text after appending a new line.
         /// </summary>
         public void AppendLine() {
-            Append(Environment.NewLine);
+            AppendText(Environment.NewLine);
             // The flag is set after the newline is written, so the newline itself is never
             // indented.
             NeedsIndent = true;
