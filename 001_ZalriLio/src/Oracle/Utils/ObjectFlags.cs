@@ -79,7 +79,7 @@ namespace ZalriLio.Oracle.Utils
                 // Finding a value already present means this type was registered earlier, possibly
                 // by another owner of the same type, so registration stops there.
                 if (m_EnumBits.ContainsKey(value)) // Already registered, bail out early
-                    return;
+                    break;
                 if (IsMultiBitEnumValue(value))     // Skip multi-bit enum values, these will be handled when getting and setting the value
                     continue;
                 m_EnumBits.TryAdd(value, v++);
