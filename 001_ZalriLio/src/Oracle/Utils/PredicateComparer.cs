@@ -21,7 +21,7 @@ namespace ZalriLio.Oracle.Utils
 
         public bool Equals(T x, T y)
         {
-            return AreEquals != null ? AreEquals(x, y) : ReferenceEquals(x, y);
+            return AreEquals != null && GenerateHashCode != null ? AreEquals(x, y) : ReferenceEquals(x, y);
         }
 
         public int GetHashCode(T obj)
