@@ -48,7 +48,17 @@ namespace ZalriLio.Oracle.Utils
                         // The handle is published before the work starts so that waiting threads
                         // have something to block on.
                         Volatile.Write(ref s_InitWaitHandle, initHandle);
-                        Initialize();
+                        try
+                        {
+                            Initialize();
+                        }
+                        catch
+                        {
+                            Volatile.Write(ref s_InitWaitHandle, null);
+                            Volatile.Write(ref s_InitializationState, InitStates.NotStarted);
+                            initHandle.Set();
+                            throw;
+                        }
                         Volatile.Write(ref s_InitializationState, InitStates.Done);
                         // The state is set to Done before the handle is cleared, so a waiter that
                         // finds no handle loops and sees Done.
