@@ -191,11 +191,11 @@ namespace ZalriLio.Oracle.Utils
             var sb = new StringBuilder();
             sb.Append('\'');
             sb.Append(str.Replace("'", "''"));
-            // Runs before the lone \n replacement so that a CRLF becomes one CHR(13)||CHR(10) pair
-            // and not a separate CHR(10). Each break closes the literal and concatenates, so
-            // "a\nb" becomes 'a'||CHR(10)||<newline>'b'.
-            sb.Replace("\r\n", string.Format("'||CHR({0})||CHR({1})||\r\n'", CCarriageReturn, CNewLine));
+            // Runs after the lone \n replacement and rewrites a CR that came before it, so that a
+            // CRLF becomes one CHR(13)||CHR(10) pair and not a separate CHR(10). Each break closes
+            // the literal and concatenates, so "a\nb" becomes 'a'||CHR(10)||<newline>'b'.
             sb.Replace("\n", string.Format("'||CHR({0})||\r\n'", CNewLine));
+            sb.Replace(string.Format("\r'||CHR({0})||\r\n'", CNewLine), string.Format("'||CHR({0})||CHR({1})||\r\n'", CCarriageReturn, CNewLine));
             sb.Append('\'');
             return sb.ToString();
         }
@@ -338,14 +338,14 @@ namespace ZalriLio.Oracle.Utils
                 var aStripped = StripDoubleQuotes(a);
                 // A quoted name equals an unquoted one only if its inner text is already all upper
                 // case, so "BLA" matches bla but "Bla" does not.
-                return (CompareStrings(aStripped, aStripped.ToUpperInvariant()) && CompareStrings(aStripped, b));
+                return (String.Equals(aStripped, aStripped.ToUpperInvariant(), StringComparison.Ordinal) && CompareStrings(aStripped, b));
             }
 
             if (bQuoted)
             {
                 //bla and "Bla"
                 var bStripped = StripDoubleQuotes(b);
-                return (CompareStrings(bStripped, bStripped.ToUpperInvariant()) && CompareStrings(a, bStripped));
+                return (String.Equals(bStripped, bStripped.ToUpperInvariant(), StringComparison.Ordinal) && CompareStrings(a, bStripped));
             }
 
             //bla and bla: compare ignoring case
@@ -361,9 +361,9 @@ namespace ZalriLio.Oracle.Utils
         /// <returns>true if expectedString is contains in text</returns>
         public static bool TextContainExpectedString(string text, string expectedString)
         {
-            // expectedString is treated as a regular expression, so characters such as . or (
-            // carry regex meaning.
-            return Regex.IsMatch(text, expectedString, RegexOptions.IgnoreCase);
+            // expectedString is treated as plain text, so characters such as . or (
+            // match only themselves.
+            return text.IndexOf(expectedString, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         /// <summary>
