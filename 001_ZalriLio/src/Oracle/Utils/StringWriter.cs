@@ -55,17 +55,19 @@ namespace ZalriLio.Oracle.Utils
             this.Append(')');
         }
         /// <summary>
-        /// Drops the trailing comma by shortening Length; with no items this removes the character
-        /// before the list instead.
+        /// Drops the trailing comma by shortening Length; with no items nothing is removed.
         /// </summary>
         public void AppendList<T>(IEnumerable<T> items, Converter<T, string> converter)
         {
+            bool any = false;
             foreach (var item in items)
             {
                 this.Append(converter(item));
                 this.Append(',');
+                any = true;
             }
-            Length--;
+            if (any)
+                Length--;
         }
         public void Insert(int index, string text)
         {
