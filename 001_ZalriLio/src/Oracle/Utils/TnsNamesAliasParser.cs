@@ -153,14 +153,14 @@ namespace ZalriLio.Oracle.Utils
             private void CleanCommentsFromFileContent()
             {
                 var lines = new List<string>();
-                // Lines containing '#' anywhere are removed completely. Splitting only on
-                // Environment.NewLine leaves files with other line endings as one line.
-                lines.AddRange(m_FileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+                // Text from '#' to the end of its line is removed. Lines are split on any of the
+                // usual line endings.
+                lines.AddRange(m_FileContent.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
 
                 for (Int32 idx = lines.Count - 1; idx >= 0; idx--)
                 {
                     if (FindCommentInLine(lines[idx]))
-                        lines.RemoveAt(idx);
+                        lines[idx] = lines[idx].Substring(0, lines[idx].IndexOf('#'));
                 }
 
                 m_FileContent = String.Join(Environment.NewLine, lines.ToArray());
