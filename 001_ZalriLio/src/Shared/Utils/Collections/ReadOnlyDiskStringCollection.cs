@@ -56,7 +56,10 @@ namespace ZalriLio.Shared.Utils.Collections
 
         void ICollection<string>.CopyTo(string[] array, int arrayIndex)
         {
-            throw new NotSupportedException();
+            foreach (string item in m_StringCollection)
+            {
+                array[arrayIndex++] = item;
+            }
         }
 
         /// <summary>
