@@ -55,7 +55,7 @@ namespace ZalriLio.Shared.Utils.Collections
 
             void ICollection<TValue>.Add(TValue item)
             {
-                m_List.Add(item);
+                ((ICollection<TValue>)m_List).Add(item);
             }
 
             public void Clear()
@@ -94,7 +94,7 @@ namespace ZalriLio.Shared.Utils.Collections
 
             void IList<TValue>.Insert(int index, TValue item)
             {
-                m_List.Insert(index, item);
+                ((IList<TValue>)m_List).Insert(index, item);
             }
 
             public void RemoveAt(int index)
