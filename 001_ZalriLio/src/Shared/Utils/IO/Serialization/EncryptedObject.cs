@@ -75,9 +75,9 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
                     }
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
-                return System.String.Empty;
+                throw new CryptographicException("The stored value could not be decrypted.", ex);
             }
             
         }
