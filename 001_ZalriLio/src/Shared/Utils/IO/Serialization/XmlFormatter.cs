@@ -192,7 +192,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
                     writer.WriteAttributeString(ELEMENT_COUNT, array.Length.ToString());
                     foreach (var item in array)
                     {
-                        var itemType = item.GetType();
+                        var itemType = item != null ? item.GetType() : elementType;
                         WriteSingleEntry(writer, Binder.BindToName(itemType).Item2, item, itemType);
                     }
                     writer.WriteEndElement();
