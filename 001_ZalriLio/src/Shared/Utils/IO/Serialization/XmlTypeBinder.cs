@@ -36,7 +36,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
             s_MscorlibTypes = new Dictionary<Type, string>(convertibleIdeas.Length);
             foreach (var t in convertibleIdeas)
             {
-                s_MscorlibTypes.Add(t, t.Name.ToLower());
+                s_MscorlibTypes.Add(t, t.Name.ToLowerInvariant());
             }
         }
 
@@ -141,7 +141,7 @@ namespace ZalriLio.Shared.Utils.IO.Serialization
         /// <param name="t">The type to retrieve an assembly/type name pair for.</param>
         /// <param name="assemblyName">The name of the assembly for the provided type.</param>
         /// <param name="typeName">The name of the type.</param>
-        public void BindToName(Type t, out string assemblyName, out string typeName)
+        public override void BindToName(Type t, out string assemblyName, out string typeName)
         {
             var pair = BindToName(t);
             assemblyName = pair.Item1;
