@@ -29,10 +29,10 @@ namespace ZalriLio.Shared.Utils
             m_ResultSchemaName = resultName;
 
             // The source schema is the first key whose value equals resultName. If no key matches,
-            // it becomes null.
+            // it falls back to resultName.
             m_SourceSchemaName = schemaMappings == null
                 ? resultName
-                : schemaMappings.FirstOrDefault(x => x.Value == resultName).Key;
+                : schemaMappings.FirstOrDefault(x => x.Value == resultName).Key ?? resultName;
 
             m_RegexPattern = PreparePattern(m_SourceSchemaName);
         }
