@@ -250,13 +250,14 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
             IServerType serverType = new SqlServerType();
             connectionDialog.AddServer(serverType);
 
-            // The database argument is not put into the connection info, so the dialog opens
-            // without an initial database.
+            // The database argument is put into the DATABASE advanced option, so the dialog opens
+            // with it as the initial database.
             var ci = new UIConnectionInfo
                          {
                              ServerName = server,
                              ServerType = serverType.ServerType
                          };
+            ci.AdvancedOptions["DATABASE"] = database;
 
             // SQL Server 2005 bug:
             // Because the connection dialog has not been shown, DoOneTimeInitialization has not been called
