@@ -98,7 +98,15 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                     int lengthInLastLine;
                     m_TextBuffer.GetLengthOfLine(numLines, out lengthInLastLine);
                     TextSpan[] textSpan = new TextSpan[1];
-                    m_TextBuffer.ReplaceLines(0, 0, numLines, lengthInLastLine, Marshal.StringToBSTR(""), 0, textSpan);
+                    IntPtr emptyText = Marshal.StringToBSTR("");
+                    try
+                    {
+                        m_TextBuffer.ReplaceLines(0, 0, numLines, lengthInLastLine, emptyText, 0, textSpan);
+                    }
+                    finally
+                    {
+                        Marshal.FreeBSTR(emptyText);
+                    }
                 }
                 finally
                 {
