@@ -36,9 +36,9 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                                        ctlPosition,
                                        out var frame),
                 "Unable to create tool window");
-            // The shell writes a nonzero value into ctlPosition when it restores a saved position
-            // for the window.
-            hasSavedPosition = (ctlPosition[0] != 0);
+            // The shell writes a nonzero value into ctlPosition when the window is placed at its
+            // default position, i.e. no saved position was restored.
+            hasSavedPosition = (ctlPosition[0] == 0);
             return frame;
         }
     }
