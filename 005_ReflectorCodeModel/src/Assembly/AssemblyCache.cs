@@ -356,6 +356,9 @@ namespace Reflector.CodeModel.Assembly
             catch (DirectoryNotFoundException)
             {
             }
+            catch (IOException)
+            {
+            }
             catch (ArgumentException)
             {
             }
