@@ -186,8 +186,8 @@ namespace Reflector.CodeModel.Assembly
 						else
 						{
 							// Values above 0xFFFF become two chars: the first from the bits above
-							// bit 10, the second from the low 10 bits.
-							chars[charPosition++] = (char)((code >> 10) | 0xD800u);
+							// bit 10 of the value less 0x10000, the second from the low 10 bits.
+							chars[charPosition++] = (char)(((code - 0x10000u) >> 10) | 0xD800u);
 							c = (char)((code & 0x3FFu) | 0xDC00u);
 						}
 					}
