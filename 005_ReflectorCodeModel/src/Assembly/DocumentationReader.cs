@@ -425,7 +425,7 @@ namespace Reflector.CodeModel.Assembly
 				{
 					// Falls back to a subfolder named after the current UI language, e.g.
 					// "de\Library.xml".
-					path = Path.Combine(Path.Combine(Path.GetDirectoryName(path), CultureInfo.CurrentCulture.TwoLetterISOLanguageName), Path.GetFileName(path));
+					path = Path.Combine(Path.Combine(Path.GetDirectoryName(path), CultureInfo.CurrentUICulture.TwoLetterISOLanguageName), Path.GetFileName(path));
 				}
 
 				if (File.Exists(path) == true)
