@@ -52,9 +52,8 @@ namespace Reflector.CodeModel.Assembly
 						return false;
 					}
 					
-					// Upper bounds only fail the match when the first is smaller, so a first array
-					// with a larger upper bound still counts as equal.
-					if (arrayType1.Dimensions[index].UpperBound < arrayType2.Dimensions[index].UpperBound)
+					// Upper bounds must match exactly, like the lower bounds.
+					if (arrayType1.Dimensions[index].UpperBound != arrayType2.Dimensions[index].UpperBound)
 					{
 						return false;
 					}
@@ -112,9 +111,8 @@ namespace Reflector.CodeModel.Assembly
 					return false;
 				}
 
-				// Both sides of this check read the first parameter's owner, so owners never make
-				// two generic parameters unequal here.
-				if (!genericParameter1.Owner.Equals(genericParameter1.Owner))
+				// Generic parameters declared by different owners are not equal.
+				if (!genericParameter1.Owner.Equals(genericParameter2.Owner))
 				{
 					return false;
 				}
@@ -260,7 +258,11 @@ namespace Reflector.CodeModel.Assembly
 						// A module owner is compared through the assembly of the resolved module,
 						// so a type reached through a module and one reached through its assembly
 						// can match.
-						ownerAssembly1 = ownerModule1.Resolve().Assembly;
+						IModule module1 = ownerModule1.Resolve();
+						if (module1 != null)
+						{
+							ownerAssembly1 = module1.Assembly;
+						}
 					}
 				}
 
@@ -270,7 +272,11 @@ namespace Reflector.CodeModel.Assembly
 					IModuleReference ownerModule2 = typeReference2.Owner as IModuleReference;
 					if (ownerModule2 != null)
 					{
-						ownerAssembly2 = ownerModule2.Resolve().Assembly;
+						IModule module2 = ownerModule2.Resolve();
+						if (module2 != null)
+						{
+							ownerAssembly2 = module2.Assembly;
+						}
 					}
 				}
 
@@ -458,9 +464,9 @@ namespace Reflector.CodeModel.Assembly
 					for (int typeIndex = 0; typeIndex < types.Count; typeIndex++)
 					{
 						ITypeDeclaration type = types[typeIndex];
-						// Unlike the assembly search above, the module search ignores the generic
+						// Like the assembly search above, the module search checks the generic
 						// argument count.
-						if (typeName == type.Name && typeNamespace == type.Namespace)
+						if (typeName == type.Name && typeNamespace == type.Namespace && typeArgumentCount == type.GenericArguments.Count)
 						{
 							return type;
 						}
