@@ -240,7 +240,7 @@ namespace Reflector.CodeModel.Assembly
                         else
                         {
                             byte[] buffer = reader.ReadBytes(3);
-                            dataSize = (buffer[2] << 12) | (buffer[1] << 8) | buffer[0];
+                            dataSize = (buffer[2] << 16) | (buffer[1] << 8) | buffer[0];
                         }
                         if (!small && ((sectionKind & 1) == 0))
                         {
@@ -339,6 +339,10 @@ namespace Reflector.CodeModel.Assembly
                     while (reader.Position < reader.Length)
                     {
                         Instruction item = this.DecodeInstruction(reader);
+                        if (item == null)
+                        {
+                            break;
+                        }
                         list.Add(item);
                         if (!item.Validate())
                         {
