@@ -42,7 +42,7 @@ namespace Reflector.CodeModel.Assembly
                         else
                         {
                             byte[] buffer = reader.ReadBytes(3);
-                            count = (buffer[2] << 12) | (buffer[1] << 8) | buffer[0];
+                            count = (buffer[2] << 16) | (buffer[1] << 8) | buffer[0];
                             reader.SkipBytes(count);
                         }
                         totalSize += count + 4;
