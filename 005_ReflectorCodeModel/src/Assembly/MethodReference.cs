@@ -623,7 +623,10 @@ namespace Reflector.CodeModel.Assembly
 			{
 				if (this.array != null)
 				{
-					this.array.CopyTo(array, index);
+					for (int i = 0; i < this.array.Length; i++)
+					{
+						array.SetValue(new ParameterDeclaration(this.array[i]), index + i);
+					}
 				}
 			}
 			
@@ -669,7 +672,12 @@ namespace Reflector.CodeModel.Assembly
 			
 			public IEnumerator GetEnumerator()
 			{
-				return methodReference.Resolve().GenericArguments.GetEnumerator();
+				IMethodDeclaration method = methodReference.Resolve();
+				if (method != null)
+				{
+					return method.GenericArguments.GetEnumerator();
+				}
+				return EmptyEnumerator.Empty;
 			}
 			
 			#endregion
