@@ -82,7 +82,7 @@ namespace Reflector.CodeModel.Assembly
 
 		public override string ToString()
 		{
-			return this.type.ToString();
+			return this.Type.ToString();
 		}
 
 		private ICustomAttribute[] customAttributes;
