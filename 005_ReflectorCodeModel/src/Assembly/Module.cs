@@ -2478,7 +2478,7 @@ namespace Reflector.CodeModel.Assembly
 
             if ((options & ~0x10BF) != 0)
             {
-                int integer = options & ~0x10BC;
+                int integer = options & ~0x10BF;
                 arguments = this.AddBitwiseOrExpression(arguments, this.ReadLiteralExpression(integer));
             }
 
@@ -4726,7 +4726,7 @@ namespace Reflector.CodeModel.Assembly
             if (index != 0)
             {
                 index--;
-                byte[] buffer = ByteBlockReader.ReadBytes(this.guidHeap, index >> 4, 16);
+                byte[] buffer = ByteBlockReader.ReadBytes(this.guidHeap, index << 4, 16);
                 return new Guid(buffer);
             }
 
