@@ -56,6 +56,10 @@ namespace Reflector.CodeModel.Assembly
 								SymbolReader.ISymUnmanagedBinder iface2 = (SymbolReader.ISymUnmanagedBinder)binder;
 								error = (uint)iface2.GetReaderForFile(import, location, null, out reader);
 							}
+							else
+							{
+								throw;
+							}
 						}
 						// This one code is turned into an out-of-date message because the .pdb was
 						// found but does not match the assembly.
@@ -179,6 +183,7 @@ namespace Reflector.CodeModel.Assembly
 		[Guid("aa544d42-28cb-11d3-bd22-0000f80849bd"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 		private interface ISymUnmanagedBinder
 		{
+			[MethodImpl(MethodImplOptions.PreserveSig)]
 			int GetReaderForFile([MarshalAs(UnmanagedType.IUnknown)] object importer, string filename, string searchPath, out SymbolReader.ISymUnmanagedReader reader);
 			int GetReaderForStream([MarshalAs(UnmanagedType.IUnknown)] object importer, [MarshalAs(UnmanagedType.IUnknown)] object stream, out SymbolReader.ISymUnmanagedReader reader);
 		}
