@@ -90,7 +90,7 @@ namespace Reflector.CodeModel.Assembly
 			this.ReadTable(25, reader, this.SizeToken(2) + this.SizeCodedToken(72) + this.SizeCodedToken(72));
 			this.ReadTable(26, reader, this.SizeString());
 			this.ReadTable(27, reader, this.SizeByteArray());
-			this.ReadTable(28, reader, 2 + this.SizeCodedToken(73) + this.SizeString() + this.SizeToken(0));
+			this.ReadTable(28, reader, 2 + this.SizeCodedToken(73) + this.SizeString() + this.SizeToken(26));
 			this.ReadTable(29, reader, 4 + this.SizeToken(4));
 			this.ReadTable(30, reader, 8);
 			this.ReadTable(31, reader, 4);
@@ -121,7 +121,10 @@ namespace Reflector.CodeModel.Assembly
 			{
 				// Each access rewinds the table to its first row.
 				Table table = this.tables[tableType];
-				table.Reset();
+				if (table != null)
+				{
+					table.Reset();
+				}
 				return table;
 			}
 		}
