@@ -75,13 +75,14 @@ namespace Reflector.CodeModel.Assembly
 		/// </summary>
 		public ITypeDeclaration Resolve()
 		{
-			if (weakReference == null || !weakReference.IsAlive)
+			object reference = weakReference == null ? null : weakReference.Target;
+			if (reference == null)
 			{
-				object reference = Equality.ResolveTypeReference(this);
+				reference = Equality.ResolveTypeReference(this);
 				if (reference == null) return null;
 				weakReference = new WeakReference(reference);
 			}
-			return (ITypeDeclaration)weakReference.Target;
+			return (ITypeDeclaration)reference;
 		}
 
 		public object Owner
@@ -224,7 +225,7 @@ namespace Reflector.CodeModel.Assembly
 			}
 			// A reference with no arity suffix takes the owner's argument count. This means a
 			// nested type inside a generic type reports its enclosing type's arguments.
-			if (this.arity == 0)
+			if ((this.arity & 0x3fffffff) == 0)
 			{
 				ITypeReference owningType = owner as ITypeReference;
 				if (owningType != null)
