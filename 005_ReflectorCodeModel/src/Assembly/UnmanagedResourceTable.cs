@@ -140,7 +140,7 @@ namespace Reflector.CodeModel.Assembly
 		}
 
 		/// <summary>
-		/// Output is all directories first, then the data area. Resources are sorted by name, type,
+		/// Output is all directories first, then the data area. Resources are sorted by type, name,
 		/// language and code page, and each blob is padded to 8 bytes.
 		/// </summary>
 		public void Write(BinaryWriter writer, uint virtualAddress)
@@ -183,12 +183,11 @@ namespace Reflector.CodeModel.Assembly
 				}
 			}
 
-			// The tree is built in the collection's own order, but data offsets come from the
-			// sorted layout.
+			// The tree is built in the sorted order, matching the sorted data layout.
 			DirectoryEntry root = new DirectoryEntry(0);
-			for (int index = 0; index < this.unmanagedResources.Count; index++)
+			for (int index = 0; index < array.Length; index++)
 			{
-				root.AddUnmanagedResource(this.unmanagedResources[index], (int)resourceToResourceDataOffsetMap[this.unmanagedResources[index]]);
+				root.AddUnmanagedResource(array[index], (int)resourceToResourceDataOffsetMap[array[index]]);
 			}
 
 			// Moves the base past the data entries, which take 16 bytes per resource, so data RVAs
@@ -227,13 +226,13 @@ namespace Reflector.CodeModel.Assembly
 				IUnmanagedResource val1 = (IUnmanagedResource)x;
 				IUnmanagedResource val2 = (IUnmanagedResource)y;
 
-				int result = CompareIdentifier(val1.Name, val2.Name);
+				int result = CompareIdentifier(val1.Type, val2.Type);
 				if (result != 0)
 				{
 					return result;
 				}
 
-				result = CompareIdentifier(val1.Type, val2.Type);
+				result = CompareIdentifier(val1.Name, val2.Name);
 				if (result != 0)
 				{
 					return result;
@@ -439,6 +438,7 @@ namespace Reflector.CodeModel.Assembly
 							// A duplicate language under the same type and name throws on the
 							// duplicate key.
 							this.entries.Add(key, new ResourceEntry(offset, value.Value.Length, value.CodePage));
+							this.identifierEntriesCount++;
 							return;
 						}
 				}
