@@ -4,8 +4,8 @@ using System.IO;
 namespace Reflector.CodeModel.Memory
 {
 	/// <summary>
-	/// An anonymous delegate. Equality compares parameter types, return type and body, but the hash
-	/// uses only the delegate type.
+	/// An anonymous delegate. Equality compares parameter types, return type and body, and the hash
+	/// uses only the parameter count.
 	/// </summary>
 	public class AnonymousMethodExpression : Expression, IAnonymousMethodExpression
 	{
@@ -121,12 +121,11 @@ namespace Reflector.CodeModel.Memory
 		}
 
 		/// <summary>
-		/// DelegateType must be set, or this throws. Two equal expressions with different delegate
-		/// types can hash differently.
+		/// Uses only the parameter count, so equal expressions always hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return this.DelegateType.GetHashCode();
+			return this.Parameters.Count;
 		}
 
 		public override string ToString()
