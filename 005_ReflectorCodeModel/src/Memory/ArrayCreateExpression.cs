@@ -12,7 +12,7 @@ namespace Reflector.CodeModel.Memory
 
 		/// <summary>
 		/// Returns the smallest non-negative dimension offset. If there are no dimensions but there
-		/// is an initializer, it returns -1 instead of this node's offset. Dimensions must already
+		/// is an initializer, it returns -1 instead of this node's offset. Dimensions need not
 		/// have been created.
 		/// </summary>
 		public override int StartIlOffset
@@ -22,7 +22,7 @@ namespace Reflector.CodeModel.Memory
 				IExpression expression = this.initializer;
 
 				int offset = -1;
-				foreach (IExpression e in this.dimensions)
+				foreach (IExpression e in this.Dimensions)
 				{
 					int eOffset = e.StartIlOffset;
 					if (expression == null || offset < 0 || (eOffset >= 0 && eOffset < offset))
