@@ -41,9 +41,12 @@ namespace Reflector.CodeModel.Memory {
 		}
 
 		public override int GetHashCode() {
-			// Delegates to the collection's hash, which may differ for two blocks that compare
-			// equal.
-			return this.Expressions.GetHashCode();
+			// Combines the hashes of the contained expressions, in order, matching Equals.
+			int hash = this.Expressions.Count;
+			for (int i = 0; i < this.Expressions.Count; i++) {
+				hash = unchecked(hash * 31 + this.Expressions[i].GetHashCode());
+			}
+			return hash;
 		}
 
 		public override string ToString() {
