@@ -50,9 +50,9 @@ namespace Reflector.CodeModel.Memory {
 				if (!this.Then.Equals(conditionStatement.Then)) {
 					return false;
 				}
-				// Else is called directly, so a null Else in this object throws even though
-				// ToString accepts it.
-				if (!this.Else.Equals(conditionStatement.Else)) {
+				// Else may be null in either object, as ToString also
+				// accepts it.
+				if (!object.Equals(this.Else, conditionStatement.Else)) {
 					return false;
 				}
 				return true;
