@@ -97,7 +97,8 @@ namespace Reflector.CodeModel.Memory
 		{
 			// The built declaration is held weakly and rebuilt once collected, so repeated calls
 			// may return different objects.
-			if (m_weakReference == null || !m_weakReference.IsAlive)
+			IMethodDeclaration cachedDeclaration = (m_weakReference == null) ? null : (IMethodDeclaration)m_weakReference.Target;
+			if (cachedDeclaration == null)
 			{
 				// A null result means the generic method cannot be found and no instance is built.
 				IMethodDeclaration genericMethodDeclaration = this.GenericMethod.Resolve();
@@ -120,9 +121,10 @@ namespace Reflector.CodeModel.Memory
 				}
 			
 				m_weakReference = new WeakReference(methodDeclaration);
+				cachedDeclaration = methodDeclaration;
 			}
 			// Returns the object just stored, or the one still alive.
-			return (IMethodDeclaration)m_weakReference.Target;
+			return cachedDeclaration;
 		}
 		
 		public override bool Equals(object obj)
