@@ -31,9 +31,13 @@ namespace Reflector.CodeModel.Memory
     	public IMethodDeclaration Resolve()
     	{
         	// The cache is weak, so a collected declaration causes a fresh lookup.
-        	if (m_weakReference != null && m_weakReference.IsAlive) 
+        	if (m_weakReference != null) 
         	{
-        		return (IMethodDeclaration)m_weakReference.Target;
+        		IMethodDeclaration cached = (IMethodDeclaration)m_weakReference.Target;
+        		if (cached != null)
+        		{
+        			return cached;
+        		}
         	}
         	
         	ITypeReference typeReference = this.DeclaringType as ITypeReference;
