@@ -43,8 +43,8 @@ namespace Reflector.CodeModel.Memory
 
 		public override int GetHashCode()
 		{
-			// Throws on a bare return, since the expression is null.
-			return this.Expression.GetHashCode();
+			// A bare return has a null expression and hashes to zero.
+			return (this.Expression != null) ? this.Expression.GetHashCode() : 0;
 		}
 		
 		public override string ToString()
