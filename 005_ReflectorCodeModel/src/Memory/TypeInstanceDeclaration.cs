@@ -464,11 +464,15 @@ namespace Reflector.CodeModel.Memory
                   instruction.Offset = source.Offset;
                   instruction.Code = source.Code;
 
-                  // Only operands that are types are bound. Any other operand, such as a field or
-                  // method reference, is passed through as the original object.
+                  // Type, field and method operands are bound. Any other operand is passed through
+                  // as the original object.
                   object value = source.Value;
                   if (value is IType)
                      value = InstantiateType.BindGenericType((IType) value, genericType, genericMethod);
+                  else if (value is IFieldReference)
+                     value = InstantiateFieldReference((IFieldReference) value, genericType, genericMethod);
+                  else if (value is IMethodReference)
+                     value = InstantiateMethodReference((IMethodReference) value, genericType, genericMethod);
                   instruction.Value = value;
 
                   dest.Add(instruction);
