@@ -102,14 +102,15 @@ namespace Reflector.CodeModel.Memory
       /// </summary>
       public ITypeDeclaration Resolve()
       {
-         if (weakReference == null || !weakReference.IsAlive)
+         ITypeDeclaration instance = (weakReference == null) ? null : (ITypeDeclaration) weakReference.Target;
+         if (instance == null)
          {
             ITypeDeclaration resolvedType = GenericType.Resolve();
             if (resolvedType == null)
                return null;
             else
             {
-               ITypeDeclaration instance = new TypeInstanceDeclaration();
+               instance = new TypeInstanceDeclaration();
                instance.GenericType = resolvedType;
                // Arguments are copied into the instance when it is built. Later changes to this
                // reference's arguments reach it only after a rebuild.
@@ -118,7 +119,7 @@ namespace Reflector.CodeModel.Memory
             }
          }
 
-         return (ITypeDeclaration) weakReference.Target;
+         return instance;
       }
       #endregion
       #endregion
