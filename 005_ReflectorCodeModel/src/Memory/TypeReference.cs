@@ -16,15 +16,16 @@ namespace Reflector.CodeModel.Memory
       /// </summary>
       public ITypeDeclaration Resolve()
       {
-         if (weakReference == null || !weakReference.IsAlive)
+         object declaration = weakReference == null ? null : weakReference.Target;
+         if (declaration == null)
          {
-            object declaration = Equality.ResolveTypeReference(this);
+            declaration = Equality.ResolveTypeReference(this);
             if (declaration == null)
                return null;
             weakReference = new WeakReference(declaration);
          }
             
-         return (ITypeDeclaration) weakReference.Target;
+         return (ITypeDeclaration) declaration;
       }
    
       public int Token
