@@ -139,14 +139,13 @@ namespace Reflector.CodeModel.Visitor
 			// The module points at the cloned assembly when that assembly went through
 			// TransformAssembly on this Cloner, and at the original assembly otherwise.
 			module.Assembly = this.assemblyTable.Contains(value.Assembly) ? (IAssembly)this.assemblyTable[value.Assembly] : value.Assembly;
-			// References are copied after the module's own assembly link, but before the module is
-			// registered. So Context here can only map to modules registered earlier, and
-			// otherwise keeps the source module.
+			// The module is registered before its references and types are copied, so that
+			// resources and references created later can find this clone through moduleTable.
+			this.moduleTable.Add(value, module);
+			// References are copied after the module is registered, so Context can map to this
+			// clone as well as to modules registered earlier.
 			module.AssemblyReferences.AddRange(TransformAssemblyReferenceCollection(value.AssemblyReferences));
 			module.ModuleReferences.AddRange(TransformModuleReferenceCollection(value.ModuleReferences));
-			// The module is registered before its types are copied, so that resources and
-			// references created later can find this clone through moduleTable.
-			this.moduleTable.Add(value, module);
 			if (this.cloneTypeList)
 			{
 				module.Types.AddRange(TransformTypeDeclarationCollection(value.Types));
@@ -739,14 +738,14 @@ namespace Reflector.CodeModel.Visitor
 		}
 
 		/// <summary>
-		/// Field and Target are assigned as they are. The clone shares both objects with the source
-		/// expression instead of copying the target subtree.
+		/// Field is assigned as it is and shared with the source expression, while the target
+		/// subtree is copied.
 		/// </summary>
 		public override IExpression TransformFieldReferenceExpression(IFieldReferenceExpression value)
 		{
 			IFieldReferenceExpression fieldReferenceExpression = new Reflector.CodeModel.Memory.FieldReferenceExpression();
 			fieldReferenceExpression.Field = value.Field;
-			fieldReferenceExpression.Target = value.Target;
+			fieldReferenceExpression.Target = TransformExpression(value.Target);
 			fieldReferenceExpression.IlOffset = value.IlOffset;
 			return fieldReferenceExpression;
 		}
@@ -846,14 +845,14 @@ namespace Reflector.CodeModel.Visitor
 		}
 
 		/// <summary>
-		/// Unlike the other statements, IlOffset is not copied here, so a cloned using statement
-		/// keeps its default offset.
+		/// Like the other statements, the cloned using statement keeps the source IlOffset.
 		/// </summary>
 		public override IStatement TransformUsingStatement(IUsingStatement value)
 		{
 			IUsingStatement usingStatement = new Reflector.CodeModel.Memory.UsingStatement();
 			usingStatement.Expression = TransformExpression(value.Expression);
 			usingStatement.Body = (IBlockStatement)TransformBlockStatement(value.Body);
+			usingStatement.IlOffset = value.IlOffset;
 			return usingStatement;
 		}
 
@@ -1300,11 +1299,10 @@ namespace Reflector.CodeModel.Visitor
 		public override IExpression TransformLambdaExpression(ILambdaExpression value)
 		{
 			ILambdaExpression lambdaExpression = new Reflector.CodeModel.Memory.LambdaExpression();
-			lambdaExpression.Body = TransformExpression(value.Body);
-			// Lambda parameters are copied after Body. References to them inside the body were
-			// transformed before the parameters were registered, so they fall back to the resolved
-			// source declarations.
+			// Lambda parameters are copied before Body, so references to them inside the body
+			// resolve to the cloned parameters.
 			lambdaExpression.Parameters.AddRange(TransformVariableDeclarationCollection(value.Parameters));
+			lambdaExpression.Body = TransformExpression(value.Body);
 			lambdaExpression.IlOffset = value.IlOffset;
 			lambdaExpression.CapturedMethodDeclaration = value.CapturedMethodDeclaration;
 			return lambdaExpression;
