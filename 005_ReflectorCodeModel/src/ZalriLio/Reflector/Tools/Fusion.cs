@@ -125,7 +125,7 @@ namespace ZalriLio.Reflector.Tools
 		{
 			// Found through reflection so the code still runs where this Marshal method is absent;
 			// in that case the static import is used instead.
-			MethodInfo methodInfo = typeof(Marshal).GetMethod("GetDelegateForFunctionPointer");
+			MethodInfo methodInfo = typeof(Marshal).GetMethod("GetDelegateForFunctionPointer", new Type[] {typeof (IntPtr), typeof (Type)});
 			if (methodInfo != null)
 			{
 				// The pointer comes from the loaded library, so the call goes to the exact
@@ -145,7 +145,7 @@ namespace ZalriLio.Reflector.Tools
 		public int CreateAssemblyCache(out IAssemblyCache ppAsmCache, int reserved)
 		{
 			// Same lookup as in CreateAssemblyEnum, here for CreateAssemblyCache.
-			MethodInfo methodInfo = typeof(Marshal).GetMethod("GetDelegateForFunctionPointer");
+			MethodInfo methodInfo = typeof(Marshal).GetMethod("GetDelegateForFunctionPointer", new Type[] {typeof (IntPtr), typeof (Type)});
 			if (methodInfo != null)
 			{
 				var procAddress = GetProcAddress(m_Dll, "CreateAssemblyCache");
