@@ -172,6 +172,8 @@ namespace ZalriLio.Reflector.Tools
             private string m_AssemblyPath;
             private IAssemblyCache m_AssemblyCache;
             private IAssemblyEnum m_AssemblyEnum;
+            private Hashtable m_OwnIdentitiesToFilenames;
+            private ArrayList m_OwnAssemblyFiles;
 
             public AssembliesEnumerator(GacLocationFinder gacLocationFinder)
             {
@@ -194,6 +196,8 @@ namespace ZalriLio.Reflector.Tools
                     {
                         // Set only after a full pass, so a partial enumeration leaves lookups to
                         // trigger a full one.
+                        m_GacLocationFinder.m_AssemblyIdentitiesToFilenames = m_OwnIdentitiesToFilenames;
+                        m_GacLocationFinder.m_AllAssemblyFiles = m_OwnAssemblyFiles;
                         m_GacLocationFinder.m_FinishedCacheing = true;
                         return false;
                     }
@@ -233,22 +237,22 @@ namespace ZalriLio.Reflector.Tools
                     // instance Substring produced.
                     string.Intern(assemblyIdentity);
                     Hashtable architecturesMap;
-                    if (!m_GacLocationFinder.m_AssemblyIdentitiesToFilenames.Contains(assemblyIdentity))
+                    if (!m_OwnIdentitiesToFilenames.Contains(assemblyIdentity))
                     {
                         architecturesMap = new Hashtable();
-                        m_GacLocationFinder.m_AssemblyIdentitiesToFilenames[assemblyIdentity] = architecturesMap;
+                        m_OwnIdentitiesToFilenames[assemblyIdentity] = architecturesMap;
                     }
                     else
                     {
                         architecturesMap =
-                            (Hashtable) m_GacLocationFinder.m_AssemblyIdentitiesToFilenames[assemblyIdentity];
+                            (Hashtable) m_OwnIdentitiesToFilenames[assemblyIdentity];
                     }
                     // A duplicate identity and architecture overwrites the earlier path.
                     architecturesMap[architectureForIdentity] = m_AssemblyPath;
 
-                    m_GacLocationFinder.m_AllAssemblyFiles.Add(m_AssemblyPath);
+                    m_OwnAssemblyFiles.Add(m_AssemblyPath);
 
-                    if (assemblyIdentity.StartsWith("mscorlib"))
+                    if (assemblyIdentity.StartsWith("mscorlib,"))
                     {
                         m_GacLocationFinder.m_Mscorlibs = architecturesMap;
                     }
@@ -265,8 +269,8 @@ namespace ZalriLio.Reflector.Tools
             {
                 lock (s_Lock)
                 {
-                    m_GacLocationFinder.m_AssemblyIdentitiesToFilenames = new Hashtable();
-                    m_GacLocationFinder.m_AllAssemblyFiles = new ArrayList();
+                    m_OwnIdentitiesToFilenames = m_GacLocationFinder.m_AssemblyIdentitiesToFilenames = new Hashtable();
+                    m_OwnAssemblyFiles = m_GacLocationFinder.m_AllAssemblyFiles = new ArrayList();
 
                     using (var fusion = new Fusion())
                     {
