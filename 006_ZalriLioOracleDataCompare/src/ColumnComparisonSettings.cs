@@ -31,7 +31,7 @@ namespace ZalriLio.Oracle.DataCompare
 			get { return m_ComparisonKey; }
 			set
 			{
-				// The key can only be set when at least one side of the mapping has a type that
+				// The key can only be set when both sides of the mapping have a type that
 				// can be used as a key.
 				if (value && !CanBeAComparisonKey())
 				{
@@ -54,7 +54,7 @@ namespace ZalriLio.Oracle.DataCompare
 
 		private bool CanBeAComparisonKey()
 		{
-			return DataTypeSupportInfo.DatatypeCanBeAComparisonKey(m_ColumnMapping.Source.Datatype.OracleType) ||
+			return DataTypeSupportInfo.DatatypeCanBeAComparisonKey(m_ColumnMapping.Source.Datatype.OracleType) &&
 				   DataTypeSupportInfo.DatatypeCanBeAComparisonKey(m_ColumnMapping.Target.Datatype.OracleType);
 		}
 	}
