@@ -21,10 +21,10 @@ namespace ZalriLio.Oracle.DataCompare
 
 		public int CompareTo(object obj)
 		{
-			// Without a custom comparer, dates compare by ticks, and a null date always sorts
-			// first, even against another null.
+			// Without a custom comparer, dates compare by ticks, a null date sorts
+			// first, and two null dates are equal.
 			if (m_Comparer == null)
-				return m_OracleDate.IsNull ? -1 : m_OracleDate.Value.Ticks.CompareTo(((DateTime)((ComparableOracleDate)obj).m_OracleDate).Ticks);
+				return m_OracleDate.IsNull ? (((ComparableOracleDate)obj).m_OracleDate.IsNull ? 0 : -1) : ((ComparableOracleDate)obj).m_OracleDate.IsNull ? 1 : m_OracleDate.Value.Ticks.CompareTo(((ComparableOracleDate)obj).m_OracleDate.Value.Ticks);
 
 			return m_Comparer(this, (ComparableOracleDate)obj);
 		}
