@@ -82,15 +82,15 @@ namespace ZalriLio.Oracle.DataCompare
             // written in different zones is meant to compare equal.
             if (x.Timestamp.TimeStampType == OracleDbType.TimeStampTZ || x.Timestamp.TimeStampType == OracleDbType.TimeStampLTZ)
             {
-                SharedUtils.Logging.Logger.LogVerbose("ComparableOracleTimestamp", "Adding TimeZoneOffset {0} to a", x.Timestamp.TimeZoneOffset.ToString());
-                a = a.Add(x.Timestamp.TimeZoneOffset);
+                SharedUtils.Logging.Logger.LogVerbose("ComparableOracleTimestamp", "Subtracting TimeZoneOffset {0} from a", x.Timestamp.TimeZoneOffset.ToString());
+                a = a.Subtract(x.Timestamp.TimeZoneOffset);
             }
             SharedUtils.Logging.Logger.LogVerbose("ComparableOracleTimestamp", "\r\nyearB = {0}\r\nmonthB= {1}\r\ndayB={2}\r\nhourB={3}\r\nminuteB={4}\r\nsecondB={5}", yearB, y.Timestamp.Month, y.Timestamp.Day, y.Timestamp.Hour, y.Timestamp.Minute, y.Timestamp.Second);
             DateTime b = new DateTime(yearB, y.Timestamp.Month, y.Timestamp.Day, y.Timestamp.Hour, y.Timestamp.Minute, y.Timestamp.Second);
             if (y.Timestamp.TimeStampType == OracleDbType.TimeStampTZ || y.Timestamp.TimeStampType == OracleDbType.TimeStampLTZ)
             {
-                SharedUtils.Logging.Logger.LogVerbose("ComparableOracleTimestamp", "Adding TimeZoneOffset {0} to b", y.Timestamp.TimeZoneOffset.ToString());
-                b = b.Add(y.Timestamp.TimeZoneOffset);
+                SharedUtils.Logging.Logger.LogVerbose("ComparableOracleTimestamp", "Subtracting TimeZoneOffset {0} from b", y.Timestamp.TimeZoneOffset.ToString());
+                b = b.Subtract(y.Timestamp.TimeZoneOffset);
             }
             var compareResult = a.CompareTo(b);
             // DateTime here only holds whole seconds, so ties are broken on nanoseconds.
