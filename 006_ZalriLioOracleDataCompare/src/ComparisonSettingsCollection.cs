@@ -49,14 +49,14 @@ namespace ZalriLio.Oracle.DataCompare
       {
         CheckArgumentsNotNull(sourceObject, targetObject);
 
-        var mapping = new Mapping<TObject>(sourceObject, targetObject);
+        TSettings settings;
 
-        if (!m_Dictionary.ContainsKey(mapping))
+        if (!TryFindPair(sourceObject, targetObject, out settings))
         {
           return Add(sourceObject, targetObject);
         }
 
-        return m_Dictionary[mapping];
+        return settings;
       }
     }
 
@@ -88,7 +88,7 @@ namespace ZalriLio.Oracle.DataCompare
     {
       CheckArgumentsNotNull(sourceObject, targetObject);
 
-      return m_Dictionary.TryGetValue(new Mapping<TObject>(sourceObject, targetObject), out settings);
+      return TryFindPair(sourceObject, targetObject, out settings);
     }
 
     /// <summary>
@@ -140,9 +140,8 @@ namespace ZalriLio.Oracle.DataCompare
 
       foreach (var s in m_Dictionary)
       {
-        // Assumes every key has a source; a pair added through AddTarget has a null Source and
-        // would throw here.
-        if (s.Key.Source.Name.ToLower() == lowerSourceName)
+        // A pair added through AddTarget has a null Source and is skipped here.
+        if (s.Key.Source != null && s.Key.Source.Name.ToLower() == lowerSourceName)
         {
           settings = s.Value;
           return true;
@@ -162,9 +161,8 @@ namespace ZalriLio.Oracle.DataCompare
 
       foreach (var s in m_Dictionary)
       {
-        // Assumes every key has a target; a pair added with only a source has a null Target and
-        // would throw here.
-        if (s.Key.Target.Name.ToLower() == lowerTargetName)
+        // A pair added with only a source has a null Target and is skipped here.
+        if (s.Key.Target != null && s.Key.Target.Name.ToLower() == lowerTargetName)
         {
           settings = s.Value;
           return true;
@@ -229,7 +227,8 @@ namespace ZalriLio.Oracle.DataCompare
     {
       CheckArgumentsNotNull(sourceObject, targetObject);
 
-      return m_Dictionary.ContainsKey(new Mapping<TObject>(sourceObject, targetObject));
+      TSettings settings;
+      return TryFindPair(sourceObject, targetObject, out settings);
     }
 
     public int Count
@@ -241,7 +240,9 @@ namespace ZalriLio.Oracle.DataCompare
     {
       CheckArgumentsNotNull(sourceObject, targetObject);
 
-      return m_Dictionary.Remove(new Mapping<TObject>(sourceObject, targetObject));
+      TSettings settings;
+      return TryFindPair(sourceObject, targetObject, out settings)
+        && m_Dictionary.Remove(new Mapping<TObject>(sourceObject, targetObject));
     }
 
     public IEnumerator<TSettings> GetEnumerator()
@@ -298,6 +299,21 @@ namespace ZalriLio.Oracle.DataCompare
       }
     }
 
+    private bool TryFindPair(TObject sourceObject, TObject targetObject, out TSettings settings)
+    {
+      foreach (var kvp in m_Dictionary)
+      {
+        if (kvp.Key.Source == sourceObject && kvp.Key.Target == targetObject)
+        {
+          settings = kvp.Value;
+          return true;
+        }
+      }
+
+      settings = default(TSettings);
+      return false;
+    }
+
     void ICollection<TSettings>.Add(TSettings item)
     {
       throw new NotSupportedException();
@@ -348,6 +364,8 @@ namespace ZalriLio.Oracle.DataCompare
     internal class MappingComparer : IComparer<Mapping<TObject>>
     {
       readonly Dictionary<TObject, int> m_TargetIndices = new Dictionary<TObject, int>();
+      readonly Dictionary<TObject, int> m_SourceOnlyIndices = new Dictionary<TObject, int>();
+      int m_NextIndex;
 
       public MappingComparer(IEnumerable<TObject> targetObjects)
       {
@@ -359,25 +377,38 @@ namespace ZalriLio.Oracle.DataCompare
           m_TargetIndices.Add(obj, i);
           i++;
         }
+        m_NextIndex = i;
       }
 
       public int Compare(Mapping<TObject> x, Mapping<TObject> y)
       {
         int comparison;
-        // A null target or one missing from the list makes the lookup throw, and the comparison
-        // then falls back to 1 ("greater").
+        // A null target or one missing from the list is given a stable index after the list,
+        // keyed by its source when the target is null.
         try
         {
-          comparison = m_TargetIndices[x.Target];
-          comparison = comparison.CompareTo(m_TargetIndices[y.Target]);
+          comparison = GetIndex(x);
+          comparison = comparison.CompareTo(GetIndex(y));
         }
         catch (Exception)
         {
-          // Because of this fallback, a pair whose target is not indexed never compares as equal,
-          // even to itself, so lookups and removals of such pairs fail.
+          // Reached only when a mapping has neither a source nor a target.
           comparison = 1;
         }
         return comparison;
+      }
+
+      private int GetIndex(Mapping<TObject> mapping)
+      {
+        var indices = mapping.Target != null ? m_TargetIndices : m_SourceOnlyIndices;
+        var obj = mapping.Target ?? mapping.Source;
+        int index;
+        if (!indices.TryGetValue(obj, out index))
+        {
+          index = m_NextIndex++;
+          indices.Add(obj, index);
+        }
+        return index;
       }
     }
   }
