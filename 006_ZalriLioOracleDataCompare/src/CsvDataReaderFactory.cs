@@ -122,9 +122,8 @@ namespace ZalriLio.Oracle.DataCompare
             if (File.Exists(csvPath))
             {
                 dataReaderType = DataReaderType.Csv;
-                // The first attempt that yields columns wins. Note that ReadLines ignores the
-                // delimiter argument and always splits on CRLF, so both attempts read the file the
-                // same way.
+                // The first attempt that yields columns wins. Note that ReadLines always splits on
+                // CRLF, and the LF attempt also splits on a lone LF.
                 var delimiterStyles = new Char[] {'\r', '\n'};
                 foreach (var delimiterStyle in delimiterStyles)
                 {
@@ -140,8 +139,8 @@ namespace ZalriLio.Oracle.DataCompare
                 dataReaderType = DataReaderType.None;
             }
 
-            // Runs even when the file is missing, so every table column (up to a count of zero) is
-            // then checked against an empty column set.
+            // Runs even when the file is missing; the CSV then has no columns, so neither list
+            // gains an entry.
             AddNonExistentColumnsToList(csvData, table);
             AddExtraColumnsToList(csvData, table);
             
@@ -166,15 +165,15 @@ namespace ZalriLio.Oracle.DataCompare
         }
 
         /// <summary>
-        /// Lists table columns absent from the CSV. The loop walks the CSV column count across
-        /// table columns, so it only runs when the CSV has no more columns than the table.
+        /// Lists table columns absent from the CSV. The loop walks every table column, and only
+        /// runs when the CSV has columns but no more columns than the table.
         /// </summary>
         private void AddExtraColumnsToList(DataTable csvData, IHasConstraints table)
         {
-            if (csvData.Columns.Count > table.Columns.Count )
+            if (csvData.Columns.Count == 0 || csvData.Columns.Count > table.Columns.Count )
                 return;
             
-            for (int i = 0; i < csvData.Columns.Count ; i++)
+            for (int i = 0; i < table.Columns.Count ; i++)
             {
                 var columnName = table.Columns[i].Name;
                 if (!csvData.Columns.Contains(columnName) && !ColumnIsRowId(columnName))
@@ -305,12 +304,14 @@ namespace ZalriLio.Oracle.DataCompare
     static class CSVTextReader
     {
         /// <summary>
-        /// Yields a line at each CRLF, dropping both characters. A final piece without a trailing
-        /// CRLF is never yielded.
+        /// Yields a line at each CRLF, dropping both characters, and at each LF when the
+        /// delimiter is LF. A final piece without a trailing break is yielded once a break was
+        /// seen or when the delimiter is LF.
         /// </summary>
         public static IEnumerable<string> ReadLines(this TextReader reader, Char delimiter)
         {
             var chars = new List<Char>();
+            var lineBreakSeen = false;
 
             while (reader.Peek() >= 0)
             {
@@ -320,11 +321,23 @@ namespace ZalriLio.Oracle.DataCompare
                 {
                     yield return new string(chars.ToArray());
                     chars.Clear();
+                    lineBreakSeen = true;
+                }
+                else if (current == '\n' && delimiter == '\n')
+                {
+                    yield return new string(chars.ToArray());
+                    chars.Clear();
+                    lineBreakSeen = true;
                 }
                 else
                 {
                     chars.Add(current);
                 }
+            }
+
+            if (chars.Any(c => c != '\n') && (lineBreakSeen || delimiter == '\n'))
+            {
+                yield return new string(chars.ToArray());
             }
         }
         /// <summary>
