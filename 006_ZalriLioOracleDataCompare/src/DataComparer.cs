@@ -30,6 +30,9 @@ namespace ZalriLio.Oracle.DataCompare
         private static readonly Regex s_BinaryAsString =
             new Regex(@"^([\dA-F]{2}-+)+([\dA-F]{2})$", RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
+        private static readonly Regex s_HexAsString =
+            new Regex(@"^([\dA-F]{2})+$", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+
         private readonly IDataReaderFactory m_SourceDataReaderFactory;
         private readonly IDataReaderFactory m_TargetDataReaderFactory;
         private bool m_CancelComparison;
@@ -114,7 +117,15 @@ namespace ZalriLio.Oracle.DataCompare
 
             // Every table is checked before any reader is opened, so a missing key fails the whole
             // run before any work is done.
-            CheckComparisonKeysPresent();
+            try
+            {
+                CheckComparisonKeysPresent();
+            }
+            catch
+            {
+                ComparisonInProgress = false;
+                throw;
+            }
 
             var result = new ComparisonResult();
             ComparisonInProgress = true;
@@ -791,7 +802,12 @@ namespace ZalriLio.Oracle.DataCompare
                 {
                     if (tgt is not string aux)
                         break;
-                    tgt = ConvertStringToLob(OracleDbType.Clob, comparisonOptions, aux);
+                    // Hex without dashes, such as the one byte "0A" a data file holds, gives
+                    // those bytes; any other text gives a binary LOB of the text.
+                    tgt = s_HexAsString.IsMatch(aux)
+                        ? new Lob(OracleDbType.Blob, false, OracleBinary.Parse(aux).Value,
+                            comparisonOptions.IgnoreWhiteSpace, comparisonOptions.IgnoreControlCharacters)
+                        : ConvertStringToLob(OracleDbType.Blob, comparisonOptions, aux);
                     break;
                 }
                 case "XmlType" when tgt is ComparableOracleXml:
