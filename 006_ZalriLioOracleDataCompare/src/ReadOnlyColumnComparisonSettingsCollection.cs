@@ -98,12 +98,18 @@ namespace ZalriLio.Oracle.DataCompare
 
     bool ICollection<ReadOnlyColumnComparisonSettings>.Contains(ReadOnlyColumnComparisonSettings item)
     {
-      throw new NotSupportedException();
+      foreach (var settings in m_Collection)
+      {
+        if (EqualityComparer<ReadOnlyColumnComparisonSettings>.Default.Equals(settings, item))
+          return true;
+      }
+      return false;
     }
 
     void ICollection<ReadOnlyColumnComparisonSettings>.CopyTo(ReadOnlyColumnComparisonSettings[] array, int arrayIndex)
     {
-      throw new NotSupportedException();
+      for (int i = 0; i < m_Collection.Count; i++)
+        array[arrayIndex + i] = m_Collection[i];
     }
 
     /// <summary>
