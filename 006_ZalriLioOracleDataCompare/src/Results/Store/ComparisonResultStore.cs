@@ -49,7 +49,8 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store
 		/// </summary>
 		protected void UpdateCounts( RowComparisonResult rowResult )
 		{
-			IncrementRowCount( rowResult.ComparisonResultType );
+			if( rowResult.ComparisonResultType != RowComparisonResultType.Undefined )
+				IncrementRowCount( rowResult.ComparisonResultType );
 			IncrementRowCount( RowComparisonResultType.Undefined );
 			if( rowResult.HasInvalidData )
 			{
