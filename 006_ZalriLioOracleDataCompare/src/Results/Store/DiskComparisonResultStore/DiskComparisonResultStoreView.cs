@@ -61,9 +61,9 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
             for ( int row = startRowIndex; row < RowCount; row++ )
             {
                 ReadOnlyCollection<CellComparisonResult> cellResults = m_Reader.GetRow( row ).CellResults;
-                // The start column applies to every row, not only the first, so cells to the left
-                // of it on later rows are skipped.
-                for ( int col = startColumnIndex; col < cellResults.Count; col++ )
+                // The start column applies to the first row only; later rows are searched from
+                // their first cell.
+                for ( int col = row == startRowIndex ? startColumnIndex : 0; col < cellResults.Count; col++ )
                 {
                     var cellResult = cellResults[ col ];
                     // Matches by exact string form of either side's value; a null value never
