@@ -67,8 +67,11 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
 			m_Count = checked((int) Math.DivRem(len, recordSize, out rem));
 
 			if (rem != 0)
+			{
+				CloseReaders();
 				throw new ArgumentException(string.Format("\"{0}\" is not a multiple of {1} long", filename, recordSize),
 				                            "filename");
+			}
 		}
 
 		/// <summary>
@@ -314,7 +317,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
 				CloseWriters();
 				CloseReaders();
 
-				if (m_PreviousFilename.Length != 0)
+				if (m_PreviousFilename.Length != 0 && !m_PreviousFilename.Equals(m_OriginalFilename))
 				{
 					try
 					{
