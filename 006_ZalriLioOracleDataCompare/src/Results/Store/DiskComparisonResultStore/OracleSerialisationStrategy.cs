@@ -35,9 +35,8 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
             foreach (var cellResult in rowComparisonResult.CellResults)
             {
                 writer.Write(cellResult.Equal);
-                writer.Write(cellResult.SourceValue != null);
-                // A source marked present but equal to "<nocol>" writes no value bytes, even
-                // though the presence flag is true.
+                writer.Write(cellResult.SourceValue != null && !cellResult.SourceValue.Equals("<nocol>"));
+                // A source equal to "<nocol>" is written as absent, with no value bytes.
                 if (cellResult.SourceValue != null && !cellResult.SourceValue.Equals("<nocol>") )
                     SerialiseValue(cellResult.SourceValue, writer);
 
@@ -50,10 +49,9 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                 }
                 if (rowComparisonResult.ComparisonResultType != RowComparisonResultType.Identical)
                 {
-                    writer.Write(cellResult.TargetValue != null);
-                    // This is a reference comparison, so only the same string instance as the
-                    // "<nocol>" literal is skipped.
-                    if (cellResult.TargetValue != null && (object)cellResult.TargetValue != (object)"<nocol>")
+                    writer.Write(cellResult.TargetValue != null && !cellResult.TargetValue.Equals("<nocol>"));
+                    // A target equal to "<nocol>" is written as absent, with no value bytes.
+                    if (cellResult.TargetValue != null && !cellResult.TargetValue.Equals("<nocol>"))
                         SerialiseValue(cellResult.TargetValue, writer);
                 }
             }
@@ -125,6 +123,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                 IComparable sourceValue = null;
                 IComparable targetValue = null;
                 bool cellsAreEqual;
+                var sourceRead = false;
                 try
                 {
                     cellsAreEqual = reader.ReadBoolean();
@@ -140,6 +139,7 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                                           : DeserialiseInvalidData(reader, invalidSrcDataIndices[i]);
                     }
 
+                    sourceRead = true;
                     if (rowComparisonResultBuilder.ComparisonResultType != RowComparisonResultType.Identical)
                     {
                         if (reader.ReadBoolean())
@@ -157,9 +157,9 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                 }
                 catch (Exception ex)
                 {
-                    // A null source after a failure is taken to mean the source read failed;
-                    // otherwise the target read is blamed.
-                    var sourceMissing = sourceValue == null;
+                    // A failure before the source read completed blames the source; otherwise the
+                    // target read is blamed.
+                    var sourceMissing = !sourceRead;
                     var dataType = "Couldn't deserialise column " + i + " of  " + (sourceMissing ? "SOURCE" : "TARGET");
                     OracleType oracleType;
                     if (sourceMissing)
@@ -266,11 +266,14 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
             else if (data is OracleIntervalYM)
             {
                 var value = (OracleIntervalYM)data;
-                // Both interval types write their fields even when null. The reader stops after
-                // the null flag, so a null interval leaves unread bytes behind.
+                // Both interval types write their fields only when not null, matching the reader,
+                // which stops after the null flag.
                 writer.Write(value.IsNull);
-                writer.Write(value.Years);
-                writer.Write(value.Months);
+                if (!value.IsNull)
+                {
+                    writer.Write(value.Years);
+                    writer.Write(value.Months);
+                }
             }
 
             else if (data is ComparableOracleIntervalDs)
@@ -278,11 +281,14 @@ namespace ZalriLio.Oracle.DataCompare.Results.Store.DiskComparisonResultStore
                 var value = ((ComparableOracleIntervalDs)data).Interval;
                 writer.Write(value.IsNull);
 
-                writer.Write(value.Days);
-                writer.Write(value.Hours);
-                writer.Write(value.Minutes);
-                writer.Write(value.Seconds);
-                writer.Write(value.Nanoseconds);
+                if (!value.IsNull)
+                {
+                    writer.Write(value.Days);
+                    writer.Write(value.Hours);
+                    writer.Write(value.Minutes);
+                    writer.Write(value.Seconds);
+                    writer.Write(value.Nanoseconds);
+                }
             }
             else if (data is Lob)
             {
