@@ -52,10 +52,10 @@ namespace ZalriLio.Oracle.DataCompare.Settings
             IEnumerable<IIndex> virtualIndices = source.Indexes.Select(index => new
                 {
                     index,
-                    tableParent = virtualTables.FirstOrDefault(x => x.Schema == inverseSchemaMapping[x.Schema] && x.Name == index.Parent.Name)
+                    tableParent = virtualTables.FirstOrDefault(x => inverseSchemaMapping[x.Schema] == index.Parent.Schema && x.Name == index.Parent.Name)
                 })
                 .Where(x => x.tableParent != null)
-                .Select(x => GetVirtualIndex(x.index, x.tableParent, x.index.Schema));
+                .Select(x => GetVirtualIndex(x.index, x.tableParent, x.tableParent.Schema));
 
             // Every source trigger is copied, including those on tables the target already has; a
             // source schema missing from the mapping throws.
