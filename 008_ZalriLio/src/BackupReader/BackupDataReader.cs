@@ -489,12 +489,12 @@ namespace ZalriLio.BackupReader
 
         public string GetSqlDate(int i)
         {
-            return m_CurrentRow.Values[m_ColumnIDIDMap[i]].DateValue;
+            return !m_NullMap[i] ? m_CurrentRow.Values[m_ColumnIDIDMap[i]].DateValue : null;
         }
 
         public string GetSqlDateTime2(int i)
         {
-            return m_CurrentRow.Values[m_ColumnIDIDMap[i]].DateTime2Value;
+            return !m_NullMap[i] ? m_CurrentRow.Values[m_ColumnIDIDMap[i]].DateTime2Value : null;
         }
 
         public string GetSqlDateTimeOffset(int i)
