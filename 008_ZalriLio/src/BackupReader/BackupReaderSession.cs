@@ -55,8 +55,9 @@ namespace ZalriLio.BackupReader
 		public void CancelOperation()
 		{
 			m_Cancelled = true;
-			if (m_TaskInProgress != null)
-				m_TaskInProgress.Cancelled = true;
+			ProgressTracker taskInProgress = m_TaskInProgress;
+			if (taskInProgress != null)
+				taskInProgress.Cancelled = true;
 		}
 
 		static List<IBackupSet> ProcessBackupSets(IEnumerable<BackupSet> backupSets)
@@ -297,29 +298,32 @@ namespace ZalriLio.BackupReader
 				}
 				else if (MTFFile.IsMTFFile(filename))
 				{
-					MTFFile mtfFile = new MTFFile(
-						new BufferedStream(
-							new FileStream(
-								filename,
-								FileMode.Open,
-								FileAccess.Read,
-								FileShare.Read)),
-						subTracker,
-						out processedBytes,
-						false,
-						filename);
-					for (int i2 = 0;i2 < mtfFile.DataBaseBackups.Count;i2++)
+					using (Stream mtfStream = new BufferedStream(
+						new FileStream(
+							filename,
+							FileMode.Open,
+							FileAccess.Read,
+							FileShare.Read)))
 					{
-						DatabaseBackup db = mtfFile.DataBaseBackups[i2];
-						BackupSet backupSet = new BackupSet(db);
-						backupSet.Encrypted = IsBackupSetEncrypted(db);
-						// Positions run across all files, not per file, so the comparer orders
-						// sets from different files consistently.
-						backupSet.PositionInFile = ++globalBackupInstanceCounter;
-						rawBackupSets.Add(backupSet);
-					}
+						MTFFile mtfFile = new MTFFile(
+							mtfStream,
+							subTracker,
+							out processedBytes,
+							false,
+							filename);
+						for (int i2 = 0;i2 < mtfFile.DataBaseBackups.Count;i2++)
+						{
+							DatabaseBackup db = mtfFile.DataBaseBackups[i2];
+							BackupSet backupSet = new BackupSet(db);
+							backupSet.Encrypted = IsBackupSetEncrypted(db);
+							// Positions run across all files, not per file, so the comparer orders
+							// sets from different files consistently.
+							backupSet.PositionInFile = ++globalBackupInstanceCounter;
+							rawBackupSets.Add(backupSet);
+						}
 
-					mtfFile.Close();
+						mtfFile.Close();
+					}
 				}
 				else
 					throw new BackupReaderException(string.Format(Strings.Error_NotABackupFile, filename));
@@ -344,7 +348,7 @@ namespace ZalriLio.BackupReader
 			// set list.
 			if (m_MtfFiles == null)
 			{
-				m_MtfFiles = new MTFFile[m_Streams.Length];
+				MTFFile[] mtfFiles = new MTFFile[m_Streams.Length];
 				m_TrackerSizes = new ulong[m_Streams.Length];
 				MtfInitParameters[] parameters = new MtfInitParameters[m_Streams.Length];
 				List<System.Threading.Thread> tHandles = new List<System.Threading.Thread>();
@@ -363,7 +367,7 @@ namespace ZalriLio.BackupReader
 								{
 									int i2 = p.ID;
 									ulong processedBytes;
-									m_MtfFiles[i2] = new MTFFile(m_Streams[i2],
+									mtfFiles[i2] = new MTFFile(m_Streams[i2],
 										(i2 == 0) ? new ProgressTracker(m_Cancellable, 0, upperStatusPercentage) : null,
 										out processedBytes,
 										false,
@@ -399,10 +403,10 @@ namespace ZalriLio.BackupReader
 						Logger.Default.Log("\t- done");
 					}
 				}
-				else
+				else if (m_Streams.Length == 1)
 				{
 					ulong processedBytes;
-					m_MtfFiles[0] = new MTFFile(
+					mtfFiles[0] = new MTFFile(
 						m_Streams[0],
 						new ProgressTracker(m_Cancellable, 0, upperStatusPercentage),
 						out processedBytes,
@@ -410,6 +414,7 @@ namespace ZalriLio.BackupReader
 						m_FileNames[0]);
 					m_TrackerSizes[0] = processedBytes;
 				}
+				m_MtfFiles = mtfFiles;
 			}
 
 			globalBackupInstanceCounter = 0;
@@ -656,62 +661,78 @@ namespace ZalriLio.BackupReader
 		{
 			List<Stream> backupStreams = new List<Stream>();
 			List<string> backupStreamFileNames = new List<string>();
-			for (int i = 0; i < filenames.Length; i++)
+			List<SqbFile> sqbFiles = new List<SqbFile>();
+			try
 			{
-				if (SqbFile.IsSqbFile(filenames[i]))
+				for (int i = 0; i < filenames.Length; i++)
 				{
-					bool sqbStreamCheckPasswordFailed = false;
-					if (conn.IgnoreWrongPasswords)
+					if (SqbFile.IsSqbFile(filenames[i]))
 					{
-						if (passwords.Count > 0)
+						bool sqbStreamCheckPasswordFailed = false;
+						if (conn.IgnoreWrongPasswords)
 						{
-							// Make sure that at least one of the passwords is correct
-							//
-							foreach (string password in passwords)
+							if (passwords.Count > 0)
 							{
-								try
+								// Make sure that at least one of the passwords is correct
+								//
+								foreach (string password in passwords)
 								{
-									if (SqbFile.CheckPassword(filenames[i], password))
+									try
 									{
-										sqbStreamCheckPasswordFailed = true;
-										break;
+										if (SqbFile.CheckPassword(filenames[i], password))
+										{
+											sqbStreamCheckPasswordFailed = true;
+											break;
+										}
+									}
+									catch (InvalidOperationException)
+									{
 									}
 								}
-								catch (InvalidOperationException)
-								{
-								}
+							}
+							else if (SqbFile.CheckPassword(filenames[i], ""))
+							{
+								// Make sure the password is correct
+								//
+								sqbStreamCheckPasswordFailed = true;
 							}
 						}
-						else if (SqbFile.CheckPassword(filenames[i], ""))
+						if (sqbStreamCheckPasswordFailed || !conn.IgnoreWrongPasswords)
 						{
-							// Make sure the password is correct
-							//
-							sqbStreamCheckPasswordFailed = true;
+							// The SqbFile is not disposed here, because its streams stay open in
+							// m_Streams until Dispose.
+							SqbFile sqbFile = new SqbFile(filenames[i], passwords);
+							sqbFiles.Add(sqbFile);
+							backupStreams.AddRange(sqbFile.Streams);
+							for (int streamId = 0;
+								streamId < sqbFile.Streams.Count();
+								streamId++)
+							{
+								// Each stream inside a compressed file gets a name built from the file
+								// path plus its stream index, used as the MTF file name.
+								backupStreamFileNames.Add(Path.Combine(filenames[i], ".Stream " + streamId.ToString()));
+							}
 						}
 					}
-					if (sqbStreamCheckPasswordFailed || !conn.IgnoreWrongPasswords)
+					else if (MTFFile.IsMTFFile(filenames[i]))
 					{
-						// The SqbFile is not disposed here, because its streams stay open in
-						// m_Streams until Dispose.
-						SqbFile sqbFile = new SqbFile(filenames[i], passwords);
-						backupStreams.AddRange(sqbFile.Streams);
-						for (int streamId = 0;
-							streamId < sqbFile.Streams.Count();
-							streamId++)
-						{
-							// Each stream inside a compressed file gets a name built from the file
-							// path plus its stream index, used as the MTF file name.
-							backupStreamFileNames.Add(Path.Combine(filenames[i], ".Stream " + streamId.ToString()));
-						}
+						backupStreams.Add(new BufferedStream(new ResilientFileStream(filenames[i])));
+						backupStreamFileNames.Add(filenames[i]);
 					}
+					else
+						throw new BackupReaderException(string.Format(Strings.Error_NotABackupFile, filenames[i]));
 				}
-				else if (MTFFile.IsMTFFile(filenames[i]))
+			}
+			catch
+			{
+				foreach (Stream s in backupStreams)
 				{
-					backupStreams.Add(new BufferedStream(new ResilientFileStream(filenames[i])));
-					backupStreamFileNames.Add(filenames[i]);
+					if (s != null)
+						s.Dispose();
 				}
-				else
-					throw new BackupReaderException(string.Format(Strings.Error_NotABackupFile, filenames[i]));
+				foreach (SqbFile f in sqbFiles)
+					f.Dispose();
+				throw;
 			}
 
 			names = backupStreamFileNames.ToArray();
