@@ -100,9 +100,13 @@ namespace ZalriLio.BackupReader
 			}
 			set
 			{
-				// Assigning a new value to an existing key leaves the old value's reverse entry in
-				// place, and assigning a value already held by another key leaves that key's
-				// forward entry in place, so the two dictionaries can then disagree.
+				// Assigning a value already held by another key leaves that key's forward entry in
+				// place, so the two dictionaries can then disagree.
+				V oldValue;
+				if (m_Forward.TryGetValue(key, out oldValue))
+				{
+					m_Reverse.Remove(oldValue);
+				}
 				m_Forward[key] = value;
 				m_Reverse[value] = key;
 			}
@@ -135,10 +139,18 @@ namespace ZalriLio.BackupReader
 		/// <param name="value">The value of the pair.</param>
 		public void Add(K key, V value)
 		{
-			// Forward is added first: if the value already exists, the reverse Add throws after
-			// the forward entry is already stored.
+			// Forward is added first: if the value already exists, the forward entry is removed
+			// again before the exception is rethrown.
 			m_Forward.Add(key, value);
-			m_Reverse.Add(value, key);
+			try
+			{
+				m_Reverse.Add(value, key);
+			}
+			catch (ArgumentException)
+			{
+				m_Forward.Remove(key);
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -204,9 +216,8 @@ namespace ZalriLio.BackupReader
 		/// </summary>
 		public ICollection<V> Values
 		{
-			// Taken from the reverse dictionary's keys, so its order can differ from the order of
-			// Keys.
-			get { return m_Reverse.Keys; }
+			// Taken from the forward dictionary, so its order matches the order of Keys.
+			get { return m_Forward.Values; }
 		}
 
 		#endregion
@@ -219,10 +230,18 @@ namespace ZalriLio.BackupReader
 		/// <param name="item">The key:value pair to add.</param>
 		public void Add(KeyValuePair<K, V> item)
 		{
-			// Same ordering as Add(K, V): a repeated value leaves the forward entry added before
-			// the exception.
+			// Same ordering as Add(K, V): a repeated value removes the forward entry again before
+			// the exception is rethrown.
 			m_Forward.Add(item.Key, item.Value);
-			m_Reverse.Add(item.Value, item.Key);
+			try
+			{
+				m_Reverse.Add(item.Value, item.Key);
+			}
+			catch (ArgumentException)
+			{
+				m_Forward.Remove(item.Key);
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -278,8 +297,11 @@ namespace ZalriLio.BackupReader
 		/// <returns>True if the pair is found and removed, false otherwise.</returns>
 		public bool Remove(KeyValuePair<K, V> item)
 		{
-			// Both removals run without checking that the key really maps to this value, so a
-			// mismatched pair can remove entries belonging to different pairs.
+			// Both removals run only when the key really maps to this value.
+			if (!Contains(item))
+			{
+				return false;
+			}
 			bool removed = m_Forward.Remove(item.Key);
 			m_Reverse.Remove(item.Value);
 			return removed;
