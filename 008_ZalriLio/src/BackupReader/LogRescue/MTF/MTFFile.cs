@@ -242,7 +242,7 @@ internal sealed class MTFFile
 
         while (firstStreamHeader.StreamID != 1145131091)
         {
-            if (firstStreamHeader.StreamID != 0x52414944) // RAID
+            if (firstStreamHeader.StreamID == 0x44494152) // "RAID" as read from disk; StreamIDs.RAID_STREAM is byte-reversed
             {
                 fixed (byte* b = streamBuffer)
                 {
