@@ -54,27 +54,30 @@ namespace ZalriLio.BackupReader
 		{
 			ILogger logger;
 
-			if (m_Loggers.TryGetValue(type, out logger))
+			lock (m_Loggers)
 			{
-				return logger;
-			}
-
-			Type originalType = type;
-
-			// The walk stops before object, so anything with no registered ancestor falls back to
-			// the string logger.
-			while (type.BaseType != typeof(object))
-			{
-				type = type.BaseType;
-
 				if (m_Loggers.TryGetValue(type, out logger))
 				{
-					if (type != originalType)
-					{
-						m_Loggers.Add(originalType, logger);
-					}
-
 					return logger;
+				}
+
+				Type originalType = type;
+
+				// The walk stops before object, so anything with no registered ancestor falls back to
+				// the string logger.
+				while (type.BaseType != typeof(object))
+				{
+					type = type.BaseType;
+
+					if (m_Loggers.TryGetValue(type, out logger))
+					{
+						if (type != originalType)
+						{
+							m_Loggers.Add(originalType, logger);
+						}
+
+						return logger;
+					}
 				}
 			}
 
@@ -157,7 +160,7 @@ namespace ZalriLio.BackupReader
 		{
 			if (m_LoggingEnabled)
 			{
-				m_StringLogger.Log(String.Format("[{0} {1}]: {2}", DateTime.Now.ToString("hh:mm:ss.fff"), System.Threading.Thread.CurrentThread.Name, String.Format(format, args)), m_Writer);
+				m_StringLogger.Log(String.Format("[{0} {1}]: {2}", DateTime.Now.ToString("HH:mm:ss.fff"), System.Threading.Thread.CurrentThread.Name, String.Format(format, args)), m_Writer);
 			}
 		}
 
