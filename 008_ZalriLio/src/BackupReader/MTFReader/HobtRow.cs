@@ -593,6 +593,7 @@ namespace ZalriLio.BackupReader.MTFReader
                         {
                             anchorPrefix = pageCompressionInfo.GetAnchorRecordEntry(colIdx);
                             cByteCount = anchorPrefix.Length;
+                            colData++;
                         }
                         else if (bytes[colData] != 0 && pageCompressionInfo.GetAnchorRecordEntry(colIdx) != null)
                         {
@@ -843,7 +844,7 @@ namespace ZalriLio.BackupReader.MTFReader
                             case 1: // TEXT/IMAGE 00000001 11011110
                             case 2: // TEXT/IMAGE in row 00000010 11011110
                             case 4: // Inline array type 00000100 11011110
-                                values[colIdx - 1] = new Value(new InRowBlobRoot(value, 0, value.Length), pageProvider, col.Xtype, col.Precision, col.Scale, schema.VariableColumns[iColIdx].CollationID);
+                                values[colIdx - 1] = new Value(new InRowBlobRoot(value, 0, value.Length), pageProvider, col.Xtype, col.Precision, col.Scale, col.CollationID);
                                 break;
                             case 3: // FileStream 00000011 11011110
                                 values[colIdx - 1] = new FileStreamBlob(pageProvider, value, 0);
@@ -1007,7 +1008,7 @@ namespace ZalriLio.BackupReader.MTFReader
         {
             StringBuilder result = new StringBuilder();
 
-            foreach (Value v in Values)
+            foreach (Value v in Values ?? new Value[0])
             {
                 result.Append(String.Format("{0} | ", v));
             }
