@@ -27,7 +27,7 @@ namespace ZalriLio.BackupReader.MTFReader
         public abstract IHobtColumn[] VariableColumns { get; }
         
         public virtual int ColumnCount
-			{get{return FixedColumns.Length + VariableColumns.Length + SparseColumns.Length;}}
+			{get{return FixedColumns.Length + VariableColumns.Length + (SparseColumns == null ? 0 : SparseColumns.Length);}}
 
 		public bool HasUniquifier
 		{
