@@ -87,13 +87,15 @@ namespace ZalriLio.BackupReader.MTFReader
                 int offset = offsetIndex[i];
                 var row = new IndexRow(m_PageCompressionInfo, schema, bytes, offset, m_Header.m_FixedLength, m_PageProvider);
 
-                // Ghost rows are skipped, so trailing entries of m_Rows can stay null when ghosts
-                // exist.
+                // Ghost rows are skipped; m_Rows is trimmed to the kept rows afterwards.
                 if (row.Ghost == false)
                 {
                     m_Rows[irow++] = row;
                 }
             }
+
+            Array.Resize(ref m_Rows, irow);
+            Array.Resize(ref m_IndexKeys, irow);
         }
 
         private IndexSchema AddIndexFieldsToSchema(IndexSchema schema)
@@ -185,8 +187,7 @@ namespace ZalriLio.BackupReader.MTFReader
             IndexRow futureParent = null;
 
             int lo = 0;
-            // Assumes a non-empty row array with no trailing null ghost slots, since GetIndexKey
-            // reads m_Rows[hi].
+            // Assumes a non-empty row array, since GetIndexKey reads m_Rows[hi].
             int hi = m_Rows.Length - 1;
 
             // Initial checks.

@@ -249,7 +249,7 @@ namespace ZalriLio.BackupReader.MTFReader
         }
 
         /// <summary>
-        /// Yields leaf rows in page and slot order, including null slots.
+        /// Yields leaf rows in page and slot order; ghost rows are left out.
         /// </summary>
         internal IEnumerable<IndexRow> GetLeafRows()
         {
