@@ -71,7 +71,7 @@ namespace ZalriLio.BackupReader.MTFReader.Katmai
                         int length = r.GetInt32(6);
                         byte prec = r.GetByte(7);
                         byte scale = r.GetByte(8);
-                        int collationid = r.GetInt32(9); // col 9 can be null, but should be impossible for character columns
+                        int collationid = r.IsDBNull(9) ? defaultCollationID : r.GetInt32(9); // col 9 can be null, but should be impossible for character columns
                         int inrowlen = r.GetInt32(10);    // inrowlen can't be < 0
 
                         //  cast the ints to the types found in IHobtColumn
