@@ -209,7 +209,7 @@ namespace ZalriLio.BackupReader.MTFReader
                 else
                 {
                     // The last argument tells the page whether there is no clustered index.
-                    rootPages[i] = new NonClusteredIndexPage(auIDs[0], pageData, leafLevelSchema, nonLeafLevelSchema, m_PageProvider, !GetHasClusteredIndex(objectID));
+                    rootPages[i] = new NonClusteredIndexPage(auIDs[i], pageData, leafLevelSchema, nonLeafLevelSchema, m_PageProvider, !GetHasClusteredIndex(objectID));
                 }
 
             }
