@@ -156,8 +156,8 @@ namespace ZalriLio.BackupReader.MTFReader.LiveDB
                                      offsetInt = reader.GetInt32(5),
                                      bitPosLeaf = reader.GetByte(6)
                                  };
-            // The internal bit position is taken from the leaf value, so ordinal 7 is never read.
-            hobtColumn.bitPosInt = hobtColumn.bitPosLeaf;
+            // The internal bit position is read from ordinal 7.
+            hobtColumn.bitPosInt = reader.GetByte(7);
             hobtColumn.nullBitLeaf = reader.GetInt16(8);
             hobtColumn.nullBitInt = reader.GetInt16(9);
             hobtColumn.length = reader.GetInt32(10);
