@@ -123,6 +123,7 @@ namespace ZalriLio.BackupReader.MTFReader
 
                     foreach (IndexRow indexRow in (m_Partitions[0] as NonClusteredIndexPage).GetLeafRows())
                     {
+                        if (indexRow == null) continue;
                         yield return new TableRow(newTableSchema, indexRow);
                     }
                 }
@@ -165,6 +166,7 @@ namespace ZalriLio.BackupReader.MTFReader
                     // merge separately read partitions into one enumerator
                     foreach (IndexRow indexRow in GetLeafRows(ncip.LeafSchema))
                     {
+                        if (indexRow == null) continue;
                         IndexKey indexKeyForRow =
                             new IndexKey(m_ClusteredIndex.Schema.DescendingColumnArray,
                                          ncip.LeafSchema.ColumnMapping,
@@ -186,6 +188,7 @@ namespace ZalriLio.BackupReader.MTFReader
                         // merge separately read partitions into one enumerator
                         foreach (IndexRow indexRow in GetLeafRows(null))
                         {
+                            if (indexRow == null) continue;
                             // Column numbers start at 1, hence the -1.
                             var rid = new RowID(indexRow.Values[ridColumnNumber - 1].BytesValue, 0);
                             yield return new TableRow(m_TableSchema_NoUniquifier, rowProvider.GetHobtRow(rid, m_HobtSchema, null));
