@@ -226,7 +226,10 @@ namespace ZalriLio.BackupReader.MTFReader
 
             var bytes = new byte[8192];
 
-            m_PageProvider.GetPage(schema.FirstIAM, bytes);
+            if (!m_PageProvider.GetPage(schema.FirstIAM, bytes))
+            {
+                throw new ApplicationException(string.Format("Unable to get IAM page {0} for HoBT {1}", schema.FirstIAM, auID));
+            }
             var pfsProvider = new PFSProvider(m_PageProvider);
             var iamPage = new IAMPage(auID, bytes, pfsProvider);
 
@@ -261,7 +264,10 @@ namespace ZalriLio.BackupReader.MTFReader
                 PageAndFileID nextIAMPage = iamPage.NextPage;
                 if (nextIAMPage != PageAndFileID.NULL_PAGEANDFILE_ID)
                 {
-                    m_PageProvider.GetPage(nextIAMPage, bytes);
+                    if (!m_PageProvider.GetPage(nextIAMPage, bytes))
+                    {
+                        throw new ApplicationException(string.Format("Unable to get IAM page {0} for HoBT {1}", nextIAMPage, auID));
+                    }
                     iamPage = new IAMPage(auID, bytes, pfsProvider);
                 }
                 else
