@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using ZalriLio.BackupReaderInterfaces;
 using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
@@ -50,6 +51,7 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
         /// <param name="dst">Stream to write the result to</param>
         public static void Parse(Stream src, Stream dst)
         {
+            StreamWriter writer = null;
             try
             {
                 // The header is five bytes, and only two signatures are accepted, differing in the
@@ -65,7 +67,7 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
 
                 // UTF-16 little-endian without a byte order mark, so the output starts directly
                 // with XML text.
-                StreamWriter writer = new StreamWriter(dst, new UnicodeEncoding(false, false));
+                writer = new StreamWriter(dst, new UnicodeEncoding(false, false));
 
                 // String and tag ids are 1-based and assigned in order of definition, so the first
                 // DEFINE_STRING gets id 1; a duplicate id cannot occur because the counters only
@@ -184,6 +186,11 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
 
                         case TEXT:
                             string text = EscapeString(ReadString(src));
+                            // Inside an attribute's quotes a double quote must be escaped too.
+                            if (insideAttribute)
+                            {
+                                text = text.Replace("\"", "&quot;");
+                            }
                             // Empty text leaves the start tag open, so an element with only empty
                             // text still becomes self-closing.
                             if (text.Length > 0)
@@ -336,7 +343,7 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
                             // A sign byte of 0 means negative.
                             if (numericBytes[3] == 0) { dec *= -1; }
 
-                            writer.Write(dec);
+                            writer.Write(dec.ToString(CultureInfo.InvariantCulture));
                             break;
 
                         case BOOLEAN:
@@ -391,14 +398,14 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
                             // 8-byte double value in the stream, each word in little-endian order.
                             byte[] doubleBytes = new byte[8];
                             src.Read(doubleBytes, 0, 8);
-                            writer.Write(BitConverter.ToDouble(doubleBytes, 0));
+                            writer.Write(BitConverter.ToDouble(doubleBytes, 0).ToString(CultureInfo.InvariantCulture));
                             break;
 
                         case FLOAT:
                             // 4-byte float value in the stream, each word in little-endian order
                             byte[] floatBytes = new byte[4];
                             src.Read(floatBytes, 0, 4);
-                            writer.Write(BitConverter.ToSingle(floatBytes, 0));
+                            writer.Write(BitConverter.ToSingle(floatBytes, 0).ToString(CultureInfo.InvariantCulture));
                             break;
 
                         case DIRECTIVE:
@@ -467,8 +474,12 @@ namespace ZalriLio.BackupReader.MTFReader.Xml
                 {
                     // On failure the output written so far is reread for the log; this needs a
                     // seekable, readable destination, and disposing the reader also closes dst.
+                    if (writer != null)
+                    {
+                        writer.Flush();
+                    }
                     dst.Seek(0, SeekOrigin.Begin);
-                    using (StreamReader sr = new StreamReader(dst))
+                    using (StreamReader sr = new StreamReader(dst, new UnicodeEncoding(false, false)))
                     {
                         Logger.Xml.Log(sr.ReadToEnd());
                     }
