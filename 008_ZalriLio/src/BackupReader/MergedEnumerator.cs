@@ -112,6 +112,12 @@ namespace ZalriLio.BackupReader
 				m_CurrentIndexes.AddFirst(index);
 				return;
 			}
+			else if (comparison == 0)
+			{
+				m_CurrentIndexes.AddAfter(m_CurrentIndexes.First, index);
+				m_CurrentItems.AddAfter(m_CurrentItems.First, newItem);
+				return;
+			}
 
 			LinkedListNode<T> node = null;
 			LinkedListNode<int> intNode = null;
