@@ -68,8 +68,17 @@ namespace ZalriLio.BackupReader
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing)
+			if (disposing && m_Streams != null)
 			{
+				if (!m_EOF)
+				{
+					m_Streams.Current.Dispose();
+					while (m_Streams.MoveNext())
+					{
+						m_Streams.Current.Dispose();
+					}
+					m_EOF = true;
+				}
 				m_Streams.Dispose();
 				m_Streams = null;
 				m_StreamsCollection = null;
@@ -118,7 +127,7 @@ namespace ZalriLio.BackupReader
 			// The gap is cast to int, so one seek can skip at most int.MaxValue bytes.
 			int remaining = (int)(newOffset - m_Position);
 			byte[] dummy = new byte[remaining];
-			while (remaining > 0 && remaining != -1)
+			while (remaining > 0 && remaining != -1 && !m_EOF)
 			{
 				remaining -= this.Read(dummy, 0, remaining);
 			}
