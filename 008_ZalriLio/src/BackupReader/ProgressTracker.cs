@@ -7,7 +7,7 @@ namespace ZalriLio.BackupReader
 	{
 		private StatusEventHandler m_Status;
 		private int m_LowerBound;
-		private int m_UpperBound;
+		private int m_UpperBound = 100;
 
 		private string m_Message = null;
 		private int m_Percentage = 0;
@@ -22,7 +22,7 @@ namespace ZalriLio.BackupReader
 			Status = cancellable.Status;
 			m_LowerBound = lowerBound;
 			m_UpperBound = upperBound;
-			m_Percentage = lowerBound;
+			m_Percentage = 0;
 		}
 
 		public ProgressTracker()
