@@ -27,11 +27,14 @@ namespace ZalriLio.BackupReader
 
 					if (rootKey != null)
 					{
-						// The default also covers a missing value inside an existing key;
-						// non-string values come back through ToString.
-						object value = rootKey.GetValue(key, defaultValue);
+						using (rootKey)
+						{
+							// The default also covers a missing value inside an existing key;
+							// non-string values come back through ToString.
+							object value = rootKey.GetValue(key, defaultValue);
 
-						return ((value == null) ? (null) : value.ToString());
+							return ((value == null) ? (null) : value.ToString());
+						}
 					}
 				}
 				catch
@@ -60,7 +63,10 @@ namespace ZalriLio.BackupReader
 						rootKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(REGISTRY_ROOT);
 					}
 
-					rootKey.SetValue(key, value, RegistryValueKind.String);
+					using (rootKey)
+					{
+						rootKey.SetValue(key, value, RegistryValueKind.String);
+					}
 				}
 				catch (Exception e)
 				{
