@@ -108,8 +108,8 @@ namespace ZalriLio.BackupReader
 
 		/// <summary>
 		/// Used only for version 10, numbered from BaseLanguageCount in the same way as
-		/// s_Langs2005. Position decides the number, so the later Azeri_Latin and Azeri_Cyrillic
-		/// entries are never reached by a prefix match.
+		/// s_Langs2005. An overridden entry stands for its name with "_90" (Japanese_90), as in
+		/// the backup engine's SqlNameResolver.
 		/// </summary>
 		private static readonly Collation[] s_Langs2008 = new Collation[]
 		{
@@ -583,17 +583,20 @@ namespace ZalriLio.BackupReader
 		}
 
 		/// <summary>
-		/// Returns the language number of the first table entry whose name is a case-insensitive
-		/// prefix of collationName, so table order decides ties. Returns -1 when nothing matches. A
-		/// null name throws on ToLower.
+		/// Returns the language number of the longest table entry whose name is a case-insensitive
+		/// prefix of collationName; among names of equal length the earlier entry wins. Returns -1
+		/// when nothing matches. A null name throws on ToLower.
 		/// </summary>
 		internal static int GetlangBits(string collationName, SQLVersion version)
 		{
+			int bestCode = -1;
+			int bestLength = 0;
 			for (int index = 0; index < BaseLanguageCount; index++)
 			{
-				if (!string.IsNullOrEmpty(s_Langs[index].m_Name) && collationName.ToLower().StartsWith(s_Langs[index].m_Name.ToLower()))
+				if (!string.IsNullOrEmpty(s_Langs[index].m_Name) && collationName.ToLower().StartsWith(s_Langs[index].m_Name.ToLower()) && s_Langs[index].m_Name.Length > bestLength)
 				{
-					return index;
+					bestCode = index;
+					bestLength = s_Langs[index].m_Name.Length;
 				}
 			}
 			// Versions other than 9 and 10 search only the base table.
@@ -601,9 +604,10 @@ namespace ZalriLio.BackupReader
 			{
 				for (int index = 0; index < s_Langs2005.Length; index++)
 				{
-					if (!string.IsNullOrEmpty(s_Langs2005[index].m_Name) && collationName.ToLower().StartsWith(s_Langs2005[index].m_Name.ToLower()))
+					if (!string.IsNullOrEmpty(s_Langs2005[index].m_Name) && collationName.ToLower().StartsWith(s_Langs2005[index].m_Name.ToLower()) && s_Langs2005[index].m_Name.Length > bestLength)
 					{
-						return index + BaseLanguageCount;
+						bestCode = index + BaseLanguageCount;
+						bestLength = s_Langs2005[index].m_Name.Length;
 					}
 				}
 			}
@@ -611,13 +615,15 @@ namespace ZalriLio.BackupReader
 			{
 				for (int index = 0; index < s_Langs2008.Length; index++)
 				{
-					if (!string.IsNullOrEmpty(s_Langs2008[index].m_Name) && collationName.ToLower().StartsWith(s_Langs2008[index].m_Name.ToLower()))
+					string name = s_Langs2008[index].m_Name + (s_Langs2008[index].m_Overriden ? "_90" : "");
+					if (!string.IsNullOrEmpty(s_Langs2008[index].m_Name) && collationName.ToLower().StartsWith(name.ToLower()) && name.Length > bestLength)
 					{
-						return index + BaseLanguageCount;
+						bestCode = index + BaseLanguageCount;
+						bestLength = name.Length;
 					}
 				}
 			}
-			return -1;
+			return bestCode;
 		}
 
 		/// <summary>
