@@ -8,9 +8,9 @@ namespace ZalriLio.LogRescue.Engine
 
 		public static void DebugLog(string text)
 		{
-			// Goes straight to the file log; no format arguments are passed, so text is used as
-			// the format string.
-			Logger.WriteLine(text);
+			// Goes straight to the file log; no format arguments are passed, so braces in text are
+			// doubled to keep them literal in the format string.
+			Logger.WriteLine(text.Replace("{", "{{").Replace("}", "}}"));
 		}
 	}
 }
