@@ -19,6 +19,7 @@ namespace ZalriLio.LogRescue.Engine
 		{
 			// Logging happens only when a "logs" folder exists beside the executable.
 			if (LoggingEnabled)
+			lock (m_Lock)
 			{
 				if (m_Log == null)
 				{
