@@ -238,7 +238,10 @@ namespace ZalriLio.LogRescue.Engine.MTF
 				m_Offset += 22 + (Int64)streamHeader.Length;
 				m_Offset = LongCeiling4(m_Offset);
 
-				Read(m_Offset, buffer);
+				if (!Read(m_Offset, buffer))
+				{
+					return;
+				}
 
 				fixed (byte* buf = buffer)
 				{
@@ -302,7 +305,7 @@ namespace ZalriLio.LogRescue.Engine.MTF
 
 			while (streamHeader.StreamID != 0x44415053) // S P A D
 			{
-				if (streamHeader.StreamID != 0x52414944) 	// D I A R
+				if (streamHeader.StreamID == 0x44494152) 	// R A I D
 				{
 					unsafe
 					{
@@ -316,7 +319,10 @@ namespace ZalriLio.LogRescue.Engine.MTF
 				m_Offset += 22 + (Int64)streamHeader.Length;
 				m_Offset = LongCeiling4(m_Offset);
 
-				Read(m_Offset, buffer);
+				if (!Read(m_Offset, buffer))
+				{
+					return;
+				}
 
 				fixed (byte* buf = buffer)
 				{
@@ -413,7 +419,10 @@ namespace ZalriLio.LogRescue.Engine.MTF
 				m_Offset += 22 + (Int64)streamHeader.Length;
 				m_Offset = LongCeiling4(m_Offset);
 
-				Read(m_Offset, buffer);
+				if (!Read(m_Offset, buffer))
+				{
+					return;
+				}
 
 				fixed (byte* buf = buffer)
 				{
