@@ -4,6 +4,7 @@ using System.Linq;
 using Format.Engine.Formatting.Helpers;
 using Format.Engine.Formatting.Helpers.Comparers;
 using Format.Engine.Formatting.Options;
+using Format.Engine.Formatting.RuleCollection;
 using Format.Engine.Formatting.RuleCollection.Rules;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
@@ -96,8 +97,16 @@ namespace Format.Engine.Formatting.Alignment.PostProcessing
             // The rightmost end column among the tokens; Max throws if the sequence is empty.
             var maxColumn = tokens.Select(point => point.Text.Length + m_CalculatedAlignmentsMap[point].ActualColumn).Max();
 
-            // Columns are zero-based, so a token ending at column 79 gives a width of 80.
-            var maxLineWidth = maxColumn + 1;
+            // A token that follows the range on its line, such as the closing parenthesis of a
+            // list, stays on that line, so it counts towards the width as well.
+            var nextToken = new FakeFragment(m_Tokens).GetTokensAfterToken(tokens.Last(), false).FirstTokenOfAnyType;
+            if(nextToken != null && nextToken.ShouldOutputToken() && m_CalculatedAlignmentsMap[nextToken].LinesBefore == 0)
+            {
+                maxColumn = Math.Max(maxColumn, nextToken.Text.Length + m_CalculatedAlignmentsMap[nextToken].ActualColumn);
+            }
+
+            // Columns are zero-based, so a token starting at column 79 with one character gives a width of 80.
+            var maxLineWidth = maxColumn;
 
             if(maxLineWidth > m_Options.WrapColumn)
             {
@@ -152,9 +161,9 @@ namespace Format.Engine.Formatting.Alignment.PostProcessing
                     if(addSpaceAfterComma)
                     {
                         calculatedAlignment.SpaceAfter = m_Options.SpacesAroundCommas.After;
-                        // One less space after the comma moves the following tokens one column
-                        // less.
-                        columnOffset--;
+                        // An added space after the comma moves the following tokens one column
+                        // right, a removed one moves them one column left.
+                        columnOffset += m_Options.SpacesAroundCommas.After ? 1 : -1;
                     }
                 }
                 else if(m_Options.SpacesAroundCommas.Before)
