@@ -170,7 +170,7 @@ namespace Format.Engine.Formatting.Alignment.PostProcessing
             }
 
             dependantAlignment.ActualColumn = columnAligned;
-            alignment.AddAppliedAlignment(alignmentWithId.Id);
+            dependantAlignment.AddAppliedAlignment(alignmentWithId.Id);
 
             return true;
         }
