@@ -66,7 +66,7 @@ namespace Format.Engine.Formatting.Alignment
 				column = m_TabBehaviourHelper.NextTabColumn(column);
 			}
 
-			if (m_Options.SpacesOrTabs == TabBehaviour.OnlyTabs && alignment.LinesBefore > 0)
+			if (m_Options.SpacesOrTabs == TabBehaviour.OnlyTabs && lineBreaks > 0)
 			{
 				// With tabs only, indentation on a new line is rounded down to a tab column.
 				column = m_TabBehaviourHelper.PreviousTabColumn(column);
