@@ -25,20 +25,29 @@ namespace Format.Engine.Formatting.Helpers
 
 		public static void SwapTokenProperties(this TSqlParserToken firstToken, TSqlParserToken secondToken)
 		{
+			// Either token may come first in the script, so lines are worked out from the earlier
+			// one.
+			var earlierToken = firstToken.Offset < secondToken.Offset ? firstToken : secondToken;
+			var laterToken = earlierToken == firstToken ? secondToken : firstToken;
+
 			var firstTokenNewOffset = firstToken.Offset;
 			// The first token takes the second's place, shifted by the length difference so their
 			// shared end offsets stay consistent.
 			firstToken.Offset = secondToken.Offset + (secondToken.Text.Length - firstToken.Text.Length);
 			secondToken.Offset = firstTokenNewOffset;
 
-			var firstTokenNewLine = firstToken.Line;
-			if (secondToken.HasNewLines())
+			var earlierTokenNewLine = laterToken.Line;
+			if (laterToken.HasNewLines())
 			{
-				// Line numbers shift back by the newlines the other token spanned.
-				firstTokenNewLine -= secondToken.Text.NumberOfNewLines();
+				// Line numbers shift by the newlines each token spans.
+				earlierTokenNewLine += laterToken.Text.NumberOfNewLines();
 			}
-			firstToken.Line = secondToken.Line;
-			secondToken.Line = firstTokenNewLine;
+			if (earlierToken.HasNewLines())
+			{
+				earlierTokenNewLine -= earlierToken.Text.NumberOfNewLines();
+			}
+			laterToken.Line = earlierToken.Line;
+			earlierToken.Line = earlierTokenNewLine;
 		}
 	}
 }
