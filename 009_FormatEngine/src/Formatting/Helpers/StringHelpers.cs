@@ -71,7 +71,7 @@ namespace Format.Engine.Formatting.Helpers
 		{
 			if (token.HasNewLines())
 			{
-				return token.Text.Length - token.Text.LastIndexOf('\n') + 1;
+				return token.Text.Length - token.Text.LastIndexOf('\n') - 1;
 			}
 			return token.Text.Length;
 		}
