@@ -212,7 +212,7 @@ namespace Format.Engine.Formatting.Helpers
                        token.IsOfType(TSqlTokenType.AsciiStringLiteral) ||
                        token.IsOfType(TSqlTokenType.UnicodeStringLiteral) ||
                        token.IsOfType(TSqlTokenType.AsciiStringOrQuotedIdentifier))
-                   || token.IsOfType(TSqlTokenType.Identifier);
+                   || token.IsOfType(TSqlTokenType.QuotedIdentifier);
         }
 
         public static bool IsCommentTag(this TSqlParserToken token)
