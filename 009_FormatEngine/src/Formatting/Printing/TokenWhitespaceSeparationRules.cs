@@ -151,8 +151,8 @@ namespace Format.Engine.Formatting.Printing
         }
 
         /// <summary>
-        /// Unlike the space check, a null current token is tolerated only after the GO and
-        /// single-line comment checks; the EndOfFile check before it dereferences currentToken.
+        /// Unlike the space check, a null current token is tolerated and still reaches the GO and
+        /// single-line comment checks before it yields false.
         /// </summary>
         public bool ShouldHaveNewLineBetween(TSqlParserToken previousToken, TSqlParserToken currentToken)
         {
@@ -161,7 +161,7 @@ namespace Format.Engine.Formatting.Printing
                 return false;
             }
 
-            if (currentToken.IsOfType(TSqlTokenType.EndOfFile))
+            if (currentToken != null && currentToken.IsOfType(TSqlTokenType.EndOfFile))
             {
                 return false;
             }
