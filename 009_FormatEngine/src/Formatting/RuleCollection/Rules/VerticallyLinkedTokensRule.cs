@@ -136,7 +136,7 @@ namespace Format.Engine.Formatting.RuleCollection.Rules
 
         /// <summary>
         /// End points count only when the two sets overlap in range. Both sets are unordered hash
-        /// sets, so First and Last here are not sure to be the lowest and highest offsets.
+        /// sets, so the lowest and highest offsets are taken from each set.
         /// </summary>
         private bool ShouldRespectUnalignedLineEndPoints()
         {
@@ -150,12 +150,12 @@ namespace Format.Engine.Formatting.RuleCollection.Rules
                 return false;
             }
 
-            if (m_UnalignedLineEndPoints.Last().Offset < Tokens.First().Offset)
+            if (m_UnalignedLineEndPoints.Max(token => token.Offset) < Tokens.Min(token => token.Offset))
             {
                 return false;
             }
 
-            if (Tokens.Last().Offset < m_UnalignedLineEndPoints.First().Offset)
+            if (Tokens.Max(token => token.Offset) < m_UnalignedLineEndPoints.Min(token => token.Offset))
             {
                 return false;
             }
