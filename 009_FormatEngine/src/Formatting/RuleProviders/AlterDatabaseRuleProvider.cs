@@ -147,7 +147,9 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             // Reading the name's tokens in reverse yields its last token, so a multi-token name
             // still breaks after its end.
-            var nameToken = fragment.DatabaseName.GetTokensReversed().FirstTokenOfAnyType;
+            var nameToken = fragment.DatabaseName != null
+                ? fragment.DatabaseName.GetTokensReversed().FirstTokenOfAnyType
+                : fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Current);
             var actionToken = fragment.GetTokensAfterToken(nameToken).FirstTokenOfAnyType;
             var breaker = CreateClauseBreaker(fragment);
             breaker.BreakOn(actionToken);
