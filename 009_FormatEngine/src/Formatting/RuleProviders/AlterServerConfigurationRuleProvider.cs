@@ -47,13 +47,13 @@ namespace Format.Engine.Formatting.RuleProviders
         {
             CommonClauseRules(fragment);
 
-            // Affinity ranges are aligned to the AS token; without ranges no AS lookup is made.
+            // Affinity ranges are aligned to the equals sign; without ranges no equals sign lookup is made.
             if (fragment.ProcessAffinityRanges.Any())
             {
                 var rangeStart = fragment
                     .GetTokens()
-                    .FirstTokenOfType(TSqlTokenType.As);
-                // The range list is aligned to the AS token found in the statement.
+                    .FirstTokenOfType(TSqlTokenType.EqualsSign);
+                // The range list is aligned to the equals sign found in the statement.
                 m_ListRuleProvider.Align(fragment.ProcessAffinityRanges).To(rangeStart, true);
             }
         }
