@@ -32,12 +32,11 @@ namespace Format.Engine.Formatting.RuleProviders.BlockRuleProviders
         }
 
         /// <summary>
-        /// BEGIN comes before the fragment, so it is searched in the tokens before it, not in the
-        /// fragment's own tokens.
+        /// BEGIN is part of the fragment, so it is searched in the fragment's own tokens.
         /// </summary>
         public TSqlParserToken GetBeginToken()
         {
-            return m_BlockStatement.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.Begin);
+            return m_BlockStatement.GetTokens().FirstTokenOfType(TSqlTokenType.Begin);
         }
 
         public TSqlParserToken GetEndToken()
