@@ -92,7 +92,10 @@ namespace Format.Engine.Formatting.RuleProviders
             // are wrapped into one fragment.
             if (fragment.IdentityOptions != null && fragment.IdentityOptions.IsIdentityNotForReplication)
             {
-                var notToken = fragment.GetTokens()
+                var identityToken = fragment.GetTokens()
+                                            .FirstTokenOfType(TSqlTokenType.Identity);
+
+                var notToken = fragment.GetTokensAfterToken(identityToken, true)
                                        .FirstTokenOfType(TSqlTokenType.Not);
 
                 var replicationToken = fragment.GetTokens()
