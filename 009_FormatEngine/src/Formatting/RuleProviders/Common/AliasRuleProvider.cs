@@ -92,7 +92,7 @@ namespace Format.Engine.Formatting.RuleProviders.Common
             {
                 // Unaliased columns still feed the aligner as line ends, so the alias column is
                 // placed past them rather than ignoring those rows.
-                TSqlParserToken lineEndPoint = scalarExpression.Expression.GetTokens().FirstTokenOfAnyTypeIncludingComments;
+                TSqlParserToken lineEndPoint = scalarExpression.Expression.ScriptTokenStream[scalarExpression.Expression.LastTokenIndex];
                 verticalAligner.UnalignedLineEndPoint(lineEndPoint);
             }
         }
