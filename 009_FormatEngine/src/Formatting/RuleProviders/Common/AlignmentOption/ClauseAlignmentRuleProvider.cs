@@ -30,12 +30,12 @@ namespace Format.Engine.Formatting.RuleProviders.Common.AlignmentOption
         }
 
         /// <summary>
-        /// With IndentDdlClauses, DDL clauses are right-aligned to the statement keyword; without
-        /// it they are indented by one tab.
+        /// With IndentDdlClauses, DDL clauses are indented by one tab; without it they are
+        /// right-aligned to the statement keyword.
         /// </summary>
         public static ClauseAlignmentRuleProvider ForDdlStatement(IRuleCollector rules, LayoutOptions options)
         {
-            return new ClauseAlignmentRuleProvider(rules, options, options.IndentDdlClauses ? ClauseAlignment.RightAlignedToStatement : ClauseAlignment.Tabbed);
+            return new ClauseAlignmentRuleProvider(rules, options, options.IndentDdlClauses ? ClauseAlignment.Tabbed : ClauseAlignment.RightAlignedToStatement);
         }
 
         public FluentClauseAligner Align(TSqlParserToken token) => new FluentClauseAligner(m_ClauseAlignment, token, m_Rules.AddRuleFor(token).WhichAligns());
