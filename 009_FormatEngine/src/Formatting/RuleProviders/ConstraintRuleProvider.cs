@@ -234,7 +234,7 @@ namespace Format.Engine.Formatting.RuleProviders
 			if (fragment.CheckCondition is BooleanParenthesisExpression)
 			{
 				var openingParenthesis = fragment.CheckCondition.SurroundingParentheses().Start;
-				var closingParenthesis = fragment.CheckCondition.ContainingParentheses().End;
+				var closingParenthesis = fragment.CheckCondition.SurroundingParentheses().End;
 
 				m_ParenthesisRuleProvider.Align(openingParenthesis, closingParenthesis, fragment.CheckCondition).To(tokenToAlignTo);
 			}
