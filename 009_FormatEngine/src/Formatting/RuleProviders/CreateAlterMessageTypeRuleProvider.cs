@@ -32,14 +32,13 @@ namespace Format.Engine.Formatting.RuleProviders
 
             if (fragment.ValidationMethod != MessageValidationMethod.NotSpecified)
             {
-                // The first identifier after the name is the validation method itself (e.g. NONE
-                // or WELL_FORMED_XML). The VALIDATION keyword is then found by searching back from
-                // it.
-                var validationToken = fragment.Name.GetTokensAfterFragment().FirstTokenOfType(TSqlTokenType.Identifier);
+                // The VALIDATION keyword is found after the name (and any AUTHORIZATION owner), and
+                // the equals sign after it comes before the validation method (e.g. NONE).
                 var validationClauseToken =
-                    fragment.GetTokensBeforeToken(validationToken, false).FirstIdentifierToken("VALIDATION");
+                    fragment.Name.GetTokensAfterFragment().FirstIdentifierToken("VALIDATION");
+                var equalsToken = fragment.GetTokensAfterToken(validationClauseToken, true).FirstTokenOfType(TSqlTokenType.EqualsSign);
                 clauseBreaker.BreakOn(validationClauseToken);
-                m_Rules.AddRuleForEquals(validationToken, m_Options);
+                m_Rules.AddRuleForEquals(equalsToken, m_Options);
             }
         }
 
