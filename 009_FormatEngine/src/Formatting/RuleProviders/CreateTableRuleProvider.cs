@@ -50,7 +50,7 @@ namespace Format.Engine.Formatting.RuleProviders
             if (fragment.OnFileGroupOrPartitionScheme != null)
             {
                 // Note this TSqlToken is exactly what we expect and there always must be one
-                var onFileGroupToken = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.On);
+                var onFileGroupToken = fragment.OnFileGroupOrPartitionScheme.GetTokensBeforeFragment().FirstTokenOfType(TSqlTokenType.On);
                 m_Rules.AddRuleFor(onFileGroupToken)
                        .WhichAligns().With(0, spaceBefore: true);
 
