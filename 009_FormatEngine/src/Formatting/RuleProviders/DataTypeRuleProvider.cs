@@ -48,8 +48,8 @@ namespace Format.Engine.Formatting.RuleProviders
 
         public void ProvideFor(XmlDataTypeReference fragment)
         {
-            // Only xml types with a document or content option carry parentheses to space.
-            if (fragment.XmlDataTypeOption != XmlDataTypeOption.None)
+            // Only xml types naming a schema collection carry parentheses to space.
+            if (fragment.XmlDataTypeOption != XmlDataTypeOption.None || fragment.XmlSchemaCollection != null)
             {
                 var lParent = fragment.GetTokens()
                                       .FirstTokenOfType(TSqlTokenType.LeftParenthesis);
