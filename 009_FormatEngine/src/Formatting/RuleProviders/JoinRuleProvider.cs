@@ -50,7 +50,7 @@ namespace Format.Engine.Formatting.RuleProviders
 
 			// Only a left side that is itself a join has an earlier join, so a blank line is added
 			// just between joins, never before the first.
-			if (m_Options.InsertEmptyLineBetweenJoins && fragment.FirstTableReference is QualifiedJoin)
+			if (m_Options.InsertEmptyLineBetweenJoins && fragment.FirstTableReference is JoinTableReference)
 			{
 				var joinToken = fragment.FirstTableReference.GetTokensAfterFragment().FirstTokenOfAnyType.IfOfType(s_JoinTokenTypes);
 
