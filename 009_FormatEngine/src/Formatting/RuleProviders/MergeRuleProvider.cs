@@ -38,9 +38,9 @@ namespace Format.Engine.Formatting.RuleProviders
             // 'USING' clause must start on a new line
             var usingToken = fragment.Target.GetTokensAfterFragment().FirstIdentifierToken("USING");
             clauseBreak.BreakOn(usingToken);
-            // Only a derived table in USING can carry a column list after its alias; any other
-            // table reference gives null here and is skipped.
-            var columnsAfterUsingAlias = (fragment.TableReference as QueryDerivedTable)?.Columns;
+            // Only a table reference that allows a column list after its alias (such as a derived
+            // table) carries one; any other table reference gives null here and is skipped.
+            var columnsAfterUsingAlias = (fragment.TableReference as TableReferenceWithAliasAndColumns)?.Columns;
             if (columnsAfterUsingAlias != null && columnsAfterUsingAlias.Any())
             {
                 // Column names after Using x -> aligned to the USING token
