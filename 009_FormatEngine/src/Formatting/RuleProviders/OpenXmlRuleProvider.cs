@@ -43,11 +43,11 @@ namespace Format.Engine.Formatting.RuleProviders
                 .WithCollapseDdlIfShort(m_Options)
                 .NewClauseBreaker();
 
-            // The first comma follows the variable argument; breaks and argument alignment are
+            // The opening parenthesis precedes the variable argument; breaks and argument alignment are
             // anchored to it.
-            var openset = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.Comma);
+            var openset = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.LeftParenthesis);
 
-            // The break before the first comma is added only when a WITH part follows, so a bare
+            // The break before the opening parenthesis is added only when a WITH part follows, so a bare
             // OPENXML call stays unbroken.
             if (fragment.SchemaDeclarationItems.Any() || fragment.TableName != null)
             {
