@@ -158,8 +158,11 @@ namespace Format.Engine.Formatting.RuleProviders
                 m_ListRuleProvider.Align(fragment.ConversationHandles).To(sendKeyword, true);
             }
 
-            var clauseKeyword = fragment.MessageTypeName.GetTokensBeforeFragment().FirstIdentifierToken("MESSAGE");
-            rules.BreakOn(clauseKeyword);
+            if (fragment.MessageTypeName != null)
+            {
+                var clauseKeyword = fragment.MessageTypeName.GetTokensBeforeFragment().FirstIdentifierToken("MESSAGE");
+                rules.BreakOn(clauseKeyword);
+            }
 
             if (fragment.MessageBody != null)
             {
