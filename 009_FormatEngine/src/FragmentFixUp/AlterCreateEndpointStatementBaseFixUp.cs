@@ -51,15 +51,15 @@ namespace Format.Engine.FragmentFixUp
         }
 
         /// <summary>
-        /// The range runs from AUTHENTICATION to the first method token. When the certificate comes
-        /// first, that is the token just before the certificate. Otherwise it is the first token
-        /// after WINDOWS.
+        /// The range runs from AUTHENTICATION to the method given last: the first token after
+        /// WINDOWS when WINDOWS follows the certificate or stands alone, otherwise the end of the
+        /// certificate name.
         /// </summary>
         private static void FixAuthenticationOption(AuthenticationPayloadOption option, TSqlFragment fragment)
         {
             var authenticationToken = fragment.GetTokens().FirstIdentifierToken("AUTHENTICATION");
             TSqlParserToken firstWindowsOrCertificateToken;
-            if (option.TryCertificateFirst || option.Certificate == null)
+            if (option.Certificate == null || (option.TryCertificateFirst && option.Protocol != AuthenticationProtocol.NotSpecified))
             {
                 firstWindowsOrCertificateToken = fragment.GetTokensAfterToken("WINDOWS").FirstTokenOfAnyType;
             }
