@@ -85,6 +85,8 @@ namespace Format.Engine.FragmentFixUp
             // N'my file name' -> 'my file name'
             //
             var token = fragment.GetTokens().FirstTokenOfType(TSqlTokenType.UnicodeStringLiteral);
+            if (token == null)
+                return;
 
             // The token is located by binary search over the script token stream; the stream is
             // searched as a sorted sequence, so its order must be preserved for this index to be
