@@ -64,7 +64,6 @@ namespace Format.Engine.FragmentFixUp
                         break;
                     case OptimizerHintKind.IgnoreNonClusteredColumnStoreIndex:
                         optimizerHint.PopulateTokenInformationFromToken(fragment, ref previousFragmentsEnd, "IGNORE_NONCLUSTERED_COLUMNSTORE_INDEX");
-                        optimizerHint.ShiftFragmentEndForwardBy(1);
                         break;
                     case OptimizerHintKind.KeepUnion:
                     case OptimizerHintKind.KeepPlan:
@@ -89,7 +88,6 @@ namespace Format.Engine.FragmentFixUp
                         break;
                     case OptimizerHintKind.NoPerformanceSpool:
                         optimizerHint.PopulateTokenInformationFromToken(fragment, ref previousFragmentsEnd, "NO_PERFORMANCE_SPOOL");
-                        optimizerHint.ShiftFragmentEndForwardBy(1);
                         break;
                     case OptimizerHintKind.OptimizeFor:
                         optimizerHint.PopulateTokenInformationFromToken(fragment, ref previousFragmentsEnd, "OPTIMIZE");
