@@ -53,6 +53,7 @@ namespace Format.Engine.Loader.Mocks
         private class StringStream : MemoryStream
         {
             private readonly Action<string> m_DisposeAction;
+            private bool m_Disposed;
 
             public StringStream(Action<string> disposeAction)
             {
@@ -61,10 +62,17 @@ namespace Format.Engine.Loader.Mocks
 
             /// <summary>
             /// Copies the written bytes into the map as UTF-8 text before the buffer is released.
-            /// It runs on every Dispose call, including repeated ones.
+            /// It runs on the first Dispose call only; repeated calls do not copy again.
             /// </summary>
             protected override void Dispose(bool disposing)
             {
+                if (m_Disposed)
+                {
+                    base.Dispose(disposing);
+                    return;
+                }
+                m_Disposed = true;
+
                 Position = 0;
                 var newContents = Encoding.UTF8.GetString(ToArray());
                 m_DisposeAction.Invoke(newContents);
