@@ -104,7 +104,11 @@ namespace ZalriLio.SQLPrompt.SSMSUI
 			if (preloadKey != null)
 			{
 				preloadKey.SetValue(progID, 1, RegistryValueKind.DWord);
+				preloadKey.Close();
 			}
+
+			if (addinKey != null) addinKey.Close();
+			microsoftSQLServerKey.Close();
 		}
 
 		[ComUnregisterFunction]
@@ -127,14 +131,13 @@ namespace ZalriLio.SQLPrompt.SSMSUI
 
 			var currentUserRegKey = Registry.CurrentUser.OpenSubKey(registryKey, true);
 
-			if (currentUserRegKey == null) return;
 			var localMachineRegKey = Registry.LocalMachine.OpenSubKey(registryKey, true);
-			if (localMachineRegKey == null) return; //most of these should exist as they are normally created at machine install
+			if (localMachineRegKey == null) { if (currentUserRegKey != null) currentUserRegKey.Close(); return; } //most of these should exist as they are normally created at machine install
 
 			// The registration lives under AddIns\<ProgID>
 			var key = "AddIns\\" + progID;
 			var preloadKeyL = localMachineRegKey.CreateSubKey("PreloadAddInState");
-			var preloadKeyU = currentUserRegKey.CreateSubKey("PreloadAddInState");
+			var preloadKeyU = currentUserRegKey != null ? currentUserRegKey.CreateSubKey("PreloadAddInState") : null;
 
 			// Delete the key instead of trying to remove its contents.
 			try { localMachineRegKey.DeleteSubKeyTree(key); }
@@ -145,6 +148,11 @@ namespace ZalriLio.SQLPrompt.SSMSUI
 
 			try { if (preloadKeyU != null) preloadKeyU.DeleteValue(progID); }
 			catch (ArgumentException) { }
+
+			if (preloadKeyU != null) preloadKeyU.Close();
+			if (preloadKeyL != null) preloadKeyL.Close();
+			if (currentUserRegKey != null) currentUserRegKey.Close();
+			localMachineRegKey.Close();
 		}
 
 		public override bool NeedToReattachEvents
