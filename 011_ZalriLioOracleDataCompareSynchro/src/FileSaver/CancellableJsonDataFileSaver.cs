@@ -33,6 +33,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
             }
         };
         private volatile bool m_Cancelled;
+        private bool m_HasRows;
 
         internal override string FileExtension => "json";
 
@@ -54,24 +55,34 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
 
         protected internal override string GetFooter()
         {
-            return "  ]\r\n}\r\n";
+            // The next file starts without a separator. The flag is reset here, not in
+            // GetHeader, because a synchronized save builds a file's first row before its header.
+            var footer = (m_HasRows ? "\r\n" : string.Empty) + "  ]\r\n}\r\n";
+            m_HasRows = false;
+            return footer;
         }
 
         protected internal override string GetTargetRow(RowComparisonResult row)
         {
-            return GetRow(row.CellResults.Select(x => x.TargetValue).ToArray());
+            return GetRowSeparator() + GetRow(row.CellResults.Select(x => x.TargetValue).ToArray());
         }
 
         protected internal override string GetSourceRow(RowComparisonResult row)
         {
-            return GetRow(RowToValues(row));
+            return GetRowSeparator() + GetRow(RowToValues(row));
         }
 
         private static string GetRow(object[] values)
         {
-            // Every row ends with a comma, so the final row is followed by a trailing comma before
-            // the closing bracket.
-            return "    " + JsonSerializer.Serialize(values, s_JsonSerializerOptions) + ",\r\n";
+            // Rows are separated by a comma written before each row after the first.
+            return "    " + JsonSerializer.Serialize(values, s_JsonSerializerOptions);
+        }
+
+        private string GetRowSeparator()
+        {
+            var separator = m_HasRows ? ",\r\n" : string.Empty;
+            m_HasRows = true;
+            return separator;
         }
 
         private static object[] RowToValues(RowComparisonResult rowComparisonResult)
