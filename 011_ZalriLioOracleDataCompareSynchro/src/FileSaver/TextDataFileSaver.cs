@@ -251,6 +251,10 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
             using (var writer = new StreamWriter(outputPath))
             {
                 var columns = tableComparisonResult.Settings.ColumnComparisonSettings;
+                var droppedIndices = new HashSet<int>(columns
+                    .Select((x, i) => (x, i))
+                    .Where(x => x.x.SourceColumn == null)
+                    .Select(x => x.i));
                 writer.Write(GetHeader(columns));
                 for (var row = 0; row < view.RowCount; row++)
                 {
@@ -259,7 +263,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.FileSaver
                     var rowResult = view.GetRows(row, 1)[0];
                     if (rowResult.ComparisonResultType != RowComparisonResultType.TargetOnly)
                     {
-                        var text = GetSourceRow(rowResult);
+                        var text = GetSourceRow(DroppedColumnsRow(rowResult, droppedIndices));
                         writer.Write(text);
                     }
                 }
