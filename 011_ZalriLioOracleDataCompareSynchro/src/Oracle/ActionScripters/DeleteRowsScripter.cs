@@ -110,9 +110,9 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle.ActionScripters
             if (whereClause.Length > 0)
             {
                 statementBuilder.Append(@" WHERE ");
-                // The target WHERE clause is lowercased in full before it is embedded, including
+                // The target WHERE clause is embedded as written, including
                 // any quoted literals it contains.
-                statementBuilder.Append(whereClause.ToLower());
+                statementBuilder.Append(whereClause);
             }
             statementBuilder.Append(";\r\n");
 
