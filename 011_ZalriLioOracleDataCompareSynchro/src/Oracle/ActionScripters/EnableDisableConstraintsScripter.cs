@@ -42,7 +42,7 @@ BEGIN
    FROM all_constraints WHERE ({0} AND status = '{3}')
    ORDER BY constraint_type {1})
   LOOP
-    dbms_utility.exec_ddl_statement('ALTER TABLE ""' || c.owner || '"".""' || c.table_name || '"" {2} CONSTRAINT ' || c.constraint_name {4});
+    dbms_utility.exec_ddl_statement('ALTER TABLE ""' || c.owner || '"".""' || c.table_name || '"" {2} CONSTRAINT ""' || c.constraint_name || '""' {4});
   END LOOP;
 END;
 /
