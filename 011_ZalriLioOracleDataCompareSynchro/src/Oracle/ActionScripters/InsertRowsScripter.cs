@@ -103,6 +103,10 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle.ActionScripters
                 statementBuilder.Append(" (");
                 foreach (var columnSettings in tableResult.Settings.ColumnComparisonSettings)
                 {
+                    if (columnSettings.SourceColumn == null || columnSettings.SourceColumn.Name == @"ROWID")
+                    {
+                        continue;
+                    }
                     // The target name is preferred, and the source name is used only for columns
                     // missing from the target.
                     var targetName = columnSettings.TargetColumn == null ? null : columnSettings.TargetColumn.FullyQualifiedName;
