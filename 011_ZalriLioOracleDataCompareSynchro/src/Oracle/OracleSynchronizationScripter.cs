@@ -239,11 +239,12 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
         }
 
         /// <summary>
-        /// Only the forward statement collection is disposed here.
+        /// Both the forward and the rollback statement collections are disposed here.
         /// </summary>
         public void Dispose()
         {
             m_PlSqlScripter.Statements.Dispose();
+            m_RollbackScripter.Statements.Dispose();
         }
 
         private enum MappingType
@@ -392,44 +393,37 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
                     {
                         // A quoted "SCHEMA". prefix is turned into an unquoted one, so that the
                         // case-insensitive match that follows can find it.
-                        newStatement = statement.Replace("\"" + pair.Value + "\".", (pair.Value + ".")); //to make sure that we are in begin..end block
-                        var insert = "INSERT INTO " + pair.Value.ToLower() + ".";
-                        var newinsert = "INSERT INTO " + pair.Key.ToLower() + ".";
-                        // The statement's verb decides which prefix is looked for. UPDATE is
-                        // checked before DELETE, and INSERT is used when neither word appears.
-                        if (newStatement.Contains("UPDATE"))
+                        newStatement = newStatement.Replace("\"" + pair.Value + "\".", (pair.Value + ".")); //to make sure that we are in begin..end block
+                        // Each of the INSERT INTO, UPDATE and DELETE FROM prefixes is looked for
+                        // in turn, so a block mixing them is rewritten in full.
+                        foreach (var verb in new[] { "INSERT INTO ", "UPDATE ", "DELETE FROM " })
                         {
-                            insert = "UPDATE " + pair.Value.ToLower() + ".";
-                            newinsert = "UPDATE " + pair.Key.ToLower() + ".";
-                        }
-                        else if (newStatement.Contains("DELETE"))
-                        {
-                            insert = "DELETE FROM " + pair.Value.ToLower() + ".";
-                            newinsert = "DELETE FROM " + pair.Key.ToLower() + ".";
-                        }
-                        if (newStatement.IndexOf(insert, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                        {
-                            // When the new schema name is longer than the old one, the declared
-                            // CHAR size of the statement variable grows by the difference. For
-                            // example, mapping "OLD" to "NEWSCHEMA" gives a difference of 6, so
-                            // CHAR(120) becomes CHAR(126). Without this the longer text would not
-                            // fit in the variable.
-                            var diff = pair.Key.Length - pair.Value.Length;
-                            if (diff > 0)
+                            var insert = verb + pair.Value.ToLower() + ".";
+                            var newinsert = verb + pair.Key.ToLower() + ".";
+                            if (newStatement.IndexOf(insert, StringComparison.CurrentCultureIgnoreCase) >= 0)
                             {
-                                var variableName = System.Text.RegularExpressions.Regex.Match(newStatement, "(\\w.*)" + insert, System.Text.RegularExpressions.RegexOptions.IgnoreCase)
-                                    .Groups[0]
-                                    .Value.Split(':')[0];
-                                var variableValue = System.Text.RegularExpressions.Regex.Match(statement, variableName + "CHAR(.*);", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                                var size = Int32.Parse(variableValue.Value.Split('(', ')')[1]);
-                                var newValue = variableValue.Value.Replace(size.ToString(), (size + diff).ToString());
+                                // When the new schema name is longer than the old one, the declared
+                                // CHAR size of the statement variable grows by the difference. For
+                                // example, mapping "OLD" to "NEWSCHEMA" gives a difference of 6, so
+                                // CHAR(120) becomes CHAR(126). Without this the longer text would not
+                                // fit in the variable.
+                                var diff = pair.Key.Length - pair.Value.Length;
+                                if (diff > 0)
+                                {
+                                    var variableName = System.Text.RegularExpressions.Regex.Match(newStatement, "(\\w.*)" + System.Text.RegularExpressions.Regex.Escape(insert), System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                                        .Groups[0]
+                                        .Value.Split(':')[0];
+                                    var variableValue = System.Text.RegularExpressions.Regex.Match(newStatement, variableName + "CHAR(.*);", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                                    var size = Int32.Parse(variableValue.Value.Split('(', ')')[1]);
+                                    var newValue = variableValue.Value.Replace(size.ToString(), (size + diff).ToString());
 
-                                newStatement = newStatement.Replace(variableValue.Value, newValue);
+                                    newStatement = newStatement.Replace(variableValue.Value, newValue);
+                                }
+                                newStatement = System.Text.RegularExpressions.Regex.Replace(newStatement,
+                                                                                            System.Text.RegularExpressions.Regex.Escape(insert),
+                                                                                            newinsert.Replace("$", "$$"),
+                                                                                            System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                             }
-                            newStatement = System.Text.RegularExpressions.Regex.Replace(newStatement,
-                                                                                        insert,
-                                                                                        newinsert,
-                                                                                        System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                         }
                     }
                     newStatements.Add(newStatement);
@@ -590,17 +584,31 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
                             text.Append("';\r\n");
                         }
                     }
-
-                    var format = new List<object>();
-                    foreach (IPlSqlVariable var in plSqlStatement.Variables)
-                    {
-                        format.Add(variable.Name);
-                    }
-
-                    // The statement text is a format string. Each {n} placeholder is replaced with
-                    // a variable name.
-                    text.Append(String.Format(plSqlStatement.StatementText, format.ToArray()));
                 }
+
+                // A statement with no variables that comes first still needs an open block.
+                if (count == 0)
+                {
+                    ++count;
+
+                    text.Append("DECLARE\r\n");
+                    text.Append("  null_value CHAR(1) := NULL;\r\n");
+                    text.Append("BEGIN\r\n");
+                    if (SynchronizationSettings.ExcludeSchemaNames)
+                    {
+                        m_ListTargetSchema.Add(tuple.Item2);
+                    }
+                }
+
+                var format = new List<object>();
+                foreach (IPlSqlVariable var in plSqlStatement.Variables)
+                {
+                    format.Add(var.Name);
+                }
+
+                // The statement text is a format string. Each {n} placeholder is replaced with
+                // a variable name.
+                text.Append(String.Format(plSqlStatement.StatementText, format.ToArray()));
             }
 
             // Closes the last block that is still open. Clearing the queue and resetting the count
