@@ -196,7 +196,8 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization.Oracle
                 }
             }
             // Removes the ", " after the last value.
-            text.RemoveLast(2); // ", "
+            if (nodeCount > 0)
+                text.RemoveLast(2); // ", "
         }
 
         /// <summary>
