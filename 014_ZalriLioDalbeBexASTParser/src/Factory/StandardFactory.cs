@@ -140,7 +140,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Factory
 								for (AST grandChild = childElement.getFirstChild(); grandChild != null; grandChild = grandChild.getFirstChild())
 								{
 									Element grandChildElement = grandChild as Element;
-									if (grandChildElement != null && grandChildElement.TreeStart <= lastTreeStart)
+									if (grandChildElement != null && grandChildElement.TreeStart >= 0 && grandChildElement.TreeStart <= lastTreeStart)
 									{
 										lastTreeStart = grandChildElement.TreeStart;
 									}
