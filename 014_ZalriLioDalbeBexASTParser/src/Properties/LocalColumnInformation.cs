@@ -242,7 +242,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
         /// A snapshot of the names taken when created; later adds or removes are not shown in it,
         /// but Contains checks the live dictionary with the current case rule.
         /// </summary>
-        private sealed class KeyCollection : ReadOnlyCollection<string>
+        private sealed class KeyCollection : ReadOnlyCollection<string>, ICollection<string>
         {
             private readonly LocalColumnInformation m_Parent;
 
@@ -266,12 +266,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Properties
         #endregion
 
         /// <summary>
-        /// The non-generic enumerator yields the internal key wrapper pairs, not string-keyed
-        /// pairs.
+        /// The non-generic enumerator yields the same string-keyed pairs as the generic one.
         /// </summary>
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return m_DataStore.GetEnumerator();
+            return GetEnumerator();
         }
     }
 }
