@@ -206,19 +206,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             return ret;
         }
         /// <summary>
-        /// Database and server are hashed even though equality treats empty as a wildcard, so
-        /// "dbo.T" and "Db1.dbo.T" compare equal yet usually hash differently; hash-based lookups
-        /// can miss such matches.
+        /// Database, server, type and case sensitivity are not hashed, because equality treats an
+        /// empty database or server as a wildcard, accepts overlapping type flags or None, and
+        /// falls back to the insensitive path when either side is insensitive.
         /// </summary>
         public static int GetHashCode(ISqlObject obj)
         {
             int ret;
             if (obj.CaseSensitive)
             {
-                ret = obj.Object.GetHashCode();
-                ret ^= obj.Schema.GetHashCode();
-                if (null != obj.Database) ret ^= obj.Database.GetHashCode();
-                if (null != obj.Server) ret ^= obj.Server.GetHashCode();
+                // Lowered as well, since a sensitive object can equal an insensitive one.
+                ret = obj.Object.ToLower(obj.Culture).GetHashCode();
+                ret ^= obj.Schema.ToLower(obj.Culture).GetHashCode();
             }
             else
             {
@@ -226,15 +225,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
                 var culture = obj.Culture;
                 ret = obj.Object.ToLower(culture).GetHashCode();
                 ret ^= obj.Schema.ToLower(culture).GetHashCode();
-                if (null != obj.Database) ret ^= obj.Database.ToLower(culture).GetHashCode();
-                if (null != obj.Server) ret ^= obj.Server.ToLower(culture).GetHashCode();
             }
-            // Type is hashed exactly although equality accepts overlapping flags or None, so
-            // objects that compare equal can hash differently.
-            ret ^= obj.Type.GetHashCode();
-            // Mixing in CaseSensitive keeps a sensitive and an insensitive object with the same
-            // names in separate buckets.
-            ret ^= obj.CaseSensitive.GetHashCode();//This is our key difference
             return ret;
         }
 
@@ -245,7 +236,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 
         public bool Equals(ISqlObject obj)
         {
-            return BasicCompare(this, obj);
+            return !(obj is BuiltInDataTypeObject) && BasicCompare(this, obj);
         }
 
         public override int GetHashCode()
@@ -314,9 +305,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 
         public override int GetHashCode()
         {
-            // The hash uses the name's spelling, not the built-in type, so two equal built-in
-            // types spelled differently can hash differently.
-            return BasicSqlObject.GetHashCode(this);
+            // The hash uses the built-in type, not the name's spelling, matching equality.
+            return m_Name.BuiltInType.GetHashCode();
         }
     }
 }
