@@ -85,8 +85,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
             {
                 // ExitRecursion is called only on this path, because a refused EnterRecursion did
                 // not increment the counter.
-                columns = resolver.ColumnsInObject(obj);
-                ExitRecursion();
+                try
+                {
+                    columns = resolver.ColumnsInObject(obj);
+                }
+                finally
+                {
+                    ExitRecursion();
+                }
             }
             else
             {
