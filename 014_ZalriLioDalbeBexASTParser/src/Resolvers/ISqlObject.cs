@@ -87,7 +87,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
 		Statistics					=                    34359738368, // 1 LSHIFT 35
 		XmlIndex					=                   274877906944, // 1 LSHIFT 38
 		SpatialIndex				=                  8796093022208, // 1L << 43
-        SelectiveXmlIndex           =                        16384, // 1L << 14
+        SelectiveXmlIndex           =                  2251799813685248, // 1L << 51
 		/// <summary>
 		/// Also a fixed literal; a member added later is not included unless this number is
 		/// changed.
