@@ -1041,9 +1041,13 @@ namespace ZalriLio.DalbeBex.ASTParser
 			{
 				createSpatialIndexStatement_AST = currentAST.root;
 				// In objects-only mode the method returns before the tree is built and before
-				// returnAST is set. returnAST was cleared on entry, so the caller gets null for
-				// this statement.
-				if (m_ObjectsOnly) return;
+				// returnAST is set. returnAST is cleared just before returning, so the caller gets
+				// null for this statement.
+				if (m_ObjectsOnly)
+				{
+					returnAST = null;
+					return;
+				}
 
 				AST spatialUsingPart;
 				if (uSING6_AST != null)
