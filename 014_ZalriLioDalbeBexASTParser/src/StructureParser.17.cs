@@ -724,9 +724,6 @@ namespace ZalriLio.DalbeBex.ASTParser
 				tmp48_AST = astFactory.create(LT(1));
 				astFactory.addASTChild(ref currentAST, tmp48_AST);
 				match(KEY_PATH);
-				antlr.collections.AST tmp50_AST = null;
-				tmp50_AST = astFactory.create(LT(1));
-				astFactory.addASTChild(ref currentAST, tmp50_AST);
 				match(EQUALS);
 				stringLiteral();
 				if ( 0 == inputState.guessing )
