@@ -977,10 +977,10 @@ _loop59_breakloop:							;
 					}
 				case HexLiteral:
 					{
-						// A hex literal is matched, but its node is never stored.
-						// variableOrHexLiteralAST stays null, and the context subtree then holds
-						// only the keyword.
-						astFactory.create(LT(1));
+						// A hex literal is matched and its node is stored in
+						// variableOrHexLiteralAST, so the context subtree holds the keyword
+						// and the literal.
+						variableOrHexLiteralAST = astFactory.create(LT(1));
 						match(HexLiteral);
 						break;
 					}
