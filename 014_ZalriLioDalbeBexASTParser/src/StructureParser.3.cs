@@ -1776,12 +1776,11 @@ namespace ZalriLio.DalbeBex.ASTParser
 			tokenSet_296_ = new BitSet(mk_tokenSet_296_());
 			tokenSet_297_ = new BitSet(mk_tokenSet_297_());
 			// The built-in type names are matched without regard to case, because T-SQL accepts
-			// int, INT and Int alike. The comparer follows the current culture. As a result, the
-			// outcome of a lookup can depend on the culture of the thread doing the lookup; under
-			// a Turkish culture, for instance, a lowercase i does not match an uppercase I. Only
+			// int, INT and Int alike. The comparer is ordinal and ignores case, so the outcome of
+			// a lookup does not depend on the culture of the thread doing the lookup. Only
 			// bare type names are stored, with no length, precision or scale.
 			s_BuiltInDatatypes = new System.Collections.Generic.HashSet<string>
-				(System.StringComparer.CurrentCultureIgnoreCase);
+				(System.StringComparer.OrdinalIgnoreCase);
 			// HashSet.Add returns false for a name that is already present and does not throw.
 			// Repeating an entry, or adding it again in a different case, leaves the set
 			// unchanged.
@@ -1826,12 +1825,12 @@ namespace ZalriLio.DalbeBex.ASTParser
 			// them, and a lookup for them does not match DATETIME.
 			s_BuiltInDatatypes.Add("DATETIME2");
 			s_BuiltInDatatypes.Add("DATETIMEOFFSET");
-			// This set uses the same culture-dependent, case-insensitive comparer as the type
-			// names, with the same effect on the culture of the calling thread. It is a separate
+			// This set uses the same ordinal, case-insensitive comparer as the type
+			// names, independent of the culture of the calling thread. It is a separate
 			// set from s_BuiltInDatatypes, so a name may appear in both. CHAR and NCHAR are listed
 			// as types above and as functions here.
 			s_FunctionNames = new System.Collections.Generic.HashSet<string>
-				(System.StringComparer.CurrentCultureIgnoreCase);
+				(System.StringComparer.OrdinalIgnoreCase);
 			s_FunctionNames.Add("");
 			// Each entry is a bare function name with no schema prefix and no parentheses. A
 			// lookup only matches when the caller passes the name alone.
