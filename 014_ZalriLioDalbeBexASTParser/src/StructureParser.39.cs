@@ -1402,10 +1402,9 @@ namespace ZalriLio.DalbeBex.ASTParser
                 // te3_AST is set only after a direction and te_AST only without one, so exactly
                 // one is non-null.
                 IAST trimedExpression = te3_AST ?? te_AST;
-                // Direction with FROM makes a 7-child node; FROM alone makes 6 children. A
-                // direction without FROM also falls to the simple 4-child form, which drops
-                // te2_AST.
-                if (te2_AST != null && fre_AST != null)
+                // A direction makes a 7-child node (make skips the FROM parts when they are
+                // null); FROM alone makes 6 children.
+                if (te2_AST != null)
                 {
                     trimFunction_AST =
                         (IAST)
