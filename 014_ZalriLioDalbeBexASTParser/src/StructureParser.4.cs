@@ -689,9 +689,10 @@ namespace ZalriLio.DalbeBex.ASTParser
             
             IList<AST> skipped = new List<AST>();
 			skipped.Add(null); // Gets filled in later with an error node
-			// The current token is recorded as skipped but not consumed. If it is already a stop
-			// token, it is reported and then parsed again.
-			skipped.Add(astFactory.create(LT(1))); // Capture one token because it might be a problem
+			// A current stop token is recorded as skipped but not consumed, so it is reported and
+			// then parsed again.
+			if (IsStatementStartKeyword(LA(1)) || IsSelectPartKeyword(LA(1)) || IsJoinPartKeyword(LA(1)) || (LA(1) == ON) || (LA(1) == COMMA))
+				skipped.Add(astFactory.create(LT(1))); // Capture one token because it might be a problem
 			// No EOF check here; EOF ends the loop only because IsStatementStartKeyword accepts
 			// it.
 			while (!IsStatementStartKeyword(LA(1)) && !IsSelectPartKeyword(LA(1)) && !IsJoinPartKeyword(LA(1)) && (LA(1) != ON) && (LA(1) != COMMA))
