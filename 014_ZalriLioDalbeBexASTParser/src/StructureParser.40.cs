@@ -480,7 +480,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 				
 				// if there was no clause, there is no need to construct this node
 				if (overId_AST != null)
-				overClause_AST = (antlr.collections.AST)astFactory.make( (antlr.collections.AST)astFactory.create(OverClause,"OverClause"));
+				overClause_AST = (antlr.collections.AST)astFactory.make( (antlr.collections.AST)astFactory.create(OverClause,"OverClause"), overId_AST);
 				else
 				{
 					// in objects-only mode - don't construct this node
