@@ -842,7 +842,10 @@ namespace ZalriLio.DalbeBex.ASTParser
                         objectName();
                         if (inputState.guessing == 0)
                         {
-                            intablesColumnComma_AST = returnAST;
+                            intablesColumnComma_AST = (antlr.collections.AST)astFactory.make((new ASTArray(3))
+                                .add(null)
+                                .add(intablesColumnComma_AST)
+                                .add(returnAST));
                         }
                     }
                     match(RPAREN);
@@ -863,7 +866,10 @@ namespace ZalriLio.DalbeBex.ASTParser
                         expression();
                         if (inputState.guessing == 0)
                         {
-                            intablesValuesComma_AST = returnAST;
+                            intablesValuesComma_AST = (antlr.collections.AST)astFactory.make((new ASTArray(3))
+                                .add(null)
+                                .add(intablesValuesComma_AST)
+                                .add(returnAST));
                         }
                     }
                     match(RPAREN);
