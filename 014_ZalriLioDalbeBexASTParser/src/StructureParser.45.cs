@@ -907,6 +907,34 @@ namespace ZalriLio.DalbeBex.ASTParser
 		{
 			astFactory.addASTChild(ref currentAST, returnAST);
 		}
+		switch ( LA(1) )
+		{
+		case ASC:
+			{
+				antlr.collections.AST tmp144_AST = null;
+				tmp144_AST = astFactory.create(LT(1));
+				astFactory.addASTChild(ref currentAST, tmp144_AST);
+				match(ASC);
+				break;
+			}
+		case DESC:
+			{
+				antlr.collections.AST tmp147_AST = null;
+				tmp147_AST = astFactory.create(LT(1));
+				astFactory.addASTChild(ref currentAST, tmp147_AST);
+				match(DESC);
+				break;
+			}
+		case COMMA:
+		case RPAREN:
+			{
+				break;
+			}
+		default:
+			{
+				throw new antlr.NoViableAltException(LT(1), getFilename());
+			}
+		}
 		{
 			for (;;)
 			{
@@ -918,8 +946,7 @@ namespace ZalriLio.DalbeBex.ASTParser
 					{
 						astFactory.addASTChild(ref currentAST, returnAST);
 					}
-					// ASC or DESC is accepted only after the second and later columns. The first
-					// column is read without this check.
+					// ASC or DESC is accepted after every column, the first one included.
 					switch ( LA(1) )
 					{
 					case ASC:
