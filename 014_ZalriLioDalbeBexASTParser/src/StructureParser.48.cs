@@ -802,9 +802,12 @@ namespace ZalriLio.DalbeBex.ASTParser
 
 			switch (LA(1))
 			{
-				// SELECT is matched but adds no node, so an entry made only of SELECT contributes
-				// a null child.
+				// SELECT is matched and added as a node, like the other statement classes.
 				case SELECT:
+					AST tmp57_AST = null;
+					tmp57_AST = (AST) astFactory.create(LT(1));
+					astFactory.addASTChild(ref currentAST, tmp57_AST);
+
 					match(SELECT);
 					setSessionOffsetsInformation_AST = (AST) currentAST.root;
 					break;
