@@ -542,13 +542,14 @@ internal partial class StructureParser : LLkParser, IStructureParser
 				}
 			}
 			else if (LA(1) == MERGE) {
-				AST merge_AST = astFactory.create(LT(1));
+				IToken merge = LT(1);
+				AST merge_AST = astFactory.create(merge);
 				astFactory.addASTChild(ref currentAST, merge_AST);
 				match(MERGE);
-				// MERGE is a keyword but is accepted as a name part; LT(0) is the token just
-				// matched, so its text becomes the part.
+				// MERGE is a keyword but is accepted as a name part; the matched token supplies
+				// its text as the part.
 				if (inputState.guessing == 0)
-					ObjName(LT(0).getText());
+					ObjName(merge.getText());
 			}
 			else {
 				throw new NoViableAltException(LT(1), getFilename());
@@ -594,11 +595,12 @@ internal partial class StructureParser : LLkParser, IStructureParser
 					}
 				}
 				else if (LA(1) == MERGE) {
-					AST merge_AST = astFactory.create(LT(1));
+					IToken merge = LT(1);
+					AST merge_AST = astFactory.create(merge);
 					astFactory.addASTChild(ref currentAST, merge_AST);
 					match(MERGE);
 					if (inputState.guessing == 0)
-						ObjName(LT(0).getText());
+						ObjName(merge.getText());
 				}
 				else {
 					throw new NoViableAltException(LT(1), getFilename());
