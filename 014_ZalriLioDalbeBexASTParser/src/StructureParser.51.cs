@@ -1193,12 +1193,21 @@ namespace ZalriLio.DalbeBex.ASTParser
 				{
 					astFactory.addASTChild(ref currentAST, returnAST);
 				}
-				// Only READ is consumed and added to the tree here. COMMITTED and REPEATABLE are
-				// accepted as the next token but left unconsumed by this method.
+				// An optional second word, COMMITTED or READ, is consumed and added to the tree
+				// here. REPEATABLE, a comma or a closing parenthesis is left unconsumed.
 				switch ( LA(1) )
 				{
 				case COMMITTED:
+				{
+					antlr.collections.AST tmp397_AST = null;
+					tmp397_AST = (antlr.collections.AST)astFactory.create(LT(1));
+					astFactory.addASTChild(ref currentAST, tmp397_AST);
+					match(COMMITTED);
+					break;
+				}
 				case REPEATABLE:
+				case COMMA:
+				case RPAREN:
 				{
 					break;
 				}
