@@ -1552,6 +1552,7 @@ namespace ZalriLio.DalbeBex.ASTParser
         static readonly System.Collections.Generic.ICollection<string> s_BuiltInDatatypes = new HashSet<string>(new string[] {
                    "bit","tinyint","smallint","int","bigint","decimal","numeric","money","smallmoney",
                    "float","real","datetime","smalldatetime","datetime2",
+                   "date","time","datetimeoffset",
                    "timestamp","rowversion","vector",
                    "uniqueidentifier","char","varchar","nchar","nvarchar",
                    "binary","varbinary","image","text","ntext","xml","geometry","geography",
