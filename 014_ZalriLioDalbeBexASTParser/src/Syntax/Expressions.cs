@@ -169,7 +169,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
             while (child != null)
             {
                 if (child.Type != 99)
-                    return this;
+                    return result ?? this;
 
                 child = child.getNextSibling();
             }
