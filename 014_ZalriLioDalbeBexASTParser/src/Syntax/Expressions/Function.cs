@@ -117,8 +117,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
 		{
 			get
 			{
-				antlr.collections.AST fc = FirstChild;
-				return fc != null && fc.Type == SQLTokenTypes.Star;
+				antlr.collections.AST args = FirstChild == null ? null : FirstChild.NextSibling;
+				antlr.collections.AST fc = args == null ? null : args.FirstChild;
+				// The parser gives a star argument, as in COUNT(*), as an Everything node.
+				return fc != null && (fc.Type == SQLTokenTypes.Star || fc.Type == StructureParserTokenTypes.Everything);
 			}
 		}
 
