@@ -31,7 +31,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
             {
                 // Reads OVERARGS, then the sibling after its LIST, then that sibling's first
                 // child. Null means there is no null clause.
-                var node = (Element)this.getFirstChild().getNextSibling().getFirstChild().getNextSibling()?.getFirstChild();
+                var node = (Element)this.getFirstChild().getNextSibling().getFirstChild()?.getNextSibling()?.getFirstChild();
                 if (node == null)
                 {
                     return null;
@@ -97,7 +97,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Expressions
                     }
 
                     // The list may not end with a check expression; it must end on a property.
-                    if (lastChild != null && lastChild.Type == CHECK_EXPRESSION)
+                    if (lastChild != null && lastChild.Type != PROPERTY)
                     {
                         return this;
                     }
