@@ -15,7 +15,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         {
             // The local names are shifted by one from the content they check: "newObject" holds
             // the parameters, "parameters" the RETURNS part, "returnType" the EXTERNAL part, and
-            // "externalName" is the fifth child. That fifth child is never type-checked.
+            // "externalName" is the fifth child, which must be absent.
             antlr.collections.AST failingElement = base.CheckStructure();
             if (failingElement != null)
                 return failingElement;
@@ -39,10 +39,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             if (returnType == null)
                 return this;
             externalName = returnType.getNextSibling();
-            if (externalName == null)
-                return this;
-
-            if (externalName.getNextSibling() != null)
+            if (externalName != null)
                 return this;
 
             if (create.Type != CreatePartType)
