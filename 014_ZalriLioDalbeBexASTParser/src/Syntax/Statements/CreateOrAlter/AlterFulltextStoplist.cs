@@ -22,9 +22,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
                     if (language.Type != 751)
                         return this;
-                    // The language node must be the third and last child; this also dereferences
-                    // its sibling, relying on the catch block.
-                    if (language.getNextSibling().getNextSibling() != null)
+                    // The language node must be the third and last child.
+                    if (language.getNextSibling() != null)
                         return this;
                     if (this.AlterationType == FulltextStoplistAlterationType.Unknown)
                         return this;
@@ -55,9 +54,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             }
             catch (System.NullReferenceException) { return this; }
             catch (System.InvalidCastException) { return this; }
-            // Returns null on success even when the base check failed, so a base failure is not
-            // passed on from this method.
-            return null;
+            // Returns null on success, or the failing node from the base check.
+            return result;
         }
  
         /// <summary>
