@@ -335,7 +335,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
         {
             get
             {
-                return getFirstChild().getNextSibling().getNextSibling().getNextSibling();
+                return (Element) getFirstChild().getNextSibling().getNextSibling().getNextSibling();
             }
         }
     }
