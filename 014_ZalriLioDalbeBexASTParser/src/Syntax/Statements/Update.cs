@@ -168,11 +168,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
         }
 
         /// <summary>
-        /// Throws when there is no WHERE condition, because WherePart is then null.
+        /// Returns null when there is no WHERE condition, because WherePart is then null.
         /// </summary>
         public Element OptionPart
         {
-            get { return WherePart.getNextSibling(); }
+            get { return WherePart?.getNextSibling(); }
         }
 
         ///<summary>
@@ -184,7 +184,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
         {
             get
             {
-                return UpdateWhat != null ? ((Name)UpdateWhat).ToTableQuotedString() : null;
+                return UpdateWhat != null ? ((Name)(UpdateWhat is TableAlias ? UpdateWhat.getFirstChild() : UpdateWhat)).ToTableQuotedString() : null;
             }
         }
     }
