@@ -130,11 +130,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                     case ConstraintType.ForeignKey:
 						if (ForeignTable == null)
 							return this;
-						// The ON DELETE action is rejected when it is not specified or when it
+						// The ON DELETE action is rejected when it is not recognised or when it
 						// appears more than once.
-						if (ForeignOnDelete == FkAction.NotSpecified || ForeignOnDelete == FkAction.Ambiguous)
+						if (ForeignOnDelete == FkAction.Unknown || ForeignOnDelete == FkAction.Ambiguous)
 							return this;
-						if (ForeignOnUpdate == FkAction.NotSpecified || ForeignOnUpdate == FkAction.Ambiguous)
+						if (ForeignOnUpdate == FkAction.Unknown || ForeignOnUpdate == FkAction.Ambiguous)
 							return this;
 						break;
                     case ConstraintType.PrimaryKey:
@@ -168,7 +168,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 								seed = seed.getFirstChild();
 							if (seed == null || !(seed is Constant))
 								return this;
-							AST increment = seed.getNextSibling();
+							AST increment = seedAndIncrement.getFirstChild().getNextSibling();
 							if (increment != null)
 							{
 								if (increment.getNextSibling() != null)
