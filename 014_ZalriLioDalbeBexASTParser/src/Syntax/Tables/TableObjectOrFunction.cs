@@ -126,11 +126,15 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 			parameters.Type = ZalriLioTSqlParser.K_EXPLIST;
 			func.addChild(parameters);
 
-			// Throws when TableHints has no first child; this path is reached only through
-			// CheckStructure.
-			foreach (Element hint in TableHints.getFirstChild().GetChildren())
+			// When TableHints has no first child the function gets no arguments; this path is
+			// reached only through CheckStructure.
+			Element hintList = TableHints.getFirstChild();
+			if (hintList != null)
 			{
-				parameters.addChild(RewriteHintAsExpression(hint));
+				foreach (Element hint in hintList.GetChildren())
+				{
+					parameters.addChild(RewriteHintAsExpression(hint));
+				}
 			}
 			return func;
 		}
