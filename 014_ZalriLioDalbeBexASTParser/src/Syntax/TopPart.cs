@@ -19,9 +19,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 		{
 			AST exceptions = base.CheckStructure();
             AST child = this.getFirstChild();
-			// With a value present, the second child must be PERCENT; a lone value with no sibling
-			// throws NullReferenceException instead of being flagged.
-			if (exceptions == null && child != null && child.getNextSibling().Type != TSQLTokenTypes.PERCENT)
+			// With a value present, a second child must be PERCENT; a lone value, as in TOP 10,
+			// passes.
+			if (exceptions == null && child != null && child.getNextSibling() != null && child.getNextSibling().Type != TSQLTokenTypes.PERCENT)
 			{
 				return this;
 			}
