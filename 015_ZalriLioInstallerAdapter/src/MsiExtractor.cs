@@ -120,8 +120,8 @@ namespace ZalriLio.Installer.Adapter
             // Because msipath is already rooted, the combine yields just the package path with an
             // .mst extension.
             var mstpath = Path.Combine(Path.GetDirectoryName(msipath)!, Path.ChangeExtension(msipath, "mst"));
-            // options must not be null here, even though Install lets it default to null.
-            var installDir = options.InstallPath.Path;
+            // options may be null here, since Install lets it default to null; no install directory is passed then.
+            var installDir = options?.InstallPath.Path;
 
             s_Log.InfoFormat("Generating '{0}' from '{1}' installDir = '{2}'", mstpath, msipath, installDir);
             MST.Generate(mstpath, msipath, installDir, msiParameters);
