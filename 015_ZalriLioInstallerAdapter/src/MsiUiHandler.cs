@@ -110,18 +110,21 @@ namespace ZalriLio.Installer.Adapter
                     case MSIInstaller.MsiInstallMessage.NONE:
                         return (int) MSIInstaller.MsiInstallStatus.Ok;
                     case MSIInstaller.MsiInstallMessage.ACTIONSTART:
-                        // Completed ticks advance once per action start by the per-action amount
-                        // set in the "1" case above.
-                        if (m_TicksPerActionData > 0)
-                        {
-                            m_ProgressReporter.IncrementCompletedTicks(m_TicksPerActionData);
-                        }
-                        return (int) MSIInstaller.MsiInstallStatus.Ok;
-                    case MSIInstaller.MsiInstallMessage.ACTIONDATA:
+                        // A new action starts without per-action-data ticks until the "1" case
+                        // above enables them again.
+                        m_TicksPerActionData = 0;
                         var actionData = GetUserReadableStringOrDefault(message);
                         if (!String.IsNullOrEmpty(actionData))
                         {
                             m_ProgressReporter.ReportCaption(actionData);
+                        }
+                        return (int) MSIInstaller.MsiInstallStatus.Ok;
+                    case MSIInstaller.MsiInstallMessage.ACTIONDATA:
+                        // Completed ticks advance once per action data message by the per-action
+                        // amount set in the "1" case above.
+                        if (m_TicksPerActionData > 0)
+                        {
+                            m_ProgressReporter.IncrementCompletedTicks(m_TicksPerActionData);
                         }
                         return (int) MSIInstaller.MsiInstallStatus.Ok;
                     case MSIInstaller.MsiInstallMessage.PROGRESSSINITIALIZE:
