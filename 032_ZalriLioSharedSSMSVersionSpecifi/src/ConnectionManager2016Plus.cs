@@ -206,13 +206,13 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
 
         public bool GetConnectionFromUser(IWin32Window parent, out IConnectionProperties connProperties, string server, string database)
         {
-            // The database argument is never used; only the server name is placed into the dialog.
             var dlg = new ConnectionDialog();
             var sqlServerType = new SqlServerType();
             dlg.AddServer(sqlServerType);
 
             // Horrible hack to avoid dealing with the op_Implicit weirdness of UIConnectionInfo -> IConnectionInfoWithConnection
             var ci = new UIConnectionInfo { ServerName = server, ServerType = SqlServerType.ServerType }; // ConnectionDialog will not populate its connection info with the one you give it before calling DoOneTimeInitialization
+            ci.AdvancedOptions["DATABASE"] = database;
 
             dlg.Shown += (sender, args) =>
             {

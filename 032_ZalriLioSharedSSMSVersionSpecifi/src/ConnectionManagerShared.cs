@@ -254,6 +254,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
 
             // Horrible hack to avoid dealing with the op_Implicit weirdness of UIConnectionInfo -> IConnectionInfoWithConnection
             var ci = new UIConnectionInfo { ServerName = server, ServerType = SqlServerType.ServerType }; // ConnectionDialog will not populate its connection info with the one you give it before calling DoOneTimeInitialization
+            ci.AdvancedOptions[c_Database] = database;
 
             // The dialog ignores the connection info given to it until one-time initialization
             // runs, so both the private field and the private method are reached by reflection
