@@ -101,7 +101,15 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                     int lineLength;
                     this.m_TextBuffer.GetLengthOfLine(linecount, out lineLength);
                     var replacedspan = new TextSpan[1];
-                    this.m_TextBuffer.ReplaceLines(0, 0, linecount, lineLength, System.Runtime.InteropServices.Marshal.StringToBSTR(""), 0, replacedspan);
+                    var emptyText = System.Runtime.InteropServices.Marshal.StringToBSTR("");
+                    try
+                    {
+                        this.m_TextBuffer.ReplaceLines(0, 0, linecount, lineLength, emptyText, 0, replacedspan);
+                    }
+                    finally
+                    {
+                        System.Runtime.InteropServices.Marshal.FreeBSTR(emptyText);
+                    }
                 }
                 finally
                 {
