@@ -34,9 +34,9 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                         pfHasSavedWinPos, out windowFrame),
                     "Unable to create tool window");
 
-            // The shell reports through this one-element array whether a saved layout position
-            // exists for this tool window's guid.
-            hasSavedPosition = pfHasSavedWinPos[0] != 0;
+            // The shell writes a nonzero value into this one-element array when it places the
+            // window at its default position, i.e. no saved layout position was restored.
+            hasSavedPosition = pfHasSavedWinPos[0] == 0;
             return windowFrame;
         }
     }
