@@ -513,15 +513,15 @@ namespace ZalriLio.DalbeBex.ASTParser{
 			}
 			else if ((LA(1)==MERGE))
 			{
+				antlr.IToken merge = LT(1);
 				antlr.collections.AST tmp479_AST = null;
-				tmp479_AST = astFactory.create(LT(1));
+				tmp479_AST = astFactory.create(merge);
 				astFactory.addASTChild(ref currentAST, tmp479_AST);
 				match(MERGE);
 				if ( 0 == inputState.guessing )
 				{
-					// LT(0) is the MERGE token that match has just consumed, so its text is
-					// recorded as the name part.
-					ObjName(LT(0).getText());
+					// The MERGE token that match has just consumed gives the name part.
+					ObjName(merge.getText());
 				}
 			}
 			else
@@ -602,13 +602,14 @@ namespace ZalriLio.DalbeBex.ASTParser{
 					}
 					else if ((LA(1)==MERGE))
 					{
+						antlr.IToken merge = LT(1);
 						antlr.collections.AST tmp483_AST = null;
-						tmp483_AST = astFactory.create(LT(1));
+						tmp483_AST = astFactory.create(merge);
 						astFactory.addASTChild(ref currentAST, tmp483_AST);
 						match(MERGE);
 						if ( 0 == inputState.guessing )
 						{
-							ObjName(LT(0).getText());
+							ObjName(merge.getText());
 						}
 					}
 					else
@@ -1429,13 +1430,14 @@ namespace ZalriLio.DalbeBex.ASTParser{
 		}
 		else if ((LA(1)==MERGE))
 		{
+			antlr.IToken merge = LT(1);
 			antlr.collections.AST tmp566_AST = null;
-			tmp566_AST = astFactory.create(LT(1));
+			tmp566_AST = astFactory.create(merge);
 			astFactory.addASTChild(ref currentAST, tmp566_AST);
 			match(MERGE);
 			if ( 0 == inputState.guessing )
 			{
-				ObjName(LT(0).getText());
+				ObjName(merge.getText());
 			}
 		}
 		else
@@ -1514,13 +1516,14 @@ namespace ZalriLio.DalbeBex.ASTParser{
 				}
 				else if ((LA(1)==MERGE))
 				{
+					antlr.IToken merge = LT(1);
 					antlr.collections.AST tmp570_AST = null;
-					tmp570_AST = astFactory.create(LT(1));
+					tmp570_AST = astFactory.create(merge);
 					astFactory.addASTChild(ref currentAST, tmp570_AST);
 					match(MERGE);
 					if ( 0 == inputState.guessing )
 					{
-						ObjName(LT(0).getText());
+						ObjName(merge.getText());
 					}
 				}
 				else
