@@ -77,7 +77,7 @@ namespace ZalriLio.BackupReader.MTFReader.SQL2008AndLater
 
                         byte prec = reader.GetByte(7);
                         byte scale = reader.GetByte(8);
-                        int collationid = reader.GetInt32(9);
+                        int collationid = reader.IsDBNull(9) ? defaultCollationID : reader.GetInt32(9);
                         byte[] defaultValue = (!reader.IsDBNull(10)) ? (byte[])reader.GetValue(10) : null;
 
                         // Only the low 16 bits carry the signed in-row offset; 0xFFFF becomes -1
