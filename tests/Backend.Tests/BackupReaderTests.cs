@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
 using Xunit;
 using ZalriLio.BackupReader;
+using ZalriLio.BackupReader.MTFReader;
+using ZalriLio.Shared.SQL.BackupReaderInterfaces;
 
 namespace Backend.Tests
 {
@@ -76,6 +82,107 @@ namespace Backend.Tests
             BitConverter.GetBytes(12 * 3600 * 300).CopyTo(datetime, 2);
             BitConverter.GetBytes(36524).CopyTo(datetime, 6);
             Assert.Equal(new DateTime(2000, 1, 1, 12, 0, 0), new SqlVariant(datetime, 0, 0).NativeObject);
+        }
+
+        [Fact]
+        public void ATapeHeaderTakesItsStripeInformationFromTheRaidStream()
+        {
+            // TAPE block whose streams are RAID (a stripe of 2, this is number 1), another stream
+            // and the SPAD that ends it, then an SSET block.
+            var tape = new byte[576];
+            Encoding.ASCII.GetBytes("TAPE").CopyTo(tape, 0);
+            BitConverter.GetBytes((ushort)96).CopyTo(tape, 8);
+            BitConverter.GetBytes((ushort)1).CopyTo(tape, 64);
+            Encoding.ASCII.GetBytes("RAID").CopyTo(tape, 96);
+            BitConverter.GetBytes(32L).CopyTo(tape, 104);
+            BitConverter.GetBytes(1u).CopyTo(tape, 118 + 16);     // RAID type
+            BitConverter.GetBytes((ushort)2).CopyTo(tape, 118 + 20); // device count
+            BitConverter.GetBytes(1u).CopyTo(tape, 118 + 24);     // sequence number
+            Encoding.ASCII.GetBytes("TSMP").CopyTo(tape, 152);
+            Encoding.ASCII.GetBytes("SPAD").CopyTo(tape, 176);
+            Encoding.ASCII.GetBytes("SSET").CopyTo(tape, 200);
+            BitConverter.GetBytes((ushort)120).CopyTo(tape, 208);
+            Encoding.ASCII.GetBytes("SPAD").CopyTo(tape, 320);
+
+            ulong size;
+            var mtf = new ZalriLio.BackupReader.LogRescue.MTF.MTFFile(new MemoryStream(tape), null, out size, false, "stripe1.bak");
+            Assert.NotNull(mtf.LastDatabaseBackup);
+            Assert.Equal(1u, mtf.LastDatabaseBackup.RAIDInformation.m_RaidType);
+            Assert.Equal(2, mtf.LastDatabaseBackup.RAIDInformation.m_DeviceCount);
+        }
+
+        [Fact]
+        public void MergedPartitionsKeepRowsWithEqualKeys()
+        {
+            var partitions = new[] { new List<int> { 1, 3 }, new List<int> { 1, 2 }, new List<int> { 2 } };
+            var merged = new MergedEnumerator<int>(partitions.Select(p => (IEnumerator<int>)p.GetEnumerator()).ToList());
+            var rows = new List<int>();
+            while (merged.MoveNext())
+            {
+                rows.Add(merged.Current);
+            }
+            Assert.Equal(new[] { 1, 1, 2, 2, 3 }, rows);
+        }
+
+        [Fact]
+        public void NullDateAndDatetime2ColumnsReadAsNull()
+        {
+            var schema = new TableSchema(new HobtSchema[0],
+                new ITableColumn[] { new TableColumn(BackupSqlType.sqlDate, "d", 1), new TableColumn(BackupSqlType.sqlDatetime2, "d2", 2) },
+                new Dictionary<int, int>(), 2);
+            var reader = new BackupDataReader(new IRow[] { new NullRow() }, schema, new[] { "*" });
+            Assert.True(reader.Read());
+            Assert.Null(reader.GetSqlDate(0));
+            Assert.Null(reader.GetSqlDateTime2(1));
+        }
+
+        private sealed class NullRow : IRow
+        {
+            public IList<ZalriLio.BackupReader.MTFReader.Value> Values { get; } = new ZalriLio.BackupReader.MTFReader.Value[2];
+        }
+
+        [Fact]
+        public void StoredXmlKeepsInvariantNumbersAndEscapesQuotesInAttributes()
+        {
+            // <a b='x"y'>say "hi" 1.5</a> in SQL Server's stored XML form
+            var xml = new MemoryStream();
+            xml.Write(new byte[] { 0xDF, 0xFF, 0x1, 0xB0, 0x4 }, 0, 5);
+            foreach (string name in new[] { "a", "b" })
+            {
+                xml.WriteByte(0xF0);
+                xml.WriteByte((byte)name.Length);
+                byte[] chars = Encoding.Unicode.GetBytes(name);
+                xml.Write(chars, 0, chars.Length);
+            }
+            xml.Write(new byte[] { 0xEF, 0, 0, 1, 0xEF, 0, 0, 2, 0xF8, 1, 0xF6, 2 }, 0, 12);
+            foreach (string text in new[] { "x\"y", "say \"hi\" " })
+            {
+                xml.WriteByte(0x11);
+                xml.WriteByte((byte)text.Length);
+                byte[] chars = Encoding.Unicode.GetBytes(text);
+                xml.Write(chars, 0, chars.Length);
+                if (text == "x\"y")
+                {
+                    xml.WriteByte(0xF5);
+                }
+            }
+            xml.WriteByte(0x04);
+            xml.Write(BitConverter.GetBytes(1.5), 0, 8);
+            xml.WriteByte(0xF7);
+            xml.Position = 0;
+
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var output = new MemoryStream();
+                ZalriLio.BackupReader.MTFReader.Xml.Parser.Parse(xml, output);
+                Assert.Equal("<a b=\"x&quot;y\">say \"hi\" 1.5</a>", Encoding.Unicode.GetString(output.ToArray()));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
