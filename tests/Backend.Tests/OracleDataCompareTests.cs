@@ -53,10 +53,10 @@ namespace Backend.Tests
             return database;
         }
 
-        private ComparisonSettings Settings(bool primaryKey)
+        private ComparisonSettings Settings(bool primaryKey, string csv = "ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat\r\n")
         {
             var settings = new ComparisonSettings(
-                Folder("source", "EMP.csv", "ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat\r\n", primaryKey),
+                Folder("source", "EMP.csv", csv, primaryKey),
                 Folder("target", "EMP.json", "{ \"header\": [\"ID\", \"NAME\"], \"rows\": [ [\"1\", \"Ann\"], [\"2\", \"Bobby\"], [\"4\", \"Dan\"], ] }", primaryKey));
             settings.SetDefaultMappings();
             settings.SetDefaultComparisonKeys();
@@ -100,6 +100,57 @@ namespace Backend.Tests
             }
         }
 
+        [Theory]
+        [InlineData("ID,NAME\n1,Ann\n2,Bob\n3,Cat\n")]
+        [InlineData("ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat")]
+        public void CsvWithLfEndingsOrNoFinalLineBreakIsReadInFull(string csv)
+        {
+            using (var result = Compare(Settings(primaryKey: true, csv)))
+            {
+                var table = result.TableResults.Single();
+                Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { table.IdenticalRowCount, table.DifferentRowCount, table.SourceOnlyRowCount, table.TargetOnlyRowCount });
+            }
+        }
+
+        [Fact]
+        public void SyncScriptMapsEverySchemaOfTheMapping()
+        {
+            using (var result = Compare(Settings(primaryKey: true)))
+            {
+                var syncSettings = new SynchronizationSettings(result);
+                var planner = new SynchronizationPlanner(syncSettings);
+                planner.Execute();
+                using (var scripter = new OracleSynchronizationScripter(syncSettings, planner.Plan))
+                {
+                    // HR is mapped first; a later pair must not undo its rewrite.
+                    scripter.Execute(new Dictionary<string, string> { { "HR_T", "HR" }, { "SCOTT_T", "SCOTT" } });
+                    var script = string.Join("\n", scripter.Statements);
+                    Assert.Contains("statement := 'INSERT INTO hr_t.emp VALUES (:0, :1)';", script);
+                    Assert.Contains("statement := 'DELETE FROM hr_t.emp WHERE id=:w0';", script);
+                    Assert.DoesNotContain("hr.emp", script);
+                }
+            }
+        }
+
+        [Fact]
+        public void ARefusedComparisonKeepsNoCancelForTheNext()
+        {
+            var settings = Settings(primaryKey: false);
+            var comparer = new DataComparer(settings,
+                new OracleCSVReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "source"))),
+                new EnsembleDataReaderFactory(new DirectoryInfo(Path.Combine(m_Root, "target"))));
+            Assert.Throws<InvalidOperationException>(() => comparer.Compare());
+
+            // Nothing runs now, so this cancel is not recorded; the user then picks a key.
+            comparer.CancelOperation();
+            settings.TableComparisonSettings.Single().ColumnComparisonSettings.First().ComparisonKey = true;
+            using (var result = comparer.Compare())
+            {
+                var table = result.TableResults.Single();
+                Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { table.IdenticalRowCount, table.DifferentRowCount, table.SourceOnlyRowCount, table.TargetOnlyRowCount });
+            }
+        }
+
         [Fact]
         public void TablesWithDataAndNoKeyAreRefused()
         {
@@ -124,6 +175,9 @@ namespace Backend.Tests
                     view.GetRows(1, 2).Select(r => r.ComparisonResultType).ToArray());
                 Assert.True(view.FindValue("Dan", 0, 0, out var row, out var column));
                 Assert.Equal(new[] { 3, 1 }, new[] { row, column });
+                // From NAME on the first row, a later row is searched from its ID: Ann's 1.
+                Assert.True(view.FindValue("1", 0, 1, out row, out column));
+                Assert.Equal(new[] { 2, 0 }, new[] { row, column });
             }
             Assert.Throws<ArgumentOutOfRangeException>(() => new ColumnSortInfo(-1, ColumnSortInfo.SortIdentifier.Both, SortDirection.Ascending));
         }
@@ -191,6 +245,9 @@ namespace Backend.Tests
             Assert.False(File.Exists(Path.Combine(data, "EMP.csv")));
             var json = File.ReadAllText(Path.Combine(data, "EMP.json"));
             Assert.Contains("\"header\": [\"ID\",\"NAME\"]", json);
+            // Strict JSON: rows are comma-separated, with no comma after the last.
+            using (var document = System.Text.Json.JsonDocument.Parse(json))
+                Assert.Equal(3, document.RootElement.GetProperty("rows").GetArrayLength());
             Assert.True(new[] { "Ann", "Bob", "Cat" }.All(json.Contains));
             Assert.DoesNotContain("Dan", json);
         }
