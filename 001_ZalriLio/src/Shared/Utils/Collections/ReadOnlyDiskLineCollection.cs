@@ -56,7 +56,10 @@ namespace ZalriLio.Shared.Utils.Collections
 
         void ICollection<string>.CopyTo(string[] array, int arrayIndex)
         {
-            throw new NotSupportedException();
+            foreach (string line in this)
+            {
+                array[arrayIndex++] = line;
+            }
         }
 
         /// <summary>
