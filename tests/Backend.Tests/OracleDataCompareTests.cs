@@ -96,6 +96,9 @@ namespace Backend.Tests
                     Assert.Contains("statement := 'INSERT INTO hr.emp VALUES (:0, :1)';\r\n  EXECUTE IMMEDIATE statement USING 3, 'Cat';", script);
                     Assert.Contains("statement := 'UPDATE hr.emp SET name=:0 WHERE id=:w0';\r\n  EXECUTE IMMEDIATE statement USING 'Bob', 2;", script);
                     Assert.Contains("statement := 'DELETE FROM hr.emp WHERE id=:w0';\r\n  EXECUTE IMMEDIATE statement USING 4;", script);
+                    // ToList copies through ICollection.CopyTo.
+                    Assert.Equal(scripter.Statements, scripter.Statements.ToList());
+                    Assert.Equal(scripter.Lines, scripter.Lines.ToList());
                 }
             }
         }

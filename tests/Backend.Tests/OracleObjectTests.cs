@@ -25,5 +25,20 @@ namespace Backend.Tests
             Assert.Equal("IDENTIFIER DOT IDENTIFIER LPAREN IDENTIFIER RPAREN SEMICOLON IDENTIFIER", string.Join(" ", types));
             Assert.Equal(2, Lex("g ; ;", SqlLexerOptions.Default).Count(t => t == SqlTokenType.SEMICOLON));
         }
+
+        [Fact]
+        public void SqlStringWritesEachLineBreakOnce()
+        {
+            Assert.Equal("'a'||CHR(13)||CHR(10)||\r\n'b'||CHR(10)||\r\n'c'", "a\r\nb\nc".SqlString());
+        }
+
+        [Fact]
+        public void EmptyParensListKeepsItsParentheses()
+        {
+            var sw = new StringWriter();
+            sw.Append("f");
+            sw.AppendParensList(new string[0]);
+            Assert.Equal("f()", sw.ToString());
+        }
     }
 }

@@ -44,6 +44,19 @@ namespace Backend.Tests.OracleSchema
         }
 
         [Fact]
+        public void BlockInsideAnExceptionHandlerStaysInItsStatement()
+        {
+            var statements = ScriptSplitter.Split(
+                "BEGIN\n  NULL;\nEXCEPTION WHEN OTHERS THEN\n  BEGIN ROLLBACK; END;\n  RAISE;\nEND;\nSELECT 1 FROM dual").ToList();
+
+            Assert.Equal(new[]
+            {
+                "BEGIN\n  NULL;\nEXCEPTION WHEN OTHERS THEN\n  BEGIN ROLLBACK; END;\n  RAISE;\nEND;",
+                "SELECT 1 FROM dual",
+            }, statements.Select(s => s.Text));
+        }
+
+        [Fact]
         public void LexerReadsKeywordsStringsAndSymbols()
         {
             var lexer = new SimpleSqlLexer("select 'it''s', q'[x]' from \"My Tab\"; -- done");

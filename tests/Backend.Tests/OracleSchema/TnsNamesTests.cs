@@ -56,5 +56,13 @@ namespace Backend.Tests.OracleSchema
             var entries = TnsNamesAliasParser.CreateWithFileContent("# OLD = (DESCRIPTION = ())\nNEW = (DESCRIPTION = (ADDRESS = (HOST = h)))\n").GetTnsEntries();
             Assert.Equal(new[] { "NEW" }, entries);
         }
+
+        [Fact]
+        public void EntryWithATrailingCommentIsKept()
+        {
+            var entries = TnsNamesAliasParser.CreateWithFileContent(
+                "ORCL = (DESCRIPTION = (ADDRESS = (HOST = h))) # main database\nXE = (DESCRIPTION = (ADDRESS = (HOST = x)))\n").GetTnsEntries();
+            Assert.Equal(new[] { "ORCL", "XE" }, entries);
+        }
     }
 }
