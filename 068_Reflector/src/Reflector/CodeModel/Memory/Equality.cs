@@ -113,8 +113,8 @@ namespace Reflector.CodeModel.Memory
                 if((typeReference1 != null) && (typeReference2 != null))
                     return UpdateCache(type1, type2, TypeReferenceEquals(typeReference1, typeReference2));
 
-                // For arrays, the element types and the number of dimensions must match. The lower
-                // bounds must be equal, and the upper bounds are compared only one way.
+                // For arrays, the element types and the number of dimensions must match, and so
+                // must the lower and upper bounds.
                 IArrayType arrayType1 = type1 as IArrayType;
                 IArrayType arrayType2 = type2 as IArrayType;
                 if((arrayType1 != null) && (arrayType2 != null))
@@ -130,7 +130,7 @@ namespace Reflector.CodeModel.Memory
                     {
                         if(arrayType1.Dimensions[i].LowerBound != arrayType2.Dimensions[i].LowerBound)
                             return false;
-                        if(arrayType1.Dimensions[i].UpperBound < arrayType2.Dimensions[i].UpperBound)
+                        if(arrayType1.Dimensions[i].UpperBound != arrayType2.Dimensions[i].UpperBound)
                             return false;
                     }
                     // Reaching this line means every dimension passed the checks above.
@@ -179,7 +179,7 @@ namespace Reflector.CodeModel.Memory
                         return false;
                     if(genericParameter1.Name != genericParameter2.Name)
                         return false;
-                    if(!genericParameter1.Owner.Equals(genericParameter1.Owner))
+                    if(!genericParameter1.Owner.Equals(genericParameter2.Owner))
                         return false;
                     return UpdateCache(type1, type2, true);
                 }
@@ -303,14 +303,18 @@ namespace Reflector.CodeModel.Memory
                     return false;
 
                 // A module owner is turned into its assembly, so a type owned by a module and the
-                // same type owned by its assembly compare equal. This assumes that resolving the
-                // module does not return null.
+                // same type owned by its assembly compare equal. A module that does not resolve
+                // gives no assembly.
                 IAssemblyReference assemblyReference1 = typeReference1.Owner as IAssemblyReference;
                 if (assemblyReference1 == null) 
                 {
                     IModuleReference moduleReference1 = typeReference1.Owner as IModuleReference;
                     if (moduleReference1 != null)
-                        assemblyReference1 = moduleReference1.Resolve().Assembly;
+                    {
+                        IModule module1 = moduleReference1.Resolve();
+                        if (module1 != null)
+                            assemblyReference1 = module1.Assembly;
+                    }
                 }
 
                 IAssemblyReference assemblyReference2 = typeReference2.Owner as IAssemblyReference;
@@ -318,7 +322,11 @@ namespace Reflector.CodeModel.Memory
                 {
                     IModuleReference moduleReference2 = typeReference2.Owner as IModuleReference;
                     if (moduleReference2 != null)
-                        assemblyReference2 = moduleReference2.Resolve().Assembly;
+                    {
+                        IModule module2 = moduleReference2.Resolve();
+                        if (module2 != null)
+                            assemblyReference2 = module2.Assembly;
+                    }
                 }
 
                 if (assemblyReference1 != null && assemblyReference2 != null)
@@ -466,9 +474,9 @@ namespace Reflector.CodeModel.Memory
                     for (int i = 0; i < types.Count; i++)
                     {
                         ITypeDeclaration type = types[i];
-                        // The module search checks name and namespace but not generic argument
-                        // count, unlike the assembly search above.
-                        if (name == type.Name && nameSpace == type.Namespace)
+                        // Like the assembly search above, the module search checks the generic
+                        // argument count.
+                        if (name == type.Name && nameSpace == type.Namespace && count == type.GenericArguments.Count)
                             return type;
                     }
                 }
