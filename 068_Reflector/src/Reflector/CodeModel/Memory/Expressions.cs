@@ -326,7 +326,9 @@ namespace Reflector.CodeModel.Memory
 
 		public override int GetHashCode()
 		{
-			return this.DelegateType.GetHashCode();
+			// Equals does not compare the delegate type, so the hash uses only the parameter
+			// count.
+			return this.Parameters.Count;
 		}
 
 		public override string ToString()
