@@ -32,7 +32,7 @@ public class ArrayCreateExpression : Expression, IArrayCreateExpression, IExpres
 			int minimumIlOffset = -1;
 			
 			
-			foreach (IExpression expression in this.dimensions)
+			foreach (IExpression expression in this.Dimensions)
 			{
 				int ilOffset = expression.StartIlOffset;
 				// Once a candidate with a real offset exists, later dimensions only replace it
