@@ -39,8 +39,11 @@ namespace Reflector.CodeModel.Memory
         }
         public override int GetHashCode()
         {
-            // Hashes the collection object itself, not its items.
-            return this.Expressions.GetHashCode();
+            // Combines the hashes of the contained expressions, in order, matching Equals.
+            int hash = this.Expressions.Count;
+            for (int i = 0; i < this.Expressions.Count; ++i)
+                hash = unchecked(hash * 31 + this.Expressions[i].GetHashCode());
+            return hash;
         }
         public override string ToString()
         {
