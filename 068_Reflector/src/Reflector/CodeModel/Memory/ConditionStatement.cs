@@ -4,7 +4,7 @@ using System.IO;
 namespace Reflector.CodeModel.Memory
 {
     /// <summary>
-    /// Equals expects a non-null Else. ToString skips an else that is null or empty.
+    /// Equals accepts a null Else on either side. ToString skips an else that is null or empty.
     /// </summary>
     public class ConditionStatement : Statement, IConditionStatement
     {
@@ -38,7 +38,7 @@ namespace Reflector.CodeModel.Memory
                     return false;
                 if (!this.Then.Equals(other.Then))
                     return false;
-                if (!this.Else.Equals(other.Else))
+                if (!object.Equals(this.Else, other.Else))
                     return false;
                 return true;
             }
