@@ -104,7 +104,8 @@ namespace Reflector.CodeModel.Memory
         /// </summary>
         public IMethodDeclaration Resolve()
         {            
-            if (this.weakReference == null || !this.weakReference.IsAlive)
+            IMethodDeclaration cachedDeclaration = (this.weakReference == null) ? null : (IMethodDeclaration)this.weakReference.Target;
+            if (cachedDeclaration == null)
             {                
                 IMethodDeclaration genericMethodDeclaration = this.GenericMethod.Resolve();
                 // An unresolvable generic method makes the whole instance unresolvable.
@@ -121,11 +122,11 @@ namespace Reflector.CodeModel.Memory
                 if (declaringTypeReference != null) instanceMethodDeclaration.DeclaringType = declaringTypeReference.Resolve();
 
                 this.weakReference = new WeakReference(instanceMethodDeclaration);
+                cachedDeclaration = instanceMethodDeclaration;
             }
 
-            // Reads the target of the reference just created, which the local variable still keeps
-            // alive.
-            return (IMethodDeclaration)this.weakReference.Target;
+            // Returns the declaration just built, or the one still alive.
+            return cachedDeclaration;
 		}
 
         public override bool Equals(object obj)
