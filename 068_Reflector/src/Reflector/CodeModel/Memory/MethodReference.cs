@@ -25,9 +25,11 @@ namespace Reflector.CodeModel.Memory
         public IMethodDeclaration Resolve()
         {
             // A live cached target skips the search; after collection the search runs again.
-            if (this.weakReference != null && this.weakReference.IsAlive)
+            if (this.weakReference != null)
             {
-                return (IMethodDeclaration)this.weakReference.Target;
+                IMethodDeclaration cached = (IMethodDeclaration)this.weakReference.Target;
+                if (cached != null)
+                    return cached;
             }
 
             ITypeReference childTypeReference = this.DeclaringType as ITypeReference;
