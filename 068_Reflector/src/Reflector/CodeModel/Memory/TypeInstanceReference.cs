@@ -110,7 +110,8 @@ namespace Reflector.CodeModel.Memory
 		{
 			// The built declaration is held weakly, so it is rebuilt after a collection; a null
 			// from the generic type's Resolve is returned without caching.
-			if (this.weakReference == null || !this.weakReference.IsAlive)
+			ITypeDeclaration typeInstance = (this.weakReference == null) ? null : (ITypeDeclaration)this.weakReference.Target;
+			if (typeInstance == null)
 			{
 				ITypeDeclaration type = this.GenericType.Resolve();
 				if (type == null)
@@ -118,16 +119,14 @@ namespace Reflector.CodeModel.Memory
 					return null;
 				}
 
-				ITypeDeclaration typeInstance = new TypeInstanceDeclaration();
+				typeInstance = new TypeInstanceDeclaration();
 				typeInstance.GenericType = type;
 				// The instance declaration gets the same argument entries as this reference, added
 				// when it is built.
 				typeInstance.GenericArguments.AddRange(this.GenericArguments);
 				this.weakReference = new WeakReference(typeInstance);
 			}
-			// Reads Target after the check, so a collection between check and read could yield
-			// null.
-			return (ITypeDeclaration)this.weakReference.Target;
+			return typeInstance;
 		}	
 		
 		public override string ToString()
