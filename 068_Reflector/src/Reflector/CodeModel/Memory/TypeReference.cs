@@ -18,15 +18,16 @@ namespace Reflector.CodeModel.Memory
 		{
 			// Resolved declarations are held weakly and resolved again once collected; a failed
 			// resolution is not cached.
-			if ((this.weakReference == null) || (!this.weakReference.IsAlive))
+			object resolve = (this.weakReference == null) ? null : this.weakReference.Target;
+			if (resolve == null)
 			{
-				object resolve = Equality.ResolveTypeReference(this);
+				resolve = Equality.ResolveTypeReference(this);
 				if (resolve == null)
 					return null;
 
 				this.weakReference = new WeakReference(resolve);
 			}
-			return (ITypeDeclaration)this.weakReference.Target;
+			return (ITypeDeclaration)resolve;
 		}	
 
 		public int Token
