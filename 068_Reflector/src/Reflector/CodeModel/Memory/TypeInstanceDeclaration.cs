@@ -429,9 +429,11 @@ namespace Reflector.CodeModel.Memory
 						instruction.Offset = genericInstruction.Offset;
 						instruction.Code = genericInstruction.Code;
 						object value = genericInstruction.Value;
-						// Only operands that are IType are bound; other operands are kept as they
+						// Type, field and method operands are bound; other operands are kept as they
 						// are.
 						if (value is IType) value = InstantiateType.BindGenericType((IType) value, this.genericType, this.genericMethod);
+						else if (value is IFieldReference) value = InstantiateFieldReference((IFieldReference) value, this.genericType, this.genericMethod);
+						else if (value is IMethodReference) value = InstantiateMethodReference((IMethodReference) value, this.genericType, this.genericMethod);
 						instruction.Value = value;
 						instructions.Add(instruction);
 					}
