@@ -31,16 +31,16 @@ public class AssemblyReference : IAssemblyReference, IComparable
 	{
 		// Requires Context with an Assembly and AssemblyManager, and a Location with a directory
 		// part, which becomes the probe directory.
-		if ((this.weakReference == null) || (!this.weakReference.IsAlive))
+		IAssembly assembly = (this.weakReference == null) ? null : (IAssembly) this.weakReference.Target;
+		if (assembly == null)
 		{
 			IAssemblyManager assemblyManager = Context.Assembly.AssemblyManager;
-			object assembly = assemblyManager.Load(this, Path.GetDirectoryName(Context.Location));
+			assembly = assemblyManager.Load(this, Path.GetDirectoryName(Context.Location));
 			this.weakReference = new WeakReference(assembly);
 		}
 
-		// Can be null if the load returned null or the target is collected between the check and
-		// this read.
-		return (IAssembly) this.weakReference.Target;
+		// Null if the load returned null.
+		return assembly;
 	}
 
 	public IModule Context 
