@@ -13,8 +13,9 @@ namespace Reflector.CodeModel.Memory
 		public IFieldDeclaration Resolve()
 		{
 			// The cached declaration is held weakly, so it is looked up again once collected.
-			if (this.weakReference != null && weakReference.IsAlive)
-				return (IFieldDeclaration) weakReference.Target;
+			IFieldDeclaration cached = (this.weakReference == null) ? null : (IFieldDeclaration) this.weakReference.Target;
+			if (cached != null)
+				return cached;
 
 			// Throws if the declaring type is not an ITypeReference or does not resolve.
 			ITypeDeclaration typeDeclaration = (this.DeclaringType as ITypeReference).Resolve();
