@@ -72,7 +72,8 @@ namespace Reflector.CodeModel.Memory
 		public IPropertyDeclaration Resolve()
 		{
 			// Searches again when nothing is cached or the cached declaration has been collected.
-			if (weakReference == null || !weakReference.IsAlive)
+			IPropertyDeclaration property = (weakReference == null) ? null : (IPropertyDeclaration)weakReference.Target;
+			if (property == null)
 			{
 				// DeclaringType must be an ITypeReference here, otherwise the cast yields null and
 				// the call throws.
@@ -86,14 +87,15 @@ namespace Reflector.CodeModel.Memory
 					// not picked even if the names are equal; the first match wins.
 					if (name == properties[i].Name && this.PropertyType.Equals(properties[i].PropertyType))
 					{
-						this.weakReference = new WeakReference(properties[i]);
+						property = properties[i];
+						this.weakReference = new WeakReference(property);
 						break;
 					}
 				}
 			}
 
 			// Returns null when no property matched.
-			return this.weakReference != null ? (IPropertyDeclaration)this.weakReference.Target : null;
+			return property;
 		}
 
 		#endregion
