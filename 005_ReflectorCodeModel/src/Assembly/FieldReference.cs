@@ -64,8 +64,9 @@ namespace Reflector.CodeModel.Assembly
 
 		public IFieldDeclaration Resolve()
 		{
-			if (weakReference != null && weakReference.IsAlive)
-				return (IFieldDeclaration) weakReference.Target;
+			IFieldDeclaration cached = (weakReference == null) ? null : (IFieldDeclaration) weakReference.Target;
+			if (cached != null)
+				return cached;
 
 			ITypeDeclaration declaringTypeDeclaration = (this.DeclaringType as ITypeReference).Resolve();
 
