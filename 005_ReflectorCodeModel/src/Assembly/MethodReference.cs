@@ -209,9 +209,10 @@ namespace Reflector.CodeModel.Assembly
 		{
 			// The resolved declaration is cached weakly, so it can still be collected; if it has
 			// been, the search runs again.
-			if ((weakReference != null) && (weakReference.IsAlive))
+			IMethodDeclaration cached = (weakReference == null) ? null : (IMethodDeclaration)weakReference.Target;
+			if (cached != null)
 			{
-				return (IMethodDeclaration)weakReference.Target;
+				return cached;
 			}
 
 			ITypeReference typeReference = DeclaringType as ITypeReference;
