@@ -74,14 +74,14 @@ namespace Reflector.CodeModel.Assembly
 				xmlPath = System.Environment.ExpandEnvironmentVariables(xmlPath);
 
 				// When no file sits beside the assembly, look in the subfolder named for the
-				// current culture's two-letter language code.
+				// current UI culture's two-letter language code.
 				if (!File.Exists(xmlPath))
 				{
 					// http://support.microsoft.com/?id=316114
 					xmlPath = Path.Combine(
 						Path.Combine(
 							Path.GetDirectoryName(xmlPath),
-							CultureInfo.CurrentCulture.TwoLetterISOLanguageName),
+							CultureInfo.CurrentUICulture.TwoLetterISOLanguageName),
 						Path.GetFileName(xmlPath));
 				}
 
