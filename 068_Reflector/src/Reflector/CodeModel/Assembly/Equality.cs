@@ -36,10 +36,8 @@ namespace Reflector.CodeModel.Assembly
 				{
 					if (arrayType1.Dimensions[index].LowerBound != arrayType2.Dimensions[index].LowerBound)
 						return false;
-					// Only a smaller upper bound on the first array fails. A larger one still
-					// counts as equal, so this test is not symmetric: swapping the arguments can
-					// change the result.
-					if (arrayType1.Dimensions[index].UpperBound < arrayType2.Dimensions[index].UpperBound)
+					// Upper bounds must match exactly, like the lower bounds.
+					if (arrayType1.Dimensions[index].UpperBound != arrayType2.Dimensions[index].UpperBound)
 						return false;
 				}
 				return true;
@@ -180,14 +178,22 @@ namespace Reflector.CodeModel.Assembly
 				{
 					IModuleReference moduleReference1 = typeReference1.Owner as IModuleReference;
 					if (moduleReference1 != null)
-						assemblyReference1 = moduleReference1.Resolve().Assembly;
+					{
+						IModule module1 = moduleReference1.Resolve();
+						if (module1 != null)
+							assemblyReference1 = module1.Assembly;
+					}
 				}
 				IAssemblyReference assemblyReference2 = typeReference2.Owner as IAssemblyReference;
 				if (assemblyReference2 == null)
 				{
 					IModuleReference moduleReference2 = typeReference2.Owner as IModuleReference;
 					if (moduleReference2 != null)
-						assemblyReference2 = moduleReference2.Resolve().Assembly;
+					{
+						IModule module2 = moduleReference2.Resolve();
+						if (module2 != null)
+							assemblyReference2 = module2.Assembly;
+					}
 				}
 				if ((assemblyReference1 != null) && (assemblyReference2 != null))
 				{
@@ -327,7 +333,7 @@ namespace Reflector.CodeModel.Assembly
 						{
 							ITypeDeclaration type = types[typeIndex];
 							// The arity check keeps, for example, List`1 and a non-generic List
-							// apart. The module path below does not check arity.
+							// apart. The module path below checks arity too.
 							if (name == type.Name && ns == type.Namespace &&
 								 genericCount == type.GenericArguments.Count)
 							{
@@ -346,7 +352,7 @@ namespace Reflector.CodeModel.Assembly
 					for (int typeIndex = 0; typeIndex < types.Count; typeIndex++)
 					{
 						ITypeDeclaration type = types[typeIndex];
-						if (name == type.Name && ns == type.Namespace) return type;
+						if (name == type.Name && ns == type.Namespace && genericCount == type.GenericArguments.Count) return type;
 					}
 				}
 			}
