@@ -135,7 +135,7 @@ namespace Reflector.CodeModel.Assembly
                         else
                         {
                             byte[] sizeBytes = reader.ReadBytes(3);
-                            size = (sizeBytes[2] << 12) | (sizeBytes[1] << 8) | sizeBytes[0];
+                            size = (sizeBytes[2] << 16) | (sizeBytes[1] << 8) | sizeBytes[0];
                         }
                         if (!small && ((sectionFlags & 1) == 0))
                         {
@@ -268,6 +268,10 @@ namespace Reflector.CodeModel.Assembly
                             break;
                         }
                         instruction = this.DecodeInstruction(reader);
+                        if (instruction == null)
+                        {
+                            break;
+                        }
                         list.Add(instruction);
                     }
                     while (instruction.Validate());
