@@ -42,7 +42,7 @@ namespace Reflector.CodeModel.Assembly
                         else
                         {
                             byte[] buffer = reader.ReadBytes(3);
-                            num3 = (buffer[2] << 12) | (buffer[1] << 8);
+                            num3 = (buffer[2] << 16) | (buffer[1] << 8);
                             num3 |= buffer[0];
                             reader.SkipBytes(num3);
                         }
