@@ -395,7 +395,9 @@ namespace Reflector.CodeModel.Assembly {
             
             public void CopyTo(System.Array array, int index) {
                 if ((this.array != null)) {
-                    this.array.CopyTo(array, index);
+                    for (int i = 0; (i < this.array.Length); i = (i + 1)) {
+                        array.SetValue(new MethodReference.ParameterDeclaration(this.array[i]), (index + i));
+                    }
                 }
             }
             
@@ -408,8 +410,8 @@ namespace Reflector.CodeModel.Assembly {
         
         /// <summary>
         /// Count comes from the signature's generic count, but the items are fetched from the
-        /// resolved declaration. The enumerator throws when resolution returns null, whereas the
-        /// indexer returns null in that case.
+        /// resolved declaration. When resolution returns null, the enumerator is empty and the
+        /// indexer returns null.
         /// </summary>
         private class TypeCollection : ITypeCollection, ICollection, IEnumerable {
             private int arity;
@@ -421,7 +423,11 @@ namespace Reflector.CodeModel.Assembly {
             }
             
             public IEnumerator GetEnumerator() {
-                return this.methodReference.Resolve().GenericArguments.GetEnumerator();
+                IMethodDeclaration method = this.methodReference.Resolve();
+                if ((method != null)) {
+                    return method.GenericArguments.GetEnumerator();
+                }
+                return EmptyEnumerator.Empty;
             }
             
             public void Clear() {
