@@ -62,7 +62,7 @@ namespace Reflector.CodeModel.Assembly {
         }
         
         public override string ToString() {
-            return type.ToString();
+            return this.Type.ToString();
         }
     }
 }
