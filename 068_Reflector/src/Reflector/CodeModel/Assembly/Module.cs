@@ -2438,7 +2438,7 @@ namespace Reflector.CodeModel.Assembly
 
             if ((options & ~0x10BF) != 0)
             {
-                int otherOptions = options & ~0x10BC;
+                int otherOptions = options & ~0x10BF;
                 value = AddBitwiseOrExpression(value, ReadLiteralExpression(otherOptions));
             }
 
@@ -4567,7 +4567,7 @@ namespace Reflector.CodeModel.Assembly
             if (index != 0)
             {
                 index--;
-                byte[] value = ByteBlockReader.ReadBytes(this.guidHeap, index >> 4, 16);
+                byte[] value = ByteBlockReader.ReadBytes(this.guidHeap, index << 4, 16);
                 return new Guid(value);
             }
             return Guid.Empty;
