@@ -60,15 +60,16 @@ namespace Reflector.CodeModel.Assembly
         {
             // Resolution runs again whenever the target was collected. A failed resolution caches
             // nothing, so the next call retries.
-            if (weakReference == null || ! weakReference.IsAlive)
+            object reference = (weakReference == null) ? null : weakReference.Target;
+            if (reference == null)
             {
-                object reference = Equality.ResolveTypeReference(this);
+                reference = Equality.ResolveTypeReference(this);
                 if (reference == null) return null;
 
                 weakReference = new WeakReference(reference);
             }
 
-            return (ITypeDeclaration) weakReference.Target;
+            return (ITypeDeclaration) reference;
         }
 
         public object Owner
