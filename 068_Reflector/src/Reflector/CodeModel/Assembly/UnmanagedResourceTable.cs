@@ -208,6 +208,7 @@ namespace Reflector.CodeModel.Assembly
 					// Adding a second resource with the same type, name and language throws,
 					// because the key already exists.
 					this.entries.Add(key, new ResourceEntry(offset, value.Value.Length, value.CodePage));
+					this.identifierEntriesCount++;
 				}
 			}
 
@@ -243,13 +244,13 @@ namespace Reflector.CodeModel.Assembly
 			{
 				IUnmanagedResource a = (IUnmanagedResource) x;
 				IUnmanagedResource b = (IUnmanagedResource) y;
-				// Sorted by name, then type, then language, then code page; identifiers sort
+				// Sorted by type, then name, then language, then code page; identifiers sort
 				// before names.
-				int result = CompareIdentifier(a.Name, b.Name);
+				int result = CompareIdentifier(a.Type, b.Type);
 				if (result != 0)
 					return result;
 
-				result = CompareIdentifier(a.Type, b.Type);
+				result = CompareIdentifier(a.Name, b.Name);
 				if (result != 0)
 					return result;
 
@@ -433,10 +434,9 @@ namespace Reflector.CodeModel.Assembly
 			}
 
 			DirectoryEntry root = new DirectoryEntry(0);
-			// The tree is built from the unsorted collection, so entry order comes from insertion
-			// order, not the sort above.
-			for (int index = 0 ; index < this.unmanagedResources.Count ; index++)
-				root.AddUnmanagedResource(this.unmanagedResources[index], (int) (int) dataOffsets[this.unmanagedResources[index]]);
+			// The tree is built in the sorted order, matching the sorted data layout.
+			for (int index = 0 ; index < resources.Length ; index++)
+				root.AddUnmanagedResource(resources[index], (int) (int) dataOffsets[resources[index]]);
 
 			// Moves the address past one 16-byte data entry per resource, which are written inside
 			// the directory block.
