@@ -58,5 +58,57 @@ namespace Backend.Tests.AssemblyBrowser
             Assert.Equal(0, copy.Methods.Count);
             Assert.Equal(1, calc.Methods.Count);
         }
+
+        [Fact]
+        public void Cloner_CopiesALambdaThatReadsAFieldOfItsParameter_AndPointsTheCopyAtItsOwnParameter()
+        {
+            // p => p.Name
+            VariableDeclaration p = new VariableDeclaration();
+            p.Name = "p";
+            FieldReferenceExpression read = new FieldReferenceExpression();
+            FieldReference name = new FieldReference();
+            name.Name = "Name";
+            read.Field = name;
+            VariableReferenceExpression target = new VariableReferenceExpression();
+            target.Variable = p;
+            read.Target = target;
+            LambdaExpression lambda = new LambdaExpression();
+            lambda.Parameters.Add(p);
+            lambda.Body = read;
+
+            ILambdaExpression copy = (ILambdaExpression)new Cloner().TransformExpression(lambda);
+
+            IVariableDeclaration copiedP = copy.Parameters[0];
+            Assert.NotSame(p, copiedP);
+            IFieldReferenceExpression copiedRead = (IFieldReferenceExpression)copy.Body;
+            Assert.NotSame(target, copiedRead.Target);
+            Assert.Same(copiedP, ((IVariableReferenceExpression)copiedRead.Target).Variable.Resolve());
+            // The source lambda still reads its own parameter.
+            Assert.Same(p, target.Variable);
+        }
+
+        [Fact]
+        public void IfStatementsWithoutAnElse_CompareByConditionAndBranches()
+        {
+            ConditionStatement first = IfTrue();
+            ConditionStatement second = IfTrue();
+
+            Assert.True(first.Equals(second));
+
+            second.Else = new BlockStatement();
+            second.Else.Statements.Add(new BreakStatement());
+            Assert.False(first.Equals(second));
+            Assert.False(second.Equals(first));
+        }
+
+        private static ConditionStatement IfTrue()
+        {
+            ConditionStatement statement = new ConditionStatement();
+            LiteralExpression condition = new LiteralExpression();
+            condition.Value = true;
+            statement.Condition = condition;
+            statement.Then = new BlockStatement();
+            return statement;
+        }
     }
 }
