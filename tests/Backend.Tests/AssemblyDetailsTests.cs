@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using Xunit;
 using ZalriLio.DalbeBex.Engine.ClrMetaData;
 using ZalriLio.DalbeBex.Engine.IO;
@@ -20,6 +23,27 @@ namespace Backend.Tests
             Assert.StartsWith(assembly.GetName().Name + ", Version=", details.Name);
             Assert.Contains(details.AssemblyReferences, reference => reference.Name == "mscorlib");
             Assert.Equal(assembly.ManifestModule.ModuleVersionId, details.Mvid);
+        }
+
+        [Fact]
+        public void ReadsANameWithACharacterBeyondTheBasicPlane()
+        {
+            string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(directory);
+            try
+            {
+                var builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("Smile\U0001F600"), AssemblyBuilderAccess.Save, directory);
+                builder.DefineDynamicModule("Smile.dll", "Smile.dll");
+                builder.Save("Smile.dll");
+
+                var details = new AssemblyDetails(File.ReadAllBytes(Path.Combine(directory, "Smile.dll")), new TemporaryFileManager());
+
+                Assert.StartsWith("Smile\U0001F600, Version=", details.Name, StringComparison.Ordinal);
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
         }
     }
 }
