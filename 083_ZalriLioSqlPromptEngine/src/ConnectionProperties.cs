@@ -100,7 +100,7 @@ namespace ZalriLio.SqlPrompt.Engine
             SqlConnectionStringBuilder csBuilder = new SqlConnectionStringBuilder(connectionString);
             m_server = csBuilder.DataSource;
             m_database = csBuilder.InitialCatalog;
-            m_attachDbFilename = csBuilder.AttachDBFilename;
+            m_attachDbFilename = string.IsNullOrEmpty(csBuilder.AttachDBFilename) ? null : csBuilder.AttachDBFilename;
             m_userInstance = csBuilder.UserInstance;
             m_useIntegratedSecurity = csBuilder.IntegratedSecurity;
             // Credentials in an integrated-security string are dropped, since Equals and the hash
@@ -183,11 +183,8 @@ namespace ZalriLio.SqlPrompt.Engine
                                     break;
                                 case "UseIntegratedSecurity":
                                     string useIntegratedSecurity = reader.ReadElementString("UseIntegratedSecurity");
-                                    if (null != useIntegratedSecurity
-                                        && 0 == string.Compare(useIntegratedSecurity, "Yes", true, CultureInfo.GetCultureInfo("en-US")))
-                                    {
-                                        m_useIntegratedSecurity = true;
-                                    }
+                                    m_useIntegratedSecurity = null != useIntegratedSecurity
+                                        && 0 == string.Compare(useIntegratedSecurity, "Yes", true, CultureInfo.GetCultureInfo("en-US"));
                                     break;
                                 case "SqlServerVersion":
                                     m_serverVersion = (SqlServerVersion)Enum.Parse(typeof(SqlServerVersion), reader.ReadElementString("SqlServerVersion"));
@@ -200,14 +197,13 @@ namespace ZalriLio.SqlPrompt.Engine
                                 case "CaseSensitive":
                                     m_caseSensitive = TriState.Parse(reader.ReadElementString("CaseSensitive"));
                                     break;
-                                // The cached hash code and its flag are restored too, so an
-                                // instance saved after GetHashCode comes back unchangeable, with
-                                // the same hash.
+                                // The cached hash code and its flag are read past and not
+                                // restored, so the loaded instance computes its own hash.
                                 case "HashCode":
-                                    m_hashCode = int.Parse(reader.ReadElementString("HashCode"), CultureInfo.GetCultureInfo("en-US"));
+                                    reader.ReadElementString("HashCode");
                                     break;
                                 case "HasCalculatedHashCode":
-                                    m_hasCalculatedHashCode = bool.Parse(reader.ReadElementString("HasCalculatedHashCode"));
+                                    reader.ReadElementString("HasCalculatedHashCode");
                                     break;
                                 default:
                                     // Unknown elements are skipped one node at a time, and their
@@ -272,7 +268,7 @@ namespace ZalriLio.SqlPrompt.Engine
 		/// <summary>
 		/// Once the hash code has been computed, setters that call this throw
 		/// InvalidOperationException, so the value already handed out by GetHashCode stays valid.
-		/// UpdateDatabaseProperty clears the flag when it fills in the database.
+		/// UpdateDatabaseProperty fills in the database only while the flag is clear.
 		/// </summary>
 		private void EnsureMutable()
 		{
@@ -346,7 +342,7 @@ namespace ZalriLio.SqlPrompt.Engine
         public string AttachDbFilename
         {
             get { return m_attachDbFilename; }
-            set { m_attachDbFilename = value; }
+            set { EnsureMutable(); m_attachDbFilename = value; }
         }
 
         /// <summary>
@@ -359,7 +355,7 @@ namespace ZalriLio.SqlPrompt.Engine
         /// </remarks>
         public bool HasAttachDbFilename
         {
-            get { return null != m_attachDbFilename; }
+            get { return null != m_attachDbFilename && 0 != m_attachDbFilename.Length; }
         }
 
         /// <summary>
@@ -368,7 +364,7 @@ namespace ZalriLio.SqlPrompt.Engine
         public bool UserInstance
         {
             get { return m_userInstance; }
-            set { m_userInstance = value; }
+            set { EnsureMutable(); m_userInstance = value; }
         }
 
         /// <summary>
@@ -546,9 +542,9 @@ namespace ZalriLio.SqlPrompt.Engine
                 command.CommandText = "exec sp_server_info @attribute_id = 18";
                 using (SqlDataReader reader = command.ExecuteReader())
                 {
-                    // The attribute is read from the second result set. The flag is set only if a
+                    // The attribute is read from the first row of the result. The flag is set only if a
                     // column named attribute_value is found there.
-                    if (reader.NextResult())
+                    if (reader.Read())
                     {
                         int column = -1;
                         for (int i = reader.FieldCount, j = 0; column < 0 && j < i; j++)
@@ -649,9 +645,11 @@ namespace ZalriLio.SqlPrompt.Engine
         private void UpdateDatabaseProperty(SqlConnection connection)
         {
             // A database name is filled in only when none was given. An explicit name is never
-            // replaced by the server's default.
-            if (null != m_database
+            // replaced by the server's default. Nothing is filled in once the hash code has been
+            // handed out, since the database takes part in it.
+            if ((null != m_database
                 && 0 != m_database.Length)
+                || m_hasCalculatedHashCode)
             {
                 return;
             }
@@ -662,8 +660,8 @@ namespace ZalriLio.SqlPrompt.Engine
                 && 0 != database.Length)
             {
                 m_database = database;
-                // The database takes part in the hash code, so the cached value is dropped and
-                // changes are allowed again until the next GetHashCode.
+                // The database takes part in the hash code, which has not been computed yet
+                // at this point, so changes stay allowed until the next GetHashCode.
                 m_hasCalculatedHashCode = false;
             }
             else
@@ -796,8 +794,8 @@ namespace ZalriLio.SqlPrompt.Engine
             writer.WriteElementString("SqlServerVersion", m_serverVersion.ToString());
             writer.WriteElementString("CultureLCID", m_culture.LCID.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("CaseSensitive", m_caseSensitive.ToString());
-            // The cached hash and its flag are saved so the unchangeable state survives a round
-            // trip.
+            // The cached hash and its flag are still written to keep the stored format; the
+            // reader does not restore them.
             writer.WriteElementString("HashCode", m_hashCode.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("HasCalculatedHashCode", m_hasCalculatedHashCode.ToString(CultureInfo.InvariantCulture));
             writer.WriteEndElement();
@@ -893,7 +891,7 @@ namespace ZalriLio.SqlPrompt.Engine
         public bool IsSameConnection(ConnectionProperties source, bool caseSensitiveComparison)
         {
             // source must not be null.
-            return IsSameConnection(source.Server, source.Database, source.AttachDbFilename, source.UserInstance,
+            return IsSameConnection(source.Server, source.m_database, source.AttachDbFilename, source.UserInstance,
                 source.Username, source.Password, source.UseIntegratedSecurity, caseSensitiveComparison);
         }
 
