@@ -110,8 +110,8 @@ namespace ZalriLio.SqlPrompt.Engine
 		/// </summary>
 		private void EnsureLazyLoad()
 		{
-			// Only the claim of the first load is locked; building the table happens after the
-			// lock is released.
+			// The claim of the first load and the building of the table both happen under the
+			// lock.
 			lock (_lock)
 			{
 				if (null != _levels)
@@ -120,7 +120,6 @@ namespace ZalriLio.SqlPrompt.Engine
 				}
 
 				_levels = new List<Level>();
-			}
 			
 			// Level names are matched without regard to case and independent of culture, so "info"
 			// and "INFO" find the same level.
@@ -157,6 +156,7 @@ namespace ZalriLio.SqlPrompt.Engine
 			// Ensures that methods on the list can't make unwelcome changes to it
 
   		_levels = (_levels as List<Level>).AsReadOnly();
+			}
 		}
 
 		public IList<Level> GetLevels()
@@ -403,6 +403,8 @@ namespace ZalriLio.SqlPrompt.Engine
 		/// </summary>
 		public void InitialiseLogging()
 		{
+			lock (_lock)
+			{
 			if (null != _logFilename)
 			{
 				return;
@@ -429,11 +431,11 @@ namespace ZalriLio.SqlPrompt.Engine
 			// never a candidate for deletion.
 			CleanUpLogFolder(optionsFolder);
 
-			// The name uses UTC and a 12-hour "hh", so a run at 1 PM UTC on 5 March 2014 gives
-			// sqlpromptlog-20140305-010000.log, the same name as a run at 1 AM.
+			// The name uses UTC and a 24-hour "HH", so a run at 1 PM UTC on 5 March 2014 gives
+			// sqlpromptlog-20140305-130000.log.
 			_logFilename = Path.Combine(optionsFolder, String.Format(
         CultureInfo.InvariantCulture,
-        "sqlpromptlog-{0:yyyyMMdd-hhmmss}.log",
+        "sqlpromptlog-{0:yyyyMMdd-HHmmss}.log",
         DateTime.UtcNow
       ));
 
@@ -576,6 +578,7 @@ namespace ZalriLio.SqlPrompt.Engine
       // Each successful call adds the handler again; the early return above keeps it to one
       // registration per instance.
       AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionHandler;
+			}
 		}
 
     /// <summary>
