@@ -116,7 +116,8 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
 
     public string GetLineTextToPosition(int position)
     {
-      return tbScript.Text.Substring(0, position);
+      int lineStart = position > 0 ? tbScript.Text.LastIndexOf('\n', position - 1) + 1 : 0;
+      return tbScript.Text.Substring(lineStart, position - lineStart);
     }
 
     public int GetLineLength(int lineIndex)
@@ -153,8 +154,8 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
     {
       int numLines = 0;
       int numChars = 0;
-      // Each line's length leaves out its '\n', so the index for "ab\ncd" at line 1, column 0
-      // comes out as 2.
+      // Each line's length leaves out its '\n', so one is added per line; the index for "ab\ncd"
+      // at line 1, column 0 comes out as 3.
       foreach (string line in _currentScript.Split('\n'))
       {
         if (numLines == position.Line)
@@ -162,7 +163,7 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
           numChars += position.Column;
           return numChars;
         }
-        numChars += line.Length;
+        numChars += line.Length + 1;
         numLines++;
       }
       throw new NotImplementedException("Position is outside the string");
@@ -173,15 +174,15 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
       int numLines = 0;
       int numChars = 0;
       int line = 0;
-      // Gives the same kind of index as IndexFromPosition, counting no '\n' characters.
+      // Gives the same kind of index as IndexFromPosition, counting each '\n' character.
       foreach (string sLine in _currentScript.Split('\n'))
       {
-        if (line + sLine.Length > index)
+        if (line + sLine.Length >= index)
         {
           numChars = index - line;
           break;
         }
-        line += sLine.Length;
+        line += sLine.Length + 1;
         numLines++;
       }
       return new CaretPosition(numLines, numChars);
