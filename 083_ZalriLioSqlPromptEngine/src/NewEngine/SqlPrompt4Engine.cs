@@ -56,8 +56,11 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
                  int dNer = GetStartOfLookAhead(offset);
 
                  ITreeNode treeResult = null;
-                 parser.DefaultDatabase = db;
-                 ((SqlParser)parser).Parse(ScriptProvider.GetText(dNer, offset + options.ParserLookAheadDistance), offset - dNer, out treeResult);
+                 lock (accessingCandidates)
+                 {
+                     parser.DefaultDatabase = db;
+                     ((SqlParser)parser).Parse(ScriptProvider.GetText(dNer, offset + options.ParserLookAheadDistance), offset - dNer, out treeResult);
+                 }
                  if (treeResult != null)
                  {
                      var hoverNode = treeResult as INodeWithCandidate;
