@@ -410,7 +410,7 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
         bool IsFilterMatch(ICandidate x)
         {
             var completionName = x.CompletionName;
-            return completionName.Length == Filter.Length;
+            return string.Equals(completionName, Filter, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
@@ -630,7 +630,7 @@ namespace ZalriLio.SqlPrompt.Engine.NewEngine
             {
                 var lazyList = CandidateList;
 
-                if(IsEmpty(lazyList))
+                if(IsEmpty(LazyListUtils.Filter(lazyList, x => x.ObjectType != SqlPromptObjectType.Snippet)))
                     return false;
 
                 return true;
