@@ -179,7 +179,7 @@ internal class PopupController : IDisposable
         try
         {
             IScriptProviderIndexed sp = _owner.Prompt4Engine.ScriptProvider;
-            if (_suspended || _dismissed || !_owner.Prompt4Engine.Options.AutoPopupEnabled || !_autoPopupEnabled || _pending || _busy)
+            if (_suspended || _dismissed || !_owner.Prompt4Engine.Options.AutoPopupEnabled || !_autoPopupEnabled || _pending || _busy || _deferred)
                 return false;
             // An empty document, meaning no lines or one line of length zero, never pops up.
             if (sp.LineCount == 0 || (sp.LineCount == 1 && sp.GetLineLength(0) == 0) || _scheduledIndex != _owner.Index)
