@@ -120,14 +120,14 @@ namespace ZalriLio.SqlPrompt.Engine.Progress
 				{
 					List<ITaskProgress> items = TaskMap[runner];
 
-					// of the many tasks in this runner, assume the last task we started
-					// was the furthest advanced in
+					// of the many tasks in this runner, assume the first unfinished task
+					// is the one currently in progress
 					foreach (ITaskProgress candidateTask in items)
 					{
 						if (candidateTask.PercentProgress >= 1.0)
 							continue;
 						task = candidateTask;
-						// break intentionally omitted
+						break;
 					}
 				}
 				CurrentTask = task;
