@@ -460,8 +460,8 @@ namespace ZalriLio.SqlPrompt.Engine
 					// left and right parens are insignificant. At that point, we can position the caret to the
 					// right paren and return.
 					var indexOf = fragment.Fragment.IndexOf('(', fragmentLocalCaretIndex);
-					// A "(" at index 0 of the fragment is not treated as a match here.
-					if (indexOf > 0)
+					// A "(" at any index of the fragment, including index 0, is treated as a match here.
+					if (indexOf >= 0)
 					{
 						var indexOfClosingParen = BackBeforeInsignificantCharacters(fragmentLocalCaretIndex, indexOf, fragment.Fragment);
 						// The caret moves just past the "(" only when everything between the old
