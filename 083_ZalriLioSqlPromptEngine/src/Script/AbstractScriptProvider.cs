@@ -244,6 +244,10 @@ namespace ZalriLio.SqlPrompt.Engine.Script
 
             int lines = LineCount;
             int currentLine = 0;
+            if (lines == 0)
+            {
+                return new CaretPosition(LineIndexBase, ColumnIndexBase);
+            }
 
             // Walks line by line subtracting lengths; with lines "ab\n" and "cd", index 4 maps to
             // (1, 1).
