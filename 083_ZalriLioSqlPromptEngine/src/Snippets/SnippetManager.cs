@@ -452,7 +452,9 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
         /// </summary>
         private void RestoreDefaultSnippets()
         {
+            OnRestoreDefaultSnippetsStarted();
             RestoreStringSnippets();
+            OnRestoreDefaultSnippetsFinished();
         }
 
         /// <summary>
@@ -861,6 +863,7 @@ namespace ZalriLio.SqlPrompt.Engine.Snippets
                 catch (AbandonedMutexException)
                 {
                     // we can safely ignore this - we're writing out the whole file after all!
+                    acquired = true;
                 }
                 if (acquired)
                 {
