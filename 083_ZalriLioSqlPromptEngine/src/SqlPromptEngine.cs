@@ -2637,6 +2637,8 @@ namespace ZalriLio.SqlPrompt.Engine
 			// Every return path must restore the caret and re-enable the events.
 			m_scriptManager.SuppressCaretEvents = true;
 			CaretPosition oldCaretPosition = this.CaretPosition;
+			try
+			{
 			this.CaretPosition = caret;
 
 			var currentStatement = m_scriptManager.CurrentStatement;
@@ -2692,6 +2694,13 @@ namespace ZalriLio.SqlPrompt.Engine
 			this.CaretPosition = oldCaretPosition;
 			m_scriptManager.SuppressCaretEvents = false;
 			return new HoverPromptInfo(candidate, start, end);
+			}
+			catch
+			{
+				this.CaretPosition = oldCaretPosition;
+				m_scriptManager.SuppressCaretEvents = false;
+				throw;
+			}
 		}
 
 		private Element ParseExpression(string text)
@@ -2862,7 +2871,7 @@ namespace ZalriLio.SqlPrompt.Engine
 					// caret lies between arguments or past the parameter count.
 					foreach (Element argument in argumentList.GetChildren())
 					{
-						if (index > function.Parameters.Count)
+						if (index >= function.Parameters.Count)
 						{
 							parameterIndex = -1;
 							break;
