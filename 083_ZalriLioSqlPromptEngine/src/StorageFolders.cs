@@ -34,8 +34,8 @@ namespace ZalriLio.SqlPrompt.Engine
 				cache.TryGetValue(valueName, out folderPath);
 				if (folderPath == null)
 				{
-					// Registry errors other than fatal runtime ones are swallowed, leaving
-					// folderPath as it was.
+					// Registry errors other than fatal runtime ones are swallowed, and the
+					// default folder is returned without being cached.
 					try
 					{
 						using (IRegistryAccess store = RegistryAccessFactory.GetLocalRegistryAccess(false))
@@ -66,6 +66,7 @@ namespace ZalriLio.SqlPrompt.Engine
 					}
 					catch (Exception)
 					{
+						return GetDefaultSettingsFolderPath();
 					}
 					// A null result is cached too, but the null check above means it is looked up
 					// again next time.
