@@ -56,12 +56,12 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
             reader.Read();
             reader.ReadStartElement(typeof(S).Name);
             S first = (S)ss.Deserialize(reader);
-            reader.Read();
+            reader.MoveToContent();
             reader.ReadEndElement();
 
             reader.ReadStartElement(typeof(T).Name);
             T second = (T)st.Deserialize(reader);
-            reader.Read();
+            reader.MoveToContent();
             reader.ReadEndElement();
             // This closes the wrapper element.
             reader.ReadEndElement();
@@ -90,7 +90,7 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
 
         public bool Equals(Pair<S, T> other)
         {
-            return first.Equals(other.first) && second.Equals(other.second);
+            return EqualityComparer<S>.Default.Equals(first, other.first) && EqualityComparer<T>.Default.Equals(second, other.second);
         }
 
         public override bool Equals(object obj)
@@ -104,7 +104,7 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
         {
             // With XOR, swapping equal values gives the same hash. With int hashes, Pair(5, 5)
             // hashes to 0.
-            return first.GetHashCode() ^ second.GetHashCode();
+            return EqualityComparer<S>.Default.GetHashCode(first) ^ EqualityComparer<T>.Default.GetHashCode(second);
         }
 
         #endregion
