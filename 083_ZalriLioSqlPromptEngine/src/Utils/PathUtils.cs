@@ -85,7 +85,7 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
         /// </summary>
         public static string TrimStart(string path, string start)
         {
-            if (!StartsWith(path, start)) return path;
+            if (start == null || !StartsWith(path, start)) return path;
             // For path "C:\a\b\c.sql" and start "C:\a\", this returns "b\c.sql".
             return path.Substring(start.TrimEnd(lineEdges).Length).TrimStart(lineEdges);
         }
