@@ -161,8 +161,8 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
                 else
                 {
                     // ignore the invalid character
-                    if (i < newSelectionStart) newSelectionStart--;
-                    if (i < newSelectionEnd) newSelectionEnd--;
+                    if (i < selectionStart) newSelectionStart--;
+                    if (i < selectionStart + selectionLength) newSelectionEnd--;
                 }
             }
 
