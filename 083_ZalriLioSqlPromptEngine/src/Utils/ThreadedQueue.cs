@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using ZalriLio.Shared.Utils.ThreadSafe;
 
@@ -39,14 +40,21 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
             try
             {
                 var thread = new Thread(RunEnumartionInThread<T>) { IsBackground = true };
-                thread.Start(new Pair<IEnumerable<T>, ThreadedQueue<T>>(enumeration, queue));
+                var error = new Exception[1];
+                thread.Start(new Pair<Pair<IEnumerable<T>, ThreadedQueue<T>>, Exception[]>(
+                    new Pair<IEnumerable<T>, ThreadedQueue<T>>(enumeration, queue), error));
 
                 T item;
                 while (true)
                 {
                     T[] items = queue.DequeueAll(true);
                     // An empty batch marks the end, after the producer has closed the queue.
-                    if (items.Length == 0) break;
+                    if (items.Length == 0)
+                    {
+                        if (error[0] != null)
+                            throw new TargetInvocationException(error[0]);
+                        break;
+                    }
 
                     foreach (T t in items)
                     {
@@ -66,7 +74,9 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
 
         private static void RunEnumartionInThread<T>(Object data)
         {
-            Pair<IEnumerable<T>, ThreadedQueue<T>> pair = (Pair<IEnumerable<T>, ThreadedQueue<T>>)data;
+            Pair<Pair<IEnumerable<T>, ThreadedQueue<T>>, Exception[]> outer = (Pair<Pair<IEnumerable<T>, ThreadedQueue<T>>, Exception[]>)data;
+            Pair<IEnumerable<T>, ThreadedQueue<T>> pair = outer.First;
+            Exception[] error = outer.Second;
             IEnumerable<T> enumeration = pair.First;
             ThreadedQueue<T> queue = pair.Second;
 
@@ -79,6 +89,10 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
             }
             catch (QueueAdandonedException)
             {
+            }
+            catch (Exception ex)
+            {
+                error[0] = ex;
             }
             finally
             {
