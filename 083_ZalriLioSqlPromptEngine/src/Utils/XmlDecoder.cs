@@ -72,6 +72,9 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
                                     subtree.Read();
                                     ((Action<XmlReader>)handler)(subtree);
                                 }
+                                // Disposing the subtree leaves the outer reader on this element's
+                                // last node, so step past it.
+                                reader.Read();
                             }
                             else if (handler is XmlDecoder)
                             {
@@ -85,8 +88,8 @@ namespace ZalriLio.SqlPrompt.Engine.Utils
                                     ((XmlDecoder)handler).Decode(subtree);
                                 }
                                 // Disposing the subtree leaves the outer reader on the end tag,
-                                // which this consumes.
-                                reader.ReadEndElement();
+                                // or on the element itself if it is empty, which this consumes.
+                                reader.Read();
                             }
                             else
                             {
