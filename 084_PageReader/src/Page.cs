@@ -282,9 +282,9 @@ class InteriorPage : IndexPage
             {
                 if (matchColList[j].ColumnId == colsInKey[i].ColumnId)
                 {
-                    // This takes matchingValues at the key position i, not the matched position j,
-                    // so both lists must be in the same order.
-                    col = matchingValues[i];
+                    // This takes matchingValues at the matched position j, so matchingValues must
+                    // be laid out in the same order as matchColList.
+                    col = matchingValues[j];
                     break;
                 }
             }
