@@ -11,9 +11,10 @@ using System.IO;
 sealed class SqlPageReader
 {
     /// <summary>
-    /// Static and shared by all connections, so concurrent GetPage calls overwrite each other's
-    /// dump output.
+    /// Kept per thread, so concurrent GetPage calls on different threads do not overwrite each
+    /// other's dump output.
     /// </summary>
+    [ThreadStatic]
     private static SqlErrorCollection infoMessages;
     private static bool SetTraceFlag(SqlConnection conn, bool enableTrace)
     {
@@ -222,9 +223,9 @@ sealed class SqlPageReader
         uint startByte = (currVarPos == 0) ? endOfVarColsOffset : varColumnEndOffsets[currVarPos - 1];
         uint endByteBoundary = varColumnEndOffsets[currVarPos]; // uint = 4 bytes - last page offset is 8196 so 2^13 = 8192 < 2^32, 4 bytes okay.
 
-        // A zero-length value is returned as null, so an empty value and NULL look the same.
+        // A zero-length value is returned as an empty value, distinct from NULL.
         if (startByte == endByteBoundary)
-            return null;
+            return new ColumnValue(new byte[0], columnInfo, true);
 
         var columnData = new byte[endByteBoundary - startByte];
         System.Buffer.BlockCopy(bytes, (int)startByte, columnData, 0, columnData.Length);
@@ -415,10 +416,10 @@ sealed class SqlPageReader
                             colInfoLeaf.TypeId = reader.GetInt32(3);
                             colInfoLeaf.ColumnId = reader.GetInt32(0);
                             colInfoLeaf.BitPosition = reader.GetByte(9);
-                            // The leaf-offset entry goes into outList_inter and the
-                            // internal-offset entry into outList_leaf; callers receive the lists
+                            // The leaf-offset entry goes into outList_leaf and the
+                            // internal-offset entry into outList_inter; callers receive the lists
                             // under those names.
-                            outList_inter.Add(colInfoLeaf);
+                            outList_leaf.Add(colInfoLeaf);
 
                             var colInfoInter = new ColumnInfo();
                             colInfoInter.IsDescending = reader.GetBoolean(1);
@@ -431,7 +432,7 @@ sealed class SqlPageReader
                             colInfoInter.ColumnId = reader.GetInt32(0);
                             colInfoInter.BitPosition = reader.GetByte(10);
 
-                            outList_leaf.Add(colInfoInter);
+                            outList_inter.Add(colInfoInter);
                         }
                     }
                 }
@@ -494,7 +495,7 @@ sealed class SqlPageReader
         infoMessages = null; // clear prev errors
 
         // The handler is attached only around the DBCC PAGE call. On the SqlException path it
-        // returns early, so the handler stays attached and trace flag 3604 stays on.
+        // is detached and trace flag 3604 is turned off before returning.
         conn.InfoMessage += new SqlInfoMessageEventHandler(OnInfoMessage);
         using (SqlCommand cmd = conn.CreateCommand())
         {
@@ -508,6 +509,8 @@ sealed class SqlPageReader
             }
             catch (SqlException)
             {
+                conn.InfoMessage -= new SqlInfoMessageEventHandler(OnInfoMessage);
+                SetTraceFlag(conn, false);
                 return null;
             }
         }
