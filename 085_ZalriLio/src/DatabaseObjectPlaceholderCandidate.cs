@@ -133,7 +133,7 @@ internal class DatabaseObjectPlaceholderCandidate : CandidateBase, IDatabaseObje
 
 	public bool Equals(ICandidate other)
 	{
-		IDatabaseObjectPlaceholderCandidate candidate = other as IDatabaseObjectPlaceholderCandidate;
+		DatabaseObjectPlaceholderCandidate candidate = other as DatabaseObjectPlaceholderCandidate;
 		if (candidate == null)
 		{
 			return false;
@@ -142,9 +142,9 @@ internal class DatabaseObjectPlaceholderCandidate : CandidateBase, IDatabaseObje
 		{
 			return false;
 		}
-		// Matches only on type and name, while GetHashCode also uses the filter, so two equal
-		// instances can give different hashes.
-		return Name == other.Name;
+		// Matches on type, name, filter and owner, so equal instances give the same hash.
+		return Name == other.Name && m_namefilter == candidate.m_namefilter
+			&& object.Equals(m_owner, candidate.m_owner);
 	}
 
 	public override bool Equals(object obj)
