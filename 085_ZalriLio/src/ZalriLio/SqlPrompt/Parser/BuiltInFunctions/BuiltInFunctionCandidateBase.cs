@@ -36,13 +36,13 @@ namespace ZalriLio.SqlPrompt.Parser.BuiltInFunctions
 		[System.Xml.Serialization.XmlAttribute]
 		public string ReturnTypeName { get { return _returnTypeName; } set { _returnTypeName = value; } }
 
-		[System.Xml.Serialization.XmlElement]
+		[System.Xml.Serialization.XmlArray]
 		public List<string> ParameterNames  { get { return _parameterNames; } set { _parameterNames = value; } }
 
-		[System.Xml.Serialization.XmlElement]
+		[System.Xml.Serialization.XmlArray]
 		public List<string> ParameterTypes { get { return _parameterTypes; } set { _parameterTypes = value; } }
 
-		[System.Xml.Serialization.XmlElement]
+		[System.Xml.Serialization.XmlArray]
 		public List<string> ParameterDescriptions { get { return _parameterDescriptions;} set{_parameterDescriptions =value;} }
 
 		[System.Xml.Serialization.XmlElement]
