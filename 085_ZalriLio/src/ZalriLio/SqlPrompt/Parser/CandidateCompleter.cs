@@ -951,26 +951,34 @@ namespace ZalriLio.SqlPrompt.Parser
                   myGrammar.Tokens.IsSemiReservedKeyword(lexer.Current.TokenID))
                 {
                     IToken<int, int> firstIdentifier = lexer.Current;
-                    //If there is no other data, return it
-                    if (!lexer.GetNext()) return firstIdentifier;
+                    IToken<int, int> lastIdentifier = firstIdentifier;
+                    while (true)
+                    {
+                        //If there is no other data, stop here
+                        if (!lexer.GetNext()) break;
 
-                    IToken<int, int> next = lexer.Current;
+                        IToken<int, int> next = lexer.Current;
 
-                    //If there isn't anything following "a", then return "a".
-                    if (!lexer.GetNext()) return firstIdentifier;
+                        //If there isn't anything following "a", then stop at "a".
+                        if (!lexer.GetNext()) break;
 
-                    //If "a" is followed by ".b", return "a.b".
-                    IToken<int, int> secondIdentifier = lexer.Current;
+                        //If "a" is followed by ".b", extend to "a.b".
+                        IToken<int, int> secondIdentifier = lexer.Current;
 
-                    // Only "a . b" with a dot and then an identifier or semi-reserved keyword is
-                    // merged into one span; a qualifier of three or more parts still yields only
-                    // its first two parts.
-                    bool followingTokenIsDot = next.TokenID == DotTokenId;
-                    bool identifierExists = secondIdentifier.TokenID == IdentifierTokenId ||
-                                            myGrammar.Tokens.IsSemiReservedKeyword(lexer.Current.TokenID);
+                        // Each "a . b" with a dot and then an identifier, bracketed name or
+                        // semi-reserved keyword is merged into one span, so every part of the
+                        // qualifier is included.
+                        bool followingTokenIsDot = next.TokenID == DotTokenId;
+                        bool identifierExists = secondIdentifier.TokenID == IdentifierTokenId ||
+                                                secondIdentifier.TokenID == QuoteTokenId ||
+                                                myGrammar.Tokens.IsSemiReservedKeyword(lexer.Current.TokenID);
 
-                    if (followingTokenIsDot && identifierExists)
-                        return new TrivialToken(-1, firstIdentifier.Start, secondIdentifier.End);
+                        if (!(followingTokenIsDot && identifierExists)) break;
+                        lastIdentifier = secondIdentifier;
+                    }
+
+                    if (!ReferenceEquals(lastIdentifier, firstIdentifier))
+                        return new TrivialToken(-1, firstIdentifier.Start, lastIdentifier.End);
 
                     return firstIdentifier;
                 }
