@@ -186,7 +186,8 @@ namespace ZalriLio.SqlPrompt.Parser.CustomNonterminalNodes
                             // The wildcard columns are sorted by descending index so that they
                             // come out in their natural order after the final Reverse.
                             expandedWildcard.Sort(ReverseColumnIndexCompare);
-                            columns.AddRange(expandedWildcard);
+                            foreach (IColumnCandidate column in expandedWildcard)
+                                columns.Add(new ScriptedColumnCandidate(column, this, column.ColumnIndex));
                         }
 
                         ITreeNode current = selectList.LastChild;
