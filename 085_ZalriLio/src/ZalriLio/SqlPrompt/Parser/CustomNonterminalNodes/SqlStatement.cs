@@ -16,6 +16,8 @@ namespace ZalriLio.SqlPrompt.Parser.CustomNonterminalNodes
 
         private List<IRuntimeCandidateSource> sources = new List<IRuntimeCandidateSource>();
 
+        private HashSet<ICandidate> addedRuntimeCandidates = new HashSet<ICandidate>();
+
         private bool collecting = true;
         public SqlStatement(int nt, ITreeNode parent, int parentState, SqlGrammar grammar)
             : base(nt, parent, parentState, grammar)
@@ -33,8 +35,8 @@ namespace ZalriLio.SqlPrompt.Parser.CustomNonterminalNodes
         {
             get
             {
-                // Runtime sources are queried on every read, and their results are added to the
-                // same list each time, so repeated reads add them again.
+                // Runtime sources are queried on every read, and results not already added are
+                // added to the same list.
                 if (sources.Count > 0)
                     UpdateCandidates();
                 return candidates;
@@ -48,7 +50,7 @@ namespace ZalriLio.SqlPrompt.Parser.CustomNonterminalNodes
 
         public bool CollectsType(SqlPromptObjectType type)
         {
-            return type == SqlPromptObjectType.None;
+            return type != SqlPromptObjectType.Alias && type != SqlPromptObjectType.None;
         }
 
         public void RegisterSource(IRuntimeCandidateSource source)
@@ -67,6 +69,9 @@ namespace ZalriLio.SqlPrompt.Parser.CustomNonterminalNodes
 
                 // A source may have nothing to offer at this point. Null results are skipped.
                 if (candidate == null)
+                    continue;
+
+                if (!addedRuntimeCandidates.Add(candidate))
                     continue;
 
                 candidates.Add(candidate.Name, candidate);
