@@ -14,8 +14,7 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 		private IToken<int, int> m_token;
 		private readonly ServerType m_serverType;
 		/// <summary>
-		/// Offset added only to tokens that come straight from the scanner; the split-token paths
-		/// return their positions without it.
+		/// Offset added to every token returned, including those from the split-token paths.
 		/// </summary>
 		private int m_starting;
 		private bool m_subsequent;
@@ -82,6 +81,7 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 				r = SqlTokens.WHITESPACE;
 				t = " ";
 				m_token = new TrivialToken(r, m_subsequentoffset, m_subsequentoffset + 1, t);
+				m_token.Shift(m_starting);
 				m_subsequentoffset++;
 				if (m_subsequentoffset == m_subsequenttoken)
 				{
@@ -98,6 +98,7 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 				r = SqlTokens.COLCOL;
 				t = "::";
 				m_token = new TrivialToken(r, m_subsequenttoken, m_subsequenttoken + t.Length, t);
+				m_token.Shift(m_starting);
 				return true;
 			}
 			int start = scanner.TokenEndOrdinal;
@@ -147,6 +148,7 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 					r = SqlTokens.IDENTIFIER;
 				}
 				m_token = new TrivialToken(r, start, start + t.Length, t);
+				m_token.Shift(m_starting);
 				return true;
 			}
 
