@@ -147,7 +147,14 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 			// SEMIRESERVEDSECTION then becomes 45, semi-reserved ids start at 46, and ENDSECTIONS
 			// is one past the id after the last one.
 			int i = KEYWORDSECTION + 1;
-			i = InitTokens(reader,i);
+			try
+			{
+				i = InitTokens(reader,i);
+			}
+			finally
+			{
+				reader.Dispose();
+			}
 
 			// initialise the System.Collections.Generic.Dictionary<T, S> map from the keyword token constant to the name. Unfortunately, we need to start at the
 			// next integer, so we have to have fixed-value constants at the moment.
@@ -158,7 +165,14 @@ namespace ZalriLio.SqlPrompt.Parser.Lexer
 			reader = new StreamReader(file);
 			// The pre-increment leaves one unused id after SEMIRESERVEDSECTION, so the exclusive
 			// test in IsSemiReservedKeyword still admits the first semi-reserved keyword.
-			i = InitTokens(reader,++i);
+			try
+			{
+				i = InitTokens(reader,++i);
+			}
+			finally
+			{
+				reader.Dispose();
+			}
 
 			ENDSECTIONS = ++i;
 		}
