@@ -139,6 +139,12 @@ namespace ZalriLio.SqlPrompt.Parser
                 return Math.Sign(rank1 - rank2);
             }
 
+            // Null candidates share rank 0 and sort ahead of leading datasets.
+            if (x == null || y == null)
+            {
+                return x == null ? (y == null ? 0 : -1) : 1;
+            }
+
             // Only columns are grouped by owner. Other kinds that share a rank go straight to name
             // order.
             if (x.ObjectType == SqlPromptObjectType.Column && y.ObjectType == SqlPromptObjectType.Column)
