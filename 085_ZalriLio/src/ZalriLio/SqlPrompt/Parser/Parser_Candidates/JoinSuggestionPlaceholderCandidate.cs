@@ -90,14 +90,17 @@ namespace ZalriLio.SqlPrompt.Parser.Parser_Candidates
 								}
 
 								// Key columns missing from either source are dropped, so a
-								// combined condition can hold fewer pairs than the key, or none.
+								// combined condition can hold fewer pairs than the key.
 								if (left != null && right != null)
 								{
 									foreignKeys.Add(new ColumnJoinCandidate(left, right, SqlPromptObjectType.ForeignKeyJoinSuggestion));
 								}
 
 							}
-							yield return new JoinConditionCandidate(foreignKeys);
+							if (foreignKeys.Count > 0)
+							{
+								yield return new JoinConditionCandidate(foreignKeys);
+							}
 						}
 					}
 				}
