@@ -48,9 +48,9 @@ namespace ZalriLio.SqlPrompt.Parser.Parser_Candidates
 					// overflow the index.
 					foreach (var c in m_InnerTableDataType.Columns)
 					{
-						// The collection is keyed by the inner column name even when an override
-						// supplies the displayed name.
-						candidates.Add(c.Name, setNames ? new ScriptedColumnCandidate(c, nameOverrides[i], this, i) : new ScriptedColumnCandidate(c, this, i));
+						// The collection is keyed by the override name when one supplies the displayed
+						// name, and by the inner column name otherwise.
+						candidates.Add(setNames ? nameOverrides[i] : c.Name, setNames ? new ScriptedColumnCandidate(c, nameOverrides[i], this, i) : new ScriptedColumnCandidate(c, this, i));
 						++i;
 					}
 
@@ -270,6 +270,7 @@ namespace ZalriLio.SqlPrompt.Parser.Parser_Candidates
                 return;
             }
 
+            m_ResolvingChildren = true;
             IList<IColumnCandidate> columns = m_InnerTableDataType.Columns;
 
             // Overrides rename the output of a select, so only a SelectStatement inner table can
@@ -279,6 +280,7 @@ namespace ZalriLio.SqlPrompt.Parser.Parser_Candidates
                 var select = m_InnerTableDataType as CustomNonterminalNodes.SelectStatement;
                 if (select == null)
                 {
+                    m_ResolvingChildren = false;
                     return;
                 }
 
