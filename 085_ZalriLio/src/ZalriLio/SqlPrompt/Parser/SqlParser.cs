@@ -306,7 +306,7 @@ namespace ZalriLio.SqlPrompt.Parser {
                 IToken<int, int> token = m_lexer.Current;
                 if ( !promptTokenFound && token.Start <= offset && token.End >= offset) {
 
-                    if (token.End != offset || token.TokenID == (int) sqlMonster.unrecognisedtoken || token.TokenID == (int) sqlMonster.longSingleLineComment ||
+                    if (token.End != offset || token.TokenID == (int) sqlMonster.unrecognisedtoken || token.TokenID == (int) sqlMonster.longSingleLineComment || token.TokenID == (int) sqlMonster.shortSingleLineComment ||
                         token.TokenID == (int) sqlMonster.identifier || token.TokenID == (int) sqlMonster.whitespace || token.TokenID == (int) sqlMonster.multiLineComment ||
                         token.TokenID == (int) sqlMonster.start || m_grammar.Tokens.IsKeyword(token.TokenID)
 
