@@ -269,11 +269,11 @@ namespace ZalriLio.SqlPrompt.Parser
 		{
 			unchecked
 			{
-				// Hashes rootNode and wiredUp, which Equals ignores, and the stack by reference,
-				// so equal trees need not hash alike.
-				int result = (TreeStack != null ? TreeStack.GetHashCode() : 0);
-				result = (result*397) ^ (rootNode != null ? rootNode.GetHashCode() : 0);
-				result = (result*397) ^ wiredUp.GetHashCode();
+				// Hashes the stack's nodes in order, the same values Equals compares.
+				int result = 0;
+				if (TreeStack != null)
+					foreach (var node in TreeStack)
+						result = (result*397) ^ (node != null ? node.GetHashCode() : 0);
 				return result;
 			}
 		}
