@@ -601,9 +601,13 @@ namespace ZalriLio.SqlPrompt.Parser
                 // The recursive call passes the same token to the error-node paths just built.
                 // Each ErrorNode either recovers with this token or absorbs it. The recursion ends
                 // because the top of every stream is now an error node.
-                FeedToken(nextToken, 0);
+                if (!newStreams.IsEmpty)
+                {
+                    FeedToken(nextToken, 0);
 
-                return;
+                    return;
+                }
+                previousStreams = oldStreams;
             }
             if (newStreams.IsEmpty)
             {                
