@@ -82,7 +82,8 @@ namespace ZalriLio.SQLTools.UI
 				{
 					// Compares by reference, so an equal but distinct object does not restore the
 					// selection.
-					if (entries[i] == selectedValue)
+					Object candidate = entries[i] is ImageComboBoxEntry ? ((ImageComboBoxEntry)entries[i]).Value : entries[i];
+					if (candidate == selectedValue)
 					{
 						selectedIndex = i;
 						break;
@@ -138,6 +139,7 @@ namespace ZalriLio.SQLTools.UI
 				int itemWidth = (int)g.MeasureString(entry.ToString(), this.Font).Width;
 				if (itemWidth > maxItemWidth) { maxItemWidth = itemWidth; }
 			}
+			g.Dispose();
 
 			// Add in the width for the image and the padding
 			maxItemWidth = maxItemWidth + image.Width + this.ItemPadding;
@@ -176,7 +178,7 @@ namespace ZalriLio.SQLTools.UI
 			if (!this.Enabled)
 			{
 				backBrush = SystemBrushes.Control;
-				textBrush = new SolidBrush(Color.FromKnownColor(KnownColor.GrayText));
+				textBrush = SystemBrushes.GrayText;
 				// A zero threshold turns the image fully white, so it shows as disabled.
 				attr.SetThreshold(0.0F);
 			}
@@ -190,8 +192,10 @@ namespace ZalriLio.SQLTools.UI
 			ImageComboBoxEntry entry = (ImageComboBoxEntry)Items[e.Index];
 
 			e.Graphics.FillRectangle(backBrush, e.Bounds);
-			e.Graphics.DrawImage(entry.Image, new Point(e.Bounds.X, e.Bounds.Y));
+			e.Graphics.DrawImage(entry.Image, new Rectangle(e.Bounds.X, e.Bounds.Y, entry.Image.Width, entry.Image.Height), 0, 0, entry.Image.Width, entry.Image.Height, GraphicsUnit.Pixel, attr);
 			e.Graphics.DrawString(entry.ToString(), this.Font, textBrush, new Point(e.Bounds.X + entry.Image.Width + this.ItemPadding, e.Bounds.Y), format);
+			format.Dispose();
+			attr.Dispose();
 
 		}
 
