@@ -67,8 +67,10 @@ namespace ZalriLio.SQLTools.UI
             txtUserName1.TextChanged += new System.EventHandler(TextBoxTextChanged);
             this.ServerChanged += new System.EventHandler(SelectDatabaseControl_ServerChanged);
             this.DatabaseChanged += new System.EventHandler(SelectDatabaseControl_DatabaseChanged);
-            // The handlers were already attached in InitializeComponent, and adding them again
-            // here means a sign-in mode change raises ConfigurationChanged more than once.
+            // The handlers were already attached in InitializeComponent, so they are detached
+            // first and a sign-in mode change raises ConfigurationChanged once.
+            this.optWindowsAuthentication1.CheckedChanged -= new System.EventHandler(optWindowsAuthentication1_CheckedChanged);
+            this.optSQLAuthentication1.CheckedChanged -= new System.EventHandler(optSQLAuthentication1_CheckedChanged);
             this.optWindowsAuthentication1.CheckedChanged += new System.EventHandler(optWindowsAuthentication1_CheckedChanged);
             this.optSQLAuthentication1.CheckedChanged += new System.EventHandler(optSQLAuthentication1_CheckedChanged);
         }
