@@ -428,6 +428,7 @@ internal static class AppCommands
 		finally
 		{
 			ApplicationConfiguration.MainForm.StopUpdate(true);
+			projectConfigurationForm.Dispose();
 		}
 		
 		return saveDialogResult;
@@ -491,11 +492,11 @@ internal static class AppCommands
 			{
 				ApplicationConfiguration.MainForm.StopUpdate(false);
 
-				// This reads the global controller, not the controller argument, so a null global
-				// controller throws here even when a valid controller is passed in.
-				if (ApplicationConfiguration.Controller.Project != null && !String.IsNullOrEmpty(ApplicationConfiguration.Controller.Project.FileName))
+				// This reads the controller argument, and skips the recent files update when it has
+				// no project.
+				if (controller != null && controller.Project != null && !String.IsNullOrEmpty(controller.Project.FileName))
 				{
-					ApplicationConfiguration.RecentProjectsList.AddNewMRUFileNameEx(ApplicationConfiguration.Controller.Project.FileName);
+					ApplicationConfiguration.RecentProjectsList.AddNewMRUFileNameEx(controller.Project.FileName);
 					ApplicationConfiguration.MainForm.RefreshRecentlyUsedFiles();
 				}
 
