@@ -69,7 +69,7 @@ internal partial class BackupOptionsPage : ValidationNotifyingControl
 		if (e.Index == 1)
 		{
 			//SQB
-		    Image sqbImage = ApplicationConfiguration.ImageRepository.SQB;
+		    Image sqbImage = ApplicationConfiguration.ImageRepository != null ? ApplicationConfiguration.ImageRepository.SQB : null;
 		    if (sqbImage != null)
 		    {
 		        e.Graphics.DrawImage(sqbImage, e.Bounds.X, e.Bounds.Y + (e.Bounds.Height - sqbImage.Height)/2,
@@ -716,6 +716,7 @@ internal partial class BackupOptionsPage : ValidationNotifyingControl
 		this.m_chkOverwriteIfPresent.TabIndex = 7;
 		this.m_chkOverwriteIfPresent.Text = "&Overwrite existing backup files of the same name";
 		this.m_chkOverwriteIfPresent.UseVisualStyleBackColor = true;
+		this.m_chkOverwriteIfPresent.CheckedChanged += new System.EventHandler(this.control_ValueChanged);
 		// 
 		// m_TLPBackupOptions
 		// 
