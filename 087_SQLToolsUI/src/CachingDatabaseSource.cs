@@ -63,8 +63,8 @@ internal sealed class CachingDatabaseSource : IDatabaseSource
     // get a copy of the list, or return null
     public string[] GetDatabases(string server, bool force)
     {
-        // The caller's force flag is ignored and a refetch is always forced.
-        return GetDatabases(server, null, null, true);
+        // The caller's force flag decides whether the cached list may be reused.
+        return GetDatabases(server, null, null, force);
     }
 
     /// <summary>
