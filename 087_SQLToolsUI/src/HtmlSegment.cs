@@ -39,11 +39,15 @@ internal class HtmlSegment : DisposableBase
     }
 
     /// <summary>
-    /// The old font is not disposed here. The segment takes over the new one and disposes it with
-    /// itself.
+    /// The old font is disposed here unless it is the same instance. The segment takes over the new
+    /// one and disposes it with itself.
     /// </summary>
     public void SetFont(Font value)
     {
+        if (m_Font != null && !ReferenceEquals(m_Font, value))
+        {
+            m_Font.Dispose();
+        }
         m_Font = value;
     }
 
