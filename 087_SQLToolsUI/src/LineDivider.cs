@@ -83,18 +83,19 @@ internal class LineDivider : UserControl
 			// topPadding of 7 and a lineOffset of 64, so the line starts 4 px past the text.
 			topPadding = (int)size.Height / 2 + 1;
 			lineOffset = (int)size.Width + 4;
-			Brush brush = new SolidBrush(LineColor);
-			g.DrawString(Text, Font, brush, 0, 0);
+			using (Brush brush = new SolidBrush(LineColor))
+				g.DrawString(Text, Font, brush, 0, 0);
 		}
 
 		g.SmoothingMode = SmoothingMode.AntiAlias;
 
 		// A vertical line also starts at lineOffset, so a caption shifts it right by the caption
 		// width.
-		if (Vertical)
-			g.DrawLine(new Pen(ShadowColor, 1), lineOffset, topPadding, lineOffset, Size.Height);
-		else
-			g.DrawLine(new Pen(ShadowColor, 1), lineOffset, topPadding, Size.Width, topPadding);
+		using (Pen pen = new Pen(ShadowColor, 1))
+			if (Vertical)
+				g.DrawLine(pen, lineOffset, topPadding, lineOffset, Size.Height);
+			else
+				g.DrawLine(pen, lineOffset, topPadding, Size.Width, topPadding);
 
 	}
 
