@@ -108,7 +108,7 @@ class OptionsListControl : UserControl, IOptionView
 	protected override void OnVisibleChanged(EventArgs e)
 	{
 		// Rebuilt on becoming visible, so the list reflects changes made while it was hidden.
-		if (this.Visible)
+		if (this.Visible && m_Controller != null)
 			OnFilterOptionsChanged(m_Controller, EventArgs.Empty);
 		base.OnVisibleChanged(e);
 	}
@@ -237,7 +237,8 @@ class OptionsListControl : UserControl, IOptionView
 		if (option.Value is Image || option.Value == null) //Two types of headers
 		{
 			Image image = option.Value as Image;
-			e.Graphics.FillRectangle(new SolidBrush(owner.BackColor), e.Bounds);
+			using (SolidBrush backBrush = new SolidBrush(owner.BackColor))
+				e.Graphics.FillRectangle(backBrush, e.Bounds);
 			if (image != null)
 			{
 				e.Graphics.DrawImage(image,
@@ -257,7 +258,8 @@ class OptionsListControl : UserControl, IOptionView
 		}
 		else
 		{
-			e.Graphics.FillRectangle(new SolidBrush(owner.BackColor), e.Bounds);
+			using (SolidBrush backBrush = new SolidBrush(owner.BackColor))
+				e.Graphics.FillRectangle(backBrush, e.Bounds);
 
 			CheckBoxState state;
 			if (!controlItem.Enabled)
@@ -304,15 +306,20 @@ class OptionsListControl : UserControl, IOptionView
         Brush textBrush = SystemBrushes.ControlText;
         if ((e.State & DrawItemState.Focus) != 0)
         {
-            e.Graphics.FillRectangle(new SolidBrush(e.Appearance.BackColor), focusRect);
+            using (SolidBrush focusBrush = new SolidBrush(e.Appearance.BackColor))
+                e.Graphics.FillRectangle(focusBrush, focusRect);
             textBrush = SystemBrushes.HighlightText;
             Pen p = new Pen(Color.FromKnownColor(KnownColor.ControlText));
             p.DashPattern = new float[] { 1, 1 };
             focusRect.Width -= 1;
             focusRect.Height -= 1;
             e.Graphics.DrawRectangle(p, focusRect);
+            p.Dispose();
         }
         e.Graphics.DrawString(text, font, textBrush, rect, format);
+        format.Dispose();
+        if (font != e.Appearance.Font)
+            font.Dispose();
     }
 
 	/// <summary>
