@@ -65,6 +65,9 @@ partial class ProjectGridControl : UserControl
 	/// </summary>
 	private static EventHandler RefreshCompleted;
 
+	private EventHandler m_OwnSpinStartedHandlers;
+	private EventHandler m_OwnRefreshCompletedHandlers;
+
 	#region Constructor
 	public ProjectGridControl()
 	{
@@ -80,6 +83,7 @@ partial class ProjectGridControl : UserControl
 		m_ProjectGridView.CustomDrawColumnHeader += DrawGridHeaderCell;
 
 		toolTipController = new ToolTipController();
+		m_ProjectGridControl.ToolTipController = toolTipController;
 		toolTipController.GetActiveObjectInfo += ToolTipControllerGetActiveObjectInfo;
 		toolTipController.ToolTipType = ToolTipType.Default;
 		m_ProjectGridView.EndSorting += SaveSortOrder;            
@@ -221,7 +225,8 @@ partial class ProjectGridControl : UserControl
 		// Check column tags to work out what kind of column we've just moused over
 		switch (hitInfo.Column.Tag as string)
 		{
-			case "RecentProjects":
+			case "DataSource1":
+			case "DataSource2":
 				DataSourcePainter ds1 = projectItem.GetSourcePainter1();
 				DataSourcePainter ds2 = projectItem.GetSourcePainter2();
 				// The four lines are the server and database of each data source, in that order.
@@ -260,7 +265,7 @@ partial class ProjectGridControl : UserControl
 	/// </summary>
 	public void SelectFirstRow()
 	{
-		int rowHandle = m_ProjectGridView.GetRowHandle(0);
+		int rowHandle = m_ProjectGridView.GetVisibleRowHandle(0);
 		if (rowHandle != m_LastClickedRowHandle)// if we're not already on that row
 		{
 			m_LastClickedRowHandle = rowHandle;
@@ -645,6 +650,7 @@ partial class ProjectGridControl : UserControl
 		finally
 		{
 			e.Graphics.Clip = oldClip;
+			font.Dispose();
 		}
 
 		e.Handled = true;
@@ -896,6 +902,7 @@ partial class ProjectGridControl : UserControl
 
 		// draw the string..            
 		graphics.DrawString(e.Column.Caption, font, SystemBrushes.WindowText, textRect, StringFormat.GenericTypographic);
+		font.Dispose();
 
 		// Both arrow images are set together in CreateRepositoryImages, so checking the up image
 		// covers the down image too.
@@ -998,24 +1005,28 @@ partial class ProjectGridControl : UserControl
 	public void AddSpinStartedHandler(EventHandler value)
 	{
 		SpinStarted += value;
+		m_OwnSpinStartedHandlers += value;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void RemoveSpinStartedHandler(EventHandler value)
 	{
 		SpinStarted -= value;
+		m_OwnSpinStartedHandlers -= value;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void AddRefreshCompletedHandler(EventHandler value)
 	{
 		RefreshCompleted += value;
+		m_OwnRefreshCompletedHandlers += value;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
 	public void RemoveRefreshCompletedHandler(EventHandler value)
 	{
 		RefreshCompleted -= value;
+		m_OwnRefreshCompletedHandlers -= value;
 	}
 
 	public bool IsSpinning
@@ -1208,6 +1219,8 @@ partial class ProjectGridControl : UserControl
 		{
 			e.Graphics.DrawString(m_ErrorMessage, fnt, SystemBrushes.ControlText, new RectangleF(4 + exclamationImage.Width + 4, 4 + boldFnt.Height + 2, errorPanel.Bounds.Width - (4 + exclamationImage.Width + 4 + 8), errorPanel.Bounds.Height - 4), sf);
 		}
+		boldFnt.Dispose();
+		fnt.Dispose();
 	}
 
 	#endregion
@@ -1236,10 +1249,24 @@ partial class ProjectGridControl : UserControl
 			{
 				m_ArrowUpImage.Dispose();
 			}
-			// SpinStarted and RefreshCompleted are static, so clearing them here removes the
-			// handlers registered through every instance.
-			SpinStarted = null;
-			RefreshCompleted = null;
+			// SpinStarted and RefreshCompleted are static, so only the handlers registered
+			// through this instance are removed here.
+			if (m_OwnSpinStartedHandlers != null)
+			{
+				foreach (EventHandler handler in m_OwnSpinStartedHandlers.GetInvocationList())
+				{
+					SpinStarted -= handler;
+				}
+			}
+			if (m_OwnRefreshCompletedHandlers != null)
+			{
+				foreach (EventHandler handler in m_OwnRefreshCompletedHandlers.GetInvocationList())
+				{
+					RefreshCompleted -= handler;
+				}
+			}
+			m_OwnSpinStartedHandlers = null;
+			m_OwnRefreshCompletedHandlers = null;
 			m_ProjectOpenRequested = null;
 			m_SelectionChanged = null;
 			m_RefreshStarting = null;
