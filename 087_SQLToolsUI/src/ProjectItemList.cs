@@ -287,8 +287,9 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
                     clean = false;
                 }
             }
-            if (sendChangedEvent && this._changedEvent != null)
-                this._changedEvent(this, new EventArgs());
+            LoadStartedHandler changedEvent = this._changedEvent;
+            if (sendChangedEvent && changedEvent != null)
+                changedEvent(this, new EventArgs());
             List<int> deleted = new List<int>();
             int added = 0;
             Dictionary<string, bool> found = new Dictionary<string, bool>();
@@ -436,8 +437,9 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
                 }
             }
             updated.Capacity = updated.Count;
-            if (this._updateEvent != null)
-                this._updateEvent(this, new EventArgs());
+            LoadFinishedHandler updateEvent = this._updateEvent;
+            if (updateEvent != null)
+                updateEvent(this, new EventArgs());
             lock (this._dataMutex)
             {
                 // A superseded pass still raises ProjectsChanged, with Updated false, so listeners
@@ -528,7 +530,8 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
 
     public void CopyTo(Array array, int index)
     {
-        CopyTo((ProjectItem[])array, index);
+        foreach (ProjectItem item in this)
+            array.SetValue(item, index++);
     }
 
     public object SyncRoot
@@ -576,8 +579,8 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
     #endregion
 
     /// <summary>
-    /// This enumerator reads the list without locking, so a refresh that completes during
-    /// enumeration switches it to the new list partway through.
+    /// This enumerator locks each read but holds no lock between reads, so a refresh that
+    /// completes during enumeration switches it to the new list partway through.
     /// </summary>
     private class ProjectItemEnumerator : EnumeratorBase<ProjectItem>
     {
@@ -592,7 +595,7 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
         public override bool MoveNext()
         {
             ++position;
-            return position < list._list.Count;
+            return position < list.Count;
         }
 
         public override void Reset()
@@ -604,10 +607,15 @@ internal sealed partial class ProjectItemList : IList<ProjectItem>, IList, IDisp
         {
             get
             {
-                String filename = list._list[position];
-                if (list._dictionary.ContainsKey(filename))
-                    return list._dictionary[filename];
-                return list._dictionary[filename] = new ProjectItem(filename);
+                lock (list._dataMutex)
+                {
+                    if (position >= list._list.Count)
+                        return null;
+                    String filename = list._list[position];
+                    if (list._dictionary.ContainsKey(filename))
+                        return list._dictionary[filename];
+                    return list._dictionary[filename] = new ProjectItem(filename);
+                }
             }
         }
 
