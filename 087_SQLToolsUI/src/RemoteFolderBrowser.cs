@@ -39,6 +39,9 @@ internal sealed partial class RemoteFolderBrowser : Form
         m_lblSelectFolder.Text = Strings.BackupFolderSelectorTreeViewLabel();
         m_lblPath.Text = Strings.BackupFolderSelectorPathLabel();
 
+        // The window handle is needed so the callback can marshal to this thread.
+        CreateHandle();
+
         FixedDriveLettersFunc getDrives = new FixedDriveLettersFunc(controller.GetFixedDriveLetters);
         // Drive letters come from the controller on a thread-pool thread; the delegate is passed
         // as the state so the callback can call EndInvoke.
@@ -63,9 +66,9 @@ internal sealed partial class RemoteFolderBrowser : Form
     // populate the m_tvFolders treeview with folders as a result of completion of delegate ahdnler.
     private void EndGetFixedDrives(IAsyncResult ar)
     {
-        if (m_tvFolders.InvokeRequired)
+        if (InvokeRequired)
         {
-            m_tvFolders.Invoke(
+            Invoke(
                 (MethodInvoker) (() => EndGetFixedDrives(ar)));
 
             return; // we've handled this.
@@ -216,12 +219,12 @@ internal sealed partial class RemoteFolderBrowser : Form
 
     /// <summary>
     /// Runs for a user expand and for a programmatic walk. Only a node whose first child is still
-    /// the "&lt;dummy&gt;" placeholder starts a fetch, so each folder is loaded once. The node must
-    /// have at least one child; drives, shares and loaded folders always get the placeholder first.
+    /// the "&lt;dummy&gt;" placeholder starts a fetch, so each folder is loaded once. A node with no
+    /// children has already been loaded and starts no fetch.
     /// </summary>
     private void InternalAfterExpand(TreeNode node)
     {
-        if ("<dummy>" == node.FirstNode.Text)
+        if (node.FirstNode != null && "<dummy>" == node.FirstNode.Text)
         {
             node.FirstNode.Remove();
 
