@@ -159,7 +159,7 @@ internal sealed class SummaryGroupList : List<SummaryGroup>
 				{
 					Add(unknownDbObjectGroup);
 				}
-				Capacity = groups.Count;
+				Capacity = Count + groups.Count;
 				foreach (DatabaseObjectSummaryGroup group in groups.Values)
 				{
 					Add(group);
