@@ -50,6 +50,11 @@ internal class SyncProcessRunner
 
     public void Start(string pathToExe, string projectFilename)
     {
+        if (this.m_process != null)
+        {
+            this.m_process.Exited -= new EventHandler(ProcessHasExited);
+            this.m_process.Dispose();
+        }
         this.m_process = new Process();
         this.m_startInfo = new ProcessStartInfo();
         this.m_startInfo.FileName = pathToExe; 
@@ -67,12 +72,13 @@ internal class SyncProcessRunner
  
         this.m_process.StartInfo = m_startInfo;
         this.m_process.Start();
+        this.m_process.BeginErrorReadLine();
         this.m_IsRunning = true;
     }
 
     public void Stop()
     {
-        if (m_process != null)
+        if (m_process != null && !m_process.HasExited)
         {
             m_process.Kill();
         }
