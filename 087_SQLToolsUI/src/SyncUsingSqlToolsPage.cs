@@ -45,6 +45,7 @@ internal partial class SyncUsingSqlToolsPage : ValidationNotifyingControl
 		// The save location is only editable while saving a copy is checked, so unchecking it also
 		// makes OnScriptFileChanged treat the page as valid.
 		m_ScriptFileLocation.Enabled = m_SaveCopyOfSyncScript.Checked;
+		OnScriptFileChanged(sender, e);
 	}
 
     /// <summary>
