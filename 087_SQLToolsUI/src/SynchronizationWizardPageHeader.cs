@@ -95,7 +95,7 @@ internal class SynchronizationWizardPageHeader : UserControl
         get
         {
             // Returns the step text without the "n. " prefix.
-            return labels[currentLabel];
+            return currentLabel < labels.Count ? labels[currentLabel] : null;
         }
         set
         {
@@ -134,6 +134,10 @@ internal class SynchronizationWizardPageHeader : UserControl
                 // SelectedIndex is next set.
                 this.Controls.Remove(labelBullets[i]);
                 this.Controls.Remove(labelNames[i]);
+                Font bulletFont = labelBullets[i].Font;
+                labelBullets[i].Dispose();
+                bulletFont.Dispose();
+                labelNames[i].Dispose();
             }
 
             // A null value throws ArgumentNullException.
