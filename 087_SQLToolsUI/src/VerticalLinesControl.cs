@@ -48,6 +48,7 @@ internal class VerticalLinesControl : System.Windows.Forms.UserControl
 		int l_iStart = 0;
 		l_Graphics.DrawLine(l_LinePen, l_iHalfPixels - 1, l_iStart, l_iHalfPixels - 1, Height);
 		l_Graphics.DrawLine(l_LinePen, l_iHalfPixels + 1, l_iStart, l_iHalfPixels + 1, Height);
+		l_LinePen.Dispose();
 
 		base.OnPaint (e);
 	}
