@@ -475,11 +475,13 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
             try
             {
-                System.Diagnostics.Process myProcess = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(executable, arguments)
+                using (System.Diagnostics.Process myProcess = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(executable, arguments)
                     {
                         WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
-                    });
-                return myProcess != null;
+                    }))
+                {
+                    return myProcess != null;
+                }
             }
             catch
             {
