@@ -42,9 +42,9 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
             currentList.AddRange(GetMRUFileNamesEx());
             currentList.Insert(0, fileName);
 
-            // After a RemoveAt, the next item moves into the current index and the loop steps past
-            // it, so only one of two adjacent duplicates is removed.
-            for (int loop = 1; loop < currentList.Count; loop++)
+            // Walks backwards so a RemoveAt never shifts an unchecked item into a visited index,
+            // so every duplicate is removed.
+            for (int loop = currentList.Count - 1; loop >= 1; loop--)
             {
                 if (currentList[loop].ToLower() == fileName.ToLower())
                     currentList.RemoveAt(loop);
@@ -57,11 +57,19 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
                 currentList.RemoveAt(m_MaxNumber);
             }
 
-            // Slots beyond the new count are not cleared, so values left there from before stay in
+            // Slots beyond the new count are cleared, so values left there from before do not stay in
             // the registry.
             for (int loop = 0; loop < currentList.Count; loop++)
             {
                 Registry.SetValue(m_MRUKeyString, string.Format(m_MRUValueFormat, loop), currentList[loop]);
+            }
+            using (RegistryKey mrukey = Registry.CurrentUser.OpenSubKey(m_MRUKeyBase, true))
+            {
+                if (null != mrukey)
+                {
+                    for (int loop = currentList.Count; loop < m_MaxNumber; loop++)
+                        mrukey.DeleteValue(string.Format(m_MRUValueFormat, loop), false);
+                }
             }
         }
 
