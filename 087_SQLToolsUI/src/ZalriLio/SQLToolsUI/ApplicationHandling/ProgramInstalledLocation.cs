@@ -22,7 +22,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
             }
             try
             {
-                RegistryKey rkBaseKey = Registry.LocalMachine.OpenSubKey(string.Format(@"Software\ZalriLio\SQLToolsInstalledProducts\{0}", ip.ProgramName));
+                using (RegistryKey rkBaseKey = Registry.LocalMachine.OpenSubKey(string.Format(@"Software\ZalriLio\SQLToolsInstalledProducts\{0}", ip.ProgramName)))
                 if (rkBaseKey != null)
                 {
                     string keyname = null;
@@ -48,14 +48,13 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
                                 int versionKeyMajor = Convert.ToInt32(versionKeyMajorString);
                                 int versionKeyMinor = Convert.ToInt32(versionKeyMinorString);
 
-                                // Major and minor must both exceed the best match so far, so with
-                                // subkeys 2.5 and 3.0 in range, 3.0 is not taken because 0 is not
-                                // above 5. Both parts are checked against their own range
-                                // separately.
-                                if (versionKeyMajor > maxMajorVersion &&
+                                // A version is taken if its major is higher than the best match so
+                                // far, or its major is equal and its minor is higher. Both parts
+                                // are checked against their own range separately.
+                                if ((versionKeyMajor > maxMajorVersion ||
+                                     (versionKeyMajor == maxMajorVersion && versionKeyMinor > maxMinorVersion)) &&
                                     versionKeyMajor >= ip.MajorVersionLow &&
                                     versionKeyMajor <= ip.MajorVersionHigh &&
-                                    versionKeyMinor > maxMinorVersion &&
                                     versionKeyMinor >= ip.MinorVersionLow &&
                                     versionKeyMinor <= ip.MinorVersionHigh)
                                 {
@@ -72,7 +71,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
                     if (!string.IsNullOrEmpty(keyname))
                     {
-                        RegistryKey rkInst = rkBaseKey.OpenSubKey(keyname);
+                        using (RegistryKey rkInst = rkBaseKey.OpenSubKey(keyname))
                         if (rkInst != null)
                         {
                             // Only a string value counts; a missing value or any other kind gives
@@ -109,13 +108,15 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 
             try
             {
-                RegistryKey rkBaseKey = Registry.LocalMachine.CreateSubKey(string.Format(@"Software\ZalriLio\SQLToolsInstalledProducts\{0}\{1}.{2}", ip.ProgramName, ip.MajorVersionHigh, ip.MinorVersionHigh));
-                if (rkBaseKey == null)
+                using (RegistryKey rkBaseKey = Registry.LocalMachine.CreateSubKey(string.Format(@"Software\ZalriLio\SQLToolsInstalledProducts\{0}\{1}.{2}", ip.ProgramName, ip.MajorVersionHigh, ip.MinorVersionHigh)))
                 {
-                    return false;
+                    if (rkBaseKey == null)
+                    {
+                        return false;
+                    }
+                    rkBaseKey.SetValue("exec_path", location, RegistryValueKind.String);
+                    return true;
                 }
-                rkBaseKey.SetValue("exec_path", location, RegistryValueKind.String);
-                return true;
             }
             catch
             {
