@@ -521,13 +521,16 @@ namespace ZalriLio.SQLToolsUI.ApplicationHandling
 			// Convert to bitmap
 
 			Bitmap imgNew = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
-			Graphics g = Graphics.FromImage(imgNew);
 
 			Rectangle r = new Rectangle(0, 0, img.Width, img.Height);
 
-			// Drawing onto a fresh 32bpp ARGB bitmap normalises any source format so that the byte
-			// layout below is fixed.
-			g.DrawImage(img, r, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, new ImageAttributes());
+			using (Graphics g = Graphics.FromImage(imgNew))
+			using (ImageAttributes attributes = new ImageAttributes())
+			{
+				// Drawing onto a fresh 32bpp ARGB bitmap normalises any source format so that the byte
+				// layout below is fixed.
+				g.DrawImage(img, r, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
+			}
 
 			// Lock image to get pixel-level access
 
