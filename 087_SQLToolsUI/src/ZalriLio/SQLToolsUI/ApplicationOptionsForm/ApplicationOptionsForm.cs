@@ -327,26 +327,28 @@ namespace ZalriLio.SQLToolsUI.ApplicationOptionsForm
 
 		protected string OpenChooseFolderDialog(string folder)
 		{
-			ModalFolderChooser chooser = new ModalFolderChooser();
-			chooser.IsOpenDialog = true;
-			// An unusable initial folder is ignored, and the chooser opens without it.
-			try
+			using (ModalFolderChooser chooser = new ModalFolderChooser())
 			{
-				chooser.Folder = folder;
+				chooser.IsOpenDialog = true;
+				// An unusable initial folder is ignored, and the chooser opens without it.
+				try
+				{
+					chooser.Folder = folder;
+				}
+				catch
+				{
+				}
+				// This returns String.Empty on cancel, and callers take empty to mean keep the current
+				// text. A chosen folder always ends with a backslash.
+				if (chooser.ShowDialog(this) == DialogResult.OK)
+				{
+					folder = chooser.Folder;
+					if (!folder.EndsWith("\\"))
+						folder = folder + "\\";
+					return folder;
+				}
+				return String.Empty;
 			}
-			catch
-			{
-			}
-			// This returns String.Empty on cancel, and callers take empty to mean keep the current
-			// text. A chosen folder always ends with a backslash.
-			if (chooser.ShowDialog(this) == DialogResult.OK)
-			{
-				folder = chooser.Folder;
-				if (!folder.EndsWith("\\"))
-					folder = folder + "\\";
-				return folder;
-			}
-			return String.Empty;
 		}
 
 		// Simulate ComboBox behaviour when typing special key combinations (Right cursor) into a text box editor.
