@@ -940,6 +940,8 @@ namespace ZalriLio.SQLToolsUI.Common
 			}
 
 			e.Graphics.ResetClip();
+			plainFont.Dispose();
+			boldFont.Dispose();
 
 			// Setting Location inside Paint moves the control. Skipping an unchanged position
 			// keeps each repaint from moving the anchor again.
