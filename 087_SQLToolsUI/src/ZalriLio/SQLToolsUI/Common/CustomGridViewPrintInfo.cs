@@ -52,6 +52,7 @@ namespace ZalriLio.SQLToolsUI.Common
                 // The row only grows to fit the text and never becomes shorter than
                 // CurrentRowHeight.
                 SizeF stringSize = bgraph.MeasureString(GetGroupingRowDisplayText(rowHandle), r.Width, sf);
+                sf.Dispose();
                 stringSize.Height += 4;
                 if (stringSize.Height > r.Height)
                     r.Height = (int)stringSize.Height;
