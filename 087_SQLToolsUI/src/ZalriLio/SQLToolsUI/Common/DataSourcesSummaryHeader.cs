@@ -132,6 +132,8 @@ namespace ZalriLio.SQLToolsUI.Common
             {
                 if (components != null)
                     components.Dispose();
+                if (m_ToolTipController != null)
+                    m_ToolTipController.Dispose();
             }
             base.Dispose(disposing);
         }
