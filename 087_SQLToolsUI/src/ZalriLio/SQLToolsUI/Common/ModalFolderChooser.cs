@@ -22,7 +22,8 @@ namespace ZalriLio.SQLToolsUI.Common
 			if ( disposing )
 			{
 				// Dispose the open/save dialog
-				_openOrSaveFolderDialog.Dispose();
+				if (_openOrSaveFolderDialog != null)
+					_openOrSaveFolderDialog.Dispose();
 				_openOrSaveFolderDialog = null;
 			}
 			base.Dispose( disposing );
@@ -39,6 +40,7 @@ namespace ZalriLio.SQLToolsUI.Common
 
 			// Creating a fresh dialog drops any Title, Folder, InitialDirectory and CreateFolder
 			// values set earlier. IsOpenDialog is kept because it is stored here.
+			_openOrSaveFolderDialog.Dispose();
 			_openOrSaveFolderDialog = new OpenOrSaveFolderDialog();
 		}
 
