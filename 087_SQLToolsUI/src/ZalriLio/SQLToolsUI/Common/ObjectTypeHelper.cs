@@ -167,8 +167,11 @@ namespace ZalriLio.SQLToolsUI.Common
 
 					#region - Objects available in SQL Server 2005
 
-				// This region has no Column case, so asking for Column's plural label reaches the
-				// default branch and throws.
+				// This region has a Column case, so Column has a plural label to match its
+				// singular name.
+				case ObjectType.Column:
+					return "Columns";
+
 				case ObjectType.Assembly:
 					return "Assemblies";
 
@@ -197,7 +200,7 @@ namespace ZalriLio.SQLToolsUI.Common
 					return "Partition Functions";
 
 				case ObjectType.PartitionScheme:
-					return "Partition Schema";
+					return "Partition Schemes";
 
 				case ObjectType.Queue:
 					return "Queues";
