@@ -87,10 +87,10 @@ namespace ZalriLio.SQLToolsUI.Common
                 // "&&" is an escaped ampersand shown literally, not a mnemonic, so it is skipped.
                 if (cMnemonic != '&')
                 {
-                    // A Keys value for a letter equals its upper case character code, so the label
-                    // text must hold the mnemonic in upper case; "&Location:" matches Alt+L, but
-                    // "&location:" never matches.
-                    Keys HotKey = (Keys)cMnemonic | Keys.Alt;
+                    // A Keys value for a letter equals its upper case character code, so the
+                    // mnemonic is converted to upper case; "&Location:" and "&location:" both
+                    // match Alt+L.
+                    Keys HotKey = (Keys)char.ToUpperInvariant(cMnemonic) | Keys.Alt;
                     if (k == HotKey)
                     {
                         m_Path.Focus();
@@ -104,7 +104,7 @@ namespace ZalriLio.SQLToolsUI.Common
                 char cMnemonic = filenamelabel[ch + 1];
                 if (cMnemonic != '&')
                 {
-                    Keys HotKey = (Keys)cMnemonic | Keys.Alt;
+                    Keys HotKey = (Keys)char.ToUpperInvariant(cMnemonic) | Keys.Alt;
                     if (k == HotKey)
                     {
                         m_FileName.Focus();
@@ -229,9 +229,9 @@ namespace ZalriLio.SQLToolsUI.Common
         private void m_MoveCaret_KeyDown(object sender, KeyEventArgs e)
         {
             TextBox t = (TextBox)sender;
-            // Masking with Keys.KeyCode drops modifiers, so Shift+Right and Ctrl+Right are handled
-            // here as well.
-            if ((e.KeyData & Keys.KeyCode) == Keys.Right)
+            // Only an unmodified Right is handled here, so Shift+Right and Ctrl+Right keep their
+            // default behaviour.
+            if (e.KeyData == Keys.Right)
             {
                 // With text selected, Right collapses the selection to its end and is marked
                 // handled, so the caret lands after the selection instead of one character past
