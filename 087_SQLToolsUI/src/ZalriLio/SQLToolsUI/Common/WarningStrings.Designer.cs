@@ -539,7 +539,7 @@ namespace ZalriLio.SQLToolsUI.Common {
         ///   Looks up a localized resource of type System.String for the given messageType.
         /// </summary>
         public static string GetWarningStringHeading(string messageType) {
-            return headingResourceMan.GetString(messageType);
+            return headingResourceMan.GetString(messageType, resourceCulture);
         }
     }
 }
