@@ -43,6 +43,7 @@ namespace ZalriLio.SQLToolsUI.DeployDialog
 			m_OutputTextBox.Clear();
 			m_Stream = fromStream;
 			m_Thread = new Thread(new ThreadStart(ReadStream));
+			m_Thread.IsBackground = true;
 			m_Thread.Start();
 		}
 
