@@ -223,6 +223,17 @@ namespace ZalriLio.SQLToolsUI.DeployDialog
                 Close();
         }
 
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            // Closing while the tool runs stops it and keeps the dialog open until it has exited.
+            if (Runner.IsRunning)
+            {
+                Runner.Stop();
+                e.Cancel = true;
+            }
+            base.OnFormClosing(e);
+        }
+
         private void OnEditProjectClicked(object sender, EventArgs e)
         {
             // The quotes keep a project path with spaces as a single argument.
