@@ -126,6 +126,7 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 				var destRect = new Rectangle(0, 0, original.Width, original.Height);
 
 				graphics.DrawImage(original, destRect, 0, 0, original.Width, original.Height, GraphicsUnit.Pixel, imageAttribute);
+				imageAttribute.Dispose();
 			}
 			return modifiedImage;
 		}
@@ -150,10 +151,10 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 				// they are recoloured so they stay readable against the themed background.
 				if (!UsefulFunctions.EqualColors(SystemColors.WindowText, Color.Black))
 				{
-					m_DockToggleBtn.Image = ModifyImageColors(ApplicationConfiguration.ImageRepository.dockToggle, Color.Black, SystemColors.WindowText);
-					m_DockLowBtn.Image = ModifyImageColors(ApplicationConfiguration.ImageRepository.smallWindow, Color.Black, SystemColors.WindowText);
-					m_DockMedBtn.Image = ModifyImageColors(ApplicationConfiguration.ImageRepository.mediumWindow, Color.Black, SystemColors.WindowText);
-					m_DockHighBtn.Image = ModifyImageColors(ApplicationConfiguration.ImageRepository.largeWindow, Color.Black, SystemColors.WindowText);
+					ReplaceButtonImage(m_DockToggleBtn, ModifyImageColors(ApplicationConfiguration.ImageRepository.dockToggle, Color.Black, SystemColors.WindowText), ApplicationConfiguration.ImageRepository.dockToggle);
+					ReplaceButtonImage(m_DockLowBtn, ModifyImageColors(ApplicationConfiguration.ImageRepository.smallWindow, Color.Black, SystemColors.WindowText), ApplicationConfiguration.ImageRepository.smallWindow);
+					ReplaceButtonImage(m_DockMedBtn, ModifyImageColors(ApplicationConfiguration.ImageRepository.mediumWindow, Color.Black, SystemColors.WindowText), ApplicationConfiguration.ImageRepository.mediumWindow);
+					ReplaceButtonImage(m_DockHighBtn, ModifyImageColors(ApplicationConfiguration.ImageRepository.largeWindow, Color.Black, SystemColors.WindowText), ApplicationConfiguration.ImageRepository.largeWindow);
 				}
 				else
 				{
@@ -167,6 +168,16 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 			}
 		}
 
+
+		private static void ReplaceButtonImage(Button button, Image newImage, Image repositoryImage)
+		{
+			Image oldImage = button.Image;
+			button.Image = newImage;
+			if (oldImage != null && oldImage != repositoryImage)
+			{
+				oldImage.Dispose();
+			}
+		}
 
 		public virtual void LoadDifference(IDifference difference)
 		{
@@ -397,6 +408,7 @@ namespace ZalriLio.SQLToolsUI.DifferencesViewer
 		{
 			if( disposing )
 			{
+				ApplicationConfiguration.SynchronizationDirectionChanged -= ApplicationConfiguration_SynchronizationDirectionChanged;
 				if( components != null )
 				{
 					components.Dispose();
