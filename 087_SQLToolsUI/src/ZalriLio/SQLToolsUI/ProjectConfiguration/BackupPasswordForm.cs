@@ -274,8 +274,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				}
 				else
 				{
-					// With a null file list, the getter keeps returning the previous list, so the
-					// grid is rebuilt from the old names while Passwords is empty.
+					// With a null file list, both lists are emptied, so the grid is rebuilt with no rows.
+					m_BackupFileNames = new List<string>();
 					m_AttemptedToDecryptWith.Clear();
 				}
 
@@ -346,11 +346,11 @@ class CenteredImageBox : PictureBox
 		{
 			return;
 		}
-		// The image is centred across the clip rectangle. For example, a clip width of 100 and an
-		// image width of 16 give (100-16)/2 = 42, plus the clip's X.
+		// The image is centred across the client rectangle. For example, a client width of 100 and an
+		// image width of 16 give (100-16)/2 = 42, plus the client's X.
 		pe.Graphics.DrawImageUnscaled(
 			Image,
-			(pe.ClipRectangle.Width - Image.Width) / 2 + pe.ClipRectangle.X,
+			(ClientRectangle.Width - Image.Width) / 2 + ClientRectangle.X,
 			10,
 			Image.Width,
 			Image.Height
