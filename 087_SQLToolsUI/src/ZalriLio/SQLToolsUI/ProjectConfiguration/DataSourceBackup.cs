@@ -426,12 +426,12 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
 			protected override bool ProcessCmdKey( ref Message msg, Keys keyData )
 			{
-				// Down and Up are excluded because their key codes share bits with Tab.
-				bool isTab = ( keyData & Keys.Tab ) != 0 && keyData != Keys.Down && keyData != Keys.Up;
+				// Only the Tab key code counts; arrows and letters share bits with Tab.
+				bool isTab = ( keyData & Keys.KeyCode ) == Keys.Tab;
 				bool forward = isTab && ( keyData & Keys.Shift ) == 0;
-				if ( isTab && Parent != null && Parent is DataSourceBackup )
+				if ( isTab && owner != null )
 				{
-					DataSourceBackup parentControl = ( DataSourceBackup ) Parent;
+					DataSourceBackup parentControl = owner;
 					// The first Tab only moves focus into the grid; later ones leave it instead of
 					// moving between cells.
 					if ( parentControl.ActiveControl != this )
@@ -439,11 +439,11 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 						parentControl.ActiveControl = this;
 						return true;
 					}
-					return parentControl.SelectNextControl( this, forward, false, false, false );
+					return parentControl.SelectNextControl( this, forward, false, true, false );
 				}
 				// Enter never reaches the grid; it only triggers the password prompt when locked
 				// rows exist.
-				if ( ( keyData & Keys.Return ) == Keys.Return )
+				if ( ( keyData & Keys.KeyCode ) == Keys.Return )
 				{
 					PromptIfPasswordNeeded();
 					return true;
@@ -1055,7 +1055,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				}
 
 				m_RegularBackup = m_LastBackupSet = this.dataSource.BackupSet;
-				IList<string> badPasswords = CurrentPasswordsBad(dataSource);
+				IList<string> badPasswords = CurrentPasswordsBad(this.dataSource);
 				valid = m_RegularBackup != null && (badPasswords == null || badPasswords.Count == 0);
 				// A stored selection with a bad password still counts as valid when a set with the
 				// same database, server, type and LSN range is already listed.
@@ -1103,7 +1103,17 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 					m_ScanFilesThread.Join( 100 );
 				}
 
-				m_ScanFilesThread = new Thread( ScanForBackupSetInfo );
+				Thread previousThread = m_ScanFilesThread;
+				m_ScanFilesThread = new Thread( () =>
+				{
+					// The new scan waits for any earlier one so only one thread updates the list
+					// at a time.
+					if ( previousThread != null )
+					{
+						previousThread.Join();
+					}
+					ScanForBackupSetInfo();
+				} );
 				m_ScanFilesThread.Start();
 			}
 			else
@@ -1410,6 +1420,10 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			{
 				try
 				{
+					if ( m_BackupSetDatabase != null )
+					{
+						m_BackupSetDatabase.Dispose();
+					}
 					m_BackupSetDatabase = new BackupSetDatabase();
 
 					if ( m_BackupSets == null )
@@ -1476,6 +1490,11 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 				IBackupSet bs = (IBackupSet)( m_BackupSetView.GetRow( e.RowHandle ) );
 				if ( e.IsGetData )
 				{
+					if ( bs.BackupType == BackupType.Log || bs.BackupType == BackupType.FileOrFileGroup )
+					{
+						e.Value = m_errorImage;
+						return;
+					}
 					if ( bs.IsIncomplete )
 					{
 						if ( bs is PasswordProtectedBackupSet )
