@@ -846,6 +846,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                  !m_previousDatabaseInformation.Equals(m_folderInfo.DatabaseInformation))
                 {
                     m_previousFilePath = m_folderInfo.Path;
+                    m_originalErrors = m_previousErrors;
                     cloneCode = m_folderInfo.GetLatestVersion ? 1 : 0; 
                     m_previousDatabaseInformation = m_folderInfo.DatabaseInformation.Clone();
                     base.OnConfigurationChanged(refreshMappings);                
@@ -867,10 +868,13 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             // marshalled through Invoke. When the handle does not exist yet, both Invoke blocks
             // are skipped and the result is only kept in m_validFolder.
             bool enableCreateButton = false;
+            var fileName = (IsHandleCreated && InvokeRequired)
+                ? (string)Invoke(new Func<string>(() => m_Filename.Text))
+                : m_Filename.Text;
 
             try
             {
-                m_validFolder = ApplicationConfiguration.ComponentSettings.IsScriptFolderValid(m_Filename.Text, 
+                m_validFolder = ApplicationConfiguration.ComponentSettings.IsScriptFolderValid(fileName, 
                     out scriptFolderExplanation, out ws, out enableCreateButton);
             }
                 catch (Exception ex)
@@ -1230,6 +1234,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                     m_Filename.SelectedItem = filePath;
                     programmaticChange = false;
                 }
+                m_ValidatedFileName = null;
                 ValidateDB();
                 
             }
