@@ -257,6 +257,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             // 
             // m_ScriptEncoding
             // 
+            this.m_ScriptEncoding.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.m_ScriptEncoding.FormattingEnabled = true;
             this.m_ScriptEncoding.Location = new System.Drawing.Point(135, 20);
             this.m_ScriptEncoding.Name = "m_ScriptEncoding";
