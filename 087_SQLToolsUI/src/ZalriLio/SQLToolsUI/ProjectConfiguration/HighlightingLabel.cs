@@ -119,8 +119,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             itemArea.Inflate(-3, -2);
 
             // Get rounded rectangle shape
-            System.Drawing.Drawing2D.GraphicsPath rectPath =
-                RoundedRectangle.Create(itemArea, 7);
+            using (System.Drawing.Drawing2D.GraphicsPath rectPath =
+                RoundedRectangle.Create(itemArea, 7))
 
 
             // Fill background and draw border when highlighted
