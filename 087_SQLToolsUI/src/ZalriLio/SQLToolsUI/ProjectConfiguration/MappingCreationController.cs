@@ -79,14 +79,30 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 
         public void AddListener(ISharedMappingControllerListener listener)
         {
-            if (!m_Listeners.Contains(listener))
-                m_Listeners.Add(listener);
+            lock (m_Listeners)
+            {
+                if (!m_Listeners.Contains(listener))
+                    m_Listeners.Add(listener);
+            }
         }
 
         public void RemoveListener(ISharedMappingControllerListener listener)
         {
-            if (m_Listeners.Contains(listener))
-                m_Listeners.Remove(listener);
+            lock (m_Listeners)
+            {
+                if (m_Listeners.Contains(listener))
+                    m_Listeners.Remove(listener);
+            }
+        }
+
+        private ISharedMappingControllerListener[] ListenerSnapshot()
+        {
+            lock (m_Listeners)
+            {
+                ISharedMappingControllerListener[] copy = new ISharedMappingControllerListener[m_Listeners.Count];
+                m_Listeners.CopyTo(copy, 0);
+                return copy;
+            }
         }
 
         public IController Controller
@@ -175,7 +191,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             // Each Call method records its notification before calling listeners so
             // StartPendingReplay can repeat it.
             m_taskState = TaskState.NeedToCallCancel;
-            foreach (ISharedMappingControllerListener listener in m_Listeners)
+            foreach (ISharedMappingControllerListener listener in ListenerSnapshot())
             {
                 listener.CancelledTask();
             }
@@ -184,7 +200,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         protected void CallRefresh()
         {
             m_taskState = TaskState.NeedToCallRefresh;
-            foreach (ISharedMappingControllerListener listener in m_Listeners)
+            foreach (ISharedMappingControllerListener listener in ListenerSnapshot())
             {
                 listener.RefreshMapping();
             }
@@ -193,7 +209,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         protected void CallTaskStarting()
         {
             m_taskState = TaskState.NeedToCallStarted;
-            foreach (ISharedMappingControllerListener listener in m_Listeners)
+            foreach (ISharedMappingControllerListener listener in ListenerSnapshot())
             {
                 listener.TasksStarting();
             }
@@ -202,7 +218,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         protected void CallFinishTask()
         {
             m_taskState = TaskState.NeedToCallFinished;
-            foreach (ISharedMappingControllerListener listener in m_Listeners)
+            foreach (ISharedMappingControllerListener listener in ListenerSnapshot())
             {
                 listener.TasksFinished();
             }
@@ -211,7 +227,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         protected void CallExceptionOccured(string message)
         {
             m_taskState = TaskState.NeedToCallException;
-            foreach (ISharedMappingControllerListener listener in m_Listeners)
+            foreach (ISharedMappingControllerListener listener in ListenerSnapshot())
             {
                 listener.ExceptionOccured(message);
             }
@@ -305,8 +321,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 if (!IsCancelled())
                 {
                     m_Controller.WaitTillCancel();
-                    CallCancelledTask();
                 }
+                CallCancelledTask();
             }
         }
 
@@ -398,6 +414,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         private void ExecuteTasks(object state)
         {
             m_executor = Executor;
+            m_executor.WorkerThreadExceptionEvent -= new WorkerThreadExceptionEvent(TaskExceptionOccured);
+            m_executor.WorkerThreadFinishedEvent -= new WorkerThreadFinishedEvent(TaskFinished);
             m_executor.WorkerThreadExceptionEvent += new WorkerThreadExceptionEvent(TaskExceptionOccured);
             m_executor.WorkerThreadFinishedEvent += new WorkerThreadFinishedEvent(TaskFinished);
 
