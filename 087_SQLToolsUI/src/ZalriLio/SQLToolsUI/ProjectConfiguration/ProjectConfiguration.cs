@@ -295,13 +295,14 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 b.Positions = new float[] {0, 0.75f, 0.9f, 1};
                 gradient.Blend = b;
 
-                // The pen is disposed here; the gradient brush and the blend are not disposed in
-                // this method.
+                // The pen is disposed here; the gradient brush is disposed after the line is
+                // drawn.
                 using (var mPen = new Pen(gradient))
                 {
                     paintEventArgs.Graphics.DrawLine(mPen, new Point(workRect.Width / 2, workRect.Y),
                                                      new Point(workRect.Width / 2, workRect.Height));
                 }
+                gradient.Dispose();
 
                 paintEventArgs.Graphics.ResetClip();
 
@@ -515,8 +516,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                 Image = null;
                 base.OnPaint(e);
                 e.Graphics.SetClip(e.ClipRectangle);
-                Rectangle r = e.ClipRectangle;
-                // Pads 6 pixels horizontally and 4 vertically inside the clip area before placing
+                Rectangle r = ClientRectangle;
+                // Pads 6 pixels horizontally and 4 vertically inside the client area before placing
                 // the images.
                 r.Inflate(-6, -4);
                 Image iImage = GetLeftImage();
@@ -536,6 +537,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                     e.Graphics.DrawImage(iImage, new Rectangle(new Point(r.Right - iImage.Width, r.Y),
                         iImage.Size), 0, 0, iImage.Width, iImage.Height,
                         GraphicsUnit.Pixel, colorFilter);
+                colorFilter.Dispose();
                 e.Graphics.ResetClip();
             }
         }
