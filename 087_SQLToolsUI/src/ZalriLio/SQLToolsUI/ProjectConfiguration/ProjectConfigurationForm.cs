@@ -595,6 +595,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration {
 
 		private void ProjectConfigurationForm_Activated(object sender, EventArgs e)
 		{
+			Activated -= ProjectConfigurationForm_Activated;
 			m_ProjectConfig.ClearDataSources();
 		}
 
