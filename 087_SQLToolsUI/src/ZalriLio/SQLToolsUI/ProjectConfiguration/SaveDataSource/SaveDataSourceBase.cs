@@ -272,6 +272,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 						}
 						else
 						{
+							m_DataSource = null;
 							return null;
 						}
 					}
@@ -510,6 +511,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration.SaveDataSource
 			{
 				m_Database.Dispose();
 				m_Database = null;
+				m_DataSource = null;
 				Refresh();
 
 				return DoWork();
