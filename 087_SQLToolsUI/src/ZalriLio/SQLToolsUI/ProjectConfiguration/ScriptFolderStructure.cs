@@ -41,10 +41,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
             m_TypeView.CustomDrawColumnHeader +=
                 new ColumnHeaderCustomDrawEventHandler(m_TypeView_CustomDrawColumnHeader);
             m_TypeView.MouseDown += new MouseEventHandler(m_TypeView_MouseDown);
-            // MouseMove is routed to the same handler so the hover position is kept current for
-            // drawing; a move with the left button held over the header checkbox also toggles all
-            // rows.
-            m_TypeView.MouseMove += new MouseEventHandler(m_TypeView_MouseDown);
+            // MouseMove only keeps the hover position current for drawing.
+            m_TypeView.MouseMove += new MouseEventHandler(m_TypeView_MouseMove);
 
             // Need to keep track of the checkboxes in the column header
             foreach (ScriptFolderItem folder in m_Folders)
@@ -179,8 +177,17 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
                         }
                     }
                 }
-                // The header is repainted on every move over the column so its hover look follows
-                // the mouse.
+                // The header is repainted so its hover look follows the mouse.
+                m_TypeView.InvalidateColumnHeader(hitInfo.Column);
+            }
+        }
+
+        private void m_TypeView_MouseMove(Object sender, System.Windows.Forms.MouseEventArgs e_)
+        {
+            GridHitInfo hitInfo = m_TypeView.CalcHitInfo(e_.X, e_.Y);
+            if (hitInfo.InColumn && hitInfo.Column.Name == "m_SubFolderColumn")
+            {
+                mousePosition = new Point(e_.X, e_.Y);
                 m_TypeView.InvalidateColumnHeader(hitInfo.Column);
             }
         }
