@@ -688,7 +688,8 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
         /// </summary>
         private void m_CreateSnapshot_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            IDataSource fileConfigDataSource = m_isDataSource2 ? ApplicationConfiguration.CurrentProjectConfigurationForm.ProjectConfiguration.DataSource2
+            IDataSource fileConfigDataSource = ApplicationConfiguration.CurrentProjectConfigurationForm == null ? null
+                                             : m_isDataSource2 ? ApplicationConfiguration.CurrentProjectConfigurationForm.ProjectConfiguration.DataSource2
                                                                : ApplicationConfiguration.CurrentProjectConfigurationForm.ProjectConfiguration.DataSource1;
 
             DialogResult result;
