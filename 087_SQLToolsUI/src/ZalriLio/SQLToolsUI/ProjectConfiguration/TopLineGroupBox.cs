@@ -18,10 +18,10 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			// The measured text width places the line after the caption, with 5 pixels of gap.
 			SizeF box = g.MeasureString(this.Text, this.Font);
 
-            g.DrawString(this.Text, this.Font, new SolidBrush(SystemColors.ActiveCaption), 0.0F, 0.0F);
+            g.DrawString(this.Text, this.Font, SystemBrushes.ActiveCaption, 0.0F, 0.0F);
             // The line sits at half the text height, e.g. a 13-pixel-high caption draws it at y =
             // 6.5, running to the control's full width.
-            g.DrawLine(new Pen(SystemColors.ActiveBorder), box.Width + 5.0F, box.Height / 2.0F, bounds.Width, box.Height / 2.0F);
+            g.DrawLine(SystemPens.ActiveBorder, box.Width + 5.0F, box.Height / 2.0F, bounds.Width, box.Height / 2.0F);
 
 			g.ResetClip();
 		}
