@@ -151,6 +151,8 @@ namespace ZalriLio.SQLToolsUI.Projects
                 {
                     serverBrush.Dispose();
                 }
+                serverFormat.Dispose();
+                otherFontStyle.Dispose();
             }
 
             StringFormat databaseFormat = FormatForDatabaseLine;
@@ -171,6 +173,8 @@ namespace ZalriLio.SQLToolsUI.Projects
                 {
                     databaseBrush.Dispose();
                 }
+                databaseFormat.Dispose();
+                fontStyle.Dispose();
             }
 
             // if they supplied a project, paint the appropriate db icon
