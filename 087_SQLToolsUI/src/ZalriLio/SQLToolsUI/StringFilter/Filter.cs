@@ -222,6 +222,7 @@ namespace ZalriLio.SQLToolsUI.StringFilter
 				}
 				else
 				{
+					bottom = bisect;
 					break;
 				}
 			}
