@@ -325,12 +325,12 @@ namespace ZalriLio.SQLToolsUI.StringFilter
                 {
                     int toAdd = i;
                     // first is the upper bound and last is the lower bound, which is the reverse
-                    // of what the names suggest. Because the loop exits when they meet, the
-                    // element at that position is never compared.
+                    // of what the names suggest. The loop runs until they cross, so the
+                    // element where they meet is compared as well.
                     int first = _indexes.Count - 1; //array upper bounds
                     int last = 0; //array lower bounds
                     bool foundTheSame = false;
-                    while (first > last)
+                    while (first >= last)
                     {
                         int bisect = (first + last) >> 1;
                         int compare = _indexes[bisect];
@@ -365,7 +365,7 @@ namespace ZalriLio.SQLToolsUI.StringFilter
             int toRemove = removeIndex;
             int first = _indexes.Count - 1; //array upper bounds
             int last = 0; //array lower bounds
-            while (first > last)
+            while (first >= last)
             {
                 int bisect = (first + last) >> 1;
                 int compare = _indexes[bisect];
