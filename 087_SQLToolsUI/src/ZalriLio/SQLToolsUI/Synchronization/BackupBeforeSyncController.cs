@@ -425,6 +425,8 @@ namespace ZalriLio.SQLToolsUI.Synchronization
 			if (netStatus == 0)
 			{
 				IntPtr currentPointer = bufferPointer;
+				try
+				{
 				for (int index = 0; index < entriesRead; index++)
 				{
 					ShareInfo currentShare = (ShareInfo)Marshal.PtrToStructure(currentPointer, typeof(ShareInfo));
@@ -436,9 +438,12 @@ namespace ZalriLio.SQLToolsUI.Synchronization
 					}
 					currentPointer = new IntPtr(currentPointer.ToInt64() + structSize);
 				}
-				// Freed only after the loop finishes, so an enumerator that is dropped before
-				// reaching the end never frees the buffer.
+				}
+				finally
+				{
+				// Freed when the loop ends, an error occurs or the enumerator is disposed early.
 				Native.NetApiBufferFree(bufferPointer);
+				}
 			}
 		}
 
