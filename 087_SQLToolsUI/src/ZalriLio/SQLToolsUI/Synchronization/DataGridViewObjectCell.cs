@@ -77,7 +77,7 @@ namespace ZalriLio.SQLToolsUI.Synchronization
             //we want to return formatted string rather than general object string
             //(passed in as formattedValue)
             //so do our own generation rather than calling on base
-            return Value + "\t";
+            return Value + (lastCell ? "\r\n" : "\t");
         }
 
         /// <summary>
@@ -179,8 +179,11 @@ namespace ZalriLio.SQLToolsUI.Synchronization
                 // The text starts after the padding, the icon width and 4 pixels, at a fixed 6
                 // pixels down, which assumes the formatted value is the Bitmap from
                 // GetFormattedValue.
-                graphics.DrawString(((IDatabaseObject)value).FullyQualifiedName, cellStyle.Font, new SolidBrush(cellStyle.ForeColor),
-                    cellBounds.X + cellStyle.Padding.Left + ((Bitmap)formattedValue).Width + 4, cellBounds.Y + 6);
+                using (var brush = new SolidBrush(cellStyle.ForeColor))
+                {
+                    graphics.DrawString(((IDatabaseObject)value).FullyQualifiedName, cellStyle.Font, brush,
+                        cellBounds.X + cellStyle.Padding.Left + ((Bitmap)formattedValue).Width + 4, cellBounds.Y + 6);
+                }
             }
         }
     }
