@@ -82,6 +82,13 @@ namespace ZalriLio.SQLToolsUI.Synchronization
         /// </summary>
         internal void SelectItem(int optionIndex)
         {
+            if (radioButtonOptions.Count == 0)
+            {
+                // The panel is blank after an empty Populate, so the stored list is selected directly.
+                selectedOptionValue = optionIndex;
+                NavTitleHasChanged();
+                return;
+            }
             radioButtonOptions[optionIndex].Checked = true;
         }
 
