@@ -322,17 +322,17 @@ namespace ZalriLio.SQLToolsUI.Synchronization
             // recursion stops.
             int extraChars = filename.Length - 259; // filename max is 259, +2 for other things 
 
-            if (extraChars > 0)
+            if (extraChars > 0 && (d1name.Length > 0 || d2name.Length > 0))
             {
                 //shorten the DB names in the file name by the extraChars ammount total rounded up
                 if(d1name.Length <= d2name.Length)
                 {
                     // The longer of the two names is trimmed; on a tie the right-hand name is
                     // trimmed.
-                    return ComputeSynchronizeScriptPath(d1name, d2name.Substring(0, d2name.Length - extraChars));
+                    return ComputeSynchronizeScriptPath(d1name, d2name.Substring(0, Math.Max(0, d2name.Length - extraChars)));
                 } else
                 {
-                    return ComputeSynchronizeScriptPath(d1name.Substring(0, d1name.Length - extraChars), d2name);
+                    return ComputeSynchronizeScriptPath(d1name.Substring(0, Math.Max(0, d1name.Length - extraChars)), d2name);
                 }
             }
 
