@@ -175,6 +175,7 @@ internal class FileExtraction : IDisposable
                 Thread.Sleep(200);
                 OnUpdated();
             }
+            fileExtraction.RemoveExceptionHandler(OnExceptionThrown);
         }
     
         #region Implementation of IInstallRunner
@@ -201,6 +202,12 @@ internal class FileExtraction : IDisposable
                     status = TaskStatus.Failed;
                     OnUpdated();
                     throw new SQLToolbeltInstallerException("File extraction failed", exception);
+                }
+                
+                if (fileExtraction.aborting) {
+                    status = TaskStatus.Cancelled;
+                    OnUpdated();
+                    throw new SQLToolbeltInstallerException("File extraction was cancelled", null);
                 }
                 
                 status = TaskStatus.Completed;
