@@ -118,6 +118,10 @@ internal class InteractiveHelpAnchor : ControlBase
 
         Point pt = this.PointToClient(MousePosition);
         e.Graphics.DrawImage(this.Image, this.ClientRectangle);
+        if (ShouldShowFocusCue())
+        {
+            ControlPaint.DrawFocusRectangle(e.Graphics, this.ClientRectangle);
+        }
     }
 
     protected bool ShouldShowFocusCue()
