@@ -29,12 +29,16 @@ internal class SeparatorControl : Control
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
-        Pen pen = new Pen(Color.FromKnownColor(KnownColor.ControlDark));
-        e.Graphics.DrawLine(pen, 0, 0, this.Width-1, 0);
+        using (Pen pen = new Pen(Color.FromKnownColor(KnownColor.ControlDark)))
+        {
+            e.Graphics.DrawLine(pen, 0, 0, this.Width-1, 0);
+        }
         if (shiny)
         {
-            Pen pen2 = new Pen(Color.FromKnownColor(KnownColor.ControlLightLight));
-            e.Graphics.DrawLine(pen2, 0, 1, this.Width - 1, 1);
+            using (Pen pen2 = new Pen(Color.FromKnownColor(KnownColor.ControlLightLight)))
+            {
+                e.Graphics.DrawLine(pen2, 0, 1, this.Width - 1, 1);
+            }
         }
     }
 
