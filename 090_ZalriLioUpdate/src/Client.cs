@@ -469,6 +469,7 @@ namespace ZalriLio.Update
                         {
                         }
                     } ));
+			        thread.IsBackground = true;
 			        thread.Start();
                 }
 			}
