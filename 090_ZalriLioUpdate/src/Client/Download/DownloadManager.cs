@@ -170,13 +170,10 @@ namespace ZalriLio.Update.Client.Download
                 }
                 catch (WebException webException)
                 {
-                    // A closed connection is swallowed in the same way, leaving a partial file
+                    // A closed connection is reported as a failure too, leaving a partial file
                     // that the next call resumes from.
-                    if (webException.Status != WebExceptionStatus.ConnectionClosed)
-                    {
-                        m_UpdateLogger.LogError("There is a problem with the network connection.Try checking for updates later.", webException);
-                        throw new DownloadException("There is a problem with the network connection.Try checking for updates later.", webException);
-                    }
+                    m_UpdateLogger.LogError("There is a problem with the network connection.Try checking for updates later.", webException);
+                    throw new DownloadException("There is a problem with the network connection.Try checking for updates later.", webException);
                 }
             }
             finally
@@ -255,6 +252,7 @@ namespace ZalriLio.Update.Client.Download
         private void RaiseCompletedEvent(FileDownloadProgress progress, IUpdate downloadedUpdate)
         {
             CloseOutputStreams();
+            File.SetLastWriteTime(downloadedUpdate.InstallerPath, DateTime.Now);
             m_UpdateLogger.LogInfo("Download completed " + downloadedUpdate.DownloadUrl.AbsoluteUri + " to " + downloadedUpdate.InstallerPath);
             // The final progress value is the real file length on disk, not the size the server
             // advertised.
