@@ -87,8 +87,14 @@ namespace ZalriLio.Update.Client.Download
         {
             try
             {
-                m_File.Flush();
-                m_File.Close();
+                try
+                {
+                    m_File.Flush();
+                }
+                finally
+                {
+                    m_File.Close();
+                }
             }
             catch (IOException ex)
             {
