@@ -61,7 +61,9 @@ namespace ZalriLio.Update.Client.Download
                     // and is reported by the null check below.
                     if (webResponse != null)
                     {
-                        if (webResponse.StatusCode == HttpStatusCode.ProxyAuthenticationRequired)
+                        var statusCode = webResponse.StatusCode;
+                        webResponse.Close();
+                        if (statusCode == HttpStatusCode.ProxyAuthenticationRequired)
                         {
                             throw new DownloadException("Proxy authentication failure.");
                         }
