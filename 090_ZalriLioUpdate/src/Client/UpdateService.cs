@@ -139,8 +139,8 @@ namespace ZalriLio.Update.Client
                             FileName = update.InstallerPath
                         };
                         m_UpdateLogger.LogInfo("Installer launch: " + startInfo.FileName + " " + startInfo.Arguments);
-                        var process = new Process { StartInfo = startInfo };
-                        process.Start();
+                        using (var process = new Process { StartInfo = startInfo })
+                            process.Start();
                     }
                     else
                     {
