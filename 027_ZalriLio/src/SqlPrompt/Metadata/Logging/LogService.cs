@@ -171,7 +171,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Logging
         {
             if (m_Filename == null)
             {
-                m_Filename = Path.Combine(Path.GetTempPath(), string.Format(CultureInfo.InvariantCulture, "sqlpromptlog-{0:yyyyMMdd-hhmmss}.log", DateTime.UtcNow));
+                m_Filename = Path.Combine(Path.GetTempPath(), string.Format(CultureInfo.InvariantCulture, "sqlpromptlog-{0:yyyyMMdd-HHmmss}.log", DateTime.UtcNow));
             }
         }
 
