@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.SqlPrompt.Engine.Cache;
 using ZalriLio.SqlPrompt.Engine.Progress;
@@ -9,6 +10,7 @@ using ZalriLio.SqlPrompt.Engine;
 using ZalriLio.SqlPrompt.Engine.Candidates;
 using ZalriLio.SqlPrompt.Engine.Script;
 using Xunit;
+using ConnectionProperties = ZalriLio.SqlPrompt.Engine.ConnectionProperties;
 
 namespace Backend.Tests.SqlPrompt
 {
@@ -101,6 +103,34 @@ namespace Backend.Tests.SqlPrompt
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        /// <summary>
+        /// A connection the cache file keeps comes back as saved: a SQL login stays a SQL login,
+        /// and a hash stored by another process is not taken over.
+        /// </summary>
+        [Fact]
+        public void ASavedConnectionReloadsWithItsLoginAndItsOwnHash()
+        {
+            var login = new ConnectionProperties("prm15srv", "Sales", "reader", "s3cret") { PersistPassword = true };
+            var back = ConnectionProperties.FromXml(XmlReader.Create(new StringReader(login.ToXml())));
+            Assert.False(back.UseIntegratedSecurity);
+            Assert.Contains("User ID=reader", back.CreateConnectionString());
+
+            var stored = ConnectionProperties.FromXml(XmlReader.Create(new StringReader("<ConnectionProperties><Server>prm15srv</Server><Database>Sales</Database>"
+                + "<UseIntegratedSecurity>Yes</UseIntegratedSecurity><HashCode>12345</HashCode><HasCalculatedHashCode>True</HasCalculatedHashCode></ConnectionProperties>")));
+            Assert.Equal(new ConnectionProperties("prm15srv", "Sales").GetHashCode(), stored.GetHashCode());
+        }
+
+        [Fact]
+        public void ConnectionsMatchByServerDatabaseAndFile()
+        {
+            var parsed = new ConnectionProperties("Data Source=prm15srv;Initial Catalog=Sales;Integrated Security=True");
+            Assert.False(parsed.HasAttachDbFilename);
+            Assert.Equal(new ConnectionProperties("prm15srv", "Sales"), parsed);
+
+            var attached = new ConnectionProperties("prm15srv", "Sales") { AttachDbFilename = @"C:\Data\Sales.mdf" };
+            Assert.True(attached.IsSameConnection(new ConnectionProperties(attached), false));
         }
 
         private class OneTask : ITaskRunner
