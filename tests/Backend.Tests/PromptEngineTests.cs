@@ -5,6 +5,7 @@ using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateCollections;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Engine.Script;
+using ZalriLio.SqlPrompt.Engine.NewEngine;
 using Xunit;
 using CaretPosition = ZalriLio.SqlPrompt.Engine.CaretPosition;
 using DefaultCompletionFragment = ZalriLio.SqlPrompt.Engine.DefaultCompletionFragment;
@@ -74,6 +75,23 @@ namespace Backend.Tests.SqlPrompt
             script.ApplyChanges(change);
             Assert.Equal("Note", script.LastChanges[0].ScriptFragment);
             Assert.Throws<ArgumentOutOfRangeException>(() => script.IndexFromPosition(CaretPosition.Empty));
+        }
+
+        /// <summary>
+        /// The test editor's text box counts the line breaks of earlier lines, and the text before
+        /// the caret starts at its own line.
+        /// </summary>
+        [Fact]
+        public void TheTextBoxScriptIsReadAtTheCaretAcrossLines()
+        {
+            using (var box = new ScriptProviderTextBox())
+            {
+                box.Editor.Text = "SELECT o.Id\nFROM dbo.Orders o\nWHERE o.No";
+
+                Assert.Equal(12 + 18 + 10, box.IndexFromPosition(new CaretPosition(2, 10)));
+                Assert.Equal(new CaretPosition(1, 1), box.PositionFromIndex(13));
+                Assert.Equal("WHERE o.No", box.GetLineTextToPosition(40));
+            }
         }
     }
 }
