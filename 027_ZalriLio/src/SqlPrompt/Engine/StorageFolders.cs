@@ -80,9 +80,10 @@ namespace ZalriLio.SqlPrompt.Engine
                     catch (Exception)
                     {
                         // registry key missing or invalid
+                        return GetDefaultSettingsFolderPath(defaultFolderSuffix);
                     }
-                    // The result is cached even when it is null after a failure, but a null entry
-                    // is looked up again on the next call.
+                    // A failure returns the default folder above without caching it, so the
+                    // registry is read again on the next call.
                     pathMap[key] = result;
 
                 }

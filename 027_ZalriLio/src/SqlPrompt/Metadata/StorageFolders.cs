@@ -108,6 +108,7 @@ namespace ZalriLio.SqlPrompt.Metadata
                     }
                     catch (Exception)
                     {
+                        return folderPath;
                     }
                     cache.Add(registryValueName, cachedName);
                 }
