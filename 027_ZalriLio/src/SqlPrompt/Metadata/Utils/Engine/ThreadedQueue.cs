@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using ZalriLio.SQLPrompt.Utilities;
 
@@ -39,7 +40,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils.Engine
         /// </summary>
         static void BackgroundThread<T>(object pairObject)
         {
-            var pair = (Pair<IEnumerable<T>, ThreadedQueue<T>>)pairObject;
+            var outer = (Pair<Pair<IEnumerable<T>, ThreadedQueue<T>>, Exception[]>)pairObject;
+            var pair = outer.Left;
             var enumeration = pair.Left;
             var queue = pair.Right;
             try
@@ -52,6 +54,11 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils.Engine
             catch (QueueAdandonedException)
             {
                 // swallow exception
+            }
+            catch (Exception ex)
+            {
+                // handed to the consumer, which rethrows it after the last item
+                outer.Right[0] = ex;
             }
             finally
             {
@@ -71,7 +78,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils.Engine
             // A background thread does not keep the process alive if the consumer never finishes.
             thr.IsBackground = true;
             Pair<IEnumerable<T>, ThreadedQueue<T>> pair = new Pair<IEnumerable<T>, ThreadedQueue<T>>(enumeration, queue);
-            thr.Start(pair);
+            var error = new Exception[1];
+            thr.Start(new Pair<Pair<IEnumerable<T>, ThreadedQueue<T>>, Exception[]>(pair, error));
             try
             {
                 T[] blocks;
@@ -86,6 +94,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils.Engine
                     // batch can be collected meanwhile.
                     blocks = null;
                 }
+                if (error[0] != null)
+                    throw new TargetInvocationException(error[0]);
             }
             finally
             {
