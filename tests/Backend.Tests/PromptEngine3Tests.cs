@@ -85,5 +85,19 @@ namespace Backend.Tests.SqlPrompt
             System.Threading.Thread.Sleep(200);
             Assert.True(produced <= afterStop + 1);
         }
+
+        [Fact]
+        public void AnEnumerationThatFailsHandsItsErrorToTheCaller()
+        {
+            IEnumerable<int> Failing() { yield return 1; throw new System.IO.IOException("read failed"); }
+            var seen = new List<int>();
+            var error = Assert.Throws<System.Reflection.TargetInvocationException>(() =>
+            {
+                foreach (var item in ZalriLio.SqlPrompt.Metadata.Utils.Engine.ThreadedQueue.RunEnumeration(Failing()))
+                    seen.Add(item);
+            });
+            Assert.IsType<System.IO.IOException>(error.InnerException);
+            Assert.Equal(new[] { 1 }, seen);
+        }
     }
 }

@@ -56,6 +56,25 @@ namespace Backend.Tests.SqlPrompt
         }
 
         [Fact]
+        public void TheAggregateNamesTheTaskInProgressNotALaterQueuedOne()
+        {
+            var copy = new ProgressTask("copy", 1);
+            var register = new ProgressTask("register", 1);
+            ITaskProgress progress = null;
+            string during = null;
+            var runner = new StepsRunner(() =>
+            {
+                copy.Status = TaskStatus.Running;
+                copy.PercentProgress = 0.5f;
+                during = progress.Title;
+            }, copy, register);
+            var aggregator = new TaskAggregator(true, new ITaskRunner[] { runner });
+            progress = aggregator.GetTasks().Single();
+            aggregator.Run();
+            Assert.Equal("copy", during);
+        }
+
+        [Fact]
         public void ACacheFileIsLoadedWithItsSnapshotAndABlacklistedDatabaseLeaves()
         {
             var dir = Path.Combine(Path.GetTempPath(), "prm15-cache-" + Guid.NewGuid().ToString("N"));
@@ -141,6 +160,16 @@ namespace Backend.Tests.SqlPrompt
             internal OneTask(ProgressTask task, RunResults result) { Task = task; m_Result = result; }
             public ICollection<ITaskProgress> GetTasks() { return new ITaskProgress[] { Task }; }
             public RunResults Run() { Ran.Add(this); return m_Result; }
+            public void Cancel() { }
+        }
+
+        private class StepsRunner : ITaskRunner
+        {
+            private readonly Action m_Step;
+            private readonly ITaskProgress[] m_Tasks;
+            internal StepsRunner(Action step, params ITaskProgress[] tasks) { m_Step = step; m_Tasks = tasks; }
+            public ICollection<ITaskProgress> GetTasks() { return m_Tasks; }
+            public RunResults Run() { m_Step(); return RunResults.Run; }
             public void Cancel() { }
         }
     }

@@ -69,6 +69,32 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void EveryPlaceholderOfASnippetFileIsReadAndAnEmptyDeclarationsIsAccepted()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                const string head = "<?xml version=\"1.0\" encoding=\"utf-16\"?><CodeSnippets><CodeSnippet Format=\"1.0.0\"><Header><Title>{0}</Title>"
+                    + "<Shortcut>{0}</Shortcut><Description /></Header><Snippet>{1}<Code Language=\"sql\"><![CDATA[{2}]]></Code></Snippet></CodeSnippet></CodeSnippets>";
+                File.WriteAllText(Path.Combine(folder, "two.sqlpromptsnippet"), string.Format(head, "two",
+                    "<Declarations><Literal><ID>table</ID><Default>dbo.Orders</Default></Literal><Literal><ID>column</ID><Default>id</Default></Literal></Declarations>",
+                    "SELECT $column$ FROM $table$"), System.Text.Encoding.Unicode);
+                File.WriteAllText(Path.Combine(folder, "none.sqlpromptsnippet"), string.Format(head, "none", "<Declarations />", "SELECT 1"), System.Text.Encoding.Unicode);
+
+                var onDisk = new SnippetsFolder();
+                onDisk.Load(folder);
+                var two = onDisk.Snippets.Single(s => s.Shortcut == "two");
+                Assert.Equal(new[] { "table=dbo.Orders", "column=id" }, two.Placeholders.Select(p => p.Name + "=" + p.DefaultValue));
+                Assert.Equal("SELECT 1", onDisk.Snippets.Single(s => s.Shortcut == "none").Code);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ADuplicateOrBlankShortcutAndABadPlaceholderNameAreRefused()
         {
             var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
