@@ -78,7 +78,8 @@ namespace ZalriLio.Shared.Controls
 
 				for (int index = 0; index < entries.Length; ++index)
 				{
-					if (entries[index] == oldSelectedItem)
+					object candidate = entries[index] is ImageComboBoxEntry ? ((ImageComboBoxEntry)entries[index]).Value : entries[index];
+					if (candidate == oldSelectedItem)
 					{
 						oldSelectedIndex = index;
 						break;
@@ -186,7 +187,7 @@ namespace ZalriLio.Shared.Controls
 			if (!Enabled)
 			{
 				backgroundBrush = SystemBrushes.Control;
-				foregroundBrush = new SolidBrush(Color.FromKnownColor(KnownColor.GrayText));
+				foregroundBrush = SystemBrushes.GrayText;
 
 				// A threshold of zero draws the image in a flat, disabled-looking style.
 				imageAttributes.SetThreshold(0.0f);
@@ -204,7 +205,7 @@ namespace ZalriLio.Shared.Controls
 			e.Graphics.FillRectangle(backgroundBrush, e.Bounds);
 
 			// Draw image
-			e.Graphics.DrawImage(entry.Image, new Point(e.Bounds.X, e.Bounds.Y));
+			e.Graphics.DrawImage(entry.Image, new Rectangle(e.Bounds.X, e.Bounds.Y, entry.Image.Width, entry.Image.Height), 0, 0, entry.Image.Width, entry.Image.Height, GraphicsUnit.Pixel, imageAttributes);
 
 			// Draw text
 			e.Graphics.DrawString(
@@ -213,6 +214,8 @@ namespace ZalriLio.Shared.Controls
 				foregroundBrush,
 				new Point(e.Bounds.X + entry.Image.Width + Padding, e.Bounds.Y),
 				stringFormat);
+			stringFormat.Dispose();
+			imageAttributes.Dispose();
 		}
 	}
 }

@@ -79,7 +79,8 @@ internal class ImageComboBox : ComboBox
 			{
 				// Compares references, so an equal but distinct object does not keep the
 				// selection.
-				if (items[i] == selectedItem)
+				object candidate = items[i] is ImageItem ? ((ImageItem)items[i]).Value : items[i];
+				if (candidate == selectedItem)
 				{
 					num = i;
 					break;
@@ -155,6 +156,7 @@ internal class ImageComboBox : ComboBox
 		// The control width wins over MaxDropDownWidth, so a wide box still gets a drop-down at
 		// least as wide.
 		b = Math.Max(Width, b);
+		graphics.Dispose();
 		DropDownWidth = b;
 	}
 
@@ -171,7 +173,7 @@ internal class ImageComboBox : ComboBox
 			if (!base.Enabled)
 			{
 				backgroundBrush = SystemBrushes.Control;
-				brush = new SolidBrush(Color.FromKnownColor(KnownColor.GrayText));
+				brush = SystemBrushes.GrayText;
 				// A threshold of zero turns the image into a flat disabled look.
 				imageAttributes.SetThreshold(0f);
 			}
@@ -183,9 +185,11 @@ internal class ImageComboBox : ComboBox
 			ImageItem item = (ImageItem)Items[e.Index];
 			e.Graphics.FillRectangle(backgroundBrush, e.Bounds);
 			Size size = ScaleSize(item.Image, new Size(e.Bounds.Height - PaddingVertical, e.Bounds.Height - PaddingVertical));
-			e.Graphics.DrawImage(item.Image, new Rectangle(e.Bounds.X, e.Bounds.Y, size.Width, size.Height));
+			e.Graphics.DrawImage(item.Image, new Rectangle(e.Bounds.X, e.Bounds.Y, size.Width, size.Height), 0, 0, item.Image.Width, item.Image.Height, GraphicsUnit.Pixel, imageAttributes);
 			// Text is offset by the image's own width, not the scaled width drawn.
 			e.Graphics.DrawString(item.ToString(), Font, brush, new Point(e.Bounds.X + item.Image.Width + Padding, e.Bounds.Y), stringFormat);
+			stringFormat.Dispose();
+			imageAttributes.Dispose();
 		}
 	}
 
