@@ -44,14 +44,18 @@ namespace ZalriLio.InstallerWizard.UI
 		{
 			base.OnPaint(e);
 
-			Pen pen = new Pen(Color.FromKnownColor(KnownColor.ControlDark));
-			// Width - 1 ends the line on the last pixel column; for example, width 100 draws x = 0
-			// to 99.
-			e.Graphics.DrawLine(pen, 0, 0, Width - 1, 0);
+			using (Pen pen = new Pen(Color.FromKnownColor(KnownColor.ControlDark)))
+			{
+				// Width - 1 ends the line on the last pixel column; for example, width 100 draws x = 0
+				// to 99.
+				e.Graphics.DrawLine(pen, 0, 0, Width - 1, 0);
+			}
 			if (m_Draw3D)
 			{
-				Pen Brush3D = new Pen(Color.FromKnownColor(KnownColor.ControlLightLight));
-				e.Graphics.DrawLine(Brush3D, 0, 1, Width - 1, 1);
+				using (Pen Brush3D = new Pen(Color.FromKnownColor(KnownColor.ControlLightLight)))
+				{
+					e.Graphics.DrawLine(Brush3D, 0, 1, Width - 1, 1);
+				}
 			}
 		}
 
