@@ -89,6 +89,41 @@ namespace Backend.Tests.SqlPrompt
         }
 
         [Fact]
+        public void InteriorPageMatchesSearchColumnsGivenInAnotherOrder()
+        {
+            var first = new SqlPageReader.ColumnInfo { ColumnId = 1, Offset = 4, Length = 4, TypeId = 56 };
+            var second = new SqlPageReader.ColumnInfo { ColumnId = 2, Offset = 8, Length = 4, TypeId = 56 };
+            var keys = new[] { first, second };
+            var page = new InteriorPage(null, new AllocationUnitRef(0), new byte[8192], keys, keys);
+            var row = new byte[16];
+            Array.Copy(BitConverter.GetBytes(10), 0, row, 4, 4);
+            Array.Copy(BitConverter.GetBytes(20), 0, row, 8, 4);
+
+            var values = new[] { new ColumnValue(BitConverter.GetBytes(20), second, false), new ColumnValue(BitConverter.GetBytes(10), first, false) };
+
+            Assert.Equal(0, page.CompareKey(row, keys, new[] { second, first }, values));
+        }
+
+        [Fact]
+        public void AnEmptyVariableValueIsNotReadAsNull()
+        {
+            // Status 0x20, fixed data ending at 4, one column in the null map, one variable column
+            // whose end offset (11) is where its data would start.
+            var row = new byte[16];
+            row[0] = 0x20;
+            PutUInt16(row, 2, 4);
+            PutUInt16(row, 4, 1);
+            PutUInt16(row, 7, 1);
+            PutUInt16(row, 9, 11);
+            var column = new SqlPageReader.ColumnInfo { ColumnId = 1, NullBit = 1, Offset = -1, TypeId = 167 };
+
+            Assert.Empty(SqlPageReader.ReadColumnValue(row, null, column).GetData());
+
+            row[6] = 1;
+            Assert.Null(SqlPageReader.ReadColumnValue(row, null, column));
+        }
+
+        [Fact]
         public void BlobSlotsAreReadInlineAndAnUnknownNodeTypeIsRefused()
         {
             var page = new byte[8192];
