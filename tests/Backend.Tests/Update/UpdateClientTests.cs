@@ -10,6 +10,7 @@ using UpdateServer;
 using Xunit;
 using ZalriLio.Update;
 using ZalriLio.Update.Client;
+using ZalriLio.Update.Client.Download;
 using ZalriLio.Update.Client.Interfaces;
 using ZalriLio.Update.Client.Registry;
 using ZalriLio.Update.Client.UpdateServer;
@@ -116,6 +117,28 @@ namespace Backend.Tests.Update
             finally
             {
                 settings.SetUpdateVisibility("SQLTool", new System.Version(2, 1, 0, 0), DateTime.MinValue);
+            }
+        }
+
+        [Fact]
+        public void AKeptInstallerOlderThanAMonthIsReusedAndNotDeleted()
+        {
+            var name = "kept-" + Guid.NewGuid().ToString("N") + ".exe";
+            var path = Path.Combine(TempPath.GetTempPath(), name);
+            File.WriteAllBytes(path, new byte[100]);
+            File.SetLastWriteTime(path, DateTime.Now.AddMonths(-2));
+            try
+            {
+                // An installer already on disk is taken as downloaded, so no request is made.
+                var update = new ZalriLio.Update.Client.Update("SQLTool", "SQL Tool 2.1", new System.Version(2, 1, 0, 0), null,
+                    new Uri("http://localhost:1/" + name), 100, "Faster", null, 7, true);
+                var downloaded = new DownloadManager(Logger()).Download(new IUpdate[] { update }, null).Single();
+                Assert.Equal(path, downloaded.InstallerPath);
+                Assert.True(File.Exists(path));
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
 
