@@ -23,6 +23,10 @@ namespace ZalriLio.SqlPrompt.Metadata
 			if (rankX != rankY)
 				return System.Math.Sign(rankX - rankY);
 
+			// Null candidates share rank 0 and sort ahead of multi-column join conditions.
+			if (x == null || y == null)
+				return x == null ? (y == null ? 0 : -1) : 1;
+
 			if (x.ObjectType == SqlPromptObjectType.Column && y.ObjectType == SqlPromptObjectType.Column)
 				return ColumnComparer(x, y);
 
