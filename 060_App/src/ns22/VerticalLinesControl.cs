@@ -26,6 +26,7 @@ namespace ns22
             var num = Width / 2;
             graphics.DrawLine(pen, num - 1, 0, num - 1, Height);
             graphics.DrawLine(pen, num + 1, 0, num + 1, Height);
+            pen.Dispose();
             base.OnPaint(e);
         }
 

@@ -53,6 +53,7 @@ namespace ZalriLio.Reflector.Addin.Gui.Licensing
 			int num = base.Width / 2;
 			graphics.DrawLine(pen, num - 1, 0, num - 1, base.Height);
 			graphics.DrawLine(pen, num + 1, 0, num + 1, base.Height);
+			pen.Dispose();
 			base.OnPaint(e);
 		}
 	}
