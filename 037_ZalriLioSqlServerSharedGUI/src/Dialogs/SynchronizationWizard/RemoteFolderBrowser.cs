@@ -17,6 +17,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 		{
 			m_RemoteFolderBrowserService = remoteFolderBrowserService;
 			InitializeComponent();
+			// The window handle is needed so the callback can marshal to this thread.
+			CreateHandle();
 
 			GetFixedDriveLettersDelegate getFixedDriveLettersDelegate = remoteFolderBrowserService.GetFixedDriveLetters;
 			// The drive list is fetched on a thread-pool thread, so a slow server query doesn't
@@ -82,9 +84,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 
 		private void GetFixedDriveLetters_Callback(IAsyncResult result)
 		{
-			if (m_tvFolders.InvokeRequired)
+			if (InvokeRequired)
 			{
-				m_tvFolders.Invoke((MethodInvoker)(() => GetFixedDriveLetters_Callback(result)));
+				Invoke((MethodInvoker)(() => GetFixedDriveLetters_Callback(result)));
 				return;
 			}
 
@@ -192,7 +194,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 
 		private void ExpandNode(TreeNode node)
 		{
-			if (node.FirstNode.Text == "<dummy>")
+			if (node.FirstNode != null && node.FirstNode.Text == "<dummy>")
 			{
 				node.FirstNode.Remove();
 				m_NodeExpandingEvent.Reset();
