@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.SQLToolsUI.Synchronization;
 using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
 using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The SQL tools UI (087, issue 16): the recent scripted files list and the project options.</summary>
+    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent scripted files list, the project options, the review page's groups and the sync tool runner.</summary>
     public class SqlToolsUiTests
     {
         [Fact]
@@ -42,6 +48,42 @@ namespace Backend.Tests
             Assert.Equal(new object[] { true, true }, options.Select(o => o.Value));
             controller.FilterPhrase = "trans";
             Assert.Equal(new[] { "NoTransactions" }, controller.FilteredOptions.Select(o => o.Identifier));
+        }
+
+        // The review page's grouping by object when no message names an object: one catch-all group.
+        [Fact]
+        public void GroupingByObjectPutsMessagesWithNoObjectInOneGroup()
+        {
+            var messages = new[] { new Message("Note", (IDatabaseObject)null, WarningSeverity.Low, "first"), new Message("Note", (IDatabaseObject)null, WarningSeverity.Low, "second") };
+
+            var groups = new SummaryGroupList(messages, SummaryGroupBy.Object);
+
+            Assert.Equal(new[] { 2 }, groups.Select(g => g.Count));
+        }
+
+        // A sync tool that writes much to its error output still ends; Stop after the end does nothing.
+        [Fact]
+        public void ASyncRunWithMuchErrorOutputEndsAndStopAfterItDoesNothing()
+        {
+            string tool = Path.Combine(Path.GetTempPath(), "sync-" + Guid.NewGuid().ToString("N") + ".sh");
+            File.WriteAllText(tool, "#!/bin/sh\nhead -c 200000 /dev/zero | tr '\\0' w >&2\n");
+            Process.Start("chmod", "+x " + tool).WaitForExit();
+            var runner = new SyncProcessRunner();
+            var ended = new ManualResetEvent(false);
+            runner.ProcessExited += code => ended.Set();
+            try
+            {
+                runner.Start(tool, "shop.ctproj");
+                Assert.True(ended.WaitOne(TimeSpan.FromSeconds(30)), "the run never ended");
+                Assert.False(runner.IsRunning);
+                runner.Stop();
+            }
+            finally
+            {
+                if (!ended.WaitOne(0))
+                    runner.Stop();
+                File.Delete(tool);
+            }
         }
 
         private sealed class Option : IOption
