@@ -2,6 +2,7 @@ extern alias CompareProgram;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -14,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issues 63 and 72): the review page built and filled, a target the sync wizard refuses, the backup before a sync, Deploy Now.</summary>
+    /// <summary>The compare program (087, issues 63, 72 and 102): the review page built and filled, a target the sync wizard refuses, the backup before a sync, Deploy Now and closing it while the tool runs.</summary>
     public class CompareTools5Tests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct5-" + Guid.NewGuid().ToString("N"));
@@ -196,6 +197,43 @@ namespace Backend.Tests
             // The tool ran the saved project with /sync and refused it (no licence is stored here).
             Assert.Contains("/project:", finished);
             Assert.Equal(DeployDialog.Result.Failed, result);
+        }
+
+        // Closing Deploy Now while the tool runs stops the tool; the dialog stays until the run has ended.
+        [Fact]
+        public void ClosingDeployNowWhileTheToolRunsStopsIt()
+        {
+            string tool = Path.Combine(m_Dir, "deploy.sh");
+            File.WriteAllText(tool, "#!/bin/sh\nsleep 20\n");
+            Process.Start("chmod", "+x " + tool).WaitForExit();
+            bool closedWhileRunning = true;
+            string cancelText = null;
+            Exception error = null;
+            var thread = new Thread(() => {
+                try {
+                    using (var dialog = new DeployDialog(m_Project, tool, "CompareTools.exe")) {
+                        dialog.Show();
+                        var buttons = All(dialog).OfType<Button>().ToList();
+                        buttons.Single(b => b.Text == "&Deploy Now").PerformClick();
+                        dialog.Close();
+                        closedWhileRunning = dialog.IsDisposed;
+                        var cancel = buttons.Single(b => b.Text == "&Cancel");
+                        for (int i = 0; i < 200 && !dialog.IsDisposed && cancel.Text != "&Close"; i++) {
+                            Application.DoEvents();
+                            Thread.Sleep(50);
+                        }
+                        cancelText = cancel.Text;
+                    }
+                } catch (Exception ex) {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the dialog did not close");
+            Assert.Null(error);
+            Assert.False(closedWhileRunning, "the dialog closed while the tool ran");
+            Assert.Equal("&Close", cancelText);
         }
     }
 }
