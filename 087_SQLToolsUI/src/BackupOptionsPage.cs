@@ -328,7 +328,7 @@ internal partial class BackupOptionsPage : ValidationNotifyingControl
 	private void m_text_KeyDown(object sender, KeyEventArgs e)
 	{
 		TextBox textBox = (TextBox)sender;
-		if ((e.KeyData & Keys.KeyCode) == Keys.Right
+		if (e.KeyData == Keys.Right
 			&& textBox.SelectionStart >= 0
 			&& textBox.SelectionLength > 0
 			)

@@ -355,7 +355,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
 			TextBox textBox = (TextBox)sender;
 			// Right arrow with a selection moves the caret to the end of the selection. The key is
 			// marked handled so the caret does not move one more place.
-			if ((e.KeyData & Keys.KeyCode) == Keys.Right && textBox.SelectionStart >= 0 && textBox.SelectionLength > 0)
+			if (e.KeyData == Keys.Right && textBox.SelectionStart >= 0 && textBox.SelectionLength > 0)
 			{
 				textBox.SelectionStart = textBox.SelectionStart + textBox.SelectionLength;
 				textBox.SelectionLength = 0;

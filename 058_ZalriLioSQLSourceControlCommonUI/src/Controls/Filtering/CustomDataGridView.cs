@@ -2205,7 +2205,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
 
                 // Right with text selected collapses the selection to its end, rather than letting
                 // the grid move to another cell.
-                if (((e.KeyData & Keys.KeyCode) == Keys.Right) &&
+                if ((e.KeyData == Keys.Right) &&
                     (tb.SelectionStart >= 0) && (tb.SelectionLength > 0))
                 {
                     tb.SelectionStart = tb.SelectionStart + tb.SelectionLength;

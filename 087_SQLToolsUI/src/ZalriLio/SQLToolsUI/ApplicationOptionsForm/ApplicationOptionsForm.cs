@@ -357,7 +357,7 @@ namespace ZalriLio.SQLToolsUI.ApplicationOptionsForm
 			TextBox textBox = (TextBox) sender;
 			// Right arrow with a selection collapses the caret to the selection end, as a combo
 			// box does.
-			if ((e.KeyData & Keys.KeyCode) == Keys.Right && textBox.SelectionStart >= 0 && textBox.SelectionLength > 0)
+			if (e.KeyData == Keys.Right && textBox.SelectionStart >= 0 && textBox.SelectionLength > 0)
 			{
 				textBox.SelectionStart+= textBox.SelectionLength;
 				textBox.SelectionLength = 0;

@@ -78,7 +78,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			ComboBoxEdit cb = (ComboBoxEdit)sender;
 			// When autocomplete has selected the suggested tail, Right accepts it by moving the
 			// caret to the end of the text and clearing the selection.
-			if ((e.KeyData & Keys.KeyCode) == Keys.Right && cb.SelectionStart >= 0 &&
+			if (e.KeyData == Keys.Right && cb.SelectionStart >= 0 &&
 				cb.SelectionLength > 0)
 			{
 				cb.SelectionStart = cb.SelectionStart + cb.SelectionLength;
