@@ -418,9 +418,12 @@ namespace ZalriLio.SQLSourceControl.CommonUI
             // Redrawing into a fresh 32bpp ARGB bitmap gives a known layout for the byte loop
             // below, whatever format the source image had.
             var temp = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
-            var g = Graphics.FromImage(temp);
             var rectangle = new Rectangle(0, 0, img.Width, img.Height);
-            g.DrawImage(img, rectangle, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, new ImageAttributes());
+            using (var g = Graphics.FromImage(temp))
+            using (var attributes = new ImageAttributes())
+            {
+                g.DrawImage(img, rectangle, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
+            }
 
             // The pixels are copied out to a managed array, edited, then copied back before
             // UnlockBits. Editing after UnlockBits would not reach the bitmap.

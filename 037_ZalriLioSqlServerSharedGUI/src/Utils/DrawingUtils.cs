@@ -24,10 +24,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils
 		{
 			// make a 32bpp ARGB image the same size as the original one
 			Bitmap tmpBitmap = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
-			Graphics graphics = Graphics.FromImage(tmpBitmap);
 			// draw the original image on top of the new image
 			Rectangle rect = new Rectangle(0, 0, img.Width, img.Height);
-			graphics.DrawImage(img, rect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, new ImageAttributes());
+			using (Graphics graphics = Graphics.FromImage(tmpBitmap))
+			using (ImageAttributes attributes = new ImageAttributes())
+			{
+				graphics.DrawImage(img, rect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
+			}
 			// lock the bits of the new bitmap to we can access the raw data directly
 			BitmapData bitmapData = tmpBitmap.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 			IntPtr scanLine0 = bitmapData.Scan0;

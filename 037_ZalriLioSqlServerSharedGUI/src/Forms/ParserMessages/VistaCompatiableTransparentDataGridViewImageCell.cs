@@ -162,11 +162,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
 			// Redrawing into 32bppArgb guarantees 4 bytes per pixel for the loop below, whatever
 			// the source format.
 			Bitmap bm = new Bitmap(img.Width, img.Height, PixelFormat.Format32bppArgb);
-			Graphics g = Graphics.FromImage(bm);
 
 			Rectangle rect = new Rectangle(0, 0, img.Width, img.Height);
 
-			g.DrawImage(img, rect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, new ImageAttributes());
+			using (Graphics g = Graphics.FromImage(bm))
+			using (ImageAttributes attributes = new ImageAttributes())
+			{
+				g.DrawImage(img, rect, 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, attributes);
+			}
 
 			BitmapData bmData = bm.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
