@@ -3,17 +3,22 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
+using ZalriLio.SQLToolsUI.Common;
 using ZalriLio.SQLToolsUI.Synchronization;
+using Message = ZalriLio.DalbeBex.Engine.Message;
 using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
 using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent scripted files list, the project options, the review page's groups and the sync tool runner.</summary>
+    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent files lists, the project options, the review page's groups, the sync tool runner and the file location control's keys.</summary>
     public class SqlToolsUiTests
     {
         [Fact]
@@ -29,6 +34,47 @@ namespace Backend.Tests
             files.Add("f5.sql");
             Assert.Equal(9, files.Count);
             Assert.Equal(new[] { "f5.sql", "f10.sql", "f9.sql" }, files.Take(3));
+        }
+
+        [Fact]
+        public void ARecentFileAddedAgainReplacesEveryStoredCopyOfIt()
+        {
+            string a = Path.GetTempFileName(), b = Path.GetTempFileName();
+            try
+            {
+                Registry.SetValue(RecentFiles.Full, "File0", a);
+                Registry.SetValue(RecentFiles.Full, "File1", b);
+                Registry.SetValue(RecentFiles.Full, "File2", b);
+                var files = new RecentFiles();
+
+                files.AddNewMRUFileNameEx(b);
+
+                Assert.Equal(new[] { b, a }, files.GetMRUFileNamesEx());
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(RecentFiles.Key, false);
+                File.Delete(a);
+                File.Delete(b);
+            }
+        }
+
+        [Fact]
+        public void TheFileLocationControlTakesALowerCaseMnemonicAndLeavesShiftRightToTheTextBox()
+        {
+            using (var control = new FileLocation { PathLabel = "&location:" })
+            {
+                var msg = new System.Windows.Forms.Message();
+                Assert.True(control.ProcessKey(ref msg, Keys.Alt | Keys.L));
+
+                TextBox box = control.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<TextBox>()).First();
+                box.Text = "abcd";
+                box.Select(0, 1);
+                var shiftRight = new KeyEventArgs(Keys.Shift | Keys.Right);
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { shiftRight });
+                Assert.False(shiftRight.Handled);
+                Assert.Equal(1, box.SelectionLength);
+            }
         }
 
         [Fact]
@@ -84,6 +130,18 @@ namespace Backend.Tests
                     runner.Stop();
                 File.Delete(tool);
             }
+        }
+
+        private sealed class RecentFiles : MRU_RecentFilesList
+        {
+            public const string Key = @"Software\ZalriLio\Backend.Tests\RecentFiles";
+            public const string Full = @"HKEY_CURRENT_USER\" + Key;
+            public RecentFiles() : base(4, Full, Key, "File{0}") { }
+        }
+
+        private sealed class FileLocation : SpecifyFileLocationControl
+        {
+            public bool ProcessKey(ref System.Windows.Forms.Message msg, Keys keys) { return ProcessCmdKey(ref msg, keys); }
         }
 
         private sealed class Option : IOption
