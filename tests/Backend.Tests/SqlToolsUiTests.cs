@@ -1,3 +1,4 @@
+extern alias CompareProgram;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,6 +12,7 @@ using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Shared.ComparisonInterfaces.Deployment;
 using ZalriLio.SQLToolsUI.ApplicationHandling;
 using ZalriLio.SQLToolsUI.Common;
+using ZalriLio.SQLToolsUI.ProjectConfiguration;
 using ZalriLio.SQLToolsUI.Synchronization;
 using Message = ZalriLio.DalbeBex.Engine.Message;
 using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
@@ -142,6 +144,39 @@ namespace Backend.Tests
         private sealed class FileLocation : SpecifyFileLocationControl
         {
             public bool ProcessKey(ref System.Windows.Forms.Message msg, Keys keys) { return ProcessCmdKey(ref msg, keys); }
+        }
+
+        [Fact]
+        public void ThePasswordFormEmptiedOfFilesDecryptsNothing()
+        {
+            CompareProgram::CompareTools.Program.Configure();
+            using (var form = new BackupPasswordForm())
+            {
+                form.BackupFiles = new List<string> { "one.sqb", "two.sqb" };
+                form.BackupFiles = null;
+                // Decrypt walks the file list against the password list, which is now empty.
+                typeof(BackupPasswordForm).GetMethod("DecryptButtonClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.Empty(form.BackupFiles);
+                Assert.Empty(form.Passwords);
+            }
+        }
+
+        [Fact]
+        public void TheBackupSetGridTakesTabButLetsOtherKeysThrough()
+        {
+            CompareProgram::CompareTools.Program.Configure();
+            using (var page = new DataSourceBackup())
+            {
+                var grid = (Control)typeof(DataSourceBackup).GetField("m_BackupSetGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+                MethodInfo processCmdKey = grid.GetType().GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic);
+                Func<Keys, bool> press = key => (bool)processCmdKey.Invoke(grid, new object[] { new System.Windows.Forms.Message(), key });
+
+                Assert.True(press(Keys.Tab));
+                Assert.Same(grid, page.ActiveControl);
+                Assert.False(press(Keys.Insert));
+                Assert.False(press(Keys.M));
+                Assert.False(press(Keys.Right));
+            }
         }
 
         private sealed class Option : IOption
