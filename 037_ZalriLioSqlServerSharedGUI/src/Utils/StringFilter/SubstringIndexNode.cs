@@ -168,7 +168,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter
                 int right = 0;
                 bool alreadyFound = false;
 
-                while (left > right)
+                while (left >= right)
                 {
                     int index2 = left + right >> 1;
                     int index3 = m_Indexes[index2];
@@ -199,7 +199,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter
             int left = m_Indexes.Count - 1;
             int right = 0;
 
-            while (left > right)
+            while (left >= right)
             {
                 int index2 = left + right >> 1;
                 int index3 = m_Indexes[index2];
