@@ -16,11 +16,12 @@ using ZalriLio.SQLToolsUI.ProjectConfiguration;
 using ZalriLio.SQLToolsUI.Synchronization;
 using Message = ZalriLio.DalbeBex.Engine.Message;
 using ZalriLio.SQLToolsUI.ProjectConfiguration.Options;
+using ZalriLio.SQLToolsUI.StringFilter;
 using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent files lists, the project options, the review page's groups, the sync tool runner and the file location control's keys.</summary>
+    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent files lists, the project options, the project filter, the review page's groups, the sync tool runner and script name, the backup pages and the file location control's keys.</summary>
     public class SqlToolsUiTests
     {
         [Fact]
@@ -134,18 +135,6 @@ namespace Backend.Tests
             }
         }
 
-        private sealed class RecentFiles : MRU_RecentFilesList
-        {
-            public const string Key = @"Software\ZalriLio\Backend.Tests\RecentFiles";
-            public const string Full = @"HKEY_CURRENT_USER\" + Key;
-            public RecentFiles() : base(4, Full, Key, "File{0}") { }
-        }
-
-        private sealed class FileLocation : SpecifyFileLocationControl
-        {
-            public bool ProcessKey(ref System.Windows.Forms.Message msg, Keys keys) { return ProcessCmdKey(ref msg, keys); }
-        }
-
         [Fact]
         public void ThePasswordFormEmptiedOfFilesDecryptsNothing()
         {
@@ -177,6 +166,55 @@ namespace Backend.Tests
                 Assert.False(press(Keys.M));
                 Assert.False(press(Keys.Right));
             }
+        }
+
+        [Fact]
+        public void AFilterWordEqualToAnIndexedWordFindsItAndTheWordsItBegins()
+        {
+            var filter = new Filter<string>(new[] { "apple", "banana", "bananas cherry" });
+            Assert.Equal(new[] { 1, 2 }, filter.IndexesForFilterPhrase("banana"));
+        }
+
+        [Fact]
+        public void TheSyncScriptsNameIsCutFromBothDatabaseNamesWhenTheFolderLeavesTooLittleRoom()
+        {
+            CompareProgram::CompareTools.Program.Configure();
+            var options = ApplicationConfiguration.SavedApplicationOptions;
+            FieldInfo location = typeof(ApplicationOptions).GetField("autoSaveSyncScriptLocation", BindingFlags.NonPublic | BindingFlags.Instance);
+            object oldLocation = location.GetValue(options);
+            IController oldController = ApplicationConfiguration.Controller;
+            var project = new Project { DataSource1 = new LiveDatabaseSource { ServerName = "s1", DatabaseName = "Orders" }, DataSource2 = new LiveDatabaseSource { ServerName = "s2", DatabaseName = "Shop" } };
+            var controller = new CompareProgram::CompareTools.CompareController(new CompareProgram::CompareTools.CompareProject(project));
+            // 232 + "s1.Orders-s2.Shop-yyyyMMdd-HHmm.sql" is 267: 8 too many, more than "Orders" holds.
+            string folder = Path.DirectorySeparatorChar + new string('d', 230) + Path.DirectorySeparatorChar;
+            try
+            {
+                location.SetValue(options, folder);
+                ApplicationConfiguration.Controller = controller;
+                FileInfo script = SynchronizationWizardExecutor.GetDefaultAutoSaveFile();
+                Assert.StartsWith(folder + "s1.-s2.Sh-", script.FullName);
+                Assert.Equal(259, script.FullName.Length);
+            }
+            finally
+            {
+                if (ApplicationConfiguration.Controller == controller)
+                    ApplicationConfiguration.Controller = oldController;
+                if ((string)location.GetValue(options) == folder)
+                    location.SetValue(options, oldLocation);
+                controller.Dispose();
+            }
+        }
+
+        private sealed class RecentFiles : MRU_RecentFilesList
+        {
+            public const string Key = @"Software\ZalriLio\Backend.Tests\RecentFiles";
+            public const string Full = @"HKEY_CURRENT_USER\" + Key;
+            public RecentFiles() : base(4, Full, Key, "File{0}") { }
+        }
+
+        private sealed class FileLocation : SpecifyFileLocationControl
+        {
+            public bool ProcessKey(ref System.Windows.Forms.Message msg, Keys keys) { return ProcessCmdKey(ref msg, keys); }
         }
 
         private sealed class Option : IOption
