@@ -570,7 +570,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 			long originalPosition = stream.Position;
 			IDatabaseIdentifier dbid = GetDatabaseIdentifier(stream);
 			stream.Position = originalPosition;
-			return Read(stream, dbid, filteringDataSource);
+			using (var gz = new GZipStream(stream, CompressionMode.Decompress, true))
+			{
+				return Read(gz, dbid, filteringDataSource);
+			}
 		}
 
 		private SchemaCompareDatabase Read(Stream stream, IDatabaseIdentifier dbid, IFilteringDataSource filteringDataSource)
@@ -721,22 +724,30 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 		private static string DecompressToFile(string filename)
 		{
 			string tempFile = Path.GetTempFileName();
-			using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
+			try
 			{
-				using (var decomp = new GZipStream(fs, CompressionMode.Decompress))
+				using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
 				{
-					using (FileStream tempFileStream = new FileStream(tempFile, FileMode.Create, FileAccess.Write))
+					using (var decomp = new GZipStream(fs, CompressionMode.Decompress))
 					{
-						byte[] buf = new byte[4096];
-
-						int numRead;
-
-						while ((numRead = decomp.Read(buf, 0, buf.Length)) != 0)
+						using (FileStream tempFileStream = new FileStream(tempFile, FileMode.Create, FileAccess.Write))
 						{
-							tempFileStream.Write(buf, 0, numRead);
+							byte[] buf = new byte[4096];
+
+							int numRead;
+
+							while ((numRead = decomp.Read(buf, 0, buf.Length)) != 0)
+							{
+								tempFileStream.Write(buf, 0, numRead);
+							}
 						}
 					}
 				}
+			}
+			catch
+			{
+				File.Delete(tempFile);
+				throw;
 			}
 
 			return tempFile;
