@@ -69,9 +69,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     return;
 
                 case "index":
-                    // The nested index is read only for enabled constraints; for disabled ones it
-                    // is dropped on load even if it was written.
-                    if (c.Enabled)
+                    // The nested index is read for enabled constraints, and for disabled ones
+                    // whenever it was written.
+                    if (c.Enabled || n.HasAttributes)
                     {
                         // Assumes the constraint's parent is a TableObject; any other parent makes
                         // this cast throw.
