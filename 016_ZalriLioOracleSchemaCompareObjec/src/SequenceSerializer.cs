@@ -1,6 +1,7 @@
 using ZalriLio.Oracle.Common.DataSources;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
+using System.Globalization;
 using System.Xml;
 using System.Xml.XPath;
 
@@ -26,19 +27,18 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 		private static void WriteObject(XmlWriter writer, ISequence obj, SerializerState state)
 		{
 			DatabaseSerializer.WriteHeaderAttributes(writer, obj, 1, state.GetObjectID(obj));
-			// Decimal values go through ToString with the current culture, and decimal.Parse on
-			// read uses the current culture too, so a file written under one culture may fail to
-			// parse or parse wrongly under another.
-			writer.WriteElementString("minValue", obj.MinValue.ToString());
-			writer.WriteElementString("maxValue", obj.MaxValue.ToString());
-			writer.WriteElementString("incrementBy", obj.IncrementBy.ToString());
+			// Decimal values go through ToString with the invariant culture, and decimal.Parse on
+			// read uses the invariant culture too, so a file reads the same under any culture.
+			writer.WriteElementString("minValue", obj.MinValue.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("maxValue", obj.MaxValue.ToString(CultureInfo.InvariantCulture));
+			writer.WriteElementString("incrementBy", obj.IncrementBy.ToString(CultureInfo.InvariantCulture));
 			// Booleans are lowercased so ValueAsBoolean accepts them on read.
 			writer.WriteElementString("cycle", obj.Cycle.ToString().ToLower());
 			writer.WriteElementString("order", obj.Order.ToString().ToLower());
-			writer.WriteElementString("cacheSize", obj.CacheSize.ToString());
+			writer.WriteElementString("cacheSize", obj.CacheSize.ToString(CultureInfo.InvariantCulture));
 			// lastNumber is saved as well, so two snapshots of the same sequence can differ just
 			// from use.
-			writer.WriteElementString("lastNumber", obj.LastNumber.ToString());
+			writer.WriteElementString("lastNumber", obj.LastNumber.ToString(CultureInfo.InvariantCulture));
 			writer.WriteElementString("keep", obj.Keep.ToString().ToLower());
 			writer.WriteElementString("session", obj.Session.ToString().ToLower());
 			state.ObjectProcessed();
@@ -79,15 +79,15 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 				case "minValue":
 					// decimal.Parse throws FormatException on empty or non-numeric text and
 					// OverflowException beyond the decimal range, which stops the whole read.
-					obj.MinValue = decimal.Parse(n.Value);
+					obj.MinValue = decimal.Parse(n.Value, CultureInfo.InvariantCulture);
 					break;
 
 				case "maxValue":
-					obj.MaxValue = decimal.Parse(n.Value);
+					obj.MaxValue = decimal.Parse(n.Value, CultureInfo.InvariantCulture);
 					break;
 
 				case "incrementBy":
-					obj.IncrementBy = decimal.Parse(n.Value);
+					obj.IncrementBy = decimal.Parse(n.Value, CultureInfo.InvariantCulture);
 					break;
 
 				case "cycle":
@@ -100,12 +100,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
 				case "cacheSize":
 					// cacheSize is written as a decimal too, so it goes through the same
-					// culture-dependent parse.
-					obj.CacheSize = decimal.Parse(n.Value);
+					// invariant-culture parse.
+					obj.CacheSize = decimal.Parse(n.Value, CultureInfo.InvariantCulture);
 					break;
 
 				case "lastNumber":
-					obj.LastNumber = decimal.Parse(n.Value);
+					obj.LastNumber = decimal.Parse(n.Value, CultureInfo.InvariantCulture);
 					break;
 
 				case "keep":
