@@ -33,8 +33,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.Serializers
         public void WriteObject(XmlWriter writer, IJob job, SerializerState state)
         {
             DatabaseSerializer.WriteHeaderAttributes(writer, (ISchemaObject)job, 1u, state.GetObjectID((ISchemaObject)job));
-            // JobStyle is always written, even when null, unlike the optional strings below, and
-            // there is no case that reads "jobStyle" back, so it does not survive a round trip.
+            // JobStyle is always written, unlike the optional strings below; it is not read back, as
+            // Job.JobStyle is always REGULAR.
             writer.WriteElementString("jobStyle", job.JobStyle);
             WriteElementString(writer, "programOwner", job.ProgramOwner);
             WriteElementString(writer, "programName", job.ProgramName);
