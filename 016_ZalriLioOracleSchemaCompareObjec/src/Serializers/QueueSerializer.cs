@@ -35,13 +35,13 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer.Serializers
         public void WriteObject(XmlWriter writer, IQueue queue, SerializerState state)
         {
             DatabaseSerializer.WriteHeaderAttributes(writer, (ISchemaObject)queue, 1u, state.GetObjectID((ISchemaObject)queue));
-            // QueueTable is dereferenced without a null check, so every queue being written needs
-            // a queue table object.
-            if (queue.QueueTable.Name != null)
+            // A queue left without a queue table object is written without the table name and
+            // schema elements.
+            if (queue.QueueTable?.Name != null)
             {
                 XmlUtils.WriteElementString(writer, "queueTableName", queue.QueueTable.Name);
             }
-            if (queue.QueueTable.Schema != null)
+            if (queue.QueueTable?.Schema != null)
             {
                 XmlUtils.WriteElementString(writer, "queueTableSchema", queue.QueueTable.Schema);
             }
