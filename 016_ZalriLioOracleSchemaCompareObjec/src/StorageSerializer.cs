@@ -731,6 +731,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                 WriteAttribute(writer, "name", subp.Name);
                 WriteAttribute(writer, "value", subp.Value);
                 WriteAttribute(writer, "subPartNumber", subp.SubPartNumber.ToString());
+                WriteAttribute(writer, "compressionLevel", subp.CompressionLevel);
                 WriteSubpartition(writer, subp);
                 writer.WriteElementString("unusable", subp.Unusable.ToString().ToLower());
                 writer.WriteEndElement();
