@@ -423,7 +423,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
 		public override bool MoveToFollowing(XPathNodeType type, XPathNavigator end)
 		{
-			return m_Nav.MoveToFollowing(type, end);
+			var cache = end as StringCacheXPathNavigator;
+			return m_Nav.MoveToFollowing(type, cache != null ? cache.m_Nav : end);
 		}
 
 		public override bool MoveToFollowing(string localName, string namespaceURI)
@@ -590,19 +591,22 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
 		public override XPathNavigator SelectSingleNode(string xpath)
 		{
-			// When no node matches, the inner navigator is null. The wrapper is still created, and
-			// it fails only when one of its members is used.
-			return new StringCacheXPathNavigator(m_Nav.SelectSingleNode(xpath), m_StringCache);
+			// When no node matches, the inner navigator is null, and null is returned rather than
+			// a wrapper.
+			var node = m_Nav.SelectSingleNode(xpath);
+			return node != null ? new StringCacheXPathNavigator(node, m_StringCache) : null;
 		}
 
 		public override XPathNavigator SelectSingleNode(XPathExpression expression)
 		{
-			return new StringCacheXPathNavigator(m_Nav.SelectSingleNode(expression), m_StringCache);
+			var node = m_Nav.SelectSingleNode(expression);
+			return node != null ? new StringCacheXPathNavigator(node, m_StringCache) : null;
 		}
 
 		public override XPathNavigator SelectSingleNode(string xpath, IXmlNamespaceResolver resolver)
 		{
-			return new StringCacheXPathNavigator(m_Nav.SelectSingleNode(xpath, resolver), m_StringCache);
+			var node = m_Nav.SelectSingleNode(xpath, resolver);
+			return node != null ? new StringCacheXPathNavigator(node, m_StringCache) : null;
 		}
 
 		public override void SetTypedValue(object typedValue)
