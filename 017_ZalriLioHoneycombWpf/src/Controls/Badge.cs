@@ -16,9 +16,8 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
             DependencyProperty.Register("InvisibleIfZeroCount", typeof (bool), typeof (Badge), new PropertyMetadata(true));
 
         static Badge() {
-            // The default style key is InteractiveHelp, not Badge, so Badge picks up that type's
-            // default style and template.
-            DefaultStyleKeyProperty.OverrideMetadata(typeof(Badge), new FrameworkPropertyMetadata(typeof(InteractiveHelp)));
+            // The default style key is Badge, so Badge picks up its own default style and template.
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Badge), new FrameworkPropertyMetadata(typeof(Badge)));
         }
 
         public int Count {
