@@ -116,6 +116,9 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
         /// </summary>
         private void MoveWindow(object sender, DragDeltaEventArgs e)
         {
+            if (m_Popup == null)
+                return;
+
             double newTop = m_Popup.VerticalOffset + e.VerticalChange;
             double newLeft = m_Popup.HorizontalOffset + e.HorizontalChange;
 
@@ -130,6 +133,9 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
         /// </summary>
         private void ResizeWindow(object sender, DragDeltaEventArgs e)
         {
+            if (m_Popup == null)
+                return;
+
             Size renderSize = m_Popup.Child.RenderSize;
 
             double newWidth = renderSize.Width + e.HorizontalChange;
