@@ -51,12 +51,12 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
             // ShowSystemMenu takes screen coordinates, so the click point is converted and then
             // truncated to whole pixels.
             Point absolutePosition = PointToScreen(p);
-            m_Window.WindowChromeWorker?.ShowSystemMenu((int) absolutePosition.X, (int) absolutePosition.Y);
+            m_Window?.WindowChromeWorker?.ShowSystemMenu((int) absolutePosition.X, (int) absolutePosition.Y);
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
-            m_Window.WindowChromeWorker?.MoveWindow();
+            m_Window?.WindowChromeWorker?.MoveWindow();
         }
 
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
