@@ -171,7 +171,7 @@ namespace ZalriLio.Honeycomb.Wpf.Windows {
                 
                 if (e.ChangedButton == MouseButton.Left) {
                     // Show the window menu just below the control box
-                    showPoint = new Point(0, m_ControlBox.ActualHeight);
+                    showPoint = m_ControlBox.TranslatePoint(new Point(0, m_ControlBox.ActualHeight), this);
                 } else {
                     // Show the window menu where the mouse was right clicked.
                     showPoint = e.GetPosition(this);
@@ -280,7 +280,7 @@ namespace ZalriLio.Honeycomb.Wpf.Windows {
                     // lParam carries signed 16-bit screen coordinates, with x in the low word and
                     // y in the high word. The short casts keep negative values on monitors left of
                     // or above the primary one, so 0xFFFF becomes -1.
-                    var point = new Point((short)lParam, unchecked((short)((long)lParam >> 16)));
+                    var point = new Point(unchecked((short)(long)lParam), unchecked((short)((long)lParam >> 16)));
                     var relativePoint = m_ResizeThumb.PointFromScreen(point);
                     // A hit inside the grip bounds is reported as the bottom-right corner, so
                     // Windows runs its own diagonal resize. Every other hit test goes to the
