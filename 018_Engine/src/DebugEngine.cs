@@ -203,14 +203,13 @@ public class DebugEngine : DebugEngineBase, IDebuggerEngine, IDisposable
 
   protected override bool OnAttach()
   {
-    // The silence is released in the finally below; a throw from the symbol path check happens
-    // before that try.
-    if (mySilentAttachDetach == true)
-      Silent = true;
-
     // Throws after Attach has already set the attached flag.
     if ((mySymbolPath == null) || (mySymbolPath.Length == 0))
       throw new System.InvalidOperationException("All clients must specify a symbol path.");
+
+    // The silence is released in the finally below.
+    if (mySilentAttachDetach == true)
+      Silent = true;
 
     try
     {
@@ -234,8 +233,9 @@ public class DebugEngine : DebugEngineBase, IDebuggerEngine, IDisposable
     }
     catch (Exception ex)
     {
-      // Exceptions here are only printed, and the attach is still reported as successful.
+      // Exceptions here are printed, and the attach is reported as failed.
       Console.WriteLine(ex.Message + "\n" + ex.StackTrace);
+      return false;
     }
     finally
     {
