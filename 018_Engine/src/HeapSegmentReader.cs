@@ -43,7 +43,7 @@ public class HeapSegmentReader
 
     // Find the start and end of a heap segment in a line containing
     // "02e20000  02e22e4c  02f21ff0 0x000ff1a4(1044388)"
-    Regex ephAddrRegex = new Regex(@"(?<segbegin>[0-9a-zA-Z]+)\s*(?<beg>[0-9a-zA-Z]+)\s*(?<end>[0-9a-zA-Z]+)\s*Size:\s*0[xX](?<total>[0-9a-fA-F]+)\s*(?<decimal>\([^)]*\))", RegexOptions.Multiline);
+    Regex ephAddrRegex = new Regex(@"(?<segbegin>[0-9a-zA-Z]+)\s*(?<beg>[0-9a-zA-Z]+)\s*(?<end>[0-9a-zA-Z]+)\s*(?:Size:\s*)?0[xX](?<total>[0-9a-fA-F]+)\s*(?<decimal>\([^)]*\))", RegexOptions.Multiline);
 
     ulong totalSize = 0;
     ulong smallHeapSize = 0;
