@@ -75,12 +75,17 @@ public class MemoryMapTests
 
         IMemoryRegionCollection memoryRegionList = new MemoryRegionList ();
         // The caller supplies the region list and the mapper fills it.
-        retCode = m_Win32MemoryProvider.MapUserAddressSpace ( memoryRegionList );
-        Assert.IsTrue ( retCode, "Failed to map user adress space" );
-
-        // Detaching before the dump means only the collected list is printed. If an assertion
-        // above fails, this line is skipped and the mapper stays attached.
-        m_Win32MemoryProvider.Detach ();
+        try
+        {
+            retCode = m_Win32MemoryProvider.MapUserAddressSpace ( memoryRegionList );
+            Assert.IsTrue ( retCode, "Failed to map user adress space" );
+        }
+        finally
+        {
+            // Detaching before the dump means only the collected list is printed. This line runs
+            // even when the mapping assertion fails.
+            m_Win32MemoryProvider.Detach ();
+        }
 
         // Printed only when the list type implements IDumpable.
         if ( memoryRegionList is IDumpable )
