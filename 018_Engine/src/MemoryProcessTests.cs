@@ -111,18 +111,23 @@ public class MemoryProcessTests
         Assert.IsTrue ( retCode, "Attach must succeed" );
         Assert.IsTrue ( m_Win32NtApiProvider.IsAttached, "Provider must attach to the process" );
 
-        Console.WriteLine ( "Attached successfully" );
+        try
+        {
+            Console.WriteLine ( "Attached successfully" );
 
-        retCode = m_Win32NtApiProvider.VirtualMemory.MapProcessMemory ();
-        Assert.IsTrue ( retCode, "Failed to map user adress space of 'Explorer.exe'" );
+            retCode = m_Win32NtApiProvider.VirtualMemory.MapProcessMemory ();
+            Assert.IsTrue ( retCode, "Failed to map user adress space of 'Explorer.exe'" );
 
-        Console.WriteLine ( "Mapped 'Explorer.exe' virtual address space successfully." );
+            Console.WriteLine ( "Mapped 'Explorer.exe' virtual address space successfully." );
 
-        // The bounds come from the session's memory configuration, not from the mapped list
-        // itself.
-        m_Win32NtApiProvider.VirtualMemory.MemoryRegions.VerifyContiguous ( m_Win32NtApiProvider.MemoryConfiguration.UserAddressSpaceLowerBound, m_Win32NtApiProvider.MemoryConfiguration.UserAddressSpaceExtent );
-
-        m_Win32NtApiProvider.Detach ();
+            // The bounds come from the session's memory configuration, not from the mapped list
+            // itself.
+            m_Win32NtApiProvider.VirtualMemory.MemoryRegions.VerifyContiguous ( m_Win32NtApiProvider.MemoryConfiguration.UserAddressSpaceLowerBound, m_Win32NtApiProvider.MemoryConfiguration.UserAddressSpaceExtent );
+        }
+        finally
+        {
+            m_Win32NtApiProvider.Detach ();
+        }
 
         Console.WriteLine ( "Detached." );
     }
