@@ -29,7 +29,10 @@ public class MemoryUsageTests
 
     // Attach returns false if this engine is already attached or if the native initialize call
     // reports a nonzero status.
-    bool connected = me.Attach(proc.Id);
+    bool connected = false;
+    try
+    {
+    connected = me.Attach(proc.Id);
     Assert.IsTrue(connected, "failed to connect to process" );
 
     #region Get CLR memory usage
@@ -54,9 +57,14 @@ public class MemoryUsageTests
 
     // Detach has to come before Dispose; afterwards it throws ObjectDisposedException, and Dispose
     // itself never detaches.
-    me.Detach();
+    }
+    finally
+    {
+      if (connected)
+        me.Detach();
 
-    me.Dispose();
+      me.Dispose();
+    }
   }
 
   private void OnTextOut(object sender, TextOutEventArgs e)
