@@ -19,7 +19,7 @@ public class PaePageEntry : PageTableEntry
         get
         {
             // The top bit of the high part alone decides the result.
-            return ( m_HighPart & 0x80000000 ) == 0 ? false : true;
+            return ( m_HighPart & 0x80000000 ) == 0 ? true : false;
         }
     }
 
@@ -28,11 +28,9 @@ public class PaePageEntry : PageTableEntry
     {
         get
         {
-            UInt64 raw = m_HighPart & 0x1FF;
+            UInt64 raw = (UInt64) ( m_HighPart & 0x1FF ) << 32;
 
             raw |= AddressValue.ToUInt64 ( base.PhysicalAddress );
-
-            raw *= (UInt64) memoryConfig.PageSize;
 
             return new AddressValue ( raw );
         }
