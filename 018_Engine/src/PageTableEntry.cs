@@ -168,9 +168,9 @@ public partial class PageTableEntry : IPageEntry, IPageTableEntry, IDumpable
     {
         get
         {
-            // Frame from bits 16-31 times page size. For example, 0x12340000 gives frame 0x1234,
-            // which is 0x1234000 with 4096-byte pages.
-            UInt32 frame = ( m_Value & 0xFFFF0000 ) >> 16;
+            // Frame from bits 12-31 times page size. For example, 0x12340000 gives frame 0x12340,
+            // which is 0x12340000 with 4096-byte pages.
+            UInt32 frame = ( m_Value & 0xFFFFF000 ) >> 12;
             return new AddressValue ( frame * memoryConfig.PageSize );
         }
     }
