@@ -207,7 +207,7 @@ namespace ZalriLio.Memory.Engine
 
 		public MemoryAddress NextPage(IMemoryConfiguration configuration)
 		{
-			return new MemoryAddress(value += (ulong)configuration.PageSize);
+			return new MemoryAddress(value + (ulong)configuration.PageSize);
 		}
 
 		/// <summary>
@@ -233,7 +233,7 @@ namespace ZalriLio.Memory.Engine
 
 		public MemoryAddress AlignUp(IMemoryConfiguration configuration)
 		{
-			return this.AlignDown(configuration).Offset((long)configuration.PageSize);
+			return IsPageAligned(configuration) ? this : this.AlignDown(configuration).Offset((long)configuration.PageSize);
 		}
 
 		/// <summary>
