@@ -141,7 +141,7 @@ internal class VSConnectionEditorWindow : VSEditorWindow
                                                     if (i + 1 > part.Length - 1)
                                                         value2 = string.Empty;
                                                     else
-                                                        value2 = part.Substring(i + 1).ToLower();
+                                                        value2 = part.Substring(i + 1);
                                                     dictionary.Add(name, value2);
                                                 }
                                                 else
@@ -159,11 +159,11 @@ internal class VSConnectionEditorWindow : VSEditorWindow
                                             // rather than the one in the string.
                                             if (sqlConnection != null)
                                                 initialCatalog = sqlConnection.Database;
-                                            else
-                                                initialCatalog = dictionary["initial catalog"];
+                                            else if (!dictionary.TryGetValue("initial catalog", out initialCatalog) && !dictionary.TryGetValue("database", out initialCatalog))
+                                                initialCatalog = string.Empty;
 
                                             // use the dataconnection and connection properties to create one of our own
-                                            if (dictionary.ContainsKey("integrated security") && dictionary["integrated security"] == "true")
+                                            if (dictionary.ContainsKey("integrated security") && (dictionary["integrated security"].Trim().ToLower() == "true" || dictionary["integrated security"].Trim().ToLower() == "sspi" || dictionary["integrated security"].Trim().ToLower() == "yes"))
                                             {
                                                 properties = new ConnectionProperties(dictionary["data source"],
                                                                                         initialCatalog,          
@@ -251,6 +251,7 @@ internal class VSConnectionEditorWindow : VSEditorWindow
         string itemName = nameValue as string;
         if (itemName != null && m_2008DataSetTableADadaper != null && m_2008DataSetTableADadaper == itemName)
         {
+            IntPtr ptrIUnknown = IntPtr.Zero;
             try
             {
                 object browseObject;
@@ -260,7 +261,7 @@ internal class VSConnectionEditorWindow : VSEditorWindow
 
                 // Raw pointers are needed here because the connection string is read straight from
                 // the browse object's memory, not through a COM property.
-                IntPtr ptrIUnknown = Marshal.GetIUnknownForObject(browseObject);
+                ptrIUnknown = Marshal.GetIUnknownForObject(browseObject);
                 if (ptrIUnknown == IntPtr.Zero)
                     throw new InvalidOperationException("ptrIUnknown == IntPtr.Zero");
 
@@ -282,6 +283,11 @@ internal class VSConnectionEditorWindow : VSEditorWindow
             catch
             {
                 properties = null;
+            }
+            finally
+            {
+                if (ptrIUnknown != IntPtr.Zero)
+                    Marshal.Release(ptrIUnknown);
             }
         }
     }
