@@ -135,6 +135,7 @@ namespace ZalriLio.SQLPrompt.VSUI
             // The PreloadAddInState value is written separately, so it is still set even when the
             // AddIns key could not be created.
             RegistryKey preloadKey = hklm.CreateSubKey("PreloadAddInState");
+            hklm.Close();
             if (addinKey != null)
             {
                 // Get assembly Module name. If multiple Modules exist in the assembly, change
@@ -156,6 +157,7 @@ namespace ZalriLio.SQLPrompt.VSUI
                 addinKey.SetValue("SatelliteDllName", "SqlPromptTopMenuDecoration.dll");
                 // The satellite DLL is looked up in the folder of this assembly's first module.
                 addinKey.SetValue("SatelliteDllPath", path);
+                addinKey.Close();
             }   
          
             if (preloadKey != null)
@@ -163,6 +165,7 @@ namespace ZalriLio.SQLPrompt.VSUI
                 // Marks the add-in as preloaded, so its commands are not set up again on every
                 // start.
                 preloadKey.SetValue(progID, 1, RegistryValueKind.DWord);                
+                preloadKey.Close();
             }            
         }
 
@@ -179,7 +182,8 @@ namespace ZalriLio.SQLPrompt.VSUI
 
         /// <summary>
         /// Removes the add-in key from HKCU and the preload value from both HKCU and HKLM. If
-        /// either root key cannot be opened for writing, nothing is removed.
+        /// the HKCU key cannot be opened for writing, nothing is removed; if HKLM cannot, its
+        /// preload value is left in place.
         /// </summary>
         private static void UnregisterFunction(string registryKey, string progID)
         {      
@@ -193,14 +197,19 @@ namespace ZalriLio.SQLPrompt.VSUI
             RegistryKey hkcu = Registry.CurrentUser.OpenSubKey(registryKey, true);
             if (hkcu == null)
                 return;
-            RegistryKey hklm = Registry.LocalMachine.OpenSubKey(registryKey, true);
-            if (hklm == null)
-                return;
+            RegistryKey hklm = null;
+            try
+            {
+                hklm = Registry.LocalMachine.OpenSubKey(registryKey, true);
+            }
+            catch (System.Security.SecurityException)
+            {
+            }
 
             string keyname = "AddIns\\" + progID;
             // CreateSubKey is used here so that DeleteValue always has a key to work on, even when
             // none existed before.
-            RegistryKey preknlm = hklm.CreateSubKey("PreloadAddInState");
+            RegistryKey preknlm = hklm == null ? null : hklm.CreateSubKey("PreloadAddInState");
             RegistryKey prekncu = hkcu.CreateSubKey("PreloadAddInState");
 
             // Each removal is wrapped separately and ignores ArgumentException, which is thrown
@@ -229,6 +238,13 @@ namespace ZalriLio.SQLPrompt.VSUI
             catch (ArgumentException)
             {
             }            
+            if (prekncu != null)
+                prekncu.Close();
+            if (preknlm != null)
+                preknlm.Close();
+            if (hklm != null)
+                hklm.Close();
+            hkcu.Close();
         }
         #endregion
     }
