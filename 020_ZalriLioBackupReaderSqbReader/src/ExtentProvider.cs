@@ -202,6 +202,8 @@ namespace ZalriLio.BackupReader.SqbReader
                     //end of file - device aborted early
                     if (extent.exposedLength == 0)
                     {
+                        m_CurrentlyUsedBuffers[deviceNumber] = null;
+                        FreeBuffer(buffer);
                         return null;
                     }
 
@@ -277,10 +279,10 @@ namespace ZalriLio.BackupReader.SqbReader
                         //candidate contains position
                         found = e;
 
-                        if (candidate < extents.Count - 1)
+                        if (candidate < TotalExtents - 1)
                         {
                             readAhead = candidate + 1;
-                            while (readAhead < extents.Count && !extents.ContainsKey(readAhead))
+                            while (readAhead < TotalExtents && !extents.ContainsKey(readAhead))
                             {
                                 readAhead++;
                             }
@@ -351,7 +353,11 @@ namespace ZalriLio.BackupReader.SqbReader
             {
                 using(ExtentReader reader = new ExtentReader(param as string, m_Header))
                 {
+                    while (true)
+                    {
                     toRead = m_ReadAheadQueue.Pop();
+                    if (toRead == null)
+                        break;
 
                     if (m_Cache.BeginWork(toRead, true, true))
                     {
@@ -403,6 +409,7 @@ namespace ZalriLio.BackupReader.SqbReader
                         FreeBuffer(buffer);
 
                         m_Cache.EndWork(v, buffer);
+                    }
                     }
                 }
             }
@@ -726,6 +733,12 @@ namespace ZalriLio.BackupReader.SqbReader
 
         public void Dispose()
         {
+            // A null request ends each read-ahead thread, which closes its reader.
+            for (int i = 0; i < READ_AHEAD_THREADS; i++)
+            {
+                m_ReadAheadQueue.Push(null);
+            }
+
             foreach (ExtentReader eR in m_Readers)
             {
                 if (eR != null)
