@@ -44,6 +44,7 @@ namespace ZalriLio.BackupReader.SqbReader
                     break;
 
                 default:
+                    m_Stream.Dispose();
                     throw new SqbReaderException(String.Format("Unknown compression level: {0}", header.CompressionLevel));
             }
 
