@@ -105,7 +105,7 @@ namespace ZalriLio.BackupReader.SqbReader
                 // These days, the header size is currently 1024 bytes.
                 // But, if the SQB format changes in the future, then we might have to read more than 1024 bytes in order to get the full header.
                 // This definitely shouldn't be more than 4096 bytes...
-                Byte[] fileBytes = new Byte[1024];
+                Byte[] fileBytes = new Byte[HeaderFactory.MaxHeaderLength];
 
                 int bytesRead = 0;
                 while (bytesRead < fileBytes.Length)
