@@ -148,7 +148,7 @@ namespace ZalriLio.BackupReader.SqbReader
         {
             // A copy is returned so callers that advance the counter cannot change the shared one.
             // It is null when the file is unencrypted.
-            return this.m_StaticCounter.Clone() as byte[];
+            return this.m_StaticCounter == null ? null : this.m_StaticCounter.Clone() as byte[];
         }
     }
 }
