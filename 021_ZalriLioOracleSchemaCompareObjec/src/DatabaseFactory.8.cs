@@ -32,16 +32,16 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         private sealed class ClusterTableMapping
         {
             /// <summary>
-            /// A table name seen twice for one cluster is removed rather than kept, so only names
-            /// seen an odd number of times can be found; for example, adding T1, T1 then T1 again
-            /// leaves T1 present.
+            /// A table name seen more than once for one cluster is marked ambiguous rather than kept,
+            /// so only names seen exactly once can be found; for example, adding T1, T1 then T1 again
+            /// leaves T1 absent.
             /// </summary>
             public void AddUnique(ICluster c, TableStoredObject tso)
             {
                 var dict = m_ClusterMapping.AddValueIfNotExists(c);
                 if (dict.ContainsKey(tso.Name))
                 {
-                    dict.Remove(tso.Name);
+                    dict[tso.Name] = null;
                 }
                 else
                 {
@@ -57,7 +57,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             {
                 tso = null;
                 return m_ClusterMapping.TryGetValue(c, out var dict)
-                       && dict.TryGetValue(tableName, out tso);
+                       && dict.TryGetValue(tableName, out tso)
+                       && tso != null;
             }
 
             private readonly Dictionary<ICluster, Dictionary<string, TableStoredObject>> m_ClusterMapping =
