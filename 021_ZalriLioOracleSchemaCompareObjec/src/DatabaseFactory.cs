@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Diagnostics;
+using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
@@ -362,8 +364,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
                 // Every step is started before this wait, so independent catalog queries overlap;
                 // dependencies are expressed only through the parent arrays passed to
-                // TimeRetryStatusPopulate. The first failing or cancelled step surfaces here as an
-                // exception, which the catch below turns into a diagnostic failure.
+                // TimeRetryStatusPopulate. A failing or cancelled step surfaces here inside an
+                // AggregateException; the catch below rethrows a cancel and reports a failure.
                 Task.WaitAll(populationTasks.ToArray());
             }
             catch (Exception exception)
@@ -381,6 +383,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 // a user cancel apart from a load failure.
                 if (exception is OperationCanceledException)
                     throw;
+
+                var cancellation = (exception as AggregateException)?.Flatten().InnerExceptions
+                    .OfType<OperationCanceledException>().FirstOrDefault();
+                if (cancellation != null)
+                    ExceptionDispatchInfo.Capture(cancellation).Throw();
 
                 // The reader history is copied and then reversed so the most recent reader comes
                 // first in the diagnostics. With three readers A, B, C recorded in that order, the
