@@ -69,10 +69,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
             return false;
         }
 
-        // The names are concatenated before comparing, so different splits of the same text count
-        // as equal. For example, "AB"+"C" matches "A"+"BC".
-        return ReferenceEquals(this, other) || Equals(TableName1 + ColumnName1 + TableName2 + ColumnName2,
-                   other.TableName1 + other.ColumnName1 + other.TableName2 + other.ColumnName2);
+        // The names are compared one by one, so different splits of the same text do not count
+        // as equal. For example, "AB"+"C" does not match "A"+"BC".
+        return ReferenceEquals(this, other) || (Equals(TableName1, other.TableName1) && Equals(ColumnName1, other.ColumnName1) &&
+                   Equals(TableName2, other.TableName2) && Equals(ColumnName2, other.ColumnName2));
         }
 
         public override bool Equals(object obj)
