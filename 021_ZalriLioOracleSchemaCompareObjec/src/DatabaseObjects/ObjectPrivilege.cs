@@ -489,9 +489,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
             if (IsSchemaRequired)
                 result = result && object.Equals(other.Owner, this.Owner);
             result = result && object.Equals(other.ObjectName, this.ObjectName);
-            // The sub-object is compared only when this side has one, so equality can differ
-            // depending on which side calls it.
-            if (SubObjectName != null)
+            // The sub-object is compared when either side has one, so equality does not depend
+            // on which side calls it.
+            if (SubObjectName != null || other.SubObjectName != null)
                 result = result && object.Equals(other.SubObjectName, this.SubObjectName);
             result = result && object.Equals(other.Grantee, this.Grantee);
             return result;
