@@ -31,9 +31,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
             get
             {
                         // Any non-empty access driver makes the table External, whatever its
-                        // storage. Setting the driver to null or empty cannot clear it once set,
-                        // because the setter then skips the write.
-                        if (ExternalAccessDriver != null)
+                        // storage. A null or empty driver, which the setter stores once the
+                        // holder exists, leaves the organization to the storage.
+                        if (!string.IsNullOrEmpty(ExternalAccessDriver))
                 {
                     return TableOrganization.External;
                 }
