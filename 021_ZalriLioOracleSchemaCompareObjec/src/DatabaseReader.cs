@@ -100,7 +100,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             var options = new DatabaseScriptOptions
             {
                 DbaMode = dbaMode,
-                Restricted = ScriptRunsWithoutException("SELECT NULL FROM all_operator_comments", "Using restricted queries"),
+                Restricted = !ScriptRunsWithoutException("SELECT NULL FROM all_operator_comments", "Using restricted queries"),
                 ReadImColumnLevel = DatabaseVersion >= DatabaseVersion.TwelveC && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.V_$IM_COLUMN_LEVEL)", "Ignoring In-Memory column level options"),
                 ReadIlmSystemTables = DatabaseVersion >= DatabaseVersion.TwelveC && ScriptRunsWithoutException("SELECT 1 FROM DUAL WHERE EXISTS (SELECT 1 FROM SYS.ILM$ a JOIN SYS.ILMPOLICY$ b ON b.policy# = a.policy#)", "Cannot read Ilm System tables, using data dictionary instead"),
                 CheckForData = m_CheckForData,
@@ -109,7 +109,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
             };
             // The quotes are trimmed here for the selector only. GetAllSchemas does its own,
             // different cleaning.
-            m_Selector = new ObjectSelector(schemas.Select(s => s.Trim('"')).ToList());
+            m_Selector = new ObjectSelector((schemas == null || schemas.Count == 0 ? m_AllSchemas.Where(kv => kv.Value).Select(kv => kv.Key) : schemas.Select(s => s.Trim('"'))).ToList());
             m_DbScripts = new DatabaseScripts(m_Selector, DatabaseVersion, options, permissions);
 
 
@@ -127,7 +127,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         /// </summary>
         public bool TryAgainAsNonDba()
         {
-            return m_DbScripts.SetDba(false);
+            lock (ExecuteScript_GetScript_LockObj) {
+                return m_DbScripts.SetDba(false);
+            }
         }
 
         public void SetDependencies(IEnumerable<ObjectReference> objects)
@@ -265,7 +267,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
         private void ExecuteScalar(string query)
         {
-            m_Connection.Execute(query);
+            using (m_Connection.Execute(query)) { }
         }
 
         protected override void Dispose(bool disposing)
