@@ -118,7 +118,7 @@ END;
 
         public bool IsDba
         {
-            get { return m_ScriptOptions.DbaMode; }
+            get { return m_Dba; }
         }
 	    private bool m_IgnoreRulesIsActive = false;
 
@@ -375,7 +375,7 @@ AND io.inherited_from = 'POLICY NOT INHERITED'";
         private string GetReducedPrecisionScript()
         {
             return $@"SELECT s.sowner as owner, s.vname as mview_name, decode(bitand(s.flag, 262144), 262144, 'Y', 'N') as reduced_precisions
-  FROM sys.snap$ s WHERE {m_ObjectClauses.GetObjectClause("s.sowner", "s.mview_name")}";
+  FROM sys.snap$ s WHERE {m_ObjectClauses.GetObjectClause("s.sowner", "s.vname")}";
         }
 
         private string GetIdentityColumnPropertiesScript()
@@ -930,7 +930,7 @@ WHERE {m_ObjectClauses.GetObjectClause("c.owner", "c.cluster_name", ObjectType.C
             // or table rows. The filtered branch uses inner joins.
             if (isFilteringDataSourceNotEnabled)
             {
-                var objectClause = m_ObjectClauses.GetObjectClause("m.owner", "m.mview_name", ObjectType.Cluster);
+                var objectClause = m_ObjectClauses.GetObjectClause("m.owner", "m.mview_name", ObjectType.MaterializedView);
                 return $@"
 SELECT
 m.owner,
@@ -1549,7 +1549,7 @@ ORDER BY owner, index_name, partition_position, partition_level, subpartition_po
             return $@"
 SELECT v.lob_name AS varray_lob_segment
 FROM {ReturnTablePrefix(m_Permissions.DbaVarrays, false)}_varrays v
-WHERE v.lob_name IS NOT NULL AND {m_ObjectClauses.GetObjectClause("v.owner", "v.parent_table_column", ObjectType.Table)}";
+WHERE v.lob_name IS NOT NULL AND {m_ObjectClauses.GetObjectClause("v.owner", "v.parent_table_name", ObjectType.Table)}";
         }
 
         private string GetLobsScript()
@@ -1780,7 +1780,7 @@ c.validated,
 c.rely
 FROM
 {requiredPrefix}_constraints c
-    LEFT JOIN (select distinct owner, object_name from m_objects) o ON c.owner = o.owner AND c.table_name = o.object_name
+    JOIN (select distinct owner, object_name from m_objects) o ON c.owner = o.owner AND c.table_name = o.object_name
     LEFT JOIN (SELECT DISTINCT OWNER,
                             CONSTRAINT_NAME,
                             POSITION,
