@@ -69,10 +69,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
                         }
 
                         // Both directions of difference are computed; lists are treated as unequal
-                        // only when each side has an item the other lacks.
+                        // when either side has an item the other lacks.
                         var excluded = dict.Value.Except(otherTypeList);
                         var includedContains = otherTypeList.Except(dict.Value);
-                        if (excluded.Any() && includedContains.Any())
+                        if (excluded.Any() || includedContains.Any())
                         {
                             filtersAreEqual = false;
                             break;
@@ -158,10 +158,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
             settings.ContractResolver = new CamelCasePropertyNamesContractResolver();
             settings.Formatting = Formatting.Indented;
 
-            // Only the JSON dump of the dictionary is written; the two containment texts are not
-            // written here.
+            // The dictionary is written as a JSON dump; the two containment texts are written
+            // after it when set.
             var preFilters = JsonConvert.SerializeObject(FilteredTypes, settings);
             formatter.Write("exclude", preFilters);
+            if (ExcludeContaining != null)
+                formatter.Write("excludeContaining", ExcludeContaining);
+            if (IncludeContaining != null)
+                formatter.Write("includeContaining", IncludeContaining);
         }
 
         public void LoadFromDisk(string filename)
@@ -192,9 +196,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
             var settings = new JsonSerializerSettings();
             settings.ContractResolver = new CamelCasePropertyNamesContractResolver();
             settings.Formatting = Formatting.Indented;
-            // Unescaping the JSON makes the output compared with the file below match the plain
-            // text form.
-            var output = Regex.Unescape(JsonConvert.SerializeObject(data, settings));
+            // The JSON text is kept as serialized, so the output compared with the file below is
+            // valid JSON.
+            var output = JsonConvert.SerializeObject(data, settings);
 
             // The file is rewritten only when its text differs, so an unchanged filter leaves the
             // file as it is.
