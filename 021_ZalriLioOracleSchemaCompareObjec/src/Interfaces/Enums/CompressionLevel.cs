@@ -210,6 +210,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums
                     return ColumnStoreQueryHighRowLocking;
                 
                 case "ARCHIVE ROW LEVEL LOCKING":
+                case "ARCHIVE LOW ROW LEVEL LOCKING":
                 case "COLUMN STORE COMPRESS FOR ARCHIVE ROW LEVEL LOCKING":
                 case "COLUMN STORE COMPRESS FOR ARCHIVE LOW ROW LEVEL LOCKING":
                     return ColumnStoreArchiveLowRowLocking;
