@@ -72,6 +72,7 @@ WHERE
                 case "DATABASE LINK": return "DatabaseLink";
                 case "SEQUENCE": return "Sequence";
                 case "TYPE": return "Type";
+                case "TYPE BODY": return "TypeBody";
                 case "OPERATOR": return "Operator";
                 case "MATERIALIZED VIEW": return "MaterializedView";
                 case "TABLE": return "Table";
