@@ -537,7 +537,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         public void Add(TKey key, TValue value)
         {
             TValue existingValue;
-            if (!m_SingleValues.TryGetValue(key, out existingValue))
+            if (!m_SingleValues.TryGetValue(key, out existingValue) && !m_MultipleValues.ContainsKey(key))
             {
                 m_SingleValues.Add(key, value);
             }
