@@ -85,8 +85,8 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
 
         /// <summary>
         /// This constructor takes an executor factory directly and sets no data source, options or
-        /// filtering source. Because m_PopulateDependencies stays false, dependency methods throw
-        /// on instances built this way.
+        /// filtering source. Dependency methods throw on instances built this way unless
+        /// populateDependencies is true.
         /// </summary>
         internal LivePopulator(IDatabaseIdentifier identifier, Func<IScriptExecutor> scriptExecutorFactory, IEnumerable<string> schemas,
             Options options, bool checkForData, bool populateDependencies, IFilteringDataSource filteringDataSource,
@@ -94,6 +94,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
         {
             m_Identifier = identifier;
             m_DatabaseAdapterFactory = databaseAdapterFactory;
+            m_PopulateDependencies = populateDependencies;
 
             m_IgnoreCrossSchemaDependencies = options[Option.IgnoreCrossSchemaDependencies];
             // Create Factory options
