@@ -89,9 +89,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         private static bool TryParseColumn(string columnText, Table table, int columnID, out IColumn column)
         {
             column = null;
-            // Splitting on single spaces gives empty parts for leading or repeated spaces, so an
-            // indented line has an empty name and is then rejected or misread.
-            var parts = columnText.TrimEnd(new[] {','}).Split(new[] {' '});
+            // Empty parts from leading or repeated spaces are dropped, so an indented line still
+            // yields the name and type in order.
+            var parts = columnText.Trim().TrimEnd(new[] {','}).Split(new[] {' ', '\t'}, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2)
                 return false;
             var colName = parts[0].ToUpper();
