@@ -188,7 +188,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         private static bool IsColumnInDefinition(string textBody, string columnName)
         {
             var columnBody = GetColumnsBody(FindOpenBracketCharacterIdx(textBody), textBody);
-            return Regex.Match(columnBody.ToUpper(), columnName).Success;
+            return Regex.Match(columnBody.ToUpper(), Regex.Escape(columnName.ToUpper())).Success;
         }
 
         /// <summary>
