@@ -251,9 +251,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                         string partitionValue;
                         // When the local index follows a partitioned table, partition values come
                         // from the table in partition-number order and are matched to the script's
-                        // partitions by position; a script listing more partitions than the table
-                        // has would index past the end of that array.
-                        if (hardcodedPartitionValues != null && hardcodedPartitionValues.Any())
+                        // partitions by position; script partitions beyond the table's count use
+                        // their own values.
+                        if (hardcodedPartitionValues != null && hardcodedPartitionValues.Any() && i < hardcodedPartitionValues.Length)
                         {
                             partitionValue = hardcodedPartitionValues[i];
                         }
