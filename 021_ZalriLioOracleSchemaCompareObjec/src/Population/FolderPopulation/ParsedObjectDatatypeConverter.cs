@@ -30,9 +30,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
         {   
             // Decides the collection kind by searching the existing type's text, so a matching
             // phrase anywhere in the text counts.
-            if (database.Types.Contains(m_ParsedDatatype.Name.Schema ?? "", m_ParsedDatatype.Name.Name))
+            if (database.Types.Contains(m_ParsedDatatype.Name.Schema ?? "PUBLIC", m_ParsedDatatype.Name.Name))
             {
-                var type = database.Types[m_ParsedDatatype.Name.Schema, m_ParsedDatatype.Name.Name];
+                var type = database.Types[m_ParsedDatatype.Name.Schema ?? "PUBLIC", m_ParsedDatatype.Name.Name];
                 if (type.Text.IndexOf("AS TABLE OF", System.StringComparison.OrdinalIgnoreCase) != -1)
                     return ObjectCollectionType.NestedTable;
                 else if (type.Text.IndexOf("AS VARRAY", System.StringComparison.OrdinalIgnoreCase) != -1)
