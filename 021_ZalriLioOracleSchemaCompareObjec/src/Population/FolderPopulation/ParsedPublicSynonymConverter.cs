@@ -37,7 +37,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			var dbLink = m_Statement.GetDbLink(sourceFile);
 			var parsedSynonym = new PublicSynonym(newSchema, m_Statement.Name.Name, database)
 			{
-				TargetSchema = definedTargetSchema ?? schemaRemapper.CurrentDefaultSchema,
+				TargetSchema = definedTargetSchema != null ? schemaRemapper.GetRemappedSchema(definedTargetSchema) : schemaRemapper.CurrentDefaultSchema,
 				TargetName = m_Statement.Target.Name,
 				DatabaseLink = dbLink,
 				Editionable = m_Statement.IsEditionable
