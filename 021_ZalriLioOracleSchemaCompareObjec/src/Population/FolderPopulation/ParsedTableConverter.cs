@@ -142,12 +142,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                     // that name, compared ignoring case. This avoids a duplicate when the script
                     // lists it.
                     if (colName != null && !schemaTable.Columns.Any(x=>
-                        x.FullyQualifiedName.Equals(colName, StringComparison.CurrentCultureIgnoreCase)))
+                        x.Name.Equals(StringUtils.StripDoubleQuotes(colName, false), StringComparison.CurrentCultureIgnoreCase)))
                     {
                         // Add the hidden nested table column
-                        columnIndex = columnIndex - 1;
                         var ic = new Column(schemaTable,
-                            StringUtils.StripDoubleQuotes(colName, false).ToUpper(), columnIndex)
+                            StringUtils.StripDoubleQuotes(colName, false).ToUpper(), columnIndex++)
                         {
                             Virtual = true,
                             Hidden = true,
