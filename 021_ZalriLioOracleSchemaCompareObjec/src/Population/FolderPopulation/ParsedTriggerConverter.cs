@@ -52,10 +52,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
                 return m_Statement.BaseObjectType;
 
             var baseObjectSchema = schemaMapper.GetRemappedSchema(m_Statement.BaseObjectSchema);
+            var baseObjectName = GetBaseObjectName(database, m_Statement.BaseObjectName, baseObjectSchema);
 
-            if (database.Tables.Contains(baseObjectSchema, m_Statement.BaseObjectName))
+            if (database.Tables.Contains(baseObjectSchema, baseObjectName))
                 return "TABLE";
-            if (database.Views.Contains(baseObjectSchema, m_Statement.BaseObjectName))
+            if (database.Views.Contains(baseObjectSchema, baseObjectName))
                 return "VIEW";
 
             // Null when the base object is neither a known table nor a known view.
