@@ -78,6 +78,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 				segmentStorage.MaxExtents = partition.StorageClause.MaxExtents;
 				segmentStorage.FreeLists = partition.StorageClause.FreeLists;
 				segmentStorage.FreelistGroups = partition.StorageClause.FreeListGroups;
+				segmentStorage.PctIncrease = partition.StorageClause.PctIncrease;
 				segmentStorage.BufferPool = EnumUtils.ParseNullEnumValue<BufferPool>(partition.StorageClause.BufferPool);
 			}
 		}
