@@ -89,6 +89,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 						if (definition.HasRequiredArguments)
 						{
 							definition.PrintProductTitleLine(false);
+							parametersInitialized = true;
 							ExitCode.Value = ExitCodes.Usage;
 							throw new CommandLineException(string.Format(Strings.ERR_MISSINGREQUIRED, StringUtils.GetDisplayableList(definition.RequiredArguments, ", ")));
 						}
@@ -218,8 +219,10 @@ namespace ZalriLio.Shared.Utils.CommandLine
 				{
 					s_NewConsoleOut.Close();
 				}
-				catch (IOException)
+				catch (IOException ex)
 				{
+					ExitCode.Value = ExitCodes.IOError;
+					Console.Error.WriteLine(ex.Message);
 				}
 			}
 		}
