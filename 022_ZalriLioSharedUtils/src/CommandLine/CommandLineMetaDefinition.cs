@@ -259,7 +259,8 @@ namespace ZalriLio.Shared.Utils.CommandLine
                 		// RequiredArguments builds a fresh list on each call, so removing from it
                 		// leaves the definition unchanged.
                 		IList<String> req = RequiredArguments;
-                		req.Remove(arg.Name);
+                		while (req.Remove(arg.Name)) {
+                		}
                 		if (req.Count > 0) {
                 			ExitCode.Value = ExitCodes.ZalriLio_Dependency;
                 			throw new CommandLineMetaDefinitionException(string.Format(Strings.ERR_REQUIREDEXCLUDED, arg.Name, StringUtils.GetDisplayableList(req, "/", ", ")));
@@ -342,7 +343,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
             // To overwrite the previous definition
             for (int i = m_OrderedArgs.Count - 1; i >= 0; i--) {
                 ArgumentMetaDefinition argdef = m_OrderedArgs[i];
-                if (argdef.Name == argSpec.Name) {
+                if (String.Equals(argdef.Name, argSpec.Name, StringComparison.InvariantCultureIgnoreCase)) {
                     m_OrderedArgs.RemoveAt(i);
                 }                
             }          
@@ -363,6 +364,8 @@ namespace ZalriLio.Shared.Utils.CommandLine
                 
                 if (schema != null) {
                     XmlReaderSettings readerSettings = new XmlReaderSettings();
+                    readerSettings.Schemas.Add(schema);
+                    readerSettings.ValidationType = ValidationType.Schema;
                     reader1 = XmlReader.Create(reader, readerSettings);
                 }
                 
@@ -420,8 +423,8 @@ namespace ZalriLio.Shared.Utils.CommandLine
 		                        new ArgumentMetaDefinition(this, defName, (XmlElement)childNode);
 		      
 		                    // A second definition of a name is allowed only from a different spec,
-		                    // and only if it is marked as an override. The old alias key is
-		                    // removed so it no longer maps to the replaced argument.
+		                    // and only if it is marked as an override. The old alias keys are
+		                    // removed so they no longer map to the replaced argument.
 		                    if (m_Args.ContainsKey(argSpec.Name)) {
 		                    	if (m_Args[argSpec.Name].CommandLineSpecName == argSpec.CommandLineSpecName) {
 		                    		ExitCode.Value = ExitCodes.ZalriLio_Duplication;
@@ -433,6 +436,9 @@ namespace ZalriLio.Shared.Utils.CommandLine
 		                    	}
 		                    	if (m_Args[argSpec.Name].HasAlias) {
 		                    		m_Args.Remove(m_Args[argSpec.Name].Alias);
+		                    	}
+		                    	foreach (String oldAlias in m_Args[argSpec.Name].UndocumentedAliases) {
+		                    		m_Args.Remove(oldAlias);
 		                    	}
 		                    }
 		                    m_Args[argSpec.Name] = argSpec;                 
