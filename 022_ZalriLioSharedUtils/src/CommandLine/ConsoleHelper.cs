@@ -24,7 +24,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 		/// avoids a deadlock when the pipe buffer fills.
 		/// </summary>
 		private static String CaptureModeOutput() {
-			Process process = new Process();
+			using (Process process = new Process()) {
 			process.StartInfo.FileName = "cmd.exe";
 			process.StartInfo.Arguments = "/C mode con";
 			process.StartInfo.RedirectStandardOutput = true;
@@ -34,6 +34,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 			String output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
 			return output;
+			}
 		}
 		
 		private static IDictionary<String, Int32> CaptureParameters() {
