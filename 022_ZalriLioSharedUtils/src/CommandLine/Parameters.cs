@@ -89,7 +89,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
         public Parameters(Parameters original)
         {
             m_Spec = original.m_Spec;
-            m_Parameters = new Dictionary<string, object>(original.m_Parameters);
+            m_Parameters = new Dictionary<string, object>(original.m_Parameters, StringComparer.InvariantCultureIgnoreCase);
             if(original.m_Rules != null)
                 m_Rules = new RuleSet(original.m_Rules);
         }
@@ -101,7 +101,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
         public Parameters(Stream metaDefinitionIn, Parameters original)
 		{
 			m_Spec = new CommandLineMetaDefinition(metaDefinitionIn);
-			m_Parameters = new Dictionary<string, object>(original.m_Parameters);
+			m_Parameters = new Dictionary<string, object>(original.m_Parameters, StringComparer.InvariantCultureIgnoreCase);
             if (original.m_Rules != null)
                 m_Rules = new RuleSet(original.m_Rules);
 		}
@@ -450,11 +450,17 @@ namespace ZalriLio.Shared.Utils.CommandLine
 			try
 			{
 				XmlTextReader reader = new XmlTextReader(fileName);
-				// A null resolver stops the reader from fetching external DTDs or entities that
-				// the file refers to.
-				reader.XmlResolver = null;
-				xmldoc.Load(reader);
-				reader.Close();
+				try
+				{
+					// A null resolver stops the reader from fetching external DTDs or entities that
+					// the file refers to.
+					reader.XmlResolver = null;
+					xmldoc.Load(reader);
+				}
+				finally
+				{
+					reader.Close();
+				}
 
 				// Get the root element. Must be a commandline.
 				XmlElement root = xmldoc.DocumentElement;
@@ -594,7 +600,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 				// A default is returned only for arguments known to the spec and absent from the
 				// command line. It is never written into m_Parameters, so the key loops and the
 				// XML output skip defaults.
-				if (arg != null && !m_Parameters.TryGetValue(param, out val) && arg.HasDefault)
+				if (!m_Parameters.TryGetValue(param, out val) && arg != null && arg.HasDefault)
 					val = arg.Default;
 
 				return val;
@@ -635,7 +641,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 				if (pair.Key == pair.Value.Alias)
 					continue;
 
-				if (pair.Value.IsRequired && this[pair.Key] == null)
+				if (pair.Value.IsRequired && this[pair.Key] == null && this["argfile"] == null)
 				{
 					if (reqdis.Length > 0)
 						reqdis.Append(", ");
@@ -1036,9 +1042,9 @@ namespace ZalriLio.Shared.Utils.CommandLine
 			ArgumentMetaDefinition argSpec;
 			foreach (var pair in m_Parameters)
 			{
-				// The Arguments indexer is used directly, so a key missing from the spec, such as
-				// "executiontime" when unlisted, throws KeyNotFoundException here.
-				argSpec = m_Spec.Arguments[pair.Key];
+				// A key missing from the spec, such as "executiontime" when unlisted, is skipped.
+				if (!m_Spec.Arguments.TryGetValue(pair.Key, out argSpec))
+					continue;
 				if (argSpec.IsDeprecated)
 					Logger.Warn(argSpec.GetChildElementText("additionalText"));
 				if (argSpec.Type == ArgType.Enum)
@@ -1380,8 +1386,8 @@ namespace ZalriLio.Shared.Utils.CommandLine
 		{
 			object val;
 			ICollection valCollection;
-			// Keys are written as element names without escaping, and values are written as text
-			// without escaping. Booleans become empty elements, which the reader takes as a set
+			// Keys are written as element names without escaping, and values are written as
+			// escaped text. Booleans become empty elements, which the reader takes as a set
 			// switch.
 			foreach (string paramName in m_Parameters.Keys)
 			{
@@ -1400,7 +1406,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 							foreach (object o in valCollection)
 							{
 								builder.Append("        <value>");
-								builder.Append(o.ToString());
+								builder.Append(System.Security.SecurityElement.Escape(o.ToString()));
 								builder.Append("</value>\n");
 							}
 							builder.Append("    </");
@@ -1410,7 +1416,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 						else
 						{
 							builder.Append(">");
-							builder.Append(val.ToString());
+							builder.Append(System.Security.SecurityElement.Escape(val.ToString()));
 							builder.Append("</");
 							builder.Append(paramName);
 							builder.Append(">\n");
@@ -1449,10 +1455,15 @@ namespace ZalriLio.Shared.Utils.CommandLine
 							if (o != null)
 							{
 								txt = o.ToString();
+								if (txt.IndexOf(":") < 0)
+								{
+									builder.Append("    <include>" + txt + "</include>\n");
+									continue;
+								}
 								builder.Append("    <include objecttype=\"");
 								// Rules are split at the first ':', whatever the spec delimiter
-								// is. A rule with no ':' makes IndexOf return -1, and Substring
-								// then throws.
+								// is. A rule with no ':' is written as element text, which the
+								// reader takes as the whole rule.
 								builder.Append(txt.Substring(0, txt.IndexOf(":")));
 								builder.Append("\" matches=\"");
 								builder.Append(txt.Substring(txt.IndexOf(":") + 1));
@@ -1491,6 +1502,11 @@ namespace ZalriLio.Shared.Utils.CommandLine
 							if (o != null)
 							{
 								txt = o.ToString();
+								if (txt.IndexOf(":") < 0)
+								{
+									builder.Append("    <exclude>" + txt + "</exclude>\n");
+									continue;
+								}
 								builder.Append("    <exclude objecttype=\"");
 								builder.Append(txt.Substring(0, txt.IndexOf(":")));
 								builder.Append("\" matches=\"");
