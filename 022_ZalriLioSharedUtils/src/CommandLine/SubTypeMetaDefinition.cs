@@ -65,7 +65,7 @@ namespace ZalriLio.Shared.Utils.CommandLine
 		{
 			get
 			{
-				if (GetAttributeStringValue(ATTR_VALUES).ToLower() == ValueMultiplicity.Multi.ToString().ToLower())
+				if ((GetAttributeStringValue(ATTR_VALUES) ?? string.Empty).ToLower() == ValueMultiplicity.Multi.ToString().ToLower())
 				{
 					return ValueMultiplicity.Multi;
 				}
