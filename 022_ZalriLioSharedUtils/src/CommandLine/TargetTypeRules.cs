@@ -26,12 +26,28 @@ namespace ZalriLio.Shared.Utils.CommandLine
         internal TargetTypeRules(TargetTypeRules original)
         {
             m_TargetType = original.m_TargetType;
-            // Lists and dictionaries are new, but the per-target rule lists inside the
-            // dictionaries and the Rule objects are shared with the original.
+            // Lists, dictionaries and the per-target rule lists are new, but the Rule objects
+            // are shared with the original.
             m_GlobalIncludes = new List<Rule>(original.m_GlobalIncludes);
             m_GlobalExcludes = new List<Rule>(original.m_GlobalExcludes);
-            m_Includes = new Dictionary<string, IList<Rule>>(original.m_Includes, StringComparer.InvariantCultureIgnoreCase);
-            m_Excludes = new Dictionary<string, IList<Rule>>(original.m_Excludes, StringComparer.InvariantCultureIgnoreCase);
+            m_Includes = CopyTargets(original.m_Includes);
+            m_Excludes = CopyTargets(original.m_Excludes);
+        }
+
+        private static IDictionary<string, IList<Rule>> CopyTargets(IDictionary<string, IList<Rule>> source)
+        {
+            IDictionary<string, IList<Rule>> copy = new Dictionary<string, IList<Rule>>(StringComparer.InvariantCultureIgnoreCase);
+            foreach (KeyValuePair<string, IList<Rule>> entry in source)
+                copy[entry.Key] = new List<Rule>(entry.Value);
+            return copy;
+        }
+
+        private static int CountRules(IDictionary<string, IList<Rule>> targets)
+        {
+            int count = 0;
+            foreach (IList<Rule> rules in targets.Values)
+                count += rules.Count;
+            return count;
         }
 
         /// <summary>
@@ -54,9 +70,9 @@ namespace ZalriLio.Shared.Utils.CommandLine
         {
             get
             {
-                // Keyed includes and excludes count targets, not rules, so a target with three
-                // rules adds one.
-                return m_GlobalExcludes.Count + m_GlobalIncludes.Count + m_Includes.Count + m_Excludes.Count;
+                // Keyed includes and excludes count rules, so a target with three rules adds
+                // three.
+                return m_GlobalExcludes.Count + m_GlobalIncludes.Count + CountRules(m_Includes) + CountRules(m_Excludes);
             }
         }
 
