@@ -14,7 +14,7 @@ namespace ZalriLio.Shared.Utils.IO {
 			if( type == null ) return EncodingType.UTF8;
 
 			// Convert to lower case
-			type = type.ToLower();
+			type = type.ToLowerInvariant();
 
 			// Choose depending upon the type of the string
 			switch( type ) {
