@@ -195,8 +195,9 @@ namespace ZalriLio.Shared.Utils.IO
             ud.source = new __Pointer(source);
             ud.destination = new __Pointer(destination);
 
-            ud.destination.CopyBytes(ud.source, 3);
-            length -= 3;
+            int head = Math.Min(length, 3);
+            ud.destination.CopyBytes(ud.source, head);
+            length -= head;
 
             ud.tagpos = new __Pointer(ud.destination);
             ud.destination += 2;
@@ -344,14 +345,14 @@ namespace ZalriLio.Shared.Utils.IO
             BLZDEPACKDATA ud = new BLZDEPACKDATA();
 
             uint length;
-            uint readlength = 3;
+            uint readlength = (uint)Math.Min(depacked_length, 3);
 
             ud.source = new __Pointer(source);
             ud.destination = new __Pointer(destination);
 
             ud.bitcount = 0;
 
-            ud.destination.CopyBytes(ud.source, 3);
+            ud.destination.CopyBytes(ud.source, (int)readlength);
 
             while (readlength < depacked_length)
             {
