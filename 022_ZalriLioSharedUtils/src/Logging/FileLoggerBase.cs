@@ -158,14 +158,17 @@ namespace ZalriLio.Shared.Utils.Logging
             if (0 == (byte)((byte)Level & (byte)level))
                 return;
 
-            if (!m_Initialized)
+            lock (m_LockableObject)
             {
-                Initialize(productName);
-            }
-            if (m_DateInitialized.Day != DateTime.Now.Day)
-            {
-                //Changed days
-                Initialize(productName);
+                if (!m_Initialized)
+                {
+                    Initialize(productName);
+                }
+                if (m_DateInitialized.Day != DateTime.Now.Day)
+                {
+                    //Changed days
+                    Initialize(productName);
+                }
             }
             // m_LogCount isn't thread safe, but that's ok since we're just throttling how often.
             if (0 == (++m_LogCount % 100))
