@@ -105,7 +105,7 @@ namespace ZalriLio.Shared.Utils
 
                 if (maxMRUs is uint)
                     max = (uint) maxMRUs;
-                else
+                else if (!(maxMRUs is string) || !uint.TryParse((string) maxMRUs, NumberStyles.Integer, CultureInfo.InvariantCulture, out max))
                     max = 10;
 
                 // Walks back from the newest slot, wrapping below 1: offset 3 with max 10 reads 3,
