@@ -82,11 +82,11 @@ namespace ZalriLio.Shared.Utils {
         /// </summary>
         public int CurrentValue {
             get { lock (this) { return m_CurrentValue; } }
-            // Moving the mark just below LowerLimit makes the next RecalcPercent see a change of
-            // at least one step for most values, so the new percentage is reported. The
+            // Moving the mark more than one step count away from the value makes the next
+            // RecalcPercent see a change for every value, so the new percentage is reported. The
             // recalculation runs outside the lock so the subscriber call is never made while
             // holding it.
-            set { lock (this) { m_CurrentValue = value; m_PreviousMark = (LowerLimit - 1); } RecalcPercent(value); }
+            set { lock (this) { m_CurrentValue = value; m_PreviousMark = (value - m_CurrentStepCount - 1); } RecalcPercent(value); }
         }
 
         private int CalcCurrentPercentage(int currentValue) {
