@@ -579,6 +579,12 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
                 lock (this)
                 {
                     m_CurrentTaskId++;
+
+                    if (m_CurrentTaskId >= m_Tasks.Count)
+                    {
+                        m_CurrentTaskId = -1;
+                        break;
+                    }
                 }
             }
 
