@@ -51,6 +51,7 @@ namespace ZalriLio.Shared.Utils.Threading
         private Thread m_ManagerThread;
         private bool m_WaitForExitOnDispose;
         private bool m_IsDelegateValidationEnabled = true;
+        private bool m_IsDisposing;
 
         #endregion
 
@@ -134,11 +135,12 @@ namespace ZalriLio.Shared.Utils.Threading
 
         private void OnUnhandledException(Exception unhandled)
         {
-            // The handler is read twice, so a subscriber that detaches between the check and the
-            // call can cause a NullReferenceException on the worker thread.
-            if (UnhandledException != null)
+            // The handler is read once into a local, so a subscriber that detaches between the
+            // check and the call cannot cause a NullReferenceException on the worker thread.
+            UnhandledExceptionEventHandler handler = UnhandledException;
+            if (handler != null)
             {
-                UnhandledException(this, new UnhandledExceptionEventArgs(unhandled, false));
+                handler(this, new UnhandledExceptionEventArgs(unhandled, false));
             }
         }
 
@@ -507,10 +509,9 @@ namespace ZalriLio.Shared.Utils.Threading
                 parmType = parmInfos[i].ParameterType;
                 if( parms[i] == null )
                 {
-                    // A null argument is allowed for any reference type, including Nullable<T>,
-                    // whose Invoke parameter is a value type. Note that a null Nullable<T>
-                    // argument is still rejected here.
-                    if (parmType.IsValueType) // only complain if the type isn't a reference type.
+                    // A null argument is allowed for any reference type and for Nullable<T>,
+                    // whose Invoke parameter is a value type.
+                    if (parmType.IsValueType && Nullable.GetUnderlyingType(parmType) == null) // only complain if the type isn't a reference or nullable type.
                     {
                         throw new ArgumentException(string.Format(s_Resources.GetString(ERR_NULLVALUETYPE),
                                                                   parmInfos[i].Name, type), @"parms");
@@ -569,11 +570,12 @@ namespace ZalriLio.Shared.Utils.Threading
             {
                 // A new thread is created only while fewer than m_MaxThreads exist. Otherwise the
                 // manager blocks until a worker returns or exits.
-                while( m_CreatedThreads.Count == m_MaxThreads && m_AvailableThreads.Count == 0 && !IsDisposed )
+                while( m_CreatedThreads.Count == m_MaxThreads && m_AvailableThreads.Count == 0 && !IsDisposed && !m_IsDisposing )
                 {
                     Monitor.Wait( m_WorkerThreadLock );
                 }
                 CheckDisposed();
+                if( m_IsDisposing ) throw new ObjectDisposedException( GetType().Name );
 
                 if( m_AvailableThreads.Count == 0 )
                 {
@@ -649,6 +651,7 @@ namespace ZalriLio.Shared.Utils.Threading
                     {
                         lock( m_WorkItemsLock )
                         {
+                            m_IsDisposing = true;
                             foreach( WorkerThread thread in m_CreatedThreads )
                             {
                                 // This only flags each worker and wakes it. A worker that is
@@ -814,6 +817,16 @@ namespace ZalriLio.Shared.Utils.Threading
                             // notify subscribers of the unhandled exception
                             m_Parent.OnUnhandledException(exception);
                         }
+                        catch( Exception e )
+                        {
+                            if (result != null)
+                            {
+                                result.SetException(e);
+                                result.Complete();
+                            }
+
+                            m_Parent.OnUnhandledException(e);
+                        }
 
                         // perform callback on thread if there is one
                         AsyncCallback callback = work.Callback;
@@ -822,7 +835,14 @@ namespace ZalriLio.Shared.Utils.Threading
                             // The callback runs before the worker rejoins the pool. A callback
                             // that waits on another pool item can stall when all other threads are
                             // busy.
-                            callback(result);
+                            try
+                            {
+                                callback(result);
+                            }
+                            catch( Exception e )
+                            {
+                                m_Parent.OnUnhandledException(e);
+                            }
                         }
 
                         // reclaim this worker thread back into the thread pool after it's done
@@ -1087,12 +1107,11 @@ namespace ZalriLio.Shared.Utils.Threading
             {
                 lock( m_Lock )
                 {
-                    // A signal sent with no waiters is not remembered. A WaitOne that starts after
-                    // Complete relies on the waiting loop, and with no timeout it blocks until
-                    // another Signal arrives.
+                    // The signal is remembered, so a WaitOne that starts after Complete returns
+                    // at once.
+                    m_Signalled = true;
                     if( m_WaitingCount > 0 )
                     {
-                        m_Signalled = true;
                         Monitor.PulseAll( m_Lock );
                     }
                 }
@@ -1101,9 +1120,9 @@ namespace ZalriLio.Shared.Utils.Threading
             public override bool WaitOne( int millisecondsTimeout, bool exitContext )
             {
                 bool    timedOut     = false;
-                // Zero or a negative timeout both mean an unbounded wait here. This includes
-                // Timeout.Infinite and WaitOne(), which passes 0.
-                bool    hasTimeout   = millisecondsTimeout > 0;
+                // A negative timeout means an unbounded wait here. This includes
+                // Timeout.Infinite and WaitOne(), which passes Timeout.Infinite.
+                bool    hasTimeout   = millisecondsTimeout >= 0;
                 long    firstTime    = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
                 long    currentTime;
                 int     elapsedTime;
@@ -1123,18 +1142,16 @@ namespace ZalriLio.Shared.Utils.Threading
                                 if( !m_Signalled )
                                 {
                                     currentTime = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-                                    // The elapsed time is measured from the first call, yet it is
-                                    // subtracted from the remaining time each round. For example,
-                                    // with 100 ms and wake-ups at 30 and 50 ms, the remaining time
-                                    // goes 100, then 70, then 20, and the wait times out early.
+                                    // The elapsed time is measured from the first call and taken
+                                    // from the full timeout each round.
                                     elapsedTime = (int)( currentTime - firstTime );
-                                    if( elapsedTime >= remainingTime )
+                                    if( elapsedTime >= millisecondsTimeout )
                                     {
                                         timedOut = true;
                                     }
                                     else
                                     {
-                                        remainingTime -= elapsedTime;
+                                        remainingTime = millisecondsTimeout - elapsedTime;
                                     }
                                 }
                             }
@@ -1146,11 +1163,8 @@ namespace ZalriLio.Shared.Utils.Threading
                     }
                     finally
                     {
-                        // need to reset signal state if necessary
-                        if( --m_WaitingCount <= 0 )
-                        {
-                            m_Signalled = false;
-                        }
+                        // the signal stays set once the work item has completed
+                        --m_WaitingCount;
                     }
                 }
 
@@ -1160,13 +1174,13 @@ namespace ZalriLio.Shared.Utils.Threading
             public override bool WaitOne( TimeSpan timeout, bool exitContext )
             {
                 // Fractional milliseconds are truncated. A timeout under 1 ms becomes 0, which
-                // waits without limit.
+                // checks the signal without waiting.
                 return WaitOne( (int)timeout.TotalMilliseconds, exitContext );
             }
 
             public override bool WaitOne()
             {
-                return WaitOne( 0, false );
+                return WaitOne( Timeout.Infinite, false );
             }
             #endregion
         }
