@@ -214,6 +214,7 @@ public class FilteringDataSource : IFilteringDataSource
             case "procedure":
             case "package":
             case "materializedView":
+            case "materializedview":
             case "userobjectprivileges":
                stringList.AddRange((IEnumerable<string>) selectedObjects.Value);
                continue;
@@ -408,9 +409,10 @@ public class FilteringDataSource : IFilteringDataSource
       string type = objectType.ToLower();
       if (this.m_SelectedObjectsList == null || !this.m_SelectedObjectsList.ContainsKey(type))
          return sqlFilesLIst;
-      // The indexer throws if the type has a selection but no regex set, for example because
-      // patterns were invalid when the set was built.
-      HashSet<IIgnoreRulesApproval> listOfRegex = this.m_RegexList[objectType.ToLower()];
+      // A type with a selection but no regex set, for example because the list is empty or
+      // patterns were invalid when the set was built, is left unfiltered.
+      if (!this.m_RegexList.TryGetValue(type, out HashSet<IIgnoreRulesApproval> listOfRegex))
+         return sqlFilesLIst;
       return ((IEnumerable<string>) sqlFilesLIst).Where<string>((Func<string, bool>) (file => this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(file), (IEnumerable<IIgnoreRulesApproval>) listOfRegex))).ToArray<string>();
    }
 
@@ -452,13 +454,14 @@ public class FilteringDataSource : IFilteringDataSource
    {
       if (!this.IsActiveFilter)
          return false;
-      // The ContainsKey check uses objectType as given, which is case-insensitive, but the
-      // m_RegexList lookup below lowercases it and throws if no regex set exists under that key.
+      // The ContainsKey check uses objectType as given, which is case-insensitive, and the
+      // m_RegexList lookup below lowercases it; a type with no regex set is not skipped.
       if (!this.m_SelectedObjectsList.ContainsKey(objectType))
          return false;
       if (this.m_SelectedObjectsList[objectType.ToLower()] == null)
          return false;
-      HashSet<IIgnoreRulesApproval> listOfRegex = this.m_RegexList[objectType.ToLower()];
+      if (!this.m_RegexList.TryGetValue(objectType.ToLower(), out HashSet<IIgnoreRulesApproval> listOfRegex))
+         return false;
       // The extension is stripped, so "EMP.sql" is tested as "EMP".
       return listOfRegex != null && !this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(objectName), (IEnumerable<IIgnoreRulesApproval>) listOfRegex);
    }
