@@ -189,7 +189,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
                 else
                 {
                     // Proxy authentication is required if both userid and proxy are present
-                    if (!String.IsNullOrEmpty(UserId) && !String.IsNullOrEmpty(ProxyUser))
+                    if (ConnectAsProxyUser && !String.IsNullOrEmpty(UserId) && !String.IsNullOrEmpty(ProxyUser))
                     {
                         connectionString.UserId = this.UserId;
                         connectionString.ProxyUserId = ProxyUser;
