@@ -3,6 +3,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
 {
@@ -77,7 +78,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
                 {
                    contents = inputFile.ReadToEnd();
                    // Restores the escaping removed on save so the JSON parses.
-                   contents = contents.Replace("\\", "\\\\");
+                   contents = Regex.Replace(contents, @"\\(?!""(?!,?\r?\n)|u00[01][0-9a-fA-F])", @"\\");
                 }
                 if(!string.IsNullOrEmpty(contents))
                 {
