@@ -89,7 +89,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.Usage
             var dnsRegexToDatabaseHostingTypeDictionary = new Dictionary<string, string>
             {
                 {@".+.azure.com", "azure-vm"},
-                {@".+.rds.(.+)*amazon.+\.com(.\w+)?", awsKey}
+                {@".+.rds..*amazon.+\.com(.\w+)?", awsKey}
             };
 
             var database = dnsRegexToDatabaseHostingTypeDictionary
