@@ -35,13 +35,13 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.Usage
 
         private static IRGTelemetryClient GetTelemetryClient(RGProduct product, string productId, string instrumentationKey, string endpointAddress)
         {
-            // Two threads can race and each build a client. TryAdd keeps the first, but the loser
-            // still returns its own client, with a different user id.
+            // Two threads can race and each build a client. GetOrAdd keeps the first, and the loser
+            // returns that cached client, so the user id stays the same.
             if (!s_TelemetryClients.TryGetValue(product, out var client))
             {
                 client = new RGTelemetryClient(RGEnvironment.Instance, endpointAddress, instrumentationKey,
                     productId, Guid.NewGuid().ToString());
-                s_TelemetryClients.TryAdd(product, client);
+                client = s_TelemetryClients.GetOrAdd(product, client);
             }
             return client;
         }
