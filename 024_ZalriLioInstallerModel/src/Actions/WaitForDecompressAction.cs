@@ -26,11 +26,12 @@ namespace ZalriLio.Installer.Model.Actions
 		{
 			try
 			{
-				// Runs on the action's thread. Success is recorded as soon as the wait function
-				// returns. The handler is passed as it stands now, so later subscribers are not
-				// seen, and it is null with none.
+				// Runs on the action's thread. Success is recorded when the wait function
+				// returns, unless the action was cancelled. The handler is passed as it stands
+				// now, so later subscribers are not seen, and it is null with none.
 				m_waitFunction(UpdateProgress);
-				Result = new InstallResultSuccess(null, false);
+				if (!(Result is InstallResultAborted))
+					Result = new InstallResultSuccess(null, false);
 			}
 			catch (Exception e)
 			{
