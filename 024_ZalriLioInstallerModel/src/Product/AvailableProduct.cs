@@ -86,14 +86,14 @@ namespace ZalriLio.Installer.Model.Product
             var availableProduct = obj as AvailableProduct;
             if (availableProduct == null)
                 return base.Equals(obj);
-            // Name, Description, Version, ProductPage and DefaultInstallationPath must be
+            // Name, Description, Version and DefaultInstallationPath must be
             // non-null, as their Equals is called directly. Dependencies and Requirements must
             // match item by item and in the same order.
             return ProductIdentifier.Equals(availableProduct.ProductIdentifier) &&
                 Name.Equals(availableProduct.Name) &&
                 Description.Equals(availableProduct.Description) &&
                 Version.Equals(availableProduct.Version) &&
-                ProductPage.Equals(availableProduct.ProductPage) &&
+                Equals(ProductPage, availableProduct.ProductPage) &&
                 DefaultInstallationPath.Equals(availableProduct.DefaultInstallationPath) &&
                 Equals(UpgradeProperties, availableProduct.UpgradeProperties) &&
                 Dependencies.SequenceEqual(availableProduct.Dependencies) &&
