@@ -25,6 +25,16 @@ namespace ZalriLio.Installer.Model.Product
 			return base.Equals(other);
 		}
 
+		public override bool Equals(object obj)
+		{
+			return obj is IProductIdentifier && Equals((IProductIdentifier)obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return Guid.GetHashCode();
+		}
+
 		public override string ToString()
 		{
 			return $"Id: {Guid}";
