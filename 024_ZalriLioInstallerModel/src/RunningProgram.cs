@@ -34,6 +34,8 @@ namespace ZalriLio.Installer.Model
             }
             catch (PlatformNotSupportedException) { }
             catch (NotSupportedException) { }
+            catch (System.ComponentModel.Win32Exception) { }
+            catch (InvalidOperationException) { }
 
             FileNamesInUse = new List<string> { fileNames };
             ProcessId = process.Id;
