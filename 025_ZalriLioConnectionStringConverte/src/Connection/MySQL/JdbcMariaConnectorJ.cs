@@ -216,11 +216,11 @@ namespace ZalriLio.ConnectionStringConverter.Connection.MySQL
 
         public string? CredentialType { get; set; }
 
-        public bool? TcpKeepCount { get; set; }
+        public int? TcpKeepCount { get; set; }
 
-        public bool? TcpKeepIdle { get; set; }
+        public int? TcpKeepIdle { get; set; }
 
-        public bool? TcpKeepInterval { get; set; }
+        public int? TcpKeepInterval { get; set; }
 
         public bool? PermitMysqlScheme { get; set; }
 
