@@ -170,7 +170,7 @@ public class MySqlConnectorToJdbcMariaConnectorJConverter: BaseConnectionConvert
         var sslModePair = _sslModePairs.FirstOrDefault(p => p.Item2 == c.SslMode);
 
         // Fallback mode derived from the older boolean settings. Arms are checked in order, so the
-        // case where both TrustServerCertificate and DisableSslHostnameVerification are true must
+        // case where TrustServerCertificate is true must
         // stay above the one that tests hostname verification alone. For example, UseSsl true with
         // only DisableSslHostnameVerification true gives VerifyCA, and UseSsl true with neither
         // flag gives VerifyFull. A null UseSsl matches no bool arm and falls to the discard,
@@ -178,7 +178,7 @@ public class MySqlConnectorToJdbcMariaConnectorJConverter: BaseConnectionConvert
         var def = c.UseSsl switch
         {
             false => MySqlConnector.SslModeValues.None,
-            true when c.TrustServerCertificate is true && c.DisableSslHostnameVerification is true =>
+            true when c.TrustServerCertificate is true =>
                 MySqlConnector.SslModeValues.Required,
             true when c.DisableSslHostnameVerification is true =>
                 MySqlConnector.SslModeValues.VerifyCA,
