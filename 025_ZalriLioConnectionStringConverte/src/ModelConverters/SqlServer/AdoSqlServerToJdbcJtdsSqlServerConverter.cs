@@ -41,7 +41,6 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
         ConverterUtils.Unmapped(error, c.MultipleActiveResultSets, nameof(c.MultipleActiveResultSets));
         ConverterUtils.Unmapped(error, c.MultiSubnetFailover, nameof(c.MultiSubnetFailover));
         ConverterUtils.Unmapped(error, c.Network, nameof(c.Network));
-        ConverterUtils.Unmapped(error, c.PacketSize, nameof(c.PacketSize));
         ConverterUtils.Unmapped(error, c.PersistSecurityInfo, nameof(c.PersistSecurityInfo));
         ConverterUtils.Unmapped(error, c.PoolBlockingPeriod, nameof(c.PoolBlockingPeriod));
         ConverterUtils.Unmapped(error, c.Pooling, nameof(c.Pooling));
@@ -74,6 +73,7 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
             Ssl = AdoEncryptToJdbcSsl(c.Encrypt, c.TrustServerCertificate),
             LoginTimeout = c.ConnectTimeout,
             NamedPipe = c.DataSource?.Protocol == AdoSqlServer.DataSourceProtocol.Np ? true : null,
+            PacketSize = c.PacketSize,
             Password = c.Password,
             User = c.User,
             Wsid = c.WorkstationId,
@@ -97,8 +97,6 @@ public sealed class AdoSqlServerToJdbcJtdsSqlServerConverter :
         ConverterUtils.Unmapped(error, c.LobBuffer, nameof(c.LobBuffer));
         ConverterUtils.Unmapped(error, c.MacAddress, nameof(c.MacAddress));
         ConverterUtils.Unmapped(error, c.MaxStatements, nameof(c.MaxStatements));
-        // PacketSize is reported here and is also copied into the result below.
-        ConverterUtils.Unmapped(error, c.PacketSize, nameof(c.PacketSize));
         ConverterUtils.Unmapped(error, c.PrepareSql, nameof(c.PrepareSql));
         ConverterUtils.Unmapped(error, c.ProgName, nameof(c.ProgName));
         ConverterUtils.Unmapped(error, c.ProcessId, nameof(c.ProcessId));
