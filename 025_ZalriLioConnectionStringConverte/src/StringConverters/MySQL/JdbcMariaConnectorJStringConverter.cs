@@ -42,11 +42,11 @@ public sealed class JdbcMariaConnectorJStringConverter : ConnectionStringConvert
         var encodedHost = connection.Host == null 
             ? ""
             : (connection.Host.Contains(':') ? "[" + connection.Host + "]" : connection.Host);
-        // In the address form, the host goes in unbracketed and the port part is written even when
-        // Port is null.
+        // In the address form, the host goes in unbracketed and the port part is written only when
+        // Port is set.
         var encodedHostPortOrAddress =
             connection.IsPrimary is not null
-                ? $"address=(host={connection.Host})(port={connection.Port})(type={(connection.IsPrimary.Value ? "primary" : "replica")})"
+                ? $"address=(host={connection.Host}){(connection.Port is null ? string.Empty : $"(port={connection.Port})")}(type={(connection.IsPrimary.Value ? "primary" : "replica")})"
                 : encodedHost + (connection.Port is null ? string.Empty : $":{connection.Port}");
         var failoverOrLoadBalancing = connection.FailoverOrLoadBalancing != null
             ? connection.FailoverOrLoadBalancing + ":"
