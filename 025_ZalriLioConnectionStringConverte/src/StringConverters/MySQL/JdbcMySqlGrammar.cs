@@ -16,7 +16,7 @@ internal static class JdbcMySqlGrammar
     // jdbc:mysql://                                               db?prop1=value1&prop2=value2
 
     public static TextParser<Tokens> Url =>
-        from protocol in Protocol
+        (from protocol in Protocol
         from _2 in Span.EqualTo("//")
         from hostDetails in HostDetails
         from database in Database.OptionalOrNull()
@@ -26,7 +26,7 @@ internal static class JdbcMySqlGrammar
         select Tokens.Merge(
             hostDetails,
             new Tokens(protocol, null, null, database, properties)
-        );
+        )).AtEnd();
 
     /// <summary>
     /// Longer prefixes must come before jdbc:mysql: because OneOf takes the first success.
