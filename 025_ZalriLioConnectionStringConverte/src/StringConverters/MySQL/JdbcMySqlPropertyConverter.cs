@@ -278,7 +278,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.MySQL
             ("preferred", JdbcMySql.SslModeValues.Preferred),
             ("required", JdbcMySql.SslModeValues.Required),
             ("verify_ca", JdbcMySql.SslModeValues.VerifyCa),
-            ("verify_full", JdbcMySql.SslModeValues.VerifyFull)
+            ("verify_identity", JdbcMySql.SslModeValues.VerifyFull)
         ];
 
         /// <summary>
