@@ -194,12 +194,15 @@ internal static class MySqlConnectorPropertyConverter
     };
 
     /// <summary>
-    /// Only these two SSL modes have a text form here. Any other mode word is not among the cases
+    /// Each SSL mode listed here has a text form. Any other mode word is not among the cases
     /// this converter maps.
     /// </summary>
     private static (string, MySqlConnector.SslModeValues)[] SslModeCases => new[] {
         ("Preferred", MySqlConnector.SslModeValues.Preferred),
         ("None", MySqlConnector.SslModeValues.None),
+        ("Required", MySqlConnector.SslModeValues.Required),
+        ("VerifyCA", MySqlConnector.SslModeValues.VerifyCA),
+        ("VerifyFull", MySqlConnector.SslModeValues.VerifyFull),
     };
 
     /// <summary>
