@@ -84,7 +84,7 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
             // is reported as an error instead of giving half a credential.
             if (connection.User is not null && connection.Password is not null)
             {
-                userAndPassword = $"{EscapePropertyValue(connection.User)}/{EscapePropertyValue(connection.Password)}";
+                userAndPassword = $"{EscapeCredentialValue(connection.User, '@', '/')}/{EscapeCredentialValue(connection.Password, '@')}";
             }
             else
             {
@@ -203,6 +203,22 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
         }
 
         return value;
+    }
+
+    /// <summary>
+    /// Quotes a user that holds '@' or '/', or a password that holds '@', which would otherwise be
+    /// read as the entry or password separator; any other value is handled as a property value.
+    /// </summary>
+    private static string EscapeCredentialValue(string value, params char[] separators)
+    {
+        if (value.IndexOfAny(separators) >= 0)
+        {
+            return '"' + value.Replace("\\", "\\\\")
+                              .Replace("\"", "\\\"") +
+                   '"';
+        }
+
+        return EscapePropertyValue(value);
     }
 
 }
