@@ -274,6 +274,8 @@ internal static class JdbcOracleThinPropertyConverter
         { "com.sun.jndi.ldap.read.timeout", t => t.ThinLdapReadTimeout },
         { "oracle.net.ldap.security.authentication", t => t.ThinLdapSecurityAuthentication},
         { "oracle.net.ldap.security.credentials", t => t.ThinLdapSecurityCredentials},
+        // The LDAP forms already write the principal into the URL body after the service.
+        { "oracle.net.ldap.security.principal", t => t.NetworkProtocol is JdbcOracleThin.NetworkProtocolValues.Ldap or JdbcOracleThin.NetworkProtocolValues.Ldaps ? null : t.ThinLdapSecurityPrincipal},
         { "oracle.net.ldap.ssl.supportedCiphers", t => t.ThinLdapSslCipherSuites},
         { "oracle.net.ldap.ssl.ssl_context_protocol", t => t.ThinLdapSslContextProtocol},
         { "oracle.net.ldap.ssl.keyManagerFactory.algorithm", t => t.ThinLdapSslKeyManagerFactoryAlgorithm},
