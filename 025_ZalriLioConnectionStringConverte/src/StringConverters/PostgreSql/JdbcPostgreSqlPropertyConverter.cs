@@ -229,7 +229,7 @@ internal static class JdbcPostgreSqlPropertyConverter
         ("allow", JdbcPostgreSql.GssEncModeValues.Allow),
         ("disable", JdbcPostgreSql.GssEncModeValues.Disable),
         ("prefer", JdbcPostgreSql.GssEncModeValues.Prefer),
-        ("require disable", JdbcPostgreSql.GssEncModeValues.RequireDisable),
+        ("require", JdbcPostgreSql.GssEncModeValues.RequireDisable),
     ];
 
     /// <summary>
