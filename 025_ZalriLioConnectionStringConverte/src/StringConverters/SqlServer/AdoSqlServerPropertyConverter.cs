@@ -33,7 +33,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
             matcher.Add("Extended Properties", (t, v) => t.AttachDbFilename = v);
             matcher.Add("Initial File Name", (t, v) => t.AttachDbFilename = v);
             matcher.Add("Authentication", (t, v) => t.Authentication = v, AuthCases);
-            matcher.Add("Column Encryption Setting", (t, v) => t.ColumnEncryptionSetting = v, BoolCases);
+            matcher.Add("Column Encryption Setting", (t, v) => t.ColumnEncryptionSetting = v, ColumnEncryptionCases);
             matcher.Add("Connect Timeout", (t, v) => t.ConnectTimeout = v);
             matcher.Add("Connection Timeout", (t, v) => t.ConnectTimeout = v);
             matcher.Add("Timeout", (t, v) => t.ConnectTimeout = v);
@@ -111,7 +111,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
             visitor.Add("ApplicationIntent", (t) => t.ApplicationIntent, ApplicationIntentCases);
             visitor.Add("Async", (t) => t.Async, BoolCases);
             visitor.Add("AttachDBFilename", (t) => t.AttachDbFilename);
-            visitor.Add("Column Encryption Setting", (t) => t.ColumnEncryptionSetting, BoolCases);
+            visitor.Add("Column Encryption Setting", (t) => t.ColumnEncryptionSetting, ColumnEncryptionCases);
             visitor.Add("Timeout", (t) => t.ConnectTimeout);
             visitor.Add("Connection Lifetime", (t) => t.ConnectLifetime);
             visitor.Add("ConnectRetryCount", (t) => t.ConnectRetryCount);
@@ -201,6 +201,15 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
             ("no", false),
             ("1", true),
             ("0", false)
+        };
+
+        /// <summary>
+        /// The column encryption setting is spelled Enabled or Disabled rather than as a boolean.
+        /// </summary>
+        private static (string ActualValue, bool Result)[] ColumnEncryptionCases => new[]
+        {
+            ("Enabled", true),
+            ("Disabled", false)
         };
 
         /// <summary>
