@@ -51,7 +51,7 @@ namespace ZalriLio.ConnectionStringConverter.StringConverters.SqlServer
         /// <summary>
         /// May match an empty name; whitespace around the name is trimmed.
         /// </summary>
-        private static TextParser<string> PropertyName => Character.Except('=').Many().Select(x => new string(x).Trim());
+        private static TextParser<string> PropertyName => Character.ExceptIn('=', ';').Many().Select(x => new string(x).Trim());
 
         private static TextParser<string> PropertyValue => EscapedChars.Or(UnescapedChars).Many().Select(string.Concat);
 
