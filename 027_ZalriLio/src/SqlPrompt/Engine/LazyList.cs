@@ -117,11 +117,11 @@ namespace ZalriLio.SqlPrompt.Engine
 
         public int IndexOf(T item)
         {
-            // Only already-loaded items are searched; LoadUpTo loads one more item past each index
+            // Items are loaded as the search goes; LoadUpTo loads one more item past each index
             // it visits, so Count can grow during the loop.
             for (int i = 0; i < Count; ++i)
             {
-                LoadUpTo(i);
+                LoadUpTo(i + 1);
                 if (Equals(item, this.m_List[i]))
                     return i;
             }
