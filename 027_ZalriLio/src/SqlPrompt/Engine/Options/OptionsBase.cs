@@ -166,7 +166,7 @@ namespace ZalriLio.SqlPrompt.Engine.Options
                 else
                 {
                     if (Attribute != null && Attribute.DefaultValue != null)
-                        return Attribute.DefaultValue;
+                        return DefaultValue ?? Attribute.DefaultValue;
                     else if (Type.IsValueType)
                         return Activator.CreateInstance(Type);
                     else
@@ -1076,12 +1076,19 @@ namespace ZalriLio.SqlPrompt.Engine.Options
         private void SettingsWatcherChanged(object sender, FileSystemEventArgs e)
         {
             // This runs on a watcher thread. It reloads the whole file and applies it, which fires
-            // change events for every property that differs. A failed load returns null and is
-            // ignored.
-            OptionsBase options = LoadFile(propData.BaseClass);
-            if (options != null)
+            // change events for every property that differs. A failed load returns null or throws,
+            // and is ignored.
+            try
             {
-                Apply(options);
+                OptionsBase options = LoadFile(propData.BaseClass);
+                if (options != null)
+                {
+                    Apply(options);
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error("Couldn't reload changed options", ex);
             }
         }
         #endregion
