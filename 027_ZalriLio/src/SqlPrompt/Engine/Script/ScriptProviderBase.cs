@@ -105,12 +105,13 @@ namespace ZalriLio.SqlPrompt.Engine.Script
                 throw new ArgumentOutOfRangeException("index", index, "index parameter must be non-negative");
 
             int lineCount = LineCount;
+            if (lineCount == 0)
+                return new CaretPosition(0, 0);
             int lineIndex = 0;
             while (true)
             {
                 int lineLength = GetLineLength(lineIndex);
-                // On an empty script lineCount-1 is -1, so no line is ever last and the loop keeps
-                // asking for lines past the end.
+                // An empty script returns (0,0) before the loop, so a last line always exists here.
                 bool isLastLine = (lineIndex == lineCount - 1);
                 if (isLastLine)
                 {
