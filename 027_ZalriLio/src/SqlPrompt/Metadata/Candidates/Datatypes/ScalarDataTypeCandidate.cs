@@ -16,6 +16,6 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates.Datatypes
         /// <summary>
         /// Names that take a length in parentheses; the match is case-sensitive.
         /// </summary>
-        public bool Parametrizable => Name.Equals("nvarchar") || Name.Equals("varchar") || Name.Equals("varbinary") || Name.Equals("char") || Name.Equals("nchar") || Name.Equals("character");
+        public bool Parametrizable => Name.Equals("nvarchar") || Name.Equals("varchar") || Name.Equals("varbinary") || Name.Equals("binary") || Name.Equals("char") || Name.Equals("nchar") || Name.Equals("character");
     }
 }
