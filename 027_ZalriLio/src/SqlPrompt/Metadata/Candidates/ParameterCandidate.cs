@@ -8,6 +8,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
   public class ParameterCandidate : CandidateBase, IParameterCandidate
   {
     private readonly IDataType datatype;
+    private readonly bool isOutput;
     private readonly short length;
     private readonly short color;
     private string description;
@@ -17,6 +18,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
       : base(name)
     {
       this.datatype = datatype;
+      this.isOutput = isOutput;
       // The parameter adds itself to its owner here, so a holder collects parameters just by their
       // being built; a null owner leaves it standalone.
       if (owner != null)
@@ -38,7 +40,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
 
     public bool IsOutputParameter
     {
-      get { return false; }
+      get { return isOutput; }
     }
 
     public int ParameterOrder
