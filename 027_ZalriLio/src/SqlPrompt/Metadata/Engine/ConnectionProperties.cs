@@ -111,6 +111,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
             m_UserInstance = source.m_UserInstance;
             m_Username = source.m_Username;
             m_Password = source.m_Password;
+            m_PersistPassword = source.m_PersistPassword;
             m_UseIntegratedSecurity = source.m_UseIntegratedSecurity;
             m_Encrypt = source.m_Encrypt;
             m_AuthenticationMethod = source.AuthenticationMethod;
@@ -296,7 +297,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
                 return false;
             if (StringComparer.Create(System.Globalization.CultureInfo.CurrentUICulture, true).Compare(m_AttachDbFilename, source.AttachDbFilename) != 0)
                 return false;
-            if (m_UserInstance != UserInstance)
+            if (m_UserInstance != source.UserInstance)
                 return false;
             if (m_UseIntegratedSecurity != source.UseIntegratedSecurity)
                 return false;
