@@ -39,6 +39,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
             : base(info, context)
 #pragma warning restore 1591
         {
+            m_ConnectionProperties = (ConnectionProperties)info.GetValue("ConnectionProperties", typeof(ConnectionProperties));
         }
 
         /// <summary>
@@ -54,6 +55,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("ConnectionProperties", m_ConnectionProperties, typeof(ConnectionProperties));
         }
 #pragma warning restore 1591
 
