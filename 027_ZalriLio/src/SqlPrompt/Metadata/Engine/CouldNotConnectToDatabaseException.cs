@@ -32,6 +32,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Engine
         public CouldNotConnectToDatabaseException(string server, string database)
             : base(string.Format(CouldNotConnectMessageFormat, server, database))
         {
+            m_Server = server;
+            m_Database = database;
         }
 
         /// <summary>
