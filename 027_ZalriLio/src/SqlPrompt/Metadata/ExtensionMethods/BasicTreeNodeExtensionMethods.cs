@@ -21,9 +21,14 @@ namespace ZalriLio.SqlPrompt.Metadata.ExtensionMethods
             parent = null;
             var currentNode = node;
 
-            // i counts ancestors already tested minus one.
+            // i counts ancestors already tested.
             for (int i = 0; currentNode.Parent != null; i++)
             {
+                // The check runs before the name test, so at most maxSteps ancestors are
+                // examined. With maxSteps 0, no ancestor is tested.
+                if (i >= maxSteps)
+                    return false;
+
                 currentNode = currentNode.Parent;
 
                 if (currentNode.IsNamed(name))
@@ -31,11 +36,6 @@ namespace ZalriLio.SqlPrompt.Metadata.ExtensionMethods
                     parent = currentNode;
                     return true;
                 }
-
-                // The check runs after the name test, so up to maxSteps + 2 ancestors are
-                // examined. With maxSteps 0, the parent and the grandparent are both tested.
-                if (i > maxSteps)
-                    return false;
             }
             return false;
         }
