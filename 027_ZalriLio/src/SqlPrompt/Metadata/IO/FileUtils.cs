@@ -67,6 +67,7 @@ namespace ZalriLio.SqlPrompt.Metadata.IO
                              .Append(lockers.Count)
                              .Append("):")
                              .AppendLine(ProcessHelper.GetProcessDescriptions(lockers));
+            lockers.ForEach(p => p.Dispose());
             return stringBuilder.ToString();
         }
 
