@@ -48,10 +48,8 @@ namespace ZalriLio.SqlPrompt.Metadata
                 return false;
             }
 
-            // base.Equals is reference equality, so two distinct instances never compare equal
-            // even with the same index; ParameterIndex only narrows a match that is already the
-            // same object.
-            if (!base.Equals(other))
+            // Two instances are equal when function, span and index all match.
+            if (!Equals(FunctionInfo, other.FunctionInfo) || Start != other.Start || End != other.End)
             {
                 return false;
             }
@@ -66,7 +64,7 @@ namespace ZalriLio.SqlPrompt.Metadata
 
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^ ParameterIndex.GetHashCode();
+            return FunctionInfo.GetHashCode() ^ Start.GetHashCode() ^ (End.GetHashCode() * 31) ^ ParameterIndex.GetHashCode();
         }
 
         /// <summary>
