@@ -399,9 +399,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
                         formatter.Write(prop.Name, value.ToString());
                     }
                     else if (value is DateTime) {
-                        // Stored as UTC with millisecond precision and a literal Z. ParseExact in
-                        // Deserialize treats the Z as text, so the value read back holds the UTC
-                        // clock time.
+                        // Stored as UTC with millisecond precision and a literal Z. Deserialize
+                        // reads it back as a UTC value, so saving again does not shift it.
                         formatter.Write(prop.Name, ((DateTime)value).ToUniversalTime().ToString(s_DateFormat, CultureInfo.InvariantCulture));
                     }
                     else if (value is IZalriLioSerializable) {
@@ -475,7 +474,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
                     else if (type == typeof(DateTime))
                     {
                         string dateTimeAsString = formatter.ReadString(name);
-                        value = DateTime.ParseExact(dateTimeAsString, s_DateFormat, CultureInfo.InvariantCulture);
+                        value = DateTime.ParseExact(dateTimeAsString, s_DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     }
                     else if (typeof(IZalriLioSerializable).IsAssignableFrom(type))
                     {
@@ -1068,15 +1067,15 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
         /// </summary>
         protected void EnterLock() {
 
-            // Monitor.Enter is reentrant, and the count records the nesting depth. This instance's
-            // monitor is taken first, then each ancestor's in turn, innermost first.
-            Monitor.Enter(m_PropertyLock);
-
-            m_PropertyLockCount++;
-            
+            // Monitor.Enter is reentrant, and the count records the nesting depth. Each ancestor's
+            // monitor is taken first, outermost first, then this instance's.
             if (m_Parent != null) {
                 m_Parent.EnterLock();
             }
+
+            Monitor.Enter(m_PropertyLock);
+
+            m_PropertyLockCount++;
         }
 
         private int TotalPropertyLockCount {
@@ -1452,7 +1451,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
 
                     if (optionAttr.DefaultValue != null) {
                         if (optionAttr.DefaultValue.GetType() != Type) {
-                            DefaultValue = Convert.ChangeType(optionAttr.DefaultValue, Type);
+                            DefaultValue = Type.IsEnum ? Enum.ToObject(Type, optionAttr.DefaultValue) : Convert.ChangeType(optionAttr.DefaultValue, Type);
                             Debug.Assert(DefaultValue.GetType() == Type);
                         }
                     }
@@ -1477,7 +1476,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
                     return DefaultGetter.Invoke(obj, null);
                 }
                 else if (Attribute != null && Attribute.DefaultValue != null) {
-                    return Attribute.DefaultValue;
+                    return DefaultValue != null ? DefaultValue : Attribute.DefaultValue;
                 }
                 else if (Type.IsValueType) {
                     return Activator.CreateInstance(Type);
