@@ -48,9 +48,8 @@ namespace ZalriLio.SqlPrompt.Metadata
                 return false;
             }
 
-            // Reference equality from object, so equal fields alone never make two instances
-            // equal.
-            if (!base.Equals(other))
+            // Value equality over the function, caret range and parameter index.
+            if (!Equals(FunctionInfo, other.FunctionInfo) || !Start.Equals(other.Start) || !End.Equals(other.End))
             {
                 return false;
             }
@@ -65,7 +64,7 @@ namespace ZalriLio.SqlPrompt.Metadata
 
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^ ParameterIndex.GetHashCode();
+            return FunctionInfo.GetHashCode() ^ Start.GetHashCode() ^ End.GetHashCode() ^ ParameterIndex.GetHashCode();
         }
     }
 }
