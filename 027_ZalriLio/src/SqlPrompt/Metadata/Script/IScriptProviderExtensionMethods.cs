@@ -37,7 +37,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Script
                 {
                     // Each tab takes its maximum width dependent on the number of characters
                     // witdth taken left/tabsize
-                    int tabLength = visiblePosition % tabSize;
+                    int tabLength = tabSize - (visiblePosition % tabSize);
                     if (tabLength == 0)
                     {
                         tabLength = tabSize;
