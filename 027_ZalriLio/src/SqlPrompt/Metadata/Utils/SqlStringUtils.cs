@@ -23,11 +23,11 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils
             // An N'...' literal fails this test because it starts with N, so it falls through to
             // the next branch. That branch drops two leading characters and one trailing
             // character.
-            if (SurroundedBySingleQuotes(sqlString))
+            if (sqlString.Length >= 2 && SurroundedBySingleQuotes(sqlString))
             {
                 return sqlString.Substring(1, sqlString.Length - 2);
             }
-            if (SurroundedByNQuotes(sqlString))
+            if (sqlString.Length >= 3 && SurroundedByNQuotes(sqlString))
             {
                 return sqlString.Substring(2, sqlString.Length - 3);
             }
