@@ -67,10 +67,16 @@ namespace ZalriLio.Util
 						setSize));
 			}
 
-			// Example: setSize 5, subsetSize 2 gives 120 / (2 * 6) = 10. A subsetSize of 0 or
-			// setSize gives 1. Full factorials are used, so results are exact only while setSize
-			// is at most 12.
-			return Factorial(setSize) / (Factorial(subsetSize) * Factorial(setSize - subsetSize));
+			// Example: setSize 5, subsetSize 2 gives (4 / 1) * 5 / 2 = 10. A subsetSize of 0 or
+			// setSize gives 1. The product is built one factor at a time in a long, so results
+			// are exact whenever they fit in an int.
+			long result = 1;
+			int k = Math.Min(subsetSize, setSize - subsetSize);
+			for (int i = 1; i <= k; i++)
+			{
+				result = result * (setSize - k + i) / i;
+			}
+			return (int)result;
 		}
 
 		/// <summary>Calculates the total number of combinations made from the supplied superset.</summary>
