@@ -57,6 +57,16 @@ namespace ZalriLio.Util
 			catch (UnauthorizedAccessException)
 			{
 				// On Citrix, a user has no access to create a mutex, but can use WaitHandle.OpenExisting
+				try
+				{
+					result = Mutex.OpenExisting(name + MutexNamePostfix);
+				}
+				catch (WaitHandleCannotBeOpenedException)
+				{
+				}
+				catch (UnauthorizedAccessException)
+				{
+				}
 			}
 			catch (ApplicationException)
 			{
