@@ -241,7 +241,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         return column.GetFullName(m_ScriptInformation);
       }
 
-      return column.ColumnName;
+      return StringUtils.QualifyName(column.ColumnName);
     }
 
     private string GetColumnCommaList(IClustering clustering, IEnumerable<ColumnItem> columns)
@@ -251,7 +251,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         return string.Join(", ", columns.Select(x => x.GetFullName(m_ScriptInformation)));
       }
 
-      return string.Join(", ", columns.Select(x => x.ColumnName));
+      return string.Join(", ", columns.Select(x => StringUtils.QualifyName(x.ColumnName)));
     }
 
   }
