@@ -20,14 +20,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         public override bool IsMappedSchema(string schema)
         {
             // A null schema is never mapped.
-            return null != schema && m_Mappings.ContainsKey(schema);
+            return null != schema && m_Mappings.ContainsKey(schema.Trim('"'));
         }
 
         public override string GetMappedSchema(string schema)
         {
             string result = null;
             // A null schema yields null; an unmapped schema is returned unchanged.
-            if (null != schema && !m_Mappings.TryGetValue(schema, out result))
+            if (null != schema && !m_Mappings.TryGetValue(schema.Trim('"'), out result))
                 result = schema;
             return result;
         }
@@ -37,7 +37,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             string result;
             // Names share the same table as schemas, so a name equal to a mapped key is rewritten
             // too.
-            if (!m_Mappings.TryGetValue(name, out result))
+            if (!m_Mappings.TryGetValue(name.Trim('"'), out result))
                 result = name;
             return result;
         }
