@@ -202,12 +202,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 }
             }
 
-            // The event condition is also written unquoted here, unlike in GetAlterJobBody, where
-            // it is wrapped in quotes.
+            // The event condition is quote-escaped and wrapped in quotes, as in GetAlterJobBody.
             if (!string.IsNullOrWhiteSpace(job.EventCondition))
             {
                 sw.AppendLine();
-                sw.Append(c_FormatNameColumn + ",event_condition" + c_FormatValuesColumn + "=> " + job.EventCondition);
+                sw.Append(c_FormatNameColumn + ",event_condition" + c_FormatValuesColumn + "=> '" + StringUtils.EscapeSingleQuotes(job.EventCondition) + "'");
             }
 
             if (!string.IsNullOrWhiteSpace(job.JobClass))
@@ -392,14 +391,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                     UpdateInlineScheduleParameters(scriptInfo, diff, skipExcludeSchemaName, sw);
                 }
 
-                // The event condition is quoted here even though GetJobBody writes it raw. A value
-                // that carries its own quotes would end up double-quoted.
+                // The event condition is quote-escaped and wrapped in quotes, as in GetJobBody.
                 if (diff.EventConditionDifferent)
                 {
                     if (!string.IsNullOrEmpty(diff.ObjectInSource.EventCondition))
                     {
                         AddAlterStatementAndJobName(scriptInfo, diff.ObjectInSource, skipExcludeSchemaName, sw, "event_condition");
-                        sw.Append("   ,value" + c_FormatValuesColumn + "=> '" + diff.ObjectInSource.EventCondition + "'");
+                        sw.Append("   ,value" + c_FormatValuesColumn + "=> '" + StringUtils.EscapeSingleQuotes(diff.ObjectInSource.EventCondition) + "'");
                     }
                     else
                     {
