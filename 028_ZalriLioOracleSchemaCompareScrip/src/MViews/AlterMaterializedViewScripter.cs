@@ -139,9 +139,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 sw.Append(difference.ObjectInSource.Cache ? "CACHE" : "NOCACHE");
             }
 
-            // Checks only the source, not a difference, so any non-heap source adds ORGANIZATION
-            // INDEX on every alter; nothing follows the keyword.
-            if (difference.ObjectInSource.TableOrganization != TableOrganization.Heap)
+            // Written only when the organization differs and the source is not heap; nothing
+            // follows the keyword.
+            if (difference.ObjectInSource.TableOrganization != TableOrganization.Heap &&
+                difference.ObjectInSource.TableOrganization != difference.ObjectInTarget.TableOrganization)
             {
                 sw.AppendLine();
                 sw.Append("ORGANIZATION INDEX ");
@@ -190,11 +191,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 }                
             }
 
-            if (targetAllowsUnusableBefore)
+            if (targetAllowsUnusableBefore && difference.ObjectInSource.UnusableBefore != null)
             {
                 sw.AppendLine();
                 sw.Append("UNUSABLE BEFORE ");
-                // A null edition leaves UNUSABLE BEFORE with nothing after it.
+                // A null edition writes no UNUSABLE BEFORE clause.
                 if (difference.ObjectInSource.UnusableBefore != null)
                 {
                     sw.Append($"EDITION {difference.ObjectInSource.UnusableBefore.QualifyName()}");
