@@ -153,8 +153,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
             var lastNewlinePos = mappedQuery.LastIndexOf('\n');
             // A trailing "--" comment on the query's last line would swallow the closing
             // semicolon, so the terminator goes on a new line in that case; a query with no
-            // newline, or one starting at index 0, is not checked.
-            if (lastNewlinePos > 0 && mappedQuery.Substring(lastNewlinePos).Trim().Contains("--"))
+            // newline is checked as a whole.
+            if (mappedQuery.Substring(lastNewlinePos + 1).Trim().Contains("--"))
             {
                 sw.AppendLine();
             }
