@@ -15,7 +15,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// </summary>
         public static RegionCollection ScriptObject(IPLSQLObject obj, IScriptInformation scriptInfo, bool endWithSlash)
         {
-            var regions = ScriptObject(obj, true, scriptInfo, true);
+            var regions = ScriptObject(obj, true, scriptInfo, endWithSlash);
 
             if (endWithSlash)
             {
