@@ -66,6 +66,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 return;
             }
 
+            sw.Append(initialBreakString);
+
             // This flag controls both whether the PARTITION BY clause is written and whether each
             // partition gets its VALUES clause.
             var definePartitionProperties = !IsLocalIndex(storage);
