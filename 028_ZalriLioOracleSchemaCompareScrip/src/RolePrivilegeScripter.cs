@@ -63,11 +63,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 {
                     yield return "WITH ADMIN OPTION";
                 }
-                // Both AdminOption and Common emit the same clause, so when both are set the
-                // clause appears twice.
+                // A common grant applies to all containers.
                 if (p.Common)
                 {
-                    yield return "WITH ADMIN OPTION";
+                    yield return "CONTAINER = ALL";
                 }
             }
         }
