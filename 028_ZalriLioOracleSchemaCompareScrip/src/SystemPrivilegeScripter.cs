@@ -51,8 +51,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 			// The trailing space lets the optional clauses follow directly; TrimEnd removes it
 			// when none are added.
 			writer.Append(StringUtils.QualifyName(scriptInfo.GetMappedSchema(p.Grantee)) + " ");
-			// ADMIN OPTION and CONTAINER = ALL are written only on GRANT; a REVOKE ends after the
-			// grantee.
+			// ADMIN OPTION is written only on GRANT; CONTAINER = ALL is written on both GRANT and
+			// REVOKE of a common privilege.
 			if(grant)
 			{
 				if(((IBothOptions)p).AdminOption)
@@ -65,6 +65,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 				{
 					writer.Append("CONTAINER = ALL ");
 				}
+			}
+			else if(((IBothOptions)p).Common)
+			{
+				writer.Append("CONTAINER = ALL ");
 			}
 			writer.TrimEnd();
 			return writer.ToString();
