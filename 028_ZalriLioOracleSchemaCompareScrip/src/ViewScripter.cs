@@ -151,7 +151,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
 	        // A space is added only after a letter or digit so CONSTRAINT does not join onto the
 	        // last word of the query.
-	        if (char.IsLetterOrDigit(viewDefinition[viewDefinition.Length - 1]))
+	        if (EndsWithComment(viewDefinition))
+	        {
+		        sw.AppendLine();
+	        }
+	        else if (char.IsLetterOrDigit(viewDefinition[viewDefinition.Length - 1]))
 	        {
 		        sw.Append(@" ");
 	        }
