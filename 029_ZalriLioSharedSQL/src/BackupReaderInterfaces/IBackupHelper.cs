@@ -49,10 +49,9 @@ namespace ZalriLio.Shared.SQL.BackupReaderInterfaces
                     return typeof(Object);
                 case BackupSqlType.sqlDecimal:
                     return typeof(Decimal);
-                // SQL float is double precision, yet this returns the single precision float type;
-                // values read through this type can lose digits.
+                // SQL float is double precision, so this returns the double precision type.
                 case BackupSqlType.sqlFloat:
-                    return typeof(float);
+                    return typeof(double);
                 case BackupSqlType.sqlImage:
                     return typeof(Byte[]);
                 case BackupSqlType.sqlInt:
