@@ -189,7 +189,7 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                         }
                         // Repeating commands are prepended to every later command until a batch
                         // with CancelAllRepeating clears them.
-                        if (thisItem.Repeating)
+                        if (thisItem.Repeating && !repeatingCommands.Contains(thisItem.Contents))
                         {
                             repeatingCommands.Add(thisItem.Contents);
                         }
@@ -275,6 +275,12 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                             {
                                 case SkipRetryCancelResult.Skip:
                                     sb.Length = 0;
+                                    foreach (string repeatingCommand in repeatingCommands)
+                                    {
+                                        sb.Append(repeatingCommand);
+                                    }
+                                    current = null;
+                                    lastBatch = -1;
                                     break;
 
                                 case SkipRetryCancelResult.Retry:
@@ -282,7 +288,7 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                                     // retries from the first batch of the unsent buffer, again one
                                     // less to allow for i++.
                                     int retryPoint = FindBeginningOfThisTransaction(block, i) - 1;
-                                    if (retryPoint == -1 && lastBatch != -1)
+                                    if (retryPoint == -1 && lastBatch != -1 && block.ElementAt(0).Contents.IndexOf(TRANSACTION_START, StringComparison.OrdinalIgnoreCase) < 0)
                                     {
                                         retryPoint = lastBatch - 1;
                                     }
