@@ -197,7 +197,7 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                     m_progress += len;
                     // Progress compares characters read with the source's byte length, so
                     // multi-byte text, or a compressed stream, makes the percentage approximate.
-                    double percentage = (100.0 * m_progress / source.Length);
+                    double percentage = source.Length > 0 ? (100.0 * m_progress / source.Length) : 100.0;
                     this.OnStatus(new StatusEventArgs((int)percentage));
                 } while (len > 0);
             }
