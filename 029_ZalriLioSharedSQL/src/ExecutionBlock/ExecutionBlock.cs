@@ -437,27 +437,30 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
         public void StopWriting()
         {
             CheckDisposed();
-            if (!m_Writing)
-                return;
-            m_Writing = false;
-            // the index assumed fixed
-            m_LineWriter.Flush();
-            m_BatchWriter.Flush();
-            m_TextStream.Flush();
-            m_LineWriter.Close();
-            m_LineWriter = null;
-            m_BatchWriter.Close();
-            m_BatchWriter = null;
-            m_TextStream.Close();
-            m_TextStream = null;
-            m_BatchStream.Close();
-            m_BatchStream = null;
-            m_LineStream.Close();
-            m_LineStream = null;
+            lock (m_SyncRead)
+            {
+                if (!m_Writing)
+                    return;
+                m_Writing = false;
+                // the index assumed fixed
+                m_LineWriter.Flush();
+                m_BatchWriter.Flush();
+                m_TextStream.Flush();
+                m_LineWriter.Close();
+                m_LineWriter = null;
+                m_BatchWriter.Close();
+                m_BatchWriter = null;
+                m_TextStream.Close();
+                m_TextStream = null;
+                m_BatchStream.Close();
+                m_BatchStream = null;
+                m_LineStream.Close();
+                m_LineStream = null;
 
-            InitStreamsReadOnly(m_Compressed);
-            m_LineReader = new BinaryReader(m_LineStream);
-            m_BatchReader = new BinaryReader(m_BatchStream);
+                InitStreamsReadOnly(m_Compressed);
+                m_LineReader = new BinaryReader(m_LineStream);
+                m_BatchReader = new BinaryReader(m_BatchStream);
+            }
         }
 
         public IEnumerator<Batch> GetEnumerator ()
