@@ -78,6 +78,7 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                     w.WriteLine(line);
                     line = sr.ReadLine();
                 }
+                w.Flush();
             }
             finally
             {
