@@ -171,6 +171,10 @@ internal class MruList
 
             // Also add this straight into the list - so don't need to reload it all again
             mrus.Insert(0, mru);
+            if (mrus.Count > (int)maxMRUs)
+            {
+                mrus.RemoveRange((int)maxMRUs, mrus.Count - (int)maxMRUs);
+            }
         }
         catch
         {
