@@ -25,6 +25,7 @@ internal sealed class TypeNameBinder : ISerializeTypeBinder
 		{
 			_nameToType.Add(name, type);
 			_typeToName.Add(type, name);
+			result = true;
 		}
 
 		return result;
