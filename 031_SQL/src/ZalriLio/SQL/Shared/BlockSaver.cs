@@ -122,11 +122,13 @@ namespace ZalriLio.SQL.Shared
 			FileStream source = null;
 			FileStream target = null;
 			bool cancelled = false;
+			long keptLength = 0;
 			try
 			{
 				int preambleLength = Encoding.UTF8.GetPreamble().Length;
 				source = block.GetFileStream();
-				target = new FileStream(fileName, FileMode.Create);
+				target = new FileStream(fileName, includePreamble ? FileMode.Create : FileMode.OpenOrCreate);
+				keptLength = target.Seek(0, SeekOrigin.End);
 				byte[] buffer = new byte[blockSize];
 				int numBytesRead = 0;
 
@@ -155,8 +157,9 @@ namespace ZalriLio.SQL.Shared
 			finally
 			{
 				if (source != null) source.Close();
+				if (target != null && cancelled && keptLength > 0) target.SetLength(keptLength);//an appended-to file keeps what it held
 				if (target != null) target.Close();
-				if (cancelled) File.Delete(fileName);//Leaving files half written causes problems
+				if (cancelled && keptLength == 0) File.Delete(fileName);//Leaving files half written causes problems
 			}
 		}
 
