@@ -331,8 +331,12 @@ namespace ZalriLio.SQL.Shared
 
 				if (start1Line > 0)
 					blankLines1 = list1MappingLine[start1Line] - list1MappingLine[start1Line - 1] - 1;
+				else if (start1Line == 0)
+					blankLines1 = list1MappingLine[0];
 				if (start2Line > 0)
 					blankLines2 = list2MappingLine[start2Line] - list2MappingLine[start2Line - 1] - 1;
+				else if (start2Line == 0)
+					blankLines2 = list2MappingLine[0];
 
 				for (int i = 0; i < blankLines1 || i < blankLines2; i++)
 				{
