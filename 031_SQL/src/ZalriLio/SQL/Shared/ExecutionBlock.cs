@@ -297,8 +297,8 @@ namespace ZalriLio.SQL.Shared
 
 		public string GetString()
 		{
-			// In write mode this returns null rather than the text. Calling GetFileStream first
-			// switches to read mode.
+			// Any call switches the block to read mode before the text is read back.
+			this.StopWriting();
 			if (!this.m_bWriteMode)
 			{
 				FileStream stream = this.GetFileStream();
