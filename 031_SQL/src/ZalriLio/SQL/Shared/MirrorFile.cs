@@ -61,7 +61,7 @@ namespace ZalriLio.SQL.Shared
                         // its attributes are kept.
                         fileStream.SetLength(0);
                         fileStream.Seek(0,SeekOrigin.Begin);
-                        serverWriter = new StreamWriter(fileStream);
+                        serverWriter = new StreamWriter(fileStream, fileEncoding);
                     }
                 }
             }
