@@ -562,7 +562,7 @@ namespace ZalriLio.SQL.Shared
 					message = string.Format("{0}-{1}", name, message);
 				}
 				
-				if (percent > -1)
+				if (percent > -1 && m_totalweight > 0)
 				{
 					if ( weight > 0 )
 					{
@@ -600,7 +600,7 @@ namespace ZalriLio.SQL.Shared
 		m_lasttotal = 0;
 		m_current = 0;
 
-		while ( m_current < m_subtasks.Length )
+		while ( m_current != -1 )
 		{
 			// Each subtask's status goes through DelegateStatusUpdate, so the UI sees weighted
 			// overall progress rather than the subtask's own 0–100.
@@ -617,13 +617,15 @@ namespace ZalriLio.SQL.Shared
 			catch (OperationCancelledException ocex)
 			{
 				// The subtask's state is recorded before the exception leaves, so the parent still
-				// sees CANCELLED or ABORTED. m_current is not reset on this path.
+				// sees CANCELLED or ABORTED. m_current is reset on this path too.
 				m_subtasks[ m_current ].TaskStop( PROGRESS_TASK_ITEM.CANCELLED );
+				lock ( this ) { m_current = -1; }
 				throw ocex;
 			}
 			catch
 			{
 				m_subtasks[ m_current ].TaskStop( PROGRESS_TASK_ITEM.ABORTED );
+				lock ( this ) { m_current = -1; }
 				throw;
 			}
 			// Reports this subtask at 100% before its weight moves into m_lasttotal, so the bar
@@ -636,7 +638,10 @@ namespace ZalriLio.SQL.Shared
 			// twice in that report.
 			m_lasttotal += m_subtasks[ m_current ].Weight;
 			m_subtaskCount++;
-			m_current++;
+			lock ( this )
+			{
+				m_current = ( m_current + 1 < m_subtasks.Length ) ? m_current + 1 : -1;
+			}
 		}
 
 		// Reset for reuse of task
