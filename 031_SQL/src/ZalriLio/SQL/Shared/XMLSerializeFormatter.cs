@@ -506,7 +506,14 @@ namespace ZalriLio.SQL.Shared
 											e);
 									}
 
-									serObj.Deserialize( version, this );
+									if (!serObj.Deserialize( version, this ))
+									{
+										throw new SerialializationInvalidVersionException(
+											string.Format( "Invalid version for Type {0}", retType.ToString() ),
+											name, 
+											retType.ToString(),
+											strVersion );
+									}
 								}
 								else
 								{
