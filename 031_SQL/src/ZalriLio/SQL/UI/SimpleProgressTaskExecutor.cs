@@ -389,10 +389,21 @@ namespace ZalriLio.SQL.UI
 
 			if (shouldUpdateUI) 
 			{
-				TaskProgressHandler delegateUIProgressUpdate = new TaskProgressHandler(TaskUpdateProgressBarPrivate);
+				TaskProgressHandler delegateUIProgressUpdate = new TaskProgressHandler(PublishLatestProgress);
 				// Runs the UI hook asynchronously, so the worker is not held up by a slow
 				// override.
 				delegateUIProgressUpdate.BeginInvoke( sender, new StatusEventArgs( m_lastProgressMessage, m_lastProgressValue ), null, null ); 
+			}
+		}
+
+		/// <summary>
+		/// Passes the most recent progress values to the UI hook, one call at a time.
+		/// </summary>
+		private void PublishLatestProgress(object sender, StatusEventArgs e)
+		{
+			lock ( m_progressLock )
+			{
+				TaskUpdateProgressBarPrivate( sender, new StatusEventArgs( m_lastProgressMessage, m_lastProgressValue ) );
 			}
 		}
 
@@ -449,7 +460,10 @@ namespace ZalriLio.SQL.UI
 		{
 			lock ( m_workerThread )
 			{
-				m_state = ProgressExecState.RUNNING;
+				if (m_state == ProgressExecState.INITIALIZING)
+				{
+					m_state = ProgressExecState.RUNNING;
+				}
 			}
 
 			for (m_index = 0; m_index < m_tasks.Length; m_index++) 
@@ -531,11 +545,15 @@ namespace ZalriLio.SQL.UI
 			wfe.EndInvoke( result3 );
 
 
-			if (m_state == ProgressExecState.RUNNING)
+			lock( m_workerThread )
 			{
-				lock( m_workerThread )
+				if (m_state == ProgressExecState.RUNNING)
 				{
 					m_state = ProgressExecState.SUCCESSFULLY_COMPLETED;
+				}
+				else if (m_state == ProgressExecState.CANCELLING)
+				{
+					m_state = ProgressExecState.CANCELLED;
 				}
 			}
 		}
@@ -674,6 +692,7 @@ namespace ZalriLio.SQL.UI
 		private int					currentTask		= 0;
 		private int					m_lastProgressValue		= 0;
 		private string				m_lastProgressMessage;
+		private readonly object		m_progressLock	= new object();
 		private bool				m_blockOnRun	= true;
 		private int					m_currentTask	= 0;
 
