@@ -83,8 +83,8 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                 case 3: // UIConnectionInfo.AuthenticationMethod.ActiveDirectoryIntegrated
                     ret.AuthenticationMethod = AuthenticationMethod.ActiveDirectoryIntegrated;
                     break;
-                // Type 4 passes the shared conversion but is rejected here, so custom
-                // authentication cannot be converted through this class.
+                case 4: // Custom authentication keeps the method set by the shared conversion
+                    break;
                 default:
                     throw new SsmsIntegrationException(string.Format("Unrecognised AuthenticationType encountered: {0}", connectionProperties.AuthenticationType));
             }
