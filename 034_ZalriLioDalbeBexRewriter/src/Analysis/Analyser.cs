@@ -105,9 +105,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 					}
 				}
 				IList<Element> children = element2.GetChildren();
-				foreach (Element item in children)
+				if (children.Count > 0)
 				{
-					AnalyseNode(item);
+					AnalyseNode(children[0]);
 				}
 				flag = false;
 			}
@@ -690,9 +690,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						}
 					}
 					IList<Element> children = element2.GetChildren();
-					foreach (Element item in children)
+					if (children.Count > 0)
 					{
-						AnalyseNode(item);
+						AnalyseNode(children[0]);
 					}
 					flag = false;
 				}
