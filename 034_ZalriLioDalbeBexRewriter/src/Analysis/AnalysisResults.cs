@@ -57,8 +57,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 		}
 
 		/// <summary>
-		/// Returns the current keys in sorted order, followed by history keys, after skipping the
-		/// leading history keys that sort at or before the last current key.
+		/// Returns the current keys in sorted order, followed by the history keys that are not
+		/// also current keys.
 		/// </summary>
 		public ICollection<string> GetAllKeys()
 		{
@@ -73,10 +73,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 				return oldDefinitions.Keys;
 			}
 
-			var endOfFirst = definitions.Keys.Last();
-
 			var final = definitions.Keys
-			 .Concat(oldDefinitions.Keys.SkipWhile(x => (endOfFirst.CompareTo(x) >= 0)));
+			 .Concat(oldDefinitions.Keys.Where(x => !definitions.ContainsKey(x)));
 			return final.ToArray();
 		}
 
