@@ -240,9 +240,12 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
         /// </summary>
         public override void Close()
         {
-            this.source.Close();
-            this.source.Dispose();
-            this.source = null;
+            if (this.source != null)
+            {
+                this.source.Close();
+                this.source.Dispose();
+                this.source = null;
+            }
 
             // TextReader.Close calls Dispose(true), which then finds source null and skips it.
             base.Close();
@@ -403,7 +406,14 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
         /// <returns></returns>
         public override int ReadBlock(char[] buffer, int index, int count)
         {
-            return this.Read(buffer, index, count);
+            int total = this.Read(buffer, index, count);
+            int rd = total;
+            while (rd > 0 && total < count)
+            {
+                rd = this.Read(buffer, index + total, count - total);
+                total += rd;
+            }
+            return total;
         }
 
         // Copies characters from the buffer into an output block and returns the number copied.
