@@ -155,12 +155,14 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
         }
 
         /// <summary>
-        /// Clears only the results. m_FirstNode and m_LastNode carry over.
+        /// Clears the results along with m_FirstNode and m_LastNode.
         /// </summary>
         public void Reset()
         {
             m_FirstStatement = null;
             m_LastStatement = null;
+            m_FirstNode = null;
+            m_LastNode = null;
         }
 
         #endregion
