@@ -347,8 +347,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                         foreach (Element modifier in modifiers.GetChildren())
                         {
                             if ((modifier.Type == NodeTypes.OutputKeyword) || (modifier.Type == NodeTypes.OutKeyword) ||
-                                ((((modifier.Type == NodeTypes.IdentifierToken) || (modifier.Type == NodeTypes.QuotedString)) &&
-                                modifier.getText().ToLower().Equals("output")) || modifier.getText().ToLower().Equals("out")))
+                                (((modifier.Type == NodeTypes.IdentifierToken) || (modifier.Type == NodeTypes.QuotedString)) &&
+                                (modifier.getText().ToLower().Equals("output") || modifier.getText().ToLower().Equals("out"))))
                             {
                                 isOutput = true;
                             }
