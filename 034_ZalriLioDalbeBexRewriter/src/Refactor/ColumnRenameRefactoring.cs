@@ -125,6 +125,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
             ExpandWildcard expansionRefactoring = new ExpandWildcard(restrict, m_State.m_LastSelect, m_CaseSensitive, true);
             // The flag is cleared so that AliasOurColumn can report whether any expanded column
             // actually needed an alias.
+            bool savedAliasToOldName = m_AliasToOldName;
             m_AliasToOldName = false;
             expansionRefactoring.ExpandingColumn += AliasOurColumn;
 
@@ -152,7 +153,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                 AddProblem(new CouldNotExpandWildcardWarning(searchedObject));
             }
             // Only use the expansion if one of our columns needed an alias
-            if (m_AliasToOldName)
+            bool columnAliased = m_AliasToOldName;
+            m_AliasToOldName = savedAliasToOldName;
+            if (columnAliased)
                 return errorReason;
 
             return null;
@@ -306,7 +309,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                  * SELECT AnyThing AS ColumnName
                  * So resolve AnyThing and use that instead
                  */
-                if (aliasExpression.AliasedElement.getFirstChild().Type == SQLType.ColumnExpression)
+                if (aliasExpression.AliasedElement.getFirstChild() != null && aliasExpression.AliasedElement.getFirstChild().Type == SQLType.ColumnExpression)
                 {
                     definingObject = ((Name)aliasExpression.AliasedElement.getFirstChild().getFirstChild()).Resolve();
                 }
@@ -596,7 +599,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                 }
 
                 //If the column is exported by a subselect which we can resolve, we still need to indicate the name  change
-                if (!m_State.m_AliasToOldName && thisColumn != null && actualColumnName.Equals(m_OldColumnName)
+                if (!m_State.m_AliasToOldName && thisColumn != null && m_OldColumnName.Equals(actualColumnName)
                     && thisColumn.DerivedFrom != null
                     && IsExportedColumn(m_OldColumnName, m_ColumnObject, thisColumn.DerivedFrom))
                 {
