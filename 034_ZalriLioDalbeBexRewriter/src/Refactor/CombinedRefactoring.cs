@@ -93,7 +93,10 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
             // Unsubscribing stops the children from calling into this instance after the traversal
             // has finished.
             foreach (Refactoring refactoring in m_SourceRefactorings)
+            {
                 refactoring.ApplyNewRefactoringToChild -= m_ApplyNewRefactoring;
+                refactoring.Finished();
+            }
         }
 
         /// <summary>
@@ -180,7 +183,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
         {
             for (m_Current = 0; m_Current < m_SourceRefactorings.Length; ++m_Current)
             {
-                m_States[m_Current].m_RefactoringType.Pop();
+                m_States[m_Current].m_RefactoringType.Pop().ExitNode(astNode);
             }
         }
     }
