@@ -653,7 +653,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 
 				// Elements inside the selection are not removed here; they are handled below as
 				// declarations moved within the new procedure text.
-				if (element.TreeEnd < m_Start || removeStart > (m_Start + m_Length))
+				if (element.TreeEnd < m_Start || removeStart >= (m_Start + m_Length))
 				{
 					result.AddRewrite(removeStart, removeEnd - removeStart, "");
 				}
