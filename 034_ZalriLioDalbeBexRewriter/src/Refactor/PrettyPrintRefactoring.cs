@@ -687,7 +687,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 						endOfStatementSearch = astNode.getNextSibling().TreeStart;
 					else if ((parent != null) && (parent.getNextSibling() != null))
 						endOfStatementSearch = parent.getNextSibling().TreeStart;
-					else if (parent.Type == 12)
+					else if ((parent != null) && (parent.Type == 12))
 						endOfStatementSearch = astNode.TreeEnd + 128;
 					// Characters before FirstAvailableCharacter are already emitted and cannot be
 					// rewritten, so the scan starts no earlier.
@@ -954,7 +954,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
 					ReplaceWhitespaceAfter(p.TreeEnd, (p.getNextSibling() != null || !m_Options.SpacesAfterBrackets) ? "" : " ", false);
 					// The first item follows the open bracket, while later items follow commas,
 					// and each case uses its own spacing option.
-					ReplaceWhitespaceBefore(((parent.getFirstChild() == p && !m_Options.SpacesAfterBrackets) || !m_Options.SinglelineSpacesAfterCommas) ? "" : " ", true);
+					ReplaceWhitespaceBefore(((parent.getFirstChild() == p) ? !m_Options.SpacesAfterBrackets : !m_Options.SinglelineSpacesAfterCommas) ? "" : " ", true);
 					return null;
 				}
 				case 40:
