@@ -224,8 +224,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor
                         definition = findColumn(ast, additionalProperties);
 
                     TableAlias a = definition as TableAlias;
-                    ZalriLio.DalbeBex.ASTParser.Syntax.Name aliasedName = a.AliasedElement as ZalriLio.DalbeBex.ASTParser.Syntax.Name;
-                    ISqlObject s = aliasedName.Resolve();
+                    ZalriLio.DalbeBex.ASTParser.Syntax.Name aliasedName = (a != null) ? a.AliasedElement as ZalriLio.DalbeBex.ASTParser.Syntax.Name : null;
+                    ISqlObject s = (aliasedName != null) ? aliasedName.Resolve() : null;
                     // An object with AliasedTo set is itself an alias, so its schema would not
                     // name a real table and is skipped.
                     if (s != null && s.AliasedTo == null)
