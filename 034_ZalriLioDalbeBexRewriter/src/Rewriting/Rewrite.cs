@@ -162,6 +162,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Rewriting
         public void AddRewrite(int start, int length, string replacement) {
             // Check for special indent rewrite instruction (see GotoIndent etc)
             RewriteInstruction instr = IndentInstructionAt(start);
+            if (instr is RewriteAsString || instr is RewriteAsStringBuilder)
+                instr = null;
 
             // If we're rewriting an indent-only instruction (zero length)
             // then our rules are a bit different, since we are allowed to
@@ -444,6 +446,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Rewriting
                                bool neverNewline, int extraSpaces) {
             // Check for existing
             RewriteInstruction instr = IndentInstructionAt(start);
+            if (instr is RewriteAsString || instr is RewriteAsStringBuilder)
+                instr = null;
 
             // If we're rewriting an indent-only instruction (zero length)
             // then our rules are a bit different, since we are allowed to
@@ -886,9 +890,10 @@ namespace ZalriLio.DalbeBex.Rewriter.Rewriting
                     // if a zero-length read we return zero (unless
                     // we have something rewriteable)
                     if (count == 0) {
-                        // A zero-length call still resolves a pending instruction's text, which
-                        // Peek relies on, then returns 0.
-                        if (m_State.m_NextAlteration == null || m_State.m_NextRewriteString != null)
+                        // A zero-length call still resolves a pending instruction's text, or moves
+                        // past one whose text is all read, which Peek relies on, then returns 0.
+                        if (m_State.m_NextAlteration == null || m_State.m_NextRewriteString != null &&
+                            m_State.m_RewriteAmountRead < m_State.m_NextRewriteString.Length)
                             return 0;
                     }
 
@@ -1141,9 +1146,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Rewriting
                     if (remainingToRead > m_BufferOfGarbage.Length) {
                         remainingToRead = m_BufferOfGarbage.Length;
                     }
-                    // The argument order passes count as 0, so this reads nothing. Whenever a span
-                    // remains, the loop returns -1.
-                    int amount = m_Source.ReadBlock(m_BufferOfGarbage, remainingToRead, 0);
+                    // Reads the remaining span into the scratch buffer; a short read means the
+                    // source ended inside the span.
+                    int amount = m_Source.ReadBlock(m_BufferOfGarbage, 0, remainingToRead);
                     if (amount < remainingToRead)
                         return -1;
                     m_State.m_SourcePosition += amount;
