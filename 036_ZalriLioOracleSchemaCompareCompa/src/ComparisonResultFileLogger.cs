@@ -59,7 +59,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 		{
 			writer.AppendLine($"Program version: {Assembly.GetAssembly(typeof (SchemaCompareDatabase)).GetName().Version}");
 			writer.AppendLine("Options:         " + string.Join(", ", comparison.Options));
-			writer.AppendLine($"Time:            {DateTime.Now:R}");
+			writer.AppendLine($"Time:            {DateTime.UtcNow:R}");
 			WriteInfo(comparison, comparison, writer, new HashSet<IDifference>());
 		}
 
@@ -134,7 +134,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 					IDifference sub = (IDifference)info.GetValue(diff, null);
 					// A DatabaseComparison property is skipped, since the root comparison is
 					// already the top of the tree.
-					if (!(sub is DatabaseComparison))
+					if (!(sub is DatabaseComparison) && (sub == null || sub.ComparisonStatus != ComparisonStatus.Equal))
 					{
 						writer.Append(info.Name + ", ");
 						WriteInfo(comparison, sub, writer, visited);
