@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using ZalriLio.Oracle.Common.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
@@ -205,7 +206,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
                 // The total counts the objects of both databases. A matched pair advances the
                 // progress by two, and an object found on one side only advances it by one, so a
                 // full run comes out at 100%.
-                m_AllObjectCount += GetDatabaseObjectCount(m_Source);
+                m_Percentage = 0;
+                m_AllObjectCount = GetDatabaseObjectCount(m_Source);
                 m_AllObjectCount += GetDatabaseObjectCount(m_Target);
 
                 // The status must be set before CreateSchemaObjectMapping runs and before
@@ -244,7 +246,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
                 + db.MaterializedViews.Count
                 + db.MaterializedViewLogs.Count
                 + db.QueueTables.Count
-                + db.Queues.Count;
+                + db.Queues.Count
+                + db.Triggers.Count + db.Jobs.Count + db.Schedules.Count;
             
             foreach (ITable t in db.Tables) {
                 result += t.IndexConstraints.Count;
@@ -589,9 +592,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
             // are compared on a pool thread while the remaining collections are compared on this
             // thread. Each side writes only to its own difference lists.
             var parallelEvent = new ManualResetEvent(false);
+            Exception parallelException = null;
             ThreadPool.QueueUserWorkItem(
                 o =>
                 {
+                    try {
                     Utils.SetParentComparisonStatus(Utils.CompareSchemaObjectCollections(OwnerMapping, false, Source.Functions, Target.Functions, Functions, (o1, o2) =>
                             new FunctionDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
                     Utils.SetParentComparisonStatus(Utils.CompareSchemaObjectCollections(OwnerMapping, false, Source.Procedures, Target.Procedures, Procedures, (o1, o2) =>
@@ -604,7 +609,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
                             new PackageBodyDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
                     Utils.SetParentComparisonStatus(Utils.CompareSchemaObjectCollections(OwnerMapping, false, Source.Triggers, Target.Triggers, Triggers, (o1, o2) =>
                             new TriggerDifference(((IDifference)this).Comparison, o1, o2), state), ref s);
-                    parallelEvent.Set();
+                    } catch (Exception ex) {
+                        parallelException = ex;
+                    } finally {
+                        parallelEvent.Set();
+                    }
                 });
             
             Utils.SetParentComparisonStatus(Utils.CompareSchemaObjectCollections(OwnerMapping, false, Source.Tables, Target.Tables, Tables, (o1, o2) =>
@@ -646,6 +655,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison {
             // The caller must not see the result until the pool-thread comparisons have finished.
             // This wait is what makes the code-unit lists complete when Compare returns.
             WaitHandle.WaitAll(new WaitHandle[] {parallelEvent});
+            if (parallelException != null) ExceptionDispatchInfo.Capture(parallelException).Throw();
 
             return s;
         }
