@@ -42,7 +42,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			get
 			{
 				var valid = GetValidFlag(flag);
-				if (valid == DatatypeFlags.None)
+				if ((m_Flags & valid) == DatatypeFlags.None)
 					return null;
 				return (m_Flags & flag) != DatatypeFlags.None;
 			}
@@ -130,13 +130,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 		}
 
 		/// <summary>
-		/// Keeps the first non-Equal status; later results never overwrite it. An Unknown would
-		/// also stick, so the type-specific comparers only return Unknown for a mismatched class.
+		/// Keeps the first non-Equal status; later results never overwrite it. Unknown results,
+		/// which the type-specific comparers return for a mismatched class, are ignored.
 		/// </summary>
 		private static void GetOverallComparisonStatus(ComparisonStatus result, ref ComparisonStatus c)
 		{
 			if (c == ComparisonStatus.Equal)
-				if (result != ComparisonStatus.Equal)
+				if (result != ComparisonStatus.Equal && result != ComparisonStatus.Unknown)
 					c = result;
 		}
 
