@@ -46,6 +46,7 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
 					m_SelectedItemHint.Height = height.Value;
 				}
 				m_SelectedItemHint.Visibility = Visibility.Visible;
+				SelectedItem = selectedItem;
 				return;
 			}
 
