@@ -111,6 +111,8 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
 
 		private void MoveWindow(object sender, DragDeltaEventArgs e)
 		{
+			if (m_Popup == null)
+				return;
 			// Move the window
 			double newVerticalOffset = m_Popup.VerticalOffset + e.VerticalChange;
 			double newHorizontalOffset = m_Popup.HorizontalOffset + e.HorizontalChange;
@@ -128,6 +130,8 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
 		/// </summary>
 		private void ResizeWindow(object sender, DragDeltaEventArgs e)
 		{
+			if (m_Popup == null)
+				return;
 			// Use the actual size, as Popup always lies about its size :-(
 			Size currentSize = m_Popup.Child.RenderSize;
 			double newWidth = currentSize.Width + e.HorizontalChange;
