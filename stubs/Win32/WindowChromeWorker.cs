@@ -77,7 +77,7 @@ namespace ZalriLio.Win32.WindowChrome
                     UpdateBorderColor();
                     return IntPtr.Zero;
                 case WindowMessage.WM_NCHITTEST:
-                    var hit = HitTest((short)lParam, unchecked((short)((long)lParam >> 16)));
+                    var hit = HitTest(unchecked((short)(long)lParam), unchecked((short)((long)lParam >> 16)));
                     if (hit == Windef.HitTest.HTCLIENT)
                         return IntPtr.Zero;
                     handled = true;
