@@ -89,6 +89,7 @@ namespace ZalriLio.BackupReader.SqbReader
 
             if (m_Header == null)
             {
+                m_Stream.Dispose();
                 throw new PasswordProtectedException(SqbStrings.Error_WrongPassword);
             }
 
@@ -100,9 +101,17 @@ namespace ZalriLio.BackupReader.SqbReader
 
             m_Readers = new ExtentReader[m_Header.VDIDeviceCount];
             m_CurrentlyUsedBuffers = new byte[m_Header.VDIDeviceCount][];
-            for (int i = 0; i < m_Readers.Length; i++)
+            try
             {
-                m_Readers[i] = new ExtentReader(fileName, m_Header);
+                for (int i = 0; i < m_Readers.Length; i++)
+                {
+                    m_Readers[i] = new ExtentReader(fileName, m_Header);
+                }
+            }
+            catch
+            {
+                m_Stream.Dispose();
+                throw;
             }
 
             m_ReadAheadThreads = new Thread[READ_AHEAD_THREADS];
