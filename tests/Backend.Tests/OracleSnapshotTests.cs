@@ -49,6 +49,34 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void SnapshotWrittenToAStreamIsReadBackFromIt()
+        {
+            var database = new SchemaCompareDatabase(new DatabaseIdentifierScriptsFolder(Path.GetTempPath(), false));
+            database.Tables.Add(new Table("HR", "EMP", database));
+            var stream = new MemoryStream();
+
+            new DatabaseSerializer().Write(stream, database);
+            stream.Position = 0;
+
+            var read = new DatabaseSerializer().Read(stream, null);
+            Assert.True(read.Populated);
+            Assert.True(read.Tables.Contains("HR", "EMP"));
+        }
+
+        [Fact]
+        public void QueueWithoutItsQueueTableIsWrittenAndReadBack()
+        {
+            var database = new SchemaCompareDatabase(new DatabaseIdentifierScriptsFolder(Path.GetTempPath(), false));
+            database.Queues.Add(new Queue("HR", "ORDERS_Q", database) { Retention = 0 });
+
+            new DatabaseSerializer().Write(m_File, database);
+
+            var read = new SchemaCompareDatabase(DatabaseSerializer.GetDatabaseIdentifier(m_File));
+            new DatabaseSerializer().Read(m_File, read, null);
+            Assert.Null(read.Queues["HR", "ORDERS_Q"].QueueTable);
+        }
+
+        [Fact]
         public void FileOfAnotherFormatIsRefused()
         {
             // Gzipped XML of the right root, but without the database version and object count.
