@@ -168,8 +168,9 @@ public class FilteringDataSource : IFilteringDataSource
       using (StreamReader streamReader = new StreamReader(stream, true))
       {
          // Backslashes are doubled before parsing so that \! and \& in the file reach the patterns
-         // as written and are not read as JSON escapes. SaveToStream reverses this.
-         string json = streamReader.ReadToEnd().Replace("\\", "\\\\");
+         // as written and are not read as JSON escapes; the serializer's own escapes of a quote or
+         // a control character are kept. SaveToStream reverses this.
+         string json = Regex.Replace(streamReader.ReadToEnd(), @"\\(?!""(?!,?\r?\n)|u00[01][0-9a-fA-F])", @"\\");
          // Both a missing "filters" property and a null result raise the same format exception,
          // which includes the whole file text.
          Dictionary<string, IList<string>> dictionary = JsonConvert.DeserializeObject<Dictionary<string, IList<string>>>((JObject.Parse(json)["filters"] ?? throw this.CreateFormatException(json)).ToString()) ?? throw this.CreateFormatException(json);
