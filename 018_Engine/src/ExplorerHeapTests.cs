@@ -32,7 +32,9 @@ public class ExplorerHeapTests
 
 		// attach to it and dump its heaps
 		HeapSnapshot heaps = new HeapSnapshot();
-		bool ok;
+		bool ok = false;
+		try
+		{
 		ok = heaps.Attach(process.ID);
 		Assert.IsTrue(ok, "Could not attach to running process ID for explorer.");
 
@@ -58,9 +60,14 @@ public class ExplorerHeapTests
 		}
 		Console.WriteLine("");
 
-		// done
-		heaps.Detach();
-		heaps.Dispose();
+		}
+		finally
+		{
+			// done
+			if (ok)
+				heaps.Detach();
+			heaps.Dispose();
+		}
 	}
 
 	[Test(Description="Test we can interate over Explorer's heaps using the debug engine."), Category("Standard")]
@@ -83,7 +90,9 @@ public class ExplorerHeapTests
 		// The symbol path is set before Attach. Unlike the Tool Help test, every block of every
 		// heap is printed.
 		dbg.SymbolPath = ProcessSession.GetSymbolCacheFolder();
-		bool ok;
+		bool ok = false;
+		try
+		{
 		ok = dbg.Attach(process.ID);
 		Assert.IsTrue(ok, "Could not attach to running process ID for explorer.");
 
@@ -102,9 +111,14 @@ public class ExplorerHeapTests
 		}
 		Console.WriteLine("");
 
-		// done
-		dbg.Detach();
-		dbg.Dispose();
+		}
+		finally
+		{
+			// done
+			if (ok)
+				dbg.Detach();
+			dbg.Dispose();
+		}
 	}
 
 	#endregion
