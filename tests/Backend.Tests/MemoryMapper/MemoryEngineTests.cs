@@ -45,7 +45,9 @@ namespace Backend.Tests.MemoryMapper
             Assert.Equal(MemoryAddress.FromUInt32(0x00403000), entries[3].VirtualAddress);
 
             PaePageEntry pae = new PaePageEntry(0x8000000000000001UL, MemoryAddress.FromInt32(0), config);
-            Assert.True(pae.IsValid && pae.IsExecutable);
+            Assert.True(pae.IsValid && !pae.IsExecutable);
+            // The frame's bits above 32 come from the high part, in place.
+            Assert.Equal(0x112345000UL, AddressValue.ToUInt64(new PaePageEntry(0x0000000112345001UL, MemoryAddress.FromInt32(0), config).PhysicalAddress));
         }
 
         [Fact]
@@ -115,6 +117,18 @@ namespace Backend.Tests.MemoryMapper
             Assert.Equal(8192L, usage.LoaderHeap[0].Extent);
             Assert.Equal("0015A000", usage.LoaderHeap[0].Domain);
             Assert.Equal("00AB1234", usage.LoaderHeap[1].Heap);
+
+            // Segment rows whose size has no "Size:" label are read as well.
+            ScriptedDebugger unlabelled = ClrDebugger();
+            unlabelled.Answer("!eeheap -gc",
+                "segment    begin allocated     size\n" +
+                "02e20000 02e22e4c  02f21ff0 0x000ff1a4(1044388)\n" +
+                "Large object heap starts at 0x03e21000\n" +
+                "segment    begin allocated     size\n" +
+                "03e20000 03e21000  03e25010 0x4010(16400)\n");
+            usage = unlabelled.GetCLRMemoryUsage();
+            Assert.Equal(0xff1a4L, usage.GarbageCollectedHeap.Extent);
+            Assert.Equal(0x4010L, usage.LargeObjectHeap.Extent);
         }
 
         [Fact]
