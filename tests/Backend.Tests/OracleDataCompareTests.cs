@@ -254,5 +254,27 @@ namespace Backend.Tests
             Assert.True(new[] { "Ann", "Bob", "Cat" }.All(json.Contains));
             Assert.DoesNotContain("Dan", json);
         }
+
+        [Fact]
+        public void SavedPreFiltersLoadBackAndATypeWithNoPatternsIsLeftUnfiltered()
+        {
+            Directory.CreateDirectory(m_Root);
+            var path = Path.Combine(m_Root, "filters.json");
+            var generator = new PreFilteringJsonGenerator(path);
+            generator.AddFilters(new Dictionary<string, IList<string>>
+            {
+                { "materializedView", new List<string> { "MV_SALES" } },
+                { "table", new List<string> { "EMP\\d+", "\"Mixed\"" } },
+                { "view", new List<string>() }
+            });
+            generator.Save();
+
+            Assert.Equal(new[] { "EMP\\d+", "\"Mixed\"" }, generator.GetFilters()["table"]);
+            var filter = FilteringDataSource.LoadFromDisk(path);
+            Assert.Contains("MV_SALES", filter.SelectedObjectsList["userobjectprivileges"]);
+            Assert.True(filter.IsSkipped("table", "DEPT.sql"));
+            Assert.False(filter.IsSkipped("view", "V1.sql"));
+            Assert.Equal(new[] { "V1.sql" }, filter.FilterFolder(new[] { "V1.sql" }, m_Root, "view"));
+        }
     }
 }
