@@ -117,5 +117,20 @@ namespace Backend.Tests
             Assert.IsType<SqlParseException>(scriptError.InnerException);
             Assert.Contains("Line 1, column 45: expected a name but found ','", scriptError.Message);
         }
+
+        [Fact]
+        public void DictionaryValuesReadFromALiveDatabaseAreKept()
+        {
+            Assert.Same(ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.CompressionLevel.ColumnStoreArchiveLowRowLocking,
+                ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.CompressionLevel.Parse("ARCHIVE LOW ROW LEVEL LOCKING"));
+
+            // Three rows with one join key are all joined.
+            var joins = new JoinRowDictionary<string, int>();
+            joins.Add("HR.EMP", 1);
+            joins.Add("HR.EMP", 2);
+            joins.Add("HR.EMP", 3);
+            Assert.True(joins.TryGetValueList("HR.EMP", out var rows));
+            Assert.Equal(new[] { 1, 2, 3 }, rows);
+        }
     }
 }
