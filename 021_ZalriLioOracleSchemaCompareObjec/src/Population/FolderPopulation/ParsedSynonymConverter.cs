@@ -34,7 +34,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 
 			var parsedSynonym = new Synonym(newSchema, m_Statement.Name.Name, database)
 			{
-				TargetSchema = definedTargetSchema ?? schemaRemapper.CurrentDefaultSchema,
+				TargetSchema = definedTargetSchema != null ? schemaRemapper.GetRemappedSchema(definedTargetSchema) : schemaRemapper.CurrentDefaultSchema,
 				TargetName = m_Statement.Target.Name,
 				Editionable = m_Statement.IsEditionable,
 				DatabaseLink = m_Statement.GetDbLink(sourceFile)
