@@ -177,7 +177,7 @@ namespace ZalriLio.DalbeBex.Engine
                             commandText.Length -= 2;
                         } 
 
-                        if (batch.Repeating)
+                        if (batch.Repeating && !repeating.Contains(batch.Contents))
                         {
                             repeating.Add(batch.Contents);
                         }
@@ -268,6 +268,12 @@ namespace ZalriLio.DalbeBex.Engine
                             {
                                 case SkipRetryCancelResult.Skip:
                                     commandText.Length = 0;
+                                    foreach (var repeatingText in repeating)
+                                    {
+                                        commandText.Append(repeatingText);
+                                    }
+                                    batchRead = null;
+                                    failureStart = -1;
                                     // Drops the failed batch and moves on to the next entry.
                                     continue;
 
@@ -275,7 +281,7 @@ namespace ZalriLio.DalbeBex.Engine
                                     int newBlock_index = FindBeginningOfThisTransaction(block, block_index) - 1;
                                     // Without an earlier BEGIN TRAN, only the failed batch is
                                     // repeated instead of the whole block.
-                                    if (newBlock_index == -1 && failureStart != -1) {
+                                    if (newBlock_index == -1 && failureStart != -1 && block.ElementAt(0).Contents.IndexOf(TRANSACTION_START, StringComparison.OrdinalIgnoreCase) < 0) {
                                         newBlock_index = failureStart-1;
                                     }
                                     lastAlreadyDone = newBlock_index;
