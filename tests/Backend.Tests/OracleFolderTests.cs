@@ -74,6 +74,19 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnObjectTableTakesItsColumnsFromTheIndentedTypeScript()
+        {
+            Directory.CreateDirectory(Path.Combine(m_Folder, "HR", "Types"));
+            File.WriteAllText(Path.Combine(m_Folder, "HR", "Types", "ADDR_T.sql"),
+                "CREATE OR REPLACE TYPE hr.addr_t AS OBJECT (\n  street  VARCHAR2,\n  zip NUMBER\n);\n/\n");
+            var populator = Populate("CREATE TABLE hr.emp OF hr.addr_t;\n");
+
+            populator.Populate();
+
+            Assert.Equal(new[] { "STREET", "ZIP" }, populator.Database.Tables["HR", "EMP"].Columns.Select(c => c.Name).ToArray());
+        }
+
+        [Fact]
         public void AFolderReadIntoTheModelIsScriptedToANewFolderAndReadAgain()
         {
             var populator = Populate("CREATE TABLE hr.emp (id NUMBER(10) NOT NULL, name VARCHAR2(30));");
