@@ -128,10 +128,11 @@ namespace ZalriLio.SQLBackup.Engine
 		/// </summary>
 		private void OnUnhandledException(Exception unhandled)
 		{
-			// The event field is read twice here, once for the null check and once for the call,
-			// so the handler list is not captured in a local.
-			if (UnhandledException != null)
-				UnhandledException(this, new UnhandledExceptionEventArgs(unhandled, false));
+			// The handler list is captured in a local, so a subscriber that detaches between the
+			// check and the call cannot cause a NullReferenceException.
+			UnhandledExceptionEventHandler handler = UnhandledException;
+			if (handler != null)
+				handler(this, new UnhandledExceptionEventArgs(unhandled, false));
 			else
 				throw new WorkerExecutionException(unhandled.Message, unhandled);
 		}
@@ -593,12 +594,12 @@ namespace ZalriLio.SQLBackup.Engine
 			for (int i = 0, size = args.Length; i < size; i++)
 			{
 				Type temp = args[i].ParameterType;
-				// Null is allowed only for reference-type parameters. For example, a null passed
-				// for a string parameter is accepted, while a null passed for an int parameter is
-				// rejected here.
+				// Null is allowed only for reference-type and Nullable<T> parameters. For example,
+				// a null passed for a string or int? parameter is accepted, while a null passed
+				// for an int parameter is rejected here.
 				if (parms[i] == null)
 				{
-					if (temp.IsValueType)
+					if (temp.IsValueType && Nullable.GetUnderlyingType(temp) == null)
 						throw new ArgumentException(
 							string.Format(s_Resources.GetString(ERR_NULLVALUETYPE), args[i].Name, type), "parms");
 					// else ok
@@ -919,7 +920,7 @@ namespace ZalriLio.SQLBackup.Engine
 							// A call through reflection wraps any exception thrown by the target
 							// in TargetInvocationException, which is unwrapped below. Other
 							// exceptions from this call, such as an argument mismatch when
-							// validation is off, are not caught here.
+							// validation is off, are recorded as they are.
 							result = method.GetType().GetMethod("Invoke").Invoke(method, currentWork.Parameters);
 							if (asynchResult != null)
 							{
@@ -942,11 +943,29 @@ namespace ZalriLio.SQLBackup.Engine
 							}
 							m_Parent.OnUnhandledException(innerException);
 						}
+						catch (Exception ex)
+						{
+							if (asynchResult != null)
+							{
+								asynchResult.SetException(ex);
+								asynchResult.Complete();
+							}
+							m_Parent.OnUnhandledException(ex);
+						}
 						// The callback runs after the result is set but before the worker is
 						// returned to the pool. A slow callback therefore keeps this worker busy.
 						AsyncCallback callback = currentWork.Callback;
 						if (callback != null)
-							callback(asynchResult);
+						{
+							try
+							{
+								callback(asynchResult);
+							}
+							catch (Exception ex)
+							{
+								m_Parent.OnUnhandledException(ex);
+							}
+						}
 
 						m_Parent.ReturnWorkerThread(this);
 					}
@@ -1068,9 +1087,9 @@ namespace ZalriLio.SQLBackup.Engine
 			public override bool WaitOne(int millisecondsTimeout, bool exitContext)
 			{
 				bool timedOut = false;
-				// A timeout of zero or less means waiting with no time limit. The parameterless
-				// WaitOne passes 0 and so waits until signalled.
-				bool useTimeout = millisecondsTimeout > 0;
+				// A negative timeout means waiting with no time limit. The parameterless
+				// WaitOne passes Timeout.Infinite and so waits until signalled.
+				bool useTimeout = millisecondsTimeout >= 0;
 				// Time is measured in milliseconds from the wall clock, taken once before the
 				// wait.
 				long startTime = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
@@ -1106,24 +1125,20 @@ namespace ZalriLio.SQLBackup.Engine
 					}
 					finally
 					{
-						// when no one is waiting anymore, reset the signal back to off
+						// the signal stays set once the work item has completed
 						m_WaitingCount--;
-						// The signal is cleared when the last waiter leaves, so the handle resets
-						// automatically once everyone waiting has been released.
-						if (0 >= m_WaitingCount)
-							m_Signalled = false;
 					}
 				}
 				return !timedOut;
 			}
 
 			public override bool WaitOne(TimeSpan timeout, bool exitContext) { return WaitOne((int)timeout.TotalMilliseconds, exitContext); }
-			public override bool WaitOne() { return WaitOne(0, false); }
+			public override bool WaitOne() { return WaitOne(Timeout.Infinite, false); }
 			/// <summary>
-			/// Signal has an effect only while at least one thread is inside WaitOne. A thread that
-			/// starts waiting after Signal has run is not released by it.
+			/// The signal is remembered, so a thread that starts waiting after Signal has run
+			/// returns at once.
 			/// </summary>
-			internal void Signal() { lock (m_Lock) { if (m_WaitingCount > 0) { m_Signalled = true; Monitor.PulseAll(m_Lock); } } }
+			internal void Signal() { lock (m_Lock) { m_Signalled = true; if (m_WaitingCount > 0) { Monitor.PulseAll(m_Lock); } } }
 
 			private bool m_Signalled;
 			private int m_WaitingCount;
