@@ -48,6 +48,20 @@ namespace Backend.Tests.SharedUtils
         }
 
         [Fact]
+        public void InputsShorterThanThreeBytesPackAndUnpack()
+        {
+            foreach (var source in new[] { new byte[] { 65 }, new byte[] { 65, 66 } })
+            {
+                var file = new MemoryStream();
+                using (var lz = new LZStream(file, CompressionMode.Compress, true))
+                    lz.Write(source, 0, source.Length);
+                file.Position = 0;
+                using (var lz = new LZStream(file, CompressionMode.Decompress))
+                    Assert.Equal(source, new BinaryReader(lz).ReadBytes(10));
+            }
+        }
+
+        [Fact]
         public void TheMruListKeepsTheNewestItemsFirst()
         {
             string key = @"Software\ZalriLioTests\" + Guid.NewGuid().ToString("N");
