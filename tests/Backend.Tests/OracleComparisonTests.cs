@@ -44,6 +44,27 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void IdenticalTablesWithANumberColumnCompareEqual()
+        {
+            Func<string, SchemaCompareDatabase> database = folder =>
+            {
+                var db = Database(folder, 1);
+                var table = new Table("HR", "EMP", db);
+                table.Columns.Add(new Column(table, "ID", 1, true) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Number(10, 0) });
+                db.Tables.Add(table);
+                return db;
+            };
+            using (var comparison = new DatabaseComparison(database("source"), database("target"), new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                var table = (TableDifference) comparison.FindDifferenceBySourceName("HR", "EMP");
+                Assert.Equal(ComparisonStatus.Equal, table.ComparisonStatus);
+                // The character length is never compared for a NUMBER, so it is unknown.
+                Assert.Null(table.Columns.Single().Datatype.CharLengthDifferent);
+            }
+        }
+
+        [Fact]
         public void SyncActionsScriptTheDeploymentInDependencyOrderWithWarnings()
         {
             var source = Database("source", 1);
