@@ -35,6 +35,11 @@ namespace Backend.Tests.SharedUtils
 
         private static Parameters Parse(out string output, params string[] args)
         {
+            return Parse(Spec, out output, args);
+        }
+
+        private static Parameters Parse(string specText, out string output, params string[] args)
+        {
             TextWriter oldOut = Console.Out, oldError = Console.Error;
             var captured = new StringWriter();
             Console.SetOut(captured);
@@ -42,7 +47,7 @@ namespace Backend.Tests.SharedUtils
             try
             {
                 ExitCode.ResetLock();
-                using (var spec = new MemoryStream(Encoding.UTF8.GetBytes(Spec)))
+                using (var spec = new MemoryStream(Encoding.UTF8.GetBytes(specText)))
                     return CommandLineParser.ParseCommandLine(spec, args, false, false);
             }
             finally
@@ -95,6 +100,24 @@ namespace Backend.Tests.SharedUtils
             Assert.Contains("<HTML>", html);
             Assert.Contains("Bad command line", html);
             Assert.Contains("</HTML>", html);
+        }
+
+        [Fact]
+        public void SavedArgumentsReadBackFromAnArgFileSupplyARequiredArgument()
+        {
+            string spec = Spec.Replace("<argument name='server'", "<argument name='argfile' values='single'><shortDescription>Arguments file.</shortDescription></argument><argument name='server' required='true'");
+            string output, file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, Parse(spec, out output, "/s:R&D").ToXmlString());
+                Parameters parameters = Parse(spec, out output, "/argfile:" + file);
+                Assert.NotNull(parameters);
+                Assert.Equal("R&D", parameters["server"]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
