@@ -41,14 +41,14 @@ internal static class JdbcMariaConnectorJGrammar
     /// input, so AddressEqualsForm must be wrapped in Try: it consumes "address=" before it can
     /// fail.
     /// </summary>
-    public static TextParser<Tokens> Url => from subprotocol in Subprotocol()
+    public static TextParser<Tokens> Url => (from subprotocol in Subprotocol()
                                             from failover in FailoverOrLoadBalancing.OptionalOrNull()
                                             from _2 in Span.EqualTo("//")
                                             from hostDetails in Parse.OneOf(Combinators.Try(AddressEqualsForm), HostPortForm)
                                             from database in Database.OptionalOrDefault()
                                             from properties in Character.EqualTo('?').IgnoreThen(MultipleProperties).OptionalOrDefault(Array.Empty<(string, string)>())
                                             select new Tokens(subprotocol, failover, hostDetails.host, hostDetails.port, database, hostDetails.isPrimary,
-                                                properties);
+                                                properties)).AtEnd();
 
     /// <summary>
     /// "mariadb" is tried with backtracking because OneOf would not fall back to "mysql" after a
