@@ -112,7 +112,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO
                     stream.SetLength(0);
                     stream.Seek(0, SeekOrigin.Begin);
                     //write new stuff to it
-                    m_Writer = new StreamWriter(stream);
+                    m_Writer = new StreamWriter(stream, m_Encoding);
                 }
             }
 
