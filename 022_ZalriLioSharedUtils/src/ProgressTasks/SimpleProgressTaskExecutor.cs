@@ -390,10 +390,21 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
 
 			if (shouldUpdateUI) 
 			{
-				TaskProgressHandler delegateUIProgressUpdate = new TaskProgressHandler(TaskUpdateProgressBarPrivate);
+				TaskProgressHandler delegateUIProgressUpdate = new TaskProgressHandler(PublishLatestProgress);
 				// Runs the UI hook asynchronously, so the worker is not held up by a slow
 				// override.
 				delegateUIProgressUpdate.BeginInvoke( sender, new StatusEventArgs( m_lastProgressMessage, m_lastProgressValue ), null, null ); 
+			}
+		}
+
+		/// <summary>
+		/// Passes the most recent progress values to the UI hook, one call at a time.
+		/// </summary>
+		private void PublishLatestProgress(object sender, StatusEventArgs e)
+		{
+			lock ( m_progressLock )
+			{
+				TaskUpdateProgressBarPrivate( sender, new StatusEventArgs( m_lastProgressMessage, m_lastProgressValue ) );
 			}
 		}
 
@@ -450,7 +461,10 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
 		{
 			lock ( m_workerThread )
 			{
-				m_state = ProgressExecState.Running;
+				if (m_state == ProgressExecState.Waiting)
+				{
+					m_state = ProgressExecState.Running;
+				}
 			}
 
 			for (m_index = 0; m_index < m_tasks.Length; m_index++) 
@@ -532,11 +546,15 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
 			wfe.EndInvoke( result3 );
 
 
-			if (m_state == ProgressExecState.Running)
+			lock( m_workerThread )
 			{
-				lock( m_workerThread )
+				if (m_state == ProgressExecState.Running)
 				{
 					m_state = ProgressExecState.Finished;
+				}
+				else if (m_state == ProgressExecState.Cancelling)
+				{
+					m_state = ProgressExecState.Cancelled;
 				}
 			}
 		}
@@ -675,6 +693,7 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
 		private int					currentTask		= 0;
 		private int					m_lastProgressValue		= 0;
 		private string				m_lastProgressMessage;
+		private readonly object		m_progressLock	= new object();
 		private bool				m_blockOnRun	= true;
 		private int					m_currentTask	= 0;
 
