@@ -159,6 +159,26 @@ namespace Backend.Tests
         }
 
         /// <summary>
+        /// A script block reads back while still being written, and saving it with the append
+        /// encoding keeps what the file already held.
+        /// </summary>
+        [Fact]
+        public void ScriptBlockReadsBackAndAppendsToAnExistingFile()
+        {
+            using (var block = new ExecutionBlock())
+            {
+                block.AddBatch("SELECT 1");
+                Assert.Contains("SELECT 1", block.GetString());
+
+                File.WriteAllText(m_File, "-- kept\r\n");
+                new BlockSaver(m_File, EncodingType.UTF8AndAppend, block).SaveToFile();
+                string saved = File.ReadAllText(m_File);
+                Assert.StartsWith("-- kept", saved);
+                Assert.Contains("SELECT 1", saved);
+            }
+        }
+
+        /// <summary>
         /// Job 5: the search finds the operations whose values hold the text, in any case, and ticks them.
         /// </summary>
         [Fact]

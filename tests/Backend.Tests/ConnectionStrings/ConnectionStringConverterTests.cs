@@ -81,6 +81,26 @@ namespace Backend.Tests.ConnectionStrings
         }
 
         [Fact]
+        public void DriverValuesAreNeitherRejectedNorSilentlyDropped()
+        {
+            var strings = new StringConverterFactory();
+
+            // A numeric keep-alive count is read and written back.
+            var maria = strings.Create(ConnectionType.JdbcMariaConnectorJ);
+            var keepAlive = maria.FromConnectionStringUntyped("jdbc:mariadb://myhost:3306/shop?tcpKeepCount=5");
+            Assert.Empty(keepAlive.Errors);
+            Assert.Equal("jdbc:mariadb://myhost:3306/shop?tcpKeepCount=5", maria.ToConnectionStringUntyped(keepAlive.Result).Result);
+
+            // A second host, and the database after it, are not dropped while reporting success.
+            Assert.NotEmpty(strings.Create(ConnectionType.JdbcMySql).FromConnectionStringUntyped("jdbc:mysql://h1:3306,h2:3306/shop").Errors);
+
+            // A password holding '@' is quoted, so the TNS entry name survives.
+            var oracle = strings.Create(ConnectionType.JdbcOracleThin);
+            var tns = "jdbc:oracle:thin:scott/\"p@ss\"@orcl";
+            Assert.Equal(tns, oracle.ToConnectionStringUntyped(oracle.FromConnectionStringUntyped(tns).Result).Result);
+        }
+
+        [Fact]
         public void MalformedJdbcUrlGivesOneFormatError()
         {
             var result = new StringConverterFactory().Create(ConnectionType.JdbcPostgreSql)

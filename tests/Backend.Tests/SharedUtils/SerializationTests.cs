@@ -109,6 +109,31 @@ namespace Backend.Tests.SharedUtils
             }
         }
 
+        public sealed class FutureConnection : Older.IZalriLioSerializable
+        {
+            public int Version { get { return 2; } }
+            public void Serialize(Older.ISerializeFormatter formatter) { }
+            public bool Deserialize(int versionId, Older.ISerializeFormatter formatter) { return versionId <= 1; }
+        }
+
+        [Fact]
+        public void TheOlderSerializerRefusesARootOfAnUnreadableVersion()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                var formatter = new Older.XMLSerializeFormatter();
+                formatter.AddType("connection", typeof(FutureConnection));
+                formatter.SerializeRootObject(file, "connection", new FutureConnection(), 2);
+                Assert.Throws<Older.SerialializationInvalidVersionException>(
+                    () => formatter.DeserializeRootObject(file, "connection", "connection"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void TheOlderSerializerRoundTripsAnEncryptedValue()
         {
