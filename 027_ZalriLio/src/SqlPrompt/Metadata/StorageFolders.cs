@@ -124,11 +124,16 @@ namespace ZalriLio.SqlPrompt.Metadata
         {
             // Writes the current version's key only and updates the cache even if the folder does
             // not exist; the previous-version cache is left unchanged.
-            var registryKey = Registry.CurrentUser.CreateSubKey(PROMPT_SUBKEY);
-            if (registryKey != null)
+            using (var registryKey = Registry.CurrentUser.CreateSubKey(PROMPT_SUBKEY))
             {
-                registryKey.SetValue(registryValueName, folder, RegistryValueKind.String);
-                s_CachedFolderNames[registryValueName] = folder;
+                if (registryKey != null)
+                {
+                    registryKey.SetValue(registryValueName, folder, RegistryValueKind.String);
+                    lock (s_Lock)
+                    {
+                        s_CachedFolderNames[registryValueName] = folder;
+                    }
+                }
             }
         }
         
