@@ -1060,6 +1060,7 @@ namespace ZalriLio.SqlPrompt.Engine
             System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
         {
+            m_connectionProperties = (ConnectionProperties)info.GetValue("ConnectionProperties", typeof(ConnectionProperties));
         }
         [System.Security.Permissions.SecurityPermissionAttribute(
              System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
@@ -1067,6 +1068,7 @@ namespace ZalriLio.SqlPrompt.Engine
             System.Runtime.Serialization.StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("ConnectionProperties", m_connectionProperties, typeof(ConnectionProperties));
         }
 
         #endregion
