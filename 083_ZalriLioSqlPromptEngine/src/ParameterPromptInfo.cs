@@ -45,9 +45,8 @@ namespace ZalriLio.SqlPrompt.Engine
 			{
 				return false;
 			}
-			// base.Equals is reference equality here, so two distinct instances never compare
-			// equal even with the same index.
-			if (!base.Equals(right))
+			// Value equality over the function, caret range and parameter index.
+			if (!Equals(FunctionInfo, right.FunctionInfo) || Start != right.Start || End != right.End)
 			{
 				return false;
 			}
@@ -60,8 +59,7 @@ namespace ZalriLio.SqlPrompt.Engine
 
 		public override int GetHashCode()
 		{
-			// Combines the reference-based hash with the index, keeping it consistent with Equals.
-			return base.GetHashCode() ^ ParameterIndex.GetHashCode();
+			return FunctionInfo.GetHashCode() ^ Start.GetHashCode() ^ End.GetHashCode() ^ ParameterIndex.GetHashCode();
 		}
 	}
 }
