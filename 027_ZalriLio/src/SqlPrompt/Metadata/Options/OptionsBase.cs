@@ -1014,10 +1014,15 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
         /// </summary>
         private void EnsureUpToDate() {
             // Reads the file into a separate instance under the mutex, then applies it, so only
-            // values that differ raise events. Nothing happens when no file is found.
-            OptionsBase options = DeserializeOptions(m_ClassInfo.BaseClass);
-            if (options != null) {
-                Apply(options);
+            // values that differ raise events. Nothing happens when no file is found, and a file
+            // that fails to load is logged and ignored.
+            try {
+                OptionsBase options = DeserializeOptions(m_ClassInfo.BaseClass);
+                if (options != null) {
+                    Apply(options);
+                }
+            } catch (Exception ex) {
+                ReportEnsureUpToDateError(ex);
             }
         }
 
