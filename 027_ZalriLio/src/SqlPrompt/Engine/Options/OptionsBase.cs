@@ -580,7 +580,7 @@ namespace ZalriLio.SqlPrompt.Engine.Options
                     else if (propType == typeof (double))
                         propValue = double.Parse(formatter.ReadString(prop.Name));
                     else if (propType == typeof (DateTime))
-                        propValue = DateTime.ParseExact(formatter.ReadString(prop.Name), ISO_DATE_FORMAT, CultureInfo.InvariantCulture);
+                        propValue = DateTime.ParseExact(formatter.ReadString(prop.Name), ISO_DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     else if (typeof (IZalriLioSerializable).IsAssignableFrom(propType))
                     {
                         formatter.AddType(propType.FullName, propType);
