@@ -1112,14 +1112,15 @@ namespace ZalriLio.SqlPrompt.Engine.Options
         /// </summary>
         protected void EnterLock()
         {
-            Monitor.Enter(propertyLockSyncRoot);
-            lockCount++;
-            // Locks are taken from the child up to the root, one monitor per level. A parent is
-            // therefore always locked whenever any child is.
+            // Locks are taken from the root down to this object, one monitor per level, in the
+            // same order as a parent that locks its children. A parent is therefore always
+            // locked whenever any child is.
             if (owner != null)
             {
                 owner.EnterLock();
             }
+            Monitor.Enter(propertyLockSyncRoot);
+            lockCount++;
         }
 
 
