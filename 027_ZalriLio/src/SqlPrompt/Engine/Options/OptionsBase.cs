@@ -143,7 +143,7 @@ namespace ZalriLio.SqlPrompt.Engine.Options
                     // example an int 1 for a double property becomes 1.0.
                     if (optAttrib.DefaultValue != null && optAttrib.DefaultValue.GetType() != Type)
                     {
-                        this.DefaultValue = Convert.ChangeType(optAttrib.DefaultValue, Type);
+                        this.DefaultValue = Type.IsEnum ? Enum.ToObject(Type, optAttrib.DefaultValue) : Convert.ChangeType(optAttrib.DefaultValue, Type);
                     }
                 }
                 this.Args = new PropertyChangedEventArgs(Name);
