@@ -93,5 +93,15 @@ namespace Backend.Tests.SqlPrompt
                 Assert.Equal("WHERE o.No", box.GetLineTextToPosition(40));
             }
         }
+
+        [Fact]
+        public void AListStillBeingReadFindsItemsNotYetLoaded()
+        {
+            var list = new ZalriLio.SqlPrompt.Engine.LazyList<string>(new[] { "Orders", "OrderLines", "Customers" }.Select(n => n));
+
+            Assert.True(((System.Collections.Generic.ICollection<string>)list).Contains("OrderLines"));
+            Assert.Equal(2, list.IndexOf("Customers"));
+            Assert.Equal(-1, list.IndexOf("Products"));
+        }
     }
 }

@@ -44,5 +44,23 @@ namespace Backend.Tests.SqlPrompt
             Assert.Throws<System.ArgumentOutOfRangeException>(() => options.TabSize = 0);
             Assert.Equal(4, options.TabSize);
         }
+
+        public abstract class OtherTypeDefaultOptions : OptionsBase
+        {
+            [Option(DefaultValue = 0.5)]
+            public abstract float Ratio { get; set; }
+
+            [Option(DefaultValue = 2)]
+            public abstract AutoCasingBehaviour Casing { get; set; }
+        }
+
+        [Fact]
+        public void AnAttributeDefaultOfAnotherTypeTakesThePropertysType()
+        {
+            var options = OptionsBase.CreateInstance<OtherTypeDefaultOptions>();
+
+            Assert.Equal(0.5f, options.Ratio);
+            Assert.Equal(AutoCasingBehaviour.ForceLowerCase, options.Casing);
+        }
     }
 }
