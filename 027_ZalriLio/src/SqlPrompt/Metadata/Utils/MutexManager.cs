@@ -76,6 +76,17 @@ namespace ZalriLio.SqlPrompt.Metadata.Utils
             }
             catch (UnauthorizedAccessException)
             {
+                // A user without the right to create the mutex may still open an existing one
+                try
+                {
+                    mutex = Mutex.OpenExisting(name + MutexSuffix);
+                }
+                catch (WaitHandleCannotBeOpenedException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
             catch (ApplicationException)
             {
