@@ -56,7 +56,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             yield return p.Role;
             yield return grant ? "TO" : "FROM";
             yield return scriptInfo.GetMappedSchema(p.Grantee).QualifyName();
-            // Option clauses belong only to GRANT. REVOKE ends after the grantee.
+            // ADMIN OPTION belongs only to GRANT; CONTAINER = ALL goes on both GRANT and REVOKE of
+            // a common grant.
             if (grant)
             {
                 if (p.AdminOption)
@@ -68,6 +69,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 {
                     yield return "CONTAINER = ALL";
                 }
+            }
+            else if (p.Common)
+            {
+                yield return "CONTAINER = ALL";
             }
         }
 
