@@ -50,5 +50,25 @@ namespace Backend.Tests
             var text = SchemaMapObjectScripter.SchemaMapObjectText("SELECT e.id FROM HR.EMP e", new ScriptOptions { Option.ExcludeTargetSchemaName }, new Dictionary<string, string> { { "HR", "HR_TEST" } });
             Assert.Equal("SELECT e.id FROM EMP e", text);
         }
+
+        [Fact]
+        public void CommonPrivilegesAreGrantedAndRevokedInAllContainers()
+        {
+            var mapper = new DictionaryObjectMapper(new Dictionary<string, string>());
+            var role = new RolePrivilege("APP", "READER", false, true, false);
+            Assert.Equal("GRANT READER TO app CONTAINER = ALL;", RolePrivilegeScripter.GetGrantScript(role, mapper));
+            Assert.Equal("REVOKE READER FROM app CONTAINER = ALL;", RolePrivilegeScripter.GetRevokeScript(role, mapper));
+            var system = new SystemPrivilege("APP", "CREATE SESSION", false, true);
+            Assert.Equal("REVOKE CREATE SESSION FROM app CONTAINER = ALL;", SystemPrivilegeScripter.GetRevokeScript(system, mapper));
+        }
+
+        [Fact]
+        public void AJobEventConditionIsWrittenAsAQuotedLiteral()
+        {
+            var database = new SchemaCompareDatabase(new DatabaseIdentifierManual("localhost", "XE", false));
+            var job = new Job("HR", "LOAD_JOB", database) { EventCondition = "tab.user_data.event_name = 'FILE_ARRIVAL'" };
+            var scriptInfo = new ScriptInformation(new ScriptOptions(), new DictionaryObjectMapper(new Dictionary<string, string>()), DatabaseVersion.NineteenC, false);
+            Assert.Contains("=> 'tab.user_data.event_name = ''FILE_ARRIVAL'''", JobScripter.GetJobBody(job, scriptInfo, false));
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Errors;
 using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Rewriter.Analysis;
@@ -51,6 +52,28 @@ namespace Backend.Tests.Parser
             var below = new List<string>();
             Assert.Equal(new[] { "@a" }, used.VariablesUsedInRegion(set, select + 9 - set, above, below));
             Assert.Equal(new[] { "@a" }, used.VariablesAssignedInRegion(set, "SET @a = 1".Length, above, below));
+        }
+
+        private sealed class VisitRecorder : IAnalysisPerformer<Element>
+        {
+            public readonly List<Element> Visited = new List<Element>();
+            public bool EnterNode(Element node, AnalysisProvider<Element> provider) { return true; }
+            public void VisitNode(Element node, AnalysisProvider<Element> provider) { Visited.Add(node); }
+            public void ExitNode(Element node, AnalysisProvider<Element> provider) { }
+            public void Reset() { Visited.Clear(); }
+        }
+
+        [Fact]
+        public void EachNodeOfAStatementWithSeveralTopLevelPartsIsVisitedOnce()
+        {
+            IStructureParser parser;
+            var trees = ParseTests.ParseScript("BEGIN SELECT 1 SELECT 2 END\n", out parser);
+            var recorder = new VisitRecorder();
+            var analyser = new Analyser<Element>();
+            analyser.AddPerformer(recorder);
+            analyser.Analyse(trees);
+            Assert.NotEmpty(recorder.Visited);
+            Assert.Equal(recorder.Visited.Count, new HashSet<Element>(recorder.Visited).Count);
         }
     }
 }

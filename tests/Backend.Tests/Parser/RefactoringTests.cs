@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ZalriLio.DalbeBex.ASTParser;
 using ZalriLio.DalbeBex.ASTParser.Properties;
@@ -8,6 +9,7 @@ using ZalriLio.DalbeBex.ASTParser.Syntax;
 using ZalriLio.DalbeBex.Rewriter.Analysis;
 using ZalriLio.DalbeBex.Rewriter.Refactor;
 using ZalriLio.DalbeBex.Rewriter.Refactor.Errors;
+using ZalriLio.DalbeBex.Rewriter.Rewriting;
 using Xunit;
 
 namespace Backend.Tests.Parser
@@ -129,6 +131,26 @@ namespace Backend.Tests.Parser
             Assert.Contains("SET @b = 'x'\nEXEC dbo.encapsulated @a, @b, @c OUTPUT ;\nSELECT @c",
                 encapsulate.GetRewriteForSourceText().ApplyRewrite(script));
             Assert.Throws<ArgumentException>(() => new EncapsulateStoredProcedureRefactoring(new GeneralOptions(), used, script.IndexOf(selected), 0));
+        }
+
+        private sealed class OneCharAtATimeReader : TextReader
+        {
+            private readonly StringReader m_Text;
+            public OneCharAtATimeReader(string text) { m_Text = new StringReader(text); }
+            public override int Peek() { return m_Text.Peek(); }
+            public override int Read() { return m_Text.Read(); }
+            public override int Read(char[] buffer, int index, int count) { return m_Text.Read(buffer, index, Math.Min(count, 1)); }
+        }
+
+        [Fact]
+        public void PeekAfterAReplacementShowsTheTextThatFollowsIt()
+        {
+            var rewrite = new Rewrite();
+            rewrite.AddRewrite(0, "hello".Length, "Hi");
+            var reader = rewrite.GetRewriteReader(new OneCharAtATimeReader("hello world"));
+            Assert.Equal(2, reader.Read(new char[2], 0, 2));
+            Assert.Equal(' ', reader.Peek());
+            Assert.Equal(" world", reader.ReadToEnd());
         }
     }
 }
