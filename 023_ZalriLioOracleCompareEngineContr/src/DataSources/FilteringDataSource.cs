@@ -170,7 +170,7 @@ public class FilteringDataSource : IFilteringDataSource
          // Backslashes are doubled before parsing so that \! and \& in the file reach the patterns
          // as written and are not read as JSON escapes; the serializer's own escapes of a quote or
          // a control character are kept. SaveToStream reverses this.
-         string json = Regex.Replace(streamReader.ReadToEnd(), @"\\(?!""(?!,?\r?\n)|u00[01][0-9a-fA-F])", @"\\");
+         string json = PreFilteringJsonGenerator.RestoreEscaping(streamReader.ReadToEnd());
          // Both a missing "filters" property and a null result raise the same format exception,
          // which includes the whole file text.
          Dictionary<string, IList<string>> dictionary = JsonConvert.DeserializeObject<Dictionary<string, IList<string>>>((JObject.Parse(json)["filters"] ?? throw this.CreateFormatException(json)).ToString()) ?? throw this.CreateFormatException(json);

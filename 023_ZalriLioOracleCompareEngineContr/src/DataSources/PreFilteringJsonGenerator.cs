@@ -68,6 +68,15 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
 
         }
 
+        /// <summary>
+        /// Restores the escaping removed on save so the JSON parses: other backslashes are doubled,
+        /// and the serializer's own escapes of a quote or a control character are kept.
+        /// </summary>
+        internal static string RestoreEscaping(string contents)
+        {
+            return Regex.Replace(contents, @"\\(?!""(?!,?\r?\n)|u00[01][0-9a-fA-F])", @"\\");
+        }
+
         public Dictionary<string, IList<string>> GetFilters()
         {
             var filters = new Dictionary<string, IList<string>>();
@@ -77,8 +86,7 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
                 using(var inputFile = new StreamReader(m_filePath))
                 {
                    contents = inputFile.ReadToEnd();
-                   // Restores the escaping removed on save so the JSON parses.
-                   contents = Regex.Replace(contents, @"\\(?!""(?!,?\r?\n)|u00[01][0-9a-fA-F])", @"\\");
+                   contents = RestoreEscaping(contents);
                 }
                 if(!string.IsNullOrEmpty(contents))
                 {
