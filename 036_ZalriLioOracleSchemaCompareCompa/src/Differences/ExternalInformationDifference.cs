@@ -24,9 +24,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			if (ReferenceEquals(first, second)) return false;
 			if (first == null || second == null) return true;
 			if (first.Count != second.Count) return true;
-			// Only values are compared, keys are ignored; with equal counts, duplicate values on
-			// one side can still compare equal to a different set on the other.
-			return first.Values.Any(loc => !second.Values.Contains(loc));
+			// Only values are compared, keys are ignored (the scripter writes only the locations);
+			// each value is counted, so duplicates must match too.
+			return !first.Values.OrderBy(loc => loc, System.StringComparer.Ordinal).SequenceEqual(second.Values.OrderBy(loc => loc, System.StringComparer.Ordinal));
 		}
 
 		#endregion
