@@ -41,9 +41,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			if (a == null && b == null) return false;
 			if (a == null || b == null) return true;
 			// Both mappings come from the source object's tables and are applied to both sides;
-			// the referenced mapping assumes the source has a referenced index, which is not
-			// checked here.
-			var referencedMapping = Comparison.TableColumnMapping(ObjectInSource.ReferencedIndex.Parent);
+			// without a referenced index on the source, referenced names are compared as they stand.
+			var referencedMapping = ObjectInSource.ReferencedIndex == null ? new Dictionary<string, string>()
+				: Comparison.TableColumnMapping(ObjectInSource.ReferencedIndex.Parent);
 			var referencingMapping = Comparison.TableColumnMapping(ObjectInSource.Parent);
 			return !Utils.CollectionsEqual(a, b,
 				(x, y) => IsJoinedColumnEqual(x, referencingMapping, y, referencedMapping, state));
