@@ -72,7 +72,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
             {
                 var subpartitionsStatus = Utils.CompareCollections(ObjectInSource.Subpartitions, ObjectInTarget.Subpartitions,
-                    Subpartitions, (o1, o2) => new HeapTableSubpartitionDifference(Comparison, o1, o2), state);
+                    new List<HeapTableSubpartitionDifference>(), (o1, o2) => new HeapTableSubpartitionDifference(Comparison, o1, o2), state);
                 // True here means the LOB partitions match. When LOB comparison is off, they count
                 // as matching and do not block an in-place modify.
                 bool lobPartitionsStatus = true;
@@ -81,8 +81,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                 {
                     // The result is negated because SetLobPartitionsDifferences returns true when
                     // something differs.
+                    var lobPartitions = LobPartitions;
+                    LobPartitions = new List<LobPartitionDifference>();
                     lobPartitionsStatus = !SetLobPartitionsDifferences(((ISegmentStorage)ObjectInSource).LobPartitions,
                         ((ISegmentStorage)ObjectInTarget).LobPartitions, state);
+                    LobPartitions = lobPartitions;
                 }
                 // Modifying in place is allowed only when nothing that it cannot change differs:
                 // subpartitions, partition value, partition indexing, LOB partitions, tablespace,
