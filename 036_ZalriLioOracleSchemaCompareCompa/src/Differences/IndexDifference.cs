@@ -18,12 +18,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 	public sealed class IndexDifference : SchemaObjectDifference<IIndex>
 	{
 		/// <summary>
-		/// These backing fields are static, so BecomeReplaced and BecomeRemoved are shared by every
-		/// IndexDifference instance; setting the flag on one difference changes what all others
-		/// report.
+		/// These backing fields are per instance, so BecomeReplaced and BecomeRemoved are held
+		/// separately by each IndexDifference.
 		/// </summary>
-		private static bool s_BecomeReplaced;
-		private static bool s_BecomeRemoved;
+		private bool s_BecomeReplaced;
+		private bool s_BecomeRemoved;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="IndexDifference"/> class.
@@ -52,8 +51,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 		/// </summary>
 		public bool BecomeReplaced
 		{
-			get { return IndexDifference.s_BecomeReplaced; }
-			set { IndexDifference.s_BecomeReplaced = value; }
+			get { return this.s_BecomeReplaced; }
+			set { this.s_BecomeReplaced = value; }
 		}
 
 		/// <summary>
@@ -61,8 +60,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 		/// </summary>
 		public bool BecomeRemoved
 		{
-			get { return IndexDifference.s_BecomeRemoved; }
-			set { IndexDifference.s_BecomeRemoved = value; }
+			get { return this.s_BecomeRemoved; }
+			set { this.s_BecomeRemoved = value; }
 		}
 
 		/// <inheritdoc/>
