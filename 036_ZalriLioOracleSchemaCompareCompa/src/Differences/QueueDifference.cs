@@ -65,6 +65,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
         protected override void CompareSourceProperties(ComparisonState state)
         {
+            QueueTableDifferent = true;
             QueueTypeDifferent = true;
             MaxRetriesDifferent = true;
             RetryDelayDifferent = true;
@@ -74,6 +75,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 
         protected override void CompareTargetProperties(ComparisonState state)
         {
+            QueueTableDifferent = true;
             QueueTypeDifferent = true;
             MaxRetriesDifferent = true;
             RetryDelayDifferent = true;
