@@ -240,6 +240,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			// When only one side exists, the missing side is passed as null, so the child
 			// difference records a one-sided status.
 			SubQueryRestriction = new ViewConstraintDifference(Comparison, ObjectInSource.SubQueryRestriction, null);
+			SubQueryRestriction.Compare(state);
 			BequeathDifferent = true;
 			EditioningDifferent = true;
 			ObjectIdentifierDifferent = true;
@@ -280,6 +281,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 		{
 			QueryDifferent = true;
 			SubQueryRestriction = new ViewConstraintDifference(Comparison, null, ObjectInTarget.SubQueryRestriction);
+			SubQueryRestriction.Compare(state);
 			BequeathDifferent = true;
 			EditioningDifferent = true;
 			ObjectIdentifierDifferent = true;
