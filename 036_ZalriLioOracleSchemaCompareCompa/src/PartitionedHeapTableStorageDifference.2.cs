@@ -113,8 +113,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
             SubpartitioningTypeDifferent = (state.Options[Option.Storage] || state.Options[Option.PartitionKeys]) && ObjectInSource.SubpartitioningType != ObjectInTarget.SubpartitioningType;
 
             // PartitionFieldsDifferent, SubpartitionFieldsDifferent and RangeTableSpacesDifferent
-            // are assigned only inside their option blocks. When the options are off, each keeps
-            // whatever value it already had, which is not always false.
+            // are compared only inside their option blocks. They are reset to false first, so when
+            // the options are off each stays false.
+            PartitionFieldsDifferent = false;
+            SubpartitionFieldsDifferent = false;
+            RangeTableSpacesDifferent = false;
             if (state.Options[Option.Storage] || state.Options[Option.PartitionKeys])
             {
                 PartitionFieldsDifferent = !Utils.CollectionsEqual(ObjectInSource.PartitionFields, ObjectInTarget.PartitionFields);
