@@ -28,7 +28,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         /// </summary>
         private static bool IsLastNumberDifferent(decimal a, decimal b, ComparisonState state)
         {
-            if (state.Options[Option.ComparingSequenceLastNumber])
+            if (!state.Options[Option.ComparingSequenceLastNumber])
             {
                 return false;
             }
