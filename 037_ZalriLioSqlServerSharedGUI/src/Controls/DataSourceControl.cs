@@ -125,6 +125,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             m_SummaryLineOne.ForeColor = ForeColor;
             m_SummaryLineTwo.ForeColor = ForeColor;
             m_TitleLabel.ForeColor = ForeColor;
+            base.OnForeColorChanged(e);
         }
 
         /// <summary>
@@ -171,7 +172,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
         {
             //Draw background.
             using (var background = new SolidBrush(BackColor))
-                e.Graphics.FillRectangle(background, Bounds);
+                e.Graphics.FillRectangle(background, ClientRectangle);
 
             // With no arrow, only the plain background is painted.
             if (ArrowDirection == NestedArrowDirection.None)
@@ -208,7 +209,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             if (points != null)
             {
                 e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
-                e.Graphics.FillPolygon(new SolidBrush(ArrowColor), points);
+                using (var arrowBrush = new SolidBrush(ArrowColor))
+                    e.Graphics.FillPolygon(arrowBrush, points);
             }
         }
 
