@@ -70,6 +70,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
                     throw new ArgumentOutOfRangeException("CornerRadius must be greater than 0");
 
                 m_CornerRadius = value;
+                UpdateSize();
+                Invalidate();
             }
         }
 
@@ -152,7 +154,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             m_ShoulderDelta = -1.0; //Flag to recalculate shoulder delta.
             // The region path is 2 pixels larger than the painted path on every side, so the
             // anti-aliased outline is not cut off by the window shape.
-            Region = new Region(GetRegionPath());
+            using (var path = GetRegionPath())
+                Region = new Region(path);
         }
 
         private HoneycombImage GetImage()
