@@ -56,7 +56,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid
             }
             // Rows that reappear may hold a MatchesFind value from an older phrase, so the phrase
             // is applied again. This also clears the find caches.
-            if (!string.IsNullOrEmpty(m_FindPhrase))
+            if (m_FindPhrase != null)
                 FindPhrase = m_FindPhrase;
         }
 
