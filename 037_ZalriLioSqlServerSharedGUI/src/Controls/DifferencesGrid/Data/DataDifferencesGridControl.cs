@@ -347,7 +347,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
                         var maxWidth = 0;
                         using (var graphicsContext = m_CustomGrid.CreateGraphics())
                         {
-                            foreach (var item in m_ActionsMenu.MenuItems.OfType<MenuItem>())
+                            foreach (var item in m_ActionsItems)
                             {
                                 // Menu width is estimated as the widest item text in the menu font
                                 // plus 28 px.
@@ -361,7 +361,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
                         // Height is estimated at 12 px per item, so 13 items give 156 px. If that
                         // rectangle does not fit in the working area of the screen under the
                         // mouse, the menu opens at the button's right edge instead of its left.
-                        var fullMenuRectangle = m_CustomGrid.RectangleToScreen(new Rectangle(buttonRectangle.X, buttonRectangle.Bottom, maxWidth, m_ActionsMenu.MenuItems.Count * 12));
+                        var fullMenuRectangle = m_CustomGrid.RectangleToScreen(new Rectangle(buttonRectangle.X, buttonRectangle.Bottom, maxWidth, m_ActionsItems.Length * 12));
                         var screenArea = Screen.GetWorkingArea(Control.MousePosition);
                         var menuLocation = screenArea.Contains(fullMenuRectangle) ? new Point(buttonRectangle.X, buttonRectangle.Bottom + 1) : new Point(buttonRectangle.Right, buttonRectangle.Bottom + 1);
 
@@ -1523,7 +1523,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
         private bool IsGroupHandleDifferenceType(int handle, DataDifferenceType dataDifferenceType)
         {
             // The group must have at least one child before its row's DifferenceType is read.
-            return m_CustomGridView.GetChildRowHandle(handle, 0) != GridControl.InvalidRowHandle && GetDifference(handle).DifferenceType == dataDifferenceType;
+            return m_CustomGridView.GetChildRowHandle(handle, 0) != GridControl.InvalidRowHandle && GetDifference(m_CustomGridView.GetChildRowHandle(handle, 0)).DifferenceType == dataDifferenceType;
         }
 
         private void CustomGridView_MouseMove(object sender, MouseEventArgs e)
