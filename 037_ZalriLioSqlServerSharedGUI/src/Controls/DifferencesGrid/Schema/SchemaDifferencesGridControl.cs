@@ -555,9 +555,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Schema
                     case "Include":
                         return new ToolTipControlInfo(m_ToSynchronizeColumn, "Include in deployment");
                     case "ROwner":
-                        return new ToolTipControlInfo(m_RightObjectNameColumn, $"The owner of the object in {rightdb}");
+                        return new ToolTipControlInfo(m_RightOwnerColumn, $"The owner of the object in {rightdb}");
                     case "RName":
-                        return new ToolTipControlInfo(m_RightOwnerColumn, $"Objects in {rightdb}");
+                        return new ToolTipControlInfo(m_RightObjectNameColumn, $"Objects in {rightdb}");
                     case "RModified":
                         return new ToolTipControlInfo(m_RightLastModifiedColumn, $"Last modification of objects in {rightdb}");
                 }
@@ -1403,7 +1403,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Schema
             {
                 img = row.LObjectTypeDescription != null ? row.LObjectTypeDescription.GrayScaleImage : row.RObjectTypeDescription.GrayScaleImage;
             }
-            e.Graphics.DrawImage(img, x, y, img.Height, img.Width);
+            e.Graphics.DrawImage(img, x, y, img.Width, img.Height);
 
             var textBounds = e.Bounds;
             textBounds.Width -= img.Width + 2 + 8;
