@@ -98,7 +98,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             m_AllObjectsTypesIncluded.DeleteClicked += (s, a) => OnDeleteCustomFilterRules(a);
             m_AllObjectsTypesIncluded.MouseEntered += (s, a) => Activate(a.ObjectTypeDescription);
 
-            m_AllObjectsTypesIncluded.DeleteClicked += (s, a) =>  OnDeleteCustomFilterRules(a);
             m_AllObjectsTypesIncluded.ReceivedFocus += (s, a) => Activate(a.ObjectTypeDescription);
         }
 
@@ -320,7 +319,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             control.DeleteClicked += (s, a) => OnDeleteCustomFilterRules(a);
             control.MouseEntered += (s, a) => Activate(a.ObjectTypeDescription);
 
-            control.DeleteClicked += (s, a) => OnDeleteCustomFilterRules(a);
             control.ReceivedFocus += (s, a) => Activate(a.ObjectTypeDescription);
 
             return control;
@@ -486,7 +484,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             // The no-op action makes ticks that occur before any item is highlighted do nothing.
             m_TimerAction = () => { };
             // Ticks every 1.5 seconds. The action set in DrawItem stops the timer when it fires.
-            m_Timer = new Timer
+            m_Timer = new Timer(components)
             {
                 Interval = 1500,
                 Enabled = true,
@@ -509,7 +507,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             var filter = m_FilterComboBox.Items[e.Index] as FilterWrapper;
             // The tooltip shows Filename and falls back to ProjectFilename. When both are blank,
             // no tooltip is shown.
-            var toolTipText = filter?.Filename ?? filter?.ProjectFilename;
+            var toolTipText = String.IsNullOrWhiteSpace(filter?.Filename) ? filter?.ProjectFilename : filter.Filename;
             var displayText = m_FilterComboBox.GetItemText(filter);
 
             e.DrawBackground();
@@ -948,7 +946,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.Filtering
             private IObjectTypeFilterControl ActiveFilterControl { get; set; }
             public bool HasFocus => m_Controls.Any(c => c.HasFocus);
 
-            private int m_Index;
+            private int m_Index = -1;
 
             public void Next() 
             {
