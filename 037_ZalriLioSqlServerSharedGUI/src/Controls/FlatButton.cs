@@ -163,7 +163,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             // The background is filled before ip.Render so the image and text are drawn on top of
             // it.
             if (CurrentBackColor != Color.Transparent)
-                gfx.FillRectangle(new SolidBrush(CurrentBackColor), ClientRectangle);
+                using (var backBrush = new SolidBrush(CurrentBackColor))
+                    gfx.FillRectangle(backBrush, ClientRectangle);
 
             ip.Render();
         }
@@ -199,13 +200,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             // control.
             var yPosition = (Height - Font.Height) / 2;
 
-            gfx.DrawString(
-                m_TextTrimmed,
-                Font,
-                new SolidBrush(CurrentForeColor),
-                xPosition,
-                yPosition
-            );
+            using (var textBrush = new SolidBrush(CurrentForeColor))
+                gfx.DrawString(
+                    m_TextTrimmed,
+                    Font,
+                    textBrush,
+                    xPosition,
+                    yPosition
+                );
         }
 
         private void PositionCurrentImage(ItemPositioner ip, Graphics gfx)
