@@ -42,19 +42,20 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
                 var startIndex = 0;
                 foreach (Tuple<string, string> obj in notificationObject)
                 {
-                    m_PrimaryMessage.Text += obj.Item1.Replace(Environment.NewLine, " ");
+                    var text = obj.Item1.Replace(Environment.NewLine, " ");
+                    m_PrimaryMessage.Text += text;
 
                     if (!string.IsNullOrEmpty(obj.Item2))
                     {
                         // Link offsets rely on startIndex counting each item's text plus the one
                         // separating space. Example: with "Update" (6) first, the next item's link
                         // starts at 7.
-                        m_PrimaryMessage.Links.Add(startIndex, obj.Item1.Length, obj.Item2);
+                        m_PrimaryMessage.Links.Add(startIndex, text.Length, obj.Item2);
                         m_PrimaryMessage.LinkBehavior = LinkBehavior.SystemDefault;
                     }
 
                     m_PrimaryMessage.Text += " ";
-                    startIndex = startIndex + obj.Item1.Length + 1; //+1 for added space
+                    startIndex = startIndex + text.Length + 1; //+1 for added space
                 }
                 ContainerControlUtils.Animate(this, true);
             }
