@@ -265,6 +265,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                TableViewTabs?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
