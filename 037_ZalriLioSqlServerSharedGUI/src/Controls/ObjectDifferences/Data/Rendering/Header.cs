@@ -43,8 +43,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data.Rendering
         static Size MeasureHeaderContents(Graphics g, Font font, string title)
         {
             // The title is measured with a bold copy of the given font.
-            var headerFont = new Font(font, FontStyle.Bold);
-            return g.MeasureString(title, headerFont).ToSize();
+            using (var headerFont = new Font(font, FontStyle.Bold))
+            {
+                return g.MeasureString(title, headerFont).ToSize();
+            }
         }
     }
 }
