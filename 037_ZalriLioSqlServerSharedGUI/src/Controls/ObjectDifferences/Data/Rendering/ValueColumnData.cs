@@ -64,7 +64,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data.Rendering
             {
                 case DataRowType.InLeftSide:
                 case DataRowType.InRightSide:
-                    dataDifferenceRow.DifferenceCount(DataRowType.Selected, Field);
+                    rdiffCount = dataDifferenceRow.DifferenceCount(DataRowType.Selected, Field);
                     break;
 
                 case DataRowType.Different:
