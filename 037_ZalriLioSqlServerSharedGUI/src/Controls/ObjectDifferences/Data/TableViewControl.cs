@@ -298,7 +298,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 
 		private void CreateColumnData()
 		{
-			var g = m_Grid.CreateGraphics();
+			using var g = m_Grid.CreateGraphics();
             m_ColumnData.Clear();
 			// Column order is fixed: 0 is Include, 1 is the icon, and value columns start at 2. An
 			// unmatched field adds its left column followed directly by its right column.
@@ -457,6 +457,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 		/// <returns>true if we find it else false</returns>
 		private bool Find(bool down, string textToFind)
 		{
+			m_Cancelled = false;
 			// An empty reader returns at once, without any wrap prompt.
 			var resultCount = m_CurrentReader.RowCount;
             if (resultCount == 0)
@@ -801,7 +802,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 			var currRow = startRow;
 
 			// Columns 0 and 1 are Include and icon, so the scan never starts left of column 2.
-			var currCol = m_GridView.FocusedColumn == null ? 2 : m_GridView.FocusedColumn.AbsoluteIndex < 2 ? 2 : m_GridView.FocusedColumn.AbsoluteIndex;
+			var currCol = m_GridView.FocusedColumn == null ? 2 : m_GridView.FocusedColumn.AbsoluteIndex < 2 ? 1 : m_GridView.FocusedColumn.AbsoluteIndex;
 			var loopedRound = false;
 
 			m_InLineProgressBar.ProgressBar.Maximum = m_CurrentReader.RowCount;
@@ -847,7 +848,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 				}
 
 				currRow++;
-				currCol = 2;
+				currCol = 1;
 
 				// After wrapping, the start row has been rescanned from column 2. Passing it ends
 				// the step with nothing selected.
@@ -1773,6 +1774,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && m_CurrentReader != null)
+			{
+				m_CurrentReader.Dispose();
+				m_CurrentReader = null;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
