@@ -387,6 +387,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Data
             {
                 // HandleNavigationChanged is attached to whichever view is current at the time of
                 // the call.
+                CurrentTableViewControl.NavigationChanged -=
+                new TableViewControl.NavigationChangeEvent(HandleNavigationChanged);
                 CurrentTableViewControl.NavigationChanged +=
                 new TableViewControl.NavigationChangeEvent(HandleNavigationChanged);
 
