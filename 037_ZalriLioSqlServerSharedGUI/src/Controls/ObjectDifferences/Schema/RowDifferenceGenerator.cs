@@ -68,11 +68,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
 			bool[][] gaps = new bool[2][];
 			gaps[0] = new bool[leftLength];
 			gaps[1] = new bool[rightLength];
-			for (int i = 0; i < leftLength; i++)
+			for (int i = 0; i < leftLength + 1; i++)
 			{
 				scores[i, 0] = i * -1;
 			}
-			for (int j = 1; j < rightLength; j++)
+			for (int j = 1; j < rightLength + 1; j++)
 			{
 				scores[0, j] = j * -1;
 			}
