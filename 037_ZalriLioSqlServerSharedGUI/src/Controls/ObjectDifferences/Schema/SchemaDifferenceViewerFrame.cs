@@ -577,7 +577,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
                         detailedDifferencesDuration, detailedDifferences));
                 // Invoke blocks this worker until LoadDifference has finished on the UI thread. It
                 // throws ObjectDisposedException once the frame has been disposed.
-                Invoke(new Action(() => LoadDifference(textualDifferences, detailedDifferences)));
+                var workerThread = Thread.CurrentThread;
+                Invoke(new Action(() =>
+                {
+                    // A newer selection has replaced this worker, so its results are stale.
+                    if (m_CalculateDifferencesThread == workerThread)
+                        LoadDifference(textualDifferences, detailedDifferences);
+                }));
             }
             catch (ObjectDisposedException)
             {
