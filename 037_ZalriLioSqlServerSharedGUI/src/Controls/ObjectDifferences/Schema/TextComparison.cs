@@ -313,6 +313,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
 			}
 			catch (Exception error)
 			{
+				if (m_Updating)
+				{
+					m_LeftText.EndUpdate();
+					m_RightText.EndUpdate();
+					m_Updating = false;
+				}
 				m_Logger.Error(
 				    "Error displaying the PLSQL for objects " + textualDifferences.DifferenceRow.LFullyQualifiedName + " and " +
 				    textualDifferences.DifferenceRow.RFullyQualifiedName, error);
@@ -438,13 +444,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
 			const int gapPenalty = -1;
 
 			// initialize the gap penalty costs for beginning of left string
-			for (int i = 0; i < leftLength; i++)
+			for (int i = 0; i <= leftLength; i++)
 			{
 				maxWeight[i, 0] = i * gapPenalty;
 			}
 
 			// initialize the gap penalty costs for beginning of right string
-			for (int j = 1; j < rightLength; j++)
+			for (int j = 1; j <= rightLength; j++)
 			{
 				maxWeight[0, j] = j * gapPenalty;
 			}
