@@ -25,6 +25,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences.Schema
             // Null, empty and whitespace-only strings all count as equal to each other.
             if (string.IsNullOrWhiteSpace(x) && string.IsNullOrWhiteSpace(y))
                 return true;
+            if (x == null || y == null)
+                return false;
 
             var xWithoutWhitespace = RemoveWhitespace(x);
             var yWithoutWhitespace = RemoveWhitespace(y);
