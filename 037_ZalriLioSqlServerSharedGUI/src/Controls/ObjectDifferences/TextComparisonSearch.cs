@@ -131,7 +131,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.ObjectDifferences
 			}
 			else
 			{
-				m_IncrementalSearch.Left = base.Right - m_IncrementalSearch.Width;
+				m_IncrementalSearch.Left = base.ClientRectangle.Right - m_IncrementalSearch.Width;
 				m_FindOnThisSide.Left = base.ClientRectangle.Left + 20;
 				m_IncrementalSearch.TabIndex = 1;
 				m_FindOnThisSide.TabIndex = 0;
