@@ -231,6 +231,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
                 }
                 else if (row.FieldMapping.ValidForMatching && row.FieldMapping.ComparisonKey)
                 {
+                    e.Appearance.DrawBackground(e.Cache, e.Bounds);
                     var key_image = Images.Helpers.HoneycombImageCache.GetImage(Images.Helpers.HoneycombImage.key_16x16, Images.Helpers.Hue.Orange);
                     //Draw the key icon over the checkbox.
                     var image_rect = GridUtil.CenterInRect(e.Bounds, key_image.Size);
@@ -285,7 +286,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
                 var imageRect = new System.Drawing.Rectangle(e.Bounds.Right - 18, e.Bounds.Y + (e.Bounds.Height - 16) / 2, 16, 16);
                 e.Graphics.DrawImage(image_left, imageRect);
                 //Draw our own special text in MC style.
-                var sFormat = new System.Drawing.StringFormat { LineAlignment = System.Drawing.StringAlignment.Center, Alignment = System.Drawing.StringAlignment.Far };
+                using (var sFormat = new System.Drawing.StringFormat { LineAlignment = System.Drawing.StringAlignment.Center, Alignment = System.Drawing.StringAlignment.Far })
                 e.Graphics.DrawString(ProjectConfiguration.ColumnSelectionEditor_ColumnName,
                     e.Appearance.GetFont(),
                     e.Appearance.GetForeBrush(e.Cache),
@@ -318,7 +319,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
                 var imageRect = new System.Drawing.Rectangle(e.Bounds.X + 2, e.Bounds.Y + (e.Bounds.Height - 16) / 2, 16, 16);
                 e.Graphics.DrawImage(image_right, imageRect);
                 //Draw our own special text in MC style.
-                var sFormat = new System.Drawing.StringFormat { LineAlignment = System.Drawing.StringAlignment.Center, Alignment = System.Drawing.StringAlignment.Near };
+                using (var sFormat = new System.Drawing.StringFormat { LineAlignment = System.Drawing.StringAlignment.Center, Alignment = System.Drawing.StringAlignment.Near })
                 e.Graphics.DrawString(ProjectConfiguration.ColumnSelectionEditor_ColumnName,
                     e.Appearance.GetFont(),
                     e.Appearance.GetForeBrush(e.Cache),
@@ -340,7 +341,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
                     var row = (ColumnSelectorRowDataAdapter)view.GetRow(info.RowHandle);
                     if (row.FieldMapping.Status == FieldMappingStatus.UnableToCompare)
                     {
-                        if (row.FieldMapping.LField != null || row.FieldMapping.RField != null)
+                        if (row.FieldMapping.LField == null || row.FieldMapping.RField == null)
                         {
                             e.Info = new DevExpress.Utils.ToolTipControlInfo(row.FieldMapping, ProjectConfiguration.ColumnSelectionEditor_CouldntMapColumn_Tooltip);
                         }
