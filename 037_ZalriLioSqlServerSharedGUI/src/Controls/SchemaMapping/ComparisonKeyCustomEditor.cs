@@ -442,6 +442,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
 				};
 				// The width is reduced by 20 so right-aligned text stops short of the icon.
 				e.Graphics.DrawString(ProjectConfiguration.ComparisonKeyCustomEditor_ColumnName, e.Appearance.GetFont(), e.Appearance.GetForeBrush(e.Cache), new RectangleF(e.Bounds.X, e.Bounds.Y, e.Bounds.Width - 20, e.Bounds.Height), stringFormat);
+				stringFormat.Dispose();
 				e.Handled = true;
 			}
 			else
@@ -481,6 +482,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
 					Alignment = StringAlignment.Near
 				};
 				e.Graphics.DrawString(ProjectConfiguration.ComparisonKeyCustomEditor_ColumnName, e.Appearance.GetFont(), e.Appearance.GetForeBrush(e.Cache), new RectangleF(e.Bounds.X + 20, e.Bounds.Y, e.Bounds.Width - 20, e.Bounds.Height), stringFormat2);
+				stringFormat2.Dispose();
 				e.Handled = true;
 			}
 		}
