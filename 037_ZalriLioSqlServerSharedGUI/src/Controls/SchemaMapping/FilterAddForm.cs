@@ -51,7 +51,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
 		{
 			// When shared, the right clause always follows the left, so it is empty whenever the
 			// left is.
-			get { return m_WhereClausesMatch.Checked ? LWhereClause : m_RWhereClause.Text; }
+			get { return m_WhereClausesMatch.Checked ? LWhereClause : ( m_RightSet ? m_RWhereClause.Text : string.Empty ); }
 		}
 
 		[Ninject.Inject]
@@ -115,7 +115,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SchemaMapping
 			EnableDisableTextBoxes();
 			// When unchecked this reassigns the box its own text. When checked it shows the left
 			// clause, or empty if the left is still the placeholder.
-			m_RWhereClause.Text = RWhereClause;
+			m_RWhereClause.Text = m_WhereClausesMatch.Checked ? LWhereClause : m_RWhereClause.Text;
 		}
 
 		void EnableDisableTextBoxes()
