@@ -9,7 +9,7 @@ using SmartExceptionsUI;
 
 namespace ZalriLio.SqlServer.SharedGUI.Controls
 {
-    [TemplatePart(Name = PART_SearchTextBox, Type = typeof(Button))]
+    [TemplatePart(Name = PART_SearchTextBox, Type = typeof(TextBox))]
     public class SearchTextBox : Control
     {
         private const string PART_SearchTextBox = "PART_SearchTextBox";
