@@ -325,7 +325,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
 				char chr = pathLabel[num + 1];
 				if (chr != '&')
 				{
-					Keys keys = (Keys)((int)Convert.ToUInt16(chr) | (int)Keys.Alt);
+					Keys keys = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(chr)) | (int)Keys.Alt);
 					if (keys == keyData)
 					{
 						m_Path.Focus();
@@ -339,7 +339,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
 				char chr1 = fileNameLabel[num + 1];
 				if (chr1 != '&')
 				{
-					Keys keys1 = (Keys)((int)Convert.ToUInt16(chr1) | (int)Keys.Alt);
+					Keys keys1 = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(chr1)) | (int)Keys.Alt);
 					if (keys1 == keyData)
 					{
 						m_FileName.Focus();
@@ -384,7 +384,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
 						folderBrowserDialog.SelectedPath = DefaultDirectory;
 					}
 				}
-				folderBrowserDialog.SelectedPath = m_Path.Text;
 				if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
 				{
 					m_Path.Text = folderBrowserDialog.SelectedPath;
