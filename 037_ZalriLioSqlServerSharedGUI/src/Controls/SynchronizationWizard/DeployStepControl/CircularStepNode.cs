@@ -47,7 +47,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DeployStep
         public void DrawLine(Graphics graphics, Point start, Point end)
         {
             // The connector uses the node's back colour, so a line matches its disc.
-            graphics.DrawLine(new Pen(m_Style.NodeBackColor, 3.0f), start, end); 
+            using (var linepen = new Pen(m_Style.NodeBackColor, 3.0f))
+            {
+                graphics.DrawLine(linepen, start, end);
+            }
         }
 
         private void DrawNodeSelected(Graphics graphics, Point discLocation)
@@ -67,8 +70,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.DeployStep
         private void DrawNodeDeSelected(Graphics graphics, Point discLocation)
         {
             CalculateTextPosition(graphics, discLocation);
-            var frontpen = new Pen(m_Style.NodeEdgeColor, 2.0f);
-            graphics.DrawEllipse(frontpen, discLocation.X, discLocation.Y, NodeDiameter, NodeDiameter);
+            using (var frontpen = new Pen(m_Style.NodeEdgeColor, 2.0f))
+            {
+                graphics.DrawEllipse(frontpen, discLocation.X, discLocation.Y, NodeDiameter, NodeDiameter);
+            }
             var flags = TextFormatFlags.NoPadding; 
             TextRenderer.DrawText(graphics, m_NodeText, NodeFont, new Point(m_TextPosition.X, m_TextPosition.Y), m_Style.NodeForeColor, Color.Transparent, flags);
             TextRenderer.DrawText(graphics, m_Text, NodeFont, new Point(m_TextPosition.X + NodeDiameter, m_TextPosition.Y), m_Style.NodeLabelColor);
