@@ -23,8 +23,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 		/// </summary>
 		public void UpdateDeployStepper(DeployStepUserControl deployStepUserControl)
 		{
+			var original = this.m_DeployStepUserControl;
+			bool dropOriginal = original != null && original != deployStepUserControl && this.Controls.Contains(original);
 			this.Controls.Clear();
 			this.Controls.Add(deployStepUserControl);
+			if (dropOriginal)
+			{
+				original.Dispose();
+			}
 		}
 
 		protected override void Dispose(bool disposing)
