@@ -196,10 +196,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			// This must be set before rows are added, because the RowsAdded handler reads it to
 			// tick each checkbox. It stays null until the first load, and the handlers check for
 			// that.
-			m_IncludedDeps = controller.DependenciesToDisplay.Keys;
+			m_IncludedDeps = controller.IncludedDependencies;
 			m_AvailableDepsCount = 0;
 			this.SuspendLayout();
 			m_DependentObjectsGrid.Rows.Clear();
+			m_GhostObjectsGrid.Rows.Clear();
 			var availableDependencies = new List<DataGridViewRow>();
 			var ghostObjects = new List<DataGridViewRow>();
 			foreach (var kvp in controller.DependenciesToDisplay)
@@ -270,6 +271,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			}
 
 			m_DependentObjectsGrid.Rows.AddRange(availableDependencies.ToArray());
+			m_GhostObjectsGrid.Rows.AddRange(ghostObjects.ToArray());
 			ResumeLayout();
 			Invalidate();
 		}
@@ -299,12 +301,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 							// is checked, 1 is mixed, and 0 is unchecked.
 							return CheckBoxState.CheckedDisabled;
 						}
-						if (m_ParentPage.m_IncludedDeps.Count >= m_ParentPage.m_AvailableDepsCount)
+						// Ghost objects have no checkbox, so they are not counted.
+						var included = m_ParentPage.m_IncludedDeps.Count(d => !m_ParentPage.m_Controller.IsGhostObject(d));
+						if (included >= m_ParentPage.m_AvailableDepsCount)
 						{
 							return CheckBoxState.CheckedNormal;
 						}
 
-						if (m_ParentPage.m_IncludedDeps.Count > 0)
+						if (included > 0)
 						{
 							return CheckBoxState.MixedNormal;
 						}
