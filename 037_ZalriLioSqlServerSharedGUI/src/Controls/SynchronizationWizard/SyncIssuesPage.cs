@@ -317,6 +317,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
         {
             m_SyncIssuesGrid.SuspendLayout();
             m_SyncIssuesGrid.Rows.Clear();
+            m_InvalidRows.Clear();
+            IsValid = true;
             // Groups are shown in sorted order of header text. Within each group, issues are
             // sorted by name below.
             var sorted = new SortedDictionary<string, List<NotifyIssue>>();
