@@ -342,7 +342,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			foreach (string value in m_Controller.DeploymentResult.DeploymentScript.Lines)
 			{
-				stringBuilder.Append(value);
+				stringBuilder.AppendLine(value.TrimEnd('\r'));
 			}
 			ClipboardHelper.SetText(stringBuilder.ToString());
 			Fur.ReportFeatureUsage(FeatureEventType.DeploymentScriptCopied, new ZalriLio.DalbeBex.Engine.Facts.FurPayload());
