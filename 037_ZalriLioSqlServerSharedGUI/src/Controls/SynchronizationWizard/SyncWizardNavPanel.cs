@@ -72,8 +72,15 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
             // Takes a copy so that later changes to the caller's list cannot shift the index
             // lookups.
             m_NavObjs = navObjs.ToArray();
+            m_ActiveRadioButtonControl = 0;
+            m_SelectedIndex = 0;
             m_OptionsLayout.SuspendLayout();
+            var oldControls = m_OptionsLayout.Controls.Cast<System.Windows.Forms.Control>().ToArray();
             m_OptionsLayout.Controls.Clear();
+            foreach (var oldControl in oldControls)
+            {
+                oldControl.Dispose();
+            }
             for (var i = 0; i < navObjs.Count; ++i)
             {
                 var obj = navObjs[i];
@@ -95,8 +102,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
                 m_OptionsLayout.Controls.Add(c);
             }
             m_OptionsLayout.ResumeLayout(true);
-            // Focuses the button whose Command matched selectedCommand. If none matched, the index
-            // keeps its previous value.
+            // Focuses the button whose Command matched selectedCommand. If none matched, the first
+            // button is focused.
             ActiveControl = m_RadioButtons[m_ActiveRadioButtonControl];
             // Setting Checked in GetNavigationControl has already run the handler, which updates
             // m_SelectedIndex and raises the event. This call raises it again.
