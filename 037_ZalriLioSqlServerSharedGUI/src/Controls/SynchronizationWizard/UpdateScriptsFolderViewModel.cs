@@ -47,7 +47,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 
         public string SnapshotName
         {
-            get { return m_Underlying.SaveSnapshotFileInfo.Name; }
+            get { return Path.GetFileNameWithoutExtension(m_Underlying.SaveSnapshotFileInfo.Name); }
             set
             {
                 // ".snp" is always appended without checking the existing extension, so "snap"
