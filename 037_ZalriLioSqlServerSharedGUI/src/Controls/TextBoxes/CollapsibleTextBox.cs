@@ -278,6 +278,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
             if (disposing)
             {
                 m_MissingBrush.Dispose();
+                m_MissingBrushHighlighted.Dispose();
                 m_TinyFont?.Dispose();
                 m_SmallFont?.Dispose();
                 m_MediumFont?.Dispose();
