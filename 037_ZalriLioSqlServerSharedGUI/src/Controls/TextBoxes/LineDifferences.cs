@@ -167,7 +167,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
 
             m_RightDatabaseImage.Height = halfHeight;
             m_RightDatabaseImage.Top = halfHeight;
-            m_RightDatabaseImage.Left = bottomTextBoxTop - m_RightDatabaseImage.Image.Width/2;
+            m_RightDatabaseImage.Left = imageLeft - m_RightDatabaseImage.Image.Width/2;
 
             m_LeftTextBox.Height = halfHeight;
             m_LeftTextBox.Width = width;
