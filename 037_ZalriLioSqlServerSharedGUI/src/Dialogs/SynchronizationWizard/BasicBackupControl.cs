@@ -19,6 +19,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
         private IRemoteFolderBrowserService m_RemoteFolderBrowserService;
         private IRemoteFolderValidator m_RemoteFolderValidator;
         private EngineEdition m_TargetEngineEdition;
+        private int m_ValidationGeneration;
 
         public BasicBackupControl()
         {
@@ -123,6 +124,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
 
         public async Task ValidatePaths()
         {
+            var generation = ++m_ValidationGeneration;
             var valid = true;
 
             if (m_TargetEngineEdition == EngineEdition.EnterpriseOnDemand)
@@ -142,12 +144,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
                 {
                     // Validators run on a worker thread. A null validator yields a null message,
                     // which counts as valid.
-                    m_CurrentToolTipForFileName = await Task.Run(() => m_RemoteFolderValidator?.ValidateFilename(m_textFilename.Text, BackupProvider));
+                    var fileNameMessage = await Task.Run(() => m_RemoteFolderValidator?.ValidateFilename(m_textFilename.Text, BackupProvider));
                     
                     // The control may be disposed, or have no handle, by the time the check
-                    // finishes, and its controls must not be touched then.
-                    if (IsDisposed || !IsHandleCreated)
+                    // finishes, and its controls must not be touched then. A newer check
+                    // supersedes this one.
+                    if (IsDisposed || !IsHandleCreated || generation != m_ValidationGeneration)
                         return;
+                    m_CurrentToolTipForFileName = fileNameMessage;
                     
                     if (m_CurrentToolTipForFileName != null)
                     {
@@ -159,7 +163,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
                         SetBackGroundColorOfTextFileName(true);
                     }
                 }
-                m_CurrentToolTipForFolder = await Task.Run(() => m_RemoteFolderValidator?.ValidateFolder(m_textFolder.Text, BackupProvider));
+                var folderMessage = await Task.Run(() => m_RemoteFolderValidator?.ValidateFolder(m_textFolder.Text, BackupProvider));
+                if (generation != m_ValidationGeneration)
+                    return;
+                m_CurrentToolTipForFolder = folderMessage;
             }
 
             if (IsDisposed || !IsHandleCreated)
