@@ -170,7 +170,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.SynchronizationWizard
                     m_BackupType.SelectedItem = c_ZalriLioBackup;
                 }
             }
-            else if (m_ShowSnapshotOption && m_BackupSettingsService.BackupTargetType == 0)
+            else if (m_ShowSnapshotOption && m_TargetDataSource is LiveDatabaseSource && m_BackupSettingsService.BackupTargetType == 0)
             {
                 m_CreateSnapshot.Checked = true;
                 if (m_SynchronizationState.SaveSnapshotFileInfo != null)
