@@ -141,12 +141,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 case BinaryStyle.AnsiText:
                     if (m_LeftBytes != null)
                     {
-                        // Encoding.ASCII turns every byte above 0x7F into '?'.
-                        leftS = System.Text.Encoding.ASCII.GetString(m_LeftBytes);
+                        // Encoding.Default reads the bytes with the system ANSI code page.
+                        leftS = System.Text.Encoding.Default.GetString(m_LeftBytes);
                     }
                     if (m_RightBytes != null)
                     {
-                        rightS = System.Text.Encoding.ASCII.GetString(m_RightBytes);
+                        rightS = System.Text.Encoding.Default.GetString(m_RightBytes);
                     }
                     textComparison1.Display(leftS, rightS);
                     textComparison1.Visible = true;
