@@ -120,8 +120,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 case BinaryStyle.AnsiText:
                     if (m_Bytes != null)
                     {
-                        // ASCII decoding turns each byte above 0x7F into '?'.
-                        text = Encoding.ASCII.GetString(m_Bytes);
+                        // Decoded with the system ANSI code page, so bytes above 0x7F keep their characters.
+                        text = Encoding.Default.GetString(m_Bytes);
                     }
                     rtfText.AppendText(MakeSafe(text));
                     rtfText.Display();
@@ -166,9 +166,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                     {
                         return;
                     }
-                    // Reached only when the bytes fail to decode as an image. The drop-down is
-                    // still set to Picture below.
-                    break;
+                    // Reached only when the bytes fail to decode as an image. The hex dump is
+                    // shown instead.
+                    ShowBinary();
+                    return;
             }
 
             // Keeps the drop-down matching the view when the style was not chosen from it.
@@ -223,8 +224,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 catch
                 {
                     isError = true;
+                    stream.Close();
                 }
-                stream.Close();
             }
 
             if (!isError)
