@@ -37,8 +37,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 catch
                 {
                     leftIsError = true;
+                    stream.Close();
                 }
-                stream.Close();
             }
             if ((rightImage != null) && (rightImage.Length > 0))
             {
@@ -50,11 +50,21 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 catch
                 {
                     rightIsError = true;
+                    stream2.Close();
                 }
-                stream2.Close();
             }
+            var oldLeft = leftPic.Image;
+            var oldRight = rightPic.Image;
             leftPic.Image = image;
             rightPic.Image = image2;
+            if (oldLeft != null)
+            {
+                oldLeft.Dispose();
+            }
+            if (oldRight != null)
+            {
+                oldRight.Dispose();
+            }
             if ((leftIsError | rightIsError))
             {
                 return false;
