@@ -96,6 +96,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
 				{
 					components.Dispose();
 				}
+				m_HatchBrush.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -685,7 +686,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
 							// after. With caret 10 after a 3-char match, LastIndexOf starts at
 							// 10-3-1=6. Too close to the line start means no earlier match on this
 							// line.
-							if (startIndex > e.SearchString.Length+1)
+							if (startIndex >= e.SearchString.Length+1)
 							{
 								searchResult=s.LastIndexOf(e.SearchString,startIndex-e.SearchString.Length-1,StringComparison.InvariantCultureIgnoreCase);
 							}
