@@ -186,8 +186,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
             marked[1] = new bool[g2.Length];
 
             // Initialize the first row and column of the matrix.
-            for (int i = 0; i < g1.Length; i++) { F[i, 0] = -i; }
-            for (int j = 1; j < g2.Length; j++) { F[0, j] = -j; }
+            for (int i = 0; i <= g1.Length; i++) { F[i, 0] = -i; }
+            for (int j = 1; j <= g2.Length; j++) { F[0, j] = -j; }
 
             // Move along the array.
             for (int i = 1; i < g1.Length + 1; i++)
