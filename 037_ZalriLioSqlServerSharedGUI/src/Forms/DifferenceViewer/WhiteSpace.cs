@@ -11,7 +11,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
         /// These are the marker glyphs that WhiteSpaceChar produces, not the whitespace characters
         /// themselves. Keep this list in step with that method.
         /// </summary>
-        internal static char[] Spaces = new char[] { '°', '·', '¶', '§', '-', 'r', 'n', '→' };
+        internal static char[] Spaces = new char[] { '°', '·', '¶', '§', '-', '←', '↓', '→' };
 
         /// <summary>
         /// Returns a StringBuilder instance containg the passed string with any whitespace characters replaced by a character indicating their type.
@@ -73,7 +73,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
         internal static char WhiteSpaceChar(char c)
         {
             // Several characters share '·', so the marker does not tell them apart. '\r' and '\n'
-            // become the plain letters 'r' and 'n', which look the same as real letters in the
+            // become the arrow glyphs '←' and '↓', so they stand apart from real letters in the
             // marked string.
             switch (c)
             {
@@ -105,9 +105,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 case '\x2060':
                     return '-';
                 case '\r':
-                    return 'r';
+                    return '←';
                 case '\n':
-                    return 'n';
+                    return '↓';
                 default:
                     return c;
             }
