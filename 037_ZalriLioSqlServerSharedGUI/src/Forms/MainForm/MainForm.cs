@@ -311,15 +311,15 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
         #region Grouping Controls
 
         /// <summary>
-        /// The combo holds description strings, so the getter maps the text back through the item
-        /// list. Descriptions must therefore be unique. Unknown or empty text falls back to
-        /// DifferenceType.
+        /// The edit value may be a description string or an item, so the getter maps its text back
+        /// through the item list. Descriptions must therefore be unique. Unknown or empty text
+        /// falls back to DifferenceType.
         /// </summary>
         public GroupingStyle GroupingStyle
         {
             get
             {
-                var styleAsString = m_GroupTypeControl.EditValue as string;
+                var styleAsString = m_GroupTypeControl.EditValue?.ToString();
                 foreach (ComboBoxGroupingStyleItem item in m_GroupTypeComboBox.Items)
                     if (item.Description == styleAsString)
                         return item.GroupingStyle;
