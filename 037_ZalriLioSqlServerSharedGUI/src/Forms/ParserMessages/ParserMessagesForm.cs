@@ -65,6 +65,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
             UpdateViewerType();
 
             var normalFont = new Font(FontFamily.GenericMonospace, m_ParserMessagesGrid.Font.Size);
+            Disposed += (s, args) => normalFont.Dispose();
             // Only the first 100 messages in the order given are shown. The sort runs after this
             // cut, so messages past that point are dropped whatever their severity.
             foreach (var msg in messages.Take(MaxMessageRows))
@@ -218,7 +219,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
         private void m_OpenInEditor_Click(object sender, EventArgs e)
         {
             // MultiSelect is off and selection is by full row, so index 0 is the only selected
-            // row. With no row selected, this indexer throws.
+            // row. With no row selected, nothing is opened.
+            if (m_ParserMessagesGrid.SelectedRows.Count == 0)
+                return;
             var parserMessagesGridRow = (ParserMessagesGridRow)m_ParserMessagesGrid.SelectedRows[0];
             m_ExternalEditorService.LaunchExternalEditor(null, parserMessagesGridRow.ParserFile.FullName);
         }
