@@ -151,8 +151,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
 				prevx = rec.Width;
 			}
 
-			// Measured with the grid font, not the SQL font.
-			int y = rowBounds.Bottom - (DataGridView.Font.Height + SQL_BOTTOM_MARGIN);
+			// Measured with the SQL font.
+			int y = rowBounds.Bottom - (m_SqlTextFont.Height + SQL_BOTTOM_MARGIN);
 			graphics.DrawString(m_SqlText, m_SqlTextFont, SystemBrushes.GrayText, rowBounds.Left + SQL_LEFT_MARGIN - x, y);
 		}
 
