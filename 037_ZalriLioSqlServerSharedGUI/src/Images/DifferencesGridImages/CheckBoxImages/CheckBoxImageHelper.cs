@@ -40,7 +40,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Images.DifferencesGridImages.CheckBoxImag
         /// RecolourImage to tint. Per-pixel GetPixel is slow, but the tinted result is cached.
         /// </summary>
         private static Image GetBlackCheckBoxImage(CheckState checkState, CheckBoxType checkBoxType, bool leftToRight) {
-            var image = GetCheckBoxImage(checkState, checkBoxType, leftToRight);
+            var image = ChooseCheckBoxImage(checkState, checkBoxType, leftToRight);
 
             // Works on a copy so the resource image is not altered.
             var bmp = new Bitmap(image, image.Size);
