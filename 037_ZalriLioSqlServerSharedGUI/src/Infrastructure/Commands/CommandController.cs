@@ -191,7 +191,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands
         }
 
         /// <summary>
-        /// Unhooks the click and change handlers from every bound control and menu item.
+        /// Unhooks the click and change handlers from every bound control, menu item and bar item.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -199,7 +199,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands
             {
                 m_Controls.Dispose();
                 m_ToolStripItems.Dispose();
+                m_BarItems.Dispose();
             }
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -481,13 +483,18 @@ namespace ZalriLio.SqlServer.SharedGUI.Infrastructure.Commands
                 {
                     // Rebinding moves the item from the old command's list to the new one. For
                     // example, an item on A set to B leaves A's list and joins B's.
-                    // RegisterControl is not raised again, so the item's own handlers stay
-                    // attached.
+                    // For a different command the item is unregistered from the old one and
+                    // registered with the new one. Rebinding to the same command raises neither.
                     if (m_Controls.ContainsKey(control))
                     {
                         Command command = m_Controls[control];
                         m_Controls[control] = value;
                         m_Commands[command].Remove(control);
+                        if (command != value)
+                        {
+                            OnUnRegisterControl(new ControlEventArgs<T>(control, command));
+                            OnRegisterControl(new ControlEventArgs<T>(control, value));
+                        }
                     }
                     else
                     {
