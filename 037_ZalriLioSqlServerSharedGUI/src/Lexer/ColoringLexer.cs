@@ -138,7 +138,6 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 				// stays in one token.
 				if (charSource.Current == 13 && charSource.Next != 10)
 				{
-					charSource.MoveNext();
 					break;
 				}
 			}
