@@ -18,7 +18,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 			switch (SQLSpecialWords.GetWordType(word))
 			{
 				case WordType.Function:
-					return FormattingType.Whitespace;
+					return FormattingType.Other;
 				case WordType.Comment:
 					return FormattingType.Comment;
 				case WordType.String:
