@@ -66,10 +66,11 @@ namespace ZalriLio.SqlServer.SharedGUI.Model.Schema
 
 			//otherwise create the next layer of summary items
 			var context = location.First();
-			// Reusing a node with the same name and side value merges differences that share a
-			// path. More than one match throws.
-			var matchingAdded = sourceItems.SingleOrDefault(x => SourceEquals(x, context));
-			var matchingDeleted = targetItems.SingleOrDefault(x => TargetEquals(x, context));
+			// Reusing a node pair at the same position with the same name and side values merges
+			// differences that share a path.
+			var matchingPair = sourceItems.Zip(targetItems, (s, t) => new { Source = s, Target = t }).FirstOrDefault(p => SourceEquals(p.Source, context) && TargetEquals(p.Target, context));
+			var matchingAdded = matchingPair?.Source;
+			var matchingDeleted = matchingPair?.Target;
 			// Both sides are created when either is missing, so the source and target lists keep
 			// the same length and order.
 			if (matchingAdded == null || matchingDeleted == null)
