@@ -29,17 +29,21 @@ namespace ZalriLio.SqlServer.SharedGUI.RegistryCopying
                 var applicationRegistryKey = m_ApplicationDetailsService.GetRegistryKey();
                 var applicationName = m_ApplicationDetailsService.ApplicationName;
 
-                var cfuChannel = Registry.LocalMachine
-                    .OpenSubKey($"SOFTWARE\\WOW6432Node\\ZalriLio\\Update\\{applicationName}")
-                    ?.GetValue("Channel") as string;
+                string cfuChannel;
+                using (var cfuKey = Registry.LocalMachine
+                    .OpenSubKey($"SOFTWARE\\WOW6432Node\\ZalriLio\\Update\\{applicationName}"))
+                {
+                    cfuChannel = cfuKey?.GetValue("Channel") as string;
+                }
 
                 // Opened writable. If the key is missing this is null, nothing is written, and the
                 // pass still counts as done.
-                var hkltUpdateKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\ZalriLio\Update", true);
-
-                if (cfuChannel != null)
+                using (var hkltUpdateKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\ZalriLio\Update", true))
                 {
-                    hkltUpdateKey?.SetValue(m_ApplicationDetailsService.GetCfuChannelSettingName(), cfuChannel);
+                    if (cfuChannel != null)
+                    {
+                        hkltUpdateKey?.SetValue(m_ApplicationDetailsService.GetCfuChannelSettingName(), cfuChannel);
+                    }
                 }
 
                 // The flag is set even when no channel was found, so a missing channel is not
@@ -60,8 +64,11 @@ namespace ZalriLio.SqlServer.SharedGUI.RegistryCopying
         private bool ShouldCopySettingsFromPreviousVersion()
         {
             var applicationRegistryKey = m_ApplicationDetailsService.GetRegistryKey();
-            var shouldCopyKey = Registry.CurrentUser.OpenSubKey(applicationRegistryKey);
-            var value = shouldCopyKey?.GetValue(c_ShouldCopySettingsValue);
+            object value;
+            using (var shouldCopyKey = Registry.CurrentUser.OpenSubKey(applicationRegistryKey))
+            {
+                value = shouldCopyKey?.GetValue(c_ShouldCopySettingsValue);
+            }
             // A missing value means copy. A non-int value throws here, which the caller's catch
             // logs.
             return value == null || (int)value != 0;
