@@ -68,8 +68,11 @@ namespace ZalriLio.SqlServer.SharedGUI.RegistryCopying
         private bool ShouldCopySettingsFromPreviousVersion()
         {
             var applicationRegistryKey = m_ApplicationDetailsService.GetRegistryKey();
-            var shouldCopyKey = Registry.CurrentUser.OpenSubKey(applicationRegistryKey);
-            var value = shouldCopyKey?.GetValue(c_ShouldCopySettingsValue);
+            object value;
+            using (var shouldCopyKey = Registry.CurrentUser.OpenSubKey(applicationRegistryKey))
+            {
+                value = shouldCopyKey?.GetValue(c_ShouldCopySettingsValue);
+            }
             // No catch here: a non-int flag throws InvalidCastException to the caller.
             return value == null || (int)value != 0;
         }
