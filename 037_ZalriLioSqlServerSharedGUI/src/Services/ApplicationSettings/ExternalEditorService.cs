@@ -113,7 +113,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings
             if (!editor.Available)
                 return;
 
-            var editorProcess = new Process
+            using (var editorProcess = new Process
             {
                 StartInfo =
                 {
@@ -121,9 +121,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.ApplicationSettings
                     FileName = editor.Path,
                     UseShellExecute = true
                 }
-            };
-
-            editorProcess.Start();
+            })
+            {
+                editorProcess.Start();
+            }
         }
 
         public void LaunchExplorer(string folder)
