@@ -70,7 +70,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Services
                         m_NotificationId = notification.NotificationId;
                         // Each tuple holds the text as Item1 and the link as Item2, which stays
                         // null for parts without one.
-                        return notification.MessageParts.Select(mp => new Tuple<string, string>(mp.Text, mp.Url))
+                        return (notification.MessageParts ?? Enumerable.Empty<MessagePart>())
+                            .Select(mp => new Tuple<string, string>(mp.Text, mp.Url))
                             .ToList();
                     }
                 }
