@@ -28,9 +28,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Mappings
         public Task<T> GetMappings(MappingsInput input, bool forceRefresh, IProgress<PercentDone> progress, CancellationToken cancel, bool loadingOrRefreshingTab = true)
         {
             // The cache is used only outside a tab load or refresh, for equivalent input, without
-            // forceRefresh, and when the last task was not cancelled. IsEquivalent is false while
+            // forceRefresh, and when the last task was not cancelled or faulted. IsEquivalent is false while
             // nothing is cached, so m_LastResult is not touched before it is set.
-            if (!loadingOrRefreshingTab && (IsEquivalent(input, m_LastInput) && !forceRefresh && !m_LastResult.IsCanceled))
+            if (!loadingOrRefreshingTab && (IsEquivalent(input, m_LastInput) && !forceRefresh && !m_LastResult.IsCanceled && !m_LastResult.IsFaulted))
             {
                 // A repeat caller joins the running task's progress source. Earlier subscribers
                 // stay attached.
@@ -52,7 +52,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Services.Mappings
             m_Progress.OnProgress += progress.Report;
             // Default mappings replace the cache as well, so a later equivalent GetMappings call
             // can return them.
-            m_LastResult = m_Underlying.GetDefaultMappings(input, m_Progress, cancel, false);
+            m_LastResult = m_Underlying.GetDefaultMappings(input, m_Progress, cancel, forceReregistration);
             m_LastInput = input;
             return m_LastResult;
         }
