@@ -195,6 +195,7 @@ public class SqlServerProjectService : IProjectService
     private async Task ShowProjectChooserBasedOnExternalContext(ProductContext contextData)
     {
         HandleEditProjectWindowResult(await m_EditProjectWindowService.ShowWindowForProductSwitcherContext(contextData));
+        EnableDisableCommands();
     }
 
     /// <summary>
@@ -216,6 +217,7 @@ public class SqlServerProjectService : IProjectService
         {
             HandleEditProjectWindowResult(await m_EditProjectWindowService.ShowWindowForNewProject());
         }
+        EnableDisableCommands();
     }
 
     private async Task ExecEditExistingProject()
@@ -229,7 +231,11 @@ public class SqlServerProjectService : IProjectService
 
     private async Task ExecShowMyProjectsDialog()
     {
-        HandleEditProjectWindowResult(await m_EditProjectWindowService.ShowMyProjectsDialog());
+        if (SaveIfDirty())
+        {
+            HandleEditProjectWindowResult(await m_EditProjectWindowService.ShowMyProjectsDialog());
+        }
+        EnableDisableCommands();
     }
 
     private void ExecSaveProject()
@@ -549,5 +555,7 @@ public class SqlServerProjectService : IProjectService
         m_CloseProject.RaiseCanExecuteChanged();
         m_EditCurrentProject.RaiseCanExecuteChanged();
         m_EditCurrentProjectOptions.RaiseCanExecuteChanged();
+        m_EditComparisonKeys.RaiseCanExecuteChanged();
+        m_EditObjectMapping.RaiseCanExecuteChanged();
     }
 }
