@@ -40,7 +40,9 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils
 			}
 			catch
 			{
-				ExceptionReporting.Report(task.Exception);
+				// A cancelled task has no Exception, and a cancel is no failure to report.
+				if (!task.IsCanceled)
+					ExceptionReporting.Report(task.Exception);
 			}
 		}
 	}
