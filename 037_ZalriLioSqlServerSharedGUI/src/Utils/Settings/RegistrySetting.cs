@@ -96,7 +96,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Settings
         protected override void SetValue(RegistryKey registryKey, T val)
         {
             // Stored by name. A name that won't parse, or a non-string value, reads back as
-            // default(T), not m_DefaultValue.
+            // m_DefaultValue.
             registryKey.SetValue(m_ValueName, val.ToString());
         }
 
@@ -108,7 +108,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Settings
             }
             catch
             {
-                return default(T);
+                return m_DefaultValue;
             }
         }
     }
