@@ -119,6 +119,11 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.ApplicationSettings
 		{
 			// The name is the only link between a combo item and its editor. Single throws unless
 			// exactly one editor has the selected name.
+			if (SelectedSqlEditor == null)
+			{
+				return;
+			}
+
 			var selectedEditor = m_AllExternalEditors.Single(x => x.Name == SelectedSqlEditor.Name);
 
 			// Only a user-defined editor takes the edited path and arguments. A built-in editor is
