@@ -37,7 +37,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering
 		protected override void ExecAddChildCommand(object obj)
 		{
 			var andNode = new AndFilterNodeViewModel(this);
-			andNode.Children.Add(new ConditionFilterNodeViewModel(this));
+			andNode.Children.Add(new ConditionFilterNodeViewModel(andNode));
 			Children.Add(andNode);
 		}
 
