@@ -87,6 +87,11 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Mappings
         {
             var tables = MappingsService.UnmapTables(MappedTableState).Take(2).ToArray();
             MappedTableState = MappingsService.MapTables(tables[0], tables[1]);
+            OnPropertyChanged(nameof(MappedTableState));
+            OnPropertyChanged(nameof(ComparisonKeys));
+            OnPropertyChanged(nameof(ComparisonKey));
+            OnPropertyChanged(nameof(Left));
+            OnPropertyChanged(nameof(Right));
             
             // PopulateFromResult ignores its argument and reloads from MappedTableState, so an
             // empty result is enough.
