@@ -350,11 +350,15 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
                 }
                 catch (Exception e)
                 {
+                    if (projectFolderCopy != ProjectFolder)
+                        return;
                     // On failure projectList stays empty, so the list is cleared and the error is
                     // shown instead.
                     ErrorDetails = m_MessageBoxPresenter.GetErrorDetails(e);
                 }
 
+                if (projectFolderCopy != ProjectFolder)
+                    return;
                 UnfilteredProjects = projectList;
                 ApplyFilter();
                 // Selects the first visible project, or null when none pass the filter.
