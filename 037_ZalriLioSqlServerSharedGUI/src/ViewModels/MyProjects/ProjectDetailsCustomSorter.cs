@@ -34,7 +34,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
             var property2Value = GetNestedPropertyValue(projectDetails2, SortMemberPath) as IComparable;
 
             // Descending order negates the comparison rather than swapping the operands.
-            return property1Value.CompareTo(property2Value) * (SortDirection == System.ComponentModel.ListSortDirection.Ascending ? 1 : -1);
+            return Comparer.Default.Compare(property1Value, property2Value) * (SortDirection == System.ComponentModel.ListSortDirection.Ascending ? 1 : -1);
         }
         /// <summary>
         /// Walks a dotted path by reflection. For example, "LeftDataSource.SummaryLineOne" reads
