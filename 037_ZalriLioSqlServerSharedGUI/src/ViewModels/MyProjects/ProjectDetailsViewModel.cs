@@ -42,6 +42,8 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects
                     return;
                 m_ProjectDirectionLeftToRight = value;
                 OnPropertyChanged();
+                OnPropertyChanged("LeftDataSourceIconColor");
+                OnPropertyChanged("RightDataSourceIconColor");
             }
         }
 
