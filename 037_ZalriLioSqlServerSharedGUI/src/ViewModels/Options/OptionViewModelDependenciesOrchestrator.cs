@@ -28,6 +28,11 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Options
 		/// </summary>
 		public void SetUpInterOptionDependencies(OptionDependencies dependencies, IEnumerable<OptionViewModel> optionViewModels)
 		{
+			m_RequiresDependencies.Clear();
+			m_RequiredByDependencies.Clear();
+			m_MutuallyExclusiveDependencies.Clear();
+			m_OptionsToEnableOnDataSourceChange.Clear();
+			m_DataSourceLockedOptions.Clear();
 			foreach (var dependency in dependencies.GetRequiredOptionDependencies())
 			{
 				var optionModel = optionViewModels.SingleOrDefault(x => x.Title == dependency.Key.Title);
@@ -108,7 +113,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Options
 			{
 				foreach (var optionViewModel in m_MutuallyExclusiveDependencies[optionChanged])
 				{
-					if (m_DataSourceLockedOptions.Contains(optionViewModel)) return;
+					if (m_DataSourceLockedOptions.Contains(optionViewModel)) continue;
 
 					var dependantOptions = false;
 					foreach (var dependency in m_MutuallyExclusiveDependencies[optionViewModel])
