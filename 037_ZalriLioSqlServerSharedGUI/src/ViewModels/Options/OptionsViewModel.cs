@@ -156,7 +156,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Options
 
 		private void ExecSaveMyDefaults()
 		{
-			m_OptionsService.SaveMyDefaults(Options.OfType<OptionViewModel>().Select(x => x.GetOption()));
+			m_OptionsService.SaveMyDefaults(m_AllOptions.Select(x => x.GetOption()));
 		}
 
 		/// <summary>
@@ -214,7 +214,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Options
 			// rules to it.
 			m_AllOptions = newOptionListViewModel.OfType<OptionViewModel>();
 
-			Options.ReplaceWith(newOptionListViewModel);
+			FilterOptions();
 			// This runs after the handlers are attached, so changes it forces cascade through the
 			// rules. One more OptionsChanged then follows, even when nothing changed.
 			m_Dependencies.ForceOptionUpdateBasedOnDependencies(m_AllOptions);
