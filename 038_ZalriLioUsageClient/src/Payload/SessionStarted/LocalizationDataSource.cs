@@ -50,7 +50,7 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted
         {
             // Only hours and minutes are kept. For example, an offset of 5 h 30 min is written
             // "05:30".
-            return offset.ToString(@"hh\:mm");
+            return (offset < TimeSpan.Zero ? "-" : "") + offset.ToString(@"hh\:mm");
         }
 
         private PayloadData GetCulture(CultureInfo cultureInfo)
