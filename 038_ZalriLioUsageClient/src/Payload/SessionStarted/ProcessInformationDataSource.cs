@@ -28,7 +28,11 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted
 
         protected override PayloadData GetDataImpl()
         {
-            var mainModulePath = Process.GetCurrentProcess().MainModule.FileName;
+            string mainModulePath;
+            using (var currentProcess = Process.GetCurrentProcess())
+            {
+                mainModulePath = currentProcess.MainModule.FileName;
+            }
             GetFileProperties(mainModulePath, out var summary, out var detailed);
             // The comparison ignores case, so "DevEnv.EXE" also matches.
             if (Path.GetFileName(mainModulePath).Equals("devenv.exe", StringComparison.InvariantCultureIgnoreCase))
