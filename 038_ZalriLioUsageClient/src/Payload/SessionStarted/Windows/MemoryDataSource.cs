@@ -16,8 +16,8 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted.Windows
 
         protected override PayloadData GetDataImpl()
         {
-            // The value is the unconverted byte count from TotalPhysicalMemory, e.g. 17179869184
-            // for 16 GiB.
+            // The value is the byte count from TotalPhysicalMemory converted to GiB, e.g. 16 for
+            // 17179869184 bytes.
             var totalPhysicalMemory = GetDataSafely(GetTotalPhysicalMemory);
             var errorCorrection = GetDataSafely(GetErrorCorrection);
             return new PayloadData(
@@ -56,7 +56,7 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted.Windows
             {
                 // The unboxing cast requires a ulong. QueryWmiForSingleResult throws unless
                 // exactly one instance is returned.
-                return (ulong)win32ComputerSystem["TotalPhysicalMemory"];
+                return (ulong)win32ComputerSystem["TotalPhysicalMemory"] / (1024.0 * 1024 * 1024);
             }
         }
 
