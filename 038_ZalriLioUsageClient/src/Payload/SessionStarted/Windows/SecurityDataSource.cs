@@ -56,8 +56,8 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted.Windows
                     runningElevated = true;
                     break;
                 case TokenElevationType.Limited: // Running as standard user
-                    runningAsAdmin = false;
-                    runningElevated = true;
+                    runningAsAdmin = true;
+                    runningElevated = false;
                     break;
                 default: // Unknown
                     runningAsAdmin = null;
