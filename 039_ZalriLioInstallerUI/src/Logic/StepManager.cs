@@ -97,7 +97,7 @@ namespace ZalriLio.Installer.UI.Logic
 
         /// <summary>
         /// The target is shown before the current step is hidden, so no moment passes with every
-        /// step collapsed. When the target already is the current step, it ends up collapsed.
+        /// step collapsed. When the target already is the current step, it stays visible.
         /// </summary>
         private void GoToStep(StepEnum stepType)
         {
@@ -105,7 +105,7 @@ namespace ZalriLio.Installer.UI.Logic
             var iNext = GetStep(stepType);
 
             iNext.Visibility = Visibility.Visible;
-            if (iCurrenet != null)
+            if (iCurrenet != null && iCurrenet != iNext)
             {
                 iCurrenet.Visibility = Visibility.Collapsed;
             }
