@@ -58,10 +58,10 @@ namespace ZalriLio.Installer.UI.Support
         public const uint CheckMarkOnItem = 0x00000008;
 
         /// <summary>
-        /// Static, so it is shared by every instance; each constructor clears what earlier
-        /// instances added.
+        /// Held per instance, so each window keeps its own ids and actions; the constructor
+        /// clears it before any items are added.
         /// </summary>
-        private static readonly Dictionary<uint, Action> s_MenuActions = new Dictionary<uint, Action>();
+        private readonly Dictionary<uint, Action> s_MenuActions = new Dictionary<uint, Action>();
 
         private readonly IntPtr m_ParentWindowHandle;
         private readonly IntPtr m_SystemMenu;
