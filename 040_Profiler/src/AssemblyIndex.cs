@@ -96,6 +96,11 @@ internal class AssemblyIndex
 					name = typeName;
 				}
 			}
+			else
+			{
+				// No indexed assembly by that name, so search globally by the type name
+				name = typeName;
+			}
 		}
 		else
 		{
