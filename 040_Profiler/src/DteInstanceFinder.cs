@@ -46,11 +46,16 @@ internal static class DteInstanceFinder
 					IBindCtx ctx;
 					CreateBindCtx(0, out ctx);
 					// ReSharper restore RedundantAssignment
-					string runningObjectName;
-					monikersFetched[0].GetDisplayName(ctx, null, out runningObjectName);
-					object runningObjectValue;
-					runningObjectTable.GetObject(monikersFetched[0], out runningObjectValue);
-					runningObjects[runningObjectName] = runningObjectValue;
+					try
+					{
+						string runningObjectName;
+						monikersFetched[0].GetDisplayName(ctx, null, out runningObjectName);
+						object runningObjectValue;
+						runningObjectTable.GetObject(monikersFetched[0], out runningObjectValue);
+						runningObjects[runningObjectName] = runningObjectValue;
+					}
+					catch (COMException)
+					{}
 				}
 			}
 		}
