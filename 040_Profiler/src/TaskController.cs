@@ -310,7 +310,7 @@ internal sealed class TaskController : ITaskController
 				if (percent >= 0)
 					result += percent;
 			}
-			return result / _taskCount;
+			return _taskCount > 0 ? result / _taskCount : 0f;
 		}
 	}
 
