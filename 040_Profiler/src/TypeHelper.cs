@@ -68,9 +68,9 @@ internal class TypeHelper
 					PropertyInfo match;
 					overrideTypeProps.Find(name, out match);
 					PropertyInfo source = propInfo;
-					if (match != null || overrideTypeProps.Count > 0)
+					if (match != null)
 					{
-						// Whenever the override type defines properties, its matching
+						// Whenever the override type defines a matching property, that
 						// property decides whether this one can be read and written.
 						source = match;
 					}
