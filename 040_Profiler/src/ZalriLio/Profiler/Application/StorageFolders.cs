@@ -135,6 +135,7 @@ namespace ZalriLio.Profiler.Application
 					catch (IOException)
 					{
 						result = GetDefaultSettingsFolderPath();
+						Directory.CreateDirectory(result);
 					}
 					catch (NotSupportedException)
 					{
