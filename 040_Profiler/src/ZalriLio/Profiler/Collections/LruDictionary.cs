@@ -201,7 +201,8 @@ namespace ZalriLio.Profiler.Collections
 		{
 			// A new key always enters at the front of the list, so adding can evict the least
 			// recently used key.
-			dictionary.Add(key, this.AddEntry(key, value));
+			dictionary.Add(key, null);
+			dictionary[key] = this.AddEntry(key, value);
 		}
 
 		/// <summary>
@@ -235,10 +236,9 @@ namespace ZalriLio.Profiler.Collections
 			internal LruDictionaryEnumerator(LruDictionary parent)
 			{
 				this.parent = parent;
-				// Reading Value during enumeration only promotes an existing entry, which does not
-				// raise the distinct count. Nothing is evicted, so the key enumerator is not
-				// disturbed.
-				i = parent.dictionary.Keys.GetEnumerator();
+				// Reading Value during enumeration promotes an entry and may trim others after the
+				// limit is lowered, so the keys are copied before enumerating.
+				i = new ArrayList(parent.dictionary.Keys).GetEnumerator();
 			}
 
 			public bool MoveNext()
