@@ -28,7 +28,7 @@ namespace ZalriLio.Profiler.Collections
 
 		/// <summary>
 		/// Holds every live key. m_InMemory is the recency list, newest at index 0, and one entry
-		/// may sit in it several times, once per Retain. m_InMemoryCount counts distinct entries
+		/// sits in it once. m_InMemoryCount counts distinct entries
 		/// with a positive reference count.
 		/// </summary>
 		private Dictionary<TKey, MruEntry<TKey,TValue>> m_Entries;
@@ -101,10 +101,9 @@ namespace ZalriLio.Profiler.Collections
 
 		#region Protected methods
 		/// <summary>
-		/// Drops slots from the tail (least recent) until the count is within the limit. An entry
-		/// is flushed, and its key removed from the dictionary, only when its last slot goes.
-		/// Example: limit 2, list [C, A, B, A] with count 3. The tail A drops to one reference and
-		/// stays, then B drops to zero and is flushed, leaving count 2.
+		/// Drops slots from the tail (least recent) until the count is within the limit. Each entry
+		/// holds one slot, so the entry is flushed, and its key removed from the dictionary, as its
+		/// slot goes.
 		/// </summary>
 		protected void TrimInMemory()
 		{
@@ -171,9 +170,8 @@ namespace ZalriLio.Profiler.Collections
 
 
 		/// <summary>
-		/// Moves an entry to the front by adding another slot. Older slots stay and are released as
-		/// they fall off the tail. Skipped when the entry is already first, so repeated reads of
-		/// one key don't grow the list.
+		/// Moves an entry to the front, taking its existing slot out of the list. Skipped when the
+		/// entry is already first, so repeated reads of one key don't grow the list.
 		/// </summary>
 		internal void TouchEntry(MruEntry<TKey,TValue> entry)
 		{
@@ -181,7 +179,11 @@ namespace ZalriLio.Profiler.Collections
 			if (m_InMemory.Count == 0 || m_InMemory[0] != entry)
 			{
 				// Only a move from zero to one reference adds to the count.
-				if (entry.Retain() == 1)
+				if (entry.GetReferenceCount() > 0)
+				{
+					m_InMemory.Remove(entry);
+				}
+				else if (entry.Retain() == 1)
 				{
 					m_InMemoryCount++;
 				}
@@ -209,6 +211,10 @@ namespace ZalriLio.Profiler.Collections
 		public void Add(TKey key, TValue value)
 		{
 			// Dictionary.Add throws for an existing key; the indexer setter replaces instead.
+			if (m_Entries.ContainsKey(key))
+			{
+				throw new ArgumentException("An item with the same key has already been added.");
+			}
 			m_Entries.Add(key, InsertEntry(key, value));
 		}
 
@@ -231,7 +237,7 @@ namespace ZalriLio.Profiler.Collections
 			{
 				// Goes through the indexer, so Contains, and Remove of a pair, count as an access
 				// and move the entry to the front.
-				return this[item.Key].Equals(item.Value);
+				return EqualityComparer<TValue>.Default.Equals(this[item.Key], item.Value);
 			}
 			else
 			{
