@@ -75,7 +75,11 @@ namespace ZalriLio.Profiler.Executables
 				// The buffer starts with the TokenUser layout, so the struct is read from its
 				// beginning.
 				t = (TokenUser) Marshal.PtrToStructure(buffer, typeof (TokenUser));
-				returnValue = t.User.Sid;
+				// The SID lives inside the buffer, so copy it to its own allocation before freeing.
+				returnValue = IntPtr.Zero;
+				string sidString = null;
+				if (ConvertSidToStringSid(t.User.Sid, ref sidString))
+					ConvertStringSidToSid(sidString, ref returnValue);
 			}
 			finally
 			{
@@ -101,6 +105,8 @@ namespace ZalriLio.Profiler.Executables
 			// Process.Handle throws when the process has exited or can't be opened.
 			IntPtr userInfo = DumpUserInfo(p.Handle);
 			ConvertSidToStringSid(userInfo, ref userSid);		
+			if (userInfo != IntPtr.Zero)
+				Marshal.FreeHGlobal(userInfo);
 			return userSid;
 		}
 
