@@ -193,12 +193,9 @@ namespace ZalriLio.Profiler.IISSupport
         /// <returns>A hashcode for this version of IIS.</returns>
         public override int GetHashCode()
         {
-            // The hash also mixes in auto-detected, verified and enabled state, so instances that
-            // Equals treats as equal can hash differently; hashed collections may then miss
-            // matches.
-            return (int)_versionNumber ^ (_legacyCompatibilityMode ? 1 : 0) 
-                ^ (_isAutoDetected ? 2 : 0) ^ (_isVerified ? 4 : 0) 
-                ^ (int)_isEnabled;
+            // The hash uses only the version number and legacy mode, the same fields Equals
+            // compares.
+            return (int)_versionNumber ^ (_legacyCompatibilityMode ? 1 : 0);
         }
         #endregion
     }
