@@ -24,6 +24,7 @@ namespace ZalriLio.Profiler.IO
 		#region Statics
 
 		static object _owners_lock = new Object();
+		static object _nullOwnerKey = new Object();
 		/// <summary>
 		/// Keys use the owner's Equals and GetHashCode. The table holds each owner and its manager
 		/// for the rest of the app domain, so neither is collected.
@@ -47,7 +48,8 @@ namespace ZalriLio.Profiler.IO
 		{
 			// The lock ensures concurrent callers with the same owner get a single manager.
 			lock (_owners_lock) {
-				TemporaryFileManager manager = _owners[owner] as TemporaryFileManager;
+				object key = owner == null ? _nullOwnerKey : owner;
+				TemporaryFileManager manager = _owners[key] as TemporaryFileManager;
 				if (manager == null) {
 					manager = owner == null
 								? new TemporaryFileManager()
@@ -55,7 +57,7 @@ namespace ZalriLio.Profiler.IO
 					// Only managers obtained here are disposed at process exit. A manager built
 					// with a public constructor must be disposed by whoever created it.
 					AppDomain.CurrentDomain.ProcessExit += new EventHandler(manager.OnUnloadOrExit);
-					_owners[owner] = manager;
+					_owners[key] = manager;
 				}
 				return manager;
 			}
