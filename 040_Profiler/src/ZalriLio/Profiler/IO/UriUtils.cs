@@ -116,9 +116,9 @@ namespace ZalriLio.Profiler.IO
             else if (addr.Length == 16)
             {
                 // ipv6
-                if (ipAddress.IsIPv6LinkLocal)
+                if (IPAddress.IsLoopback(ipAddress))
                 {
-                    // IPv6 link-local addresses are treated as local.
+                    // The IPv6 loopback address is treated as local.
                     return true;
                 }
                 // << 127 leading zeros >> 1
