@@ -714,6 +714,7 @@ namespace ZalriLio.Profiler.Logging
 				if (configFile == null)
 				{
 					InitialiseMinimalLoggingSupport();
+					AppDomain.CurrentDomain.UnhandledException += HandleUnhandledExceptions;
 					return;
 				}
 
@@ -721,12 +722,25 @@ namespace ZalriLio.Profiler.Logging
 				// Setup logging and get everything ready so logging can be enabled ASAP
 				try
 				{
-					// ConfigureAndWatch reloads the file when it changes, which would recreate
-					// appenders and drop the file name set below.
+					// ConfigureAndWatch reloads the file when it changes, which recreates the
+					// appenders, so the handler sets the file name below again after each reload.
 					XmlConfigurator.ConfigureAndWatch(configFile);
 
 					//fetch the fileappenders the configuration file has created
 					ILoggerRepository rep = LogManager.GetRepository();
+					rep.ConfigurationChanged += delegate
+					{
+						foreach (IAppender reloaded in LogManager.GetRepository().GetAppenders())
+						{
+							FileAppender reloadedFile = reloaded as FileAppender;
+							if (reloaded.Name == "DefaultRGFile" && reloadedFile != null)
+							{
+								reloadedFile.File = m_logFilename;
+								reloadedFile.ActivateOptions();
+								break;
+							}
+						}
+					};
 					IAppender[] appenders = rep.GetAppenders();
 
 					string oldLogFile = null;
