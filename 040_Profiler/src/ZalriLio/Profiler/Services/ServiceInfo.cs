@@ -114,7 +114,11 @@ namespace ZalriLio.Profiler.Services
 				if (subKey == null)
 					return;
 
-				object value = subKey.GetValue("ImagePath");
+				object value;
+				using (subKey)
+				{
+					value = subKey.GetValue("ImagePath");
+				}
 				if (value == null)
 					return;
 
