@@ -12,10 +12,25 @@ namespace ZalriLio.Profiler.Util
 	public class DefaultXmlSpitter : IXmlSpitter
 	{
 		private readonly object _objToSpit;
+		private readonly DefaultXmlSpitter _parent;
 
 		public DefaultXmlSpitter(object obj)
 		{
 			_objToSpit = obj;
+		}
+
+		private DefaultXmlSpitter(object obj, DefaultXmlSpitter parent)
+		{
+			_objToSpit = obj;
+			_parent = parent;
+		}
+
+		private bool IsOnPath(object obj)
+		{
+			for (DefaultXmlSpitter s = this; s != null; s = s._parent)
+				if (ReferenceEquals(s._objToSpit, obj))
+					return true;
+			return false;
 		}
 
 		#region IXmlSpitter Members
@@ -36,7 +51,7 @@ namespace ZalriLio.Profiler.Util
 				foreach (object obj in (Array) _objToSpit)
 					if (obj != null)
 					{
-						IXmlSpitter spitter = (obj as IXmlSpitter) ?? new DefaultXmlSpitter(obj);
+						IXmlSpitter spitter = (obj as IXmlSpitter) ?? new DefaultXmlSpitter(obj, this);
 						spitter.ToXml(writer);
 					}
 			}
@@ -60,14 +75,14 @@ namespace ZalriLio.Profiler.Util
 														BindingFlags.NonPublic | BindingFlags.FlattenHierarchy))
 			{
 				object fieldObj = fieldInfo.GetValue(_objToSpit);
-				if (fieldObj != null && !typeof (MulticastDelegate).IsAssignableFrom(fieldObj.GetType()))
+				if (fieldObj != null && !typeof (MulticastDelegate).IsAssignableFrom(fieldObj.GetType()) && !IsOnPath(fieldObj))
 				{
 					writer.WriteStartElement("Field");
 					writer.WriteAttributeString("Name",
 												new StringBuilder().Insert(0, "base.", level).Append(fieldInfo.Name).
 													ToString());
 
-					IXmlSpitter spitter = new DefaultXmlSpitter(fieldObj);
+					IXmlSpitter spitter = new DefaultXmlSpitter(fieldObj, this);
 					spitter.ToXml(writer);
 
 					writer.WriteEndElement();
