@@ -97,7 +97,7 @@ namespace ZalriLio.Profiler.Util
 		public bool Contains(A element)
 		{
 			foreach (A elem in this)
-				if (element.Equals(elem)) return true;
+				if (EqualityComparer<A>.Default.Equals(element, elem)) return true;
 			return false;
 		}
 
