@@ -260,6 +260,8 @@ internal class VisualStudioLauncher : IVisualStudioLauncher, IComparable<IVisual
 
     public int CompareTo(IVisualStudioLauncher other)
     {
+        if (other == null)
+            return 1;
         int result = majorVersion.CompareTo(other.MajorVersionNumber);
         if (result != 0)
             return result;
@@ -277,16 +279,17 @@ internal class VisualStudioLauncher : IVisualStudioLauncher, IComparable<IVisual
     }
 
     /// <summary>
-    /// Equality depends on the same order as CompareTo, so a launcher of another type throws
-    /// InvalidCastException from the cast in CompareTo(object).
+    /// Equality depends on the same order as CompareTo; an object that is not a launcher is never
+    /// equal.
     /// </summary>
     public override bool Equals(object obj)
     {
-        return CompareTo(obj) == 0;
+        IVisualStudioLauncher other = obj as IVisualStudioLauncher;
+        return other != null && CompareTo(other) == 0;
     }
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return majorVersion ^ (minorVersion << 16);
     }
 }
