@@ -23,13 +23,13 @@ namespace ZalriLio.Profiler.XmlPersist
 			foreach (MethodInfo method in methods)
 			{
 				ParameterInfo[] parameters = method.GetParameters();
-				if (parameters != null && parameters.Length == 1)
+				if (method.Name == "Add" && parameters != null && parameters.Length == 1)
 				{
 					return method;
 				}
 			}
 
-			return null;
+			return FindAddMethod(type.BaseType);
 		}
 	
         private void SkipToClosingProperty(XmlReader reader)
@@ -100,6 +100,11 @@ namespace ZalriLio.Profiler.XmlPersist
 										result = constructor.Invoke(null);
 									}
 
+									if (reader.IsEmptyElement)
+									{
+										reader.Read();
+										goto returnResult;
+									}
 									reader.Read();
 									continue;
 								}
@@ -132,7 +137,7 @@ namespace ZalriLio.Profiler.XmlPersist
 									&& !TypeHelper.IsPrimitiveType(propType)
 									&& propVal is IEnumerable)
 								{
-									MethodInfo addMethod = FindAddMethod(parentType);
+									MethodInfo addMethod = FindAddMethod(propType);
 									if (addMethod != null)
 									{
 										// A read only collection that we can add to.  Let's do so.
