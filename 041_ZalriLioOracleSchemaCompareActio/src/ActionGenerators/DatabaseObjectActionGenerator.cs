@@ -72,7 +72,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		/// </summary>
 		protected override void PrepareActions(IEnumerable<TDiff> differences, ActionState state)
 		{
-			state.ObjectProcessed();
+			foreach (TDiff tdiff in differences)
+			{
+				state.ObjectProcessed();
+			}
 		}
 
 		protected override void AddCreateActions(IEnumerable<TDiff> differences, ActionState state)
