@@ -28,9 +28,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 					actionGroup.ActionsList.AddLast(this.Drop(d, state));
 					actionGroup.ActionsList.AddLast(this.Create(d, state));
 				}
-				// Text or flag changes are applied as a separate modify step, which can follow the
-				// drop and create in the same group.
-				bool flag = d.TextDifferent || d.CCFlagsDifferent;
+				// Text or flag changes are applied as a separate modify step when the function
+				// is not dropped and recreated.
+				bool flag = !editionableDifferent && (d.TextDifferent || d.CCFlagsDifferent);
 				if (flag)
 				{
 					actionGroup.ActionsList.AddLast(new ModifyPLSQLObjectAction<IFunction>(d, state.ScriptInfo));
