@@ -219,7 +219,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                         {
                             // Constraints are matched by target name here, while the source branch
                             // matches by source name.
-                            var tableIndexConstraintsDiff = indexConstraintDifferences.FirstOrDefault(x => x.ObjectInTarget.Name == indexConstraint.Name);
+                            var tableIndexConstraintsDiff = indexConstraintDifferences.FirstOrDefault(x => x.ObjectInTarget?.Name == indexConstraint.Name);
                             if (tableIndexConstraintsDiff?.ObjectInSource != null)
                             {
                                 actionGroup.ActionsList.AddLast(new CreateIndexConstraintAction(tableIndexConstraintsDiff, state.ScriptInfo));
