@@ -53,10 +53,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
         {
             foreach (var difference in m_DroppedDifferences)
             {
-                // This stops at the first false entry, so later entries in dictionary order are
-                // not processed.
+                // A false entry is skipped, and later entries in dictionary order are still
+                // processed.
                 if (!difference.Value)    //false means the constraint has already been created somewhere else
-                    return;
+                    continue;
 
                 T constraint = difference.Key;
                 // Objects only in the target are not re-created.
