@@ -214,9 +214,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				if (diff.ComparisonStatus == ComparisonStatus.Different)
 				{
 					// This looks for an identity column added to an existing nullable column,
-					// which has to become NOT NULL. ObjectInTarget is used unguarded here, so only
-					// columns present in the target are expected to match.
-					ColumnDifference identityColumn = diff.Columns.FirstOrDefault(c => c.IdentitySequence.ComparisonStatus == ComparisonStatus.OnlyInSource && c.ObjectInTarget.Nullable);
+					// which has to become NOT NULL. Columns absent from the target do not match.
+					ColumnDifference identityColumn = diff.Columns.FirstOrDefault(c => c.IdentitySequence.ComparisonStatus == ComparisonStatus.OnlyInSource && c.ObjectInTarget?.Nullable == true);
 					if (identityColumn != null)
 						state.Warnings.Add(WarningType.AddNotNullIdentityColumn, diff, (IColumn)identityColumn.ObjectInTarget ?? identityColumn.ObjectInSource);
 				}
@@ -543,6 +542,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 			// so the rebuild actions are added exactly when the base class iterates.
 			base.AddActions(FilterTablesThatNeedRebuilding(differences, state), state);
 
+			bool indexesRebuilt = false;
 			foreach (TableDifference diff in differences)
 			{
 				ObjectReference targetTable = Utils.GetTargetObjectReference(diff, state.ScriptInfo);
@@ -550,8 +550,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				// Index rebuilds registered for this table are emitted here.
 				if (state.IndexesToRebuild.ContainsKey(targetTable))
 				{
-					AddRebuildIndexActions(diff, state);
-					break;
+					if (!indexesRebuilt)
+						AddRebuildIndexActions(diff, state);
+					indexesRebuilt = true;
 				}
 				else if (diff.ComparisonStatus == ComparisonStatus.Different && diff.Comparison.Indexes != null)
 				{
@@ -575,6 +576,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 									 IsEqual(x.Item1.Name, indexInTarget.Parent.Name)))
 							{
 								AddRebuildFunctionIndexActions(state, index);
+								break;
 							}
 						}
 					}
