@@ -51,7 +51,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			{
 				// A trigger is re-created when it will still exist after deployment: kept equal,
 				// excluded but present in the target, new, or changed.
-				var rebuild = ((trgDiff.ComparisonStatus == ComparisonStatus.Equal && trgDiff.Include) ||
+				var rebuild = (trgDiff.ComparisonStatus == ComparisonStatus.Equal ||
 							  (trgDiff.ComparisonStatus == ComparisonStatus.OnlyInTarget && !trgDiff.Include) ||
 							  trgDiff.ComparisonStatus == ComparisonStatus.OnlyInSource ||
 							  trgDiff.ComparisonStatus == ComparisonStatus.Different);
