@@ -17,9 +17,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
     {
         /// <summary>
         /// Matches a header such as "as table of" or "is varray(5) of"; the size pattern allows
-        /// only a single digit.
+        /// one or more digits.
         /// </summary>
-        private static readonly Regex s_TableOrVarray = new Regex(@"(is|as)\s(table|varray\(\d\)|varying\sarray\(\d\))\sof", RegexOptions.IgnoreCase);
+        private static readonly Regex s_TableOrVarray = new Regex(@"(is|as)\s(table|varray\(\d+\)|varying\sarray\(\d+\))\sof", RegexOptions.IgnoreCase);
 
         public TypeActionGenerator()
             : base(SchemaCompare.Scripters.PLSQLScripter.ScriptObject, true)
