@@ -43,9 +43,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
         internal override string ActionIdentifier
         {
-            // Reads the clustering from the source table without a null check, so this throws when
+            // Reads the clustering from the source table; the column list is omitted when
             // that table has no clustering.
-            get { return m_Parent.FullyQualifiedName + " " + m_Parent.Clustering.ClusteringColumns.GetList(c => c.ColumnName, ' '); }
+            get { return m_Parent.FullyQualifiedName + " " + m_Parent.Clustering?.ClusteringColumns.GetList(c => c.ColumnName, ' '); }
         }
 
         internal override IList<string> GetSql()
