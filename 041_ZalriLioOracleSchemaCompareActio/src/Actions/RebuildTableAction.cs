@@ -271,7 +271,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                 else
                 {
                     DifferenceIssues diffErrors;
-                    if (ScriptInfo.Issues.TryGetValue(colDiff, out diffErrors))
+                    if (colDiff.ObjectInSource != null && ScriptInfo.Issues.TryGetValue(colDiff, out diffErrors))
                     {
                         colReplacements.Add(colDiff.ObjectInSource, new ReplacementColumn(colDiff.ObjectInSource, diffErrors, false));
                     }
