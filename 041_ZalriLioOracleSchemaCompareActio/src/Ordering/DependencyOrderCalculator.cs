@@ -569,10 +569,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Ordering
                             switch (key.Value.DependencyActionPosition)
                             {
                                 case Position.Before:
-                                    filteredActionList.AddBefore(dependedNode, action);
+                                    filteredActionList.AddBefore(dependedNode, node);
                                     break;
                                 case Position.After:
-                                    filteredActionList.AddAfter(dependedNode, action);
+                                    filteredActionList.AddAfter(dependedNode, node);
                                     break;
                             }
                         }
