@@ -124,7 +124,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
             int suffix = 2;
             while (this.m_UsedFilePaths.Contains(potentialFilePath))
             {
-                fileName = GetFileName(objectInSource.Name, suffix.ToString());
+                fileName = GetFileName(objectInSource is IUserObjectPrivileges ? mapper.GetMappedSchema(objectInSource.Name) : objectInSource.Name, suffix.ToString());
                 potentialFilePath = Path.Combine(schemaFolder, fileName);
                 suffix++;
             }
