@@ -60,8 +60,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
             var difference = Difference;
             var shouldRebuild = (difference as IRebuildable)?.Rebuild == true;
             bool addDifference = false, removeDifference = false;
-            // Only the folder of Default is checked for removal after deletes, not the folders of
-            // the other delete paths.
+            // The folder of each deleted file, and the folder of Default, is checked for removal
+            // after deletes.
             string targetfolderPath = Path.GetDirectoryName(Path.Combine(scriptsFolderPath, this.m_RelativeFilePath.Default));
             var d = difference.ComparisonStatus;
             // Unlike the namer, Different counts as an add here: the file is rewritten in place.
@@ -86,9 +86,15 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
                 {
                     var item = Path.Combine(scriptsFolderPath, originalItem);
                     if (File.Exists(item))
+                    {
                         File.Delete(item);
+                        var itemFolderPath = Path.GetDirectoryName(item);
+                        if (Directory.Exists(itemFolderPath))
+                            RemoveDirectoryIfEmpty(itemFolderPath);
+                    }
                 }
-                RemoveDirectoryIfEmpty(targetfolderPath);
+                if (Directory.Exists(targetfolderPath))
+                    RemoveDirectoryIfEmpty(targetfolderPath);
             }
 
             if (addDifference || shouldRebuild)
