@@ -25,7 +25,10 @@ namespace ZalriLio.Installer.Logging
                 var fileAppender = new Appender.FileAppender();
                 var result = new ActionLogger(componentName, fileAppender.Log, fileAppender.Dispose);
                 // Only file-backed loggers are tracked; null loggers need no disposal.
-                Loggers.Add(result);
+                lock (Loggers)
+                {
+                    Loggers.Add(result);
+                }
                 return result;
             }
             catch(Exception e)
