@@ -172,10 +172,15 @@ namespace ZalriLio.CompressEngine
             if (uses64Bit)
             {
                var waitHandleArray = waitHandles.ToArray();
-               WaitHandle.WaitAll(waitHandleArray);
+               foreach (var waitHandle in waitHandleArray)
+                   waitHandle.WaitOne();
             }
+            try
+            {
             foreach (var tpc in tpcs)
             {
+                if (tpc.Error != null)
+                    throw new ApplicationException("Could not compress " + tpc.InputStream.Key, tpc.Error);
                 binaryWriter.Write(tpc.InputStream.Key);
                 // A zero length is reserved here and replaced with the real length once the
                 // compressed bytes have been copied.
@@ -193,6 +198,12 @@ namespace ZalriLio.CompressEngine
                 binaryWriter.Write(endPosition - lengthPosition - 8);
                 m_StartingFileStream.Seek(0, SeekOrigin.End);
                 tpc.Dispose();
+            }
+            }
+            finally
+            {
+                foreach (var tpc in tpcs)
+                    tpc.Dispose();
             }
         }
 
@@ -212,6 +223,8 @@ namespace ZalriLio.CompressEngine
 
             public string CompressedFile { get; private set; }
 
+            public Exception Error { get; private set; }
+
             public KeyValuePair<string, NamedCompressionStream> InputStream { get; }
 
             public void Dispose()
@@ -223,6 +236,7 @@ namespace ZalriLio.CompressEngine
                     s_Log.InfoFormat("Deleting compressed file {0}", CompressedFile);
                     File.Delete(CompressedFile);
                 }
+                m_ResetEvent.Dispose();
             }
             public void ThreadPoolCallback(object threadContext)
             {
@@ -232,7 +246,7 @@ namespace ZalriLio.CompressEngine
                 {
                     using (var outputStream = File.OpenWrite(CompressedFile))
                     {
-                        // An exception thrown here is not caught on the pool thread; the finally
+                        // An exception thrown here is kept in Error for the writer to raise; the finally
                         // block still sets the event so waiters are released.
                         m_Compressor.Compress(InputStream.Value.Stream, outputStream);
                     }
@@ -240,7 +254,11 @@ namespace ZalriLio.CompressEngine
                 catch (OutOfMemoryException ex)
                 {
                     s_Log.Error("Out of memory", ex);
-                    throw;
+                    Error = ex;
+                }
+                catch (Exception ex)
+                {
+                    Error = ex;
                 }
                 finally
                 {
