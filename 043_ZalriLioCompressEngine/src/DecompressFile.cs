@@ -72,7 +72,15 @@ namespace ZalriLio.CompressEngine
             m_StartingFilePath = Path.ChangeExtension(fileName, ".data");
             OpenFileWithRetry(fileName, 5);
 
-            DecompressToStream();
+            try
+            {
+                DecompressToStream();
+            }
+            catch
+            {
+                m_StartingFileStream.Dispose();
+                throw;
+            }
         }
 
         private void OpenFileWithRetry(string fileName, int maxNumberOfAttempts)
@@ -240,7 +248,8 @@ namespace ZalriLio.CompressEngine
 
                 if (m_DataStream != null)
                 {
-                    return file.Extract(fileName, m_DataStream);
+                    lock (m_DataStream)
+                        return file.Extract(fileName, m_DataStream);
                 }
 
                 FileStream ourDataStream;
@@ -348,6 +357,7 @@ namespace ZalriLio.CompressEngine
                 foreach (var handle in waitHandles)
                 {
                     handle.WaitOne();
+                    handle.Dispose();
                 }
 
                 Log.Info($"*** Finished Waiting {sw.Elapsed}");
