@@ -227,7 +227,8 @@ namespace ZalriLio.CompressEngine.Helper
                 else
                 {
                     Log.InfoFormat("Extracted direct to file {0} ", targetFileName);
-                    ExtractThisFile(dataStream, targetFileName);
+                    dataStream.Seek(m_DataPosition, SeekOrigin.Begin);
+                    result = ExtractThisFile(dataStream, targetFileName);
                 }
             }
             return result;
@@ -268,7 +269,14 @@ namespace ZalriLio.CompressEngine.Helper
                 using (var file = Installer.LongFileName.File.Open(tempName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                 {
                     var data = new byte[FileLength];
-                    dataStream.Read(data, 0, FileLength);
+                    var read = 0;
+                    while (read < FileLength)
+                    {
+                        var n = dataStream.Read(data, read, FileLength - read);
+                        if (n == 0)
+                            throw new EndOfStreamException("Archive data ended before the recorded length of file " + tempName);
+                        read += n;
+                    }
                     file.Write(data, 0, data.Length);
                     file.Close();
                 }
