@@ -153,14 +153,17 @@ namespace ZalriLio.InstallerEngine.Installed
                 s_Log.Warn("Found a GUID entry which is a system component for " + displayName + ", but no corresponding named entry.  This product may have been uninstalled uncleanly.");
                 return false;
             }
-            object namedSystemComponentValue = regKey.GetValue("SystemComponent");
-            if (namedSystemComponentValue == null)
+            using (regKey)
             {
-                return true;
-            }
+                object namedSystemComponentValue = regKey.GetValue("SystemComponent");
+                if (namedSystemComponentValue == null)
+                {
+                    return true;
+                }
 
-            s_Log.Error(string.Format("Did not expect to find a SystemComponent value under {0} but found {1}", regKey, namedSystemComponentValue));
-            return false;
+                s_Log.Error(string.Format("Did not expect to find a SystemComponent value under {0} but found {1}", regKey, namedSystemComponentValue));
+                return false;
+            }
         }
 
         /// <summary>
