@@ -31,6 +31,7 @@ namespace ZalriLio.InstallerEngine.Msi
 			MsiErrorCode result = MsiOpenPackageEx(fullPath, 0, out m_Handle);
 			if (result != MsiErrorCode.Success)
 			{
+				MsiSetInternalUI(m_OldLevel, ref m_Parent);
 				throw new MsiException(result, msiPath);
 			}
 		}
