@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace ZalriLio.InstallerEngine.Msi
 {
@@ -16,7 +17,7 @@ namespace ZalriLio.InstallerEngine.Msi
 
         [DllImport("msi", CharSet = CharSet.Auto)]
         static extern int MsiRecordGetString(IntPtr recordhandle, int Field,
-                                             string ValueBuffer, ref int length);
+                                             StringBuilder ValueBuffer, ref int length);
 
         [DllImport("msi")]
         static extern int MsiRecordGetInteger(IntPtr recordhandle, int field);
@@ -43,12 +44,12 @@ namespace ZalriLio.InstallerEngine.Msi
                         // Fixed 256-character buffer; size goes in as capacity and comes back as
                         // the length written. A longer value fails the call and the empty default
                         // is returned.
-                        var buff = new string('\0', 256);
-                        var size = buff.Length;
+                        var buff = new StringBuilder(256);
+                        var size = buff.Capacity;
 
                         if (MsiRecordGetString(m_Handle, colId + 1, buff, ref size) == 0)
                         {
-                            val = buff.Substring(0, size);
+                            val = buff.ToString();
                         }
                     }
                     break;
