@@ -75,8 +75,8 @@ namespace ZalriLio.InstallerEngine.Project
             // Must run after the two collections above are created, because it adds to them.
             BuildListsFromMsiProperties();
             // UpgradeCode and ProductVersion read the property table, so it has to be assigned
-            // before this line. ProductVersion.ToString() throws when the version does not parse.
-            ProductName = RemoveVersionFromName(m_msiProperties.GetValueOrDefault("ProductName"), UpgradeCode, ProductVersion.ToString());
+            // before this line. A missing or unparsable version leaves the name as it is.
+            ProductName = RemoveVersionFromName(m_msiProperties.GetValueOrDefault("ProductName"), UpgradeCode, ProductVersion?.ToString());
         }
 
         public string ProductName { get; }
