@@ -392,14 +392,21 @@ public sealed class VersionId : IComparable<VersionId>
         {
             return false;
         }
-        // Uses the value comparison in the == operator. GetHashCode still hashes by reference, so
-        // two equal versions can hash differently in a dictionary or set.
+        // Uses the value comparison in the == operator. GetHashCode hashes the same four fields, so
+        // two equal versions hash the same in a dictionary or set.
         return this == versionId;
     }
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        unchecked
+        {
+            int hash = m_Major;
+            hash = hash * 31 + m_Minor;
+            hash = hash * 31 + m_Patch;
+            hash = hash * 31 + m_BuildId;
+            return hash;
+        }
     }
 
     public override string ToString()
