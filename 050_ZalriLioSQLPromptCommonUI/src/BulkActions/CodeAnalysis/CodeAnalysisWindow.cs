@@ -126,10 +126,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.BulkActions.CodeAnalysis
 		private async void RefreshIssues(ListOfIssuesViewModel viewModel, BulkAnalyzer analyzer, CancellationToken cancellationToken)
 		{
 			viewModel.BulkRefreshing = true;
+			var path = directoryTextbox.Text;
+			var applyFixes = ApplyFixesCheckbox.Checked;
+			var createBackups = CreateBackupsCheckbox.Checked;
 			var analysisTask = Task<IEnumerable<IAnalysisIssue>>.Factory.StartNew(() =>
 			{
 				var issueFactory = new AnalysisIssueWithAutoFixFactory();
-				var (cancelled, results) = analyzer.Analyze(directoryTextbox.Text, ApplyFixesCheckbox.Checked, CreateBackupsCheckbox.Checked, cancellationToken);
+				var (cancelled, results) = analyzer.Analyze(path, applyFixes, createBackups, cancellationToken);
 
 				if (!cancelled)
 				{
@@ -146,10 +149,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.BulkActions.CodeAnalysis
 				}
 			}, cancellationToken, TaskCreationOptions.None, TaskScheduler.Default);
 
-			var issues = await analysisTask;
-			viewModel.Issues = issues.Select(i => new AnalysisIssueViewModel(i)).ToList();
-			// Issues from many files are grouped by file path.
-			viewModel.IssueGroupingType = IssueGroupingType.Path;
+			try
+			{
+				var issues = await analysisTask;
+				viewModel.Issues = issues.Select(i => new AnalysisIssueViewModel(i)).ToList();
+				// Issues from many files are grouped by file path.
+				viewModel.IssueGroupingType = IssueGroupingType.Path;
+			}
+			catch (Exception ex)
+			{
+				viewModel.Issues = new List<AnalysisIssueViewModel>();
+				viewModel.RefreshMessage = ex.Message;
+			}
 			viewModel.BulkRefreshing = false;
 		}
 
