@@ -36,7 +36,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.Converters
 
             // The result never drops below 460 - 20 - 2*10 = 420. For example, a window width of
             // 1000 gives 1000 - 20 - 20 = 960.
-            if (dataGridWidth < c_MinWindowWidth)
+            if (width < c_MinWindowWidth)
             {
                 // the window has its default width, but the DataGrid width should be smaller
                 dataGridWidth = c_MinWindowWidth - c_ScrollBarWidth - 2 * c_MarginWidth;
