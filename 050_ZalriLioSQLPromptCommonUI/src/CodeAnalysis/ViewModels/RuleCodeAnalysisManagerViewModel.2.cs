@@ -158,7 +158,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels
             catch (IOException e)
             {
                 _interactionService.ShowError(RuleCodeAnalysisManagerResource.IOExceptionOnSaveFileTitle,
-                    string.Format(RuleCodeAnalysisManagerResource.IOExceptionOnSaveFileMessage, SettingsFilePath, e.Message));
+                    string.Format(RuleCodeAnalysisManagerResource.IOExceptionOnSaveFileMessage, file, e.Message));
             }
             catch (Exception)
             {
@@ -289,8 +289,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels
 
             // The path must be updated first, because both the stored settings path and the
             // payload read SettingsFilePath.
+            string previousSettingsFilePath = SettingsFilePath;
             SettingsFilePath = settingsFilePath;
-            SetCodeAnalysisSettingsPathAndNotifyChanges(settingsFilePath);
+            try
+            {
+                SetCodeAnalysisSettingsPathAndNotifyChanges(settingsFilePath);
+            }
+            catch (IOException)
+            {
+                SettingsFilePath = previousSettingsFilePath;
+                StorageFolders.SetCodeAnalysisSettingsPath(previousSettingsFilePath);
+                throw;
+            }
             
             var analysisSharedSettingsPayload = CreatePayload();
             
