@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 using ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.PayloadMetrics;
 using ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels;
 using ZalriLio.SQLPrompt.UsageReporting.UsageData.FeatureUsage;
@@ -46,7 +47,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.Views
                 // grouping other than None selects Issue.
                 _comboBox.SelectedIndex = Options.GroupingType == IssueGroupingType.None ? 0 : 1;
                 // Setting SelectedIndex already raises SelectionChanged, so grouping can be
-                // applied twice here; a second Issue pass adds a second "Code" group description.
+                // applied twice here; each Issue pass replaces the existing group description.
                 GroupIssues((IssueGroupingType) _comboBox.SelectedItem);
             };
             _dataGrid.Loaded += DataGridLoaded;
@@ -161,8 +162,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.Views
                     collectionView.GroupDescriptions.Clear();
                     break;
                 case IssueGroupingType.Issue:
-                    // Each Issue selection adds another description without clearing, so switching
-                    // to None is what resets grouping.
+                    // Each Issue selection clears existing descriptions before adding, so grouping
+                    // is never nested by the same key.
+                    collectionView.GroupDescriptions.Clear();
                     collectionView.GroupDescriptions.Add(new PropertyGroupDescription("Code"));
                     break;
             }
@@ -251,9 +253,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.Views
                 col.SortDirection = null;
             }
             column.SortDirection = direction;
-            // The new group items may not be loaded yet, so expansion is deferred to each item's
-            // Loaded event.
-            ExpandGroups(GetGroupItems(), expandedGroupsIssueCodes);
+            // The view rebuilds its group items after the sort, so they are read once layout has
+            // run; items not loaded yet are expanded on their Loaded event.
+            Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle,
+                new Action(() => ExpandGroups(GetGroupItems(), expandedGroupsIssueCodes)));
         }
 
         private static string GetIssueCode(GroupItem groupItem)
@@ -284,6 +287,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.Views
                 var issueCode = GetIssueCode(groupItem);
                 if (issueCodesToExpand.Contains(issueCode))
                 {
+                    if (groupItem.IsLoaded)
+                    {
+                        var loadedExpander = GetExpander(groupItem);
+                        if (loadedExpander != null)
+                        {
+                            loadedExpander.IsExpanded = true;
+                        }
+                        continue;
+                    }
                     groupItem.Loaded += (sender, e) =>
                     {
                         var expander = GetExpander(groupItem);
