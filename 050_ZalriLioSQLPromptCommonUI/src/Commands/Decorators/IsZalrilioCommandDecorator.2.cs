@@ -13,7 +13,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands.Decorators
         {
             // Evaluated once at construction; a later change in the user check does not affect
             // this instance.
-            _environmentCheck = promptTeamOnly ? UserUtils.IsPromptTeam : UserUtils.IsZalrilio;
+            _environmentCheck = promptTeamOnly ? UserUtils.IsPromptTeam() : UserUtils.IsZalrilio();
         }
 
         protected override string DecoratorName => "ZalrilioEnvironment";
