@@ -43,6 +43,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands.MenuCommands
         {
             // Takes the whole script and the connection of the current window, so the duplicate
             // runs against the same connection.
+            if (_editorWindowController.CurrentEditorWindow == null)
+                return;
             var sql = _editorWindowController.CurrentEditorWindow.ScriptProvider.GetAllText();
             var connectionProperties = _editorWindowController.CurrentEditorWindow.ConnectionProperties;
             var scriptName = _editorWindowController.CurrentEditorWindow.ScriptName;
