@@ -27,10 +27,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Commands
         private readonly IQueryWindowFactory _queryWindowFactory;
         private readonly IResultsWindow _resultsWindow;
         /// <summary>
-        /// Static, so every construction replaces the delegate for all instances; the last
-        /// controller created decides which connection new query windows use.
+        /// Held per instance, so each controller opens new query windows against the connection
+        /// of its own results window.
         /// </summary>
-        private static Func<ConnectionProperties> s_GetConnectionProperties;
+        private readonly Func<ConnectionProperties> s_GetConnectionProperties;
 
         public ScriptAsInsertController(IQueryWindowFactory queryWindowFactory, IResultsWindow resultsWindow, Func<ConnectionProperties> getConnectionProperties)
         {
