@@ -80,7 +80,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring
 				// The dialog edits the environments of viewModelCopy. Only on OK does the page
 				// switch to a view model built from that copy.
 				var viewModelCopy = new TabColoringGridViewModel(_settingsViewModel);
-				var environmentForm = new EditEnvironmentsForm(new EditEnvironmentsGridViewModel(viewModelCopy.Environments), !_settingsViewModel.UseFlatColors);
+				using var environmentForm = new EditEnvironmentsForm(new EditEnvironmentsGridViewModel(viewModelCopy.Environments), !_settingsViewModel.UseFlatColors);
 				if (environmentForm.ShowDialog() == DialogResult.OK)
 				{
 					// The dialog reports gradients, the view model stores flat colors, so the
