@@ -103,8 +103,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring.ViewModels
 
             if (categoriesChanged)
                 OnCategoriesChanged();
-
-            OnSave();
         }
 
         private void SaveChangesToModel(IColoringSettings settings, out bool categoriesChanged)
@@ -128,7 +126,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring.ViewModels
 
                 // The original colours must be captured before the Clear above, or there is
                 // nothing to compare the new ones with.
-                SendMetricsDueToEnvironmentChanges(originalEnvs, GetEnvironmentColors(settings.Categories));
+                if (ReferenceEquals(settings, _settings))
+                    SendMetricsDueToEnvironmentChanges(originalEnvs, GetEnvironmentColors(settings.Categories));
 
                 settings.Categories.UseFlatColors = UseFlatColors;
                 categoriesChanged = true;
@@ -180,7 +179,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring.ViewModels
                     // from Environments; category.Name is read straight afterwards.
                     settings.SetServerCategory(item.Server, item.Database, category, item.IsShared);
 
-                    if (_previousServersWithCategory.TryGetCategory(item.Server, item.Database, out var categoryName) && categoryName != category.Name)
+                    if (ReferenceEquals(settings, _settings) && _previousServersWithCategory.TryGetCategory(item.Server, item.Database, out var categoryName) && categoryName != category.Name)
                     {
                         _usageReporter.ReportFeatureUsage(FeatureUsage.FeatureUsageEventTypeFactory.TabColorEnvironmentSwitched());
                     }
