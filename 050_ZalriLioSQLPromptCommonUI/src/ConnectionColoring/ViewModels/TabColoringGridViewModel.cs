@@ -117,8 +117,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.ConnectionColoring.ViewModels
 
             // Runs after the rebuild, so lookups by name find the new categories.
             UpdateSettings(settings);
-
-            OnSave();
         }
 
         /// <summary>
