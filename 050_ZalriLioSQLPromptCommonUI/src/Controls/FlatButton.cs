@@ -47,7 +47,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 			base.OnFontChanged(e);
 			// The arrow glyph tracks the control font size, so a font change must rebuild this
 			// font or the arrow would keep its old size.
+			var oldSymbolFont = _symbolFont;
 			_symbolFont = new Font("Marlett", Font.SizeInPoints);
+			oldSymbolFont?.Dispose();
 		}
 
 		public Image Image
@@ -605,6 +607,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && _symbolFont != null)
+			{
+				_symbolFont.Dispose();
+				_symbolFont = null;
 			}
 			base.Dispose(disposing);
 		}
