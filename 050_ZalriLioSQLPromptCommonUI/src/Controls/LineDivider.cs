@@ -12,6 +12,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 	{
 		private readonly Color _textColour;
 		private Pen _linePen;
+		private bool _ownsLinePen;
 		private InteractiveHelpAnchor _helpAnchor;
 		private Image _postImage;
 
@@ -137,8 +138,23 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 				{
 					EndCap =  System.Drawing.Drawing2D.LineCap.Square
 				};
+				if (_ownsLinePen)
+				{
+					_linePen.Dispose();
+				}
 				_linePen = linePen;
+				_ownsLinePen = true;
 			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && _ownsLinePen)
+			{
+				_linePen.Dispose();
+				_ownsLinePen = false;
+			}
+			base.Dispose(disposing);
 		}
 
 		// For the means of backwards compatibility
