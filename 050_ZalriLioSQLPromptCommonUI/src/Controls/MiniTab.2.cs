@@ -172,6 +172,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                     // later.
                     _enabledChangedHandlers.Add(menuItem, handler);
                 }
+
+                EnableDisable();
             }
 
             private void UnhookAll()
