@@ -153,6 +153,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 					e.Item.EnabledChanged -= handler;
 					_enabledChangedHandlers.Remove(e.Item);
 				}
+				EnableDisable();
 			}
 
 			void _menu_ItemAdded(object sender, ToolStripItemEventArgs e)
@@ -164,6 +165,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 					e.Item.EnabledChanged += handler;
 					_enabledChangedHandlers.Add(e.Item, handler);
 				}
+				EnableDisable();
 			}
 
 			private void HookAll()
