@@ -42,6 +42,17 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
             _dropDownTimer.Tick += _dropDownTimer_Tick;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _dropDownTimer.Dispose();
+                _marlettFont.Dispose();
+            }
+
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Fires after the hover delay when the mouse is still inside the drag rectangle. It opens
         /// the menu for a held press that has not moved. The timer is stopped first so it fires
@@ -55,6 +66,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 
                     if (_mouseDraggingStarted)
                     {
+                        _mouseDraggingStarted = false;
                         ShowTabDropDown(SelectedTab);
                     }
                 });
@@ -208,9 +220,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                     // The menu opens at once for a right-click, a click in the arrow area, or a
                     // click on a disabled tab, but only if the arrow is enabled. Any other press
                     // on a menu tab arms the timer and the drag rectangle instead.
-                    if ((e.Button.HasFlag(MouseButtons.Right) || tab.DropDownArrowArea.Contains(e.Location) || !tab.Enabled) && tab.ArrowEnabled)
+                    if (e.Button.HasFlag(MouseButtons.Right) || tab.DropDownArrowArea.Contains(e.Location) || !tab.Enabled)
                     {
-                        ShowTabDropDown(tab);
+                        if (tab.ArrowEnabled)
+                        {
+                            ShowTabDropDown(tab);
+                        }
                     }
                     else
                     {
@@ -304,7 +319,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
             }
             else if (height < 0)
             {
-                AddArc(path, x, y - height, width, -height, 90 - startAngle, -sweepAngle);
+                AddArc(path, x, y - height, width, -height, 360 - startAngle, -sweepAngle);
             }
             else
             {
