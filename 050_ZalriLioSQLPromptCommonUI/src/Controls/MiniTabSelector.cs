@@ -31,6 +31,16 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 		readonly Font _marlettFont = new Font("Marlett", 10f);
 		readonly Timer _dropDownTimer = new Timer();
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				_dropDownTimer.Dispose();
+				_marlettFont.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		private bool _mouseDraggingStarted;
 		private Rectangle _mouseDraggingArea;
 
@@ -45,6 +55,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 				// press does not open a second menu here.
 				if (_mouseDraggingStarted)
 				{
+					_mouseDraggingStarted = false;
 					ShowTabDropDown(SelectedTab);
 				}
 			});
@@ -104,8 +115,22 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 
 			protected override void SetItem(int index, MiniTab item)
 			{
+				this[index].Changed -= _itemChangedHandler;
 				base.SetItem(index, item);
+				item.Changed += _itemChangedHandler;
 				_owner.TabsChanged();
+			}
+
+			protected override void ClearItems()
+			{
+				bool selectedRemoved = Contains(_owner.SelectedTab);
+				foreach (MiniTab oldItem in this)
+					oldItem.Changed -= _itemChangedHandler;
+				base.ClearItems();
+
+				_owner.TabsChanged();
+				if (selectedRemoved)
+					_owner.SelectedTab = null;
 			}
 
 			private readonly MiniTabSelector _owner;
