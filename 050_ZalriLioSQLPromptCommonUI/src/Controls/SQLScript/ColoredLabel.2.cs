@@ -66,6 +66,24 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 			}
 		}
 
+		private class EmptyFormatProvider : IFormattedTextProvider
+		{
+			public int GetLineCount()
+			{
+				return 0;
+			}
+
+			public string GetLineText(int lineIndex)
+			{
+				return null;
+			}
+
+			public ICharacterFormatProvider GetFormatProvider(int lineIndex)
+			{
+				return null;
+			}
+		}
+
 		public IFormattedTextProvider FormattedTextProvider
 		{
 			get
@@ -84,7 +102,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 				_selectionEndCharIndex = 0;
 				_selectionStartLine = 0;
 				_selectionEndLine = 0;
-				_formattedTextProvider = value;
+				_formattedTextProvider = value ?? new EmptyFormatProvider();
 				// Resetting Value raises ValueChanged only when the value actually changes.
 				vScrollBar1.Value = 0;
 				hScrollBar1.Value = 0;
@@ -834,8 +852,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 		{
 			_selectionStartCharIndex = 0;
 			_selectionStartLine = 0;
-			_selectionEndCharIndex = Text.Length;
-			_selectionEndLine = _formattedTextProvider.GetLineCount();
+			var lastLine = _formattedTextProvider.GetLineCount() - 1;
+			_selectionEndCharIndex = lastLine >= 0 ? (_formattedTextProvider.GetLineText(lastLine)?.Length ?? 0) : 0;
+			_selectionEndLine = Math.Max(lastLine, 0);
 			Refresh();
 		}
 		
