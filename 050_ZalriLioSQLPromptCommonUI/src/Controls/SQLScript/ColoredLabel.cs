@@ -923,8 +923,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 		{
 			_selectionStartCharIndex = 0;
 			_selectionStartLine = 0;
-			_selectionEndCharIndex = Text.Length;
-			_selectionEndLine = _formattedTextProvider.GetLineCount();
+			_selectionEndLine = Math.Max(0, _formattedTextProvider.GetLineCount() - 1);
+			string lastLineText = (_formattedTextProvider.GetLineCount() > 0) ? _formattedTextProvider.GetLineText(_selectionEndLine) : null;
+			_selectionEndCharIndex = (lastLineText != null) ? lastLineText.Length : 0;
 			Refresh();
 		}
 
