@@ -50,6 +50,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
         private Boolean _isFixedWidth;
 
         [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
+        [DllImport("gdi32.dll")]
         private static extern bool GetTextExtentPoint32W(IntPtr hdc, [MarshalAs(UnmanagedType.LPWStr)]string lpString, int cbString, out Uniscribe.SIZE lpSize);
 
         [DllImportAttribute("gdi32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -70,7 +73,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
             {
                 _font = value;
                 // A new GDI font handle is created on every assignment, and the previous one is
-                // not released here.
+                // released here.
+                if (_hFont != IntPtr.Zero) DeleteObject(_hFont);
                 _hFont = value.ToHfont();
                 Size size1 = TextRenderer.MeasureText("i", _font);
                 Size size2 = TextRenderer.MeasureText("w", _font);
@@ -474,9 +478,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
 
                 int charIndexCp = charIndex;
                 bool isTrailing = trailing != 0;
-                // A trailing hit refers to the edge after the character, so the index is moved
-                // back one for the CPtoX lookup.
-                if (isTrailing) charIndexCp--;
+                // A trailing hit refers to the edge after the character, so the caret index is
+                // moved past it while the CPtoX lookup keeps the hit character.
+                if (isTrailing && charIndex < line.Length) charIndex++;
 
                 // A hit beyond the text is clamped to the trailing edge of the last character.
                 if (charIndex >= line.Length)
