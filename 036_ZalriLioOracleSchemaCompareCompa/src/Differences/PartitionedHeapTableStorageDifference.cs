@@ -128,9 +128,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             SubpartitioningTypeDifferent = (
                 state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning]
                 ) && ObjectInSource.SubpartitioningType != ObjectInTarget.SubpartitioningType;
-            // When the gate is off, this flag keeps whatever value it already had rather than
-            // being reset to false. The same applies to SubpartitionFieldsDifferent and
-            // RangeTableSpacesDifferent below.
+            // Reset first, so when the gate is off this flag is false. The same applies to
+            // SubpartitionFieldsDifferent and RangeTableSpacesDifferent below.
+            PartitionFieldsDifferent = SubpartitionFieldsDifferent = RangeTableSpacesDifferent = false;
             if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
                 PartitionFieldsDifferent = !Utils.CollectionsEqual(ObjectInSource.PartitionFields, ObjectInTarget.PartitionFields);
             if (state.Options[Option.IncludeAllStorage] || state.Options[Option.IncludeStoragePartitioning])
