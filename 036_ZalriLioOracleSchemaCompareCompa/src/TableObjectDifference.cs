@@ -47,7 +47,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
         /// </summary>
         protected static uint GetForeignKeyConstraintRatedMatch(IForeignKeyConstraint a, IForeignKeyConstraint b)
         {
-            if (a.ReferencedIndex.Parent.Name != b.ReferencedIndex.Parent.Name) return 0;
+            if (a.ReferencedIndex?.Parent.Name != b.ReferencedIndex?.Parent.Name) return 0;
             uint rating = 1;
             rating += (uint)(a.OnDeleteAction == b.OnDeleteAction ? 1 : 0);
             rating += (uint)(a.Enabled == b.Enabled ? 1 : 0);
