@@ -65,6 +65,48 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ForeignKeysWhoseReferencedKeyIsUnresolvedCompareEqual()
+        {
+            // A snapshot leaves ReferencedIndex unset when the referenced table is missing.
+            Func<string, SchemaCompareDatabase> database = folder =>
+            {
+                var db = Database(folder, 1);
+                var table = new Table("HR", "EMP", db);
+                table.Columns.Add(new Column(table, "DEPT_ID", 1, true) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Number(10, 0) });
+                var fk = new ForeignKeyConstraint(table, "SYS_C001") { SystemName = true };
+                fk.Columns.Add(new KeyValuePair<string, string>("DEPT_ID", "ID"));
+                table.ForeignKeyConstraints.Add(fk);
+                db.Tables.Add(table);
+                return db;
+            };
+            using (var comparison = new DatabaseComparison(database("source"), database("target"), new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                var table = (TableDifference) comparison.FindDifferenceBySourceName("HR", "EMP");
+                Assert.Equal(ComparisonStatus.Equal, table.ComparisonStatus);
+                Assert.False(table.ForeignKeyConstraints.Single().ColumnsDifferent);
+            }
+        }
+
+        [Fact]
+        public void ExternalTableWhoseSecondFileChangedCompareDifferent()
+        {
+            Func<string, string, SchemaCompareDatabase> database = (folder, secondFile) =>
+            {
+                var db = Database(folder, 1);
+                db.Tables.Add(new Table("HR", "EMP_EXT", db) { ExternalAccessDriver = "ORACLE_LOADER",
+                    ExternalLocations = new Dictionary<string, string> { { "DATA1", "emp.csv" }, { "DATA2", secondFile } } });
+                return db;
+            };
+            using (var comparison = new DatabaseComparison(database("source", "emp.csv"), database("target", "emp2.csv"), new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                var table = (TableDifference) comparison.FindDifferenceBySourceName("HR", "EMP_EXT");
+                Assert.True(table.ExternalInformation.ExternalLocationsDifferent);
+            }
+        }
+
+        [Fact]
         public void SyncActionsScriptTheDeploymentInDependencyOrderWithWarnings()
         {
             var source = Database("source", 1);
