@@ -88,6 +88,26 @@ namespace Backend.Tests
             Assert.Equal(new[] { 7 }, Enumerable.Range(0, characters.Count).Where(i => (bool)isDifference.GetValue(characters[i])));
         }
 
+        // Two changed words: the equal space between them is paired, so it is not marked.
+        [Fact]
+        public void TheSpaceBetweenTwoChangedWordsIsNotMarked()
+        {
+            var marks = Mark(new List<ComparisonString> { new ComparisonString("a int", "b bit") }, false);
+
+            Assert.All(marks, side => Assert.Equal(new[] { 0, 2, 3, 4 }, Marked(side[0])));
+        }
+
+        // A free-text value: the equal character between two changed ones is not marked.
+        [Fact]
+        public void AFreeTextValueLeavesTheEqualCharacterBetweenTwoChangedOnesUnmarked()
+        {
+            var row = RowDifferenceGenerator.GenerateDifferences("x+y", "a+b");
+
+            var isDifference = typeof(HighlightedCharacter).GetProperty("IsDifference", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (var side in new[] { row.LeftValues, row.RightValues })
+                Assert.Equal(new[] { 0, 2 }, Enumerable.Range(0, side.Length).Where(i => (bool)isDifference.GetValue(side[i])));
+        }
+
         /// <summary>The comparison's ApplyDifferenceHighlighting with Display's comparers; the marks each pane received.</summary>
         private static bool[][][] Mark(List<ComparisonString> lines, bool ignoreWhitespace)
         {
