@@ -113,6 +113,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.ParserMessages
 
 					// draw the image at its position inside the cell
 					graphics.DrawImage(img, new Rectangle(xImagePosition, yImagePosition, img.Width, img.Height), 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, new ImageAttributes());
+					img.Dispose();
 					// Undoes the translation and clip set above, so later painting on this
 					// Graphics is not offset or clipped.
 					graphics.ResetTransform();
