@@ -212,6 +212,7 @@ internal sealed class SummaryGroupCell : DataGridViewCell
 				drawnWidth = image.Width;
 				graphics.DrawImage(image, 4, (cellBounds.Height - group.Image.Height) / 2);
 			}
+			image.Dispose();
 			// The text starts after the drawn icon plus 8 pixels, or at 20 when there is no icon,
 			// in line with GetPreferredSize.
 			imageWidth = (int) drawnWidth + 8;

@@ -1795,6 +1795,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
                     // into the cell.
                     imageToTransform = UiUtils.MakeImageTransparent(imageToTransform, BackgroundColor);
                     graphics.DrawImage(imageToTransform, x, y, Image.Width, Image.Height);
+                    imageToTransform.Dispose();
                 }
 
                 if (DataGridView.CurrentCell == this && DataGridView.Focused && ShowFocusedBorder)
@@ -2157,6 +2158,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
                     var imageToTransform = Image;
                     imageToTransform = UiUtils.MakeImageTransparent(imageToTransform, BackgroundColor);
                     graphics.DrawImage(imageToTransform, x, y, Image.Width, Image.Height);
+                    imageToTransform.Dispose();
                     x += Image.Width + 5;
                 }
 

@@ -140,6 +140,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard.Summaries
                     imageWidth = image.Width;
                     graphics.DrawImage(image, 4, (cellBounds.Height - summaryGroup.Image.Height)/2.0f);
                 }
+                image.Dispose();
                 
                 // This leaves 4 px before the image and 4 px after it. A 16 px image at 96 DPI
                 // puts the text at x = 24.
