@@ -1609,7 +1609,7 @@ namespace ZalriLio.SQL.Controls
 							// Searching upward on the caret line only considers matches that end
 							// before the caret, so repeating an upward search steps past the
 							// current selection instead of finding it again.
-							if (startSearchIndex > findText.Length + 1)
+							if (startSearchIndex >= findText.Length + 1)
 							{
 								findIndex = lineString.LastIndexOf(findText, startSearchIndex - findText.Length - 1);
 							}

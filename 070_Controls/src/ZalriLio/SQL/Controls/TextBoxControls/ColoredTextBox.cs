@@ -757,8 +757,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 						// Searching backward on the caret line starts before the match the caret
 						// now ends, so the same text is not found again. Example: "ab" found at 3
 						// leaves the caret at 5, and the search restarts at index 2. A caret index
-						// of length + 1 or less finds nothing on this line.
-						if (startIndex > lookFor.Length + 1)
+						// of length or less finds nothing on this line.
+						if (startIndex >= lookFor.Length + 1)
 							charIndex	=	text.LastIndexOf(lookFor, startIndex - lookFor.Length - 1);
 						else
 							charIndex	=	-1;
