@@ -182,8 +182,8 @@ namespace ZalriLio.LogRescue.UI
 				{
 					// Any decode failure is only flagged here, and that side stays null.
 					img1Error = true;
+					ms.Close();
 				}
-				ms.Close();
 			}
 			if (img2 != null && img2.Length > 0)
 			{
@@ -195,14 +195,20 @@ namespace ZalriLio.LogRescue.UI
 				catch
 				{
 					img2Error = true;
+					ms.Close();
 				}
-				ms.Close();
 			}
 
 			// Both sides are always reassigned, so images from an earlier call are replaced even
 			// when decoding fails. An image that decoded still shows next to a failed one.
+			System.Drawing.Image oldImage1 = this.leftPic.Image;
+			System.Drawing.Image oldImage2 = this.rightPic.Image;
 			this.leftPic.Image  = image1;
 			this.rightPic.Image = image2;
+			if (oldImage1 != null)
+				oldImage1.Dispose();
+			if (oldImage2 != null)
+				oldImage2.Dispose();
 
 			// The method returns false if either side failed. It returns true when both arrays
 			// were null or empty.
