@@ -74,6 +74,21 @@ namespace Backend.Tests
             Assert.False(table.SourceItems.Last().Value.ShouldHighlight);
         }
 
+        // A column matched to one of another name shares its source value with the column matched
+        // to itself; each difference still lands under its own pair.
+        [Fact]
+        public void TheSummaryKeepsColumnPairsThatShareASourceNameApart()
+        {
+            var nulls = new EqualityDifference("Allow NULLs", true, false).AddContext("Column", "c1").AddContext("Table", "[dbo].[t]");
+            var mapped = new EqualityDifference("Allow NULLs", true, false).AddContext("Column", "c1", "c2").AddContext("Table", "[dbo].[t]");
+            var identity = new EqualityDifference("Identity", true, false).AddContext("Column", "c1").AddContext("Table", "[dbo].[t]");
+
+            var table = Assert.Single(SummaryViewItemBuilder.CreateSummaryItems(new[] { nulls, mapped, identity }));
+
+            Assert.Equal(new[] { "c1", "c2" }, table.TargetItems.Select(i => i.Value.Value));
+            Assert.Equal(new[] { 2, 1 }, table.SourceItems.Select(i => i.Items.Count));
+        }
+
         // A free-text difference is shown character by character, the differing ones marked.
         [Fact]
         public void AFreeTextDifferenceMarksOnlyItsDifferingCharacters()
