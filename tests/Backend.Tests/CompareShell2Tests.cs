@@ -35,6 +35,27 @@ namespace Backend.Tests
             public Task<int> GetDefaultMappings(MappingsInput input, IProgress<PercentDone> progress, CancellationToken cancel, bool forceReregistration) => Task.FromResult(++m_Calls);
         }
 
+        sealed class FailsFirst : IMappingsFromProjectService<int>
+        {
+            int m_Calls;
+            public Task<int> GetMappings(MappingsInput input, bool forceRefresh, IProgress<PercentDone> progress, CancellationToken cancel, bool loadingOrRefreshingTab = true)
+                => ++m_Calls == 1 ? Task.FromException<int>(new InvalidOperationException("server gone")) : Task.FromResult(m_Calls);
+            public Task<int> GetDefaultMappings(MappingsInput input, IProgress<PercentDone> progress, CancellationToken cancel, bool forceReregistration) => Task.FromResult(++m_Calls);
+        }
+
+        // Job 5, mappings: a run that failed is not handed back again; the equal request after it
+        // works the mappings out anew.
+        [Fact]
+        public void AFailedMappingsRunIsNotReused()
+        {
+            var cache = new CachedMappingsFromProjectService<int>(new FailsFirst());
+            var input = new MappingsInput(new Db("a"), new Db("b"), false, true, MappingOptions.None);
+            var progress = new Progress<PercentDone>();
+
+            Assert.True(cache.GetMappings(input, false, progress, CancellationToken.None).IsFaulted);
+            Assert.Equal(2, cache.GetMappings(input, false, progress, CancellationToken.None, false).Result);
+        }
+
         // Job 5, mappings: outside a tab load an equal request gets the last mappings back, while
         // other name-matching options work them out again.
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -7,10 +8,12 @@ using Xunit;
 using ZalriLio.Compare.CommonUI.Shared.Services.Progress;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.Compare.CommonUI.Shared;
+using ZalriLio.Compare.CommonUI.Shared.Model.Options;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.DataSources;
 using ZalriLio.SqlServer.SharedGUI.Services.ProjectLister;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.MyProjects;
+using ZalriLio.SqlServer.SharedGUI.ViewModels.Options;
 
 namespace Backend.Tests
 {
@@ -69,6 +72,43 @@ namespace Backend.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        // Job 2, My Projects: sorting by a side's summary puts a project that has no such side
+        // first instead of failing.
+        [Fact]
+        public void ProjectsSortWhenASideIsMissing()
+        {
+            var sorter = new ProjectDetailsCustomSorter { SortMemberPath = "LeftDataSource.SummaryLineOne", SortDirection = ListSortDirection.Ascending };
+            var withSide = new ProjectDetailsViewModel { LeftDataSource = new DataSourceDetails { SummaryLineOne = "a" } };
+
+            Assert.True(sorter.Compare(new ProjectDetailsViewModel(), withSide) < 0);
+        }
+
+        private sealed class OptionsStub : IOptionsService
+        {
+            public List<UiOption> Saved;
+            public UiOptions LoadFromProject(IProject project, bool firstTime) => GetZalrilioDefaultOptions();
+            public void SaveToProject(IProject project, UiOptions options) { }
+            public UiOptions GetZalrilioDefaultOptions() => new UiOptions(
+                new[] { new UiOption("Ignore case", "Behavior", true, null), new UiOption("Ignore whitespace", "Behavior", true, null) },
+                new OptionDependencies(new KeyValuePair<UiOption, UiOption>[0], new KeyValuePair<UiOption, UiOption>[0], new KeyValuePair<UiOption, DataSourceType>[0]));
+            public UiOptions GetMyDefaults() => GetZalrilioDefaultOptions();
+            public void SaveMyDefaults(IEnumerable<UiOption> options) => Saved = options.ToList();
+        }
+
+        // Project options: saving my defaults while a search hides some options saves them all.
+        [Fact]
+        public void MyDefaultsKeepTheOptionsASearchHides()
+        {
+            var service = new OptionsStub();
+            var options = new OptionsViewModel(service);
+            options.ResetToZalrilioDefaults.Execute(null);
+            options.SearchTerm = "case";
+
+            options.SaveMyDefaults.Execute(null);
+
+            Assert.Equal(new[] { "Ignore case", "Ignore whitespace" }, service.Saved.Select(o => o.Title));
         }
 
         // A stage inserted at 0 shows first, and the bar counts each stage by its weight.
