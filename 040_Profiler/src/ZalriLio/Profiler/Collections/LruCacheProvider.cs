@@ -49,15 +49,14 @@ namespace ZalriLio.Profiler.Collections
 		protected int m_InMemoryCount;
 
 		/// <summary>
-		/// Invariants. m_InMemory lists entries most recent first and may hold one entry several
-		/// times. Each entry's reference count equals its number of occurrences in m_InMemory.
+		/// Invariants. m_InMemory lists entries most recent first and holds each entry once.
+		/// Each entry's reference count equals its number of occurrences in m_InMemory.
 		/// m_InMemoryCount is the number of distinct entries whose count is above 0.
 		/// </summary>
 		bool m_Disposed;
 		/// <summary>
-		/// The limit counts distinct entries, not list slots. Example: with limit 2, accessing A,
-		/// B, A gives list [A, B, A] and count 2, so nothing is trimmed even though three slots are
-		/// used.
+		/// The limit counts distinct entries. Example: with limit 2, accessing A, B, A gives list
+		/// [A, B] and count 2, so nothing is trimmed.
 		/// </summary>
 		int m_InMemoryEntryLimit;
 		bool m_AdditionCountsAsAccess;
@@ -210,9 +209,8 @@ namespace ZalriLio.Profiler.Collections
 		/// </summary>
 		protected void TrimInMemory()
 		{
-			// Continuing the example with limit 2 and list [A, B, A]: accessing C gives [C, A, B,
-			// A] with count 3. The first pass pops A, whose count drops to 1, so nothing is
-			// released. The second pass pops B, whose count drops to 0, so B is released and the
+			// Continuing the example with limit 2 and list [A, B]: accessing C gives [C, A, B]
+			// with count 3. The pass pops B, whose count drops to 0, so B is released and the
 			// count falls to 2.
 			while (m_InMemoryCount > m_InMemoryEntryLimit)
 			{
@@ -267,7 +265,7 @@ namespace ZalriLio.Profiler.Collections
 
 		/// <summary>
 		/// This function safely handles the adding or promotion of an item to the
-		/// front of the LRU cache queue. This cache may contain duplicates.
+		/// front of the LRU cache queue. An entry already in the queue is moved, not duplicated.
 		/// </summary>
 		/// <param name="item">
 		/// The item that has just been accessed by the user and which has to be
@@ -281,11 +279,12 @@ namespace ZalriLio.Profiler.Collections
 			// unique items in memory
 			if (m_InMemory.Count == 0 || m_InMemory[0] != item)
 			{
-				// An entry already at position 0 is not added again, so repeated reads of the same
-				// item do not grow the list. Only the first occurrence, where the count goes from
-				// 0 to 1, raises the distinct count; a later occurrence adds a duplicate slot
-				// only.
-				if (item.AddReference() == 1)
+				// An entry already at position 0 is not added again, and an entry elsewhere in the
+				// list is taken out before it goes to the front, so reads do not grow the list. Only
+				// the first occurrence, where the count goes from 0 to 1, raises the distinct count.
+				if (item.ReferenceCount > 0)
+					m_InMemory.Remove(item);
+				else if (item.AddReference() == 1)
 					m_InMemoryCount++;
 
 				// If this is the first time this item has appeared then the queue

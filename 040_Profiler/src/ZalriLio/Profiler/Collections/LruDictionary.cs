@@ -76,8 +76,8 @@ namespace ZalriLio.Profiler.Collections
 		/// </summary>
 		protected void TrimInMemory()
 		{
-			// Same trimming as LruCacheProvider. With limit 2 and list [C, A, B, A], A's count
-			// drops to 1 and is kept, then B's count reaches 0 and B is removed.
+			// Same trimming as LruCacheProvider. Each entry holds one slot, so every popped entry is
+			// removed.
 			while (itemCountCache > inMemoryEntryLimit)
 			{
 				LruEntry itemEntry;
@@ -146,9 +146,11 @@ namespace ZalriLio.Profiler.Collections
 			// unique items in memory
 			if (m_InMemory.Count == 0 || m_InMemory[0] != item)
 			{
-				// Only the first occurrence raises the distinct count; an entry already at
-				// position 0 is not added again.
-				if (item.AddReference() == 1)
+				// An entry already in the list is moved, not added again; an entry already at
+				// position 0 is left where it is.
+				if (item.ReferenceCount > 0)
+					m_InMemory.Remove(item);
+				else if (item.AddReference() == 1)
 					itemCountCache++;
 
 				// If this is the first time this item has appeared then the queue
