@@ -454,6 +454,20 @@ namespace ZalriLio.SqlPrompt.Engine
 						// while the process runs.
 						XmlConfigurator.ConfigureAndWatch(configurationFile);
 						ILoggerRepository repository = LogManager.GetRepository();
+						// A reload recreates the appenders, so the session file is set again.
+						repository.ConfigurationChanged += delegate
+						{
+							foreach (IAppender reloaded in LogManager.GetRepository().GetAppenders())
+							{
+								FileAppender reloadedFile = reloaded as FileAppender;
+								if (reloaded.Name == "DefaultRGFile" && reloadedFile != null)
+								{
+									reloadedFile.File = _logFilename;
+									reloadedFile.ActivateOptions();
+									break;
+								}
+							}
+						};
 						IAppender[] appenders = repository.GetAppenders();
 						string oldLogFilename = null;
 						if (appenders != null)
