@@ -44,16 +44,23 @@ namespace Reflector.AddinInstallation
 				// GetDisplayName needs a bind context, and a new one is made for each moniker.
 				CreateBindCtx(0, out bctx);
 
-				string name;
-				objects[0].GetDisplayName(bctx, null, out name);
-
-				// This is a substring match, so it accepts any display name that contains this
-				// text, whatever comes after it.
-				if (name.IndexOf("!VisualStudio.DTE") != -1)
+				// An entry that fails to give its name or to bind is skipped, so the rest are still read.
+				try
 				{
-					object runningObject;
-					rot.GetObject(objects[0], out runningObject);
-					vss.Add(runningObject);
+					string name;
+					objects[0].GetDisplayName(bctx, null, out name);
+
+					// This is a substring match, so it accepts any display name that contains this
+					// text, whatever comes after it.
+					if (name.IndexOf("!VisualStudio.DTE") != -1)
+					{
+						object runningObject;
+						rot.GetObject(objects[0], out runningObject);
+						vss.Add(runningObject);
+					}
+				}
+				catch (COMException)
+				{
 				}
 			}
 
