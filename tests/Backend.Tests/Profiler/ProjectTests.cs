@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using Xunit;
+using ZalriLio.Profiler.Collections;
 using ZalriLio.Profiler.Engine;
+using ZalriLio.Profiler.XmlPersist;
 
 namespace Backend.Tests.Profiler
 {
@@ -74,6 +77,40 @@ namespace Backend.Tests.Profiler
             }
 
             Assert.Throws<SerializationException>(() => Project.LoadFromDisk(file));
+        }
+
+        public class SavedInner { }
+
+        public class SavedOuter
+        {
+            public SavedInner Child { get; set; }
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void XmlSavedObjectWithAnEmptyChildLoadsItsLaterProperties()
+        {
+            string xml = new XmlObjectSaver().SaveToString(new SavedOuter { Child = new SavedInner(), Name = "x" });
+
+            object result = null;
+            // Without its end tag the loader would read past the end for ever, so it runs on a thread.
+            Thread load = new Thread(() => result = new XmlObjectLoader().LoadFromString(xml)) { IsBackground = true };
+            load.Start();
+            Assert.True(load.Join(10000));
+            SavedOuter loaded = Assert.IsType<SavedOuter>(result);
+
+            Assert.IsType<SavedInner>(loaded.Child);
+            Assert.Equal("x", loaded.Name);
+        }
+
+        [Fact]
+        public void MruDictionaryAddOfAnExistingKeyKeepsTheStoredValue()
+        {
+            MruDictionary<string, int> cache = new MruDictionary<string, int>(1);
+            cache.Add("a", 1);
+
+            Assert.Throws<ArgumentException>(() => cache.Add("a", 2));
+            Assert.Equal(1, cache["a"]);
         }
     }
 }
