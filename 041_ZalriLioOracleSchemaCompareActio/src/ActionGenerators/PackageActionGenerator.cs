@@ -27,14 +27,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				// Every modified package gets its own alter group, even when neither branch below
 				// adds an action to it.
 				var actionGroup = state.AddActionGroup(difference, ActionGroupType.Alter);
-				// A change in the editionable setting is handled as a drop and create. If the text
-				// or the CC flags also differ, the modify action is added after the create.
+				// A change in the editionable setting is handled as a drop and create, which also
+				// applies the text and the CC flags; otherwise the modify action applies them.
 				if (difference.EditionableDifferent)
 				{
 					actionGroup.ActionsList.AddLast(Drop(difference, state));
 					actionGroup.ActionsList.AddLast(Create(difference, state));
 				}
-				if (difference.TextDifferent || difference.CCFlagsDifferent)
+				else if (difference.TextDifferent || difference.CCFlagsDifferent)
 				{
 					actionGroup.ActionsList.AddLast(new ModifyPLSQLObjectAction<IPackage>(difference, state.ScriptInfo));
 				}

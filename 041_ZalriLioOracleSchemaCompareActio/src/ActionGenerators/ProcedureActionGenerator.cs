@@ -28,14 +28,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				// Built up front but added only when the text or the CC flags differ.
 				var action = new ModifyPLSQLObjectAction<IProcedure>(difference, state.ScriptInfo);
 
-				// A change in the editionable setting is handled as a drop and create. Any text
-				// change is applied by the modify action that follows.
+				// A change in the editionable setting is handled as a drop and create, which also
+				// applies any text change; otherwise the modify action applies it.
 				if (difference.EditionableDifferent)
 				{
 					actionGroup.ActionsList.AddLast(Drop(difference, state));
 					actionGroup.ActionsList.AddLast(Create(difference, state));
 				}
-				if (difference.TextDifferent || difference.CCFlagsDifferent)
+				else if (difference.TextDifferent || difference.CCFlagsDifferent)
 				{
 					actionGroup.ActionsList.AddLast(action);
 				}
