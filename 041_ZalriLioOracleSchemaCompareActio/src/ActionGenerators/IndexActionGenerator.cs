@@ -244,7 +244,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
                             && indexDiff.ObjectInSource.Schema == indexConstraint.DependencyIndexSchema
                             && indexConstraint.PrimaryKey)
                         {
-                            var tableIndexConstraintsDiff = indexConstraintDifferences.FirstOrDefault(x => x.ObjectInSource.Name == indexConstraint.Name);
+                            var tableIndexConstraintsDiff = indexConstraintDifferences.FirstOrDefault(x => x.ObjectInSource?.Name == indexConstraint.Name);
                             if (tableIndexConstraintsDiff != null)
                             {
                                 actionGroup.ActionsList.AddLast(new CreateIndexConstraintAction(tableIndexConstraintsDiff, state.ScriptInfo));

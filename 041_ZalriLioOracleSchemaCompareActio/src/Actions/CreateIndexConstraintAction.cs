@@ -35,7 +35,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
                 // Looks up the comparison entry for the backing index by source schema and name to
                 // see whether a target counterpart exists.
-                var indexDifference = difference.Comparison.Indexes.FirstOrDefault(x => x.ObjectInSource.Schema == Constraint.DependencyIndexSchema && x.ObjectInSource.Name == Constraint.DependencyIndexName);
+                var indexDifference = difference.Comparison.Indexes.FirstOrDefault(x => x.ObjectInSource?.Schema == Constraint.DependencyIndexSchema && x.ObjectInSource.Name == Constraint.DependencyIndexName);
                 // The drop dependency is added only when the target has that index and the
                 // constraint difference has status Right.
                 if (indexDifference?.ObjectInTarget != null && difference.ComparisonStatus == ComparisonStatus.OnlyInSource)
