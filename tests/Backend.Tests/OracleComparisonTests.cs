@@ -107,6 +107,33 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnExcludedTriggerOnARebuiltTableIsCreatedAgain()
+        {
+            Func<string, bool, SchemaCompareDatabase> database = (folder, rowDependencies) =>
+            {
+                var db = Database(folder, 1);
+                var table = new Table("HR", "EMP", db) { RowDependencies = rowDependencies };
+                table.Columns.Add(new Column(table, "ID", 1, true) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Number(10, 0) });
+                db.Tables.Add(table);
+                db.Triggers.Add(new Trigger("HR", "EMP_TRG", db) { BaseObjectSchema = "HR", BaseObjectName = "EMP", BaseObjectType = "TABLE", TextID = db.TextStore.AddText("TRIGGER hr.emp_trg BEFORE INSERT ON hr.emp BEGIN NULL; END;") });
+                return db;
+            };
+            using (var comparison = new DatabaseComparison(database("source", true), database("target", false), new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                // Rebuilding the table drops its trigger, which the user left out of the deployment.
+                comparison.FindDifferenceBySourceName("HR", "EMP_TRG").Include = false;
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                actions.PrepareActions();
+                actions.GenerateActions();
+                Assert.Contains("TRIGGER hr.emp_trg", actions.Script.GetScript());
+            }
+        }
+
+        [Fact]
         public void SyncActionsScriptTheDeploymentInDependencyOrderWithWarnings()
         {
             var source = Database("source", 1);
