@@ -82,6 +82,14 @@ namespace Backend.Tests.Installer
         }
 
         [Fact]
+        public void AFileThatIsNotAnArchiveIsRefusedAndLeftFree()
+        {
+            var file = Source("readme.txt", "not an archive");
+            Assert.Throws<ApplicationException>(() => new DecompressFile(file));
+            using (File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
+
+        [Fact]
         public void TruncatedLzmaDataIsRefused()
         {
             var data = Encoding.UTF8.GetBytes(Repetitive(200));
