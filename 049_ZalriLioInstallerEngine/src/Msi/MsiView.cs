@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace ZalriLio.InstallerEngine.Msi
 {
@@ -58,7 +59,7 @@ namespace ZalriLio.InstallerEngine.Msi
         static extern int MsiRecordGetFieldCount(IntPtr recordhandle);
 
         [DllImport("msi", CharSet = CharSet.Auto)]
-        static extern int MsiRecordGetString(IntPtr recordhandle, int Field, string ValueBuffer, ref int length);
+        static extern int MsiRecordGetString(IntPtr recordhandle, int Field, StringBuilder ValueBuffer, ref int length);
 
         [DllImport("msi")]
         static extern MsiErrorCode MsiViewClose(IntPtr hView);
@@ -154,12 +155,12 @@ namespace ZalriLio.InstallerEngine.Msi
                 int cols = MsiRecordGetFieldCount(htype);
                 for (int i = 0; i < cols; i++)
                 {
-                    var buff = new string('\0', 256);
-                    var size = buff.Length;
-                    if (MsiRecordGetString(htype, i + 1, buff, ref size) == 0)
+                    var typeBuffer = new StringBuilder(256);
+                    var size = typeBuffer.Capacity;
+                    if (MsiRecordGetString(htype, i + 1, typeBuffer, ref size) == 0)
                     {
                         ColType colType = ColType.None;
-                        buff = buff.Substring(0, size);
+                        var buff = typeBuffer.ToString();
                         switch (buff[0])
                         {
                             case 'l':
