@@ -152,7 +152,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels
             {
                 _interactionService.ShowError(RuleCodeAnalysisManagerResource.IOExceptionOnSaveFileTitle,
                     string.Format(RuleCodeAnalysisManagerResource.IOExceptionOnSaveFileMessage,
-                    SettingsFilePath, e.Message));
+                    settingsFilePath, e.Message));
             }
             catch (Exception)
             {
@@ -270,8 +270,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.CodeAnalysis.ViewModels
             }
             // Must precede the save because SetCodeAnalysisSettingsPathAndNotifyChanges stores
             // SettingsFilePath as the active path.
+            var previousSettingsFilePath = SettingsFilePath;
             SettingsFilePath = settingsFilePath;
-            SetCodeAnalysisSettingsPathAndNotifyChanges(settingsFilePath);
+            try
+            {
+                SetCodeAnalysisSettingsPathAndNotifyChanges(settingsFilePath);
+            }
+            catch (IOException)
+            {
+                SettingsFilePath = previousSettingsFilePath;
+                Storage.CodeAnalysis.SetCodeAnalysisSettingsPath(previousSettingsFilePath);
+                throw;
+            }
             _usageReporter.ReportFeatureUsage("codeanalysis.sharedsettings.saveas", CreatePayload());
             _usageReporter.ReportProductUsage(ProductUsageEventType.CodeAnalysisAction);
         }
