@@ -178,6 +178,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 					item.EnabledChanged += handler;
 					_enabledChangedHandlers.Add(item, handler);
 				}
+				EnableDisable();
 			}
 
 			private void UnhookAll()
