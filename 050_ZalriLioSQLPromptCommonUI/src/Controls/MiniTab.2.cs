@@ -145,6 +145,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                     e.Item.EnabledChanged -= handler;
                     _enabledChangedHandlers.Remove(e.Item);
                 }
+
+                EnableDisable();
             }
 
             private void _menu_ItemAdded(object sender, ToolStripItemEventArgs e)
@@ -157,6 +159,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                     e.Item.EnabledChanged += handler;
                     _enabledChangedHandlers.Add(e.Item, handler);
                 }
+
+                EnableDisable();
             }
 
             private void HookAll()
