@@ -274,12 +274,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 				if (tab.DropDownMenu != null)
 				{
 					// The menu opens at once for a right-click, a press on the arrow, or any press
-					// on a disabled tab, but only if some menu item is enabled. Otherwise the hold
-					// timer and drag box start.
+					// on a disabled tab, but only if some menu item is enabled. Any other press
+					// starts the hold timer and drag box.
 					bool showDropDown = (e.Button & MouseButtons.Right) != 0 || tab.DropDownArrowArea.Contains(e.Location) || !tab.Enabled;
-					if (showDropDown && tab.ArrowEnabled)
+					if (showDropDown)
 					{
-						ShowTabDropDown(tab);
+						if (tab.ArrowEnabled)
+							ShowTabDropDown(tab);
 					}
 					else
 					{
@@ -371,7 +372,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 			}
 			else if (height < 0)
 			{
-				AddArc(path, x, y - height, width, -height, 90f - startAngle, -sweepAngle);
+				AddArc(path, x, y - height, width, -height, 360f - startAngle, -sweepAngle);
 			}
 			else // i.e. zero corner radius - let's create a rectangle after all to avoid adding zero-size arcs
 			{
