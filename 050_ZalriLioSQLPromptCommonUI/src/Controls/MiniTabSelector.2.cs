@@ -669,6 +669,22 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                 }
                 _owner.TabsChanged();
             }
+
+            protected override void ClearItems()
+            {
+                var selectedRemoved = Contains(_owner.SelectedTab);
+                foreach (var oldTab in this)
+                {
+                    oldTab.Changed -= item_ChangedHandler;
+                }
+                base.ClearItems();
+                _owner.TabsChanged();
+
+                if (selectedRemoved)
+                {
+                    _owner.SelectedTab = null;
+                }
+            }
         }
 
         #endregion
