@@ -72,6 +72,10 @@ internal sealed class UniscribeTextHandler
 		set
 		{
 			_font = value;
+			if (_hFont != IntPtr.Zero)
+			{
+				DeleteObject(_hFont);
+			}
 			_hFont = value.ToHfont();
 			// If "i" and "w" measure the same width, the font is treated as fixed-width and the
 			// cell-based path is used.
@@ -80,6 +84,9 @@ internal sealed class UniscribeTextHandler
 			_isFixedWidth = size.Width == size2.Width;
 		}
 	}
+
+	[DllImport("gdi32.dll")]
+	private static extern bool DeleteObject(IntPtr hObject);
 
 	[DllImport("gdi32.dll")]
 	private static extern bool GetTextExtentPoint32W(IntPtr hdc, [MarshalAs(UnmanagedType.LPWStr)] string lpString, int cbString, out Uniscribe.Size lpSize);
@@ -395,9 +402,9 @@ internal sealed class UniscribeTextHandler
 			}
 			int iCharPos = charIndex;
 			bool fTrailing = iTrailing != 0;
-			if (fTrailing)
+			if (fTrailing && charIndex < line.Length)
 			{
-				iCharPos--;
+				charIndex++;
 			}
 			// A click beyond the text puts the caret on the trailing edge of the last character.
 			if (charIndex >= line.Length)
