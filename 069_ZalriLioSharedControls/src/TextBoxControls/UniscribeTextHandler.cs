@@ -72,6 +72,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
             set
             {
                 m_Font = value;
+                if (m_HFont != IntPtr.Zero)
+                    Uniscribe.DeleteObject(m_HFont);
                 m_HFont = value.ToHfont();
 
                 // Check for fixed-width font
@@ -560,15 +562,12 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
                 if (retVal != Uniscribe.HRESULT.S_OK)
                     throw (new Exception("ScriptStringXtoCP error:" + retVal));
 
-                // XtoCP gives the leading edge when the pointer is on the right
-                // side of a character (hurts selection), and it doesn't point before
-                // the last character of a line (hurts jump-to-end-of-line).
                 var charIndexForComputingCaret = charIndex;
-                // iTrailing != 0 means we are on the right side of the char at charIndex
+                // iTrailing != 0 means we are on the right side of the char at charIndex, so the
+                // caret goes after it, at that char's trailing edge.
                 var trailing = (iTrailing != 0);
-                // move the char to the left, e.g. 0 is the first char, 1 is the leading edge of second, etc.
-                if (trailing)
-                    --charIndexForComputingCaret;
+                if (trailing && charIndex < line.Length)
+                    ++charIndex;
                 // no trailing for last char
                 if (charIndex >= line.Length)
                 {
