@@ -25,8 +25,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
 
         /// <summary>
         /// FileMode.Create truncates an existing file. The writer is flushed and closed only when
-        /// the using blocks end. Lines are written with no separator added, so any line breaks come
-        /// only from the line contents.
+        /// the using blocks end. Each line is written with one line break.
         /// </summary>
         public void SaveScript(FileInfo file, Encoding encoding)
         {
@@ -35,7 +34,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Model
             {
                 foreach (string line in DeploymentScript.Lines)
                 {
-                    writer.Write(line);
+                    writer.WriteLine(line.TrimEnd('\r'));
                 }
             }
         }
