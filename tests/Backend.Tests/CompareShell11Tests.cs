@@ -102,6 +102,35 @@ namespace Backend.Tests
             }
         }
 
+        // The deployment script saved from the review page keeps each of its lines on a line of its own.
+        [Fact]
+        public async Task TheSavedDeploymentScriptKeepsItsLineBreaks()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var left = Directory.CreateDirectory(Path.Combine(root, "left")).FullName;
+            var right = Directory.CreateDirectory(Path.Combine(root, "right")).FullName;
+            File.WriteAllText(Path.Combine(left, "schema.sql"), "CREATE TABLE dbo.Notes (id INT NOT NULL)\nGO\n");
+            File.WriteAllText(Path.Combine(right, "Orders.sql"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+            var project = new SqlServerProject(new Project { DataSource1 = new FolderDataSource(left), DataSource2 = new FolderDataSource(right) });
+            var comparison = (SqlServerComparisonState)new ComparisonService(null).RunPopulationAndComparison(null, project, true, false);
+            foreach (Difference difference in comparison.Differences)
+                difference.Selected = difference.Type != DifferenceType.Equal;
+            var file = new FileInfo(Path.Combine(root, "deploy.sql"));
+            try
+            {
+                var state = new SqlServerSynchronizationState(comparison, SynchronizationDirection.Forwards);
+                using (var script = await state.GenerateScriptActions(SynchronizationAction.AlterTarget, new Progress<string>(), CancellationToken.None))
+                    script.SaveScript(file, System.Text.Encoding.UTF8);
+                var lines = File.ReadAllLines(file.FullName);
+                Assert.Contains("CREATE TABLE [dbo].[Notes]", lines);
+                Assert.Contains("GO", lines);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         private static void Bind<T>(T service)
         {
             Unbind(typeof(T));
