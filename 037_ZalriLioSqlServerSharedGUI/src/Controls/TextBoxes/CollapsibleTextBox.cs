@@ -1429,7 +1429,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.TextBoxes
                             // start index is 13 - 3 - 1 = 9 and only matches beginning at or
                             // before 9 are found.
                             if (currentString == index)
-                                if (start > searchString.Length + 1)
+                                if (start >= searchString.Length + 1)
                                     pos = text.LastIndexOf(searchString, start - searchString.Length - 1, comparisonType);
                                 else
                                     pos = -1;
