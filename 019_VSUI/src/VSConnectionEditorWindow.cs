@@ -163,7 +163,7 @@ internal class VSConnectionEditorWindow : VSEditorWindow
                                                 initialCatalog = string.Empty;
 
                                             // use the dataconnection and connection properties to create one of our own
-                                            if (dictionary.ContainsKey("integrated security") && (dictionary["integrated security"].Trim().ToLower() == "true" || dictionary["integrated security"].Trim().ToLower() == "sspi" || dictionary["integrated security"].Trim().ToLower() == "yes"))
+                                            if (dictionary.TryGetValue("integrated security", out var integratedSecurity) && Array.IndexOf(new[] { "true", "sspi", "yes" }, integratedSecurity.Trim().ToLower()) >= 0)
                                             {
                                                 properties = new ConnectionProperties(dictionary["data source"],
                                                                                         initialCatalog,          

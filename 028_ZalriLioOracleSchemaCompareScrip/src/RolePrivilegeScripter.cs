@@ -64,13 +64,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
                 {
                     yield return "WITH ADMIN OPTION";
                 }
-                // A common grant applies to all containers.
-                if (p.Common)
-                {
-                    yield return "CONTAINER = ALL";
-                }
             }
-            else if (p.Common)
+            // A common grant applies to all containers.
+            if (p.Common)
             {
                 yield return "CONTAINER = ALL";
             }

@@ -83,7 +83,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 					"=> null"
 					: IsDate(paramName) ? 
 						"=> " + value
-						: "=> '" + value.Replace("'", "''") + "'"));
+						: "=> '" + StringUtils.EscapeSingleQuotes(value) + "'"));
 		}
 
 		private static bool IsDate(string attributeName)
@@ -120,7 +120,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 			stringWriter.AppendLine(CFormatNameColumn + "name\t\t\t=> '" + GetScheduleFullName(schedule, scriptInformation, skipExcludeSchemaName) + "'");
 			stringWriter.AppendLine(CFormatNameColumn + ",attribute\t\t=> '" + attributeName + "'");
 			if (!String.IsNullOrEmpty(attributeValue))
-				stringWriter.Append(CFormatNameColumn + ",value\t\t" + (IsDate(attributeName) ? "=> " + attributeValue : "=> '" + attributeValue.Replace("'", "''") + "'"));
+				stringWriter.Append(CFormatNameColumn + ",value\t\t" + (IsDate(attributeName) ? "=> " + attributeValue : "=> '" + StringUtils.EscapeSingleQuotes(attributeValue) + "'"));
 			AddFinishLineToStringWriter(stringWriter);
 		}
 

@@ -59,14 +59,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 				{
 					writer.Append("WITH ADMIN OPTION ");
 				}
-				// A common privilege is granted across all containers, and this clause always
-				// follows WITH ADMIN OPTION when both apply.
-				if(((IBothOptions)p).Common)
-				{
-					writer.Append("CONTAINER = ALL ");
-				}
 			}
-			else if(((IBothOptions)p).Common)
+			// A common privilege is granted across all containers, and this clause always
+			// follows WITH ADMIN OPTION when both apply.
+			if(((IBothOptions)p).Common)
 			{
 				writer.Append("CONTAINER = ALL ");
 			}

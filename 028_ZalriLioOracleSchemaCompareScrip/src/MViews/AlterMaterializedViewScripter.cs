@@ -191,15 +191,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters.MViews
                 }                
             }
 
+            // A null edition writes no UNUSABLE BEFORE clause.
             if (targetAllowsUnusableBefore && difference.ObjectInSource.UnusableBefore != null)
             {
                 sw.AppendLine();
                 sw.Append("UNUSABLE BEFORE ");
-                // A null edition writes no UNUSABLE BEFORE clause.
-                if (difference.ObjectInSource.UnusableBefore != null)
-                {
-                    sw.Append($"EDITION {difference.ObjectInSource.UnusableBefore.QualifyName()}");
-                }
+                sw.Append($"EDITION {difference.ObjectInSource.UnusableBefore.QualifyName()}");
             }
 
             if (targetAllowsUnusableBeginningWith)

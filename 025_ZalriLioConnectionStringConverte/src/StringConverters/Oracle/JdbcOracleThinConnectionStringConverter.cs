@@ -197,12 +197,17 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
             value.Contains('&') ||
             value.Contains('='))
         {
-            return '"' + value.Replace("\\", "\\\\")
-                              .Replace("\"", "\\\"") +
-                   '"';
+            return Quote(value);
         }
 
         return value;
+    }
+
+    private static string Quote(string value)
+    {
+        return '"' + value.Replace("\\", "\\\\")
+                          .Replace("\"", "\\\"") +
+               '"';
     }
 
     /// <summary>
@@ -211,14 +216,7 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
     /// </summary>
     private static string EscapeCredentialValue(string value, params char[] separators)
     {
-        if (value.IndexOfAny(separators) >= 0)
-        {
-            return '"' + value.Replace("\\", "\\\\")
-                              .Replace("\"", "\\\"") +
-                   '"';
-        }
-
-        return EscapePropertyValue(value);
+        return value.IndexOfAny(separators) >= 0 ? Quote(value) : EscapePropertyValue(value);
     }
 
 }
