@@ -130,8 +130,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                 {
                     // Top and left edges move the form's position straight away, while the new
                     // size is applied later. Past the minimum the moved edge follows the corner;
-                    // otherwise it is pinned the minimum distance from the current bottom or
-                    // right.
+                    // otherwise it is pinned the minimum distance from the bottom or right
+                    // captured at press time.
                     case SizeGripPosition.TopLeft:
                         width = _parentFormRight - p.X;
                         height = _parentFormBottom - p.Y;
@@ -141,7 +141,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         }
                         else
                         {
-                            ParentForm.Top = ParentForm.Bottom - _minimumFormSize.Height;
+                            ParentForm.Top = _parentFormBottom - _minimumFormSize.Height;
                         }
                         if (width > _minimumFormSize.Width)
                         {
@@ -149,7 +149,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         }
                         else
                         {
-                            ParentForm.Left = ParentForm.Right - _minimumFormSize.Width;
+                            ParentForm.Left = _parentFormRight - _minimumFormSize.Width;
                         }
                         break;
                     case SizeGripPosition.TopRight:
@@ -161,7 +161,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         }
                         else
                         {
-                            ParentForm.Top = ParentForm.Bottom - _minimumFormSize.Height;
+                            ParentForm.Top = _parentFormBottom - _minimumFormSize.Height;
                         }
                         break;
                     // Only the right and bottom edges move, so the position never changes here.
@@ -178,7 +178,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         }
                         else
                         {
-                            ParentForm.Left = ParentForm.Right - _minimumFormSize.Width;
+                            ParentForm.Left = _parentFormRight - _minimumFormSize.Width;
                         }
                         break;
                     default:
