@@ -78,7 +78,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 		protected override void OnVisibleChanged(EventArgs e)
 		{
 			base.OnVisibleChanged(e);
-			ResizeLastColumn();
+			if (ExpandLastColumn)
+			{
+				ResizeLastColumn();
+			}
 		}
 
 		protected override void OnColumnWidthChanging(ColumnWidthChangingEventArgs e)
