@@ -19,6 +19,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
         private int _sortedColumn = -1;
         private bool _ascending = true;
         private readonly ImageList _arrowList = new ImageList();
+        private Bitmap[] _arrowBitmaps;
 
         /// <summary>
         /// Win32 header and list view message values. Hditem below must keep the field order of the
@@ -456,7 +457,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
-            ResizeLastColumn();
+            if (ExpandLastColumn)
+            {
+                ResizeLastColumn();
+            }
         }
 
         /// <summary>
@@ -605,7 +609,25 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
             _arrowList.Images.Clear();
             _arrowList.Images.Add(bitmapUp);
             _arrowList.Images.Add(bitmapDown);
+            _arrowBitmaps = new[] {bitmapUp, bitmapDown};
             SmallImageList = _arrowList;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (disposing)
+            {
+                _arrowList.Dispose();
+                if (_arrowBitmaps != null)
+                {
+                    foreach (var bitmap in _arrowBitmaps)
+                    {
+                        bitmap.Dispose();
+                    }
+                    _arrowBitmaps = null;
+                }
+            }
         }
 
         /// <summary>
