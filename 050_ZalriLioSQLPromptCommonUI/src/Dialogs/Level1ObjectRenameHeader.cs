@@ -53,12 +53,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
                         pbStep3.Image = null;
                         break;
 
-                    // Only the label colours are reset here. The step images keep whatever the
-                    // previous state set.
+                    // Steps 1 and 2 are ticked and step 3 carries the blob. All labels get normal
+                    // text colour.
                     case HeaderState.ViewScript:
                         lblStep1.ForeColor = SystemColors.ControlText;
                         lblStep2.ForeColor = SystemColors.ControlText;
                         lblStep3.ForeColor = SystemColors.ControlText;
+                        pbStep1.Image = tick;
+                        pbStep2.Image = tick;
+                        pbStep3.Image = blob;
                         break;
                 }
             }
