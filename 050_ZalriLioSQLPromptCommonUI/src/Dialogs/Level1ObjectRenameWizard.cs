@@ -326,6 +326,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 					{
 						lock (_synclock)
 						{
+							if (_database != null)
+							{
+								_database.Dispose();
+								_database = null;
+							}
 							_bW.DoWork += BwRegisterDabase;
 							_bW.RunWorkerCompleted += FwDatabaseRegistered;
 							_bW.RunWorkerAsync();
@@ -498,6 +503,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 						{
 							// Take the results before clearing _work. From here the form owns
 							// _executionBlock and disposes it in Dispose.
+							if (_executionBlock != null)
+								_executionBlock.Dispose();
 							_executionBlock = _work.ExecutionBlock;
 							_messages = _work.Messages;
 							_warnings = _work.Warnings;
@@ -521,6 +528,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 						_work.CancelOperation();
 						_work = null;
 					}
+					if (_executionBlock != null)
+						_executionBlock.Dispose();
 					_executionBlock = null;
 				}
 				Wizard.NextButtonEnabled = true;
@@ -562,7 +571,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 					{
 						_dBOwners.Dispose();
 					}
-					throw e.Error;
+					_dBOwners = null;
+					ErrorReporterWithUI.ShowError(e.Error);
+					this.Close();
+					return;
 				}
 				InitializeOldOwnerList();
 				// Get case sensitivity from database
@@ -722,6 +734,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 				}
 				if (_refactorer != null)
 					_refactorer.Dispose();
+				if (_database != null)
+					_database.Dispose();
 				// ExecutionBlock is disposed with the form, so callers must use it before
 				// disposing the wizard.
 				if (_executionBlock != null)
