@@ -81,7 +81,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 					case HeaderState.ReviewWarnings:
 						this.lblStep1.ForeColor = SystemColors.ControlText;
 						this.lblStep2.ForeColor = SystemColors.ControlText;
-						this.lblStep3.ForeColor = SystemColors.ControlText;
+						this.lblStep3.ForeColor = SystemColors.GrayText;
 						// Step 1 is ticked as finished, and the blob moves to step 2.
 						this.pbStep1.Image = tick;
 						this.pbStep2.Image = step;
@@ -91,6 +91,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 						this.lblStep1.ForeColor = SystemColors.ControlText;
 						this.lblStep2.ForeColor = SystemColors.ControlText;
 						this.lblStep3.ForeColor = SystemColors.ControlText;
+						this.pbStep1.Image = tick;
+						this.pbStep2.Image = tick;
+						this.pbStep3.Image = step;
 						return;
 					default:
 						return;
