@@ -666,6 +666,7 @@ internal sealed class Level2ObjectRenameWizard : WizardDialogForm, IDisposable, 
 				if (_database != null)
 				{
 					_database.CancelOperation();
+					_database.Dispose();
 					_database = null;
 				}
 				if (_work != null)
@@ -703,6 +704,7 @@ internal sealed class Level2ObjectRenameWizard : WizardDialogForm, IDisposable, 
 				components.Dispose();
 			}
 			_refactorer?.Dispose();
+			_database?.Dispose();
 			// The execution block is disposed along with the form, so a caller must finish with
 			// ExecutionBlock before disposing the wizard.
 			if (_executionBlock != null)
