@@ -24,9 +24,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor.Markers
 
             foreach (var token in tokens.Skip(1))
             {
-                // A gap of more than one character from the run's first token starts a new marker.
+                // A gap of more than one character from the previous token starts a new marker.
                 // For example, with tokens 0-5 and 6-9, 6-5=1, so they share the marker 0-9.
-                if (token.Start - initialItem.End > 1)
+                if (token.Start - currentItem.End > 1)
                 {
                     yield return new SyntaxErrorMarker(
                         new Selection(initialItem.Start, currentItem.End, scriptProvider));
