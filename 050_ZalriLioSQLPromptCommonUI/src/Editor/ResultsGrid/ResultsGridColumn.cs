@@ -44,7 +44,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
                 case "nvarchar":
                 case "varbinary":
                 case "binary":
-                case "float":
                     // A size of int.MaxValue marks a max type, e.g. nvarchar(max). Otherwise it
                     // becomes e.g. varchar(50).
                     sizeSpecifier = size == int.MaxValue ? "max" : size.ToString();
