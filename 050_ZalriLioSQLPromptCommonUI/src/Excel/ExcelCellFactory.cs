@@ -72,6 +72,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Excel
                 return new CellValue(((decimal)cellData).ToString(_usCulture.NumberFormat));
             }
 
+            if (cellData is short || cellData is int || cellData is long || cellData is byte || cellData is System.Data.SqlTypes.SqlDecimal)
+            {
+                return new CellValue(Convert.ToString(cellData, _usCulture));
+            }
+
             // Any other value goes through ToString and XmlConvert.EncodeName, which replaces
             // characters not allowed in XML names with _xHHHH_ escapes.
             return new CellValue(XmlConvert.EncodeName(cellData.ToString()));
