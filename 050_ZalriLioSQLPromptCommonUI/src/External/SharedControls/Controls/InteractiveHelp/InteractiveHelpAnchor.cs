@@ -221,6 +221,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.External.SharedControls.Controls.Interacti
                 // Assigning null restores the built-in question mark. _imageSet records that no
                 // custom image was given, so the getter returns null and the designer keeps its
                 // default value.
+                if (_helpImageDisabled != null) _helpImageDisabled.Dispose();
+                if (_helpImageHot != null) _helpImageHot.Dispose();
+                if (!_imageSet && _helpImage != null) _helpImage.Dispose();
                 if (value == null)
                 {
                     _imageSet = false;
