@@ -273,10 +273,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         {
             base.OnPaintBackground(e);
             // Only the first layout row, the results summary strip, gets a vertical
-            // Window-to-Control gradient. Its height is taken from the layout at paint time, and
-            // its width and position come from the clip rectangle.
+            // Window-to-Control gradient. Its top and height are taken from the layout at paint
+            // time, and its width and horizontal position come from the clip rectangle.
             int[] rowHeights = _mainTableLayout.GetRowHeights();
             Rectangle rectangle = e.ClipRectangle;
+            rectangle.Y = _mainTableLayout.Top;
             rectangle.Height = rowHeights[0];
             using (LinearGradientBrush brush = new LinearGradientBrush(rectangle, SystemColors.Window, SystemColors.Control, LinearGradientMode.Vertical))
             {
