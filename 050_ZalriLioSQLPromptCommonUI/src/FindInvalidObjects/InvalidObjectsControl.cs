@@ -101,7 +101,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 			_resultsCount.HTML = resultsCount;
 			this._resultsCount.Visible = true;
 			// Hides the caret so the rich text box reads as a label rather than an editable field.
-			HideCaret(_resultsCount.Handle);
+			HideCaret(_resultsCount.RichTextBox.Handle);
 
 			this._objectsCheckedLabel.Text = objectsChecked;
 			this._objectsCheckedLabel.Visible = true;
