@@ -145,10 +145,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
             // Any earlier progress thread is aborted and waited for before a new one starts.
             // Otherwise two pollers could drive the same bar, and the old one could write stale
             // values from a cancelled run.
-            if (_progressThread != null && _progressThread.ThreadState != ThreadState.Stopped && _progressThread.ThreadState != ThreadState.Aborted)
+            if (_progressThread != null && (_progressThread.ThreadState & (ThreadState.Stopped | ThreadState.Aborted)) == 0)
             {
                 _progressThread.Abort();
-                while (_progressThread.ThreadState != ThreadState.Stopped && _progressThread.ThreadState != ThreadState.Aborted)
+                while ((_progressThread.ThreadState & (ThreadState.Stopped | ThreadState.Aborted)) == 0)
                 {
                     Thread.Sleep(50);
                 }
