@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using ZalriLio.Shared.Controls.InteractiveHelp;
@@ -124,14 +125,14 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
             _backgroundWorker.CancelActiveTask();
             if (_progressThread != null)
             {
-                if (_progressThread.ThreadState != ThreadState.Stopped && _progressThread.ThreadState != ThreadState.Aborted)
+                if ((_progressThread.ThreadState & (ThreadState.Stopped | ThreadState.Aborted)) == 0)
                 {
                     _progressThread.Abort();
                     // Wait for the aborted thread to finish. The loop also exits if the thread is
                     // left in the Aborted state, which would otherwise never become Stopped.
-                    while (_progressThread.ThreadState != ThreadState.Stopped)
+                    while ((_progressThread.ThreadState & ThreadState.Stopped) == 0)
                     {
-                        if (_progressThread.ThreadState != ThreadState.Aborted)
+                        if ((_progressThread.ThreadState & ThreadState.Aborted) == 0)
                         {
                             Thread.Sleep(50);
                         }
@@ -213,6 +214,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
                         Thread.ResetAbort();
                         return;
                     }
+                    catch (InvalidOperationException)
+                    {
+                        // The control was disposed or lost its handle while the run was active.
+                        return;
+                    }
                 })
             { IsBackground = true };
             _progressThread.Start();
@@ -274,9 +280,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         private string GetErrorMessage(Exception ex)
         {
             return $@"<html><head></head><body>
-<p>The following error occurred when trying to find invalid objects in <b>{_databaseName}</b>:</p>
+<p>The following error occurred when trying to find invalid objects in <b>{WebUtility.HtmlEncode(_databaseName)}</b>:</p>
 
-<p>{ex.Message}</p>
+<p>{WebUtility.HtmlEncode(ex.Message)}</p>
 </body></html>";
         }
 
@@ -417,6 +423,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         {
             if (disposing)
             {
+                _progressThread?.Abort();
                 _backgroundWorker.Dispose();
 
                 if (components != null)
