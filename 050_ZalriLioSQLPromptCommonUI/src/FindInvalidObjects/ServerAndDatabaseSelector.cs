@@ -59,7 +59,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 
                 if (string.IsNullOrEmpty(connectionProperties.Database))
                 {
-                    _database.SelectedIndex = 0;
+                    if (_database.Items.Count > 0)
+                    {
+                        _database.SelectedIndex = 0;
+                    }
                 }
                 else
                 {
