@@ -685,6 +685,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
             }
             else
             {
+                FilterMenu.Enabled = true;
+                FilterTabs.Enabled = true;
                 var suggestions = _sqlPromptEngine.GetSuggestions();
                 foreach (var obj in FilterTabs.Tabs)
                 {
@@ -785,11 +787,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
             if (_uIOptions.ShowSchemaPrefixes)
             {
                 UpdateSchemaNames();
-                MoveCandidateList(_caretX, _caretY, _lineHeight);
                 // The width grows or shrinks by _ownerWidth, so showing and then hiding owner
                 // names returns the list to the same width. UpdateSchemaNames runs first so the
                 // added width is current.
                 Width += _ownerWidth;
+                MoveCandidateList(_caretX, _caretY, _lineHeight);
             }
             else
             {
