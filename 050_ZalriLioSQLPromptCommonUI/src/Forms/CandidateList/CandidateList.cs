@@ -629,6 +629,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
             }
             else
             {
+                _filterMenu.Enabled = true;
+                _filterTabs.Enabled = true;
                 var suggestions = _sqlPromptEngine.GetSuggestions();
                 foreach (MiniTab tab in _filterTabs.Tabs)
                 {
