@@ -32,6 +32,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
     {
         private static readonly Size s_MaxSize = new Size(int.MaxValue, int.MaxValue);
 
+        private static readonly SolidBrush s_DisabledCandidateListColour = new SolidBrush(Color.FromArgb(150, 150, 150, 150));
+
         private static readonly IList<ICandidate> s_EmptyCandidateList = new ICandidate[0];
 
         private CandidateListInfo _candidateListInfo;
@@ -433,7 +435,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
             base.OnPaint(e);
             // This is a translucent gray wash. It is laid over the whole client area when the
             // control is disabled.
-            var disabledCandidateListColour = new SolidBrush(Color.FromArgb(150, 150, 150, 150));
+            var disabledCandidateListColour = s_DisabledCandidateListColour;
             if (!DesignMode)
             {
                 _sharedLayoutOptions = _formatterFactory.CreateFormatter().GetSharedOptions(_uIOptions.FormatterActiveStyleName);
@@ -446,7 +448,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
                 DrawNoSuggestions(e, disabledCandidateListColour);
                 return;
             }
-            e.Graphics.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+            using (var backBrush = new SolidBrush(BackColor))
+                e.Graphics.FillRectangle(backBrush, ClientRectangle);
 
             // One extra row is drawn so that a partly visible last row is painted too. The loop
             // stops at the end of the list.
@@ -1414,7 +1417,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
                     MouseMoveSelection(e, true, false);
 
                     // also scroll to line if mouse is dragging
-                    if (e.Y < 0 && e.Y >= Height)
+                    if (e.Y < 0 || e.Y >= Height)
                     {
                         var itemIndex = GetItemIndexFromMouse(e.Y);
                         ScrollToLine(itemIndex, true);
