@@ -145,6 +145,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
                 var fragmentFont = fragment.IsHighlighted ? new Font(font, FontStyle.Underline) : font;
                 TextRenderer.DrawText(_graphics, ellipsizedItem, fragmentFont, measureBounds, color.Foreground,
                     textFormatFlags);
+                if (!ReferenceEquals(fragmentFont, font)) fragmentFont.Dispose();
                 // Advances by the measured width of the ellipsized text, so a cut fragment moves
                 // the next one only as far as it was drawn.
                 size = size + measurement.Width;
