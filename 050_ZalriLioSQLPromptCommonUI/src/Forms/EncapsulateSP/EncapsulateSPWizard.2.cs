@@ -21,6 +21,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
         private bool _validNameSupplied;
         private readonly List<Argument> _arguments = new List<Argument>();
         private bool _initializingForm = true;
+        private static readonly Bitmap BlankWarningImage = new Bitmap(1, 1);
 
         public EncapsulateSPWizard()
         {
@@ -240,7 +241,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                         case ProcedureParameterProblem.NoProblem:
                             // A 1x1 bitmap leaves the image cell blank, where a null value would
                             // show the default missing-image icon.
-                            e.Value = new Bitmap(1, 1);
+                            e.Value = BlankWarningImage;
                             break;
                         case ProcedureParameterProblem.DeclaredAfterUse:
                             e.Value = ResourceCache<global::ZalriLio.SqlPrompt.Metadata.Images>.GetBitmap(ImageResourceLookup.GetImageName(WarningSeverity.High));
@@ -363,12 +364,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                 dataGridView1.LostFocus += dataGridView1_Leave;
                 rtbStoredProcCode.GotFocus += dataGridView1_Leave;
                 tbName.GotFocus += dataGridView1_Leave;
-                // SetCodeText runs here while InitializingForm is still true, so it does nothing.
-                // The first real preview comes from SetFocus, which calls ValidateControlsStep1;
-                // the TextChanged handlers then draw the preview once InitializingForm is cleared.
-                SetCodeText();
+                // SetCodeText runs here after SetFocus has validated the owner and name and
+                // InitializingForm is cleared, so a prefilled name shows its preview at once.
                 SetFocus();
                 InitializingForm = false;
+                SetCodeText();
             });
         }
 
