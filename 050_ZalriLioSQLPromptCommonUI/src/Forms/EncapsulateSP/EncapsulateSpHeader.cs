@@ -54,7 +54,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
 					case HeaderState.ChoseSourceScriptModification:
 						lblStep1.ForeColor = SystemColors.ControlText;
 						lblStep2.ForeColor = SystemColors.ControlText;
-						lblStep3.ForeColor = SystemColors.ControlText;
+						lblStep3.ForeColor = SystemColors.GrayText;
 
 						pbStep1.Image = img;
 						pbStep2.Image = circle;
@@ -65,6 +65,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
 						lblStep1.ForeColor = SystemColors.ControlText;
 						lblStep2.ForeColor = SystemColors.ControlText;
 						lblStep3.ForeColor = SystemColors.ControlText;
+
+						pbStep1.Image = img;
+						pbStep2.Image = img;
+						pbStep3.Image = circle;
 						break;
 				}
 			}
