@@ -252,6 +252,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
         public bool RewriteSourceCodeText => rbDoModify.Checked;
 
         private readonly List<Argument> _arguments = new List<Argument>();
+        private static readonly Bitmap _blankCellImage = new Bitmap(1, 1);
         private bool _validNameSupplied;
 
         /// <summary>
@@ -294,6 +295,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                 }
             );
 
+            if (handled == false)
+                return base.ProcessCmdKey(ref m, keyData);
             // Null here means the lambda stopped before any assignment, for example by throwing.
             // The key is then reported as handled, so it goes no further.
             return handled ?? true;
@@ -444,7 +447,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                     // An image column draws a placeholder for a null value, so a 1x1 bitmap leaves
                     // the cell blank when there is no warning.
                     e.Value = arg.Warning == ProcedureParameterProblem.None
-                        ? new Bitmap(1, 1)
+                        ? _blankCellImage
                         : arg.Warning == ProcedureParameterProblem.UndeclaredVariable
                             ? WarningIcons.High
                             : arg.Warning == ProcedureParameterProblem.TableVariable
