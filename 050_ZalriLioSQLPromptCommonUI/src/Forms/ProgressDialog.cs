@@ -56,16 +56,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms
             {
                 throw new ArgumentNullException(nameof(task));
             }
-            var dialog = new ProgressDialog(task) {StartPosition = FormStartPosition.CenterParent};
-            dialog.TasksFinished += DialogTasksFinished;
-            dialog.ShowDialog();
-            // An exception from Run is rethrown, wrapped, on the caller's thread after the dialog
-            // has closed.
-            if (dialog._exception != null)
+            using (var dialog = new ProgressDialog(task) {StartPosition = FormStartPosition.CenterParent})
             {
-                throw new ApplicationException("Exception within progress task", dialog._exception);
+                dialog.TasksFinished += DialogTasksFinished;
+                dialog.ShowDialog();
+                // An exception from Run is rethrown, wrapped, on the caller's thread after the dialog
+                // has closed.
+                if (dialog._exception != null)
+                {
+                    throw new ApplicationException("Exception within progress task", dialog._exception);
+                }
+                return dialog._result;
             }
-            return dialog._result;
         }
 
         private void TaskRunnerThreadMethod()
