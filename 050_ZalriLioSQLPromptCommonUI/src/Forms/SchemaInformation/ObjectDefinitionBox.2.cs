@@ -421,7 +421,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
             {
                 while (_busy)
                 {
-                    Monitor.Wait(_busyLock);
+                    // The completion handler runs on this thread, so messages are pumped while
+                    // waiting for it to release the flag.
+                    Monitor.Wait(_busyLock, 50);
+                    Application.DoEvents();
                 }
                 _busy = true;
             }
@@ -730,7 +733,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                 {
                     string autoCasedCandidateName2 = AutoCasedNameProvider.GetAutoCasedCandidateName(null, "", "RETURNS", sharedOptions.ReservedWordsCasing);
                     string autoCasedCandidateName3 = AutoCasedNameProvider.GetAutoCasedCandidateName(null, "", "TABLE", sharedOptions.BuiltInDataTypeCasing);
-                    int num = _listView.Rows.Add($"{autoCasedCandidateName2} {autoCasedCandidateName3}", sharedOptions.ReservedWordsCasing);
+                    int num = _listView.Rows.Add(autoCasedCandidateName2, autoCasedCandidateName3);
                     _listView.Rows[num].Cells[0].Style.Font = new Font(Font, FontStyle.Bold);
                     _listView.Rows[num].Cells[1].Style.Font = new Font(Font, FontStyle.Bold);
                     foreach (ICandidate returnColumn in functionInfo.ReturnColumns)
@@ -835,6 +838,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
             text = TextDrawingUtils.AddEllipsis(graphics, text, font, rectangle.Size, textFormatFlags);
             TextRenderer.DrawText(graphics, text, font, rectangle, colour, textFormatFlags);
             offset += size.Width;
+            if (font != _candidateFont)
+            {
+                font.Dispose();
+            }
         }
 
         private void _candidateName_Paint(object sender, PaintEventArgs e)
