@@ -124,6 +124,8 @@ public class ObjectDefinitionBox : Form, ITransparentEnabledControl
 
 	private bool _busy;
 
+	private bool _dependenciesPending;
+
 	private static readonly ILog _logger = LogService.GetLogger();
 
 	private CancelSignal? _cancel;
@@ -280,16 +282,18 @@ public class ObjectDefinitionBox : Form, ITransparentEnabledControl
 	}
 
 	/// <summary>
-	/// Only one column dependency calculation runs at a time. A second call blocks here until the
-	/// completion handler clears _busy and pulses the lock in its finally block.
+	/// Only one column dependency calculation runs at a time. A second call cancels the running one
+	/// and is started again by the completion handler after it clears _busy in its finally block.
 	/// </summary>
 	private void SetDependenciesContent()
 	{
 		lock (_busyLock)
 		{
-			while (_busy)
+			if (_busy)
 			{
-				Monitor.Wait(_busyLock);
+				_cancel?.CancelOperation();
+				_dependenciesPending = true;
+				return;
 			}
 			_busy = true;
 		}
@@ -395,6 +399,14 @@ public class ObjectDefinitionBox : Form, ITransparentEnabledControl
 			{
 				_busy = false;
 				Monitor.Pulse(_busyLock);
+			}
+			if (_dependenciesPending)
+			{
+				_dependenciesPending = false;
+				if (_showingSchemaInformationForm && _candidate is IColumnCandidate)
+				{
+					SetDependenciesContent();
+				}
 			}
 		}
 	}
@@ -562,7 +574,7 @@ public class ObjectDefinitionBox : Form, ITransparentEnabledControl
 			{
 				string autoCasedCandidateName2 = AutoCasedNameProvider.GetAutoCasedCandidateName(null, "", "RETURNS", layoutOptions.ReservedKeywordsCasing);
 				string autoCasedCandidateName3 = AutoCasedNameProvider.GetAutoCasedCandidateName(null, "", "TABLE", layoutOptions.BuiltInDataTypeCasing);
-				int num = _summaryListView.Rows.Add(autoCasedCandidateName2 + " " + autoCasedCandidateName3, layoutOptions.ReservedKeywordsCasing);
+				int num = _summaryListView.Rows.Add(autoCasedCandidateName2 + " " + autoCasedCandidateName3, string.Empty);
 				_summaryListView.Rows[num].Cells[0].Style.Font = new Font(Font, FontStyle.Bold);
 				_summaryListView.Rows[num].Cells[1].Style.Font = new Font(Font, FontStyle.Bold);
 				foreach (ICandidate returnColumn in functionInfo.ReturnColumns)
@@ -661,6 +673,10 @@ public class ObjectDefinitionBox : Form, ITransparentEnabledControl
 		TextFormatFlags flags = TextFormatFlags.NoPrefix | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding;
 		text = TextDrawingUtils.AddEllipsis(graphics, text, candidateFont, proposedBounds.Size, flags);
 		TextRenderer.DrawText(graphics, text, candidateFont, proposedBounds, colour, flags);
+		if (bold)
+		{
+			candidateFont.Dispose();
+		}
 		offset += textSize.Width;
 	}
 
