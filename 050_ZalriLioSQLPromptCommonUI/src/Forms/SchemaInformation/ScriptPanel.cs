@@ -106,6 +106,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
         {
             var scriptGetter = (Func<ScriptFetchResult>)ar.AsyncState;
             var fetchResult = scriptGetter();
+            var isCurrent = false;
             lock (_pendingFetchLock)
             {
                 // Compared by delegate reference: a newer SetScript call replaces _pendingFetch,
@@ -113,15 +114,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                 if (_pendingFetch == scriptGetter)
                 {
                     _pendingFetch = null;
-
-                    try
-                    {
-                        this.Invoke((MethodInvoker)(() => HandleScriptChange(fetchResult)));
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        // Our form was closed already, simply abort
-                    }
+                    isCurrent = true;
+                }
+            }
+            if (isCurrent)
+            {
+                try
+                {
+                    this.Invoke((MethodInvoker)(() => HandleScriptChange(fetchResult)));
+                }
+                catch (InvalidOperationException)
+                {
+                    // Our form was closed already, simply abort
                 }
             }
         }
