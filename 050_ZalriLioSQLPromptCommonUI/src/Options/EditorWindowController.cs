@@ -69,11 +69,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
 
         private void OnChangedEditorWindow()
         {
-            if (CurrentEditorWindow != null)
+            var currentEditorWindow = CurrentEditorWindow;
+            if (currentEditorWindow != null)
             {
                 // The cast assumes every editor window also implements IEditor; any other window
                 // type throws here.
-                ExceptionReportingController.ScriptProvider = ((IEditor)CurrentEditorWindow).ScriptProvider;
+                ExceptionReportingController.ScriptProvider = ((IEditor)currentEditorWindow).ScriptProvider;
             }
 
             ChangedEditorWindow?.Invoke();
