@@ -257,7 +257,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
                 // While no button is pressed, only enabled rows with a page get hover. While a
                 // button is pressed, headings with sub-items also match and are resolved on
                 // release.
-                if (item.Area.Contains(e.Location) && !item.IsGroupStyle && (e.Button != MouseButtons.None || item.Item.Page != null) && (e.Button != MouseButtons.None || !item.Disabled))
+                if (item.Area.Contains(e.Location) && (e.Button != MouseButtons.None || !item.IsGroupStyle) && (e.Button != MouseButtons.None || item.Item.Page != null) && (e.Button != MouseButtons.None || !item.Disabled))
                 {
                     mouseItem = item;
                     break;
@@ -494,7 +494,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options
                         {
                             e.Graphics.FillRectangle(brush, item.Area);
                         }
-                        foreColor = SystemColors.HighlightText;
+                        foreColor = SystemColors.WindowText;
                     }
                     else
                     {
