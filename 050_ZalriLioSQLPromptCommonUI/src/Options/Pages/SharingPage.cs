@@ -58,7 +58,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 
         void CancelLogin()
         {
-            // Stays disabled until LogIn returns Cancellation, which re-enables it, so the wait
+            // Stays disabled until LogIn returns, which re-enables it, so the wait
             // can't be cancelled twice.
             SharingButton.Enabled = false;
             _cancellationTokenSource.Cancel();
@@ -83,6 +83,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
             SharingButton.Text = _loggingInText;
 
             var result = await _authenticationActions.LogIn(_cancellationTokenSource.Token);
+            if (_cancellationTokenSource.IsCancellationRequested)
+                _cancellationTokenSource = new CancellationTokenSource();
+            SharingButton.Enabled = true;
             switch (result)
             {
                 case LoginResult.Success:
