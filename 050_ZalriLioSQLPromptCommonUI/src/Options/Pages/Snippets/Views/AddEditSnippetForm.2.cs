@@ -240,7 +240,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.Views
             //ctrl + enter = save and close
             if (keyData == (Keys.Control | Keys.Return))
             {
-                SaveAndClose();
+                if (_viewModel.CanSave)
+                {
+                    SaveAndClose();
+                }
+
                 return true;
             }
 
