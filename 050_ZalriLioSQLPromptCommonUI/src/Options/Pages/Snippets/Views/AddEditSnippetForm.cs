@@ -203,7 +203,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.Views
         {
             if (keyData == (Keys.Control | Keys.Enter))
             {
-                SaveAndClose();
+                if (!_readOnly && _saveButton.Enabled)
+                {
+                    ErrorReporterWithUI.Do(SaveAndClose);
+                }
                 return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
