@@ -14,7 +14,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.Views
     {
         /// <summary>
         /// The editor subscribes to CurrentChanged of each new view it is given; an earlier view
-        /// keeps its subscription when the property is replaced.
+        /// loses its subscription when the property is replaced.
         /// </summary>
         public static readonly DependencyProperty PlaceholdersProperty = DependencyProperty.Register(
             "Placeholders",
@@ -40,6 +40,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.Views
         {
             var control = d as SqlTextEditorWithPlaceholders;
             var view = e.NewValue as ICollectionView;
+            if (control != null && e.OldValue is ICollectionView oldView)
+            {
+                oldView.CurrentChanged -= control.OnCurrentItemChanged;
+            }
             if (control != null && view != null)
             {
                 view.CurrentChanged += control.OnCurrentItemChanged;
