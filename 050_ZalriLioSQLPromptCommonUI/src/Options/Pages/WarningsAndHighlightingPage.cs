@@ -47,6 +47,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages
 			_warnForDrop.CheckedChanged += UpdateOptionsFromUi;
 			_warnForTruncate.CheckedChanged += UpdateOptionsFromUi;
 
+			_highlightObjectsCheckBox.CheckedChanged -= UpdateOptionsFromUi;
 			_highlightObjectsCheckBox.Checked = uiOptions.EnableHighlightMatchingObjects;
 			_highlightObjectsCheckBox.CheckedChanged += UpdateOptionsFromUi;
 		}
