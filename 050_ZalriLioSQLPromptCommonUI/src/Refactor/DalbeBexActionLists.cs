@@ -116,7 +116,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
 				    var withId = msg.DatabaseObject as ISysobjectIdentifiable;
 
                     // don't show changes to the target object in the referencing list
-                    if(withId == null || (original != null && withId.SysobjectID != original.SysobjectID))
+                    if(withId == null || original == null || withId.SysobjectID != original.SysobjectID)
                     {
                         // Other object types still appear in the action plan but never under
                         // Dependencies.
