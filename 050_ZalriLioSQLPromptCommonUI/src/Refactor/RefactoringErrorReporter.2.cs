@@ -112,7 +112,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                 if (exception is NoDefinitionException || exception is CouldNotConnectToDatabaseException || exception is OperationCanceledException)
                 {
                     s_Log.Error("Refactoring/Analysis failed", exception);
-                    return;
+                    continue;
                 }
 
                 // Throwing and catching gives the wrapper a stack trace before it is sent. The
