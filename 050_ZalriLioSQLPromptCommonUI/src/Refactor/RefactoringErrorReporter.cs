@@ -100,7 +100,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor
                     case NoDefinitionException _:
                     case OperationCanceledException _:
                         _log.Error(exception, "Refactoring/Analysis failed");
-                        return;
+                        continue;
                 }
 
                 try
