@@ -493,7 +493,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                 lbPrimaryTableColumns.EndUpdate();
             }
 
+            CheckForWarnings();
             OnCanBeEnabledChanged(new EventArgs());
+            OnColumnSplitsChanged(new EventArgs());
         }
 
         private void bMoveSecondaryFieldUp_Click(object sender, EventArgs e)
@@ -1040,8 +1042,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
         /// </summary>
         internal void SetupSelection(string[] primary, string[] secondary)
         {
-            _primaryKeyFields = null;
-
             PrimaryTableFields.Clear();
             SecondaryTableFields.Clear();
 
