@@ -125,7 +125,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                         if (PrimaryTablePrimaryKeyFields.ContainsKey(field.Name))
                             desiredFieldSpace += 16;
                         if (desiredFieldSpace > lbPrimaryTableColumns.Width - 32)
-                            extentRequired = desiredFieldSpace;
+                            extentRequired = Math.Max(extentRequired, desiredFieldSpace);
                     }
                     if (extentRequired > lbPrimaryTableColumns.Width - 32)
                     {
@@ -436,7 +436,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                 lbPrimaryTableColumns.EndUpdate();
             }
 
+            CheckForWarnings();
+
             OnCanBeEnabledChanged(new EventArgs());
+            OnColumnSplitsChanged(new EventArgs());
         }
 
         /// <summary>
@@ -1022,7 +1025,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
         /// </summary>
         internal void SetupSelection(string[] primary, string[] secondary)
         {
-            _primaryKeyFields = null;
             PrimaryTableFields.Clear();
             SecondaryTableFields.Clear();
 
