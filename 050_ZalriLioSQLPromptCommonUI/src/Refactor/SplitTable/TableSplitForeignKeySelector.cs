@@ -69,10 +69,23 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                             " that references the primary key on {0}. " +
                             @"This is for 1:1 and 1:n relationships.";
 
-            var richTextString = string.Format(text, @"{\b " + LeftTableName + @"}", @"{\b " + RightTableName + @"}");
+            var richTextString = string.Format(text, @"{\b " + EscapeRtf(LeftTableName) + @"}", @"{\b " + EscapeRtf(RightTableName) + @"}");
             richTextBox1.Rtf = @"{\rtf1\ansi\ansicpg1252\deff0\deflang2057{\fonttbl{\f0\fnil\fcharset0 Microsoft Sans Serif;}}" + "\r\n" +
                                @"\viewkind4\uc1\pard\f0\fs17 " + richTextString + @"\par" + "\r\n" +
                                @"}" + "\r\n";
+        }
+
+        private static string EscapeRtf(string value)
+        {
+            if (value == null) return string.Empty;
+            var sb = new System.Text.StringBuilder();
+            foreach (var c in value)
+            {
+                if (c == '\\' || c == '{' || c == '}') sb.Append('\\').Append(c);
+                else if (c > 127) sb.Append(@"\u").Append(unchecked((int)(short)c)).Append('?');
+                else sb.Append(c);
+            }
+            return sb.ToString();
         }
 
         private void rbForeignKeyDirection2_CheckedChanged(object sender, EventArgs e)
