@@ -75,7 +75,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                         lblStep2.ForeColor = System.Drawing.SystemColors.ControlText;
                         lblStep3.ForeColor = System.Drawing.SystemColors.ControlText;
                         lblStep4.ForeColor = System.Drawing.SystemColors.ControlText;
-                        lblStep5.ForeColor = System.Drawing.SystemColors.ControlText;
+                        lblStep5.ForeColor = System.Drawing.SystemColors.GrayText;
                         pbStep1.Image = grayBlob;
                         pbStep2.Image = grayBlob;
                         pbStep3.Image = grayBlob;
@@ -88,6 +88,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                         lblStep3.ForeColor = System.Drawing.SystemColors.ControlText;
                         lblStep4.ForeColor = System.Drawing.SystemColors.ControlText;
                         lblStep5.ForeColor = System.Drawing.SystemColors.ControlText;
+                        pbStep1.Image = grayBlob;
+                        pbStep2.Image = grayBlob;
+                        pbStep3.Image = grayBlob;
+                        pbStep4.Image = grayBlob;
+                        pbStep5.Image = redBlob;
                         break;
                 }
             }
