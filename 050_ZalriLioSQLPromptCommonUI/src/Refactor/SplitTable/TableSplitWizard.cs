@@ -123,7 +123,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                         
                         itemLength += 16;
 
-                        if (itemLength > (lbPrimaryTableColumnsStep1.Width - 32))
+                        if (itemLength > longestItemLength)
                             longestItemLength = itemLength;
                     }
 
@@ -556,7 +556,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                     // RunWorkerAsync is called, because RunWorkerAsync throws if the worker is
                     // still busy.
                     while (_bW.IsBusy)
+                    {
+                        Application.DoEvents();
                         Thread.Sleep(100);
+                    }
 
                     // These handlers are detached again at the end of FWRefactoringCompleted. If
                     // they were left attached, the next run would fire them a second time
@@ -653,11 +656,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
                     // step did not succeed.
                     if (e.Error is TargetRefactoringObjectExistsException)
                     {
+                        _bW.DoWork -= BWPerformTableSplitRefactoring;
+                        _bW.RunWorkerCompleted -= FWRefactoringCompleted;
                         return;
                     }
 
                     if (e.Error is OperationCanceledException)
                     {
+                        _bW.DoWork -= BWPerformTableSplitRefactoring;
+                        _bW.RunWorkerCompleted -= FWRefactoringCompleted;
                         return;
                     }
 
@@ -689,8 +696,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
             }
 
             // The refactoring handlers are detached on every outcome, including cancel and error,
-            // so a later Next starts from a clean worker. This line is skipped on the early
-            // returns above.
+            // so a later Next starts from a clean worker. The early returns above detach them
+            // themselves, except when the dialog closes after an error.
             _bW.DoWork -= BWPerformTableSplitRefactoring;
             _bW.RunWorkerCompleted -= FWRefactoringCompleted;
         }
@@ -718,7 +725,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Refactor.SplitTable
             {
                 wizardPageSetTableName.NextButtonEnabled = WizardButtonEnabledDefault.True;
             }
-            else if (Wizard.SelectedIndex == 4)
+            else if (Wizard.SelectedIndex == 3)
             {
                 if (_step3FinishedSuccessfully == false)
                 {
