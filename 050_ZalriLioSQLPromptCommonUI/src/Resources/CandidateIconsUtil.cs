@@ -25,7 +25,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Resources
 			// Join suggestions and snippets are matched by their class before any unwrapping,
 			// because their icon depends on a property and not only on the type.
 			var joinConditionCandidate = candidate as BinaryJoinSuggestion;
-			if (joinConditionCandidate != null) return joinConditionCandidate.ObjectType != SqlPromptObjectType.ForeignKey ? CandidateIcons.JoinConditionForeignKeyFull : CandidateIcons.JoinConditionOther;
+			if (joinConditionCandidate != null) return joinConditionCandidate.ObjectType == SqlPromptObjectType.ForeignKey ? CandidateIcons.JoinConditionForeignKeyFull : CandidateIcons.JoinConditionOther;
 			var snippetCandidate = candidate as SnippetCandidate;
 			if (snippetCandidate != null) return snippetCandidate.IsShared == false ? CandidateIcons.Snippet : CandidateIcons.SnippetShared;
 
