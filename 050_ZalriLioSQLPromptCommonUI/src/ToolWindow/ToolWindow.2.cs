@@ -17,7 +17,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.ToolWindow
             // The frame switches to a document tab first, so that maximising applies in tabbed
             // mode.
             _vsWindowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_FrameMode, VSFRAMEMODE.VSFM_MdiChild);
-            _vsWindowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_WindowState, VSWINDOWSTATE.VSWINDOWSTATE_MAXIMIZE);
+            _vsWindowFrame.SetProperty((int)__VSFPROPID.VSFPROPID_WindowState, VSWINDOWSTATE.VSWS_Maximized);
         }
 
         public void Activate(bool getFocus)
