@@ -666,8 +666,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
             // The current clip is cloned before it is replaced, and the clone is what gets
             // restored. It is disposed once it has been put back.
-            Region oldClip = g.Clip.Clone();
-            g.Clip = new Region(rectangle);
+            Region oldClip;
+            using (Region currentClip = g.Clip)
+                oldClip = currentClip.Clone();
+            using (Region newClip = new Region(rectangle))
+                g.Clip = newClip;
 
             // Dispose the returned object before the Graphics itself, and in reverse order when
             // calls are nested. Disposing an outer scope first would bring back its clip while an
