@@ -402,8 +402,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
 			// The saved region is replaced by the new one rather than intersected with it. Nested
 			// clips must be disposed in reverse order to restore correctly.
-			var oldClip = g.Clip.Clone();
-			g.Clip = new Region(rectangle);
+			var oldClip = g.Clip;
+			g.SetClip(rectangle);
 			return DisposeUtils.ActionDisposable(() =>
 			{
 				// Restore before disposing the saved region, since assigning it to Clip uses it.
