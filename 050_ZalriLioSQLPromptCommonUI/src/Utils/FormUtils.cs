@@ -28,9 +28,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
                 if (tableLayoutPanel != null)
                 {
                     var cellPosition = tableLayoutPanel.GetCellPosition(child);
+                    if (cellPosition.Row < 0 || cellPosition.Column < 0)
+                        cellPosition = tableLayoutPanel.GetPositionFromControl(child);
                     // Row-major order: in a 3-column table, the cell at row 1, column 2 gets tab
                     // index 1*3+2 = 5.
-                    tabIndex = cellPosition.Row * tableLayoutPanel.ColumnCount + cellPosition.Column;
+                    tabIndex = cellPosition.Row >= 0 && cellPosition.Column >= 0
+                        ? cellPosition.Row * tableLayoutPanel.ColumnCount + cellPosition.Column
+                        : index;
                 }
                 else if (flowLayoutPanel != null)
                 {
