@@ -976,12 +976,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             var fType = SQLLexer.WordType.none;
 
             // The lookup is case-insensitive only because of this step. "SELECT", "Select" and
-            // "select" all become "select" before the lookup. ToLower uses the current culture.
-            // With culture-specific casing rules, an upper-case "I" may not become the ASCII "i",
-            // so a word such as "INSERT" would then miss its entry and fall back to none. A null
+            // "select" all become "select" before the lookup. ToLowerInvariant ignores the current
+            // culture, so an upper-case "I" always becomes the ASCII "i" and a word such as
+            // "INSERT" finds its entry. A null
             // word throws NullReferenceException here, before any lookup. An empty string is
             // lowered to an empty string, which is not a key, so it is classified as none.
-            var lword = word.ToLower();
+            var lword = word.ToLowerInvariant();
 
             // The dictionary is searched twice for a hit: once to test the key and once to read
             // its value. The result is the same as a single TryGetValue call. When the word is
