@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
 
 namespace ZalriLio.SQLPrompt.CommonUI.Utils
@@ -69,7 +70,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             // failure.
             if (stream == null)
                 return null;
-            var image = Image.FromStream(stream);
+            // The image keeps reading its stream for its whole life, so it gets its own in-memory
+            // copy and the resource stream can be closed.
+            var memoryStream = new MemoryStream();
+            stream.CopyTo(memoryStream);
+            memoryStream.Position = 0;
+            var image = Image.FromStream(memoryStream);
             try
             {
                 stream.Close();
