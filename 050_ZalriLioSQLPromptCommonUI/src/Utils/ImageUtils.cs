@@ -44,7 +44,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 		    // Aspect ratio uses physical size (pixels over resolution) so images with non-square
 		    // resolution keep their shape.
 		    var aspectRatio = image.Width / image.HorizontalResolution / (image.Height / image.VerticalResolution);
-		    var size = new Size((int)Math.Round(pointSize / aspectRatio / 72 * dpi), (int)Math.Round(pointSize / 72 * dpi));
+		    var size = new Size((int)Math.Round(pointSize * aspectRatio / 72 * dpi), (int)Math.Round(pointSize / 72 * dpi));
 		    // Returns the original instance when size and resolution already match, otherwise a
 		    // new bitmap.
 		    if ((size == image.Size) && (dpi == image.HorizontalResolution && dpi == image.VerticalResolution))
@@ -148,10 +148,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
                 return image;
             }
 
-            var original = new Bitmap(image);
             var newImage = new Bitmap(image.Width, image.Height, PixelFormat.Format32bppArgb);
             newImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 
+            using (var original = new Bitmap(image))
             using (var gfx = Graphics.FromImage(newImage))
             {
                 gfx.DrawImage(original, new Rectangle(new Point(), newImage.Size), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
