@@ -162,7 +162,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils.Inlines
             var endTag = tag.Insert(1, "/");
 
             var tagFoundCount = 0;
-            var searchStartIndex = 0;
+            var searchStartIndex = tagStartIndex;
             while (true)
             {
                 var tagStartAt = value.IndexOf(tag, searchStartIndex, StringComparison.OrdinalIgnoreCase);
