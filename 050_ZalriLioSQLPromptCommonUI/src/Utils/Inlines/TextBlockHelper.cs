@@ -27,14 +27,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils.Inlines
         }
 
         /// <summary>
-        /// The parsed inline is added after any inlines the TextBlock already holds. Targets that
+        /// The parsed inline replaces any inlines the TextBlock already holds. Targets that
         /// are not a TextBlock are ignored. A null value renders as an empty Run.
         /// </summary>
         private static void OnFormattedTextChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var value = e.NewValue as string;
 
-            if (sender is TextBlock textBlock) textBlock.Inlines.Add(InlineBuilder.Traverse(value));
+            if (sender is TextBlock textBlock)
+            {
+                textBlock.Inlines.Clear();
+                textBlock.Inlines.Add(InlineBuilder.Traverse(value));
+            }
         }
     }
 }
