@@ -44,7 +44,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
                 Filter = GetFilter(extensionDescription, extension),
                 InitialDirectory = Path.GetDirectoryName(initialDirectory),
                 CheckFileExists = true,
-                Multiselect = true
+                Multiselect = false
             };
 
             // Cancelling FileOk keeps the dialog open so the user can choose again after the
