@@ -26,7 +26,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         private void PushMousePosition(Point point)
         {
             _mousePoint = point;
-            _mousePositionings.Enqueue(new MousePositioning(point, DateTime.UtcNow));
+            lock (_mousePositionings)
+            {
+                _mousePositionings.Enqueue(new MousePositioning(point, DateTime.UtcNow));
+            }
         }
 
         private void SetTimer()
@@ -37,15 +40,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             MousePositioning positioning;
             // Drops older positions outside the rectangle; the oldest one still inside marks when
             // the mouse settled.
-            while (_mousePositionings.Count > 0)
+            lock (_mousePositionings)
             {
-                positioning = _mousePositionings.Peek();
-                if (rect.Contains(positioning.Point))
+                while (_mousePositionings.Count > 0)
                 {
-                    time = positioning.Time;
-                    break;
+                    positioning = _mousePositionings.Peek();
+                    if (rect.Contains(positioning.Point))
+                    {
+                        time = positioning.Time;
+                        break;
+                    }
+                    _mousePositionings.Dequeue();
                 }
-                _mousePositionings.Dequeue();
             }
             _timer.Stop();
             // Only the part of the system hover time not yet spent is waited, so a mouse settled
@@ -68,7 +74,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             try
             {
                 // Clearing the queue means the next hover needs fresh movement history.
-                _mousePositionings.Clear();
+                lock (_mousePositionings)
+                {
+                    _mousePositionings.Clear();
+                }
                 OnMouseHovering(new MouseEventArgs(MouseButtons.None, 0, _mousePoint.X, _mousePoint.Y, 0));
             }
             catch (Exception ex)
@@ -105,7 +114,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             _timer.Stop();
             // Resetting the point lets the next move back to the same spot count as movement.
             _mousePoint = Point.Empty;
-            _mousePositionings.Clear();
+            lock (_mousePositionings)
+            {
+                _mousePositionings.Clear();
+            }
         }
 
         public void Dispose()
