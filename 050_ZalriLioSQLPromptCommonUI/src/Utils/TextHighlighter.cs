@@ -52,16 +52,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
                 if (locationIsAmbiguous)
                 {
                     // IndexOf takes into account ß in a compare culture, so the matched text may differ
-                    // in length from the filter. Adjust the length by one so the whole match is taken.
-                    if (!text.Contains("ß") && filter.Contains("ß"))
-                    {
-                        filterLength++;
-                    }
-                    // Reversed case of the above: adjust the length to take one character less.
-                    else if (text.Contains("ß") && !filter.Contains("ß"))
-                    {
-                        filterLength--;
-                    }
+                    // in length from the filter. Find the length of text that compares equal to the filter.
+                    filterLength = GetCultureMatchLength(text, firstIndex, filter);
                 }
 
                 var filterText = text.Substring(firstIndex, filterLength);
@@ -106,6 +98,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
             // Remove anything empty.
             return fragments.Where(f => !string.IsNullOrEmpty(f.Text));
+        }
+
+        private static int GetCultureMatchLength(string text, int start, string filter)
+        {
+            for (var length = 1; start + length <= text.Length; length++)
+            {
+                if (string.Compare(text.Substring(start, length), filter, StringComparison.CurrentCultureIgnoreCase) == 0)
+                {
+                    return length;
+                }
+            }
+            return filter.Length;
         }
     }
 }
