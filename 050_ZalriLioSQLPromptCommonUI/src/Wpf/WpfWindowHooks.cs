@@ -32,7 +32,21 @@ namespace ZalriLio.SQLPrompt.CommonUI.Wpf
 		public void RegisterMouseWheelControl(UIElement element)
 		{
 			_mouseWheelControls.Add(element);
-			element.Dispatcher.ShutdownStarted += ElementDestroyed;
+			var frameworkElement = element as FrameworkElement;
+			if (frameworkElement != null)
+			{
+				frameworkElement.Unloaded += ElementDestroyed;
+				frameworkElement.Loaded += ElementLoaded;
+			}
+		}
+
+		private void ElementLoaded(object sender, RoutedEventArgs e)
+		{
+			var element = sender as IInputElement;
+			if (element != null && !_mouseWheelControls.Contains(element))
+			{
+				_mouseWheelControls.Add(element);
+			}
 		}
 
 		/// <summary>
