@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZalriLio.Shared.SQL;
 
@@ -6,7 +7,7 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer {
   /// A class defining all the SQL Server specific keywords;
   /// </summary>
   public static class SQLSpecialWords {
-      private static readonly IDictionary<string, WordType> SpecialWordsInternal = new Dictionary<string, WordType> {
+      private static readonly IDictionary<string, WordType> SpecialWordsInternal = new Dictionary<string, WordType>(StringComparer.OrdinalIgnoreCase) {
           { "add", WordType.Keyword },
           { "except", WordType.Keyword },
           { "percent", WordType.Keyword },
@@ -1846,17 +1847,16 @@ namespace ZalriLio.Shared.Controls.SQL.SQLLexer {
 
       /// <summary>
       /// Returns the kind of one word, ignoring case, or Normal when the word is not in the table.
-      /// A null word throws NullReferenceException at ToLower, so callers must pass a string. No
+      /// A null word throws NullReferenceException at ToLowerInvariant, so callers must pass a string. No
       /// key in the table is empty, so an empty word gives Normal.
       /// </summary>
       public static WordType GetWordType(string word) {
           // Normal is the result for any word the table does not hold, for example a user's own
           // table or column name.
           var wordType = WordType.Normal;
-          // ToLower uses the current culture's rules. Under a culture with dotted and dotless
-          // forms of "i", upper-case input such as "INSERT" may not lower-case to the ASCII form
-          // held in the table, and so it would come back as Normal.
-          var lowerCase = word.ToLower();
+          // ToLowerInvariant ignores the current culture's rules, so upper-case input such as
+          // "INSERT" lower-cases to the ASCII form held in the table under any culture.
+          var lowerCase = word.ToLowerInvariant();
           // This looks the word up twice, once to test for it and once to read it. Both lookups
           // see the same table unless another thread changes it through SpecialWords in between.
           if (SpecialWords.ContainsKey(lowerCase))
