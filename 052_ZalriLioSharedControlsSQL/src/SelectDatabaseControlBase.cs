@@ -90,7 +90,7 @@ namespace ZalriLio.Shared.Controls.SQL
         {
             get
             {
-                return txtPassword1.Text.Trim();
+                return txtPassword1.Text;
             }
         }
 
@@ -103,13 +103,18 @@ namespace ZalriLio.Shared.Controls.SQL
                     return cboDatabase1.Text.Trim();
                 }
 
-                // Unlike ServerName, text typed over a selected item is ignored here, and the
-                // selected item's name is returned.
+                // As with ServerName, text typed over a selected item wins over the item's name.
                 if (((ImageComboBoxEntry)cboDatabase1.SelectedItem).Value is RefreshItem)
                 {
                     return null;
                 }
-                return cboDatabase1.SelectedItem.ToString().Trim();
+                string sComboText = cboDatabase1.SelectedItem.ToString().Trim();
+                string sFieldText = cboDatabase1.Text.Trim();
+                if (sComboText != sFieldText)
+                {
+                    return sFieldText;
+                }
+                return sComboText;
             }
         }
 
