@@ -22,7 +22,7 @@ namespace ZalriLio.SQLPrompt.CommonPackageCommands.ContextMenuCommands
 		protected override void Execute()
 		{
 			var insertIntoUpdateCommand = new InsertIntoUpdateCommand(
-				CommonCommandNames.SelectIntoInsert.Name(), _editorWindowController);
+				CommonCommandNames.InsertIntoUpdate.Name(), _editorWindowController);
 			insertIntoUpdateCommand.Execute();
 		}
 
