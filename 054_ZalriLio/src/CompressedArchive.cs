@@ -96,6 +96,8 @@ partial class CompressedArchive : IDisposable, System.Collections.IEnumerable
 		{
 			if ( m_bOpenedForWriting)
 			{
+				m_CompressedStream.SetLength( 0 );
+
 				if ( WriteHeader() == true )
 				{
 					switch ( m_enCompressionStyle )
@@ -128,6 +130,7 @@ partial class CompressedArchive : IDisposable, System.Collections.IEnumerable
 						}
 					}
 
+					bSuccessful = true;
 				}
 			}
 
@@ -308,7 +311,7 @@ partial class CompressedArchive : IDisposable, System.Collections.IEnumerable
 		
 					case COMPRESSION_STYLE.Native:
 					{
-						using ( System.IO.Compression.GZipStream GZOut = new System.IO.Compression.GZipStream( m_CompressedStream, System.IO.Compression.CompressionMode.Decompress ) )
+						using ( System.IO.Compression.GZipStream GZOut = new System.IO.Compression.GZipStream( m_CompressedStream, System.IO.Compression.CompressionMode.Decompress, true ) )
 						{
 							Copy( GZOut, m_DataStream );
 						}
@@ -386,7 +389,7 @@ partial class CompressedArchive : IDisposable, System.Collections.IEnumerable
 			baseDirectory += Path.DirectorySeparatorChar;
 		}
 
-		String outputDirectory = Path.GetFullPath( Path.Combine( directory, sPath ) );
+		String outputDirectory = Path.GetFullPath( Path.Combine( baseDirectory, sPath ) );
 		String outputFile = Path.GetFullPath( Path.Combine ( outputDirectory, header.GetFileName() ) );
 
 		if ( !outputFile.StartsWith( baseDirectory, StringComparison.OrdinalIgnoreCase ) )
