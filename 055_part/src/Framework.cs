@@ -67,7 +67,8 @@ public class ProcessSelector : System.IDisposable, IProcessSelector {
 	private bool disposed = false;
 
 	public ProcessSelector() {
-		// Replaces the form built by the field initializer, so two MainForm objects are created.
+		// Replaces the form built by the field initializer, which is disposed first.
+		mainForm.Dispose();
 		mainForm = new MainForm();
 		childHost.AddChild(mainForm);
 		childHost.AddService(typeof(IProcessSelector), this);
