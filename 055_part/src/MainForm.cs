@@ -385,7 +385,8 @@ public partial class MainForm : System.Windows.Forms.Form, IMemoryRegionView
             "{8}" +
             "{9}" +
             "{10}" +
-            "{11}",
+            "{11}" +
+            "{12}",
             region.BaseAddress,
             region.EndAddress,
             region.Extent / 1024,
@@ -423,7 +424,8 @@ public partial class MainForm : System.Windows.Forms.Form, IMemoryRegionView
     }
 
     private void SelectMappingOptions(object sender, DevExpress.XtraBars.ItemClickEventArgs e) {
-        AboutForm options = new AboutForm();
-        options.ShowDialog(this);
+        using (AboutForm options = new AboutForm()) {
+            options.ShowDialog(this);
+        }
     }
 }
