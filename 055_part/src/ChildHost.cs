@@ -63,7 +63,7 @@ public class ChildHost : ServiceRouter, IChildContainer
 
 	public virtual void ClearChildren()
 	{
-		// Clears the list without resetting the children's Parent.
+		// Clears the list and resets each child's Parent.
 		Children.Clear();
 	}
 

@@ -45,6 +45,8 @@ public class RouterChildren : IRouterCollection, IEnumerable
 
 	public void Clear()
 	{
+		foreach (IRouter Router in list.ToArray())
+			Router.Parent = null;
 		list.Clear();
 	}
 
