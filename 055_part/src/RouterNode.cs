@@ -32,7 +32,8 @@ public partial class RouterNode : IRouter
 
 	/// <summary>
 	/// Handle locally if possible; otherwise pass up unless the request came from the parent, and
-	/// only then go down to children. So a request reaches the top before any sibling subtree.
+	/// then, if still unhandled, go down to the children other than the caller. So a request
+	/// reaches the top before any sibling subtree.
 	/// </summary>
 	protected virtual void Route_Projectile(IPacket packet, RouteType routeType, IRouter caller)
 	{
@@ -46,7 +47,10 @@ public partial class RouterNode : IRouter
 		if (parent != null && caller != parent)
 		{
 			RouteUp(packet, routeType, caller);
-			return;
+			if (packet.Handled)
+			{
+				return;
+			}
 		}
 
 		RouteDown(packet, routeType, caller);
