@@ -57,6 +57,8 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 			if ( components != null )
 				components.Dispose();
 
+			m_tooltip.Dispose();
+
 			if (m_OffscreenBuffer != null)
 			{
 				m_OffscreenBuffer.Dispose();
@@ -188,12 +190,12 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 		int widthBytes=WidthBytes;
 		// The integer division truncates before the float cast, so the remainder check below
 		// supplies the partial row.
-		float heightBytes=Math.Max(1f, (float)(requiredRenderScheme.TotalExtent/widthBytes));
+		float heightBytes=(float)(requiredRenderScheme.TotalExtent/widthBytes);
 		if (requiredRenderScheme.TotalExtent%widthBytes!=0)
 		{
 			heightBytes+=1f;
 		}
-		return new SizeF(widthBytes, heightBytes);
+		return new SizeF(widthBytes, Math.Max(1f, heightBytes));
 	}
 
 	float zoomFactor = 0.8f;
@@ -635,12 +637,6 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 
 			Invalidate();
 		}
-
-		// Raised on every move over a stripe, not only on a click.
-		if (mouseStateThisTime.hitStripe!=-1 && stripeClicked!=null)
-		{
-			stripeClicked(this, new StripeEventArgs(mouseStateThisTime.hitStripe, mouseStateThisTime.hitTag));
-		}
 	}
 
 	private bool MouseTestProcession(int stripe, object tag, RectangleF pixelRect, object state)
@@ -664,6 +660,15 @@ public partial class StripeViewer : System.Windows.Forms.UserControl
 	{
 		mouseDragPosition=PointToClient(Cursor.Position);
 		Capture=true;
+
+		// Raised when a button is pressed over a stripe.
+		HitTestState mouseStateThisTime=new HitTestState();
+		mouseStateThisTime.point=mouseDragPosition;
+		Render(null, AreaClient, new StripeVisitor(MouseTestProcession), mouseStateThisTime);
+		if (mouseStateThisTime.hitStripe!=-1 && stripeClicked!=null)
+		{
+			stripeClicked(this, new StripeEventArgs(mouseStateThisTime.hitStripe, mouseStateThisTime.hitTag));
+		}
 
 		if (e.Button==MouseButtons.Middle || e.Button==MouseButtons.Left)
 		{
