@@ -34,10 +34,12 @@ internal class FunctionArrayTable : ZalriLio.Profiler.Engine.Memory.BaseInfos
             ZalriLio.Profiler.Engine.Memory.FunctionInfo[] value = (ZalriLio.Profiler.Engine.Memory.FunctionInfo[]) Items[signatureId];
             if (value == null)
             {
-                // A miss stores the shared empty array under this id, so a second missing id
-                // throws in AddFunctionArray because the reverse key already exists.
+                // A miss stores the shared empty array under this id; the reverse key for that
+                // shared array is recorded only once, for the first missing id.
                 value = EmptyArrays.EmptyFunctionInfos;
-                AddFunctionArray(signatureId, value);
+                Items.Add(signatureId, value);
+                if (!signatureByArguments.ContainsKey(value))
+                    signatureByArguments.Add(value, signatureId);
             }
             return value;
         }
