@@ -480,6 +480,8 @@ internal class MemorySnapshot : IDisposable
     public void ExportObjectList(string outputFilename)
     {
         StreamWriter sw = File.CreateText(outputFilename);
+        try
+        {
         TextBuffer reportLine = new TextBuffer();
         reportLine.Clear();
         reportLine.AppendPadded(11, "ObjectID");
@@ -505,7 +507,11 @@ internal class MemorySnapshot : IDisposable
             reportLine.Append(ocf.AllocationFunctionName);
             sw.WriteLine(reportLine.ToText());
         }
-        sw.Close();
+        }
+        finally
+        {
+            sw.Close();
+        }
     }
 
     public void ExportObjectValues(string outputFilename)
