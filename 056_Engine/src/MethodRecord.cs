@@ -107,8 +107,13 @@ internal class MethodRecord
 				this.methodName = remainingName.Substring(lastFullStop + 1);
 				remainingName = remainingName.Substring(0, lastFullStop);
 			}
+			else
+			{
+				this.methodName = remainingName;
+				remainingName = "";
+			}
 
-			// A name part without a dot leaves methodName null, because neither branch above runs.
+			// A name part without a dot is taken whole as the method name, leaving no class part.
 			lastFullStop = remainingName.LastIndexOf('.');
 			if (lastFullStop > 0)
 			{
