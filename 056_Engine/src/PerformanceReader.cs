@@ -77,8 +77,8 @@ internal class PerformanceReader : ProfileDataReader
 
         for (int i = 0; i < callChainLinkCount; i++)
         {
-            // The caller is stored before the callee, while CallChainItem takes the callee first;
-            // the writer puts the called method first, so the two orders differ.
+            // The writer puts the caller before the callee, while CallChainItem takes the callee
+            // first.
             ulong caller = this.ReadULong();
 
             CallChainItem link = new CallChainItem(
