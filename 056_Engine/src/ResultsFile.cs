@@ -341,6 +341,12 @@ internal class ResultsFile
 					w.Write((byte)12);
 					w.Write((ushort)o);
 				}
+				else if (o == null)
+				{
+					// Written as a string id that is not in the table, so Load reads it back as null.
+					w.Write((byte)2);
+					w.Write(-1);
+				}
 				else
 				{
 					throw new System.NotSupportedException("Unsupported serialization type");
