@@ -92,11 +92,14 @@ internal class AppCmdIISUtilities : IISUtilities
 		reader.appcmdOutput = string.Empty;
 
 		// Output is read on a separate thread so a hung appcmd times out after 5 seconds instead
-		// of blocking this call forever. The process itself is not killed on timeout.
+		// of blocking this call forever. The process is killed on timeout.
 		Thread readerThread = new Thread(new ThreadStart(reader.ReadOutput));
 		readerThread.Start();
 		if (!readerThread.Join(5000))
+		{
+			reader.appcmd.Kill();
 			throw new IISException("Timeout waiting to get list of sites");
+		}
 
 		foreach (string line in reader.appcmdOutput.Split(new char[] { '\n' }))
 		{
@@ -272,18 +275,23 @@ internal class AppCmdIISUtilities : IISUtilities
 		{
 		}
 
-		if (!File.Exists(configPath))
-			throw new IISException("Couldn't locate applicationHost.config - ensure IIS is installed and the correct version is selected");
-
-		config.Load(configPath);
 		try
 		{
-			// Redirection is restored after loading. If Load throws, this line is skipped and
-			// redirection stays off for this thread.
-			NativeMethods.Wow64RevertWow64FsRedirection(oldRedirection);
+			if (!File.Exists(configPath))
+				throw new IISException("Couldn't locate applicationHost.config - ensure IIS is installed and the correct version is selected");
+
+			config.Load(configPath);
 		}
-		catch
+		finally
 		{
+			try
+			{
+				// Redirection is restored after loading, also when loading throws.
+				NativeMethods.Wow64RevertWow64FsRedirection(oldRedirection);
+			}
+			catch
+			{
+			}
 		}
 
 		return config;
@@ -316,7 +324,10 @@ internal class AppCmdIISUtilities : IISUtilities
 		Thread readerThread = new Thread(new ThreadStart(reader.ReadOutput));
 		readerThread.Start();
 		if (!readerThread.Join(5000))
+		{
+			reader.appcmd.Kill();
 			throw new IISException("Timeout waiting to appcmd.exe output");
+		}
 
 		XmlDocument document = new XmlDocument();
 		document.XmlResolver = null;
@@ -860,9 +871,8 @@ namespace ZalriLio.Profiler.Engine.Memory
 			if (obj is FunctionFlowInfo)
 			{
 				FunctionFlowInfo ffi = (FunctionFlowInfo)obj;
-				// Both sizes are cut to int before subtracting, so sizes of 2 GB or more, or very
-				// different sizes, can give the wrong sign.
-				return (int)ffi.sizeWc - (int)this.sizeWc;
+				// The full 64-bit sizes are compared, so the sign is correct for any sizes.
+				return ffi.sizeWc.CompareTo(this.sizeWc);
 			}
 			throw new ArgumentException("object is not a FunctionFlowInfo");
 		}
@@ -1027,7 +1037,7 @@ internal abstract class ProfileDataReader : IDisposable
 		this.utf8Encoding = new UTF8Encoding();
 		this.floatReader = new BinaryReader(new MemoryStream(this.floatBytes));
 		this.buffer = new byte[1000];
-		this.fileStream = File.Open(path, FileMode.Open);
+		this.fileStream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		this.byteArray = null;
 		this.bytePosition = 0;
 		this.arrayList = null;
