@@ -9,10 +9,13 @@ namespace ZalriLio.Profiler.Engine
 	public sealed class Logger
 	{
 		/// <summary>
-		/// Opened on the first logged line and kept for the life of the process; stays null when
+		/// Opened on the first logged line and kept until Close is called; stays null when
 		/// the log folder is missing or the file cannot be created.
 		/// </summary>
 		private static StreamWriter streamWriter;
+		private static readonly object syncRoot = new object();
+		// Set by Close, so a later line is dropped instead of reopening (and emptying) the log file.
+		private static bool closed;
 		private static bool DetectLogPathExists()
 		{
 			return Directory.Exists(DetectLogPath());
@@ -80,15 +83,22 @@ namespace ZalriLio.Profiler.Engine
 			// logging on or off.
 			if (DetectLogPathExists())
 			{
-				if (streamWriter == null)
+				lock (syncRoot)
 				{
-					InitializeLog();
 					if (streamWriter == null)
 					{
-						return;
+						if (closed)
+						{
+							return;
+						}
+						InitializeLog();
+						if (streamWriter == null)
+						{
+							return;
+						}
 					}
+					streamWriter.WriteLine("{0}\t{1}", DateTime.Now.ToString(), String.Format(format, arg));
 				}
-				streamWriter.WriteLine("{0}\t{1}", DateTime.Now.ToString(), String.Format(format, arg));
 			}
 		}
 
@@ -97,14 +107,19 @@ namespace ZalriLio.Profiler.Engine
 		/// </summary>
 		public static void Close()
 		{
-			if (streamWriter != null)
+			lock (syncRoot)
 			{
-				try
+				if (streamWriter != null)
 				{
-					streamWriter.Close();
-				}
-				catch
-				{
+					try
+					{
+						streamWriter.Close();
+					}
+					catch
+					{
+					}
+					streamWriter = null;
+					closed = true;
 				}
 			}
 		}
