@@ -90,8 +90,10 @@ namespace ZalriLio.Profiler.Engine.Memory
 			{
 				this.Items.Remove(classInfo.Id);
 
-                this.classesByName.Remove(classInfo.ClassName);
-                this.classesByNameAndAss.Remove(classInfo.ClassName + classInfo.AssemblyName);
+                if (this.classesByName[classInfo.ClassName] == (object) classInfo)
+                    this.classesByName.Remove(classInfo.ClassName);
+                if (this.classesByNameAndAss[classInfo.ClassName + classInfo.AssemblyName] == (object) classInfo)
+                    this.classesByNameAndAss.Remove(classInfo.ClassName + classInfo.AssemblyName);
             }
 		}
 
