@@ -85,9 +85,12 @@ namespace ZalriLio.Profiler.Engine.Memory
 			{
 				this.Items.Remove(functionInfo.GetId());
                 string signature = this.ConvertSignatureNameIntoIds(functionInfo.Signature);
-                // This can drop an entry that belongs to a different function with the same
-                // signature, since only the first one was indexed.
-                this.functionsBySignature.Remove(signature);
+                // The entry is dropped only when it belongs to this function, since only the
+                // first one with a given signature was indexed.
+                if (this.functionsBySignature[signature] == (object)functionInfo)
+                {
+                    this.functionsBySignature.Remove(signature);
+                }
             }
 		}
 
