@@ -87,6 +87,7 @@ namespace ZalriLio.Profiler.Engine.Memory
         /// objects such as value types.  If false, includes references such as strings and objects.</param>
         public void CalculateNativeFields(bool includeEmbedded, bool includeReferences)
         {
+            nativeFields = EmptyArrays.EmptyNativeFields;
             // length of arrays is a special case
             if (objInfo.Value is ObjectInfo.ObjectValueArray)
             {
@@ -171,6 +172,7 @@ namespace ZalriLio.Profiler.Engine.Memory
         /// <param name="objectInfoChild">The object info of the child to return the field name of.</param>
         public void CalculateFieldName(ObjectInfo objectInfoChild)
         {
+            fieldName = string.Empty;
             if (!(objInfo.Value is ObjectInfo.ObjectValueReference))
                 return;
             DecodeRawBytes();
