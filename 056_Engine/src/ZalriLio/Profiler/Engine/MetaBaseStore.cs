@@ -21,10 +21,10 @@ namespace ZalriLio.Profiler.Engine
         private static MetaBaseStore _value = null;
 
         /// <summary>
-        /// Set only after Init has started the parse thread; Singleton reads it unlocked, so two
-        /// first callers can both run Init.
+        /// Set only after Init has started the parse thread; Singleton checks it again under a
+        /// lock, so Init runs only once.
         /// </summary>
-        private static bool _initialized = false;
+        private static volatile bool _initialized = false;
 
         private static ManualResetEvent _ready = new ManualResetEvent(false);
 
@@ -37,7 +37,13 @@ namespace ZalriLio.Profiler.Engine
             {
                 if (!_initialized)
                 {
-                    Init();
+                    lock (_ready)
+                    {
+                        if (!_initialized)
+                        {
+                            Init();
+                        }
+                    }
                 }
                 // Blocks until RunParse has finished the first metabase read, whether it succeeded
                 // or threw.
@@ -195,24 +201,25 @@ namespace ZalriLio.Profiler.Engine
             try
             {
                 string path = "IIS://localhost/w3svc/1";
-                DirectoryEntry de = new DirectoryEntry(path);
-
-                PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
-
-                foreach (string property in propCollection)
+                using (DirectoryEntry de = new DirectoryEntry(path))
                 {
-                    if (property.StartsWith(".aspx"))
+                    PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
+
+                    foreach (string property in propCollection)
                     {
-                        // A script map entry is ".aspx," followed by the DLL path and a comma;
-                        // skipping 6 characters drops ".aspx,", and the path runs up to the next
-                        // comma. For ".aspx,C:\x\aspnet_isapi.dll,1" it yields
-                        // "C:\x\aspnet_isapi.dll".
-                        string filename = property.Substring(6, property.Substring(6).IndexOf(","));
+                        if (property.StartsWith(".aspx"))
+                        {
+                            // A script map entry is ".aspx," followed by the DLL path and a comma;
+                            // skipping 6 characters drops ".aspx,", and the path runs up to the next
+                            // comma. For ".aspx,C:\x\aspnet_isapi.dll,1" it yields
+                            // "C:\x\aspnet_isapi.dll".
+                            string filename = property.Substring(6, property.Substring(6).IndexOf(","));
 
-                        FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
-                        Logger.WriteLine("DefaultFrameworkDirectory determined from script map for IIS://localhost/w3svc/1");
+                            FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
+                            Logger.WriteLine("DefaultFrameworkDirectory determined from script map for IIS://localhost/w3svc/1");
 
-                        return Path.GetDirectoryName(version.FileName);
+                            return Path.GetDirectoryName(version.FileName);
+                        }
                     }
                 }
 
@@ -238,23 +245,24 @@ namespace ZalriLio.Profiler.Engine
                 string path = "IIS://localhost/w3svc/1";
                 Logger.WriteLine("Computing the default framework version; metabase path = {0}", path);
 
-                DirectoryEntry de = new DirectoryEntry(path);
-
-                PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
-
-                foreach (string property in propCollection)
+                using (DirectoryEntry de = new DirectoryEntry(path))
                 {
-                    if (property.StartsWith(".aspx"))
+                    PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
+
+                    foreach (string property in propCollection)
                     {
-                        string filename = property.Substring(6, property.Substring(6).IndexOf(","));
+                        if (property.StartsWith(".aspx"))
+                        {
+                            string filename = property.Substring(6, property.Substring(6).IndexOf(","));
 
-                        FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
-                        // ProductVersion of the mapped DLL is taken as the framework version.
-                        Version frameworkVersion = new Version(version.ProductVersion);
+                            FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
+                            // ProductVersion of the mapped DLL is taken as the framework version.
+                            Version frameworkVersion = new Version(version.ProductVersion);
 
-                        Logger.WriteLine("DefaultFrameworkVersion determined from script map for IIS://localhost/w3svc/1");
+                            Logger.WriteLine("DefaultFrameworkVersion determined from script map for IIS://localhost/w3svc/1");
 
-                        return frameworkVersion;
+                            return frameworkVersion;
+                        }
                     }
                 }
 
@@ -277,20 +285,21 @@ namespace ZalriLio.Profiler.Engine
             // check ContainsUrl first.
             string path = ((WebAppEntry)_hashURLEntryObjects[url]).GetPath();
 
-            DirectoryEntry de = new DirectoryEntry(path);
-
-            PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
-
-            foreach (string property in propCollection)
+            using (DirectoryEntry de = new DirectoryEntry(path))
             {
-                if (property.StartsWith(".aspx"))
+                PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
+
+                foreach (string property in propCollection)
                 {
-                    // The next line extracts the DLL file name.
+                    if (property.StartsWith(".aspx"))
+                    {
+                        // The next line extracts the DLL file name.
 
-                    string filename = property.Substring(6, property.Substring(6).IndexOf(","));
-                    string directory = Path.GetDirectoryName(filename);
+                        string filename = property.Substring(6, property.Substring(6).IndexOf(","));
+                        string directory = Path.GetDirectoryName(filename);
 
-                    return directory;
+                        return directory;
+                    }
                 }
             }
 
@@ -413,24 +422,25 @@ namespace ZalriLio.Profiler.Engine
 
             Logger.WriteLine("Computing the framework version; metabase path = {0}", path);
 
-            DirectoryEntry de = new DirectoryEntry(path);
-
-            PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
-
-            foreach (string property in propCollection)
+            using (DirectoryEntry de = new DirectoryEntry(path))
             {
-                if (property.StartsWith(".aspx"))
+                PropertyValueCollection propCollection = de.Properties["ScriptMaps"];
+
+                foreach (string property in propCollection)
                 {
-                    // The next line extracts the DLL file name.
+                    if (property.StartsWith(".aspx"))
+                    {
+                        // The next line extracts the DLL file name.
 
-                    string filename = property.Substring(6, property.Substring(6).IndexOf(","));
+                        string filename = property.Substring(6, property.Substring(6).IndexOf(","));
 
-                    FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
-                    Version frameworkVersion = new Version(version.ProductVersion);
+                        FileVersionInfo version = FileVersionInfo.GetVersionInfo(filename);
+                        Version frameworkVersion = new Version(version.ProductVersion);
 
-                    Logger.WriteLine("Framework version determined from script map {0}", frameworkVersion.ToString());
+                        Logger.WriteLine("Framework version determined from script map {0}", frameworkVersion.ToString());
 
-                    return frameworkVersion;
+                        return frameworkVersion;
+                    }
                 }
             }
 
@@ -448,22 +458,27 @@ namespace ZalriLio.Profiler.Engine
         {
             try
             {
-                DirectoryEntry de = new DirectoryEntry("IIS://localhost/w3svc");
-                de.RefreshCache();
-
-                foreach (DirectoryEntry child in de.Children)
+                using (DirectoryEntry de = new DirectoryEntry("IIS://localhost/w3svc"))
                 {
-                    string type = child.SchemaClassName.ToLower();
+                    de.RefreshCache();
 
-                    // Only enumerate the subdirectories of Web Sites.
-                    if (type == "iiswebserver")
+                    foreach (DirectoryEntry child in de.Children)
                     {
-                        ArrayList pathArray = new ArrayList();
-                        // appRoots is per site, so the same application root is listed only once
-                        // within a site.
-                        Hashtable appRoots = new Hashtable();
-                        ParseVirtualDirectories(child, pathArray, appRoots, string.Empty);
-                        PopulateUpdateInfo(child, pathArray);
+                        using (child)
+                        {
+                            string type = child.SchemaClassName.ToLower();
+
+                            // Only enumerate the subdirectories of Web Sites.
+                            if (type == "iiswebserver")
+                            {
+                                ArrayList pathArray = new ArrayList();
+                                // appRoots is per site, so the same application root is listed only once
+                                // within a site.
+                                Hashtable appRoots = new Hashtable();
+                                ParseVirtualDirectories(child, pathArray, appRoots, string.Empty);
+                                PopulateUpdateInfo(child, pathArray);
+                            }
+                        }
                     }
                 }
             }
