@@ -168,14 +168,15 @@ namespace ZalriLio.Profiler.Engine.Performance
 				while(true)
 				{
 					string uniqueName = string.Format( "{0} ({1})", info.Name, count );
-					// This key is stored in place of the display name, so it cannot clash with a
-					// real thread name that already ends in " (2)".
+					// This key is stored alongside the display name, so the display name is also
+					// checked against real thread names that already end in " (2)".
 					string uniqueKey = string.Format("{0}¬_¬_¬_¬{1}", info.Name, count);
 
-					if (threadNames[uniqueKey] == null)
+					if (threadNames[uniqueKey] == null && threadNames[uniqueName] == null)
 					{
 						info.Name = uniqueName;
 						threadNames[uniqueKey] = true;
+						threadNames[uniqueName] = true;
 						return;
 					}
 					count++;
