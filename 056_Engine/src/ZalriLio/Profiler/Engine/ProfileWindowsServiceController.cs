@@ -33,6 +33,8 @@ namespace ZalriLio.Profiler.Engine
         private object _oldServiceProfilingOptions = null;
         [DllImport("Advapi32.dll")] private static extern bool OpenProcessToken(IntPtr ProcessHandle, UInt32 DesiredAccess, ref IntPtr TokenHandle);
         [DllImport("Kernel32.dll", SetLastError = true)] private static extern IntPtr OpenProcess(UInt32 dwDesiredAccess, bool bInheritHandle, Int32 dwProcessId);
+        [DllImport("Kernel32.dll", SetLastError = true)] private static extern bool CloseHandle(IntPtr hObject);
+        [DllImport("UserEnv.dll", SetLastError = true)] private static extern bool DestroyEnvironmentBlock(IntPtr lpEnvironment);
         [DllImport("UserEnv.dll", SetLastError = true)] private static extern bool CreateEnvironmentBlock(out IntPtr lpEnvironment, IntPtr hToken, bool bInherit);        
         #endregion
 
@@ -150,6 +152,7 @@ namespace ZalriLio.Profiler.Engine
             if (kk == null)
                 return;
             kk.SetValue("Environment", newEnvironment);
+            kk.Close();
         }
 
         // We take the environment that's under the service's key
@@ -160,7 +163,9 @@ namespace ZalriLio.Profiler.Engine
             if (key == null)
                 return null;
             // Null when the key has no Environment value.
-            return key.GetValue("Environment", null);
+            object value = key.GetValue("Environment", null);
+            key.Close();
+            return value;
         }
 
         private void StartService(string serviceName, string args)
@@ -260,10 +265,11 @@ namespace ZalriLio.Profiler.Engine
                 return newArray;
             }
             IntPtr o = IntPtr.Zero;
-            // Token access mask passed to OpenProcessToken; on failure the process handle stays
-            // open.
+            // Token access mask passed to OpenProcessToken; on failure the process handle is
+            // closed.
             if (!OpenProcessToken(procHand, 0x20008, ref o))
             {
+                CloseHandle(procHand);
                 return newArray;
             }
             unsafe
@@ -271,6 +277,8 @@ namespace ZalriLio.Profiler.Engine
                 IntPtr env = IntPtr.Zero;
                 if (!CreateEnvironmentBlock(out env, o, false))
                 {
+                    CloseHandle(o);
+                    CloseHandle(procHand);
                     return newArray;
                 }
                 // The block is a run of null-terminated UTF-16 strings ending in an empty one,
@@ -281,6 +289,9 @@ namespace ZalriLio.Profiler.Engine
                     int len = strlen(s);
                     if (len == 0)
                     {
+                        DestroyEnvironmentBlock(env);
+                        CloseHandle(o);
+                        CloseHandle(procHand);
                         return newArray;
                     }
                     string str = new string(s);
@@ -316,7 +327,10 @@ namespace ZalriLio.Profiler.Engine
             environment.CopyTo(environ);
             RegistryKey k = GetServiceKeyInRegistry(serviceName);
             if (k != null)
+            {
                 k.SetValue("Environment", environ);
+                k.Close();
+            }
         }
 
         private RegistryKey GetServiceKeyInRegistry(string serviceName)
@@ -333,7 +347,10 @@ namespace ZalriLio.Profiler.Engine
             RegistryKey kk = GetServiceKeyInRegistry(serviceName);
             // Passing false means a missing value is not an error.
             if (kk != null)
+            {
                 kk.DeleteValue("Environment", false);
+                kk.Close();
+            }
         }
 
 
