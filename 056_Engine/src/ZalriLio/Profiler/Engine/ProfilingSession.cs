@@ -163,6 +163,10 @@ namespace ZalriLio.Profiler.Engine
             // Connected OK, so now we wait for the dll to close again
             try
             {
+                if (m_app != null)
+                {
+                    m_app.Close();
+                }
                 m_app = Process.GetProcessById(args.ProcessInfo.ProcessId);
                 m_app.EnableRaisingEvents = true;
                 m_app.Exited += new EventHandler(m_app_Exited);
@@ -345,6 +349,8 @@ namespace ZalriLio.Profiler.Engine
             LogMethodsToProfileType();
             EnsureCanUseRemoting();
             m_sessionInProgress = true;
+            m_processClosedNormally = false;
+            m_waitingForConnection = true;
             m_sessionGuid = Guid.NewGuid();
             SetupPipeServer();
 
@@ -548,8 +554,15 @@ namespace ZalriLio.Profiler.Engine
                 m_app.WaitForExit(500);
 
                 // kill app the hard way - kill launched process (may not be same as profiled process)
-                Process p = Process.GetProcessById(m_appPID);
-                if (!p.HasExited)
+                Process p = null;
+                try
+                {
+                    p = Process.GetProcessById(m_appPID);
+                }
+                catch (ArgumentException)
+                {
+                }
+                if (p != null && !p.HasExited)
                 {
                     p.Kill();
                 }
@@ -643,7 +656,9 @@ namespace ZalriLio.Profiler.Engine
                     NativeMethods.Wow64DisableWow64FsRedirection(ref OldValue);
                 }
 
-                Process.Start(startInfo); 
+                using (Process.Start(startInfo))
+                {
+                }
             }
             finally
             {
