@@ -224,10 +224,11 @@ namespace ZalriLio.Profiler.Engine {
         }
 
         /// <summary>
-        /// Reads any saved version; missing entries keep the defaults set by the field
-        /// initialisers.
+        /// Reads any saved version; missing entries keep the defaults set by the host-type
+        /// constructor.
         /// </summary>
-        public WebApplicationDefinition( SerializationInfo info, StreamingContext context ) {
+        public WebApplicationDefinition( SerializationInfo info, StreamingContext context )
+            : this( WebApplicationHostType.IIS ) {
             machineName = info.GetString( "MachineName" );
 
             float version;
