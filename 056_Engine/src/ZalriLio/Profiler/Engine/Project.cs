@@ -238,7 +238,7 @@ namespace ZalriLio.Profiler.Engine
 				if (definition is Win32ApplicationDefinition)
 				{
 					string path = ((Win32ApplicationDefinition)definition).ApplicationPath;
-					return path;
+					return System.IO.Path.GetDirectoryName(path);
 				}
 
 				return string.Empty;
@@ -313,25 +313,23 @@ namespace ZalriLio.Profiler.Engine
 		}
 
 		/// <summary>
-		/// The existing file is deleted first because OpenWrite does not truncate, and a shorter
-		/// new stream would otherwise leave old bytes at the end.
+		/// The project is serialized to memory before the file is opened, and the file is then cut
+		/// to the new length because OpenWrite does not truncate, so no old bytes are left at the end.
 		/// </summary>
 		public void SaveToDisk(string fileName)
 		{
 			Stream stream = null;
 
-			if (File.Exists(fileName))
-			{
-				File.Delete(fileName);
-			}
-
 			try
 			{
-				stream = File.OpenWrite(fileName);
+				MemoryStream buffer = new MemoryStream();
 				BinaryFormatter formatter = new BinaryFormatter();
 				formatter.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
 				formatter.TypeFormat = System.Runtime.Serialization.Formatters.FormatterTypeStyle.XsdString;
-				formatter.Serialize(stream, this);
+				formatter.Serialize(buffer, this);
+				stream = File.OpenWrite(fileName);
+				buffer.WriteTo(stream);
+				stream.SetLength(buffer.Length);
 				// Cleared only after Serialize succeeds; a failed save leaves the project dirty.
 				_dirty = false;
 			}
@@ -345,28 +343,34 @@ namespace ZalriLio.Profiler.Engine
 		}
 
 		/// <summary>
-		/// If Deserialize throws, the stream is not closed before the exception leaves this method.
+		/// If Deserialize throws, the stream is still closed before the exception leaves this method.
 		/// </summary>
 		public static Project LoadFromDisk(string fileName)
 		{
 			Stream stream = File.OpenRead(fileName);
-			BinaryFormatter formatter = new BinaryFormatter();
-			formatter.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
-			formatter.TypeFormat = System.Runtime.Serialization.Formatters.FormatterTypeStyle.XsdString;
-			formatter.Binder = new ProjectBinder();
-			Project project = formatter.Deserialize(stream) as Project;
-			
-			if (project != null)
+			try
 			{
-				project.Dirty = false;
-			}
-			else
-			{
-				Logger.WriteLine("Project load failed - null project returned");
-			}
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
+				formatter.TypeFormat = System.Runtime.Serialization.Formatters.FormatterTypeStyle.XsdString;
+				formatter.Binder = new ProjectBinder();
+				Project project = formatter.Deserialize(stream) as Project;
+				
+				if (project != null)
+				{
+					project.Dirty = false;
+				}
+				else
+				{
+					Logger.WriteLine("Project load failed - null project returned");
+				}
 
-			stream.Close();
-			return project;
+				return project;
+			}
+			finally
+			{
+				stream.Close();
+			}
 		}
 
 		/// <summary>
