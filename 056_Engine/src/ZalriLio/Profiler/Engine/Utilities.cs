@@ -33,10 +33,11 @@ namespace ZalriLio.Profiler.Engine {
         //Always use this when we write to the event log.  This writes to the event log via the ANTS Profiler event source.
         public static void SafeEventLogWrite( string message, EventLogEntryType type ) {
             try {
-                // A missing or unwritable event source raises Win32Exception, which is swallowed
-                // so logging never breaks the caller.
+                // A missing or unwritable event source raises Win32Exception or SecurityException,
+                // which are swallowed so logging never breaks the caller.
                 EventLog.WriteEntry( "ANTS Profiler", message, type );
             } catch ( System.ComponentModel.Win32Exception ) {
+            } catch ( System.Security.SecurityException ) {
             }
         }
 
@@ -127,7 +128,7 @@ namespace ZalriLio.Profiler.Engine {
         public static object CreateObjectFromBinary( byte[] data, Type type ) {
             // Empty data creates a new default instance of the type instead of deserializing.
             if ( data.Length == 0 ) {
-                return System.AppDomain.CurrentDomain.CreateInstance( type.AssemblyQualifiedName, type.Name );
+                return Activator.CreateInstance( type );
             }
 
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf =
@@ -155,9 +156,9 @@ namespace ZalriLio.Profiler.Engine {
         public static FileHash GetHashForFile( string fileName ) {
             FileHash result = new FileHash();
             try {
-                // FileMode.Open with the default access asks for read-write, so a read-only or
-                // locked file yields no hash.
-                using ( FileStream stream = new FileStream( fileName, FileMode.Open ) ) {
+                // The file is opened for reading only and shared with other readers and writers,
+                // so a read-only file or one open elsewhere can still be hashed.
+                using ( FileStream stream = new FileStream( fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite ) ) {
                     MD5 md5 = new MD5CryptoServiceProvider();
                     byte[] hash = md5.ComputeHash( stream );
                     result.Hash = hash;
