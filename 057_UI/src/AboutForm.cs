@@ -238,6 +238,7 @@ internal sealed class AboutForm : Form
     /// </summary>
     private void menuItemEnterSerialNumber_Click(object sender, System.EventArgs e)
     {
+        bool timerWasRunning = this.m_Timer.Enabled;
         this.m_Timer.Stop();
         AppSettings.CurrentLicence.DisplayUI();
         // The licence is re-read before saving and display, so the label shows the settings'
@@ -245,6 +246,9 @@ internal sealed class AboutForm : Form
         AppSettings.RefreshLicence();
         AppSettings.CurrentLicence.Save();
         this.lblSerialNumber.Text = AppSettings.CurrentLicence.SerialNumber;
-        this.m_Timer.Start();
+        if (timerWasRunning)
+        {
+            this.m_Timer.Start();
+        }
     }
 }
