@@ -88,14 +88,16 @@ internal sealed class FadeBox : UserControl
 		Graphics g = bmg;
 
 		// paint the background the correct color
-		g.FillRectangle(new SolidBrush(BackColor), ClientRectangle);
+		using (var backBrush = new SolidBrush(BackColor))
+			g.FillRectangle(backBrush, ClientRectangle);
 
 		// a matrix for transparently painting the image
 		var i_attr = new ImageAttributes();
 		var matrix = new ColorMatrix();
 
-		// make sure to transform the image to our alpha
-		matrix.Matrix33 = m_alpha;
+		// make sure to transform the image to our alpha: m_alpha counts transparency, FadeIn
+		// runs it from 255 (hidden) down to 1 (opaque)
+		matrix.Matrix33 = (255 - m_alpha) / 254f;
 		matrix.Matrix00 = matrix.Matrix11 = matrix.Matrix22 = matrix.Matrix44 = 1;
 
 		// set the matrix
@@ -111,6 +113,8 @@ internal sealed class FadeBox : UserControl
 		e.Graphics.DrawImageUnscaled (bm, e.ClipRectangle.X, e.ClipRectangle.Y);
 
 		bmg.Dispose();
+		i_attr.Dispose();
+		bm.Dispose();
 	}
 	#endregion
 
