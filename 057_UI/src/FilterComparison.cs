@@ -57,19 +57,30 @@ internal sealed class FilterComparison
 	void ParseCondition(string condition, bool notToken)
 	{
 
+		int best = -1;
+		int bestPos = -1;
+
 		for (int i = 0; i < validDisplayOperators.Length; i++)
 		{
 
 			string strOperator = validDisplayOperators[i];
 			int pos = condition.ToUpper().IndexOf(strOperator);
 
-			if (pos > 1)
+			if (pos > 0 && (best < 0 || pos < bestPos))
 			{
-				_condition = ckey(condition.Substring(0, pos).Trim());
-				_value = removeAttachedDelimiters(condition.Substring(pos + strOperator.Length, condition.Length - pos - strOperator.Length).Trim());
-				_logicOperator = getActOp(i, notToken);
-				return;
+				best = i;
+				bestPos = pos;
 			}
+		}
+
+		if (best >= 0)
+		{
+			string strOperator = validDisplayOperators[best];
+			int pos = bestPos;
+			_condition = ckey(condition.Substring(0, pos).Trim());
+			_value = removeAttachedDelimiters(condition.Substring(pos + strOperator.Length, condition.Length - pos - strOperator.Length).Trim());
+			_logicOperator = getActOp(best, notToken);
+			return;
 		}
 	}
 
