@@ -49,6 +49,9 @@ internal sealed class FilterEvaluator
 			return (data != null);
 		}
 
+		if (data == null)
+			return false;
+
 		// Convert to appropriate type
 		object value = Convert.ChangeType(filterstring, data.GetType());
 
