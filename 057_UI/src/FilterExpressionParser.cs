@@ -66,11 +66,18 @@ internal sealed class FilterExpressionParser
 		string pToken = "";
 
 		//Split into Verbs and Nouns
-		foreach (char c in rule)
+		for (int idx = 0; idx < rule.Length; idx++)
 		{
-
+			char c = rule[idx];
 			pToken += c;
 			String strOperator = ParseOperator(ref pToken);
+
+			//A keyword only counts when no identifier character follows it
+			if (strOperator != "" && char.IsLetter(strOperator[0]) && idx + 1 < rule.Length && (char.IsLetterOrDigit(rule[idx + 1]) || rule[idx + 1] == '_'))
+			{
+				pToken += strOperator;
+				strOperator = "";
+			}
 
 			if (strOperator != "")
 			{
