@@ -169,7 +169,7 @@ internal sealed partial class FolderBrowseDialog
             [DllImport("Shell32.DLL", EntryPoint = "SHGetSpecialFolderLocation")]
             public static extern int SHGetSpecialFolderLocation(IntPtr hwndOwner, int nFolder, out IntPtr ppidl);
 
-            [DllImport("Shell32.DLL", EntryPoint = "SHGetPathFromIDList")]
+            [DllImport("Shell32.DLL", EntryPoint = "SHGetPathFromIDList", CharSet = CharSet.Auto)]
             public static extern int SHGetPathFromIDList(IntPtr pidl, StringBuilder pszPath);
 
             [DllImport("Shell32.DLL", EntryPoint = "SHBrowseForFolder", CharSet = CharSet.Auto)]
