@@ -86,7 +86,7 @@ internal sealed class HelpLauncher
     private static string GetMajorVersion(Assembly assembly)
     {
         string version = string.Empty;
-        version = assembly.GetName().Version.Minor.ToString();
+        version = assembly.GetName().Version.Major.ToString();
         return version;
     }
 
