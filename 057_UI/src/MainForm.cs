@@ -2293,7 +2293,7 @@ internal sealed partial class MainForm : Form
 		// restored when memory results are shown again.
 		if (m_ProfilerModeBefore == (int)ProfilerResultsType.Memory)
 		{
-			m_CallStackWindowVisible = myCallStackWindow.Active;
+			m_CallStackWindowVisible = myCallStackWindow.Visible;
 		}
 
 		if (results is MemoryResults)
@@ -2380,8 +2380,9 @@ internal sealed partial class MainForm : Form
 		// reselected in the new controls.
 		viewState.SetHistory(new ResultsPlaceholder());
 		string currentKey = viewState.GetCurrentKey();
-		// Clearing the entry forces AddResultsView to build new controls. The old controls are not
-		// disposed here.
+		// Clearing the entry forces AddResultsView to build new controls. The old controls are
+		// disposed first.
+		DisposeResultsView(results.Guid);
 		m_ResultsControlsByGuid[results.Guid] = null;
 		AddResultsView(results);
 		// Requires current results to be loaded. The new controls are swapped in only if these
