@@ -135,6 +135,7 @@ internal sealed class MessageDialog : Form
         {
             ProfilerUtilities.WriteBoolSetting( conditionalShowSettingName, true );
         }
+        dlg.Dispose();
      
 
         return response;
