@@ -239,17 +239,19 @@ internal sealed class ProfilerState
     /// </summary>
     private void FireStateChanged()
     {
-        if( _stateChanged != null )
+        EventHandler handler = _stateChanged;
+        if( handler != null )
         {
-            _stateChanged( this, EventArgs.Empty );
+            handler( this, EventArgs.Empty );
         }
     }
 
     private void FireProjectChanged()
     {
-        if( _projectChanged != null )
+        EventHandler handler = _projectChanged;
+        if( handler != null )
         {
-            _projectChanged( this, EventArgs.Empty );
+            handler( this, EventArgs.Empty );
         }
     }
 
