@@ -63,7 +63,7 @@ internal sealed partial class ProfilerUtilities {
     public static object DeserializeObject(byte[] serializedObject, Type type) {
         //if not serialized data just create an instance of the type
         if (serializedObject.Length == 0) {
-            return AppDomain.CurrentDomain.CreateInstance(type.AssemblyQualifiedName, type.Name);
+            return Activator.CreateInstance(type);
         }
         //create a memory stream
         BinaryFormatter binaryFormeter = new BinaryFormatter();
@@ -213,7 +213,7 @@ internal sealed partial class ProfilerUtilities {
 
     static public byte[] ComputeFileHash(string filePath) {
         try {
-            using (FileStream fs = new FileStream(filePath, FileMode.Open)) {
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read)) {
                 MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] result = md5.ComputeHash(fs);
                 return result;
@@ -232,6 +232,7 @@ internal sealed partial class ProfilerUtilities {
         RegistryKey subKey = root.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + aspPath, false);
         if (subKey == null) return false;
         object value = subKey.GetValue("ImagePath");
+        subKey.Close();
         if (value == null) return false;
 
         string imagePath = (string) value;
@@ -303,12 +304,14 @@ internal sealed partial class ProfilerUtilities {
 
         if ((createSubKeyResult != null) && ((string) createSubKeyResult.GetValue("ThemeActive") == "1")) {
             string strValueData = (string) createSubKeyResult.GetValue("ColorName");
+            createSubKeyResult.Close();
             if (strValueData != null) {
                 if (string.Compare(strValueData, "NormalColor", true) == 0) return WindowsThemeColor.LunaBlue;
                 if (string.Compare(strValueData, "HomeStead", true) == 0) return WindowsThemeColor.LunaOliveGreen;
                 if (string.Compare(strValueData, "Metallic", true) == 0) return WindowsThemeColor.LunaSilver;
             }
         }
+        if (createSubKeyResult != null) createSubKeyResult.Close();
         return WindowsThemeColor.Office2003;
     }
 
@@ -355,7 +358,7 @@ internal sealed partial class ProfilerUtilities {
         
         RegistryKey root = Registry.LocalMachine;
 
-        RegistryKey subKey = root.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + aspPath, true);
+        RegistryKey subKey = root.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + aspPath, false);
         string path = (string) subKey.GetValue("ImagePath");
         return Path.GetFullPath(path.Substring(1, path.Length - 2));
     }
