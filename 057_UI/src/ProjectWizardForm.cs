@@ -1408,6 +1408,10 @@ internal sealed partial class ProjectWizardForm : WizardDialogForm
             MessageBox.Show(message, "ANTS Profiler", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             return false;
         }
+        finally
+        {
+            controller.Dispose();
+        }
         return true;
     }
 
