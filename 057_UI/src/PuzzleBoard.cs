@@ -70,10 +70,20 @@ internal sealed class PuzzleBoard : System.Windows.Forms.UserControl
 		// Scales the picture to the control so each of the 4x4 cells copies its own region. For
 		// example, a 200x100 control gives 50x25 cells.
 		Bitmap image = new Bitmap(Picture,new Size(Width,Height));
+		if(Cellules != null)
+		{
+			foreach(PictureBox old in Cellules)
+			{
+				old.Image.Dispose();
+				old.Dispose();
+			}
+		}
 		Cellules = new PictureBox[4,4];
 		Info = new Tile[4,4];
 		float dx = (float)Width / 4;
 		float dy = (float)Height / 4;
+		while(Controls.Count > 0)
+			Controls[0].Dispose();
 		Controls.Clear();
 		SuspendLayout();
 		for(int l=0;l<4;l++)
@@ -101,6 +111,7 @@ internal sealed class PuzzleBoard : System.Windows.Forms.UserControl
 		}
 		// The bottom-right cell becomes the blank: it is hidden, has an empty image and a null
 		// Tile.
+		Cellules[3,3].Image.Dispose();
 		Cellules[3,3].Image = new Bitmap(Cellules[0,0].Width,Cellules[0,0].Height);
 		Cellules[3,3].Visible = false;
 		Info[3,3] = null;
@@ -137,8 +148,8 @@ internal sealed class PuzzleBoard : System.Windows.Forms.UserControl
 		p.Offset(b.Left,b.Top);
 		int dx = Width / 4;
 		int dy = Height / 4;
-		int c = p.X / dx;
-		int l = p.Y / dy;
+		int c = Math.Min(p.X / dx, 3);
+		int l = Math.Min(p.Y / dy, 3);
 		int cd = -1;
 		int ld = -1;
 		// A tile moves only into a blank directly left, right, above or below it. Clicks anywhere
@@ -202,6 +213,7 @@ internal sealed class PuzzleBoard : System.Windows.Forms.UserControl
 		SuspendLayout();
 		Cellules[c1,l1].Visible = true;
 		Controls.Remove(picB);
+		picB.Dispose();
 		// Swapping after the animation leaves the tile in the blank's cell and the blank in the
 		// tile's old cell.
 		ExchangePictures(c1,l1,c2,l2);
@@ -231,14 +243,21 @@ internal sealed class PuzzleBoard : System.Windows.Forms.UserControl
 	private void Mixer()
 	{
 		Random r = new Random();
+		int swaps = 0;
 		for(int i=0;i<50;i++)
 		{
 			int c1 = r.Next(0,4);
 			int l1 = r.Next(0,4);
 			int c2 = r.Next(0,4);
 			int l2 = r.Next(0,4);
+			if((Info[c1,l1] == null) || (Info[c2,l2] == null) || ((c1 == c2) && (l1 == l2)))
+				continue;
 			ExchangePictures(c1,l1,c2,l2);
+			swaps++;
 		}
+		// An even number of tile swaps with the blank fixed keeps the board solvable.
+		if((swaps % 2) == 1)
+			ExchangePictures(0,0,1,0);
 	}
 
 	/// <summary>
