@@ -105,6 +105,8 @@ internal sealed class ResultsCollection : CollectionBase
 		if(InnerList.Count == 0) 
 		{
 			SetCurrentId(Guid.Empty);
+			toBeRemoved.Dispose();
+			GC.Collect();
 			return;
 		}
 		// apparently we got rid of the current item, select another one
