@@ -165,8 +165,8 @@ internal sealed class RtfWriter
 			}
 
 			//Handle the typical case of unicode characters.
-			_text.Append(@"\u" + ss + "?");
-			_requiresSpace = true;
+			_text.Append(@"\u" + ss + new string('?', n));
+			_requiresSpace = false;
 		}
 	}
 
