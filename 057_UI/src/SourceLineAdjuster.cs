@@ -53,7 +53,7 @@ internal static class SourceLineAdjuster
 		// go backwards to find the end of the previous function, since that can also stick out
 		int startOfPreviousMethod = sourceTextControl.GetFirstCharIndexFromLine(startLine > 10 ? startLine - 10 : 0);
 		int lastEndOfMethodChar = sourceTextControl.Text.LastIndexOf("}", startSearchCharIndex);
-		int maxSearchChar = System.Math.Max(0, System.Math.Min(startOfPreviousMethod, lastEndOfMethodChar));
+		int maxSearchChar = System.Math.Max(0, System.Math.Max(startOfPreviousMethod, lastEndOfMethodChar));
 		// Example: "Ns.Outer+Inner.Run(int)" becomes "Run(int)", and the next line cuts it to
 		// "Run". A DisplayName with no "(" makes the next Substring throw.
 		string searchSig = method.DisplayName.Substring(method.DisplayName.LastIndexOfAny(new char[] { '.', '+'}) + 1);
