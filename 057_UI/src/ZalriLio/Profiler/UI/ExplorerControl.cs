@@ -339,7 +339,7 @@ namespace ZalriLio.Profiler.UI {
 			if (results.Type == ProfilerResultsType.Performance) {
 				PerformanceResults performanceResults = results as PerformanceResults;
 				// threads in the results
-				if (performanceResults.Threads.Count > 0)
+				if (performanceResults.Threads.Count > 1)
 					mCurrThreadID = node.Id + 1;
 				// no threads in the results
 				else 
@@ -349,7 +349,7 @@ namespace ZalriLio.Profiler.UI {
 				mCurrThreadID = -1;
 
 			// Set explicitly because expanding is otherwise gated by mPreventCollapse.
-			node.Expanded = false;
+			node.Expanded = true;
 			mProfilerResults[results.Guid] = node;
 	
 		}
@@ -376,11 +376,16 @@ namespace ZalriLio.Profiler.UI {
 				ResultsNodeTag resSet = node.Tag as ResultsNodeTag;
 				if (resSet.ThreadId != results.Guid)
 					continue;
+				int removedId = node.Id;
+				int removedCount = 1 + node.Nodes.Count;
 				ExplorerTree.Nodes.Remove(node);
-				// Ids above a removed node are assumed to shift down by one; the current id is
-				// adjusted to match.
-				if (mCurrResultSetID > node.Id)
-					--mCurrResultSetID;
+				// Ids above a removed node shift down by the number of nodes removed with it; the
+				// current ids are adjusted to match.
+				if (mCurrResultSetID > removedId) {
+					mCurrResultSetID -= removedCount;
+					if (mCurrThreadID != -1)
+						mCurrThreadID -= removedCount;
+				}
 				break;
 			}
 		}
@@ -398,8 +403,7 @@ namespace ZalriLio.Profiler.UI {
 				ZalriLio.Profiler.Engine.Performance.ThreadInfos tis = (results as PerformanceResults).Threads;
 
 				// Thread nodes are added only when there are at least two threads. A single-thread
-				// set gets no children, although RegisterProfilerResults still sets mCurrThreadID
-				// to node.Id + 1.
+				// set gets no children, and RegisterProfilerResults then sets no current thread.
 				if (tis.Count > 1) {
 					TreeListNode newRes = ExplorerTree.AppendNode(new object[] {"All threads"}, res);
 					newRes.ImageIndex = 2;
@@ -528,7 +532,7 @@ namespace ZalriLio.Profiler.UI {
 		/// Set the flag to control collapsing the nodes.
 		/// </summary>
 		void ExplorerTree_BeforeCollapse(object sender, DevExpress.XtraTreeList.BeforeCollapseEventArgs e) {
-			e.CanCollapse = mPreventCollapse;
+			e.CanCollapse = !mPreventCollapse;
 			mPreventCollapse = true;
 		}
 		/// <summary>
@@ -672,7 +676,7 @@ namespace ZalriLio.Profiler.UI {
 
 		private void OnShowRoot(object sender, DevExpress.XtraTreeList.BeforeExpandEventArgs e) {
 			// Same one-shot gate as BeforeCollapse.
-			e.CanExpand = mPreventCollapse;
+			e.CanExpand = !mPreventCollapse;
 			mPreventCollapse = true;
 		}
 
