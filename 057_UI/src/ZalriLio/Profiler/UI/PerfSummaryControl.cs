@@ -39,6 +39,7 @@ namespace ZalriLio.Profiler.UI
 		private System.Windows.Forms.Label warningLabel;
 		private System.Windows.Forms.Label slowestLinesNotPresentLabel;
 		private KeyedLineEventArgs nextPath;
+		private readonly Font m_UnderlineHeaderFont = new Font(AppearanceObject.DefaultFont, FontStyle.Underline);
 
 
 
@@ -119,6 +120,7 @@ namespace ZalriLio.Profiler.UI
 					m_SlowestMethodsWithChildrenGridView = null;
 				}
 				this.HelpRequested -= new System.Windows.Forms.HelpEventHandler(this.PerfSummaryControl_HelpRequested);
+				m_UnderlineHeaderFont.Dispose();
 				if (m_SummaryGridControl != null)
 				{
 					this.Controls.Remove(m_SummaryGridControl);
@@ -1067,7 +1069,7 @@ namespace ZalriLio.Profiler.UI
 		{
 			// Column headers are drawn underlined by hand, and Handled stops the grid's own header
 			// drawing.
-			e.Appearance.Font = new Font(AppearanceObject.DefaultFont, FontStyle.Underline);
+			e.Appearance.Font = m_UnderlineHeaderFont;
 			e.Appearance.DrawString(e.Cache, e.Column.Caption, e.Info.CaptionRect);
 			e.Handled = true;
 		}
