@@ -554,9 +554,9 @@ namespace ZalriLio.Profiler.UI
 			int iPos;
 
 			iLength = source.Length;
-			// The search for the end marker starts one character past the start position so the
-			// start marker cannot be taken as its own end.
-			iPos = iStartPos + 1;
+			// The caller passes the position just past the start marker, so the search for the
+			// end marker starts there and the start marker cannot be taken as its own end.
+			iPos = iStartPos;
 
 			// Format comment: <Comment Start Tag>Comment<Comment End Tag>
 			iTokenEnd = source.IndexOf(cPair.EndMarker, iPos);
@@ -1372,9 +1372,10 @@ namespace ZalriLio.Profiler.UI
 				vertLine += height;
 			}
 
-			// The pen is not disposed here, unlike the font and brush.
+			// The pen is disposed here, like the font and brush.
 			lineFont.Dispose();
 			lineBrush.Dispose();
+			linePen.Dispose();
 		}
 
 		/// <summary>
