@@ -72,9 +72,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.BaloonTips
 
             m_Contents.Location = layout.ContentRectangle.Location;
             m_Contents.Size = layout.ContentRectangle.Size;
-            // The existing background bitmap is reused, so its size stays whatever it was when
-            // first created. If the form grows later, the extra area is not painted.
-            Bitmap backgroundImage = (Bitmap)(BackgroundImage ?? new Bitmap(Width, Height));
+            // The existing background bitmap is reused while its size matches the form; when the
+            // form has been resized a new bitmap of the current size replaces it.
+            Bitmap oldBackground = (Bitmap)BackgroundImage;
+            Bitmap backgroundImage = (oldBackground != null && oldBackground.Size == Size) ? oldBackground : new Bitmap(Width, Height);
             using (Graphics graphics = Graphics.FromImage(backgroundImage))
             {
                 // Red fills the corners outside the polygon; SetRegion later clips them away.
@@ -88,6 +89,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.BaloonTips
                 graphics.DrawPolygon(s_BorderPen, Translate(0, -1, layout.BeakPoints));
             }
             BackgroundImage = backgroundImage;
+            if (oldBackground != null && oldBackground != backgroundImage) oldBackground.Dispose();
             SetRegion(layout.BeakPoints);
         }
 
