@@ -303,6 +303,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
         /// </summary>
         private void HandleResult(object token, T value)
         {
+            var handled = false;
             InvokeIfNotDisposed(() =>
             {
                 lock (m_CurrentOperationLock)
@@ -310,8 +311,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
                     if (!IsCurrent(token))
                         throw new OperationCanceledException();
                     HandleCurrentResultInner(token, value);
+                    handled = true;
                 }
             });
+            if (!handled)
+                DisposeValue(value);
         }
 
         /// <summary>
@@ -390,6 +394,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
         {
             if (disposing)
             {
+                lock (m_CurrentOperationLock)
+                    m_CurrentOperation?.CancelOperation();
                 DisposePreviousValue();
                 BindableControl.Dispose();
                 m_SpinnyWidget.Dispose();
