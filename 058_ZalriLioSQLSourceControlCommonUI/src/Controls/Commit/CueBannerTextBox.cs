@@ -47,7 +47,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit
 		{
 			base.OnEnabledChanged(e);
 			// Keeps the hint hidden while disabled even if the box is empty.
-			m_CueTextLabel.Visible = Enabled && Text == "";
+			if (m_CueTextLabel != null)
+			{
+				m_CueTextLabel.Visible = Enabled && Text == "";
+			}
 		}
 
 		/// <summary>
@@ -60,7 +63,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit
 		    {
 		        m_CueTextLabel.Parent.Controls.Remove(m_CueTextLabel);
 		    }
-		    // Assumes a non-null parent; a removed text box would throw here.
+		    // A removed text box has no parent, so the label simply stays detached.
+		    if (Parent == null)
+		    {
+		        return;
+		    }
 		    Parent.Controls.Add(m_CueTextLabel);
 			Parent.Controls.SetChildIndex(m_CueTextLabel, 0);
 		}
@@ -70,14 +77,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit
 			Point topLeft = new Point(Location.X + m_PaddingLeft, Location.Y + SystemInformation.Border3DSize.Height);
 			m_CueTextLabel.Location = topLeft;
 			m_CueTextLabel.Width = Size.Width - m_PaddingLeft - m_PaddingRight;
-			// Height uses topLeft.Y, which includes Location.Y, so a box placed lower gets a
-			// shorter label.
-			m_CueTextLabel.Height = Size.Height - topLeft.Y - SystemInformation.Border3DSize.Height;
+			// Height leaves room for the top and bottom borders.
+			m_CueTextLabel.Height = Size.Height - 2*SystemInformation.Border3DSize.Height;
 		}
 
 		private void CueBannerTextBoxTextChanged(object sender, EventArgs e)
 		{
-			m_CueTextLabel.Visible = (Text == "");
+			m_CueTextLabel.Visible = Enabled && (Text == "");
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
