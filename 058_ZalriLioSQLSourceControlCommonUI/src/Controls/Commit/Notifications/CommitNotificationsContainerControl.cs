@@ -15,7 +15,11 @@ public class CommitNotificationsContainerControl : UserControl, ICommitNotificat
 
     public void ClearNotifications()
     {
-        // Removes the panels without disposing them or the notifications they hold.
+        // Removes and disposes the panels, along with the notifications they hold.
+        for (var i = Controls.Count - 1; i >= 0; i--)
+        {
+            Controls[i].Dispose();
+        }
         Controls.Clear();
     }
 
