@@ -630,8 +630,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid
             }
             else if ((e.KeyCode & Keys.KeyCode) == (Keys.Space))
             {
-                // Space on a group row ticks all of its children: GetCheckStateFromCounts(0,0)
-                // gives Unchecked, whose next state is Checked, so include is always true.
+                // Space on a group row ticks all of its children, or unticks them when every
+                // selectable child is already ticked.
                 if (m_SafeGridView.IsGroupRow(m_SafeGridView.FocusedRowHandle))
                     HandleGroupRowCheckBox(null, m_SafeGridView.FocusedRowHandle);
                 else if (GetDifference(m_SafeGridView.FocusedRowHandle).CanBeSelected)
@@ -1069,7 +1069,22 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.DifferencesGrid
 
         private void HandleGroupRowCheckBox(GridColumn gc, int rowHandle)
         {
-            DoIncludeExclude(gc, rowHandle, false, (GetNextCheckState(GetCheckStateFromCounts(0,0)) == CheckState.Checked));
+            int selectedCount = 0, selectableCount = 0;
+            int childCount = m_SafeGridView.GetChildRowCount(rowHandle);
+            for (int i = 0; i < childCount; i++)
+            {
+                int handle = m_SafeGridView.GetChildRowHandle(rowHandle, i);
+                if (handle < 0)
+                    continue;
+                var diff = GetDifference(handle);
+                if (diff.CanBeSelected)
+                {
+                    selectableCount++;
+                    if (diff.Selected)
+                        selectedCount++;
+                }
+            }
+            DoIncludeExclude(gc, rowHandle, false, (GetNextCheckState(GetCheckStateFromCounts(selectedCount, selectableCount)) == CheckState.Checked));
             m_SafeGridView.RefreshRow(rowHandle);
         }
 
