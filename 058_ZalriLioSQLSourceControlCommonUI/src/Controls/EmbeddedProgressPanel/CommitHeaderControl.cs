@@ -42,7 +42,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 			ShowShadow = false;
 
 			m_SupportLink.Text = SourceControlStrings.TfsPolicesSupportText;
-			var length = SourceControlStrings.TfsPolicesSupportLink.Length;
+			var length = SourceControlStrings.TfsPolicesSupportText.Length;
 			m_SupportLink.Links.Add(0, length, SourceControlStrings.TfsPolicesSupportLink);
 			m_SupportLink.LinkClicked += SupportLinkClicked;
 			// Stays hidden until a failure result mentions a check-in policy failure.
@@ -167,6 +167,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 			if (disposing && (components != null))
 			{
 				components.Dispose();
+			}
+			if (disposing)
+			{
+				m_ErrorDetailsForm?.Dispose();
 			}
 			base.Dispose(disposing);
 		}
