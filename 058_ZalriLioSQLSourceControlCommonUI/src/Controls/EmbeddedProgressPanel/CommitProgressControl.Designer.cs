@@ -34,6 +34,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
 
         void CellClicked(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0)
+                return;
             if (m_ProgressGrid.Rows[e.RowIndex].Cells[e.ColumnIndex] is DataGridViewLinkCell)
             {
                 var viewModel = (OperationView)m_ProgressGrid.Rows[e.RowIndex].DataBoundItem;
@@ -51,7 +53,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.EmbeddedProgressPanel
             Invoke(new Action(() =>
             {
                 UpdateRowDisplay(e.NewIndex);
-                UpdateRowDisplay(e.OldIndex);
+                if (e.OldIndex >= 0)
+                    UpdateRowDisplay(e.OldIndex);
             }));
         }
 
