@@ -16,6 +16,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
         private readonly DeleteFilterPictureBox m_DeleteFilterPictureBox;
         private readonly CheckBox m_ObjectCheckBox;
         private readonly IFilterType m_FilterType;
+        private bool m_Selected;
 
         /// <summary>
         /// Lays out a checkbox, type label, rule text and delete icon for one filter rule; the
@@ -69,19 +70,18 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
         }
 
         /// <summary>
-        /// The delete icon is shown or hidden together with the rule text.
+        /// Shows or hides the rule text; the delete icon follows the panel's selection.
         /// </summary>
         internal void SetFilterContentsLabelVisible(bool visible)
         {
             m_FilterContentsLabel.Visible = visible;
-            DeleteFilterPictureBox.Visible = visible;
+            DeleteFilterPictureBox.Visible = m_Selected;
         }
 
         internal void SetReadableRule(string readableRule)
         {
             m_FilterContentsLabel.Text = readableRule;
-            // Setting rule text always shows the delete icon too, even when the panel is not
-            // selected.
+            // Setting rule text always shows the rule text; the delete icon follows selection.
             SetFilterContentsLabelVisible(true);
         }
 
@@ -89,6 +89,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
 
         internal void DeselectPanel()
         {
+            m_Selected = false;
             DeleteFilterPictureBox.Visible = false;
             m_FilterTypeLabel.BackColor = Color.Transparent;
         }
@@ -98,6 +99,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Filtering
             // Focus is taken before the highlight, so the panel gains focus when it is selected.
             Focus();
             m_FilterTypeLabel.BackColor = UIColors.HighlightColor;
+            m_Selected = true;
             DeleteFilterPictureBox.Visible = true;
         }
     }
