@@ -97,6 +97,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
             // top of its area. Ellipsis trimming still cuts off whatever does not fit.
             sfTop.LineAlignment = StringAlignment.Near;
             e.Graphics.DrawString(TruncateText(warning.Text), e.Appearance.Font, SystemBrushes.ControlText, warningTextRect, sfTop);
+            sfTop.Dispose();
 
             // Marking the event handled stops the grid from drawing its own text over the custom
             // drawing.
@@ -185,6 +186,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
                 }
                 
                 summary.Append("Title: ");
+                summary.Append(warning.Title);
+                summary.Append("\r\n");
+
+                summary.Append("Message: ");
                 summary.Append(warning.Text);
                 summary.Append("\r\n");
                 
@@ -198,7 +203,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
         {
             // Text of 450 characters comes back as its first 300 plus "...", 303 characters in
             // all.
-            if (text.Length < MaxTextLengthBeforeTruncation)
+            if (text.Length <= MaxTextLengthBeforeTruncation)
                 return text;
 
             // Truncate the text and add some ellipses.
