@@ -37,7 +37,16 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
             m_RadioButtons.Clear();
             //Suspend layout for speed. It will produce incorrect results if the margins etc. are left in an invalid state
             m_OptionsLayoutPanel.SuspendLayout();
+            var oldControls = new List<Control>();
+            foreach (Control oldControl in m_OptionsLayoutPanel.Controls)
+                oldControls.Add(oldControl);
             m_OptionsLayoutPanel.Controls.Clear();
+            foreach (var oldControl in oldControls)
+            {
+                var titleFont = oldControl.Name == "titleLabel" ? oldControl.Font : null;
+                oldControl.Dispose();
+                titleFont?.Dispose();
+            }
             m_OptionsLayoutPanel.RowStyles.Clear();
 
             // With no steps the panel is left cleared and m_NavObjs keeps its previous list.
@@ -186,7 +195,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.FromSQLToolsUI
                     Text = obj.Tagline
                 };
                 // Clicking the grey tagline selects its step as if the radio button were clicked.
-                tag.Click += (sender, e) => objectRadioButton.Checked = true;
+                tag.Click += (sender, e) =>
+                {
+                    if (objectRadioButton.Enabled)
+                        objectRadioButton.Checked = true;
+                };
                 panel.Controls.Add(tag);
             }
 
