@@ -186,11 +186,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 				// A null or empty relative path would throw here, so every change must carry one;
 				// an empty dictionary counts as all pre/post scripts and reports no changes.
 				var isOnlyPreOrPostScript = value.All(pair => IsPreOrPostChange(pair.Value.RelativePathFromFolder));
-				// The schema flag tests Data, PossibleRename and Dependant basic types exactly as
-				// written; it is false when every change lies in a pre- or post-deployment folder.
+				// Any change that is not a data change counts as a schema change; the flag is false
+				// when every change lies in a pre- or post-deployment folder.
 				var hasSchemaChanges = !isOnlyPreOrPostScript &&
 				                       value.Any(pair =>
-				                                 (pair.Value.BasicType == BasicHistoryChangeType.Data || pair.Value.BasicType == BasicHistoryChangeType.PossibleRename) ||
+				                                 (pair.Value.BasicType != BasicHistoryChangeType.Data && !UiUtils.IsDataChange(pair.Value) || pair.Value.BasicType == BasicHistoryChangeType.PossibleRename) ||
 				                                 pair.Value.BasicType == BasicHistoryChangeType.Dependant);
 
 				var hasDataChanges = !isOnlyPreOrPostScript &&
