@@ -262,6 +262,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
             {
                 if (m_DatabaseEventWaitHandleStore.RequestEventWaitHandle(databaseId))
                 {
+                    m_MutexPoller.Stop();
                     m_StoreWatcher.UpdateStores();
                     EnableTabControl();
                 }
@@ -310,6 +311,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (m_MutexPoller != null))
+                m_MutexPoller.Dispose();
             if (disposing && (components != null))
                 components.Dispose();
             base.Dispose(disposing);
