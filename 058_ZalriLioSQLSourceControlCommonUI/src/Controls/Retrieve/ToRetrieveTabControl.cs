@@ -166,9 +166,14 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Retrieve
         {
             // The confirmation dialog appears only while the user has not opted out; anything but
             // OK cancels the pull.
-            if (m_UIOptions.ShowPullConfirmation &&
-                 new SimpleChoiceRememberingDialog(new PullConfirmationDialogInitializer(m_UIOptions)).ShowDialog() != DialogResult.OK)
-                return;
+            if (m_UIOptions.ShowPullConfirmation)
+            {
+                using (var dialog = new SimpleChoiceRememberingDialog(new PullConfirmationDialogInitializer(m_UIOptions)))
+                {
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                        return;
+                }
+            }
             m_ToRetrieveChangeSetViewerControl.PullAndRefreshChangeSetView();
         }
 
