@@ -197,15 +197,18 @@ namespace ZalriLio.SQLSourceControl.CommonUI
 
 		public void InvokeWithRevertToCurrentThreadOnFail(Action action)
 		{
+			bool started = false;
 			try
 			{
-				Invoke(action, new object[] {});
+				Invoke((Action) (() => { started = true; action(); }), new object[] {});
 			}
 			catch (Exception e)
 			{
+				if (started)
+					throw;
 				m_Logger.Warn(e, "Failed to get invoker => performing action on calling thread");
-				// If Invoke fails, the action runs on the calling thread. That includes failures
-				// thrown by the action itself, which therefore runs a second time.
+				// If Invoke fails before the action starts, the action runs on the calling thread.
+				// Failures thrown by the action itself are passed on to the caller.
 				action();
 			}
 		}
