@@ -101,7 +101,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Forms
             this.databaseContextNameLabel.BackColor = System.Drawing.Color.White;
             this.databaseContextNameLabel.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.databaseContextNameLabel.ForeColor = System.Drawing.Color.Silver;
-            this.databaseContextNameLabel.Dock = System.Windows.Forms.DockStyle.Top;
+            this.databaseContextNameLabel.Dock = System.Windows.Forms.DockStyle.None;
             this.databaseContextNameLabel.Location = new System.Drawing.Point(0, 0);
             this.databaseContextNameLabel.Margin = new System.Windows.Forms.Padding(2);
             this.databaseContextNameLabel.Name = "databaseContextNameLabel";
