@@ -61,6 +61,8 @@ namespace Ninject.Syntax
     public interface IBindingToSyntax<T1, T2, T3>
     {
         IBindingWhenInSyntax<T1> To<TImplementation>() where TImplementation : T1, T2, T3;
+
+        IBindingWhenInSyntax<T1> ToMethod<TImplementation>(Func<IContext, TImplementation> method) where TImplementation : T1, T2, T3;
     }
 
     public interface IBindingToSyntax<T1, T2, T3, T4>
@@ -128,6 +130,7 @@ namespace Ninject.Syntax
 
         IBindingWhenInSyntax<T1> IBindingToSyntax<T1>.ToMethod<TImplementation>(Func<IContext, TImplementation> method) { return ToCallback(context => method(context)); }
         IBindingWhenInSyntax<T1> IBindingToSyntax<T1, T2>.ToMethod<TImplementation>(Func<IContext, TImplementation> method) { return ToCallback(context => method(context)); }
+        IBindingWhenInSyntax<T1> IBindingToSyntax<T1, T2, T3>.ToMethod<TImplementation>(Func<IContext, TImplementation> method) { return ToCallback(context => method(context)); }
         IBindingWhenInSyntax<T1> IBindingToSyntax<T1, T2, T3, T4>.ToMethod<TImplementation>(Func<IContext, TImplementation> method) { return ToCallback(context => method(context)); }
 
         public IBindingWhenInSyntax<T1> ToProvider<TProvider>() where TProvider : IProvider

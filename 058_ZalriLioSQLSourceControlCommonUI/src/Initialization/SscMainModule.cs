@@ -143,9 +143,9 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Initialization
             // per multi-interface binding, so every interface in this list resolves to one shared
             // object.
             Bind<IViewController, IWinformsAuxiliaryDialogLauncher, IBoundDatabaseGetter, ILinkManager>().To<TViewController>().InSingletonScope();
-            // This is a separate binding, so it holds its own singleton. These three interfaces
-            // get a different TViewController instance from the ones bound above.
-            Bind<INonDisposingGetLatestService, ICurrentDatabaseIdGetter, IMainWindowActivator>().To<TViewController>().InSingletonScope();
+            // These three interfaces resolve through IViewController, so they get the same
+            // TViewController instance as the ones bound above.
+            Bind<INonDisposingGetLatestService, ICurrentDatabaseIdGetter, IMainWindowActivator>().ToMethod(context => (TViewController)context.Kernel.Get<IViewController>()).InSingletonScope();
         }
 
         protected void BindSsmsEvents<TSsmsEvents>() where TSsmsEvents : ISsmsEvents
