@@ -253,18 +253,18 @@ namespace ZalriLio.SQLSourceControl.CommonUI
 
 		private static bool TryGetExceptionExplanationInner(CannotExecuteSynchronizationScriptException exception, string exceptionTag, out LongExceptionExplanation explanation)
 		{
-			// The commit case uses the revert failure string and the revert case uses the update
-			// failure string. Get and any other operation return false without an explanation.
+			// The revert case uses the revert failure string and the get case uses the update
+			// failure string. Commit and any other operation return false without an explanation.
 			switch (exception.OperationType)
 			{
-				case SourceControlOperation.CommitToSourceControl:
+				case SourceControlOperation.RevertFromSourceControl:
 					explanation = new LongExceptionExplanation
 					              {
 					              	Explanation = string.Format(ErrorStrings.RevertSynchronizationScriptFail, exception.Message, exceptionTag),
 					              	Details = exception.Message
 					              };
 					return true;
-				case SourceControlOperation.RevertFromSourceControl:
+				case SourceControlOperation.GetFromSourceControl:
 					explanation = new LongExceptionExplanation
 					              {
 					              	Explanation = string.Format(ErrorStrings.UpdateSynchronizationScriptFail, exception.Message, exceptionTag),
