@@ -11,6 +11,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Notifications
     internal class NotificationsBar : UserControl
     {
         private IActiveNotificationTracker m_ActiveNotificationTracker;
+        private bool m_IsScaledForDpi;
         private HyperlinkParser m_HyperlinkParser;
         private NotificationDetails m_CurrentlyShowingNotification;
 
@@ -44,13 +45,18 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Notifications
 
             // The tracker can raise this event off the UI thread, so the refresh is marshalled
             // with Invoke. Invoke throws if the control's handle has not been created yet.
-            m_ActiveNotificationTracker.ActiveNotificationChanged += (sender, e) => Invoke((MethodInvoker) ShowActiveMessage);
+            m_ActiveNotificationTracker.ActiveNotificationChanged += OnActiveNotificationChanged;
             ShowActiveMessage();
         }
 
         private void ShowActiveMessage()
         {
             SetCurrentlyShowingNotification(m_ActiveNotificationTracker.ActiveNotification);
+        }
+
+        private void OnActiveNotificationChanged(object sender, EventArgs e)
+        {
+            Invoke((MethodInvoker) ShowActiveMessage);
         }
 
         private void SetCurrentlyShowingNotification(NotificationDetails notification)
@@ -147,6 +153,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Notifications
 
         private void ScaleForDpi()
         {
+            if (m_IsScaledForDpi)
+            {
+                FixCloseButtonPossition();
+                return;
+            }
+            m_IsScaledForDpi = true;
+
             remindToolStripMenuItem.Size = DrawingUtils.ScaleForDpi(remindToolStripMenuItem.Size);
             dontRemindMToolStripMenuItem.Size = DrawingUtils.ScaleForDpi(dontRemindMToolStripMenuItem.Size);
 
@@ -168,6 +181,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Notifications
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_ActiveNotificationTracker != null)
+                m_ActiveNotificationTracker.ActiveNotificationChanged -= OnActiveNotificationChanged;
             if (disposing && components != null)
                 components.Dispose();
             base.Dispose(disposing);
