@@ -54,13 +54,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
         }
 
         /// <summary>
-        /// The work is queued on the delayed invoker, so m_PreviousSelection is only read and
-        /// written inside the queued callback. Events go out in a fixed order: database context,
+        /// The work is queued on the delayed invoker when there is one, else run at once, so
+        /// m_PreviousSelection is only read and written inside that callback. Events go out in a fixed order: database context,
         /// then server context, then selection changed.
         /// </summary>
         private void SendContextChangedEventIfNew(ISocObjectExplorerNode objectExplorerSelection)
         {
-            m_DelayedInvoker.BeginInvoke(
+            var work =
                 new MethodInvoker(
                     () => Reporter.Do(
                         () =>
@@ -104,8 +104,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
                             // This is stored last so that every comparison above sees the node
                             // from the previous call.
                             m_PreviousSelection = newSelection;
-                        })),
-                new object[0]);
+                        }));
+            if (m_DelayedInvoker != null)
+                m_DelayedInvoker.BeginInvoke(work, new object[0]);
+            else
+                work();
         }
     }
 }
