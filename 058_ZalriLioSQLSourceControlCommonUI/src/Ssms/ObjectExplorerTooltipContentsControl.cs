@@ -28,7 +28,9 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
                 throw new ArgumentException("No tooltip on cue", "nodeVisualCue");
 
             // A cue without an icon clears the picture.
+            Image previousImage = m_PictureBox.Image;
             m_PictureBox.Image = nodeVisualCue.Icon?.ToBitmap();
+            previousImage?.Dispose();
             m_InfoLabel.Text = nodeVisualCue.Text;
         }
 
