@@ -206,6 +206,13 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                m_TreeView.MouseLeave -= TreeViewMouseLeave;
+                m_TreeView.MouseMove -= TreeViewMouseMove;
+                m_TreeView.MouseWheel -= TreeViewMouseWheel;
+                m_TreeView.KeyDown -= TreeViewKeyDown;
+            }
             if (disposing && components != null)
                 components.Dispose();
             base.Dispose(disposing);
