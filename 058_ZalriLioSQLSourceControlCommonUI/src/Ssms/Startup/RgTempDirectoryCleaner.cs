@@ -72,8 +72,11 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms.Startup
             // http://stackoverflow.com/questions/2567694/how-to-obtain-last-windows-shutdown-time-in-c-sharp?lq=1
             public static TimeSpan SinceLastShutdown()
             {
-                var key = Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\Windows");
-                var time = (byte[])key.GetValue("ShutdownTime");
+                byte[] time;
+                using (var key = Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Control\\Windows"))
+                {
+                    time = (byte[])key.GetValue("ShutdownTime");
+                }
 
                 return DateTime.Now.Subtract((FromByteArray(time)));
             }
