@@ -55,7 +55,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Tabs
 			var selectedTab = GetCurrentlySelectedTab();
 			// Unselect before select so listeners never see two selected tabs; when re-selecting
 			// the same tab both events fire for it.
-			SetTabState(selectedTab, TabState.Unselected);
+			if (m_TabStates[selectedTab] == TabState.Selected)
+				SetTabState(selectedTab, TabState.Unselected);
 			SetTabState(tab, TabState.Selected);
 		}
 
