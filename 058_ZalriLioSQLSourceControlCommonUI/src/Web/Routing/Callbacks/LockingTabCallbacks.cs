@@ -222,6 +222,7 @@ AS
             SET @object_type_message = 'Cannot lock the object [' + @db_name + '].[' + @schema_name + '].[' + @object_name + '] '
                             + 'locking objects of type ' + @object_type + ' is not supported.'
             RAISERROR (@object_type_message, 16, 1)
+            RETURN
        END
 
     IF EXISTS (SELECT 1 FROM [SQLSourceControl].[LockedObjects] AS LO
