@@ -42,6 +42,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Web.Routing.Callbacks
         /// </summary>
         public SimpleChanges Refresh()
         {
+            ICancellableOperation<SimpleChanges> operation;
             lock (m_RefreshRequestLock)
             {
                 if (m_RefreshOperation != null)
@@ -49,15 +50,16 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Web.Routing.Callbacks
 
                 m_RefreshOperation = new MutexedCancellableOperation<SimpleChanges>(InternalOnRefreshRequest, m_RefreshOperationLock,
                     "cancelling previous refresh operation", ServiceLocator.Get<IStatusHandlerFactory>());
+                operation = m_RefreshOperation;
             }
 
             SimpleChanges result;
 
             try
             {
-                // Reads the field outside the lock, so a concurrent request may have replaced it
-                // by now.
-                result = m_RefreshOperation.Invoke();
+                // Uses the operation captured under the lock, as a concurrent request may have
+                // replaced the field by now.
+                result = operation.Invoke();
             }
             catch (OperationCanceledException)
             {
