@@ -115,7 +115,7 @@ namespace ZalriLio.SQLSourceControl.CommonUI
             {
                 lock (m_BigLock)
                 {
-                    // A form closed out of order is left on the stack rather than popping someone
+                    // A form closed out of order is taken out of the stack without popping someone
                     // else's entry.
                     if (m_Forms.Count > 0 && m_Forms.Peek() == form)
                     {
@@ -123,6 +123,18 @@ namespace ZalriLio.SQLSourceControl.CommonUI
                         if (!Equals(form, top))
                             throw new InvalidOperationException(
                                 string.Format("Lock violation detected.\r\n Expected {0} actual {1}", form, top));
+                    }
+                    else if (m_Forms.Contains(form))
+                    {
+                        var rest = new Stack<Form>();
+                        while (m_Forms.Count > 0)
+                        {
+                            Form f = m_Forms.Pop();
+                            if (f != form)
+                                rest.Push(f);
+                        }
+                        while (rest.Count > 0)
+                            m_Forms.Push(rest.Pop());
                     }
                 }
             };
