@@ -73,7 +73,7 @@ namespace ZalriLio.SQLTools.SmartUsageReportingWithAdvancedUI
             get
             {
                 var boolString = m_Key.GetValue(c_SmartAssemblyReportUsageValue);
-                return boolString != null ? System.Convert.ToBoolean(boolString) : (bool?) null;
+                return boolString != null && boolString.ToString().Length != 0 ? System.Convert.ToBoolean(boolString) : (bool?) null;
             }
             set
             {
