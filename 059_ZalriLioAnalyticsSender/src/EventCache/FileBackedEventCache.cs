@@ -119,7 +119,7 @@ namespace ZalriLio.Analytics.Sender.EventCache
 				m_FlushEvent.Reset();
 				m_Messages.Add(s_FlushToken);
 			}
-			return m_FlushEvent.WaitOne(timeout);
+			return WaitHandle.WaitAny(new WaitHandle[] { m_FlushEvent, m_CancellationToken.WaitHandle }, timeout) == 0;
 		}
 	}
 }
