@@ -44,18 +44,19 @@ namespace ZalriLio.Analytics.Sender
 					return sucID;
 			}
 
-			var sendingUsageCounterKey = Registry.CurrentUser.OpenSubKey(m_AnalyticsSubKey);
-
-			// A missing key or blank value yields a new GUID, which is saved so later calls return
-			// the same id.
-			if(sendingUsageCounterKey == null || (sendingUsageCounterKey.GetValue(c_AnalyticsTagName) as string).IsNullOrWhiteSpace())
+			using (var sendingUsageCounterKey = Registry.CurrentUser.OpenSubKey(m_AnalyticsSubKey))
 			{
-				var id = Guid.NewGuid().ToString().Trim();
-				SetTag(id);
-				return id;
-			}
+				// A missing key or blank value yields a new GUID, which is saved so later calls return
+				// the same id.
+				if(sendingUsageCounterKey == null || (sendingUsageCounterKey.GetValue(c_AnalyticsTagName) as string).IsNullOrWhiteSpace())
+				{
+					var id = Guid.NewGuid().ToString().Trim();
+					SetTag(id);
+					return id;
+				}
 
-			return ((string) sendingUsageCounterKey.GetValue(c_AnalyticsTagName)).Trim();
+				return ((string) sendingUsageCounterKey.GetValue(c_AnalyticsTagName)).Trim();
+			}
 		}
 
 		private static bool IsolatedStorageFileExists(IsolatedStorageFile isolatedStorageFile)
