@@ -331,11 +331,24 @@ namespace ZalriLio.Analytics.Sender.EventCache
 
         private bool Flush(int timeoutInMs)
         {
-            // Reset discards a signal left by an earlier pass, so the wait below ends only when a
-            // pass sets the event after this call.
-            m_FlushEvent.Reset();
+            // Taking the lock waits out a running pass, and Reset then discards its signal, so the
+            // wait below ends only when a pass that starts after this call sets the event.
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            if (!System.Threading.Monitor.TryEnter(m_WorkLock, timeoutInMs))
+            {
+                return false;
+            }
+            try
+            {
+                m_FlushEvent.Reset();
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(m_WorkLock);
+            }
             m_SchedulerEvent.Set();
-            return m_FlushEvent.WaitOne(timeoutInMs);
+            int remainingMs = timeoutInMs < 0 ? -1 : System.Math.Max(0, timeoutInMs - (int)watch.ElapsedMilliseconds);
+            return m_FlushEvent.WaitOne(remainingMs);
         }
 
         private void TimerCallback(object state, bool timedOut)
@@ -880,9 +893,10 @@ namespace ZalriLio.Analytics.Sender.ApiClient
             request.ContentType = c_ContentType;
             // The request stream must be closed before GetResponse sends the request. GetResponse
             // throws WebException on error status codes, and the caller owns the returned stream.
-            System.IO.Stream requestStream = request.GetRequestStream();
-            requestStream.Write(body, 0, body.Length);
-            requestStream.Close();
+            using (System.IO.Stream requestStream = request.GetRequestStream())
+            {
+                requestStream.Write(body, 0, body.Length);
+            }
             System.Net.WebResponse response = request.GetResponse();
             return response.GetResponseStream();
         }
