@@ -307,7 +307,7 @@ namespace Algorithms
                 {
                     target.RemoveNodeSilently(edge.Source);
                 }
-                if (edge.Target.Degree == 0)
+                if (edge.Target != edge.Source && edge.Target.Degree == 0)
                 {
                     target.RemoveNodeSilently(edge.Target);
                 }
