@@ -152,12 +152,11 @@ namespace Algorithms
         
         
         /// <summary>
-        /// Creates an exception object only to print a stack trace for the current place in the
-        /// code. It is never thrown.
+        /// Prints a stack trace for the current place in the code.
         /// </summary>
         public static void LogStackTrace()
         {
-            Logger.LogException(new Exception());
+            Console.Error.WriteLine(Environment.StackTrace);
         }
         
         
