@@ -261,7 +261,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -286,7 +286,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -311,7 +311,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -336,7 +336,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -360,7 +360,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -384,7 +384,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -408,7 +408,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -432,7 +432,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Node.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -485,7 +485,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -510,7 +510,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -535,7 +535,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -560,7 +560,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Argument must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Argument must be non-null.");
@@ -584,7 +584,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -608,7 +608,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -632,7 +632,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
@@ -656,7 +656,7 @@ namespace Algorithms
 				{
 					throw new ArgumentException("Key must be of type Edge.");
 				}
-				catch (ArgumentNullException)
+				catch (NullReferenceException)
 				{
 					if (key == null)
 						throw new ArgumentException("Key must be non-null.");
