@@ -215,10 +215,14 @@ namespace Animation
 				count++;
 			}
 			// When nothing is selected, the box falls back to all visible items. If nothing is
-			// visible at all, the result is built from the untouched int sentinels.
+			// visible at all, the result is an empty rectangle.
 			if (count <= 0 && selectedOnly)
 			{
 				return GetBoundingBox(selectedOnly: false);
+			}
+			if (count <= 0)
+			{
+				return Rectangle.Empty;
 			}
 			return new Rectangle(left, top, right - left, bottom - top);
 		}
