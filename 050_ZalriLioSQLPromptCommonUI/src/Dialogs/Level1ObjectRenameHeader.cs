@@ -42,12 +42,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
                         pbStep3.Image = null;
                         break;
 
-                    // Step 1 is ticked and step 2 carries the blob. Step 3 gets normal text colour
-                    // but no image.
+                    // Step 1 is ticked and step 2 carries the blob. Step 3 is greyed and has no
+                    // image.
                     case HeaderState.ReviewWarnings:
                         lblStep1.ForeColor = SystemColors.ControlText;
                         lblStep2.ForeColor = SystemColors.ControlText;
-                        lblStep3.ForeColor = SystemColors.ControlText;
+                        lblStep3.ForeColor = SystemColors.GrayText;
                         pbStep1.Image = tick;
                         pbStep2.Image = blob;
                         pbStep3.Image = null;
