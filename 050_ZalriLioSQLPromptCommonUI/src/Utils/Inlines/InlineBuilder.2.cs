@@ -191,13 +191,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils.Inlines
             // This builds the closing form, for example "<BOLD>" becomes "</BOLD>".
             var openingTag = tag.Insert(1, "/");
             var openCount = 0;
-            var seekTo = 0;
+            var seekTo = tagStartIndex;
 
             do
             {
                 // Same-named nested tags are counted, so the end returned belongs to the matching
-                // close and not the first close. The scan starts at 0 and assumes the first
-                // occurrence of the tag is the one being matched.
+                // close and not the first close. The scan starts at the tag being matched, so a
+                // stray close tag before it is not counted.
                 var openTagIndex = value.IndexOf(tag, seekTo, StringComparison.OrdinalIgnoreCase);
                 var closeTagIndex = value.IndexOf(openingTag, seekTo, StringComparison.OrdinalIgnoreCase);
 
