@@ -41,8 +41,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils.Inlines
 
             if (target != null)
             {
-                // Inlines are added and never cleared, so each change appends to whatever the
-                // TextBlock already holds.
+                // The parsed inline replaces whatever the TextBlock already holds.
+                target.Inlines.Clear();
                 target.Inlines.Add(InlineBuilder.Traverse(inlineString));
             }
         }
