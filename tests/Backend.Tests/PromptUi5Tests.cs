@@ -92,5 +92,25 @@ namespace Backend.Tests
                 Assert.Equal(new IOptionsItem[] { tabs, page }, chooser.SelectedItemHierarchy);
             }
         }
+
+        [Fact]
+        public void ClickingAHeadingOpensTheFirstPageUnderIt()
+        {
+            using (var chooser = new ItemChooserControl { Size = new System.Drawing.Size(200, 400) })
+            using (var page = new TabMagicPage(new AllOptions()))
+            {
+                chooser.Items.Add(new OptionsCategory("Tabs") { SubItems = { page } });
+                chooser.Edition = ZalriLio.SqlPrompt.Metadata.Options.Edition.Full;
+                chooser.ReworkItems();
+
+                // A left click on the heading row, the first row at the top of the list.
+                var click = new MouseEventArgs(MouseButtons.Left, 1, 20, SystemInformation.Border3DSize.Height + 3, 0);
+                var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                typeof(Control).GetMethod("OnMouseDown", flags).Invoke(chooser, new object[] { click });
+                typeof(Control).GetMethod("OnMouseUp", flags).Invoke(chooser, new object[] { click });
+
+                Assert.Same(page, chooser.SelectedItem);
+            }
+        }
     }
 }
