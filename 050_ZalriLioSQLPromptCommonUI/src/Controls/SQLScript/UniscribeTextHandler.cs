@@ -274,7 +274,7 @@ internal sealed class UniscribeTextHandler
 		else if (selectionEnd >= start && selectionStart <= end)
 		{
 			_runs.Add(new Run(start));
-			if (selectionEnd < end)
+			if (selectionEnd <= end)
 			{
 				formatProvider.MoveTo(selectionEnd);
 				AddRuns(selectionEnd, end, formatProvider);
@@ -398,6 +398,7 @@ internal sealed class UniscribeTextHandler
 			hresult = Uniscribe.ScriptStringXtoCP(ssa, x, out charIndex, out var iTrailing);
 			if (hresult != 0)
 			{
+				Uniscribe.ScriptStringFree(ref ssa);
 				throw new Exception("ScriptStringXtoCP error:" + hresult);
 			}
 			int iCharPos = charIndex;
@@ -415,6 +416,7 @@ internal sealed class UniscribeTextHandler
 			hresult = Uniscribe.ScriptStringCPtoX(ssa, iCharPos, fTrailing, out caretX);
 			if (hresult != 0)
 			{
+				Uniscribe.ScriptStringFree(ref ssa);
 				throw new Exception("ScriptStringCPtoX error:" + hresult);
 			}
 			hresult = Uniscribe.ScriptStringFree(ref ssa);
