@@ -296,7 +296,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
             {
                 // Fist part of line is selected
                 _runs.Add(new Run(start));
-                if (selectionEnd < end)
+                if (selectionEnd <= end)
                 {
                     formatProvider.MoveTo(selectionEnd);
                     AddRuns(selectionEnd, end, formatProvider);
@@ -473,6 +473,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
                 hr = Uniscribe.ScriptStringXtoCP(ssa, x, out charIndex, out trailing);
                 if (hr != 0)
                 {
+                    Uniscribe.ScriptStringFree(ref ssa);
                     throw new System.Exception("ScriptStringXtoCP error:" + hr.ToString());
                 }
 
@@ -491,6 +492,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls.SQLScript
                 hr = Uniscribe.ScriptStringCPtoX(ssa, charIndexCp, isTrailing, out caretX);
                 if (hr != 0)
                 {
+                    Uniscribe.ScriptStringFree(ref ssa);
                     throw new System.Exception("ScriptStringCPtoX error:" + hr.ToString());
                 }
 
