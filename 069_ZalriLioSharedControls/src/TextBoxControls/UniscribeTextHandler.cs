@@ -560,7 +560,10 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
                     out charIndex, out var iTrailing);
 
                 if (retVal != Uniscribe.HRESULT.S_OK)
+                {
+                    Uniscribe.ScriptStringFree(ref sa);
                     throw (new Exception("ScriptStringXtoCP error:" + retVal));
+                }
 
                 var charIndexForComputingCaret = charIndex;
                 // iTrailing != 0 means we are on the right side of the char at charIndex, so the
@@ -580,7 +583,10 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
                     charIndexForComputingCaret, trailing, out caretX);
 
                 if (retVal != Uniscribe.HRESULT.S_OK)
+                {
+                    Uniscribe.ScriptStringFree(ref sa);
                     throw (new Exception("ScriptStringCPtoX error:" + retVal));
+                }
 
                 // Release string analysis
                 retVal = Uniscribe.ScriptStringFree(ref sa);
