@@ -150,11 +150,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         if (height > MinimumFormSize.Height)
                             ParentForm.Top = mousePoint.Y;
                         else
-                            ParentForm.Top = ParentForm.Bottom - MinimumFormSize.Height;
+                            ParentForm.Top = _parentFormBottom - MinimumFormSize.Height;
                         if (width > MinimumFormSize.Width)
                             ParentForm.Left = mousePoint.X;
                         else
-                            ParentForm.Left = ParentForm.Right - MinimumFormSize.Width;
+                            ParentForm.Left = _parentFormRight - MinimumFormSize.Width;
                         break;
                     case SizeGripPosition.TopRight:
                         width = mousePoint.X - _parentFormLeft;
@@ -162,7 +162,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         if (height > MinimumFormSize.Height)
                             ParentForm.Top = mousePoint.Y;
                         else
-                            ParentForm.Top = ParentForm.Bottom - MinimumFormSize.Height;
+                            ParentForm.Top = _parentFormBottom - MinimumFormSize.Height;
                         break;
                     // A bottom-right drag never moves the form, only resizes it.
                     case SizeGripPosition.BottomRight:
@@ -175,7 +175,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
                         if (width > MinimumFormSize.Width)
                             ParentForm.Left = mousePoint.X;
                         else
-                            ParentForm.Left = ParentForm.Right - MinimumFormSize.Width;
+                            ParentForm.Left = _parentFormRight - MinimumFormSize.Width;
                         break;
                 }
                 // Clamps each dimension to MinimumFormSize. With a minimum of 300x200 and a
