@@ -412,6 +412,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 		}
 
 		private readonly ImageList _arrowList = new ImageList();
+		private Bitmap[] _arrowBitmaps;
 
 		/// <summary>
 		/// Windows XP (version 5.1) and later draw the arrows in the header itself; older systems
@@ -526,8 +527,26 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 			_arrowList.Images.Clear();
 			_arrowList.Images.Add(arrow);
 			_arrowList.Images.Add(arrowFlipped);
+			_arrowBitmaps = new[] { arrow, arrowFlipped };
 			// This replaces any SmallImageList a caller set before the constructor returned.
 			SmallImageList = _arrowList;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+			if (disposing)
+			{
+				_arrowList.Dispose();
+				if (_arrowBitmaps != null)
+				{
+					foreach (Bitmap bitmap in _arrowBitmaps)
+					{
+						bitmap.Dispose();
+					}
+					_arrowBitmaps = null;
+				}
+			}
 		}
 
 		public IList<int> SelectedIndices
