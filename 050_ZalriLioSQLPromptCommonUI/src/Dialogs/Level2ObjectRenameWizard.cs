@@ -553,6 +553,7 @@ internal sealed class Level2ObjectRenameWizard : WizardDialogForm, IDisposable, 
 					// Results are copied into fields because callers read them through ActionPlan,
 					// Warnings and ExecutionBlock after the dialog closes. _work is cleared so
 					// later cancel paths leave the finished work alone.
+					_executionBlock?.Dispose();
 					_executionBlock = _work.ExecutionBlock;
 					_messages = _work.Messages;
 					_warnings = _work.Warnings;
@@ -582,6 +583,7 @@ internal sealed class Level2ObjectRenameWizard : WizardDialogForm, IDisposable, 
 				_work.CancelOperation();
 				_work = null;
 			}
+			_executionBlock?.Dispose();
 			_executionBlock = null;
 		}
 		base.Wizard.NextButtonEnabled = true;
