@@ -47,7 +47,6 @@ namespace ZalriLio.SQLPrompt.CommonUI.Editor.ResultsGrid
                 case "nvarchar":
                 case "binary":
                 case "varbinary":
-                case "float":
                     // Max-length types report int.MaxValue as their size, so nvarchar with that
                     // size becomes nvarchar(max).
                     var size = columnSize == int.MaxValue ? "max" : columnSize.ToString();
