@@ -341,6 +341,8 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp
                 // A null image falls back to the default. The hot and disabled variants are always
                 // rebuilt from the normal image, so all three stay in step after each assignment.
                 m_HelpImageNormal = m_HelpImage ?? DefaultHelpImage;
+                m_HelpImageDisabled?.Dispose();
+                m_HelpImageHot?.Dispose();
                 m_HelpImageDisabled = ImageUtils.CreateImageWithAttribute(m_HelpImageNormal, ImageUtils.DisabledImageAttributes);
                 m_HelpImageHot = ImageUtils.CreateImageWithAttribute(m_HelpImageNormal, ImageUtils.HotImageAttributes);
             }
