@@ -187,6 +187,8 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp
 			// The disabled and depressed images are always derived from the normal one, so
 			// changing the image rebuilds all three.
 			_helpImageNormal = _helpImage ?? DefaultHelpImage;
+			_helpImageDisabled?.Dispose();
+			_helpImageDepressed?.Dispose();
 			_helpImageDisabled = ImageEffects.DrawWithAttributes(_helpImageNormal, ImageEffects.GrayscaleAttributes());
 			_helpImageDepressed = ImageEffects.DrawWithAttributes(_helpImageNormal, ImageEffects.LightenAttributes());
 		}
