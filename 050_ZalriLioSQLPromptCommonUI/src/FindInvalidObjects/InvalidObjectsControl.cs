@@ -264,6 +264,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 			var r = e.ClipRectangle;
 			// The gradient fills only the first layout row's height, for example 25 px for the
 			// results row.
+			r.Y = this._mainTableLayout.Top;
 			r.Height = rowHeights[0];
 			using (var brush = new LinearGradientBrush(r, SystemColors.Window, SystemColors.Control,
 				LinearGradientMode.Vertical))
