@@ -241,7 +241,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
             _exceptionMessage.BringToFront();
             _exceptionMessage.HTML =
                 $@"<html><head></head><body>
-<p><center>No invalid objects found in <b>{_databaseName}</b></center></p>
+<p><center>No invalid objects found in <b>{WebUtility.HtmlEncode(_databaseName)}</b></center></p>
 </body></html>";
             // An empty result shows the "no invalid objects" note and disables the grid. Otherwise
             // the note stays hidden behind the filled grid.
