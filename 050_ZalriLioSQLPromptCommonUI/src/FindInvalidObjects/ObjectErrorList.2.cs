@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using System.Windows.Forms;
 using log4net;
@@ -209,6 +210,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
                     // the thread ends quietly instead of surfacing the abort.
                     Thread.ResetAbort();
                 }
+                catch (InvalidOperationException)
+                {
+                    // The control was disposed or lost its handle while the run was active.
+                }
             })
             {
                 IsBackground = true
@@ -233,7 +238,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
             _lblProgress.Visible = false;
             _btnCancel.Visible = false;
             _exceptionMessage.BringToFront();
-            _exceptionMessage.HTML = $"<html><head></head><body>\r\n<p><center>No invalid objects found in <b>{_databaseName}</b></center></p>\r\n</body></html>";
+            _exceptionMessage.HTML = $"<html><head></head><body>\r\n<p><center>No invalid objects found in <b>{WebUtility.HtmlEncode(_databaseName)}</b></center></p>\r\n</body></html>";
             // The "nothing found" notice is always loaded with HTML, but it is shown only when the
             // result is empty. The grid is enabled only when there are rows.
             _exceptionMessage.Visible = invalidObjectsResults.ObjectErrors.Count == 0;
@@ -272,8 +277,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
 
         private string GetErrorMessage(Exception ex)
         {
-            // The database name and exception text are concatenated into the HTML unescaped.
-            return "<html><head></head><body>\r\n<p>The following error occurred when trying to find invalid objects in <b>" + _databaseName + "</b>:</p>\r\n\r\n<p>" + ex.Message + "</p>\r\n</body></html>";
+            // The database name and exception text are HTML-escaped into the message.
+            return "<html><head></head><body>\r\n<p>The following error occurred when trying to find invalid objects in <b>" + WebUtility.HtmlEncode(_databaseName) + "</b>:</p>\r\n\r\n<p>" + WebUtility.HtmlEncode(ex.Message) + "</p>\r\n</body></html>";
         }
 
 
@@ -423,6 +428,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.FindInvalidObjects
         {
             if (disposing)
             {
+                _progressThread?.Abort();
                 _backgroundWorker.Dispose();
                 if (components != null)
                 {
