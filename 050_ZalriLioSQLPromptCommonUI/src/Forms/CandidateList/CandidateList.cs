@@ -722,8 +722,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.CandidateList
             if (_uIOptions.ShowSchemaPrefixes)
             {
                 UpdateSchemaNames();
-                MoveCandidateList(_caretX, _caretY, _lineHeight);
                 Width += _ownerWidth;
+                MoveCandidateList(_caretX, _caretY, _lineHeight);
             }
             else
             {
