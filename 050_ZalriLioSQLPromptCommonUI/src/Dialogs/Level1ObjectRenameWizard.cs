@@ -701,7 +701,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Dialogs
 			{
 				case (int)Keys.F1: HelpUtils.ShowHelpTopicByContextId(HelpContextId.SmartRename); return true;
 			}
-			return false;
+			return base.ProcessCmdKey(ref m, keyData);
 		}
 
 		private void Wizard_FinishButtonClick(object sender, EventArgs e)

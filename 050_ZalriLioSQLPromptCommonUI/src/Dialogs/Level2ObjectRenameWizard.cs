@@ -694,7 +694,7 @@ internal sealed class Level2ObjectRenameWizard : WizardDialogForm, IDisposable, 
 			HelpUtils.ShowHelpTopicByContextId(HelpContextId.SmartRename);
 			return true;
 		}
-		return false;
+		return base.ProcessCmdKey(ref m, keyData);
 	}
 
 	protected override void Dispose(bool disposing)

@@ -478,6 +478,8 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
 
                 handled = false;
             });
+            if (handled == false)
+                return base.ProcessCmdKey(ref m, keyData);
             // ErrorReporter.Do may return without running the body to the end. Then handled is
             // still null, and the key is reported as handled so that nothing else acts on it. When
             // the body finishes normally, it always sets handled to true or false.
