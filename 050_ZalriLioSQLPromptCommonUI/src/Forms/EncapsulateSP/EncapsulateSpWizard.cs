@@ -388,9 +388,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                     dataGridView1.LostFocus += dataGridView1_Leave;
                     rtbStoredProcCode.GotFocus += dataGridView1_Leave;
                     tbName.GotFocus += dataGridView1_Leave;
-                    SetCodeText();
                     SetFocus();
                     InitializingForm = false;
+                    SetCodeText();
                 }
             );
 		}
