@@ -97,17 +97,18 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                 if (_pendingFetch != scriptGet)
                     return;
                 _pendingFetch = null;
-                try
+            }
+            // Invoked outside the lock: SetScript takes it on the UI thread, which Invoke waits for.
+            try
+            {
+                Invoke((MethodInvoker)(() =>
                 {
-                    Invoke((MethodInvoker)(() =>
-                    {
-                        HandleScriptChange(fetchResult);
-                    }));
-                }
-                // Safe to ignore as the control has been disposed if already disposed.
-                catch (InvalidOperationException)
-                {
-                }
+                    HandleScriptChange(fetchResult);
+                }));
+            }
+            // Safe to ignore as the control has been disposed if already disposed.
+            catch (InvalidOperationException)
+            {
             }
         }
 
