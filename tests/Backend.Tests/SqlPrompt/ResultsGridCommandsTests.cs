@@ -81,5 +81,28 @@ namespace Backend.Tests.SqlPrompt
                 Assert.Equal(new[] { "Price", "7.5", "9.25", "7.5" }, rows);
             }
         }
+
+        [Fact]
+        public void WholeNumbersAreWrittenAsPlainNumbers()
+        {
+            var schema = new DataTable();
+            foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
+                schema.Columns.Add(name, typeof(string));
+            foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
+                schema.Columns.Add(name, typeof(int));
+            schema.Rows.Add("Qty", "int", 4, 10, 0);
+            var values = new object[] { 123, -5 };
+            var selection = new ResultsGridSelection(1, 1, 1, 2, new[] { 0 }, schema,
+                (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1] });
+            var stream = new MemoryStream();
+            new ExcelWriter().WriteSelectionAsExcel(new[] { selection }, stream, CancellationToken.None);
+
+            using (var doc = SpreadsheetDocument.Open(new MemoryStream(stream.ToArray()), false))
+            {
+                var rows = doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>()
+                              .Select(r => r.Descendants<Cell>().Single().InnerText).ToList();
+                Assert.Equal(new[] { "Qty", "123", "-5" }, rows);
+            }
+        }
     }
 }
