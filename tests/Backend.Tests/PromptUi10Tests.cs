@@ -91,6 +91,35 @@ namespace Backend.Tests
             }, lines);
         }
 
+        // A grid holding one float column, as SqlClient describes it: byte size 8, precision 15.
+        sealed class FloatGrid : IResultsWindow, IQueryWindowFactory
+        {
+            public string Script;
+            public ConnectionProperties GetConnectionProperties() => null;
+            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => Script = initialScript;
+
+            public IEnumerable<ResultsGridSelection> GetSelections()
+            {
+                var schema = new DataTable();
+                foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
+                    schema.Columns.Add(name, typeof(string));
+                foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
+                    schema.Columns.Add(name, typeof(int));
+                schema.Rows.Add("Price", "float", 8, 15, 0);
+                yield return new ResultsGridSelection(1, 1, 1, 1, new[] { 0 }, schema,
+                    (column, row) => new ResultsGridCell(column, row) { CellData = 0.1 });
+            }
+        }
+
+        [Fact]
+        public void AFloatColumnIsScriptedAsDoublePrecisionFloat()
+        {
+            var grid = new FloatGrid();
+            new ScriptAsInsertController(grid, grid, grid.GetConnectionProperties, new CapabilityUsagePersister()).Execute();
+            // float(8) would be a 4-byte real.
+            Assert.StartsWith("CREATE TABLE #temptable ( [Price] float )", grid.Script);
+        }
+
         // Job 8: answers every call of an interface through one function.
         sealed class Fake : RealProxy
         {
