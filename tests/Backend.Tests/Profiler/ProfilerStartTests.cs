@@ -157,6 +157,28 @@ namespace Backend.Tests.Profiler
         }
 
         [Fact]
+        public void NonLatinSourceTextShowsWholeInTheSourceCodePane()
+        {
+            string source = Path.Combine(_dir, "Program.cs");
+            File.WriteAllText(source, "namespace Sample\n{\n    class Program\n    {\n        static int Work(int n)\n        {\n            return n * 2; // \u6570\u636e ok\n        }\n    }\n}\n");
+            string file = Path.Combine(_dir, "unicode.profilerresults");
+            SaveMemoryResults(source, file);
+            string shownText = null;
+
+            _mainThread.Run(() =>
+            {
+                AppSettings.MainWindow.Show();
+                MemoryResults opened = (MemoryResults)MainController.Instance.LoadResults(file, false);
+                var views = (ResultsControls)((System.Collections.Hashtable)typeof(MainForm).GetField("m_ResultsControlsByGuid", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(AppSettings.MainWindow))[opened.Guid];
+                shownText = Descendants((Control)views.IEditorControl).OfType<CodeTextBox>().Single().Text;
+            });
+
+            // The source view's RTF (RtfWriter) keeps every character after a run of non-Latin ones.
+            Assert.Equal(File.ReadAllText(source), shownText.Replace("\r\n", "\n"));
+        }
+
+        [Fact]
         public void OpenedResultsAreListedInTheResultsPaneUntilClosed()
         {
             string file = Path.Combine(_dir, "listed.profilerresults");
