@@ -98,6 +98,7 @@ namespace ZalriLio.Profiler.UI {
 		private BarDockControl barDockControlLeft;
 		private BarDockControl barDockControlRight;
 		private DevExpress.Utils.ToolTipController toolTipController1;
+		private readonly Font mBoldFont = new Font(AppearanceObject.DefaultFont, FontStyle.Bold);
 		
 		/// <summary>
 		/// Keyed by IProfilerResults.Guid; FileNameChanged relies on every registered results
@@ -120,6 +121,8 @@ namespace ZalriLio.Profiler.UI {
 			if (disposing && components != null) {
 				components.Dispose();
 			}
+			if (disposing)
+				mBoldFont.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -550,7 +553,7 @@ namespace ZalriLio.Profiler.UI {
 					obj.ForeColor = System.Drawing.SystemColors.Window;
 					
 					if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID) {
-						obj.Font = new Font(AppearanceObject.DefaultFont, FontStyle.Bold);
+						obj.Font = mBoldFont;
 						e.Appearance.Assign(obj);
 					}
 					else {
@@ -558,7 +561,7 @@ namespace ZalriLio.Profiler.UI {
 					}
 				}
 				else if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID)
-					e.Appearance.Font = new Font(AppearanceObject.DefaultFont, FontStyle.Bold);
+					e.Appearance.Font = mBoldFont;
 			}
 			else {
 				// FocusedNode can be null when the tree is empty; painting only happens when nodes
@@ -568,7 +571,7 @@ namespace ZalriLio.Profiler.UI {
 						AppearanceObject obj1 = new AppearanceObject();
 						obj1.BackColor = System.Drawing.SystemColors.Control;
 						obj1.ForeColor = System.Drawing.SystemColors.WindowText;
-						obj1.Font = new Font(AppearanceObject.DefaultFont, FontStyle.Bold);
+						obj1.Font = mBoldFont;
 						e.Appearance.Assign(obj1);
 					}
 					else {
@@ -579,7 +582,7 @@ namespace ZalriLio.Profiler.UI {
 					}
 				}
 				else if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID)
-					e.Appearance.Font = new Font(AppearanceObject.DefaultFont, FontStyle.Bold);
+					e.Appearance.Font = mBoldFont;
 			}
 		}
 		void OnMouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
