@@ -360,6 +360,7 @@ internal sealed partial class ProfilerUtilities {
 
         RegistryKey subKey = root.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + aspPath, false);
         string path = (string) subKey.GetValue("ImagePath");
+        subKey.Close();
         return Path.GetFullPath(path.Substring(1, path.Length - 2));
     }
 
