@@ -348,7 +348,7 @@ namespace ZalriLio.Analytics.Sender.EventCache
             }
             m_SchedulerEvent.Set();
             int remainingMs = timeoutInMs < 0 ? -1 : System.Math.Max(0, timeoutInMs - (int)watch.ElapsedMilliseconds);
-            return m_FlushEvent.WaitOne(remainingMs);
+            return System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { m_FlushEvent, m_CancellationToken.WaitHandle }, remainingMs) == 0;
         }
 
         private void TimerCallback(object state, bool timedOut)
@@ -359,8 +359,7 @@ namespace ZalriLio.Analytics.Sender.EventCache
             lock (m_WorkLock)
             {
                 // After cancellation the wait is unregistered and m_FlushEvent is not set again. A
-                // Flush made after that returns only when its timeout ends, and with -1 it does
-                // not return.
+                // Flush made after that ends on the cancelled token and returns false.
                 if (m_CancellationToken.IsCancellationRequested)
                 {
                     m_SchedulerHandle.Unregister(null);
