@@ -122,6 +122,14 @@ namespace Backend.Tests.SharedControls
             Assert.Equal(Color.Green, tokens.Single(t => t.Text.StartsWith("--")).Color);
             Assert.Equal(Color.Blue, tokens.Single(t => t.Text == "FROM").Color);
         }
+
+        [Fact]
+        public void ColorLexerColoursAMixedCaseSystemProcedureAsAProcedure()
+        {
+            var tokens = new EnumerableColorLexer("EXEC sp_MSget_min_seqno").ToList();
+
+            Assert.Equal(Color.DarkRed, tokens.Single(t => t.Text == "sp_MSget_min_seqno").Color);
+        }
         private sealed class CopyWork : Legacy.ICancellable
         {
             public Legacy.StatusEventHandler Status { get; set; }
