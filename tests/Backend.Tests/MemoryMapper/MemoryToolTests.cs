@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using AppHost = MemoryTool::AppHost;
+using ChildHost = MemoryTool::ChildHost;
+using IMemoryRegionView = MemoryTool::IMemoryRegionView;
 using ProcessSelector = MemoryTool::ProcessSelector;
 using ToolMainForm = MemoryTool::MainForm;
 
@@ -83,6 +85,31 @@ namespace Backend.Tests.MemoryMapper
                 Application.DoEvents();
                 Assert.False(form.Visible);
             }
+        }
+
+        [Fact]
+        public void ADialogUnderTheProcessSelectorReachesTheMapWindowBesideIt()
+        {
+            using (AppHost app = new AppHost())
+            {
+                // Joined the way SelectProcess joins its dialog: a scope on the selector's host.
+                ChildHost selectorHost = (ChildHost)PrivateField(PrivateField(app, "processSelector"), "childHost");
+                MapViewClient dialog = new MapViewClient();
+                using (selectorHost.AddChildScope(dialog))
+                {
+                    Assert.Same(MainFormOf(app), dialog.Host.GetService(typeof(IMemoryRegionView)));
+                }
+            }
+        }
+
+        [MemoryTool::Provider]
+        [MemoryTool::PermitService(typeof(IMemoryRegionView))]
+        private sealed class MapViewClient
+        {
+            [MemoryTool::RouterName]
+            private ChildHost host = new ChildHost("Map view client");
+
+            public ChildHost Host { get { return host; } }
         }
 
         private static ToolMainForm MainFormOf(AppHost app)
