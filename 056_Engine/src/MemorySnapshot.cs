@@ -517,6 +517,8 @@ internal class MemorySnapshot : IDisposable
     public void ExportObjectValues(string outputFilename)
     {
         StreamWriter sw = File.CreateText(outputFilename);
+        try
+        {
         TextBuffer reportLine = new TextBuffer();
         reportLine.Clear();
         reportLine.AppendPadded(35, "ObjectName");
@@ -542,12 +544,18 @@ internal class MemorySnapshot : IDisposable
             reportLine.Append(ocf.FormattedEmbeddedFields);
             sw.WriteLine(reportLine.ToText());
         }
-        sw.Close();
+        }
+        finally
+        {
+            sw.Close();
+        }
     }
 
     public void ExportDifferences(string outputFilename)
     {
         StreamWriter sw = File.CreateText(outputFilename);
+        try
+        {
         TextBuffer reportLine = new TextBuffer();
         reportLine.Clear();
         reportLine.AppendPadded(21, "Difference (Prev)");
@@ -580,7 +588,11 @@ internal class MemorySnapshot : IDisposable
             reportLine.Append(ocf.AllocationFunctionName);
             sw.WriteLine(reportLine.ToText());
         }
-        sw.Close();
+        }
+        finally
+        {
+            sw.Close();
+        }
     }
 
     public static void ComputeDifferences(ObjectInfos objectsThisEnumerable, ObjectInfos objectsOtherEnumerable)
