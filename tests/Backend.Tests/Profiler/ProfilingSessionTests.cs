@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 using ZalriLio.Profiler.Engine;
 using ZalriLio.Profiler.Engine.Performance;
@@ -72,6 +73,35 @@ namespace Backend.Tests.Profiler
 
             opened.FilteredThreadID = 11;
             Assert.Equal(4, opened.ProfiledMethods[1].HitCount);
+        }
+
+        [Fact]
+        public void AMethodOutsideAnyClassIsNamedByItself()
+        {
+            PerformanceData data = new PerformanceData();
+            data.Assemblies = new AssemblyMap();
+            data.Methods = new MethodMap();
+            data.Methods.AddMethod(MethodRecord.CreateMethod(1, "void Sample.Program.Main()", false));
+            data.Methods.AddMethod(MethodRecord.CreateMethod(2, "int Work(int)", false));
+            data.Threads = new ThreadInfos();
+            data.Threads.Add(Thread(10, "Main thread", 3));
+
+            PerformanceResults results = new PerformanceResults(data, false);
+
+            ProfiledMethod work = results.ProfiledMethods.Cast<ProfiledMethod>().Single(m => m.FullyQualifiedName == "int Work(int)");
+            Assert.Equal("Work(int)", work.MethodName);
+        }
+
+        [Fact]
+        public void ThreadsNamedLikeARenamedDuplicateKeepDistinctNames()
+        {
+            ThreadInfos threads = new ThreadInfos();
+            threads.Add(new ThreadInfo(10, "Worker"));
+            threads.Add(new ThreadInfo(11, "Worker"));
+            threads.Add(new ThreadInfo(12, "Worker (2)"));
+
+            Assert.Equal("Worker (2)", threads[11].Description);
+            Assert.NotEqual(threads[11].Description, threads[12].Description);
         }
 
         /// <summary>A thread on which Main (1) called Work (2) the given number of times.</summary>

@@ -46,6 +46,24 @@ namespace Backend.Tests.Profiler
         }
 
         [Fact]
+        public void AMissingStringValueIsSavedAndReadBackAsNull()
+        {
+            ResultsFile saved = new ResultsFile();
+            saved.ResultsType = ProfilerResultsType.Performance;
+            saved.AddValue("module", "Sample.exe");
+            saved.AddValue("appdomain", null);
+            saved.AddValue("calls", 42);
+            saved.Save(_file);
+
+            ResultsFile opened = new ResultsFile();
+            opened.Load(_file);
+
+            Assert.Equal("Sample.exe", opened.NextString("module"));
+            Assert.Null(opened.NextString("appdomain"));
+            Assert.Equal(42, opened.NextInt32("calls"));
+        }
+
+        [Fact]
         public void FileOfAnotherKindIsRefused()
         {
             using (BinaryWriter writer = new BinaryWriter(File.Create(_file)))
