@@ -106,9 +106,14 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Controls.Commit
         {
             // The confirmation dialog is shown only when the option is on. Any result other than
             // OK skips both the push and the refresh.
-            if (m_UiOptions.ShowPushConfirmation &&
-                new SimpleChoiceRememberingDialog(new PushConfirmationDialogInitializer(m_UiOptions)).ShowDialog() != DialogResult.OK)
-                return;
+            if (m_UiOptions.ShowPushConfirmation)
+            {
+                using (var dialog = new SimpleChoiceRememberingDialog(new PushConfirmationDialogInitializer(m_UiOptions)))
+                {
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                        return;
+                }
+            }
 
             Push();
             RefreshChangeSetView();
