@@ -584,6 +584,7 @@ internal class SyncReviewPage : SyncPageBase
         var message1 = new Rectangle(title.X, obj.Bottom + 2, title.Width, e.Bounds.Bottom - (obj.Bottom + 2));
         format.LineAlignment = StringAlignment.Near;
         e.Graphics.DrawString(message.Text, e.Appearance.Font, Brushes.Gray, message1, format);
+        format.Dispose();
         e.Handled = true;
     }
 
