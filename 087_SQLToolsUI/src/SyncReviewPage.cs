@@ -623,6 +623,9 @@ internal class SyncReviewPage : SyncPageBase
                 sb2.Append("\r\n");
             }
             sb2.Append("Title: ");
+            sb2.Append(WarningStrings.GetWarningStringHeading(message.MessageTypeID));
+            sb2.Append("\r\n");
+            sb2.Append("Message: ");
             sb2.Append(message.Text);
             sb2.Append("\r\n");
             sb2.Append("----------------------------------------------------\r\n");
