@@ -68,9 +68,10 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Web.Routing.Callbacks
 
             lock (m_RefreshRequestLock)
             {
-                // Cleared unconditionally, even if a newer request has already stored its own
-                // operation; that newer one can then no longer be cancelled by a later request.
-                m_RefreshOperation = null;     
+                // Cleared only if it is still this request's operation, so a newer request's
+                // operation can still be cancelled by a later request.
+                if (m_RefreshOperation == operation)
+                    m_RefreshOperation = null;
             }
 
             return result;
