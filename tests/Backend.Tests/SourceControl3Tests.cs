@@ -115,5 +115,43 @@ namespace Backend.Tests
             }
             Assert.Equal(new[] { "data .\\SQL2019 Sales 2" }, tools.Launched);
         }
+
+        [Fact]
+        public void History_offers_a_schema_revert_for_a_revision_that_changed_a_table_and_not_for_one_that_changed_only_data()
+        {
+            var tools = new CompareTools();
+            CompositionRoot.Reset();
+            CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("history", m =>
+            {
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl3Tests>()));
+                m.Bind<UIOptions>().ToConstant(ZalriLio.SqlPrompt.Engine.Options.OptionsBase.CreateInstance<UIOptions>());
+                m.Bind<IPrePostScriptLocations>().ToConstant(tools);
+                m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
+                m.Bind<IExceptionReporter>().To<ExceptionReporterNoOp>();
+                m.Bind<IEventAggregator>().To<EventAggregator>().InSingletonScope();
+            }));
+            Func<string, SourceControlRevision, ZalriLio.SQLSourceControl.Engine.Interfaces.CrossCutting.Task.ICancellableOperationStatus, string> readFile = (path, revision, status) => "";
+            var link = new SsmsIntegrationProviderLink(tools, tools, null);
+            // The revert buttons of the form showing a single revision that changed this one file.
+            Func<string, bool[]> buttons = path =>
+            {
+                var history = new History { new HistoryEntry(new DateTime(2026, 12, 2), new SourceControlRevision(2), "ann", "Customers", new Dictionary<string, HistoryChange> { [path] = new HistoryChange(BasicHistoryChangeType.Modified, path, null, true) }, new SourceControlRevision(1), readFile, null) };
+                var operation = new MutexedCancellableOperation<IHistoryEntries>(status => history, ServiceLocator.Get<IStatusHandlerFactory>());
+                using (var form = new ShowHistoryForm(new Database(), new BreadcrumbTrail("Sales", "dbo.Customer"), operation, false, null, link, null, null))
+                {
+                    form.Show();
+                    var schema = (Button)typeof(ShowHistoryForm).GetField("m_RevertSchemaButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                    var data = (Button)typeof(ShowHistoryForm).GetField("m_RevertDataButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                    var until = DateTime.Now.AddSeconds(20);
+                    while (!Equals(new SourceControlRevision(2), form.Revision) && DateTime.Now < until)
+                        Application.DoEvents();
+                    Assert.Equal(new SourceControlRevision(2), form.Revision);
+                    return new[] { schema.Enabled, data.Enabled };
+                }
+            };
+
+            Assert.Equal(new[] { true, false }, buttons(System.IO.Path.Combine("Tables", "dbo.Customer.sql")));
+            Assert.Equal(new[] { false, true }, buttons(System.IO.Path.Combine(CompareScriptFolderStructure.DataFilesFolder, "dbo.Customer_Data.sql")));
+        }
     }
 }
