@@ -110,6 +110,19 @@ namespace Backend.Tests
             Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(SqlError(4060, "Cannot open database"), null, out explanation));
         }
 
+        [Fact]
+        public void A_failed_sync_script_is_explained_as_an_update_failure_for_get_latest_and_as_a_revert_failure_for_undo()
+        {
+            LongExceptionExplanation explanation;
+            Func<SourceControlOperation, CannotExecuteSynchronizationScriptException> failure = operation => new CannotExecuteSynchronizationScriptException(operation, "Sales", "ALTER TABLE [dbo].[T] ADD [C] INT NOT NULL",
+                SqlError(515, "Cannot insert the value NULL into column 'C'"));
+
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(failure(SourceControlOperation.GetFromSourceControl), "tag", out explanation));
+            Assert.Equal(string.Format(ZalriLio.SQLSourceControl.Resources.CommonUI.ErrorStrings.ErrorStrings.UpdateSynchronizationScriptFail, "Cannot insert the value NULL into column 'C'", "tag"), explanation.Explanation);
+            Assert.True(LongExceptionExplainer.TryGetExceptionExplanation(failure(SourceControlOperation.RevertFromSourceControl), "tag", out explanation));
+            Assert.Equal(string.Format(ZalriLio.SQLSourceControl.Resources.CommonUI.ErrorStrings.ErrorStrings.RevertSynchronizationScriptFail, "Cannot insert the value NULL into column 'C'", "tag"), explanation.Explanation);
+        }
+
         class Statuses : IStatusHandlerFactory
         {
             public IProgress<ProgressStatus> Create(Action<ProgressStatus> showStatus) => new Progress<ProgressStatus>(showStatus);
