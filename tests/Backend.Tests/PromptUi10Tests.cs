@@ -48,10 +48,12 @@ namespace Backend.Tests
         }
     
 
-        // Job 7: a results grid holding two rows of a varchar and an int column.
+        // Job 7: a results grid holding, unless a test sets others, two rows of a varchar and an int column.
         sealed class Grid : IResultsWindow, IQueryWindowFactory
         {
             public string Script;
+            public object[][] Columns = { new object[] { "Name", "varchar", 20, 0, 0 }, new object[] { "Qty", "int", 4, 10, 0 } };
+            public object[,] Values = { { "O'Brien", 3 }, { "Ann", null } };
             public ConnectionProperties GetConnectionProperties() => null;
             public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => Script = initialScript;
 
@@ -62,11 +64,10 @@ namespace Backend.Tests
                     schema.Columns.Add(name, typeof(string));
                 foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
                     schema.Columns.Add(name, typeof(int));
-                schema.Rows.Add("Name", "varchar", 20, 0, 0);
-                schema.Rows.Add("Qty", "int", 4, 10, 0);
-                var values = new object[,] { { "O'Brien", 3 }, { "Ann", null } };
-                yield return new ResultsGridSelection(1, 1, 2, 2, new[] { 0, 1 }, schema,
-                    (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1, column.ColumnNumber - 1] });
+                foreach (var column in Columns)
+                    schema.Rows.Add(column);
+                yield return new ResultsGridSelection(1, 1, Columns.Length, Values.GetLength(0), Enumerable.Range(0, Columns.Length).ToArray(), schema,
+                    (column, row) => new ResultsGridCell(column, row) { CellData = Values[row - 1, column.ColumnNumber - 1] });
             }
         }
 
@@ -91,30 +92,11 @@ namespace Backend.Tests
             }, lines);
         }
 
-        // A grid holding one float column, as SqlClient describes it: byte size 8, precision 15.
-        sealed class FloatGrid : IResultsWindow, IQueryWindowFactory
-        {
-            public string Script;
-            public ConnectionProperties GetConnectionProperties() => null;
-            public void OpenNewQueryWindow(string initialScript, string title, ConnectionProperties connectionProperties) => Script = initialScript;
-
-            public IEnumerable<ResultsGridSelection> GetSelections()
-            {
-                var schema = new DataTable();
-                foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
-                    schema.Columns.Add(name, typeof(string));
-                foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
-                    schema.Columns.Add(name, typeof(int));
-                schema.Rows.Add("Price", "float", 8, 15, 0);
-                yield return new ResultsGridSelection(1, 1, 1, 1, new[] { 0 }, schema,
-                    (column, row) => new ResultsGridCell(column, row) { CellData = 0.1 });
-            }
-        }
-
         [Fact]
         public void AFloatColumnIsScriptedAsDoublePrecisionFloat()
         {
-            var grid = new FloatGrid();
+            // One float column, as SqlClient describes it: byte size 8, precision 15.
+            var grid = new Grid { Columns = new[] { new object[] { "Price", "float", 8, 15, 0 } }, Values = new object[,] { { 0.1 } } };
             new ScriptAsInsertController(grid, grid, grid.GetConnectionProperties, new CapabilityUsagePersister()).Execute();
             // float(8) would be a 4-byte real.
             Assert.StartsWith("CREATE TABLE #temptable ( [Price] float )", grid.Script);

@@ -55,8 +55,8 @@ namespace ZalriLio.SQLSourceControl.CommonUI.Ssms
 
         /// <summary>
         /// The work is queued on the delayed invoker when there is one, else run at once, so
-        /// m_PreviousSelection is only read and written inside that callback. Events go out in a fixed order: database context,
-        /// then server context, then selection changed.
+        /// m_PreviousSelection is only read and written inside that callback. Events go out in a
+        /// fixed order: database context, then server context, then selection changed.
         /// </summary>
         private void SendContextChangedEventIfNew(ISocObjectExplorerNode objectExplorerSelection)
         {

@@ -35,6 +35,8 @@ namespace Backend.Tests.SqlPrompt
         private sealed class Grid : IResultsWindow
         {
             public int Width;
+            public object[] Column = { "Price", "float", 8, 53, 0 };
+            public object[] Values = { 7.5, 9.25, 7.5 };
             public ConnectionProperties GetConnectionProperties() => null;
 
             public IEnumerable<ResultsGridSelection> GetSelections()
@@ -44,11 +46,10 @@ namespace Backend.Tests.SqlPrompt
                     schema.Columns.Add(name, typeof(string));
                 foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
                     schema.Columns.Add(name, typeof(int));
-                schema.Rows.Add("Price", "float", 8, 53, 0);
+                schema.Rows.Add(Column);
                 schema.Rows.Add("Name", "nvarchar", 50, 0, 0);
-                var values = new object[] { 7.5, 9.25, 7.5 };
-                yield return new ResultsGridSelection(1, 1, Width, 3, new[] { 0, 1 }, schema,
-                    (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1] });
+                yield return new ResultsGridSelection(1, 1, Width, Values.Length, new[] { 0, 1 }, schema,
+                    (column, row) => new ResultsGridCell(column, row) { CellData = Values[row - 1] });
             }
         }
 
@@ -70,39 +71,26 @@ namespace Backend.Tests.SqlPrompt
         [Fact]
         public void SelectionIsWrittenAsAWorkbookUnderItsColumnNames()
         {
-            var selections = new Grid { Width = 1 }.GetSelections().ToList();
+            Assert.Equal(new[] { "Price", "7.5", "9.25", "7.5" }, WorkbookRows(new Grid { Width = 1 }));
+        }
+
+        private static List<string> WorkbookRows(Grid grid)
+        {
             var stream = new MemoryStream();
-            new ExcelWriter().WriteSelectionAsExcel(selections, stream, CancellationToken.None);
+            new ExcelWriter().WriteSelectionAsExcel(grid.GetSelections().ToList(), stream, CancellationToken.None);
 
             using (var doc = SpreadsheetDocument.Open(new MemoryStream(stream.ToArray()), false))
             {
-                var rows = doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>()
-                              .Select(r => r.Descendants<Cell>().Single().InnerText).ToList();
-                Assert.Equal(new[] { "Price", "7.5", "9.25", "7.5" }, rows);
+                return doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>()
+                          .Select(r => r.Descendants<Cell>().Single().InnerText).ToList();
             }
         }
 
         [Fact]
         public void WholeNumbersAreWrittenAsPlainNumbers()
         {
-            var schema = new DataTable();
-            foreach (var name in new[] { "BaseColumnName", "DataTypeName" })
-                schema.Columns.Add(name, typeof(string));
-            foreach (var name in new[] { "ColumnSize", "NumericPrecision", "NumericScale" })
-                schema.Columns.Add(name, typeof(int));
-            schema.Rows.Add("Qty", "int", 4, 10, 0);
-            var values = new object[] { 123, -5 };
-            var selection = new ResultsGridSelection(1, 1, 1, 2, new[] { 0 }, schema,
-                (column, row) => new ResultsGridCell(column, row) { CellData = values[row - 1] });
-            var stream = new MemoryStream();
-            new ExcelWriter().WriteSelectionAsExcel(new[] { selection }, stream, CancellationToken.None);
-
-            using (var doc = SpreadsheetDocument.Open(new MemoryStream(stream.ToArray()), false))
-            {
-                var rows = doc.WorkbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>()
-                              .Select(r => r.Descendants<Cell>().Single().InnerText).ToList();
-                Assert.Equal(new[] { "Qty", "123", "-5" }, rows);
-            }
+            var grid = new Grid { Width = 1, Column = new object[] { "Qty", "int", 4, 10, 0 }, Values = new object[] { 123, -5 } };
+            Assert.Equal(new[] { "Qty", "123", "-5" }, WorkbookRows(grid));
         }
     }
 }

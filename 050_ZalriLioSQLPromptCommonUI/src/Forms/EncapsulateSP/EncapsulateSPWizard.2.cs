@@ -21,7 +21,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
         private bool _validNameSupplied;
         private readonly List<Argument> _arguments = new List<Argument>();
         private bool _initializingForm = true;
-        private static readonly Bitmap BlankWarningImage = new Bitmap(1, 1);
+        private static readonly Bitmap _blankCellImage = new Bitmap(1, 1);
 
         public EncapsulateSPWizard()
         {
@@ -241,7 +241,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.EncapsulateSP
                         case ProcedureParameterProblem.NoProblem:
                             // A 1x1 bitmap leaves the image cell blank, where a null value would
                             // show the default missing-image icon.
-                            e.Value = BlankWarningImage;
+                            e.Value = _blankCellImage;
                             break;
                         case ProcedureParameterProblem.DeclaredAfterUse:
                             e.Value = ResourceCache<global::ZalriLio.SqlPrompt.Metadata.Images>.GetBitmap(ImageResourceLookup.GetImageName(WarningSeverity.High));
