@@ -169,7 +169,7 @@ namespace App.Controls
 
 		private void treeList_CellValueChanged(object sender, CellValueChangedEventArgs e)
 		{
-			this.AssigncolUserNameOrcolPassword(e.Node, e.Column, e.Value.ToString());
+			this.AssigncolUserNameOrcolPassword(e.Node, e.Column, (e.Value != null) ? e.Value.ToString() : null);
 		}
 
 		[DoNotCaptureVariables]
@@ -650,6 +650,7 @@ namespace App.Controls
 				this.treeList.FocusedNode = treeListNode;
 				this.treeList.FocusedColumn = this.colName;
 			}
+			addInstanceForm.Dispose();
 		}
 
 		private void UnCheckAllDatabaseNodes()
@@ -1016,6 +1017,7 @@ namespace App.Controls
 			}
 			// Servers saved in the project but not discovered are still listed, so their settings
 			// stay editable.
+			ArrayList appendedInstances = new ArrayList();
 			foreach (ILoginCredentials credentials in this.Project.LoginCredentials)
 			{
 				bool flag = false;
@@ -1027,8 +1029,9 @@ namespace App.Controls
 						break;
 					}
 				}
-				if (!flag)
+				if (!flag && !appendedInstances.Contains(credentials.Instance))
 				{
+					appendedInstances.Add(credentials.Instance);
 					TreeListNode treeListNode2;
 					this.AppendInstanceNode(credentials.Instance, null, out treeListNode2);
 					treeListNode2.HasChildren = true;
@@ -1198,7 +1201,7 @@ namespace App.Controls
 						foreach (object obj3 in selectedDatabases)
 						{
 							ILoginCredentials credentials = (ILoginCredentials)obj3;
-							if (credentials.Instance == instanceNode.name)
+							if (credentials.Instance == instanceNode.name && credentials.Database != string.Empty)
 							{
 								logins.Add(credentials);
 							}
