@@ -394,30 +394,29 @@ namespace App.Controls
 		}
 
 		/// <summary>
-		/// Unlike the main list, these events are raised without a null check and throw
-		/// NullReferenceException if nobody subscribed.
+		/// As in the main list, an event with no subscriber is skipped.
 		/// </summary>
 		private void SubToolBar_ButtonClick(object sender, ButtonEventArgs e)
 		{
 			if (e.Button == this.sqlScriptButton)
 			{
-				this.ImportSQLScriptClick(this, EventArgs.Empty);
+				if (this.ImportSQLScriptClick != null) this.ImportSQLScriptClick(this, EventArgs.Empty);
 			}
 			else if (e.Button == this.ExportImageButton)
 			{
-				this.ExportImageClick(this, EventArgs.Empty);
+				if (this.ExportImageClick != null) this.ExportImageClick(this, EventArgs.Empty);
 			}
 			else if (e.Button == this.ExportXMLButton)
 			{
-				this.ExportXMLClick(this, EventArgs.Empty);
+				if (this.ExportXMLClick != null) this.ExportXMLClick(this, EventArgs.Empty);
 			}
 			else if (e.Button == this.graphButton)
 			{
-				this.NewGraphClick(this, EventArgs.Empty);
+				if (this.NewGraphClick != null) this.NewGraphClick(this, EventArgs.Empty);
 			}
 			else if (e.Button == this.NewFromSQLScriptButton)
 			{
-				this.NewFromSQLScriptClick(this, EventArgs.Empty);
+				if (this.NewFromSQLScriptClick != null) this.NewFromSQLScriptClick(this, EventArgs.Empty);
 			}
 			else
 			{
