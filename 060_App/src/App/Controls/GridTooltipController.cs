@@ -28,6 +28,7 @@ namespace App.Controls
             this.gridView.OptionsHint.ShowCellHints = false;
             this.gridControl.MouseMove += this.OnMouseMove;
             this.gridControl.MouseHover += this.OnMouseHover;
+            this.gridControl.Disposed += this.OnGridDisposed;
 		}
 
 		public bool Instant
@@ -113,6 +114,14 @@ namespace App.Controls
 		private void OnMouseHover(object sender, EventArgs e)
 		{
             this.UpdateTooltip();
+		}
+
+		private void OnGridDisposed(object sender, EventArgs e)
+		{
+            this.gridControl.MouseMove -= this.OnMouseMove;
+            this.gridControl.MouseHover -= this.OnMouseHover;
+            this.gridControl.Disposed -= this.OnGridDisposed;
+            this.toolTip.Dispose();
 		}
 	}
 }
