@@ -187,7 +187,7 @@ namespace App.Controls {
                     imageList.Dispose();
                 }
             }
-            this.riImageComboBoxEdit.SmallImages = new ImageList();
+            this.riImageComboBoxEdit.SmallImages = new ImageList(this.components);
         }
 
         public void AddLayoutItem(string text, Image image, object value)
