@@ -460,7 +460,7 @@ namespace App.Controls
             x += image2.Width + 4;
             using (Brush brush2 = new SolidBrush(windowText))
             {
-                e.Graphics.DrawString(str, AppHost.Fonts.Dialog, brush2, new RectangleF((float) x, (float) e.Bounds.Top, (float) (e.Bounds.Width - x), (float) e.Bounds.Height), AppHost.StringFormats.List);
+                e.Graphics.DrawString(str, AppHost.Fonts.Dialog, brush2, new RectangleF((float) x, (float) e.Bounds.Top, (float) (e.Bounds.Right - x), (float) e.Bounds.Height), AppHost.StringFormats.List);
             }
             if (e.Focused)
             {
