@@ -36,7 +36,9 @@ namespace App.Controls {
 
 		protected override void OnPaint(PaintEventArgs e){
 			if (PrintData == null){
-				e.Graphics.DrawString("No document to display", new Font("Tahoma", 8.25f), Brushes.Black, 0f, 0f);
+				using (var font = new Font("Tahoma", 8.25f)){
+					e.Graphics.DrawString("No document to display", font, Brushes.Black, 0f, 0f);
+				}
 				return;
 			}
 			// Any failure while measuring or rendering shows the message below instead of the
@@ -130,8 +132,10 @@ namespace App.Controls {
 					}
 				}
 			} catch (Exception){
-				e.Graphics.DrawString("Mini-preview not available for this printer", new Font("Tahoma", 8.25f),
-					Brushes.Black, 0f, 0f);
+				using (var font = new Font("Tahoma", 8.25f)){
+					e.Graphics.DrawString("Mini-preview not available for this printer", font,
+						Brushes.Black, 0f, 0f);
+				}
 				return;
 			}
 			base.OnPaint(e);
@@ -140,6 +144,10 @@ namespace App.Controls {
 		protected override void Dispose(bool disposing){
 			if (disposing && components != null){
 				components.Dispose();
+			}
+			if (disposing && previewImage != null){
+				previewImage.Dispose();
+				previewImage = null;
 			}
 			base.Dispose(disposing);
 		}
