@@ -6,6 +6,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using ZalriLio.DependencyViewer.Graph;
@@ -37,8 +38,10 @@ internal class PrintPreviewPanel : ScrollableControl {
 		InitializeComponent();
 		if(!DesignMode) {
 			Assembly assembly = Assembly.GetAssembly(typeof(GraphPanel));
-			openHandCursor = new Cursor(assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.open_hand.cur"));
-			grabCursor = new Cursor(assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.hand_grab.cur"));
+			using(Stream stream = assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.open_hand.cur"))
+				openHandCursor = new Cursor(stream);
+			using(Stream stream = assembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.hand_grab.cur"))
+				grabCursor = new Cursor(stream);
 		}
 		else {
 			openHandCursor = Cursors.Hand;
@@ -206,15 +209,22 @@ internal class PrintPreviewPanel : ScrollableControl {
 		}
 		catch(InvalidPrinterException ex) {
 			AppHost.ShowPrintError(ex);
-			// On failure the old PrintController stays in place and rendering stays set.
+			// On failure the panel counts as ready with no pages, so rendering is cleared but
+			// painting does not start the failing print again.
+			previewReady = true;
+			rendering = false;
 			return;
 		}
 		catch(Exception ex2) {
 			AppHost.ShowUnhandledError(ex2, null);
+			previewReady = true;
+			rendering = false;
 			return;
 		}
+		finally {
+			Document.PrintController = oldController;
+		}
 		state.pages = printController.GetPreviewPageInfo();
-		Document.PrintController = oldController;
 		// Pages are applied on the UI thread, and only if the handle still exists.
 		if(IsHandleCreated)
 			BeginInvoke(new MethodInvoker(state.ApplyPages));
@@ -228,6 +238,10 @@ internal class PrintPreviewPanel : ScrollableControl {
 	protected override void Dispose(bool disposing) {
 		if(disposing && components != null)
 			components.Dispose();
+		if(disposing && openHandCursor != null && openHandCursor != Cursors.Hand) {
+			openHandCursor.Dispose();
+			grabCursor.Dispose();
+		}
 		base.Dispose(disposing);
 	}
 
