@@ -149,7 +149,7 @@ namespace App.Controls
         {
             this.components = (new System.ComponentModel.Container());
             System.Resources.ResourceManager resourceManager = (new System.Resources.ResourceManager(typeof(SelectionToolbarContainer)));
-            this.barManager = (new DevExpress.XtraBars.BarManager());
+            this.barManager = (new DevExpress.XtraBars.BarManager(this.components));
             this.toolBar = (new DevExpress.XtraBars.Bar());
             this.tblSelectionOps = (new DevExpress.XtraBars.BarStaticItem());
             this.tbbSelectAll = (new DevExpress.XtraBars.BarLargeButtonItem());
