@@ -43,7 +43,7 @@ namespace App.Core
 			while (!NativeMethods.WaitForHandle(completedEvent, 50))
 			{
 				Application.DoEvents();
-				if (DateTime.Now.CompareTo(dateTime) > 0)
+				if (!flag && DateTime.Now.CompareTo(dateTime) > 0)
 				{
 					handler.ShowControl(argument);
 					flag = true;
