@@ -201,6 +201,7 @@ namespace App.Core
 					if (value != null)
 					{
 						AppHost.projectList.Current = value;
+						((Project2)AppHost.projectList.Current).Options.OptionsChanged -= new ConnectionEventHandler(AppHost.OnProjectOptionsChanged);
 						((Project2)AppHost.projectList.Current).Options.OptionsChanged += new ConnectionEventHandler(AppHost.OnProjectOptionsChanged);
 						if (AppHost.ProjectChanged != null)
 						{
@@ -391,8 +392,8 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Returns true when there is no project, or when the save ran, including a save that
-		/// failed and showed an error. A project with no file name goes through Save As, which
+		/// Returns true when there is no project, or when the save succeeded. A save that fails
+		/// shows an error and returns false. A project with no file name goes through Save As, which
 		/// returns false if the dialog is cancelled.
 		/// </summary>
 		public static bool SaveProject(IWin32Window owner)
@@ -414,7 +415,7 @@ namespace App.Core
 				catch (Exception ex)
 				{
 					AppHost.ShowOperationError(owner, string.Format(AppHost.resourceStrings["ErrorSavingProject"], ex.Message), ex);
-					result = true;
+					result = false;
 				}
 				return result;
 			}
@@ -478,16 +479,18 @@ namespace App.Core
 			{
 				try
 				{
-					StreamWriter writer = File.CreateText(filename);
-					DependencyViewerReport report = new DependencyViewerReport
+					using (StreamWriter writer = File.CreateText(filename))
 					{
-						IncludeOnlySelected = false
-					};
-					// The handler cancels any object the diagram controller would not show, so the
-					// XML holds only visible objects.
-					report.ReportingObject += new ReportHandler(AppHost.XmlWriter_ReportingObject);
-					report.WriteText(AppHost.Project.Diagram.Engine, writer);
-					writer.Close();
+						DependencyViewerReport report = new DependencyViewerReport
+						{
+							IncludeOnlySelected = false
+						};
+						// The handler cancels any object the diagram controller would not show, so the
+						// XML holds only visible objects.
+						report.ReportingObject += new ReportHandler(AppHost.XmlWriter_ReportingObject);
+						report.WriteText(AppHost.Project.Diagram.Engine, writer);
+						writer.Close();
+					}
 				}
 				catch (Exception ex)
 				{
@@ -553,7 +556,7 @@ namespace App.Core
 			{
 				return;
 			}
-			PrintForm printForm = new PrintForm(AppHost.ProjectPrintData);
+			using (PrintForm printForm = new PrintForm(AppHost.ProjectPrintData))
 			if (printForm.ShowDialog() == DialogResult.OK && printForm.Document != null)
 			{
 				try
@@ -599,14 +602,16 @@ namespace App.Core
 
 		public static bool ShowOpenProjectDialog(IWin32Window owner)
 		{
-			OpenFileDialog openFileDialog = new OpenFileDialog();
-			openFileDialog.CheckFileExists = true;
-			openFileDialog.DefaultExt = AppHost.fileFilterSettings.FileExtension;
-			openFileDialog.Filter = AppHost.fileFilterSettings.FileDialogFilter;
-			openFileDialog.ValidateNames = true;
-			if (openFileDialog.ShowDialog(owner) == DialogResult.OK)
+			using (OpenFileDialog openFileDialog = new OpenFileDialog())
 			{
-				return AppHost.LoadProject(owner, openFileDialog.FileName);
+				openFileDialog.CheckFileExists = true;
+				openFileDialog.DefaultExt = AppHost.fileFilterSettings.FileExtension;
+				openFileDialog.Filter = AppHost.fileFilterSettings.FileDialogFilter;
+				openFileDialog.ValidateNames = true;
+				if (openFileDialog.ShowDialog(owner) == DialogResult.OK)
+				{
+					return AppHost.LoadProject(owner, openFileDialog.FileName);
+				}
 			}
 			return false;
 		}
@@ -614,7 +619,7 @@ namespace App.Core
 		/// <summary>
 		/// Messages raised while loading are held back and then flushed into the new project in the
 		/// finally block. That flush also runs when the user cancels or loading fails, and it
-		/// reports to whatever project is current at that point.
+		/// reports to whatever project is current at that point, or stays queued when there is none.
 		/// </summary>
 		public static bool LoadProject(IWin32Window owner, string filename)
 		{
@@ -643,7 +648,10 @@ namespace App.Core
 			finally
 			{
 				AppHost.ArchiveMessages = false;
-				AppHost.FlushDeferredMessages();
+				if (AppHost.Project != null)
+				{
+					AppHost.FlushDeferredMessages();
+				}
 			}
 		}
 
