@@ -15,11 +15,12 @@ namespace App.Core
 				Color result;
 				lock (this)
 				{
-					// Seven fixed hues, then each full cycle lowers value by 25. Index 9 gives hue
+					// Seven fixed hues, then each full cycle lowers value by 25, starting again at 255
+					// before it would drop below zero. Index 9 gives hue
 					// 20 and value 230.
 					int[] array = new int[7] { 160, 20, 40, 0, 70, 120, 200 };
 					int num = nextIndex % array.Length;
-					int num2 = nextIndex / array.Length;
+					int num2 = nextIndex / array.Length % (255 / 25 + 1);
 					nextIndex++;
 					result = HsvColor.ToColor(array[num], 50, 255 - num2 * 25);
 				}
