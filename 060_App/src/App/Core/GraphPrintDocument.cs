@@ -64,6 +64,7 @@ internal class GraphPrintDocument : PrintDocument
     protected override void OnBeginPrint(PrintEventArgs e)
     {
         base.OnBeginPrint(e);
+        cancelRequested = false;
         isPreview = e.PrintAction == PrintAction.PrintToPreview;
         currentColumn = 0;
         currentRow = 0;
