@@ -510,6 +510,9 @@ internal class NativeMethods
 	[DllImport("gdi32.dll", EntryPoint = "SelectObject")]
 	public static extern IntPtr SelectObject(IntPtr hdc, IntPtr hObject);
 
+	[DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+	private static extern bool DeleteObject(IntPtr hObject);
+
 	[DllImport("gdi32.dll", EntryPoint = "SetTextColor")]
 	public static extern uint SetTextColor(IntPtr hdc, uint color);
 
@@ -638,9 +641,9 @@ internal class NativeMethods
 		colorRef |= (uint)color.G << 8;
 		colorRef |= (uint)color.B << 16;
 		uint oldColor = SetTextColor(hdc, colorRef);
-		// Mode 0 is passed to SetBkMode here. The previous mode, colour and font are captured so
-		// they can be put back before the HDC is released.
-		int oldBkMode = SetBkMode(hdc, 0);
+		// Mode 1 (transparent) is passed to SetBkMode here. The previous mode, colour and font are
+		// captured so they can be put back before the HDC is released.
+		int oldBkMode = SetBkMode(hdc, 1);
 		IntPtr oldFont = SelectObject(hdc, hFont);
 		NativeRect rect = default(NativeRect);
 		rect.Left = bounds.Left;
@@ -727,6 +730,8 @@ internal class NativeMethods
 		SetBkMode(hdc, oldBkMode);
 		SetTextColor(hdc, oldColor);
 		SelectObject(hdc, oldFont);
+		DeleteObject(hFont);
+		DeleteObject(hAltFont);
 		graphics.ReleaseHdc(hdc);
 	}
 
@@ -799,6 +804,8 @@ internal class NativeMethods
 			.Replace('/', '_')
 			.Replace('\\', '_')
 			.Replace('|', '_')
+			.Replace('?', '_')
+			.Replace('*', '_')
 			.Replace('.', '_');
 	}
 
@@ -821,9 +828,13 @@ internal class NativeMethods
 		placement.Length = 44;
 		if (state == FormWindowState.Maximized)
 		{
-			// ShowCmd 3 shows the window maximized and 5 shows it in its current size. The given
-			// bounds always become the restored rectangle either way.
+			// ShowCmd 3 shows the window maximized, 1 shows it normal and 5 shows it in its
+			// current size. The given bounds always become the restored rectangle either way.
 			placement.ShowCmd = 3;
+		}
+		else if (state == FormWindowState.Normal)
+		{
+			placement.ShowCmd = 1;
 		}
 		else
 		{
@@ -1003,10 +1014,13 @@ internal class NativeMethods
 		// means IDOK.
 		int result = DocumentPropertiesW(hWnd, IntPtr.Zero, printerSettings.PrinterName, newDevMode, devModePtr, 14);
 		// The settings copy the DEVMODE on SetHdevmode, so both of the caller's handles can be
-		// freed right afterwards. The settings are applied even when the dialog was cancelled.
+		// freed right afterwards. The settings are applied only when the dialog was accepted.
 		GlobalUnlock(hDevMode);
-		printerSettings.SetHdevmode(newDevMode);
-		printerSettings.DefaultPageSettings.SetHdevmode(newDevMode);
+		if (result == 1)
+		{
+			printerSettings.SetHdevmode(newDevMode);
+			printerSettings.DefaultPageSettings.SetHdevmode(newDevMode);
+		}
 		GlobalFree(hDevMode);
 		Marshal.FreeHGlobal(newDevMode);
 		if (result != 1)
