@@ -106,8 +106,11 @@ internal class PageLayout : ICloneable
         Rectangle printableArea = GetPageBounds();
         printableArea.Width -= 2 * Overlap;
         float totalWidth = printableArea.Width * pageCount;
-        // A zero-width graph divides by zero here and gives an infinite zoom.
-        ZoomFactor = totalWidth / (float)graphBounds.Width;
+        // A zero-width graph keeps the current zoom.
+        if (graphBounds.Width > 0)
+        {
+            ZoomFactor = totalWidth / (float)graphBounds.Width;
+        }
         return CalculatePagesNeeded();
     }
 
