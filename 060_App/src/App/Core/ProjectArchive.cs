@@ -69,7 +69,7 @@ namespace App.Core
 
 			void SetStateBits(int stateBits, int mask);
 
-			void Stat([Out] STATSTG stat, int statFlag);
+			void Stat(out STATSTG stat, int statFlag);
 		}
 
 		/// <summary>
@@ -322,7 +322,7 @@ namespace App.Core
 		{
 			EnsureNotDisposed();
 			STATSTG a = default(STATSTG);
-			storage.Stat(a, 0);
+			storage.Stat(out a, 0);
 			return StorageElement.FromStatStg(a);
 		}
 
