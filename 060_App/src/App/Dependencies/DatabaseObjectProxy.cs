@@ -355,7 +355,8 @@ namespace App.Dependencies
                     objectsFromEngine.AddRange(database.DatabaseObjects);
                     foreach (IDependencyObject obj in database.DatabaseObjects)
                     {
-                        objectsFromEngine.Add(obj);
+                        if (!objectsFromEngine.Contains(obj))
+                            objectsFromEngine.Add(obj);
 
                         // need to get this off the objects - the engine's network doesnt necessarily contain all dependencies
                         foreach (IDependency rD in obj.IncomingDependencies)
@@ -492,7 +493,10 @@ namespace App.Dependencies
         }
         public void Clear()
         {
+            ClearDependencies();
             m_list.Clear();
+            proxiesByObject.Clear();
+            proxiesById.Clear();
         }
         /// <summary>
         /// Reads Real on every proxy and discards the value.
