@@ -336,8 +336,8 @@ namespace App.Dependencies
 
 			// Servers are registered before databases, because RegisterDatabases finds each server
 			// in serverHashtable.
-			RegisterServers(logins, serverHashtable, owner, null);
-			RegisterDatabases(logins, serverHashtable, null);
+			RegisterServers(logins, serverHashtable, owner, reporter);
+			RegisterDatabases(logins, serverHashtable, reporter);
 		}
 
 		public virtual void Load(bool showConstraints, IProgressReporter reporter)
