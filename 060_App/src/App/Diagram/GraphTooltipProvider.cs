@@ -24,8 +24,11 @@ namespace App.Diagram
 
 		public override string GetNodeTooltip(INode node, Point screenPoint, Point graphPoint)
 		{
-			// Assumes every node is an ObjectNode; any other type makes dep null and throws here.
+			// A node that is not an ObjectNode has no object text; null lets the panel's default
+			// tooltip show instead.
 			ObjectNode dep = node as ObjectNode;
+			if (dep == null)
+				return null;
 			string label = String.Format(resourceManager.GetString(Key_Tooltip_Node), dep.TypeName, dep.QualifiedObjectName, dep.QualifiedDatabaseName);
 			if (dep.HasHiddenDependencies)
 			{
@@ -40,6 +43,9 @@ namespace App.Diagram
 		{
 			ObjectNode node1 = edge.SourceNode as ObjectNode;
 			ObjectNode node2 = edge.TargetNode as ObjectNode;
+			// A target that is not an ObjectNode has no object text, so the edge shows no hint.
+			if (node2 == null)
+				return null;
 			// The dependency format takes six arguments: type, object name and database for the
 			// source, then the same for the target.
 			return String.Format(
