@@ -969,7 +969,7 @@ namespace App.Diagram
 				{
 					other = dependency.Target;
 				}
-				if (!visited.Contains(other))
+				if (other != null && !visited.Contains(other))
 				{
 					num += this.CountReachableDependencies(other, incoming, visited);
 				}
@@ -995,6 +995,7 @@ namespace App.Diagram
 			// ObjectEncryptedException is captured, and any other exception propagates to the
 			// reader.
 			this.scriptLoaded = true;
+			this.sqlScriptException = null;
 			try
 			{
 				if (engine != null)
