@@ -56,9 +56,11 @@ namespace App.Geometry
 
 		public override int GetHashCode()
 		{
-			// Hashes the raw bit patterns, matching the == comparison of Equals except for 0.0 and
-			// -0.0, which compare equal but hash differently.
-			long hash = (UtilityHelpers.ReinterpretDoubleAsLong(widthValue) << 1) ^ UtilityHelpers.ReinterpretDoubleAsLong(heightValue);
+			// Hashes the raw bit patterns, with -0.0 taken as 0.0 so that the hash matches the
+			// == comparison of Equals.
+			double w = widthValue == 0.0 ? 0.0 : widthValue;
+			double h = heightValue == 0.0 ? 0.0 : heightValue;
+			long hash = (UtilityHelpers.ReinterpretDoubleAsLong(w) << 1) ^ UtilityHelpers.ReinterpretDoubleAsLong(h);
 			return (int)(hash ^ (hash >> 32));
 		}
 
