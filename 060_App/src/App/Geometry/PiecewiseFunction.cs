@@ -225,7 +225,7 @@ namespace App.Geometry
 			}
 			// Likewise, keep the segment to the right from staying a separate cell when its value
 			// equals the one before it.
-			if (null != end && end != this.cells.LastCell && ((PiecewiseFunction.Segment)end.GetNext().Info).value == ((PiecewiseFunction.Segment)end.Info).value)
+			if (null != end && end != this.cells.LastCell && ((PiecewiseFunction.Segment)end.Info).value == value)
 			{
 				end = end.GetPrevious();
 			}
@@ -1085,8 +1085,8 @@ namespace App.Geometry
 			while (position < end)
 			{
 				difference = Math.Min(difference, other.SegmentValue(otherSegment) - this.SegmentValue(segment));
-				// Steps past whichever segment ends first. On a tie only this function advances,
-				// and other advances on the next pass.
+				// Steps past whichever segment ends first. On a tie both functions advance
+				// together.
 				if (other.SegmentEnd(otherSegment) < this.SegmentEnd(segment))
 				{
 					position = other.SegmentEnd(otherSegment);
@@ -1095,6 +1095,10 @@ namespace App.Geometry
 				else
 				{
 					position = this.SegmentEnd(segment);
+					if (other.SegmentEnd(otherSegment) == position)
+					{
+						otherSegment = other.NextSegment(otherSegment);
+					}
 					segment = this.NextSegment(segment);
 				}
 			}
@@ -1168,7 +1172,7 @@ namespace App.Geometry
 				for (ChainLink cell = firstCell.GetPrevious(); cell != null; cell = cell.GetPrevious())
 				{
 					PiecewiseFunction.Segment segment = (PiecewiseFunction.Segment)cell.Info;
-					if (segment.value == current.value)
+					if (cell != this.cells.LastCell && segment.value == current.value)
 					{
 						this.cells.RemoveCell(cell);
 					}
