@@ -70,7 +70,8 @@ namespace App.Geometry
         public virtual bool Contains(double x, double y, double width, double height)
         {
             if (!this.Contains(x, y)) return false;
-            return this.Contains(x + width, y + height);
+            return x + width >= this.Left && x + width - this.Left <= this.widthValue &&
+                   y + height >= this.Top && y + height - this.Top <= this.heightValue;
         }
         /// <summary>
         /// Rectangles that only touch along an edge do not intersect. For example, [0,0,10,10] and
