@@ -177,8 +177,8 @@ namespace App.Geometry
 			while (nodeCursor.IsValid)
 			{
 				Edge hullEdge = previousNode.LastOutEdge;
-				previousNode = nodeCursor.Node;
-				Point2 point = (Point2)points.GetValue(previousNode);
+				Vertex node = nodeCursor.Node;
+				Point2 point = (Point2)points.GetValue(node);
 				if (point.Equals(previousPoint))
 				{
 					Logger.ErrorLine("PRECONDITION VIOLATED! Identical points given to Triangulator!");
@@ -186,6 +186,7 @@ namespace App.Geometry
 				else
 				{
 					previousPoint = point;
+					previousNode = node;
 					do
 					{
 						hullEdge = TwinOfNextOutEdge(hullEdge, reverseEdges);
