@@ -124,7 +124,7 @@ namespace App.Geometry
         public static double AngleBetween(Vector first, Vector second)
         {
             double d = Math.Acos(Vector.Dot(first, second) / (first.Length() * second.Length()));
-            if (!Vector.IsCounterClockwise(first, second)) d = 6.2831853071795862 - d;
+            if (d > 0.0 && !Vector.IsCounterClockwise(first, second)) d = 6.2831853071795862 - d;
             return d;
         }
 
