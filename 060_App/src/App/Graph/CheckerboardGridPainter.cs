@@ -22,7 +22,7 @@ namespace App.Graph
 			{
 				// The start parity comes from the cell index of bounds' origin, so with a 10 px
 				// grid a bounds at X=20, Y=0 starts on an even cell.
-				bool columnStartsFilled = bounds.X / panel.GridSize % 2 == 0 && bounds.Y / panel.GridSize % 2 == 0;
+				bool columnStartsFilled = (bounds.X / panel.GridSize + bounds.Y / panel.GridSize) % 2 == 0;
 				bool filled = false;
 				while (x < right)
 				{
