@@ -48,8 +48,9 @@ namespace App.Graph
                 this.maxLogConnectedness = panel.DataModel.LogMaximumIncomingConnectedness;
             }
             // Maps log connectedness to 0–100 across the model's range, e.g. min 0, max 4, value 1
-            // gives 25; equal bounds divide by zero.
-            int red = (int)((node.LogIncomingConnectedness - this.minLogConnectedness) * 100.0 / (this.maxLogConnectedness - this.minLogConnectedness));
+            // gives 25; equal bounds give 0.
+            double range = this.maxLogConnectedness - this.minLogConnectedness;
+            int red = range > 0.0 ? (int)((node.LogIncomingConnectedness - this.minLogConnectedness) * 100.0 / range) : 0;
             using (Brush brush = new SolidBrush(ColorUtility.BlendNormalized(Color.Chartreuse, Color.Red, 100 - red, red)))
             {
                 graphics.FillRectangle(brush, node.Bounds);
