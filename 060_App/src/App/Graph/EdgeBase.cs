@@ -222,9 +222,10 @@ namespace App.Graph
 
 		protected void OnPathChanged(System.Drawing.Point[] oldPath, System.Drawing.Rectangle oldBounds, System.Drawing.Point[] newPath, System.Drawing.Rectangle newBounds)
 		{
-			if (this.pathChanged != null)
+			PathChangedHandler handler = this.pathChanged;
+			if (handler != null)
 			{
-				this.pathChanged(this, new PathChangedEventArgs(oldPath, oldBounds, newPath, newBounds));
+				handler(this, new PathChangedEventArgs(oldPath, oldBounds, newPath, newBounds));
 			}
 		}
 
