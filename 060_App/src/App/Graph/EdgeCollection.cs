@@ -282,7 +282,8 @@ namespace App.Graph
 		{
 			get
 			{
-				return this.CountIncomingConnections(new ArrayList());
+				bool partial = false;
+				return this.CountIncomingConnections(new ArrayList(), ref partial);
 			}
 		}
 
@@ -290,7 +291,8 @@ namespace App.Graph
 		{
 			get
 			{
-				return this.CountOutgoingConnections(new ArrayList());
+				bool partial = false;
+				return this.CountOutgoingConnections(new ArrayList(), ref partial);
 			}
 		}
 
@@ -307,8 +309,9 @@ namespace App.Graph
 			get
 			{
 				// A negative value means not yet computed. The +1 keeps the log defined for 0,
-				// giving 0. Neither these nor the counts are ever reset here, so later edge
-				// changes do not update them.
+				// giving 0. Adding or removing any edge makes these and the counts stale, and they
+				// are computed again on the next read.
+				this.DropStaleConnectedness();
 				if (this.logIncomingConnectedness < 0.0)
 				{
 					this.logIncomingConnectedness = Math.Log((double)(this.IncomingConnectedness + 1L));
@@ -321,6 +324,7 @@ namespace App.Graph
 		{
 			get
 			{
+				this.DropStaleConnectedness();
 				if (this.logOutgoingConnectedness < 0.0)
 				{
 					this.logOutgoingConnectedness = Math.Log((double)(this.OutgoingConnectedness + 1L));
@@ -333,6 +337,7 @@ namespace App.Graph
 		{
 			get
 			{
+				this.DropStaleConnectedness();
 				if (this.logTotalConnectedness < 0.0)
 				{
 					this.logTotalConnectedness = Math.Log((double)(this.TotalConnectedness + 1L));
@@ -348,6 +353,7 @@ namespace App.Graph
 				throw new ArgumentException();
 			}
 			this.incomingEdges.AddEdge(edge);
+			this.ResetConnectedness();
 		}
 
 		internal void RemoveIncomingEdge(IEdge edge)
@@ -356,6 +362,7 @@ namespace App.Graph
 			{
 				throw new ArgumentException();
 			}
+			this.ResetConnectedness();
 			this.incomingEdges.RemoveEdge(edge);
 		}
 
@@ -366,6 +373,7 @@ namespace App.Graph
 				throw new ArgumentException();
 			}
 			this.outgoingEdges.AddEdge(edge);
+			this.ResetConnectedness();
 		}
 
 		internal void RemoveOutgoingEdge(IEdge edge)
@@ -374,52 +382,93 @@ namespace App.Graph
 			{
 				throw new ArgumentException();
 			}
+			this.ResetConnectedness();
 			this.outgoingEdges.RemoveEdge(edge);
+		}
+
+		/// <summary>
+		/// An edge change can alter the counts of every node connected to it, so it bumps one
+		/// counter shared by all nodes; each node drops its cached values on its next read.
+		/// </summary>
+		private void ResetConnectedness()
+		{
+			System.Threading.Interlocked.Increment(ref GraphNodeBase.connectednessVersion);
+		}
+
+		private void DropStaleConnectedness()
+		{
+			long version = System.Threading.Interlocked.Read(ref GraphNodeBase.connectednessVersion);
+			if (this.connectednessStamp != version)
+			{
+				this.connectednessStamp = version;
+				this.incomingConnectedness = -1L;
+				this.outgoingConnectedness = -1L;
+				this.logIncomingConnectedness = -1.0;
+				this.logOutgoingConnectedness = -1.0;
+				this.logTotalConnectedness = -1.0;
+			}
 		}
 
 		/// <summary>
 		/// Sums the direct neighbour count plus each neighbour's count, recursively. The visited
 		/// list guards against cycles along the current path only, because nodes are removed again
-		/// on the way back. Shared ancestors are counted once per path, and a node reached
-		/// mid-cycle caches a partial total.
+		/// on the way back. Shared ancestors are counted once per path. A total that a cycle cut
+		/// short depends on the path that led to the node, so it is not cached and partial is set
+		/// for the caller.
 		/// </summary>
-		private long CountIncomingConnections(IList visited)
+		private long CountIncomingConnections(IList visited, ref bool partial)
 		{
+			this.DropStaleConnectedness();
 			if (this.incomingConnectedness < 0L)
 			{
 				if (visited.Contains(this))
 				{
+					partial = true;
 					return 0L;
 				}
 				visited.Add(this);
+				bool cut = false;
 				INodeCollection nodes = this.IncomingNodes;
 				long num = (long)nodes.Count;
 				foreach (GraphNodeBase node in nodes)
 				{
-					num += node.CountIncomingConnections(visited);
+					num += node.CountIncomingConnections(visited, ref cut);
 				}
 				visited.Remove(this);
+				if (cut)
+				{
+					partial = true;
+					return num;
+				}
 				this.incomingConnectedness = num;
 			}
 			return this.incomingConnectedness;
 		}
 
-		private long CountOutgoingConnections(IList visited)
+		private long CountOutgoingConnections(IList visited, ref bool partial)
 		{
+			this.DropStaleConnectedness();
 			if (this.outgoingConnectedness < 0L)
 			{
 				if (visited.Contains(this))
 				{
+					partial = true;
 					return 0L;
 				}
 				visited.Add(this);
+				bool cut = false;
 				INodeCollection nodes = this.OutgoingNodes;
 				long num = (long)nodes.Count;
 				foreach (GraphNodeBase node in nodes)
 				{
-					num += node.CountOutgoingConnections(visited);
+					num += node.CountOutgoingConnections(visited, ref cut);
 				}
 				visited.Remove(this);
+				if (cut)
+				{
+					partial = true;
+					return num;
+				}
 				this.outgoingConnectedness = num;
 			}
 			return this.outgoingConnectedness;
@@ -438,5 +487,9 @@ namespace App.Graph
 		private double logTotalConnectedness = -1.0;
 
 		private long outgoingConnectedness = -1L;
+
+		private long connectednessStamp;
+
+		private static long connectednessVersion = 1L;
 	}
 }
