@@ -37,6 +37,7 @@ namespace App.Graph
 						bitmap.SetPixel(i, j, Color.FromArgb((byte)(pixel.A * 0.25), pixel));
 					}
 				}
+				source.Dispose();
 				fadedImages[image] = bitmap;
 			}
 			return bitmap;
