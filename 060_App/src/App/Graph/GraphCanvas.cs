@@ -169,6 +169,7 @@ namespace App.Graph {
 				Graphics graphics = e.Graphics;
 				Region region = new Region(rect);
 				graphics.Clip = region;
+				region.Dispose();
 				using (Matrix matrix = new Matrix()) {
 					matrix.Translate(-topLeftScaled.X, -topLeftScaled.Y);
 					graphics.Transform = matrix;
@@ -272,7 +273,7 @@ namespace App.Graph {
 				}
 			}
 
-			graphics.Clip = new Region(rectangle);
+			using (Region clipRegion = new Region(rectangle)) graphics.Clip = clipRegion;
 
 			using (Matrix scaledMatrix = matrix.Clone()) {
 				if (!isRadarPaint && !skipScaling) {
@@ -413,6 +414,8 @@ namespace App.Graph {
 			}
 
 			graphics.Clip = previousClip;
+			previousClip.Dispose();
+			matrix.Dispose();
 			graphics.SmoothingMode = previousSmoothingMode;
 			graphics.TextRenderingHint = textRenderingHint;
 
