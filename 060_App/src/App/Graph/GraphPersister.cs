@@ -280,7 +280,7 @@ namespace App.Graph
 				XmlReader xmlReader = null;
 				try
 				{
-					xmlReader = new XmlTextReader(input) { DtdProcessing = DtdProcessing.Prohibit };
+					xmlReader = new XmlTextReader(input) { DtdProcessing = DtdProcessing.Prohibit, WhitespaceHandling = WhitespaceHandling.None };
 					Load(factory, xmlReader);
 				}
 				finally
@@ -520,6 +520,12 @@ namespace App.Graph
 							// Path is stepped into and then handled as a Location.
 							if (reader.Name == "Path")
 							{
+								if (reader.IsEmptyElement)
+								{
+									pathDone = true;
+									reader.Read();
+									break;
+								}
 								reader.Read();
 							}
 							if (reader.Name != "Location")
@@ -578,8 +584,8 @@ namespace App.Graph
 					// Membership is added to the loaded group's own ContainedNodes collection; the
 					// ID must belong to a group node.
 					INodeCollection containedNodes = (nodesById[int.Parse(reader.ReadElementString("InternalID"))] as IGroupNode).ContainedNodes;
+					bool membersDone = reader.IsEmptyElement;
 					reader.ReadStartElement("Members");
-					bool membersDone = false;
 					while (!membersDone)
 					{
 						switch (reader.NodeType)
