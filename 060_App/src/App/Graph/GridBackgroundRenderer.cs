@@ -40,7 +40,7 @@ namespace App.Graph
 				Region clip = graphics.Clip;
 				// Limits painting to the visible bounds inside the clip rectangle. The previous
 				// clip is restored after painting.
-				graphics.Clip = new Region(Rectangle.Intersect(bounds, clipRectangle));
+				graphics.SetClip(Rectangle.Intersect(bounds, clipRectangle));
 				// The checker fill is skipped at low zoom unless high quality is requested. Grid
 				// lines are still drawn.
 				if (highQuality || panel.ZoomPercent > 15f)
@@ -81,6 +81,7 @@ namespace App.Graph
 					}
 				}
 				graphics.Clip = clip;
+				clip.Dispose();
 			}
 		}
 		/// <summary>
