@@ -13,13 +13,13 @@ namespace App.Graph
 			{
 				int i;
 
-				// Lines start at the clip rectangle's edge rather than at grid positions. GridSize
+				// Lines start at the first grid position at or before the clip rectangle's edge. GridSize
 				// must be positive or these loops never end.
-				for (i = clipRectangle.X; i < clipRectangle.X + clipRectangle.Width; i += gridSize)
+				for (i = clipRectangle.X - (((clipRectangle.X % gridSize) + gridSize) % gridSize); i < clipRectangle.X + clipRectangle.Width; i += gridSize)
 				{
 					graphics.DrawLine(pen, i, clipRectangle.Y, i, clipRectangle.Y + clipRectangle.Height);
 				}
-				for (i = clipRectangle.Y; i < clipRectangle.Y + clipRectangle.Height; i += gridSize)
+				for (i = clipRectangle.Y - (((clipRectangle.Y % gridSize) + gridSize) % gridSize); i < clipRectangle.Y + clipRectangle.Height; i += gridSize)
 				{
 					graphics.DrawLine(pen, clipRectangle.X, i, clipRectangle.X + clipRectangle.Width, i);
 				}
