@@ -30,7 +30,14 @@ namespace App.Graph
 						Stream manifestResourceStream = assembly.GetManifestResourceStream(resourceName);
 						if (manifestResourceStream != null)
 						{
-							image = Image.FromStream(manifestResourceStream);
+							byte[] data = new byte[manifestResourceStream.Length];
+							int offset = 0;
+							int read;
+							while (offset < data.Length && (read = manifestResourceStream.Read(data, offset, data.Length - offset)) > 0)
+							{
+								offset += read;
+							}
+							image = Image.FromStream(new MemoryStream(data, 0, offset));
 							try
 							{
 								// Any failure while closing the resource stream is ignored; the
