@@ -249,12 +249,18 @@ namespace App.Graph
 				}
 				return result;
 			}
-			// Assigning through the indexer bypasses the lookup and the uniqueness check.
+			// Assigning through the indexer keeps the lookup in step and fails silently on a duplicate.
 			set
 			{
 				lock (this.LockObject)
 				{
-					this.Items[index] = value;
+					object replaced = this.Items[index];
+					if (!this.ItemLookup.Contains(value))
+					{
+						this.ItemLookup.Remove(replaced);
+						this.Items[index] = value;
+						this.ItemLookup.Add(value, value);
+					}
 				}
 			}
 		}
@@ -345,9 +351,10 @@ namespace App.Graph
 		{
 			// Only a Refresh on reset is raised here; Add, Insert and the removals raise no change
 			// events.
-			if (this.collectionChanged != null)
+			CollectionChangeEventHandler handler = this.collectionChanged;
+			if (handler != null)
 			{
-				this.collectionChanged(this, new System.ComponentModel.CollectionChangeEventArgs(action, element));
+				handler(this, new System.ComponentModel.CollectionChangeEventArgs(action, element));
 			}
 		}
 	}
