@@ -328,9 +328,9 @@ namespace App.Graph
 		public const int WmXButtonDblClk = 525;
 
 		/// <summary>
-		/// Shares 525 with WmXButtonDblClk, so any test for one value also matches the other.
+		/// Follows WmXButtonDblClk (525) as the next code, 526.
 		/// </summary>
-		public const int WmMouseHWheel = 525;
+		public const int WmMouseHWheel = 526;
 
 		/// <summary>
 		/// This and WmMButtonDblClkAlt repeat the values of WmMouseWheel and WmMButtonDblClk.
@@ -421,7 +421,7 @@ namespace App.Graph
 
 		public const int WmTabletFirst = 704;
 
-		public const int WmHandheldFirst = 735;
+		public const int WmHandheldFirst = 856;
 
 		public const int WmCut = 768;
 
@@ -469,7 +469,7 @@ namespace App.Graph
 
 		public const int WmThemeChanged = 794;
 
-		public const int WmHandheldLast = 856;
+		public const int WmHandheldLast = 863;
 
 		public const int WmAfxFirst = 863;
 
