@@ -433,7 +433,7 @@ namespace App.Grid.Layout
 						{
 							layerHeight = maxY - minY;
 						}
-						top = minY;
+						top = minY + offset;
 					}
 					else
 					{
@@ -959,7 +959,7 @@ namespace App.Grid.Layout
 								{
 									Edge sameLayerEdge = (Edge)sameLayerCell.Info;
 									double portX;
-									if (sameLayerEdge.Source == node)
+									if (sameLayerEdge.Source == lastUpperPortNode)
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XCoord;
 									}
@@ -1008,7 +1008,7 @@ namespace App.Grid.Layout
 								{
 									Edge sameLayerEdge = (Edge)sameLayerCell.Info;
 									double portX;
-									if (sameLayerEdge.Source == node)
+									if (sameLayerEdge.Source == lastLowerPortNode)
 									{
 										portX = graph.GetEdgeLayout(sameLayerEdge).SourcePoint.XCoord;
 									}
