@@ -144,7 +144,7 @@ namespace App.Grid.Layout
             // start index rises toward 0.
             for (; targetLayerIndex < 0; targetLayerIndex++)
             {
-                layerSequencing.Insert(sourceLayers.GetLayer(i).Type, 0);
+                layerSequencing.Insert(sourceLayers.GetLayer(i).Type, i);
                 i++;
             }
 
@@ -166,8 +166,8 @@ namespace App.Grid.Layout
 
                 if (keepSequence)
                 {
-                    // The walk goes from FirstCell using GetPrevious, so how many nodes it visits
-                    // depends on how ObjectLinkedList links its cells.
+                    // The walk goes from FirstCell using GetPrevious, which under ObjectLinkedList's
+                    // reversed link naming visits every node in list order.
                     ChainLink c = sourceLayer.List.FirstCell;
 
                     while (c != null)
