@@ -1656,7 +1656,19 @@ namespace App.Grid.Layout
 			if (useOutEdges) {
 				Edge edge = node.FirstOutEdge;
 				while (edge != null) {
-					float value = order[edge.Target.Index];
+					int targetIndex = edge.Target.Index;
+
+					float value;
+					// For a dummy target the value comes from the node at the dummy's other end,
+					// which is in this same layer.
+					if (layerIds[targetIndex] < 0) {
+						Vertex opposite = edge.NextInEdge == null
+							? edge.PrevInEdge.Source
+							: edge.NextInEdge.Source;
+						value = order[opposite.Index];
+					} else {
+						value = order[targetIndex];
+					}
 
 					//weighted median
 					if (secondaryTypes != null) {
