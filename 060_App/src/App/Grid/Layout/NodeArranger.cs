@@ -366,6 +366,10 @@ namespace App.Grid.Layout
 										break;
 									}
 									candidate = candidate.NextInEdge;
+									if (candidate == null)
+									{
+										break;
+									}
 									candidateInfo = lookup.GetEdgeInfo(candidate);
 									groupEdge = candidateInfo.AssociatedEdge;
 									groupEdgeInfo = lookup.GetEdgeInfo(groupEdge);
