@@ -215,7 +215,7 @@ namespace App.Grid.Layout
 										{
 											if (!constraint.Strong)
 											{
-												inWest.RemovePoint(edge);
+												inWest.AddPoint(edge);
 											}
 											inSides[edge.Index] = -1;
 										}
@@ -296,7 +296,7 @@ namespace App.Grid.Layout
 										{
 											if (!constraint.Strong)
 											{
-												outWest.RemovePoint(edge);
+												outWest.AddPoint(edge);
 											}
 											outSides[edge.Index] = -1;
 										}
@@ -305,7 +305,7 @@ namespace App.Grid.Layout
 									{
 										if (constraint == null || !constraint.Strong)
 										{
-											outCenter.RemovePoint(edge);
+											outCenter.AddPoint(edge);
 										}
 										outSides[edge.Index] = 0;
 									}
