@@ -101,6 +101,7 @@ namespace App.Layout {
         }
 
         protected virtual void ConfigureComponentLayouter(LayoutGraph graph, ComponentLayouter2 componentLayouter) {
+            savedComponentSpacing = componentLayouter.ComponentSpacing;
             if (smartComponentLayout) {
                 if (scope != 0) {
                     // Adds flag 64 only when overlaps are forbidden, e.g. style 32 becomes 96 with
@@ -127,8 +128,7 @@ namespace App.Layout {
             }
             // The spacing is saved before it is raised so RestoreComponentLayouter can put it
             // back; the spacing never drops below minimalNodeDistance during the run.
-            savedComponentSpacing = componentLayouter.ComponentSpacing;
-            componentLayouter.ComponentSpacing = Math.Max(savedComponentSpacing, minimalNodeDistance);
+            componentLayouter.ComponentSpacing = Math.Max(componentLayouter.ComponentSpacing, minimalNodeDistance);
         }
 
         /// <summary> Prepares the component, parallel edge and self-loop stages for the current
@@ -235,7 +235,7 @@ namespace App.Layout {
                     // labels. Example: center x 10, union from 0 to 50 gives max(10, 40) = 40 and
                     // a width of 80.
                     double width =
-                        Math.Floor(Math.Max(
+                        Math.Ceiling(Math.Max(
                                            coords.X -
                                            rect0.X,
                                            rect0.X +
@@ -243,7 +243,7 @@ namespace App.Layout {
                                            coords.X) +
                                    LabelMargin);
                     double height =
-                        Math.Floor(Math.Max(
+                        Math.Ceiling(Math.Max(
                                            coords.Y -
                                            rect0.Y,
                                            rect0.Y +
@@ -525,6 +525,9 @@ namespace App.Layout {
                             compinplacer
                                 .Apply(
                                     graph);
+                            graph.RemoveDataProvider(
+                                LayouterSelector
+                                    .LayouterKey);
                         } else {
                             iterativeLayouter.Apply(
                                 graph);
