@@ -49,6 +49,8 @@ namespace App.Layout
             // currentGraph is set for the duration of Apply only; Update, Evaluate and Run use it
             // to tell that a layout is in progress.
             currentGraph = graph;
+            centeringStage = null;
+            moveStage = null;
             GraphChangeApplier changeApplier = null;
             if (graph is MappedLayoutGraph)
             {
@@ -108,8 +110,8 @@ namespace App.Layout
         {
             if (layouter.IsRunning && currentGraph != null)
             {
-                // The stage is made on first use and then kept, so it stays bound to the graph it
-                // was first made for.
+                // The stage is made on first use in each layout and then kept, so it stays bound to
+                // the graph of that layout.
                 if (centeringStage == null)
                 {
                     centeringStage = new LayouterStage.NodeCenteringStage(layouter, currentGraph);
