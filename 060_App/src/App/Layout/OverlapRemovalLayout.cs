@@ -259,6 +259,10 @@ namespace App.Layout
 				double w2 = outerInstance.widths[j];
 				double h2 = outerInstance.heights[j];
 				double distance = Math.Sqrt(dx * dx + dy * dy);
+				if (distance == 0)
+				{
+					return;
+				}
 				double scale;
 				if (dx == 0)
 				{
