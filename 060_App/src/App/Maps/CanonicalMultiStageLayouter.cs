@@ -406,13 +406,18 @@ namespace App.Maps
 				graph.SetDataProvider(NodeSizeCheckedKey, ProviderFactory.Constant(true));
 				sizeChecked = true;
 			}
-			ILayoutStep chain = BuildStageChain();
-			// If the chain throws, the marker stays on the graph and later calls skip the size
-			// check.
-			chain.Apply(graph);
-			if (sizeChecked)
+			// The marker set here is removed even if the chain throws.
+			try
 			{
-				graph.RemoveDataProvider(NodeSizeCheckedKey);
+				ILayoutStep chain = BuildStageChain();
+				chain.Apply(graph);
+			}
+			finally
+			{
+				if (sizeChecked)
+				{
+					graph.RemoveDataProvider(NodeSizeCheckedKey);
+				}
 			}
 		}
 
@@ -430,10 +435,16 @@ namespace App.Maps
 					sizeChecked = true;
 				}
 			}
-			new GraphLayouter(BuildStageChain()).DoLayout(graph, data);
-			if (sizeChecked)
+			try
 			{
-				((Graph2)graph).RemoveDataProvider(NodeSizeCheckedKey);
+				new GraphLayouter(BuildStageChain()).DoLayout(graph, data);
+			}
+			finally
+			{
+				if (sizeChecked)
+				{
+					((Graph2)graph).RemoveDataProvider(NodeSizeCheckedKey);
+				}
 			}
 		}
 
@@ -454,10 +465,17 @@ namespace App.Maps
 					sizeChecked = true;
 				}
 			}
-			ILabelLayoutHost result = new GraphLayouter(BuildStageChain()).CalcLayout(graph, data);
-			if (sizeChecked)
+			ILabelLayoutHost result;
+			try
 			{
-				((Graph2)graph).RemoveDataProvider(NodeSizeCheckedKey);
+				result = new GraphLayouter(BuildStageChain()).CalcLayout(graph, data);
+			}
+			finally
+			{
+				if (sizeChecked)
+				{
+					((Graph2)graph).RemoveDataProvider(NodeSizeCheckedKey);
+				}
 			}
 			return result;
 		}
