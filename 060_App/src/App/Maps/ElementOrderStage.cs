@@ -25,7 +25,7 @@ namespace App.Maps
 		
 		public override bool TryApply(LayoutGraph graph)
 		{
-			return true;
+			return this.CanLayoutCore(graph);
 		}
 		
 		public override void Apply(LayoutGraph graph)
