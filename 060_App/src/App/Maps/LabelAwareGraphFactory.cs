@@ -92,15 +92,15 @@ namespace App.Maps
 					{
 						Vertex child = parentCursor.Node;
 						object key = parentNodeIdData.GetValue(child);
-						nodeToParent.Put(child, idToNode.Get(key));
+						nodeToParent.Put(nodeMap.Get(child), idToNode.Get(key));
 						parentCursor.Advance();
 					}
 					INodeCursor targetCursor = g2.GetNodeCursor();
 					while (targetCursor.IsValid)
 					{
 						Vertex targetNode = targetCursor.Node;
-						// The lookup uses a target node as the key, but nodeToParent is keyed by
-						// source nodes.
+						// The lookup uses a target node as the key; nodeToParent is keyed by the
+						// copied nodes.
 						Vertex parent = (Vertex)nodeToParent.Get(targetNode);
 						if (parent != null)
 						{
