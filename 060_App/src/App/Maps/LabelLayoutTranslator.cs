@@ -7,7 +7,7 @@ using zaldaNia.yFiles.Util;
 namespace App.Maps
 {
 	/// <summary>
-	/// Wraps a core layouter: it turns label positions into offsets from the owner's node centre,
+	/// Wraps a core layouter: it turns label positions into label candidates in absolute coordinates,
 	/// runs the core, then writes the result back into label model parameters.
 	/// </summary>
 	internal class LabelLayoutTranslator : ICoreLayouterHolder
@@ -100,10 +100,8 @@ namespace App.Maps
 						Rectangle2 box = labels[i].Box;
 						candidates[i] = new LabelCandidate2(box.Width, box.Height, labels[i].PreferredPlacement);
 						Point2 position = labels[i].LabelModel.ComputePosition(box, pathLayout, sourceLayout, targetLayout, labels[i].ModelParameter);
-						// The offset is measured from the source node's centre; a source at
-						// (10,20) with size 40x20 has centre (30,30), so a label at (50,35) is
-						// stored as (20,5).
-						candidates[i].SetPosition(position.XCoord - (sourceLayout.X + sourceLayout.Width * 0.5), position.YCoord - (sourceLayout.Y + sourceLayout.Height * 0.5));
+						// The position is stored in absolute coordinates, as write-back expects.
+						candidates[i].SetPosition(position.XCoord, position.YCoord);
 					}
 					edgeLabelMap.SetObject(edge, candidates);
 					edgeCursor.Advance();
@@ -127,7 +125,7 @@ namespace App.Maps
 						// Node labels get no preferred placement, so they fall back to Anywhere.
 						nodeCandidates[j] = new LabelCandidate2(nodeBox.Width, nodeBox.Height);
 						Point2 nodePosition = nodeLabels[j].LabelModel.GetPosition(nodeBox, nodeLayout, nodeLabels[j].ModelParameter);
-						nodeCandidates[j].SetPosition(nodePosition.XCoord - (nodeLayout.X + nodeLayout.Width * 0.5), nodePosition.YCoord - (nodeLayout.Y + nodeLayout.Height * 0.5));
+						nodeCandidates[j].SetPosition(nodePosition.XCoord, nodePosition.YCoord);
 					}
 					nodeLabelMap.SetObject(node, nodeCandidates);
 					nodeCursor.Advance();
@@ -241,13 +239,19 @@ namespace App.Maps
 		{
 			if (coreLayouter != null)
 			{
-				if (TranslateEdgeLabels || TranslateNodeLabels)
+				try
 				{
-					TranslateLabels(g);
+					if (TranslateEdgeLabels || TranslateNodeLabels)
+					{
+						TranslateLabels(g);
+					}
+					coreLayouter.Apply(g);
+					WriteBackLabels(g);
 				}
-				coreLayouter.Apply(g);
-				WriteBackLabels(g);
-				DisposeLabelMaps(g);
+				finally
+				{
+					DisposeLabelMaps(g);
+				}
 			}
 		}
 	}
