@@ -244,7 +244,7 @@ namespace App.Maps
 			{
 				Edge mappedEdge = resultCursor.Edge;
 				Edge mappedOriginalEdge = (Edge)mappedGraph.GetEdgeKey(mappedEdge);
-				IEdgeLabelHolder[] resultLabels = g.GetEdgeLabels(mappedEdge);
+				IEdgeLabelHolder[] resultLabels = mappedGraph.GetEdgeLabels(mappedEdge);
 				LabelCandidate2[] resultCandidates = (LabelCandidate2[])labelData.GetValue(mappedOriginalEdge);
 				for (int j = 0; j < resultLabels.Length; j++)
 				{
@@ -255,8 +255,8 @@ namespace App.Maps
 						IEdgeLabelHolder label = resultLabels[j];
 						INodeLabelModel labelModel = label.LabelModel;
 						Point2 position = labelModel.ComputePosition(new Extent(resultCandidate.Width, resultCandidate.Height), mappedGraph.GetEdgeLayout(mappedEdge), mappedGraph.GetNodeLayout(mappedEdge.Source), mappedGraph.GetNodeLayout(mappedEdge.Target), label.ModelParameter);
-						// The result is stored as an absolute position rather than a centre offset
-						// like the one the translator writes.
+						// The result is stored as an absolute position, like the one the
+						// translator writes.
 						resultCandidate.SetPosition(position.XCoord, position.YCoord);
 					}
 				}
