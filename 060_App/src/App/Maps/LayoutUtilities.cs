@@ -144,7 +144,7 @@ namespace App.Maps
                 {
                     ObjectLinkedList points = graph.GetPathList(edge);
                     Point2 previous = (Point2)points.FirstCell.Info;
-                    for (ChainLink cell = points.FirstCell.GetPrevious(); cell != points.LastCell; cell = cell.GetPrevious())
+                    for (ChainLink cell = points.FirstCell.GetPrevious(); cell != null; cell = cell.GetPrevious())
                     {
                         if (cell.Info.Equals(previous))
                             points.RemoveCell(cell);
@@ -934,7 +934,7 @@ namespace App.Maps
             double area = maxWidth * maxHeight * rectangles.Length;
             double height = Math.Sqrt(area / ratio);
             double width = area / height;
-            int fewerColumns = (int)Math.Floor(width / maxWidth);
+            int fewerColumns = Math.Max(1, (int)Math.Floor(width / maxWidth));
             int moreColumns = (int)Math.Ceiling(width / maxWidth);
             int rowsForFewer = (int)Math.Ceiling((double)rectangles.Length / (double)fewerColumns);
             int rowsForMore = (int)Math.Ceiling((double)rectangles.Length / (double)moreColumns);
