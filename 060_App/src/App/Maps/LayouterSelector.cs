@@ -17,7 +17,12 @@ namespace App.Maps
 
 		public override bool TryApply(LayoutGraph g)
 		{
-			return g != null;
+			if (g == null)
+			{
+				return false;
+			}
+			ILayoutStep layouter = SelectCoreLayouter(g);
+			return layouter == null || layouter.TryApply(g);
 		}
 
 		public override void Apply(LayoutGraph g)
