@@ -243,8 +243,8 @@ namespace App.Maps
       // port offsets is used; if that is zero too, a tiny x step keeps the direction defined.
       if (d1 == 0.0 && d2 == 0.0)
       {
-        d1 = sourceNode.X + sourceNode.Width * 0.5 + pathLayout.SourcePoint.XCoord - (targetNode.X + targetNode.Width * 0.5 + pathLayout.TargetPoint.XCoord);
-        d2 = sourceNode.Y + sourceNode.Height * 0.5 + pathLayout.SourcePoint.YCoord - (targetNode.Y + targetNode.Height * 0.5 + pathLayout.TargetPoint.YCoord);
+        d1 = targetNode.X + targetNode.Width * 0.5 + pathLayout.TargetPoint.XCoord - (sourceNode.X + sourceNode.Width * 0.5 + pathLayout.SourcePoint.XCoord);
+        d2 = targetNode.Y + targetNode.Height * 0.5 + pathLayout.TargetPoint.YCoord - (sourceNode.Y + sourceNode.Height * 0.5 + pathLayout.SourcePoint.YCoord);
         if (d1 == 0.0 && d2 == 0.0)
           d1 = 1E-06;
       }
