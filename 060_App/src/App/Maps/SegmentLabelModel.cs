@@ -189,7 +189,7 @@ namespace App.Maps {
                         offset.Add(step);
                         // A further ring is added only while the next offset would stay under
                         // offsetLimit.
-                        if (((App.Geometry.Vector.Add(offset, step).Length() 
+                        if (((offset.Length() 
                                     < this.offsetLimit) 
                                     && ((this.mode != 0) 
                                     && (stepCount < maxSteps)))) {
