@@ -701,11 +701,13 @@ namespace App.ProjectDialogs
 			serverGroup.Load(AppHost.Project.Options.ShowConstraintsAsDependencies, this);
 			objSelect.Servers = serverGroup;
 
-			// This may run away from the UI thread, so the search reset is marshalled
-			// synchronously before the list is rebuilt.
-			this.Invoke(new MethodInvoker(ResetGraphSearch));
-
-			UpdateNodeList();
+			// This may run away from the UI thread, so the search reset and the list rebuild are
+			// marshalled synchronously.
+			this.Invoke(new MethodInvoker(() =>
+			{
+				ResetGraphSearch();
+				UpdateNodeList();
+			}));
 		}
 
 		private ObjectSelectControl.ObjectSelectionResult UpdateNodeList()
@@ -731,9 +733,9 @@ namespace App.ProjectDialogs
 			if (this.InvokeRequired)
 			{
 				EnumerateObjectsHandler d = new EnumerateObjectsHandler(AddObjectsToDiagram);
-				// Diagram sync must run on the UI thread. Calls from elsewhere are re-posted and
-				// return at once.
-				BeginInvoke(d, new object[] { objectCollection, databases });
+				// Diagram sync must run on the UI thread. Calls from elsewhere are marshalled and
+				// wait for the sync to finish.
+				Invoke(d, new object[] { objectCollection, databases });
 				return;
 			}
 
