@@ -53,6 +53,7 @@ namespace App.ProjectDialogs
                 dependencyOptionsForm.DependencyOptions.ApplySettings();
                 project.Options.Merge(dependencyOptionsForm.DependencyOptions.Settings);
             }
+            dependencyOptionsForm.Dispose();
         }
 
         public static void WatchFormVisibility(Form form)
