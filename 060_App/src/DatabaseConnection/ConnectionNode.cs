@@ -39,7 +39,7 @@ namespace DatabaseConnection
 				// With integrated security the user name is sent as null, which asks for the
 				// Windows login. The login node's setting (the server's or the database's own)
 				// keeps the user name in Password and the password in UserName (EditProjectForm).
-				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, null, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.Password, loginInformation.UserName, -1));
+				sqlConnection = new SqlConnection(SQLServer.GetConnectionString(serverName, databaseName, (loginInformation.UseIntegratedSecurity) ? null : loginInformation.Password, loginInformation.UserName, -1));
                 sqlConnection.Open();
             }
 			catch (Exception e)
