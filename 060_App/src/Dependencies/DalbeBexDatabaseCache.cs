@@ -47,6 +47,7 @@ namespace Dependencies
 			DalbeBexDatabaseWrapper result;
 			lock (obj)
 			{
+				this.ThrowIfDisposed();
 				DalbeBexDatabaseWrapper dalbeBexDatabaseWrapper = this.wrappers[liveDatabaseSource] as DalbeBexDatabaseWrapper;
 				if (dalbeBexDatabaseWrapper == null)
 				{
@@ -119,11 +120,11 @@ namespace Dependencies
 							((DalbeBexDatabaseWrapper)dictionaryEntry.Value).Dispose();
 						}
 					}
-					// Clearing wrappers marks the cache as finished; later calls fail in
-					// ThrowIfDisposed.
+					// Clearing wrappers and setting the flag under the lock mark the cache as
+					// finished; later calls fail in ThrowIfDisposed.
 					this.wrappers = null;
+					this.disposed = true;
 				}
-				this.disposed = true;
 			}
 		}
 	}
