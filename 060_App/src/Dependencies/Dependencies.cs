@@ -34,7 +34,7 @@ namespace Dependencies
 				IDatabase databaseByOrdinal;
 				lock (this.SyncRoot)
 				{
-					databaseByOrdinal = this.databases[index] as DefaultDatabase;
+					databaseByOrdinal = this.databases[index];
 				}
 				return databaseByOrdinal;
 			}
@@ -51,7 +51,7 @@ namespace Dependencies
 				IDatabase item;
 				lock (this.SyncRoot)
 				{
-					item = this.databasesByName[name] as DefaultDatabase;
+					item = this.databasesByName[name] as IDatabase;
 				}
 				return item;
 			}
