@@ -433,7 +433,7 @@ namespace Dependencies
             }
             // An end that is unset on both sides falls back to its sysobject ID, and unset IDs (0)
             // compare equal.
-            return (source != null || source2 != null || SourceSysObjectID == other.SourceSysObjectID) && (target != null || target2 != null || TargetSysObjectID == other.TargetSysObjectID);
+            return (source != null ? source == source2 : SourceSysObjectID == other.SourceSysObjectID) && (target != null ? target == target2 : TargetSysObjectID == other.TargetSysObjectID);
         }
 
         public override string ToString()
