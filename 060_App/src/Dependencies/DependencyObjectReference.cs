@@ -358,8 +358,8 @@ internal class DependencyObjectReference : DependencyObjectBase
 			break;
 		case DependencyViewerObjectType.CheckConstraint:
 		{
-			// Table constraints are searched first. The break leaves only the table loop, so a
-			// same-named constraint on a user-defined type's table can still overwrite the match.
+			// Table constraints are searched first. A match found among the tables is kept, and
+			// user-defined type tables are used only when no table has the constraint.
 			foreach (Table table2 in dalbeBexDB.Tables)
 			{
 				CheckConstraint checkConstraint = table2.CheckConstraints[objectName];
@@ -371,7 +371,7 @@ internal class DependencyObjectReference : DependencyObjectBase
 			}
 			foreach (UserDefinedType userDefinedType in dalbeBexDB.UserDefinedTypes)
 			{
-				if (userDefinedType.TypeTable != null)
+				if (wrappedObject == null && userDefinedType.TypeTable != null)
 				{
 					CheckConstraint checkConstraint2 = userDefinedType.TypeTable.CheckConstraints[objectName];
 					if (checkConstraint2 != null)
