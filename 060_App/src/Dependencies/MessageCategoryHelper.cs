@@ -157,6 +157,10 @@ internal class MessageCategoryHelper
 			{
 				arrayList.Add(resourceManager.GetString("CATEGORY_DIAGRAMREFRESH"));
 			}
+			if (IsResolveExternalReferences(category))
+			{
+				arrayList.Add(resourceManager.GetString("CATEGORY_RESOLVEEXTERNALREFERENCES"));
+			}
 			// Custom categories are listed only when asked for; by default they are left out even
 			// when set.
 			if (includeCustom)
