@@ -391,7 +391,7 @@ namespace Dependencies
                     // Returned as is, so caseSensitiveReference is ignored for four-part names.
                     return leastQualified;
                 default:
-                    throw new InvalidOperationException(string.Format(InvalidNameResource, leastQualified));
+                    throw new InvalidOperationException(string.Format(resourceManager.GetString(InvalidNameResource), leastQualified));
             }
         }
 
@@ -554,9 +554,9 @@ namespace Dependencies
                     }
                     else if (text.Length == 0)
                     {
-                        // An empty piece inside a bracket stands for consecutive dots, and they
-                        // are put back.
-                        stringBuilder.Append("..");
+                        // An empty piece inside a bracket stands for consecutive dots; the dot
+                        // after it is put back.
+                        stringBuilder.Append('.');
                     }
                     else
                     {
