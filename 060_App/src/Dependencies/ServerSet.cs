@@ -438,14 +438,20 @@ namespace Dependencies
 						catch( ObjectDisposedException)
 						{
 							// turns out that this happens a bit - when reconnecting to servers which have subsequently exploded
+							numberOfAwaitedCallbacks--;
 						}
 						catch( Exception e )
 						{
 							// Other per-server failures are reported, and the loop goes on with
 							// the next server.
+							numberOfAwaitedCallbacks--;
 							OnObjectLoadingFailed(e);
 						}
 					}
+
+					// Wait for every awaited finished or failed callback; Wait releases SyncRoot meanwhile.
+					while( numberOfAwaitedCallbacks > 0 )
+						Monitor.Wait( syncRoot );
 
 					// Idle is set before the completion events are raised.
 					CurrentLoadAction = LoadAction.Idle;
