@@ -22,7 +22,9 @@ namespace Aspose.Words.Drawing
 
 		internal Shape(System.Drawing.Image image, RelativeHorizontalPosition horzPos, double left, RelativeVerticalPosition vertPos, double top, double width, double height, WrapType wrapType, Font font)
 		{
-			Image = image;
+			// Aspose.Words takes the image's data into the document at insertion, so a caller may
+			// dispose its image afterwards; the shape keeps its own copy.
+			Image = (System.Drawing.Image)image.Clone();
 			HorizontalPosition = horzPos;
 			Left = left;
 			VerticalPosition = vertPos;

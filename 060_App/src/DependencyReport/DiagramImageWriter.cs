@@ -33,7 +33,7 @@ namespace DependencyReport
 
                 // Must force non-transparent images when handing out formatted metafile data.
                 ObjectNode.NonTransparentImages = true;
-                AppHost.Project.Diagram.SetPrinting(false);
+                AppHost.Project.Diagram.SetPrinting(true);
 
                 Metafile metafile = null;
                 graphPanel.Invoke(new MethodInvoker(() => { metafile = (Metafile)graphPanel.RenderCompleteGraphImage(true); }));
@@ -52,6 +52,7 @@ namespace DependencyReport
                     0, RelativeVerticalPosition.Page, 0,
                     pageSetup.PageWidth, pageSetup.PageHeight,
                     WrapType.None);
+                metafile.Dispose();
             }
             finally
             {
