@@ -100,6 +100,7 @@ namespace DependencyReport
             PdfFontFormat.Format(_builder, PdfStyles.SubheadingFont, Color.Black);
             _builder.Writeln(_resources["DependencyReportSubHeading1"]);
             _builder.Writeln(_resources["DependencyReportSubHeading2"]);
+            _builder.PopFont();
         }
 
         private void AppendPageFooter()
@@ -251,6 +252,7 @@ namespace DependencyReport
                 PadHorizontally();
                 Shape icon = _builder.InsertImage(bitmap, RelativeHorizontalPosition.Character, 40, RelativeVerticalPosition.Line, 0, bitmap.Width, bitmap.Height, WrapType.Inline);
                 icon.Font.Position -= 1;
+                bitmap.Dispose();
             }
 
             // Add an indent using the icon width and spacing
