@@ -29,7 +29,7 @@ namespace DependencyTracker.Core
 
             if (!(other is IScriptFile)) throw new ArgumentException("other");
 
-            if (source.FileName != FileName) return true;
+            if (source.FileName == FileName) return true;
 
             return false;
         }
