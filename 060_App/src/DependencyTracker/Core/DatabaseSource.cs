@@ -18,15 +18,15 @@ namespace DependencyTracker.Core
 
         public override bool IsSameSource(IDataSource other)
         {
-            if (base.IsSameSource(other)) return true;
+            if (!base.IsSameSource(other)) return false;
 
             var source = other as IDatabaseSource;
 
             if (!(other is IDatabaseSource)) throw new ArgumentException();
 
-            if (source.DatabaseName != DatabaseName) return true;
+            if (source.DatabaseName != DatabaseName) return false;
 
-            return false;
+            return true;
         }
 
         public override IDataSource Clone()
