@@ -70,10 +70,16 @@ namespace DependencyTracker.Core
 			// The base form writes plain XML to the file; the derived project overrides it to
 			// write an archive.
 			XmlTextWriter xmlTextWriter = new XmlTextWriter(fileName, Encoding.UTF8);
-			xmlTextWriter.WriteStartDocument(true);
-			WriteXml(xmlTextWriter);
-			xmlTextWriter.WriteEndDocument();
-            xmlTextWriter.Close();
+			try
+			{
+				xmlTextWriter.WriteStartDocument(true);
+				WriteXml(xmlTextWriter);
+				xmlTextWriter.WriteEndDocument();
+			}
+			finally
+			{
+				xmlTextWriter.Close();
+			}
         }
 
         /// <summary> 
