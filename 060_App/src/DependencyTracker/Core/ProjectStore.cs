@@ -235,7 +235,20 @@ namespace DependencyTracker.Core
 
 				foreach (string file in Directory.GetFiles(folder, filter))
 				{
-					IProject loaded = LoadDocument(file, sourceFactory);
+					IProject loaded;
+					try
+					{
+						loaded = LoadDocument(file, sourceFactory);
+					}
+					catch (UnauthorizedAccessException)
+					{
+						// A locked or unreadable file is skipped so the other projects still load.
+						continue;
+					}
+					catch (IOException)
+					{
+						continue;
+					}
 					if (loaded != null)
 						documents.Add(loaded);
 				}
