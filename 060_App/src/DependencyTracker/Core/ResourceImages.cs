@@ -32,7 +32,8 @@ namespace DependencyTracker.Core
 
                         if (manifestResourceStream != null)
                         {
-                            image = Image.FromStream(manifestResourceStream);
+                            using (var loaded = Image.FromStream(manifestResourceStream))
+                                image = new Bitmap(loaded);
 
                             try
                             {
