@@ -29,9 +29,9 @@ namespace DependencyTracker.Core
 
             if (!(other is IReportFile)) throw new ArgumentException("other");
 
-            if (source.FileName != FileName) return true;
+            if (source.FileName != FileName) return false;
 
-            return false;
+            return true;
         }
 
         public virtual IReportFile CreateNew()
