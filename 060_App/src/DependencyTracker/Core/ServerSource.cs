@@ -66,8 +66,8 @@ namespace DependencyTracker.Core
             if (source.ServerName != ServerName ||
                 source.IntegratedSecurity != IntegratedSecurity ||
                 source.UserName != UserName ||
-                source.Password != Password) return true;
-            return false;
+                source.Password != Password) return false;
+            return true;
         }
 
         [DoNotCaptureVariables]
