@@ -32,9 +32,9 @@ namespace DependencyTracker.Core
 
             if (!(other is IFileSource)) throw new ArgumentException();
 
-            if (source.FileName != FileName) return true;
+            if (source.FileName != FileName) return false;
 
-            return false;
+            return true;
         }
 
         public virtual IFileSource CreateNew()
