@@ -430,8 +430,9 @@ namespace GraphAlgorithms
 		}
 		
 		/// <summary>
-		/// Recursive, so stack depth grows with the path length. When directed, only in-edges are
-		/// followed, which means the search goes backward to predecessors.
+		/// Recursive, so stack depth grows with the path length. When directed, only out-edges are
+		/// followed (EnumerateInEdgeList walks a node's out-edges), which means the search goes
+		/// forward to successors.
 		/// </summary>
 		private static void MarkReachableAvoiding(Vertex node, bool directed, bool[] blockedEdges, bool[] visited)
 		{
