@@ -210,9 +210,9 @@ namespace GraphAlgorithms
             }
             EdgeList2 path = new EdgeList2();
             // The sink's parent edge comes from the last real node of the path; the walk stops
-            // when it reaches the super source.
+            // before the edge from the super source.
             Vertex current = ((Edge)parentEdges.GetValue(superSink)).Source;
-            while (current != superSource)
+            while (((Edge)parentEdges.GetValue(current)).Source != superSource)
             {
                 Edge parentEdge = (Edge)parentEdges.GetValue(current);
                 path.AddFirst(parentEdge);
@@ -240,7 +240,8 @@ namespace GraphAlgorithms
                 Edge edge = (Edge)cell.Info;
                 if (edges.Count > 1)
                 {
-                    // Cells are read backwards via GetPrevious after the first cell.
+                    // Cells are read forwards via GetPrevious after the first cell; the list names
+                    // its links in reverse, so GetPrevious moves toward the tail.
                     cell = cell.GetPrevious();
                     Edge nextEdge = (Edge)cell.Info;
                     Vertex current = null;
