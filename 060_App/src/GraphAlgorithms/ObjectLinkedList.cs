@@ -136,6 +136,10 @@ namespace GraphAlgorithms
 					{
 						this.index--;
 					}
+					if (this.lastReturned == this.nextCell)
+					{
+						this.nextCell = this.lastReturned.Previous;
+					}
 					this.Owner.RemoveCell(this.lastReturned);
 					this.lastReturned = null;
 					this.expectedVersion = this.Owner.Version;
@@ -169,6 +173,7 @@ namespace GraphAlgorithms
 					this.nextCell = this.Owner.Tail;
 					if (this.nextCell != null)
 					{
+						this.lastReturned = this.nextCell;
 						this.index--;
 						return this.nextCell.InfoValue;
 					}
@@ -684,11 +689,11 @@ namespace GraphAlgorithms
 		public virtual bool RetainAll(IObjectCollection collection)
 		{
 			int count = this.Count;
-			// A cell is removed when the set contains its value.
+			// A cell is removed when the set does not contain its value.
 			IObjectSet set = ((collection is IObjectSet) ? ((IObjectSet)collection) : new HashSet(collection));
 			for (ChainLink cell = this.FirstCell; cell != null; cell = cell.GetPrevious())
 			{
-				if (set.Contains(cell.Info))
+				if (!set.Contains(cell.Info))
 				{
 					// RemoveCell leaves the cell's own links intact, so the loop can still step
 					// forward from it.
@@ -703,8 +708,8 @@ namespace GraphAlgorithms
 			IObjectSet set = ((collection is IObjectSet) ? ((IObjectSet)collection) : new HashSet(collection));
 			for (ChainLink cell = this.FirstCell; cell != null; cell = cell.GetPrevious())
 			{
-				// A cell is removed when the set does not contain its value.
-				if (!set.Contains(cell.Info))
+				// A cell is removed when the set contains its value.
+				if (set.Contains(cell.Info))
 				{
 					this.RemoveCell(cell);
 				}
@@ -923,10 +928,10 @@ namespace GraphAlgorithms
 		}
 		public virtual bool InsertAllAt(int index, IObjectCollection collection)
 		{
-			ChainLink cell = this.GetCellAt(index);
-			// A null Previous means the index is the last element. In that case the items are
+			ChainLink cell = ((index == this.ItemCount) ? null : this.GetCellAt(index));
+			// A null cell means the index equals the count. In that case the items are
 			// appended at the end.
-			if (cell.Previous == null)
+			if (cell == null)
 			{
 				IObjectIterator iterator = collection.GetIterator();
 				while (iterator.HasNext)
@@ -939,8 +944,8 @@ namespace GraphAlgorithms
 				IObjectIterator iterator2 = collection.GetIterator();
 				while (iterator2.HasNext)
 				{
-					// Each new cell becomes the reference for the next insert.
-					cell = this.InsertBefore(iterator2.Next(), cell);
+					// Each item goes just before the cell at the index, after the items already inserted.
+					this.InsertAfter(iterator2.Next(), cell);
 				}
 			}
 			return !collection.Empty;
@@ -1004,6 +1009,10 @@ namespace GraphAlgorithms
 			// it sits at the end with index Count.
 			if (index == this.ItemCount)
 			{
+				if (this.Tail == null)
+				{
+					return new ObjectLinkedList.ObjectListIterator(this, index, null);
+				}
 				IListIterator iterator = new ObjectLinkedList.ObjectListIterator(this, index - 1, this.Tail);
 				iterator.Next();
 				return iterator;

@@ -39,9 +39,8 @@ namespace TreeLayout
 			EdgeList2 treeEdges = SpanningTrees.KruskalEdges(graph);
 			EdgeList2 nonTreeEdges = new EdgeList2(graph.GetEdgeCursor());
 			// Everything not in the spanning tree is set aside; this list includes the temporary
-			// connecting edges until they are removed below. (The list's RetainAll drops the
-			// elements the other collection holds.)
-			nonTreeEdges.RetainAll(treeEdges);
+			// connecting edges until they are removed below.
+			nonTreeEdges.RemoveAll(treeEdges);
 			IEdgeCursor connectingCursor = connectingEdges.GetCursor2();
 			while (connectingCursor.IsValid)
 			{
