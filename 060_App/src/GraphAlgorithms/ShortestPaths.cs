@@ -498,7 +498,7 @@ namespace GraphAlgorithms
 				Edge edge = edgeCursor.Edge;
 				// Only predecessor-tree edges stay usable; all others are excluded from the
 				// reachability walk.
-				if (edge != predecessors[edge.Target.Index])
+				if (edge != predecessors[edge.Target.Index] && (directed || edge != predecessors[edge.Source.Index]))
 				{
 					excludedEdges[edge.Index] = true;
 				}
@@ -510,7 +510,7 @@ namespace GraphAlgorithms
 				while (reverseCursor.IsValid)
 				{
 					Edge edge = reverseCursor.Edge;
-					if (edge != predecessors[edge.Source.Index])
+					if (edge != predecessors[edge.Source.Index] && edge != predecessors[edge.Target.Index])
 					{
 						excludedEdges[edge.Index] = true;
 					}
@@ -980,7 +980,7 @@ namespace GraphAlgorithms
 							queue.Enqueue(source);
 							layerStore.SetInt(source, -sourceLayer);
 						}
-						else if (sourceLayer == int.MaxValue)
+						else if (sourceLayer == int.MaxValue || -sourceLayer + 1 == currentLayer)
 						{
 							edges.Add(inEdge);
 						}
