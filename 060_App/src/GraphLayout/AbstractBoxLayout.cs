@@ -60,7 +60,7 @@ namespace GraphLayout
             {
                 return this.leftOrigin;
             }
-            return this.leftOrigin + this.itemExtent + (double)(count - 1) * this.rowSpacing;
+            return this.leftOrigin + this.itemExtent + (double)(count - 1) * this.columnSpacing;
         }
 
         [SpecialName]
