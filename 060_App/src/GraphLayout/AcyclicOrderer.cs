@@ -46,6 +46,10 @@ internal class AcyclicOrderer
 		{
 			remaining.Add(cursor.Node);
 		}
+		if (remaining.Empty)
+		{
+			return;
+		}
 		SelectMinimal(remaining, candidates);
 		if (candidates.Empty)
 		{
