@@ -91,6 +91,7 @@ namespace GraphLayout {
 			while (cursor.IsValid)
 			{
 				edge = cursor.Edge;
+				halfSize = 0;
 				target = edge.Target;
 				source = edge.Source;
 				layoutGraph.AddNodeSilently(target);
