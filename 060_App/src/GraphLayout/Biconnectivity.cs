@@ -39,6 +39,8 @@ namespace GraphLayout
                 else
                     ifac.Advance();
             }
+            if (startEdge == null)
+                return new NodeList();
             return this.ComputeComponent(startEdge);
         }
 
@@ -77,8 +79,9 @@ namespace GraphLayout
             pending.AddLast((object)source);
             NodeList path = new NodeList();
             ChainLink link = pending.FirstCell;
-            // Pending nodes are walked backwards through GetPrevious. New path nodes are inserted
-            // relative to the current link, so they are processed in this same pass.
+            // Pending nodes are walked from the first cell through GetPrevious, which steps toward
+            // the tail in NodeList's reversed naming. InsertBefore puts new path nodes right after
+            // the current link, so they are processed in this same pass.
             while (link != null)
             {
                 Vertex info = (Vertex)link.Info;
@@ -99,7 +102,10 @@ namespace GraphLayout
                             // climbs up parent edges to a visited ancestor. Back edges in the
                             // other direction add nothing.
                             if (this.treeParentEdges.GetValue((object)node) == (object)edge)
-                                this.CollectPath(node, path, this.lowEdges);
+                            {
+                                if (((Biconnectivity.DfsInfo)this.dfsInfos.GetValue((object)node)).lowNumber < ((Biconnectivity.DfsInfo)this.dfsInfos.GetValue((object)info)).dfsNumber)
+                                    this.CollectPath(node, path, this.lowEdges);
+                            }
                             else
                             {
                                 int index1 = ((Biconnectivity.DfsInfo)(this.dfsInfos.GetValue((object)node))).dfsNumber;
