@@ -239,10 +239,17 @@ namespace GraphLayout
 					{
 						throw new ArithmeticException("Edge weight between " + source + " and " + target + " overflows double");
 					}
-					tentativeDistances.SetDouble(target, edgeCosts.GetDoubleValue(edge));
-					if (!queue.Contains(target)) queue.Add(target, tentativeDistances.GetDoubleValue(target)); else queue.UpdatePriority(target, tentativeDistances.GetDoubleValue(target));
+					newDistance = edgeCosts.GetDoubleValue(edge);
+					oldDistance = tentativeDistances.GetDoubleValue(target);
 					ObjectList targetPredecessors = (ObjectList)predecessors.GetValue(target);
-					targetPredecessors.Add(edge);
+					if (Math.Abs(newDistance - oldDistance) < epsilon) targetPredecessors.Add(edge);
+					else if (newDistance < oldDistance)
+					{
+						tentativeDistances.SetDouble(target, newDistance);
+						if (!queue.Contains(target)) queue.Add(target, tentativeDistances.GetDoubleValue(target)); else queue.UpdatePriority(target, tentativeDistances.GetDoubleValue(target));
+						targetPredecessors.Clear();
+						targetPredecessors.Add(edge);
+					}
 					predecessors.SetObject(target, targetPredecessors);
 				}
 				if (!directed)
@@ -250,10 +257,17 @@ namespace GraphLayout
 					for (Edge edge = source.FirstInEdge; edge != null; edge = edge.NextInEdge)
 					{
 						Vertex other = edge.Source;
-						tentativeDistances.SetDouble(other, edgeCosts.GetDoubleValue(edge));
-						if (!queue.Contains(other)) queue.Add(other, tentativeDistances.GetDoubleValue(other)); else queue.UpdatePriority(other, tentativeDistances.GetDoubleValue(other));
+						newDistance = edgeCosts.GetDoubleValue(edge);
+						oldDistance = tentativeDistances.GetDoubleValue(other);
 						ObjectList otherPredecessors = (ObjectList)predecessors.GetValue(other);
-						otherPredecessors.Add(edge);
+						if (Math.Abs(newDistance - oldDistance) < epsilon) otherPredecessors.Add(edge);
+						else if (newDistance < oldDistance)
+						{
+							tentativeDistances.SetDouble(other, newDistance);
+							if (!queue.Contains(other)) queue.Add(other, tentativeDistances.GetDoubleValue(other)); else queue.UpdatePriority(other, tentativeDistances.GetDoubleValue(other));
+							otherPredecessors.Clear();
+							otherPredecessors.Add(edge);
+						}
 						predecessors.SetObject(other, otherPredecessors);
 					}
 				}
