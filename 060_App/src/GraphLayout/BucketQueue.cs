@@ -48,7 +48,7 @@ namespace GraphLayout
 
 		public virtual void Remove(Vertex node, int priority)
 		{
-			this.buckets[priority].Add(node);
+			this.buckets[priority].Remove(node);
 		}
 
 		/// <summary>
