@@ -900,13 +900,17 @@ namespace GraphLayout
 		public static bool ReplaceAll(IObjectList list, object oldValue, object newValue)
 		{
 			bool result = false;
-			int num;
-			// Each pass searches again from the start and replaces one occurrence. The result is
+			// One pass over the list replaces every occurrence in place. The result is
 			// true if at least one replacement was made.
-			while ((num = list.IndexOf(oldValue)) > -1)
+			IListIterator iterator = list.GetListIterator();
+			while (iterator.HasNext)
 			{
-				result = true;
-				list.SetAt(num, newValue);
+				object obj = iterator.Next();
+				if ((oldValue != null) ? oldValue.Equals(obj) : (obj == null))
+				{
+					result = true;
+					iterator.SetCurrent(newValue);
+				}
 			}
 			return result;
 		}
@@ -1302,10 +1306,14 @@ namespace GraphLayout
 
 			/// <summary>
 			/// Every slot holds the same element, so membership is a single equality test. A zero
-			/// count still answers by that test.
+			/// count contains nothing.
 			/// </summary>
 			public override bool Contains(object item)
 			{
+				if (this.count == 0)
+				{
+					return false;
+				}
 				if (this.element != null)
 				{
 					return this.element.Equals(item);
@@ -3485,11 +3493,12 @@ namespace GraphLayout
 					int count = this.inner.Count;
 					object[] array = new object[count];
 					IObjectIterator iterator = this.GetIterator();
-					// The array is filled from the last slot backwards, so element order is the
-					// reverse of iteration order.
-					while (--count >= 0)
+					// The array is filled from the first slot onwards, so element order is
+					// iteration order.
+					int num = 0;
+					while (num < count)
 					{
-						array[count] = iterator.Next();
+						array[num++] = iterator.Next();
 					}
 					return array;
 				}
