@@ -136,25 +136,28 @@ namespace GraphLayout
                     {
                         deltaX = center.X - Graph.GetCenterX(neighbor);
                         deltaY = center.Y - Graph.GetCenterY(neighbor);
-                        // A neighbour at the same centre as the root gives a zero norm, and the
-                        // division then produces NaN.
+                        // A neighbour at the same centre as the root gives a zero norm and adds
+                        // nothing to the direction.
                         norm = Math.Sqrt(deltaX * deltaX + deltaY * deltaY);
-                        deltaX /= norm;
-                        deltaY /= norm;
-                        directionX += deltaX;
-                        directionY += deltaY;
+                        if (norm > 0)
+                        {
+                            deltaX /= norm;
+                            deltaY /= norm;
+                            directionX += deltaX;
+                            directionY += deltaY;
+                        }
                     }
 
                     edges.Advance();
                 }
 
-                if (directionX != 0 && directionY != 0)
+                if (directionX != 0 || directionY != 0)
                 {
                     norm = Math.Sqrt(directionX * directionX + directionY * directionY);
                     directionX /= norm;
                     directionY /= norm;
-                    // The chain is rotated only when both components of the summed direction are
-                    // nonzero. Otherwise it keeps its radial orientation.
+                    // The chain is rotated only when the summed direction is nonzero. Otherwise it
+                    // keeps its radial orientation.
                     PlaceChain(chainBlock.GetNodeCursor(), directionX, directionY);
                 }
 
