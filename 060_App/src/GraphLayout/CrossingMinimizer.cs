@@ -309,6 +309,9 @@ namespace GraphLayout
                             catch (ArgumentNullException)
                             {
                             }
+                            catch (NullReferenceException)
+                            {
+                            }
                         }
                     }
                 }
@@ -383,6 +386,9 @@ namespace GraphLayout
                             catch (ArgumentNullException)
                             {
                             }
+                            catch (NullReferenceException)
+                            {
+                            }
                         }
                     }
                 }
@@ -430,6 +436,9 @@ namespace GraphLayout
                             {
                             }
                             catch (ArgumentNullException)
+                            {
+                            }
+                            catch (NullReferenceException)
                             {
                             }
                         }
@@ -504,6 +513,9 @@ namespace GraphLayout
                             {
                             }
                             catch (ArgumentNullException)
+                            {
+                            }
+                            catch (NullReferenceException)
                             {
                             }
                         }
