@@ -31,6 +31,9 @@ namespace GraphLayout
             // repulsion force, which adds onto what it is given.
             result.Normalize();
             IEdgeCursor cursor = node.EnumerateIncidentEdges();
+            double sumX = 0.0;
+            double sumY = 0.0;
+            double sumZ = 0.0;
             while (cursor.IsValid)
             {
                 Edge edge = cursor.Edge;
@@ -69,11 +72,14 @@ namespace GraphLayout
                                 factor = PowerMath.Pow(distance / edgeLength, this.mode) / distance;
                                 break;
                         }
-                        result.SetCoordinates(dx * factor, dy * factor, dz * factor);
+                        sumX += dx * factor;
+                        sumY += dy * factor;
+                        sumZ += dz * factor;
                     }
                 }
                 cursor.Advance();
             }
+            result.SetCoordinates(sumX, sumY, sumZ);
             return result;
         }
     }
