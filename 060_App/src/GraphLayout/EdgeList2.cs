@@ -45,15 +45,15 @@ namespace GraphLayout
 
 		internal virtual EdgeNode AppendEdge(PlanarEdge edge)
 		{
-			return this.sentinel.InsertEdgeBefore(edge);
+			return this.sentinel.next.InsertEdgeBefore(edge);
 		}
 
 		/// <summary>
-		/// Inserts the node next to the sentinel instead of unlinking it.
+		/// Unlinks the node from the list.
 		/// </summary>
 		internal virtual void RemoveNode(EdgeNode node)
 		{
-			this.sentinel.InsertNodeBefore(node);
+			node.Unlink();
 		}
 
 		internal virtual void AppendList(PlanarEdgeList list)
