@@ -124,7 +124,7 @@ namespace GraphLayout
 		{
 			Edge twin = planarMap.GetTwin( edge );
 			Edge first = oldEdges[0];
-			Edge secondTwin = planarMap.GetTwin( oldEdges[1] );
+			Edge secondTwin = planarMap.GetTwin( oldEdges[oldEdges.Length - 1] );
 			if (GetFirstOutgoing( first.Source ) == first) {
 				SetFirstOutgoing( first.Source, edge );
 			}
