@@ -49,11 +49,13 @@ namespace GraphLayout
 		public virtual void Initialize()
 		{
 			cursor.Initialize();
+			valid = cursor.IsValid;
 		}
 		
 		public virtual void Reset()
 		{
 			cursor.Reset();
+			valid = cursor.IsValid;
 		}
 		
 		virtual public System.Object Current
