@@ -620,9 +620,9 @@ internal class EdgeRecoverer : PlanarEmbedding
 				}
 				Faces.Add(secondFace);
 			}
-			// Both stretches empty means the edge was all that face held, so some remaining face
-			// becomes the outer face.
-			if (firstFace.GetCursor().Size == 0 && secondFace.GetCursor().Size == 0)
+			// Both stretches empty means the edge was all that face held, so if that face was the
+			// outer face, some remaining face becomes the outer face.
+			if (face == OuterFace() && firstFace.GetCursor().Size == 0 && secondFace.GetCursor().Size == 0)
 			{
 				SetOuterFace(EnumerateFaces().GetEntry());
 			}
@@ -797,9 +797,9 @@ internal class EdgeRecoverer : PlanarEmbedding
 		Edge secondIn = cursor.Edge;
 		Edge firstSegment;
 		Edge reverseFirst;
-		// The unmarked outgoing edge is the forward piece leaving the crossing. Its twin among the
-		// incoming edges is the reverse piece, so the other incoming edge is the forward piece
-		// arriving.
+		// EnumerateOutEdgeList gives the crossing's incoming edges (the names are swapped), so the
+		// unmarked one of them is the forward piece arriving. Its twin among the outgoing edges is
+		// the reverse piece, so the other outgoing edge is the forward piece leaving.
 		if (IsEdgeMarked(firstOut))
 		{
 			firstSegment = secondOut;
@@ -1060,7 +1060,7 @@ internal class EdgeRecoverer : PlanarEmbedding
 				{
 					ObjectLinkedList segmentPoints = layoutGraph.GetPointList(segmentCursor.Edge);
 					points.AppendList(segmentPoints);
-					if (IsMarkedTwo(segmentCursor.Edge.Target))
+					if (IsMarkedOne(segmentCursor.Edge.Target) || IsMarkedTwo(segmentCursor.Edge.Target))
 					{
 						points.Add(layoutGraph.GetCenter(segmentCursor.Edge.Target));
 					}
