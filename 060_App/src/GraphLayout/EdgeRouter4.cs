@@ -125,9 +125,9 @@ namespace GraphLayout {
                     }
                 }
                 sourceCandidate = EdgeRouter4.WithDirection(sourceCandidate, EdgeRouter4.ToDirectionFlags(sourceSides));
-                // Both results are built from sourceCandidate, so the target's new candidate takes
-                // the source's fixed offset and cost, not its own.
-                targetCandidate = EdgeRouter4.WithDirection(sourceCandidate, EdgeRouter4.ToDirectionFlags(targetSides));
+                // Each result is built from its own candidate, so each end keeps its own fixed
+                // offset and cost.
+                targetCandidate = EdgeRouter4.WithDirection(targetCandidate, EdgeRouter4.ToDirectionFlags(targetSides));
             }
             // The collections are rewritten in place, so every caller holding these collection
             // objects sees exactly one candidate per end afterwards.
