@@ -133,7 +133,7 @@ namespace GraphLayout
                     EnergyModel.NodeEnergy energy = model.GetNodeState(node);
                     // Each node gets the list of its nearest fixed ancestor, or the root list.
                     // Fixed groups with a valid state are excluded.
-                    if (!energy.IsValid() || !fixedGroups.GetBoolValue(node))
+                    if (!energy.IsValid() || !groups.IsGroupNode(node) || !fixedGroups.GetBoolValue(node))
                     {
                         Vertex ancestor = groups.GetParent(node);
                         while (ancestor != groups.Root && !fixedGroups.GetBoolValue(ancestor))
