@@ -447,7 +447,7 @@ namespace GraphLayout
 							break;
 						}
 					}
-					if (target > 0)
+					if (target >= 0)
 					{
 						IEdgeCursor graphEdges = graph.GetEdgeCursor();
 						while (graphEdges.IsValid)
