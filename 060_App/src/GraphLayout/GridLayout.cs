@@ -357,7 +357,7 @@ namespace GraphLayout
 					Vertex port = LayoutGraph.CreateNode();
 					if (GraphInput.IsFlat(node))
 					{
-						OutputNetwork.MarkConvex(port);
+						OutputNetwork.MarkFlat(port);
 					}
 					if (GraphInput.IsReflex(node))
 					{
@@ -717,8 +717,8 @@ namespace GraphLayout
 									double unit = (double)GridDistance / (double)load;
 									if (direction.IsVertical())
 									{
-										lowSpan += (int)Math.Floor(margin.RightMargin() / unit);
-										highSpan += (int)Math.Floor(margin.LeftMargin() / unit);
+										lowSpan += (int)Math.Floor(margin.LeftMargin() / unit);
+										highSpan += (int)Math.Floor(margin.RightMargin() / unit);
 									}
 									else if (direction.IsHorizontal())
 									{
