@@ -459,6 +459,7 @@ namespace GraphLayout
 				cursor.Advance();
 			}
 			int bestCount = 0;
+			ObjectList bestBucket = null;
 			Collections.IObjectIterator iterator = edgesByPort.GetValues().GetIterator();
 			while (iterator.HasNext)
 			{
@@ -466,13 +467,17 @@ namespace GraphLayout
 				ObjectList portEdges = (ObjectList)edgesByPort.Get(port);
 				int count = portEdges.Count;
 				// Only a strictly larger bucket replaces the best one, so on a tie the bucket met
-				// first in iteration wins. Each new best bucket is appended to bestEdges.
+				// first in iteration wins. Only the final best bucket is added to bestEdges.
 				if (count > bestCount)
 				{
 					bestPort = port;
 					bestCount = count;
-					bestEdges.AddAll(portEdges);
+					bestBucket = portEdges;
 				}
+			}
+			if (bestBucket != null)
+			{
+				bestEdges.AddAll(bestBucket);
 			}
 			return bestPort;
 		}
