@@ -42,9 +42,9 @@ internal class HomogeneousPoint
 		xValue = this.x.ToDouble();
 		yValue = this.y.ToDouble();
 		wValue = this.w.ToDouble();
-		// The hash is a truncated coordinate sum, so equal points scaled differently can hash
-		// differently. Normalize does not recompute it.
-		hashCode = (int)(xValue + yValue + wValue);
+		// The hash is taken from the ratios x/w and y/w, so equal points scaled differently hash
+		// alike. Normalize keeps the ratios and so does not recompute it.
+		hashCode = this.w.GetSign() == 0 ? 0 : this.x.Divide(this.w).ToDouble().GetHashCode() * 31 + this.y.Divide(this.w).ToDouble().GetHashCode();
 		this.operations = operations;
 	}
 
