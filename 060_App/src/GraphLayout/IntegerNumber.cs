@@ -121,7 +121,7 @@ namespace GraphLayout
 
 		public virtual INumber Negate3()
 		{
-			return new IntegerNumber(BigValue.vmethod_31(BigValue));
+			return new IntegerNumber(BigValue.vmethod_31(MinusOne));
 		}
 
 		public virtual INumber Power(INumber other)
