@@ -873,13 +873,13 @@ namespace GraphLayout
 
 							int[] weightFactors = new int[maxWeight + 1];
 							weightFactors[0] = 1;
-							for (int weightIndex = 1; weightIndex < maxWeight; weightIndex++)
+							for (int weightIndex = 1; weightIndex <= maxWeight; weightIndex++)
 							{
 								// Each factor outweighs all cut edges of lower weight taken
 								// together. For example, two cut edges of weight 1 give factor[1]
 								// = 2*1+1 = 3, so one weight-2 edge counts 3 against their
-								// combined 2. The loop stops before maxWeight, so factor[3] stays
-								// 0.
+								// combined 2. The loop runs up to maxWeight, so factor[3] is set
+								// too.
 								weightFactors[weightIndex] = weightCounts[weightIndex] * weightFactors[weightIndex - 1] + 1;
 							}
 
@@ -1463,10 +1463,16 @@ namespace GraphLayout
 					Interval interval = array[j];
 					double minPosition = interval.MinPosition;
 					double maxPosition = interval.MaxPosition;
+					double leftMargin = interval.LeftMargin;
+					double rightMargin = interval.RightMargin;
+					interval.LeftMargin = rightMargin;
+					interval.RightMargin = leftMargin;
 					interval.MaxPosition = 0.0 - minPosition;
 					interval.MinPosition = 0.0 - maxPosition;
 					PlaceInterval(lowerProfile, interval);
 					interval.Position = 0.0 - interval.Position;
+					interval.LeftMargin = leftMargin;
+					interval.RightMargin = rightMargin;
 					interval.MinPosition = minPosition;
 					interval.MaxPosition = maxPosition;
 				}
@@ -1703,9 +1709,8 @@ namespace GraphLayout
 					break;
 				}
 
-				// Margin comes from the last step passed in the first loop, not from the step
-				// being read.
-				result = Math.Max(result, next.Value + Math.Max(current.Margin, margin));
+				// Margin comes from the step being read.
+				result = Math.Max(result, next.Value + Math.Max(next.Margin, margin));
 			}
 
 			return result;
