@@ -44,7 +44,7 @@ namespace GraphLayout
 		public IntervalTree()
 		{
 			this.root = null;
-			this.pendingNodes = null;
+			this.pendingNodes = new NodeStack();
 			this.nodeCount = 0;
 			this.nextNodeId = -1;
 			this.maxOverlap = 0;
@@ -69,6 +69,7 @@ namespace GraphLayout
 			{
 				values[i] = UtilityHelpers.ConvertToDouble((IConvertible)iterator.Next());
 			}
+			Array.Sort(values);
 			endpoints = null;
 			UtilityHelpers.DoNothing();
 			this.nodeCount = 0;
