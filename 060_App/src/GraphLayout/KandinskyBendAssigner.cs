@@ -388,7 +388,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 					Edge leftLink = network.CreateEdge(leftNode, (Vertex)halfEdgeNodes.GetValue(previousEdge));
 					costs.SetObject(leftLink, ZeroCost);
 					Edge rightLink = network.CreateEdge(rightNode, (Vertex)halfEdgeNodes.GetValue(nextEdge));
-					costs.SetObject(leftLink, ZeroCost);
+					costs.SetObject(rightLink, ZeroCost);
 					// Left links are chained forward and right links backward, so the solver can
 					// see neighbouring bends around the node as coupled.
 					if (lastLeft != null) {
