@@ -210,7 +210,7 @@ namespace GraphLayout
 				if (layer >= 0)
 				{ 
 					ObjectLinkedList list = this.layers[layer];
-					if (this.owner.IsIncremental(node))
+					if (this.owner.incrementalNodeCount == 0 || this.owner.IsIncremental(node))
 					{ 
 						list.RemoveCell(cell);
 						list.RelinkLast(cell);
@@ -611,7 +611,7 @@ namespace GraphLayout
 					changed = false;
 					for (int layer = from; layer <= to; layer++)
 					{
-						if (this.incrementalNodes[layer] != null)
+						if (this.incrementalNodeCount == 0 || this.incrementalNodes[layer] != null)
 						{
 							ObjectLinkedList list = this.layers[layer];
 							this.SortLayerEdges(list, this.targetComparer, this.reverseTargetComparer);
@@ -1765,8 +1765,9 @@ namespace GraphLayout
 			DepthFirstVisitor visitor = new LayerChangeTracker(this, cells, layerNumbers, layerLists);
 			visitor.DirectedMode = false;
 			visitor.LookFurtherMode = true;
-			// Undirected DFS moves each visited incremental node to the end of its layer, so
-			// incremental nodes end up in traversal order; fixed nodes keep their places.
+			// Undirected DFS moves each visited incremental node (every node when none is
+			// incremental) to the end of its layer, so those nodes end up in traversal order;
+			// fixed nodes keep their places.
 			visitor.RunFrom(graph, start);
 			if (this.pathFinder != null)
 			{
@@ -1877,8 +1878,8 @@ namespace GraphLayout
 				}
 				else
 				{
-					this.swimLaneLayouter.UpdateLayer(Math.Min(this.layers.Length - 1, this.lastIncrementalLayer));
-					for (int layer = Math.Min(this.layers.Length - 1, this.lastIncrementalLayer) - 1; layer >= this.firstIncrementalLayer; layer--)
+					this.swimLaneLayouter.UpdateLayer(Math.Min(this.layers.Length - 1, this.lastIncrementalLayer + 1));
+					for (int layer = Math.Min(this.layers.Length - 1, this.lastIncrementalLayer + 1) - 1; layer >= this.firstIncrementalLayer; layer--)
 					{
 						if (this.incrementalNodes[layer] != null)
 						{
