@@ -86,10 +86,10 @@ namespace GraphLayout
                     this.ranks[((Vertex) entry).Index] += shift;
                 }
             }
-            // maxRank starts at zero, so with all ranks negative the layer count still counts up
-            // to zero; after normalization ranks are zero-based anyway.
+            // maxRank starts at the lowest int so the layer count follows the actual ranks;
+            // after normalization ranks are zero-based anyway.
             int minRank = 0x7fffffff;
-            int maxRank = 0;
+            int maxRank = int.MinValue;
             for (int j = this.ranks.Length - 1; j >= 0; j--)
             {
                 minRank = Math.Min(minRank, this.ranks[j]);
