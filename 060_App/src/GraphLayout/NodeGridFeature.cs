@@ -53,6 +53,7 @@ namespace GraphLayout
         private sealed class GridSetupHandler : IWorkItem
         {
             private readonly NodeGridFeature feature;
+            private EnergyModel listenedModel;
 
             public GridSetupHandler(NodeGridFeature feature)
             {
@@ -61,14 +62,22 @@ namespace GraphLayout
 
             public void Process(SimulationContext context, EnergyModel model)
             {
-                // A new grid and new listeners are created on each call. The cleanup handler
-                // removes only the most recent graph listener.
+                // A new grid is created on each call. The previous graph listener is replaced,
+                // and the model listener is added once per model.
                 this.feature.grid = new NodeGrid(this.feature.gridSize, this.feature.gridSize, new NodeValueProvider(model));
                 this.feature.grid.Build(model.GetBox());
+                if (this.feature.gridListener != null)
+                {
+                    model.GetBox().RemoveGraphListener(this.feature.gridListener);
+                }
                 this.feature.gridListener = new NodeGridListener(this.feature.grid);
                 model.GetBox().AddGraphListener(this.feature.gridListener);
                 model.GetBox().AddDataProvider(NodeGridFeature.GridKey, new GridDataProvider(this));
-                model.AddListener(new GridMoveHandler(this));
+                if (this.listenedModel != model)
+                {
+                    this.listenedModel = model;
+                    model.AddListener(new GridMoveHandler(this));
+                }
             }
 
             private sealed class NodeValueProvider : NodeGrid.INodeValueSource
@@ -158,6 +167,7 @@ namespace GraphLayout
             public void Process(SimulationContext context, EnergyModel model)
             {
                 model.GetBox().RemoveGraphListener(this.feature.gridListener);
+                this.feature.gridListener = null;
                 model.GetBox().RemoveDataProvider(NodeGridFeature.GridKey);
             }
         }
