@@ -126,7 +126,10 @@ internal class PageLayout : ICloneable
             printableArea.Height -= PageNumberMargin;
         }
         float totalHeight = printableArea.Height * pageCount;
-        ZoomFactor = totalHeight / (float)graphBounds.Height;
+        if (graphBounds.Height > 0)
+        {
+            ZoomFactor = totalHeight / (float)graphBounds.Height;
+        }
         return CalculatePagesNeeded();
     }
 
