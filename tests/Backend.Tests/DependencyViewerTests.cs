@@ -104,5 +104,15 @@ namespace Backend.Tests
             Assert.Same(orders, edge.TargetNode);
             Assert.Equal(new[] { new System.Drawing.Point(120, 70), new System.Drawing.Point(20, 10) }, ((EdgeBase)edge).Path);
         }
+
+        // Issue 110: hovering a node the diagram's factory makes, which is no database object,
+        // leaves the text to the panel's default tooltip instead of failing.
+        [Fact]
+        public void ANodeThatIsNoDatabaseObjectGetsThePanelsDefaultTooltip()
+        {
+            INode node = new GraphItemFactory(new DependencyViewerEngine()).CreateNode("orders");
+
+            Assert.Null(new App.Diagram.GraphTooltipProvider().GetNodeTooltip(node, new System.Drawing.Point(5, 5), new System.Drawing.Point(5, 5)));
+        }
     }
 }
