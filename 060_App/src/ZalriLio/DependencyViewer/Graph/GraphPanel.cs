@@ -321,8 +321,10 @@ namespace ZalriLio.DependencyViewer.Graph
 			GridColor = SystemColors.Control;
 			shadowBaseColor = Color.FromArgb(128, ColorUtility.Blend(ForeColor, BackColor, 1, 1));
 			Assembly canvasAssembly = Assembly.GetAssembly(typeof(GraphCanvas));
-			openHandCursor = new Cursor(canvasAssembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.open_hand.cur"));
-			grabCursor = new Cursor(canvasAssembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.hand_grab.cur"));
+			using (Stream stream = canvasAssembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.open_hand.cur"))
+				openHandCursor = new Cursor(stream);
+			using (Stream stream = canvasAssembly.GetManifestResourceStream("ZalriLio.DependencyViewer.Graph.hand_grab.cur"))
+				grabCursor = new Cursor(stream);
 			nodeRendererFactory = new GraphComponentFactory();
 			edgeRendererFactory = nodeRendererFactory as IEdgeRendererSelector;
 			layoutManager = new LayoutController(this);
