@@ -242,6 +242,34 @@ namespace Backend.Tests
             Assert.True(graph.GetPointList(longEdge).Count > 0, "the long edge has no bends");
         }
 
+        private class NoStep : ILayoutStep
+        {
+            public bool TryApply(LayoutGraph graph) => true;
+            public void Apply(LayoutGraph graph) { }
+        }
+
+        // The translator hands edge labels to its core as candidates and writes them back; with a
+        // core that moves nothing, each label must stay where it was.
+        [Fact]
+        public void TheLabelTranslatorLeavesAnEdgeLabelWhereItWas()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Edge edge = graph.CreateEdge(Node(graph, 0, 0), Node(graph, 200, 0));
+            var model = new RadialLabelModel();
+            var label = new EdgeLabelSlot { Box = new Rectangle2(0, 0, 20, 10), ModelParameter = new RadialLabelModel.RadialParameter(40, 0.5) };
+            label.EdgeLabelModel = model;
+            graph.SetEdgeBends(edge, new IEdgeLabelHolder[] { label });
+            Func<Point2> position = () => model.ComputePosition(label.Box, graph.GetEdgeLayout(edge),
+                graph.GetNodeLayout(edge.Source), graph.GetNodeLayout(edge.Target), label.ModelParameter);
+            Point2 before = position();
+
+            new LabelLayoutTranslator { CoreLayouter = new NoStep() }.Apply(graph);
+
+            Point2 after = position();
+            Assert.Equal(before.X, after.X, 6);
+            Assert.Equal(before.Y, after.Y, 6);
+        }
+
         // Job 4 as the program runs it: the panel copies its model into a layout graph (that graph runs
         // the licence check, and the copy reads the model's nodes right after it, where this model gets
         // behind the check), lays it out and plays the result as animation frames on a timer. The
