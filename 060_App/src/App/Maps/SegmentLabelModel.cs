@@ -92,18 +92,18 @@ namespace App.Maps {
             // away from start, pointing along the vector between the two node anchors, and a fully
             // degenerate case points along +X.
             if ((segment.GetReversedScope() == 0)) {
-                double dx = ((sourceNode.X 
-                            + (sourceNode.Width * 0.5)) 
-                            + (path.SourcePoint.XCoord 
-                            - ((targetNode.X 
+                double dx = ((targetNode.X 
                             + (targetNode.Width * 0.5)) 
-                            + path.TargetPoint.XCoord)));
-                double dy = ((sourceNode.Y 
-                            + (sourceNode.Height * 0.5)) 
-                            + (path.SourcePoint.YCoord 
-                            - ((targetNode.Y 
+                            + (path.TargetPoint.XCoord 
+                            - ((sourceNode.X 
+                            + (sourceNode.Width * 0.5)) 
+                            + path.SourcePoint.XCoord)));
+                double dy = ((targetNode.Y 
                             + (targetNode.Height * 0.5)) 
-                            + path.TargetPoint.YCoord)));
+                            + (path.TargetPoint.YCoord 
+                            - ((sourceNode.Y 
+                            + (sourceNode.Height * 0.5)) 
+                            + path.SourcePoint.YCoord)));
                 // This avoids dividing by a zero length when both node anchors coincide.
                 if (((dx == 0) 
                             && (dy == 0))) {
