@@ -85,6 +85,17 @@ namespace Backend.Tests
             Assert.False(string.IsNullOrEmpty(xml.SelectSingleNode("/DependencyViewerReport/Comment").InnerText));
         }
 
+        // Issue 110: a bracketed part of a name may hold consecutive dots; they are kept as
+        // written.
+        [Fact]
+        public void ABracketedNamePartKeepsItsConsecutiveDots()
+        {
+            var name = new ObjectName("dbo.[sales..2024]", false);
+
+            Assert.Equal("dbo", name.Owner);
+            Assert.Equal("sales..2024", name.Name);
+        }
+
         // Job 4: the diagram's factory makes nodes and the edges between them; a new edge runs
         // from its source node's centre to its target's.
         [Fact]
