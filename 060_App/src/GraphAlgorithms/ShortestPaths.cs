@@ -1000,7 +1000,7 @@ namespace GraphAlgorithms
 							queue.Enqueue(target);
 							layerStore.SetInt(target, -targetLayer);
 						}
-						else if (targetLayer == int.MaxValue)
+						else if (targetLayer == int.MaxValue || -targetLayer + 1 == currentLayer)
 						{
 							edges.Add(outEdge);
 						}
