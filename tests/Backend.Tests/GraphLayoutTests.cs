@@ -50,5 +50,21 @@ namespace Backend.Tests
             Assert.Equal(-13.0, point.Y().ToDouble());
             Assert.Equal(4.0, point.W().ToDouble());
         }
+
+        // The layouts split a graph's edges into tree edges and the others with the lists'
+        // RemoveAll and RetainAll.
+        [Fact]
+        public void AListsRemoveAllDropsTheGivenElementsAndRetainAllKeepsThem()
+        {
+            var removed = new GraphAlgorithms.ObjectLinkedList(new object[] { "a", "b", "c" });
+            var retained = new GraphAlgorithms.ObjectLinkedList(new object[] { "a", "b", "c" });
+            var given = new GraphAlgorithms.ObjectLinkedList(new object[] { "b" });
+
+            removed.RemoveAll(given);
+            retained.RetainAll(given);
+
+            Assert.Equal(new object[] { "a", "c" }, removed.ToArray());
+            Assert.Equal(new object[] { "b" }, retained.ToArray());
+        }
     }
 }
