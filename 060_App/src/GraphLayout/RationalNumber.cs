@@ -63,7 +63,7 @@ namespace GraphLayout
 
 		public virtual INumber Negate2()
 		{
-			return new RationalNumber(Value.vmethod_31(Value));
+			return new RationalNumber(Value.vmethod_31(MinusOne));
 		}
 
 		public virtual INumber Power(INumber other)
