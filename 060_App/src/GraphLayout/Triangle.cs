@@ -32,9 +32,9 @@ namespace GraphLayout
 			this.valueA = this.coordinateA.ToDouble();
 			this.valueB = this.coordinateB.ToDouble();
 			this.valueC = this.coordinateC.ToDouble();
-			// Hash comes from the truncated double sum, so two instances that Equals accepts after
-			// scaling by C can hash differently.
-			this.hashCode = (int)(this.valueA + this.valueB + this.valueC);
+			// Hash comes from the ratios A/C and B/C, so two instances that Equals accepts after
+			// scaling by C hash alike.
+			this.hashCode = this.coordinateC.GetSign() == 0 ? 0 : this.coordinateA.Divide(this.coordinateC).ToDouble().GetHashCode() * 31 + this.coordinateB.Divide(this.coordinateC).ToDouble().GetHashCode();
 		}
 
 		public Triangle(INumber coordinateA, INumber coordinateB, INumber coordinateC) : this(coordinateA, coordinateB, coordinateC, PredicateKernel.GetInstance())
