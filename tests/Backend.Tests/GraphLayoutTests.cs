@@ -66,5 +66,15 @@ namespace Backend.Tests
             Assert.Equal(new object[] { "a", "c" }, removed.ToArray());
             Assert.Equal(new object[] { "b" }, retained.ToArray());
         }
+
+        // Equal points scaled differently are one key: the planarizer keys its maps by point.
+        [Fact]
+        public void AMapFindsAPointUnderAnyScaling()
+        {
+            var map = new HashMap();
+            map.Put(new HomogeneousPoint(new IntegerNumber(1), new IntegerNumber(2), new IntegerNumber(1)), "p");
+
+            Assert.True(map.ContainsKey(new HomogeneousPoint(new IntegerNumber(2), new IntegerNumber(4), new IntegerNumber(2))));
+        }
     }
 }
