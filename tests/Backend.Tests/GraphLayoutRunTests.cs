@@ -161,6 +161,36 @@ namespace Backend.Tests
             Assert.Equal(0, graph.GetPointList(cycle).Count);
         }
 
+        // Girvan-Newman clustering cuts the edge of highest betweenness; of two parallel edges
+        // the dearer one lies on no shortest path and so gets none.
+        [Fact]
+        public void TheWeightedBetweennessGivesTheDearerOfTwoParallelEdgesNothing()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex a = graph.CreateNode(), b = graph.CreateNode(), c = graph.CreateNode();
+            Edge cheap = graph.CreateEdge(a, b);
+            Edge dear = graph.CreateEdge(a, b);
+            graph.CreateEdge(b, c);
+            IMutablePropertyStore costs = graph.CreateEdgeMap();
+            var nodes = new GraphLayout.ObjectList();
+            var edges = new GraphLayout.ObjectList();
+            foreach (Vertex node in graph.GetNodeArray())
+            {
+                nodes.Add(node);
+            }
+            for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
+            {
+                costs.SetDouble(cursor.Edge, cursor.Edge == dear ? 5 : 1);
+                edges.Add(cursor.Edge);
+            }
+            IMutablePropertyStore centrality = graph.CreateEdgeMap();
+
+            GraphLayout.BrandesCentrality.ComputeWeightedBetweenness(graph, nodes, edges, centrality, false, costs);
+
+            Assert.Equal(0.0, centrality.GetDoubleValue(dear));
+            Assert.True(centrality.GetDoubleValue(cheap) > 0);
+        }
+
         [Fact]
         public void TheCircularLayoutPutsEveryNodeOnOneCircle()
         {
