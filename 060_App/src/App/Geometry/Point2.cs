@@ -89,9 +89,10 @@ namespace App.Geometry
 
         public override int GetHashCode()
         {
-            // Builds the hash from both coordinates' bits. X is shifted first so that (a,b) and
-            // (b,a) usually differ. The high and low 32 bits are then folded into one int.
-            long num = UtilityHelpers.ReinterpretDoubleAsLong(this.XCoord) << 1 ^ UtilityHelpers.ReinterpretDoubleAsLong(this.YCoord);
+            // Builds the hash from both coordinates' bits, with -0.0 taken as 0.0 as in Equals. X is
+            // shifted first so that (a,b) and (b,a) usually differ. The high and low 32 bits are
+            // then folded into one int.
+            long num = UtilityHelpers.ReinterpretDoubleAsLong(this.XCoord == 0.0 ? 0.0 : this.XCoord) << 1 ^ UtilityHelpers.ReinterpretDoubleAsLong(this.YCoord == 0.0 ? 0.0 : this.YCoord);
             return (int)(num >> 32 ^ num);
         }
 

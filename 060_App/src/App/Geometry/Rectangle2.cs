@@ -93,7 +93,7 @@ namespace App.Geometry
         /// </summary>
         public override int GetHashCode()
         {
-            long num = UtilityHelpers.ReinterpretDoubleAsLong(this.Left) >> 1 ^ UtilityHelpers.ReinterpretDoubleAsLong(this.Top);
+            long num = UtilityHelpers.ReinterpretDoubleAsLong(this.Left == 0.0 ? 0.0 : this.Left) >> 1 ^ UtilityHelpers.ReinterpretDoubleAsLong(this.Top == 0.0 ? 0.0 : this.Top);
             return base.GetHashCode() << 1 ^ (int)(num ^ (num >> 32));
         }
 
