@@ -534,6 +534,7 @@ namespace App.Graph {
 						nodeRenderer.GetNodeRenderer(current).DrawShadow(Owner, graphics, current, this.highQuality);
 				}
 			}
+			clip.Dispose();
 		}
 
 		private int DrawAdditionalItems(Graphics graphics, bool selectedOnly) {
@@ -547,7 +548,6 @@ namespace App.Graph {
 			}
 			int count = 0;
 			IEdgeRendererSelector edgeRenderer = Owner.EdgeRendererFactory;
-			Region region = graphics.Clip;
 			RectangleF clipBounds = graphics.ClipBounds;
 			foreach (IEdge current in dataModel.AllEdges.GetItems()) {
 				// Edges whose end nodes are hidden are skipped, even when the edge itself is
@@ -579,6 +579,7 @@ namespace App.Graph {
 					}
 				}
 			}
+			region.Dispose();
 			return count;
 		}
 
