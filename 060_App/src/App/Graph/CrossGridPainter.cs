@@ -22,11 +22,12 @@ namespace App.Graph
 				// The arm is half of a quarter grid, with a 3 px minimum: a 20 px grid gives 5/2 =
 				// 2 px.
 				int halfCross = Math.Max(3, gridSize / 4) / 2;
-				int x = bounds.X;
+				// Starts at the first grid position at or before the bounds' edge, not at the edge.
+				int x = bounds.X - (((bounds.X % gridSize) + gridSize) % gridSize);
 				int right = bounds.X + bounds.Width;
 				while (x < right)
 				{
-					int y = bounds.Y;
+					int y = bounds.Y - (((bounds.Y % gridSize) + gridSize) % gridSize);
 					int bottom = bounds.Y + bounds.Height;
 					while (y < bottom)
 					{

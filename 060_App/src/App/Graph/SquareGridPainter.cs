@@ -21,11 +21,12 @@ namespace App.Graph
 			int width = Math.Max((int)gridLineThickness, 1);
 			using (Pen pen = new Pen(panel.GridColor, gridLineThickness))
 			{
-				int x = bounds.X;
+				// Starts at the first grid position at or before the bounds' edge, not at the edge.
+				int x = bounds.X - (((bounds.X % gridSize) + gridSize) % gridSize);
 				int right = bounds.X + bounds.Width;
 				while (x < right)
 				{
-					int y = bounds.Y;
+					int y = bounds.Y - (((bounds.Y % gridSize) + gridSize) % gridSize);
 					int bottom = bounds.Y + bounds.Height;
 					while (y < bottom)
 					{
