@@ -471,7 +471,7 @@ namespace App.Graph
 
 		public const int WmHandheldLast = 863;
 
-		public const int WmAfxFirst = 863;
+		public const int WmAfxFirst = 864;
 
 		public const int WmAfxFirstAlt = 864;
 
