@@ -76,5 +76,18 @@ namespace Backend.Tests
 
             Assert.True(map.ContainsKey(new HomogeneousPoint(new IntegerNumber(2), new IntegerNumber(4), new IntegerNumber(2))));
         }
+
+        // The tree layouts space two subtrees by the smallest gap between their step contours;
+        // here both contours step up at 2, from a gap of 3 to a gap of 1.
+        [Fact]
+        public void TheSmallestGapBetweenTwoContoursThatStepAtTheSamePlaceIsFound()
+        {
+            var left = new App.Geometry.PiecewiseFunction(0, 4, 2);
+            left.AssignRange(2, 4, 6);
+            var right = new App.Geometry.PiecewiseFunction(0, 4, 5);
+            right.AssignRange(2, 4, 7);
+
+            Assert.Equal(1.0, left.MinimumDifference(right));
+        }
     }
 }
