@@ -409,5 +409,27 @@ namespace Backend.Tests
                 }
             }
         }
+
+        // With one node the diagram's lowest and highest connectedness are equal; the panel's
+        // default node renderer still paints the node.
+        [Fact]
+        public void TheDefaultNodeRendererPaintsADiagramOfOneNode()
+        {
+            using (var panel = new ZalriLio.DependencyViewer.Graph.GraphPanel())
+            using (var bitmap = new System.Drawing.Bitmap(200, 100))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                var model = new App.Graph.GraphDataModel();
+                panel.DataModel = model;
+                var node = new App.Graph.GraphNode();
+                model.AddNode(node);
+                node.Location = new System.Drawing.Point(0, 0);
+                node.Size = new System.Drawing.Size(128, 64);
+
+                new App.Graph.DefaultNodeRenderer().DrawConnectednessHeat(panel, graphics, node, false, false);
+
+                Assert.NotEqual(0, bitmap.GetPixel(100, 50).A);
+            }
+        }
     }
 }
