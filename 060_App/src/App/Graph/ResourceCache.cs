@@ -30,14 +30,8 @@ namespace App.Graph
 						Stream manifestResourceStream = assembly.GetManifestResourceStream(resourceName);
 						if (manifestResourceStream != null)
 						{
-							byte[] data = new byte[manifestResourceStream.Length];
-							int offset = 0;
-							int read;
-							while (offset < data.Length && (read = manifestResourceStream.Read(data, offset, data.Length - offset)) > 0)
-							{
-								offset += read;
-							}
-							image = Image.FromStream(new MemoryStream(data, 0, offset));
+							using (Image loaded = Image.FromStream(manifestResourceStream))
+								image = new Bitmap(loaded);
 							try
 							{
 								// Any failure while closing the resource stream is ignored; the
