@@ -637,6 +637,8 @@ namespace GraphLayout {
 			}
 			if (targetCount > 0)
 				this.RunSearch(targetCount);
+			else
+				this.queue.Clear();
 			IComparer comparer = (IComparer) new NodeInsertionRouter.CrossingComparer(this, node, layer, targets);
 			// Sorting has to happen after RunSearch, because the comparer reads predecessor chains
 			// that the search produced.
