@@ -35,8 +35,10 @@ namespace GraphLayout {
 					Algorithms.Logger.ErrorLine("Label Model null !");
 				}
 			} else {
-				{
+				if ( model != null ) {
 					items = model.GetCandidates(label, graph.GetNodeLayout(node));
+				} else {
+					Algorithms.Logger.ErrorLine("Label Model null !");
 				}
 			}
 		}
