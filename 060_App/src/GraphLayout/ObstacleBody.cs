@@ -166,6 +166,7 @@ namespace GraphLayout {
                 if (dx > 0) {
                     if (dx > halfInnerWidth) {
                         result.SetX((dx - halfInnerWidth) / this.scale);
+                        result.SetY(0);
                         return result;
                     }
 
@@ -173,6 +174,7 @@ namespace GraphLayout {
                 } else {
                     if (-dx > halfInnerWidth) {
                         result.SetX((dx + halfInnerWidth) / this.scale);
+                        result.SetY(0);
                         return result;
                     }
 
