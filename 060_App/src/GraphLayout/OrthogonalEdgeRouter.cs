@@ -778,7 +778,7 @@ namespace GraphLayout {
 			long remaining = System.Math.Max(0L, deadline - UtilityHelpers.GetUnixTimeMilliseconds());
 			// The remaining time is split evenly over the layers as the compactor's iteration
 			// limit.
-			compactor.SetIterationLimit((int)remaining / layers.GetLayerCount());
+			compactor.SetIterationLimit((int)System.Math.Min(int.MaxValue, remaining / System.Math.Max(1, layers.GetLayerCount())));
 			// Less than 10 ms left turns off the costly compactor features. More than 1,000,000 ms
 			// lifts every limit. Anything in between uses fixed middle limits. Explicit layout
 			// options below override all of these.
