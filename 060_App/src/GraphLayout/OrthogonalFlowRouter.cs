@@ -347,6 +347,7 @@ namespace GraphLayout
 			Logger.TraceLine(this, "---> Solving Network took " + simpleClock);
 			simpleClock.Reset();
 			StringBuilder shape = new StringBuilder(12);
+			BendCount = 0;
 			IEdgeCursor edges = Graph.GetEdgeCursor();
 			while (edges.IsValid)
 			{
