@@ -306,28 +306,34 @@ namespace GraphLayout
 			layouter.SetApplyCompaction(isFixedLayout);
 			// Stages are switched off before Apply so only the steps set here run.
 			layouter.DisableAllStages();
-			layouter.Apply(graph);
-			// Group edges are restored only after layout, since routing relies on the dummy
-			// structure.
-			if (isPostprocessed)
+			try
 			{
-				grouping.RestoreGroupEdges(graph, groupNodes);
+				layouter.Apply(graph);
+				// Group edges are restored only after layout, since routing relies on the dummy
+				// structure.
+				if (isPostprocessed)
+				{
+					grouping.RestoreGroupEdges(graph, groupNodes);
+				}
 			}
-			// Each map is registered only on the branch that created it; the other branch's maps
-			// remain null.
-			if (isEdgeRouting)
+			finally
 			{
-				graph.RegisterEdgeMap(selection);
-			}
-			else
-			{
-				orientation.Reset();
+				// Each map is registered only on the branch that created it; the other branch's maps
+				// remain null.
+				if (isEdgeRouting)
+				{
+					graph.RegisterEdgeMap(selection);
+				}
+				else
+				{
+					orientation.Reset();
+					graph.RegisterEdgeMap(primaryMarks);
+					graph.RegisterEdgeMap(secondaryMarks);
+				}
 				graph.RegisterEdgeMap(edgeMap);
-				graph.RegisterEdgeMap(primaryMarks);
-				graph.RegisterEdgeMap(secondaryMarks);
+				graph.RegisterNodeMap(groupNodes);
+				grouping.ClearEdgeData(graph);
 			}
-			graph.RegisterNodeMap(groupNodes);
-			grouping.ClearEdgeData(graph);
 		}
 
 		/// <summary>
