@@ -796,7 +796,7 @@ namespace GraphLayout
 
 				string reversed = ReverseShape(shape);
 
-				if (!reversed.Equals(ReverseShape(shape)))
+				if (!reversed.Equals(this.GetShape(this.OppositeEdge(edge))))
 					throw new Exception("Shapes are not compatible for " + edge + " !");
 				
 				reverseCursor.Advance();
@@ -1126,6 +1126,11 @@ namespace GraphLayout
 						break;
 					}
 					edgeCursor.Advance();
+				}
+				if (firstEdge == null)
+				{
+					nodeCursor.Advance();
+					continue;
 				}
 				Edge edge = firstEdge;
 				do
