@@ -801,8 +801,8 @@ namespace GraphLayout
 					graph.vmethod_84(edge, sourcePoint);
 					if (sourcePortConstraints != null && targetPortConstraints != null)
 					{
-						sourcePortConstraints.SetObject(edge, originalTargetPortConstraints.GetValue(edge));
-						targetPortConstraints.SetObject(edge, originalSourcePortConstraints.GetValue(edge));
+						sourcePortConstraints.SetObject(edge, (originalTargetPortConstraints != null) ? originalTargetPortConstraints.GetValue(edge) : null);
+						targetPortConstraints.SetObject(edge, (originalSourcePortConstraints != null) ? originalSourcePortConstraints.GetValue(edge) : null);
 					}
 				}
 			}
