@@ -796,6 +796,10 @@ representation.GetShape(edge));
         {
             char first;
             char second;
+            if (shape == null)
+            {
+                return false;
+            }
             try
             {
                 first = shape[0];
@@ -814,6 +818,10 @@ representation.GetShape(edge));
             // For example, "^>" gives a difference of 1, and "^<" gives 3.
             string directions =    "^>_<^>_<";
             int firstIndex =    directions.IndexOf(first);
+            if (firstIndex < 0)
+            {
+                return false;
+            }
             int secondIndex =    directions.IndexOf(second, firstIndex);
             // Mode 1 tests for the next direction in the cycle. Any other mode tests for a step of
             // three, which is the previous direction.
