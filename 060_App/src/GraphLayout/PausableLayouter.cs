@@ -123,9 +123,8 @@ internal class PausableLayouter : IterativeLayouter
 
 	private void ThrottleStep()
 	{
-		// Sleeps 50 ms only when work·(1−cooling) exceeds work plus sleep; with cooling 0.9 and
-		// nonnegative times this never holds, so the condition is effectively disabled.
-		if (!((double)workTime * (1.0 - coolingFactor) > (double)(sleepTime + workTime)))
+		// Sleeps 50 ms only when work·(1−cooling) exceeds the time already slept.
+		if (!((double)workTime * (1.0 - coolingFactor) > (double)sleepTime))
 		{
 			return;
 		}
@@ -160,7 +159,7 @@ internal class PausableLayouter : IterativeLayouter
 				Monitor.Enter(obj);
 				try
 				{
-					waiting = true;
+					waiting = !IsCanceled;
 					while (waiting)
 					{
 						try
