@@ -246,6 +246,7 @@ namespace GraphLayout
             {
                 Console.Error.WriteLine("Internal Error in Face calculation !");
                 UtilityHelpers.WriteStackTrace(ex, Console.Error);
+                throw;
             }
 
             GraphAlgorithms.ICursor faceCursor = dualEmbedding.EnumerateFaces();
