@@ -246,6 +246,7 @@ namespace GraphLayout
 			// Removes the split nodes before Restore, while the edge paths are still known.
 			ApplyRouting();
 			ordering.Restore();
+			graph.RegisterEdgeMap(labelMap);
 			grouping = null;
 			ordering = null;
 			graph = null;
@@ -266,7 +267,7 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual void ApplyRouting()
 		{
-			for (GraphAlgorithms.IEdgeCursor edgeCursor = graph.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
+			for (GraphAlgorithms.IEdgeCursor edgeCursor = edges.GetCursor2(); edgeCursor.IsValid; edgeCursor.Advance())
 			{
 				GraphAlgorithms.Edge edge = edgeCursor.Edge;
 				GraphAlgorithms.EdgeList2 path = ordering.GetPrimaryList(edge);
