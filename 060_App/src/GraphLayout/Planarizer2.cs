@@ -67,6 +67,18 @@ namespace GraphLayout
 							}
 							nodeEdgeCursor.Advance();
 						}
+						nodeEdgeCursor = node.EnumerateOutEdgeList();
+						while (nodeEdgeCursor.IsValid)
+						{
+							Edge edge = nodeEdgeCursor.Edge;
+							graph.RemoveEdgeSilently(edge);
+							removedEdges.Add(edge);
+							if (this.edgeSelection != null)
+							{
+								this.edgeSelection.SetBool(edge, true);
+							}
+							nodeEdgeCursor.Advance();
+						}
 						graph.RemoveNodeSilently(node);
 						removedNodes.Add(node);
 					}
@@ -615,11 +627,12 @@ namespace GraphLayout
 							{
 								Vertex through = current.Target;
 								chain.Add(current);
+								Edge previous = current;
 								IEdgeCursor nextCursor = through.EnumerateInEdgeList();
 								while (nextCursor.IsValid)
 								{
 									current = nextCursor.Edge;
-									if (originalEdges.GetValue(planarEdgeOf.GetValue(current)) == originalEdge)
+									if (current != this.owner.GetTwin(previous) && originalEdges.GetValue(planarEdgeOf.GetValue(current)) == originalEdge)
 									{
 										break;
 									}
