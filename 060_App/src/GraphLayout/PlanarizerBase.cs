@@ -225,6 +225,8 @@ namespace GraphLayout
 		public virtual void AddChild(EdgeRecoverer recoverer)
 		{
 			this.Context = recoverer;
+			this.PivotEdge = null;
+			this.StartNode = null;
 			this.Graph = recoverer.Graph();
 			if (this.Graph.NodeCount != 0 && this.Graph.EdgeCount != 0)
 			{
