@@ -109,11 +109,12 @@ internal class PolygonRegion
 	/// </summary>
 	public virtual int ClassifyPoint(object point)
 	{
-		IComparer comparer = operations.GetAddOperator();
+		IComparer comparer = operations.GetSubtractOperator();
+		IComparer yComparer = operations.GetMultiplyOperator();
 		int fromMinX = comparer.Compare(point, minX);
 		int fromMaxX = comparer.Compare(point, maxX);
-		int fromMinY = comparer.Compare(point, minY);
-		int fromMaxY = comparer.Compare(point, maxY);
+		int fromMinY = yComparer.Compare(point, minY);
+		int fromMaxY = yComparer.Compare(point, maxY);
 		if (fromMinX >= 0 && fromMaxX <= 0 && fromMinY >= 0 && fromMaxY <= 0)
 		{
 			for (int i = 0; i < segments.Length; i++)
