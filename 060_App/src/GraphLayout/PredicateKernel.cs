@@ -475,8 +475,8 @@ internal class PredicateKernel : NumericBase
 		INumber firstRight = firstPair.RightCross();
 		INumber secondRight = secondPair.RightCross();
 		INumber zero = firstLeft.GetZero();
-		bool firstIsZero = firstPair.Equals(zero);
-		bool secondIsZero = secondPair.Equals(zero);
+		bool firstIsZero = firstLeft.Equals(zero);
+		bool secondIsZero = secondLeft.Equals(zero);
 		if (!secondIsZero && !firstIsZero)
 		{
 			INumber difference = firstRight.Multiply(secondLeft).Subtract(secondRight.Multiply(firstLeft));
