@@ -40,11 +40,11 @@ namespace GraphLayout
 			Edge firstEdge = (Edge)x;
 			Edge secondEdge = (Edge)y;
 			Segment2 first = (Segment2)provider.GetValue(firstEdge.GetOpposite(node));
-			// A missing first segment sorts first even when the second is missing too; the second
-			// lookup is then skipped.
+			// A missing first segment sorts first unless the second is missing too, in which case
+			// the two compare equal.
 			if (first == null)
 			{
-				return -1;
+				return provider.GetValue(secondEdge.GetOpposite(node)) == null ? 0 : -1;
 			}
 			Segment2 second = (Segment2)provider.GetValue(secondEdge.GetOpposite(node));
 			if (second == null)
