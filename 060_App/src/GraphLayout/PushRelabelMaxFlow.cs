@@ -177,12 +177,11 @@ namespace GraphLayout
 							if (targetLabel < label)
 							{
 								statistics.PushCount++;
-								// A node with zero excess is only in the queue because of its
-								// label; receiving excess makes it active, so it is taken out and
-								// put back when it is relabelled or rescanned.
+								// A node with zero excess is not in the queue; receiving excess
+								// makes it active, so it is inserted at its label.
 								if (excess[targetIndex] == 0)
 								{
-									queue.Remove(target, targetLabel);
+									queue.Insert(target, targetLabel);
 								}
 								if (remaining <= residual)
 								{
@@ -221,7 +220,7 @@ namespace GraphLayout
 								statistics.PushCount++;
 								if (excess[originIndex] == 0)
 								{
-									queue.Remove(origin, originLabel);
+									queue.Insert(origin, originLabel);
 								}
 								if (remaining <= flow[edgeIndex])
 								{
