@@ -78,6 +78,7 @@ namespace GraphLayout {
 			double compactnessFactor = this.CompactnessFactor;
 			double wedge = this.GetChildWedge(node);
 			EdgeList2 edges = new EdgeList2(node.EnumerateInEdgeList());
+			double tolerance = this.angleTolerance;
 			while (true) {
 				// The limit is the far edge of the wedge, centred around 180. For example, a wedge
 				// of 120 gives a start of 120 and a limit of 240.
@@ -160,7 +161,7 @@ namespace GraphLayout {
 					}
 					// The loop ends only once every child is within the tolerance of its preferred
 					// angle.
-					if (!(maxDeviation > this.angleTolerance)) {
+					if (!(maxDeviation > tolerance)) {
 						return;
 					}
 				}
@@ -180,7 +181,7 @@ namespace GraphLayout {
 					childCursor.Advance();
 				}
 				if (clamped) {
-					this.angleTolerance += 10.0;
+					tolerance += 10.0;
 				}
 			}
 		}
