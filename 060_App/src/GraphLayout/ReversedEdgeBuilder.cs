@@ -20,15 +20,17 @@ namespace GraphLayout
 			Logger.WriteIfLevel(0, "  Create reversed edges ...");
 			IEdgeCursor edges = graph.GetEdgeCursor();
 			edges.Reset();
+			Edge outerEdge = null;
 			while (edges.IsValid)
 			{
-				recoverer.AddReverseEdge(edges.Edge);
+				outerEdge = edges.Edge;
+				recoverer.AddReverseEdge(outerEdge);
 				// Remove2 takes out the current edge and moves on, so the loop runs until the
 				// cursor is empty with no Advance.
 				edges.Remove2();
 			}
 			recoverer.FindFaces();
-			recoverer.SetOuterFace(recoverer.GetFace(edges.Edge));
+			recoverer.SetOuterFace(recoverer.GetFace(outerEdge));
 		}
 
 		public virtual EdgeList2 GetContent()
