@@ -404,6 +404,8 @@ namespace GraphLayout
 			routingGraph.RegisterEdgeMap(edgeCosts);
 			planarMap.FinishFaceBuilder(faceVectors);
 			planarMap.FinishFaceBuilder(faceLevels);
+			planarMap.FinishFaceBuilder(faceNodes);
+			routingGraph.RegisterNodeMap(nodeLabels);
 			routingGraph.RegisterEdgeMap(crossEdges);
 			base.RemoveMarkedEdges();
 		}
