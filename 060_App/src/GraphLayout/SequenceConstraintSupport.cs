@@ -80,9 +80,9 @@ namespace GraphLayout
 					{
 						return targetInfo.IsFollowingSide();
 					}
-					// Two nodes outside the matrix are connected only when they lie on different
-					// sides. Equal kinds, including both unset, give false.
-					return sourceInfo.sideKind != targetInfo.sideKind;
+					// Two nodes outside the matrix are connected only when the side of source comes
+					// before the side of target. Equal kinds, including both unset, give false.
+					return (sourceInfo.IsPrecedingSide() && !targetInfo.IsPrecedingSide()) || (!sourceInfo.IsFollowingSide() && targetInfo.IsFollowingSide());
 				}
 			}
 		}
@@ -681,10 +681,10 @@ namespace GraphLayout
 							{
 								this.constraintEdgeMap.SetBool(this.constraintGraph.CreateEdge(sourceCopy, targetCopy), other.IsConstraintEdge(edge));
 							}
-							else if (sourceCopy.FindOutEdgeTo(this.anchorNode) == null)
-							{
-								this.constraintEdgeMap.SetBool(this.constraintGraph.CreateEdge(sourceCopy, this.anchorNode), other.IsConstraintEdge(edge));
-							}
+						}
+						else if (sourceCopy.FindOutEdgeTo(this.anchorNode) == null)
+						{
+							this.constraintEdgeMap.SetBool(this.constraintGraph.CreateEdge(sourceCopy, this.anchorNode), other.IsConstraintEdge(edge));
 						}
 					}
 					else if (targetInfo.representative != null)
