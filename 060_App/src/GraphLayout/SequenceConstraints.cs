@@ -83,12 +83,13 @@ namespace GraphLayout {
 				this.graph.RemoveDataProvider(MementoKeys.MementoKey);
 				this.graph = null;
 			}
-			// The provider is removed before Clear, and the map is handed back to the constraint
+			// The provider is removed before Clear, and the map is disposed by the constraint
 			// graph afterwards.
 			this.sequenceGraph.RemoveDataProvider(SequenceConstraintKeys.HeadTailKey);
 
 			this.sequenceGraph.Clear();
 			this.sequenceGraph.RegisterNodeMap(this.headTailMap);
+			this.nodeMap.Clear();
 		}
 
 		/// <summary>
