@@ -219,7 +219,7 @@ namespace GraphLayout
                 partner = Context.GetSecondaryEdge(edge);
                 // The partner is turned so it points away from the node, so both faces lie on the
                 // same side of the border.
-                if (partner.Source == node)
+                if (partner.Target == node)
                 {
                     partner = Context.TwinOf(partner);
                 }
