@@ -116,7 +116,8 @@ namespace GraphLayout
 			if (!this.IsFirst())
 			{
 				Side parentNode = (Side)Clone();
-				parentNode.children.Remove(this);
+				if (parentNode.children != null)
+					parentNode.children.Remove(this);
 			}
 		}
 	}
