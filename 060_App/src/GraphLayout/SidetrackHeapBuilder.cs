@@ -991,7 +991,7 @@ namespace GraphLayout
                 object item = Items[index];
                 int hole = index;
 
-                int currentChild = 2 * index; // current Child; 
+                int currentChild = 2 * index + 1; // current Child; 
                 int temp_final_element_position = Count - 1;      // last node   
                 // The loop stops before the last element. A single last child is handled after the
                 // loop.
@@ -1003,7 +1003,7 @@ namespace GraphLayout
                         break;
                     Items[hole] = Items[currentChild];
                     hole = currentChild;
-                    currentChild *= 2;
+                    currentChild = 2 * currentChild + 1;
                 }
                 if ((currentChild == temp_final_element_position) && (Comparer.Compare(item, Items[currentChild]) > 0))
                 {
@@ -1035,8 +1035,8 @@ namespace GraphLayout
                 if (hole > 0)
                 {
 
-                    for (int parent = hole / 2; //next parent candidate
-                        Comparer.Compare(Items[parent], item) > 0; parent /= 2)
+                    for (int parent = (hole - 1) / 2; //next parent candidate
+                        Comparer.Compare(Items[parent], item) > 0; parent = (parent - 1) / 2)
                     { // while out of oder
                         Items[hole] = Items[parent];
                         hole = parent;
