@@ -1016,9 +1016,9 @@ namespace GraphLayout
 				"\nHalo = ",
 				this.halo,
 				"\nNumber of vertical sight patches = ",
-				this.verticalPatches.Count,
+				(this.verticalPatches != null) ? this.verticalPatches.Count : 0,
 				"\nNumber of horizontal sight patches = ",
-				this.horizontalPatches.Count,
+				(this.horizontalPatches != null) ? this.horizontalPatches.Count : 0,
 				"\nNumber of sight patch intersections = ",
 				this.intersectionCount,
 				"\n===Orthogonal Sweepline===\n"
@@ -1257,9 +1257,8 @@ namespace GraphLayout
 		/// <summary>
 		/// Events are handled in batches per coordinate. When the coordinate advances, the previous
 		/// batch's closes run before its opens, so a channel freed by one obstacle can be split by
-		/// the next one at the same spot. The cursor is read before the loop, so the event list
-		/// must not be empty. There is always at least the bounding-box setup, but this needs at
-		/// least one node or edge event.
+		/// the next one at the same spot. With no node or edge events, the sweep starts at the
+		/// box's left edge and only the initial channel remains.
 		/// </summary>
 		private void Sweep()
 		{
@@ -1270,7 +1269,7 @@ namespace GraphLayout
 			ObjectLinkedList sortedEvents = this.events;
 			this.AddInitialOpenEvent();
 			GraphAlgorithms.ICursor cursor = sortedEvents.GetCursor();
-			double coord = ((SweepEvent)cursor.Current).Coord();
+			double coord = cursor.IsValid ? ((SweepEvent)cursor.Current).Coord() : this.boundingBox.X;
 			while (cursor.IsValid)
 			{
 				SweepEvent sweepEvent = (SweepEvent)cursor.Current;
@@ -1438,8 +1437,8 @@ namespace GraphLayout
 					closeCursor.Advance();
 				}
 				this.nextEventId += 1L;
-				added = new SweepEvent(coord, to, this.boundingBox.Y + this.boundingBox.Height, 8, this.nextEventId);
-				this.openTree.Insert(to, added);
+				added = new SweepEvent(coord, reach, this.boundingBox.Y + this.boundingBox.Height, 8, this.nextEventId);
+				this.openTree.Insert(reach, added);
 				if (this.useBendSegments)
 				{
 					for (GraphAlgorithms.ICursor patchCursor = newPatches.GetCursor(); patchCursor.IsValid; patchCursor.Advance())
