@@ -57,13 +57,19 @@ namespace GraphLayout
 				ChainLink last = layer.List.LastCell;
 				ChainLink unsorted = null;
 				ChainLink cell = layer.List.FirstCell;
-				// Walks forward through the layer looking for two neighbours with lanes that are
-				// out of order. A layer already in lane order is left untouched.
+				// Walks forward through the layer looking for two lane nodes that are out of
+				// order, skipping lane-less nodes between them. A layer already in lane order
+				// is left untouched.
+				int previousLane = -1;
 				while (cell != last)
 				{
 					int index = ((Vertex)cell.Info).Index;
 					int nextIndex = ((Vertex)cell.GetPrevious().Info).Index;
-					if (laneIndices[index] >= 0 && laneIndices[nextIndex] >= 0 && laneIndices[index] > laneIndices[nextIndex])
+					if (laneIndices[index] >= 0)
+					{
+						previousLane = laneIndices[index];
+					}
+					if (previousLane >= 0 && laneIndices[nextIndex] >= 0 && previousLane > laneIndices[nextIndex])
 					{
 						unsorted = cell;
 						break;
