@@ -9,7 +9,7 @@ namespace GraphLayout
 {
     internal class UtilityHelpers
     {
-        private static long epochOffsetMilliseconds = 62135604000000L;
+        private static long epochOffsetMilliseconds = 62135596800000L;
 
         private static long ticksPerMillisecond = 10000L;
 
@@ -48,12 +48,12 @@ namespace GraphLayout
             // Each remaining level adds one array rank to the slot type, so for lengths {2,3} at
             // level 0 the outer array's slots are typed elementType[].
             Type type = elementType;
-            for (int i = level; i < lengths.Length; i++)
+            for (int i = level + 1; i < lengths.Length; i++)
             {
                 type = type.MakeArrayType();
             }
             Array array = Array.CreateInstance(type, lengths[level]);
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; level + 1 < lengths.Length && j < array.Length; j++)
             {
                 array.SetValue(CreateJaggedLevel(elementType, lengths, level + 1), j);
             }
@@ -258,7 +258,7 @@ namespace GraphLayout
             {
                 return first == second;
             }
-            return first.ToUpper().Equals(second);
+            return first.Equals(second, StringComparison.CurrentCultureIgnoreCase);
         }
 
         public static string[] SplitByRegex(string text, string pattern)
