@@ -86,7 +86,7 @@ namespace GraphLayout
 
         private IMutableStore distances;
 
-        private IMutablePropertyStore predecessors;
+        private IMutableStore predecessors;
 
         public ShortestPathFinder()
         {
@@ -107,7 +107,7 @@ namespace GraphLayout
             queuePriorities = graph.CreateNodeMap();
             queue = (IIntPriorityQueue)new NodePriorityQueue(graph, (ITypedAccessor)queuePriorities);
             distances = graph.CreateNodeMap();
-            predecessors = graph.CreateEdgeMap();
+            predecessors = graph.CreateNodeMap();
             initialized = true;
         }
 
@@ -123,7 +123,7 @@ namespace GraphLayout
             queue.Dispose();
             graph.RegisterNodeMap((IMutableStore)queuePriorities);
             graph.RegisterNodeMap((IMutableStore)distances);
-            graph.RegisterEdgeMap(predecessors);
+            graph.RegisterNodeMap((IMutableStore)predecessors);
             initialized = false;
         }
 
