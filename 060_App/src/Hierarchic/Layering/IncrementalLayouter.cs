@@ -519,9 +519,9 @@ namespace Hierarchic.Layering
             // A PortAssigner is only installed when port candidate data is on the graph.
             // portOptimizerCreated is set whenever no optimizer existed, so the restore step
             // clears the slot again.
-            if (layouter.PortConstraintOptimizer == null)
+            this.portOptimizerCreated = layouter.PortConstraintOptimizer == null;
+            if (this.portOptimizerCreated)
             {
-                this.portOptimizerCreated = true;
                 if (((graph.GetDataProvider(PortCandidateSet.DpKey) != null) || (graph.GetDataProvider(PortCandidate2.SourceKey) != null)) || (graph.GetDataProvider(PortCandidate2.TargetKey) != null))
                 {
                     portConstraintOptimizer = new PortAssigner {
