@@ -147,8 +147,13 @@ namespace Hierarchic.Layering
             this.targetPortConstraintMap = graph.CreateEdgeMap();
             ProviderWrapper targetPortWrapper = new ProviderWrapper(this.targetPortConstraintMap, this.layoutGraph, PortConstraintKeys.TargetPortConstraintKey);
             this.targetPortConstraints = targetPortWrapper.WrappedProvider;
-            ProviderWrapper sourceGroupWrapper;
-            ProviderWrapper targetGroupWrapper;
+            ProviderWrapper sourceGroupWrapper = null;
+            ProviderWrapper targetGroupWrapper = null;
+            bool createdIds = false;
+            ProviderWrapper nodeIdWrapper = null;
+            ProviderWrapper edgeIdWrapper = null;
+            try
+            {
             // Source and target group ids must be present together. Finding one without the other
             // throws, because connector sharing reads both.
             if ((this.sourceGroupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey)) != null)
@@ -173,7 +178,6 @@ namespace Hierarchic.Layering
             }
             this.nodeIds = graph.GetDataProvider(LayouterKeys.NodeIdKey);
             this.edgeIds = graph.GetDataProvider(LayouterKeys.EdgeIdKey);
-            bool createdIds;
             // Global sequencing needs ids. When the caller gives neither node nor edge ids, each
             // node and edge serves as its own id.
             if (this.nodeIds == null && this.edgeIds == null && this.GlobalSequencingActive)
@@ -198,7 +202,6 @@ namespace Hierarchic.Layering
             {
                 createdIds = false;
             }
-            ProviderWrapper nodeIdWrapper;
             if (this.nodeIds == null)
             {
                 nodeIdWrapper = null;
@@ -211,7 +214,6 @@ namespace Hierarchic.Layering
             {
                 nodeIdWrapper = null;
             }
-            ProviderWrapper edgeIdWrapper;
             if (this.edgeIds == null)
             {
                 edgeIdWrapper = null;
@@ -248,8 +250,6 @@ namespace Hierarchic.Layering
                     this.edgeDataMap.SetObject(edge, routing);
                 }
             }
-            try
-            {
                 IMementoHolder mementoHolder = null;
                 bool finishLayout;
                 object previousMemento;
@@ -372,8 +372,8 @@ namespace Hierarchic.Layering
                 {
                     graph.RemoveDataProvider(LayouterKeys.NodeIdKey);
                     graph.RemoveDataProvider(LayouterKeys.EdgeIdKey);
-                    graph.RegisterNodeMap(this.nodeIdMap);
-                    graph.RegisterEdgeMap(this.edgeIdMap);
+                    graph.RegisterNodeMap((IMutableStore)this.nodeIds);
+                    graph.RegisterEdgeMap((IMutablePropertyStore)this.edgeIds);
                 }
                 // The node type key was set only by this call, so it is always removed here.
                 graph.RemoveDataProvider(DummyNodeFactory.NodeTypeKey);
