@@ -609,7 +609,7 @@ namespace Hierarchic.Layering
                         // This is the free space between the node and its right neighbour after
                         // widths and gap. For example, positions 0 and 50, a gap of 5 and widths
                         // 20 and 30 give 50 - 5 - 25 = 20.
-                        double shift = ((positions[right] - positions[origin]) - this.gaps[node]) - (0.5 * (this.nodeWidths[node] + this.nodeWidths[right]));
+                        double shift = ((positions[right] - positions[node]) - this.gaps[node]) - (0.5 * (this.nodeWidths[node] + this.nodeWidths[right]));
                         if (this.shifts[rightSink] != double.MaxValue)
                         {
                             // If the right class has already been shifted, that shift is carried
