@@ -457,6 +457,7 @@ namespace Hierarchic.Layering {
 			IMutableStore h = constraintGraph.CreateNodeMap();
 			topNode = null;
 			bottomNode = null;
+			noConstraints = true;
 			INodeCursor i = graph.GetNodeCursor();
 			while (i.IsValid) {
 				Vertex j = i.Node;
