@@ -348,7 +348,7 @@ namespace LabelPlacement
 
 		private bool IsInternalLabel(Rectangle2 nodeBox, ILabelHolder label)
 		{
-			return nodeBox.Contains(label.Box) && !(label is OffsetLabelModel);
+			return nodeBox.Contains(label.Box) && !(label.LabelModel is OffsetLabelModel);
 		}
 
 		private RouteGroup[] CreateLabelGroups(LayoutGraph graph, ITypedAccessor selection)
@@ -607,7 +607,7 @@ namespace LabelPlacement
 			else
 			{
 				object parameter = label.Parameter;
-				if (parameter is SegmentLabelModel)
+				if (parameter is SegmentLabelModel.SegmentLabelParameter)
 				{
 					SegmentLabelModel.SegmentLabelParameter segmentParameter = (SegmentLabelModel.SegmentLabelParameter)parameter;
 					// This is highest at the middle of the segment and falls off linearly toward
@@ -851,17 +851,17 @@ namespace LabelPlacement
 				// With EdgeGroupOverlapAllowed set, a segment whose edge shares a source group id
 				// or a target group id with the label's own edge is not an obstacle for that
 				// label.
-				if (groupOverlapAllowed && segment.GetOwner() != null)
+				if (groupOverlapAllowed && segment.GetOwner() != null && label.Owner is IEdgeLabelHolder)
 				{
 					Edge edge = segment.GetOwner();
 					ITypedAccessor groupIds = graph.GetDataProvider(PortConstraintKeys.SourceGroupIdKey);
-					object groupId = groupIds.GetValue(edge);
+					object groupId = (groupIds != null) ? groupIds.GetValue(edge) : null;
 					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.GetEdgeOfLabel((IEdgeLabelHolder)label.Owner))))
 					{
 						return;
 					}
 					groupIds = graph.GetDataProvider(PortConstraintKeys.TargetGroupIdKey);
-					groupId = groupIds.GetValue(edge);
+					groupId = (groupIds != null) ? groupIds.GetValue(edge) : null;
 					if (groupId != null && groupId.Equals(groupIds.GetValue(graph.GetEdgeOfLabel((IEdgeLabelHolder)label.Owner))))
 					{
 						return;
