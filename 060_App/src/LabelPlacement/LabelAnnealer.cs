@@ -100,6 +100,7 @@ namespace LabelPlacement
 			NodeList result;
 			if (noCandidates)
 			{
+				this.conflictGraph.RegisterNodeMap(this.selectedMap);
 				result = new NodeList();
 			}
 			else
