@@ -47,6 +47,10 @@ internal class MementoLayerer : IDistanceCalculator
 				Vertex node = nodes.Node;
 				object id = GetId(node);
 				zaldaNia.yFiles.Algorithms.Util.Tuple entry = (zaldaNia.yFiles.Algorithms.Util.Tuple)memento.layerData.Get(id);
+				if (entry == null)
+				{
+					throw new InvalidOperationException("Memento has no information about " + node);
+				}
 				try
 				{
 					int? storedLayer = (int?)entry.o1;
