@@ -206,11 +206,15 @@ namespace OrthogonalRouting
 				SetBooleanOption("AllowRigModification", false);
 				LocalCrossingMinimization = false;
 				base.Apply(graph);
-				// The earlier selection is put back only if one existed; otherwise the
-				// affected-edges data stays registered under the selection key.
+				// The earlier selection is put back if one existed; otherwise the
+				// affected-edges data is removed from the selection key.
 				if (previousSelection != null)
 				{
 					graph.SetDataProvider(LayouterKeys.SelectedEdgesKey, previousSelection);
+				}
+				else if (affectedEdges != null)
+				{
+					graph.RemoveDataProvider(LayouterKeys.SelectedEdgesKey);
 				}
 			}
 
