@@ -376,6 +376,11 @@ namespace OrthogonalRouting
 					group.Add(node);
 				}
 			}
+			if (group.Count > 1)
+			{
+				Vertex mergedNode = MergeNodes(group, graph, edgeMap, mutator);
+				mergedNodes.Add(mergedNode);
+			}
 			return mergedNodes;
 		}
 
