@@ -1725,9 +1725,9 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     {
         if (gridRoutingEnabled && gridWidth > 0.0)
         {
-            var origin = horizontal ? gridOrigin.X : gridOrigin.Y;
-            var down = Math.Floor((value - origin) / gridWidth) * gridWidth - value;
-            var up = (Math.Ceiling((value - origin) / gridWidth) * gridWidth) - value;
+            var origin = horizontal ? rotatedGridOrigin.X : rotatedGridOrigin.Y;
+            var down = Math.Floor((value - origin) / gridWidth) * gridWidth + origin - value;
+            var up = (Math.Ceiling((value - origin) / gridWidth) * gridWidth) + origin - value;
             return Math.Abs(down) < Math.Abs(up) ? down : up;
         }
 
