@@ -1360,7 +1360,7 @@ namespace OrthogonalRouting
 					{
 						break;
 					}
-					maximum = Math.Max(maximum, cell.position + Math.Max(firstBeyond.gap, padding));
+					maximum = Math.Max(maximum, cell.position + Math.Max(cell.gap, padding));
 				}
 				return maximum;
 			}
@@ -1583,7 +1583,7 @@ namespace OrthogonalRouting
 				}
 				placement += bound.halfExtent;
 				inserted.Info = new ConstraintCell(bound.lowerBound, placement, bound.halfExtent * 2.0, bound.padding, bound.kind == SpacingBound.FirstOnly || bound.kind == SpacingBound.Both);
-				profile.InsertBefore(new ConstraintCell(bound.upperBound, lastCovered.position, lastCovered.width * 2.0, lastCovered.gap, bound.kind == SpacingBound.Both || bound.kind == SpacingBound.SecondOnly), inserted);
+				profile.InsertBefore(new ConstraintCell(bound.upperBound, lastCovered.position, lastCovered.width, lastCovered.gap, bound.kind == SpacingBound.Both || bound.kind == SpacingBound.SecondOnly), inserted);
 				bound.SetPlacement(placement);
 				// totalCompaction records how far a placement exceeds the bound's right offset.
 				// Any value above zero means the items did not fit.
@@ -2201,7 +2201,7 @@ namespace OrthogonalRouting
 			CollectionUtils.SortList(endpoints);
 			int openCount = 0;
 			double minY = 0.0;
-			double maxY = 0.0;
+			double maxY = double.MinValue;
 			IObjectList overlapping = new ObjectList();
 			IObjectIterator endpointIterator = endpoints.GetIterator();
 			while (endpointIterator.HasNext)
