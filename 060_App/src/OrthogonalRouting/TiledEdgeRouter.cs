@@ -426,17 +426,21 @@ namespace OrthogonalRouting
 				}
 				nodes2.Advance();
 			}
+			if (tiles.Count == 0)
+			{
+				return tiles;
+			}
 			RectangleBase.FrameRectangle[] sorted = (RectangleBase.FrameRectangle[])tiles.CopyToTypedArray(new RectangleBase.FrameRectangle[tiles.Count]);
 			ArraySorter.smethod_93(sorted, new TiledEdgeRouter.YThenXComparer());
-			// Throws if no tiles were produced, for example when every node is a long-edge end,
-			// because sorted[0] does not exist then.
+			// If no tiles were produced, for example when every node is a long-edge end, the empty
+			// set is returned above, because sorted[0] does not exist then.
 			RectangleBase.FrameRectangle current = sorted[0];
 			for (int i = 1; i < sorted.Length; i++)
 			{
 				RectangleBase.FrameRectangle next = sorted[i];
 				// The merge needs exact equality between coordinates, so neighbours match only
 				// when they sit on the same grid multiples.
-				if (current.MaxX == next.MinX && current.MinY == next.MinY)
+				if (current.MaxX == next.MinX && current.MinY == next.MinY && current.MaxY == next.MaxY)
 				{
 					tiles.Remove(current);
 					tiles.Remove(next);
