@@ -81,6 +81,7 @@ namespace Radar
 					target.VisibleBoundsChanged -= visibleBoundsChangedHandler;
 				}
 				target = value;
+				radarImage?.Dispose();
 				radarImage = null;
 				if (target != null)
 				{
@@ -177,6 +178,12 @@ namespace Radar
 			{
 				if (disposing)
 				{
+					if (target != null)
+					{
+						target.UpdateNeeded -= updateNeededHandler;
+						target.VisibleBoundsChanged -= visibleBoundsChangedHandler;
+					}
+					radarImage?.Dispose();
 					try
 					{
 						if (components != null)
@@ -222,10 +229,6 @@ namespace Radar
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			if (Target == null)
-			{
-				return;
-			}
 			// Maps the visible area from target coordinates into bitmap pixels. For example, with
 			// target bounds at X=100 and width 2000 and a 200-pixel image, a view at X=600 lands
 			// at (600-100)*0.1 = 50.
