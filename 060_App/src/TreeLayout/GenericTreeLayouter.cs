@@ -734,6 +734,10 @@ namespace TreeLayout
 			}
 			if (!this.CanApplyLayout(graph))
 			{
+				if (grouped)
+				{
+					hider.ProcessPending();
+				}
 				throw new zaldaNia.yFiles.Algorithms.InvalidGraphStructureException("Graph is not a tree");
 			}
 			this.LayoutGraph = graph;
