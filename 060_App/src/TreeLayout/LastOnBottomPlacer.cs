@@ -80,7 +80,7 @@ namespace TreeLayout
 			if (node.OutDegree == 0)
 			{
 				this.ConfigureIncomingEdge(node, direction, nodeLayout);
-				return result;
+				return nodeLayout;
 			}
 			Edge firstEdge = node.FirstOutEdge;
 			if (firstEdge == null)
