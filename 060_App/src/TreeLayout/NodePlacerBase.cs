@@ -70,11 +70,10 @@ namespace TreeLayout
 			}
 			finally
 			{
-				// These statements clear only the parameters; the fields keep their references
-				// after the call.
-				primary = null;
-				secondary = null;
-				layoutGraph = null;
+				// These statements clear the fields so no references are kept after the call.
+				this.primaryResults = null;
+				this.secondaryResults = null;
+				this.graph = null;
 			}
 			return result;
 		}
