@@ -448,11 +448,11 @@ namespace TreeLayout
 			}
 			finally
 			{
-				// These assignments clear the parameters, not the fields, so shapeMap,
-				// nodeShapeMap and graph still hold their values after Compute returns.
-				shapeMap = null;
-				nodeShapeMap = null;
-				layoutGraph = null;
+				// These assignments clear the fields, so shapeMap, nodeShapeMap and graph
+				// hold no references after Compute returns.
+				this.shapeMap = null;
+				this.nodeShapeMap = null;
+				this.graph = null;
 			}
 			return result;
 		}
@@ -564,6 +564,10 @@ namespace TreeLayout
 					double X = current.GetMinX();
 					if (X < bounds.x)
 					{
+						if (bounds.x != double.MaxValue)
+						{
+							bounds.width += bounds.x - X;
+						}
 						bounds.x = X;
 					}
 					double Y = current.GetMinY();
