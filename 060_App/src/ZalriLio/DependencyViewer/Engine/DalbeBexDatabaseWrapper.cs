@@ -165,6 +165,10 @@ namespace ZalriLio.DependencyViewer.Engine
 			{
 				if (!this.registered)
 				{
+					if (this.database != null)
+					{
+						this.database.Dispose();
+					}
 					this.database = new Database();
 					this.database.Status = new StatusEventHandler(this.HandleDatabaseStatus);
 					LiveConnectionInstructions connectionInstructions = LiveConnectionInstructions.FromConnectionString(this.liveDatabaseSource.ToConnectionString());
@@ -188,7 +192,7 @@ namespace ZalriLio.DependencyViewer.Engine
 				{
 					// Detaches the old database's status handler so it no longer raises this
 					// wrapper's Status.
-					this.database.Status = null;
+					this.database.Status = (StatusEventHandler)Delegate.Remove(this.database.Status, new StatusEventHandler(this.HandleDatabaseStatus));
 				}
 				this.database = newDatabase;
 				this.database.Status = new StatusEventHandler(this.HandleDatabaseStatus);
