@@ -13,7 +13,7 @@ namespace ZalriLio.DependencyViewer.Engine
 		#region Constants (1) 
 
 		/// <summary>
-		/// Key under which GetObjectData stores the database; the serialization constructor never
+		/// Key under which GetObjectData stores the database; the serialization constructor
 		/// reads it back.
 		/// </summary>
 		private const string databaseKey = "Database";
@@ -46,12 +46,12 @@ namespace ZalriLio.DependencyViewer.Engine
 		}
 
 		/// <summary>
-		/// Restores only base exception state, so Database is null after deserialization even
-		/// though it was written.
+		/// Restores base exception state and the database written by GetObjectData.
 		/// </summary>
 		internal DatabaseException(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{
+			this.database = (IDatabase)info.GetValue(databaseKey, typeof(IDatabase));
 		}
 
 		#endregion Constructors 
