@@ -420,7 +420,7 @@ namespace ZalriLio.DependencyViewer.Engine
                 if (dependencyObject.HasSysObjectID)
                 {
                     int sysObjectID = dependencyObject.SysObjectID;
-                    if (this.objectsBySysId.Contains(sysObjectID))
+                    if (this.objectsBySysId.Contains(sysObjectID) && this.objectsBySysId[sysObjectID] == dependencyObject)
                     {
                         this.objectsBySysId.Remove(sysObjectID);
                     }
@@ -457,7 +457,7 @@ namespace ZalriLio.DependencyViewer.Engine
                     this.allObjects.Remove(dependencyObject);
                 }
                 long dependencyViewerID = dependencyObject.DependencyViewerID;
-                if (this.objectsByDependencyId.Contains(dependencyViewerID))
+                if (this.objectsByDependencyId.Contains(dependencyViewerID) && this.objectsByDependencyId[dependencyViewerID] == dependencyObject)
                 {
                     this.objectsByDependencyId.Remove(dependencyViewerID);
                 }
