@@ -1853,8 +1853,9 @@ namespace ZalriLio.DependencyViewer.Engine
 
         private void m_DatabaseWrapper_Status(object sender, StatusEventArgs e)
         {
-            // Reports from a wrapper that has since been replaced are dropped.
-            if (sender != m_DatabaseWrapper)
+            // Reports from a wrapper that has since been replaced are dropped. While a new
+            // wrapper is connecting there is no current wrapper, and its reports are passed on.
+            if (m_DatabaseWrapper != null && sender != m_DatabaseWrapper)
                 return;
             OnStatus(e.Message, e.Percentage);
         }
@@ -2859,8 +2860,19 @@ namespace ZalriLio.DependencyViewer.Engine
             database.Status = new StatusEventHandler(OnUpdateStatus);
             // The stored snapshot is side 1 and the fresh one is side 2, so ObjectIn1 is always
             // the old object and ObjectIn2 the new one in every handler below.
-            Differences differences = database.CompareWith(newDatabase,
-                DalbeBexDatabaseWrapper.BuildOptions(IsCaseSensitive), null, null);
+            Differences differences;
+            try
+            {
+                differences = database.CompareWith(newDatabase,
+                    DalbeBexDatabaseWrapper.BuildOptions(IsCaseSensitive), null, null);
+            }
+            catch
+            {
+                // Nothing refers to the fresh snapshot yet. Once differences are applied, wrappers
+                // hold its objects, so it is not disposed after that.
+                newDatabase.Dispose();
+                throw;
+            }
                 
 		    // File groups are reconciled by name here, which is why the switch below skips every
 		    // FileGroup difference; handling them in both places would add or remove them twice.
