@@ -78,8 +78,8 @@ namespace ZalriLio.DependencyViewer.Engine
 			_Options = new EngineOptions();
 			_Messages = new Messages();
 			_scriptFactory = new DefinitionTextProvider();
-			// This session is replaced in the stream constructor; handlers are attached only here,
-			// so that replacement session does not forward its events through this engine.
+			// This session is replaced in the stream constructor, which attaches the same handlers
+			// to the replacement session.
 			_Network = new ServerSet(this);
 			_Network.ObjectLoadingStarted += OnObjectLoadingStarted;
 			_Network.ObjectLoadingFinished += OnObjectLoadingFinished;
@@ -99,10 +99,21 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			// The session is built while the read-only wrapper is open; it is disposed once
 			// construction returns, so the session has to read what it needs inside this block.
+			_Network.Dispose();
 			using (var sourceStream = new ReadOnlyStream(source))
 			{
 				_Network = new ServerSet(this, sourceStream);
 			}
+			_Network.ObjectLoadingStarted += OnObjectLoadingStarted;
+			_Network.ObjectLoadingFinished += OnObjectLoadingFinished;
+			_Network.ObjectLoadingFailed += OnObjectLoadingFailed;
+			_Network.StandardResolutionStarted += OnStandardResolutionStarted;
+			_Network.StandardResolutionFinished += OnStandardResolutionFinished;
+			_Network.StandardResolutionFailed += OnStandardResolutionFailed;
+			_Network.ParsedResolutionStarted += OnParsedResolutionStarted;
+			_Network.ParsedResolutionFinished += OnParsedResolutionFinished;
+			_Network.ParsedResolutionFailed += OnParsedResolutionFailed;
+			_Network.Status += OnStatus;
 
 			var network = _Network as ServerSet;
 			// Refresh runs after the session is built from the stream, so the restored network is
@@ -232,10 +243,16 @@ namespace ZalriLio.DependencyViewer.Engine
 		{
 			ThrowIfDisposed();
 			// The flag brackets ResolveParsed so the finished handler knows to reload manual
-			// references. An exception skips the reset and leaves the flag set.
+			// references. The flag is reset even when an exception is thrown.
 			_InUpdate = true;
-			_Network.ResolveParsed(behaviour);
-			_InUpdate = false;
+			try
+			{
+				_Network.ResolveParsed(behaviour);
+			}
+			finally
+			{
+				_InUpdate = false;
+			}
 		}
 
 		public override void Stop()
@@ -447,10 +464,9 @@ namespace ZalriLio.DependencyViewer.Engine
 						{
 							if (o.IsUnresolvedReference)
 							{
-								// Unlike the target branch, this Add has no Contains check, so an
-								// unresolved reference already added as a dependency target makes
-								// it throw.
-								manuallyAdded.Add(o, o);
+								// The indexer tolerates an unresolved reference already added as a
+								// dependency target.
+								manuallyAdded[o] = o;
 							}
 							else
 							{
