@@ -217,10 +217,13 @@ namespace ZalriLio.DependencyViewer.Engine
             // Set through the field so the new instance raises no ThresholdChanged and does not
             // filter twice.
             messages.m_Threshold = m_Threshold;
-            // Reads m_AllMessages without taking SyncRoot.
-            foreach (Message message in m_AllMessages)
-                if (message.Includes(messageCategory))
-                    messages.m_AllMessages.Add(message);
+            // Reads m_AllMessages while holding SyncRoot.
+            lock (SyncRoot)
+            {
+                foreach (Message message in m_AllMessages)
+                    if (message.Includes(messageCategory))
+                        messages.m_AllMessages.Add(message);
+            }
 
             messages.RebuildFilteredList();
             return messages;
