@@ -79,10 +79,20 @@ namespace ZalriLio.DependencyViewer.Engine {
         }
 
         /// <summary>
-        /// Lazy: the servers list is read when enumerated, outside the lock.
+        /// Lazy: the servers list is copied under the lock when enumerated.
         /// </summary>
         public IEnumerable<object> SelectDependencies() =>
-            servers.Select(server => server.GetFurFacts());
+            SnapshotServers().Select(server => server.GetFurFacts());
+
+        private IEnumerable<IServer> SnapshotServers() {
+            IServer[] snapshot;
+            lock (this.SyncRoot) {
+                snapshot = this.servers.ToArray();
+            }
+            foreach (IServer server in snapshot) {
+                yield return server;
+            }
+        }
 
         public bool IsSynchronized {
             get {
