@@ -27,8 +27,8 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 
 		/// <summary>
 		/// Keys are nodes touched by edge changes; the value is ignored. Accessed under lock(this)
-		/// because the aggregate timer may read it on another thread. Entries are never removed
-		/// here, so every node ever touched is re-announced on each aggregate tick.
+		/// because the aggregate timer may read it on another thread. Entries are cleared on each
+		/// aggregate tick once they have been copied for announcing.
 		/// </summary>
 		public Hashtable AffectedNodes = new Hashtable();
 
@@ -924,6 +924,7 @@ namespace ZalriLio.DependencyViewer.UI.Diagram
 				// clash with concurrent edge updates.
 				nodes = new INode[AffectedNodes.Count];
 				AffectedNodes.Keys.CopyTo(nodes, 0);
+				AffectedNodes.Clear();
 			}
 
 			foreach (INode node in nodes)
