@@ -376,17 +376,20 @@ namespace ns12
         /// </summary>
         private bool PickColor(ref Color color)
         {
-            ColorDialog colorDialog = new ColorDialog();
-            colorDialog.Color = color;
-            colorDialog.CustomColors = customColors;
-            colorDialog.FullOpen = colorDialogFullOpen;
-            if (colorDialog.ShowDialog(AppHost.MainForm) == DialogResult.OK)
+            using (ColorDialog colorDialog = new ColorDialog())
             {
-                colorDialogFullOpen = colorDialog.FullOpen;
-                color = colorDialog.Color;
-                return true;
+                colorDialog.Color = color;
+                colorDialog.CustomColors = customColors;
+                colorDialog.FullOpen = colorDialogFullOpen;
+                if (colorDialog.ShowDialog(AppHost.MainForm) == DialogResult.OK)
+                {
+                    colorDialogFullOpen = colorDialog.FullOpen;
+                    Array.Copy(colorDialog.CustomColors, customColors, customColors.Length);
+                    color = colorDialog.Color;
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>
