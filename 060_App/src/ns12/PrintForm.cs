@@ -229,7 +229,8 @@ namespace ns12
 				// SelectedItem raises this handler again for that printer.
 				m_printerCombo.Items.RemoveAt(m_printerCombo.SelectedIndex);
 				m_printerCombo.SelectedItem = m_lastSelectedPrinter;
-				m_data.PrinterSettings.PrinterName = m_printerCombo.Items[m_printerCombo.SelectedIndex].ToString();
+				if (m_printerCombo.SelectedIndex >= 0)
+					m_data.PrinterSettings.PrinterName = m_printerCombo.Items[m_printerCombo.SelectedIndex].ToString();
 				return;
 			}
 
@@ -262,7 +263,7 @@ namespace ns12
 
 		private void m_btnPreview_Click(object sender, System.EventArgs e)
 		{
-			GraphPrintPreviewDialog dlg = new GraphPrintPreviewDialog();
+			using (GraphPrintPreviewDialog dlg = new GraphPrintPreviewDialog())
 			
             // The preview works on a clone so its changes do not alter this dialog's layout; its
             // document is disposed when the preview closes.
@@ -354,9 +355,9 @@ namespace ns12
 			while(tryH.TotalPages < 1000 && (current.TotalPages == tryH.TotalPages) )
 				tryH = m_data.FitPagesToWidth(current.int_0 + ++horizIncrease);
 
-			// This loop tests tryH, not tryV, for the cap, so it stops only once tryV's total
-			// differs.
-			while(tryH.TotalPages < 1000 && (current.TotalPages == tryV.TotalPages) )
+			// This loop tests tryV for the cap, so it stops once tryV's total differs or reaches
+			// the cap.
+			while(tryV.TotalPages < 1000 && (current.TotalPages == tryV.TotalPages) )
                 tryV = m_data.FitPagesToHeight(current.int_1 + ++vertIncrease);
 
             //Between the two tries, increase the dimension that would result in the minimum number of pages
