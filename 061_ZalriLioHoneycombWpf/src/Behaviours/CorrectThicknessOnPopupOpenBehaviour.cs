@@ -29,14 +29,19 @@ namespace ZalriLio.Honeycomb.Wpf.Behaviours
             set { SetValue(ComboBoxProperty, value); }
         }
 
+        private Popup _popup;
+
         protected override void OnSetup()
         {
-            AssociatedObject.Opened += OnOpened;
+            _popup = AssociatedObject;
+            _popup.Opened += OnOpened;
         }
 
         protected override void OnCleanup()
         {
-            AssociatedObject.Opened -= OnOpened;
+            if (_popup == null) return;
+            _popup.Opened -= OnOpened;
+            _popup = null;
         }
 
         private void OnOpened(object sender, System.EventArgs eventArgs)
