@@ -26,6 +26,8 @@ namespace ZalriLio.InstallerWizard.UI {
 				// area; y is fixed at 1.
 				CheckBoxRenderer.DrawCheckBox(val2, new Point((base.ClientRectangle.Height - glyphSize.Height) / 2, 1), val3);
 				e.Graphics.DrawImage(val, new Rectangle(0, 0, val.Width, val.Height), 0, 0, val.Width, val.Height, GraphicsUnit.Pixel, s_DisabledImageAttributes);
+				val2.Dispose();
+				val.Dispose();
 			}
 			if (base.Focused) {
 				ControlPaint.DrawFocusRectangle(e.Graphics, base.ClientRectangle);
