@@ -47,7 +47,9 @@ namespace ZalriLio.InstallerWizard.UI {
 			float num = (float)m_Frame / (float)m_Frames;
 			// The old image is redrawn every frame so alpha from earlier frames does not build up.
 			m_Graphics.DrawImage(m_OldImage.Bitmap, GetOldImageRectangle(num));
-			m_Graphics.DrawImage(m_NewImage.Bitmap, GetNewImageRectangle(num), 0f, 0f, (float)m_NewImage.Width, (float)m_NewImage.Height, GraphicsUnit.Pixel, GetNewImageAttributes(num));
+			using (ImageAttributes attributes = GetNewImageAttributes(num)) {
+				m_Graphics.DrawImage(m_NewImage.Bitmap, GetNewImageRectangle(num), 0f, 0f, (float)m_NewImage.Width, (float)m_NewImage.Height, GraphicsUnit.Pixel, attributes);
+			}
 			m_Frame++;
 			return new TimeSpan(0, 0, 0, 0, 20);
 		}
