@@ -31,8 +31,10 @@ namespace ZalriLio.InstallerWizard.UI
             // Draws the source image onto a new ARGB bitmap scaled to its own size, so the pixel
             // format is always Format32bppArgb.
             var unsafeBitmap = new UnsafeBitmap(image.Width, image.Height);
-            var graphics = Graphics.FromImage(unsafeBitmap.m_Bitmap);
-            graphics.DrawImage(image, 0, 0, unsafeBitmap.m_Bitmap.Width, unsafeBitmap.m_Bitmap.Height);
+            using (var graphics = Graphics.FromImage(unsafeBitmap.m_Bitmap))
+            {
+                graphics.DrawImage(image, 0, 0, unsafeBitmap.m_Bitmap.Width, unsafeBitmap.m_Bitmap.Height);
+            }
             return unsafeBitmap;
         }
 
