@@ -96,7 +96,7 @@ namespace ZalriLio.InstallerWizard.UI.InteractiveHelp
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            base.OnClick(e);
+            base.OnMouseDown(e);
             DoMouseDown(e);
         }
 
