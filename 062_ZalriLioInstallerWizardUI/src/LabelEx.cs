@@ -34,7 +34,7 @@ namespace ZalriLio.InstallerWizard.UI
             e.ToolTipSize = sz + s_TipsPadding;
         }
         
-        protected override void OnMouseEnter(System.EventArgs e) { Invalidate(); }
+        protected override void OnMouseEnter(System.EventArgs e) { base.OnMouseEnter(e); Invalidate(); }
 
         protected override void OnMouseLeave(System.EventArgs e)
         {
@@ -53,12 +53,14 @@ namespace ZalriLio.InstallerWizard.UI
         {
             // Reading Handle creates the window handle if needed, including when this runs from
             // the constructor.
-            Graphics g = Graphics.FromHwnd(this.Handle);
-            // Twice the current height is enough to show whether wrapped text overflows the label.
-            var proposedSize = new Size(Width, Height* 2);
-            var unconstrainedRectangle = TextRendererUtils.MeasureText(g, Text, Font, proposedSize, TextFormatFlags.WordBreak);
+            using (Graphics g = Graphics.FromHwnd(this.Handle))
+            {
+                // Twice the current height is enough to show whether wrapped text overflows the label.
+                var proposedSize = new Size(Width, Height* 2);
+                var unconstrainedRectangle = TextRendererUtils.MeasureText(g, Text, Font, proposedSize, TextFormatFlags.WordBreak);
 
-            return unconstrainedRectangle.Height > Height;
+                return unconstrainedRectangle.Height > Height;
+            }
         }
 
         private void SetToolTips()
