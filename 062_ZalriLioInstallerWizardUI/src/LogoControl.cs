@@ -144,7 +144,7 @@ namespace ZalriLio.InstallerWizard.UI
         public event EventHandler Changed;
         protected virtual void OnChanged()
         {
-            Update();
+            Invalidate();
             EventHandler e = Changed;
             if (e != null) { e(this, EventArgs.Empty); }
         }
@@ -159,9 +159,9 @@ namespace ZalriLio.InstallerWizard.UI
             if (Border)
             {
                 borderThickness = new Padding(1);
-                Brush darkBrush = new SolidBrush(Color.FromKnownColor(KnownColor.ControlDark));
-                Brush lightBrush = new SolidBrush(Color.FromKnownColor(KnownColor.ControlLight));
-                Brush backBrush = new SolidBrush(Color.FromKnownColor(KnownColor.Control));
+                Brush darkBrush = SystemBrushes.ControlDark;
+                Brush lightBrush = SystemBrushes.ControlLight;
+                Brush backBrush = SystemBrushes.Control;
 
                 // Dark top and left edges with light bottom and right edges give a sunken look.
                 // The two off-corner pixels take the control background colour.
