@@ -99,6 +99,10 @@ namespace ZalriLio.InstallerWizard.UI
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				m_Product.Changed -= Product_Changed;
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
