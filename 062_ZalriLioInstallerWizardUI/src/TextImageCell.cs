@@ -35,7 +35,8 @@ namespace ZalriLio.InstallerWizard.UI
 
             var pair = value as TextImagePair;
 
-            using (var brush = new SolidBrush(cellStyle.BackColor))
+            var isSelected = (cellState & DataGridViewElementStates.Selected) != 0;
+            using (var brush = new SolidBrush(isSelected ? cellStyle.SelectionBackColor : cellStyle.BackColor))
             {
                 graphics.FillRectangle(brush, bounds);
             }
@@ -77,7 +78,7 @@ namespace ZalriLio.InstallerWizard.UI
                                   text,
                                   cellStyle.Font,
                                   textBounds,
-                                  cellStyle.ForeColor,
+                                  isSelected ? cellStyle.SelectionForeColor : cellStyle.ForeColor,
                                   flags);
         }
         /// <summary>
