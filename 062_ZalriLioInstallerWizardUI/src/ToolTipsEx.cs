@@ -41,8 +41,8 @@ namespace ZalriLio.InstallerWizard.UI
             s_ToolTip.Popup += ToolTip_Popup;
             s_ToolTip.Draw += ToolTip_Draw;
             s_ToolTip.OwnerDraw = true;
-            // Keeps a shown tooltip open for up to 60 seconds.
-            s_ToolTip.AutoPopDelay = 60000;
+            // Keeps a shown tooltip open for as long as the native delay field allows.
+            s_ToolTip.AutoPopDelay = short.MaxValue;
         }
         /// <summary>
         /// Hides the tooltip and unhooks the handlers added in ToolTip_Popup, so they do not pile
