@@ -68,6 +68,18 @@ namespace ZalriLio.InstallerWizard.UI {
 			}
 		}
 
+		protected override void OnControlRemoved(ControlEventArgs e) {
+			UserControlEx val = e.Control as UserControlEx;
+			if (val != null) {
+				val.GainFocus -= new EventHandler(ControlEx_GainFocus);
+				val.LoseFocus -= new EventHandler(ControlEx_LoseFocus);
+			} else {
+				e.Control.GotFocus -= new EventHandler(Control_GotFocus);
+				e.Control.LostFocus -= new EventHandler(Control_LostFocus);
+			}
+			base.OnControlRemoved(e);
+		}
+
 		private void ControlEx_LoseFocus(object sender, EventArgs e) {
 			m_HaveFocus = false;
 			OnLoseFocus();
