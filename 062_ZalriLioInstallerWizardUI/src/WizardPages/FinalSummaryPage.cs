@@ -127,7 +127,6 @@ namespace ZalriLio.InstallerWizard.UI.WizardPages
                     if (!product.ProjectItem.PostInstallConfiguration.CheckBoxOn)
                     {
                         initiallyChecked = false;
-                        break;
                     }
                 }
                 CheckBox.Checked = initiallyChecked;
