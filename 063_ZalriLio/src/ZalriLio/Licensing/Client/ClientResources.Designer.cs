@@ -1061,9 +1061,10 @@ namespace LicensingForms
 
         public static System.Drawing.Image FromXml(System.Xml.XmlDocument document, string name)
         {
-            foreach (System.Xml.XmlElement element in document.ChildNodes)
+            foreach (System.Xml.XmlNode node in document.ChildNodes)
             {
-                if ((element.Name == ((string)StringTable.ReadTextAt5068Len36())))
+                System.Xml.XmlElement element = node as System.Xml.XmlElement;
+                if ((element != null && element.Name == ((string)StringTable.ReadTextAt5068Len36())))
                 {
                     foreach (System.Xml.XmlElement child in element.ChildNodes)
                     {
