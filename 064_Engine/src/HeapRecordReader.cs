@@ -42,10 +42,9 @@ internal class HeapRecordReader : RecordSource
 			{
 				// initialise this run
 				m_CurrentUniformExtentRun++;
-				// Run slots with a zero page id are skipped, and the run index is not checked
-				// against 8 inside this loop, so the loop relies on PageIDForRun returning
-				// non-zero somewhere past the last used slot.
-				while(m_TPFSPageEnumerator.Runs.PageIDForRun(m_CurrentUniformExtentRun) == 0)
+				// Run slots with a zero page id are skipped; the scan stops after the eighth
+				// run slot.
+				while(m_CurrentUniformExtentRun < 8 && m_TPFSPageEnumerator.Runs.PageIDForRun(m_CurrentUniformExtentRun) == 0)
 				{
 					m_CurrentUniformExtentRun++;
 				}
@@ -140,14 +139,15 @@ internal class HeapRecordReader : RecordSource
 					}
 					if(m_CurrentMixedExtent == 464)
 					{
-						// The next allocation page is loaded, but m_CurrentMixedExtent is still
-						// 464 here and the code below keeps using that value.
+						// The next allocation page is loaded and its extents are scanned from zero.
 						if(PageId.IsNotEqual(m_TPFSPageEnumerator.Header.NextPage, PageId.Null))
 						{
 							byte[] buffer = new byte[8192];
 							if(m_TFullBackup.TryReadPage(m_TPFSPageEnumerator.Header.NextPage.File, m_TPFSPageEnumerator.Header.NextPage.Page, buffer))
 							{
 								m_TPFSPageEnumerator = new AllocationPage(buffer, m_TFullBackup.GetDatabaseDatasetIdx());
+								m_CurrentMixedExtent = 0;
+								return GetNextRecordData();
 							}
 							else
 							{
