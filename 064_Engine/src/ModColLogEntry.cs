@@ -73,7 +73,7 @@ internal class ModColLogEntry : LogEntry
             CheckRange(data, offset + 54, 8);
             this.instructionOffset = 54 + this.fieldCount * 2;
             this.lengthsOffset = this.instructionOffset + *(short*)(pData + offset + 54);
-            this.dataOffset = this.lengthsOffset + *(short*)(pData + offset + 54 + 2) + *(short*)(pData + offset + 54 + 4) + *(short*)(pData + offset + 54 + 6);
+            this.dataOffset = (this.lengthsOffset + *(short*)(pData + offset + 54 + 2) + *(short*)(pData + offset + 54 + 4) + 3) / 4 * 4;
 
             short relativeOffset = 0;
             this.blockOffsets = new short[fieldCount - 3];
@@ -88,9 +88,9 @@ internal class ModColLogEntry : LogEntry
                     relativeOffset += len;
                 }
             }
-            if (*(short*)(pData + 58) != 0)
+            if (*(short*)(pData + offset + 58) != 0)
             {
-                byte[] bits = new byte[*(short*)(pData + 58)];
+                byte[] bits = new byte[*(short*)(pData + offset + 58)];
                 int hereOffset = instructionOffset + *(short*)(pData + offset + 52 + 2) + *(short*)(pData + offset + 52 + 4);
                 Array.Copy(data, (hereOffset + 3) / 4 * 4, bits, 0, bits.Length);
                 overflow = new OverflowBlock(bits, this.engine, this.schema);
@@ -118,7 +118,7 @@ internal class ModColLogEntry : LogEntry
         this.rows[0] = new ModifyRow(tempBlock1, 0, recordHeader.Offset, recordHeader.Length, this.engine, this.schema, lsn);
         try
         {
-            rawRowData = ApplyForwardVarData(rawRowData, data, (ushort)0);
+            rawRowData = ApplyForwardVarData(rawRowData, data, offset);
             this.rows[1] = new ModifyRow(rawRowData, 0, recordHeader.Offset, recordHeader.Length, this.engine, this.schema, lsn);
         }
         catch (ArgumentException e)
