@@ -56,7 +56,7 @@ internal class ModRowLogEntry : LogEntry
         hasFullInformation = false;
 
         fieldCount = ReadFieldCount(data, offset);
-        rows = new ModifyRow[fieldCount];
+        rows = new ModifyRow[Math.Max((int)fieldCount, 2)];
         rowLengths = new short[fieldCount];
 
         fixed (byte* pData = &data[0])
