@@ -41,9 +41,9 @@ internal class MultiRowDeleteLogEntry : LogEntry
 			{
 				ushort rowLength = BitConverter.ToUInt16(data, 54 + offset + i * 2);
 				byte[] rowData = new byte[rowLength];
-				Array.Copy(data, (int)(56 + dataOffset), rowData, 0, rowData.Length);
+				Array.Copy(data, (54 + rowDataCount * 2 + 3) / 4 * 4 + dataOffset, rowData, 0, rowData.Length);
 				rows[i] = new SingleInsDelRow(rowData, this.engine, this.schema, this.lsn);
-				dataOffset += (ushort)(int)rowLength;
+				dataOffset += (ushort)((rowLength + 3) / 4 * 4);
 			}
 		}
 	}
