@@ -30,16 +30,16 @@ internal class RowDataLogEntry : LogEntry
 		rowDataCount = ReadRowDataCount(data, offset);
 		rows = new SingleInsDelRow[rowDataCount];
 		ushort dataOffset = offset;
-		LogEngine.WriteDebug(string.Format("LEIR - Number of data records = {0}; RowID={1}", rowDataCount, ReadRowId(data, 0)));
+		LogEngine.WriteDebug(string.Format("LEIR - Number of data records = {0}; RowID={1}", rowDataCount, ReadRowId(data, offset)));
 		fixed (byte* ptr = &data[0])
 		{
 			for (int i = 0; i < rowDataCount; i++)
 			{
 				ushort rowLength = BitConverter.ToUInt16(data, 54 + offset + i * 2);
 				byte[] rowData = new byte[rowLength];
-				Array.Copy(data, (int)(56 + dataOffset), rowData, 0, rowData.Length);
+				Array.Copy(data, (54 + rowDataCount * 2 + 3) / 4 * 4 + dataOffset, rowData, 0, rowData.Length);
 				rows[i] = new SingleInsDelRow(rowData, this.engine, this.schema, this.lsn);
-				dataOffset += (ushort)(int)rowLength;
+				dataOffset += (ushort)((rowLength + 3) / 4 * 4);
 			}
 		}
 	}
