@@ -248,7 +248,7 @@ internal class SqlColumnInfo
 
 	public override unsafe bool Equals(object obj)
 	{
-		if(obj == null)
+		if(!(obj is SqlColumnInfo))
 		{
 			return false;
 		}
