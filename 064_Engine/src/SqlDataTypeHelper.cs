@@ -424,6 +424,11 @@ internal class SqlDataTypeHelper
 					break;
 
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_BINARY:
+					if (!HasBytes(fieldData, offset, columnColumn.Length))
+					{
+						dataObject	= null;
+						break;
+					}
 					byte[]	valueBuffer = new byte[columnColumn.Length];
 
 					Array.Copy(fieldData, offset, valueBuffer, 0, columnColumn.Length);
@@ -448,6 +453,11 @@ internal class SqlDataTypeHelper
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_CHAR:
 					
 					// Treat char's as strings and sort the padding out later.
+					if (!HasBytes(fieldData, offset, columnColumn.Length))
+					{
+						dataObject	= null;
+						break;
+					}
 					char[] charBuffer	= new char[columnColumn.Length];
 
 					for(int i = 0; i != columnColumn.Length; i++)
@@ -506,6 +516,12 @@ internal class SqlDataTypeHelper
 				
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_NCHAR:
 				{
+					if (!HasBytes(fieldData, offset, columnColumn.Length))
+					{
+						dataObject	= null;
+						break;
+					}
+
 					// Handle as a string, decode, and like char strip padding.
 					char[] unicodeBuffer	= new char[columnColumn.Length / 2];
 
@@ -595,6 +611,11 @@ internal class SqlDataTypeHelper
 				
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_TIMESTAMP:
 					
+					if (!HasBytes(fieldData, offset, 8))
+					{
+						dataObject	= null;
+						break;
+					}
 					byte[]	convBuffer	= new byte[8];
 					Array.Copy(fieldData, offset, convBuffer, 0, 8);
 
@@ -607,6 +628,11 @@ internal class SqlDataTypeHelper
 				
 				case SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNIQUEIDENTIFIER:
 
+					if (!HasBytes(fieldData, offset, 16))
+					{
+						dataObject	= null;
+						break;
+					}
 					byte[]	guidBuffer	= new byte[16];
 					Array.Copy(fieldData, offset, guidBuffer, 0, 16);
 
