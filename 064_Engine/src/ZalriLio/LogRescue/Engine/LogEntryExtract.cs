@@ -223,7 +223,7 @@ namespace ZalriLio.LogRescue.Engine
 				flags |= 1024;
 				return;
 			}
-			flags &= 0xFFFFF9FF;
+			flags &= 0xFFFFFBFF;
 		}
 
 		public bool ZalriLioTransaction
@@ -304,7 +304,7 @@ namespace ZalriLio.LogRescue.Engine
 				flags |= 65536;
 				return;
 			}
-			flags &= 0xFFFCFFFF;
+			flags &= 0xFFFEFFFF;
 		}
 
 		internal bool IsFlag131072()
