@@ -150,6 +150,7 @@ namespace ZalriLio.LogRescue.Engine.Schemata
 		internal unsafe void ParseKeys()
 		{
 			status = status | 2;
+			fixedLength = 0;
 
 			if( indKeys == null)
 			{
