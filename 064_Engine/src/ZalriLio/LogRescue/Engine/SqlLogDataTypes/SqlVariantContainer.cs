@@ -11,6 +11,7 @@ namespace ZalriLio.LogRescue.Engine.SqlLogDataTypes
 		private short dataTypeOffset = 0;
 		private SqlDataTypeExtract.BaseSqlDataTypes baseType = SqlDataTypeExtract.BaseSqlDataTypes.SQL_UNKNOWN;
 		private short dataOffset = 0;
+		private short variantLength = 0;
 		
 		/// <summary>
 		/// Create a new variant representation from a non-null variant field.
@@ -19,6 +20,7 @@ namespace ZalriLio.LogRescue.Engine.SqlLogDataTypes
 		{
 			rowData = data;
 			dataTypeOffset = offset;
+			variantLength = length;
 			helper = dataTypeHelper;
 			
 			// Check if this variant is supported
@@ -208,7 +210,7 @@ namespace ZalriLio.LogRescue.Engine.SqlLogDataTypes
 						case SqlDataTypeExtract.BaseSqlDataTypes.SQL_VARCHAR:
 							return helper.ReadVarLengthValue(this.rowData, this.dataOffset, this.columnInfo.Length, this.columnInfo );
 						case SqlDataTypeExtract.BaseSqlDataTypes.SQL_VARBINARY:
-							return helper.ReadVarLengthValue(this.rowData, this.dataOffset, (short)(this.rowData.Length - dataTypeOffset - 4), this.columnInfo);
+							return helper.ReadVarLengthValue(this.rowData, this.dataOffset, (short)(this.variantLength - 4), this.columnInfo);
 						default:
 							LogEngine.Log("SqlVariant - Unknown datatype in a variant  " + this.baseType + ".");
 							return null;
