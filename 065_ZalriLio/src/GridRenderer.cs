@@ -212,6 +212,8 @@ internal class GridRenderer : GridElement
 						bg = new SolidBrush(enabled ? BackColor : ZalriLio.Windows.Forms.UIDefaults.ColorWindowDisabled);
 					}
 					g.FillRectangle(bg, client);
+					fg.Dispose();
+					bg.Dispose();
 					
 					if (showCheckBoxes)
 					{
@@ -310,6 +312,7 @@ internal class GridRenderer : GridElement
 						model.OnGetCellInfo(ei);
 						renderer.RenderCell(this.Grid, row, g, rect, highlightSelected, e, ei);
 					}
+					fg.Dispose();
 					break;
 				}
 		}
