@@ -109,7 +109,10 @@ internal class HotSpotCollection: System.Collections.CollectionBase
 		ReleaseActiveHotSpot();
 		HotSpotEventArgs e = HitTest(x, y);
 		if (e != null)
+		{
 			e.Item.OnActivated(e);
+			activeHotSpot = e.Item;
+		}
 	}
 
 	public void OnMouseLeave(int x, int y)
