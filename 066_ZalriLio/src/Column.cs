@@ -178,9 +178,8 @@ internal partial class Column : ColumnBase, IColumn
     {
         var sb = new StringBuilder();
 
-        sb.Append("[");
-        sb.Append(_schemaRow.Name);
-        sb.Append("] ");
+        sb.Append(FullColumnName);
+        sb.Append(" ");
 
         if (forceSubType == true)
             sb.Append(SqlValueHelper.GetBaseDataTypeString(_schemaRow));
