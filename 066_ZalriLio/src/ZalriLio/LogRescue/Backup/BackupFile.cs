@@ -66,6 +66,7 @@ namespace ZalriLio.LogRescue.Backup
             password = source.password;
             selected = source.selected;
             canAutoSelect = source.canAutoSelect;
+            conn = source.conn;
         }
 
 
@@ -88,6 +89,9 @@ namespace ZalriLio.LogRescue.Backup
                                 break;
                             case "IsSelected":
                                 file.selected = "yes" == reader.ReadElementString();
+                                break;
+                            default:
+                                reader.Skip();
                                 break;
                         }
                         break;
@@ -343,7 +347,7 @@ namespace ZalriLio.LogRescue.Backup
                 if (a[lenA - i - 1] != b[lenB - i - 1]) return lastSep + 1;
             }
 
-            if (lenA == lenA) return -1;
+            if (lenA == lenB) return -1;
             return 0;
         }
 
@@ -663,6 +667,16 @@ namespace ZalriLio.LogRescue.Backup
 
                         if (cancelling)
                         {
+                            try
+                            {
+                                p.Kill();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
+                            catch (Win32Exception)
+                            {
+                            }
                             throw new OperationCancelledException();
                         }
 
