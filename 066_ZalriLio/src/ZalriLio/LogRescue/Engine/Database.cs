@@ -77,21 +77,29 @@ ORDER BY bs.backup_finish_date DESC";
 			SqlCommand sqlCommand = new SqlCommand(sqlString, connection);
 			sqlCommand.Parameters.AddWithValue("@databaseName", connectionProperties.DatabaseName);
 			sqlCommand.CommandTimeout = 100 * 60;
+			SqlDataReader sqlDataReader = null;
+			try
+			{
 			connection.Open();
 
 			VerifySQLServerVersion(connection);
 
-			SqlDataReader sqlDataReader = sqlCommand.ExecuteReader();
+			sqlDataReader = sqlCommand.ExecuteReader();
 
 			while (sqlDataReader.Read())
 			{
 				m_LogFiles.Add(new LogFile((string)sqlDataReader["physical_device_name"]));
 			}
 	
-			sqlDataReader.Close();
-			sqlCommand.Dispose();
-			connection.Close();
-			connection.Dispose();
+			}
+			finally
+			{
+				if (sqlDataReader != null)
+					sqlDataReader.Close();
+				sqlCommand.Dispose();
+				connection.Close();
+				connection.Dispose();
+			}
 		}
 
 		/// <summary>
