@@ -52,6 +52,9 @@ namespace ZalriLio.LogRescue.Engine
                 LogFile logFile = LogFile.FromXml(input);
                 deserialisedObject.Add(logFile);
                 break;
+              default:
+                input.Skip();
+                break;
             }
           }
           else
