@@ -338,8 +338,8 @@ namespace ZalriLio.LogRescue.Scripting
 				case BaseSqlDataTypes.NVarChar:
 					return String.Format("nvarchar({0})", Math.Max(field.Length / 2, 1));
 				case BaseSqlDataTypes.Real:
-					// Unlike float, real is sized from Length rather than Precision.
-					return String.Format("real({0})", field.Length);
+					// Unlike float, real takes no size argument.
+					return "real";
 				case BaseSqlDataTypes.SmallDateTime:
 					return "smalldatetime";
 				case BaseSqlDataTypes.SmallInt:
