@@ -21,8 +21,8 @@ namespace ZalriLio.LogRescue.Search
 		private event FindEventHandler m_MatchFound;
 		private StatusEventHandler m_Status;
 		/// <summary>
-		/// Built from the first query seen and then reused, so a later call to Find with a
-		/// different query still searches with the old pattern; Initialize does not clear it.
+		/// Built from the query on the first entry of each call to Find and reused for the rest
+		/// of that search.
 		/// </summary>
 		private Regex m_SearchRegex;
 		private int m_MatchFound_Count;
@@ -414,7 +414,8 @@ namespace ZalriLio.LogRescue.Search
 			// An empty query matches every entry without searching, and the MaxResults limit is
 			// not applied to it.
 			bool isEmptyString = (queryString == null || queryString.Length == 0);
-
+			m_SearchRegex = null;
+			m_SpecialWhereNull = false;
 
 			if (m_IsCancelling)
 			{
@@ -427,6 +428,10 @@ namespace ZalriLio.LogRescue.Search
 				{
 					if (isEmptyString)
 					{
+						if (m_IsCancelling)
+						{
+							throw new OperationCancelledException();
+						}
 						RaiseFindEvent(extract, extract);
 						if ((index % limit) == 0 || extract.Operation == LogEntryExtract.SimpleOperation.CreateTable)
 						{
