@@ -32,7 +32,7 @@ namespace ZalriLio.LogRescue.Search
 				{
 					// Escapes the regex metacharacters listed, so the query is matched as plain
 					// text.
-					if ("[\\^$.|?*+()".IndexOf(findString[index]) >= 0)
+					if ("[\\^$.|?*+(){".IndexOf(findString[index]) >= 0)
 					{
 						findString.Insert(index, '\\');
 					}
