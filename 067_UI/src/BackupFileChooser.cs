@@ -271,6 +271,8 @@ internal partial class BackupFileChooser : UserControl
 				components.Dispose();
 			}
 			
+			m_Timer.Dispose();
+			
 			m_Handle = IntPtr.Zero;
 		}
 		
@@ -838,7 +840,7 @@ internal partial class BackupFileChooser : UserControl
 	{
 		int row = m_Grid.SelectedActualRow;
 		
-		if (row < 0)
+		if (row < 0 || row > m_Backups.Count - 1)
 		{
 			return;
 		}
@@ -1260,6 +1262,7 @@ internal partial class BackupFileChooser : UserControl
 		progressDialog.Icon = Messages.GetIcon();
 		
 		m_Cancel = false;
+		m_LogFiles = null;
 		
 		try
 		{
@@ -1271,7 +1274,7 @@ internal partial class BackupFileChooser : UserControl
 		}
 		
 		// This uses m_LogFiles as left by _RetrieveLogFiles. After a cancel or a null connection
-		// it may still hold the previous retrieval's results.
+		// it is null.
 		_ProcessLogFiles(m_Connection, m_LogFiles);
 	}
 
@@ -1313,8 +1316,7 @@ internal partial class BackupFileChooser : UserControl
 	private void _ProcessLogFiles(ConnectionProperties connection, LogFiles results)
 	{
 		// If the retrieval returns nothing outside an interactive retrieve, the code falls
-		// through. With zero results the loop below does nothing, but a null result reaches
-		// results.Count.
+		// through. With zero or null results the loop below does nothing.
 		if (results == null || results.Count == 0)
 		{
 			// The message box is shown only for a user-started retrieve, because retrieve_Click
@@ -1340,7 +1342,7 @@ internal partial class BackupFileChooser : UserControl
 		BackupFile backup;
 
 		IList backups = new ArrayList();
-		for (int i = 0, count = results.Count; i < count; i++)
+		for (int i = 0, count = results == null ? 0 : results.Count; i < count; i++)
 		{
 			logFile = results[i];
 
