@@ -24,6 +24,7 @@ internal partial class BackupFilePasswordControl : System.Windows.Forms.UserCont
 
 		m_Grid.NoDataMessage=Messages.GetResourceString("MSG_NOPASSWORDPROTECTEDBACKUPS");
 		m_Files=new BackupFiles();
+		m_Set=new bool[m_Files.Count];
 	}
 
 
@@ -137,6 +138,8 @@ internal partial class BackupFilePasswordControl : System.Windows.Forms.UserCont
 		{
 			// A file counts as ready only with a password and no error, so an empty list counts as
 			// ready.
+			if(m_Files==null)
+				return true;
 			foreach(BackupFile file in m_Files)
 				if(!file.IsPasswordSet || file.LastError!=null)
 					return false;
