@@ -248,6 +248,16 @@ internal class ColouredTextBox : BaseTextBox
 		//lines index stores character index of each line
 		lines.Add(0);
 	}
+	protected override void Dispose( bool disposing )
+	{
+		if (disposing)
+		{
+			blackBrush.Dispose();
+			greenBrush.Dispose();
+			blueBrush.Dispose();
+		}
+		base.Dispose( disposing );
+	}
 	#endregion
 
 	#region Display
