@@ -209,7 +209,7 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         bool retrieveLiveLog = true;
         try
         {
-            RegistryKey rkStandardSettings = Registry.CurrentUser.OpenSubKey("Software\\ZalriLio\\SQL Log Rescue");
+            using (RegistryKey rkStandardSettings = Registry.CurrentUser.OpenSubKey("Software\\ZalriLio\\SQL Log Rescue"))
             if (rkStandardSettings != null)
             {
                 object o = rkStandardSettings.GetValue("Retrieve Live Log");
@@ -931,9 +931,8 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         {
             lightweightGrid1.SetChecked(a, true);
         }
-        // The count is set to the full list length even though only visible rows were ticked. This
-        // matches only when every row is visible.
-        mSelectedRowCount = mLogEntryEntractList.Count;
+        // The count is rebuilt from the list, so rows that were not visible are counted correctly.
+        DoRecountSelectedRows();
         lightweightGrid1.Invalidate();
     }
 
@@ -943,7 +942,7 @@ internal partial class ResultsForm : System.Windows.Forms.UserControl
         {
             lightweightGrid1.SetChecked(a, false);
         }
-        mSelectedRowCount = 0;
+        DoRecountSelectedRows();
         lightweightGrid1.Invalidate();
     }
 
