@@ -7,7 +7,7 @@ internal class SourceEventArgs : EventArgs
 	/// </summary>
 	public SourceEventArgs( string query )
 	{
-		if( query == null ) throw new ArgumentNullException( Messages.GetResourceString( "ERR_QUERYNULL" ) );
+		if( query == null ) throw new ArgumentNullException( "query", Messages.GetResourceString( "ERR_QUERYNULL" ) );
 		if( query.Trim().Length == 0 ) throw new ArgumentException( Messages.GetResourceString( "ERR_QUERYBLANK" ) );
 		
 		m_query = query;
