@@ -213,7 +213,7 @@ namespace ZalriLio.LogRescue.UI
 			}
 			if (obj is string || obj2 is string)
 			{
-				this.CompareTexts((string)obj, (string)obj2);
+				this.CompareTexts(obj as string, obj2 as string);
 				return;
 			}
 			string text = null;
