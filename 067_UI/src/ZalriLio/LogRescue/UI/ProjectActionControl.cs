@@ -432,7 +432,13 @@ namespace ZalriLio.LogRescue.UI
 				if (p != null && p.Filename.ToUpper() == text)
 				{
 					// Setting SelectedIndex raises SelectedIndexChanged, which notifies listeners
-					// itself, so returning here avoids a second notification.
+					// itself, so returning here avoids a second notification. When k is already
+					// selected no event fires, so listeners are notified here.
+					if (m_Filenames.SelectedIndex == k)
+					{
+						this.OnChanged();
+						return;
+					}
 					m_Filenames.SelectedIndex = k;
 					return;
 				}
