@@ -127,8 +127,9 @@ namespace ZalriLio.LogRescue.UI
 			{
 				m_finderQuery = new StringSearchQuery(findString);
 
-				// Handlers are detached from the previous Finder so that a late event from it
-				// cannot add to the new result list.
+				// Any running search is stopped first, and handlers are detached from the previous
+				// Finder so that a late event from it cannot add to the new result list.
+				Cancel();
 				if (m_finder != null)
 				{
 					m_finder.MatchFound -= m_findEventHandler;
