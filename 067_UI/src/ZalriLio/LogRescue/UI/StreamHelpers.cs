@@ -23,17 +23,20 @@ namespace ZalriLio.LogRescue.UI
 			// consumed. The last block is copied only up to the count actually read.
 			while (((bytesRead = s.Read(buffer, 0, 1024)) > 0) && (numberOfBytes < (8 * 1024 * 1024)))
 			{
+				Array.Resize(ref buffer, bytesRead);
 				listOfBuffers.Add(buffer);
 				numberOfBytes += bytesRead;
 				buffer = new Byte[1024];
 			}
 			Byte[] binData = new Byte[numberOfBytes];
+			int offset = 0;
 			for (int i = 0; i < listOfBuffers.Count; i++)
 			{
 				buffer = (byte[]) listOfBuffers[i];
-				// Every buffer is copied at a 1024-byte offset, so this assumes each Read filled
-				// its whole buffer except the last one.
-				Array.Copy(buffer, 0, binData, i * 1024, Math.Min(buffer.Length, binData.Length - i * 1024));
+				// Each buffer holds exactly the bytes its Read returned and is copied right after
+				// the previous one.
+				Array.Copy(buffer, 0, binData, offset, buffer.Length);
+				offset += buffer.Length;
 			}
 			// Seek requires a seekable stream, and the position is always reset to the start, not
 			// to where it was before the call.
