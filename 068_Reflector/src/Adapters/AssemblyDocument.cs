@@ -42,7 +42,7 @@ namespace Adapters
 			// when host or homepage is also null.
 			if (!File.Exists(fileName))
 			{
-				throw new FileNotFoundException(fileName, StringTable2.ReadSegment213526x82());
+				throw new FileNotFoundException(StringTable2.ReadSegment213526x82(), fileName);
 			}
 			if (host == null)
 			{
