@@ -16,6 +16,7 @@ namespace AppSupport
 		private static bool TryStart(string fileName, ProcessStartInfo startInfo, int attempts, int retryDelay, bool throwOnFailure)
 		{
 			int remaining = attempts;
+			bool started = attempts <= 0;
 			while (remaining > 0)
 			{
 				remaining--;
@@ -29,7 +30,8 @@ namespace AppSupport
 					{
 						Process.Start(startInfo);
 					}
-					// Setting remaining to zero ends the loop and marks success.
+					// Setting remaining to zero ends the loop; started marks success.
+					started = true;
 					remaining = 0;
 				}
 				catch (Win32Exception exception)
@@ -64,9 +66,9 @@ namespace AppSupport
 					Thread.Sleep(retryDelay);
 				}
 			}
-			// Returns true on every path that finishes the loop, so with throwOnFailure false a
-			// failed start still reports true.
-			return remaining <= 0;
+			// Returns true when a start succeeded, or when no attempts were asked for; with
+			// throwOnFailure false a failed start reports false.
+			return started;
 		}
 
 		private static bool TryStart(string fileName, ProcessStartInfo startInfo, int attempts, bool throwOnFailure)
