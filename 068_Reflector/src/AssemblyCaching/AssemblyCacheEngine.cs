@@ -62,7 +62,10 @@ namespace AssemblyCaching
 		}
 		public bool IsCached(AssemblyReference reference)
 		{
-			return AssemblyCacheEngine.ReadAssemblySignature(reference.Location) != null;
+			string location = reference.Location;
+			CliSignature signature = AssemblyCacheEngine.ReadAssemblySignature(location);
+			AssemblyCacheEngine.CacheLocation cacheLocation = AssemblyCacheEngine.FindCacheLocation(AssemblyCacheEngine.GetCacheFileName(location), signature);
+			return cacheLocation != null && !cacheLocation.IsPending();
 		}
 		public ICollection<AssemblyReference> GetStaleReferences(ICollection<AssemblyReference> references)
 		{
