@@ -191,6 +191,30 @@ namespace Backend.Tests
             Assert.True(centrality.GetDoubleValue(cheap) > 0);
         }
 
+        // The min-cost flow and the min cut start from this max flow; a node that receives excess
+        // must be queued, or the excess it should send back stays there and the flow is not one.
+        [Fact]
+        public void TheMaxFlowSendsBackWhatCannotReachTheSink()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex s = graph.CreateNode(), a = graph.CreateNode(), b = graph.CreateNode(), t = graph.CreateNode();
+            Edge first = graph.CreateEdge(s, a);
+            Edge second = graph.CreateEdge(a, b);
+            Edge last = graph.CreateEdge(b, t);
+            IMutablePropertyStore capacities = graph.CreateEdgeMap();
+            capacities.SetInt(first, 2);
+            capacities.SetInt(second, 2);
+            capacities.SetInt(last, 1);
+            IMutablePropertyStore flows = graph.CreateEdgeMap();
+
+            int value = new GraphLayout.PushRelabelMaxFlow().ComputeMaxFlow(graph, s, t, capacities, flows);
+
+            Assert.Equal(1, value);
+            Assert.Equal(1, flows.GetIntValue(first));
+            Assert.Equal(1, flows.GetIntValue(second));
+            Assert.Equal(1, flows.GetIntValue(last));
+        }
+
         [Fact]
         public void TheCircularLayoutPutsEveryNodeOnOneCircle()
         {
