@@ -77,6 +77,18 @@ namespace Backend.Tests
             Assert.True(map.ContainsKey(new HomogeneousPoint(new IntegerNumber(2), new IntegerNumber(4), new IntegerNumber(2))));
         }
 
+        // The planarizer asks whether a point lies inside a node's polygon; (2, 2) is inside this
+        // triangle although it lies right of the top vertex.
+        [Fact]
+        public void APointInsideATriangleIsClassifiedInterior()
+        {
+            var geometry = EuclideanGeometry.GetInstance();
+            var triangle = new PolygonRegion(new object[] { new App.Geometry.Point2(0, 0), new App.Geometry.Point2(10, 0), new App.Geometry.Point2(0, 10) }, true, geometry);
+
+            Assert.Equal(PolygonRegion.InteriorRegion, triangle.ClassifyPoint(new App.Geometry.Point2(2, 2)));
+            Assert.Equal(PolygonRegion.ExteriorRegion, triangle.ClassifyPoint(new App.Geometry.Point2(8, 8)));
+        }
+
         // The tree layouts space two subtrees by the smallest gap between their step contours;
         // here both contours step up at 2, from a gap of 3 to a gap of 1.
         [Fact]
