@@ -48,6 +48,24 @@ namespace Backend.Tests
             Assert.False(string.IsNullOrEmpty(status));
         }
 
+        // Issue 112: an engine read back from its project still reports loading to its
+        // listeners, like a new one.
+        [Fact]
+        public void AnEngineReadBackReportsLoadingItsObjects()
+        {
+            var engine = new DependencyViewerEngine();
+            engine.Network.Servers.Add(engine.CreateServer(new LiveDatabaseSource { ServerName = "dbhost" }));
+            var saved = new MemoryStream();
+            engine.Deserialize(saved);
+            var reloaded = new DependencyViewerEngine(new MemoryStream(saved.ToArray()));
+            int finished = 0;
+            reloaded.ObjectLoadingFinished += (s, e) => finished++;
+
+            reloaded.LoadObjects(LoadBehaviour.Full);
+
+            Assert.Equal(1, finished);
+        }
+
         // Job 3: a name no loaded database holds becomes one unresolved reference, found again
         // by the same name; Replace hands its place to the object it turned out to be.
         [Fact]
