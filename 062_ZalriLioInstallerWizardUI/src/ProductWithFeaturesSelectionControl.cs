@@ -357,6 +357,10 @@ namespace ZalriLio.InstallerWizard.UI
         #region Windows.Forms.Designer code
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && Product != null)
+			{
+				Product.Changed -= new EventHandler(Product_Changed);
+			}
 			if (disposing && components != null) 
 			{
 				components.Dispose();
