@@ -23,11 +23,12 @@ namespace ZalriLio.Licensing.Client.UI
 
         public static Image XmlLoadImage(XmlNode xmlDoc, string resourceName)
         {
-            // These loops cast every child to XmlElement, so comments or text between these
-            // elements make them throw InvalidCastException.
-            foreach (XmlElement element in xmlDoc.ChildNodes)
+            // The inner loop casts every child to XmlElement, so comments or text between the
+            // ImageData elements make it throw InvalidCastException.
+            foreach (XmlNode node in xmlDoc.ChildNodes)
             {
-                if (element.Name != "ImageDataCollection")
+                XmlElement element = node as XmlElement;
+                if (element == null || element.Name != "ImageDataCollection")
                     continue;
 
                 foreach (XmlElement element2 in element.ChildNodes)
