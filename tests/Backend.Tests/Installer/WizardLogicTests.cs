@@ -155,5 +155,49 @@ namespace Backend.Tests.Installer
                 Directory.Delete(dir, true);
             }
         }
+
+        // Opens the help list's protected mouse-down handler to a plain press.
+        class PressableList : ZalriLio.InstallerWizard.UI.InteractiveHelp.TextListControl
+        {
+            public void Press() => OnMouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 5, 5, 0));
+        }
+
+        [Fact]
+        public void PressingTheHelpListRaisesMouseDownAndNoClick()
+        {
+            using (var list = new PressableList())
+            {
+                int downs = 0, clicks = 0;
+                list.MouseDown += (s, e) => downs++;
+                list.Click += (s, e) => clicks++;
+                list.Press();
+                Assert.Equal(1, downs);
+                Assert.Equal(0, clicks);
+            }
+        }
+
+        [Fact]
+        public void WizardControlReportsAChildsFocusOnceAfterTheChildIsRemovedAndAddedAgain()
+        {
+            using (var host = new ZalriLio.InstallerWizard.UI.UserControlEx())
+            using (var child = new System.Windows.Forms.TextBox())
+            using (var removed = new System.Windows.Forms.TextBox())
+            {
+                int gained = 0;
+                host.GainFocus += (s, e) => gained++;
+                host.Controls.Add(child);
+                host.Controls.Remove(child);
+                host.Controls.Add(child);
+                host.Controls.Add(removed);
+                host.Controls.Remove(removed);
+
+                var onGotFocus = typeof(System.Windows.Forms.Control).GetMethod("OnGotFocus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                onGotFocus.Invoke(child, new object[] { EventArgs.Empty });
+                Assert.Equal(1, gained);
+                // A child taken out of the control no longer speaks for it.
+                onGotFocus.Invoke(removed, new object[] { EventArgs.Empty });
+                Assert.Equal(1, gained);
+            }
+        }
     }
 }
