@@ -90,5 +90,18 @@ namespace Backend.Tests
                 File.Delete(tiny);
             }
         }
+
+        /// <summary>
+        /// Job 4's script: a real column is declared as plain "real", which takes no size in T-SQL
+        /// (only float does), so the generated table script runs.
+        /// </summary>
+        [Fact]
+        public void RealColumnIsScriptedWithoutASize()
+        {
+            var field = new ZalriLio.LogRescue.Engine.LogEntrySummary.Field("price", null, 1.5f, false);
+            field.BaseDataTypeValue = ZalriLio.LogRescue.Engine.SqlDataTypeExtract.BaseSqlDataTypes.Real;
+
+            Assert.Equal("real", SqlValueHelper.GetBaseDataTypeString(field));
+        }
     }
 }
