@@ -103,5 +103,31 @@ namespace Backend.Tests
 
             Assert.Equal("real", SqlValueHelper.GetBaseDataTypeString(field));
         }
+
+        /// <summary>
+        /// Jobs 3 and 4's value comparison: a stream that hands out its bytes in short reads (as
+        /// a blob or network stream does) is read whole and in order.
+        /// </summary>
+        [Fact]
+        public void StreamReadInShortPiecesIsReadWholeAndInOrder()
+        {
+            byte[] data = new byte[3000];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = (byte)(i * 7);
+
+            byte[] read = ZalriLio.LogRescue.UI.StreamHelpers.ReadAllBytes(new ShortReadStream(data));
+
+            Assert.Equal(data, read);
+        }
+
+        private sealed class ShortReadStream : MemoryStream
+        {
+            public ShortReadStream(byte[] data) : base(data) { }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                return base.Read(buffer, offset, System.Math.Min(count, 100));
+            }
+        }
     }
 }
