@@ -270,6 +270,38 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheGenericTreeLayoutGivesBackTheGroupNodesOfAGraphThatIsNoTree()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex group = Node(graph, 0, 0, 100, 100);
+            Vertex top = Node(graph, 0, 0);
+            Vertex left = Node(graph, 0, 0);
+            Vertex right = Node(graph, 0, 0);
+            Vertex bottom = Node(graph, 0, 0);
+            graph.CreateEdge(top, left);
+            graph.CreateEdge(top, right);
+            graph.CreateEdge(left, bottom);
+            graph.CreateEdge(right, bottom);
+            IMutableStore ids = graph.CreateNodeMap();
+            IMutableStore parents = graph.CreateNodeMap();
+            IMutableStore groups = graph.CreateNodeMap();
+            foreach (Vertex node in graph.GetNodeArray())
+            {
+                ids.SetObject(node, node);
+            }
+            parents.SetObject(left, group);
+            groups.SetBool(group, true);
+            graph.SetDataProvider(Ranking.DataKeys.NodeIdDpKey, ids);
+            graph.SetDataProvider(Ranking.DataKeys.ParentNodeIdDpKey, parents);
+            graph.SetDataProvider(Ranking.DataKeys.GroupDpKey, groups);
+
+            Assert.ThrowsAny<ArgumentException>(() => new TreeLayout.GenericTreeLayouter().ApplyLayout(graph));
+
+            Assert.Equal(5, graph.NodeCount);
+            Assert.Same(graph, group.Graph);
+        }
+
+        [Fact]
         public void TheHierarchicLayoutPutsEveryEdgeTargetInALowerLayer()
         {
             GraphBuilder graph = BehindTheLicenceCheck();
