@@ -96,7 +96,7 @@ namespace GraphLayout
 		{
 			double angle = Math.Acos((this.valueA * other.valueA + this.valueB * other.valueB) / (Math.Sqrt(this.valueA * this.valueA + this.valueB * this.valueB) * Math.Sqrt(other.valueA * other.valueA + other.valueB * other.valueB)));
 			double result;
-			if (this.valueA * other.valueB + this.valueB * other.valueA > 0.0)
+			if (this.valueB * other.valueA - this.valueA * other.valueB > 0.0)
 			{
 				result = 6.2831853071795862 - angle;
 			}
