@@ -67,6 +67,17 @@ namespace Backend.Tests
             Assert.Equal(new object[] { "b" }, retained.ToArray());
         }
 
+        // A list copied into a typed array too short for it hands back a new array of that type.
+        [Fact]
+        public void AListCopiedIntoAShortTypedArrayFillsANewOne()
+        {
+            var list = new GraphAlgorithms.ObjectLinkedList(new object[] { "a", "b" });
+
+            System.Array copy = list.CopyToTypedArray(new string[0]);
+
+            Assert.Equal(new[] { "a", "b" }, (string[])copy);
+        }
+
         // Equal points scaled differently are one key: the planarizer keys its maps by point.
         [Fact]
         public void AMapFindsAPointUnderAnyScaling()
