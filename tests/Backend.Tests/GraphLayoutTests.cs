@@ -112,5 +112,14 @@ namespace Backend.Tests
 
             Assert.Equal(1.0, left.MinimumDifference(right));
         }
+
+        // The k shortest paths come from a heap built from an unordered array; it pops the least first.
+        [Fact]
+        public void AHeapBuiltFromAnArrayPopsItsItemsInOrder()
+        {
+            var heap = new SidetrackHeapBuilder.BinaryHeap(new object[] { 19, 16, 3 }, System.Collections.Comparer.Default);
+
+            Assert.Equal(new object[] { 3, 16, 19 }, new[] { heap.Pop(), heap.Pop(), heap.Pop() });
+        }
     }
 }
