@@ -356,6 +356,28 @@ namespace Backend.Tests
             Assert.Equal(before.Y, after.Y, 6);
         }
 
+        // Places nothing, so a test reaches only the candidate and overlap steps every placer shares.
+        private class NoPlacements : LabelPlacement.AbstractLabelingAlgorithm
+        {
+            internal override void ApplyPlacements(LayoutGraph graph, GraphLayout.RouteGroup[] groups) { }
+        }
+
+        // With edge group overlaps allowed, a graph that registers no port group ids is still
+        // labelled: label candidates that meet an edge segment must not crash the placer.
+        [Fact]
+        public void ALabelPlacerAllowingGroupOverlapsLabelsAGraphWithoutGroupIds()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Edge edge = graph.CreateEdge(Node(graph, 0, 0), Node(graph, 200, 0));
+            var label = new EdgeLabelSlot { Box = new Rectangle2(0, 0, 20, 10), ModelParameter = new RadialLabelModel.RadialParameter(40, 0.5) };
+            label.EdgeLabelModel = new RadialLabelModel();
+            graph.SetEdgeBends(edge, new IEdgeLabelHolder[] { label });
+
+            Exception failure = Record.Exception(() => new NoPlacements { EdgeGroupOverlapAllowed = true }.Apply(graph));
+
+            Assert.Null(failure);
+        }
+
         // Job 4 as the program runs it: the panel copies its model into a layout graph (that graph runs
         // the licence check, and the copy reads the model's nodes right after it, where this model gets
         // behind the check), lays it out and plays the result as animation frames on a timer. The
