@@ -505,6 +505,7 @@ internal class KandinskyBendAssigner : OrthogonalFlowRouter {
 		double result = -1.0;
 		result = solver.ComputeCost(network, terminals[0], terminals[1], costs, flow, totalSupply, bundles, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
 		timer.Reset();
+		BendCount = 0;
 		IEdgeCursor edgeCursor = Graph.GetEdgeCursor();
 		while (edgeCursor.IsValid) {
 			Edge edge = edgeCursor.Edge;
