@@ -119,6 +119,8 @@ namespace GraphLayout
 		public override void AddChild(EdgeRecoverer context)
 		{
 			Context = context;
+			PivotEdge = null;
+			StartNode = null;
 			Graph = context.Graph();
 			// An empty graph or one without edges skips ranking and only gets an empty PlanarEdges
 			// list.
