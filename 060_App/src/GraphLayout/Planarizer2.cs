@@ -55,19 +55,7 @@ namespace GraphLayout
 					// marked in the edge selection when it is set, so they are routed again later.
 					if (this.nodeSelection.GetBoolValue(node))
 					{
-						IEdgeCursor nodeEdgeCursor = node.EnumerateInEdgeList();
-						while (nodeEdgeCursor.IsValid)
-						{
-							Edge edge = nodeEdgeCursor.Edge;
-							graph.RemoveEdgeSilently(edge);
-							removedEdges.Add(edge);
-							if (this.edgeSelection != null)
-							{
-								this.edgeSelection.SetBool(edge, true);
-							}
-							nodeEdgeCursor.Advance();
-						}
-						nodeEdgeCursor = node.EnumerateOutEdgeList();
+						IEdgeCursor nodeEdgeCursor = node.EnumerateIncidentEdges();
 						while (nodeEdgeCursor.IsValid)
 						{
 							Edge edge = nodeEdgeCursor.Edge;

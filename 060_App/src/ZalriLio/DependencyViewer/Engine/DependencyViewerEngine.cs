@@ -81,16 +81,7 @@ namespace ZalriLio.DependencyViewer.Engine
 			// This session is replaced in the stream constructor, which attaches the same handlers
 			// to the replacement session.
 			_Network = new ServerSet(this);
-			_Network.ObjectLoadingStarted += OnObjectLoadingStarted;
-			_Network.ObjectLoadingFinished += OnObjectLoadingFinished;
-			_Network.ObjectLoadingFailed += OnObjectLoadingFailed;
-			_Network.StandardResolutionStarted += OnStandardResolutionStarted;
-			_Network.StandardResolutionFinished += OnStandardResolutionFinished;
-			_Network.StandardResolutionFailed += OnStandardResolutionFailed;
-			_Network.ParsedResolutionStarted += OnParsedResolutionStarted;
-			_Network.ParsedResolutionFinished += OnParsedResolutionFinished;
-			_Network.ParsedResolutionFailed += OnParsedResolutionFailed;
-			_Network.Status += OnStatus;
+			AttachNetworkHandlers();
 			_TempFileManager = new TempFileManager("Dependency Viewer engine temporary file manager");
 		}
 
@@ -104,16 +95,7 @@ namespace ZalriLio.DependencyViewer.Engine
 			{
 				_Network = new ServerSet(this, sourceStream);
 			}
-			_Network.ObjectLoadingStarted += OnObjectLoadingStarted;
-			_Network.ObjectLoadingFinished += OnObjectLoadingFinished;
-			_Network.ObjectLoadingFailed += OnObjectLoadingFailed;
-			_Network.StandardResolutionStarted += OnStandardResolutionStarted;
-			_Network.StandardResolutionFinished += OnStandardResolutionFinished;
-			_Network.StandardResolutionFailed += OnStandardResolutionFailed;
-			_Network.ParsedResolutionStarted += OnParsedResolutionStarted;
-			_Network.ParsedResolutionFinished += OnParsedResolutionFinished;
-			_Network.ParsedResolutionFailed += OnParsedResolutionFailed;
-			_Network.Status += OnStatus;
+			AttachNetworkHandlers();
 
 			var network = _Network as ServerSet;
 			// Refresh runs after the session is built from the stream, so the restored network is
@@ -348,6 +330,21 @@ namespace ZalriLio.DependencyViewer.Engine
 			{
 				throw new ObjectDisposedException("ZalriLio.DependencyViewer.Engine.DependencyViewerEngine", _resourceManager.GetString(ErrDisposed));
 			}
+		}
+
+		// Forwards the session's loading, resolution and status events through this engine.
+		private void AttachNetworkHandlers()
+		{
+			_Network.ObjectLoadingStarted += OnObjectLoadingStarted;
+			_Network.ObjectLoadingFinished += OnObjectLoadingFinished;
+			_Network.ObjectLoadingFailed += OnObjectLoadingFailed;
+			_Network.StandardResolutionStarted += OnStandardResolutionStarted;
+			_Network.StandardResolutionFinished += OnStandardResolutionFinished;
+			_Network.StandardResolutionFailed += OnStandardResolutionFailed;
+			_Network.ParsedResolutionStarted += OnParsedResolutionStarted;
+			_Network.ParsedResolutionFinished += OnParsedResolutionFinished;
+			_Network.ParsedResolutionFailed += OnParsedResolutionFailed;
+			_Network.Status += OnStatus;
 		}
 
 		private void OnObjectLoadingStarted(object sender, EventArgs e)
