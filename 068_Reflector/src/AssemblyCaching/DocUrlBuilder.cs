@@ -222,7 +222,7 @@ namespace AssemblyCaching
                 string[] strArray = parameterType.Substring(currentBracket + GetOpenBracket().Length, num - currentBracket - GetOpenBracket().Length).Split(',');
                 for (int index = 0; index < strArray.Length; ++index)
                     strArray[index] = TranslateParameterType(strArray[index], typeParameterIndices, methodTypeParameterIndices);
-                parameterType = parameterType.Substring(0, currentBracket) + (string)StringTable2.TextAt2666Len2() + string.Join((string)StringTable2.ReadFragment932Len2(), strArray) + (string)StringTable2.TextAt2680Len2() + parameterType.Substring(num + 1, parameterType.Length - num - 1) + str;
+                parameterType = parameterType.Substring(0, currentBracket) + (string)StringTable2.TextAt2666Len2() + string.Join((string)StringTable2.ReadFragment932Len2(), strArray) + (string)StringTable2.TextAt2680Len2() + parameterType.Substring(num + 1, parameterType.Length - num - 1);
             }
             // Replace swaps every occurrence of the base name, not only the leading one.
             return parameterType.Replace(str1, MapTypeName(str1, typeParameterIndices, methodTypeParameterIndices)) + str;
