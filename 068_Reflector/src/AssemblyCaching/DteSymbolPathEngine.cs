@@ -50,10 +50,12 @@ namespace AssemblyCaching
             {
                 // Reads the cache folder from the current user's registry; null when the key is
                 // missing, which makes the base class skip deletion.
-                var localMachineKey = Registry.CurrentUser.OpenSubKey(StringTable2.ReadFragment201346Len88());
-                if (localMachineKey != null)
-                    return (string)localMachineKey.GetValue(StringTable2.ReadFragment85684Len28());
-                return null;
+                using (var localMachineKey = Registry.CurrentUser.OpenSubKey(StringTable2.ReadFragment201346Len88()))
+                {
+                    if (localMachineKey != null)
+                        return (string)localMachineKey.GetValue(StringTable2.ReadFragment85684Len28());
+                    return null;
+                }
             }
         }
 
