@@ -55,7 +55,7 @@ namespace AssemblyCaching
 			{
 				// A failed move back only leaves the caret elsewhere and does not affect the text
 				// already read, so the error is ignored.
-				textSelection.MoveTo(currentLine, 0, false);
+				textSelection.MoveTo(currentLine + 1, 1, false);
 			}
 			catch (ArgumentException)
 			{
