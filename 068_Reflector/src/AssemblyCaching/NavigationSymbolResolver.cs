@@ -67,6 +67,9 @@ namespace AssemblyCaching
 			catch (IOException)
 			{
 			}
+			catch (ApplicationException)
+			{
+			}
 		}
 
 		public bool IsSourceWindowVisible()
