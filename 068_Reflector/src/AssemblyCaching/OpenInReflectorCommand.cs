@@ -38,6 +38,9 @@ namespace AssemblyCaching {
                 return CommandState.Enabled;
             }
             Window window = this.dte.ActiveWindow;
+            if (window.Document == null) {
+                return CommandState.Disabled;
+            }
             string fullName = window.Document.FullName;
             TextSelection textSelection = (TextSelection) window.Document.Selection;
             return (this.locationCache.GetReferenceAt(fullName, textSelection.CurrentLine, textSelection.CurrentColumn) != null) ? CommandState.Enabled : CommandState.Disabled;
@@ -96,9 +99,8 @@ namespace AssemblyCaching {
     }
 
     Window window = this.dte.ActiveWindow;
-    string fullName = window.Document.FullName;
-    TextSelection textSelection = (TextSelection)window.Document.Selection;
-    string text = this.locationCache.GetReferenceAt(fullName, textSelection.CurrentLine, textSelection.CurrentColumn);
+    TextSelection textSelection = (window.Document != null) ? window.Document.Selection as TextSelection : null;
+    string text = (textSelection != null) ? this.locationCache.GetReferenceAt(window.Document.FullName, textSelection.CurrentLine, textSelection.CurrentColumn) : null;
     if (text != null) {
         this.OpenInReflector(text, false);
     } else {
