@@ -29,7 +29,7 @@ namespace AssemblyCaching
                 throw new CheckForUpdatesException(string.Format((string)StringTable2.ReadFragment73124Len232(), fileName));
             try
             {
-                Process.Start(fileName, (string)StringTable2.ReadFragment70176Len72());
+                using (Process.Start(fileName, (string)StringTable2.ReadFragment70176Len72())) { }
             }
             catch (Win32Exception ex)
             {
