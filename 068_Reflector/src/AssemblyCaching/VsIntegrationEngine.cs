@@ -1162,12 +1162,14 @@ namespace AssemblyCaching
                     if (registryRoot == null) return false;
 
                     // No dependency on EnvDTE: read the setting from the registry instead
-                    Microsoft.Win32.RegistryKey registryKeyDebugger = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryRoot + (string)StringTable2.ReadFragment207716Len114());
-                    if (registryKeyDebugger == null) return false;
-                    int justMyCodeValue = (int)registryKeyDebugger.GetValue((string)StringTable2.ReadFragment206230Len36());
-                    // Any registry value above 0 counts as on; 0 or a negative value counts as
-                    // off.
-                    justMyCode = justMyCodeValue > 0;
+                    using (Microsoft.Win32.RegistryKey registryKeyDebugger = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryRoot + (string)StringTable2.ReadFragment207716Len114()))
+                    {
+                        if (registryKeyDebugger == null) return false;
+                        int justMyCodeValue = (int)registryKeyDebugger.GetValue((string)StringTable2.ReadFragment206230Len36(), 0);
+                        // Any registry value above 0 counts as on; 0 or a negative value counts as
+                        // off.
+                        justMyCode = justMyCodeValue > 0;
+                    }
                 }
                 return justMyCode.Value;
             }
@@ -1298,9 +1300,9 @@ namespace AssemblyCaching
                 var toReturn = new Dictionary<AssemblyReference, AssemblyReference>();
 
                 // Pairs are read from index 0 up to the first index whose source location variable
-                // does not exist. A gap in the numbering therefore hides every pair stored after
+                // does not exist or is not persisted. A gap in the numbering therefore hides every pair stored after
                 // it.
-                for (var index = 0; globals.get_VariableExists(GetVariableName(index, (string)StringTable2.ReadFragment28734Len16(), true)); index++)
+                for (var index = 0; globals.get_VariableExists(GetVariableName(index, (string)StringTable2.ReadFragment28734Len16(), true)) && globals.get_VariablePersists(GetVariableName(index, (string)StringTable2.ReadFragment28734Len16(), true)); index++)
                 {
                     // The lambda captures the loop variable index but is called right away within
                     // the same pass, so each read uses the current pair's index. Storing the
