@@ -85,8 +85,13 @@ namespace Binary.Images
 				}
 				// The base position is set on every chunk because consecutive logical blocks are
 				// generally not adjacent in the base stream.
-				this.baseStream.Position = (long)(this.blocks[blockIndex] * this.blockSize + blockOffset);
-				this.baseStream.Read(buffer, bufferOffset, chunk);
+				this.baseStream.Position = (long)this.blocks[blockIndex] * (long)this.blockSize + (long)blockOffset;
+				int read = this.baseStream.Read(buffer, bufferOffset, chunk);
+				if (read <= 0)
+				{
+					break;
+				}
+				chunk = read;
 				this.position += (long)chunk;
 				totalRead += chunk;
 				bufferOffset += chunk;
@@ -116,7 +121,7 @@ namespace Binary.Images
 				{
 					chunk = blockRemaining;
 				}
-				this.baseStream.Position = (long)(this.blocks[blockIndex] * this.blockSize + blockOffset);
+				this.baseStream.Position = (long)this.blocks[blockIndex] * (long)this.blockSize + (long)blockOffset;
 				this.baseStream.Write(buffer, bufferOffset, chunk);
 				this.position += (long)chunk;
 				totalWritten += chunk;
@@ -154,7 +159,7 @@ namespace Binary.Images
 			get
 			{
 				// Length is fixed by the block count, not by the base stream's length.
-				return (long)(this.blocks.Count * this.blockSize);
+				return (long)this.blocks.Count * (long)this.blockSize;
 			}
 		}
 
