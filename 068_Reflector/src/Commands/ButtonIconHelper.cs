@@ -29,6 +29,7 @@ namespace Commands
                     bitmap2.SetPixel(index1, index2, BlendColor(background, pixel));
                 }
             }
+            bitmap1.Dispose();
             return bitmap2;
         }
 
@@ -58,20 +59,23 @@ namespace Commands
                     bitmap2.SetPixel(index1, index2, color);
                 }
             }
+            bitmap1.Dispose();
             return bitmap2;
         }
 
         public static void ApplyButtonIcon(CommandBarButton button, Image image)
         {
-            Bitmap bitmap1 = CompositeOnBackground(image, BackgroundColor);
-            Bitmap bitmap2 = CreateMask(image);
-            button.Picture = ToStdPicture(bitmap1);
-            try
+            using (Bitmap bitmap1 = CompositeOnBackground(image, BackgroundColor))
+            using (Bitmap bitmap2 = CreateMask(image))
             {
-                button.Mask = ToStdPicture(bitmap2);
-            }
-            catch (Exception)
-            {
+                button.Picture = ToStdPicture(bitmap1);
+                try
+                {
+                    button.Mask = ToStdPicture(bitmap2);
+                }
+                catch (Exception)
+                {
+                }
             }
         }
 
