@@ -70,17 +70,20 @@ namespace DebuggerIntegration
             Windows2 windows = (Windows2)m_Dte.Windows;
             object control = null;
             m_Window = (Window2)windows.CreateToolWindow2(m_AddIn, windowType.Assembly.Location, windowType.FullName, Messages.AssemblyExplorerCaption(), (string)StringTable2.TextAt152106Len76(), ref control);
-            Bitmap tabPicture = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream((string)StringTable2.TextAt151004Len108()));
-            try
+            using (Bitmap tabPicture = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream((string)StringTable2.TextAt151004Len108())))
             {
-                // Some hosts accept the bitmap handle as an int and others as an IntPtr, so the
-                // int form is tried first and the IntPtr form is used when it throws
-                // ArgumentException.
-                m_Window.SetTabPicture(tabPicture.GetHbitmap().ToInt32());
-            }
-            catch (ArgumentException)
-            {
-                m_Window.SetTabPicture(tabPicture.GetHbitmap());
+                IntPtr tabPictureHandle = tabPicture.GetHbitmap();
+                try
+                {
+                    // Some hosts accept the bitmap handle as an int and others as an IntPtr, so the
+                    // int form is tried first and the IntPtr form is used when it throws
+                    // ArgumentException.
+                    m_Window.SetTabPicture(tabPictureHandle.ToInt32());
+                }
+                catch (ArgumentException)
+                {
+                    m_Window.SetTabPicture(tabPictureHandle);
+                }
             }
             // CreateToolWindow2 hands back the hosted control through the ref parameter, and it
             // receives its dependencies only after it has been created.
