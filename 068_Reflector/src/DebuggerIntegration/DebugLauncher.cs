@@ -31,7 +31,7 @@ namespace DebuggerIntegration
 
         /// <summary>
         /// Gets the debugger service lazily. It is retried from Status and Run until it succeeds,
-        /// and an InvalidCastException leaves it null.
+        /// and an InvalidCastException or a null service pointer leaves it null.
         /// </summary>
         private void Initialize()
         {
@@ -53,6 +53,9 @@ namespace DebuggerIntegration
                 m_Debugger = Marshal.GetObjectForIUnknown(servicePointer) as IVsDebugger2;
             }
             catch (InvalidCastException)
+            {
+            }
+            catch (ApplicationException)
             {
             }
         }
