@@ -51,7 +51,7 @@ namespace DebuggerIntegration
 			// consecutive breaks do not rescan.
 			if (dte.Debugger.CurrentMode != dbgDebugMode.dbgDesignMode)
 			{
-				if (DateTime.Now - lastRefresh >= TimeSpan.FromSeconds(1) )
+				if (forceRefresh || DateTime.Now - lastRefresh >= TimeSpan.FromSeconds(1) )
 				{
 					lastRefresh = DateTime.Now;
 
