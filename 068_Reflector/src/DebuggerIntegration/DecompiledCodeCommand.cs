@@ -72,8 +72,10 @@ namespace DebuggerIntegration
 			if (window.Document!=null)
 			{
 				string fileName = window.Document.FullName;
-				// Assumes the document's selection is a text selection.
-				var textSelection = (TextSelection)window.Document.Selection;
+				// Non-text views such as designers have no text selection.
+				var textSelection = window.Document.Selection as TextSelection;
+				if (textSelection == null)
+					return CommandState.Disabled;
 
 				string identifierString = _editorManager.RowCols2Identifier(fileName, textSelection.CurrentLine, textSelection.CurrentColumn);
 				if(identifierString !=null && _editorManager.GetNavigationTarget(identifierString) != null)
