@@ -46,7 +46,7 @@ namespace DebuggerIntegration
                     startInfo.Arguments = (string)(enable ? StringTable2.ReadFragment160322Len8() : StringTable2.ReadFragment167968Len12());
                     // The state is recorded as soon as the process starts, without waiting for the
                     // tool to exit or checking its result.
-                    Process.Start(startInfo);
+                    using (Process.Start(startInfo)) { }
                     if (enable)
                     {
                         DevPathManager.MarkEnabled();
