@@ -46,6 +46,7 @@ namespace DebuggerIntegration
         private readonly bool AssembliesRequireRegenerating;
         private Exception regenerationException;
         private AssemblyReference regenerationTarget;
+        private readonly object regenerationFailureLock = new object();
         Dictionary<AssemblyReference, AssemblyReference> regeneratedAssemblies;
         MappingsMadeHandler assembliesMappedHandler;
 
@@ -161,8 +162,11 @@ namespace DebuggerIntegration
                                                                 // started return early at their cancellation check
                                                                 // and add no mapping.
                                                                 cancelToken.Cancel();
-                                                                this.regenerationException = ex;
-                                                                this.regenerationTarget = assembly;
+                                                                lock (regenerationFailureLock)
+                                                                {
+                                                                    this.regenerationException = ex;
+                                                                    this.regenerationTarget = assembly;
+                                                                }
                                                             }
                                                             // Runs whether the item succeeded or failed, so
                                                             // every queued item decrements the count exactly
