@@ -35,13 +35,13 @@ namespace DevPathSupport
         public static void EnableDevPath ()
         {
             // Sets the value to the same folder that GetDevPathState compares against.
-            Environment.SetEnvironmentVariable(StringTable2.TextAt26152Len14(), TempFolders.GetCommonDataFolder());
+            Environment.SetEnvironmentVariable(StringTable2.TextAt26152Len14(), TempFolders.GetCommonDataFolder(), EnvironmentVariableTarget.Machine);
         }
 
         public static void DisableDevPath ()
         {
             // A null value deletes the variable.
-            Environment.SetEnvironmentVariable(StringTable2.TextAt26152Len14(), null);
+            Environment.SetEnvironmentVariable(StringTable2.TextAt26152Len14(), null, EnvironmentVariableTarget.Machine);
         }
 
         /// <summary>
