@@ -311,9 +311,9 @@ namespace EventLogging
                 if (!Directory.Exists(GetLogDirectory()))
                     Directory.CreateDirectory(GetLogDirectory());
 
-                // Only files that start with this executable's name and a dash are considered, so
+                // Only files that start with this executable's name and an underscore are considered, so
                 // other programs' logs in the folder are kept.
-                var fileNamePattern = string.Format("{0}-*.log", executableName);
+                var fileNamePattern = string.Format("{0}_*.log-*", executableName.Replace('-', '_'));
                 // get the list of files in the warehouse directory
                 var warehousedFiles = Directory.GetFiles(GetLogDirectory(), fileNamePattern, SearchOption.TopDirectoryOnly);
                 // if there are no files to clean up then return now
@@ -331,7 +331,7 @@ namespace EventLogging
                         try
                         {
                             // Get the file write date from the filename
-                            var fileDate = fileEntry.Substring(fileEntry.LastIndexOf('-') + 1, StringTable2.TextAt186642Len38().Length);
+                            var fileDate = Path.GetFileName(fileEntry).Substring(executableName.Length + 1, StringTable2.TextAt186642Len38().Length);
                             var writeDate = DateTime.ParseExact(fileDate, StringTable2.TextAt186642Len38(), null);
                             // if the write time was before the clear before time ...
                             if (writeDate < clearBefore)
