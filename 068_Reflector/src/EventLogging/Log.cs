@@ -79,7 +79,17 @@ namespace EventLogging
 
 
             // and log the message text plus the exception
-            WriteFormat(loggingLevel, context, "{0} : {1}", args == null ? format : string.Format(format ?? "", args), exception);
+            string message;
+            try
+            {
+                message = args == null ? format : string.Format(format ?? "", args);
+            }
+            catch (FormatException ex) // Ignore logging errors
+            {
+                WriteException(LogLevel.Error, "Exception", ex);
+                return;
+            }
+            WriteFormat(loggingLevel, context, "{0} : {1}", message, exception);
         }
 
         public static void ErrorWithFormat(string context, Exception exception, string format, params object[] args)
