@@ -293,10 +293,10 @@ namespace ZalriLio.Shared.Utils.Collections
 
         public virtual void Clear()
         {
-            // The items are first copied into a separate set so that removing them does not change
-            // the sequence being enumerated. Duplicates collapse in that copy, so each distinct
-            // value gets one Remove call.
-            ICollection<T> collection = new Set<T>(this);
+            // The items are first copied into a separate list so that removing them does not change
+            // the sequence being enumerated. Duplicates are kept in that copy, so each stored item
+            // gets its own Remove call.
+            ICollection<T> collection = new List<T>(this);
             foreach (T item in collection)
             {
                 Remove(item);
@@ -661,8 +661,8 @@ namespace ZalriLio.Shared.Utils.Collections
                 }
                 // A new key takes its recorded type from the value, so its first value must not be
                 // null.
-                values[key] = value;
                 types[key] = value.GetType();
+                values[key] = value;
             }
         }
 
@@ -747,13 +747,13 @@ namespace ZalriLio.Shared.Utils.Collections
         }
 
         /// <summary>
-        /// Adds to both tables; a duplicate key throws from the first table before the type table
+        /// Adds to both tables; a duplicate key throws from the type table before the value table
         /// changes.
         /// </summary>
         public void Add(TKey key, object value)
         {
-            values.Add(key, value);
             types.Add(key, value.GetType());
+            values.Add(key, value);
         }
 
         public bool ContainsKey(TKey key)
