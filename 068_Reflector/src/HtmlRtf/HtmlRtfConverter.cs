@@ -174,9 +174,8 @@ namespace HtmlRtf
 					if (resource is string)
 					{
 						var svgXml = resource as string;
-						// String resources, such as SVG markup, are turned into bytes with the
-						// system's default ANSI code page, not UTF-8.
-						bytes = Encoding.Default.GetBytes(svgXml);
+						// String resources, such as SVG markup, are turned into UTF-8 bytes.
+						bytes = Encoding.UTF8.GetBytes(svgXml);
 					}
 					else if (resource is byte[])
 					{
