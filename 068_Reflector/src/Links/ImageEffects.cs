@@ -73,7 +73,7 @@ namespace Links
 			if (image != null && imageAttributes != null)
 			{
 				// Copies the source into a Bitmap first, so any Image type can be drawn; this copy
-				// is not disposed here.
+				// is disposed once drawn.
 				Bitmap original = new Bitmap(image);
 				Bitmap target = new Bitmap(image.Width, image.Height, PixelFormat.Format32bppArgb);
 				target.SetResolution(image.HorizontalResolution, image.VerticalResolution);
@@ -81,6 +81,7 @@ namespace Links
 				{
 					graphics.DrawImage(original, new Rectangle(new Point(), target.Size), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
 				}
+				original.Dispose();
 				return target;
 			}
 			// With a null image or null attributes, the input itself is returned rather than a new
