@@ -159,6 +159,7 @@ namespace Reflector.Application
 			{
 				IWin32Window owner = this.serviceProvider.GetService(typeof(IWindowManager)) as IWin32Window;
 				this.dialog.ShowDialog(owner);
+				this.dialog.Dispose();
 			}
 			this.dialog = null;
 		}
