@@ -657,7 +657,7 @@ namespace Reflector.Application.Analyzer
 				// The worker runs on a thread-pool thread. Only SetContent and PercentComplete may
 				// reach the UI, and both marshal through the TreeView.
 				WaitCallback workerMethod = new WaitCallback(PretendWorker);
-				ThreadPool.QueueUserWorkItem(workerMethod);
+				this.workerTask = workerMethod.BeginInvoke(null, null, null);
 			}
 
 			/// <summary>
