@@ -52,6 +52,7 @@ namespace Reflector.Application.Analyzer
             // report nothing as a dependency.
             enumerator.Reset();
             history.Clear();
+            dependency = false;
         }
 
         public bool MoveNext()
@@ -195,6 +196,7 @@ namespace Reflector.Application.Analyzer
                 get
                 {
                     if (typeIndex == -1) return 0;
+                    if (types.Length == 0) return 100;
                     // Progress counts the types already started. With 4 types, the first reports
                     // 0, and entering the third reports 2*100/4 = 50. It reaches 100 only after
                     // the end is passed.
