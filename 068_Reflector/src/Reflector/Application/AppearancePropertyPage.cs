@@ -163,7 +163,17 @@ namespace Reflector.Application
                     IWindow window = this.windowManager.Windows[Constants.WindowName];
                     if (window != null)
                     {
-                        window.Content.Font = new Font(browserName, browserSize);
+                        try
+                        {
+                            window.Content.Font = new Font(browserName, browserSize);
+                        }
+                        catch (ArgumentException exception)
+                        {
+                            if (s_Log.IsWarnEnabled)
+                            {
+                                s_Log.Warn(string.Format("Unable to create font ({0}, {1}): {2}", browserName, browserSize, exception.Message), exception);
+                            }
+                        }
                     }
                 }
             }
@@ -187,6 +197,10 @@ namespace Reflector.Application
         {
             if (this.Parent != null)
             {
+                for (int i = this.Controls.Count - 1; i >= 0; i--)
+                {
+                    this.Controls[i].Dispose();
+                }
                 this.Controls.Clear();
                 this.ClientSize = new Size(256, 240);
 
@@ -259,7 +273,7 @@ namespace Reflector.Application
                             {
                                 // The text after the first comma is taken as the size. Any further
                                 // comma-separated parts are ignored.
-                                this.fontSizeComboBox.FontSize = float.Parse(words[1].Trim());
+                                this.fontSizeComboBox.FontSize = float.Parse(words[1].Trim(), CultureInfo.InvariantCulture);
                             }
                             else
                             {
