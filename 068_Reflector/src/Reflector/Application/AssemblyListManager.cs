@@ -194,7 +194,7 @@ namespace Reflector.Application
             this.ActiveList = this.Add(string.Empty);
             int index;
             string str3;
-            if (platform.HasProperty("Platforms"))
+            if (platform.HasProperty("0"))
             {
                 // Reads consecutive keys "0", "1", ... and stops at the first missing index, so a
                 // gap drops every later entry.
@@ -208,7 +208,7 @@ namespace Reflector.Application
                     }
                 }
             }
-            if (configuration.HasProperty("Platforms"))
+            if (configuration.HasProperty("0"))
             {
                 for (index = 0; configuration.HasProperty(index.ToString(CultureInfo.InvariantCulture)); index++)
                 {
@@ -290,13 +290,13 @@ namespace Reflector.Application
                         @"Framework\v3.0",
                         @"Framework\v3.5\WCF\1033"
                     };
-                // The wildcard stays in the expanded string, so Directory.Exists is given a
-                // literal path containing "?" and "*".
+                // The last part of the expanded string is a search pattern matched against the
+                // folders of its parent directory.
                 const string framework35Directory = @"%DOTNETFX_INSTALL_DIR%.net\Framework\v3.0.??.*";
                 string fw35dir = Environment.ExpandEnvironmentVariables(framework35Directory);
-                if (Directory.Exists(fw35dir))
+                if (Directory.Exists(Path.GetDirectoryName(fw35dir)))
                 {
-                    string[] framework35Directories = Directory.GetDirectories(fw35dir);
+                    string[] framework35Directories = Directory.GetDirectories(Path.GetDirectoryName(fw35dir), Path.GetFileName(fw35dir));
                     if (framework35Directories.Length > 0)
                     {
                         string latestV35Dir = GetHighestVersionInThirdComponent(framework35Directories);
