@@ -646,6 +646,7 @@ namespace Reflector.Application.Browser
 				m_UpdateRateLimitTimer.Stop();
 				m_UpdateRateLimitTimer.Dispose();
 			}
+			base.Dispose(disposing);
 		}
 
 		private IConfiguration configuration;
