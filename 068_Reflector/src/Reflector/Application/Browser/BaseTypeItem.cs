@@ -88,8 +88,8 @@ namespace Reflector.Application.Browser
             {
                 return;
             }
-            // Batches the recursive node creation into one repaint; EndUpdate is skipped if a
-            // non-NotSupportedException escapes.
+            // Batches the recursive node creation into one repaint; EndUpdate runs even if an
+            // exception escapes.
             treeView.BeginUpdate();
             try
             {
@@ -101,7 +101,10 @@ namespace Reflector.Application.Browser
                 node.Message = exception.Message;
                 base.Nodes.Add(node);
             }
-            treeView.EndUpdate();
+            finally
+            {
+                treeView.EndUpdate();
+            }
             base.OnExpandItem(e);
         }
 
@@ -137,10 +140,15 @@ namespace Reflector.Application.Browser
 
         private void Write(StringWriter writer, string indentation, TreeNodeCollection nodes)
         {
-            // Children are assumed to be TypeReferenceItem; an ExceptionItem child would throw
-            // InvalidCastException here.
-            foreach (TypeReferenceItem item in nodes)
+            // Only TypeReferenceItem children are written; other children such as an
+            // ExceptionItem are skipped.
+            foreach (object child in nodes)
             {
+                TypeReferenceItem item = child as TypeReferenceItem;
+                if (item == null)
+                {
+                    continue;
+                }
                 writer.Write(indentation);
                 writer.Write(Helper.GetNameWithResolutionScope(item.TypeReference));
                 writer.WriteLine();
