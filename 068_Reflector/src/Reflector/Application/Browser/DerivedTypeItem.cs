@@ -84,12 +84,14 @@ internal class DerivedTypeItem : AssemblyBrowserItem
 
     /// <summary>
     /// Writes one line per node, indenting each level by three more spaces; children are written
-    /// only for expanded nodes. Every node must be a TypeReferenceItem or the foreach cast throws.
+    /// only for expanded nodes. Nodes that are not TypeReferenceItems are skipped.
     /// </summary>
     private void Write(StringWriter writer, string indentation, ICollection nodes)
     {
-        foreach (TypeReferenceItem item in nodes)
+        foreach (object node in nodes)
         {
+            if (node is not TypeReferenceItem item)
+                continue;
             writer.Write(indentation);
             writer.Write(Helper.GetNameWithResolutionScope(item.TypeReference));
             writer.WriteLine();
