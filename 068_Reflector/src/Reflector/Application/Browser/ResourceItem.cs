@@ -132,10 +132,10 @@ namespace Reflector.Application.Browser
             String fileExtension = GetFileExtension(this.Resource.Name);
             
             // Builds a caption from the extension without its dot, in title case, followed by the
-            // resource suffix. For example, ".PNG" becomes "Png". An extension of just "." would
-            // make Substring(1, 1) throw.
+            // resource suffix. For example, ".PNG" becomes "Png". An extension of just "." gives
+            // no caption.
             String captionSubstring = 
-                !string.IsNullOrEmpty(fileExtension) ?
+                fileExtension.Length > 1 ?
                     fileExtension.Substring(1, 1).ToUpper(CultureInfo.InvariantCulture) +
                         fileExtension.Substring(2).ToLower(CultureInfo.InvariantCulture) +
                         SaveFileStrings.ResourceSuffix
@@ -255,6 +255,7 @@ namespace Reflector.Application.Browser
             // first passed through CreateValidCharPath so that GetExtension accepts it. A null
             // name skips this check.
             if(embeddedResourceName != null && !Path.GetExtension(FileSystemUtils.CreateValidCharPath(embeddedResourceName)).Equals(FileExtensions.Resources, StringComparison.InvariantCultureIgnoreCase)) return;
+            if (embeddedResource.Value == null) return;
 
             // This reader is never disposed. It reads from a stream over the resource bytes, so
             // those bytes must not be null.
