@@ -422,9 +422,12 @@ namespace Reflector.Application.Browser
 			// each would appear twice.
 			this.Nodes.Clear();
 			this.showInheritedMembers = !this.showInheritedMembers;
-			// Rebuilds using only the node's toggle, not the configuration value that OnExpandItem
-			// also checks.
-			this.ExpandItem(this.showInheritedMembers);
+			// Rebuilds using the node's toggle together with the configuration value that
+			// OnExpandItem also checks.
+			IConfigurationManager configurationManager = (IConfigurationManager)this.GetService(typeof(IConfigurationManager));
+			IConfiguration configuration = configurationManager[StringTable2.LookupConfigurationName()];
+			bool showInheritedMembers = (configuration.HasProperty(StringTable2.ReadSegment103058()) && (configuration.GetProperty(StringTable2.ReadSegment103058()) != StringTable2.StringSegment206()));
+			this.ExpandItem(showInheritedMembers || this.showInheritedMembers);
 		}
 		
 		[FeatureUsage]
