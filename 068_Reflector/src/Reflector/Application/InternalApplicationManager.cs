@@ -954,10 +954,8 @@ namespace Reflector.Application
                             }
                             else
                             {
-                                // The failure delegate is made once and reused. Every later
-                                // failure shows the message built for the first unresolved
-                                // identifier.
-                                if (methodInvokerToUpdateUIAfterFailure == null)
+                                // A new failure delegate is made for each unresolved identifier,
+                                // so each message names its own identifier.
                                     methodInvokerToUpdateUIAfterFailure = delegate
                                     {
                                         MessageBoxEx.Show(this.windowManager as ApplicationWindow, string.Format(Resources.Codeltentifier_NotResolved, select), "Reflector");
@@ -1634,9 +1632,9 @@ namespace Reflector.Application
                 IAssemblyManager assemblyManager = (IAssemblyManager)this.GetService(typeof(IAssemblyManager));
 
                 IConfiguration bowserConfiguration = this.configurationManager["assemblyBrowser"];
-                // Stripping versions, which is the default, sets no comparer. Otherwise references
-                // are matched by name and culture only.
-                assemblyManager.Comparer = (bowserConfiguration.GetProperty("stripVersions", Boolean.TrueString) == Resources.BooleanTrue) ? null : new AssemblyComparer();
+                // Stripping versions, which is the default, matches references by name and culture
+                // only. Otherwise no comparer is set.
+                assemblyManager.Comparer = (bowserConfiguration.GetProperty("stripVersions", Boolean.TrueString) == Resources.BooleanTrue) ? new AssemblyComparer() : null;
 
                 IConfiguration diassemblerConfiguration = this.configurationManager["disassembler"];
                 assemblyManager.Symbols = diassemblerConfiguration.GetProperty("symbols", Resources.BooleanTrue) == Resources.BooleanTrue;
@@ -1647,8 +1645,9 @@ namespace Reflector.Application
                 string[] windowsFrameworkPaths = new string[] { @"%SYSTEMROOT%\Microsoft.NET\Framework\v2.0.50727", @"%SYSTEMROOT%\Microsoft.NET\Framework\v1.1.4322", @"%SYSTEMROOT%\Microsoft.NET\Framework\v1.0.3705", @"%ProgramFiles%\Reference Assemblies\Microsoft\Framework" };
                 IAssemblyCache assemblyCache = (IAssemblyCache)this.GetService(typeof(IAssemblyCache));
 
-                // The default directories are added each time. UnloadAssemblyConfiguration clears
-                // them, which keeps repeated refreshes from adding them twice.
+                // The default directories are added each time. The list is cleared first, which
+                // keeps repeated loads from adding them twice.
+                assemblyCache.Directories.Clear();
                 assemblyCache.Directories.AddRange(windowsFrameworkPaths); // add default paths
 
                 // look for assembly cache configuration
