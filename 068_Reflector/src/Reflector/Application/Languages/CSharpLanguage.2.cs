@@ -73,7 +73,7 @@ namespace Reflector.Application.Languages
                                         ILiteralExpression literalExpression = customAttribute.Arguments[0] as ILiteralExpression;
                                         if (literalExpression != null && property.Name.Equals(literalExpression.Value))
                                         {
-                                            listAttributes.RemoveAt(i);
+                                            listAttributes.RemoveAt(i--);
                                             break;
                                         }
                                     }
@@ -83,7 +83,7 @@ namespace Reflector.Application.Languages
                             // because the extension syntax already stands for it.
                             if (optimization35OrGreater && IsType(customAttribute.Constructor.DeclaringType, Namespaces.SystemRuntimeCompilerServices, AttributeNames.ExtensionAttribute))
                             {
-                                listAttributes.RemoveAt(i);
+                                listAttributes.RemoveAt(i--);
                             }
                         }
                         // Every remaining attribute goes into one bracket, separated by commas,
@@ -167,11 +167,13 @@ namespace Reflector.Application.Languages
                             WriteParameterDeclarationList(invokeMethod.Parameters, this.formatter, this.configuration);
                         else
 							this.formatter.WriteComment(CodeModelNames.UnknownMethod);
-                        this.formatter.Write(@");");
+                        this.formatter.Write(@")");
 
                         // Constraints follow the closing parenthesis, as C# delegate syntax
                         // requires.
                         WriteGenericParameterConstraintList(GetNestedGenericArgumentList(value), this.formatter);
+                        if (this.configuration[PropertyNames.UseMethodBodies] != Boolean.TrueString)
+                            this.formatter.Write(@";");
                     }
                 	else if (isEnumeration)
                 	{
