@@ -143,7 +143,7 @@ namespace Reflector.Application.Languages
 						{
 							formatter.Write("default(");
 							WriteType(value.ParameterType, formatter);
-							formatter.Write("()");
+							formatter.Write(")");
 						}
 						else
 						{
