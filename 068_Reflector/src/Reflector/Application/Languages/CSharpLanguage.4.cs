@@ -346,6 +346,10 @@ namespace Reflector.Application.Languages
 				{
 					this.WriteIdentifier(expression.Parameter.Name, tooltipFormatter.ToString(), null, formatter);
 				}
+				else
+				{
+					this.WriteIdentifier(expression.Parameter.Resolve().Name, tooltipFormatter.ToString(), null, formatter);
+				}
 			}
 
 			private void WriteArgumentListExpression(IArgumentListExpression value, IFormatter formatter)
