@@ -647,7 +647,7 @@ namespace Reflector.Application.Languages
 
             void WriteWhileStatement(IWhileStatement value, IFormatter formatter)
             {
-                using (scoper.IlOffset(value.Condition.StartIlOffset))
+                using (value.Condition != null ? scoper.IlOffset(value.Condition.StartIlOffset) : null)
                 {
                     formatter.WriteKeyword(StringTable2.DecodeSpan376x10());
                     formatter.Write(StringTable2.ReadFragment356Len2());
