@@ -246,6 +246,7 @@ namespace Reflector.Application.Languages
 					IVariableDeclarationExpression variableDeclarationExpression = assignment.Target as IVariableDeclarationExpression;
 					if (variableDeclarationExpression != null && assignment.Expression is ILiteralExpression)
 						m_AssignedByLiteral.Add(variableDeclarationExpression.Variable, assignment.Expression);
+					base.VisitAssignExpression(assignment);
 				}
 				public override void VisitVariableReference(IVariableReference value)
 				{
