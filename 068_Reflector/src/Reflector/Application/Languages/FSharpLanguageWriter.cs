@@ -503,9 +503,9 @@ namespace Reflector.Application.Languages {
                 }
             }
 
-            // Starts at 1, so one indent opened by the loop is left for the caller to close; for
-            // example, three nested lets push three indents and pop two here.
-            for (int i = 1; i < letsAt; i++)
+            // Starts at 0, so every indent opened by the loop is closed here; for
+            // example, three nested lets push three indents and pop three here.
+            for (int i = 0; i < letsAt; i++)
                 formatter.WriteOutdent();
 
         }
@@ -582,8 +582,8 @@ namespace Reflector.Application.Languages {
         private string WriteNewLet(IFormatter formatter) {
             string var = NextVar();
             formatter.WriteKeyword("let");
-            // No space is written after the let keyword, so the output reads "letv1=".
-            formatter.Write(var);
+            // A space is written after the let keyword, so the output reads "let v1=".
+            formatter.Write(" " + var);
             formatter.Write("=");
             return var;
         }
@@ -661,7 +661,7 @@ namespace Reflector.Application.Languages {
         public void WritePropertyDeclaration(IPropertyDeclaration value) {
             foreach (ICustomAttribute a in value.Attributes) {
                 IMethodReference c = a.Constructor.Resolve();
-                ITypeReference t = c.DeclaringType as ITypeReference;
+                ITypeReference t = c != null ? c.DeclaringType as ITypeReference : null;
                 if (t != null && t.Name == "ItemStructureAttribute") {
                     if (a.Arguments.Count == 1) {
                         IExpression n = a.Arguments[0];
@@ -753,7 +753,7 @@ namespace Reflector.Application.Languages {
                                                         if (ntd.Name == name || ntd.Name == "get-" + name) {
                                                             foreach(IMethodDeclaration md in ntd.Methods) {
                                                                 if (md.Name == "ctor") {
-                                                                    m_Formatter.WriteKeyword("of");
+                                                                    m_Formatter.Write("|");
                                                                     m_Formatter.Write(" ");
                                                                     m_Formatter.Write(name);
                                                                     m_Formatter.Write(" ");
@@ -781,7 +781,7 @@ namespace Reflector.Application.Languages {
                                                                             // A generic parameter type is found by its position
                                                                             // in the owner's generic argument list.
                                                                             IGenericParameter tp = ga.Owner.GenericArguments[ga.Position] as IGenericParameter;
-                                                                            m_Formatter.Write(" 'ga");
+                                                                            m_Formatter.Write(" '");
                                                                             m_Formatter.Write(tp.Name);
                                                                         }
 
