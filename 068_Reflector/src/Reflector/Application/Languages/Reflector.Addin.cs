@@ -592,8 +592,8 @@ namespace Reflector.Application.Languages
 								formatter.WriteKeyword("Function");
 								formatter.Write(" ");
 							}
-							// Conversion operators are written under the name "New".
-							if (value.SpecialName && ((value.Name == "op_Explicit") || (value.Name == "op_Implicit")))
+							// Constructors are written under the name "New".
+							if (value is IConstructorDeclaration)
 							{
 								formatter.WriteDeclaration("New", value);
 							}
