@@ -250,7 +250,7 @@ namespace Reflector.Application.Languages {
                     if (field != null) {
                         if (this.configuration[App.Resources.StringTable2.ReadSegment16272x40()] == App.Resources.StringTable2.TextAt11400Len8()) {
                             if (field.Attributes.Count != 0) {
-                                this.WriteCustomAttributeList(value, this.formatter, App.Resources.StringTable2.TextAt146484Len12());
+                                this.WriteCustomAttributeList(field, this.formatter, App.Resources.StringTable2.TextAt146484Len12());
                                 this.formatter.Write(App.Resources.StringTable2.ReadFragment356Len2());
                                 this.formatter.Write(App.Resources.StringTable2.DecodeAt1378Len2());
                                 this.formatter.WriteLine();
@@ -318,7 +318,8 @@ namespace Reflector.Application.Languages {
                     this.formatter.Write(App.Resources.StringTable2.ReadFragment356Len2());
                 }
 
-                if (((fieldReference == null) && (addMethod != null)) || (
+                if ((fieldReference == null) && (
+                    (addMethod != null) ||
                     (removeMethod != null) ||
                     (invokeMethod != null)
                     )) {
