@@ -156,6 +156,10 @@ namespace Reflector.Application.Languages
 			if (type is ITypeReference)
 			{
 				ITypeReference value = (ITypeReference)type;
+				foreach (IType argument in value.GenericArguments)
+				{
+					ProcessType(argument);
+				}
 				// A nested type is imported through its outermost declaring type, so recursion
 				// climbs owners until a top-level reference yields the namespace.
 				ITypeReference owner = value.Owner as ITypeReference;
