@@ -69,7 +69,7 @@ namespace Reflector.Application.Languages
                         formatter.Write(" ");
                     }
                     // Among virtual methods, an abstract one prints "MustOverride"; a non-abstract
-                    // one that opens a new slot and is not final prints "NotOverridable"; and any
+                    // one that opens a new slot and is not final prints "Overridable"; and any
                     // virtual method that reuses a slot also prints "Overrides".
                     if (value.Virtual == true)
                     {
@@ -82,7 +82,7 @@ namespace Reflector.Application.Languages
                         {
                             if (value.NewSlot == true && value.Final == false)
                             {
-                                formatter.WriteKeyword("NotOverridable");
+                                formatter.WriteKeyword("Overridable");
                                 formatter.Write(" ");
                             }
                         }
@@ -384,7 +384,7 @@ namespace Reflector.Application.Languages
                 formatter.WriteKeyword("GetDefault");
                 formatter.Write("(");
                 formatter.WriteKeyword("Of");
-                formatter.Write(", ");
+                formatter.Write(" ");
                 WriteType(expression.GenericArgument, formatter);
                 formatter.Write(")");
             }
@@ -417,9 +417,8 @@ namespace Reflector.Application.Languages
                             formatter.Write(", ");
                             formatter.Write(" ");
                         }
-                        // This overload writes through the writer's own formatter, not the
-                        // formatter passed in.
-                        this.WriteExpression(expression.Dimensions[i]);
+                        // This overload writes through the formatter passed in.
+                        this.WriteExpression(expression.Dimensions[i], formatter);
                         formatter.Write(" ");
                         formatter.Write("-");
                         formatter.WriteLiteral("1");
@@ -513,10 +512,10 @@ namespace Reflector.Application.Languages
                         break;
                     // Boolean and bitwise negation both map to "Not".
                     case UnaryOperator.BooleanNot:
-                        before = "Not";
+                        before = "Not ";
                         break;
                     case UnaryOperator.BitwiseNot:
-                        before = "Not";
+                        before = "Not ";
                         break;
                     case UnaryOperator.PreIncrement:
                         before = "++";
@@ -720,7 +719,7 @@ namespace Reflector.Application.Languages
                                 for (int i = 1; i < value.Arguments.Count; i++)
                                 {
                                     if (i != 1) formatter.Write(", ");
-                                    WriteExpression(value.Arguments[i]);
+                                    WriteExpression(value.Arguments[i], formatter);
                                 }
                                 formatter.Write(")");
 
