@@ -320,9 +320,11 @@ namespace Reflector.Application.Languages
                 switch (value.Visibility)
                 {
                     case ResourceVisibility.Public:
+                        formatter.Write(" ");
                         formatter.WriteKeyword("Public");
                         break;
                     case ResourceVisibility.Private:
+                        formatter.Write(" ");
                         formatter.WriteKeyword("Friend");
                         break;
                 }
