@@ -124,6 +124,10 @@ return (string)StringTable2.TextAt180046Len24();
                 Label userLabel;
                 Label passwordLabel;
 
+                for(int i = this.Controls.Count - 1; i >= 0; i--)
+                {
+                    this.Controls[i].Dispose();
+                }
                 this.Controls.Clear();
                 // Rows are 27 px apart (labels at Y 76, 103, 130). The last text box ends at 127 +
                 // 21 = 148, inside the 151 px height.
@@ -224,9 +228,12 @@ return (string)StringTable2.TextAt180046Len24();
             this.userTextBox.Enabled = false;
             this.passwordTextBox.Enabled = false;
 
-            this.addressTextBox.Text = string.Empty;
-            this.userTextBox.Text = string.Empty;
-            this.passwordTextBox.Text = string.Empty;
+            if(this.defaultProxyButton.Checked)
+            {
+                this.addressTextBox.Text = string.Empty;
+                this.userTextBox.Text = string.Empty;
+                this.passwordTextBox.Text = string.Empty;
+            }
         }
 
         /// <summary>
