@@ -47,8 +47,8 @@ namespace Reflector.Application
                     {
                         using(Stream stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                         {
-                            // At offset zero the whole file is returned. Otherwise the first four
-                            // bytes give a little-endian length; for example, 100 returns the next
+                            // At offset zero the whole file is returned. Otherwise the four bytes
+                            // at the offset give a little-endian length; for example, 100 returns the next
                             // 100 bytes.
                             if(fileResource.Offset == 0)
                             {
@@ -57,6 +57,7 @@ namespace Reflector.Application
                             }
                             else
                             {
+                                stream.Position = fileResource.Offset;
                                 BinaryReader reader = new BinaryReader(stream);
                                 int length = reader.ReadInt32();
                                 // Checking the prefix against the bytes left makes a bad length
