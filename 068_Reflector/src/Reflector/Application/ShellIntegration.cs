@@ -27,13 +27,15 @@ namespace Reflector.Application
               {
                     try
                     {
-                         return (Registry.
+                         using (RegistryKey key = Registry.
                              CurrentUser.
                              OpenSubKey(
                                   string.Format(
 (string)StringTable2.TextAt162698Len106(),
-                                      StringTable2.TextAt165880Len26()))
-                                  != null);
+                                      StringTable2.TextAt165880Len26())))
+                         {
+                              return key != null;
+                         }
                     }
                     catch(Exception)
                     {
@@ -95,13 +97,17 @@ namespace Reflector.Application
             {
                 if(fileExtension != null && fileExtension != string.Empty)
                 {
-                    RegistryKey extension = Registry.CurrentUser.CreateSubKey(string.Format((string)StringTable2.TextAt162698Len40(), fileExtension));
-                    // A null value name sets the key's default value.
-                    extension.SetValue(null, fileType);
+                    using (RegistryKey extension = Registry.CurrentUser.CreateSubKey(string.Format((string)StringTable2.TextAt162698Len40(), fileExtension)))
+                    {
+                        // A null value name sets the key's default value.
+                        extension.SetValue(null, fileType);
+                    }
                 }
 
-                RegistryKey type = Registry.CurrentUser.CreateSubKey(string.Format((string)StringTable2.TextAt162698Len122(), fileType));
-                type.SetValue(null, '"' + fileName + '"' + (string)StringTable2.TextAt161096Len24());
+                using (RegistryKey type = Registry.CurrentUser.CreateSubKey(string.Format((string)StringTable2.TextAt162698Len122(), fileType)))
+                {
+                    type.SetValue(null, '"' + fileName + '"' + (string)StringTable2.TextAt161096Len24());
+                }
             }
             catch(UnauthorizedAccessException e)
             {
@@ -134,9 +140,15 @@ namespace Reflector.Application
         {
             try
             {
-                Registry.CurrentUser.CreateSubKey((string)StringTable2.TextAt157342Len42()).SetValue(null, (string)StringTable2.TextAt158852Len56());
-                Registry.CurrentUser.CreateSubKey((string)StringTable2.TextAt157342Len42()).SetValue((string)StringTable2.TextAt157878Len24(), string.Empty);
-                Registry.CurrentUser.CreateSubKey((string)StringTable2.TextAt157342Len80()).SetValue(null, '"' + s_ModuleFile + '"' + (string)StringTable2.TextAt156286Len40());
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey((string)StringTable2.TextAt157342Len42()))
+                {
+                    key.SetValue(null, (string)StringTable2.TextAt158852Len56());
+                    key.SetValue((string)StringTable2.TextAt157878Len24(), string.Empty);
+                }
+                using (RegistryKey command = Registry.CurrentUser.CreateSubKey((string)StringTable2.TextAt157342Len80()))
+                {
+                    command.SetValue(null, '"' + s_ModuleFile + '"' + (string)StringTable2.TextAt156286Len40());
+                }
             }
             catch(ArgumentException)
             {
