@@ -400,6 +400,7 @@ internal class TabHostPanel : Control
 		// nothing to scroll.
 		if (e.Source == m_ScrollViewer && e.LeftButton == MouseButtonState.Pressed && m_ScrollViewer.ExtentWidth > m_ScrollViewer.ViewportWidth)
 		{
+			EnsureMomentumScrollTimerDisposed();
 			m_IsDragScrollInProgress = true;
 			// Starts the velocity clock at the press, so the first move measures time from here.
 			m_LastVelocityMeasurementTimeMillis = TimeUtils.TicksToMilliseconds(DateTime.Now.Ticks);
@@ -441,6 +442,7 @@ internal class TabHostPanel : Control
 		if (button != null)
 		{
 			DoubleAnimation animation = new DoubleAnimation();
+			animation.From = m_ScrollViewer.HorizontalOffset;
 			animation.To = VisualTreeHelper.GetOffset(button).X;
 			animation.Duration = new Duration(TimeSpan.FromMilliseconds(100.0));
 			// The target offset is animated through the dependency property, and
@@ -477,6 +479,7 @@ internal class TabHostPanel : Control
 			// Aligns the button's right edge with the viewport's right edge. For example, a button
 			// at x = 500 with width 120 in a 400-wide viewport gives a target offset of 500 + 120
 			// - 400 = 220.
+			animation.From = m_ScrollViewer.HorizontalOffset;
 			animation.To = VisualTreeHelper.GetOffset(button).X + button.ActualWidth - m_ScrollViewer.ViewportWidth;
 			animation.Duration = new Duration(TimeSpan.FromMilliseconds(100.0));
 			BeginAnimation(HorizontalViewportOffsetProperty, animation);
@@ -691,6 +694,7 @@ internal class TabHostPanel : Control
 		TabHostPanel tabHostPanel = d as TabHostPanel;
 		TabHostViewModel oldViewModel = (TabHostViewModel)e.OldValue;
 		TabHostViewModel newViewModel = (TabHostViewModel)e.NewValue;
+		ITabModel newSelectedItem = newViewModel != null ? newViewModel.SelectedItem : null;
 		if (oldViewModel != null && tabHostPanel != null)
 		{
 			oldViewModel.SelectedItemChanged -= tabHostPanel.ViewModel_SelectedItemChanged;
@@ -729,7 +733,7 @@ internal class TabHostPanel : Control
 			}
 			// Pushes the new model's selection into the panel after the events above are
 			// subscribed, so the change is raised and the selected tab is scrolled into view.
-			tabHostPanel.SelectedItem = newViewModel.SelectedItem;
+			tabHostPanel.SelectedItem = newSelectedItem;
 		}
 		RoutedPropertyChangedEventArgs<TabHostViewModel> routedPropertyChangedEventArgs = new RoutedPropertyChangedEventArgs<TabHostViewModel>(oldViewModel, newViewModel);
 		routedPropertyChangedEventArgs.RoutedEvent = ViewModelChangedEvent;
