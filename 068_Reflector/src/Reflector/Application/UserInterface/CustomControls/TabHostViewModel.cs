@@ -468,7 +468,9 @@ namespace Reflector.Application.UserInterface.CustomControls
         public event EventHandler<TabHostViewModelEventArgs> TabRemoved;
         protected virtual void OnTabRemoved(ITabModel tabModel, TabButton tabButton, bool directUserAction)
         {           
-            if (this.IsChatty && this.TabRemoved != null) this.TabRemoved(this, new TabHostViewModelEventArgs(tabModel, tabButton, HistoryEventFlags.None, directUserAction));
+            TabHostViewModelEventArgs args = new TabHostViewModelEventArgs(tabModel, tabButton, HistoryEventFlags.None, directUserAction);
+            if (this.IsChatty && this.TabRemoved != null) this.TabRemoved(this, args);
+            else if (!this.IsChatty) this.TabHostViewModel_TabRemoved(this, args);
         }
         /// <summary>
         /// Only works on a panel; without one the button is just dropped. The animation runs with
