@@ -165,7 +165,7 @@ namespace Reflector.Application.UserInterface {
 		public String Identifier {
 			get {
 				if (kind == (string)StringTable2.Text94096Len4()) return kind + resolutionScope;
-				String typeIdentifier = resolutionScope.Length > 0 ? resolutionScope + (string)StringTable2.TextAt480Len2() : string.Empty;
+				String typeIdentifier = resolutionScope != null && resolutionScope.Length > 0 ? resolutionScope + (string)StringTable2.TextAt480Len2() : string.Empty;
 				if (kind == (string)StringTable2.Text23042Len4())
 					return kind + typeIdentifier + type;
 				if (kind == (string)StringTable2.Text94100Len4() || kind == (string)StringTable2.Text94396Len4())
