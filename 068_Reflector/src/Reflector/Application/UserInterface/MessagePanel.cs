@@ -143,7 +143,7 @@ namespace Reflector.Application.UserInterface {
     /// the whole group centred on the panel's midpoint.
     /// </summary>
     private void AdjustLayout() {
-      Rectangle bounds = this.Bounds;
+      Rectangle bounds = this.ClientRectangle;
       Rectangle pictureBoxBounds = m_PictureBox.Bounds;
       Rectangle labelBounds = m_MessageTextLabel.Bounds;
       // A hidden action link counts as zero size so it neither widens nor heightens the group.
