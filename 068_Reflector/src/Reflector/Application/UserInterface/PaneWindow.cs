@@ -349,6 +349,8 @@ namespace Reflector.Application.UserInterface
 					Rectangle rect = new Rectangle(this.ClientRectangle.Left, this.ClientRectangle.Top, this.ClientRectangle.Right - 1, this.ClientRectangle.Bottom - 1);
 					e.Graphics.DrawRectangle(pen, rect);
 				}
+
+				pen.Dispose();
 			}
 		}
 	}
