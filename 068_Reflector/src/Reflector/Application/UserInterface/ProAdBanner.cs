@@ -44,8 +44,9 @@ namespace Reflector.Application.UserInterface {
       try {
         // A registry access denial leaves value null, so the banner shows instead of the
         // constructor failing.
-        RegistryKey key = Registry.CurrentUser.CreateSubKey(ProductInfo.GetProductName());
-        value = key.GetValue(c_RegistryBannerClosed);
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProductInfo.GetProductName())) {
+          value = key.GetValue(c_RegistryBannerClosed);
+        }
       } catch (System.UnauthorizedAccessException) {
       }
       // Only an int value equal to c_BannerValue hides the banner; a missing value or a value of
@@ -61,8 +62,9 @@ namespace Reflector.Application.UserInterface {
     /// this one.
     /// </summary>
     public void Close() {
-      RegistryKey key = Registry.CurrentUser.CreateSubKey(ProductInfo.GetProductName());
-      key.SetValue(c_RegistryBannerClosed, c_BannerValue);
+      using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProductInfo.GetProductName())) {
+        key.SetValue(c_RegistryBannerClosed, c_BannerValue);
+      }
       this.Visible = false;
     }
 
