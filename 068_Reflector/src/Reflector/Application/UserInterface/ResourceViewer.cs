@@ -139,7 +139,7 @@ namespace Reflector.Application.UserInterface
 					{
 						this.ShowImage(new Icon(stream).ToBitmap());
 					}
-					catch (ArgumentOutOfRangeException exception)
+					catch (ArgumentException exception)
 					{
 						MessageBox.Show(null, exception.Message, StringTable.GetString("MessageTitle.FileLoadError"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					}
@@ -241,7 +241,16 @@ namespace Reflector.Application.UserInterface
 		private void ShowXml(string xml)
 		{
 			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(xml);
+			doc.XmlResolver = null;
+			try
+			{
+				doc.LoadXml(xml);
+			}
+			catch (XmlException)
+			{
+				this.ShowText(xml);
+				return;
+			}
 			
 			HtmlFormatterViewer formatterViewer = new HtmlFormatterViewer(this.commandBarManager, false);
 			formatterViewer.Indentation = 2;
@@ -323,9 +332,12 @@ namespace Reflector.Application.UserInterface
 		public void ShowCursor(Cursor cursor)
 		{
 			Bitmap bitmap = new Bitmap(cursor.Size.Width, cursor.Size.Height);
-			Graphics graphics = Graphics.FromImage(bitmap);
-			graphics.FillRectangle(new SolidBrush(Color.DarkCyan), 0, 0, bitmap.Width, bitmap.Height);
-			cursor.Draw(graphics, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			using (SolidBrush brush = new SolidBrush(Color.DarkCyan))
+			{
+				graphics.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
+				cursor.Draw(graphics, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+			}
 			this.ShowImage(bitmap);
 		}
 
@@ -648,7 +660,7 @@ namespace Reflector.Application.UserInterface
 					Resource resource = (Resource) item.Tag;
 					if (IsByteArray(resource.Value))
 					{
-						string tempPath = Environment.ExpandEnvironmentVariables(Path.Combine(@"%Temp%\Reflector", GetFileName(resource.Name)));
+						string tempPath = Path.Combine(Environment.ExpandEnvironmentVariables(@"%Temp%\Reflector"), Path.GetFileName(GetFileName(resource.Name)));
 						try
 						{
 							using (Stream stream = File.Create(tempPath))
@@ -755,7 +767,7 @@ namespace Reflector.Application.UserInterface
 						dialog.FileName = GetFileName(resource.Name);
 						dialog.AddExtension = true;
 						dialog.DefaultExt = extension;
-						if (extension != null && extension.Length > 0)
+						if (extension != null && extension.Length > 1)
 						{
 							dialog.Filter = extension.Substring(1, 1).ToUpper(CultureInfo.InvariantCulture) + extension.Substring(2).ToLower(CultureInfo.InvariantCulture) + " files (*" + extension + ")|*" + extension + "|" + dialog.Filter;
 						}
