@@ -26,6 +26,7 @@ namespace Reflector.Application.UserInterface
 		IAsyncResult addItemListTask;
 		int restart = 0;
 		int cancel = 0;
+		int running = 0;
 
 		public SearchWindow(IAssemblyManager assemblyManager, IAssemblyBrowser assemblyBrowser, IWindowManager windowManager, ICommandBarManager commandBarManager, IVisibilityConfiguration visibilityConfiguration)
 		{
@@ -131,7 +132,7 @@ namespace Reflector.Application.UserInterface
 				// cancel reaches zero, that worker carries on and picks up the restart.
 				if (cancel <= 0)
 				{
-					if (workerTask == null || workerTask.IsCompleted)
+					if (System.Threading.Interlocked.CompareExchange(ref running, 1, 0) == 0)
 					{
 						this.searchBar.Focus();
 						MethodInvoker callback = new MethodInvoker(this.Worker);
@@ -256,6 +257,11 @@ namespace Reflector.Application.UserInterface
 			}
 
 			dataSource = null;
+
+			// A Start that found this worker still running is picked up here.
+			System.Threading.Interlocked.Exchange(ref running, 0);
+			if (restart > 0 && cancel == 0 && System.Threading.Interlocked.CompareExchange(ref running, 1, 0) == 0)
+				this.Worker();
 		}
 
 		void ShowProgressBar()
@@ -552,8 +558,8 @@ namespace Reflector.Application.UserInterface
 
 						ArrayList filterList = new ArrayList(0);
 
-						// A single-character pattern is added as is. The inner Length == 1 test
-						// therefore never fires inside the loop.
+						// A single-character pattern is added as is. Inside the loop, a token
+						// starting on the last character is added at once.
 						if (filterPattern.Length > 1)
 						{
 							int start = -1;
@@ -572,8 +578,8 @@ namespace Reflector.Application.UserInterface
 											openQuote = !openQuote;
 										}
 
-										if (filterPattern.Length == 1)
-											filterList.Add(filterPattern);
+										if (i == filterPattern.Length - 1)
+											filterList.Add(openQuote ? "\"\"" : filterPattern.Substring(i));
 									}
 								}
 								else if (openQuote)
@@ -1330,18 +1336,23 @@ namespace Reflector.Application.UserInterface
 			{
 				if (isPressed)
 				{
-					e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(170, 190, 220)), 0, 0, this.Width - 1, this.Height - 1);
-					e.Graphics.DrawRectangle(new Pen(Color.FromArgb(127, 157, 185), 1), 0, 0, this.Width - 1, this.Height - 1);
+					using (SolidBrush brush = new SolidBrush(Color.FromArgb(170, 190, 220)))
+						e.Graphics.FillRectangle(brush, 0, 0, this.Width - 1, this.Height - 1);
+					using (Pen pen = new Pen(Color.FromArgb(127, 157, 185), 1))
+						e.Graphics.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
 				}
 				else if (this.Checked)
 				{
-					e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(220, 220, 250)), 0, 0, this.Width - 1, this.Height - 1);
-					e.Graphics.DrawRectangle(new Pen(Color.FromArgb(127, 157, 185), 1), 0, 0, this.Width - 1, this.Height - 1);
+					using (SolidBrush brush = new SolidBrush(Color.FromArgb(220, 220, 250)))
+						e.Graphics.FillRectangle(brush, 0, 0, this.Width - 1, this.Height - 1);
+					using (Pen pen = new Pen(Color.FromArgb(127, 157, 185), 1))
+						e.Graphics.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
 				}
 				else if (isHover)
 				{
 					base.OnPaintBackground(e);
-					e.Graphics.DrawRectangle(new Pen(Color.FromArgb(127, 157, 185), 1), 0, 0, this.Width - 1, this.Height - 1);
+					using (Pen pen = new Pen(Color.FromArgb(127, 157, 185), 1))
+						e.Graphics.DrawRectangle(pen, 0, 0, this.Width - 1, this.Height - 1);
 				}
 				else
 				{
