@@ -75,6 +75,7 @@ namespace Reflector.Application.Util {
           // enabled wait restarts its interval.
           if (m_Enabled != value) {
             m_Enabled = value;
+            if (!value) m_Fire = false;
             Monitor.PulseAll(m_Lock);
           }
         }
@@ -111,7 +112,7 @@ namespace Reflector.Application.Util {
             m_Fire = true;
             Monitor.Wait(m_Lock, m_IntervalMillis);
             // A one-shot timer disables itself after its first interval.
-            if (!m_AutoReset) m_Enabled = false;
+            if (!m_AutoReset && m_Fire) m_Enabled = false;
           }
         }
 
