@@ -19,19 +19,19 @@ namespace Reflector.CodeModel.Assembly
         /// </summary>
         [DllImport("mscoree.dll", EntryPoint = "StrongNameGetPublicKey", ExactSpelling = true, CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool MscoreeStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
+        private static extern bool MscoreeStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
 
         [DllImport("mscorsn.dll", EntryPoint = "StrongNameGetPublicKey", ExactSpelling = true, CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool MscorsnStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
+        private static extern bool MscorsnStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
 
         [DllImport("mscorsn.dll", EntryPoint = "StrongNameSignatureGeneration", ExactSpelling = true, CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool MscorsnStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 4)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
+        private static extern bool MscorsnStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
 
         [DllImport("mscoree.dll", EntryPoint = "StrongNameSignatureGeneration", ExactSpelling = true, CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool MscoreeStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 4)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
+        private static extern bool MscoreeStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
 
         private StrongNameSignature()
         {
