@@ -76,8 +76,8 @@ namespace Reflector.CodeModel.Assembly
 
 		public void CopyTo(Array array, int index)
 		{
-			// The index argument is ignored; copying always starts at the array's first position.
-			this.attributes.CopyTo(array, 0);
+			// Copying starts at the given index of the array.
+			this.attributes.CopyTo(array, index);
 		}
 
 		#endregion
@@ -196,8 +196,8 @@ namespace Reflector.CodeModel.Assembly
 
 		public void CopyTo(Array array, int index)
 		{
-			// The index argument is ignored; copying always starts at the array's first position.
-			this.elements.CopyTo(array, 0);
+			// Copying starts at the given index of the array.
+			this.elements.CopyTo(array, index);
 		}
 
 		#endregion
@@ -223,6 +223,8 @@ namespace Reflector.CodeModel.Assembly
 				if (this.index >= this.value.Length)
 					throw new NotSupportedException();
 				this.ReadWhitespace();
+				if ((this.index < this.value.Length) && (this.Peek() != '<'))
+					this.Read();
 			}
 			while (this.Peek() != '<');
 			this.Read();
