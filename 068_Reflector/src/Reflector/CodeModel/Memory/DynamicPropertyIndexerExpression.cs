@@ -123,9 +123,16 @@ namespace Reflector.CodeModel.Memory
         {
             get
             {
-                // Starts from this node's own offset and lowers it to the smallest known index
-                // offset; the target is not consulted.
+                // Starts from this node's own offset and lowers it to the smallest known target
+                // or index offset.
                 int result = base.StartIlOffset;
+
+                if (target != null)
+                {
+                    int targetOffset = target.StartIlOffset;
+                    if (result < 0 || (targetOffset >= 0 && targetOffset < result))
+                        result = targetOffset;
+                }
 
                 if (indices != null)
                 {
