@@ -60,8 +60,7 @@ namespace Reflector.CodeModel.Memory
                 // a suffix.
                 if (this.Direction == OrderDirection.Descending)
                 {
-                    writer.Write(" DESC ");
-                    writer.Write(this.Direction.ToString());
+                    writer.Write(" DESC");
                 }
                 return writer.ToString();
             }
