@@ -103,7 +103,7 @@ namespace Reflector.CodeModel.Memory
 		{
 			using (StringWriter writer = new StringWriter(CultureInfo.InvariantCulture))
 			{
-				writer.Write("fixed ");
+				writer.Write("fixed (");
 				writer.Write(this.Variable.ToString());
 				writer.Write(" = ");
 				writer.Write(this.Expression.ToString());
