@@ -115,7 +115,7 @@ namespace Reflector.CodeModel.Memory
 				IExpressionStatement initializer = this.Initializer as IExpressionStatement;
 				if (initializer != null)
 					writer.Write(initializer.Expression.ToString());
-				else
+				else if (this.Initializer != null)
 					writer.Write(this.Initializer.ToString());
 
 				writer.Write("; ");
@@ -125,7 +125,7 @@ namespace Reflector.CodeModel.Memory
 				IExpressionStatement increment = this.Increment as IExpressionStatement;
 				if (increment != null)
 					writer.Write(increment.Expression.ToString());
-				else
+				else if (this.Increment != null)
 					writer.Write(this.Increment.ToString());
 
 				writer.Write(")");
