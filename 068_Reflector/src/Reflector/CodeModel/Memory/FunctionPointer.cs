@@ -138,15 +138,15 @@ namespace Reflector.CodeModel.Memory
 				{
 					return returnTypeComparison;
 				}
-				// The field is read directly, so this throws if Parameters was never read to
-				// create the collection.
-				if (this.parameters.Count != functionPointer.Parameters.Count)
+				// The property is read, so the collection is created if Parameters was never read
+				// before.
+				if (this.Parameters.Count != functionPointer.Parameters.Count)
 				{
-					return (this.parameters.Count < functionPointer.Parameters.Count) ? -1 : 1;
+					return (this.Parameters.Count < functionPointer.Parameters.Count) ? -1 : 1;
 				}
-				for (int index = 0; index < this.parameters.Count; index++)
+				for (int index = 0; index < this.Parameters.Count; index++)
 				{
-					int parameterComparison = this.parameters[index].ParameterType.CompareTo(functionPointer.Parameters[index].ParameterType);
+					int parameterComparison = this.Parameters[index].ParameterType.CompareTo(functionPointer.Parameters[index].ParameterType);
 					if (parameterComparison != 0)
 					{
 						return parameterComparison;
