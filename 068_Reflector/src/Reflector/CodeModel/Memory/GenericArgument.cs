@@ -67,7 +67,7 @@ namespace Reflector.CodeModel.Memory
 				return type.ToString();
 
 			// Fallback text when the argument cannot be resolved.
-			return "!0";
+			return "!" + this.m_Position.ToString();
 		}
 
 		public int CompareTo(object obj)
