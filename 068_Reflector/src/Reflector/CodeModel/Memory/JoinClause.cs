@@ -64,10 +64,8 @@ namespace Reflector.CodeModel.Memory
 					return false;
 				if (!this.Equality.Equals(that.Equality))
 					return false;
-				// Compares references first, so two Into declarations that are equal but are
-				// different objects make the clauses unequal. The Equals check after it only runs
-				// when the two are the same object.
-				if (this.Into != that.Into)
+				// Into is optional: both must be null, or the two Into declarations must be equal.
+				if (this.Into == null && that.Into != null)
 					return false;
 				if (this.Into != null && !this.Into.Equals(that.Into))
 					return false;
