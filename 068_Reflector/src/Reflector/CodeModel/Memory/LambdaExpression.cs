@@ -66,8 +66,8 @@ namespace Reflector.CodeModel.Memory
 		#endregion
 		#region Overrides
 		/// <summary>
-		/// Compares only the parameter lists, in order. Body and CapturedMethodDeclaration are not
-		/// compared, yet hashing uses Body.
+		/// Compares the parameter lists, in order, and the Body. CapturedMethodDeclaration is not
+		/// compared; hashing uses Body.
 		/// </summary>
 		public override bool Equals( object obj )
 		{
@@ -89,7 +89,7 @@ namespace Reflector.CodeModel.Memory
 					if( !thisArg.Equals( thatArg ) )
 						return false;
 				}
-				return true;
+				return object.Equals( Body, that.Body );
 			}
 			else
 				return false;
