@@ -45,8 +45,8 @@ namespace Reflector.CodeModel.Memory
             if (methodReferenceExpression != null)
             {
                 if (!this.Method.Equals(methodReferenceExpression.Method)) return false;
-                // Throws when Target is null, whereas ToString and StartIlOffset check target.
-                if (!this.Target.Equals(methodReferenceExpression.Target)) return false;
+                // Target may be null, as ToString and StartIlOffset allow.
+                if (!object.Equals(this.Target, methodReferenceExpression.Target)) return false;
                 
                 return true;
             }
@@ -63,8 +63,11 @@ namespace Reflector.CodeModel.Memory
         {
             using (StringWriter writer = new StringWriter())
             {
-                writer.Write(this.Target.ToString());
-                writer.Write(".");
+                if (this.Target != null)
+                {
+                    writer.Write(this.Target.ToString());
+                    writer.Write(".");
+                }
                 writer.Write(this.Method.Name);
                 // Only explicit generic arguments are shown; parameters are not rendered, so
                 // overloads print the same.
