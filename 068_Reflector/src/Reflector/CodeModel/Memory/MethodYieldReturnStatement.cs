@@ -39,11 +39,11 @@ namespace Reflector.CodeModel.Memory
 		}
 
 		/// <summary>
-		/// Throws when Expression is null, even though Equals and ToString both allow a null
+		/// Gives 0 when Expression is null, since Equals and ToString both allow a null
 		/// Expression.
 		/// </summary>
 		public override int GetHashCode() {
-			return this.Expression.GetHashCode();
+			return this.Expression == null ? 0 : this.Expression.GetHashCode();
 		}
 
 		public override string ToString()
