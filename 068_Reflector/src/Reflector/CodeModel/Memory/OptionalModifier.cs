@@ -41,9 +41,14 @@ namespace Reflector.CodeModel.Memory
 
         public override int GetHashCode()
         {
-            // Hashes by reference, so two instances that are Equals usually produce different
-            // hashes.
-            return base.GetHashCode();
+            // Hashes by element type and modifier, so two instances that are Equals produce the same
+            // hash.
+            int hash = (this.elementType != null) ? this.elementType.GetHashCode() : 0;
+            if (this.modifier != null)
+            {
+                hash ^= this.modifier.GetHashCode();
+            }
+            return hash;
         }
 
         public override string ToString()
