@@ -76,10 +76,9 @@ namespace Reflector.CodeModel.Memory
 					if (!this.Clauses[index].Equals(other.Clauses[index]))
 						return false;
 				}
-				// Reference check first: a body with a continuation never equals one without, and
-				// two distinct continuation objects make the bodies unequal even when their
-				// contents match.
-				if (this.Continuation != other.Continuation)
+				// Null check first: a body with a continuation never equals one without;
+				// otherwise the continuations are compared by their contents.
+				if ((this.Continuation == null) != (other.Continuation == null))
 					return false;
 				if (this.Continuation != null && !this.Continuation.Equals(other.Continuation))
 					return false;
