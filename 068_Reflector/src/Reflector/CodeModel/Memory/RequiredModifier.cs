@@ -50,9 +50,11 @@ namespace Reflector.CodeModel.Memory
 
 		public override int GetHashCode()
 		{
-			// Identity hash, while Equals is structural, so equal instances may hash differently
-			// in hashed collections.
-			return base.GetHashCode();
+			// Hash derived from the element type and modifier, consistent with the structural Equals.
+			int hash = (this.elementType != null) ? this.elementType.GetHashCode() : 0;
+			if (this.modifier != null)
+				hash = (hash * 31) ^ this.modifier.GetHashCode();
+			return hash;
 		}
 
 		public override string ToString()
