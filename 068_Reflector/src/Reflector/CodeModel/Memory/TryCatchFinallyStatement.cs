@@ -141,9 +141,9 @@ namespace Reflector.CodeModel.Memory
 			{
 				int start = base.StartIlOffset;
 				
-				// With a try block present, its offset is used and the method returns at once,
+				// With a try block whose offset is known, its offset is used and the method returns at once,
 				// without looking at catch clauses, finally or fault.
-				if (this.tryBlock != null)
+				if (this.tryBlock != null && this.tryBlock.StartIlOffset >= 0)
 				{
 					int tryStart = this.tryBlock.StartIlOffset;
 					if (tryStart >= 0 && (start < 0 || tryStart < start))
