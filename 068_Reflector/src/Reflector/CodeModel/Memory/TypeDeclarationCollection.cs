@@ -67,7 +67,7 @@ namespace Reflector.CodeModel.Memory
 		}
 
 		/// <summary>
-		/// RemoveAt already raises CollectionChanged, so one removal raises it twice.
+		/// RemoveAt raises CollectionChanged, so one removal raises it once.
 		/// </summary>
 		public void Remove(ITypeDeclaration value)
 		{
@@ -75,7 +75,6 @@ namespace Reflector.CodeModel.Memory
             if (index >= 0)
             {
                 this.RemoveAt(index);
-                this.OnCollectionChanged();
             }
 		}
 
@@ -116,12 +115,12 @@ namespace Reflector.CodeModel.Memory
 		}
 
 		/// <summary>
-		/// The setter replaces an item in place without raising CollectionChanged.
+		/// The setter replaces an item in place and raises CollectionChanged.
 		/// </summary>
 		public ITypeDeclaration this[int index]
 		{
 			get { return this.array[index]; }
-			set { this.array[index] = value; }
+			set { this.array[index] = value; this.OnCollectionChanged(); }
 		}
 
 		public event EventHandler CollectionChanged;
