@@ -48,7 +48,7 @@ namespace Reflector.Disassembler
 						if (!match)
 							i++;
 					}
-					if (match)
+					if (match && finalReturn.Expression != null)
 					{ //All statements between index and i are if-conditions which "then" return their expressions
 						IExpression currentExpression = finalReturn.Expression;
 						// Builds the nesting from the innermost condition outward, so the first if
