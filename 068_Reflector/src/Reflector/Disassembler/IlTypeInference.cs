@@ -1135,8 +1135,8 @@ namespace Reflector.Disassembler
 
 					case Code.Unbox_Any:
 						{
-							IType unboxed = stack.Pop();
-							PushRealType(stack, unboxed);
+							stack.Pop();
+							PushRealType(stack, (IType)instruction.Value);
 						}
 						break;
 
@@ -1288,10 +1288,10 @@ namespace Reflector.Disassembler
 						//
 						// Determine the end of the block.
 						//
-						if (blockStart >= instructions.Count)
+						if (instructions.Count == 0 || blockStart > instructions[instructions.Count - 1].Offset)
 							return;
 
-						int blockEnd = (blockIndex < blocks.Length - 1) ? blocks[blockIndex + 1] : instructions.Count;
+						int blockEnd = (blockIndex < blocks.Length - 1) ? blocks[blockIndex + 1] : instructions[instructions.Count - 1].Offset + 1;
 
 						//
 						// Scan forward to the block
@@ -1671,7 +1671,7 @@ namespace Reflector.Disassembler
 				//
 				// Invalid case -- the types are reference, but not on an inheritance chain.
 				//
-				else if (!(lhs is ITypeReference && rhs is ITypeReference && ((ITypeReference)lhs).Resolve().Interfaces.Contains((ITypeReference)rhs)))
+				else if (!(lhs is ITypeReference && rhs is ITypeReference && ((ITypeReference)lhs).Resolve() != null && ((ITypeReference)lhs).Resolve().Interfaces.Contains((ITypeReference)rhs)))
 				{
 					bool inherited = false;
 					ITypeReference targetReference = rhs as ITypeReference;
@@ -1691,12 +1691,12 @@ namespace Reflector.Disassembler
 					if (!inherited)
 					{
 						// check secondary case were they could be subsets of generic type impl.
-						if (lhs is ITypeReference)
+						if (lhs is ITypeReference && ((ITypeReference)lhs).Resolve() != null)
 						{
 							foreach (ITypeReference referenceType in ((ITypeReference)lhs).Resolve().Interfaces)
 							{
 								ITypeReference otherReference = rhs as ITypeReference;
-								if (otherReference != null && referenceType.Resolve().GenericType != null && referenceType.Resolve().GenericType.Equals(otherReference.GenericType))
+								if (otherReference != null && referenceType.Resolve() != null && referenceType.Resolve().GenericType != null && referenceType.Resolve().GenericType.Equals(otherReference.GenericType))
 									inherited = true;
 							}
 						}
@@ -1706,7 +1706,7 @@ namespace Reflector.Disassembler
 							//
 							// An array merged with this special type is accepted as it is.
 							//
-							if (!(rhs is IArrayType) || !((ITypeReference)lhs).Resolve().Equals(Helper.GetType(simulationData.ContainingType, StringTable2.ReadSegment57492x36(), StringTable2.DecodeAt71842Len22())))
+							if (!(rhs is IArrayType) || !object.Equals(((ITypeReference)lhs).Resolve(), Helper.GetType(simulationData.ContainingType, StringTable2.ReadSegment57492x36(), StringTable2.DecodeAt71842Len22())))
 							{
 								if (lhs is ITypeReference && rhs is ITypeReference)
 								{
