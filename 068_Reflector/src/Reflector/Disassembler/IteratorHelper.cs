@@ -540,9 +540,9 @@ namespace Reflector.Disassembler
                                 IVariableDeclaration target = tempExpr.Variable.Resolve();
                                 if (target != null)
                                 {
-                                    // This reads index 1 without checking the count. A body that
-                                    // holds only the assignment would throw here.
-                                    IConditionStatement checkFlag = myStatements[1] as IConditionStatement;
+                                    // A body that holds only the assignment has no condition to
+                                    // check, so the pattern does not match.
+                                    IConditionStatement checkFlag = myStatements.Count > 1 ? myStatements[1] as IConditionStatement : null;
                                     if (checkFlag != null && (checkFlag.Else == null || checkFlag.Else.Statements.Count == 0))
                                     {
                                         // anything that checks if temp != 0 should suffice.  We'll need to use the
@@ -1124,7 +1124,7 @@ namespace Reflector.Disassembler
 									ilabel.Statement = null;
 
 								// insert the switch state target there.
-								int insertionPoint = i;
+								int insertionPoint = ilabel == null ? i : i + 1;
 								foreach (IStatement case1 in stateSMListing)
 								{
 									value.Statements.Insert(insertionPoint, case1);
