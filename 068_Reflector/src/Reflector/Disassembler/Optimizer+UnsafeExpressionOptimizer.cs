@@ -159,8 +159,8 @@ namespace Reflector.Disassembler
 
 				ILiteralExpression literalExpression = expression as ILiteralExpression;
 				// Equals boxes the size and compares it with the literal's value, so only an int
-				// literal can match. A size of 0 matches a literal 0.
-				if ((literalExpression != null) && GetIntegerSize(type).Equals(literalExpression.Value))
+				// literal can match. An unknown size of 0 never matches.
+				if ((literalExpression != null) && (GetIntegerSize(type) != 0) && GetIntegerSize(type).Equals(literalExpression.Value))
 					return true;
 
 				return false;
