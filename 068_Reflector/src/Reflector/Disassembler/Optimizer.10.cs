@@ -716,8 +716,9 @@ namespace Reflector.Disassembler
 					}
 				}
 
+				IStatement result = base.TransformBlockStatement(value);
 				this.level--;
-				return base.TransformBlockStatement(value);
+				return result;
 			}
 
 			/// <summary>
