@@ -427,7 +427,7 @@ namespace Reflector.Disassembler
 				{
 					ITryCatchFinallyStatement tryCatchFinallyStatement = value.Statements[i] as ITryCatchFinallyStatement;
 					IMethodReturnStatement methodReturnStatement = value.Statements[i + 1] as IMethodReturnStatement;
-					// When try, finally and every non-empty catch all end by assigning the
+					// When try, finally, fault and every non-empty catch all end by assigning the
 					// variable returned right after the statement, each assignment becomes a
 					// return and the trailing return is removed.
 					if (tryCatchFinallyStatement != null && methodReturnStatement != null && methodReturnStatement.Expression != null)
@@ -435,7 +435,7 @@ namespace Reflector.Disassembler
 						IVariableReferenceExpression exitVariable = methodReturnStatement.Expression as IVariableReferenceExpression;
 						if (exitVariable != null)
 						{
-							if (IsVariableAssignment(tryCatchFinallyStatement.Try, exitVariable) && IsVariableAssignment(tryCatchFinallyStatement.Finally, exitVariable) && IsVariableAssignment(tryCatchFinallyStatement.Finally, exitVariable))
+							if (IsVariableAssignment(tryCatchFinallyStatement.Try, exitVariable) && IsVariableAssignment(tryCatchFinallyStatement.Finally, exitVariable) && IsVariableAssignment(tryCatchFinallyStatement.Fault, exitVariable))
 							{
 								bool replace = true;
 								foreach (ICatchClause catchClause in tryCatchFinallyStatement.CatchClauses)
@@ -451,8 +451,7 @@ namespace Reflector.Disassembler
 								if (replace)
 								{
 									ReplaceVariableAssignment(tryCatchFinallyStatement.Try);
-									// Fault is rewritten too, even though it is not part of the
-									// check above.
+									// Fault is rewritten too, as it is part of the check above.
 									ReplaceVariableAssignment(tryCatchFinallyStatement.Fault);
 									ReplaceVariableAssignment(tryCatchFinallyStatement.Finally);
 									foreach (ICatchClause catchClause in tryCatchFinallyStatement.CatchClauses)
