@@ -405,14 +405,13 @@ namespace Reflector.Disassembler {
 
          /// <summary>
          /// Returns a literal, or an &amp;&amp;/|| tree of literals, that mirrors the condition
-         /// when every leaf compares the variable for equality or inequality against a literal. If
-         /// any leaf does not fit, it returns null. The original operators, including inequality,
-         /// are not kept in the leaves.
+         /// when every leaf compares the variable for equality against a literal. If any leaf does
+         /// not fit, it returns null. The original equality operators are not kept in the leaves.
          /// </summary>
          private static IExpression GetTempCondition(IExpression expression, IVariableReferenceExpression tempVariable) {
             IBinaryExpression binaryExpression = expression as IBinaryExpression;
             if (binaryExpression != null) {
-               if ((binaryExpression.Operator == BinaryOperator.ValueEquality || binaryExpression.Operator == BinaryOperator.ValueInequality) && tempVariable.Equals(binaryExpression.Left) && Helper.IsLiteral(binaryExpression.Right)) {
+               if (binaryExpression.Operator == BinaryOperator.ValueEquality && tempVariable.Equals(binaryExpression.Left) && Helper.IsLiteral(binaryExpression.Right)) {
                   return binaryExpression.Right;
                }
                if (binaryExpression.Operator == BinaryOperator.BooleanAnd || binaryExpression.Operator == BinaryOperator.BooleanOr) {
