@@ -352,7 +352,7 @@ namespace Reflector.Disassembler
 				if (value.Value is int || value.Value is short || value.Value is sbyte || value.Value is byte)
 				{
 					int intValue = Convert.ToInt32(value.Value);
-					if (intValue < 32768)
+					if (intValue <= char.MaxValue)
 					{
 						value.Value = (char) intValue;
 					}
@@ -387,7 +387,12 @@ namespace Reflector.Disassembler
 					// member first and fall back to flags only if that yields nothing.
 					if (HasFlagsAttribute(typeDeclaration))
 					{
-						return TranslateEnumerationFlags(literalExpression, typeDeclaration);
+						IExpression flagsExpression = TranslateEnumerationFlags(literalExpression, typeDeclaration);
+						if (!ReferenceEquals(literalExpression, flagsExpression))
+						{
+							return flagsExpression;
+						}
+						return Helper.CreateCastExpression(typeReference, literalExpression);
 					}
 
 					IExpression newLiteralExpression1 = TranslateEnumerationValue(literalExpression, typeDeclaration);
