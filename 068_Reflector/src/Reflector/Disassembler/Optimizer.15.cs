@@ -184,9 +184,9 @@ namespace Reflector.Disassembler
 							for (int i = 0; i < attributes.Count; i++)
 							{
 								ICustomAttribute customAttribute = attributes[i];
-								if (Helper.IsType(customAttribute.Constructor.DeclaringType, "System.Runtime.InteropServices", "InAttribute"))
+								if (Helper.IsType(customAttribute.Constructor.DeclaringType, "System.Runtime.InteropServices", "OutAttribute"))
 									found = true;
-								else if (Helper.IsType(customAttribute.Constructor.DeclaringType, "System.Runtime.InteropServices", "OutAttribute"))
+								else if (Helper.IsType(customAttribute.Constructor.DeclaringType, "System.Runtime.InteropServices", "InAttribute"))
 								{
 									found = false;
 									break;
