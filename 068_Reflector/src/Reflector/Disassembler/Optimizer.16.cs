@@ -130,9 +130,9 @@ namespace Reflector.Disassembler
                         if ((then != null) && (otherwise != null) && (then.Value is Int32) && (otherwise.Value is Int32))
                         {
                             Int32 constant = (Int32)right.Value;
-                            // Only the Else value is compared with the constant. The Then value is
-                            // not inspected.
-                            if (constant == (Int32)otherwise.Value)
+                            // The Else value must equal the constant and the Then value must
+                            // differ from it.
+                            if ((constant == (Int32)otherwise.Value) && (constant != (Int32)then.Value))
                                 return TransformExpression(left.Condition);
                         }
                     }
@@ -330,14 +330,14 @@ namespace Reflector.Disassembler
                                             if (labeledStatement != null)
                                                 labeledStatement.Statement = null;
                                             else
-                                                value.Statements.RemoveAt(i);
+                                                value.Statements.RemoveAt(i--);
                                         }
 
                                         // Literal assignments skip TransformStatement. Their
                                         // target therefore never counts as a reference, which is
                                         // why a variable that is only written with literals stays
-                                        // a candidate. In stage 1, after RemoveAt, the continue
-                                        // moves past the statement that shifted into slot i.
+                                        // a candidate. In stage 1, after RemoveAt, the index steps
+                                        // back so the statement that shifted into slot i is visited.
                                         continue;
                                     }
                                 }
