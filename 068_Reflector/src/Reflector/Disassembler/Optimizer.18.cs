@@ -776,8 +776,10 @@ namespace Reflector.Disassembler
 
 					IStatement statement = Helper.UnlabeledStatement(value, i);
 
-					this.TransformBlockStatement(statement, continueLabel, breakLabel);
-					value.Statements[i] = this.TransformStatement(value.Statements[i]);
+					if ( !this.TransformBlockStatement(statement, continueLabel, breakLabel) )
+					{
+						value.Statements[i] = this.TransformStatement(value.Statements[i]);
+					}
 				}
 
 				return value;
