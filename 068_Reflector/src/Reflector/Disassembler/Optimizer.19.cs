@@ -79,7 +79,10 @@ namespace Reflector.Disassembler
 						// Only switches on a variable, an argument or a literal are dropped,
 						// because evaluating those subjects has no side effects worth keeping.
 						if (variableReferenceExpression != null || argumentReferenceExpression != null || literalExpression != null)
+						{
 							value.Statements.RemoveAt(index);
+							index--;
+						}
 					}
 				}
 				
