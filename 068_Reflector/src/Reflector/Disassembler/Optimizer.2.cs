@@ -264,8 +264,8 @@ namespace Reflector.Disassembler
 					ITypeDeclaration typeDeclaration = declaringType.Resolve();
 					if (typeDeclaration != null)
 					{
-						// Unlike properties, event names keep the '+' separator.
-						string name = Helper.GetNameWithResolutionScope((ITypeReference) overrideEvent.DeclaringType) + StringTable2.TextAt480Len2() + overrideEvent.Name;
+						// As with properties, nested-type '+' separators become '.'.
+						string name = Helper.GetNameWithResolutionScope((ITypeReference) overrideEvent.DeclaringType).Replace('+', '.') + StringTable2.TextAt480Len2() + overrideEvent.Name;
 						foreach (IEventDeclaration eventDeclaration in typeDeclaration.Events)
 						{
 							if (name == eventDeclaration.Name && EventReferenceEquals(overrideEvent, eventDeclaration))
