@@ -176,6 +176,8 @@ namespace Reflector.Disassembler
 
 								outerFieldToVariableTable = collection;
 								value.Statements.RemoveAt(index);
+								index--;
+								continue;
 							}
 						}
 
