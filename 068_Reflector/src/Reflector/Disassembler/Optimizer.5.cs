@@ -102,7 +102,7 @@ namespace Reflector.Disassembler
                                     // Argument references to the anonymous method's parameter are
                                     // rewritten into references to the new lambda variable.
                                     UtilityVisitors.VariableReferenceTransformer variableReferenceTransformer = new UtilityVisitors.VariableReferenceTransformer(Optimizer.Helper.CreateArgumentReferenceExpression(value.Parameters[i]), Optimizer.Helper.CreateVariableReferenceExpression(variableDeclaration));
-                                    variableReferenceTransformer.TransformStatement(methodReturnStatement);
+                                    expression = variableReferenceTransformer.TransformExpression(expression);
                                     lambdaExpression.Parameters.Add(variableDeclaration);
                                 }
                                 lambdaExpression.Body = expression;
@@ -276,7 +276,7 @@ namespace Reflector.Disassembler
                 // The three-argument form carries the operator's implementing method. It is
                 // emitted as a static call with both operands, and only for a static method taking
                 // two parameters.
-                if (arguments.Count == 3)
+                if (arguments.Count == 3 && expression != null && expression2 != null)
                 {
                     Reflector.CodeModel.ICastExpression castExpression = arguments[2] as Reflector.CodeModel.ICastExpression;
                     if (castExpression != null && Helper.IsType(castExpression.TargetType, (string)App.Resources.StringTable2.ReadSegment159476x34(), (string)App.Resources.StringTable2.DecodeAt132360Len20()))
@@ -408,7 +408,7 @@ namespace Reflector.Disassembler
                     // rewritten as "inner ... into x outer-body". The outer from variable becomes
                     // the continuation variable.
                     Reflector.CodeModel.IQueryExpression queryExpression2 = queryExpression.From.Expression as Reflector.CodeModel.IQueryExpression;
-                    if (queryExpression2 != null && queryExpression.Body.Continuation == null)
+                    if (queryExpression2 != null && queryExpression2.Body.Continuation == null)
                     {
                         Reflector.CodeModel.IQueryContinuation iQueryContinuation = new Reflector.CodeModel.Memory.QueryContinuation();
                         iQueryContinuation.Variable = queryExpression.From.Variable;
