@@ -509,7 +509,7 @@ namespace Reflector.Disassembler
 						                                   		clause = clauses[clauses.Count - 1] as IOrderClause;
 						                                   	
 						                                   	if (clause == null)
-						                                   		new InvalidOperationException(".NET Reflector assertion faded");
+						                                   		throw new InvalidOperationException(".NET Reflector assertion faded");
 
 						                                   	clause.ExpressionAndDirections.Add(new ExpressionAndDirection
 						                                   	{
@@ -536,7 +536,7 @@ namespace Reflector.Disassembler
 					OptimizeFromExpression(fromClause, queryBody);
 
 					IExpression body = lambdaOrderByExpression.Body;
-					new UtilityVisitors.VariableReferenceTransformer(oldReference, variableReference).TransformExpression(body);
+					body = new UtilityVisitors.VariableReferenceTransformer(oldReference, variableReference).TransformExpression(body);
 					// The generator runs after the recursion, so inner order clauses already
 					// exist. A ThenBy can then find the OrderBy clause it extends as the last
 					// clause.
@@ -617,7 +617,7 @@ namespace Reflector.Disassembler
 										// anonymous type's property at the same index. Otherwise
 										// the whole conversion is dropped and the constructor call
 										// is left as it was.
-										string propertyName = genericTypeName.Substring(1, genericTypeName.Length - 9);
+										string propertyName = genericTypeName.Substring(1, genericTypeName.Length - 13);
 										IPropertyDeclaration genericTypeProperty = typeDeclaration.Properties[i];
 										
 										if (propertyName != genericTypeProperty.Name)
