@@ -435,15 +435,15 @@ namespace Reflector.Disassembler
 						if (field != null && IsPrivateImplementationField(field.Field))
 						{
 							if (
-								switchExpression.Equals(invoke.Arguments[0])
+								tempExpression.Equals(invoke.Arguments[0])
 							)
 							{
 								IAddressOutExpression arg1 = invoke.Arguments[1] as IAddressOutExpression;
-								if (arg1 != null && tempExpression.Equals(arg1.Expression))
+								if (arg1 != null && switchExpression.Equals(arg1.Expression))
 									return field;
 
 								IAddressReferenceExpression arg1b = invoke.Arguments[1] as IAddressReferenceExpression;
-								if (arg1b != null && tempExpression.Equals(arg1b.Expression))
+								if (arg1b != null && switchExpression.Equals(arg1b.Expression))
 									return field;
 
 
