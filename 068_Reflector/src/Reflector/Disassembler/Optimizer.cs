@@ -240,10 +240,11 @@ namespace Reflector.Disassembler
 					DebugTransforms.StopDebugTransform(value);
 
 					DebugTransforms.StartDebugTransform(PerformanceConstants.AssignExpressionOptimization, value);
-					// This pass starts a timer but has no matching stop, unlike the passes around
+					// This pass starts and stops its timer, like the passes around
 					// it.
 					Performance.Start(PerformanceConstants.AssignExpressionOptimization);
 					value = new AssignExpressionOptimizer().TransformMethodDeclaration(value);
+					Performance.Stop(PerformanceConstants.AssignExpressionOptimization);
 					DebugTransforms.StopDebugTransform(value);
 
 					DebugTransforms.StartDebugTransform(PerformanceConstants.CastExpressionOptimization, value);
