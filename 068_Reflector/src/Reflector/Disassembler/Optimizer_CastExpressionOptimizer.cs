@@ -156,7 +156,7 @@ namespace Reflector.Disassembler
 					if (Helper.IsImplicitCast(value.TargetType, Helper.GetExpressionType(conditionExpression.Then, TypeDeclaration)) &&
 						Helper.IsImplicitCast(value.TargetType, Helper.GetExpressionType(conditionExpression.Else, TypeDeclaration)))
 					{
-						return value.Expression;
+						return this.TransformExpression(value.Expression);
 					}
 					else
 					{
