@@ -117,7 +117,7 @@ namespace Reflector.Disassembler
 											// The Add calls must take exactly one argument, and
 											// the variable's declared type must be a generic
 											// collection.
-											if (propertyReference != null && propertyReference.Method.Name == StringTable2.ReadSegment1994x6())
+											if (propertyReference != null && variable.Equals(propertyReference.Target) && propertyReference.Method.Name == StringTable2.ReadSegment1994x6())
 											{
 												ITypeReference type = variable.Variable.Resolve().VariableType as ITypeReference;
 												if (type != null && Helper.IsGenericCollectionType(type.GenericType))
