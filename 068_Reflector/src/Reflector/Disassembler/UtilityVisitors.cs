@@ -376,10 +376,10 @@ namespace Reflector.Disassembler
 
    public override void VisitAssignExpression(IAssignExpression value)
    {
-    IVariableReference vre = value.Target as IVariableReference;
+    IVariableReferenceExpression vre = value.Target as IVariableReferenceExpression;
     // Any other assignment falls through to the base visit, so nested expressions are still
     // searched.
-    if ((vre != null) && (value.Target.Equals(m_Variable)))
+    if ((vre != null) && (m_Variable.Equals(vre.Variable.Resolve())))
     {
      m_Found = true;
      return;
