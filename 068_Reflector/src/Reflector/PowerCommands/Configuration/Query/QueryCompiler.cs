@@ -219,7 +219,7 @@ public class GeneratedQuery : IAssemblyManagerQuery{3}
                 {
                     string dll = ".dll";
 
-                    if (reference.EndsWith(dll))
+                    if (reference.EndsWith(dll) || reference.EndsWith(".exe"))
                     {
                         dll = "";
                     }
