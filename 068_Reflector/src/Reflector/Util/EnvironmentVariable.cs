@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Security;
 
 namespace Reflector.Util
 {
@@ -19,7 +20,14 @@ namespace Reflector.Util
         }
       }
 
-      return value; 
+      try
+      {
+        return Environment.ExpandEnvironmentVariables(value);
+      }
+      catch (SecurityException)
+      {
+        return value;
+      }
 		}
 	}
 }
