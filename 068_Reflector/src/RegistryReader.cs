@@ -39,8 +39,8 @@ internal class RegistryReader : RegistryAccess.IRegistryReader, IDisposable
             {
                 return false;
             }
-            // Value names are matched with an ordinal, case-sensitive comparison.
-            return key.GetValueNames().Contains<string>(valueName);
+            // Value names are matched with an ordinal, case-insensitive comparison.
+            return key.GetValueNames().Contains<string>(valueName, StringComparer.OrdinalIgnoreCase);
         }
         finally
         {
