@@ -211,9 +211,9 @@ namespace RichTextFormatting
                         else if (text.Substring(position, 2) == (string)StringTable2.TextAt2744Len4())
                         {
                             FormatSpan span = (FormatSpan)openSpans.Pop();
-                            // The end is one past the current output length, so a span covers its
-                            // last character.
-                            span.end = outputLength + 1;
+                            // The end is the current output length, so a span covers its last
+                            // character and no more.
+                            span.end = outputLength;
 
                             int tagLength = text.IndexOf((string)StringTable2.TextAt2680Len2(), position) - position;
                             tagLength++;
