@@ -34,15 +34,17 @@ namespace Rules
         /// </summary>
         private static string RunQuery()
         {
-            Process process = new Process();
-            process.StartInfo.FileName = StringTable2.TextAt164716Len22();
-            process.StartInfo.Arguments = StringTable2.TextAt164462Len22();
-            process.StartInfo.RedirectStandardOutput = true;
-            process.StartInfo.UseShellExecute = false;
-            process.Start();
-            string str = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return str;
+            using (Process process = new Process())
+            {
+                process.StartInfo.FileName = StringTable2.TextAt164716Len22();
+                process.StartInfo.Arguments = StringTable2.TextAt164462Len22();
+                process.StartInfo.RedirectStandardOutput = true;
+                process.StartInfo.UseShellExecute = false;
+                process.Start();
+                string str = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return str;
+            }
         }
 
         /// <summary>
