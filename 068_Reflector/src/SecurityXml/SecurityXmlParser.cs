@@ -332,6 +332,7 @@ namespace SecurityXml {
         // Parse an XML file
         public void Parse	(TextReader reader,
                             IParseHandler handler) {
+            Cleanup();
             aReader = reader;
             aXmlHandler = handler;
 
@@ -384,6 +385,7 @@ namespace SecurityXml {
                 ReadWhitespace();
             }
 
+            if	(Peek() < 0) return;
             if	(Peek() != '<') {
                 ReadText();
                 return;
@@ -766,21 +768,22 @@ namespace SecurityXml {
             int length = attributes.Length;
             for (int i = 0; i < length; i++)
             {
-                current.AddAttribute(attributes.GetName(i), attributes.GetValue(i));
+                current.AddAttribute(attributes.GetName(i), SecurityElement.Escape(attributes.GetValue(i)));
             }
         }
 
         public void OnElementEnd(string name)
         {
             // Self-closing elements arrive here too, directly after their start.
-            current = (SecurityElement)elementStack.Pop();
+            elementStack.Pop();
+            if (elementStack.Count > 0) current = (SecurityElement)elementStack.Peek();
         }
 
         public void OnText(string text)
         {
             // Each call replaces Text, so only the last text run is kept. Whitespace-only runs
             // come through OnWhitespace and are dropped.
-            current.Text = text;
+            current.Text = SecurityElement.Escape(text);
         }
 
         public void OnDocumentEnd(SecurityXmlParser parser)
