@@ -23,16 +23,16 @@ namespace Signatures
 		/// </summary>
 		internal static IEnumerable<byte> EncodeCompressedUInt(uint value)
 		{
-			if (value < 127u)
+			if (value <= 127u)
 			{
 				yield return (byte)value;
 			}
-			else if (value < 16383u)
+			else if (value <= 16383u)
 			{
 				yield return (byte)((value >> 8) | 128u);
 				yield return (byte)(value & 255u);
 			}
-			else if (value < 536870911u)
+			else if (value <= 536870911u)
 			{
 				yield return (byte)((value >> 24) | 192u);
 				yield return (byte)(value >> 16 & 255u);
@@ -41,7 +41,7 @@ namespace Signatures
 			}
 			else
 			{
-				// Values at or above the limit cannot be compressed; a negative int cast to uint
+				// Values above the limit cannot be compressed; a negative int cast to uint
 				// by a caller lands here too and throws rather than wrapping.
 				throw new InvalidOperationException(StringTable2.TextAt192752Len88());
 			}
