@@ -79,6 +79,7 @@ namespace TaskbarProgress
 			}
 			try
 			{
+				Control control = this.hostControl;
 				this.hostControl = null;
 				this.windows.Clear();
 				if (this.clipControl != null)
@@ -96,7 +97,7 @@ namespace TaskbarProgress
 				}
 				this.buttons.Clear();
 				this.imageList.Dispose();
-				TaskbarHelper.Release(this.hostControl);
+				TaskbarHelper.Release(control);
 			}
 			finally
 			{
@@ -446,6 +447,7 @@ namespace TaskbarProgress
 			if (message.Msg == TaskbarProgressManager.TaskbarButtonCreatedMessage)
 			{
 				this.buttonCreated = true;
+				this.AttachIdleHandler();
 				this.OnIdle(this, EventArgs.Empty);
 			}
 			// Only commands whose high word matches are treated as thumbnail clicks. The low word
