@@ -269,6 +269,14 @@ namespace Updater.Downloading
 			{
 				this.ReportError(ex);
 			}
+			catch (System.Threading.ThreadAbortException)
+			{
+				throw;
+			}
+			catch (System.Exception ex2)
+			{
+				this.ReportError(ex2);
+			}
 		}
 
 		public void Cancel()
