@@ -118,9 +118,9 @@ namespace ZalriLio.Licensing.Client.UI.Controls
 			graphics.DrawImage(SpinnerImage, rectangle);
 			// Set without the lock. DoSpin only repaints windows that drew since the previous
 			// tick.
-			m_SpinnerNeedsRepaint = true;
 			Region region = GetRegion(window);
 			region.Union(rectangle);
+			m_SpinnerNeedsRepaint = true;
 		}
 
 		private Region GetRegion(Control window)
@@ -176,9 +176,14 @@ namespace ZalriLio.Licensing.Client.UI.Controls
 							// ignored.
 							request.window.BeginInvoke(new MethodInvoker(request.Repaint));
 						}
+						else
+						{
+							request.region.Dispose();
+						}
 					}
 					catch (InvalidOperationException)
 					{
+						request.region.Dispose();
 					}
 				}
 			}
@@ -221,6 +226,7 @@ namespace ZalriLio.Licensing.Client.UI.Controls
 			public void Repaint()
 			{
 				window.Invalidate(region);
+				region.Dispose();
 			}
 		}
 	}
