@@ -95,7 +95,10 @@ namespace ZalriLio.Licensing.Client.UI.Controls
 			{
 				// Without a shared spinner, or when stopped or in design mode, the first frame is
 				// drawn as a still image.
-				e.Graphics.DrawImage(Properties.Resources.Spinner0, rectangle);
+				using (Bitmap stillFrame = Properties.Resources.Spinner0)
+				{
+					e.Graphics.DrawImage(stillFrame, rectangle);
+				}
 			}
 			if (!String.IsNullOrEmpty(SpinText))
 			{
