@@ -76,8 +76,8 @@ namespace ZalriLio.Licensing.Client.UI
 			int num = Convert.ToInt32(bSave);
 			// Both buffers hold 100 characters and are passed to the native call with that same
 			// length. Longer input is cut to fit the buffer.
-			StringBuilder stringBuilder = new StringBuilder(100);
-			StringBuilder stringBuilder2 = new StringBuilder(100);
+			StringBuilder stringBuilder = new StringBuilder(FitBuffer(sUserName), 100);
+			StringBuilder stringBuilder2 = new StringBuilder(FitBuffer(sPassword), 100);
 			// cbSize has to be the marshalled size of the struct, or the dialog call fails.
 			info.cbSize = Marshal.SizeOf(info);
 			ReturnCodes result = PromptForCredentials(ref info, sTargetName, IntPtr.Zero, dwAuthError, stringBuilder, 100, stringBuilder2, 100, ref num, dwFlags);
@@ -87,6 +87,16 @@ namespace ZalriLio.Licensing.Client.UI
 			// converted back to a bool here.
 			bSave = Convert.ToBoolean(num);
 			return result;
+		}
+
+		private static string FitBuffer(string value)
+		{
+			if (value == null)
+			{
+				return string.Empty;
+			}
+			// Leave room for the terminating null within the 100-character buffer.
+			return value.Length < 100 ? value : value.Substring(0, 99);
 		}
 
 		internal static ReturnCodes ParseUserName(string username, out string userPart, out string domainPart)
