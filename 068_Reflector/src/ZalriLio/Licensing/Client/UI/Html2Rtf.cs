@@ -78,6 +78,8 @@ namespace ZalriLio.Licensing.Client.UI
                     {
                         xsltJunk.MoveToContent();
                         xsltJunk.ReadStartElement("html");
+                        if (xsltJunk.IsStartElement("html"))
+                            xsltJunk.ReadStartElement("html");
 
                         if (xsltJunk.IsStartElement("head"))
                         {
