@@ -48,7 +48,7 @@ namespace ZalriLio.Licensing.Client.UI
 
         private static int ConvertFromBase64(string base64)
         {
-            string base64Str = base64 + "AA==";
+            string base64Str = base64 + "==";
             byte[] rvData = Convert.FromBase64String(base64Str);
             int value = 0;
             for (int i = 0; i < rvData.Length; ++i)
@@ -144,7 +144,7 @@ namespace ZalriLio.Licensing.Client.UI
 
 
             {
-                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, image.PixelFormat);
+                BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.WriteOnly, image.PixelFormat);
 
                 if (bitmapData == null)
                     return null;
