@@ -54,7 +54,13 @@ namespace ZalriLio.Licensing.Client.UI
                 // 0x100 is SHGFI_ICON, which asks for the executable's icon handle. If the call
                 // returns 0, the designer's Warning32 image stays.
                 if (AppIcon.SHGetFileInfo(Application.ExecutablePath, 0, ref info, cbFileInfo, 0x000000100) != 0)
-                    m_PictureIcon.Image = (Icon = Icon.FromHandle(info.hIcon)).ToBitmap();
+                {
+                    using (Icon shellIcon = Icon.FromHandle(info.hIcon))
+                    {
+                        m_PictureIcon.Image = (Icon = (Icon)shellIcon.Clone()).ToBitmap();
+                    }
+                    AppIcon.DestroyIcon(info.hIcon);
+                }
             }
             else
             {
@@ -368,6 +374,9 @@ namespace ZalriLio.Licensing.Client.UI
                                         ref SHFILEINFO psfi,
                                         uint cbFileInfo,
                                         uint uFlags);
+
+            [DllImport("user32.dll")]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
     }
 }
