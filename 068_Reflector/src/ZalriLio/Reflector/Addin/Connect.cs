@@ -301,7 +301,8 @@ namespace ZalriLio.Reflector.Addin
         /// <seealso class='IDTExtensibility2' />
         public void OnStartupComplete(ref System.Array custom)
         {
-            Initialize();
+            if (m_commandBarInjector != null)
+                Initialize();
         }
 
         /// <summary>
@@ -405,6 +406,8 @@ namespace ZalriLio.Reflector.Addin
                 // The command is parsed outside the delegate so that its rethrow list can be
                 // picked before DoWithErrorHandling runs. Names that belong to no known command
                 // get an empty list.
+                if (m_commandRegistry == null)
+                    return;
                 ReflectorCommand? reflectorCommand = m_commandRegistry.ParseCommand(commandName);
                 DoWithErrorHandling(delegate
                 {
