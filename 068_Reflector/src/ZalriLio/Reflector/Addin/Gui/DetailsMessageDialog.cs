@@ -96,9 +96,12 @@ namespace ZalriLio.Reflector.Addin.Gui
 			this.okButton.TabIndex = 0;
 			this.okButton.Text = (string)StringTable2.ReadFragment154828Len16();
 			this.okButton.UseVisualStyleBackColor = true;
+			this.okButton.DialogResult = DialogResult.OK;
 			// 
 			// DetailsMessageDialog
 			// 
+			this.AcceptButton = this.okButton;
+			this.CancelButton = this.okButton;
 			this.AutoScaleDimensions = new SizeF(6F, 13F);
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.ClientSize = new Size(629, 402);
