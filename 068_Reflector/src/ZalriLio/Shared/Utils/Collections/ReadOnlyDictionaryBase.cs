@@ -73,9 +73,9 @@ namespace ZalriLio.Shared.Utils.Collections {
 
     public virtual ICollection<TValue> Values {
       get {
-        // A set, so equal values from different keys appear once and Values may be smaller than
+        // A list, so equal values from different keys each appear and Values has as many items as
         // Count.
-        ICollection<TValue> values = new Set<TValue>();
+        ICollection<TValue> values = new List<TValue>();
         using (IEnumerator<KeyValuePair<TKey, TValue>> e = GetEnumerator()) {
           while (e.MoveNext()) {
             KeyValuePair<TKey, TValue> pair = e.Current;
