@@ -37,9 +37,9 @@ namespace ZalriLio.Shared.Utils.Collections {
           }
         }
         // Reached when index is at or past the end; i then holds the element count, e.g. 3
-        // elements gives "must be lower than 2".
+        // elements gives "must be lower than 3".
         throw new ArgumentOutOfRangeException("index", index,
-          i == 0 ? "there are no elements" : "must be lower than " + (i - 1));
+          i == 0 ? "there are no elements" : "must be lower than " + i);
       }
       set {
         throw new NotSupportedException("can't assign to elements");
