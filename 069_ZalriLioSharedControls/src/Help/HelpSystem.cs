@@ -163,13 +163,14 @@ namespace ZalriLio.Shared.Controls.Help
 
 				lock (m_LongLivedHelpFormsLock)
 				{
-					// Add throws if another request for the same resource registered first. That
-					// can happen when two queued requests race.
-					m_LongLivedHelpForms.Add(resourceId, form);
+					// The indexer replaces an entry that another request for the same resource
+					// registered first. That can happen when two queued requests race.
+					m_LongLivedHelpForms[resourceId] = form;
 				}
 				// ShowDialog gives this pool thread its own message loop, and the call blocks
 				// until the form closes.
 				form.ShowDialog();
+				form.Dispose();
 			}
 			else
 			{
@@ -209,7 +210,7 @@ namespace ZalriLio.Shared.Controls.Help
 					// in the same pass.
 					i++;
 				}
-				if (parts[i] == "height")
+				if (i < parts.Length && parts[i] == "height")
 				{
 					if (i + 1 < parts.Length)
 						int.TryParse(parts[i + 1], out height);
