@@ -248,7 +248,7 @@ namespace ZalriLio.Shared.Controls
 			{
 				if (InvokeRequired)
 				{
-					Invoke(new WorkerThreadExceptionEvent(ExecutorWorkerThreadExceptionEvent), new object[] { sender, eventArgs });
+					Invoke((MethodInvoker)delegate { MessageBox.Show(eventArgs.WorkerException.Message); });
 				}
 				else
 				{
@@ -263,7 +263,8 @@ namespace ZalriLio.Shared.Controls
 			{
 				// Subscribers are called asynchronously and not on the UI thread, and the control
 				// then stays visible.
-				WorkerThreadFinishedEvent.BeginInvoke(sender, eventArgs, null, null);
+				foreach (WorkerThreadFinishedEvent d in WorkerThreadFinishedEvent.GetInvocationList())
+					d.BeginInvoke(sender, eventArgs, d.EndInvoke, null);
 			}
 			else
 			{
