@@ -14,6 +14,9 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf
             IntPtr _hEmf, uint _bufferSize,
             byte[] _buffer, int _mappingMode, EmfToWmfBitsFlags _flags);
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteEnhMetaFile(IntPtr _hEmf);
+
         private enum EmfToWmfBitsFlags
         {
             EmfToWmfBitsFlagsDefault = 0x00000000,
@@ -33,7 +36,10 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf
             // into a non-indexed Bitmap.
             if ((image.PixelFormat & PixelFormat.Indexed) != 0)
             {
-                image = new Bitmap(image);
+                using (Bitmap copy = new Bitmap(image))
+                {
+                    return GetRtfForImage(copy);
+                }
             }
 
             float dpiX;
@@ -100,6 +106,7 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf
                                              .
                                              EmfToWmfBitsFlagsDefault);
 
+                        DeleteEnhMetaFile(hEmf);
                         return buffer;
                     }
                 }
