@@ -40,7 +40,7 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf
                 case "-//W3C//DTD XHTML 1.1//EN":
                     return new Uri("http://www.w3.org/TR/xhtml11/DTD/xhtml11.dtd");
                 case "-//W3C//ENTITIES Symbols for XHTML//EN":
-                    return new Uri("http://www.w3.org/TR/xhtml1/DTD/xhtml-lat1.ent");
+                    return new Uri("http://www.w3.org/TR/xhtml1/DTD/xhtml-symbol.ent");
                 case "-//W3C//ENTITIES Special for XHTML//EN":
                     return new Uri("http://www.w3.org/TR/xhtml1/DTD/xhtml-special.ent");
                 case "-//W3C//ENTITIES Latin 1 for XHTML//EN":
