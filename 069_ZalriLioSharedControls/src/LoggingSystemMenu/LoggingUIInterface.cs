@@ -105,10 +105,11 @@ namespace ZalriLio.Shared.Controls.LoggingSystemMenu
                         // A missing value makes GetValue return null, and a non-integer value
                         // fails the cast; both throw into the empty catch, leaving the level at
                         // None.
-                        var value = (int)pKey.GetValue("LogLevel");
+                        var raw = pKey.GetValue("LogLevel");
+                        pKey.Close();
+                        var value = (int)raw;
                         var logLevels = (LogLevel)value;
                         Logger.Level = logLevels;
-                        pKey.Close();
                     }
                 }
             }
@@ -199,6 +200,7 @@ namespace ZalriLio.Shared.Controls.LoggingSystemMenu
             if (s_FileLogger != null)
             {
                 s_FileLogger.Dispose();
+                s_FileLogger = null;
             }
         }
 
