@@ -30,9 +30,10 @@ namespace ZalriLio.Shared.Controls
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (m_Components != null))
+            if (disposing)
             {
-                m_Components.Dispose();
+                m_Components?.Dispose();
+                components?.Dispose();
             }
 
             base.Dispose(disposing);
@@ -320,8 +321,8 @@ namespace ZalriLio.Shared.Controls
         private PictureBox m_PictureBox1;
         private ToolTip m_ToolTip;
         /// <summary>
-        /// Dispose releases this field, but InitializeComponent fills 'components', so the
-        /// tooltip's container is held there.
+        /// InitializeComponent fills 'components', which holds the tooltip's container; Dispose
+        /// releases both.
         /// </summary>
         private IContainer m_Components;
         private Html2RtfBox m_TbAbortedDetails;
