@@ -60,7 +60,9 @@ namespace ZalriLio.Shared.Controls.ProgressDialog
         private void OnSendErrorReport(object sender, EventArgs e)
         {
             // m_Exception stays null until a worker exception arrives. The image is clickable from
-            // construction, so this can pass null.
+            // construction, so clicks before then do nothing.
+            if (m_Exception == null)
+                return;
             SendErrorReport(m_Exception);
         }
 
