@@ -47,9 +47,9 @@ namespace ZalriLio.Shared.Controls
         public SaveFileDialogWithEncoding()
         {
             NMHDR nmhdr = new NMHDR();
-            nmhdr.HwndFrom = 0;
+            nmhdr.HwndFrom = IntPtr.Zero;
             nmhdr.Code = 0;
-            nmhdr.IdFrom = 0;
+            nmhdr.IdFrom = IntPtr.Zero;
         }
 
         public DialogResult ShowDialog()
@@ -63,7 +63,7 @@ namespace ZalriLio.Shared.Controls
             // The padding gives the dialog room to write the chosen path back into this buffer;
             // nMaxFile must match the padded length, or a longer path than the initial name would
             // not fit.
-            ofn.lpstrFile = m_FileName + new String(' ', 512);
+            ofn.lpstrFile = m_FileName + new String('\0', 512);
             ofn.nMaxFile = ofn.lpstrFile.Length;
             ofn.lpstrFileTitle = Path.GetFileName(m_FileName) + new String(' ', 512);
             ofn.nMaxFileTitle = ofn.lpstrFileTitle.Length;
@@ -73,6 +73,7 @@ namespace ZalriLio.Shared.Controls
 
             // With no active form the dialog has no owner and the hook centres it on the primary
             // screen instead.
+            m_ActiveScreen = null;
             if (Form.ActiveForm != null)
             {
                 ofn.hwndOwner = Form.ActiveForm.Handle;
@@ -126,7 +127,7 @@ namespace ZalriLio.Shared.Controls
         [DllImport("user32.dll")]
         static private extern IntPtr GetParent(IntPtr hWnd);
 
-        [DllImport("user32.dll", EntryPoint = "SetWindowTextA", CharSet = CharSet.Ansi)]
+        [DllImport("user32.dll", EntryPoint = "SetWindowText", CharSet = CharSet.Auto)]
         static private extern bool SetWindowText(IntPtr hWnd, string lpString);
 
         [DllImport("user32.dll", SetLastError = false)]
@@ -178,7 +179,7 @@ namespace ZalriLio.Shared.Controls
             IntPtr hdlg, // handle to child dialog box window
             int msg, // message identifier
             int wParam, // message parameter
-            int lParam // message parameter
+            IntPtr lParam // message parameter
         );
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
@@ -226,8 +227,8 @@ namespace ZalriLio.Shared.Controls
 
         private struct NMHDR
         {
-            public int HwndFrom;
-            public int IdFrom;
+            public IntPtr HwndFrom;
+            public IntPtr IdFrom;
             public int Code;
         }
 
@@ -235,7 +236,7 @@ namespace ZalriLio.Shared.Controls
         /// Called by the dialog for its child hook window; hdlg is that child, so the visible
         /// dialog frame is its parent. Returning zero leaves default processing to the dialog.
         /// </summary>
-        IntPtr HookProc(IntPtr hdlg, int msg, int wParam, int lParam)
+        IntPtr HookProc(IntPtr hdlg, int msg, int wParam, IntPtr lParam)
         {
             switch (msg)
             {
@@ -313,7 +314,7 @@ namespace ZalriLio.Shared.Controls
 
                 case WM_NOTIFY:
                 {
-                    NMHDR nm = ((NMHDR)Marshal.PtrToStructure(new IntPtr(lParam), typeof(NMHDR)));
+                    NMHDR nm = ((NMHDR)Marshal.PtrToStructure(lParam, typeof(NMHDR)));
                     // Only on CDN_FILEOK, when the user confirms, is the combo selection copied
                     // into EncodingType; a cancel leaves the previous value unchanged.
                     if (nm.Code == CDN_FILEOK)
