@@ -244,9 +244,12 @@ namespace ZalriLio.Shared.Controls.Spinner
                                         region.Dispose();
                                     }
                                 })); // just invalidate, don't bother waiting for the results
+                        else
+                            region.Dispose();
                     }
                     catch (InvalidOperationException)
                     {
+                        region.Dispose();
                         // If the handle is destroyed while we are checking whether to call BeginInvoke, an exception will be thrown.
                         // There's not much we can do about this, so we just eat the exception.
                     }
