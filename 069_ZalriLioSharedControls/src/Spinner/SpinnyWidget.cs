@@ -136,6 +136,8 @@ namespace ZalriLio.Shared.Controls.Spinner
             {
                 var img = (m_SpinnerDrawer == null) ? SpinnerImages.Spinner0 : m_SpinnerDrawer.StoppedImage;
                 e.Graphics.DrawImage(img, spinnerRectangle);
+                if (m_SpinnerDrawer == null)
+                    img.Dispose();
             }
 
             if (!string.IsNullOrEmpty(SpinText))
