@@ -117,9 +117,11 @@ namespace ZalriLio.Shared.Controls
         private void WorkOutFonts()
         {
             var base_font = Font;
+            var old_normal = m_NormalFont;
+            var old_bold = m_BoldFont;
 
             // Built from the control's Font, which the designer sets to Tahoma 8.25. New fonts are
-            // made here on every system colour change, and the old ones are never disposed.
+            // made here on every system colour change, and the old ones are disposed once replaced.
             m_NormalFont = new Font(base_font.FontFamily,
                 base_font.Size,
                 FontStyle.Regular);
@@ -127,6 +129,14 @@ namespace ZalriLio.Shared.Controls
             m_BoldFont = new Font(base_font.FontFamily,
                 base_font.Size,
                 FontStyle.Bold);
+
+            if (old_normal != null && ReferenceEquals(label1.Font, old_normal))
+                label1.Font = m_NormalFont;
+            else if (old_bold != null && ReferenceEquals(label1.Font, old_bold))
+                label1.Font = m_BoldFont;
+
+            old_normal?.Dispose();
+            old_bold?.Dispose();
         }
 
         internal void UpdateControl(PROGRESS_TASK_ITEM state)
@@ -221,6 +231,8 @@ namespace ZalriLio.Shared.Controls
 				// released here.
 				toolTip.RemoveAll();
 				toolTip.Dispose();
+				m_NormalFont?.Dispose();
+				m_BoldFont?.Dispose();
             }
 
             base.Dispose(disposing);
