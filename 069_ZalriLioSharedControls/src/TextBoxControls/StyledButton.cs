@@ -36,7 +36,15 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 			get { return m_Appearance; }
 			set
 			{
+				if (m_Appearance != null)
+				{
+					m_Appearance.AppearanceChanged -= new EventHandler(Appearance_AppearanceChanged);
+				}
 				m_Appearance = value;
+				if (m_Appearance != null)
+				{
+					m_Appearance.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
+				}
 				this.Invalidate();
 			}
 		}
@@ -96,8 +104,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButton()
 		{
 			this.DoubleBuffered = true;
-			// Subscribed only to the set created here; assigning a new set through the Appearance
-			// property does not move this handler, so edits to the new set will not repaint.
+			// Subscribed to the set created here; assigning a new set through the Appearance
+			// property moves this handler to the new set.
 			m_Appearance.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
 		}
 
