@@ -49,9 +49,8 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 
 			m_Checked.VisualStyle = StyledButtonVisualStyle.Pressed;
 
-			// Only the instances created here are subscribed; replacing one through a property
-			// setter leaves the new instance without a handler, and the setters raise no change
-			// event.
+			// The instances created here are subscribed now; the property setters move the
+			// handler to a replacement instance and raise a change event.
 			m_Normal.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
 			m_Disabled.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
 			m_Hot.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
@@ -66,6 +65,16 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 			FireAppearanceChanged();
 		}
 
+		private StyledButtonAppearance SwapAppearance(StyledButtonAppearance oldValue, StyledButtonAppearance newValue)
+		{
+			if (oldValue != null)
+				oldValue.AppearanceChanged -= new EventHandler(Appearance_AppearanceChanged);
+			if (newValue != null)
+				newValue.AppearanceChanged += new EventHandler(Appearance_AppearanceChanged);
+			FireAppearanceChanged();
+			return newValue;
+		}
+
 		
 		[Category("Appearance")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
@@ -75,7 +84,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Normal
 		{
 			get { return m_Normal; }
-			set { m_Normal = value; }
+			set { m_Normal = SwapAppearance(m_Normal, value); }
 		}
 
 		[Category("Appearance")]
@@ -86,7 +95,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Disabled
 		{
 			get { return m_Disabled; }
-			set { m_Disabled = value; }
+			set { m_Disabled = SwapAppearance(m_Disabled, value); }
 		}
 
 		[Category("Appearance")]
@@ -97,7 +106,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Hot
 		{
 			get { return m_Hot; }
-			set { m_Hot = value; }
+			set { m_Hot = SwapAppearance(m_Hot, value); }
 		}
 
 		[Category("Appearance")]
@@ -108,7 +117,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance HotChecked
 		{
 			get { return m_HotChecked; }
-			set { m_HotChecked = value; }
+			set { m_HotChecked = SwapAppearance(m_HotChecked, value); }
 		}
 
 		[Category("Appearance")]
@@ -119,7 +128,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Pressed
 		{
 			get { return m_Pressed; }
-			set { m_Pressed = value; }
+			set { m_Pressed = SwapAppearance(m_Pressed, value); }
 		}
 
 		[Category("Appearance")]
@@ -130,7 +139,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Default
 		{
 			get { return m_Default; }
-			set { m_Default = value; }
+			set { m_Default = SwapAppearance(m_Default, value); }
 		}
 
 		[Category("Appearance")]
@@ -141,7 +150,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		public StyledButtonAppearance Checked
 		{
 			get { return m_Checked; }
-			set { m_Checked = value; }
+			set { m_Checked = SwapAppearance(m_Checked, value); }
 		}
 
 	
