@@ -110,5 +110,12 @@ namespace Backend.Tests.AssemblyBrowser
             statement.Then = new BlockStatement();
             return statement;
         }
+
+        [Fact]
+        public void ErrorWithFormat_WithTooFewArguments_DoesNotThrow()
+        {
+            // A bad format is the logger's own problem: it is logged, not thrown to the caller.
+            global::EventLogging.Log.ErrorWithFormat("Browser", new System.Exception("boom"), "{0} {1}", "only one");
+        }
     }
 }
