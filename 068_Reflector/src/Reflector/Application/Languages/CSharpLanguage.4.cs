@@ -510,7 +510,7 @@ namespace Reflector.Application.Languages
 										{
 											formatter.Write(StringTable2.ReadFragment932Len4());
 										}
-										this.WriteExpression(value.Arguments[i]);
+										this.WriteExpression(value.Arguments[i], formatter);
 									}
 									formatter.Write(CSharp.RightParenthesis);
 									return;
