@@ -213,13 +213,17 @@ return (string)StringTable2.TextAt180046Len24();
         /// </summary>
         private void DisableProxyButton_CheckedChanged(object sender, EventArgs e)
         {
-            this.addressTextBox.Text = string.Empty;
             this.addressTextBox.Enabled = false;
             this.addressTextBox.ReadOnly = false;
-            this.userTextBox.Text = string.Empty;
             this.userTextBox.Enabled = false;
-            this.passwordTextBox.Text = string.Empty;
             this.passwordTextBox.Enabled = false;
+
+            if(this.disableProxyButton.Checked)
+            {
+                this.addressTextBox.Text = string.Empty;
+                this.userTextBox.Text = string.Empty;
+                this.passwordTextBox.Text = string.Empty;
+            }
         }
 
         private void DefaultProxyButton_CheckedChanged(object sender, EventArgs e)
