@@ -1,6 +1,7 @@
 using Reflector.CodeModel;
 using Reflector.CodeModel.Memory;
 using Reflector.CodeModel.Visitor;
+using System.Linq;
 using Xunit;
 
 namespace Backend.Tests.AssemblyBrowser
@@ -116,6 +117,61 @@ namespace Backend.Tests.AssemblyBrowser
         {
             // A bad format is the logger's own problem: it is logged, not thrown to the caller.
             global::EventLogging.Log.ErrorWithFormat("Browser", new System.Exception("boom"), "{0} {1}", "only one");
+        }
+
+        [Fact]
+        public void UsingNamespaceVisitor_ImportsTheNamespaceOfAGenericArgument()
+        {
+            // Other.Item in List<Other.Item> items
+            TypeReference item = new TypeReference();
+            item.Name = "Item";
+            item.Namespace = "Other";
+            TypeReference list = new TypeReference();
+            list.Name = "List`1";
+            list.Namespace = "System.Collections.Generic";
+            list.GenericArguments.Add(item);
+            FieldDeclaration field = new FieldDeclaration();
+            field.Name = "items";
+            field.FieldType = list;
+
+            Reflector.Application.Languages.UsingNamespaceVisitor visitor = new Reflector.Application.Languages.UsingNamespaceVisitor();
+            visitor.VisitFieldDeclaration(field);
+
+            Assert.Contains("Other", visitor.Namespaces.Cast<string>());
+            Assert.Contains("System.Collections.Generic", visitor.Namespaces.Cast<string>());
+        }
+
+        [Fact]
+        public void FSharpWriter_SeparatesAGeneratedLetFromItsName()
+        {
+            CommentStatement note = new CommentStatement();
+            Comment text = new Comment();
+            text.Text = "x";
+            note.Comment = text;
+            BlockStatement block = new BlockStatement();
+            block.Statements.Add(note);
+            TextOnlyFormatter output = new TextOnlyFormatter();
+
+            new Reflector.Application.Languages.FSharpLanguageWriter(output, null).WriteStatement(block);
+
+            Assert.StartsWith("let v1=(*x*)", output.ToString());
+        }
+
+        private class TextOnlyFormatter : IFormatter
+        {
+            private readonly System.Text.StringBuilder text = new System.Text.StringBuilder();
+            public override string ToString() { return this.text.ToString(); }
+            public void Write(string value) { this.text.Append(value); }
+            public void WriteKeyword(string value) { this.text.Append(value); }
+            public void WriteLiteral(string value) { this.text.Append(value); }
+            public void WriteComment(string value) { this.text.Append(value); }
+            public void WriteDeclaration(string value) { this.text.Append(value); }
+            public void WriteDeclaration(string value, object target) { this.text.Append(value); }
+            public void WriteReference(string value, string description, object target) { this.text.Append(value); }
+            public void WriteIndent() { }
+            public void WriteOutdent() { }
+            public void WriteLine() { this.text.Append("\n"); }
+            public void WriteProperty(string name, string value) { }
         }
     }
 }
