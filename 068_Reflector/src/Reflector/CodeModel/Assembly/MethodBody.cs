@@ -1051,7 +1051,7 @@ namespace Reflector.CodeModel.Assembly
                         }
                     }
                 }
-                switch (str)
+                switch (((reference != null) && (reference.Namespace == "System")) ? reference.Name : str)
                 {
                     case "Boolean":
                     case "Byte":
