@@ -143,9 +143,9 @@ namespace Reflector.CodeModel.Assembly {
         /// again once it has been collected.
         /// </summary>
         public IMethodDeclaration Resolve() {
-            if (((weakReference != null) 
-                        && weakReference.IsAlive)) {
-                return ((IMethodDeclaration)(weakReference.Target));
+            IMethodDeclaration cached = ((weakReference == null) ? null : ((IMethodDeclaration)(weakReference.Target)));
+            if ((cached != null)) {
+                return cached;
             }
             ITypeReference typeReference = (this.DeclaringType as ITypeReference);
             // The walk goes up the base types until a declaration matches by name and signature,
