@@ -1409,7 +1409,7 @@ namespace Reflector.CodeModel.Assembly
                             if (typeReference != null)
                             {
                                 IModule module = typeReference.Owner as IModule;
-                                if (module.Name == "System.Data")
+                                if ((module != null) && (module.Name == "System.Data"))
                                     assert = false;
                             }
 
