@@ -1392,7 +1392,7 @@ namespace Reflector.CodeModel.Assembly
                         if (reference != null)
                         {
                             IModule module = reference.Owner as IModule;
-                            if (module.Name == "SMCIL1.exe")
+                            if ((module != null) && (module.Name == "SMCIL1.exe"))
                                 throwException = false;
                         }
 
