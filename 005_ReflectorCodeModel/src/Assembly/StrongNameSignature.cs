@@ -15,16 +15,16 @@ namespace Reflector.CodeModel.Assembly
 		/// public key comes back as an IntPtr and length, so it must be copied out with Marshal.
 		/// </summary>
 		[DllImport("mscoree.dll", EntryPoint="StrongNameGetPublicKey", CharSet=CharSet.Unicode, SetLastError=true, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool MscoreeStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=3)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
+		private static extern bool MscoreeStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=2)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
 
 		[DllImport("mscorsn.dll", EntryPoint="StrongNameGetPublicKey", CharSet=CharSet.Unicode, SetLastError=true, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool MscorsnStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=3)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
+		private static extern bool MscorsnStrongNameGetPublicKey(string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=2)] byte[] pbKeyBlob, int cbKeyBlob, out IntPtr ppbPublicKeyBlob, out int pcbPublicKeyBlob);
 
 		[DllImport("mscorsn.dll", EntryPoint="StrongNameSignatureGeneration", CharSet=CharSet.Unicode, SetLastError=true, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool MscorsnStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=4)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
+		private static extern bool MscorsnStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=3)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
 
 		[DllImport("mscoree.dll", EntryPoint="StrongNameSignatureGeneration", CharSet=CharSet.Unicode, SetLastError=true, ExactSpelling=true, CallingConvention=CallingConvention.StdCall)]
-		private static extern bool MscoreeStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=4)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
+		private static extern bool MscoreeStrongNameSignatureGeneration(string wszFilePath, string wszKeyContainer, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex=3)] byte[] pbKeyBlob, int cbKeyBlob, IntPtr ppbSignatureBlob, IntPtr pcbSignatureBlob);
 
 		private StrongNameSignature() { }
 	}
