@@ -17,8 +17,7 @@ namespace Reflector.CodeModel.Assembly
 		}
 
 		/// <summary>
-		/// Leading whitespace is skipped. Text before a '&lt;' never advances the index, so such
-		/// input does not end the loop.
+		/// Leading whitespace and any other text before the next '&lt;' are skipped.
 		/// </summary>
 		private XmlElement ReadElement()
 		{
@@ -72,6 +71,11 @@ namespace Reflector.CodeModel.Assembly
 
 							return element;
 					}
+				}
+				else if (this.index < this.value.Length)
+				{
+					// Text before the next '<' is skipped.
+					this.Read();
 				}
 			}
 
