@@ -173,5 +173,34 @@ namespace Backend.Tests.AssemblyBrowser
             public void WriteLine() { this.text.Append("\n"); }
             public void WriteProperty(string name, string value) { }
         }
+
+        [Fact]
+        public void FileResourceWithAnOffset_ReadsTheLengthPrefixedBytesAtThatOffset()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllBytes(file, new byte[] { 0xAA, 0xBB, 0xCC, 0xDD, 3, 0, 0, 0, 1, 2, 3 });
+                FileResource resource = new FileResource();
+                resource.Location = file;
+                resource.Offset = 4;
+
+                Assert.Equal(new byte[] { 1, 2, 3 }, new Reflector.Application.ResourceInformation(resource).Value);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void PermissionSetXml_WithTextBetweenElements_IsReadToTheEnd()
+        {
+            System.Threading.Tasks.Task<Reflector.CodeModel.Assembly.XmlElement> load = System.Threading.Tasks.Task.Run(
+                () => Reflector.CodeModel.Assembly.XmlParser.Load("<PermissionSet class=\"x\"><IPermission/>text<IPermission/></PermissionSet>"));
+
+            Assert.True(load.Wait(10000));
+            Assert.Equal(2, load.Result.Elements.Count);
+        }
     }
 }
