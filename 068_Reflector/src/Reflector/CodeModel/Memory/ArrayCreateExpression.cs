@@ -26,9 +26,9 @@ public class ArrayCreateExpression : Expression, IArrayCreateExpression, IExpres
 	{
 		get 
 		{
-			// Seeding with the initializer makes the first dimension always taken, even at offset
+			// Starting with no candidate makes the first dimension always taken, even at offset
 			// -1; the initializer's own offset is never consulted.
-			IExpression expressionWithMinimumIlOffset = this.initializer;
+			IExpression expressionWithMinimumIlOffset = null;
 			int minimumIlOffset = -1;
 			
 			
@@ -48,7 +48,7 @@ public class ArrayCreateExpression : Expression, IArrayCreateExpression, IExpres
 			}
 			
 			// With dimensions present this is non-null, so -1 can come back when every dimension
-			// lacks an offset.
+			// lacks an offset; with none, the base offset is returned.
 			if (expressionWithMinimumIlOffset != null)
 				return minimumIlOffset;
 				
