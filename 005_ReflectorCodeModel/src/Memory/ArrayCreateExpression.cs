@@ -11,15 +11,14 @@ namespace Reflector.CodeModel.Memory
 		private IExpressionCollection dimensions;
 
 		/// <summary>
-		/// Returns the smallest non-negative dimension offset. If there are no dimensions but there
-		/// is an initializer, it returns -1 instead of this node's offset. Dimensions need not
-		/// have been created.
+		/// Returns the smallest non-negative dimension offset. If there are no dimensions, it
+		/// returns this node's offset. Dimensions need not have been created.
 		/// </summary>
 		public override int StartIlOffset
 		{
 			get
 			{
-				IExpression expression = this.initializer;
+				IExpression expression = null;
 
 				int offset = -1;
 				foreach (IExpression e in this.Dimensions)
