@@ -1001,11 +1001,11 @@ namespace Reflector.CodeModel.Memory
                 {
                     if (i != 0)
                         writer.Write(", ");
-                    // Bounds are printed only when the lower bound is not 0 and the upper bound is
-                    // not -1. A missing lower bound (-1) prints as nothing. Example: lower 1 and
+                    // Bounds are printed unless the lower bound is 0 or -1 and the upper bound is
+                    // -1. A missing lower bound (-1) prints as nothing. Example: lower 1 and
                     // upper 5 give "1...5". Plain dimensions give "[]" or "[, ]".
                     if (
-                        ((dimensions[i].LowerBound != 0) && (dimensions[i].UpperBound != -1))
+                        ((dimensions[i].LowerBound != 0) || (dimensions[i].UpperBound != -1))
                         &&
                         ((dimensions[i].LowerBound != -1) || (dimensions[i].UpperBound != -1))
                         )
