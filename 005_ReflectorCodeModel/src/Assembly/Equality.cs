@@ -1126,10 +1126,9 @@ namespace Reflector.CodeModel.Assembly
 						stringWriter.Write(',');
 					}
 					
-					// A dimension is written only when its lower bound is not 0 and its upper
-					// bound is not -1; otherwise it stays empty. The inner check never fails here,
-					// because the outer one already requires the upper bound to differ from -1.
-					if (dimensions[index].LowerBound != 0 && dimensions[index].UpperBound != -1)
+					// A dimension stays empty when its upper bound is -1 and its lower bound is 0
+					// (outer check) or -1 (inner check); any other bounds are written.
+					if (dimensions[index].LowerBound != 0 || dimensions[index].UpperBound != -1)
 					{
 						if (dimensions[index].LowerBound != -1 || dimensions[index].UpperBound != -1)
 						{
