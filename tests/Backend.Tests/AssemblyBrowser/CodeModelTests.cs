@@ -202,5 +202,35 @@ namespace Backend.Tests.AssemblyBrowser
             Assert.True(load.Wait(10000));
             Assert.Equal(2, load.Result.Elements.Count);
         }
+
+        [Fact]
+        public void ForStatementWithoutInitializerOrIncrement_PrintsEmptyParts()
+        {
+            // for (; true; ) { }
+            ForStatement loop = new ForStatement();
+            LiteralExpression condition = new LiteralExpression();
+            condition.Value = true;
+            loop.Condition = condition;
+            loop.Body = new BlockStatement();
+
+            Assert.StartsWith("for (; True; )", loop.ToString());
+        }
+
+        [Fact]
+        public void LambdasWithTheSameParametersButDifferentBodies_AreNotEqual()
+        {
+            Assert.False(LambdaReturning(1).Equals(LambdaReturning(2)));
+            Assert.True(LambdaReturning(1).Equals(LambdaReturning(1)));
+        }
+
+        private static LambdaExpression LambdaReturning(int value)
+        {
+            // () => value
+            LiteralExpression body = new LiteralExpression();
+            body.Value = value;
+            LambdaExpression lambda = new LambdaExpression();
+            lambda.Body = body;
+            return lambda;
+        }
     }
 }
