@@ -45,8 +45,8 @@ namespace Reflector.CodeModel.Memory
 				return true;
 			}
 			IMethodReferenceExpression expression = obj as IMethodReferenceExpression;
-			// Target is compared with Equals on this side, so a null Target throws.
-			return (expression != null) && (this.Method.Equals(expression.Method) && this.Target.Equals(expression.Target));
+			// Target may be null, as StartIlOffset allows.
+			return (expression != null) && (this.Method.Equals(expression.Method) && object.Equals(this.Target, expression.Target));
 		}
 
 		public override int GetHashCode()
@@ -58,8 +58,11 @@ namespace Reflector.CodeModel.Memory
 		{
 			using (StringWriter writer = new StringWriter())
 			{
-				writer.Write(this.Target.ToString());
-				writer.Write(".");
+				if (this.Target != null)
+				{
+					writer.Write(this.Target.ToString());
+					writer.Write(".");
+				}
 				writer.Write(this.Method.Name);
 				// Reads the field, not the property, for the type arguments; both return the same
 				// object.
