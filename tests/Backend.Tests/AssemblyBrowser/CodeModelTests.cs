@@ -232,5 +232,41 @@ namespace Backend.Tests.AssemblyBrowser
             lambda.Body = body;
             return lambda;
         }
+
+        [Fact]
+        public void TypeDeclarationCollection_RaisesCollectionChangedOncePerRemove_AndOnReplace()
+        {
+            TypeDeclarationCollection types = new TypeDeclarationCollection();
+            TypeDeclaration first = new TypeDeclaration();
+            first.Name = "First";
+            first.Namespace = "Sample";
+            TypeDeclaration second = new TypeDeclaration();
+            second.Name = "Second";
+            second.Namespace = "Sample";
+            types.Add(first);
+            types.Add(second);
+            int changes = 0;
+            types.CollectionChanged += delegate { changes++; };
+
+            types.Remove(first);
+            Assert.Equal(1, changes);
+
+            types[0] = first;
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void MethodReferenceExpressionsWithoutATarget_PrintTheName_AndCompareEqual()
+        {
+            MethodReference run = new MethodReference();
+            run.Name = "Run";
+            MethodReferenceExpression first = new MethodReferenceExpression();
+            first.Method = run;
+            MethodReferenceExpression second = new MethodReferenceExpression();
+            second.Method = run;
+
+            Assert.Equal("Run", first.ToString());
+            Assert.True(first.Equals(second));
+        }
     }
 }
