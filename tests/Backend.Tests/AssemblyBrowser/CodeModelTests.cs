@@ -268,5 +268,22 @@ namespace Backend.Tests.AssemblyBrowser
             Assert.Equal("Run", first.ToString());
             Assert.True(first.Equals(second));
         }
+
+        [Fact]
+        public void ExpressionizeTree_LeavesBareReturnsOfAVoidBodyAsStatements()
+        {
+            // if (true) return; return;
+            ConditionStatement ifTrue = IfTrue();
+            ifTrue.Else = new BlockStatement();
+            ifTrue.Then.Statements.Add(new MethodReturnStatement());
+            BlockStatement body = new BlockStatement();
+            body.Statements.Add(ifTrue);
+            body.Statements.Add(new MethodReturnStatement());
+
+            IBlockStatement result = (IBlockStatement)new Reflector.Disassembler.ExpressionizeTree().TransformBlockStatement(body);
+
+            Assert.Equal(2, result.Statements.Count);
+            Assert.Null(((IMethodReturnStatement)result.Statements[1]).Expression);
+        }
     }
 }
