@@ -334,6 +334,11 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				_helpImageDisabled?.Dispose();
+				_helpImageDepressed?.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 
