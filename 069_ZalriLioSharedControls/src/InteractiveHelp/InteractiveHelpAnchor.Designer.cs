@@ -17,6 +17,11 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                m_HelpImageDisabled?.Dispose();
+                m_HelpImageHot?.Dispose();
+            }
             base.Dispose(disposing);
         }
 
