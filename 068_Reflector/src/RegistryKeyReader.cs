@@ -59,8 +59,8 @@ internal class RegistryKeyReader : RegistryAccess.IRegistryReader, IDisposable
         {
             return false;
         }
-        // Value names are matched with an ordinal, case-sensitive comparison.
-        return key.GetValueNames().Contains<string>(valueName);
+        // Value names are matched with an ordinal, case-insensitive comparison.
+        return key.GetValueNames().Contains<string>(valueName, StringComparer.OrdinalIgnoreCase);
     }
 
     public object GetValue(RegistryKey root, string subKeyPath, string valueName, object defaultValue)
