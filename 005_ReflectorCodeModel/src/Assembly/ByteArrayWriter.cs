@@ -178,18 +178,18 @@ namespace Reflector.CodeModel.Assembly
 		/// <param name="value">Value to write.</param>
 		public void WriteCompressedInt32(int value)
 		{
-			// Up to 0x7F takes one byte, below 0x3FFF two bytes tagged 0x80, below 0x1FFFFFFF four
+			// Up to 0x7F takes one byte, up to 0x3FFF two bytes tagged 0x80, up to 0x1FFFFFFF four
 			// bytes tagged 0xC0; e.g. 300 becomes 0x81 0x2C.
 			if(value <= 0x7f)
 			{
 				this.WriteByte((byte) value);
 			}
-			else if (value < 0x3fff)
+			else if (value <= 0x3fff)
 			{
 				this.WriteByte((byte) ((value >> 8) | 0x80));
 				this.WriteByte((byte) (value & 0xff));
 			}
-			else if (value < 0x1fffffff)
+			else if (value <= 0x1fffffff)
 			{
 				this.WriteByte((byte) ((value >> 24) | 0xC0));
 				this.WriteByte((byte) ((value & 0xFF0000) >> 16));
