@@ -497,8 +497,8 @@ namespace ZalriLio.Shared.Utils.Collections
         {
             get
             {
-                // Keys and values are gathered into sets, so equal values held under different
-                // keys appear only once in Values.
+                // Keys are gathered into a set; Values is a list, so equal values held under
+                // different keys each appear there.
                 ICollection<TKey> collection = new Set<TKey>();
                 foreach (KeyValuePair<TKey, TValue> item in this)
                 {
@@ -512,7 +512,7 @@ namespace ZalriLio.Shared.Utils.Collections
         {
             get
             {
-                ICollection<TValue> collection = new Set<TValue>();
+                ICollection<TValue> collection = new List<TValue>();
                 foreach (KeyValuePair<TKey, TValue> item in this)
                 {
                     collection.Add(item.Value);
