@@ -49,5 +49,21 @@ namespace Backend.Tests
                 Registry.LocalMachine.DeleteSubKeyTree(key, false);
             }
         }
+
+        [Fact]
+        public void StoredImage_IsLoadedWithItsPixels()
+        {
+            // One run of two pixels: 0xFF336699 little-endian, base64 "mWYz/w==" stored without
+            // its padding.
+            string xml = "<ImageDataCollection><ImageData Resource=\"r\" Width=\"2\" Height=\"1\">"
+                + "<DataList NumColors=\"" + (int)System.Drawing.Imaging.PixelFormat.Format32bppArgb + "\" />"
+                + "<ImageDataInnerXml>mWYz/w[2]</ImageDataInnerXml></ImageData></ImageDataCollection>";
+
+            using (var image = (System.Drawing.Bitmap)ZalriLio.Licensing.Client.UI.Image2XmlConverter.XmlLoadImage(xml, "r"))
+            {
+                Assert.NotNull(image);
+                Assert.Equal(unchecked((int)0xFF336699), image.GetPixel(1, 0).ToArgb());
+            }
+        }
     }
 }
