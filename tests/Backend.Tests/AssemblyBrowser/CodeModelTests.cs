@@ -285,5 +285,13 @@ namespace Backend.Tests.AssemblyBrowser
             Assert.Equal(2, result.Statements.Count);
             Assert.Null(((IMethodReturnStatement)result.Statements[1]).Expression);
         }
+
+        [Fact]
+        public void AssemblyPath_ExpandsEnvironmentVariables()
+        {
+            System.Environment.SetEnvironmentVariable("BACKEND_T114_DIR", "/tmp/libs");
+            Assert.Equal("/tmp/libs/a.dll",
+                global::Reflector.Util.EnvironmentVariable.ExpandEnvironmentVariables("%BACKEND_T114_DIR%/a.dll"));
+        }
     }
 }
