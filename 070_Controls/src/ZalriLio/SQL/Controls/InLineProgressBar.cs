@@ -271,12 +271,11 @@ namespace ZalriLio.SQL.Controls
 				intEventProgress(sender, e);
 			if (!e.HasBeenHandled)
 			{
-				// When not handled, the whole method runs again on the UI thread, where the
-				// message box is shown.
+				// When not handled, only the message box is shown, on the UI thread; the
+				// subscribers are not called a second time.
 				if (this.InvokeRequired)
 				{
-					WorkerThreadExceptionEvent meth = new WorkerThreadExceptionEvent(WorkerThreadExceptionEventProcessor);
-					this.Invoke(meth,new object[] { sender, e });
+					this.Invoke((MethodInvoker)delegate { MessageBox.Show(e.WorkerException.Message); });
 				}
 				else
 				{
@@ -290,7 +289,10 @@ namespace ZalriLio.SQL.Controls
 			// With a subscriber attached, it is raised asynchronously and the control never hides
 			// itself, so hiding is left to the subscriber.
 			if (intEventFinished != null)
-				intEventFinished.BeginInvoke(sender, e, null, null);
+			{
+				foreach (WorkerThreadFinishedEvent d in intEventFinished.GetInvocationList())
+					d.BeginInvoke(sender, e, d.EndInvoke, null);
+			}
 			else
 			{
 				// Only the Finished and Cancelled states hide the strip; the hide is marshalled to
