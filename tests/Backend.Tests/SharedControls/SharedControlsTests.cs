@@ -207,5 +207,24 @@ namespace Backend.Tests.SharedControls
             Assert.Throws<ArgumentException>(() => ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf.Html2Rtf.ConvertHtml2Rtf(
                 "<html><body><p>open", out title, out size));
         }
+        private sealed class LinkParameterHelpSystem : ZalriLio.Shared.Controls.Help.HelpSystem
+        {
+            public void Customize(ZalriLio.Shared.Controls.InteractiveHelp.AnchorHelpRequest request, string linkParameters)
+            {
+                CustomizeHelpRequest(request, linkParameters);
+            }
+        }
+
+        // Help link parameters that end with the width keyword and no value keep the default width.
+        [Fact]
+        public void HelpLinkParametersEndingInTheWidthKeywordKeepTheDefaultWidth()
+        {
+            using (var anchor = new Label())
+            {
+                var request = new ZalriLio.Shared.Controls.InteractiveHelp.AnchorHelpRequest(null, "topic", anchor, null);
+                new LinkParameterHelpSystem().Customize(request, "height=250 width");
+                Assert.Equal(new Size(300, 250), request.DefaultSize);
+            }
+        }
     }
 }
