@@ -87,5 +87,23 @@ namespace Backend.Tests
                 Assert.True(ran);
             }
         }
+        // Two handlers on the finished event: each is told once the tasks end.
+        [Fact]
+        public void InLineProgressBarTellsEveryFinishedSubscriber()
+        {
+            var bar = new InLineProgressBar();
+            using (var form = new Form())
+            {
+                form.Controls.Add(bar);
+                form.Show();
+                int told = 0;
+                bar.WorkerThreadFinishedEvent += delegate { Interlocked.Increment(ref told); };
+                bar.WorkerThreadFinishedEvent += delegate { Interlocked.Increment(ref told); };
+                var tasks = new ProgressTasks();
+                tasks.Add(new ProgressTask(() => { }, new Token()));
+                bar.ExecuteTasks(tasks);
+                Assert.True(PumpUntil(() => Volatile.Read(ref told) == 2));
+            }
+        }
     }
 }
