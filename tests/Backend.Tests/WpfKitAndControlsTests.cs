@@ -87,6 +87,7 @@ namespace Backend.Tests
                 Assert.True(ran);
             }
         }
+
         // Two handlers on the finished event: each is told once the tasks end.
         [Fact]
         public void InLineProgressBarTellsEveryFinishedSubscriber()

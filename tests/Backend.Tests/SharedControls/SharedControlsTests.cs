@@ -207,6 +207,7 @@ namespace Backend.Tests.SharedControls
             Assert.Throws<ArgumentException>(() => ZalriLio.Shared.Controls.InteractiveHelp.ConvertHtml2Rtf.Html2Rtf.ConvertHtml2Rtf(
                 "<html><body><p>open", out title, out size));
         }
+
         private sealed class LinkParameterHelpSystem : ZalriLio.Shared.Controls.Help.HelpSystem
         {
             public void Customize(ZalriLio.Shared.Controls.InteractiveHelp.AnchorHelpRequest request, string linkParameters)
