@@ -470,18 +470,18 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 		internal enum SCRIPT_CONTROL : uint
 		{
 			/// <summary>
-			/// The low byte holds a language identifier rather than a single flag.
+			/// The low 16 bits hold a language identifier rather than a single flag.
 			/// </summary>
-			uDefaultLanguage = 0x00FF,
-			fContextDigits = 0x0100,
-			fInvertPreBoundDir = 0x0200,
-			fInvertPostBoundDir = 0x0400,
-			fLinkStringBefore = 0x0800,
-			fLinkStringAfter = 0x1000,
-			fNeutralOverride = 0x2000,
-			fNumericOverride = 0x4000,
-			fLegacyBidiClass = 0x8000,
-			fReserved = 0xF0000
+			uDefaultLanguage = 0xFFFF,
+			fContextDigits = 0x10000,
+			fInvertPreBoundDir = 0x20000,
+			fInvertPostBoundDir = 0x40000,
+			fLinkStringBefore = 0x80000,
+			fLinkStringAfter = 0x100000,
+			fNeutralOverride = 0x200000,
+			fNumericOverride = 0x400000,
+			fLegacyBidiClass = 0x800000,
+			fReserved = 0xFF000000
 		}
 
 		[Flags]
