@@ -139,8 +139,8 @@ namespace ZalriLio.Shared.Controls
             this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
             this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle());
             this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle());
-            this.tableLayoutPanel1.Controls.Add(this.btn_Cancel, 0, 0);
-            this.tableLayoutPanel1.Controls.Add(this.btn_Ok, 0, 0);
+            this.tableLayoutPanel1.Controls.Add(this.btn_Cancel, 2, 0);
+            this.tableLayoutPanel1.Controls.Add(this.btn_Ok, 1, 0);
             this.tableLayoutPanel1.Dock = DockStyle.Bottom;
             this.tableLayoutPanel1.Font = new Font("Segoe UI", 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.tableLayoutPanel1.Location = new Point(0, 0xa2);
