@@ -23,7 +23,12 @@ internal sealed partial class GdiFormattedTextPainter
 			// Setting the font also refreshes the native handle and the fixed-width test, so both
 			// always match the current font.
 			font = value;
+			IntPtr oldHFont = hFont;
 			hFont = font.ToHfont();
+			if (oldHFont != IntPtr.Zero)
+			{
+				DeleteGdiObject(oldHFont);
+			}
 			using (Image image = new Bitmap(1, 1))
 			{
 				using (Graphics graphics = Graphics.FromImage(image))
@@ -41,9 +46,20 @@ internal sealed partial class GdiFormattedTextPainter
 	[DllImport("gdi32.dll", CharSet = CharSet.Unicode)]
 	private static extern bool GetTextExtentPoint32W(IntPtr hdc, [MarshalAs(UnmanagedType.LPWStr)] string lpString, int cbString, out GdiNative.NativeSize lpSize);
 
+	[DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+	private static extern bool DeleteGdiObject(IntPtr hObject);
+
 	public GdiFormattedTextPainter(Font font)
 	{
 		Font = font;
+	}
+
+	~GdiFormattedTextPainter()
+	{
+		if (hFont != IntPtr.Zero)
+		{
+			DeleteGdiObject(hFont);
+		}
 	}
 
 	public void DrawGlyphs(IntPtr hdc, string text, ICharacterFormatProvider formatProvider, int x, int y, int height, Rectangle clipRect, bool fillToRight)

@@ -58,6 +58,14 @@ void *SelectObject(void *hdc, void *object)
 	return previous;
 }
 
+/* 070's GdiFormattedTextPainter deletes its font handles; under Mono a font handle is the Font's own
+ * libgdiplus font (Font.ToHfont hands it out), which the Font releases itself, so nothing is deleted. */
+int DeleteObject(void *object)
+{
+	(void)object;
+	return 1;
+}
+
 uint32_t SetBkColor(void *hdc, uint32_t color)
 {
 	struct DeviceState *state = State(hdc);
