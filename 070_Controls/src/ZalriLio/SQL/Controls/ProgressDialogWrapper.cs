@@ -43,6 +43,14 @@ namespace ZalriLio.SQL.Controls
 			InitializeComponent();
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null)) {
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
@@ -200,6 +208,9 @@ namespace ZalriLio.SQL.Controls
 			} finally {
 				// Only a dialog created in this call is disposed. One passed to SetProgressDialog
 				// stays with the caller.
+				if(p != null) {
+					p.KeyF1 -= new KeyEventHandler(ProgressDialog_KeyF1);
+				}
 				if((p != null) && (p != m_ProgressDialog)) {
 					p.Dispose();
 				}
