@@ -87,6 +87,10 @@ namespace ZalriLio.SQL.Controls
 				string fileName = ((Item)this.InnerList[i]).Name;
 				key.SetValue("File" + i, fileName);
 			}
+			for (int i = this.Count; key.GetValue("File" + i) != null; i++)
+			{
+				key.DeleteValue("File" + i, false);
+			}
 			key.Close();
 		}
 
@@ -247,7 +251,7 @@ namespace ZalriLio.SQL.Controls
 			private void MakeEscapedString() {
 				StringBuilder altered = new StringBuilder(260, 260);
 				// Ampersands are doubled so a menu shows them literally rather than as mnemonic
-				// prefixes. If CompactPath fails, displayName is the unchanged path.
+				// prefixes. If CompactPath fails, displayName is the escaped but uncompacted path.
 				string preEscaped = path.Replace("&", "&&");
 
 				bool worked = NativeMethods.CompactPath(altered, preEscaped, 40, 0);
@@ -255,7 +259,7 @@ namespace ZalriLio.SQL.Controls
 				if (worked) {
 					displayName = altered.ToString();
 				} else {
-					displayName = path;
+					displayName = preEscaped;
 				}
 			}
 			#endregion
