@@ -89,7 +89,7 @@ namespace ZalriLio.SQL.Controls
 			Slide source = CurrentSlide();
 
 			// Produces the transistion slide if not null
-			if (source != null) {
+			if (source != null && source.Image != null) {
 				Rectangle imageSize = this.ImageRectangle();
 
 				// The new image
