@@ -1240,7 +1240,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 
 				if (text == null)
 					HideCaret();
-				else if (m_nCaretCharIndex > text.Length + 1)
+				else if (m_nCaretCharIndex > text.Length)
 					HideCaret();
 				else
 					ShowCaret();
@@ -1732,7 +1732,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 						// int.MaxValue is clamped to that line's length.
 						if (m_nCaretCharIndex > 0)
 							WordLeft(extendSelection);
-						else
+						else if (m_nCaretLineIndex > 0)
 							MoveCaretPosition(m_nCaretLineIndex - 1, int.MaxValue, extendSelection, true);
 						return true;
 						
@@ -1811,7 +1811,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 							int newIndex	=	m_nCaretCharIndex - 1;
 							if (newIndex >= 0)   // upper bound not needed because MoveToChar makes it safe
 								MoveToChar(newIndex, extendSelection, true);
-							else
+							else if (m_nCaretLineIndex > 0)
 								MoveCaretPosition(m_nCaretLineIndex - 1, int.MaxValue, extendSelection, true);
 						}
 						return true;
@@ -1824,7 +1824,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 							int newIndex			=	m_nCaretCharIndex + 1;
 							if (newIndex <= lineText3.Length)
 								MoveToChar(newIndex, extendSelection, true);
-							else
+							else if (m_nCaretLineIndex < LineCount - 1)
 								MoveCaretPosition(m_nCaretLineIndex + 1, 0, extendSelection, true);
 						}
 						return true;
@@ -2184,7 +2184,7 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
 				// Double-clicking just after whitespace selects the next word. Otherwise the word
 				// around the caret is selected.
 				if (m_nCaretCharIndex > 0 &&
-					m_nCaretCharIndex -2 <text.Length &&
+					m_nCaretCharIndex - 1 < text.Length &&
 					char.IsWhiteSpace(text[m_nCaretCharIndex - 1]))
 				{
 					WordRight(true);
