@@ -661,11 +661,12 @@ namespace ZalriLio.SQLBackup.Engine
         /// <param name="state"></param>
         private void Update(object state)
         {
+            bool notified = false;
             try
             {
                 ServerUtilities.BackupFileInformation information;
-                // A network or SQL call; any exception from it lands in the catch below, leaving
-                // the old values and IsUpdated unchanged and raising no event.
+                // A network or SQL call; any exception from it lands in the catch below, which
+                // marks the status as not retrieved and raises the event.
                 ServerUtilities.GetRemoteFileInformation(m_ServerHostingFile, m_FileName, m_Password, out information);
 
                 if (information.InformationValid)
@@ -758,6 +759,7 @@ namespace ZalriLio.SQLBackup.Engine
 
                 // Copying to a local would avoid a race with a handler unsubscribing between the
                 // null check and the call; as written the event is read twice.
+                notified = true;
                 if (Updated != null)
                 {
                     Updated(this, EventArgs.Empty);
@@ -765,6 +767,12 @@ namespace ZalriLio.SQLBackup.Engine
             }
             catch (Exception)
             {
+                if (!notified)
+                {
+                    m_Status = BackupFileStatus.CouldNotRetrieveInformation;
+                    m_Updated = true;
+                    Updated?.Invoke(this, EventArgs.Empty);
+                }
             }
         }
 
