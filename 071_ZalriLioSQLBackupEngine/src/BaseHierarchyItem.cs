@@ -105,8 +105,8 @@ namespace ZalriLio.SQLBackup.Engine
 
         protected virtual void FireJobInformationChanged()
         {
-            // Local handlers run first; RouteEventUpwards then delivers the event to this item as
-            // well, so JobInformationChanged reaches its own handlers twice.
+            // Local handlers run first; RouteEventUpwards then delivers the event to the ancestors,
+            // so JobInformationChanged reaches this item's own handlers once.
             if (JobInformationChanged != null)
                 JobInformationChanged(this, EventArgs.Empty);
             RouteEventUpwards(this, HierarchyItemEventType.JobInformationChanged, EventArgs.Empty);
@@ -114,8 +114,8 @@ namespace ZalriLio.SQLBackup.Engine
 
         protected virtual void FireJobInformationDifferent()
         {
-            // Same double delivery as above: JobInformationDifferent handlers on this item run
-            // twice for one change.
+            // Same delivery as above: JobInformationDifferent handlers on this item run
+            // once for one change.
             if (JobInformationDifferent != null)
                 JobInformationDifferent(this, EventArgs.Empty);
             RouteEventUpwards(this, HierarchyItemEventType.JobInformationDifferent, EventArgs.Empty);
@@ -167,14 +167,14 @@ namespace ZalriLio.SQLBackup.Engine
 
             if (eventType == HierarchyItemEventType.JobInformationChanged)
             {
-                if (JobInformationChanged != null)
+                if (JobInformationChanged != null && sender != this)
                     JobInformationChanged(sender, eventArgs);
                 return;
             }
 
             if (eventType == HierarchyItemEventType.JobInformationDifferent)
             {
-                if (JobInformationDifferent != null)
+                if (JobInformationDifferent != null && sender != this)
                     JobInformationDifferent(sender, eventArgs);
                 return;
             }
