@@ -491,7 +491,7 @@ namespace ZalriLio.SQLBackup.Engine
 			}
 			m_useIntegratedSecurity = source["UseIntegratedSecurity"] == "true";
 			m_serverName = source["ServerName"];
-			m_encryptCommunications = source["EncryptCommuncations"] == "true";
+			m_encryptCommunications = source["EncryptCommunications"] == "true";
 			m_initialCatalog = source["InitialCatalog"];
 			try
 			{
