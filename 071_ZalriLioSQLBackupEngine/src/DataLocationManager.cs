@@ -66,10 +66,12 @@ namespace ZalriLio.SQLBackup.Engine
         /// </summary>
         public static void ScheduleMoveActivityCacheFolder(string newActivityCacheFolderPath)
         {
-            // Choosing the current folder cancels any move scheduled earlier in this session, but
-            // leaves the saved option as it is.
+            // Choosing the current folder cancels any move scheduled earlier in this session and
+            // points the saved option back at the current folder.
             if (newActivityCacheFolderPath == ActivityCacheFolderPath)
             {
+                if (s_ProposedActivityCacheFolderPath != ActivityCacheFolderPath)
+                    UserOptions.ActivityCacheFolderPath = ActivityCacheFolderPath == s_ActivityCacheFolderPathDefault ? null : ActivityCacheFolderPath;
                 s_ProposedActivityCacheFolderPath = ActivityCacheFolderPath;
                 return;
             }
