@@ -528,6 +528,9 @@ namespace ZalriLio.SQLBackup.Engine
 
             lock (s_pendingRequestsByServer)
             {
+                if (server.IsUpdating == Server.UpdatingType.None)
+                    return false;
+
                 List<DataRequest> pendingRequests;
                 if (s_pendingRequestsByServer.TryGetValue(server.Identity, out pendingRequests) == false)
                 {
@@ -639,7 +642,8 @@ namespace ZalriLio.SQLBackup.Engine
                     foreach (DataRequest request in queuedData)
                     {
                         DataManagerMessage("DM: Dump and callbac DR {0} on {1} now not connected", request.GetHashCode(), request.HierarchyItem);
-                        request.ProcessDataDelegate(new ProcessDataEventArgs(new ObjectArrayReader(null), request.SessionID, request));
+                        if (request.ProcessDataDelegate != null)
+                            request.ProcessDataDelegate(new ProcessDataEventArgs(new ObjectArrayReader(null), request.SessionID, request));
 
                     }
 
@@ -2059,8 +2063,8 @@ SELECT * FROM {0} WHERE backup_type = 'D' AND end < {1} ORDER BY end DESC LIMIT 
 
         /// <summary>
         /// Local and remote watermarks are compared in order to choose between wiping the store and
-        /// trimming old rows. Remote read failures leave the remote values at 0 or MinValue, which
-        /// favours a wipe whenever local ids are positive.
+        /// trimming old rows. A remote read failure ends the check without changing the store, so
+        /// the check runs again on a later update.
         /// </summary>
         private static void PerformLocalDataSourceSyncCheck(Server server)
         {
@@ -2111,7 +2115,8 @@ SELECT * FROM {0} WHERE backup_type = 'D' AND end < {1} ORDER BY end DESC LIMIT 
                                                       ref earliestRemoteCopyListEntry);
                 }
                 catch (SqlException)
-                {                    
+                {
+                    return;
                 }
             }
             
@@ -2163,8 +2168,7 @@ SELECT * FROM {0} WHERE backup_type = 'D' AND end < {1} ORDER BY end DESC LIMIT 
             
             lock (s_SyncChecked)
             {
-                // The flag is set even when the remote reads failed, so no further check runs
-                // until RecheckServerSync.
+                // Once the flag is set, no further check runs until RecheckServerSync.
                 s_SyncChecked[server.Identity] = true;
             }
         }
@@ -3674,7 +3678,7 @@ SELECT * FROM {0} WHERE backup_type = 'D' AND end < {1} ORDER BY end DESC LIMIT 
             command.Parameters[12].Value = reader["file_count"];
             command.Parameters[13].Value = reader["user_name"];
             command.Parameters[14].Value = reader["recovery_state"];
-            if (dbName != null)
+            if (!String.IsNullOrEmpty(dbName))
             {
                 command.Parameters[15].Value = GetDatabaseIdentityAndSave(requestedItem, dbName, command.Transaction);
             }
