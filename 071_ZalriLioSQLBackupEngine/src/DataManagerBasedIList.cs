@@ -386,7 +386,7 @@ namespace ZalriLio.SQLBackup.Engine
 						long lastRow = this.PageToRowNumber(firstPage + pagesInCache + 1L) - 1L;
 						// The window end is capped at the last row so requests stay within the
 						// list.
-						if (lastRow > (long)this.Count)
+						if (lastRow >= (long)this.Count)
 						{
 							lastRow = (long)(this.Count - 1);
 						}
