@@ -64,7 +64,7 @@ namespace ZalriLio.SQLBackup.Engine
 
 		private bool m_fileGroupInformationPopulated;
 
-		private readonly bool m_fileNamesPopulated;
+		private bool m_fileNamesPopulated;
 
 		public static readonly int MaximumNameLength = 128;
 
@@ -490,6 +490,7 @@ namespace ZalriLio.SQLBackup.Engine
 		public void PopulateFileNames()
 		{
 			m_fileNames = ServerUtilities.GetDatabaseFileNames(Server, this);
+			m_fileNamesPopulated = true;
 		}
 
 		internal void SetStatus(SQLDatabaseStatus status)
