@@ -88,7 +88,7 @@ namespace ZalriLio.SQLBackup.Engine
 				{
 					if (dateRangeIntersect == DateRangeIntersect.ContainsEnd)
 					{
-						sortedList.Add(new DateRange(range.Start, current.Start), true);
+						sortedList.Add(new DateRange(range.Start, current.Start - new TimeSpan(1L)), true);
 						return sortedList;
 					}
 					if (dateRangeIntersect == DateRangeIntersect.ContainsStart)
@@ -104,7 +104,7 @@ namespace ZalriLio.SQLBackup.Engine
 				}
 				else
 				{
-					sortedList.Add(new DateRange(range.Start, current.Start), true);
+					sortedList.Add(new DateRange(range.Start, current.Start - new TimeSpan(1L)), true);
 					range.Start = current.End + new TimeSpan(1L);
 				}
 			}
