@@ -68,15 +68,15 @@ namespace ZalriLio.SQLBackup.Engine.Jobs.JobData
                 }
 
                 FList<string> databaseNames = restoreJobStep.LocatedCommand.Command.DatabaseSelection.DatabaseNames;
-                // A restore naming more than one database disqualifies the job.
-                if (databaseNames.Length > 1)
+                // A restore naming other than exactly one database disqualifies the job.
+                if (databaseNames.Length != 1)
                 {
                     return false;
                 }
 
                 if (currentDatabaseName == string.Empty)
                 {
-                    // This index throws if a restore step names no databases.
+                    // Exactly one database is named here.
                     currentDatabaseName = databaseNames[0];
                 }
                 else if (currentDatabaseName != databaseNames[0])
