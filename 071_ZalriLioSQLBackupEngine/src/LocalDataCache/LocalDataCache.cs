@@ -172,6 +172,9 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
                 case 16:
                     DoUpgradeStep(path, dataAndProgressCallback, UpgradeFromDbVer16);
                     break;
+                case 17:
+                    DoUpgradeStep(path, dataAndProgressCallback, UpgradeFromDbVer17);
+                    break;
                 default:
 					throw new ArgumentOutOfRangeException("Unknown database version " + fromVersion);
 			}
@@ -389,8 +392,7 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
             // The version number is written once, at the end of the chain, inside the same
             // transaction as the schema changes. A partial upgrade therefore never records the new
             // version.
-            UpdateVersionNumber(connection);
-			return true;
+            return UpgradeFromDbVer15(path, dataAndProgressCallback, connection);
 		}
 
         private static bool UpgradeFromDbVer15(string path, UpgradeDataAndProgressCallback dataAndProgressCallback, LockedSqliteConnection connection)
@@ -409,8 +411,7 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
             {
                 cmd.ExecuteNonQuery();
             }
-            UpdateVersionNumber(connection);
-            return true;
+            return UpgradeFromDbVer16(path, dataAndProgressCallback, connection);
         }
 
         private static bool UpgradeFromDbVer16(string path, UpgradeDataAndProgressCallback dataAndProgressCallback, LockedSqliteConnection connection)
@@ -434,7 +435,7 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
 
         #region Obsolete
         /// <summary>
-        /// No case in the upgrade switch reaches this step.
+        /// Only the version 17 case in the upgrade switch reaches this step.
         /// </summary>
         private static bool UpgradeFromDbVer17(string path, UpgradeDataAndProgressCallback dataAndProgressCallback, LockedSqliteConnection connection)
         {
@@ -750,9 +751,9 @@ namespace ZalriLio.SQLBackup.Engine.LocalDataCache
 				{
 					m_databaseLocks.Add(s, new PrioritizedReaderWithYeildableWriteLock());
 				}
-			}
 
-			return m_databaseLocks[s];
+				return m_databaseLocks[s];
+			}
 		}
 		#endregion
 
