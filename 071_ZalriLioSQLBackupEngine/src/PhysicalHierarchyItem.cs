@@ -111,10 +111,9 @@ namespace ZalriLio.SQLBackup.Engine
 					DateTime latestTimeSoFarTimes3 = S.LatestRetrivedTimeSoFar;
 					if (latestTimeSoFarTimes3 < start)
 						latestTimeSoFarTimes3 = start;
-					// The end is five days past the latest retrieved time, measured from that time
-					// rather than from the clamped start, then capped at server now. For example,
-					// latest 1 Jan with start 3 Jan gives a window of 3 Jan to 6 Jan.
-					DateTime thirtyDaysAfterTimes3 = S.LatestRetrivedTimeSoFar + new TimeSpan(5, 0, 0, 0, 0);
+					// The end is five days past the clamped start, then capped at server now. For
+					// example, latest 1 Jan with start 3 Jan gives a window of 3 Jan to 8 Jan.
+					DateTime thirtyDaysAfterTimes3 = latestTimeSoFarTimes3 + new TimeSpan(5, 0, 0, 0, 0);
 					if (thirtyDaysAfterTimes3 > serverTimeNowTimes3)
 						thirtyDaysAfterTimes3 = serverTimeNowTimes3;
 					// An empty or inverted window, as when the start is already past the capped
