@@ -29,6 +29,7 @@ namespace ZalriLio.SQLBackup.Engine.Progress
 		{
 			if( !m_Disposed )
 			{
+				m_Disposed = true;
 				m_ForegroundTaskThreads.Dispose();
 				m_BackgroundTaskThreads.Dispose();
 			}
@@ -391,7 +392,7 @@ namespace ZalriLio.SQLBackup.Engine.Progress
 
 		#region Member Variables
 
-		private readonly bool m_Disposed;
+		private bool m_Disposed;
 
 		/// <summary>
 		/// Active tasks only, guarded by lock(this).
