@@ -253,6 +253,7 @@ namespace ZalriLio.SQLBackup.Engine
 		public Schedule()
 		{
 			m_editedItems = new Hashtable();
+			m_jobInformation = new List<Job>();
 
 			// A new schedule starts in edit mode so its properties can be set right away.
 			// BeginEdit must not be called on it again, or it throws.
@@ -271,7 +272,8 @@ namespace ZalriLio.SQLBackup.Engine
 			get
 			{
 				// The getter throws unless exactly one job is attached. A schedule built with the
-				// parameterless constructor has no list at all, so reading Job on it fails.
+				// parameterless constructor starts with an empty list, so reading Job on it fails
+				// until a job is set.
 				if (m_jobInformation.Count != 1)
 					throw new InvalidOperationException();
 
@@ -817,8 +819,11 @@ namespace ZalriLio.SQLBackup.Engine
 			}
 			finally
 			{
-				m_editedItems.Clear();
-				m_editing = false;
+				if (!IsNew)
+				{
+					m_editedItems.Clear();
+					m_editing = false;
+				}
 			}
 		}
 
@@ -852,6 +857,8 @@ namespace ZalriLio.SQLBackup.Engine
 
 				m_editedItems.Clear();
 				m_editing = false;
+
+				OnScheduleChanged();
 			}
 		}
 
