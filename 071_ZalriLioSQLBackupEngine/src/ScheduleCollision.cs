@@ -82,6 +82,7 @@ namespace ZalriLio.SQLBackup.Engine
                                                       DateTime startDate, DateTime endDate, object tagOne, object tagTwo)
         {
             List<ScheduleCollisionPoint> list = new List<ScheduleCollisionPoint>();
+            HashSet<KeyValuePair<DateTime, DateTime>> seenPairs = new HashSet<KeyValuePair<DateTime, DateTime>>();
             // Both bounds are truncated to midnight so each pass of the loop covers exactly one
             // calendar day, and the end date's day is included.
             startDate = startDate.Date;
@@ -100,18 +101,20 @@ namespace ZalriLio.SQLBackup.Engine
                 DateTime latestTimeToday = DateTime.MinValue;
                 DateTime earliestTimeTodayTwo = DateTime.MaxValue;
                 DateTime latestTimeTodayTwo = DateTime.MinValue;
-                // The footprint is requested for "now" on every pass, so extra passes for earlier
-                // days merge the same footprint again.
+                // The footprint is requested for each day from the earliest check date up to now,
+                // and the results of days that have runs are merged.
                 while (earliestCheckDate <= now)
                 {
                     DateTime earliestTime;
                     DateTime latestTime;
-                    if (ScheduleEnumerator.GetFootprint(scheduleOne, now, out earliestTime, out latestTime))
+                    if (ScheduleEnumerator.GetFootprint(scheduleOne, earliestCheckDate, out earliestTime, out latestTime)
+                        && earliestTime != DateTime.MinValue)
                     {
                         earliestTimeToday = Min(earliestTimeToday, earliestTime);
                         latestTimeToday = Max(latestTimeToday, latestTime);
                     }
-                    if (ScheduleEnumerator.GetFootprint(scheduleTwo, now, out earliestTime, out latestTime))
+                    if (ScheduleEnumerator.GetFootprint(scheduleTwo, earliestCheckDate, out earliestTime, out latestTime)
+                        && earliestTime != DateTime.MinValue)
                     {
                         earliestTimeTodayTwo = Min(earliestTimeTodayTwo, earliestTime);
                         latestTimeTodayTwo = Max(latestTimeTodayTwo, latestTime);
@@ -147,7 +150,8 @@ namespace ZalriLio.SQLBackup.Engine
                                     DateTime itemOneEnd = itemOnestart + scheduleOneItemDuration;
                                     DateTime itemTwoStart = dInner.Current;
                                     DateTime itemTwoEnd = itemTwoStart + scheduleTwoItemDuration;
-                                    if (DateRangesCollide(itemOnestart, itemOneEnd, itemTwoStart, itemTwoEnd))
+                                    if (DateRangesCollide(itemOnestart, itemOneEnd, itemTwoStart, itemTwoEnd)
+                                        && seenPairs.Add(new KeyValuePair<DateTime, DateTime>(itemOnestart, itemTwoStart)))
                                     {
                                         ScheduleCollisionPoint point = new ScheduleCollisionPoint();
                                         point.StartTime = Max(itemOnestart, itemTwoStart);
