@@ -249,10 +249,10 @@ namespace ZalriLio.SQLBackup.Engine
                         last = today.Add(schedule.ScheduleSubDayEndTime);
                     }
                 }
-                else
+                else if (IsLegalDay(schedule, date))
                 {
                     // Today starts a run that lasts past midnight, e.g. 22:00 until the end of the
-                    // day. This branch also covers the case where neither day is legal.
+                    // day.
                     first = today.Add(schedule.ScheduleSubDayStartTime);
                     last = dayAfter;
                 }
@@ -639,9 +639,9 @@ namespace ZalriLio.SQLBackup.Engine
                 }
             }
 
-            // Compares the full time with the end date, so runs after midnight on the end date
-            // itself are excluded.
-            if (now > ScheduleEndDate)
+            // Compares the full time with the end date; when the end date carries no time, runs
+            // on the end date itself are kept.
+            if (now > ScheduleEndDate && now.Date != ScheduleEndDate)
                 return DateTime.MinValue;
             return now;
         }
