@@ -1577,10 +1577,13 @@ namespace ZalriLio.SQLBackup.Engine
             }
 
             job.Server = this;
-            // The job is reloaded from the server before being added to m_Jobs. This happens
-            // outside m_Jobs_Lock.
+            // The job is reloaded from the server, outside m_Jobs_Lock, before being added to
+            // m_Jobs.
             job.ReloadJobInfoFromServer();
-            m_Jobs.Add(job);
+            lock (m_Jobs_Lock)
+            {
+                m_Jobs.Add(job);
+            }
             OnJobInformationChanged();
         }
 
@@ -1669,9 +1672,19 @@ namespace ZalriLio.SQLBackup.Engine
         private void RefreshJobInformation()
         {
             // The job read runs on a new thread, so RefreshServerInformation returns before the
-            // jobs are loaded. Any exception on that thread is rethrown there and is not seen by
+            // jobs are loaded. Any exception on that thread is logged there and is not seen by
             // the caller.
-            Thread backgroundThread = new Thread(() => RefreshJobInformationSync());
+            Thread backgroundThread = new Thread(() =>
+            {
+                try
+                {
+                    RefreshJobInformationSync();
+                }
+                catch (Exception e)
+                {
+                    s_Log.Error(e);
+                }
+            });
 
             backgroundThread.Start();
         }
@@ -1886,8 +1899,9 @@ namespace ZalriLio.SQLBackup.Engine
         {
             m_Jobs = new List<Job>();
             SetConnectionState(ConnectionStates.NotConnected);
-            // The handler is attached a second time here, after the ConnectionInformation setter
-            // has already attached it, so each change raises FireItemChanged twice.
+            // The ConnectionInformation setter has already attached the handler, so it is
+            // detached first and each change raises FireItemChanged once.
+            ConnectionInformation.ConnectionInformationChanged -= ConnectionInformationChanged;
             ConnectionInformation.ConnectionInformationChanged += ConnectionInformationChanged;
             m_InProgress = new ServerInProgressItems(this);
             m_LastUpdatedAsServerTime = DateTime.MinValue;
@@ -2268,8 +2282,8 @@ namespace ZalriLio.SQLBackup.Engine
         {
             SqlConnection result = ConnectionManager.Default.GetOpenConnection(ConnectionInformation.GetConnectionString(), this);
 
-            // The counters are increased under m_connectionLockObject, but the decrease in
-            // Connection_Disposed locks this. The two are not under the same lock.
+            // The counters are increased under m_connectionLockObject, and the decrease in
+            // Connection_Disposed uses the same lock.
             lock (m_connectionLockObject)
             {
                 m_ConnectionCount++;
@@ -2289,7 +2303,7 @@ namespace ZalriLio.SQLBackup.Engine
 
         private void Connection_Disposed(object sender, EventArgs e)
         {
-            lock (this)
+            lock (m_connectionLockObject)
             {
                 m_ConnectionCount--;
             }
