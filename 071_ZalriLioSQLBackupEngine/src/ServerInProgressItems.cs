@@ -364,7 +364,7 @@ namespace ZalriLio.SQLBackup.Engine
                         m_minTime = newItem.StartDate;
                     }
                 }
-                foreach (var knownItem in m_Items)
+                foreach (var knownItem in new List<ServerInProgressItem>(m_Items))
                 {
                     var isInNewItems = false;
                     foreach (var newItem in newItems)
