@@ -54,11 +54,13 @@ namespace ZalriLio.SQLBackup.Engine
             {
                 m_UserType = ServerServiceAccountUserType.LocalSystem;
             }
-            else if (string.Compare(accountName.Trim(), ACCOUNT_LOCAL_SERVICE, true) == 0)
+            else if (string.Compare(accountName.Trim(), ACCOUNT_LOCAL_SERVICE, true) == 0
+                || string.Compare(accountName.Trim(), ACCOUNT_LOCAL_SERVICE_ALT, true) == 0)
             {
                 m_UserType = ServerServiceAccountUserType.LocalService;
             } 
-            else if (string.Compare(accountName.Trim(), ACCOUNT_NETWORK_SERVICE, true) == 0)
+            else if (string.Compare(accountName.Trim(), ACCOUNT_NETWORK_SERVICE, true) == 0
+                || string.Compare(accountName.Trim(), ACCOUNT_NETWORK_SERIVCE_ALT, true) == 0)
             {
                 m_UserType = ServerServiceAccountUserType.NetworkService;
             }
