@@ -619,6 +619,8 @@ namespace ZalriLio.SQLBackup.Engine
 				string outputText;
 				int windowsErrorCode; // unused
 				SQBUtility(connection, UtilityFunctionNumbers.CheckServiceStatus, out status, out outputText, out windowsErrorCode);
+				code = status;
+				text = outputText;
 			}
 			catch (SqlException sqlexception)
 			{
@@ -1190,7 +1192,7 @@ namespace ZalriLio.SQLBackup.Engine
 					command.CommandTimeout = server.CommandTimeout;
 					command.Connection = connection;
 					command.CommandType = CommandType.Text;
-					command.CommandText = "SELECT srvname FROM sysservers WHERE srvnetname <> CAST(SERVERPROPERTY('ServerName') AS NVARCHAR) AND srvproduct LIKE 'SQL Server%'";
+					command.CommandText = "SELECT srvname FROM sysservers WHERE srvnetname <> CAST(SERVERPROPERTY('ServerName') AS sysname) AND srvproduct LIKE 'SQL Server%'";
 
 
 					using (SqlDataReader reader = command.ExecuteReader())
@@ -2500,7 +2502,7 @@ ORDER BY [Name] ASC
 
 					using (SqlCommand command2 = new SqlCommand())
 					{
-						command.CommandTimeout = server.CommandTimeout;
+						command2.CommandTimeout = server.CommandTimeout;
 						command2.Connection = connection;
 						command2.CommandType = CommandType.StoredProcedure;
 						command2.CommandText = "msdb..sp_add_jobserver";
