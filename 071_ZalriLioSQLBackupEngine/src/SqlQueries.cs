@@ -138,7 +138,8 @@ CREATE TABLE IF NOT EXISTS activityhistory (
         public static string SQLITE_RedoStatusSortOnUpgrade = @"
 UPDATE activityhistory SET status_sort = CASE 
     WHEN max_error_no=0 AND max_sql_error_no=0     THEN 200     
-    WHEN max_error_no < 500 AND max_sql_error_no=0 THEN 100
+    WHEN max_error_no = 147 AND max_sql_error_no=0 THEN 125
+    WHEN max_error_no <= 500 AND max_sql_error_no=0 THEN 100
     ELSE 0 
 END;";
 
@@ -172,13 +173,15 @@ UPDATE activityhistory SET usesNetworkCopy = 1 where item_type='B' AND entry_id 
 ";
 
         /// <summary>
-        /// Runs after the hosted storage upgrade; it marks AWS S3 targets and adds network copy for
-        /// targets that are neither hosted nor S3.
+        /// Runs after the hosted storage upgrade; it marks AWS S3 targets and recomputes network copy
+        /// for S3 backups from targets that are neither hosted nor S3 and from 'C'/'F' files.
         /// </summary>
         public static string SQLITE_ActivityHistory_AddHostedAmazonStorage = @"
 ALTER TABLE activityhistory ADD COLUMN usesHostedAmazonStorage INTEGER DEFAULT 0;
 UPDATE activityhistory SET usesHostedAmazonStorage = 1 where entry_id IN (SELECT backup_id from copylist WHERE copyto LIKE '(AWS S3:%' group by backup_id);
+UPDATE activityhistory SET usesNetworkCopy = 0 where item_type='B' AND entry_id IN (SELECT backup_id from copylist WHERE copyto LIKE '(AWS S3:%' group by backup_id);
 UPDATE activityhistory SET usesNetworkCopy = 1 where item_type='B' AND entry_id IN (SELECT backup_id from copylist WHERE copyto NOT LIKE '(HostedStorage):%' AND copyto NOT LIKE '(AWS S3:%'  group by backup_id);
+UPDATE activityhistory SET usesNetworkCopy = 1 where item_type='B' AND entry_id IN (SELECT entry_id from files WHERE file_type IN ('C','F') group by entry_id);
 ";
 
         public static string SQLITE_CreateRemindersTable = @"
