@@ -124,9 +124,9 @@ namespace ZalriLio.SQLBackup.Engine
                         }
                     }
                 }
-                catch (System.Security.SecurityException) { }
-                catch (UnauthorizedAccessException) { }
-                catch (System.IO.IOException) { }
+                catch (System.Security.SecurityException) { throw; }
+                catch (UnauthorizedAccessException) { throw; }
+                catch (System.IO.IOException) { throw; }
             }
         }
 
