@@ -30,7 +30,7 @@ internal static class CompareHelpers
     public static void ApplyTableEvents(DalbeBexOwnerMappings mappings, List<SelectTableEvent> selectEvents)
     {
         // Any failure, including a bad cast of the event data, abandons the remaining events
-        // silently, and the final Sort is then skipped.
+        // and is passed on to the caller, and the final Sort is then skipped.
         try
         {
             foreach (SelectTableEvent selectEvent in selectEvents)
@@ -66,6 +66,7 @@ internal static class CompareHelpers
         }
         catch (System.Exception)
         {
+            throw;
         }
     }
 
