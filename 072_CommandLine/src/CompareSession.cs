@@ -449,6 +449,8 @@ internal class CompareSession : DisposableBase, ICancellable
         if (DalbeBexOwnerMappings == null)
             MigrateToEngineV2IfNeeded();
 
+        if (_mappedOwnerMappings != null)
+            _mappedOwnerMappings.Dispose();
         _mappedOwnerMappings = new DalbeBexOwnerMappings(DalbeBexOwnerMappings);
 
         CompareHelpers.ApplyTableEvents(_mappedOwnerMappings, host.Project.SelectTableActions);
@@ -575,6 +577,8 @@ internal class CompareSession : DisposableBase, ICancellable
 			                       Project.Direction == SynchronizationDirection.LeftToRight);
         _executionBlocks.Add(_work.ExecutionBlock);
         _work = new Work();
+        _testFreeToMix = false;
+        _freeToMix = false;
     }
 
     /// <summary>
