@@ -171,11 +171,11 @@ internal sealed class FilterDefinition : IZalriLioSerializable
     }
 
     /// <summary>
-    /// Uses the object hash while Equals compares by path and name, so equal definitions can have
-    /// different hash codes.
+    /// Returns the same hash for every definition, because Equals treats a null path or name as
+    /// matching anything, so equal definitions always share a hash code.
     /// </summary>
     public override int GetHashCode() {
-        return base.GetHashCode();
+        return 0;
     }
 
     public override bool Equals(Object obj) {
