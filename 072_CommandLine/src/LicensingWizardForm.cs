@@ -203,7 +203,11 @@ internal class LicensingWizardForm : Form
             if (retValue != 0)
             {
                 // The icon is set on both the form and the side image in one step.
-                this.imgLeft.Image = (Icon = Icon.FromHandle(shfi.hIcon)).ToBitmap();
+                using (Icon shellIcon = Icon.FromHandle(shfi.hIcon))
+                {
+                    this.imgLeft.Image = (Icon = (Icon)shellIcon.Clone()).ToBitmap();
+                }
+                NativeMethods.DestroyIcon(shfi.hIcon);
             }
         }
         else
@@ -917,6 +921,9 @@ internal class LicensingWizardForm : Form
     {
         [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
         public static extern int SHGetFileInfo(string pszPath, uint dwFileAttributes, ref ShellFileInfo psfi, uint cbFileInfo, uint uFlags);
+
+        [DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+        public static extern bool DestroyIcon(IntPtr hIcon);
     }
 
     internal interface IPageNavigator
