@@ -168,7 +168,7 @@ internal class NetworkImageXml
 
         toReturn.Palette = pal;
 
-        BitmapData data = toReturn.LockBits(new Rectangle(0, 0, toReturn.Width, toReturn.Height), ImageLockMode.ReadOnly, toReturn.PixelFormat);
+        BitmapData data = toReturn.LockBits(new Rectangle(0, 0, toReturn.Width, toReturn.Height), ImageLockMode.WriteOnly, toReturn.PixelFormat);
         if (data == null)
             return null;
 
@@ -176,7 +176,9 @@ internal class NetworkImageXml
         if (sizeOfPixel == -1)
             return null;
 
-        int count = toReturn.Width * toReturn.Height * sizeOfPixel;
+        int rowBytes = toReturn.Width * sizeOfPixel;
+        // Rounded up to whole 3-byte groups, matching the padding added by WriteImage.
+        int count = (rowBytes * toReturn.Height + 2) / 3 * 3;
 
         byte[] pixels = new byte[count];
 
@@ -208,8 +210,9 @@ internal class NetworkImageXml
             }
         }
 
-        // The buffer is filled completely before the single copy into the locked bitmap memory.
-        System.Runtime.InteropServices.Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
+        // The buffer is filled completely before it is copied row by row into the locked bitmap memory.
+        for (int row = 0; row < toReturn.Height; ++row)
+            System.Runtime.InteropServices.Marshal.Copy(pixels, row * rowBytes, new IntPtr(data.Scan0.ToInt64() + (long)row * data.Stride), rowBytes);
 
         toReturn.UnlockBits(data);
 
@@ -269,10 +272,13 @@ internal class NetworkImageXml
             return;
         }
 
-        int count = toAdd.Width * toAdd.Height * sizeOfPixel;
+        int rowBytes = toAdd.Width * sizeOfPixel;
+        int count = rowBytes * toAdd.Height;
 
-        byte[] pixels = new byte[count];
-        System.Runtime.InteropServices.Marshal.Copy(scan, pixels, 0, count);
+        // Rounded up to whole 3-byte groups; the padding bytes stay zero.
+        byte[] pixels = new byte[(count + 2) / 3 * 3];
+        for (int row = 0; row < toAdd.Height; ++row)
+            System.Runtime.InteropServices.Marshal.Copy(new IntPtr(scan.ToInt64() + (long)row * toWrite.Stride), pixels, row * rowBytes, rowBytes);
 
         int previous = -1;
 
