@@ -318,8 +318,9 @@ internal partial class ProjectTaskRunner : DisposableBase
             // The executor is stored so the Executor property reports the one that is actually
             // running.
             progressExecutor = executor;
-            // The handler is attached on every call and never detached here, so reusing one
-            // executor across several runs attaches it more than once.
+            // Any earlier attachment is removed first, so reusing one executor across several
+            // runs keeps the handler attached only once.
+            executor.WorkerThreadFinishedEvent -= threadfinishedevent;
             executor.WorkerThreadFinishedEvent += threadfinishedevent;
             executor.SetTasks(_tasks);
             return executor.Run();
@@ -635,6 +636,8 @@ internal partial class ProjectTaskRunner : DisposableBase
             // Only the session is disposed here; the data sources are released separately through
             // DisposeEngines.
             executorFactory.Dispose();
+            if (progressExecutor != null)
+                progressExecutor.WorkerThreadFinishedEvent -= threadfinishedevent;
         }
     }
 
