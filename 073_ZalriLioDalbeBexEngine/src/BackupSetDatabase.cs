@@ -220,7 +220,7 @@ namespace ZalriLio.DalbeBex.Engine
         public static bool IsCaseSensitive(ConnectionProperties connProp)
         {
             // A throwaway Database supplies the temporary file manager the model needs.
-            var db = new Database();
+            using (var db = new Database())
             using (var dmvModel = new BackupDMVModel(connProp.ConnectionString, db, db.TemporaryFileManager, true))
             {
                 //to obtain the collation, we can simply ask the server!
