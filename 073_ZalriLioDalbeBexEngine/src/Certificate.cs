@@ -240,10 +240,10 @@ namespace ZalriLio.DalbeBex.Engine
             // Invariant culture with the universal sortable pattern keeps the script text
             // identical on every machine, for example 2020-01-31 00:00:00Z. No time-zone
             // conversion is applied.
-            buffer.Append(StartDate.ToString(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.UniversalSortableDateTimePattern));
+            buffer.Append(StartDate.ToString(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.UniversalSortableDateTimePattern, System.Globalization.CultureInfo.InvariantCulture));
             buffer.Append("\r\n--   ");
             buffer.Append("Expiry date: ");
-            buffer.Append(ExpiryDate.ToString(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.UniversalSortableDateTimePattern));
+            buffer.Append(ExpiryDate.ToString(System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.UniversalSortableDateTimePattern, System.Globalization.CultureInfo.InvariantCulture));
             buffer.Append("\r\n--   ");
             buffer.Append("Issuer: ");
             buffer.Append(IssuerName);
