@@ -44,6 +44,10 @@ namespace ZalriLio.DalbeBex.Engine
             // for patch-up keeps a null Fields too.
             Fields = null;
             Name = constraint.Name;
+            Table = newParent;
+            SystemNamed = constraint.SystemNamed;
+            ScriptSourceForDefinition = constraint.ScriptSourceForDefinition;
+            ScriptSourceNocheck = constraint.ScriptSourceNocheck;
             NotForReplication = constraint.NotForReplication;
             Disabled = constraint.Disabled;
             SysobjectID = constraint.SysobjectID;
@@ -149,6 +153,7 @@ namespace ZalriLio.DalbeBex.Engine
             Table = table;
             // The list is sized from the names read, and fields are looked up by name in the
             // table, so the table's columns must already be in place.
+            if (m_FieldNamesFromDeserialization == null) m_FieldNamesFromDeserialization = new string[0];
             Fields = new Fields(m_CaseSensitive, m_FieldNamesFromDeserialization.Length);
             foreach (var name in m_FieldNamesFromDeserialization)
             {
