@@ -150,10 +150,10 @@ namespace ZalriLio.DalbeBex.Engine
             bool mvidChanged = targetAssembly.Database.DatabaseSource != DatabaseSource.ScriptFolder
                              && assembly.MvID != targetAssembly.MvID;
 
-            // A changed MVID forces a full drop and re-create only when the CLR migration option
-            // is on or a parent assembly is being rebuilt; otherwise the difference falls through
-            // to the alter path below.
-            if (mvidChanged && (options.AreAnyEnabled(Options.UseClrUdtToStringForClrMigration) || mustRebuild))
+            // A changed MVID forces a full drop and re-create when the CLR migration option is
+            // on, and a rebuild is always forced when a parent assembly is being rebuilt;
+            // otherwise the difference falls through to the alter path below.
+            if ((mvidChanged && options.AreAnyEnabled(Options.UseClrUdtToStringForClrMigration)) || mustRebuild)
             {
                 // Set before the dependent preparation so that assemblies calculated later and
                 // depending on this one also choose to rebuild.
