@@ -44,8 +44,8 @@ namespace ZalriLio.DalbeBex.Engine.ClrMetaData
 
 		private static bool CompareClass(ITypeDeclaration masterClass, ITypeDeclaration targetClass)
 		{
-			string masterClassName = masterClass.Name;
-			string targetClassName = targetClass.Name;
+			string masterClassName = masterClass.Namespace + "." + masterClass.Name;
+			string targetClassName = targetClass.Namespace + "." + targetClass.Name;
 			// After sorting, the first name mismatch means one side lacks a class; the smaller
 			// name is the one missing from the other.
 			int fullNameComparison = System.StringComparer.Ordinal.Compare(masterClassName, targetClassName);
@@ -120,8 +120,7 @@ namespace ZalriLio.DalbeBex.Engine.ClrMetaData
 		{
 			var toSort = new List<ITypeDeclaration>(types.Count);
 			toSort.AddRange(types.Cast<ITypeDeclaration>());
-			// Sort key is namespace plus name, but CompareClass checks only Name, so same-named
-			// types in different namespaces can pass.
+			// Sort key is namespace plus name, the same full name that CompareClass checks.
 			toSort.Sort((x, y) => (x.Namespace + "." + x.Name).CompareTo(y.Namespace + "." + y.Name));
 			return toSort;
 		}
