@@ -44,6 +44,8 @@ namespace ZalriLio.DalbeBex.Engine
         {
             if (tableMappings == null)
                 throw new ArgumentNullException("tableMappings");
+            var source = tableMappings as DalbeBexTableMappings;
+            m_AutoMapColumns = source == null || source.m_AutoMapColumns;
         }
 
         protected override bool ShouldInclude(ViewTableSuperClass obj1, ViewTableSuperClass obj2, object extra)
