@@ -370,9 +370,9 @@ namespace ZalriLio.DalbeBex.Engine
                 if (snapshotVersion > 13.33f)
                     throw new UnsupportedSnapshotException("The database snapshot was saved by a newer version of SQL Compare");
 
-                // This flag is set on every load, not only for mapping clones. Dispose relies on
-                // it to release the XML schema and assembly blob stores.
-                m_IsMappedCopy = true;
+                // This flag is set only for mapping clones, which share the XML schema and assembly
+                // blob stores with the original. Dispose relies on it to leave those stores alone.
+                m_IsMappedCopy = original != null;
 
                 // This double is read only to move past it. It must stay so the stream position
                 // lines up with the fields that follow.
@@ -1182,12 +1182,11 @@ namespace ZalriLio.DalbeBex.Engine
         public override void Dispose()
         {
             this.Status = null;
-            // Comment blobs are always disposed. Assembly and XML schema blobs are disposed only
-            // for loaded copies, since CreateEmptyTarget and live registration leave the flag
-            // false.
+            // Comment blobs are always disposed. Assembly and XML schema blobs are disposed unless
+            // this is a mappings clone, which shares them with its original.
             m_Comments.DisposeIfNotNull();
 
-            if (m_IsMappedCopy)
+            if (!m_IsMappedCopy)
             {
                 m_XMLSchemaData.DisposeIfNotNull();
                 m_AssemblyData.DisposeIfNotNull();
