@@ -184,8 +184,9 @@ select @MasterData as data";
                 {
                     // if we fail to read fileinfo directly, use target paths to make a new database with some mdf and ldf files
                     EngineLogger.Engine.LogDebug("Engine.Database", ex);
-                    // Rows already added before the failure stay in the list, so the fallback pair
-                    // is appended after them.
+                    // Rows already added before the failure are discarded, so only the fallback
+                    // pair remains.
+                    defaultDbFiles.Clear();
                     SetDatabaseFilesUsingTargetInformation(defaultDbFiles, defaultDataPath, defaultLogPath, defaultDbName);
                 }
             }
