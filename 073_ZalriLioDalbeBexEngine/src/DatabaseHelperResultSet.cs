@@ -122,9 +122,9 @@ namespace ZalriLio.DalbeBex.Engine
 
 			if (tMatched == typeof(long))
 			{
-				// Only the low 31 bits are kept, so the result is never negative; for example
-				// 0x1_8000_0005 gives 5 rather than failing or wrapping.
-				return (int)((long)o & 0x7FFFFFFF);
+				// Values outside the int range throw an OverflowException rather than being
+				// truncated.
+				return checked((int)(long)o);
 			}
 
 			if (tMatched == typeof(short))
