@@ -51,7 +51,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         /// <summary>
         /// Caches each column lookup by name so repeated checks avoid scanning all fields; it
-        /// relies on one result set, so answers may be stale after NextResult.
+        /// is cleared when NextResult moves to the next result set.
         /// </summary>
         private readonly Dictionary<string, bool> m_KnownColumnNames = new Dictionary<string, bool>();
 
@@ -160,6 +160,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         public override bool NextResult()
         {
+            m_KnownColumnNames.Clear();
             return m_Reader.NextResult();
         }
     }
