@@ -176,7 +176,7 @@ namespace ZalriLio.DalbeBex.Engine
                 // The names "(local)" and "local" count as this server, so a name qualified that
                 // way is still resolved against the model. This check only applies when the model
                 // carries a server name.
-                if (dbName != null && server.ToLower(s_CultureInfo) != dbName.ToLower(s_CultureInfo) && dbName != "(local)" && dbName != "local")
+                if (dbName != null && server.ToLower(s_CultureInfo) != dbName.ToLower(s_CultureInfo) && server != "(local)" && server != "local")
                 {
                     var result = new BasicSqlObject(schema ?? "dbo", name, server, database ?? string.Empty, SqlObjectType.UnknownObject, Database.CaseSensitive, false);
                     return result;
