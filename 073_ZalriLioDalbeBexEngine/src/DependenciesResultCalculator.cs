@@ -898,11 +898,11 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 if (difference.DatabaseObjectType == ObjectType.Table)
                 {
-                    // Tables that are about to be dropped are excluded. With runOnTwo, NotInTwo
-                    // tables are skipped; otherwise NotInOne tables are skipped.
-                    if (!runOnTwo || difference.Type != DifferenceType.NotInTwo)
+                    // Tables that are about to be dropped are excluded. With runOnTwo, NotInOne
+                    // tables are skipped; otherwise NotInTwo tables are skipped.
+                    if (!runOnTwo || difference.Type != DifferenceType.NotInOne)
                     {
-                        if (runOnTwo || difference.Type != DifferenceType.NotInOne)
+                        if (runOnTwo || difference.Type != DifferenceType.NotInTwo)
                         {
                             var table1 = difference.ObjectIn1 as Table;
                             var table2 = difference.ObjectIn2 as Table;
