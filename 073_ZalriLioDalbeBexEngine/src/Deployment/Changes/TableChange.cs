@@ -79,10 +79,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.Changes
                 stringBuilder.AppendFormat("Rename field {0} in {1}\n", fieldToRename.Name, fieldToRename.Table.FullyQualifiedName);
             }
 
-            // This entry is appended without a trailing newline, so the next entry runs onto the
-            // same line.
+            // This entry is appended with a trailing newline, so the next entry starts on its own
+            // line.
             if (this.ChangeRowGUIDCol)
-                stringBuilder.AppendFormat("ChangeRowGUIDCol");
+                stringBuilder.AppendFormat("ChangeRowGUIDCol\n");
 
             if (this.ChangeLockEscalation)
                 stringBuilder.AppendFormat("Change LOCK_ESCALATION to {0}\n", Table.LockEscalation);
