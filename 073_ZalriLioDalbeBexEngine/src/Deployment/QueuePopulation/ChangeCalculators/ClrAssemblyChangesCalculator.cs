@@ -92,7 +92,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 
         /// <summary>
         /// A parent already marked MustBeRebuilt forces a rebuild. The rebuild still only happens
-        /// when the assembly's MvID differs, and never while generating script actions. Without a
+        /// when the assembly's MvID differs or it is already queued for drop, and never while generating script actions. Without a
         /// forced rebuild, UseClrUdtToStringForClrMigration must be enabled.
         /// </summary>
         private bool MustRebuild(ClrAssembly sourceAssembly, ClrAssembly targetAssembly, bool mustRebuild)
@@ -109,7 +109,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
                 }
             }
             if (m_GeneratingScriptActions) return false;
-            if (sourceAssembly.MvID == targetAssembly.MvID) return false;
+            if (sourceAssembly.MvID == targetAssembly.MvID) return m_ClrAssembliesChanges.ClrAssembliesToDrop.Contains(targetAssembly);
             return m_Options.AreAnyEnabled(Options.UseClrUdtToStringForClrMigration) || mustRebuild;
         }
 
