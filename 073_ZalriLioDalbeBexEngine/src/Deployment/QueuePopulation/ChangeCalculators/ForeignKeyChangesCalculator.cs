@@ -14,6 +14,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
         private readonly Differences m_Differences;
         private readonly ExtendedPropertiesChanges m_ExtendedProperties;
         private readonly ForeignKeysChanges m_ForeignKeysChanges;
+        private readonly HashSet<ForeignKey> m_AlteredForeignKeys = new HashSet<ForeignKey>();
 
         public ForeignKeyChangesCalculator(DependenciesCollector dependenciesCollector, Differences differences, ForeignKeysChanges foreignKeysChanges, ExtendedPropertiesChanges extendedProperties)
         {
@@ -65,7 +66,10 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
                     }
                     else if (differences.Any(DiffIsForeignKeyStatus))
                     {
-                        m_ForeignKeysChanges.ForeignKeysToAlter.Add(ObjectToAlter.Create(fk1, fk2, differences));
+                        if (m_AlteredForeignKeys.Add(fk1))
+                        {
+                            m_ForeignKeysChanges.ForeignKeysToAlter.Add(ObjectToAlter.Create(fk1, fk2, differences));
+                        }
                     }
                     else
                     {
