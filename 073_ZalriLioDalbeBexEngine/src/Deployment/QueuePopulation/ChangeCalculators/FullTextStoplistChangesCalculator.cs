@@ -25,10 +25,13 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 		{
 			var sourceStoplist = sourceObject as FullTextStoplist;
 			var targetStoplist = targetObject as FullTextStoplist;
-			// Unlike the contract calculator, this does not return after the warning, so changes
-			// are still queued even when the target does not support stoplists.
+			// Like the contract calculator, this returns after the warning, so no changes
+			// are queued when the target does not support stoplists.
 			if (!m_TargetFeatures.SupportsFulltextStoplists)
+			{
 				m_Warnings.Add(new Message("TargetUnsupportedFulltextStoplist", "Full text stoplist not supported", sourceStoplist ?? targetStoplist, WarningSeverity.Error, "The full text stoplist {0} is not supported in the target database version.", sourceStoplist?.FullyQualifiedName ?? targetStoplist.FullyQualifiedName));
+				return;
+			}
 			if (sourceStoplist == null) QueueObjectForDrop(targetStoplist);
 			else if (targetStoplist == null) QueueObjectForCreate(sourceStoplist);
 			else QueueObjectForAlter(sourceStoplist, targetStoplist);
