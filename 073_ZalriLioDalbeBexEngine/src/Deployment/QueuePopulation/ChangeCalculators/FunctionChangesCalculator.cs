@@ -187,7 +187,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
             m_FunctionsChanges.FunctionTargets[sourceFunction] = targetFunction;
 
             // When creating a script, alters are disallowed for functions, and the function will be dropped. As a result, any dependent defaults need to be recreated.
-            CheckForDependentDefaultsToDropAndRecreate(sourceFunction, !m_GeneratingScriptActions);
+            CheckForDependentDefaultsToDropAndRecreate(sourceFunction, m_GeneratingScriptActions);
 
             if (!m_GeneratingScriptActions)
                 PrepareTablesForFunctionDropOrAlter(targetFunction);
