@@ -39,11 +39,12 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
             var sourceServiceBinding = sourceObject as ServiceBinding;
             var targetServiceBinding = targetObject as ServiceBinding;
 
-            // Unlike the service calculator, this warning does not return, so work is still queued
-            // for an unsupported target.
+            // As in the service calculator, this warning returns, so no work is queued for an
+            // unsupported target.
             if (!m_TargetFeatures.SupportsServiceBroker)
             {
                 m_Warnings.Add(new Message("TargetUnsupportedServiceBinding", "Service binding not supported", (sourceServiceBinding ?? targetServiceBinding), WarningSeverity.Blocking, "The service binding {0} is not supported in the target database version.", sourceServiceBinding?.FullyQualifiedName ?? targetServiceBinding.FullyQualifiedName));
+                return;
             }
 
             if (sourceServiceBinding == null)
