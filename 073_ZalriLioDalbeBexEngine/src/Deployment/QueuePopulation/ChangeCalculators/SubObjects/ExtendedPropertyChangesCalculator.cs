@@ -29,7 +29,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
         public void ProcessExtendedPropertiesWithRebuild(ExtendedProperties sourceProperties, ExtendedProperties targetProperties,
             ScriptableDatabaseObject targetParent = null)
         {
-            this.ProcessExtendedProperties(sourceProperties, null, null);
+            this.ProcessExtendedProperties(sourceProperties, null, targetParent);
             this.ProcessExtendedProperties(null, targetProperties, targetParent);
         }
 
@@ -133,7 +133,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
             // whose category is excluded by options.
             var ignore = property.Level < 0;
             // If we are looking at an EP that is applied on a table or view trigger, index or constraint
-            if (property.Level0Type == "USER" && (property.Level1Type == "TABLE" || 
+            if ((property.Level0Type == "SCHEMA" || property.Level0Type == "USER") && (property.Level1Type == "TABLE" || 
                 property.Level1Type == "VIEW"))
             {
                 ignore |= m_Options.AreAnyEnabled(Options.IgnoreTriggers) && property.Level2Type == "TRIGGER";
