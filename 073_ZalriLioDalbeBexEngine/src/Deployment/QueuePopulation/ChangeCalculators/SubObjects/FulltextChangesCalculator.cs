@@ -199,11 +199,12 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators.
 
         internal void AlterIfNoDrop(View sourceView, View targetView)
         {
-            // Any inline-created column queued for drop triggers an alter of the view unless its
-            // full-text index is being dropped.
+            // Any inline-created column of this view queued for drop triggers an alter of the
+            // view unless its full-text index is being dropped.
             foreach (var field in m_FulltextChanges.FullTextColumnsToDrop)
             {
-                if (field.IsFullTextFromInlineCreate && !m_FulltextChanges.FullTextViewsAndTablesToDrop.Contains(targetView))
+                if (field.IsFullTextFromInlineCreate && ReferenceEquals(targetView.Fields[field.Name], field) &&
+                    !m_FulltextChanges.FullTextViewsAndTablesToDrop.Contains(targetView))
                 {
                     m_FulltextChanges.FullTextViewsAndTablesToAlter.AddIfNotExists(sourceView);
                 }
