@@ -87,9 +87,6 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
             m_SynonymsChanges.SynonymTargets[sourceSynonym] = targetSynonym;
             QueueObjectForDrop(targetSynonym);
             QueueObjectForCreate(sourceSynonym);
-            // Permissions are compared again after the create so differences from the target are
-            // carried over to the recreated synonym.
-            m_PermissionChangeCalculator.ProcessPermissions(sourceSynonym, targetSynonym, m_Options);
         }
 
         private void QueueSubObjectsForAlter(Synonym sourceSynonym, Synonym targetSynonym)
