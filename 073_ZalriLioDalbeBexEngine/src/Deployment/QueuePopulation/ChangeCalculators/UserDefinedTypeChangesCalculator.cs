@@ -199,14 +199,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 
 			m_DatatypeMigrationWarningsCalculator.AddUnsupportedDataTypeWarning(sourceType, sourceType.SqlType, sourceType.Length, m_TargetFeatures);
 			// Types that depend on this one are recalculated against the other database's
-			// counterpart of this type. They are recalculated only when dependencies are included
+			// counterpart of each dependent type. They are recalculated only when dependencies are included
 			// or the type is selected.
 			foreach (UserDefinedType dependantUserDefinedType in sourceType.DependentTypes)
 			{
 				if(m_Options.AreAnyEnabled(Options.IncludeDependencies) || m_ObjectIsSelected(dependantUserDefinedType))
 				{
 					m_DependenciesCollector.AddDependencyForUi(dependantUserDefinedType, sourceType);
-					CalculateWork(dependantUserDefinedType, m_GetObjectFromOtherDb(sourceType));
+					CalculateWork(dependantUserDefinedType, m_GetObjectFromOtherDb(dependantUserDefinedType));
 				}
 			}
 
