@@ -232,9 +232,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 				m_MessageTypeChangesCalculator.QueueObjectForRebuild(sourceMessageType, dependentMessageType);
 			}
 
-			// The count is checked on the source, but the loop runs over the target's fields,
+			// The count is checked on the target, and the loop runs over the target's fields,
 			// which are the columns to unbind and rebind.
-			if (sourceXmlSchemaCollection.DependentFields.Count > 0)
+			if (targetXmlSchemaCollection.DependentFields.Count > 0)
 			{
 				foreach (var dependentField in targetXmlSchemaCollection.DependentFields)
 				{
