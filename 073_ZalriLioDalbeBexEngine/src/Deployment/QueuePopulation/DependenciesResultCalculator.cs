@@ -1147,8 +1147,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
             if (eventNotification.Parent != null)
             {
                 DependenciesCollector.TreatAsSelected(differences.GetDifferenceFromObject(eventNotification.Parent));
-                // The parent is recorded as depending on the service, which can be null here.
-                m_DependenciesCollector.AddDependencyForUi(service, eventNotification.Parent);
+                // The parent is recorded as depended on by the event notification.
+                m_DependenciesCollector.AddDependencyForUi(eventNotification.Parent, eventNotification);
             }
         }
 
