@@ -122,7 +122,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
 
             var typeRebuilderCollector = new TypeRebuilderCollector(plannedChanges.Types);
             ResetWorkFields(differences, plannedChanges, workResult);
-            m_Canceler = new Canceler();
+            m_Canceler = m_Canceler ?? new Canceler();
             var calculatorBag = m_DifferenceCalculatorFactory.CreateDifferenceCalculator(differences,
                 typeRebuilderCollector, workResult.Warnings, WorkFields, options, sourceDatabase, targetDatabase,
                 generatingScriptActions, runOnTwo);
@@ -135,9 +135,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
             var moRebuilders = m_MemoryOptimizedRebuilderFactory.CreateMemoryOptimizedRebuilders(dependenciesCollector,
                 WorkFields.PlannedChanges, generatingScriptActions);
 
-            // Rebuilders are added to the member list and it is never cleared, so a second
-            // ProcessDifferences call on the same builder also runs the rebuilders from earlier
-            // runs.
+            // The member list is cleared before the rebuilders for this run are added, so only
+            // rebuilders bound to the current planned changes run.
+            m_MORebuilders.Clear();
             foreach(var memoryOptimizedRebuilder in moRebuilders)
             {
                 m_MORebuilders.Add(memoryOptimizedRebuilder);
@@ -171,8 +171,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation
             Difference onlyDifferenceToInclude,
             Options options, bool runOnTwo, IDateTimeProvider dateTimeProvider = null)
         {
-            // A new canceler is made here and again in ResetFields, so a CancelOperation call
-            // before that point targets a canceler that is then replaced.
+            // A new canceler is made here for each run, and ResetFields keeps it, so a
+            // CancelOperation call during owner mapping still applies to this run.
             m_Canceler = new Canceler();
 
             // Rollback on failure is only possible when transactions are not turned off.
