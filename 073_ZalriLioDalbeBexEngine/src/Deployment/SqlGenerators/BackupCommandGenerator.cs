@@ -268,7 +268,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators
             }
 
             backupCommandBuilder.Append(string.Join(", ", optionList.ToArray()));
-            backupCommandBuilder.AppendLine(@""", @exitCode OUTPUT, @sqlErrorCode OUTPUT");
+            backupCommandBuilder.AppendLine(@"""', @exitCode OUTPUT, @sqlErrorCode OUTPUT");
             // An exit code of 500 or more, or any SQL Server error, counts as failure. SET NOEXEC
             // ON then stops the rest of the deployment script from running.
             backupCommandBuilder.AppendLine("IF @exitCode >= 500 OR @sqlErrorCode <> 0 BEGIN");
