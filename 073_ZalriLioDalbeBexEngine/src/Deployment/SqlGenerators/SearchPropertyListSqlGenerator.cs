@@ -107,6 +107,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SqlGenerators
                 sqlBuilder.AddErrorHandling(options);
                 m_ProgressTracker.Increment();
             }
+            m_Canceler.ThrowIfCancelled();
         }
     }
 }
