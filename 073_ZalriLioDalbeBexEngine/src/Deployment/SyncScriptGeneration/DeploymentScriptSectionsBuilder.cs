@@ -748,10 +748,10 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                                 "Unbind rule from type [{0}]",
                                  udtBinding.Type.Name));
                 var o = udtBinding.Type;
-                // Unlike the other type bindings, this one passes the type's short Name rather
-                // than its FullyQualifiedName.
+                // Like the other type bindings, this one passes the type's FullyQualifiedName
+                // rather than its short Name.
                 sqlBuilder.AddBatch(new ArbitrarySqlStatement(ExistenceChecker.AddDropRuleBindTestIfNeeded(udtBinding.Type.Rule, udtBinding.Type,
-                    "EXEC sp_unbindrule N'" + EscapeSqlLiteral(udtBinding.Type.Name) + "'", options),
+                    "EXEC sp_unbindrule N'" + EscapeSqlLiteral(udtBinding.Type.FullyQualifiedName) + "'", options),
                     BatchType.DataDefinition, o.ObjectType, null));
 
                 sqlBuilder.AddErrorHandling(options);
