@@ -354,10 +354,9 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 
         public string SqlFor(DropDdlTriggerStatement statement)
         {
-            // Uses the deployment-wide Options rather than GetOptions, so any per-step options on
-            // this statement are not applied.
+            // Per-step options on this statement win over the deployment-wide Options.
             return ExistenceChecker.AddDropTestIfNeeded(statement.DdlTrigger, "DROP TRIGGER " + statement.DdlTrigger.QualifiedName + " ON DATABASE",
-                                                        Options);
+                                                        GetOptions(statement.Options));
         }
 
         public string SqlFor(AlterTableRebuildPartitionStatement alterTableRebuildPartition)
