@@ -413,14 +413,14 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                     if (m_BackupOptions.CachedSqbVersion >= 6)
                     {
                         AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''{1}'' LATEST_FULL WITH {2}",
-                            EscapeForSqb(BackupDatabaseName),
+                            EscapeForSql(EscapeForSqb(BackupDatabaseName)),
                             EscapeForNestedQuotedSql(PathCombine(m_BackupOptions.Folder, "*.sqb")),
                             string.Join(", ", listWorkStub.ToArray())); 
                     }
                     else
                     {
                         AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''{1}'' WITH {2}",
-                            EscapeForSqb(BackupDatabaseName),
+                            EscapeForSql(EscapeForSqb(BackupDatabaseName)),
                             EscapeForNestedQuotedSql(PathCombine(m_BackupOptions.Folder, "<enter matching wild card here*.sqb>")),
                             string.Join(", ", listWorkStub.ToArray()));                        
                     }
@@ -429,21 +429,21 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 {
                     if (m_BackupOptions.CachedSqbVersion >= 6)
                     {
-                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your folder for full backup>'' LATEST_FULL WITH NORECOVERY", EscapeForSqb(BackupDatabaseName));
+                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your folder for full backup>'' LATEST_FULL WITH NORECOVERY", EscapeForSql(EscapeForSqb(BackupDatabaseName)));
                         sqlText.AppendLine("-- GO");
 
                         AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''{1}'' LATEST_DIFF WITH {2}",
-                                      EscapeForSqb(BackupDatabaseName), 
+                                      EscapeForSql(EscapeForSqb(BackupDatabaseName)), 
                                       EscapeForNestedQuotedSql(PathCombine(m_BackupOptions.Folder, "*.sqb")),
                                       string.Join(", ", listWorkStub.ToArray()));
                     }
                     else
                     {
-                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your file for full backup.sqb>'' WITH NORECOVERY", EscapeForSqb(BackupDatabaseName));
+                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your file for full backup.sqb>'' WITH NORECOVERY", EscapeForSql(EscapeForSqb(BackupDatabaseName)));
                         sqlText.AppendLine("--GO");
 
                         AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your file for differential backup.sqb>'' WITH {1}",
-                                      EscapeForSqb(BackupDatabaseName), string.Join(", ", listWorkStub.ToArray()));
+                                      EscapeForSql(EscapeForSqb(BackupDatabaseName)), string.Join(", ", listWorkStub.ToArray()));
                     }
                 }
             }
@@ -453,17 +453,17 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 {
                     if (m_BackupOptions.CachedSqbVersion >= 6)
                     {
-                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your folder for full backup>'' LATEST_FULL WITH NORECOVERY", EscapeForSqb(BackupDatabaseName));
+                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your folder for full backup>'' LATEST_FULL WITH NORECOVERY", EscapeForSql(EscapeForSqb(BackupDatabaseName)));
                     }
                     else
                     {
-                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your file for full backup.sqb>'' WITH NORECOVERY", EscapeForSqb(BackupDatabaseName));
+                        AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''<enter your file for full backup.sqb>'' WITH NORECOVERY", EscapeForSql(EscapeForSqb(BackupDatabaseName)));
                     }
                     sqlText.AppendLine("--GO");
                 }
 
                 AddSQBCommand(sqlText, "RESTORE DATABASE [{0}] FROM DISK=''{1}'' WITH {2}",
-                              EscapeForSqb(BackupDatabaseName), 
+                              EscapeForSql(EscapeForSqb(BackupDatabaseName)), 
                               EscapeForNestedQuotedSql(PathCombine(m_BackupOptions.Folder, m_BackupOptions.NameFileAutomatically ? "" : m_FileNameGenerated)),
                               string.Join(", ", listWorkStub.ToArray()));
                 sqlText.AppendLine("--GO");
