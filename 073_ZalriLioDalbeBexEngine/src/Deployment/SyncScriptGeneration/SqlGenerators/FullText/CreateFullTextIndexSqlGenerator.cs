@@ -42,7 +42,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 
             // Columns are listed inline only when the InlineFulltextFields option is on; otherwise
             // the index is created with no column list.
-            if(m_Options.AreAllEnabled(Options.InlineFulltextFields))
+            if(m_Options.AreAllEnabled(Options.InlineFulltextFields)
+               && m_Statement.Parent.Fields.Any(x => x.IsIncludedInFullTextIndex))
             {
                 createFtIndex.Append("\r\n(\r\n");
 
@@ -57,8 +58,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                     createFtIndex.Append(",\r\n");
                 }
 
-                // Removes the trailing ",\r\n" (3 characters) left by the loop. If no field is
-                // included the loop adds nothing, so this trims the "\r\n(" written above instead.
+                // Removes the trailing ",\r\n" (3 characters) left by the loop. At least one field
+                // is included here, so the loop always adds it.
                 createFtIndex.Length -= 3;
 
                 createFtIndex.Append("\r\n)");
@@ -116,8 +117,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 
             if (m_Statement.IncludeSearchPropertyList && m_Statement.Parent.FullTextSearchPropertyList != null)
             {
-                // The property list name is appended as is, without square brackets.
-                withPart.Append("SEARCH PROPERTY LIST ").Append(m_Statement.Parent.FullTextSearchPropertyList.Name).Append(", ");
+                // The property list name is enclosed in square brackets.
+                withPart.Append("SEARCH PROPERTY LIST ").Append(Utils.EncloseInSquareBrackets(m_Statement.Parent.FullTextSearchPropertyList.Name)).Append(", ");
             }
 
             // Each WITH option ends in ", ", so the last two characters are cut, and WITH is
