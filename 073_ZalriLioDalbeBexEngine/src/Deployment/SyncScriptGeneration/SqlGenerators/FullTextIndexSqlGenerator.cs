@@ -137,7 +137,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                         sql.Append(source.FullyQualifiedName);
                         sql.Append(" SET SEARCH PROPERTY LIST ");
                         // A missing source list turns the property list off on the target.
-                        sql.Append(sourceSearchPropertyListName ?? "OFF");
+                        sql.Append(sourceSearchPropertyListName != null ? "[" + sourceSearchPropertyListName.Replace("]", "]]") + "]" : "OFF");
                         sqlBuilder.AddBatch(new ArbitrarySqlStatement(sql.ToString(), BatchType.DataDefinition, source.ObjectType));
                         sqlBuilder.AddErrorHandling(options);
                         m_WorkFields.CanRollBackOnFailure = false;
