@@ -12,7 +12,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
             // share a key follows CaseSensitiveObjectDefinition, so "dbo.T" and "dbo.t" merge
             // unless that option is enabled.
             return objectSqlPairs
-                .GroupBy(x => x.Parent.FullyQualifiedName)
+                .GroupBy(x => x.Parent.FullyQualifiedName,
+                    Utils.GetStringComparer(options.AreAnyEnabled(Options.CaseSensitiveObjectDefinition)))
                 .ToDictionary(
                     group => group.Key,
                     group => group.ToList(),
