@@ -66,6 +66,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                
 
                 sqlBuilder.AddBatch(new DropSequenceStatement(sequence, options));
+                sqlBuilder.AddErrorHandling(options);
                 m_ProgressTracker.Increment();
             }
 
