@@ -64,9 +64,15 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
 						deploymentScriptStatements.AddBefore(currentNode, dropSecurityPredicateStatement);
 						currentDeployment.Remove(securityPredicate);
 
-						// Re-adds the source version of a predicate on the same table when there
-						// is one; otherwise it restores the target's predicate as it was.
-						var keepSameSecurityPredicate = desiredDeployment.FirstOrDefault(fp => fp.SecurityPredicate.TableName == securityPredicate.SecurityPredicate.TableName);
+						// Re-adds the source version of the matching predicate (same policy, table, function,
+						// predicate type and blocked operation) when there is one; otherwise it restores the
+						// target's predicate as it was.
+						var keepSameSecurityPredicate = desiredDeployment.FirstOrDefault(fp => fp.SecurityPolicyName == securityPolicyName && fp.SecurityPredicate.TableName == securityPredicate.SecurityPredicate.TableName && fp.SecurityPredicate.FunctionName == functionName
+							&& fp.SecurityPredicate.PredicateType == securityPredicate.SecurityPredicate.PredicateType && fp.SecurityPredicate.BlockDmlOperation == securityPredicate.SecurityPredicate.BlockDmlOperation);
+						if (keepSameSecurityPredicate != null)
+						{
+							desiredDeployment.Remove(keepSameSecurityPredicate);
+						}
 						var keepWithChanges = keepSameSecurityPredicate ?? securityPredicate;
 
 						var keepSecurityPolicyStatement = new AlterSecurityPolicyAddSecurityPredicateStatement(securityPolicyName, keepWithChanges.SecurityPredicate, options);
