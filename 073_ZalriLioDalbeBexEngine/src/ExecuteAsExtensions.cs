@@ -27,9 +27,8 @@ namespace ZalriLio.DalbeBex.Engine
                     break;
                 case ExecuteAs.User:
                     sb.Append("N'");
-                    // The name is inserted without doubling quotes, so a name containing ' would
-                    // end the literal early.
-                    sb.Append(fullyQualifiedName);
+                    // Single quotes in the name are doubled so the literal stays intact.
+                    sb.Append(fullyQualifiedName?.Replace("'", "''"));
                     sb.Append("'");
                     break;
             }
