@@ -121,14 +121,14 @@ namespace ZalriLio.DalbeBex.Engine {
 		}
 		/// <summary>
 		/// Properties with a negative level are always skipped. Properties on triggers, indexes or
-		/// constraints under a USER-owned table or view are skipped when that kind of object is
-		/// ignored.
+		/// constraints under a USER- or SCHEMA-owned table or view are skipped when that kind of
+		/// object is ignored.
 		/// </summary>
 		static private bool ShouldIgnoreExtendedProperty(Options options, ExtendedProperty p1)
 		{
 			var ignore = p1.Level < 0;
 
-			if (p1.Level0Type == "USER")
+			if (p1.Level0Type == "USER" || p1.Level0Type == "SCHEMA")
 			{
 				if (p1.Level1Type == "TABLE" || p1.Level1Type == "VIEW")
 				{
