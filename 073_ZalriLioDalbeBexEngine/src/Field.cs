@@ -118,6 +118,11 @@ namespace ZalriLio.DalbeBex.Engine
 				Sparse = Sparse,
 				Filestream = Filestream,
 				ColumnSet = ColumnSet,
+				GeneratedAlwaysType = GeneratedAlwaysType,
+				Hidden = Hidden,
+				DataMaskingFunction = DataMaskingFunction,
+				GraphType = GraphType,
+				DRIDefaultIsSystemNamed = DRIDefaultIsSystemNamed,
 				SqlTypeInfo = new SqlTypeInfo(SqlTypeInfo)
 			};
 			// DependentFields is null when the column has no dependency list, so the clone keeps
