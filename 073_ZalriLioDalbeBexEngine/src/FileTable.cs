@@ -101,7 +101,7 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
-        /// The directory name goes inside N'' without escaping, while the collation name is
+        /// The directory name goes inside N'' with quotes doubled, while the collation name is
         /// inserted bare.
         /// </summary>
         internal static string FileTableBodySQL(FileTable fileTable, string tableName)
@@ -110,10 +110,20 @@ namespace ZalriLio.DalbeBex.Engine
                                   "WITH\r\n(\r\n\t" +
                                   "FILETABLE_DIRECTORY = N'{3}', FILETABLE_COLLATE_FILENAME = {4}\r\n)",
                                   tableName,
-                                  fileTable.FileGroup,
-                                  fileTable.FilestreamFileGroup,
-                                  fileTable.DirectoryName,
+                                  QuoteIdentifierPart(fileTable.FileGroup),
+                                  QuoteIdentifierPart(fileTable.FilestreamFileGroup),
+                                  QuoteLiteralPart(fileTable.DirectoryName),
                                   fileTable.FilenameCollationName);
+        }
+
+        private static string QuoteIdentifierPart(string value)
+        {
+            return value == null ? null : value.Replace("]", "]]");
+        }
+
+        private static string QuoteLiteralPart(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
         }
         public override bool Equals(IDatabaseObject targetObject, ComparisonContext context)
         {
