@@ -215,12 +215,13 @@ namespace ZalriLio.DalbeBex.Engine.Filter
         #region Utility Functions
 
         /// <summary>
-        ///     Actual ObjectHashcode
+        ///     Hashcode consistent with <see cref="Equals"/>. A null name or file name matches any other
+        ///     value there, so no field can be used here.
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return 0;
         }
 
         /// <summary>
