@@ -258,7 +258,7 @@ namespace ZalriLio.DalbeBex.Engine {
 					// ensure that no changes are necessary to the extended properties
 					m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(function.ExtendedProperties, null, options, null, targetFeatures);
 				}
-				else if (function != null && (targetFunction != null || !function.HasNonRecoverableContent))
+				else if (function != null && targetFunction != null && !function.HasNonRecoverableContent && !targetFunction.HasNonRecoverableContent)
 				{
 					// only compare permissions if there are no decryption issues
 					if (!function.Permissions.Equals(targetFunction.Permissions, options))
