@@ -71,7 +71,7 @@ namespace ZalriLio.DalbeBex.Engine
 					// patch-up runs only after every item is done.
 					item.PatchUpAfterDeserialization(database);
 					//we cannot call add as this will throw up the dependency checker.
-					m_IDList.Add(item.SysobjectID, item);
+					m_IDList[item.SysobjectID] = item;
 				}
 			}
 			this.PatchUpAfterDeserialization();
