@@ -122,8 +122,11 @@ namespace ZalriLio.DalbeBex.Engine
 
             public Args(string sql, bool quotedIdentifiers, bool throwExceptions)
             {
-                var sha1Provider = new SHA1CryptoServiceProvider();
-                var sqlShaHash = sha1Provider.ComputeHash(Encoding.UTF8.GetBytes(sql));
+                byte[] sqlShaHash;
+                using (var sha1Provider = new SHA1CryptoServiceProvider())
+                {
+                    sqlShaHash = sha1Provider.ComputeHash(Encoding.UTF8.GetBytes(sql));
+                }
 
                 m_SqlHash = sql.GetHashCode();
                 m_SqlShaHash = sqlShaHash;
