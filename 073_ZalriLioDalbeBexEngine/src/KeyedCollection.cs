@@ -315,9 +315,9 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 get
                 {
-                    // Goes through InnerList, which throws once the collection is frozen, so this
-                    // view fails for frozen collections.
-                    T[] array = m_Coll.InnerList.ToArray();
+                    // Reads the field directly so that this view still works for frozen
+                    // collections.
+                    T[] array = m_Coll.m_InnerList.ToArray();
                     var result = new KeyValuePair<string, T>[array.Length];
 
                     for (var i = 0; i < array.Length; i++)
