@@ -215,12 +215,19 @@ namespace ZalriLio.DalbeBex.Engine
 		protected void CreateMappings(SerializableCollection in1, SerializableCollection in2, object extra, bool useFullName)
 		{
 			fCancel = false;
+			int total = (in1 == null ? 0 : in1.Count) + (in2 == null ? 0 : in2.Count);
+			if (total == 0)
+			{
+				// Nothing to pair, so no progress range is set up.
+				this.Sort();
+				return;
+			}
 			ProgressPercentageTracker prog = new ProgressPercentageTracker(this);
 			prog.LowerLimit = 0;
 			// The range is the total number of input objects, so each object visited, skipped or
-			// not, counts once. If both inputs are empty or null the two limits are equal and
-			// setting them throws.
-			prog.UpperLimit = (in1 == null ? 0 : in1.Count) + (in2 == null ? 0 : in2.Count);
+			// not, counts once. Empty or null inputs return above, so the two limits always
+			// differ here.
+			prog.UpperLimit = total;
 			// maintain some state information while adding mappings
 			HybridDictionary addedList1Map = new HybridDictionary();
 			// Maps a join key to its mapping, or to null when the key is ambiguous.
