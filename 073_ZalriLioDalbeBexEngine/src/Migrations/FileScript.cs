@@ -51,17 +51,26 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
     {
       if (other is StringScript)
       {
-        // The string side is encoded as ASCII, so it matches only a file whose bytes are that same
-        // ASCII encoding of the text.
+        // The string side is encoded as UTF-8 without a byte order mark, so it matches only a file
+        // whose bytes are that same UTF-8 encoding of the text.
         var streamOne = File.OpenRead(m_ScriptPath);
-        var streamTwo = new MemoryStream(Encoding.ASCII.GetBytes(((StringScript)other).Script));
+        var streamTwo = new MemoryStream(Encoding.UTF8.GetBytes(((StringScript)other).Script));
 
         return StreamsEqual(streamOne, streamTwo);
       }
       else if (other is FileScript)
       {
         var streamOne = File.OpenRead(m_ScriptPath);
-        var streamTwo = File.OpenRead(((FileScript)other).m_ScriptPath);
+        Stream streamTwo;
+        try
+        {
+          streamTwo = File.OpenRead(((FileScript)other).m_ScriptPath);
+        }
+        catch
+        {
+          streamOne.Dispose();
+          throw;
+        }
 
         return StreamsEqual(streamOne, streamTwo);
       }
