@@ -70,9 +70,9 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
 
     private static long GetOverlap(long min1, long max1, long min2, long max2)
     {
-      // The sum of the two clamped gaps, not the length of the shared range. For [1, 5] and [3, 8]
-      // it gives 2 + 7 = 9.
-      return Math.Max(max1 - min2, 0) + Math.Max(max2 - min1, 0);
+      // The length of the shared range, or zero when the ranges are disjoint. For [1, 5] and [3, 8]
+      // it gives 5 - 3 = 2.
+      return Math.Max(Math.Min(max1, max2) - Math.Max(min1, min2), 0);
     }
     #endregion
   }
