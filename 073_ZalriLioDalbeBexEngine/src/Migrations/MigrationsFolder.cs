@@ -51,8 +51,8 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
       // Only .sql files are accepted, compared case-insensitively.
       if (!Path.GetExtension(sqlScriptPath).Equals(".sql", StringComparison.OrdinalIgnoreCase))
         throw new ArgumentException(string.Format("The specified script path {0} does not end with .sql.", sqlScriptPath));
-      // A plain prefix test, so "C:\Scripts2\x.sql" passes for root "C:\Scripts".
-      if (!sqlScriptPath.StartsWith(m_FolderPath, StringComparison.OrdinalIgnoreCase))
+      // The script file must lie directly in the folder root, not in a subfolder or a sibling folder.
+      if (!string.Equals(Path.GetDirectoryName(Path.GetFullPath(sqlScriptPath)).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), Path.GetFullPath(m_FolderPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
         throw new ArgumentException(string.Format("The specified script path {0} is not within the script folder root {1}.", sqlScriptPath, m_FolderPath));
 
       var scriptName = Path.GetFileNameWithoutExtension(sqlScriptPath);
@@ -70,10 +70,8 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
 
       var script = new MigrationScript(scriptName, fromVersion, toVersion, objectIdentifiers, fileScript, description);
 
-      // The script is added in memory before its .migrationScript file is written. If the write
-      // throws, the in-memory list already holds the script.
-      m_Scripts.Add(script);
-
+      // The script is added in memory only after its .migrationScript file is written. If the write
+      // throws, the in-memory list does not hold the script.
       var xmlFilePath = GetXmlFilePath(scriptName);
       // File.CreateText overwrites an existing .migrationScript file of the same name.
       using (TextWriter writer = File.CreateText(xmlFilePath))
@@ -82,6 +80,8 @@ namespace ZalriLio.DalbeBex.Engine.Migrations
         MigrationScript.AddTypes(serializer);
         serializer.SerializeRootObject(writer, typeof (MigrationScript).Name, script, ((IZalriLioSerializable)script).Version);
       }
+
+      m_Scripts.Add(script);
 
       return script;
     }
