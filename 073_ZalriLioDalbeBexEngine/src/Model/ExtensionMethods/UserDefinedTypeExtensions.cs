@@ -12,8 +12,7 @@ namespace ZalriLio.DalbeBex.Engine.Model.ExtensionMethods
         public static void AddTypeSetBaseTypeDefaultAttributes(this UserDefinedType udt)
         {
             // The values here must stay in step with DefaultDefinedSize, DefaultPrecision and
-            // DefaultScale; Integer64 is absent, so a bigint base type keeps whatever length and
-            // precision it already had.
+            // DefaultScale.
             switch (udt.SqlType)
             {
                 case SqlType.Binary:
@@ -82,6 +81,10 @@ namespace ZalriLio.DalbeBex.Engine.Model.ExtensionMethods
                 case SqlType.Integer32:
                     udt.Precision = 10;
                     udt.Length = 4;
+                    break;
+                case SqlType.Integer64:
+                    udt.Precision = 19;
+                    udt.Length = 8;
                     break;
                 case SqlType.Money:
                     udt.Length = 8;
