@@ -290,6 +290,10 @@ namespace ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning
                 case 90:
                     return SqlVersionFriendlyName.SqlServer2005;
             }
+            if (compatibilityLevel < 90)
+            {
+                return SqlVersionFriendlyName.SqlServer2005;
+            }
             return SqlVersionFriendlyName.SqlServer2017;
         }
 
