@@ -98,7 +98,7 @@ namespace ZalriLio.DalbeBex.Engine
                     {
                         // All other types keep no capitals, so "Stored Procedure" becomes "stored
                         // procedure".
-                        return GetTextForObjectType(objectType, plural).ToLower();
+                        return GetTextForObjectType(objectType, plural).ToLowerInvariant();
                     }
             }
         }
