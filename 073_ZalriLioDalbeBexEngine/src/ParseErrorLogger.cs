@@ -20,12 +20,14 @@ internal class ParseErrorLogger
 		{
 			// CreateSubKey opens the key, or creates it if it does not exist, so the lookup can
 			// run without a separate existence check.
-			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ParseErrorLogger.registryPath);
-			if ((int)key.GetValue("Debug parser", 0) != 0)
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ParseErrorLogger.registryPath))
 			{
-				enabled = true;
+				if ((int)key.GetValue("Debug parser", 0) != 0)
+				{
+					enabled = true;
+				}
+				key.Close();
 			}
-			key.Close();
 		}
 		catch
 		{
