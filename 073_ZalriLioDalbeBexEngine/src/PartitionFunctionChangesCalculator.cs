@@ -107,10 +107,12 @@ namespace ZalriLio.DalbeBex.Engine {
                         m_PartitionFunctionsChanges.PartFuncTargets[partitionFunction] = targetPartitionFunction;
                         m_PartitionFunctionsChanges.PartitionFunctionsToAlter.AddIfNotExists(partitionFunction);
                     }
-                    // This runs even after a drop, when the call above has already compared the
+                    // This is skipped after a drop, when the call above has already compared the
                     // extended properties against a null target.
-                    m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(partitionFunction.ExtendedProperties, targetPartitionFunction.ExtendedProperties,
-                        options, targetPartitionFunction, targetPartitionFunction.Database.GetSupportedFeatures());
+                    if (!shouldDrop) {
+                        m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(partitionFunction.ExtendedProperties, targetPartitionFunction.ExtendedProperties,
+                            options, targetPartitionFunction, targetPartitionFunction.Database.GetSupportedFeatures());
+                    }
                 }
             }
         }
