@@ -203,9 +203,9 @@ sealed internal class PermissionMatrix
                 if (oUser != null)
                 {
                     int iUser = (int)oUser;
-                    // Only a null field list goes to column 0 here. An empty list writes nothing,
-                    // which differs from the source-side handling above.
-                    if (sp.Fields == null)
+                    // An empty field list is treated like a null one, matching the source-side
+                    // handling above.
+                    if (sp.Fields == null || sp.Fields.Count == 0)
                     {
                         Type2[iUser, 0, TypeLookup[(int)sp.Action]] = (byte)sp.Type;
                     }
