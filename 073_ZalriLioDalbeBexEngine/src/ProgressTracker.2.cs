@@ -129,7 +129,7 @@ sealed internal class ProgressTracker
 
             // call any eventhandler
             if (this.onPercentageChange != null && this.onPercentageChange.Status != null)
-                this.onPercentageChange.Status.BeginInvoke(this.onPercentageChange, new StatusEventArgs(this.taskName), null, null);
+                this.onPercentageChange.Status(this.onPercentageChange, new StatusEventArgs(this.taskName));
         }
     }
 
