@@ -31,6 +31,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         private readonly bool m_PopulateOnlyMetaInformation;
         private readonly Lazy<BackupViews> m_BackupView;
         private readonly Lazy<SqlVersion> m_VersionInformation;
+        private volatile IAsyncResult m_PendingOpen;
 
         /// <summary>
         /// The backup connection.
@@ -286,6 +287,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 {
                     var del = new ConnectionOpeningDelegateBkup(OpenConnection);
                     IAsyncResult connOpening = del.BeginInvoke(m_BackupConnection, null, null);
+                    m_PendingOpen = connOpening;
                     do
                     {
                         // This polls in 500 ms steps so a cancel request is noticed within about
@@ -318,6 +320,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         void IDisposable.Dispose()
         {
             string tempDirPath = null;
+            m_PendingOpen?.AsyncWaitHandle.WaitOne();
             if (m_BackupConnection.State == ConnectionState.Open)
             {
                 tempDirPath = m_BackupConnection.BackupTemporaryDirectory;
