@@ -62,8 +62,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                             // the executing assembly 
 
                             string codebase = Assembly.GetExecutingAssembly().CodeBase;
-                            codebase = codebase.Replace("file:///", "");
-                            codebase = codebase.Replace('/', '\\');
+                            codebase = new Uri(codebase).LocalPath;
                             s_BRAssembly =
                                 Assembly.LoadFrom(Path.GetDirectoryName(codebase) + Path.DirectorySeparatorChar +
                                                   "ZalriLio.BackupReader.dll");
