@@ -253,10 +253,11 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             IList<int> dependentTables = SqlNameResolver.GetNameResolver(this, m_MajorVersion).GetDependentTables(sql);
             foreach (int t in dependentTables)
                 EnsureTableLoaded(t);
-            IDbCommand cmd = m_Conn.CreateSysTableCommand();
-            cmd.CommandText = sql;
-            cmd.CommandTimeout = s_CreateViewTimeout;
-            cmd.ExecuteNonQuery();
+            using (IDbCommand cmd = m_Conn.CreateSysTableCommand()) {
+                cmd.CommandText = sql;
+                cmd.CommandTimeout = s_CreateViewTimeout;
+                cmd.ExecuteNonQuery();
+            }
         }
 
         /// <summary>
