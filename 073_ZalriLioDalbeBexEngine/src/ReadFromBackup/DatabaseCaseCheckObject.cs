@@ -40,21 +40,30 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     // The flag is set before querying, so even when no collation is found the
                     // query does not run again and the value stays null.
                     m_SetCollation = true;
-                    IDbCommand cmd = m_BackupViews.GetCommand();
-                    cmd.CommandText = "SELECT * FROM " + BackupReaderConstants.DatabasePropertiesTableName;
-                    cmd.CommandTimeout = m_Timeout;
-                    DatabaseHelperResultSet drs = DatabaseHelperResultSetDataReader.NewInstance(cmd, cmd.ExecuteReader());
-                    if (drs.Read())
+                    using (IDbCommand cmd = m_BackupViews.GetCommand())
                     {
-                        int collationID = DatabaseHelperResultSet.GetInt(drs, "CollationID", false, -1);
-                        drs.Close();
-                        // A missing CollationID reads as -1 and leaves the collation null instead
-                        // of resolving an id.
-                        if (collationID != -1)
-                            m_Collation = m_BackupViews.GetCollationForId(collationID);
+                        cmd.CommandText = "SELECT * FROM " + BackupReaderConstants.DatabasePropertiesTableName;
+                        cmd.CommandTimeout = m_Timeout;
+                        DatabaseHelperResultSet drs = DatabaseHelperResultSetDataReader.NewInstance(cmd, cmd.ExecuteReader());
+                        try
+                        {
+                            if (drs.Read())
+                            {
+                                int collationID = DatabaseHelperResultSet.GetInt(drs, "CollationID", false, -1);
+                                drs.Close();
+                                // A missing CollationID reads as -1 and leaves the collation null instead
+                                // of resolving an id.
+                                if (collationID != -1)
+                                    m_Collation = m_BackupViews.GetCollationForId(collationID);
+                            }
+                            else
+                                drs.Close();
+                        }
+                        finally
+                        {
+                            drs.Close();
+                        }
                     }
-                    else
-                        drs.Close();
                 }
                 return m_Collation;
             }
