@@ -54,7 +54,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 else if (o.GetType() == typeof (byte[]))
                 {
                     //it is an unicode string which is stored as bytes!!! 
-                    return new ASCIIEncoding().GetString((byte[]) o);
+                    return new UnicodeEncoding().GetString((byte[]) o);
                 }
             }
 
