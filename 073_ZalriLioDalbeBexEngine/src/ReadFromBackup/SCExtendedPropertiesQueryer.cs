@@ -44,11 +44,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 		[Rewrite]
 		public override IEnumerable<IBindable> EnumObjects()
 		{
-			// When the views are not open, a single null is yielded and enumeration then carries
-			// on. Callers must skip null items.
+			// When the views are not open, nothing is yielded and enumeration ends.
 			if (m_BackupViews.State != ConnectionState.Open)
 			{
-				yield return null;
+				yield break;
 			}
 			BackupView bvblUsers = m_BackupViews.GetView(7);
 			BackupView bvblQueries = m_BackupViews.GetView(9);
