@@ -60,10 +60,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 					BackupView spatialIndexView = this.m_BackupViews.GetView(80);
 					BackupView spatialIndexTessellationView = this.m_BackupViews.GetView(81);
 					BackupView indexPartitionsView = this.m_BackupViews.GetView(82);
-					// Objects are joined on o.name = i.name, not on object_id. ObjectID is
-					// therefore set only when an object carries the same name as the index, and it
-					// is NULL otherwise.
-					strSql = strSql + "\r\n                                LEFT JOIN " + spatialIndexView.ViewName + " AS si ON i.object_id=si.object_id AND i.index_id=si.index_id\r\n                                LEFT JOIN " + spatialIndexTessellationView.ViewName + " AS sit ON i.object_id = sit.object_id AND i.index_id = sit.index_id\r\n                                LEFT JOIN " + indexPartitionsView.ViewName + " ps ON ps.object_id=i.object_id AND ps.index_id = i.index_id \r\n                                LEFT JOIN " + objectsView.ViewName + " o on o.name = i.name";
+					// Objects are joined on o.name = i.name and on the parent object, not on
+					// object_id. ObjectID is therefore set only when an object of the same parent
+					// carries the same name as the index, and it is NULL otherwise.
+					strSql = strSql + "\r\n                                LEFT JOIN " + spatialIndexView.ViewName + " AS si ON i.object_id=si.object_id AND i.index_id=si.index_id\r\n                                LEFT JOIN " + spatialIndexTessellationView.ViewName + " AS sit ON i.object_id = sit.object_id AND i.index_id = sit.index_id\r\n                                LEFT JOIN " + indexPartitionsView.ViewName + " ps ON ps.object_id=i.object_id AND ps.index_id = i.index_id \r\n                                LEFT JOIN " + objectsView.ViewName + " o on o.name = i.name AND o.parent_object_id = i.object_id";
 				}
 				strSql += " WHERE ";
 				// On a 2005 backup only index types 0 to 3 are read.
