@@ -487,7 +487,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             if (m_BackupViews.State != ConnectionState.Open)
             {
-                yield return null;
+                yield break;
             }
             IDbCommand cmd = m_BackupViews.GetCommand();
             cmd.CommandText = m_SimplePop.Sql;
