@@ -43,7 +43,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 						"am.assembly_method AS assembly_method, " +
 						"am.null_on_null_input AS AMnull_on_null_input,  " +
 						"p2.name AS p2Name,"+
-						"(CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END) AS aepid,  " +
+						"(CASE WHEN am.object_id IS NULL THEN NULL WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END) AS aepid,  " +
 						"a.name AS assembly " +
 					"FROM " + so.ViewName + " s " +
 					"LEFT JOIN " + us.ViewName + " p ON p.principal_id=s.principal_id " +
