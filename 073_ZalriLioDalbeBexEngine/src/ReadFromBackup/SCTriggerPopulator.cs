@@ -42,7 +42,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                         p2.name AS p2Name,
                         p3.name AS p3Name,
                         (CASE 
-                                WHEN (CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END) IS NOT NULL THEN (CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END)
+                                WHEN am.object_id IS NOT NULL THEN (CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END)
                                 WHEN (CASE WHEN sm.execute_as_principal_id = -2 THEN 1 ELSE 0 END) IS NOT NULL THEN (CASE WHEN sm.execute_as_principal_id = -2 THEN 1 ELSE 0 END)
                                 ELSE NULL END) AS execute_as_owner,                        
                         a.name AS assembly,
