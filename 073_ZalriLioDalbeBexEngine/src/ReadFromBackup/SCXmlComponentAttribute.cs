@@ -39,7 +39,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 		{
 			if (!writeInformation.ChildrenRendered)
 			{
-				string restrictionClass = this.Restriction.RestrictionClass();
+				string restrictionClass = (this.Restriction == null ? null : this.Restriction.RestrictionClass());
 				bool restriction = (this.Restriction == null ? false : !this.ReferenceComponent);
 				// The name is written before any other attribute because every later write appends
 				// to this open tag.
