@@ -27,7 +27,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 
 
                 var mSql = "SELECT \r\n" +
-                            "                            xsc.schema_id AS xmlCollectionID,\r\n" +
+                            "                            xsc.xml_collection_id AS xmlCollectionID,\r\n" +
                             "                            ss1.name AS xmlCollectionSchema,\r\n" +
                             "                            xsc.name AS xmlCollectionName,\r\n" +
                             "                            so.object_id AS objectID,\r\n" +
