@@ -166,6 +166,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 return;
             }
 
+            if (this.m_Node == null)
+            {
+                return;
+            }
             this.m_Node.Write(writer);
         }
 
