@@ -149,11 +149,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 
                 if (m_Bindings.TryGetValue(scId, out bindings) && bindings.Count > 1)
                 {
-                    SCXmlSchemaCollection target = GetSchema(scId);
+                    SCXmlSchemaCollection target = GetSchema(scId) ?? m_ListSchemas[bindings[0]];
 
-                    // Starts at 1 because the first binding is assumed to be the target itself.
-                    for (int i = 1; i < bindings.Count; ++i)
+                    // Skips the target itself, wherever it sits among the bindings.
+                    for (int i = 0; i < bindings.Count; ++i)
                     {
+                        if (ReferenceEquals(m_ListSchemas[bindings[i]], target))
+                            continue;
+
                         target.AddCollection(m_ListSchemas[bindings[i]]);
                         // Nulled rather than removed, so the indexes stored in the other bindings
                         // stay valid until the list is rebuilt.
@@ -165,6 +168,21 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 
             if (numRemoved > 0)
             {
+                int[] newIndex = new int[m_ListSchemas.Count];
+                for (int j = 0, k = 0; j < m_ListSchemas.Count; ++j)
+                {
+                    newIndex[j] = k;
+                    if (m_ListSchemas[j] != null)
+                        ++k;
+                }
+
+                foreach (List<int> b in m_Bindings.Values)
+                {
+                    b.RemoveAll(p => m_ListSchemas[p] == null);
+                    for (int j = 0; j < b.Count; ++j)
+                        b[j] = newIndex[b[j]];
+                }
+
                 // Rebuilt only when something was merged, sized exactly to the surviving entries.
                 List<SCXmlSchemaCollection> newList = new List<SCXmlSchemaCollection>(m_ListSchemas.Count - numRemoved);
                 newList.AddRange(m_ListSchemas.Where(t => t != null));
