@@ -53,8 +53,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 if (m_SystemComponents == null)
                 {
                     DatabaseHelperResultSet sysComponents = m_Queryer.ReadSystemComponents();
-                    m_SystemComponents = GetComponents(sysComponents);
-                    sysComponents.Close();
+                    try
+                    {
+                        m_SystemComponents = GetComponents(sysComponents);
+                    }
+                    finally
+                    {
+                        sysComponents.Close();
+                    }
                 }
 
                 return m_SystemComponents;
