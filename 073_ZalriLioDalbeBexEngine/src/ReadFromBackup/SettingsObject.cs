@@ -53,12 +53,25 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     // row the value stays false.
                     m_SetFullTextEnabled = true;
                     IDbCommand cmd = m_BackupViews.GetCommand();
-                    cmd.CommandText = "SELECT * FROM " + BackupReaderConstants.DatabasePropertiesTableName;
-                    cmd.CommandTimeout = m_Timeout;
-                    DatabaseHelperResultSet drs = DatabaseHelperResultSetDataReader.NewInstance(cmd, cmd.ExecuteReader());
-                    if (drs.Read())
-                        m_FullTextEnabled = DatabaseHelperResultSet.GetBoolean(drs, "FullTextEnabled", false, false);
-                    drs.Close();
+                    try
+                    {
+                        cmd.CommandText = "SELECT * FROM " + BackupReaderConstants.DatabasePropertiesTableName;
+                        cmd.CommandTimeout = m_Timeout;
+                        DatabaseHelperResultSet drs = DatabaseHelperResultSetDataReader.NewInstance(cmd, cmd.ExecuteReader());
+                        try
+                        {
+                            if (drs.Read())
+                                m_FullTextEnabled = DatabaseHelperResultSet.GetBoolean(drs, "FullTextEnabled", false, false);
+                        }
+                        finally
+                        {
+                            drs.Close();
+                        }
+                    }
+                    finally
+                    {
+                        cmd.Dispose();
+                    }
                 }
                 return m_FullTextEnabled;
             }
