@@ -598,9 +598,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             IDbCommand cmd = this.m_BackupViews.GetCommand();
             SQLiteCommand cmdSql = cmd as SQLiteCommand;
 
-            // COLLATE NOCASE is attached to the schema_id comparison. The name comparison keeps
-            // the view's default collation.
-            cmdSql.CommandText = "SELECT object_id from " + viewSysObjects.ViewName + " where name = @name and schema_id = @schema_id COLLATE NOCASE";
+            // COLLATE NOCASE is attached to the name comparison, so the name matches regardless
+            // of letter case.
+            cmdSql.CommandText = "SELECT object_id from " + viewSysObjects.ViewName + " where name = @name COLLATE NOCASE and schema_id = @schema_id";
             cmdSql.Parameters.AddWithValue("@name", objectName);
             cmdSql.Parameters.AddWithValue("@schema_id", schemaid);
             cmdSql.CommandTimeout = SqliteCommandTimeout;
@@ -1300,7 +1300,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 
                     byte[] thumbprint = DatabaseHelperResultSet.GetByteArray(rs, "thumbprint", false, null);
 
-                    byte[] sidPrefix = new byte[] { 1, 3, 0, 0, 0, 0, 0, 9, 2, 0, 0, 0 };
+                    byte[] sidPrefix = new byte[] { 1, 6, 0, 0, 0, 0, 0, 9, 2, 0, 0, 0 };
                     // The SID is 12 bytes longer than the thumbprint. For example, a 20-byte
                     // thumbprint gives a 32-byte SID.
                     byte[] sid = new byte[thumbprint.Length + 12];
@@ -1372,7 +1372,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     byte[] certData = DatabaseHelperResultSet.GetByteArray(rs, "cert", false, null);
 
                     // Certificates without a blob get no lookup row. The Certificates view then
-                    // returns nothing for them, because its WHERE clause needs a matching sc.id.
+                    // returns NULL for their lookup columns.
                     if (certData == null)
                         continue;
 
@@ -2643,7 +2643,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                      FROM syscerts c  
                                      LEFT JOIN syssingleobjrefs r ON r.depid = c.id AND r.class = 62 AND r.depsubid = 0 
                                      LEFT JOIN sysobjvalues v ON v.valclass = 33 AND v.objid = c.id AND v.subobjid = 0 AND v.valnum = 0
-                                     LEFT JOIN " + GetTableName(TableCertsLookup).Name + @" sc WHERE sc.id = c.id";
+                                     LEFT JOIN " + GetTableName(TableCertsLookup).Name + @" sc ON sc.id = c.id";
                     }
                 case BackupViewTypesSql2005.ColumnsDollar:
                     {
