@@ -214,9 +214,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                      LEFT JOIN syssingleobjrefs x ON x.depid = o.id AND x.class = 22 AND x.depsubid = 0
                                      LEFT JOIN " + GetTableName((int) BackupSystemTableSql2005.SqlSRC).Name + @" c ON c.id = o.id AND c.number = 0
                                      WHERE o.pclass <> 100  
-                                      AND o.type = 'TR'  
+                                      AND (o.type = 'TR'  
                                        OR (o.type IN ('P ','V ','FN','IF','TF','RF','IS'))  
-                                      OR (o.type IN ('R ','D ') AND o.pid = 0)";
+                                      OR (o.type IN ('R ','D ') AND o.pid = 0))";
                     }
                 case BackupViewTypesSql2005.Indexes:
                     {
