@@ -207,9 +207,11 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
         {
             using (Stream inputStream = File.OpenRead(fileName))
             {
-                var sha1 = SHA1.Create();
-                var hash = sha1.ComputeHash(inputStream);
-                return Convert.ToBase64String(hash);
+                using (var sha1 = SHA1.Create())
+                {
+                    var hash = sha1.ComputeHash(inputStream);
+                    return Convert.ToBase64String(hash);
+                }
             }
         }
 
