@@ -141,7 +141,6 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
                 // lets the reader stream see them.
                 m_AstCacheWriter.Flush();
                 astByteLength = m_AstCacheWriter.Position - astOffset;
-            }
 
             UpdateMetadata(fullName, new ParseDetails
                 {
@@ -151,6 +150,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
                     AstLength = astByteLength,
                     ParserErrors = parserErrors.ToList()
                 });
+            }
         }
 
         /// <summary>
@@ -245,7 +245,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.Cache
 
             // Counts both the AST data and the metadata file against the limit, e.g. 9 MB of ASTs
             // plus 2 MB of XML exceeds a 10 MB limit.
-            return m_AstCacheWriter.Position + new FileInfo(m_CachedParsesFile).Length > m_MaxFileSizeInBytes;
+            lock (m_WriteLock)
+            {
+                return m_AstCacheWriter.Position + new FileInfo(m_CachedParsesFile).Length > m_MaxFileSizeInBytes;
+            }
         }
 
         /// <summary>
