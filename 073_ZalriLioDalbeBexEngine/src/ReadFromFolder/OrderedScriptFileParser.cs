@@ -19,6 +19,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
         private readonly ConcurrentScriptFileParser m_ScriptFileParser;
         private ThrottledWorkQueue<FileInfo> m_ThrottledInputFiles;
         private OrderedConcurrentCollection<FileInfo, ParseResult> m_AsyncParseResults;
+        private CancellationTokenSource m_ParseCancellation;
 
         public OrderedScriptFileParser(ConcurrentScriptFileParser scriptFileParser, int degreeOfParallelism, CancellationToken cancellationToken)
         {
@@ -31,8 +32,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
         {
             // The work queue lets only BoundedCapacity files be handed out beyond those already
             // consumed, so parsed results cannot pile up far ahead of the caller.
-            m_ThrottledInputFiles = new ThrottledWorkQueue<FileInfo>(sortedFiles, BoundedCapacity, m_CancellationToken);
-            m_AsyncParseResults = new OrderedConcurrentCollection<FileInfo, ParseResult>(sortedFiles, m_CancellationToken);
+            m_ParseCancellation = CancellationTokenSource.CreateLinkedTokenSource(m_CancellationToken);
+            m_ThrottledInputFiles = new ThrottledWorkQueue<FileInfo>(sortedFiles, BoundedCapacity, m_ParseCancellation.Token);
+            m_AsyncParseResults = new OrderedConcurrentCollection<FileInfo, ParseResult>(sortedFiles, m_ParseCancellation.Token);
 
             var parseTasks = StartParsing();
 
@@ -50,12 +52,27 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 
         private IEnumerable<ParseResult> StartReturningResults(Task[] parseTasks)
         {
-            foreach (var parseResult in m_AsyncParseResults.GetConsumingEnumerable())
+            using (var results = m_AsyncParseResults.GetConsumingEnumerable().GetEnumerator())
             {
-                // Each consumed result frees one slot in the throttled queue; without this call
-                // the parse tasks would stop after BoundedCapacity files.
-                m_ThrottledInputFiles.WorkItemComplete();
-                yield return parseResult;
+                while (true)
+                {
+                    try
+                    {
+                        if (!results.MoveNext())
+                            break;
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        if (m_CancellationToken.IsCancellationRequested)
+                            throw;
+                        // A parse task failed; the wait below rethrows its error
+                        break;
+                    }
+                    // Each consumed result frees one slot in the throttled queue; without this call
+                    // the parse tasks would stop after BoundedCapacity files.
+                    m_ThrottledInputFiles.WorkItemComplete();
+                    yield return results.Current;
+                }
             }
 
             // Make sure to check any exception the parsing tasks might have thrown
@@ -69,9 +86,17 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
         private void ParseFiles()
         {
             FileInfo fileInfo;
-            while (m_ThrottledInputFiles.TryDequeue(out fileInfo))
+            try
             {
-                m_AsyncParseResults.Add(fileInfo, m_ScriptFileParser.Parse(fileInfo));
+                while (m_ThrottledInputFiles.TryDequeue(out fileInfo))
+                {
+                    m_AsyncParseResults.Add(fileInfo, m_ScriptFileParser.Parse(fileInfo));
+                }
+            }
+            catch
+            {
+                m_ParseCancellation.Cancel();
+                throw;
             }
         }
     }
