@@ -24,6 +24,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder.PathChooser
 				throw new DalbeBexException("Scripting folder path is too long.");
 
 			var rootFolder = new DirectoryInfo(Path.Combine(folderPath, objectPrefix));
+			if (rootFolder.FullName.Length >= 240)
+				throw new DalbeBexException("Scripting folder path is too long.");
 			// Cuts the name so that folder plus name fit in 240 characters; the extension and any
 			// counter are added afterwards.
 			if ((rootFolder.FullName.Length + objectName.Length) > 240)
