@@ -176,12 +176,13 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				DatabaseObjectProperties = DatabaseObjectProperties.ToDictionary(p => p.Key, p => p.Value),
 				m_Wtf = m_Wtf.Clone(),
 				m_DataFilesWritten = dataFilesWritten,
-				QuotedIdentifier = QuotedIdentifier
+				QuotedIdentifier = QuotedIdentifier,
+				InfoVersion = InfoVersion
 			};
 
 			foreach(XmlNode n in PersistedXml)
 			{
-				sdi.PersistedXml.ImportNode(n, true);
+				sdi.PersistedXml.AppendChild(sdi.PersistedXml.ImportNode(n, true));
 			}
 
 			// Only copied when set, so the clone keeps null otherwise.
@@ -424,7 +425,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 					// A stored version newer than SQL2017 is replaced here and flagged as
 					// UnsupportedSqlServerVersion, so the caller can tell from the errors that the
 					// value was not kept.
-					sv = SQLVersion.SQL2000;
+					sv = SQLVersion.SQL2017;
 					errors |= FolderInformationErrors.UnsupportedSqlServerVersion;
 				}
 
@@ -481,6 +482,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 				errors = FolderInformationErrors.DatabaseInformationBadFormat;
 			}
 			catch (InvalidOperationException)
+			{
+				errors = FolderInformationErrors.DatabaseInformationBadFormat;
+			}
+			catch (FormatException)
 			{
 				errors = FolderInformationErrors.DatabaseInformationBadFormat;
 			}
