@@ -57,11 +57,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 			TextReader rewrittenReader = null;
 			TextReader stripEmptyBlockReader = null;
 			StreamWriter writeBackToFileStream = null;
+			bool moved = false;
+			bool completed = false;
 			try
 			{
 				// The move frees the original path so the writer can recreate it while the source
 				// is read from the temp copy.
 				File.Move(FileName, tempFile.FullName);
+				moved = true;
 
 				var scriptEncoding = ScriptEncoder.GetEncoding(this.ScriptDatabaseInfo.ScriptEncodingType);
 				sourceFileReader = new StreamReader(tempFile.FullName, scriptEncoding);
@@ -79,6 +82,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 					writeBackToFileStream.Write(buf, 0, read);
 					read = stripEmptyBlockReader.ReadBlock(buf, 0, buf.Length);
 				}
+				completed = true;
 			}
 			finally
 			{
@@ -102,8 +106,16 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 					stripEmptyBlockReader.Close();
 				}
 
-				//delete the temp file
-				tempFile.Delete();
+				//restore the original if the rewrite did not finish, otherwise delete the temp file
+				if (moved && !completed)
+				{
+					File.Delete(FileName);
+					File.Move(tempFile.FullName, FileName);
+				}
+				else
+				{
+					tempFile.Delete();
+				}
 			}
 		}
 	}
