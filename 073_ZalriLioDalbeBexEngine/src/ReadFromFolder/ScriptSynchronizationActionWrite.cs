@@ -57,13 +57,16 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 
 		private static void UpdateSetStatements(ScriptDatabaseInformation scriptDatabaseInfo, string objectName, bool? ansiNulls, bool? quotedIdentifier)
 		{
-			// Objects matching both defaults get no entry, and any older entry for them is left as
-			// it is.
+			// Objects matching both defaults get no entry, and any older entry for them is removed.
 			bool skipObject = (!ansiNulls.HasValue && !quotedIdentifier.HasValue);
-			if (skipObject) return;
 
 			//make sure there is only one property entry for each tsql object
-			scriptDatabaseInfo.DatabaseObjectProperties.Remove(objectName);
+			bool removed = scriptDatabaseInfo.DatabaseObjectProperties.Remove(objectName);
+			if (skipObject)
+			{
+				if (removed) scriptDatabaseInfo.HasChanged = true;
+				return;
+			}
 
 			// Adding after the remove avoids a duplicate-key error when an object is written
 			// twice.
