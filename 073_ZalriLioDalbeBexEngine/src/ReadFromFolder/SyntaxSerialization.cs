@@ -427,10 +427,10 @@ using ProcedureParameter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateO
             AddElementType(typeof (Select), () => new Select());
             AddElementType(typeof (SelectStatement), () => new SelectStatement());
             // The number for this type creates the object named on the next line. A round trip
-            // therefore yields that object, not an instance of the registered type.
+            // therefore yields an instance of the registered type.
             AddElementType(
                 typeof (SelectiveXmlIndex),
-                () => new XmlIndex());
+                () => new SelectiveXmlIndex());
             AddElementType(typeof (Sequence), () => new Sequence());
             AddElementType(typeof (Service), () => new Service());
             AddElementType(typeof (SetComparison), () => new SetComparison());
@@ -555,7 +555,13 @@ using ProcedureParameter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateO
                                      LastElementValues lastElementValues)
         {
             var toWriteOut = new Stack<Element>();
-            toWriteOut.Push(element);
+            var topLevel = new LinkedList<Element>();
+            for (var sibling = element; sibling != null; sibling = (Element) sibling.NextSibling)
+                topLevel.AddFirst(sibling);
+            foreach (var topElement in topLevel)
+            {
+                toWriteOut.Push(topElement);
+            }
 
             while (toWriteOut.Count > 0)
             {
