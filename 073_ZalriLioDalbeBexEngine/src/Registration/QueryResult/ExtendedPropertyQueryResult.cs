@@ -46,7 +46,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.QueryResult
 
         /// <summary>
         /// Rows that fail a cast are logged and skipped, so the list holds only the rows that
-        /// converted. A SqlException ends reading quietly and returns the rows gathered so far, and
+        /// converted. A SqlException is passed on to the caller, and
         /// the reader is always closed.
         /// </summary>
         internal static IEnumerable<ExtendedPropertyQueryResult> CreateFrom(ICancellationStatus status, DatabaseHelperResultSet resultSet)
@@ -105,7 +105,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.QueryResult
                     }
                 }
             }
-            catch (System.Data.SqlClient.SqlException) {}
+            catch (System.Data.SqlClient.SqlException) { throw; }
             finally
             {
                 resultSet.Close();
