@@ -79,7 +79,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.QueryResult
             }
             var length = resultSet.GetBytes(ordinal, bufferIndex, null, 0, int.MaxValue);
             var buffer = new byte[length];
-            resultSet.GetBytes(2, bufferIndex, buffer, 0, (int)length);
+            resultSet.GetBytes(ordinal, bufferIndex, buffer, 0, (int)length);
             return buffer;
         }
     }
