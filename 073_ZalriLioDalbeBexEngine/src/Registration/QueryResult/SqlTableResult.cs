@@ -65,7 +65,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.QueryResult
                                                                                : (byte?)null,
                                                                        DataCompressionPartitionNumber =
                                                                            (int)( (r.HasColumn("data_compression_partition_number")) 
-                                                                           ? (r["data_compression"] is System.DBNull? 0: r["data_compression_partition_number"])
+                                                                           ? (r["data_compression_partition_number"] is System.DBNull? 0: r["data_compression_partition_number"])
                                                                            : 0),
                                                                         SchemaName = r.HasColumn("SchemaName") ? r["SchemaName"] as string : null,
                                                                        Owner = r.HasColumn("owner") ? r["owner"] as string : null,
