@@ -407,10 +407,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             }
 
             string stopList = fullTextIndex.Stoplist;
-            // A missing STOPLIST clause gives None here, while the procedure path gives System on
-            // version 10 and above.
+            // A missing STOPLIST clause gives System on version 10 and above, as on the procedure
+            // path, and None on earlier versions.
             if (stopList == null)
-                vtsc.FullTextStoplistType = FullTextStoplistType.None;
+                vtsc.FullTextStoplistType = m_Database.MajorVersion >= ZalriLio.Shared.SQL.Server.SQLVersion.SQL100 ? FullTextStoplistType.System : FullTextStoplistType.None;
             else if (Utils.GetStringComparer(false).Equals(stopList, "system"))
             {
                 vtsc.FullTextStoplistType = FullTextStoplistType.System;
