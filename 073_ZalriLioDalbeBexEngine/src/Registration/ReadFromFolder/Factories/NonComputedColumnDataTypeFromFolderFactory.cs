@@ -453,8 +453,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                             break;
 
                         case SqlType.Time:
-                            // Out-of-range time scales fall back to the defaults, with scale fixed
-                            // at 1 rather than the type's default scale.
+                            // Out-of-range time scales fall back to the defaults, including the
+                            // type's default scale.
                             if (colDef.DataType.Parameters.Size >= 0 && colDef.DataType.Parameters.Size <= 7)
                             {
                                 if (colDef.DataType.Parameters.Size == 0)
@@ -486,7 +486,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
                             else
                             {
                                 f.Precision = SqlType.Time.DefaultPrecision();
-                                f.Scale = 1;
+                                f.Scale = SqlType.Time.DefaultScale();
                                 f.DefinedSize = SqlType.Time.DefaultDefinedSize();
                             }
 
