@@ -180,7 +180,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
 
                     // Only float, double, decimal and SqlDecimal are negated here; integers were
                     // signed earlier, and any other type keeps the unsigned value.
-                    if (isNegative)
+                    if (isNegative && constant != null)
                     {
                         // Relies on the value just written being at i - 1, so this must run after
                         // the switch advances i.
