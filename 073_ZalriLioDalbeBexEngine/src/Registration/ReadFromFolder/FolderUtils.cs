@@ -161,9 +161,24 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder
             }
             // The file is always read as UTF-8, matching the encoding WriteDatabaseInformationFile
             // writes.
-            using (var textReader = new StreamReader(filePath, System.Text.Encoding.UTF8))
+            try
             {
-                return TryGetInformationFromXmlFile(textReader, out databaseInformation, out errors);
+                using (var textReader = new StreamReader(filePath, System.Text.Encoding.UTF8))
+                {
+                    return TryGetInformationFromXmlFile(textReader, out databaseInformation, out errors);
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                databaseInformation = null;
+                errors = FolderInformationErrors.Unauthorized;
+                return false;
+            }
+            catch (IOException)
+            {
+                databaseInformation = null;
+                errors = FolderInformationErrors.IOException;
+                return false;
             }
         }
 
