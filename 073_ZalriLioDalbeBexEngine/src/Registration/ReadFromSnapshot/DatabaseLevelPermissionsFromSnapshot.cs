@@ -25,6 +25,10 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
                 bool bit1 = dbLevelBits[i * 2];
                 bool bit2 = dbLevelBits[(i * 2) + 1];
                 DatabaseLevelPermissionAction permAction = OldActionIndex(i);
+                if (EqualityComparer<DatabaseLevelPermissionAction>.Default.Equals(permAction, default(DatabaseLevelPermissionAction)))
+                {
+                    continue;
+                }
                 // Indexer assignment is used, so if two pairs map to equal actions the later pair
                 // overwrites the earlier one instead of throwing.
                 dbLevelPermissions[permAction] = GetStatementType(bit1, bit2);
@@ -207,8 +211,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             {
                 throw new InvalidOperationException("Unrecognised database level permission action number from old snapshot format: " + num);
             }
-            // Unlisted indices below 128 all give the same default action, so repeated dictionary
-            // writes keep only the last of those pairs' states.
+            // Unlisted indices below 128 all give the same default action, which the caller skips
+            // so those pairs' states are not recorded.
             return default(DatabaseLevelPermissionAction);
         }
     }
