@@ -29,12 +29,14 @@ ORDER BY r.restore_date DESC";
 
         public DateTime GetLastCacheInvalidationDateFor(IDbConnection connection)
         {
-            var cmd = connection.CreateCommand();
-            cmd.CommandText = LastCacheInvalidationDateQueryCommand;
-            var result = cmd.ExecuteScalar();
-            // Throws if no row or NULL comes back; the caller treats any exception as cache
-            // invalid.
-            return (DateTime)result;
+            using (var cmd = connection.CreateCommand())
+            {
+                cmd.CommandText = LastCacheInvalidationDateQueryCommand;
+                var result = cmd.ExecuteScalar();
+                // Throws if no row or NULL comes back; the caller treats any exception as cache
+                // invalid.
+                return (DateTime)result;
+            }
         }
     }
 }
