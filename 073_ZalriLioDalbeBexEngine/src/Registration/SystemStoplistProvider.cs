@@ -37,6 +37,8 @@ namespace ZalriLio.DalbeBex.Engine.Registration
             FullTextStopwords result;
             // A null version is looked up under s_MaxVersion, which means the newest stoplist.
             Version serverVersionToLookup = serverVersion ?? s_MaxVersion;
+            lock (s_SystemStopwords)
+            {
             s_SystemStopwords.TryGetValue(serverVersionToLookup, out result);
             if (result == null)
             {
@@ -65,6 +67,7 @@ namespace ZalriLio.DalbeBex.Engine.Registration
                     // without searching or logging again.
                     s_SystemStopwords.Add(serverVersionToLookup, result);
                 }
+            }
             }
             return result;
         }
