@@ -751,12 +751,17 @@ namespace ZalriLio.Shared.Controls.TextBoxControls
         }
 
         /// <summary>
-        /// Disposes only the shared tab definition. The per-run definitions in PaintRun are freed
-        /// where they are created.
+        /// Disposes the shared tab definition and the GDI font handle. The per-run definitions in
+        /// PaintRun are freed where they are created.
         /// </summary>
         public void Dispose()
         {
             m_TabDef.Dispose();
+            if (m_HFont != IntPtr.Zero)
+            {
+                Uniscribe.DeleteObject(m_HFont);
+                m_HFont = IntPtr.Zero;
+            }
         }
     }
 }
