@@ -106,5 +106,20 @@ namespace Backend.Tests
                 Assert.True(PumpUntil(() => Volatile.Read(ref told) == 2));
             }
         }
+
+        // A new slide has no image until one is given: the control paints it as empty.
+        [Fact]
+        public void SlideShowPaintsASlideThatHasNoImageYet()
+        {
+            var show = new SlideShowControl { Size = new Size(40, 40) };
+            show.Slides.Add(new Slide());
+            using (var form = new Form())
+            {
+                form.Controls.Add(show);
+                form.Show();
+                using (var bitmap = new Bitmap(40, 40))
+                    show.DrawToBitmap(bitmap, new Rectangle(0, 0, 40, 40));
+            }
+        }
     }
 }
