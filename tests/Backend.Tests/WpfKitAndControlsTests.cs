@@ -121,5 +121,30 @@ namespace Backend.Tests
                     show.DrawToBitmap(bitmap, new Rectangle(0, 0, 40, 40));
             }
         }
+
+        class TwoLineBox : ZalriLio.Shared.Controls.TextBoxControls.ColoredTextBox
+        {
+            public override int LineCount => 2;
+            protected override string GetLineText(int lineIndex) => lineIndex == 0 ? "ab" : lineIndex == 1 ? "cd" : null;
+            public void Press(Keys key) => ProcessDialogKey(key);
+        }
+
+        // Right at the end of the last line and Left at the start of the first: the caret stays put.
+        [Fact]
+        public void ColoredTextBoxCaretStaysAtTheEndsOfTheText()
+        {
+            using (var form = new Form())
+            {
+                var box = new TwoLineBox { Size = new Size(200, 100) };
+                form.Controls.Add(box);
+                form.Show();
+                box.MoveCaretPosition(1, 2, false, true);
+                box.Press(Keys.Right);
+                Assert.Equal(new[] { 1, 2 }, new[] { box.CaretLineIndex, box.CaretCharIndex });
+                box.MoveCaretPosition(0, 0, false, true);
+                box.Press(Keys.Left);
+                Assert.Equal(new[] { 0, 0 }, new[] { box.CaretLineIndex, box.CaretCharIndex });
+            }
+        }
     }
 }
