@@ -627,8 +627,8 @@ namespace ZalriLio.SQLBackup.Engine
 				{
 					Monitor.Wait(m_WorkItemsLock);
 				}
-				// After disposal, null is returned even if items are still queued. Those items are
-				// never run, and their results are never set.
+				// After disposal, null is returned. Dispose has already completed any queued items
+				// with an ObjectDisposedException.
 				if (m_Disposed)
 					return null;
 				CheckNotDisposed();
@@ -732,7 +732,12 @@ namespace ZalriLio.SQLBackup.Engine
 					// A null item means the pool was disposed, and the loop condition then ends
 					// the manager.
 					if (item != null)
-						GetWorkerThread().DoWork(item);
+					{
+						WorkerThread worker;
+						try { worker = GetWorkerThread(); }
+						catch (ObjectDisposedException) { item.Abandon(); throw; }
+						worker.DoWork(item);
+					}
 				}
 			}
 			catch (ObjectDisposedException) { }
@@ -762,6 +767,9 @@ namespace ZalriLio.SQLBackup.Engine
 					// so every woken thread sees the pool as disposed when it re-checks its
 					// condition.
 					m_Disposed = true;
+					foreach (WorkItem pending in m_WorkItems)
+						pending.Abandon();
+					m_WorkItems.Clear();
 					foreach (object thread in m_CreatedThreads)
 					{
 						(thread as WorkerThread).Dispose();
@@ -873,6 +881,11 @@ namespace ZalriLio.SQLBackup.Engine
 					if (m_Work != null)
 						throw new InvalidOperationException();
 
+					if (m_IsDisposed)
+					{
+						work.Abandon();
+						return;
+					}
 					m_Work = work;
 					Monitor.PulseAll(m_WorkLock);
 				}
@@ -907,9 +920,13 @@ namespace ZalriLio.SQLBackup.Engine
 							m_Work = null;
 						}
 						// A disposal seen after waking wins over a pending item. That item is then
-						// neither run nor completed.
+						// not run, but completed with an ObjectDisposedException.
 						if (m_IsDisposed)
+						{
+							if (currentWork != null)
+								currentWork.Abandon();
 							return;
+						}
 
 						// Invoke method on delegate
 						object result = null;
@@ -1001,6 +1018,16 @@ namespace ZalriLio.SQLBackup.Engine
 			internal AsyncCallback Callback { get { return m_Callback; } }
 			internal PoolAsyncResult Result { get { return m_Result; } }
 
+			// Completes this item's result with an ObjectDisposedException when the pool will not run it
+			internal void Abandon()
+			{
+				if (m_Result != null)
+				{
+					m_Result.SetException(new ObjectDisposedException("ConfigurableThreadPool"));
+					m_Result.Complete();
+				}
+			}
+
 			private readonly AsyncCallback m_Callback;
 			private readonly Delegate m_Method;
 			private readonly object[] m_Parms;
@@ -1043,7 +1070,7 @@ namespace ZalriLio.SQLBackup.Engine
 				lock (m_ResultLock)
 				{
 					// This blocks until a worker sets a value or an exception. For an item dropped
-					// at disposal, nothing ever sets it.
+					// at disposal, an ObjectDisposedException is set.
 					while (!m_IsResultSet)
 						Monitor.Wait(m_ResultLock);
 				}
