@@ -533,13 +533,14 @@ namespace ZalriLio.Shared.Utils.Threading
             {
                 // The loop guards against spurious wakeups. Disposal pulses this lock so the
                 // manager can leave the wait.
-                while( m_WorkItems.Count == 0 && !IsDisposed )
+                while( m_WorkItems.Count == 0 && !IsDisposed && !m_IsDisposing )
                 {
                     Monitor.Wait( m_WorkItemsLock );
                 }
-                // Throws ObjectDisposedException out to RunManager, which swallows it. This ends
-                // the manager even when items are still queued.
+                // Throws ObjectDisposedException out to RunManager, which swallows it. Dispose has
+                // already completed any queued items with an ObjectDisposedException.
                 CheckDisposed();
+                if( m_IsDisposing ) throw new ObjectDisposedException( GetType().Name );
 
                 work = m_WorkItems.Dequeue();
             }
@@ -652,6 +653,11 @@ namespace ZalriLio.Shared.Utils.Threading
                         lock( m_WorkItemsLock )
                         {
                             m_IsDisposing = true;
+                            foreach( WorkItem pending in m_WorkItems )
+                            {
+                                pending.Abandon();
+                            }
+                            m_WorkItems.Clear();
                             foreach( WorkerThread thread in m_CreatedThreads )
                             {
                                 // This only flags each worker and wakes it. A worker that is
@@ -740,6 +746,11 @@ namespace ZalriLio.Shared.Utils.Threading
                     // Each worker holds at most one item. A second item before the first is taken
                     // would break the one-item-per-worker pairing.
                     if( m_Work != null ) throw new InvalidOperationException();
+                    if( m_IsDisposed )
+                    {
+                        work.Abandon();
+                        return;
+                    }
                     m_Work = work;
                     Monitor.PulseAll( m_WorkLock );
                 }
@@ -770,8 +781,13 @@ namespace ZalriLio.Shared.Utils.Threading
                             work = m_Work;
                             m_Work = null;
                         }
-                        // we don't want to invoke on a disposed thread
-                        if( m_IsDisposed ) break;
+                        // we don't want to invoke on a disposed thread; its item is completed
+                        // with an ObjectDisposedException instead
+                        if( m_IsDisposed )
+                        {
+                            if( work != null ) work.Abandon();
+                            break;
+                        }
 
                         method = work.Method;
                         result = work.Result;
@@ -948,6 +964,16 @@ namespace ZalriLio.Shared.Utils.Threading
                 set { m_IsCancelled = value; }
             }
             #endregion
+
+            // Completes this item's result with an ObjectDisposedException when the pool will not run it
+            internal void Abandon()
+            {
+                if( m_Result != null )
+                {
+                    m_Result.SetException( new ObjectDisposedException( "ConfigurableThreadPool" ) );
+                    m_Result.Complete();
+                }
+            }
         }
         #endregion
 
