@@ -214,5 +214,33 @@ namespace Backend.Tests.Backup
             MethodInfo collide = type.GetMethod("Collide", BindingFlags.NonPublic | BindingFlags.Instance);
             return collide.Invoke(Activator.CreateInstance(type, true), new object[] { one, oneLength, two, twoLength, start, end, "one", "two" });
         }
+
+        [Fact]
+        public void DisposingThePoolCompletesTheWorkItStillHolds()
+        {
+            using (System.Threading.ManualResetEvent release = new System.Threading.ManualResetEvent(false))
+            {
+                ConfigurableThreadPool pool = new ConfigurableThreadPool(1, true);
+                Action wait = () => release.WaitOne();
+                Action nothing = () => { };
+                pool.BeginInvoke(wait);
+                IAsyncResult waiting = pool.BeginInvoke(nothing);
+                IAsyncResult queued = pool.BeginInvoke(nothing);
+                System.Threading.Thread.Sleep(200);
+
+                pool.Dispose();
+                try
+                {
+                    // Work the pool will no longer run is completed, so nobody waits on it forever.
+                    Assert.True(waiting.AsyncWaitHandle.WaitOne(5000, false));
+                    Assert.True(queued.AsyncWaitHandle.WaitOne(5000, false));
+                }
+                finally
+                {
+                    release.Set();
+                }
+            }
+        }
+
     }
 }
