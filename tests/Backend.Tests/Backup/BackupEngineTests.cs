@@ -242,5 +242,25 @@ namespace Backend.Tests.Backup
             }
         }
 
+        [Fact]
+        public void ASavedConnectionKeepsEncryptionWhenLoadedBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "backup-connection-" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                ConnectionInformation saved = new ConnectionInformation("SQL1");
+                saved.EncryptCommunications = true;
+                XmlPersistTarget.Save(file, saved);
+
+                ConnectionInformation loaded = new ConnectionInformation("other");
+                XmlPersistSource.Load(file, loaded);
+                Assert.Equal("SQL1", loaded.ServerName);
+                Assert.True(loaded.EncryptCommunications);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
