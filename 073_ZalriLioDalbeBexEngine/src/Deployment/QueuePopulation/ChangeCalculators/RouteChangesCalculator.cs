@@ -34,9 +34,12 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.QueuePopulation.ChangeCalculators
 			var sourceRoute = sourceObject as Route;
 			var targetRoute = targetObject as Route;
 
-			// Only a warning is recorded here. The changes are still queued, unlike for contracts.
+			// As for contracts, only a warning is recorded and no changes are queued.
 			if (!m_TargetFeatures.SupportsServiceBroker)
+			{
 				m_Warnings.Add(new Message("TargetUnsupportedRoute", "Route not supported", sourceRoute ?? targetRoute, WarningSeverity.Error, "The route {0} is not supported in the target database version.", sourceRoute?.FullyQualifiedName ?? targetRoute.FullyQualifiedName));
+				return;
+			}
 			if (sourceRoute == null) QueueObjectForDrop(targetRoute);
 			else if (targetRoute == null) QueueObjectForCreate(sourceRoute);
 			else
