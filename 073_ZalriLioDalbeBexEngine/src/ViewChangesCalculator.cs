@@ -312,7 +312,7 @@ namespace ZalriLio.DalbeBex.Engine
 						// Full-text defined inline with the create statement forces an alter of
 						// the whole full-text index, unless the view's full-text index is already
 						// being dropped.
-						if (field.IsFullTextFromInlineCreate && !fullTextViewsAndTablesToDrop.Contains(targetView))
+						if (field.IsFullTextFromInlineCreate && field.TableOrView == targetView && !fullTextViewsAndTablesToDrop.Contains(targetView))
 							m_FulltextChanges.FullTextViewsAndTablesToAlter.AddIfNotExists(view);
 					}
 				}
