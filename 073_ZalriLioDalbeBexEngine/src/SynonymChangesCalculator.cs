@@ -64,22 +64,20 @@ namespace ZalriLio.DalbeBex.Engine
                     m_SynonymsChanges.SynonymTargets[synonym] = targetSynonym;
                     missingSynonyms.AddIfNotExists(targetSynonym);
                     changedSynonyms.AddIfNotExists(synonym);
-                    // After a recreate, the target's extended properties and owner are gone, so
-                    // they are compared against null as if the synonym were new.
+                    // After a recreate, the target's extended properties, owner and permissions
+                    // are gone, so they are applied as if the synonym were new.
                     m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(synonym.ExtendedProperties, null, options, null, targetFeatures);
                     m_AlterAuthorizationChangesCalculator.CompareAlterAuthorization(synonym, null, options);
+                    m_PermissionChangeCalculator.AlterPermissionsAfterCreate(synonym, options);
 
                 }
                 else
                 {
                     m_ExtendedPropertyChangesCalculator.CompareExtendedProperties(synonym.ExtendedProperties, targetSynonym.ExtendedProperties, options, targetSynonym, targetSynonym.Database.GetSupportedFeatures());
                     m_AlterAuthorizationChangesCalculator.CompareAlterAuthorization(synonym, targetSynonym, options);
+                    m_PermissionChangeCalculator.AlterPermissions(synonym, targetSynonym, options);
 
                 }
-
-                // Permissions are compared against the target synonym whether or not the synonym
-                // is recreated.
-                m_PermissionChangeCalculator.AlterPermissions(synonym, targetSynonym, options);
 
                 if (!targetFeatures.SupportsMultipartNamesInSynonyms && IsMoreThanTwoPartName(synonym.ReferencedName))
                 {
