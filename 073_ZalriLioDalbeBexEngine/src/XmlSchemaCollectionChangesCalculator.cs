@@ -150,7 +150,7 @@ namespace ZalriLio.DalbeBex.Engine
                 }
 
                 // XML fields
-                if (xmlSchemaCollection.DependentFields.Count > 0)
+                if (targetXmlSchemaCollection.DependentFields.Count > 0)
                 {
                     foreach (var xmlField in targetXmlSchemaCollection.DependentFields)
                     {
