@@ -101,7 +101,7 @@ namespace ZalriLio.DalbeBex.Engine
         /// <summary>
         /// Replaces every per-run collaborator and the planned changes. It is called once per
         /// calculation, so anything planned before the call is discarded. m_MORebuilders is
-        /// appended to and never cleared here, so repeated calls keep earlier rebuilders.
+        /// cleared here, so only the rebuilders of this calculation run.
         /// </summary>
         internal void ResetFields(bool caseSensitive, Differences differences)
         {
@@ -114,7 +114,7 @@ namespace ZalriLio.DalbeBex.Engine
             // WorkFields must be reset before the factory call, because the factory is handed
             // m_WorkFields and builds against the new planned changes and differences.
             ResetWorkFields(differences, plannedChanges, workResult);
-            m_Canceler = new Canceler();
+            m_Canceler = m_Canceler ?? new Canceler();
             
             var bag = m_DifferenceCalculatorFactory.CreateDifferenceCalculator(differences, typeRebuilderCollector, plannedChanges, workResult.Warnings, m_WorkFields);
 
@@ -130,6 +130,7 @@ namespace ZalriLio.DalbeBex.Engine
             // Passes m_WorkFields.PlannedChanges, which ResetWorkFields has just set to
             // plannedChanges.
             var moCalculators = m_MemoryOptimizedRebuilderFactory.CreateMemoryOptimizedRebuilders(dependenciesCollector, m_WorkFields.PlannedChanges);
+            m_MORebuilders.Clear();
             foreach (var moCalculator in moCalculators)
             {
                 m_MORebuilders.Add(moCalculator);
@@ -165,8 +166,8 @@ namespace ZalriLio.DalbeBex.Engine
         }
 
         /// <summary>
-        /// Cancels the Canceler that is current at the time. ProcessDifferences and ResetFields
-        /// each replace it, so a cancel sent before a new one is created has no effect on that run.
+        /// Cancels the Canceler that is current at the time. ProcessDifferences replaces it for
+        /// each run and ResetFields keeps it, so a cancel sent during a run applies to that run.
         /// </summary>
         public void CancelOperation()
         {
