@@ -137,6 +137,8 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 
                 m_ProgressTracker.Increment();
             }
+
+            m_Canceler.ThrowIfCancelled();
         }
     }
 }
