@@ -245,5 +245,28 @@ namespace Backend.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ARecreatedSynonymGetsItsPermissionsGrantedAgain()
+        {
+            const string tables = "CREATE TABLE dbo.A (id INT)\nGO\nCREATE TABLE dbo.B (id INT)\nGO\n";
+            var source = Register(tables + "CREATE SYNONYM dbo.S FOR dbo.A\nGO\n");
+            var target = Register(tables + "CREATE SYNONYM dbo.S FOR dbo.B\nGO\n");
+            // Both sides grant the same permission (the folder reader reads no grants on synonyms).
+            foreach (var database in new[] { source, target })
+                database.Synonyms["dbo", "S"].Permissions.Add("public", new PermissionLevel("SELECT"), PermissionStatementType.Grant);
+            var differences = source.CompareWith(target);
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            // The synonym is dropped and created again, which takes its grants with it.
+            var script = work.ExecutionBlock.ToString();
+            Assert.Contains("DROP SYNONYM [dbo].[S]", script);
+            Assert.Matches(@"GRANT SELECT ON (OBJECT::)?\[dbo\]\.\[S\] TO \[public\]", script);
+        }
+
     }
 }
