@@ -268,5 +268,16 @@ namespace Backend.Tests
             Assert.Matches(@"GRANT SELECT ON (OBJECT::)?\[dbo\]\.\[S\] TO \[public\]", script);
         }
 
+        [Fact]
+        public void TheSqlBackupRestoreCommandQuotesADatabaseNameWithAnApostrophe()
+        {
+            var backup = new BackupOptions { ProviderOfBackup = ZalriLio.DalbeBex.Engine.Deployment.BackupProvider.SQB, DatabaseName = "O'Brien", Folder = @"C:\Backups", Filename = "shop.sqb" };
+
+            var restore = new ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators.BackupCommandGenerator(backup).GetPostSQL();
+
+            // The restore command sits inside N'...', so the name's quote is doubled as in the backup command.
+            Assert.Contains("RESTORE DATABASE [O''Brien]", restore);
+            Assert.DoesNotContain("[O'Brien]", restore);
+        }
     }
 }
