@@ -81,7 +81,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
                 // The drop may be wrapped in an existence test, depending on options, so it does
                 // not fail when the list is already gone.
                 sqlBuilder.AddBatch(new ArbitrarySqlStatement(ExistenceChecker.AddDropTestIfNeeded(
-                    sourceSearchPropertyList, "DROP SEARCH PROPERTY LIST " + sourceSearchPropertyList.Name + ";", options), BatchType.DataDefinition,
+                    sourceSearchPropertyList, "DROP SEARCH PROPERTY LIST " + Utils.EncloseInSquareBrackets(sourceSearchPropertyList.Name) + ";", options), BatchType.DataDefinition,
                     ((ITSqlObject)sourceSearchPropertyList).ObjectType));
                 sqlBuilder.AddErrorHandling(options);
 
