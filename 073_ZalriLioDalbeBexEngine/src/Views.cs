@@ -37,8 +37,8 @@ namespace ZalriLio.DalbeBex.Engine
 			foreach (View view in this)
 			{
 				view.PatchUpAfterDeserialization(database);
-				// Add throws if two loaded views share a SysobjectID.
-				m_IDList.Add(view.SysobjectID, view);
+				// The indexer, as in Add, so two loaded views sharing a SysobjectID do not throw.
+				m_IDList[view.SysobjectID] = view;
 			}
 
 			this.PatchUpAfterDeserialization();
