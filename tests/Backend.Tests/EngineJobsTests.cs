@@ -279,5 +279,20 @@ namespace Backend.Tests
             Assert.Contains("RESTORE DATABASE [O''Brien]", restore);
             Assert.DoesNotContain("[O'Brien]", restore);
         }
+
+        [Fact]
+        public void AFullTextIndexWithNoColumnsIsCreatedWithoutAColumnListWhenFieldsAreInlined()
+        {
+            var source = Register("CREATE TABLE dbo.Doc (Id INT NOT NULL CONSTRAINT PK_Doc PRIMARY KEY, Body NVARCHAR(MAX) NULL)\nGO\n" +
+                                  "CREATE FULLTEXT CATALOG DocsCatalog\nGO\nCREATE FULLTEXT INDEX ON dbo.Doc KEY INDEX PK_Doc ON DocsCatalog\nGO\n");
+            var differences = source.CompareWith(Register("CREATE TABLE dbo.Orders (id INT)\nGO\n"));
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default | ZalriLio.DalbeBex.Engine.Options.InlineFulltextFields, true);
+
+            Assert.Contains("CREATE FULLTEXT INDEX ON [dbo].[Doc] KEY INDEX [PK_Doc] ON [DocsCatalog]", work.ExecutionBlock.ToString());
+        }
     }
 }
