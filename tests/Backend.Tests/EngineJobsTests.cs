@@ -294,5 +294,23 @@ namespace Backend.Tests
 
             Assert.Contains("CREATE FULLTEXT INDEX ON [dbo].[Doc] KEY INDEX [PK_Doc] ON [DocsCatalog]", work.ExecutionBlock.ToString());
         }
+
+        [Fact]
+        public void AMigrationScriptFileWrittenFromNonAsciiTextHasTheSameContentAsThatText()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".sql");
+            try
+            {
+                var text = new StringScript("UPDATE dbo.Notes SET body = N'caf\u00e9'");
+                var file = new FileScript(path);
+                file.CopyFrom(text);
+
+                Assert.True(file.ContentEquals(text));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
