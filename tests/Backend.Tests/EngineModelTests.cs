@@ -1,4 +1,7 @@
+using System;
 using Xunit;
+using ZalriLio.DalbeBex.Engine;
+using ZalriLio.DalbeBex.Engine.Model.SqlServerVersioning;
 using ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.TablesViews;
 
 namespace Backend.Tests
@@ -18,6 +21,16 @@ namespace Backend.Tests
             Assert.True(threeMonths.CompareTo(HistoryRetentionPeriod.Infinite) < 0);
             Assert.Equal("10 WEEK", tenWeeks.ToString());
             Assert.True(new HistoryRetentionPeriod(-1, "INFINITE").Equals(HistoryRetentionPeriod.Infinite));
+        }
+
+        [Fact]
+        public void ADatabaseAtALevelBelow90CountsAs2005WhenItsCompatibilityLevelIsUsed()
+        {
+            var database = new Database();
+            database.SetSqlServerVersionInfo(new SqlVersion(false, new Version(10, 0), 80), true);
+
+            Assert.False(database.SupportedFeatures.SupportsSequences);
+            Assert.False(database.SupportedFeatures.SupportsFilteredIndexes);
         }
     }
 }
