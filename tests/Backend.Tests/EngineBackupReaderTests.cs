@@ -80,5 +80,19 @@ namespace Backend.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void CoalescingAnXmlSchemaCollectionWithoutNamespaceOneFoldsItIntoOneEntry()
+        {
+            // A collection whose components use namespaces 2 and 3 only is appended once per
+            // namespace, as SCXmlSchemaCollectionQueryer.EnumObjects does.
+            var set = new SCXmlSchemaCollectionSet(null);
+            set.Append(65536, 2, "OrderSchemas");
+            set.Append(65536, 3, "OrderSchemas");
+
+            set.Coalesce();
+
+            Assert.Equal(1, set.Count);
+        }
     }
 }
