@@ -111,5 +111,31 @@ namespace Backend.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AScriptFileThatCannotBeReadFailsTheParseInsteadOfWaitingForIt()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var orders = new FileInfo(Path.Combine(folder, "Orders.sql"));
+                File.WriteAllText(orders.FullName, "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n");
+                var missing = new FileInfo(Path.Combine(folder, "Missing.sql"));
+                var fileParser = new ConcurrentScriptFileParser(new ScriptDatabaseInformation(), null, null);
+                // The timeout only bounds a run that would otherwise wait for the missing file.
+                using (var timeout = new System.Threading.CancellationTokenSource(System.TimeSpan.FromSeconds(20)))
+                {
+                    var parser = new OrderedScriptFileParser(fileParser, 2, timeout.Token);
+
+                    var error = Assert.Throws<System.AggregateException>(() => parser.Parse(new List<FileInfo> { orders, missing }).ToList());
+                    Assert.Contains(error.Flatten().InnerExceptions, e => e is IOException);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
