@@ -341,7 +341,7 @@ am.assembly_method,
 CASE WHEN am.null_on_null_input IS NULL THEN sm.null_on_null_input ELSE am.null_on_null_input END AS null_on_null_input,
 COALESCE(p2.name,p3.name) AS execute_as,
 CONVERT(bit, COALESCE(
-	CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
+	CASE WHEN am.object_id IS NULL THEN NULL WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
 	CASE WHEN sm.execute_as_principal_id = -2 THEN 1 ELSE 0 END)) AS execute_as_owner,
 a.name AS assembly,
 o.name AS ParentName,
@@ -433,7 +433,7 @@ am.assembly_method,
 CASE WHEN am.null_on_null_input IS NULL THEN sm.null_on_null_input ELSE am.null_on_null_input END AS null_on_null_input,
 COALESCE(p2.name,p3.name) AS execute_as,
 CONVERT(bit, COALESCE(
-	CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
+	CASE WHEN am.object_id IS NULL THEN NULL WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
 	CASE WHEN sm.execute_as_principal_id = -2 THEN 1 ELSE 0 END)) AS execute_as_owner,
 a.name AS assembly,
 case when sm.definition is null THEN CONVERT(bit, 1) else CONVERT(bit, 0) END AS encrypted
@@ -987,7 +987,7 @@ am.assembly_method,
 CASE WHEN am.null_on_null_input IS NULL THEN sm.null_on_null_input ELSE am.null_on_null_input END AS null_on_null_input,
 COALESCE(p2.name,p3.name) AS execute_as,
 CONVERT(bit, COALESCE(
-	CASE WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
+	CASE WHEN am.object_id IS NULL THEN NULL WHEN am.execute_as_principal_id = -2 THEN 1 ELSE 0 END,
 	CASE WHEN sm.execute_as_principal_id = -2 THEN 1 ELSE 0 END)) AS execute_as_owner,
 a.name AS assembly,
 case when sm.definition is null THEN CONVERT(bit, 1) else CONVERT(bit, 0) END AS encrypted
