@@ -59,5 +59,37 @@ namespace Backend.Tests
                 folder.Delete(true);
             }
         }
+
+        [Fact]
+        public void ASelectiveXmlIndexIsReadBackFromTheCacheAsASelectiveXmlIndex()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            try
+            {
+                var script = new FileInfo(Path.Combine(folder.FullName, "Docs.sql"));
+                File.WriteAllText(script.FullName,
+                    "CREATE TABLE dbo.Docs (Id int NOT NULL PRIMARY KEY, Body xml NULL)\r\nGO\r\n" +
+                    "CREATE SELECTIVE XML INDEX sxi_Body ON dbo.Docs (Body) FOR (pathTitle = '/book/title')\r\nGO\r\n");
+                string asts = Path.Combine(folder.FullName, "cache", "asts.bin"), parses = Path.Combine(folder.FullName, "cache", "parses.xml");
+
+                ParseResult parsed, cached;
+                using (var cache = new PersistentReadFromFolderCache(asts, parses, 10))
+                {
+                    parsed = cache.ParseFile(script, new LazyFileContents(script, Encoding.UTF8), LexerOptions.Defaults);
+                    cache.PersistMetadata();
+                }
+                using (var cache = new PersistentReadFromFolderCache(asts, parses, 10))
+                    cached = cache.ParseFile(script, new LazyFileContents(script, Encoding.UTF8), LexerOptions.Defaults);
+
+                Assert.Empty(parsed.ParserErrors);
+                Assert.True(cached.ReadFromCache);
+                Assert.Contains("SelectiveXmlIndex.SelectiveXmlIndex ", Dump(parsed.Results));
+                Assert.Equal(Dump(parsed.Results), Dump(cached.Results));
+            }
+            finally
+            {
+                folder.Delete(true);
+            }
+        }
     }
 }
