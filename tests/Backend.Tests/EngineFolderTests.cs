@@ -137,5 +137,19 @@ namespace Backend.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AClonedFolderInformationKeepsTheSettingsItDoesNotKnowWhenSaved()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<DatabaseInformation Version=\"2\"><ScriptFileEncoding>UTF8</ScriptFileEncoding><DefaultSchema>dbo</DefaultSchema>" +
+                "<DefaultUser>dbo</DefaultUser><DefaultFilegroup>PRIMARY</DefaultFilegroup><DatabaseVersion>14</DatabaseVersion>" +
+                "<MaxDataFileSize>10485760</MaxDataFileSize><TeamNote>keep me</TeamNote><DataFileSet><Count>0</Count></DataFileSet></DatabaseInformation>");
+            var errors = FolderInformationErrors.OK;
+            var info = ScriptDatabaseInformation.ReadFromXml(doc, ref errors);
+
+            // A registered database holds a clone of the folder's information, and that clone is what gets saved.
+            Assert.Contains("<TeamNote>keep me</TeamNote>", info.Clone().GetXml());
+        }
     }
 }
