@@ -99,5 +99,27 @@ namespace Backend.Tests
             database.Register(folder, new ScriptDatabaseInformation());
             return database;
         }
+
+        [Fact]
+        public void AFullTextIndexWithoutAStoplistClauseKeepsTheSystemStoplist()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                foreach (var file in Files.Where(f => f[0] == "Tables/dbo.Doc.sql" || f[0] == "Storage/DocsCatalog.sql"))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file[0])));
+                    File.WriteAllText(Path.Combine(root, file[0]), file[1]);
+                }
+                // SQL Server gives an index created without STOPLIST the system stoplist; read as none,
+                // a deployment would add STOPLIST OFF.
+                using (var database = RegisterFolder(root))
+                    Assert.Equal(FullTextStoplistType.System, database.Tables["dbo", "Doc"].FullTextStoplistType);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
     }
 }
