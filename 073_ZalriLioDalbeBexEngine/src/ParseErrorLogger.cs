@@ -60,12 +60,14 @@ internal class ParseErrorLogger
 		bool enabled = false;
 		try
 		{
-			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ParseErrorLogger.registryPath);
-			if ((int)key.GetValue("Debug assembly", 0) != 0)
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ParseErrorLogger.registryPath))
 			{
-				enabled = true;
+				if ((int)key.GetValue("Debug assembly", 0) != 0)
+				{
+					enabled = true;
+				}
+				key.Close();
 			}
-			key.Close();
 		}
 		catch
 		{
