@@ -2142,8 +2142,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                         m_BackupViews.CreateIndexOnTable(TableSysSingleObjRefs, new string[] { "depid", "class" });
                         m_BackupViews.CreateIndexOnTable(TableSqlSrcOpen, new string[] { "id", "number" });
 
-                        // The WHERE clause has no parentheses around the OR, so AND is evaluated
-                        // first. pclass <> 100 therefore only limits the 'TR' rows. Rules and
+                        // pclass <> 100 limits every type, as in sys.sql_modules. Rules and
                         // defaults are only included when pid = 0.
                         return
 @"CREATE VIEW " + GetViewName(view) + @" AS  
@@ -2162,9 +2161,9 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                      LEFT JOIN syssingleobjrefs x ON x.depid = o.id AND x.class = 22 AND x.depsubid = 0
                                      LEFT JOIN " + GetTableName(TableSqlSrcOpen).Name + @" c ON c.id = o.id AND c.number = 0
                                      WHERE o.pclass <> 100  
-                                      AND o.type = 'TR'  
+                                      AND (o.type = 'TR'  
                                        OR (o.type IN ('P ','V ','FN','IF','TF','RF','IS'))  
-                                       OR (o.type IN ('R ','D ') AND o.pid = 0)";
+                                       OR (o.type IN ('R ','D ') AND o.pid = 0))";
                     }
                 case BackupViewTypesSql2005.AssemblyModules:
                     {
