@@ -56,7 +56,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                             "types.name AS TypeName,\r\n" +
                             "(CASE WHEN c.system_type_id = 243 THEN 'tabletype' ELSE basetypes.name END) AS BaseTypeName,\r\n" +
                             "st.name AS TypeSchemaName,\r\n" +
-                            "(CASE WHEN types.name IN ('nchar', 'nvarchar') AND c.max_length <> -1 THEN c.max_length/2 ELSE c.max_length END) AS Length,\r\n" +
+                            "(CASE WHEN basetypes.name IN ('nchar', 'nvarchar') AND c.max_length <> -1 THEN c.max_length/2 ELSE c.max_length END) AS Length,\r\n" +
                             "c.scale AS Scale,\r\n" +
                             "c.is_xml_document AS XMLDocument,\r\n" +
                             "xscs.name AS XMLCollection,\r\n" +
