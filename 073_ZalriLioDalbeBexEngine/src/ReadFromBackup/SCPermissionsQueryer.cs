@@ -159,14 +159,12 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         }
 
         /// <summary>
-        /// Yields a single null when the backup connection is not open, so callers must allow for a
-        /// null item.
+        /// Yields nothing when the backup connection is not open.
         /// </summary>
         public override IEnumerable<IBindable> EnumObjects()
         {
             if(m_BackupViews.State != ConnectionState.Open)
             {
-                yield return null;
                 yield break;
             }
             
