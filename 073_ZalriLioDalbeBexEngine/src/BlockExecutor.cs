@@ -244,7 +244,10 @@ namespace ZalriLio.DalbeBex.Engine
                                 ThreadSleep(ConnectionRetryWaitSeconds(i));
                                 try
                                 {
-                                    connection.Open();
+                                    if (connection.State != ConnectionState.Open)
+                                    {
+                                        connection.Open();
+                                    }
                                     lastAlreadyDone = newBlock_index;
                                     block_index = newBlock_index;
                                     recordPosition = block_index;
@@ -386,7 +389,14 @@ namespace ZalriLio.DalbeBex.Engine
             // messages.
             connection.InfoMessage += SqlMessageEventHandler;
 
-            ExecuteBlock(block, (IDbConnection)connection);
+            try
+            {
+                ExecuteBlock(block, (IDbConnection)connection);
+            }
+            finally
+            {
+                connection.InfoMessage -= SqlMessageEventHandler;
+            }
         }
 
         /// <summary>
