@@ -250,7 +250,10 @@ namespace ZalriLio.Shared.SQL.ExecutionBlock
                                 Thread.Sleep(ConnectionRetryWaitSeconds(j));
                                 try
                                 {
-                                    connection.Open();
+                                    if (connection.State != ConnectionState.Open)
+                                    {
+                                        connection.Open();
+                                    }
                                     firstTransaction = transactionStart;
                                     i = transactionStart;
                                     // The restart discards the unsent buffer, and progress moves
