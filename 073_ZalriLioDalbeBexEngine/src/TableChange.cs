@@ -75,11 +75,11 @@ namespace ZalriLio.DalbeBex.Engine
             {
                 sb.AppendFormat("Rename field {0} in {1}\n", fToRename.Name, fToRename.Table.FullyQualifiedName);
             }
-            // This line has no trailing newline, so the next entry in the summary runs on after
-            // it.
+            // This line ends with a newline, so the next entry in the summary starts on its own
+            // line.
             if (ChangeRowGUIDCol)
             {
-                sb.AppendFormat("ChangeRowGUIDCol");
+                sb.AppendFormat("ChangeRowGUIDCol\n");
             }
             if (ChangeLockEscalation)
             {
