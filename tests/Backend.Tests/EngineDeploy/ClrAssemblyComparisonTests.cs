@@ -32,5 +32,21 @@ namespace Backend.Tests.EngineDeploy
             Assert.True(AssemblyComparison.Compare(Build(MethodVisibility.Public), Build(MethodVisibility.Public)));
             Assert.False(AssemblyComparison.Compare(Build(MethodVisibility.Public), Build(MethodVisibility.Private)));
         }
+
+        [Fact]
+        public void SameNamedClassesInDifferentNamespacesDoNotCompareEqual()
+        {
+            Assert.False(AssemblyComparison.Compare(BuildWithPostCodeIn("Sales.Clr"), BuildWithPostCodeIn("Sales.Clr.Legacy")));
+        }
+
+        private static IAssembly BuildWithPostCodeIn(string ns)
+        {
+            var type = new Memory.TypeDeclaration { Name = "PostCode", Namespace = ns, Visibility = TypeVisibility.Public };
+            var module = new Memory.Module { Name = "Sales.Clr.dll" };
+            module.Types.Add(type);
+            var assembly = new Memory.Assembly { Name = "Sales.Clr" };
+            assembly.Modules.Add(module);
+            return assembly;
+        }
     }
 }
