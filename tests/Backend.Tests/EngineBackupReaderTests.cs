@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -93,6 +94,20 @@ namespace Backend.Tests
             set.Coalesce();
 
             Assert.Equal(1, set.Count);
+        }
+
+        [Fact]
+        public void ANegativeIdReadAsBigintKeepsItsValue()
+        {
+            var table = new DataTable();
+            table.Columns.Add("principal_id", typeof(long));
+            table.Rows.Add(-5L);
+            using (var reader = table.CreateDataReader())
+            {
+                var resultSet = DatabaseHelperResultSetDataReader.NewInstance(null, reader);
+                Assert.True(resultSet.Read());
+                Assert.Equal(-5, DatabaseHelperResultSet.GetInt(resultSet, "principal_id", true, 0));
+            }
         }
     }
 }
