@@ -109,5 +109,20 @@ namespace Backend.Tests
                 Assert.Equal(-5, DatabaseHelperResultSet.GetInt(resultSet, "principal_id", true, 0));
             }
         }
+
+        [Fact]
+        public void AfterNextResultTheColumnsOfTheNextResultSetAreFound()
+        {
+            var set = new DataSet();
+            set.Tables.Add("objects").Columns.Add("name", typeof(string));
+            set.Tables.Add("columns").Columns.Add("column_id", typeof(int));
+            using (var reader = set.CreateDataReader())
+            {
+                var resultSet = DatabaseHelperResultSetDataReader.NewInstance(null, reader);
+                Assert.False(resultSet.HasColumn("column_id"));
+                Assert.True(resultSet.NextResult());
+                Assert.True(resultSet.HasColumn("column_id"));
+            }
+        }
     }
 }
