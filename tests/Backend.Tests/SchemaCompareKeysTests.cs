@@ -207,5 +207,23 @@ namespace Backend.Tests
             database.Register(folder, new ScriptDatabaseInformation());
             return database;
         }
+
+        [Fact]
+        public void ACheckConstraintFromAVersion1SnapshotPatchesUpWithNoColumns()
+        {
+            var bytes = new MemoryStream();
+            using (var writer = new NullableBinaryWriter(bytes))
+            {
+                writer.Write(1f);
+                writer.Write("CK_Items_Price");
+                writer.Write(false);
+                writer.Write(false);
+                writer.Write("([Price]>=(0))");
+            }
+            var constraint = new CheckConstraint(new NullableBinaryReader(new MemoryStream(bytes.ToArray())));
+            constraint.PatchUpAfterDeserialization(new Table("dbo", "Items", 0, false));
+            Assert.Equal("CK_Items_Price", constraint.Name);
+            Assert.Equal(0, constraint.Fields.Count);
+        }
     }
 }
