@@ -52,6 +52,8 @@ namespace ZalriLio.DalbeBex.Engine
 
         public SerializableBlobStore(NullableBinaryReader reader) : this()
         {
+            try
+            {
             var version = reader.ReadSingle();
 
             // tempory storage for upgrade
@@ -95,6 +97,12 @@ namespace ZalriLio.DalbeBex.Engine
                 m_Undecryptable = new HashSet<ulong>();
                 for (var i = 0; i < count; i++)
                     m_Undecryptable.Add(reader.ReadUInt64());
+            }
+            }
+            catch
+            {
+                Dispose(true);
+                throw;
             }
         }
 
@@ -235,11 +243,11 @@ namespace ZalriLio.DalbeBex.Engine
             CheckDisposed();
             // find the blob position 
             Blob blob;
-            // Unknown ids return null; GetBlob passes this on as null text.
-            if (m_FilePositions.TryGetValue(id, out blob) == false) return null;
             // how do we control multiple access to the file?
             lock (m_StreamLock)
             {
+                // Unknown ids return null; GetBlob passes this on as null text.
+                if (m_FilePositions.TryGetValue(id, out blob) == false) return null;
                 // seek to the start of the blob
                 m_FileStream.Seek(blob.Position, SeekOrigin.Begin);
                 // create a buffer and read the bytes
@@ -272,7 +280,8 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal virtual bool ContainsID(UInt64 id)
         {
-            return m_FilePositions.ContainsKey(id);
+            lock (m_StreamLock)
+                return m_FilePositions.ContainsKey(id);
         }
 
         public bool Decryptable(int id)
@@ -283,7 +292,8 @@ namespace ZalriLio.DalbeBex.Engine
         internal virtual bool Decryptable(UInt64 id)
         {
             // An id never stored also counts as decryptable.
-            return !m_Undecryptable.Contains(id);
+            lock (m_UndecryptableLock)
+                return !m_Undecryptable.Contains(id);
         }
 
         protected override void Dispose(bool disposing)
