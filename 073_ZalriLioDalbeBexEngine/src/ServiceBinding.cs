@@ -190,8 +190,8 @@ namespace ZalriLio.DalbeBex.Engine
 		#region SQL Generation
 
 		/// <summary>
-		/// Owner and user name are wrapped in brackets and the service name in quotes without
-		/// escaping, so a ']' or '\'' inside them ends the identifier or literal early.
+		/// Owner and user name are wrapped in brackets and the service name in quotes, with any
+		/// ']' or '\'' inside them doubled so it stays part of the identifier or literal.
 		/// </summary>
 		internal void GetSql(ISqlSectionBuilder sqlBuilder, Options options)
 		{
@@ -199,11 +199,11 @@ namespace ZalriLio.DalbeBex.Engine
 
 			createSql.AppendFormat("CREATE REMOTE SERVICE BINDING {0}\r\n", FullyQualifiedName);
 			createSql.Append("AUTHORIZATION [");
-			createSql.Append(Owner);
+			createSql.Append(Owner == null ? null : Owner.Replace("]", "]]"));
 			createSql.Append("]\r\nTO SERVICE '");
-			createSql.Append(RemoteService);
+			createSql.Append(RemoteService == null ? null : RemoteService.Replace("'", "''"));
 			createSql.Append("'\r\nWITH USER =[");
-			createSql.Append(UserName);
+			createSql.Append(UserName == null ? null : UserName.Replace("]", "]]"));
 			createSql.Append("],\r\nANONYMOUS = ");
 			createSql.Append(Anonymous ? "ON" : "OFF");
 
