@@ -38,7 +38,7 @@ internal sealed class SqlLiteralFormatter
 	/// </summary>
 	internal static string FormatDateTime(DateTime value)
 	{
-		return "'" + value.ToString("yyyyMMdd HH:mm:ss.fff") + "'";
+		return "'" + value.ToString("yyyyMMdd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "'";
 	}
 
 	/// <summary>
