@@ -373,6 +373,10 @@ namespace ZalriLio.DalbeBex.Engine
                             unbindState = UnbindSQLState.FoundSchemabinding;
                             continue;
                         case "AS":
+                            // The AS of an EXEC or EXECUTE AS option belongs to the options, not the body.
+                            string precedingOptions = withOptions.ToString().TrimEnd().ToUpperInvariant();
+                            if (precedingOptions.EndsWith("EXECUTE", StringComparison.Ordinal) || precedingOptions.EndsWith("EXEC", StringComparison.Ordinal))
+                                goto default;
                             dest.Append(token.Value);
                             unbindState = UnbindSQLState.End;
                             continue;
