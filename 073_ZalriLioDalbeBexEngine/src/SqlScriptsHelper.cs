@@ -109,9 +109,9 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal static string SQLDate(DateTime date)
         {
-            // The pattern has milliseconds but no time zone, and it formats with the current
+            // The pattern has milliseconds but no time zone, and it formats with the invariant
             // culture's calendar.
-            return string.Format("N'{0}'", date.ToString(DateTimeFormat));
+            return string.Format("N'{0}'", date.ToString(DateTimeFormat, CultureInfo.InvariantCulture));
         }
 
         internal static string SQLString(string value)
