@@ -139,6 +139,7 @@ namespace ZalriLio.DalbeBex.Engine
                             // must rebuild it. Otherwise, we can alter it
                             procsToDrop.AddIfNotExists(targetProcedure);
                             PrepareProcedureForCreate(procedure, options, sourceDatabase.GetSupportedFeatures(), targetDatabase.GetSupportedFeatures());
+                            mustRebuild = true;
                         }
                         else
                         {
