@@ -76,7 +76,7 @@ internal sealed class SysobjectCollection : ZalriLio.DalbeBex.Engine.Serializabl
 		foreach(BoundObjectHolder dscript in base.Items())
 		{
 			ZalriLio.DalbeBex.Engine.ISysobjectIdentifiable si = dscript.BoundObject() as ZalriLio.DalbeBex.Engine.ISysobjectIdentifiable;
-			if (si != null && !newmap.ContainsKey(si.SysobjectID))
+			if (si == null || !newmap.ContainsKey(si.SysobjectID))
 				newlist.Add(dscript);
 		}
 		
