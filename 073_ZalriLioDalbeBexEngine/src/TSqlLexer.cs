@@ -1884,6 +1884,9 @@ internal 	class TSqlLexer : antlr.CharScanner
 		match('"'); 
 		while ((DoubleQuoteBodySet.member(cached_LA1))) {
 			matchNot('"'); 
+			if ( inputState.guessing==0 ) {
+				FailOnEndOfFile();
+			}
 		}
 		match('"'); 
 		if (_createToken && (null == _token) && (_ttype != antlr.Token.SKIP)) {
@@ -1913,6 +1916,9 @@ internal 	class TSqlLexer : antlr.CharScanner
 			}
 			else if ((BraceBodySet.member(cached_LA1))) {
 				matchNot('}'); 
+				if ( inputState.guessing==0 ) {
+					FailOnEndOfFile();
+				}
 			}
 			else {
 				break;
