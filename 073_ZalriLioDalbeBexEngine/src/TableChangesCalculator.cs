@@ -315,11 +315,11 @@ namespace ZalriLio.DalbeBex.Engine
                             if (canMigrateTo != CastType.Implicit)
                             {
                                 // When both sides are computed, the column is dropped and added
-                                // again rather than altered: the target is marked for modification
+                                // again rather than altered: the target is marked for dropping
                                 // and the source for adding.
                                 if (fieldAsNotComputed.Computed && targetField.Computed)
                                 {
-                                    fieldsToModify.Add(targetField);
+                                    fieldsToDrop.Add(targetField);
                                     fieldsToAdd.Add(fieldAsNotComputed);
                                 }
                                 else
@@ -488,9 +488,8 @@ namespace ZalriLio.DalbeBex.Engine
                 {
                     var filetableDifferences = sourceAsFileTable.CompareWith(targetAsFileTable, context);
                     // Only a change limited to the directory name can be applied by ALTER.
-                    // Enumerable.All is true for an empty sequence, so a filetable pair with no
-                    // differences also sets the flag.
-                    if (filetableDifferences.All(x => x.Name == "Directory name"))
+                    // A filetable pair with no differences does not set the flag.
+                    if (filetableDifferences.Any() && filetableDifferences.All(x => x.Name == "Directory name"))
                         fileTableDirectoryChanged = true;
                 }
 
@@ -1290,7 +1289,7 @@ namespace ZalriLio.DalbeBex.Engine
                     mustRebuild = true;
                     // Adding partitioning to an unpartitioned table needs a double rebuild.
                     // Removing it needs a single rebuild.
-                    if (table.PartitionScheme == null) //adding partitioning
+                    if (targetTable.PartitionScheme == null) //adding partitioning
                     {
                         if (!targetIsScript)
                         {
