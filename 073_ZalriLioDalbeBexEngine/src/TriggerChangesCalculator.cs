@@ -56,10 +56,10 @@ namespace ZalriLio.DalbeBex.Engine
                 // Only warns: the trigger is still compared and queued below.
                 if (sourceTrigger.Text != null && sourceTrigger.Text.IndexOf("WITH APPEND", 0, System.StringComparison.OrdinalIgnoreCase) != -1)
                 {
-                    var warning = databaseVersion.RequiresWithAppendToBeRemovedFromTriggers ? "TargetDeprecatedWithAppendOption"
-                        : "TargetUnsupportedWithAppendOption";
-                    var message = databaseVersion.RequiresWithAppendToBeRemovedFromTriggers ? "The trigger {0} contains the WITH APPEND clause which is deprecated in the target database version."
-                        : "The trigger {0} contains the WITH APPEND clause which is not supported in the target database version.";
+                    var warning = databaseVersion.RequiresWithAppendToBeRemovedFromTriggers ? "TargetUnsupportedWithAppendOption"
+                        : "TargetDeprecatedWithAppendOption";
+                    var message = databaseVersion.RequiresWithAppendToBeRemovedFromTriggers ? "The trigger {0} contains the WITH APPEND clause which is not supported in the target database version."
+                        : "The trigger {0} contains the WITH APPEND clause which is deprecated in the target database version.";
 
                     m_Warnings.Add(new Message(warning, sourceTrigger, WarningSeverity.Error, message,
                                                sourceTrigger.FullyQualifiedName));
