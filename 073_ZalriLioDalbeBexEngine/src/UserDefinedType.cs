@@ -57,9 +57,12 @@ namespace ZalriLio.DalbeBex.Engine
         static int CryptoHash(string stringToHash)
         {
             var b = Encoding.UTF8.GetBytes(stringToHash);
-            byte[] hashBytes = new SHA512CryptoServiceProvider().ComputeHash(b);
-            int id = BitConverter.ToInt32(hashBytes, 0);
-            return id;
+            using (var sha = new SHA512CryptoServiceProvider())
+            {
+                byte[] hashBytes = sha.ComputeHash(b);
+                int id = BitConverter.ToInt32(hashBytes, 0);
+                return id;
+            }
         }
 
         /// <summary>
