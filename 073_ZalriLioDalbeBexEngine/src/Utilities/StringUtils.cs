@@ -27,8 +27,8 @@ namespace ZalriLio.DalbeBex.Engine.Utilities
 
             // If the offset sits on the final terminator, the start is clamped to the end and the
             // result is an empty string.
-            int startOfLine = Math.Min(input.Length, lastIndexOfEndOfLine + 1); //Check we havn't run past the end of the input
             if (firstIndexOfEndOfLine == -1) firstIndexOfEndOfLine = input.Length;
+            int startOfLine = Math.Min(firstIndexOfEndOfLine, lastIndexOfEndOfLine + 1); //Check we havn't run past the end of the line or input
             return input.Substring(startOfLine, firstIndexOfEndOfLine - startOfLine);
         }
 
