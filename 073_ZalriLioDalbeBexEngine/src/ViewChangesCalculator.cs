@@ -57,10 +57,10 @@ namespace ZalriLio.DalbeBex.Engine
 			{
 				CalculateWork(view, null, sourceDatabase, targetDatabase,
 					options.Except(Options.DropAndCreateInsteadOfAlter), false, targetFeatures, context);
-				// targetView ?? view means the drop pass still runs when the view is missing from
-				// the target.
-				CalculateWork(null, targetView ?? view, sourceDatabase, targetDatabase,
-					options.Except(Options.DropAndCreateInsteadOfAlter), false, targetFeatures, context);
+				// The drop pass runs only when the view exists in the target.
+				if (targetView != null)
+					CalculateWork(null, targetView, sourceDatabase, targetDatabase,
+						options.Except(Options.DropAndCreateInsteadOfAlter), false, targetFeatures, context);
 				return;
 			}
 			// True when a source-only view cannot be decrypted. Its indexes, triggers, permissions
