@@ -49,14 +49,14 @@ internal class DataCompareController: ICancellable, IDisposable {
     public DataCompareController(): this(null) { }
 
     /// <summary>
-    /// The parent is dereferenced here, so the parameterless constructor, which passes null, throws
-    /// before any field after the mappings and session is set.
+    /// The parameterless constructor passes null; the provider then starts without options until
+    /// they are assigned before use.
     /// </summary>
     public DataCompareController(ControllerBase parent) {
         mappings = new SchemaMappings();
         session = new ComparisonSession();
         executor = new BlockExecutor();
-        sqlProvider = new SqlProvider(parent.Project.DCOptions);
+        sqlProvider = new SqlProvider(parent != null ? parent.Project.DCOptions : null);
         tableHandlers = new Hashtable();
         tableStates = new Hashtable();
         projectContext = parent;
