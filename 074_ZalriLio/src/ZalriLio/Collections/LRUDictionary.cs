@@ -94,6 +94,8 @@ namespace ZalriLio.Collections
 
 					if ( null != lruEntry.Prev )
 						lruEntry.Prev.Next = lruEntry.Next;
+					else
+						lruHead = lruEntry.Next;
 
 					if ( null != lruEntry.Next )
 						lruEntry.Next.Prev = lruEntry.Prev;
