@@ -98,6 +98,31 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 
 
 		/// <summary>
+		/// True when the value is already boxed as the .NET type used for the given column type.
+		/// </summary>
+		private static bool _IsOfFieldType(object value, FieldType type)
+		{
+			switch(type)
+			{
+				case FieldType.Boolean : return value is bool;
+				case FieldType.Byte : return value is byte;
+				case FieldType.DateTime : return value is DateTime;
+				case FieldType.Decimal : return value is decimal;
+				case FieldType.Double : return value is double;
+				case FieldType.Int16 : return value is short;
+				case FieldType.Int32 : return value is int;
+				case FieldType.Int64 : return value is long;
+				case FieldType.SByte : return value is sbyte;
+				case FieldType.Single : return value is float;
+				case FieldType.String : return value is string;
+				case FieldType.UInt16 : return value is ushort;
+				case FieldType.UInt32 : return value is uint;
+				case FieldType.UInt64 : return value is ulong;
+				default : return false;
+			}
+		}
+
+		/// <summary>
 		/// Post process the constraint values so that their type matches the types of the columns they are being matched
 		/// against. For example if the DB column is a SQL float/double, this converts the string number into 
 		/// a double. If the column is a DateTime, this converts the string into a DateTime. If the value is NULL (case 
@@ -106,9 +131,11 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 		private void _PostProcessConstraint(string targetName, RuleConstraint constraint, Field field)
 		{
 			// Don't do any post processing as its already been done.
-			if(constraint.PostProcessStatus==RuleConstraint.POSTPROCESSSTATE.SUCCESS)
+			if(constraint.PostProcessStatus==RuleConstraint.POSTPROCESSSTATE.SUCCESS &&
+				(constraint.Type==RuleConstraintType.Regex || constraint.Type==RuleConstraintType.NotRegex ||
+				constraint.Value==DBNull.Value || _IsOfFieldType(constraint.Value, field.BaseType)))
 			{
-				// A constraint is converted once and then reused. A parse that throws leaves the
+				// A constraint is converted once and reused while the column type matches. A parse that throws leaves the
 				// status unset, so the next call tries again and fails again.
 				return;
 			}
@@ -856,10 +883,10 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 						else if(!cache.IsRegistered(value1))
 						{
 							// Post-processing leaves regex constraints as they are, so Value must
-							// already hold a Regex object here. The row value must be a string for
-							// the cast to succeed.
+							// already hold a Regex object here. A row value that is not a string,
+							// such as a database null, does not match.
 							Regex regex=(Regex)constraint.Value;
-							if(regex.IsMatch((string)value1))
+							if(value1 is string && regex.IsMatch((string)value1))
 							{
 								cache.RegisterValueMatched(value1);
 								return RuleMatchResult.Matched;
@@ -879,7 +906,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 					if(!cache.IsRegistered(value0))
 					{
 						Regex regex=(Regex)constraint.Value;
-						if(regex.IsMatch((string)value0))
+						if(value0 is string && regex.IsMatch((string)value0))
 						{
 							cache.RegisterValueMatched(value0);
 							return RuleMatchResult.Matched;
@@ -901,7 +928,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
 						else if(!cache.IsRegistered(value1))
 						{
 							regex=(Regex)constraint.Value;
-							if(regex.IsMatch((string)value1))
+							if(value1 is string && regex.IsMatch((string)value1))
 							{
 								cache.RegisterValueMatched(value1);
 								return RuleMatchResult.Matched;
