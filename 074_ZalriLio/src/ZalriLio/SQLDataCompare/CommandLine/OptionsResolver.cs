@@ -44,7 +44,7 @@ namespace ZalriLio.SQLDataCompare.CommandLine
             {
                 // Both sides are lowered, so "ignorecase" and "IgnoreCase" find the same field; if
                 // two fields differ only by case, the first in reflection order wins.
-                if (pFields[i].Name.ToLower() == name.ToLower())
+                if (pFields[i].Name.ToLowerInvariant() == name.ToLowerInvariant())
                 {
                     return pFields[i];
                 }
