@@ -181,6 +181,7 @@ namespace ZalriLio.SQLDataCompare.Export
                         w.WriteLine();                        
                     }
                 }
+                w.Flush();
             }
             finally
             {
@@ -223,6 +224,7 @@ namespace ZalriLio.SQLDataCompare.Export
                         {
                             WriteHeaderPart(iw, tableDifference.IdenticalRecords.Fields);
                             WriteDataPart(iw, tableDifference.IdenticalRecords);
+                            iw.Flush();
                         }
                         finally
                         {
@@ -250,6 +252,7 @@ namespace ZalriLio.SQLDataCompare.Export
                         {
                             WriteHeaderPart(diffWriter, tableDifference.DifferentRecords.Fields);
                             WriteDataPart(diffWriter, tableDifference.DifferentRecords);
+                            diffWriter.Flush();
                         }
                         finally
                         {
@@ -277,6 +280,7 @@ namespace ZalriLio.SQLDataCompare.Export
                         {
                             WriteHeaderPart(i1w, tableDifference.In1Records.Fields);
                             WriteDataPart(i1w, tableDifference.In1Records);
+                            i1w.Flush();
                         }
                         finally
                         {
@@ -304,6 +308,7 @@ namespace ZalriLio.SQLDataCompare.Export
                         {
                             WriteHeaderPart(i2w, tableDifference.In2Records.Fields);
                             WriteDataPart(i2w, tableDifference.In2Records);
+                            i2w.Flush();
                         }
                         finally
                         {
