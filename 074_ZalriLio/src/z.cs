@@ -450,7 +450,7 @@ class MultiValueMap<T0, T1> : MultiValueDictionary<T0, T1, MultiValueMap<T0, T1>
 
         void ICollection<T1>.Add(T1 item)
         {
-            TheList.Add(item);
+            ((ICollection<T1>)TheList).Add(item);
         }
 
         public void Clear()
@@ -493,7 +493,7 @@ class MultiValueMap<T0, T1> : MultiValueDictionary<T0, T1, MultiValueMap<T0, T1>
 
         void IList<T1>.Insert(int index, T1 item)
         {
-            TheList.Insert(index, item);
+            ((IList<T1>)TheList).Insert(index, item);
         }
 
         public void RemoveAt(int index)
