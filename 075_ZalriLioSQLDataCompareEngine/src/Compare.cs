@@ -371,8 +371,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			                {
 			                    do
 			                    {
-			                        if(fileReader.MoveToAttribute(textReader.Name))
-			                        if (!textReader.Value.Equals(fileReader.Value))
+			                        if (!fileReader.MoveToAttribute(textReader.Name) || !textReader.Value.Equals(fileReader.Value))
 			                        {
 			                            attributesMatch = false;
 			                            break;
