@@ -319,7 +319,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
                         if (m_LA1 == '\'') { return MatchUnicodeStringLiteral(); }
                         return MatchIdentifier();
                     }
-                    case '!': return MakeToken(BANGEQ, "!");
+                    case '!': if (m_LA1 == '=') { MoveNext(); return MakeToken(BANGEQ, "!="); } return MakeToken(BANGEQ, "!");
                     case '*':
                     {
                         // *= and =* are read as one two-character operator only when both
