@@ -133,7 +133,11 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
                     // EOF inside an EXEC string pops back to the outer lexer and scanning goes on
                     // after the EXEC's closing ). Only EOF with nothing saved ends the search with
                     // false.
-                    if (m_LA1.Type == LexicalTokenType.EOF && !PopLexerState()) return false;
+                    if (m_LA1.Type == LexicalTokenType.EOF)
+                    {
+                        if (!PopLexerState()) return false;
+                        continue;
+                    }
                     MoveNext();
                 }
 
@@ -195,7 +199,11 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 
         private void PushLexerState()
         {
+            // The newest state is placed first, so it is the first one restored.
+            var olderStates = m_SavedState.ToArray();
+            m_SavedState.Clear();
             m_SavedState.Enqueue(new LexerState(m_FastLexer, m_Current, m_LA1));
+            foreach (var olderState in olderStates) m_SavedState.Enqueue(olderState);
         }
 
         private bool PopLexerState()
@@ -449,9 +457,14 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 
                 var tempColumnIndex = Columns.FindIndex(tempColumnName.Equals);
 
+                if (tempColumnIndex < 0)
+                {
+                    throw new ParseException(m_Current, string.Format("Couldn't find the column {0} in previous insert statment", tempColumnName));
+                }
+
                 Expect(LexicalTokenType.EQ, "Only EQUALS supported as part of the WHERE clause UPDATE statement");
 
-                if (ParseValue().Value.Equals(m_Values[tempColumnIndex]))
+                if (!Equals(ParseValue().Value, m_Values[tempColumnIndex].Value))
                 {
                     throw new Exception("Update must refer to the row inserted by the previous INSERT statement");
                 }
@@ -619,10 +632,9 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
             if (!Accept(LexicalTokenType.IDENTIFIER) && !Accept(LexicalTokenType.TABLE))
                 throw new ParseException(m_LA1, "Expected datatype");
 
-            // The dictionary uses the default ordinal comparer, so only lowercase type names
-            // match. Any other spelling, or an unknown type, gives None with no length or
-            // precision.
-            if (!s_NamesToTypes.TryGetValue(m_Current.Value, out columnValue.BuiltInDataType))
+            // The type name is lowercased before lookup, so any letter case matches. An unknown
+            // type gives None with no length or precision.
+            if (!s_NamesToTypes.TryGetValue(m_Current.Value.ToLowerInvariant(), out columnValue.BuiltInDataType))
             {
                 columnValue.BuiltInDataType = BuiltInDataType.NotBuiltin;
             }
@@ -749,8 +761,8 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.InsertReader
 
         public void Dispose()
         {
-            // Only the lexer in use is disposed here. Lexers still saved for EXEC blocks are not
-            // touched.
+            // The lexer in use and any lexers still saved for EXEC blocks are disposed here.
+            foreach (var savedState in m_SavedState) savedState.FastLexer.Dispose();
             m_FastLexer.Dispose();
         }
 
