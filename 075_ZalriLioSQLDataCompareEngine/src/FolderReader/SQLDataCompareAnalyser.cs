@@ -78,6 +78,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
             m_Analysis.ResetSavedStates();
             if (m_Analysis.NeedRunParse)
             {
+                m_FoundInsertStatement = false;
                 StartAnalysisInBackground(m_AnalysisDelegate);
                 WaitForBackgroundThread();
             }
