@@ -88,7 +88,10 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
                         // the insert itself.
                         m_CoalescedColumnValuePairs = new ColumnValuePairs(true);
                         foreach (ObjectValuePair pair in Insert.ColumnValues)
-                            m_CoalescedColumnValuePairs.Add(new ObjectValuePair(pair.ColumnIdentifier, pair.ColumnValue));
+                        {
+                            System.Text.StringBuilder insertVal = pair.ColumnValue as System.Text.StringBuilder;
+                            m_CoalescedColumnValuePairs.Add(new ObjectValuePair(pair.ColumnIdentifier, insertVal != null ? new System.Text.StringBuilder(insertVal.ToString()) : pair.ColumnValue));
+                        }
 
                         foreach (UpdateElement upd in m_AssociatedUpdates)
                         {
