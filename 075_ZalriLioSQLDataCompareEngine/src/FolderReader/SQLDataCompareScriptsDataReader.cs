@@ -46,6 +46,8 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 			//the indicies to these lists should be fileNumbers
 			m_Streams = new List<Stream>(ffs.Count);
 			m_Analysers = new List<SQLDataCompareAnalyser>(ffs.Count);
+			try
+			{
 			for (int i = 0; i < ffs.Count; i++)
 			{
 				if(ffs[i] == null)
@@ -59,6 +61,25 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 					m_Streams.Add(fs);
 					m_Analysers.Add(new SQLDataCompareAnalyser(fs, ((m_DbInfo != null) ? m_DbInfo.TextEncoder : Encoding.UTF8)));
 				}
+			}
+			}
+			catch
+			{
+				foreach(SQLDataCompareAnalyser analyser in m_Analysers)
+				{
+					if(analyser != null)
+					{
+						analyser.Dispose();
+					}
+				}
+				foreach(Stream stream in m_Streams)
+				{
+					if(stream != null)
+					{
+						stream.Dispose();
+					}
+				}
+				throw;
 			}
 			m_Index = (index == null) ? null : index.GetEnumerator();
 			m_Schema = db;
@@ -84,11 +105,16 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 					case ScriptEncodingType.UTF32:
 						// A second stream is opened on the same file so the reading position of
 						// the analyser's stream is left alone.
-						if(m_fs == null)
+						string currentName = ((FileStream) m_Streams[m_AnalyserIndex]).Name;
+						if(m_fs == null || m_fs.Name != currentName || m_FileStreamCharPos > charPosition)
 						{
 							// m_fs and m_FileStreamCharPos carry over between calls, so later
 							// positions only read forward from where the last call stopped.
-							m_fs = new FileStream(((FileStream) m_Streams[m_AnalyserIndex]).Name, FileMode.Open, FileAccess.Read);
+							if(m_fs != null)
+							{
+								m_fs.Dispose();
+							}
+							m_fs = new FileStream(currentName, FileMode.Open, FileAccess.Read);
 							m_FileStreamCharPos = 0;
 						}
 
@@ -288,7 +314,7 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 			}
 			// Column names match by ordinal comparison, ignoring case unless the database is case
 			// sensitive; the first match wins.
-			var tempComparer = m_DbInfo.CaseSensitive ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
+			var tempComparer = (m_DbInfo != null && m_DbInfo.CaseSensitive) ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase;
 			int count = 0;
 			foreach(ObjectValuePair temp in m_CurrentStatement.ColumnValues)
 			{
