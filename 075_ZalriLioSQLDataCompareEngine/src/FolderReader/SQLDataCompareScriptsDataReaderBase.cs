@@ -199,6 +199,11 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
                 return SqlBinary.Null;
             }
 
+            // An odd digit count is read as SQL Server does, with a leading 0: "0xabc" is 0x0abc.
+            if (hexString.Length > 2 && (hexString.Length & 1) == 1)
+            {
+                hexString = "0x0" + hexString.Substring(2);
+            }
             // Drops the 0x prefix and takes two characters per byte. "0x0aff" has 6 characters and
             // gives (6 - 2) >> 1 = 2 bytes. A string shorter than 2 characters throws.
             int byteLen = (hexString.Length - 2) >> 1;
@@ -304,6 +309,10 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
             {
                 return 0;
             }
+            if (buffer == null)
+            {
+                return colvalue.Length;
+            }
             // An offset outside the text returns 0 before the loop runs, so the cast to int below
             // stays within the text's range.
             if (fieldoffset < 0 || fieldoffset >= colvalue.Length)
@@ -347,6 +356,10 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader
 
         public float GetFloat(int i)
         {
+            if (this[i] is SqlDouble)
+            {
+                return ((SqlDouble)this[i]).ToSqlSingle().Value;
+            }
             // Converts through the decimal's text form, so "1.5" becomes 1.5f.
             return Convert.ToSingle(((SqlDecimal)this[i]).ToSqlString().Value);
         }
