@@ -151,7 +151,17 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
 
             using (BinaryReader br = new BinaryReader(fs))
             {
-                if (br.ReadByte() != c_LegacyVersion)
+                int version = br.ReadByte();
+                if (version == c_Version)
+                {
+                    int fileCount = br.ReadInt32();
+                    for (int i = 0; i < fileCount; i++)
+                    {
+                        br.ReadString();
+                        br.ReadBytes(20);
+                    }
+                }
+                else if (version != c_LegacyVersion)
                     return 0;
                 br.ReadString();
                 return br.ReadInt32();
