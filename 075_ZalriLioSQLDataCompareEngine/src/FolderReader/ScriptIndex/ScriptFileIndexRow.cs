@@ -131,10 +131,14 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
                 return new SqlDecimal(((SqlBoolean)val).Value ? 1 : 0);
             }
 
-            // Dates are stored as their tick count. A null SqlDateTime throws when Value is read,
-            // unlike the other Sql* types, which are checked for IsNull first.
+            // Dates are stored as their tick count. A null SqlDateTime is checked for IsNull
+            // first, like the other Sql* types.
             if (val is SqlDateTime)
+            {
+                if (((SqlDateTime)val).IsNull)
+                    return null;
                 return new SqlDecimal(((SqlDateTime)val).Value.Ticks);
+            }
             if (val is DateTime)
                 return new SqlDecimal(((DateTime)val).Ticks);
 
