@@ -212,7 +212,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                     if (namematch != null && namematchEqualScore == 100) // namematch!
                     {
                         var ind = namematch as RelationalIndex;
-                        if (ind == null || !ShouldInclude(null, ind, null))
+                        if (ind == null || !ShouldInclude(null, ind, null) || FromTwo(ind) != null)
                         {
                             Log("skipping namematch due to false ShouldInclude");
                             continue;
@@ -226,8 +226,8 @@ namespace ZalriLio.SQLDataCompare.Engine
                         if (!ShouldInclude(null, ind2, null))
                             continue;
                         // Takes the first side-two index whose fields match under another name.
-                        // FromOne guards against joining ind1 twice.
-                        if (EqualScore(ind1, ind2) == 99 && FromOne(ind1) == null)
+                        // FromOne and FromTwo guard against joining ind1 or ind2 twice.
+                        if (EqualScore(ind1, ind2) == 99 && FromOne(ind1) == null && FromTwo(ind2) == null)
                         {
                             Join(ind1, ind2);
                             break;
