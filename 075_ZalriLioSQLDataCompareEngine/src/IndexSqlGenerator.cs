@@ -56,13 +56,13 @@ namespace ZalriLio.SQLDataCompare.Engine
 		}
 
 		/// <summary>
-		/// Built here rather than by the wrapped generator; the name is bracketed as it stands, so
-		/// a name containing "]" is written out unchanged.
+		/// Built here rather than by the wrapped generator; the name is bracketed, with any "]" in
+		/// it doubled.
 		/// </summary>
 		internal string AlterIndexDisable(ZalriLio.DalbeBex.Engine.RelationalIndex columnStoreIndex,
 			ZalriLio.DalbeBex.Engine.ViewTableSuperClass target)
 		{
-			return string.Format("ALTER INDEX [{0}] ON {1} DISABLE", columnStoreIndex.Name,
+			return string.Format("ALTER INDEX [{0}] ON {1} DISABLE", columnStoreIndex.Name.Replace("]", "]]"),
 				target.FullyQualifiedName);
 		}
 
