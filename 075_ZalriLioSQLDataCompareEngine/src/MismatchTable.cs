@@ -135,7 +135,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             else if (this.m_value is Blob)
                 return ((Blob)this.m_value).CompareTo(compareVariant.Value);
             else
-                    return compareVariant.Value.ToString().CompareTo(this.m_value.ToString());
+                    return string.Compare(this.ToString(), compareVariant.ToString());
         }
 
         #endregion
