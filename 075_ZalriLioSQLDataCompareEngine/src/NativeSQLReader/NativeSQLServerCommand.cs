@@ -43,12 +43,15 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
 			{
 				Cancel();
 
-				if (stmt_handle.IsValid)
+				if (stmt_handle != null && stmt_handle.IsValid)
 				{
 					NativeSQLServerBindings.SQLFreeStmt(stmt_handle.m_Handle, 0);
 				}
 
-				stmt_handle.Dispose();
+				if (stmt_handle != null)
+				{
+					stmt_handle.Dispose();
+				}
 				stmt_handle = null;
 
 				disposed = true;
