@@ -1026,10 +1026,10 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
 
         public SqlDecimal GetSqlDecimalEx(int i)
         {
-          // 19 bytes is the size of the numeric struct: 1 byte of precision, 1 of scale, 1 of sign
-          // and 16 bytes of value.
-          return GetSpecialisedType(i, 19, 
-              NativeSQLServerBindings.SQL_NUMERIC, SqlDecimalCreator, SqlDecimalNull);
+          // The value is fetched as wide-character text, so the driver keeps every fractional
+          // digit; 2050 bytes is the size of the native buffer.
+          return GetSpecialisedType(i, 2050, 
+              NativeSQLServerBindings.SQL_C_WCHAR, SqlDecimalStringCreator, SqlDecimalNull);
         }
 
         public Decimal GetDecimal(int i)
@@ -1050,7 +1050,7 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
         public SqlDateTime GetSqlDateTimeEx(int i, int nativeType)
         {
           // 16 bytes is the timestamp struct: six 2-byte fields followed by a 4-byte fraction.
-          return GetSpecialisedType(i, 16, (short)nativeType, SqlDateTimeCreator, SqlDateTimeNull);
+          return GetSpecialisedType(i, 16, (short)NativeSQLServerBindings.SQL_TYPE_TIMESTAMP, SqlDateTimeCreator, SqlDateTimeNull);
         }
 
         public DateTime GetDateTime(int i)
@@ -1441,6 +1441,11 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
             return new SqlDecimal(m_Decimalbytes[0], m_Decimalbytes[1], m_Decimalbytes[2] > 0, m_scaleBits);
         }
 
+        private static SqlDecimal SqlDecimalStringCreator(IntPtr interopDataBuffer, int tSize, short nativeType)
+        {
+            return SqlDecimal.Parse(Marshal.PtrToStringUni(interopDataBuffer));
+        }
+
         private static SqlDecimal SqlDecimalNull()
         {
             return SqlByte.Null;
@@ -1463,9 +1468,8 @@ namespace ZalriLio.SQLDataCompare.Engine.NativeSQLReader
           // which is 0.5 s. Any remainder below 100 ns is dropped.
           int fraction = Marshal.ReadInt32(interopDataBuffer, 12);
 
-          // A date-only value has no time fields, and a time-only value has no date fields. Those
-          // fields read as whatever is in the buffer, and the DateTime constructor throws if they
-          // form an invalid date.
+          // Date-only and time-only columns are fetched as a full timestamp, so the driver fills
+          // every field; the DateTime constructor throws if they form an invalid date.
           DateTime val = new DateTime(m_Dates[0], m_Dates[1], m_Dates[2], m_Dates[3], m_Dates[4], m_Dates[5]);
           return new SqlDateTime(val.AddTicks(fraction/100));
         }
