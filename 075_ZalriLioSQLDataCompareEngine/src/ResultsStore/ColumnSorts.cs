@@ -49,11 +49,14 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
       {
          m_ColumnSorts.RemoveAt(index);
          m_parent.m_ColumnCount = m_ColumnSorts.Count;
-         // After removing index 0 the cached first column is not refreshed unless the list is
-         // empty, so callers should reassign index 0.
+         // The cached first column is refreshed from the list after every removal.
          if (m_ColumnSorts.Count == 0)
          {
             m_parent.m_FirstSort = null;
+         }
+         else
+         {
+            m_parent.m_FirstSort = m_ColumnSorts[0];
          }
       }
 
