@@ -36,19 +36,19 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
                 var comp = row.Values[constraint.InOne ? constraint.FieldPair.OrdinalInResults1 : constraint.FieldPair.OrdinalInResults2] as IComparable;
                 foreach (var columnRange in constraint.ConstraintRanges)
                 {
-                    // A null value matches only the first range when that range allows nulls; a
-                    // range that does not allow nulls ends the search for this constraint.
+                    // A null value matches any range that allows nulls; a range that does not
+                    // allow nulls is skipped.
                     if (comp == null)
                     {
                         if (!columnRange.IsNull)
-                            break;
+                            continue;
                         valid = true;
                         break;
                     }
                     if (comp == Reader.Missing)
                     {
                         if (!columnRange.IsMissing)
-                            break;
+                            continue;
                         valid = true;
                         break;
                     }
@@ -58,6 +58,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
                         valid = true;
                         break;
                     }
+                    valid = true;
                     if (columnRange.MinValue != null)
                     {
                         // Both bounds are inclusive: min <= value <= max.
