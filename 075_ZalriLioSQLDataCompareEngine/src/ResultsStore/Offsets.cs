@@ -192,7 +192,10 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 				CloseWriters();
 				CloseReaders();
 				m_IndexFilename = m_OriginalFilename;
-				m_Count = m_OriginalCount;
+				if (m_OriginalCount != -1)
+				{
+					m_Count = m_OriginalCount;
+				}
 				m_Reverse = false;
 				PrepareToRead(this.m_Compressed);
 			}
