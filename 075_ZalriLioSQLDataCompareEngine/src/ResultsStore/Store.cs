@@ -288,7 +288,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
                 return (false);
             }
             //only do this if this is a computed column 
-            if (fieldPair.Field1 == null || fieldPair.Field1.Field.Computed)
+            if (fieldPair != null && (fieldPair.Field1 == null || fieldPair.Field1.Field.Computed))
             {
                 if (fieldPair.Field2 == null || fieldPair.Field2.Field.Computed)
                 {
@@ -307,9 +307,9 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
                 if (! (o1 is string && (o2 is CLR || o2 is SqlGuid)) && 
                     ! ( (o1 is CLR || o1 is SqlGuid) && o2 is string ))
                 {
-                    if (!(Compare.GetTypeIsNumber(fieldPair.Type1) && Compare.GetTypeIsNumber(fieldPair.Type2)))
+                    if (fieldPair == null || !(Compare.GetTypeIsNumber(fieldPair.Type1) && Compare.GetTypeIsNumber(fieldPair.Type2)))
                     {
-                        if (o1 is string && Compare.GetTypeIsNumber(fieldPair.Type2))
+                        if (fieldPair != null && o1 is string && Compare.GetTypeIsNumber(fieldPair.Type2))
                         {
                             // DBNull is not turned into text, so it stays a non-string.
                             if (value2 != DBNull.Value)
@@ -317,7 +317,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
                                 o2 = o2.ToString();
                             }
                         }
-                        else if (o2 is string && Compare.GetTypeIsNumber(fieldPair.Type1))
+                        else if (fieldPair != null && o2 is string && Compare.GetTypeIsNumber(fieldPair.Type1))
                         {
                             if (value1 != DBNull.Value)
                             {
@@ -330,6 +330,12 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 						}
 					}
 				}
+			}
+			// Without a field pair there is no type or collation to go by, so the values compare
+			// as they are; CompareConcreteValues needs the pair.
+			if (fieldPair == null)
+			{
+				return (0 == o1.CompareTo(o2));
 			}
 			return (0 == Compare.CompareConcreteValues(o1, o2, fieldPair, forceBinaryString, roundDoubles));
 		}
