@@ -649,6 +649,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 			if (
                 m_Sort != null 
                 && m_Sort.ColumnSorts.Any()
+				&& m_Filter.ColumnConstraints.Count == 1
 				&& m_Sort.ColumnSorts[0].FieldPair == m_Filter.ColumnConstraints[0].FieldPair
 				&& m_Sort.ColumnSorts[0].InOne == m_Filter.ColumnConstraints[0].InOne
 				&& m_Filter.ColumnConstraints[0].ConstraintRanges.Count == 1
@@ -686,8 +687,6 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 					while (low < high - 1)
 					{
 						split = GetNextSplit(readerRowCount, field1or2, hittarget, field1or2, low, high, out rowa, out rowb);
-
-						rowb = null;
 
 						if (hittarget)
 						{
@@ -907,7 +906,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 
 			if (!ascending)
 			{
-				splitA = maxcount - split + 1;
+				splitA = maxcount - split - 1;
 				wantprevious = !wantprevious;
 			}
 
@@ -1104,7 +1103,7 @@ namespace ZalriLio.SQLDataCompare.Engine.ResultsStore
 
 	            // A final partial batch is flushed. With zero keys no file is written, and the
 	            // merge then produces an empty index.
-	            if (keysize > 0)
+	            if (l.Count > 0)
 	            {
 	                names.Add(SortAndFlushRowsToDisk(l, types));
 	            }
