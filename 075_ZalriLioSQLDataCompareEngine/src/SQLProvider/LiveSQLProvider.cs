@@ -182,6 +182,7 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
             {
                 if (tableName != null)
                 {
+                    int batchStart = sb.Length;
                     // Azure does not support the SYSINDEXES table, so use a different method to calc the row count
                     if (Database.SqlServerVersionInfo.IsAzure)
                     {
@@ -200,10 +201,13 @@ namespace ZalriLio.SQLDataCompare.Engine.SQLProvider
 
                     // router is currently failing if the command is over 32000 characters (despite it sending it in 
                     // blocks on 32000 characters itself)
-                    if (sb.Length > 32000)
+                    if (sb.Length > 32000 && batchStart > 0)
                     {
+                        string pending = sb.ToString(batchStart, sb.Length - batchStart);
+                        sb.Length = batchStart;
                         retVal += GetPartialRecordCount(m_Connection, sb.ToString());
                         sb.Length = 0;
+                        sb.Append(pending);
                     }
                 }
             }
