@@ -139,7 +139,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                             writer.AddBatchMarker(false);
 
                             writer.AddSQL(
-                                string.Format(CultureInfo.InvariantCulture, "ENABLE TRIGGER [{0}] ON DATABASE",
+                                string.Format(CultureInfo.InvariantCulture, "ENABLE TRIGGER {0} ON DATABASE",
                                     preTrigger.FullyQualifiedName), true);
                             writer.AddBatchMarker();
                         }
