@@ -198,9 +198,9 @@ namespace ZalriLio.SQLDataCompare.Engine
 								collation = fieldPair.Field2.Field.Collation;
 								definedSize = fieldPair.Field2.Field.DefinedSize;
 							}
-							// Any non-unicode collation with _100_ in its name is converted to a
-							// binary collation, not only the ones on the list above.
-							if (collation.IndexOf("_100_") >= 0)
+							// Non-unicode collations on the list above are converted to a
+							// binary collation.
+							if (UnsupportedCollation(collation))
 							{
 								switch (fieldPair.SqlType(onTwo))
 								{
