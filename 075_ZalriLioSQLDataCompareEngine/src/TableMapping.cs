@@ -356,7 +356,9 @@ namespace ZalriLio.SQLDataCompare.Engine
 			if (currentMatch != null)
 			{
 				Log("checking current match to see if it's still valid");
-				var newMatch = m_IndexMappings.FromOne(currentMatch.Obj1.Name);
+				var newMatch = currentMatch.Obj1 == null
+					? m_IndexMappings.FromTwo(currentMatch.Obj2.Name)
+					: m_IndexMappings.FromOne(currentMatch.Obj1.Name);
 				if (newMatch != null && newMatch.Obj2 == currentMatch.Obj2)
 				{
 					keyToUse = currentMatch;
@@ -372,7 +374,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 				Log("primary key not set on indexmappings");
 				foreach (IndexMapping mapping in m_IndexMappings)
 				{
-					if (IsSuitableForComparison(mapping.Obj1) && (mapping.Obj2 == null || IsSuitableForComparison(mapping.Obj2)) && mapping.Include)
+					if ((mapping.Obj1 == null ? IsSuitableForComparison(mapping.Obj2) : IsSuitableForComparison(mapping.Obj1) && (mapping.Obj2 == null || IsSuitableForComparison(mapping.Obj2))) && mapping.Include)
 					{
 						keyToUse = mapping;
 						break;
@@ -388,8 +390,10 @@ namespace ZalriLio.SQLDataCompare.Engine
 			var broken = false;
 			foreach (FieldMapping matchingFieldMapping in m_MatchingMappings)
 			{
-				var fieldMapping = FieldMappings.FromOne(matchingFieldMapping.Obj1.FullyQualifiedName);
-				if (fieldMapping == null || fieldMapping.Obj2 != matchingFieldMapping.Obj2)
+				var fieldMapping = matchingFieldMapping.Obj1 == null
+					? FieldMappings.FromTwo(matchingFieldMapping.Obj2.FullyQualifiedName)
+					: FieldMappings.FromOne(matchingFieldMapping.Obj1.FullyQualifiedName);
+				if (fieldMapping == null || (matchingFieldMapping.Obj1 == null ? fieldMapping.Obj1 != null : fieldMapping.Obj2 != matchingFieldMapping.Obj2))
 				{
 					broken = true;
 					break;
@@ -436,7 +440,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 
 		public override Mapping<ViewTableSuperClass> Clone()
 		{
-            return new TableMapping(Obj1, Obj2, m_Status, Include, m_FieldMappings, m_IndexMapping, m_IndexMappings, m_MatchingMappings, m_Messages, m_Where);
+            return new TableMapping(Obj1, Obj2, m_Status, UserWantsToInclude, m_FieldMappings, m_IndexMapping, m_IndexMappings, m_MatchingMappings, m_Messages, m_Where);
 		}
 	}
 }
