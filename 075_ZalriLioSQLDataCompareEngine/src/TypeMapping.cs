@@ -469,7 +469,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             result.Add(new TypePair(SqlType.VarBinary,SqlType.Binary),TypeCheck.Comparable|TypeCheck.CheckDefinedSize);
             result.Add(new TypePair(SqlType.VarChar,SqlType.VarChar),TypeCheck.Comparable|TypeCheck.CheckDefinedSize|TypeCheck.CollationMisMatch);
             result.Add(new TypePair(SqlType.VarChar,SqlType.Char),TypeCheck.Comparable|TypeCheck.CheckDefinedSize|TypeCheck.CollationMisMatch);
-            result.Add(new TypePair(SqlType.VarChar,SqlType.Clr),TypeCheck.Comparable|TypeCheck.NonUnicodeLeft|TypeCheck.TruncateRight|TypeCheck.ClrRight);
+            result.Add(new TypePair(SqlType.VarChar,SqlType.Clr),TypeCheck.Comparable|TypeCheck.NonUnicodeLeft|TypeCheck.TruncateLeft|TypeCheck.ClrRight);
             result.Add(new TypePair(SqlType.VarChar,SqlType.UniqueIdentifier),TypeCheck.Comparable|TypeCheck.TruncateRight|TypeCheck.GuidComparisonKey);
             result.Add(new TypePair(SqlType.VarChar,SqlType.NChar),TypeCheck.Comparable|TypeCheck.CheckDefinedSize|TypeCheck.CollationMisMatch|TypeCheck.NonUnicodeLeft);
             result.Add(new TypePair(SqlType.VarChar,SqlType.NVarChar),TypeCheck.Comparable|TypeCheck.CheckDefinedSize|TypeCheck.CollationMisMatch|TypeCheck.NonUnicodeLeft);
@@ -623,7 +623,7 @@ namespace ZalriLio.SQLDataCompare.Engine
                             switch (sqlType1)
                             {
                                 case SqlType.TinyInt:
-                                    b = 0;
+                                    b = Byte.MaxValue;
                                     max = b.ToString().Length;
                                     break;
                                 case SqlType.SmallInt:
