@@ -76,8 +76,8 @@ namespace ZalriLio.SQLDataCompare.Engine
                             LargeValueWriter.NeedsToBeWrittenOutInMoreThanOneBatch(writer, obj, fieldPair, useTwo, target))
                         {
                             // Long strings that are written out in more than one batch are matched
-                            // with the LIKE predicate on their first 3999 characters.
-                            obj = str.Substring(0, 3999) + "%";
+                            // with the LIKE predicate on an escaped prefix of at most 3999 characters.
+                            obj = EscapeLikePrefix(str) + "%";
                             sb.Append(" LIKE ");
                         }
                         else
@@ -121,5 +121,20 @@ namespace ZalriLio.SQLDataCompare.Engine
         }
 
         private const int MaxLikeStatementLength = 4000;
+
+        private static string EscapeLikePrefix(string str)
+        {
+            var sb = new StringBuilder(MaxLikeStatementLength);
+            foreach (char c in str)
+            {
+                string part = c == '%' || c == '_' || c == '[' ? "[" + c + "]" : c.ToString();
+                if (sb.Length + part.Length > MaxLikeStatementLength - 1)
+                {
+                    break;
+                }
+                sb.Append(part);
+            }
+            return sb.ToString();
+        }
     }
 }
