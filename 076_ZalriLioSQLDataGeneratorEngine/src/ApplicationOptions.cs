@@ -139,6 +139,11 @@ namespace ZalriLio.SQLDataGenerator.Engine
 					// option that is later stored.
 					regKey.SetValue(appOption.Key, appOption.Value.ToString());
 				}
+				foreach (string valueName in regKey.GetValueNames()) {
+					if (!m_AppOptions.ContainsKey(valueName)) {
+						regKey.DeleteValue(valueName, false);
+					}
+				}
 			}
 		}
 
