@@ -124,7 +124,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
                 cancellableController.ShowStatus(sdgProject, new StatusEventArgs(ProgressDialogMessages.CAPAddingCountActions, 40));
 
                 // Keyed by the proportion target table. Each target holds a single entry, and a
-                // later referencing table replaces the earlier entry for the same target.
+                // later referencing table is added to the existing entry for the same target.
                 Dictionary<SDGTableReference, TableToCount> countActions = new Dictionary<SDGTableReference, TableToCount>();
 
                 foreach (var table in sdgProject.SDGTables)
@@ -135,7 +135,15 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
                         if (proportionTable != null)
                         {
                             SDGTable sdgTable = sdgProject.SDGTables[proportionTable];
-                            countActions[proportionTable] = new TableToCount(sdgTable, table);
+                            TableToCount existing;
+                            if (countActions.TryGetValue(proportionTable, out existing))
+                            {
+                                existing.AddReferencedBy(table);
+                            }
+                            else
+                            {
+                                countActions[proportionTable] = new TableToCount(sdgTable, table);
+                            }
                         }
                         else
                         {
@@ -244,6 +252,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
             public TableToCount(SDGTable sdgTable, SDGTable referencedBy)
             {
                 m_SDGTable = sdgTable;
+                m_ReferencedList.Add(referencedBy);
+            }
+
+            public void AddReferencedBy(SDGTable referencedBy)
+            {
                 m_ReferencedList.Add(referencedBy);
             }
 
