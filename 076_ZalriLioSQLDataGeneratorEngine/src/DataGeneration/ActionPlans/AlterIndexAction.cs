@@ -11,9 +11,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
 		/// </summary>
 		public AlterIndexAction(Index index, SDGTable table, bool disable) : base(disable, GetScriptTitle(index, disable), 0)
 		{
-			// The index name is bracketed without escaping, so a name containing ']' gives a
-			// broken script.
-			Script = $"ALTER INDEX [{index.Name}] ON {table.FullyQualifiedName} {(disable ? "DISABLE" : "REBUILD")}";
+			// The index name is bracketed, with any ']' in it doubled so the
+			// identifier stays intact.
+			Script = $"ALTER INDEX [{index.Name.Replace("]", "]]")}] ON {table.FullyQualifiedName} {(disable ? "DISABLE" : "REBUILD")}";
 
 			m_Message = GetScriptTitle(index, disable);
 		}
