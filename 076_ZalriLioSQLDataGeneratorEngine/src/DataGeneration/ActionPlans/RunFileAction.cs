@@ -11,7 +11,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
             // The file name is kept here and shown in the message. The title carries the 1-based
             // script order.
             FileName = sqlScript.FileName;
-            m_Title = string.Format(ActionPlanMessages.RunFileTitle, m_ScriptOrder, m_Title);
+            m_Title = string.Format(ActionPlanMessages.RunFileTitle, m_ScriptOrder, sqlScript.Name);
             m_Message = string.Format(ActionPlanMessages.RunFileMessage, FileName);
         }
 
