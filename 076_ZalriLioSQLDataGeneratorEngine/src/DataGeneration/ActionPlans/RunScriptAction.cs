@@ -9,7 +9,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ActionPlans
             : base(preScript, sqlScript.Name, scriptOrder)
         {
             Script = sqlScript.Script;
-            m_Title = string.Format(ActionPlanMessages.RunScriptTitle, m_ScriptOrder, m_Title);
+            m_Title = string.Format(ActionPlanMessages.RunScriptTitle, m_ScriptOrder, sqlScript.Name);
             // The script name must not be null here. A named script shows its name, and an unnamed
             // one falls back to the generic resource message.
             m_Message = sqlScript.Name.Length > 0 ? $"Executing '{sqlScript.Name}'" : string.Format(ActionPlanMessages.RunScriptMessage);
