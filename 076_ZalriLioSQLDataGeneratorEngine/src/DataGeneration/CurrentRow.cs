@@ -129,6 +129,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration {
 		public void Start(int column, IExistingGeneratedData existingData) {
 			m_RowsGenerated = 0;
 			m_ExistingGeneratedData = existingData;
+			foreach (var gw in UniqueGeneratorWrappers()) {
+				gw.Dispose();
+			}
 			CreateGeneratorWrappers();
 			StartNewGenerationSession();
 			// This must run after the matrix has been filled by an earlier full run, otherwise
@@ -381,6 +384,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration {
 		/// </summary>
 		private void CreateGeneratorWrappers() {
 			var numberOfColumns = m_SDGTable.SDGFields.Count;
+			Array.Clear(m_GeneratorWrappers, 0, m_GeneratorWrappers.Length);
 			for (var i = 0; i < numberOfColumns; i++) {
 				var field = m_SDGTable.SDGFields[i];
 				switch (field.SDGFieldType) {
@@ -667,28 +671,31 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration {
 						if (LogExceptions) {
 							m_SDGTable.SDGFields[i].GenerationException = e;
 						}
+						m_Values[i] = DBNull.Value;
+						m_CellErrorReasons[i] = CellErrorReason.NoError;
+						m_CellStates[i] = CellState.Exception;
+						continue;
 					}
 
 					// CLR TIME (simply try to convert any string we get into our CLR type!)
 
 					if ((int)m_SDGTable.SDGFields[i].BaseSqlType == UserDefinedSqlType) {
-						if (gw[i] is string || gw[i] is System.Data.SqlTypes.SqlString) {
+						if (o is string || o is System.Data.SqlTypes.SqlString) {
 							try {
-								o = DoClrConversion(gw[i], m_SDGTable.SDGFields[i], out m_CellErrorReasons[i]);
+								o = DoClrConversion(o, m_SDGTable.SDGFields[i], out m_CellErrorReasons[i]);
 							} catch (Exception e) {
 								if (LogExceptions) {
 									m_SDGTable.SDGFields[i].GenerationException = e;
 								}
 
 								m_CellErrorReasons[i] = CellErrorReason.CellIsWrongType;
-								m_Values[i] = gw[i];
+								m_Values[i] = o;
 								m_CellStates[i] = CellState.Exception;
-								// Returns immediately and leaves the wrapper's remaining columns
-								// unprocessed in this call.
-								return;
+								// Moves on to the wrapper's remaining columns.
+								continue;
 							}
 						}
-						else if (gw[i] is System.Data.SqlTypes.SqlBinary) {
+						else if (o is System.Data.SqlTypes.SqlBinary) {
 							if (((System.Data.SqlTypes.SqlBinary)o).IsNull) {
 								o = DBNull.Value;
 							}
@@ -696,7 +703,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration {
 								o = ((System.Data.SqlTypes.SqlBinary)o).Value;
 							}
 						}
-						else if (gw[i] is System.Data.SqlTypes.SqlBytes) {
+						else if (o is System.Data.SqlTypes.SqlBytes) {
 							if (((System.Data.SqlTypes.SqlBytes)o).IsNull) {
 								o = DBNull.Value;
 							}
