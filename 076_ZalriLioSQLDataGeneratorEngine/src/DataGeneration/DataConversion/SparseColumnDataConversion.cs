@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Data.SqlTypes;
 using System.Text;
 using ZalriLio.DalbeBex.Engine;
@@ -85,9 +86,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.DataConversion
 				// uniqueidentifier
 				case SqlType.UniqueIdentifier:
 					successfulCast = true;
-					// Relies on the value's own ToString, so the text follows the current culture
-					// for these types.
-					tagValue.Append(value);
+					// Written with the invariant culture so the text doesn't depend on the current
+					// culture for these types.
+					tagValue.Append(value is SqlMoney ? ((SqlMoney) value).Value.ToString("#0.00##", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture));
 					break;
 
 				// datetime
@@ -288,7 +289,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.DataConversion
 				case SqlType.VarBinary:
 					successfulCast = true;
 					if (value is SqlBytes)
-						tagValue.Append(Convert.ToBase64String(((SqlBytes) value).Buffer));
+						tagValue.Append(Convert.ToBase64String(((SqlBytes) value).Value));
 					else if (value is SqlBinary)
 						tagValue.Append(Convert.ToBase64String(((SqlBinary) value).Value));
 					else if (value is byte[])
