@@ -51,7 +51,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration
                         DeployDatabaseSchema(connectionPropertiesIn, connectionPropertiesOut);
                         connectionOut.Open();
 
-                        using (var command = new SqlCommand("SET ARITHABORT ON", connectionIn))
+                        using (var command = new SqlCommand("SET ARITHABORT ON", connectionOut))
                             command.ExecuteNonQuery();
 
                         // Once an action fails or cancellation is seen, no further actions run.
