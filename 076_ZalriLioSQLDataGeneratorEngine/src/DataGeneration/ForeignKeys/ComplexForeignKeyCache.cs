@@ -25,13 +25,21 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.ForeignKeys
             var sql = ForeignKeyEngine.GetForeignKeyPropertySQL(table, -1, false, foreignKeyProperty);
 
             m_Connection = new SqlConnection(connectionProperties.ToString());
-            m_Connection.Open();
-            m_ListForiegnKeysSqlCommand = new SqlCommand(sql, m_Connection)
+            try
             {
-                CommandTimeout = 0 // Wait as long as necessary for a command to execute.
-            };
-            m_SqlDataReader = m_ListForiegnKeysSqlCommand.ExecuteReader();
-            DoInitalLoad();
+                m_Connection.Open();
+                m_ListForiegnKeysSqlCommand = new SqlCommand(sql, m_Connection)
+                {
+                    CommandTimeout = 0 // Wait as long as necessary for a command to execute.
+                };
+                m_SqlDataReader = m_ListForiegnKeysSqlCommand.ExecuteReader();
+                DoInitalLoad();
+            }
+            catch
+            {
+                ((IDisposable)this).Dispose();
+                throw;
+            }
         }
 
         void IDisposable.Dispose()
