@@ -160,7 +160,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.GenerationReports
                     ret.Add(string.Format(GenerationReportMessages.TGSRActualRowsInserted, ActualRowsInserted.ToString("N0", System.Globalization.CultureInfo.InvariantCulture)));
                     // The shortfall is put down to invalid data if any rows were ignored, and to
                     // duplicates otherwise.
-                    ret.Add(m_IgnoredRows.Count > 0 ? string.Format(GenerationReportMessages.TGSRRowsSkipedInvalidData) : string.Format(GenerationReportMessages.TGSRRowsSkippedDuplicates));
+                    ret.Add(m_IgnoredRows != null && m_IgnoredRows.Count > 0 ? string.Format(GenerationReportMessages.TGSRRowsSkipedInvalidData) : string.Format(GenerationReportMessages.TGSRRowsSkippedDuplicates));
                 }
 
                 if( Messages.Length > 0 )
