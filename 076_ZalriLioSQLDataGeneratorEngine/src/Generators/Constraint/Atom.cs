@@ -35,9 +35,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
 
         public override int GetHashCode()
         {
-            // Hashes the name case-sensitively while Equals may ignore case, so equal columns can
-            // hash differently; the hash is also taken from this instance's name alone.
-            return Name.GetHashCode()+201392938;
+            // Hashes the name ignoring case so that columns which Equals treats as equal hash alike.
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(Name)+201392938;
         }
 
         public bool Equals(Column column)
