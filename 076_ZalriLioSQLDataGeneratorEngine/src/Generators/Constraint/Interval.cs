@@ -87,11 +87,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
             {
                 compare = -1;
             }
-            // A result of 1 (from above to) is also treated as non-empty, so in practice only
-            // comparisons returning exactly 0 or other positive values reach the checks below.
-            if (compare == 1)
+            // Any positive result (from above to) is normalised to 1 and is treated as empty by
+            // the checks below.
+            if (compare > 0)
             {
-                compare = -1;
+                compare = 1;
             }
             if (compare < 0)
             {
