@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using antlr.collections;
 using ZalriLio.DalbeBex.ASTParser.Factory;
 using ZalriLio.DalbeBex.ASTParser.Syntax.Expressions;
@@ -499,10 +500,11 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
                 }
                 if (atom2 is Literal)
                 {
-                    // If the base date cannot be read, TryParse leaves date at its default value,
-                    // not at DateTime.Now.
-                    if (DateTime.TryParse(((Literal)atom2).Value.ToString(), out date))
+                    // If the base date cannot be read, date stays at DateTime.Now.
+                    DateTime parsedDate;
+                    if (DateTime.TryParse(((Literal)atom2).Value.ToString(), out parsedDate))
                     {
+                        date = parsedDate;
                     }
                 }
                 else if (atom2 is GetDateOffset)
@@ -616,8 +618,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
                     accumulate = CombineValues(accumulate, val);
                 }
             }
-            // Null and NotNull take the place of any range. A term that is both cannot be
-            // satisfied, so it is treated as not understood.
+            // Null takes the place of any range, and NotNull is kept beside it. A term that is
+            // both cannot be satisfied, so it is treated as not understood.
             if(haveNull)
             {
                 if(haveNotNull)
@@ -629,6 +631,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
             else if (haveNotNull)
             {
                 yield return new NotNull();
+                if (!(accumulate is Any))
+                {
+                    yield return accumulate;
+                }
             }
             else
             {
@@ -798,7 +804,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
                 // One step is one unit in the last decimal place, negative when i < 0. For
                 // example, 2.50 has scale 2, so the step is 0.01 and 2.50 + 0.01 = 2.51. For
                 // money, the field's scale is used in place of the literal's scale.
-                return dval + new decimal(1, 0, 0, i < 0, (byte)scale);
+                return i == 0 ? dval : dval + new decimal(1, 0, 0, i < 0, (byte)scale);
             }
             else if (val is double)
             {
@@ -902,9 +908,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Constraint
             {
                 ZalriLio.DalbeBex.Engine.Fields fields = cons.Fields;
                 // A constraint applies when its field list contains this field. When the list is
-                // empty, it applies when its text contains the field name as a substring, so a
-                // name inside a longer name also matches.
-                if(fields.Count == 0 && cons.Text.Contains(field.Name) || isIn<ZalriLio.DalbeBex.Engine.IField>(field, fields))
+                // empty, it applies when its text contains the field name as a whole word, so a
+                // name inside a longer name does not match.
+                if(fields.Count == 0 && Regex.IsMatch(cons.Text, @"(?<!\w)" + Regex.Escape(field.Name) + @"(?!\w)") || isIn<ZalriLio.DalbeBex.Engine.IField>(field, fields))
                 {
                     if(resAlt == null)
                     {
