@@ -134,13 +134,16 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
         }
 
         /// <summary>
-        /// Reads m_SerializeAttribs without the load lock.
+        /// Reads m_SerializeAttribs under the load lock.
         /// </summary>
         public void AddSerializableTypes(ISerializeFormatter formatter)
         {
-            foreach (var pair in m_SerializeAttribs)
+            lock (m_LoadLock)
             {
-                formatter.AddType(pair.Key, pair.Value.Type);
+                foreach (var pair in m_SerializeAttribs)
+                {
+                    formatter.AddType(pair.Key, pair.Value.Type);
+                }
             }
         }
 
