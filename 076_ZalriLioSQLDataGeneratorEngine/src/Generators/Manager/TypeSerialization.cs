@@ -139,7 +139,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
                 var sqlDouble = (SqlDouble)obj;
                 // Goes through the converter instead of SqlDouble.ToString so the value text is
                 // produced by the cached Double converter.
-                result = sqlDouble.IsNull ? "Null" : s_DoubleTypeConverter.ConvertToString(sqlDouble.Value);
+                result = sqlDouble.IsNull ? "Null" : s_DoubleTypeConverter.ConvertToInvariantString(sqlDouble.Value);
             }
             else if (type == s_SqlGuidType)
             {
@@ -164,7 +164,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Manager
             else if (type == s_SqlSingleType)
             {
                 var sqlSingle = (SqlSingle)obj;
-                result = sqlSingle.IsNull ? "Null" : s_FloatTypeConverter.ConvertToString(sqlSingle.Value);
+                result = sqlSingle.IsNull ? "Null" : s_FloatTypeConverter.ConvertToInvariantString(sqlSingle.Value);
             }
             else if (type == s_SqlStringType)
             {
