@@ -75,6 +75,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Static
                 case SqlType.Date:
                 case SqlType.Time:
                 case SqlType.SmallDateTime:
+                case SqlType.DateTime:
                 case SqlType.DateTime2:
                     return typeof(DateTime).Name;
                 case SqlType.Numeric:
