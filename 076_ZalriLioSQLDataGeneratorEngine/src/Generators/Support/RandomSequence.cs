@@ -34,9 +34,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Generators.Support
             if (n < 0)
                 throw new ArgumentException();
 
-            // n is capped at the largest listed prime, so a larger n yields no more than that many
-            // values.
-            n = Math.Min(n, s_Primes[s_Primes.Length - 1]);
+            // n is capped one below the largest listed prime, so a larger n yields no more than that
+            // many values.
+            n = Math.Min(n, s_Primes[s_Primes.Length - 1] - 1);
 
             // The offset keeps seed 0 from giving the trivial parameters; adding int.MinValue to a
             // negative sum clears the sign bit, so the seed stays non-negative.
