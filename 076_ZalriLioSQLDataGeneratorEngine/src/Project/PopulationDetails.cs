@@ -125,9 +125,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     }
                     string proportionStr = formatter.ReadString("Proportion");
                     double proportion;
-                    // With a comma-decimal culture, an invariant "0.5" may not be rejected but
-                    // read as a different number, and the fallback never runs.
-                    if(!double.TryParse(proportionStr, out proportion))
+                    // Group separators are not accepted, so with a comma-decimal culture an
+                    // invariant "0.5" is rejected and the invariant fallback runs.
+                    if(!double.TryParse(proportionStr, NumberStyles.Float, CultureInfo.CurrentCulture, out proportion))
                     {
                         proportion = double.Parse(proportionStr, NumberStyles.Any, CultureInfo.InvariantCulture);
                     }
