@@ -348,6 +348,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 				if (database.ConnectionProperties != null)
 				{
 					serverName = ((SqlConnectionProperties)database.ConnectionProperties).ServerName;
+					databaseName = ((SqlConnectionProperties)database.ConnectionProperties).DatabaseName;
 				}
 				else
 				{
@@ -479,10 +480,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 						case SqlType.DateTimeOffset:
 						case SqlType.Time:
 						case SqlType.DateTime2:
-							// This assignment overwrites changeDetected, so a primary key change
-							// flagged just above is lost when the scale, precision and size are
-							// unchanged.
-							changeDetected = field.Scale != sdgField.Scale || field.Precision != sdgField.Precision || field.DefinedSize != sdgField.DefinedSize;
+							// A scale, precision or size change is combined with any primary key
+							// change flagged just above.
+							changeDetected |= field.Scale != sdgField.Scale || field.Precision != sdgField.Precision || field.DefinedSize != sdgField.DefinedSize;
 							sdgField.Scale = field.Scale;
 							sdgField.Precision = field.Precision;
 							sdgField.DefinedSize = field.DefinedSize;
@@ -493,9 +493,9 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
 						case SqlType.Binary:
 						case SqlType.NChar:
 						case SqlType.Char:
-							// This also overwrites any earlier primary key change flag; a
-							// size-only comparison decides the result.
-							changeDetected = !(field.DefinedSize == sdgField.DefinedSize);
+							// A size change is combined with any earlier primary key change
+							// flag.
+							changeDetected |= !(field.DefinedSize == sdgField.DefinedSize);
 							sdgField.DefinedSize = field.DefinedSize;
 							break;
 					}
