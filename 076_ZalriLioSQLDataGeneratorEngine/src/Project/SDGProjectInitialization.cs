@@ -41,10 +41,13 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
         {
             DataSource = project.DataSource;
             var liveDatabaseSource = DataSource as LiveDatabaseSource;
-            // Blanks the password on the shared source object itself when it is not to be saved,
-            // so the project's own source loses it too.
+            // Blanks the password on a copy of the source when it is not to be saved, so the
+            // project's own source keeps it.
             if(liveDatabaseSource != null && !liveDatabaseSource.SavePassword)
-                liveDatabaseSource.Password = string.Empty;
+            {
+                DataSource = liveDatabaseSource.Clone();
+                ((LiveDatabaseSource)DataSource).Password = string.Empty;
+            }
 
             ProjectOptions = project.ProjectOptions;
             PreScripts = project.PreScripts;
