@@ -43,7 +43,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
             return string.Compare(table.Name, Name, !m_CaseSensitive) == 0
                 && string.Compare(table.Schema, Schema, !m_CaseSensitive) == 0
                 && table.IsTemporal == IsTemporal
-                && table.TemporalHistoryTable == HistoryTableName;
+                && string.Compare(table.TemporalHistoryTable, HistoryTableName, !m_CaseSensitive) == 0;
         }
 
         public int Version
