@@ -56,7 +56,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
 
         /// <summary>
         /// Emits object f(object v) =&gt; (object)new SDGDateTimeOffset(v.DateTime, v.Offset). The
-        /// getters are called directly on the argument, so the argument must really be a
+        /// getters are called on the unboxed argument, so the argument must really be a
         /// DateTimeOffset.
         /// </summary>
         private static CreateSDGDateTimeOffsetDelegate GenerateSDGCreateDateTimeOffsetDelegate()
@@ -71,8 +71,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
             ILGenerator dynamicMethodIL = dynamicMethod.GetILGenerator();
 
             dynamicMethodIL.Emit(OpCodes.Ldarg_0);
+            dynamicMethodIL.Emit(OpCodes.Unbox, s_DateTimeOffsetType);
             dynamicMethodIL.EmitCall(OpCodes.Call, s_DateTimeOffsetType.GetProperty("DateTime").GetGetMethod(), null);
             dynamicMethodIL.Emit(OpCodes.Ldarg_0);
+            dynamicMethodIL.Emit(OpCodes.Unbox, s_DateTimeOffsetType);
             dynamicMethodIL.EmitCall(OpCodes.Call, s_DateTimeOffsetType.GetProperty("Offset").GetGetMethod(), null);
             dynamicMethodIL.Emit(OpCodes.Newobj, createSdgDateTimeOffsetConstructor);
             dynamicMethodIL.Emit(OpCodes.Box, typeof(SDGDateTimeOffset));
