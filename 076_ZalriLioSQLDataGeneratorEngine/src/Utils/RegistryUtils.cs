@@ -25,7 +25,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
         {
             // Each yielded handle is closed in the finally once its subkeys are listed. The 64-bit
             // view comes first, so a name present in both views is returned twice.
-            foreach (var hregKey in Get32Or64BitRegistryKeyHandle(regKeyPath).ToList())
+            foreach (var hregKey in Get32Or64BitRegistryKeyHandle(regKeyPath))
             {
                 try
                 {
@@ -64,13 +64,13 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
         public static string Read32Or64BitRegistryKey(string regKeyPath, string valueName = null)
         {
             // there are 2 registry keys to check: the default for this process, and the alternative for a 32/64 bit world
-            foreach (var alternateKey in Get32Or64BitRegistryKeyHandle(regKeyPath).ToList())
+            foreach (var alternateKey in Get32Or64BitRegistryKeyHandle(regKeyPath))
             {
                 try
                 {
                     var buf = new StringBuilder(BufferMaxLength);
-                    // This size is in bytes, while the buffer holds 2048 characters.
-                    var size = (uint)2048;
+                    // This size is in bytes, two for each of the buffer's characters.
+                    var size = (uint)(BufferMaxLength * 2);
                     uint typeval;
                     // Only string-typed values are meaningful here; the type returned in typeval
                     // is not checked.
