@@ -64,39 +64,49 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
             using (var serverCommand = new SqlCommand("SELECT COALESCE(CAST(SERVERPROPERTY ('MachineName') AS NVARCHAR) + (CASE WHEN SERVERPROPERTY ('InstanceName') IS NOT NULL THEN '\\' +  CAST(SERVERPROPERTY ('InstanceName') AS NVARCHAR) ELSE '' END), '.')", connection))
                 serverName = (string)serverCommand.ExecuteScalar();
 
-            // SHOWPLAN_TEXT stays on for this connection after the method returns, because it is
-            // never switched off.
+            // SHOWPLAN_TEXT is switched on for this connection and switched off again before the
+            // method returns.
             using (SqlCommand command = new SqlCommand("SET SHOWPLAN_TEXT ON", connection))
             {
                 command.ExecuteNonQuery();
             }
 
-            using (SqlCommand command = new SqlCommand(sql, connection))
+            try
             {
-                using (SqlDataReader reader = command.ExecuteReader())
+                using (SqlCommand command = new SqlCommand(sql, connection))
                 {
-                    // each statement yields its text first and then its plan; only the plans are parsed
-                    while (reader.NextResult())
+                    using (SqlDataReader reader = command.ExecuteReader())
                     {
-                        StringBuilder text = new StringBuilder();
-                        while (reader.Read())
+                        // each statement yields its text first and then its plan; only the plans are parsed
+                        while (reader.NextResult())
                         {
-                            // Each plan line is collected, because one object reference can appear
-                            // on any line of the plan.
-                            text.AppendLine(reader.GetString(0));
-                        }
+                            StringBuilder text = new StringBuilder();
+                            while (reader.Read())
+                            {
+                                // Each plan line is collected, because one object reference can appear
+                                // on any line of the plan.
+                                text.AppendLine(reader.GetString(0));
+                            }
 
-                        var outp = text.ToString();
-                        foreach (Match match in m_ParseDependecies.Matches(outp))
-                        {
-                            retVal.Add(new Dependency(serverName, match.Groups[1].Value, match.Groups[2].Value, match.Groups[3].Value));
-                        }
+                            var outp = text.ToString();
+                            foreach (Match match in m_ParseDependecies.Matches(outp))
+                            {
+                                retVal.Add(new Dependency(serverName, match.Groups[1].Value, match.Groups[2].Value, match.Groups[3].Value));
+                            }
 
-                        // Skips the next statement's text result set so the loop's NextResult
-                        // lands on that statement's plan.
-                        if (!reader.NextResult())
-                            break;
+                            // Skips the next statement's text result set so the loop's NextResult
+                            // lands on that statement's plan.
+                            if (!reader.NextResult())
+                                break;
+                        }
                     }
+                }
+            }
+            finally
+            {
+                using (SqlCommand command = new SqlCommand("SET SHOWPLAN_TEXT OFF", connection))
+                {
+                    command.ExecuteNonQuery();
                 }
             }
             return retVal;
