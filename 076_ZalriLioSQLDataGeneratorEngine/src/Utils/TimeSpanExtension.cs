@@ -10,7 +10,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Utils
         /// </summary>
         public static string ToDescription(this TimeSpan value)
         {
-            if (value.TotalDays > 2.0)
+            if (value.TotalDays >= 2.0)
             {
                 return string.Format("{0} days {1:00}:{2:00}:{3:00} (hh:mm:ss)", (int)value.TotalDays, value.Hours, value.Minutes, value.Seconds);
             }
