@@ -49,6 +49,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
             form.CancelButton = buttonCancel;
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
     }
