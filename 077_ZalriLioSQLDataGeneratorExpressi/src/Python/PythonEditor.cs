@@ -97,7 +97,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
         public void SetSelection(int anchor, int caret)
         {
-            this.NativeInterface.SendMessageDirect(0xA0C, anchor, caret);
+            this.NativeInterface.SendMessageDirect(0xA0C, caret, anchor);
         }
 
         public void DeleteSelection()
