@@ -58,7 +58,11 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
             if (pythonResult != null)
             {
-                result.MoveNext();
+                if (!result.MoveNext())
+                {
+                    yield break;
+                }
+
                 OutputStyle outputStyle = pythonResult.OutputStyle;
 
                 // Recreate the enumerator so that the first MoveNext doesn't move to the second result
