@@ -27,8 +27,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
                     yield break;
                 }
 
-                // A GenerationException makes ShuffleList return null, and MoveNext on null then
-                // throws a NullReferenceException.
+                // A GenerationException thrown by ShuffleList propagates to the caller.
                 var shuffledItems = ShuffleList(list, unique, seed);
 
                 while (shuffledItems.MoveNext())
@@ -45,23 +44,16 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Python
 
         private static IEnumerator ShuffleList(IList list, bool unique, int seed)
         {
-            try
-            {
-                var numberOfItems = list.Count;
-                // UniqueValues should give a permutation of the indexes. RandomValues can repeat
-                // some indexes and leave others out.
-                var indexes = unique
-                                  ? RandomSequence.UniqueValues(
-                                      numberOfItems,
-                                      seed)
-                                  : RandomSequence.RandomValues(numberOfItems, seed);
+            var numberOfItems = list.Count;
+            // UniqueValues should give a permutation of the indexes. RandomValues can repeat
+            // some indexes and leave others out.
+            var indexes = unique
+                              ? RandomSequence.UniqueValues(
+                                  numberOfItems,
+                                  seed)
+                              : RandomSequence.RandomValues(numberOfItems, seed);
 
-                return ElementsAt(list, indexes).GetEnumerator();
-            }
-            catch (GenerationException)
-            {
-                return null;
-            }
+            return ElementsAt(list, indexes).GetEnumerator();
         }
 
         private static List<object> GetBatch(IEnumerator input, int batchSize)
