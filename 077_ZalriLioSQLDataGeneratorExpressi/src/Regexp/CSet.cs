@@ -150,7 +150,7 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators.Regexp
 
             // Neither end is found and both land inside the same stored interval, so that interval
             // is split in two around the removed range. Removing c-d from a-f leaves a-b and e-f.
-            if (i < 0 && i+1 == j && ~j< m_Intervals.Count) {
+            if (i < 0 && j < 0 && i+1 == j && ~j< m_Intervals.Count) {
               i = ~j;
               CInterval replaced = m_Intervals[i];
               m_Intervals.Insert(i, new CInterval(replaced.First, (char)(start - 1)));
