@@ -75,6 +75,8 @@ namespace ZalriLio.SQLDataGenerator.ExpressionGenerators
         public void Reset()
         {
             m_Iter.Reset();
+            m_Used.SetAll(false);
+            m_Tries = 20;
         }
 
         public object Current
