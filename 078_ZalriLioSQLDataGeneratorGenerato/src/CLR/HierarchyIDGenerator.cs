@@ -67,9 +67,9 @@ namespace ZalriLio.SQLDataGenerator.Generators.CLR
             {
                 yield return new ZalriLio.SQLDataGenerator.Engine.Generators.Messages.Error("min depth > max depth", "The minimum depth of the hierarchy must be less than or equal to the max depth");
             }
-            if (MaxRange < 0)
+            if (MinRange > MaxRange)
             {
-                yield return new ZalriLio.SQLDataGenerator.Engine.Generators.Messages.Error("range < 0", "The range must be greater than 0");
+                yield return new ZalriLio.SQLDataGenerator.Engine.Generators.Messages.Error("min range > max range", "The minimum range must be less than or equal to the max range");
             }
         }
         #endregion
@@ -154,11 +154,11 @@ namespace ZalriLio.SQLDataGenerator.Generators.CLR
                             // start at the shortfall so the path still meets MinDepth.
                             if (MinDepth > length)
                             {
-                                additionalLevels = r.Next(MinDepth - length, MaxDepth - length);
+                                additionalLevels = r.Next(MinDepth - length, MaxDepth - length + 1);
                             }
                             else
                             {
-                                additionalLevels = r.Next(0, MaxDepth - length);
+                                additionalLevels = r.Next(0, MaxDepth - length + 1);
                             }
                         }
                     }
