@@ -213,11 +213,14 @@ namespace ZalriLio.SQLDataGenerator.Generators.CSV.UI
 			Brush hoverBrush = SystemBrushes.ControlDark;
 			Brush brush = SystemBrushes.Control;
 
+			Brush selectedBrush = null;
 			if (e.Column == m_ActiveColumn)
-				brush = new SolidBrush(SELECTED_COLOR);
+				brush = selectedBrush = new SolidBrush(SELECTED_COLOR);
 
 			// Draw the button         
 			e.Graphics.FillRectangle(e.Info.State == ObjectState.Pressed ? hoverBrush : brush, cellRect);
+			if (selectedBrush != null)
+				selectedBrush.Dispose();
 
 			// Draw some text...
 			cellRect.Inflate(-2, -4);
