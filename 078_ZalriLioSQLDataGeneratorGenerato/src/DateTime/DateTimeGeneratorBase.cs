@@ -208,13 +208,15 @@ namespace ZalriLio.SQLDataGenerator.Generators.DateTime
                     {
                         case DateTimeGeneratorType.Now:
                             {
-                                yield return System.DateTime.Now;
+                                var now = System.DateTime.Now;
+                                yield return new System.DateTime(now.Ticks - (now.Ticks % TicksMultiplier), now.Kind);
                                 break;
                             }
 
                         case DateTimeGeneratorType.NowUtc:
                             {
-                                yield return System.DateTime.UtcNow;
+                                var utcNow = System.DateTime.UtcNow;
+                                yield return new System.DateTime(utcNow.Ticks - (utcNow.Ticks % TicksMultiplier), utcNow.Kind);
                                 break;
                             }
 
