@@ -95,9 +95,8 @@ namespace ZalriLio.SQLDataGenerator.Generators.DateTime
 		/// For each number from minimum to maximum, return a random number between 0 and the range, but in a specific order.
 		/// </summary>
 		public static IEnumerable<long?> RandomUniqueLongOffsets(int seed, long min, long max, IEnumerator<long?> baseIterator) {
-			// Seen values are tracked only by hash bucket, so distinct goals can collide and be
-			// treated as used.
-			BitArray seen = new BitArray(65535);
+			// Seen values are tracked exactly, so distinct goals are never treated as used.
+			HashSet<long> seenValues = new HashSet<long>();
 			bool cycle = false;
 			
 		   while(true) {
@@ -120,15 +119,13 @@ namespace ZalriLio.SQLDataGenerator.Generators.DateTime
 				   if (diff < min) diff += range; // oi!
 				   long goal = n + diff;
 				   
-				   int hash = Math.Abs(goal.GetHashCode() % seen.Count);
-				   if (cycle && seen[hash]) {
+				   if (cycle && seenValues.Contains(goal)) {
 					   bool foundOne = false;
 					   // Try once around the circle for an unused value
 					   for (long goalpuperngranktwo = min; goalpuperngranktwo < max && goalpuperngranktwo < (min + 100); goalpuperngranktwo++) {
 						   goal = n + goalpuperngranktwo;
-						   hash = Math.Abs(goal.GetHashCode() % seen.Count);
-						   if (!seen[hash]) {
-							   seen[hash] = true;
+						   if (!seenValues.Contains(goal)) {
+							   seenValues.Add(goal);
 							   yield return goal;
 							   foundOne = true;
 							   break;
@@ -137,10 +134,10 @@ namespace ZalriLio.SQLDataGenerator.Generators.DateTime
 					   if (foundOne) continue;
 					   yield break; // exhausted
 				   }
-				   seen[hash] = true;
+				   seenValues.Add(goal);
 				   yield return goal;
 				}
-				// After the first full pass, repeated buckets trigger the search for an unused
+				// After the first full pass, repeated values trigger the search for an unused
 				// value.
 				cycle = true;
 		   }
