@@ -5,7 +5,7 @@ using ZalriLio.DalbeBex.Engine;
 
 namespace ZalriLio.SQLDataGenerator.Generators.DateTime
 {
-	[Generator(typeof(int), "SQL Type", "smalldatetime", "Generates smalldatetime values", DefaultScore = 3)]
+	[Generator(typeof(System.DateTime), "SQL Type", "smalldatetime", "Generates smalldatetime values", DefaultScore = 3)]
 	[SupportSqlType(SqlType.smalldatetime)]
 	public class SmallDateTimeGenerator : DateTimeGeneratorBase {
 
