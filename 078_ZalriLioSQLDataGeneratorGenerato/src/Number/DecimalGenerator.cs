@@ -85,9 +85,9 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
 
         public override IEnumerator GetNumericEnumerator(GenerationSession session) {
             if (m_UseSequence) {
-                // A negative step counts down from one step below the maximum; with min equal to
+                // A negative step counts down from the maximum; with min equal to
                 // max the single value is used whatever the step.
-                SqlDecimal start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue + m_Increment;
+                SqlDecimal start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue;
                 if (m_Unique) {
                     // A zero step would yield the same value forever, so a unique sequence gives
                     // that value once.
