@@ -50,7 +50,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number.Distribution
                     {
                         // Each unique slot maps to its midpoint: with 4 divisions over 0..8, slot
                         // 1 gives 3.
-                        yield return ((r + 0.5) / divisions)*scale + offset;
+                        yield return ScaleValue((r + 0.5) / divisions, scale, offset);
                     }
                 }
                 else
@@ -60,7 +60,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number.Distribution
                     while (true)
                     {
                         double nn = r.NextDouble();
-                        yield return nn*scale + offset;
+                        yield return ScaleValue(nn, scale, offset);
                     }
                 }
             }
@@ -74,5 +74,12 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number.Distribution
         }
 
         #endregion
+
+        private double ScaleValue(double t, double scale, double offset)
+        {
+            if (double.IsInfinity(scale))
+                return m_MinValue * (1 - t) + m_MaxValue * t;
+            return t*scale + offset;
+        }
     }
 }
