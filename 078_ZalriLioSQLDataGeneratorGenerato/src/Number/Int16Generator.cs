@@ -35,10 +35,10 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
                     if (m_Increment == 0) {
                         yield return start;
                     } else {
-                        // The Int16 step wraps past Int16.MaxValue, which drops i below the
-                        // minimum and ends the loop.
-                        for (Int16 i = start; i >= m_MinValue && i <= m_MaxValue; i += m_Increment) {
-                            yield return i;
+                        // The step is taken in int so it cannot wrap; passing either bound
+                        // ends the loop.
+                        for (int i = start; i >= m_MinValue && i <= m_MaxValue; i += m_Increment) {
+                            yield return (Int16) i;
                         }
                     }
                 } else {
