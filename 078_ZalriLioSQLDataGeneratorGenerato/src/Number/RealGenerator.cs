@@ -49,7 +49,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
                 float start =
                     m_Increment >= 0 || m_MinValue == m_MaxValue
                         ? m_MinValue
-                        : m_MaxValue + m_Increment;
+                        : m_MaxValue;
 
                 if (m_Unique)
                 {
