@@ -145,7 +145,9 @@ namespace ZalriLio.SQLDataGenerator.Generators.SQL.UI
                 m_lblUserName.Enabled = true;
                 m_Password.Enabled = true;
                 m_UserName.Enabled = true;
-                m_ChkSavePassword.Enabled = true;
+                // The SQL password is always saved, so the box is shown checked and locked.
+                m_ChkSavePassword.Enabled = false;
+                m_ChkSavePassword.Checked = true;
             }
         }
 
@@ -199,7 +201,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.SQL.UI
         {
             // Builds a new LiveDatabaseSource on every read, using the untrimmed control text.
             // With Windows authentication, user name, password and authentication type keep the
-            // object's defaults. With SQL login, SavePassword is always set true.
+            // object's defaults. With SQL login, SavePassword is always set true, as the checkbox shows.
             [DoNotCaptureVariables]
             get
             {
