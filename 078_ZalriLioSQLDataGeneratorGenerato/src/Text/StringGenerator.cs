@@ -79,7 +79,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Text
 
                     // The counter has reached its longest length but the column still has room, so
                     // the rest is filled with random letters. Random.Next excludes its upper
-                    // bound, so the padding never quite reaches MaxLength.
+                    // bound, so the +1 lets the padding reach MaxLength.
                     if (baseLength == rbs.MaxPossibleLength
                         && m_MaxLength - baseLength > 0)
                     {
@@ -89,8 +89,8 @@ namespace ZalriLio.SQLDataGenerator.Generators.Text
                         // though can randomly generate a variable length sequence within 
                         // the remaining space
                             fillLength = m_MinLength > baseLength
-                                ? fillRand.Next(m_MinLength - baseLength, m_MaxLength - baseLength)
-                                : fillRand.Next(0, m_MaxLength - baseLength);
+                                ? fillRand.Next(m_MinLength - baseLength, m_MaxLength - baseLength + 1)
+                                : fillRand.Next(0, m_MaxLength - baseLength + 1);
 
                     }
 
