@@ -66,16 +66,16 @@ namespace ZalriLio.SQLDataGenerator.Generators.Text
                     var fillLength = 0;
 
                     // Padding starts only at the longest countable length and only if the column
-                    // has room left. The padding length is below MaxLength - baseLength because
-                    // Next excludes its upper bound.
+                    // has room left. The +1 lets the padding length reach MaxLength - baseLength
+                    // because Next excludes its upper bound.
                     if (baseLength == rbs.MaxPossibleLength
                         && m_MaxLength - baseLength > 0)
                     {
                         // can't generate any more bit-wise unique sequences, need to start 
                         // padding strings with random letters until the columns are filled
                         fillLength = m_MinLength > baseLength
-                            ? fillRand.Next(m_MinLength - baseLength, m_MaxLength - baseLength)
-                            : fillRand.Next(0, m_MaxLength - baseLength);
+                            ? fillRand.Next(m_MinLength - baseLength, m_MaxLength - baseLength + 1)
+                            : fillRand.Next(0, m_MaxLength - baseLength + 1);
                     }
 
                     var resStrBuilder = new StringBuilder(baseLength + fillLength);
