@@ -57,7 +57,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Common
         }
 
         /// <summary>
-        /// Starts IDs at 0x100 or the highest existing item ID, so new items never reuse an ID
+        /// Starts IDs at 0x100 or the highest existing item ID below the standard command range, so new items never reuse an ID
         /// already on the menu.
         /// </summary>
         private SystemMenu(IntPtr menuHandle)
@@ -72,7 +72,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Common
             {
                 // Separators and submenus report 0 or -1 here, so they never raise the maximum.
                 var id = Win32Interop.GetMenuItemID(m_SysMenu, i);
-                if (id > m_MaxId)
+                if (id > m_MaxId && VerifyItemId(id))
                     m_MaxId = id;
             }
         }
