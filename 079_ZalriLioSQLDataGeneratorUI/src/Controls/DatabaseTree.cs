@@ -170,6 +170,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                                 if (IsSelected(selectedFields, field))
                                 {
                                     tableNode.Expanded = true;
+                                    nodesToSelect.Remove(tableNode);
                                     nodesToSelect.Add(fieldNode);
                                 }
 
@@ -880,7 +881,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
             var originalForeColor = e.Appearance.ForeColor;
             var originalFont = e.Appearance.Font;
 
-            Brush controlWindowBrush = new SolidBrush(SystemColors.ControlLightLight);
+            Brush controlWindowBrush = SystemBrushes.ControlLightLight;
             using (var borderPen = new Pen(SystemColors.ControlLight, 1.0f))
             {
                 if (e.Node.ParentNode == null)
@@ -991,6 +992,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                                  Trimming = StringTrimming.EllipsisCharacter
                              };
             e.Appearance.DrawString(e.Cache, text, r, format);
+            fontToUse.Dispose();
         }
 
         private void CustomDrawWarning(Rectangle rect, CustomDrawEventArgs e, SDGMessages messages, bool isEnabled)
