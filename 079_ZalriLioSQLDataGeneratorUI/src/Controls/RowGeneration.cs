@@ -347,6 +347,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     RectangleF boundingRectRel = new RectangleF(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, e.Bounds.Height);
                     
                     e.Graphics.DrawString(text, SystemFonts.DefaultFont, brush, boundingRectRel, format);
+                    format.Dispose();
 
                     // The highlighted item's full name is shown in a tooltip, because the drawn
                     // text may be trimmed.
