@@ -153,8 +153,9 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                                : m_Database.Text.Trim();
                 } else
                 {
-                    // A selected item wins over whatever is typed in the text part.
-                    temp = m_Database.SelectedItem.ToString().Trim();
+                    // m_Database.SelectedItem could be out of synch with the m_Database.Text, so
+                    // the typed text wins over a stale selection.
+                    temp = m_Database.Text.Trim();
                 }
 
                 return temp;
