@@ -50,11 +50,12 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
         }
         private void OnKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyData == Keys.Return)
+            if (e.KeyData == Keys.Return && treeList1.FocusedNode != null)
             {
                 GeneratorDetails gd = treeList1.FocusedNode.GetValue("dataGenerator") as GeneratorDetails;
                 m_SelectedNode = treeList1.FocusedNode;
-                m_DefaultValue = gd;
+                if (gd != null)
+                    m_DefaultValue = gd;
                 if (gd != null)
                     if (this.GeneratorDetailEvent != null)
                     {
@@ -141,10 +142,11 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
 
             Rectangle image_bounds = new Rectangle(bounds.Left + 4, bounds.Top + 2, image.Width, image.Height);
             gfx.DrawImage(image, image_bounds);
-            // The text width subtracts the image's absolute Right. With Left 0 and a 16px image,
-            // Right is 20, so the text gets Width-20.
-            Rectangle text_bounds = new Rectangle(image_bounds.Right, image_bounds.Top, bounds.Width - image_bounds.Right, bounds.Height);
+            // The text width runs from the image's Right to the cell's Right. With Left 0 and a
+            // 16px image, Right is 20, so the text gets Width-20.
+            Rectangle text_bounds = new Rectangle(image_bounds.Right, image_bounds.Top, bounds.Right - image_bounds.Right, bounds.Height);
             gfx.DrawString(e.Node.GetDisplayText(0), this.Font, textBrush, text_bounds, format);
+            format.Dispose();
         }
 
         private void DrawCustomLine(bool displayIcon, GeneratorDetails dg, bool selected, Graphics gfx, Rectangle bounds)
@@ -177,7 +179,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 // The icon keeps its colours when the control is enabled, or when the category
                 // name equals this literal exactly (case-sensitive). Any other category is grayed
                 // while the control is disabled.
-                if (this.Enabled || dg.CategoryName == "Foriegn Key")
+                if (this.Enabled || dg.CategoryName == "Foreign Key")
                 {
                     var image_bounds = new Rectangle(bounds.Left + 4, bounds.Top + 2, image.Width, image.Height);
                     gfx.DrawImage(image, image_bounds);
@@ -201,6 +203,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     gfx.DrawImage(image,
                         new Rectangle(bounds.Left + 4, bounds.Top + 2, image.Width, image.Height),
                         0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAtt);
+                    imageAtt.Dispose();
                 }
 
 
@@ -231,6 +234,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                     gfx.DrawString(text2, font, descBrush, propertyBounds, format);
                 }
             }
+            format.Dispose();
         }
 
         private static IList<GeneratorDetails> SortIList(IList<GeneratorDetails> list)
