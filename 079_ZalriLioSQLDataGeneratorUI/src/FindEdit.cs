@@ -64,7 +64,7 @@ namespace ZalriLio.SQLDataGenerator.UI
         /// <value>The text colour.</value>
         public Color TextColor
         {
-            get { return FindTextBox.ForeColor; }
+            get { return m_HiddenTablesLabel.ForeColor; }
             // Only the two labels are recoloured. The text box keeps its own fore colour.
             set { m_FindTextBoxLabel.ForeColor = m_HiddenTablesLabel.ForeColor = value; }
         }
