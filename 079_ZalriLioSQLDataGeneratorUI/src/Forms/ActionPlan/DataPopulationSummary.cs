@@ -232,8 +232,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ActionPlan
             var headingText = ActionToGroupName(action);
             var startX = imagePoint.X + image.Size.Width + 3;
             var textRect = new Rectangle(startX, e.Bounds.Y, e.Bounds.Width - (startX), e.Bounds.Height);
-            var format = new StringFormat {Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter};
-
+            using (var format = new StringFormat {Alignment = StringAlignment.Near, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter})
             // A bold font is created on every paint and disposed right after drawing.
             using (var boldFont = new Font(e.Appearance.Font, FontStyle.Bold))
             {
