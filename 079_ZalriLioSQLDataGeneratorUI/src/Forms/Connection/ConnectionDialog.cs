@@ -119,6 +119,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Connection
 			if (!properties.IntegratedSecurity) {
 				m_Password.Text = properties.Password;
 				m_UserName.Text = properties.UserName;
+				m_ChkSavePassword.Checked = properties.SavePassword;
 			}
 		}
 
@@ -266,7 +267,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Connection
 				m_DatabaseSource.ServerName = m_Server.Text;
 				m_DatabaseSource.UserName = m_UserName.Text;
 				m_DatabaseSource.Password = m_Password.Text;
-				m_DatabaseSource.SavePassword = true;
+				m_DatabaseSource.SavePassword = m_ChkSavePassword.Checked;
 			}
 
 			DialogResult = DialogResult.OK;
