@@ -113,7 +113,10 @@ internal class CSVPage2 : UserControl
             // definition and drops the user's names and types.
             if (!m_HasBeenInitialized ||
                 CSVSettings.ColumnSettings.Count != table.Columns.Count) // Only reconfigure if new settings.
+            {
                 InitializeCurrentSettings(table);
+                m_HasBeenInitialized = true;
+            }
             else
                 ConfigureSettingsFrom(table);
 
@@ -221,7 +224,8 @@ internal class CSVPage2 : UserControl
                 m_Automatic.Checked = true;
                 break;
             case CSVColumnType.Date:
-                m_DateTime.Checked = true;
+                if (m_DateTime.Checked) OnChangedToDate(m_DateTime, EventArgs.Empty);
+                else m_DateTime.Checked = true;
                 break;
             case CSVColumnType.String:
                 m_String.Checked = true;
@@ -281,6 +285,7 @@ internal class CSVPage2 : UserControl
         if (e.Column == m_ActiveColumn) bb = new SolidBrush(SELECTED_COLOR);
         // A pressed header is filled dark and the active one yellow.
         e.Graphics.FillRectangle(e.Info.State == ObjectState.Pressed ? br : bb, r);
+        if (e.Column == m_ActiveColumn) bb.Dispose();
         r.Inflate(-2, -4);
         DrawColumnText(e, r);
         // Bounds are reset so the borders use the full header rectangle, not the text rectangle.
