@@ -176,6 +176,11 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Import.CSV
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                foreach (var page in m_Pages)
+                    page.Dispose();
+            }
             base.Dispose(disposing);
         }
 
