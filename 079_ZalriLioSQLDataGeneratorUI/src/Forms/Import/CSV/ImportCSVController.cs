@@ -72,6 +72,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Import.CSV
                 result = form.ShowDialog(parent);
                 // Settings are taken from the form even when it is cancelled.
                 m_Settings = form.CSVSettings;
+                form.Dispose();
             }
 
             return result;
