@@ -268,7 +268,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.ProjectConfiguration
             this.m_OptionsPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 150F));
             this.m_OptionsPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 80F));
             this.m_OptionsPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
-            this.m_OptionsPanel.Controls.Add(this.panel1, 1, 9);
+            this.m_OptionsPanel.Controls.Add(this.panel1, 2, 9);
             this.m_OptionsPanel.Controls.Add(this.m_AutoGeneratePreviewsCheckBox, 1, 10);
             this.m_OptionsPanel.Controls.Add(this.m_PreviewGroupLabel, 0, 9);
             this.m_OptionsPanel.Controls.Add(this.m_InsertLabel, 0, 0);
