@@ -212,13 +212,27 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.TableDetails
             {
                 minVal.Visible = maxVal.Visible = true;
                 // The control is limited to the decimal range, which is narrower than SqlDecimal;
-                // values outside it throw when .Value is read.
+                // values outside it throw when .Value is read and are pinned to the limit instead.
                 minVal.Minimum = maxVal.Minimum = decimal.MinValue;
                 maxVal.Maximum = minVal.Maximum = decimal.MaxValue;
                 // Min is set before max here, unlike the other helpers, so the order affects
                 // nothing only because the limits already span the whole decimal range.
-                minVal.Value = minMaxGenerator.MinValue.Value;
-                maxVal.Value = minMaxGenerator.MaxValue.Value;
+                try
+                {
+                    minVal.Value = minMaxGenerator.MinValue.Value;
+                }
+                catch (OverflowException)
+                {
+                    minVal.Value = decimal.MinValue;
+                }
+                try
+                {
+                    maxVal.Value = minMaxGenerator.MaxValue.Value;
+                }
+                catch (OverflowException)
+                {
+                    maxVal.Value = decimal.MaxValue;
+                }
                 result = true;
             }
             return result;
