@@ -53,11 +53,16 @@ class BlockBatchReader : ICommandBlockSource
                     // Maps the batch index onto the file length, in bytes, and takes a third of
                     // it. Example: batch 5 of 10 in a 30720-byte file gives 15360 / 3 = 5120.
                     long newProgress = ((long) ((_currentBatch/(double) _executionBlock.BatchCount)*FileLength))/3;
-                    // Only whole kilobytes are reported. lastProgress still moves on, so any part
-                    // of a kilobyte left over is dropped.
-                    if ((int) (newProgress - lastProgress)/1024 > 0)
-                        _tracker.Increment((int) (newProgress - lastProgress)/1024);
-                    lastProgress = newProgress;
+                    // Only whole kilobytes are reported. lastProgress moves on by the reported
+                    // kilobytes only, so any part of a kilobyte left over carries to the next batch.
+                    int kilobytes = (int) (newProgress - lastProgress)/1024;
+                    if (kilobytes > 0)
+                    {
+                        _tracker.Increment(kilobytes);
+                        lastProgress += kilobytes*1024L;
+                    }
+                    else if (newProgress < lastProgress)
+                        lastProgress = newProgress;
                 }
                 yield return contents;
                 // The counter is persisted in a field, so enumerating NextBlock again resumes
