@@ -121,6 +121,7 @@ internal partial class ResourceBatchWriter
                     resourceWriter.AddResource(batchPacketName, batchString);
                 }
                 resourceWriter.Generate();
+                resourceWriter.Close();
             }
             else if (_packagerEngine.OutputType == OutputType.Project)
             {
