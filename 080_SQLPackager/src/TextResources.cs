@@ -13,7 +13,7 @@ internal class TextResources
 
         try
         {
-            returnText = resourceManager.GetString(bem.ToString());
+            returnText = resourceManager.GetString(bem.ToString()) ?? returnText;
         }
         catch (Exception e)
         {
