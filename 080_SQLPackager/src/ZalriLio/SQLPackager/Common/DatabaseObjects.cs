@@ -19,11 +19,11 @@ namespace ZalriLio.SQLPackager.Common
         {
             // The key is the object type name followed by the object name, so the same name can
             // exist under different types. A second object with the same type and name makes the
-            // Hashtable throw after the list already holds it, which leaves the list and the keys
-            // out of step.
+            // Hashtable throw before the list is changed, which keeps the list and the keys
+            // in step.
             string key = databaseObject.ObjectType.ToString() + databaseObject.Name;
-            InnerList.Add(databaseObject);
             _hashTable.Add(key, databaseObject);
+            InnerList.Add(databaseObject);
         }
 
         /// <summary>
@@ -160,6 +160,17 @@ namespace ZalriLio.SQLPackager.Common
 
         public DatabaseObjects()
         {
+        }
+
+        protected override void OnClearComplete()
+        {
+            _hashTable.Clear();
+        }
+
+        protected override void OnRemoveComplete(int index, object value)
+        {
+            DatabaseObject databaseObject = (DatabaseObject)value;
+            _hashTable.Remove(databaseObject.ObjectType.ToString() + databaseObject.Name);
         }
     }
 }
