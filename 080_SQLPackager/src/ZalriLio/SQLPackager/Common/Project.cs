@@ -649,6 +649,38 @@ namespace ZalriLio.SQLPackager.Common {
             {
                 return false;
             }
+            else if (project.UseCompression != this.UseCompression)
+            {
+                return false;
+            }
+            else if (project.PackageObject != this.PackageObject)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewDatabaseSize != this.PackageInfoNewDatabaseSize)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewDatabaseLocation != this.PackageInfoNewDatabaseLocation)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewLogLocation != this.PackageInfoNewLogLocation)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewCollation != this.PackageInfoNewCollation)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewRecoveryMode != this.PackageInfoNewRecoveryMode)
+            {
+                return false;
+            }
+            else if (project.PackageInfoNewCompatibilityLevel != this.PackageInfoNewCompatibilityLevel)
+            {
+                return false;
+            }
             else
             {
                 return true;
