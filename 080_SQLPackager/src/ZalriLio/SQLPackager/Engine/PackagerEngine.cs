@@ -222,6 +222,8 @@ namespace ZalriLio.SQLPackager.Engine
         void DisposeTempDir()
         {
             _tempfiles.Dispose();
+            // A fresh manager lets the engine be reused for another package.
+            _tempfiles = new TemporaryFileManager("PE");
         }
 
         private void DisposeTempFiles(ArrayList fileList)
@@ -233,9 +235,9 @@ namespace ZalriLio.SQLPackager.Engine
 
         public void AddProperty(String name, String content)
         {
-            // Hashtable.Add throws on a duplicate key, so each property can be added only once per
-            // engine. Package itself adds the name and creation date.
-            _properties.Add(name, content);
+            // A property added again replaces the earlier value, so an engine reused for another
+            // package can add its name, creation date and batch counts again.
+            _properties[name] = content;
         }
 
         /// <summary>
@@ -512,8 +514,8 @@ namespace ZalriLio.SQLPackager.Engine
                 // executable output.
                 Directory.SetCurrentDirectory(_workingFolder);
                 CompilerResults cr = p.CompileAssemblyFromFile(parms, fileList);
-                // Any entry in Errors, warnings included, makes the build fail.
-                if (cr.Errors.Count > 0)
+                // Any error in Errors makes the build fail. Warnings alone do not.
+                if (cr.Errors.HasErrors)
                 {
                     String output = TextResources.GetText(Common.RESOURCES.MESSAGE_COMPILATION_ERRORS);
                     foreach (Object o in cr.Errors)
@@ -639,7 +641,7 @@ namespace ZalriLio.SQLPackager.Engine
             foreach (ProjectIdentity pi in _projects)
             {
                 solutionFileContent += String.Format(
-                    "Project(\"{{{1}}}\") = \"{2}\", \"{2}\\{2}.csproj\", \"{0}\"\r\nEndProject\r\n", pi.Guid, Guid.NewGuid(),
+                    "Project(\"{{{1}}}\") = \"{2}\", \"{2}\\{2}.csproj\", \"{0}\"\r\nEndProject\r\n", pi.Guid, "FAE04EC0-301F-11D3-BF4B-00C04F79EFBC",
                     pi.ProjectName);
             }
             solutionFileContent +=
