@@ -243,6 +243,10 @@ internal abstract partial class CompletionSource
 					break;
 				}
 				int num4 = CompletionSource.SkipWordBackwards(context.DatabaseName, num3);
+				if (num4 < 0)
+				{
+					break;
+				}
 				String str2 = context.DatabaseName.Substring(num4, (num3 - num4) + 1);
 				// Only fully bracketed parts have their brackets removed.
 				if (str2.StartsWith("[") && str2.EndsWith("]"))
