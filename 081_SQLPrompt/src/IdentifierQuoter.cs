@@ -20,13 +20,13 @@ internal class IdentifierQuoter {
 
         // The setting forces brackets on every non-empty name, even valid ones such as "abc".
         if (AppSettings.OptionsAccess.AlwaysQuoteIdentifiers()) {
-            return String.Format("[{0}]", text);
+            return String.Format("[{0}]", text.Replace("]", "]]"));
         }
 
         int i;
         for(i = 0; i < text.Length; i++) {
             if (!IsIdentifierChar(text[i])) {
-                return String.Format("[{0}]", text);
+                return String.Format("[{0}]", text.Replace("]", "]]"));
             }
         }
 
