@@ -211,9 +211,10 @@ class LogViewForm : Form
             return;
         }
         // CreateText replaces any existing file at the chosen path.
-        System.IO.StreamWriter file = System.IO.File.CreateText(this.saveToFileDialog.FileName);
-        log.WriteTo(file);
-        file.Close();
+        using (System.IO.StreamWriter file = System.IO.File.CreateText(this.saveToFileDialog.FileName))
+        {
+            log.WriteTo(file);
+        }
     }
 
     private void EnableLogging_CheckedChanged(object ignore, EventArgs ignore2)
