@@ -50,7 +50,7 @@ UNION
 from sys.columns as referer_column
 join sys.{1}objects as referer_table on referer_column.object_id=referer_table.object_id
 join sys.schemas as referer_schema on referer_table.schema_id=referer_schema.schema_id
-join sys.columns as referenced_column on referenced_column.name = referer_column.name
+join sys.columns as referenced_column on referenced_column.name = referer_column.name and referenced_column.object_id <> referer_column.object_id
 join sys.{1}objects as referenced_table on referenced_table.object_id = referenced_column.object_id
 join sys.schemas as referenced_schema on referenced_table.schema_id=referenced_schema.schema_id
 where referer_table.name in ({0})
