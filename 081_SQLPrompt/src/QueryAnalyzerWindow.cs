@@ -16,7 +16,7 @@ internal class QueryAnalyzerWindow
 			get
 			{
 				this.GetStatusBarMessages();
-				if (this.both == null)
+				if ((this.both == null) || ((this.both.Length - 1) < 6))
 				{
 					this.Log.LogInfo("0022 is null");
 					return Point.Empty;
