@@ -41,10 +41,11 @@ using System.Threading;
 		{
 			this.sqlConnection = sqlConnection;
 			this.log = log;
-			// Only a server version string starting with "09" sets the flag. Every other server,
+			// A server version string with a major version of 9 or higher sets the flag. Every other server,
 			// including an unreadable version string, gets the pre-2005 catalogue queries and the
 			// sysusers-based owner list.
-			if (sqlConnection.ServerVersion.StartsWith("09"))
+			int majorVersion;
+			if (int.TryParse(sqlConnection.ServerVersion.Split('.')[0], out majorVersion) && majorVersion >= 9)
 			{
 				isSQL2005OrGreater = true;
 			}
@@ -62,6 +63,7 @@ using System.Threading;
 		FoundDatabases.Clear();
 		OwnersByDatabaseName.Clear();
 		ObjectsByOwner.Clear();
+		ThreadsByDatabaseName.Clear();
 		SaveCache();
 	}
 
@@ -210,6 +212,8 @@ using System.Threading;
                 
                 SplitObjectName(objectKey, thisDatabase, thisOwner, thisObject);
 
+                if (thisOwner.ToString() == "INFORMATION_SCHEMA")
+                    thisDatabase = new StringBuilder("master");
                 if (isSQL2005OrGreater)
                 {
                     string allPrefix = AppSettings.OptionsAccess.IncludeSystemObjects() ? "all_" : "";
@@ -247,8 +251,9 @@ using System.Threading;
             ArrayList suggestions = new ArrayList();
             try
             {
-                reader = cmd.ExecuteReader();
-                while(reader.Read())
+                if (sql != "")
+                    reader = cmd.ExecuteReader();
+                while(reader != null && reader.Read())
                 {
                     string objDatabaseName = reader["database_name"]		as String;
                     string suppliedObjOwner		= reader["supplied_owner_name"] as string;
@@ -378,8 +383,8 @@ using System.Threading;
 			if (AppSettings.OptionsAccess.SortColumns())
 			{
 				suggestions.Sort();
-				list.AddRange(suggestions);
 			}
+			list.AddRange(suggestions);
 
             SqlFunctionEntry.AppendFunctions(list, false);
         }
@@ -577,6 +582,8 @@ using System.Threading;
 		// Parts fill from the right, so one part is always the name and two parts are owner and
 		// name.
 		int i = list.Count - 1;
+		if (i < 0)
+			return false;
 
 		name.Append(list[i] as string);
 		if (--i >= 0)
