@@ -44,7 +44,7 @@ partial class SqlFunctionEntry
         AddFunction(new SqlFunctionEntry("@@CONNECTIONS", "", "Returns the number of connections, or attempted connections, since Microsoft® SQL Server™ was last started"));
         AddFunction(new SqlFunctionEntry("@@CPU_BUSY", "", "Returns the time in milliseconds (based on the resolution of the system timer) that the CPU has spent working since Microsoft® SQL Server™ was last started."));
         AddFunction(new SqlFunctionEntry("@@CURSOR_ROWS", "", "Returns the number of qualifying rows currently in the last cursor opened on the connection. To improve performance, Microsoft® SQL Server™ can populate large keyset and static cursors asynchronously."));
-        AddFunction(new SqlFunctionEntry("@@DATEFIRST", "", "Returns the current value of the SET DATEFIRST parameter, which indicates the specified first day of each week: 1 for Monday, 2 for Wednesday, and so on through 7 for Sunday."));
+        AddFunction(new SqlFunctionEntry("@@DATEFIRST", "", "Returns the current value of the SET DATEFIRST parameter, which indicates the specified first day of each week: 1 for Monday, 2 for Tuesday, and so on through 7 for Sunday."));
         AddFunction(new SqlFunctionEntry("@@DBTS", "", "Returns the value of the current timestamp data type for the current database. This timestamp is guaranteed to be unique in the database."));
         AddFunction(new SqlFunctionEntry("@@ERROR", "", "Returns the error number for the last Transact-SQL statement executed."));
         AddFunction(new SqlFunctionEntry("@@FETCH_STATUS", "", "Returns the status of the last cursor FETCH statement issued against any cursor currently opened by the connection."));
