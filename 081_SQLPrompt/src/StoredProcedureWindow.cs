@@ -36,8 +36,8 @@ class StoredProcedureWindow : QueryEditorWindow
             // "col 189 / line 3" splits on space, comma and slash to give "col", "189", "", "",
             // "line", "3"; the indexes read here rely on that exact layout.
             string[] ss = owner.Split(" ,/".ToCharArray());
-            int col = int.Parse(ss[0]);
-            int line = int.Parse(ss[2]);
+            int col = int.Parse(ss[1]);
+            int line = int.Parse(ss[5]);
             Log.Write("col = {0}, line={1}", col, line);
             // Converts 1-based values to 0-based, column first.
             return new Point(col-1, line-1);
