@@ -269,6 +269,7 @@ internal class TrayMainForm : System.Windows.Forms.Form
 			{
 				optionsForm = new OptionsForm();
 				result = optionsForm.ShowDialog();
+				optionsForm.Dispose();
 			}
 		}
 		else
