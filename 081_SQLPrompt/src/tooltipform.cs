@@ -60,7 +60,7 @@ internal class ToolTipForm : Form {
 				int lastSpace = 0;
 				
 				// we need to wrap this line
-				for (int j=0; j < line.Length; j++) {
+				for (int j=0; j <= line.Length; j++) {
 					newSize = g.MeasureString(line.Substring(0, j), toolTipLabel.Font).ToSize();
 
 					if (newSize.Width > maxWidth) {
@@ -88,6 +88,8 @@ internal class ToolTipForm : Form {
 				}
 			}
 		}
+		
+		g.Dispose();
 		
 		// Cull trailing whitespace
 		while (arLines.Count > 0 && arLines[arLines.Count - 1].ToString().Trim().Length == 0) {
