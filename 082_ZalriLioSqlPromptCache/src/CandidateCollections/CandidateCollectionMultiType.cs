@@ -159,10 +159,13 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
             ICandidateCollection<T> candidateCollectionForType = null;
             if (dictionary.TryGetValue(type, out candidateCollectionForType))
             {
-                // This is a prefix test, so "Ord" counts as existing when only "Orders" was added.
-                // The method returns on the first candidate yielded.
+                // The prefix search is followed by a case-insensitive name check, so "Ord" does not
+                // count as existing when only "Orders" was added.
+                // The method returns on the first matching candidate.
                 foreach (T obj in candidateCollectionForType.PrefixFind(name))
                 {
+                    if (string.Compare(obj.Name, name, StringComparison.InvariantCultureIgnoreCase) != 0)
+                        continue;
                     IDbObject dbObject = (IDbObject)obj;
                     return true;
                 }
