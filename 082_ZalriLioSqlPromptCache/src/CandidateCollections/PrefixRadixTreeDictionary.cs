@@ -473,7 +473,7 @@ public IList<Node> PrefixFindCaseInsensitive(string keyPrefix)
 
 		// Only letters can be treated as clashed so trying to upper that lowercase symbol
 		// for finding node with this uppercase symbol directly if it's a letter
-		if (char.IsLetter(prefixCharLower))
+		if (char.IsLetter(prefixCharLower) && char.ToUpper(prefixCharLower) != prefixCharLower)
 		{
 			char prefixCharOpposite = char.ToUpper(prefixCharLower);
 			keyIdx = CheckFoundNode(keyPrefix, prefixCharOpposite, startingIndex, currentNode, out clashedNode);
