@@ -71,7 +71,7 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 			if (ignoreCase)
 				key = key.ToLower();
 			var n = root.FindNode(key);
-			if (n == null)
+			if (n == null || n.Value == null)
 			{
 				value = default(T);
 				return false;
@@ -94,7 +94,16 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 			{
 				if (ignoreCase)
 					key = key.ToLower();
-				root.Add(key, value);
+				var n = root.FindNode(key);
+				if (n != null && n.Value != null)
+				{
+					n.Value = value;
+				}
+				else
+				{
+					root.Add(key, value);
+					count++;
+				}
 			}
 		}
 
@@ -103,7 +112,7 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 			if (ignoreCase)
 				key = key.ToLower();
 			var n = root.FindNode(key);
-			return n.Value;
+			return n == null ? default(T) : n.Value;
 		}
 
 		public IEnumerable<T> PrefixFind(string keyPrefix)
@@ -296,7 +305,7 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 				// unbranched tail. Example: with only "ab" stored, prefix stays the root and the
 				// 'a' edge is removed, taking both nodes. With "a" and "abc", prefix becomes the
 				// "a" node and the 'b' edge is cut.
-				var removeChar = key[0];
+				var removeChar = key.Length > 0 ? key[0] : '\0';
 				var removedNode = this;
 				Node child = null;
 
@@ -317,7 +326,7 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 
 				// A leaf can be unlinked outright. A node with children only loses its value, so
 				// longer keys below it stay reachable.
-				if (removedNode.children.Count == 0)
+				if (removedNode.children.Count == 0 && key.Length > 0)
 				{
 					// A null value removes whatever is stored. Otherwise == on a class type
 					// parameter compares references, so only the identical instance matches.
@@ -328,6 +337,9 @@ namespace ZalriLio.SqlPrompt.Cache.CandidateCollections
 
 					return ((removedNode.value == value) && (prefix.children.Remove(removeChar)));
 				}
+
+				if (removedNode.value == null)
+					return false;
 
 				if (value == null)
 				{
