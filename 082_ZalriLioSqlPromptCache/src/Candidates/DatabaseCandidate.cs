@@ -51,6 +51,12 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         /// Clear or a finished load.
         /// </summary>
         private readonly object _objectsLock = new object();
+
+        /// <summary>
+        /// Held for the whole body of a load so that a new load does not run alongside an earlier
+        /// one that is still finishing.
+        /// </summary>
+        private readonly object _loadRunLock = new object();
         private readonly ScriptRetrieverFactory _scriptRetrieverFactory;
 
         /// <summary>
@@ -391,8 +397,11 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                 DoLoadingFinished(this, new CacheEventArgs(warnings, cancellationToken));
             }))
             {
+                bool runLockTaken = false;
                 try
                 {
+                    // A new load waits here until an earlier load has finished its clean-up.
+                    Monitor.Enter(_loadRunLock, ref runLockTaken);
                     ServerOwner.DoDatabaseLoadingStarted(this);
 
                     // Other databases wait for master. Failing to get master is fatal only when
@@ -497,6 +506,13 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                         }
 
                         DoLoadingFinished(this, new CacheEventArgs(warnings, cancellationToken));
+                    }
+                }
+                finally
+                {
+                    if (runLockTaken)
+                    {
+                        Monitor.Exit(_loadRunLock);
                     }
                 }
             }
