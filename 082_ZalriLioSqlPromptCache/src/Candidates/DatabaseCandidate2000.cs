@@ -89,7 +89,10 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                     || type == SqlPromptObjectType.View)
                 {
                     var schemas = new List<ISchemaCandidate> { schema };
-                    return GetAllSchemaChildren(schemas, identifier, type, caseSensitive);
+                    var children = new ArrayList();
+                    foreach (var candidate in GetAllSchemaChildren(schemas, identifier, type, caseSensitive))
+                        children.Add(candidate);
+                    return children;
                 }
                 else
                 {
