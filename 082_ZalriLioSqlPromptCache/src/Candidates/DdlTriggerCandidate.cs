@@ -71,7 +71,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
         public override string GetDropScript()
         {
             // The name is escaped whether or not it needs it, and it is never schema-qualified.
-            return string.Format("DROP TRIGGER {0}", IdentifierNameUtils.ForceEscapeName(Name));
+            return string.Format("DROP TRIGGER {0} ON DATABASE", IdentifierNameUtils.ForceEscapeName(Name));
         }
 
         /// <summary>
