@@ -298,9 +298,11 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                     token.ThrowIfCancellationRequested();
                     DoLoadingProgress(this, new ProgressChangedEventArgs(90, "Populating linked servers..."));
                     PopulateLinkedServers(masterConnection);
-                    // No cancellation check comes before this step, so logins are read even when a
+                    // A cancellation check comes before this step, so logins are not read when a
                     // cancel arrives after the linked-server step.
+                    token.ThrowIfCancellationRequested();
                     PopulateLogins(masterConnection);
+                    token.ThrowIfCancellationRequested();
                 }
                 // Master is reloaded when the placeholder from SkipLoad was replaced, or when
                 // master is neither loaded nor loading. The waiter is reset first, so
@@ -313,6 +315,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                     _wasSkippedDueToFilter = false;
                 }
 
+                token.ThrowIfCancellationRequested();
                 lock (_loadingLock)
                 {
                     IsLoaded = true;
