@@ -115,7 +115,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                         // A table or view trigger sits three levels below its database (trigger,
                         // table, schema, database), so the script comes from the grandparent of
                         // the owner.
-                        if(Owner.Owner.Owner != null && (m_tableCandidate != null || m_tableCandidateExtra != null))
+                        if((m_tableCandidate != null || m_tableCandidateExtra != null) && Owner.Owner.Owner != null)
                         {
                             var owner = Owner.Owner.Owner as IDatabaseCandidate;
                             if(owner != null)
