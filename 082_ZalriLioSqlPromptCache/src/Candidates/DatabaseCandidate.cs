@@ -409,7 +409,7 @@ namespace ZalriLio.SqlPrompt.Cache.Candidates
                     if (Name != "master")
                     {
                         DoLoadingProgress("Waiting for master database");
-                        if (!WaitForMasterDatabase() && (new SqlConnectionStringBuilder(ConnectionString).InitialCatalog == "master"))
+                        if (!WaitForMasterDatabase() && (new SqlConnectionStringBuilder(ServerOwner.ConnectionString).InitialCatalog == "master"))
                         {
                             throw new MasterNotLoadedException();
                         }

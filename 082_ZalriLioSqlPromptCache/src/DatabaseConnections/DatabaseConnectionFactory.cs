@@ -23,6 +23,7 @@ namespace ZalriLio.SqlPrompt.Cache.DatabaseConnections
 		{
 			var connectionString = new SqlConnectionStringBuilder(_serverOwner.ConnectionString)
 			{
+				InitialCatalog = databaseName,
 				ConnectTimeout = _cacheOptions.ConnectionTimeout,
 				Pooling = true
 			}.ToString();
@@ -63,11 +64,17 @@ namespace ZalriLio.SqlPrompt.Cache.DatabaseConnections
 		/// </summary>
 		static void SwitchToMasterAndDispose(SqlConnection connection)
 		{
-			if (connection.State == ConnectionState.Open)
+			try
 			{
-				connection.ChangeDatabase("master");
+				if (connection.State == ConnectionState.Open)
+				{
+					connection.ChangeDatabase("master");
+				}
 			}
-			connection.Dispose();
+			finally
+			{
+				connection.Dispose();
+			}
 		}
 	}
 }
