@@ -22,17 +22,20 @@ namespace ZalriLio.SqlPrompt.Cache
             if (m_globalVariables == null)
             {
                 var currentAssembly = Assembly.GetExecutingAssembly();
-                Stream stream = currentAssembly.GetManifestResourceStream("ZalriLio.SqlPrompt.Cache.GlobalVariables.txt");
-                var reader = new StreamReader(stream);
-                m_globalVariables = new Dictionary<string, string>();
-
-                string line;
-                while ((line = reader.ReadLine()) != null)
+                using (Stream stream = currentAssembly.GetManifestResourceStream("ZalriLio.SqlPrompt.Cache.GlobalVariables.txt"))
+                using (var reader = new StreamReader(stream))
                 {
-                    var fields = line.Split(' ');
-                    m_globalVariables.Add(fields[0], fields[1]);
+                    var globalVariables = new Dictionary<string, string>();
+
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        var fields = line.Split(' ');
+                        globalVariables.Add(fields[0], fields[1]);
+                    }
+                    m_globalVariables = globalVariables;
+                    return globalVariables;
                 }
-                return m_globalVariables;
             }
             return m_globalVariables;
         }
