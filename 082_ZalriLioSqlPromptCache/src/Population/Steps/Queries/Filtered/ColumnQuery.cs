@@ -52,7 +52,7 @@ c.is_nullable,
 c.[precision],
 c.scale
 FROM {_qualifier}sys.{allPrefix}columns c
-INNER JOIN {_qualifier}sys.objects o ON o.object_id = c.object_id
+INNER JOIN {_qualifier}sys.{allPrefix}objects o ON o.object_id = c.object_id
 INNER JOIN {_qualifier}sys.schemas s ON s.schema_id = o.schema_id
 {schemaFilter}
 ORDER BY c.object_id, c.column_id";
