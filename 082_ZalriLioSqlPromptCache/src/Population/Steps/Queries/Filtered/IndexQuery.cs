@@ -30,7 +30,7 @@ CONVERT(BIT, (CASE WHEN i.index_id IS NULL THEN 1 ELSE 0 END)) AS is_stats
 FROM [sys].stats s
 LEFT JOIN [sys].indexes i ON s.object_id = i.object_id
     AND s.stats_id = i.index_id
-LEFT JOIN sys.objects o ON i.object_id = o.object_id
+LEFT JOIN sys.objects o ON s.object_id = o.object_id
 LEFT JOIN sys.schemas sc ON o.schema_id = sc.schema_id
 " + schemaFilter;
 
