@@ -26,8 +26,8 @@ internal sealed class ParameterQuery(ISchemaFilterGenerator schemaFilterGenerato
 
     public override ICollection<Parameter> Execute(IDbCommand command)
     {
-        // The all_ prefix pulls system object parameters from sys.all_parameters. The join to
-        // sys.objects still limits rows to objects that sys.objects returns.
+        // The all_ prefix pulls system object parameters from sys.all_parameters. The join uses
+        // sys.all_objects too, so those parameters keep their system objects.
         string allPrefix = _includeSysObjects ? "all_" : string.Empty;
         // This filter supplies its own WHERE because the query has no other condition.
         string schemaFilterSql = _schemaFilterGenerator.GetStartingWithWhere("s.name");
@@ -46,7 +46,7 @@ p.[precision],
 p.scale,
 p.is_output
 FROM {_qualifier}sys.{allPrefix}parameters p
-INNER JOIN {_qualifier}sys.objects o ON o.object_id = p.object_id
+INNER JOIN {_qualifier}sys.{allPrefix}objects o ON o.object_id = p.object_id
 INNER JOIN {_qualifier}sys.schemas s on s.schema_id = o.schema_id
 {schemaFilterSql}
 ORDER BY p.object_id, p.parameter_id";
