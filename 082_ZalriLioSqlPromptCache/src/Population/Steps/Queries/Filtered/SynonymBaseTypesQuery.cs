@@ -21,7 +21,7 @@ internal sealed class SynonymBaseTypesQuery : BaseQuery<SynonymFullBaseType>
 
     public override ICollection<SynonymFullBaseType> Execute(IDbCommand command)
     {
-        string schemaFilterSql = _schemaFilterGenerator.GetStartingWithWhere("sn.name");
+        string schemaFilterSql = _schemaFilterGenerator.GetStartingWithWhere("sc.name");
 
         // NOLOCK reads the catalog without taking shared locks.
         command.CommandText = @"
