@@ -20,9 +20,9 @@ internal sealed class SynonymQuery : BaseQuery<Synonym>
 
     public override ICollection<Synonym> Execute(IDbCommand command)
     {
-        // The filter applies to the synonym column sn.name. It is appended straight after the
+        // The filter applies to the schema column sc.name. It is appended straight after the
         // join, so it must start with WHERE.
-        string schemaFilterSql = _schemaFilterGenerator.GetStartingWithWhere("sn.name");
+        string schemaFilterSql = _schemaFilterGenerator.GetStartingWithWhere("sc.name");
 
         command.CommandText = @"
 SELECT
