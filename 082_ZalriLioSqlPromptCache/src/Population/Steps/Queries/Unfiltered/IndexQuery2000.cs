@@ -20,7 +20,7 @@ id,
 name,
 CONVERT(BIT, status & 64) AS is_stats
 FROM [dbo].sysindexes
-WHERE indid != 0";
+WHERE indid NOT IN (0, 255)";
 
             var indexes = new List<Index>();
             using (var reader = command.ExecuteReader())
