@@ -138,8 +138,12 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps
         {
             foreach (var synonymCandidate in synonyms.Values)
             {
-                // Assumes every owner is a schema candidate.
+                // Assumes every non-null owner is a schema candidate.
                 var schema = (ISchemaCandidate) synonymCandidate.Owner;
+                if (schema == null)
+                {
+                    continue;
+                }
                 schema.Candidates.Add(synonymCandidate);
             }
         }
