@@ -229,7 +229,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             if (string.IsNullOrEmpty(FileGroup) == false)
             {
                 sb.Append(" ON [");
-                sb.Append(FileGroup);
+                sb.Append(FileGroup.Replace("]", "]]"));
                 sb.Append("]");
 
                 if (IsPartitioned && (PartitionedField != null))
