@@ -112,13 +112,13 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
         {
             // The F specifiers drop trailing zero fractional digits, so a whole second prints with
             // no fraction at all.
-            return string.Format("N'{0}'", date.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFF"));
+            return string.Format("N'{0}'", date.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture));
         }
 
         private static string ConvertDateTimeOffsetToSql(DateTimeOffset dateTimeOffset)
         {
             // zzz appends the offset as +hh:mm, which keeps the literal tied to its time zone.
-            return string.Format("N'{0}'", dateTimeOffset.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFzzz"));
+            return string.Format("N'{0}'", dateTimeOffset.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFzzz", CultureInfo.InvariantCulture));
         }
 
         private static string ConvertTimeSpanToSql(TimeSpan timespan)
