@@ -287,14 +287,14 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             {
                 if (column.Rule != null)
                 {
-                    // Rule and default names are inserted into the literal unescaped.
-                    sb.AppendLine("EXEC sp_bindrule N'" + column.Rule + "', N'" + FullyQualifiedName + ".[" + column.Name +
+                    // Rule and default names have their quotes doubled inside the literal.
+                    sb.AppendLine("EXEC sp_bindrule N'" + column.Rule.Replace("'", "''") + "', N'" + FullyQualifiedName + ".[" + column.Name +
                                   "]'");
                     sb.AppendLine("GO");
                 }
                 if (column.Default != null)
                 {
-                    sb.AppendLine("EXEC sp_bindefault N'" + column.Default + "', N'" + FullyQualifiedName + ".[" +
+                    sb.AppendLine("EXEC sp_bindefault N'" + column.Default.Replace("'", "''") + "', N'" + FullyQualifiedName + ".[" +
                                   column.Name + "]'");
                     sb.AppendLine("GO");
                 }
