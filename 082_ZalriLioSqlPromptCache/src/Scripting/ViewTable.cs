@@ -94,9 +94,9 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
                 {
                     sb.Append("CREATE FULLTEXT INDEX ON ");
                     sb.Append(FullyQualifiedName);
-                    sb.Append(" KEY INDEX [");
-                    sb.Append(index.Name);
-                    sb.Append("] ON ");
+                    sb.Append(" KEY INDEX ");
+                    sb.Append(ZalriLio.SqlPrompt.Metadata.Utils.IdentifierNameUtils.ForceEscapeName(index.Name));
+                    sb.Append(" ON ");
                     sb.Append(ZalriLio.SqlPrompt.Metadata.Utils.IdentifierNameUtils.ForceEscapeName(FullTextCatalogName));
                     sb.Append(" ");
 
