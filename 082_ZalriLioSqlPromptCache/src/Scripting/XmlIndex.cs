@@ -31,7 +31,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             foreach (var ic in IndexColumns)
             {
                 sb.Append("[");
-                sb.Append(ic.Column.Name);
+                sb.Append(ic.Column.Name.Replace("]", "]]"));
                 sb.Append("]");
                 sb.Append(", ");
             }
@@ -44,7 +44,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             if (XmlPrimaryIndex != null)
             {
                 sb.Append(" USING XML INDEX [");
-                sb.Append(XmlPrimaryIndex.Name);
+                sb.Append(XmlPrimaryIndex.Name.Replace("]", "]]"));
                 sb.Append("] FOR ");
                 // An unlisted type leaves the statement ending in FOR.
                 switch (XmlIndexType)
