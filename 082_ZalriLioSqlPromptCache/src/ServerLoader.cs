@@ -23,25 +23,27 @@ namespace ZalriLio.SqlPrompt.Cache
         /// </summary>
         internal static void LoadServerCollation(SqlConnection connection, ICandidateCollection<ICandidate> databases, out bool isCaseSensitive)
         {
-            var loadServerCollation = new SqlCommand();
-            loadServerCollation.Connection = connection;
-            loadServerCollation.CommandText =
-                @"select SERVERPROPERTY('Collation') ;select name from ::fn_helpcollations ()";
-
-            using (SqlDataReader collationReader = loadServerCollation.ExecuteReader())
+            using (var loadServerCollation = new SqlCommand())
             {
-                // The first result set is the single server collation row. NextResult then moves
-                // to the list returned by fn_helpcollations.
-                collationReader.Read();
-                string defaultServerCollationName = collationReader.GetString(0);
-                isCaseSensitive = DatabaseCandidateBase.GetIsCaseSensitive(defaultServerCollationName);
-                collationReader.NextResult();
-                while (collationReader.Read())
+                loadServerCollation.Connection = connection;
+                loadServerCollation.CommandText =
+                    @"select SERVERPROPERTY('Collation') ;select name from ::fn_helpcollations ()";
+
+                using (SqlDataReader collationReader = loadServerCollation.ExecuteReader())
                 {
-                    ICandidate candidate = new CollationCandidate(collationReader[0].ToString());
-                    ((ITrie<ICandidate>) databases).Add(candidate.Name, candidate);
+                    // The first result set is the single server collation row. NextResult then moves
+                    // to the list returned by fn_helpcollations.
+                    collationReader.Read();
+                    string defaultServerCollationName = collationReader.GetString(0);
+                    isCaseSensitive = DatabaseCandidateBase.GetIsCaseSensitive(defaultServerCollationName);
+                    collationReader.NextResult();
+                    while (collationReader.Read())
+                    {
+                        ICandidate candidate = new CollationCandidate(collationReader[0].ToString());
+                        ((ITrie<ICandidate>) databases).Add(candidate.Name, candidate);
+                    }
+                    collationReader.Close();
                 }
-                collationReader.Close();
             }
         }
     }
