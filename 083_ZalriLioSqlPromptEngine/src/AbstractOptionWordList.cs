@@ -80,7 +80,7 @@ namespace ZalriLio.SqlPrompt.Engine
                         }
                         else
                         {
-                            reader.Read();
+                            reader.Skip();
                         }
                         break;
                     case XmlNodeType.EndElement:
