@@ -83,11 +83,11 @@ namespace ZalriLio.SqlPrompt.Engine
             // if we're automatically deleting the 'other end' of a pair of autoclosed 
             if (_pendingPair != null)
             {
-                // A deletion of a single position; only a backspace over the opening half, one
+                // Any deletion; only a single-position backspace over the opening half, one
                 // before the closing half, removes the closing half too.
                 if (e.IsDeletion && e.StartIndex == e.NewEndIndex)
                 {
-                    if (_pendingPair.ClosingTerminatorPosition != e.StartIndex)
+                    if (_pendingPair.ClosingTerminatorPosition != e.StartIndex && e.OldEndIndex == e.StartIndex + 1)
                     {
                         // if we're deleting the first character of a pair then automatically
                         // delete the second (so long as it's still there)... 
