@@ -257,11 +257,14 @@ namespace ZalriLio.SqlPrompt.Engine.Cache
         [System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode" )]
         internal ICollection<string> GetDatabaseNamesCollection()
         {
-            // This runs without taking the lock and returns the live key collection, so it
-            // reflects later adds and removes. On an empty server it returns a new empty list.
-            return m_DatabaseHolders == null ?
-                new List<string>(0) :
-                ((IDictionary<string, IDatabaseHolder>)m_DatabaseHolders).Keys;
+            // This takes the lock and returns a snapshot copy of the keys, so later adds and
+            // removes do not disturb it. On an empty server it returns a new empty list.
+            lock (m_Sync)
+            {
+                return m_DatabaseHolders == null ?
+                    new List<string>(0) :
+                    new List<string>(((IDictionary<string, IDatabaseHolder>)m_DatabaseHolders).Keys);
+            }
         }
 
         #region IEnumerable<IDatabaseHolder> Members
