@@ -233,9 +233,8 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
             temp.Append( m_CandidateString );
             temp.Append( "\r\n" );
 
-            // The cast to PermissionCandidate throws InvalidCastException for any child of another
-            // subclass.
-            foreach( PermissionCandidate child in this )
+            // Children of any subclass are drawn, each with its own subtree.
+            foreach( AbstractTreeNodeCandidate child in this )
             {
                 temp.Append( child.ToString() );
             }
