@@ -323,7 +323,7 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
                 // Without an AST map, the relative offsets are used as absolute ones. With a map
                 // starting at 100 and TreeStart 12, the absolute start is 112.
                 _absoluteStartIndex = astMap == null ? _relativeStartIndex : astMap.GetStartOffset() + _relativeStartIndex;
-                _absoluteEndIndex = astMap == null ? _relativeEndIndex : astMap.GetEndOffset() + _relativeEndIndex;
+                _absoluteEndIndex = astMap == null ? _relativeEndIndex : astMap.GetStartOffset() + _relativeEndIndex;
 
                 SetupDerivedTableInfo(engine, astMap, tableSubquery);
             }
