@@ -85,11 +85,11 @@ namespace ZalriLio.SqlPrompt.Engine.Candidates
         }
 
         /// <summary>
-        /// Always false here, whatever the IsSystem flag set by subclasses.
+        /// Reports the IsSystem flag set by subclasses.
         /// </summary>
         public override bool IsSystemObject
         {
-            get { return false; }
+            get { return IsSystem; }
         }
         #endregion
     }
