@@ -404,7 +404,7 @@ namespace ZalriLio.DalbeBex.Engine
                     m_DependenciesCollector.AddDependency(difference, xmlDifference, false);
 
                     //Drop the primary index and its secondary indexes
-                    var primaryIndex = IndexesExtensions.Xml(xmlField.Table.Indexes).FirstOrDefault(x => x.XmlPrimaryIndex == null);
+                    var primaryIndex = IndexesExtensions.Xml(xmlField.Table.Indexes).FirstOrDefault(x => x.XmlPrimaryIndex == null && x.Fields.ContainsField(xmlField.FullyQualifiedName));
                     if (primaryIndex != null)
                     {
                         var xmlIndexes = m_IndexesChanges.IndexesToDrop;
