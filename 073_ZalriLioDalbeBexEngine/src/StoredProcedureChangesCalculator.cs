@@ -50,9 +50,9 @@ namespace ZalriLio.DalbeBex.Engine
             if (ViewChangesCalculator.ForceDropCreate(procedure, targetDatabase, options))
             {
                 CalculateWork(procedure, null, sourceDatabase, targetDatabase, options.Except(Options.DropAndCreateInsteadOfAlter), false); // Handle the created procedure
-                // When there is no target procedure, the source procedure itself is passed as the
-                // object to drop.
-                CalculateWork(null, targetProcedure ?? procedure, sourceDatabase, targetDatabase, options.Except(Options.DropAndCreateInsteadOfAlter), false); // Handle the procedure to be dropped
+                // The drop pass runs only when the procedure exists in the target.
+                if (targetProcedure != null)
+                    CalculateWork(null, targetProcedure, sourceDatabase, targetDatabase, options.Except(Options.DropAndCreateInsteadOfAlter), false); // Handle the procedure to be dropped
                 return;
             }
 
