@@ -22,6 +22,14 @@ namespace Backend.Tests.SchemaEngine
         }
 
         [Fact]
+        public void AParseErrorOnALineBreakGivesAnEmptyLineInsteadOfThrowing()
+        {
+            int offsetOfLastLineBreak = Script.Length - 1;
+
+            Assert.Equal(string.Empty, Script.GetLineContaining(4, offsetOfLastLineBreak));
+        }
+
+        [Fact]
         public void LineNumbersStartAtOne()
         {
             Assert.Throws<ArgumentOutOfRangeException>(() => { Script.GetLineContaining(0, 0); });
