@@ -86,6 +86,22 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AComputedColumnWhoseFormulaChangedIsDroppedAndAddedAgain()
+        {
+            var source = Register("CREATE TABLE dbo.Orders (qty INT, price INT, total AS (qty * price))\nGO\n");
+            var differences = source.CompareWith(Register("CREATE TABLE dbo.Orders (qty INT, price INT, total AS (qty + price))\nGO\n"));
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            var script = work.ExecutionBlock.ToString();
+            Assert.Contains("DROP COLUMN [total]", script);
+            Assert.Contains("ADD [total] AS (qty * price)", script);
+        }
+
+        [Fact]
         public void TheDeploymentScriptAddsANewTablesKeysAndIndexInOneStatementEach()
         {
             var source = Register("CREATE TABLE dbo.Notes (id INT NOT NULL CONSTRAINT PK_Notes PRIMARY KEY, body INT," +
