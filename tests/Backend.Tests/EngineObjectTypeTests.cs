@@ -45,6 +45,21 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ARemoteServiceBindingKeepsAnApostropheInItsServiceName()
+        {
+            var source = Register("CREATE USER [Relay] WITHOUT LOGIN\nGO\n" +
+                "CREATE REMOTE SERVICE BINDING [ToAudit] TO SERVICE '//Audit/Owner''s Service' WITH USER = [Relay]\nGO\n");
+            var differences = source.CompareWith(Register("CREATE USER [Relay] WITHOUT LOGIN\nGO\n"));
+            foreach (var difference in differences)
+                difference.Selected = true;
+
+            var work = new Work();
+            work.BuildFromDifferences(differences, ZalriLio.DalbeBex.Engine.Options.Default, true);
+
+            Assert.Contains("TO SERVICE '//Audit/Owner''s Service'", work.ExecutionBlock.ToString());
+        }
+
+        [Fact]
         public void FolderPrefixSettingsReadBackUnderAnyNameOfAKind()
         {
             var options = ScriptDatabaseInformation.WriteToFileOptions.FromXml(
