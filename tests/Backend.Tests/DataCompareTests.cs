@@ -71,6 +71,30 @@ namespace Backend.Tests
             Assert.Contains("Comma expected", Assert.Throws<ParseException>(() => noComma.ParseDataCompareStatement()).Message);
         }
 
+        /// <summary>An EXEC block with no INSERT in it is left at its closing ), so the INSERT right
+        /// after it is read, not skipped.</summary>
+        [Fact]
+        public void TheInsertParserReadsTheInsertAfterAnExecBlock()
+        {
+            var parser = new InsertParser(new InsertLexer(new StringReader(
+                "EXEC(N'SET NOCOUNT ON')\r\nINSERT INTO [dbo].[T] ([A]) VALUES (7)\r\n"), Encoding.Unicode));
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal("7", parser.Values[0].Value);
+        }
+
+        /// <summary>A CAST to a type written in upper case keeps the type and its length.</summary>
+        [Fact]
+        public void TheInsertParserReadsUpperCaseCastTypes()
+        {
+            var parser = new InsertParser(new InsertLexer(new StringReader(
+                "INSERT INTO [dbo].[T] ([A]) VALUES (CAST(N'x' AS NVARCHAR(10)))"), Encoding.Unicode));
+
+            Assert.True(parser.ParseDataCompareStatement());
+            Assert.Equal(BuiltInDataType.NVarChar, parser.Values[0].BuiltInDataType);
+            Assert.Equal(10, parser.Values[0].MaxByteLength);
+        }
+
         /// <summary>Job 1's value comparison: text compares as its column's collation (Windows, binary,
         /// legacy SQL_); a name no table knows falls back to ordinal order.</summary>
         [Fact]
