@@ -82,6 +82,28 @@ namespace Backend.Tests
             }
         }
 
+        /// <summary>A results filter with only an upper bound keeps the rows up to that bound.</summary>
+        [Fact]
+        public void AnUpperBoundFilterKeepsTheRowsBelowIt()
+        {
+            var id = new IndexField(new DBField { Name = "Id", SqlType = DBSqlType.Integer32, TypeName = "int" });
+            var pair = new FieldPair(id, id, 0, 0, true, 0);
+            using (var store = new Store(new[] { pair }, new[] { pair }, false, false))
+            {
+                for (long i = 1; i <= 3; i++)
+                    store.AddRow(new object[] { i }, Row.RowType.Same, -1, null);
+                store.StopWriting();
+
+                var reader = store.GetReader(Row.RowType.Same);
+                var constraint = new ColumnConstraint(pair, true);
+                constraint.ConstraintRanges.Add(new ColumnRange(null, 2L));
+                reader.Filter.ColumnConstraints.Add(constraint);
+                reader.ApplyFilter(false);
+
+                Assert.Equal(new object[] { 1L, 2L }, reader.Select(r => r.Values[0]));
+            }
+        }
+
         /// <summary>Job 4's INSERT half: a table difference writes the rows found only in database 1
         /// as INSERTs into database 2's table, leaving the timestamp column out.</summary>
         [Fact]
