@@ -136,8 +136,8 @@ namespace ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO
             StreamWriter.Close();
             m_Writer = null;
 
-            // A backup exists only if the file existed at Open. Undo restores it; otherwise the
-            // backup is removed.
+            // A backup exists only if the file existed at Open. Undo restores it, or removes a
+            // file that did not exist before; otherwise the backup is removed.
             if (m_OldFileName != string.Empty)
             {
                 if (undo)
@@ -149,6 +149,10 @@ namespace ZalriLio.SQLDataGenerator.Engine.Legacy.SharedUtils.IO
                 {
                     File.Delete(m_OldFileName);
                 }
+            }
+            else if (undo)
+            {
+                File.Delete(m_FileName);
             }
         }
 
