@@ -107,6 +107,11 @@ namespace ZalriLio.SQL.Shared
                     File.Delete(MirrorFileName);
                 }
             }
+            else if (undo)
+            {
+                // the file did not exist before, so remove it
+                File.Delete(FileToMirror);
+            }
         }
     }
 }
