@@ -367,13 +367,13 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.DataConversion
 					successfulCast = true;
 					// Values are written through the shared TypeConverters to keep full precision.
 					if (value is float)
-						tagValue.Append(s_FloatTypeConverter.ConvertToString((float)value));
+						tagValue.Append(s_FloatTypeConverter.ConvertToInvariantString((float)value));
 					else if (value is double)
-						tagValue.Append(s_DoubleTypeConverter.ConvertToString((double)value));
+						tagValue.Append(s_DoubleTypeConverter.ConvertToInvariantString((double)value));
 					else if (value is SqlSingle)
-						tagValue.Append(s_FloatTypeConverter.ConvertToString(((SqlSingle)value).Value));
+						tagValue.Append(s_FloatTypeConverter.ConvertToInvariantString(((SqlSingle)value).Value));
 					else if (value is SqlDouble)
-						tagValue.Append(s_DoubleTypeConverter.ConvertToString(((SqlDouble)value).Value));
+						tagValue.Append(s_DoubleTypeConverter.ConvertToInvariantString(((SqlDouble)value).Value));
 					else
 						successfulCast = false;
 
