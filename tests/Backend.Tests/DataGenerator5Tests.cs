@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ZalriLio.DalbeBex.Engine;
@@ -88,6 +90,39 @@ namespace Backend.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void ADoubleSettingSavedUnderACommaCultureReadsBackTheSame()
+        {
+            // Issue 118: a generator's float setting is written to the project file and read back unchanged on a
+            // machine whose culture writes one and a half as "1,5".
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string text;
+                object back;
+                Assert.True(TypeSerialization.Serialize(typeof(SqlDouble), new SqlDouble(1.5), out text));
+                Assert.True(TypeSerialization.Deserialize(typeof(SqlDouble), text, out back));
+                Assert.Equal(1.5, ((SqlDouble) back).Value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void ANotNullCheckWithARangeKeepsTheColumnsBounds()
+        {
+            // Issue 118: a check constraint naming IS NOT NULL beside a range still gives the column's generator the
+            // range, so the preview's values fit the constraint.
+            SDGTable stock = NewProject("CREATE TABLE dbo.Stock (id INT NOT NULL PRIMARY KEY, qty INT NULL, CONSTRAINT CK_Stock_qty CHECK (qty IS NOT NULL AND qty >= 5 AND qty <= 50))");
+
+            m_Controller.GeneratePreviewDataTask(stock, 20, new CancellableController());
+            Assert.Equal(20, stock.PreviewTable.Rows.Count);
+            Assert.All(stock.PreviewTable.Rows, r => Assert.InRange((int) r[1], 5, 50));
         }
 
         private SDGField PythonColumn(string code)
