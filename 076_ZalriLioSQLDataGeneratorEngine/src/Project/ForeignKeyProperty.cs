@@ -134,7 +134,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     float result;
                     // Version 1 may have stored the number in the current culture, so that is
                     // tried first and invariant culture is the fallback.
-                    if (!float.TryParse(nullProportion, out result))
+                    if (!float.TryParse(nullProportion, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
                     {
                         result = float.Parse(nullProportion, NumberStyles.Any,
                                              CultureInfo.InvariantCulture);
