@@ -107,6 +107,25 @@ namespace Backend.Tests
             Assert.Equal(seeds.Select(s => s + 5), people.SDGFields.Cast<SDGField>().Select(f => ((ISeedableGenerator) f.Generator).Seed));
         }
 
+        [Fact]
+        public void RefreshingMarksAColumnThatBecameThePrimaryKeyAsChanged()
+        {
+            // Issue 118: city turns from a unique column into the primary key, its size unchanged.
+            NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, city NVARCHAR(20) NOT NULL UNIQUE)");
+            m_Controller.SDGProject.ClearAllSchemaChangedFlags();
+            File.WriteAllText(Path.Combine(m_Folder, "Tables.sql"), "CREATE TABLE dbo.People (id INT NOT NULL UNIQUE, city NVARCHAR(20) NOT NULL PRIMARY KEY)\nGO\n");
+            var database = new Database();
+            database.Register(m_Folder, new ScriptDatabaseInformation());
+            database.SaveToDisk(Path.Combine(m_Folder, "Project.snp"));
+
+            m_Controller.RefreshProjectTask(m_Controller.SDGProject, new CancellableController());
+
+            SDGTable people = m_Controller.SDGProject.SDGTables.Cast<SDGTable>().Single();
+            SDGField city = people.SDGFields.Cast<SDGField>().Single(f => f.Name == "city");
+            Assert.True(city.PrimaryKey);
+            Assert.True(city.SchemaChanged);
+        }
+
         private static List<object> Values(IEnumerator values)
         {
             var list = new List<object>();
