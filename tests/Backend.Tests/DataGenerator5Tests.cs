@@ -4,6 +4,7 @@ using System.Data.SqlTypes;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ZalriLio.DalbeBex.Engine;
 using ZalriLio.DalbeBex.Engine.ReadFromFolder;
 using ZalriLio.SQLDataGenerator.Engine;
@@ -61,6 +62,31 @@ namespace Backend.Tests
 
             var loadedName = loaded.SDGTables.Cast<SDGTable>().Single().SDGFields.Cast<SDGField>().Single(f => f.Name == "name");
             Assert.Equal("def main(config):\n    return ['x']\n", Assert.IsType<PythonScriptGenerator>(loadedName.Generator).Code);
+        }
+
+        [Fact]
+        public void AnOldProjectsProportionLoadsUnderACommaDecimalCulture()
+        {
+            // Issue 118: a version 1 population detail holding an invariant "0.5", opened with a comma-decimal culture.
+            SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL)");
+            people.PopulationDetails.Populate(new SDGTableReference(people), 0.5);
+            var file = Path.Combine(m_Folder, "People.sqlgen");
+            m_Controller.SaveProjectTask(file);
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<PopulationDetails version=\"2\"", "<PopulationDetails version=\"1\""));
+
+            SDGProject loaded;
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                new DataGeneratorController(ApplicationOptions.Options, new NoUsage()).LoadProjectTask(file, null, new CancellableController(), out loaded);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(0.5, loaded.SDGTables.Cast<SDGTable>().Single().PopulationDetails.Proportion);
         }
 
         [Fact]
