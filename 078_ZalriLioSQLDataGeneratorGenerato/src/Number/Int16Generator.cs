@@ -29,8 +29,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
 
         public override IEnumerator GetNumericEnumerator(GenerationSession session) {
             if (m_UseSequence) {
-                // Short arithmetic is done in int, so the sum needs a cast back to Int16.
-                Int16 start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : (Int16) (m_MaxValue + m_Increment);
+                Int16 start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue;
                 if (m_Unique) {
                     if (m_Increment == 0) {
                         yield return start;
