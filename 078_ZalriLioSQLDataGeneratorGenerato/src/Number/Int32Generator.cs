@@ -30,8 +30,8 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
         public override IEnumerator GetNumericEnumerator(GenerationSession session) {
             Int32 start;
             if (m_UseSequence) {
-                // A negative step starts one step below the maximum.
-                start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue + m_Increment;
+                // A negative step starts at the maximum.
+                start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue;
                 if (m_Unique) {
                     if (m_Increment == 0) {
                         yield return start;
