@@ -29,7 +29,7 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
 
         public override IEnumerator GetNumericEnumerator(GenerationSession session) {
             if (m_UseSequence) {
-                Int64 start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue + m_Increment;
+                Int64 start = (m_Increment >= 0 || m_MinValue == m_MaxValue) ? m_MinValue : m_MaxValue;
                 if (m_Unique) {
                     if (m_Increment == 0) {
                         yield return start;
