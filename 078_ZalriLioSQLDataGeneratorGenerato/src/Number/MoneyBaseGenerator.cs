@@ -24,12 +24,12 @@ namespace ZalriLio.SQLDataGenerator.Generators.Number
         {
             if (m_UseSequence)
             {
-                // A negative increment starts one step below the maximum, so stepping downward
+                // A negative increment starts at the maximum, so stepping downward
                 // covers the range from the top; a zero-width range always starts at the minimum.
                 SqlMoney start =
                     m_Increment >= 0 || m_MinValue == m_MaxValue
                         ? m_MinValue
-                        : m_MaxValue + m_Increment;
+                        : m_MaxValue;
 
                 if (m_Unique)
                 {
