@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using ZalriLio.SQLDataGenerator.Generators.List;
+using ZalriLio.SQLDataGenerator.Generators.Number;
 using ZalriLio.SQLDataGenerator.Generators.Number.Distribution;
 using Xunit;
 
@@ -14,6 +15,18 @@ namespace Backend.Tests
         public void AMinimumAboveTheMaximumYieldsNoValues()
         {
             Assert.Empty(((IEnumerable) new UniformEnumerator(false, 20, 10, 7)).Cast<double>());
+        }
+
+        [Fact]
+        public void AUniqueSmallintSequenceOverTheWholeRangeGivesEachValueOnceAndEnds()
+        {
+            IEnumerator values = new Int16Generator(null) { UseSequence = true, Unique = true }.GetNonNullEnumerator(null);
+            var seen = new System.Collections.Generic.List<short>();
+            while (seen.Count < 70000 && values.MoveNext())
+                seen.Add((short) values.Current);
+
+            Assert.Equal(65536, seen.Count);
+            Assert.Equal(65536, seen.Distinct().Count());
         }
 
         [Fact]
