@@ -30,6 +30,18 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AFallingRealSequenceStartsAtTheMaximum()
+        {
+            var real = new RealGenerator(null) { UseSequence = true, Unique = true, MinValue = 1, MaxValue = 5, Increment = -1 };
+            IEnumerator values = real.GetNonNullEnumerator(null);
+            var seen = new System.Collections.Generic.List<float>();
+            while (values.MoveNext())
+                seen.Add((float) values.Current);
+
+            Assert.Equal(new float[] { 5, 4, 3, 2, 1 }, seen);
+        }
+
+        [Fact]
         public void AWeightedListGivesEachItemARangeAsWideAsItsWeight()
         {
             var items = new WeightedListItems { new WeightedListItem("red", 2), new WeightedListItem("blue", 3) };
