@@ -42,6 +42,14 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AUniformDistributionOverTheWholeDoubleRangeGivesFiniteValues()
+        {
+            var values = ((IEnumerable) new UniformEnumerator(false, double.MinValue, double.MaxValue, 7)).Cast<double>().Take(50).ToList();
+
+            Assert.All(values, v => Assert.False(double.IsInfinity(v) || double.IsNaN(v)));
+        }
+
+        [Fact]
         public void AWeightedListGivesEachItemARangeAsWideAsItsWeight()
         {
             var items = new WeightedListItems { new WeightedListItem("red", 2), new WeightedListItem("blue", 3) };
