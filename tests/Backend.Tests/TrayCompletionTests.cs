@@ -130,6 +130,16 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void InsertIntoAnOpenBracketOffersTheFunctions()
+        {
+            // "[Or" has no closing bracket yet, so it splits to no name: no columns are asked for.
+            ArrayList items = Complete(c => new InsertCompleter(c), BuildCache(), "insert into [Or", "[Or");
+            Assert.Contains("Expected a ']' after char 0 in '[Or'", Logger.GetInstance().ToString());
+            Assert.NotEmpty(items);
+            Assert.All(items.Cast<CompletionItem>(), i => Assert.Equal(SchemaObjectKind.SystemFunction, i.Kind));
+        }
+
+        [Fact]
         public void SnippetEditorCreatesTestsAndSavesASnippet()
         {
             SnippetEditorForm editor = new SnippetEditorForm();
