@@ -89,7 +89,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             if (string.IsNullOrEmpty(FileGroup) == false)
             {
                 sb.Append(" ON [");
-                sb.Append(FileGroup);
+                sb.Append(FileGroup.Replace("]", "]]"));
                 sb.Append("]");
             }
         }
