@@ -112,7 +112,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
                 if (this.PartitionScheme != null && PartitionedField != null)
                 {
                     sb.Append(" ON [");
-                    sb.Append(this.PartitionScheme.Name);
+                    sb.Append(this.PartitionScheme.Name.Replace("]", "]]"));
                     sb.Append("] ([");
                     sb.Append(PartitionedField.Name);
                     sb.Append("])");
@@ -124,7 +124,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
                 if (!IsMemoryOptimised && FileGroup != null)
                 {
                     sb.Append(" ON [");
-                    sb.Append(FileGroup);
+                    sb.Append(FileGroup.Replace("]", "]]"));
                     sb.Append("]");
                 }
             }
@@ -132,14 +132,14 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             if (TextFileGroup != null)
             {
                 sb.Append(" TEXTIMAGE_ON [");
-                sb.Append(TextFileGroup);
+                sb.Append(TextFileGroup.Replace("]", "]]"));
                 sb.Append("]");
             }
 
             if (FilestreamFileGroup != null)
             {
                 sb.Append(" FILESTREAM_ON [");
-                sb.Append(FilestreamFileGroup);
+                sb.Append(FilestreamFileGroup.Replace("]", "]]"));
                 sb.Append("]");
             }
 
