@@ -43,6 +43,14 @@ namespace Backend.Tests.SqlPrompt
         }
 
         [Fact]
+        public void ACaselessLetterIsFollowedOnceInACaseInsensitiveSearch()
+        {
+            var tree = Names(true, "\u9867\u5BA2", "\u6CE8\u6587");
+
+            Assert.Equal(new[] { "\u9867\u5BA2" }, tree.PrefixFind("\u9867", false).ToArray());
+        }
+
+        [Fact]
         public void AddingAKeyTwiceIsRefused()
         {
             var tree = Names(false, "Orders");
