@@ -102,6 +102,23 @@ namespace Backend.Tests
             Assert.StartsWith("CREATE TABLE #temptable ( [Price] float )", grid.Script);
         }
 
+        [Fact]
+        public void ADateIsScriptedInTheIsoFormWhateverTheUsersCalendar()
+        {
+            var grid = new Grid { Columns = new[] { new object[] { "Placed", "datetime", 8, 23, 3 } }, Values = new object[,] { { new DateTime(2024, 5, 6, 7, 8, 9) } } };
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            try
+            {
+                new ScriptAsInsertController(grid, grid, grid.GetConnectionProperties, new CapabilityUsagePersister()).Execute();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Contains("( N'2024-05-06T07:08:09' )", grid.Script);
+        }
+
         // Job 8: answers every call of an interface through one function.
         sealed class Fake : RealProxy
         {
