@@ -75,5 +75,12 @@ namespace Backend.Tests
             // A linked server's object: the window is opened unconnected.
             Assert.Equal(ConnectionProperties.Empty, opened.Connection);
         }
+
+        [Fact]
+        public void ADatabaseTriggersDropScriptNamesTheDatabaseScope()
+        {
+            // A trigger that the cache reads with no table owner is a database (DDL) trigger.
+            Assert.Equal("DROP TRIGGER [AuditDdl] ON DATABASE", new DdlTriggerCandidate(3, "AuditDdl", new Database()).GetDropScript());
+        }
     }
 }
