@@ -506,6 +506,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 }
 
                 e.Graphics.DrawString(text, fontToUse, textColorBrush, imageTextRect, format);
+                format.Dispose();
             }
         }
 
@@ -540,6 +541,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                               0, 0, image.Width, image.Height,
                               GraphicsUnit.Pixel,
                               imageAttributes);
+                imageAttributes.Dispose();
             }
         }
 
@@ -992,6 +994,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                                  Trimming = StringTrimming.EllipsisCharacter
                              };
             e.Appearance.DrawString(e.Cache, text, r, format);
+            format.Dispose();
             fontToUse.Dispose();
         }
 
