@@ -72,7 +72,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Forms.Connection
 				if (m_Database.SelectedItem == null) {
 					result = (m_Database.Text != null ? m_Database.Text.Trim() : string.Empty);
 				} else {
-					result = m_Database.SelectedItem.ToString().Trim();
+					result = m_Database.Text.Trim();
 				}
 				return result;
 			}
