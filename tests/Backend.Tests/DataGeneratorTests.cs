@@ -138,6 +138,40 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ASelectedFieldKeepsTheFocusWhenTheDatabaseTreeIsRebuilt()
+        {
+            // Issue 118: a refresh of the database tree gives the focus back to the selected field, not to its table.
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Tables.sql"), "CREATE TABLE dbo.Customers (id INT NOT NULL PRIMARY KEY, name NVARCHAR(40) NOT NULL)\nGO\n");
+                var database = new Database();
+                database.Register(folder, new ScriptDatabaseInformation());
+                var snapshot = Path.Combine(folder, "Shop.snp");
+                database.SaveToDisk(snapshot);
+                var controller = new DataGeneratorController(ApplicationOptions.Options, new NoUsage());
+                controller.CreateProjectTask(new SDGProjectInitialization(new SnapshotSource(snapshot), false), new CancellableController());
+
+                using (var databaseTree = new ZalriLio.SQLDataGenerator.UI.Controls.DatabaseTree())
+                {
+                    // The tree follows the focus once its window exists.
+                    databaseTree.CreateControl();
+                    databaseTree.ReloadingProject(controller.SDGProject);
+                    var tree = Descendants(databaseTree).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                    tree.FocusedNode = tree.Nodes.Single().Nodes.Single(n => ((SDGField) n.GetValue("Field")).Name == "name");
+
+                    databaseTree.RepopulateTree(controller.SDGProject, "");
+                    Assert.Equal("name", ((SDGField) tree.FocusedNode.GetValue("Field")).Name);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void TheProgressDialogRunsItsOneTaskAndClosesFromItsOwnCloseButton()
         {
             // Issue 25: the program's progress dialog (079 MyProgressDialog over 069 ProgressDialogEx) runs the controller's
