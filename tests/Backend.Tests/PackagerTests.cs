@@ -73,6 +73,14 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TemplateCodeWithOnlyAWarningIsStillPackaged()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "pack" + Guid.NewGuid().ToString("N"));
+            Engine(folder, OutputType.Executable, Runner.Replace("static void Main() {", "static void Main() { int unused = 0;")).Package();
+            Assert.True(File.Exists(Path.Combine(folder, "out", "Pkg.exe")));
+        }
+
+        [Fact]
         public void PackageNamesAreValidatedAndPackageFilesRecognisedAndDeleted()
         {
             Assert.True(PackagerEngine.IsValidPackageName("Pkg_1"));
