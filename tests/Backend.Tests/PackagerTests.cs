@@ -81,6 +81,17 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnEngineCanPackageASecondTime()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "pack" + Guid.NewGuid().ToString("N"));
+            var engine = Engine(folder, OutputType.Executable, Runner);
+            engine.Package();
+            File.Delete(Path.Combine(folder, "out", "Pkg.exe"));
+            engine.Package();
+            Assert.True(File.Exists(Path.Combine(folder, "out", "Pkg.exe")));
+        }
+
+        [Fact]
         public void PackageNamesAreValidatedAndPackageFilesRecognisedAndDeleted()
         {
             Assert.True(PackagerEngine.IsValidPackageName("Pkg_1"));
