@@ -759,7 +759,7 @@ namespace ZalriLio.DalbeBex.Engine
             Utils.StoreRegistrationTime(this.Metadata, timeToRun);
         }
 
-        //Create a flag for not capture backup connection nullreferenceException Internel issue (VS4367)
+        //Create a flag for not capture backup connection nullreferenceException
         [DoNotCaptureVariables]
         private static bool IsBackupConnectionString(string connectionString)
         {

@@ -334,7 +334,6 @@ namespace ZalriLio.DalbeBex.Engine
         static bool CanBeDroppedPriorToTableDrop(Index index)
         {
             // in SQL2005 dropping the heap index drops the table, this is valid for later releases as well
-            // (see bug 42740)
             return !index.Statistics && !index.IsSystemGeneratedGraphIndex;
         }
 

@@ -234,7 +234,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 				saveMe = ti.m_SaveMe = true;
 				if (rs.Read())
 				{
-					// See MECH-148 - the value of type may come back padded.
+					// The value of type may come back padded.
 					// Just deal with it being such
 					String x = DatabaseHelperResultSet.GetString(rs, "type", false, " ").TrimEnd(null);
 					// Only tables and the table-valued kinds of object are kept. The columns of

@@ -1,6 +1,6 @@
 namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 {
-    //Issue 22650/27881 identity is supposed to go over 256 short
+    // Identity is supposed to go over 256 short
     // inline Int16SQLVariant doesn't support it > need to get rid of inline IDs altogether
     internal sealed class IdentifierGenerator
     {

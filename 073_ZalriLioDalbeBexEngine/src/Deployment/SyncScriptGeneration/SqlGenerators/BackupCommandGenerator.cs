@@ -185,7 +185,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration.SqlGenerators
 
             normalCommandBuilder.AppendLine("-- Backs up the target database using native SQL Server backup");
             normalCommandBuilder.Append("BACKUP DATABASE ");
-            // use sqb specific escaping rather than the (upcoming) safe identifier escaping - our builder will use safe identifiers here, which triggers a bug in SQL Backup <= 5.1 (case 62370).
+            // use sqb specific escaping rather than the (upcoming) safe identifier escaping - our builder will use safe identifiers here, which triggers a bug in SQL Backup <= 5.1.
             normalCommandBuilder.AppendFormat("[{0}]", EscapeForSqb(BackupDatabaseName));
             // The path lands inside a single-quoted literal, so only single-level quote escaping
             // is needed here.
