@@ -101,7 +101,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     // the ForeignKeys order wins.
                     foreach (ForeignKey foreignKey in SDGTable.Table.ForeignKeys)
                     {
-                        // SDG-803: Self-referencing FK's can't pick a new value until after they are inserted.
+                        // Self-referencing FK's can't pick a new value until after they are inserted.
                         if (ForeignKeyUtils.IsSelfReferencingKey(SDGTable.Table, foreignKey))
                             continue;
 
@@ -222,7 +222,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                 {
                     foreach (ForeignKey foreignKey in SDGTable.Table.ForeignKeys)
                     {
-                        // SDG-803: Self-referencing FK's can't pick a new value until after they are inserted.
+                        // Self-referencing FK's can't pick a new value until after they are inserted.
                         if (ForeignKeyUtils.IsSelfReferencingKey(SDGTable.Table, foreignKey))
                             continue;
 
@@ -316,7 +316,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.Project
                     SDGFieldType = SDGFieldType.Generated;
 
                     // This is a bit of hack to make sure 'new' seedable generators are seeded correctly.  Attempting to make sure they are being seeded when they are created
-                    // has proved to be surprisingly difficult to do, causing breakages (SDG-149).  This keeps SeedableGenerators seeded when newly assigned to a field, while
+                    // has proved to be surprisingly difficult to do, causing breakages.  This keeps SeedableGenerators seeded when newly assigned to a field, while
                     //I believe removing the need for the messy edge cases in ForceSeededGenerator.
 
                     if (updateSeed)

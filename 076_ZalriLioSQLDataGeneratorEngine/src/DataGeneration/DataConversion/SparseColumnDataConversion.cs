@@ -14,7 +14,7 @@ namespace ZalriLio.SQLDataGenerator.Engine.DataGeneration.DataConversion
 	/// </summary>
 	static class SparseColumnDataConversion
 	{
-		// Without specifying the full precision, doubles and floats get truncated (DB-58207)
+		// Without specifying the full precision, doubles and floats get truncated
 		static readonly TypeConverter s_DoubleTypeConverter = TypeDescriptor.GetConverter(typeof (double));
 		static readonly TypeConverter s_FloatTypeConverter = TypeDescriptor.GetConverter(typeof (float));
 
