@@ -81,7 +81,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 						return;
 					}
 				}
-				int num = 0;
+				int placementMask = 0;
 				switch (this.m_ModelGroupType)
 				{
 					case 'A':
@@ -89,25 +89,25 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 						writeInformation.Writer.Write("<xsd:all");
 						// The value passed to XmlPlacement.Write differs per compositor: 2 for
 						// all, 7 for choice and sequence.
-						num = 2;
+						placementMask = 2;
 						break;
 					}
 					case 'C':
 					{
 						writeInformation.Writer.Write("<xsd:choice");
-						num = 7;
+						placementMask = 7;
 						break;
 					}
 					case 'S':
 					{
 						writeInformation.Writer.Write("<xsd:sequence");
-						num = 7;
+						placementMask = 7;
 						break;
 					}
 				}
 				if (this.XmlPlacement != null)
 				{
-					this.XmlPlacement.Write(writeInformation, num);
+					this.XmlPlacement.Write(writeInformation, placementMask);
 				}
 				if (writeInformation.NumberChildren != 0)
 				{

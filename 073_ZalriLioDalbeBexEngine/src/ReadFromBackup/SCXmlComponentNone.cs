@@ -50,19 +50,19 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 		{
 			if (!writeInformation.ChildrenRendered)
 			{
-				int num = 0;
+				int placementMask = 0;
 				switch (this.m_Kind)
 				{
 					case 'V':
 					{
 						writeInformation.Writer.Write("<xsd:anyAttribute");
-						num = 0;
+						placementMask = 0;
 						break;
 					}
 					case 'W':
 					{
 						writeInformation.Writer.Write("<xsd:any");
-						num = 7;
+						placementMask = 7;
 						break;
 					}
 				}
@@ -83,7 +83,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 				}
 				if (this.XmlPlacement != null)
 				{
-					this.XmlPlacement.Write(writeInformation, num);
+					this.XmlPlacement.Write(writeInformation, placementMask);
 				}
 				if (writeInformation.NumberChildren != 0)
 				{

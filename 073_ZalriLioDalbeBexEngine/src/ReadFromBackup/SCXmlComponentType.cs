@@ -220,10 +220,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             // 'K' and 'C' open a complexType with a content wrapper; every other kind opens a
             // simpleType.
-            bool flag = (kind == 'K' ? true : kind == 'C');
+            bool isComplexType = (kind == 'K' ? true : kind == 'C');
             if (!writeInformation.ChildrenRendered)
             {
-                if (flag)
+                if (isComplexType)
                 {
                     if (string.IsNullOrEmpty(this.m_Name))
                     {
@@ -313,24 +313,24 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                         if ((this.m_Status & 224) != 224)
                         {
                             writeInformation.Writer.Write(" final=\"");
-                            bool flag1 = false;
+                            bool wroteFinalKind = false;
                             if ((this.m_Status & 32) == 32)
                             {
                                 writeInformation.Writer.Write("restriction");
-                                flag1 = true;
+                                wroteFinalKind = true;
                             }
                             if ((this.m_Status & 64) == 64)
                             {
-                                if (flag1)
+                                if (wroteFinalKind)
                                 {
                                     writeInformation.Writer.Write(" ");
                                 }
                                 writeInformation.Writer.Write("list");
-                                flag1 = true;
+                                wroteFinalKind = true;
                             }
                             if ((this.m_Status & 128) == 128)
                             {
-                                if (flag1)
+                                if (wroteFinalKind)
                                 {
                                     writeInformation.Writer.Write(" ");
                                 }
@@ -349,7 +349,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             }
             // The closing pass closes the content wrapper before the type, the reverse of the
             // opening order.
-            if (flag)
+            if (isComplexType)
             {
                 if (kind != 'C')
                 {

@@ -937,23 +937,23 @@ using ProcedureParameter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateO
         {
             // Like BinaryReader's 7-bit integer format, but the stored value is offset by one
             const int ShiftOfByte = 7;
-            byte num3;
-            int num4 = 0;
-            int num5 = 0;
+            byte currentByte;
+            int result = 0;
+            int shift = 0;
             do
             {
                 // Five groups cover 35 bits, which is enough for a 32-bit value. A longer run is
                 // rejected as malformed.
-                if (num5 == 35)
+                if (shift == 35)
                 {
                     throw new Exception(
                         "Bad 7Bit integer format");
                 }
-                num3 = (byte) stream.ReadByte();
-                num4 |= (num3 & 0x7f) << num5;
-                num5 += ShiftOfByte;
-            } while ((num3 & 0x80) != 0);
-            return num4 - 1; // values are stored shifted by one so that -1 takes a single byte
+                currentByte = (byte) stream.ReadByte();
+                result |= (currentByte & 0x7f) << shift;
+                shift += ShiftOfByte;
+            } while ((currentByte & 0x80) != 0);
+            return result - 1; // values are stored shifted by one so that -1 takes a single byte
         }
 
         /// <summary>
@@ -964,15 +964,15 @@ using ProcedureParameter = ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateO
         static void Write7BitEncodedInt(BinaryWriter binaryWriter, int value)
         {
             // Like BinaryWriter's 7-bit integer format, but the value is offset by one
-            uint num = (uint)(value + 1); // shifted by one so that -1 takes a single byte
+            uint remaining = (uint)(value + 1); // shifted by one so that -1 takes a single byte
             // Casting to uint keeps the loop working by treating the value as unsigned. -1 maps to
             // 0, and other negative values become large unsigned numbers that take five bytes.
-            while (num >= 128)
+            while (remaining >= 128)
             {
-                binaryWriter.Write((byte) (num | 0x80));
-                num = num >> 7;
+                binaryWriter.Write((byte) (remaining | 0x80));
+                remaining = remaining >> 7;
             }
-            binaryWriter.Write((byte) num);
+            binaryWriter.Write((byte) remaining);
         }
     }
 }
