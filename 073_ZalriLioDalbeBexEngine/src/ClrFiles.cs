@@ -24,9 +24,9 @@ namespace ZalriLio.DalbeBex.Engine
         {
             // The count comes first, written by Serialize, and is followed by that many files.
             // Zero gives an empty collection.
-            int num = reader.ReadInt32();
-            this.m_ClrFiles = new List<ClrFile>(num);
-            for (int i = 0; i < num; i++)
+            int count = reader.ReadInt32();
+            this.m_ClrFiles = new List<ClrFile>(count);
+            for (int i = 0; i < count; i++)
             {
                 // Files are re-inserted through Add, so the first file read stays first and the
                 // later ones are sorted again.

@@ -955,8 +955,7 @@ namespace ZalriLio.DalbeBex.Engine
 				{
 					// With system-named constraints ignored, a system-named default is written
 					// without its name so the server generates a fresh one.
-					bool flag2 = DRIDefaultIsSystemNamed && options.AreAllEnabled(Options.IgnoreSystemNamedConstraintNames);
-					if (flag2)
+					if (DRIDefaultIsSystemNamed && options.AreAllEnabled(Options.IgnoreSystemNamedConstraintNames))
 					{
 						stringBuilder.Append(" DEFAULT ");
 						stringBuilder.Append(DefaultText);

@@ -58,7 +58,7 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal int AddAlterStoplistStopwords(ISqlSectionBuilder sqlBuilder, IEnumerable<KeyValuePair<int, HashSet<string>>> alterations, Options options, bool add)
         {
-            int num = 0;
+            int statementCount = 0;
             foreach (KeyValuePair<int, HashSet<string>> pair in alterations)
             {
                 // Words are sorted ordinally so the generated script is the same on every run,
@@ -70,11 +70,11 @@ namespace ZalriLio.DalbeBex.Engine
                     string arbitrary = string.Format("ALTER FULLTEXT STOPLIST {0} {1} {2} LANGUAGE {3};", new object[] { Utils.EncloseInSquareBrackets(this.FullyQualifiedName), add ? "ADD" : "DROP", SqlScriptsHelper.SQLString(str), pair.Key });
                     sqlBuilder.AddBatch(new ArbitrarySqlStatement(arbitrary, BatchType.DataDefinition, this.ObjectType, null));
                     sqlBuilder.AddErrorHandling(options);
-                    num++;
+                    statementCount++;
                 }
             }
             // The count lets callers tell whether any stopword statements were produced.
-            return num;
+            return statementCount;
         }
 
         internal System.Collections.Generic.IEnumerable<EqualityDifference> CompareWith(FullTextStoplist targetStoplist, ComparisonContext context)
@@ -104,10 +104,10 @@ namespace ZalriLio.DalbeBex.Engine
                 {
                     // Counts are already equal here, so the intersection matches the full set only
                     // when both sets hold the same words.
-                    int num = langKVP.Value.Intersect<string>(targetWords).Count<string>();
-                    if (langKVP.Value.Count != num)
+                    int sharedWordCount = langKVP.Value.Intersect<string>(targetWords).Count<string>();
+                    if (langKVP.Value.Count != sharedWordCount)
                     {
-                        yield return this.Difference("Words for language " + langKVP.Key, num, 0, targetStoplist);
+                        yield return this.Difference("Words for language " + langKVP.Key, sharedWordCount, 0, targetStoplist);
                     }
                 }
             }
@@ -143,17 +143,17 @@ namespace ZalriLio.DalbeBex.Engine
 
         internal int GetAlterSQL(ISqlSectionBuilder block, Options options, FullTextStopwords systemStoplist)
         {
-            int num = 0;
+            int statementCount = 0;
             // A stoplist built from the system stoplist only needs its changes against that list;
             // otherwise every word must be added explicitly.
             if (this.Stopwords.BasedOnSystemStoplist)
             {
                 // Additions are scripted before removals.
-                num += this.AddAlterStoplistStopwords(block, this.Stopwords.GetAdditions(systemStoplist), options, true);
-                num += this.AddAlterStoplistStopwords(block, this.Stopwords.GetRemovals(systemStoplist), options, false);
-                return num;
+                statementCount += this.AddAlterStoplistStopwords(block, this.Stopwords.GetAdditions(systemStoplist), options, true);
+                statementCount += this.AddAlterStoplistStopwords(block, this.Stopwords.GetRemovals(systemStoplist), options, false);
+                return statementCount;
             }
-            return (num + this.AddAlterStoplistStopwords(block, this.Stopwords.InternalEnumerable, options, true));
+            return (statementCount + this.AddAlterStoplistStopwords(block, this.Stopwords.InternalEnumerable, options, true));
         }
 
         internal void GetSql(ISqlSectionBuilder sqlBuilder, Options options)
@@ -199,9 +199,9 @@ namespace ZalriLio.DalbeBex.Engine
             regions.Add(new Region("Full text stoplist", sqlWriter.ToString()));
             // The writer is reset so the stopwords region does not repeat the create statement.
             sqlWriter.Length = 0;
-            int num = this.GetAlterSQL(sqlWriter, options, SystemStoplistProvider.GetSystemStoplist(base.Database.ServerVersionNumber));
+            int statementCount = this.GetAlterSQL(sqlWriter, options, SystemStoplistProvider.GetSystemStoplist(base.Database.ServerVersionNumber));
             // The stopwords region is added only when at least one ALTER statement was written.
-            if (num > 0)
+            if (statementCount > 0)
             {
                 regions.Add(new Region("Stopwords", sqlWriter.ToString()));
             }

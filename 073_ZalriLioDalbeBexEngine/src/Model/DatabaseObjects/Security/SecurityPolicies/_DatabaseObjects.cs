@@ -332,8 +332,7 @@ namespace ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.DatabaseFromFolderPopul
             // When the folder info loads, the caller's dbinfo still wins if it was given. When
             // loading fails, hard errors throw first and otherwise the caller's dbinfo is
             // required.
-            bool flag = !FolderUtils.TryLoadScriptDatabaseInfomation(path, out scriptDatabaseInformation, out error);
-            if (flag)
+            if (!FolderUtils.TryLoadScriptDatabaseInfomation(path, out scriptDatabaseInformation, out error))
             {
                 ThrowOnError(error);
                 EngineLogger.Engine.LogError("Error while reading folder xml file", new object[0]);
