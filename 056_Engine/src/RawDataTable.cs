@@ -38,15 +38,15 @@ internal class RawDataTable : BaseInfos
 	[SpecialName]
 	public byte[] ContainsId(uint id)
 	{
-		byte[] array = (byte[])Items[id];
+		byte[] hash = (byte[])Items[id];
 		// A missing id reads back as null here, which triggers hashing the file and caching the
 		// result.
-		if (array == null)
+		if (hash == null)
 		{
-			string text = memoryState.ThreadNameMappings[id];
-			FileHash hashForFile = Utilities.GetHashForFile(text);
-			array = AddHash(id, hashForFile.Hash);
+			string fileName = memoryState.ThreadNameMappings[id];
+			FileHash hashForFile = Utilities.GetHashForFile(fileName);
+			hash = AddHash(id, hashForFile.Hash);
 		}
-		return array;
+		return hash;
 	}
 }

@@ -20,34 +20,34 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			public int Compare(object x, object y)
 			{
-				int num;
+				int comparison;
 				ObjectInfo objectInfo = (ObjectInfo)x;
 				ObjectInfo objectInfo2 = (ObjectInfo)y;
 				// Enum values are subtracted as ints, so the declared order of
 				// ObjectDifferenceType decides which kind sorts first.
-				num = (int)objectInfo.DifferenceWithPreviousSnapshot - (int)objectInfo2.DifferenceWithPreviousSnapshot;
-				if (num != 0)
+				comparison = (int)objectInfo.DifferenceWithPreviousSnapshot - (int)objectInfo2.DifferenceWithPreviousSnapshot;
+				if (comparison != 0)
 				{
-					return num;
+					return comparison;
 				}
-				num = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
-				if (num != 0)
+				comparison = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
+				if (comparison != 0)
 				{
-					return num;
+					return comparison;
 				}
 				if (objectInfo.uniqueId > objectInfo2.uniqueId)
 				{
-					num = 1;
+					comparison = 1;
 				}
 				else if (objectInfo.uniqueId < objectInfo2.uniqueId)
 				{
-					num = -1;
+					comparison = -1;
 				}
 				else
 				{
-					num = 0;
+					comparison = 0;
 				}
-				return num;
+				return comparison;
 			}
 		}
 
@@ -59,27 +59,27 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			public int Compare(object x, object y)
 			{
-				int num;
+				int comparison;
 				ObjectInfo objectInfo = (ObjectInfo)x;
 				ObjectInfo objectInfo2 = (ObjectInfo)y;
-				num = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
-				if (num != 0)
+				comparison = objectInfo.classInfo.className.CompareTo(objectInfo2.classInfo.className);
+				if (comparison != 0)
 				{
-					return num;
+					return comparison;
 				}
 				if (objectInfo.uniqueId > objectInfo2.uniqueId)
 				{
-					num = 1;
+					comparison = 1;
 				}
 				else if (objectInfo.uniqueId < objectInfo2.uniqueId)
 				{
-					num = -1;
+					comparison = -1;
 				}
 				else
 				{
-					num = 0;
+					comparison = 0;
 				}
-				return num;
+				return comparison;
 			}
 		}
 
@@ -283,12 +283,12 @@ namespace ZalriLio.Profiler.Engine.Memory
 			// The version is stored as text and parsed back with new Version(string) on load.
 			arrayList.Add(runtimeVersion.ToString());
 			arrayList.Add(sessionGuid);
-			byte[] array = project.ConvertToByteArray();
-			arrayList.Add(array);
-			ResultsFile obj = new ResultsFile();
-			obj.Values = arrayList;
-			obj.ResultsType = ProfilerResultsType.Memory;
-			obj.Save(fileName);
+			byte[] projectBytes = project.ConvertToByteArray();
+			arrayList.Add(projectBytes);
+			ResultsFile resultsFile = new ResultsFile();
+			resultsFile.Values = arrayList;
+			resultsFile.ResultsType = ProfilerResultsType.Memory;
+			resultsFile.Save(fileName);
 			// Saved and FileName are set only after the file is written, so a failed save leaves
 			// both unchanged.
 			saved = true;
@@ -302,14 +302,14 @@ namespace ZalriLio.Profiler.Engine.Memory
 		internal static MemoryResults Load(ResultsFile b)
 		{
 			ArrayList arrayList = b.Values;
-			MemorySnapshot obj = MemorySnapshot.FromList(arrayList, out int index);
-			MemoryResults memoryResults = new MemoryResults(obj);
+			MemorySnapshot snapshot = MemorySnapshot.FromList(arrayList, out int index);
+			MemoryResults memoryResults = new MemoryResults(snapshot);
 			memoryResults.saved = true;
 			memoryResults.createdTime = (DateTime)arrayList[index++];
 			memoryResults.profilingStartTime = (DateTime)arrayList[index++];
 			// Older formats have no runtime version entry, so the index only advances when the
 			// snapshot reports it present.
-			if (obj.IsNewTimingFormat)
+			if (snapshot.IsNewTimingFormat)
 			{
 				memoryResults.RuntimeVersion = new Version((string)arrayList[index++]);
 			}
@@ -317,8 +317,8 @@ namespace ZalriLio.Profiler.Engine.Memory
 			// its string form.
 			memoryResults.sessionGuid = new Guid((string)arrayList[index++]);
 			memoryResults.m_Version = b.Version;
-			byte[] array = (byte[])arrayList[index++];
-			memoryResults.Project = Project.CreateFromByteToArray(array);
+			byte[] projectBytes = (byte[])arrayList[index++];
+			memoryResults.Project = Project.CreateFromByteToArray(projectBytes);
 			memoryResults.SetFileName(b.FileName);
 			return memoryResults;
 		}
