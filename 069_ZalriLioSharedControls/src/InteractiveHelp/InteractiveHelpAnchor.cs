@@ -53,7 +53,7 @@ namespace ZalriLio.Shared.Controls.InteractiveHelp
         /// This must match DefaultWidth and DefaultHeight and the DefaultValue of "300, 400".
         /// Otherwise the designer treats the default as changed and serializes it.
         /// </summary>
-        private Size m_formSize = new Size(300,400);
+        private Size m_formSize = new Size(DefaultWidth, DefaultHeight);
 
         private string m_helpTitle = string.Empty;
 
