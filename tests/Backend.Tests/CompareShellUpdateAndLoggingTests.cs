@@ -27,14 +27,14 @@ namespace Backend.Tests
     /// named in the client's UpdateUrl setting), and its logging menu's level.
     /// </summary>
     [Collection("Update client settings")]
-    public sealed class CompareShell6Tests : IDisposable
+    public sealed class CompareShellUpdateAndLoggingTests : IDisposable
     {
         private const string Key = @"HKEY_CURRENT_USER\Software\ZalriLio\Update";
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "compareshell6-" + Guid.NewGuid().ToString("N"));
         private readonly UpdateServerHost m_Server;
         private readonly object m_OldUrl = Registry.GetValue(Key, "UpdateUrl", null);
 
-        public CompareShell6Tests()
+        public CompareShellUpdateAndLoggingTests()
         {
             Directory.CreateDirectory(m_Folder);
             File.WriteAllBytes(Path.Combine(m_Folder, "Compare_2.1.exe"), new byte[16]);
@@ -88,7 +88,7 @@ namespace Backend.Tests
         public void ALoggingLevelChosenInTheMenuSetsTheSharedLoggerAndIsReadBack()
         {
             var oldLevel = SharedLogger.Level;
-            var key = @"Software\ZalriLio\CompareShell6Tests\" + Guid.NewGuid().ToString("N");
+            var key = @"Software\ZalriLio\CompareShellUpdateAndLoggingTests\" + Guid.NewGuid().ToString("N");
             try
             {
                 var ui = new LoggingUIInterface(key, () => m_Folder, () => "log.txt");

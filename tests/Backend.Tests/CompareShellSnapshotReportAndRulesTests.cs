@@ -47,7 +47,7 @@ using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
 
 namespace Backend.Tests
 {
-    public class CompareShell12Tests
+    public class CompareShellSnapshotReportAndRulesTests
     {
         // Job 7, create a snapshot: the dialog's view model writes the snapshot, which loads back
         // as a snapshot source; an empty name or a folder that doesn't exist is refused, and a

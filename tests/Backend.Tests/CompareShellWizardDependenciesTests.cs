@@ -27,7 +27,7 @@ using IDataSource = ZalriLio.Shared.SQL.IDataSource;
 
 namespace Backend.Tests
 {
-    public class CompareShell8Tests
+    public class CompareShellWizardDependenciesTests
     {
         // Deployment wizard job: dependencies are worked out again only after a switch to or from
         // updating the scripts folder, and the issues page joins the steps only when the search

@@ -27,7 +27,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Fake;
 
 namespace Backend.Tests
 {
-    public class CompareShell15Tests
+    public class CompareShellGridSelectionTests
     {
         private static readonly Type[] s_Services =
         {

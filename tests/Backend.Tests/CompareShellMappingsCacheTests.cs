@@ -12,7 +12,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Mappings;
 
 namespace Backend.Tests
 {
-    public class CompareShell2Tests
+    public class CompareShellMappingsCacheTests
     {
         sealed class Db : IDataSource
         {

@@ -19,7 +19,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 
 namespace Backend.Tests
 {
-    public class CompareShell14Tests
+    public class CompareShellDifferencesGridTests
     {
         // Job 3: once two scripts folders are compared, the differences grid is handed one row per
         // difference, with each side's name and how the two stand; closing the project empties it.

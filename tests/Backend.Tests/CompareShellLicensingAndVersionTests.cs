@@ -6,7 +6,7 @@ using ZalriLio.SqlServer.SharedGUI.Services;
 
 namespace Backend.Tests
 {
-    public class CompareShell4Tests
+    public class CompareShellLicensingAndVersionTests
     {
         // Licence job: with no licence stored for the product, the compare shell's licensing
         // service reports it unactivated, not Professional and with no serial for update checks,

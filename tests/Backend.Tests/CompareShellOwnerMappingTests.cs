@@ -12,7 +12,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Mappings;
 
 namespace Backend.Tests
 {
-    public class CompareShell10Tests
+    public class CompareShellOwnerMappingTests
     {
         // Mappings job: two owners of different names are unmapped until the user maps them; the
         // map reaches the project, and the comparison then pairs the tables they own.

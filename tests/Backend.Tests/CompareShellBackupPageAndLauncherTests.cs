@@ -26,7 +26,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 namespace Backend.Tests
 {
     /// <summary>The synchronization wizard's backup page (a live target's backup, job 6); the rule editor's check (job 5); the object script launcher (job 4).</summary>
-    public class CompareShell13Tests
+    public class CompareShellBackupPageAndLauncherTests
     {
         // The backup page won't go on while the backup folder is empty; once a folder is given it
         // saves it with the page's provider and no encryption (the 128-bit/none levels the page names).

@@ -30,7 +30,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 
 namespace Backend.Tests
 {
-    public class CompareShell11Tests
+    public class CompareShellWizardDeploymentTests
     {
         private static readonly Type[] s_Services =
         {

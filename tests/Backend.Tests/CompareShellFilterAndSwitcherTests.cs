@@ -9,7 +9,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 
 namespace Backend.Tests
 {
-    public class CompareShell3Tests
+    public class CompareShellFilterAndSwitcherTests
     {
         // Filter job: a stored LIKE 'ab%' opens as "begins with ab"; editing it makes the filter
         // dirty and builds the new pattern, and editing it back makes it clean again.

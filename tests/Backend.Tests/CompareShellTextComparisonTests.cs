@@ -20,7 +20,7 @@ namespace Backend.Tests
     /// EntryPointNotFound for SelectObject), so these run the comparison's own marking of the
     /// characters it hands its two panes, on bare panes that hold only their marks.
     /// </summary>
-    public sealed class CompareShell7Tests
+    public sealed class CompareShellTextComparisonTests
     {
         // Job 4: two object scripts side by side. On the differing line only the differing
         // token's characters are marked on each side; the equal line gets no marks.

@@ -15,7 +15,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.Settings;
 
 namespace Backend.Tests
 {
-    public class CompareShell9Tests : IListener<MainformProjectChanged>, IListener<FilterChanged>
+    public class CompareShellProjectFilterTests : IListener<MainformProjectChanged>, IListener<FilterChanged>
     {
         private int m_ProjectChanges;
         private int m_FilterChanges;

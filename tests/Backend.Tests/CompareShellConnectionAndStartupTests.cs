@@ -22,7 +22,7 @@ using ZalriLio.SqlServer.SharedGUI.Services.ScriptsFolders;
 
 namespace Backend.Tests
 {
-    public class CompareShell5Tests
+    public class CompareShellConnectionAndStartupTests
     {
         // Live connection job: servers the projects used come first in a new connection's server
         // list, the latest first and each once; with no server chosen no database list is read.
