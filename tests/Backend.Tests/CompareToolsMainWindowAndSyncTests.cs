@@ -12,12 +12,12 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>The compare program (087, issue 16): the main window's differences, the sync wizard's folder synchronization, the licence commands.</summary>
-    public class CompareTools3Tests : IDisposable
+    public class CompareToolsMainWindowAndSyncTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct3-" + Guid.NewGuid().ToString("N"));
         private readonly string m_Project;
 
-        public CompareTools3Tests()
+        public CompareToolsMainWindowAndSyncTests()
         {
             Folder("one", "CREATE TABLE dbo.Customers (id INT NOT NULL, name NVARCHAR(100))\nGO\nCREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
             Folder("two", "CREATE TABLE dbo.Customers (id INT NOT NULL, name NVARCHAR(50))\nGO\n");

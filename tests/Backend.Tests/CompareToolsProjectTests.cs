@@ -13,11 +13,11 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>The compare program (087, issue 16): a new project made in its dialog, a project's configuration edited, a project file saved and opened.</summary>
-    public class CompareTools2Tests : IDisposable
+    public class CompareToolsProjectTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct2-" + Guid.NewGuid().ToString("N"));
 
-        public CompareTools2Tests()
+        public CompareToolsProjectTests()
         {
             Folder("one", "CREATE TABLE dbo.Orders (id INT, total MONEY)\nGO\n");
             Folder("two", "CREATE TABLE dbo.Orders (id INT)\nGO\n");

@@ -13,7 +13,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>The compare program (087, issue 16): the sync wizard's backup page.</summary>
-    public class CompareTools4Tests : IDisposable
+    public class CompareToolsBackupPageTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct4-" + Guid.NewGuid().ToString("N"));
 
