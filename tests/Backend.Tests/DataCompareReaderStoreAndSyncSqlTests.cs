@@ -14,7 +14,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>Issue 13, the engine half (075): the scripts-folder data reader, the results store and the sync SQL.</summary>
-    public class DataCompare2Tests
+    public class DataCompareReaderStoreAndSyncSqlTests
     {
         /// <summary>Job 1's reading side: the data reader goes through a scripts folder's files one
         /// after another and gives each INSERT's values typed; reading a text value as binary is
