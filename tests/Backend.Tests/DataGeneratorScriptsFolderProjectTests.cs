@@ -23,12 +23,12 @@ namespace Backend.Tests
     /// <summary>Issue 58: the data generator's window makes a project over a scripts folder (File > New Project from
     /// Scripts Folder); every column type gets a generator, whose settings panel shows, and the project is previewed,
     /// planned, saved and opened again. The progress dialogs are closed as the user would once they finish.</summary>
-    public class DataGenerator6Tests : IDisposable
+    public class DataGeneratorScriptsFolderProjectTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly List<string> m_DialogTitles = new List<string>();
 
-        public DataGenerator6Tests()
+        public DataGeneratorScriptsFolderProjectTests()
         {
             Directory.CreateDirectory(m_Folder);
             File.WriteAllText(Path.Combine(m_Folder, "Tables.sql"),

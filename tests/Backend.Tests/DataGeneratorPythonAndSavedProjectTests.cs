@@ -18,12 +18,12 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>Issue 25: the Python script generator through IronPython (job 3); a project saved and loaded again and a custom generator saved and offered again (job 5).</summary>
-    public class DataGenerator5Tests : IDisposable
+    public class DataGeneratorPythonAndSavedProjectTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private DataGeneratorController m_Controller;
 
-        public DataGenerator5Tests()
+        public DataGeneratorPythonAndSavedProjectTests()
         {
             Directory.CreateDirectory(m_Folder);
         }

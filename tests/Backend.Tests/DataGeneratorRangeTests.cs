@@ -9,7 +9,7 @@ namespace Backend.Tests
 {
     /// <summary>Issue 25, job 3: 078's uniform distribution refuses a reversed range; the weighted list's ranges (the unique uniform
     /// case and the regex engine are in DataGeneratorTests).</summary>
-    public class DataGenerator3Tests
+    public class DataGeneratorRangeTests
     {
         [Fact]
         public void AMinimumAboveTheMaximumYieldsNoValues()

@@ -20,12 +20,12 @@ namespace Backend.Tests
 {
     /// <summary>Issue 25: the data generator's table details (row count), the CSV generator's import wizard and the change of
     /// all seeds (the preview, tree and progress dialog are in DataGeneratorTests).</summary>
-    public class DataGenerator4Tests : IDisposable
+    public class DataGeneratorTableDetailsAndSeedsTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private DataGeneratorController m_Controller;
 
-        public DataGenerator4Tests()
+        public DataGeneratorTableDetailsAndSeedsTests()
         {
             Directory.CreateDirectory(m_Folder);
         }

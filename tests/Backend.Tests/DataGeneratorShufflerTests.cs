@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>Issue 25, job 3: the Shuffler (077) reorders a generator's values in batches of 100.</summary>
-    public class DataGenerator2Tests
+    public class DataGeneratorShufflerTests
     {
         [Fact]
         public void AUniqueShuffleKeepsEachValueOnceWithinItsBatch()
