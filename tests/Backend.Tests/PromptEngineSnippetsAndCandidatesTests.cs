@@ -15,7 +15,7 @@ namespace Backend.Tests.SqlPrompt
     /// 083's completion engine, fourth round: snippets (job 3) and the candidates of a database
     /// model (job 5).
     /// </summary>
-    public class PromptEngine4Tests
+    public class PromptEngineSnippetsAndCandidatesTests
     {
         [Fact]
         public void ASnippetIsSavedLoadedBackAndRemoved()

@@ -18,7 +18,7 @@ namespace Backend.Tests.SqlPrompt
     /// 083's completion engine, fifth round: names the parser couldn't resolve (job 1) and the
     /// task aggregator, and the metadata cache (job 4).
     /// </summary>
-    public class PromptEngine5Tests
+    public class PromptEngineCacheAndTasksTests
     {
         [Fact]
         public void AnUnresolvedTableIsNamedFromItsParsedNameOrItsAlias()

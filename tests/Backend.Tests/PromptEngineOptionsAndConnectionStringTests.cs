@@ -10,7 +10,7 @@ namespace Backend.Tests.SqlPrompt
     /// The editor assistant's options and connection properties (job 8): an options class emitted
     /// at run time, written as XML and read back; connection strings built and read back.
     /// </summary>
-    public class PromptEngine6Tests
+    public class PromptEngineOptionsAndConnectionStringTests
     {
         [Fact]
         public void EngineOptionsAreEmittedSavedAndReadBack()
