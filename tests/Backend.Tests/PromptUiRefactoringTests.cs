@@ -18,7 +18,7 @@ namespace Backend.Tests
     /// window interface, whose IFocusableWindow names WPF's Window (no class of it loads under Mono), so the
     /// refactoring is run here as the runner runs it: its rewrites over the editor's script.
     /// </summary>
-    public class PromptUi12Tests
+    public class PromptUiRefactoringTests
     {
         // The editor holds its lines with CRLF ends (as StringScriptProvider does).
         const string Script = "SELECT 1\r\nINSERT INTO dbo.Orders (id, total) VALUES (1, 2.5)\r\nSELECT 2";

@@ -20,7 +20,7 @@ namespace Backend.Tests
     /// (ScriptAnalyser, RuleCodeAnalysisService, FileAutoFixer) is in no file, so the export is
     /// fed issues made here. The licence refuses, as the stand-ins do.
     /// </summary>
-    public class PromptUi13Tests
+    public class PromptUiCodeAnalysisExportTests
     {
         private sealed class RefusingLicence : ILicence
         {

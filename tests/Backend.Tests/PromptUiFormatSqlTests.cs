@@ -17,7 +17,7 @@ namespace Backend.Tests
     /// IFocusableWindow names WPF's Window: under Mono no class or proxy of it loads (TypeLoadException;
     /// a proxy crashes the runtime), so they are followed through the code, not run here.
     /// </summary>
-    public class PromptUi9Tests
+    public class PromptUiFormatSqlTests
     {
         static IRefactoring Layout()
         {

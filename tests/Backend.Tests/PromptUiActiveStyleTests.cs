@@ -18,10 +18,10 @@ namespace Backend.Tests
     /// <summary>
     /// Issue 61, job 2: the active style. The styles window (through the Styles page) names it in the UI
     /// options; Format SQL's layout reads it through the tracker as 019's BaseConnect builds it, and the
-    /// style menu sets that name. The window and FormatSqlCommand are WPF-bound (see PromptUi9Tests).
+    /// style menu sets that name. The window and FormatSqlCommand are WPF-bound (see PromptUiFormatSqlTests).
     /// </summary>
     [Collection("v1 options")]
-    public class PromptUi14Tests : IDisposable
+    public class PromptUiActiveStyleTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "styles-" + Guid.NewGuid().ToString("N"));
 

@@ -17,7 +17,7 @@ namespace Backend.Tests
     /// options) and the licence gate over LicensingWrapper, through 050's own code.
     /// </summary>
     [Collection("v1 options")]
-    public class PromptUi5Tests
+    public class PromptUiOptionsFormTests
     {
         private sealed class Counting : DefaultCommandImpl
         {

@@ -16,7 +16,7 @@ namespace Backend.Tests
     /// view models build WPF collection views, which Mono lacks, so the calls are the ones
     /// SnippetsPageViewModel.SaveChangesToModel makes, in its order.
     /// </summary>
-    public class PromptUi6Tests
+    public class PromptUiSnippetManagerTests
     {
         [Fact]
         public void ASnippetSavedAsTheSnippetsPageSavesItComesBackFromItsFolderWithItsPlaceholders()

@@ -14,7 +14,7 @@ namespace Backend.Tests
     /// Issue 19: the add-in UI's logic that runs without WPF: the candidate list's filter
     /// highlighting and the licence gate on its commands.
     /// </summary>
-    public class PromptUi2Tests
+    public class PromptUiHighlightingAndLicenceGateTests
     {
         private sealed class Status : ILicensingStatus
         {

@@ -7,7 +7,7 @@ namespace Backend.Tests
     /// <summary>
     /// Issue 19: the actions list's rows match the typed filter against a candidate's own name.
     /// </summary>
-    public class PromptUi3Tests
+    public class PromptUiActionsListTests
     {
         [Fact]
         public void AnActionsListRowMatchesTheCandidatesOwnNameByPrefixWordInitialsOrPart()

@@ -22,7 +22,7 @@ namespace Backend.Tests
     /// the dependency tracker run through the process runner.
     /// </summary>
     [Collection("v1 options")]
-    public class PromptUi4Tests
+    public class PromptUiOptionsAndDependencyTrackerTests
     {
         private sealed class DiskFile : IFile
         {

@@ -23,7 +23,7 @@ namespace Backend.Tests
     /// Also the dependency tracker's install folder (PathProvider over the installed-programs list).
     /// The search itself needs a live server and the engine's database check (not in the build).
     /// </summary>
-    public class PromptUi11Tests
+    public class PromptUiInvalidObjectsSelectorTests
     {
         private sealed class Explorer : IObjectExplorer
         {

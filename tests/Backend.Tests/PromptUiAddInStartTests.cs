@@ -22,7 +22,7 @@ namespace Backend.Tests
     /// Issue 19, job 1: the add-in starting in its host (010's Connect over 019's BaseConnect), with a
     /// stand-in automation object whose document windows hold query editors.
     /// </summary>
-    public class PromptUi7Tests
+    public class PromptUiAddInStartTests
     {
         // Answers every call of an interface (and of the others it may be cast to) through one function.
         sealed class Fake : RealProxy, IRemotingTypeInfo
@@ -153,7 +153,7 @@ namespace Backend.Tests
             var home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             var script = Path.Combine(home, "q.sql");
             File.WriteAllText(script, "SELECT 1");
-            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(PromptUi7Tests).Assembly.Location),
+            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(PromptUiAddInStartTests).Assembly.Location),
                 "../../../../../programs/EditorAddinHost/bin/Debug/net48/EditorAddinHost.exe"));
             string Run(string caption)
             {

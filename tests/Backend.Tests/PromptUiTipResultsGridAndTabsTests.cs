@@ -25,7 +25,7 @@ namespace Backend.Tests
     /// engine (083's PromptEngineEmulator) and its box's lexer version are in no file.
     /// Jobs 7 and 8: the results grid's "Script as INSERT" and the tabs' "Close All Unmodified".
     /// </summary>
-    public class PromptUi10Tests
+    public class PromptUiTipResultsGridAndTabsTests
     {
         [Fact]
         public void ATipShowsItsHelpAndEmptyHelpBecomesAWholeEmptyDocument()

@@ -16,7 +16,7 @@ namespace Backend.Tests
     /// from the editor's selection).
     /// </summary>
     [Collection("v1 options")]
-    public class PromptUi8Tests
+    public class PromptUiOptionsPagesAndSnippetTests
     {
         /// <summary>
         /// The form itself can't be built under Mono here (its constructor hooks the window thread
