@@ -24,7 +24,7 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    public class SourceControl4Tests
+    public class SourceControlBindingsTabsAndUndoTests
     {
         class AppData : IAppDataSettings
         {
@@ -39,7 +39,7 @@ namespace Backend.Tests
             {
                 CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
                 m.Bind<IAppDataSettings>().ToConstant(new AppData());
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl4Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlBindingsTabsAndUndoTests>()));
             }));
 
             var options = ServiceLocator.Get<UIOptions>();

@@ -29,7 +29,7 @@ using ZalriLio.Vcs.Common.Common;
 
 namespace Backend.Tests
 {
-    public class SourceControl3Tests
+    public class SourceControlHistoryRevertTests
     {
         class Database : IBoundDatabase, IDatabaseConnection
         {
@@ -81,7 +81,7 @@ namespace Backend.Tests
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("history", m =>
             {
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl3Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlHistoryRevertTests>()));
                 m.Bind<UIOptions>().ToConstant(ZalriLio.SqlPrompt.Engine.Options.OptionsBase.CreateInstance<UIOptions>());
                 m.Bind<IPrePostScriptLocations>().ToConstant(tools);
                 m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
@@ -123,7 +123,7 @@ namespace Backend.Tests
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("history", m =>
             {
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl3Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlHistoryRevertTests>()));
                 m.Bind<UIOptions>().ToConstant(ZalriLio.SqlPrompt.Engine.Options.OptionsBase.CreateInstance<UIOptions>());
                 m.Bind<IPrePostScriptLocations>().ToConstant(tools);
                 m.Bind<IWithErrorsReported>().To<SaErrorReporter>();

@@ -27,7 +27,7 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    public class SourceControl21Tests : IDisposable
+    public class SourceControlWorkingFolderChangesTests : IDisposable
     {
         // Answers every call of an interface through one function (name, arguments).
         class Fake<T> : RealProxy
@@ -67,7 +67,7 @@ namespace Backend.Tests
         readonly IBoundDatabase m_Bound;
 
         // Links Sales to a working folder through the engine module as the composition loads it.
-        public SourceControl21Tests()
+        public SourceControlWorkingFolderChangesTests()
         {
             m_Live = Directory.CreateDirectory(Path.Combine(m_AppData.Folder, "live")).FullName;
             m_WorkingFolder = Path.Combine(m_AppData.Folder, "Sales scripts");
@@ -77,7 +77,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(m_AppData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl21Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControlWorkingFolderChangesTests>()));
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
                 // A conditional binding wins over the module's plain one.
                 m.Bind<IDatabaseModelBuilder>().ToConstant(new FolderBuilder { Folder = m_Live }).WhenInjectedInto<Controller>();

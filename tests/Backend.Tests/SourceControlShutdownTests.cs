@@ -32,7 +32,7 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    public class SourceControl10Tests
+    public class SourceControlShutdownTests
     {
         // Answers every call of an interface through one function (name, arguments); records the calls.
         class Fake<T> : RealProxy
@@ -94,7 +94,7 @@ namespace Backend.Tests
             {
                 CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
                 m.Bind<IAppDataSettings>().ToConstant(new AppData());
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl10Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlShutdownTests>()));
                 m.Bind<IViewController>().ToConstant(view.Object);
                 m.Bind<ITabSelector>().ToConstant(new Fake<ITabSelector>((name, args) => null).Object);
                 m.Bind<ICommitNotificationMessageFactory>().ToConstant(new Fake<ICommitNotificationMessageFactory>((name, args) => new CommitNotificationControl[0]).Object);

@@ -20,7 +20,7 @@ namespace Backend.Tests
 {
     // Job 6, compare against a revision: the compare tool lists the linked databases and has a
     // database's scripts exported at a revision into a folder it then compares.
-    public class SourceControl24Tests : IDisposable
+    public class SourceControlCompareAtRevisionTests : IDisposable
     {
         class AppData : IAppDataSettings
         {
@@ -31,7 +31,7 @@ namespace Backend.Tests
         readonly string m_Scripts;
         readonly ILinkedDatabaseStore m_Store;
 
-        public SourceControl24Tests()
+        public SourceControlCompareAtRevisionTests()
         {
             m_Scripts = Path.Combine(m_AppData.Folder, "Sales scripts");
             Directory.CreateDirectory(Path.Combine(m_Scripts, "Tables"));
@@ -63,7 +63,7 @@ namespace Backend.Tests
         {
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new InlineModule("compare", m => m.Bind<ILinkedDatabaseStore>().ToConstant(m_Store)));
-            return new CompareLink2(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl24Tests>()), new CompareCallBacksAdapter(), new FileSystem());
+            return new CompareLink2(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlCompareAtRevisionTests>()), new CompareCallBacksAdapter(), new FileSystem());
         }
 
         [Fact]

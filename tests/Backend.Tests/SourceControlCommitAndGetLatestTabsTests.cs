@@ -39,7 +39,7 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    public class SourceControl7Tests
+    public class SourceControlCommitAndGetLatestTabsTests
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).
         class Fake<T> : RealProxy
@@ -173,7 +173,7 @@ namespace Backend.Tests
             {
                 CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
                 m.Bind<IAppDataSettings>().ToConstant(new AppData());
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl7Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlCommitAndGetLatestTabsTests>()));
                 m.Bind<IViewController>().ToConstant(view);
                 m.Bind<INotifyUserCallbacks>().ToConstant(new Fake<INotifyUserCallbacks>((name, args) => null).Object);
                 m.Bind<ITabSelector>().ToConstant(new Fake<ITabSelector>((name, args) => null).Object);

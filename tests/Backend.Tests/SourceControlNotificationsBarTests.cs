@@ -9,7 +9,7 @@ using ZalriLio.SQLSourceControl.CommonUI.Notifications;
 
 namespace Backend.Tests
 {
-    public class SourceControl15Tests
+    public class SourceControlNotificationsBarTests
     {
         class Tracker : IActiveNotificationTracker
         {

@@ -29,7 +29,7 @@ using ZalriLio.SQLSourceControl.Logging;
 
 namespace Backend.Tests
 {
-    public class SourceControl8Tests
+    public class SourceControlChangesAndMigrationsTests
     {
         // Answers every call of an interface through one function (method name, arguments).
         class Fake<T> : RealProxy, IRemotingTypeInfo
@@ -97,12 +97,12 @@ namespace Backend.Tests
             new Fake<ZalriLio.SQLSourceControl.CommonUI.Web.Controllers.IAuxiliaryDialogLauncher>().Object,
             new Fake<ZalriLio.SQLSourceControl.UI.Services.ComparisonOptions.IComparisonOptionsService>().Object);
 
-        public SourceControl8Tests()
+        public SourceControlChangesAndMigrationsTests()
         {
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("errors", m =>
             {
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl8Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlChangesAndMigrationsTests>()));
                 m.Bind<IWithErrorsReported>().To<SaErrorReporter>();
                 m.Bind<IExceptionReporter>().To<ExceptionReporterNoOp>();
             }));

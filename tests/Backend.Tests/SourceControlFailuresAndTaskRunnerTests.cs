@@ -30,7 +30,7 @@ using ZalriLio.Vcs.Common;
 
 namespace Backend.Tests
 {
-    public class SourceControl6Tests
+    public class SourceControlFailuresAndTaskRunnerTests
     {
         class AppData : IAppDataSettings
         {
@@ -137,7 +137,7 @@ namespace Backend.Tests
             {
                 CoreBindings.LoadCore<ExceptionReporterNoOp>(m);
                 m.Bind<IAppDataSettings>().ToConstant(new AppData());
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl6Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlFailuresAndTaskRunnerTests>()));
             }));
             // ErrorDialog keeps the reporter it first reads in the process, which may be another test's
             // (the disabled start binds the studio's, which shows a failed step and goes on): read this one's.

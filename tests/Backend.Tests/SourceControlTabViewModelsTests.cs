@@ -41,7 +41,7 @@ using ZalriLio.SqlSourceControl.Engine.ObjectLocking.Model;
 namespace Backend.Tests
 {
     // The view models behind WinFormsTabFactory's four WPF tabs (WPF itself does not load under Mono).
-    public class SourceControl12Tests
+    public class SourceControlTabViewModelsTests
     {
         // Answers every call of an interface through one function (method name, arguments).
         class Fake<T> : RealProxy, IRemotingTypeInfo

@@ -25,7 +25,7 @@ using ZalriLio.SQLSourceControl.Engine.Utils.Task;
 
 namespace Backend.Tests
 {
-    public class SourceControl5Tests
+    public class SourceControlSelectionAndUndoListTests
     {
         // A proxy, not a class: a class implementing the interface can't load under Mono, since
         // HookUpEvents takes the studio's embedded interop type.

@@ -14,7 +14,7 @@ using ZalriLio.SQLSourceControl.Logging;
 
 namespace Backend.Tests
 {
-    public class SourceControl13Tests
+    public class SourceControlDisabledStartTests
     {
         [Fact]
         public void The_disabled_start_shows_the_multiple_instance_pane_reports_no_licence_and_offers_no_object_explorer_command()
@@ -34,7 +34,7 @@ namespace Backend.Tests
                         CompositionRoot.AddComponent<IActivationStrategy, InitializationActivationStrategy>();
                         CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("host", m =>
                         {
-                            m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl13Tests>()));
+                            m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlDisabledStartTests>()));
                             m.Bind<IWin32Window>().ToConstant(studio);
                         }));
                         CompositionRoot.LoadModules(new SscDisabledModule<MultipleInstanceMainPaneControl>());

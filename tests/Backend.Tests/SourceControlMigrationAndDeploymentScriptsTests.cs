@@ -36,7 +36,7 @@ using ZalriLio.Vcs.Definitions.Utils.IO;
 
 namespace Backend.Tests
 {
-    public class SourceControl11Tests
+    public class SourceControlMigrationAndDeploymentScriptsTests
     {
         // Answers every call of an interface through one function (method name, arguments).
         class Fake<T> : RealProxy, IRemotingTypeInfo

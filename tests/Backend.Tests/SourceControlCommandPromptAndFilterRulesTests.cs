@@ -36,7 +36,7 @@ using ObjectType = ZalriLio.DalbeBex.Engine.ObjectType;
 namespace Backend.Tests
 {
     // A database linked to a working folder: the command prompt on its folder, and its filter rules.
-    public class SourceControl22Tests : IDisposable
+    public class SourceControlCommandPromptAndFilterRulesTests : IDisposable
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).
         class Fake<T> : RealProxy
@@ -65,7 +65,7 @@ namespace Backend.Tests
         readonly DatabaseId m_Sales = new DatabaseId("Server=.;Database=Sales", ".", "Sales");
         readonly IDatabaseConnection m_Connection;
 
-        public SourceControl22Tests()
+        public SourceControlCommandPromptAndFilterRulesTests()
         {
             m_Connection = new Fake<IDatabaseConnection>((n, a) => n == "get_DatabaseId" ? m_Sales : null).Object;
         }
@@ -82,7 +82,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(new LinkedDatabaseStore(new PersistentStoreFactory(m_AppData), "LinkedDatabases.xml"));
                 m.Bind<IAppDataSettings>().ToConstant(m_AppData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl22Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControlCommandPromptAndFilterRulesTests>()));
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 if (state != null) m.Bind<IObjectExplorerStateService>().ToConstant(state);
             }));

@@ -40,7 +40,7 @@ using ZalriLio.Vcs.Common.Generic;
 namespace Backend.Tests
 {
     // The link dialogs' location panels, shown under Xvfb as the user fills them in.
-    public class SourceControl23Tests
+    public class SourceControlLinkDialogTests
     {
         static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -170,7 +170,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl23Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControlLinkDialogTests>()));
                 m.Bind<IEngineOptions>().ToConstant(Any<IEngineOptions>());
                 m.Bind<IObjectExplorerStateService>().ToConstant(state);
             }));

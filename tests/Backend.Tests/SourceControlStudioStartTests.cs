@@ -9,11 +9,11 @@ namespace Backend.Tests
     /// The source-control add-in started as the studio starts it (programs/SourceControlAddinHost):
     /// the composition, ConnectedSsmsAddIn and its start-up show the licensed main pane.
     /// </summary>
-    public class SourceControl20Tests
+    public class SourceControlStudioStartTests
     {
         static Process StartHost(string arguments)
         {
-            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SourceControl20Tests).Assembly.Location),
+            var exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SourceControlStudioStartTests).Assembly.Location),
                 "../../../../../programs/SourceControlAddinHost/bin/Debug/net48/SourceControlAddinHost.exe"));
             return Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
                 { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });

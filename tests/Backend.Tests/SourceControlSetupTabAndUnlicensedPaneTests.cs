@@ -21,7 +21,7 @@ using ZalriLio.SQLSourceControl.UI.Services.Tabs;
 
 namespace Backend.Tests
 {
-    public class SourceControl9Tests
+    public class SourceControlSetupTabAndUnlicensedPaneTests
     {
         // Answers every call of an interface through one function (name, arguments: out slots filled in place).
         class Fake<T> : RealProxy

@@ -15,7 +15,7 @@ using ZalriLio.Update.Client.WinForms;
 
 namespace Backend.Tests
 {
-    public class SourceControl14Tests
+    public class SourceControlUpdateCheckTests
     {
         // Answers every call of an interface through one function (name, arguments).
         class Fake<T> : RealProxy

@@ -24,7 +24,7 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    public class SourceControl19Tests
+    public class SourceControlWorkingFolderLinkTests
     {
         // Answers every call of an interface through one function (name, arguments).
         class Fake<T> : RealProxy
@@ -58,7 +58,7 @@ namespace Backend.Tests
                 m.Bind<ILinkedDatabaseStore>().ToConstant(store);
                 m.Bind<IAppDataSettings>().ToConstant(appData);
                 m.Bind<ZalriLio.Vcs.Common.ICommitMessagesStore>().To<ZalriLio.Vcs.Common.CommitMessagesStore>();
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControl19Tests>()));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new ZalriLio.SQLSourceControl.CommonUI.ErrorHandling.BackgroundErrorReporter(ZalriLio.SQLSourceControl.Logging.LogManager.GetLogger<SourceControlWorkingFolderLinkTests>()));
                 m.Bind<IEngineOptions>().ToConstant(new Fake<IEngineOptions>((n, a) => null).Object);
             }));
             var controller = kernel.Get<IController>();

@@ -15,7 +15,7 @@ using ZalriLio.SQLSourceControl.Engine.Model.Comparison.TwoDatabase.Filters;
 namespace Backend.Tests
 {
     // The filter window's rule grid, shown under Xvfb as the user edits it.
-    public class SourceControl17Tests
+    public class SourceControlFilterWindowTests
     {
         static void OnShownGrid(System.Action<CustomDataGridView> user)
         {

@@ -23,7 +23,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    public class SourceControl2Tests
+    public class SourceControlHistoryAndLinkPageTests
     {
         [Fact]
         public void History_change_under_the_data_folder_is_a_data_change()
@@ -71,7 +71,7 @@ namespace Backend.Tests
         {
             CompositionRoot.Reset();
             CompositionRoot.LoadModules(new ThreadManagementModule(), new InlineModule("errors", m =>
-                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControl2Tests>()))));
+                m.Bind<IBackgroundErrorReporter>().ToConstant(new BackgroundErrorReporter(LogManager.GetLogger<SourceControlHistoryAndLinkPageTests>()))));
 
             // The linking step fills 0-90% of the bar, as ViewController maps it.
             var shown = new List<int>();
