@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Backend.Tests.Parser
 {
-    /// <summary>Issue 100: structure checks, statement accessors and object resolution on parsed trees.</summary>
-    public class ParserSyntaxMendsTests
+    /// <summary>Structure checks, statement accessors and object resolution on parsed trees.</summary>
+    public class ParserSyntaxTreeTests
     {
         private static Element ParseOne(string sql)
         {

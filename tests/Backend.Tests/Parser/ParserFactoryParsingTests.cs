@@ -7,10 +7,10 @@ using Xunit;
 namespace Backend.Tests.Parser
 {
     /// <summary>
-    /// Issue 100: scripts parsed through StandardFactory and ObjectsOnlyFactory, batch by batch as
+    /// Scripts parsed through StandardFactory and ObjectsOnlyFactory, batch by batch as
     /// the analyser and the object scan drive the parser.
     /// </summary>
-    public class ParserStructureMendsTests
+    public class ParserFactoryParsingTests
     {
         private sealed class Receiver : ISqlObjectReceiver
         {
