@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issue 16): the sync wizard's backup page.</summary>
+    /// <summary>The compare program (087): the sync wizard's backup page.</summary>
     public class CompareToolsBackupPageTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct4-" + Guid.NewGuid().ToString("N"));

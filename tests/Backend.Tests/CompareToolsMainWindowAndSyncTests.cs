@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issue 16): the main window's differences, the sync wizard's folder synchronization, the licence commands.</summary>
+    /// <summary>The compare program (087): the main window's differences, the sync wizard's folder synchronization, the licence commands.</summary>
     public class CompareToolsMainWindowAndSyncTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct3-" + Guid.NewGuid().ToString("N"));

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issue 16): a new project made in its dialog, a project's configuration edited, a project file saved and opened.</summary>
+    /// <summary>The compare program (087): a new project made in its dialog, a project's configuration edited, a project file saved and opened.</summary>
     public class CompareToolsProjectTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct2-" + Guid.NewGuid().ToString("N"));

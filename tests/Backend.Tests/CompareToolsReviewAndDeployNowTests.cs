@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program (087, issues 63, 72 and 102): the review page built and filled, a target the sync wizard refuses, the backup before a sync, Deploy Now and closing it while the tool runs.</summary>
+    /// <summary>The compare program (087): the review page built and filled, a target the sync wizard refuses, the backup before a sync, Deploy Now and closing it while the tool runs.</summary>
     public class CompareToolsReviewAndDeployNowTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "ct5-" + Guid.NewGuid().ToString("N"));

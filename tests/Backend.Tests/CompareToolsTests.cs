@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The compare program's shared UI (087, issue 16): projects saved and opened through its commands.</summary>
+    /// <summary>The compare program's shared UI (087): projects saved and opened through its commands.</summary>
     public class CompareToolsTests
     {
         [Fact]

@@ -14,7 +14,7 @@ using Parameters = ZalriLio.Shared.Utils.CommandLine.Parameters;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 53: the command-line data compare (074, engine 075). The program stops at the licence
+    /// The command-line data compare (074, engine 075). The program stops at the licence
     /// (the stand-in refuses), so each job runs the processor's own steps behind it: the switches
     /// checked, the project loaded, its CommandProcessor2 made and the commands processed.
     /// </summary>
@@ -312,7 +312,7 @@ namespace Backend.Tests
             Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("shop1"), "/scripts2:" + In("shop2")));
         }
 
-        /// <summary>Issue 89: a binary value's hex digits are read in either case: capital, small and mixed
+        /// <summary>A binary value's hex digits are read in either case: capital, small and mixed
         /// digits are scripted with their own bytes, and folders differing only in the digits' case are identical,
         /// also with the binary column as comparison key (its index values sorted as bytes).</summary>
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 13, the engine half (075): the scripts-folder data reader, the results store and the sync SQL.</summary>
+    /// <summary>The data compare engine (075): the scripts-folder data reader, the results store and the sync SQL.</summary>
     public class DataCompareReaderStoreAndSyncSqlTests
     {
         /// <summary>Job 1's reading side: the data reader goes through a scripts folder's files one

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 13: the table-data comparison engine (075).</summary>
+    /// <summary>The table-data comparison engine (075).</summary>
     public class DataCompareTests
     {
         /// <summary>Job 1's scripts-folder rows: the insert parser reads a data script's rows, with the

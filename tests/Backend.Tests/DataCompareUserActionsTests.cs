@@ -7,7 +7,7 @@ using ZalriLio.SQLDataCompare.Engine;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 13: a data-compare project's saved user actions replayed onto new mappings (075).</summary>
+    /// <summary>A data-compare project's saved user actions replayed onto new mappings (075).</summary>
     public class DataCompareUserActionsTests
     {
         [Fact]

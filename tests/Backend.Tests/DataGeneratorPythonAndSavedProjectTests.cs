@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25: the Python script generator through IronPython (job 3); a project saved and loaded again and a custom generator saved and offered again (job 5).</summary>
+    /// <summary>The Python script generator through IronPython; a project saved and loaded again and a custom generator saved and offered again.</summary>
     public class DataGeneratorPythonAndSavedProjectTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -67,7 +67,7 @@ namespace Backend.Tests
         [Fact]
         public void AnOldProjectsProportionLoadsUnderACommaDecimalCulture()
         {
-            // Issue 118: a version 1 population detail holding an invariant "0.5", opened with a comma-decimal culture.
+            // A version 1 population detail holding an invariant "0.5", opened with a comma-decimal culture.
             SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, name NVARCHAR(20) NOT NULL)");
             people.PopulationDetails.Populate(new SDGTableReference(people), 0.5);
             var file = Path.Combine(m_Folder, "People.sqlgen");
@@ -121,7 +121,7 @@ namespace Backend.Tests
         [Fact]
         public void ADoubleSettingSavedUnderACommaCultureReadsBackTheSame()
         {
-            // Issue 118: a generator's float setting is written to the project file and read back unchanged on a
+            // A generator's float setting is written to the project file and read back unchanged on a
             // machine whose culture writes one and a half as "1,5".
             var culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("de-DE");
@@ -142,7 +142,7 @@ namespace Backend.Tests
         [Fact]
         public void ANotNullCheckWithARangeKeepsTheColumnsBounds()
         {
-            // Issue 118: a check constraint naming IS NOT NULL beside a range still gives the column's generator the
+            // A check constraint naming IS NOT NULL beside a range still gives the column's generator the
             // range, so the preview's values fit the constraint.
             SDGTable stock = NewProject("CREATE TABLE dbo.Stock (id INT NOT NULL PRIMARY KEY, qty INT NULL, CONSTRAINT CK_Stock_qty CHECK (qty IS NOT NULL AND qty >= 5 AND qty <= 50))");
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25, job 3: 078's uniform distribution refuses a reversed range; the weighted list's ranges (the unique uniform
+    /// <summary>078's uniform distribution refuses a reversed range; the weighted list's ranges (the unique uniform
     /// case and the regex engine are in DataGeneratorTests).</summary>
     public class DataGeneratorRangeTests
     {

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 58: the data generator's window makes a project over a scripts folder (File > New Project from
+    /// <summary>The data generator's window makes a project over a scripts folder (File > New Project from
     /// Scripts Folder); every column type gets a generator, whose settings panel shows, and the project is previewed,
     /// planned, saved and opened again. The progress dialogs are closed as the user would once they finish.</summary>
     public class DataGeneratorScriptsFolderProjectTests : IDisposable

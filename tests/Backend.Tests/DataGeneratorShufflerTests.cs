@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25, job 3: the Shuffler (077) reorders a generator's values in batches of 100.</summary>
+    /// <summary>The Shuffler (077) reorders a generator's values in batches of 100.</summary>
     public class DataGeneratorShufflerTests
     {
         [Fact]

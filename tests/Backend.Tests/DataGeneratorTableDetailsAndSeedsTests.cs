@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25: the data generator's table details (row count), the CSV generator's import wizard and the change of
+    /// <summary>The data generator's table details (row count), the CSV generator's import wizard and the change of
     /// all seeds (the preview, tree and progress dialog are in DataGeneratorTests).</summary>
     public class DataGeneratorTableDetailsAndSeedsTests : IDisposable
     {
@@ -110,7 +110,7 @@ namespace Backend.Tests
         [Fact]
         public void RefreshingMarksAColumnThatBecameThePrimaryKeyAsChanged()
         {
-            // Issue 118: city turns from a unique column into the primary key, its size unchanged.
+            // City turns from a unique column into the primary key, its size unchanged.
             NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, city NVARCHAR(20) NOT NULL UNIQUE)");
             m_Controller.SDGProject.ClearAllSchemaChangedFlags();
             File.WriteAllText(Path.Combine(m_Folder, "Tables.sql"), "CREATE TABLE dbo.People (id INT NOT NULL UNIQUE, city NVARCHAR(20) NOT NULL PRIMARY KEY)\nGO\n");

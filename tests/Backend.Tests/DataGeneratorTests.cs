@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 25, job 3: the regular-expression generator's engine (077) yields matching values; a bad expression is reported.</summary>
+    /// <summary>The regular-expression generator's engine (077) yields matching values; a bad expression is reported.</summary>
     public class DataGeneratorTests
     {
         [Fact]
@@ -38,7 +38,7 @@ namespace Backend.Tests
         [Fact]
         public void AnActionPlanClearsTheTablesAndThenGeneratesThemInTheReverseOrder()
         {
-            // Issue 25, jobs 2 and 4: a project made on a schema (a snapshot of a scripts folder), then
+            // A project made on a schema (a snapshot of a scripts folder), then
             // its action plan: tables are cleared in dependency order (TRUNCATE, as nothing references
             // them) and generated in the reverse order. Their identity columns are the server's.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -69,7 +69,7 @@ namespace Backend.Tests
         [Fact]
         public void APreviewFillsEachColumnFromItsRegisteredGenerator()
         {
-            // Issue 25, job 2: the plug-in generators (078's int, string and datetime ones, read from the Generators folder)
+            // The plug-in generators (078's int, string and datetime ones, read from the Generators folder)
             // are chosen per column of a new project over a snapshot, and the preview generates rows with them.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
@@ -102,7 +102,7 @@ namespace Backend.Tests
         [Fact]
         public void TheDatabaseTreeShowsAProjectsTablesAndFiltersThem()
         {
-            // Issue 25, job 1: the main window's database tree (079) lists a new project's tables with their columns;
+            // The main window's database tree (079) lists a new project's tables with their columns;
             // the find box's filter hides the tables it doesn't match, and a filter matching none is reported (-1).
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
@@ -140,7 +140,7 @@ namespace Backend.Tests
         [Fact]
         public void ASelectedFieldKeepsTheFocusWhenTheDatabaseTreeIsRebuilt()
         {
-            // Issue 118: a refresh of the database tree gives the focus back to the selected field, not to its table.
+            // A refresh of the database tree gives the focus back to the selected field, not to its table.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             try
@@ -174,7 +174,7 @@ namespace Backend.Tests
         [Fact]
         public void TheProgressDialogRunsItsOneTaskAndClosesFromItsOwnCloseButton()
         {
-            // Issue 25: the program's progress dialog (079 MyProgressDialog over 069 ProgressDialogEx) runs the controller's
+            // The program's progress dialog (079 MyProgressDialog over 069 ProgressDialogEx) runs the controller's
             // one task; with "Close when finished" off it stays open on its success title, and its Close button, which must
             // lie on the dialog, closes it with OK.
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

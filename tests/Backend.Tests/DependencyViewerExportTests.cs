@@ -20,7 +20,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 56, job 6: the Dependency Tracker's PDF export, from the call below its save dialog
+    /// The Dependency Tracker's PDF export, from the call below its save dialog
     /// (GraphDependsPdfExporter.Export). The diagram page needs a recorded Metafile, which Mono's
     /// libgdiplus can't make (its size comes back infinite), so the tests export the report part;
     /// the image export records a Metafile too and can't be written under Mono at all.

@@ -12,7 +12,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 56 job 5: the options dialog (OptionsForm), opened by the Edit Project dialog's
+    /// The options dialog (OptionsForm), opened by the Edit Project dialog's
     /// Options button through SsmsIntegration.OpenOptions. The Project menu that opens Edit
     /// Project is greyed under the licence, so the tests begin at the dialog it opens.
     /// </summary>

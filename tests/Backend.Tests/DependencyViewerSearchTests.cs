@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Issue 56 job 5: the main window's object list is filtered by the text typed in its search box.</summary>
+    /// <summary>The main window's object list is filtered by the text typed in its search box.</summary>
     public class DependencyViewerSearchTests
     {
         // Three objects in the diagram; the user types "ord*": the two whose names begin with "ord" are left.

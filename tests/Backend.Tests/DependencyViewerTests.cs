@@ -10,7 +10,7 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 56: the dependency viewer's engine (060, over 073). It reads live databases only and no
+    /// The dependency viewer's engine (060, over 073). It reads live databases only and no
     /// SQL Server runs here, so the tests stop where a connection would be made.
     /// </summary>
     public class DependencyViewerTests
@@ -48,7 +48,7 @@ namespace Backend.Tests
             Assert.False(string.IsNullOrEmpty(status));
         }
 
-        // Issue 112: an engine read back from its project still reports loading to its
+        // An engine read back from its project still reports loading to its
         // listeners, like a new one.
         [Fact]
         public void AnEngineReadBackReportsLoadingItsObjects()
@@ -103,7 +103,7 @@ namespace Backend.Tests
             Assert.False(string.IsNullOrEmpty(xml.SelectSingleNode("/DependencyViewerReport/Comment").InnerText));
         }
 
-        // Issue 110: a bracketed part of a name may hold consecutive dots; they are kept as
+        // A bracketed part of a name may hold consecutive dots; they are kept as
         // written.
         [Fact]
         public void ABracketedNamePartKeepsItsConsecutiveDots()
@@ -134,7 +134,7 @@ namespace Backend.Tests
             Assert.Equal(new[] { new System.Drawing.Point(120, 70), new System.Drawing.Point(20, 10) }, ((EdgeBase)edge).Path);
         }
 
-        // Issue 110: hovering a node the diagram's factory makes, which is no database object,
+        // Hovering a node the diagram's factory makes, which is no database object,
         // leaves the text to the panel's default tooltip instead of failing.
         [Fact]
         public void ANodeThatIsNoDatabaseObjectGetsThePanelsDefaultTooltip()

@@ -19,9 +19,9 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 22: two scripts folders of table data (CSV, JSON) compared row by row (job 1), the
-    /// results paged and sorted (1), settings and results saved and loaded (2), data types mapped
-    /// (3), the synchronization script planned and written (4), and the data saved back as files (5).
+    /// Two scripts folders of table data (CSV, JSON) compared row by row, the
+    /// results paged and sorted, settings and results saved and loaded, data types mapped,
+    /// the synchronization script planned and written, and the data saved back as files.
     /// </summary>
     public class OracleDataCompareTests : IDisposable
     {

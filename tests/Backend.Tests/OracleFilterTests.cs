@@ -6,7 +6,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 21: the Oracle difference filter saved as XML, read back, and its exclude/include rule.
+    /// The Oracle difference filter saved as XML, read back, and its exclude/include rule.
     /// </summary>
     public class OracleFilterTests
     {

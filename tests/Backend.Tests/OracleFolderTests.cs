@@ -13,7 +13,7 @@ using ZalriLio.Oracle.SchemaCompare.Parser;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 21, job 3: a scripts folder (HR with a table and a view) read into the model through
+    /// A scripts folder (HR with a table and a view) read into the model through
     /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error. Job 7: the
     /// model read from a folder is scripted into a new folder by DatabaseToFolderScripter, and an old
     /// folder is rescripted in place by ScriptsFolderUpgrader.

@@ -15,7 +15,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 21, job 3: a schema snapshot written with DatabaseSerializer, read back, and its
+    /// A schema snapshot written with DatabaseSerializer, read back, and its
     /// schemas listed; a file of another format is refused.
     /// </summary>
     public class OracleSnapshotTests : IDisposable

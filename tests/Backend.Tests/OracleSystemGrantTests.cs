@@ -9,7 +9,7 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 21: object grants and system grants only in the source are scripted for the target;
+    /// Object grants and system grants only in the source are scripted for the target;
     /// with system permissions included, a system grant only in the source is scripted;
     /// the sync checks each grant against the target version through SKE's version rows.
     /// </summary>

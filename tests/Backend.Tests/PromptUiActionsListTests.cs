@@ -5,7 +5,7 @@ using ZalriLio.SqlPrompt.Metadata.Candidates;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19: the actions list's rows match the typed filter against a candidate's own name.
+    /// The actions list's rows match the typed filter against a candidate's own name.
     /// </summary>
     public class PromptUiActionsListTests
     {

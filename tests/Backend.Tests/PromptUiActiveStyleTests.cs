@@ -16,7 +16,7 @@ using LayoutOptions = Format.Engine.Formatting.Options.LayoutOptions;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 61, job 2: the active style. The styles window (through the Styles page) names it in the UI
+    /// The active style. The styles window (through the Styles page) names it in the UI
     /// options; Format SQL's layout reads it through the tracker as 019's BaseConnect builds it, and the
     /// style menu sets that name. The window and FormatSqlCommand are WPF-bound (see PromptUiFormatSqlTests).
     /// </summary>

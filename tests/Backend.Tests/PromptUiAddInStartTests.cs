@@ -19,7 +19,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 1: the add-in starting in its host (010's Connect over 019's BaseConnect), with a
+    /// The add-in starting in its host (010's Connect over 019's BaseConnect), with a
     /// stand-in automation object whose document windows hold query editors.
     /// </summary>
     public class PromptUiAddInStartTests

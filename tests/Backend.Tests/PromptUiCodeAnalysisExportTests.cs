@@ -16,7 +16,7 @@ using ZalriLio.SqlPrompt.Metadata.Editor;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 3 (code analysis, issues exported as CSV). The engine that finds the issues
+    /// Code analysis, issues exported as CSV. The engine that finds the issues
     /// (ScriptAnalyser, RuleCodeAnalysisService, FileAutoFixer) is in no file, so the export is
     /// fed issues made here. The licence refuses, as the stand-ins do.
     /// </summary>

@@ -11,7 +11,7 @@ using LayoutOptions = Format.Engine.Formatting.Options.LayoutOptions;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 2: Format SQL's refactoring, as Refactor.LayOutSql takes it from the refactor engine
+    /// Format SQL's refactoring, as Refactor.LayOutSql takes it from the refactor engine
     /// (the style's other format actions are in no file, so the layout alone runs), on a query window's
     /// script. FormatSqlCommand, LayOutSql and the runner take the editor window interface, whose
     /// IFocusableWindow names WPF's Window: under Mono no class or proxy of it loads (TypeLoadException;

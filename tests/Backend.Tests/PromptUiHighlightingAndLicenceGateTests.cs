@@ -11,7 +11,7 @@ using ZalriLio.SqlPrompt.Metadata.Options;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19: the add-in UI's logic that runs without WPF: the candidate list's filter
+    /// The add-in UI's logic that runs without WPF: the candidate list's filter
     /// highlighting and the licence gate on its commands.
     /// </summary>
     public class PromptUiHighlightingAndLicenceGateTests

@@ -19,7 +19,7 @@ using ZalriLio.SqlPrompt.Shell.Api;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 9 (find invalid objects): the tool window's server and database choice.
+    /// Find invalid objects: the tool window's server and database choice.
     /// Also the dependency tracker's install folder (PathProvider over the installed-programs list).
     /// The search itself needs a live server and the engine's database check (not in the build).
     /// </summary>

@@ -18,7 +18,7 @@ using ZalriLio.SqlPrompt.Options;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19: the add-in's options in the shape the options form and commands read them, and
+    /// The add-in's options in the shape the options form and commands read them, and
     /// the dependency tracker run through the process runner.
     /// </summary>
     [Collection("v1 options")]

@@ -13,7 +13,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19: the options form's pieces (page chooser headings, export and import of the staged
+    /// The options form's pieces (page chooser headings, export and import of the staged
     /// options) and the licence gate over LicensingWrapper, through 050's own code.
     /// </summary>
     [Collection("v1 options")]

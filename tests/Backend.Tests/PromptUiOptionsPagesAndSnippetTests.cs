@@ -12,8 +12,8 @@ using ZalriLio.SqlPrompt.Options;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, jobs 8 (options: the pages DefaultOptionsFormFactory adds) and 4 (create a snippet
-    /// from the editor's selection).
+    /// The options pages DefaultOptionsFormFactory adds, and a snippet created
+    /// from the editor's selection.
     /// </summary>
     [Collection("v1 options")]
     public class PromptUiOptionsPagesAndSnippetTests

@@ -13,7 +13,7 @@ using ZalriLio.SqlPrompt.Metadata.Script;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 5: the refactorings, as 050's Refactor entry points take them from the refactor engine,
+    /// The refactorings, as 050's Refactor entry points take them from the refactor engine,
     /// on a query window's script. InsertIntoUpdateCommand and Refactor.InsertIntoUpdate take the editor
     /// window interface, whose IFocusableWindow names WPF's Window (no class of it loads under Mono), so the
     /// refactoring is run here as the runner runs it: its rewrites over the editor's script.

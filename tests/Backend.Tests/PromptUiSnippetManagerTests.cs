@@ -11,7 +11,7 @@ using ZalriLio.SqlPrompt.Metadata.Engine.Snippets;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 4 (snippets: create and manage): 083's snippet manager as the snippets options
+    /// Snippets, create and manage: 083's snippet manager as the snippets options
     /// page saves through it (ISnippetManager), and the checks that refuse a snippet. The page's
     /// view models build WPF collection views, which Mono lacks, so the calls are the ones
     /// SnippetsPageViewModel.SaveChangesToModel makes, in its order.

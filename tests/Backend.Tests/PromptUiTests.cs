@@ -14,7 +14,7 @@ using ZalriLio.SqlPrompt.Shell.ObjectExplorer.Names;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 9: Find Invalid Objects from the object explorer's command opens the invalid
+    /// Find Invalid Objects from the object explorer's command opens the invalid
     /// objects view for the selected node's connection, and only while the licence is enabled;
     /// executing destructive statements first shows a warning that names what would be lost.
     /// </summary>

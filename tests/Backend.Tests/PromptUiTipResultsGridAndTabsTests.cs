@@ -20,10 +20,10 @@ using ZalriLio.SqlPrompt.Shell.Api;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Issue 19, job 6 (completion list): the list's tip panel, the one piece of the candidate
+    /// The completion list's tip panel, the one piece of the candidate
     /// list that builds. The list itself (CandidateList, CandidateListBox) can't compile: its
     /// engine (083's PromptEngineEmulator) and its box's lexer version are in no file.
-    /// Jobs 7 and 8: the results grid's "Script as INSERT" and the tabs' "Close All Unmodified".
+    /// Also the results grid's "Script as INSERT" and the tabs' "Close All Unmodified".
     /// </summary>
     public class PromptUiTipResultsGridAndTabsTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The shared collections (068) and the rewriter's keyword reformatting that stands on them (issue 10, job 4).</summary>
+    /// <summary>The shared collections (068) and the rewriter's keyword reformatting that stands on them.</summary>
     public class SharedCollectionsTests
     {
         [Fact]

@@ -21,7 +21,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>The SQL tools UI (087, issues 16 and 102): the recent files lists, the project options, the project filter, the review page's groups, the sync tool runner and script name, the backup pages and the file location control's keys.</summary>
+    /// <summary>The SQL tools UI (087): the recent files lists, the project options, the project filter, the review page's groups, the sync tool runner and script name, the backup pages and the file location control's keys.</summary>
     public class SqlToolsUiTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using ZalriLio.SqlPrompt.Metadata.Editor;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19, bulk formatting's progress pane: an error row names its script and opens it at the
+    /// Bulk formatting's progress pane: an error row names its script and opens it at the
     /// error; the messages speak of files when a path is given, of tabs otherwise.
     /// </summary>
     public class BulkFormatProgressTests

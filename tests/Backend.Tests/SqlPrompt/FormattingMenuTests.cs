@@ -8,7 +8,7 @@ using ZalriLio.SqlPrompt.Metadata.Commands;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19, the editor add-in's UI: the formatting styles menu, one heading per non-empty
+    /// The editor add-in's UI: the formatting styles menu, one heading per non-empty
     /// group and one command per style that makes it the active one.
     /// </summary>
     public class FormattingMenuTests

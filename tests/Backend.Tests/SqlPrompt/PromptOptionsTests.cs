@@ -15,7 +15,7 @@ using ZalriLio.SqlPrompt.Options.UI;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19, the editor add-in's UI: the Enable Suggestions menu command over the UI options,
+    /// The editor add-in's UI: the Enable Suggestions menu command over the UI options,
     /// and the code-analysis issue list's CSV export.
     /// </summary>
     [Collection("v1 options")]

@@ -18,7 +18,7 @@ using ZalriLio.SqlPrompt.Metadata.Options;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19, the results grid's commands: "Copy as IN clause", offered for one column and
+    /// The results grid's commands: "Copy as IN clause", offered for one column and
     /// copying its distinct values as an IN list, and "Open in Excel", writing the selection to a
     /// workbook under a header row.
     /// </summary>

@@ -7,7 +7,7 @@ using ZalriLio.SqlPrompt.Options.ConnectionColoring;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Issue 19: the tab coloring menu, one slot per environment and then "Default", which sets
+    /// The tab coloring menu, one slot per environment and then "Default", which sets
     /// the active tab's environment.
     /// </summary>
     public class TabColoringMenuTests
