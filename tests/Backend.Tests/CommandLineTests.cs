@@ -297,7 +297,7 @@ namespace Backend.Tests
                 RegisterFolder(Path.Combine(root, "shop2"), "CREATE TABLE dbo.Orders (id INT NOT NULL)\nGO\n").Dispose();
                 var script = Path.Combine(root, "sync.sql");
                 Exception failure = null;
-                // Job 3: the script that makes shop2 like shop1 (the folder-target tasks, 2688); the folder stays as it is.
+                // The script that makes shop2 like shop1 (the folder-target tasks, 2688); the folder stays as it is.
                 using (var controller = new CompareController(NewProject(root)) { Parameters = Parse("/scriptfile:" + script) })
                 {
                     controller.AddTasks(1 | 2 | 4 | 16 | 32);
@@ -315,7 +315,7 @@ namespace Backend.Tests
                     controller.RunPendingTasks((sender, e) => failure = e.WorkerException);
                     Assert.IsType<FatalExecutionException>(failure);
                 }
-                // Job 4: shop2's scripts folder is synchronized with shop1 (the folder-target tasks, 2688).
+                // Then shop2's scripts folder is synchronized with shop1 (the folder-target tasks, 2688).
                 // A read-only script file is not changed without /force.
                 var target = new FileInfo(Path.Combine(root, "shop2", "schema.sql")) { IsReadOnly = true };
                 ExitCode.ResetLock();

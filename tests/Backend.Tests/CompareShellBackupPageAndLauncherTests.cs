@@ -25,7 +25,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Filtering;
 
 namespace Backend.Tests
 {
-    /// <summary>The synchronization wizard's backup page (a live target's backup, job 6); the rule editor's check (job 5); the object script launcher (job 4).</summary>
+    /// <summary>The synchronization wizard's backup page (a live target's backup); the rule editor's check; the object script launcher.</summary>
     public class CompareShellBackupPageAndLauncherTests
     {
         // The backup page won't go on while the backup folder is empty; once a folder is given it
@@ -65,7 +65,7 @@ namespace Backend.Tests
             });
         }
 
-        // Job 5's harmless mistake: a rule whose operator was changed but whose text was left
+        // A harmless mistake: a rule whose operator was changed but whose text was left
         // empty keeps the rule editor's OK off until the text is typed.
         [Fact]
         public void ARuleLeftWithoutItsTextKeepsTheRuleEditorsOkOff()
@@ -84,7 +84,7 @@ namespace Backend.Tests
             Assert.True(viewModel.OkCommand.CanExecute(null));
         }
 
-        // The differences grids' "View object deployment script" (job 4): the launcher scripts the
+        // The differences grids' "View object deployment script": the launcher scripts the
         // ticked row's changed table alone (not the other ticked one), in the current direction.
         [Fact]
         public void TheObjectScriptLauncherScriptsTheRowsChangedTableAlone()

@@ -21,7 +21,7 @@ namespace Backend.Tests
 {
     public class CompareShellDifferencesGridTests
     {
-        // Job 3: once two scripts folders are compared, the differences grid is handed one row per
+        // Once two scripts folders are compared, the differences grid is handed one row per
         // difference, with each side's name and how the two stand; closing the project empties it.
         [Fact]
         public void AComparedProjectHandsTheGridOneRowPerDifferenceAndClosingEmptiesIt()
@@ -65,7 +65,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 4 from the grid: a row's text comparison lines up both sides' scripts, and only the
+        // From the grid: a row's text comparison lines up both sides' scripts, and only the
         // column the source alone has, with the line before it, differs.
         [Fact]
         public void AGridRowsTextComparisonMarksTheColumnOnlyTheSourceHas()

@@ -37,7 +37,7 @@ namespace Backend.Tests
 
         private static readonly Type[] s_Controls = { typeof(SchemaDifferencesGridControl), typeof(WarningMessagesControl) };
 
-        // Job 3: the differences grid, filled through the differences service from a comparison
+        // The differences grid, filled through the differences service from a comparison
         // of two scripts folders, groups its rows by state and finds a name; a row unticked in the
         // grid is left out of the deployment; a refresh of the comparison keeps the row the user
         // selected and the tick.

@@ -43,7 +43,7 @@ namespace Backend.Tests
             public Task<int> GetDefaultMappings(MappingsInput input, IProgress<PercentDone> progress, CancellationToken cancel, bool forceReregistration) => Task.FromResult(++m_Calls);
         }
 
-        // Job 5, mappings: a run that failed is not handed back again; the equal request after it
+        // Mappings: a run that failed is not handed back again; the equal request after it
         // works the mappings out anew.
         [Fact]
         public void AFailedMappingsRunIsNotReused()
@@ -56,7 +56,7 @@ namespace Backend.Tests
             Assert.Equal(2, cache.GetMappings(input, false, progress, CancellationToken.None, false).Result);
         }
 
-        // Job 5, mappings: outside a tab load an equal request gets the last mappings back, while
+        // Mappings: outside a tab load an equal request gets the last mappings back, while
         // other name-matching options work them out again.
         [Fact]
         public void MappingsAreReusedUntilTheMappingOptionsChange()

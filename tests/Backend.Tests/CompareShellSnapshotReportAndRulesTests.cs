@@ -49,7 +49,7 @@ namespace Backend.Tests
 {
     public class CompareShellSnapshotReportAndRulesTests
     {
-        // Job 7, create a snapshot: the dialog's view model writes the snapshot, which loads back
+        // Create a snapshot: the dialog's view model writes the snapshot, which loads back
         // as a snapshot source; an empty name or a folder that doesn't exist is refused, and a
         // scripts folder source is refused while the product is not licensed.
         [Fact]
@@ -100,7 +100,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 7, create a scripts folder: the command stays off while the product is not
+        // Create a scripts folder: the command stays off while the product is not
         // licensed (pro features); the creation it runs scripts a snapshot into a folder that
         // reads back.
         [Fact]
@@ -133,7 +133,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 7, create a report: the menu command is hooked and enabled, and the current
+        // Create a report: the menu command is hooked and enabled, and the current
         // comparison's differences are written to the report file.
         [Fact]
         public void TheCreateReportCommandWritesTheCurrentComparison()
@@ -189,7 +189,7 @@ namespace Backend.Tests
             Assert.Equal(true, filter.GetFilter(ObjectType.Table).Filter.ObjectIncluded(new FilterableObjectId("dbo", "tmpOrders", ObjectType.Table), null));
         }
 
-        // Job 5: a rule for all object types, written in the rule editor, leaves out the objects
+        // A rule for all object types, written in the rule editor, leaves out the objects
         // it matches, whatever their type.
         [Fact]
         public void TheRuleForAllObjectTypesLeavesOutTheObjectsItMatches()

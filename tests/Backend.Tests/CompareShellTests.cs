@@ -46,7 +46,7 @@ namespace Backend.Tests
             Assert.Equal("Snapshot file not found", result.ErrorMessage);
         }
 
-        // Job 2, My Projects: the folder's saved project is listed with its sides summarized, and a
+        // My Projects: the folder's saved project is listed with its sides summarized, and a
         // .scp file that is not a project is listed as corrupt instead of stopping the listing.
         [Fact]
         public async Task TheProjectListShowsASavedProjectAndACorruptFile()
@@ -74,7 +74,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 2, My Projects: sorting by a side's summary puts a project that has no such side
+        // My Projects: sorting by a side's summary puts a project that has no such side
         // first instead of failing.
         [Fact]
         public void ProjectsSortWhenASideIsMissing()

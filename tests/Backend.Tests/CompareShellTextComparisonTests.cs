@@ -22,7 +22,7 @@ namespace Backend.Tests
     /// </summary>
     public sealed class CompareShellTextComparisonTests
     {
-        // Job 4: two object scripts side by side. On the differing line only the differing
+        // Two object scripts side by side. On the differing line only the differing
         // token's characters are marked on each side; the equal line gets no marks.
         [Fact]
         public void TheTextComparisonOfTwoObjectScriptsMarksOnlyTheDifferingTokenOfTheDifferingLine()

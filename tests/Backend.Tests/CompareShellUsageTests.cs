@@ -19,7 +19,7 @@ namespace Backend.Tests
             public void ReportFeatureUsage(string eventType, object payload) => Features.Add(new KeyValuePair<string, object>(eventType, payload));
         }
 
-        // Job 2, a new database from the connection window, cancelled before it starts: no
+        // A new database from the connection window, cancelled before it starts: no
         // connection is made, the task ends cancelled and the failed creation is reported as usage.
         [Fact]
         public void ADatabaseCreationCancelledBeforeItStartsIsReportedAsFailed()

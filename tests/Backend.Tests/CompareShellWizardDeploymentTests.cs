@@ -39,7 +39,7 @@ namespace Backend.Tests
             typeof(IErrorService), typeof(IExternalEditorService), typeof(IDeploymentScriptOpenerService), typeof(IOpenFolderDialogService)
         };
 
-        // Deployment wizard job (6): the wizard, over the comparison's synchronization state,
+        // Deployment wizard job: the wizard, over the comparison's synchronization state,
         // deploys the ticked difference into the target scripts folder and leaves the unticked one.
         [Fact]
         public async Task TheWizardDeploysTheSelectedObjectToTheTargetScriptsFolder()

@@ -133,7 +133,7 @@ namespace Backend.Tests
 
         private string[] Lines => output.Split('\n');
 
-        /// <summary>Job 1: the program itself checks the switches, then stops at the licence.</summary>
+        /// <summary>The program itself checks the switches, then stops at the licence.</summary>
         [Fact]
         public void TheProgramChecksItsSwitchesThenStopsAtTheLicence()
         {
@@ -143,7 +143,7 @@ namespace Backend.Tests
             Assert.Equal((int)ExitCodes.ZalriLio_InvalidLicence, Program.Main(new[] { "/scripts1:" + In("shop1"), "/scripts2:" + In("shop2") }));
         }
 
-        /// <summary>Job 1: two scripts folders' rows compared and the differences table printed;
+        /// <summary>Two scripts folders' rows compared and the differences table printed;
         /// identical data ends with exit 63; a folder that is not there with 66.</summary>
         [Fact]
         public void TwoScriptsFoldersAreComparedAndTheDifferencesTablePrinted()
@@ -163,7 +163,7 @@ namespace Backend.Tests
         }
     
 
-        /// <summary>Job 2: /exclude of a table pattern leaves the table out; /excludeColumns leaves the
+        /// <summary>/exclude of a table pattern leaves the table out; /excludeColumns leaves the
         /// column out (Bo and Bob then match); /comparisonkeys compares by the named index (every
         /// name differs), and an index the table has not ends the run; /exclude:additional leaves the
         /// rows only in shop2 out.</summary>
@@ -191,7 +191,7 @@ namespace Backend.Tests
             Assert.DoesNotContain(Lines, l => l.Contains("<<"));
         }
 
-        /// <summary>Job 3: /export writes the summary and each table's rows as CSV; a folder that is
+        /// <summary>/export writes the summary and each table's rows as CSV; a folder that is
         /// not there is refused without /force.</summary>
         [Fact]
         public void TheResultsAreExportedAsCsv()
@@ -209,7 +209,7 @@ namespace Backend.Tests
             Assert.Contains("does not exist", output);
         }
 
-        /// <summary>Job 4: /scriptfile writes the UPDATE, INSERT and DELETE that make shop2's data like
+        /// <summary>/scriptfile writes the UPDATE, INSERT and DELETE that make shop2's data like
         /// shop1's and leaves shop2 as it is; the same file again needs /force.</summary>
         [Fact]
         public void TheSynchronizationScriptIsWritten()
@@ -225,7 +225,7 @@ namespace Backend.Tests
             Assert.Equal(ExitCodes.OutputFileExists, Run(scripts));
         }
 
-        /// <summary>Job 5: a project saved to a file with the user's table choices loads back through
+        /// <summary>A project saved to a file with the user's table choices loads back through
         /// /project, compares its folders and replays the choices (Orders left out; a table that is
         /// gone gives a warning); a project file that is not there ends the run.</summary>
         [Fact]
@@ -254,7 +254,7 @@ namespace Backend.Tests
             Assert.Equal(ExitCodes.NoInput, Run("/project:" + In("none.sdc")));
         }
 
-        /// <summary>Job 5: a project's folders are named as the switches name them, so /project with
+        /// <summary>A project's folders are named as the switches name them, so /project with
         /// /scriptfile writes the script and /export heads the summary with the folder's name.</summary>
         [Fact]
         public void AProjectWritesTheScriptAndCsvAsTheSwitchesDo()
@@ -272,7 +272,7 @@ namespace Backend.Tests
             Assert.Contains("\"shop1 Only\"", File.ReadLines(Path.Combine(export, "Summary.csv")).First());
         }
 
-        /// <summary>Job 2b: /exportidenticaltables exports identical data instead of ending with exit 63.</summary>
+        /// <summary>/exportidenticaltables exports identical data instead of ending with exit 63.</summary>
         [Fact]
         public void IdenticalTablesAreExportedWhenAsked()
         {
@@ -281,7 +281,7 @@ namespace Backend.Tests
             Assert.Contains("\"Customers\"", File.ReadAllLines(Path.Combine(export, "Summary.csv"))[1]);
         }
 
-        /// <summary>Job 1b: /verbose is a switch of the program and prints what only verbose prints.</summary>
+        /// <summary>/verbose is a switch of the program and prints what only verbose prints.</summary>
         [Fact]
         public void VerbosePrintsMore()
         {
@@ -289,7 +289,7 @@ namespace Backend.Tests
             Assert.Contains(Lines, l => l.Trim() == "OK");
         }
 
-        /// <summary>Job 4 with /synchronize: a scripts folder target takes the rows into its data file
+        /// <summary>With /synchronize: a scripts folder target takes the rows into its data file
         /// (Bob updated, Di deleted, Cy added; Ann's line as it was), so the two folders then hold the
         /// same data; a read-only data file is refused before any file is written.</summary>
         [Fact]
@@ -340,7 +340,7 @@ namespace Backend.Tests
             Assert.Equal((ExitCodes)63, Run("/scripts1:" + In("k1"), "/scripts2:" + In("k2"), "/comparisonkeys:Kinds:IX_Blob"));
         }
 
-        /// <summary>Job 6: /makescripts writes shop1 as a new scripts folder (its schema and database
+        /// <summary>/makescripts writes shop1 as a new scripts folder (its schema and database
         /// information), then compares shop1's rows with it and synchronizes them into it: the new
         /// folder then holds shop1's data. A source folder that is not there ends the run.</summary>
         [Fact]

@@ -16,7 +16,7 @@ namespace Backend.Tests
     /// <summary>The data compare engine (075): the scripts-folder data reader, the results store and the sync SQL.</summary>
     public class DataCompareReaderStoreAndSyncSqlTests
     {
-        /// <summary>Job 1's reading side: the data reader goes through a scripts folder's files one
+        /// <summary>The reading side: the data reader goes through a scripts folder's files one
         /// after another and gives each INSERT's values typed; reading a text value as binary is
         /// refused.</summary>
         [Fact]
@@ -104,7 +104,7 @@ namespace Backend.Tests
             }
         }
 
-        /// <summary>Job 4's INSERT half: a table difference writes the rows found only in database 1
+        /// <summary>The sync script's INSERT half: a table difference writes the rows found only in database 1
         /// as INSERTs into database 2's table, leaving the timestamp column out.</summary>
         [Fact]
         public void ATableDifferenceWritesTheInsertsForRowsMissingFromTheTarget()

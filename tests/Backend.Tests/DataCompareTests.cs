@@ -16,7 +16,7 @@ namespace Backend.Tests
     /// <summary>The table-data comparison engine (075).</summary>
     public class DataCompareTests
     {
-        /// <summary>Job 1's scripts-folder rows: the insert parser reads a data script's rows, with the
+        /// <summary>Scripts-folder rows: the insert parser reads a data script's rows, with the
         /// UPDATE .WRITE that extends a row; an UPDATE of another table is refused.</summary>
         [Fact]
         public void TheInsertParserReadsTheRowsOfADataScript()
@@ -95,7 +95,7 @@ namespace Backend.Tests
             Assert.Equal(10, parser.Values[0].MaxByteLength);
         }
 
-        /// <summary>Job 1's value comparison: text compares as its column's collation (Windows, binary,
+        /// <summary>Value comparison: text compares as its column's collation (Windows, binary,
         /// legacy SQL_); a name no table knows falls back to ordinal order.</summary>
         [Fact]
         public void TextComparesAsTheColumnsCollation()
@@ -109,7 +109,7 @@ namespace Backend.Tests
             Assert.True(Collations.Compare("a", "B", "Klingon_CI_AS", true) > 0);
         }
 
-        /// <summary>Job 2's table filter: an -include of object types drops the difference-type words
+        /// <summary>The table filter: an -include of object types drops the difference-type words
         /// (different, missing...) and makes one type rule for each other word; "all" is refused.</summary>
         [Fact]
         public void TheTypeFilterDropsDifferenceTypeWords()
@@ -139,8 +139,8 @@ namespace Backend.Tests
             return database;
         }
 
-        /// <summary>Job 1: two scripts folders' rows are merged by the primary key: one row changed,
-        /// one only in the first and one only in the second; the sync script (job 4) updates,
+        /// <summary>Two scripts folders' rows are merged by the primary key: one row changed,
+        /// one only in the first and one only in the second; the sync script updates,
         /// inserts and deletes them. A mapping set without databases is refused.</summary>
         [Fact]
         public void TwoScriptsFoldersCompareByTheirKeyAndGiveTheSyncScript()
@@ -201,7 +201,7 @@ namespace Backend.Tests
             }
         }
 
-        /// <summary>Job 5: a data-compare project saved through 074's ProjectFileHelper loads back
+        /// <summary>A data-compare project saved through 074's ProjectFileHelper loads back
         /// with its two scripts folders, which then compare; a file that is not there is refused.</summary>
         [Fact]
         public void AProjectSavedAndLoadedBackComparesItsScriptsFolders()

@@ -36,7 +36,7 @@ namespace Backend.Tests
         [Fact]
         public void APythonScriptsListFillsTheColumnAndAScriptErrorIsReported()
         {
-            // Job 3: the "Python script" generator chosen for a column runs its script through IronPython; the list main
+            // The "Python script" generator chosen for a column runs its script through IronPython; the list main
             // returns fills the rows in turn. A script naming an unknown variable gives no rows and the field keeps the error.
             SDGField name = PythonColumn("def main(config):\n    return [s.upper() for s in ['ann', 'bob', 'cy']]\n");
 
@@ -52,7 +52,7 @@ namespace Backend.Tests
         [Fact]
         public void ASavedProjectLoadsWithItsColumnsScript()
         {
-            // Job 5: a project saved and loaded again keeps a column's generator and its settings (the script).
+            // A project saved and loaded again keeps a column's generator and its settings (the script).
             SDGField name = PythonColumn("def main(config):\n    return ['x']\n");
             var file = Path.Combine(m_Folder, "People.sqlgen");
             m_Controller.SaveProjectTask(file);
@@ -92,7 +92,7 @@ namespace Backend.Tests
         [Fact]
         public void AGeneratorSavedAsACustomOneIsOfferedForItsColumnAndKeepsItsSettings()
         {
-            // Job 5: a column's generator saved with its settings as a custom generator (as SaveGeneratorAs does): a
+            // A column's generator saved with its settings as a custom generator (as SaveGeneratorAs does): a
             // definitions file in the shared configuration folder, read back and offered for the column's type and name.
             SDGTable people = NewProject("CREATE TABLE dbo.People (id INT NOT NULL PRIMARY KEY, code VARCHAR(10) NULL)");
             SDGField code = people.SDGFields.Cast<SDGField>().Single(f => f.Name == "code");

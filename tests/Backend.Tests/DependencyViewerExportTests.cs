@@ -74,7 +74,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 6: the XML report asks AppHost, for each engine object, whether the diagram shows it:
+        // The XML report asks AppHost, for each engine object, whether the diagram shows it:
         // an object added to the project (whose node holds the object's proxy) is kept.
         [Fact]
         public void TheXmlReportKeepsTheObjectsTheDiagramShows()

@@ -18,7 +18,7 @@ namespace Backend.Tests
     /// </summary>
     public class DependencyViewerOptionsTests
     {
-        // Job 5: on the Diagram page the user asks for three levels of the objects that use an
+        // On the Diagram page the user asks for three levels of the objects that use an
         // object and none of those it uses, ticks "Save passwords" on the General page, OK: the
         // project's options change.
         [Fact]
@@ -54,7 +54,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 3: Project > Add Objects, then its Close button: the dialog closes and the main
+        // Project > Add Objects, then its Close button: the dialog closes and the main
         // window is enabled again.
         [Fact]
         public void ClosingAddObjectsEnablesTheMainWindowAgain()

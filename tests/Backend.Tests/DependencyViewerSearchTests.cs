@@ -54,7 +54,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 4: the diagram's objects show on screen: the screen under the diagram panel holds
+        // The diagram's objects show on screen: the screen under the diagram panel holds
         // what its canvas draws.
         [Fact]
         public void TheDiagramPanelShowsItsObjectsOnScreen()

@@ -23,7 +23,7 @@ namespace Backend.Tests
     /// </summary>
     public class DependencyViewerStartTests
     {
-        // Job 1: the main window's first show runs SsmsIntegration's first-shown work: a new
+        // The main window's first show runs SsmsIntegration's first-shown work: a new
         // project, then the licence check, which closes the window the refusing client gives no
         // licence.
         [Fact]
@@ -46,7 +46,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 2: Edit Project's Save keeps the window's diagram panel on the open project's
+        // Edit Project's Save keeps the window's diagram panel on the open project's
         // diagram (the project's clone makes no diagram of its own), and the project saved after
         // it reopens with its objects and their dependencies.
         [Fact]
@@ -141,7 +141,7 @@ namespace Backend.Tests
             typeof(SsmsIntegration).GetField("formShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, done);
         }
 
-        // Job 1: a project file named first is kept for the main window to open once shown;
+        // A project file named first is kept for the main window to open once shown;
         // "/switcher <file>" (in any case) reads the live database another program handed over.
         [Fact]
         public void TheStartKeepsTheProjectFileAndReadsTheSwitchersDatabase()
@@ -170,7 +170,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 2: a new project saved to its file (through ProjectArchive's structured storage)
+        // A new project saved to its file (through ProjectArchive's structured storage)
         // opens again as the current project with its options.
         [Fact]
         public void ANewProjectSavedToItsFileOpensAgainWithItsOptions()
@@ -207,7 +207,7 @@ namespace Backend.Tests
             }
         }
 
-        // Job 2's harmless mistake: a file that is no project archive fails to open as a
+        // A harmless mistake: a file that is no project archive fails to open as a
         // ProjectException (the main window shows its message) and keeps the name it was given.
         [Fact]
         public void AFileThatIsNoProjectFailsToOpenAsAProjectError()

@@ -15,7 +15,7 @@ namespace Backend.Tests
     /// </summary>
     public class DependencyViewerTests
     {
-        // Job 2: a project keeps its engine in the "Engine" entry; the network written there
+        // A project keeps its engine in the "Engine" entry; the network written there
         // (zlib-compressed) reads back with its servers.
         [Fact]
         public void AnEngineSavedForItsProjectReadsBackWithItsServers()
@@ -31,7 +31,7 @@ namespace Backend.Tests
             Assert.Null(reloaded.GetServer("otherhost"));
         }
 
-        // Job 3: loading objects runs through every server of the network and reports the end.
+        // Loading objects runs through every server of the network and reports the end.
         [Fact]
         public void LoadingTheNetworksObjectsReportsItsProgress()
         {
@@ -66,7 +66,7 @@ namespace Backend.Tests
             Assert.Equal(1, finished);
         }
 
-        // Job 3: a name no loaded database holds becomes one unresolved reference, found again
+        // A name no loaded database holds becomes one unresolved reference, found again
         // by the same name; Replace hands its place to the object it turned out to be.
         [Fact]
         public void AnUnresolvedNameIsKeptOnceUntilItIsReplaced()
@@ -87,7 +87,7 @@ namespace Backend.Tests
             Assert.Null(index.GetById(first.DependencyViewerID));
         }
 
-        // Job 6: the XML report names each server of the engine in its own instance element.
+        // The XML report names each server of the engine in its own instance element.
         [Fact]
         public void TheXmlReportListsTheEnginesServers()
         {
@@ -114,7 +114,7 @@ namespace Backend.Tests
             Assert.Equal("sales..2024", name.Name);
         }
 
-        // Job 4: the diagram's factory makes nodes and the edges between them; a new edge runs
+        // The diagram's factory makes nodes and the edges between them; a new edge runs
         // from its source node's centre to its target's.
         [Fact]
         public void AnEdgeJoinsItsNodesCentreToCentre()

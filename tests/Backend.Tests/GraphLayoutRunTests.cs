@@ -378,7 +378,7 @@ namespace Backend.Tests
             Assert.Null(failure);
         }
 
-        // Job 4 as the program runs it: the panel copies its model into a layout graph (that graph runs
+        // The layout as the program runs it: the panel copies its model into a layout graph (that graph runs
         // the licence check, and the copy reads the model's nodes right after it, where this model gets
         // behind the check), lays it out and plays the result as animation frames on a timer. The
         // balloon step then copies that graph once more (GraphLayouter's MappedLayoutGraph, a new

@@ -18,7 +18,7 @@ using ZalriLio.Vcs.Common.Generic.Hooks;
 
 namespace Backend.Tests
 {
-    // Job 6, compare against a revision: the compare tool lists the linked databases and has a
+    // Compare against a revision: the compare tool lists the linked databases and has a
     // database's scripts exported at a revision into a folder it then compares.
     public class SourceControlCompareAtRevisionTests : IDisposable
     {
