@@ -6,9 +6,9 @@ using ZalriLio.Licensing.Client;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The licensing client, job 1: a program asks for its licence (as 073's LicenseLoader asks
-    /// for the toolkit's) and gets the state the stored data allows. Jobs 2 to 4 (activation and
-    /// deactivation wizards, the signature check of an offline licence file) stand on classes
+    /// The licensing client: a program asks for its licence (as 073's LicenseLoader asks
+    /// for the toolkit's) and gets the state the stored data allows. The activation and
+    /// deactivation wizards and the signature check of an offline licence file stand on classes
     /// that read hidden strings and stay out of the build.
     /// </summary>
     public class LicensingClientTests

@@ -16,12 +16,12 @@ using BackupFilesDialog = LogRecoveryProgram::LogRecovery.BackupFilesDialog;
 namespace Backend.Tests
 {
     /// <summary>
-    /// LogRecovery's backup file chooser (job 2), laid out by its .resx, with files made here.
+    /// LogRecovery's backup file chooser, laid out by its .resx, with files made here.
     /// </summary>
     public class LogRecoveryChooserTests
     {
         /// <summary>
-        /// Job 2: the files the Add button takes go to the chooser's examiner; a tape-format backup
+        /// The files the Add button takes go to the chooser's examiner; a tape-format backup
         /// is examined and selected, a file that is not a backup is examined and named as not a
         /// supported backup.
         /// </summary>
@@ -81,7 +81,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 2, the passwords, in the program's Backup Files dialog: an encrypted SQB backup made here
+        /// The passwords, in the program's Backup Files dialog: an encrypted SQB backup made here
         /// is examined by the chooser and listed in the password panel; Apply stays off while the
         /// password is blank; a wrong password is set, the converter refuses it and the panel's row
         /// holds why; the right one converts the backup to its native stream.

@@ -11,7 +11,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// LogRecovery's engine over log entries built here (no SQL Server, and the log record reader
-    /// is in no file): the filtered and sorted results (job 3) and the search (job 5).
+    /// is in no file): the filtered and sorted results and the search.
     /// </summary>
     public class LogRecoveryEngineTests
     {
@@ -55,7 +55,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3: the results hold the entries the filter allows, sorted by the criteria given
+        /// The results hold the entries the filter allows, sorted by the criteria given
         /// (user name through the engine's names, then log position).
         /// </summary>
         [Fact]
@@ -77,7 +77,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 5: the finder marks and reports the entries whose table name or changed values
+        /// The finder marks and reports the entries whose table name or changed values
         /// match the text, whatever its case.
         /// </summary>
         [Fact]
@@ -96,7 +96,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3's row history: once processed, the entries of one row (by row ID) are linked in
+        /// Row history: once processed, the entries of one row (by row ID) are linked in
         /// log order, whichever source they came from, and other rows' entries are left out.
         /// </summary>
         [Fact]

@@ -11,7 +11,7 @@ using ZalriLio.LogRescue.Grid;
 namespace Backend.Tests
 {
     /// <summary>
-    /// LogRecovery's results grid (job 3: browse log operations): the lightweight grid over log
+    /// LogRecovery's results grid (browsing log operations): the lightweight grid over log
     /// entries built here, asking its owner for rows, cells and check boxes as the results view
     /// does, drawn through 067's operation and table renderers.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3: each entry is a row; grouped by table, a group's check box checks every entry of
+        /// Each entry is a row; grouped by table, a group's check box checks every entry of
         /// that table (through the owner's SetCellCheck), and the rows draw through the renderers.
         /// </summary>
         [Fact]

@@ -8,7 +8,7 @@ using ZalriLio.LogRescue.Project;
 namespace Backend.Tests
 {
     /// <summary>
-    /// LogRecovery's backup files (job 2) and recovery projects (job 6), on files made here.
+    /// LogRecovery's backup files and recovery projects, on files made here.
     /// </summary>
     public class LogRecoveryProjectTests
     {
@@ -34,7 +34,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 2: a tape-format log backup and an encrypted compressed one are valid backups, only
+        /// A tape-format log backup and an encrypted compressed one are valid backups, only
         /// the encrypted one takes a password, and a file that is not a backup is refused.
         /// </summary>
         [Fact]
@@ -63,7 +63,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 6, as the main window's Save and Open run it (ProjectFileService): a project saved
+        /// As the main window's Save and Open run it (ProjectFileService): a project saved
         /// under its file name loads back with its connection and backup files, and the backup
         /// password only when the project keeps backup passwords.
         /// </summary>

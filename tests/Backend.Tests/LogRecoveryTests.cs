@@ -13,7 +13,7 @@ namespace Backend.Tests
     public class LogRecoveryTests
     {
         /// <summary>
-        /// Jobs 2 and 6: a backup file's or project's password is saved as the DES-encrypted
+        /// A backup file's or project's password is saved as the DES-encrypted
         /// Unicode bytes written as a T-SQL binary literal (BackupFile/RecoveryProject's Password
         /// element), never as plain text, and loading reverses it.
         /// </summary>
@@ -29,7 +29,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 4's script summary: warnings are numbered from 1 in the order added and counted
+        /// The undo script's summary: warnings are numbered from 1 in the order added and counted
         /// per severity, the new lowest severity Infolog included.
         /// </summary>
         [Fact]
@@ -47,7 +47,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3's grid selection: rows inserted above the selected interval move it down, and an
+        /// The grid selection: rows inserted above the selected interval move it down, and an
         /// index outside the list is refused.
         /// </summary>
         [Fact]
@@ -64,7 +64,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 2's refusal: a log backup file must start with the tape header "TAPE"; a file that
+        /// A log backup file must start with the tape header "TAPE"; a file that
         /// is not one, or is too short to hold it, is refused.
         /// </summary>
         [Fact]
@@ -92,7 +92,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 4's script: a real column is declared as plain "real", which takes no size in T-SQL
+        /// The undo script: a real column is declared as plain "real", which takes no size in T-SQL
         /// (only float does), so the generated table script runs.
         /// </summary>
         [Fact]
@@ -105,7 +105,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Jobs 3 and 4's value comparison: a stream that hands out its bytes in short reads (as
+        /// The value comparison: a stream that hands out its bytes in short reads (as
         /// a blob or network stream does) is read whole and in order.
         /// </summary>
         [Fact]

@@ -17,10 +17,10 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The log recovery program's main window (programs/LogRecovery) over an entries file made here:
-    /// the results view shows and ticks the log operations, the status bar counting the ticked ones
-    /// (job 1), the selected operation's values are compared (job 3), the undo wizard waits for a
-    /// ticked operation (job 4), the search ticks the matches (job 5), the backup files chosen are
-    /// kept in the project (job 6), Help > About shows the about box.
+    /// the results view shows and ticks the log operations, the status bar counting the ticked ones,
+    /// the selected operation's values are compared, the undo wizard waits for a
+    /// ticked operation, the search ticks the matches, the backup files chosen are
+    /// kept in the project, Help > About shows the about box.
     /// </summary>
     public class LogRecoveryWindowTests : IDisposable
     {
@@ -40,7 +40,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 1: the window opens the file's operations in ResultsForm, which ticks them all.
+        /// The window opens the file's operations in ResultsForm, which ticks them all.
         /// </summary>
         [Fact]
         public void MainWindowShowsTheOperationsInTheResultsView()
@@ -59,7 +59,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3: the operation selected in the results view shows its fields below, a text field's
+        /// The operation selected in the results view shows its fields below, a text field's
         /// values are compared as text and a binary field's as bytes; Back and Forward walk the
         /// operations shown.
         /// </summary>
@@ -89,7 +89,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 3, the filter: the table column's filter box lists the engine's tables; the table
+        /// The filter: the table column's filter box lists the engine's tables; the table
         /// chosen leaves only its operations, "(All)" (no value) shows every one again.
         /// </summary>
         [Fact]
@@ -127,7 +127,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 4: with no operation ticked the results view opens no wizard; for the ticked ones the
+        /// With no operation ticked the results view opens no wizard; for the ticked ones the
         /// wizard's script (ScriptingFactory, as its BuildScript makes it) undoes them newest first.
         /// </summary>
         [Fact]
@@ -179,7 +179,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 5: the search finds the operations whose values hold the text, in any case, and ticks them.
+        /// The search finds the operations whose values hold the text, in any case, and ticks them.
         /// </summary>
         [Fact]
         public void FindMarksTheOperationsHoldingTheText()
@@ -200,7 +200,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 6: the backup files chosen in File > Backup Files are the project's, so Save Project
+        /// The backup files chosen in File > Backup Files are the project's, so Save Project
         /// writes them and, once the project is opened again, Backup Files lists them.
         /// </summary>
         [Fact]

@@ -5,7 +5,7 @@ using ZalriLio.Licensing.Client;
 namespace Backend.Tests.Licensing
 {
     /// <summary>
-    /// Job 1 of the licensing client: a program asks for its licence with none stored, and the
+    /// The licensing client: a program asks for its licence with none stored, and the
     /// state it computes from the licence it gets (trial, days left, or not licensed); then the
     /// trial rules that state rests on, as a stored licence is read back on later days.
     /// </summary>

@@ -4,7 +4,7 @@ using ZalriLio.LogRescue.UI;
 namespace Backend.Tests.LogRecovery
 {
     /// <summary>
-    /// Job 3 (back/forward while browsing log operations): the results view's navigation
+    /// Back/forward while browsing log operations: the results view's navigation
     /// history moves back and forward over the filters applied, drops the forward items when a
     /// new one is pushed, and refuses to move past either end.
     /// </summary>

@@ -4,7 +4,7 @@ using Xunit;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Job 4: a results grid's column filter is parsed into comparison terms and evaluated.
+    /// A results grid's column filter is parsed into comparison terms and evaluated.
     /// </summary>
     public class FilterTests
     {

@@ -8,7 +8,7 @@ using ZalriLio.Profiler.Engine.Memory;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Jobs 4 and 5 for memory results: a snapshot saved by the results' own code is opened through
+    /// Memory results: a snapshot saved by the results' own code is opened through
     /// the session's loader, its classes browsed by name, and its class list exported to XML and
     /// turned into HTML.
     /// </summary>

@@ -16,9 +16,9 @@ namespace Backend.Tests.Profiler
 {
     /// <summary>
     /// The one main window (AppSettings.MainWindow) of the program's start after its splash
-    /// (ProjectLoader.Main, which programs/Profiler calls): job 1, its start page and title; job 4,
+    /// (ProjectLoader.Main, which programs/Profiler calls): its start page and title;
     /// saved results opened through the main controller, a method's source shown with its line
-    /// timings, the methods filtered by namespace, and a saved object's allocating source; job 6, the about box from the Help command. The window is closed once, after them.
+    /// timings, the methods filtered by namespace, and a saved object's allocating source; the about box from the Help command. The window is closed once, after them.
     /// </summary>
     public class ProfilerStartTests : IClassFixture<ProfilerStartTests.MainThread>, IDisposable
     {

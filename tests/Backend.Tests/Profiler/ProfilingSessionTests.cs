@@ -9,9 +9,9 @@ using ZalriLio.Profiler.Transfer;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Job 3: profiling a desktop exe goes through the session's licence check (no licence here,
+    /// Profiling a desktop exe goes through the session's licence check (no licence here,
     /// so it is refused before the pipe opens); the session's own commands and the pipe stand-in
-    /// behind it; job 4: performance results saved and opened again through the session's loader.
+    /// behind it; performance results saved and opened again through the session's loader.
     /// </summary>
     public class ProfilingSessionTests : IDisposable
     {

@@ -11,7 +11,7 @@ using ZalriLio.Profiler.XmlPersist;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Job 2: a project is saved to disk and opened again by the engine's own project file code.
+    /// A project is saved to disk and opened again by the engine's own project file code.
     /// </summary>
     public class ProjectTests : IDisposable
     {

@@ -10,7 +10,7 @@ using ZalriLio.Profiler.Engine;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// The project wizard (job 2, which the program opens only behind the licence): a desktop
+    /// The project wizard (which the program opens only behind the licence): a desktop
     /// project loaded into its pages and finished is written back from them, saved, and opened
     /// again as the program opens a project file.
     /// </summary>

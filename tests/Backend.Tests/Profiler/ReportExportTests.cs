@@ -7,7 +7,7 @@ using ZalriLio.Profiler.Engine;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Job 5: results exported as XML through XmlReport, in the order the exporter writes a grid,
+    /// Results exported as XML through XmlReport, in the order the exporter writes a grid,
     /// then turned into HTML with the stylesheet XmlReport leaves beside the XML.
     /// </summary>
     public class ReportExportTests : IDisposable

@@ -6,7 +6,7 @@ using ZalriLio.Profiler.Engine;
 namespace Backend.Tests.Profiler
 {
     /// <summary>
-    /// Job 4 (open saved results): a results file is written and read back value by value.
+    /// Opening saved results: a results file is written and read back value by value.
     /// </summary>
     public class ResultsFileTests : IDisposable
     {

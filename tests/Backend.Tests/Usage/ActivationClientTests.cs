@@ -13,7 +13,7 @@ using ZalriLio.Usage.Client;
 namespace Backend.Tests.Usage
 {
     /// <summary>
-    /// Job 4: a program finds the activation client service from the endpoint the registry names
+    /// A program finds the activation client service from the endpoint the registry names
     /// and tries to connect to it; it reads and stores the user's usage consent flag, which the
     /// usage client then reads as the feature usage opt-in. The tests write the machine's client
     /// key and the user's usage key and remove what they wrote.

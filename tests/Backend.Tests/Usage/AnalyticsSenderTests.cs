@@ -15,7 +15,7 @@ using ZalriLio.Analytics.Sender.EventCache.CacheFiles.FileSystem;
 namespace Backend.Tests.Usage
 {
     /// <summary>
-    /// Job 3: analytics events are queued to the disk cache (obfuscated files) and uploaded in the
+    /// Analytics events are queued to the disk cache (obfuscated files) and uploaded in the
     /// background to the collector (the local stand-in); the uploader holding the global mutex also
     /// uploads what earlier runs left in the cache.
     /// </summary>

@@ -11,7 +11,7 @@ using ZalriLio.Usage.Client.Providers.FileProperties;
 namespace Backend.Tests.Usage
 {
     /// <summary>
-    /// Jobs 1 and 2 of the usage client: a product starts a usage session and reports product and
+    /// The usage client: a product starts a usage session and reports product and
     /// feature usage to the usage collector (the local stand-in, its address set through the
     /// client's own endpoint settings); reports are sent only for the streams the user opted in to.
     /// The tests change process environment variables and the user's usage registry key, so they
