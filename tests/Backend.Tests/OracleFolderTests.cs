@@ -14,7 +14,7 @@ namespace Backend.Tests
 {
     /// <summary>
     /// A scripts folder (HR with a table and a view) read into the model through
-    /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error. Job 7: the
+    /// ScriptsFolderPopulator; a script with a mistake gives the populator's own error. The
     /// model read from a folder is scripted into a new folder by DatabaseToFolderScripter, and an old
     /// folder is rescripted in place by ScriptsFolderUpgrader.
     /// </summary>

@@ -11,7 +11,7 @@ using ScriptOptions = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Job 21.5: model objects scripted as DDL through a schema map.
+    /// Model objects scripted as DDL through a schema map.
     /// </summary>
     public class OracleScriptingTests
     {

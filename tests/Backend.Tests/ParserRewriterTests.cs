@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Job 5, used variables: names read around a region, folded to their declared spelling.</summary>
+    /// <summary>Used variables: names read around a region, folded to their declared spelling.</summary>
     public class ParserRewriterTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 4: the metadata cache's blacklist, saved as XML and loaded back.
+    /// The metadata cache's blacklist, saved as XML and loaded back.
     /// </summary>
     public class PromptBlacklistTests
     {

@@ -15,8 +15,8 @@ using ConnectionProperties = ZalriLio.SqlPrompt.Engine.ConnectionProperties;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// 083's completion engine, fifth round: names the parser couldn't resolve (job 1) and the
-    /// task aggregator, and the metadata cache (job 4).
+    /// 083's completion engine: names the parser couldn't resolve and the
+    /// task aggregator, and the metadata cache.
     /// </summary>
     public class PromptEngineCacheAndTasksTests
     {

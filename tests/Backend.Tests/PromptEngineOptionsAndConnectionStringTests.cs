@@ -7,7 +7,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// The editor assistant's options and connection properties (job 8): an options class emitted
+    /// The editor assistant's options and connection properties: an options class emitted
     /// at run time, written as XML and read back; connection strings built and read back.
     /// </summary>
     public class PromptEngineOptionsAndConnectionStringTests

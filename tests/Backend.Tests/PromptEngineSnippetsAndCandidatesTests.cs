@@ -12,8 +12,8 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// 083's completion engine, fourth round: snippets (job 3) and the candidates of a database
-    /// model (job 5).
+    /// 083's completion engine: snippets and the candidates of a database
+    /// model.
     /// </summary>
     public class PromptEngineSnippetsAndCandidatesTests
     {

@@ -14,7 +14,7 @@ using DefaultCompletionFragments = ZalriLio.SqlPrompt.Engine.DefaultCompletionFr
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 5: the cache's candidates in a schema's multi-type collection, looked up by type and by
+    /// The cache's candidates in a schema's multi-type collection, looked up by type and by
     /// typed text (substring or camel-case initials), as the suggestion list filters them.
     /// </summary>
     public class PromptEngineTests
@@ -53,7 +53,7 @@ namespace Backend.Tests.SqlPrompt
         }
 
         /// <summary>
-        /// Job 1, the script side: the text before the caret (the prefix being completed), offsets
+        /// The script side: the text before the caret (the prefix being completed), offsets
         /// and positions across CRLF lines, a range of the script, and a completion recorded as a
         /// batch of fragments.
         /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 6: script an object as the catalog reader fills it, and turn its CREATE into ALTER.
+    /// Scripting an object as the catalog reader fills it, and turning its CREATE into ALTER.
     /// </summary>
     public class PromptScriptingTests
     {

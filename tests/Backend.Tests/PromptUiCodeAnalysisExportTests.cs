@@ -75,7 +75,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Job 7, "Open in Excel" as the add-in offers it: only for exactly one selection, and not when
+        /// "Open in Excel" as the add-in offers it: only for exactly one selection, and not when
         /// the grid can't be read. The export itself is ResultsGridCommandsTests'; its progress dialog is WPF.
         /// </summary>
         [Fact]

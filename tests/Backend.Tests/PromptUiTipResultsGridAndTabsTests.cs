@@ -48,7 +48,7 @@ namespace Backend.Tests
         }
     
 
-        // Job 7: a results grid holding, unless a test sets others, two rows of a varchar and an int column.
+        // A results grid holding, unless a test sets others, two rows of a varchar and an int column.
         sealed class Grid : IResultsWindow, IQueryWindowFactory
         {
             public string Script;
@@ -119,7 +119,7 @@ namespace Backend.Tests
             Assert.Contains("( N'2024-05-06T07:08:09' )", grid.Script);
         }
 
-        // Job 8: answers every call of an interface through one function.
+        // Answers every call of an interface through one function.
         sealed class Fake : RealProxy
         {
             readonly Func<string, object> m_Answer;

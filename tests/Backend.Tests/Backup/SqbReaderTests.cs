@@ -9,7 +9,7 @@ using ZalriLio.BackupReader.SqbReader;
 namespace Backend.Tests.Backup
 {
     /// <summary>
-    /// Job 5: a compressed, password-protected backup file (version 4 layout, AES-256 v5 mode,
+    /// A compressed, password-protected backup file (version 4 layout, AES-256 v5 mode,
     /// zlib extents) made here is detected, its password checked, its header read and its
     /// stream read back; a wrong password is refused.
     /// </summary>

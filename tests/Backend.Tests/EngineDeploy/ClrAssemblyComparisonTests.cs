@@ -6,7 +6,7 @@ using Memory = Reflector.CodeModel.Memory;
 namespace Backend.Tests.EngineDeploy
 {
     /// <summary>
-    /// Comparing CLR assembly metadata (job 7): two assemblies are the same when their classes
+    /// Comparing CLR assembly metadata: two assemblies are the same when their classes
     /// match by name, visibility and members. The assemblies are made in the code model here;
     /// loading one from bytes needs the code model's AssemblyManager, which does not build yet.
     /// </summary>

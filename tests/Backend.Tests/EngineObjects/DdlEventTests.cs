@@ -4,7 +4,7 @@ using ZalriLio.DalbeBex.Engine;
 namespace Backend.Tests.EngineObjects
 {
     /// <summary>
-    /// Reading a DDL trigger or event notification from scripts (job 1) turns its FOR list, which
+    /// Reading a DDL trigger or event notification from scripts turns its FOR list, which
     /// may name event groups, into the events it fires on: the deployment later asks a trigger
     /// whether it fires on CREATE_TABLE or DROP_PROCEDURE.
     /// </summary>

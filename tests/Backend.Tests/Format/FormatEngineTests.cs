@@ -9,7 +9,7 @@ using Xunit;
 namespace Backend.Tests.Format
 {
     /// <summary>
-    /// Job 2 (format a T-SQL script with a style) and job 3 (infer a style from sample SQL),
+    /// Formatting a T-SQL script with a style and inferring a style from sample SQL,
     /// through the engine's own SqlFormatter and AutoDetector.
     /// </summary>
     public class FormatEngineTests

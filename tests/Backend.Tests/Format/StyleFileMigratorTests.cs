@@ -9,7 +9,7 @@ using V1LayoutOptions = ZalriLio.SqlPrompt.Format.Layout.LayoutOptions;
 namespace Backend.Tests.Format
 {
     /// <summary>
-    /// Job 1: a v1 style file, written by the v1 options' own SaveAs, read back and converted by
+    /// A v1 style file, written by the v1 options' own SaveAs, read back and converted by
     /// StyleFileMigrator.ConvertStyle, as FormatMigratorConsole does.
     /// </summary>
     [Collection("v1 options")]

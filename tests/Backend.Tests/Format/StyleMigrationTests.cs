@@ -10,7 +10,7 @@ using Xunit;
 namespace Backend.Tests.Format
 {
     /// <summary>
-    /// Job 1's mapping step: StyleMigrator turns v1 layout options into a v2 style, starting from
+    /// The mapping step: StyleMigrator turns v1 layout options into a v2 style, starting from
     /// the bundled old default style. (Reading the v1 file itself, StyleFileMigrator, waits for
     /// the v1 options loader.)
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace Backend.Tests.Format
 {
     /// <summary>
-    /// Job 4: managing built-in and user styles with StylesManager, and LayoutOptionsUpgrader.
+    /// Managing built-in and user styles with StylesManager, and LayoutOptionsUpgrader.
     /// </summary>
     public class StylesManagerTests : IDisposable
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Backend.Tests.Parser
 {
-    /// <summary>Job 5: the Analyser parses a script in the background and runs the variable and selection analyses over it.</summary>
+    /// <summary>The Analyser parses a script in the background and runs the variable and selection analyses over it.</summary>
     public class AnalysisTests
     {
         private sealed class ScriptDelegate : IAnalysisDelegate

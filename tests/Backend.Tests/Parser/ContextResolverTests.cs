@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Backend.Tests.Parser
 {
-    /// <summary>Job 3: columns and aliases resolved on a parsed tree through ContextResolver.</summary>
+    /// <summary>Columns and aliases resolved on a parsed tree through ContextResolver.</summary>
     public class ContextResolverTests
     {
         private static Select Outer(string sql)

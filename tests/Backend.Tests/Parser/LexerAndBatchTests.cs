@@ -8,7 +8,7 @@ using Xunit;
 namespace Backend.Tests.Parser
 {
     /// <summary>
-    /// Job 1 up to where it runs today: the script is cut into tokens and the filter the parser
+    /// The script is cut into tokens and the filter the parser
     /// reads from splits it into batches at GO.
     /// </summary>
     public class LexerAndBatchTests

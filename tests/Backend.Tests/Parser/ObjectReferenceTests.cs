@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests.Parser
 {
-    /// <summary>Job 2: the objects a script refers to, reported through ObjectsOnlyFactory.</summary>
+    /// <summary>The objects a script refers to, reported through ObjectsOnlyFactory.</summary>
     public class ObjectReferenceTests
     {
         private sealed class Receiver : ISqlObjectReceiver

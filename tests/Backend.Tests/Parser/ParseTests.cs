@@ -11,7 +11,7 @@ using Xunit;
 namespace Backend.Tests.Parser
 {
     /// <summary>
-    /// Job 1: a script parsed to trees through StandardFactory.CreateParseStream and
+    /// A script parsed to trees through StandardFactory.CreateParseStream and
     /// statement()/getAST(), batch by batch the way the analyser drives the parser.
     /// </summary>
     public class ParseTests

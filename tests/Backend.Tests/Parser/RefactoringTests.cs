@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests.Parser
 {
-    /// <summary>Job 4: a refactoring of the rewriter run over parsed statements, its rewrite applied to the text.</summary>
+    /// <summary>A refactoring of the rewriter run over parsed statements, its rewrite applied to the text.</summary>
     public class RefactoringTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using EngineOptions = ZalriLio.DalbeBex.Engine.Options;
 namespace Backend.Tests.SchemaEngine
 {
     /// <summary>
-    /// Comparing two object definitions (job 3) reports the first token that differs with a little
+    /// Comparing two object definitions reports the first token that differs with a little
     /// context on each side.
     /// </summary>
     public class DefinitionDifferenceTests

@@ -5,7 +5,7 @@ using ZalriLio.DalbeBex.Engine.Filter;
 namespace Backend.Tests.SchemaEngine
 {
     /// <summary>
-    /// The comparison filter (job 3) combines conditions: a condition may include, exclude or have
+    /// The comparison filter combines conditions: a condition may include, exclude or have
     /// no opinion (null) on a pair of objects.
     /// </summary>
     public class FilterConditionTests

@@ -5,7 +5,7 @@ using ZalriLio.DalbeBex.Engine.Utilities;
 namespace Backend.Tests.SchemaEngine
 {
     /// <summary>
-    /// Reading a scripts folder (job 1) reports a parse error with the script line it is on: by
+    /// Reading a scripts folder reports a parse error with the script line it is on: by
     /// line number when the parser gives no offset, else by character offset.
     /// </summary>
     public class ScriptFileTextTests

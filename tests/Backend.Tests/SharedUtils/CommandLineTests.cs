@@ -9,8 +9,8 @@ using CommandLineParser = ZalriLio.Shared.Utils.CommandLine.CommandLine;
 namespace Backend.Tests.SharedUtils
 {
     /// <summary>
-    /// Job 1: a command line parsed against a meta-definition, help in plain text and HTML;
-    /// job 2: database object names matched against include and exclude rules.
+    /// A command line parsed against a meta-definition, help in plain text and HTML;
+    /// database object names matched against include and exclude rules.
     /// Console output and the static exit code are shared, so these run one at a time.
     /// </summary>
     [Collection("Console")]

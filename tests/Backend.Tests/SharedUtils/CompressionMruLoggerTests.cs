@@ -11,7 +11,7 @@ using ZalriLio.Shared.Utils.Logging;
 namespace Backend.Tests.SharedUtils
 {
     /// <summary>
-    /// Job 6: RGLZ compression, the most-recently-used list and the file logger.
+    /// RGLZ compression, the most-recently-used list and the file logger.
     /// </summary>
     public class CompressionMruLoggerTests
     {

@@ -10,7 +10,7 @@ using SqlBatch = ZalriLio.Shared.SQL.ExecutionBlock.Batch;
 namespace Backend.Tests.SharedUtils
 {
     /// <summary>
-    /// Job 5: a script split into batches, saved, loaded back and printed.
+    /// A script split into batches, saved, loaded back and printed.
     /// </summary>
     [Collection("Console")]
     public class ExecutionBlockTests

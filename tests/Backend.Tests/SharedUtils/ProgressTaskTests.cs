@@ -10,7 +10,7 @@ using Legacy = ZalriLio.Legacy.ProgressTasks;
 namespace Backend.Tests.SharedUtils
 {
     /// <summary>
-    /// Job 3: progress tasks run on the console executor, one cancelled while it runs.
+    /// Progress tasks run on the console executor, one cancelled while it runs.
     /// </summary>
     [Collection("Console")]
     public class ProgressTaskTests

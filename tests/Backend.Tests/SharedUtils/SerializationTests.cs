@@ -8,7 +8,7 @@ using Older = ZalriLio.SQL.Shared;
 namespace Backend.Tests.SharedUtils
 {
     /// <summary>
-    /// Job 4: an object graph written to XML and read back, with an encrypted value, by the
+    /// An object graph written to XML and read back, with an encrypted value, by the
     /// legacy serializer (026) and by its older copy (031).
     /// </summary>
     public class SerializationTests

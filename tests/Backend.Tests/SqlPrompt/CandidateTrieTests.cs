@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 5: candidate lookup by prefix through the cache's radix tree.
+    /// Candidate lookup by prefix through the cache's radix tree.
     /// </summary>
     public class CandidateTrieTests
     {

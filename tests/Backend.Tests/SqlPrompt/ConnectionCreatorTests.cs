@@ -6,7 +6,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 8: connection properties to a SqlClient connection string and back (ConnectionCreator).
+    /// Connection properties to a SqlClient connection string and back (ConnectionCreator).
     /// No connection is opened.
     /// </summary>
     public class ConnectionCreatorTests

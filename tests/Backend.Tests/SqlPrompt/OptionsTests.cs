@@ -7,7 +7,7 @@ using Xunit;
 namespace Backend.Tests.SqlPrompt
 {
     /// <summary>
-    /// Job 8: options classes built at run time by OptionsBase (Reflection.Emit, here under Mono):
+    /// Options classes built at run time by OptionsBase (Reflection.Emit, here under Mono):
     /// attribute defaults, batched change events under a lock, XML round trip.
     /// </summary>
     [Collection("v1 options")]
