@@ -291,11 +291,11 @@ namespace ns12
             //Make sure the change of pages are going to alter the results
             //This creates a situation where by the change we make actually
             //changes the results.
-			while (current.int_0 > horizDecrease + 1 && tryH.TotalPages == current.TotalPages)
-				tryH = m_data.FitPagesToWidth(current.int_0 - ++horizDecrease);
+			while (current.Across > horizDecrease + 1 && tryH.TotalPages == current.TotalPages)
+				tryH = m_data.FitPagesToWidth(current.Across - ++horizDecrease);
 
-			while (current.int_1 > vertDecrease + 1 && tryV.TotalPages == current.TotalPages)
-				tryV = m_data.FitPagesToHeight(current.int_1 - ++vertDecrease);
+			while (current.Down > vertDecrease + 1 && tryV.TotalPages == current.TotalPages)
+				tryV = m_data.FitPagesToHeight(current.Down - ++vertDecrease);
 
             //Neither dimension reduces the page count, so restore the zoom and stop decreasing
             if (tryH.TotalPages >= current.TotalPages &&  tryV.TotalPages >= current.TotalPages)
@@ -316,17 +316,17 @@ namespace ns12
 			{
 			    // The trial gave the same grid as now, so nothing can shrink further in this
 			    // direction.
-			    if (tryH.int_0 == current.int_0 && tryH.int_1 == current.int_1)
+			    if (tryH.Across == current.Across && tryH.Down == current.Down)
 			        m_btnDecrease.Enabled = false;
 			    else
-			        m_data.FitPagesToWidth( current.int_0 - horizDecrease);
+			        m_data.FitPagesToWidth( current.Across - horizDecrease);
 			}
 			else
 			{
-			    if (tryV.int_0 == current.int_0 && tryV.int_1 == current.int_1)
+			    if (tryV.Across == current.Across && tryV.Down == current.Down)
 			        m_btnDecrease.Enabled = false;
 			    else
-			        m_data.FitPagesToHeight( current.int_1 - vertDecrease);
+			        m_data.FitPagesToHeight( current.Down - vertDecrease);
 			}
 
 		    //if the number of pages changes is 1, then there is no need to dec again (ie its got smaller...)
@@ -353,18 +353,18 @@ namespace ns12
             //This creates a situation where by the change we make actually
             //changes the results.
 			while(tryH.TotalPages < 1000 && (current.TotalPages == tryH.TotalPages) )
-				tryH = m_data.FitPagesToWidth(current.int_0 + ++horizIncrease);
+				tryH = m_data.FitPagesToWidth(current.Across + ++horizIncrease);
 
 			// This loop tests tryV for the cap, so it stops once tryV's total differs or reaches
 			// the cap.
 			while(tryV.TotalPages < 1000 && (current.TotalPages == tryV.TotalPages) )
-                tryV = m_data.FitPagesToHeight(current.int_1 + ++vertIncrease);
+                tryV = m_data.FitPagesToHeight(current.Down + ++vertIncrease);
 
             //Between the two tries, increase the dimension that would result in the minimum number of pages
 			if(tryH.TotalPages < tryV.TotalPages)
-			    m_data.FitPagesToWidth(current.int_0 + horizIncrease);
+			    m_data.FitPagesToWidth(current.Across + horizIncrease);
 			else
-			    m_data.FitPagesToHeight(current.int_1 + vertIncrease);
+			    m_data.FitPagesToHeight(current.Down + vertIncrease);
 
 		    //Too big to make use of this button
 			if(tryH.TotalPages >= 1000 || tryV.TotalPages >= 1000)
@@ -474,9 +474,9 @@ namespace ns12
 				
 				// Only cells inside the grid size counted as needed are tallied; pages that print
 				// nothing stay false and are not required.
-				for (int i = 0; i < graphicsPrintController.document.PrintData.PagesNeeded.int_0; i++)
+				for (int i = 0; i < graphicsPrintController.document.PrintData.PagesNeeded.Across; i++)
 				{
-					for (int j = 0; j < graphicsPrintController.document.PrintData.PagesNeeded.int_1; j++)
+					for (int j = 0; j < graphicsPrintController.document.PrintData.PagesNeeded.Down; j++)
 					{
 						if (printedPages[i, j])
 						{

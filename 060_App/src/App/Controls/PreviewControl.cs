@@ -56,7 +56,7 @@ namespace App.Controls {
 					printableBounds.Height -= PrintData.PageNumberMargin;
 				}
 				var totalSize =
-					new SizeF(defaultPageBounds.Width * pagesNeeded.int_0, defaultPageBounds.Height * pagesNeeded.int_1);
+					new SizeF(defaultPageBounds.Width * pagesNeeded.Across, defaultPageBounds.Height * pagesNeeded.Down);
 				// Min keeps the page aspect ratio while fitting the whole page grid. Example:
 				// client 400x300 and grid 1700x1100 give min(0.235, 0.273) = 0.235.
 				var scale = Math.Min(clientSize.Width / totalSize.Width, clientSize.Height / totalSize.Height);
@@ -103,11 +103,11 @@ namespace App.Controls {
 						graphPanel.PaintRadar(new PaintEventArgs(graphics, graphBounds), ItemFlags.Pinned);
 					}
 				}
-				var totalWidth = (thumbnailSize.Width + pageGap) * pagesNeeded.int_0;
+				var totalWidth = (thumbnailSize.Width + pageGap) * pagesNeeded.Across;
 				// This centres the page grid horizontally only; rows always start at the top.
 				var leftOffset = (clientSize.Width - totalWidth) / 2f;
-				for (var row = 0; row < pagesNeeded.int_1; row++){
-					for (var column = 0; column < pagesNeeded.int_0; column++){
+				for (var row = 0; row < pagesNeeded.Down; row++){
+					for (var column = 0; column < pagesNeeded.Across; column++){
 						var thumbnailLocation = new PointF((thumbnailSize.Width + pageGap) * column, (thumbnailSize.Height + pageGap) * row);
 						// Each page's source starts one margin offset further back per column or
 						// row. Example: scaled page width 100 and offset 10 give column 0 at -10

@@ -125,9 +125,9 @@ internal class PrintPreviewPanel : ScrollableControl {
 			StartRendering();
 		if(!rendering && pages != null && pages.Length > 0) {
 			int index = 0;
-			// int_1 counts rows and int_0 columns; printedPages is indexed [column, row].
-			for(int i = 0; i < pageCount.int_1; i++) {
-				for(int j = 0; j < pageCount.int_0; j++) {
+			// Down counts rows and Across columns; printedPages is indexed [column, row].
+			for(int i = 0; i < pageCount.Down; i++) {
+				for(int j = 0; j < pageCount.Across; j++) {
 					Point location = new Point((pageSize.Width + pageGap) * j + 10 + AutoScrollPosition.X, (pageSize.Height + pageGap) * i + 10 + AutoScrollPosition.Y);
 					Rectangle rect = new Rectangle(location, pageSize);
 					if(printedPages != null && printedPages[j, i]) {
@@ -179,7 +179,7 @@ internal class PrintPreviewPanel : ScrollableControl {
 		pageGap = Math.Max(3, Math.Min(10, pageGap));
 		pageCount = Document.PrintData.PagesNeeded;
 		// Scroll extent covers every page plus gap and the 10-pixel margin.
-		AutoScrollMinSize = new Size((pageSize.Width + pageGap) * pageCount.int_0 + 10, (pageSize.Height + pageGap) * pageCount.int_1 + 10);
+		AutoScrollMinSize = new Size((pageSize.Width + pageGap) * pageCount.Across + 10, (pageSize.Height + pageGap) * pageCount.Down + 10);
 		printedPages = newPrintedPages;
 		Invalidate();
 	}
@@ -192,7 +192,7 @@ internal class PrintPreviewPanel : ScrollableControl {
 		}
 		else {
 			// Fraction of pages done; e.g. 3 of 2×3 pages gives 0.5.
-			progress = pageCount.int_1 * pageCount.int_0;
+			progress = pageCount.Down * pageCount.Across;
 			progress = pagesComplete / progress;
 			Invalidate();
 		}

@@ -44,7 +44,7 @@ internal class GraphPrintDocument : PrintDocument
     /// <summary>
     /// Counts tiles visited in row-major order: row times pages across, plus the current column.
     /// </summary>
-    public int PagesComplete => PrintData.PagesNeeded.int_0 * currentRow + currentColumn;
+    public int PagesComplete => PrintData.PagesNeeded.Across * currentRow + currentColumn;
 
     public PageLayout PrintData => printData;
 
@@ -77,7 +77,7 @@ internal class GraphPrintDocument : PrintDocument
         }
         pageBounds = PrintData.GetPageBounds();
         // The array is indexed [column, row], matching the PagesNeeded order (across, down).
-        PrintedPages = new bool[PrintData.PagesNeeded.int_0, PrintData.PagesNeeded.int_1];
+        PrintedPages = new bool[PrintData.PagesNeeded.Across, PrintData.PagesNeeded.Down];
     }
 
     protected override void OnPrintPage(PrintPageEventArgs e)
@@ -113,7 +113,7 @@ internal class GraphPrintDocument : PrintDocument
             }
             if (isPreview)
             {
-                e.HasMorePages = currentRow < PrintData.PagesNeeded.int_1 - 1 || currentColumn < PrintData.PagesNeeded.int_0 - 1;
+                e.HasMorePages = currentRow < PrintData.PagesNeeded.Down - 1 || currentColumn < PrintData.PagesNeeded.Across - 1;
                 if (drawn)
                 {
                     lastPrintedRow = currentRow;
@@ -126,7 +126,7 @@ internal class GraphPrintDocument : PrintDocument
                 // empty tiles.
                 e.HasMorePages = currentColumn != lastPrintedColumn || currentRow != lastPrintedRow;
             }
-            if (++currentColumn == PrintData.PagesNeeded.int_0)
+            if (++currentColumn == PrintData.PagesNeeded.Across)
             {
                 currentColumn = 0;
                 currentRow++;

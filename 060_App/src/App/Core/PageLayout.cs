@@ -7,7 +7,7 @@ namespace App.Core;
 
 /// <summary>
 /// Holds page size, overlap and zoom for printing the diagram, and derives the page grid as
-/// PagesNeeded (int_0 across, int_1 down).
+/// PagesNeeded (pages Across and Down).
 /// </summary>
 internal class PageLayout : ICloneable
 {
@@ -170,8 +170,8 @@ internal class PageLayout : ICloneable
         }
         // Rounded up so a partly used page still counts. Example: 1000 wide on 880 usable gives 2
         // pages.
-        pagesNeeded.int_0 = (int)Math.Ceiling((double)graphBounds.Width / (double)printableArea.Width);
-        pagesNeeded.int_1 = (int)Math.Ceiling((double)graphBounds.Height / (double)printableArea.Height);
+        pagesNeeded.Across = (int)Math.Ceiling((double)graphBounds.Width / (double)printableArea.Width);
+        pagesNeeded.Down = (int)Math.Ceiling((double)graphBounds.Height / (double)printableArea.Height);
         return pagesNeeded;
     }
 }
