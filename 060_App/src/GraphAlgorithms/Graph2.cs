@@ -885,7 +885,7 @@ namespace GraphAlgorithms
 				// The edge array depends on valid indices. Rebuilding the list and assigning
 				// 0..n-1 makes the indices valid again, so the dirty flag is cleared.
 				Edge[] ea = GetEdgeArray();
-				ArraySorter.smethod_93( ea, comparer );
+				ArraySorter.Sort( ea, comparer );
 				EdgeList.Clear();
 				for( int i = 0; i < ea.Length; i++ ) 
 				{
@@ -902,7 +902,7 @@ namespace GraphAlgorithms
 			if( comparer != null && !NodeList.IsEmpty() ) 
 			{
 				Vertex[] na = GetNodeArray();
-				ArraySorter.smethod_93( na, comparer );
+				ArraySorter.Sort( na, comparer );
 				NodeList.Clear();
 				for( int i = 0; i < na.Length; i++ ) 
 				{

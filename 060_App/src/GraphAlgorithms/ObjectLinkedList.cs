@@ -874,7 +874,7 @@ namespace GraphAlgorithms
 					// The sort works on a copied array, and then the values are written back into
 					// the existing cells. Cells and Version stay as they were.
 					object[] array = this.ToArray();
-					ArraySorter.smethod_93(array, comparer);
+					ArraySorter.Sort(array, comparer);
 					int position = 0;
 					for (ChainLink cell = this.Head; cell != null; cell = cell.Previous)
 					{
@@ -889,7 +889,7 @@ namespace GraphAlgorithms
 			if (this.ItemCount > 1)
 			{
 				object[] array = this.ToArray();
-				ArraySorter.smethod_78(array);
+				ArraySorter.Sort(array);
 				int position = 0;
 				for (ChainLink cell = this.Head; cell != null; cell = cell.Previous)
 				{

@@ -12,7 +12,7 @@ namespace GraphLayout
 		/// <summary>
 		/// Sorts the array by the comparer, or by the elements' own order when it is null.
 		/// </summary>
-		public static void smethod_93(object[] array, IComparer comparer)
+		public static void Sort(object[] array, IComparer comparer)
 		{
 			IComparer order = comparer ?? Comparer.Default;
 			object[] sorted = array.OrderBy(item => item, Comparer<object>.Create(order.Compare)).ToArray();
@@ -40,9 +40,9 @@ namespace GraphLayout
 		/// <summary>
 		/// Sorts the array by the elements' own order.
 		/// </summary>
-		public static void smethod_78(object[] array)
+		public static void Sort(object[] array)
 		{
-			smethod_93(array, null);
+			Sort(array, null);
 		}
 
 		/// <summary>

@@ -497,7 +497,7 @@ internal class CircularLayout : LayoutAlgorithmBase
             costMap.SetInt(node, cost);
         }
 
-        ArraySorter.smethod_93(nodeArray, ComparerFactory.ForEdgeIndex(costMap));
+        ArraySorter.Sort(nodeArray, ComparerFactory.ForEdgeIndex(costMap));
         var selected = 0;
         // The first minCount nodes by cost are always taken. After that, only nodes with
         // non-positive cost are added, so the ring can exceed minCount.

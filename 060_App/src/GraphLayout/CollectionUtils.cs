@@ -856,7 +856,7 @@ namespace GraphLayout
 			// Elements are sorted by their natural ordering in an array copy and then written back
 			// in place.
 			object[] array = list.ToArray();
-			ArraySorter.smethod_78(array);
+			ArraySorter.Sort(array);
 			int num = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
@@ -871,7 +871,7 @@ namespace GraphLayout
 			// The sort works on a copy, and the results are written back in order through the
 			// iterator. The list keeps its length and identity.
 			object[] array = (object[])list.CopyToTypedArray(new object[list.Count]);
-			ArraySorter.smethod_93(array, comparer);
+			ArraySorter.Sort(array, comparer);
 			int num = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)

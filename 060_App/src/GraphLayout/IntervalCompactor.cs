@@ -644,7 +644,7 @@ namespace GraphLayout
 				events[i * 2 + 1] = endEvent;
 			}
 
-			ArraySorter.smethod_93(events, new EventCoordinateComparer());
+			ArraySorter.Sort(events, new EventCoordinateComparer());
 			int openCount = 0;
 			ObjectList row = new ObjectList(sorted.Length);
 			for (int j = 0; j < events.Length; j++)
@@ -946,8 +946,8 @@ namespace GraphLayout
 					row.Clear();
 					// The final order is decided by position. The order comparer runs first so
 					// that it settles ties in position.
-					ArraySorter.smethod_93(rowIntervals, orderComparer);
-					ArraySorter.smethod_93(rowIntervals, positionComparer);
+					ArraySorter.Sort(rowIntervals, orderComparer);
+					ArraySorter.Sort(rowIntervals, positionComparer);
 					rows.Add(rowIntervals);
 				}
 			}

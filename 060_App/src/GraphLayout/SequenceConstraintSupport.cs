@@ -316,7 +316,7 @@ namespace GraphLayout
 					{
 						Vertex[] nodes = new Vertex[sequence.Count];
 						sequence.CopyToTypedArray(nodes);
-						ArraySorter.smethod_93(nodes, new SequenceConstraintSupport.IndexedValueComparer(order));
+						ArraySorter.Sort(nodes, new SequenceConstraintSupport.IndexedValueComparer(order));
 						iterator = new SequenceConstraintSupport.ArrayObjectIterator(nodes);
 					}
 					else

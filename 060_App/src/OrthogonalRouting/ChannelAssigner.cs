@@ -183,7 +183,7 @@ namespace OrthogonalRouting
                 }
                 // The sort order decides which segment is stacked first and therefore gets the
                 // lower lanes; see SegmentComparer.
-                ArraySorter.smethod_93(array, new SegmentComparer(this));
+                ArraySorter.Sort(array, new SegmentComparer(this));
                 ObjectLinkedList profile = new ObjectLinkedList();
                 // The profile is a step function along X, holding the highest lane used so far; it
                 // starts at -1 so that the first segment gets lane 0.

@@ -351,7 +351,7 @@ namespace OrthogonalRouting
 				return mergedNodes;
 			}
 			Vertex[] nodes = graph.GetNodeArray();
-			ArraySorter.smethod_93(nodes, new OrganicEdgeRouter.NodeOrderComparer(this, graph));
+			ArraySorter.Sort(nodes, new OrganicEdgeRouter.NodeOrderComparer(this, graph));
 			// Sorting by centre, x first and then y, makes nodes with equal centres adjacent, so a
 			// single pass can group them.
 			Point2 groupCenter = graph.GetCenter(nodes[0]);

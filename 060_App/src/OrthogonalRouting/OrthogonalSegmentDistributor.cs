@@ -1010,8 +1010,8 @@ namespace OrthogonalRouting
 					rightBoundArray[j] = bound2;
 				}
 				cellComparer = new CellComparer(comparer);
-				ArraySorter.smethod_93(leftBoundArray, cellComparer);
-				ArraySorter.smethod_93(rightBoundArray, cellComparer);
+				ArraySorter.Sort(leftBoundArray, cellComparer);
+				ArraySorter.Sort(rightBoundArray, cellComparer);
 				BuildProfiles();
 			}
 

@@ -431,7 +431,7 @@ namespace OrthogonalRouting
 				return tiles;
 			}
 			RectangleBase.FrameRectangle[] sorted = (RectangleBase.FrameRectangle[])tiles.CopyToTypedArray(new RectangleBase.FrameRectangle[tiles.Count]);
-			ArraySorter.smethod_93(sorted, new TiledEdgeRouter.YThenXComparer());
+			ArraySorter.Sort(sorted, new TiledEdgeRouter.YThenXComparer());
 			// If no tiles were produced, for example when every node is a long-edge end, the empty
 			// set is returned above, because sorted[0] does not exist then.
 			RectangleBase.FrameRectangle current = sorted[0];
@@ -453,7 +453,7 @@ namespace OrthogonalRouting
 				}
 			}
 			sorted = (RectangleBase.FrameRectangle[])tiles.CopyToTypedArray(new RectangleBase.FrameRectangle[tiles.Count]);
-			ArraySorter.smethod_93(sorted, new TiledEdgeRouter.XThenYComparer());
+			ArraySorter.Sort(sorted, new TiledEdgeRouter.XThenYComparer());
 			current = sorted[0];
 			for (int j = 1; j < sorted.Length; j++)
 			{

@@ -278,7 +278,7 @@ namespace TreeLayout {
             }
             // The sort ranks children by subtree weight first. Only children whose weights differ
             // by no more than WeightTolerance are ranked by AngleSum.
-            ArraySorter.smethod_93(edgeArray, new RadialTreeLayouter.LevelAngleComparer(this));
+            ArraySorter.Sort(edgeArray, new RadialTreeLayouter.LevelAngleComparer(this));
             for (int i = 0; i < edgeArray.Length; ++i)
                 this.graph.RemoveEdgeSilently(edgeArray[i]);
             // The sorted edges are re-added from both ends inward: smallest, largest, second
@@ -305,7 +305,7 @@ namespace TreeLayout {
                 edges.Advance();
                 ++index;
             }
-            ArraySorter.smethod_93(edgeArray, new RadialTreeLayouter.AngleSumComparer(this));
+            ArraySorter.Sort(edgeArray, new RadialTreeLayouter.AngleSumComparer(this));
             for (int i = 0; i < edgeArray.Length; ++i)
                 this.graph.RemoveEdgeSilently(edgeArray[i]);
             // Even positions are added in ascending order, then odd positions in descending order,

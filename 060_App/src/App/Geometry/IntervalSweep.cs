@@ -393,7 +393,7 @@ namespace App.Geometry
 			}
 			SweepEvent[] array = new SweepEvent[events.Count];
 			events.CopyToTypedArray(array);
-			ArraySorter.smethod_93(array, new SweepEventComparer());
+			ArraySorter.Sort(array, new SweepEventComparer());
 			return array;
 		}
 	}

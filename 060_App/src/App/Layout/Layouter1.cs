@@ -909,7 +909,7 @@ namespace Hierarchic.Layering {
 			}
 			Vertex[] array = graph.GetNodeArray();
 			NodeBandAssigner.BandTopComparer comparer = new NodeBandAssigner.BandTopComparer(this, graph);
-			ArraySorter.smethod_93(array, comparer);
+			ArraySorter.Sort(array, comparer);
 			int num = 0;
 			// The first node seeds the layer with its plain bottom, not its band bottom.
 			double num2 = graph.GetY(array[0]) + graph.GetHeight(array[0]);

@@ -319,7 +319,7 @@ namespace App.Layout
 					int[] sortedX = new int[bounds.Length];
 					int[] sortedY = new int[bounds.Length];
 					SavePositions(bounds, savedX, savedY);
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 					SavePositions(bounds, sortedX, sortedY);
 					RestorePositions(savedX, savedY, bounds);
@@ -331,7 +331,7 @@ namespace App.Layout
 				}
 				else
 				{
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 				}
 			}
@@ -346,7 +346,7 @@ namespace App.Layout
 				DoubleBounds(bounds);
 				ShrinkHorizontalOverlaps();
 				SavePositions(bounds, savedX, savedY);
-				ArraySorter.smethod_93(nodes, nodeComparer);
+				ArraySorter.Sort(nodes, nodeComparer);
 				CompactVertically();
 				SavePositions(bounds, sortedX, sortedY);
 				RestorePositions(savedX, savedY, bounds);
@@ -361,7 +361,7 @@ namespace App.Layout
 				// compaction now resolves horizontal overlaps.
 				SwapAxes();
 				SavePositions(bounds, savedX, savedY);
-				ArraySorter.smethod_93(nodes, nodeComparer);
+				ArraySorter.Sort(nodes, nodeComparer);
 				CompactVertically();
 				SavePositions(bounds, sortedX, sortedY);
 				RestorePositions(savedX, savedY, bounds);
@@ -377,7 +377,7 @@ namespace App.Layout
 			else
 			{
 				ShrinkHorizontalOverlaps();
-				ArraySorter.smethod_93(nodes, nodeComparer);
+				ArraySorter.Sort(nodes, nodeComparer);
 				CompactVertically();
 				// Extra passes compact the mirrored layout again, so free nodes can also be pushed
 				// upward past fixed nodes, not only downward.
@@ -385,7 +385,7 @@ namespace App.Layout
 				if (extraPasses)
 				{
 					MirrorVertically();
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
@@ -393,22 +393,22 @@ namespace App.Layout
 				// then works on the true widths.
 				RestoreWidths();
 				SwapAxes();
-				ArraySorter.smethod_93(nodes, nodeComparer);
+				ArraySorter.Sort(nodes, nodeComparer);
 				CompactVertically();
 				if (extraPasses)
 				{
 					MirrorVertically();
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
 				SwapAxes();
 				if (extraPasses)
 				{
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
-					ArraySorter.smethod_93(nodes, nodeComparer);
+					ArraySorter.Sort(nodes, nodeComparer);
 					CompactVertically();
 					MirrorVertically();
 				}
@@ -478,7 +478,7 @@ namespace App.Layout
 		{
 			originalWidths = new int[bounds.Length];
 			originalXs = new int[bounds.Length];
-			ArraySorter.smethod_93(nodes, nodeComparer);
+			ArraySorter.Sort(nodes, nodeComparer);
 			ObjectLinkedList items = new ObjectLinkedList();
 			for (int index = nodes.Length - 1; index >= 0; index--)
 			{

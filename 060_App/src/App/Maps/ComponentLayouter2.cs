@@ -211,7 +211,7 @@ namespace App.Maps
 
 						// Sorts the group lists so that component numbers follow a stable order,
 						// not hash order.
-						ArraySorter.smethod_78(arr);
+						ArraySorter.Sort(arr);
 	 
 						for(int j=0; j<arr.Length; j++)
 						{
@@ -1113,7 +1113,7 @@ namespace App.Maps
 			// The grids are sorted by the number of set cells (Cardinality), largest
 			// first. Entry 0 stays where it is and becomes the base that every other grid is
 			// merged into.
-			ArraySorter.smethod_93(entries, new ComponentLayouter2.GridEntryComparer());
+			ArraySorter.Sort(entries, new ComponentLayouter2.GridEntryComparer());
 			ComponentGrid placedGrid = entries[0].Grid;
 			for(int j=1; j<entries.Length; j++)
 			{

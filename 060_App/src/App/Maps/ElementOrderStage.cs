@@ -45,9 +45,9 @@ namespace App.Maps
 				throw new InvalidOperationException("Required DataProvider not registered with graph using key COMPARABLE_EDGE_DPKEY.");
 			}
 			IComparer comparer = ComparerFactory.ForVertexKey(nodeKeys);
-			ArraySorter.smethod_93(nodes, comparer);
+			ArraySorter.Sort(nodes, comparer);
 			IComparer comparer2 = ComparerFactory.ForVertexKey(edgeKeys);
-			ArraySorter.smethod_93(edges, comparer2);
+			ArraySorter.Sort(edges, comparer2);
 			int i;
 			for (i = 0; i < edges.Length; i++)
 			{

@@ -57,7 +57,7 @@ namespace App.Maps {
                 System.Collections.IComparer comparer = new SwimlaneOrderer.SwimlanePosComparer(comparerData);
                 // Fixed lanes keep their original relative order. Only the movable lanes are
                 // shuffled between them.
-                GraphLayout.ArraySorter.smethod_93(fixedNodes, comparer);
+                GraphLayout.ArraySorter.Sort(fixedNodes, comparer);
                 GraphAlgorithms.Vertex[] order = SwimlaneOrderer.MergeOrder(movable, fixedNodes, random);
                 for (int iteration = 0; (iteration < iterations); iteration++) {
                     for (int i = 0; (i < order.Length); i++) {

@@ -733,7 +733,7 @@ namespace Hierarchic.Layering
 				return 0;
 			}
 			Vertex[] nodes = graph.GetNodeArray();
-			ArraySorter.smethod_93(nodes, ComparerFactory.ForEdgeIndex(ranks));
+			ArraySorter.Sort(nodes, ComparerFactory.ForEdgeIndex(ranks));
 			int first = ranks.GetIntValue(nodes[0]);
 			int previous = first;
 			int gaps = first;

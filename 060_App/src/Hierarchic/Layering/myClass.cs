@@ -866,7 +866,7 @@ namespace Hierarchic.Layering {
 			Vertex[] a = graph.GetNodeArray();
 			// Sorts nodes by their given ids, so a[0] holds the smallest id and the loop below
 			// sees ids in ascending order.
-			ArraySorter.smethod_93(a, ComparerFactory.ForEdgeIndex(layerIds));
+			ArraySorter.Sort(a, ComparerFactory.ForEdgeIndex(layerIds));
 			int b = layerIds.GetIntValue(a[0]);
 			// c is the previous id and d the running offset subtracted from each id. Starting d at
 			// the smallest id maps that id to layer 0. Each gap wider than one adds the unused ids

@@ -99,7 +99,7 @@ namespace App.Grid.Layout
 			IComparer componentComparator = ComponentComparator;
 			if (componentComparator != null)
 			{
-				ArraySorter.smethod_93(components, componentComparator);
+				ArraySorter.Sort(components, componentComparator);
 			}
 		}
 

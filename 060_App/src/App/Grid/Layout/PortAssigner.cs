@@ -258,8 +258,8 @@ namespace App.Grid.Layout
                     ports[i] = selector.TakeForDirection(edges[i], !incoming, directionMask).PortCandidate;
                 }
 
-                ArraySorter.smethod_93(ports, portOrder);
-                ArraySorter.smethod_93(edges, edgeOrder);
+                ArraySorter.Sort(ports, portOrder);
+                ArraySorter.Sort(edges, edgeOrder);
                 for (var i = 0; i < edges.Length; i++)
                 {
                     ApplyPortCandidate(graph, edges[i], ports[i], !incoming, editor);
