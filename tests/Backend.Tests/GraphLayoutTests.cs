@@ -36,8 +36,8 @@ namespace Backend.Tests
 
             Assert.Equal(new BigNumber("511"), read);
             Assert.Equal(new BigNumber("445"), BigNumber.smethod_0(4).vmethod_37(new BigNumber("13"), new BigNumber("497")));
-            Assert.Equal("18446744073709551616", BigNumber.smethod_0(2).vmethod_32(64).ToString());
-            Assert.Equal(-1, BigNumber.smethod_0(long.MinValue).vmethod_4(BigNumber.smethod_0(1)).vmethod_5());
+            Assert.Equal("18446744073709551616", BigNumber.smethod_0(2).Pow(64).ToString());
+            Assert.Equal(-1, BigNumber.smethod_0(long.MinValue).Subtract(BigNumber.smethod_0(1)).GetSign());
         }
 
         // An exact point is kept reduced: its three coordinates are divided by their common divisor.

@@ -28,12 +28,12 @@ namespace GraphLayout
 			return new BigNumber(new BigInteger(value));
 		}
 
-		public virtual BigNumber vmethod_1()
+		public virtual BigNumber Abs()
 		{
 			return new BigNumber(BigInteger.Abs(value));
 		}
 
-		public virtual BigNumber vmethod_2()
+		public virtual BigNumber Negate()
 		{
 			return new BigNumber(-value);
 		}
@@ -43,37 +43,37 @@ namespace GraphLayout
 			return new BigNumber(value + other.value);
 		}
 
-		public virtual BigNumber vmethod_4(BigNumber other)
+		public virtual BigNumber Subtract(BigNumber other)
 		{
 			return new BigNumber(value - other.value);
 		}
 
-		public virtual int vmethod_5()
+		public virtual int GetSign()
 		{
 			return value.Sign;
 		}
 
-		public virtual int vmethod_22()
+		public virtual int ToInt32()
 		{
 			return (int)(long)(value & uint.MaxValue);
 		}
 
-		public virtual long vmethod_23()
+		public virtual long ToInt64()
 		{
 			return (long)value;
 		}
 
-		public virtual float vmethod_24()
+		public virtual float ToFloat()
 		{
 			return (float)value;
 		}
 
-		public virtual double vmethod_25()
+		public virtual double ToDouble()
 		{
 			return (double)value;
 		}
 
-		public virtual BigNumber vmethod_30(BigNumber other)
+		public virtual BigNumber Gcd(BigNumber other)
 		{
 			return new BigNumber(BigInteger.GreatestCommonDivisor(value, other.value));
 		}
@@ -83,12 +83,12 @@ namespace GraphLayout
 			return new BigNumber(value * other.value);
 		}
 
-		public virtual BigNumber vmethod_32(int exponent)
+		public virtual BigNumber Pow(int exponent)
 		{
 			return new BigNumber(BigInteger.Pow(value, exponent));
 		}
 
-		public virtual BigNumber vmethod_34(BigNumber other)
+		public virtual BigNumber Divide(BigNumber other)
 		{
 			return new BigNumber(BigInteger.Divide(value, other.value));
 		}

@@ -85,13 +85,13 @@ namespace GraphLayout
 			}
 			else if (shift > 0)
 			{
-				parts[0] = parts[0].vmethod_31(ExpansionPredicates.two.vmethod_32(shift));
+				parts[0] = parts[0].vmethod_31(ExpansionPredicates.two.Pow(shift));
 				parts[1] = ExpansionPredicates.one;
 			}
 			else
 			{
 				shift = -shift;
-				parts[1] = ExpansionPredicates.two.vmethod_32(shift);
+				parts[1] = ExpansionPredicates.two.Pow(shift);
 			}
 		}
 	}

@@ -53,7 +53,7 @@ namespace GraphLayout
 			if (BigValue.CompareTo(LongMax) < 0 && BigValue.CompareTo(LongMin) > 0)
 			{
 				IsSmall = true;
-				Value = BigValue.vmethod_23();
+				Value = BigValue.ToInt64();
 				BitLength = 0;
 				for (long rest = Math.Abs(Value); rest != 0L; rest >>= 1)
 				{
@@ -90,7 +90,7 @@ namespace GraphLayout
 			{
 				return new IntegerNumber(Value - number.Value);
 			}
-			return new IntegerNumber(BigValue.vmethod_4(number.BigValue));
+			return new IntegerNumber(BigValue.Subtract(number.BigValue));
 		}
 
 		public virtual INumber Multiply(INumber other)
@@ -116,7 +116,7 @@ namespace GraphLayout
 		public virtual INumber Divide(INumber other)
 		{
 			IntegerNumber number = (IntegerNumber)other;
-			return new IntegerNumber(BigValue.vmethod_34(number.BigValue));
+			return new IntegerNumber(BigValue.Divide(number.BigValue));
 		}
 
 		public virtual INumber Negate3()
@@ -127,12 +127,12 @@ namespace GraphLayout
 		public virtual INumber Power(INumber other)
 		{
 			IntegerNumber number = (IntegerNumber)other;
-			return new IntegerNumber(BigValue.vmethod_30(number.BigValue));
+			return new IntegerNumber(BigValue.Gcd(number.BigValue));
 		}
 
 		public virtual int GetSign()
 		{
-			return BigValue.vmethod_5();
+			return BigValue.GetSign();
 		}
 
 		public virtual INumber Abs()
@@ -145,12 +145,12 @@ namespace GraphLayout
 			{
 				return new IntegerNumber(Math.Abs(Value));
 			}
-			return new IntegerNumber(BigValue.vmethod_1());
+			return new IntegerNumber(BigValue.Abs());
 		}
 
 		public virtual INumber Negate()
 		{
-			return new IntegerNumber(BigValue.vmethod_2());
+			return new IntegerNumber(BigValue.Negate());
 		}
 
 		public virtual int CompareTo(INumber other)
@@ -180,7 +180,7 @@ namespace GraphLayout
 			{
 				return Value;
 			}
-			return BigValue.vmethod_25();
+			return BigValue.ToDouble();
 		}
 
 		public virtual float ToFloat()
@@ -189,7 +189,7 @@ namespace GraphLayout
 			{
 				return Value;
 			}
-			return BigValue.vmethod_24();
+			return BigValue.ToFloat();
 		}
 
 		public virtual int ToInt32()
@@ -199,7 +199,7 @@ namespace GraphLayout
 				// Truncates values beyond the int range.
 				return (int)Value;
 			}
-			return BigValue.vmethod_22();
+			return BigValue.ToInt32();
 		}
 
 		public override bool Equals(object obj)

@@ -46,7 +46,7 @@ namespace GraphLayout
 		public virtual INumber Subtract(INumber other)
 		{
 			RationalNumber rational = (RationalNumber)other;
-			return new RationalNumber(Value.vmethod_4(rational.Value));
+			return new RationalNumber(Value.Subtract(rational.Value));
 		}
 
 		public virtual INumber Multiply(INumber other)
@@ -58,7 +58,7 @@ namespace GraphLayout
 		public virtual INumber Divide(INumber other)
 		{
 			RationalNumber rational = (RationalNumber)other;
-			return new RationalNumber(Value.vmethod_34(rational.Value));
+			return new RationalNumber(Value.Divide(rational.Value));
 		}
 
 		public virtual INumber Negate2()
@@ -69,22 +69,22 @@ namespace GraphLayout
 		public virtual INumber Power(INumber other)
 		{
 			RationalNumber rational = (RationalNumber)other;
-			return new RationalNumber(Value.vmethod_30(rational.Value));
+			return new RationalNumber(Value.Gcd(rational.Value));
 		}
 
 		public virtual int GetSign()
 		{
-			return Value.vmethod_5();
+			return Value.GetSign();
 		}
 
 		public virtual INumber Abs()
 		{
-			return new RationalNumber(Value.vmethod_1());
+			return new RationalNumber(Value.Abs());
 		}
 
 		public virtual INumber Negate()
 		{
-			return new RationalNumber(Value.vmethod_2());
+			return new RationalNumber(Value.Negate());
 		}
 
 		public virtual int CompareTo(INumber other)
@@ -100,17 +100,17 @@ namespace GraphLayout
 
 		public virtual double ToDouble()
 		{
-			return Value.vmethod_25();
+			return Value.ToDouble();
 		}
 
 		public virtual float ToFloat()
 		{
-			return Value.vmethod_24();
+			return Value.ToFloat();
 		}
 
 		public virtual int ToInt32()
 		{
-			return Value.vmethod_22();
+			return Value.ToInt32();
 		}
 
 		public override bool Equals(object obj)
