@@ -46,9 +46,9 @@ namespace GraphLayout {
             previous.Next = newNode;
             node.Previous = newNode;
             ++this.Size;
-            // Every structural change bumps int_0, so any open ListCursor sees a mismatch and
+            // Every structural change bumps modCount, so any open ListCursor sees a mismatch and
             // throws ModificationConflictException.
-            ++this.int_0;
+            ++this.modCount;
         }
         public override bool Add(object value) {
             CircularLinkedList.ListNode last = this.Sentinel.Previous;
@@ -56,7 +56,7 @@ namespace GraphLayout {
             this.Sentinel.Previous = newNode;
             last.Next = newNode;
             ++this.Size;
-            ++this.int_0;
+            ++this.modCount;
             return true;
         }
         public override bool InsertAllAt(int index, Collections.IObjectCollection collection) {
@@ -93,11 +93,11 @@ namespace GraphLayout {
             // Size grows by the Count read before iterating, so the collection must yield exactly
             // that many items.
             this.Size += count;
-            ++this.int_0;
+            ++this.modCount;
             return true;
         }
         public override bool AddAll(Collections.IObjectCollection collection) {
-            // An empty collection returns false and leaves int_0 unchanged, so open cursors stay
+            // An empty collection returns false and leaves modCount unchanged, so open cursors stay
             // valid.
             int count = collection.Count;
             if (count == 0)
@@ -115,7 +115,7 @@ namespace GraphLayout {
             node.Next = this.Sentinel;
             this.Sentinel.Previous = node;
             this.Size += count;
-            ++this.int_0;
+            ++this.modCount;
             return true;
         }
         public virtual void AddFirst(object value) {
@@ -124,7 +124,7 @@ namespace GraphLayout {
             this.Sentinel.Next = newNode;
             first.Previous = newNode;
             ++this.Size;
-            ++this.int_0;
+            ++this.modCount;
         }
         public virtual void AddLast(object value) {
             CircularLinkedList.ListNode last = this.Sentinel.Previous;
@@ -132,10 +132,10 @@ namespace GraphLayout {
             this.Sentinel.Previous = newNode;
             last.Next = newNode;
             ++this.Size;
-            ++this.int_0;
+            ++this.modCount;
         }
         public override void Clear() {
-            // Clearing an already empty list does not bump int_0, so cursors over it are not
+            // Clearing an already empty list does not bump modCount, so cursors over it are not
             // invalidated. The old nodes are dropped by relinking the Sentinel only, without
             // walking them.
             if (this.Size <= 0)
@@ -143,7 +143,7 @@ namespace GraphLayout {
             this.Size = 0;
             this.Sentinel.Next = this.Sentinel;
             this.Sentinel.Previous = this.Sentinel;
-            ++this.int_0;
+            ++this.modCount;
         }
         public virtual object Clone() {
             // MemberwiseClone copies the Sentinel reference, so the copy would share this ring. It
@@ -262,7 +262,7 @@ namespace GraphLayout {
             previous.Next = next;
             next.Previous = previous;
             --this.Size;
-            ++this.int_0;
+            ++this.modCount;
             // The unlinked node keeps its own links, but nothing in the ring points to it any
             // more.
             return node.Value;
@@ -290,7 +290,7 @@ namespace GraphLayout {
             previous.Next = next;
             next.Previous = previous;
             --this.Size;
-            ++this.int_0;
+            ++this.modCount;
             return true;
         }
         public virtual object RemoveFirst() {
@@ -302,7 +302,7 @@ namespace GraphLayout {
             this.Sentinel.Next = next;
             next.Previous = this.Sentinel;
             --this.Size;
-            ++this.int_0;
+            ++this.modCount;
             return first.Value;
         }
         public virtual object RemoveLast() {
@@ -313,7 +313,7 @@ namespace GraphLayout {
             this.Sentinel.Previous = previous;
             previous.Next = this.Sentinel;
             --this.Size;
-            ++this.int_0;
+            ++this.modCount;
             return last.Value;
         }
         public override object SetAt(int index, object value) {
@@ -328,7 +328,7 @@ namespace GraphLayout {
                 for (int i = this.Size; i > index; --i)
                     node = node.Previous;
             }
-            // Replacing a value is not a structural change, so int_0 is left alone and open
+            // Replacing a value is not a structural change, so modCount is left alone and open
             // cursors stay valid.
             object oldValue = node.Value;
             node.Value = value;
@@ -413,7 +413,7 @@ namespace GraphLayout {
                 this.Owner = owner;
                 // The modification count is taken before the bounds check, so the cursor starts in
                 // step with the list.
-                this.ExpectedModCount = this.Owner.int_0;
+                this.ExpectedModCount = this.Owner.modCount;
                 if (0 > index || index > this.Owner.Size)
                     throw new System.IndexOutOfRangeException();
                 this.Cursor = this.Owner.Sentinel;
@@ -437,7 +437,7 @@ namespace GraphLayout {
             }
 
             public void Add(object value) {
-                if (this.ExpectedModCount != this.Owner.int_0)
+                if (this.ExpectedModCount != this.Owner.modCount)
                     throw new ModificationConflictException();
                 CircularLinkedList.ListNode next = this.Cursor.Next;
                 CircularLinkedList.ListNode newNode = new CircularLinkedList.ListNode(value, this.Cursor, next);
@@ -452,7 +452,7 @@ namespace GraphLayout {
                 // while every other cursor over the list will fail.
                 ++this.ExpectedModCount;
                 ++this.Owner.Size;
-                ++this.Owner.int_0;
+                ++this.Owner.modCount;
             }
 
             public bool HasNext => this.Cursor.Next != this.Owner.Sentinel;
@@ -463,7 +463,7 @@ namespace GraphLayout {
             public bool HasPrevious() => this.Cursor != this.Owner.Sentinel;
 
             public object Next() {
-                if (this.ExpectedModCount != this.Owner.int_0)
+                if (this.ExpectedModCount != this.Owner.modCount)
                     throw new ModificationConflictException();
                 CircularLinkedList.ListNode next = this.Cursor.Next;
                 if (next == this.Owner.Sentinel)
@@ -476,7 +476,7 @@ namespace GraphLayout {
             public int NextIndex() => this.Index + 1;
 
             public object Previous() {
-                if (this.ExpectedModCount != this.Owner.int_0)
+                if (this.ExpectedModCount != this.Owner.modCount)
                     throw new ModificationConflictException();
                 if (this.Cursor == this.Owner.Sentinel)
                     throw new System.InvalidOperationException();
@@ -491,7 +491,7 @@ namespace GraphLayout {
             public int PreviousIndex() => this.Index;
 
             public void Remove() {
-                if (this.ExpectedModCount != this.Owner.int_0)
+                if (this.ExpectedModCount != this.Owner.modCount)
                     throw new ModificationConflictException();
                 if (this.LastReturned == null)
                     throw new System.InvalidOperationException();
@@ -507,11 +507,11 @@ namespace GraphLayout {
                 this.LastReturned = (CircularLinkedList.ListNode)null;
                 ++this.ExpectedModCount;
                 --this.Owner.Size;
-                ++this.Owner.int_0;
+                ++this.Owner.modCount;
             }
 
             public void SetCurrent(object value) {
-                if (this.ExpectedModCount != this.Owner.int_0)
+                if (this.ExpectedModCount != this.Owner.modCount)
                     throw new ModificationConflictException();
                 if (this.LastReturned == null)
                     throw new System.InvalidOperationException();

@@ -7,12 +7,12 @@ namespace GraphLayout
 {
 	/// <summary>
 	/// Base of the index-based lists: a subclass gives GetElementAt and Count, and SetAt, Add(int,
-	/// object) and Remove(int) when it can change. int_0 counts structural changes, so an open
+	/// object) and Remove(int) when it can change. modCount counts structural changes, so an open
 	/// iterator fails once the list changed under it.
 	/// </summary>
 	internal abstract class ListBase : CollectionHelper, IObjectList
 	{
-		protected internal int int_0;
+		protected internal int modCount;
 
 		public abstract object GetElementAt(int index);
 
@@ -193,12 +193,12 @@ namespace GraphLayout
 			{
 				this.list = list;
 				next = index;
-				expectedModCount = list.int_0;
+				expectedModCount = list.modCount;
 			}
 
 			private void CheckModCount()
 			{
-				if (expectedModCount != list.int_0)
+				if (expectedModCount != list.modCount)
 				{
 					throw new InvalidOperationException();
 				}
@@ -259,7 +259,7 @@ namespace GraphLayout
 					next--;
 				}
 				last = -1;
-				expectedModCount = list.int_0;
+				expectedModCount = list.modCount;
 			}
 
 			public void SetCurrent(object item)
@@ -277,7 +277,7 @@ namespace GraphLayout
 				CheckModCount();
 				list.Add(next++, item);
 				last = -1;
-				expectedModCount = list.int_0;
+				expectedModCount = list.modCount;
 			}
 		}
 	}

@@ -44,13 +44,13 @@ namespace GraphLayout
 
 		public override void Add(int index, object item)
 		{
-			int_0++;
+			modCount++;
 			items.Insert(index, item);
 		}
 
 		public override object Remove(int index)
 		{
-			int_0++;
+			modCount++;
 			object removed = items[index];
 			items.RemoveAt(index);
 			return removed;
@@ -65,7 +65,7 @@ namespace GraphLayout
 
 		public override void Clear()
 		{
-			int_0++;
+			modCount++;
 			items.Clear();
 		}
 	}
