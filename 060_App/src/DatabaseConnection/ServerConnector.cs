@@ -52,7 +52,7 @@ namespace DatabaseConnection
 			}
 		}
 
-		public void LoadDatabases(bool bool_2)
+		public void LoadDatabases(bool forceRefresh)
 		{
 			// Precondition: only valid after a successful Connect; any other state throws.
 			if (State != ConnectionState.Connected)
@@ -60,7 +60,7 @@ namespace DatabaseConnection
 			try
 			{
 				// On failure DatabaseNames keeps its previous value and State becomes LoadFailed.
-				DatabaseNames = SqlServerConnection.GetDatabases(bool_2);
+				DatabaseNames = SqlServerConnection.GetDatabases(forceRefresh);
 			}
 			catch (Exception ex)
 			{

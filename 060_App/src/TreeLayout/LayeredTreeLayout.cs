@@ -12,9 +12,9 @@ namespace TreeLayout
 
 	internal class LayeredTreeLayout : NodePlacerBase
 	{
-		private bool bool_0;
-		private double double_2;
-		private sbyte sbyte_0;
+		private bool horizontal;
+		private double aspectRatio;
+		private sbyte fillStyle;
 
 
         /// <summary>
@@ -36,28 +36,28 @@ namespace TreeLayout
         /// <param name="verticalDistance">The vertical distance.</param>
         public LayeredTreeLayout(bool horizontal, double aspectRatio, LabelAlignment fillStyle, double horizontalDistance, double verticalDistance)
         {
-            this.bool_0 = horizontal;
-            this.double_0 = horizontalDistance;
-            this.double_1 = verticalDistance;
+            this.horizontal = horizontal;
+            this.horizontalDistance = horizontalDistance;
+            this.verticalDistance = verticalDistance;
             this.AspectRatio = aspectRatio;
             this.FillStyle = fillStyle;
         }
 
 
-		private double double_0 = 40;
+		private double horizontalDistance = 40;
 
-		private double double_1 = 40;
+		private double verticalDistance = 40;
 
 		protected override sbyte GetPlacementSide(Vertex node)
 		{
 			// Horizontal places children at side 0, otherwise side 3.
-			return (this.bool_0) ? (sbyte)0 : (sbyte)3;
+			return (this.horizontal) ? (sbyte)0 : (sbyte)3;
 		}
 
 		protected override GenericTreeLayouter.SubtreeShape PlaceSubtree(Vertex node, LayerPlacement placement)
 		{
-			double halfHoriz = this.double_0 * 0.5;
-			double halfVert = this.double_1 * 0.5;
+			double halfHoriz = this.horizontalDistance * 0.5;
+			double halfVert = this.verticalDistance * 0.5;
 			this.graph.GetNodeLayout(node);
 			GenericTreeLayouter.SubtreeShape result;
 			if (node.OutDegree == 0)
@@ -77,30 +77,30 @@ namespace TreeLayout
 					IPathLayout edgeLayout = this.graph.GetEdgeLayout(inEdge);
 					edgeLayout.ClearPoints();
 					RectangleBase r = layout.Bounds;
-					if (this.bool_0)
+					if (this.horizontal)
 					{
 						// Each packing cell includes the distances, so neighbouring subtrees end
 						// up at least one distance apart.
-						children[i++] = new FrameRectangle(0, 0, r.Width + this.double_0, r.Height + this.double_1);
+						children[i++] = new FrameRectangle(0, 0, r.Width + this.horizontalDistance, r.Height + this.verticalDistance);
 					}
 					else
 					{
 						//swap width and height when not horizontal
-						children[i++] = new FrameRectangle(0, 0, r.Height + this.double_1, r.Width + this.double_0);
+						children[i++] = new FrameRectangle(0, 0, r.Height + this.verticalDistance, r.Width + this.horizontalDistance);
 					}
 				}
 
-				if (this.bool_0)
+				if (this.horizontal)
 				{
-					LayoutUtilities.PackRows(children, max, this.double_2, (Corner) sbyte_0);
+					LayoutUtilities.PackRows(children, max, this.aspectRatio, (Corner) fillStyle);
 				}
 				else
 				{
 					// The aspect ratio is inverted to match the swapped axes.
-					LayoutUtilities.PackRows(children, max, 1 / this.double_2, (Corner) sbyte_0);
+					LayoutUtilities.PackRows(children, max, 1 / this.aspectRatio, (Corner) fillStyle);
 				}
 
-				if (this.bool_0)
+				if (this.horizontal)
 				{
 					// Puts the node's bottom-right corner half a distance above and left of the
 					// packed area's origin.
@@ -117,7 +117,7 @@ namespace TreeLayout
 					Vertex target = inEdge.Target;
 					GenericTreeLayouter.SubtreeShape layout = this.GetPrimaryResult(target);
 					FrameRectangle child = children[i++];
-					if (this.bool_0)
+					if (this.horizontal)
 					{
 						// The half distances center each subtree inside its padded cell.
 						layout.Translate(- layout.MinX + child.x + halfHoriz, - layout.MinY + child.y + halfVert);
@@ -130,7 +130,7 @@ namespace TreeLayout
 					//init the edge
 					IPathLayout edgeLayout = this.graph.GetEdgeLayout(inEdge);
 					edgeLayout.ClearPoints();
-					if (this.bool_0)
+					if (this.horizontal)
 					{
 						// Both bend points sit at the cell's top edge: first under the parent's
 						// port, then over the child's connector.
@@ -180,12 +180,12 @@ namespace TreeLayout
 		{
 			get
 			{
-				return this.bool_0;
+				return this.horizontal;
 			}
 
 			set
 			{
-				this.bool_0 = value;
+				this.horizontal = value;
 				return;
 			}
 		}
@@ -198,12 +198,12 @@ namespace TreeLayout
 		{
 			get
 			{
-				return this.double_1;
+				return this.verticalDistance;
 			}
 
 			set
 			{
-				this.double_1 = value;
+				this.verticalDistance = value;
 				return;
 			}
 		}
@@ -217,12 +217,12 @@ namespace TreeLayout
 		{
 			get
 			{
-				return this.double_0;
+				return this.horizontalDistance;
 			}
 
 			set
 			{
-				this.double_0 = value;
+				this.horizontalDistance = value;
 				return;
 			}
 		}
@@ -235,7 +235,7 @@ namespace TreeLayout
 		{
 			get
 			{
-				return this.double_2;
+				return this.aspectRatio;
 			}
 
 			set
@@ -246,7 +246,7 @@ namespace TreeLayout
 				{
 					throw new ArgumentException();
 				}
-				this.double_2 = value;
+				this.aspectRatio = value;
 				return;
 			}
 		}
@@ -254,12 +254,12 @@ namespace TreeLayout
 		{
 			get
 			{
-				return (LabelAlignment) sbyte_0;
+				return (LabelAlignment) fillStyle;
 			}
 
 			set
 			{
-				this.sbyte_0 = (sbyte) value;
+				this.fillStyle = (sbyte) value;
 				return;
 			}
 		}
