@@ -1322,10 +1322,10 @@ namespace GraphLayout
 				}
 			}
 
-			public virtual void Report(object object_0, object object_1)
+			public virtual void Report(object firstItem, object secondItem)
 			{
-				LabelPlacementStage.LabelCandidate first = (LabelPlacementStage.LabelCandidate)object_0;
-				LabelPlacementStage.LabelCandidate second = (LabelPlacementStage.LabelCandidate)object_1;
+				LabelPlacementStage.LabelCandidate first = (LabelPlacementStage.LabelCandidate)firstItem;
+				LabelPlacementStage.LabelCandidate second = (LabelPlacementStage.LabelCandidate)secondItem;
 				if (!Rectangle2.Intersects(first.BoundingBox, second.BoundingBox))
 				{
 					return;
