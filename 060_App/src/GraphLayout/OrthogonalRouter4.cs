@@ -555,7 +555,7 @@ namespace GraphLayout
 		}
 
 		/// <summary>
-		/// Mode 2 needs the object_3 data provider and mode 4 needs the object_2 provider. They are
+		/// Mode 2 needs the SelectedEdgesKey data provider and mode 4 needs the SelectedNodesKey provider. They are
 		/// checked before any work is done. The order of the steps matters. Strong ports are marked
 		/// before self loops are split, so the split halves inherit the flags. Visibility is
 		/// computed after the split, so the helper nodes act as obstacles. Segments are registered
@@ -1276,7 +1276,7 @@ namespace GraphLayout
 		}
 
 		/// <summary>
-		/// Only nodes with at least one non-fixed incident edge marked in the object_3 provider
+		/// Only nodes with at least one non-fixed incident edge marked in the SelectedEdgesKey provider
 		/// take part. Their side plans also drop the sides that hold no marked edge.
 		/// </summary>
 		internal virtual void AssignTracksByPortGroup()

@@ -258,7 +258,7 @@ internal class SameLayerEdgeRouter
                     {
                         App.Maps.PortSide sourceSide = edgeInfo.SourcePortConstraint;
                         App.Geometry.Point2 sourcePoint;
-                        // Ports fixed to side kind const_3 or const_4 already have a path whose
+                        // Ports fixed to side East or West already have a path whose
                         // end points are used as they are. Other ends start at the item's port and
                         // keep a minimum first or last segment, which bounds how close the link
                         // may run to the row.
@@ -325,7 +325,7 @@ internal class SameLayerEdgeRouter
     }
 
     /// <summary>
-    /// True only for node kinds const_0 and const_5.
+    /// True only for node kinds DontCare and FreeBottomLeft.
     /// </summary>
     private static bool HasMinimumSegmentLength(App.Grid.Layout.INodeDescriptor nodeInfo)
     {
@@ -480,7 +480,7 @@ internal class SameLayerEdgeRouter
     }
 
     /// <summary>
-    /// For a link from an earlier item that has no plain item (kind const_0) between its ends,
+    /// For a link from an earlier item that has no plain item (kind DontCare) between its ends,
     /// fixes its ports so it runs straight across: east on the earlier end and west on the later
     /// one.
     /// </summary>

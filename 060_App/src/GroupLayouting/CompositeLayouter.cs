@@ -182,7 +182,7 @@ namespace GroupLayouting
 			{
 				if (coreLayouter != null)
 				{
-					// This branch is taken when smethod_0 returns false, and the core layouter
+					// This branch is taken when GroupTree.IsGrouped returns false, and the core layouter
 					// then runs on the whole graph at once.
 					coreLayouter.Apply(graph);
 				}
@@ -376,7 +376,7 @@ namespace GroupLayouting
 						if (edge.Target != node)
 						{
 							// Edges whose source is currently part of a graph are rerouted
-							// directly; otherwise the source's vmethod_10 result must be in a
+							// directly; otherwise the source's GetRepresentative result must be in a
 							// graph.
 							if (edge.Source.Graph != null)
 							{

@@ -572,7 +572,7 @@ namespace App.Graph {
 			foreach (INode current in nodes) {
 				if (current.IsVisible && region.IsVisible(current.Bounds)) {
 					if (!selectedOnly || current.IsSelected) {
-						// Counts every node handed to the renderer, whatever imethod_2 does with
+						// Counts every node handed to the renderer, whatever DrawConnectednessHeat does with
 						// it.
 						count++;
 						nodeRenderer.GetNodeRenderer(current).DrawConnectednessHeat(Owner, graphics, current, false, plainRendering);

@@ -436,7 +436,7 @@ namespace App.Maps
 
 		/// <summary>
 		/// Unlike the flagged variant, the signs here depend only on the direction: for example,
-		/// offsets (3, 5) become x = -5, y = 3 under const_1.
+		/// offsets (3, 5) become x = -5, y = 3 under FlowLeftToRight.
 		/// </summary>
 		public virtual double GetXOffsetAt(Direction direction)
 		{

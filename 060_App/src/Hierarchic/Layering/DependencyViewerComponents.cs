@@ -461,7 +461,7 @@ namespace Hierarchic.Layering
                 {
                     NodeList left = (NodeList)cell.Info;
                     // The neighbour to the right is reached by GetPrevious, matching the row order
-                    // from vmethod_27.
+                    // from GetNodeCursor.
                     cell = cell.GetPrevious();
                     if (cell != null)
                     {

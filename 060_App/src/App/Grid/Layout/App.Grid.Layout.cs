@@ -117,7 +117,7 @@ namespace App.Grid.Layout
 				else
 				{
 					GroupBounds xBounds = (GroupBounds)x;
-					// int_6 must hold the group's index into the min/max arrays. ComputeEdgeOrder
+					// Index must hold the group's index into the min/max arrays. ComputeEdgeOrder
 					// assigns it before this comparer is used.
 					xMin = this.minPositions[xBounds.Index];
 					xMax = this.maxPositions[xBounds.Index];
@@ -331,7 +331,7 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
-		/// Builds each group's box from its BEGIN/END border nodes (const_12/const_13), then writes
+		/// Builds each group's box from its BEGIN/END border nodes (GroupBegin/GroupEnd), then writes
 		/// that box as the group node's size and location. The root wrapper is skipped.
 		/// </summary>
 		internal virtual void ApplyGroupBounds(ILayerCollection layers)
@@ -341,7 +341,7 @@ namespace App.Grid.Layout
 				for (int i = 0; i < layers.GetLayerCount(); i++)
 				{
 					ILayerList layer = layers.GetLayer(i);
-					// Layers of types const_2 and const_3 are left out when the box is
+					// Layers of types SourceGroupNodes and TargetGroupNodes are left out when the box is
 					// accumulated.
 					if (layer.Type != Level.SourceGroupNodes && layer.Type != Level.TargetGroupNodes)
 					{
@@ -374,8 +374,8 @@ namespace App.Grid.Layout
 								if (descriptor.Type == NodeKind.FixedCenter)
 								{
 									// In the group's top and bottom layers, the BEGIN node's y is
-									// pushed out by the stored upper and lower insets (double_0
-									// and double_1). SetPositionsOnGroup computes those insets.
+									// pushed out by the stored upper and lower insets (TopInset
+									// and BottomInset). SetPositionsOnGroup computes those insets.
 									if (object.ReferenceEquals(bounds.FirstRegularLayer, layer))
 									{
 										bounds.Box.Add(x, this.LayoutGraph.GetY(node) - bounds.TopInset);
@@ -1015,7 +1015,7 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
-		/// Resets int_4 to -1 on every group whose layer range lies within [firstLayer, lastLayer].
+		/// Resets LayerMark to -1 on every group whose layer range lies within [firstLayer, lastLayer].
 		/// Callers pass the layer count as the upper bound.
 		/// </summary>
 		internal virtual void ResetLayerFlags(int firstLayer, int lastLayer)
@@ -1421,7 +1421,7 @@ namespace App.Grid.Layout
 							double bottom = position;
 							bounds.Bottom = bottom + spacing;
 							// This is the distance from the BEGIN node to the bottom, with spacing
-							// taken off. double_3 holds the outer bottom position including
+							// taken off. Bottom holds the outer bottom position including
 							// spacing.
 							bounds.BottomInset = bottom - spacing - this.LayoutGraph.GetY(node);
 							if (!object.ReferenceEquals(boundary, null))
@@ -1522,7 +1522,7 @@ namespace App.Grid.Layout
 				{
 					Vertex node = (Vertex)cell.Info;
 					INodeDescriptor descriptor = this.nodeLookup.GetNodeInfo(node);
-					// Nodes of kinds const_6 and const_7 join the group of their single neighbour:
+					// Nodes of kinds FreeBottomRight and FreeAnywhere join the group of their single neighbour:
 					// the source of the first in-edge or the target of the first out-edge. That
 					// edge must exist.
 					if (descriptor.Type == NodeKind.FreeBottomRight)
@@ -1766,8 +1766,8 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
-		/// Moves the same-layer edges of const_15 nodes to the first or last member of the group in
-		/// that layer, depending on which side the opposite node lies. A const_15 node that has no
+		/// Moves the same-layer edges of Fixed nodes to the first or last member of the group in
+		/// that layer, depending on which side the opposite node lies. A Fixed node that has no
 		/// edges left is deleted. The edge move is skipped when the node lies in the group's top or
 		/// bottom layer and the edge points that way.
 		/// </summary>
@@ -1812,7 +1812,7 @@ namespace App.Grid.Layout
 									FeedbackEdgeReverser.IMutableNodeInfo anchorInfo = null;
 									// Opposite nodes outside the member span attach to the nearer
 									// end. Inside the span, the choice depends on which side of
-									// the const_15 node they lie.
+									// the Fixed node they lie.
 									if (oppositeInfo.Position < firstInfo.Position)
 									{
 										anchor = first;
@@ -1896,7 +1896,7 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
-		/// Hands edges from const_15 and border nodes back to the real group node, keeping their
+		/// Hands edges from Fixed and border nodes back to the real group node, keeping their
 		/// bends. Clipping trims the bend points inside the group box to a single point on the box
 		/// border.
 		/// </summary>
@@ -2136,7 +2136,7 @@ namespace App.Grid.Layout
 							bounds.AddChild(node);
 						}
 						// The group for the next cell is taken from the current node's group. Each
-						// const_1/const_4 node is therefore moved into the group of the node
+						// Free/FreeTopRight node is therefore moved into the group of the node
 						// before it in the layer, or into the root for the first node.
 						bounds = this.GetGroupNodeData(data.GroupNode);
 						cell = cell.GetPrevious();
