@@ -396,7 +396,7 @@ namespace App.Maps
 			{
 				case LayoutDirection.FlowLeftToRight:
 					// In this direction the x offset comes from the y offset; its sign depends on
-					// flag_1 of the group flags.
+					// the Node flag of the group flags.
 					if ((groupFlags & GroupFlags.Node) != 0)
 					{
 						return YOffset;
@@ -405,7 +405,7 @@ namespace App.Maps
 				case LayoutDirection.FlowBottomUp:
 					return XOffset;
 				case LayoutDirection.RightToLeft:
-					// Either flag_1 or flag_2 negates the y offset used as the x offset here.
+					// Either the Node or the Port flag negates the y offset used as the x offset here.
 					if ((groupFlags & (GroupFlags.Node | GroupFlags.Port)) != 0)
 					{
 						return -YOffset;
@@ -422,7 +422,7 @@ namespace App.Maps
 				case LayoutDirection.FlowLeftToRight:
 					return XOffset;
 				case LayoutDirection.FlowBottomUp:
-					// flag_2 negates the y offset in this direction.
+					// The Port flag negates the y offset in this direction.
 					if ((groupFlags & GroupFlags.Port) != 0)
 					{
 						return -YOffset;
