@@ -16,14 +16,14 @@ namespace GraphLayout
 
 		public virtual object Memento => backingMap;
 
-		public MementoRecorder(Graph2 A_0)
+		public MementoRecorder(Graph2 graph)
 		{
-			graph = A_0;
-			if (A_0 != null)
+			this.graph = graph;
+			if (graph != null)
 			{
 				// The graph gets a constant provider wrapping this same map, so entries recorded
 				// later are visible through the graph without re-registering.
-				A_0.SetDataProvider(LayerConstraintKeys.MementoKey, ProviderFactory.Constant(backingMap));
+				graph.SetDataProvider(LayerConstraintKeys.MementoKey, ProviderFactory.Constant(backingMap));
 			}
 		}
 

@@ -12,7 +12,7 @@ namespace ns12
 {
 	internal class OptionsForm : Form
 	{
-		private readonly Container container_0;
+		private readonly Container components;
 
 		private DependencyOptionsPage dependencyOptionsPage2;
 
@@ -98,9 +98,9 @@ namespace ns12
 		protected override void Dispose(bool disposing)
 		{
 			// Disposing the container releases components registered with it.
-			if (disposing && container_0 != null)
+			if (disposing && components != null)
 			{
-				container_0.Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

@@ -538,9 +538,9 @@ namespace ns12
 		/// EndInvoke is required to complete a BeginInvoke call; exceptions from
 		/// CreatePrintDocument are already handled inside it.
 		/// </summary>
-		private void CreatePrintDocument_Complete(IAsyncResult iasyncResult_0)
+		private void CreatePrintDocument_Complete(IAsyncResult asyncResult)
 		{
-		    ((PrintJobCallback)iasyncResult_0.AsyncState).EndInvoke(iasyncResult_0);
+		    ((PrintJobCallback)asyncResult.AsyncState).EndInvoke(asyncResult);
 		}
 
 		#region Windows Form Designer generated code
