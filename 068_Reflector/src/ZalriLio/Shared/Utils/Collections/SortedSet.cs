@@ -17,19 +17,19 @@ namespace ZalriLio.Shared.Utils.Collections
     {
     }
 
-    public SortedSet(IComparer<T> icomparer_0):
-      base(new SortedDictionary<T, object>(icomparer_0))
+    public SortedSet(IComparer<T> comparer):
+      base(new SortedDictionary<T, object>(comparer))
     {
-      _comparer = icomparer_0;
+      _comparer = comparer;
     }
 
     /// <summary>
     /// Items are added one by one, so duplicates in the input collapse to a single entry.
     /// </summary>
-    public SortedSet(IEnumerable<T> ienumerable_0):
+    public SortedSet(IEnumerable<T> collection):
       base(new SortedDictionary<T, object>())
     {
-      foreach (T temp in ienumerable_0)
+      foreach (T temp in collection)
       {
         Add(temp);
       }
@@ -39,11 +39,11 @@ namespace ZalriLio.Shared.Utils.Collections
     /// Pass the same comparer here that the merge methods should use; it also orders the backing
     /// dictionary.
     /// </summary>
-    public SortedSet(IEnumerable<T> ienumerable_0, IComparer<T> icomparer_0):
-      base(new SortedDictionary<T, object>(icomparer_0))
+    public SortedSet(IEnumerable<T> collection, IComparer<T> comparer):
+      base(new SortedDictionary<T, object>(comparer))
     {
-      _comparer = icomparer_0;
-      foreach (T temp in ienumerable_0)
+      _comparer = comparer;
+      foreach (T temp in collection)
       {
         Add(temp);
       }
