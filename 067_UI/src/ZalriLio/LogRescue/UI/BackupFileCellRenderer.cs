@@ -10,9 +10,9 @@ namespace ZalriLio.LogRescue.UI
 	/// </summary>
 	internal class BackupFileCellRenderer : AlternatingRowRenderer
 	{
-        static readonly System.Drawing.Image images16;
-        static readonly System.Drawing.Image images16_2;
-        static readonly System.Drawing.Image images16_3;
+        static readonly System.Drawing.Image prefs16;
+        static readonly System.Drawing.Image error16;
+        static readonly System.Drawing.Image lock16;
         static readonly System.Drawing.Image examining16;
 
         /// <summary>
@@ -27,9 +27,9 @@ namespace ZalriLio.LogRescue.UI
         static BackupFileCellRenderer()
         {
             ZalriLio.Windows.Forms.ImageCache imageCache = ZalriLio.Windows.Forms.ImageCache.GetImageCache(Assembly.GetAssembly(typeof(BackupFileCellRenderer)));
-            images16 = imageCache["ZalriLio.LogRescue.UI.images.prefs_16.png"];
-            images16_2 = imageCache["ZalriLio.LogRescue.UI.images.error_16.png"];
-            images16_3 = imageCache["ZalriLio.LogRescue.UI.images.lock_16.png"];
+            prefs16 = imageCache["ZalriLio.LogRescue.UI.images.prefs_16.png"];
+            error16 = imageCache["ZalriLio.LogRescue.UI.images.error_16.png"];
+            lock16 = imageCache["ZalriLio.LogRescue.UI.images.lock_16.png"];
             examining16 = imageCache["ZalriLio.LogRescue.UI.images.srch_16.png"];
             nullImage = new System.Drawing.Bitmap(16, 16, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
         }
@@ -49,7 +49,7 @@ namespace ZalriLio.LogRescue.UI
                     // unsupported, and encryption is only looked at for the second kind.
                     if (backupFile.IsMTF)
                     {
-                        this.Image = images16;
+                        this.Image = prefs16;
                         // The cell value is replaced with the message text, so the base renderer
                         // draws the message, not the file object.
                         cellEvent.Value = Messages.GetString("MSG_MTFFILE");
@@ -58,24 +58,24 @@ namespace ZalriLio.LogRescue.UI
                     {
                         if (backupFile.IsEncrypted)
                         {
-                            this.Image = images16_3;
+                            this.Image = lock16;
                             cellEvent.Value = Messages.GetString("MSG_ENCRYPTEDSQB");
                         }
                         else
                         {
-                            this.Image = images16;
+                            this.Image = prefs16;
                             cellEvent.Value = Messages.GetString("MSG_PLAINSQB");
                         }
                     }
                     else
                     {
-                        this.Image = images16_2;
+                        this.Image = error16;
                         cellEvent.Value = Messages.GetString("ERR_UNSUPPORTEDFILEFORMAT");
                     }
                 }
                 else
                 {
-                    this.Image = images16_2;
+                    this.Image = error16;
                     cellEvent.Value = Messages.GetString("ERR_CANNOTACCESSBACKUP");
                 }
             }
