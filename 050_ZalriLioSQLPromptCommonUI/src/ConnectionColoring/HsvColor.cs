@@ -24,39 +24,39 @@ public class HsvColor
 
 	public HsvColor(Color color)
 	{
-		int num = color.R;
-		int num2 = color.G;
-		int num3 = color.B;
-		double v = Math.Min(Math.Min(num, num2), num3);
-		double num4 = Math.Max(Math.Max(num, num2), num3);
-		double num5 = num4 - v;
+		int red = color.R;
+		int green = color.G;
+		int blue = color.B;
+		double min = Math.Min(Math.Min(red, green), blue);
+		double max = Math.Max(Math.Max(red, green), blue);
+		double delta = max - min;
 		// Black has saturation 0, which avoids dividing by zero.
-		double s = ((!(num4 == 0.0)) ? (num5 / num4) : 0.0);
-		double num6 = 0.0;
+		double s = ((!(max == 0.0)) ? (delta / max) : 0.0);
+		double hue = 0.0;
 		if (s != 0.0)
 		{
-			if (num == num4)
+			if (red == max)
 			{
-				num6 = (double)(num2 - num3) / num5;
+				hue = (green - blue) / delta;
 			}
-			else if (num2 == num4)
+			else if (green == max)
 			{
-				num6 = 2.0 + (double)(num3 - num) / num5;
+				hue = 2.0 + (blue - red) / delta;
 			}
-			else if (num3 == num4)
+			else if (blue == max)
 			{
-				num6 = 4.0 + (double)(num - num2) / num5;
+				hue = 4.0 + (red - green) / delta;
 			}
 			// Example: pure green (0,255,0) gives 2 + 0 = 2, so 120°.
-			num6 *= 60.0;
-			if (num6 < 0.0)
+			hue *= 60.0;
+			if (hue < 0.0)
 			{
-				num6 += 360.0;
+				hue += 360.0;
 			}
 		}
-		H = num6;
+		H = hue;
 		S = s;
-		V = num4 / 255.0;
+		V = max / 255.0;
 	}
 
 	public Color ToColor()
@@ -82,42 +82,42 @@ public class HsvColor
 			{
 				h /= 60.0;
 			}
-			int num = (int)Math.Truncate(h);
-			double num2 = h - (double)num;
-			double num3 = V * (1.0 - S);
-			double num4 = V * (1.0 - S * num2);
-			double num5 = V * (1.0 - S * (1.0 - num2));
-			switch (num)
+			int sector = (int)Math.Truncate(h);
+			double fraction = h - sector;
+			double low = V * (1.0 - S);
+			double falling = V * (1.0 - S * fraction);
+			double rising = V * (1.0 - S * (1.0 - fraction));
+			switch (sector)
 			{
 			case 0:
 				r = V;
-				g = num5;
-				b = num3;
+				g = rising;
+				b = low;
 				break;
 			case 1:
-				r = num4;
+				r = falling;
 				g = V;
-				b = num3;
+				b = low;
 				break;
 			case 2:
-				r = num3;
+				r = low;
 				g = V;
-				b = num5;
+				b = rising;
 				break;
 			case 3:
-				r = num3;
-				g = num4;
+				r = low;
+				g = falling;
 				b = V;
 				break;
 			case 4:
-				r = num5;
-				g = num3;
+				r = rising;
+				g = low;
 				b = V;
 				break;
 			default:
 				r = V;
-				g = num3;
-				b = num4;
+				g = low;
+				b = falling;
 				break;
 			}
 		}
