@@ -146,9 +146,9 @@ namespace ZalriLio.SQLDataCompare.Engine
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append(Compare.ConvertNewlines(textReader.Value));
-			bool flag = true;
-			bool flag2 = false;
-			while (flag && (flag2 = textReader.Read()))
+			bool collecting = true;
+			bool readNode = false;
+			while (collecting && (readNode = textReader.Read()))
 			{
 				XmlNodeType nodeType = textReader.NodeType;
 				switch (nodeType)
@@ -164,15 +164,15 @@ namespace ZalriLio.SQLDataCompare.Engine
 				}
 				if (nodeType != XmlNodeType.EndElement)
 				{
-					flag = false;
+					collecting = false;
 				}
 				else
 				{
-					flag = false;
+					collecting = false;
 				}
 			}
 			text = stringBuilder.ToString();
-			return flag2;
+			return readNode;
 		}
 
 		[DebuggerHidden]
@@ -237,7 +237,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 							long position = xml.Position;
 							xml.Position = 0L;
 							byte[] array = new byte[2];
-							bool flag2 = false;
+							bool afterQuestionMark = false;
 							// Scans from the start for a "?" code unit directly followed by ">".
 							// On success the position is just past the ">". For example, with a
 							// 2-byte preamble followed by "<?xml version='1.0'?>" (21 characters),
@@ -248,15 +248,15 @@ namespace ZalriLio.SQLDataCompare.Engine
 								string @string = Compare.Encoder.GetString(array);
 								if (@string == "?")
 								{
-									flag2 = true;
+									afterQuestionMark = true;
 								}
 								else
 								{
-									if (flag2 && @string == ">")
+									if (afterQuestionMark && @string == ">")
 									{
 										break;
 									}
-									flag2 = false;
+									afterQuestionMark = false;
 								}
 							}
 							result = (int) xml.Position;
@@ -266,8 +266,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					else
 					{
 						hasDTD = true;
-						int result2 = 0;
-						return result2;
+						return 0;
 					}
 				}
 			}
@@ -290,11 +289,11 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// </summary>
 		private static XmlTextReader GetXmlTextReader(Stream s)
 		{
-			s.Position = (long) Compare.XmlStartStatus(s, out var flag, out var flag2);
+			s.Position = Compare.XmlStartStatus(s, out var hasXml, out var hasDTD);
 			XmlParserContext context = new XmlParserContext(null, null, "blah", null, null, null, "", "", XmlSpace.Preserve);
 			context.Encoding = Compare.Encoder;
 			XmlTextReader xmlTextReader;
-			if (flag || flag2)
+			if (hasXml || hasDTD)
 			{
 				xmlTextReader = new XmlTextReader(s, XmlNodeType.Document, context);
 			}
@@ -615,17 +614,17 @@ namespace ZalriLio.SQLDataCompare.Engine
 		/// </summary>
 		private static bool NearlyEqual(double a, double b, double epsilon)
 		{
-			double num = Math.Abs(a);
-			double num2 = Math.Abs(b);
-			double num3 = Math.Abs(a - b);
+			double absA = Math.Abs(a);
+			double absB = Math.Abs(b);
+			double difference = Math.Abs(a - b);
 			bool result;
 			if (a * b == 0.0)
 			{
-				result = (num3 < epsilon * epsilon);
+				result = (difference < epsilon * epsilon);
 			}
 			else
 			{
-				result = (num3 / (num + num2) < epsilon);
+				result = (difference / (absA + absB) < epsilon);
 			}
 			return result;
 		}
