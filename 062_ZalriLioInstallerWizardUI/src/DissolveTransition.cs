@@ -27,25 +27,25 @@ namespace ZalriLio.InstallerWizard.UI {
 			m_NewImage.LockBitmap();
 			for (int i = 0; i < m_NewImage.Width; i += 8) {
 				for (int j = 0; j < m_NewImage.Height; j += 8) {
-					ulong num = m_PixelsDone[i / 8, j / 8];
-					if (num != uint.MaxValue) {
-						int num2;
+					ulong mask = m_PixelsDone[i / 8, j / 8];
+					if (mask != uint.MaxValue) {
+						int bit;
 						do {
-							num2 = s_Random.Next(64);
+							bit = s_Random.Next(64);
 						}
-						while (((long)num & (1L << num2)) != 0);
+						while (((long)mask & (1L << bit)) != 0);
 						// Low 3 bits pick the column and high 3 bits the row inside the cell; bit
 						// 19 gives x+3, y+2.
-						int num3 = i + (num2 & 7);
-						int num4 = j + (num2 >> 3);
+						int x = i + (bit & 7);
+						int y = j + (bit >> 3);
 						// Edge cells hang past the image, and the bit is still marked so the cell
 						// completes.
-						if (num3 < m_NewImage.Width && num4 < m_NewImage.Height) {
-							PixelData pixel = m_NewImage.GetPixel(num3, num4);
-							m_Destination.SetPixel(num3, num4, pixel);
+						if (x < m_NewImage.Width && y < m_NewImage.Height) {
+							PixelData pixel = m_NewImage.GetPixel(x, y);
+							m_Destination.SetPixel(x, y, pixel);
 						}
-						num |= (ulong)(1L << num2);
-						m_PixelsDone[i / 8, j / 8] = num;
+						mask |= (ulong)(1L << bit);
+						m_PixelsDone[i / 8, j / 8] = mask;
 					}
 				}
 			}
