@@ -394,8 +394,7 @@ namespace ZalriLio.SQLPackager.Engine
             String result = String.Empty;
             if (subPath == OutputType.Project)
                 result = "SQL\\";
-            String result2 = result + "Package";
-            return result2;
+            return result + "Package";
         }
 
         /// <summary>
