@@ -50,31 +50,31 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
             {
                 case null:
                     return "NULL";
-                case string val2:
-                    return ConvertStringToSqlAndEscape(val2, useUnicodeStrings);
-                case DateTime value2:
-                    return ConvertDateTimeToSql(value2);
-                case TimeSpan value3:
-                    return ConvertTimeSpanToSql(value3);
-                case DateTimeOffset value4:
-                    return ConvertDateTimeOffsetToSql(value4);
+                case string text:
+                    return ConvertStringToSqlAndEscape(text, useUnicodeStrings);
+                case DateTime dateTime:
+                    return ConvertDateTimeToSql(dateTime);
+                case TimeSpan timeSpan:
+                    return ConvertTimeSpanToSql(timeSpan);
+                case DateTimeOffset dateTimeOffset:
+                    return ConvertDateTimeOffsetToSql(dateTimeOffset);
                 // Byte arrays become hex literals, for example { 0x1F, 0xA0 } gives 0x1fa0, and an
                 // empty array gives just 0x.
-                case byte[] value5:
-                    return ConvertBinaryToSql(value5);
-                case bool value6:
-                    if (!value6)
+                case byte[] bytes:
+                    return ConvertBinaryToSql(bytes);
+                case bool boolean:
+                    if (!boolean)
                     {
                         return "0";
                     }
 
                     return "1";
-                case double value7:
-                    return value7.ToString(s_USCulture.NumberFormat);
-                case float value8:
-                    return value8.ToString(s_USCulture.NumberFormat);
-                case decimal value9:
-                    return value9.ToString(s_USCulture.NumberFormat);
+                case double doubleValue:
+                    return doubleValue.ToString(s_USCulture.NumberFormat);
+                case float floatValue:
+                    return floatValue.ToString(s_USCulture.NumberFormat);
+                case decimal decimalValue:
+                    return decimalValue.ToString(s_USCulture.NumberFormat);
                 // Braces are doubled in the format string so the result reads '{guid}' with
                 // literal braces inside the quotes.
                 case Guid _:
@@ -86,10 +86,10 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
 
         private static string ConvertBinaryToSql(byte[] value)
         {
-            var dotNetValue = value.Length;
+            var length = value.Length;
             // Two hex characters per byte plus the 0x prefix, so the capacity matches the final
             // length exactly.
-            var stringBuilder = new StringBuilder(dotNetValue * 2 + 2);
+            var stringBuilder = new StringBuilder(length * 2 + 2);
             stringBuilder.Append("0x");
             if (value.Length != 0)
             {
@@ -102,7 +102,7 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
                     stringBuilder.Append(s_Hexs[value[i] & 0xF]);
                     ++i;
                 }
-                while (i < dotNetValue);
+                while (i < length);
             }
 
             return stringBuilder.ToString();
