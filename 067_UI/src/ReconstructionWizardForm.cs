@@ -524,7 +524,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
         try
         {
             ProgressDialog dialog = new ProgressDialog(true);
-            ProgressDialogStart start1 = new ProgressDialogStart(this.BuildScript);
+            ProgressDialogStart start = new ProgressDialogStart(this.BuildScript);
             dialog.StartedText = Messages.GetResourceString("");
             dialog.AbortedText = Messages.GetResourceString("");
             dialog.CanceledText = Messages.GetResourceString("");
@@ -533,7 +533,7 @@ internal class ReconstructionWizardForm : WizardDialogForm
             dialog.Icon = Messages.GetIcon();
             dialog.CancelAllowed = false;
             dialog.IsIndeterminate = true;
-            dialog.Run(null, start1);
+            dialog.Run(null, start);
             this.m_txtSQL.ExecutionBlock = this.m_Block;
             this.m_WarningsGrid.SetWarnings(this.m_Script.Warnings);
             this.SyncButtonPosition();
@@ -577,19 +577,19 @@ internal class ReconstructionWizardForm : WizardDialogForm
         {
             return;
         }
-        SaveFileDialogWithEncoding encoding1 = new SaveFileDialogWithEncoding();
-        encoding1.DefaultExt = "sql";
-        encoding1.Filter = Messages.GetResourceString("FILTER_SCRIPTFILES");
-        encoding1.InitialDirectory = (string) RescueUtilities.ReadRegistryValue("SQL Path", AppHelp.GetDefaultFolder());
-        if (encoding1.ShowDialog() != DialogResult.OK)
+        SaveFileDialogWithEncoding saveDialog = new SaveFileDialogWithEncoding();
+        saveDialog.DefaultExt = "sql";
+        saveDialog.Filter = Messages.GetResourceString("FILTER_SCRIPTFILES");
+        saveDialog.InitialDirectory = (string) RescueUtilities.ReadRegistryValue("SQL Path", AppHelp.GetDefaultFolder());
+        if (saveDialog.ShowDialog() != DialogResult.OK)
         {
             return;
         }
         try
         {
             Cursor.Current = Cursors.WaitCursor;
-            this.m_Block.SaveToFile(encoding1.FileName, (EncodingType)encoding1.EncodingType);
-            RescueUtilities.WriteRegistryValue("SQL Path", Path.GetDirectoryName(encoding1.FileName));
+            this.m_Block.SaveToFile(saveDialog.FileName, (EncodingType)saveDialog.EncodingType);
+            RescueUtilities.WriteRegistryValue("SQL Path", Path.GetDirectoryName(saveDialog.FileName));
             Cursor.Current = Cursors.Default;
         }
         catch (Exception exception)
@@ -630,9 +630,9 @@ internal class ReconstructionWizardForm : WizardDialogForm
             arguments = arguments + string.Format(" -1 -FU -f {0}", QuoteArgument(tempFilename));
             Process.Start("isqlw.exe", arguments);
         }
-        catch (Exception exception1)
+        catch (Exception exception)
         {
-            RescueUtilities.ShowError(exception1);
+            RescueUtilities.ShowError(exception);
         }
     }
 
@@ -673,9 +673,9 @@ internal class ReconstructionWizardForm : WizardDialogForm
         this.GenerateScript();
         if (this.m_Script != null)
         {
-            Summary summary1 = this.m_Script.Summary;
-            this.m_SummaryText.Text = (summary1 == null) ? "" : summary1.ToString();
-            if ((summary1 == null) || (summary1.Warnings.Count == 0))
+            Summary summary = this.m_Script.Summary;
+            this.m_SummaryText.Text = (summary == null) ? "" : summary.ToString();
+            if ((summary == null) || (summary.Warnings.Count == 0))
             {
                 this.m_TabControl.TabPages.Remove(this.m_TabWarnings);
             }
@@ -713,67 +713,67 @@ internal class ReconstructionWizardForm : WizardDialogForm
             return;
         }
         this.m_Utils = new BlockExecutor();
-        ProgressDialog dialog1 = new ProgressDialog(true);
+        ProgressDialog dialog = new ProgressDialog(true);
         try
         {
-            dialog1.Icon = Messages.GetIcon();
-            dialog1.Text = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
-            dialog1.Image = Messages.GetImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
-            dialog1.StartedText = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
-            dialog1.CancellingText = Messages.GetResourceString("MSG_CANCELLINGRECOVERY");
-            dialog1.CanceledText = Messages.GetResourceString("MSG_RECOVERYCANCELLED");
-            dialog1.Run(this.m_Utils, new ProgressDialogStart(this.ExecuteScript));
+            dialog.Icon = Messages.GetIcon();
+            dialog.Text = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
+            dialog.Image = Messages.GetImages()["ZalriLio.LogRescue.UI.images.logo48.png"];
+            dialog.StartedText = Messages.GetResourceString("MSG_RUNNINGRECOVERY");
+            dialog.CancellingText = Messages.GetResourceString("MSG_CANCELLINGRECOVERY");
+            dialog.CanceledText = Messages.GetResourceString("MSG_RECOVERYCANCELLED");
+            dialog.Run(this.m_Utils, new ProgressDialogStart(this.ExecuteScript));
             this.m_bSynced = true;
         }
         catch (OperationCancelledException)
         {
             MessageBox.Show(Messages.GetResourceString("MSG_RECOVERYCANCELLED"), Messages.GetResourceString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
-        catch (SqlException exception1)
+        catch (SqlException exception)
         {
-            StringBuilder builder1 = new StringBuilder();
-            SqlErrorDialog errora1 = new SqlErrorDialog();
-            SqlError[] errorArray1 = this.m_Utils.GetLast500Errors();
-            string text1 = exception1.Message;
-            if ((errorArray1 != null) && (errorArray1.Length > 0))
+            StringBuilder builder = new StringBuilder();
+            SqlErrorDialog errorDialog = new SqlErrorDialog();
+            SqlError[] errors = this.m_Utils.GetLast500Errors();
+            string message = exception.Message;
+            if ((errors != null) && (errors.Length > 0))
             {
-                builder1.Append(Messages.GetResourceString(""));
-                builder1.Append("\r\n\r\n");
-                foreach (SqlError error1 in errorArray1)
+                builder.Append(Messages.GetResourceString(""));
+                builder.Append("\r\n\r\n");
+                foreach (SqlError error in errors)
                 {
-                    builder1.Append(string.Format("[{0}] {1}\r\n", error1.Number, error1.Message));
+                    builder.Append(string.Format("[{0}] {1}\r\n", error.Number, error.Message));
                 }
-                text1 = builder1.ToString();
-                errora1.DetailsBox.SelectionColor = Color.Red;
-                errora1.DetailsBox.AppendText(Messages.GetResourceString(""));
-                errora1.DetailsBox.AppendText("\r\n\r\n");
-                errora1.DetailsBox.SelectionColor = Color.Red;
-                errora1.DetailsBox.AppendText(string.Format("[{0}] {1}\r\n\r\n", exception1.Number, exception1.Message));
-                errora1.DetailsBox.SelectionColor = Color.Red;
-                errora1.DetailsBox.AppendText(Messages.GetResourceString("ERR_SQLCOMMAND"));
-                errora1.DetailsBox.AppendText("\r\n\r\n");
-                errora1.DetailsBox.SelectionColor = Color.Red;
+                message = builder.ToString();
+                errorDialog.DetailsBox.SelectionColor = Color.Red;
+                errorDialog.DetailsBox.AppendText(Messages.GetResourceString(""));
+                errorDialog.DetailsBox.AppendText("\r\n\r\n");
+                errorDialog.DetailsBox.SelectionColor = Color.Red;
+                errorDialog.DetailsBox.AppendText(string.Format("[{0}] {1}\r\n\r\n", exception.Number, exception.Message));
+                errorDialog.DetailsBox.SelectionColor = Color.Red;
+                errorDialog.DetailsBox.AppendText(Messages.GetResourceString("ERR_SQLCOMMAND"));
+                errorDialog.DetailsBox.AppendText("\r\n\r\n");
+                errorDialog.DetailsBox.SelectionColor = Color.Red;
                 if (this.m_Utils.LastCommandText != null)
                 {
-                    errora1.DetailsBox.AppendText(this.m_Utils.LastCommandText);
-                    errora1.DetailsBox.AppendText("\r\n\r\n");
+                    errorDialog.DetailsBox.AppendText(this.m_Utils.LastCommandText);
+                    errorDialog.DetailsBox.AppendText("\r\n\r\n");
                 }
-                errora1.DetailsBox.SelectionColor = SystemColors.WindowText;
-                errora1.DetailsBox.AppendText(text1);
-                errora1.HeaderLabel.Text = Messages.GetResourceString("MSG_RECOVERYROLLBACK");
-                errora1.DetailsBox.SelectionStart = 0;
-                errora1.ShowDialog();
-                errora1.Dispose();
+                errorDialog.DetailsBox.SelectionColor = SystemColors.WindowText;
+                errorDialog.DetailsBox.AppendText(message);
+                errorDialog.HeaderLabel.Text = Messages.GetResourceString("MSG_RECOVERYROLLBACK");
+                errorDialog.DetailsBox.SelectionStart = 0;
+                errorDialog.ShowDialog();
+                errorDialog.Dispose();
             }
             else
             {
-                MessageBox.Show(exception1.Message, Messages.GetResourceString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(exception.Message, Messages.GetResourceString("MSG_PRODUCTNAME"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 try
                 {
-                    EventLog.WriteEntry(Messages.GetResourceString("MSG_PRODUCTNAME"), text1, EventLogEntryType.Error);
+                    EventLog.WriteEntry(Messages.GetResourceString("MSG_PRODUCTNAME"), message, EventLogEntryType.Error);
                 }
                 catch
                 {
@@ -782,9 +782,9 @@ internal class ReconstructionWizardForm : WizardDialogForm
         }
         finally
         {
-            if (dialog1 != null)
+            if (dialog != null)
             {
-                dialog1.Dispose();
+                dialog.Dispose();
             }
         }
     }
@@ -839,8 +839,8 @@ internal class ReconstructionWizardForm : WizardDialogForm
     {
         int selectionLength = this.m_SummaryText.SelectionLength;
         this.m_SummaryCopy.Enabled = selectionLength > 0;
-        string text1 = this.m_SummaryText.Text;
-        this.m_SummarySelectAll.Enabled = (text1 != null) && (selectionLength < text1.Length);
+        string text = this.m_SummaryText.Text;
+        this.m_SummarySelectAll.Enabled = (text != null) && (selectionLength < text.Length);
     }
 
     public ILogEntryExtractList EntryExtractList
