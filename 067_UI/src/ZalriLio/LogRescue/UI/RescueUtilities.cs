@@ -98,11 +98,11 @@ namespace ZalriLio.LogRescue.UI
 			}
 			string[] array = text.Split(';');
 			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-			foreach (string text2 in array)
+			foreach (string path in array)
 			{
-				if (text2 != null && text2.Trim().Length > 0 && !RescueUtilities.HasInvalidPathChars(text2))
+				if (path != null && path.Trim().Length > 0 && !RescueUtilities.HasInvalidPathChars(path))
 				{
-					arrayList.Add(text2);
+					arrayList.Add(path);
 				}
 			}
 			return arrayList.ToArray(typeof(string)) as string[];
@@ -306,14 +306,14 @@ namespace ZalriLio.LogRescue.UI
 			queue.Enqueue(filter.Operations.Contains(ZalriLio.LogRescue.Engine.LogEntryExtract.SimpleOperation.LOB));
 			queue.Enqueue(filter.Operations.Contains(ZalriLio.LogRescue.Engine.LogEntryExtract.SimpleOperation.Miscellaneous));
 			queue.Enqueue(filter.Tables.Count);
-			foreach (ZalriLio.LogRescue.Engine.TableConstraint x in filter.Tables)
+			foreach (ZalriLio.LogRescue.Engine.TableConstraint table in filter.Tables)
 			{
-				queue.Enqueue(x);
+				queue.Enqueue(table);
 			}
 			queue.Enqueue(filter.Users.Count);
-			foreach (ZalriLio.LogRescue.Engine.UserConstraint x2 in filter.Users)
+			foreach (ZalriLio.LogRescue.Engine.UserConstraint user in filter.Users)
 			{
-				queue.Enqueue(x2);
+				queue.Enqueue(user);
 			}
 			return queue;
 		}
@@ -326,17 +326,17 @@ namespace ZalriLio.LogRescue.UI
 		public static void LoadFilterState(System.Collections.Queue queue, ZalriLio.LogRescue.Engine.Filter filter)
 		{
 			RescueUtilities.ResetFilter(filter);
-			System.DateTime y = (System.DateTime)queue.Dequeue();
+			System.DateTime date = (System.DateTime)queue.Dequeue();
 			// Properties are set only when the value differs, avoiding needless assignments on the
 			// filter.
-			if (filter.MaximumDateTime != y)
+			if (filter.MaximumDateTime != date)
 			{
-				filter.MaximumDateTime = y;
+				filter.MaximumDateTime = date;
 			}
-			y = (System.DateTime)queue.Dequeue();
-			if (filter.MinimumDateTime != y)
+			date = (System.DateTime)queue.Dequeue();
+			if (filter.MinimumDateTime != date)
 			{
-				filter.MinimumDateTime = y;
+				filter.MinimumDateTime = date;
 			}
 			if ((bool)queue.Dequeue())
 			{
@@ -358,13 +358,13 @@ namespace ZalriLio.LogRescue.UI
 			{
 				filter.Operations.Add(ZalriLio.LogRescue.Engine.LogEntryExtract.SimpleOperation.Miscellaneous);
 			}
-			int num = (int)queue.Dequeue();
-			for (int i = 0; i < num; i++)
+			int count = (int)queue.Dequeue();
+			for (int i = 0; i < count; i++)
 			{
 				filter.Tables.Add((ZalriLio.LogRescue.Engine.TableConstraint)queue.Dequeue());
 			}
-			num = (int)queue.Dequeue();
-			for (int j = 0; j < num; j++)
+			count = (int)queue.Dequeue();
+			for (int j = 0; j < count; j++)
 			{
 				filter.Users.Add((ZalriLio.LogRescue.Engine.UserConstraint)queue.Dequeue());
 			}
