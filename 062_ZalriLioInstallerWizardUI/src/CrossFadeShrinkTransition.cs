@@ -12,9 +12,9 @@ namespace ZalriLio.InstallerWizard.UI {
 		protected override Rectangle GetNewImageRectangle(float proportion) {
 			// The new image starts at 1.5 times its size at proportion 0 and shrinks toward actual
 			// size; width 400 at proportion 0 gives a 100 px margin.
-			float num = (float)m_NewImage.Width * ((m_ExpandBy - 1f) * (1f - proportion)) / 2f;
-			float num2 = (float)m_NewImage.Height * ((m_ExpandBy - 1f) * (1f - proportion)) / 2f;
-			return new Rectangle((int)(0f - num), (int)(0f - num2), m_NewImage.Width + 2 * (int)num, m_NewImage.Height + 2 * (int)num2);
+			float marginX = m_NewImage.Width * ((m_ExpandBy - 1f) * (1f - proportion)) / 2f;
+			float marginY = m_NewImage.Height * ((m_ExpandBy - 1f) * (1f - proportion)) / 2f;
+			return new Rectangle((int)(0f - marginX), (int)(0f - marginY), m_NewImage.Width + 2 * (int)marginX, m_NewImage.Height + 2 * (int)marginY);
 		}
 	}
 }

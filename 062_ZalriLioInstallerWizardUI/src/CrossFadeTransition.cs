@@ -44,11 +44,11 @@ namespace ZalriLio.InstallerWizard.UI {
 				return TimeSpan.Zero;
 			}
 			// Proportion runs from 0 to 63/64 and never reaches 1.
-			float num = (float)m_Frame / (float)m_Frames;
+			float proportion = (float)m_Frame / m_Frames;
 			// The old image is redrawn every frame so alpha from earlier frames does not build up.
-			m_Graphics.DrawImage(m_OldImage.Bitmap, GetOldImageRectangle(num));
-			using (ImageAttributes attributes = GetNewImageAttributes(num)) {
-				m_Graphics.DrawImage(m_NewImage.Bitmap, GetNewImageRectangle(num), 0f, 0f, (float)m_NewImage.Width, (float)m_NewImage.Height, GraphicsUnit.Pixel, attributes);
+			m_Graphics.DrawImage(m_OldImage.Bitmap, GetOldImageRectangle(proportion));
+			using (ImageAttributes attributes = GetNewImageAttributes(proportion)) {
+				m_Graphics.DrawImage(m_NewImage.Bitmap, GetNewImageRectangle(proportion), 0f, 0f, (float)m_NewImage.Width, (float)m_NewImage.Height, GraphicsUnit.Pixel, attributes);
 			}
 			m_Frame++;
 			return new TimeSpan(0, 0, 0, 0, 20);
