@@ -69,15 +69,15 @@ namespace Reflector.CodeModel.Memory
             {
                 int startIlOffset = base.StartIlOffset;
                 // These read the fields directly, so a null operand throws here.
-                int num2 = this.condition.StartIlOffset;
-                int num3 = this.expression.StartIlOffset;
-                if ((startIlOffset < 0) || ((num2 >= 0) && (num2 < startIlOffset)))
+                int conditionOffset = this.condition.StartIlOffset;
+                int expressionOffset = this.expression.StartIlOffset;
+                if ((startIlOffset < 0) || ((conditionOffset >= 0) && (conditionOffset < startIlOffset)))
                 {
-                    startIlOffset = num2;
+                    startIlOffset = conditionOffset;
                 }
-                if ((startIlOffset < 0) || ((num3 >= 0) && (num3 < startIlOffset)))
+                if ((startIlOffset < 0) || ((expressionOffset >= 0) && (expressionOffset < startIlOffset)))
                 {
-                    startIlOffset = num3;
+                    startIlOffset = expressionOffset;
                 }
                 return startIlOffset;
             }

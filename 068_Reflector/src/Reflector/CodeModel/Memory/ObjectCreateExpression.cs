@@ -180,12 +180,12 @@ namespace Reflector.CodeModel.Memory
                 {
                     foreach (IExpression expression in this.arguments)
                     {
-                        int num2 = expression.StartIlOffset;
-                        if ((num2 < 0) || ((startIlOffset >= 0) && ((num2 >= 0) && (num2 >= startIlOffset))))
+                        int argumentOffset = expression.StartIlOffset;
+                        if ((argumentOffset < 0) || ((startIlOffset >= 0) && ((argumentOffset >= 0) && (argumentOffset >= startIlOffset))))
                         {
                             continue;
                         }
-                        startIlOffset = num2;
+                        startIlOffset = argumentOffset;
                     }
                 }
                 return startIlOffset;

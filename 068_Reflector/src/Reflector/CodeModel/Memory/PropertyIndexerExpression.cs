@@ -84,23 +84,23 @@ namespace Reflector.CodeModel.Memory
             {
                 int startIlOffset = base.StartIlOffset;
                 // Reads the target field directly, so a null target throws.
-                int num2 = this.target.StartIlOffset;
-                if ((startIlOffset < 0) || ((num2 >= 0) && (num2 < startIlOffset)))
+                int targetOffset = this.target.StartIlOffset;
+                if ((startIlOffset < 0) || ((targetOffset >= 0) && (targetOffset < startIlOffset)))
                 {
-                    startIlOffset = num2;
+                    startIlOffset = targetOffset;
                 }
                 if (this.indices != null)
                 {
                     foreach (IExpression expression in this.indices)
                     {
-                        int num3 = expression.StartIlOffset;
+                        int indexOffset = expression.StartIlOffset;
                         // Skips unknown (negative) index offsets once a known start exists; while
                         // the start is still unknown, any index offset is taken.
-                        if ((startIlOffset >= 0) && ((num3 < 0) || (num3 >= startIlOffset)))
+                        if ((startIlOffset >= 0) && ((indexOffset < 0) || (indexOffset >= startIlOffset)))
                         {
                             continue;
                         }
-                        startIlOffset = num3;
+                        startIlOffset = indexOffset;
                     }
                 }
                 return startIlOffset;
