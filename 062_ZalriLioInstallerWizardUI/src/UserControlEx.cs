@@ -107,11 +107,11 @@ namespace ZalriLio.InstallerWizard.UI {
 				if (!m_IsCreated) {
 					return true;
 				}
-				bool flag = base.InvokeRequired;
-				if (flag) {
+				bool invokeRequired = base.InvokeRequired;
+				if (invokeRequired) {
 					this.BeginInvoke(method, args);
 				}
-				return flag;
+				return invokeRequired;
 			}
 		}
 

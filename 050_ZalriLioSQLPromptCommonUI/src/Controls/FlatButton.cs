@@ -408,10 +408,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 			var rectangle = new Rectangle(ClientRectangle.X, ClientRectangle.Y, ClientRectangle.Width - 1, ClientRectangle.Height - 1);
 			ImageAttributes imageAttributes = null;
 			var menuWidth = GetMenuArea().Width;
-			var flag = false;
+			var hasDropDown = false;
 			if (ButtonType == ButtonType.ButtonAndDropDown)
 			{
-				flag = true;
+				hasDropDown = true;
 			}
 
 			if (RaisedStyle)
@@ -465,7 +465,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 					backgroundAdjustment = new Size(1, 1).ScaleForDpi();
 					e.Graphics.FillRectangle(SystemBrushes.ButtonShadow, Rectangle.Intersect(e.ClipRectangle, rectangle));
 					e.Graphics.DrawRectangle(SystemPens.ControlDarkDark, rectangle);
-					if (flag)
+					if (hasDropDown)
 					{
 						e.Graphics.DrawLine(SystemPens.ControlDarkDark, rectangle.Right - menuWidth, rectangle.Top, rectangle.Right - menuWidth, rectangle.Bottom);
 					}
@@ -474,7 +474,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 				{
 					e.Graphics.FillRectangle(SystemBrushes.ButtonFace, Rectangle.Intersect(e.ClipRectangle, rectangle));
 					e.Graphics.DrawRectangle(SystemPens.ButtonShadow, rectangle);
-					if (flag)
+					if (hasDropDown)
 					{
 						e.Graphics.DrawLine(SystemPens.ButtonShadow, rectangle.Right - menuWidth, rectangle.Top, rectangle.Right - menuWidth, rectangle.Bottom);
 					}
@@ -487,7 +487,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Controls
 					e.Graphics.FillRectangle(brush, Rectangle.Intersect(e.ClipRectangle, rectangle));
 				}
 				e.Graphics.DrawRectangle(SystemPens.ButtonShadow, rectangle);
-				if (flag)
+				if (hasDropDown)
 				{
 					e.Graphics.DrawLine(SystemPens.ButtonShadow, rectangle.Right - menuWidth, rectangle.Top, rectangle.Right - menuWidth, rectangle.Bottom);
 				}
