@@ -99,7 +99,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			base.ReportAndMaybeFixErrors(ref builderErrors, buildIsComplete, fixBuilderErrors);
 			int value;
 			// Compression must lie in 0 to 4, matching CompressionMin and CompressionMax.
-			if (!ReportBoundedIntegerError(ref builderErrors, out value, Compression, 0, 4))
+			if (!ReportBoundedIntegerError(ref builderErrors, out value, Compression, BackupCommand.CompressionMin, BackupCommand.CompressionMax))
 			{
 				if (fixBuilderErrors)
 				{
@@ -112,7 +112,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 				// the value is presumably expected to be a multiple of 64 KB (65536 × 64 =
 				// 4194304). When fixing, the corrected value comes back through value, not from
 				// this method.
-				if (!ReportBoundedIntegerError(ref builderErrors, out value, MaxDataBlock.Value, 65536, 4194304, 65536))
+				if (!ReportBoundedIntegerError(ref builderErrors, out value, MaxDataBlock.Value, BackupCommand.MaxDataBlockMin, BackupCommand.MaxDataBlockMax, BackupCommand.MaxDataBlockStep))
 				{
 					if (fixBuilderErrors)
 					{
@@ -124,7 +124,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			{
 				// The limits 2 to 32 match FileCountMin and FileCountMax; ThreadCount below uses
 				// the same bounds.
-				if (!ReportBoundedIntegerError(ref builderErrors, out value, FileCount.Value, 2, 32))
+				if (!ReportBoundedIntegerError(ref builderErrors, out value, FileCount.Value, BackupCommand.FileCountMin, BackupCommand.FileCountMax))
 				{
 					if (fixBuilderErrors)
 					{
@@ -145,7 +145,7 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			}
 			if (ThreadCount.HasValue)
 			{
-				if (!ReportBoundedIntegerError(ref builderErrors, out value, ThreadCount.Value, 2, 32))
+				if (!ReportBoundedIntegerError(ref builderErrors, out value, ThreadCount.Value, BackupCommand.ThreadCountMin, BackupCommand.ThreadCountMax))
 				{
 					if (fixBuilderErrors)
 					{
@@ -163,20 +163,20 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			}
 			// Name and Description are cut to their maximum length with Substring, e.g. a
 			// 300-character description keeps characters 0 to 254.
-			if (Description != null && Description.Length > 255)
+			if (Description != null && Description.Length > BackupCommand.DescriptionMaxLength)
 			{
-				builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_DescriptionLength, 255)));
+				builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_DescriptionLength, BackupCommand.DescriptionMaxLength)));
 				if (fixBuilderErrors)
 				{
-					Description = Description.Substring(0, 255);
+					Description = Description.Substring(0, BackupCommand.DescriptionMaxLength);
 				}
 			}
-			if (Name != null && Name.Length > 128)
+			if (Name != null && Name.Length > BackupCommand.NameMaxLength)
 			{
-				builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_NameLength, 128)));
+				builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_NameLength, BackupCommand.NameMaxLength)));
 				if (fixBuilderErrors)
 				{
-					Name = Name.Substring(0, 128);
+					Name = Name.Substring(0, BackupCommand.NameMaxLength);
 				}
 			}
 			KeySize? keySize = KeySize;
@@ -290,15 +290,15 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			// checks below run for either.
 			if (MirrorFiles != null && !MirrorFiles.IsEmpty)
 			{
-				if (MirrorFiles.Length > 32)
+				if (MirrorFiles.Length > BackupCommand.MirrorFilesMaxLength)
 				{
-					builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_MirrorFilesLength, 32)));
+					builderErrors = builderErrors.Cons(new BuilderError(string.Format(Resources.BuilderError_MirrorFilesLength, BackupCommand.MirrorFilesMaxLength)));
 					if (fixBuilderErrors)
 					{
 						// Take(32) keeps the first 32 entries, so the list length is cut to
 						// MirrorFilesMaxLength. A later check in this block may still set the
 						// whole list to null.
-						MirrorFiles = MirrorFiles.Take(32);
+						MirrorFiles = MirrorFiles.Take(BackupCommand.MirrorFilesMaxLength);
 					}
 				}
 				if (DatabaseSelectionBuilder.IsMultipleSelection)
@@ -429,14 +429,14 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 			int value;
 			// MaxTransferSize must be 65536 to 1048576 with a 65536 step, i.e. 64 KB up to 16 × 64
 			// KB.
-			if (MaxTransferSize.HasValue && !ReportBoundedIntegerError(ref builderErrors, out value, MaxTransferSize.Value, 65536, 1048576, 65536))
+			if (MaxTransferSize.HasValue && !ReportBoundedIntegerError(ref builderErrors, out value, MaxTransferSize.Value, Command.MaxTransferSizeMin, Command.MaxTransferSizeMax, Command.MaxTransferSizeStep))
 			{
 				if (fixBuilderErrors)
 				{
 					MaxTransferSize = value;
 				}
 			}
-			if (ThreadPriority.HasValue && !ReportBoundedIntegerError(ref builderErrors, out value, ThreadPriority.Value, 0, 6))
+			if (ThreadPriority.HasValue && !ReportBoundedIntegerError(ref builderErrors, out value, ThreadPriority.Value, Command.ThreadPriorityMin, Command.ThreadPriorityMax))
 			{
 				if (fixBuilderErrors)
 				{
