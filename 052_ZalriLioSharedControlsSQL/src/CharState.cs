@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using b = ZalriLio.Shared.Controls.SQL.SQLLexer.WordType;
+using WordType = ZalriLio.Shared.Controls.SQL.SQLLexer.WordType;
 
 internal partial class CharState
 {
@@ -10,22 +10,22 @@ internal partial class CharState
           /// </summary>
           public CharSlot(char stringCharacter)
           {
-              z = stringCharacter;
-              // Every new slot starts in mode (b)2 whatever the character, so callers change it
-              // afterwards through SetMode.
-              aa = (b)2;
+              character = stringCharacter;
+              // Every new slot starts in mode WordType.String whatever the character, so callers
+              // change it afterwards through SetMode.
+              mode = WordType.String;
           }
-          public b GetMode()
+          public WordType GetMode()
           {
-              return aa;
+              return mode;
           }
-          public void SetMode(b mode)
+          public void SetMode(WordType mode)
           {
-              aa = mode;
+              this.mode = mode;
           }
           public char GetCharacter()
           {
-              return z;
+              return character;
           }
       }
 }
