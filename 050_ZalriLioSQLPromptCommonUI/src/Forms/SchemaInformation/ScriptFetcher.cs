@@ -35,7 +35,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                     // Messages are string.Format templates of HTML: {0} is the candidate name and
                     // {1} the encoded exception text, so a literal brace would need doubling. This
                     // one has neither placeholder, so the exception text is not shown.
-                    return F("<p>This object is encrypted.</p>\r\n" +
+                    return Failure("<p>This object is encrypted.</p>\r\n" +
                              "<p>To view this object, select <b>Decrypt encrypted objects</b> in the SQL Prompt Options dialog box:</p>\r\n" +
                              "<ul><li>From the <b>SQL Prompt</b> menu, select <b>Options</b>. then " +
                              " go to the <b>Suggestions &gt; Types of Suggestion</b> page.</li></ul>", candidate.Name, e);
@@ -43,31 +43,31 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                 catch (DecryptionException e)
                 {
                     _logger.Error(e, "Unable to decrypt CreateScript for " + candidate.Name);
-                    return F("<p>This object is encrypted. </p>" +
+                    return Failure("<p>This object is encrypted. </p>" +
                              "<p>You do not have permissions to decrypt this object.</p>" +
                              "<p><i>{1}</i></p>", candidate.Name, e);
                 }
                 catch(PermissionsException e)
                 {
                     _logger.Warn(e, "Unable to obtain CreateScript for " + candidate.Name);
-                    return F("<p>Unable to display the definition of this object.</p>" +
+                    return Failure("<p>Unable to display the definition of this object.</p>" +
                              "<p>Reason: {1}</p>", candidate.Name, e);
                 }
                 catch (MissingObjectException e)
                 {
                     _logger.Warn(e, "Unable to obtain CreateScript for " + candidate.Name);
-                    return F("This object cannot be scripted out because it does not exist in the database.", candidate.Name, e);
+                    return Failure("This object cannot be scripted out because it does not exist in the database.", candidate.Name, e);
                 }
                 catch (SqlException e)
                 {
                     _logger.Warn(e, "Unable to obtain CreateScript for " + candidate.Name);
-                    return F("<p>Unable to display the definition of this object.</p>" +
+                    return Failure("<p>Unable to display the definition of this object.</p>" +
                              "<p>The server returned the following error:<br/><i>{1}</i></p>", candidate.Name, e);
                 }
                 catch (InvalidOperationException e)
                 {
                     _logger.Warn(e, "Unable to obtain CreateScript for " + candidate.Name);
-                    return F("<p>Unable to display the definition of this object.</p>" +
+                    return Failure("<p>Unable to display the definition of this object.</p>" +
                              "<p>Reason: {1}</p>", candidate.Name, e);
                 }
                 catch (Exception e)
@@ -76,13 +76,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Forms.SchemaInformation
                     // just log.
                     ErrorReporterWithUI.ShowError(e);
                     _logger.Error(e, "Unable to obtain CreateScript for " + candidate.Name);
-                    return F("<p>Unable to display the definition of this object.</p>" +
+                    return Failure("<p>Unable to display the definition of this object.</p>" +
                              "<p>Reason: {1}</p>", candidate.Name, e);
                 }
             };
         }
 
-        private static ScriptFetchResult F(string message, string candidateName, Exception exception)
+        private static ScriptFetchResult Failure(string message, string candidateName, Exception exception)
         {
         	// Only the exception message is encoded; the template and candidate name go in as
         	// given.
