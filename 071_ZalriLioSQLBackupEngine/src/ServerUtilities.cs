@@ -1022,19 +1022,19 @@ namespace ZalriLio.SQLBackup.Engine
 							{
 								// These are column positions in the DBCC SQLPERF(LOGSPACE) output:
 								// database name, then log size in MB.
-								const int i0 = 0;
-								const int i1 = 1;
+								const int nameColumn = 0;
+								const int logSizeColumn = 1;
 
-								string name = reader.GetString(i0);
+								string name = reader.GetString(nameColumn);
 								DatabasePropertyCacheEntry entry = results[name];
 
-								if (reader.IsDBNull(i1))
+								if (reader.IsDBNull(logSizeColumn))
 								{
 									entry.LogSize = 0;
 								}
 								else
 								{
-									float size = reader.GetFloat(i1);
+									float size = reader.GetFloat(logSizeColumn);
 									// DBCC SQLPERF reports the log size in MB as a float. For
 									// example, 1.5 MB gives 1572864 bytes, rounded down.
 									entry.LogSize = Convert.ToInt64(Math.Floor(size*1024*1024));
