@@ -898,8 +898,8 @@ namespace ZalriLio.SQLBackup.Engine
 							entry.IsPublished = (int) reader["IsPublished"] == 1;
 							entry.RecoveryModel = (RecoveryModel) ((int) reader["RecoveryModel"]);
 
-							int i1 = reader.GetOrdinal("Version");
-							if (reader.IsDBNull(i1))
+							int versionColumn = reader.GetOrdinal("Version");
+							if (reader.IsDBNull(versionColumn))
 							{
 								entry.DatabaseVersion = 0;
 							}
@@ -908,35 +908,35 @@ namespace ZalriLio.SQLBackup.Engine
 								entry.DatabaseVersion = (int) reader["Version"];
 							}
 
-							int i2 = reader.GetOrdinal("CreationDate");
-							if (reader.IsDBNull(i2))
+							int creationDateColumn = reader.GetOrdinal("CreationDate");
+							if (reader.IsDBNull(creationDateColumn))
 							{
 								entry.CreationDate = DateTime.MinValue;
 							}
 							else
 							{
-								entry.CreationDate = reader.GetDateTime(i2);
+								entry.CreationDate = reader.GetDateTime(creationDateColumn);
 							}
 
 
-							int i3 = reader.GetOrdinal("FileName");
-							if (reader.IsDBNull(i3))
+							int fileNameColumn = reader.GetOrdinal("FileName");
+							if (reader.IsDBNull(fileNameColumn))
 							{
 								entry.FileName = string.Empty;
 							}
 							else
 							{
-								entry.FileName = reader.GetString(i3);
+								entry.FileName = reader.GetString(fileNameColumn);
 							}
 
-							int i4 = reader.GetOrdinal("Collation");
-							if (reader.IsDBNull(i4))
+							int collationColumn = reader.GetOrdinal("Collation");
+							if (reader.IsDBNull(collationColumn))
 							{
 								entry.Collation = string.Empty;
 							}
 							else
 							{
-								entry.Collation = reader.GetString(i4);
+								entry.Collation = reader.GetString(collationColumn);
 							}
 
 							string name = reader["DatabaseName"] as string;
