@@ -32,13 +32,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 		{
 			// With system objects included, sys.all_objects adds the system views and procedures
 			// that sys.objects leaves out.
-			string arg = _includeSysObjects ? "all_" : string.Empty;
+			string viewPrefix = _includeSysObjects ? "all_" : string.Empty;
 			// Schema id 4 is sys; leaving it out drops its objects when system objects are not
 			// wanted.
-			string arg2 = _includeSysObjects ? string.Empty : "AND schema_id != 4";
+			string schemaFilter = _includeSysObjects ? string.Empty : "AND schema_id != 4";
 			// The qualifier is pasted straight into the SQL text, so it must already be a valid
 			// prefix ending in a dot or be empty.
-			command.CommandText = $"\r\nSELECT\r\nobject_id,\r\nname,\r\nschema_id,\r\ntype,\r\nparent_object_id,\r\nCONVERT(BIT, ( CASE WHEN is_ms_shipped = 1 THEN 1\r\n                    ELSE 0 END )) AS sysobj\r\nFROM {_qualifier}sys.{arg}objects\r\nWHERE type != 'TR' {arg2}";
+			command.CommandText = $"\r\nSELECT\r\nobject_id,\r\nname,\r\nschema_id,\r\ntype,\r\nparent_object_id,\r\nCONVERT(BIT, ( CASE WHEN is_ms_shipped = 1 THEN 1\r\n                    ELSE 0 END )) AS sysobj\r\nFROM {_qualifier}sys.{viewPrefix}objects\r\nWHERE type != 'TR' {schemaFilter}";
 			List<DatabaseObject> list = new List<DatabaseObject>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{

@@ -26,10 +26,10 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 
 		public override ICollection<Parameter> Execute(IDbCommand command)
 		{
-			string arg = _includeSysObjects ? "all_" : string.Empty;
+			string viewPrefix = _includeSysObjects ? "all_" : string.Empty;
 			// Sorted by object and then parameter id, so each owner's parameters come in
 			// declaration order and any code that groups them can rely on that.
-			command.CommandText = $"\r\nSELECT\r\nparameter_id,\r\nname,\r\nobject_id,\r\nuser_type_id,\r\nmax_length,\r\n[precision],\r\nscale,\r\nis_output\r\nFROM {_qualifier}sys.{arg}parameters\r\nORDER BY object_id, parameter_id";
+			command.CommandText = $"\r\nSELECT\r\nparameter_id,\r\nname,\r\nobject_id,\r\nuser_type_id,\r\nmax_length,\r\n[precision],\r\nscale,\r\nis_output\r\nFROM {_qualifier}sys.{viewPrefix}parameters\r\nORDER BY object_id, parameter_id";
 			List<Parameter> list = new List<Parameter>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
