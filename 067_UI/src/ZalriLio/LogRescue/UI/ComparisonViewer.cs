@@ -158,75 +158,75 @@ namespace ZalriLio.LogRescue.UI
 		/// </summary>
 		public void ShowValue(object obj)
 		{
-			object obj2 = this.UnwrapValue(obj);
-			if (obj2 is byte[])
+			object value = this.UnwrapValue(obj);
+			if (value is byte[])
 			{
-				this.ShowBytes((byte[])obj2);
+				this.ShowBytes((byte[])value);
 				return;
 			}
-			if (obj2 is string)
+			if (value is string)
 			{
-				this.ShowText((string)obj2);
+				this.ShowText((string)value);
 				return;
 			}
-			if (obj2 is System.IO.Stream)
+			if (value is System.IO.Stream)
 			{
-				this.ShowStream((System.IO.Stream)obj2);
+				this.ShowStream((System.IO.Stream)value);
 				return;
 			}
-			if (obj2 is System.IO.TextReader)
+			if (value is System.IO.TextReader)
 			{
-				this.ShowText(obj2);
+				this.ShowText(value);
 				return;
 			}
 			string text = null;
-			if (obj2 != null)
+			if (value != null)
 			{
-				text = obj2.ToString();
+				text = value.ToString();
 			}
 			this.ShowText(text);
 		}
 
 		public void CompareValues(object objCurrent, object objPrevious)
 		{
-			object obj = this.UnwrapValue(objCurrent);
-			object obj2 = this.UnwrapValue(objPrevious);
+			object current = this.UnwrapValue(objCurrent);
+			object previous = this.UnwrapValue(objPrevious);
 			// Streams are checked first, then readers, bytes and strings; a mixed pair takes the
 			// first branch either side matches, and the other side becomes null if its type
 			// differs.
-			if (obj is System.IO.Stream || obj2 is System.IO.Stream)
+			if (current is System.IO.Stream || previous is System.IO.Stream)
 			{
-				this.CompareStreams(obj as System.IO.Stream, obj2 as System.IO.Stream);
+				this.CompareStreams(current as System.IO.Stream, previous as System.IO.Stream);
 				return;
 			}
-			if (obj is System.IO.TextReader || obj2 is System.IO.TextReader)
+			if (current is System.IO.TextReader || previous is System.IO.TextReader)
 			{
-				this.CompareTexts(obj as System.IO.TextReader, obj2 as System.IO.TextReader);
+				this.CompareTexts(current as System.IO.TextReader, previous as System.IO.TextReader);
 				return;
 			}
-			if (obj is byte[] || obj2 is byte[])
+			if (current is byte[] || previous is byte[])
 			{
 				// The direct casts throw if one side is a byte array and the other a non-null
 				// value of some other type.
-				this.CompareBytes((byte[])obj, (byte[])obj2);
+				this.CompareBytes((byte[])current, (byte[])previous);
 				return;
 			}
-			if (obj is string || obj2 is string)
+			if (current is string || previous is string)
 			{
-				this.CompareTexts(obj as string, obj2 as string);
+				this.CompareTexts(current as string, previous as string);
 				return;
 			}
-			string text = null;
-			string text2 = null;
-			if (obj != null)
+			string currentText = null;
+			string previousText = null;
+			if (current != null)
 			{
-				text = obj.ToString();
+				currentText = current.ToString();
 			}
-			if (obj2 != null)
+			if (previous != null)
 			{
-				text2 = obj2.ToString();
+				previousText = previous.ToString();
 			}
-			this.CompareTexts(text, text2);
+			this.CompareTexts(currentText, previousText);
 		}
 
 		/// <summary>
