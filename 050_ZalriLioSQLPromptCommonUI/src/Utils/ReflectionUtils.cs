@@ -24,7 +24,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
         if (assembly.GetName().Name == assemblyName)
           return assembly.GetType(typeName, true);
       }
-      throw new InvalidOperationException(string.Format("Assembly {0} not loaded in this app domain", (object) assemblyName));
+      throw new InvalidOperationException(string.Format("Assembly {0} not loaded in this app domain", assemblyName));
     }
 
     public static Type GetType(string assemblyName, string typeName)
@@ -37,11 +37,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       // Only instance constructors are searched, public or not, matching the exact parameter types
       // given.
       ConstructorInfo constructor = type.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, (Binder) null, args, (ParameterModifier[]) null);
-      if (constructor != (ConstructorInfo) null)
+      if (constructor != null)
         return constructor;
       // The message lists the wanted signature by full type names, for example
       // ".ctor(System.String, System.Int32)".
-      throw new MissingMemberException(type.FullName, string.Format(".ctor({0})", (object) string.Join(", ", Array.ConvertAll<Type, string>(args, (Converter<Type, string>) (t => t.FullName)))));
+      throw new MissingMemberException(type.FullName, string.Format(".ctor({0})", string.Join(", ", Array.ConvertAll<Type, string>(args, t => t.FullName))));
     }
 
     public static TInstance Create<TInstance>(Type type, Type[] constructorArgTypes, params object[] constructorArgs)
@@ -58,15 +58,15 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       // The constructor is matched on the static type TArg, not the runtime type of arg, so the
       // type arguments must name the declared parameter types.
-      return (TInstance) ReflectionUtils.GetConstructorInfo(type, typeof (TArg)).Invoke(new object[1]{ (object) arg });
+      return (TInstance) ReflectionUtils.GetConstructorInfo(type, typeof (TArg)).Invoke(new object[1]{ arg });
     }
 
     public static TInstance Create<TArg1, TArg2, TInstance>(Type type, TArg1 arg1, TArg2 arg2)
     {
       return (TInstance) ReflectionUtils.GetConstructorInfo(type, typeof (TArg1), typeof (TArg2)).Invoke(new object[2]
       {
-        (object) arg1,
-        (object) arg2
+        arg1,
+        arg2
       });
     }
 
@@ -78,9 +78,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       return (TInstance) ReflectionUtils.GetConstructorInfo(type, typeof (TArg1), typeof (TArg2), typeof (TArg3)).Invoke(new object[3]
       {
-        (object) arg1,
-        (object) arg2,
-        (object) arg3
+        arg1,
+        arg2,
+        arg3
       });
     }
 
@@ -88,10 +88,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       // Type.GetField does not return private fields declared on base classes, so each base type
       // is searched in turn and the most derived match wins.
-      for (Type type1 = type; type1 != (Type) null; type1 = type1.BaseType)
+      for (Type type1 = type; type1 != null; type1 = type1.BaseType)
       {
         FieldInfo field1 = type1.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        if (field1 != (FieldInfo) null)
+        if (field1 != null)
           return field1;
       }
       throw new MissingFieldException(type.FullName, field);
@@ -110,7 +110,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
     public static TValue GetStaticFieldValue<TValue>(Type type, string field)
     {
-      return (TValue) ReflectionUtils.GetFieldInfo(type, field).GetValue((object) null);
+      return (TValue) ReflectionUtils.GetFieldInfo(type, field).GetValue(null);
     }
 
     public static void UpdateFieldValue<TInstance, TValue>(
@@ -120,28 +120,28 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       // Read, transform and write are separate steps with no locking, so concurrent updates to the
       // same field can lose a write.
-      FieldInfo fieldInfo = ReflectionUtils.GetFieldInfo((object) instance, field);
-      TValue obj = (TValue) fieldInfo.GetValue((object) instance);
+      FieldInfo fieldInfo = ReflectionUtils.GetFieldInfo(instance, field);
+      TValue obj = (TValue) fieldInfo.GetValue(instance);
       TValue newValue = updater(obj);
-      fieldInfo.SetValue((object) instance, (object) newValue);
+      fieldInfo.SetValue(instance, newValue);
     }
 
     public static void UpdateStaticFieldValue<TValue>(Type type, string field, Func<TValue, TValue> updater)
     {
       FieldInfo fieldInfo = ReflectionUtils.GetFieldInfo(type, field);
-      TValue obj = (TValue) fieldInfo.GetValue((object) null);
+      TValue obj = (TValue) fieldInfo.GetValue(null);
       TValue newValue = updater(obj);
-      fieldInfo.SetValue((object) null, (object) newValue);
+      fieldInfo.SetValue(null, newValue);
     }
 
     public static void SetFieldValue<TInstance, TValue>(TInstance instance, string field, TValue newValue)
     {
-      ReflectionUtils.GetFieldInfo((object) instance, field).SetValue((object) instance, (object) newValue);
+      ReflectionUtils.GetFieldInfo(instance, field).SetValue(instance, newValue);
     }
 
     public static void SetStaticFieldValue<TValue>(Type type, string field, TValue newValue)
     {
-      ReflectionUtils.GetFieldInfo(type, field).SetValue((object) null, (object) newValue);
+      ReflectionUtils.GetFieldInfo(type, field).SetValue(null, newValue);
     }
 
     private static bool TryGetPropertyInfo(
@@ -149,13 +149,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       string property,
       out PropertyInfo propertyInfo)
     {
-      propertyInfo = (PropertyInfo) null;
+      propertyInfo = null;
       // Walks the base chain like GetFieldInfo so private properties declared on base classes are
       // found too.
-      for (Type type1 = type; type1 != (Type) null; type1 = type1.BaseType)
+      for (Type type1 = type; type1 != null; type1 = type1.BaseType)
       {
         PropertyInfo property1 = type1.GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        if (property1 != (PropertyInfo) null)
+        if (property1 != null)
         {
           propertyInfo = property1;
           return true;
@@ -194,13 +194,13 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       // still propagates.
       if (!ReflectionUtils.TryGetPropertyInfo(instance.GetType(), property, out propertyInfo))
         return false;
-      value = (TValue) propertyInfo.GetValue((object) instance, new object[0]);
+      value = (TValue) propertyInfo.GetValue(instance, new object[0]);
       return true;
     }
 
     public static TValue GetStaticPropertyValue<TValue>(Type type, string property)
     {
-      return (TValue) ReflectionUtils.GetPropertyInfo(type, property).GetValue((object) null, new object[0]);
+      return (TValue) ReflectionUtils.GetPropertyInfo(type, property).GetValue(null, new object[0]);
     }
 
     public static void SetPropertyValue<TInstance, TValue>(
@@ -208,12 +208,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       string property,
       TValue newValue)
     {
-      ReflectionUtils.GetPropertyInfo((object) instance, property).SetValue((object) instance, (object) newValue, new object[0]);
+      ReflectionUtils.GetPropertyInfo(instance, property).SetValue(instance, newValue, new object[0]);
     }
 
     public static void SetStaticPropertyValue<TValue>(Type type, string property, TValue newValue)
     {
-      ReflectionUtils.GetPropertyInfo(type, property).SetValue((object) null, (object) newValue, new object[0]);
+      ReflectionUtils.GetPropertyInfo(type, property).SetValue(null, newValue, new object[0]);
     }
 
     /// <summary>
@@ -231,7 +231,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       // Unlike fields and properties, methods are not searched on base types by walking BaseType,
       // so private base-class methods are not found. Parameter types must match exactly.
       MethodInfo method1 = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static, (Binder) null, CallingConventions.Any, args, (ParameterModifier[]) null);
-      if (method1 != (MethodInfo) null)
+      if (method1 != null)
         return method1;
       throw new MissingMemberException(type.FullName, method);
     }
@@ -248,14 +248,14 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
 
     public static TResult CallMethod<TInstance, TResult>(TInstance instance, string method)
     {
-      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, Array.Empty<Type>()).Invoke((object) instance, new object[0]);
+      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, Array.Empty<Type>()).Invoke(instance, new object[0]);
     }
 
     public static void CallMethod<TInstance, TArg>(TInstance instance, string method, TArg arg)
     {
-      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg)).Invoke((object) instance, new object[1]
+      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg)).Invoke(instance, new object[1]
       {
-        (object) arg
+        arg
       });
     }
 
@@ -264,17 +264,17 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       string method,
       TArg arg)
     {
-      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg)).Invoke((object) instance, new object[1]
+      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg)).Invoke(instance, new object[1]
       {
-        (object) arg
+        arg
       });
     }
 
     public static TResult CallStaticMethod<TArg, TResult>(Type type, string method, TArg arg)
     {
-      return (TResult) ReflectionUtils.GetMethodInfo(type, method, typeof (TArg)).Invoke((object) null, new object[1]
+      return (TResult) ReflectionUtils.GetMethodInfo(type, method, typeof (TArg)).Invoke(null, new object[1]
       {
-        (object) arg
+        arg
       });
     }
 
@@ -284,10 +284,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       TArg1 arg1,
       TArg2 arg2)
     {
-      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2)).Invoke((object) instance, new object[2]
+      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2)).Invoke(instance, new object[2]
       {
-        (object) arg1,
-        (object) arg2
+        arg1,
+        arg2
       });
     }
 
@@ -297,10 +297,10 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       TArg1 arg1,
       TArg2 arg2)
     {
-      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2)).Invoke((object) instance, new object[2]
+      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2)).Invoke(instance, new object[2]
       {
-        (object) arg1,
-        (object) arg2
+        arg1,
+        arg2
       });
     }
 
@@ -311,11 +311,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       TArg2 arg2,
       TArg3 arg3)
     {
-      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2), typeof (TArg3)).Invoke((object) instance, new object[3]
+      ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2), typeof (TArg3)).Invoke(instance, new object[3]
       {
-        (object) arg1,
-        (object) arg2,
-        (object) arg3
+        arg1,
+        arg2,
+        arg3
       });
     }
 
@@ -326,11 +326,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       TArg2 arg2,
       TArg3 arg3)
     {
-      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2), typeof (TArg3)).Invoke((object) instance, new object[3]
+      return (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method, typeof (TArg1), typeof (TArg2), typeof (TArg3)).Invoke(instance, new object[3]
       {
-        (object) arg1,
-        (object) arg2,
-        (object) arg3
+        arg1,
+        arg2,
+        arg3
       });
     }
 
@@ -341,7 +341,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       params Type[] args)
     {
       methodInfo = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static, (Binder) null, CallingConventions.Any, args, (ParameterModifier[]) null);
-      return methodInfo != (MethodInfo) null;
+      return methodInfo != null;
     }
 
     private static bool TryGetMethodInfo<TInstance>(
@@ -361,7 +361,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       // Looks up a parameterless method only; if it is missing, result is default and nothing is
       // invoked.
       bool methodInfo = ReflectionUtils.TryGetMethodInfo<TInstance>(instance, method, out MethodInfo _, Array.Empty<Type>());
-      result = !methodInfo ? default (TResult) : (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method).Invoke((object) instance, new object[0]);
+      result = !methodInfo ? default (TResult) : (TResult) ReflectionUtils.GetMethodInfo<TInstance>(instance, method).Invoke(instance, new object[0]);
       return methodInfo;
     }
 
