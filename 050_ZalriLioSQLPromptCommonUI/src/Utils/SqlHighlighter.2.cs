@@ -59,19 +59,19 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       int highlightLength)
     {
       StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\fs20 \\cf{0} ", (object) col);
-      int num = 0;
+      stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\fs20 \\cf{0} ", col);
+      int position = 0;
       foreach (char ch in text)
       {
         // The check sits before the increment, so the highlight opens just before the character at
         // highlightOffset; a negative offset means it never opens.
-        if (num == highlightOffset)
-          stringBuilder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\fs20 \\highlight{0} \\cf{1}\\b ", (object) 7, (object) col);
-        ++num;
+        if (position == highlightOffset)
+          stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\fs20 \\highlight{0} \\cf{1}\\b ", 7, col);
+        ++position;
         // Checked after the increment, so with offset 2 and length 3 the highlight closes after
         // the fifth character (index 4).
-        if (num == highlightOffset + highlightLength)
-          stringBuilder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\highlight0\\cf{0}\\b0 ", (object) col);
+        if (position == highlightOffset + highlightLength)
+          stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\highlight0\\cf{0}\\b0 ", col);
         switch (ch)
         {
           case '\n':
@@ -90,16 +90,16 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
             stringBuilder.Append("\\}");
             continue;
           default:
-            if ((int) ch >= 128)
+            if (ch >= 128)
             {
-              if ((int) ch < 256)
+              if (ch < 256)
               {
                 // Characters 128 to 255 are written as hex escapes, for example 'é' (233) becomes
                 // \'e9.
-                stringBuilder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\'{0:x2}", (object) (int) ch);
+                stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\'{0:x2}", (int) ch);
                 continue;
               }
-              stringBuilder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\u{0}?", (object) (int) ch);
+              stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\u{0}?", (int) ch);
               continue;
             }
             stringBuilder.Append(ch);
@@ -133,7 +133,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       bool enabled)
     {
       List<Color> colorList = new List<Color>();
-      StringBuilder stringBuilder1 = new StringBuilder(sql.Length);
+      StringBuilder bodyBuilder = new StringBuilder(sql.Length);
       using (IEnumerator<SQLLexer.ColoredToken> enumerator = new SQLLexer.EnumerableColorLexer(sql).GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -141,21 +141,21 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
           SQLLexer.ColoredToken current = enumerator.Current;
           // Colour-table indices start at 1 because entry 0 is the auto colour opened by
           // "\colortbl;". Each distinct token colour is added once, in order of first use.
-          int num = colorList.IndexOf(current.Color) + 1;
-          if (num <= 0)
+          int colorIndex = colorList.IndexOf(current.Color) + 1;
+          if (colorIndex <= 0)
           {
             colorList.Add(current.Color);
-            num = colorList.Count;
+            colorIndex = colorList.Count;
           }
           // Each token is escaped with no highlight; highlightStart and highlightLength are not
           // passed on here.
-          stringBuilder1.Append(SqlHighlighter.RtfFromString(current.Text, num, -1, 0));
+          bodyBuilder.Append(SqlHighlighter.RtfFromString(current.Text, colorIndex, -1, 0));
         }
       }
-      StringBuilder stringBuilder2 = new StringBuilder();
-      stringBuilder2.Append("{\\rtf\\ansi{\\fonttbl{\\f0\\fmodern Courier New}}");
-      stringBuilder2.Append("{\\colortbl;");
-      ColorMatrix colorMatrix = enabled ? (ColorMatrix) null : ImageAttributeUtils.DisabledColourMatrix;
+      StringBuilder rtfBuilder = new StringBuilder();
+      rtfBuilder.Append("{\\rtf\\ansi{\\fonttbl{\\f0\\fmodern Courier New}}");
+      rtfBuilder.Append("{\\colortbl;");
+      ColorMatrix colorMatrix = enabled ? null : ImageAttributeUtils.DisabledColourMatrix;
       for (int index = 1; index <= colorList.Count; ++index)
       {
         Color color = colorList[index - 1];
@@ -173,12 +173,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
           color = DrawingUtils.OverprintColour(backColour, DrawingUtils.TransformColour(colorMatrix, color));
         // The colour table must be written in the same order as colorList so the indices used in
         // the body match.
-        stringBuilder2.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "\\red{0}\\green{1}\\blue{2};", (object) color.R, (object) color.G, (object) color.B);
+        rtfBuilder.AppendFormat(CultureInfo.InvariantCulture, "\\red{0}\\green{1}\\blue{2};", color.R, color.G, color.B);
       }
-      stringBuilder2.Append("}");
-      stringBuilder2.Append(stringBuilder1.ToString());
-      stringBuilder2.Append("}");
-      return stringBuilder2.ToString();
+      rtfBuilder.Append("}");
+      rtfBuilder.Append(bodyBuilder.ToString());
+      rtfBuilder.Append("}");
+      return rtfBuilder.ToString();
     }
 
     /// <summary>
