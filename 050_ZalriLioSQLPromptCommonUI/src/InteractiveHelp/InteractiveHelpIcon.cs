@@ -49,7 +49,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.InteractiveHelp
         }
         else
         {
-          MessageBox.Show(string.Format("Invalid help URL: {0}", (object) uri), "Interactive Help");
+          MessageBox.Show(string.Format("Invalid help URL: {0}", uri), "Interactive Help");
         }
       }
     }

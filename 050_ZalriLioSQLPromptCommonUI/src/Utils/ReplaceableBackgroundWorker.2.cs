@@ -101,7 +101,7 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       lock (this._activeTaskLock)
       {
-        this._activeTaskToken = (object) null;
+        this._activeTaskToken = null;
         // Jobs started with RunTask have no cancel signal; for them only the token is cleared, and
         // they run to completion with their result discarded.
         if (this._cancelSignal == null)
