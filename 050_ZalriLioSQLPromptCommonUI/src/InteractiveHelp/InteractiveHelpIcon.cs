@@ -20,9 +20,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.InteractiveHelp
     /// </summary>
     protected override void DisplayRequest(AnchorHelpRequest request)
     {
-      InterceptedAnchorHelpRequest request1 = new InterceptedAnchorHelpRequest(request, new Action<Uri>(InteractiveHelpIcon.ShowHelp));
-      request1.ExceptionThrown += (EventHandler<EventArg<Exception>>) ((_, arg) => this.OnException(arg.Value));
-      base.DisplayRequest((AnchorHelpRequest) request1);
+      InterceptedAnchorHelpRequest interceptedRequest = new InterceptedAnchorHelpRequest(request, new Action<Uri>(InteractiveHelpIcon.ShowHelp));
+      interceptedRequest.ExceptionThrown += (_, arg) => this.OnException(arg.Value);
+      base.DisplayRequest(interceptedRequest);
     }
 
     private void OnException(Exception exception)

@@ -88,11 +88,11 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       // Type.GetField does not return private fields declared on base classes, so each base type
       // is searched in turn and the most derived match wins.
-      for (Type type1 = type; type1 != null; type1 = type1.BaseType)
+      for (Type searchType = type; searchType != null; searchType = searchType.BaseType)
       {
-        FieldInfo field1 = type1.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        if (field1 != null)
-          return field1;
+        FieldInfo fieldInfo = searchType.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        if (fieldInfo != null)
+          return fieldInfo;
       }
       throw new MissingFieldException(type.FullName, field);
     }
@@ -152,12 +152,12 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
       propertyInfo = null;
       // Walks the base chain like GetFieldInfo so private properties declared on base classes are
       // found too.
-      for (Type type1 = type; type1 != null; type1 = type1.BaseType)
+      for (Type searchType = type; searchType != null; searchType = searchType.BaseType)
       {
-        PropertyInfo property1 = type1.GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        if (property1 != null)
+        PropertyInfo candidate = searchType.GetProperty(property, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+        if (candidate != null)
         {
-          propertyInfo = property1;
+          propertyInfo = candidate;
           return true;
         }
       }
@@ -230,9 +230,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Utils
     {
       // Unlike fields and properties, methods are not searched on base types by walking BaseType,
       // so private base-class methods are not found. Parameter types must match exactly.
-      MethodInfo method1 = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static, (Binder) null, CallingConventions.Any, args, (ParameterModifier[]) null);
-      if (method1 != null)
-        return method1;
+      MethodInfo methodInfo = type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static, (Binder) null, CallingConventions.Any, args, (ParameterModifier[]) null);
+      if (methodInfo != null)
+        return methodInfo;
       throw new MissingMemberException(type.FullName, method);
     }
 
