@@ -178,25 +178,25 @@ namespace ZalriLio.SQLToolsCommandLine
         /// <summary>/scripts1 (or 2) gives a scripts folder, else /server1 and /database1 a live database.</summary>
         protected virtual IDataSource CreateDataSource(Project project, DataSourceNumber sourceNumber)
         {
-            int num = (int)sourceNumber;
-            if (Parameters["scripts" + num] is string path)
+            int number = (int)sourceNumber;
+            if (Parameters["scripts" + number] is string path)
             {
                 var scripts = new FolderDataSource(path);
-                ConfigureFolderDataSource(project, scripts, num);
+                ConfigureFolderDataSource(project, scripts, number);
                 return scripts;
             }
             return new LiveDatabaseSource
             {
-                ServerName = Parameters["server" + num] as string ?? "(local)",
-                DatabaseName = Parameters["database" + num] as string,
-                UserName = Parameters["username" + num] as string,
-                Password = Parameters["password" + num] as string,
-                AuthenticationType = Parameters["username" + num] != null ? AuthenticationType.Sql : AuthenticationType.Windows
+                ServerName = Parameters["server" + number] as string ?? "(local)",
+                DatabaseName = Parameters["database" + number] as string,
+                UserName = Parameters["username" + number] as string,
+                Password = Parameters["password" + number] as string,
+                AuthenticationType = Parameters["username" + number] != null ? AuthenticationType.Sql : AuthenticationType.Windows
             };
         }
 
         /// <summary>The folder is named after its database and read with its database information; a missing folder is an error.</summary>
-        protected virtual void ConfigureFolderDataSource(Project project, FolderDataSource scripts, int num)
+        protected virtual void ConfigureFolderDataSource(Project project, FolderDataSource scripts, int number)
         {
             if (!scripts.IsValid)
                 FatalExecutionExceptionHelper.Throw(ExitCodes.NoInput, Strings.ERR_NOSCRIPTSFOLDER, scripts.Path);

@@ -237,11 +237,11 @@ namespace ZalriLio.DalbeBex.CommandLine
             return base.CreateDataSource(project, sourceNumber);
         }
 
-        protected override void ConfigureFolderDataSource(Project project,FolderDataSource scripts, int num)
+        protected override void ConfigureFolderDataSource(Project project,FolderDataSource scripts, int number)
         {
-            base.ConfigureFolderDataSource(project, scripts, num);
+            base.ConfigureFolderDataSource(project, scripts, number);
             
-            if (num == 2 && Parameters["scriptfile"] != null)
+            if (number == 2 && Parameters["scriptfile"] != null)
             {
                 project.ComparisonOptions |= ScriptFileComparisonOption;
             }
