@@ -339,19 +339,19 @@ namespace ZalriLio.SQLBackup.Engine
 		{
 			get
 			{
-				int num = 0;
+				int selectedCount = 0;
 				foreach (FileGroup fileGroup in m_fileGroups)
 				{
 					if (fileGroup.IsSelected == TriState.True)
 					{
-						num++;
+						selectedCount++;
 					}
 				}
-				if (num == m_fileGroups.Count)
+				if (selectedCount == m_fileGroups.Count)
 				{
 					return TriState.True;
 				}
-				if (num == 0)
+				if (selectedCount == 0)
 				{
 					return TriState.False;
 				}

@@ -11,15 +11,15 @@ namespace ZalriLio.SQLDataGenerator.UI
     {
         public static int FirstIndexOf<TItem>(this IEnumerable<TItem> items, Func<TItem, bool> matchCondition)
         {
-            int num = 0;
+            int index = 0;
             foreach (TItem item in items)
             {
                 if (matchCondition(item))
                 {
-                    return num;
+                    return index;
                 }
 
-                num++;
+                index++;
             }
             return -1;
         }

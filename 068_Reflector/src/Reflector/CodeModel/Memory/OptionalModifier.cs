@@ -17,12 +17,12 @@ namespace Reflector.CodeModel.Memory
             if (modifier != null)
             {
                 // Orders by element type first and by modifier only on a tie.
-                int num = this.elementType.CompareTo(modifier.ElementType);
-                if (num == 0)
+                int comparison = this.elementType.CompareTo(modifier.ElementType);
+                if (comparison == 0)
                 {
                     return this.modifier.CompareTo(modifier.Modifier);
                 }
-                return num;
+                return comparison;
             }
             // Any other kind of object sorts after this one, so the ordering is not symmetric
             // across types.
