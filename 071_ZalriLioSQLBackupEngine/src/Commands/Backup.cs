@@ -805,13 +805,11 @@ namespace ZalriLio.SQLBackup.Engine.Commands
 		/// two null lists count as equal while null against a list does not. For ThreadPriority,
 		/// null equals only null, so null and 0 differ.
 		/// </summary>
-		public bool NonUIParametersAreEqual(Command rc1)
+		public bool NonUIParametersAreEqual(Command other)
 		{
-			bool logTosEqual = (rc1.LogTos == null && LogTos == null) || (rc1.LogTos != null && LogTos != null && rc1.LogTos.UnorderedEquals(LogTos));
-			bool othersEqual = rc1.Checksum == Checksum && object.Equals(rc1.EraseFiles, EraseFiles) && object.Equals(rc1.EraseFilesRemote, EraseFilesRemote) && rc1.FileOptions == FileOptions && logTosEqual && rc1.SingleResultSet == SingleResultSet;
-			int? threadPriority = rc1.ThreadPriority;
-			int? threadPriority2 = ThreadPriority;
-			return othersEqual && (threadPriority.GetValueOrDefault() == threadPriority2.GetValueOrDefault() && threadPriority.HasValue == threadPriority2.HasValue);
+			bool logTosEqual = (other.LogTos == null && LogTos == null) || (other.LogTos != null && LogTos != null && other.LogTos.UnorderedEquals(LogTos));
+			bool othersEqual = other.Checksum == Checksum && object.Equals(other.EraseFiles, EraseFiles) && object.Equals(other.EraseFilesRemote, EraseFilesRemote) && other.FileOptions == FileOptions && logTosEqual && other.SingleResultSet == SingleResultSet;
+			return othersEqual && other.ThreadPriority == ThreadPriority;
 		}
 	}
 }
