@@ -86,13 +86,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// call unclosed. The caller must append the ",value" line and then call
         /// AddFinishLineToStringWriter, or the block will not parse.
         /// </summary>
-        private static void AddAlterStatementAndJobName(IScriptInformation scriptInformation, IJob job, bool b, StringWriter stringWriter, string attributeName)
+        private static void AddAlterStatementAndJobName(IScriptInformation scriptInformation, IJob job, bool skipExcludeSchemaName, StringWriter stringWriter, string attributeName)
         {
             // The leading blank line keeps every call on its own line. It matters because
             // GetAlterJobBody writes "BEGIN" without a line break.
             stringWriter.AppendLine();
             stringWriter.AppendLine("DBMS_SCHEDULER.SET_ATTRIBUTE(");
-            stringWriter.AppendLine("   name\t\t\t=> '" + GetJobFullName(job, scriptInformation, b) + "'");
+            stringWriter.AppendLine("   name\t\t\t=> '" + GetJobFullName(job, scriptInformation, skipExcludeSchemaName) + "'");
             stringWriter.AppendLine("   ,attribute" + c_FormatValuesColumn + "=> '" + attributeName + "'");
         }
 
@@ -100,11 +100,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
         /// Opens a SET_ATTRIBUTE_NULL call, which takes no value argument. The caller closes it
         /// straight away with AddFinishLineToStringWriter.
         /// </summary>
-        private static void AddAlterNullStatementAndJobName(IScriptInformation scriptInformation, IJob job, bool b, StringWriter stringWriter, string attributeName)
+        private static void AddAlterNullStatementAndJobName(IScriptInformation scriptInformation, IJob job, bool skipExcludeSchemaName, StringWriter stringWriter, string attributeName)
         {
             stringWriter.AppendLine();
             stringWriter.AppendLine("DBMS_SCHEDULER.SET_ATTRIBUTE_NULL(");
-            stringWriter.AppendLine("   name\t\t\t=> '" + GetJobFullName(job, scriptInformation, b) + "'");
+            stringWriter.AppendLine("   name\t\t\t=> '" + GetJobFullName(job, scriptInformation, skipExcludeSchemaName) + "'");
             stringWriter.AppendLine("   ,attribute" + c_FormatValuesColumn + "=> '" + attributeName + "'");
         }
 
