@@ -387,16 +387,16 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var partitionValue = ReadAttribute(n, "value");
                     var partitionNumber = ReadAttribute(n, "partNumber");
                     var partitionIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
-                    int p;
-                    // A missing or non-numeric partNumber leaves p at 0 rather than throwing. The
+                    int number;
+                    // A missing or non-numeric partNumber leaves number at 0 rather than throwing. The
                     // same holds for the other TryParse calls on partition and subpartition
                     // numbers.
-                    Int32.TryParse(partitionNumber, out p);
+                    Int32.TryParse(partitionNumber, out number);
                     // Convert.ToInt32 of an empty string throws, so a partition element must carry
                     // subPartCount.
                     var subpartitionCount = Convert.ToInt32(n.GetAttribute("subPartCount", ""));
                     var htp = new ObjectModel.DatabaseObjects.HeapTablePartition(partitionName,
-                                                                partitionValue, p,
+                                                                partitionValue, number,
                                                                 subpartitionCount,
                                                                 phts.PartitioningType,
                                                                 partitionIndexing,
@@ -478,11 +478,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var subpartitionValue = ReadAttribute(n, "value");
                     var subpartitionNumber = ReadAttribute(n, "subPartNumber");
                     var subpartitionIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
-                    int p;
-                    Int32.TryParse(subpartitionNumber, out p);
+                    int number;
+                    Int32.TryParse(subpartitionNumber, out number);
                     var htsp = new ObjectModel.DatabaseObjects.HeapTableSubpartition(subpartitionName,
                                                                                 subpartitionValue,
-                                                                                p,
+                                                                                number,
                                                                                 subpartitionIndexing,
                                                                                 null);
                     DatabaseSerializer.ReadElementChildrenList(n, htsp, ReadHeapTableSubpartition, state, filteringDataSource);
@@ -685,11 +685,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     var partitionValue = ReadAttribute(n, "value");
                     var partitionNumber = ReadAttribute(n, "partNumber");
                     var compressionLevel = CompressionLevel.Parse(ReadAttribute(n, "compressionLevel"));
-                    int p;
-                    Int32.TryParse(partitionNumber, out p);
+                    int number;
+                    Int32.TryParse(partitionNumber, out number);
                     var iotPartition = new ObjectModel.DatabaseObjects.IOTPartition(partitionName,
                                                                   partitionValue,
-                                                                  p, pios.PartitioningType) { CompressionLevel = compressionLevel};
+                                                                  number, pios.PartitioningType) { CompressionLevel = compressionLevel};
                     DatabaseSerializer.ReadElementChildrenList(n, iotPartition, ReadIotPartition, state, filteringDataSource);
                     pios.Partitions.Add(iotPartition);
                     break;
@@ -756,11 +756,11 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
                     // through ReadIndexSubpartition.
                     var subpartCompression = CompressionLevel.Parse(ReadAttribute(n, "compressionLevel"));
                     var subpartIndexing = PartitionIndexing.Parse(ReadAttribute(n, "partitionIndexing"));
-                    int p;
-                    Int32.TryParse(subpartNumber, out p);
+                    int number;
+                    Int32.TryParse(subpartNumber, out number);
                     var isp = new ObjectModel.DatabaseObjects.IndexSubpartition(subpartName,
                                                               subpartValue,
-                                                              p, 
+                                                              number, 
                                                               subpartIndexing,
                                                               null, global)
                         {
