@@ -51,16 +51,16 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Serializer
 
         public static short? ParseToNullableShort(XPathNavigator navigator)
         {
-            short d;
+            short value;
 
             // Empty text, text that is not a number and numbers outside -32768..32767 all give
             // null instead of throwing.
-            if (!short.TryParse(navigator.Value, out d))
+            if (!short.TryParse(navigator.Value, out value))
             {
                 return null;
             }
             
-            return d;
+            return value;
         }
 
         /// <summary>
