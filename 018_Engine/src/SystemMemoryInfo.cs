@@ -33,7 +33,7 @@ public partial class SystemMemoryInfo : IMemoryConfiguration
 
 	#region Fields
 
-	bool _pae, _64, _ia64, _x64;
+	bool _pae, _is64Bit, _ia64, _x64;
 	int _pageSize, _nrProcs;
 	MemoryAddress _userAddressSpaceLowerBound;
 	MemoryAddress _userAddressSpaceUpperBound;
@@ -43,7 +43,7 @@ public partial class SystemMemoryInfo : IMemoryConfiguration
 	#region Properties
 
 	public bool IsPaeMode { get { return _pae; } }
-	public bool Is64Bit { get { return _64; } }
+	public bool Is64Bit { get { return _is64Bit; } }
 	public bool IsIA64 { get { return _ia64; } }
 	public bool IsX64 { get { return _x64; } }
 	public bool IsMultiprocessor { get { return _nrProcs > 1; } }

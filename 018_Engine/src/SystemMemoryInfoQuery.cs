@@ -22,8 +22,8 @@ public partial class SystemMemoryInfo
 
 		_ia64 = info.ProcessorArchitecture == PROCESSOR_ARCHITECTURE_IA64;
 		_x64 = info.ProcessorArchitecture == PROCESSOR_ARCHITECTURE_AMD64;
-		_64 = _ia64 || _x64;
-		_pae = !_64 && IsProcessorFeaturePresent(PF_PAE_ENABLED);
+		_is64Bit = _ia64 || _x64;
+		_pae = !_is64Bit && IsProcessorFeaturePresent(PF_PAE_ENABLED);
 		_pageSize = (int)info.PageSize2;
 		_nrProcs = (int)info.NumberOfProcessors2;
 		_userAddressSpaceLowerBound = new MemoryAddress(info.MinimumApplicationAddress);
