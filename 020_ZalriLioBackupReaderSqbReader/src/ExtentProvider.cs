@@ -566,10 +566,10 @@ namespace ZalriLio.BackupReader.SqbReader
                         //padding blocks
                         if (deviceIDByte == 0xff || length == -1)
                         {
-                            int f;
+                            int paddingLength;
                             if (weContainDevices)
                             {
-                                f = length;
+                                paddingLength = length;
                             }
                             else
                             {
@@ -577,10 +577,10 @@ namespace ZalriLio.BackupReader.SqbReader
                                 {
                                     throw new SqbReaderException("Failed to read size of vdi padding block (end of stream)");
                                 }
-                                f = BitConverter.ToInt32(lengthBytes, 0);
+                                paddingLength = BitConverter.ToInt32(lengthBytes, 0);
                             }
 
-                            m_NextPositionToMap = stream.Position + f;
+                            m_NextPositionToMap = stream.Position + paddingLength;
                             continue;
                         }
                     }

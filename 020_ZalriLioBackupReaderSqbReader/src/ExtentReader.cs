@@ -86,10 +86,10 @@ namespace ZalriLio.BackupReader.SqbReader
             {
                 m_CompressedDataBuffer = new byte[(int)Math.Min((double)compressedBufferLength * 1.5, int.MaxValue)];
             }
-            int l = m_Stream.Read(m_CompressedDataBuffer, 0, compressedBufferLength);
-            if (l != compressedBufferLength)
+            int bytesRead = m_Stream.Read(m_CompressedDataBuffer, 0, compressedBufferLength);
+            if (bytesRead != compressedBufferLength)
             {
-                throw new SqbReaderException(String.Format("Tried to read {0} bytes of compressed data, only got {1}", compressedBufferLength, l));
+                throw new SqbReaderException(String.Format("Tried to read {0} bytes of compressed data, only got {1}", compressedBufferLength, bytesRead));
             }
 
             if (this.m_Header.EncryptionMode != TVDIEncryptionMode.None)
