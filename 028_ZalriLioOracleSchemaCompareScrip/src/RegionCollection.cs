@@ -163,9 +163,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             throw new NotSupportedException();
         }
 
-        internal void Insert(int v, Region item)
+        internal void Insert(int index, Region item)
         {
-            m_List.Insert(v, item);
+            m_List.Insert(index, item);
         }
 
         void ICollection<Region>.Clear()
