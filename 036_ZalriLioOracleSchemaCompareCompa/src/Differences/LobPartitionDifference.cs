@@ -32,12 +32,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             // equal while null against 20 counts as different.
             var x = diff.ObjectInSource.PctVersion ?? 10;
             var y = diff.ObjectInTarget.PctVersion ?? 10;
-            var d = x != y;
-            // Raises the parent status to Different only when d is true; an equal result leaves
-            // the status unchanged.
-            Utils.SetParentComparisonStatus(d, ref s);
+            var different = x != y;
+            // Raises the parent status to Different only when different is true; an equal result
+            // leaves the status unchanged.
+            Utils.SetParentComparisonStatus(different, ref s);
 
-            return d;
+            return different;
         }
 
         /// <summary>
