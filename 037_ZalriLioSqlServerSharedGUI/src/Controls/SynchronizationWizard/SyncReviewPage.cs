@@ -203,15 +203,15 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			m_SummaryGroupsGridView.SummaryDetailsViewModel = summaryDetailsViewModel;
 			m_WarningsPanelViewModel = new WarningsPanelViewModel();
 			((Warnings.WarningsPanel)m_WarningsPanelHost.Child).DataContext = m_WarningsPanelViewModel;
-			int b;
+			int splitterDistance;
 			using (var graphics = CreateGraphics())
 			{
 				// Scales the 300-pixel splitter position by the screen DPI against the 96 DPI
 				// baseline; at 144 DPI this gives 450.
-				b = (int)(300.0 * (graphics.DpiY / 96.0));
+				splitterDistance = (int)(300.0 * (graphics.DpiY / 96.0));
 			}
 
-			m_SummarySplitContainer.SplitterDistance = b;
+			m_SummarySplitContainer.SplitterDistance = splitterDistance;
 		}
 
 		private void SetUpController()

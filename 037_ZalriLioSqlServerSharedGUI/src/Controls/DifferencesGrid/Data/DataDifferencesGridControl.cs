@@ -374,7 +374,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
             return false;
         }
 
-        protected override void SetSelectedState(bool b)
+        protected override void SetSelectedState(bool selected)
         {
             foreach (var handle in m_CustomGridView.GetSelectedRows())
             {
@@ -383,7 +383,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
                 {
                     var selectedRow = m_CustomGridView.GetDataSourceRowIndex(handle);
                     var ddr = m_DataRows[selectedRow];
-                    SetTableDifferenceState(ddr, DataRowType.Any, b);
+                    SetTableDifferenceState(ddr, DataRowType.Any, selected);
 
                     m_CustomGridView.InvalidateRow(handle);
 
