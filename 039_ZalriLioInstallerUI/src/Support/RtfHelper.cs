@@ -38,21 +38,21 @@ namespace ZalriLio.Installer.UI.Support
             // then.
             if (result != null && result.Value)
             {
-                var o = AsFlowDocument(document);
-                o.PageHeight = dialog.PrintableAreaHeight;
-                o.PageWidth = dialog.PrintableAreaWidth;
+                var flowDocument = AsFlowDocument(document);
+                flowDocument.PageHeight = dialog.PrintableAreaHeight;
+                flowDocument.PageWidth = dialog.PrintableAreaWidth;
                 // 50 device-independent units of margin on every side.
-                o.PagePadding = new Thickness(50);
-                o.ColumnGap = 0;
+                flowDocument.PagePadding = new Thickness(50);
+                flowDocument.ColumnGap = 0;
                 // Making the column as wide as the printable area keeps the text in one column;
                 // otherwise FlowDocument splits each page into columns.
-                o.ColumnWidth = dialog.PrintableAreaWidth;
-                IDocumentPaginatorSource s = o;
+                flowDocument.ColumnWidth = dialog.PrintableAreaWidth;
+                IDocumentPaginatorSource paginatorSource = flowDocument;
                 // Print errors are caught and dropped, so the caller gets no sign that printing
                 // failed.
                 try
                 {
-                    dialog.PrintDocument(s.DocumentPaginator, documentDescription);
+                    dialog.PrintDocument(paginatorSource.DocumentPaginator, documentDescription);
                 }
                 catch (Exception)
                 {
