@@ -113,21 +113,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		/// </summary>
 		private static bool RequiresRebuild(MaterializedViewLogDifference materializedViewLogDifference)
 		{
-			var o = materializedViewLogDifference.ObjectInSource;
-			var t = materializedViewLogDifference.ObjectInTarget;
+			var source = materializedViewLogDifference.ObjectInSource;
+			var target = materializedViewLogDifference.ObjectInTarget;
 
-			if (o.RefreshMode != t.RefreshMode)
+			if (source.RefreshMode != target.RefreshMode)
 				return true;
 
 			// In fast-refresh mode only the staging log setting decides. The WITH options are not
 			// checked in that case.
-			if (o.RefreshMode == ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.Fast)
-				return o.RefreshModeStagingLog != t.RefreshModeStagingLog;
+			if (source.RefreshMode == ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.RefreshMode.Fast)
+				return source.RefreshModeStagingLog != target.RefreshModeStagingLog;
 
 			// Every WITH flag must be known on both sides. Otherwise this throws rather than
 			// guessing.
-			if (o.ObjectID == null || o.PrimaryKey == null || o.RowID == null || o.Sequence == null ||
-			    t.ObjectID == null || t.PrimaryKey == null || t.RowID == null || t.Sequence == null)
+			if (source.ObjectID == null || source.PrimaryKey == null || source.RowID == null || source.Sequence == null ||
+			    target.ObjectID == null || target.PrimaryKey == null || target.RowID == null || target.Sequence == null)
 			{
 				throw new System.Exception("WITH options are expected to have values for Materialized View Log");
 			}
@@ -135,11 +135,11 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			// Changing a WITH option from on in the target to off in the source forces a rebuild,
 			// as does a deferred purge in the source. Changing an option from off to on is left to
 			// the modify action.
-			if ((!o.ObjectID.Value && t.ObjectID.Value) ||
-			    (!o.PrimaryKey.Value && t.PrimaryKey.Value) ||
-			    (!o.RowID.Value && t.RowID.Value) ||
-			    (!o.Sequence.Value && t.Sequence.Value) ||
-			    (o.PurgeDeferred))
+			if ((!source.ObjectID.Value && target.ObjectID.Value) ||
+			    (!source.PrimaryKey.Value && target.PrimaryKey.Value) ||
+			    (!source.RowID.Value && target.RowID.Value) ||
+			    (!source.Sequence.Value && target.Sequence.Value) ||
+			    (source.PurgeDeferred))
 				return true;
 
 			return false;
