@@ -63,9 +63,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ScriptsFolder
             // The folder of each deleted file, and the folder of Default, is checked for removal
             // after deletes.
             string targetfolderPath = Path.GetDirectoryName(Path.Combine(scriptsFolderPath, this.m_RelativeFilePath.Default));
-            var d = difference.ComparisonStatus;
             // Unlike the namer, Different counts as an add here: the file is rewritten in place.
-            switch (d)
+            switch (difference.ComparisonStatus)
             {
                 case ComparisonStatus.Different:
                 case ComparisonStatus.OnlyInSource:
