@@ -358,7 +358,7 @@ namespace Reflector.CodeModel.Assembly
 			}
 			set
 			{
-				this.flags = (ushort) ((this.flags & ~0x200) | (value ? 0x200 : (int) 0));
+				this.flags = (ushort) ((this.flags & ~0x200) | (value ? 0x200 : 0));
 			}
 		}
 		public bool RuntimeSpecialName
@@ -369,7 +369,7 @@ namespace Reflector.CodeModel.Assembly
 			}
 			set
 			{
-				this.flags = (ushort) ((this.flags & ~0x0400) | (value ? 0x0400 : (int) 0));
+				this.flags = (ushort) ((this.flags & ~0x0400) | (value ? 0x0400 : 0));
 			}
 		}
 
@@ -384,7 +384,7 @@ namespace Reflector.CodeModel.Assembly
 			}
 			set
 			{
-				this.flags = (ushort) ((this.flags & ~0x2000) | (value ? 0x2000 : (int) 0));
+				this.flags = (ushort) ((this.flags & ~0x2000) | (value ? 0x2000 : 0));
 			}
 		}
 		public ICustomAttributeCollection Attributes

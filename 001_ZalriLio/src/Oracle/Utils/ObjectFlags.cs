@@ -131,7 +131,7 @@ namespace ZalriLio.Oracle.Utils
                 {                    
                     // Each component is rebuilt as an enum value so that its registered bit can be
                     // looked up; the shift is done as an int.
-                    var currentBitEnum = (Enum)Enum.ToObject(enumVal.GetType(), (int)1 << bit);
+                    var currentBitEnum = (Enum)Enum.ToObject(enumVal.GetType(), 1 << bit);
                     if (!GetValue(currentBitEnum))
                         return false;
                 }
@@ -181,7 +181,7 @@ namespace ZalriLio.Oracle.Utils
             {
                 if ((u & 1) != 0)
                 {                    
-                    var currentBitEnum = (Enum)Enum.ToObject(enumVal.GetType(), (int)1 << bit);
+                    var currentBitEnum = (Enum)Enum.ToObject(enumVal.GetType(), 1 << bit);
                     SetValue(currentBitEnum, value);
                 }
                 
