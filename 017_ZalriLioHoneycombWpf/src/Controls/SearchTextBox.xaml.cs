@@ -23,11 +23,11 @@ namespace ZalriLio.Honeycomb.Wpf.Controls
 
         public static readonly DependencyProperty IsExpandedProperty =
             DependencyProperty.Register("IsExpanded", typeof(bool),
-                typeof(SearchTextBox), new PropertyMetadata((object)false));
+                typeof(SearchTextBox), new PropertyMetadata(false));
 
         public static readonly DependencyProperty HasSearchedProperty =
             DependencyProperty.Register("HasSearched", typeof(bool),
-                typeof(SearchTextBox), new PropertyMetadata((object)false));
+                typeof(SearchTextBox), new PropertyMetadata(false));
 
         public static readonly DependencyProperty ResultsCountProperty =
             DependencyProperty.Register("ResultsCount", typeof(int),
