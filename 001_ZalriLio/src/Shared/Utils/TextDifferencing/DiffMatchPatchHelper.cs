@@ -77,8 +77,7 @@ namespace ZalriLio.Shared.Utils.TextDifferencing
                 lines.Add(new Tuple<string, string>(leftLine.Line, rightLine.Line));
             }
 
-            var res = GetComparisonStrings(lines, ignoreWhiteSpace, caseSensitive);
-            return res;
+            return GetComparisonStrings(lines, ignoreWhiteSpace, caseSensitive);
         }
 
         private static List<DiffHelper.ComparisonString> GetComparisonStrings(List<Tuple<string, string>> lines, bool ignoreWhiteSpace, bool caseSensitive)
