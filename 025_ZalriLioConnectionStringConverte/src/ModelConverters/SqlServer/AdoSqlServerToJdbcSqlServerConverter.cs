@@ -228,8 +228,7 @@ public sealed class AdoSqlServerToJdbcSqlServerConverter : BaseConnectionConvert
         // The last two slots are left null, which keeps the protocol unset, so a round trip from
         // JDBC back to ADO yields a default-protocol data source that AdoToJdbc_Source accepts
         // again.
-        var ret = new AdoSqlServer.DataSourceValues(c.ServerName, c.InstanceName, c.PortNumber, null, null);
-        return ret;
+        return new AdoSqlServer.DataSourceValues(c.ServerName, c.InstanceName, c.PortNumber, null, null);
     }
 
     /// <summary>

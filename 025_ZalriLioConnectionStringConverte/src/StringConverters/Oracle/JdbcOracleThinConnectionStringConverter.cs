@@ -29,8 +29,7 @@ public sealed class JdbcOracleThinConnectionStringConverter : ConnectionStringCo
                 Password = grammarResult.Value.Password,
             };
 
-            var result = new ConversionResult<JdbcOracleThin>(simpleConnectionString);
-            return result;
+            return new ConversionResult<JdbcOracleThin>(simpleConnectionString);
         }
 
         var fullConnectionString = new JdbcOracleThin
