@@ -199,8 +199,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
         {
             get
             {
-                var ret = SqlServerType.ServerType;
-                return ret;
+                return SqlServerType.ServerType;
             }
         }
 

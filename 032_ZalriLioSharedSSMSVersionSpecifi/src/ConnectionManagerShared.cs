@@ -241,8 +241,7 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
         {
             get
             {
-                var ret = SqlServerType.ServerType;
-                return ret;
+                return SqlServerType.ServerType;
             }
         }
 
