@@ -93,7 +93,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
         /// DataContext. A null view model is passed through unchanged. The command parameter is
         /// ignored.
         /// </summary>
-        private void ExecShowDetailsDialog(object a)
+        private void ExecShowDetailsDialog(object parameter)
         {
             var window = new ErrorWindow
             {
