@@ -60,7 +60,7 @@ public class FilteringDataSource : IFilteringDataSource
    /// the only member written under "filters" when saving.
    /// </summary>
    [JsonProperty(PropertyName = "filters")]
-   private IDictionary<string, IList<string>> m_SelectedObjectsList { get; set; } = (IDictionary<string, IList<string>>) new Dictionary<string, IList<string>>((IEqualityComparer<string>) StringComparer.InvariantCultureIgnoreCase);
+   private IDictionary<string, IList<string>> m_SelectedObjectsList { get; set; } = new Dictionary<string, IList<string>>(StringComparer.InvariantCultureIgnoreCase);
 
    /// <summary>
    /// Returns true if the current filter contains actual filter selections and the filters are valid; otherwise false.
@@ -106,7 +106,7 @@ public class FilteringDataSource : IFilteringDataSource
    /// The value is a list of regex string patterns that must be applied in an inclusive or exclusive way.
    /// </summary>
    [JsonIgnore]
-   private readonly IDictionary<string, HashSet<IIgnoreRulesApproval>> m_RegexList = (IDictionary<string, HashSet<IIgnoreRulesApproval>>) new Dictionary<string, HashSet<IIgnoreRulesApproval>>();
+   private readonly IDictionary<string, HashSet<IIgnoreRulesApproval>> m_RegexList = new Dictionary<string, HashSet<IIgnoreRulesApproval>>();
 
    /// <summary>
    /// Initialize the object loading the data sources from the disk.
@@ -145,7 +145,7 @@ public class FilteringDataSource : IFilteringDataSource
       if (filters.Count <= 0)
          return;
       foreach (KeyValuePair<string, IList<string>> filter in filters)
-         this.m_SelectedObjectsList.Add(filter.Key, (IList<string>) filter.Value.Select<string, string>((Func<string, string>) (x => x.Trim())).ToList<string>());
+         this.m_SelectedObjectsList.Add(filter.Key, filter.Value.Select(x => x.Trim()).ToList());
       this.CreateListOfObjectsForPriv();
    }
 
@@ -201,9 +201,7 @@ public class FilteringDataSource : IFilteringDataSource
       List<string> stringList = new List<string>();
       foreach (KeyValuePair<string, IList<string>> selectedObjects in this.m_SelectedObjectsList)
       {
-         string key = selectedObjects.Key;
-         string str = key;
-         switch (str)
+         switch (selectedObjects.Key)
          {
             // These labels must match the keys exactly. The switch itself is case-sensitive, so
             // "packageBody" and mixed-case keys other than "materializedView" are not merged.
@@ -217,7 +215,7 @@ public class FilteringDataSource : IFilteringDataSource
             case "materializedView":
             case "materializedview":
             case "userobjectprivileges":
-               stringList.AddRange((IEnumerable<string>) selectedObjects.Value);
+               stringList.AddRange(selectedObjects.Value);
                continue;
             default:
                continue;
@@ -225,7 +223,7 @@ public class FilteringDataSource : IFilteringDataSource
       }
       // With no names selected, any existing "userobjectprivileges" entry is left unchanged.
       if (stringList.Count > 0)
-         this.AddOrUpdate("userobjectprivileges", (IList<string>) ((IEnumerable<string>) stringList).Distinct<string>().ToList<string>());
+         this.AddOrUpdate("userobjectprivileges", stringList.Distinct().ToList());
       // Regexes are rebuilt after the merge so the privileges entry gets them as well.
       this.PrepareRegexList();
    }
@@ -252,11 +250,11 @@ public class FilteringDataSource : IFilteringDataSource
    {
       if (!this.m_SelectedObjectsList.ContainsKey(type))
       {
-         this.m_SelectedObjectsList.Add(type, (IList<string>) new List<string>());
+         this.m_SelectedObjectsList.Add(type, new List<string>());
       }
       // The null fallback list is not stored, so an object added when the entry holds null is
       // lost.
-      IList<string> stringList = this.m_SelectedObjectsList[type] ?? (IList<string>) new List<string>();
+      IList<string> stringList = this.m_SelectedObjectsList[type] ?? new List<string>();
       if (!stringList.Contains(objectName))
       {
          stringList.Add(objectName);
@@ -284,7 +282,7 @@ public class FilteringDataSource : IFilteringDataSource
       {
          // Undoes the backslash doubling from LoadObjects, so a saved file can be loaded back
          // unchanged.
-         string json = JsonConvert.SerializeObject((object) JObject.FromObject((object) this), FilteringDataSource.s_JsonSerializerSettings).Replace("\\\\", "\\");
+         string json = JsonConvert.SerializeObject(JObject.FromObject(this), FilteringDataSource.s_JsonSerializerSettings).Replace("\\\\", "\\");
          streamWriter.Write(json);
       }
    }
@@ -330,7 +328,7 @@ public class FilteringDataSource : IFilteringDataSource
          string complexQueryCondition = this.BuildComplexQueryCondition(programaticType, objectName);
          if (!string.IsNullOrEmpty(complexQueryCondition))
          {
-            hashtable.Add((object) programaticType, (object) complexQueryCondition);
+            hashtable.Add(programaticType, complexQueryCondition);
          }
       }
       if (hashtable.Count == 0)
@@ -347,9 +345,9 @@ public class FilteringDataSource : IFilteringDataSource
          }
          stringBuilder.Append(str);
       }
-      string str1 = string.Format(" AND ( {0} )", (object) stringBuilder);
-      this.m_Logger.Info("Combined query condition for PLSQLOBJECTS based on filter objects file: " + str1);
-      return str1;
+      string condition = string.Format(" AND ( {0} )", stringBuilder);
+      this.m_Logger.Info("Combined query condition for PLSQLOBJECTS based on filter objects file: " + condition);
+      return condition;
    }
 
    /// <summary>
@@ -378,7 +376,7 @@ public class FilteringDataSource : IFilteringDataSource
          string complexQueryCondition = this.BuildComplexQueryCondition(programaticType, objectName, objectType, additionalPart, reverse, owners);
          if (!string.IsNullOrEmpty(complexQueryCondition))
          {
-            hashtable.Add((object) programaticType, (object) complexQueryCondition);
+            hashtable.Add(programaticType, complexQueryCondition);
          }
       }
       if (hashtable.Count == 0)
@@ -393,9 +391,9 @@ public class FilteringDataSource : IFilteringDataSource
          }
          stringBuilder.Append(str);
       }
-      string str1 = string.Format(" AND ( {0} )", (object) stringBuilder);
-      this.m_Logger.Info("Combined query condition for PLSQLOBJECTS based on filter objects file: " + str1);
-      return str1;
+      string condition = string.Format(" AND ( {0} )", stringBuilder);
+      this.m_Logger.Info("Combined query condition for PLSQLOBJECTS based on filter objects file: " + condition);
+      return condition;
    }
 
    /// <summary>
@@ -406,15 +404,14 @@ public class FilteringDataSource : IFilteringDataSource
    /// <param name="objectType">Object Type.</param>
    public string[] FilterFolder(string[] sqlFilesList, string directory, string objectType)
    {
-      string[] sqlFilesLIst = sqlFilesList;
       string type = objectType.ToLower();
       if (this.m_SelectedObjectsList == null || !this.m_SelectedObjectsList.ContainsKey(type))
-         return sqlFilesLIst;
+         return sqlFilesList;
       // A type with a selection but no regex set, for example because the list is empty or
       // patterns were invalid when the set was built, is left unfiltered.
       if (!this.m_RegexList.TryGetValue(type, out HashSet<IIgnoreRulesApproval> listOfRegex))
-         return sqlFilesLIst;
-      return ((IEnumerable<string>) sqlFilesLIst).Where<string>((Func<string, bool>) (file => this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(file), (IEnumerable<IIgnoreRulesApproval>) listOfRegex))).ToArray<string>();
+         return sqlFilesList;
+      return sqlFilesList.Where(file => this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(file), listOfRegex)).ToArray();
    }
 
    /// <summary>
@@ -424,26 +421,26 @@ public class FilteringDataSource : IFilteringDataSource
    /// <param name="listOfRegex">List of regex expresions used to compare with object</param>
    private bool IsMatch(string obj, IEnumerable<IIgnoreRulesApproval> listOfRegex)
    {
-      bool flag1 = true;
-      bool flag2 = false;
-      bool flag3 = false;
-      bool flag4 = false;
+      bool allNegativeRulesMatch = true;
+      bool hasNegativeRule = false;
+      bool anyPositiveRuleMatches = false;
+      bool hasPositiveRule = false;
       foreach (IIgnoreRulesApproval ignoreRulesApproval in listOfRegex)
       {
          if (ignoreRulesApproval.IsNegative)
          {
             if (!ignoreRulesApproval.IsMatch(obj))
-               flag1 = false;
-            flag2 = true;
+               allNegativeRulesMatch = false;
+            hasNegativeRule = true;
          }
          else
          {
             if (ignoreRulesApproval.IsMatch(obj))
-               flag3 = true;
-            flag4 = true;
+               anyPositiveRuleMatches = true;
+            hasPositiveRule = true;
          }
       }
-      return flag4 & flag3 || flag2 & flag1;
+      return hasPositiveRule & anyPositiveRuleMatches || hasNegativeRule & allNegativeRulesMatch;
    }
 
    /// <summary>
@@ -464,7 +461,7 @@ public class FilteringDataSource : IFilteringDataSource
       if (!this.m_RegexList.TryGetValue(objectType.ToLower(), out HashSet<IIgnoreRulesApproval> listOfRegex))
          return false;
       // The extension is stripped, so "EMP.sql" is tested as "EMP".
-      return listOfRegex != null && !this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(objectName), (IEnumerable<IIgnoreRulesApproval>) listOfRegex);
+      return listOfRegex != null && !this.IsMatch(System.IO.Path.GetFileNameWithoutExtension(objectName), listOfRegex);
    }
 
    /// <summary>
@@ -473,7 +470,7 @@ public class FilteringDataSource : IFilteringDataSource
    /// <param name="objectType">Object type</param>
    public IEnumerable<IIgnoreRulesApproval> GetRegexList(string objectType)
    {
-      return !this.m_RegexList.ContainsKey(objectType) ? (IEnumerable<IIgnoreRulesApproval>) null : (IEnumerable<IIgnoreRulesApproval>) this.m_RegexList[objectType];
+      return !this.m_RegexList.ContainsKey(objectType) ? null : this.m_RegexList[objectType];
    }
 
    /// <summary>
@@ -491,12 +488,12 @@ public class FilteringDataSource : IFilteringDataSource
       // still included when plsqlobjects is combined.
       if (!this.IsActiveFilter)
          return string.Empty;
-      if (!this.m_SelectedObjectsList.ContainsKey(type) && !((IEnumerable<string>) this.m_ProgramaticTypes).Contains<string>(type))
+      if (!this.m_SelectedObjectsList.ContainsKey(type) && !this.m_ProgramaticTypes.Contains(type))
          return string.Empty;
       StringBuilder filter = new StringBuilder();
       // Programmatic types get no leading AND, because GetSqlQueryCondition wraps them in " AND (
       // ... )" itself.
-      filter.Append(!((IEnumerable<string>) this.m_ProgramaticTypes).Contains<string>(type) ? " AND " : string.Empty);
+      filter.Append(!this.m_ProgramaticTypes.Contains(type) ? " AND " : string.Empty);
       string str = type == "packageBody" ? "PACKAGE BODY" : type.ToUpper();
       if (!this.m_SelectedObjectsList.ContainsKey(type))
          return "(" + objectType + "='" + str + "')";
@@ -514,29 +511,29 @@ public class FilteringDataSource : IFilteringDataSource
       }
       filter.Append("(");
       AppendTypeCondition(objectType, type, filter);
-      foreach (string pattern in (IEnumerable<string>) selectedObjects)
+      foreach (string pattern in selectedObjects)
       {
          // The first pattern is found by value, so a repeated copy of the first pattern is treated
          // as first again and gets no joining operator.
-         if (!((IEnumerable<string>) selectedObjects).First<string>().Equals(pattern))
+         if (!selectedObjects.First().Equals(pattern))
          {
             // Negative entries join with AND so that every exclusion applies; the others join with
             // OR.
             filter.Append(pattern.StartsWith("\\!") ? " AND " : " OR ");
-            if (((IEnumerable<string>) this.m_ProgramaticTypes).Contains<string>(type))
+            if (this.m_ProgramaticTypes.Contains(type))
             {
                filter.Append("(");
                AppendTypeCondition(objectType, type, filter);
             }
          }
-         string str1 = this.PrepareFilter(pattern, objectName, reverse, owners);
-         if (!string.IsNullOrEmpty(str1))
+         string condition = this.PrepareFilter(pattern, objectName, reverse, owners);
+         if (!string.IsNullOrEmpty(condition))
          {
-            filter.Append(str1);
+            filter.Append(condition);
          }
          // Closes the bracket opened for non-first programmatic entries, where each term repeats
          // the type condition.
-         if (!((IEnumerable<string>) selectedObjects).First<string>().Equals(pattern) & ((IEnumerable<string>) this.m_ProgramaticTypes).Contains<string>(type))
+         if (!selectedObjects.First().Equals(pattern) & this.m_ProgramaticTypes.Contains(type))
          {
             filter.Append(")");
          }
@@ -547,7 +544,7 @@ public class FilteringDataSource : IFilteringDataSource
          filter.Append(additionalPart);
          filter.Append(")");
       }
-      this.m_Logger.Info(string.Format("Generated query condition for type {0} based on filter objects file: {1}", (object) type.ToUpper(), (object) filter));
+      this.m_Logger.Info(string.Format("Generated query condition for type {0} based on filter objects file: {1}", type.ToUpper(), filter));
       return filter.ToString();
    }
 
@@ -586,7 +583,7 @@ public class FilteringDataSource : IFilteringDataSource
    private bool IsPatternsValid()
    {
       IgnoreRulesApproval igr = new IgnoreRulesApproval(RegexOptions.IgnoreCase);
-      return this.m_SelectedObjectsList.All<KeyValuePair<string, IList<string>>>((Func<KeyValuePair<string, IList<string>>, bool>) (patternsList => patternsList.Value.Select<string, bool>((Func<string, bool>) (pattern => igr.ValidateRegexPattern(pattern))).All<bool>((Func<bool, bool>) (result => result))));
+      return this.m_SelectedObjectsList.All(patternsList => patternsList.Value.Select(pattern => igr.ValidateRegexPattern(pattern)).All(result => result));
    }
 
    /// <summary>
@@ -617,10 +614,10 @@ public class FilteringDataSource : IFilteringDataSource
       // When owners is set, each term becomes "(owners OR term)", so rows matched by the owners
       // condition pass whatever their name is.
       StringBuilder filter = new StringBuilder();
-      bool flag = string.IsNullOrEmpty(owners);
+      bool noOwners = string.IsNullOrEmpty(owners);
       if (pattern.Contains("\\!") || pattern.Contains("\\&"))
       {
-         if (!flag)
+         if (!noOwners)
          {
             filter.Append("(");
             filter.Append(owners);
@@ -639,15 +636,15 @@ public class FilteringDataSource : IFilteringDataSource
             string str = item.StartsWith("\\!") ? "NOT" : string.Empty;
             // A negated plain name gets no NOT here; the negation is dropped and the test becomes
             // an equality.
-            filter.Append(((IEnumerable<Regex>) this.m_ObjectNamesRegexpsList).All<Regex>((Func<Regex, bool>) (x => x.IsMatch(item))) ? " " + objectName + "='" + item.Replace("\\!", "").ToUpper() + "'" : " " + str + " REGEXP_LIKE(" + objectName + ", '" + EscapeSqlLiteral(item.Replace("\\!", "")) + "', 'i')");
+            filter.Append(this.m_ObjectNamesRegexpsList.All(x => x.IsMatch(item)) ? " " + objectName + "='" + item.Replace("\\!", "").ToUpper() + "'" : " " + str + " REGEXP_LIKE(" + objectName + ", '" + EscapeSqlLiteral(item.Replace("\\!", "")) + "', 'i')");
             // The last part is found by value, so a part equal to the last one gets no " AND "
             // after it.
-            if (!((IEnumerable<string>) strArray).Last<string>().Equals(item))
+            if (!strArray.Last().Equals(item))
             {
                filter.Append(" AND ");
             }
          }
-         filter.Append(flag ? ")" : "))");
+         filter.Append(noOwners ? ")" : "))");
       }
       else
       {
@@ -655,7 +652,7 @@ public class FilteringDataSource : IFilteringDataSource
          // regexes, so it becomes REGEXP_LIKE(x, ' ', 'i') rather than x=''.
          if (revers && pattern == "")
             pattern = " ";
-         if (!flag)
+         if (!noOwners)
          {
             filter.Append("(");
             filter.Append(owners);
@@ -663,8 +660,8 @@ public class FilteringDataSource : IFilteringDataSource
          }
          // Plain names are upper-cased for the equality test, while regexes match
          // case-insensitively through the 'i' flag.
-         filter.Append(((IEnumerable<Regex>) this.m_ObjectNamesRegexpsList).All<Regex>((Func<Regex, bool>) (x => x.IsMatch(pattern))) ? objectName + "='" + pattern.ToUpper() + "'" : "REGEXP_LIKE(" + objectName + ", '" + EscapeSqlLiteral(pattern) + "', 'i')");
-         if (!flag)
+         filter.Append(this.m_ObjectNamesRegexpsList.All(x => x.IsMatch(pattern)) ? objectName + "='" + pattern.ToUpper() + "'" : "REGEXP_LIKE(" + objectName + ", '" + EscapeSqlLiteral(pattern) + "', 'i')");
+         if (!noOwners)
          {
             filter.Append(")");
          }
@@ -699,6 +696,6 @@ public class FilteringDataSource : IFilteringDataSource
    {
       // These regexes decide whether a pattern is a plain name. They must exist before any load or
       // filter call, which is why every constructor calls Init first.
-      this.m_ObjectNamesRegexpsList = (IList<Regex>) ((IEnumerable<string>) FilteringDataSource.s_PatternsList).Select<string, Regex>((Func<string, Regex>) (x => new Regex(x, RegexOptions.Compiled | RegexOptions.IgnoreCase))).ToList<Regex>();
+      this.m_ObjectNamesRegexpsList = FilteringDataSource.s_PatternsList.Select(x => new Regex(x, RegexOptions.Compiled | RegexOptions.IgnoreCase)).ToList();
    }
 }
