@@ -89,14 +89,14 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			{
 				ProcessTriggers(m_SynchronizationSettings, m_SynchronizationSettings.ComparisonResult.TableResults);
 			}
-			var source = new List<TableComparisonResult>(m_SynchronizationSettings.ComparisonResult.TableResults);
+			var tableResults = new List<TableComparisonResult>(m_SynchronizationSettings.ComparisonResult.TableResults);
 			try
 			{
 				// Tables are ordered so that referenced tables come before referencing ones,
 				// ignoring breakable foreign keys. A remaining cycle is only tolerated when
 				// constraints are disabled or deferred. In that case the original, unsorted order
 				// is used.
-				source = TopologicalSort.Sort(source, new TableResultTopologicalComparer(tableColumnIndicesBreakableForeignKeys));
+				tableResults = TopologicalSort.Sort(tableResults, new TableResultTopologicalComparer(tableColumnIndicesBreakableForeignKeys));
 			}
 			catch (InvalidOperationException)
 			{
@@ -109,28 +109,28 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			// fills, then deletes child-first, then duplicate fix-ups, and finally the post-fix
 			// enable actions. Changing this order can violate foreign-key or unique constraints
 			// part-way through.
-			ProcessInsertsAndUpdates(tableColumnIndicesBreakableForeignKeys, tableColumnIndicesNoBreakableForeignKeys, tableColumnIndicesNoKeys, source, tableDuplicateReplacementInfos);
+			ProcessInsertsAndUpdates(tableColumnIndicesBreakableForeignKeys, tableColumnIndicesNoBreakableForeignKeys, tableColumnIndicesNoKeys, tableResults, tableDuplicateReplacementInfos);
 			// Deletes walk the sorted list backwards so that child rows go before the parent rows
 			// they reference.
-			List<TableComparisonResult> list = new List<TableComparisonResult>(source);
-			list.Reverse();
-			ProcessDeletes(tableColumnIndicesBreakableForeignKeys, list);
-			ProcessDuplicateUpdates(source, tableDuplicateReplacementInfos);
+			List<TableComparisonResult> reverseSortedTableResults = new List<TableComparisonResult>(tableResults);
+			reverseSortedTableResults.Reverse();
+			ProcessDeletes(tableColumnIndicesBreakableForeignKeys, reverseSortedTableResults);
+			ProcessDuplicateUpdates(tableResults, tableDuplicateReplacementInfos);
 			// Enable actions run last so constraints and triggers come back only after all data
 			// changes. They are also kept separately as the plan's rollback actions.
 			m_Actions.AddRange(m_PostFixActions);
 			var fileActions = new List<TableComparisonResult>();
-			var list3 = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.InsertRows).OfType<InsertRowsAction>()
+			var insertedTables = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.InsertRows).OfType<InsertRowsAction>()
 								select x.TableComparisonResult).ToList();
-			var list4 = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.UpdateRows).OfType<UpdateRowsAction>()
+			var updatedTables = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.UpdateRows).OfType<UpdateRowsAction>()
 								select x.TableComparisonResult).ToList();
-			var list5 = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.DeleteRows).OfType<DeleteRowsAction>()
+			var deletedTables = (from x in m_Actions.Where((ISynchronizationAction x) => x.ActionType == SynchronizationActionType.DeleteRows).OfType<DeleteRowsAction>()
 								select x.TableComparisonResult).ToList();
 			// Distinct tables in the order insert, update, delete. A table that is inserted keeps
 			// its first position even if it is also updated or deleted.
-			fileActions.AddRange(list3.Where((TableComparisonResult x) => !fileActions.Contains(x)));
-			fileActions.AddRange(list4.Where((TableComparisonResult x) => !fileActions.Contains(x)));
-			fileActions.AddRange(list5.Where((TableComparisonResult x) => !fileActions.Contains(x)));
+			fileActions.AddRange(insertedTables.Where((TableComparisonResult x) => !fileActions.Contains(x)));
+			fileActions.AddRange(updatedTables.Where((TableComparisonResult x) => !fileActions.Contains(x)));
+			fileActions.AddRange(deletedTables.Where((TableComparisonResult x) => !fileActions.Contains(x)));
 
 			m_Plan = new SynchronizationPlan(m_Actions, m_PostFixActions, m_SynchronizationSettings.SynchronizationDirection, new SynchronizationWarnings(m_SynchronizationSettings), fileActions);
 			LogSyncPlan();
@@ -138,17 +138,17 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 
 		private void ProcessConstraints(SynchronizationSettings synchronizationSettings, IEnumerable<TableComparisonResult> tableResults)
 		{
-			var list = new List<IHasConstraints>();
+			var targetTables = new List<IHasConstraints>();
 			foreach (TableComparisonResult tableResult in tableResults)
 			{
-				list.Add(SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, synchronizationSettings.SynchronizationDirection));
+				targetTables.Add(SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, synchronizationSettings.SynchronizationDirection));
 			}
-			var action = new DisableConstraintsAction(list);
+			var disableAction = new DisableConstraintsAction(targetTables);
 			// The disable action goes first in the plan, and the matching enable action is kept
 			// for the post-fix phase. Every table is included, even tables with no included rows.
-			m_Actions.Add(action);
-			var action2 = new EnableConstraintsAction(list);
-			m_PostFixActions.Add(action2);
+			m_Actions.Add(disableAction);
+			var enableAction = new EnableConstraintsAction(targetTables);
+			m_PostFixActions.Add(enableAction);
 		}
 
 		private void ProcessTriggers(SynchronizationSettings synchronizationSettings, IEnumerable<TableComparisonResult> tableResults)
@@ -161,25 +161,25 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					continue;
 				}
 				var directedTargetTable = SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, synchronizationSettings.SynchronizationDirection);
-				var source = directedTargetTable.Database.Triggers.Where((ITrigger t) => ZalriLio.Oracle.Utils.StringUtils.BuildFullyQualifiedName(t.BaseObjectSchema, t.BaseObjectName).Equals(directedTargetTable.FullyQualifiedName)).ToList();
-				if (source.Count((ITrigger t) => t.Enabled) != 0)
+				var tableTriggers = directedTargetTable.Database.Triggers.Where((ITrigger t) => ZalriLio.Oracle.Utils.StringUtils.BuildFullyQualifiedName(t.BaseObjectSchema, t.BaseObjectName).Equals(directedTargetTable.FullyQualifiedName)).ToList();
+				if (tableTriggers.Count((ITrigger t) => t.Enabled) != 0)
 				{
-					DisableTriggersAction action = new DisableTriggersAction(directedTargetTable);
-					m_Actions.Add(action);
-					EnableTriggersAction item;
+					DisableTriggersAction disableAction = new DisableTriggersAction(directedTargetTable);
+					m_Actions.Add(disableAction);
+					EnableTriggersAction enableAction;
 					// When some triggers were already disabled, only the ones enabled now are
 					// re-enabled afterwards, so the previous state is restored. With all triggers
 					// enabled, the whole table is re-enabled. With none enabled, no actions are
 					// added.
-					if (source.Any((ITrigger t) => !t.Enabled))
+					if (tableTriggers.Any((ITrigger t) => !t.Enabled))
 					{
-						item = new EnableTriggersAction(directedTargetTable, source.Where((ITrigger t) => t.Enabled).ToList());
+						enableAction = new EnableTriggersAction(directedTargetTable, tableTriggers.Where((ITrigger t) => t.Enabled).ToList());
 					}
 					else
 					{
-						item = new EnableTriggersAction(directedTargetTable);
+						enableAction = new EnableTriggersAction(directedTargetTable);
 					}
-					m_PostFixActions.Add(item);
+					m_PostFixActions.Add(enableAction);
 				}
 			}
 		}
@@ -216,9 +216,9 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			{
 				ZalriLio.Shared.Utils.Utils.Log.Trace("Actions: {0}", action);
 			}
-			foreach (ISynchronizationAction action2 in m_Plan.RollbackActions)
+			foreach (ISynchronizationAction rollbackAction in m_Plan.RollbackActions)
 			{
-				ZalriLio.Shared.Utils.Utils.Log.Trace("RollBackActions: {0}", action2);
+				ZalriLio.Shared.Utils.Utils.Log.Trace("RollBackActions: {0}", rollbackAction);
 			}
 			foreach (var syncWarning in m_Plan.SyncWarnings)
 			{
@@ -271,36 +271,36 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					{
 						continue;
 					}
-					IColumn column2 = null;
-					var list = new List<Tuple<IColumn, IColumn>>();
-					foreach (Tuple<ITableColumn, Order> column3 in index.Columns)
+					IColumn replacementColumn = null;
+					var columnPairs = new List<Tuple<IColumn, IColumn>>();
+					foreach (Tuple<ITableColumn, Order> indexColumn in index.Columns)
 					{
 						bool shouldSkip = false;
-						List<string> list2 = new List<string>
+						List<string> columnNames = new List<string>
 						{
-							column3.Item1.Column
+							indexColumn.Item1.Column
 						};
-						if (!directedTargetTable.Columns.ContainsKey(list2[0]))
+						if (!directedTargetTable.Columns.ContainsKey(columnNames[0]))
 						{
 							// A column name that is not a real table column is treated as a
 							// function-based index expression and expanded to the columns it
 							// references.
-							list2 = ComparisonSettings.GetExpressionColumnNames(column3.Item1.Column);
+							columnNames = ComparisonSettings.GetExpressionColumnNames(indexColumn.Item1.Column);
 						}
-						foreach (string item in list2)
+						foreach (string item in columnNames)
 						{
-							IColumn column4 = directedTargetTable.Columns[item];
-							if (targetToSourceColumns.ContainsKey(column4))
+							IColumn targetColumn = directedTargetTable.Columns[item];
+							if (targetToSourceColumns.ContainsKey(targetColumn))
 							{
 								// The replacement column is the first mapped index column that is
 								// not part of the comparison key. Key columns cannot be given
 								// placeholder values, because that would change which row they
 								// identify.
-								if (column2 == null && !comparisonKeyColumnNames.Contains(item))
+								if (replacementColumn == null && !comparisonKeyColumnNames.Contains(item))
 								{
-									column2 = column4;
+									replacementColumn = targetColumn;
 								}
-								list.Add(new Tuple<IColumn, IColumn>(targetToSourceColumns[column4], column4));
+								columnPairs.Add(new Tuple<IColumn, IColumn>(targetToSourceColumns[targetColumn], targetColumn));
 								continue;
 							}
 							shouldSkip = true;
@@ -312,17 +312,17 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 						}
 					}
 					// An index is skipped when any of its columns is unmapped (the inner break
-					// leaves list short) or no non-key column exists. It is also skipped when its
+					// leaves columnPairs short) or no non-key column exists. It is also skipped when its
 					// column was already chosen for another index, or when the column takes part
 					// in a foreign key, because a placeholder there could break referential
 					// integrity.
-					if (list.Count != index.Columns.Count || column2 == null || replacedColumns.Contains(column2) || foreignKeyColumnNames.Contains(column2.Name))
+					if (columnPairs.Count != index.Columns.Count || replacementColumn == null || replacedColumns.Contains(replacementColumn) || foreignKeyColumnNames.Contains(replacementColumn.Name))
 					{
 						continue;
 					}
 					// Replacement is planned only for numeric and date types; other types get no
 					// DuplicateReplacementInfo for this index.
-					switch (column2.Datatype.OracleType)
+					switch (replacementColumn.Datatype.OracleType)
 					{
 					case OracleType.Number:
 					case OracleType.Float:
@@ -336,8 +336,8 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					case OracleType.SByte:
 					case OracleType.Date:
 					{
-						replacementInfos.Add(tableResult, BuildReplacementInfo(tableResult, list, new Tuple<IColumn, IColumn>(targetToSourceColumns[column2], column2)));
-						replacedColumns.AddIfNotExists(column2);
+						replacementInfos.Add(tableResult, BuildReplacementInfo(tableResult, columnPairs, new Tuple<IColumn, IColumn>(targetToSourceColumns[replacementColumn], replacementColumn)));
+						replacedColumns.AddIfNotExists(replacementColumn);
 						break;
 					}
 					}
@@ -366,11 +366,11 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 		{
 			IHasConstraints directedTargetTable = SynchronizationUtils.GetDirectedTargetTable(tableResult.Settings, m_SynchronizationSettings.SynchronizationDirection);
 			Dictionary<IColumn, int> targetColumnResultIndices = new Dictionary<IColumn, int>();
-			int num = -1;
+			int resultIndex = -1;
 			foreach (ReadOnlyColumnComparisonSettings columnComparisonSetting in tableResult.Settings.ColumnComparisonSettings)
 			{
 				IColumn directedTargetColumn = SynchronizationUtils.GetDirectedTargetColumn(columnComparisonSetting, m_SynchronizationSettings.SynchronizationDirection);
-				targetColumnResultIndices.Add(directedTargetColumn, ++num);
+				targetColumnResultIndices.Add(directedTargetColumn, ++resultIndex);
 			}
 			// Duplicate detection runs on the replacement column's result index alone, even though
 			// both views are sorted by every column of the unique index. Cell results are indexed
@@ -378,70 +378,70 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			int columnIndex = targetColumnResultIndices[replacementColumn.Item2];
 			HashSet<long> rowIDs = new HashSet<long>();
 			FreeValueSet freeValueSet = new FreeValueSet(directedTargetTable.Columns[columnIndex].Datatype);
-			var list = (from columnPair in columns
+			var sourceSortInfos = (from columnPair in columns
 									select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_SourceSortIdentifier, SortDirection.Ascending)).ToList();
-			var list2 = (from columnPair in columns
+			var targetSortInfos = (from columnPair in columns
 									 select new ColumnSortInfo(targetColumnResultIndices[columnPair.Item2], m_TargetSortIdentifier, SortDirection.Ascending)).ToList();
-			using (RowComparisonResultView rowComparisonResultView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, list))
+			using (RowComparisonResultView sourceView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, sourceSortInfos))
 			{
-				using (RowComparisonResultView rowComparisonResultView2 = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, list2))
+				using (RowComparisonResultView targetView = tableResult.GetView(RowComparisonResultType.Undefined, SortMode.Default, targetSortInfos))
 				{
-					IEnumerator<RowComparisonResult> enumerator = rowComparisonResultView.GetEnumerator();
-					IEnumerator<RowComparisonResult> enumerator2 = rowComparisonResultView2.GetEnumerator();
-					bool flag = enumerator.MoveNext();
-					bool flag2 = enumerator2.MoveNext();
+					IEnumerator<RowComparisonResult> sourceRows = sourceView.GetEnumerator();
+					IEnumerator<RowComparisonResult> targetRows = targetView.GetEnumerator();
+					bool hasSourceRow = sourceRows.MoveNext();
+					bool hasTargetRow = targetRows.MoveNext();
 					// Merge-join of the source-sorted and target-sorted views. Each step advances
 					// the side holding the smaller value, or both sides when the values are equal.
 					// The loop ends only once both enumerators are exhausted. Every value seen on
 					// either side is registered as used, so the free value set never offers a
 					// value already present.
-					while (flag || flag2)
+					while (hasSourceRow || hasTargetRow)
 					{
-						RowComparisonResult rowComparisonResult = (flag ? enumerator.Current : null);
-						RowComparisonResult rowComparisonResult2 = (flag2 ? enumerator2.Current : null);
-						IComparable directedSourceValue = (flag ? SynchronizationUtils.GetDirectedSourceValue(rowComparisonResult.CellResults[columnIndex], m_SynchronizationSettings.SynchronizationDirection) : null);
-						IComparable directedTargetValue = (flag2 ? SynchronizationUtils.GetDirectedTargetValue(rowComparisonResult2.CellResults[columnIndex], m_SynchronizationSettings.SynchronizationDirection) : null);
-						if (flag)
+						RowComparisonResult sourceRow = (hasSourceRow ? sourceRows.Current : null);
+						RowComparisonResult targetRow = (hasTargetRow ? targetRows.Current : null);
+						IComparable directedSourceValue = (hasSourceRow ? SynchronizationUtils.GetDirectedSourceValue(sourceRow.CellResults[columnIndex], m_SynchronizationSettings.SynchronizationDirection) : null);
+						IComparable directedTargetValue = (hasTargetRow ? SynchronizationUtils.GetDirectedTargetValue(targetRow.CellResults[columnIndex], m_SynchronizationSettings.SynchronizationDirection) : null);
+						if (hasSourceRow)
 						{
 							freeValueSet.RegisterUsedValue(directedSourceValue);
 						}
-						if (flag2)
+						if (hasTargetRow)
 						{
 							freeValueSet.RegisterUsedValue(directedTargetValue);
 						}
-						if (flag && flag2)
+						if (hasSourceRow && hasTargetRow)
 						{
 							switch (DatatypeUtils.CompareValues(directedSourceValue, directedTargetValue))
 							{
 							case -1:
-								flag = enumerator.MoveNext();
+								hasSourceRow = sourceRows.MoveNext();
 								break;
 							case 1:
-								flag2 = enumerator2.MoveNext();
+								hasTargetRow = targetRows.MoveNext();
 								break;
 							default:
-								flag = enumerator.MoveNext();
-								flag2 = enumerator2.MoveNext();
+								hasSourceRow = sourceRows.MoveNext();
+								hasTargetRow = targetRows.MoveNext();
 								// Equal values on rows with different IDs mean that writing the
 								// source value would clash with a different row already in the
 								// target. That source row is recorded so it can first take a free
 								// placeholder value and be corrected later. Equal values on the
 								// same row are not a clash.
-								if (rowComparisonResult.ID != rowComparisonResult2.ID)
+								if (sourceRow.ID != targetRow.ID)
 								{
-									rowIDs.Add(rowComparisonResult.ID);
+									rowIDs.Add(sourceRow.ID);
 								}
 								break;
 							}
 							continue;
 						}
-						if (flag)
+						if (hasSourceRow)
 						{
-							flag = enumerator.MoveNext();
+							hasSourceRow = sourceRows.MoveNext();
 						}
-						if (flag2)
+						if (hasTargetRow)
 						{
-							flag2 = enumerator2.MoveNext();
+							hasTargetRow = targetRows.MoveNext();
 						}
 					}
 				}
@@ -477,9 +477,9 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					{
 						continue;
 					}
-					foreach (string column2 in indexConstraint.Columns)
+					foreach (string constraintColumnName in indexConstraint.Columns)
 					{
-						requiredColumns.AddIfNotExists(directedTargetTable.Columns[column2]);
+						requiredColumns.AddIfNotExists(directedTargetTable.Columns[constraintColumnName]);
 					}
 				}
 				foreach (IIndex index in directedTargetTable.Database.Indexes)
@@ -490,19 +490,19 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					{
 						continue;
 					}
-					foreach (Tuple<ITableColumn, Order> column3 in index.Columns)
+					foreach (Tuple<ITableColumn, Order> indexColumn in index.Columns)
 					{
-						if (!column3.Item1.Expression)
+						if (!indexColumn.Item1.Expression)
 						{
-							requiredColumns.AddIfNotExists(directedTargetTable.Columns[column3.Item1.Column]);
+							requiredColumns.AddIfNotExists(directedTargetTable.Columns[indexColumn.Item1.Column]);
 						}
 					}
 				}
-				foreach (IColumn column4 in directedTargetTable.Columns)
+				foreach (IColumn tableColumn in directedTargetTable.Columns)
 				{
-					if (column4?.NotNullConstraint?.IsNotNull ?? false)
+					if (tableColumn?.NotNullConstraint?.IsNotNull ?? false)
 					{
-						requiredColumns.AddIfNotExists(column4);
+						requiredColumns.AddIfNotExists(tableColumn);
 					}
 				}
 				Set<IColumn> foreignKeyColumns = new Set<IColumn>();
@@ -512,12 +512,12 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					{
 						continue;
 					}
-					foreach (KeyValuePair<string, string> column5 in foreignKeyConstraint.Columns)
+					foreach (KeyValuePair<string, string> foreignKeyColumn in foreignKeyConstraint.Columns)
 					{
-						foreignKeyColumns.AddIfNotExists(directedTargetTable.Columns[column5.Key]);
+						foreignKeyColumns.AddIfNotExists(directedTargetTable.Columns[foreignKeyColumn.Key]);
 					}
 				}
-				int num = 0;
+				int columnIndex = 0;
 				foreach (ReadOnlyColumnComparisonSettings columnComparisonSetting in tableResult.Settings.ColumnComparisonSettings)
 				{
 					bool comparisonKey = columnComparisonSetting.ComparisonKey;
@@ -528,17 +528,17 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					// among them are also the update set for Different rows.
 					if (directedTargetColumn != null && foreignKeyColumns.Contains(directedTargetColumn) && !requiredColumns.Contains(directedTargetColumn))
 					{
-						tableColumnIndicesBreakableForeignKeys.Add(tableResult, num);
+						tableColumnIndicesBreakableForeignKeys.Add(tableResult, columnIndex);
 					}
 					else
 					{
-						tableColumnIndicesNoBreakableForeignKeys.Add(tableResult, num);
+						tableColumnIndicesNoBreakableForeignKeys.Add(tableResult, columnIndex);
 						if (!comparisonKey)
 						{
-							tableColumnIndicesNoKeys.Add(tableResult, num);
+							tableColumnIndicesNoKeys.Add(tableResult, columnIndex);
 						}
 					}
-					num++;
+					columnIndex++;
 				}
 			}
 		}
@@ -551,17 +551,17 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 				// Inserts need at least one non-breakable column to write. Updates need at least
 				// one non-key, non-breakable column, since key columns never change on a matched
 				// row.
-				bool flag = TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, m_SourceOnlyResultType) && tableColumnIndicesNoBreakableForeignKeys[sortedTableResult].Count > 0;
-				bool flag2 = TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, RowComparisonResultType.Different) && tableColumnIndicesNoKeys[sortedTableResult].Count > 0;
-				if (flag)
+				bool hasInserts = TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, m_SourceOnlyResultType) && tableColumnIndicesNoBreakableForeignKeys[sortedTableResult].Count > 0;
+				bool hasUpdates = TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, RowComparisonResultType.Different) && tableColumnIndicesNoKeys[sortedTableResult].Count > 0;
+				if (hasInserts)
 				{
 					m_Actions.Add(new InsertRowsAction(sortedTableResult, tableColumnIndicesNoBreakableForeignKeys[sortedTableResult], tableDuplicateReplacementInfos[sortedTableResult], m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType)));
 				}
-				if (flag2)
+				if (hasUpdates)
 				{
 					m_Actions.Add(new UpdateRowsAction(sortedTableResult, tableColumnIndicesNoKeys[sortedTableResult], tableDuplicateReplacementInfos[sortedTableResult], RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different)));
 				}
-				if (!flag && !flag2)
+				if (!hasInserts && !hasUpdates)
 				{
 					continue;
 				}
@@ -571,11 +571,11 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 				List<int> lobColumnIndices = GetLobColumnIndices(sortedTableResult);
 				if (lobColumnIndices.Count > 0)
 				{
-					if (flag)
+					if (hasInserts)
 					{
 						m_Actions.Add(new ExtendLobsAction(sortedTableResult, lobColumnIndices, m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType)));
 					}
-					if (flag2)
+					if (hasUpdates)
 					{
 						m_Actions.Add(new ExtendLobsAction(sortedTableResult, lobColumnIndices, RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different)));
 					}
@@ -585,29 +585,29 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 				{
 					continue;
 				}
-				if (flag)
+				if (hasInserts)
 				{
 					m_Actions.Add(new ExtendXmlLobsAction(sortedTableResult, xmlLobColumnIndices, m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType), m_SynchronizationSettings));
 				}
-				if (flag2)
+				if (hasUpdates)
 				{
 					m_Actions.Add(new ExtendXmlLobsAction(sortedTableResult, xmlLobColumnIndices, RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different), m_SynchronizationSettings));
 				}
 			}
 			// This second pass runs after every table has been inserted, so breakable foreign-key
 			// columns can point at parents in any table, including tables in a cycle.
-			foreach (TableComparisonResult sortedTableResult2 in sortedTableResults)
+			foreach (TableComparisonResult sortedTableResult in sortedTableResults)
 			{
-				TableSynchronizationSettings tableSynchronizationSettings2 = m_SynchronizationSettings.TableSynchronizationSettings[sortedTableResult2];
-				if (tableColumnIndicesBreakableForeignKeys[sortedTableResult2].Count > 0)
+				TableSynchronizationSettings tableSynchronizationSettings = m_SynchronizationSettings.TableSynchronizationSettings[sortedTableResult];
+				if (tableColumnIndicesBreakableForeignKeys[sortedTableResult].Count > 0)
 				{
-					if (TableHasIncludedRows(sortedTableResult2, tableSynchronizationSettings2, m_SourceOnlyResultType))
+					if (TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, m_SourceOnlyResultType))
 					{
-						m_Actions.Add(new UpdateRowsAction(sortedTableResult2, tableColumnIndicesBreakableForeignKeys[sortedTableResult2], tableDuplicateReplacementInfos[sortedTableResult2], m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings2.RowIncludeStates, m_SourceOnlyResultType)));
+						m_Actions.Add(new UpdateRowsAction(sortedTableResult, tableColumnIndicesBreakableForeignKeys[sortedTableResult], tableDuplicateReplacementInfos[sortedTableResult], m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType)));
 					}
-					if (TableHasIncludedRows(sortedTableResult2, tableSynchronizationSettings2, RowComparisonResultType.Different))
+					if (TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, RowComparisonResultType.Different))
 					{
-						m_Actions.Add(new UpdateRowsAction(sortedTableResult2, tableColumnIndicesBreakableForeignKeys[sortedTableResult2], tableDuplicateReplacementInfos[sortedTableResult2], RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings2.RowIncludeStates, RowComparisonResultType.Different)));
+						m_Actions.Add(new UpdateRowsAction(sortedTableResult, tableColumnIndicesBreakableForeignKeys[sortedTableResult], tableDuplicateReplacementInfos[sortedTableResult], RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different)));
 					}
 				}
 			}
@@ -618,19 +618,19 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 			foreach (TableComparisonResult sortedTableResult in sortedTableResults)
 			{
 				TableSynchronizationSettings tableSynchronizationSettings = m_SynchronizationSettings.TableSynchronizationSettings[sortedTableResult];
-				ICollection<DuplicateReplacementInfo> collection = tableDuplicateReplacementInfos[sortedTableResult];
-				if (collection.Count <= 0)
+				ICollection<DuplicateReplacementInfo> replacementInfos = tableDuplicateReplacementInfos[sortedTableResult];
+				if (replacementInfos.Count <= 0)
 				{
 					continue;
 				}
-				var uniqueList = new UniqueList<int>();
-				var hashSet = new HashSet<long>();
-				foreach (DuplicateReplacementInfo item in collection)
+				var replacedColumnIndices = new UniqueList<int>();
+				var duplicateRowIDs = new HashSet<long>();
+				foreach (DuplicateReplacementInfo item in replacementInfos)
 				{
-					uniqueList.Add(item.ColumnIndex);
+					replacedColumnIndices.Add(item.ColumnIndex);
 					foreach (long duplicateSourceRowID in item.DuplicateSourceRowIDs)
 					{
-						hashSet.Add(duplicateSourceRowID);
+						duplicateRowIDs.Add(duplicateSourceRowID);
 					}
 				}
 				if (TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, m_SourceOnlyResultType))
@@ -639,11 +639,11 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					// the replaced columns, once all conflicting target rows have been updated or
 					// deleted. A null replacement list means no placeholders are generated this
 					// time.
-					m_Actions.Add(new UpdateRowsAction(sortedTableResult, uniqueList, null, m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType), hashSet));
+					m_Actions.Add(new UpdateRowsAction(sortedTableResult, replacedColumnIndices, null, m_SourceOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_SourceOnlyResultType), duplicateRowIDs));
 				}
 				if (TableHasIncludedRows(sortedTableResult, tableSynchronizationSettings, RowComparisonResultType.Different))
 				{
-					m_Actions.Add(new UpdateRowsAction(sortedTableResult, uniqueList, null, RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different), hashSet));
+					m_Actions.Add(new UpdateRowsAction(sortedTableResult, replacedColumnIndices, null, RowComparisonResultType.Different, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, RowComparisonResultType.Different), duplicateRowIDs));
 				}
 			}
 		}
@@ -660,20 +660,20 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					m_Actions.Add(new UpdateRowsAction(reverseSortedTableResult, tableColumnIndicesBreakableForeignKeys[reverseSortedTableResult], null, m_TargetOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_TargetOnlyResultType)));
 				}
 			}
-			foreach (TableComparisonResult reverseSortedTableResult2 in reverseSortedTableResults)
+			foreach (TableComparisonResult reverseSortedTableResult in reverseSortedTableResults)
 			{
-				TableSynchronizationSettings tableSynchronizationSettings2 = m_SynchronizationSettings.TableSynchronizationSettings[reverseSortedTableResult2];
-				if (TableHasIncludedRows(reverseSortedTableResult2, tableSynchronizationSettings2, m_TargetOnlyResultType))
+				TableSynchronizationSettings tableSynchronizationSettings = m_SynchronizationSettings.TableSynchronizationSettings[reverseSortedTableResult];
+				if (TableHasIncludedRows(reverseSortedTableResult, tableSynchronizationSettings, m_TargetOnlyResultType))
 				{
-					m_Actions.Add(new DeleteRowsAction(reverseSortedTableResult2, m_TargetOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings2.RowIncludeStates, m_TargetOnlyResultType)));
+					m_Actions.Add(new DeleteRowsAction(reverseSortedTableResult, m_TargetOnlyResultType, new ActionRowIncludeStates(tableSynchronizationSettings.RowIncludeStates, m_TargetOnlyResultType)));
 				}
 			}
 		}
 
 		private static List<int> GetLobColumnIndices(TableComparisonResult tableResult)
 		{
-			List<int> list = new List<int>();
-			int num = 0;
+			List<int> indices = new List<int>();
+			int columnIndex = 0;
 			using (IEnumerator<ReadOnlyColumnComparisonSettings> enumerator = tableResult.Settings.ColumnComparisonSettings.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -685,28 +685,28 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					case OracleType.NClob:
 					case OracleType.NVarchar2:
 					case OracleType.NChar:
-						list.Add(num);
+						indices.Add(columnIndex);
 						break;
 					}
-					num++;
+					columnIndex++;
 				}
-				return list;
+				return indices;
 			}
 		}
 
 		private static List<int> GetXmlLobColumnIndices(TableComparisonResult tableResult)
 		{
-			List<int> list = new List<int>();
-			int num = 0;
+			List<int> indices = new List<int>();
+			int columnIndex = 0;
 			foreach (ReadOnlyColumnComparisonSettings columnComparisonSetting in tableResult.Settings.ColumnComparisonSettings)
 			{
 				if (columnComparisonSetting.SourceColumn?.Datatype.OracleType == OracleType.XmlType)
 				{
-					list.Add(num);
+					indices.Add(columnIndex);
 				}
-				num++;
+				columnIndex++;
 			}
-			return list;
+			return indices;
 		}
 
 		private static bool TableHasIncludedRows(TableComparisonResult tableResult, TableSynchronizationSettings tableSettings, RowComparisonResultType rowResultType)
