@@ -203,19 +203,19 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 					TColl col2 = default(TColl);
 					foreach (TColl col3 in unmatchedIn2)
 					{
-						uint num = getMatchRating(col1, col3);
+						uint matchRating = getMatchRating(col1, col3);
 						// uint.MaxValue means a certain match and stops the search. Otherwise the
 						// highest rating wins, and a rating of 0 never matches, so col1 is
 						// reported as missing from the second collection.
-						if (num == uint.MaxValue)
+						if (matchRating == uint.MaxValue)
 						{
 							col2 = col3;
 							break;
 						}
-						if (num > maxRating)
+						if (matchRating > maxRating)
 						{
 							col2 = col3;
-							maxRating = num;
+							maxRating = matchRating;
 						}
 					}
 					if (includeObject(col1) && (col2 == null || includeObject(col2)))
@@ -352,23 +352,23 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 				foreach (IColumn col1 in colList)
 				{
 					IColumn col2 = null;
-					bool flag = false;
-					uint num = 0;
+					bool tied = false;
+					uint bestRating = 0;
 					foreach (IColumn col3 in dictionary.Values)
 					{
 						uint partialRating = rateMatch(col1, col3, primaryKey1, primaryKey2);
-						if (partialRating >= num)
+						if (partialRating >= bestRating)
 						{
 							// A later column with the same rating replaces the earlier one and
 							// marks a tie. A tie on the best rating, including every candidate
 							// rating 0, leaves col1 unmatched rather than picking arbitrarily. A
 							// strictly higher later rating clears the tie flag.
-							flag = partialRating == num;
+							tied = partialRating == bestRating;
 							col2 = col3;
-							num = partialRating;
+							bestRating = partialRating;
 						}
 					}
-					if (flag)
+					if (tied)
 						col2 = null;
 					CompareObjects(col1, col2, diffs, createDiff, state, performComparison, ref parentStatus);
 					if (col2 != null)
@@ -404,52 +404,52 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 		{
 			if (col1.UserGenerated != col2.UserGenerated || col1.Virtual != col2.Virtual)
 				return 0;
-			uint num = FuzzyMatch(col1.Name, col2.Name);
+			uint nameRating = FuzzyMatch(col1.Name, col2.Name);
 			if (col1.ColumnID > 0 && col2.ColumnID > 0)
 			{
 				if (col1.ColumnID != col2.ColumnID)
 				{
 					// Columns at different ordinal positions must have names rated at least 50 to
 					// stay candidates. The same position raises the name rating by 10%.
-					if (num < 50U)
+					if (nameRating < 50U)
 						return 0;
 				}
 				else
-					num = (uint)(num * 1.1);
+					nameRating = (uint)(nameRating * 1.1);
 			}
 			// A mismatch in type, length, nullability, expression or XML flag still allows a match
 			// when the names are close enough (above 25). The ratings never reach the multipliers
 			// below.
 			if (col1.Nullable != col2.Nullable || col1.Expression != col2.Expression || col1.Datatype.OracleType != col2.Datatype.OracleType || col1.Datatype.Length != col2.Datatype.Length || col1.Datatype.IsXML != col2.Datatype.IsXML)
 			{
-				if (num > 25U)
-					return num;
+				if (nameRating > 25U)
+					return nameRating;
 				return 0;
 			}
-			bool flag = false;
+			bool samePrimaryKeyPosition = false;
 			if (primaryKey1 != null && primaryKey2 != null)
-				flag = primaryKey1.Columns.IndexOf(col1.Name) == primaryKey2.Columns.IndexOf(col2.Name);
-			uint num2;
-			if (num > 12U)
+				samePrimaryKeyPosition = primaryKey1.Columns.IndexOf(col1.Name) == primaryKey2.Columns.IndexOf(col2.Name);
+			uint weightedRating;
+			if (nameRating > 12U)
 			{
 				try
 				{
 					// Doubling applies only when both columns sit at the same position in their
 					// primary keys. Columns in neither key also have equal IndexOf results,
 					// presumably -1 each, and get doubled too.
-					num2 = flag ? num * 2U : (uint)(num * 1.5);
+					weightedRating = samePrimaryKeyPosition ? nameRating * 2U : (uint)(nameRating * 1.5);
 				}
 				catch
 				{
 					// Falls back to uint.MaxValue if the multiply throws, such as under checked
 					// arithmetic. The rating loop in CompareCollections treats that value as an
 					// immediate best match.
-					num2 = uint.MaxValue;
+					weightedRating = uint.MaxValue;
 				}
 			}
 			else
 				return 0;
-			return num2;
+			return weightedRating;
 		}
 
 		public static ComparisonStatus CompareSchemaObjectCollections<TColl, TDiff>(
@@ -640,33 +640,33 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 			// is 90000 but the reverse falls through to the run scoring.
 			if (s2.Contains(s1))
 				return 90000;
-			long key = 0L;
+			long runScore = 0L;
 			for (int index1 = 0; index1 < s1.Length; ++index1)
 			{
-				int index2 = index1;
+				int s1Position = index1;
 				for (int index3 = 0; index3 < s2.Length; ++index3)
 				{
-					int index4 = index3;
-					long num1 = 0L;
+					int s2Position = index3;
+					long runLength = 0L;
 					// Extends one run from this pair of start positions, skipping spaces on either
 					// side. A run of n matching characters adds 1+4+...+n squared, so long shared
 					// runs outweigh many scattered single matches.
-					while (index2 < s1.Length && index4 < s2.Length)
+					while (s1Position < s1.Length && s2Position < s2.Length)
 					{
-						if ((s1[index2] == ' '))
+						if ((s1[s1Position] == ' '))
 						{
-							++index2;
+							++s1Position;
 						}
 						else
 						{
-							if ((s2[index4] == ' '))
-								++index4;
-							else if ((s1[index2] == s2[index4]))
+							if ((s2[s2Position] == ' '))
+								++s2Position;
+							else if ((s1[s1Position] == s2[s2Position]))
 							{
-								++num1;
-								key += num1 * num1;
-								++index2;
-								++index4;
+								++runLength;
+								runScore += runLength * runLength;
+								++s1Position;
+								++s2Position;
 							}
 							else
 								break;
@@ -675,39 +675,39 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 				}
 			}
 			// Scales the summed squared run lengths to the product of both lengths. Example: "AB"
-			// vs "AXB" has runs of 1 for A and B, so key is 2, then 2*20/(2*3) = 6. Scores stay
+			// vs "AXB" has runs of 1 for A and B, so runScore is 2, then 2*20/(2*3) = 6. Scores stay
 			// far below the 90000 band of exact and containment matches. An empty s1 with a
 			// different s2 is caught by the containment test above, but an empty s2 with a
 			// non-empty s1 divides by zero here.
-			key = key * 20L / (s1.Length * s2.Length);
-			return (uint)key;
+			runScore = runScore * 20L / (s1.Length * s2.Length);
+			return (uint)runScore;
 		}
 
 		public static bool CompareIgnoringLineBreak(string x, string y)
 		{
-			string str = "\r\n";
+			string lineBreakChars = "\r\n";
 			if ((x == y))
 				return true;
 			if (x == null || y == null)
 				return false;
-			int num1 = 0;
-			int num2 = 0;
+			int xIndex = 0;
+			int yIndex = 0;
 			// Skips CR and LF anywhere in either string, so "a\r\nb" equals "ab". Other whitespace
 			// still counts.
 			while (true)
 			{
-				while (num1 < x.Length && str.IndexOf(x[num1]) != -1)
-					++num1;
-				while (num2 < y.Length && str.IndexOf(y[num2]) != -1)
-					++num2;
-				if (num1 >= x.Length)
-					return num2 >= y.Length;
-				if (num2 >= y.Length)
+				while (xIndex < x.Length && lineBreakChars.IndexOf(x[xIndex]) != -1)
+					++xIndex;
+				while (yIndex < y.Length && lineBreakChars.IndexOf(y[yIndex]) != -1)
+					++yIndex;
+				if (xIndex >= x.Length)
+					return yIndex >= y.Length;
+				if (yIndex >= y.Length)
 					return false;
-				if (x[num1] != y[num2])
+				if (x[xIndex] != y[yIndex])
 					return false;
-				++num1;
-				++num2;
+				++xIndex;
+				++yIndex;
 			}
 		}
 	}
