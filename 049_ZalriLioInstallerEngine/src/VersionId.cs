@@ -196,29 +196,29 @@ public sealed class VersionId : IComparable<VersionId>
         {
             return false;
         }
-        string[] array = text.Split('.');
-        int num = array.Length;
-        if (num > 4)
+        string[] parts = text.Split('.');
+        int fieldCount = parts.Length;
+        if (fieldCount > MAX_TEXT_VALS)
         {
-            num = 4;
+            fieldCount = MAX_TEXT_VALS;
         }
-        int[] array2 = new int[4];
-        bool flag = false;
-        for (int i = 0; i < num && !flag; i++)
+        int[] numbers = new int[MAX_TEXT_VALS];
+        bool failed = false;
+        for (int i = 0; i < fieldCount && !failed; i++)
         {
-            flag |= !int.TryParse(array[i], NumberStyles.None, null, out array2[i]);
+            failed |= !int.TryParse(parts[i], NumberStyles.None, null, out numbers[i]);
         }
-        if (!flag)
+        if (!failed)
         {
             result = new VersionId
             {
-                Major = array2[0],
-                Minor = array2[1],
-                Patch = array2[2],
-                BuildId = array2[3]
+                Major = numbers[0],
+                Minor = numbers[1],
+                Patch = numbers[2],
+                BuildId = numbers[3]
             };
         }
-        return !flag;
+        return !failed;
     }
 
     /// <summary>
@@ -235,40 +235,40 @@ public sealed class VersionId : IComparable<VersionId>
         // On a failed parse after this point, result is left as a zeroed instance rather than
         // null.
         result = new VersionId();
-        string[] array = text.Split('.');
-        if (array.Length != 3)
+        string[] parts = text.Split('.');
+        if (parts.Length != 3)
         {
             return false;
         }
-        if (array[1].Length != 2)
+        if (parts[1].Length != 2)
         {
             return false;
         }
-        if (array[2].Length != 4)
+        if (parts[2].Length != 4)
         {
             return false;
         }
-        string[] array2 = new string[]
+        string[] fields = new string[]
         {
-            array[0],
-            array[1].Substring(0, 1),
-            array[1].Substring(1, 1),
-            array[2]
+            parts[0],
+            parts[1].Substring(0, 1),
+            parts[1].Substring(1, 1),
+            parts[2]
         };
-        int[] array3 = new int[4];
+        int[] numbers = new int[4];
         for (int i = 0; i < 4; i++)
         {
-            if (!int.TryParse(array2[i], NumberStyles.None, null, out array3[i]))
+            if (!int.TryParse(fields[i], NumberStyles.None, null, out numbers[i]))
             {
                 return false;
             }
         }
         result = new VersionId
         {
-            Major = array3[0],
-            Minor = array3[1],
-            Patch = array3[2],
-            BuildId = array3[3]
+            Major = numbers[0],
+            Minor = numbers[1],
+            Patch = numbers[2],
+            BuildId = numbers[3]
         };
         return true;
     }
@@ -285,40 +285,40 @@ public sealed class VersionId : IComparable<VersionId>
             return false;
         }
         result = new VersionId();
-        string[] array = text.Split('.');
-        if (array.Length != 3)
+        string[] parts = text.Split('.');
+        if (parts.Length != 3)
         {
             return false;
         }
-        if (array[1].Length != 2)
+        if (parts[1].Length != 2)
         {
             return false;
         }
-        if (array[2].Length != 4)
+        if (parts[2].Length != 4)
         {
             return false;
         }
-        string[] array2 = new string[]
+        string[] fields = new string[]
         {
-            array[0],
-            array[1],
+            parts[0],
+            parts[1],
             "0",
-            array[2]
+            parts[2]
         };
-        int[] array3 = new int[4];
+        int[] numbers = new int[4];
         for (int i = 0; i < 4; i++)
         {
-            if (!int.TryParse(array2[i], NumberStyles.None, null, out array3[i]))
+            if (!int.TryParse(fields[i], NumberStyles.None, null, out numbers[i]))
             {
                 return false;
             }
         }
         result = new VersionId
         {
-            Major = array3[0],
-            Minor = array3[1],
-            Patch = array3[2],
-            BuildId = array3[3]
+            Major = numbers[0],
+            Minor = numbers[1],
+            Patch = numbers[2],
+            BuildId = numbers[3]
         };
         return true;
     }
@@ -335,49 +335,49 @@ public sealed class VersionId : IComparable<VersionId>
             return false;
         }
         result = new VersionId();
-        string[] array = text.Split('.');
-        if (array.Length != 3 && array.Length != 4)
+        string[] parts = text.Split('.');
+        if (parts.Length != 3 && parts.Length != 4)
         {
             return false;
         }
-        if (array[1].Length != 2)
+        if (parts[1].Length != 2)
         {
             return false;
         }
-        if (array[2].Length != 4)
+        if (parts[2].Length != 4)
         {
             return false;
         }
-        string[] array2 = new string[]
+        string[] fields = new string[]
         {
-            array[0],
-            array[1],
+            parts[0],
+            parts[1],
             "0",
-            array[2]
+            parts[2]
         };
-        int[] array3 = new int[4];
+        int[] numbers = new int[4];
         for (int i = 0; i < 4; i++)
         {
-            if (!int.TryParse(array2[i], NumberStyles.None, null, out array3[i]))
+            if (!int.TryParse(fields[i], NumberStyles.None, null, out numbers[i]))
             {
                 return false;
             }
         }
         result = new VersionId
         {
-            Major = array3[0]
+            Major = numbers[0]
         };
         // Both branches give the same minor value.
         if (result.Major < 3)
         {
-            result.Minor = array3[1] / 10;
+            result.Minor = numbers[1] / 10;
         }
         else
         {
-            result.Minor = array3[1] / 10;
+            result.Minor = numbers[1] / 10;
         }
-        result.Patch = array3[2];
-        result.BuildId = array3[3];
+        result.Patch = numbers[2];
+        result.BuildId = numbers[3];
         return true;
     }
 
@@ -507,7 +507,7 @@ public sealed class VersionId : IComparable<VersionId>
 
         internal static bool GetFileVersion(string fileName, out VersionId result)
         {
-            bool result2 = false;
+            bool found = false;
             result = new VersionId();
             int handle;
             // A size of 0 means the file has no version resource, or the call failed. In that case
@@ -515,61 +515,61 @@ public sealed class VersionId : IComparable<VersionId>
             int fileVersionInfoSize = (int)GetFileVersionInfoSize(fileName, out handle);
             if (fileVersionInfoSize > 0)
             {
-                IntPtr intPtr = Marshal.AllocHGlobal(fileVersionInfoSize);
+                IntPtr buffer = Marshal.AllocHGlobal(fileVersionInfoSize);
                 try
                 {
-                    if (GetFileVersionInfo(fileName, 0, fileVersionInfoSize, intPtr))
+                    if (GetFileVersionInfo(fileName, 0, fileVersionInfoSize, buffer))
                     {
-                        VS_VERSIONINFO value = default(VS_VERSIONINFO);
+                        VS_VERSIONINFO versionInfo = default(VS_VERSIONINFO);
                         int nIndex = 0;
-                        VersionHeader versionHeader = ReadHeader(ref nIndex, intPtr);
-                        value.wLength = versionHeader.wLength;
-                        value.wValueLength = versionHeader.wValueLength;
-                        value.wType = versionHeader.wType;
-                        value.textBuffer = versionHeader.keyName;
+                        VersionHeader versionHeader = ReadHeader(ref nIndex, buffer);
+                        versionInfo.wLength = versionHeader.wLength;
+                        versionInfo.wValueLength = versionHeader.wValueLength;
+                        versionInfo.wType = versionHeader.wType;
+                        versionInfo.textBuffer = versionHeader.keyName;
                         // The fixed file info block is read field by field as DWORDs, starting
                         // where the header key and its padding end.
-                        value.Value.dwSignature = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwSignature = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwStrucVersion = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwStrucVersion = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileVersionMS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileVersionMS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileVersionLS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileVersionLS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwProductVersionMS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwProductVersionMS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwProductVersionLS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwProductVersionLS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileFlagsMask = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileFlagsMask = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileFlags = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileFlags = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileOS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileOS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileType = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileType = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileSubtype = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileSubtype = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileDateMS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileDateMS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
-                        value.Value.dwFileDateLS = (uint)Marshal.ReadInt32(intPtr, nIndex);
+                        versionInfo.Value.dwFileDateLS = (uint)Marshal.ReadInt32(buffer, nIndex);
                         nIndex += 4;
                         // Each DWORD holds two 16-bit parts, with the high word first. For
                         // example, MS 0x00050002 and LS 0x00030004 give 5.2.3.4.
-                        result.Major = (int)((value.Value.dwFileVersionMS & 0xFFFF0000u) >> 16);
-                        result.Minor = (int)(value.Value.dwFileVersionMS & 0xFFFF);
-                        result.Patch = (int)((value.Value.dwFileVersionLS & 0xFFFF0000u) >> 16);
-                        result.BuildId = (int)(value.Value.dwFileVersionLS & 0xFFFF);
-                        result2 = true;
+                        result.Major = (int)((versionInfo.Value.dwFileVersionMS & 0xFFFF0000u) >> 16);
+                        result.Minor = (int)(versionInfo.Value.dwFileVersionMS & 0xFFFF);
+                        result.Patch = (int)((versionInfo.Value.dwFileVersionLS & 0xFFFF0000u) >> 16);
+                        result.BuildId = (int)(versionInfo.Value.dwFileVersionLS & 0xFFFF);
+                        found = true;
                     }
                 }
                 finally
                 {
-                    Marshal.FreeHGlobal(intPtr);
+                    Marshal.FreeHGlobal(buffer);
                 }
             }
-            return result2;
+            return found;
         }
 
         /// <summary>
