@@ -26,9 +26,9 @@ namespace Reflector.CodeModel.Assembly
 			// The two bytes are read as major then minor, so version 1.0 gives 256, 1.1 gives 257
 			// and 2.0 gives 512.
 			this.version = (short)((int)reader.ReadByte() << 8 | (int)reader.ReadByte());
-			byte b = reader.ReadByte();
+			byte heapSizes = reader.ReadByte();
 			reader.ReadByte();
-			ulong num = reader.ReadUInt64();
+			ulong validTableMask = reader.ReadUInt64();
 			reader.ReadUInt64();
 			if (this.Version != 256 && this.Version != 257 && this.Version != 512)
 			{
@@ -38,26 +38,26 @@ namespace Reflector.CodeModel.Assembly
 				}));
 			}
 			// Each heap-size bit switches its heap index from 2 to 4 bytes.
-			this.stringSize = (((b & 1) == 0) ? 2 : 4);
-			this.guidSize = (((b & 2) == 0) ? 2 : 4);
-			this.byteArraySize = (((b & 4) == 0) ? 2 : 4);
+			this.stringSize = (((heapSizes & 1) == 0) ? 2 : 4);
+			this.guidSize = (((heapSizes & 2) == 0) ? 2 : 4);
+			this.byteArraySize = (((heapSizes & 4) == 0) ? 2 : 4);
 			for (int i = 0; i < 64; i++)
 			{
 				// One row count follows for each bit set in the valid-table mask, in table order;
 				// absent tables get 0 rows.
-				this.rows[i] = (((num >> i & 1uL) != 0uL) ? reader.ReadInt32() : 0);
+				this.rows[i] = (((validTableMask >> i & 1uL) != 0uL) ? reader.ReadInt32() : 0);
 			}
-			int num2 = 0;
+			int genericParamExtraSize = 0;
 			switch (this.Version)
 			{
 			case 256:
-				num2 = 4;
+				genericParamExtraSize = 4;
 				break;
 			case 257:
-				num2 = 2;
+				genericParamExtraSize = 2;
 				break;
 			case 512:
-				num2 = 0;
+				genericParamExtraSize = 0;
 				break;
 			}
 			// Tables must be read in ascending order, because each one consumes its bytes from the
@@ -104,7 +104,7 @@ namespace Reflector.CodeModel.Assembly
 			this.ReadTable(39, reader, 8 + this.SizeString() + this.SizeString() + this.SizeCodedToken(80));
 			this.ReadTable(40, reader, 8 + this.SizeString() + this.SizeCodedToken(80));
 			this.ReadTable(41, reader, this.SizeToken(2) + this.SizeToken(2));
-			this.ReadTable(42, reader, 4 + this.SizeCodedToken(82) + this.SizeString() + num2);
+			this.ReadTable(42, reader, 4 + this.SizeCodedToken(82) + this.SizeString() + genericParamExtraSize);
 			this.ReadTable(43, reader, this.SizeCodedToken(72) + this.SizeByteArray());
 			this.ReadTable(44, reader, this.SizeToken(42) + this.SizeCodedToken(64));
 		}
@@ -153,36 +153,36 @@ namespace Reflector.CodeModel.Assembly
 		}
 		public int SizeToken(int type)
 		{
-			int num = this.sizes[type];
-			if (num == 0)
+			int size = this.sizes[type];
+			if (size == 0)
 			{
-				num = ((this.rows[type] > 65535) ? 4 : 2);
-				this.sizes[type] = num;
+				size = ((this.rows[type] > 65535) ? 4 : 2);
+				this.sizes[type] = size;
 			}
-			return num;
+			return size;
 		}
 		public int SizeCodedToken(int type)
 		{
-			int num = this.sizes[type];
-			if (num == 0)
+			int size = this.sizes[type];
+			if (size == 0)
 			{
 				int[] codedTokenList = TableType.GetCodedTokenList(type);
-				int num2 = 0;
+				int maxRows = 0;
 				for (int i = 0; i < codedTokenList.Length; i++)
 				{
 					// Entries of 112 are skipped as they refer to no counted table.
-					if (codedTokenList[i] != 112 && num2 < this.rows[codedTokenList[i]])
+					if (codedTokenList[i] != 112 && maxRows < this.rows[codedTokenList[i]])
 					{
-						num2 = this.rows[codedTokenList[i]];
+						maxRows = this.rows[codedTokenList[i]];
 					}
 				}
 				// The largest row count is shifted by the tag width; for example, 20000 rows with
 				// 2 tag bits gives 80000, which needs 4 bytes.
-				num2 <<= TableType.GetCodedTokenBits(codedTokenList.Length);
-				num = (num2 <= 65535) ? 2 : 4;
-				this.sizes[type] = num;
+				maxRows <<= TableType.GetCodedTokenBits(codedTokenList.Length);
+				size = (maxRows <= 65535) ? 2 : 4;
+				this.sizes[type] = size;
 			}
-			return num;
+			return size;
 		}
 		private void ReadTable(int tableType, BinaryReader reader, int rowSize)
 		{
