@@ -12,21 +12,21 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
 		/// </summary>
 		public static bool IsColumnOrderDifferent(List<string> sourceColumns, List<string> targetColumns)
 		{
-			int num = 0;
+			int previousIndex = 0;
 			foreach (string sourceColumn in sourceColumns)
 			{
-				int num2 = targetColumns.FindIndex((string c) => c == sourceColumn);
-				if (num2 < 0)
+				int targetIndex = targetColumns.FindIndex((string c) => c == sourceColumn);
+				if (targetIndex < 0)
 				{
 					// A column missing from the target counts as last, so every later source
 					// column found in the target reports a different order.
-					num2 = int.MaxValue;
+					targetIndex = int.MaxValue;
 				}
-				if (num2 < num)
+				if (targetIndex < previousIndex)
 				{
 					return true;
 				}
-				num = num2;
+				previousIndex = targetIndex;
 			}
 			return false;
 		}
