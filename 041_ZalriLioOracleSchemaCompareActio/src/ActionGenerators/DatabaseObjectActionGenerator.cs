@@ -20,7 +20,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		/// </summary>
 		protected static void FindNonstandardTablespaces(string tablespace, ICollection<string> tablespaces)
 		{
-			HashSet<string> hashSet = new HashSet<string>
+			HashSet<string> standardTablespaces = new HashSet<string>
 			{
 				"SYS",
 				"SYSTEM",
@@ -28,8 +28,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				"TEMP",
 				"USERS"
 			};
-			bool flag = tablespace != null && !hashSet.Contains(tablespace);
-			if (flag)
+			if (tablespace != null && !standardTablespaces.Contains(tablespace))
 			{
 				tablespaces.Add(tablespace);
 			}
@@ -54,8 +53,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			DatabaseObjectActionGenerator<TObj, TDiff>.FindNonstandardTablespaces(lobPartition, tablespaces);
 			// Target versions are encoded as integers, so 110 is the first version that accepts
 			// SecureFile LOBs; older targets get a warning instead of failing.
-			bool flag = (int)state.TargetVersion < 110 && lobPartition.SecureFile;
-			if (flag)
+			if ((int)state.TargetVersion < 110 && lobPartition.SecureFile)
 			{
 				state.Warnings.Add(WarningType.SecurefileLobUnsupported, diff, new object[0]);
 			}
@@ -148,14 +146,12 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		/// </summary>
 		protected void AddWarningAboutRequiredReferencedSchema(ISchemaObjectDifference diff, ActionState state, IList<ForeignKeyConstraintDifference> constDiff)
 		{
-			bool flag = DatabaseObjectActionGenerator<TObj, TDiff>.NoWarningAboutRequiredReferencedSchemaNeeded(diff, constDiff);
-			if (!flag)
+			if (!DatabaseObjectActionGenerator<TObj, TDiff>.NoWarningAboutRequiredReferencedSchemaNeeded(diff, constDiff))
 			{
 				foreach (string fkReferencedSchema in from fk in constDiff.Where((ForeignKeyConstraintDifference x) => x.ComparisonStatus == ComparisonStatus.OnlyInSource)
 				select fk.ObjectInSource.ReferencedIndex.Parent.Schema)
 				{
-					bool flag2 = DatabaseObjectActionGenerator<TObj, TDiff>.IsMappedSchemaNeedingWarning(diff, state, fkReferencedSchema);
-					if (flag2)
+					if (DatabaseObjectActionGenerator<TObj, TDiff>.IsMappedSchemaNeedingWarning(diff, state, fkReferencedSchema))
 					{
 						state.Warnings.Add(WarningType.RequiredReferencedSchema, diff, new object[]
 						{
