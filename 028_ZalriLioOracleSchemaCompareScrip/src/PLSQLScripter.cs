@@ -3,6 +3,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
     using System;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using ZalriLio.Oracle.Common;
     using ZalriLio.Oracle.SchemaCompare.ObjectModel;
     using ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.Helpers;
     using ZalriLio.Oracle.Utils;
@@ -129,7 +130,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             {
                 // Targets below version 110 get a separate ALTER TRIGGER ... DISABLE statement
                 // after the create; newer targets put DISABLE into the create text.
-                if((int)scriptInfo.TargetDatabaseVersion < 110 && !trigger.Enabled)
+                if(scriptInfo.TargetDatabaseVersion < DatabaseVersion.ElevenG && !trigger.Enabled)
                 {
                     extraStatement = GetAlterStatement(scriptInfo, trigger);
                 }
@@ -143,7 +144,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
 
             var noneditionable = string.Empty;
             // The NONEDITIONABLE keyword is added only for targets at version 120 or later.
-            if (!obj.Editionable && (int) scriptInfo.TargetDatabaseVersion >= 120)
+            if (!obj.Editionable && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
                 noneditionable = "NONEDITIONABLE ";
 
             statements.Add(string.Format("CREATE OR REPLACE {0}{1}", noneditionable, text));

@@ -1,5 +1,6 @@
 namespace ZalriLio.Oracle.SchemaCompare.Scripters
 {
+    using ZalriLio.Oracle.Common;
     using ZalriLio.Oracle.SchemaCompare.ObjectModel;
     using ZalriLio.Oracle.Utils;
 
@@ -22,7 +23,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Scripters
             writer.Append("CREATE OR REPLACE ");
             // EDITIONABLE is written only for an editionable synonym on a target at version 120 or
             // later.
-            if(s.Editionable && (int)scriptInfo.TargetDatabaseVersion >= 120)
+            if(s.Editionable && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
                 writer.Append("EDITIONABLE ");
             writer.Append("PUBLIC SYNONYM");
             writer.AppendFormat(" {0} FOR {1}", s.Name.QualifyName(), SynonymScripter.GetMappedFQN(scriptInfo, s.TargetSchema, s.TargetName, s.Schema)); 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.Actions.Actions;
 using ZalriLio.Oracle.SchemaCompare.Actions.Ordering;
 using ZalriLio.Oracle.SchemaCompare.Actions.Warnings;
@@ -51,9 +52,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		private static void AddStorageWarnings(ILobPartition lobPartition, ICollection<string> tablespaces, ISchemaObjectDifference diff, ActionState state)
 		{
 			DatabaseObjectActionGenerator<TObj, TDiff>.FindNonstandardTablespaces(lobPartition, tablespaces);
-			// Target versions are encoded as integers, so 110 is the first version that accepts
-			// SecureFile LOBs; older targets get a warning instead of failing.
-			if ((int)state.TargetVersion < 110 && lobPartition.SecureFile)
+			// ElevenG (110) is the first target version that accepts SecureFile LOBs; older targets
+			// get a warning instead of failing.
+			if (state.TargetVersion < DatabaseVersion.ElevenG && lobPartition.SecureFile)
 			{
 				state.Warnings.Add(WarningType.SecurefileLobUnsupported, diff, new object[0]);
 			}

@@ -1,4 +1,5 @@
 using System.Linq;
+using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.Scripters;
 using ZalriLio.Shared.Utils;
@@ -17,7 +18,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             
             // The version is compared as an integer, so 110 and above means Oracle 11 or later. On
             // older targets a read-only difference is ignored and never scripted.
-            if (td.ReadonlyDifferent && (int)scriptInfo.TargetDatabaseVersion >= 110) // Oracle 11 and above only
+            if (td.ReadonlyDifferent && scriptInfo.TargetDatabaseVersion >= DatabaseVersion.ElevenG) // Oracle 11 and above only
             {
                 // The desired state comes from the source table, so the target ends up with the
                 // source's read-only setting.
@@ -118,7 +119,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             var tableAlterRegion = new Region(RegionNames.TableProperties);
 
             // Property does not exist before 12c.
-            if ((int)scriptInfo.TargetDatabaseVersion >= 120)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 AddDropPeriodForStatements(td, scriptInfo, tableAlterRegion);
             }
@@ -134,7 +135,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Scripters
             var tableAlterRegion = new Region(RegionNames.TableProperties);
 
             // Property does not exist before 12c.
-            if ((int)scriptInfo.TargetDatabaseVersion >= 120)
+            if (scriptInfo.TargetDatabaseVersion >= DatabaseVersion.TwelveC)
             {
                 AddCreatePeriodForStatements(td, scriptInfo, tableAlterRegion);
             }
