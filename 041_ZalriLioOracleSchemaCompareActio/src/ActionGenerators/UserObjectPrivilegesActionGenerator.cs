@@ -54,29 +54,29 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		private static void RebuildObject(ISchemaObjectDifference schemaObjectDifference, ActionState actionState, ActionGroup actionGroup)
 		{
 			string differenceTargetFQN = GetDifferenceTargetFQN(schemaObjectDifference, actionState.ScriptInfo);
-			List<IObjectPrivilege> list = new List<IObjectPrivilege>();
-			foreach (UserObjectPrivilegesDifference item in actionState.Comparison.UserObjectPrivileges)
+			List<IObjectPrivilege> objectPrivileges = new List<IObjectPrivilege>();
+			foreach (UserObjectPrivilegesDifference userDifference in actionState.Comparison.UserObjectPrivileges)
 			{
-				foreach (PrivilegeDifference item2 in item.MyPrivileges.Concat(item.OthersPrivileges).Concat(item.InnerPrivileges))
+				foreach (PrivilegeDifference privilegeDifference in userDifference.MyPrivileges.Concat(userDifference.OthersPrivileges).Concat(userDifference.InnerPrivileges))
 				{
 					// Only privileges on the rebuilt object are collected, matched by fully
 					// qualified name in target terms.
-					if (!(differenceTargetFQN != GetPrivilegeParentFQN(item2, actionState.ScriptInfo)) && CanSync(item2, actionState.ScriptInfo.Issues, actionState.ScriptInfo))
+					if (!(differenceTargetFQN != GetPrivilegeParentFQN(privilegeDifference, actionState.ScriptInfo)) && CanSync(privilegeDifference, actionState.ScriptInfo.Issues, actionState.ScriptInfo))
 					{
 						// An included difference takes the source grants; an excluded one keeps
 						// the target grants so the rebuild restores what was already there.
-						IObjectPrivilege objectPrivilege = (item.Include ? item2.ObjectInSource : item2.ObjectInTarget);
+						IObjectPrivilege objectPrivilege = (userDifference.Include ? privilegeDifference.ObjectInSource : privilegeDifference.ObjectInTarget);
 						if (objectPrivilege != null)
 						{
-							list.Add(objectPrivilege);
+							objectPrivileges.Add(objectPrivilege);
 						}
 					}
 				}
 			}
 			// No empty RecreatePermissions action is added when nothing matched.
-			if (list.Count > 0)
+			if (objectPrivileges.Count > 0)
 			{
-				actionGroup.ActionsList.AddLast(new RecreatePermissions(schemaObjectDifference, list, actionState.ScriptInfo));
+				actionGroup.ActionsList.AddLast(new RecreatePermissions(schemaObjectDifference, objectPrivileges, actionState.ScriptInfo));
 			}
 		}
 
@@ -86,28 +86,28 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			{
 				return;
 			}
-			DatabaseVersion databaseVersion = state.Comparison.Source.DatabaseVersion;
-			DatabaseVersion databaseVersion2 = state.Comparison.Target.DatabaseVersion;
-			foreach (UserObjectPrivilegesDifference item4 in differences)
+			DatabaseVersion sourceVersion = state.Comparison.Source.DatabaseVersion;
+			DatabaseVersion targetVersion = state.Comparison.Target.DatabaseVersion;
+			foreach (UserObjectPrivilegesDifference userDifference in differences)
 			{
 				// A user that does not exist in the target, with the issue resolved as Skip, gets
 				// no actions and is not counted as processed.
-				if (state.ScriptInfo.Issues.TryGetValue(item4, out var value))
+				if (state.ScriptInfo.Issues.TryGetValue(userDifference, out var userIssues))
 				{
-					Issue issue = value[IssueType.TargetUserDoesNotExist];
+					Issue issue = userIssues[IssueType.TargetUserDoesNotExist];
 					if (issue != null && issue.ResolutionType == ResolutionType.Skip)
 					{
 						continue;
 					}
 				}
-				List<PrivilegeDifference> list = new List<PrivilegeDifference>();
-				foreach (PrivilegeDifference item5 in item4.MyPrivileges.Concat(item4.OthersPrivileges))
+				List<PrivilegeDifference> privilegeDifferences = new List<PrivilegeDifference>();
+				foreach (PrivilegeDifference privilegeDifference in userDifference.MyPrivileges.Concat(userDifference.OthersPrivileges))
 				{
-					IObjectPrivilege objectPrivilege = item5.ObjectInTarget ?? item5.ObjectInSource;
+					IObjectPrivilege objectPrivilege = privilegeDifference.ObjectInTarget ?? privilegeDifference.ObjectInSource;
 					// INHERIT PRIVILEGES grants (12c and later) are skipped only when the two databases sit on opposite
 					// sides of Oracle12 (the XOR); if both are at or above it, or both below, the
 					// grant is compared as usual.
-					if (databaseVersion != databaseVersion2 && objectPrivilege.PrivilegeType == ObjectPrivilegeType.InheritPrivileges && (databaseVersion >= DatabaseVersion.TwelveC ^ databaseVersion2 >= DatabaseVersion.TwelveC))
+					if (sourceVersion != targetVersion && objectPrivilege.PrivilegeType == ObjectPrivilegeType.InheritPrivileges && (sourceVersion >= DatabaseVersion.TwelveC ^ targetVersion >= DatabaseVersion.TwelveC))
 					{
 						continue;
 					}
@@ -117,26 +117,26 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 					{
 						continue;
 					}
-					string text = objectPrivilege.Schema;
-					string text2 = objectPrivilege.ObjectName;
+					string schemaName = objectPrivilege.Schema;
+					string objectName = objectPrivilege.ObjectName;
 					// A source-only grant names a source schema, so it is mapped to its target
 					// schema before the rebuild lookups.
-					if (item5.ObjectInTarget == null)
+					if (privilegeDifference.ObjectInTarget == null)
 					{
-						text = state.ScriptInfo.GetMappedSchema(text);
+						schemaName = state.ScriptInfo.GetMappedSchema(schemaName);
 					}
 					// Grants on tables and sequences that will be rebuilt are left to
 					// RecreatePermissions, which runs after the rebuild; granting them here would
 					// be lost when the object is dropped and created again.
-					if (state.TablesToRebuild.ContainsKey(new ObjectReference(ObjectType.Table, text, text2)) || state.SequencesToRebuild.ContainsKey(new ObjectReference(ObjectType.Sequence, text, text2)) || TargetObjectWillBeDropped(item5, state.Comparison) || !CanSync(item5, state.ScriptInfo.Issues, state.ScriptInfo))
+					if (state.TablesToRebuild.ContainsKey(new ObjectReference(ObjectType.Table, schemaName, objectName)) || state.SequencesToRebuild.ContainsKey(new ObjectReference(ObjectType.Sequence, schemaName, objectName)) || TargetObjectWillBeDropped(privilegeDifference, state.Comparison) || !CanSync(privilegeDifference, state.ScriptInfo.Issues, state.ScriptInfo))
 					{
 						continue;
 					}
-					list.Add(item5);
+					privilegeDifferences.Add(privilegeDifference);
 				}
-				if (list.Count > 0)
+				if (privilegeDifferences.Count > 0)
 				{
-					state.AddAction(item4, new ModifyUserObjectPrivilegesAction(item4, list, state.ScriptInfo));
+					state.AddAction(userDifference, new ModifyUserObjectPrivilegesAction(userDifference, privilegeDifferences, state.ScriptInfo));
 				}
 				// Every difference that is not skipped is counted as processed, even when it
 				// yields no action.
@@ -171,19 +171,19 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 		/// </summary>
 		private static bool CanSync(PrivilegeDifference privilegeDifference, IssueCollection issues, IObjectMapper objectMapper)
 		{
-			if (issues.TryGetValue(privilegeDifference, IssueType.GrantorIsNotObjectOwner, out var value) && value.ResolutionType == ResolutionType.Skip)
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantorIsNotObjectOwner, out var notOwnerIssue) && notOwnerIssue.ResolutionType == ResolutionType.Skip)
 			{
 				return false;
 			}
-			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRedundant, out var value2) && value2.ResolutionType == ResolutionType.Skip)
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRedundant, out var redundantIssue) && redundantIssue.ResolutionType == ResolutionType.Skip)
 			{
 				return false;
 			}
-			if (issues.TryGetValue(privilegeDifference, IssueType.GrantTargetMissing, out var value3) && value3.ResolutionType == ResolutionType.Skip)
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantTargetMissing, out var targetMissingIssue) && targetMissingIssue.ResolutionType == ResolutionType.Skip)
 			{
 				return false;
 			}
-			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRevokePrivilegesToFromYourself, out var value4) && value4.ResolutionType == ResolutionType.Skip)
+			if (issues.TryGetValue(privilegeDifference, IssueType.GrantRevokePrivilegesToFromYourself, out var selfGrantIssue) && selfGrantIssue.ResolutionType == ResolutionType.Skip)
 			{
 				return false;
 			}
@@ -292,13 +292,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			return privilegeParentFQN + "." + StringUtils.QualifyName(subObjectName);
 		}
 
-		private static IEnumerable<Issue> GetMissingObjectsFromTarget(PrivilegeDifference diffrence, DatabaseComparison comparision, IObjectMapper objectMapper)
+		private static IEnumerable<Issue> GetMissingObjectsFromTarget(PrivilegeDifference difference, DatabaseComparison comparison, IObjectMapper objectMapper)
 		{
-			IObjectPrivilege objectPrivilege = diffrence.ObjectInSource;
-			IObjectPrivilege objectPrivilege2 = diffrence.ObjectInTarget;
-			if (TargetObjectIsMissing(diffrence, comparision, objectMapper))
+			IObjectPrivilege sourcePrivilege = difference.ObjectInSource;
+			IObjectPrivilege targetPrivilege = difference.ObjectInTarget;
+			if (TargetObjectIsMissing(difference, comparison, objectMapper))
 			{
-				yield return new GrantTargetMissingIssue(diffrence, (objectPrivilege ?? objectPrivilege2).ObjectName);
+				yield return new GrantTargetMissingIssue(difference, (sourcePrivilege ?? targetPrivilege).ObjectName);
 			}
 		}
 
@@ -311,51 +311,51 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			return target.OtherSchema;
 		}
 
-		private static bool TargetObjectIsMissing(PrivilegeDifference diffrence, DatabaseComparison comparison, IObjectMapper objectMapper)
+		private static bool TargetObjectIsMissing(PrivilegeDifference difference, DatabaseComparison comparison, IObjectMapper objectMapper)
 		{
-			IObjectPrivilege obj = diffrence.ObjectInSource;
-			IObjectPrivilege obj2 = diffrence.ObjectInTarget;
+			IObjectPrivilege sourcePrivilege = difference.ObjectInSource;
+			IObjectPrivilege targetPrivilege = difference.ObjectInTarget;
 			IObjectPrivilege objectPrivilege;
-			EOPrType eOPrType;
-			EOPrType eOPrType2;
-			bool flag;
-			if (obj2 != null)
+			EOPrType otherSideType;
+			EOPrType readSideType;
+			bool granteeSchemaMapped;
+			if (targetPrivilege != null)
 			{
-				objectPrivilege = obj2;
-				eOPrType = EOPrType.Others;
-				eOPrType2 = EOPrType.My;
-				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
+				objectPrivilege = targetPrivilege;
+				otherSideType = EOPrType.Others;
+				readSideType = EOPrType.My;
+				granteeSchemaMapped = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
 			}
 			else
 			{
-				if (obj == null)
+				if (sourcePrivilege == null)
 				{
 					throw new InvalidOperationException();
 				}
-				objectPrivilege = obj;
-				eOPrType = EOPrType.My;
-				eOPrType2 = EOPrType.Others;
-				flag = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
+				objectPrivilege = sourcePrivilege;
+				otherSideType = EOPrType.My;
+				readSideType = EOPrType.Others;
+				granteeSchemaMapped = objectPrivilege.OtherSchema != null && objectMapper.IsMappedSchema(objectPrivilege.OtherSchema);
 			}
 			// No missing-target issue when the privilege has no owner, when the owner is SYS and
 			// SYS itself is not mapped, or when the owner or the grantee schema is not mapped,
 			// because then the object is not part of the comparison.
-			if (objectPrivilege.Owner == null || (!objectMapper.IsMappedSchema("SYS") && string.Compare(objectPrivilege.Owner, "SYS", true) == 0 || (!flag || !objectMapper.IsMappedSchema(objectPrivilege.Owner))))
+			if (objectPrivilege.Owner == null || (!objectMapper.IsMappedSchema("SYS") && string.Compare(objectPrivilege.Owner, "SYS", true) == 0 || (!granteeSchemaMapped || !objectMapper.IsMappedSchema(objectPrivilege.Owner))))
 			{
 				return false;
 			}
 			// A privilege whose target type matches the side it was read from points at an object
 			// that is not in the other database; it cannot count as missing.
-			if (objectPrivilege.PrivilegeTargetType == eOPrType2)
+			if (objectPrivilege.PrivilegeTargetType == readSideType)
 			{
 				return false;
 			}
-			ISchemaObjectDifference schemaObjectDifference;
-			ISchemaObjectDifference schemaObjectDifference2;
-			if (objectPrivilege.PrivilegeTargetType == eOPrType)
+			ISchemaObjectDifference sourceDifference;
+			ISchemaObjectDifference targetDifference;
+			if (objectPrivilege.PrivilegeTargetType == otherSideType)
 			{
-				schemaObjectDifference = comparison.FindDifferenceBySourceName(objectPrivilege.Owner, objectPrivilege.ObjectName);
-				schemaObjectDifference2 = comparison.FindDifferenceByTargetName(objectMapper.GetMappedSchema(objectPrivilege.Owner), objectPrivilege.ObjectName);
+				sourceDifference = comparison.FindDifferenceBySourceName(objectPrivilege.Owner, objectPrivilege.ObjectName);
+				targetDifference = comparison.FindDifferenceByTargetName(objectMapper.GetMappedSchema(objectPrivilege.Owner), objectPrivilege.ObjectName);
 			}
 			else
 			{
@@ -367,13 +367,13 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			}
 			// MLOG$ objects always count as missing, and RUPD$ objects count as missing when no
 			// source difference exists, so grants on them are flagged.
-			if (CheckIfGrantsToMviewLogTable(schemaObjectDifference, objectPrivilege))
+			if (CheckIfGrantsToMviewLogTable(sourceDifference, objectPrivilege))
 			{
 				return true;
 			}
 			// The object exists only in the source and is left out of the deployment, so a grant
 			// on it would name an object the target does not have.
-			if (schemaObjectDifference2 == null && schemaObjectDifference != null && !schemaObjectDifference.Include)
+			if (targetDifference == null && sourceDifference != null && !sourceDifference.Include)
 			{
 				return true;
 			}
