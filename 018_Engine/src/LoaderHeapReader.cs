@@ -22,12 +22,12 @@ public class LoaderHeapReader
   {
     // The cast throws InvalidCastException unless the usage object also implements
     // IClrHeapBuilder.
-    IClrHeapBuilder usage3 = (IClrHeapBuilder)usage;
+    IClrHeapBuilder heapBuilder = (IClrHeapBuilder)usage;
 
-    // The marker discards earlier recorded text, so str holds only the loader heap dump.
+    // The marker discards earlier recorded text, so heapDump holds only the loader heap dump.
     engine.SetTextOutMarker();
     engine.Execute("!eeheap -loaderheap");
-    string str = engine.ClearTextOutMarker();
+    string heapDump = engine.ClearTextOutMarker();
 
     // domainRegex, assemblyRegex, emptyRegex, matchRegex are all nasty regular
     // expressions for parsing eeheap -loaderheap output.  We derived them empirically.
@@ -36,7 +36,7 @@ public class LoaderHeapReader
     Regex emptyRegex = new Regex(@"\s*(?<foo>0[xX]([0-9a-fA-F]+)(\s+\([a-zA-Z]+\))?)\s*(?<bar>[0-9a-fA-F]+)");
     Regex matchRegex = new Regex(@"\s*0[xX](?<basePtr>[0-9a-fA-F]+)\s*(?<allocatedPtr>0[xX][0-9a-fA-F]+)\s*\((?<bytes>[0-9]+)\s*bytes\)");
 
-    StringReader reader = new StringReader(str);
+    StringReader reader = new StringReader(heapDump);
     string line;
     Match matchDomainName = null;
     string curDomainSection = null;
@@ -64,13 +64,13 @@ public class LoaderHeapReader
         }
         else
         {
-          bool flag = false;
+          bool readHeaps = false;
 
           // A module header changes the module but keeps the current domain.
           matchDomainName = assemblyRegex.Match(line);
           if (matchDomainName.Success)
           {
-            flag = true;
+            readHeaps = true;
 
             // Single-module domain
             curModuleSection = matchDomainName.Groups["assyID"].Value;
@@ -78,12 +78,12 @@ public class LoaderHeapReader
           }
           else if (emptyRegex.IsMatch(line))
           {
-            flag = true;
+            readHeaps = true;
             // Shared domain which doesn't have a name
             // curModuleSection remains unchanged
           }
 
-          if (flag)
+          if (readHeaps)
           {
             // One line may hold several base and allocated pairs; each becomes its own segment.
             MatchCollection heaps = matchRegex.Matches(line);
@@ -96,7 +96,7 @@ public class LoaderHeapReader
               // earlier heaps still count toward the printed total.
               if ((curDomainSection != null) && (curModuleSection != null)
                    && (curDomainSection.Length > 0) && (curModuleSection.Length > 0))
-                usage3.AddLoaderHeapSegment(baseAddress, extent, curDomainSection, curModuleSection);
+                heapBuilder.AddLoaderHeapSegment(baseAddress, extent, curDomainSection, curModuleSection);
               Console.WriteLine( "{0}, {1} bytes", baseAddress, extent);
               totalExtent += extent;
             }
