@@ -55,32 +55,32 @@ public class ProjectItemsXml
     /// </summary>
     public void PutDefaultSettingOnProducts(ICollection<Product> products, out IEnumerable<Product> defaultMarkedProducts)
     {
-        Dictionary<Guid, Product> dictionary = new Dictionary<Guid, Product>(products.Count);
+        Dictionary<Guid, Product> productsByUpgradeCode = new Dictionary<Guid, Product>(products.Count);
         foreach (Product product in products)
         {
-            dictionary[product.UpgradeCode] = product;
+            productsByUpgradeCode[product.UpgradeCode] = product;
         }
-        List<Product> source = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(PrimaryItems, (Guid g) => dictionary.ContainsKey(g)), (Guid g) => dictionary[g]));
-        List<Product> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(SecondaryItems, (Guid g) => dictionary.ContainsKey(g)), (Guid g) => dictionary[g]));
+        List<Product> primaryProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(PrimaryItems, (Guid g) => productsByUpgradeCode.ContainsKey(g)), (Guid g) => productsByUpgradeCode[g]));
+        List<Product> secondaryProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(SecondaryItems, (Guid g) => productsByUpgradeCode.ContainsKey(g)), (Guid g) => productsByUpgradeCode[g]));
         // Products missing from both lists are added after the secondary items, so they are
         // treated as not selected by default.
-        list.AddRange(System.Linq.Enumerable.Select(System.Linq.Enumerable.Except(dictionary.Keys, System.Linq.Enumerable.Concat(PrimaryItems, SecondaryItems)), (Guid g) => dictionary[g]));
-        List<Product> source2 = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(AdvertiseOnlyItems, (Guid g) => dictionary.ContainsKey(g)), (Guid g) => dictionary[g]));
-        List<Product> list2 = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(source, (Product x) => {
+        secondaryProducts.AddRange(System.Linq.Enumerable.Select(System.Linq.Enumerable.Except(productsByUpgradeCode.Keys, System.Linq.Enumerable.Concat(PrimaryItems, SecondaryItems)), (Guid g) => productsByUpgradeCode[g]));
+        List<Product> advertiseOnlyProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(AdvertiseOnlyItems, (Guid g) => productsByUpgradeCode.ContainsKey(g)), (Guid g) => productsByUpgradeCode[g]));
+        List<Product> selectedProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(primaryProducts, (Product x) => {
             x.SelectByDefault = true;
             return x;
         }));
-        List<Product> list3 = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(list, (Product x) => {
+        List<Product> unselectedProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(secondaryProducts, (Product x) => {
             x.SelectByDefault = false;
             return x;
         }));
-        List<Product> list4 = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(source2, (Product x) => {
+        List<Product> advertisedProducts = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(advertiseOnlyProducts, (Product x) => {
             x.AdvertiseOnly = true;
             return x;
         }));
         // Union removes duplicates. A product that is both advertised and selected appears only
         // once in the result.
-        defaultMarkedProducts = System.Linq.Enumerable.Union(System.Linq.Enumerable.Union(list2, list3), list4);
+        defaultMarkedProducts = System.Linq.Enumerable.Union(System.Linq.Enumerable.Union(selectedProducts, unselectedProducts), advertisedProducts);
     }
 
     public void Save(string filename)
