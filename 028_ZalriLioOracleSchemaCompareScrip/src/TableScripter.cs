@@ -223,10 +223,10 @@ public static class TableScripter
                 CheckConstraintScripter.GetInlineConstraintSql(sw, scriptInfo.GetMappedSchema(table), item, tableScriptOptions.ConstraintScriptOptions, scriptInfo);
             }
         }
-        foreach (IRefConstraint item2 in table.RefConstraints.Where((IRefConstraint c) => c.ColumnName == column.Name))
+        foreach (IRefConstraint refConstraint in table.RefConstraints.Where((IRefConstraint c) => c.ColumnName == column.Name))
         {
             sw.Append(' ');
-            sw.Append(RefConstraintScripter.GetInlineConstraintSql(item2, scriptInfo));
+            sw.Append(RefConstraintScripter.GetInlineConstraintSql(refConstraint, scriptInfo));
         }
         return sw.ToString();
     }
@@ -274,9 +274,9 @@ public static class TableScripter
                 result = true;
                 continue;
             }
-            foreach (IColumn column2 in table.Columns)
+            foreach (IColumn tableColumn in table.Columns)
             {
-                if (string.Equals(column.ToUpper(), column2.Name.ToUpper(), StringComparison.Ordinal) && column2.Datatype is NestedTable)
+                if (string.Equals(column.ToUpper(), tableColumn.Name.ToUpper(), StringComparison.Ordinal) && tableColumn.Datatype is NestedTable)
                 {
                     result = true;
                 }
@@ -311,22 +311,22 @@ public static class TableScripter
         }
         return false;
     }
-    private static bool Identical(IEnumerable<string> columns, IList<string> list)
+    private static bool Identical(IEnumerable<string> columns, IList<string> otherColumns)
     {
-        int num = 0;
+        int index = 0;
         foreach (string item in columns)
         {
-            if (num > list.Count)
+            if (index > otherColumns.Count)
             {
                 return false;
             }
-            if (list[num] != item)
+            if (otherColumns[index] != item)
             {
                 return false;
             }
-            num++;
+            index++;
         }
-        return num == list.Count;
+        return index == otherColumns.Count;
     }
     private static bool SameColumns(ICollection<string> columns1, ICollection<string> columns2)
     {
@@ -453,9 +453,9 @@ public static class TableScripter
                                                                  where x.Enabled
                                                                  orderby x.ConditionType, x.ConditionDays
                                                                  select x;
-                foreach (IIlmPolicy item2 in enabledPolicies)
+                foreach (IIlmPolicy enabledPolicy in enabledPolicies)
                 {
-                    yield return GetCreateIlmPolicy(t, item2, scriptInfo);
+                    yield return GetCreateIlmPolicy(t, enabledPolicy, scriptInfo);
                 }
             }
             else if (t.IlmPolicies.Any((IIlmPolicy x) => !x.Enabled))
