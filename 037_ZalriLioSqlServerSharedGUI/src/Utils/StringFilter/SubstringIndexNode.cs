@@ -163,23 +163,22 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter
 
             foreach (int indx in indexes)
             {
-                int index1 = indx;
                 int left = m_Indexes.Count - 1;
                 int right = 0;
                 bool alreadyFound = false;
 
                 while (left >= right)
                 {
-                    int index2 = left + right >> 1;
-                    int index3 = m_Indexes[index2];
+                    int middle = left + right >> 1;
+                    int middleIndex = m_Indexes[middle];
 
-                    if (index3 > index1)
-                        left = index2 - 1;
+                    if (middleIndex > indx)
+                        left = middle - 1;
 
-                    if (index3 < index1)
-                        right = index2 + 1;
+                    if (middleIndex < indx)
+                        right = middle + 1;
 
-                    if (index3 == index1)
+                    if (middleIndex == indx)
                     {
                         alreadyFound = true;
                         break;
@@ -195,27 +194,26 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter
             if (m_Indexes == null)
                 return;
 
-            int index1 = index;
             int left = m_Indexes.Count - 1;
             int right = 0;
 
             while (left >= right)
             {
-                int index2 = left + right >> 1;
-                int index3 = m_Indexes[index2];
+                int middle = left + right >> 1;
+                int middleIndex = m_Indexes[middle];
 
-                if (index3 > index1)
-                    left = index2 - 1;
+                if (middleIndex > index)
+                    left = middle - 1;
 
-                if (index3 < index1)
-                    right = index2 + 1;
+                if (middleIndex < index)
+                    right = middle + 1;
 
-                if (index3 == index1)
+                if (middleIndex == index)
                 {
                     if (m_Indexes.Count == 1)
                         m_Indexes = null;
                     else
-                        m_Indexes.RemoveAt(index2);
+                        m_Indexes.RemoveAt(middle);
 
                     return;
                 }
