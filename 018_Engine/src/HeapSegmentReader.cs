@@ -18,13 +18,13 @@ public class HeapSegmentReader
   {
     // The cast throws InvalidCastException unless the usage object also implements
     // IClrHeapBuilder.
-    IClrHeapBuilder usage3 = (IClrHeapBuilder)usage;
+    IClrHeapBuilder heapBuilder = (IClrHeapBuilder)usage;
 
-    // Setting the marker discards any text recorded earlier, so str holds only this command's
+    // Setting the marker discards any text recorded earlier, so heapDump holds only this command's
     // output, or is empty when not attached.
     engine.SetTextOutMarker();
     engine.Execute("!eeheap -gc");
-    string str = engine.ClearTextOutMarker();
+    string heapDump = engine.ClearTextOutMarker();
 
     // Find the address of a line containing "Size:  0xf34078"
     Regex sizeOfGCHeapRegex = new Regex(@"Size:\s*0[xX](?<total>[0-9a-zA-Z]+)\s*(?<decimal>\([^)]*\))?", RegexOptions.Multiline);
@@ -49,7 +49,7 @@ public class HeapSegmentReader
     ulong smallHeapSize = 0;
     ulong largeHeapSize = 0;
 
-    StringReader reader = new StringReader(str);
+    StringReader reader = new StringReader(heapDump);
     string line;
     // Reads summary lines up to and including the first segment table header, so the next loop
     // starts on the first segment row.
@@ -93,7 +93,7 @@ public class HeapSegmentReader
         // The extent is allocated minus begin, not the size column: begin 02e22e4c and allocated
         // 02f21ff0 give 0xff1a4 bytes. If end is below begin the unsigned difference wraps before
         // the cast.
-        usage3.AddGarbageCollectedHeapSegment(
+        heapBuilder.AddGarbageCollectedHeapSegment(
             MemoryAddress.FromUInt64(segmentBase), (long)(end - begin));
       }
     }
@@ -123,7 +123,7 @@ public class HeapSegmentReader
         begin = ParseRegExResult(couplet, "beg");
         end = ParseRegExResult(couplet, "end");
 
-        usage3.AddLargeObjectHeapSegment(
+        heapBuilder.AddLargeObjectHeapSegment(
             MemoryAddress.FromUInt64(segmentBase), (long)(end - begin));
       }
     }
