@@ -47,8 +47,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			string objectTypeName = ObjectModel.SchemaObjectExtensions.GetObjectTypeName(base.Difference.ObjectInTarget ?? base.Difference.ObjectInSource);
 			// Body types are compiled through their base type with a COMPILE BODY clause, for
 			// example ALTER PACKAGE x COMPILE BODY.
-			bool flag = objectTypeName.Contains("BODY");
-			if (flag)
+			bool isBody = objectTypeName.Contains("BODY");
+			if (isBody)
 			{
 				objectTypeName = objectTypeName.Replace("BODY", string.Empty);
 			}
@@ -56,9 +56,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			IPLSQLObject iplsqlobject = schemaObject as IPLSQLObject;
 			// Objects with conditional compilation flags are recompiled through the flag statement
 			// so the flags are kept.
-			bool flag2 = iplsqlobject != null && !string.IsNullOrEmpty(iplsqlobject.CCFlags);
+			bool hasCCFlags = iplsqlobject != null && !string.IsNullOrEmpty(iplsqlobject.CCFlags);
 			List<string> result;
-			if (flag2)
+			if (hasCCFlags)
 			{
 				result = new List<string>
 				{
@@ -69,7 +69,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 			{
 				result = new List<string>
 				{
-					"ALTER " + objectTypeName + " " + base.ScriptInfo.GetMappedFQN(schemaObject) + " COMPILE" + (flag ? " BODY" : string.Empty) + ";"
+					"ALTER " + objectTypeName + " " + base.ScriptInfo.GetMappedFQN(schemaObject) + " COMPILE" + (isBody ? " BODY" : string.Empty) + ";"
 				};
 			}
 			return result;
