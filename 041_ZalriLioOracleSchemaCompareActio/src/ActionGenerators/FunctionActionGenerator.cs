@@ -30,8 +30,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 				}
 				// Text or flag changes are applied as a separate modify step when the function
 				// is not dropped and recreated.
-				bool flag = !editionableDifferent && (d.TextDifferent || d.CCFlagsDifferent);
-				if (flag)
+				if (!editionableDifferent && (d.TextDifferent || d.CCFlagsDifferent))
 				{
 					actionGroup.ActionsList.AddLast(new ModifyPLSQLObjectAction<IFunction>(d, state.ScriptInfo));
 				}
