@@ -10,16 +10,16 @@ public static class DatabaseExtension
     /// </summary>
     public static void CopyAllTableRecords(this Database inputDatabase, Database outputDatabase, string tableName)
     {
-        using View val = inputDatabase.OpenView(inputDatabase.Tables[tableName].SqlSelectString, new object[0]);
-        val.Execute();
-        using View val2 = outputDatabase.OpenView(outputDatabase.Tables[tableName].SqlSelectString, new object[0]);
-        val2.Execute();
+        using View inputView = inputDatabase.OpenView(inputDatabase.Tables[tableName].SqlSelectString, new object[0]);
+        inputView.Execute();
+        using View outputView = outputDatabase.OpenView(outputDatabase.Tables[tableName].SqlSelectString, new object[0]);
+        outputView.Execute();
         // The output view is opened and executed before the delete, so the inserts that follow go
         // into the table after it has been emptied.
         outputDatabase.Execute("DELETE FROM `" + tableName + "`", new object[0]);
-        foreach (Record record in val)
+        foreach (Record record in inputView)
         {
-            val2.Insert(record);
+            outputView.Insert(record);
         }
     }
 }

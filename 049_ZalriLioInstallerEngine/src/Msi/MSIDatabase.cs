@@ -44,7 +44,7 @@ public class MSIDatabase : IDisposable
     public MSIDatabase(string sourceMsi, OpenMode persist)
     {
         MsiErrorCode msiErrorCode = MsiOpenDatabase(sourceMsi, persist, out m_Handle);
-        if (msiErrorCode != 0)
+        if (msiErrorCode != MsiErrorCode.Success)
         {
             throw new MsiException(msiErrorCode, sourceMsi);
         }
@@ -57,20 +57,20 @@ public class MSIDatabase : IDisposable
     public void SetProperty(string key, string value)
     {
         MsiErrorCode msiErrorCode;
-        using (MSIView mSIView = new MSIView(this, "INSERT INTO `Property` (`Property`, `Value`) VALUES (?, ?)"))
+        using (MSIView insertView = new MSIView(this, "INSERT INTO `Property` (`Property`, `Value`) VALUES (?, ?)"))
         {
-            msiErrorCode = mSIView.Execute(new string[2] { key, value });
+            msiErrorCode = insertView.Execute(new string[2] { key, value });
             if (msiErrorCode == MsiErrorCode.Success)
             {
                 return;
             }
         }
-        using (MSIView mSIView2 = new MSIView(this, "UPDATE `Property` SET `Property`.`Value` = ? WHERE `Property`.`Property` = ?"))
+        using (MSIView updateView = new MSIView(this, "UPDATE `Property` SET `Property`.`Value` = ? WHERE `Property`.`Property` = ?"))
         {
             // The parameter order is value then key, matching the order of the placeholders in the
             // UPDATE statement.
-            msiErrorCode = mSIView2.Execute(new string[2] { value, key });
-            if (msiErrorCode != 0)
+            msiErrorCode = updateView.Execute(new string[2] { value, key });
+            if (msiErrorCode != MsiErrorCode.Success)
             {
                 throw new ZalriLioInstallerException("MSI database set property failed key=" + key + ", value=" + value + ". " + msiErrorCode.Describe());
             }
@@ -83,7 +83,7 @@ public class MSIDatabase : IDisposable
     public void Commit()
     {
         MsiErrorCode msiErrorCode = MsiDatabaseCommit(Handle);
-        if (msiErrorCode != 0)
+        if (msiErrorCode != MsiErrorCode.Success)
         {
             throw new ZalriLioInstallerException("MST Database commit failed: " + msiErrorCode.Describe());
         }
