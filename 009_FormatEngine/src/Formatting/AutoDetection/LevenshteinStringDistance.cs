@@ -25,30 +25,30 @@ namespace Format.Engine.Formatting.AutoDetection
 				return s.Length;
 			}
 			int length = t.Length;
-			int num = length + 1;
-			int[] array = new int[num];
-			int[] array2 = new int[num];
-			for (int i = 0; i < num; i++)
+			int rowLength = length + 1;
+			int[] previousRow = new int[rowLength];
+			int[] currentRow = new int[rowLength];
+			for (int i = 0; i < rowLength; i++)
 			{
-				array[i] = i;
+				previousRow[i] = i;
 			}
 			for (int j = 0; j < s.Length; j++)
 			{
-				array2[0] = j + 1;
+				currentRow[0] = j + 1;
 				for (int k = 0; k < length; k++)
 				{
-					int num2 = ((s[j] != t[k]) ? 1 : 0);
+					int substitutionCost = ((s[j] != t[k]) ? 1 : 0);
 					// Minimum of insertion, deletion and substitution (cost 0 when the characters
 					// match).
-					array2[k + 1] = Math.Min(Math.Min(array2[k] + 1, array[k + 1] + 1), array[k] + num2);
-					// Copies the finished cell into the previous row for the next j; array[k+1] is
+					currentRow[k + 1] = Math.Min(Math.Min(currentRow[k] + 1, previousRow[k + 1] + 1), previousRow[k] + substitutionCost);
+					// Copies the finished cell into the previous row for the next j; previousRow[k+1] is
 					// still read above before it is overwritten.
-					array[k] = array2[k];
+					previousRow[k] = currentRow[k];
 				}
 				// The last cell is never reached by the inner copy, so it is copied here.
-				array[length] = array2[length];
+				previousRow[length] = currentRow[length];
 			}
-			return array2[length];
+			return currentRow[length];
 		}
 	}	
 }
