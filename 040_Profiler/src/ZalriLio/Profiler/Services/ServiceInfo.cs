@@ -66,17 +66,17 @@ namespace ZalriLio.Profiler.Services
 				}
 				else
 				{
-					int index2 = executable.LastIndexOf(".EXE");
-					if (index2 != -1)
+					int upperCaseIndex = executable.LastIndexOf(".EXE");
+					if (upperCaseIndex != -1)
 					{
-						executable = executable.Substring(0, index2 + 4);
+						executable = executable.Substring(0, upperCaseIndex + 4);
 					}
 					else
 					{
-						int index3 = executable.IndexOf(" ");
-						if (index3 != -1)
+						int spaceIndex = executable.IndexOf(" ");
+						if (spaceIndex != -1)
 						{
-							executable = executable.Substring(0, index3);
+							executable = executable.Substring(0, spaceIndex);
 						}
 					}
 				}
