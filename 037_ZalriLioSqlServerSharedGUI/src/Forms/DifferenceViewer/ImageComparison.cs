@@ -23,40 +23,40 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
         {
             // Sizes both boxes to the current client area before the images are set.
             LayoutForm();
-            Image image = null;
-            Image image2 = null;
+            Image leftPicture = null;
+            Image rightPicture = null;
             var leftIsError = false;
             var rightIsError = false;
             if ((leftImage != null) && (leftImage.Length > 0))
             {
-                var stream = new MemoryStream(leftImage, 0, leftImage.Length, false, false);
+                var leftStream = new MemoryStream(leftImage, 0, leftImage.Length, false, false);
                 try
                 {
-                    image = Image.FromStream(stream);
+                    leftPicture = Image.FromStream(leftStream);
                 }
                 catch
                 {
                     leftIsError = true;
-                    stream.Close();
+                    leftStream.Close();
                 }
             }
             if ((rightImage != null) && (rightImage.Length > 0))
             {
-                var stream2 = new MemoryStream(rightImage, 0, rightImage.Length, false, false);
+                var rightStream = new MemoryStream(rightImage, 0, rightImage.Length, false, false);
                 try
                 {
-                    image2 = Image.FromStream(stream2);
+                    rightPicture = Image.FromStream(rightStream);
                 }
                 catch
                 {
                     rightIsError = true;
-                    stream2.Close();
+                    rightStream.Close();
                 }
             }
             var oldLeft = leftPic.Image;
             var oldRight = rightPic.Image;
-            leftPic.Image = image;
-            rightPic.Image = image2;
+            leftPic.Image = leftPicture;
+            rightPic.Image = rightPicture;
             if (oldLeft != null)
             {
                 oldLeft.Dispose();
@@ -120,13 +120,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
             // Each box gets half the width minus 8, but at least 16, leaving a 16-pixel gap.
             // Example: width 400 gives 192, so the left box spans 0 to 192 and the right box spans
             // 208 to 400.
-            var num = (ClientSize.Width/2) - 8;
-            if (num < 0x10)
+            var boxWidth = (ClientSize.Width/2) - 8;
+            if (boxWidth < 0x10)
             {
-                num = 0x10;
+                boxWidth = 0x10;
             }
-            leftPic.Size = new Size(num, ClientSize.Height);
-            rightPic.Bounds = new Rectangle(num + 0x10, 0, num, ClientSize.Height);
+            leftPic.Size = new Size(boxWidth, ClientSize.Height);
+            rightPic.Bounds = new Rectangle(boxWidth + 0x10, 0, boxWidth, ClientSize.Height);
         }
 
         /// <summary>

@@ -218,13 +218,13 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.Mappings.Controls
             if (columnHeader == null || grid == null)
                 return;
             var column = columnHeader.Column;
-            var column2 = grid.Columns.FirstOrDefault(c => { return c.DisplayIndex == columnHeader.Column.DisplayIndex + 1; });
-            if (column2 == null)
+            var nextColumn = grid.Columns.FirstOrDefault(c => { return c.DisplayIndex == columnHeader.Column.DisplayIndex + 1; });
+            if (nextColumn == null)
                 return;
 
             // Both bounds are checked before any width changes, so a drag that breaks either
             // column's limits leaves both as they were.
-            if (!column.CanUserResize || !column2.CanUserResize)
+            if (!column.CanUserResize || !nextColumn.CanUserResize)
                 return;
 
             // A column at display index UnmappedColumns.Count - 1 in the unmapped grid is never
@@ -236,16 +236,16 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.Mappings.Controls
                 column.ActualWidth + e.HorizontalChange < column.MinWidth)
                 return;
 
-            if (column2.ActualWidth - e.HorizontalChange > column2.MaxWidth ||
-                column2.ActualWidth - e.HorizontalChange < column2.MinWidth)
+            if (nextColumn.ActualWidth - e.HorizontalChange > nextColumn.MaxWidth ||
+                nextColumn.ActualWidth - e.HorizontalChange < nextColumn.MinWidth)
                 return;
 
             var denominator = grid.Columns.Where(c => c.Width.IsStar).Sum(c => c.ActualWidth);
             var numerator = grid.Columns.Where(c => c.Width.IsStar).Sum(c => c.Width.Value);
-            var num = e.HorizontalChange * numerator / denominator;
+            var starChange = e.HorizontalChange * numerator / denominator;
 
-            column.Width = new DataGridLength(column.Width.Value + num, DataGridLengthUnitType.Star);
-            column2.Width = new DataGridLength(column2.Width.Value - num, DataGridLengthUnitType.Star);
+            column.Width = new DataGridLength(column.Width.Value + starChange, DataGridLengthUnitType.Star);
+            nextColumn.Width = new DataGridLength(nextColumn.Width.Value - starChange, DataGridLengthUnitType.Star);
         }
 
         /// <summary>
@@ -292,18 +292,18 @@ namespace ZalriLio.SqlServer.SharedGUI.Dialogs.Mappings.Controls
             if (!dataGrid.CurrentCell.IsValid)
                 return;
 
-            var flag = false;
+            var inDataGridItems = false;
             if (e.OriginalSource is DependencyObject originalSource)
                 while (originalSource != null)
                 {
                     originalSource = originalSource.GetParentObject();
                     if (!(originalSource is ItemsPresenter itemsPresenter) ||
                         itemsPresenter.Name != "DataGridItems") continue;
-                    flag = true;
+                    inDataGridItems = true;
                     break;
                 }
 
-            if (!flag)
+            if (!inDataGridItems)
                 return;
 
             if (e.Key == Key.Return && EnterInTopGrid != null)
