@@ -532,17 +532,17 @@ namespace ZalriLio.SQL.UI
 		
 			// The finished event gets the final result, while m_state stays RUNNING until the
 			// handlers return, so Block keeps waiting until they are done.
-			ProgressExecState result2 = m_state;
-			if (result2 == ProgressExecState.RUNNING)
+			ProgressExecState finalState = m_state;
+			if (finalState == ProgressExecState.RUNNING)
 			{
-				result2 = ProgressExecState.SUCCESSFULLY_COMPLETED;
+				finalState = ProgressExecState.SUCCESSFULLY_COMPLETED;
 			}
 
 			WorkerThreadFinishedHandler wfe = new WorkerThreadFinishedHandler(OnWorkerThreadFinished);
-			IAsyncResult result3 = wfe.BeginInvoke ( 
-				this, new WorkerThreadFinishedEventArgs(result2), null, null );
+			IAsyncResult asyncResult = wfe.BeginInvoke ( 
+				this, new WorkerThreadFinishedEventArgs(finalState), null, null );
 
-			wfe.EndInvoke( result3 );
+			wfe.EndInvoke( asyncResult );
 
 
 			lock( m_workerThread )
