@@ -131,8 +131,8 @@ namespace ZalriLio.SQL.Shared
 			int textLengthOfThisLine = 0;
 			for (int i = 0; i < splitLines.Length; i++)
 			{
-				string str2 = splitLines[i];
-				byte[] bytes = Encoding.UTF8.GetBytes(str2);
+				string lineText = splitLines[i];
+				byte[] bytes = Encoding.UTF8.GetBytes(lineText);
 				// A line index entry is 20 bytes: Int64 position, Int32 byte length and Int64 char
 				// offset. GetLine seeks by index * 20, so the field order and types must not
 				// change.
@@ -142,7 +142,7 @@ namespace ZalriLio.SQL.Shared
 				this.m_IndexFileReader.Write(bytes, 0, bytes.Length);
 				// A string from Split never contains '\n', so this is true for every final line.
 				// Each batch therefore ends with "\r\n" and is flagged with 4.
-				if (i == (splitLines.Length-1) && !str2.EndsWith("\n"))
+				if (i == (splitLines.Length-1) && !lineText.EndsWith("\n"))
 				{
 					this.m_IndexFileReader.Write(new byte[] {13}, 0, 1);
 					this.m_intCharCount++;
@@ -152,21 +152,21 @@ namespace ZalriLio.SQL.Shared
 				this.m_IndexFileReader.Write(new byte[] {10}, 0, 1);
 				// Counts UTF-16 chars, not bytes: "héllo" adds 6 here but 7 bytes to the file. The
 				// extra '\r' was already counted above.
-				this.m_intCharCount += (long)str2.Length + 1;
+				this.m_intCharCount += (long)lineText.Length + 1;
 				// Byte length of the whole batch including separators. For "a\nb" this is 2 + 1
 				// (the '\r') + 2 = 5 bytes.
 				textLengthOfThisLine += bytes.Length + 1;
 				this.m_intLineCount++;
-				if (str2.Length > this.m_intMaxLineLength)
+				if (lineText.Length > this.m_intMaxLineLength)
 				{
-					this.m_intMaxLineLength = str2.Length;
+					this.m_intMaxLineLength = lineText.Length;
 				}
 			}
 			this.m_batchIndexWriter.Write(textLengthOfThisLine);
 			// Flag bits: 1 repeating, 2 batch marker, 4 last line had a return added, 8 clear
 			// repeat commands. GetBatch decodes the same bits.
-			byte num2 = (byte) (((repeating ? 1 : 0) | (batch ? 2 : 0)) | (missingReturnOnVeryLastLine ? 4 : 0) | (clearRepeatCommands ? 8 : 0));
-			this.m_batchIndexWriter.Write(num2);
+			byte flags = (byte) (((repeating ? 1 : 0) | (batch ? 2 : 0)) | (missingReturnOnVeryLastLine ? 4 : 0) | (clearRepeatCommands ? 8 : 0));
+			this.m_batchIndexWriter.Write(flags);
 			this.m_intBatchCount++;
 			this.m_bBatchJustWritten = true;
 		}
@@ -246,11 +246,11 @@ namespace ZalriLio.SQL.Shared
 			this.m_textFileWriter.Seek(index*13L, SeekOrigin.Begin);
 			long position = this.m_batchIndexReader.ReadInt64();
 			int len = this.m_batchIndexReader.ReadInt32();
-			byte num = this.m_batchIndexReader.ReadByte();
-			bool repeating = (num & 1) != 0;
-			bool batch = (num & 2) != 0;
-			bool missingReturnOnLastLine = (num & 4) != 0;
-			bool clearRepeats = (num & 8) != 0;
+			byte flags = this.m_batchIndexReader.ReadByte();
+			bool repeating = (flags & 1) != 0;
+			bool batch = (flags & 2) != 0;
+			bool missingReturnOnLastLine = (flags & 4) != 0;
+			bool clearRepeats = (flags & 8) != 0;
 			this.m_IndexFileReader.Seek(position, SeekOrigin.Begin);
 			byte[] buffer = new byte[len];
 			this.m_IndexFileReader.Read(buffer, 0, len);
