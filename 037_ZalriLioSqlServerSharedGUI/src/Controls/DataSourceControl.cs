@@ -189,8 +189,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
             {
                 var point1 = new Point(0, 0);
                 var point2 = new Point(0, Height);
-                var point3 = new Point(Convert.ToInt32(Width), 0);
-                var point4 = new Point(Convert.ToInt32(Width), Height);
+                var point3 = new Point(Width, 0);
+                var point4 = new Point(Width, Height);
                 var point5 = new Point(Convert.ToInt32(ShoulderDelta()), (Height/2));
                 points = new[] { point1, point3, point4, point2, point5 };
             }
