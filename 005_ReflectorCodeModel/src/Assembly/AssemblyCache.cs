@@ -111,7 +111,7 @@ namespace Reflector.CodeModel.Assembly
             public IEnumerator GetEnumerator()
             {
                 // Depth 2147483647 is int.MaxValue, which makes the search unlimited in depth.
-                string[] fileNames = this.assemblyCache.SearchFileNamePattern("*", 2147483647);
+                string[] fileNames = this.assemblyCache.SearchFileNamePattern("*", int.MaxValue);
                 return new AssemblyCache.AssemblyLocationCollection.AssemblyEnumerator(fileNames);
             }
             private IAssemblyLocation[] ToArray()
@@ -216,29 +216,29 @@ namespace Reflector.CodeModel.Assembly
         /// </summary>
         public string QueryLocation(IAssemblyReference assemblyReference, string localPath)
         {
-            string text = null;
+            string path = null;
             if (localPath != null && localPath.Length > 0)
             {
                 // The name is used only to pick candidate files. A file counts as a match only if
                 // its manifest equals the reference.
-                text = Path.Combine(localPath, assemblyReference.Name + ".dll");
-                if (File.Exists(EnvironmentVariable.ExpandEnvironmentVariables(text)) && this.HasAssemblyReference(text, assemblyReference))
+                path = Path.Combine(localPath, assemblyReference.Name + ".dll");
+                if (File.Exists(EnvironmentVariable.ExpandEnvironmentVariables(path)) && this.HasAssemblyReference(path, assemblyReference))
                 {
-                    return text;
+                    return path;
                 }
-                text = this.QueryLocation(assemblyReference, new string[]
+                path = this.QueryLocation(assemblyReference, new string[]
                 {
                     localPath
                 }, 1);
-                if (text != null)
+                if (path != null)
                 {
-                    return text;
+                    return path;
                 }
             }
-            text = this.QueryLocation(assemblyReference, this.directories, 2147483647);
-            if (text != null)
+            path = this.QueryLocation(assemblyReference, this.directories, int.MaxValue);
+            if (path != null)
             {
-                return text;
+                return path;
             }
             System.Reflection.Assembly assembly;
             string location;
@@ -318,15 +318,15 @@ namespace Reflector.CodeModel.Assembly
         }
         private string[] SearchDirectory(string pattern, string directory, int depth)
         {
-            string text = EnvironmentVariable.ExpandEnvironmentVariables(directory);
+            string expandedDirectory = EnvironmentVariable.ExpandEnvironmentVariables(directory);
             // Directories under the Framework folder that end in "Temporary ASP.NET Files" are
             // skipped. Both strings are compared case-insensitively after environment variables
             // are expanded.
-            string text2 = EnvironmentVariable.ExpandEnvironmentVariables("%SystemRoot%\\Microsoft.net\\Framework");
-            if (text.ToLower(CultureInfo.InvariantCulture).StartsWith(text2.ToLower(CultureInfo.InvariantCulture)))
+            string frameworkDirectory = EnvironmentVariable.ExpandEnvironmentVariables("%SystemRoot%\\Microsoft.net\\Framework");
+            if (expandedDirectory.ToLower(CultureInfo.InvariantCulture).StartsWith(frameworkDirectory.ToLower(CultureInfo.InvariantCulture)))
             {
-                string text3 = "Temporary ASP.NET Files";
-                if (text.ToLower(CultureInfo.InvariantCulture).EndsWith(text3.ToLower(CultureInfo.InvariantCulture)))
+                string aspNetTemporaryFiles = "Temporary ASP.NET Files";
+                if (expandedDirectory.ToLower(CultureInfo.InvariantCulture).EndsWith(aspNetTemporaryFiles.ToLower(CultureInfo.InvariantCulture)))
                 {
                     return new string[0];
                 }
@@ -334,19 +334,19 @@ namespace Reflector.CodeModel.Assembly
             ArrayList arrayList = new ArrayList(0);
             try
             {
-                // This path is compared case-sensitively against the expanded text, unlike the
+                // This path is compared case-sensitively against the expanded directory, unlike the
                 // Framework check above.
-                if (text != Environment.ExpandEnvironmentVariables("%SystemDrive%\\System Volume Information"))
+                if (expandedDirectory != Environment.ExpandEnvironmentVariables("%SystemDrive%\\System Volume Information"))
                 {
-                    string[] files = Directory.GetFiles(text, pattern);
+                    string[] files = Directory.GetFiles(expandedDirectory, pattern);
                     for (int i = 0; i < files.Length; i++)
                     {
-                        string text4 = files[i];
+                        string file = files[i];
                         // Maps results back to the unexpanded directory spelling, so returned
                         // paths keep variables such as %SystemRoot%. Replace acts on every
                         // occurrence of the expanded prefix, not only the leading one.
-                        string text5 = text4.Replace(text, directory);
-                        arrayList.Add(text5);
+                        string unexpandedFile = file.Replace(expandedDirectory, directory);
+                        arrayList.Add(unexpandedFile);
                     }
                 }
             }
@@ -371,12 +371,12 @@ namespace Reflector.CodeModel.Assembly
             {
                 if (depth > 0)
                 {
-                    string[] directories = Directory.GetDirectories(text);
+                    string[] directories = Directory.GetDirectories(expandedDirectory);
                     for (int i = 0; i < directories.Length; i++)
                     {
-                        string text6 = directories[i];
-                        string directory2 = text6.Replace(text, directory);
-                        arrayList.AddRange(this.SearchDirectory(pattern, directory2, depth - 1));
+                        string subdirectory = directories[i];
+                        string unexpandedSubdirectory = subdirectory.Replace(expandedDirectory, directory);
+                        arrayList.AddRange(this.SearchDirectory(pattern, unexpandedSubdirectory, depth - 1));
                     }
                 }
             }

@@ -650,8 +650,8 @@ namespace Reflector.CodeModel.Assembly
                     if (resourceOffset != -1 && offset < reader.Length)
                     {
                         reader.Position = resourceOffset + (int)offset;
-                        long size = (long)reader.ReadUInt32();
-                        if (size < 2147483647)
+                        long size = reader.ReadUInt32();
+                        if (size < int.MaxValue)
                         {
                             if (resourceSize != 0)
                             {
