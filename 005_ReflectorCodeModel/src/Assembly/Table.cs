@@ -94,17 +94,17 @@ namespace Reflector.CodeModel.Assembly
 		{
 			// The low bits name the target table; the rest hold the row. For example, with 2 tag
 			// bits, 0x0D gives tag 1 and row 3.
-			int num = (this.tableReader.SizeCodedToken(tableType) == 4) ? this.reader.ReadInt32() : ((int)this.reader.ReadUInt16());
-			if (num != 0)
+			int codedToken = (this.tableReader.SizeCodedToken(tableType) == 4) ? this.reader.ReadInt32() : ((int)this.reader.ReadUInt16());
+			if (codedToken != 0)
 			{
 				int[] codedTokenList = TableType.GetCodedTokenList(tableType);
 				int codedTokenBits = TableType.GetCodedTokenBits(codedTokenList.Length);
-				int num2 = num & ~(-1 << codedTokenBits);
+				int tableTag = codedToken & ~(-1 << codedTokenBits);
 				// A tag beyond the list, or a zero value, gives 0.
-				if (num2 < codedTokenList.Length)
+				if (tableTag < codedTokenList.Length)
 				{
-					int num3 = num >> codedTokenBits;
-					return codedTokenList[num2] << 24 | num3;
+					int rowNumber = codedToken >> codedTokenBits;
+					return codedTokenList[tableTag] << 24 | rowNumber;
 				}
 			}
 			return 0;
