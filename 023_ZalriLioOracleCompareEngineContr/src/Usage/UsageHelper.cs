@@ -68,8 +68,8 @@ public sealed class UsageHelper : IUsageHelper, IDisposable
          var dictionary = resultWithFurData.FurData;
          // Elapsed time is taken after the operation returns but before reporting, so reporting
          // time is not counted; this writes into the caller's FurData dictionary itself.
-         dictionary["duration"] = (object) stopwatch.ElapsedMilliseconds;
-         ReportFeatureUsage(eventType, (object) dictionary);
+         dictionary["duration"] = stopwatch.ElapsedMilliseconds;
+         ReportFeatureUsage(eventType, dictionary);
          return resultWithFurData.Result;
       }
       catch (Exception ex)
@@ -78,7 +78,7 @@ public sealed class UsageHelper : IUsageHelper, IDisposable
          {
             ["exception"] = GetPropertiesForException(ex)
          };
-         ReportFeatureUsage(failedEventType, (object) payload);
+         ReportFeatureUsage(failedEventType, payload);
          // A bare throw keeps the original stack trace for the caller.
          throw;
       }
