@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using App.Core;
 using App.ProjectDialogs;
-using ns12;
+using ZalriLio.DependencyViewer.UI.Forms;
 using Settings;
 using ZalriLio.DependencyViewer.UI.Licensing;
 using ZalriLio.DependencyViewer.UsageReporting;

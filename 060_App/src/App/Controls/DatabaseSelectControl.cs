@@ -635,7 +635,7 @@ namespace App.Controls
 		/// </summary>
 		private void AddInstanceNode()
 		{
-			ns12.AddInstanceForm addInstanceForm = new ns12.AddInstanceForm();
+			ZalriLio.DependencyViewer.UI.Forms.AddInstanceForm addInstanceForm = new ZalriLio.DependencyViewer.UI.Forms.AddInstanceForm();
 			if (addInstanceForm.ShowDialog() == DialogResult.OK)
 			{
 				if (this.addInstanceNode != null)

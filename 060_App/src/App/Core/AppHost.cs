@@ -21,7 +21,7 @@ using DependencyTracker.Core;
 using DependencyViewer;
 using DevExpress.LookAndFeel;
 using ImageResources;
-using ns12;
+using ZalriLio.DependencyViewer.UI.Forms;
 using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DependencyViewer.UI.Licensing;
 using ZalriLio.DependencyViewer.UsageReporting;

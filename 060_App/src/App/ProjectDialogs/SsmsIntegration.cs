@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using App.Core;
 using App.Dependencies;
 using Dependencies;
-using ns12;
+using ZalriLio.DependencyViewer.UI.Forms;
 using ZalriLio.DependencyViewer.Engine;
 using ZalriLio.DependencyViewer.UI.Projects;
 using ZalriLio.Honeycomb.Switcher.Interface.Contexts;

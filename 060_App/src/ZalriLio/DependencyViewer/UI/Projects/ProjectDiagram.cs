@@ -17,7 +17,7 @@ using App.Graph;
 using App.ProjectDialogs;
 using Dependencies;
 using Settings;
-using ns12;
+using ZalriLio.DependencyViewer.UI.Forms;
 using IProgressDialog = Dependencies.Progress.IProgressReporter;
 using ProgressDialogReporter = Dependencies.Progress.ProgressDialogReporter;
 using ProgressHandler = Dependencies.Progress.ProgressHandler;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using App.Controls;
 using App.Core;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	/// <summary>
 	/// The print preview window PrintForm's Preview button opens: the diagram's pages on a

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	/// <summary>
 	/// Asks for the login to one database when no stored or integrated login opens it

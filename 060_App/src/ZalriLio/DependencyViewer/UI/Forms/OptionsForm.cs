@@ -8,7 +8,7 @@ using DevExpress.XtraTab;
 using App.Core;
 using App.ProjectDialogs;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	internal class OptionsForm : Form
 	{

@@ -6,7 +6,7 @@ using DevExpress.XtraTab;
 using DevExpress.XtraEditors;
 using App.Core;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	internal partial class NodePropertiesForm : System.Windows.Forms.Form
 	{

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	/// <summary>
 	/// Asks for the name of a SQL Server instance to add to the project's server list

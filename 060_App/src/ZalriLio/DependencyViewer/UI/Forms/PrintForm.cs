@@ -6,7 +6,7 @@ using App.Core;
 using App.Controls;
 using App.Diagram;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	class PrintForm : System.Windows.Forms.Form
 	{

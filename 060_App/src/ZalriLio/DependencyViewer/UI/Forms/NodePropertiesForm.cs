@@ -14,7 +14,7 @@ using System.ComponentModel;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 
-namespace ns12
+namespace ZalriLio.DependencyViewer.UI.Forms
 {
 	internal partial class NodePropertiesForm : Form
 	{
