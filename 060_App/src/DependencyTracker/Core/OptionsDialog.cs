@@ -8,7 +8,6 @@ namespace DependencyTracker.Core
     using DevExpress.XtraGrid.Views.Grid;
     using DevExpress.XtraTreeList;
     using DevExpress.XtraTreeList.Nodes;
-    using ns22;
     using System;
     using System.ComponentModel;
     using System.Drawing;

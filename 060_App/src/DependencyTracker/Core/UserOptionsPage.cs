@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ns22;
 
 namespace DependencyTracker.Core
 {

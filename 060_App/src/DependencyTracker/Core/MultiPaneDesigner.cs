@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Lets only pages be dropped into the pane and adds paging verbs to the designer.

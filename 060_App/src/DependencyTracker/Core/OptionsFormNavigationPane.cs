@@ -5,7 +5,7 @@ using System.Resources;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Vertical bar of check buttons added at run time, docked on the left. It passes on their

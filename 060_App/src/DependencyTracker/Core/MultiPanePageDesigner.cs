@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 internal class MultiPanePageDesigner : ParentControlDesigner
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Container that shows one page at a time, with design-time verbs from MultiPaneDesigner.

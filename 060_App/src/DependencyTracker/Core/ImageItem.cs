@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Wraps a drop-down value with the image to draw beside it.

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ns22
+namespace DependencyTracker.Core
 {
     internal class VerticalLinesControl : UserControl
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Empty form that sets only the size, icon and name, for other forms to derive from.

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 [Designer(typeof(MultiPanePageDesigner))]
 [ToolboxItem(false)]

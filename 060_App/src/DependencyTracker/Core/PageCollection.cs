@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Windows.Forms;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Page list that keeps the pane's Controls and selection in step with its contents.

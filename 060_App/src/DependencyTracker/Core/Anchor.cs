@@ -1,4 +1,4 @@
-namespace ns22
+namespace DependencyTracker.Core
 {
     /// <summary>
     /// The three values run from 0 to 2, and the default value is Value0.

@@ -4,9 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using DependencyTracker.Core;
 
-namespace ns22
+namespace DependencyTracker.Core
 {
     internal class SelectFilesFoldersControlBase : UserControl
     {

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 
-namespace ns22;
+namespace DependencyTracker.Core;
 
 /// <summary>
 /// Owner-drawn drop-down that shows an image beside each item's text.
