@@ -942,8 +942,8 @@ namespace FlowSupport {
         }
         internal class EdgeSegmentPair {
             public Segment2 Segment;
-            public App.Maps.PortCandidate2 Info;
-            public EdgeSegmentPair(Segment2 segment, App.Maps.PortCandidate2 info) {
+            public App.Maps.PortCandidate Info;
+            public EdgeSegmentPair(Segment2 segment, App.Maps.PortCandidate info) {
                 this.Segment = segment;
                 this.Info = info;
             }
@@ -989,7 +989,7 @@ namespace FlowSupport {
             if (candidates != null && !candidates.Empty) {
                 Collections.IObjectIterator iterator = candidates.GetIterator();
                 while (iterator.HasNext) {
-                    App.Maps.PortCandidate2 candidate = (App.Maps.PortCandidate2)iterator.Next();
+                    App.Maps.PortCandidate candidate = (App.Maps.PortCandidate)iterator.Next();
                     int portCost = 0;
                     if (candidate.Fixed)
                         portCost = FixedPortCost;

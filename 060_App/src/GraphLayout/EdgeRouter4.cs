@@ -15,7 +15,7 @@ namespace GraphLayout {
         /// </summary>
         public static Collections.IObjectCollection LookupPortSet(GraphAlgorithms.Graph2 graph, GraphAlgorithms.Edge edge, bool source)
         {
-            object key = source ? App.Maps.PortCandidate2.SourceKey : App.Maps.PortCandidate2.TargetKey;
+            object key = source ? App.Maps.PortCandidate.SourceKey : App.Maps.PortCandidate.TargetKey;
             GraphAlgorithms.ITypedAccessor accessor = graph.GetDataProvider(key);
             Collections.IObjectCollection candidates = null;
             if (accessor != null) {
@@ -30,7 +30,7 @@ namespace GraphLayout {
         /// </summary>
         public static Collections.IObjectCollection LookupPortSetCopy(GraphAlgorithms.Graph2 graph, GraphAlgorithms.Edge edge, bool source)
         {
-            object key = source ? App.Maps.PortCandidate2.SourceKey : App.Maps.PortCandidate2.TargetKey;
+            object key = source ? App.Maps.PortCandidate.SourceKey : App.Maps.PortCandidate.TargetKey;
             GraphAlgorithms.ITypedAccessor accessor = graph.GetDataProvider(key);
             Collections.IObjectCollection candidates = null;
             if (accessor != null) {
@@ -57,24 +57,24 @@ namespace GraphLayout {
             if (sourceCandidates == null) {
                 sourceCandidates = new ObjectList(1);
             }
-            App.Maps.PortCandidate2 sourceCandidate;
+            App.Maps.PortCandidate sourceCandidate;
             if (sourceCandidates.Empty) {
-                sourceCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.All);
+                sourceCandidate = App.Maps.PortCandidate.ForDirection(App.Maps.PortFlags.All);
             }
             else {
                 // Only the first candidate of a non-empty collection is kept; the rest are cleared
                 // below.
-                sourceCandidate = (App.Maps.PortCandidate2)sourceCandidates.GetIterator().Next();
+                sourceCandidate = (App.Maps.PortCandidate)sourceCandidates.GetIterator().Next();
             }
             if (targetCandidates == null) {
                 targetCandidates = new ObjectList(1);
             }
-            App.Maps.PortCandidate2 targetCandidate;
+            App.Maps.PortCandidate targetCandidate;
             if (targetCandidates.Empty) {
-                targetCandidate = App.Maps.PortCandidate2.ForDirection(App.Maps.PortFlags.All);
+                targetCandidate = App.Maps.PortCandidate.ForDirection(App.Maps.PortFlags.All);
             }
             else {
-                targetCandidate = (App.Maps.PortCandidate2)targetCandidates.GetIterator().Next();
+                targetCandidate = (App.Maps.PortCandidate)targetCandidates.GetIterator().Next();
             }
             // Side arrays use the index order of ToSideArray, so the index arithmetic below steps
             // through the four sides in that fixed order.
@@ -187,7 +187,7 @@ namespace GraphLayout {
         /// <summary>
         /// True when at least one of the four single directions is allowed by both candidates.
         /// </summary>
-        private static bool ShareDirection(App.Maps.PortCandidate2 first, App.Maps.PortCandidate2 second)
+        private static bool ShareDirection(App.Maps.PortCandidate first, App.Maps.PortCandidate second)
         {
             return (first.HasDirection(App.Maps.PortFlags.Sublayouter) && second.HasDirection(App.Maps.PortFlags.Sublayouter)) || (first.HasDirection(App.Maps.PortFlags.SwimLaneLayouter) && second.HasDirection(App.Maps.PortFlags.SwimLaneLayouter)) || (first.HasDirection(App.Maps.PortFlags.SubLayoutOrient) && second.HasDirection(App.Maps.PortFlags.SubLayoutOrient)) || (first.HasDirection(App.Maps.PortFlags.AutoOrientNodes) && second.HasDirection(App.Maps.PortFlags.AutoOrientNodes));
         }
@@ -196,9 +196,9 @@ namespace GraphLayout {
         /// Keeps a fixed candidate's offset and cost while replacing its direction; a free
         /// candidate keeps only its cost.
         /// </summary>
-        private static App.Maps.PortCandidate2 WithDirection(App.Maps.PortCandidate2 candidate, int direction)
+        private static App.Maps.PortCandidate WithDirection(App.Maps.PortCandidate candidate, int direction)
         {
-            return candidate.Fixed ? App.Maps.PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, (App.Maps.PortFlags)direction, candidate.Cost) : App.Maps.PortCandidate2.ForDirectionCost((App.Maps.PortFlags)direction, candidate.Cost);
+            return candidate.Fixed ? App.Maps.PortCandidate.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, (App.Maps.PortFlags)direction, candidate.Cost) : App.Maps.PortCandidate.ForDirectionCost((App.Maps.PortFlags)direction, candidate.Cost);
         }
 
         /// <summary>
@@ -218,12 +218,12 @@ namespace GraphLayout {
                 anchorPoint = graph.GetEdgeLayout(edge).TargetPoint;
             }
             if (anchors != null) {
-                App.Maps.PortCandidate2 candidate = App.Maps.PortCandidate2.ForSide(anchors);
+                App.Maps.PortCandidate candidate = App.Maps.PortCandidate.ForSide(anchors);
                 // A strong constraint pins the port to the edge's current end point instead of
                 // leaving only a side.
                 if (anchors.Strong) {
                     anchorPoint = (source ? graph.GetEdgeLayout(edge).SourcePoint : graph.GetEdgeLayout(edge).TargetPoint);
-                    candidate = App.Maps.PortCandidate2.AtOffset(anchorPoint.XCoord, anchorPoint.YCoord, candidate.Direction);
+                    candidate = App.Maps.PortCandidate.AtOffset(anchorPoint.XCoord, anchorPoint.YCoord, candidate.Direction);
                 }
                 // Null input creates a new list, so callers must use the returned collection.
                 if (candidates == null) {

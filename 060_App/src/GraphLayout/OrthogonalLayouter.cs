@@ -21,7 +21,7 @@ namespace GraphLayout {
 		protected IStateMachine portAssigner;
 		protected ISelectionModel gridCompactor;
 		protected EdgeLabelPlacer2 labelPlacer;
-		protected App.Maps.ComponentLayouter2 componentPacker;
+		protected App.Maps.ComponentLayouter componentPacker;
 		private PlanarOrdering layoutContext;
 
 		public OrthogonalLayouter() : base()
@@ -33,7 +33,7 @@ namespace GraphLayout {
 			statistics = null;
 			this.ParallelEdgeLayouterEnabled = false;
 			this.SelfLoopLayouterEnabled = false;
-			componentPacker = new App.Maps.ComponentLayouter2();
+			componentPacker = new App.Maps.ComponentLayouter();
 			this.ComponentLayouter = componentPacker;
 			this.ComponentLayouterEnabled = true;
 			labelPlacer = new EdgeLabelPlacer2();

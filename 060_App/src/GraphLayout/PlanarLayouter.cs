@@ -85,7 +85,7 @@ namespace GraphLayout
 			grouping = null;
 			HideGroupNodes = false;
 			ParallelEdgeLayouterEnabled = false;
-			ComponentLayouter = new App.Maps.ComponentLayouter2();
+			ComponentLayouter = new App.Maps.ComponentLayouter();
 			ComponentLayouterEnabled = true;
 			set_Spacing(25);
 		}

@@ -1119,7 +1119,7 @@ namespace GraphLayout
 			}
 			// If the points form no axis-parallel move, side stays 0 and only AtAnySide
 			// constraints can match.
-			int direction = (int)PortCandidate2.ForSide(PortSide.ForSide((SideKind)side)).Direction;
+			int direction = (int)PortCandidate.ForSide(PortSide.ForSide((SideKind)side)).Direction;
 			this.graph.GetDataProvider(PortConstraintKeys.SourcePortConstraintKey);
 			this.graph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
 			for (IEdgeCursor edgeCursor = vertex.EnumerateIncidentEdges(); edgeCursor.IsValid; edgeCursor.Advance())
@@ -1180,7 +1180,7 @@ namespace GraphLayout
 				IObjectIterator iterator = candidates.GetIterator();
 				while (iterator.HasNext)
 				{
-					PortCandidate2 candidate = (PortCandidate2)iterator.Next();
+					PortCandidate candidate = (PortCandidate)iterator.Next();
 					if (candidate.Fixed && candidate.HasDirection((PortFlags)direction))
 					{
 						Point2 port = Point2.Add(this.graph.GetCenter(vertex), new Point2(candidate.XOffset, candidate.YOffset));

@@ -5,7 +5,6 @@ using GraphAlgorithms;
 using App.Maps;
 using Algorithms;
 using Collections;
-using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 using Direction = App.Maps.Direction;
 using zaldaNia.yFiles.Util;
 
@@ -167,7 +166,7 @@ namespace Layouts
 
 		public override void Apply(LayoutGraph graph)
 		{
-			((ComponentLayouter2)base.ComponentLayouter).GridSpacing = Grid;
+			((ComponentLayouter)base.ComponentLayouter).GridSpacing = Grid;
 			base.Apply(graph);
 		}
 

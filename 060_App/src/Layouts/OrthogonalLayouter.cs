@@ -4,7 +4,6 @@ using App.Maps;
 using Algorithms;
 using TreeLayout;
 using System;
-using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 
 namespace Layouts
 {
@@ -504,9 +503,9 @@ namespace Layouts
 			// Node-label compaction applies only to styles 0 and 4, and only when node label data
 			// is present.
 			layouter.SetApplyCompaction(graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutKey) != null && (layoutStyle == 0 || layoutStyle == 4));
-			if (ComponentLayouter is ComponentLayouter2)
+			if (ComponentLayouter is ComponentLayouter)
 			{
-				ComponentLayouter2 componentLayouter = (ComponentLayouter2)ComponentLayouter;
+				ComponentLayouter componentLayouter = (ComponentLayouter)ComponentLayouter;
 				componentLayouter.GridSpacing = Grid;
 				// Components are packed with no extra spacing here, unlike the quality variant,
 				// which spaces them by the grid.

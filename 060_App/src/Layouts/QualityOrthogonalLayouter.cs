@@ -3,7 +3,6 @@ using GraphLayout;
 using GraphAlgorithms;
 using App.Maps;
 using LabelPlacement;
-using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 
 namespace Layouts
 {
@@ -169,9 +168,9 @@ namespace Layouts
 
 		public override void Apply(LayoutGraph graph)
 		{
-			if (ComponentLayouter is ComponentLayouter2)
+			if (ComponentLayouter is ComponentLayouter)
 			{
-				ComponentLayouter2 componentLayouter = (ComponentLayouter2)ComponentLayouter;
+				ComponentLayouter componentLayouter = (ComponentLayouter)ComponentLayouter;
 				componentLayouter.GridSpacing = Grid;
 				// Uses the grid value for component spacing as well as for grid spacing, so
 				// separate components line up on the same grid.

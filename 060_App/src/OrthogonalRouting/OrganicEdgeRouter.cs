@@ -176,18 +176,18 @@ namespace OrthogonalRouting
 				RestoreMergedNodes(mergedNodes, graph, edgeMap, mutator);
 			}
 			graph.RegisterEdgeMap(edgeMap);
-			SelfLoopLayouter2 selfLoopLayouter = new SelfLoopLayouter2();
+			SelfLoopLayouter selfLoopLayouter = new SelfLoopLayouter();
 			selfLoopLayouter.LayoutStyle = Visibility.DifferentNodeSize;
 			if (routeEdge != null)
 			{
 				// Self-loops on edges excluded from routing keep their layout, because the negated
 				// route-edge provider marks them.
-				graph.SetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey, ProviderFactory.Negated(routeEdge));
+				graph.SetDataProvider(SelfLoopLayouter.KeepSelfLoopLayoutKey, ProviderFactory.Negated(routeEdge));
 			}
 			selfLoopLayouter.Apply(graph);
 			if (routeEdge != null)
 			{
-				graph.RemoveDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
+				graph.RemoveDataProvider(SelfLoopLayouter.KeepSelfLoopLayoutKey);
 			}
 			if (sizeCheckAdded)
 			{

@@ -317,10 +317,10 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         gridOrigin = new Point2(0.0, 0.0);
         affectedEdgesKey = AffectedEdgesKeyName;
         defaultCandidates = new ObjectList();
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.Sublayouter));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.SubLayoutOrient));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.SwimLaneLayouter));
-        defaultCandidates.Add(PortCandidate2.ForDirection(PortFlags.AutoOrientNodes));
+        defaultCandidates.Add(PortCandidate.ForDirection(PortFlags.Sublayouter));
+        defaultCandidates.Add(PortCandidate.ForDirection(PortFlags.SubLayoutOrient));
+        defaultCandidates.Add(PortCandidate.ForDirection(PortFlags.SwimLaneLayouter));
+        defaultCandidates.Add(PortCandidate.ForDirection(PortFlags.AutoOrientNodes));
         horizontalEvents = new ObjectList();
         verticalEvents = new ObjectList();
     }
@@ -392,10 +392,10 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                                 var targetCandidates = GetPortCandidates(graph, edge, false);
                                 for (var sourceIterator = sourceCandidates.GetIterator(); sourceIterator.HasNext;)
                                 {
-                                    var sourceCandidate = (PortCandidate2) sourceIterator.Next();
+                                    var sourceCandidate = (PortCandidate) sourceIterator.Next();
                                     for (var targetIterator = targetCandidates.GetIterator(); targetIterator.HasNext;)
                                     {
-                                        var targetCandidate = (PortCandidate2) targetIterator.Next();
+                                        var targetCandidate = (PortCandidate) targetIterator.Next();
                                         var route = CreateRoute(graph, source, target, sourceCandidate, targetCandidate);
                                         var cost = ComputeCost(edge, route, sourceCandidate, targetCandidate);
                                         if (cost < bestCost)
@@ -484,21 +484,21 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     {
         var cost = 0.1;
         var candidates = new HashSet();
-        candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5 + minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost(-nodeLayout.Width * 0.5 + minDistance,
             (-nodeLayout.Height) * 0.5, PortFlags.Sublayouter, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
             (-nodeLayout.Height) * 0.5, PortFlags.Sublayouter, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost(nodeLayout.Width * 0.5, minDistance - (nodeLayout.Height * 0.5),
+        candidates.Add(PortCandidate.AtOffsetWithCost(nodeLayout.Width * 0.5, minDistance - (nodeLayout.Height * 0.5),
             PortFlags.SubLayoutOrient, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost(nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost(nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
             PortFlags.SubLayoutOrient, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost((nodeLayout.Width * 0.5) - minDistance,
             nodeLayout.Height * 0.5, PortFlags.SwimLaneLayouter, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost((-nodeLayout.Width * 0.5) + minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost((-nodeLayout.Width * 0.5) + minDistance,
             nodeLayout.Height * 0.5, PortFlags.SwimLaneLayouter, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
+        candidates.Add(PortCandidate.AtOffsetWithCost(-nodeLayout.Width * 0.5, (nodeLayout.Height * 0.5) - minDistance,
             PortFlags.AutoOrientNodes, cost));
-        candidates.Add(PortCandidate2.AtOffsetWithCost(-nodeLayout.Width * 0.5,
+        candidates.Add(PortCandidate.AtOffsetWithCost(-nodeLayout.Width * 0.5,
             (-nodeLayout.Height) * 0.5 + minDistance, PortFlags.AutoOrientNodes, cost));
         return candidates;
     }
@@ -599,9 +599,9 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     {
         ITypedAccessor candidateProvider;
         if (atSource)
-            candidateProvider = graph.GetDataProvider(PortCandidate2.SourceKey);
+            candidateProvider = graph.GetDataProvider(PortCandidate.SourceKey);
         else
-            candidateProvider = graph.GetDataProvider(PortCandidate2.TargetKey);
+            candidateProvider = graph.GetDataProvider(PortCandidate.TargetKey);
         IObjectCollection candidates = null;
         ITypedAccessor constraintProvider;
         if (candidateProvider != null)
@@ -619,7 +619,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                 {
                     candidates = new ObjectList();
                     var direction = ToDirectionMask((sbyte) constraint.Side);
-                    PortCandidate2 candidate;
+                    PortCandidate candidate;
                     // A strong constraint pins the port at the edge's current port offset. A weak
                     // one fixes only the side.
                     if (constraint.Strong)
@@ -627,10 +627,10 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                         var location = !atSource
                             ? graph.GetTargetPointRel(edge)
                             : graph.GetSourcePointRel(edge);
-                        candidate = PortCandidate2.AtOffset(location.X, location.Y, (PortFlags) direction);
+                        candidate = PortCandidate.AtOffset(location.X, location.Y, (PortFlags) direction);
                     }
                     else
-                        candidate = PortCandidate2.ForDirection((PortFlags) direction);
+                        candidate = PortCandidate.ForDirection((PortFlags) direction);
                     candidates.Add(candidate);
                 }
             }
@@ -695,37 +695,37 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
             var iterator = candidates.GetIterator();
             while (iterator.HasNext)
             {
-                var candidate = (PortCandidate2) iterator.Next();
+                var candidate = (PortCandidate) iterator.Next();
                 if ((candidate.Direction & PortFlags.Sublayouter) == PortFlags.Sublayouter)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.Sublayouter, candidate.Cost));
+                        result.Add(PortCandidate.ForDirectionCost(PortFlags.Sublayouter, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.Sublayouter, candidate.Cost));
+                        result.Add(PortCandidate.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.Sublayouter, candidate.Cost));
                 }
 
                 if ((candidate.Direction & PortFlags.SubLayoutOrient) == PortFlags.SubLayoutOrient)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.SubLayoutOrient, candidate.Cost));
+                        result.Add(PortCandidate.ForDirectionCost(PortFlags.SubLayoutOrient, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SubLayoutOrient, candidate.Cost));
+                        result.Add(PortCandidate.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SubLayoutOrient, candidate.Cost));
                 }
 
                 if ((candidate.Direction & PortFlags.SwimLaneLayouter) == PortFlags.SwimLaneLayouter)
                 {
                     if (!candidate.Fixed)
-                        result.Add(PortCandidate2.ForDirectionCost(PortFlags.SwimLaneLayouter, candidate.Cost));
+                        result.Add(PortCandidate.ForDirectionCost(PortFlags.SwimLaneLayouter, candidate.Cost));
                     else
-                        result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SwimLaneLayouter, candidate.Cost));
+                        result.Add(PortCandidate.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.SwimLaneLayouter, candidate.Cost));
                 }
 
                 if ((candidate.Direction & PortFlags.AutoOrientNodes) != PortFlags.AutoOrientNodes)
                     continue;
                 if (!candidate.Fixed)
-                    result.Add(PortCandidate2.ForDirectionCost(PortFlags.AutoOrientNodes, candidate.Cost));
+                    result.Add(PortCandidate.ForDirectionCost(PortFlags.AutoOrientNodes, candidate.Cost));
                 else
-                    result.Add(PortCandidate2.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.AutoOrientNodes, candidate.Cost));
+                    result.Add(PortCandidate.AtOffsetWithCost(candidate.XOffset, candidate.YOffset, PortFlags.AutoOrientNodes, candidate.Cost));
             }
         }
 
@@ -741,8 +741,8 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     /// cases need pattern code then. The points are turned back at the end. Side values are 1 =
     /// top, 2 = bottom, 4 = right and 8 = left, as placed by CreateCenteredCandidate.
     /// </summary>
-    private ObjectLinkedList CreateRoute(LayoutGraph graph, Vertex sourceNode, Vertex targetNode, PortCandidate2 sourcePort,
-        PortCandidate2 targetPort)
+    private ObjectLinkedList CreateRoute(LayoutGraph graph, Vertex sourceNode, Vertex targetNode, PortCandidate sourcePort,
+        PortCandidate targetPort)
     {
         var sourceCandidate = sourcePort;
         var targetCandidate = targetPort;
@@ -816,7 +816,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
             // the left-side case, offset (x, y) becomes (-y, x).
             var offsetX = (sourceCandidate.XOffset * rotation[0]) + (sourceCandidate.YOffset * rotation[2]);
             var offsetY = (sourceCandidate.XOffset * rotation[1]) + (sourceCandidate.YOffset * rotation[3]);
-            sourceCandidate = PortCandidate2.AtOffsetWithCost(offsetX, offsetY, sourceCandidate.Direction, sourceCandidate.Cost);
+            sourceCandidate = PortCandidate.AtOffsetWithCost(offsetX, offsetY, sourceCandidate.Direction, sourceCandidate.Cost);
         }
 
         if (!targetPort.Fixed)
@@ -825,7 +825,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         {
             var offsetX = (targetCandidate.XOffset * rotation[0]) + (targetCandidate.YOffset * rotation[2]);
             var offsetY = (targetCandidate.XOffset * rotation[1]) + (targetCandidate.YOffset * rotation[3]);
-            targetCandidate = PortCandidate2.AtOffsetWithCost(offsetX, offsetY, targetCandidate.Direction, targetCandidate.Cost);
+            targetCandidate = PortCandidate.AtOffsetWithCost(offsetX, offsetY, targetCandidate.Direction, targetCandidate.Cost);
         }
 
         double startX;
@@ -1483,8 +1483,8 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     /// <summary>
     /// Self-loops ignore length and pay the self-loop term instead.
     /// </summary>
-    protected virtual double ComputeCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate)
+    protected virtual double ComputeCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate)
     {
         var lengthCost = ComputeLengthCost(edge, route, sourceCandidate, targetCandidate);
         var bendCosts = ComputeBendCost(edge, route, sourceCandidate, targetCandidate);
@@ -1496,20 +1496,20 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
         return lengthCost + bendCosts + crossingCost + portCost;
     }
 
-    protected virtual double ComputePortCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate) => sourceCandidate.Cost + targetCandidate.Cost;
+    protected virtual double ComputePortCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate) => sourceCandidate.Cost + targetCandidate.Cost;
 
     /// <summary>
     /// A route of n points has n - 2 bends. Four points give two bends.
     /// </summary>
-    protected virtual double ComputeBendCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate) => bendCost * (route.Count - 2);
+    protected virtual double ComputeBendCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate) => bendCost * (route.Count - 2);
 
     /// <summary>
     /// A self-loop leaving and entering on the same side costs one bend plus 1 extra.
     /// </summary>
-    protected virtual double ComputeSelfLoopCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate)
+    protected virtual double ComputeSelfLoopCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate)
     {
         if (sourceCandidate.Direction == targetCandidate.Direction && edge.Source == edge.Target)
             return bendCost + 1.0;
@@ -1521,8 +1521,8 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     /// gives 0.99. With the default bend cost of 1, length only separates routes with equal bends.
     /// A length between 0 and 1 gives a negative value, and an empty route gives 0.
     /// </summary>
-    protected virtual double ComputeLengthCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate)
+    protected virtual double ComputeLengthCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate)
     {
         double length = 0;
         Point2 previous = null;
@@ -1544,8 +1544,8 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     /// segment at x is checked against horizontalEvents, and a horizontal one against
     /// verticalEvents. A segment that is neither vertical nor horizontal within Epsilon throws.
     /// </summary>
-    protected virtual double ComputeCrossingCost(Edge edge, ObjectLinkedList route, PortCandidate2 sourceCandidate,
-        PortCandidate2 targetCandidate)
+    protected virtual double ComputeCrossingCost(Edge edge, ObjectLinkedList route, PortCandidate sourceCandidate,
+        PortCandidate targetCandidate)
     {
         double cost = 0;
         // With all three weights at zero the sweep would only add zeros, so it is skipped.
@@ -1689,7 +1689,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
     /// Puts a floating port in the middle of the side it faces. With grid routing enabled, the
     /// coordinate along that side is shifted to the nearest grid line.
     /// </summary>
-    private PortCandidate2 CreateCenteredCandidate(PortCandidate2 candidate, IRectangle box, int direction)
+    private PortCandidate CreateCenteredCandidate(PortCandidate candidate, IRectangle box, int direction)
     {
         double xOffset;
         double yOffset;
@@ -1714,7 +1714,7 @@ internal class OrthogonalPatternEdgeRouter : LayoutStageBase
                 break;
         }
 
-        return PortCandidate2.AtOffsetWithCost(xOffset, yOffset, candidate.Direction, candidate.Cost);
+        return PortCandidate.AtOffsetWithCost(xOffset, yOffset, candidate.Direction, candidate.Cost);
     }
 
     /// <summary>

@@ -2565,8 +2565,8 @@ namespace OrthogonalRouting
 			IObjectList events = new ObjectList();
 			ITypedAccessor sourceConstraints = layoutGraph.GetDataProvider(PortConstraintKeys.SourcePortConstraintKey);
 			ITypedAccessor targetConstraints = layoutGraph.GetDataProvider(PortConstraintKeys.TargetPortConstraintKey);
-			ITypedAccessor sourceCandidates = layoutGraph.GetDataProvider(PortCandidate2.SourceKey);
-			ITypedAccessor targetCandidates = layoutGraph.GetDataProvider(PortCandidate2.TargetKey);
+			ITypedAccessor sourceCandidates = layoutGraph.GetDataProvider(PortCandidate.SourceKey);
+			ITypedAccessor targetCandidates = layoutGraph.GetDataProvider(PortCandidate.TargetKey);
 			INodeCursor nodeCursor = layoutGraph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
@@ -2631,7 +2631,7 @@ namespace OrthogonalRouting
 				IObjectIterator iterator = candidateCollection.GetIterator();
 				while (iterator.HasNext)
 				{
-					PortCandidate2 candidate = (PortCandidate2)iterator.Next();
+					PortCandidate candidate = (PortCandidate)iterator.Next();
 					if (candidate.Fixed)
 					{
 						IRectangle bounds;

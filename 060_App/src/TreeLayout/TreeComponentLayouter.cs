@@ -98,7 +98,7 @@ namespace TreeLayout
                 }
                 else
                 {
-                    SelfLoopLayouter2 selfLoopLayouter = new SelfLoopLayouter2(treeComponentCoreLayouter);
+                    SelfLoopLayouter selfLoopLayouter = new SelfLoopLayouter(treeComponentCoreLayouter);
                     selfLoopLayouter.Apply(graph);
                 }
                 return;
@@ -134,7 +134,7 @@ namespace TreeLayout
                 }
                 else
                 {
-                    SelfLoopLayouter2 selfLoopLayouter2 = new SelfLoopLayouter2(treeComponentCoreLayouter);
+                    SelfLoopLayouter selfLoopLayouter2 = new SelfLoopLayouter(treeComponentCoreLayouter);
                     selfLoopLayouter2.Apply(graph);
                 }
             }

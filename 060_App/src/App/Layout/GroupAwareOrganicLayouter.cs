@@ -8,7 +8,6 @@ using GraphAlgorithms;
 using GraphLayout;
 using Ranking;
 
-using ComponentLayouter2 = App.Maps.ComponentLayouter2;
 using CompositeLayouter = GroupLayouting.CompositeLayouter;
 
 namespace App.Layout {
@@ -76,7 +75,7 @@ namespace App.Layout {
             outputRestriction = OutputRestriction.None;
             HideGroupNodes = false;
 
-            ((SelfLoopLayouter2) SelfLoopLayouter)
+            ((SelfLoopLayouter) SelfLoopLayouter)
                 .LayoutStyle = Visibility.DifferentNodeSize;
         }
 
@@ -100,7 +99,7 @@ namespace App.Layout {
             set => nodeEdgeOverlapAvoided = value;
         }
 
-        protected virtual void ConfigureComponentLayouter(LayoutGraph graph, ComponentLayouter2 componentLayouter) {
+        protected virtual void ConfigureComponentLayouter(LayoutGraph graph, ComponentLayouter componentLayouter) {
             savedComponentSpacing = componentLayouter.ComponentSpacing;
             if (smartComponentLayout) {
                 if (scope != 0) {
@@ -116,7 +115,7 @@ namespace App.Layout {
                         // Components are grouped by NodeStyleProvider: all fixed nodes give null
                         // and all others share one id, so non-fixed nodes are treated as one
                         // component.
-                        graph.SetDataProvider(ComponentLayouter2.GivenComponentIdKey,
+                        graph.SetDataProvider(App.Maps.ComponentLayouter.GivenComponentIdKey,
                             new NodeStyleProvider(fixedNodes));
                     }
                 } else {
@@ -135,10 +134,10 @@ namespace App.Layout {
         /// scope, runs the stages of the base class and cleans up afterwards. </summary>
         /// <param name="graph">the given graph. </param>
         public override void Apply(LayoutGraph graph) {
-            ComponentLayouter2 componentlayouter = null;
-            if (ComponentLayouter is ComponentLayouter2) {
+            ComponentLayouter componentlayouter = null;
+            if (ComponentLayouter is ComponentLayouter) {
                 componentlayouter =
-                    (ComponentLayouter2) ComponentLayouter;
+                    (ComponentLayouter) ComponentLayouter;
                 ConfigureComponentLayouter(graph, componentlayouter);
             }
 
@@ -154,19 +153,19 @@ namespace App.Layout {
 
             ITypedAccessor addedParallelEdgeData = null;
             if (ParallelEdgeLayouterEnabled &&
-                ParallelEdgeLayouter is ParallelEdgeLayouter2) {
-                if (graph.GetDataProvider(ParallelEdgeLayouter2.ScopeDpKey) == null) {
+                ParallelEdgeLayouter is ParallelEdgeLayouter) {
+                if (graph.GetDataProvider(App.Maps.ParallelEdgeLayouter.ScopeDpKey) == null) {
                     addedParallelEdgeData = edgeMap;
-                    graph.SetDataProvider(ParallelEdgeLayouter2.ScopeDpKey, edgeMap);
+                    graph.SetDataProvider(App.Maps.ParallelEdgeLayouter.ScopeDpKey, edgeMap);
                 }
             }
             DataProviderBase2 selfLoopFilter = null;
             if (SelfLoopLayouterEnabled &&
-                SelfLoopLayouter is SelfLoopLayouter2) {
+                SelfLoopLayouter is SelfLoopLayouter) {
                 // Same rule for the self-loop filter: only an added filter is removed afterwards.
-                if (graph.GetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey) == null) {
+                if (graph.GetDataProvider(App.Maps.SelfLoopLayouter.KeepSelfLoopLayoutKey) == null) {
                     selfLoopFilter = new SelfLoopEdgeFilter(nodeMap);
-                    graph.SetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey, selfLoopFilter);
+                    graph.SetDataProvider(App.Maps.SelfLoopLayouter.KeepSelfLoopLayoutKey, selfLoopFilter);
                 }
             }
 
@@ -180,10 +179,10 @@ namespace App.Layout {
                     RestoreComponentLayouter(graph, componentlayouter);
                 }
                 if (addedParallelEdgeData != null) {
-                    graph.RemoveDataProvider(ParallelEdgeLayouter2.ScopeDpKey);
+                    graph.RemoveDataProvider(App.Maps.ParallelEdgeLayouter.ScopeDpKey);
                 }
                 if (selfLoopFilter != null) {
-                    graph.RemoveDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
+                    graph.RemoveDataProvider(App.Maps.SelfLoopLayouter.KeepSelfLoopLayoutKey);
                 }
                 graph.RegisterEdgeMap(edgeMap);
                 graph.RegisterNodeMap(nodeMap);
@@ -191,10 +190,10 @@ namespace App.Layout {
         }
 
         protected virtual void RestoreComponentLayouter(LayoutGraph graph,
-            ComponentLayouter2 componentLayouter) {
+            ComponentLayouter componentLayouter) {
             // Removes only the key that ConfigureComponentLayouter may have added in smart mode.
             if (smartComponentLayout) {
-                graph.RemoveDataProvider(ComponentLayouter2.GivenComponentIdKey);
+                graph.RemoveDataProvider(App.Maps.ComponentLayouter.GivenComponentIdKey);
             }
             componentLayouter.ComponentSpacing = savedComponentSpacing;
         }
@@ -457,7 +456,7 @@ namespace App.Layout {
                         iterativeLayouter.NormalizeInput = false;
                         ITypedAccessor parallelEdges =
                             graph.GetDataProvider(
-                                ParallelEdgeLayouter2.ScopeDpKey);
+                                App.Maps.ParallelEdgeLayouter.ScopeDpKey);
                         // Routes of parallel edges in scope are reset so the parallel edge stage
                         // can lay them out again after nodes have moved.
                         if (parallelEdges != null) {

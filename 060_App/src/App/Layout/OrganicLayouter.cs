@@ -79,7 +79,7 @@ namespace App.Layout
             groupBoundsCalculator = new DefaultGroupBoundsCalculator();
             base.AddLeadingStage(new GroupAwareStage(this));
             HideGroupNodes = false;
-            ((SelfLoopLayouter2)SelfLoopLayouter).LayoutStyle = Visibility.DifferentNodeSize;
+            ((SelfLoopLayouter)SelfLoopLayouter).LayoutStyle = Visibility.DifferentNodeSize;
         }
 
         /// <summary>

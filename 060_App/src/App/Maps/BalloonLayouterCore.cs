@@ -8,8 +8,8 @@ namespace App.Maps
 	/// length and compactness). The graph is cut down to a spanning tree for the run
 	/// (NonTreeEdgeStage): the edges left out get straight routes afterwards. Nodes that carry the
 	/// same value under NodeGroupKey are tied together by temporary edges first
-	/// (GraphLayout.ComponentLayouter2), so they end up in one subtree, next to each other. Written
-	/// from its callers (BalloonLayoutStep, ComponentLayouter2); the class was in no file.
+	/// (GraphLayout.NodeGroupJoiner), so they end up in one subtree, next to each other. Written
+	/// from its callers (BalloonLayoutStep, NodeGroupJoiner); the class was in no file.
 	/// </summary>
 	internal class BalloonLayouterCore : ILayoutStep
 	{
@@ -42,7 +42,7 @@ namespace App.Maps
 			NonTreeEdgeStage treeReduction = new NonTreeEdgeStage();
 			treeReduction.NonTreeEdgeRouter = treeReduction.CreateRouter();
 			treeReduction.NonTreeEdgeSelectionKey = NonTreeEdgeStage.NonTreeEdgesKey;
-			GraphLayout.ComponentLayouter2 grouping = new GraphLayout.ComponentLayouter2(treeReduction);
+			GraphLayout.NodeGroupJoiner grouping = new GraphLayout.NodeGroupJoiner(treeReduction);
 			grouping.CoreLayouter = balloonLayouter;
 			grouping.Apply(graph);
 		}

@@ -48,9 +48,9 @@ namespace App.Maps
 		{
 			leadingStages = new ObjectList(5);
 			trailingStages = new ObjectList(5);
-			selfLoopLayouter = new SelfLoopLayouter2();
-			parallelEdgeLayouter = new ParallelEdgeLayouter2();
-			componentLayouter = new ComponentLayouter2();
+			selfLoopLayouter = new SelfLoopLayouter();
+			parallelEdgeLayouter = new ParallelEdgeLayouter();
+			componentLayouter = new ComponentLayouter();
 			subgraphLayouter = new ExcludedElementsLayouter();
 			orientationLayouter = new PartitionOrientationStage();
 			labelLayouter = new GreedyPlacer();

@@ -509,11 +509,11 @@ namespace App.Maps
 		
 		public class ComponentPlacer : PartitionedLayouter.IPartitionPlacer
 		{
-			internal ComponentLayouter2 componentLayouter;
+			internal ComponentLayouter componentLayouter;
 			
 			public ComponentPlacer()
 			{
-				this.componentLayouter = new ComponentLayouter2();
+				this.componentLayouter = new ComponentLayouter();
 				this.componentLayouter.Style = EdgeFlags.NodeSize;
 			}
 			
@@ -527,7 +527,7 @@ namespace App.Maps
 				mutator.ProcessPending();
 			}
 			
-			public virtual ComponentLayouter2 ComponentLayouter
+			public virtual ComponentLayouter ComponentLayouter
 			{
 				get { return componentLayouter; }
 				set { this.componentLayouter = value; }
@@ -539,7 +539,7 @@ namespace App.Maps
 		}
 	}
 	
-	internal class ParallelEdgeLayouter2 : LayoutStageBase
+	internal class ParallelEdgeLayouter : LayoutStageBase
 	{
 		internal class PointCoordinateComparer : IComparer
 		{
@@ -585,12 +585,12 @@ namespace App.Maps
 		
 		private bool adaptiveLineDistances = true;
 		
-		public ParallelEdgeLayouter2(ILayoutStep coreLayouter) : this()
+		public ParallelEdgeLayouter(ILayoutStep coreLayouter) : this()
 		{
 			base.CoreLayouter = coreLayouter;
 		}
 		
-		public ParallelEdgeLayouter2()
+		public ParallelEdgeLayouter()
 		{
 			this.pendingRemovedEdges = new EdgeList2();
 			this.lineDistance = 10.0;
@@ -686,9 +686,9 @@ namespace App.Maps
 						{
 							Vector direction = new Vector(graph.GetSourcePointAbs(edge), graph.GetTargetPointAbs(edge));
 							Rectangle2 sourceBounds = graph.GetRectangle(edge.Source);
-							ObjectLinkedList sideLines = ParallelEdgeLayouter2.GetOuterSideLines(sourceBounds, direction);
+							ObjectLinkedList sideLines = ParallelEdgeLayouter.GetOuterSideLines(sourceBounds, direction);
 							Rectangle2 targetBounds = graph.GetRectangle(edge.Target);
-							sideLines.AppendList(ParallelEdgeLayouter2.GetOuterSideLines(targetBounds, direction));
+							sideLines.AppendList(ParallelEdgeLayouter.GetOuterSideLines(targetBounds, direction));
 							sideLines.SortWith(new PointCoordinateComparer());
 							// Of the four sorted outer lines from both nodes, the two middle ones
 							// bound the strip that both nodes share across the edge direction, so
@@ -698,7 +698,7 @@ namespace App.Maps
 							Line2 edgeLine = new Line2(graph.GetSourcePointAbs(edge), direction);
 							// Twice the smaller gap from the edge to the strip border, divided by
 							// bundle count plus 2. Floor and LineDistance cap the result.
-							double distance = 2.0 * Math.Min(ParallelEdgeLayouter2.DistanceBetween(firstLine, edgeLine, direction), ParallelEdgeLayouter2.DistanceBetween(secondLine, edgeLine, direction)) / (double)(bundle.Count + 2);
+							double distance = 2.0 * Math.Min(ParallelEdgeLayouter.DistanceBetween(firstLine, edgeLine, direction), ParallelEdgeLayouter.DistanceBetween(secondLine, edgeLine, direction)) / (double)(bundle.Count + 2);
 							LayoutUtilities.RouteEdgeBundleWithOptions(graph, edge, bundle, Math.Floor(Math.Min(distance, maxDistance)), this.adjustLeadingEdge, this.joinEnds, this.absJoinEndDistance, this.relJoinEndDistance);
 							this.AdjustPorts(bundle, edge.Source, firstLine, secondLine, graph);
 							this.AdjustPorts(bundle, edge.Target, firstLine, secondLine, graph);
@@ -710,13 +710,13 @@ namespace App.Maps
 							// measure the room at the source and at the target separately.
 							Vector direction = path.GetSegment(0).GetReversedSegment();
 							Rectangle2 sourceBounds = graph.GetRectangle(edge.Source);
-							ObjectLinkedList sourceLines = ParallelEdgeLayouter2.GetOuterSideLines(sourceBounds, direction);
+							ObjectLinkedList sourceLines = ParallelEdgeLayouter.GetOuterSideLines(sourceBounds, direction);
 							Line2 edgeLine = new Line2(graph.GetSourcePointAbs(edge), direction);
-							double distance = 2.0 * Math.Min(ParallelEdgeLayouter2.DistanceBetween((Line2)sourceLines.First, edgeLine, direction), ParallelEdgeLayouter2.DistanceBetween((Line2)sourceLines.Last, edgeLine, direction)) / (double)(bundle.Count + 2);
+							double distance = 2.0 * Math.Min(ParallelEdgeLayouter.DistanceBetween((Line2)sourceLines.First, edgeLine, direction), ParallelEdgeLayouter.DistanceBetween((Line2)sourceLines.Last, edgeLine, direction)) / (double)(bundle.Count + 2);
 							direction = path.GetSegment(path.PointCount() - 2).GetReversedSegment();
 							Rectangle2 targetBounds = graph.GetRectangle(edge.Target);
-							ObjectLinkedList targetLines = ParallelEdgeLayouter2.GetOuterSideLines(targetBounds, direction);
-							distance = Math.Min(distance, ParallelEdgeLayouter2.DistanceBetween((Line2)targetLines.First, (Line2)targetLines.Last, direction) / (double)(bundle.Count + 2));
+							ObjectLinkedList targetLines = ParallelEdgeLayouter.GetOuterSideLines(targetBounds, direction);
+							distance = Math.Min(distance, ParallelEdgeLayouter.DistanceBetween((Line2)targetLines.First, (Line2)targetLines.Last, direction) / (double)(bundle.Count + 2));
 							LayoutUtilities.RouteEdgeBundleWithOptions(graph, edge, bundle, Math.Floor(Math.Min(distance, maxDistance)), this.adjustLeadingEdge, this.joinEnds, this.absJoinEndDistance, this.relJoinEndDistance);
 							this.AdjustPorts(bundle, edge.Source, (Line2)sourceLines.First, (Line2)sourceLines.Last, graph);
 							this.AdjustPorts(bundle, edge.Target, (Line2)targetLines.First, (Line2)targetLines.Last, graph);
@@ -787,9 +787,9 @@ namespace App.Maps
 			else
 			{
 				Point2 second = Line2.Intersect(axis, secondLine);
-				if (ParallelEdgeLayouter2.ContainsPoint(bounds, first))
+				if (ParallelEdgeLayouter.ContainsPoint(bounds, first))
 				{
-					result = ParallelEdgeLayouter2.ContainsPoint(bounds, second);
+					result = ParallelEdgeLayouter.ContainsPoint(bounds, second);
 				}
 				else
 				{
@@ -838,7 +838,7 @@ namespace App.Maps
 			// Maps each neighbour to the first edge seen from the current node. A later edge to
 			// the same neighbour joins that edge's bundle and is hidden.
 			IMutableStore lastEdge = graph.CreateNodeMap();
-			ITypedAccessor scope = graph.GetDataProvider(ParallelEdgeLayouter2.ScopeDpKey);
+			ITypedAccessor scope = graph.GetDataProvider(ParallelEdgeLayouter.ScopeDpKey);
 			INodeCursor nodeCursor = graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{

@@ -38,8 +38,8 @@ namespace App.Maps
 		/// Adds a candidate to the set with a single connection.
 		/// </summary>
 		/// <param name="candidate">the port candidate to be added.</param>
-		/// <seealso cref="Add(PortCandidate2, int)"/>
-		public virtual void Add(PortCandidate2 candidate)
+		/// <seealso cref="Add(PortCandidate, int)"/>
+		public virtual void Add(PortCandidate candidate)
 		{
 			Add(candidate, 1);
 		}
@@ -54,7 +54,7 @@ namespace App.Maps
 		/// <param name="candidate">the port candidate to be added.</param>
 		/// <param name="connections">the number of connections to this candidate.</param>
 		/// <seealso cref="ConnectionCount"/>
-		public virtual void Add(PortCandidate2 candidate, int connections)
+		public virtual void Add(PortCandidate candidate, int connections)
 		{
 			// Zero or negative connection counts are ignored and add no entry.
 			if (connections <= 0)
@@ -158,7 +158,7 @@ namespace App.Maps
 
 		public interface IEntry
 		{
-			PortCandidate2 PortCandidate { get; }
+			PortCandidate PortCandidate { get; }
 
 			int Connections { get; }
 		}
@@ -186,11 +186,11 @@ namespace App.Maps
 
 		internal sealed class Entry : IEntry
 		{
-			internal PortCandidate2 candidate;
+			internal PortCandidate candidate;
 
 		    internal int initialConnections;
 
-		    internal Entry(PortCandidate2 candidate, int connections)
+		    internal Entry(PortCandidate candidate, int connections)
 		    {
 		        this.candidate = candidate;
 		        this.remainingConnections = connections;
@@ -212,7 +212,7 @@ namespace App.Maps
 		        get { return this.initialConnections; }
 		    }
 
-		    public PortCandidate2 PortCandidate
+		    public PortCandidate PortCandidate
 		    {
 		        get { return this.candidate; }
 		    }

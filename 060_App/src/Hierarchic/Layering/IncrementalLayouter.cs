@@ -522,7 +522,7 @@ namespace Hierarchic.Layering
             this.portOptimizerCreated = layouter.PortConstraintOptimizer == null;
             if (this.portOptimizerCreated)
             {
-                if (((graph.GetDataProvider(PortCandidateSet.DpKey) != null) || (graph.GetDataProvider(PortCandidate2.SourceKey) != null)) || (graph.GetDataProvider(PortCandidate2.TargetKey) != null))
+                if (((graph.GetDataProvider(PortCandidateSet.DpKey) != null) || (graph.GetDataProvider(PortCandidate.SourceKey) != null)) || (graph.GetDataProvider(PortCandidate.TargetKey) != null))
                 {
                     portConstraintOptimizer = new PortAssigner {
                         LayoutOrientation = (sbyte) this.LayoutOrientation

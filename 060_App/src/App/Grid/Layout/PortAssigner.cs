@@ -230,7 +230,7 @@ namespace App.Grid.Layout
                     IObjectIterator iterator = candidates.GetIterator();
                     while (iterator.HasNext)
                     {
-                        var candidate = (PortCandidate2)iterator.Next();
+                        var candidate = (PortCandidate)iterator.Next();
                         if (((int)candidate.Direction & directionMask) != 0)
                         {
                             matches++;
@@ -250,7 +250,7 @@ namespace App.Grid.Layout
             // must agree for this pairing to avoid crossings.
             if (matchingCount == 0 && selector != null)
             {
-                var ports = new PortCandidate2[edgeCount];
+                var ports = new PortCandidate[edgeCount];
                 for (var i = 0; i < edges.Length; i++)
                 {
                     // Passing !incoming as the side means an outgoing edge works at its source
@@ -282,7 +282,7 @@ namespace App.Grid.Layout
                         IObjectIterator iterator = candidates.GetIterator();
                         while (iterator.HasNext)
                         {
-                            var candidate = (PortCandidate2)iterator.Next();
+                            var candidate = (PortCandidate)iterator.Next();
                             if (((int)candidate.Direction & directionMask) != 0)
                             {
                                 ApplyPortCandidate(graph, edge, candidate, !incoming, editor);
@@ -297,7 +297,7 @@ namespace App.Grid.Layout
 
             // Builds a bipartite graph. Candidate nodes are sources and edge nodes are targets,
             // and each edge between them is one possible choice whose cost is stored in costMap.
-            // candidateMap holds either a selector entry or a bare PortCandidate2, which is why
+            // candidateMap holds either a selector entry or a bare PortCandidate, which is why
             // every reader checks the type.
             var candidateGraph = new Graph2();
             IMutableStore candidateMap = candidateGraph.CreateNodeMap();
@@ -340,7 +340,7 @@ namespace App.Grid.Layout
                     IObjectIterator iterator = candidates.GetIterator();
                     while (iterator.HasNext)
                     {
-                        var candidate = (PortCandidate2)iterator.Next();
+                        var candidate = (PortCandidate)iterator.Next();
                         if (((int)candidate.Direction & directionMask) != 0)
                         {
                             matches++;
@@ -362,7 +362,7 @@ namespace App.Grid.Layout
                 if (matches == 0 && entries.Empty)
                 {
                     var dummyNode = candidateGraph.CreateNode();
-                    var dummyCandidate = PortCandidate2.ForDirection(PortFlags.All);
+                    var dummyCandidate = PortCandidate.ForDirection(PortFlags.All);
                     nodeByCandidate.Put(dummyCandidate, dummyNode);
                     candidateMap.SetObject(dummyNode, dummyCandidate);
                     candidateNodeList.Add(dummyNode);
@@ -395,7 +395,7 @@ namespace App.Grid.Layout
                     IObjectIterator iterator = candidates.GetIterator();
                     while (iterator.HasNext)
                     {
-                        var candidate = (PortCandidate2)iterator.Next();
+                        var candidate = (PortCandidate)iterator.Next();
                         if (((int)candidate.Direction & directionMask) != 0)
                         {
                             found = true;
@@ -618,16 +618,16 @@ namespace App.Grid.Layout
             {
                 var edge = edges[i];
                 var choice = assignment[i];
-                PortCandidate2 candidate;
+                PortCandidate candidate;
                 // The source node may hold a selector entry or a bare candidate. Both lead to the
-                // PortCandidate2 that gets applied.
+                // PortCandidate that gets applied.
                 if (candidateMap.GetValue(choice.Source) is PortCandidateSet.IEntry entry)
                 {
                     candidate = entry.PortCandidate;
                 }
                 else
                 {
-                    candidate = (PortCandidate2)candidateMap.GetValue(choice.Source);
+                    candidate = (PortCandidate)candidateMap.GetValue(choice.Source);
                 }
 
                 ApplyPortCandidate(graph, edge, candidate, incoming ? false : true, editor);
@@ -638,7 +638,7 @@ namespace App.Grid.Layout
         /// The side constraint is always set. Only fixed candidates also pin the end point, at an
         /// offset that depends on the orientation and is relative to the node.
         /// </summary>
-        private void ApplyPortCandidate(LayoutGraph graph, Edge edge, PortCandidate2 candidate, bool atSource,
+        private void ApplyPortCandidate(LayoutGraph graph, Edge edge, PortCandidate candidate, bool atSource,
             IGraphEditor editor)
         {
             editor.CreatePortEdgeDescriptor(edge, atSource, CreatePortSide(candidate, atSource));
@@ -661,7 +661,7 @@ namespace App.Grid.Layout
         /// Turns the candidate's relative side index into a side constraint: 0 is north, 1 east, 2
         /// south and 3 west. The constraint is strong only for fixed candidates.
         /// </summary>
-        private PortSide CreatePortSide(PortCandidate2 candidate, bool atSource)
+        private PortSide CreatePortSide(PortCandidate candidate, bool atSource)
         {
             int sideIndex;
             if (atSource)
@@ -732,27 +732,27 @@ namespace App.Grid.Layout
                 Edge edge = edges[i];
                 var choice = assignment[i];
                 cost += costMap.GetDoubleValue(choice);
-                PortCandidate2 candidate;
+                PortCandidate candidate;
                 if (candidateMap.GetValue(choice.Source) is PortCandidateSet.IEntry entry)
                 {
                     candidate = entry.PortCandidate;
                 }
                 else
                 {
-                    candidate = (PortCandidate2)candidateMap.GetValue(choice.Source);
+                    candidate = (PortCandidate)candidateMap.GetValue(choice.Source);
                 }
 
                 var crossings = 0;
                 for (var j = i + 1; j < edgeNodes.Length; j++)
                 {
-                    PortCandidate2 otherCandidate;
+                    PortCandidate otherCandidate;
                     if (candidateMap.GetValue(assignment[j].Source) is PortCandidateSet.IEntry otherEntry)
                     {
                         otherCandidate = otherEntry.PortCandidate;
                     }
                     else
                     {
-                        otherCandidate = (PortCandidate2)candidateMap.GetValue(assignment[j].Source);
+                        otherCandidate = (PortCandidate)candidateMap.GetValue(assignment[j].Source);
                     }
 
                     var otherEdge = edges[j];
@@ -802,7 +802,7 @@ namespace App.Grid.Layout
         /// Unlisted values give index 0, and 255 uses sideAll.
         /// </summary>
         internal int GetSideIndex(int referenceSide, int side16, int side32, int side128, int side64, int sideAll,
-            PortCandidate2 candidate)
+            PortCandidate candidate)
         {
             var direction = (int)candidate.RotateDirection((App.Maps.Direction)layoutOrientation);
             int side;
@@ -929,8 +929,8 @@ namespace App.Grid.Layout
 
             int IComparer.Compare(object x, object y)
             {
-                var first = (PortCandidate2)x;
-                var second = (PortCandidate2)y;
+                var first = (PortCandidate)x;
+                var second = (PortCandidate)y;
                 // Returns 0 for the same instance so that a candidate never counts as crossing
                 // itself.
                 if (first == second)
@@ -1000,8 +1000,8 @@ namespace App.Grid.Layout
 
             int IComparer.Compare(object x, object y)
             {
-                var first = (PortCandidate2)x;
-                var second = (PortCandidate2)y;
+                var first = (PortCandidate)x;
+                var second = (PortCandidate)y;
                 if (first == second)
                 {
                     return 0;
@@ -1070,8 +1070,8 @@ namespace App.Grid.Layout
 
             int IComparer.Compare(object x, object y)
             {
-                var first = (PortCandidate2)x;
-                var second = (PortCandidate2)y;
+                var first = (PortCandidate)x;
+                var second = (PortCandidate)y;
                 if (first == second)
                 {
                     return 0;
@@ -1144,8 +1144,8 @@ namespace App.Grid.Layout
 
             int IComparer.Compare(object x, object y)
             {
-                var first = (PortCandidate2)x;
-                var second = (PortCandidate2)y;
+                var first = (PortCandidate)x;
+                var second = (PortCandidate)y;
                 if (first == second)
                 {
                     return 0;

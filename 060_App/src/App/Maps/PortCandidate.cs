@@ -8,17 +8,17 @@ namespace App.Maps
 	/// Describes a possible port position: the directions at which an edge may start or end
 	/// at a node, an optional fixed offset and the cost of using this candidate.
 	/// </summary>
-	internal class PortCandidate2
+	internal class PortCandidate
 	{
         /// <summary>
         /// Shared zero-cost candidates, indexed by the low eight bits of the direction mask, so 256
         /// slots cover every mask; filled lazily on first request.
         /// </summary>
-        private static readonly PortCandidate2[] zeroCostCandidates = new PortCandidate2[256];
+        private static readonly PortCandidate[] zeroCostCandidates = new PortCandidate[256];
         /// <summary>
         /// Shared candidates with a cost of exactly 1, indexed the same way as the zero-cost table.
         /// </summary>
-        private static readonly PortCandidate2[] unitCostCandidates = new PortCandidate2[256];
+        private static readonly PortCandidate[] unitCostCandidates = new PortCandidate[256];
 
         private double xOffset;
         private double yOffset;
@@ -37,7 +37,7 @@ namespace App.Maps
 		/// </summary>
 		public static readonly object TargetKey = "y.layout.PortCandidate.TARGET_PCLIST_DPKEY";
 
-		protected PortCandidate2(double xOffset, double yOffset, bool @fixed, PortFlags directionMask, double cost)
+		protected PortCandidate(double xOffset, double yOffset, bool @fixed, PortFlags directionMask, double cost)
 		{
 			this.xOffset = xOffset;
 			this.yOffset = yOffset;
@@ -48,17 +48,17 @@ namespace App.Maps
 			this.cost = cost;
 		}
 
-		protected PortCandidate2(double xOffset, double yOffset, PortFlags directionMask)
+		protected PortCandidate(double xOffset, double yOffset, PortFlags directionMask)
 			: this(xOffset, yOffset, true, directionMask, 0)
 		{
 		}
 
-		protected PortCandidate2(PortFlags directionMask)
+		protected PortCandidate(PortFlags directionMask)
 			: this(0, 0, false, directionMask, 0)
 		{
 		}
 
-		protected PortCandidate2(PortFlags directionMask, double cost)
+		protected PortCandidate(PortFlags directionMask, double cost)
 			: this(0, 0, false, directionMask, cost)
 		{
 		}
@@ -136,7 +136,7 @@ namespace App.Maps
 		/// </summary>
 		/// <param name="flags">the preferred port direction.</param>
 		/// <returns>the candidate instance.</returns>
-		public static PortCandidate2 ForDirection(PortFlags flags)
+		public static PortCandidate ForDirection(PortFlags flags)
 		{
 			return ForDirectionCost(flags, 0);
 		}
@@ -148,7 +148,7 @@ namespace App.Maps
 		/// <param name="flags">the preferred port direction.</param>
 		/// <param name="candidateCost">the cost that is associated with this candidate.</param>
 		/// <returns>the candidate instance.</returns>
-		public static PortCandidate2 ForDirectionCost(PortFlags flags, double candidateCost)
+		public static PortCandidate ForDirectionCost(PortFlags flags, double candidateCost)
 		{
 			// The mask is reduced to eight bits before indexing, so it always falls within the
 			// 256-entry tables.
@@ -157,20 +157,20 @@ namespace App.Maps
 			// gets a fresh instance each call.
 			if (candidateCost == 0)
 			{
-				PortCandidate2 @class = zeroCostCandidates[num];
+				PortCandidate @class = zeroCostCandidates[num];
 				if (@class == null)
 				{
-					@class = new PortCandidate2(flags);
+					@class = new PortCandidate(flags);
 					zeroCostCandidates[num] = @class;
 				}
 				return @class;
 			}
 			if (candidateCost == 1)
 			{
-				PortCandidate2 class2 = unitCostCandidates[num];
+				PortCandidate class2 = unitCostCandidates[num];
 				if (class2 == null)
 				{
-					class2 = new PortCandidate2(flags);
+					class2 = new PortCandidate(flags);
 					// Cost is set after construction because the shared instance is built through
 					// the zero-cost constructor.
 					class2.cost = 1;
@@ -178,7 +178,7 @@ namespace App.Maps
 				}
 				return class2;
 			}
-			return new PortCandidate2(flags, candidateCost);
+			return new PortCandidate(flags, candidateCost);
 		}
 
 		/// <summary>
@@ -188,7 +188,7 @@ namespace App.Maps
 		/// <param name="y">the y offset for the candidate.</param>
 		/// <param name="flags">the port direction.</param>
 		/// <returns>the candidate instance.</returns>
-		public static PortCandidate2 AtOffset(double x, double y, PortFlags flags)
+		public static PortCandidate AtOffset(double x, double y, PortFlags flags)
 		{
 			return AtOffsetWithCost(x, y, flags, 0d);
 		}
@@ -201,9 +201,9 @@ namespace App.Maps
 		/// <param name="flags">the port direction.</param>
 		/// <param name="candidateCost">the cost that is associated with this candidate.</param>
 		/// <returns>the candidate instance.</returns>
-		public static PortCandidate2 AtOffsetWithCost(double x, double y, PortFlags flags, double candidateCost)
+		public static PortCandidate AtOffsetWithCost(double x, double y, PortFlags flags, double candidateCost)
 		{
-			return new PortCandidate2(x, y, true, flags, candidateCost);
+			return new PortCandidate(x, y, true, flags, candidateCost);
 		}
 
 		/// <summary>
@@ -211,7 +211,7 @@ namespace App.Maps
 		/// </summary>
 		/// <param name="side">the side indicator.</param>
 		/// <returns>the candidate instance.</returns>
-		public static PortCandidate2 ForSide(PortSide side)
+		public static PortCandidate ForSide(PortSide side)
 		{
 			// An any-side indicator maps to the four low direction bits together; any other side
 			// value is cast straight to a direction mask.
@@ -292,7 +292,7 @@ namespace App.Maps
 			{
 				return true;
 			}
-			if (!(@object is PortCandidate2))
+			if (!(@object is PortCandidate))
 			{
 				return false;
 			}
@@ -302,7 +302,7 @@ namespace App.Maps
 			{
 				return false;
 			}
-			PortCandidate2 @class = (PortCandidate2) @object;
+			PortCandidate @class = (PortCandidate) @object;
 			return @class.isFixed == isFixed && @class.xOffset == xOffset && @class.cost == cost &&
 				   @class.yOffset == yOffset && @class.directionMask == directionMask;
 		}

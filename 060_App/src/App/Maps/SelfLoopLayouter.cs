@@ -13,7 +13,7 @@ namespace App.Maps
 	/// KeepSelfLoopLayoutKey, or all loops when KeepAllSelfloopLayouts is set, keep their shape and
 	/// are only shifted by the node's movement.
 	/// </summary>
-	internal class SelfLoopLayouter2 : LayoutStageBase
+	internal class SelfLoopLayouter : LayoutStageBase
 	{
 		private EdgeList2 hiddenSelfLoops;
 
@@ -103,12 +103,12 @@ namespace App.Maps
 			}
 		}
 
-		public SelfLoopLayouter2()
+		public SelfLoopLayouter()
 		{
 			this.hiddenSelfLoops = new EdgeList2();
 		}
 
-		public SelfLoopLayouter2(ILayoutStep coreLayouter) : this()
+		public SelfLoopLayouter(ILayoutStep coreLayouter) : this()
 		{
 			this.CoreLayouter = coreLayouter;
 		}
@@ -119,7 +119,7 @@ namespace App.Maps
 		/// </summary>
 		public override void Apply(LayoutGraph graph)
 		{
-			ITypedAccessor accessor = graph.GetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
+			ITypedAccessor accessor = graph.GetDataProvider(SelfLoopLayouter.KeepSelfLoopLayoutKey);
 			if (accessor != null || this.keepAllSelfloopLayouts)
 			{
 				this.originalCenters = new HashMap();
@@ -641,7 +641,7 @@ namespace App.Maps
 					// Needs at least two path points, the port and its neighbor, to find the exit
 					// direction.
 					Point2 next = (Point2)((edge.Source == node) ? path.GetElementAt(1) : path.GetElementAt(path.Count - 2));
-					Point2 intersection = SelfLoopLayouter2.ClipToBorder(bounds, end, next);
+					Point2 intersection = SelfLoopLayouter.ClipToBorder(bounds, end, next);
 					// Without a border crossing the raw endpoint is used as the port position.
 					Point2 port = (intersection != null) ? intersection : end;
 					double dx = port.X - center.X;
@@ -699,7 +699,7 @@ namespace App.Maps
 			Point2 result;
 			if (crossesBorder)
 			{
-				PointBase.MutablePoint point = SelfLoopLayouter2.IntersectBorder(bounds.Left, bounds.Top, bounds.Width, bounds.Height, inside.XCoord, inside.YCoord, outside.XCoord, outside.YCoord, null);
+				PointBase.MutablePoint point = SelfLoopLayouter.IntersectBorder(bounds.Left, bounds.Top, bounds.Width, bounds.Height, inside.XCoord, inside.YCoord, outside.XCoord, outside.YCoord, null);
 				result = new Point2(point.pointX, point.pointY);
 			}
 			else
@@ -848,7 +848,7 @@ namespace App.Maps
 			{
 				if (this.originalCenters != null)
 				{
-					ITypedAccessor accessor = graph.GetDataProvider(SelfLoopLayouter2.KeepSelfLoopLayoutKey);
+					ITypedAccessor accessor = graph.GetDataProvider(SelfLoopLayouter.KeepSelfLoopLayoutKey);
 					result = ((accessor == null) || !accessor.GetBoolValue(edge));
 				}
 				else

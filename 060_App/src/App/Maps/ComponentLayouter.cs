@@ -18,7 +18,7 @@ namespace App.Maps
 	/// then arranges the results so they do not overlap. Nodes, edge paths and edge labels move
 	/// together.
 	/// </summary>
-	internal class ComponentLayouter2 : LayoutStageBase
+	internal class ComponentLayouter : LayoutStageBase
 	{
 		private double preferredWidth;
 		private double preferredHeight;
@@ -33,12 +33,12 @@ namespace App.Maps
 		private bool considerLabels = true;
 		private ComponentInfo[] components;
 
-		public ComponentLayouter2(ILayoutStep coreLayouter) : this()
+		public ComponentLayouter(ILayoutStep coreLayouter) : this()
 		{
 			this.CoreLayouter = coreLayouter;
 		}
 
-		public ComponentLayouter2()
+		public ComponentLayouter()
 		{
 			this.SetPreferredSize(400.0, 400.0);
 		}
@@ -81,7 +81,7 @@ namespace App.Maps
 					// Initial list capacities are the average component size, but at least 15.
 					int nodeCapacity = Math.Max(15, graph.NodeCount / componentCount);
 					int edgeCapacity = Math.Max(15, graph.EdgeCount / componentCount);
-					ITypedAccessor layoutNodes = graph.GetDataProvider(ComponentLayouter2.LayoutNodeKey);
+					ITypedAccessor layoutNodes = graph.GetDataProvider(ComponentLayouter.LayoutNodeKey);
 					for(int m=0; m<componentCount; m++)
 					{
 						nodeLists[m] = new ObjectList(nodeCapacity);
@@ -168,7 +168,7 @@ namespace App.Maps
 		
 		protected virtual int CountComponents(LayoutGraph graph, IMutableStore componentIds)
 		{
-			ITypedAccessor givenIds = graph.GetDataProvider(ComponentLayouter2.GivenComponentIdKey);
+			ITypedAccessor givenIds = graph.GetDataProvider(ComponentLayouter.GivenComponentIdKey);
 	
 			if(givenIds != null)
 			{	 
@@ -607,7 +607,7 @@ namespace App.Maps
 						// the order is the component index order.
 						if((styleFlags & 32) == 32)
 						{
-							ArraySorter.Sort(rowOrder, 0, rowOrder.Length, new ComponentLayouter2.CenterXComparer(this));
+							ArraySorter.Sort(rowOrder, 0, rowOrder.Length, new ComponentLayouter.CenterXComparer(this));
 						}
 						double currentX = 0.0;
 						for(int i4=0; i4 < rowOrder.Length; i4++)
@@ -627,7 +627,7 @@ namespace App.Maps
 						}
 						if ((styleFlags & 32) == 32)
 						{
-							ArraySorter.Sort(columnOrder, 0, columnOrder.Length, new ComponentLayouter2.CenterYComparer(this));
+							ArraySorter.Sort(columnOrder, 0, columnOrder.Length, new ComponentLayouter.CenterYComparer(this));
 						}
 						double currentY = 0.0;
 						for(int i6=0; i6 < columnOrder.Length; i6++)
@@ -879,7 +879,7 @@ namespace App.Maps
 				while(handle.IsValid)
 				{
 					LineSegment segment = handle.LineSegment;
-					ComponentLayouter2.MarkSegmentCells(grid, segment.FirstEndPoint.XCoord, segment.FirstEndPoint.YCoord, segment.SecondEndPoint.XCoord, segment.SecondEndPoint.YCoord, cellWidth, cellHeight);
+					ComponentLayouter.MarkSegmentCells(grid, segment.FirstEndPoint.XCoord, segment.FirstEndPoint.YCoord, segment.SecondEndPoint.XCoord, segment.SecondEndPoint.YCoord, cellWidth, cellHeight);
 					handle.Advance();
 				}
 				edgeCursor2.Advance();
@@ -1113,7 +1113,7 @@ namespace App.Maps
 			// The grids are sorted by the number of set cells (Cardinality), largest
 			// first. Entry 0 stays where it is and becomes the base that every other grid is
 			// merged into.
-			ArraySorter.Sort(entries, new ComponentLayouter2.GridEntryComparer());
+			ArraySorter.Sort(entries, new ComponentLayouter.GridEntryComparer());
 			ComponentGrid placedGrid = entries[0].Grid;
 			for(int j=1; j<entries.Length; j++)
 			{
@@ -1150,9 +1150,9 @@ namespace App.Maps
 
 		private sealed class CenterXComparer : IComparer
 		{
-			private readonly ComponentLayouter2 owner;
+			private readonly ComponentLayouter owner;
 
-			public CenterXComparer(ComponentLayouter2 owner)
+			public CenterXComparer(ComponentLayouter owner)
 			{
 				this.owner = owner;
 			}
@@ -1177,9 +1177,9 @@ namespace App.Maps
 
 		private sealed class CenterYComparer : IComparer
 		{
-			private readonly ComponentLayouter2 owner;
+			private readonly ComponentLayouter owner;
 
-			public CenterYComparer(ComponentLayouter2 owner)
+			public CenterYComparer(ComponentLayouter owner)
 			{
 				this.owner = owner;
 			}
@@ -1328,7 +1328,7 @@ namespace App.Maps
 				}
 			}
 
-			internal void PlaceGrid(ComponentLayouter2.ComponentGrid other, int targetX, int targetY, double aspectRatio, bool radialSearch)
+			internal void PlaceGrid(ComponentLayouter.ComponentGrid other, int targetX, int targetY, double aspectRatio, bool radialSearch)
 			{
 				int centerX = this.OriginX + this.Width/2;
 				int centerY = this.OriginY + this.Height/2;
@@ -1416,7 +1416,7 @@ namespace App.Maps
 				other.MergeFrom(this);
 			}
 
-			internal bool TryFindFreePosition(ComponentLayouter2.ComponentGrid other, int centerX, int centerY, int radius)
+			internal bool TryFindFreePosition(ComponentLayouter.ComponentGrid other, int centerX, int centerY, int radius)
 			{
 				if(radius == 0)
 				{
@@ -1494,7 +1494,7 @@ namespace App.Maps
 			/// OffsetY change only on success, so they always match the accepted total displacement
 			/// that MoveComponent applies.
 			/// </summary>
-			private bool TryMove(ComponentLayouter2.ComponentGrid other, int dx, int dy)
+			private bool TryMove(ComponentLayouter.ComponentGrid other, int dx, int dy)
 			{
 				this.OriginX = this.OriginX + dx;
 				this.OriginY = this.OriginY + dy;
@@ -1554,7 +1554,7 @@ namespace App.Maps
 				this.OffsetY = this.OffsetY + dy;
 			}
 
-			public void MergeFrom(ComponentLayouter2.ComponentGrid other)
+			public void MergeFrom(ComponentLayouter.ComponentGrid other)
 			{
 				// Grows this grid only if the other grid does not fit inside it completely.
 				// Otherwise the index math in the loop below would write outside the bit vector.
@@ -1599,15 +1599,15 @@ namespace App.Maps
 				this.Height = bottom - top;
 			}
 
-			public bool Overlaps(ComponentLayouter2.ComponentGrid other)
+			public bool Overlaps(ComponentLayouter.ComponentGrid other)
 			{
 				if(other.OriginX >= this.OriginX + this.Width || other.OriginY >= this.OriginY + this.Height || 
 					other.OriginX + other.Width <= this.OriginX || other.OriginY + other.Height <= this.OriginY)
 				{
 					return false;
 				}
-				ComponentLayouter2.ComponentGrid first = this;
-				ComponentLayouter2.ComponentGrid second = other;
+				ComponentLayouter.ComponentGrid first = this;
+				ComponentLayouter.ComponentGrid second = other;
 				int left = Math.Max(first.OriginX, second.OriginX);
 				int right = Math.Min(first.OriginX + first.Width, second.OriginX + second.Width);
 				int top = Math.Max(first.OriginY, second.OriginY);
@@ -1657,7 +1657,7 @@ namespace App.Maps
 				return false;
 			}
 
-			internal static int FindNextCellInGrid(ComponentLayouter2.ComponentGrid grid, int startX, int startY, int minX, int minY, int maxX, int maxY)
+			internal static int FindNextCellInGrid(ComponentLayouter.ComponentGrid grid, int startX, int startY, int minX, int minY, int maxX, int maxY)
 			{
 				// Converts absolute cell coordinates into this grid's linear row-major index. The
 				// bounds are made relative to the origin so that they can be compared with index %
@@ -1784,8 +1784,8 @@ namespace App.Maps
 
 			int IComparer.Compare(object x, object y)
 			{
-				ComponentLayouter2.GridEntry first = (ComponentLayouter2.GridEntry) x;
-				ComponentLayouter2.GridEntry second = (ComponentLayouter2.GridEntry) y;
+				ComponentLayouter.GridEntry first = (ComponentLayouter.GridEntry) x;
+				ComponentLayouter.GridEntry second = (ComponentLayouter.GridEntry) y;
 				// Descending by rank. Subtraction cannot overflow here because ranks are counts of
 				// non-negative cells.
 				return second.Rank - first.Rank;

@@ -7,7 +7,7 @@ namespace GraphLayout
 	/// Joins vertices sharing a group key with temporary edges so the core layouter keeps each
 	/// group together.
 	/// </summary>
-	internal class ComponentLayouter2 : LayoutStageBase
+	internal class NodeGroupJoiner : LayoutStageBase
 	{
 		internal ICoreLayouterHolder holder;
 
@@ -23,7 +23,7 @@ namespace GraphLayout
 			this.routeEdges = value;
 		}
 
-		public ComponentLayouter2(ICoreLayouterHolder holder)
+		public NodeGroupJoiner(ICoreLayouterHolder holder)
 		{
 			this.holder = holder;
 		}
@@ -74,7 +74,7 @@ namespace GraphLayout
 			}
 			ILayoutStep coreLayouter = this.CoreLayouter;
 			// The core layouter is swapped for the wrapper during the run and put back afterwards.
-			this.holder.CoreLayouter = new ComponentLayouter2.RoutingWrapper(this, markers, coreLayouter);
+			this.holder.CoreLayouter = new NodeGroupJoiner.RoutingWrapper(this, markers, coreLayouter);
 			this.holder.Apply(graph);
 			IEdgeCursor edgeCursor = addedEdges.GetCursor2();
 			while (edgeCursor.IsValid)
@@ -94,9 +94,9 @@ namespace GraphLayout
 
 			private readonly ILayoutStep coreLayouter;
 
-			private readonly ComponentLayouter2 owner;
+			private readonly NodeGroupJoiner owner;
 
-			public RoutingWrapper(ComponentLayouter2 owner, IMutablePropertyStore markers, ILayoutStep coreLayouter)
+			public RoutingWrapper(NodeGroupJoiner owner, IMutablePropertyStore markers, ILayoutStep coreLayouter)
 			{
 				this.owner = owner;
 				this.markers = markers;
