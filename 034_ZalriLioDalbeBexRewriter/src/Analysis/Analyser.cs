@@ -51,7 +51,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 			return item.m_Provider;
 		}
 		/// <summary>
-		/// A type 7 element closes the current batch root and opens a new one. Every performer gets
+		/// A Generic element closes the current batch root and opens a new one. Every performer gets
 		/// ExitNode on each batch root, even one it never entered, as with no elements at all.
 		/// </summary>
 		public void Analyse(IEnumerable<Element> elements)
@@ -63,11 +63,11 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 				analyse.m_DoNotEnter = null;
 			}
 			Element element = new Element();
-			element.Type = 12;
+			element.Type = StructureParserTokenTypes.GoBlock;
 			bool flag = true;
 			foreach (Element element2 in elements)
 			{
-				if (element2.Type == 7)
+				if (element2.Type == StructureParserTokenTypes.Generic)
 				{
 					foreach (Performer analyse2 in m_Analyses)
 					{
@@ -75,7 +75,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						analyse2.m_DoNotEnter = null;
 					}
 					element = new Element();
-					element.Type = 12;
+					element.Type = StructureParserTokenTypes.GoBlock;
 					flag = true;
 					continue;
 				}
@@ -493,7 +493,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						break;
 					}
 					Element element2 = new Element();
-					element2.Type = 12;
+					element2.Type = StructureParserTokenTypes.GoBlock;
 					element2.setFirstChild(element);
 					element2.TreeStart = num;
 					// TreeEnd is the start of the token after the statement and its trailing 751
@@ -519,7 +519,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						if (flag3)
 						{
 							Element element4 = new Element();
-							element4.Type = 7;
+							element4.Type = StructureParserTokenTypes.Generic;
 							m_AstPump.Enqueue(element4);
 						}
 						m_AstPump.Enqueue(element);
@@ -613,7 +613,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 			Monitor.Enter(m_AstPumpMonitor);
 			Monitor.Exit(m_AstPumpMonitor);
 			Element element = new Element();
-			element.Type = 12;
+			element.Type = StructureParserTokenTypes.GoBlock;
 			bool flag = true;
 			try
 			{
@@ -649,9 +649,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						Monitor.Exit(m_AstPumpMonitor);
 						Monitor.Exit(m_AstChokeMonitor);
 					}
-					// A type 7 element closes the batch: performers exit the root, the delegate is
+					// A Generic element closes the batch: performers exit the root, the delegate is
 					// told, and a new root begins.
-					if (element2.Type == 7)
+					if (element2.Type == StructureParserTokenTypes.Generic)
 					{
 						foreach (Performer analyse2 in m_Analyses)
 						{
@@ -660,7 +660,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						}
 						m_Delegate.GoBlock();
 						element = new Element();
-						element.Type = 12;
+						element.Type = StructureParserTokenTypes.GoBlock;
 						flag = true;
 						continue;
 					}

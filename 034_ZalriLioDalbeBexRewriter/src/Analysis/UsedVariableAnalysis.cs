@@ -42,13 +42,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             switch (node.Type)
             {
                 // Statements that have their own variable scope
-                case 12:
-                case 181:
-                case 182:
-                case 195:
-                case 196:
-                case 318:
-                case 319:
+                case ASTParser.StructureParserTokenTypes.GoBlock:
+                case ASTParser.StructureParserTokenTypes.AlterProcedureStatement:
+                case ASTParser.StructureParserTokenTypes.CreateProcedureStatement:
+                case ASTParser.StructureParserTokenTypes.CreateFunctionStatement:
+                case ASTParser.StructureParserTokenTypes.AlterFunctionStatement:
+                case ASTParser.StructureParserTokenTypes.CreateTriggerStatement:
+                case ASTParser.StructureParserTokenTypes.AlterTriggerStatement:
                     StartBlock(node, false);
                     break;
             }
@@ -57,7 +57,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             switch (node.Type)
             {
                 // Statements that we can't analyse
-                case 270:
+                case ASTParser.StructureParserTokenTypes.ExecuteParamName:
                     return false;
             }
             return true;
@@ -70,13 +70,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             switch (node.Type)
             {
                 // Statements that have their own variable scope
-                case 12:
-                case 181:
-                case 182:
-                case 195:
-                case 196:
-                case 318:
-                case 319:
+                case ASTParser.StructureParserTokenTypes.GoBlock:
+                case ASTParser.StructureParserTokenTypes.AlterProcedureStatement:
+                case ASTParser.StructureParserTokenTypes.CreateProcedureStatement:
+                case ASTParser.StructureParserTokenTypes.CreateFunctionStatement:
+                case ASTParser.StructureParserTokenTypes.AlterFunctionStatement:
+                case ASTParser.StructureParserTokenTypes.CreateTriggerStatement:
+                case ASTParser.StructureParserTokenTypes.AlterTriggerStatement:
                     EndBlock(node);
                     break;
             }
@@ -86,7 +86,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             var variable = node as Variable;
             // This node type declares its name through its first grandchild rather than through a
             // Variable node.
-            if (node.Type == 191)
+            if (node.Type == ASTParser.StructureParserTokenTypes.ProcedureParameter)
             {
                 Declare(node.getFirstChild().getFirstChild().getText(), node);
                 return;
@@ -102,9 +102,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                 // Then we need to analyse if it's being used when it's assigned
                 foreach (var childNode in dv.GetChildren())
                 {
-                    // Only a type-20 child counts as an initialiser; without one the declaration
+                    // Only an Assignment child counts as an initialiser; without one the declaration
                     // is neither read nor written.
-                    if (childNode.Type != 20) continue;
+                    if (childNode.Type != ASTParser.StructureParserTokenTypes.Assignment) continue;
 
                     // It's being initialised with a value
                     Used(variable.getText(), variable);
@@ -120,15 +120,15 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                 // Check whether it's being used as an output parameter
                 bool isOutput = false;
                 var colNode = variable.Parent;
-                if (colNode.Type == 192)
+                if (colNode.Type == ASTParser.StructureParserTokenTypes.ProcParamName)
                 {
                     // Check if we're looking at a parameter
                     foreach (var child in colNode.getNextSibling().getNextSibling().getNextSibling().GetChildren())
                     {
-                        if (child.Type != 1365 &&
-                            child.Type != 1364 &&
-                            !((child.Type == 1322 ||
-                              child.Type == 11) &&
+                        if (child.Type != ASTParser.StructureParserTokenTypes.OUTPUT &&
+                            child.Type != ASTParser.StructureParserTokenTypes.OUT &&
+                            !((child.Type == ASTParser.StructureParserTokenTypes.Identifier ||
+                              child.Type == ASTParser.StructureParserTokenTypes.Keyword) &&
                               child.getText().Equals("output", StringComparison.OrdinalIgnoreCase)) &&
                             !child.getText().Equals("out", StringComparison.OrdinalIgnoreCase))
                             continue;
@@ -138,9 +138,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
                     }
                 }
                 // A write is the first child of an assignment, the left side of an equality inside
-                // type 255, or an output argument.
-                if ((colNode.Type == 20 && node == colNode.getFirstChild())  // It's on the left hand side of an assignment
-                  || (colNode.Type == 10 && colNode.Parent.Type == 255) // it's on the left of an equal sign in a foreach
+                // a FetchInto, or an output argument.
+                if ((colNode.Type == ASTParser.StructureParserTokenTypes.Assignment && node == colNode.getFirstChild())  // It's on the left hand side of an assignment
+                  || (colNode.Type == ASTParser.StructureParserTokenTypes.VariableList && colNode.Parent.Type == ASTParser.StructureParserTokenTypes.FetchInto) // it's on the left of an equal sign in a foreach
                   || (isOutput))
                 {
                     Assigned(variable.getText(), variable);
@@ -185,7 +185,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
         }
 
         /// <summary>
-        /// Walks up to the nearest type 13, 191 or 249 ancestor so the declaration points at the
+        /// Walks up to the nearest Statement, ProcedureParameter or DeclareVariable ancestor so the declaration points at the
         /// whole statement; if none is found the statement is null.
         /// </summary>
         private void Declare(string variableName, Element node)
@@ -193,8 +193,8 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             Element declarationNode = node;
             while (declarationNode != null)
             {
-                if (declarationNode.Type == 13
-                    || declarationNode.Type == 191 || declarationNode.Type == 249)
+                if (declarationNode.Type == ASTParser.StructureParserTokenTypes.Statement
+                    || declarationNode.Type == ASTParser.StructureParserTokenTypes.ProcedureParameter || declarationNode.Type == ASTParser.StructureParserTokenTypes.DeclareVariable)
                     break;
                 declarationNode = declarationNode.Parent;
             }
@@ -241,9 +241,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
             {
                 var parent = usage.Node.Parent;
                 if (parent == null) continue;
-                // Only usages whose parent is type 23 or 571 are treated as table variable
+                // Only usages whose parent is an AliasTable or UpdateTable are treated as table variable
                 // references.
-                if (parent.Type != 23 && parent.Type != 571) continue;
+                if (parent.Type != ASTParser.StructureParserTokenTypes.AliasTable && parent.Type != ASTParser.StructureParserTokenTypes.UpdateTable) continue;
 
                 // Falls back to the name as written when there is no declaration, so undeclared
                 // names are still reported.

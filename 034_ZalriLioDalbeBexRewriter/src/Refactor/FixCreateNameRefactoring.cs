@@ -26,11 +26,11 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
 
         public bool IsCreateName(int nodeType) {
             switch (nodeType) {
-                case 183:
-                case 197:
-                case 320:
-                case 330:
-                case 338:
+                case ASTParser.StructureParserTokenTypes.ProcedureName:
+                case ASTParser.StructureParserTokenTypes.FunctionName:
+                case ASTParser.StructureParserTokenTypes.TriggerName:
+                case ASTParser.StructureParserTokenTypes.ViewName:
+                case ASTParser.StructureParserTokenTypes.DefaultName:
                     return true;
                 default:
                     return false;
@@ -43,7 +43,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
         /// </summary>
         protected internal override bool EnterNode(ASTParser.Syntax.Element astNode) {
             int nodeType = astNode.Type;
-            if (nodeType == 12 || nodeType == 13) {
+            if (nodeType == ASTParser.StructureParserTokenTypes.GoBlock || nodeType == ASTParser.StructureParserTokenTypes.Statement) {
                 return true;
             }
 

@@ -98,11 +98,11 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             }
 
             // A single-part name of this type has no object qualifier to rename.
-            if (name.Type == 169 && name.Count == 1) {
+            if (name.Type == ASTParser.StructureParserTokenTypes.ColumnName && name.Count == 1) {
                 return null;
             }
 
-            if (name.Type == 169 && m_State.m_AliasBackToOriginalName) {
+            if (name.Type == ASTParser.StructureParserTokenTypes.ColumnName && m_State.m_AliasBackToOriginalName) {
                 return null;
             }
 
@@ -137,7 +137,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             //And the object:
             proposedName.Append(".");
             proposedName.Append(Name.QuoteIdentifier(NewName.Object, QuotingStyle.Tsql, !DelimitIdentifiers));
-            if (name.Type == 169 && name.ColumnName != null) {
+            if (name.Type == ASTParser.StructureParserTokenTypes.ColumnName && name.ColumnName != null) {
                 proposedName.Append(".");
                 proposedName.Append(Name.QuoteIdentifier(name.ColumnName, QuotingStyle.Tsql, !DelimitIdentifiers));
             }

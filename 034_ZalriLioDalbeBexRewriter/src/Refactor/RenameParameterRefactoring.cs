@@ -45,9 +45,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             }
 
             protected internal override string RefactorNode(Element astNode) {
-                if (astNode.Type == 770) {
+                if (astNode.Type == ASTParser.StructureParserTokenTypes.Variable) {
                     // A variable directly under an exec node is left for ExecVariableRename.
-                    if (astNode.Parent.Type == 270) {
+                    if (astNode.Parent.Type == ASTParser.StructureParserTokenTypes.ExecuteParamName) {
                         return null; // Don't want to rename parameterless exec even though we rename an exec.
                         // More elegant would be to have two different refactorings, but that's a fair bit
                         // more complicated.
@@ -78,9 +78,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             /// </summary>
             protected internal override bool EnterNode(Element astNode) {
                 switch (astNode.Type) {
-                    case 263:
-                    case 268:
-                    case 270:
+                    case ASTParser.StructureParserTokenTypes.ExecuteProcedureStatement:
+                    case ASTParser.StructureParserTokenTypes.ExecuteProcedureParameterList:
+                    case ASTParser.StructureParserTokenTypes.ExecuteParamName:
                         return true;
                     default:
                         return base.EnterNode(astNode);
@@ -88,10 +88,10 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             }
 
             protected internal override string RefactorNode(Element astNode) {
-                if (astNode.Type == 770) {
+                if (astNode.Type == ASTParser.StructureParserTokenTypes.Variable) {
                     // Only variables directly under an exec node are renamed here, the reverse of
                     // DumbVariableRename.
-                    if (astNode.Parent.Type != 270) {
+                    if (astNode.Parent.Type != ASTParser.StructureParserTokenTypes.ExecuteParamName) {
                         return null;
                     }
                     if ((m_CaseSensitive && astNode.getText().Equals(m_From)) || (!m_CaseSensitive && astNode.getText().ToLower().Equals(m_From))) {

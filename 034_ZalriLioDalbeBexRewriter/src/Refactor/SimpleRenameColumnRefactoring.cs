@@ -26,7 +26,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Refactor {
             Name nodeAsName = astNode as Name;
 
             if (nodeAsName != null) {
-                if (astNode.Type == 169 || astNode.Type == 170) {
+                if (astNode.Type == ASTParser.StructureParserTokenTypes.ColumnName || astNode.Type == ASTParser.StructureParserTokenTypes.NoStoreColumnName) {
                     // Only one-part names are matched; a qualified column could belong to another
                     // table.
                     if (nodeAsName.Count == 1 && nodeAsName.ColumnName != null) {
