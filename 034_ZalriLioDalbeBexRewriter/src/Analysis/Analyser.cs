@@ -24,7 +24,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 		}
 		private readonly IList<Performer> m_Analyses = new List<Performer>();
 		private const int c_MaxWaitingStatements = 20;
-		private const LexerOptions c_DefaultLexerOptions = (LexerOptions)7;
+		private const LexerOptions c_DefaultLexerOptions = LexerOptions.Defaults;
 		private readonly object m_AstPumpMonitor = new object();
 		private readonly object m_AstChokeMonitor = new object();
 		private readonly object m_AnalysisFinishedMonitor = new object();
@@ -41,14 +41,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 		private Exception m_FailureReason;
 		public AnalysisResults<T> AddPerformer(IAnalysisPerformer<T> performer)
 		{
-			Performer performer2 = new Performer();
-			performer2.m_Performer = performer;
-			performer2.m_Provider = new AnalysisProvider<T>();
-			Performer item = performer2;
-			m_Analyses.Add(item);
+			Performer entry = new Performer();
+			entry.m_Performer = performer;
+			entry.m_Provider = new AnalysisProvider<T>();
+			m_Analyses.Add(entry);
 			// The provider is reset at the start of every run, so results reflect only the latest
 			// run.
-			return item.m_Provider;
+			return entry.m_Provider;
 		}
 		/// <summary>
 		/// A Generic element closes the current batch root and opens a new one. Every performer gets
@@ -62,59 +61,59 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 				analyse.m_Performer.Reset();
 				analyse.m_DoNotEnter = null;
 			}
-			Element element = new Element();
-			element.Type = StructureParserTokenTypes.GoBlock;
-			bool flag = true;
-			foreach (Element element2 in elements)
+			Element batchRoot = new Element();
+			batchRoot.Type = StructureParserTokenTypes.GoBlock;
+			bool firstInBatch = true;
+			foreach (Element statement in elements)
 			{
-				if (element2.Type == StructureParserTokenTypes.Generic)
+				if (statement.Type == StructureParserTokenTypes.Generic)
 				{
-					foreach (Performer analyse2 in m_Analyses)
+					foreach (Performer analyse in m_Analyses)
 					{
-						analyse2.m_Performer.ExitNode(element, analyse2.m_Provider);
-						analyse2.m_DoNotEnter = null;
+						analyse.m_Performer.ExitNode(batchRoot, analyse.m_Provider);
+						analyse.m_DoNotEnter = null;
 					}
-					element = new Element();
-					element.Type = StructureParserTokenTypes.GoBlock;
-					flag = true;
+					batchRoot = new Element();
+					batchRoot.Type = StructureParserTokenTypes.GoBlock;
+					firstInBatch = true;
 					continue;
 				}
-				element.setFirstChild(element2.getFirstChild());
-				if (element.TreeStart == -1)
+				batchRoot.setFirstChild(statement.getFirstChild());
+				if (batchRoot.TreeStart == -1)
 				{
-					element.TreeStart = element2.TreeStart;
+					batchRoot.TreeStart = statement.TreeStart;
 				}
-				element.TreeEnd = element2.TreeEnd;
+				batchRoot.TreeEnd = statement.TreeEnd;
 				// Only a batch's first statement enters the batch root. Later statements reuse it,
 				// replacing its first child and moving TreeEnd.
-				if (flag)
+				if (firstInBatch)
 				{
-					foreach (Performer analyse3 in m_Analyses)
+					foreach (Performer analyse in m_Analyses)
 					{
-						if (analyse3.m_DoNotEnter == null)
+						if (analyse.m_DoNotEnter == null)
 						{
-							if (analyse3.m_Performer.EnterNode(element, analyse3.m_Provider))
+							if (analyse.m_Performer.EnterNode(batchRoot, analyse.m_Provider))
 							{
-								analyse3.m_Performer.VisitNode(element, analyse3.m_Provider);
+								analyse.m_Performer.VisitNode(batchRoot, analyse.m_Provider);
 							}
 							else
 							{
-								analyse3.m_DoNotEnter = element;
+								analyse.m_DoNotEnter = batchRoot;
 							}
 						}
 					}
 				}
-				IList<Element> children = element2.GetChildren();
+				IList<Element> children = statement.GetChildren();
 				if (children.Count > 0)
 				{
 					AnalyseNode(children[0]);
 				}
-				flag = false;
+				firstInBatch = false;
 			}
-			foreach (Performer analyse4 in m_Analyses)
+			foreach (Performer analyse in m_Analyses)
 			{
-				analyse4.m_Performer.ExitNode(element, analyse4.m_Provider);
-				analyse4.m_DoNotEnter = null;
+				analyse.m_Performer.ExitNode(batchRoot, analyse.m_Provider);
+				analyse.m_DoNotEnter = null;
 			}
 		}
 		/// <summary>
@@ -123,7 +122,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 		/// </summary>
 		private void AnalyseNode(Element root)
 		{
-			Element element = root;
+			Element current = root;
 			Stack<Element> stack = new Stack<Element>();
 			if (root == null)
 			{
@@ -131,70 +130,70 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 			}
 			while (true)
 			{
-				bool flag = false;
+				bool entered = false;
 				foreach (Performer analyse in m_Analyses)
 				{
 					if (analyse.m_DoNotEnter == null)
 					{
-						if (analyse.m_Performer.EnterNode(element, analyse.m_Provider))
+						if (analyse.m_Performer.EnterNode(current, analyse.m_Provider))
 						{
-							analyse.m_Performer.VisitNode(element, analyse.m_Provider);
+							analyse.m_Performer.VisitNode(current, analyse.m_Provider);
 						}
 						else
 						{
-							analyse.m_DoNotEnter = element;
+							analyse.m_DoNotEnter = current;
 						}
-						flag = true;
+						entered = true;
 					}
 				}
 				Element next;
-				Element firstChild = (next = element.getFirstChild());
-				Element nextSibling = element.getNextSibling();
+				Element firstChild = (next = current.getFirstChild());
+				Element nextSibling = current.getNextSibling();
 				// When no performer is still entering, the subtree is skipped and the node is
 				// exited as a leaf.
-				if (!flag)
+				if (!entered)
 				{
 					next = null;
 				}
 				if (next == null)
 				{
-					foreach (Performer analyse2 in m_Analyses)
+					foreach (Performer analyse in m_Analyses)
 					{
 						// A performer that declined a node gets no calls inside it. It still gets
 						// ExitNode for that node, and afterwards it takes calls again.
-						if (analyse2.m_DoNotEnter == null || analyse2.m_DoNotEnter == element)
+						if (analyse.m_DoNotEnter == null || analyse.m_DoNotEnter == current)
 						{
-							analyse2.m_Performer.ExitNode(element, analyse2.m_Provider);
-							analyse2.m_DoNotEnter = null;
+							analyse.m_Performer.ExitNode(current, analyse.m_Provider);
+							analyse.m_DoNotEnter = null;
 						}
 					}
 				}
 				if (next != null)
 				{
-					stack.Push(element);
-					element = firstChild;
+					stack.Push(current);
+					current = firstChild;
 					continue;
 				}
 				if (nextSibling != null)
 				{
-					element = nextSibling;
+					current = nextSibling;
 					continue;
 				}
-				element = null;
-				while (element == null && stack.Count > 0)
+				current = null;
+				while (current == null && stack.Count > 0)
 				{
-					element = stack.Pop();
-					foreach (Performer analyse3 in m_Analyses)
+					current = stack.Pop();
+					foreach (Performer analyse in m_Analyses)
 					{
-						if (analyse3.m_DoNotEnter == null || analyse3.m_DoNotEnter == element)
+						if (analyse.m_DoNotEnter == null || analyse.m_DoNotEnter == current)
 						{
-							analyse3.m_Performer.ExitNode(element, analyse3.m_Provider);
-							analyse3.m_DoNotEnter = null;
+							analyse.m_Performer.ExitNode(current, analyse.m_Provider);
+							analyse.m_DoNotEnter = null;
 						}
 					}
-					element = element.getNextSibling();
+					current = current.getNextSibling();
 				}
-				if (element == null)
+				if (current == null)
 				{
 					break;
 				}
@@ -405,33 +404,33 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 			Monitor.Exit(m_AstPumpMonitor);
 			try
 			{
-				bool flag = true;
-				bool flag2 = true;
-				int num = 0;
+				bool firstInBatch = true;
+				bool queueStatements = true;
+				int statementStart = 0;
 				IStructureParser structureParser = StandardFactory.CreateParseStream(m_ThreadReader.ReadToEnd(), m_LexerOptions);
 				while (!m_StopThread)
 				{
-					bool flag3 = false;
-					while (!m_StopThread && (structureParser.LA(1) == 750 || structureParser.LA(1) == 751))
+					bool afterGo = false;
+					while (!m_StopThread && (structureParser.LA(1) == StructureParserTokenTypes.GO || structureParser.LA(1) == StructureParserTokenTypes.SEMICOLON))
 					{
-						if (structureParser.LA(1) == 750)
+						if (structureParser.LA(1) == StructureParserTokenTypes.GO)
 						{
 							SqlToken sqlToken = (SqlToken)structureParser.LT(1);
-							// The next statement's range starts right after the 750 token: one
-							// starting at 100 with 2 characters gives 102. 751 tokens are skipped
+							// The next statement's range starts right after the GO token: one
+							// starting at 100 with 2 characters gives 102. SEMICOLON tokens are skipped
 							// with no other effect.
-							num = sqlToken.Start + ((antlr.Token)(object)sqlToken).getText().Length;
-							flag3 = true;
-							flag = true;
+							statementStart = sqlToken.Start + sqlToken.getText().Length;
+							afterGo = true;
+							firstInBatch = true;
 						}
 						structureParser.consume();
 					}
-					if (structureParser.LA(1) == 1 || m_StopThread)
+					if (structureParser.LA(1) == StructureParserTokenTypes.EOF || m_StopThread)
 					{
 						break;
 					}
 					structureParser.ClearErrors();
-					if (flag)
+					if (firstInBatch)
 					{
 						// Used for the first statement of the input and of each batch.
 						structureParser.statementFirstInBatch();
@@ -440,9 +439,9 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 					{
 						structureParser.statement();
 					}
-					flag = false;
-					Element element = (Element)structureParser.getAST();
-					while (!m_StopThread && structureParser.LA(1) == 751)
+					firstInBatch = false;
+					Element statement = (Element)structureParser.getAST();
+					while (!m_StopThread && structureParser.LA(1) == StructureParserTokenTypes.SEMICOLON)
 					{
 						structureParser.consume();
 					}
@@ -458,7 +457,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						Monitor.Enter(m_AnalysisFinishedMonitor);
 						try
 						{
-							errorAction = m_Delegate.ParserError(element, errors);
+							errorAction = m_Delegate.ParserError(statement, errors);
 							if (errorAction != ErrorAction.DoNotLogAndContinue)
 							{
 								m_ParserErrors.AddRange(errors);
@@ -479,7 +478,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						case ErrorAction.AbandonAndParse:
 							// Parsing goes on so later errors still reach the handler, but nothing
 							// more is queued.
-							flag2 = false;
+							queueStatements = false;
 							break;
 						case ErrorAction.Stop:
 							// No wait here. The finish pulse needs this thread to stop first, so
@@ -488,27 +487,27 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 							break;
 						}
 					}
-					if (m_StopThread || !m_Delegate.ContinueAfterAst(element))
+					if (m_StopThread || !m_Delegate.ContinueAfterAst(statement))
 					{
 						break;
 					}
-					Element element2 = new Element();
-					element2.Type = StructureParserTokenTypes.GoBlock;
-					element2.setFirstChild(element);
-					element2.TreeStart = num;
-					// TreeEnd is the start of the token after the statement and its trailing 751
+					Element root = new Element();
+					root.Type = StructureParserTokenTypes.GoBlock;
+					root.setFirstChild(statement);
+					root.TreeStart = statementStart;
+					// TreeEnd is the start of the token after the statement and its trailing SEMICOLON
 					// tokens.
-					element2.TreeEnd = ((SqlToken)structureParser.LT(1)).Start;
-					Element element3 = element;
-					while (element3 != null)
+					root.TreeEnd = ((SqlToken)structureParser.LT(1)).Start;
+					Element sibling = statement;
+					while (sibling != null)
 					{
-						element3 = element3.getNextSibling();
+						sibling = sibling.getNextSibling();
 					}
-					element = element2;
+					statement = root;
 					// Statements after AbandonAndParse, and statements whose errors got any other
 					// action than RefactorError, are parsed past but never queued. A batch break
 					// before such a statement is not queued either.
-					if (!flag2 || errorAction != ErrorAction.RefactorError)
+					if (!queueStatements || errorAction != ErrorAction.RefactorError)
 					{
 						continue;
 					}
@@ -516,13 +515,13 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 					Monitor.Enter(m_AstPumpMonitor);
 					try
 					{
-						if (flag3)
+						if (afterGo)
 						{
-							Element element4 = new Element();
-							element4.Type = StructureParserTokenTypes.Generic;
-							m_AstPump.Enqueue(element4);
+							Element batchBreak = new Element();
+							batchBreak.Type = StructureParserTokenTypes.Generic;
+							m_AstPump.Enqueue(batchBreak);
 						}
-						m_AstPump.Enqueue(element);
+						m_AstPump.Enqueue(statement);
 						Monitor.PulseAll(m_AstPumpMonitor);
 						// The queue can briefly hold 21 elements: at 19, a batch break and a
 						// statement are both added before this check.
@@ -612,14 +611,14 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 			// Blocks until the starter releases pump in its second wait.
 			Monitor.Enter(m_AstPumpMonitor);
 			Monitor.Exit(m_AstPumpMonitor);
-			Element element = new Element();
-			element.Type = StructureParserTokenTypes.GoBlock;
-			bool flag = true;
+			Element batchRoot = new Element();
+			batchRoot.Type = StructureParserTokenTypes.GoBlock;
+			bool firstInBatch = true;
 			try
 			{
 				while (!m_StopThread)
 				{
-					Element element2;
+					Element statement;
 					Monitor.Enter(m_AstChokeMonitor);
 					Monitor.Enter(m_AstPumpMonitor);
 					try
@@ -640,7 +639,7 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						{
 							break;
 						}
-						element2 = m_AstPump.Dequeue();
+						statement = m_AstPump.Dequeue();
 						// Wakes a parser blocked on a full queue or on the final drain.
 						Monitor.PulseAll(m_AstChokeMonitor);
 					}
@@ -651,56 +650,56 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 					}
 					// A Generic element closes the batch: performers exit the root, the delegate is
 					// told, and a new root begins.
-					if (element2.Type == StructureParserTokenTypes.Generic)
+					if (statement.Type == StructureParserTokenTypes.Generic)
 					{
-						foreach (Performer analyse2 in m_Analyses)
+						foreach (Performer analyse in m_Analyses)
 						{
-							analyse2.m_Performer.ExitNode(element, analyse2.m_Provider);
-							analyse2.m_DoNotEnter = null;
+							analyse.m_Performer.ExitNode(batchRoot, analyse.m_Provider);
+							analyse.m_DoNotEnter = null;
 						}
 						m_Delegate.GoBlock();
-						element = new Element();
-						element.Type = StructureParserTokenTypes.GoBlock;
-						flag = true;
+						batchRoot = new Element();
+						batchRoot.Type = StructureParserTokenTypes.GoBlock;
+						firstInBatch = true;
 						continue;
 					}
-					element.setFirstChild(element2.getFirstChild());
-					if (element.TreeStart == -1)
+					batchRoot.setFirstChild(statement.getFirstChild());
+					if (batchRoot.TreeStart == -1)
 					{
-						element.TreeStart = element2.TreeStart;
+						batchRoot.TreeStart = statement.TreeStart;
 					}
-					element.TreeEnd = element2.TreeEnd;
+					batchRoot.TreeEnd = statement.TreeEnd;
 					// Applied before any performer sees the statement.
-					m_Delegate.ApplyPropertiesToAST(element2);
-					if (flag)
+					m_Delegate.ApplyPropertiesToAST(statement);
+					if (firstInBatch)
 					{
-						foreach (Performer analyse3 in m_Analyses)
+						foreach (Performer analyse in m_Analyses)
 						{
-							if (analyse3.m_DoNotEnter == null)
+							if (analyse.m_DoNotEnter == null)
 							{
-								if (analyse3.m_Performer.EnterNode(element, analyse3.m_Provider))
+								if (analyse.m_Performer.EnterNode(batchRoot, analyse.m_Provider))
 								{
-									analyse3.m_Performer.VisitNode(element, analyse3.m_Provider);
+									analyse.m_Performer.VisitNode(batchRoot, analyse.m_Provider);
 								}
 								else
 								{
-									analyse3.m_DoNotEnter = element;
+									analyse.m_DoNotEnter = batchRoot;
 								}
 							}
 						}
 					}
-					IList<Element> children = element2.GetChildren();
+					IList<Element> children = statement.GetChildren();
 					if (children.Count > 0)
 					{
 						AnalyseNode(children[0]);
 					}
-					flag = false;
+					firstInBatch = false;
 				}
 				// Also runs after a cancel, so performers still exit the last batch root.
-				foreach (Performer analyse4 in m_Analyses)
+				foreach (Performer analyse in m_Analyses)
 				{
-					analyse4.m_Performer.ExitNode(element, analyse4.m_Provider);
-					analyse4.m_DoNotEnter = null;
+					analyse.m_Performer.ExitNode(batchRoot, analyse.m_Provider);
+					analyse.m_DoNotEnter = null;
 				}
 			}
 			catch (Exception e)
