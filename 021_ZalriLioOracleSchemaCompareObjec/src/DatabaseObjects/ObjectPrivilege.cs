@@ -405,7 +405,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects
                 if (this.PrivilegeTargetType == EOPrType.Error)
                     return false;
 
-                // The sql from the parser will take care of this: OBJ-53
+                // The sql from the parser will take care of this
                 if (PrivilegeTargetType == EOPrType.Inner)
                     return false;
 

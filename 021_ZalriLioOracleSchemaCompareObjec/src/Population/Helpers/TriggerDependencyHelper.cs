@@ -11,16 +11,16 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.Helpers
     /// </summary>
     /// <remarks>
     /// Currently there are two bugs that this class attempts to handle:
-    ///     Bug 369971 (issue also documented on OSC's Jira as OSC-105) 
+    ///     The first: 
     ///         "Triggers and table depend on private synonyms even if they don't":
     ///         Triggers that depend on table objects which are refered from non public synonyms have wrong dependencies. 
     ///         Both the trigger and the non-public synonym will be set as dependents of the table, even if the trigger 
     ///         if only pointing to the public synonym (and not the non-public one). 
     ///         
-    /// Bug 329089 "STRINGS: Compare doesn't consider triggers as dependents of tables"
+    /// The second: "STRINGS: Compare doesn't consider triggers as dependents of tables"
     /// At the moment, there is a significant amount of time spent on altering tables 
-    /// Presumably due to the additional dependencies as introduced by Bug 369971.
-    /// The following methods aim to avoid slow-downs as mentioned on Bug 329089 and JIRAS 209 and 1323.
+    /// Presumably due to the additional dependencies as introduced by the first.
+    /// The following methods aim to avoid slow-downs as mentioned on the second.
     /// </remarks>
     public class TriggerDependencyHelper
     {
