@@ -738,9 +738,7 @@ namespace ZalriLio.SqlPrompt.Metadata.Options
             serializeFormatter.AddType(classInfo.BaseClass.Name, classInfo.TopClass);
             // The generated type is registered under the abstract class's simple name, which is
             // also the root element name.
-            OptionsBase processedOptions = (OptionsBase)(object)serializeFormatter.DeserializeRootObject(reader, classInfo.BaseClass.Name, classInfo.BaseClass.Name);
-
-            return processedOptions;
+            return (OptionsBase)serializeFormatter.DeserializeRootObject(reader, classInfo.BaseClass.Name, classInfo.BaseClass.Name);
         }
 
         private static OptionsBase DeserializeOptions(Type optionsType) {
