@@ -95,7 +95,7 @@ namespace ZalriLio.BackupReader.LogRescue.MTF
             byte[] container = new byte[1];
             m_DecompressionHolder.m_InputStream.Read(container, 0, 1);
             m_DecompressionHolder.m_InputPosition++;
-            return (byte)(container[0]);
+            return container[0];
         }
 
         /// <summary>
@@ -104,44 +104,44 @@ namespace ZalriLio.BackupReader.LogRescue.MTF
         /// </summary>
         private void LoadLookupTable()
         {
-            uint[] num = new uint[16];
-            uint[] numArray2 = new uint[16];
+            uint[] offsets = new uint[16];
+            uint[] lengthCounts = new uint[16];
             byte[] sourceArray = new byte[0x100];
             if (m_DecompressionHolder.m_InputStream.Read(sourceArray, 0, 0x100) != 0x100)
                 throw new InvalidDataException("LookupTable cannot be read from input stream");
             for (int i = 0xff; i >= 0; i--)
             {
-                num[sourceArray[i] & 15]++;
-                num[sourceArray[i] >> 4]++;
+                offsets[sourceArray[i] & 15]++;
+                offsets[sourceArray[i] >> 4]++;
             }
             // Keeps a copy of the per-length counts before they become running offsets; 0x40 bytes
             // is sixteen uints.
-            Buffer.BlockCopy(num, 0, numArray2, 0, 0x40);
-            uint num3 = 0;
+            Buffer.BlockCopy(offsets, 0, lengthCounts, 0, 0x40);
+            uint symbolCount = 0;
             for (int j = 1; j < 0x10; j++)
             {
-                num3 = (num[j] += num3);
+                symbolCount = (offsets[j] += symbolCount);
             }
             m_DecompressionHolder.m_LookupTable = new ushort[0x800];
             // Each symbol entry holds the symbol number times 16 with the code length in the low
             // nibble; 0x2000 is 512 symbols times 16, counted down.
-            int num5 = 0x2000;
+            int symbolEntry = 0x2000;
             for (int k = 0xff; k >= 0; k--)
             {
-                num5 -= 0x10;
+                symbolEntry -= 0x10;
                 byte index = (byte)(sourceArray[k] >> 4);
                 if (index != 0)
                 {
-                    m_DecompressionHolder.m_LookupTable[(int)(--num[index])] = (ushort)(num5 | index);
+                    m_DecompressionHolder.m_LookupTable[(int)(--offsets[index])] = (ushort)(symbolEntry | index);
                 }
-                num5 -= 0x10;
-                byte num6 = (byte)(sourceArray[k] & 15);
-                if (num6 != 0)
+                symbolEntry -= 0x10;
+                byte lowLength = (byte)(sourceArray[k] & 15);
+                if (lowLength != 0)
                 {
-                    m_DecompressionHolder.m_LookupTable[(int)(--num[num6])] = (ushort)(num5 | num6);
+                    m_DecompressionHolder.m_LookupTable[(int)(--offsets[lowLength])] = (ushort)(symbolEntry | lowLength);
                 }
             }
-            uint num7 = num3;
+            uint sortedIndex = symbolCount;
             int end = 0x400;
             int slotPointer = 0x800;
             int newSlotPointer = 0x800;
@@ -156,11 +156,11 @@ namespace ZalriLio.BackupReader.LogRescue.MTF
                     slotPointer--;
                     m_DecompressionHolder.m_LookupTable[slotPointer] = (ushort)((newSlotPointer | 0x8000) & 0xffff);
                 }
-                for (int m = (int)numArray2[(int)l]; m > 0; m--)
+                for (int m = (int)lengthCounts[(int)l]; m > 0; m--)
                 {
-                    num7--;
+                    sortedIndex--;
                     slotPointer--;
-                    m_DecompressionHolder.m_LookupTable[slotPointer] = (ushort)(m_DecompressionHolder.m_LookupTable[(int)num7] & 0xffff);
+                    m_DecompressionHolder.m_LookupTable[slotPointer] = (ushort)(m_DecompressionHolder.m_LookupTable[(int)sortedIndex] & 0xffff);
                 }
             }
             while (newSlotPointer > slotPointer)
@@ -171,13 +171,13 @@ namespace ZalriLio.BackupReader.LogRescue.MTF
             }
             // Fills the first 1024 slots so that any 10-bit prefix finds its code directly; a code
             // of length n fills 0x400 >> n slots, e.g. 2 slots for length 9.
-            while (num3 != 0)
+            while (symbolCount != 0)
             {
-                ushort num10 = m_DecompressionHolder.m_LookupTable[(int)(--num3)];
-                int num11 = end - (0x400 >> (num10 & 15));
-                while (end != num11 && end > 0)
+                ushort entry = m_DecompressionHolder.m_LookupTable[(int)(--symbolCount)];
+                int fillEnd = end - (0x400 >> (entry & 15));
+                while (end != fillEnd && end > 0)
                 {
-                    m_DecompressionHolder.m_LookupTable[--end] = num10;
+                    m_DecompressionHolder.m_LookupTable[--end] = entry;
                 }
             }
         }
@@ -347,7 +347,7 @@ namespace ZalriLio.BackupReader.LogRescue.MTF
             byte[] container = new byte[1];
             m_DecompressionHolder.m_OutputStream.Read(container, 0, 1);
             m_DecompressionHolder.m_OutputStream.Seek(newPosition, SeekOrigin.Begin);
-            return (byte)(container[0]);
+            return container[0];
         }
 
 
