@@ -143,18 +143,16 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			createPartition = null;
 			addPartition = null;
 			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedIndexStorage partitionedIndexStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedIndexStorage(partitionType, subPartitionType, partitions.Count, false);
-			ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedIndexStorage result = partitionedIndexStorage;
 			createPartition = delegate(string name, string value, int partNumber, int subPartCount, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing partitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory im)
 			{
-				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage result2 = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IOTPartition(name, value, partNumber, partitionType);
-				return result2;
+				return new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.IOTPartition(name, value, partNumber, partitionType);
 			};
 			addPartition = delegate(ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 			{
 				// Pairs with createPartition above, which always yields an IOTPartition.
 				partitionedIndexStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.IIndexPartition);
 			};
-			return result;
+			return partitionedIndexStorage;
 		}
 		/// <summary>
 		/// Heap table storage. With Reference partitioning the key columns are resolved through the
@@ -211,8 +209,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			// carry the table's partitioning type.
 			createPartition = delegate(string name, string value, int partNumber, int subPartCount, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing partitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory im)
 			{
-				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage result = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTablePartition(name, value, partNumber, subPartCount, partitionType, partitionIndexing, im);
-				return result;
+				return new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTablePartition(name, value, partNumber, subPartCount, partitionType, partitionIndexing, im);
 			};
 				addPartition = delegate (ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 				{
@@ -220,12 +217,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 				};
 			// Template subpartitions get zero-based positions in script order: three templates
 			// become 0, 1 and 2.
-			int num = 0;
+			int subPartNumber = 0;
 			foreach (ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition partition in properties.SubPartitionTemplates)
 			{
 				string value = partition.Value(m_SourceFile);
 				// Template entries carry no in-memory settings, hence null.
-				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition item = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition(partition.Name, value, num++, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing.Parse(partition.PartitionIndexing), null)
+				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition item = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition(partition.Name, value, subPartNumber++, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing.Parse(partition.PartitionIndexing), null)
 				{
 					Tablespace = partition.Tablespace
 				};
@@ -285,19 +282,18 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 
 			createPartition = delegate (string name, string value, int partNumber, int subPartCount, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing partitionIndexing, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Storage.IInMemory im)
 			{
-				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage result = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTablePartition(name, value, partNumber, subPartCount, partitionType, partitionIndexing, im);
-				return result;
+				return new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTablePartition(name, value, partNumber, subPartCount, partitionType, partitionIndexing, im);
 			};
 			addPartition = delegate (ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.SegmentStorage partition)
 				{
 					partitionedHeapTableStorage.Partitions.Add(partition as ZalriLio.Oracle.SchemaCompare.ObjectModel.IHeapTablePartition);
 				};
 			// Zero-based template positions, in script order.
-			int num = 0;
+			int subPartNumber = 0;
 			foreach (ZalriLio.Oracle.SchemaCompare.Parser.Interfaces.IPartition partition in properties.SubPartitionTemplates)
 			{
 				string value = partition.Value(m_SourceFile);
-				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition item = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition(partition.Name, value, num++, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing.Parse(partition.PartitionIndexing), null)
+				ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition item = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.HeapTableSubpartition(partition.Name, value, subPartNumber++, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing.Parse(partition.PartitionIndexing), null)
 				{
 					Tablespace = partition.Tablespace
 				};
