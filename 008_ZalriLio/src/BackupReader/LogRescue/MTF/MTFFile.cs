@@ -512,7 +512,7 @@ internal sealed class MTFFile
                                 uint headSize = (uint)head.Size;
                                 if (headSize == 0 || headSize > sqlBuffer.Length - seekOffset)
                                     break;
-                                if (head.Type == 1313424979 && seekOffset + sizeof(SQLFileInfo) <= sqlBuffer.Length)
+                                if (head.Type == (uint)SQLHeader.MTFSQLHeaderTypes.SQL_FILE_INFO && seekOffset + sizeof(SQLFileInfo) <= sqlBuffer.Length)
                                 {
                                     var fs = *(SQLFileInfo*)(bp + seekOffset);
                                     if (fs.m_BackedUpPageCount != 0)
