@@ -192,7 +192,7 @@ internal sealed class MTFFile
         {
             firstStreamHeader = *((StreamHeader*)b);
         }
-        while (firstStreamHeader.StreamID != 1145131091)
+        while (firstStreamHeader.StreamID != (int)StreamHeader.StreamIDs.SPAD)
         {
             m_Offset += 22 + firstStreamHeader.Length;
             m_Offset = LongCeiling4(m_Offset);
@@ -240,7 +240,7 @@ internal sealed class MTFFile
             firstStreamHeader = *((StreamHeader*)b);
         }
 
-        while (firstStreamHeader.StreamID != 1145131091)
+        while (firstStreamHeader.StreamID != (int)StreamHeader.StreamIDs.SPAD)
         {
             if (firstStreamHeader.StreamID == 0x44494152) // "RAID" as read from disk; StreamIDs.RAID_STREAM is byte-reversed
             {
@@ -310,7 +310,7 @@ internal sealed class MTFFile
         {
             firstStreamHeader = *((StreamHeader*)b);
         }
-        while (firstStreamHeader.StreamID != 1145131091)
+        while (firstStreamHeader.StreamID != (int)StreamHeader.StreamIDs.SPAD)
         {
             m_Offset += 22 + firstStreamHeader.Length;
             m_Offset = LongCeiling4(m_Offset);
@@ -362,7 +362,7 @@ internal sealed class MTFFile
         fixed (byte* b = buff)
         {
             var sh = *(StreamHeader*)b;
-            if (sh.StreamID != 1229148493)
+            if (sh.StreamID != (int)StreamHeader.StreamIDs.MQCI)
             {
                 ZalriLio.LogRescue.Engine.Logger.WriteLine("MTF - Strange stream id where MQCI was expected!");
             }
@@ -405,7 +405,7 @@ internal sealed class MTFFile
         fixed (byte* b = streamBuffer)
         {
             var streamHeader = *(StreamHeader*)b;
-            if (streamHeader.StreamID != 1145131073)
+            if (streamHeader.StreamID != (int)StreamHeader.StreamIDs.APAD)
             {
                 ZalriLio.LogRescue.Engine.Logger.WriteLine("MTF - Strange stream id where APAD was expected!");
             }
@@ -420,7 +420,7 @@ internal sealed class MTFFile
             {
                 streamHeader = *(StreamHeader*)b;
             }
-            while (streamHeader.StreamID == 1094996301) // "DATA"
+            while (streamHeader.StreamID == (int)StreamHeader.StreamIDs.MQDA) // "DATA"
             {
                 if (streamHeader.Length != 0)
                 {
@@ -459,9 +459,9 @@ internal sealed class MTFFile
         {
             var streamHeader = *((StreamHeader*)b);
             // Test for MQCI
-            if (streamHeader.StreamID != 1229148493)
+            if (streamHeader.StreamID != (int)StreamHeader.StreamIDs.MQCI)
             {
-                if (streamHeader.StreamID == 1145131091)
+                if (streamHeader.StreamID == (int)StreamHeader.StreamIDs.SPAD)
                 {
                     m_Offset += 22 + streamHeader.Length;
                     m_Offset = LongCeiling4(m_Offset);
