@@ -533,17 +533,17 @@ namespace ZalriLio.Shared.Utils.ProgressTasks
 		
 			// The finished event gets the final result, while m_state stays RUNNING until the
 			// handlers return, so Block keeps waiting until they are done.
-			ProgressExecState result2 = m_state;
-			if (result2 == ProgressExecState.Running)
+			ProgressExecState finalState = m_state;
+			if (finalState == ProgressExecState.Running)
 			{
-				result2 = ProgressExecState.Finished;
+				finalState = ProgressExecState.Finished;
 			}
 
 			WorkerThreadFinishedHandler wfe = new WorkerThreadFinishedHandler(OnWorkerThreadFinished);
-			IAsyncResult result3 = wfe.BeginInvoke ( 
-				this, new WorkerThreadFinishedEventArgs(result2), null, null );
+			IAsyncResult finishedCall = wfe.BeginInvoke ( 
+				this, new WorkerThreadFinishedEventArgs(finalState), null, null );
 
-			wfe.EndInvoke( result3 );
+			wfe.EndInvoke( finishedCall );
 
 
 			lock( m_workerThread )
