@@ -526,8 +526,7 @@ internal sealed partial class DatabaseFactory : Cancellable
         {
             raiseEvents = raiseEvents.Substring(0, commaPos);
         }
-        string text = raiseEvents;
-        return text switch
+        return raiseEvents switch
         {
             "JOB_STARTED" => JobRaiseEvents.JOB_STARTED,
             "JOB_SUCCEEDED" => JobRaiseEvents.JOB_SUCCEEDED,

@@ -12,24 +12,24 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		public static IJob ParseAndConvert(IFolderSchemaMapper schemaRemapper, string fileContents, SchemaCompareDatabase database)
 		{
 			Parser.Interfaces.ICreateJobStatement input = Parser.DBMS.JobParser.ParseJob(fileContents);
-			string text = schemaRemapper.GetRemappedSchema(input.Schema);
-			JobLoggingLevel enumValue;
+			string schema = schemaRemapper.GetRemappedSchema(input.Schema);
+			JobLoggingLevel loggingLevel;
 			// TryParse leaves the enum at its default (zero) value when the text is null or
 			// unrecognised, so unknown logging levels, raise-events settings or job types never
 			// throw here.
-			Enum.TryParse<JobLoggingLevel>(input.LoggingLevel, true, out enumValue);
-			JobRaiseEvents enumValue2;
-			Enum.TryParse<JobRaiseEvents>(input.RaiseEvents, true, out enumValue2);
-			JobType enumValue3;
-			Enum.TryParse<JobType>(input.JobType, true, out enumValue3);
+			Enum.TryParse<JobLoggingLevel>(input.LoggingLevel, true, out loggingLevel);
+			JobRaiseEvents raiseEvents;
+			Enum.TryParse<JobRaiseEvents>(input.RaiseEvents, true, out raiseEvents);
+			JobType jobType;
+			Enum.TryParse<JobType>(input.JobType, true, out jobType);
 			// Every other property is copied from the parsed statement as it stands, without
 			// validation or conversion.
-			return new Job(text, input.Name, database)
+			return new Job(schema, input.Name, database)
 			{
 				ProgramOwner = input.ProgramOwner,
 				ProgramName = input.ProgramName,
 				JobAction = input.JobAction,
-				JobType = enumValue3,
+				JobType = jobType,
 				ScheduleOwner = input.ScheduleOwner,
 				ScheduleName = input.ScheduleName,
 				RepeatInterval = input.RepeatInterval,
@@ -46,10 +46,10 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 				MaxRunDuration = input.MaxRunDuration,
 				MaxRuns = input.MaxRuns,
 				MaxFailures = input.MaxFailures,
-				LoggingLevel = enumValue,
+				LoggingLevel = loggingLevel,
 				Restartable = input.Restartable,
 				StopOnWindowClose = input.StopOnWindowClose,
-				RaiseEvents = enumValue2,
+				RaiseEvents = raiseEvents,
 				InstanceId = input.InstanceId,
 				CredentialOwner = input.CredentialOwner,
 				CredentialName = input.CredentialName,

@@ -20,15 +20,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 		public ILogGroup Convert(ITable parent)
 		{
 			LogGroupType logGroupType = (LogGroupType)Enum.Parse(typeof(LogGroupType), m_Statement.Type);
-			ITable parent2 = parent;
-			string text = m_Statement.Name;
+			string name = m_Statement.Name;
 			// An unnamed group gets a fresh GUID so each one still has a distinct name in the
 			// model; SystemName records that the name was not user-given.
-			if (text == null)
+			if (name == null)
 			{
-				text = Guid.NewGuid().ToString();
+				name = Guid.NewGuid().ToString();
 			}
-			LogGroup logGroup = new LogGroup(parent2, text)
+			LogGroup logGroup = new LogGroup(parent, name)
 			{
 				Always = m_Statement.Always,
 				LogGroupType = logGroupType,
