@@ -174,14 +174,14 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			{
 				// Under Reference partitioning, the first partition field holds the foreign key
 				// constraint name, not a column. First throws if there are no partition fields.
-				string text = properties.PartitionFields.First<string>();
-				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(text, 1);
+				string constraintName = properties.PartitionFields.First<string>();
+				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(constraintName, 1);
 				tableStorage = partitionedHeapTableStorage;
 				// Throws if the table has no foreign keys, or none whose name matches exactly
 				// (case-sensitive).
 				if (table.ForeignKeyConstraints != null)
 				{
-					IForeignKeyConstraint foreignKeyConstraint = ((IEnumerable<IForeignKeyConstraint>)table.ForeignKeyConstraints).FirstOrDefault((IForeignKeyConstraint fk) => fk.Name.Equals(text));
+					IForeignKeyConstraint foreignKeyConstraint = ((IEnumerable<IForeignKeyConstraint>)table.ForeignKeyConstraints).FirstOrDefault((IForeignKeyConstraint fk) => fk.Name.Equals(constraintName));
 					if (foreignKeyConstraint != null)
 					{
 						// The key columns are taken in the constraint's column order.
@@ -192,7 +192,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 					{
 						throw new DataCompareException<NotSupportedException>(SensitiveString.KnownUnsafe("Unable to locate columns for reference constraint {0}", new string[]
 						{
-							text
+							constraintName
 						}));
 					}
 				}
@@ -200,7 +200,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 				{
 					throw new DataCompareException<NotSupportedException>(SensitiveString.KnownUnsafe("Unable to locate foreign key for reference constraint {0}", new string[]
 					{
-						text
+						constraintName
 					}));
 				}
 			}
@@ -251,13 +251,13 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 			}
 			else
 			{
-				string text = properties.PartitionFields.First<string>();
-				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(text, 1);
+				string constraintName = properties.PartitionFields.First<string>();
+				partitionedHeapTableStorage = new ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects.PartitionedHeapTableStorage(constraintName, 1);
 				tableStorage = partitionedHeapTableStorage;
 				if (table.ForeignKeyConstraints != null)
 				{
 					// Throws if the view has no foreign keys, or none whose name matches exactly.
-					IForeignKeyConstraint foreignKeyConstraint = ((IEnumerable<IForeignKeyConstraint>)table.ForeignKeyConstraints).FirstOrDefault((IForeignKeyConstraint fk) => fk.Name.Equals(text));
+					IForeignKeyConstraint foreignKeyConstraint = ((IEnumerable<IForeignKeyConstraint>)table.ForeignKeyConstraints).FirstOrDefault((IForeignKeyConstraint fk) => fk.Name.Equals(constraintName));
 					if (foreignKeyConstraint != null)
 					{
 						tableStorage.PartitionFields.AddRange(from c in foreignKeyConstraint.Columns
@@ -267,7 +267,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 					{
 						throw new DataCompareException<NotSupportedException>(SensitiveString.KnownUnsafe("Unable to locate columns for reference constraint {0}", new string[]
 						{
-							text
+							constraintName
 						}));
 					}
 				}
@@ -275,7 +275,7 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Population.FolderPopulation
 				{
 					throw new DataCompareException<NotSupportedException>(SensitiveString.KnownUnsafe("Unable to locate foreign key for reference constraint {0}", new string[]
 					{
-						text
+						constraintName
 					}));
 				}
 			}
