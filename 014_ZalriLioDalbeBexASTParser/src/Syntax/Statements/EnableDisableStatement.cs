@@ -17,7 +17,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 			get
 			{
 				// Only the object node type 168 counts as DML; every other type is taken as DDL.
-				if (NextSibling.NextSibling.NextSibling.NextSibling.Type != 168)
+				if (NextSibling.NextSibling.NextSibling.NextSibling.Type != StructureParserTokenTypes.ObjectName)
 				{
 					return EnableDisableTriggerType.DDL;
 				}

@@ -32,7 +32,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 				// The value must map to a known parameter type.
 				if ((int) ParameterType == 0) return this;
 
-				if (Exec_End.Type != 6) return this;
+				if (Exec_End.Type != StructureParserTokenTypes.Options) return this;
 			}
 			return ret;
 		}

@@ -36,17 +36,17 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements
 				if (proc.Type != ZalriLioTSqlParser.K_EXECUTE_PROCEDURE) return this;
 				if (proc.getFirstChild() != null)
 					if (!(proc.getFirstChild() is Name)) return this;
-				if (group.Type != 266) return this;
+				if (group.Type != StructureParserTokenTypes.ExecuteProcedureGroup) return this;
 				if (group.getFirstChild() != null)
 					if (!(group.getFirstChild() is Constant)) return this;
-				if (nameVariable.Type != 267) return this;
+				if (nameVariable.Type != StructureParserTokenTypes.ExecuteProcedureVariable) return this;
 				if (nameVariable.getFirstChild() != null)
 					if (!(nameVariable.getFirstChild() is Variable)) return this;
 				// The procedure must be given either by name or by a variable holding the name.
 				if (NameVariable == null && Name == null) return this;
-				if (argList.Type != 268) return this;
+				if (argList.Type != StructureParserTokenTypes.ExecuteProcedureParameterList) return this;
 
-				if (recompile.Type != 6) return this;
+				if (recompile.Type != StructureParserTokenTypes.Options) return this;
 			}
 			return ret;
 		}

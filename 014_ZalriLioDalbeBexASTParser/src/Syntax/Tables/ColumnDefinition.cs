@@ -18,25 +18,25 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             {
                 // The shape is identifier, grammar node, then either a data type followed by the
                 // end grammar or, for computed columns, the end grammar alone.
-                if ((FirstChild == null) || (FirstChild.Type != 1322))
+                if ((FirstChild == null) || (FirstChild.Type != StructureParserTokenTypes.Identifier))
                     return this; // must have an identifier
-                if ((FirstChild.NextSibling == null) || (FirstChild.NextSibling.Type != 211))
+                if ((FirstChild.NextSibling == null) || (FirstChild.NextSibling.Type != StructureParserTokenTypes.ColumnExpression))
                     return this; // must have a grammar for
                 if (FirstChild.NextSibling.NextSibling == null)
                     return this; // must be data type or expression
                 // Data columns keep their type inside the old grammar element, so the end grammar
                 // comes one sibling later than it does for computed columns.
-                if (FirstChild.NextSibling.NextSibling.Type == 174)
+                if (FirstChild.NextSibling.NextSibling.Type == StructureParserTokenTypes.DataType)
                 {
                     // the data expression is hiding behind an old grammar element
                     if (ColumnType != ColumnType.Data)
                         return this;
-                    if ((FirstChild.NextSibling.NextSibling.NextSibling == null) || (FirstChild.NextSibling.NextSibling.NextSibling.Type != 212))
+                    if ((FirstChild.NextSibling.NextSibling.NextSibling == null) || (FirstChild.NextSibling.NextSibling.NextSibling.Type != StructureParserTokenTypes.ColumnArguments))
                         return this; // must have an end grammar
                 }
                 else
                 {
-                    if (FirstChild.NextSibling.NextSibling.Type != 212)
+                    if (FirstChild.NextSibling.NextSibling.Type != StructureParserTokenTypes.ColumnArguments)
                         return this; // must be end grammar
 
                     // A node with no child here has no expression, so reaching this branch without
@@ -81,7 +81,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             get {
                 string result = null;
                 foreach (var element in Arguments.GetChildren())
-                    if (element.Type == 180) {
+                    if (element.Type == StructureParserTokenTypes.CollateAs) {
                         // A second collation clause makes the result an empty string rather than
                         // the first or last name, so callers can tell "several" from "none"
                         // (null).
@@ -97,7 +97,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         public bool IsRowGuidCol {
             get {
                 foreach (var element in Arguments.GetChildren())
-                    if (element.Type == 1234)
+                    if (element.Type == StructureParserTokenTypes.ROWGUIDCOL)
                         return true;
                 return false;
             }
@@ -106,7 +106,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         public bool Filestream {
             get {
                 foreach (var element in Arguments.GetChildren())
-                    if (element.Type == 809)
+                    if (element.Type == StructureParserTokenTypes.FILESTREAM)
                         return true;
                 return false;
             }
@@ -115,7 +115,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         public bool Sparse {
             get {
                 foreach (var element in Arguments.GetChildren())
-                    if (element.Type == 1232)
+                    if (element.Type == StructureParserTokenTypes.SPARSE)
                         return true;
                 return false;
             }
@@ -124,7 +124,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         public bool ColumnSet {
             get {
                 foreach (var element in Arguments.GetChildren())
-                    if (element.Type == 178)
+                    if (element.Type == StructureParserTokenTypes.ColumnSet)
                         return true;
                 return false;
             }
@@ -240,7 +240,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         {
             get
             {
-                var maskingFunction = Arguments.GetChildren().FirstOrDefault(x => x.Type == 242);
+                var maskingFunction = Arguments.GetChildren().FirstOrDefault(x => x.Type == StructureParserTokenTypes.DataMaskingFunction);
                 // The masking node's first child is taken to be a string constant, and the
                 // function text is read from it.
                 return maskingFunction == null ? null : ((Constant) maskingFunction.FirstChild).StringValue;
@@ -253,7 +253,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             {
                 // SingleOrDefault throws if more than one GENERATED ALWAYS clause is present; with
                 // no arguments the result is None.
-                var generatedAlways = Arguments?.GetChildren().SingleOrDefault(a => a.Type == 745);
+                var generatedAlways = Arguments?.GetChildren().SingleOrDefault(a => a.Type == StructureParserTokenTypes.GenerateAlwaysAsRow);
                 // The node text holds the START or END keyword and is compared without regard to
                 // case.
                 switch (generatedAlways?.GetText())
@@ -273,6 +273,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
         /// gives false rather than null.
         /// </summary>
         public bool Hidden
-            => Arguments?.GetChildren().SingleOrDefault(a => a.Type == 745)?.GetChildren().Any(a => a.Type == 1235) == true;
+            => Arguments?.GetChildren().SingleOrDefault(a => a.Type == StructureParserTokenTypes.GenerateAlwaysAsRow)?.GetChildren().Any(a => a.Type == StructureParserTokenTypes.HIDDEN) == true;
     }
 }

@@ -37,11 +37,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 }
                 // Type 214 marks a table constraint and 215 a column constraint. Any other node
                 // type is rejected here.
-                if (Type != 214 && !IsColumnConstraint) // Must be a table constraint or a column constraint
+                if (Type != StructureParserTokenTypes.TableConstraint && !IsColumnConstraint) // Must be a table constraint or a column constraint
                 {
                     return this;
                 }
-                if (getFirstChild().Type != 223) // NameOpt
+                if (getFirstChild().Type != StructureParserTokenTypes.ConstraintName) // NameOpt
                 {
                     return this;
                 }
@@ -51,7 +51,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 }
                 // A column constraint must sit inside a column definition, because CacheChildren
                 // reads the column name from Parent.Parent.
-                if (IsColumnConstraint && Parent.Type != 212 && Parent.Parent.Type != 210) // Column constraint must be defined in columnDef or columnDefElement
+                if (IsColumnConstraint && Parent.Type != StructureParserTokenTypes.ColumnArguments && Parent.Parent.Type != StructureParserTokenTypes.ColumnDefinition) // Column constraint must be defined in columnDef or columnDefElement
                 {
                     return this;
                 }
@@ -95,7 +95,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                     case ConstraintType.Persisted:
                         // NULL, NOT NULL and PERSISTED are valid only on a column and never as a
                         // table constraint.
-                        if (Type == 214)
+                        if (Type == StructureParserTokenTypes.TableConstraint)
                             return this;
                         break;
                     default:
@@ -110,7 +110,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                     case ConstraintType.Check:
                         // Key and check constraints must carry an options node of type 6. Every
                         // other kind must have none.
-                        if (Options == null || Options.Type != 6)
+                        if (Options == null || Options.Type != StructureParserTokenTypes.Options)
                             return this;
                         break;
                     default:
@@ -152,12 +152,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 						AST identityOptions = getFirstChild().getNextSibling();
 						if (identityOptions == null)
 							return this;
-						if (identityOptions.Type != 240)
+						if (identityOptions.Type != StructureParserTokenTypes.IdentityColumn)
 							return this;
 						AST seedAndIncrement = identityOptions.getFirstChild();
 						if (seedAndIncrement == null)
 							return this;
-						if (seedAndIncrement.Type != 241)
+						if (seedAndIncrement.Type != StructureParserTokenTypes.IdentityParameters)
 							return this;
 						AST seed = seedAndIncrement.getFirstChild();
 						if (seed != null)
@@ -183,7 +183,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 						// REPLICATION option (type 189).
 						if (seedAndIncrement.getNextSibling() != null)
 						{
-							if (seedAndIncrement.getNextSibling().Type != 189)
+							if (seedAndIncrement.getNextSibling().Type != StructureParserTokenTypes.NotForReplication)
 								return this;
 							if (seedAndIncrement.getNextSibling().getNextSibling() != null)
 								return this;
@@ -197,7 +197,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 {
 					if (With.getFirstChild() == null)
 						return this;
-					if (With.getFirstChild().Type != 217)
+					if (With.getFirstChild().Type != StructureParserTokenTypes.ConstraintWith)
 						return this;
 				}
             }
@@ -220,7 +220,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				return;
 			base.CacheChildren();
 			ConstraintCache cache = (ConstraintCache) Cache;
-			if (Type == 215)
+			if (Type == StructureParserTokenTypes.ColumnConstraint)
 			{
 				// For a column constraint, the column is the name of the enclosing column
 				// definition, two levels up the tree.
@@ -234,14 +234,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				case ConstraintType.ForeignKey:
 				case ConstraintType.Unique:
 					Element orderedColumnList = getFirstChild().getNextSibling().getFirstChild();
-					if (orderedColumnList.Type == 160)
+					if (orderedColumnList.Type == StructureParserTokenTypes.ColumnList)
 					{
                         // Type 160 holds the column names directly. Type 229 wraps each name, so
                         // that case takes its first child.
                         cache.Columns = (from c in orderedColumnList.GetChildren().Cast<Name>() select c.ColumnName).ToList();
 						return;
 					}
-					else if (orderedColumnList.Type == 229)
+					else if (orderedColumnList.Type == StructureParserTokenTypes.OrderedColumnList)
 					{
                         cache.Columns = (from c in orderedColumnList.GetChildren().Select(c => c.getFirstChild()).Cast<Name>() select c.ColumnName).ToList();
 						return;
@@ -277,7 +277,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 
 		public bool IsColumnConstraint
 		{
-			get { return Type == 215; }
+			get { return Type == StructureParserTokenTypes.ColumnConstraint; }
 		}
 
 		public ConstraintType ConstraintType
@@ -288,23 +288,23 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				// listed becomes Unknown.
 				switch (getFirstChild().getNextSibling().Type)
 				{
-					case 781:
+					case StructureParserTokenTypes.NULL:
 						return ConstraintType.Null;
-					case 231:
+					case StructureParserTokenTypes.NotNull:
 						return ConstraintType.NotNull;
-					case 783:
+					case StructureParserTokenTypes.DEFAULT:
 						return ConstraintType.Default;
-					case 224:
+					case StructureParserTokenTypes.PrimaryKey:
 						return ConstraintType.PrimaryKey;
-					case 225:
+					case StructureParserTokenTypes.ForeignKey:
 						return ConstraintType.ForeignKey;
-                    case 811: /*UNIQUE*/
+                    case StructureParserTokenTypes.UNIQUE: /*UNIQUE*/
 						return ConstraintType.Unique;
-					case 226:
+					case StructureParserTokenTypes.CheckConstraint:
 						return ConstraintType.Check;
-					case 240:
+					case StructureParserTokenTypes.IdentityColumn:
 						return ConstraintType.Identity;
-					case 227:
+					case StructureParserTokenTypes.Persisted:
 						return ConstraintType.Persisted;
 					default:
 						return ConstraintType.Unknown;
@@ -353,7 +353,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 							return (Element)constraintStructure.getFirstChild().getNextSibling();
 						case ConstraintType.ForeignKey:
 							//Skip over options for referenced table.
-							if (Type == 214)
+							if (Type == StructureParserTokenTypes.TableConstraint)
 								return (Element) constraintStructure.getFirstChild().getNextSibling().getNextSibling();
 							else
 								return (Element) constraintStructure.getFirstChild().getNextSibling();
@@ -390,13 +390,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 						// CheckStructure requires it.
 						foreach (Element option in Options.GetChildren())
 						{
-							if (option.Type == 189)
+							if (option.Type == StructureParserTokenTypes.NotForReplication)
 								return true;
 						}
 						return false;
 					case ConstraintType.Identity:
 						AST notForReplicationOption = ((AST)getFirstChild().getNextSibling()).getFirstChild().getNextSibling();
-						if (notForReplicationOption != null && notForReplicationOption.Type == 189)
+						if (notForReplicationOption != null && notForReplicationOption.Type == StructureParserTokenTypes.NotForReplication)
 							return true;
 						return false;
 					default:
@@ -418,7 +418,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 			get
 			{
 				// A table-level foreign key puts its local column list before REFERENCES.
-				if (Type == 214)
+				if (Type == StructureParserTokenTypes.TableConstraint)
 					return getFirstChild().getNextSibling().getFirstChild().getNextSibling();
 				else
 					return getFirstChild().getNextSibling().getFirstChild();
@@ -455,13 +455,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 			Element option = actionElement.getFirstChild();
 			switch (option.Type)
 			{
-				case 234:
+				case StructureParserTokenTypes.NoAction:
 					return FkAction.NoAction;
-				case 1182:
+				case StructureParserTokenTypes.CASCADE:
 					return FkAction.Cascade;
-				case 235:
+				case StructureParserTokenTypes.SetNull:
 					return FkAction.SetNull;
-				case 236:
+				case StructureParserTokenTypes.SetDefault:
 					return FkAction.SetDefault;
 				default:
 					return FkAction.Unknown;
@@ -479,7 +479,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				{
 					foreach (Element child in options.GetChildren())
 					{
-						if (child.Type == 232)
+						if (child.Type == StructureParserTokenTypes.OnDelete)
 						{
 							// Finding a second ON DELETE clause gives Ambiguous right away rather
 							// than choosing one of them.
@@ -507,7 +507,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				{
 					foreach (Element child in options.GetChildren())
 					{
-						if (child.Type == 233)
+						if (child.Type == StructureParserTokenTypes.OnUpdate)
 						{
 							if (foreignOnUpdate != null)
 							{
@@ -545,7 +545,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 					return null;
 				foreach (Element child in options.GetChildren())
 				{
-					if (child.Type == 779)
+					if (child.Type == StructureParserTokenTypes.ON)
 						return child;
 				}
 				return null;
@@ -563,9 +563,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 					return CreateTableOn.Default;
 				switch (onElement.getFirstChild().Type)
 				{
-					case 238:
+					case StructureParserTokenTypes.PartitionScheme:
 						return CreateTableOn.Partition;
-					case 1322:
+					case StructureParserTokenTypes.Identifier:
 						return CreateTableOn.Filegroup;
 					default:
 						return CreateTableOn.Unknown;
@@ -579,7 +579,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				Element onElement = OnElement;
 				if (onElement == null)
 					return null;
-				if (onElement.getFirstChild().Type != 238)
+				if (onElement.getFirstChild().Type != StructureParserTokenTypes.PartitionScheme)
 					return null;
 				return Name.RemoveQuotesFromIdentifier(onElement.getFirstChild().getFirstChild().getText());
 			}
@@ -591,7 +591,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				Element onElement = OnElement;
 				if (onElement == null)
 					return null;
-				if (onElement.getFirstChild().Type != 238)
+				if (onElement.getFirstChild().Type != StructureParserTokenTypes.PartitionScheme)
 					return null;
 				// The partition column sits inside the scheme node's next sibling, as in ON
 				// scheme(column).
@@ -612,7 +612,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 					Constant id = (Constant) onElement.getFirstChild();
 					return id.StringValue;
 				}
-				if (onElement.getFirstChild().Type != 1322)
+				if (onElement.getFirstChild().Type != StructureParserTokenTypes.Identifier)
 					return null;
 				return Name.RemoveQuotesFromIdentifier(onElement.getFirstChild().getText());
 			}
@@ -625,7 +625,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 Element with = With;
 	            if (with != null)
 	            {
-	                return with.getFirstChild().GetChildren().Where(option => option.Type == 539).Select(option => new DataCompressionOption(option, 0)).ToList();
+	                return with.getFirstChild().GetChildren().Where(option => option.Type == StructureParserTokenTypes.DataCompression).Select(option => new DataCompressionOption(option, 0)).ToList();
 	            }
 	            return new List<DataCompressionOption>();
 	        }
@@ -638,7 +638,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				Element onElement = OnElement;
 				if (onElement == null)
 					return false;
-				if (onElement.getFirstChild().Type != 783)
+				if (onElement.getFirstChild().Type != StructureParserTokenTypes.DEFAULT)
 					return false;
 				return true;
 			}
@@ -728,7 +728,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 					return null;
 				foreach (Element child in options.GetChildren())
 				{
-					if (child.Type == 755)
+					if (child.Type == StructureParserTokenTypes.WITH)
 						return child;
 				}
 				return null;

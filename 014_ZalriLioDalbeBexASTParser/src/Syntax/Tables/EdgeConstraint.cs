@@ -18,7 +18,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 		{
 			get
 			{
-                return Name.RemoveQuotesFromIdentifier(this.GetChildren().FirstOrDefault(x => x.Type == 902)?.NextSibling.FirstChild.getText());
+                return Name.RemoveQuotesFromIdentifier(this.GetChildren().FirstOrDefault(x => x.Type == StructureParserTokenTypes.CONSTRAINT)?.NextSibling.FirstChild.getText());
 			}
 		}
 
@@ -39,8 +39,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 // Reads pairs of names from the opening paren (767) up to the closing paren (768).
                 // Each pair is one FROM and TO connection, so the pairs are assumed to be
                 // complete.
-                var curr = this.GetChildren().First(x => x.Type == 767).getNextSibling();
-                while (curr.Type != 768)
+                var curr = this.GetChildren().First(x => x.Type == StructureParserTokenTypes.LPAREN).getNextSibling();
+                while (curr.Type != StructureParserTokenTypes.RPAREN)
                 {
                     var fromTable = (Name)curr;
                     var toTable = (Name)curr.NextSibling;
@@ -59,18 +59,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             var baseResult = base.CheckStructure();
 			if (baseResult == null)
 			{
-                if (GetChildren().FirstOrDefault(x => x.Type == 903) == null)
+                if (GetChildren().FirstOrDefault(x => x.Type == StructureParserTokenTypes.CONNECTION) == null)
                 {
                     return this;
                 }
 
-                var connectionElement = GetChildren().FirstOrDefault(x => x.Type == 767);
+                var connectionElement = GetChildren().FirstOrDefault(x => x.Type == StructureParserTokenTypes.LPAREN);
                 if (connectionElement == null)
                 {
                     return this;
                 }
 
-                var closeParenElement = GetChildren().FirstOrDefault(x => x.Type == 768);
+                var closeParenElement = GetChildren().FirstOrDefault(x => x.Type == StructureParserTokenTypes.RPAREN);
 
                 if (closeParenElement == null)
                 {

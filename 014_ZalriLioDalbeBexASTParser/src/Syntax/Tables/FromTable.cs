@@ -24,17 +24,17 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
                 AST tableSamplingNode = aliasNode.getNextSibling();
                 if (tableSamplingNode == null)
                     return this;
-                if (tableSamplingNode.Type != 51)
+                if (tableSamplingNode.Type != StructureParserTokenTypes.Sampling)
                     return this;
                 AST tableHintsNode = tableSamplingNode.getNextSibling();
                 if (tableHintsNode == null)
                     return this;
-                if (tableHintsNode.Type != 52)
+                if (tableHintsNode.Type != StructureParserTokenTypes.TableHints)
                     return this;
                 AST trailingNode = tableHintsNode.getNextSibling();
                 if (trailingNode != null)
                 {
-                    if (trailingNode.Type != 905)
+                    if (trailingNode.Type != StructureParserTokenTypes.SYSTEM_TIME)
                         return this;
                     if (trailingNode.getNextSibling() != null)
                         return this;

@@ -33,7 +33,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
             Name name = AliasedElement as Name;
             Function function = AliasedElement as Function;
             // A node of type 770 gives the alias text directly.
-            if (stringValue == null && AliasedElement != null && AliasedElement.Type == 770)
+            if (stringValue == null && AliasedElement != null && AliasedElement.Type == StructureParserTokenTypes.Variable)
                 stringValue = AliasedElement.getText();
             if (stringValue == null && function != null)
                 name = function.FunctionName;

@@ -43,7 +43,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 				{
 					// Only one node may follow the condition, and it must be of type 6.
 					next = next.getNextSibling();
-					if (next != null) if (next.Type != 6) return this;
+					if (next != null) if (next.Type != StructureParserTokenTypes.Options) return this;
 				}
 			}
 			return ret;

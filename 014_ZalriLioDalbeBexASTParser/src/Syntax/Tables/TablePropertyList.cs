@@ -146,7 +146,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Tables
 
 			public override bool ShouldVisitChildren(Element element)
 			{
-				return element == Root || element.Type == ZalriLioTSqlParser.K_COLUMN_DEF || element.Type == 212;
+				return element == Root || element.Type == ZalriLioTSqlParser.K_COLUMN_DEF || element.Type == StructureParserTokenTypes.ColumnArguments;
 			}
 		}
 

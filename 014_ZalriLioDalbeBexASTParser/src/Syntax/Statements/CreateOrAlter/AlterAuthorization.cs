@@ -50,19 +50,19 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
                 // Node types are checked before the typed properties are read, because those
                 // properties read the first child of each node and assume this shape.
-                if (entityType.Type != 351)
+                if (entityType.Type != StructureParserTokenTypes.AuthEntityType)
                     return this;
                 // A missing entity-type child gives NotSpecified and fails the check, while an
                 // unrecognised one gives Unknown and still passes.
                 if (this.EntityType == AuthorizationEntityType.NotSpecified)
                     return this;
 
-                if (entityName.Type != 352)
+                if (entityName.Type != StructureParserTokenTypes.AuthEntityName)
                     return this;
                 if (this.EntityName == null)
                     return this;
 
-                if (principalType.Type != 353)
+                if (principalType.Type != StructureParserTokenTypes.AuthPrincipal)
                     return this;
 
                 if (this.PrincipalType == AuthorizationPrincipalType.Unknown)
@@ -131,43 +131,43 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
                 switch (entityType.Type)
                 {
-                    case 1192:
+                    case StructureParserTokenTypes.OBJECT:
                         return AuthorizationEntityType.Object;
-                    case 920:
+                    case StructureParserTokenTypes.TYPE:
                         return AuthorizationEntityType.Type;
-                    case 355:
+                    case StructureParserTokenTypes.XmlSchemaCollection:
                         return AuthorizationEntityType.XmlSchemaCollection;
-                    case 634:
+                    case StructureParserTokenTypes.FulltextCatalog:
                         return AuthorizationEntityType.FulltextCatalog;
-                    case 828:
+                    case StructureParserTokenTypes.SCHEMA:
                         return AuthorizationEntityType.Schema;
-                    case 988:
+                    case StructureParserTokenTypes.ASSEMBLY:
                         return AuthorizationEntityType.Assembly;
-                    case 1030:
+                    case StructureParserTokenTypes.ROLE:
                         return AuthorizationEntityType.Role;
-                    case 640:
+                    case StructureParserTokenTypes.ServerRole:
                         return AuthorizationEntityType.ServerRole;
-                    case 629:
+                    case StructureParserTokenTypes.MessageType:
                         return AuthorizationEntityType.MessageType;
-                    case 926:
+                    case StructureParserTokenTypes.CONTRACT:
                         return AuthorizationEntityType.Contract;
-                    case 918:
+                    case StructureParserTokenTypes.SERVICE:
                         return AuthorizationEntityType.Service;
-                    case 630:
+                    case StructureParserTokenTypes.RemoteServiceBinding:
                         return AuthorizationEntityType.RemoteServiceBinding;
-                    case 984:
+                    case StructureParserTokenTypes.ROUTE:
                         return AuthorizationEntityType.Route;
-                    case 633:
+                    case StructureParserTokenTypes.AsymmetricKey:
                         return AuthorizationEntityType.AsymmetricKey;
-                    case 632:
+                    case StructureParserTokenTypes.SymmetricKey:
                         return AuthorizationEntityType.SymmetricKey;
-                    case 1019:
+                    case StructureParserTokenTypes.ENDPOINT:
                         return AuthorizationEntityType.Endpoint;
-                    case 808:
+                    case StructureParserTokenTypes.CERTIFICATE:
                         return AuthorizationEntityType.Certificate;
-                    case 799:
+                    case StructureParserTokenTypes.DATABASE:
                         return AuthorizationEntityType.Database;
-                    case 356:
+                    case StructureParserTokenTypes.SearchPropertyList:
                         return AuthorizationEntityType.SearchPropertyList;
                     default:
                         return AuthorizationEntityType.Unknown;
@@ -210,9 +210,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 else
                     switch (principal.Type)
                     {
-                        case 354:
+                        case StructureParserTokenTypes.SchemaOwner:
                             return AuthorizationPrincipalType.SchemaOwner;
-                        case 1322:
+                        case StructureParserTokenTypes.Identifier:
                             return AuthorizationPrincipalType.Identifier;
                         default:
                             return AuthorizationPrincipalType.Unknown;
@@ -240,7 +240,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 antlr.collections.AST principal = getFirstChild().getNextSibling().getNextSibling().getFirstChild();
                 if (principal == null)
                     return null;
-                else if (principal.Type != 1322)
+                else if (principal.Type != StructureParserTokenTypes.Identifier)
                     return null;
                 else
                     return Name.RemoveQuotesFromIdentifier(principal.getText());

@@ -32,7 +32,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (changeTracking.getNextSibling() != null)
                     return this;
 
-                if (onTable.Type != 491)
+                if (onTable.Type != StructureParserTokenTypes.FulltextIndexTable)
                     return this;
 
                 if (!(onTable.getFirstChild() is Name))
@@ -43,7 +43,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (this.AlterationType == FulltextIndexAlterationType.Unknown)
                     return this;
 
-                if (alter.Type != 6)
+                if (alter.Type != StructureParserTokenTypes.Options)
                     return this;
             }
 
@@ -60,29 +60,29 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // relied on.
                 switch (((antlr.collections.AST)alter).Type)
                 {
-                    case 1059:
+                    case StructureParserTokenTypes.ENABLE:
                         return FulltextIndexAlterationType.Enable;
-                    case 1060:
+                    case StructureParserTokenTypes.DISABLE:
                         return FulltextIndexAlterationType.Disable;
-                    case 499:
+                    case StructureParserTokenTypes.FulltextIndexSetChangeTracking:
                         return FulltextIndexAlterationType.SetChangeTracking;
-                    case 492:
+                    case StructureParserTokenTypes.FulltextIndexColumns:
                         return FulltextIndexAlterationType.AddColumns;
-                    case 500:
+                    case StructureParserTokenTypes.FulltextIndexSetStoplist:
                         return FulltextIndexAlterationType.SetStoplist;
-                    case 501:
+                    case StructureParserTokenTypes.FulltextIndexSetSearchPropertyList:
                         return FulltextIndexAlterationType.SetSearchPropertyList;
-                    case 497:
+                    case StructureParserTokenTypes.FulltextIndexAlterColumn:
                         return FulltextIndexAlterationType.AlterColumn;
-                    case 861:
+                    case StructureParserTokenTypes.DROP:
                         return FulltextIndexAlterationType.DropColumns;
-                    case 866:
+                    case StructureParserTokenTypes.START:
                         return FulltextIndexAlterationType.StartPopulation;
-                    case 1194:
+                    case StructureParserTokenTypes.STOP:
                         return FulltextIndexAlterationType.StopPopulation;
-                    case 1186:
+                    case StructureParserTokenTypes.PAUSE:
                         return FulltextIndexAlterationType.PausePopulation;
-                    case 1188:
+                    case StructureParserTokenTypes.RESUME:
                         return FulltextIndexAlterationType.ResumePopulation;
                     default:
                         return FulltextIndexAlterationType.Unknown;
@@ -124,7 +124,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 Element name = (Element)getFirstChild().getNextSibling().getFirstChild();
                 // One node type stands for a value with no list name and gives null; any other
                 // node is read as an identifier.
-                if (name.Type != 780)
+                if (name.Type != StructureParserTokenTypes.OFF)
                     return Name.RemoveQuotesFromIdentifier(name.getText());
                 else
                     return null;
@@ -140,7 +140,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 IEnumerator<Element> childIterator = getFirstChild().getNextSibling().getNextSibling().GetChildren().GetEnumerator();
                 while(childIterator.MoveNext())
                 {
-                    if(childIterator.Current.Type == 502)
+                    if(childIterator.Current.Type == StructureParserTokenTypes.WithNoPopulation)
                     {
                         return true;
                     }

@@ -20,7 +20,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     antlr.collections.AST alteration = ((Name)getFirstChild()).getNextSibling();
                     antlr.collections.AST language = alteration.getNextSibling();
 
-                    if (language.Type != 751)
+                    if (language.Type != StructureParserTokenTypes.SEMICOLON)
                         return this;
                     // The language node must be the third and last child.
                     if (language.getNextSibling() != null)
@@ -29,23 +29,23 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                         return this;
                     // AddWord and DropWord are told apart by the alteration node type, and
                     // DropLanguage and DropAll by the children of a drop node.
-                    if (this.AlterationType == FulltextStoplistAlterationType.AddWord && alteration.Type != 860)
+                    if (this.AlterationType == FulltextStoplistAlterationType.AddWord && alteration.Type != StructureParserTokenTypes.ADD)
                         return this;
-                    if (this.AlterationType == FulltextStoplistAlterationType.DropWord && alteration.Type != 861)
+                    if (this.AlterationType == FulltextStoplistAlterationType.DropWord && alteration.Type != StructureParserTokenTypes.DROP)
                         return this;
-                    if (this.AlterationType == FulltextStoplistAlterationType.DropLanguage && alteration.Type != 861)
+                    if (this.AlterationType == FulltextStoplistAlterationType.DropLanguage && alteration.Type != StructureParserTokenTypes.DROP)
                         return this;
-                    if (this.AlterationType == FulltextStoplistAlterationType.DropAll && alteration.Type != 861)
+                    if (this.AlterationType == FulltextStoplistAlterationType.DropAll && alteration.Type != StructureParserTokenTypes.DROP)
                         return this;
                     if((this.AlterationType == FulltextStoplistAlterationType.AddWord || this.AlterationType == FulltextStoplistAlterationType.DropWord) && this.AlterWord == null)
                         return this;
-                    if ((this.AlterationType == FulltextStoplistAlterationType.DropLanguage || this.AlterationType == FulltextStoplistAlterationType.DropAll) && alteration.getFirstChild().Type != 907)
+                    if ((this.AlterationType == FulltextStoplistAlterationType.DropLanguage || this.AlterationType == FulltextStoplistAlterationType.DropAll) && alteration.getFirstChild().Type != StructureParserTokenTypes.ALL)
                         return this;
                     // Every form except DropAll must carry a language node whose constant can be
                     // read.
                     if (this.AlterationType != FulltextStoplistAlterationType.DropAll)
                     {
-                        if (alteration.getFirstChild().getNextSibling().Type != 1054)
+                        if (alteration.getFirstChild().getNextSibling().Type != StructureParserTokenTypes.LANGUAGE)
                             return this;
                         if (this.Language == null)
                             return this;
@@ -72,14 +72,14 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 Element alteration = (Element)this.FirstChild.NextSibling;
                 switch (alteration.Type)
                 {
-                    case 860:
+                    case StructureParserTokenTypes.ADD:
                         return FulltextStoplistAlterationType.AddWord;
-                    case 861:
+                    case StructureParserTokenTypes.DROP:
                         // A drop whose first child is a word constant is DropWord; otherwise a
                         // second child means a language was given (DropLanguage), and none means
                         // DropAll.
-                        if (alteration.FirstChild.Type == 1397 ||
-                            alteration.FirstChild.Type == 1398)
+                        if (alteration.FirstChild.Type == StructureParserTokenTypes.ASCIIStringLiteral ||
+                            alteration.FirstChild.Type == StructureParserTokenTypes.UnicodeStringLiteral)
                             return FulltextStoplistAlterationType.DropWord;
                         else if (alteration.FirstChild.NextSibling != null)
                             return FulltextStoplistAlterationType.DropLanguage;
@@ -101,7 +101,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             get
             {
                 Element element = (Element)this.FirstChild.NextSibling.FirstChild;
-                if (element.Type == 907)
+                if (element.Type == StructureParserTokenTypes.ALL)
                     throw new InvalidOperationException("This statement is acting on all words");
                 // The cast throws InvalidCastException if the child is not a Constant;
                 // CheckStructure relies on that.

@@ -74,7 +74,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// OnAll tests the first child's type, so the index-name slot can hold an ALL marker
         /// instead of a Name.
         /// </summary>
-        public override bool OnAll { get { return getFirstChild().Type == 907; } }
+        public override bool OnAll { get { return getFirstChild().Type == StructureParserTokenTypes.ALL; } }
         public override bool IsAlter { get { return true; } }
 
         /// <summary>
@@ -94,20 +94,20 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 switch (getFirstChild().getNextSibling().getNextSibling().Type)
                 {
                     // Two node types both map to Rebuild.
-                    case 282:
-                    case 283:
+                    case StructureParserTokenTypes.AlterTableOrIndexRebuild:
+                    case StructureParserTokenTypes.AlterTableOrIndexRebuildPartition:
                         return AlterIndexType.Rebuild;
-                    case 295:
+                    case StructureParserTokenTypes.AlterIndexDisable:
                         return AlterIndexType.Disable;
-                    case 296:
+                    case StructureParserTokenTypes.AlterIndexReorganize:
                         return AlterIndexType.Reorganize;
-                    case 297:
+                    case StructureParserTokenTypes.AlterIndexSet:
                         return AlterIndexType.Set;
-                    case 298:
+                    case StructureParserTokenTypes.AlterIndexAbort:
                         return AlterIndexType.Abort;
-                    case 299:
+                    case StructureParserTokenTypes.AlterIndexPause:
                         return AlterIndexType.Pause;
-                    case 300:
+                    case StructureParserTokenTypes.AlterIndexResume:
                         return AlterIndexType.Resume;
                     default:
                         return AlterIndexType.Unknown;

@@ -39,13 +39,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (whereRenameTo.getNextSibling() != null)
                     return this;
 
-                if (partitionFunctionName.Type != 404)
+                if (partitionFunctionName.Type != StructureParserTokenTypes.PartitionName)
                     return this;
 
                 if (!(partitionFunctionName.getFirstChild() is Name))
                     return this;
 
-                if (alteration.Type != 408)
+                if (alteration.Type != StructureParserTokenTypes.PartitionAlterType)
                     return this;
 
                 if (alteration.getFirstChild() == null)
@@ -55,15 +55,15 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // Unknown after a passed check.
                 switch (alteration.getFirstChild().Type)
                 {
-                    case 410:
-                    case 411:
+                    case StructureParserTokenTypes.PartitionMerge:
+                    case StructureParserTokenTypes.PartitionSplit:
                         break;
 
                     default:
                         return this;
                 }
 
-                if (alterationType.Type != 409)
+                if (alterationType.Type != StructureParserTokenTypes.PartitionAlterBoundary)
                     return this;
 
                 // The boundary node must wrap an Expression, because BoundaryValue casts it
@@ -88,9 +88,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             {
                 switch (getFirstChild().getNextSibling().getFirstChild().Type)
                 {
-                    case 410:
+                    case StructureParserTokenTypes.PartitionMerge:
                         return AlterPartitionType.Merge;
-                    case 411:
+                    case StructureParserTokenTypes.PartitionSplit:
                         return AlterPartitionType.Split;
                     default:
                         return AlterPartitionType.Unknown;

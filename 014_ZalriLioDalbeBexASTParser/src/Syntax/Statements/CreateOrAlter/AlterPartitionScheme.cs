@@ -36,13 +36,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (end.getNextSibling() != null)
                     return this;
 
-                if (partitionSchemeName.Type != 415)
+                if (partitionSchemeName.Type != StructureParserTokenTypes.PartitionSchemeName)
                     return this;
 
                 if (!(partitionSchemeName.getFirstChild() is Name))
                     return this;
 
-                if (alteration.Type != 416)
+                if (alteration.Type != StructureParserTokenTypes.PartitionSchemeFilegroups)
                     return this;
 
                 // A missing filegroup passes; one that is given must be an identifier or a string
@@ -50,7 +50,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 antlr.collections.AST filegroup = alteration.getFirstChild();
                 if (filegroup != null)
                 {
-                    if (filegroup.Type != 1322)
+                    if (filegroup.Type != StructureParserTokenTypes.Identifier)
                     {
                         Expressions.Constant filegroupConstant = filegroup as Expressions.Constant;
                         if (filegroupConstant == null)

@@ -36,7 +36,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (alterRoleAddMember.getNextSibling() != null)
                     return this;
 
-                if (alterRole.Type != 361)
+                if (alterRole.Type != StructureParserTokenTypes.RoleName)
                     return this;
 
                 if (alterRole.getFirstChild() == null)

@@ -31,7 +31,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             {
                 // The WITH keys are looked up by node type; an absent key, or a value that is not
                 // a constant, gives null.
-                Expressions.Constant propertySetGuid = GetValueFromWithClause(862) as Expressions.Constant;
+                Expressions.Constant propertySetGuid = GetValueFromWithClause(StructureParserTokenTypes.PROPERTY_SET_GUID) as Expressions.Constant;
                 return propertySetGuid == null ? null : propertySetGuid.StringValue;
             }
         }
@@ -40,7 +40,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         {
             get 
             {
-                Expressions.Constant propertyIntId = GetValueFromWithClause(863) as Expressions.Constant;
+                Expressions.Constant propertyIntId = GetValueFromWithClause(StructureParserTokenTypes.PROPERTY_INT_ID) as Expressions.Constant;
                 return propertyIntId == null ? null : (int?)propertyIntId.IntValue;
             }
         }
@@ -49,7 +49,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         {
             get
             {
-                Expressions.Constant propertyDescription = GetValueFromWithClause(864) as Expressions.Constant;
+                Expressions.Constant propertyDescription = GetValueFromWithClause(StructureParserTokenTypes.PROPERTY_DESCRIPTION) as Expressions.Constant;
                 return propertyDescription == null ? null : propertyDescription.StringValue;
             }
         }
@@ -66,7 +66,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
         private Element GetValueFromWithClause(int withKey)
         {
-            Element with = ChildElementNamed(755, withKey);
+            Element with = ChildElementNamed(StructureParserTokenTypes.WITH, withKey);
             if (with != null)
             {
                 return with.FirstChild;

@@ -105,27 +105,27 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 {
                     // The same node type used for index rebuild also means table Rebuild, so
                     // AlterTableOrIndexRebuild serves both statements.
-                    case 274:
+                    case StructureParserTokenTypes.AlterTableAdd:
                         return AlterTableType.Add;
-                    case 275:
+                    case StructureParserTokenTypes.AlterTableDrop:
                         return AlterTableType.Drop;
-                    case 276:
+                    case StructureParserTokenTypes.AlterTableAlterColumn:
                         return AlterTableType.AlterColumn;
-                    case 277:
+                    case StructureParserTokenTypes.AlterTableConstraint:
                         return AlterTableType.Constraint;
-                    case 278:
+                    case StructureParserTokenTypes.AlterTableSwitch:
                         return AlterTableType.Switch;
-                    case 279:
+                    case StructureParserTokenTypes.AlterTableTrigger:
                         return AlterTableType.Trigger;
-                    case 597:
+                    case StructureParserTokenTypes.AlterTableChangeTracking:
                         return AlterTableType.ChangeTracking;
-                    case 281:
+                    case StructureParserTokenTypes.AlterTableSet:
                         return AlterTableType.Set;
-                    case 282:
+                    case StructureParserTokenTypes.AlterTableOrIndexRebuild:
                         return AlterTableType.Rebuild;
-                    case 280:
+                    case StructureParserTokenTypes.AlterTableFiletableNamespace:
                         return AlterTableType.FiletableNamespace;
-                    case 288:
+                    case StructureParserTokenTypes.AlterTableRemoteDataArchive:
                         return AlterTableType.RemoteDataArchive;
                     default:
                         return AlterTableType.Unknown;
@@ -197,7 +197,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 if (properties.getNextSibling() != null)
                     return this;
 
-                if (add.Type != 6)
+                if (add.Type != StructureParserTokenTypes.Options)
                     return this;
 
                 if (!(properties is TablePropertyList))
@@ -217,16 +217,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             get
             {
                 Element add = (Element)getFirstChild();
-                if (add == null || add.Type != 6)
+                if (add == null || add.Type != StructureParserTokenTypes.Options)
                     return AlterTableWith.Unknown;
 
                 // The first check or no-check marker among the children wins; with neither present
                 // the result is NotSpecified, which passes.
                 foreach (Element maybeCheck in add.GetChildren())
                 {
-                    if (maybeCheck.Type == 289)
+                    if (maybeCheck.Type == StructureParserTokenTypes.WithCheck)
                         return AlterTableWith.Check;
-                    else if (maybeCheck.Type == 290)
+                    else if (maybeCheck.Type == StructureParserTokenTypes.WithNoCheck)
                         return AlterTableWith.NoCheck;
                 }
                 return AlterTableWith.NotSpecified;
@@ -250,7 +250,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             {
                 // The column identifier must come first; this dereferences the first child without
                 // a null test.
-                if (getFirstChild().Type != 1322)
+                if (getFirstChild().Type != StructureParserTokenTypes.Identifier)
                     return this;
 
                 if (this.AlterationType == AlterColumnType.Unknown)
@@ -288,16 +288,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                         if (end.getNextSibling() != null)
                             return this;
 
-                        if (dataType.Type != 174)
+                        if (dataType.Type != StructureParserTokenTypes.DataType)
                             return this;
 
-                        if (collation.Type != 284)
+                        if (collation.Type != StructureParserTokenTypes.AlterColumnCollation)
                             return this;
 
-                        if (nullability.Type != 285)
+                        if (nullability.Type != StructureParserTokenTypes.AlterColumnNull)
                             return this;
 
-                        if (end.Type != 246)
+                        if (end.Type != StructureParserTokenTypes.DataMaskingAlter)
                             return this;
                         
                         // Ambiguous nullability is accepted here; only Unknown fails the check.
@@ -322,12 +322,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // wrapper whose first child names the target.
                 switch (getFirstChild().getNextSibling().Type)
                 {
-                    case 174:
-                    case 246:
+                    case StructureParserTokenTypes.DataType:
+                    case StructureParserTokenTypes.DataMaskingAlter:
                         return AlterColumnType.DataType;
-                    case 286:
+                    case StructureParserTokenTypes.AlterColumnAdd:
                         return AlterColumnType.Add;
-                    case 287:
+                    case StructureParserTokenTypes.AlterColumnDrop:
                         return AlterColumnType.Drop;
                     default:
                         return AlterColumnType.Unknown;
@@ -347,18 +347,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                         // Several target node types are given, two of which both mean DataMask.
                         switch (startNode.getFirstChild().Type)
                         {
-                            case 1234:
+                            case StructureParserTokenTypes.ROWGUIDCOL:
                                 return AlterColumnAddDrop.RowGuidCol;
-                            case 189:
+                            case StructureParserTokenTypes.NotForReplication:
                                 return AlterColumnAddDrop.NotForReplication;
-                            case 1232:
+                            case StructureParserTokenTypes.SPARSE:
                                 return AlterColumnAddDrop.Sparse;
-                            case 11:
+                            case StructureParserTokenTypes.Keyword:
                                 return AlterColumnAddDrop.Persisted;
-                            case 244:
-                            case 245:
+                            case StructureParserTokenTypes.DataMaskingAdd:
+                            case StructureParserTokenTypes.DataMaskingDrop:
                                 return AlterColumnAddDrop.DataMask;
-                            case 1235:
+                            case StructureParserTokenTypes.HIDDEN:
                                 return AlterColumnAddDrop.Hidden;
                             default:
                                 return AlterColumnAddDrop.Unknown;
@@ -408,9 +408,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
                 switch (nullability.Type)
                 {
-                    case 231:
+                    case StructureParserTokenTypes.NotNull:
                         return Nullability.NotNull;
-                    case 781:
+                    case StructureParserTokenTypes.NULL:
                         return Nullability.Null;
                     default:
                         return Nullability.Ambiguous;

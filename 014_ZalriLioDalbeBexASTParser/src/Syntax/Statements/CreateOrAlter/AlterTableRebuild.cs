@@ -13,7 +13,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             get
             {
                 // Assumes a first child exists, which CheckStructure requires.
-                return (this.getFirstChild().Type == 6);
+                return (this.getFirstChild().Type == StructureParserTokenTypes.Options);
             }
         }
 
@@ -32,7 +32,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
                 // A first child of type 0xf4 must itself have at least two children.
-                if (firstChild.Type == 0xf4)
+                if (firstChild.Type == StructureParserTokenTypes.DataMaskingAdd)
                 {
                     AST grandChild = firstChild.getFirstChild();
                     if (grandChild == null)
@@ -45,7 +45,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                         return this;
                     }
                 }
-                else if (firstChild.Type != 6)
+                else if (firstChild.Type != StructureParserTokenTypes.Options)
                 {
                     return this;
                 }

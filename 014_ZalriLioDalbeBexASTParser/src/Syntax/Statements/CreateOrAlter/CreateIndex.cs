@@ -128,7 +128,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 Constant firstChild = null;
                 foreach (Element option in this.OptionsObject.GetChildren())
                 {
-                    if (option.Type == 688)
+                    if (option.Type == StructureParserTokenTypes.PerCreateRole)
                     {
                         firstChild = option.getFirstChild() as Constant;
                     }
@@ -177,11 +177,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             }
             switch (ast.Type)
             {
-                case 0x291:
+                case StructureParserTokenTypes.PerConnect:
                 {
                     return onValue;
                 }
-                case 0x2a6:
+                case StructureParserTokenTypes.PerCreateQueue:
                 {
                     // Relies on each Off flag sitting one bit above its On flag; an On value of
                     // 0x4 would yield 0x8.

@@ -34,13 +34,13 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
                 // LOCATION is required, so a statement without it is invalid.
-                if (GetValueFromWithClause(839 /*LOCATION*/) == null)
+                if (GetValueFromWithClause(StructureParserTokenTypes.LOCATION) == null)
                 {
                     return this;
                 }
 
                 // CREDENTIAL is optional. When present, its text must not be empty.
-                var typeOption = GetValueFromWithClause(1003 /*CREDENTIAL*/);
+                var typeOption = GetValueFromWithClause(StructureParserTokenTypes.CREDENTIAL);
                 if (typeOption != null && string.IsNullOrEmpty(typeOption.getText()))
                 {
                     return this;
@@ -70,22 +70,22 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains LOCATION otherwise null. Mandatory.
         /// </summary>
-        public string Location => (GetValueFromWithClause(839 /*LOCATION*/) as Constant)?.StringValue;
+        public string Location => (GetValueFromWithClause(StructureParserTokenTypes.LOCATION) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains CONNECTION_OPTIONS otherwise null.
         /// </summary>
-        public string ConnectionOptions => (GetValueFromWithClause(1036 /*CONNECTION_OPTIONS*/) as Constant)?.StringValue;
+        public string ConnectionOptions => (GetValueFromWithClause(StructureParserTokenTypes.CONNECTION_OPTIONS) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains CREDENTIAL otherwise null.
         /// </summary>
-        public string Credential => Name.RemoveQuotesFromIdentifier(GetValueFromWithClause(1003 /*CREDENTIAL*/)?.getText());
+        public string Credential => Name.RemoveQuotesFromIdentifier(GetValueFromWithClause(StructureParserTokenTypes.CREDENTIAL)?.getText());
 
         /// <summary>
         /// Gets value if WITH clause contains PUSHDOWN otherwise ON.
         /// </summary>
-        public string Pushdown =>  GetValueFromWithClause(1037 /*PUSHDOWN*/)?.Type switch
+        public string Pushdown =>  GetValueFromWithClause(StructureParserTokenTypes.PUSHDOWN)?.Type switch
         {
             (int)ElementTypes.ON => "ON",
             (int)ElementTypes.OFF => "OFF",
@@ -95,7 +95,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains TYPE otherwise null.
         /// </summary>
-        public string TypeOption => GetValueFromWithClause(920 /*TYPE*/)?.Type switch
+        public string TypeOption => GetValueFromWithClause(StructureParserTokenTypes.TYPE)?.Type switch
         {
             (int)ElementTypes.HADOOP => "HADOOP",
             (int)ElementTypes.BLOB_STORAGE => "BLOB_STORAGE",
@@ -107,17 +107,17 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains RESOURCE_MANAGER_LOCATION otherwise null.
         /// </summary>
-        public string ResourceManagerLocation => (GetValueFromWithClause(1042 /*RESOURCE_MANAGER_LOCATION*/) as Constant)?.StringValue;
+        public string ResourceManagerLocation => (GetValueFromWithClause(StructureParserTokenTypes.RESOURCE_MANAGER_LOCATION) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains SHARD_MAP_NAME otherwise null.
         /// </summary>
-        public string ShardMapName => (GetValueFromWithClause(1043 /*SHARD_MAP_NAME*/) as Constant)?.StringValue;
+        public string ShardMapName => (GetValueFromWithClause(StructureParserTokenTypes.SHARD_MAP_NAME) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains DATABASE_NAME otherwise null.
         /// </summary>
-        public string DatabaseName => (GetValueFromWithClause(1044 /*DATABASE_NAME*/) as Constant)?.StringValue;
+        public string DatabaseName => (GetValueFromWithClause(StructureParserTokenTypes.DATABASE_NAME) as Constant)?.StringValue;
 
         #endregion Properties
 

@@ -68,7 +68,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 
                 // DATA_SOURCE is required. Location, file format and the other WITH options are
                 // not checked.
-                if (GetValueFromWithClause(840 /*DATA_SOURCE*/) == null)
+                if (GetValueFromWithClause(StructureParserTokenTypes.DATA_SOURCE) == null)
                 {
                     return this;
                 }
@@ -106,22 +106,22 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains LOCATION, otherwise default(string) -> null.
         /// </summary>
-        public string Location => (GetValueFromWithClause(839 /*LOCATION*/) as Constant)?.StringValue;
+        public string Location => (GetValueFromWithClause(StructureParserTokenTypes.LOCATION) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains OBJECT_NAME, otherwise default(string) -> null.
         /// </summary>
-        public string ObjectName => (GetValueFromWithClause(843 /*OBJECT_NAME*/) as Constant)?.StringValue;
+        public string ObjectName => (GetValueFromWithClause(StructureParserTokenTypes.OBJECT_NAME) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains SCHEMA_NAME, otherwise default(string) -> null.
         /// </summary>
-        public string SchemaName => (GetValueFromWithClause(842 /*SCHEMA_NAME*/) as Constant)?.StringValue;
+        public string SchemaName => (GetValueFromWithClause(StructureParserTokenTypes.SCHEMA_NAME) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains DISTRIBUTION, otherwise default.
         /// </summary>
-        public string Distribution => GetValueFromWithClause(844 /*DISTRIBUTION*/)?.Type switch
+        public string Distribution => GetValueFromWithClause(StructureParserTokenTypes.DISTRIBUTION)?.Type switch
         {
             (int)ElementTypes.ROUND_ROBIN => "ROUND_ROBIN",
             (int)ElementTypes.REPLICATED => "REPLICATED",
@@ -138,27 +138,27 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains DATA_SOURCE option , otherwise default .
         /// </summary>
-        public string DataSource => GetValueFromWithClause(840 /*DATA_SOURCE*/)?.getText();
+        public string DataSource => GetValueFromWithClause(StructureParserTokenTypes.DATA_SOURCE)?.getText();
 
         /// <summary>
         /// Gets value if WITH clause contains FILE_FORMAT, otherwise default .
         /// </summary>
-        public string FileFormat => GetValueFromWithClause(841 /*FILE_FORMAT*/)?.getText();
+        public string FileFormat => GetValueFromWithClause(StructureParserTokenTypes.FILE_FORMAT)?.getText();
 
         /// <summary>
         /// Gets value if WITH clause contains REJECT_TYPE, otherwise default .
         /// </summary>
-        public string RejectType => GetValueFromWithClause(845 /*REJECT_TYPE*/)?.getText().ToUpperInvariant();
+        public string RejectType => GetValueFromWithClause(StructureParserTokenTypes.REJECT_TYPE)?.getText().ToUpperInvariant();
 
         /// <summary>
         /// Gets value if WITH clause contains REJECT_VALUE, otherwise default .
         /// </summary>
-        public double? RejectValue => (GetValueFromWithClause(848 /*REJECT_VALUE*/) as Constant)?.DoubleValue;
+        public double? RejectValue => (GetValueFromWithClause(StructureParserTokenTypes.REJECT_VALUE) as Constant)?.DoubleValue;
 
         /// <summary>
         /// Gets value if WITH clause contains REJECT_SAMPLE_VALUE, otherwise default .
         /// </summary>
-        public int? RejectSampleValue => (GetValueFromWithClause(849 /*REJECT_SAMPLE_VALUE*/) as Constant)?.IntValue;
+        public int? RejectSampleValue => (GetValueFromWithClause(StructureParserTokenTypes.REJECT_SAMPLE_VALUE) as Constant)?.IntValue;
 
         /// <summary>
         /// Gets element if WITH clause contains option element of type WITH ZalriLio.DalbeBex.ASTParser.ElementTypes

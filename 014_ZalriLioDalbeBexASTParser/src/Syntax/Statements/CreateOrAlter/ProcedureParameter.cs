@@ -25,7 +25,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
 				AST defaultValue = dataType.getNextSibling();
 				if (defaultValue == null || defaultValue.Type != ProcParamDefaultValueType) return this;
 				AST options = defaultValue.getNextSibling();
-				if (options == null || options.Type != 6) return this;
+				if (options == null || options.Type != StructureParserTokenTypes.Options) return this;
 			}
 			return ret;
 		}

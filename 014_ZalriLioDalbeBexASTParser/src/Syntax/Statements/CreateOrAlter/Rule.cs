@@ -36,12 +36,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             if (nextKeyword.getNextSibling() != null)
                 return this;
 
-            if (nameNode.Type != 335)
+            if (nameNode.Type != StructureParserTokenTypes.RuleName)
                 return this;
             if (!(nameNode.getFirstChild() is Name))
                 return this;
 
-            if (bodyNode.Type != 336)
+            if (bodyNode.Type != StructureParserTokenTypes.RuleCondition)
                 return this;
             if (!(bodyNode.getFirstChild() is Expression))
                 return this;
@@ -57,7 +57,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         public override Name NewObjectNode => (Name)getFirstChild().getFirstChild();
 
         public override SqlObjectType NewObjectType => SqlObjectType.Rule;
-        public override bool IsAlter => Type != 334;
+        public override bool IsAlter => Type != StructureParserTokenTypes.CreateRuleStatement;
 
         /// <summary>
         /// Same precondition as NewObjectNode: the second child must wrap an Expression.

@@ -16,7 +16,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         public override bool OnAll => false;
 
         public override SqlObjectType NewObjectType => SqlObjectType.Sequence;
-        public override bool IsAlter => Type != 303;
+        public override bool IsAlter => Type != StructureParserTokenTypes.CreateSequenceStatement;
 
         [Obsolete("Use DataType instead, because it contains any parameters associated with data type (e.g. scale and precision)")]
         public string DataTypeName => (DataType?.BuiltInType ?? BuiltInDataType.BigInt).ToString();

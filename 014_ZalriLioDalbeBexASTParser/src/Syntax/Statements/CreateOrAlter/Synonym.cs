@@ -29,10 +29,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             // third child's type is never checked.
             if (third.getNextSibling() != null) return this;
 
-            if (first.Type != 418) return this;
+            if (first.Type != StructureParserTokenTypes.SynonymName) return this;
             if (!(first.getFirstChild() is Name)) return this;
 
-            if (second.Type != 419) return this;
+            if (second.Type != StructureParserTokenTypes.SynonymObject) return this;
             if (!(second.getFirstChild() is Name)) return this;
 
             // result is always null at this point.
@@ -51,7 +51,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Any node type other than 417 counts as an alter.
         /// </summary>
-        public override bool IsAlter => this.Type != 417;
+        public override bool IsAlter => this.Type != StructureParserTokenTypes.CreateSynonymStatement;
 
         public Name SynonymFor =>
             this.getFirstChild().getNextSibling().getFirstChild() as Name;
