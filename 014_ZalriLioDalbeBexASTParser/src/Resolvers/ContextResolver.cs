@@ -903,7 +903,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Resolvers
                             {
                                 case TsqlParser.CREATE_OR_ALTER_FUNCTION:
                                 case TsqlParser.CREATE_OR_ALTER_PROCEDURE:
-                                case 320:
+                                case StructureParserTokenTypes.TriggerName:
                                 case TsqlParser.CREATE_OR_ALTER_TRIGGER:
                                 case TsqlParser.CREATE_OR_ALTER_VIEW:
                                 case TsqlParser.CREATE_OR_ALTER_RULE:

@@ -20,55 +20,55 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
         {
             switch (tokenType)
             {
-                case 88:
-                case 101:
-                case 129:
-                case 130:
-                case 131:
-                case 132:
-                case 133:
-                case 135:
-                case 136:
-                case 137:
-                case 138:
-                case 139:
-                case 140:
-                case 141:
-                case 142:
-                case 143:
-                case 144:
-                case 145:
-                case 146:
-                case 147:
-                case 148:
-                case 149:
-                case 157:
-                case 158:
-                case 159:
-                case 169:
-                case 747:
-                case 754:
-                case 770:
-                case 781:
-                case 788:
-                case 798:
-                case 836:
-                case 1026:
-                case 1028:
-                case 1092:
-                case 1132:
-                case 1248:
-                case 1269:
-                case 1270:
-                case 1271:
-                case 1272:
-                case 1273:
-                case 1274:
-                case 1291:
-                case 1292:
-                case 1320:
-                case 1397:
-                case 1398:
+                case StructureParserTokenTypes.GrandTotal:
+                case StructureParserTokenTypes.Subquery:
+                case StructureParserTokenTypes.UnaryPlus:
+                case StructureParserTokenTypes.UnaryMinus:
+                case StructureParserTokenTypes.IdentityFunction:
+                case StructureParserTokenTypes.AtTimeZone:
+                case StructureParserTokenTypes.Function:
+                case StructureParserTokenTypes.CastFunction:
+                case StructureParserTokenTypes.ConvertFunction:
+                case StructureParserTokenTypes.NextValueForFunction:
+                case StructureParserTokenTypes.ParseFunction:
+                case StructureParserTokenTypes.IifFunction:
+                case StructureParserTokenTypes.PercentileFunction:
+                case StructureParserTokenTypes.ApproxPercentileFunction:
+                case StructureParserTokenTypes.StringAggFunction:
+                case StructureParserTokenTypes.TrimFunctionSimple:
+                case StructureParserTokenTypes.TrimFunctionExtended:
+                case StructureParserTokenTypes.TrimFunctionWithDirection:
+                case StructureParserTokenTypes.FirstOrLastValueFunction:
+                case StructureParserTokenTypes.LagOrLeadFunction:
+                case StructureParserTokenTypes.CaseFunctionSimple:
+                case StructureParserTokenTypes.CaseFunctionSearched:
+                case StructureParserTokenTypes.Modulo:
+                case StructureParserTokenTypes.Column:
+                case StructureParserTokenTypes.Constant:
+                case StructureParserTokenTypes.ColumnName:
+                case StructureParserTokenTypes.JsonObjectFunction:
+                case StructureParserTokenTypes.Integer:
+                case StructureParserTokenTypes.Variable:
+                case StructureParserTokenTypes.NULL:
+                case StructureParserTokenTypes.ODBCFunction:
+                case StructureParserTokenTypes.COLLATE:
+                case StructureParserTokenTypes.HexLiteral:
+                case StructureParserTokenTypes.Real:
+                case StructureParserTokenTypes.DOT:
+                case StructureParserTokenTypes.MINUS:
+                case StructureParserTokenTypes.COLCOL:
+                case StructureParserTokenTypes.STAR:
+                case StructureParserTokenTypes.PLUS:
+                case StructureParserTokenTypes.DIVIDE:
+                case StructureParserTokenTypes.AMPERSAND:
+                case StructureParserTokenTypes.VERTICALLINE:
+                case StructureParserTokenTypes.CIRCUMFLEX:
+                case StructureParserTokenTypes.TILDE:
+                case StructureParserTokenTypes.STRING_AGG:
+                case StructureParserTokenTypes.OVER:
+                case StructureParserTokenTypes.Money:
+                case StructureParserTokenTypes.ASCIIStringLiteral:
+                case StructureParserTokenTypes.UnicodeStringLiteral:
                     return true;
                 default:
                     return false;
@@ -79,36 +79,36 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
         {
             switch (tokenType)
             {
-                case 103:
-                case 104:
-                case 105:
-                case 106:
-                case 107:
-                case 108:
-                case 109:
-                case 110:
-                case 111:
-                case 112:
-                case 113:
-                case 114:
-                case 115:
-                case 116:
-                case 117:
-                case 133:
-                case 778:
-                case 787:
-                case 792:
-                case 909:
-                case 1047:
-                case 1183:
-                case 1257:
-                case 1258:
-                case 1260:
-                case 1261:
-                case 1262:
-                case 1266:
-                case 1267:
-                case 1268:
+                case StructureParserTokenTypes.IsNull:
+                case StructureParserTokenTypes.IsNotNull:
+                case StructureParserTokenTypes.IsDistinctFrom:
+                case StructureParserTokenTypes.IsNotDistinctFrom:
+                case StructureParserTokenTypes.NotLike:
+                case StructureParserTokenTypes.NotBetween:
+                case StructureParserTokenTypes.NotIn:
+                case StructureParserTokenTypes.SomeSet:
+                case StructureParserTokenTypes.AllSet:
+                case StructureParserTokenTypes.AnySet:
+                case StructureParserTokenTypes.LessThanOrEqual:
+                case StructureParserTokenTypes.GreaterThanOrEqual:
+                case StructureParserTokenTypes.NotEquals:
+                case StructureParserTokenTypes.EqualsPercentPercent:
+                case StructureParserTokenTypes.Match:
+                case StructureParserTokenTypes.Function:
+                case StructureParserTokenTypes.EQUALS:
+                case StructureParserTokenTypes.NOT:
+                case StructureParserTokenTypes.OR:
+                case StructureParserTokenTypes.AND:
+                case StructureParserTokenTypes.IN:
+                case StructureParserTokenTypes.EXISTS:
+                case StructureParserTokenTypes.LIKE:
+                case StructureParserTokenTypes.BETWEEN:
+                case StructureParserTokenTypes.CONTAINS:
+                case StructureParserTokenTypes.FREETEXT:
+                case StructureParserTokenTypes.LESSTHAN:
+                case StructureParserTokenTypes.GREATERTHAN:
+                case StructureParserTokenTypes.LOJ:
+                case StructureParserTokenTypes.ROJ:
                     return true;
                 default:
                     return false;
@@ -132,7 +132,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
             // Token type 100 takes its child from the search-node set, every other type from the
             // expression set; 133 is in both sets.
-            if (Type == 100)
+            if (Type == StructureParserTokenTypes.SearchCondition)
             {
                 if (!IsSearchNode(child.Type))
                     return this;
@@ -142,7 +142,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
             // Type 117 passes IsSearchNode but need not be an Expressions.Node; every other
             // accepted child must be one, which keeps Root non-null for valid nodes.
-            if (child.Type != 117 && !(child is Expressions.Node))
+            if (child.Type != StructureParserTokenTypes.Match && !(child is Expressions.Node))
                 return this;
 
             return null;
@@ -168,7 +168,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
             // Every child, not just the first, must have token type 99.
             while (child != null)
             {
-                if (child.Type != 99)
+                if (child.Type != StructureParserTokenTypes.Expression)
                     return result ?? this;
 
                 child = child.getNextSibling();
@@ -219,16 +219,16 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
             // checks, so a shorter child chain throws instead of returning this.
             if (result == null && child != null)
             {
-                if (child.Type != 86)
+                if (child.Type != StructureParserTokenTypes.GroupBy)
                     return this;
 
-                if (child.getFirstChild().Type != 99)
+                if (child.getFirstChild().Type != StructureParserTokenTypes.Expression)
                     return this;
 
-                if (child.getNextSibling().Type != 6)
+                if (child.getNextSibling().Type != StructureParserTokenTypes.Options)
                     return this;
 
-                if (child.getNextSibling().getNextSibling().Type != 87)
+                if (child.getNextSibling().getNextSibling().Type != StructureParserTokenTypes.GroupByWith)
                     return this;
             }
 
@@ -262,9 +262,9 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
                 {
                     // 20 or 21: Assignment syntax
                     // 22: Alias syntax
-                    if (child.Type != 22 &&
-                        child.Type != 20 &&
-                        child.Type != 21)
+                    if (child.Type != StructureParserTokenTypes.AliasExpression &&
+                        child.Type != StructureParserTokenTypes.Assignment &&
+                        child.Type != StructureParserTokenTypes.CompoundAssignment)
                         return this;
                 }
             }
@@ -287,11 +287,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
             for (var node = getFirstChild(); node != null; node = node.getNextSibling())
             {
-                if (node.Type == 20 ||
-                    node.Type == 21)
+                if (node.Type == StructureParserTokenTypes.Assignment ||
+                    node.Type == StructureParserTokenTypes.CompoundAssignment)
                     m_HasAssignments = true;
 
-                if (node.Type == 22)
+                if (node.Type == StructureParserTokenTypes.AliasExpression)
                     m_HasExpressions = true;
             }
 
@@ -317,7 +317,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
         static bool IsAssignment(Element element)
         {
-            return (element.Type == 20 || element.Type == 21);
+            return (element.Type == StructureParserTokenTypes.Assignment || element.Type == StructureParserTokenTypes.CompoundAssignment);
         }
 
         public System.Collections.Generic.ICollection<AliasExpression> Expressions
@@ -329,7 +329,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
 
                 // The cast throws if a type-22 child is not an AliasExpression; like Aliases, this
                 // selects the same type-22 children, viewed as a different type.
-                m_Expressions = GetChildren().Where(e => e.Type == 22).Cast<AliasExpression>().ToList();
+                m_Expressions = GetChildren().Where(e => e.Type == StructureParserTokenTypes.AliasExpression).Cast<AliasExpression>().ToList();
                 return m_Expressions;
             }
         }
@@ -342,7 +342,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax
                 {
                     // Selects the same type-22 children as Expressions, so each must also be an
                     // Alias or the cast throws.
-                    m_Aliases = GetChildren().Where(t => t.Type == 22).Cast<Alias>().ToList();
+                    m_Aliases = GetChildren().Where(t => t.Type == StructureParserTokenTypes.AliasExpression).Cast<Alias>().ToList();
                 }
 
                 return m_Aliases;
