@@ -68,7 +68,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
 
-                if (del.Type != (int)ElementTypes.DEFINE_EVENT_NOTIFICATION)
+                if (del.Type != ElementTypes.DEFINE_EVENT_NOTIFICATION)
                 {
                     return this;
                 }
@@ -78,7 +78,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
 
-                if (on.Type != (int)ElementTypes.EVENT_NOTIFICATION_ON)
+                if (on.Type != ElementTypes.EVENT_NOTIFICATION_ON)
                 {
                     return this;
                 }
@@ -90,7 +90,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
 
-                if (data.Type != (int)ElementTypes.DATA_IS)
+                if (data.Type != ElementTypes.DATA_IS)
                 {
                     return this;
                 }
@@ -100,20 +100,20 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 var dataOption = data.getFirstChild();
                 if (dataOption != null)
                 {
-                    if (dataOption.Type != (int)ElementTypes.DATA_IS_FOR_FANIN)
+                    if (dataOption.Type != ElementTypes.DATA_IS_FOR_FANIN)
                     {
                         return this;
                     }
                 }
 
-                if (named.Type != (int)ElementTypes.NAMED)
+                if (named.Type != ElementTypes.NAMED)
                 {
                     return this;
                 }
 
                 // Only the type of NAMED's first child is tested. A NAMED node with no children
                 // would throw here rather than return this.
-                if (named.getFirstChild().Type != (int)ElementTypes.LIST)
+                if (named.getFirstChild().Type != ElementTypes.LIST)
                 {
                     return this;
                 }
@@ -152,7 +152,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         public override SqlObjectType NewObjectType => SqlObjectType.EventNotification;
 
         /// <inheritdoc />
-        public override bool IsAlter => Type != (int)ElementTypes.CREATE_EVENT_NOTIFICATION;
+        public override bool IsAlter => Type != ElementTypes.CREATE_EVENT_NOTIFICATION;
 
         /// <summary>
         /// The scope of the event notification
@@ -165,11 +165,11 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // and its child exist, so it throws on a tree that was not checked first.
                 switch (getFirstChild().getNextSibling().getFirstChild().Type)
                 {
-                    case (int)ElementTypes.DATA_IS_FOR_DATABASE:
+                    case ElementTypes.DATA_IS_FOR_DATABASE:
                         return NotificationScope.Database;
-                    case (int)ElementTypes.DATA_IS_FOR_SERVER:
+                    case ElementTypes.DATA_IS_FOR_SERVER:
                         return NotificationScope.Server;
-                    case (int)ElementTypes.DATA_IS_FOR_QUEUE:
+                    case ElementTypes.DATA_IS_FOR_QUEUE:
                         return NotificationScope.Queue;
                     default:
                         return NotificationScope.Unknown;
@@ -187,7 +187,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // Uses the same node as Scope. The queue name is the first child of the
                 // queue-scope node.
                 var notificationScope = getFirstChild().getNextSibling().getFirstChild();
-                if (notificationScope.Type != (int)ElementTypes.DATA_IS_FOR_QUEUE)
+                if (notificationScope.Type != ElementTypes.DATA_IS_FOR_QUEUE)
                 {
                     throw new System.InvalidOperationException("Tried to get the queue for an event notification that does not have queue scope");
                 }
@@ -205,7 +205,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                 // This is the DATA IS node. A missing child means fan-in was not given, so the
                 // result is false.
                 var isForfanin = getFirstChild().getNextSibling().getNextSibling();
-                if (isForfanin.getFirstChild() != null && isForfanin.getFirstChild().Type == (int)ElementTypes.DATA_IS_FOR_FANIN)
+                if (isForfanin.getFirstChild() != null && isForfanin.getFirstChild().Type == ElementTypes.DATA_IS_FOR_FANIN)
                 {
                     return true;
                 }

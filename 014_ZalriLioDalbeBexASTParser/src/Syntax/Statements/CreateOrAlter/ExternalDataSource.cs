@@ -24,12 +24,12 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             if (invalidAst == null)
             {
                 var name = getFirstChild();
-                if (name?.Type != (int)ElementTypes.ID)
+                if (name?.Type != ElementTypes.ID)
                 {
                     return this;
                 }
 
-                if (name.getNextSibling()?.Type != (int)ElementTypes.WITH)
+                if (name.getNextSibling()?.Type != ElementTypes.WITH)
                 {
                     return this;
                 }
@@ -87,8 +87,8 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// </summary>
         public string Pushdown =>  GetValueFromWithClause(StructureParserTokenTypes.PUSHDOWN)?.Type switch
         {
-            (int)ElementTypes.ON => "ON",
-            (int)ElementTypes.OFF => "OFF",
+            ElementTypes.ON => "ON",
+            ElementTypes.OFF => "OFF",
             _ => "ON"
         };
 
@@ -97,10 +97,10 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// </summary>
         public string TypeOption => GetValueFromWithClause(StructureParserTokenTypes.TYPE)?.Type switch
         {
-            (int)ElementTypes.HADOOP => "HADOOP",
-            (int)ElementTypes.BLOB_STORAGE => "BLOB_STORAGE",
-            (int)ElementTypes.RDBMS => "RDBMS",
-            (int)ElementTypes.SHARD_MAP_MANAGER => "SHARD_MAP_MANAGER",
+            ElementTypes.HADOOP => "HADOOP",
+            ElementTypes.BLOB_STORAGE => "BLOB_STORAGE",
+            ElementTypes.RDBMS => "RDBMS",
+            ElementTypes.SHARD_MAP_MANAGER => "SHARD_MAP_MANAGER",
             _ => null
         };
 
@@ -127,6 +127,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <param name="withKey">with option ElementTypes value</param>
         /// <returns>Element with value if found, or null if there is no node for supplied key in WITH clause</returns>
         private Element GetValueFromWithClause(int withKey) =>
-            this.ChildElementNamed((int)ElementTypes.WITH, withKey)?.FirstChild;
+            this.ChildElementNamed(ElementTypes.WITH, withKey)?.FirstChild;
     }
 }

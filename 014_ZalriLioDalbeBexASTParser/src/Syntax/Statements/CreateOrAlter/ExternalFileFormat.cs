@@ -24,18 +24,18 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
             if (invalidAst == null)
             {
                 var name = getFirstChild();
-                if (name?.Type != (int)ElementTypes.ID)
+                if (name?.Type != ElementTypes.ID)
                 {
                     return this;
                 }
 
-                if (name.getNextSibling()?.Type != (int)ElementTypes.WITH)
+                if (name.getNextSibling()?.Type != ElementTypes.WITH)
                 {
                     return this;
                 }
                 // FormatType dereferences this value without a null check, so it is only safe to
                 // read after this check has passed.
-                if (GetValueFromWithClause((int)ElementTypes.FORMAT_TYPE) == null)
+                if (GetValueFromWithClause(ElementTypes.FORMAT_TYPE) == null)
                 {
                     return this;
                 }
@@ -64,52 +64,52 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <summary>
         /// Gets value if WITH clause contains FORMAT_TYPE otherwise default .
         /// </summary>
-        public string FormatType => GetValueFromWithClause((int)ElementTypes.FORMAT_TYPE).getText().ToUpperInvariant();
+        public string FormatType => GetValueFromWithClause(ElementTypes.FORMAT_TYPE).getText().ToUpperInvariant();
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains FIELD_TERMINATOR, otherwise default .
         /// </summary>
-        public string FieldTerminator => (GetValueFromFormatOptionsClause((int)ElementTypes.FIELD_TERMINATOR) as Constant)?.StringValue;
+        public string FieldTerminator => (GetValueFromFormatOptionsClause(ElementTypes.FIELD_TERMINATOR) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains DATE_FORMAT, otherwise default .
         /// </summary>
-        public string DateFormat => (GetValueFromFormatOptionsClause((int)ElementTypes.DATE_FORMAT) as Constant)?.StringValue;
+        public string DateFormat => (GetValueFromFormatOptionsClause(ElementTypes.DATE_FORMAT) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains USE_TYPE_DEFAULT, otherwise default .
         /// </summary>
-        public bool? UseTypeDefault => GetValueFromFormatOptionsClause((int)ElementTypes.USE_TYPE_DEFAULT)?.Type switch
+        public bool? UseTypeDefault => GetValueFromFormatOptionsClause(ElementTypes.USE_TYPE_DEFAULT)?.Type switch
         {
-            (int)ElementTypes.TRUE => true,
-            (int)ElementTypes.FALSE => false,
+            ElementTypes.TRUE => true,
+            ElementTypes.FALSE => false,
             _ => null
         };
 
         /// <summary>
         /// Gets value if WITH clause contains DATA_COMPRESSION, otherwise default .
         /// </summary>
-        public string DataCompression => (GetValueFromWithClause((int)ElementTypes.DATA_COMPRESSION) as Constant)?.StringValue;
+        public string DataCompression => (GetValueFromWithClause(ElementTypes.DATA_COMPRESSION) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if WITH clause contains SERDE_METHOD, otherwise default .
         /// </summary>
-        public string SerDeMethod => (GetValueFromWithClause((int)ElementTypes.SERDE_METHOD) as Constant)?.StringValue;
+        public string SerDeMethod => (GetValueFromWithClause(ElementTypes.SERDE_METHOD) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains STRING_DELIMITER, otherwise default .
         /// </summary>
-        public string StringDelimiter => (GetValueFromFormatOptionsClause((int)ElementTypes.STRING_DELIMITER) as Constant)?.StringValue;
+        public string StringDelimiter => (GetValueFromFormatOptionsClause(ElementTypes.STRING_DELIMITER) as Constant)?.StringValue;
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains FIRST_ROW, otherwise default .
         /// </summary>
-        public int? FirstRow => (GetValueFromFormatOptionsClause((int)ElementTypes.FIRST_ROW) as Constant)?.IntValue;
+        public int? FirstRow => (GetValueFromFormatOptionsClause(ElementTypes.FIRST_ROW) as Constant)?.IntValue;
 
         /// <summary>
         /// Gets value if FORMAT_OPTIONS clause contains Encoding, otherwise default .
         /// </summary>
-        public string Encoding => (GetValueFromFormatOptionsClause((int)ElementTypes.ENCODING) as Constant)?.StringValue;
+        public string Encoding => (GetValueFromFormatOptionsClause(ElementTypes.ENCODING) as Constant)?.StringValue;
 
         #endregion Properties
 
@@ -119,7 +119,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <param name="optionKey">format options option ElementTypes value</param>
         /// <returns>Element with value if found, or null if there is no node for supplied key in FORMAT_OPTIONS clause</returns>
         private Element GetValueFromFormatOptionsClause(int optionKey) =>
-            this.ChildElementNamed((int)ElementTypes.WITH, (int)ElementTypes.FORMAT_OPTIONS, optionKey)?.FirstChild;
+            this.ChildElementNamed(ElementTypes.WITH, ElementTypes.FORMAT_OPTIONS, optionKey)?.FirstChild;
 
         /// <summary>
         /// Gets element if WITH clause contains option element of type WITH ZalriLio.DalbeBex.ASTParser.ElementTypes
@@ -127,6 +127,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <param name="withKey">with option ElementTypes value</param>
         /// <returns>Element with value if found, or null if there is no node for supplied key in WITH clause</returns>
         private Element GetValueFromWithClause(int withKey) =>
-            this.ChildElementNamed((int)ElementTypes.WITH, withKey)?.FirstChild;
+            this.ChildElementNamed(ElementTypes.WITH, withKey)?.FirstChild;
     }
 }

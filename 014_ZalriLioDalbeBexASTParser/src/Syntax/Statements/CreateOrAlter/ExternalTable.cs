@@ -56,7 +56,7 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
                     return this;
                 }
 
-                if (name.Type != (int)ElementTypes.NEW_TABLE)
+                if (name.Type != ElementTypes.NEW_TABLE)
                 {
                     return this;
                 }
@@ -123,17 +123,17 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// </summary>
         public string Distribution => GetValueFromWithClause(StructureParserTokenTypes.DISTRIBUTION)?.Type switch
         {
-            (int)ElementTypes.ROUND_ROBIN => "ROUND_ROBIN",
-            (int)ElementTypes.REPLICATED => "REPLICATED",
-            (int)ElementTypes.SHARDED => "SHARDED",
+            ElementTypes.ROUND_ROBIN => "ROUND_ROBIN",
+            ElementTypes.REPLICATED => "REPLICATED",
+            ElementTypes.SHARDED => "SHARDED",
             _ => null
         };
 
         /// <summary>
         /// Gets value if WITH clause contains SHARDED option for DISTRIBUTION, otherwise default .
         /// </summary>
-        public string ShardedColumnName => this.ChildElementNamed((int)ElementTypes.WITH,
-            (int)ElementTypes.DISTRIBUTION, (int)ElementTypes.SHARDED)?.FirstChild?.getText();
+        public string ShardedColumnName => this.ChildElementNamed(ElementTypes.WITH,
+            ElementTypes.DISTRIBUTION, ElementTypes.SHARDED)?.FirstChild?.getText();
 
         /// <summary>
         /// Gets value if WITH clause contains DATA_SOURCE option , otherwise default .
@@ -166,6 +166,6 @@ namespace ZalriLio.DalbeBex.ASTParser.Syntax.Statements.CreateOrAlter
         /// <param name="withKey">with option ElementTypes value</param>
         /// <returns>Element with value if found, or null if there is no node for supplied key in WITH clause</returns>
         private Element GetValueFromWithClause(int withKey) =>
-            this.ChildElementNamed((int)ElementTypes.WITH, withKey)?.FirstChild;
+            this.ChildElementNamed(ElementTypes.WITH, withKey)?.FirstChild;
     }
 }
