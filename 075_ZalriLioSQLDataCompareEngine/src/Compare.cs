@@ -57,13 +57,13 @@ namespace ZalriLio.SQLDataCompare.Engine
 		{
 			if (fieldPair != null)
 			{
-				DalbeBex.Engine.SqlType sqlType = fieldPair.SqlType1;
+				DalbeBex.Engine.SqlType sqlType1 = fieldPair.SqlType1;
 				DalbeBex.Engine.SqlType sqlType2 = fieldPair.SqlType2;
-				if (sqlType == DalbeBex.Engine.SqlType.Xml && sqlType2 == DalbeBex.Engine.SqlType.Xml)
+				if (sqlType1 == DalbeBex.Engine.SqlType.Xml && sqlType2 == DalbeBex.Engine.SqlType.Xml)
 				{
 					return a.CompareTo(b);
 				}
-				else if (sqlType == DalbeBex.Engine.SqlType.Xml)
+				else if (sqlType1 == DalbeBex.Engine.SqlType.Xml)
 				{
 					if (!Compare.LexicalXmlEqual(b, a))
 					{
@@ -79,7 +79,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					}
 					return 0;
 				}
-				else if (sqlType == DalbeBex.Engine.SqlType.UniqueIdentifier || sqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
+				else if (sqlType1 == DalbeBex.Engine.SqlType.UniqueIdentifier || sqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
 				{
 					return a.CompareTo(b);
 				}
@@ -184,7 +184,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 			{
 				XmlTextReader xmlTextReader = new XmlTextReader(new StringReader(xml));
 				xmlTextReader.XmlResolver = null;
-				for (bool flag = xmlTextReader.Read(); flag && (xmlTextReader.NodeType == XmlNodeType.XmlDeclaration || xmlTextReader.NodeType == XmlNodeType.ProcessingInstruction || xmlTextReader.NodeType == XmlNodeType.DocumentType || xmlTextReader.NodeType == XmlNodeType.Comment || xmlTextReader.NodeType == XmlNodeType.Whitespace); flag = xmlTextReader.Read())
+				for (bool read = xmlTextReader.Read(); read && (xmlTextReader.NodeType == XmlNodeType.XmlDeclaration || xmlTextReader.NodeType == XmlNodeType.ProcessingInstruction || xmlTextReader.NodeType == XmlNodeType.DocumentType || xmlTextReader.NodeType == XmlNodeType.Comment || xmlTextReader.NodeType == XmlNodeType.Whitespace); read = xmlTextReader.Read())
 				{
 					XmlNodeType nodeType = xmlTextReader.NodeType;
 					if (nodeType != XmlNodeType.DocumentType)
@@ -226,7 +226,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 				xmlReaderSettings.ProhibitDtd = false;
 				xmlReaderSettings.XmlResolver = null;
 				XmlReader xmlReader = XmlReader.Create(xml, xmlReaderSettings, context);
-				for (bool flag = xmlReader.Read(); flag && (xmlReader.NodeType == XmlNodeType.XmlDeclaration || xmlReader.NodeType == XmlNodeType.ProcessingInstruction || xmlReader.NodeType == XmlNodeType.DocumentType || xmlReader.NodeType == XmlNodeType.Comment || xmlReader.NodeType == XmlNodeType.Whitespace || xmlReader.NodeType == XmlNodeType.SignificantWhitespace); flag = xmlReader.Read())
+				for (bool read = xmlReader.Read(); read && (xmlReader.NodeType == XmlNodeType.XmlDeclaration || xmlReader.NodeType == XmlNodeType.ProcessingInstruction || xmlReader.NodeType == XmlNodeType.DocumentType || xmlReader.NodeType == XmlNodeType.Comment || xmlReader.NodeType == XmlNodeType.Whitespace || xmlReader.NodeType == XmlNodeType.SignificantWhitespace); read = xmlReader.Read())
 				{
 					XmlNodeType nodeType = xmlReader.NodeType;
 					if (nodeType != XmlNodeType.DocumentType)
@@ -236,23 +236,23 @@ namespace ZalriLio.SQLDataCompare.Engine
 							hasXml = true;
 							long position = xml.Position;
 							xml.Position = 0L;
-							byte[] array = new byte[2];
+							byte[] codeUnitBytes = new byte[2];
 							bool afterQuestionMark = false;
 							// Scans from the start for a "?" code unit directly followed by ">".
 							// On success the position is just past the ">". For example, with a
 							// 2-byte preamble followed by "<?xml version='1.0'?>" (21 characters),
 							// the result is 2 + 42 = 44. The caller's stream position is restored
 							// afterwards.
-							while (xml.Read(array, 0, 2) == 2)
+							while (xml.Read(codeUnitBytes, 0, 2) == 2)
 							{
-								string @string = Compare.Encoder.GetString(array);
-								if (@string == "?")
+								string codeUnit = Compare.Encoder.GetString(codeUnitBytes);
+								if (codeUnit == "?")
 								{
 									afterQuestionMark = true;
 								}
 								else
 								{
-									if (afterQuestionMark && @string == ">")
+									if (afterQuestionMark && codeUnit == ">")
 									{
 										break;
 									}
@@ -438,10 +438,10 @@ namespace ZalriLio.SQLDataCompare.Engine
 			byte[] preamble = Compare.Encoder.GetPreamble();
 			int byteCount = Compare.Encoder.GetByteCount(s);
 			byteCount += preamble.Length;
-			byte[] array = new byte[byteCount];
-			Buffer.BlockCopy(preamble, 0, array, 0, preamble.Length);
-			Compare.Encoder.GetBytes(s, 0, s.Length, array, preamble.Length);
-			return array;
+			byte[] bytes = new byte[byteCount];
+			Buffer.BlockCopy(preamble, 0, bytes, 0, preamble.Length);
+			Compare.Encoder.GetBytes(s, 0, s.Length, bytes, preamble.Length);
+			return bytes;
 		}
 
 		internal static Encoding Encoder
@@ -501,9 +501,9 @@ namespace ZalriLio.SQLDataCompare.Engine
 								SqlDecimal sqlDecimal = (SqlDecimal) o1;
 								o1 = sqlDecimal.Value;
 							}
-							IComparable comparable = Compare.ConvertNumberTo(o1, fieldPair.Type2);
-							IComparable comparable2 = Compare.ConvertNumberTo(o2, fieldPair.Type2);
-							result = comparable.CompareTo(comparable2);
+							IComparable number1 = Compare.ConvertNumberTo(o1, fieldPair.Type2);
+							IComparable number2 = Compare.ConvertNumberTo(o2, fieldPair.Type2);
+							result = number1.CompareTo(number2);
 						}
 						catch (OverflowException)
 						{
@@ -513,27 +513,27 @@ namespace ZalriLio.SQLDataCompare.Engine
 				}
 				else
 				{
-					string text = o1 as string;
-					string text2 = o2 as string;
-					if (text != null && text2 != null)
+					string string1 = o1 as string;
+					string string2 = o2 as string;
+					if (string1 != null && string2 != null)
 					{
-						result = Compare.CompareConcreteValues(text, text2, fieldPair, forceBinaryString);
+						result = Compare.CompareConcreteValues(string1, string2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.ClrType)
+					else if ((string1 != null || string2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.ClrType)
 					{
-						result = Compare.CompareConcreteValues((string) (o1 as CLR), text2, fieldPair, forceBinaryString);
+						result = Compare.CompareConcreteValues((string) (o1 as CLR), string2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.ClrType)
+					else if ((string1 != null || string2 != null) && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.ClrType)
 					{
-						result = Compare.CompareConcreteValues(text, (string) (o2 as CLR), fieldPair, forceBinaryString);
+						result = Compare.CompareConcreteValues(string1, (string) (o2 as CLR), fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.UniqueIdentifier && text2 != null)
+					else if ((string1 != null || string2 != null) && fieldPair.SqlType1 == DalbeBex.Engine.SqlType.UniqueIdentifier && string2 != null)
 					{
-						result = Compare.CompareConcreteValues(((SqlGuid) o1).ToString(), text2, fieldPair, forceBinaryString);
+						result = Compare.CompareConcreteValues(((SqlGuid) o1).ToString(), string2, fieldPair, forceBinaryString);
 					}
-					else if ((text != null || text2 != null) && text != null && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
+					else if ((string1 != null || string2 != null) && string1 != null && fieldPair.SqlType2 == DalbeBex.Engine.SqlType.UniqueIdentifier)
 					{
-						result = Compare.CompareConcreteValues(text, ((SqlGuid) o2).ToString(), fieldPair, forceBinaryString);
+						result = Compare.CompareConcreteValues(string1, ((SqlGuid) o2).ToString(), fieldPair, forceBinaryString);
 					}
 					else
 					{
@@ -551,7 +551,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					o2.GetType()
 				}), ex);
 			}
-			catch (InvalidCastException ex2)
+			catch (InvalidCastException ex)
 			{
 				throw new DalbeBexException(string.Format(CultureInfo.InvariantCulture, "Unable to compare fields {0} and {1}, types being compared {2} and {3}.", new object[]
 				{
@@ -559,7 +559,7 @@ namespace ZalriLio.SQLDataCompare.Engine
 					fieldPair.Field2?.Name,
 					o1.GetType(),
 					o2.GetType()
-				}), ex2);
+				}), ex);
 			}
 			return result;
 		}
@@ -581,18 +581,18 @@ namespace ZalriLio.SQLDataCompare.Engine
 				}
 				else
 				{
-					SqlDecimal o;
+					SqlDecimal decimal1;
 					if (o1 is SqlDecimal)
 					{
-						o = (SqlDecimal) o1;
+						decimal1 = (SqlDecimal) o1;
 					}
 					else
 					{
 						decimal value = (decimal) Compare.ConvertNumberTo(o1, ResultsStore.FieldType.Decimal);
-						o = new SqlDecimal(value);
+						decimal1 = new SqlDecimal(value);
 					}
-					SqlDecimal sqlDecimal = SqlDecimal.ConvertToPrecScale(o, (int) fieldPair.Field2.Field.Precision, (int) fieldPair.Field2.Field.Scale);
-					result = sqlDecimal.CompareTo(o2);
+					SqlDecimal rescaled = SqlDecimal.ConvertToPrecScale(decimal1, fieldPair.Field2.Field.Precision, fieldPair.Field2.Field.Scale);
+					result = rescaled.CompareTo(o2);
 				}
 			}
 			catch (OverflowException)
