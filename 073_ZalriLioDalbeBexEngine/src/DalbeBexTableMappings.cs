@@ -105,24 +105,21 @@ namespace ZalriLio.DalbeBex.Engine
         {
             IsTrivialMapping = false;
             DalbeBexTableMapping tableToAdd;
-            ViewTableSuperClass obj1C = obj1;
-            ViewTableSuperClass obj2C = obj2;
-
-            if (obj1C == null && obj2C == null)
+            if (obj1 == null && obj2 == null)
             {
                 throw new ArgumentException("TableMappings.Join must called with ViewTableSuperClass arguments.");
             }
 
-            if (obj1C != null && obj2C != null)
+            if (obj1 != null && obj2 != null)
             {
-                tableToAdd = new DalbeBexTableMapping(obj1C, obj2C,
+                tableToAdd = new DalbeBexTableMapping(obj1, obj2,
                                                          DalbeBexTableMappingStatus.Success, Context, m_AutoMapColumns);
             }
             else
             {
                 // An object found on only one side cannot be compared, but it is still added so
                 // that it appears as source-only or target-only.
-                tableToAdd = new DalbeBexTableMapping(obj1C, obj2C,
+                tableToAdd = new DalbeBexTableMapping(obj1, obj2,
                                                         DalbeBexTableMappingStatus.UnableToCompare, Context,
                                                         m_AutoMapColumns);
             }
