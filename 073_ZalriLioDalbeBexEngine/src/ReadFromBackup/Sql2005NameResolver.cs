@@ -857,8 +857,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
 
                 while (rs.Read())
                 {
-                    int obj = DatabaseHelperResultSet.GetInt(rs, "object_id", false, Int32.MinValue);
-                    if (obj == Int32.MinValue)
+                    int objectId = DatabaseHelperResultSet.GetInt(rs, "object_id", false, Int32.MinValue);
+                    if (objectId == Int32.MinValue)
                         continue;
 
                     byte[] b = DatabaseHelperResultSet.GetByteArray(rs, "base_object_name", false, null);
@@ -952,7 +952,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                         SQLiteCommand cmdSql = cmd2 as SQLiteCommand;
 
                         cmdSql.CommandText = insertSql;
-                        cmdSql.Parameters.AddWithValue("@object_id", obj);
+                        cmdSql.Parameters.AddWithValue("@object_id", objectId);
                         // refObjID can be null. In that case the referencing column is left
                         // without a value for synonyms that could not be resolved.
                         cmdSql.Parameters.AddWithValue("@referencing", refObjID);
