@@ -346,35 +346,35 @@ namespace ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.DatabaseFromFolderPopul
 
         private static void ThrowOnError(FolderInformationErrors fir)
         {
-            string text = fir.ToString();
+            string message = fir.ToString();
             // Checked in order, and the first flag that matches picks the message. The
             // Unauthorized, NotSupported and IOException branches are only reached if PathNotFound
             // is not set.
             if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.OK)
             {
-                text = "This folder does not exist";
+                message = "This folder does not exist";
             }
             else if ((fir & FolderInformationErrors.Unauthorized) != FolderInformationErrors.OK)
             {
-                text = "Access to this folder is denied";
+                message = "Access to this folder is denied";
             }
             else if ((fir & FolderInformationErrors.NotSupported) != FolderInformationErrors.OK)
             {
-                text = "The format of this path is not supported";
+                message = "The format of this path is not supported";
             }
             else if ((fir & FolderInformationErrors.IOException) != FolderInformationErrors.OK)
             {
-                text = "The contents of this folder could not be read";
+                message = "The contents of this folder could not be read";
             }
             else if ((fir & FolderInformationErrors.PathNotFound) != FolderInformationErrors.OK)
             {
-                text = "The specified path could not be opened";
+                message = "The specified path could not be opened";
             }
             // Only the Error flag causes a throw. Other flags just choose the message text and
             // then return silently.
             if ((fir & FolderInformationErrors.Error) != FolderInformationErrors.OK)
             {
-                throw new DalbeBexException(text);
+                throw new DalbeBexException(message);
             }
         }
     }
