@@ -178,8 +178,7 @@ namespace ZalriLio.DalbeBex.Engine
                 // carries a server name.
                 if (dbName != null && server.ToLower(s_CultureInfo) != dbName.ToLower(s_CultureInfo) && server != "(local)" && server != "local")
                 {
-                    var result = new BasicSqlObject(schema ?? "dbo", name, server, database ?? string.Empty, SqlObjectType.UnknownObject, Database.CaseSensitive, false);
-                    return result;
+                    return new BasicSqlObject(schema ?? "dbo", name, server, database ?? string.Empty, SqlObjectType.UnknownObject, Database.CaseSensitive, false);
                 }
             }
 
