@@ -109,8 +109,7 @@ namespace ZalriLio.DalbeBex.Engine.Deployment.SyncScriptGeneration
             var allowedInTransactionSection = CreateAllowedInTransactionSection(onlyDifferenceToInclude, m_Options, targetDatabase, sourceDatabase, m_SupportedFeatures);
             var postTransactionalSection = CreatePostTransactionalSection(m_Options, m_SupportedFeatures);
 
-            var result = new SqlSections(preTransactionalSection, allowedInTransactionSection, postTransactionalSection, WorkFields.WorkResult.GetAllMessagesSnapshot());
-            return result;
+            return new SqlSections(preTransactionalSection, allowedInTransactionSection, postTransactionalSection, WorkFields.WorkResult.GetAllMessagesSnapshot());
         }
 
         /// <summary>
