@@ -118,8 +118,7 @@ namespace ZalriLio.DalbeBex.Engine
             // missing nor extra in the results.
             IKeyedCollection<Index> filteredSourceIndexes = IndexesToCompare(this, options);
             IKeyedCollection<Index> filteredTargetIndexes = IndexesToCompare(targetIndexes, options);
-            IEnumerable<EqualityDifference> results = CompareIndexes(filteredSourceIndexes, filteredTargetIndexes, context);
-            return results;
+            return CompareIndexes(filteredSourceIndexes, filteredTargetIndexes, context);
         }
 
         internal static IEnumerable<EqualityDifference> CompareIndexes(
