@@ -457,11 +457,11 @@ Script created by {2} from ZalriLio Software Ltd at {3}
                             fieldBinding.BoundObjectName, fieldBinding.Field.Name,
                             fieldBinding.Table.FullyQualifiedName));
 
-                    var o0 = fieldBinding.Table;
+                    var boundTable = fieldBinding.Table;
                     sqlBuilder.AddBatch(new ArbitrarySqlStatement(
                         ExistenceChecker.AddCreateTestIfNeeded(fieldBinding.Table, fieldBinding,
                             "EXEC sp_bindefault N'" + EscapeSqlLiteral(fieldBinding.BoundObjectName) + "', N'" +
-                            EscapeSqlLiteral(fieldBinding.Table.FullyQualifiedName + ".[" + fieldBinding.Field.Name + "]") + "'", options), BatchType.DataDefinition, o0.ObjectType, null));
+                            EscapeSqlLiteral(fieldBinding.Table.FullyQualifiedName + ".[" + fieldBinding.Field.Name + "]") + "'", options), BatchType.DataDefinition, boundTable.ObjectType, null));
                     sqlBuilder.AddErrorHandling(options);
                 }
                 ProgressTracker.Increment();
