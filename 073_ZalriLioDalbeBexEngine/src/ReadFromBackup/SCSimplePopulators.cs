@@ -458,10 +458,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         /// </summary>
         internal override DatabaseHelperResultSet GetSpecialReader(DatabaseHelperResultSet reader)
         {
-            var reader1 = m_SimplePop as ISpecialReaderInterface;
-            if (reader1 != null)
+            var specialReaderPopulator = m_SimplePop as ISpecialReaderInterface;
+            if (specialReaderPopulator != null)
             {
-                return reader1.GetSpecialReader(reader);
+                return specialReaderPopulator.GetSpecialReader(reader);
             }
             return reader;
         }
