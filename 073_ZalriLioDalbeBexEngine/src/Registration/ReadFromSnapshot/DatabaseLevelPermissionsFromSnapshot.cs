@@ -60,9 +60,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
 
         // Number to permission mappings from the "permissions" table and concatenated the order numbers and changed them to a static C# list.
         // Note that this is a different mapping from the modern order that we now use.
-        private static DatabaseLevelPermissionAction OldActionIndex(int num)
+        private static DatabaseLevelPermissionAction OldActionIndex(int actionNumber)
         {
-            switch (num)
+            switch (actionNumber)
             {
                 case 0:
                     return new DatabaseLevelPermissionAction("ALTER");
@@ -207,9 +207,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromSnapshot
             }
             // With 16 bytes or fewer the loop never reaches 128 pairs, so this only fires for
             // larger inputs.
-            if (num >= 128)
+            if (actionNumber >= 128)
             {
-                throw new InvalidOperationException("Unrecognised database level permission action number from old snapshot format: " + num);
+                throw new InvalidOperationException("Unrecognised database level permission action number from old snapshot format: " + actionNumber);
             }
             // Unlisted indices below 128 all give the same default action, which the caller skips
             // so those pairs' states are not recorded.
