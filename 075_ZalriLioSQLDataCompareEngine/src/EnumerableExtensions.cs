@@ -25,10 +25,10 @@ namespace ZalriLio.SQLDataCompare.Engine
         /// results.
         /// </summary>
         static IEnumerable<TResult> ZipIterator<TFirst, TSecond, TResult>(IEnumerable<TFirst> first, IEnumerable<TSecond> second, Func<TFirst, TSecond, TResult> resultSelector) {
-            using (IEnumerator<TFirst> enumerator = first.GetEnumerator()) {
-                using (IEnumerator<TSecond> enumerator2 = second.GetEnumerator()) {
-                    while (enumerator.MoveNext() && enumerator2.MoveNext()) {
-                        yield return resultSelector(enumerator.Current, enumerator2.Current);
+            using (IEnumerator<TFirst> firstEnumerator = first.GetEnumerator()) {
+                using (IEnumerator<TSecond> secondEnumerator = second.GetEnumerator()) {
+                    while (firstEnumerator.MoveNext() && secondEnumerator.MoveNext()) {
+                        yield return resultSelector(firstEnumerator.Current, secondEnumerator.Current);
                     }
                 }
             }

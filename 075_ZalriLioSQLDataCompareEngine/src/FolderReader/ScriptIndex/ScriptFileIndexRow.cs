@@ -221,18 +221,18 @@ namespace ZalriLio.SQLDataCompare.Engine.FolderReader.ScriptIndex
         /// Writes the low byte first, so the output is little-endian whatever the platform. For
         /// example 0x1234 is written as 34 12.
         /// </summary>
-        internal static void WriteInt16(FileStream fs, ushort num)
+        internal static void WriteInt16(FileStream fs, ushort value)
         {
-            fs.WriteByte((byte)num);
-            fs.WriteByte((byte)(num >> 8));
+            fs.WriteByte((byte)value);
+            fs.WriteByte((byte)(value >> 8));
         }
 
-        internal static void WriteInt32(FileStream fs, uint num)
+        internal static void WriteInt32(FileStream fs, uint value)
         {
-            fs.WriteByte((byte)num);
-            fs.WriteByte((byte)(num >> 8));
-            fs.WriteByte((byte)(num >> 16));
-            fs.WriteByte((byte)(num >> 24));
+            fs.WriteByte((byte)value);
+            fs.WriteByte((byte)(value >> 8));
+            fs.WriteByte((byte)(value >> 16));
+            fs.WriteByte((byte)(value >> 24));
         }
 
         /// <summary>
