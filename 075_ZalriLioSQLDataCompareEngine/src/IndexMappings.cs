@@ -119,27 +119,27 @@ namespace ZalriLio.SQLDataCompare.Engine
                 var index2Fields = index2.Fields.GetEnumerator();
                 while (index1Fields.MoveNext() && index2Fields.MoveNext())
                 {
-                    var item1 = index1Fields.Current;
-                    var item2 = index2Fields.Current;
+                    var indexField1 = index1Fields.Current;
+                    var indexField2 = index2Fields.Current;
 
-                    Log("EqualScore: comparing " + item1.Name + " vs " + item2.Name);
-                    Log("EqualScore: comparing descending: " + item1.Descending + " vs " + item2.Descending);
-                    Log("EqualScore: comparing is variant type: " + TypeMapping.GetSqlType(item1.Field));
-                    Log("EqualScore: comparing included " + item1.Included + " vs " + item2.Included);
+                    Log("EqualScore: comparing " + indexField1.Name + " vs " + indexField2.Name);
+                    Log("EqualScore: comparing descending: " + indexField1.Descending + " vs " + indexField2.Descending);
+                    Log("EqualScore: comparing is variant type: " + TypeMapping.GetSqlType(indexField1.Field));
+                    Log("EqualScore: comparing included " + indexField1.Included + " vs " + indexField2.Included);
 
                     // Sort direction and included flag must agree, and a column whose type is
                     // TinyVariant rules the whole index out.
-                    var ok = item1.Descending == item2.Descending && TypeMapping.GetSqlType(item1.Field) != TypeMapping.SqlType.TinyVariant && item1.Included == item2.Included;
+                    var ok = indexField1.Descending == indexField2.Descending && TypeMapping.GetSqlType(indexField1.Field) != TypeMapping.SqlType.TinyVariant && indexField1.Included == indexField2.Included;
                     if (ok)
                     {
                         //must be mapped
-                        var fieldMapping = m_ParentTable.FieldMappings.FromOne(item1.Field.FullyQualifiedName);
+                        var fieldMapping = m_ParentTable.FieldMappings.FromOne(indexField1.Field.FullyQualifiedName);
                         // The side-one field must map with status Same onto exactly the field of
                         // the same position in index2, and be valid for matching.
                         if (fieldMapping != null &&
                             fieldMapping.Status == FieldMappingStatus.Success &&
                             fieldMapping.Obj2 != null &&
-                            fieldMapping.Obj2.Name == item2.Name &&
+                            fieldMapping.Obj2.Name == indexField2.Name &&
                             fieldMapping.ValidForMatching)
                         {
                             ok = true;
