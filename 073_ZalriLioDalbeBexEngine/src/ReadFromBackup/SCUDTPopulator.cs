@@ -21,12 +21,12 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView backupView = m_BackupViews.GetView(BackupViews.BackupViewNames.spt_dtds);
-                BackupView backupView2 = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
-                BackupView backupView3 = m_BackupViews.GetView(BackupViews.BackupViewNames.sql_principals);
-                BackupView backupView4 = m_BackupViews.GetView(BackupViews.BackupViewNames.sysobjects);
-                BackupView backupView5 = m_BackupViews.GetView(BackupViews.BackupViewNames.assembly_types);
-                BackupView backupView6 = m_BackupViews.GetView(BackupViews.BackupViewNames.assemblies);
+                BackupView typesView = m_BackupViews.GetView(BackupViews.BackupViewNames.spt_dtds);
+                BackupView schemasView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
+                BackupView principalsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sql_principals);
+                BackupView objectsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sysobjects);
+                BackupView assemblyTypesView = m_BackupViews.GetView(BackupViews.BackupViewNames.assembly_types);
+                BackupView assembliesView = m_BackupViews.GetView(BackupViews.BackupViewNames.assemblies);
                 // For nchar and nvarchar bases the stored byte length is halved to a character
                 // count, e.g. max_length 40 gives Length 20. A negative max_length (the max form)
                 // is passed through unchanged.
@@ -45,17 +45,17 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 // spt_dtds is joined to itself: basetypes keeps only system types (system_type_id
                 // equal to user_type_id), which gives each user type its underlying base type
                 // name.
-                retValue += "\r\n                        FROM "+backupView.ViewName+" t" +
-                            "                        \r\n                        LEFT JOIN " + backupView2.ViewName +
-                            " AS ts ON t.schema_id=ts.schema_id\r\n                        LEFT JOIN " + backupView3.ViewName +
-                            " AS p ON p.principal_id=t.principal_id\r\n                        LEFT JOIN " + backupView.ViewName +
+                retValue += "\r\n                        FROM "+typesView.ViewName+" t" +
+                            "                        \r\n                        LEFT JOIN " + schemasView.ViewName +
+                            " AS ts ON t.schema_id=ts.schema_id\r\n                        LEFT JOIN " + principalsView.ViewName +
+                            " AS p ON p.principal_id=t.principal_id\r\n                        LEFT JOIN " + typesView.ViewName +
                             " AS basetypes ON t.system_type_id=basetypes.system_type_id AND basetypes.system_type_id=basetypes.user_type_id\r\n "+
-                            "                       LEFT JOIN " + backupView4.ViewName + " AS ds ON ds.object_id=t.default_object_id\r\n "+
-                            "                       LEFT JOIN " + backupView4.ViewName + " AS rs ON rs.object_id=t.rule_object_id\r\n     "+
-                            "                   LEFT JOIN " + backupView2.ViewName + " AS dsc ON dsc.schema_id=ds.schema_id\r\n        "+
-                            "                LEFT JOIN " + backupView2.ViewName + " AS rsc ON rsc.schema_id=rs.schema_id\r\n             "+
-                            "           LEFT JOIN " + backupView5.ViewName + " AS ay ON ay.user_type_id=t.user_type_id\r\n                 "+
-                            "       LEFT JOIN " + backupView6.ViewName + " AS a ON a.assembly_id=ay.assembly_id\r\n                        WHERE t.is_user_defined=1";
+                            "                       LEFT JOIN " + objectsView.ViewName + " AS ds ON ds.object_id=t.default_object_id\r\n "+
+                            "                       LEFT JOIN " + objectsView.ViewName + " AS rs ON rs.object_id=t.rule_object_id\r\n     "+
+                            "                   LEFT JOIN " + schemasView.ViewName + " AS dsc ON dsc.schema_id=ds.schema_id\r\n        "+
+                            "                LEFT JOIN " + schemasView.ViewName + " AS rsc ON rsc.schema_id=rs.schema_id\r\n             "+
+                            "           LEFT JOIN " + assemblyTypesView.ViewName + " AS ay ON ay.user_type_id=t.user_type_id\r\n                 "+
+                            "       LEFT JOIN " + assembliesView.ViewName + " AS a ON a.assembly_id=ay.assembly_id\r\n                        WHERE t.is_user_defined=1";
 
                 return retValue;
             }

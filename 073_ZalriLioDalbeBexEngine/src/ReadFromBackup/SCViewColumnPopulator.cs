@@ -20,10 +20,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView backupView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
-                BackupView backupView2 = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_index_columns);
-                BackupView backupView3 = m_BackupViews.GetView(BackupViews.BackupViewNames.sysobjects);
-                BackupView backupView4 = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_columns);
+                BackupView schemasView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
+                BackupView fullTextIndexColumnsView = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_index_columns);
+                BackupView objectsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sysobjects);
+                BackupView columnsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_columns);
                 // The type is compared with 'V ' including the trailing space, as the type code is
                 // padded to two characters. Rows come ordered by owner, view and column id.
                 return "SELECT \r\n                            so.name AS ViewName,  \r\n" +
@@ -31,10 +31,10 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                        " \r\n                            ss.name AS ViewOwner,\r\n                            (CASE WHEN fi.language_id IS NULL THEN 0 ELSE 1 END) AS FullTextIndexed,\r\n" +
                        "                            fi.language_id AS FullTextLanguage,\r\n" +
                        "                            sc.object_id AS oid,\r\n                            fi.type_column_id AS FITCI\r\n" +
-                       "                        FROM " + backupView3.ViewName + " so\r\n                        INNER JOIN " + backupView4.ViewName +
+                       "                        FROM " + objectsView.ViewName + " so\r\n                        INNER JOIN " + columnsView.ViewName +
                        " AS sc ON sc.object_id=so.object_id\r\n                        " +
-                       "LEFT JOIN " + backupView.ViewName + " AS ss ON ss.schema_id=so.schema_id" +
-                       "\r\n                        LEFT JOIN " + backupView2.ViewName + " AS fi ON fi.object_id=sc.object_id AND fi.column_id=sc.column_id" +
+                       "LEFT JOIN " + schemasView.ViewName + " AS ss ON ss.schema_id=so.schema_id" +
+                       "\r\n                        LEFT JOIN " + fullTextIndexColumnsView.ViewName + " AS fi ON fi.object_id=sc.object_id AND fi.column_id=sc.column_id" +
                        "\r\n                        WHERE so.type = 'V 'AND so.is_ms_shipped =0" +
                        "\r\n                        ORDER BY ss.name, so.name, sc.column_id";
             }

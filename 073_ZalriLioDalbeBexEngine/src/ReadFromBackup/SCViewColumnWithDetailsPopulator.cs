@@ -19,12 +19,12 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
         {
             get
             {
-                BackupView backupView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_views);
-                BackupView backupView2 = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_columns);
-                BackupView backupView3 = m_BackupViews.GetView(BackupViews.BackupViewNames.identity_columns);
-                BackupView backupView4 = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
-                BackupView backupView5 = m_BackupViews.GetView(BackupViews.BackupViewNames.spt_dtds);
-                BackupView backupView6 = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_index_columns);
+                BackupView viewsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_views);
+                BackupView columnsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_columns);
+                BackupView identityColumnsView = m_BackupViews.GetView(BackupViews.BackupViewNames.identity_columns);
+                BackupView schemasView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
+                BackupView typesView = m_BackupViews.GetView(BackupViews.BackupViewNames.spt_dtds);
+                BackupView fullTextIndexColumnsView = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_index_columns);
 
 
                 string retValue = "SELECT \r\n                            o.name AS ViewName, \r\n" +
@@ -39,14 +39,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                   "c.precision AS Precision, \r\n                            " +
                                   "c.scale AS Scale,\r\n                            c.collation_id AS collation_id,\r\n                            (CASE WHEN fi.language_id IS NULL THEN 0 ELSE 1 END) AS FullTextIndexed,\r\n                            " +
                                   "c.object_id AS oid,\r\n                            fi.language_id AS FullTextLanguage,\r\n                     " +
-                                  "       fi.type_column_id AS FITCI\r\n                        FROM " + backupView.ViewName + " o  \r\n  " +
-                                  "                      INNER JOIN " + backupView2.ViewName + " AS c ON c.object_id=o.object_id \r\n                        " +
-                                  "LEFT JOIN " + backupView3.ViewName + " AS ic ON ic.object_id=o.object_id AND ic.column_id = c.column_id\r\n" +
-                                  "                        LEFT JOIN " + backupView5.ViewName + " AS types ON c.user_type_id=types.user_type_id" +
-                                  "\r\n                        LEFT JOIN " + backupView4.ViewName + " AS st ON st.schema_id=types.schema_id" +
-                                  "\r\n                        LEFT JOIN " + backupView4.ViewName + " AS sc ON sc.schema_id=o.schema_id" +
-                                  "\r\n                        LEFT JOIN " + backupView5.ViewName + " AS basetypes ON c.system_type_id=basetypes.system_type_id AND basetypes.system_type_id=basetypes.user_type_id" +
-                                  "\r\n                        LEFT JOIN " + backupView6.ViewName + " AS fi ON fi.object_id=c.object_id AND fi.column_id=c.column_id" +
+                                  "       fi.type_column_id AS FITCI\r\n                        FROM " + viewsView.ViewName + " o  \r\n  " +
+                                  "                      INNER JOIN " + columnsView.ViewName + " AS c ON c.object_id=o.object_id \r\n                        " +
+                                  "LEFT JOIN " + identityColumnsView.ViewName + " AS ic ON ic.object_id=o.object_id AND ic.column_id = c.column_id\r\n" +
+                                  "                        LEFT JOIN " + typesView.ViewName + " AS types ON c.user_type_id=types.user_type_id" +
+                                  "\r\n                        LEFT JOIN " + schemasView.ViewName + " AS st ON st.schema_id=types.schema_id" +
+                                  "\r\n                        LEFT JOIN " + schemasView.ViewName + " AS sc ON sc.schema_id=o.schema_id" +
+                                  "\r\n                        LEFT JOIN " + typesView.ViewName + " AS basetypes ON c.system_type_id=basetypes.system_type_id AND basetypes.system_type_id=basetypes.user_type_id" +
+                                  "\r\n                        LEFT JOIN " + fullTextIndexColumnsView.ViewName + " AS fi ON fi.object_id=c.object_id AND fi.column_id=c.column_id" +
                                   "\r\n                        WHERE o.type = 'V ' AND o.is_ms_shipped=0" +
                                   "\r\n                        ORDER BY sc.name, o.name, c.column_id";
                 return retValue;

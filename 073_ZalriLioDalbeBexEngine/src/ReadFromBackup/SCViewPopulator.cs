@@ -23,18 +23,18 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             get
             {
 
-                BackupView backupView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_views);
-                BackupView backupView2 = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
+                BackupView viewsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_views);
+                BackupView schemasView = m_BackupViews.GetView(BackupViews.BackupViewNames.sys_schemas);
                 m_BackupViews.GetView(BackupViews.BackupViewNames.sql_modules);
-                BackupView backupView3 = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_indexes);
-                BackupView backupView4 = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_catalogs);
-                BackupView backupView5 = m_BackupViews.GetView(BackupViews.BackupViewNames.sql_principals);
-                BackupView backupView6 = null;
-                // The stoplist view is fetched only for Sql2008 or later; backupView6 stays null
+                BackupView fullTextIndexesView = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_indexes);
+                BackupView fullTextCatalogsView = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_catalogs);
+                BackupView principalsView = m_BackupViews.GetView(BackupViews.BackupViewNames.sql_principals);
+                BackupView fullTextStoplistsView = null;
+                // The stoplist view is fetched only for Sql2008 or later; fullTextStoplistsView stays null
                 // otherwise and is only used under the same test below.
                 if (m_BackupViews.MajorVersion >= BackupViews.BackupVersions.Sql2008)
                 {
-                    backupView6 = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_stoplists);
+                    fullTextStoplistsView = m_BackupViews.GetView(BackupViews.BackupViewNames.fulltext_stoplists);
                 }
                 var sb = new StringBuilder("SELECT \r\n                            s.name AS ViewName, \r\n" +
                                            "                            s.object_id as id,\r\n" +
@@ -52,14 +52,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                                     fts.name AS FullTextStoplistName,
                                    ");
                 }
-                sb.Append("\r\n                            s.uses_ansi_nulls AS AnsiNulls\r\n                            FROM " + backupView.ViewName + " s" +
-                          "\r\n                            LEFT JOIN " + backupView2.ViewName + " AS ss ON ss.schema_id=s.schema_id" +
-                          "\r\n                            LEFT JOIN " + backupView5.ViewName + " AS p ON p.principal_id=s.principal_id" +
-                          "\r\n                            LEFT JOIN " + backupView3.ViewName + " AS fti ON fti.object_id=s.object_id" +
-                          "\r\n                            LEFT JOIN " + backupView4.ViewName + " AS ftc ON ftc.fulltext_catalog_id=fti.fulltext_catalog_id");
+                sb.Append("\r\n                            s.uses_ansi_nulls AS AnsiNulls\r\n                            FROM " + viewsView.ViewName + " s" +
+                          "\r\n                            LEFT JOIN " + schemasView.ViewName + " AS ss ON ss.schema_id=s.schema_id" +
+                          "\r\n                            LEFT JOIN " + principalsView.ViewName + " AS p ON p.principal_id=s.principal_id" +
+                          "\r\n                            LEFT JOIN " + fullTextIndexesView.ViewName + " AS fti ON fti.object_id=s.object_id" +
+                          "\r\n                            LEFT JOIN " + fullTextCatalogsView.ViewName + " AS ftc ON ftc.fulltext_catalog_id=fti.fulltext_catalog_id");
                 if (m_BackupViews.MajorVersion >= BackupViews.BackupVersions.Sql2008)
                 {
-                    sb.Append("\r\n                            LEFT JOIN " + backupView6.ViewName + " fts ON fts.stoplist_id=fti.stoplist_id");
+                    sb.Append("\r\n                            LEFT JOIN " + fullTextStoplistsView.ViewName + " fts ON fts.stoplist_id=fti.stoplist_id");
                 }
                 sb.Append("\r\n                            WHERE s.type = 'V ' AND s.is_ms_shipped=0" +
                           "\r\n                            ORDER BY s.name");
