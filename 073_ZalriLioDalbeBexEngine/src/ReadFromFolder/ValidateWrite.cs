@@ -19,40 +19,40 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromFolder
 		public void Check()
 		{
 			// If the folder does not exist nothing is checked here and the call returns quietly.
-			DirectoryInfo info = new DirectoryInfo(Path.GetDirectoryName(this.FileName));
-			if (info.Exists)
+			DirectoryInfo folderInfo = new DirectoryInfo(Path.GetDirectoryName(this.FileName));
+			if (folderInfo.Exists)
 			{
-				FileInfo info2;
+				FileInfo fileInfo;
 				try
 				{
 					// On a directory the ReadOnly attribute is taken as meaning the folder cannot
 					// be written.
-					if ((info.Attributes & FileAttributes.ReadOnly) != 0)
+					if ((folderInfo.Attributes & FileAttributes.ReadOnly) != 0)
 					{
-						throw new DalbeBexException(string.Format("Do not have permissions to create or to modify the folder {0}. Note that no files have been altered.", info.FullName));
+						throw new DalbeBexException(string.Format("Do not have permissions to create or to modify the folder {0}. Note that no files have been altered.", folderInfo.FullName));
 					}
 				}
 
 				catch (SecurityException e)
 				{
-					throw new DalbeBexException(string.Format("Do not have permissions to create or to modify the folder {0}. Note that no files have been altered.", info.FullName), e);
+					throw new DalbeBexException(string.Format("Do not have permissions to create or to modify the folder {0}. Note that no files have been altered.", folderInfo.FullName), e);
 				}
 
-				info2 = new FileInfo(this.FileName);
+				fileInfo = new FileInfo(this.FileName);
 				// A file that does not exist yet passes.
-				if (info2.Exists)
+				if (fileInfo.Exists)
 				{
 					try
 					{
-						if ((info2.Attributes & FileAttributes.ReadOnly) != 0)
+						if ((fileInfo.Attributes & FileAttributes.ReadOnly) != 0)
 						{
-							throw new DalbeBexException(string.Format("Do not have permissions to modify the file {0}. Note that no files have been altered.", info2.FullName));
+							throw new DalbeBexException(string.Format("Do not have permissions to modify the file {0}. Note that no files have been altered.", fileInfo.FullName));
 						}
 					}
 
 					catch (SecurityException e)
 					{
-						throw new DalbeBexException(string.Format("Do not have permissions to modify the file {0}. Note that no files have been altered.", info2.FullName), e);
+						throw new DalbeBexException(string.Format("Do not have permissions to modify the file {0}. Note that no files have been altered.", fileInfo.FullName), e);
 					}
 				}
 			}
