@@ -62,11 +62,11 @@ namespace ZalriLio.DalbeBex.Engine.Model.DatabaseObjects.Security.SecurityPolici
 		{
 			// The CREATE statement is generated without existence checks, while the authorization,
 			// permission and extended property regions below still get the caller's full options.
-			Options options2 = options.Except(new Options[]
+			Options createOptions = options.Except(new Options[]
 			{
 				Options.ObjectExistenceChecks
 			});
-			DeploymentScriptSqlGenerator deploymentScriptSqlGenerator = new DeploymentScriptSqlGenerator(options2, this.Database.GetSupportedFeatures());
+			DeploymentScriptSqlGenerator deploymentScriptSqlGenerator = new DeploymentScriptSqlGenerator(createOptions, this.Database.GetSupportedFeatures());
 			Regions regions = new Regions();
 			// GO ends the batch because CREATE SECURITY POLICY has to be the only statement in its
 			// batch, so what follows goes into a new one.
