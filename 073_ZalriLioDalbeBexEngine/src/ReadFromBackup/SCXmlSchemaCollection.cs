@@ -832,11 +832,11 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     {
                         if (placement.PlacedXmlComponentId == component.ComponentId)
                         {
-                            SCXmlComponent child2 = SCXmlComponent.CloneComponent(component);
-                            child2.ComponentScoping = placement.XmlComponentId;
-                            child2.ReferenceComponent = true;
-                            child2.Added = false;
-                            newComp.Add(child2);
+                            SCXmlComponent referenceClone = SCXmlComponent.CloneComponent(component);
+                            referenceClone.ComponentScoping = placement.XmlComponentId;
+                            referenceClone.ReferenceComponent = true;
+                            referenceClone.Added = false;
+                            newComp.Add(referenceClone);
                         }
                     }
                 }
@@ -875,11 +875,11 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                         {
                             if (placement.PlacedXmlComponentId == component.ComponentId)
                             {
-                                SCXmlComponent child2 = SCXmlComponent.CloneComponent(component);
-                                child2.ComponentScoping = placement.XmlComponentId;
-                                child2.ReferenceComponent = true;
-                                child2.Added = false;
-                                newComp2.Add(child2);
+                                SCXmlComponent referenceClone = SCXmlComponent.CloneComponent(component);
+                                referenceClone.ComponentScoping = placement.XmlComponentId;
+                                referenceClone.ReferenceComponent = true;
+                                referenceClone.Added = false;
+                                newComp2.Add(referenceClone);
                             }
                         }
                     }
