@@ -485,9 +485,9 @@ namespace ZalriLio.DalbeBex.Engine.Registration.ReadFromFolder.Factories
             {
                 // The field is looked up by the same name a second time, so the result matches the
                 // first lookup.
-                IField field2 = vtsc.Fields[fulltextColumn.ColumnName];
-                if (field2 != null)
-                    field2.FullTextTypeColumn = fulltextColumn.TypeColumn;
+                IField fullTextField = vtsc.Fields[fulltextColumn.ColumnName];
+                if (fullTextField != null)
+                    fullTextField.FullTextTypeColumn = fulltextColumn.TypeColumn;
             }
         }
     }
