@@ -30,19 +30,19 @@ namespace ZalriLio.DalbeBex.Engine
 	    {
 	        get
 	        {
-	            IBackupConnection bc;
-	            var bc1 = m_BackupConnection;
+	            IBackupConnection connection;
+	            var storedConnection = m_BackupConnection;
                 // A stored connection is used only while it is open; otherwise the loader's shared
                 // connection is returned.
-                if (bc1 != null && bc1.State == ConnectionState.Open)
+                if (storedConnection != null && storedConnection.State == ConnectionState.Open)
 	            {
-	                bc = bc1;
+	                connection = storedConnection;
 	            }
 	            else
 	            {
-	                bc = BackupReaderLoader.BackupConnection;
+	                connection = BackupReaderLoader.BackupConnection;
 	            }
-	            return bc;
+	            return connection;
 	        }
 	    }
 
