@@ -152,18 +152,18 @@ namespace ZalriLio.SQLDataCompare.Engine
 
         protected override bool ShouldInclude(IOwner obj1, IOwner obj2, object extra)
         {
-            var s = obj1 as Schema;
-            if (s != null)
+            var schema1 = obj1 as Schema;
+            if (schema1 != null)
             {
                 // System schemas are never mapped. Equals is ordinal and case sensitive, so other
                 // casings are not caught here.
-                if (s.Name.Equals("sys") || s.Name.Equals("INFORMATION_SCHEMA"))
+                if (schema1.Name.Equals("sys") || schema1.Name.Equals("INFORMATION_SCHEMA"))
                     return false;
             }
-            var s2 = obj2 as Schema;
-            if (s2 != null)
+            var schema2 = obj2 as Schema;
+            if (schema2 != null)
             {
-                if (s2.Name.Equals("sys") || s2.Name.Equals("INFORMATION_SCHEMA"))
+                if (schema2.Name.Equals("sys") || schema2.Name.Equals("INFORMATION_SCHEMA"))
                     return false;
             }
 
@@ -205,7 +205,7 @@ namespace ZalriLio.SQLDataCompare.Engine
             // required.
             if ((obj1 != null && !(obj1 is Schema) && !(obj1 is User) && !(obj1 is Role)) || obj2 != null && !(obj2 is Schema) && !(obj2 is User) && !(obj2 is Role) || obj1 == null && obj2 == null)
                 throw new ArgumentException("SchemaMappings.Join must called with Schema, User or Role as arguments.");
-            var s = new Mapping<IOwner>(obj1, obj2);
+            var ownerMapping = new Mapping<IOwner>(obj1, obj2);
 
             // Table mappings are made with the same options as the schemas.
             m_TableMappings.Options = Options;
@@ -213,25 +213,25 @@ namespace ZalriLio.SQLDataCompare.Engine
             {
                 // The extra array holds the owner names for side one and side two, with an empty
                 // string for the missing side.
-                m_TableMappings.CreateMappingsInternal(m_db1.Tables, null, new[] { s.Obj1.Name, "" }, false);
+                m_TableMappings.CreateMappingsInternal(m_db1.Tables, null, new[] { ownerMapping.Obj1.Name, "" }, false);
                 if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
-                    m_TableMappings.CreateMappingsInternal(m_db1.Views, null, new[] { s.Obj1.Name, "" }, false);
+                    m_TableMappings.CreateMappingsInternal(m_db1.Views, null, new[] { ownerMapping.Obj1.Name, "" }, false);
 
                 if ((Options.MappingOptions & MappingOptions.MissingFrom2AsInclude) == MappingOptions.MissingFrom2AsInclude)
-                    s.Include = true;
+                    ownerMapping.Include = true;
             }
             else if (obj1 == null)
             {
-                m_TableMappings.CreateMappingsInternal(null, m_db2.Tables, new[] { "", s.Obj2.Name }, false);
+                m_TableMappings.CreateMappingsInternal(null, m_db2.Tables, new[] { "", ownerMapping.Obj2.Name }, false);
                 if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
-                    m_TableMappings.CreateMappingsInternal(null, m_db2.Views, new[] { "", s.Obj2.Name }, false);
+                    m_TableMappings.CreateMappingsInternal(null, m_db2.Views, new[] { "", ownerMapping.Obj2.Name }, false);
 
                 if (false)
-                    s.Include = true;
+                    ownerMapping.Include = true;
             }
             else
             {
-                object extra = new[] { s.Obj1.Name, s.Obj2.Name };
+                object extra = new[] { ownerMapping.Obj1.Name, ownerMapping.Obj2.Name };
                 // On a single Join after a full build, existing pairs touching this schema pair
                 // are split first, so they can be rebuilt for the new owners.
                 if (!m_bCreateMappingsCall && m_TableMappings.Count > 0)
@@ -288,8 +288,8 @@ namespace ZalriLio.SQLDataCompare.Engine
                 if ((Options.MappingOptions & MappingOptions.IncludeIndexedViews) == MappingOptions.IncludeIndexedViews)
                     m_TableMappings.CreateMappingsInternal(m_db1.Views, m_db2.Views, extra, m_bCreateMappingsCall);
             }
-            Add(s);
-            return s;
+            Add(ownerMapping);
+            return ownerMapping;
         }
     }
 }
