@@ -16,13 +16,13 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             //clear the object
             dict.Clear();
             //build up the dictionary
-            var tmp = new List<object>(10);
+            var callArguments = new List<object>(10);
             foreach (var o in tblDefn)
             {
                 if (o.NoWork)
                 {
                     bool saveMe;
-                    var tmp1 = GetValue(o.InternalNames[0], tblDefn, out saveMe);
+                    var columnValue = GetValue(o.InternalNames[0], tblDefn, out saveMe);
                     if (!saveMe)
                     {
                         // Any column that refuses to be saved rejects the whole row, leaving the
@@ -32,16 +32,16 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     else
                     {
                         // The literal string "NULL" is stored as null.
-                        if (tmp1 is string && (string)tmp1 == "NULL")
+                        if (columnValue is string && (string)columnValue == "NULL")
                         {
-                            tmp1 = null;
+                            columnValue = null;
                         }
-                        dict.Add(o.Name, tmp1);
+                        dict.Add(o.Name, columnValue);
                     }
                 }
                 else
                 {
-                    tmp.Clear();
+                    callArguments.Clear();
                     foreach (var s in o.InternalNames)
                     {
                         bool saveMe;
@@ -51,14 +51,14 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                             return false;
                         }
                         if (val is string && (string)val == "NULL") { val = null; }
-                        tmp.Add(val);
+                        callArguments.Add(val);
                     }
 
                     //now we can add the value to the dictionary
                     bool tmpSaveMe;
                     // Components with work get their raw values in InternalNames order and compute
                     // the final value from them.
-                    var ret = o.Call(tmp.ToArray(), out tmpSaveMe);
+                    var ret = o.Call(callArguments.ToArray(), out tmpSaveMe);
                     if (!tmpSaveMe)
                     {
                         return false;
