@@ -16,7 +16,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
             try
             {
                 bool save;
-                object temp = GetTheValue(propertyName, out save);
+                object value = GetTheValue(propertyName, out save);
                 // When save is false, the value is discarded and the row is reported as not to be
                 // saved.
                 if (!save)
@@ -24,7 +24,7 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                     saveMe = false;
                     return null;
                 }
-                return temp;
+                return value;
             }
             catch (Exception x)
             {

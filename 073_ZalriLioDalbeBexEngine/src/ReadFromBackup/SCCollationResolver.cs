@@ -24,8 +24,8 @@ namespace ZalriLio.DalbeBex.Engine.ReadFromBackup
                 // throw on DBNull.
                 if (args[0] == System.DBNull.Value)
                     return null;
-                int temp = System.Convert.ToInt32(args[0]);
-                return this.m_BackupViews.GetCollationForId(temp);
+                int collationId = System.Convert.ToInt32(args[0]);
+                return this.m_BackupViews.GetCollationForId(collationId);
             }
             // Components with any other name get null, while saveMe stays true, so the row is
             // still kept.
