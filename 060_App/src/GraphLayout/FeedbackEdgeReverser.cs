@@ -118,11 +118,11 @@ namespace GraphLayout
 				this.laneDescriptor = laneDescriptor;
 			}
 
-			public virtual HierarchicLayouter.IncrementalHint2 IncrementalHint
+			public virtual HierarchicLayouter.IncrementalHint IncrementalHint
 			{
 				get
 				{
-					return HierarchicLayouter.IncrementalHint2.Default;
+					return HierarchicLayouter.IncrementalHint.Default;
 				}
 			}
 
@@ -283,19 +283,19 @@ namespace GraphLayout
 
 			internal PiecewiseFunction[] sideLines;
 
-			internal readonly HierarchicLayouter.IncrementalHint2 defaultHint;
+			internal readonly HierarchicLayouter.IncrementalHint defaultHint;
 
-			internal LayoutNodeInfo(LayeringSettings layoutDescriptor, SwimlaneLane laneDescriptor, HierarchicLayouter.IncrementalHint2 hint) : base(layoutDescriptor, laneDescriptor)
+			internal LayoutNodeInfo(LayeringSettings layoutDescriptor, SwimlaneLane laneDescriptor, HierarchicLayouter.IncrementalHint hint) : base(layoutDescriptor, laneDescriptor)
 			{
 				// A null hint falls back to Default, so IncrementalHint never returns null.
 				if (hint == null)
 				{
-					hint = HierarchicLayouter.IncrementalHint2.Default;
+					hint = HierarchicLayouter.IncrementalHint.Default;
 				}
 				this.defaultHint = hint;
 			}
 
-			public override HierarchicLayouter.IncrementalHint2 IncrementalHint
+			public override HierarchicLayouter.IncrementalHint IncrementalHint
 			{
 				get
 				{

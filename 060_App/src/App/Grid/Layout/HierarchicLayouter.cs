@@ -199,7 +199,7 @@ namespace App.Grid.Layout
 		/// </summary>
 		public virtual IRouteScorer GetLayerHintProvider()
 		{
-			return new IncrementalHint2.Factory();
+			return new IncrementalHint.Factory();
 		}
 
 		public override bool CanApplyLayout(LayoutGraph graph)
@@ -227,7 +227,7 @@ namespace App.Grid.Layout
 				nodeStore.SetObject(node, new FeedbackEdgeReverser.LayoutNodeInfo(
 					(nodeDescriptors != null) ? nodeDescriptors.GetValue(node) as LayeringSettings : null,
 					(laneDescriptors != null) ? laneDescriptors.GetValue(node) as SwimlaneLane : null,
-					(hints != null) ? hints.GetValue(node) as IncrementalHint2 : null));
+					(hints != null) ? hints.GetValue(node) as IncrementalHint : null));
 			}
 			for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
 			{
@@ -405,9 +405,9 @@ namespace App.Grid.Layout
 		/// How a node is to be inserted when the layout runs incrementally; Default leaves it to
 		/// the layout.
 		/// </summary>
-		internal sealed class IncrementalHint2
+		internal sealed class IncrementalHint
 		{
-			public static readonly IncrementalHint2 Default = new IncrementalHint2(Bend.Invalid);
+			public static readonly IncrementalHint Default = new IncrementalHint(Bend.Invalid);
 
 			/// <summary>
 			/// The hint's type; SwimLaneLayerPlacer keeps a node's place for TerminationSameOrigin
@@ -416,7 +416,7 @@ namespace App.Grid.Layout
 			/// </summary>
 			public readonly Bend Type;
 
-			private IncrementalHint2(Bend type)
+			private IncrementalHint(Bend type)
 			{
 				this.Type = type;
 			}
@@ -428,15 +428,15 @@ namespace App.Grid.Layout
 			/// </summary>
 			internal sealed class Factory : IRouteScorer
 			{
-				public object Evaluate(object item) => new IncrementalHint2(Bend.SameOrigin);
+				public object Evaluate(object item) => new IncrementalHint(Bend.SameOrigin);
 
-				public object EvaluateSource(object item) => new IncrementalHint2(Bend.LessThan);
+				public object EvaluateSource(object item) => new IncrementalHint(Bend.LessThan);
 
-				public object EvaluateTarget(object item) => new IncrementalHint2(Bend.TerminationSameOrigin);
+				public object EvaluateTarget(object item) => new IncrementalHint(Bend.TerminationSameOrigin);
 
-				public object EvaluateNode(object item) => new IncrementalHint2(Bend.TerminationLessThan);
+				public object EvaluateNode(object item) => new IncrementalHint(Bend.TerminationLessThan);
 
-				public object EvaluateEdge(object item) => new IncrementalHint2(Bend.TerminationGreaterThan);
+				public object EvaluateEdge(object item) => new IncrementalHint(Bend.TerminationGreaterThan);
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace App.Grid.Layout
 		/// <summary>
 		/// Layer and Position place the node in the layer structure.
 		/// </summary>
-		HierarchicLayouter.IncrementalHint2 IncrementalHint
+		HierarchicLayouter.IncrementalHint IncrementalHint
 		{
 			get;
 		}
