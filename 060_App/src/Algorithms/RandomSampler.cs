@@ -126,17 +126,17 @@ namespace Algorithms
 		{
 			for (int i = 0; i < items.Length; i++)
 			{
-				int num = NextInt(items.Length);
-				object obj = items[i];
-				items[i] = items[num];
-				items[num] = obj;
+				int other = NextInt(items.Length);
+				object held = items[i];
+				items[i] = items[other];
+				items[other] = held;
 			}
 			for (int j = items.Length - 1; j >= 0; j--)
 			{
-				int num2 = NextInt(items.Length);
-				object obj2 = items[j];
-				items[j] = items[num2];
-				items[num2] = obj2;
+				int other = NextInt(items.Length);
+				object held = items[j];
+				items[j] = items[other];
+				items[other] = held;
 			}
 		}
 	}

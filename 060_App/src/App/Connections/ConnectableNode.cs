@@ -68,26 +68,26 @@ namespace App.Connections
 			add
 			{
 				EventHandler eventHandler = beginBusy;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref beginBusy, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+					eventHandler = Interlocked.CompareExchange(ref beginBusy, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				EventHandler eventHandler = beginBusy;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref beginBusy, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+					eventHandler = Interlocked.CompareExchange(ref beginBusy, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 
@@ -96,26 +96,26 @@ namespace App.Connections
 			add
 			{
 				EventHandler eventHandler = endBusy;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref endBusy, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+					eventHandler = Interlocked.CompareExchange(ref endBusy, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				EventHandler eventHandler = endBusy;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref endBusy, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+					eventHandler = Interlocked.CompareExchange(ref endBusy, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 
@@ -139,10 +139,10 @@ namespace App.Connections
 				}
 				// If RunWithArgument throws, EndBusy is not raised, so BeginBusy handlers may not be paired.
 				bool result = (bool)runner.RunWithArgument(this, control);
-				EventHandler eventHandler2 = endBusy;
-				if (eventHandler2 != null)
+				EventHandler previous = endBusy;
+				if (previous != null)
 				{
-					eventHandler2(this, EventArgs.Empty);
+					previous(this, EventArgs.Empty);
 				}
 				return result;
 			}

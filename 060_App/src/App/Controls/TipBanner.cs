@@ -62,26 +62,26 @@ namespace App.Controls
 			add
 			{
 				EventHandler eventHandler = this.closeClick;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closeClick, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Combine(previous, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closeClick, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				EventHandler eventHandler = this.closeClick;
-				EventHandler eventHandler2;
+				EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closeClick, value2, eventHandler2);
+					previous = eventHandler;
+					EventHandler updated = (EventHandler)Delegate.Remove(previous, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.closeClick, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 

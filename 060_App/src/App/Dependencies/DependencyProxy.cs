@@ -159,26 +159,26 @@ namespace App.Dependencies
 				// Lock-free subscribe: retry the compare-exchange until no other thread has
 				// swapped the delegate list in between.
 				global::System.EventHandler eventHandler = targetResolved;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Combine(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref targetResolved, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Combine(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref targetResolved, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				global::System.EventHandler eventHandler = targetResolved;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Remove(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref targetResolved, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Remove(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref targetResolved, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 
@@ -199,26 +199,26 @@ namespace App.Dependencies
 			add
 			{
 				global::System.EventHandler eventHandler = sourceResolved;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Combine(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref sourceResolved, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Combine(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref sourceResolved, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				global::System.EventHandler eventHandler = sourceResolved;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Remove(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref sourceResolved, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Remove(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref sourceResolved, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 

@@ -20,26 +20,26 @@ namespace App.Dependencies
 			add
 			{
 				global::System.EventHandler eventHandler = changed;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Combine(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref changed, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Combine(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref changed, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 			remove
 			{
 				global::System.EventHandler eventHandler = changed;
-				global::System.EventHandler eventHandler2;
+				global::System.EventHandler previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					global::System.EventHandler value2 = (global::System.EventHandler)global::System.Delegate.Remove(eventHandler2, value);
-					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref changed, value2, eventHandler2);
+					previous = eventHandler;
+					global::System.EventHandler updated = (global::System.EventHandler)global::System.Delegate.Remove(previous, value);
+					eventHandler = global::System.Threading.Interlocked.CompareExchange(ref changed, updated, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (eventHandler != previous);
 			}
 		}
 
