@@ -91,13 +91,13 @@ namespace App.Controls
 
 		private void BevelPanel_Paint(object sender, PaintEventArgs e)
 		{
-			int num = 2;
-			int num2 = 2;
-			int num3 = base.Width - 2;
-			int num4 = base.Height - 2;
+			int leftEdge = 2;
+			int topEdge = 2;
+			int rightEdge = base.Width - 2;
+			int bottomEdge = base.Height - 2;
 			// Corner arc diameter in pixels. Edges sit 2 pixels inside the client area, so a
 			// 184x184 panel spans 2..182.
-			int num5 = 20;
+			int diameter = 20;
 			// Draws through a Graphics created from the window handle, not e.Graphics, so the
 			// paint clip rectangle is not applied.
 			using (Graphics graphics = Graphics.FromHwnd(Handle))
@@ -108,11 +108,11 @@ namespace App.Controls
 				{
 					using (Brush brush2 = new SolidBrush(ForeColor))
 					{
-						graphics.FillRectangle(brush2, num - 2, num2, num3, num4 - 2);
+						graphics.FillRectangle(brush2, leftEdge - 2, topEdge, rightEdge, bottomEdge - 2);
 					}
 					using (Pen pen = new Pen(BorderColor, 1f))
 					{
-						graphics.DrawRectangle(pen, num - 2, num2, num3, num4 - 2);
+						graphics.DrawRectangle(pen, leftEdge - 2, topEdge, rightEdge, bottomEdge - 2);
 					}
 					return;
 				}
@@ -120,18 +120,18 @@ namespace App.Controls
 				// Arcs are added clockwise from the top-right corner, so the path closes back at
 				// the top-left. The extra line at 1203 covers the seam left between x=10 and x=20
 				// on the top edge.
-				graphicsPath.AddLine(num5, num2, num3 - num5, num2);
-				graphicsPath.AddArc(num3 - num5, num2, num5, num5, 270f, 90f);
-				graphicsPath.AddArc(num3 - num5, num4 - num5, num5, num5, 0f, 90f);
-				graphicsPath.AddArc(num, num4 - num5, num5, num5, 90f, 90f);
-				graphicsPath.AddArc(num, num2, num5, num5, 180f, 90f);
+				graphicsPath.AddLine(diameter, topEdge, rightEdge - diameter, topEdge);
+				graphicsPath.AddArc(rightEdge - diameter, topEdge, diameter, diameter, 270f, 90f);
+				graphicsPath.AddArc(rightEdge - diameter, bottomEdge - diameter, diameter, diameter, 0f, 90f);
+				graphicsPath.AddArc(leftEdge, bottomEdge - diameter, diameter, diameter, 90f, 90f);
+				graphicsPath.AddArc(leftEdge, topEdge, diameter, diameter, 180f, 90f);
 				using (Brush brush3 = new SolidBrush(foreColor))
 				{
 					graphics.FillPath(brush3, graphicsPath);
 				}
 				using Pen pen2 = new Pen(BorderColor, 1f);
 				graphics.DrawPath(pen2, graphicsPath);
-				graphics.DrawLine(pen2, num5 / 2, num2, num5, num2);
+				graphics.DrawLine(pen2, diameter / 2, topEdge, diameter, topEdge);
 			}
 		}
 
