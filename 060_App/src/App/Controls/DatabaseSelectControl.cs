@@ -66,11 +66,11 @@ namespace App.Controls
 		{
 			get
 			{
-				foreach (object obj in this.treeList.Nodes)
+				foreach (object serverRow in this.treeList.Nodes)
 				{
-					foreach (object obj2 in ((TreeListNode)obj).Nodes)
+					foreach (object databaseRow in ((TreeListNode)serverRow).Nodes)
 					{
-						DatabaseNode databaseNode = ((TreeListNode)obj2).GetValue(0) as DatabaseNode;
+						DatabaseNode databaseNode = ((TreeListNode)databaseRow).GetValue(0) as DatabaseNode;
 						if (databaseNode != null && databaseNode.hasLoginPrompt)
 						{
 							return 1;
@@ -379,13 +379,13 @@ namespace App.Controls
 			{
 				Color color2 = e.Appearance.ForeColor;
 				// The password is shown only as one asterisk per character.
-				string text2 = string.Empty.PadRight(credentialsNode.password.Length, '*');
+				string maskedPassword = string.Empty.PadRight(credentialsNode.password.Length, '*');
 				Font dialog = AppHost.Fonts.Dialog;
 				if (!credentialsNode.useWindowsAuth)
 				{
 					using (Brush brush4 = new SolidBrush(color2))
 					{
-						e.Graphics.DrawString(text2, dialog, brush4, e.Bounds, AppHost.StringFormats.List);
+						e.Graphics.DrawString(maskedPassword, dialog, brush4, e.Bounds, AppHost.StringFormats.List);
 					}
 				}
 			}
@@ -655,11 +655,11 @@ namespace App.Controls
 
 		private void UnCheckAllDatabaseNodes()
 		{
-			foreach (object obj in this.treeList.Nodes)
+			foreach (object serverRow in this.treeList.Nodes)
 			{
-				foreach (object obj2 in ((TreeListNode)obj).Nodes)
+				foreach (object databaseRow in ((TreeListNode)serverRow).Nodes)
 				{
-					(((TreeListNode)obj2).GetValue(0) as DatabaseNode).hasLoginPrompt = false;
+					(((TreeListNode)databaseRow).GetValue(0) as DatabaseNode).hasLoginPrompt = false;
 				}
 			}
 			this.treeList.InvalidateNodes();
@@ -1021,9 +1021,9 @@ namespace App.Controls
 			foreach (ILoginCredentials credentials in this.Project.LoginCredentials)
 			{
 				bool flag = false;
-				foreach (string text2 in available)
+				foreach (string instance in available)
 				{
-					if (text2 == credentials.Instance)
+					if (instance == credentials.Instance)
 					{
 						flag = true;
 						break;
@@ -1182,9 +1182,9 @@ namespace App.Controls
 				selectedDatabases.Add(item);
 			}
 			logins.Clear();
-			foreach (object obj2 in this.treeList.Nodes)
+			foreach (object serverRow in this.treeList.Nodes)
 			{
-				TreeListNode treeListNode = (TreeListNode)obj2;
+				TreeListNode treeListNode = (TreeListNode)serverRow;
 				ServerNode instanceNode = treeListNode.GetValue(0) as ServerNode;
 				if (instanceNode != null)
 				{
@@ -1198,9 +1198,9 @@ namespace App.Controls
 					// entries for that instance are carried over unchanged.
 					if (treeListNode.Nodes.Count == 0)
 					{
-						foreach (object obj3 in selectedDatabases)
+						foreach (object saved in selectedDatabases)
 						{
-							ILoginCredentials credentials = (ILoginCredentials)obj3;
+							ILoginCredentials credentials = (ILoginCredentials)saved;
 							if (credentials.Instance == instanceNode.name && credentials.Database != string.Empty)
 							{
 								logins.Add(credentials);
@@ -1209,9 +1209,9 @@ namespace App.Controls
 					}
 					else
 					{
-						foreach (object obj4 in treeListNode.Nodes)
+						foreach (object databaseRow in treeListNode.Nodes)
 						{
-							DatabaseNode databaseNode = ((TreeListNode)obj4).GetValue(0) as DatabaseNode;
+							DatabaseNode databaseNode = ((TreeListNode)databaseRow).GetValue(0) as DatabaseNode;
 							if (databaseNode != null && databaseNode.hasLoginPrompt)
 							{
 								logins.Add(instanceNode.name, databaseNode.name, databaseNode.useWindowsAuth, databaseNode.userName, databaseNode.password, databaseNode.hasLoginPrompt);
@@ -1225,9 +1225,9 @@ namespace App.Controls
 		public ILoginCollection BuildDatabaseSelection()
 		{
 			LoginList loginList = new LoginList();
-			foreach (object obj in this.treeList.Nodes)
+			foreach (object serverRow in this.treeList.Nodes)
 			{
-				TreeListNode treeListNode = (TreeListNode)obj;
+				TreeListNode treeListNode = (TreeListNode)serverRow;
 				ServerNode instanceNode = treeListNode.GetValue(0) as ServerNode;
 				if (instanceNode != null)
 				{
@@ -1237,9 +1237,9 @@ namespace App.Controls
 					}
 					if (treeListNode.Nodes.Count != 0)
 					{
-						foreach (object obj2 in treeListNode.Nodes)
+						foreach (object databaseRow in treeListNode.Nodes)
 						{
-							DatabaseNode databaseNode = ((TreeListNode)obj2).GetValue(0) as DatabaseNode;
+							DatabaseNode databaseNode = ((TreeListNode)databaseRow).GetValue(0) as DatabaseNode;
 							// Unlike CopyDatabasesTo, this also keeps unselected databases that
 							// use SQL Server login, so their typed credentials are not lost.
 							if (databaseNode != null && (databaseNode.hasLoginPrompt || !databaseNode.useWindowsAuth))
