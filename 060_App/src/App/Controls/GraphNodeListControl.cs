@@ -228,7 +228,7 @@ namespace App.Controls
             }
             else
             {
-                ArrayList list2 = new ArrayList();
+                ArrayList filteredNodes = new ArrayList();
                 foreach (ObjectNode node in allNodes)
                 {
                     bool flag = true;
@@ -242,14 +242,14 @@ namespace App.Controls
                     }
                     if (flag)
                     {
-                        list2.Add(node);
+                        filteredNodes.Add(node);
                     }
                     else
                     {
                         this.hiddenCount++;
                     }
                 }
-                this.gridControl.DataSource = list2;
+                this.gridControl.DataSource = filteredNodes;
             }
             this.gridView.ExpandAllGroups();
             this.gridControl.RefreshDataSource();
@@ -830,9 +830,9 @@ namespace App.Controls
                             {
                                 Image image = AppHost.Images.ImageList["Check"];
                                 Image image2 = AppHost.Images.ImageList["Uncheck"];
-                                int num5 = image.Width;
-                                int num6 = image.Height;
-                                e.Graphics.DrawImage(row.IsVisible ? image : image2, ((left + (width / 2)) - (num5 / 2)), ((top + (height / 2)) - (num6 / 2)), num5, num6);
+                                int imageWidth = image.Width;
+                                int imageHeight = image.Height;
+                                e.Graphics.DrawImage(row.IsVisible ? image : image2, ((left + (width / 2)) - (imageWidth / 2)), ((top + (height / 2)) - (imageHeight / 2)), imageWidth, imageHeight);
                                 this.visibleColumnLeft = left;
                                 left += width;
                                 this.visibleColumnRight = left;
@@ -843,9 +843,9 @@ namespace App.Controls
                                 Image image3 = row.Image;
                                 if (image3 != null)
                                 {
-                                    int num9 = (bounds.Height * 4) / 5;
-                                    int num10 = (bounds.Height * 4) / 5;
-                                    e.Graphics.DrawImage(image3, ((left + (width / 2)) - (num9 / 2)), ((top + (height / 2)) - (num10 / 2)), num9, num10);
+                                    int iconWidth = (bounds.Height * 4) / 5;
+                                    int iconHeight = (bounds.Height * 4) / 5;
+                                    e.Graphics.DrawImage(image3, ((left + (width / 2)) - (iconWidth / 2)), ((top + (height / 2)) - (iconHeight / 2)), iconWidth, iconHeight);
                                 }
                             }
                             else if (e.Column == this.colDatabase)
@@ -927,25 +927,25 @@ namespace App.Controls
                         }
                         else
                         {
-                            bool flag = (Control.ModifierKeys & Keys.Control) == Keys.Control;
-                            bool flag2 = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
+                            bool controlDown = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+                            bool shiftDown = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
                             bool isSelected = row.IsSelected;
-                            if (!flag)
+                            if (!controlDown)
                             {
                                 AppHost.Project.Diagram.Controller.ClearSelection();
                             }
-                            if ((flag2 && (this.gridControl.FirstRowSelected != -2147483648)))
+                            if ((shiftDown && (this.gridControl.FirstRowSelected != -2147483648)))
                             {
                                 int visibleIndex = this.gridView.GetVisibleIndex(hitInfo.RowHandle);
-                                int num3 = this.gridView.GetVisibleIndex(this.gridControl.FirstRowSelected);
-                                if (visibleIndex > num3)
+                                int anchorIndex = this.gridView.GetVisibleIndex(this.gridControl.FirstRowSelected);
+                                if (visibleIndex > anchorIndex)
                                 {
-                                    int num5 = visibleIndex;
-                                    visibleIndex = num3;
-                                    num3 = num5;
+                                    int swap = visibleIndex;
+                                    visibleIndex = anchorIndex;
+                                    anchorIndex = swap;
                                 }
                                 ArrayList list = new ArrayList();
-                                for (int i = visibleIndex; i <= num3; i++)
+                                for (int i = visibleIndex; i <= anchorIndex; i++)
                                 {
                                     int visibleRowHandle = this.gridView.GetVisibleRowHandle(i);
                                     if (!this.gridView.IsGroupRow(visibleRowHandle))
@@ -959,7 +959,7 @@ namespace App.Controls
                                 }
                                 AppHost.Project.Diagram.Controller.SelectNodesByFilter(list, SortColumn.Extended);
                             }
-                            if (!flag2 && !flag)
+                            if (!shiftDown && !controlDown)
                             {
                                 this.gridControl.FirstRowSelected = hitInfo.RowHandle;
                             }
@@ -1063,19 +1063,19 @@ namespace App.Controls
                 if (info.RowHandle != -2147483648)
                 {
                     int visibleIndex = this.gridView.GetVisibleIndex(info.RowHandle);
-                    int num2 = 0;
-                    int num3 = 0;
+                    int firstIndex = 0;
+                    int endIndex = 0;
                     if (visibleIndex > this.gridView.GetVisibleIndex(this.lastRowHandle))
                     {
-                        num2 = this.gridView.GetVisibleIndex(this.lastRowHandle) + 1;
-                        num3 = visibleIndex;
+                        firstIndex = this.gridView.GetVisibleIndex(this.lastRowHandle) + 1;
+                        endIndex = visibleIndex;
                     }
                     else
                     {
-                        num2 = visibleIndex + 1;
-                        num3 = this.gridView.GetVisibleIndex(this.lastRowHandle);
+                        firstIndex = visibleIndex + 1;
+                        endIndex = this.gridView.GetVisibleIndex(this.lastRowHandle);
                     }
-                    for (int i = num2; i < num3; i++)
+                    for (int i = firstIndex; i < endIndex; i++)
                     {
                         this.ApplyDragToRow(this.gridView.GetVisibleRowHandle(i));
                     }
@@ -1211,9 +1211,9 @@ namespace App.Controls
                 else
                 {
                     this.tipBanner.Visible = false;
-                    int num2 = this.gridControl.Bottom;
+                    int bottom = this.gridControl.Bottom;
                     this.gridControl.Top = this.tipBanner.Top;
-                    this.gridControl.Height = num2 - this.gridControl.Top;
+                    this.gridControl.Height = bottom - this.gridControl.Top;
                 }
             }
         }
