@@ -45,8 +45,7 @@ namespace App.Controls
 			GridHitInfo hitInfoptions = this.gridView.CalcHitInfo(point);
 			// int.MinValue is also the "no row" marker kept in lastRowHandle, so it never counts
 			// as a cell.
-			bool flag = hitInfoptions.InRowCell && hitInfoptions.RowHandle != int.MinValue;
-			if (flag) {
+			if (hitInfoptions.InRowCell && hitInfoptions.RowHandle != int.MinValue) {
 				// Compare with the previous row before overwriting lastRowHandle; swapping these
 				// lines would make every move look like the same row.
 				this.ShowTipForCell(hitInfoptions, point, hitInfoptions.RowHandle == this.lastRowHandle);
@@ -67,8 +66,7 @@ namespace App.Controls
 			if (e.Text == null) {
 				e.Text = string.Empty;
 			}
-			bool flag = e.DisplayTip && e.Text.Length > 0;
-			if (flag) {
+			if (e.DisplayTip && e.Text.Length > 0) {
 				this.ShowToolTip(e.Text, sameRow, e.Text == this.lastText);
 				this.lastText = e.Text;
 			} else {
@@ -80,10 +78,8 @@ namespace App.Controls
 		{
 			// Only re-set the tip when the row or the text changed, so mouse moves inside one cell
 			// do not restart the delay.
-			bool flag = !sameRow || !sameText;
-			if (flag) {
-				bool flag2 = !this.Instant;
-				if (flag2) {
+			if (!sameRow || !sameText) {
+				if (!this.Instant) {
 					this.toolTip.RemoveAll();
 				}
 				// Instant mode shows at once and keeps the old tip registered; otherwise the tip

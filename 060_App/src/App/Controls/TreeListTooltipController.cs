@@ -40,8 +40,7 @@ namespace App.Controls
 		{
 			Point point = this.treeList.PointToClient(Cursor.Position);
 			TreeListHitInfo node = this.treeList.CalcHitInfo(point);
-			bool flag = node.Node != null;
-			if (flag) {
+			if (node.Node != null) {
 				// Compare with lastNode before it is replaced; the order matters for the same-node
 				// test.
 				this.ShowTipForNode(node, point, node.Node == this.lastNode);
@@ -61,8 +60,7 @@ namespace App.Controls
 			if (e.Text == null) {
 				e.Text = string.Empty;
 			}
-			bool flag = e.DisplayTip && e.Text.Length > 0;
-			if (flag) {
+			if (e.DisplayTip && e.Text.Length > 0) {
 				this.ShowToolTip(e.Text, sameNode, e.Text == this.lastText);
 				this.lastText = e.Text;
 			} else {
@@ -74,10 +72,8 @@ namespace App.Controls
 		{
 			// Skip re-setting when node and text are unchanged, so the shown tip and its delay are
 			// not restarted.
-			bool flag = !sameNode || !sameText;
-			if (flag) {
-				bool flag2 = !this.Instant;
-				if (flag2) {
+			if (!sameNode || !sameText) {
+				if (!this.Instant) {
 					this.toolTip.RemoveAll();
 				}
 				// Instant keeps existing tips and shows with no delay; otherwise tips are cleared
