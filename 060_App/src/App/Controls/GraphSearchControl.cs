@@ -273,9 +273,9 @@ internal class GraphSearchControl : UserControl
 		}
 		// Items are added in caption order, so None's place in the list depends on its text.
 		arrayList.Sort(new CaptionComparer());
-		foreach (BarItem item2 in arrayList)
+		foreach (BarItem menuItem in arrayList)
 		{
-			filterMenu.AddItem(item2);
+			filterMenu.AddItem(menuItem);
 		}
 	}
 

@@ -132,8 +132,8 @@ namespace App.Controls
                             TreeListNode node3 = (TreeListNode) hashtable[AppHost.GetObjectTypeName(textSearchObject)];
                             // Flagged objects are counted even when the handler also cancels them,
                             // so ObjectsFlagged and ObjectsFilteredOut can overlap.
-                            bool cancel = !this.RaiseAddingObject(textSearchObject, out bool flag2);
-                            if (flag2)
+                            bool cancel = !this.RaiseAddingObject(textSearchObject, out bool flagged);
+                            if (flagged)
                             {
                                 class2.ObjectsFlagged++;
                             }
@@ -723,35 +723,35 @@ namespace App.Controls
         {
             if (node != null)
             {
-                bool flag = false;
-                bool flag2 = false;
-                bool flag3 = false;
+                bool anyUnticked = false;
+                bool anyTicked = false;
+                bool anyMixed = false;
                 foreach (TreeListNode child in node.Nodes)
                 {
                     int num = this.GetSelectionState(child);
                     if (num == 0)
                     {
-                        flag = true;
+                        anyUnticked = true;
                     }
                     else if (num == 1)
                     {
-                        flag2 = true;
+                        anyTicked = true;
                     }
                     else
                     {
-                        flag3 = true;
+                        anyMixed = true;
                     }
                 }
                 // The parent is unticked only if every child is unticked, and ticked only if every
                 // child is ticked; anything else is mixed. For example, children 1,1,0 give 2. A
                 // node with no children sets none of the flags and ends up as 2.
-                if ((flag && (!flag2 && !flag3)))
+                if ((anyUnticked && (!anyTicked && !anyMixed)))
                 {
                     // Mode None keeps this from pushing the value back down to the children.
                     // Walking up the tree is handled by the recursion below instead.
                     this.SetSelectionState(node, 0, PropagationMode.None);
                 }
-                else if ((flag2 && (!flag && !flag3)))
+                else if ((anyTicked && (!anyUnticked && !anyMixed)))
                 {
                     this.SetSelectionState(node, 1, PropagationMode.None);
                 }

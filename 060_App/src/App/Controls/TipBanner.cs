@@ -172,10 +172,10 @@ namespace App.Controls
             // Example for the 312x48 panel: the face covers 0,0 to 308x44 and the shadow 4,4 to
             // 308x44, leaving a 4-pixel shadow band on the right and bottom.
             System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(0, 0, this.panel.Width, this.panel.Height);
-            int num = this.panel.Width - 4;
-            int num2 = this.panel.Height - 4;
-            System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, num, num2);
-            System.Drawing.Rectangle shadowRect = new System.Drawing.Rectangle(4, 4, num, num2);
+            int faceWidth = this.panel.Width - 4;
+            int faceHeight = this.panel.Height - 4;
+            System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, faceWidth, faceHeight);
+            System.Drawing.Rectangle shadowRect = new System.Drawing.Rectangle(4, 4, faceWidth, faceHeight);
             // The full panel is cleared first so the two corners the shadow leaves uncovered show
             // the control colour.
             e.Graphics.FillRectangle(SystemBrushes.Control, rectangle);
