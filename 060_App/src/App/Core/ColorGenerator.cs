@@ -19,10 +19,10 @@ namespace App.Core
 					// before it would drop below zero. Index 9 gives hue
 					// 20 and value 230.
 					int[] array = new int[7] { 160, 20, 40, 0, 70, 120, 200 };
-					int num = nextIndex % array.Length;
-					int num2 = nextIndex / array.Length % (255 / 25 + 1);
+					int hueIndex = nextIndex % array.Length;
+					int cycle = nextIndex / array.Length % (255 / 25 + 1);
 					nextIndex++;
-					result = HsvColor.ToColor(array[num], 50, 255 - num2 * 25);
+					result = HsvColor.ToColor(array[hueIndex], 50, 255 - cycle * 25);
 				}
 				return result;
 			}

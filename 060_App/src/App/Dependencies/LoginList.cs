@@ -103,9 +103,8 @@ namespace App.Dependencies
                 {
                     // Matching uses ordinal, case-sensitive equality of instance and database, so
                     // names that differ only in case are added as new entries.
-                    bool flag2 = login.Instance == loginCredentials.Instance &&
-                                 login.Database == loginCredentials.Database;
-                    if (flag2)
+                    if (login.Instance == loginCredentials.Instance &&
+                        login.Database == loginCredentials.Database)
                     {
                         login.UseIntegratedSecurity = loginCredentials.UseIntegratedSecurity;
                         login.UserName = loginCredentials.UserName;

@@ -68,8 +68,7 @@ namespace App.ProjectDialogs
             bool flag = !form.Visible;
             if (!flag)
             {
-                bool flag2 = !formShown;
-                if (flag2)
+                if (!formShown)
                 {
                     formShown = true;
                     // Work is queued to the thread pool so the VisibleChanged handler returns

@@ -42,8 +42,7 @@ namespace App.Grid.Layout
             }
             else
             {
-                bool flag2 = this.index == otherIndex;
-                if (flag2)
+                if (this.index == otherIndex)
                 {
                     result = 0;
                 }

@@ -56,8 +56,7 @@ namespace App.Grid.Layout
                 }
                 edge = edge.NextOutEdge;
             }
-            bool flag2 = count > 0;
-            if (flag2)
+            if (count > 0)
             {
                 // A node with no self-loops does no layout work.
                 this.LayoutSelfLoops(graph, node, count, null);
@@ -102,8 +101,7 @@ namespace App.Grid.Layout
                 }
                 cell = cell.GetPrevious();
             }
-            bool flag2 = count > 0;
-            if (flag2)
+            if (count > 0)
             {
                 this.LayoutSelfLoops(graph, node, count, sideProfiles);
             }
