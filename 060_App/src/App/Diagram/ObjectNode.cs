@@ -779,10 +779,10 @@ namespace App.Diagram
 			// Cleared first so the list reflects only the current filter. Both directions go into
 			// the same list.
 			hiddenDependencyObjects.Clear();
-			int num;
-			int num2;
-			int num3 = CountHiddenDependencies(filter, true, out num, out num2, hiddenDependencyObjects);
-			HasHiddenDependencies = (num3 > 0);
+			int incomingCount;
+			int outgoingCount;
+			int hiddenCount = CountHiddenDependencies(filter, true, out incomingCount, out outgoingCount, hiddenDependencyObjects);
+			HasHiddenDependencies = (hiddenCount > 0);
 		}
 
 		/// <summary>
@@ -836,9 +836,9 @@ namespace App.Diagram
 
 		public void UpdateColumnInfo()
 		{
-			string text = string.Empty;
-			string text2 = string.Empty;
-			string text3 = string.Empty;
+			string columnNames = string.Empty;
+			string columnTypes = string.Empty;
+			string columnNamesAndTypes = string.Empty;
 			// Column text is built only for tables, views and user-defined types, and every other
 			// type gets empty strings. A UDT's columns come from its TypeTable.
 			if (this.ObjectType == DependencyViewerObjectType.Table || this.ObjectType == DependencyViewerObjectType.View || this.ObjectType == DependencyViewerObjectType.UserDefinedType)
@@ -871,35 +871,35 @@ namespace App.Diagram
 					foreach (ZalriLio.DalbeBex.Engine.Field field in viewTableSuperClass.Fields)
 					{
 						string name = field.Name;
-						string text4;
+						string typeText;
 						// Only types picked by HasArrayLength with DefinedSize above 1 show a
 						// length. Since GetElementSize returns 1, the length is DefinedSize
 						// itself.
 						if (field.DefinedSize > 1 && this.HasArrayLength(field))
 						{
-							text4 = string.Format(ObjectNode.Strings["ColumnTypeArray"], field.TypeName, field.DefinedSize / this.GetElementSize(field));
+							typeText = string.Format(ObjectNode.Strings["ColumnTypeArray"], field.TypeName, field.DefinedSize / this.GetElementSize(field));
 						}
 						else
 						{
-							text4 = field.TypeName;
+							typeText = field.TypeName;
 						}
 						// Line breaks go before every field except the first, so the strings carry
 						// no trailing newline. The first field is found by reference comparison.
 						if ((object)field != viewTableSuperClass.Fields[0])
 						{
-							text += "\r\n";
-							text2 += "\r\n";
-							text3 += "\r\n";
+							columnNames += "\r\n";
+							columnTypes += "\r\n";
+							columnNamesAndTypes += "\r\n";
 						}
-						text += name;
-						text2 += text4;
-						text3 += string.Format(ObjectNode.Strings["ColumnNameAndType"], name, text4);
+						columnNames += name;
+						columnTypes += typeText;
+						columnNamesAndTypes += string.Format(ObjectNode.Strings["ColumnNameAndType"], name, typeText);
 					}
 				}
 			}
-			this.ColumnNames = text;
-			this.ColumnTypes = text2;
-			this.ColumnNamesAndTypes = text3;
+			this.ColumnNames = columnNames;
+			this.ColumnTypes = columnTypes;
+			this.ColumnNamesAndTypes = columnNamesAndTypes;
 		}
 
 		private bool HasArrayLength(ZalriLio.DalbeBex.Engine.Field field)
