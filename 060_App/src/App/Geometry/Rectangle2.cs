@@ -11,10 +11,8 @@ namespace App.Geometry
     {
         public Rectangle2() : base(0.0, 0.0)
         {
-            double num = 0.0;
-            double num2 = 0f;
-            this.Top = num;
-            this.Left = num2;
+            this.Top = 0.0;
+            this.Left = 0.0;
         }
 
         /// <summary>

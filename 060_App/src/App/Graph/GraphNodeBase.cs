@@ -114,9 +114,9 @@ namespace App.Graph
 			Point centreLocation = this.CentreLocation;
 			// Half the size change, used to keep the centre fixed. Integer division drops odd
 			// pixels, for example a width change of 5 moves by 2.
-			int num = (newSize.Width - bounds.Width) / 2;
-			int num2 = (newSize.Height - bounds.Height) / 2;
-			Rectangle rectangle = new Rectangle(new Point(bounds.X - num, bounds.Y - num2), newSize);
+			int halfDeltaX = (newSize.Width - bounds.Width) / 2;
+			int halfDeltaY = (newSize.Height - bounds.Height) / 2;
+			Rectangle rectangle = new Rectangle(new Point(bounds.X - halfDeltaX, bounds.Y - halfDeltaY), newSize);
 			this.SetBounds(rectangle);
 			foreach (IEdge edge in this.OutgoingEdgesThreadSafeCopy)
 			{
@@ -127,8 +127,8 @@ namespace App.Graph
 					Point[] path = edge.Path;
 					Point[] array = new Point[path.Length];
 					int i = 0;
-					int num3 = path.Length;
-					while (i < num3)
+					int pointCount = path.Length;
+					while (i < pointCount)
 					{
 						Point point = path[i];
 						Point wayPoint = new Point(point.X, point.Y);
@@ -139,13 +139,13 @@ namespace App.Graph
 						{
 							if (point.X < centreLocation.X)
 							{
-								wayPoint.X -= num;
+								wayPoint.X -= halfDeltaX;
 							}
 							else
 							{
 								if (point.X > centreLocation.X)
 								{
-									wayPoint.X += num;
+									wayPoint.X += halfDeltaX;
 								}
 							}
 						}
@@ -153,13 +153,13 @@ namespace App.Graph
 						{
 							if (point.Y < centreLocation.Y)
 							{
-								wayPoint.Y -= num2;
+								wayPoint.Y -= halfDeltaY;
 							}
 							else
 							{
 								if (point.Y > centreLocation.Y)
 								{
-									wayPoint.Y += num2;
+									wayPoint.Y += halfDeltaY;
 								}
 							}
 						}

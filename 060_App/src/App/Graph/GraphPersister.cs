@@ -745,13 +745,13 @@ namespace App.Graph
 			while (reader.NodeType != XmlNodeType.EndElement)
 			{
 				reader.ReadStartElement("Property");
-				string text = reader.ReadElementString("Name");
+				string propertyName = reader.ReadElementString("Name");
 				reader.ReadStartElement("Value");
 				// A saved name that no persisted property of this item's type has stops the load.
-				if (!(dictionary[text] is PropertyInfo propertyInfo))
+				if (!(dictionary[propertyName] is PropertyInfo propertyInfo))
 				{
-					string text2 = resourceManager.GetString("ERR_INVALIDCUSTOMPROPERTY");
-					throw new GraphPersistenceException(string.Format(text2, text, item.GetType().FullName));
+					string invalidPropertyFormat = resourceManager.GetString("ERR_INVALIDCUSTOMPROPERTY");
+					throw new GraphPersistenceException(string.Format(invalidPropertyFormat, propertyName, item.GetType().FullName));
 				}
 				PersisterAttribute attribute = propertyInfo.GetCustomAttributes(typeof(PersisterAttribute), inherit: false)[0] as PersisterAttribute;
 				IXmlSerializer serializer;
@@ -765,8 +765,8 @@ namespace App.Graph
 				}
 				if (serializer == null)
 				{
-					string text3 = resourceManager.GetString("ERR_CANNOTLOAD");
-					throw new GraphPersistenceException(string.Format(text3, text, propertyInfo.PropertyType.FullName, item.GetType().FullName));
+					string cannotLoadFormat = resourceManager.GetString("ERR_CANNOTLOAD");
+					throw new GraphPersistenceException(string.Format(cannotLoadFormat, propertyName, propertyInfo.PropertyType.FullName, item.GetType().FullName));
 				}
 				propertyInfo.SetValue(item, serializer.Read(reader), null);
 				reader.ReadEndElement();
