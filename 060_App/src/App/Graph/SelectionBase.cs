@@ -76,26 +76,26 @@ namespace App.Graph
 			set
 			{
 				this.Clear();
-				IList list = new ArrayList(value.Count);
-				IList list2 = new ArrayList(value.Count);
+				IList nodes = new ArrayList(value.Count);
+				IList edges = new ArrayList(value.Count);
 				foreach (IGraphItem item in value)
 				{
 					if (item is INode)
 					{
-						list.Add(item);
+						nodes.Add(item);
 					}
 					else
 					{
-						list2.Add(item);
+						edges.Add(item);
 					}
 				}
-				if (list.Count > 0)
+				if (nodes.Count > 0)
 				{
-					this.SelectNodes(list);
+					this.SelectNodes(nodes);
 				}
-				if (list2.Count > 0)
+				if (edges.Count > 0)
 				{
-					this.SelectEdges(list2);
+					this.SelectEdges(edges);
 				}
 			}
 		}

@@ -28,15 +28,15 @@ namespace App.Grid.Layout
 
 		internal virtual void ApplyOptions(IMap options)
 		{
-			object obj = options.Get("IncrementalLayerer.separateComponentsLayerer");
-			if (obj is IRouter)
+			object layerer = options.Get("IncrementalLayerer.separateComponentsLayerer");
+			if (layerer is IRouter)
 			{
-				SeparateComponentsLayerer = (IRouter)obj;
+				SeparateComponentsLayerer = (IRouter)layerer;
 			}
-			object obj2 = options.Get("IncrementalLayerer.layeredComponentsMerger");
-			if (obj2 is IRouteAdjuster)
+			object merger = options.Get("IncrementalLayerer.layeredComponentsMerger");
+			if (merger is IRouteAdjuster)
 			{
-				LayeredComponentsMerger = (IRouteAdjuster)obj2;
+				LayeredComponentsMerger = (IRouteAdjuster)merger;
 			}
 		}
 

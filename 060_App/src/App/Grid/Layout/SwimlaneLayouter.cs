@@ -59,9 +59,9 @@ namespace App.Grid.Layout
 
 			int global::System.Collections.IComparer.Compare(object x, object y)
 			{
-				global::System.IComparable value = (global::System.IComparable)map.Get(x);
-				global::System.IComparable value2 = (global::System.IComparable)map.Get(y);
-				return value.CompareTo(value2);
+				global::System.IComparable xValue = (global::System.IComparable)map.Get(x);
+				global::System.IComparable yValue = (global::System.IComparable)map.Get(y);
+				return xValue.CompareTo(yValue);
 			}
 		}
 
