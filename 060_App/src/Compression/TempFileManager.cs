@@ -224,26 +224,26 @@ namespace Compression
 				// Each failure is swallowed so the remaining entries are still attempted.
 				if (!base.IsDisposed)
 				{
-					foreach (KeyValuePair<string, bool> item in tempFiles)
+					foreach (KeyValuePair<string, bool> file in tempFiles)
 					{
 						try
 						{
-							if (item.Value)
+							if (file.Value)
 							{
-								TryDeleteFile(item.Key);
+								TryDeleteFile(file.Key);
 							}
 						}
 						catch
 						{
 						}
 					}
-					foreach (KeyValuePair<string, bool> item2 in tempDirectories)
+					foreach (KeyValuePair<string, bool> directory in tempDirectories)
 					{
 						try
 						{
-							if (item2.Value)
+							if (directory.Value)
 							{
-								ZalriLio.Util.DirectoryUtils.TryDeleteDirectory(item2.Key);
+								ZalriLio.Util.DirectoryUtils.TryDeleteDirectory(directory.Key);
 							}
 						}
 						catch

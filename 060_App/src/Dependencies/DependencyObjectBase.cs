@@ -252,15 +252,15 @@ namespace Dependencies
 			// The loop iterates over a copy because removing items during enumeration would throw.
 			// Each edge is removed from both of its nodes, so neither node keeps a reference to
 			// it.
-			foreach (IDependency item in new ArrayList(incomingDependencies))
+			foreach (IDependency dependency in new ArrayList(incomingDependencies))
 			{
-				item.Source.OutgoingDependencies.Remove(item);
-				incomingDependencies.Remove(item);
+				dependency.Source.OutgoingDependencies.Remove(dependency);
+				incomingDependencies.Remove(dependency);
 			}
-			foreach (IDependency item2 in new ArrayList(outgoingDependencies))
+			foreach (IDependency dependency in new ArrayList(outgoingDependencies))
 			{
-				item2.Target.IncomingDependencies.Remove(item2);
-				outgoingDependencies.Remove(item2);
+				dependency.Target.IncomingDependencies.Remove(dependency);
+				outgoingDependencies.Remove(dependency);
 			}
 		}
 	}

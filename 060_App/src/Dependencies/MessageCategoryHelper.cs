@@ -107,17 +107,16 @@ internal class MessageCategoryHelper
 	/// </summary>
 	public static string ToDisplayString(MessageCategory category, bool includeCustom)
 	{
-		string[] array = GetDisplayNames(category, includeCustom);
+		string[] names = GetDisplayNames(category, includeCustom);
 		StringBuilder stringBuilder = new StringBuilder();
-		string[] array2 = array;
-		foreach (string text in array2)
+		foreach (string name in names)
 		{
 			if (stringBuilder.Length > 0)
 			{
 				stringBuilder.Append(resourceManager.GetString("DELIMITER"));
 				stringBuilder.Append(' ');
 			}
-			stringBuilder.Append(text);
+			stringBuilder.Append(name);
 		}
 		return stringBuilder.ToString();
 	}

@@ -42,10 +42,10 @@ namespace DependencyTracker.Core
 
             for (var i = 0; i < Paths.Count; i++)
             {
-                var value = (string)Paths[i];
-                var value2 = (string)folderSource.Paths[i];
+                var path = (string)Paths[i];
+                var otherPath = (string)folderSource.Paths[i];
 
-                if (value != value2) return false;
+                if (path != otherPath) return false;
             }
 
             return true;

@@ -200,26 +200,26 @@ internal class ImageComboBox : ComboBox
 	/// </summary>
 	private Size ScaleSize(Image image, Size maxSize)
 	{
-		int num = 0;
-		int num2 = 0;
+		int widthPercent = 0;
+		int heightPercent = 0;
 		if (image.Width > maxSize.Width)
 		{
-			num = maxSize.Width * 100 / image.Width;
+			widthPercent = maxSize.Width * 100 / image.Width;
 		}
 		if (image.Height > maxSize.Height)
 		{
-			num2 = maxSize.Height * 100 / image.Height;
+			heightPercent = maxSize.Height * 100 / image.Height;
 		}
-		num = Math.Max(num, num2);
-		num2 = Math.Max(num, num2);
+		widthPercent = Math.Max(widthPercent, heightPercent);
+		heightPercent = Math.Max(widthPercent, heightPercent);
 		Size result = default(Size);
-		if (num > 0)
+		if (widthPercent > 0)
 		{
-			result.Width = image.Width * num / 100;
+			result.Width = image.Width * widthPercent / 100;
 		}
-		if (num2 > 0)
+		if (heightPercent > 0)
 		{
-			result.Height = image.Height * num2 / 100;
+			result.Height = image.Height * heightPercent / 100;
 		}
 		return result;
 	}
