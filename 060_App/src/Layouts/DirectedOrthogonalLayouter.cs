@@ -449,15 +449,15 @@ namespace Layouts
 				Edge edge = cursor.Edge;
 				if (directedEdges != null && directedEdges.GetBoolValue(edge))
 				{
-					GroupSettings value = new GroupSettings(1, 2, 2, false, GroupSettings.LowPriority);
-					sourceGroups.SetObject(edge, value);
-					targetGroups.SetObject(edge, value);
+					GroupSettings settings = new GroupSettings(1, 2, 2, false, GroupSettings.LowPriority);
+					sourceGroups.SetObject(edge, settings);
+					targetGroups.SetObject(edge, settings);
 				}
 				else
 				{
-					GroupSettings value2 = new GroupSettings(0, 2, 1, false, GroupSettings.LowPriority);
-					sourceGroups.SetObject(edge, value2);
-					targetGroups.SetObject(edge, value2);
+					GroupSettings settings = new GroupSettings(0, 2, 1, false, GroupSettings.LowPriority);
+					sourceGroups.SetObject(edge, settings);
+					targetGroups.SetObject(edge, settings);
 				}
 				cursor.Advance();
 			}

@@ -503,11 +503,11 @@ namespace ZalriLio.DependencyViewer.Engine
         {
             reader.ReadStartElement("DatabaseObjects");
             reader.ReadStartElement("AllObjects");
-            int num = 0;
-            int num2 = int.Parse(reader.ReadElementString("Count"));
+            int objectIndex = 0;
+            int objectCount = int.Parse(reader.ReadElementString("Count"));
             while (true)
             {
-                if (num >= num2)
+                if (objectIndex >= objectCount)
                 {
                     break;
                 }
@@ -521,18 +521,18 @@ namespace ZalriLio.DependencyViewer.Engine
                 {
                     owner.Owner.Messages.Report(new Message(MessageCategory.ObjectLoading, MessageSeverity.NonCriticalError, ex.Message, null, ex));
                 }
-                num++;
+                objectIndex++;
             }
             reader.ReadEndElement();
             reader.ReadStartElement("AllDependencies");
             this.pendingDependencies = new ArrayList();
-            int num3 = 0;
-            int num4;
-            for (num4 = int.Parse(reader.ReadElementString("Count")); num3 < num4; num3++)
+            int listIndex = 0;
+            int listCount;
+            for (listCount = int.Parse(reader.ReadElementString("Count")); listIndex < listCount; listIndex++)
             {
                 reader.ReadStartElement("ObjectDependencies");
-                int num5 = 0;
-                for (int num6 = int.Parse(reader.ReadElementString("Count")); num5 < num6; num5++)
+                int dependencyIndex = 0;
+                for (int dependencyCount = int.Parse(reader.ReadElementString("Count")); dependencyIndex < dependencyCount; dependencyIndex++)
                 {
                     // Dependencies are held until Refresh, because their endpoints may not be
                     // loaded yet.

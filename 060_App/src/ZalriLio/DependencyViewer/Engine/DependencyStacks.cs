@@ -50,14 +50,14 @@ namespace ZalriLio.DependencyViewer.Engine
 			bool isEmptyElement = reader.IsEmptyElement;
 			reader.ReadStartElement("DependencyStacks");
 			if (!isEmptyElement) {
-				bool flag = false;
-				while (!flag) {
+				bool atEnd = false;
+				while (!atEnd) {
 					// Node types other than Element and EndElement are never consumed, so
 					// whitespace or comments between elements would make this loop spin forever.
 					// The reader is expected to skip them.
 					switch (reader.NodeType) {
 						case XmlNodeType.EndElement:
-							flag = true;
+							atEnd = true;
 							break;
 						case XmlNodeType.Element:
 						{
@@ -66,14 +66,14 @@ namespace ZalriLio.DependencyViewer.Engine
 							// SysObjectsID must come first in each Stack and must parse as an int.
 							// A repeated id makes Add throw.
 							int key = int.Parse(reader.ReadElementString("SysObjectsID"));
-							bool flag2 = false;
-							while (!flag2) {
+							bool atStackEnd = false;
+							while (!atStackEnd) {
 								switch (reader.NodeType) {
 									case XmlNodeType.Element:
 										list.Add(reader.ReadElementString("Dependency"));
 										break;
 									case XmlNodeType.EndElement:
-										flag2 = true;
+										atStackEnd = true;
 										break;
 								}
 							}

@@ -29,14 +29,14 @@ internal class EventNotificationManager : IEnumerable
 		// or a service's.
 		AddEventNotifications(database.EventNotifications);
 		Queues queues = database.Queues;
-		foreach (Queue item in queues)
+		foreach (Queue queue in queues)
 		{
-			AddEventNotifications(item.EventNotifications);
+			AddEventNotifications(queue.EventNotifications);
 		}
 		Services services = database.Services;
-		foreach (Service item2 in services)
+		foreach (Service service in services)
 		{
-			AddEventNotifications(item2.EventNotifications);
+			AddEventNotifications(service.EventNotifications);
 		}
 	}
 
