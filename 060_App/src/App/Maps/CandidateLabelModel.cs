@@ -98,22 +98,19 @@ namespace App.Maps {
 				}
 				else
 				{
-					bool flag2 = (this.mask & 4) != 0;
-					if (flag2)
+					if ((this.mask & 4) != 0)
 					{
 						result = CandidateLabelModel.NorthEastParameter;
 					}
 					else
 					{
-						bool flag3 = (this.mask & 1) != 0;
-						if (flag3)
+						if ((this.mask & 1) != 0)
 						{
 							result = CandidateLabelModel.NorthParameter;
 						}
 						else
 						{
-							bool flag4 = (this.mask & 8) != 0;
-							if (flag4)
+							if ((this.mask & 8) != 0)
 							{
 								result = CandidateLabelModel.EastParameter;
 							}
@@ -150,8 +147,7 @@ namespace App.Maps {
 			for (int i = 0; i < CandidateLabelModel.CandidateMasks.Length; i++)
 			{
 				int candidateMask = UtilityHelpers.ConvertToInt32(CandidateLabelModel.CandidateMasks[i]);
-				bool flag = (this.mask & candidateMask) != 0;
-				if (flag)
+				if ((this.mask & candidateMask) != 0)
 				{
 					bool isInternal = false;
 					switch (candidateMask)

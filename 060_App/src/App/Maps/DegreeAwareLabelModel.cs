@@ -57,8 +57,7 @@ namespace App.Maps {
 					num4 /= (double)current.Degree;
 					// When the neighbours balance out exactly there is no direction, so the label
 					// stays centered.
-					bool flag = num3 != 0.0 || num4 != 0.0;
-					if (flag)
+					if (num3 != 0.0 || num4 != 0.0)
 					{
 						double num5 = Math.Sqrt(num3 * num3 + num4 * num4);
 						double num6 = Math.Sqrt(this.graph.GetHeight(current) * this.graph.GetHeight(current) + this.graph.GetWidth(current) * this.graph.GetWidth(current));

@@ -39,8 +39,7 @@ namespace App.Maps {
 			graph.RemoveDataProvider(PortConstraintKeys.SourceGroupIdKey);
 			graph.RemoveDataProvider(PortConstraintKeys.TargetGroupIdKey);
 			ITypedAccessor reverseEdges = graph.GetDataProvider(EdgeReversalStage.ReverseEdgesKey);
-			bool flag = reverseEdges != null;
-			if (flag)
+			if (reverseEdges != null)
 			{
 				HashMap newSourcePorts = new HashMap();
 				HashMap newTargetPorts = new HashMap();
@@ -50,8 +49,7 @@ namespace App.Maps {
 				while (cursor.IsValid)
 				{
 					Edge edge = cursor.Edge;
-					bool flag2 = reverseEdges.GetBoolValue(edge);
-					if (flag2)
+					if (reverseEdges.GetBoolValue(edge))
 					{
 						// For a reversed edge the source-side values move to the target side, and
 						// the other way round.
@@ -71,23 +69,19 @@ namespace App.Maps {
 				}
 				// A swapped map is only registered when it holds at least one entry, so the core
 				// never sees an empty provider.
-				bool flag3 = !newSourcePorts.Empty;
-				if (flag3)
+				if (!newSourcePorts.Empty)
 				{
 					graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, MapFactory.AdaptWritableNodeMap(newSourcePorts));
 				}
-				bool flag4 = !newTargetPorts.Empty;
-				if (flag4)
+				if (!newTargetPorts.Empty)
 				{
 					graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, MapFactory.AdaptWritableNodeMap(newTargetPorts));
 				}
-				bool flag5 = !newSourceGroups.Empty;
-				if (flag5)
+				if (!newSourceGroups.Empty)
 				{
 					graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, MapFactory.AdaptWritableNodeMap(newSourceGroups));
 				}
-				bool flag6 = !newTargetGroups.Empty;
-				if (flag6)
+				if (!newTargetGroups.Empty)
 				{
 					graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, MapFactory.AdaptWritableNodeMap(newTargetGroups));
 				}
@@ -96,23 +90,19 @@ namespace App.Maps {
 			{
 				// With no marker provider, every edge gets reversed, so whole providers are
 				// swapped instead of being copied per edge.
-				bool flag7 = sourcePorts != null;
-				if (flag7)
+				if (sourcePorts != null)
 				{
 					graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, sourcePorts);
 				}
-				bool flag8 = targetPorts != null;
-				if (flag8)
+				if (targetPorts != null)
 				{
 					graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, targetPorts);
 				}
-				bool flag9 = sourceGroups != null;
-				if (flag9)
+				if (sourceGroups != null)
 				{
 					graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, sourceGroups);
 				}
-				bool flag10 = targetGroups != null;
-				if (flag10)
+				if (targetGroups != null)
 				{
 					graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, targetGroups);
 				}
@@ -127,23 +117,19 @@ namespace App.Maps {
 			graph.RemoveDataProvider(PortConstraintKeys.TargetPortConstraintKey);
 			graph.RemoveDataProvider(PortConstraintKeys.SourceGroupIdKey);
 			graph.RemoveDataProvider(PortConstraintKeys.TargetGroupIdKey);
-			bool flag11 = sourcePorts != null;
-			if (flag11)
+			if (sourcePorts != null)
 			{
 				graph.SetDataProvider(PortConstraintKeys.SourcePortConstraintKey, sourcePorts);
 			}
-			bool flag12 = targetPorts != null;
-			if (flag12)
+			if (targetPorts != null)
 			{
 				graph.SetDataProvider(PortConstraintKeys.TargetPortConstraintKey, targetPorts);
 			}
-			bool flag13 = sourceGroups != null;
-			if (flag13)
+			if (sourceGroups != null)
 			{
 				graph.SetDataProvider(PortConstraintKeys.SourceGroupIdKey, sourceGroups);
 			}
-			bool flag14 = targetGroups != null;
-			if (flag14)
+			if (targetGroups != null)
 			{
 				graph.SetDataProvider(PortConstraintKeys.TargetGroupIdKey, targetGroups);
 			}
@@ -152,8 +138,7 @@ namespace App.Maps {
 		public virtual void ReverseCandidateEdges(LayoutGraph graph)
 		{
 			ITypedAccessor reverseEdges = graph.GetDataProvider(EdgeReversalStage.ReverseEdgesKey);
-			bool flag = reverseEdges == null;
-			if (flag)
+			if (reverseEdges == null)
 			{
 				for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
 				{
@@ -164,8 +149,7 @@ namespace App.Maps {
 			{
 				for (IEdgeCursor cursor2 = graph.GetEdgeCursor(); cursor2.IsValid; cursor2.Advance())
 				{
-					bool flag2 = reverseEdges.GetBoolValue(cursor2.Edge);
-					if (flag2)
+					if (reverseEdges.GetBoolValue(cursor2.Edge))
 					{
 						this.ReverseEdge(graph, cursor2.Edge);
 					}
@@ -198,8 +182,7 @@ namespace App.Maps {
 		/// </summary>
 		public static void OrientTreeFromRoot(LayoutGraph graph, Vertex root, IPropertySetter reversedEdges)
 		{
-			bool flag = root != null && root.Graph == graph;
-			if (flag)
+			if (root != null && root.Graph == graph)
 			{
 				IMutableStore layers = MapFactory.NodeMapFromInts(new int[graph.NodeCount]);
 				BreadthFirstLayers.ComputeLayers(graph, new NodeList(root), false, layers);
@@ -218,12 +201,10 @@ namespace App.Maps {
 		private static void CopyValue(Edge edge, ITypedAccessor source, IMap target)
 		{
 			// Null providers and null values are skipped, so the maps only hold real constraints.
-			bool flag = source != null;
-			if (flag)
+			if (source != null)
 			{
 				object obj = source.GetValue(edge);
-				bool flag2 = obj != null;
-				if (flag2)
+				if (obj != null)
 				{
 					target.Put(edge, obj);
 				}
@@ -244,8 +225,7 @@ namespace App.Maps {
 
 			protected override void OnEdgeTraversed(Edge edge, Vertex node, bool isTreeEdge)
 			{
-				bool flag = this.layers.GetIntValue(edge.Source) > this.layers.GetIntValue(edge.Target);
-				if (flag)
+				if (this.layers.GetIntValue(edge.Source) > this.layers.GetIntValue(edge.Target))
 				{
 					this.reversedEdges.SetFlag(edge, true);
 				}

@@ -63,8 +63,7 @@ namespace App.Grid.Layout
             set
             {
                 // Negative heights are rejected; zero is allowed.
-                bool flag = value < 0.0;
-                if (flag)
+                if (value < 0.0)
                 {
                     throw new ArgumentException();
                 }
@@ -81,8 +80,7 @@ namespace App.Grid.Layout
             set
             {
                 // Insets must be zero or more, the same rule as MinimumHeight.
-                bool flag = value < 0.0;
-                if (flag)
+                if (value < 0.0)
                 {
                     throw new ArgumentException();
                 }
@@ -98,8 +96,7 @@ namespace App.Grid.Layout
             }
             set
             {
-                bool flag = value < 0.0;
-                if (flag)
+                if (value < 0.0)
                 {
                     throw new ArgumentException();
                 }
@@ -143,8 +140,7 @@ namespace App.Grid.Layout
             {
                 // Tightness must lie in the closed range 0 to 1, so both 0.0 and 1.0 are accepted;
                 // NaN fails the test and throws.
-                bool flag = value >= 0.0 && value <= 1.0;
-                if (flag)
+                if (value >= 0.0 && value <= 1.0)
                 {
                     this.tightness = value;
                 }

@@ -39,8 +39,7 @@ namespace App.Grid.Layout
                 if (selfLoop)
                 {
                     SelfLoopCalculator.LoopInfo loop;
-                    bool flag = this.loopList.Count > count;
-                    if (flag)
+                    if (this.loopList.Count > count)
                     {
                         loop = (SelfLoopCalculator.LoopInfo)this.loopList.GetElementAt(count);
                     }
@@ -82,8 +81,7 @@ namespace App.Grid.Layout
                 if (selfLoop)
                 {
                     SelfLoopCalculator.LoopInfo loop;
-                    bool flag = this.loopList.Count > count;
-                    if (flag)
+                    if (this.loopList.Count > count)
                     {
                         loop = (SelfLoopCalculator.LoopInfo)this.loopList.GetElementAt(count);
                     }
@@ -125,8 +123,7 @@ namespace App.Grid.Layout
                 PiecewiseFunction boundary = new PiecewiseFunction(double.MinValue, double.MaxValue, 0.0);
                 // A side profile is used only when the array is long enough and the entry for that
                 // side is set.
-                bool flag = sideProfiles != null && sideProfiles.Length > i && sideProfiles[i] != null;
-                if (flag)
+                if (sideProfiles != null && sideProfiles.Length > i && sideProfiles[i] != null)
                 {
                     PiecewiseFunction profile = sideProfiles[i];
                     PiecewiseFunction mapped = new PiecewiseFunction(double.MinValue, double.MaxValue, 0.0);
