@@ -30,8 +30,8 @@ namespace App.Maps {
 
 		public virtual Point2 GetPosition(Extent labelSize, IRectangle nodeBox, object parameter)
 		{
-			double num = nodeBox.X + (nodeBox.Width - labelSize.Width) / 2.0;
-			double num2 = nodeBox.Y + (nodeBox.Height - labelSize.Height) / 2.0;
+			double centeredX = nodeBox.X + (nodeBox.Width - labelSize.Width) / 2.0;
+			double centeredY = nodeBox.Y + (nodeBox.Height - labelSize.Height) / 2.0;
 			Vertex current = this.node;
 			// The isComputing flag stops reentrant calls from recursing; a reentrant call, or a
 			// node without edges, gets the centered position.
@@ -40,8 +40,8 @@ namespace App.Maps {
 				this.isComputing = true;
 				try
 				{
-					double num3 = 0.0;
-					double num4 = 0.0;
+					double offsetX = 0.0;
+					double offsetY = 0.0;
 					IEdgeCursor cursor = current.EnumerateIncidentEdges();
 					while (cursor.IsValid)
 					{
@@ -49,23 +49,23 @@ namespace App.Maps {
 						Vertex other = edge.GetOpposite(current);
 						// Sums the offsets from each neighbour toward this node, for example
 						// neighbours at (-10,0) and (0,-10) around (0,0) give an average of (5,5).
-						num3 += this.graph.GetCenterX(current) - this.graph.GetCenterX(other);
-						num4 += this.graph.GetCenterY(current) - this.graph.GetCenterY(other);
+						offsetX += this.graph.GetCenterX(current) - this.graph.GetCenterX(other);
+						offsetY += this.graph.GetCenterY(current) - this.graph.GetCenterY(other);
 						cursor.Advance();
 					}
-					num3 /= (double)current.Degree;
-					num4 /= (double)current.Degree;
+					offsetX /= current.Degree;
+					offsetY /= current.Degree;
 					// When the neighbours balance out exactly there is no direction, so the label
 					// stays centered.
-					if (num3 != 0.0 || num4 != 0.0)
+					if (offsetX != 0.0 || offsetY != 0.0)
 					{
-						double num5 = Math.Sqrt(num3 * num3 + num4 * num4);
-						double num6 = Math.Sqrt(this.graph.GetHeight(current) * this.graph.GetHeight(current) + this.graph.GetWidth(current) * this.graph.GetWidth(current));
+						double offsetLength = Math.Sqrt(offsetX * offsetX + offsetY * offsetY);
+						double diagonal = Math.Sqrt(this.graph.GetHeight(current) * this.graph.GetHeight(current) + this.graph.GetWidth(current) * this.graph.GetWidth(current));
 						// Rescales the direction to the node diagonal plus 10, so the label clears
 						// the node box in every direction.
-						num3 = num3 * (num6 + 10.0) / num5;
-						num4 = num4 * (num6 + 10.0) / num5;
-						return new Point2(num + num3, num2 + num4);
+						offsetX = offsetX * (diagonal + 10.0) / offsetLength;
+						offsetY = offsetY * (diagonal + 10.0) / offsetLength;
+						return new Point2(centeredX + offsetX, centeredY + offsetY);
 					}
 				}
 				finally
@@ -73,7 +73,7 @@ namespace App.Maps {
 					this.isComputing = false;
 				}
 			}
-			return new Point2(num, num2);
+			return new Point2(centeredX, centeredY);
 		}
 
 		public virtual object GetModelParameter(Rectangle2 labelBounds, IRectangle nodeBox)
