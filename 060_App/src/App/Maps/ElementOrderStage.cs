@@ -209,19 +209,19 @@ namespace App.Maps
 					// An existing port constraint always wins. Intra-partition edges without one
 					// keep the side they already use, so rerouting does not move their ends.
 					// Inter-partition edges are left free.
-					object obj = (sourceConstraints != null) ? sourceConstraints.GetValue(edge) : null;
-					if (obj != null)
+					object sourceConstraint = (sourceConstraints != null) ? sourceConstraints.GetValue(edge) : null;
+					if (sourceConstraint != null)
 					{
-						sourceSides.SetObject(edge, obj);
+						sourceSides.SetObject(edge, sourceConstraint);
 					}
 					else if (!isInterEdge)
 					{
 						sourceSides.SetObject(edge, sideAssigner.GetSideOfPort(graph, edge, true, false));
 					}
-					object obj2 = (targetConstraints != null) ? targetConstraints.GetValue(edge) : null;
-					if (obj2 != null)
+					object targetConstraint = (targetConstraints != null) ? targetConstraints.GetValue(edge) : null;
+					if (targetConstraint != null)
 					{
-						targetSides.SetObject(edge, obj2);
+						targetSides.SetObject(edge, targetConstraint);
 					}
 					else if (!isInterEdge)
 					{
@@ -549,13 +549,13 @@ namespace App.Maps
 			/// </summary>
 			int System.Collections.IComparer.Compare(object x, object y)
 			{
-				Line2 value = (Line2)x;
-				Line2 value2 = (Line2)y;
-				if (value.C < value2.C)
+				Line2 xLine = (Line2)x;
+				Line2 yLine = (Line2)y;
+				if (xLine.C < yLine.C)
 				{
 					return -1;
 				}
-				if (value.C > value2.C)
+				if (xLine.C > yLine.C)
 				{
 					return 1;
 				}

@@ -162,12 +162,12 @@ namespace App.Maps
 					{
 						// Labels are moved by their centre so a label keeps its size and stays
 						// centred on the reflected point.
-						LabelCandidate2[] array = (LabelCandidate2[])edgeLabels.GetValue(edge);
-						if (array != null)
+						LabelCandidate2[] labels = (LabelCandidate2[])edgeLabels.GetValue(edge);
+						if (labels != null)
 						{
-							for (int i = 0; i < array.Length; i++)
+							for (int i = 0; i < labels.Length; i++)
 							{
-								LabelCandidate2 label = array[i];
+								LabelCandidate2 label = labels[i];
 								Rectangle2 labelBounds = label.Bounds;
 								Point2 center = new Point2(labelBounds.Left + labelBounds.Width / 2.0, labelBounds.Top + labelBounds.Height / 2.0);
 								Point2 flipped = FlipY(center, bounds);
@@ -208,12 +208,12 @@ namespace App.Maps
 				graph.SetPath(edge2, new PointPath(points2));
 				if (edgeLabels != null)
 				{
-					LabelCandidate2[] array2 = (LabelCandidate2[])edgeLabels.GetValue(edge2);
-					if (array2 != null)
+					LabelCandidate2[] labels = (LabelCandidate2[])edgeLabels.GetValue(edge2);
+					if (labels != null)
 					{
-						for (int j = 0; j < array2.Length; j++)
+						for (int j = 0; j < labels.Length; j++)
 						{
-							LabelCandidate2 label2 = array2[j];
+							LabelCandidate2 label2 = labels[j];
 							Rectangle2 labelBounds2 = label2.Bounds;
 							Point2 center2 = new Point2(labelBounds2.Left + labelBounds2.Width / 2.0, labelBounds2.Top + labelBounds2.Height / 2.0);
 							Point2 flipped2 = FlipX(center2, bounds);
@@ -543,12 +543,12 @@ namespace App.Maps
 				INodeCursor nodes = graph.GetNodeCursor();
 				while (nodes.IsValid)
 				{
-					LabelCandidate2[] array = (LabelCandidate2[])nodeLabels.GetValue(nodes.Node);
-					if (array != null && array.Length > 0)
+					LabelCandidate2[] labels = (LabelCandidate2[])nodeLabels.GetValue(nodes.Node);
+					if (labels != null && labels.Length > 0)
 					{
-						for (int i = 0; i < array.Length; i++)
+						for (int i = 0; i < labels.Length; i++)
 						{
-							LabelCandidate2 label = array[i];
+							LabelCandidate2 label = labels[i];
 							TransformNodeLabel(label, forward);
 						}
 					}
@@ -562,12 +562,12 @@ namespace App.Maps
 				while (edges.IsValid)
 				{
 					Edge edge = edges.Edge;
-					LabelCandidate2[] array2 = (LabelCandidate2[])edgeLabels.GetValue(edge);
-					if (array2 != null)
+					LabelCandidate2[] labels = (LabelCandidate2[])edgeLabels.GetValue(edge);
+					if (labels != null)
 					{
-						for (int j = 0; j < array2.Length; j++)
+						for (int j = 0; j < labels.Length; j++)
 						{
-							LabelCandidate2 label2 = array2[j];
+							LabelCandidate2 label2 = labels[j];
 							TransformEdgeLabel(label2, forward);
 						}
 					}

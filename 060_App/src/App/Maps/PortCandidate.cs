@@ -328,62 +328,62 @@ namespace App.Maps
 					{
 						// Each pair maps a source bit to a target bit, so with this table a mask
 						// of 1 becomes 4 and a mask of 5 (1|4) becomes 6 (4|2).
-						int[][] numArray = new int[][]
+						int[][] sideMap = new int[][]
 							                   {new int[]{1, 4}, new int[]{4, 2}, new int[]{2, 8}, new int[]{8, 1}};
-						int num = (int) Direction;
-						int num2 = num & 15;
+						int flags = (int) Direction;
+						int sides = flags & 15;
 						// Masking with -16 keeps every bit from 16 upward so they can be ORed back
 						// after rotation.
-						num &= -16;
-						int num3 = 0;
-						for (int i = 0; i < numArray.Length; i++)
+						flags &= -16;
+						int rotated = 0;
+						for (int i = 0; i < sideMap.Length; i++)
 						{
-							int num4 = numArray[i][0];
-							int num5 = numArray[i][1];
-							if ((num2 & num4) == num4)
+							int fromSide = sideMap[i][0];
+							int toSide = sideMap[i][1];
+							if ((sides & fromSide) == fromSide)
 							{
-								num3 |= num5;
+								rotated |= toSide;
 							}
 						}
-						return (PortFlags) (num | num3);
+						return (PortFlags) (flags | rotated);
 					}
 				case LayoutDirection.FlowBottomUp:
 					{
-						int[][] numArray2 = new int[][]
+						int[][] sideMap = new int[][]
 							                    {new int[]{1, 2}, new int[]{4, 4}, new int[]{2, 1}, new int[]{8, 8}};
-						int num6 = (int) Direction;
-						int num7 = num6 & 15;
-						num6 &= -16;
-						int num8 = 0;
-						for (int j = 0; j < numArray2.Length; j++)
+						int flags = (int) Direction;
+						int sides = flags & 15;
+						flags &= -16;
+						int rotated = 0;
+						for (int j = 0; j < sideMap.Length; j++)
 						{
-							int num9 = numArray2[j][0];
-							int num10 = numArray2[j][1];
-							if ((num7 & num9) == num9)
+							int fromSide = sideMap[j][0];
+							int toSide = sideMap[j][1];
+							if ((sides & fromSide) == fromSide)
 							{
-								num8 |= num10;
+								rotated |= toSide;
 							}
 						}
-						return (PortFlags) (num6 | num8);
+						return (PortFlags) (flags | rotated);
 					}
 				case LayoutDirection.RightToLeft:
 					{
-						int[][] numArray3 = new int[][]
+						int[][] sideMap = new int[][]
 							                    {new int[]{1, 8}, new int[]{8, 2}, new int[]{2, 4}, new int[]{4, 1}};
-						int num11 = (int) Direction;
-						int num12 = num11 & 15;
-						num11 &= -16;
-						int num13 = 0;
-						for (int k = 0; k < numArray3.Length; k++)
+						int flags = (int) Direction;
+						int sides = flags & 15;
+						flags &= -16;
+						int rotated = 0;
+						for (int k = 0; k < sideMap.Length; k++)
 						{
-							int num14 = numArray3[k][0];
-							int num15 = numArray3[k][1];
-							if ((num12 & num14) == num14)
+							int fromSide = sideMap[k][0];
+							int toSide = sideMap[k][1];
+							if ((sides & fromSide) == fromSide)
 							{
-								num13 |= num15;
+								rotated |= toSide;
 							}
 						}
-						return (PortFlags) (num11 | num13);
+						return (PortFlags) (flags | rotated);
 					}
 				default:
 					return Direction;
