@@ -283,7 +283,7 @@ namespace App.Maps
             }
 
             ChainLink best = null;
-            var num = -1.7976931348623157E+308;
+            var bestCost = double.MinValue;
             // Walks the cells through GetPrevious; among matching entries the first one with the
             // highest reverse cost wins ties.
             for (ChainLink cell = this.candidates.FirstCell; cell != null; cell = cell.GetPrevious())
@@ -291,10 +291,10 @@ namespace App.Maps
                 var entry = (Entry)cell.Info;
                 if (entry.candidate.HasDirection((PortFlags)directionMask))
                 {
-                    var num2 = this.owner.ComputeReverseCost(entry, edge, firstCall);
-                    if (num2 > num)
+                    var cost = this.owner.ComputeReverseCost(entry, edge, firstCall);
+                    if (cost > bestCost)
                     {
-                        num = num2;
+                        bestCost = cost;
                         best = cell;
                     }
                 }
@@ -308,9 +308,9 @@ namespace App.Maps
             }
 
             var chosen = (Entry)best.Info;
-            var num3 = chosen.remainingConnections - 1;
-            chosen.remainingConnections = num3;
-            if (num3 <= 0)
+            var remaining = chosen.remainingConnections - 1;
+            chosen.remainingConnections = remaining;
+            if (remaining <= 0)
             {
                 this.candidates.RemoveCell(best);
             }
@@ -326,21 +326,21 @@ namespace App.Maps
             }
 
             ChainLink best = null;
-            var num = 1.7976931348623157E+308;
+            var bestCost = double.MaxValue;
             var cell = this.candidates.FirstCell;
             while (cell != null)
             {
                 var entry = (Entry)cell.Info;
                 if (entry.candidate.HasDirection((PortFlags)directionMask))
                 {
-                    var num2 = this.owner.ComputeCost(entry, edge, firstCall, coordForAnyDirection, coordForBestTarget);
+                    var cost = this.owner.ComputeCost(entry, edge, firstCall, coordForAnyDirection, coordForBestTarget);
                     // A cost of zero or less ends the search at once and takes that entry;
                     // otherwise the smallest positive cost wins.
-                    if (num2 > 0.0)
+                    if (cost > 0.0)
                     {
-                        if (num2 < num)
+                        if (cost < bestCost)
                         {
-                            num = num2;
+                            bestCost = cost;
                             best = cell;
                         }
                     }
@@ -360,9 +360,9 @@ namespace App.Maps
             }
 
             var chosen = (Entry)best.Info;
-            var num4 = chosen.remainingConnections - 1;
-            chosen.remainingConnections = num4;
-            if (num4 <= 0)
+            var remaining = chosen.remainingConnections - 1;
+            chosen.remainingConnections = remaining;
+            if (remaining <= 0)
             {
                 this.candidates.RemoveCell(best);
             }

@@ -20,10 +20,10 @@ namespace App.Maps
             var sourceNode = atSource ? edge.Source : edge.Target;
             // The node box is grown by 2 on each side, so a segment ending right at the border
             // still crosses the tested box.
-            var num = graph.GetX(sourceNode) - 2;
-            var num2 = graph.GetY(sourceNode) - 2;
-            var x = num + graph.GetWidth(sourceNode) + 4;
-            var y = num2 + graph.GetHeight(sourceNode) + 4;
+            var left = graph.GetX(sourceNode) - 2;
+            var top = graph.GetY(sourceNode) - 2;
+            var right = left + graph.GetWidth(sourceNode) + 4;
+            var bottom = top + graph.GetHeight(sourceNode) + 4;
             LineSegment path;
             var edgeLayout = graph.GetPath(edge);
             if (atSource)
@@ -40,19 +40,19 @@ namespace App.Maps
             var secondEndPoint = path.SecondEndPoint;
             // The box edges are tested in the order of these four checks; when a segment crosses
             // two of them, the first match wins.
-            if (GeometryUtils.SegmentsIntersect(num, num2, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
+            if (GeometryUtils.SegmentsIntersect(left, top, left, bottom, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
                 return PortSide.ForSideStrength(SideKind.West, strong);
             }
-            if (GeometryUtils.SegmentsIntersect(num, num2, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
+            if (GeometryUtils.SegmentsIntersect(left, top, right, top, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
                 return PortSide.ForSideStrength(SideKind.North, strong);
             }
-            if (GeometryUtils.SegmentsIntersect(x, y, num, y, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
+            if (GeometryUtils.SegmentsIntersect(right, bottom, left, bottom, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
                 return PortSide.ForSideStrength(SideKind.South, strong);
             }
-            if (GeometryUtils.SegmentsIntersect(x, y, x, num2, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
+            if (GeometryUtils.SegmentsIntersect(right, bottom, right, top, firstEndPoint.XCoord, firstEndPoint.YCoord, secondEndPoint.XCoord, secondEndPoint.YCoord))
             {
                 return PortSide.ForSideStrength(SideKind.East, strong);
             }
