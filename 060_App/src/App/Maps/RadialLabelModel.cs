@@ -26,28 +26,28 @@ namespace App.Maps {
 			// The source point is stored relative to the node center, so the box center is added
 			// to make it absolute.
 			sourcePoint = new Point2(sourcePoint.X + sourceBox.X + sourceBox.Width / 2.0, sourcePoint.Y + sourceBox.Y + sourceBox.Height / 2.0);
-			Point2 type;
+			Point2 directionPoint;
 			if (edgeLayout.GetPointCount() == 0)
 			{
-				type = edgeLayout.TargetPoint;
-				type = new Point2(type.X + targetBox.X + targetBox.Width / 2.0, type.Y + targetBox.Y + targetBox.Height / 2.0);
+				directionPoint = edgeLayout.TargetPoint;
+				directionPoint = new Point2(directionPoint.X + targetBox.X + targetBox.Width / 2.0, directionPoint.Y + targetBox.Y + targetBox.Height / 2.0);
 			}
 			else
 			{
 				// When bends exist, the first bend gives the segment direction; bends are used as
 				// absolute points.
-				type = edgeLayout.GetPoint(0);
+				directionPoint = edgeLayout.GetPoint(0);
 			}
-			double angle = this.GetAngle(sourcePoint, type);
-			Point2 sourcePoint2 = new Point2(labelBounds.X + labelBounds.Width / 2.0, labelBounds.Y + labelBounds.Height / 2.0);
-			double num = this.GetAngle(sourcePoint, sourcePoint2);
+			double angle = this.GetAngle(sourcePoint, directionPoint);
+			Point2 labelCenter = new Point2(labelBounds.X + labelBounds.Width / 2.0, labelBounds.Y + labelBounds.Height / 2.0);
+			double labelAngle = this.GetAngle(sourcePoint, labelCenter);
 			// The stored angle is relative to the segment direction, so the label turns along with
 			// the edge.
-			double num2 = num - angle;
-			double num3 = sourcePoint2.X - sourcePoint.X;
-			double num4 = sourcePoint2.Y - sourcePoint.Y;
-			double length = (num3 == 0.0 && num4 == 0.0) ? 0.0 : Math.Sqrt(num3 * num3 + num4 * num4);
-			return this.CreateParameter(length, num2);
+			double theta = labelAngle - angle;
+			double dx = labelCenter.X - sourcePoint.X;
+			double dy = labelCenter.Y - sourcePoint.Y;
+			double length = (dx == 0.0 && dy == 0.0) ? 0.0 : Math.Sqrt(dx * dx + dy * dy);
+			return this.CreateParameter(length, theta);
 		}
 
 		private object CreateParameter(double radius, double theta)
@@ -57,33 +57,33 @@ namespace App.Maps {
 
 		private double GetAngle(Point2 from, Point2 to)
 		{
-			double num = to.X - from.X;
-			double num2 = to.Y - from.Y;
-			return (num == 0.0 && num2 == 0.0) ? 0.0 : Math.Atan2(num2, num);
+			double dx = to.X - from.X;
+			double dy = to.Y - from.Y;
+			return (dx == 0.0 && dy == 0.0) ? 0.0 : Math.Atan2(dy, dx);
 		}
 
 		public virtual Point2 ComputePosition(Extent labelSize, IPathLayout edgeLayout, IRectangle sourceBox, IRectangle targetBox, object parameter)
 		{
 			Point2 sourcePoint = edgeLayout.SourcePoint;
 			sourcePoint = new Point2(sourcePoint.X + sourceBox.X + sourceBox.Width / 2.0, sourcePoint.Y + sourceBox.Y + sourceBox.Height / 2.0);
-			Point2 type;
+			Point2 directionPoint;
 			if (edgeLayout.GetPointCount() == 0)
 			{
-				type = edgeLayout.TargetPoint;
-				type = new Point2(type.X + targetBox.X + targetBox.Width / 2.0, type.Y + targetBox.Y + targetBox.Height / 2.0);
+				directionPoint = edgeLayout.TargetPoint;
+				directionPoint = new Point2(directionPoint.X + targetBox.X + targetBox.Width / 2.0, directionPoint.Y + targetBox.Y + targetBox.Height / 2.0);
 			}
 			else
 			{
-				type = edgeLayout.GetPoint(0);
+				directionPoint = edgeLayout.GetPoint(0);
 			}
-			double num = this.GetAngle(sourcePoint, type);
+			double angle = this.GetAngle(sourcePoint, directionPoint);
 			// A null parameter falls back to radius 20 and theta 20 radians.
 			RadialLabelModel.RadialParameter radialParameter = (parameter != null) ? ((RadialLabelModel.RadialParameter)parameter) : ((RadialLabelModel.RadialParameter)this.DefaultParameter);
-			num += radialParameter.theta2;
-			double num2 = Math.Cos(num);
-			double num3 = Math.Sin(num);
+			angle += radialParameter.theta2;
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
 			// Centers the label on the point found at radius along the rotated direction.
-			return new Point2(sourcePoint.X + num2 * radialParameter.radius - labelSize.Width / 2.0, sourcePoint.Y + num3 * radialParameter.radius - labelSize.Height / 2.0);
+			return new Point2(sourcePoint.X + cos * radialParameter.radius - labelSize.Width / 2.0, sourcePoint.Y + sin * radialParameter.radius - labelSize.Height / 2.0);
 		}
 
 		public virtual ObjectLinkedList FilterCandidates(IEdgeLabelHolder label, IPathLayout edgeLayout, IRectangle sourceBox, IRectangle targetBox)
