@@ -126,15 +126,15 @@ namespace Geometry
 		{
 			get
 			{
-				int num;
-				num = (int)Math.Floor(MinX);
-				int num2;
-				num2 = (int)Math.Floor(MinY);
-				int num3;
-				num3 = (int)Math.Ceiling(MaxX);
-				int num4;
-				num4 = (int)Math.Ceiling(MaxY);
-				return new GraphBounds(num, num2, num3 - num, num4 - num2);
+				int minX;
+				minX = (int)Math.Floor(MinX);
+				int minY;
+				minY = (int)Math.Floor(MinY);
+				int maxX;
+				maxX = (int)Math.Ceiling(MaxX);
+				int maxY;
+				maxY = (int)Math.Ceiling(MaxY);
+				return new GraphBounds(minX, minY, maxX - minX, maxY - minY);
 			}
 		}
 
@@ -396,28 +396,28 @@ namespace Geometry
 		/// </summary>
 		public static void IntersectInto(RectangleBase first, RectangleBase second, RectangleBase target)
 		{
-			double num;
-			num = Math.Max(first.MinX, second.MinX);
-			double num2;
-			num2 = Math.Max(first.MinY, second.MinY);
-			double num3;
-			num3 = Math.Min(first.MaxX, second.MaxX);
-			double num4;
-			num4 = Math.Min(first.MaxY, second.MaxY);
-			target.SetBounds(num, num2, num3 - num, num4 - num2);
+			double minX;
+			minX = Math.Max(first.MinX, second.MinX);
+			double minY;
+			minY = Math.Max(first.MinY, second.MinY);
+			double maxX;
+			maxX = Math.Min(first.MaxX, second.MaxX);
+			double maxY;
+			maxY = Math.Min(first.MaxY, second.MaxY);
+			target.SetBounds(minX, minY, maxX - minX, maxY - minY);
 		}
 
 		public static void UnionInto(RectangleBase first, RectangleBase second, RectangleBase target)
 		{
-			double num;
-			num = Math.Min(first.MinX, second.MinX);
-			double num2;
-			num2 = Math.Min(first.MinY, second.MinY);
-			double num3;
-			num3 = Math.Max(first.MaxX, second.MaxX);
-			double num4;
-			num4 = Math.Max(first.MaxY, second.MaxY);
-			target.SetBounds(num, num2, num3 - num, num4 - num2);
+			double minX;
+			minX = Math.Min(first.MinX, second.MinX);
+			double minY;
+			minY = Math.Min(first.MinY, second.MinY);
+			double maxX;
+			maxX = Math.Max(first.MaxX, second.MaxX);
+			double maxY;
+			maxY = Math.Max(first.MaxY, second.MaxY);
+			target.SetBounds(minX, minY, maxX - minX, maxY - minY);
 		}
 
 		/// <summary>
@@ -426,15 +426,15 @@ namespace Geometry
 		/// </summary>
 		public virtual void Add(double px, double py)
 		{
-			double num;
-			num = Math.Min(MinX, px);
-			double num2;
-			num2 = Math.Min(MinY, py);
-			double num3;
-			num3 = Math.Max(MaxX, px);
-			double num4;
-			num4 = Math.Max(MaxY, py);
-			SetFrame(num, num2, num3 - num, num4 - num2);
+			double minX;
+			minX = Math.Min(MinX, px);
+			double minY;
+			minY = Math.Min(MinY, py);
+			double maxX;
+			maxX = Math.Max(MaxX, px);
+			double maxY;
+			maxY = Math.Max(MaxY, py);
+			SetFrame(minX, minY, maxX - minX, maxY - minY);
 		}
 
 		public virtual void Add(PointBase point)
@@ -457,19 +457,19 @@ namespace Geometry
 			w = Width;
 			double h;
 			h = Height;
-			long num;
+			long bits;
 			// Zero is special-cased so that 0.0 and -0.0, which Equals treats as equal, also hash
 			// equal.
-			num = ((!(x != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(x));
-			int num2;
-			num2 = (int)(num ^ (num >> 32));
-			num = ((!(y != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(y));
-			num2 = 31 * num2 + (int)(num ^ (num >> 32));
-			num = ((!(w != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(w));
-			num2 = 31 * num2 + (int)(num ^ (num >> 32));
-			num = ((!(h != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(h));
-			num2 = 31 * num2 + (int)(num ^ (num >> 32));
-			return num2;
+			bits = ((!(x != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(x));
+			int hash;
+			hash = (int)(bits ^ (bits >> 32));
+			bits = ((!(y != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(y));
+			hash = 31 * hash + (int)(bits ^ (bits >> 32));
+			bits = ((!(w != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(w));
+			hash = 31 * hash + (int)(bits ^ (bits >> 32));
+			bits = ((!(h != 0.0)) ? 0L : UtilityHelpers.ReinterpretDoubleAsLong(h));
+			hash = 31 * hash + (int)(bits ^ (bits >> 32));
+			return hash;
 		}
 
 		public override bool Equals(object obj)
