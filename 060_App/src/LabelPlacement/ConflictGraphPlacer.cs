@@ -321,17 +321,17 @@ namespace LabelPlacement
 				InitializeGraph(items);
 				if (splitComponents)
 				{
-					ComponentGroup[] array = SplitIntoComponents(items);
-					for (int i = 0; i < array.Length; i++)
+					ComponentGroup[] groups = SplitIntoComponents(items);
+					for (int i = 0; i < groups.Length; i++)
 					{
 						// RemoveFromGraph must run before AssignIndices and SelectNodes, because
 						// both read the shared conflict graph and the component-local item
 						// indices.
-						array[i].RemoveFromGraph();
-						array[i].AssignIndices();
-						RouteGroup[] array2 = array[i].GetItems();
-						NodeList selected = SelectNodes(array2);
-						PlaceItems(array2, selected);
+						groups[i].RemoveFromGraph();
+						groups[i].AssignIndices();
+						RouteGroup[] groupItems = groups[i].GetItems();
+						NodeList selected = SelectNodes(groupItems);
+						PlaceItems(groupItems, selected);
 					}
 				}
 				else
@@ -402,11 +402,11 @@ namespace LabelPlacement
 		private ComponentGroup[] SplitIntoComponents(RouteGroup[] items)
 		{
 			IMutableStore isHelper = conflictGraph.CreateNodeMap();
-			Vertex[] array = new Vertex[items.Length];
+			Vertex[] helpers = new Vertex[items.Length];
 			for (int i = 0; i < items.Length; i++)
 			{
-				array[i] = conflictGraph.CreateNode();
-				isHelper.SetBool(array[i], true);
+				helpers[i] = conflictGraph.CreateNode();
+				isHelper.SetBool(helpers[i], true);
 			}
 			INodeCursor cursor = conflictGraph.GetNodeCursor();
 			while (cursor.IsValid)
@@ -415,20 +415,20 @@ namespace LabelPlacement
 				if (!isHelper.GetBoolValue(node))
 				{
 					int num = nodeItemIndex.GetIntValue(node);
-					conflictGraph.CreateEdge(array[num], node);
+					conflictGraph.CreateEdge(helpers[num], node);
 				}
 				cursor.Advance();
 			}
 			// Component ids are stored per node index, so the array is sized to the node count
 			// including helper nodes.
 			IMutableStore components = MapFactory.NodeMapFromInts(new int[conflictGraph.NodeCount]);
-			int num2 = ComponentAlgorithms.AssignComponents(conflictGraph, components);
-			ComponentGroup[] array2 = new ComponentGroup[num2];
-			for (int j = 0; j < num2; j++)
+			int componentCount = ComponentAlgorithms.AssignComponents(conflictGraph, components);
+			ComponentGroup[] groups = new ComponentGroup[componentCount];
+			for (int j = 0; j < componentCount; j++)
 			{
-				array2[j] = new ComponentGroup(this);
+				groups[j] = new ComponentGroup(this);
 			}
-			int[] array3 = new int[items.Length];
+			int[] itemComponents = new int[items.Length];
 			cursor = conflictGraph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
@@ -436,8 +436,8 @@ namespace LabelPlacement
 				if (!isHelper.GetBoolValue(node))
 				{
 					int num = components.GetIntValue(node);
-					array3[nodeItemIndex.GetIntValue(node)] = num;
-					array2[num].AddNode(node);
+					itemComponents[nodeItemIndex.GetIntValue(node)] = num;
+					groups[num].AddNode(node);
 					IEdgeCursor edges = node.EnumerateInEdgeList();
 					while (edges.IsValid)
 					{
@@ -447,7 +447,7 @@ namespace LabelPlacement
 						// edge once.
 						if (components.GetIntValue(edge.Target) == num)
 						{
-							array2[num].AddEdge(edge);
+							groups[num].AddEdge(edge);
 						}
 						edges.Advance();
 					}
@@ -459,16 +459,16 @@ namespace LabelPlacement
 			for (int k = 0; k < items.Length; k++)
 			{
 				RouteGroup item = items[k];
-				int component = array3[k];
-				array2[component].AddItem(item);
+				int component = itemComponents[k];
+				groups[component].AddItem(item);
 			}
 			// Helper nodes are removed only after the component groups have taken their nodes and
 			// edges; removing them also drops the helper edges.
-			for (int l = 0; l < array.Length; l++)
+			for (int l = 0; l < helpers.Length; l++)
 			{
-				conflictGraph.RemoveNode(array[l]);
+				conflictGraph.RemoveNode(helpers[l]);
 			}
-			return array2;
+			return groups;
 		}
 
 		/// <summary>
@@ -577,15 +577,15 @@ namespace LabelPlacement
 				ILabelBoxHolder labelOwner = label.Owner;
 				if (labelOwner is IEdgeLabelHolder)
 				{
-					Edge value = layoutGraph.GetEdgeOfLabel((IEdgeLabelHolder)labelOwner);
-					list.Add(new ConflictItem(this, value, label, 2));
+					Edge ownerEdge = layoutGraph.GetEdgeOfLabel((IEdgeLabelHolder)labelOwner);
+					list.Add(new ConflictItem(this, ownerEdge, label, 2));
 				}
 				else
 				{
 					if (labelOwner is ILabelHolder)
 					{
-						Vertex value2 = layoutGraph.GetNodeOfLabel((ILabelHolder)labelOwner);
-						list.Add(new ConflictItem(this, value2, label, 2));
+						Vertex ownerNode = layoutGraph.GetNodeOfLabel((ILabelHolder)labelOwner);
+						list.Add(new ConflictItem(this, ownerNode, label, 2));
 					}
 					else
 					{
