@@ -33,20 +33,20 @@ namespace LabelPlacement
 			{
 				Vertex nodeA = (Vertex)x;
 				Vertex nodeB = (Vertex)y;
-				bool flag = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active;
-				bool flag2 = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active;
-				if (flag)
+				bool activeA = items[owner.nodeItemIndex.GetIntValue(nodeA)].Active;
+				bool activeB = items[owner.nodeItemIndex.GetIntValue(nodeB)].Active;
+				if (activeA)
 				{
-					if (flag2)
+					if (activeB)
 					{
 						return 0;
 					}
 				}
-				if (flag)
+				if (activeA)
 				{
 					return -1;
 				}
-				if (flag2)
+				if (activeB)
 				{
 					return 1;
 				}
@@ -140,13 +140,13 @@ namespace LabelPlacement
 			{
 				Vertex nodeA = (Vertex)x;
 				Vertex nodeB = (Vertex)y;
-				double num = owner.profits.GetDoubleValue(nodeA);
-				double num2 = owner.profits.GetDoubleValue(nodeB);
-				if (num > num2)
+				double profitA = owner.profits.GetDoubleValue(nodeA);
+				double profitB = owner.profits.GetDoubleValue(nodeB);
+				if (profitA > profitB)
 				{
 					return -1;
 				}
-				if (num < num2)
+				if (profitA < profitB)
 				{
 					return 1;
 				}
@@ -180,39 +180,39 @@ namespace LabelPlacement
 				cursor.Advance();
 			}
 			NodeList selected = new NodeList();
-			bool[] array = new bool[items.Length];
+			bool[] itemPlaced = new bool[items.Length];
 			IBoundsEditor frontier = new FrontierQueue(this);
 			frontier.Apply(new NodeList(conflictGraph.GetNodeCursor()));
-			bool[] array2 = new bool[conflictGraph.NodeCount];
+			bool[] candidateDone = new bool[conflictGraph.NodeCount];
 			while (!frontier.IsActive())
 			{
 				Vertex current = frontier.GetOwner();
-				if (!array[nodeItemIndex.GetIntValue(current)])
+				if (!itemPlaced[nodeItemIndex.GetIntValue(current)])
 				{
 					selected.Add(current);
-					array[nodeItemIndex.GetIntValue(current)] = true;
+					itemPlaced[nodeItemIndex.GetIntValue(current)] = true;
 					IEdgeCursor edges = current.EnumerateIncidentEdges();
 					while (edges.IsValid)
 					{
 						Edge edge = edges.Edge;
 						Vertex neighbor = edge.GetOpposite(current);
-						if (!array2[neighbor.Index])
+						if (!candidateDone[neighbor.Index])
 						{
-							if (!array[nodeItemIndex.GetIntValue(neighbor)])
+							if (!itemPlaced[nodeItemIndex.GetIntValue(neighbor)])
 							{
-								double num = profits.GetDoubleValue(neighbor);
-								double num2 = num - edgeCosts.GetDoubleValue(edge) * EdgeWeight();
+								double profit = profits.GetDoubleValue(neighbor);
+								double reducedProfit = profit - edgeCosts.GetDoubleValue(edge) * EdgeWeight();
 								// A neighbor whose profit would drop below -100 is removed from
 								// the frontier for good. Example: profit -90 and cost 20 at weight
 								// 1 gives -110.
-								if (num2 < MinProfit)
+								if (reducedProfit < MinProfit)
 								{
 									frontier.Detach(neighbor);
-									array2[neighbor.Index] = true;
+									candidateDone[neighbor.Index] = true;
 								}
 								else
 								{
-									frontier.SetSize(neighbor, num2);
+									frontier.SetSize(neighbor, reducedProfit);
 								}
 							}
 						}
@@ -221,7 +221,7 @@ namespace LabelPlacement
 				}
 				// Marks the candidate as done whether or not it was kept, so later profit updates
 				// skip it.
-				array2[current.Index] = true;
+				candidateDone[current.Index] = true;
 			}
 			conflictGraph.RegisterNodeMap(profits);
 			return selected;
@@ -240,20 +240,20 @@ namespace LabelPlacement
 			NodeList ordered = new NodeList(conflictGraph.GetNodeCursor());
 			ordered.SortWith(new PlacementOrderComparer(this, items));
 			NodeList selected = new NodeList();
-			bool[] array = new bool[items.Length];
-			bool[] array2 = new bool[conflictGraph.NodeCount];
+			bool[] itemPlaced = new bool[items.Length];
+			bool[] blocked = new bool[conflictGraph.NodeCount];
 			INodeCursor cursor = ordered.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
-				if (!array2[node.Index] && !array[nodeItemIndex.GetIntValue(node)])
+				if (!blocked[node.Index] && !itemPlaced[nodeItemIndex.GetIntValue(node)])
 				{
 					selected.Add(node);
-					array[nodeItemIndex.GetIntValue(node)] = true;
+					itemPlaced[nodeItemIndex.GetIntValue(node)] = true;
 					INodeCursor neighbors = node.EnumerateNeighborNodes();
 					while (neighbors.IsValid)
 					{
-						array2[neighbors.Node.Index] = true;
+						blocked[neighbors.Node.Index] = true;
 						neighbors.Advance();
 					}
 				}
