@@ -285,16 +285,16 @@ namespace App.Layout {
             Rectangle2 second) {
             // A null rectangle is ignored; when both are null the result is null.
             if (first != null && second != null) {
-                double num = Math.Min(first.X, second.X);
-                double num2 = Math.Max(first.X +
+                double minX = Math.Min(first.X, second.X);
+                double maxX = Math.Max(first.X +
                                        first.Width, second.X +
                                        second.Width);
-                double num3 = Math.Min(first.Y, second.Y);
-                double num4 = Math.Max(first.Y +
+                double minY = Math.Min(first.Y, second.Y);
+                double maxY = Math.Max(first.Y +
                                        first.Height, second.Y +
                                        second.Height);
-                return new Rectangle2(num, num3,
-                    num2 - num, num4 - num3);
+                return new Rectangle2(minX, minY,
+                    maxX - minX, maxY - minY);
             }
             if (first != null) {
                 return first;
@@ -721,7 +721,7 @@ namespace App.Layout {
             } else {
                 // Per-node code: 0 means fixed or within reach of fixed nodes, 1 means free, and a
                 // value of 2 or more is the index of the outermost fix-contents ancestor plus 2.
-                int[] numArray =
+                int[] nodeCodes =
                     new int[
                         graph.NodeCount];
                 if (fixedNodes != null
@@ -729,14 +729,14 @@ namespace App.Layout {
                     // Scope 1 keeps nodes fixed that are fixed or lie fewer than 5 BFS layers from
                     // a fixed node; a negative layer is treated as not reached.
                     if (scopeMode == 1) {
-                        int[] numArray2 =
+                        int[] layers =
                             new int[
                                 graph
                                     .NodeCount];
                         IMutableStore nodeMap =
                             MapFactory
                                 .NodeMapFromInts(
-                                    numArray2);
+                                    layers);
                         BreadthFirstLayers
                             .ComputeLayers(
                                 graph,
@@ -745,21 +745,21 @@ namespace App.Layout {
                         INodeCursor
                             nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
-                            bool flag =
+                            bool isFixed =
                                 fixedNodes
                                     .GetBoolValue(
                                         nodeCursor
                                             .Node);
-                            int num =
-                                numArray2[
+                            int layer =
+                                layers[
                                     nodeCursor
                                         .Node.
                                         Index];
-                            numArray[
+                            nodeCodes[
                                     nodeCursor.Node.
                                         Index] =
-                                (flag || (num >= 0
-                                 && num < 5))
+                                (isFixed || (layer >= 0
+                                 && layer < 5))
                                     ? 0
                                     : 1;
                             nodeCursor.Advance();
@@ -768,7 +768,7 @@ namespace App.Layout {
                         INodeCursor
                             nodeCursor = graph.GetNodeCursor();
                         while (nodeCursor.IsValid) {
-                            numArray[
+                            nodeCodes[
                                     nodeCursor.Node.
                                         Index] =
                                 (!fixedNodes
@@ -792,7 +792,7 @@ namespace App.Layout {
                                 (
                                     graph);
                     try {
-                        int num2 = 0;
+                        int fixContentsGroups = 0;
 
                         INodeCursor
                             nodeCursor = graph.GetNodeCursor();
@@ -807,7 +807,7 @@ namespace App.Layout {
                             {
                                 // Outside scope mode, or without fixed-node data, every group
                                 // counts as fixed here.
-                                bool flag2 =
+                                bool groupFixed =
                                     scopeMode !=
                                     0 &&
                                     fixedNodes
@@ -817,33 +817,33 @@ namespace App.Layout {
                                             .GetBoolValue(
                                                 node)
                                         : true;
-                                object obj2 =
+                                object mode =
                                     groupModes !=
                                     null
                                         ? groupModes
                                             .GetValue(
                                                 node)
                                         : null;
-                                if (obj2 == null)
+                                if (mode == null)
                                 {
-                                    obj2 =
+                                    mode =
                                         GroupNodeModeNormal;
                                 }
-                                if (obj2 ==
+                                if (mode ==
                                     GroupNodeModeFixContents)
                                 {
-                                    if (flag2)
+                                    if (groupFixed)
                                     {
-                                        num2++;
+                                        fixContentsGroups++;
                                     }
                                 }
-                                if (obj2 ==
+                                if (mode ==
                                     GroupNodeModeFixBounds)
                                 {
-                                    numArray[
+                                    nodeCodes[
                                             node
                                                 .Index] =
-                                        flag2
+                                        groupFixed
                                             ? 0
                                             : 1;
                                 }
@@ -854,7 +854,7 @@ namespace App.Layout {
                         // Nodes below a fix-contents group get the code of the outermost such
                         // ancestor, because the loop keeps overwriting node3 while walking up to
                         // the root.
-                        if (num2 > 0) {
+                        if (fixContentsGroups > 0) {
                             INodeCursor
                                 innerCursor =
                                     graph
@@ -877,13 +877,13 @@ namespace App.Layout {
                                 while (ancestor
                                        != groupTree.Root)
                                 {
-                                    // groupModes is not null here, because num2 grows only when a
+                                    // groupModes is not null here, because fixContentsGroups grows only when a
                                     // group node had the fix-contents mode.
-                                    object obj3
+                                    object ancestorMode
                                         = groupModes
                                             .GetValue(
                                                 ancestor);
-                                    if (obj3 == GroupNodeModeFixContents)
+                                    if (ancestorMode == GroupNodeModeFixContents)
                                     {
                                         node3
                                             = ancestor;
@@ -895,7 +895,7 @@ namespace App.Layout {
                                 }
                                 if (node3 != null)
                                 {
-                                    numArray[
+                                    nodeCodes[
                                             node2
                                                 .Index] =
                                         node3.Index +
@@ -916,19 +916,19 @@ namespace App.Layout {
                 while (edgeCursor.IsValid) {
                     Edge edge
                         = edgeCursor.Edge;
-                    int num3 =
-                        numArray[
+                    int sourceCode =
+                        nodeCodes[
                             edge.Source.Index];
-                    int num4 =
-                        numArray[
+                    int targetCode =
+                        nodeCodes[
                             edge.Target.Index];
                     // An edge between two non-zero nodes with the same code lies inside one moving
                     // block or among free nodes and is left unflagged; every other edge is
                     // flagged.
-                    if (num3 != 0
-                        && num4 != 0)
+                    if (sourceCode != 0
+                        && targetCode != 0)
                     {
-                        if (num3 != num4)
+                        if (sourceCode != targetCode)
                         {
                             edgeFlags
                                 .SetBool(
@@ -958,7 +958,7 @@ namespace App.Layout {
                     // Only nodes with code 0 are flagged.
                     nodeFlags.SetBool(
                         nodeCursor2.Node,
-                        numArray[
+                        nodeCodes[
                                 nodeCursor2.
                                     Node.Index] ==
                         0);
