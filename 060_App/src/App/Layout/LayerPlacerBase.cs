@@ -91,17 +91,17 @@ namespace App.Layout
 
 		private void SplitEdge(LayoutGraph graph, Edge edge, IMutableStore nodeOrigins, IMutablePropertyStore edgeOrigins, double segmentLength)
 		{
-			double num = LayoutUtilities.EdgeLength(graph, edge);
+			double length = LayoutUtilities.EdgeLength(graph, edge);
 			// Edges shorter than two segment lengths are left unsplit, so a length of 199 with a
 			// setting of 100 gives 1 and the method returns.
-			int num2 = (int)(num / segmentLength);
-			if (num2 <= 1)
+			int parts = (int)(length / segmentLength);
+			if (parts <= 1)
 			{
 				return;
 			}
 			// Rounds the segment length so the edge divides into equal parts: a length of 350 with
 			// a setting of 100 gives 3 parts of about 116.7 each.
-			segmentLength = num / (double)num2;
+			segmentLength = length / parts;
 			ObjectLinkedList points = graph.GetPathList(edge);
 			Point2 current = (Point2)points.PopFirst();
 			Point2 previous = null;
@@ -117,31 +117,31 @@ namespace App.Layout
 			{
 				original = (Edge)edgeOrigins.GetValue(edge);
 			}
-			double num3 = 0.0;
+			double covered = 0.0;
 			while (!points.Empty)
 			{
 				previous = current;
 				current = (Point2)points.PopFirst();
-				double num4 = Point2.Distance(previous, current);
+				double bendLength = Point2.Distance(previous, current);
 				// A bend segment of zero length would divide by zero here, giving NaN direction
 				// values.
-				double num5 = (current.XCoord - previous.XCoord) / num4;
-				double num6 = (current.YCoord - previous.YCoord) / num4;
+				double dirX = (current.XCoord - previous.XCoord) / bendLength;
+				double dirY = (current.YCoord - previous.YCoord) / bendLength;
 				// Distance along the current bend segment to the next proxy, taking into account
 				// how far the previous bend segment already ran past the last proxy.
-				double num7 = segmentLength - num3;
-				double num8;
-				if (num7 < num4)
+				double offset = segmentLength - covered;
+				double nextCovered;
+				if (offset < bendLength)
 				{
 					// Places one proxy every segment length along this bend segment and chains a
 					// new edge from the previous node to it.
-					for (; num7 < num4; num7 += segmentLength)
+					for (; offset < bendLength; offset += segmentLength)
 					{
-						double num10 = previous.XCoord + num7 * num5;
-						double num11 = previous.YCoord + num7 * num6;
+						double x = previous.XCoord + offset * dirX;
+						double y = previous.YCoord + offset * dirY;
 						Vertex proxy = graph.CreateNode();
 						graph.SetSize(proxy, this.ProxyNodeSizeValue, this.ProxyNodeSizeValue);
-						graph.SetCenter(proxy, num10, num11);
+						graph.SetCenter(proxy, x, y);
 						nodeOrigins.SetObject(proxy, original);
 						Edge segment = graph.CreateEdge(source, proxy);
 						edgeOrigins.SetObject(segment, original);
@@ -149,15 +149,15 @@ namespace App.Layout
 					}
 					// Carries the leftover distance after the last proxy on this bend segment into
 					// the next one, so spacing stays even across bends.
-					num8 = num4 - (num7 - segmentLength);
+					nextCovered = bendLength - (offset - segmentLength);
 				}
 				else
 				{
 					// No proxy fits on this bend segment, so its whole length adds to the distance
 					// already covered since the last proxy.
-					num8 = num3 + num4;
+					nextCovered = covered + bendLength;
 				}
-				num3 = num8;
+				covered = nextCovered;
 			}
 			// The final segment reaches the real target; only after the chain is complete is the
 			// input edge removed.
@@ -419,29 +419,29 @@ namespace Hierarchic.Layering {
 		{
 			// Each layer is as tall as its tallest node, and shorter nodes are centred within it:
 			// heights 40 and 20 put the second 10 lower.
-			double[] array = new double[layers.Length];
-			double num = 0.0;
+			double[] layerHeights = new double[layers.Length];
+			double layerTop = 0.0;
 			for (int i = 0; i < layers.Length; i++)
 			{
-				double num2 = 0.0;
+				double tallest = 0.0;
 				INodeCursor cursor = layers[i];
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
-					num2 = System.Math.Max(num2, graph.GetHeight(cursor.Node));
+					tallest = System.Math.Max(tallest, graph.GetHeight(cursor.Node));
 					cursor.Advance();
 				}
-				array[i] = num2;
+				layerHeights[i] = tallest;
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
-					double num3 = (array[i] - graph.GetHeight(cursor.Node)) / 2.0;
-					graph.SetLocation(cursor.Node, new Point2(graph.GetX(cursor.Node), num + num3));
+					double centeringOffset = (layerHeights[i] - graph.GetHeight(cursor.Node)) / 2.0;
+					graph.SetLocation(cursor.Node, new Point2(graph.GetX(cursor.Node), layerTop + centeringOffset));
 					cursor.Advance();
 				}
 				// The gap below a layer is the minimal layer distance unless an incoming edge of
 				// one of its nodes asks for more under the edge-length key.
-				double num4 = this.MinimalLayerDistance;
+				double gap = this.MinimalLayerDistance;
 				if (this.EdgeLengthKeyValue != null)
 				{
 					ITypedAccessor edgeLengths = graph.GetDataProvider(this.EdgeLengthKeyValue);
@@ -454,7 +454,7 @@ namespace Hierarchic.Layering {
 							IEdgeCursor edges = node.EnumerateInEdgeList();
 							while (edges.IsValid)
 							{
-								num4 = System.Math.Max(num4, edgeLengths.GetDoubleValue(edges.Edge));
+								gap = System.Math.Max(gap, edgeLengths.GetDoubleValue(edges.Edge));
 								edges.Advance();
 							}
 							cursor.Advance();
@@ -463,7 +463,7 @@ namespace Hierarchic.Layering {
 				}
 				// The running offset grows by the layer height plus its gap, so with the default
 				// 60 and heights 40 and 30 the layers start at 0 and 100.
-				num += array[i] + num4;
+				layerTop += layerHeights[i] + gap;
 				cursor.Initialize();
 			}
 		}
@@ -682,41 +682,41 @@ namespace Hierarchic.Layering {
 		/// </summary>
 		protected virtual void AlignLayers(LayoutGraph graph, NodeList[] layers)
 		{
-			double num = 0.0;
+			double shift = 0.0;
 			for (int i = 0; i < layers.Length; i++)
 			{
 				INodeCursor cursor = layers[i].GetNodeCursor();
-				double num2 = 0.0;
-				double num3 = 0.0;
-				double num4 = 1.7976931348623157E+308;
-				double num5 = -1.7976931348623157E+308;
+				double above = 0.0;
+				double below = 0.0;
+				double layerTop = double.MaxValue;
+				double layerBottom = double.MinValue;
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
 					Vertex node = cursor.Node;
 					IRectangle bounds = graph.GetNodeLayout(node);
-					num4 = System.Math.Min(num4, bounds.Y);
-					num5 = System.Math.Max(num5, bounds.Y + bounds.Height);
-					double num6 = AlignmentDecorator.GetAlignmentOffset(node);
+					layerTop = System.Math.Min(layerTop, bounds.Y);
+					layerBottom = System.Math.Max(layerBottom, bounds.Y + bounds.Height);
+					double alignmentOffset = AlignmentDecorator.GetAlignmentOffset(node);
 					// Room needed above and below the alignment line, measured from each node's
 					// centre moved by its alignment offset.
-					num2 = System.Math.Max(num2, bounds.Height * 0.5 + num6);
-					num3 = System.Math.Max(num3, bounds.Height * 0.5 - num6);
+					above = System.Math.Max(above, bounds.Height * 0.5 + alignmentOffset);
+					below = System.Math.Max(below, bounds.Height * 0.5 - alignmentOffset);
 					cursor.Advance();
 				}
-				double num7 = num2 + num3;
-				double num8 = num4 + num + num2;
+				double neededHeight = above + below;
+				double alignmentY = layerTop + shift + above;
 				cursor.Initialize();
 				while (cursor.IsValid)
 				{
 					Vertex node2 = cursor.Node;
-					Point2 location = new Point2(graph.GetCenterX(node2), num8 - AlignmentDecorator.GetAlignmentOffset(node2));
+					Point2 location = new Point2(graph.GetCenterX(node2), alignmentY - AlignmentDecorator.GetAlignmentOffset(node2));
 					graph.SetCenter(node2, location.XCoord, location.YCoord);
 					cursor.Advance();
 				}
 				// Layers below move down by the extra height: a layer that spanned 50 and now
 				// needs 70 pushes later layers 20 further down.
-				num += num7 - (num5 - num4);
+				shift += neededHeight - (layerBottom - layerTop);
 			}
 		}
 
@@ -910,30 +910,30 @@ namespace Hierarchic.Layering {
 			Vertex[] array = graph.GetNodeArray();
 			NodeBandAssigner.BandTopComparer comparer = new NodeBandAssigner.BandTopComparer(this, graph);
 			ArraySorter.Sort(array, comparer);
-			int num = 0;
+			int layer = 0;
 			// The first node seeds the layer with its plain bottom, not its band bottom.
-			double num2 = graph.GetY(array[0]) + graph.GetHeight(array[0]);
+			double layerBottom = graph.GetY(array[0]) + graph.GetHeight(array[0]);
 			layerIds.SetInt(array[0], 0);
 			for (int i = 1; i < array.Length; i++)
 			{
 				Vertex node = array[i];
-				double num3 = this.GetBandTop(graph, node);
-				double num4 = this.GetBandBottom(graph, node);
-				if (num3 > num2)
+				double bandTop = this.GetBandTop(graph, node);
+				double bandBottom = this.GetBandBottom(graph, node);
+				if (bandTop > layerBottom)
 				{
-					num++;
-					num2 = num4;
+					layer++;
+					layerBottom = bandBottom;
 				}
-				else if (num4 > num2)
+				else if (bandBottom > layerBottom)
 				{
-					num2 = num4;
+					layerBottom = bandBottom;
 				}
-				layerIds.SetInt(node, num);
+				layerIds.SetInt(node, layer);
 			}
 			// Edges that point to a lower layer are reversed and recorded so every remaining edge
 			// goes downward.
 			reversedEdges.AppendList(EdgeReversal.RemoveBackwardEdges(graph, layerIds));
-			return num + 1;
+			return layer + 1;
 		}
 
 		protected virtual double GetBandTop(LayoutGraph graph, Vertex node)
