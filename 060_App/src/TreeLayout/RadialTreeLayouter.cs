@@ -332,7 +332,7 @@ namespace TreeLayout {
         }
 
         protected virtual double ComputeTotalAngle(Vertex node) {
-            double num = 0.0;
+            double totalAngle = 0.0;
             this.GetNodeRadius(node);
             IEdgeCursor edges = node.EnumerateInEdgeList();
             while (edges.IsValid)
@@ -343,28 +343,28 @@ namespace TreeLayout {
                 double left = -info.radius;
                 double bottom = info.offsetY;
                 ObjectLinkedList outline = info.outline;
-                double num1 = 0.0;
-                double num2 = 1.0;
+                double outlineSlope = 0.0;
+                double pivotSlope = 1.0;
                 ChainLink cell = outline.FirstCell;
                 Point2 current = (Point2)cell.Info;
-                Point2 previous = (Point2)null;
-                while (num2 > num1)
+                Point2 previous = null;
+                while (pivotSlope > outlineSlope)
                 {
                     previous = current;
                     cell = outline.GetPreviousCircular(cell);
                     current = (Point2)cell.Info;
-                    // num1 is the slope of the outline edge being walked. num2 is the slope from
+                    // outlineSlope is the slope of the outline edge being walked. pivotSlope is the slope from
                     // the pivot (-radius, offsetY) to the previous point. The walk stops once the
-                    // outline no longer rises faster than that line, which leaves num2 at the
+                    // outline no longer rises faster than that line, which leaves pivotSlope at the
                     // tangent.
-                    num1 = (current.Y - previous.Y) / (current.X - previous.X);
-                    num2 = (previous.Y - bottom) / (previous.X - left);
+                    outlineSlope = (current.Y - previous.Y) / (current.X - previous.X);
+                    pivotSlope = (previous.Y - bottom) / (previous.X - left);
                 }
                 // The left angle is stored as a negative number of degrees, so leftAngle +
                 // rightAngle below gives the full angle the child covers.
-                info.leftAngle = -GeometryUtils.RadiansToDegrees(Math.Atan(num2));
-                num1 = 0.0;
-                num2 = -1.0;
+                info.leftAngle = -GeometryUtils.RadiansToDegrees(Math.Atan(pivotSlope));
+                outlineSlope = 0.0;
+                pivotSlope = -1.0;
                 cell = outline.FirstCell;
                 current = (Point2)cell.Info;
                 // Before walking forward, step back past points that share the first point's X, so
@@ -374,19 +374,19 @@ namespace TreeLayout {
                     cell = cell.GetPrevious();
                     current = (Point2)cell.Info;
                 }
-                while (num2 < num1)
+                while (pivotSlope < outlineSlope)
                 {
                     previous = current;
                     cell = outline.GetNextCircular(cell);
                     current = (Point2)cell.Info;
-                    num1 = (current.Y - previous.Y) / (current.X - previous.X);
-                    num2 = (previous.Y - bottom) / (previous.X - left);
+                    outlineSlope = (current.Y - previous.Y) / (current.X - previous.X);
+                    pivotSlope = (previous.Y - bottom) / (previous.X - left);
                 }
-                info.rightAngle = GeometryUtils.RadiansToDegrees(Math.Atan(num2));
-                num += info.leftAngle + info.rightAngle;
+                info.rightAngle = GeometryUtils.RadiansToDegrees(Math.Atan(pivotSlope));
+                totalAngle += info.leftAngle + info.rightAngle;
                 edges.Advance();
             }
-            return num;
+            return totalAngle;
         }
 
         internal virtual void SetNodeInfo(Vertex node, RadialTreeLayouter.RadialNodeInfo info) {
@@ -470,7 +470,7 @@ namespace TreeLayout {
             for (INodeCursor children = node.EnumerateOutTargetNodes(); children.IsValid; children.Advance())
                 this.PositionSubtree(children.Node);
             this.AdjustChildWedges(node);
-            double num1 = 0.0;
+            double precedingAngles = 0.0;
             INodeCursor targets = node.EnumerateOutTargetNodes();
             while (targets.IsValid) {
                 Vertex child = targets.Node;
@@ -479,27 +479,27 @@ namespace TreeLayout {
                 // wedge, moves back by the AngleSum of every earlier child, then by this child's
                 // rightAngle and spanAngle. With a 340 wedge, 20 degrees are unused, and a first
                 // child with rightAngle 30 and spanAngle 0 gets 180 - 10 - 0 - 30 = 140 degrees.
-                double num2 = 180.0 - (360.0 - this.GetChildWedge(node)) / 2.0 - num1 - (info.rightAngle + info.spanAngle);
-                num1 += info.AngleSum;
-                double zeroAngle = GeometryUtils.DegreesToRadians(num2);
-                double num3 = Math.Sin(zeroAngle);
-                double num4 = Math.Cos(zeroAngle);
+                double direction = 180.0 - (360.0 - this.GetChildWedge(node)) / 2.0 - precedingAngles - (info.rightAngle + info.spanAngle);
+                precedingAngles += info.AngleSum;
+                double zeroAngle = GeometryUtils.DegreesToRadians(direction);
+                double sin = Math.Sin(zeroAngle);
+                double cos = Math.Cos(zeroAngle);
                 ChainLink cell = info.outline.FirstCell;
                 while (cell != null) {
                     Point2 point = (Point2)cell.Info;
                     // Each point is moved out by the child's radius and centred on offsetY before
                     // being rotated by the child's direction.
-                    double num5 = point.X + info.radius;
-                    double num6 = point.Y - info.offsetY;
-                    Point2 rotated = new Point2(num5 * num4 - num3 * num6, num5 * num3 + num4 * num6);
-                    cell.Info = (object)rotated;
+                    double x = point.X + info.radius;
+                    double y = point.Y - info.offsetY;
+                    Point2 rotated = new Point2(x * cos - sin * y, x * sin + cos * y);
+                    cell.Info = rotated;
                     cell = cell.GetPrevious();
                 }
                 // This is the child centre's offset from the parent, rotated the same way as the
                 // outline.
-                double num7 = info.offsetX + info.radius;
-                info.offsetX = num7 * num4;
-                info.offsetY = num7 * num3;
+                double distance = info.offsetX + info.radius;
+                info.offsetX = distance * cos;
+                info.offsetY = distance * sin;
                 targets.Advance();
             }
             this.CreateHullOutline(node);
@@ -507,23 +507,23 @@ namespace TreeLayout {
 
         internal virtual void AssignCoordinates(Vertex node) {
             Point2 center = this.graph.GetCenter(node);
-            double num1 = 0.0;
+            double parentAngle = 0.0;
             if (node.InDegree > 0) {
                 Vertex parent = node.EnumerateInSourceNodes().Node;
                 Point2 parentCenter = this.graph.GetCenter(parent);
-                num1 = Math.PI + Math.Atan2(parentCenter.Y - center.Y, parentCenter.X - center.X);
+                parentAngle = Math.PI + Math.Atan2(parentCenter.Y - center.Y, parentCenter.X - center.X);
             }
             INodeCursor children = node.EnumerateOutTargetNodes();
             while (children.IsValid) {
                 Vertex child = children.Node;
                 RadialTreeLayouter.RadialNodeInfo info = this.GetNodeInfo(child);
-                // num1 stays exactly 0 only for the root. Every other node rotates its children's
+                // parentAngle stays exactly 0 only for the root. Every other node rotates its children's
                 // offsets by its own direction from the parent, plus pi.
-                if (num1 != 0.0) {
-                    double num2 = Math.Cos(num1);
-                    double num3 = Math.Sin(num1);
-                    double offsetX = info.offsetX * num2 - num3 * info.offsetY;
-                    double offsetY = info.offsetX * num3 + num2 * info.offsetY;
+                if (parentAngle != 0.0) {
+                    double cos = Math.Cos(parentAngle);
+                    double sin = Math.Sin(parentAngle);
+                    double offsetX = info.offsetX * cos - sin * info.offsetY;
+                    double offsetY = info.offsetX * sin + cos * info.offsetY;
                     info.offsetX = offsetX;
                     info.offsetY = offsetY;
                 }
@@ -600,18 +600,18 @@ namespace TreeLayout {
             int IComparer.Compare(object x, object y) {
                 Point2 targetCenter1 = this.graph.GetCenter(((Edge)x).Target);
                 Point2 targetCenter2 = this.graph.GetCenter(((Edge)y).Target);
-                double num1 = RadialTreeLayouter.AngleBetween(this.center, targetCenter1);
+                double angle1 = RadialTreeLayouter.AngleBetween(this.center, targetCenter1);
                 // Angles below the reference get one full turn added, so the order runs around the
                 // node starting at the parent's direction. The comparer returns 1 for the smaller
                 // angle, so edges are sorted by descending angle.
-                if (num1 < this.zeroAngle)
-                    num1 += 6.283185307179586;
-                double num2 = RadialTreeLayouter.AngleBetween(this.center, targetCenter2);
-                if (num2 < this.zeroAngle)
-                    num2 += 6.283185307179586;
-                if ((double)num1 < (double)num2)
+                if (angle1 < this.zeroAngle)
+                    angle1 += 6.283185307179586;
+                double angle2 = RadialTreeLayouter.AngleBetween(this.center, targetCenter2);
+                if (angle2 < this.zeroAngle)
+                    angle2 += 6.283185307179586;
+                if (angle1 < angle2)
                     return 1;
-                return (double)num1 > (double)num2 ? -1 : 0;
+                return angle1 > angle2 ? -1 : 0;
             }
         }
 
@@ -621,14 +621,14 @@ namespace TreeLayout {
             int IComparer.Compare(object x, object y) {
                 Vertex target1 = ((Edge)x).Target;
                 Vertex target2 = ((Edge)y).Target;
-                double num1 = (double)this.layouter.subtreeWeights.GetDoubleValue((object)target1);
-                double num2 = (double)this.layouter.subtreeWeights.GetDoubleValue((object)target2);
-                if (num1 > num2 + RadialTreeLayouter.WeightTolerance)
+                double weight1 = (double)this.layouter.subtreeWeights.GetDoubleValue((object)target1);
+                double weight2 = (double)this.layouter.subtreeWeights.GetDoubleValue((object)target2);
+                if (weight1 > weight2 + RadialTreeLayouter.WeightTolerance)
                     return 1;
-                if (num1 + RadialTreeLayouter.WeightTolerance < num2)
+                if (weight1 + RadialTreeLayouter.WeightTolerance < weight2)
                     return -1;
-                double num3 = this.layouter.GetNodeInfo(target1).AngleSum - this.layouter.GetNodeInfo(target2).AngleSum;
-                return num3 > 0.0 ? 1 : (num3 < 0.0 ? -1 : 0);
+                double angleDifference = this.layouter.GetNodeInfo(target1).AngleSum - this.layouter.GetNodeInfo(target2).AngleSum;
+                return angleDifference > 0.0 ? 1 : (angleDifference < 0.0 ? -1 : 0);
             }
 
             internal LevelAngleComparer(RadialTreeLayouter layouter) {
