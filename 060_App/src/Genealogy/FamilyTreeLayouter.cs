@@ -1125,9 +1125,9 @@ namespace Genealogy
 					}
 				}
 
-				NodeList list1 = new NodeList();
-				NodeList list2 = new NodeList();
-				NodeList list3 = new NodeList();
+				NodeList individuals = new NodeList();
+				NodeList ordered = new NodeList();
+				NodeList families = new NodeList();
 
 				INodeCursor itNMem1 = graph.GetNodeCursor();
 				while (itNMem1.IsValid)
@@ -1135,11 +1135,11 @@ namespace Genealogy
 					Vertex node1 = itNMem1.Node;
 					if (!FamilyTreeLayouter.FamilyMarker.Equals(graph.GetDataProvider(FamilyTreeLayouter.FamilyTypeDataKey).GetValue(node1)))
 					{
-						list1.Add(node1);
+						individuals.Add(node1);
 					}
 					else
 					{
-						list3.Add(node1);
+						families.Add(node1);
 					}
 					itNMem1.Advance();
 				}
@@ -1148,9 +1148,9 @@ namespace Genealogy
 				int masterNodeSize = 0;
 				// The individual with the most family nodes starts the order. If no individual has
 				// any, masterNode stays null.
-				for (int i = 0; i < list1.Count; i++)
+				for (int i = 0; i < individuals.Count; i++)
 				{
-					Vertex node2 = (Vertex)list1.GetAt(i);
+					Vertex node2 = (Vertex)individuals.GetAt(i);
 					if (node2.EnumerateOutTargetNodes().Size > masterNodeSize)
 					{
 						masterNodeSize = node2.EnumerateOutTargetNodes().Size;
@@ -1158,83 +1158,83 @@ namespace Genealogy
 					}
 				}
 
-				list1.Remove(masterNode);
-				list2.Add(masterNode);
-				OrderFamily(list1, list3, list2, masterNode);
+				individuals.Remove(masterNode);
+				ordered.Add(masterNode);
+				OrderFamily(individuals, families, ordered, masterNode);
 
-				NodeList collection2 = new NodeList();
-				NodeList collection3 = new NodeList();
+				NodeList familyNodes = new NodeList();
+				NodeList individualNodes = new NodeList();
 				ObjectList vector = new ObjectList();
 				int position = 0;
 				double maxHeight = 0.0;
 				// This starts at double.MaxValue so that the first individual sets the minimum.
-				double minHeight = 1.7976931348623157E+308;
+				double minHeight = double.MaxValue;
 
-				for (int i = 0; i < list2.Count; i++)
+				for (int i = 0; i < ordered.Count; i++)
 				{
-					Vertex node3 = (Vertex)list2.GetAt(i);
-					IRectangle item2 = graph.GetNodeLayout(node3);
+					Vertex node3 = (Vertex)ordered.GetAt(i);
+					IRectangle box = graph.GetNodeLayout(node3);
 
 					if (FamilyTreeLayouter.FamilyMarker.Equals(graph.GetDataProvider(FamilyTreeLayouter.FamilyTypeDataKey).GetValue(node3)))
 					{
-						collection2.Add(node3);
+						familyNodes.Add(node3);
 						vector.Add(i);
 
-						item2.SetLocation(position + Math.Max((layouter.spacingBetweenFamilyMembers - item2.Width) / 2, item2.Width / 4), -item2.Height / 2);
+						box.SetLocation(position + Math.Max((layouter.spacingBetweenFamilyMembers - box.Width) / 2, box.Width / 4), -box.Height / 2);
 						// Position is truncated to int after each step, so fractional widths are
 						// dropped as the row grows.
-						position = (int)((double)position + Math.Max(item2.Width * 1.5, layouter.spacingBetweenFamilyMembers));
+						position = (int)((double)position + Math.Max(box.Width * 1.5, layouter.spacingBetweenFamilyMembers));
 					}
 					else
 					{
-						collection3.Add(node3);
-						minHeight = Math.Min(item2.Height, minHeight);
-						maxHeight = Math.Max(item2.Height, maxHeight);
-						item2.SetLocation(position, -item2.Height / 2);
-						position = (int)((double)position + item2.Width);
+						individualNodes.Add(node3);
+						minHeight = Math.Min(box.Height, minHeight);
+						maxHeight = Math.Max(box.Height, maxHeight);
+						box.SetLocation(position, -box.Height / 2);
+						position = (int)((double)position + box.Width);
 					}
 				}
 
 				if (layouter.alignment != 0)
 				{
-					for (int i = 0; i < collection3.Count; i++)
+					for (int i = 0; i < individualNodes.Count; i++)
 					{
-						IRectangle item2 = graph.GetNodeLayout((Vertex)collection3.GetAt(i));
+						IRectangle box = graph.GetNodeLayout((Vertex)individualNodes.GetAt(i));
 						if (layouter.alignment == 1)
 						{
-							item2.SetLocation(item2.X, -(item2.Height - minHeight / 2));
+							box.SetLocation(box.X, -(box.Height - minHeight / 2));
 						}
 						else
 						{
-							item2.SetLocation(item2.X, -minHeight / 2);
+							box.SetLocation(box.X, -minHeight / 2);
 						}
 					}
 				}
 
-				int[] numArray = new int[list2.Count];
-				int num5 = -2;
+				int[] keptBelow = new int[ordered.Count];
+				int previousSlot = -2;
 
-				for (int i = 0; i < collection2.Count; i++)
+				for (int i = 0; i < familyNodes.Count; i++)
 				{
-					Vertex node4 = (Vertex)collection2.GetAt(i);
-					bool flag = false;
-					int num7 = UtilityHelpers.ConvertToInt32((int)vector.GetAt(i));
+					Vertex node4 = (Vertex)familyNodes.GetAt(i);
+					bool keepBelow = false;
+					int slot = UtilityHelpers.ConvertToInt32((int)vector.GetAt(i));
 
 					if (!layouter.familyNodesAlwaysBelow)
 					{
 						// A family node directly after one that was kept would share its slot, so
 						// it is kept below as well; otherwise it is kept only when a parent sits
 						// more than two places away.
-						if ((num5 != num7 - 1) || (numArray[num5] != 0))
+						if ((previousSlot != slot - 1) || (keptBelow[previousSlot] != 0))
 						{
 							INodeCursor itNMem2 = node4.EnumerateInSourceNodes();
 							while (itNMem2.IsValid)
 							{
 								Vertex node5 = itNMem2.Node;
-								int distance = list2.IndexOf(node5) - num7;
+								int distance = ordered.IndexOf(node5) - slot;
 								if (Math.Abs(distance) > 2)
 								{
-									flag = true;
+									keepBelow = true;
 									break;
 								}
 								itNMem2.Advance();
@@ -1242,16 +1242,16 @@ namespace Genealogy
 						}
 						else
 						{
-							flag = true;
+							keepBelow = true;
 						}
 					}
 					else
 					{
-						flag = true;
+						keepBelow = true;
 					}
 
 					// if the family node is not placed beside any parent get rid of it
-					if (!flag)
+					if (!keepBelow)
 					{
 						Point2 centerPortIncrement = new Point2(0.0, 0.0);
 
@@ -1260,12 +1260,12 @@ namespace Genealogy
 						while (claEldMem1.IsValid)
 						{
 							Edge element = claEldMem1.Edge;
-							IPathLayout interface2 = graph.GetEdgeLayout(element);
-							interface2.ClearPoints();
+							IPathLayout path = graph.GetEdgeLayout(element);
+							path.ClearPoints();
 
 							if (layouter.alignment == 0)
 							{
-								interface2.SourcePoint = centerPortIncrement;
+								path.SourcePoint = centerPortIncrement;
 							}
 							else
 							{
@@ -1273,267 +1273,267 @@ namespace Genealogy
 								graph.SetSourcePointAbs(element, new Point2(maleParentNode.X + maleParentNode.Width / 2, 0.0));
 							}
 
-							interface2.TargetPoint = centerPortIncrement;
+							path.TargetPoint = centerPortIncrement;
 							claEldMem1.Advance();
 						}
 
-						collection2.Remove(i);
+						familyNodes.Remove(i);
 						vector.Remove(i);
 						i--;
 					}
 					else
 					{
 						// store position in predecessor place...
-						numArray[num7] = 1;
+						keptBelow[slot] = 1;
 					}
-					num5 = num7;
+					previousSlot = slot;
 				}
 
-				double num9 = maxHeight / 2;
+				double partnerLineY = maxHeight / 2;
 				if (layouter.alignment == 1)
 				{
-					num9 = minHeight / 2;
+					partnerLineY = minHeight / 2;
 				}
 				else if (layouter.alignment == -1)
 				{
 					// For top alignment the line runs at half the smallest height below the top of
 					// the tallest node.
-					num9 = maxHeight - minHeight / 2;
+					partnerLineY = maxHeight - minHeight / 2;
 				}
 
-				double num11 = num9;
+				double lowestY = partnerLineY;
 
-				for (int i = 0; i < collection2.Count; i++)
+				for (int i = 0; i < familyNodes.Count; i++)
 				{
-					Vertex node7 = (Vertex)collection2.GetAt(i);
-					int num14 = UtilityHelpers.ConvertToInt32((int)vector.GetAt(i));
+					Vertex node7 = (Vertex)familyNodes.GetAt(i);
+					int slot = UtilityHelpers.ConvertToInt32((int)vector.GetAt(i));
 
-					int num15 = 0;
+					int level = 0;
 					INodeCursor iteNMem3 = node7.EnumerateInSourceNodes();
 					while (iteNMem3.IsValid)
 					{
 						// The level is the number of family nodes kept below between the family
 						// node and its parent, so crossing lines get separate rows.
-						int bios2 = list2.IndexOf(iteNMem3.Node);
-						int num17 = Math.Min(num14, bios2);
-						int num18 = Math.Max(num14, bios2);
-						int num19 = 0;
-						for (int k = num17; k <= num18; k++)
+						int parentSlot = ordered.IndexOf(iteNMem3.Node);
+						int lowSlot = Math.Min(slot, parentSlot);
+						int highSlot = Math.Max(slot, parentSlot);
+						int keptBetween = 0;
+						for (int k = lowSlot; k <= highSlot; k++)
 						{
-							num19 += numArray[k];
+							keptBetween += keptBelow[k];
 						}
-						num15 = Math.Max(num19, num15);
+						level = Math.Max(keptBetween, level);
 
 						iteNMem3.Advance();
 					}
 
-					IRectangle rectangle2 = graph.GetNodeLayout(node7);
+					IRectangle familyBox = graph.GetNodeLayout(node7);
 					// Family nodes stack below the partner row: each extra overlapping family node
 					// adds one node height plus the offset. Example: half height 20, offset 10,
 					// height 30, overlap count 2 gives 20 + 10 + 40 = 70.
-					double num4 = num9 + layouter.offsetForFamilyNodes + (double)((rectangle2.Height + layouter.offsetForFamilyNodes) * (num15 - 1));
-					rectangle2.SetLocation(rectangle2.X, num4);
-					num11 = Math.Max(num11, num4 + rectangle2.Height);
+					double familyY = partnerLineY + layouter.offsetForFamilyNodes + (double)((familyBox.Height + layouter.offsetForFamilyNodes) * (level - 1));
+					familyBox.SetLocation(familyBox.X, familyY);
+					lowestY = Math.Max(lowestY, familyY + familyBox.Height);
 				}
 
-				for (int i = 0; i < collection3.Count; i++)
+				for (int i = 0; i < individualNodes.Count; i++)
 				{
-					Vertex node8 = (Vertex)collection3.GetAt(i);
-					int num20 = list2.IndexOf(node8);
-					int num21 = 0;
-					EdgeList2 vector2 = new EdgeList2();
+					Vertex node8 = (Vertex)individualNodes.GetAt(i);
+					int slot = ordered.IndexOf(node8);
+					int routedCount = 0;
+					EdgeList2 routedEdges = new EdgeList2();
 
 					IEdgeCursor l = node8.EnumerateInEdgeList();
 					while (l.IsValid)
 					{
 						Edge edge = l.Edge;
-						int num23 = list2.IndexOf(edge.Target);
+						int targetSlot = ordered.IndexOf(edge.Target);
 
-						if (numArray[num23] > 0)
+						if (keptBelow[targetSlot] > 0)
 						{
-							vector2.Add(edge);
-							num21++;
+							routedEdges.Add(edge);
+							routedCount++;
 						}
 						l.Advance();
 					}
 
-					if (num21 > 0)
+					if (routedCount > 0)
 					{
 						var rectangle1 = graph.GetNodeLayout(node8);
 						// Ports are spread evenly over the width of the individual. Example: width
 						// 90 with two routed edges gives a step of 30, so the ports sit at 30 and
 						// 60.
-						double num24 = rectangle1.Width / (num21 + 1);
-						int[] numArray3 = new int[vector2.Count];
-						var numArray4 = new double[vector2.Count];
+						double step = rectangle1.Width / (routedCount + 1);
+						int[] sortKeys = new int[routedEdges.Count];
+						var portOffsets = new double[routedEdges.Count];
 
-						for (int j = 0; j < vector2.Count; j++)
+						for (int j = 0; j < routedEdges.Count; j++)
 						{
-							numArray3[j] = list2.IndexOf(((Edge)vector2.GetAt(j)).Target) - num20;
-							if (numArray3[j] > 0)
+							sortKeys[j] = ordered.IndexOf(((Edge)routedEdges.GetAt(j)).Target) - slot;
+							if (sortKeys[j] > 0)
 							{
 								// Targets to the right are shifted by twice the list length so
 								// they always sort below targets to the left, which keeps the
 								// order of the leaving ports the same as the order of the targets.
-								numArray3[j] -= list2.Count * 2;
+								sortKeys[j] -= ordered.Count * 2;
 							}
 
-							numArray4[j] = num24;
+							portOffsets[j] = step;
 
 							// Each pair of edges is compared once, and the edge with the larger
 							// key gets pushed one step further along, so the offsets become a
 							// permutation of 1..n steps.
 							for (int k = 0; k < j; k++)
 							{
-								if (numArray3[j] > numArray3[k]) numArray4[k] += num24;
-								else numArray4[j] += num24;
+								if (sortKeys[j] > sortKeys[k]) portOffsets[k] += step;
+								else portOffsets[j] += step;
 							}
 						}
 
-						for (int j = 0; j < vector2.Count; j++)
+						for (int j = 0; j < routedEdges.Count; j++)
 						{
-							var edge2 = (Edge)vector2.GetAt(j);
-							IPathLayout interface3 = graph.GetEdgeLayout(edge2);
-							interface3.ClearPoints();
-							interface3.TargetPoint = new Point2(0, 0);
+							var edge2 = (Edge)routedEdges.GetAt(j);
+							IPathLayout path = graph.GetEdgeLayout(edge2);
+							path.ClearPoints();
+							path.TargetPoint = new Point2(0, 0);
 
-							double num26 = numArray4[j];
+							double portOffset = portOffsets[j];
 
 							IRectangle rectangle3 = graph.GetNodeLayout(edge2.Target);
-							double num27 = rectangle3.Y + rectangle3.Height / 2;
+							double targetY = rectangle3.Y + rectangle3.Height / 2;
 							IRectangle rectangle4 = graph.GetNodeLayout(node8);
 
-							interface3.SourcePoint = new Point2(num26 - rectangle4.Width / 2, 0);
-							interface3.AddPoint(rectangle4.X + num26, num27);
+							path.SourcePoint = new Point2(portOffset - rectangle4.Width / 2, 0);
+							path.AddPoint(rectangle4.X + portOffset, targetY);
 						}
 					}
 				}
 
 				// The group insets are read from the first individual, which shares one Insets
 				// object with the rest of its group.
-				Insets rectangle5 = (Insets)layouter.groupInsets.GetValue(collection3.GetAt(0));
-				double width = rectangle5.top;
-				double height = rectangle5.bottom;
-				if (rectangle5 != null)
+				Insets insets = (Insets)layouter.groupInsets.GetValue(individualNodes.GetAt(0));
+				double topInset = insets.top;
+				double bottomInset = insets.bottom;
+				if (insets != null)
 				{
 					if (layouter.alignment == 0)
 					{
 						// Center alignment grows the top inset by the height of the rows below the
 						// line.
-						width = num11 - num9;
+						topInset = lowestY - partnerLineY;
 					}
 					else if (layouter.alignment == 1)
 					{
-						height = num9 - num11;
+						bottomInset = partnerLineY - lowestY;
 					}
 				}
-				layouter.groupInsets.SetObject(collection3.GetAt(0),
-					new Insets(width, rectangle5.left, height, rectangle5.right));
+				layouter.groupInsets.SetObject(individualNodes.GetAt(0),
+					new Insets(topInset, insets.left, bottomInset, insets.right));
 			}
 
 			private void OrderFamily(NodeList parentPool, NodeList childPool, NodeList orderQueue, Vertex masterNode)
 			{
-				NodeList collection = new NodeList();
-				ObjectList vector = new ObjectList();
+				NodeList children = new NodeList();
+				ObjectList descendantCounts = new ObjectList();
 				INodeCursor itNMem = masterNode.EnumerateOutTargetNodes();
 				for (int i = 0; i < itNMem.Size; i++)
 				{
 					Vertex node = itNMem.Node;
 					if (childPool.Remove(node))
 					{
-						bool flag = false;
+						bool inserted = false;
 						NodeList path = new NodeList(masterNode);
-						int num2 = CountDescendants(node, masterNode, path);
-						int num3 = 0;
-						while (num3 < vector.Count)
+						int descendants = CountDescendants(node, masterNode, path);
+						int index = 0;
+						while (index < descendantCounts.Count)
 						{
 							// The children are kept sorted by descendant count, from smallest to
 							// largest, and equal counts keep their first-seen order.
-							if (UtilityHelpers.ConvertToInt32((int)vector.GetAt(num3)) > num2)
+							if (UtilityHelpers.ConvertToInt32((int)descendantCounts.GetAt(index)) > descendants)
 							{
-								vector.Add(num3, num2);
-								collection.Add(num3, node);
-								flag = true;
+								descendantCounts.Add(index, descendants);
+								children.Add(index, node);
+								inserted = true;
 								break;
 							}
-							num3++;
+							index++;
 						}
 
-						if (!flag)
+						if (!inserted)
 						{
-							vector.Add(num2);
-							collection.Add(node);
+							descendantCounts.Add(descendants);
+							children.Add(node);
 						}
 					}
 					itNMem.Advance();
 				}
-				vector = null;
+				descendantCounts = null;
 
 				ITypedAccessor familyNodeIndex = masterNode.Graph.GetDataProvider(FamilyTreeLayouter.FamilyTypeDataKey);
-				bool flag1 = false;
+				bool allAfterMaster = false;
 				// A single child added after a master that is last in the queue is always put to
 				// the right.
-				if ((collection.Count == 1) && (orderQueue.IndexOf(masterNode) == (orderQueue.Count - 1)))
+				if ((children.Count == 1) && (orderQueue.IndexOf(masterNode) == (orderQueue.Count - 1)))
 				{
-					flag1 = true;
+					allAfterMaster = true;
 				}
 
 				// Modes 2 and 4 put all children on one side, chosen by whether the master is
 				// male.
 				if (layouter.sortFamilyMembers == 2 || layouter.sortFamilyMembers == 4)
 				{
-					for (int i = 0; i < collection.Count; i++)
+					for (int i = 0; i < children.Count; i++)
 					{
 						if ((layouter.sortFamilyMembers == 4)
 									== FamilyTreeLayouter.MaleMarker.Equals(familyNodeIndex.GetValue(masterNode)))
 						{
-							orderQueue.Add(collection.GetAt(i));
+							orderQueue.Add(children.GetAt(i));
 						}
 						else
 						{
-							orderQueue.Add(0, collection.GetAt(i));
+							orderQueue.Add(0, children.GetAt(i));
 						}
 					}
 				}
-				else if ((layouter.sortFamilyMembers != 0) && (orderQueue.Count == 1) && (collection.Count == 1))
+				else if ((layouter.sortFamilyMembers != 0) && (orderQueue.Count == 1) && (children.Count == 1))
 				{
 					if ((layouter.sortFamilyMembers == 3)
 						== FamilyTreeLayouter.MaleMarker.Equals(familyNodeIndex.GetValue(masterNode)))
 					{
-						orderQueue.Add(collection.GetAt(0));
+						orderQueue.Add(children.GetAt(0));
 					}
 					else
 					{
-						orderQueue.Add(0, collection.GetAt(0));
+						orderQueue.Add(0, children.GetAt(0));
 					}
 				}
 				else
 				{
-					int num5 = orderQueue.IndexOf(masterNode);
-					int num6 = orderQueue.IndexOf(masterNode) + 1;
+					int frontIndex = orderQueue.IndexOf(masterNode);
+					int backIndex = orderQueue.IndexOf(masterNode) + 1;
 
-					for (int i = 0; i < collection.Count; i++)
+					for (int i = 0; i < children.Count; i++)
 					{
 						// Children alternate: even ones go in front of the master and odd ones
 						// after it, so the master ends up in the middle.
-						if (i % 2 == 0 && !flag1)
+						if (i % 2 == 0 && !allAfterMaster)
 						{
-							orderQueue.Add(num5, collection.GetAt(i));
+							orderQueue.Add(frontIndex, children.GetAt(i));
 						}
 						else
 						{
-							orderQueue.Add(num6, collection.GetAt(i));
+							orderQueue.Add(backIndex, children.GetAt(i));
 						}
-						num6++;
+						backIndex++;
 					}
 				}
 
-				NodeList pool3 = new NodeList();
+				NodeList partners = new NodeList();
 
-				for (int i = 0; i < collection.Count; i++)
+				for (int i = 0; i < children.Count; i++)
 				{
-					bool flag2 = false;
-					Vertex node3 = (Vertex)collection.GetAt(i);
+					bool hasOtherPartner = false;
+					Vertex node3 = (Vertex)children.GetAt(i);
 					Vertex node4 = null;
 					INodeCursor lIT2 = node3.EnumerateInSourceNodes();
 					while (lIT2.IsValid)
@@ -1541,7 +1541,7 @@ namespace Genealogy
 						node4 = lIT2.Node;
 						if (node4 != masterNode)
 						{
-							flag2 = true;
+							hasOtherPartner = true;
 							break;
 						}
 						lIT2.Advance();
@@ -1551,9 +1551,9 @@ namespace Genealogy
 					// master, and its own families are then ordered recursively.
 					if (parentPool.Remove(node4))
 					{
-						pool3.Add(node4);
-						int num7 = orderQueue.IndexOf(node3);
-						if (orderQueue.IndexOf(masterNode) > num7)
+						partners.Add(node4);
+						int childIndex = orderQueue.IndexOf(node3);
+						if (orderQueue.IndexOf(masterNode) > childIndex)
 						{
 							orderQueue.Add(orderQueue.IndexOf(node3), node4);
 						}
@@ -1566,26 +1566,26 @@ namespace Genealogy
 
 					// A child that has another partner already placed is moved next to the
 					// rightmost of its placed partners.
-					if (flag2)
+					if (hasOtherPartner)
 					{
-						int num8 = 0;
+						int rightmost = 0;
 						orderQueue.Remove(node3);
 
 						INodeCursor iteNMem1 = node3.EnumerateInSourceNodes();
 						while (iteNMem1.IsValid)
 						{
-							num8 = Math.Max(orderQueue.IndexOf(iteNMem1.Node), num8);
+							rightmost = Math.Max(orderQueue.IndexOf(iteNMem1.Node), rightmost);
 
 							iteNMem1.Advance();
 						}
-						orderQueue.Add(num8, node3);
+						orderQueue.Add(rightmost, node3);
 					}
 				}
-				collection = null;
+				children = null;
 
-				for (int i = 0; i < pool3.Count; i++)
+				for (int i = 0; i < partners.Count; i++)
 				{
-					OrderFamily(parentPool, childPool, orderQueue, (Vertex)pool3.GetAt(i));
+					OrderFamily(parentPool, childPool, orderQueue, (Vertex)partners.GetAt(i));
 				}
 			}
 
