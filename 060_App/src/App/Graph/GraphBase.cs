@@ -238,16 +238,16 @@ namespace App.Graph
 			{
 				// Starts at long.MaxValue, so with no non-group nodes the minimum stays
 				// long.MaxValue rather than zero.
-				long num = 9223372036854775807L;
+				long minimum = long.MaxValue;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long incomingConnectedness = current.IncomingConnectedness;
-					if (incomingConnectedness < num)
+					if (incomingConnectedness < minimum)
 					{
-						num = incomingConnectedness;
+						minimum = incomingConnectedness;
 					}
 				}
-				return num;
+				return minimum;
 			}
 		}
 
@@ -257,16 +257,16 @@ namespace App.Graph
 			{
 				// Starts at -1, so with no non-group nodes the maximum is -1, which is below any
 				// real count.
-				long num = -1L;
+				long maximum = -1L;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long incomingConnectedness = current.IncomingConnectedness;
-					if (incomingConnectedness > num)
+					if (incomingConnectedness > maximum)
 					{
-						num = incomingConnectedness;
+						maximum = incomingConnectedness;
 					}
 				}
-				return num;
+				return maximum;
 			}
 		}
 
@@ -274,16 +274,16 @@ namespace App.Graph
 		{
 			get
 			{
-				long num = 9223372036854775807L;
+				long minimum = long.MaxValue;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long outgoingConnectedness = current.OutgoingConnectedness;
-					if (outgoingConnectedness < num)
+					if (outgoingConnectedness < minimum)
 					{
-						num = outgoingConnectedness;
+						minimum = outgoingConnectedness;
 					}
 				}
-				return num;
+				return minimum;
 			}
 		}
 
@@ -291,16 +291,16 @@ namespace App.Graph
 		{
 			get
 			{
-				long num = -1L;
+				long maximum = -1L;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long outgoingConnectedness = current.OutgoingConnectedness;
-					if (outgoingConnectedness > num)
+					if (outgoingConnectedness > maximum)
 					{
-						num = outgoingConnectedness;
+						maximum = outgoingConnectedness;
 					}
 				}
-				return num;
+				return maximum;
 			}
 		}
 
@@ -308,16 +308,16 @@ namespace App.Graph
 		{
 			get
 			{
-				long num = 9223372036854775807L;
+				long minimum = long.MaxValue;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long totalConnectedness = current.TotalConnectedness;
-					if (totalConnectedness < num)
+					if (totalConnectedness < minimum)
 					{
-						num = totalConnectedness;
+						minimum = totalConnectedness;
 					}
 				}
-				return num;
+				return minimum;
 			}
 		}
 
@@ -325,16 +325,16 @@ namespace App.Graph
 		{
 			get
 			{
-				long num = -1L;
+				long maximum = -1L;
 				foreach (INode current in this.NonGroupNodes)
 				{
 					long totalConnectedness = current.TotalConnectedness;
-					if (totalConnectedness > num)
+					if (totalConnectedness > maximum)
 					{
-						num = totalConnectedness;
+						maximum = totalConnectedness;
 					}
 				}
-				return num;
+				return maximum;
 			}
 		}
 
