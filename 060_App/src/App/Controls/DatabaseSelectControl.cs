@@ -260,7 +260,7 @@ namespace App.Controls
 			e.Appearance.BackColor = SystemColors.Window;
 			e.Appearance.ForeColor = SystemColors.WindowText;
 			e.Appearance.Font = AppHost.Fonts.Dialog;
-			bool flag = true;
+			bool markFailures = true;
 			ConnectableNode credentialsNode = e.Node.GetValue(0) as ConnectableNode;
 			if (credentialsNode != null)
 			{
@@ -279,16 +279,16 @@ namespace App.Controls
 				else if (credentialsNode is ServerNode)
 				{
 					// The server is drawn bold while at least one of its databases is selected.
-					int num = 0;
-					foreach (object obj in e.Node.Nodes)
+					int selectedCount = 0;
+					foreach (object row in e.Node.Nodes)
 					{
-						DatabaseNode databaseNode = ((TreeListNode)obj).GetValue(0) as DatabaseNode;
+						DatabaseNode databaseNode = ((TreeListNode)row).GetValue(0) as DatabaseNode;
 						if (databaseNode.hasLoginPrompt)
 						{
-							num++;
+							selectedCount++;
 						}
 					}
-					if (num > 0)
+					if (selectedCount > 0)
 					{
 						e.Appearance.Font = AppHost.Fonts.DialogBold;
 					}
@@ -315,7 +315,7 @@ namespace App.Controls
 				{
 					e.Graphics.DrawString(text, font, brush2, RectangleF.FromLTRB((float)e.Bounds.Left, (float)e.Bounds.Top, (float)e.Bounds.Right, (float)e.Bounds.Bottom), AppHost.StringFormats.List);
 				}
-				if (credentialsNode.status == ConnectableNode.ConnectStatus.Failed && flag)
+				if (credentialsNode.status == ConnectableNode.ConnectStatus.Failed && markFailures)
 				{
 					Image image = AppHost.Images.Controls["Warning_Small"];
 					if (credentialsNode.LastConnectException != null && credentialsNode.LastConnectException is UnsupportedVersionException)
@@ -361,7 +361,7 @@ namespace App.Controls
 					{
 						// For a failed node the user name is drawn only when that cell is not
 						// being edited.
-						if (credentialsNode.status == ConnectableNode.ConnectStatus.Failed && flag && (this.treeList.FocusedNode != e.Node || this.treeList.FocusedColumn != e.Column))
+						if (credentialsNode.status == ConnectableNode.ConnectStatus.Failed && markFailures && (this.treeList.FocusedNode != e.Node || this.treeList.FocusedColumn != e.Column))
 						{
 							if (credentialsNode.userName.Length > 0)
 							{
@@ -518,10 +518,10 @@ namespace App.Controls
 			// take 20% each, the fixed 30-pixel login column stays, and the name column takes the
 			// rest. For example, a width of 648 with a 17-pixel scroll bar gives 629, so 125 and
 			// 125, and colName = 629 − (30 + 125 + 125) = 349.
-			int num = this.Width - (SystemInformation.VerticalScrollBarWidth + 2);
-			this.colUserName.Width = num * 20 / 100;
-			this.colPassword.Width = num * 20 / 100;
-			this.colName.Width = num - (this.colLogin.Width + this.colUserName.Width + this.colPassword.Width);
+			int availableWidth = this.Width - (SystemInformation.VerticalScrollBarWidth + 2);
+			this.colUserName.Width = availableWidth * 20 / 100;
+			this.colPassword.Width = availableWidth * 20 / 100;
+			this.colName.Width = availableWidth - (this.colLogin.Width + this.colUserName.Width + this.colPassword.Width);
 		}
 
 		private void treeList_DoubleClick(object sender, EventArgs e)
@@ -900,15 +900,15 @@ namespace App.Controls
 		private void riUserNameButtonEdit_MouseWheel(object sender, MouseEventArgs e)
 		{
 			this.treeList.CancelCurrentEdit();
-			int num = 0 - e.Delta;
-			if (num > 0)
+			int scrollDown = 0 - e.Delta;
+			if (scrollDown > 0)
 			{
 				// Each wheel step cancels the edit and scrolls three rows, clamped to the list
 				// range.
 				this.treeList.TopVisibleNodeIndex = Math.Min(this.treeList.VisibleNodesCount, this.treeList.TopVisibleNodeIndex + 3);
 				return;
 			}
-			if (num < 0)
+			if (scrollDown < 0)
 			{
 				this.treeList.TopVisibleNodeIndex = Math.Max(0, this.treeList.TopVisibleNodeIndex - 3);
 			}
@@ -917,13 +917,13 @@ namespace App.Controls
 		private void riPasswordButtonEdit_MouseWheel(object sender, MouseEventArgs e)
 		{
 			this.treeList.CancelCurrentEdit();
-			int num = 0 - e.Delta;
-			if (num > 0)
+			int scrollDown = 0 - e.Delta;
+			if (scrollDown > 0)
 			{
 				this.treeList.TopVisibleNodeIndex = Math.Min(this.treeList.VisibleNodesCount, this.treeList.TopVisibleNodeIndex + 3);
 				return;
 			}
-			if (num < 0)
+			if (scrollDown < 0)
 			{
 				this.treeList.TopVisibleNodeIndex = Math.Max(0, this.treeList.TopVisibleNodeIndex - 3);
 			}
@@ -1020,16 +1020,16 @@ namespace App.Controls
 			ArrayList appendedInstances = new ArrayList();
 			foreach (ILoginCredentials credentials in this.Project.LoginCredentials)
 			{
-				bool flag = false;
+				bool discovered = false;
 				foreach (string instance in available)
 				{
 					if (instance == credentials.Instance)
 					{
-						flag = true;
+						discovered = true;
 						break;
 					}
 				}
-				if (!flag && !appendedInstances.Contains(credentials.Instance))
+				if (!discovered && !appendedInstances.Contains(credentials.Instance))
 				{
 					appendedInstances.Add(credentials.Instance);
 					TreeListNode treeListNode2;
@@ -1176,9 +1176,9 @@ namespace App.Controls
 			// Copy the existing entries before the collection is cleared below, so servers that
 			// were never expanded can keep what was saved for them.
 			ArrayList selectedDatabases = new ArrayList();
-			foreach (object obj in logins)
+			foreach (object entry in logins)
 			{
-				ILoginCredentials item = (ILoginCredentials)obj;
+				ILoginCredentials item = (ILoginCredentials)entry;
 				selectedDatabases.Add(item);
 			}
 			logins.Clear();
