@@ -185,11 +185,11 @@ namespace App.Controls
                 {
                     foreach (IDependencyObject textSearchObject in database.DatabaseObjects)
                     {
-                        bool flag = false;
+                        bool flagged = false;
                         // Because of short-circuiting, the AddingObject handler runs only for
-                        // objects whose name matches. Non-matching objects keep flag false and are
+                        // objects whose name matches. Non-matching objects keep flagged false and are
                         // counted as filtered out.
-                        if (class3.IsMatch(textSearchObject.ShortName) && this.RaiseAddingObject(textSearchObject, out flag))
+                        if (class3.IsMatch(textSearchObject.ShortName) && this.RaiseAddingObject(textSearchObject, out flagged))
                         {
                             this.treeListInvoker.AppendNode(new object[] { textSearchObject, null }, node);
                             this.typeSelection.SetObjectType(AppHost.GetObjectType(textSearchObject), true);
@@ -199,7 +199,7 @@ namespace App.Controls
                         {
                             class2.ObjectsFilteredOut++;
                         }
-                        if (flag)
+                        if (flagged)
                         {
                             class2.ObjectsFlagged++;
                         }
@@ -257,14 +257,14 @@ namespace App.Controls
             }
             foreach (TreeListNode node in nodes)
             {
-                IDependencyObject interface2 = node.GetValue(0) as IDependencyObject;
-                int num = this.GetSelectionState(node);
+                IDependencyObject dependencyObject = node.GetValue(0) as IDependencyObject;
+                int state = this.GetSelectionState(node);
                 // Only ticked dependency objects are collected; server, database, type and text
                 // nodes are skipped. Recursion still visits every subtree, whatever state the
                 // parent has.
-                if ((interface2 != null) && (num == 1))
+                if ((dependencyObject != null) && (state == 1))
                 {
-                    ((IList) selectedObjects).Add(DatabaseObjectId.FromDatabaseObject(interface2));
+                    ((IList) selectedObjects).Add(DatabaseObjectId.FromDatabaseObject(dependencyObject));
                 }
                 this.CollectSelectedObjects(selectedObjects, node);
             }
@@ -365,7 +365,7 @@ namespace App.Controls
                 return;
             }
             object a = e.Node.GetValue(0);
-            int num = this.GetSelectionState(e.Node);
+            int state = this.GetSelectionState(e.Node);
             Color backColor = e.Appearance.BackColor;
             Color windowText = SystemColors.WindowText;
             Image image = null;
@@ -425,7 +425,7 @@ namespace App.Controls
                 windowText = GraphicsHelper.Mix(windowText, backColor);
                 // Constraint nodes always draw the mixed-state glyph with dimmed text, whatever
                 // state they have stored.
-                num = 2;
+                state = 2;
             }
             Image image3 = AppHost.Images.ImageList["Check"];
             Image image4 = AppHost.Images.ImageList["Uncheck"];
@@ -435,11 +435,11 @@ namespace App.Controls
             int x = e.Bounds.Left + 4;
             int y = e.Bounds.Top;
             Image image2 = null;
-            if (num == 0)
+            if (state == 0)
             {
                 image2 = image4;
             }
-            else if (num == 1)
+            else if (state == 1)
             {
                 image2 = image3;
             }
@@ -603,26 +603,26 @@ namespace App.Controls
         /// </summary>
         private int GetSelectionState(TreeListNode node)
         {
-            int num = 0;
+            int state = 0;
             if (node != null)
             {
                 try
                 {
-                    NodeSelectionState class2 = (NodeSelectionState) node.GetValue(1);
-                    if (class2 == null)
+                    NodeSelectionState selection = (NodeSelectionState) node.GetValue(1);
+                    if (selection == null)
                     {
-                        num = 0;
+                        state = 0;
                     }
                     else
                     {
-                        num = class2.Selected;
+                        state = selection.Selected;
                     }
                 }
                 catch (NullReferenceException)
                 {
                 }
             }
-            return num;
+            return state;
         }
 
         /// <summary>
@@ -728,12 +728,12 @@ namespace App.Controls
                 bool anyMixed = false;
                 foreach (TreeListNode child in node.Nodes)
                 {
-                    int num = this.GetSelectionState(child);
-                    if (num == 0)
+                    int state = this.GetSelectionState(child);
+                    if (state == 0)
                     {
                         anyUnticked = true;
                     }
-                    else if (num == 1)
+                    else if (state == 1)
                     {
                         anyTicked = true;
                     }
@@ -773,19 +773,19 @@ namespace App.Controls
             if (node != null)
             {
                 // Any non-zero state, including mixed (2), toggles to 0. Only 0 toggles to 1.
-                int num = this.GetSelectionState(node);
-                if (num == 0)
+                int state = this.GetSelectionState(node);
+                if (state == 0)
                 {
-                    num = 1;
+                    state = 1;
                 }
                 else
                 {
-                    num = 0;
+                    state = 0;
                 }
                 // Node reloads are locked while a whole subtree and its ancestors are rewritten,
                 // then unlocked.
                 node.TreeList.LockReloadNodes();
-                this.SetSelectionState(node, num, PropagationMode.Both);
+                this.SetSelectionState(node, state, PropagationMode.Both);
                 node.TreeList.UnlockReloadNodes();
             }
         }
