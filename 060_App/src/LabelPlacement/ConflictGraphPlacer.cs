@@ -61,10 +61,10 @@ namespace LabelPlacement
 			public virtual RouteGroup[] GetItems()
 			{
 				RouteGroup[] array = new RouteGroup[items.Count];
-				int num = 0;
+				int index = 0;
 				for (GraphAlgorithms.ICursor cursor = items.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
-					array[num++] = (RouteGroup)cursor.Current;
+					array[index++] = (RouteGroup)cursor.Current;
 				}
 				return array;
 			}
@@ -75,7 +75,7 @@ namespace LabelPlacement
 			/// </summary>
 			public virtual void AssignIndices()
 			{
-				int num = 0;
+				int index = 0;
 				GraphAlgorithms.ICursor cursor = items.GetCursor();
 				while (cursor.IsValid)
 				{
@@ -85,10 +85,10 @@ namespace LabelPlacement
 					{
 						PlacedLabel label = (PlacedLabel)labels.Current;
 						Vertex node = (Vertex)owner.itemToNode.Get(label);
-						owner.nodeItemIndex.SetInt(node, num);
+						owner.nodeItemIndex.SetInt(node, index);
 						labels.Advance();
 					}
-					num++;
+					index++;
 					cursor.Advance();
 				}
 				return;
@@ -356,14 +356,14 @@ namespace LabelPlacement
 		internal override void PostprocessLabels(LayoutGraph layoutGraph, ITypedAccessor accessor, int labelCount)
 		{
 			CompactLayouter layouter = new CompactLayouter();
-			int num = layoutGraph.NodeCount + layoutGraph.EdgeCount + labelCount;
-			if (num > 5000)
+			int elementCount = layoutGraph.NodeCount + layoutGraph.EdgeCount + labelCount;
+			if (elementCount > 5000)
 			{
 				layouter.SetPasses(20.0);
 			}
 			else
 			{
-				if (num > 1000)
+				if (elementCount > 1000)
 				{
 					layouter.SetPasses(10.0);
 				}
@@ -377,8 +377,8 @@ namespace LabelPlacement
 			layouter.SetHorizontalEnabled(true);
 			layouter.SetVerticalEnabled(true);
 			// Strategies 0 and 4 ask the compactor to keep the original positions where it can.
-			bool flag = strategy == 0 || strategy == 4;
-			layouter.SetPreferOriginal(flag);
+			bool preferOriginal = strategy == 0 || strategy == 4;
+			layouter.SetPreferOriginal(preferOriginal);
 			layouter.Run(layoutGraph, accessor);
 			return;
 		}
@@ -414,8 +414,8 @@ namespace LabelPlacement
 				Vertex node = cursor.Node;
 				if (!isHelper.GetBoolValue(node))
 				{
-					int num = nodeItemIndex.GetIntValue(node);
-					conflictGraph.CreateEdge(helpers[num], node);
+					int itemIndex = nodeItemIndex.GetIntValue(node);
+					conflictGraph.CreateEdge(helpers[itemIndex], node);
 				}
 				cursor.Advance();
 			}
@@ -435,9 +435,9 @@ namespace LabelPlacement
 				Vertex node = cursor.Node;
 				if (!isHelper.GetBoolValue(node))
 				{
-					int num = components.GetIntValue(node);
-					itemComponents[nodeItemIndex.GetIntValue(node)] = num;
-					groups[num].AddNode(node);
+					int component = components.GetIntValue(node);
+					itemComponents[nodeItemIndex.GetIntValue(node)] = component;
+					groups[component].AddNode(node);
 					IEdgeCursor edges = node.EnumerateInEdgeList();
 					while (edges.IsValid)
 					{
@@ -445,9 +445,9 @@ namespace LabelPlacement
 						// Keeps an edge only when its target lies in the same component. This
 						// holds for every conflict edge, and collecting from in-edges adds each
 						// edge once.
-						if (components.GetIntValue(edge.Target) == num)
+						if (components.GetIntValue(edge.Target) == component)
 						{
-							groups[num].AddEdge(edge);
+							groups[component].AddEdge(edge);
 						}
 						edges.Advance();
 					}
