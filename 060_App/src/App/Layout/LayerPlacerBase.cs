@@ -236,13 +236,13 @@ namespace App.Layout
 
 		internal virtual double ComputeAverageEdgeCost(LayoutGraph graph)
 		{
-			double num = 0.0;
+			double totalCost = 0.0;
 			for (IEdgeCursor cursor = graph.GetEdgeCursor(); cursor.IsValid; cursor.Advance())
 			{
-				num += this.ComputeEdgeCost(graph, cursor.Edge);
+				totalCost += this.ComputeEdgeCost(graph, cursor.Edge);
 			}
 			// An empty edge set gives 0/0, which is NaN.
-			return num / (double)graph.EdgeCount;
+			return totalCost / graph.EdgeCount;
 		}
 
 		internal virtual double ComputeEdgeCost(LayoutGraph graph, Edge edge)
@@ -281,12 +281,12 @@ namespace App.Layout
 
 			public override bool GetBoolValue(object item)
 			{
-				object obj = this.nodeOrigins.GetValue(item);
-				if (obj != null)
+				object origin = this.nodeOrigins.GetValue(item);
+				if (origin != null)
 				{
 					if (this.proxyAccessor != null)
 					{
-						return this.proxyAccessor.GetBoolValue(obj);
+						return this.proxyAccessor.GetBoolValue(origin);
 					}
 					return false;
 				}
@@ -625,16 +625,16 @@ namespace Hierarchic.Layering {
 					while (cursor.IsValid)
 					{
 						Vertex next = cursor.Node;
-						double num = this.nodeCoordinates.GetDoubleValue(current);
+						double coordinate = this.nodeCoordinates.GetDoubleValue(current);
 						if (rightBorders != null)
 						{
-							num += rightBorders.GetDoubleValue(current);
+							coordinate += rightBorders.GetDoubleValue(current);
 						}
 						if (leftBorders != null)
 						{
-							num += leftBorders.GetDoubleValue(next);
+							coordinate += leftBorders.GetDoubleValue(next);
 						}
-						this.nodeCoordinates.SetDouble(current, num);
+						this.nodeCoordinates.SetDouble(current, coordinate);
 						current = next;
 						cursor.Advance();
 					}
@@ -972,12 +972,12 @@ namespace Hierarchic.Layering {
 
 			int IComparer.Compare(object x, object y)
 			{
-				double num = this.owner.GetBandTop(this.graph, (Vertex)x) - this.owner.GetBandTop(this.graph, (Vertex)y);
-				if (num > 0.0)
+				double difference = this.owner.GetBandTop(this.graph, (Vertex)x) - this.owner.GetBandTop(this.graph, (Vertex)y);
+				if (difference > 0.0)
 				{
 					return 1;
 				}
-				if (num < 0.0)
+				if (difference < 0.0)
 				{
 					return -1;
 				}
@@ -1028,18 +1028,18 @@ namespace Hierarchic.Layering {
 				for (int i = 0; i < array.Length; i++)
 				{
 					NodeList component = array[i];
-					bool flag = false;
+					bool hasSource = false;
 					INodeCursor cursor = component.GetNodeCursor();
 					while (cursor.IsValid)
 					{
 						if (cursor.Node.InDegree == 0)
 						{
 							sources.Add(cursor.Node);
-							flag = true;
+							hasSource = true;
 						}
 						cursor.Advance();
 					}
-					if (!flag)
+					if (!hasSource)
 					{
 						sources.Add(component.GetFirstNode());
 					}
