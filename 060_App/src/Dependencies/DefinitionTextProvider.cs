@@ -158,11 +158,11 @@ namespace Dependencies
 		private IList GetOutgoingTargetsOfType(IDependencyObject dependencyObject, DependencyViewerObjectType objectType)
 		{
 			IList list = new ArrayList();
-			foreach (object obj in dependencyObject.OutgoingDependencies)
+			foreach (object dependency in dependencyObject.OutgoingDependencies)
 			{
 				// Every outgoing dependency must have a target, because a null target would throw
 				// here.
-				IDependencyObject target = ((IDependency)obj).Target;
+				IDependencyObject target = ((IDependency)dependency).Target;
 				if (target.ObjectType == objectType)
 				{
 					list.Add(target);
@@ -193,9 +193,9 @@ namespace Dependencies
 		private IList GetReferencingTables(IDependencyObject dependencyObject)
 		{
 			IList list = new ArrayList();
-			foreach (object obj in dependencyObject.IncomingDependencies)
+			foreach (object dependency in dependencyObject.IncomingDependencies)
 			{
-				IDependencyObject source = ((IDependency)obj).Source;
+				IDependencyObject source = ((IDependency)dependency).Source;
 				// Foreign keys are found through incoming dependencies: the table that depends on
 				// the key is the one whose script contains it.
 				if (source.ObjectType == DependencyViewerObjectType.Table)
@@ -214,22 +214,22 @@ namespace Dependencies
 			}
 			// The parent is scripted recursively through FormatName, so an encrypted parent throws
 			// rather than returning null.
-			string text = this.FormatName(parent);
-			if (text == null)
+			string script = this.FormatName(parent);
+			if (script == null)
 			{
 				return null;
 			}
-			int num = -1;
-			Match match = statementRegex.Match(text, 0);
+			int nameIndex = -1;
+			Match match = statementRegex.Match(script, 0);
 			// The loop scans matching statement lines until one contains the object's short name.
 			// The name search is bounded to the matched line, so a name appearing elsewhere in the
 			// script is not picked up.
-			while (match != null && match.Length > 0 && num < 0)
+			while (match != null && match.Length > 0 && nameIndex < 0)
 			{
-				num = text.IndexOf(dependencyObject.ShortName, match.Index, match.Length);
-				if (num < 0)
+				nameIndex = script.IndexOf(dependencyObject.ShortName, match.Index, match.Length);
+				if (nameIndex < 0)
 				{
-					match = statementRegex.Match(text, match.Index + match.Length);
+					match = statementRegex.Match(script, match.Index + match.Length);
 				}
 			}
 			// When no match is found, the final Match has length 0 and the method returns null.
@@ -237,28 +237,28 @@ namespace Dependencies
 			{
 				return null;
 			}
-			Match match2 = DefinitionTextProvider.BatchSeparatorRegex.Match(text, match.Index);
-			if (!match2.Success)
+			Match separator = DefinitionTextProvider.BatchSeparatorRegex.Match(script, match.Index);
+			if (!separator.Success)
 			{
-				return text.Substring(match.Index);
+				return script.Substring(match.Index);
 			}
 			// The text runs from the statement's start through the following GO separator,
 			// including it. Without a separator, it runs to the end of the script.
-			return text.Substring(match.Index, match2.Index + match2.Length - match.Index);
+			return script.Substring(match.Index, separator.Index + separator.Length - match.Index);
 		}
 
 		private string ExtractDefinitionFromParents(IDependencyObject dependencyObject, IList parents, Regex statementRegex)
 		{
-			string text = null;
+			string definition = null;
 			// The first parent whose script yields the statement wins, so the order of the parents
 			// matters.
-			foreach (object obj in parents)
+			foreach (object item in parents)
 			{
-				var parent = (IDependencyObject)obj;
-				text = this.ExtractDefinitionFromParent(dependencyObject, parent, statementRegex);
-				if (text != null)
+				var parent = (IDependencyObject)item;
+				definition = this.ExtractDefinitionFromParent(dependencyObject, parent, statementRegex);
+				if (definition != null)
 				{
-					return text;
+					return definition;
 				}
 			}
 			return null;
