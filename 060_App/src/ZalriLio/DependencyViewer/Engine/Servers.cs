@@ -145,21 +145,21 @@ namespace ZalriLio.DependencyViewer.Engine {
             if (server == null) {
                 throw new ArgumentNullException("item");
             }
-            bool flag;
+            bool found;
             lock (this.SyncRoot) {
-                flag = this.Contains(server.Name);
+                found = this.Contains(server.Name);
             }
-            return flag;
+            return found;
         }
         public bool Contains(string serverName) {
             if (serverName == null) {
                 throw new ArgumentNullException("serverName");
             }
-            bool flag;
+            bool found;
             lock (this.SyncRoot) {
-                flag = this.serversByName.Contains(serverName);
+                found = this.serversByName.Contains(serverName);
             }
-            return flag;
+            return found;
         }
         public void Add(IServer item) {
             if (item == null) {
@@ -190,11 +190,11 @@ namespace ZalriLio.DependencyViewer.Engine {
                 }
                 // Walks backwards so RemoveAt does not skip the next element; compares lowercased
                 // names to mirror the case-insensitive table.
-                for (int num = this.servers.Count - 1; num >= 0; num--) {
+                for (int i = this.servers.Count - 1; i >= 0; i--) {
                     // Reentrant use of the indexer, which locks SyncRoot again.
-                    IServer serverAtIndex = this[num];
+                    IServer serverAtIndex = this[i];
                     if (server.Name.ToLower() == serverAtIndex.Name.ToLower()) {
-                        this.servers.RemoveAt(num);
+                        this.servers.RemoveAt(i);
                     }
                 }
 
@@ -208,8 +208,8 @@ namespace ZalriLio.DependencyViewer.Engine {
         /// </summary>
         public void Clear() {
             lock (this.SyncRoot) {
-                for (int num = this.servers.Count - 1; num >= 0; num--) {
-                    this.Remove(this.servers[num]);
+                for (int i = this.servers.Count - 1; i >= 0; i--) {
+                    this.Remove(this.servers[i]);
                 }
             }
             this.OnCleared();
@@ -220,8 +220,8 @@ namespace ZalriLio.DependencyViewer.Engine {
         /// </summary>
         public void ClearAndDispose() {
             lock (this.SyncRoot) {
-                for (int num = this.servers.Count - 1; num >= 0; num--) {
-                    IServer server = this.servers[num];
+                for (int i = this.servers.Count - 1; i >= 0; i--) {
+                    IServer server = this.servers[i];
                     this.Remove(server);
                     server.Dispose();
                 }

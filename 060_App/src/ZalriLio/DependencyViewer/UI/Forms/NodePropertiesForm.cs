@@ -159,81 +159,81 @@ namespace ZalriLio.DependencyViewer.UI.Forms
                 // the page.
                 if (selectedNodes.Count == 1)
                 {
-                    ObjectNode objectInfoExtended = (ObjectNode)selectedNodes[0];
-                    if (objectInfoExtended.SqlScriptStatus == GroupMode.Default)
+                    ObjectNode firstNode = (ObjectNode)selectedNodes[0];
+                    if (firstNode.SqlScriptStatus == GroupMode.Default)
                     {
-                        sqlScript = objectInfoExtended.SqlScript;
+                        sqlScript = firstNode.SqlScript;
                     }
-                    else if (objectInfoExtended.SqlScriptStatus == GroupMode.Extended)
+                    else if (firstNode.SqlScriptStatus == GroupMode.Extended)
                     {
-                        sqlScript = objectInfoExtended.SqlScriptException.Message;
+                        sqlScript = firstNode.SqlScriptException.Message;
                     }
                 }
-                foreach (ObjectNode objectInfoExtended2 in selectedNodes)
+                foreach (ObjectNode node in selectedNodes)
                 {
                     // An empty running value means "not yet set", so the first node always wins
                     // here. A node whose own name is empty resets the value, and a later different
                     // name is then taken instead of being marked mixed.
-                    if (name != objectInfoExtended2.ObjectName && name != string.Empty)
+                    if (name != node.ObjectName && name != string.Empty)
                     {
                         name = mixedMarker;
                     }
                     else
                     {
-                        name = objectInfoExtended2.ObjectName;
+                        name = node.ObjectName;
                     }
-                    if (typeName != objectInfoExtended2.TypeName && typeName != string.Empty)
+                    if (typeName != node.TypeName && typeName != string.Empty)
                     {
                         typeName = mixedMarker;
                     }
                     else
                     {
-                        typeName = objectInfoExtended2.TypeName;
+                        typeName = node.TypeName;
                     }
-                    if (databaseName != objectInfoExtended2.DatabaseName && databaseName != string.Empty)
+                    if (databaseName != node.DatabaseName && databaseName != string.Empty)
                     {
                         databaseName = mixedMarker;
                     }
                     else
                     {
-                        databaseName = objectInfoExtended2.DatabaseName;
+                        databaseName = node.DatabaseName;
                     }
-                    if (serverName != objectInfoExtended2.ServerName && serverName != string.Empty)
+                    if (serverName != node.ServerName && serverName != string.Empty)
                     {
                         serverName = mixedMarker;
                     }
                     else
                     {
-                        serverName = objectInfoExtended2.ServerName;
+                        serverName = node.ServerName;
                     }
                     // Transparent is the "not yet set" state for colours, so a node whose colour
                     // really is Transparent behaves like the first node and does not force the
                     // mixed state.
-                    if (backgroundColor != objectInfoExtended2.BackgroundColor && backgroundColor != Color.Transparent)
+                    if (backgroundColor != node.BackgroundColor && backgroundColor != Color.Transparent)
                     {
                         backgroundColor = mixedColor;
                     }
                     else
                     {
-                        backgroundColor = objectInfoExtended2.BackgroundColor;
+                        backgroundColor = node.BackgroundColor;
                     }
-                    if (foregroundColor != objectInfoExtended2.ForegroundColor && foregroundColor != Color.Transparent)
+                    if (foregroundColor != node.ForegroundColor && foregroundColor != Color.Transparent)
                     {
                         foregroundColor = mixedColor;
                     }
                     else
                     {
-                        foregroundColor = objectInfoExtended2.ForegroundColor;
+                        foregroundColor = node.ForegroundColor;
                     }
-                    if (databaseColor != objectInfoExtended2.DatabaseColor && databaseColor != Color.Transparent)
+                    if (databaseColor != node.DatabaseColor && databaseColor != Color.Transparent)
                     {
                         databaseColor = mixedColor;
                     }
                     else
                     {
-                        databaseColor = objectInfoExtended2.DatabaseColor;
+                        databaseColor = node.DatabaseColor;
                     }
-                    Image nodeImage = objectInfoExtended2.Image;
+                    Image nodeImage = node.Image;
                     // Images are compared by reference, so two nodes of the same type count as the
                     // same only when they return the same Image instance.
                     if (typeImage != nodeImage && typeImage != null)
@@ -244,15 +244,15 @@ namespace ZalriLio.DependencyViewer.UI.Forms
                     {
                         typeImage = nodeImage;
                     }
-                    if (!objectInfoExtended2.IsExternal)
+                    if (!node.IsExternal)
                     {
                         this.allExternal = false;
                     }
-                    if (objectInfoExtended2.HasCustomForegroundColor)
+                    if (node.HasCustomForegroundColor)
                     {
                         hasCustomForeground = true;
                     }
-                    if (objectInfoExtended2.HasCustomBackgroundColor)
+                    if (node.HasCustomBackgroundColor)
                     {
                         hasCustomBackground = true;
                     }
@@ -407,12 +407,12 @@ namespace ZalriLio.DependencyViewer.UI.Forms
             Color color = lblDBColorPreview.BackColor;
             if (PickColor(ref color))
             {
-                foreach (object obj in AppHost.Project.Diagram.Controller.SelectedNodes)
+                foreach (object item in AppHost.Project.Diagram.Controller.SelectedNodes)
                 {
-                    ObjectNode objectInfoExtended = (ObjectNode)obj;
-                    if (!objectInfoExtended.IsExternal)
+                    ObjectNode objectNode = (ObjectNode)item;
+                    if (!objectNode.IsExternal)
                     {
-                        objectInfoExtended.DatabaseColor = color;
+                        objectNode.DatabaseColor = color;
                     }
                 }
                 // The diagram is redrawn before the dialog is refreshed, so both show the new
@@ -427,10 +427,10 @@ namespace ZalriLio.DependencyViewer.UI.Forms
             Color color = lblBackColorPreview.BackColor;
             if (PickColor(ref color))
             {
-                foreach (object obj in AppHost.Project.Diagram.Controller.SelectedNodes)
+                foreach (object item in AppHost.Project.Diagram.Controller.SelectedNodes)
                 {
-                    ObjectNode objectInfoExtended = (ObjectNode)obj;
-                    objectInfoExtended.CustomBackgroundColor = color;
+                    ObjectNode objectNode = (ObjectNode)item;
+                    objectNode.CustomBackgroundColor = color;
                 }
                 RedrawDiagram();
                 RefreshProperties();
@@ -442,10 +442,10 @@ namespace ZalriLio.DependencyViewer.UI.Forms
             Color color = lblForeColorPreview.BackColor;
             if (PickColor(ref color))
             {
-                foreach (object obj in AppHost.Project.Diagram.Controller.SelectedNodes)
+                foreach (object item in AppHost.Project.Diagram.Controller.SelectedNodes)
                 {
-                    ObjectNode objectInfoExtended = (ObjectNode)obj;
-                    objectInfoExtended.CustomForegroundColor = color;
+                    ObjectNode objectNode = (ObjectNode)item;
+                    objectNode.CustomForegroundColor = color;
                 }
                 RedrawDiagram();
                 RefreshProperties();
@@ -458,10 +458,10 @@ namespace ZalriLio.DependencyViewer.UI.Forms
         /// </summary>
         private void btnResetBackColor_Click(object sender, EventArgs e)
         {
-            foreach (object obj in AppHost.Project.Diagram.Controller.SelectedNodes)
+            foreach (object item in AppHost.Project.Diagram.Controller.SelectedNodes)
             {
-                ObjectNode objectInfoExtended = (ObjectNode)obj;
-                objectInfoExtended.HasCustomBackgroundColor = false;
+                ObjectNode objectNode = (ObjectNode)item;
+                objectNode.HasCustomBackgroundColor = false;
             }
             RedrawDiagram();
             RefreshProperties();
@@ -469,10 +469,10 @@ namespace ZalriLio.DependencyViewer.UI.Forms
 
         private void btnResetForeColor_Click(object sender, EventArgs e)
         {
-            foreach (object obj in AppHost.Project.Diagram.Controller.SelectedNodes)
+            foreach (object item in AppHost.Project.Diagram.Controller.SelectedNodes)
             {
-                ObjectNode objectInfoExtended = (ObjectNode)obj;
-                objectInfoExtended.HasCustomForegroundColor = false;
+                ObjectNode objectNode = (ObjectNode)item;
+                objectNode.HasCustomForegroundColor = false;
             }
             RedrawDiagram();
             RefreshProperties();
