@@ -36,12 +36,12 @@ namespace Hierarchic.Layering
 
 			int IComparer.Compare(object x, object y)
 			{
-				int num = ranks.GetIntValue(x) - ranks.GetIntValue(y);
-				if (num == 0)
+				int difference = ranks.GetIntValue(x) - ranks.GetIntValue(y);
+				if (difference == 0)
 				{
-					num = tieBreak.GetIntValue(x) - tieBreak.GetIntValue(y);
+					difference = tieBreak.GetIntValue(x) - tieBreak.GetIntValue(y);
 				}
-				return num;
+				return difference;
 			}
 		}
 
@@ -77,12 +77,12 @@ namespace Hierarchic.Layering
 
 			int IComparer.Compare(object x, object y)
 			{
-				int num = ranks.GetIntValue(x) - ranks.GetIntValue(y);
-				if (num == 0)
+				int difference = ranks.GetIntValue(x) - ranks.GetIntValue(y);
+				if (difference == 0)
 				{
-					num = secondary.GetIntValue(x) - secondary.GetIntValue(y);
+					difference = secondary.GetIntValue(x) - secondary.GetIntValue(y);
 				}
-				return num;
+				return difference;
 			}
 		}
 
@@ -466,13 +466,13 @@ namespace Hierarchic.Layering
 		/// </summary>
 		internal virtual int CountSeparatedSections(Graph2 graph, Vertex start, bool[] placed)
 		{
-			int num = 0;
+			int score = 0;
 			bool[] descendants = new bool[graph.NodeTally];
 			NodeList siblings = CollectGroupSiblings(graph, start, placed);
 			for (INodeCursor cursor = siblings.GetNodeCursor(); cursor.IsValid; cursor.Advance())
 			{
 				Vertex node = cursor.Node;
-				num += MarkDescendants(node, descendants);
+				score += MarkDescendants(node, descendants);
 			}
 			for (INodeCursor cursor2 = graph.GetNodeCursor(); cursor2.IsValid; cursor2.Advance())
 			{
@@ -493,14 +493,14 @@ namespace Hierarchic.Layering
 				Vertex node3 = cursor3.Node;
 				if (descendants[node3.Index])
 				{
-					num += MarkAncestors(node3, blocked, reached);
+					score += MarkAncestors(node3, blocked, reached);
 					for (int j = 0; j < reached.Length; j++)
 					{
 						blocked[j] = (blocked[j] || reached[j]);
 					}
 				}
 			}
-			return num;
+			return score;
 		}
 
 		/// <summary>
@@ -529,10 +529,10 @@ namespace Hierarchic.Layering
 
 		private int MarkDescendants(Vertex node, bool[] visited)
 		{
-			int num = 0;
+			int marked = 0;
 			if (!visited[node.Index])
 			{
-				num++;
+				marked++;
 				visited[node.Index] = true;
 			}
 			for (Edge edge = node.FirstOutEdge; edge != null; edge = edge.NextOutEdge)
@@ -541,18 +541,18 @@ namespace Hierarchic.Layering
 				int index = target.Index;
 				if (!visited[index])
 				{
-					num += MarkDescendants(target, visited);
+					marked += MarkDescendants(target, visited);
 				}
 			}
-			return num;
+			return marked;
 		}
 
 		private int MarkAncestors(Vertex node, bool[] blocked, bool[] visited)
 		{
-			int num = 0;
+			int marked = 0;
 			if (!visited[node.Index])
 			{
-				num++;
+				marked++;
 				visited[node.Index] = true;
 			}
 			for (Edge edge = node.FirstInEdge; edge != null; edge = edge.NextInEdge)
@@ -565,10 +565,10 @@ namespace Hierarchic.Layering
 				int index = source.Index;
 				if (!visited[index])
 				{
-					num += MarkAncestors(source, blocked, visited);
+					marked += MarkAncestors(source, blocked, visited);
 				}
 			}
-			return num;
+			return marked;
 		}
 
 		/// <summary>
