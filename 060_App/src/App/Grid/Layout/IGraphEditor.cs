@@ -23,7 +23,7 @@ namespace App.Grid.Layout
 		
 		void RemoveLayer
 			(ILayerList layer,
-			 bool       flag);
+			 bool       destroyNodes);
 		
 		/// <summary>
 		/// Splits an edge into a list of edges.

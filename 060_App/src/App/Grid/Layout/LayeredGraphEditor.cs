@@ -60,11 +60,11 @@ namespace App.Grid.Layout
 		}
 
 		/// <summary>
-		/// With the flag set the layer's nodes leave the graph too; an empty layer just goes.
+		/// With destroyNodes set the layer's nodes leave the graph too; an empty layer just goes.
 		/// </summary>
-		public virtual void RemoveLayer(ILayerList layer, bool flag)
+		public virtual void RemoveLayer(ILayerList layer, bool destroyNodes)
 		{
-			if (flag)
+			if (destroyNodes)
 			{
 				foreach (Vertex node in layer.List.ToArray2())
 				{
