@@ -855,7 +855,7 @@ namespace TreeLayout
 						// node in those layers gets the group's top or bottom inset added. Insets
 						// add up when groups are nested.
 						int minLayer = 2147483647;
-						int maxLayer = -2147483648;
+						int maxLayer = int.MinValue;
 						NodeList topNodes = new NodeList();
 						NodeList bottomNodes = new NodeList();
 						NodeList descendants = this.GetNonGroupDescendants(groupNode, this.groupTree);

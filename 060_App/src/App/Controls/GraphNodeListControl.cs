@@ -42,7 +42,7 @@ namespace App.Controls
         private readonly Timer scrollTimer = null;
         private INode pendingSelectedNode = null;
         private readonly CollectionChangeEventHandler nodesCollectionChangedHandler = null;
-        private int lastRowHandle = -2147483648;
+        private int lastRowHandle = int.MinValue;
         private int hiddenCount = 0;
         private Point mouseDownPoint = new Point(0, 0);
         private readonly EventHandler nodeStatesChangedHandler = null;
@@ -661,7 +661,7 @@ namespace App.Controls
             GridGroupRowInfo info = e.Info as GridGroupRowInfo;
             IDatabase node = null;
             int childRowHandle = this.gridView.GetChildRowHandle(e.RowHandle, 0);
-            if (childRowHandle != -2147483648)
+            if (childRowHandle != int.MinValue)
             {
                 ObjectNode row = this.gridView.GetRow(childRowHandle) as ObjectNode;
                 if (row != null)
@@ -934,7 +934,7 @@ namespace App.Controls
                             {
                                 AppHost.Project.Diagram.Controller.ClearSelection();
                             }
-                            if ((shiftDown && (this.gridControl.FirstRowSelected != -2147483648)))
+                            if ((shiftDown && (this.gridControl.FirstRowSelected != int.MinValue)))
                             {
                                 int visibleIndex = this.gridView.GetVisibleIndex(hitInfo.RowHandle);
                                 int anchorIndex = this.gridView.GetVisibleIndex(this.gridControl.FirstRowSelected);
@@ -1008,7 +1008,7 @@ namespace App.Controls
 
         private void ApplyDragToRow(int rowHandle)
         {
-            if (rowHandle != -2147483648)
+            if (rowHandle != int.MinValue)
             {
                 int parentRowHandle = this.gridView.GetParentRowHandle(rowHandle);
                 if ((!this.gridView.IsGroupRow(parentRowHandle) || this.gridView.GetRowExpanded(parentRowHandle)) && !this.gridView.IsGroupRow(rowHandle))
@@ -1045,7 +1045,7 @@ namespace App.Controls
             {
                 Point pt = new Point(e.X, e.Y);
                 GridHitInfo info = this.gridView.CalcHitInfo(pt);
-                if (info.RowHandle == -2147483648)
+                if (info.RowHandle == int.MinValue)
                 {
                     if (((pt.Y > 0) && !info.InColumnPanel) && !info.InGroupPanel)
                     {
@@ -1060,7 +1060,7 @@ namespace App.Controls
                     }
                 }
                 this.ApplyDragToRow(info.RowHandle);
-                if (info.RowHandle != -2147483648)
+                if (info.RowHandle != int.MinValue)
                 {
                     int visibleIndex = this.gridView.GetVisibleIndex(info.RowHandle);
                     int firstIndex = 0;
