@@ -42,23 +42,23 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<DatabaseObject> list = new List<DatabaseObject>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("object_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
-				int ordinal3 = dataReader.GetOrdinal("schema_id");
-				int ordinal4 = dataReader.GetOrdinal("type");
-				int ordinal5 = dataReader.GetOrdinal("parent_object_id");
-				int ordinal6 = dataReader.GetOrdinal("sysobj");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
+				int schemaIdOrdinal = dataReader.GetOrdinal("schema_id");
+				int typeOrdinal = dataReader.GetOrdinal("type");
+				int parentObjectIdOrdinal = dataReader.GetOrdinal("parent_object_id");
+				int sysobjOrdinal = dataReader.GetOrdinal("sysobj");
 				while (dataReader.Read())
 				{
-					int num = (int)dataReader[ordinal];
-					string text = dataReader[ordinal2].ToString();
-					// The schema id goes into the typeId argument, so the cache takes the owning
+					int objectId = (int)dataReader[objectIdOrdinal];
+					string name = dataReader[nameOrdinal].ToString();
+					// The schema id goes into the ownerId argument, so the cache takes the owning
 					// schema from that slot.
-					int typeId = Convert.ToInt32(dataReader[ordinal3]);
-					string text2 = dataReader[ordinal4].ToString();
-					int parentObjectId = (int)dataReader[ordinal5];
-					bool isSystemObject = Convert.ToBoolean(dataReader[ordinal6]);
-					DatabaseObject item = new DatabaseObject(num, text, typeId, text2, parentObjectId, isSystemObject);
+					int ownerId = Convert.ToInt32(dataReader[schemaIdOrdinal]);
+					string sqlType = dataReader[typeOrdinal].ToString();
+					int parentObjectId = (int)dataReader[parentObjectIdOrdinal];
+					bool isSystemObject = Convert.ToBoolean(dataReader[sysobjOrdinal]);
+					DatabaseObject item = new DatabaseObject(objectId, name, ownerId, sqlType, parentObjectId, isSystemObject);
 					list.Add(item);
 				}
 			}

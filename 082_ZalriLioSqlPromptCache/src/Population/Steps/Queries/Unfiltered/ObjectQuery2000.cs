@@ -19,23 +19,23 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<DatabaseObject> list = new List<DatabaseObject>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("id");
-				int ordinal2 = dataReader.GetOrdinal("name");
-				int ordinal3 = dataReader.GetOrdinal("uid");
-				int ordinal4 = dataReader.GetOrdinal("type");
-				int ordinal5 = dataReader.GetOrdinal("parent_obj");
-				int ordinal6 = dataReader.GetOrdinal("sysobj");
+				int objectIdOrdinal = dataReader.GetOrdinal("id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
+				int uidOrdinal = dataReader.GetOrdinal("uid");
+				int typeOrdinal = dataReader.GetOrdinal("type");
+				int parentObjOrdinal = dataReader.GetOrdinal("parent_obj");
+				int sysobjOrdinal = dataReader.GetOrdinal("sysobj");
 				while (dataReader.Read())
 				{
-					int objectId = (int)dataReader[ordinal];
-					string text = dataReader[ordinal2].ToString();
+					int objectId = (int)dataReader[objectIdOrdinal];
+					string name = dataReader[nameOrdinal].ToString();
 					// On 2000 the owner uid takes the place of the schema id, which lines up with
 					// SchemaQuery2000 reading sysusers.uid.
-					int typeId = Convert.ToInt32(dataReader[ordinal3]);
-					string text2 = dataReader[ordinal4].ToString();
-					int parentObjectId = (int)dataReader[ordinal5];
-					bool isSystemObject = Convert.ToBoolean(dataReader[ordinal6]);
-					DatabaseObject item = new DatabaseObject(objectId, text, typeId, text2, parentObjectId, isSystemObject);
+					int ownerId = Convert.ToInt32(dataReader[uidOrdinal]);
+					string sqlType = dataReader[typeOrdinal].ToString();
+					int parentObjectId = (int)dataReader[parentObjOrdinal];
+					bool isSystemObject = Convert.ToBoolean(dataReader[sysobjOrdinal]);
+					DatabaseObject item = new DatabaseObject(objectId, name, ownerId, sqlType, parentObjectId, isSystemObject);
 					list.Add(item);
 				}
 			}

@@ -37,21 +37,21 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<DatabaseObject> list = new List<DatabaseObject>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("id");
-				int ordinal2 = dataReader.GetOrdinal("name");
-				int ordinal3 = dataReader.GetOrdinal("owner");
-				int ordinal4 = dataReader.GetOrdinal("type");
-				int ordinal5 = dataReader.GetOrdinal("parent");
-				int ordinal6 = dataReader.GetOrdinal("sysobj");
+				int objectIdOrdinal = dataReader.GetOrdinal("id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
+				int ownerOrdinal = dataReader.GetOrdinal("owner");
+				int typeOrdinal = dataReader.GetOrdinal("type");
+				int parentOrdinal = dataReader.GetOrdinal("parent");
+				int sysobjOrdinal = dataReader.GetOrdinal("sysobj");
 				while (dataReader.Read())
 				{
-					int num = (int)dataReader[ordinal];
-					string text = dataReader[ordinal2].ToString();
-					int typeId = Convert.ToInt32(dataReader[ordinal3]);
-					string text2 = dataReader[ordinal4].ToString();
-					int parentObjectId = (int)dataReader[ordinal5];
-					bool isSystemObject = Convert.ToBoolean(dataReader[ordinal6]);
-					DatabaseObject item = new DatabaseObject(num, text, typeId, text2, parentObjectId, isSystemObject);
+					int objectId = (int)dataReader[objectIdOrdinal];
+					string name = dataReader[nameOrdinal].ToString();
+					int ownerId = Convert.ToInt32(dataReader[ownerOrdinal]);
+					string sqlType = dataReader[typeOrdinal].ToString();
+					int parentObjectId = (int)dataReader[parentOrdinal];
+					bool isSystemObject = Convert.ToBoolean(dataReader[sysobjOrdinal]);
+					DatabaseObject item = new DatabaseObject(objectId, name, ownerId, sqlType, parentObjectId, isSystemObject);
 					list.Add(item);
 				}
 			}

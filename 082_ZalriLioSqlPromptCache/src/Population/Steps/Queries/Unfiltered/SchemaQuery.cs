@@ -29,18 +29,18 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 		{
 			// The text is pasted after FROM as it stands. It must be empty or a full clause such
 			// as a WHERE, or the SQL breaks.
-			string text = _getSchemaFilterSql();
-			command.CommandText = $"\r\nSELECT\r\nname,\r\nschema_id\r\nFROM {_qualifier}sys.schemas\r\n{text}";
+			string schemaFilterSql = _getSchemaFilterSql();
+			command.CommandText = $"\r\nSELECT\r\nname,\r\nschema_id\r\nFROM {_qualifier}sys.schemas\r\n{schemaFilterSql}";
 			List<Schema> list = new List<Schema>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("schema_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int schemaIdOrdinal = dataReader.GetOrdinal("schema_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
-					string text2 = dataReader[ordinal2].ToString();
-					Schema item = new Schema(idOrdinal, text2);
+					int schemaId = Convert.ToInt32(dataReader[schemaIdOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
+					Schema item = new Schema(schemaId, name);
 					list.Add(item);
 				}
 			}

@@ -18,18 +18,18 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Synonym> list = new List<Synonym>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("object_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
-				int ordinal3 = dataReader.GetOrdinal("schema_id");
-				int ordinal4 = dataReader.GetOrdinal("base_object_name");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
+				int schemaIdOrdinal = dataReader.GetOrdinal("schema_id");
+				int baseObjectNameOrdinal = dataReader.GetOrdinal("base_object_name");
 				while (dataReader.Read())
 				{
-					int id = Convert.ToInt32(dataReader[ordinal]);
-					string text = Convert.ToString(dataReader[ordinal2]);
-					int schemaId = Convert.ToInt32(dataReader[ordinal3]);
+					int id = Convert.ToInt32(dataReader[objectIdOrdinal]);
+					string name = Convert.ToString(dataReader[nameOrdinal]);
+					int schemaId = Convert.ToInt32(dataReader[schemaIdOrdinal]);
 					// A DBNull becomes an empty string and not null.
-					string text2 = Convert.ToString(dataReader[ordinal4]);
-					Synonym item = new Synonym(id, text, schemaId, text2);
+					string baseName = Convert.ToString(dataReader[baseObjectNameOrdinal]);
+					Synonym item = new Synonym(id, name, schemaId, baseName);
 					list.Add(item);
 				}
 			}
