@@ -16,15 +16,15 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<MessageType> list = new List<MessageType>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("message_type_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int messageTypeIdOrdinal = dataReader.GetOrdinal("message_type_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
 					// GetInt32 and GetString are strict: a column type change or a NULL name
 					// throws here instead of converting.
-					int objectId = dataReader.GetInt32(ordinal);
-					string text = dataReader.GetString(ordinal2);
-					MessageType item = new MessageType(objectId, text);
+					int objectId = dataReader.GetInt32(messageTypeIdOrdinal);
+					string name = dataReader.GetString(nameOrdinal);
+					MessageType item = new MessageType(objectId, name);
 					list.Add(item);
 				}
 			}

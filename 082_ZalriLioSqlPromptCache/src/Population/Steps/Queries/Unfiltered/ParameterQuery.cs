@@ -33,28 +33,28 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Parameter> list = new List<Parameter>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("parameter_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
-				int ordinal3 = dataReader.GetOrdinal("object_id");
-				int ordinal4 = dataReader.GetOrdinal("user_type_id");
-				int ordinal5 = dataReader.GetOrdinal("max_length");
-				int ordinal6 = dataReader.GetOrdinal("precision");
-				int ordinal7 = dataReader.GetOrdinal("scale");
-				int ordinal8 = dataReader.GetOrdinal("is_output");
+				int parameterIdOrdinal = dataReader.GetOrdinal("parameter_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
+				int userTypeIdOrdinal = dataReader.GetOrdinal("user_type_id");
+				int maxLengthOrdinal = dataReader.GetOrdinal("max_length");
+				int precisionOrdinal = dataReader.GetOrdinal("precision");
+				int scaleOrdinal = dataReader.GetOrdinal("scale");
+				int isOutputOrdinal = dataReader.GetOrdinal("is_output");
 				while (dataReader.Read())
 				{
-					int num = Convert.ToInt32(dataReader[ordinal]);
+					int parameterId = Convert.ToInt32(dataReader[parameterIdOrdinal]);
 					// Interning shares the name strings that repeat across many routines, such as
 					// common parameter names, so the cache holds fewer copies.
-					string text = string.Intern(dataReader[ordinal2].ToString());
-					int ownerId = (int)dataReader[ordinal3];
-					int dataTypeId = Convert.ToInt32(dataReader[ordinal4]);
+					string name = string.Intern(dataReader[nameOrdinal].ToString());
+					int ownerId = (int)dataReader[objectIdOrdinal];
+					int dataTypeId = Convert.ToInt32(dataReader[userTypeIdOrdinal]);
 					// max_length is a smallint and -1 means max types; Int16 keeps that sign.
-					short maxLength = Convert.ToInt16(dataReader[ordinal5]);
-					short precision = Convert.ToInt16(dataReader[ordinal6]);
-					short scale = Convert.ToInt16(dataReader[ordinal7]);
-					bool isOutput = Convert.ToBoolean(dataReader[ordinal8]);
-					Parameter item = new Parameter(num, text, ownerId, dataTypeId, maxLength, precision, scale, isOutput);
+					short maxLength = Convert.ToInt16(dataReader[maxLengthOrdinal]);
+					short precision = Convert.ToInt16(dataReader[precisionOrdinal]);
+					short scale = Convert.ToInt16(dataReader[scaleOrdinal]);
+					bool isOutput = Convert.ToBoolean(dataReader[isOutputOrdinal]);
+					Parameter item = new Parameter(parameterId, name, ownerId, dataTypeId, maxLength, precision, scale, isOutput);
 					list.Add(item);
 				}
 			}

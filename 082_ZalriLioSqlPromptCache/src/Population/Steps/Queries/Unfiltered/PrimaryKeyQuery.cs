@@ -19,12 +19,12 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<PrimaryKey> list = new List<PrimaryKey>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("column_id");
-				int ordinal2 = dataReader.GetOrdinal("object_id");
+				int columnIdOrdinal = dataReader.GetOrdinal("column_id");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
 				while (dataReader.Read())
 				{
-					int columnId = Convert.ToInt32(dataReader[ordinal]);
-					int parentId = (int)dataReader[ordinal2];
+					int columnId = Convert.ToInt32(dataReader[columnIdOrdinal]);
+					int parentId = (int)dataReader[objectIdOrdinal];
 					PrimaryKey item = new PrimaryKey(columnId, parentId);
 					list.Add(item);
 				}

@@ -18,12 +18,12 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<PrimaryKey> list = new List<PrimaryKey>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("colid");
-				int ordinal2 = dataReader.GetOrdinal("id");
+				int colidOrdinal = dataReader.GetOrdinal("colid");
+				int idOrdinal = dataReader.GetOrdinal("id");
 				while (dataReader.Read())
 				{
-					int columnId = Convert.ToInt32(dataReader[ordinal]);
-					int parentId = (int)dataReader[ordinal2];
+					int columnId = Convert.ToInt32(dataReader[colidOrdinal]);
+					int parentId = (int)dataReader[idOrdinal];
 					PrimaryKey item = new PrimaryKey(columnId, parentId);
 					list.Add(item);
 				}

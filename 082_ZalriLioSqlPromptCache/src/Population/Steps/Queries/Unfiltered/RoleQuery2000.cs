@@ -17,15 +17,15 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<DatabaseRole> list = new List<DatabaseRole>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("uid");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int uidOrdinal = dataReader.GetOrdinal("uid");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
 					// The uid becomes the role id so that it lines up with the ids other 2000
 					// queries read from sysusers.
-					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
-					string text = dataReader[ordinal2].ToString();
-					DatabaseRole item = new DatabaseRole(idOrdinal, text);
+					int uid = Convert.ToInt32(dataReader[uidOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
+					DatabaseRole item = new DatabaseRole(uid, name);
 					list.Add(item);
 				}
 			}

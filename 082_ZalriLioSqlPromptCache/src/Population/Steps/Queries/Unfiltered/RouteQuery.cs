@@ -16,13 +16,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Route> list = new List<Route>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("route_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int routeIdOrdinal = dataReader.GetOrdinal("route_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int objectId = dataReader.GetInt32(ordinal);
-					string text = dataReader.GetString(ordinal2);
-					Route item = new Route(objectId, text);
+					int objectId = dataReader.GetInt32(routeIdOrdinal);
+					string name = dataReader.GetString(nameOrdinal);
+					Route item = new Route(objectId, name);
 					list.Add(item);
 				}
 			}

@@ -16,13 +16,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Schema> list = new List<Schema>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("uid");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int uidOrdinal = dataReader.GetOrdinal("uid");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
-					string text = dataReader[ordinal2].ToString();
-					Schema item = new Schema(idOrdinal, text);
+					int uid = Convert.ToInt32(dataReader[uidOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
+					Schema item = new Schema(uid, name);
 					list.Add(item);
 				}
 			}

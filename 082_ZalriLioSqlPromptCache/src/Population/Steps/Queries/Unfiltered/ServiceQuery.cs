@@ -15,13 +15,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Service> list = new List<Service>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("service_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int serviceIdOrdinal = dataReader.GetOrdinal("service_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int objectId = dataReader.GetInt32(ordinal);
-					string text = dataReader.GetString(ordinal2);
-					Service item = new Service(objectId, text);
+					int objectId = dataReader.GetInt32(serviceIdOrdinal);
+					string name = dataReader.GetString(nameOrdinal);
+					Service item = new Service(objectId, name);
 					list.Add(item);
 				}
 			}

@@ -19,8 +19,8 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<SynonymFullBaseType> list = new List<SynonymFullBaseType>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("object_id");
-				int ordinal2 = dataReader.GetOrdinal("base_type");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
+				int baseTypeOrdinal = dataReader.GetOrdinal("base_type");
 				// The try sits inside the loop so that a SqlException 22 raised for one row skips
 				// that row and the read carries on.
 				while (true)
@@ -31,11 +31,11 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 						{
 							break;
 						}
-						int parentId = Convert.ToInt32(dataReader[ordinal]);
+						int parentId = Convert.ToInt32(dataReader[objectIdOrdinal]);
 						// Convert.ToString turns a NULL base type, as for an unresolved target,
 						// into an empty string.
-						string text = Convert.ToString(dataReader[ordinal2]);
-						SynonymFullBaseType item = new SynonymFullBaseType(parentId, text);
+						string baseType = Convert.ToString(dataReader[baseTypeOrdinal]);
+						SynonymFullBaseType item = new SynonymFullBaseType(parentId, baseType);
 						list.Add(item);
 					}
 					catch (SqlException result) when (result.Number == 22)

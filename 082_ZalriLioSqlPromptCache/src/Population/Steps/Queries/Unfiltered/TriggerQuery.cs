@@ -16,15 +16,15 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<Trigger> list = new List<Trigger>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("object_id");
-				int ordinal2 = dataReader.GetOrdinal("parent_id");
-				int ordinal3 = dataReader.GetOrdinal("name");
+				int objectIdOrdinal = dataReader.GetOrdinal("object_id");
+				int parentIdOrdinal = dataReader.GetOrdinal("parent_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int id = Convert.ToInt32(dataReader[ordinal]);
+					int id = Convert.ToInt32(dataReader[objectIdOrdinal]);
 					// parent_id is 0 for database-level DDL triggers, which have no parent table.
-					int parentId = Convert.ToInt32(dataReader[ordinal2]);
-					string name = dataReader[ordinal3].ToString();
+					int parentId = Convert.ToInt32(dataReader[parentIdOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
 					list.Add(new Trigger(id, parentId, name));
 				}
 			}

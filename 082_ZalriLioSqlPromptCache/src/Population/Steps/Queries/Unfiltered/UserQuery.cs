@@ -18,13 +18,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<User> list = new List<User>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("principal_id");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int principalIdOrdinal = dataReader.GetOrdinal("principal_id");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
-					string text = dataReader[ordinal2].ToString();
-					User item = new User(idOrdinal, text);
+					int principalId = Convert.ToInt32(dataReader[principalIdOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
+					User item = new User(principalId, name);
 					list.Add(item);
 				}
 			}

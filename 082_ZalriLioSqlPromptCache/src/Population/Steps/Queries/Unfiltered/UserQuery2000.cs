@@ -17,13 +17,13 @@ namespace ZalriLio.SqlPrompt.Cache.Population.Steps.Queries.Unfiltered
 			List<User> list = new List<User>();
 			using (IDataReader dataReader = command.ExecuteReader())
 			{
-				int ordinal = dataReader.GetOrdinal("uid");
-				int ordinal2 = dataReader.GetOrdinal("name");
+				int uidOrdinal = dataReader.GetOrdinal("uid");
+				int nameOrdinal = dataReader.GetOrdinal("name");
 				while (dataReader.Read())
 				{
-					int idOrdinal = Convert.ToInt32(dataReader[ordinal]);
-					string text = dataReader[ordinal2].ToString();
-					User item = new User(idOrdinal, text);
+					int uid = Convert.ToInt32(dataReader[uidOrdinal]);
+					string name = dataReader[nameOrdinal].ToString();
+					User item = new User(uid, name);
 					list.Add(item);
 				}
 			}
