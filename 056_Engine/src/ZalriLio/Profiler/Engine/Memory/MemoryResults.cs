@@ -276,17 +276,17 @@ namespace ZalriLio.Profiler.Engine.Memory
 			}
 			// The list order here is the file format: Load reads the same entries back in the same
 			// order, so both methods must change together.
-			ArrayList arrayList = new ArrayList();
-			memoryState.WriteTo(arrayList);
-			arrayList.Add(createdTime);
-			arrayList.Add(profilingStartTime);
+			ArrayList values = new ArrayList();
+			memoryState.WriteTo(values);
+			values.Add(createdTime);
+			values.Add(profilingStartTime);
 			// The version is stored as text and parsed back with new Version(string) on load.
-			arrayList.Add(runtimeVersion.ToString());
-			arrayList.Add(sessionGuid);
+			values.Add(runtimeVersion.ToString());
+			values.Add(sessionGuid);
 			byte[] projectBytes = project.ConvertToByteArray();
-			arrayList.Add(projectBytes);
+			values.Add(projectBytes);
 			ResultsFile resultsFile = new ResultsFile();
-			resultsFile.Values = arrayList;
+			resultsFile.Values = values;
 			resultsFile.ResultsType = ProfilerResultsType.Memory;
 			resultsFile.Save(fileName);
 			// Saved and FileName are set only after the file is written, so a failed save leaves
@@ -301,23 +301,23 @@ namespace ZalriLio.Profiler.Engine.Memory
 		/// </summary>
 		internal static MemoryResults Load(ResultsFile b)
 		{
-			ArrayList arrayList = b.Values;
-			MemorySnapshot snapshot = MemorySnapshot.FromList(arrayList, out int index);
+			ArrayList values = b.Values;
+			MemorySnapshot snapshot = MemorySnapshot.FromList(values, out int index);
 			MemoryResults memoryResults = new MemoryResults(snapshot);
 			memoryResults.saved = true;
-			memoryResults.createdTime = (DateTime)arrayList[index++];
-			memoryResults.profilingStartTime = (DateTime)arrayList[index++];
+			memoryResults.createdTime = (DateTime)values[index++];
+			memoryResults.profilingStartTime = (DateTime)values[index++];
 			// Older formats have no runtime version entry, so the index only advances when the
 			// snapshot reports it present.
 			if (snapshot.IsNewTimingFormat)
 			{
-				memoryResults.RuntimeVersion = new Version((string)arrayList[index++]);
+				memoryResults.RuntimeVersion = new Version((string)values[index++]);
 			}
 			// The session guid is read back as a string and parsed, so the stored entry must be
 			// its string form.
-			memoryResults.sessionGuid = new Guid((string)arrayList[index++]);
+			memoryResults.sessionGuid = new Guid((string)values[index++]);
 			memoryResults.m_Version = b.Version;
-			byte[] projectBytes = (byte[])arrayList[index++];
+			byte[] projectBytes = (byte[])values[index++];
 			memoryResults.Project = Project.CreateFromByteToArray(projectBytes);
 			memoryResults.SetFileName(b.FileName);
 			return memoryResults;
@@ -329,9 +329,9 @@ namespace ZalriLio.Profiler.Engine.Memory
 		/// </summary>
 		public static void CalculateObjectDifferences(MemoryResults memoryResultsNew, MemoryResults memoryResultsOld)
 		{
-			ObjectInfos objectInfos = memoryResultsNew != null ? memoryResultsNew.Objects : new ObjectInfos();
-			ObjectInfos objectInfos2 = memoryResultsOld != null ? memoryResultsOld.Objects : new ObjectInfos();
-			MemorySnapshot.ComputeDifferences(objectInfos, objectInfos2);
+			ObjectInfos newObjects = memoryResultsNew != null ? memoryResultsNew.Objects : new ObjectInfos();
+			ObjectInfos oldObjects = memoryResultsOld != null ? memoryResultsOld.Objects : new ObjectInfos();
+			MemorySnapshot.ComputeDifferences(newObjects, oldObjects);
 		}
 
 		public void SaveObjectsToXmlFile(string filePath)
@@ -384,28 +384,28 @@ namespace ZalriLio.Profiler.Engine.Memory
 		/// </summary>
 		public static void SaveDifferencesToXmlFile(MemoryResults memoryResultsNew, MemoryResults memoryResultsOld, string filePath)
 		{
-			ObjectInfos objectInfos = memoryResultsNew != null ? memoryResultsNew.Objects : new ObjectInfos();
-			ObjectInfos objectInfos2 = memoryResultsOld != null ? memoryResultsOld.Objects : new ObjectInfos();
-			ArrayList arrayList = new ArrayList();
-			foreach (ObjectInfo item in objectInfos)
+			ObjectInfos newObjects = memoryResultsNew != null ? memoryResultsNew.Objects : new ObjectInfos();
+			ObjectInfos oldObjects = memoryResultsOld != null ? memoryResultsOld.Objects : new ObjectInfos();
+			ArrayList changedObjects = new ArrayList();
+			foreach (ObjectInfo newObject in newObjects)
 			{
 				// Unchanged (Equals) and NotCalculated objects are left out; only actual changes become
 				// rows.
-				if (item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.Equals && item.DifferenceWithPreviousSnapshot != ObjectDifferenceType.NotCalculated)
+				if (newObject.DifferenceWithPreviousSnapshot != ObjectDifferenceType.Equals && newObject.DifferenceWithPreviousSnapshot != ObjectDifferenceType.NotCalculated)
 				{
-					arrayList.Add(item);
+					changedObjects.Add(newObject);
 				}
 			}
-			arrayList.Sort(new ObjectDifferenceComparer());
-			ArrayList arrayList2 = new ArrayList();
-			foreach (ObjectInfo item2 in objectInfos2)
+			changedObjects.Sort(new ObjectDifferenceComparer());
+			ArrayList deletedObjects = new ArrayList();
+			foreach (ObjectInfo oldObject in oldObjects)
 			{
-				if (item2.DifferenceWithNextSnapshot == ObjectDifferenceType.Deleted)
+				if (oldObject.DifferenceWithNextSnapshot == ObjectDifferenceType.Deleted)
 				{
-					arrayList2.Add(item2);
+					deletedObjects.Add(oldObject);
 				}
 			}
-			arrayList2.Sort(new ObjectUniqueIdComparer());
+			deletedObjects.Sort(new ObjectUniqueIdComparer());
 			XmlReport xmlReport = new XmlReport();
 			xmlReport.OpenFile(filePath);
 			xmlReport.BeginColumns();
@@ -417,10 +417,10 @@ namespace ZalriLio.Profiler.Engine.Memory
 			xmlReport.AddColumn("Age");
 			xmlReport.EndColumns();
 			xmlReport.BeginRows();
-			foreach (ObjectInfo item3 in arrayList)
+			foreach (ObjectInfo changedObject in changedObjects)
 			{
 				xmlReport.BeginRow();
-				switch (item3.DifferenceWithPreviousSnapshot)
+				switch (changedObject.DifferenceWithPreviousSnapshot)
 				{
 				case ObjectDifferenceType.Created:
 					xmlReport.AddValue("Created");
@@ -436,22 +436,22 @@ namespace ZalriLio.Profiler.Engine.Memory
 					xmlReport.AddValue(string.Empty);
 					break;
 				}
-				xmlReport.AddValue(item3.ClassInfo.ClassName);
-				xmlReport.AddValue(item3.UniqueId.ToString());
-				xmlReport.AddValue(item3.ClassInfo.ModuleShortName);
-				xmlReport.AddValue(item3.Size.ToString());
-				xmlReport.AddValue(item3.Age.ToString());
+				xmlReport.AddValue(changedObject.ClassInfo.ClassName);
+				xmlReport.AddValue(changedObject.UniqueId.ToString());
+				xmlReport.AddValue(changedObject.ClassInfo.ModuleShortName);
+				xmlReport.AddValue(changedObject.Size.ToString());
+				xmlReport.AddValue(changedObject.Age.ToString());
 				xmlReport.EndRow();
 			}
-			foreach (ObjectInfo item4 in arrayList2)
+			foreach (ObjectInfo deletedObject in deletedObjects)
 			{
 				xmlReport.BeginRow();
 				xmlReport.AddValue("Deleted");
-				xmlReport.AddValue(item4.ClassInfo.ClassName);
-				xmlReport.AddValue(item4.UniqueId.ToString());
-				xmlReport.AddValue(item4.ClassInfo.ModuleShortName);
-				xmlReport.AddValue(item4.Size.ToString());
-				xmlReport.AddValue(item4.Age.ToString());
+				xmlReport.AddValue(deletedObject.ClassInfo.ClassName);
+				xmlReport.AddValue(deletedObject.UniqueId.ToString());
+				xmlReport.AddValue(deletedObject.ClassInfo.ModuleShortName);
+				xmlReport.AddValue(deletedObject.Size.ToString());
+				xmlReport.AddValue(deletedObject.Age.ToString());
 				xmlReport.EndRow();
 			}
 			xmlReport.EndRows();
@@ -463,16 +463,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 		/// </summary>
 		public void SaveClassesToXmlFile(string filePath)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList sortedClasses = new ArrayList();
 			foreach (ClassInfo classe in Classes)
 			{
 				if (classe.HistoryInstancesCount > 0)
 				{
-					arrayList.Add(classe);
+					sortedClasses.Add(classe);
 				}
 			}
 			// Uses ClassInfo's own IComparable ordering.
-			arrayList.Sort();
+			sortedClasses.Sort();
 			XmlReport xmlReport = new XmlReport();
 			xmlReport.OpenFile(filePath);
 			xmlReport.BeginColumns();
@@ -485,16 +485,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 			xmlReport.AddColumn("History instances size");
 			xmlReport.EndColumns();
 			xmlReport.BeginRows();
-			foreach (ClassInfo item in arrayList)
+			foreach (ClassInfo classInfo in sortedClasses)
 			{
 				xmlReport.BeginRow();
-				xmlReport.AddValue(item.ClassName);
-				xmlReport.AddValue(item.ModuleShortName);
-				xmlReport.AddValue(item.IsArray ? "true" : "false");
-				xmlReport.AddValue(item.AliveInstancesCount.ToString());
-				xmlReport.AddValue(item.AliveInstancesSize.ToString());
-				xmlReport.AddValue(item.HistoryInstancesCount.ToString());
-				xmlReport.AddValue(item.HistoryInstancesSize.ToString());
+				xmlReport.AddValue(classInfo.ClassName);
+				xmlReport.AddValue(classInfo.ModuleShortName);
+				xmlReport.AddValue(classInfo.IsArray ? "true" : "false");
+				xmlReport.AddValue(classInfo.AliveInstancesCount.ToString());
+				xmlReport.AddValue(classInfo.AliveInstancesSize.ToString());
+				xmlReport.AddValue(classInfo.HistoryInstancesCount.ToString());
+				xmlReport.AddValue(classInfo.HistoryInstancesSize.ToString());
 				xmlReport.EndRow();
 			}
 			xmlReport.EndRows();
@@ -503,16 +503,16 @@ namespace ZalriLio.Profiler.Engine.Memory
 
 		public void SaveFunctionsToXmlFile(string filePath)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList sortedFunctions = new ArrayList();
 			foreach (FunctionInfo function in Functions)
 			{
 				// A function is kept only when its declaring class ever had an instance.
 				if (function.ClassInfo.HistoryInstancesCount > 0)
 				{
-					arrayList.Add(function);
+					sortedFunctions.Add(function);
 				}
 			}
-			arrayList.Sort();
+			sortedFunctions.Sort();
 			XmlReport xmlReport = new XmlReport();
 			xmlReport.OpenFile(filePath);
 			xmlReport.BeginColumns();
@@ -523,14 +523,14 @@ namespace ZalriLio.Profiler.Engine.Memory
 			xmlReport.AddColumn("Signature");
 			xmlReport.EndColumns();
 			xmlReport.BeginRows();
-			foreach (FunctionInfo item in arrayList)
+			foreach (FunctionInfo functionInfo in sortedFunctions)
 			{
 				xmlReport.BeginRow();
-				xmlReport.AddValue(item.FunctionName);
-				xmlReport.AddValue(item.ClassInfo.ModuleShortName);
-				xmlReport.AddValue(Path.GetFileName(item.FilePath));
-				xmlReport.AddValue(item.IsExtern ? "true" : "false");
-				xmlReport.AddValue(item.FormattedSignature);
+				xmlReport.AddValue(functionInfo.FunctionName);
+				xmlReport.AddValue(functionInfo.ClassInfo.ModuleShortName);
+				xmlReport.AddValue(Path.GetFileName(functionInfo.FilePath));
+				xmlReport.AddValue(functionInfo.IsExtern ? "true" : "false");
+				xmlReport.AddValue(functionInfo.FormattedSignature);
 				xmlReport.EndRow();
 			}
 			xmlReport.EndRows();
@@ -539,12 +539,12 @@ namespace ZalriLio.Profiler.Engine.Memory
 
 		public void SaveThreadsToXmlFile(string filePath)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList sortedThreads = new ArrayList();
 			foreach (MemThreadInfo thread in Threads)
 			{
-				arrayList.Add(thread);
+				sortedThreads.Add(thread);
 			}
-			arrayList.Sort();
+			sortedThreads.Sort();
 			XmlReport xmlReport = new XmlReport();
 			xmlReport.OpenFile(filePath);
 			xmlReport.BeginColumns();
@@ -554,13 +554,13 @@ namespace ZalriLio.Profiler.Engine.Memory
 			xmlReport.AddColumn("Thread name");
 			xmlReport.EndColumns();
 			xmlReport.BeginRows();
-			foreach (MemThreadInfo item in arrayList)
+			foreach (MemThreadInfo thread in sortedThreads)
 			{
 				xmlReport.BeginRow();
-				xmlReport.AddValue(item.ThreadId.ToString());
-				xmlReport.AddValue(item.CLRId.ToString());
-				xmlReport.AddValue(item.IsRunning ? "true" : "false");
-				xmlReport.AddValue(item.ThreadName);
+				xmlReport.AddValue(thread.ThreadId.ToString());
+				xmlReport.AddValue(thread.CLRId.ToString());
+				xmlReport.AddValue(thread.IsRunning ? "true" : "false");
+				xmlReport.AddValue(thread.ThreadName);
 				xmlReport.EndRow();
 			}
 			xmlReport.EndRows();
@@ -620,12 +620,12 @@ namespace ZalriLio.Profiler.Engine.Memory
 
 		public void SaveFunctionFlowsToXmlFile(string filePath)
 		{
-			ArrayList arrayList = new ArrayList();
-			foreach (FunctionFlowInfo item in FunctionFlows)
+			ArrayList sortedFlows = new ArrayList();
+			foreach (FunctionFlowInfo flow in FunctionFlows)
 			{
-				arrayList.Add(item);
+				sortedFlows.Add(flow);
 			}
-			arrayList.Sort();
+			sortedFlows.Sort();
 			XmlReport xmlReport = new XmlReport();
 			xmlReport.OpenFile(filePath);
 			xmlReport.BeginColumns();
@@ -637,15 +637,15 @@ namespace ZalriLio.Profiler.Engine.Memory
 			xmlReport.AddColumn("Signature");
 			xmlReport.EndColumns();
 			xmlReport.BeginRows();
-			foreach (FunctionFlowInfo item2 in arrayList)
+			foreach (FunctionFlowInfo flow in sortedFlows)
 			{
 				xmlReport.BeginRow();
-				xmlReport.AddValue(item2.SizeWC.ToString());
-				xmlReport.AddValue(item2.Size.ToString());
-				xmlReport.AddValue(item2.FunctionInfo.FunctionName);
-				xmlReport.AddValue(item2.FunctionInfo.ClassInfo.ModuleShortName);
-				xmlReport.AddValue(Path.GetFileName(item2.FunctionInfo.FilePath));
-				xmlReport.AddValue(item2.FunctionInfo.FormattedSignature);
+				xmlReport.AddValue(flow.SizeWC.ToString());
+				xmlReport.AddValue(flow.Size.ToString());
+				xmlReport.AddValue(flow.FunctionInfo.FunctionName);
+				xmlReport.AddValue(flow.FunctionInfo.ClassInfo.ModuleShortName);
+				xmlReport.AddValue(Path.GetFileName(flow.FunctionInfo.FilePath));
+				xmlReport.AddValue(flow.FunctionInfo.FormattedSignature);
 				xmlReport.EndRow();
 			}
 			xmlReport.EndRows();
