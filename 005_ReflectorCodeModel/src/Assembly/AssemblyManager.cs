@@ -121,50 +121,50 @@ namespace Reflector.CodeModel.Assembly
         /// </summary>
         public event EventHandler AssemblyLoaded {
             add {
-                EventHandler eventHandler = this.assemblyLoaded;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = this.assemblyLoaded;
+                EventHandler previousHandler;
                 do 
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyLoaded, value2, eventHandler2);
+                    previousHandler = currentHandler;
+                    EventHandler combinedHandler = (EventHandler)Delegate.Combine(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyLoaded, combinedHandler, previousHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != previousHandler);
             }
             remove {
-                EventHandler eventHandler = this.assemblyLoaded;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = this.assemblyLoaded;
+                EventHandler previousHandler;
                 do 
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyLoaded, value2, eventHandler2);
+                    previousHandler = currentHandler;
+                    EventHandler remainingHandler = (EventHandler)Delegate.Remove(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyLoaded, remainingHandler, previousHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != previousHandler);
             }
         }
         public event EventHandler AssemblyUnloaded {
             add {
-                EventHandler eventHandler = this.assemblyUnloaded;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = this.assemblyUnloaded;
+                EventHandler previousHandler;
                 do 
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyUnloaded, value2, eventHandler2);
+                    previousHandler = currentHandler;
+                    EventHandler combinedHandler = (EventHandler)Delegate.Combine(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyUnloaded, combinedHandler, previousHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != previousHandler);
             }
             remove {
-                EventHandler eventHandler = this.assemblyUnloaded;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = this.assemblyUnloaded;
+                EventHandler previousHandler;
                 do 
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyUnloaded, value2, eventHandler2);
+                    previousHandler = currentHandler;
+                    EventHandler remainingHandler = (EventHandler)Delegate.Remove(previousHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.assemblyUnloaded, remainingHandler, previousHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != previousHandler);
             }
         }
         public AssemblyManager() 
