@@ -134,15 +134,15 @@ internal class VSConnectionEditorWindow : VSEditorWindow
                                                 if (i >= 0)
                                                 {
                                                     var name = part.Substring(0, i).ToLower();
-                                                    string value2;
+                                                    string propertyValue;
                                                     // Covers "name=" with nothing after it. i + 1 then
                                                     // equals the length, and the value becomes empty
                                                     // instead of a Substring call.
                                                     if (i + 1 > part.Length - 1)
-                                                        value2 = string.Empty;
+                                                        propertyValue = string.Empty;
                                                     else
-                                                        value2 = part.Substring(i + 1);
-                                                    dictionary.Add(name, value2);
+                                                        propertyValue = part.Substring(i + 1);
+                                                    dictionary.Add(name, propertyValue);
                                                 }
                                                 else
                                                 {
