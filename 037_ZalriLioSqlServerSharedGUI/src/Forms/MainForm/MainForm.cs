@@ -332,18 +332,18 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.MainForm
                 // value is set from code. A style that is not in the list, such as ObjectType in
                 // the data application, leaves the selection unchanged.
                 m_EventLock = true;
-                string value1 = null;
+                string description = null;
                 for (var i = 0; i < m_GroupTypeComboBox.Items.Count; i++)
                 {
                     var item = (ComboBoxGroupingStyleItem)m_GroupTypeComboBox.Items[i];
                     if (item.GroupingStyle == value)
                     {
-                        value1 = item.Description;
+                        description = item.Description;
                         break;
                     }
                 };
-                if (value1 != null)
-                    m_GroupTypeControl.EditValue = value1;
+                if (description != null)
+                    m_GroupTypeControl.EditValue = description;
                 m_EventLock = false;
             }
         }
