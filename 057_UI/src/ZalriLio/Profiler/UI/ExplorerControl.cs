@@ -548,16 +548,16 @@ namespace ZalriLio.Profiler.UI {
 			// both cases.
 			if (ExplorerTree.Focused) {
 				if (e.Node.Id == ExplorerTree.FocusedNode.Id) {
-					AppearanceObject obj = new AppearanceObject();
-					obj.BackColor = System.Drawing.SystemColors.Highlight;
-					obj.ForeColor = System.Drawing.SystemColors.Window;
+					AppearanceObject nodeAppearance = new AppearanceObject();
+					nodeAppearance.BackColor = System.Drawing.SystemColors.Highlight;
+					nodeAppearance.ForeColor = System.Drawing.SystemColors.Window;
 					
 					if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID) {
-						obj.Font = mBoldFont;
-						e.Appearance.Assign(obj);
+						nodeAppearance.Font = mBoldFont;
+						e.Appearance.Assign(nodeAppearance);
 					}
 					else {
-						e.Appearance.Assign(obj);
+						e.Appearance.Assign(nodeAppearance);
 					}
 				}
 				else if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID)
@@ -568,17 +568,17 @@ namespace ZalriLio.Profiler.UI {
 				// exist.
 				if (e.Node.Id == ExplorerTree.FocusedNode.Id) {
 					if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID) {
-						AppearanceObject obj1 = new AppearanceObject();
-						obj1.BackColor = System.Drawing.SystemColors.Control;
-						obj1.ForeColor = System.Drawing.SystemColors.WindowText;
-						obj1.Font = mBoldFont;
-						e.Appearance.Assign(obj1);
+						AppearanceObject nodeAppearance = new AppearanceObject();
+						nodeAppearance.BackColor = System.Drawing.SystemColors.Control;
+						nodeAppearance.ForeColor = System.Drawing.SystemColors.WindowText;
+						nodeAppearance.Font = mBoldFont;
+						e.Appearance.Assign(nodeAppearance);
 					}
 					else {
-						AppearanceObject obj = new AppearanceObject();
-						obj.BackColor = System.Drawing.SystemColors.Control;
-						obj.ForeColor = System.Drawing.SystemColors.WindowText;
-						e.Appearance.Assign(obj);
+						AppearanceObject nodeAppearance = new AppearanceObject();
+						nodeAppearance.BackColor = System.Drawing.SystemColors.Control;
+						nodeAppearance.ForeColor = System.Drawing.SystemColors.WindowText;
+						e.Appearance.Assign(nodeAppearance);
 					}
 				}
 				else if (e.Node.Id == mCurrThreadID || e.Node.Id == mCurrResultSetID)
