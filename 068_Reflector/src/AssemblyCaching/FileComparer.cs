@@ -14,12 +14,12 @@ namespace AssemblyCaching {
             }
             // If either file is missing the files are treated as different.
             if (File.Exists(firstPath) && File.Exists(secondPath)) {
-                byte[] array = FileComparer.ComputeFileHash(firstPath);
-                byte[] array2 = FileComparer.ComputeFileHash(secondPath);
-                // Both arrays are MD5 digests of the same fixed length, so indexing array2 by
-                // array's length stays in range.
-                for (int i = 0; i < array.Length; i++) {
-                    if (array[i] != array2[i]) {
+                byte[] firstHash = FileComparer.ComputeFileHash(firstPath);
+                byte[] secondHash = FileComparer.ComputeFileHash(secondPath);
+                // Both arrays are MD5 digests of the same fixed length, so indexing secondHash by
+                // firstHash's length stays in range.
+                for (int i = 0; i < firstHash.Length; i++) {
+                    if (firstHash[i] != secondHash[i]) {
                         return false;
                     }
                 }

@@ -33,15 +33,15 @@ namespace Reflector.CodeModel.Memory
 		{
 			get
 			{
-				int value1 = m_Offset;
-				int value2 = expression.StartIlOffset;
+				int offset = m_Offset;
+				int expressionOffset = expression.StartIlOffset;
 
 				// Keeps the smaller known offset. Example: own offset -1 and expression 8 gives 8;
 				// 10 and 8 gives 8.
-				if (value1 < 0 || (value2 >= 0 && value2 < value1))
-					value1 = value2;
+				if (offset < 0 || (expressionOffset >= 0 && expressionOffset < offset))
+					offset = expressionOffset;
 
-				return value1;
+				return offset;
 			}
 		}
 
