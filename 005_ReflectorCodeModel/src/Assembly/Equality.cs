@@ -148,11 +148,11 @@ namespace Reflector.CodeModel.Assembly
 				{
 					// With different positions, the arguments are compared by what they resolve
 					// to; if either resolves to null the result is false.
-					IType result1 = genericArgument1.Resolve();
-					IType result2 = genericArgument2.Resolve();
-					if (result1 != null && result2 != null)
+					IType resolvedType1 = genericArgument1.Resolve();
+					IType resolvedType2 = genericArgument2.Resolve();
+					if (resolvedType1 != null && resolvedType2 != null)
 					{
-						return TypeEquals(result1, result2);
+						return TypeEquals(resolvedType1, resolvedType2);
 					}
 				}
 
@@ -168,10 +168,10 @@ namespace Reflector.CodeModel.Assembly
 					return false;
 				}
 
-				IType result1 = genericArgument1.Resolve();
-				if (result1 != null)
+				IType resolvedType1 = genericArgument1.Resolve();
+				if (resolvedType1 != null)
 				{
-					return TypeEquals(result1, type2);
+					return TypeEquals(resolvedType1, type2);
 				}
 			}
 			else if (genericArgument2 != null)
@@ -182,10 +182,10 @@ namespace Reflector.CodeModel.Assembly
 					return false;
 				}
 
-				IType result2 = genericArgument2.Resolve();
-				if (result2 != null)
+				IType resolvedType2 = genericArgument2.Resolve();
+				if (resolvedType2 != null)
 				{
-					return TypeEquals(type1, result2);
+					return TypeEquals(type1, resolvedType2);
 				}
 			}
 
