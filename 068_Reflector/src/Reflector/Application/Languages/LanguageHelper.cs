@@ -49,16 +49,13 @@ namespace Reflector.Application.Languages {
 		/// none does.
 		/// </summary>
 		private static ICustomAttribute GetCustomAttribute(ICustomAttributeProvider value, string namespaceName, string name) {
-			ICustomAttribute result;
 			foreach (ICustomAttribute customAttribute in value.Attributes) {
-				IType value2 = customAttribute.Constructor.DeclaringType;
-				if (IsType(value2, namespaceName, name)) {
-					result = customAttribute;
-					return result;
+				IType declaringType = customAttribute.Constructor.DeclaringType;
+				if (IsType(declaringType, namespaceName, name)) {
+					return customAttribute;
 				}
 			}
-			result = null;
-			return result;
+			return null;
 		}
 
 		/// <summary>
