@@ -140,10 +140,10 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.Settings
                 if (res == null)
                     return new string[0];
 
-                string[] result2 = new string[res.Count];
-                res.CopyTo(result2, 0);
+                string[] values = new string[res.Count];
+                res.CopyTo(values, 0);
 
-                return result2;
+                return values;
             }
 
             if (result is string)

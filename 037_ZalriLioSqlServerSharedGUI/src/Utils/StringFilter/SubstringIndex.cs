@@ -88,14 +88,14 @@ namespace ZalriLio.SqlServer.SharedGUI.Utils.StringFilter {
                 indexes = newIndexes;
             }
 
-            char[] str2 = str.ToCharArray();
+            char[] chars = str.ToCharArray();
 
-            IndexString(str2, 0, indexes);
+            IndexString(chars, 0, indexes);
 
             if (substrings)
             {
                 for (int i = 1; i < str.Length; ++i)
-                    IndexString(str2, i, indexes);
+                    IndexString(chars, i, indexes);
             }
         }
 
