@@ -21,13 +21,13 @@ internal class ScriptTextBoxBinder
 	{
 		ContextMenu theMenu = new ContextMenu();
 
-		MenuItem item = new MenuItem(Messages.GetResourceString("CAPTION_COPY"));
-		item.Click += new System.EventHandler(this.copyMenuItem_Click);
-		MenuItem item2 = new MenuItem(Messages.GetResourceString("CAPTION_SELECTALL"));
-		item2.Click += new System.EventHandler(this.selectAllMenuItem_Click);
+		MenuItem copyItem = new MenuItem(Messages.GetResourceString("CAPTION_COPY"));
+		copyItem.Click += new System.EventHandler(this.copyMenuItem_Click);
+		MenuItem selectAllItem = new MenuItem(Messages.GetResourceString("CAPTION_SELECTALL"));
+		selectAllItem.Click += new System.EventHandler(this.selectAllMenuItem_Click);
 
-		theMenu.MenuItems.Add(item);
-		theMenu.MenuItems.Add(item2);
+		theMenu.MenuItems.Add(copyItem);
+		theMenu.MenuItems.Add(selectAllItem);
 
 		m_LargeTextBox.ContextMenu = theMenu;
 	}
