@@ -220,7 +220,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
             gfx.DrawString(title, nameFont, nameBrush, bounds, format);
             if (!string.IsNullOrEmpty(description))
             {
-                string text2 = string.Format("- {0}", description);
+                string descriptionText = string.Format("- {0}", description);
                 // The description starts right after the measured title width, truncated to int.
                 // For example, a title measuring 80.6px puts the description at an offset of 80px.
                 SizeF size = gfx.MeasureString(title, nameFont);
@@ -231,7 +231,7 @@ namespace ZalriLio.SQLDataGenerator.UI.Controls
                 // and is not disposed.
                 using (Font font = new Font(nameFont.FontFamily, nameFont.Size, FontStyle.Italic))
                 {
-                    gfx.DrawString(text2, font, descBrush, propertyBounds, format);
+                    gfx.DrawString(descriptionText, font, descBrush, propertyBounds, format);
                 }
             }
             format.Dispose();
