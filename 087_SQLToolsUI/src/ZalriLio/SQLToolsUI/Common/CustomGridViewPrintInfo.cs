@@ -107,10 +107,10 @@ namespace ZalriLio.SQLToolsUI.Common
                     // header appearance with the print HeaderPanel appearance.
                     if (!usePrintStyles)
                     {
-                        AppearanceObject obj2 = new AppearanceObject();
-                        AppearanceObject[] objList1 = new AppearanceObject[] { info.Column.AppearanceHeader, AppearancePrint.HeaderPanel };
-                        AppearanceHelper.Combine(obj2, objList1);
-                        SetDefaultBrickStyle(graph, Bricks.Create(obj2, BorderSide.All, obj2.BorderColor, 1));
+                        AppearanceObject headerAppearance = new AppearanceObject();
+                        AppearanceObject[] appearances = new AppearanceObject[] { info.Column.AppearanceHeader, AppearancePrint.HeaderPanel };
+                        AppearanceHelper.Combine(headerAppearance, appearances);
+                        SetDefaultBrickStyle(graph, Bricks.Create(headerAppearance, BorderSide.All, headerAppearance.BorderColor, 1));
                     }
                     r = info.Bounds;
                     r.Offset(p);
