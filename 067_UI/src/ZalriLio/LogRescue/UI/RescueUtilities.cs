@@ -80,32 +80,32 @@ namespace ZalriLio.LogRescue.UI
 		/// </summary>
 		public static string[] GetRecentProjects()
 		{
-			object obj = RescueUtilities.ReadRegistryValue("Recent Projects", null);
-			if (obj == null)
+			object storedValue = RescueUtilities.ReadRegistryValue("Recent Projects", null);
+			if (storedValue == null)
 			{
 				return new string[]
 				{
 
 				};
 			}
-			string text = obj.ToString();
-			if (text == null || text.Trim().Length == 0)
+			string storedList = storedValue.ToString();
+			if (storedList == null || storedList.Trim().Length == 0)
 			{
 				return new string[]
 				{
 
 				};
 			}
-			string[] array = text.Split(';');
-			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-			foreach (string path in array)
+			string[] paths = storedList.Split(';');
+			System.Collections.ArrayList validPaths = new System.Collections.ArrayList();
+			foreach (string path in paths)
 			{
 				if (path != null && path.Trim().Length > 0 && !RescueUtilities.HasInvalidPathChars(path))
 				{
-					arrayList.Add(path);
+					validPaths.Add(path);
 				}
 			}
-			return arrayList.ToArray(typeof(string)) as string[];
+			return validPaths.ToArray(typeof(string)) as string[];
 		}
 
 		/// <summary>
@@ -115,29 +115,29 @@ namespace ZalriLio.LogRescue.UI
 		/// </summary>
 		public static void AddRecentProject(string file)
 		{
-			string[] array = RescueUtilities.GetRecentProjects();
-			System.Collections.IList arrayList = new System.Collections.ArrayList();
-			arrayList.Add(file);
-			if (array.Length > 0)
+			string[] recentProjects = RescueUtilities.GetRecentProjects();
+			System.Collections.IList projects = new System.Collections.ArrayList();
+			projects.Add(file);
+			if (recentProjects.Length > 0)
 			{
-				for (int num = 0; num < array.Length; num++)
+				for (int i = 0; i < recentProjects.Length; i++)
 				{
-					if (!arrayList.Contains(array[num]))
+					if (!projects.Contains(recentProjects[i]))
 					{
-						arrayList.Add(array[num]);
+						projects.Add(recentProjects[i]);
 					}
 				}
 			}
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			// Entries past the 20th are dropped here, so the stored list never grows beyond 20
 			// paths.
-			for (int num = 0; num < System.Math.Min(arrayList.Count, 20); num++)
+			for (int i = 0; i < System.Math.Min(projects.Count, 20); i++)
 			{
-				if (num > 0)
+				if (i > 0)
 				{
 					stringBuilder.Append(';');
 				}
-				stringBuilder.Append(arrayList[num] as string);
+				stringBuilder.Append(projects[i] as string);
 			}
 			RescueUtilities.WriteRegistryValue("Recent Projects", stringBuilder.ToString());
 		}
@@ -247,11 +247,11 @@ namespace ZalriLio.LogRescue.UI
 				{
 					return false;
 				}
-				byte[] array = new byte[LogFileSignature.Length];
-				fileStream.Read(array, 0, array.Length);
+				byte[] signature = new byte[LogFileSignature.Length];
+				fileStream.Read(signature, 0, signature.Length);
 				for (int i = 0; i < LogFileSignature.Length; i++)
 				{
-					if (array[i] != LogFileSignature[i])
+					if (signature[i] != LogFileSignature[i])
 					{
 						return false;
 					}
