@@ -26,8 +26,8 @@ namespace Reflector.CodeModel.Assembly
 			// The entry's position in the stream fixes where its raw data starts.
 			int position = (int)writer.BaseStream.Position;
 			SymbolWriter.ImageDebugDirectory directory = default(SymbolWriter.ImageDebugDirectory);
-			uint num = 0u;
-			byte[] value = new byte[(int)num];
+			uint dataSize = 0u;
+			byte[] rawData = new byte[(int)dataSize];
 			// The raw data follows directly after the 28-byte entry; for example an entry at 0x400
 			// points to 0x41C.
 			directory.PointerToRawData = position + 28;
@@ -43,7 +43,7 @@ namespace Reflector.CodeModel.Assembly
 			writer.Write(directory.SizeOfData);
 			writer.Write(directory.AddressOfRawData);
 			writer.Write(directory.PointerToRawData);
-			writer.Write(value);
+			writer.Write(rawData);
 		}
 	}
 }
