@@ -319,28 +319,28 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls
 		{
 			string pathLabel = PathLabel;
 			string fileNameLabel = FileNameLabel;
-			int num = pathLabel.IndexOf('&');
-			if (num >= 0 && pathLabel.Length > num + 1)
+			int ampersandIndex = pathLabel.IndexOf('&');
+			if (ampersandIndex >= 0 && pathLabel.Length > ampersandIndex + 1)
 			{
-				char chr = pathLabel[num + 1];
-				if (chr != '&')
+				char pathMnemonic = pathLabel[ampersandIndex + 1];
+				if (pathMnemonic != '&')
 				{
-					Keys keys = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(chr)) | (int)Keys.Alt);
-					if (keys == keyData)
+					Keys pathShortcut = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(pathMnemonic)) | (int)Keys.Alt);
+					if (pathShortcut == keyData)
 					{
 						m_Path.Focus();
 						return true;
 					}
 				}
 			}
-			num = fileNameLabel.IndexOf('&');
-			if (num >= 0 && fileNameLabel.Length > num + 1)
+			ampersandIndex = fileNameLabel.IndexOf('&');
+			if (ampersandIndex >= 0 && fileNameLabel.Length > ampersandIndex + 1)
 			{
-				char chr1 = fileNameLabel[num + 1];
-				if (chr1 != '&')
+				char fileNameMnemonic = fileNameLabel[ampersandIndex + 1];
+				if (fileNameMnemonic != '&')
 				{
-					Keys keys1 = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(chr1)) | (int)Keys.Alt);
-					if (keys1 == keyData)
+					Keys fileNameShortcut = (Keys)((int)Convert.ToUInt16(char.ToUpperInvariant(fileNameMnemonic)) | (int)Keys.Alt);
+					if (fileNameShortcut == keyData)
 					{
 						m_FileName.Focus();
 						return true;

@@ -115,12 +115,12 @@ namespace ZalriLio.SqlServer.SharedGUI.Lexer
 
 		private static void SkipMultiLineComment(IFormattableCharSource charSource)
 		{
-			var num = 1;
+			var depth = 1;
 			while (charSource.MoveNext())
 			{
-				if (charSource.Current == 42 && charSource.Next == 47) --num;
-				if (charSource.Current == 47 && charSource.Next == 42) ++num;
-				if (num <= 0)
+				if (charSource.Current == 42 && charSource.Next == 47) --depth;
+				if (charSource.Current == 47 && charSource.Next == 42) ++depth;
+				if (depth <= 0)
 				{
 					charSource.MoveNext();
 					break;
