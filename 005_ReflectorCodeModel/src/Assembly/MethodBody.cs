@@ -188,7 +188,7 @@ namespace Reflector.CodeModel.Assembly
                                 bases[index++] = this.methodDeclaration.Parameters[i].Name;
                             }
                             VariableNameTable table = new VariableNameTable(bases);
-                            IVariableDeclaration[] array = new VariableDeclaration[count];
+                            IVariableDeclaration[] declarations = new VariableDeclaration[count];
                             string location = null;
                             int methodToken = -1;
                             if (this.methodDeclaration.GetModule().Assembly.AssemblyManager.Symbols)
@@ -196,15 +196,15 @@ namespace Reflector.CodeModel.Assembly
                                 location = this.methodDeclaration.GetModule().Location;
                                 methodToken = this.methodDeclaration.Token;
                             }
-                            VariableDeclarationCollection variables = new VariableDeclarationCollection(array, location, methodToken);
-                            for (int j = 0; j < array.Length; j++)
+                            VariableDeclarationCollection variables = new VariableDeclarationCollection(declarations, location, methodToken);
+                            for (int j = 0; j < declarations.Length; j++)
                             {
                                 bool hasModifiers = false;
-                                array[j] = new VariableDeclaration(variables, offset | 0x11000000);
-                                array[j].VariableType = module.ReadTypeSignature(reader, declaringType as IGenericArgumentProvider, this.methodDeclaration as IGenericArgumentProvider, ref hasModifiers);
-                                array[j].Pinned = hasModifiers;
-                                array[j].Name = table.AllocateName(array[j].VariableType);
-                                array[j].Identifier = j;
+                                declarations[j] = new VariableDeclaration(variables, offset | 0x11000000);
+                                declarations[j].VariableType = module.ReadTypeSignature(reader, declaringType as IGenericArgumentProvider, this.methodDeclaration as IGenericArgumentProvider, ref hasModifiers);
+                                declarations[j].Pinned = hasModifiers;
+                                declarations[j].Name = table.AllocateName(declarations[j].VariableType);
+                                declarations[j].Identifier = j;
                             }
                             module.FreeByteArrayReader(reader);
                             return variables;
@@ -220,7 +220,7 @@ namespace Reflector.CodeModel.Assembly
         {
             get
             {
-                IExceptionHandler[] array = null;
+                IExceptionHandler[] handlers = null;
                 MethodBodyReader methodBodyReader = this.methodBodyReader as MethodBodyReader;
                 if ((methodBodyReader != null) && (methodBodyReader.ExceptionClauses != null))
                 {
@@ -249,15 +249,15 @@ namespace Reflector.CodeModel.Assembly
                         else
                         {
                             int clauseCount = small ? (dataSize / 12) : (dataSize / 0x18);
-                            if (array == null)
+                            if (handlers == null)
                             {
-                                array = new IExceptionHandler[clauseCount];
+                                handlers = new IExceptionHandler[clauseCount];
                             }
                             else
                             {
                                 IExceptionHandler[] resized = new IExceptionHandler[i + clauseCount];
-                                Array.Copy(array, resized, i);
-                                array = resized;
+                                Array.Copy(handlers, resized, i);
+                                handlers = resized;
                             }
                             for (int j = 0; j < clauseCount; j++)
                             {
@@ -291,19 +291,19 @@ namespace Reflector.CodeModel.Assembly
                                     {
                                         ITypeDeclaration module = this.methodDeclaration.DeclaringType as ITypeDeclaration;
                                         IType catchType = this.methodDeclaration.GetModule().ReadTypeOrTypeReference(tokenOrFilterOffset, module, this.methodDeclaration);
-                                        array[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Catch, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength, CatchType = catchType };
+                                        handlers[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Catch, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength, CatchType = catchType };
                                         break;
                                     }
                                     case 1:
-                                        array[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Filter, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength, FilterOffset = tokenOrFilterOffset };
+                                        handlers[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Filter, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength, FilterOffset = tokenOrFilterOffset };
                                         break;
 
                                     case 2:
-                                        array[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Finally, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength };
+                                        handlers[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Finally, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength };
                                         break;
 
                                     case 4:
-                                        array[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Fault, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength };
+                                        handlers[i++] = new ExceptionHandler { Type = ExceptionHandlerType.Fault, TryOffset = tryOffset, TryLength = tryLength, HandlerOffset = handlerOffset, HandlerLength = handlerLength };
                                         break;
 
                                     default:
@@ -313,7 +313,7 @@ namespace Reflector.CodeModel.Assembly
                         }
                     }
                     while ((sectionKind & 0x80) != 0);
-                    return new ExceptionHandlerCollection(array);
+                    return new ExceptionHandlerCollection(handlers);
                 }
                 return ExceptionHandlerCollection.Empty;
             }
@@ -335,23 +335,23 @@ namespace Reflector.CodeModel.Assembly
                 }
                 if (reader != null)
                 {
-                    ArrayList list = new ArrayList(reader.Length / 5);
+                    ArrayList decoded = new ArrayList(reader.Length / 5);
                     while (reader.Position < reader.Length)
                     {
-                        Instruction item = this.DecodeInstruction(reader);
-                        if (item == null)
+                        Instruction instruction = this.DecodeInstruction(reader);
+                        if (instruction == null)
                         {
                             break;
                         }
-                        list.Add(item);
-                        if (!item.Validate())
+                        decoded.Add(instruction);
+                        if (!instruction.Validate())
                         {
                             break;
                         }
                     }
-                    IInstruction[] array = new IInstruction[list.Count];
-                    list.CopyTo(array, 0);
-                    return new InstructionCollection(array);
+                    IInstruction[] instructions = new IInstruction[decoded.Count];
+                    decoded.CopyTo(instructions, 0);
+                    return new InstructionCollection(instructions);
                 }
                 return InstructionCollection.Empty;
             }
