@@ -437,17 +437,17 @@ namespace Reflector.CodeModel.Assembly
                     return;
                 }
             }
-            string text = Path.Combine(path, moduleName);
+            string modulePath = Path.Combine(path, moduleName);
             // Environment variables in the path are expanded only for the existence check. The
             // stored location keeps the unexpanded form.
-            if (!File.Exists(EnvironmentVariable.ExpandEnvironmentVariables(text))) 
+            if (!File.Exists(EnvironmentVariable.ExpandEnvironmentVariables(modulePath))) 
             {
                 throw new IOException(string.Format(CultureInfo.InvariantCulture, "File '{0}' not found.", new object[] 
                 {
-                    text
+                    modulePath
                 }));
             }
-            Module module = new Module(this.assemblyManager, this, text);
+            Module module = new Module(this.assemblyManager, this, modulePath);
             // The module is added before the metadata check, so a non-.NET file stays in Modules
             // even though this method then throws.
             this.modules.Add(module);
@@ -455,7 +455,7 @@ namespace Reflector.CodeModel.Assembly
             {
                 throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "'{0}' is not a .NET module.", new object[] 
                 {
-                    text
+                    modulePath
                 }));
             }
             // Each loaded module overwrites the hash algorithm, so the value from the last module
@@ -481,10 +481,10 @@ namespace Reflector.CodeModel.Assembly
                 };
                 return;
             }
-            ICustomAttribute[] array = this.customAttributes;
-            this.customAttributes = new ICustomAttribute[array.Length + 1];
-            array.CopyTo(this.customAttributes, 0);
-            this.customAttributes[array.Length] = customAttribute;
+            ICustomAttribute[] previousAttributes = this.customAttributes;
+            this.customAttributes = new ICustomAttribute[previousAttributes.Length + 1];
+            previousAttributes.CopyTo(this.customAttributes, 0);
+            this.customAttributes[previousAttributes.Length] = customAttribute;
         }
     }
 }

@@ -45,8 +45,8 @@ namespace Reflector.CodeModel.Assembly
                         this.index++;
                         try
                         {
-                            string text = this.fileNames[this.index];
-                            Module module = new Module(null, null, text);
+                            string fileName = this.fileNames[this.index];
+                            Module module = new Module(null, null, fileName);
                             if (module.HasMetaData && module.AssemblyReference != null)
                             {
                                 this.current = new AssemblyLocation(module.AssemblyReference, module.Location);
@@ -116,14 +116,14 @@ namespace Reflector.CodeModel.Assembly
             }
             private IAssemblyLocation[] ToArray()
             {
-                ArrayList arrayList = new ArrayList(0);
+                ArrayList locations = new ArrayList(0);
                 foreach (IAssemblyLocation value in this)
                 {
-                    arrayList.Add(value);
+                    locations.Add(value);
                 }
-                IAssemblyLocation[] array = new IAssemblyLocation[arrayList.Count];
-                arrayList.CopyTo(array, 0);
-                return array;
+                IAssemblyLocation[] locationArray = new IAssemblyLocation[locations.Count];
+                locations.CopyTo(locationArray, 0);
+                return locationArray;
             }
         }
         private class StringCollection : IStringCollection
@@ -271,12 +271,12 @@ namespace Reflector.CodeModel.Assembly
         }
         internal string QueryLocation(IAssemblyReference assemblyReference, IEnumerable directories, int depth)
         {
-            string[] array = this.SearchFileNamePattern(assemblyReference.Name, directories, depth);
-            for (int i = 0; i < array.Length; i++)
+            string[] fileNames = this.SearchFileNamePattern(assemblyReference.Name, directories, depth);
+            for (int i = 0; i < fileNames.Length; i++)
             {
-                if (this.HasAssemblyReference(array[i], assemblyReference))
+                if (this.HasAssemblyReference(fileNames[i], assemblyReference))
                 {
-                    return array[i];
+                    return fileNames[i];
                 }
             }
             return null;
@@ -304,17 +304,17 @@ namespace Reflector.CodeModel.Assembly
         }
         private string[] SearchFileNamePattern(string fileNamePattern, IEnumerable directories, int depth)
         {
-            ArrayList arrayList = new ArrayList();
+            ArrayList matches = new ArrayList();
             foreach (string directory in directories)
             {
                 // The name becomes a file pattern, so wildcards in it are honoured. "*" with both
                 // extensions lists every .dll and .exe.
-                arrayList.AddRange(this.SearchDirectory(fileNamePattern + ".dll", directory, depth));
-                arrayList.AddRange(this.SearchDirectory(fileNamePattern + ".exe", directory, depth));
+                matches.AddRange(this.SearchDirectory(fileNamePattern + ".dll", directory, depth));
+                matches.AddRange(this.SearchDirectory(fileNamePattern + ".exe", directory, depth));
             }
-            string[] array = new string[arrayList.Count];
-            arrayList.CopyTo(array, 0);
-            return array;
+            string[] fileNames = new string[matches.Count];
+            matches.CopyTo(fileNames, 0);
+            return fileNames;
         }
         private string[] SearchDirectory(string pattern, string directory, int depth)
         {
@@ -331,7 +331,7 @@ namespace Reflector.CodeModel.Assembly
                     return new string[0];
                 }
             }
-            ArrayList arrayList = new ArrayList(0);
+            ArrayList matches = new ArrayList(0);
             try
             {
                 // This path is compared case-sensitively against the expanded directory, unlike the
@@ -346,7 +346,7 @@ namespace Reflector.CodeModel.Assembly
                         // paths keep variables such as %SystemRoot%. Replace acts on every
                         // occurrence of the expanded prefix, not only the leading one.
                         string unexpandedFile = file.Replace(expandedDirectory, directory);
-                        arrayList.Add(unexpandedFile);
+                        matches.Add(unexpandedFile);
                     }
                 }
             }
@@ -376,7 +376,7 @@ namespace Reflector.CodeModel.Assembly
                     {
                         string subdirectory = directories[i];
                         string unexpandedSubdirectory = subdirectory.Replace(expandedDirectory, directory);
-                        arrayList.AddRange(this.SearchDirectory(pattern, unexpandedSubdirectory, depth - 1));
+                        matches.AddRange(this.SearchDirectory(pattern, unexpandedSubdirectory, depth - 1));
                     }
                 }
             }
@@ -395,9 +395,9 @@ namespace Reflector.CodeModel.Assembly
             catch (NotSupportedException)
             {
             }
-            string[] array = new string[arrayList.Count];
-            arrayList.CopyTo(array, 0);
-            return array;
+            string[] fileNames = new string[matches.Count];
+            matches.CopyTo(fileNames, 0);
+            return fileNames;
         }
     }
 }

@@ -100,14 +100,14 @@ namespace Reflector.CodeModel.Assembly
 
 			private IAssemblyLocation[] ToArray()
 			{
-				ArrayList list = new ArrayList();
+				ArrayList locations = new ArrayList();
 				foreach (IAssemblyLocation location in this)
-					list.Add(location);
+					locations.Add(location);
 
-				IAssemblyLocation[] array = new IAssemblyLocation[list.Count];
-				list.CopyTo(array, 0);
+				IAssemblyLocation[] locationArray = new IAssemblyLocation[locations.Count];
+				locations.CopyTo(locationArray, 0);
 
-				return array;
+				return locationArray;
 			}
 
 			public int Count

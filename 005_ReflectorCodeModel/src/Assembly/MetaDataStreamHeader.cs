@@ -43,8 +43,8 @@ namespace Reflector.CodeModel.Assembly
 			writer.Write(offset);
 			writer.Write(length);
 
-			byte[] array = Encoding.ASCII.GetBytes(name);
-			writer.Write(array);
+			byte[] nameBytes = Encoding.ASCII.GetBytes(name);
+			writer.Write(nameBytes);
 			writer.Write((byte) 0);
 
 			while ((writer.BaseStream.Length % 4) != 0)
