@@ -70,14 +70,12 @@ internal sealed partial class ProfilerUtilities {
         MemoryStream memoryStream = new MemoryStream();
         memoryStream.Write(serializedObject, 0, serializedObject.Length);
         memoryStream.Seek(0, SeekOrigin.Begin);
-        object obj = binaryFormeter.Deserialize(memoryStream);
-        return obj;
+        return binaryFormeter.Deserialize(memoryStream);
     }
 
     public static Project CloneProject(Project projectToCopy) {
         byte[] bytes = SerializeToBytes(projectToCopy);
-        object obj = DeserializeObject(bytes, typeof(Project));
-        return (Project) obj;
+        return (Project) DeserializeObject(bytes, typeof(Project));
     }
 
     public static byte[] SerializeToBytes(Object obj) {
