@@ -29,12 +29,12 @@ namespace AssemblyCaching {
         }
 
         public static byte[] ComputeFileHash(string path) {
-            byte[] array;
+            byte[] hash;
             using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read)) {
                 MD5 md = new MD5CryptoServiceProvider();
-                array = md.ComputeHash(fileStream);
+                hash = md.ComputeHash(fileStream);
             }
-            return array;
+            return hash;
         }
     }
 }

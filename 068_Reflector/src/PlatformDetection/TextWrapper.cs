@@ -39,9 +39,9 @@ namespace PlatformDetection
             {
                 return text;
             }
-            string str = text.Substring(0, index + 1);
-            str = str.Replace('\n', '\r');
-            return str;
+            string firstLine = text.Substring(0, index + 1);
+            firstLine = firstLine.Replace('\n', '\r');
+            return firstLine;
         }
 
         public static string WrapSegment(string text, int start, int width)
@@ -94,15 +94,15 @@ namespace PlatformDetection
             while (index < length)
             {
                 builder.Append(indent);
-                string str = WrapSegment(text, index, lineWidth);
+                string segment = WrapSegment(text, index, lineWidth);
                 // The index advances by the untrimmed segment length, so trimmed whitespace is
                 // still consumed.
-                index += str.Length;
-                str = str.Trim();
-                builder.Append(str);
+                index += segment.Length;
+                segment = segment.Trim();
+                builder.Append(segment);
                 // A separator is added only after a line that was cut short with text still left,
                 // so the output does not end with one.
-                if ((index < length) && (str.Length < lineWidth))
+                if ((index < length) && (segment.Length < lineWidth))
                 {
                     builder.Append(StringTable2.TextAt5666Len4());
                 }

@@ -53,29 +53,29 @@ namespace Reflector.Application
             // Starts at 1 to skip the executable path that GetCommandLineArgs puts first.
             for (int i = 1; i < commandlineArgs.Length; i++)
             {
-                string str = commandlineArgs[i];
-                if (!string.IsNullOrEmpty(str))
+                string argument = commandlineArgs[i];
+                if (!string.IsNullOrEmpty(argument))
                 {
                     string argumentName = string.Empty;
                     string argumentValue = string.Empty;
-                    if ((str[0] == '/') || (str[0] == '-'))
+                    if ((argument[0] == '/') || (argument[0] == '-'))
                     {
-                        int index = str.IndexOf(':');
+                        int index = argument.IndexOf(':');
                         if (index == -1)
                         {
-                            argumentName = str.Substring(1).ToLower(CultureInfo.InvariantCulture);
+                            argumentName = argument.Substring(1).ToLower(CultureInfo.InvariantCulture);
                             // A bare "/o" switch is stored under the name "file".
                             if (argumentName == "o")
                                 argumentName = "file";
                         }
                         else
                         {
-                            argumentName = str.Substring(1, index - 1).ToLower(CultureInfo.InvariantCulture);
-                            argumentValue = str.Substring(index + 1);
+                            argumentName = argument.Substring(1, index - 1).ToLower(CultureInfo.InvariantCulture);
+                            argumentValue = argument.Substring(index + 1);
                         }
                     }
                     else
-                        argumentValue = str;
+                        argumentValue = argument;
                     // Prefix match: the stored switch name only has to begin the requested name,
                     // so "/f:x" answers a request for "file". Comparison is case-sensitive against
                     // the lowercased switch name.
