@@ -264,10 +264,10 @@ namespace ZalriLio.Profiler.Engine
             {
                 return newArray;
             }
-            IntPtr o = IntPtr.Zero;
+            IntPtr token = IntPtr.Zero;
             // Token access mask passed to OpenProcessToken; on failure the process handle is
             // closed.
-            if (!OpenProcessToken(procHand, 0x20008, ref o))
+            if (!OpenProcessToken(procHand, 0x20008, ref token))
             {
                 CloseHandle(procHand);
                 return newArray;
@@ -275,9 +275,9 @@ namespace ZalriLio.Profiler.Engine
             unsafe
             {
                 IntPtr env = IntPtr.Zero;
-                if (!CreateEnvironmentBlock(out env, o, false))
+                if (!CreateEnvironmentBlock(out env, token, false))
                 {
-                    CloseHandle(o);
+                    CloseHandle(token);
                     CloseHandle(procHand);
                     return newArray;
                 }
@@ -290,16 +290,16 @@ namespace ZalriLio.Profiler.Engine
                     if (len == 0)
                     {
                         DestroyEnvironmentBlock(env);
-                        CloseHandle(o);
+                        CloseHandle(token);
                         CloseHandle(procHand);
                         return newArray;
                     }
-                    string str = new string(s);
+                    string entry = new string(s);
                     // Case-sensitive prefix test, so a "cor_enable_profiling" entry in other case
                     // is kept.
-                    if (!str.StartsWith("Cor_Enable_Profiling") && !str.StartsWith("COR_PROFILER"))
+                    if (!entry.StartsWith("Cor_Enable_Profiling") && !entry.StartsWith("COR_PROFILER"))
                     {
-                        newArray.Add(str);
+                        newArray.Add(entry);
                     }
                     // Skips the string and its terminating null to reach the next entry.
                     s += len + 1;

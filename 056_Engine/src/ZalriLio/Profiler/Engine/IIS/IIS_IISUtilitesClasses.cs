@@ -594,14 +594,14 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			get
 			{
-				string str;
+				string shortName;
 				int lastSlash = this.moduleName.LastIndexOf('\\');
 				if (lastSlash != -1)
-					str = this.moduleName.Substring(lastSlash + 1);
+					shortName = this.moduleName.Substring(lastSlash + 1);
 				else
-					str = this.moduleName;
+					shortName = this.moduleName;
 
-				return str;
+				return shortName;
 			}
 		}
 
@@ -697,9 +697,9 @@ namespace ZalriLio.Profiler.Engine.Memory
 				{
 					if (iLast > iCurr)
 					{
-						string str = s.Substring(iCurr, iLast - iCurr);
-						str = FormatCSharpAlias(str);
-						sb.Append(str);
+						string namePart = s.Substring(iCurr, iLast - iCurr);
+						namePart = FormatCSharpAlias(namePart);
+						sb.Append(namePart);
 					}
 					break;
 				}
@@ -711,9 +711,9 @@ namespace ZalriLio.Profiler.Engine.Memory
 				{
 					if (iLast > iCurr)
 					{
-						string str = s.Substring(iCurr, iLast - iCurr);
-						str = FormatCSharpAlias(str);
-						sb.Append(str);
+						string namePart = s.Substring(iCurr, iLast - iCurr);
+						namePart = FormatCSharpAlias(namePart);
+						sb.Append(namePart);
 					}
 					
 					iCurr = iLast;
@@ -951,13 +951,13 @@ namespace ZalriLio.Profiler.Engine.Memory
 		{
 			get
 			{
-				string str;
+				string shortName;
 				int lastDot = this.fullName.LastIndexOf('.');
 				if (lastDot != -1)
-					str = this.fullName.Substring(lastDot + 1);
+					shortName = this.fullName.Substring(lastDot + 1);
 				else
-					str = this.fullName;
-				return str;
+					shortName = this.fullName;
+				return shortName;
 			}
 		}
 
