@@ -2572,19 +2572,19 @@ internal sealed partial class MainForm : Form
 			return;
 		}
 
-		string str = (string)message;
+		string statusText = (string)message;
 		infoBarEditItem.EditValue = 0;
 		// "Ready" and "Profiling..." messages are rewritten to describe the project and end
 		// progress. "Waiting..." messages are shown as given. Any other text is treated as a long
 		// operation: it shows the wait dialog and animates the progress bar.
-		if (str == "Ready" || str.StartsWith("Profiling"))
+		if (statusText == "Ready" || statusText.StartsWith("Profiling"))
 		{
-			str = GetStatusBarText(str);
+			statusText = GetStatusBarText(statusText);
 			infoBarEditItem.Visibility = BarItemVisibility.Never;
 			this.HideWaitDialog();
 			m_infoBarProgressTimer.Stop();
 		}
-		else if (str.StartsWith("Waiting"))
+		else if (statusText.StartsWith("Waiting"))
 		{
 			infoBarEditItem.Visibility = BarItemVisibility.Never;
 			this.HideWaitDialog();
@@ -2592,12 +2592,12 @@ internal sealed partial class MainForm : Form
 		}
 		else
 		{
-			ShowWaitDialog(str);
+			ShowWaitDialog(statusText);
 			infoBarEditItem.Visibility = BarItemVisibility.Always;
 			m_infoBarProgressTimer.Start();
 		}
 
-		infoBarItem.Caption = str;
+		infoBarItem.Caption = statusText;
 	}
 	#endregion
 
