@@ -83,8 +83,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
             }
             for (var i = 0; i < navObjs.Count; ++i)
             {
-                var obj = navObjs[i];
-                var c = GetNavigationControl(obj, i, selectedCommand);
+                var navObj = navObjs[i];
+                var c = GetNavigationControl(navObj, i, selectedCommand);
 
                 // Scales each button by the first ContainerControl ancestor's autoscale
                 // dimensions, against the 6x13 base the sizes assume. For example, 12x26 doubles

@@ -265,17 +265,17 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
             found = false;
             backColour = Color.Transparent;
 
-            string str;
+            string lineText;
             if (m_InRight)
             {
-                str = m_line.RightString;
+                lineText = m_line.RightString;
             }
             else
             {
-                str = m_line.LeftString;
+                lineText = m_line.LeftString;
             }
 
-            if (str == null || str.Length <= charIndex)
+            if (lineText == null || lineText.Length <= charIndex)
             {
                 return SystemColors.WindowText;
             }
@@ -295,7 +295,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
                 backColour = m_LineCompare[m_InRight ? 1 : 0][charIndex] ? DifferenceBackgroundColor : DifferenceLineBackgroundColor;
 
                 // Show whitespace chars as red (in comparison mode)
-                if (m_bShowWhiteSpace && WhiteSpace.IsWhiteSpace(str[charIndex]))
+                if (m_bShowWhiteSpace && WhiteSpace.IsWhiteSpace(lineText[charIndex]))
                 {
                     return Color.Red;
                 }
@@ -313,7 +313,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Forms.DifferenceViewer
             }
             else
             {
-                if (m_bShowWhiteSpace && WhiteSpace.IsWhiteSpace(str[charIndex]))
+                if (m_bShowWhiteSpace && WhiteSpace.IsWhiteSpace(lineText[charIndex]))
                 {
                     return Color.Red;
                 }

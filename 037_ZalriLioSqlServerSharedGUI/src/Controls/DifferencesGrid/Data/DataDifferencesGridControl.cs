@@ -1284,8 +1284,8 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
                 if (hi.InRow && hi.RowHandle >= 0)
                 {
                     var index = m_CustomGridView.GetDataSourceRowIndex(hi.RowHandle);
-                    var obj = m_DataRows[index];
-                    if (obj.DifferenceType == DataDifferenceType.Identical || obj.DifferenceType == DataDifferenceType.Different)
+                    var dataRow = m_DataRows[index];
+                    if (dataRow.DifferenceType == DataDifferenceType.Identical || dataRow.DifferenceType == DataDifferenceType.Different)
                     {
                         if (e.Button == MouseButtons.Right && hi.InRow)
                         {
@@ -1299,7 +1299,7 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.DifferencesGrid.Data
                             return;
                         }
                     }
-                    else if (obj.DifferenceType == DataDifferenceType.Broken && e.Button == MouseButtons.Right)
+                    else if (dataRow.DifferenceType == DataDifferenceType.Broken && e.Button == MouseButtons.Right)
                     {
                         var menuType = m_CustomGridView.SelectedRowsCount > 1
                             ? GetContextMenu(MenuTypes.MultiSelectActions)
