@@ -42,41 +42,41 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
 			}
 		}
 
-		private bool IsM_PrivilegesDifferent(IEnumerable<IObjectPrivilege> item1, IEnumerable<IObjectPrivilege> item2, ComparisonState state)
+		private bool IsM_PrivilegesDifferent(IEnumerable<IObjectPrivilege> sourcePrivileges, IEnumerable<IObjectPrivilege> targetPrivileges, ComparisonState state)
 		{
-			return IsPrivilegesDifferent(item1, item2, MyPrivileges, state);
+			return IsPrivilegesDifferent(sourcePrivileges, targetPrivileges, MyPrivileges, state);
 		}
 
-		private bool IsO_PrivilegesDifferent(IEnumerable<IObjectPrivilege> item1, IEnumerable<IObjectPrivilege> item2, ComparisonState state)
+		private bool IsO_PrivilegesDifferent(IEnumerable<IObjectPrivilege> sourcePrivileges, IEnumerable<IObjectPrivilege> targetPrivileges, ComparisonState state)
 		{
-			return IsPrivilegesDifferent(item1, item2, OthersPrivileges, state);
+			return IsPrivilegesDifferent(sourcePrivileges, targetPrivileges, OthersPrivileges, state);
 		}
 
-		private bool IsI_PrivilegesDifferent(IEnumerable<IObjectPrivilege> item1, IEnumerable<IObjectPrivilege> item2, ComparisonState state)
+		private bool IsI_PrivilegesDifferent(IEnumerable<IObjectPrivilege> sourcePrivileges, IEnumerable<IObjectPrivilege> targetPrivileges, ComparisonState state)
 		{
-			return IsPrivilegesDifferent(item1, item2, InnerPrivileges, state);
+			return IsPrivilegesDifferent(sourcePrivileges, targetPrivileges, InnerPrivileges, state);
 		}
 
-		private bool IsPrivilegesDifferent(IEnumerable<IObjectPrivilege> item1, IEnumerable<IObjectPrivilege> item2, ICollection<PrivilegeDifference> diffs, ComparisonState state)
+		private bool IsPrivilegesDifferent(IEnumerable<IObjectPrivilege> sourcePrivileges, IEnumerable<IObjectPrivilege> targetPrivileges, ICollection<PrivilegeDifference> diffs, ComparisonState state)
 		{
 			// With both sides empty there is nothing to pair and no comparator can be built, so
 			// even Rebuild does not force a difference here.
-			if (!item1.Any()
-				&& !item2.Any())
+			if (!sourcePrivileges.Any()
+				&& !targetPrivileges.Any())
 			{
 				return false;
 			}
 
 			// One comparator serves every pairing, built from whichever side has an element; the
 			// empty check above guarantees First() finds one.
-			var comparer = item1.Concat(item2).First().CreateComparator(Comparison.OwnerMapping);
+			var comparer = sourcePrivileges.Concat(targetPrivileges).First().CreateComparator(Comparison.OwnerMapping);
 			// Left outer join: each source grant appears once per matching target grant, or once
 			// with a null target when none match.
-			var join = item1.GroupJoin(item2, a => a, a => a, (a, b) => new { source = a, target = b }, comparer)
+			var join = sourcePrivileges.GroupJoin(targetPrivileges, a => a, a => a, (a, b) => new { source = a, target = b }, comparer)
 				.SelectMany(a => a.target.DefaultIfEmpty(), (a, b) => new { source = a.source, target = b });
-			// The right join re-pairs item2 against item1; only its unmatched rows (source null)
+			// The right join re-pairs targetPrivileges against sourcePrivileges; only its unmatched rows (source null)
 			// are kept below, because matched pairs already came from the left join.
-			var rightJoin = item2.GroupJoin(item1, a => a, a => a, (a, b) => new { source = b, target = a }, comparer)
+			var rightJoin = targetPrivileges.GroupJoin(sourcePrivileges, a => a, a => a, (a, b) => new { source = b, target = a }, comparer)
 				.SelectMany(a => a.source.DefaultIfEmpty(), (a, b) => new { source = b, target = a.target });
 			var others = join.Concat(rightJoin.Where(a => a.source == null));
 			var sourceCompatibility = Comparison.Source.DatabaseVersion;
