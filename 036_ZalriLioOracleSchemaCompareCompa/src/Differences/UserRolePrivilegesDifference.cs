@@ -13,8 +13,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
                                               IPrivCollection<IRolePrivilege> target)
             : base(comparison, source, target) { }
 
-        bool IsPrivilegesDifferent(IEnumerable<IRolePrivilege> Item1,
-                                   IEnumerable<IRolePrivilege> Item2,
+        bool IsPrivilegesDifferent(IEnumerable<IRolePrivilege> sourcePrivileges,
+                                   IEnumerable<IRolePrivilege> targetPrivileges,
                                    ComparisonState state)
         {
             // Special roles/grants will be prepopulated in each database. They are already present
@@ -29,20 +29,20 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison.Differences
             
             // Only grants with ScriptAs Grant take part; grants scripted another way are left out
             // of both sides before pairing.
-            Item1 = Item1.Where(a => a.ScriptAs == PrivScriptAs.Grant);
-            Item2 = Item2.Where(a => a.ScriptAs == PrivScriptAs.Grant);
+            sourcePrivileges = sourcePrivileges.Where(a => a.ScriptAs == PrivScriptAs.Grant);
+            targetPrivileges = targetPrivileges.Where(a => a.ScriptAs == PrivScriptAs.Grant);
 
             // Full outer join built from two left joins: source-to-target pairs with null target,
             // then target-to-source pairs with null source. Matching uses the privilege objects'
             // own equality, so two grants pair only if they compare equal.
             IEnumerable<UnionPair<IRolePrivilege, IRolePrivilege>> privileges =
-                Item1.GroupJoin(Item2, a => a, b => b, (a, ab) => new {a, ab})
+                sourcePrivileges.GroupJoin(targetPrivileges, a => a, b => b, (a, ab) => new {a, ab})
                     .SelectMany(a => a.ab.DefaultIfEmpty(), (a, b) => new UnionPair<IRolePrivilege, IRolePrivilege>(a.a, b))
                 .Union
                     (
-                        Item2.GroupJoin
+                        targetPrivileges.GroupJoin
                             (
-                                Item1,
+                                sourcePrivileges,
                                 a => a,
                                 b => b,
                                 (a, ab) => new {a, ab}
