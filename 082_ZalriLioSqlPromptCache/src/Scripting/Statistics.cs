@@ -16,32 +16,32 @@ namespace ZalriLio.SqlPrompt.Cache.Scripting
 
         internal override string GetSQL()
         {
-            var stringBuilder1 = new StringBuilder();
-            stringBuilder1.Append("STATISTICS [");
+            var sql = new StringBuilder();
+            sql.Append("STATISTICS [");
             // Closing brackets are doubled so the name stays one bracketed identifier.
-            stringBuilder1.Append(Name.Replace("]", "]]"));
-            stringBuilder1.Append("] ON ");
-            stringBuilder1.Append(Parent.FullyQualifiedName);
-            SqlAddFields(stringBuilder1);
+            sql.Append(Name.Replace("]", "]]"));
+            sql.Append("] ON ");
+            sql.Append(Parent.FullyQualifiedName);
+            SqlAddFields(sql);
             // Filtered statistics are only emitted for servers at Sql2008 or later; the filter
             // text is appended as it stands.
             if (Parent.ServerVersion >= ZalriLio.SqlPrompt.Metadata.ServerVersion.Sql2008 && !string.IsNullOrEmpty(Filter))
             {
-                stringBuilder1.Append(" WHERE ");
-                stringBuilder1.Append(Filter);
+                sql.Append(" WHERE ");
+                sql.Append(Filter);
             }
-            var stringBuilder2 = new StringBuilder();
-            if (NoRecompute) stringBuilder2.Append("NORECOMPUTE, ");
+            var options = new StringBuilder();
+            if (NoRecompute) options.Append("NORECOMPUTE, ");
  
-            if (stringBuilder2.Length > 0)
+            if (options.Length > 0)
             {
-                stringBuilder1.Append(" WITH ");
+                sql.Append(" WITH ");
                 // Trims the trailing ", " left by the last option.
-                stringBuilder2.Length = stringBuilder2.Length - 2;
-                stringBuilder1.Append(stringBuilder2.ToString());
+                options.Length = options.Length - 2;
+                sql.Append(options.ToString());
             }
 
-            return stringBuilder1.ToString();
+            return sql.ToString();
         }
     }
 }
