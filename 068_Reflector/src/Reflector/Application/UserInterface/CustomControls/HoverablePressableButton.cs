@@ -68,12 +68,12 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnNormalForegroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
             // The args must carry the routed event before RaiseEvent, or the call fails because it
             // does not know which event to route.
-            e2.RoutedEvent = HoverablePressableButton.NormalForegroundBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.NormalForegroundBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion NormalForegroundBrushProperty
 
@@ -114,10 +114,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnHoverBackgroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.HoverBackgroundBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.HoverBackgroundBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion HoverBackgroundBrushProperty
 
@@ -154,10 +154,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnHoverBorderBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.HoverBorderBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.HoverBorderBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion HoverBorderBrushProperty
 
@@ -195,10 +195,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnHoverForegroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.HoverForegroundBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.HoverForegroundBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion HoverForegroundBrushProperty
 
@@ -235,10 +235,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnPressedBorderBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.PressedBorderBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.PressedBorderBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion PressedBorderBrushProperty
 
@@ -275,10 +275,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnPressedBackgroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.PressedBackgroundBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.PressedBackgroundBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion PressedBackgroundBrushProperty
 
@@ -315,10 +315,10 @@ namespace Reflector.Application.UserInterface.CustomControls
         private static void OnPressedForegroundBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             HoverablePressableButton target = d as HoverablePressableButton;
-            RoutedPropertyChangedEventArgs<Brush> e2 = new RoutedPropertyChangedEventArgs<Brush>(
+            RoutedPropertyChangedEventArgs<Brush> changedArgs = new RoutedPropertyChangedEventArgs<Brush>(
                 (Brush)e.OldValue, (Brush)e.NewValue);
-            e2.RoutedEvent = HoverablePressableButton.PressedForegroundBrushChangedEvent;
-            target.RaiseEvent(e2);
+            changedArgs.RoutedEvent = HoverablePressableButton.PressedForegroundBrushChangedEvent;
+            target.RaiseEvent(changedArgs);
         }
         #endregion PressedForegroundBrushProperty
 
