@@ -75,12 +75,12 @@ namespace ZalriLio.Shared.Utils.Sorting
                 // unchanged.
                 for (int j = outgoingEdges[node].Count - 1; j >= 0; j--)
                 {
-                    T node2 = outgoingEdges[node][j];
+                    T successor = outgoingEdges[node][j];
                     outgoingEdges[node].RemoveAt(j);
-                    incomingEdges[node2].Remove(node);
-                    if (incomingEdges[node2].Count == 0)
+                    incomingEdges[successor].Remove(node);
+                    if (incomingEdges[successor].Count == 0)
                     {
-                        taskQueue.Enqueue(node2);
+                        taskQueue.Enqueue(successor);
                     }
                 }
             }
