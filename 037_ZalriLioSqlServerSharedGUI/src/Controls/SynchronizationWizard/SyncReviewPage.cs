@@ -416,17 +416,17 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 
 		private void SetWarnings()
 		{
-			List<IWarning> list = new List<IWarning>(m_Controller.SyncWarnings);
-			list.AddRange(GetWarnings());
+			List<IWarning> warnings = new List<IWarning>(m_Controller.SyncWarnings);
+			warnings.AddRange(GetWarnings());
 			// Sorting uses the default comparison of the warning objects, merging controller
 			// warnings with those from sync issues.
-			list.Sort();
-			m_WarningsPanelViewModel.Warnings = list;
+			warnings.Sort();
+			m_WarningsPanelViewModel.Warnings = warnings;
 			// Any warning switches to the Warnings tab each time the script changes, and its count
 			// appears in the tab title.
-			if (list.Count > 0)
+			if (warnings.Count > 0)
 			{
-				tabWarnings.Text = string.Format("Warnings ({0})", list.Count);
+				tabWarnings.Text = string.Format("Warnings ({0})", warnings.Count);
 				m_TabControl.SelectedTab = tabWarnings;
 				return;
 			}
@@ -455,18 +455,18 @@ namespace ZalriLio.SqlServer.SharedGUI.Controls.SynchronizationWizard
 			{
 				while (enumerator.MoveNext())
 				{
-					IWarning iwarning = enumerator.Current;
+					IWarning warning = enumerator.Current;
 					stringBuilder.Append("Severity: ");
-					stringBuilder.AppendLine(iwarning.Severity.ToString());
+					stringBuilder.AppendLine(warning.Severity.ToString());
 					// The object line is written only for warnings tied to a difference.
-					if (iwarning.HasDifference)
+					if (warning.HasDifference)
 					{
 						stringBuilder.Append("Object: ");
-						stringBuilder.AppendLine(iwarning.FullyQualifiedName);
+						stringBuilder.AppendLine(warning.FullyQualifiedName);
 					}
 					stringBuilder.Append("Title: ");
-					stringBuilder.AppendLine(iwarning.Title);
-					stringBuilder.AppendLine(iwarning.Description);
+					stringBuilder.AppendLine(warning.Title);
+					stringBuilder.AppendLine(warning.Description);
 					stringBuilder.Append("----------------------------------------------------\r\n");
 				}
 			}
