@@ -758,10 +758,10 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 					e.Bounds.Top + (e.Bounds.Height - image.Height) / 2, image.Width, image.Height);
 			}
 
-			StringFormat str = new StringFormat();
-			str.Alignment = StringAlignment.Near;
-			str.LineAlignment = StringAlignment.Center;
-			str.Trimming = StringTrimming.EllipsisCharacter;
+			StringFormat format = new StringFormat();
+			format.Alignment = StringAlignment.Near;
+			format.LineAlignment = StringAlignment.Center;
+			format.Trimming = StringTrimming.EllipsisCharacter;
 
 			Brush textBrush = SystemBrushes.ControlText;
 			if (e.State == DrawItemState.Selected)
@@ -770,7 +770,7 @@ namespace ZalriLio.SQLToolsUI.ProjectConfiguration
 			}
 
 			e.Graphics.DrawString(e.Item.ToString(), new Font("Tahoma", 8.25f), textBrush, new RectangleF(e.Bounds.Left + image.Width + 2,
-				e.Bounds.Top, e.Bounds.Width - (image.Width + 2), e.Bounds.Height), str);
+				e.Bounds.Top, e.Bounds.Width - (image.Width + 2), e.Bounds.Height), format);
 
 			e.Handled = true;
 		}
