@@ -306,11 +306,11 @@ namespace Reflector.CodeModel.Assembly
 				int dataBase;
 				int count;
 				{
-					DirectoryEntry[] list;
+					DirectoryEntry[] levelDirectories;
 					for (int i = 0; i < 3; i++)
 					{
-						list = this.GetEntryList(i);
-						foreach (DirectoryEntry directory in list)
+						levelDirectories = this.GetEntryList(i);
+						foreach (DirectoryEntry directory in levelDirectories)
 						{
 							dataOffset += directory.Size;
 						}
@@ -320,13 +320,13 @@ namespace Reflector.CodeModel.Assembly
 					virtualAddress += (uint)dataOffset;
 				}
 				{
-					DirectoryEntry[] list;
+					DirectoryEntry[] levelDirectories;
 					ResourceEntry resource;
 					int position;
 					for (int i = 0; i < 3; i++)
 					{
-						list = this.GetEntryList(i);
-						foreach (DirectoryEntry directory in list)
+						levelDirectories = this.GetEntryList(i);
+						foreach (DirectoryEntry directory in levelDirectories)
 						{
 							directoryOffset += directory.Size;
 						}
@@ -335,7 +335,7 @@ namespace Reflector.CodeModel.Assembly
 						// written up to this level.
 						count = directoryOffset;
 
-						foreach (DirectoryEntry directory in list)
+						foreach (DirectoryEntry directory in levelDirectories)
 						{
 							directory.WriteDirectory(writer);
 							foreach (DictionaryEntry entry in directory.entries)
@@ -382,23 +382,23 @@ namespace Reflector.CodeModel.Assembly
 			/// </summary>
 			private DirectoryEntry[] GetEntryList(int level)
 			{
-				ArrayList list = new ArrayList();
+				ArrayList directories = new ArrayList();
 				if (this.level == level)
 				{
-					list.Add(this);
+					directories.Add(this);
 				}
 				foreach (DictionaryEntry entry in this.entries)
 				{
 					DirectoryEntry directory = entry.Value as DirectoryEntry;
 					if (directory != null)
 					{
-						list.AddRange(directory.GetEntryList(level));
+						directories.AddRange(directory.GetEntryList(level));
 					}
 				}
 
-				DirectoryEntry[] array = new DirectoryEntry[list.Count];
-				list.CopyTo(array, 0);
-				return array;
+				DirectoryEntry[] directoryArray = new DirectoryEntry[directories.Count];
+				directories.CopyTo(directoryArray, 0);
+				return directoryArray;
 			}
 
 			/// <summary>
