@@ -118,20 +118,20 @@ internal class MemorySnapshot : IDisposable
 
     private void GetCompleteClasses()
     {
-        Hashtable hashtable = new Hashtable();
+        Hashtable trailsByName = new Hashtable();
         foreach (ClassInfo clh in classInfos)
         {
-            List<ClassInfo> arr = (List<ClassInfo>)hashtable[clh.className + clh.assemblyName];
-            if (arr == null)
+            List<ClassInfo> trail = (List<ClassInfo>)trailsByName[clh.className + clh.assemblyName];
+            if (trail == null)
             {
-                arr = new List<ClassInfo>();
-                hashtable.Add((clh.className + clh.assemblyName), arr);
+                trail = new List<ClassInfo>();
+                trailsByName.Add((clh.className + clh.assemblyName), trail);
             }
-            arr.Add(clh);
+            trail.Add(clh);
         }
 
         Hashtable htChangedClassIDs = new Hashtable();
-        foreach (List<ClassInfo> singleTrail in hashtable.Values)
+        foreach (List<ClassInfo> singleTrail in trailsByName.Values)
         {
             ClassInfo fullClass = null;
             foreach (ClassInfo clh in singleTrail)
