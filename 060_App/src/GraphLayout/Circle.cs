@@ -23,37 +23,37 @@ namespace GraphLayout
 			Vector half = new Vector(second, first);
 			half.Scale(0.5);
 			Point2 midpoint = Vector.Add(first, half);
-			// The offset is scaled by num directly, so it has length num only if Perpendicular
+			// The offset is scaled by offsetLength directly, so it has length offsetLength only if Perpendicular
 			// returns a unit vector; which of the two centers is chosen depends on the direction
 			// Perpendicular picks.
 			Vector offset = Vector.Perpendicular(half);
-			double value = half.Length();
-			double num = Math.Sqrt(radius * radius - value * value);
-			offset.Scale(num);
+			double halfLength = half.Length();
+			double offsetLength = Math.Sqrt(radius * radius - halfLength * halfLength);
+			offset.Scale(offsetLength);
 			Center = Vector.Add(midpoint, offset);
 			Radius = radius;
 		}
 
 		public Circle(Point2 first, Point2 second, Point2 third)
 		{
-			double num = first.X;
-			double num2 = first.Y;
-			double num3 = second.X;
-			double num4 = second.Y;
-			double num5 = third.X;
-			double num6 = third.Y;
+			double x1 = first.X;
+			double y1 = first.Y;
+			double x2 = second.X;
+			double y2 = second.Y;
+			double x3 = third.X;
+			double y3 = third.Y;
 			// Circumcenter from the standard determinant formula; x and y are numerators that
-			// share the denominator num7 below.
-			double x = (num * num + num2 * num2) * (num4 - num6) + (num3 * num3 + num4 * num4) * (num6 - num2) + (num5 * num5 + num6 * num6) * (num2 - num4);
-			double y = -(num * num + num2 * num2) * (num3 - num5) - (num3 * num3 + num4 * num4) * (num5 - num) - (num5 * num5 + num6 * num6) * (num - num3);
-			double num7 = 2.0 * ((num3 - num) * (num6 - num2) - (num5 - num) * (num4 - num2));
+			// share the denominator below.
+			double x = (x1 * x1 + y1 * y1) * (y2 - y3) + (x2 * x2 + y2 * y2) * (y3 - y1) + (x3 * x3 + y3 * y3) * (y1 - y2);
+			double y = -(x1 * x1 + y1 * y1) * (x2 - x3) - (x2 * x2 + y2 * y2) * (x3 - x1) - (x3 * x3 + y3 * y3) * (x1 - x2);
+			double denominator = 2.0 * ((x2 - x1) * (y3 - y1) - (x3 - x1) * (y2 - y1));
 			// An exact zero test only: nearly collinear points pass and give a very large center
 			// and radius.
-			if (num7 == 0.0)
+			if (denominator == 0.0)
 			{
 				throw new ArgumentException("Points are collinear");
 			}
-			Center = new Point2(x / num7, y / num7);
+			Center = new Point2(x / denominator, y / denominator);
 			Radius = Point2.Distance(Center, first);
 		}
 
@@ -79,27 +79,27 @@ namespace GraphLayout
 		/// </summary>
 		public virtual Point2[] IntersectWithHorizontal(double y)
 		{
-			double num = -2.0 * Center.X;
-			double num2 = Center.X * Center.X + y * y - 2.0 * Center.Y * y + Center.Y * Center.Y - Radius * Radius;
-			double num3 = num * num / 4.0 - num2;
+			double linearCoefficient = -2.0 * Center.X;
+			double constantTerm = Center.X * Center.X + y * y - 2.0 * Center.Y * y + Center.Y * Center.Y - Radius * Radius;
+			double discriminant = linearCoefficient * linearCoefficient / 4.0 - constantTerm;
 			Point2[] result;
 			// Tangency is detected only when the discriminant is exactly zero, so rounding usually
 			// yields two nearly equal points.
-			if (num3 < 0.0)
+			if (discriminant < 0.0)
 			{
 				result = null;
 			}
-			else if (num3 == 0.0)
+			else if (discriminant == 0.0)
 			{
 				result = new Point2[1];
-				result[0] = new Point2(-num / 2.0, y);
+				result[0] = new Point2(-linearCoefficient / 2.0, y);
 			}
 			else
 			{
 				result = new Point2[2];
-				num3 = Math.Sqrt(num3);
-				result[0] = new Point2(-num / 2.0 - num3, y);
-				result[1] = new Point2(-num / 2.0 + num3, y);
+				discriminant = Math.Sqrt(discriminant);
+				result[0] = new Point2(-linearCoefficient / 2.0 - discriminant, y);
+				result[1] = new Point2(-linearCoefficient / 2.0 + discriminant, y);
 			}
 			return result;
 		}
@@ -110,25 +110,25 @@ namespace GraphLayout
 		/// </summary>
 		public virtual Point2[] IntersectWithVertical(double x)
 		{
-			double num = -2.0 * Center.Y;
-			double num2 = Center.Y * Center.Y + x * x - 2.0 * Center.X * x + Center.X * Center.X - Radius * Radius;
-			double num3 = num * num / 4.0 - num2;
+			double linearCoefficient = -2.0 * Center.Y;
+			double constantTerm = Center.Y * Center.Y + x * x - 2.0 * Center.X * x + Center.X * Center.X - Radius * Radius;
+			double discriminant = linearCoefficient * linearCoefficient / 4.0 - constantTerm;
 			Point2[] result;
-			if (num3 < 0.0)
+			if (discriminant < 0.0)
 			{
 				result = null;
 			}
-			else if (num3 == 0.0)
+			else if (discriminant == 0.0)
 			{
 				result = new Point2[1];
-				result[0] = new Point2(x, -num / 2.0);
+				result[0] = new Point2(x, -linearCoefficient / 2.0);
 			}
 			else
 			{
 				result = new Point2[2];
-				num3 = Math.Sqrt(num3);
-				result[0] = new Point2(x, -num / 2.0 - num3);
-				result[1] = new Point2(x, -num / 2.0 + num3);
+				discriminant = Math.Sqrt(discriminant);
+				result[0] = new Point2(x, -linearCoefficient / 2.0 - discriminant);
+				result[1] = new Point2(x, -linearCoefficient / 2.0 + discriminant);
 			}
 			return result;
 		}
@@ -147,61 +147,61 @@ namespace GraphLayout
 			Point2[] result;
 			if (line.A == 0.0)
 			{
-				double num = -c / b;
-				double num2 = -2.0 * x;
-				double num3 = (c / b + y) * (c / b + y) - Radius * Radius + x * x;
-				double num4 = num2 * num2 / 4.0 - num3;
-				if (num4 < 0.0)
+				double lineY = -c / b;
+				double linearCoefficient = -2.0 * x;
+				double constantTerm = (c / b + y) * (c / b + y) - Radius * Radius + x * x;
+				double discriminant = linearCoefficient * linearCoefficient / 4.0 - constantTerm;
+				if (discriminant < 0.0)
 				{
 					result = null;
 				}
-				else if (num4 == 0.0)
+				else if (discriminant == 0.0)
 				{
 					result = new Point2[1];
-					double x2 = -num2 / 2.0;
-					result[0] = new Point2(x2, num);
+					double tangentX = -linearCoefficient / 2.0;
+					result[0] = new Point2(tangentX, lineY);
 				}
 				else
 				{
 					result = new Point2[2];
-					num4 = Math.Sqrt(num4);
-					double x3 = -num2 / 2.0 - num4;
-					result[0] = new Point2(x3, num);
-					x3 = -num2 / 2.0 + num4;
-					result[1] = new Point2(x3, num);
+					discriminant = Math.Sqrt(discriminant);
+					double hitX = -linearCoefficient / 2.0 - discriminant;
+					result[0] = new Point2(hitX, lineY);
+					hitX = -linearCoefficient / 2.0 + discriminant;
+					result[1] = new Point2(hitX, lineY);
 				}
 			}
 			else
 			{
 				// Both coefficients are divided by 1 + B²/A² to make the quadratic in y monic, so
-				// −num5/2 is the vertex and num7 the reduced discriminant.
-				double num5 = ((2.0 * b * c + 2.0 * b * a * x) / (a * a) - 2.0 * y) / (1.0 + b * b / (a * a));
-				double num6 = (c * c / (a * a) + 2.0 * c * x / a + x * x + y * y - Radius * Radius) / (1.0 + b * b / (a * a));
-				double num7 = num5 * num5 / 4.0 - num6;
-				if (num7 < 0.0)
+				// −linearCoefficient/2 is the vertex and discriminant is the reduced one.
+				double linearCoefficient = ((2.0 * b * c + 2.0 * b * a * x) / (a * a) - 2.0 * y) / (1.0 + b * b / (a * a));
+				double constantTerm = (c * c / (a * a) + 2.0 * c * x / a + x * x + y * y - Radius * Radius) / (1.0 + b * b / (a * a));
+				double discriminant = linearCoefficient * linearCoefficient / 4.0 - constantTerm;
+				if (discriminant < 0.0)
 				{
 					result = null;
 				}
 				else
 				{
-					double num9;
-					if (num7 == 0.0)
+					double hitX;
+					if (discriminant == 0.0)
 					{
 						result = new Point2[1];
-						double num8 = -num5 / 2.0;
-						num9 = (-b * num8 - c) / a;
-						result[0] = new Point2(num9, num8);
+						double hitY = -linearCoefficient / 2.0;
+						hitX = (-b * hitY - c) / a;
+						result[0] = new Point2(hitX, hitY);
 					}
 					else
 					{
 						result = new Point2[2];
-						num7 = Math.Sqrt(num7);
-						double num8 = -num5 / 2.0 - num7;
-						num9 = (-b * num8 - c) / a;
-						result[0] = new Point2(num9, num8);
-						num8 = -num5 / 2.0 + num7;
-						num9 = (-b * num8 - c) / a;
-						result[1] = new Point2(num9, num8);
+						discriminant = Math.Sqrt(discriminant);
+						double hitY = -linearCoefficient / 2.0 - discriminant;
+						hitX = (-b * hitY - c) / a;
+						result[0] = new Point2(hitX, hitY);
+						hitY = -linearCoefficient / 2.0 + discriminant;
+						hitX = (-b * hitY - c) / a;
+						result[1] = new Point2(hitX, hitY);
 					}
 				}
 			}
@@ -215,23 +215,23 @@ namespace GraphLayout
 		/// </summary>
 		public virtual Point2[] IntersectWithRectangle(Point2 corner, Extent size)
 		{
-			Point2[] array = null;
+			Point2[] result = null;
 			ObjectList hits = new ObjectList(2);
 			ObjectList horizontalPoints = new ObjectList(4);
-			Point2[] array2 = this.IntersectWithHorizontal(corner.Y);
-			if (array2 != null)
+			Point2[] crossings = this.IntersectWithHorizontal(corner.Y);
+			if (crossings != null)
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < crossings.Length; i++)
 				{
-					horizontalPoints.Add(array2[i]);
+					horizontalPoints.Add(crossings[i]);
 				}
 			}
-			array2 = this.IntersectWithHorizontal(corner.Y + size.Height);
-			if (array2 != null)
+			crossings = this.IntersectWithHorizontal(corner.Y + size.Height);
+			if (crossings != null)
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < crossings.Length; i++)
 				{
-					horizontalPoints.Add(array2[i]);
+					horizontalPoints.Add(crossings[i]);
 				}
 			}
 			IObjectIterator enumerator = horizontalPoints.GetIterator();
@@ -246,36 +246,36 @@ namespace GraphLayout
 				}
 			}
 			ObjectList verticalPoints = new ObjectList(4);
-			array2 = this.IntersectWithVertical(corner.X);
-			if (array2 != null)
+			crossings = this.IntersectWithVertical(corner.X);
+			if (crossings != null)
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < crossings.Length; i++)
 				{
-					verticalPoints.Add(array2[i]);
+					verticalPoints.Add(crossings[i]);
 				}
 			}
-			array2 = this.IntersectWithVertical(corner.X + size.Width);
-			if (array2 != null)
+			crossings = this.IntersectWithVertical(corner.X + size.Width);
+			if (crossings != null)
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < crossings.Length; i++)
 				{
-					verticalPoints.Add(array2[i]);
+					verticalPoints.Add(crossings[i]);
 				}
 			}
 			enumerator = verticalPoints.GetIterator();
 			while (enumerator.HasNext)
 			{
-				Point2 point2 = (Point2)enumerator.Next();
-				if (point2.Y >= corner.Y && point2.Y <= corner.Y + size.Height)
+				Point2 point = (Point2)enumerator.Next();
+				if (point.Y >= corner.Y && point.Y <= corner.Y + size.Height)
 				{
-					hits.Add(point2);
+					hits.Add(point);
 				}
 			}
 			if (hits.Count == 0)
 			{
 				return null;
 			}
-			array = new Point2[hits.Count];
+			result = new Point2[hits.Count];
 			// With exactly two hits they are ordered by polar angle about the origin relative to
 			// the rectangle center's angle, not about the center itself. Any other count keeps
 			// discovery order.
@@ -287,28 +287,28 @@ namespace GraphLayout
 				Vector centerVector = new Vector(corner.X + size.Width / 2.0, corner.Y + size.Height / 2.0);
 				Vector firstVector = new Vector(first.X, first.Y);
 				Vector secondVector = new Vector(second.X, second.Y);
-				double value = Vector.AngleBetween(axis, centerVector);
-				double value2 = Vector.AngleBetween(axis, firstVector);
-				double value3 = Vector.AngleBetween(axis, secondVector);
-				if (AngleMath.AddAngles(value2, -value) < AngleMath.AddAngles(value3, -value))
+				double centerAngle = Vector.AngleBetween(axis, centerVector);
+				double firstAngle = Vector.AngleBetween(axis, firstVector);
+				double secondAngle = Vector.AngleBetween(axis, secondVector);
+				if (AngleMath.AddAngles(firstAngle, -centerAngle) < AngleMath.AddAngles(secondAngle, -centerAngle))
 				{
-					array[0] = first;
-					array[1] = second;
+					result[0] = first;
+					result[1] = second;
 				}
 				else
 				{
-					array[0] = second;
-					array[1] = first;
+					result[0] = second;
+					result[1] = first;
 				}
 			}
 			else
 			{
 				for (int i = 0; i < hits.Count; i++)
 				{
-					array[i] = (Point2)hits.GetElementAt(i);
+					result[i] = (Point2)hits.GetElementAt(i);
 				}
 			}
-			return array;
+			return result;
 		}
 
 		/// <summary>
