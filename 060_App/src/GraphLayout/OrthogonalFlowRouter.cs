@@ -100,8 +100,8 @@ namespace GraphLayout
 			Vertex[] context = new Vertex[2];
 			// The flow network lives in a separate graph. Its node map holds only labels such as
 			// "S", "T", "V(..)" and "F(..)" for tracing.
-			int num = BuildFlowNetwork(graphCopyFactory, mirrorPathMap, firstCopiedNode, context, mirrorNodeMap, lastCopiedNode);
-			SolveFlowNetwork(graphCopyFactory, num, mirrorPathMap, context, firstCopiedNode, lastCopiedNode, pathMap, mirrorNodeMap);
+			int flowUnits = BuildFlowNetwork(graphCopyFactory, mirrorPathMap, firstCopiedNode, context, mirrorNodeMap, lastCopiedNode);
+			SolveFlowNetwork(graphCopyFactory, flowUnits, mirrorPathMap, context, firstCopiedNode, lastCopiedNode, pathMap, mirrorNodeMap);
 			// Angle rebalancing runs only after the solver has written angles and bend strings.
 			if (compactSizes)
 			{
@@ -131,7 +131,7 @@ namespace GraphLayout
 			mirrorNodeMap.SetObject(context[0], "S");
 			context[1] = mirrorCopy.CreateNode();
 			mirrorNodeMap.SetObject(context[1], "T");
-			int num = 0;
+			int totalSupply = 0;
 			INodeCursor nodeCursor = Graph.GetNodeCursor();
 			while (nodeCursor.IsValid)
 			{
@@ -146,7 +146,7 @@ namespace GraphLayout
 					Edge supplyArc = mirrorCopy.CreateEdge(context[0], nodeCopy);
 					mirrorPathMap.SetObject(supplyArc, ZeroCost);
 					lowerBoundList.Add(new PathBundle(supplyArc, 4 - node.InDegree));
-					num += 4 - node.InDegree;
+					totalSupply += 4 - node.InDegree;
 				}
 
 				if (node.InDegree > 4)
@@ -158,13 +158,13 @@ namespace GraphLayout
 				nodeCursor.Advance();
 			}
 
-			int num2 = 0;
+			int faceIndex = 0;
 			IDescriptor faceCursor = Representation.Faces();
 			while (faceCursor.IsValid)
 			{
 				Face face = faceCursor.GetEntry();
 				Vertex faceNode = mirrorCopy.CreateNode();
-				mirrorNodeMap.SetObject(faceNode, "F(" + num2++ + ")");
+				mirrorNodeMap.SetObject(faceNode, "F(" + faceIndex++ + ")");
 				// An inner face with fewer than four edges supplies the difference; one with more
 				// demands the excess. A triangle supplies 1, and a hexagon demands 2.
 				if (face.GetCursor().Size < 4 && Representation.OuterFace() != face)
@@ -172,7 +172,7 @@ namespace GraphLayout
 					Edge supplyArc = mirrorCopy.CreateEdge(context[0], faceNode);
 					mirrorPathMap.SetObject(supplyArc, ZeroCost);
 					lowerBoundList.Add(new PathBundle(supplyArc, 4 - face.GetCursor().Size));
-					num += 4 - face.GetCursor().Size;
+					totalSupply += 4 - face.GetCursor().Size;
 				}
 				if (face.GetCursor().Size > 4 && Representation.OuterFace() != face)
 				{
@@ -193,12 +193,12 @@ namespace GraphLayout
 				faceCursor.Advance();
 			}
 
-			IDescriptor faceCursor2 = Representation.Faces();
-			while (faceCursor2.IsValid)
+			IDescriptor arcFaceCursor = Representation.Faces();
+			while (arcFaceCursor.IsValid)
 			{
-				Face face2 = faceCursor2.GetEntry();
-				Vertex faceNode2 = (Vertex) mirroredPredecessorMap.GetValue(face2);
-				IEdgeCursor faceEdges = face2.GetCursor();
+				Face face = arcFaceCursor.GetEntry();
+				Vertex faceNode = (Vertex) mirroredPredecessorMap.GetValue(face);
+				IEdgeCursor faceEdges = face.GetCursor();
 				while (faceEdges.IsValid)
 				{
 					Edge edge = faceEdges.Edge;
@@ -207,7 +207,7 @@ namespace GraphLayout
 					// lower bound is 0 for convex vertices and 3 otherwise.
 					if (edge.Source.OutDegree <= 4)
 					{
-						Edge vertexArc = mirrorCopy.CreateEdge(sourceCopy, faceNode2);
+						Edge vertexArc = mirrorCopy.CreateEdge(sourceCopy, faceNode);
 						mirrorPathMap.SetObject(vertexArc, ZeroCost);
 						if (Representation.IsConvex(edge.Source))
 						{
@@ -220,37 +220,37 @@ namespace GraphLayout
 						nodePathUpwardsMap.SetObject(edge, vertexArc);
 					}
 
-					Face face3 = Representation.FaceOf(Representation.OppositeEdge(edge));
-					Vertex faceNode3 = (Vertex) mirroredPredecessorMap.GetValue(face3);
+					Face acrossFace = Representation.FaceOf(Representation.OppositeEdge(edge));
+					Vertex acrossFaceNode = (Vertex) mirroredPredecessorMap.GetValue(acrossFace);
 					// Each face edge yields one face-to-face arc of cost 1 toward the face across
 					// the edge. Flow on it becomes bends, which is why those arcs are the only
 					// costed ones here.
-					Edge faceArc = mirrorCopy.CreateEdge(faceNode2, faceNode3);
+					Edge faceArc = mirrorCopy.CreateEdge(faceNode, acrossFaceNode);
 					mirrorPathMap.SetObject(faceArc, OneCost);
 					nodePredecessorMap.SetObject(edge, faceArc);
 					lowerBoundList.Add(new PathBundle(faceArc, 10000));
 					faceEdges.Advance();
 				}
-				faceCursor2.Advance();
+				arcFaceCursor.Advance();
 			}
 
 			IMutablePropertyStore edgeMap = Graph.CreateEdgeMap();
-			INodeCursor nodeCursor2 = Graph.GetNodeCursor();
-			while (nodeCursor2.IsValid)
+			INodeCursor spiralNodeCursor = Graph.GetNodeCursor();
+			while (spiralNodeCursor.IsValid)
 			{
-				Vertex node2 = nodeCursor2.Node;
+				Vertex node = spiralNodeCursor.Node;
 				// Non-convex vertices get helper nodes and spiral arcs. With compaction on, this
 				// happens only when the in-degree also exceeds 4.
-				if (!Representation.IsConvex(node2) && ((!compactionEnabled || node2.InDegree > 4)))
+				if (!Representation.IsConvex(node) && ((!compactionEnabled || node.InDegree > 4)))
 				{
-					Vertex nodeCopy2 = (Vertex) mirroredNodeMap.GetValue(node2);
-					IEdgeCursor outEdges = node2.EnumerateInEdgeList();
+					Vertex nodeCopy = (Vertex) mirroredNodeMap.GetValue(node);
+					IEdgeCursor outEdges = node.EnumerateInEdgeList();
 					while (outEdges.IsValid)
 					{
 						Vertex helperNode = mirrorCopy.CreateNode();
-						mirrorNodeMap.SetObject(helperNode, "H(" + node2 + "," + mirrorNodeMap.GetValue(mirroredPredecessorMap.GetValue(Representation.FaceOf(outEdges.Edge))) + ")");
+						mirrorNodeMap.SetObject(helperNode, "H(" + node + "," + mirrorNodeMap.GetValue(mirroredPredecessorMap.GetValue(Representation.FaceOf(outEdges.Edge))) + ")");
 						edgeMap.SetObject(outEdges.Edge, helperNode);
-						Edge helperArc = mirrorCopy.CreateEdge(helperNode, nodeCopy2);
+						Edge helperArc = mirrorCopy.CreateEdge(helperNode, nodeCopy);
 						mirrorPathMap.SetObject(helperArc, ZeroCost);
 						lowerBoundList.Add(new PathBundle(helperArc, 1));
 						nodePathDownwardsMap.SetObject(outEdges.Edge, helperArc);
@@ -269,21 +269,21 @@ namespace GraphLayout
 					ObjectList bundles = new ObjectList();
 					// The loop runs OutDegree times but steps over the in-edge list. Each step
 					// pairs an edge with the one before it in cyclic order.
-					for (int num5 = 0; num5 < node2.OutDegree; num5++)
+					for (int i = 0; i < node.OutDegree; i++)
 					{
 						outEdges.MoveForwardWrap();
 						prevEdge = nextEdge;
 						nextEdge = outEdges.Edge;
-						Face face4 = Representation.FaceOf(nextEdge);
-						Face face5 = Representation.FaceOf(prevEdge);
+						Face nextFace = Representation.FaceOf(nextEdge);
+						Face prevFace = Representation.FaceOf(prevEdge);
 						Vertex leftNode = mirrorCopy.CreateNode();
 						Vertex rightNode = mirrorCopy.CreateNode();
-						mirrorNodeMap.SetObject(leftNode, "NC-L (" + prevEdge.Target + "," + node2 + ")");
-						mirrorNodeMap.SetObject(rightNode, "NC-R (" + prevEdge.Target + "," + node2 + ")");
-						Edge leftArc = mirrorCopy.CreateEdge((Vertex) mirroredPredecessorMap.GetValue(face4), (Vertex) edgeMap.GetValue(prevEdge));
+						mirrorNodeMap.SetObject(leftNode, "NC-L (" + prevEdge.Target + "," + node + ")");
+						mirrorNodeMap.SetObject(rightNode, "NC-R (" + prevEdge.Target + "," + node + ")");
+						Edge leftArc = mirrorCopy.CreateEdge((Vertex) mirroredPredecessorMap.GetValue(nextFace), (Vertex) edgeMap.GetValue(prevEdge));
 						mirrorPathMap.SetObject(leftArc, OneCost);
 						leftSpiralDownwardsMap.SetObject(prevEdge, leftArc);
-						Edge rightArc = mirrorCopy.CreateEdge((Vertex) mirroredPredecessorMap.GetValue(face5), (Vertex) edgeMap.GetValue(nextEdge));
+						Edge rightArc = mirrorCopy.CreateEdge((Vertex) mirroredPredecessorMap.GetValue(prevFace), (Vertex) edgeMap.GetValue(nextEdge));
 						mirrorPathMap.SetObject(rightArc, OneCost);
 						leftSpiralUpwardsMap.SetObject(prevEdge, rightArc);
 						if (lastLeftArc != null)
@@ -327,11 +327,11 @@ namespace GraphLayout
 					mirroredBendMap.SetObject(firstRightArc, lastRightArc);
 					mirroredReverseBendMap.SetObject(lastRightArc, firstRightArc);
 				}
-				nodeCursor2.Advance();
+				spiralNodeCursor.Advance();
 			}
 			Graph.RegisterEdgeMap(edgeMap);
 			Graph.RegisterNodeMap(mirroredNodeMap);
-			return num;
+			return totalSupply;
 		}
 
 		/// <summary>
@@ -342,8 +342,7 @@ namespace GraphLayout
 		{
 			PausableTimer simpleClock = new PausableTimer();
 			IMutablePropertyStore flowMap = mirrorCopy.CreateEdgeMap();
-			double num = -1.0;
-			num = solver.ComputeCost(mirrorCopy, context[0], context[1], mirrorPathMap, flowMap, flowUnits, lowerBoundList, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
+			double cost = solver.ComputeCost(mirrorCopy, context[0], context[1], mirrorPathMap, flowMap, flowUnits, lowerBoundList, bundleGroups, mirroredReverseBendMap, mirroredBendMap);
 			Logger.TraceLine(this, "---> Solving Network took " + simpleClock);
 			simpleClock.Reset();
 			StringBuilder shape = new StringBuilder(12);
@@ -356,37 +355,37 @@ namespace GraphLayout
 				// The builder is reused for every edge, so it is cleared first. Spiral maps may
 				// have no entry for an edge, and a missing entry counts as zero flow.
 				shape.Length = 0;
-				object obj = leftSpiralDownwardsMap.GetValue(edge);
-				int value = obj != null ? flowMap.GetIntValue(obj) : 0;
-				object obj2 = leftSpiralUpwardsMap.GetValue(edge);
-				int value1 = obj2 != null ? flowMap.GetIntValue(obj2) : 0;
-				AppendRepeated(shape, value1, '<');
-				AppendRepeated(shape, value, '>');
-				int @int = flowMap.GetIntValue(nodePredecessorMap.GetValue(edge));
-				int int2 = flowMap.GetIntValue(nodePredecessorMap.GetValue(opposite));
+				object downArc = leftSpiralDownwardsMap.GetValue(edge);
+				int downFlow = downArc != null ? flowMap.GetIntValue(downArc) : 0;
+				object upArc = leftSpiralUpwardsMap.GetValue(edge);
+				int upFlow = upArc != null ? flowMap.GetIntValue(upArc) : 0;
+				AppendRepeated(shape, upFlow, '<');
+				AppendRepeated(shape, downFlow, '>');
+				int ownFaceFlow = flowMap.GetIntValue(nodePredecessorMap.GetValue(edge));
+				int oppositeFaceFlow = flowMap.GetIntValue(nodePredecessorMap.GetValue(opposite));
 				// The face-arc flow across the opposite edge is written as '>' and the flow on
 				// this edge's own arc as '<'. The order of the segments fixes how the bends read
 				// along the edge.
-				AppendRepeated(shape, int2, '>');
-				AppendRepeated(shape, @int, '<');
-				object obj3 = leftSpiralDownwardsMap.GetValue(opposite);
-				int value2 = obj3 != null ? flowMap.GetIntValue(obj3) : 0;
-				object obj4 = leftSpiralUpwardsMap.GetValue(opposite);
-				int value3 = obj4 != null ? flowMap.GetIntValue(obj4) : 0;
-				AppendRepeated(shape, value2, '<');
-				AppendRepeated(shape, value3, '>');
+				AppendRepeated(shape, oppositeFaceFlow, '>');
+				AppendRepeated(shape, ownFaceFlow, '<');
+				object oppositeDownArc = leftSpiralDownwardsMap.GetValue(opposite);
+				int oppositeDownFlow = oppositeDownArc != null ? flowMap.GetIntValue(oppositeDownArc) : 0;
+				object oppositeUpArc = leftSpiralUpwardsMap.GetValue(opposite);
+				int oppositeUpFlow = oppositeUpArc != null ? flowMap.GetIntValue(oppositeUpArc) : 0;
+				AppendRepeated(shape, oppositeDownFlow, '<');
+				AppendRepeated(shape, oppositeUpFlow, '>');
 				// Every bend is counted once from each side of an edge, so the total is halved
 				// after the loop.
 				BendCount += shape.Length;
 				augmentedPathMap.SetObject(edge, shape.ToString());
 
-				object obj5 = nodePathUpwardsMap.GetValue(edge);
-				int num4 = obj5 != null ? flowMap.GetIntValue(obj5) : 0;
-				object obj6 = nodePathDownwardsMap.GetValue(edge);
-				int num5 = obj6 != null ? flowMap.GetIntValue(obj6) : 0;
+				object vertexArc = nodePathUpwardsMap.GetValue(edge);
+				int vertexFlow = vertexArc != null ? flowMap.GetIntValue(vertexArc) : 0;
+				object helperArc = nodePathDownwardsMap.GetValue(edge);
+				int helperFlow = helperArc != null ? flowMap.GetIntValue(helperArc) : 0;
 				// The angle is one plus the upward vertex flow minus the downward helper flow.
 				// Upward flow of 2 with downward flow of 1 gives 2.
-				Representation.SetAngle(edge, num4 - num5 + 1);
+				Representation.SetAngle(edge, vertexFlow - helperFlow + 1);
 				edges.Advance();
 			}
 
@@ -398,7 +397,7 @@ namespace GraphLayout
 			Graph.RegisterEdgeMap(nodePredecessorMap);
 			Graph.RegisterEdgeMap(leftSpiralUpwardsMap);
 			Graph.RegisterEdgeMap(leftSpiralDownwardsMap);
-			return num;
+			return cost;
 		}
 
 		/// <summary>
@@ -413,44 +412,44 @@ namespace GraphLayout
 				Edge startEdge = null;
 				Face face = faceCursor.GetEntry();
 				IEdgeCursor faceEdges = face.GetCursor();
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
-				int num4 = 0;
+				int degreeFourCount = 0;
+				int degreeSixCount = 0;
+				int edgeCount = 0;
+				int maxDegree = 0;
 				while (faceEdges.IsValid)
 				{
 					Edge edge = faceEdges.Edge;
 					if (edge.Source.Degree == 4)
 					{
-						num++;
+						degreeFourCount++;
 					}
 					else if (edge.Source.Degree == 6)
 					{
-						num2++;
+						degreeSixCount++;
 						if (startEdge == null)
 						{
 							startEdge = edge;
-							num4 = 6;
+							maxDegree = 6;
 						}
 					}
-					else if (edge.Source.Degree > num4)
+					else if (edge.Source.Degree > maxDegree)
 					{
 						startEdge = edge;
-						num4 = edge.Source.Degree;
+						maxDegree = edge.Source.Degree;
 					}
 
-					num3++;
+					edgeCount++;
 					faceEdges.Advance();
 				}
 
 				// Rebalancing is done only for faces with more than four edges that include a
 				// degree-4 source, or for faces with any degree-6 source.
-				if ((num3 > 4 && num > 0) || num2 > 0)
+				if ((edgeCount > 4 && degreeFourCount > 0) || degreeSixCount > 0)
 				{
-					Edge[] array = new Edge[num3];
-					int num5 = 0;
+					Edge[] run = new Edge[edgeCount];
+					int runLength = 0;
 					int flowUnits = 0;
-					Face face2 = null;
+					Face runFace = null;
 					IEdgeCursor cardinality = face.GetCursor();
 					if (startEdge != null)
 					{
@@ -460,61 +459,61 @@ namespace GraphLayout
 						}
 					}
 
-					// Steps back one edge so face2 starts as the face across the edge that
+					// Steps back one edge so runFace starts as the face across the edge that
 					// precedes the run.
 					cardinality.MoveBackwardWrap();
-					Edge edge2 = cardinality.Edge;
-					face2 = orthogonal.FaceOf(orthogonal.OppositeEdge(edge2));
+					Edge previousEdge = cardinality.Edge;
+					runFace = orthogonal.FaceOf(orthogonal.OppositeEdge(previousEdge));
 					cardinality.MoveForwardWrap();
-					for (int num6 = 0; num6 < num3; num6++)
+					for (int i = 0; i < edgeCount; i++)
 					{
 						Edge current = cardinality.Edge;
-						int num7 = current.Source.Degree;
-						Face face3 = orthogonal.FaceOf(orthogonal.OppositeEdge(current));
-						object obj = pathMap.GetValue(current);
-						bool hasBends = obj is string && ((string) obj).Length > 0;
-						int num8 = orthogonal.GetAngle(current) - 2;
+						int degree = current.Source.Degree;
+						Face acrossFace = orthogonal.FaceOf(orthogonal.OppositeEdge(current));
+						object bends = pathMap.GetValue(current);
+						bool hasBends = bends is string && ((string) bends).Length > 0;
+						int deviation = orthogonal.GetAngle(current) - 2;
 						// The angle minus 2 gives the deviation from straight; anything beyond ±1
 						// ends the current run.
-						bool flag = num8 < -1 || num8 > 1;
+						bool isExtreme = deviation < -1 || deviation > 1;
 						// A run ends when the face across changes, the edge has bends, or the
 						// angle is extreme. The collected run is flushed before starting again.
-						if (face3 != face2 || hasBends || flag)
+						if (acrossFace != runFace || hasBends || isExtreme)
 						{
-							if (num5 > 0)
+							if (runLength > 0)
 							{
-								AdjustAngle(pathMap, array, num5, flowUnits, face, face2);
+								AdjustAngle(pathMap, run, runLength, flowUnits, face, runFace);
 							}
 
-							num5 = 0;
+							runLength = 0;
 							flowUnits = 0;
-							face2 = face3;
+							runFace = acrossFace;
 						}
-						if (!flag && (num5 == 0 || num7 == 4 || num7 == 6) && !hasBends)
+						if (!isExtreme && (runLength == 0 || degree == 4 || degree == 6) && !hasBends)
 						{
-							if (num5 > 0)
+							if (runLength > 0)
 							{
-								flowUnits += num8;
+								flowUnits += deviation;
 							}
-							array[num5++] = current;
+							run[runLength++] = current;
 						}
 						else
 						{
-							if (num5 > 0)
+							if (runLength > 0)
 							{
-								AdjustAngle(pathMap, array, num5, flowUnits, face, face2);
+								AdjustAngle(pathMap, run, runLength, flowUnits, face, runFace);
 							}
 
-							num5 = 0;
+							runLength = 0;
 							flowUnits = 0;
-							face2 = face3;
+							runFace = acrossFace;
 						}
-						edge2 = current;
+						previousEdge = current;
 						cardinality.MoveForwardWrap();
 					}
-					if (num5 > 0)
+					if (runLength > 0)
 					{
-						AdjustAngle(pathMap, array, num5, flowUnits, face, face2);
+						AdjustAngle(pathMap, run, runLength, flowUnits, face, runFace);
 					}
 				}
 				faceCursor.Advance();
@@ -551,23 +550,23 @@ namespace GraphLayout
 			{
 				return;
 			}
-			Edge edge2 = edge[0];
+			Edge firstEdge = edge[0];
 			// A null previous edge wraps to the source's last out-edge, which makes the rotation
 			// cyclic.
-			Edge edge3 = (edge2.PrevOutEdge == null) ? edge2.Source.LastOutEdge : edge2.PrevOutEdge;
-			if (Representation.FaceOf(edge3) != @out && edge2.Source.Degree == 6)
+			Edge beforeFirst = (firstEdge.PrevOutEdge == null) ? firstEdge.Source.LastOutEdge : firstEdge.PrevOutEdge;
+			if (Representation.FaceOf(beforeFirst) != @out && firstEdge.Source.Degree == 6)
 			{
-				edge3 = ((edge3.PrevOutEdge == null) ? edge3.Source.LastOutEdge : edge3.PrevOutEdge);
+				beforeFirst = ((beforeFirst.PrevOutEdge == null) ? beforeFirst.Source.LastOutEdge : beforeFirst.PrevOutEdge);
 			}
-			if (Representation.FaceOf(edge3) == @out)
+			if (Representation.FaceOf(beforeFirst) == @out)
 			{
 				while (flowUnits < 0)
 				{
-					if (Representation.GetAngle(edge2) > 1 && Representation.GetAngle(edge3) < 3)
+					if (Representation.GetAngle(firstEdge) > 1 && Representation.GetAngle(beforeFirst) < 3)
 					{
 						flowUnits++;
-						Representation.SetAngle(edge2, Representation.GetAngle(edge2) - 1);
-						Representation.SetAngle(edge3, Representation.GetAngle(edge3) + 1);
+						Representation.SetAngle(firstEdge, Representation.GetAngle(firstEdge) - 1);
+						Representation.SetAngle(beforeFirst, Representation.GetAngle(beforeFirst) + 1);
 					}
 					else
 					{
@@ -576,11 +575,11 @@ namespace GraphLayout
 				}
 				while (flowUnits > 0)
 				{
-					if (Representation.GetAngle(edge3) > 1 && Representation.GetAngle(edge2) < 3)
+					if (Representation.GetAngle(beforeFirst) > 1 && Representation.GetAngle(firstEdge) < 3)
 					{
 						flowUnits--;
-						Representation.SetAngle(edge2, Representation.GetAngle(edge2) + 1);
-						Representation.SetAngle(edge3, Representation.GetAngle(edge3) - 1);
+						Representation.SetAngle(firstEdge, Representation.GetAngle(firstEdge) + 1);
+						Representation.SetAngle(beforeFirst, Representation.GetAngle(beforeFirst) - 1);
 					}
 					else
 					{
@@ -588,15 +587,15 @@ namespace GraphLayout
 					}
 				}
 			}
-			Edge edge4 = edge[pathLength - 1];
-			Vertex target = edge4.Target;
-			Edge oppositeEdge = Representation.OppositeEdge(edge4);
+			Edge lastEdge = edge[pathLength - 1];
+			Vertex target = lastEdge.Target;
+			Edge oppositeEdge = Representation.OppositeEdge(lastEdge);
 			Edge sharedEdge = target.FirstOutEdge;
 			while (Representation.FaceOf(sharedEdge) != sharedFace)
 			{
 				sharedEdge = sharedEdge.NextOutEdge;
 			}
-			if (sharedEdge != edge4 && Representation.FaceOf(oppositeEdge) == @out)
+			if (sharedEdge != lastEdge && Representation.FaceOf(oppositeEdge) == @out)
 			{
 				while (flowUnits < 0)
 				{
@@ -637,37 +636,37 @@ namespace GraphLayout
 				{
 					throw new InvalidOperationException("Wrong face!");
 				}
-				int num = Representation.GetAngle(pathEdge);
-				int num2;
+				int angle = Representation.GetAngle(pathEdge);
+				int newAngle;
 				if (flowUnits < 0)
 				{
 					flowUnits++;
-					num2 = 1;
+					newAngle = 1;
 				}
 				else if (flowUnits > 0)
 				{
 					if (source.Degree == 4)
 					{
 						flowUnits--;
-						num2 = 3;
+						newAngle = 3;
 					}
 					else
 					{
-						num2 = 2;
+						newAngle = 2;
 					}
 				}
 				else
 				{
-					num2 = 2;
+					newAngle = 2;
 				}
-				int num3 = num2 - num;
-				if (num3 != 0)
+				int delta = newAngle - angle;
+				if (delta != 0)
 				{
-					int num4 = Representation.GetAngle(previousEdge);
-					if (num4 - num3 < 4 && num4 - num3 >= 1)
+					int previousAngle = Representation.GetAngle(previousEdge);
+					if (previousAngle - delta < 4 && previousAngle - delta >= 1)
 					{
-						Representation.SetAngle(previousEdge, num4 - num3);
-						Representation.SetAngle(pathEdge, num + num3);
+						Representation.SetAngle(previousEdge, previousAngle - delta);
+						Representation.SetAngle(pathEdge, angle + delta);
 					}
 					else
 					{
@@ -682,13 +681,13 @@ namespace GraphLayout
 						{
 							throw new InvalidOperationException("Wrong face!");
 						}
-						num4 = Representation.GetAngle(previousEdge);
-						if (num4 - num3 < 1 || num4 - num3 >= 4)
+						previousAngle = Representation.GetAngle(previousEdge);
+						if (previousAngle - delta < 1 || previousAngle - delta >= 4)
 						{
 							throw new InvalidOperationException("Could not assign new angle!");
 						}
-						Representation.SetAngle(previousEdge, num4 - num3);
-						Representation.SetAngle(pathEdge, num + num3);
+						Representation.SetAngle(previousEdge, previousAngle - delta);
+						Representation.SetAngle(pathEdge, angle + delta);
 					}
 				}
 			}
