@@ -688,64 +688,64 @@ namespace GraphLayout
 		{
 			IObjectIterator iterator = collection.GetIterator();
 			// The first element seeds the result. On an empty collection this Next call fails.
-			object obj = iterator.Next();
+			object best = iterator.Next();
 			while (iterator.HasNext)
 			{
-				object obj2 = iterator.Next();
+				object candidate = iterator.Next();
 				// The strict < keeps the earliest of equal maxima. The current best must be
 				// IComparable.
-				if (((IComparable)obj).CompareTo(obj2) < 0)
+				if (((IComparable)best).CompareTo(candidate) < 0)
 				{
-					obj = obj2;
+					best = candidate;
 				}
 			}
-			return obj;
+			return best;
 		}
 
 		public static object MaximumWithComparer(IObjectCollection collection, IComparer comparer)
 		{
 			IObjectIterator iterator = collection.GetIterator();
-			object obj = iterator.Next();
+			object best = iterator.Next();
 			while (iterator.HasNext)
 			{
-				object obj2 = iterator.Next();
-				if (comparer.Compare(obj, obj2) < 0)
+				object candidate = iterator.Next();
+				if (comparer.Compare(best, candidate) < 0)
 				{
-					obj = obj2;
+					best = candidate;
 				}
 			}
-			return obj;
+			return best;
 		}
 
 		public static object Minimum(IObjectCollection collection)
 		{
 			IObjectIterator iterator = collection.GetIterator();
-			object obj = iterator.Next();
+			object best = iterator.Next();
 			while (iterator.HasNext)
 			{
-				object obj2 = iterator.Next();
+				object candidate = iterator.Next();
 				// The strict > keeps the earliest of equal minima.
-				if (((IComparable)obj).CompareTo(obj2) > 0)
+				if (((IComparable)best).CompareTo(candidate) > 0)
 				{
-					obj = obj2;
+					best = candidate;
 				}
 			}
-			return obj;
+			return best;
 		}
 
 		public static object MinimumWithComparer(IObjectCollection collection, IComparer comparer)
 		{
 			IObjectIterator iterator = collection.GetIterator();
-			object obj = iterator.Next();
+			object best = iterator.Next();
 			while (iterator.HasNext)
 			{
-				object obj2 = iterator.Next();
-				if (comparer.Compare(obj, obj2) > 0)
+				object candidate = iterator.Next();
+				if (comparer.Compare(best, candidate) > 0)
 				{
-					obj = obj2;
+					best = candidate;
 				}
 			}
-			return obj;
+			return best;
 		}
 
 		public static IObjectList CreateRepeatedList(int count, object element)
@@ -764,10 +764,10 @@ namespace GraphLayout
 			// middle element is never read or written.
 			for (int i = 0; i < count / 2; i++)
 			{
-				object obj = forward.Next();
-				object obj2 = backward.Previous();
-				forward.SetCurrent(obj2);
-				backward.SetCurrent(obj);
+				object front = forward.Next();
+				object back = backward.Previous();
+				forward.SetCurrent(back);
+				backward.SetCurrent(front);
 			}
 		}
 
@@ -800,39 +800,39 @@ namespace GraphLayout
 				// in [0, i], so every permutation can come out.
 				for (int i = randomAccess.Count - 1; i > 0; i--)
 				{
-					int num = random.NextInt(i + 1);
+					int swapIndex = random.NextInt(i + 1);
 					// The result of NextInt is forced non-negative before it is used as an index.
-					if (num < 0)
+					if (swapIndex < 0)
 					{
-						num = -num;
+						swapIndex = -swapIndex;
 					}
-					// SetAt returns the value it replaced. The inner call puts element num at i
-					// and yields the old element i, and the outer call stores that at num, which
+					// SetAt returns the value it replaced. The inner call puts element swapIndex at i
+					// and yields the old element i, and the outer call stores that at swapIndex, which
 					// swaps the two.
-					randomAccess.SetAt(num, randomAccess.SetAt(i, randomAccess.GetElementAt(num)));
+					randomAccess.SetAt(swapIndex, randomAccess.SetAt(i, randomAccess.GetElementAt(swapIndex)));
 				}
 				return;
 			}
 			// Lists without random access are shuffled in an array copy and then written back in
 			// order through one list iterator, so each element is visited once.
-			object[] array = list.ToArray();
-			for (int j = array.Length - 1; j > 0; j--)
+			object[] elements = list.ToArray();
+			for (int j = elements.Length - 1; j > 0; j--)
 			{
-				int num2 = random.NextInt(j + 1);
-				if (num2 < 0)
+				int swapIndex = random.NextInt(j + 1);
+				if (swapIndex < 0)
 				{
-					num2 = -num2;
+					swapIndex = -swapIndex;
 				}
-				object obj = array[j];
-				array[j] = array[num2];
-				array[num2] = obj;
+				object element = elements[j];
+				elements[j] = elements[swapIndex];
+				elements[swapIndex] = element;
 			}
-			int num3 = 0;
+			int nextIndex = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
 			{
 				iterator.Next();
-				iterator.SetCurrent(array[num3++]);
+				iterator.SetCurrent(elements[nextIndex++]);
 			}
 		}
 
