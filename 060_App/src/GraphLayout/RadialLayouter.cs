@@ -79,11 +79,11 @@ namespace GraphLayout
 		{
 			ObjectLinkedList points = new ObjectLinkedList();
 			points.Add(this.PointOnCircle(centerX, centerY, radius, 0, 0));
-			Vertex[] array = graph.GetNodeArray();
+			Vertex[] nodes = graph.GetNodeArray();
 			// Candidates at angles pi*j/i for odd j and i = 1, 2, 4, ...: 0, pi, pi/2, 3pi/2,
 			// pi/4... each round halves the spacing until at least twice the vertex count is
 			// reached.
-			for (int i = 1; i < array.Length * 2; i <<= 1)
+			for (int i = 1; i < nodes.Length * 2; i <<= 1)
 			{
 				for (int j = 1; j < i * 2; j += 2)
 				{
@@ -97,31 +97,31 @@ namespace GraphLayout
 		private double AngleBetween(double originX, double originY, double firstX, double firstY, double secondX, double secondY)
 		{
 			double dx1 = firstX - originX;
-			double num = firstY - originY;
-			double num2 = secondX - originX;
-			double num3 = secondY - originY;
-			double num4 = dx1 * num2 + num * num3;
-			double num5 = Math.Sqrt(dx1 * dx1 + num * num) * Math.Sqrt(num2 * num2 + num3 * num3);
+			double dy1 = firstY - originY;
+			double dx2 = secondX - originX;
+			double dy2 = secondY - originY;
+			double dot = dx1 * dx2 + dy1 * dy2;
+			double lengthProduct = Math.Sqrt(dx1 * dx1 + dy1 * dy1) * Math.Sqrt(dx2 * dx2 + dy2 * dy2);
 			// Zero when either vector has length zero, so a vertex at the point gives angle 0
 			// instead of NaN.
-			return (num5 != 0.0) ? Math.Acos(num4 / num5) : 0.0;
+			return (lengthProduct != 0.0) ? Math.Acos(dot / lengthProduct) : 0.0;
 		}
 
 		private Vertex FindClosestNode(Point2 point, LayoutGraph graph, Vertex[] nodes, IMutableStore assigned, double centerX, double centerY)
 		{
 			Vertex result = null;
 			// Starts at double.MaxValue so the first finite penalty always wins.
-			double num = 1.7976931348623157E+308;
+			double bestPenalty = double.MaxValue;
 			for (int i = 0; i < nodes.Length; i++)
 			{
 				Vertex node = nodes[i];
-				double num2 = graph.GetCenterX(node);
-				double num3 = graph.GetCenterY(node);
-				double angle = this.AngleBetween(point.XCoord, point.YCoord, num2, num3, centerX, centerY);
-				double num4 = this.Penalty(point.XCoord, point.YCoord, num2, num3, angle);
-				if (num4 < num)
+				double nodeX = graph.GetCenterX(node);
+				double nodeY = graph.GetCenterY(node);
+				double angle = this.AngleBetween(point.XCoord, point.YCoord, nodeX, nodeY, centerX, centerY);
+				double penalty = this.Penalty(point.XCoord, point.YCoord, nodeX, nodeY, angle);
+				if (penalty < bestPenalty)
 				{
-					num = num4;
+					bestPenalty = penalty;
 					result = node;
 				}
 			}
@@ -135,18 +135,18 @@ namespace GraphLayout
 
 		internal virtual double Penalty(double x1, double y1, double x2, double y2, double angle)
 		{
-			double num = Point2.Distance(x1, y1, x2, y2);
+			double distance = Point2.Distance(x1, y1, x2, y2);
 			// Distance grows sharply with the angle: at pi/4 the factor is 2, at pi/2 it is 257,
 			// so vertices lying away from the point's direction lose out.
-			return (num != 0.0) ? (num * (1.0 + Math.Pow(4.0 * angle / 3.1415926535897931, 8.0))) : num;
+			return (distance != 0.0) ? (distance * (1.0 + Math.Pow(4.0 * angle / Math.PI, 8.0))) : distance;
 		}
 
 		private Point2 PointOnCircle(double centerX, double centerY, double radius, int numerator, int denominator)
 		{
-			double num = (numerator != 0) ? (3.1415926535897931 * (double)numerator / (double)denominator) : 0.0;
-			double num2 = Math.Cos(num);
-			double num3 = Math.Sin(num);
-			return new Point2(centerX + num2 * radius, centerY + num3 * radius);
+			double angle = (numerator != 0) ? (Math.PI * numerator / denominator) : 0.0;
+			double cos = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			return new Point2(centerX + cos * radius, centerY + sin * radius);
 		}
 
 		public virtual bool TryApply(LayoutGraph graph)
@@ -194,19 +194,19 @@ namespace GraphLayout
 			GraphAlgorithms.ICursor cursor = this.CreateCandidatePoints(graph, this.CurrentRadius + this.Gap, centerX, centerY).GetCursor();
 			IMutableStore assigned = graph.CreateNodeMap();
 			IMutableStore positions = graph.CreateNodeMap();
-			Vertex[] array = graph.GetNodeArray();
-			int num = 0;
+			Vertex[] nodes = graph.GetNodeArray();
+			int placedCount = 0;
 			this.resultNodes = new NodeList();
 			IComparer comparer = new RadialLayouter.AngleComparer(positions);
 			while (cursor.IsValid)
 			{
 				// Stops once every vertex has a point; remaining candidates are skipped.
-				if (num > array.Length)
+				if (placedCount > nodes.Length)
 				{
 					break;
 				}
 				Point2 point = (Point2)cursor.Current;
-				Vertex node = this.FindClosestNode(point, graph, array, assigned, centerX, centerY);
+				Vertex node = this.FindClosestNode(point, graph, nodes, assigned, centerX, centerY);
 				// Each vertex is placed at most once; a candidate whose closest vertex is taken is
 				// dropped, not given to the next closest.
 				if (node != null && !assigned.GetBoolValue(node))
@@ -217,7 +217,7 @@ namespace GraphLayout
 					{
 						this.listener.SetBool(node, true);
 					}
-					num++;
+					placedCount++;
 					assigned.SetBool(node, true);
 				}
 				cursor.Advance();
@@ -243,9 +243,9 @@ namespace GraphLayout
 				balloon.AutomaticRadius = false;
 				balloon.FixedRadius = this.CurrentRadius;
 				Vertex first = this.resultNodes.GetFirstNode();
-				double num2 = Math.Atan2(graph.GetY(first), graph.GetX(first));
-				balloon.InitialAngle = num2;
-				balloon.ApplyLayout(this.resultNodes.GetNodeCursor(), num2);
+				double startAngle = Math.Atan2(graph.GetY(first), graph.GetX(first));
+				balloon.InitialAngle = startAngle;
+				balloon.ApplyLayout(this.resultNodes.GetNodeCursor(), startAngle);
 			}
 			// Both stores come from the graph and are handed back once the run ends.
 			graph.RegisterNodeMap(positions);
@@ -254,32 +254,32 @@ namespace GraphLayout
 
 		private double HalfMaxDistance(LayoutGraph graph)
 		{
-			double num = 0.0;
-			Vertex[] array = graph.GetNodeArray();
-			for (int i = 0; i < array.Length; i++)
+			double maxDistance = 0.0;
+			Vertex[] nodes = graph.GetNodeArray();
+			for (int i = 0; i < nodes.Length; i++)
 			{
-				Vertex node = array[i];
+				Vertex node = nodes[i];
 				Point2 point = graph.GetCenter(node);
-				for (int j = i + 1; j < array.Length; j++)
+				for (int j = i + 1; j < nodes.Length; j++)
 				{
-					Vertex other = array[j];
-					num = Math.Max(num, this.DistanceToNode(graph, other, point));
+					Vertex other = nodes[j];
+					maxDistance = Math.Max(maxDistance, this.DistanceToNode(graph, other, point));
 				}
 			}
-			return num / 2.0;
+			return maxDistance / 2.0;
 		}
 
 		private double MaxDistanceFromCenter(LayoutGraph graph, double centerX, double centerY)
 		{
-			double num = 0.0;
+			double maxDistance = 0.0;
 			INodeCursor cursor = graph.GetNodeCursor();
 			while (cursor.IsValid)
 			{
 				Point2 point = graph.GetCenter(cursor.Node);
-				num = Math.Max(num, point.DistanceTo(centerX, centerY));
+				maxDistance = Math.Max(maxDistance, point.DistanceTo(centerX, centerY));
 				cursor.Advance();
 			}
-			return num;
+			return maxDistance;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
