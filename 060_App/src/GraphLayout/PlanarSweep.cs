@@ -121,8 +121,8 @@ namespace GraphLayout
 			{
 				Edge edge = edgeCursor.Edge;
 				// Replaces each edge's SweepSegment with the input segment it came from.
-				object obj = ((SweepSegment) segmentStore.GetValue(edge)).Segment;
-				segmentStore.SetObject(edge, obj);
+				object inputSegment = ((SweepSegment) segmentStore.GetValue(edge)).Segment;
+				segmentStore.SetObject(edge, inputSegment);
 				edgeCursor.Advance();
 			}
 		}
@@ -146,10 +146,10 @@ namespace GraphLayout
 			Vertex vertex = null;
 			while (!eventQueue.Empty)
 			{
-				object item = eventQueue.GetKey();
-				SweepVertex sweepVertex = (SweepVertex) eventQueue.Get(item);
+				object eventPoint = eventQueue.GetKey();
+				SweepVertex sweepVertex = (SweepVertex) eventQueue.Get(eventPoint);
 				object point = sweepVertex.Point;
-				eventQueue.Remove(item);
+				eventQueue.Remove(eventPoint);
 				if (this.vertexVisitor != null)
 				{
 					this.vertexVisitor.VisitVertex(sweepVertex);
@@ -216,7 +216,7 @@ namespace GraphLayout
 		private void InitializeEvents(IObjectCollection edgeProperties, SortedMap eventQueue, YStructure sweepLine)
 		{
 			IComparer comparer = this.factory.GetAddOperator();
-			double num = 1.0;
+			double bound = 1.0;
 			IObjectIterator iterator = edgeProperties.GetIterator();
 			while (iterator.HasNext)
 			{
@@ -229,35 +229,35 @@ namespace GraphLayout
 					end = start;
 					start = swap;
 				}
-				double val = this.factory.Negate(start).ToDouble();
-				double val2 = this.factory.Reciprocal(start).ToDouble();
-				double val3 = this.factory.Negate(end).ToDouble();
-				double val4 = this.factory.Reciprocal(end).ToDouble();
-				if (val < 0.0)
+				double startX = this.factory.Negate(start).ToDouble();
+				double startY = this.factory.Reciprocal(start).ToDouble();
+				double endX = this.factory.Negate(end).ToDouble();
+				double endY = this.factory.Reciprocal(end).ToDouble();
+				if (startX < 0.0)
 				{
-					val = -val;
+					startX = -startX;
 				}
-				if (val2 < 0.0)
+				if (startY < 0.0)
 				{
-					val2 = -val2;
+					startY = -startY;
 				}
-				if (val3 < 0.0)
+				if (endX < 0.0)
 				{
-					val3 = -val3;
+					endX = -endX;
 				}
-				if (val4 < 0.0)
+				if (endY < 0.0)
 				{
-					val4 = -val4;
+					endY = -endY;
 				}
 				// Doubles the bound until it exceeds every absolute coordinate. For example,
 				// coordinates up to 5 give 8. The sentinels then lie strictly outside all input.
-				while (val >= num)
+				while (startX >= bound)
 				{
-					num *= 2.0;
+					bound *= 2.0;
 				}
-				while (val2 >= num || val3 >= num || val4 >= num)
+				while (startY >= bound || endX >= bound || endY >= bound)
 				{
-					num *= 2.0;
+					bound *= 2.0;
 				}
 				SweepVertex startVertex = (SweepVertex) eventQueue.Get(start);
 				if (startVertex == null)
@@ -279,15 +279,15 @@ namespace GraphLayout
 					endVertex.Incoming.Add(sweepSegment);
 				}
 			}
-			object topLeft = this.factory.Create(-num, num);
-			object topRight = this.factory.Create(num, num);
-			object bottomLeft = this.factory.Create(-num, -num);
-			object bottomRight = this.factory.Create(num, -num);
+			object topLeft = this.factory.Create(-bound, bound);
+			object topRight = this.factory.Create(bound, bound);
+			object bottomLeft = this.factory.Create(-bound, -bound);
+			object bottomRight = this.factory.Create(bound, -bound);
 			object topKey = this.factory.Multiply(topLeft, topRight);
 			object bottomKey = this.factory.Multiply(bottomLeft, bottomRight);
 			SweepSegment top = new SweepSegment(this, topLeft, topRight, topKey);
 			SweepSegment bottom = new SweepSegment(this, bottomLeft, bottomRight, bottomKey);
-			// Horizontal sentinels at +num and -num keep every event between two stored segments,
+			// Horizontal sentinels at +bound and -bound keep every event between two stored segments,
 			// so neighbour lookups always find a segment.
 			sweepLine.Insert(topLeft, top);
 			sweepLine.Insert(bottomLeft, bottom);
@@ -307,27 +307,27 @@ namespace GraphLayout
 			}
 			if (this.factory.GetAddOperator().Compare(point, inter) < 0)
 			{
-				bool flag = false;
+				bool beforeFirstEnd = false;
 				do
 				{
 					if (this.factory.GetAddOperator().Compare(inter, first.End) < 0)
 					{
-						flag = true;
+						beforeFirstEnd = true;
 					}
 					first = first.Next;
 				}
-				while (first != null && !flag);
-				bool flag2 = false;
+				while (first != null && !beforeFirstEnd);
+				bool beforeSecondEnd = false;
 				do
 				{
 					if (this.factory.GetAddOperator().Compare(inter, second.End) < 0)
 					{
-						flag2 = true;
+						beforeSecondEnd = true;
 					}
 					second = second.Next;
 				}
-				while (second != null && !flag2);
-				if (flag && flag2 && !eventQueue.ContainsKey(inter))
+				while (second != null && !beforeSecondEnd);
+				if (beforeFirstEnd && beforeSecondEnd && !eventQueue.ContainsKey(inter))
 				{
 					SweepVertex crossing = new SweepVertex(inter);
 					eventQueue.Put(inter, crossing);
@@ -418,30 +418,30 @@ namespace GraphLayout
 					object secondEnd = param.Abs(second);
 					// 0 or 1 is the number of edges expected at an endpoint where the segment
 					// ends. An interior touch point always expects 2.
-					int num = param.IsZero(first) ? 0 : 1;
-					int num2 = param.IsZero(second) ? 0 : 1;
-					bool flag = false;
+					int firstEndCount = param.IsZero(first) ? 0 : 1;
+					int secondEndCount = param.IsZero(second) ? 0 : 1;
+					bool hitsEndpoint = false;
 					if (param.IsGreater(first, secondStart))
 					{
-						flag = true;
-						this.ConnectCrossing(vertices, segmentStore, secondStart, first, second, 2, num2, multiplicity);
+						hitsEndpoint = true;
+						this.ConnectCrossing(vertices, segmentStore, secondStart, first, second, 2, secondEndCount, multiplicity);
 					}
 					if (param.IsGreater(first, secondEnd))
 					{
-						flag = true;
-						this.ConnectCrossing(vertices, segmentStore, secondEnd, first, second, 2, num2, multiplicity);
+						hitsEndpoint = true;
+						this.ConnectCrossing(vertices, segmentStore, secondEnd, first, second, 2, secondEndCount, multiplicity);
 					}
 					if (param.IsGreater(second, start))
 					{
-						flag = true;
-						this.ConnectCrossing(vertices, segmentStore, start, first, second, num, 2, multiplicity);
+						hitsEndpoint = true;
+						this.ConnectCrossing(vertices, segmentStore, start, first, second, firstEndCount, 2, multiplicity);
 					}
 					if (param.IsGreater(second, end))
 					{
-						flag = true;
-						this.ConnectCrossing(vertices, segmentStore, end, first, second, num, 2, multiplicity);
+						hitsEndpoint = true;
+						this.ConnectCrossing(vertices, segmentStore, end, first, second, firstEndCount, 2, multiplicity);
 					}
-					if (!flag)
+					if (!hitsEndpoint)
 					{
 						object inter = param.Min(first, second);
 						// Touches at a shared endpoint only are left out, since neither segment is
@@ -471,36 +471,36 @@ namespace GraphLayout
 				Logger.ErrorLine(point);
 				return false;
 			}
-			int num = 0;
-			int num2 = 0;
+			int firstFound = 0;
+			int secondFound = 0;
 			IEdgeCursor edges = vertex.EnumerateIncidentEdges();
 			while (edges.IsValid)
 			{
 				Edge edge = edges.Edge;
-				object obj2 = property.GetValue(edge);
-				if (obj2 == first)
+				object mappedSegment = property.GetValue(edge);
+				if (mappedSegment == first)
 				{
-					num++;
+					firstFound++;
 				}
-				if (obj2 == second)
+				if (mappedSegment == second)
 				{
-					num2++;
+					secondFound++;
 				}
 				edges.Advance();
 			}
-			if (num == firstCount * multiplicity && num2 == secondCount * multiplicity)
+			if (firstFound == firstCount * multiplicity && secondFound == secondCount * multiplicity)
 			{
 				return true;
 			}
 			Logger.ErrorLine("Crossing found, but not for this segments:");
 			Logger.ErrorLine("at " + point);
-			if (num != firstCount * multiplicity)
+			if (firstFound != firstCount * multiplicity)
 			{
-				Logger.ErrorLine(string.Concat("Is: ", num, " Should: ", firstCount, " Seg: ", first));
+				Logger.ErrorLine(string.Concat("Is: ", firstFound, " Should: ", firstCount, " Seg: ", first));
 			}
-			if (num2 != secondCount * multiplicity)
+			if (secondFound != secondCount * multiplicity)
 			{
-				Logger.ErrorLine(string.Concat("Is: ", num2, " Should: ", secondCount, " Seg: ", second));
+				Logger.ErrorLine(string.Concat("Is: ", secondFound, " Should: ", secondCount, " Seg: ", second));
 			}
 			return false;
 		}
@@ -599,20 +599,20 @@ namespace GraphLayout
 				ChainLink sweep = this.segments.FirstCell;
 				ChainLink above = null;
 				ChainLink below = null;
-				bool flag = false;
+				bool passedBelow = false;
 				while (sweep != null)
 				{
 					SweepSegment segment = (SweepSegment) this.segments.GetCellValue(sweep);
 					// Positive means the segment lies above the point, zero means through it, and
 					// negative means below it.
-					int num = this.owner.factory.Compare(segment.Key, point);
-					if (num > 0)
+					int side = this.owner.factory.Compare(segment.Key, point);
+					if (side > 0)
 					{
 						above = sweep;
 					}
-					if (num == 0)
+					if (side == 0)
 					{
-						if (flag)
+						if (passedBelow)
 						{
 							throw new Exception("YStruct not correct on get !");
 						}
@@ -623,13 +623,13 @@ namespace GraphLayout
 						}
 						while (segment != null);
 					}
-					if (num < 0)
+					if (side < 0)
 					{
-						if (!flag)
+						if (!passedBelow)
 						{
 							below = sweep;
 						}
-						flag = true;
+						passedBelow = true;
 					}
 					sweep = this.segments.GetNextCell(sweep);
 				}
@@ -645,12 +645,12 @@ namespace GraphLayout
 			{
 				ChainLink cell = this.segments.FirstCell;
 				this.comparer.SetSweepPoint(point);
-				int num = -1;
+				int order = -1;
 				while (cell != null)
 				{
 					SweepSegment current = (SweepSegment) this.segments.GetCellValue(cell);
-					num = ((IComparer) this.comparer).Compare(segment, current);
-					if (num == 0)
+					order = ((IComparer) this.comparer).Compare(segment, current);
+					if (order == 0)
 					{
 						SweepSegment previous = null;
 						while (current.Segment.GetHashCode() < segment.Segment.GetHashCode())
@@ -678,7 +678,7 @@ namespace GraphLayout
 						segment.Cell = cell;
 						return;
 					}
-					if (num > 0)
+					if (order > 0)
 					{
 						ChainLink inserted = this.segments.InsertAfter(segment, cell);
 						segment.Cell = inserted;
@@ -720,13 +720,13 @@ namespace GraphLayout
 				ObjectList pool = new ObjectList();
 				ChainLink cell = this.segments.FirstCell;
 				ChainLink lastFound = null;
-				bool flag = false;
+				bool runEnded = false;
 				while (cell != null)
 				{
 					SweepSegment segment = (SweepSegment) this.segments.GetCellValue(cell);
 					if (this.owner.factory.IsLess(segment.Key, point))
 					{
-						if (flag)
+						if (runEnded)
 						{
 							throw new Exception("YStruct not correct on swap !");
 						}
@@ -735,7 +735,7 @@ namespace GraphLayout
 					}
 					else if (lastFound != null)
 					{
-						flag = true;
+						runEnded = true;
 					}
 					cell = this.segments.GetNextCell(cell);
 				}
@@ -824,10 +824,10 @@ namespace GraphLayout
 			{
 				SweepSegment first = (SweepSegment) x;
 				SweepSegment second = (SweepSegment) y;
-				int num = this.owner.factory.Clamp(second.Start, second.End, this.SweepPoint);
-				if (num != 0)
+				int side = this.owner.factory.Clamp(second.Start, second.End, this.SweepPoint);
+				if (side != 0)
 				{
-					return -num;
+					return -side;
 				}
 				return this.Comparer.Compare(first, second);
 			}
@@ -854,10 +854,10 @@ namespace GraphLayout
 				{
 					return 0;
 				}
-				int num = ((IComparer) this.comparer).Compare(this.segmentMap.GetValue(x), this.segmentMap.GetValue(y));
-				if (num != 0)
+				int order = ((IComparer) this.comparer).Compare(this.segmentMap.GetValue(x), this.segmentMap.GetValue(y));
+				if (order != 0)
 				{
-					return num;
+					return order;
 				}
 				SweepSegment first = (SweepSegment) this.segmentMap.GetValue(x);
 				SweepSegment second = (SweepSegment) this.segmentMap.GetValue(y);
