@@ -22,12 +22,12 @@ namespace GraphLayout
 
         public virtual bool GetBoolValue(object key)
         {
-            object obj = map.Get(key);
-            if (obj == null)
+            object stored = map.Get(key);
+            if (stored == null)
             {
                 return false;
             }
-            return UtilityHelpers.ConvertToBoolean((IConvertible)(bool?)obj);
+            return UtilityHelpers.ConvertToBoolean((IConvertible)(bool?)stored);
         }
         
         public virtual void SetDouble(Face face, double value)
@@ -37,10 +37,10 @@ namespace GraphLayout
 
         public virtual double GetDoubleValue(object key)
         {
-            object obj = map.Get(key);
-            if (obj == null)
+            object stored = map.Get(key);
+            if (stored == null)
                 return 0.0;
-            return UtilityHelpers.ConvertToDouble((IConvertible)(double?)obj);
+            return UtilityHelpers.ConvertToDouble((IConvertible)(double?)stored);
         }
         
         public virtual void SetInt(Face face, int value)
@@ -50,10 +50,10 @@ namespace GraphLayout
 
         public virtual int GetIntValue(object key)
         {
-            object obj = map.Get(key);
-            if (obj == null)
+            object stored = map.Get(key);
+            if (stored == null)
                 return 0;
-            return UtilityHelpers.ConvertToInt32((IConvertible)(int?)obj);
+            return UtilityHelpers.ConvertToInt32((IConvertible)(int?)stored);
         }
 
         public virtual void Clear()
@@ -169,22 +169,22 @@ namespace GraphLayout
                     GraphAlgorithms.Vertex neighbor = outEdge.GetOpposite(current);
                     // Costs are read as ints and added with no overflow check. A current distance
                     // near int.MaxValue plus a positive cost can wrap to a negative number.
-                    int num = distance + edgeCosts.GetIntValue(outEdge);
+                    int newDistance = distance + edgeCosts.GetIntValue(outEdge);
                     // Only a strictly smaller distance replaces the predecessor, so among
                     // equal-cost routes the first one found is kept.
-                    if (num < distances.GetIntValue(neighbor))
+                    if (newDistance < distances.GetIntValue(neighbor))
                     {
                         // A node already in the queue gets its priority lowered in place;
                         // otherwise it is added. This keeps one queue entry per node.
                         if (queue.Contains(neighbor))
                         {
-                            queue.Update(neighbor, num);
+                            queue.Update(neighbor, newDistance);
                         }
                         else
                         {
-                            queue.Add(neighbor, num);
+                            queue.Add(neighbor, newDistance);
                         }
-                        distances.SetInt(neighbor, num);
+                        distances.SetInt(neighbor, newDistance);
                         predecessors.SetObject(neighbor, (object)outEdge);
                     }
                 }
@@ -463,10 +463,10 @@ namespace GraphLayout
             firstPath = new ObjectList((IObjectCollection)edgePaths[connecting.Index]);
             // In the first path the connecting edge is always dropped, even when it belongs to the
             // graph. The second path drops it only when Solve added it.
-            int num = firstPath.IndexOf(connecting);
-            if (num >= 0)
+            int connectingIndex = firstPath.IndexOf(connecting);
+            if (connectingIndex >= 0)
             {
-                firstPath.Remove(num);
+                firstPath.Remove(connectingIndex);
             }
 
             for (i = 0; i < firstPath.Count; i++)
@@ -495,10 +495,10 @@ namespace GraphLayout
             secondPath = new ObjectList((IObjectCollection)edgePaths[connecting.Index]);
             if (addedEdge)
             {
-                num = secondPath.IndexOf(connecting);
-                if (num >= 0)
+                connectingIndex = secondPath.IndexOf(connecting);
+                if (connectingIndex >= 0)
                 {
-                    secondPath.Remove(num);
+                    secondPath.Remove(connectingIndex);
                 }
             }
             
@@ -675,8 +675,8 @@ namespace GraphLayout
                 {
                     edge = edgeCursor.Edge;
                     int label = labels[node.Index];
-                    int num = labels[edge.GetOpposite(node).Index];
-                    if (label < num)
+                    int neighborLabel = labels[edge.GetOpposite(node).Index];
+                    if (label < neighborLabel)
                     {
                         higherList.Add(edge);
                     }
@@ -724,19 +724,19 @@ namespace GraphLayout
             /// </summary>
             int IComparer.Compare(object x, object y)
             {
-                int c, d, num3, num4;
+                int pivotLabel, firstStep, neighborLabel, secondStep;
                 Edge first = (Edge)x;
                 Edge second = (Edge)y;
-                c = order[pivot.Index];
-                num3 = order[first.GetOpposite(pivot).Index];
-                d = c - num3;
-                num3 = order[second.GetOpposite(pivot).Index];
-                num4 = c - num3;
-                if (d < num4)
+                pivotLabel = order[pivot.Index];
+                neighborLabel = order[first.GetOpposite(pivot).Index];
+                firstStep = pivotLabel - neighborLabel;
+                neighborLabel = order[second.GetOpposite(pivot).Index];
+                secondStep = pivotLabel - neighborLabel;
+                if (firstStep < secondStep)
                 {
                     return -1;
                 }
-                if (d > num4)
+                if (firstStep > secondStep)
                 {
                     return 1;
                 }
@@ -775,19 +775,19 @@ namespace GraphLayout
             /// </summary>
             int IComparer.Compare(object x, object y)
             {
-                int c, d, num3, num4;
+                int pivotLabel, firstStep, neighborLabel, secondStep;
                 Edge first = (Edge)x;
                 Edge second = (Edge)y;
-                c = order[pivot.Index];
-                num3 = order[first.GetOpposite(pivot).Index];
-                d = num3 - c;
-                num3 = order[second.GetOpposite(pivot).Index];
-                num4 = num3 - c;
-                if (d < num4)
+                pivotLabel = order[pivot.Index];
+                neighborLabel = order[first.GetOpposite(pivot).Index];
+                firstStep = neighborLabel - pivotLabel;
+                neighborLabel = order[second.GetOpposite(pivot).Index];
+                secondStep = neighborLabel - pivotLabel;
+                if (firstStep < secondStep)
                 {
                     return -1;
                 }
-                if (d > num4)
+                if (firstStep > secondStep)
                 {
                     return 1;
                 }
@@ -814,10 +814,10 @@ namespace GraphLayout
 
             int IComparer.Compare(object x, object y)
             {
-                int a = labels[((GraphAlgorithms.Vertex)x).Index];
-                int num = labels[((GraphAlgorithms.Vertex)y).Index];
+                int firstLabel = labels[((GraphAlgorithms.Vertex)x).Index];
+                int secondLabel = labels[((GraphAlgorithms.Vertex)y).Index];
                 // Subtraction is safe only while labels stay small; they are node positions here.
-                return a - num;
+                return firstLabel - secondLabel;
             }
 
             internal LabelComparer(TwoDisjointPaths paths)
@@ -1124,20 +1124,20 @@ namespace GraphLayout
 
         public override string ToString()
         {
-            string text = source.Name() + "->" + target.Name();
+            string label = source.Name() + "->" + target.Name();
             if (direction < 0)
             {
-                text = "-" + text;
+                label = "-" + label;
             }
             if (IsPlain())
             {
-                text += "*";
+                label += "*";
             }
             if (!IsClosed())
             {
-                text += " (ne)";
+                label += " (ne)";
             }
-            return text;
+            return label;
         }
 
         internal virtual CircularLinkedList Edges()
