@@ -176,22 +176,22 @@ namespace GraphLayout
 			Point2 d = (Point2)fourth;
 			double x = a.X;
 			double y = a.Y;
-			double num = b.X - x;
-			double num2 = b.Y - y;
-			double num3 = num * num + num2 * num2;
-			double num4 = c.X - x;
-			double num5 = c.Y - y;
-			double num6 = num4 * num4 + num5 * num5;
-			double num7 = num5 * num3 - num2 * num6;
-			double num8 = num * num6 - num4 * num3;
-			double num9 = num2 * num4 - num * num5;
-			double num10 = d.X - x;
-			double num11 = d.Y - y;
-			double num12 = num10 * num10 + num11 * num11;
-			double num13 = num7 * num10 + num8 * num11 + num9 * num12;
-			if (num13 != 0.0)
+			double dxB = b.X - x;
+			double dyB = b.Y - y;
+			double liftB = dxB * dxB + dyB * dyB;
+			double dxC = c.X - x;
+			double dyC = c.Y - y;
+			double liftC = dxC * dxC + dyC * dyC;
+			double cofactorX = dyC * liftB - dyB * liftC;
+			double cofactorY = dxB * liftC - dxC * liftB;
+			double cofactorLift = dyB * dxC - dxB * dyC;
+			double dxD = d.X - x;
+			double dyD = d.Y - y;
+			double liftD = dxD * dxD + dyD * dyD;
+			double determinant = cofactorX * dxD + cofactorY * dyD + cofactorLift * liftD;
+			if (determinant != 0.0)
 			{
-				if (num13 > 0.0)
+				if (determinant > 0.0)
 				{
 					return 1;
 				}
@@ -311,12 +311,12 @@ namespace GraphLayout
 				}
 				LineSegment first = (LineSegment)x;
 				LineSegment second = (LineSegment)y;
-				double num = first.Scope - second.Scope;
-				if (num < 0.0)
+				double difference = first.Scope - second.Scope;
+				if (difference < 0.0)
 				{
 					return -1;
 				}
-				if (num > 0.0)
+				if (difference > 0.0)
 				{
 					return 1;
 				}
