@@ -772,12 +772,12 @@ internal sealed class EdgeComparers
 
 		int IComparer.Compare(object x, object y)
 		{
-			int value = EdgeValues[((Edge)x).Index];
-			int value2 = EdgeValues[((Edge)y).Index];
+			int firstPort = EdgeValues[((Edge)x).Index];
+			int secondPort = EdgeValues[((Edge)y).Index];
 			// Only two positive ports are ordered. Any non-positive value ties with everything.
-			if (value > 0 && value2 > 0)
+			if (firstPort > 0 && secondPort > 0)
 			{
-				return value - value2;
+				return firstPort - secondPort;
 			}
 			return 0;
 		}
@@ -794,22 +794,22 @@ internal sealed class EdgeComparers
 
 		int IComparer.Compare(object x, object y)
 		{
-			int value = EdgeValues[((Edge)x).Index];
-			int value2 = EdgeValues[((Edge)y).Index];
+			int firstPort = EdgeValues[((Edge)x).Index];
+			int secondPort = EdgeValues[((Edge)y).Index];
 			// Non-positive ports (unranked) tie with each other and go before every ranked port.
-			if (value <= 0)
+			if (firstPort <= 0)
 			{
-				if (value2 <= 0)
+				if (secondPort <= 0)
 				{
 					return 0;
 				}
 				return -1;
 			}
-			if (value2 <= 0)
+			if (secondPort <= 0)
 			{
 				return 1;
 			}
-			return value - value2;
+			return firstPort - secondPort;
 		}
 	}
 
@@ -824,21 +824,21 @@ internal sealed class EdgeComparers
 
 		int IComparer.Compare(object x, object y)
 		{
-			int value = EdgeValues[((Edge)x).Index];
-			int value2 = EdgeValues[((Edge)y).Index];
-			if (value <= 0)
+			int firstPort = EdgeValues[((Edge)x).Index];
+			int secondPort = EdgeValues[((Edge)y).Index];
+			if (firstPort <= 0)
 			{
-				if (value2 <= 0)
+				if (secondPort <= 0)
 				{
 					return 0;
 				}
 				return 1;
 			}
-			if (value2 <= 0)
+			if (secondPort <= 0)
 			{
 				return -1;
 			}
-			return value - value2;
+			return firstPort - secondPort;
 		}
 	}
 
@@ -1259,7 +1259,7 @@ internal sealed class EdgeComparers
 	{
 		// This is scratch space for sorting one group of edges at a time. Only the first Count
 		// slots are valid after each CopyTo.
-		Edge[] array = new Edge[graph.EdgeCount];
+		Edge[] scratch = new Edge[graph.EdgeCount];
 		ObjectList eastEdges = new ObjectList(31);
 		ObjectList westEdges = new ObjectList(31);
 		ObjectList otherEdges = new ObjectList(31);
@@ -1345,15 +1345,15 @@ internal sealed class EdgeComparers
 				}
 				if (eastEdges.Count > 0)
 				{
-					eastEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, eastEdges.Count, sourceYComparer);
+					eastEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, eastEdges.Count, sourceYComparer);
 					int rank = 0;
 					// Starting at double.MinValue makes the first edge always count as a new
 					// coordinate, so the lowest rank handed out is one step, never 0.
 					double lastCoord = double.MinValue;
 					for (int j = 0; j < eastEdges.Count; j++)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetSourcePointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
@@ -1365,8 +1365,8 @@ internal sealed class EdgeComparers
 				}
 				if (westEdges.Count > 0)
 				{
-					westEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, westEdges.Count, sourceYComparer);
+					westEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, westEdges.Count, sourceYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
 					// West-side source ports are ranked from the highest Y down, while east-side
@@ -1374,7 +1374,7 @@ internal sealed class EdgeComparers
 					// opposite directions.
 					for (int j = westEdges.Count - 1; j >= 0; j--)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetSourcePointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
@@ -1386,15 +1386,15 @@ internal sealed class EdgeComparers
 				}
 				if (otherEdges.Count > 0)
 				{
-					otherEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, otherEdges.Count, sourceXComparer);
+					otherEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, otherEdges.Count, sourceXComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
 					// Ports that are neither east nor west are ranked from the largest X down. The
 					// first one visited gets rank step, the next distinct X gets 2 * step.
 					for (int j = otherEdges.Count - 1; j >= 0; j--)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetSourcePointRel(sorted).XCoord;
 						if (coord != lastCoord)
 						{
@@ -1451,15 +1451,15 @@ internal sealed class EdgeComparers
 				}
 				if (eastEdges.Count > 0)
 				{
-					eastEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, eastEdges.Count, targetYComparer);
+					eastEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, eastEdges.Count, targetYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
 					// On the target side the directions are the reverse of the source side: east
 					// is ranked from the highest Y down and west from the lowest Y up.
 					for (int j = eastEdges.Count - 1; j >= 0; j--)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetTargetPointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
@@ -1471,13 +1471,13 @@ internal sealed class EdgeComparers
 				}
 				if (westEdges.Count > 0)
 				{
-					westEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, westEdges.Count, targetYComparer);
+					westEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, westEdges.Count, targetYComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
 					for (int j = 0; j < westEdges.Count; j++)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetTargetPointRel(sorted).YCoord;
 						if (coord != lastCoord)
 						{
@@ -1489,13 +1489,13 @@ internal sealed class EdgeComparers
 				}
 				if (otherEdges.Count > 0)
 				{
-					otherEdges.CopyTo(array, 0);
-					ArraySorter.Sort(array, 0, otherEdges.Count, targetXComparer);
+					otherEdges.CopyTo(scratch, 0);
+					ArraySorter.Sort(scratch, 0, otherEdges.Count, targetXComparer);
 					int rank = 0;
 					double lastCoord = double.MinValue;
 					for (int j = otherEdges.Count - 1; j >= 0; j--)
 					{
-						Edge sorted = array[j];
+						Edge sorted = scratch[j];
 						double coord = graph.GetTargetPointRel(sorted).XCoord;
 						if (coord != lastCoord)
 						{
