@@ -461,10 +461,10 @@ internal class EnergyModel : IDiagram
 
     public virtual void RemoveListener(IEdgeListener listener)
     {
-        int num = listeners.IndexOf(listener);
-        if (num >= 0)
+        int index = listeners.IndexOf(listener);
+        if (index >= 0)
         {
-            listeners.Remove(num);
+            listeners.Remove(index);
         }
     }
 
@@ -551,17 +551,17 @@ internal class EnergyModel : IDiagram
                 nodeEnergy = CreateNodeEnergy(node);
                 nodeStates.SetObject(node, nodeEnergy);
             }
-            double num = nodeEnergy.GetMinY();
-            energySum += num;
-            energySquareSum += num * num;
+            double energyValue = nodeEnergy.GetMinY();
+            energySum += energyValue;
+            energySquareSum += energyValue * energyValue;
             IVector position = nodeEnergy.GetVector();
             positionSum.AddVector(position);
-            double num2 = position.GetX();
-            positionSquareSum.SetX(positionSquareSum.GetX() + num2 * num2);
-            double num3 = position.GetY();
-            positionSquareSum.SetY(positionSquareSum.GetY() + num3 * num3);
-            double num4 = position.GetZ();
-            positionSquareSum.SetZ(positionSquareSum.GetZ() + num4 * num4);
+            double positionX = position.GetX();
+            positionSquareSum.SetX(positionSquareSum.GetX() + positionX * positionX);
+            double positionY = position.GetY();
+            positionSquareSum.SetY(positionSquareSum.GetY() + positionY * positionY);
+            double positionZ = position.GetZ();
+            positionSquareSum.SetZ(positionSquareSum.GetZ() + positionZ * positionZ);
             nodes.Advance();
         }
         UpdateAverageEnergy();
@@ -690,9 +690,9 @@ internal class EnergyModel : IDiagram
 
     public virtual double GetEdgeDensity()
     {
-        double num = GetMinX() * 2.0;
-        double num2 = GetHeight() * 2.0;
-        return num / num2;
+        double numerator = GetMinX() * 2.0;
+        double denominator = GetHeight() * 2.0;
+        return numerator / denominator;
     }
 
     public virtual IEdgeEnd GetPoint(Edge edge)

@@ -87,18 +87,17 @@ namespace GraphLayout
 		public sealed override string ToString()
 		{
 			// Splits milliseconds, e.g. 125430 gives 2 Minutes 5 Seconds 430 Millisec.
-			long num = this.Elapsed();
-			long num2 = num / 60000L;
-			num -= 60000L * num2;
-			long num3 = num / 1000L;
-			num -= 1000L * num3;
-			long num4 = num;
-			string text = string.Empty;
-			text += num2;
-			text += " Minutes ";
-			text += num3;
-			text += " Seconds ";
-			return text + num4 + " Millisec.";
+			long milliseconds = this.Elapsed();
+			long minutes = milliseconds / 60000L;
+			milliseconds -= 60000L * minutes;
+			long seconds = milliseconds / 1000L;
+			milliseconds -= 1000L * seconds;
+			string description = string.Empty;
+			description += minutes;
+			description += " Minutes ";
+			description += seconds;
+			description += " Seconds ";
+			return description + milliseconds + " Millisec.";
 		}
 
 		private long CurrentTime()

@@ -148,8 +148,8 @@ namespace GraphLayout
 			while (nodes.IsValid)
 			{
 				Vertex node = nodes.Node;
-				int num = 0;
-				int num2 = 0;
+				int fixedCount = 0;
+				int unfixedCount = 0;
 				IEdgeCursor inEdges = node.EnumerateInEdgeList();
 				while (inEdges.IsValid)
 				{
@@ -158,20 +158,20 @@ namespace GraphLayout
 					{
 						if (fixedEdges.GetBoolValue(edge))
 						{
-							num++;
+							fixedCount++;
 							touchesFixed[edge.Source.Index] = true;
 							touchesFixed[edge.Target.Index] = true;
 						}
 						else
 						{
-							num2++;
+							unfixedCount++;
 						}
 					}
 					inEdges.Advance();
 				}
 				degrees[node.Index] = node.Degree;
-				fixedInDegree[node.Index] = num;
-				unfixedInDegree[node.Index] = num2;
+				fixedInDegree[node.Index] = fixedCount;
+				unfixedInDegree[node.Index] = unfixedCount;
 				nodes.Advance();
 			}
 		}
@@ -179,19 +179,19 @@ namespace GraphLayout
 		protected override void SelectMinimal(IObjectList candidates, IObjectList result)
 		{
 			result.Clear();
-			int num = int.MaxValue;
+			int minDegree = int.MaxValue;
 			for (int i = 0; i < candidates.Count; i++)
 			{
 				Vertex node = (Vertex)candidates.GetElementAt(i);
-				int num2 = degrees[node.Index];
+				int degree = degrees[node.Index];
 				if (unfixedInDegree[node.Index] <= 0)
 				{
-					if (num2 < num)
+					if (degree < minDegree)
 					{
-						num = num2;
+						minDegree = degree;
 						result.Clear();
 					}
-					if (num2 == num)
+					if (degree == minDegree)
 					{
 						result.Add(node);
 					}
@@ -202,10 +202,10 @@ namespace GraphLayout
 		public override void RemoveSource(IObjectList candidates, IObjectList minimal, IObjectList neighbors, NodeList order)
 		{
 			Vertex next = (randomized ? PickRandomNode(minimal) : ((Vertex)minimal.GetElementAt(0)));
-			int num = candidates.IndexOf(next);
-			if (num >= 0)
+			int candidateIndex = candidates.IndexOf(next);
+			if (candidateIndex >= 0)
 			{
-				candidates.Remove(num);
+				candidates.Remove(candidateIndex);
 			}
 			order.Add(next);
 			visited2[next.Index] = true;
