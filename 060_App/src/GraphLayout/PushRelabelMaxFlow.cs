@@ -407,24 +407,24 @@ namespace GraphLayout
 			{
 				Edge edge = cursor.Edge;
 				int index = edge.Index;
-				int num = capacities.GetIntValue(edge);
-				if (num < 0)
+				int edgeCapacity = capacities.GetIntValue(edge);
+				if (edgeCapacity < 0)
 				{
 					throw new InvalidGraphStructureException("found negative capacity");
 				}
-				if (num == Infinity)
+				if (edgeCapacity == Infinity)
 				{
 					hasInfiniteCapacity = true;
 				}
 				else
 				{
-					if (num > maxCapacity)
+					if (edgeCapacity > maxCapacity)
 					{
-						maxCapacity = num;
+						maxCapacity = edgeCapacity;
 					}
 				}
 				edges[index] = edge;
-				capacity[index] = num;
+				capacity[index] = edgeCapacity;
 				cursor.Advance();
 			}
 			if (hasInfiniteCapacity)
@@ -457,12 +457,12 @@ namespace GraphLayout
 			{
 				Edge edge = sourceCursor.Edge;
 				int index = edge.Index;
-				int num2 = capacity[index];
-				if (num2 != 0)
+				int sourceCapacity = capacity[index];
+				if (sourceCapacity != 0)
 				{
-					flow[index] = num2;
-					excess[edge.Target.Index] += num2;
-					excess[sourceNode.Index] -= num2;
+					flow[index] = sourceCapacity;
+					excess[edge.Target.Index] += sourceCapacity;
+					excess[sourceNode.Index] -= sourceCapacity;
 				}
 				sourceCursor.Advance();
 			}
@@ -486,7 +486,7 @@ namespace GraphLayout
 			{
 				Vertex node = bfsQueue.PopNode();
 				int index = node.Index;
-				int num = labels[index] + 1;
+				int nextLabel = labels[index] + 1;
 				IEdgeCursor cursor = node.EnumerateInEdgeList();
 				while (cursor.IsValid)
 				{
@@ -498,12 +498,12 @@ namespace GraphLayout
 						int targetIndex = target.Index;
 						if (labels[targetIndex] >= nodeCount)
 						{
-							labels[targetIndex] = num;
+							labels[targetIndex] = nextLabel;
 							bfsQueue.Add(target);
-							labelCounts[num]++;
+							labelCounts[nextLabel]++;
 							if (excess[targetIndex] > 0)
 							{
-								queue.Insert(target, num);
+								queue.Insert(target, nextLabel);
 							}
 						}
 					}
@@ -520,12 +520,12 @@ namespace GraphLayout
 						int originIndex = origin.Index;
 						if (labels[originIndex] >= nodeCount)
 						{
-							labels[originIndex] = num;
+							labels[originIndex] = nextLabel;
 							bfsQueue.Add(origin);
-							labelCounts[num]++;
+							labelCounts[nextLabel]++;
 							if (excess[originIndex] > 0)
 							{
-								queue.Insert(origin, num);
+								queue.Insert(origin, nextLabel);
 							}
 						}
 					}
@@ -545,7 +545,7 @@ namespace GraphLayout
 			{
 				Vertex node = bfsQueue.PopNode();
 				int index = node.Index;
-				int num = labels[index] + 1;
+				int nextLabel = labels[index] + 1;
 				IEdgeCursor cursor = node.EnumerateInEdgeList();
 				while (cursor.IsValid)
 				{
@@ -557,10 +557,10 @@ namespace GraphLayout
 						int targetIndex = target.Index;
 						if (labels[targetIndex] == maxLabel)
 						{
-							labels[targetIndex] = num;
+							labels[targetIndex] = nextLabel;
 							if (excess[targetIndex] > 0)
 							{
-								queue.Insert(target, num);
+								queue.Insert(target, nextLabel);
 							}
 							bfsQueue.Add(target);
 						}
@@ -575,7 +575,7 @@ namespace GraphLayout
 		/// </summary>
 		private bool CheckMaxFlow()
 		{
-			int[] array = new int[nodeCount];
+			int[] balance = new int[nodeCount];
 			for (int i = 0; i < edgeCount; i++)
 			{
 				if (flow[i] < 0 || flow[i] > capacity[i])
@@ -583,14 +583,14 @@ namespace GraphLayout
 					Console.Error.WriteLine("checkMaxFlow: found wrong flow value!");
 					return false;
 				}
-				int index = edges[i].Source.Index;
-				int index2 = edges[i].Target.Index;
-				array[index] -= flow[i];
-				array[index2] += flow[i];
+				int sourceIndex = edges[i].Source.Index;
+				int targetIndex = edges[i].Target.Index;
+				balance[sourceIndex] -= flow[i];
+				balance[targetIndex] += flow[i];
 			}
 			for (int j = 0; j < nodeCount; j++)
 			{
-				if (nodes[j] != sourceNode && nodes[j] != sinkNode && array[j] != 0)
+				if (nodes[j] != sourceNode && nodes[j] != sinkNode && balance[j] != 0)
 				{
 					Console.Error.WriteLine("checkMaxFlow: found wrong excess!");
 					return false;
