@@ -35,11 +35,11 @@ namespace GraphLayout
 			nodeToFace = Graph().CreateNodeMap();
 			if (hiddenEdges != null)
 			{
-				IEdgeCursor cursor2 = hiddenEdges.GetCursor2();
-				while (cursor2.IsValid)
+				IEdgeCursor cursor = hiddenEdges.GetCursor2();
+				while (cursor.IsValid)
 				{
-					primalGraph.RemoveEdgeSilently(cursor2.Edge);
-					cursor2.Advance();
+					primalGraph.RemoveEdgeSilently(cursor.Edge);
+					cursor.Advance();
 				}
 			}
 
@@ -116,12 +116,12 @@ namespace GraphLayout
 			}
 			// This is a second pass because the target lookup needs the node of the twin's face,
 			// which may come later in the enumeration.
-			IDescriptor faces2 = primalEmbedding.EnumerateFaces();
-			while (faces2.IsValid)
+			IDescriptor boundaryFaces = primalEmbedding.EnumerateFaces();
+			while (boundaryFaces.IsValid)
 			{
-				Face face2 = faces2.GetEntry();
-				Vertex source = (Vertex)faceToNode.Get(face2);
-				IEdgeCursor cursor = face2.GetCursor();
+				Face face = boundaryFaces.GetEntry();
+				Vertex source = (Vertex)faceToNode.Get(face);
+				IEdgeCursor cursor = face.GetCursor();
 				// Each face boundary is walked from last to first, which fixes the order of the
 				// out-edges created at each dual node.
 				cursor.Reset();
@@ -146,13 +146,13 @@ namespace GraphLayout
 					this.MapEdge(edge, dualEdge);
 					cursor.Remove2();
 				}
-				faces2.Advance();
+				boundaryFaces.Advance();
 			}
 			// There must be one dual edge per primal edge and one dual node per face; dualComputed
 			// is set only after this check passes.
-			bool flag = dual.EdgeCount == primalGraph.EdgeCount;
-			bool flag2 = flag && primalEmbedding.Faces.Count == faceToNode.Size();
-			if (!flag2)
+			bool edgeCountsMatch = dual.EdgeCount == primalGraph.EdgeCount;
+			bool dualComplete = edgeCountsMatch && primalEmbedding.Faces.Count == faceToNode.Size();
+			if (!dualComplete)
 			{
 				throw new Exception("Error computing dual graph!");
 			}
@@ -170,13 +170,13 @@ namespace GraphLayout
 			{
 				Face face = faces.GetEntry();
 				IEdgeCursor cursor = face.GetCursor();
-				int num = 0;
+				int position = 0;
 				while (cursor.IsValid)
 				{
 					Edge primalEdge = (Edge)dualToPrimalEdge.GetValue(cursor.Edge);
 					// Each dual face's boundary is numbered from 0, and the number is stored on
 					// the twin of the primal edge, not on the edge itself.
-					edgeIndex.SetInt(primalEmbedding.GetTwin(primalEdge), num++);
+					edgeIndex.SetInt(primalEmbedding.GetTwin(primalEdge), position++);
 					cursor.Advance();
 				}
 				faces.Advance();
@@ -408,14 +408,14 @@ namespace GraphLayout
 			{
 				Edge first = (Edge)x;
 				Edge second = (Edge)y;
-				int num = edgeIndex.GetIntValue(first);
-				int num2 = edgeIndex.GetIntValue(second);
+				int firstIndex = edgeIndex.GetIntValue(first);
+				int secondIndex = edgeIndex.GetIntValue(second);
 				int result;
-				if (num == num2)
+				if (firstIndex == secondIndex)
 				{
 					result = 0;
 				}
-				else if (num < num2)
+				else if (firstIndex < secondIndex)
 				{
 					result = 1;
 				}
