@@ -57,19 +57,19 @@ namespace GraphLayout
 		protected override void SelectMinimal(IObjectList candidates, IObjectList result)
 		{
 			result.Clear();
-			int num = int.MaxValue;
+			int minDegree = int.MaxValue;
 			for (int i = 0; i < candidates.Count; i++)
 			{
 				Vertex node = (Vertex)candidates.GetElementAt(i);
-				int num2 = degrees[node.Index];
+				int degree = degrees[node.Index];
 				if (inDegrees[node.Index] <= 0)
 				{
-					if (num2 < num)
+					if (degree < minDegree)
 					{
-						num = num2;
+						minDegree = degree;
 						result.Clear();
 					}
-					if (num2 == num)
+					if (degree == minDegree)
 					{
 						result.Add(node);
 					}
@@ -82,10 +82,10 @@ namespace GraphLayout
 			// Removes the chosen node, appends it to the order, and lowers the counts of its
 			// unvisited neighbors.
 			Vertex next = (randomized ? PickRandomNode(minimal) : ((Vertex)minimal.GetElementAt(0)));
-			int num = candidates.IndexOf(next);
-			if (num >= 0)
+			int candidateIndex = candidates.IndexOf(next);
+			if (candidateIndex >= 0)
 			{
-				candidates.Remove(num);
+				candidates.Remove(candidateIndex);
 			}
 			order.Add(next);
 			neighbors.Clear();
