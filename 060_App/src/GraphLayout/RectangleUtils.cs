@@ -12,11 +12,11 @@ namespace GraphLayout
 		{
 			if (first != null && second != null)
 			{
-				double num = Math.Min(first.X, second.X);
-				double num2 = Math.Max(first.X + first.Width, second.X + second.Width);
-				double num3 = Math.Min(first.Y, second.Y);
-				double num4 = Math.Max(first.Y + first.Height, second.Y + second.Height);
-				return new Rectangle2(num, num3, num2 - num, num4 - num3);
+				double left = Math.Min(first.X, second.X);
+				double right = Math.Max(first.X + first.Width, second.X + second.Width);
+				double top = Math.Min(first.Y, second.Y);
+				double bottom = Math.Max(first.Y + first.Height, second.Y + second.Height);
+				return new Rectangle2(left, top, right - left, bottom - top);
 			}
 			// With one null the other is returned as is; with both null the result is null.
 			return (first != null) ? first : second;
@@ -31,14 +31,14 @@ namespace GraphLayout
 			}
 			// Measures along the line joining the centers, from where it leaves one rectangle to
 			// where it enters the other.
-			Point2 firstCenter = new Point2((double)first.X + (double)first.Width * 0.5, (double)first.Y + (double)first.Height * 0.5);
-			Point2 secondCenter = new Point2((double)second.X + (double)second.Width * 0.5, (double)second.Y + (double)second.Height * 0.5);
+			Point2 firstCenter = new Point2(first.X + first.Width * 0.5, first.Y + first.Height * 0.5);
+			Point2 secondCenter = new Point2(second.X + second.Width * 0.5, second.Y + second.Height * 0.5);
 			LineSegment line = new LineSegment(firstCenter, secondCenter);
 			// Each center lies inside its rectangle, so the segment crosses that border at least
 			// once and the array is not null here.
-			Point2 point = RectangleUtils.GetIntersectionPoints(first, line)[0];
-			Point2 point2 = RectangleUtils.GetIntersectionPoints(second, line)[0];
-			return Point2.Distance(point, point2);
+			Point2 firstExit = RectangleUtils.GetIntersectionPoints(first, line)[0];
+			Point2 secondEntry = RectangleUtils.GetIntersectionPoints(second, line)[0];
+			return Point2.Distance(firstExit, secondEntry);
 		}
 
 		private static Point2[] GetIntersectionPoints(Rectangle2 rectangle, LineSegment line)
@@ -51,28 +51,28 @@ namespace GraphLayout
 			Point2 corner4 = new Point2(corner3.XCoord, location.YCoord);
 			ObjectLinkedList points = new ObjectLinkedList();
 			LineSegment side = new LineSegment(location, corner2);
-			Point2 item = LineSegment.IntersectSegments(side, line);
-			if (item != null)
+			Point2 crossing = LineSegment.IntersectSegments(side, line);
+			if (crossing != null)
 			{
-				points.Add(item);
+				points.Add(crossing);
 			}
 			side = new LineSegment(corner4, corner3);
-			item = LineSegment.IntersectSegments(side, line);
-			if (item != null)
+			crossing = LineSegment.IntersectSegments(side, line);
+			if (crossing != null)
 			{
-				points.Add(item);
+				points.Add(crossing);
 			}
 			side = new LineSegment(location, corner4);
-			item = LineSegment.IntersectSegments(side, line);
-			if (item != null)
+			crossing = LineSegment.IntersectSegments(side, line);
+			if (crossing != null)
 			{
-				points.Add(item);
+				points.Add(crossing);
 			}
 			side = new LineSegment(corner2, corner3);
-			item = LineSegment.IntersectSegments(side, line);
-			if (item != null)
+			crossing = LineSegment.IntersectSegments(side, line);
+			if (crossing != null)
 			{
-				points.Add(item);
+				points.Add(crossing);
 			}
 			// Corners on the line are added as well, so one crossing can show up more than once.
 			if (line.ContainsPoint(location))
@@ -95,15 +95,15 @@ namespace GraphLayout
 			{
 				return null;
 			}
-			Point2[] array = new Point2[points.Count];
-			int num = 0;
+			Point2[] result = new Point2[points.Count];
+			int nextIndex = 0;
 			GraphAlgorithms.ICursor cursor = points.GetCursor();
 			while (cursor.IsValid)
 			{
-				array[num++] = (Point2)cursor.Current;
+				result[nextIndex++] = (Point2)cursor.Current;
 				cursor.Advance();
 			}
-			return array;
+			return result;
 		}
 	}
 }
