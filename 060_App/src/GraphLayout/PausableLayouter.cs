@@ -58,8 +58,8 @@ internal class PausableLayouter : IterativeLayouter
 
 	public override void ApplyLayout(App.Maps.LayoutGraph graph)
 	{
-		object obj = stateLock;
-		Monitor.Enter(obj);
+		object heldLock = stateLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			// A stop request is permanent: once it is set, later layout calls return at once.
@@ -70,7 +70,7 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 		SetCanceled(false);
 		workTime = 0L;
@@ -80,8 +80,8 @@ internal class PausableLayouter : IterativeLayouter
 
 	public override void Apply(App.Maps.LayoutGraph graph)
 	{
-		object obj = stateLock;
-		Monitor.Enter(obj);
+		object heldLock = stateLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			if (stopRequested)
@@ -98,7 +98,7 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 		try
 		{
@@ -106,8 +106,8 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			object obj2 = stateLock;
-			Monitor.Enter(obj2);
+			object finishingLock = stateLock;
+			Monitor.Enter(finishingLock);
 			try
 			{
 				running = false;
@@ -116,7 +116,7 @@ internal class PausableLayouter : IterativeLayouter
 			}
 			finally
 			{
-				Monitor.Exit(obj2);
+				Monitor.Exit(finishingLock);
 			}
 		}
 	}
@@ -155,8 +155,8 @@ internal class PausableLayouter : IterativeLayouter
 			// instead of ending the run.
 			if (TerminationCriterion.Matches(Context))
 			{
-				object obj = waitLock;
-				Monitor.Enter(obj);
+				object heldLock = waitLock;
+				Monitor.Enter(heldLock);
 				try
 				{
 					waiting = !IsCanceled;
@@ -174,7 +174,7 @@ internal class PausableLayouter : IterativeLayouter
 				}
 				finally
 				{
-					Monitor.Exit(obj);
+					Monitor.Exit(heldLock);
 				}
 				if (IsCanceled)
 				{
@@ -205,8 +205,8 @@ internal class PausableLayouter : IterativeLayouter
 
 	public virtual void NotifyWaiters()
 	{
-		object obj = waitLock;
-		Monitor.Enter(obj);
+		object heldLock = waitLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			if (waiting)
@@ -217,7 +217,7 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 		lastCheckTime = UtilityHelpers.GetUnixTimeMilliseconds();
 	}
@@ -268,8 +268,8 @@ internal class PausableLayouter : IterativeLayouter
 
 	public virtual void RequestStop()
 	{
-		object obj = stateLock;
-		Monitor.Enter(obj);
+		object heldLock = stateLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			stopRequested = true;
@@ -277,7 +277,7 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 		// Wakes a waiting layout thread so it can see the cancel flag and end.
 		if (IsWaiting)
@@ -289,8 +289,8 @@ internal class PausableLayouter : IterativeLayouter
 	public virtual void StopAndWait()
 	{
 		RequestStop();
-		object obj = stateLock;
-		Monitor.Enter(obj);
+		object heldLock = stateLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			// Blocks until Apply's finally block marks the run finished.
@@ -307,7 +307,7 @@ internal class PausableLayouter : IterativeLayouter
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 	}
 
@@ -325,15 +325,15 @@ internal class PausableLayouter : IterativeLayouter
 
 	internal virtual void SetCanceled(bool value)
 	{
-		object obj = stateLock;
-		Monitor.Enter(obj);
+		object heldLock = stateLock;
+		Monitor.Enter(heldLock);
 		try
 		{
 			canceled = value;
 		}
 		finally
 		{
-			Monitor.Exit(obj);
+			Monitor.Exit(heldLock);
 		}
 	}
 
@@ -341,8 +341,8 @@ internal class PausableLayouter : IterativeLayouter
 	{
 		get
 		{
-			object obj = stateLock;
-			Monitor.Enter(obj);
+			object heldLock = stateLock;
+			Monitor.Enter(heldLock);
 			bool result;
 			try
 			{
@@ -350,7 +350,7 @@ internal class PausableLayouter : IterativeLayouter
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(heldLock);
 			}
 			return result;
 		}
@@ -360,8 +360,8 @@ internal class PausableLayouter : IterativeLayouter
 	{
 		get
 		{
-			object obj = waitLock;
-			Monitor.Enter(obj);
+			object heldLock = waitLock;
+			Monitor.Enter(heldLock);
 			bool result;
 			try
 			{
@@ -369,7 +369,7 @@ internal class PausableLayouter : IterativeLayouter
 			}
 			finally
 			{
-				Monitor.Exit(obj);
+				Monitor.Exit(heldLock);
 			}
 			return result;
 		}

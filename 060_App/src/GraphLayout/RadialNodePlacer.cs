@@ -212,12 +212,12 @@ namespace GraphLayout {
 			}
 
 			int IComparer.Compare(object x, object y) {
-				double num = this.placer.edgeWeights.GetDoubleValue(x);
-				double num2 = this.placer.edgeWeights.GetDoubleValue(y);
-				if (num > num2) {
+				double firstWeight = this.placer.edgeWeights.GetDoubleValue(x);
+				double secondWeight = this.placer.edgeWeights.GetDoubleValue(y);
+				if (firstWeight > secondWeight) {
 					return 1;
 				}
-				if (num < num2) {
+				if (firstWeight < secondWeight) {
 					return -1;
 				}
 				return 0;
