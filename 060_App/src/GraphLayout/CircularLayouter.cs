@@ -271,11 +271,11 @@ namespace GraphLayout {
 			IEdgeCursor edgeCursor = this.GetEdgeCursor();
 			while (edgeCursor.IsValid) {
 				Edge edge = edgeCursor.Edge;
-				int num = this.GetEdgeSubedges(edge).Count;
+				int subedgeCount = this.GetEdgeSubedges(edge).Count;
 				// The weight is 1/n², so the minimum spanning tree keeps the group edges that
 				// carry the most original edges. For example, 3 subedges give 1/9, while 1 subedge
 				// gives 1.
-				weights.SetDouble(edge, 1.0 / (double)(num * num));
+				weights.SetDouble(edge, 1.0 / (subedgeCount * subedgeCount));
 				edgeCursor.Advance();
 			}
 			EdgeList2 treeEdges = SpanningTrees.MinimumSpanningTree(this, weights);
@@ -465,12 +465,12 @@ namespace GraphLayout {
 		/// </summary>
 		internal virtual EdgeList2 SelectLargestEdgeSet(IMutableStore nodeMap, EdgeList2[] edgeSets) {
 			EdgeList2 result = null;
-			int num = -1;
+			int largestCount = -1;
 			for (int i = 0; i < edgeSets.Length; i++) {
 				EdgeList2 edgeSet = edgeSets[i];
-				if (edgeSet.Count > num) {
+				if (edgeSet.Count > largestCount) {
 					result = edgeSet;
-					num = edgeSet.Count;
+					largestCount = edgeSet.Count;
 				}
 			}
 			return result;
@@ -515,14 +515,14 @@ namespace GraphLayout {
 		/// The root is the group with the most children; on a tie the first group met wins.
 		/// </summary>
 		protected virtual void FindRoot() {
-			int num = -1;
+			int mostChildren = -1;
 			Vertex largest = null;
 			INodeCursor nodeCursor = this.GetNodeCursor();
 			while (nodeCursor.IsValid) {
 				Vertex node = nodeCursor.Node;
-				if (this.GetChildren(node).Count > num) {
+				if (this.GetChildren(node).Count > mostChildren) {
 					largest = node;
-					num = this.GetChildren(node).Count;
+					mostChildren = this.GetChildren(node).Count;
 				}
 				nodeCursor.Advance();
 			}
@@ -608,16 +608,16 @@ namespace GraphLayout {
 			int componentCount = ComponentAlgorithms.AssignComponents(this, components);
 			Logger.ErrorLine("    - Reordering children");
 			PartitionIndex componentPartitions = new PartitionIndex(this, components);
-			int num = 0;
+			int componentOffset = 0;
 			for (int i = 0; i < componentCount; i++) {
 				componentPartitions.HideOtherPartitions(i);
 				Logger.ErrorLine("    - Current Component " + i);
 				this.LogState();
 				Logger.ErrorLine("---------------------------");
-				this.OrderComponent(order, num);
+				this.OrderComponent(order, componentOffset);
 				// The offset grows by NodeTally for each component, so the order values of
 				// different components never overlap.
-				num += this.NodeTally;
+				componentOffset += this.NodeTally;
 			}
 			componentPartitions.RestoreAll();
 			this.LogState();
@@ -633,14 +633,14 @@ namespace GraphLayout {
 			Logger.WriteIfLevel(3, "      - Found path " + path);
 			bool[] placed = new bool[this.NodeTally];
 			int[] positions = new int[this.NodeTally];
-			int num = 0;
+			int pathPosition = 0;
 			INodeCursor pathCursor = path.GetNodeCursor();
 			while (pathCursor.IsValid) {
 				Vertex node = pathCursor.Node;
 				placed[node.Index] = true;
-				positions[node.Index] = num;
+				positions[node.Index] = pathPosition;
 				pathCursor.Advance();
-				num++;
+				pathPosition++;
 			}
 			int backPosition = path.Count;
 			int frontPosition = -1;
@@ -736,12 +736,12 @@ namespace GraphLayout {
 			int IComparer.Compare(object x, object y) {
 				Edge first = (Edge)x;
 				Edge second = (Edge)y;
-				int num = this.layouter.childOrder.GetIntValue(first);
-				int num2 = this.layouter.childOrder.GetIntValue(second);
-				if (num > num2) {
+				int firstOrder = this.layouter.childOrder.GetIntValue(first);
+				int secondOrder = this.layouter.childOrder.GetIntValue(second);
+				if (firstOrder > secondOrder) {
 					return 1;
 				}
-				if (num < num2) {
+				if (firstOrder < secondOrder) {
 					return -1;
 				}
 				return 0;
