@@ -15,19 +15,17 @@ namespace GraphAlgorithms
         /// Edges are appended in array order, so the list order matches the array; a null array
         /// throws on reading its Length.
         /// </summary>
-        public EdgeList2(Edge[] a)
+        public EdgeList2(Edge[] edges)
         {
-            int num = 0;
+            int index = 0;
             while (true)
             {
-                int num2 = num;
-                int length = a.Length;
-                if (num2 >= length)
+                if (index >= edges.Length)
                 {
                     break;
                 }
-                this.AddLast(a[num]);
-                num = checked(num + 1);
+                this.AddLast(edges[index]);
+                index = checked(index + 1);
             }
         }
 
