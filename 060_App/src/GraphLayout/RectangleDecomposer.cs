@@ -98,10 +98,10 @@ namespace GraphLayout
 							if (angle == 4)
 							{
 								Direction turned = this.representation.GetDirectionOf(edge).CounterClockwise();
-								BendDescriptor item = new BendDescriptor(edgeChain, nodeChain, 1, turned, 2);
-								bends.Add(item);
-								BendDescriptor item2 = new BendDescriptor(nodeChain, edgeChain, 1, this.representation.GetDirectionOf(edge), 2);
-								bends.Add(item2);
+								BendDescriptor turnedBend = new BendDescriptor(edgeChain, nodeChain, 1, turned, 2);
+								bends.Add(turnedBend);
+								BendDescriptor straightBend = new BendDescriptor(nodeChain, edgeChain, 1, this.representation.GetDirectionOf(edge), 2);
+								bends.Add(straightBend);
 							}
 							else
 							{
@@ -110,14 +110,14 @@ namespace GraphLayout
 						}
 						else
 						{
-							BendDescriptor item = new BendDescriptor(nodeChain, edgeChain, 1, this.representation.GetDirectionOf(edge), 2);
-							bends.Add(item);
+							BendDescriptor bend = new BendDescriptor(nodeChain, edgeChain, 1, this.representation.GetDirectionOf(edge), 2);
+							bends.Add(bend);
 						}
 					}
 					else
 					{
-						BendDescriptor item = new BendDescriptor(nodeChain, edgeChain, 0, this.representation.GetDirectionOf(edge), 2);
-						bends.Add(item);
+						BendDescriptor bend = new BendDescriptor(nodeChain, edgeChain, 0, this.representation.GetDirectionOf(edge), 2);
+						bends.Add(bend);
 					}
 				}
 				edgeCursor.Advance();
@@ -150,8 +150,8 @@ namespace GraphLayout
 				bends.PopLast();
 				bends.PopLast();
 				bends.PopLast();
-				BendDescriptor item = new BendDescriptor(firstBend.GetSource(), thirdBend.GetTarget(), 0, thirdBend.GetOrientation(), 2);
-				bends.Add(item);
+				BendDescriptor mergedBend = new BendDescriptor(firstBend.GetSource(), thirdBend.GetTarget(), 0, thirdBend.GetOrientation(), 2);
+				bends.Add(mergedBend);
 				bends.Add(lastBend);
 				RouteChain startChain = firstBend.GetSource();
 				RouteChain endChain = lastBend.GetTarget();
