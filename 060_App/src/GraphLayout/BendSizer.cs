@@ -107,14 +107,14 @@ namespace GraphLayout
 					{
 						// The extent is rounded up to gap units; a width of 45 with MaximumGap 20
 						// needs 3 units between the corners.
-						int num = (int) System.Math.Ceiling(extent.Width / MaximumGap);
-						int num1 = (int) System.Math.Ceiling(extent.Height / MaximumGap);
+						int widthUnits = (int) System.Math.Ceiling(extent.Width / MaximumGap);
+						int heightUnits = (int) System.Math.Ceiling(extent.Height / MaximumGap);
 						// Only the SouthEast and NorthWest corners are used below. If no edge of
 						// the group matches those shapes, the corner fields stay null.
 						FaceCorners corners = GetCorners(nodeEdges);
-						Connection horizontal = new Connection(corners.SouthEast, corners.NorthWest, num, 1, Direction.Right);
+						Connection horizontal = new Connection(corners.SouthEast, corners.NorthWest, widthUnits, 1, Direction.Right);
 						Context.AddComponent(horizontal);
-						Connection vertical = new Connection(corners.SouthEast, corners.NorthWest, num1, 1, Direction.Down);
+						Connection vertical = new Connection(corners.SouthEast, corners.NorthWest, heightUnits, 1, Direction.Down);
 						Context.AddComponent(vertical);
 					}
 					nodeCursor.Advance();

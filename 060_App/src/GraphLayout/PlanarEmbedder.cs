@@ -364,11 +364,11 @@ internal class PlanarEmbedder : IRangeBoundary
                     edgeCursor.MoveForwardWrap();
                 }
 
-                int num = edgeOrientation.GetEdgeLabel(edgeCursor.Edge);
+                int firstLabel = edgeOrientation.GetEdgeLabel(edgeCursor.Edge);
                 // The label opposite the first directed label found: 2 maps to 1, and anything
                 // else maps to 2.
-                int num2 = ((num == 2) ? 1 : 2);
-                while (edgeCursor.IsValid && edgeOrientation.GetEdgeLabel(edgeCursor.Edge) != num2)
+                int oppositeLabel = ((firstLabel == 2) ? 1 : 2);
+                while (edgeCursor.IsValid && edgeOrientation.GetEdgeLabel(edgeCursor.Edge) != oppositeLabel)
                 {
                     edgeCursor.MoveForwardWrap();
                 }
@@ -382,7 +382,7 @@ internal class PlanarEmbedder : IRangeBoundary
                     edgeOrientation.SetFirstOutgoing(nodeCursor.Node, edgeCursor.Edge);
                 }
 
-                while (edgeCursor.IsValid && edgeOrientation.GetEdgeLabel(edgeCursor.Edge) != num)
+                while (edgeCursor.IsValid && edgeOrientation.GetEdgeLabel(edgeCursor.Edge) != firstLabel)
                 {
                     edgeCursor.MoveForwardWrap();
                 }

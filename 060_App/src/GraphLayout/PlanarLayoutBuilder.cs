@@ -574,16 +574,16 @@ namespace GraphLayout
             GraphAlgorithms.ICursor firstCursor = first.GetCursor();
             while (firstCursor.IsValid)
             {
-                int? item = (int?)firstCursor.Current;
-                merged.Add(item);
+                int? entry = (int?)firstCursor.Current;
+                merged.Add(entry);
                 firstCursor.Advance();
             }
 
             GraphAlgorithms.ICursor secondCursor = second.GetCursor();
             while (secondCursor.IsValid)
             {
-                int? item2 = (int?)secondCursor.Current;
-                merged.Add(item2);
+                int? entry = (int?)secondCursor.Current;
+                merged.Add(entry);
                 secondCursor.Advance();
             }
             return GetMedian(merged);
