@@ -136,12 +136,12 @@ namespace GraphLayout
 			public object[] ToArray()
 			{
 				object[] array = new object[this.collection.Count];
-				int num = 0;
+				int nextIndex = 0;
 				// The array is sized from Count before enumeration. The collection must not change
 				// meanwhile.
 				foreach (object current in this.collection)
 				{
-					array[num++] = current;
+					array[nextIndex++] = current;
 				}
 				return array;
 			}
@@ -155,16 +155,16 @@ namespace GraphLayout
 					Type elementType = target.GetType().GetElementType();
 					target = UtilityHelpers.CreateJaggedArrayByLengths(elementType, new int[] { this.collection.Count });
 				}
-				int num = 0;
+				int nextIndex = 0;
 				foreach (object current in this.collection)
 				{
-					target.SetValue(current, num++);
+					target.SetValue(current, nextIndex++);
 				}
 				// When target is longer than the content, the slot right after the last element is
 				// set to null and later slots are left as they were.
-				if (num < target.Length)
+				if (nextIndex < target.Length)
 				{
-					target.SetValue(null, num);
+					target.SetValue(null, nextIndex);
 				}
 				return target;
 			}
@@ -348,11 +348,11 @@ namespace GraphLayout
 			public object[] ToArray()
 			{
 				object[] array = new object[this.collection.Count];
-				int num = 0;
+				int nextIndex = 0;
 				foreach (T current in this.collection)
 				{
 					object value = current;
-					array[num++] = value;
+					array[nextIndex++] = value;
 				}
 				return array;
 			}
@@ -364,15 +364,15 @@ namespace GraphLayout
 					Type elementType = target.GetType().GetElementType();
 					target = (object[])UtilityHelpers.CreateJaggedArrayByLengths(elementType, new int[] { this.collection.Count });
 				}
-				int num = 0;
+				int nextIndex = 0;
 				foreach (T current in this.collection)
 				{
 					object value = current;
-					target.SetValue(value, num++);
+					target.SetValue(value, nextIndex++);
 				}
-				if (num < target.Length)
+				if (nextIndex < target.Length)
 				{
-					target.SetValue(null, num);
+					target.SetValue(null, nextIndex);
 				}
 				return target;
 			}
@@ -857,12 +857,12 @@ namespace GraphLayout
 			// in place.
 			object[] array = list.ToArray();
 			ArraySorter.Sort(array);
-			int num = 0;
+			int nextIndex = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
 			{
 				iterator.Next();
-				iterator.SetCurrent(array[num++]);
+				iterator.SetCurrent(array[nextIndex++]);
 			}
 		}
 
@@ -872,12 +872,12 @@ namespace GraphLayout
 			// iterator. The list keeps its length and identity.
 			object[] array = (object[])list.CopyToTypedArray(new object[list.Count]);
 			ArraySorter.Sort(array, comparer);
-			int num = 0;
+			int nextIndex = 0;
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
 			{
 				iterator.Next();
-				iterator.SetCurrent(array[num++]);
+				iterator.SetCurrent(array[nextIndex++]);
 			}
 		}
 
@@ -905,8 +905,8 @@ namespace GraphLayout
 			IListIterator iterator = list.GetListIterator();
 			while (iterator.HasNext)
 			{
-				object obj = iterator.Next();
-				if ((oldValue != null) ? oldValue.Equals(obj) : (obj == null))
+				object element = iterator.Next();
+				if ((oldValue != null) ? oldValue.Equals(element) : (element == null))
 				{
 					result = true;
 					iterator.SetCurrent(newValue);
@@ -923,53 +923,53 @@ namespace GraphLayout
 			{
 				return;
 			}
-			int num;
+			int shift;
 			if (distance > 0)
 			{
 				// A positive distance is reduced modulo count, so distance 7 on 5 elements rotates
 				// by 2.
-				num = distance % count;
+				shift = distance % count;
 			}
 			else
 			{
 				// C# % keeps the sign of the dividend, so a negative distance gives a non-positive
 				// remainder. Negating it and subtracting from count turns it into the equivalent
-				// right rotation. For count 5 and distance -2: -2 % 5 = -2, then 2, then num = 3.
-				num = count - distance % count * -1;
+				// right rotation. For count 5 and distance -2: -2 % 5 = -2, then 2, then shift = 3.
+				shift = count - distance % count * -1;
 			}
 			// Both 0 and count leave the list unchanged. Distance 0 and multiples of -count land
 			// on count here.
-			if (num != 0 && num != count)
+			if (shift != 0 && shift != count)
 			{
 				if (target is IRandomAccessList)
 				{
-					// This is the cycle-following rotation. Each element is carried num places
+					// This is the cycle-following rotation. Each element is carried shift places
 					// forward, and SetAt hands back the displaced element to carry next. Exactly
 					// count writes are made in total.
-					object obj = target.GetElementAt(0);
+					object carried = target.GetElementAt(0);
 					int index = 0;
 					int cycleStart = 0;
 					for (int i = 0; i < count; i++)
 					{
-						index = (index + num) % count;
-						obj = target.SetAt(index, obj);
+						index = (index + shift) % count;
+						carried = target.SetAt(index, carried);
 						// The cycle closed back at its start, so the next cycle begins one index
-						// further on. For count 6 and num 2 there are two cycles, starting at 0
+						// further on. For count 6 and shift 2 there are two cycles, starting at 0
 						// and 1.
 						if (index == cycleStart)
 						{
 							index = (cycleStart = cycleStart + 1);
-							obj = target.GetElementAt(cycleStart);
+							carried = target.GetElementAt(cycleStart);
 						}
 					}
 				}
 				else
 				{
 					// This is the reversal rotation. Reverse [0, split), reverse [split, count),
-					// then reverse the whole list. For [a b c d e] and num 2, split is 3, giving c
+					// then reverse the whole list. For [a b c d e] and shift 2, split is 3, giving c
 					// b a e d and then d e a b c. It relies on GetRange returning views that write
 					// through to target.
-					int split = (count - num) % count;
+					int split = (count - shift) % count;
 					IObjectList head = target.GetRange(0, split);
 					IObjectList tail = target.GetRange(split, count);
 					CollectionUtils.ReverseList(head);
@@ -981,35 +981,35 @@ namespace GraphLayout
 
 		public static int IndexOfSublist(IObjectList source, IObjectList target)
 		{
-			int count = source.Count;
-			int count2 = target.Count;
-			if (count2 > count)
+			int sourceCount = source.Count;
+			int targetCount = target.Count;
+			if (targetCount > sourceCount)
 			{
 				return -1;
 			}
-			if (count2 == 0)
+			if (targetCount == 0)
 			{
 				// An empty target matches at index 0.
 				return 0;
 			}
-			object value = target.GetElementAt(0);
-			int num = source.IndexOf(value);
-			if (num == -1)
+			object first = target.GetElementAt(0);
+			int start = source.IndexOf(first);
+			if (start == -1)
 			{
 				return -1;
 			}
 			// Candidates start at the first occurrence of target's first element and advance one
 			// position at a time.
-			while (num < count)
+			while (start < sourceCount)
 			{
-				// A match needs count2 elements from num onward. Once fewer than that remain, no
+				// A match needs targetCount elements from start onward. Once fewer than that remain, no
 				// later start can match either.
-				if (count - num < count2)
+				if (sourceCount - start < targetCount)
 				{
 					break;
 				}
-				IListIterator sourceIterator = source.GetListIteratorAt(num);
-				if ((value == null) ? (sourceIterator.Next() == null) : value.Equals(sourceIterator.Next()))
+				IListIterator sourceIterator = source.GetListIteratorAt(start);
+				if ((first == null) ? (sourceIterator.Next() == null) : first.Equals(sourceIterator.Next()))
 				{
 					// Index 0 of target was already matched above, so the comparison continues
 					// from target index 1.
@@ -1017,12 +1017,12 @@ namespace GraphLayout
 					bool mismatch = false;
 					while (targetIterator.HasNext)
 					{
-						object obj = targetIterator.Next();
+						object expected = targetIterator.Next();
 						if (!sourceIterator.HasNext)
 						{
 							return -1;
 						}
-						if ((obj == null) ? (sourceIterator.Next() != null) : !obj.Equals(sourceIterator.Next()))
+						if ((expected == null) ? (sourceIterator.Next() != null) : !expected.Equals(sourceIterator.Next()))
 						{
 							mismatch = true;
 							break;
@@ -1030,52 +1030,52 @@ namespace GraphLayout
 					}
 					if (!mismatch)
 					{
-						return num;
+						return start;
 					}
 				}
-				num++;
+				start++;
 			}
 			return -1;
 		}
 
 		public static int LastIndexOfSublist(IObjectList source, IObjectList target)
 		{
-			int count = target.Count;
-			int count2 = source.Count;
-			if (count > count2)
+			int targetCount = target.Count;
+			int sourceCount = source.Count;
+			if (targetCount > sourceCount)
 			{
 				return -1;
 			}
-			if (count == 0)
+			if (targetCount == 0)
 			{
 				// An empty target matches at the end, so the result is source.Count.
-				return count2;
+				return sourceCount;
 			}
-			object last = target.GetElementAt(count - 1);
-			int num = source.LastIndexOf(last);
-			while (num > -1)
+			object last = target.GetElementAt(targetCount - 1);
+			int end = source.LastIndexOf(last);
+			while (end > -1)
 			{
-				// Candidate num is where target's last element would sit. The match would begin at
-				// num - count + 1, which must not be negative.
-				if (num + 1 < count)
+				// Candidate end is where target's last element would sit. The match would begin at
+				// end - targetCount + 1, which must not be negative.
+				if (end + 1 < targetCount)
 				{
 					break;
 				}
-				// The iterator is placed just after num, so Previous reads element num. Walking
+				// The iterator is placed just after end, so Previous reads element end. Walking
 				// back then leaves it at the match's start.
-				IListIterator sourceIterator = source.GetListIteratorAt(num + 1);
+				IListIterator sourceIterator = source.GetListIteratorAt(end + 1);
 				if ((last == null) ? (sourceIterator.Previous() == null) : last.Equals(sourceIterator.Previous()))
 				{
-					IListIterator targetIterator = target.GetListIteratorAt(count - 1);
+					IListIterator targetIterator = target.GetListIteratorAt(targetCount - 1);
 					bool mismatch = false;
 					while (targetIterator.HasPrevious())
 					{
-						object obj = targetIterator.Previous();
+						object expected = targetIterator.Previous();
 						if (!sourceIterator.HasPrevious())
 						{
 							return -1;
 						}
-						if ((obj == null) ? (sourceIterator.Previous() != null) : !obj.Equals(sourceIterator.Previous()))
+						if ((expected == null) ? (sourceIterator.Previous() != null) : !expected.Equals(sourceIterator.Previous()))
 						{
 							mismatch = true;
 							break;
@@ -1088,7 +1088,7 @@ namespace GraphLayout
 						return sourceIterator.NextIndex();
 					}
 				}
-				num--;
+				end--;
 			}
 			return -1;
 		}
@@ -1223,19 +1223,19 @@ namespace GraphLayout
 			{
 				return 0;
 			}
-			int num = 0;
+			int occurrences = 0;
 			IObjectIterator iterator = collection.GetIterator();
 			while (iterator.HasNext)
 			{
-				object obj = iterator.Next();
+				object element = iterator.Next();
 				// A null value counts null elements. Otherwise value.Equals decides, so null
 				// elements never match a non-null value.
-				if ((value != null) ? value.Equals(obj) : (obj == null))
+				if ((value != null) ? value.Equals(element) : (element == null))
 				{
-					num++;
+					occurrences++;
 				}
 			}
-			return num;
+			return occurrences;
 		}
 
 		internal static IObjectList GetEmptyList()
@@ -1255,14 +1255,14 @@ namespace GraphLayout
 
 		public static bool AddAll(IObjectCollection collection, object[] items)
 		{
-			bool flag = false;
+			bool changed = false;
 			for (int i = 0; i < items.Length; i++)
 			{
 				// The result is true if any single Add reported a change. Every item is attempted
 				// regardless of earlier results.
-				flag |= collection.Add(items[i]);
+				changed |= collection.Add(items[i]);
 			}
-			return flag;
+			return changed;
 		}
 
 		public static bool AreDisjoint(IObjectCollection first, IObjectCollection second)
@@ -2145,7 +2145,7 @@ namespace GraphLayout
 			public virtual int IndexOf(object item)
 			{
 				int count;
-				object[] array;
+				object[] snapshot;
 				object syncRoot;
 				Monitor.Enter(syncRoot = this.lockObject);
 				try
@@ -2154,31 +2154,31 @@ namespace GraphLayout
 					// runs after release. Element Equals calls therefore run without the lock, and
 					// the returned index reflects the list as it was at the copy.
 					count = this.innerList.Count;
-					array = new object[count];
-					this.innerList.CopyToTypedArray(array);
+					snapshot = new object[count];
+					this.innerList.CopyToTypedArray(snapshot);
 				}
 				finally
 				{
 					Monitor.Exit(syncRoot);
 				}
-				int num;
+				int index;
 				if (item != null)
 				{
-					for (num = 0; num < count; num++)
+					for (index = 0; index < count; index++)
 					{
-						if (item.Equals(array[num]))
+						if (item.Equals(snapshot[index]))
 						{
-							return num;
+							return index;
 						}
 					}
 				}
 				else
 				{
-					for (num = 0; num < count; num++)
+					for (index = 0; index < count; index++)
 					{
-						if (array[num] == null)
+						if (snapshot[index] == null)
 						{
-							return num;
+							return index;
 						}
 					}
 				}
@@ -2188,37 +2188,37 @@ namespace GraphLayout
 			public virtual int LastIndexOf(object item)
 			{
 				int count;
-				object[] array;
+				object[] snapshot;
 				object syncRoot;
 				Monitor.Enter(syncRoot = this.lockObject);
 				try
 				{
 					count = this.innerList.Count;
-					array = new object[count];
-					this.innerList.CopyToTypedArray(array);
+					snapshot = new object[count];
+					this.innerList.CopyToTypedArray(snapshot);
 				}
 				finally
 				{
 					Monitor.Exit(syncRoot);
 				}
-				int num;
+				int index;
 				if (item != null)
 				{
-					for (num = count - 1; num >= 0; num--)
+					for (index = count - 1; index >= 0; index--)
 					{
-						if (item.Equals(array[num]))
+						if (item.Equals(snapshot[index]))
 						{
-							return num;
+							return index;
 						}
 					}
 				}
 				else
 				{
-					for (num = count - 1; num >= 0; num--)
+					for (index = count - 1; index >= 0; index--)
 					{
-						if (array[num] == null)
+						if (snapshot[index] == null)
 						{
-							return num;
+							return index;
 						}
 					}
 				}
@@ -3495,10 +3495,10 @@ namespace GraphLayout
 					IObjectIterator iterator = this.GetIterator();
 					// The array is filled from the first slot onwards, so element order is
 					// iteration order.
-					int num = 0;
-					while (num < count)
+					int nextIndex = 0;
+					while (nextIndex < count)
 					{
-						array[num++] = iterator.Next();
+						array[nextIndex++] = iterator.Next();
 					}
 					return array;
 				}
@@ -3506,20 +3506,20 @@ namespace GraphLayout
 				public override Array CopyToTypedArray(Array target)
 				{
 					int count = this.inner.Count;
-					int num = 0;
+					int nextIndex = 0;
 					IObjectIterator iterator = this.GetIterator();
 					if (count > target.Length)
 					{
 						Type elementType = target.GetType().GetElementType();
 						target = (object[])UtilityHelpers.CreateJaggedArrayByLengths(elementType, new int[] { count });
 					}
-					while (num < count)
+					while (nextIndex < count)
 					{
-						target.SetValue(iterator.Next(), num++);
+						target.SetValue(iterator.Next(), nextIndex++);
 					}
-					if (num < target.Length)
+					if (nextIndex < target.Length)
 					{
-						target.SetValue(null, num);
+						target.SetValue(null, nextIndex);
 					}
 					return target;
 				}
