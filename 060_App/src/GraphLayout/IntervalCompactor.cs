@@ -33,11 +33,11 @@ namespace GraphLayout
 					;
 				Interval second = (Interval)y
 					;
-				double num = first.Position - second.Position;
-				if (num < 0.0)
+				double difference = first.Position - second.Position;
+				if (difference < 0.0)
 					return -1;
 
-				return num > 0.0 ? 1 : 0;
+				return difference > 0.0 ? 1 : 0;
 			}
 
 			#endregion
@@ -54,11 +54,11 @@ namespace GraphLayout
 			int IComparer.Compare(object x
 				, object y)
 			{
-				double num = ((SweepEvent)x).Coordinate - ((SweepEvent)y).Coordinate;
-				if (num > 0.0)
+				double difference = ((SweepEvent)x).Coordinate - ((SweepEvent)y).Coordinate;
+				if (difference > 0.0)
 					return 1;
 
-				return num < 0.0 ? -1 : 0;
+				return difference < 0.0 ? -1 : 0;
 			}
 
 			#endregion
@@ -201,25 +201,25 @@ namespace GraphLayout
 				}
 
 				// Fallback for the cases above that do not decide: order by Start, then by End.
-				double num = first.Start - second.Start;
-				if (num == 0.0)
+				double difference = first.Start - second.Start;
+				if (difference == 0.0)
 				{
-					num = first.End - second.End;
-					if (num == 0.0)
+					difference = first.End - second.End;
+					if (difference == 0.0)
 					{
 						// Start was already found equal here, so this subtraction is 0 and the
 						// comparer returns 0.
-						num = first.Start - second.Start;
-						if (num > 0.0)
+						difference = first.Start - second.Start;
+						if (difference > 0.0)
 							return -1;
 
-						return num < 0.0 ? 1 : 0;
+						return difference < 0.0 ? 1 : 0;
 					}
 
-					return num > 0.0 ? 1 : -1;
+					return difference > 0.0 ? 1 : -1;
 				}
 
-				return num > 0.0 ? 1 : -1;
+				return difference > 0.0 ? 1 : -1;
 			}
 
 			#endregion
@@ -615,12 +615,12 @@ namespace GraphLayout
 			Interval[] array = new Interval[intervals.Count];
 			minStart = double.MaxValue;
 			maxEnd = double.MinValue;
-			for (int num = intervals.Count - 1; num >= 0; num--)
+			for (int i = intervals.Count - 1; i >= 0; i--)
 			{
-				Interval interval = (Interval)intervals.GetElementAt(num);
+				Interval interval = (Interval)intervals.GetElementAt(i);
 				maxEnd = Math.Max(maxEnd, interval.End);
 				minStart = Math.Min(minStart, interval.Start);
-				array[num] = interval;
+				array[i] = interval;
 			}
 
 			Interval[] sorted = new Interval[array.Length];
@@ -1375,14 +1375,14 @@ namespace GraphLayout
 
 		public virtual double GetRequiredExtent(double minimumGap)
 		{
-			double num = Math.Max(requiredExtent, -ComputeProfileGap(minimumGap));
+			double extent = Math.Max(requiredExtent, -ComputeProfileGap(minimumGap));
 			// With no profile steps the gap stays at double.MinValue, which is reported as 0.
-			if (num == double.MinValue)
+			if (extent == double.MinValue)
 			{
-				num = 0.0;
+				extent = 0.0;
 			}
 
-			return num;
+			return extent;
 		}
 
 		public virtual void PlaceLowerIntervals()
@@ -1410,9 +1410,9 @@ namespace GraphLayout
 				// Placed against the lower profile in the mirrored frame. The limits are negated
 				// and swapped and the margins swapped, then everything is restored after
 				// placement.
-				for (int num = array.Length - 1; num >= 0 && array[num].Direction == 3; num--)
+				for (int i = array.Length - 1; i >= 0 && array[i].Direction == 3; i--)
 				{
-					Interval interval = array[num];
+					Interval interval = array[i];
 					double minPosition = interval.MinPosition;
 					double maxPosition = interval.MaxPosition;
 					double leftMargin = interval.LeftMargin;
@@ -1631,9 +1631,9 @@ namespace GraphLayout
 				lowest.Position = lowerBoundary.MinValue;
 			}
 
-			for (int num = row.Length - 1; num >= 0; num--)
+			for (int i = row.Length - 1; i >= 0; i--)
 			{
-				Interval interval = row[num];
+				Interval interval = row[i];
 				if (interval.Position == double.MinValue)
 				{
 					interval.Position = Math.Min(interval.MaxPosition, lowest.Position - Math.Max(lowest.LeftMargin, interval.RightMargin) - (lowest.HalfWidth + interval.HalfWidth));
@@ -1837,13 +1837,13 @@ namespace GraphLayout
 
 		public virtual double GetPosition(object key)
 		{
-			double num = FindInterval(key).Position;
-			if (double.IsNaN(num))
+			double position = FindInterval(key).Position;
+			if (double.IsNaN(position))
 			{
 				return baseOffset;
 			}
 
-			return num;
+			return position;
 		}
 
 		public virtual double GetLowerBound(object key)
@@ -1877,8 +1877,8 @@ namespace GraphLayout
 			{
 				// Closed intervals count their full width toward length. For example, length 0.2
 				// with width 0.4 gives 0.6, which is kept with minimumIntervalSize=0.5.
-				double num = ((interval.Direction == 3 || interval.Direction == 0) ? (interval.HalfWidth * 2.0) : 0.0);
-				if (Math.Abs(interval.End - interval.Start) + num < minimumIntervalSize)
+				double closedWidth = ((interval.Direction == 3 || interval.Direction == 0) ? (interval.HalfWidth * 2.0) : 0.0);
+				if (Math.Abs(interval.End - interval.Start) + closedWidth < minimumIntervalSize)
 				{
 					interval.Position = double.NaN;
 					return;
