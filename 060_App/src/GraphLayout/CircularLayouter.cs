@@ -646,17 +646,17 @@ namespace GraphLayout {
 			int frontPosition = -1;
 			INodeCursor nodeCursor = this.GetNodeCursor();
 			while (nodeCursor.IsValid) {
-				Vertex node2 = nodeCursor.Node;
+				Vertex node = nodeCursor.Node;
 				int frontWeight = 0;
 				int backWeight = 0;
-				if (!placed[node2.Index]) {
-					Logger.WriteIfLevel(4, "      - Augmenting node " + node2);
-					INodeCursor neighborCursor = node2.EnumerateNeighborNodes();
+				if (!placed[node.Index]) {
+					Logger.WriteIfLevel(4, "      - Augmenting node " + node);
+					INodeCursor neighborCursor = node.EnumerateNeighborNodes();
 					while (neighborCursor.IsValid) {
-						Vertex node3 = neighborCursor.Node;
-						if (placed[node3.Index]) {
-							frontWeight += positions[node3.Index] - frontPosition;
-							backWeight += backPosition - positions[node3.Index];
+						Vertex neighbor = neighborCursor.Node;
+						if (placed[neighbor.Index]) {
+							frontWeight += positions[neighbor.Index] - frontPosition;
+							backWeight += backPosition - positions[neighbor.Index];
 						}
 						neighborCursor.Advance();
 					}
@@ -664,14 +664,14 @@ namespace GraphLayout {
 					Logger.ErrorLine("       + Weight for back is " + backWeight);
 					// A tie goes to the back.
 					if (frontWeight < backWeight) {
-						positions[node2.Index] = frontPosition;
+						positions[node.Index] = frontPosition;
 						frontPosition--;
 					} else {
-						positions[node2.Index] = backPosition;
+						positions[node.Index] = backPosition;
 						backPosition++;
 					}
-					Logger.ErrorLine("       + Set to position " + positions[node2.Index]);
-					placed[node2.Index] = true;
+					Logger.ErrorLine("       + Set to position " + positions[node.Index]);
+					placed[node.Index] = true;
 					Logger.ErrorLine(string.Concat(new object[]
 					{
 						"       + Free positions at ",
@@ -684,16 +684,16 @@ namespace GraphLayout {
 			}
 			INodeCursor resultCursor = this.GetNodeCursor();
 			while (resultCursor.IsValid) {
-				Vertex node4 = resultCursor.Node;
+				Vertex node = resultCursor.Node;
 				// This shifts positions so the lowest one becomes the offset. For example, a front
 				// position of -3 after two front placements maps -2 to offset+0.
-				order.SetInt(node4, positions[node4.Index] - frontPosition - 1 + offset);
+				order.SetInt(node, positions[node.Index] - frontPosition - 1 + offset);
 				Logger.ErrorLine(string.Concat(new object[]
 				{
 					"      - Current order for ",
-					node4,
+					node,
 					" is ",
-					order.GetIntValue(node4)
+					order.GetIntValue(node)
 				}));
 				resultCursor.Advance();
 			}

@@ -308,10 +308,10 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public virtual void RemovePreProcessor(IFunctionEvaluator preProcessor)
     {
-        int num = preProcessors.IndexOf(preProcessor);
-        if (num >= 0)
+        int index = preProcessors.IndexOf(preProcessor);
+        if (index >= 0)
         {
-            preProcessors.Remove(num);
+            preProcessors.Remove(index);
         }
     }
 
@@ -322,10 +322,10 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public virtual void RemovePreStepHook(IWorkItem hook)
     {
-        int num = preStepHooks.IndexOf(hook);
-        if (num >= 0)
+        int index = preStepHooks.IndexOf(hook);
+        if (index >= 0)
         {
-            preStepHooks.Remove(num);
+            preStepHooks.Remove(index);
         }
     }
 
@@ -344,10 +344,10 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public virtual void RemoveFinalHook(IWorkItem hook)
     {
-        int num = finalHooks.IndexOf(hook);
-        if (num >= 0)
+        int index = finalHooks.IndexOf(hook);
+        if (index >= 0)
         {
-            finalHooks.Remove(num);
+            finalHooks.Remove(index);
         }
     }
 
@@ -366,10 +366,10 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public virtual void RemoveStepHook(IWorkItem hook)
     {
-        int num = stepHooks.IndexOf(hook);
-        if (num >= 0)
+        int index = stepHooks.IndexOf(hook);
+        if (index >= 0)
         {
-            stepHooks.Remove(num);
+            stepHooks.Remove(index);
         }
     }
 
@@ -454,10 +454,10 @@ internal class IterativeLayouter : CanonicalMultiStageLayouter
 
     public virtual void RemoveInitialHook(IWorkItem hook)
     {
-        int num = initialHooks.IndexOf(hook);
-        if (num >= 0)
+        int index = initialHooks.IndexOf(hook);
+        if (index >= 0)
         {
-            initialHooks.Remove(num);
+            initialHooks.Remove(index);
         }
     }
 

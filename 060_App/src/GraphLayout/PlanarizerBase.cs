@@ -360,30 +360,30 @@ namespace GraphLayout
 				rightEdges.SetObject(node, null);
 				cursor.Advance();
 			}
-			INodeCursor cursor2 = nodeOrder.GetNodeCursor();
-			while (cursor2.IsValid)
+			INodeCursor orderCursor = nodeOrder.GetNodeCursor();
+			while (orderCursor.IsValid)
 			{
-				Vertex node2 = cursor2.Node;
-				ChainLink link = nodeOrder.FindCell(node2);
-				IEdgeCursor edgeCursor = node2.EnumerateIncidentEdges();
+				Vertex node = orderCursor.Node;
+				ChainLink link = nodeOrder.FindCell(node);
+				IEdgeCursor edgeCursor = node.EnumerateIncidentEdges();
 				while (edgeCursor.IsValid)
 				{
 					Edge edge = edgeCursor.Edge;
 					// If several edges lead to the same neighbour, the last one enumerated wins.
-					if (node2 != (Vertex)nodeOrder.First && edge.GetOpposite(node2) == (Vertex)nodeOrder.GetPreviousCircular(link).Info)
+					if (node != (Vertex)nodeOrder.First && edge.GetOpposite(node) == (Vertex)nodeOrder.GetPreviousCircular(link).Info)
 					{
-						leftEdges.SetObject(node2, edge);
+						leftEdges.SetObject(node, edge);
 					}
 					else
 					{
-						if (node2 != (Vertex)nodeOrder.Last && edge.GetOpposite(node2) == (Vertex)nodeOrder.GetNextCircular(link).Info)
+						if (node != (Vertex)nodeOrder.Last && edge.GetOpposite(node) == (Vertex)nodeOrder.GetNextCircular(link).Info)
 						{
-							rightEdges.SetObject(node2, edge);
+							rightEdges.SetObject(node, edge);
 						}
 					}
 					edgeCursor.Advance();
 				}
-				cursor2.Advance();
+				orderCursor.Advance();
 			}
 		}
 		/// <summary>
@@ -396,27 +396,27 @@ namespace GraphLayout
 			while (cursor.IsValid)
 			{
 				Edge edge = cursor.Edge;
-				Vertex node = edge.Source;
-				Vertex node2 = edge.Target;
-				if (incidentEdges.GetValue(node) == null)
+				Vertex source = edge.Source;
+				Vertex target = edge.Target;
+				if (incidentEdges.GetValue(source) == null)
 				{
 					EdgeList2 sourceEdges = new EdgeList2();
 					sourceEdges.Add(edge);
-					incidentEdges.SetObject(node, sourceEdges);
+					incidentEdges.SetObject(source, sourceEdges);
 				}
 				else
 				{
-					((EdgeList2)incidentEdges.GetValue(node)).Add(edge);
+					((EdgeList2)incidentEdges.GetValue(source)).Add(edge);
 				}
-				if (incidentEdges.GetValue(node2) == null)
+				if (incidentEdges.GetValue(target) == null)
 				{
 					EdgeList2 targetEdges = new EdgeList2();
 					targetEdges.Add(edge);
-					incidentEdges.SetObject(node2, targetEdges);
+					incidentEdges.SetObject(target, targetEdges);
 				}
 				else
 				{
-					((EdgeList2)incidentEdges.GetValue(node2)).Add(edge);
+					((EdgeList2)incidentEdges.GetValue(target)).Add(edge);
 				}
 				cursor.Advance();
 			}
