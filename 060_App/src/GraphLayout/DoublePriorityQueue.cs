@@ -74,13 +74,13 @@ namespace GraphLayout
 			// Placing the node at slot 0 stops the loop at the root, since slot 0 never has a
 			// strictly greater priority than the node itself.
 			this.heap[0] = node;
-			int num = index / 2;
-			for (DoublePriorityQueue.HeapNode current = this.heap[num]; current.Priority > node.Priority; current = this.heap[num])
+			int parentIndex = index / 2;
+			for (DoublePriorityQueue.HeapNode current = this.heap[parentIndex]; current.Priority > node.Priority; current = this.heap[parentIndex])
 			{
 				this.heap[index] = current;
 				current.HeapIndex = index;
-				index = num;
-				num >>= 1;
+				index = parentIndex;
+				parentIndex >>= 1;
 			}
 			this.heap[index] = node;
 			node.HeapIndex = index;
@@ -88,16 +88,16 @@ namespace GraphLayout
 
 		public virtual void DownHeap(int index, DoublePriorityQueue.HeapNode node)
 		{
-			int num = index << 1;
+			int childIndex = index << 1;
 			// Copies the last entry one past the end so a right-child read at count+1 is never
 			// null.
 			this.heap[this.count + 1] = this.heap[this.count];
-			while (num <= this.count)
+			while (childIndex <= this.count)
 			{
-				DoublePriorityQueue.HeapNode child = this.heap[num];
-				if (num < this.count && this.heap[num + 1].Priority < child.Priority)
+				DoublePriorityQueue.HeapNode child = this.heap[childIndex];
+				if (childIndex < this.count && this.heap[childIndex + 1].Priority < child.Priority)
 				{
-					child = this.heap[++num];
+					child = this.heap[++childIndex];
 				}
 				if (node.Priority <= child.Priority)
 				{
@@ -105,8 +105,8 @@ namespace GraphLayout
 				}
 				this.heap[index] = child;
 				child.HeapIndex = index;
-				index = num;
-				num <<= 1;
+				index = childIndex;
+				childIndex <<= 1;
 			}
 			this.heap[index] = node;
 			node.HeapIndex = index;

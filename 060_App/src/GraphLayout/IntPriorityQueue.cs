@@ -69,13 +69,13 @@ namespace GraphLayout
 		{
 			// Sentinel at slot 0 ends the climb at the root with no bounds check.
 			this.heap[0] = node;
-			int num = index / 2;
-			for (IntPriorityQueue.HeapNode current = this.heap[num]; current.Priority > node.Priority; current = this.heap[num])
+			int parentIndex = index / 2;
+			for (IntPriorityQueue.HeapNode current = this.heap[parentIndex]; current.Priority > node.Priority; current = this.heap[parentIndex])
 			{
 				this.heap[index] = current;
 				current.HeapIndex = index;
-				index = num;
-				num >>= 1;
+				index = parentIndex;
+				parentIndex >>= 1;
 			}
 			this.heap[index] = node;
 			node.HeapIndex = index;
@@ -85,15 +85,15 @@ namespace GraphLayout
 
 		public virtual void DownHeap(int index, IntPriorityQueue.HeapNode node)
 		{
-			int num = index << 1;
+			int childIndex = index << 1;
 			// Guards the right-child read at count+1 when the last parent has only a left child.
 			this.heap[this.count + 1] = this.heap[this.count];
-			while (num <= this.count)
+			while (childIndex <= this.count)
 			{
-				IntPriorityQueue.HeapNode child = this.heap[num];
-				if (num < this.count && this.heap[num + 1].Priority < child.Priority)
+				IntPriorityQueue.HeapNode child = this.heap[childIndex];
+				if (childIndex < this.count && this.heap[childIndex + 1].Priority < child.Priority)
 				{
-					child = this.heap[++num];
+					child = this.heap[++childIndex];
 				}
 				if (node.Priority <= child.Priority)
 				{
@@ -101,8 +101,8 @@ namespace GraphLayout
 				}
 				this.heap[index] = child;
 				child.HeapIndex = index;
-				index = num;
-				num <<= 1;
+				index = childIndex;
+				childIndex <<= 1;
 			}
 			this.heap[index] = node;
 			node.HeapIndex = index;
