@@ -204,20 +204,20 @@ namespace GraphLayout {
             return last.Value;
         }
         public override int IndexOf(object item) {
-            int num = 0;
+            int index = 0;
             CircularLinkedList.ListNode node = this.Sentinel.Next;
             if (item != null) {
-                // num counts the nodes already passed, so it is the zero-based index of node.
-                for (; node != this.Sentinel; ++num) {
+                // index counts the nodes already passed, so it is the zero-based index of node.
+                for (; node != this.Sentinel; ++index) {
                     if (item.Equals(node.Value))
-                        return num;
+                        return index;
                     node = node.Next;
                 }
             }
             else {
-                for (; node != this.Sentinel; ++num) {
+                for (; node != this.Sentinel; ++index) {
                     if (node.Value == null)
-                        return num;
+                        return index;
                     node = node.Next;
                 }
             }
@@ -226,20 +226,20 @@ namespace GraphLayout {
         public override int LastIndexOf(object item) {
             // Counts down from Size while walking backwards, so the first match found is the
             // highest index holding an equal value.
-            int num = this.Size;
+            int index = this.Size;
             CircularLinkedList.ListNode node = this.Sentinel.Previous;
             if (item != null) {
                 for (; node != this.Sentinel; node = node.Previous) {
-                    --num;
+                    --index;
                     if (item.Equals(node.Value))
-                        return num;
+                        return index;
                 }
             }
             else {
                 for (; node != this.Sentinel; node = node.Previous) {
-                    --num;
+                    --index;
                     if (node.Value == null)
-                        return num;
+                        return index;
                 }
             }
             return -1;
@@ -357,11 +357,11 @@ namespace GraphLayout {
         public virtual object FirstElement() => this.PeekFirst();
 
         public override object[] ToArray() {
-            int num = 0;
-            object[] objArray = new object[this.Size];
+            int nextIndex = 0;
+            object[] elements = new object[this.Size];
             for (CircularLinkedList.ListNode node = this.Sentinel.Next; node != this.Sentinel; node = node.Next)
-                objArray[num++] = node.Value;
-            return objArray;
+                elements[nextIndex++] = node.Value;
+            return elements;
         }
 
         public override System.Array CopyToTypedArray(System.Array array) {

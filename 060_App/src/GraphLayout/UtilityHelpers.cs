@@ -192,10 +192,10 @@ namespace GraphLayout
             value = ((value & 0x3333333333333333L) + ((value >> 2) & 0x3333333333333333L));
             // Folds the two 32-bit halves into one int once the per-field counts are small enough
             // not to carry between fields.
-            int num = (int)(long)((ulong)value >> 32) + (int)value;
-            num = ((num & 0xF0F0F0F) + ((num >> 4) & 0xF0F0F0F));
-            num = ((num & 0xFF00FF) + ((num >> 8) & 0xFF00FF));
-            return (num & 0xFFFF) + ((num >> 16) & 0xFFFF);
+            int counts = (int)(long)((ulong)value >> 32) + (int)value;
+            counts = ((counts & 0xF0F0F0F) + ((counts >> 4) & 0xF0F0F0F));
+            counts = ((counts & 0xFF00FF) + ((counts >> 8) & 0xFF00FF));
+            return (counts & 0xFFFF) + ((counts >> 16) & 0xFFFF);
         }
 
         public static int CountLeadingZeros64(long value)
