@@ -181,8 +181,8 @@ namespace GraphAlgorithms
                     }
                     if (node.OutDegree == 0)
                     {
-                        Edge edge2 = graph.CreateEdge(node, superSink);
-                        weights.SetInt(edge2, 0);
+                        Edge edge = graph.CreateEdge(node, superSink);
+                        weights.SetInt(edge, 0);
                     }
                 }
                 nodeCursor.Advance();
@@ -192,18 +192,18 @@ namespace GraphAlgorithms
             // it in the order.
             while (!sorted.Empty)
             {
-                Vertex node2 = sorted.PopNode();
-                int nodeDistance = distances.GetIntValue(node2);
-                IEdgeCursor outEdges = node2.EnumerateInEdgeList();
+                Vertex node = sorted.PopNode();
+                int nodeDistance = distances.GetIntValue(node);
+                IEdgeCursor outEdges = node.EnumerateInEdgeList();
                 while (outEdges.IsValid)
                 {
-                    Edge edge3 = outEdges.Edge;
-                    Vertex target = edge3.Target;
+                    Edge edge = outEdges.Edge;
+                    Vertex target = edge.Target;
                     int targetDistance = distances.GetIntValue(target);
-                    if (nodeDistance + weights.GetIntValue(edge3) > targetDistance)
+                    if (nodeDistance + weights.GetIntValue(edge) > targetDistance)
                     {
-                        distances.SetInt(target, nodeDistance + weights.GetIntValue(edge3));
-                        parentEdges.SetObject(target, edge3);
+                        distances.SetInt(target, nodeDistance + weights.GetIntValue(edge));
+                        parentEdges.SetObject(target, edge);
                     }
                     outEdges.Advance();
                 }
