@@ -753,14 +753,14 @@ namespace GraphLayout
 				}
 				else
 				{
-					object obj = ((GraphAlgorithms.Link)element).Data[this.index];
-					if (obj == null)
+					object stored = ((GraphAlgorithms.Link)element).Data[this.index];
+					if (stored == null)
 					{
 						result = false;
 					}
 					else
 					{
-						result = UtilityHelpers.ConvertToBoolean((bool?)obj);
+						result = UtilityHelpers.ConvertToBoolean((bool?)stored);
 					}
 				}
 			}
@@ -827,14 +827,14 @@ namespace GraphLayout
 				}
 				else
 				{
-					object obj = ((GraphAlgorithms.Link)element).Data[this.index];
-					if (obj == null)
+					object stored = ((GraphAlgorithms.Link)element).Data[this.index];
+					if (stored == null)
 					{
 						result = 0;
 					}
 					else
 					{
-						result = UtilityHelpers.ConvertToInt32((IConvertible)obj);
+						result = UtilityHelpers.ConvertToInt32((IConvertible)stored);
 					}
 				}
 			}
@@ -881,14 +881,14 @@ namespace GraphLayout
 				}
 				else
 				{
-					object obj = ((GraphAlgorithms.Link)element).Data[this.index];
-					if (obj == null)
+					object stored = ((GraphAlgorithms.Link)element).Data[this.index];
+					if (stored == null)
 					{
 						result = 0.0;
 					}
 					else
 					{
-						result = UtilityHelpers.ConvertToDouble((IConvertible)obj);
+						result = UtilityHelpers.ConvertToDouble((IConvertible)stored);
 					}
 				}
 			}

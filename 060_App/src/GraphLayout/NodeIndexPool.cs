@@ -40,7 +40,7 @@ namespace GraphLayout
 		/// </summary>
 		private int AllocateIndex(LinkList list)
 		{
-			int num;
+			int slot;
 			if (FreeIndices.Empty)
 			{
 				ExpandDataArrays(list, NextIndex, NextIndex + BlockSize);
@@ -50,31 +50,31 @@ namespace GraphLayout
 				{
 					FreeIndices.Add(i);
 				}
-				num = NextIndex;
+				slot = NextIndex;
 				NextIndex += BlockSize;
 			}
 			else
 			{
-				num = UtilityHelpers.ConvertToInt32((IConvertible)FreeIndices.Remove(FreeIndices.Count - 1));
+				slot = UtilityHelpers.ConvertToInt32((IConvertible)FreeIndices.Remove(FreeIndices.Count - 1));
 			}
-			return num;
+			return slot;
 		}
 		internal virtual IMutableStore CreateNodeMap(LinkList list, string name)
 		{
-			int num = AllocateIndex(list);
-			IMutableStore map = new IndexedDataMap(num, name, this);
+			int slot = AllocateIndex(list);
+			IMutableStore map = new IndexedDataMap(slot, name, this);
 			ActiveMaps.Add(map);
 			// A reused slot may still hold values from a released map, so it is nulled before the
 			// new map sees it.
-			ClearSlot(list, num);
+			ClearSlot(list, slot);
 			return map;
 		}
 		internal virtual IMutablePropertyStore CreateEdgeMap(LinkList list, string name)
 		{
-			int num = AllocateIndex(list);
-			IMutablePropertyStore map = new SlotAccessor(num, name, this);
+			int slot = AllocateIndex(list);
+			IMutablePropertyStore map = new SlotAccessor(slot, name, this);
 			ActiveMaps.Add(map);
-			ClearSlot(list, num);
+			ClearSlot(list, slot);
 			return map;
 		}
 		internal virtual void ExpandDataArrays(LinkList list, int oldSize, int newSize)

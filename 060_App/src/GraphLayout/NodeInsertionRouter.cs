@@ -92,21 +92,21 @@ namespace GraphLayout {
 					IObjectList nodes = (IObjectList) new ObjectList(nodeCount);
 					for (int index = elements.Count - 1; index >= 0; --index)
 					{
-						object obj = elements.GetElementAt(index);
-						if (obj is Vertex)
+						object element = elements.GetElementAt(index);
+						if (element is Vertex)
 						{
 							// This branch never runs, because the first pass registered every
 							// vertex. Every vertex therefore goes to the node list.
-							if (!nodeEdges.ContainsKey(obj))
-								InsertIntoLayer((Vertex) obj, CollectionUtils.EmptyList, 1);
+							if (!nodeEdges.ContainsKey(element))
+								InsertIntoLayer((Vertex) element, CollectionUtils.EmptyList, 1);
 							else
-								nodes.Add(obj);
+								nodes.Add(element);
 						}
 						else
 						{
-							if (!(obj is Edge))
-								throw new System.ArgumentException("Don't know how to insert " + obj + " incrementally!");
-							Edge edge = (Edge) obj;
+							if (!(element is Edge))
+								throw new System.ArgumentException("Don't know how to insert " + element + " incrementally!");
+							Edge edge = (Edge) element;
 							// An edge is attached to its source if the source is new, otherwise to
 							// its target. Only edges between two nodes that were already placed
 							// are inserted on their own afterwards.

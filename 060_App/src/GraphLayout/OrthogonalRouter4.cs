@@ -254,16 +254,16 @@ namespace GraphLayout
 
 			public override string ToString()
 			{
-				StringBuilder text = new StringBuilder();
-				text.Append("[n: ").Append(this.node);
-				text.Append("; sequence = (");
+				StringBuilder description = new StringBuilder();
+				description.Append("[n: ").Append(this.node);
+				description.Append("; sequence = (");
 				for (int i = 0; i < 3; i++)
 				{
-					text.Append(this.sequence[i]).Append(", ");
+					description.Append(this.sequence[i]).Append(", ");
 				}
-				text.Append(this.sequence[3]).Append(")");
-				text.Append("; currIndex = ").Append(this.currentIndex).Append("]");
-				return text.ToString();
+				description.Append(this.sequence[3]).Append(")");
+				description.Append("; currIndex = ").Append(this.currentIndex).Append("]");
+				return description.ToString();
 			}
 		}
 		/// <summary>
