@@ -17,22 +17,21 @@ namespace GraphAlgorithms
             return ComputeFlowWithLimit(graph, nodeValues, lowerBounds, upperBounds, null, null, false, limit);
         }
 
-        internal static int ComputeFlow(Graph2 graph, IMutableStore nodeValues, ITypedAccessor lowerBounds, ITypedAccessor upperBounds, IMutablePropertyStore edgeValues, Vertex root, bool flag)
+        internal static int ComputeFlow(Graph2 graph, IMutableStore nodeValues, ITypedAccessor lowerBounds, ITypedAccessor upperBounds, IMutablePropertyStore edgeValues, Vertex root, bool useGivenRanks)
         {
             NetworkSimplex simplex = new NetworkSimplex();
-            return simplex.Rank(graph, nodeValues, lowerBounds, upperBounds, edgeValues, root, flag);
+            return simplex.Rank(graph, nodeValues, lowerBounds, upperBounds, edgeValues, root, useGivenRanks);
         }
 
-        internal static int ComputeFlowWithLimit(Graph2 graph, IMutableStore nodeValues, ITypedAccessor lowerBounds, ITypedAccessor upperBounds, IMutablePropertyStore edgeValues, Vertex root, bool flag, long limit)
+        internal static int ComputeFlowWithLimit(Graph2 graph, IMutableStore nodeValues, ITypedAccessor lowerBounds, ITypedAccessor upperBounds, IMutablePropertyStore edgeValues, Vertex root, bool useGivenRanks, long limit)
         {
             NetworkSimplex simplex = new NetworkSimplex();
-            return simplex.Rank(graph, nodeValues, lowerBounds, upperBounds, edgeValues, root, flag, limit);
+            return simplex.Rank(graph, nodeValues, lowerBounds, upperBounds, edgeValues, root, useGivenRanks, limit);
         }
 
         internal static int ComputeMinCostFlow(Graph2 graph, IMutableStore nodeValues, IMutablePropertyStore edgeCosts)
         {
-            // long.MaxValue as limit.
-            return ComputeMinCostFlowWithLimit(graph, nodeValues, edgeCosts, 0x7fffffffffffffffL);
+            return ComputeMinCostFlowWithLimit(graph, nodeValues, edgeCosts, long.MaxValue);
         }
 
         internal static int ComputeMinCostFlowWithLimit(Graph2 graph, IMutableStore nodeValues, IMutablePropertyStore edgeCosts, long limit)
@@ -61,8 +60,8 @@ namespace GraphAlgorithms
             nodeCursor = graph.GetNodeCursor();
             while (nodeCursor.IsValid)
             {
-                Vertex node2 = nodeCursor.Node;
-                nodeValues.SetInt(node2, nodeArray[node2.Index]);
+                Vertex node = nodeCursor.Node;
+                nodeValues.SetInt(node, nodeArray[node.Index]);
                 nodeCursor.Advance();
             }
             return result;
