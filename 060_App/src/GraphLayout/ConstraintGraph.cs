@@ -624,9 +624,9 @@ namespace GraphLayout
             neighbours.Reset();
             while (neighbours.IsValid)
             {
-                var node2 = neighbours.Node;
-                Logger.TraceLineAtLevel(this, 4, "Examing node: " + GetSegmentOf(node2));
-                var getId = GetSegmentOf(node2).Id();
+                var node = neighbours.Node;
+                Logger.TraceLineAtLevel(this, 4, "Examing node: " + GetSegmentOf(node));
+                var getId = GetSegmentOf(node).Id();
                 for (var i = 0; i < nSegments; i++)
                 {
                     // Row getId of the reduced table is rebuilt from scratch for each node.
@@ -634,7 +634,7 @@ namespace GraphLayout
                 }
 
                 longestPath2.Set(getId, getId, 0);
-                var edges = node2.EnumerateInEdgeList();
+                var edges = node.EnumerateInEdgeList();
                 while (edges.IsValid)
                 {
                     var edge = edges.Edge;

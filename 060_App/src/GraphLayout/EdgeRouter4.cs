@@ -143,20 +143,20 @@ namespace GraphLayout {
         /// </summary>
         private static int ToDirectionFlags(bool[] sides)
         {
-            int num = 0;
+            int flags = 0;
             if (sides[0]) {
-                num |= 1;
+                flags |= 1;
             }
             if (sides[1]) {
-                num |= 4;
+                flags |= 4;
             }
             if (sides[2]) {
-                num |= 2;
+                flags |= 2;
             }
             if (sides[3]) {
-                num |= 8;
+                flags |= 8;
             }
-            return num;
+            return flags;
         }
 
         /// <summary>
@@ -175,13 +175,13 @@ namespace GraphLayout {
 
         private static int CountSet(bool[] sides)
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < sides.Length; i++) {
                 if (sides[i]) {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>

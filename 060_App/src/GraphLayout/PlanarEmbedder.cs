@@ -431,15 +431,15 @@ internal class PlanarEmbedder : IRangeBoundary
                 IEdgeCursor inCursor = node.EnumerateInEdgeListFrom(firstIn);
                 while (true)
                 {
-                    Edge edge2 = inCursor.Edge;
-                    if (orientation.GetEdgeLabel(edge2) != 2)
+                    Edge edge = inCursor.Edge;
+                    if (orientation.GetEdgeLabel(edge) != 2)
                     {
                         break;
                     }
 
-                    if (!inserted.GetBoolValue(edge2))
+                    if (!inserted.GetBoolValue(edge))
                     {
-                        orientation.SetFirstIncoming(node, edge2);
+                        orientation.SetFirstIncoming(node, edge);
                         break;
                     }
 
@@ -454,16 +454,16 @@ internal class PlanarEmbedder : IRangeBoundary
             nodeCursor.Advance();
         }
 
-        IEdgeCursor edgeCursor4 = graph.GetEdgeCursor();
-        while (edgeCursor4.IsValid)
+        IEdgeCursor resetCursor = graph.GetEdgeCursor();
+        while (resetCursor.IsValid)
         {
-            Edge edge3 = edgeCursor4.Edge;
-            if (inserted.GetBoolValue(edge3))
+            Edge edge = resetCursor.Edge;
+            if (inserted.GetBoolValue(edge))
             {
-                orientation.SetEdgeLabel(edge3, 0);
+                orientation.SetEdgeLabel(edge, 0);
             }
 
-            edgeCursor4.Advance();
+            resetCursor.Advance();
         }
     }
 

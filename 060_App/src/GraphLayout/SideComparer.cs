@@ -83,24 +83,24 @@ namespace GraphLayout {
         /// </summary>
         private int GetAnchorSideValue(App.Maps.PortSide anchors)
         {
-            int num = 0;
+            int score = 0;
             if (anchors != null)
             {
                 switch ((int)anchors.Side)
                 {
                     case 0:
-                        num = 0;
+                        score = 0;
                         break;
                     case 1:
-                        num = -4;
+                        score = -4;
                         break;
                     case 2:
-                        num = -4;
+                        score = -4;
                         break;
                     case 3:
                         break;
                     case 4:
-                        num = -4;
+                        score = -4;
                         break;
                     case 5:
                         break;
@@ -109,13 +109,13 @@ namespace GraphLayout {
                     case 7:
                         break;
                     case 8:
-                        num = -4;
+                        score = -4;
                         break;
                     default:
                         break;
                 }
             }
-            return num;
+            return score;
         }
 
         /// <summary>

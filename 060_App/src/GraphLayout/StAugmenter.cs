@@ -382,7 +382,7 @@ namespace GraphLayout
 			var directions = new int[cursor.Size + 2];
 
 			int count = 0;
-			string text = string.Empty;
+			string angleSequence = string.Empty;
 			Logger.TraceLineAtLevel( this, 0, "\nSATURATE FACE: " + face );
 			
 			while (cursor.IsValid) {
@@ -395,20 +395,20 @@ namespace GraphLayout
 				if (inDirection != outDirection) {
 					if (inDirection == 1) {
 						if (outEdge == orientation.GetFirstIncoming( outEdge.Source )) {
-							text = UtilityHelpers.ConcatStrings( text, "L" );
+							angleSequence = UtilityHelpers.ConcatStrings( angleSequence, "L" );
 							largeCount++;
 						} else {
-							text = UtilityHelpers.ConcatStrings( text, "S" );
+							angleSequence = UtilityHelpers.ConcatStrings( angleSequence, "S" );
 							smallCount++;
 						}
 						directions[count] = 2;
 						sinkCount++;
 					} else {
 						if (outEdge == orientation.GetFirstOutgoing( outEdge.Source )) {
-							text = UtilityHelpers.ConcatStrings( text, "L" );
+							angleSequence = UtilityHelpers.ConcatStrings( angleSequence, "L" );
 							largeCount++;
 						} else {
-							text = UtilityHelpers.ConcatStrings( text, "S" );
+							angleSequence = UtilityHelpers.ConcatStrings( angleSequence, "S" );
 							smallCount++;
 						}
 						directions[count] = 0;
@@ -454,10 +454,10 @@ namespace GraphLayout
 			nodes[count] = nodes[1];
 			edges[count] = edges[1];
 			directions[count] = directions[1];
-			text = UtilityHelpers.ConcatStrings( text, UtilityHelpers.SubstringBetween( text, 0, 2 ) );
+			angleSequence = UtilityHelpers.ConcatStrings( angleSequence, UtilityHelpers.SubstringBetween( angleSequence, 0, 2 ) );
 			// "LSS" marks a large angle followed by two small ones; joining the first and third
 			// switch nodes splits off a face with fewer switches.
-			int startIndex = text.IndexOf( "LSS" );
+			int startIndex = angleSequence.IndexOf( "LSS" );
 			if (startIndex != -1) {
 				int endIndex = startIndex + 2;
 				var upwardEdges = new EdgeList2();
@@ -515,7 +515,7 @@ namespace GraphLayout
 						"LSS not found in ",
 						face,
 						" Sequence is ",
-						text
+						angleSequence
 				} ) );
 			}
 		}

@@ -227,7 +227,7 @@ namespace GraphLayout
 				EdgeList2 ordered = new EdgeList2();
 				Edge firstIn = null;
 				Edge firstOut = null;
-				bool flag = false;
+				bool firstInFixed = false;
 				EdgeList2 leftEdges = (EdgeList2)leftMap.GetValue(node);
 				if (leftEdges != null)
 				{
@@ -353,12 +353,12 @@ namespace GraphLayout
 							{
 								firstOut = edge;
 							}
-							// On the right side the last incoming edge wins, so flag stops only
+							// On the right side the last incoming edge wins, so firstInFixed stops only
 							// the first overwrite of firstIn.
-							if (node == edge.Target && !flag)
+							if (node == edge.Target && !firstInFixed)
 							{
 								firstIn = edge;
-								flag = true;
+								firstInFixed = true;
 							}
 						}
 						else if (edgeKinds.GetIntValue(edge) == 2)
@@ -367,10 +367,10 @@ namespace GraphLayout
 							{
 								firstOut = Context.GetTwin(edge);
 							}
-							if (node == edge.Source && !flag)
+							if (node == edge.Source && !firstInFixed)
 							{
 								firstIn = Context.GetTwin(edge);
-								flag = true;
+								firstInFixed = true;
 							}
 						}
 						rightCursor.Advance();
