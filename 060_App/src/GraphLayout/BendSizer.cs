@@ -76,26 +76,26 @@ namespace GraphLayout
 				// each group once, in first-seen order, for the loop below.
 				NodeList groupNodes = new NodeList();
 				IMutableStore edgeListMap = Graph.CreateNodeMap();
-				IEdgeCursor edges1 = Graph.GetEdgeCursor();
-				while (edges1.IsValid)
+				IEdgeCursor edgeCursor = Graph.GetEdgeCursor();
+				while (edgeCursor.IsValid)
 				{
-					Edge edge1 = edges1.Edge;
-					Vertex groupNode = (Vertex) borderInfoMap.GetValue(edge1);
-					if (!Context.IsInserted(edge1) && groupNode != null)
+					Edge edge = edgeCursor.Edge;
+					Vertex groupNode = (Vertex) borderInfoMap.GetValue(edge);
+					if (!Context.IsInserted(edge) && groupNode != null)
 					{
 						EdgeList2 groupEdges = (EdgeList2) edgeListMap.GetValue(groupNode);
 						if (groupEdges != null)
 						{
-							groupEdges.Add(edge1);
+							groupEdges.Add(edge);
 						}
 						else
 						{
-							groupEdges = new EdgeList2(edge1);
+							groupEdges = new EdgeList2(edge);
 							edgeListMap.SetObject(groupNode, groupEdges);
 							groupNodes.Add(groupNode);
 						}
 					}
-					edges1.Advance();
+					edgeCursor.Advance();
 				}
 				INodeCursor nodeCursor = groupNodes.GetNodeCursor();
 				while (nodeCursor.IsValid)

@@ -152,15 +152,15 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual int IndexOf(Link link)
 		{
-			int num = 0;
+			int index = 0;
 			Link current = this.head;
 			while (current != null)
 			{
 				if (current == link)
 				{
-					return num;
+					return index;
 				}
-				num++;
+				index++;
 				current = current.GetPrevious();
 			}
 			return -1;
@@ -172,7 +172,7 @@ namespace GraphLayout
 		internal virtual Link GetAt(int index)
 		{
 			Link current = this.head;
-			for (int num = 0; num < index; num++)
+			for (int i = 0; i < index; i++)
 			{
 				current = current.GetPrevious();
 			}

@@ -351,10 +351,10 @@ namespace GraphLayout
 				for (Collections.IObjectIterator objectCursor = labels.GetIterator(); objectCursor.HasNext; )
 				{
 					App.Maps.LabelCandidate2 label = (App.Maps.LabelCandidate2) objectCursor.Next();
-					int num = (int)label.PreferredPlacement & 7;
+					int placement = (int)label.PreferredPlacement & 7;
 					if (atSource)
 					{
-						if (num == 1)
+						if (placement == 1)
 						{
 							sourceLabels.Add(label);
 						}
@@ -365,7 +365,7 @@ namespace GraphLayout
 					}
 					else
 					{
-						if (num == 2)
+						if (placement == 2)
 						{
 							targetLabels.Add(label);
 						}

@@ -92,11 +92,11 @@ internal class PlanarizerBase2 : IEditableContainer
         // From here on the graph holds no edges, so each pass below sees only the edges of one
         // component.
         detachedEdges = DetachAllEdges(graph);
-        int num = 0;
+        int componentIndex = 0;
         INodeCursor nodeCursor;
-        while (num < components.Length)
+        while (componentIndex < components.Length)
         {
-            component = components[num];
+            component = components[componentIndex];
             IEdgeCursor componentCursor = component.GetCursor2();
             while (componentCursor.IsValid)
             {
@@ -125,7 +125,7 @@ internal class PlanarizerBase2 : IEditableContainer
             object[] array = new object[4]
             {
                 "BCC ",
-                num,
+                componentIndex,
                 ":",
                 graph
             };
@@ -185,7 +185,7 @@ internal class PlanarizerBase2 : IEditableContainer
                 hiddenCursor.Advance();
             }
 
-            num++;
+            componentIndex++;
         }
 
         // Puts every original edge back, and then takes out the ones some component hid.

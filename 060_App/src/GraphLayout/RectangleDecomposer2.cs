@@ -760,17 +760,17 @@ namespace GraphLayout
 			int j = bends.Count;
 			while (i < j)
 			{
-				bool flag = false;
+				bool matched = false;
 				for (GraphAlgorithms.ICursor cursor = rules.GetCursor(); cursor.IsValid; cursor.Advance())
 				{
 					IRectRule rule = (IRectRule)cursor.Current;
-					flag = rule.Matches(bends);
-					if (flag)
+					matched = rule.Matches(bends);
+					if (matched)
 					{
 						break;
 					}
 				}
-				if (flag)
+				if (matched)
 				{
 					i = 0;
 					j = bends.Count;
