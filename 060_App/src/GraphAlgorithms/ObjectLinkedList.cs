@@ -1056,8 +1056,8 @@ namespace GraphAlgorithms
 			IObjectIterator iterator = otherList.GetIterator();
 			while (iterator.HasNext)
 			{
-				object obj = iterator.Next();
-				if (cell.InfoValue != obj && (obj == null || !obj.Equals(cell.InfoValue)))
+				object element = iterator.Next();
+				if (cell.InfoValue != element && (element == null || !element.Equals(cell.InfoValue)))
 				{
 					return false;
 				}
