@@ -9,8 +9,7 @@ namespace GraphLayout
 
 		static MementoKeys()
 		{
-			object obj = "y.layout.hierarchic.incremental.SequenceConstraintFactory.SEQUENCE_CONSTRAINTS_MEMENTO_DPKEY";
-			MementoKey = obj;
+			MementoKey = "y.layout.hierarchic.incremental.SequenceConstraintFactory.SEQUENCE_CONSTRAINTS_MEMENTO_DPKEY";
 		}
 	}
 }

@@ -98,12 +98,12 @@ namespace GraphLayout
 		/// </summary>
 		public virtual int GetWeight(Edge edge)
 		{
-			int num = 1;
+			int weight = 1;
 			if (parallelEdges.GetValue(edge) != null)
 			{
-				num += ((EdgeList2)parallelEdges.GetValue(edge)).Count;
+				weight += ((EdgeList2)parallelEdges.GetValue(edge)).Count;
 			}
-			return num;
+			return weight;
 		}
 
 		public virtual void RestoreGraph()

@@ -378,13 +378,13 @@ namespace GraphLayout {
             meanY /= edges.Count;
             double spreadX = 0.0;
             double spreadY = 0.0;
-            IEdgeCursor cursor2 = edges.GetCursor2();
-            while (cursor2.IsValid) {
-                double delta = meanY - graph.GetCenterY( cursor2.Edge.Source );
+            IEdgeCursor spreadCursor = edges.GetCursor2();
+            while (spreadCursor.IsValid) {
+                double delta = meanY - graph.GetCenterY( spreadCursor.Edge.Source );
                 spreadY += delta * delta;
-                delta = meanX - graph.GetCenterX( cursor2.Edge.Source );
+                delta = meanX - graph.GetCenterX( spreadCursor.Edge.Source );
                 spreadX += delta * delta;
-                cursor2.Advance();
+                spreadCursor.Advance();
             }
             return spreadY > spreadX;
         }

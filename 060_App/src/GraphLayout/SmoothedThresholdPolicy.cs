@@ -126,10 +126,9 @@ namespace GraphLayout {
 		}
 
 		public virtual bool Matches(SimulationContext context) {
-			bool flag;
-			flag = (((context.Layout.GetBox().NodeCount >= 2)
+			bool withinLimits = (((context.Layout.GetBox().NodeCount >= 2)
 			         && (context.ElapsedTicks <= this.maxTicks)) && (context.Iteration < this.maxIterations));
-			if (flag) {
+			if (withinLimits) {
 				if ((context.Layout.GetMaxX() < this.minEnergy)) {
 					return (context.Layout.GetMaxY() < this.minSpeed);
 				}

@@ -12,11 +12,11 @@ namespace GraphLayout
 		{
 		}
 
-		public SortedSegmentList(object[] items, bool flag) : base(items, flag, PredicateKernel.GetInstance())
+		public SortedSegmentList(object[] items, bool keepOrientation) : base(items, keepOrientation, PredicateKernel.GetInstance())
 		{
 		}
 
-		public SortedSegmentList(object[] items, bool flag, IValueOperations operations) : base(items, flag, operations)
+		public SortedSegmentList(object[] items, bool keepOrientation, IValueOperations operations) : base(items, keepOrientation, operations)
 		{
 		}
 	}
