@@ -1390,12 +1390,12 @@ namespace GraphLayout
 			IObjectIterator iterator = rows.GetIterator();
 			while (iterator.HasNext)
 			{
-				Interval[] array = (Interval[])iterator.Next();
+				Interval[] row = (Interval[])iterator.Next();
 				// Only the leading run of open-both intervals is placed, against the upper
 				// profile.
-				for (int i = 0; i < array.Length && array[i].Direction == 0; i++)
+				for (int i = 0; i < row.Length && row[i].Direction == 0; i++)
 				{
-					Interval interval = array[i];
+					Interval interval = row[i];
 					PlaceInterval(upperProfile, interval);
 				}
 			}
@@ -1406,13 +1406,13 @@ namespace GraphLayout
 			IObjectIterator iterator = rows.GetIterator();
 			while (iterator.HasNext)
 			{
-				Interval[] array = (Interval[])iterator.Next();
+				Interval[] row = (Interval[])iterator.Next();
 				// Placed against the lower profile in the mirrored frame. The limits are negated
 				// and swapped and the margins swapped, then everything is restored after
 				// placement.
-				for (int i = array.Length - 1; i >= 0 && array[i].Direction == 3; i--)
+				for (int i = row.Length - 1; i >= 0 && row[i].Direction == 3; i--)
 				{
-					Interval interval = array[i];
+					Interval interval = row[i];
 					double minPosition = interval.MinPosition;
 					double maxPosition = interval.MaxPosition;
 					double leftMargin = interval.LeftMargin;
@@ -1436,31 +1436,31 @@ namespace GraphLayout
 			IObjectIterator iterator = rows.GetIterator();
 			while (iterator.HasNext)
 			{
-				Interval[] array = (Interval[])iterator.Next();
+				Interval[] row = (Interval[])iterator.Next();
 				// Open-both intervals at the front and closed intervals at the back are skipped.
 				// Only the middle part is placed here, on either side of the split.
-				int split = FindSplitIndex(array);
+				int split = FindSplitIndex(row);
 				int i = 0;
-				while (i <= split && array[i].Direction == 0)
+				while (i <= split && row[i].Direction == 0)
 				{
 					i++;
 				}
 
 				for (; i <= split; i++)
 				{
-					Interval interval = array[i];
+					Interval interval = row[i];
 					PlaceInterval(upperProfile, interval);
 				}
 
-				int j = array.Length - 1;
-				while (j > split && array[j].Direction == 3)
+				int j = row.Length - 1;
+				while (j > split && row[j].Direction == 3)
 				{
 					j--;
 				}
 
 				for (; j > split; j--)
 				{
-					Interval interval = array[j];
+					Interval interval = row[j];
 					double minPosition = interval.MinPosition;
 					double maxPosition = interval.MaxPosition;
 					double leftMargin = interval.LeftMargin;
@@ -1522,17 +1522,17 @@ namespace GraphLayout
 			IObjectIterator iterator = rows.GetIterator();
 			while (iterator.HasNext)
 			{
-				Interval[] array = (Interval[])iterator.Next();
-				int split = FindSplitIndex(array);
+				Interval[] row = (Interval[])iterator.Next();
+				int split = FindSplitIndex(row);
 				for (int i = 0; i <= split; i++)
 				{
-					Interval interval = array[i];
+					Interval interval = row[i];
 					PlaceInterval(upperProfile, interval);
 				}
 
-				for (int j = array.Length - 1; j > split; j--)
+				for (int j = row.Length - 1; j > split; j--)
 				{
-					Interval interval = array[j];
+					Interval interval = row[j];
 					double minPosition = interval.MinPosition;
 					double maxPosition = interval.MaxPosition;
 					double leftMargin = interval.LeftMargin;
@@ -1549,7 +1549,7 @@ namespace GraphLayout
 					interval.MaxPosition = maxPosition;
 				}
 
-				FillUnboundedPositions(array);
+				FillUnboundedPositions(row);
 			}
 
 			// Placement has already raised requiredExtent; this adds the gap needed between the
@@ -1757,11 +1757,11 @@ namespace GraphLayout
 			IObjectIterator iterator = rows.GetIterator();
 			while (iterator.HasNext)
 			{
-				Interval[] array = (Interval[])iterator.Next();
-				int split = FindSplitIndex(array);
-				for (int i = split + 1; i < array.Length; i++)
+				Interval[] row = (Interval[])iterator.Next();
+				int split = FindSplitIndex(row);
+				for (int i = split + 1; i < row.Length; i++)
 				{
-					Interval interval = array[i];
+					Interval interval = row[i];
 					if (!double.IsNaN(interval.Position))
 					{
 						interval.Position += offset;
