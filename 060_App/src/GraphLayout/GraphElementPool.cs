@@ -49,9 +49,9 @@ internal class GraphElementPool
 		{
 			// The stack is only full when the count equals the length, so doubling the count
 			// doubles the array, for example 200 to 400.
-			Edge[] array = new Edge[2 * EdgePoolCount];
-			Array.Copy(EdgePool, 0, array, 0, EdgePool.Length);
-			EdgePool = array;
+			Edge[] grownPool = new Edge[2 * EdgePoolCount];
+			Array.Copy(EdgePool, 0, grownPool, 0, EdgePool.Length);
+			EdgePool = grownPool;
 		}
 		EdgePool[EdgePoolCount++] = edge;
 	}
@@ -82,9 +82,9 @@ internal class GraphElementPool
 		graph.RemoveNode(node);
 		if (NodePoolCount >= NodePool.Length)
 		{
-			Vertex[] array = new Vertex[2 * NodePoolCount];
-			Array.Copy(NodePool, 0, array, 0, NodePool.Length);
-			NodePool = array;
+			Vertex[] grownPool = new Vertex[2 * NodePoolCount];
+			Array.Copy(NodePool, 0, grownPool, 0, NodePool.Length);
+			NodePool = grownPool;
 		}
 		NodePool[NodePoolCount++] = node;
 	}

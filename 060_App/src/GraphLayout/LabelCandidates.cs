@@ -132,21 +132,21 @@ namespace GraphLayout {
 		/// candidates.
 		/// </summary>
 		private static double[] GetDensities(sbyte[] sides) {
-			double[] array = new double[sides.Length];
+			double[] densities = new double[sides.Length];
 			if ( sides.Length < 5 ) {
 				for ( int i = 0; i < sides.Length; i++ ) {
-					array[i] = 1.0;
+					densities[i] = 1.0;
 				}
 			} else {
 				if ( sides.Length == 5 ) {
-					array[0] = 2.0;
-					array[1] = 1.0;
-					array[2] = 1.0;
-					array[3] = 1.0;
-					array[4] = 2.0;
+					densities[0] = 2.0;
+					densities[1] = 1.0;
+					densities[2] = 1.0;
+					densities[3] = 1.0;
+					densities[4] = 2.0;
 				}
 			}
-			return array;
+			return densities;
 		}
 
 		/// <summary>
@@ -154,58 +154,58 @@ namespace GraphLayout {
 		/// gives one left row 40 units out and one 1 unit out.
 		/// </summary>
 		private static int[] GetDistances(sbyte[] sides) {
-			int[] array = new int[sides.Length];
+			int[] distances = new int[sides.Length];
 			if ( sides.Length == 1 ) {
-				array[0] = 1;
+				distances[0] = 1;
 			} else {
 				if ( sides.Length == 2 ) {
-					array[0] = 40;
-					array[1] = 1;
+					distances[0] = 40;
+					distances[1] = 1;
 				} else {
 					if ( sides.Length == 3 ) {
-						array[0] = 1;
-						array[1] = 1;
-						array[2] = 40;
+						distances[0] = 1;
+						distances[1] = 1;
+						distances[2] = 40;
 					} else {
 						if ( sides.Length == 4 ) {
-							array[0] = 40;
-							array[1] = 1;
-							array[2] = 1;
-							array[3] = 40;
+							distances[0] = 40;
+							distances[1] = 1;
+							distances[2] = 1;
+							distances[3] = 40;
 						} else {
 							if ( sides.Length == 5 ) {
-								array[0] = 40;
-								array[1] = 1;
-								array[2] = 1;
-								array[3] = 1;
-								array[4] = 40;
+								distances[0] = 40;
+								distances[1] = 1;
+								distances[2] = 1;
+								distances[3] = 1;
+								distances[4] = 40;
 							}
 						}
 					}
 				}
 			}
-			return array;
+			return distances;
 		}
 
 		/// <summary>
 		/// A padding of 1 keeps a row's candidates off the segment's end points (see GetRatios).
 		/// </summary>
 		private static int[] GetPaddings(sbyte[] sides) {
-			int[] array = new int[sides.Length];
+			int[] paddings = new int[sides.Length];
 			if ( sides.Length < 5 ) {
 				for ( int i = 0; i < sides.Length; i++ ) {
-					array[i] = 0;
+					paddings[i] = 0;
 				}
 			} else {
 				if ( sides.Length == 5 ) {
-					array[0] = 0;
-					array[1] = 1;
-					array[2] = 0;
-					array[3] = 1;
-					array[4] = 0;
+					paddings[0] = 0;
+					paddings[1] = 1;
+					paddings[2] = 0;
+					paddings[3] = 1;
+					paddings[4] = 0;
 				}
 			}
-			return array;
+			return paddings;
 		}
 
 		/// <summary>

@@ -83,16 +83,16 @@ namespace GraphLayout
 			// the same way.
 			for (Link link = list.GetHead(); link != null; link = list.GetPreviousOf(link))
 			{
-				object[] array = new object[newSize];
-				Array.Copy(link.Data, 0, array, 0, oldSize);
-				link.Data = array;
+				object[] grown = new object[newSize];
+				Array.Copy(link.Data, 0, grown, 0, oldSize);
+				link.Data = grown;
 			}
 		}
 		internal virtual void ResizeDataArray(Link link, int oldSize, int newSize)
 		{
-			object[] array = new object[newSize];
-			Array.Copy(link.Data, 0, array, 0, oldSize);
-			link.Data = array;
+			object[] grown = new object[newSize];
+			Array.Copy(link.Data, 0, grown, 0, oldSize);
+			link.Data = grown;
 		}
 		internal virtual void ClearSlot(LinkList list, int slot)
 		{
@@ -158,21 +158,21 @@ namespace GraphLayout
 		/// </summary>
 		internal virtual IMutableStore[] GetNodeMaps()
 		{
-			IMutableStore[] array = new IMutableStore[ActiveMaps.Count];
+			IMutableStore[] nodeMaps = new IMutableStore[ActiveMaps.Count];
 			for (int i = 0; i < ActiveMaps.Count; i++)
 			{
-				array[i] = (IndexedDataMap)ActiveMaps.GetAt(i);
+				nodeMaps[i] = (IndexedDataMap)ActiveMaps.GetAt(i);
 			}
-			return array;
+			return nodeMaps;
 		}
 		internal virtual IMutablePropertyStore[] GetEdgeMaps()
 		{
-			IMutablePropertyStore[] array = new IMutablePropertyStore[ActiveMaps.Count];
+			IMutablePropertyStore[] edgeMaps = new IMutablePropertyStore[ActiveMaps.Count];
 			for (int i = 0; i < ActiveMaps.Count; i++)
 			{
-				array[i] = (SlotAccessor)ActiveMaps.GetAt(i);
+				edgeMaps[i] = (SlotAccessor)ActiveMaps.GetAt(i);
 			}
-			return array;
+			return edgeMaps;
 		}
 		internal virtual void CopyNodeData(Vertex from, Vertex to)
 		{
