@@ -114,12 +114,12 @@ namespace GraphLayout
 
             if (weights != null)
             {
-                IEdgeCursor ifac = graph.GetEdgeCursor();
-                while (ifac.IsValid)
+                IEdgeCursor edgeCursor = graph.GetEdgeCursor();
+                while (edgeCursor.IsValid)
                 {
-                    Edge key = ifac.Edge;
-                    edgeWeights[key.Index] = weights.GetIntValue((object)key);
-                    ifac.Advance();
+                    Edge edge = edgeCursor.Edge;
+                    edgeWeights[edge.Index] = weights.GetIntValue((object)edge);
+                    edgeCursor.Advance();
                 }//while
             }//if
             else
@@ -132,12 +132,12 @@ namespace GraphLayout
 
             if (lengths != null)
             {
-                IEdgeCursor ifac = graph.GetEdgeCursor();
-                while (ifac.IsValid)
+                IEdgeCursor edgeCursor = graph.GetEdgeCursor();
+                while (edgeCursor.IsValid)
                 {
-                    Edge key = ifac.Edge;
-                    minLengths[key.Index] = lengths.GetIntValue((object)key);
-                    ifac.Advance();
+                    Edge edge = edgeCursor.Edge;
+                    minLengths[edge.Index] = lengths.GetIntValue((object)edge);
+                    edgeCursor.Advance();
                 }//while
             }//if
             else
@@ -154,12 +154,12 @@ namespace GraphLayout
             // nothing here checks them.
             if (useGivenRanks)
             {
-                INodeCursor ifac = graph.GetNodeCursor();
-                while (ifac.IsValid)
+                INodeCursor nodeCursor = graph.GetNodeCursor();
+                while (nodeCursor.IsValid)
                 {
-                    Vertex key = ifac.Node;
-                    ranks[key.Index] = rankStore.GetIntValue((object)key);
-                    ifac.Advance();
+                    Vertex node = nodeCursor.Node;
+                    ranks[node.Index] = rankStore.GetIntValue((object)node);
+                    nodeCursor.Advance();
                 }//while
             }//if
             else
@@ -181,19 +181,19 @@ namespace GraphLayout
             this.childCellByEdge = new NetworkSimplex.EdgeCell[edgeCount];
             this.treeCellByEdge = new NetworkSimplex.EdgeCell[edgeCount];
 
-            IEdgeCursor ifac1 = graph.GetEdgeCursor();
-            while (ifac1.IsValid)
+            IEdgeCursor cellCursor = graph.GetEdgeCursor();
+            while (cellCursor.IsValid)
             {
-                Edge key = ifac1.Edge;
-                int number = key.Index;
-                this.childCellByEdge[number] = new NetworkSimplex.EdgeCell(number, key);
-                this.treeCellByEdge[number] = new NetworkSimplex.EdgeCell(number, key);
-                ifac1.Advance();
+                Edge edge = cellCursor.Edge;
+                int number = edge.Index;
+                this.childCellByEdge[number] = new NetworkSimplex.EdgeCell(number, edge);
+                this.treeCellByEdge[number] = new NetworkSimplex.EdgeCell(number, edge);
+                cellCursor.Advance();
             }//while 
 
             this.childCells = new NetworkSimplex.CellList[nodeCount];
-            for (int index1 = 0; index1 < this.childCells.Length; ++index1)
-                this.childCells[index1] = new NetworkSimplex.CellList();
+            for (int i = 0; i < this.childCells.Length; ++i)
+                this.childCells[i] = new NetworkSimplex.CellList();
 
             this.treeEdges = new Boolean[edgeCount];
 
@@ -201,13 +201,13 @@ namespace GraphLayout
             // from the root, so nodes it cannot reach get no parent edge.
             if (treeEdgeMarks != null)
             {
-                IEdgeCursor ifac2 = graph.GetEdgeCursor();
-                while (ifac2.IsValid)
+                IEdgeCursor markCursor = graph.GetEdgeCursor();
+                while (markCursor.IsValid)
                 {
-                    Edge key = ifac2.Edge;
-                    if (treeEdgeMarks.GetBoolValue((object)key))
-                        this.treeEdges[key.Index] = true;
-                    ifac2.Advance();
+                    Edge edge = markCursor.Edge;
+                    if (treeEdgeMarks.GetBoolValue((object)edge))
+                        this.treeEdges[edge.Index] = true;
+                    markCursor.Advance();
                 }//while
             }//if
             else
@@ -224,11 +224,11 @@ namespace GraphLayout
             this.edgeTargets = new int[edgeCount];
             this.edgeArray = graph.GetEdgeArray();
 
-            for (int key = 0; key < edgeCount; ++key)
+            for (int edgeIndex = 0; edgeIndex < edgeCount; ++edgeIndex)
             {
-                Edge edge = this.edgeArray[key];
-                this.edgeSources[key] = edge.Source.Index;
-                this.edgeTargets[key] = edge.Target.Index;
+                Edge edge = this.edgeArray[edgeIndex];
+                this.edgeSources[edgeIndex] = edge.Source.Index;
+                this.edgeTargets[edgeIndex] = edge.Target.Index;
             }//for
 
             this.cyclePath = new ObjectList(nodeCount);
@@ -251,22 +251,22 @@ namespace GraphLayout
         private void InitializeRanks()
         {
             NodeList order = GraphSorting.TopologicalSort(graph);
-            INodeCursor ifac = order.GetNodeCursor();
-            while (ifac.IsValid)
+            INodeCursor nodeCursor = order.GetNodeCursor();
+            while (nodeCursor.IsValid)
             {
-                Vertex node = ifac.Node;
+                Vertex node = nodeCursor.Node;
                 int rank = ranks[node.Index];
-                IEdgeCursor ifac1;
-                for (ifac1 = node.EnumerateInEdgeList(); ifac1.IsValid; ifac1.Advance())
+                IEdgeCursor edgeCursor;
+                for (edgeCursor = node.EnumerateInEdgeList(); edgeCursor.IsValid; edgeCursor.Advance())
                 {
-                    Edge edge = ifac1.Edge;
+                    Edge edge = edgeCursor.Edge;
                     // The edges come from EnumerateInEdgeList but update edge.Target from this
                     // node's rank, so the result depends on which end that list yields.
                     if (rank + minLengths[edge.Index] > ranks[edge.Target.Index])
                         ranks[edge.Target.Index] = rank + minLengths[edge.Index];
                 }//for
 
-                ifac.Advance();
+                nodeCursor.Advance();
             }//while
 
             return;
@@ -282,30 +282,30 @@ namespace GraphLayout
             ranker.SolveWithLimit(graph, ranks, minLengths, timeLimit);
             ObjectList stack = new ObjectList();
             stack.Add((object)root);
-            Boolean[] flagArray = new Boolean[nodeCount];
-            IEdgeCursor[] array = new IEdgeCursor[nodeCount];
+            Boolean[] visited = new Boolean[nodeCount];
+            IEdgeCursor[] edgeCursors = new IEdgeCursor[nodeCount];
 
-            INodeCursor ifac = graph.GetNodeCursor();
-            while (ifac.IsValid)
+            INodeCursor nodeCursor = graph.GetNodeCursor();
+            while (nodeCursor.IsValid)
             {
-                Vertex node = ifac.Node;
+                Vertex node = nodeCursor.Node;
                 // Each node keeps its own edge cursor across stack visits, so a node resumes
                 // scanning where it stopped instead of restarting.
-                array[node.Index] = node.EnumerateIncidentEdges();
-                ifac.Advance();
+                edgeCursors[node.Index] = node.EnumerateIncidentEdges();
+                nodeCursor.Advance();
             }//while
 
             while (!stack.Empty)
             {
                 Vertex key = (Vertex)stack.GetElementAt(stack.Count - 1);
-                flagArray[key.Index] = true;
-                IEdgeCursor ifac1 = array[key.Index];
-                while (ifac1.IsValid)
+                visited[key.Index] = true;
+                IEdgeCursor edgeCursor = edgeCursors[key.Index];
+                while (edgeCursor.IsValid)
                 {
-                    Edge edge = ifac1.Edge;
+                    Edge edge = edgeCursor.Edge;
                     Vertex opposite = edge.GetOpposite(key);
 
-                    if (!flagArray[opposite.Index] && ranks[edge.Target.Index] - ranks[edge.Source.Index] - minLengths[edge.Index] == 0)
+                    if (!visited[opposite.Index] && ranks[edge.Target.Index] - ranks[edge.Source.Index] - minLengths[edge.Index] == 0)
                     {
                         treeEdges[edge.Index] = true;
                         stack.Add((object)opposite);
@@ -314,7 +314,7 @@ namespace GraphLayout
                         break;
                     }//if 
 
-                    ifac1.Advance();
+                    edgeCursor.Advance();
                 }//while
 
                 // The node is popped only when no child was pushed, meaning its cursor is
@@ -335,38 +335,38 @@ namespace GraphLayout
         {
             ObjectList stack = new ObjectList();
             stack.Add((object)root);
-            Boolean[] flagArray = new Boolean[nodeCount];
-            IEdgeCursor[] array = new IEdgeCursor[nodeCount];
+            Boolean[] visited = new Boolean[nodeCount];
+            IEdgeCursor[] edgeCursors = new IEdgeCursor[nodeCount];
 
-            INodeCursor ifac = graph.GetNodeCursor();
-            while (ifac.IsValid)
+            INodeCursor nodeCursor = graph.GetNodeCursor();
+            while (nodeCursor.IsValid)
             {
-                Vertex node = ifac.Node;
-                array[node.Index] = node.EnumerateIncidentEdges();
-                ifac.Advance();
+                Vertex node = nodeCursor.Node;
+                edgeCursors[node.Index] = node.EnumerateIncidentEdges();
+                nodeCursor.Advance();
             }//while
 
             while (!stack.Empty)
             {
                 Vertex key = (Vertex)stack.GetElementAt(stack.Count - 1);
-                flagArray[key.Index] = true;
-                IEdgeCursor ifac1 = array[key.Index];
+                visited[key.Index] = true;
+                IEdgeCursor edgeCursor = edgeCursors[key.Index];
 
                 Edge treeEdge = null;
                 Vertex child = null;
 
-                while (ifac1.IsValid)
+                while (edgeCursor.IsValid)
                 {
-                    Edge edge = ifac1.Edge;
+                    Edge edge = edgeCursor.Edge;
                     Vertex opposite = edge.GetOpposite(key);
-                    if (!flagArray[opposite.Index] && treeEdges[edge.Index])
+                    if (!visited[opposite.Index] && treeEdges[edge.Index])
                     {
                         treeEdge = edge;
                         child = opposite;
                         break;
                     }
 
-                    ifac1.Advance();
+                    edgeCursor.Advance();
                 }
 
                 if (treeEdge != null)
@@ -400,14 +400,14 @@ namespace GraphLayout
             BucketPriorityQueue queue = new BucketPriorityQueue(graph, count + 1);
 
             Vertex node;
-            INodeCursor ifac = graph.GetNodeCursor();
-            while (ifac.IsValid)
+            INodeCursor nodeCursor = graph.GetNodeCursor();
+            while (nodeCursor.IsValid)
             {
-                node = ifac.Node;
+                node = nodeCursor.Node;
                 // The priority is count minus depth, so the queue yields the largest depth first.
                 // Leaves come out before their ancestors.
                 queue.Add(node, count - this.depths[node.Index]);
-                ifac.Advance();
+                nodeCursor.Advance();
             }
 
             while (!queue.Empty)
@@ -433,10 +433,10 @@ namespace GraphLayout
             Edge edge;
             int edgeIndex;
 
-            IEdgeCursor ifac = node.EnumerateIncidentEdges();
-            while (ifac.IsValid)
+            IEdgeCursor edgeCursor = node.EnumerateIncidentEdges();
+            while (edgeCursor.IsValid)
             {
-                edge = ifac.Edge;
+                edge = edgeCursor.Edge;
                 edgeIndex = edge.Index;
                 if (this.treeEdges[edgeIndex])
                 {
@@ -453,7 +453,7 @@ namespace GraphLayout
                 else
                     cutValue += this.edgeWeights[edgeIndex];
 
-                ifac.Advance();
+                edgeCursor.Advance();
             }
 
             this.cutValues[parentEdge.Index] = cutValue;
