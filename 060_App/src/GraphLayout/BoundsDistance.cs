@@ -120,12 +120,12 @@ namespace GraphLayout {
 				points.Add(bottomRight);
 			}
 			if ( !points.Empty ) {
-				Point2[] array = new Point2[points.Count];
+				Point2[] hits = new Point2[points.Count];
 				int index = 0;
 				for ( GraphAlgorithms.ICursor cursor = points.GetCursor(); cursor.IsValid; cursor.Advance() ) {
-					array[index++] = (Point2)cursor.Current;
+					hits[index++] = (Point2)cursor.Current;
 				}
-				return array;
+				return hits;
 			}
 			return null;
 		}

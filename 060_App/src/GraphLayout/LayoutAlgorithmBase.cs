@@ -86,11 +86,11 @@ namespace GraphLayout
 				double needed = 0.0;
 				if (list.Count > 1)
 				{
-					Vertex[] array = list.ToArray2();
-					for (int i = 0; i < array.Length; i++)
+					Vertex[] ringNodes = list.ToArray2();
+					for (int i = 0; i < ringNodes.Length; i++)
 					{
-						double chord = (Diameter(graph, array[i]) + Diameter(graph, array[(i + 1) % array.Length])) / 2.0 + this.MinimalNodeDistance;
-						needed = Math.Max(needed, chord / (2.0 * Math.Sin(Math.PI / array.Length)));
+						double chord = (Diameter(graph, ringNodes[i]) + Diameter(graph, ringNodes[(i + 1) % ringNodes.Length])) / 2.0 + this.MinimalNodeDistance;
+						needed = Math.Max(needed, chord / (2.0 * Math.Sin(Math.PI / ringNodes.Length)));
 					}
 				}
 				radius = Math.Max(radius, needed);

@@ -158,10 +158,10 @@ namespace GraphLayout
 				for (GraphAlgorithms.IEdgeCursor edgeCursor = layoutGraph.GetEdgeCursor(); edgeCursor.IsValid; edgeCursor.Advance())
 				{
 					GraphAlgorithms.Edge edge = edgeCursor.Edge;
-					App.Maps.LabelCandidate2[] array = (App.Maps.LabelCandidate2[]) labelProvider.GetValue(edge);
-					if (array != null)
+					App.Maps.LabelCandidate2[] candidates = (App.Maps.LabelCandidate2[]) labelProvider.GetValue(edge);
+					if (candidates != null)
 					{
-						ObjectList list = ToObjectList(array);
+						ObjectList list = ToObjectList(candidates);
 						CollectionUtils.SortListWith(list, new PlacementComparer());
 						labelMap.SetObject(edge, list);
 					}
