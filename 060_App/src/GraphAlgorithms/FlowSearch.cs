@@ -129,9 +129,9 @@ namespace GraphAlgorithms {
 			IMutablePropertyStore flows,
 			IMutableStore sourceSide)
 		{
-			int val;
+			int cutValue;
 
-			val = ComputeMinCut(graph,
+			cutValue = ComputeMinCut(graph,
 				source,
 				sink,
 				capacities,
@@ -145,7 +145,7 @@ namespace GraphAlgorithms {
 				flows,
 				sourceSide);
 
-			return val;
+			return cutValue;
 		}
 
 
