@@ -27,17 +27,17 @@ namespace GraphLayout
         {
             Vertex firstNode = this.graph.FirstNode;
             Edge startEdge = (Edge)null;
-            IEdgeCursor ifac = firstNode.EnumerateIncidentEdges();
-            while (ifac.IsValid)
+            IEdgeCursor edgeCursor = firstNode.EnumerateIncidentEdges();
+            while (edgeCursor.IsValid)
             {
-                Edge edge = ifac.Edge;
+                Edge edge = edgeCursor.Edge;
                 if (!edge.SelfLoop)
                 {
                     startEdge = edge;
                     break;
                 }
                 else
-                    ifac.Advance();
+                    edgeCursor.Advance();
             }
             if (startEdge == null)
                 return new NodeList();
@@ -59,11 +59,11 @@ namespace GraphLayout
             // edge is therefore treated as a tree step.
             this.treeParentEdges.SetObject((object)target, (object)edge);
             this.treeParentEdges.SetObject((object)source, (object)edge);
-            INodeCursor ifac1 = this.graph.GetNodeCursor();
-            while (ifac1.IsValid)
+            INodeCursor nodeCursor = this.graph.GetNodeCursor();
+            while (nodeCursor.IsValid)
             {
-                this.dfsInfos.SetObject((object)ifac1.Node, (object)new Biconnectivity.DfsInfo(this));
-                ifac1.Advance();
+                this.dfsInfos.SetObject((object)nodeCursor.Node, (object)new Biconnectivity.DfsInfo(this));
+                nodeCursor.Advance();
             }//while
             Biconnectivity.DfsInfo targetInfo = (Biconnectivity.DfsInfo)this.dfsInfos.GetValue((object)target);
             // The target gets number 1 and the depth-first search starts from the source with 2,
@@ -86,10 +86,10 @@ namespace GraphLayout
             {
                 Vertex info = (Vertex)link.Info;
                 component.Add((object)info);
-                IEdgeCursor ifac2 = info.EnumerateIncidentEdges();
-                while (ifac2.IsValid)
+                IEdgeCursor edgeCursor = info.EnumerateIncidentEdges();
+                while (edgeCursor.IsValid)
                 {
-                    edge = ifac2.Edge;
+                    edge = edgeCursor.Edge;
                     if (!this.visitedEdges.GetBoolValue((object)edge))
                     {
                         this.visitedEdges.SetBool((object)edge, true);
@@ -108,10 +108,10 @@ namespace GraphLayout
                             }
                             else
                             {
-                                int index1 = ((Biconnectivity.DfsInfo)(this.dfsInfos.GetValue((object)node))).dfsNumber;
-                                int index2 = ((Biconnectivity.DfsInfo)(this.dfsInfos.GetValue((object)info))).dfsNumber;
+                                int neighborNumber = ((Biconnectivity.DfsInfo)(this.dfsInfos.GetValue((object)node))).dfsNumber;
+                                int currentNumber = ((Biconnectivity.DfsInfo)(this.dfsInfos.GetValue((object)info))).dfsNumber;
 
-                                if (index2 < index1)
+                                if (currentNumber < neighborNumber)
                                     this.CollectPath(node, path, this.treeParentEdges);
                             }
 
@@ -123,7 +123,7 @@ namespace GraphLayout
                             }
                         }
                     }
-                    ifac2.Advance();
+                    edgeCursor.Advance();
                 }
                 link = link.GetPrevious();
             }
@@ -147,10 +147,10 @@ namespace GraphLayout
             currentInfo.dfsNumber = number;
             currentInfo.lowNumber = number;
             ++number;
-            IEdgeCursor ifac = current.EnumerateIncidentEdges();
-            while (ifac.IsValid)
+            IEdgeCursor edgeCursor = current.EnumerateIncidentEdges();
+            while (edgeCursor.IsValid)
             {
-                Edge edge = ifac.Edge;
+                Edge edge = edgeCursor.Edge;
                 Vertex node = edge.GetOpposite(current);
                 // Self-loops are skipped, since they never affect low numbers.
                 if (current != node)
@@ -172,7 +172,7 @@ namespace GraphLayout
                         this.lowEdges.SetObject((object)current, (object)edge);
                     }
                 }
-                ifac.Advance();
+                edgeCursor.Advance();
             }
             return number;
         }

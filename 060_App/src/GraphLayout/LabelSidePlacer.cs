@@ -125,14 +125,14 @@ internal class LabelSidePlacer
     ITypedAccessor data = this.graph.GetDataProvider(LabelLayoutKeys.NodeLabelLayoutKey);
     if (data != null)
     {
-      LabelCandidate2[] objArray = (LabelCandidate2[]) data.GetValue((object) this.node);
-      if (objArray != null)
+      LabelCandidate2[] candidates = (LabelCandidate2[]) data.GetValue((object) this.node);
+      if (candidates != null)
       {
         double centerX = layout.X + layout.Width / 2.0;
         double centerY = layout.Y + layout.Height / 2.0;
-        for (int index = 0; index < objArray.Length; ++index)
+        for (int index = 0; index < candidates.Length; ++index)
         {
-          LabelCandidate2 label = objArray[index];
+          LabelCandidate2 label = candidates[index];
           Rectangle2 bounds = label.Bounds;
           shape.SetBounds(bounds.Left + centerX, bounds.Top + centerY, bounds.widthValue, bounds.heightValue);
         }
