@@ -57,6 +57,17 @@ namespace Backend.Tests.OracleSchema
         }
 
         [Fact]
+        public void CaseEndInsideABlockDoesNotEndTheBlock()
+        {
+            const string block =
+                "BEGIN\n  SELECT CASE WHEN x > 0 THEN 'y' ELSE 'n' END INTO v FROM t;\n" +
+                "  SELECT CASE x WHEN 1 THEN 'a' END flag INTO v FROM t;\n  CASE v WHEN 'y' THEN NULL; END CASE;\nEND;";
+            var statements = ScriptSplitter.Split(block + "\nSELECT 1 FROM dual").ToList();
+
+            Assert.Equal(new[] { block, "SELECT 1 FROM dual" }, statements.Select(s => s.Text));
+        }
+
+        [Fact]
         public void LexerReadsKeywordsStringsAndSymbols()
         {
             var lexer = new SimpleSqlLexer("select 'it''s', q'[x]' from \"My Tab\"; -- done");

@@ -85,13 +85,13 @@ namespace ZalriLio.Oracle.BatchSplitting.ContextStates
 
         /// <summary>
         /// A new dictionary is built on each read; DECLARE sections may hold nested routines and
-        /// BEGIN sections may hold nested blocks.
+        /// BEGIN sections may hold nested blocks and CASEs, whose END does not close the block.
         /// </summary>
         public IDictionary<State, IEnumerable<InnerTransition>> PossibleInnerTransitions => new Dictionary<State, IEnumerable<InnerTransition>>
         {
             {Declare, new[]{ new InnerTransition(new RoutineDefinitionStates(true))}},
-            {Begin, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}},
-            {Exception, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}}
+            {Begin, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true)), new InnerTransition(new CaseStates())}},
+            {Exception, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true)), new InnerTransition(new CaseStates())}}
         };
     }
 }

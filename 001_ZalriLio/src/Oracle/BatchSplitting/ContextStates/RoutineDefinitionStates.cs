@@ -57,11 +57,11 @@ namespace ZalriLio.Oracle.BatchSplitting.ContextStates
 		public IEnumerable<StateTransition> StateTransitions => m_IncludeSemicolon ? s_IncludeSemicolonStateTransitions : s_ExcludeSemicolonStateTransitions;
 
 		/// <summary>
-		/// A BEGIN body may hold nested anonymous blocks with their own END.
+		/// A BEGIN body may hold nested anonymous blocks and CASEs with their own END.
 		/// </summary>
 		public IDictionary<State, IEnumerable<InnerTransition>> PossibleInnerTransitions => new Dictionary<State, IEnumerable<InnerTransition>>
 		{
-			{Body, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true))}}
+			{Body, new[]{ new InnerTransition(new DeclareBeginEndBlockStates(true)), new InnerTransition(new CaseStates())}}
 		};
 	}
 }
