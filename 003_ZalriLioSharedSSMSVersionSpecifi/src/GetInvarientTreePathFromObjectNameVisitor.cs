@@ -228,12 +228,11 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                         sb.Append("System Stored Procedures/");
                     }
                     break;
-                // Inline table-valued functions are filed with scalar-valued functions here, not
-                // with table-valued ones.
-                case SysObjectType.SqlInlineTableValuedFunction:
                 case SysObjectType.SqlScalarFunction:
                     sb.Append("Programmability/Functions/Scalar-valued Functions/");
                     break;
+                // Inline table-valued functions are filed with the table-valued ones.
+                case SysObjectType.SqlInlineTableValuedFunction:
                 case SysObjectType.SqlTableValueFunction:
                     sb.Append("Programmability/Functions/Table-valued Functions/");
                     break;
