@@ -7,10 +7,9 @@ namespace ZalriLio.Oracle.DataCompare
   {
     public static bool IsSupportedDatatype(IColumn col)
     {
-      // A null datatype, an Unknown type, LongRaw or Raw cannot be compared at all.
+      // A null datatype, an Unknown type or LongRaw cannot be compared at all.
       if (col.Datatype == null || col.Datatype.OracleType == OracleType.Other ||
-          col.Datatype.OracleType == OracleType.LongRaw ||
-          col.Datatype.OracleType == OracleType.Raw)
+          col.Datatype.OracleType == OracleType.LongRaw)
         return false;
       return true;
     }

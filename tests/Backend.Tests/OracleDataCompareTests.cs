@@ -218,13 +218,26 @@ namespace Backend.Tests
             foreach (var database in new[] { settings.SourceDatabase, settings.TargetDatabase })
             {
                 var table = (Table)database.Tables.Single();
-                table.Columns.Add(new Column(table, "PHOTO", 3) { Datatype = new Datatype(OracleType.Raw) });
+                table.Columns.Add(new Column(table, "PHOTO", 3) { Datatype = new Datatype(OracleType.LongRaw) });
                 // HIRED is a DATE in the source but a NUMBER in the target: the mistake.
                 table.Columns.Add(new Column(table, "HIRED", 4) { Datatype = database == settings.SourceDatabase ? new Datatype(OracleType.Date) : new Number(8, 0) });
             }
             settings.SetDefaultMappings();
             Assert.Equal(new[] { "ID", "NAME" }, settings.TableComparisonSettings.Single().ColumnComparisonSettings.Select(c => c.SourceColumn.Name));
             Assert.False(DataTypeSupportInfo.IsSupportedDatatype(settings.SourceDatabase.Tables.Single().Columns["PHOTO"]));
+        }
+
+        [Fact]
+        public void RawColumnsAreMapped()
+        {
+            var settings = Settings(primaryKey: true);
+            foreach (var database in new[] { settings.SourceDatabase, settings.TargetDatabase })
+            {
+                var table = (Table)database.Tables.Single();
+                table.Columns.Add(new Column(table, "TOKEN", 3) { Datatype = new Datatype(OracleType.Raw) });
+            }
+            settings.SetDefaultMappings();
+            Assert.Equal(new[] { "ID", "NAME", "TOKEN" }, settings.TableComparisonSettings.Single().ColumnComparisonSettings.Select(c => c.SourceColumn.Name));
         }
 
         [Fact]

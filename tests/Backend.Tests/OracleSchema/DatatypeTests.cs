@@ -64,9 +64,9 @@ namespace Backend.Tests.OracleSchema
         [Fact]
         public void DataCompareKeysAndComparableTypes()
         {
-            // A column read without a datatype (the harmless mistake) and a RAW column are left out.
+            // A column read without a datatype (the harmless mistake) and a LONG RAW column are left out.
             Assert.False(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "NO_TYPE", 1)));
-            Assert.False(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "BYTES", 2) { Datatype = Build("RAW", 16) }));
+            Assert.False(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "BYTES", 2) { Datatype = Build("LONG RAW") }));
             Assert.True(DataTypeSupportInfo.IsSupportedDatatype(new Column(null, "NAME", 3) { Datatype = Build("VARCHAR2", 30) }));
             Assert.False(DataTypeSupportInfo.DatatypeCanBeAComparisonKey(OracleType.Clob));
             Assert.True(DataTypeSupportInfo.DatatypeCanBeAComparisonKey(OracleType.Varchar2));
