@@ -66,6 +66,47 @@ namespace Backend.Tests
             }
         }
 
+        private sealed class FullBackupHeader : ZalriLio.BackupReader.SqbReader.SqbHeader
+        {
+            public double BackupEnd => 0;
+            public double BackupStart => 0;
+            public string FirstLsn => "";
+            public string CheckpointLsn => "";
+            public string LastLsn => "";
+            public string Server => "srv";
+            public string Database => "db";
+            public byte BackupType => 1;
+            public long Size => 0;
+            public byte GroupCount => 1;
+            public byte GroupIndex => 1;
+        }
+
+        [Fact]
+        public void TheConnectionStringCanChangeAfterABackupSetIsSelected()
+        {
+            var tape = new byte[300];
+            Encoding.ASCII.GetBytes("TAPE").CopyTo(tape, 0);
+            BitConverter.GetBytes((ushort)96).CopyTo(tape, 8);
+            BitConverter.GetBytes((ushort)1).CopyTo(tape, 64);
+            Encoding.ASCII.GetBytes("SPAD").CopyTo(tape, 96);
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(file, tape);
+                using (var connection = new BackupConnection { ConnectionString = "AttachFilename=" + file })
+                {
+                    connection.UseBackupSet(new BackupSet(new FullBackupHeader()));
+
+                    connection.ConnectionString = "AttachFilename=" + file + ".other";
+                    Assert.Equal("AttachFilename=" + file + ".other", connection.ConnectionString);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void SqlVariantValuesDecodeFromTheirStoredBytes()
         {

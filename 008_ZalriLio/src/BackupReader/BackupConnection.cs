@@ -81,7 +81,7 @@ namespace ZalriLio.BackupReader
                 // The connection string can change while the state is ConnectionStringSet,
                 // GotBackupSets or SelectedBackupSet. Any of these drops back to
                 // ConnectionStringSet, so a selected backup set must be chosen again.
-                if (m_State > SessionState.ConnectionStringSet)
+                if (m_State > SessionState.SelectedBackupSet)
                     throw new
                         InvalidOperationException(
                         "Cannot change connection string after opening connection");
