@@ -682,9 +682,9 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 					// no LOB index but still advances the position.
 					switch (enumerator.Current.SourceColumn?.Datatype.OracleType)
 					{
+					case OracleType.Blob:
+					case OracleType.Clob:
 					case OracleType.NClob:
-					case OracleType.NVarchar2:
-					case OracleType.NChar:
 						indices.Add(columnIndex);
 						break;
 					}

@@ -103,6 +103,37 @@ namespace Backend.Tests
             }
         }
 
+        [Fact]
+        public void LobColumnsAreExtendedAndNationalTextColumnsAreNot()
+        {
+            var settings = Settings(primaryKey: true, "ID,NAME\r\n1,Ann\r\n2,Bob\r\n3," + new string('x', 9000) + "\r\n");
+            foreach (var database in new[] { settings.SourceDatabase, settings.TargetDatabase })
+                ((Column)database.Tables.Single().Columns["NAME"]).Datatype = new Datatype(OracleType.Clob);
+            using (var result = Compare(settings))
+            {
+                var syncSettings = new SynchronizationSettings(result);
+                var planner = new SynchronizationPlanner(syncSettings);
+                planner.Execute();
+                Assert.Equal(new[] { 1 }, planner.Plan.Actions.OfType<ExtendLobsAction>().First().ColumnIndices);
+                using (var scripter = new OracleSynchronizationScripter(syncSettings, planner.Plan))
+                {
+                    scripter.Execute();
+                    // The 9000 characters go as the first 8000, then the rest appended.
+                    Assert.Contains("DBMS_LOB.APPEND", string.Join("\n", scripter.Statements));
+                }
+            }
+
+            settings = Settings(primaryKey: true);
+            foreach (var database in new[] { settings.SourceDatabase, settings.TargetDatabase })
+                ((Column)database.Tables.Single().Columns["NAME"]).Datatype = new Character(OracleType.NVarchar2, 20, false);
+            using (var result = Compare(settings))
+            {
+                var planner = new SynchronizationPlanner(new SynchronizationSettings(result));
+                planner.Execute();
+                Assert.Empty(planner.Plan.Actions.OfType<ExtendLobsAction>());
+            }
+        }
+
         [Theory]
         [InlineData("ID,NAME\n1,Ann\n2,Bob\n3,Cat\n")]
         [InlineData("ID,NAME\r\n1,Ann\r\n2,Bob\r\n3,Cat")]
