@@ -24,9 +24,8 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 		{
 			if (value == null)
 				return;
-			// Only a result of exactly -1 replaces the maximum. A CompareTo that returns another
-			// negative number leaves the maximum unchanged.
-			if (m_MaxValue == null || m_MaxValue.CompareTo(value) == -1)
+			// Any negative CompareTo result (a larger value) replaces the maximum.
+			if (m_MaxValue == null || m_MaxValue.CompareTo(value) < 0)
 				m_MaxValue = value;
 		}
 

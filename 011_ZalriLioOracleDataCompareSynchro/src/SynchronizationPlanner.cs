@@ -411,7 +411,7 @@ namespace ZalriLio.Oracle.DataCompare.Synchronization
 						}
 						if (hasSourceRow && hasTargetRow)
 						{
-							switch (DatatypeUtils.CompareValues(directedSourceValue, directedTargetValue))
+							switch (Math.Sign(DatatypeUtils.CompareValues(directedSourceValue, directedTargetValue)))
 							{
 							case -1:
 								hasSourceRow = sourceRows.MoveNext();
