@@ -29,7 +29,7 @@ internal class HeapEntry : IHeapBlock
 	
 	public Int64 Extent
 	{
-		get { return _info.blockSize; }
+		get { return _info.blockSize.ToInt64(); }
 	}
 	
 	/// <summary>

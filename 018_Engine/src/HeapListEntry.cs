@@ -74,7 +74,7 @@ internal class HeapListEntry : IHeapDescriptor
 
 		#region Con/Destruction
 
-		public HeapEntryCollection(IntPtr snapshot, int processID, int heapID)
+		public HeapEntryCollection(IntPtr snapshot, int processID, IntPtr heapID)
 		{
 			_snapshot = snapshot;
 			_processID = processID;
@@ -126,12 +126,12 @@ internal class HeapListEntry : IHeapDescriptor
 
 			#region Con/Destruction
 
-			public HeapEntryEnumerator(IntPtr snapshot, int processID, int heapID)
+			public HeapEntryEnumerator(IntPtr snapshot, int processID, IntPtr heapID)
 			{
 				_info = new ToolhelpNative.HeapEntry32();
 				// Tool Help requires the size field set to the struct's marshalled size before the
 				// first call.
-				_info.size = Marshal.SizeOf(typeof(ToolhelpNative.HeapEntry32));
+				_info.size = (IntPtr)Marshal.SizeOf(typeof(ToolhelpNative.HeapEntry32));
 				_snapshot = snapshot;
 				_processID = processID;
 				_heapID = heapID;
@@ -144,7 +144,7 @@ internal class HeapListEntry : IHeapDescriptor
 			IntPtr _snapshot;
 			int _current = -1;
 			int _processID;
-			int _heapID;
+			IntPtr _heapID;
 			ToolhelpNative.HeapEntry32 _info; 
 
 			#endregion
@@ -156,7 +156,7 @@ internal class HeapListEntry : IHeapDescriptor
 		
 		IntPtr _snapshot;
 		int _processID;
-		int _heapID;
+		IntPtr _heapID;
 		
 		#endregion
 	}

@@ -149,7 +149,7 @@ public class HeapSnapshot : HeapSnapshotBase, IEnumerable, IDebugTarget, IDispos
 		{
 			_entry = new ToolhelpNative.HeapList32();
 			// The size must equal the marshalled struct size before Heap32ListFirst is called.
-			_entry.size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(ToolhelpNative.HeapList32));
+			_entry.size = (IntPtr)System.Runtime.InteropServices.Marshal.SizeOf(typeof(ToolhelpNative.HeapList32));
 			_snapshot = snapshot;
 		}
 		

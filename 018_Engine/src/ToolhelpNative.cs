@@ -22,7 +22,7 @@ internal class ToolhelpNative
 	public static extern int Heap32ListNext(IntPtr hSnapshot, ref HeapList32 lphl);
 	
 	[DllImport("kernel32.dll")]
-	public static extern int Heap32First(ref HeapEntry32 lphe, int th32ProcessID, int th32HeapID);
+	public static extern int Heap32First(ref HeapEntry32 lphe, int th32ProcessID, IntPtr th32HeapID);
 	
 	[DllImport("kernel32.dll")]
 	public static extern int Heap32Next(ref HeapEntry32 lphe);
@@ -36,9 +36,9 @@ internal class ToolhelpNative
 	/// </summary>
 	public struct HeapList32 
 	{
-		public int size;
+		public IntPtr size;
 		public int processId;
-		public int heapId;
+		public IntPtr heapId;
 		public int flags;
 	};
 
@@ -48,15 +48,15 @@ internal class ToolhelpNative
 	/// </summary>
 	public struct HeapEntry32 
 	{
-		public int size;
+		public IntPtr size;
 		public IntPtr handle;
-		public int address;
-		public int blockSize;
+		public IntPtr address;
+		public IntPtr blockSize;
 		public int flags;
 		public int lockCount;
 		public int reserved;
 		public int processId;
-		public int heapId;
+		public IntPtr heapId;
 	};
 
 	#endregion

@@ -6,7 +6,8 @@
  *    processor's virtual address width in /proc/cpuinfo, at most the kernel's 47-bit user window);
  *  - IsProcessorFeaturePresent: PAE (feature 9) from the processor's flags;
  *  - the Toolhelp heap walk: the process's heaps are its [heap] mappings in /proc/<pid>/maps, one
- *    block each; a block whose address does not fit the engine's 32-bit HEAPENTRY32 is not listed;
+ *    block each, in kernel32's HEAPLIST32/HEAPENTRY32 layout (pointer-width sizes, addresses and
+ *    heap IDs); a walk whose dwSize is smaller than that struct fails, as kernel32's does;
  *  - the driver's device (CreateFile \\.\<device>\<pid>, DeviceIoControl, CloseHandle): a page of
  *    the x64 page tables, read through their self-map as a 64-bit process sees it, is built from the
  *    process's /proc/<pid>/maps: a page is present when its mapping grants any access, writeable
@@ -302,22 +303,22 @@ int DeviceIoControl(void *device, int code, void *input, int inputSize, void *ou
 
 /* The Toolhelp heap walk. */
 struct HeapList32 {
-	int size;
+	size_t size;
 	int processId;
-	int heapId;
+	uintptr_t heapId;
 	int flags;
 };
 
 struct HeapEntry32 {
-	int size;
+	size_t size;
 	void *handle;
-	int address;
-	int blockSize;
+	uintptr_t address;
+	size_t blockSize;
 	int flags;
 	int lockCount;
 	int reserved;
 	int processId;
-	int heapId;
+	uintptr_t heapId;
 };
 
 void *CreateToolhelp32Snapshot(int flags, int processId)
@@ -338,7 +339,7 @@ static struct Mapping *Heap(struct Handle *handle, int number)
 
 static int HeapList(struct Handle *handle, struct HeapList32 *list, int number)
 {
-	if (!IsOpen(handle, HANDLE_MAGIC_SNAPSHOT) || Heap(handle, number) == NULL)
+	if (list->size < sizeof(*list) || !IsOpen(handle, HANDLE_MAGIC_SNAPSHOT) || Heap(handle, number) == NULL)
 		return 0;
 	list->processId = handle->processId;
 	list->heapId = number;
@@ -354,22 +355,22 @@ int Heap32ListFirst(void *snapshot, struct HeapList32 *list)
 
 int Heap32ListNext(void *snapshot, struct HeapList32 *list)
 {
-	return HeapList((struct Handle *)snapshot, list, list->heapId + 1);
+	return HeapList((struct Handle *)snapshot, list, (int)list->heapId + 1);
 }
 
 /* A heap is one fixed block (LF32_FIXED) covering its mapping. */
-int Heap32First(struct HeapEntry32 *entry, int processId, int heapId)
+int Heap32First(struct HeapEntry32 *entry, int processId, uintptr_t heapId)
 {
-	struct Handle *handle = NewHandle(HANDLE_MAGIC_SNAPSHOT, processId);
+	struct Handle *handle;
 	struct Mapping *heap;
 	int found = 0;
-	if (handle == NULL)
+	if (entry->size < sizeof(*entry) || (handle = NewHandle(HANDLE_MAGIC_SNAPSHOT, processId)) == NULL)
 		return 0;
-	heap = Heap(handle, heapId);
-	if (heap != NULL && heap->end <= 0x80000000ull) {
+	heap = Heap(handle, (int)heapId);
+	if (heap != NULL) {
 		entry->handle = (void *)(uintptr_t)heap->start;
-		entry->address = (int)heap->start;
-		entry->blockSize = (int)(heap->end - heap->start);
+		entry->address = (uintptr_t)heap->start;
+		entry->blockSize = (size_t)(heap->end - heap->start);
 		entry->flags = 1;
 		entry->processId = processId;
 		entry->heapId = heapId;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Xunit;
 using ZalriLio.Memory.Engine;
@@ -161,6 +162,35 @@ namespace Backend.Tests.MemoryMapper
             Assert.Equal(ContentSubType.DotNetCLRLoaderHeap, regions[3].ContentSubType);
             // A range no region holds is refused.
             Assert.Throws<RegionSplitException>(() => map.Split(MemoryAddress.FromUInt32(0x05000000), 0x1000));
+        }
+
+        [Fact]
+        public void TheHeapWalkListsTheProcessHeapAsABlock()
+        {
+            Process sleep = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false });
+            try
+            {
+                // sleep's one heap is its [heap] mapping, there once sleep has started.
+                string[] maps;
+                while (!(maps = File.ReadAllLines("/proc/" + sleep.Id + "/maps")).Any(l => l.EndsWith("/sleep")) || !maps.Any(l => l.EndsWith("[heap]")))
+                    System.Threading.Thread.Sleep(50);
+                string line = maps.First(l => l.EndsWith("[heap]"));
+                ulong start = Convert.ToUInt64(line.Split(' ')[0].Split('-')[0], 16), end = Convert.ToUInt64(line.Split(' ')[0].Split('-')[1], 16);
+                using (HeapSnapshot snapshot = new HeapSnapshot())
+                {
+                    Assert.True(snapshot.Attach(sleep.Id));
+                    IHeapDescriptor heap = snapshot.Cast<IHeapDescriptor>().Single();
+                    Assert.True(heap.IsDefault);
+                    IHeapBlock block = heap.Entries.Cast<IHeapBlock>().Single();
+                    Assert.Equal(MemoryAddress.FromUInt64(start), block.BaseAddress);
+                    Assert.Equal((long)(end - start), block.Extent);
+                }
+            }
+            finally
+            {
+                sleep.Kill();
+                sleep.WaitForExit();
+            }
         }
 
         [Fact]
