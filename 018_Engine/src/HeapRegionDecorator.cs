@@ -115,7 +115,7 @@ public partial class HeapRegionDecorator : IRegionDecorator, IDebugTarget, IDisp
 
 		// come up with a page aligned range
 		baseAddress = baseAddress.AlignDown(_platformInformation);
-		extent = PageMath.AlignToPageSize(extent, _platformInformation);
+		extent = PageMath.AlignToPageSize(extent + MemoryAddress.Difference(entry.BaseAddress, baseAddress), _platformInformation);
 
 		// loop through all aligned pages
 		long pageSize = _platformInformation.PageSize;

@@ -165,6 +165,29 @@ namespace Backend.Tests.MemoryMapper
         }
 
         [Fact]
+        public void AHeapBlockIsTalliedOnEveryPageItTouches()
+        {
+            MemoryRegionList map = new MemoryRegionList();
+            MemoryRegion whole = new MemoryRegion();
+            whole.Set_BaseAddress(MemoryAddress.FromUInt32(0x00100000));
+            whole.Set_Extent(0x00100000);
+            whole.Set_IsReadable(true);
+            map.Add(whole);
+            ScriptedDebugger debugger = new ScriptedDebugger();
+            // One page long, starting half a page in: it runs onto the next page.
+            debugger.Answer("!heap -s", "Heap Hndl 00150000\n    0x00150800 : Seg 0x00150800 - 0x00151800\n");
+
+            HeapRegionDecorator decorator = new HeapRegionDecorator(debugger);
+            Assert.True(decorator.Attach(1));
+            Assert.True(decorator.Decorate(map));
+
+            MemoryRegionInfo heap = new MemoryRegionCollection(map)[1];
+            Assert.Equal(MemoryAddress.FromUInt32(0x00150000), heap.BaseAddress);
+            Assert.Equal(0x2000L, heap.Extent);
+            Assert.Equal("Heap 1", heap.DisplayName);
+        }
+
+        [Fact]
         public void TheHeapWalkListsTheProcessHeapAsABlock()
         {
             Process sleep = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false });
