@@ -95,7 +95,7 @@ public class ProcessModuleDecorator : IRegionDecorator, IDebugTarget, IDisposabl
 					block2.Set_IsSystem(isSystem);
 
 					string description = 
-						String.Format("{0}{4}{1}{4}{2}{4}{3}{4}{5}",
+						String.Format("{0}, {1}, {2}, {3}, {4}, {5}",
 						module.FileVersionInfo.InternalName, 
 						module.FileVersionInfo.FileDescription,
 						module.FileVersionInfo.FileVersion,

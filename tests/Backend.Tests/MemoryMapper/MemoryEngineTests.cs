@@ -217,6 +217,33 @@ namespace Backend.Tests.MemoryMapper
         }
 
         [Fact]
+        public void AModuleIsDescribedByItsVersionFields()
+        {
+            ProcessModule module = Process.GetCurrentProcess().Modules.Cast<ProcessModule>().First(m => m.ModuleName == "Backend.dll");
+            FileVersionInfo version = module.FileVersionInfo;
+            // The module's own range, with the rest of the address space around it.
+            MemoryRegionList map = new MemoryRegionList();
+            MemoryAddress start = MemoryAddress.FromUInt64(0x1000), moduleStart = new MemoryAddress(module.BaseAddress);
+            foreach (MemoryAddress[] range in new[] { new[] { start, moduleStart }, new[] { moduleStart, moduleStart.Offset(module.ModuleMemorySize) },
+                         new[] { moduleStart.Offset(module.ModuleMemorySize), MemoryAddress.FromUInt64(0x800000000000) } })
+            {
+                MemoryRegion region = new MemoryRegion();
+                region.Set_BaseAddress(range[0]);
+                region.Set_Extent(MemoryAddress.Difference(range[1], range[0]));
+                map.Add(region);
+            }
+
+            using (ProcessModuleDecorator decorator = new ProcessModuleDecorator())
+            {
+                Assert.True(decorator.Attach(Process.GetCurrentProcess().Id));
+                decorator.Decorate(map);
+            }
+
+            Assert.Equal(string.Join(", ", version.InternalName, version.FileDescription, version.FileVersion, version.ProductName, version.ProductVersion, version.CompanyName),
+                new MemoryRegionCollection(map)[1].Description);
+        }
+
+        [Fact]
         public void AttachingMapsTheChosenProcessFromItsOwnMapAndRefusesOneThatEnded()
         {
             Process sleep = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false });
