@@ -515,16 +515,17 @@ internal sealed partial class DatabaseFactory : Cancellable
     private static JobRaiseEvents GetJobRaiseEvents(string raiseEvents)
     {
         var commaPos = 0;
-        // A null input leaves commaPos at 0, so no truncation happens and the result is UNDEFINED.
+        // A null input leaves commaPos at 0, so nothing is split and the result is UNDEFINED.
         if (raiseEvents != null)
         {
             commaPos = raiseEvents.IndexOf(',');
         }
-        // When several events are listed, only the text before the first comma is matched. A
-        // leading comma (position 0) leaves the string unchanged.
+        // When several events are listed, each is read on its own and their flags are combined,
+        // so JOB_SUCCEEDED,JOB_FAILED,JOB_STOPPED gives JOB_RUN_COMPLETED. A leading comma
+        // (position 0) leaves the string unchanged.
         if (commaPos > 0)
         {
-            raiseEvents = raiseEvents.Substring(0, commaPos);
+            return GetJobRaiseEvents(raiseEvents.Substring(0, commaPos)) | GetJobRaiseEvents(raiseEvents.Substring(commaPos + 1));
         }
         return raiseEvents switch
         {

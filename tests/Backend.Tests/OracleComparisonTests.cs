@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 using ZalriLio.Oracle.Common;
 using ZalriLio.Oracle.SchemaCompare.Actions;
@@ -8,6 +9,7 @@ using ZalriLio.Oracle.SchemaCompare.Comparison;
 using ZalriLio.Oracle.SchemaCompare.Comparison.Differences;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
+using ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces;
 
 namespace Backend.Tests
 {
@@ -131,6 +133,15 @@ namespace Backend.Tests
                 actions.GenerateActions();
                 Assert.Contains("TRIGGER hr.emp_trg", actions.Script.GetScript());
             }
+        }
+
+        [Fact]
+        public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
+        {
+            var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Equal(JobRaiseEvents.JOB_RUN_COMPLETED, read.Invoke(null, new object[] { "JOB_SUCCEEDED,JOB_FAILED,JOB_STOPPED" }));
+            Assert.Equal(JobRaiseEvents.JOB_STARTED | JobRaiseEvents.JOB_FAILED, read.Invoke(null, new object[] { "JOB_STARTED,JOB_FAILED" }));
+            Assert.Equal(JobRaiseEvents.JOB_FAILED, read.Invoke(null, new object[] { "JOB_FAILED" }));
         }
 
         [Fact]
