@@ -17,14 +17,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
     internal sealed class LobPopulator
     {
         /// <summary>
-        /// Despite the name, this set holds the plain LOB types. Rows for columns of these types
-        /// are skipped by ColumnIsNonLobDataType.
+        /// Types listed in the LOB rows that are not LOBs themselves: the main XMLTYPE column of
+        /// an XMLTYPE table. Rows for columns of these types are skipped by ColumnIsNonLobDataType.
         /// </summary>
         private static readonly HashSet<OracleType> m_NonLobDataTypes = new HashSet<OracleType>
         {
-            OracleType.Blob,
-            OracleType.Clob,
-            OracleType.NClob
+            OracleType.XmlType
         };
 
         private readonly IMessageLogger m_Logger = ZalriLio.Shared.Utils.Utils.Log;

@@ -145,6 +145,27 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheLobStorageOfAClobColumnIsRecorded()
+        {
+            var db = Database("live", 1);
+            var table = new Table("HR", "DOCS", db);
+            table.Columns.Add(new Column(table, "BODY", 1) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Datatype(ZalriLio.Oracle.Common.Datatypes.OracleType.Clob) });
+            var rows = new System.Data.DataTable();
+            foreach (var name in new[] { "OWNER", "TABLE_NAME", "COLUMN_NAME", "SEGMENT_NAME", "TABLESPACE_NAME" })
+                rows.Columns.Add(name);
+            rows.Rows.Add("HR", "DOCS", "BODY", "SYS_LOB0001", "LOBS");
+            var populator = new LobPopulator((schema, name) => table, (storage, record, xml) => storage.Tablespace = (string) record["TABLESPACE_NAME"], new string[0]);
+
+            using (var reader = rows.CreateDataReader())
+                while (reader.Read())
+                    populator.PopulateLob(reader, null);
+
+            var lob = ((SegmentStorage) table.Storage).LobPartitions.Single();
+            Assert.Equal("BODY", lob.ColumnName);
+            Assert.Equal("LOBS", lob.Tablespace);
+        }
+
+        [Fact]
         public void SyncActionsScriptTheDeploymentInDependencyOrderWithWarnings()
         {
             var source = Database("source", 1);
