@@ -368,9 +368,12 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel
                 }
                 if (!inWhen)
                 {
-                    // A plain ON followed by an unqualified name gets the base object schema. An
-                    // ON followed by a NewName token is always prefixed, even when a dot follows.
+                    // A plain ON followed by an unqualified name gets the base object schema; ON
+                    // DATABASE, ON PLUGGABLE DATABASE and ON SCHEMA name no object and are left as
+                    // they are. An ON followed by a NewName token is always prefixed, even when a
+                    // dot follows.
                     if (lexer.Current.Type == SqlTokenType.KEYWORD_ON && lexer.Peek(0).Type != SqlTokenType.KEYWORD_OBJECT &&
+                        lexer.Peek(0).Text != "DATABASE" && lexer.Peek(0).Text != "PLUGGABLE" && lexer.Peek(0).Text != "SCHEMA" &&
                         lexer.Peek(1).Type != SqlTokenType.Dot
                         ||
                         lexer.Current.Type == SqlTokenType.KEYWORD_ON && lexer.Peek(0).Type == SqlTokenType.NewName)

@@ -77,6 +77,23 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void DatabaseAndSchemaTriggersAreReadBackWithTheirOnClauseUnchanged()
+        {
+            var database = new SchemaCompareDatabase(new DatabaseIdentifierScriptsFolder(Path.GetTempPath(), false));
+            const string onDatabase = "TRIGGER hr.logon_trg AFTER LOGON ON DATABASE BEGIN NULL; END;";
+            const string onSchema = "TRIGGER hr.ddl_trg AFTER CREATE ON SCHEMA BEGIN NULL; END;";
+            database.Triggers.Add(new Trigger("HR", "LOGON_TRG", database) { BaseObjectSchema = "HR", BaseObjectType = "DATABASE", TextID = database.TextStore.AddText(onDatabase) });
+            database.Triggers.Add(new Trigger("HR", "DDL_TRG", database) { BaseObjectSchema = "HR", BaseObjectType = "SCHEMA", TextID = database.TextStore.AddText(onSchema) });
+
+            new DatabaseSerializer().Write(m_File, database);
+
+            var read = new SchemaCompareDatabase(DatabaseSerializer.GetDatabaseIdentifier(m_File));
+            new DatabaseSerializer().Read(m_File, read, null);
+            Assert.Equal(onDatabase, read.Triggers["HR", "LOGON_TRG"].Text);
+            Assert.Equal(onSchema, read.Triggers["HR", "DDL_TRG"].Text);
+        }
+
+        [Fact]
         public void FileOfAnotherFormatIsRefused()
         {
             // Gzipped XML of the right root, but without the database version and object count.
