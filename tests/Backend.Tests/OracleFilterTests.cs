@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
@@ -6,7 +8,8 @@ using ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The Oracle difference filter saved as XML, read back, and its exclude/include rule.
+    /// The Oracle difference filter saved as XML, read back, and its exclude/include rule; the
+    /// pre-filters saved to disk and loaded back.
     /// </summary>
     public class OracleFilterTests
     {
@@ -26,6 +29,25 @@ namespace Backend.Tests
             // The include text rescues a name the exclude text caught.
             Assert.False(loaded.ObjectShouldBeFilteredOut(ObjectType.Table, "HR", "TMP_KEEP"));
             Assert.False(loaded.ObjectShouldBeFilteredOut(ObjectType.Table, "HR", "EMP"));
+        }
+
+        [Fact]
+        public void PreFiltersSavedToDiskLoadBackFromTheSameFile()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "prefilter-" + Guid.NewGuid().ToString("N") + ".json");
+            var filter = new DifferencePreFiltering();
+            filter.AddFilters(new Dictionary<string, IList<string>> { { "table", new List<string> { "EMP", "DEPT" } }, { "view", new List<string>() } });
+            try
+            {
+                filter.SaveToDisk(path);
+                var loaded = new DifferencePreFiltering();
+                loaded.LoadFromDisk(path);
+                Assert.True(loaded.Equals(filter));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 }

@@ -170,10 +170,9 @@ namespace ZalriLio.Oracle.SchemaCompare.ObjectModel.Filter
 
         public void LoadFromDisk(string filename)
         {
-            var serialiser = new XMLSerializeFormatter();
-            AddTypes(serialiser);
-            // ReSharper disable once AccessToStaticMemberViaDerivedType
-            DifferencePreFiltering preFilter = (DifferencePreFiltering)serialiser.DeserializeRootObject(filename, SerializedTypeName, SerializedTypeName);
+            // The file is the JSON SaveToDisk writes: one "filters" object wrapping the type dictionary.
+            DifferencePreFiltering preFilter = new DifferencePreFiltering();
+            preFilter.AddFilters(JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, IList<string>>>>(File.ReadAllText(filename))["filters"]);
             CopyFrom(preFilter);
         }
 
