@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using Xunit;
 using ZalriLio.Oracle.Compare.EngineController.Shared.DataSources;
 using ZalriLio.Oracle.Common;
@@ -15,6 +16,7 @@ using ZalriLio.Oracle.DataCompare.Synchronization.FileSaver;
 using ZalriLio.Oracle.DataCompare.Synchronization.Oracle;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel;
 using ZalriLio.Oracle.SchemaCompare.ObjectModel.DatabaseObjects;
+using ZalriLio.Shared.Utils.IO.Serialization;
 
 namespace Backend.Tests
 {
@@ -319,6 +321,45 @@ namespace Backend.Tests
             Assert.True(filter.IsSkipped("table", "DEPT.sql"));
             Assert.False(filter.IsSkipped("view", "V1.sql"));
             Assert.Equal(new[] { "V1.sql" }, filter.FilterFolder(new[] { "V1.sql" }, m_Root, "view"));
+        }
+
+        /// <summary>A saved file holding one data source, as a project would.</summary>
+        [Serializable]
+        public sealed class SourceHolder : ISerializable
+        {
+            public LiveManualDataSource Source;
+
+            public SourceHolder()
+            {
+            }
+
+            SourceHolder(SerializationInfo info, StreamingContext context)
+            {
+                Source = (LiveManualDataSource)info.GetValue("source", typeof(LiveManualDataSource));
+            }
+
+            public void GetObjectData(SerializationInfo info, StreamingContext context)
+            {
+                info.AddValue("name", "project");
+                info.AddValue("source", Source);
+            }
+        }
+
+        [Fact]
+        public void ALiveSourceSavedAndLoadedAgainKeepsItsEdition()
+        {
+            var formatter = new XmlFormatter(new XmlTypeBinder(new[]
+            {
+                new KeyValuePair<System.Type, Tuple<string, string>>(typeof(SourceHolder), Tuple.Create("Tests", "SourceHolder")),
+                new KeyValuePair<System.Type, Tuple<string, string>>(typeof(LiveManualDataSource), Tuple.Create("Tests", "LiveManualDataSource"))
+            }));
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, new SourceHolder { Source = new LiveManualDataSource { UserId = "HR", Edition = "RELEASE_2" } });
+
+            stream.Position = 0;
+            var read = ((SourceHolder)formatter.Deserialize(stream)).Source;
+            Assert.Equal("HR", read.UserId);
+            Assert.Equal("RELEASE_2", read.Edition);
         }
     }
 }

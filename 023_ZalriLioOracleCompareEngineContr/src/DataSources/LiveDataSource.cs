@@ -66,6 +66,9 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
                     case "proxyUser":
                         ProxyUser = ConnectAsProxyUser ? pair.Value.ToString() : null;
                         break;
+                    case "edition":
+                        Edition = pair.Value.ToString();
+                        break;
                 }
             }
         }
@@ -246,6 +249,10 @@ namespace ZalriLio.Oracle.Compare.EngineController.Shared.DataSources
             if (ConnectAsProxyUser)
             {
                 info.AddValue("proxyUser", ProxyUser);
+            }
+            if (!string.IsNullOrEmpty(Edition))
+            {
+                info.AddValue("edition", Edition);
             }
             // Stored as the enum; the reader parses it from text, so renaming members breaks old
             // saved files.
