@@ -3,6 +3,7 @@ using System.Text.Json;
 using Xunit;
 using ZalriLio.ConnectionStringConverter;
 using ZalriLio.ConnectionStringConverter.Connection;
+using ZalriLio.ConnectionStringConverter.Connection.MySQL;
 using ZalriLio.ConnectionStringConverter.Connection.PostgreSql;
 
 namespace Backend.Tests.ConnectionStrings
@@ -98,6 +99,17 @@ namespace Backend.Tests.ConnectionStrings
             var oracle = strings.Create(ConnectionType.JdbcOracleThin);
             var tns = "jdbc:oracle:thin:scott/\"p@ss\"@orcl";
             Assert.Equal(tns, oracle.ToConnectionStringUntyped(oracle.FromConnectionStringUntyped(tns).Result).Result);
+        }
+
+        [Fact]
+        public void JdbcSslFlagsThatVerifyTheServerCertificateKeepVerifyingIt()
+        {
+            var jdbc = new StringConverterFactory().Create(ConnectionType.JdbcMySql)
+                .FromConnectionStringUntyped("jdbc:mysql://myhost:3306/shop?useSSL=true&requireSSL=true&verifyServerCertificate=true");
+            Assert.Empty(jdbc.Errors);
+
+            var converted = new ModelConverterFactory().Create(ConnectionType.JdbcMySql, ConnectionType.MySqlConnector).ConvertUntyped(jdbc.Result);
+            Assert.Equal(MySqlConnector.SslModeValues.VerifyCA, ((MySqlConnector)converted.Result).SslMode);
         }
 
         [Fact]

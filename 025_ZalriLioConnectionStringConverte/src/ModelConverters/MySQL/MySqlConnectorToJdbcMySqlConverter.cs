@@ -350,19 +350,18 @@ namespace ZalriLio.ConnectionStringConverter.ModelConverters.MySQL
             ConverterUtils.Unmapped(error, c.XdevapiTlsVersion, nameof(JdbcMySql.XdevapiTlsVersion));
             
             // Derives a mode from the boolean SSL flags, checked in this order. UseSsl null gives
-            // no mode, and UseSsl false gives None. Otherwise RequireSsl true gives Required, then
-            // VerifyServerCertificate true gives VerifyCA, and anything else gives Preferred.
-            // Because RequireSsl is tested first, RequireSsl and VerifyServerCertificate both true
-            // give Required, not VerifyCA. For example, UseSsl true, RequireSsl false and
-            // VerifyServerCertificate true give VerifyCA.
+            // no mode, and UseSsl false gives None. Otherwise VerifyServerCertificate true gives
+            // VerifyCA, then RequireSsl true gives Required, and anything else gives Preferred.
+            // Because VerifyServerCertificate is tested first, RequireSsl and
+            // VerifyServerCertificate both true give VerifyCA, so the certificate is still checked.
             MySqlConnector.SslModeValues? sslMode = c.UseSsl == null ?
                 null :
                 c.UseSsl == false ?
                     MySqlConnector.SslModeValues.None :
-                    c.RequireSsl == true ?
-                        MySqlConnector.SslModeValues.Required :
-                        c.VerifyServerCertificate == true ?
-                            MySqlConnector.SslModeValues.VerifyCA :
+                    c.VerifyServerCertificate == true ?
+                        MySqlConnector.SslModeValues.VerifyCA :
+                        c.RequireSsl == true ?
+                            MySqlConnector.SslModeValues.Required :
                             MySqlConnector.SslModeValues.Preferred;
 
             // Looks up the connector mode for the explicit JDBC SslMode. For example, Disabled
