@@ -113,6 +113,15 @@ namespace Backend.Tests.ConnectionStrings
         }
 
         [Fact]
+        public void ARequiredSslModeStillEncryptsOnMariaDb()
+        {
+            var ado = new StringConverterFactory().Create(ConnectionType.MySqlConnector).FromConnectionStringUntyped("Server=myhost; SslMode=Required");
+            var converted = new ModelConverterFactory().Create(ConnectionType.MySqlConnector, ConnectionType.JdbcMariaConnectorJ).ConvertUntyped(ado.Result);
+
+            Assert.Equal(JdbcMariaConnectorJ.SslModeValues.Trust, ((JdbcMariaConnectorJ)converted.Result).SslMode);
+        }
+
+        [Fact]
         public void MalformedJdbcUrlGivesOneFormatError()
         {
             var result = new StringConverterFactory().Create(ConnectionType.JdbcPostgreSql)

@@ -82,7 +82,7 @@ public class MySqlConnectorToJdbcMariaConnectorJConverter: BaseConnectionConvert
         ConverterUtils.Unmapped(error, c.UseXATransactions, nameof(c.UseXATransactions));
 
         // FirstOrDefault on a tuple array yields (null, null) when nothing matches. So a mode with
-        // no pair here, such as Required, or an unset mode, both become a null SslMode on the JDBC
+        // no pair here, such as Preferred, or an unset mode, both become a null SslMode on the JDBC
         // side.
         var sslModePair = _sslModePairs.FirstOrDefault(p => p.Item1 == c.SslMode);
         
@@ -211,6 +211,7 @@ public class MySqlConnectorToJdbcMariaConnectorJConverter: BaseConnectionConvert
     {
         (default, default),
         (MySqlConnector.SslModeValues.None, JdbcMariaConnectorJ.SslModeValues.Disable),
+        (MySqlConnector.SslModeValues.Required, JdbcMariaConnectorJ.SslModeValues.Trust),
         (MySqlConnector.SslModeValues.VerifyCA, JdbcMariaConnectorJ.SslModeValues.VerifyCa),
         (MySqlConnector.SslModeValues.VerifyFull, JdbcMariaConnectorJ.SslModeValues.VerifyFull)
     };
