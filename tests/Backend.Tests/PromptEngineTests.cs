@@ -1,9 +1,14 @@
 using System;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using ZalriLio.SqlPrompt.Cache.Candidates;
 using ZalriLio.SqlPrompt.Metadata;
 using ZalriLio.SqlPrompt.Metadata.CandidateCollections;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
+using ZalriLio.SqlPrompt.Metadata.Candidates;
+using ZalriLio.SqlPrompt.Metadata.CompletionFragment;
+using ZalriLio.SqlPrompt.Metadata.Engine;
 using ZalriLio.SqlPrompt.Engine.Script;
 using ZalriLio.SqlPrompt.Engine.NewEngine;
 using Xunit;
@@ -50,6 +55,40 @@ namespace Backend.Tests.SqlPrompt
             Assert.Null(objects.Find("OrderNumbers", SqlPromptObjectType.Rule));
             Assert.Null(objects.Find("checkpositive", SqlPromptObjectType.Rule));
             Assert.Empty(objects.Filter("", SqlPromptObjectType.Table));
+        }
+
+        /// <summary>
+        /// Answers an interface's calls by member name; a returned exception is thrown.
+        /// </summary>
+        private sealed class Answers<T> : RealProxy
+        {
+            private readonly Func<string, object[], object> m_Answer;
+
+            private Answers(Func<string, object[], object> answer) : base(typeof(T)) => m_Answer = answer;
+
+            public static T Make(Func<string, object[], object> answer) => (T)new Answers<T>(answer).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var answer = m_Answer(call.MethodName, call.Args);
+                return answer is Exception e ? new ReturnMessage(e, call) : new ReturnMessage(answer, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void AColumnListTheLayoutCannotFormatIsInsertedAsItIs()
+        {
+            var orders = Answers<ZalriLio.SqlPrompt.Metadata.Metadata_Interfaces.ITableDataType>.Make((member, args) => null);
+            var columns = new ColumnGroupCandidate(new IColumnCandidate[] { new ColumnCandidate("Id", orders, null, 0, false, false, false, null), new ColumnCandidate("Note", orders, null, 1, false, false, false, null) });
+            var node = Answers<IBasicTreeNode>.Make((member, args) => member == "get_Start" ? (object)7 : null);
+            var context = Answers<ICompletionContext>.Make((member, args) => member == "get_Node" ? node : member.EndsWith("Index") ? (object)9 : null);
+            var completer = Answers<ICandidateCompleter>.Make((member, args) =>
+                member == "IsQualified" ? false
+                : member == "CompleteQualifiedColumn" ? ((IColumnCandidate)args[1]).Name
+                : (object)new InvalidOperationException("layout failed"));
+
+            Assert.Equal("Id, Note", columns.GetCompletionFragment(completer, context).Fragment);
         }
 
         /// <summary>

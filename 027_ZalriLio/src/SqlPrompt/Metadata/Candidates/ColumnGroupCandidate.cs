@@ -4,9 +4,11 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using log4net;
 using ZalriLio.SqlPrompt.Metadata.CandidateInterfaces;
 using ZalriLio.SqlPrompt.Metadata.CompletionFragment;
 using ZalriLio.SqlPrompt.Metadata.Engine;
+using ZalriLio.SqlPrompt.Metadata.Logging;
 
 namespace ZalriLio.SqlPrompt.Metadata.Candidates
 {
@@ -16,6 +18,8 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
     /// </summary>
     public class ColumnGroupCandidate : CandidateBase
     {
+        private static readonly ILog s_Log = LogService.GetLogger(typeof(ColumnGroupCandidate).FullName);
+
         private readonly IList<IColumnCandidate> m_Columns;
 
         protected bool m_ForceQualification;
@@ -104,12 +108,16 @@ namespace ZalriLio.SqlPrompt.Metadata.Candidates
                 // decide indentation.
                 result = Regex.Replace(result, @"^\s+", "", RegexOptions.Multiline);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Layout failure stops in an attached debugger but otherwise falls back to the
-                // unformatted list, which still has the "SELECT " prefix.
-                Debugger.Break();
-                result = buffer.ToString();
+                // Layout failure is logged, stops only in an attached debugger, and falls back to
+                // the unformatted list without its "SELECT " prefix.
+                s_Log.Error("Could not lay out the column list", ex);
+                if (Debugger.IsAttached)
+                {
+                    Debugger.Break();
+                }
+                result = buffer.ToString(7, buffer.Length - 7);
             }
             var node = context.Node;
             // Climbs to the child of the enclosing "itemexp" so the replaced range covers the
