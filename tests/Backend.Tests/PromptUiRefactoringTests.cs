@@ -35,6 +35,22 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ApplyingTheRewriteToTheScriptTellsItsSubscribers()
+        {
+            var script = new StringScriptProvider(Script);
+            var rewrite = Assert.Single(InsertIntoUpdate(Script.IndexOf("Orders")).GetRewrites(script, CancellationToken.None, out _));
+            var changes = new List<ScriptChangeEventArgs>();
+            script.ScriptChanged += (sender, e) => changes.Add(e);
+
+            script.ReplaceText(script.PositionFromIndex(rewrite.Start), script.PositionFromIndex(rewrite.Start + rewrite.Length), rewrite.Replacement);
+
+            var change = Assert.Single(changes);
+            Assert.Equal(rewrite.Replacement, change.InsertedText);
+            Assert.Equal((rewrite.Start, rewrite.Start + rewrite.Length, rewrite.Start + rewrite.Replacement.Length), (change.StartIndex, change.OldEndIndex, change.NewEndIndex));
+            Assert.Equal("SELECT 1\r\nUPDATE dbo.Orders SET id = 1, total = 2.5\r\nSELECT 2", script.ToString());
+        }
+
+        [Fact]
         public void ACaretOffAnInsertOrAnInsertOfSeveralRowsIsMarkedAndLeftAsItIs()
         {
             Assert.Empty(InsertIntoUpdate(3).GetRewrites(new StringScriptProvider(Script), CancellationToken.None, out var errors));

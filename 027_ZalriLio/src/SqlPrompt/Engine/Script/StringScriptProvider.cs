@@ -43,9 +43,16 @@ namespace ZalriLio.SqlPrompt.Engine.Script
             if (fragment == null)
                 throw new ArgumentNullException("fragment");
             // The deletion happens first, so the insertion position still means the start of the
-            // replaced range.
+            // replaced range. Subscribers are then told of the change, by indexes into the old and
+            // new text.
+            var startIndex = IndexFromPosition(fragment.InsertionStartPosition);
+            var oldEndIndex = IndexFromPosition(fragment.InsertionEndPosition);
+            var charsAfterEnd = IndexFromPosition(EndPosition) - oldEndIndex;
             DeleteSection(fragment.InsertionStartPosition, fragment.InsertionEndPosition);
             Insert(fragment.InsertionStartPosition, fragment.ScriptFragment);
+            var newEndIndex = IndexFromPosition(EndPosition) - charsAfterEnd;
+            var insertedText = GetText(startIndex, newEndIndex);
+            OnScriptChanged(new ScriptChangeEventArgs(insertedText, startIndex, oldEndIndex, newEndIndex, true, insertedText.Length == 0));
         }
 
         /// <summary>

@@ -155,9 +155,16 @@ namespace ZalriLio.SqlPrompt.Metadata.Script
             }
 
             // Deletion must come first, while the end position still refers to the unchanged text.
-            // Inserting first would shift the text that end points to.
+            // Inserting first would shift the text that end points to. Subscribers are then told
+            // of the change, by indexes into the old and new text.
+            var startIndex = IndexFromPosition(fragment.InsertionStartPosition);
+            var oldEndIndex = IndexFromPosition(fragment.InsertionEndPosition);
+            var charsAfterEnd = EndIndex - oldEndIndex;
             DeleteSection(fragment.InsertionStartPosition, fragment.InsertionEndPosition);
             Insert(fragment.InsertionStartPosition, fragment.ScriptFragment);
+            var newEndIndex = EndIndex - charsAfterEnd;
+            var insertedText = GetText(startIndex, newEndIndex);
+            OnScriptChanged(new ScriptChangeEventArgs(insertedText, startIndex, oldEndIndex, newEndIndex, true, insertedText.Length == 0));
         }
 
         /// <summary>
