@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace ZalriLio.InstallerEngine.Project
@@ -50,7 +52,7 @@ namespace ZalriLio.InstallerEngine.Project
 
             using (FileStream fs = File.Open(pathAndFileName, FileMode.Open, FileAccess.Read))
             {
-                var reader = new BinaryFormatter();
+                var reader = new BinaryFormatter {Binder = new ProjectBinder()};
 
                 project = (reader.Deserialize(fs)) as ToolbeltProject;
             }
@@ -81,6 +83,41 @@ namespace ZalriLio.InstallerEngine.Project
             {
                 throw new ZalriLioInstallerException("The file could not be saved in SaveToDisk in ToolbeltProject",
                     ex);
+            }
+        }
+
+        /// <summary>
+        /// Lets the formatter bind only to the types a saved project holds: this assembly's types,
+        /// other product packages, the generic collections and comparers over those, string
+        /// comparers, primitives, enums, strings, Guid and the program icon with its size; anything
+        /// else in the file raises a SerializationException.
+        /// </summary>
+        private sealed class ProjectBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, true);
+                if (!IsProjectType(type))
+                {
+                    throw new SerializationException("Unexpected type in project file: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsProjectType(Type type)
+            {
+                while (type.IsArray)
+                {
+                    type = type.GetElementType();
+                }
+                if (type.IsGenericType)
+                {
+                    return type.Namespace == "System.Collections.Generic" && Array.TrueForAll(type.GetGenericArguments(), IsProjectType);
+                }
+                return type.Assembly == typeof(ToolbeltProject).Assembly || typeof(IToolbeltProjectItem).IsAssignableFrom(type)
+                    || typeof(StringComparer).IsAssignableFrom(type) || type == typeof(System.Globalization.CompareInfo)
+                    || type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Guid)
+                    || type == typeof(Icon) || type == typeof(Size);
             }
         }
     }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using ZalriLio.InstallerEngine;
 using ZalriLio.InstallerEngine.Interfaces;
@@ -121,6 +123,18 @@ namespace Backend.Tests.Installer
             {
                 Environment.CurrentDirectory = before;
             }
+        }
+
+        [Fact]
+        public void FileHoldingAnotherTypeIsRefused()
+        {
+            var path = Path.Combine(m_Dir, ToolbeltProject.DefaultFileName());
+            using (var stream = File.Create(path))
+            {
+                new BinaryFormatter().Serialize(stream, new System.Collections.ArrayList { "x" });
+            }
+
+            Assert.Throws<SerializationException>(() => ToolbeltProject.LoadFromDisk(path));
         }
 
         [Fact]
