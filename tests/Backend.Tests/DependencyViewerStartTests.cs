@@ -95,6 +95,29 @@ namespace Backend.Tests
             }
         }
 
+        // A source's SQL login password is saved encrypted and reads back as typed; a project saved
+        // before holds it as written and reads the same.
+        [Fact]
+        public void ASourcesPasswordIsSavedEncryptedAndReadsBack()
+        {
+            var text = new System.IO.StringWriter();
+            using (var writer = new System.Xml.XmlTextWriter(text))
+                new DependencyTracker.Core.ServerSource { ServerName = "dbhost", UserName = "reader", Password = "Shop-Pass1" }.WriteXml(writer);
+            Assert.DoesNotContain("Shop-Pass1", text.ToString());
+
+            var saved = new System.Xml.XmlDocument();
+            saved.LoadXml(text.ToString());
+            var read = new DependencyTracker.Core.ServerSource();
+            read.ReadXml(saved.DocumentElement);
+            Assert.Equal("Shop-Pass1", read.Password);
+
+            var older = new System.Xml.XmlDocument();
+            older.LoadXml("<serverSourceBase><serverName>dbhost</serverName><userName>reader</userName><password>Old-Pass2</password>" +
+                "<integratedSecurity>false</integratedSecurity></serverSourceBase>");
+            read.ReadXml(older.DocumentElement);
+            Assert.Equal("Old-Pass2", read.Password);
+        }
+
         /// <summary>
         /// No SQL Server runs here: a database the engine reads from a scripts folder is handed to
         /// the live-database cache for dbhost.shop, which the project's network then loads and maps

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using App.Core;
 using ZalriLio.SQLTools.UI.MyComparisonProjects.Util;
 
 namespace DependencyTracker.Core
@@ -20,7 +21,7 @@ namespace DependencyTracker.Core
         {
             writer.WriteElementString("serverName", serverName);
             writer.WriteElementString("userName", userName);
-            writer.WriteElementString("password", password);
+            writer.WriteElementString("encryptedPassword", PasswordProtector.Encrypt(password));
             writer.WriteElementString("integratedSecurity", integratedSecurity ? "true" : "false");
         }
 
@@ -104,7 +105,9 @@ namespace DependencyTracker.Core
 
             serverName = reader.GetOrAddChild("serverName").Value;
             userName = reader.GetOrAddChild("userName").Value;
-            password = reader.GetOrAddChild("password").Value;
+            // Files saved before the password was encrypted hold it as written, under "password".
+            var encryptedPassword = reader.GetOrAddChild("encryptedPassword").Value;
+            password = encryptedPassword.Length != 0 ? PasswordProtector.Decrypt(encryptedPassword) : reader.GetOrAddChild("password").Value;
             integratedSecurity = reader.GetOrAddChild("integratedSecurity").BoolValue;
         }
     }
