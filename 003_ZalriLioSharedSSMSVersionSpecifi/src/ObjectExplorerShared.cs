@@ -545,11 +545,11 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
                         switch (functionType)
                         {
                             case 1:
-                                objectType = ObjectType.TableValuedFunction;
+                                objectType = ObjectType.ScalarFunction;
                                 return true;
                             case 2:
                             case 3:
-                                objectType = ObjectType.ScalarFunction;
+                                objectType = ObjectType.TableValuedFunction;
                                 return true;
                             default:
                                 throw new ArgumentOutOfRangeException("info", functionType,

@@ -483,17 +483,17 @@ namespace ZalriLio.SharedSSMS.VersionSpecific
 					SsmsObjectType = default(SsmsObjectType);
 					return false; //don't report system functions
 				}
-				// FunctionType 1 is reported as table-valued and 2 or 3 as scalar-valued; any
+				// FunctionType 1 is reported as scalar-valued and 2 or 3 as table-valued; any
 				// other value throws, and a missing value fails the cast.
 				var functionType = (int)info["FunctionType"];
 				switch (functionType)
 				{
 					case 1:
-						SsmsObjectType = SsmsObjectType.TableValuedFunction;
+						SsmsObjectType = SsmsObjectType.ScalarValuedFunction;
 						return true;
 					case 2:
 					case 3:
-						SsmsObjectType = SsmsObjectType.ScalarValuedFunction;
+						SsmsObjectType = SsmsObjectType.TableValuedFunction;
 						return true;
 					default:
 						throw new ArgumentOutOfRangeException("info", functionType, "Didn't understand function type");

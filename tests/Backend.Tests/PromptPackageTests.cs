@@ -51,7 +51,8 @@ namespace Backend.Tests
             public string InvariantName => m_UniqueName;
             public string ViewIdentity => null;
             public object Connection { get; set; } = new SqlConnectionInfo("SRV", "sa", "pw") { DatabaseName = "master" };
-            public object this[string propertyName] => propertyName == "UniqueName" ? m_UniqueName : null;
+            public int? FunctionType { get; set; }
+            public object this[string propertyName] => propertyName == "UniqueName" ? m_UniqueName : propertyName == "FunctionType" ? (object)FunctionType : null;
             public object GetService(Type serviceType) => null;
         }
 
@@ -130,6 +131,18 @@ namespace Backend.Tests
             Assert.Equal("Server/Databases/Database/UserTables/Table", node.Path);
             Assert.Equal("Table", node.Type);
             Assert.Equal("Sales", ((IObjectExplorerNodeWithAssociatedConnection)node).ConnectionProperties.DatabaseName);
+        }
+
+        [Fact]
+        public void ScalarFunctionNodeIsReadAsAScalarValuedFunction()
+        {
+            var database = new Node(null, "Server[@Name='SRV']/Database[@Name='Sales']", "Sales");
+            var functions = new Node(database, database.Context, "Functions", "UserDefinedFunctions");
+            var function = new Node(functions, database.Context + "/UserDefinedFunction[@Name='Total' and @Schema='dbo']", "dbo.Total") { FunctionType = 1 };
+
+            var node = new ZalriLio.SharedSSMS.VersionSpecific.ObjectExplorer().ParseNodeInformation(function);
+
+            Assert.Equal(SsmsObjectType.ScalarValuedFunction, ((ZalriLio.SharedSSMS.ObjectExplorer.NodeImplementation.ObjectExplorerNode)node).DatabaseObject.Type);
         }
     }
 
