@@ -135,10 +135,12 @@ namespace ZalriLio.DalbeBex.Rewriter.Analysis
 						{
 							leader.m_Supercedes = previousObject.m_Supercedes;
 						}
-						else
+						else if (previousObject.m_Supercedes != null)
 						{
 							m_Superceded[key] = previousObject.m_Supercedes;
 						}
+						else
+							m_Superceded.Remove(key);
 					}
 					else
 					{

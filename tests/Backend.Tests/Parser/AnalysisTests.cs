@@ -75,5 +75,20 @@ namespace Backend.Tests.Parser
             Assert.NotEmpty(recorder.Visited);
             Assert.Equal(recorder.Visited.Count, new HashSet<Element>(recorder.Visited).Count);
         }
+
+        [Fact]
+        public void RemovingTheOnlySupersededDefinitionLeavesNothingToRestore()
+        {
+            var provider = new AnalysisProvider<int>();
+            Element first = new Element(), second = new Element();
+            provider.DeclareObject("@a", first, 1);
+            provider.DeclareObject("@a", second, 2);
+
+            provider.RemoveObjectWithDefinition("@a", first, false);
+            provider.RemoveObject("@a", true);
+
+            Assert.False(provider.ObjectIsDeclared("@a"));
+            Assert.Empty(provider.AllDefinitionsForObject("@a"));
+        }
     }
 }
