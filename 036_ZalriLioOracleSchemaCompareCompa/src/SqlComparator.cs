@@ -415,20 +415,14 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                 var wsDst = enum2.MoveNext(); if (wsDst) ++dstDiffPos;
                 while (wsSrc || wsDst)
                 {
-                    // After whitespace was skipped the enumerator already rests on a new
-                    // character, so it must not move again in this round.
-                    bool skipColl1Incr = false, skipColl2Incr = false;
-
                     while (wsSrc && char.IsWhiteSpace(enum1.Current))
                     {
                         wsSrc = enum1.MoveNext(); if (wsSrc) ++srcDiffPos;
-                        skipColl1Incr = true;
                     }
 
                     while (wsDst && char.IsWhiteSpace(enum2.Current))
                     {
                         wsDst = enum2.MoveNext(); if (wsDst) ++dstDiffPos;
-                        skipColl2Incr = true;
                     }
 
                     // One comment has more non-whitespace text than the other.
@@ -454,15 +448,9 @@ namespace ZalriLio.Oracle.SchemaCompare.Comparison
                             }
                         }
 
-                        if (!skipColl1Incr)
-                        {
-                            wsSrc = enum1.MoveNext(); if (wsSrc) ++srcDiffPos;
-                        }
-
-                        if (!skipColl2Incr)
-                        {
-                            wsDst = enum2.MoveNext(); if (wsDst) ++dstDiffPos;
-                        }
+                        // Both characters have been compared, so each side moves on.
+                        wsSrc = enum1.MoveNext(); if (wsSrc) ++srcDiffPos;
+                        wsDst = enum2.MoveNext(); if (wsDst) ++dstDiffPos;
                     }
                 }
             }

@@ -136,6 +136,14 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void CommentsDifferingOnlyInInnerWhitespaceCompareEqual()
+        {
+            var options = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default;
+            Assert.False(SqlComparator.PLSQLComparison("BEGIN /* a b */ NULL; END;", "BEGIN /* ab */ NULL; END;", new Dictionary<string, string>(), options).Different);
+            Assert.True(SqlComparator.PLSQLComparison("BEGIN /* a b */ NULL; END;", "BEGIN /* ac */ NULL; END;", new Dictionary<string, string>(), options).Different);
+        }
+
+        [Fact]
         public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
         {
             var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);
