@@ -144,6 +144,27 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheLogOfAnExcludedMaterializedViewIsDroppedByItself()
+        {
+            var target = Database("target", 1);
+            target.MaterializedViews.Add(new MaterializedView("HR", "EMP_MV", target));
+            target.MaterializedViewLogs.Add(new MaterializedViewLog("HR", "EMP_MV", target) { RefreshMode = RefreshMode.Synchronous });
+            using (var comparison = new DatabaseComparison(Database("source", 1), target, new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                // The view stays in the target, so nothing drops its log with it.
+                comparison.MaterializedViews.Single().Include = false;
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                actions.PrepareActions();
+                actions.GenerateActions();
+                Assert.Contains("DROP MATERIALIZED VIEW LOG ON hr.emp_mv", actions.Script.GetScript(), StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        [Fact]
         public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
         {
             var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);

@@ -151,8 +151,8 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
 			foreach (var difference in differences)
 			{
-				// Skips logs that will go implicitly with a target-only materialized view of the
-				// same fully qualified name. Fast-refresh logs are always dropped explicitly.
+				// Skips logs that will go implicitly with an included target-only materialized view
+				// of the same fully qualified name. Fast-refresh logs are always dropped explicitly.
 				if (!WillBeDroppedWithMaterializedView(difference))
 					state.AddAction(difference, new DropMaterializedViewLogAction(difference, state.ScriptInfo));
 			}
@@ -165,7 +165,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators
 
         private static bool MViewWithNameWillBeDropped(MaterializedViewLogDifference d, string name)
         {
-            return d.Comparison.MaterializedViews.Any(x => x.ComparisonStatus == ComparisonStatus.OnlyInTarget && x.ObjectInTarget.FullyQualifiedName == name);
+            return d.Comparison.MaterializedViews.Any(x => x.Include && x.ComparisonStatus == ComparisonStatus.OnlyInTarget && x.ObjectInTarget.FullyQualifiedName == name);
         }
 	}
 }
