@@ -165,6 +165,30 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void APartitionAddedWithAutomaticListPartitioningRebuildsTheTable()
+        {
+            Func<string, bool, string[], SchemaCompareDatabase> database = (folder, automatic, partitions) =>
+            {
+                var db = Database(folder, 1);
+                var storage = new PartitionedHeapTableStorage(PartitioningType.List, PartitioningType.None, automatic, partitions.Length, 0);
+                for (var i = 0; i < partitions.Length; i++)
+                    storage.Partitions.Add(new HeapTablePartition(partitions[i], "'" + partitions[i] + "'", i + 1, 0, PartitioningType.List, ZalriLio.Oracle.SchemaCompare.ObjectModel.Interfaces.Enums.PartitionIndexing.On, null));
+                db.Tables.Add(new Table("HR", "EMP", db) { Storage = storage });
+                return db;
+            };
+            var options = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default;
+            options[Option.IncludeStoragePartitioning] = true;
+            using (var comparison = new DatabaseComparison(database("source", true, new[] { "P_EU", "P_US" }), database("target", false, new[] { "P_EU" }), new Dictionary<string, string>(), options))
+            {
+                comparison.Compare();
+                var storage = ((TableDifference) comparison.FindDifferenceBySourceName("HR", "EMP")).Storage.PartitionedHeapTableStorageDifference;
+                Assert.True(storage.IsAutomaticDifferent);
+                // The partition only in the source is a change besides the automatic flag.
+                Assert.True(ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table.TableActionGenerator.HasAnyDifferenceOtherThanAutomaticness(storage));
+            }
+        }
+
+        [Fact]
         public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
         {
             var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);

@@ -828,7 +828,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 		private static bool CompareDifferences(object diff)
 		{
 			// A nested difference decides by its own status. The partitioned storage difference
-			// itself is let through so its collection properties are walked instead.
+			// itself is let through so the elements of its collection properties are walked instead.
 			if (diff is IDifference temp && diff is not PartitionedHeapTableStorageDifference)
 			{
 				return temp.ComparisonStatus != ComparisonStatus.Equal;
@@ -837,6 +837,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.ActionGenerators.Table
 				.Where(x => typeof(IEnumerable<object>).IsAssignableFrom(x.PropertyType))
 				.Select(x => x.GetValue(diff))
 				.Where(x => x is not DatabaseComparison)
+				.SelectMany(x => (IEnumerable<object>)x)
 				.Any(x => CompareDifferences(x));
 		}
 
