@@ -189,6 +189,35 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AChangedIdentityColumnKeepsTheTargetSequencePosition()
+        {
+            Func<string, decimal, decimal, SchemaCompareDatabase> database = (folder, cacheSize, lastNumber) =>
+            {
+                var db = Database(folder, 1);
+                var table = new Table("HR", "EMP", db);
+                table.Columns.Add(new Column(table, "ID", 1, true) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Number(10, 0), IdentityAlways = true,
+                    IdentitySequence = new Sequence("HR", "ISEQ$$_1", db) { IncrementBy = 1, MinValue = 1, MaxValue = 1000, CacheSize = cacheSize, LastNumber = lastNumber } });
+                db.Tables.Add(table);
+                return db;
+            };
+            // The default options keep the target's current sequence value.
+            using (var comparison = new DatabaseComparison(database("source", 20, 1), database("target", 50, 500), new Dictionary<string, string>(), ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                actions.PrepareActions();
+                actions.GenerateActions();
+                var script = actions.Script.GetScript();
+                Assert.Contains("CACHE 20", script);
+                Assert.DoesNotContain("START WITH", script);
+                Assert.DoesNotContain(actions.Warnings, w => w.WarningType == ZalriLio.Oracle.SchemaCompare.Actions.Warnings.WarningType.IdentitySequenceNumberLost);
+            }
+        }
+
+        [Fact]
         public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
         {
             var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);

@@ -265,10 +265,10 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
                     if (ScriptInfo.Options[Option.IgnoreSequenceCurrentValue] && target != null)
                     {
                         // Increment sign matters: a descending sequence (IncrementBy < 0) whose
-                        // MaxValue is above the target's last number, or an ascending one whose
-                        // MinValue is below it, also counts as a range that loses the target
+                        // MaxValue is below the target's last number, or an ascending one whose
+                        // MinValue is above it, also counts as a range that loses the target
                         // position.
-                        if ((source.MaxValue < target.LastNumber) || (source.MinValue > target.LastNumber) || (source.IncrementBy < 0 && source.MaxValue > target.LastNumber) || source.IncrementBy > 0 && source.MinValue < target.LastNumber)
+                        if ((source.MaxValue < target.LastNumber) || (source.MinValue > target.LastNumber) || (source.IncrementBy < 0 && source.MaxValue < target.LastNumber) || source.IncrementBy > 0 && source.MinValue > target.LastNumber)
                         {
                             if (!Guid.TryParse(source.Name, out _))
                             {
