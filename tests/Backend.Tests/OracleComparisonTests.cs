@@ -218,6 +218,34 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ATableWhoseTablespaceChangedIsMovedThere()
+        {
+            Func<string, string, SchemaCompareDatabase> database = (folder, tablespace) =>
+            {
+                var db = Database(folder, 1);
+                var table = new Table("HR", "EMP", db);
+                table.Columns.Add(new Column(table, "ID", 1, true) { Datatype = new ZalriLio.Oracle.Common.Datatypes.Number(10, 0) });
+                ((SegmentStorage) table.Storage).Tablespace = tablespace;
+                db.Tables.Add(table);
+                return db;
+            };
+            var options = ZalriLio.Oracle.SchemaCompare.ObjectModel.Options.Default;
+            options[Option.IncludeStorageTablespace] = true;
+            using (var comparison = new DatabaseComparison(database("source", "USERS"), database("target", "DATA"), new Dictionary<string, string>(), options))
+            {
+                comparison.Compare();
+                comparison.IncludeAll();
+                var actions = new SyncActions(comparison, null);
+                actions.CalculateDependencies();
+                actions.FindSyncIssues();
+                actions.PrepareActions();
+                actions.GenerateActions();
+                // A table reaches another tablespace only by a MOVE.
+                Assert.Contains("ALTER TABLE hr.emp MOVE", actions.Script.GetScript());
+            }
+        }
+
+        [Fact]
         public void AJobRaisingSeveralEventsIsReadWithAllOfThem()
         {
             var read = typeof(DatabaseFactory).GetMethod("GetJobRaiseEvents", BindingFlags.NonPublic | BindingFlags.Static);

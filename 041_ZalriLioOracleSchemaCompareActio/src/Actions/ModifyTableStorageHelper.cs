@@ -386,7 +386,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 			{
 				// Overflow storage is scripted here only when the overflow exists on both sides.
 				// An overflow missing from the target is added separately by GetOtherActions.
-				get { return m_IncludeOverflow && m_Difference.OverflowStorage.ComparisonStatus == ComparisonStatus.OnlyInSource ? new CreateSegmentStorage(m_Difference.OverflowStorage.ObjectInSource, TargetVersion, true) : null; }
+				get { return m_IncludeOverflow && m_Difference.OverflowStorage.ComparisonStatus == ComparisonStatus.Different ? new AlterSegmentStorage(m_Difference.OverflowStorage) : null; }
 			}
 
 			public string OverflowColumn
@@ -418,7 +418,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 				{
 					// LOB segments that exist on only one side, or that the MOVE already rebuilt,
 					// are skipped here.
-					if (lobDiff.ComparisonStatus != ComparisonStatus.OnlyInSource || moveSegments.Contains(lobDiff))
+					if (lobDiff.ComparisonStatus != ComparisonStatus.Different || moveSegments.Contains(lobDiff))
 						continue;
 					// VARRAY columns take plain storage attributes under MODIFY VARRAY, not a full
 					// LOB storage clause.
@@ -454,22 +454,22 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 			protected static bool RequireMoveSegment(IStorageDifference diff)
 			{
 				// Tablespace and freelist-group changes cannot be made in place, so they force a
-				// MOVE. Only segments that exist on both sides (status Create) qualify.
-				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (diff.TablespaceDifferent || diff.FreelistGroupsDifferent);
+				// MOVE. Only segments that exist on both sides (status Different) qualify.
+				return diff.ComparisonStatus == ComparisonStatus.Different && (diff.TablespaceDifferent || diff.FreelistGroupsDifferent);
 			}
 
 			protected static bool RequireMoveSegment(IotStorageDifference diff)
 			{
 				// For an index-organized table, a change to the mapping table or the index
 				// compression also forces a move of the index segment.
-				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (RequireMoveSegment(diff.IndexStorage) || diff.MappingTableDifferent || diff.IndexStorage.CompressionLevelDifferent);
+				return diff.ComparisonStatus == ComparisonStatus.Different && (RequireMoveSegment(diff.IndexStorage) || diff.MappingTableDifferent || diff.IndexStorage.CompressionLevelDifferent);
 			}
 
 			private static bool RequireMoveSegment(LobPartitionDifference diff)
 			{
 				// SecureFile, in-row storage and chunk size are fixed when a LOB segment is built,
 				// so changing any of them needs a move.
-				return diff.ComparisonStatus == ComparisonStatus.OnlyInSource && (RequireMoveSegment((IStorageDifference)diff) || diff.SecureFileDifferent || diff.InRowStorageDifferent || diff.ChunkDifferent);
+				return diff.ComparisonStatus == ComparisonStatus.Different && (RequireMoveSegment((IStorageDifference)diff) || diff.SecureFileDifferent || diff.InRowStorageDifferent || diff.ChunkDifferent);
 			}
 		}
 
