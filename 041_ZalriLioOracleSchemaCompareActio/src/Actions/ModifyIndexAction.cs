@@ -55,7 +55,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
             if (ScriptInfo.Options.HasAnyStorageOption())
             {
                 var storageDiff = Difference.Storage;
-                if (storageDiff is { ComparisonStatus: ComparisonStatus.Different })
+                if (storageDiff is { ComparisonStatus: ComparisonStatus.Different } && !(storageDiff is PartitionedIndexStorageDifference))
                 {
                     sw.Append(' ');
                     AddAlterStorage(sw, Difference.Storage);
@@ -125,8 +125,7 @@ namespace ZalriLio.Oracle.SchemaCompare.Actions.Actions
 
         private void AddAlterStorage(ZalriLio.Oracle.Utils.IndentWriter sw, IndexStorageDifference diff)
         {
-            // Partitioned index storage gets no clause at all, though the caller has already added
-            // a space and marked the statement as needed.
+            // Partitioned index storage gets no clause at all; the caller does not pass it.
             if (diff is PartitionedIndexStorageDifference)
             {
                 return;
