@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using UsageServerStandIn;
 using Xunit;
 using ZalriLio.Usage.Client;
+using ZalriLio.Usage.Client.Payload.SessionStarted.DotNetFramework;
 using ZalriLio.Usage.Client.Providers.FileProperties;
 
 namespace Backend.Tests.Usage
@@ -134,6 +136,15 @@ namespace Backend.Tests.Usage
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void SessionStartedDisplayData_NamesTheHighContrastSettingForWhatItIs()
+        {
+            var summary = JObject.FromObject(new DisplayDataSource(e => { }).GetData().Summary);
+
+            Assert.Equal(SystemInformation.HighContrast, (bool)summary["highContrast"]);
+            Assert.Null(summary["highDpiMode"]);
         }
 
         public void Dispose()

@@ -16,14 +16,14 @@ namespace ZalriLio.Usage.Client.Payload.SessionStarted.DotNetFramework
             var dpiData = GetDataSafely(MonitorDpiInfoHelper.GetBasicDpi);
             var summary = new
             {
-                highDpiMode = SystemInformation.HighContrast,
+                highContrast = SystemInformation.HighContrast,
                 dpi = dpiData,
                 screens = screenData.Summary
             };
 
             var detailed = new
             {
-                highDpiMode = SystemInformation.HighContrast,
+                highContrast = SystemInformation.HighContrast,
                 dpi = dpiData,
                 screens = screenData.Detailed
             };
