@@ -8,6 +8,7 @@ using ZalriLio.SqlServer.SharedGUI.ViewModels.Connection.Options;
 using ZalriLio.SqlServer.ConnectionControl.Controllers;
 using ZalriLio.SqlServer.ConnectionControl.SmartAssembly;
 using ZalriLio.SqlServer.SharedGUI.Dialogs.CreateDatabase.View;
+using ZalriLio.SqlServer.SharedGUI.Extensions;
 using ZalriLio.SqlServer.SharedGUI.Services;
 using ZalriLio.SqlServer.SharedGUI.Services.DatabaseCreation;
 using ZalriLio.SqlServer.SharedGUI.ViewModels.CreateDatabase;
@@ -62,7 +63,7 @@ namespace ZalriLio.SqlServer.SharedGUI.ViewModels.Connection
 			// otherwise the dialog gets null.
 			if (ViewModel.Other != null)
 			{
-				toConnectionString = ToConnectionString();
+				toConnectionString = new RedactedString(((DalbeBex.Engine.LiveDatabaseSource) ViewModel.Other.ToEngineDataSource()).ToConnectionString());
 			}
 
 			var createDatabaseViewModel = new CreateDatabaseViewModel(new DialogService(m_WindowLauncherService, window), m_DatabaseCreatorService, m_MessageBoxPresenterService, m_FileNameSanitizer, fromConnectionString, toConnectionString);
