@@ -217,9 +217,9 @@ namespace ZalriLio.SQLPrompt.CommonUI.Options.Pages.Snippets.ViewModels
             // New snippets have no baseline to refresh.
             if (_originalSnippet == null) return;
 
-            // The baseline keeps the original placeholders, so IsDirty still compares placeholders
-            // against the state before saving.
-            var placeholders = new List<ISnippetPlaceholder>(_originalSnippet.Placeholders);
+            // The baseline takes the placeholders just saved, so IsDirty compares placeholders
+            // against the state after saving.
+            var placeholders = new List<ISnippetPlaceholder>(Placeholders.ToISnippetPlaceholders());
 
             _originalSnippet = new Snippet(_shortcut, _description, _code, placeholders, _isShared, _originalSnippet.Owner);
         }
