@@ -27,6 +27,11 @@ namespace ZalriLio.Shared.Controls.SQL
 		/// List of created RunCache objects in order to close them later
 		/// </summary>
 		private IList<RunCache> colorInfos = new List<RunCache>();
+
+		/// <summary>
+		/// true once Dispose has closed colorInfos; a cache that arrives later is closed at once
+		/// </summary>
+		private bool colorInfosClosed = false;
 		
 		/// <summary>
 		/// Object containing syntax highlighting information
@@ -145,8 +150,13 @@ namespace ZalriLio.Shared.Controls.SQL
 			RunCache info = task.EndInvoke(result);
 			BackgroundTokenizer info2 = (BackgroundTokenizer)task.Target;
 
-			// Close it later when the control is shut down
-			colorInfos.Add(info);
+			// Close it later when the control is shut down, or now if it already has been
+			lock (colorInfos)
+			{
+				colorInfos.Add(info);
+				if (colorInfosClosed && info != null)
+					info.Close();
+			}
 
 			// A result for a block that has since been replaced is not shown, but it was still
 			// added above so it gets closed on dispose.
@@ -165,10 +175,14 @@ namespace ZalriLio.Shared.Controls.SQL
 		{
 			if (disposing)
 			{
-				foreach (RunCache info in colorInfos)
+				lock (colorInfos)
 				{
-					if (info != null)
-						info.Close();
+					foreach (RunCache info in colorInfos)
+					{
+						if (info != null)
+							info.Close();
+					}
+					colorInfosClosed = true;
 				}
 			}
 			base.Dispose(disposing);
