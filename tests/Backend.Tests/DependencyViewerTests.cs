@@ -143,5 +143,17 @@ namespace Backend.Tests
 
             Assert.Null(new App.Diagram.GraphTooltipProvider().GetNodeTooltip(node, new System.Drawing.Point(5, 5), new System.Drawing.Point(5, 5)));
         }
+
+        // A stored login is looked up by its security mode, as the diagram does when it
+        // tries integrated security and then a SQL login for a database.
+        [Fact]
+        public void AStoredSqlLoginIsFoundBySecurityMode()
+        {
+            var logins = new App.Dependencies.LoginList();
+            var sqlLogin = logins.Add("dbhost", "Sales", false, "ann", "secret", true);
+
+            Assert.Same(sqlLogin, logins.FindLogin("dbhost", "Sales", false));
+            Assert.Null(logins.FindLogin("dbhost", "Sales", true));
+        }
     }
 }

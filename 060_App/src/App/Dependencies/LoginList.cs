@@ -127,15 +127,15 @@ namespace App.Dependencies
         }
 
         /// <summary>
-        /// Unlike ContainsEnabledLogin, enabled must match exactly, so false finds only disabled
-        /// logins.
+        /// Unlike ContainsEnabledLogin, the security mode must match exactly and the enabled flag
+        /// is not looked at.
         /// </summary>
-        public virtual ILoginCredentials FindLogin(string instance, string database, bool enabled)
+        public virtual ILoginCredentials FindLogin(string instance, string database, bool useIntegratedSecurity)
         {
             foreach (ILoginCredentials login in logins)
             {
                 if (login.Instance == instance && login.Database == database &&
-                    login.Enabled == enabled)
+                    login.UseIntegratedSecurity == useIntegratedSecurity)
                 {
                     return login;
                 }
