@@ -80,6 +80,22 @@ namespace Backend.Tests
             AssertNoOverlap(graph);
         }
 
+        // Taking node sizes in, the multilevel layout widens its edge length by the nodes' average
+        // size for the run only, so the setting must read the same after the run.
+        [Fact]
+        public void TheMultilevelLayoutKeepsItsEdgeLengthAfterARunThatTakesNodeSizesIn()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex a = Node(graph, 0, 0), b = Node(graph, 0, 0, 30, 29), c = Node(graph, 0, 0);
+            graph.CreateEdge(a, b);
+            graph.CreateEdge(b, c);
+            var layouter = new App.Layout.MultilevelLayouter { NodeSizeAware = true, PreferredEdgeLength = 50 };
+
+            layouter.ApplyLayout(graph);
+
+            Assert.Equal(50, layouter.PreferredEdgeLength);
+        }
+
         [Fact]
         public void TheOrthogonalRouterGoesAroundANodeBoxInTheWay()
         {

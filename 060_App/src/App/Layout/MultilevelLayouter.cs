@@ -121,7 +121,7 @@ namespace App.Layout
 					// preferredEdgeLength is widened temporarily by the average half-size of the
 					// nodes and restored after layout. An exception in between would leave it
 					// widened.
-					preferredEdgeLength = (int)((double)preferredEdgeLength + 2.0 * averageNodeSize);
+					preferredEdgeLength += (int)(2.0 * averageNodeSize);
 				}
 				Initialize(graph);
 				int level = levelCount - 1;
@@ -211,7 +211,7 @@ namespace App.Layout
 				}
 				if (nodeSizeAware)
 				{
-					preferredEdgeLength = (int)((double)preferredEdgeLength - 2.0 * averageNodeSize);
+					preferredEdgeLength -= (int)(2.0 * averageNodeSize);
 				}
 				// Positions are stored by node index, so nodes[i] must have index i.
 				for (int i = nodeCount - 1; i >= 0; i--)
