@@ -96,6 +96,36 @@ namespace Backend.Tests
             Assert.Equal(50, layouter.PreferredEdgeLength);
         }
 
+        // In sphere mode 1 with no node chosen no node may move, so the run stops before laying out
+        // and must leave the grouped graph with its own edges only.
+        [Fact]
+        public void TheOrganicLayoutWithNoChosenNodeLeavesAGroupedGraphsEdgesAsTheyWere()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex group = Node(graph, 0, 0, 100, 100);
+            Vertex a = Node(graph, 10, 10), b = Node(graph, 50, 50);
+            graph.CreateEdge(a, b);
+            IMutableStore ids = graph.CreateNodeMap();
+            IMutableStore parents = graph.CreateNodeMap();
+            IMutableStore groups = graph.CreateNodeMap();
+            foreach (Vertex node in graph.GetNodeArray())
+            {
+                ids.SetObject(node, node);
+            }
+            parents.SetObject(a, group);
+            parents.SetObject(b, group);
+            groups.SetBool(group, true);
+            graph.SetDataProvider(Ranking.DataKeys.NodeIdDpKey, ids);
+            graph.SetDataProvider(Ranking.DataKeys.ParentNodeIdDpKey, parents);
+            graph.SetDataProvider(Ranking.DataKeys.GroupDpKey, groups);
+            graph.SetDataProvider(App.Layout.OrganicLayouter.SphereOfActionNodesKey, graph.CreateNodeMap());
+
+            new App.Layout.OrganicLayouter { SphereOfAction = (App.Layout.Justification)1 }.ApplyLayout(graph);
+
+            Assert.Equal(3, graph.NodeCount);
+            Assert.Equal(1, graph.EdgeCount);
+        }
+
         [Fact]
         public void TheOrthogonalRouterGoesAroundANodeBoxInTheWay()
         {

@@ -708,9 +708,17 @@ namespace App.Layout
             groupRepulsionFactor = strength * Math.Pow(preferredEdgeLength, -(double) (groupRepulsionExponent + 1));
             if (!InitializeNodes(layoutGraph, layers))
             {
+                for (int i = 0; i < hierarchyEdges.Count; i++)
+                {
+                    layoutGraph.RemoveEdge((Edge)hierarchyEdges.GetElementAt(i));
+                }
+                hierarchyEdges = null;
+                fixedAncestors = null;
+                edgeKinds = null;
                 if (groupTree != null)
                 {
                     groupTree.Dispose();
+                    groupTree = null;
                 }
                 if (hiddenEdges != null)
                 {
