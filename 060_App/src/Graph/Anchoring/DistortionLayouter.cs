@@ -172,12 +172,10 @@ namespace Graph.Anchoring
         double deltaX = point.pointX - this.center.XCoord;
         double deltaY = point.pointY - this.center.YCoord;
         double distanceX = Math.Abs(deltaX);
-        // When the point has the same x as the centre, y is left unchanged too, since the method
-        // returns before reaching it.
-        if (distanceX == 0.0)
-          return;
         double distortedX;
-        if (distanceX < this.innerRadius)
+        if (distanceX == 0.0)
+          distortedX = 0.0;
+        else if (distanceX < this.innerRadius)
           distortedX = distanceX * this.magnification;
         else if (distanceX < this.outerRadius)
           distortedX = distanceX * this.magnification - (distanceX - this.innerRadius) * (distanceX - this.innerRadius) * this.falloff;
