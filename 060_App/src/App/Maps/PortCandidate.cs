@@ -422,12 +422,12 @@ namespace App.Maps
 				case LayoutDirection.FlowLeftToRight:
 					return XOffset;
 				case LayoutDirection.FlowBottomUp:
-					// The Port flag negates the y offset in this direction.
+					// The y offset is negated here, as in GetYOffsetAt, unless the Port flag is set.
 					if ((groupFlags & GroupFlags.Port) != 0)
 					{
-						return -YOffset;
+						return YOffset;
 					}
-					return YOffset;
+					return -YOffset;
 				case LayoutDirection.RightToLeft:
 					return -XOffset;
 			}

@@ -1,0 +1,39 @@
+using Algorithms;
+using App.Grid.Layout;
+using App.Maps;
+using GraphAlgorithms;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // Runs of the layout library's grid layout and port code; they begin behind its licence check as
+    // GraphLayoutRunTests does, so this class joins the same collection.
+    [Collection("LayoutGraph")]
+    public class GraphGridLayoutTests
+    {
+        private static GraphBuilder BehindTheLicenceCheck()
+        {
+            var graph = new GraphBuilder();
+            GraphLayout.LinkList.SkipAppend = false;
+            return graph;
+        }
+
+        private static Vertex Node(GraphBuilder graph, double x, double y, double width = 30, double height = 30)
+        {
+            Vertex node = graph.CreateNode();
+            graph.SetSize(node, width, height);
+            graph.SetLocation(node, x, y);
+            return node;
+        }
+
+        [Fact]
+        public void ABottomUpPortTakesTheSameYOffsetWhenComparedAsWhenPlacedUnderTheDefaultMirroring()
+        {
+            PortCandidate port = PortCandidate.AtOffset(3, 5, PortFlags.Sublayouter);
+            GroupFlags mirrorMask = new PortAssigner().MirrorMask;
+
+            Assert.Equal(port.GetYOffsetAt(Direction.FlowBottomUp),
+                port.GetYOffsetFlagged(Direction.FlowBottomUp, mirrorMask));
+        }
+    }
+}
