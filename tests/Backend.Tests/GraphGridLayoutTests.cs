@@ -27,6 +27,21 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AGridLayoutWithoutGroupsLaysOutNodesThatHaveNoCell()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex top = Node(graph, 0, 0), bottom = Node(graph, 0, 0);
+            graph.CreateEdge(top, bottom);
+            var grid = new PartitionGrid(1, 2);
+            graph.SetDataProvider(PartitionGrid.partitionKey, ProviderFactory.Constant(grid));
+            graph.SetDataProvider(PartitionGrid.partitionCellKey, ProviderFactory.VertexObjects(new object[graph.NodeCount]));
+
+            new Hierarchic.Layering.IncrementalLayouter().Apply(graph);
+
+            Assert.True(graph.GetY(bottom) >= graph.GetY(top) + graph.GetHeight(top), "the edge does not point down to a lower layer");
+        }
+
+        [Fact]
         public void ABottomUpPortTakesTheSameYOffsetWhenComparedAsWhenPlacedUnderTheDefaultMirroring()
         {
             PortCandidate port = PortCandidate.AtOffset(3, 5, PortFlags.Sublayouter);

@@ -875,7 +875,7 @@ namespace App.Grid.Layout
 				{
 					return this.owner.originalCellProvider.GetValue(item);
 				}
-				if (!this.groupNodeFlags.GetBoolValue(item))
+				if (this.groupNodeFlags == null || !this.groupNodeFlags.GetBoolValue(item))
 				{
 					return this.defaultCell;
 				}
