@@ -2262,7 +2262,7 @@ namespace App.Grid.Layout
 								offset++;
 							}
 						}
-						else if (minPositions[((GroupBounds)previous).Index] == maxPositions[child.Index])
+						else if (maxPositions[((GroupBounds)previous).Index] == minPositions[child.Index])
 						{
 							offset++;
 						}
