@@ -1,9 +1,12 @@
+using System.Linq;
 using Collections;
 using GraphLayout;
 using Xunit;
 
 namespace Backend.Tests
 {
+    // The flow test builds a graph, so it begins behind the licence check as GraphLayoutRunTests does.
+    [Collection("LayoutGraph")]
     public class GraphLayoutTests
     {
         // The layouts keep their data in the library's own HashMap.
@@ -120,6 +123,25 @@ namespace Backend.Tests
             var heap = new SidetrackHeapBuilder.BinaryHeap(new object[] { 19, 16, 3 }, System.Collections.Comparer.Default);
 
             Assert.Equal(new object[] { 3, 16, 19 }, new[] { heap.Pop(), heap.Pop(), heap.Pop() });
+        }
+
+        // The flow runs s-x-y-t, so x is reached from y back over the arc x-y that carries it:
+        // the marked side is s, x, y and only the arc y-t leaves it, as much as the flow.
+        [Fact]
+        public void TheSourceSideOfAMinimumCutTakesNodesReachedBackOverArcsWithFlow()
+        {
+            var graph = new App.Maps.GraphBuilder();
+            LinkList.SkipAppend = false;
+            GraphAlgorithms.Vertex s = graph.CreateNode(), x = graph.CreateNode(), y = graph.CreateNode(), t = graph.CreateNode();
+            GraphAlgorithms.IMutablePropertyStore capacities = graph.CreateEdgeMap(), flows = graph.CreateEdgeMap();
+            foreach (GraphAlgorithms.Edge arc in new[] { graph.CreateEdge(s, x), graph.CreateEdge(x, y), graph.CreateEdge(y, t), graph.CreateEdge(s, y) })
+            {
+                capacities.SetInt(arc, 1);
+            }
+            GraphAlgorithms.IMutableStore sourceSide = graph.CreateNodeMap();
+
+            Assert.Equal(1, GraphAlgorithms.FlowSearch.ComputeMinCutPartition(graph, s, t, capacities, flows, sourceSide));
+            Assert.Equal(new[] { true, true, true, false }, new[] { s, x, y, t }.Select(sourceSide.GetBoolValue).ToArray());
         }
     }
 }

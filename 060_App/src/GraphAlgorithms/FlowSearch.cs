@@ -152,7 +152,8 @@ namespace GraphAlgorithms {
 
 		/// <summary>
 		/// Marks the start node and, depth first, every node reachable from it over
-		/// outgoing arcs whose capacity exceeds their flow.
+		/// outgoing arcs whose capacity exceeds their flow and back over incoming arcs
+		/// that carry flow.
 		/// </summary>
 		internal static void MarkResidualReachable(Graph2 graph,				   
 			Vertex start,
@@ -168,6 +169,9 @@ namespace GraphAlgorithms {
 					&& capacities.GetIntValue(arc)-flows.GetIntValue(arc) > 0)
 					MarkResidualReachable(graph, arc.Target, capacities, flows, 
 						reached);				
+			for (Edge arc = start.FirstInEdge; arc != null; arc = arc.NextInEdge)
+				if (!reached.GetBoolValue(arc.Source) && flows.GetIntValue(arc) > 0)
+					MarkResidualReachable(graph, arc.Source, capacities, flows, reached);
 		}
 	}
 }
