@@ -143,5 +143,37 @@ namespace Backend.Tests
             Assert.Equal(1, GraphAlgorithms.FlowSearch.ComputeMinCutPartition(graph, s, t, capacities, flows, sourceSide));
             Assert.Equal(new[] { true, true, true, false }, new[] { s, x, y, t }.Select(sourceSide.GetBoolValue).ToArray());
         }
+
+        // The degree-bounded layouts keep their nodes in a bucket queue: Min only looks, Remove
+        // and Clear leave the queue with nothing in it.
+        [Fact]
+        public void ABucketQueuesMinLeavesTheNodeQueued()
+        {
+            var graph = new App.Maps.GraphBuilder();
+            LinkList.SkipAppend = false;
+            GraphAlgorithms.Vertex a = graph.CreateNode(), b = graph.CreateNode();
+            var queue = new Algorithms.NodeBucketQueue(graph);
+            queue.Add(a, 1);
+            queue.Add(b, 2);
+
+            Assert.Same(a, queue.Min);
+            Assert.Same(a, queue.DequeueMin());
+        }
+
+        [Fact]
+        public void ABucketQueueIsEmptyOnceItsLastNodeIsRemovedOrItIsCleared()
+        {
+            var graph = new App.Maps.GraphBuilder();
+            LinkList.SkipAppend = false;
+            GraphAlgorithms.Vertex a = graph.CreateNode(), b = graph.CreateNode();
+            var queue = new Algorithms.NodeBucketQueue(graph);
+            queue.Add(a, 1);
+            queue.Remove(a);
+            Assert.True(queue.Empty);
+
+            queue.Add(b, 3);
+            queue.Clear();
+            Assert.False(queue.Contains(b));
+        }
     }
 }

@@ -227,8 +227,8 @@ namespace Algorithms
         
         
         /// <summary>
-        /// Removes and returns a node, but count and the node maps are left as they were. Empty
-        /// buckets at the front are discarded first.
+        /// Returns a node of the lowest key without removing it. Empty buckets at the front are
+        /// discarded first.
         /// </summary>
         public virtual Vertex Min
         {
@@ -238,27 +238,31 @@ namespace Algorithms
                 {
                     this.buckets.PopFirst();
                 }
-                return ((NodeList)this.buckets.First).PopNode();
+                return ((NodeList)this.buckets.First).GetFirstNode();
             }
         }
         
         
         /// <summary>
-        /// The node maps are not reset, so Contains can still report true for nodes that were in
-        /// the queue.
+        /// Each node's bucket cell is reset, so Contains reports false for every node afterwards.
         /// </summary>
         public virtual void Clear()
         {
+            for (INodeCursor cursor = this.graph.GetNodeCursor(); cursor.IsValid; cursor.Advance())
+            {
+                this.nodeBuckets.SetObject(cursor.Node, null);
+            }
             this.buckets.Clear();
             this.count = 0;
         }
         
         
         /// <summary>
-        /// The count is not decremented here.
+        /// Lowers the count, as DequeueMin does.
         /// </summary>
         public virtual void Remove(Vertex node)
         {
+            this.count--;
             ChainLink nodeCell = (ChainLink)this.nodeCells.GetValue(node);
             ChainLink bucketCell = (ChainLink)this.nodeBuckets.GetValue(node);
             this.nodeCells.SetObject(node, null);
