@@ -10,13 +10,6 @@ namespace Backend.Tests
     [Collection("LayoutGraph")]
     public class GraphForceLayoutTests
     {
-        private static GraphBuilder BehindTheLicenceCheck()
-        {
-            var graph = new GraphBuilder();
-            GraphLayout.LinkList.SkipAppend = false;
-            return graph;
-        }
-
         private static Vertex NodeAt(GraphBuilder graph, double centerX, double centerY)
         {
             Vertex node = graph.CreateNode();
@@ -28,7 +21,7 @@ namespace Backend.Tests
         [Fact]
         public void TheDirectionalLensMovesANodeInLineWithItsCentreAlongYLikeItsNeighbours()
         {
-            GraphBuilder graph = BehindTheLicenceCheck();
+            GraphBuilder graph = GraphLayoutRunTests.BehindTheLicenceCheck();
             Vertex above = NodeAt(graph, 0, 5);
             Vertex beside = NodeAt(graph, 5, 5);
 

@@ -11,26 +11,11 @@ namespace Backend.Tests
     [Collection("LayoutGraph")]
     public class GraphGridLayoutTests
     {
-        private static GraphBuilder BehindTheLicenceCheck()
-        {
-            var graph = new GraphBuilder();
-            GraphLayout.LinkList.SkipAppend = false;
-            return graph;
-        }
-
-        private static Vertex Node(GraphBuilder graph, double x, double y, double width = 30, double height = 30)
-        {
-            Vertex node = graph.CreateNode();
-            graph.SetSize(node, width, height);
-            graph.SetLocation(node, x, y);
-            return node;
-        }
-
         [Fact]
         public void AGridLayoutWithoutGroupsLaysOutNodesThatHaveNoCell()
         {
-            GraphBuilder graph = BehindTheLicenceCheck();
-            Vertex top = Node(graph, 0, 0), bottom = Node(graph, 0, 0);
+            GraphBuilder graph = GraphLayoutRunTests.BehindTheLicenceCheck();
+            Vertex top = GraphLayoutRunTests.Node(graph, 0, 0), bottom = GraphLayoutRunTests.Node(graph, 0, 0);
             graph.CreateEdge(top, bottom);
             var grid = new PartitionGrid(1, 2);
             graph.SetDataProvider(PartitionGrid.partitionKey, ProviderFactory.Constant(grid));

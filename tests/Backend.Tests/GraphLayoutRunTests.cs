@@ -27,14 +27,14 @@ namespace Backend.Tests
             Assert.Equal(0, graph.NodeCount);
         }
 
-        private static GraphBuilder BehindTheLicenceCheck()
+        internal static GraphBuilder BehindTheLicenceCheck()
         {
             var graph = new GraphBuilder();
             GraphLayout.LinkList.SkipAppend = false;
             return graph;
         }
 
-        private static Vertex Node(GraphBuilder graph, double x, double y, double width = 30, double height = 30)
+        internal static Vertex Node(GraphBuilder graph, double x, double y, double width = 30, double height = 30)
         {
             Vertex node = graph.CreateNode();
             graph.SetSize(node, width, height);

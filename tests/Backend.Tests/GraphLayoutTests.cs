@@ -130,8 +130,7 @@ namespace Backend.Tests
         [Fact]
         public void TheSourceSideOfAMinimumCutTakesNodesReachedBackOverArcsWithFlow()
         {
-            var graph = new App.Maps.GraphBuilder();
-            LinkList.SkipAppend = false;
+            var graph = GraphLayoutRunTests.BehindTheLicenceCheck();
             GraphAlgorithms.Vertex s = graph.CreateNode(), x = graph.CreateNode(), y = graph.CreateNode(), t = graph.CreateNode();
             GraphAlgorithms.IMutablePropertyStore capacities = graph.CreateEdgeMap(), flows = graph.CreateEdgeMap();
             foreach (GraphAlgorithms.Edge arc in new[] { graph.CreateEdge(s, x), graph.CreateEdge(x, y), graph.CreateEdge(y, t), graph.CreateEdge(s, y) })
@@ -149,8 +148,7 @@ namespace Backend.Tests
         [Fact]
         public void ABucketQueuesMinLeavesTheNodeQueued()
         {
-            var graph = new App.Maps.GraphBuilder();
-            LinkList.SkipAppend = false;
+            var graph = GraphLayoutRunTests.BehindTheLicenceCheck();
             GraphAlgorithms.Vertex a = graph.CreateNode(), b = graph.CreateNode();
             var queue = new Algorithms.NodeBucketQueue(graph);
             queue.Add(a, 1);
@@ -163,8 +161,7 @@ namespace Backend.Tests
         [Fact]
         public void ABucketQueueIsEmptyOnceItsLastNodeIsRemovedOrItIsCleared()
         {
-            var graph = new App.Maps.GraphBuilder();
-            LinkList.SkipAppend = false;
+            var graph = GraphLayoutRunTests.BehindTheLicenceCheck();
             GraphAlgorithms.Vertex a = graph.CreateNode(), b = graph.CreateNode();
             var queue = new Algorithms.NodeBucketQueue(graph);
             queue.Add(a, 1);
