@@ -12,16 +12,16 @@ namespace GraphLayout
 		private bool stopped;
 
 		/// <summary>
-		/// Returns the stopped flag, so it is true when the timer is paused, opposite to IsStopped.
+		/// True while the timer runs, opposite to IsStopped.
 		/// </summary>
 		public virtual bool IsRunning()
 		{
-			return this.stopped;
+			return !this.stopped;
 		}
 
 		public virtual bool IsStopped()
 		{
-			return !this.stopped;
+			return this.stopped;
 		}
 
 		public virtual long Elapsed()
