@@ -278,7 +278,6 @@ namespace GraphLayout
 				double pathLength = GetPathLength(graph, edge);
 				// At least 100 or a fifth of the path; for example a 600-long path gives 120.
 				double range = Math.Max(100.0, pathLength * 0.2);
-				double rangeSquared = range * range;
 				Rectangle2 boundingBox = label.BoundingBox;
 				IEdgeLabelHolder labelHolder = (IEdgeLabelHolder)owner;
 				switch ((int)labelHolder.PreferredPlacement & PlacementMask)
@@ -292,9 +291,9 @@ namespace GraphLayout
 								return 0.0;
 							}
 
-							// Divided by the squared range, so a distance of 60 within range 100
-							// still scores 1 - 60 / 10000 = 0.994.
-							return 1.0 - distance / rangeSquared;
+							// Divided by the range, so a distance of 60 within range 100 scores
+							// 1 - 60 / 100 = 0.4.
+							return 1.0 - distance / range;
 						}
 					case PlaceAtTarget:
 						{
@@ -305,7 +304,7 @@ namespace GraphLayout
 								return 0.0;
 							}
 
-							return 1.0 - distance / rangeSquared;
+							return 1.0 - distance / range;
 						}
 					case PlaceAtCenter:
 						{
@@ -321,7 +320,7 @@ namespace GraphLayout
 								return 0.0;
 							}
 
-							return 1.0 - distance / rangeSquared;
+							return 1.0 - distance / range;
 						}
 				}
 			}
