@@ -223,7 +223,7 @@ namespace GraphLayout
 				cursor.Advance();
 			}
 			// When frozen, points are chosen and listed but vertices are not moved.
-			if (!this.Frozen)
+			if (!this.Frozen && nodes.Length > 0)
 			{
 				INodeCursor nodeCursor = graph.GetNodeCursor();
 				while (nodeCursor.IsValid)
