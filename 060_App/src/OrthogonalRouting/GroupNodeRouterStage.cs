@@ -317,7 +317,7 @@ namespace OrthogonalRouting
 
 			public override void Apply(LayoutGraph graph)
 			{
-				if (!CoreLayouter.TryApply(graph))
+				if (!originalCoreLayouter.TryApply(graph))
 				{
 					allRouted = false;
 				}
