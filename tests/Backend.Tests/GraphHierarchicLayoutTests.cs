@@ -9,6 +9,48 @@ namespace Backend.Tests
     [Collection("LayoutGraph")]
     public class GraphHierarchicLayoutTests
     {
+        private static Vertex Node(GraphBuilder graph) => GraphLayoutRunTests.Node(graph, 0, 0);
+
+        // A layer m1, o, m2 where m1 and m2 share a group and the outsider o crosses one of m1's
+        // edges beside m1 but two of m2's beside m2: compacting the group puts o beside m1.
+        [Fact]
+        public void CompactingAGroupMovesASingleOutsiderToTheSideWithFewerCrossings()
+        {
+            GraphBuilder graph = GraphLayoutRunTests.BehindTheLicenceCheck();
+            Vertex[] upper = { Node(graph), Node(graph), Node(graph), Node(graph), Node(graph) };
+            Vertex m1 = Node(graph), outsider = Node(graph), m2 = Node(graph);
+            graph.CreateEdge(upper[0], m1);
+            graph.CreateEdge(upper[3], m1);
+            graph.CreateEdge(upper[2], outsider);
+            graph.CreateEdge(upper[3], m2);
+            graph.CreateEdge(upper[4], m2);
+            IMutableStore layerIds = graph.CreateNodeMap();
+            IMutableStore groups = graph.CreateNodeMap();
+            foreach (Vertex node in new[] { m1, outsider, m2 })
+            {
+                layerIds.SetInt(node, 1);
+            }
+            groups.SetObject(m1, 7);
+            groups.SetObject(m2, 7);
+            graph.SetDataProvider(Hierarchic.Layering.LayerSequencer.GroupKey, groups);
+            var sequencer = new Hierarchic.Layering.LayerSequencer { UseTransposition = false };
+            sequencer.Initialize(graph, layerIds, 2);
+            Vertex[][] rows = { upper, new[] { m1, outsider, m2 } };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                for (int j = 0; j < rows[i].Length; j++)
+                {
+                    sequencer.layers[i].Add(rows[i][j]);
+                    sequencer.nodeOrder[rows[i][j].Index] = j;
+                }
+            }
+            sequencer.ComputeGroupIndices();
+
+            sequencer.SortLayerFromAbove(1);
+
+            Assert.Equal(new[] { outsider, m1, m2 }, sequencer.layers[1].ToArray2());
+        }
+
         private class PassingStep : ILayoutStep
         {
             public bool TryApply(LayoutGraph graph) => true;

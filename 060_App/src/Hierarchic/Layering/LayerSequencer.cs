@@ -2628,7 +2628,7 @@ namespace Hierarchic.Layering
 				int split;
 				if (outsiders.Length == 1)
 				{
-					split = (moveBefore ? 0 : 1);
+					split = (moveBefore ? 1 : 0);
 				}
 				else if (moveBefore)
 				{
