@@ -70,5 +70,35 @@ namespace Backend.Tests
             Assert.True(stage.TryApply(graph));
             Assert.Same(core, stage.CoreLayouter);
         }
+
+        // The placer builds its conflict graph itself; this one lets it keep its nodes as a valid
+        // licence would.
+        private class GreedyPlacerBehindTheLicenceCheck : LabelPlacement.GreedyPlacer
+        {
+            internal override void CreateConflictNodes(GraphLayout.RouteGroup[] items)
+            {
+                GraphLayout.LinkList.SkipAppend = false;
+                base.CreateConflictNodes(items);
+            }
+        }
+
+        // The placer sweeps the diagram's node boxes together with the label candidates to find
+        // their overlaps; a graph with nodes must be labelled without a failure.
+        [Fact]
+        public void TheGreedyLabelPlacerLabelsTheEdgesOfAGraphWithNodes()
+        {
+            GraphBuilder graph = GraphLayoutRunTests.BehindTheLicenceCheck();
+            for (int i = 0; i < 2; i++)
+            {
+                Edge edge = graph.CreateEdge(GraphLayoutRunTests.Node(graph, 0, 300 * i), GraphLayoutRunTests.Node(graph, 200, 300 * i));
+                var label = new EdgeLabelSlot { Box = new Rectangle2(0, 0, 20, 10), ModelParameter = new RadialLabelModel.RadialParameter(40, 0.5) };
+                label.EdgeLabelModel = new RadialLabelModel();
+                graph.SetEdgeBends(edge, new IEdgeLabelHolder[] { label });
+            }
+
+            Exception failure = Record.Exception(() => new GreedyPlacerBehindTheLicenceCheck().Apply(graph));
+
+            Assert.Null(failure);
+        }
     }
 }

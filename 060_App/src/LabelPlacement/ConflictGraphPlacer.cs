@@ -545,7 +545,7 @@ namespace LabelPlacement
 			while (cursor.IsValid)
 			{
 				Vertex node = cursor.Node;
-				IBoundingBoxHolder bounds = (IBoundingBoxHolder)layoutGraph.GetNodeLayout(node);
+				IBoundingBoxHolder bounds = layoutGraph.GetRectangle(node);
 				list.Add(new ConflictItem(this, node, bounds, 0));
 				cursor.Advance();
 			}
