@@ -92,11 +92,13 @@ namespace TreeLayout
 			this.PlaceSubtrees(rootNode);
 			this.ArrangeSubtree(rootNode);
 			layoutGraph.RegisterNodeMap(this.subtreeInfoMap);
-			// Drains the list taken before layout, so every tree edge gets its path reversed
-			// exactly once.
+			// Drains the list taken before layout, so every tree edge turned toward the leaves gets
+			// its path, then itself, reversed back exactly once.
 			while (!treeEdges.Empty)
 			{
-				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout((Edge)treeEdges.PopFirst()));
+				Edge edge = (Edge)treeEdges.PopFirst();
+				LayoutUtilities.ReverseEdgePath(layoutGraph.GetEdgeLayout(edge));
+				layoutGraph.ReverseEdge(edge);
 			}
 		}
 
