@@ -3067,10 +3067,10 @@ namespace ZalriLio.DependencyViewer.Graph
 					switch (exportType)
 					{
 						case ExportType.Complete: image = RenderCompleteGraphImage(true, metafileName); break;
-						// The visible export passes canvas-relative coordinates built from the
+						// The visible export passes scaled coordinates built from the
 						// graph bounds captured before the EMF zoom reset. RenderImage then uses
 						// them as the image size and translation offset.
-						case ExportType.Visible: image = RenderImage(GraphToCanvasRectangle(visibleBounds), ItemFlags.Highlighted | ItemFlags.Dragged, metafileName); break;
+						case ExportType.Visible: image = RenderImage(GraphToScaledRectangle(visibleBounds), ItemFlags.Highlighted | ItemFlags.Dragged, metafileName); break;
 						case ExportType.Selection: image = RenderSelectionImage(true, metafileName); break;
 						default: throw new InvalidOperationException("Invalid export type: " + exportType.ToString());
 					}
