@@ -118,8 +118,8 @@ internal class HotSpotCollection: System.Collections.CollectionBase
 	public void OnMouseLeave(int x, int y)
 	{
 		HotSpotEventArgs e = HitTest(x, y);
-		if (e != null)
-			e.Item.OnPressed(e);
+		if (e != null && e.Item == activeHotSpot)
+			ReleaseActiveHotSpot();
 	}
 	
 }

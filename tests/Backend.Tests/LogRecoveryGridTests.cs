@@ -74,5 +74,29 @@ namespace Backend.Tests
                 Assert.Equal(3, grid.VisibleRowCount);
             }
         }
+
+        /// <summary>
+        /// The pointer leaving the grid over a header hot spot raises no press; over the spot
+        /// pressed before, it deactivates that spot.
+        /// </summary>
+        [Fact]
+        public void LeavingTheGridOverAHotSpotRaisesNoPress()
+        {
+            using (var grid = new LightweightGrid())
+            {
+                var spots = new HotSpotCollection(grid);
+                var spot = new HotSpot(new Rectangle(0, 0, 100, 20), HitRegionShape.Heading);
+                var raised = new List<string>();
+                spot.Pressed += (s, e) => raised.Add("Pressed");
+                spot.Deactivated += (s, e) => raised.Add("Deactivated");
+                spots.Add(spot);
+
+                spots.OnMouseLeave(10, 10);
+                Assert.Empty(raised);
+                spots.OnMouseDown(10, 10);
+                spots.OnMouseLeave(10, 10);
+                Assert.Equal(new[] { "Deactivated" }, raised);
+            }
+        }
     }
 }
