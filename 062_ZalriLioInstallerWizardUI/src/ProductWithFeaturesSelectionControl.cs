@@ -54,6 +54,8 @@ namespace ZalriLio.InstallerWizard.UI
                 checkbox.CheckedChanged += new EventHandler(FeatureCheckBox_CheckedChanged);
 
                 FeaturesTable.Controls.Add(checkbox, 0, rowCounter);
+                if (FeaturesTable.RowStyles.Count <= rowCounter)
+                    FeaturesTable.RowStyles.Add(new RowStyle());
                 FeaturesTable.RowStyles[rowCounter].SizeType = SizeType.AutoSize;
                 rowCounter++;
             }
