@@ -283,7 +283,7 @@ internal class ModColLogEntry : LogEntry
             return null;
         }
 
-        return engine.DataTypeHelper.GetTypeName(schema[offset]);
+        return schema[offset].ColumnName;
     }
 
     /// <summary>

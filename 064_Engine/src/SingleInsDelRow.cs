@@ -272,7 +272,7 @@ internal class SingleInsDelRow
             return null;
         }
 
-        return m_engine.DataTypeHelper().GetTypeName(m_schema.GetColumn(index));
+        return m_schema.GetColumn(index).ColumnName;
     }
 
     /// <summary>
@@ -715,7 +715,7 @@ internal class ModifyRow
             return null;
         }
 
-        return m_engine.DataTypeHelper().GetTypeName(m_schema.GetColumn(index));
+        return m_schema.GetColumn(index).ColumnName;
     }
 
     internal SqlDataTypeExtract.BaseSqlDataTypes GetColumnSqlType(int index)
