@@ -292,6 +292,17 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheRadialLayouterLaysOutAGraphWithNoNodes()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            var radial = new GraphLayout.RadialLayouter();
+
+            radial.Apply(graph);
+
+            Assert.Equal(0, radial.ResultNodes().Count);
+        }
+
+        [Fact]
         public void TheTreeLayoutPutsChildrenBelowTheirParent()
         {
             GraphBuilder graph = BehindTheLicenceCheck();
@@ -313,6 +324,24 @@ namespace Backend.Tests
                 Assert.True(graph.GetY(edge.Target) >= graph.GetY(edge.Source) + graph.GetHeight(edge.Source),
                     "a child is not below its parent");
             }
+        }
+
+        // The layouter turns edges that point to the root toward the leaves while it works.
+        [Fact]
+        public void TheHVTreeLayoutGivesBackEdgesThatPointToTheRootAsTheyWere()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex root = Node(graph, 0, 0);
+            Vertex first = Node(graph, 0, 0);
+            Vertex second = Node(graph, 0, 0);
+            Edge up = graph.CreateEdge(first, root);
+            graph.CreateEdge(second, root);
+
+            new TreeLayout.HVTreeLayouter().ApplyLayout(graph);
+
+            Assert.Same(first, up.Source);
+            Assert.Same(root, up.Target);
+            Assert.Equal(graph.GetY(root) + 40, graph.GetY(first), 6);
         }
 
         [Fact]
@@ -374,10 +403,64 @@ namespace Backend.Tests
             Assert.True(graph.GetPointList(longEdge).Count > 0, "the long edge has no bends");
         }
 
+        // A layer m1, o, m2 where m1 and m2 share a group and the outsider o crosses one of m1's
+        // edges beside m1 but two of m2's beside m2: compacting the group puts o beside m1.
+        [Fact]
+        public void CompactingAGroupMovesASingleOutsiderToTheSideWithFewerCrossings()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Vertex[] upper = { Node(graph, 0, 0), Node(graph, 0, 0), Node(graph, 0, 0), Node(graph, 0, 0), Node(graph, 0, 0) };
+            Vertex m1 = Node(graph, 0, 0), outsider = Node(graph, 0, 0), m2 = Node(graph, 0, 0);
+            graph.CreateEdge(upper[0], m1);
+            graph.CreateEdge(upper[3], m1);
+            graph.CreateEdge(upper[2], outsider);
+            graph.CreateEdge(upper[3], m2);
+            graph.CreateEdge(upper[4], m2);
+            IMutableStore layerIds = graph.CreateNodeMap();
+            IMutableStore groups = graph.CreateNodeMap();
+            foreach (Vertex node in new[] { m1, outsider, m2 })
+            {
+                layerIds.SetInt(node, 1);
+            }
+            groups.SetObject(m1, 7);
+            groups.SetObject(m2, 7);
+            graph.SetDataProvider(Hierarchic.Layering.LayerSequencer.GroupKey, groups);
+            var sequencer = new Hierarchic.Layering.LayerSequencer { UseTransposition = false };
+            sequencer.Initialize(graph, layerIds, 2);
+            Vertex[][] rows = { upper, new[] { m1, outsider, m2 } };
+            for (int i = 0; i < rows.Length; i++)
+            {
+                for (int j = 0; j < rows[i].Length; j++)
+                {
+                    sequencer.layers[i].Add(rows[i][j]);
+                    sequencer.nodeOrder[rows[i][j].Index] = j;
+                }
+            }
+            sequencer.ComputeGroupIndices();
+
+            sequencer.SortLayerFromAbove(1);
+
+            Assert.Equal(new[] { outsider, m1, m2 }, sequencer.layers[1].ToArray2());
+        }
+
         private class NoStep : ILayoutStep
         {
             public bool TryApply(LayoutGraph graph) => true;
             public void Apply(LayoutGraph graph) { }
+        }
+
+        // TryApply runs the core through a hook that stands in for it; the hook runs the core it
+        // took the place of and reports that it succeeded.
+        [Fact]
+        public void TheGroupNodeRouterStageTriesItsCoreLayouterThroughItsHook()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            graph.CreateEdge(Node(graph, 0, 0), Node(graph, 200, 0));
+            var core = new NoStep();
+            var stage = new OrthogonalRouting.GroupNodeRouterStage(core);
+
+            Assert.True(stage.TryApply(graph));
+            Assert.Same(core, stage.CoreLayouter);
         }
 
         // The translator hands edge labels to its core as candidates and writes them back; with a
@@ -422,6 +505,59 @@ namespace Backend.Tests
             Exception failure = Record.Exception(() => new NoPlacements { EdgeGroupOverlapAllowed = true }.Apply(graph));
 
             Assert.Null(failure);
+        }
+
+        // The placer builds its conflict graph itself; this one lets it keep its nodes as a valid
+        // licence would.
+        private class GreedyPlacerBehindTheLicenceCheck : LabelPlacement.GreedyPlacer
+        {
+            internal override void CreateConflictNodes(GraphLayout.RouteGroup[] items)
+            {
+                GraphLayout.LinkList.SkipAppend = false;
+                base.CreateConflictNodes(items);
+            }
+        }
+
+        // The placer sweeps the diagram's node boxes together with the label candidates to find
+        // their overlaps; a graph with nodes must be labelled without a failure.
+        [Fact]
+        public void TheGreedyLabelPlacerLabelsTheEdgesOfAGraphWithNodes()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            for (int i = 0; i < 2; i++)
+            {
+                Edge edge = graph.CreateEdge(Node(graph, 0, 300 * i), Node(graph, 200, 300 * i));
+                var label = new EdgeLabelSlot { Box = new Rectangle2(0, 0, 20, 10), ModelParameter = new RadialLabelModel.RadialParameter(40, 0.5) };
+                label.EdgeLabelModel = new RadialLabelModel();
+                graph.SetEdgeBends(edge, new IEdgeLabelHolder[] { label });
+            }
+
+            Exception failure = Record.Exception(() => new GreedyPlacerBehindTheLicenceCheck().Apply(graph));
+
+            Assert.Null(failure);
+        }
+
+        // A label that prefers to sit at its edge's source scores less the farther its candidate
+        // lies from the source node, down to 0 at the range (here 100), so the placer can tell a
+        // near candidate from a far one.
+        [Fact]
+        public void ALabelCandidateFartherFromItsPreferredPlaceScoresLess()
+        {
+            GraphBuilder graph = BehindTheLicenceCheck();
+            Edge edge = graph.CreateEdge(Node(graph, 0, 0), Node(graph, 300, 0));
+            var holder = new EdgeLabelSlot { Box = new Rectangle2(0, 0, 20, 10), PreferredPlacement = LabelPlacement2.Node };
+            graph.SetEdgeBends(edge, new IEdgeLabelHolder[] { holder });
+            var near = new PlacedLabel(new Point2(40, 10), new Extent(20, 10), null, holder);
+            var far = new PlacedLabel(new Point2(110, 10), new Extent(20, 10), null, holder);
+            var group = new GraphLayout.LabelGroup(0, holder);
+            group.AssignItems(new ObjectLinkedList(new object[] { near, far }));
+            var calculator = new GraphLayout.LabelCostCalculator(new GraphLayout.RouteGroup[] { group }, graph)
+            {
+                InnerWeight = 0, NodeOverlapWeight = 0, EdgeOverlapWeight = 0, CrowdingWeight = 0, AreaWeight = 0, NodeDistanceWeight = 0, EdgeDistanceWeight = 1
+            };
+
+            Assert.Equal(0.9, calculator.GetCost(near), 6);
+            Assert.Equal(0.2, calculator.GetCost(far), 6);
         }
 
         // The layout as the program runs it: the panel copies its model into a layout graph (that graph runs

@@ -172,5 +172,20 @@ namespace Backend.Tests
             queue.Clear();
             Assert.False(queue.Contains(b));
         }
+
+        // The layout steps time themselves with this timer.
+        [Fact]
+        public void ATimerRunsOnceStartedAndStopsWhenStopped()
+        {
+            var timer = new PausableTimer();
+
+            Assert.True(timer.IsRunning());
+            Assert.False(timer.IsStopped());
+
+            timer.Stop();
+
+            Assert.False(timer.IsRunning());
+            Assert.True(timer.IsStopped());
+        }
     }
 }

@@ -15,6 +15,17 @@ namespace Backend.Tests
 {
     public class OracleComparisonTests
     {
+        // Works out, prepares and writes the deployment of the included differences.
+        private static SyncActions Deploy(DatabaseComparison comparison)
+        {
+            var actions = new SyncActions(comparison, null);
+            actions.CalculateDependencies();
+            actions.FindSyncIssues();
+            actions.PrepareActions();
+            actions.GenerateActions();
+            return actions;
+        }
+
         private static SchemaCompareDatabase Database(string folder, decimal incrementBy)
         {
             var db = new SchemaCompareDatabase(new DatabaseIdentifierScriptsFolder(folder, false)) { Populated = true };
@@ -126,11 +137,7 @@ namespace Backend.Tests
                 comparison.IncludeAll();
                 // Rebuilding the table drops its trigger, which the user left out of the deployment.
                 comparison.FindDifferenceBySourceName("HR", "EMP_TRG").Include = false;
-                var actions = new SyncActions(comparison, null);
-                actions.CalculateDependencies();
-                actions.FindSyncIssues();
-                actions.PrepareActions();
-                actions.GenerateActions();
+                var actions = Deploy(comparison);
                 Assert.Contains("TRIGGER hr.emp_trg", actions.Script.GetScript());
             }
         }
@@ -155,11 +162,7 @@ namespace Backend.Tests
                 comparison.IncludeAll();
                 // The view stays in the target, so nothing drops its log with it.
                 comparison.MaterializedViews.Single().Include = false;
-                var actions = new SyncActions(comparison, null);
-                actions.CalculateDependencies();
-                actions.FindSyncIssues();
-                actions.PrepareActions();
-                actions.GenerateActions();
+                var actions = Deploy(comparison);
                 Assert.Contains("DROP MATERIALIZED VIEW LOG ON hr.emp_mv", actions.Script.GetScript(), StringComparison.OrdinalIgnoreCase);
             }
         }
@@ -205,11 +208,7 @@ namespace Backend.Tests
             {
                 comparison.Compare();
                 comparison.IncludeAll();
-                var actions = new SyncActions(comparison, null);
-                actions.CalculateDependencies();
-                actions.FindSyncIssues();
-                actions.PrepareActions();
-                actions.GenerateActions();
+                var actions = Deploy(comparison);
                 var script = actions.Script.GetScript();
                 Assert.Contains("CACHE 20", script);
                 Assert.DoesNotContain("START WITH", script);
@@ -235,11 +234,7 @@ namespace Backend.Tests
             {
                 comparison.Compare();
                 comparison.IncludeAll();
-                var actions = new SyncActions(comparison, null);
-                actions.CalculateDependencies();
-                actions.FindSyncIssues();
-                actions.PrepareActions();
-                actions.GenerateActions();
+                var actions = Deploy(comparison);
                 // A table reaches another tablespace only by a MOVE.
                 Assert.Contains("ALTER TABLE hr.emp MOVE", actions.Script.GetScript());
             }
